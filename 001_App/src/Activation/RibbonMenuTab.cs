@@ -1,0 +1,70 @@
+using CSiAPIv1;
+using System.Windows;
+
+namespace Activation {
+	internal sealed class RibbonMenuTab : Fluent.RibbonTabItem, IActionItem {
+		ItemKey _DataModel;
+		MenuItemModel _DataContract;
+
+
+		byte GroupIndex = 5;
+
+		public RibbonMenuTab() {
+			this.Loaded += UCCommandRibbonTab_Loaded;
+		}
+
+		public ItemKey GetTabKey() => _DataModel;
+		public MenuItemModel GetItemModel() => _DataContract;
+		public MenuItemModel GetCurrentDefinition() => _DataContract;
+		public void SetDefinition(MenuItemModel value) => _DataContract = value;
+
+
+		public string TabKeyText {
+			get { return _DataModel.aghs().ToString(); }
+			set {
+				_DataModel = new ItemKey(GroupIndex, value);
+				var dataFromStorage = ModelFactory.jrl(_DataModel, this);
+				// A definition already set through SetDefinition or ApplyDefinition takes priority
+				// over the stored one.
+				if (_DataContract == null) {
+					_DataContract = dataFromStorage;
+				}
+				if (_DataContract != null) {
+					Header = _DataContract.Title;
+					if (_DataContract.Description != string.Empty) { ToolTip = _DataContract.Description; } else { ToolTip = null; }
+				}
+			}
+		}
+
+		public void Reset() {
+		}
+
+		private void UCCommandRibbonTab_Loaded(object sender, RoutedEventArgs e) {
+			// Rebuilds the key from the current text so the default model below and the context
+			// menu use it.
+			_DataModel = new ItemKey(GroupIndex, this.TabKeyText);
+			if (_DataContract == null) {
+				_DataContract = new MenuItemModel(_DataModel, Header != null ? Header.ToString() : string.Empty, ToolTip != null ? ToolTip.ToString() : string.Empty);
+			}
+			if (!(ContextMenu is MenuContext)) {
+				MenuContext cm = new MenuContext(GetCurrentDefinition(), this);
+				ContextMenu = cm;
+			}
+			// Assigning the property to itself runs the setter again, which reloads stored data
+			// and applies the title and tooltip.
+			TabKeyText = TabKeyText;
+		}
+
+		public void ApplyDefinition(MenuItemModel c) {
+			if (c != null) {
+				Header = c.Title;
+				ToolTip = c.Description;
+				_DataContract = c;
+				var color = TextCipher.aeio(c.anlu());
+				// A transparent colour is skipped, so the tab keeps its current foreground instead
+				// of turning invisible.
+				if (color != null && color.ToString() != System.Windows.Media.Brushes.Transparent.ToString()) { Foreground = color; }
+			}
+		}
+	}
+}

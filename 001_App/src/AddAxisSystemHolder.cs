@@ -1,0 +1,20 @@
+internal sealed class AddAxisSystemHolder : ItemBase {
+    internal AxisSystemViewModel CurrentSystem;
+    internal AddAxisSystemHolder(AxisSystemViewModel b) : base(true, true) {
+        CurrentSystem = b;
+    }
+    public AxisSystemViewModel System {
+        get {
+            return CurrentSystem;
+        }
+        set {
+            if (CurrentSystem != value) {
+                CurrentSystem = value;
+                // Setting the same system again skips this, so the building is only reassigned on
+                // a real change; a null value would throw here.
+                BuildingDB.Commands.Scenarios.ComAddAxis.CurrentBuilding = value.GetBuilding();
+                OnPropertyChanged(StringDecoder.GetString(994776291));
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Dialogs;
+
+internal sealed partial class AnnotationToolCommand : EntityBase
+{
+    private void AddCaseAssignment(LoadCaseElement element)
+    {
+        AnnotationToolCommand.CalcContext context = new AnnotationToolCommand.CalcContext();
+        context.Element = element;
+        // The result of Any is discarded, so this line only runs HasSameKind over Blocks; an
+        // existing assignment of the same kind does not stop a new one being added.
+        Blocks.Any((System.Func<Assignment, bool>)context.HasSameKind);
+        TermNode node = new TermNode(
+            (ItemSource)Blocks,
+            this, context.Element.GetName(),
+            NodeFlags.None, null,
+            System.Array.Empty<ICalcerHost>());
+        Accessor accessor = new Accessor(
+            node.LeadingTerms.Parent, this,
+            node.LeadingTerms, System.Array.Empty<ICalcerHost>());
+        accessor.SetCalcerLiteral(Accessor.ElementKey, false, context.Element);
+        // Every new assignment starts with a factor of 1.0.
+        accessor.SetCalcerLiteral(Accessor.FactorKey, false,
+            (object)1d);
+    }
+
+    private void ShowLabelDialog(System.Collections.IEnumerable items)
+    {
+        App.Views.LabelDialog dialog =
+            new App.Views.LabelDialog(
+                StringDecoder.GetString(994733508), false);
+        // Owning the dialog by the topmost open dialog keeps it above any modal already showing.
+        dialog.Owner = PrilaFens.WinMain.winMainThis.GetToppestDialog();
+        dialog.ShowDialog();
+        if (dialog.IsAccepted())
+        {
+            double x = dialog.GetX();
+            double y = dialog.GetY();
+            double size = dialog.GetTextSize();
+            double rotation = dialog.GetRotation();
+            bool bold = dialog.GetIsBold();
+            BuildStructure(dialog.GetText(), size, x, y, rotation, bold);
+        }
+
+        // Status and refresh run even when the dialog is cancelled.
+        GetDocument().SetStatus(StringDecoder.GetString(994746002));
+        GetDocument().Refresh();
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using App.Views;
+
+internal sealed partial class AnnotationToolCommand : EntityBase
+{
+    /// <summary>
+    /// Shows the dialog modally and applies the entered values to BuildingStore only when the
+    /// dialog reports confirmation; the parameter is never read.
+    /// </summary>
+    private void ApplyDialogValues(System.Collections.IEnumerable b)
+    {
+        LabelDialog OpeningArea = new
+            LabelDialog(StringDecoder.GetString(994730136), true);
+        OpeningArea.Owner = PrilaFens.WinMain.winMainThis.GetToppestDialog();
+        OpeningArea.ShowDialog();
+        if (OpeningArea.aamw())
+        {
+            double factor = OpeningArea.aamy();
+            double holevert = OpeningArea.aamz();
+            double holehoriz = OpeningArea.aanb();
+            double dimholevert = OpeningArea.aana();
+            bool wallchecked = OpeningArea.aanc();
+            ahbk(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
+        }
+        // Runs whether or not the dialog was confirmed, so the view refreshes even after a cancel.
+        atfd().aubo(StringDecoder.GetString(994746002));
+        atfd().aube();
+    }
+
+    private void EnableBuildings(System.Collections.IEnumerable b)
+    {
+        // A null selection skips the loop but still refreshes the view.
+        if (b != null)
+        {
+            // The foreach casts each element to Annotation2, so any other element type throws
+            // InvalidCastException.
+            foreach (Annotation2 annotation in b)
+            {
+                annotation.__n6ef65edb5926680c59e302b9(true, PrilaFens.WinMain.MBuilding);
+            }
+        }
+        atfd().aubo(StringDecoder.GetString(994746002));
+        atfd().aube();
+    }
+}

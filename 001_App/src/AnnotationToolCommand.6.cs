@@ -1,0 +1,380 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed partial class AnnotationToolCommand : EntityBase
+{
+	/// <summary>
+	/// Builds or reuses the command group for this list of combinations. It offers three commands
+	/// (add one, remove all, generate four from a name) and keeps the items ordered by
+	/// NaturalOrderComparer.
+	/// </summary>
+	public SortedObservableList<Annotation2> BuildCommandGroup()
+	{
+		return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730156)), StringDecoder.GetString(994730817), StringDecoder.GetString(994730817), StringDecoder.GetString(994818859), default(ValueTuple<bool, byte, byte, byte, byte>?)), parentLayer, true, atel, false, false, ViewMode.Default, new ItemCommand[3]
+		{
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730871)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
+			{
+				// Adds a single combination with a generated default name and no terms.
+				new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, agul(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
+				// Every command finishes with the same two calls, so follow-up work runs after any
+				// change to the list.
+				atfd().aubo(StringDecoder.GetString(994730507));
+				atfd().aube();
+			}, StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730792)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
+			{
+				// Copy to an array first, because removing items from parentLayer while
+				// enumerating it directly would invalidate the enumerator.
+				Annotation2[] array = parentLayer.ToArray();
+				foreach (Annotation2 item in array)
+				{
+					parentLayer.__n4e74063def2d95a139496d3a(item);
+				}
+				atfd().aubo(StringDecoder.GetString(994730552));
+				atfd().aube();
+			}, StringDecoder.GetString(994835995), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730973)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
+			{
+				// The dialog is owned by the topmost open dialog, so it stays in front of it while
+				// shown modally.
+				App.Views.LabelDialog dialog = new App.Views.LabelDialog(StringDecoder.GetString(994730943), false)
+				{
+					Owner = PrilaFens.WinMain.winMainThis.GetToppestDialog()
+				};
+				dialog.ShowDialog();
+				// Combinations are built only when the dialog reports acceptance. Otherwise
+				// nothing is created, but the two calls after this block still run.
+				if (dialog.aamw())
+				{
+					ResolveCallSites();
+					dialog.aamy();
+					dialog.aamz();
+					dialog.aanb();
+					dialog.aana();
+					dialog.aanc();
+					// The user's name is read only after the preceding dialog calls. It serves as
+					// the common prefix for all four combination names.
+					string text = dialog.aamx();
+					// Each name is the entered text plus a fixed suffix. Entering the same text
+					// twice produces the same four names again.
+					Annotation2 first = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730931), false, false, false, false, AnnotationFlags.None, false, false, true);
+					// Each case that is null is simply left out. The combination is still created
+					// even if every case is null, so it may hold no terms.
+					if (agrt != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+					}
+					if (agru != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+					}
+					if (agrv != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+					}
+					if (agrw != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+					}
+					if (agrx != null)
+					{
+						// The group of cases from agrx through GhostLayerFive uses 0.2, while the
+						// surrounding groups use 1.0. Keep this split identical across all four
+						// combinations.
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+					}
+					if (agry != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+					}
+					if (GhostLayerThree != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+					}
+					if (agsa != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+					}
+					if (agsc != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+					}
+					if (GhostLayerFive != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
+					}
+					if (agso != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+					}
+					if (agsi != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
+					}
+					if (MarkerPlotB != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+					}
+					if (agsw != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+					}
+					if (MarkerPlotD != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+					}
+					if (agsy != null)
+					{
+						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+					}
+					// The link is added only when LinkedPlotB exists. It pairs agsi with
+					// LinkedPlotB, and its factor must match the sign agsi was given in this
+					// combination, here +1.0.
+					if (LinkedPlotB != null)
+					{
+						ahbn(first, text + StringDecoder.GetString(994730570), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						{
+							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, 1.0)
+						});
+					}
+					// The second combination repeats the first term for term, except for the sign
+					// on agsi and on its link.
+					Annotation2 second = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730589), false, false, false, false, AnnotationFlags.None, false, false, true);
+					if (agrt != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+					}
+					if (agru != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+					}
+					if (agrv != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+					}
+					if (agrw != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+					}
+					if (agrx != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+					}
+					if (agry != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+					}
+					if (GhostLayerThree != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+					}
+					if (agsa != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+					}
+					if (agsc != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+					}
+					if (GhostLayerFive != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
+					}
+					if (agso != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+					}
+					// Only agsi changes sign between the four combinations: +1.0 in the first and
+					// third, −1.0 in the second and fourth. Every other case keeps the same factor
+					// in all four.
+					if (agsi != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
+					}
+					if (MarkerPlotB != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+					}
+					if (agsw != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+					}
+					if (MarkerPlotD != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+					}
+					if (agsy != null)
+					{
+						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+					}
+					// Same link as for the first combination, but with −1.0 to match agsi's −1.0
+					// factor above.
+					if (LinkedPlotB != null)
+					{
+						ahbn(second, text + StringDecoder.GetString(994730580), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						{
+							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, -1.0)
+						});
+					}
+					// The third combination repeats the first, except that agsd replaces
+					// GhostLayerFive.
+					Annotation2 third = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730607), false, false, false, false, AnnotationFlags.None, false, false, true);
+					if (agrt != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+					}
+					if (agru != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+					}
+					if (agrv != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+					}
+					if (agrw != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+					}
+					if (agrx != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+					}
+					if (agry != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+					}
+					if (GhostLayerThree != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+					}
+					if (agsa != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+					}
+					if (agsc != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+					}
+					// The third and fourth combinations take agsd at 0.2, where the first two take
+					// GhostLayerFive. Keep both pairs in step with each other when editing.
+					if (agsd != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
+					}
+					if (agso != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+					}
+					if (agsi != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
+					}
+					if (MarkerPlotB != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+					}
+					if (agsw != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+					}
+					if (MarkerPlotD != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+					}
+					if (agsy != null)
+					{
+						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+					}
+					// Link factor +1.0, matching agsi's +1.0 in the third combination.
+					if (LinkedPlotB != null)
+					{
+						ahbn(third, text + StringDecoder.GetString(994730598), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						{
+							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, 1.0)
+						});
+					}
+					// The fourth combination repeats the third with agsi and its link negated, so
+					// the four cover both signs with either case set.
+					Annotation2 fourth = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730617), false, false, false, false, AnnotationFlags.None, false, false, true);
+					if (agrt != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+					}
+					if (agru != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+					}
+					if (agrv != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+					}
+					if (agrw != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+					}
+					if (agrx != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+					}
+					if (agry != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+					}
+					if (GhostLayerThree != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+					}
+					if (agsa != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+					}
+					if (agsc != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+					}
+					if (agsd != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
+					}
+					if (agso != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+					}
+					if (agsi != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
+					}
+					if (MarkerPlotB != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+					}
+					if (agsw != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+					}
+					if (MarkerPlotD != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+					}
+					if (agsy != null)
+					{
+						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+					}
+					// Link factor −1.0, matching agsi's −1.0 in the fourth combination.
+					if (LinkedPlotB != null)
+					{
+						ahbn(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						{
+							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, -1.0)
+						});
+					}
+				}
+				// Runs whether or not the dialog was accepted.
+				atfd().aubo(StringDecoder.GetString(994746002));
+				atfd().aube();
+			}, StringDecoder.GetString(994743382), null, string.Empty)
+		}, null, null, new NaturalOrderComparer<Annotation2>(), false);
+	}
+}

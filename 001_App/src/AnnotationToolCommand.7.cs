@@ -1,0 +1,364 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Windows;
+using System.Windows.Threading;
+#nullable enable
+
+internal sealed partial class AnnotationToolCommand : EntityBase
+{
+    /// <summary>
+    /// This builds the list of load combinations with three commands: add one empty combination,
+    /// delete all combinations, and generate four combinations from a prefix. Items are ordered by
+    /// natural name order, so a name ending in 2 sorts before one ending in 10.
+    /// </summary>
+    public SortedObservableList<Annotation2> BuildList()
+    {
+        // The three ItemCommand entries below define the toolbar actions. Each action ends by
+        // recording the change and refreshing the model.
+        return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730724)), StringDecoder.GetString(994730649), StringDecoder.GetString(994730649), StringDecoder.GetString(994818859), default((bool, byte, byte, byte, byte)?)), this.Elements, true, this.CaseTextSource, false, false, default(ViewMode), new ItemCommand[3]{ new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731343)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+{
+    // MakeUniqueName picks a name not already in Elements, so repeated use of this command never
+    // collides with existing names.
+    new Annotation2(this.Elements, this, this.MakeUniqueName(this.Elements, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, default(AnnotationFlags), false, false, true);
+    // Recording the change comes before Refresh so the view redraws from a model that already
+    // holds the new combination.
+    this.GetModel().RecordChange(StringDecoder.GetString(994730507));
+    this.GetModel().Refresh();
+}, StringDecoder.GetString(994774351), null, string.Empty), new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731360)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+{
+    // The list is copied to an array first, because removing items from Elements while enumerating
+    // it directly would invalidate the enumerator.
+    foreach (Annotation2 element in this.Elements.ToArray())
+    {
+        this.Elements.Remove(element);
+    }
+    // The change is recorded once, after all removals, so the whole clear counts as a single
+    // change. An empty list still records a change and refreshes.
+    this.GetModel().RecordChange(StringDecoder.GetString(994731458));
+    this.GetModel().Refresh();
+}, StringDecoder.GetString(994835995), null, string.Empty), new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731285)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+{
+    global::App.Views.LabelDialog dialog = new global::App.Views.LabelDialog(StringDecoder.GetString(994731470), false);
+    // The dialog is owned by the topmost open dialog, so it stays in front of whatever window is
+    // currently modal.
+    dialog.Owner = global::PrilaFens.WinMain.winMainThis.GetToppestDialog();
+    dialog.ShowDialog();
+    // On cancel, nothing is created. The change is still recorded and the model refreshed after
+    // this block.
+    if (dialog.IsConfirmed())
+    {
+        // This call comes before any case field is read, so the null checks below see the current
+        // state of the model rather than stale values.
+        this.ResolveCallSites();
+        dialog.GetFirstOption();
+        dialog.GetSecondOption();
+        dialog.GetFourthOption();
+        dialog.GetThirdOption();
+        dialog.GetFifthOption();
+        string text = dialog.GetLabel();
+        // Each name is the typed prefix followed by a fixed suffix. The same prefix used twice can
+        // yield names that are already taken, because this command does not go through
+        // MakeUniqueName.
+        Annotation2 first = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730931), false, false, false, false, default(AnnotationFlags), false, false, true);
+        if (this.agrt != null)
+        {
+            first.AddCase(this.agrt, 1.0, false, false);
+        }
+        if (this.agru != null)
+        {
+            first.AddCase(this.agru, 1.0, false, false);
+        }
+        if (this.agrv != null)
+        {
+            first.AddCase(this.agrv, 1.0, false, false);
+        }
+        if (this.agrw != null)
+        {
+            first.AddCase(this.agrw, 1.0, false, false);
+        }
+        if (this.agrx != null)
+        {
+            // Every case is added only if it is present, so a model missing some cases still gets
+            // all four combinations with the rest. The cases from agrx through GhostLayerFive or
+            // agsd are scaled by 0.2, and all others by 1.0 or -1.0. For example, a load of 50 in
+            // agrx contributes 10.
+            first.AddCase(this.agrx, 0.2, false, false);
+        }
+        if (this.agry != null)
+        {
+            first.AddCase(this.agry, 0.2, false, false);
+        }
+        if (this.GhostLayerThree != null)
+        {
+            first.AddCase(this.GhostLayerThree, 0.2, false, false);
+        }
+        if (this.agsa != null)
+        {
+            first.AddCase(this.agsa, 0.2, false, false);
+        }
+        if (this.agsc != null)
+        {
+            first.AddCase(this.agsc, 0.2, false, false);
+        }
+        if (this.GhostLayerFive != null)
+        {
+            first.AddCase(this.GhostLayerFive, 0.2, false, false);
+        }
+        if (this.agso != null)
+        {
+            first.AddCase(this.agso, 1.0, false, false);
+        }
+        if (this.agsk != null)
+        {
+            first.AddCase(this.agsk, 1.0, false, false);
+        }
+        if (this.MarkerPlotB != null)
+        {
+            first.AddCase(this.MarkerPlotB, 1.0, false, false);
+        }
+        if (this.agsw != null)
+        {
+            first.AddCase(this.agsw, 1.0, false, false);
+        }
+        if (this.MarkerPlotD != null)
+        {
+            first.AddCase(this.MarkerPlotD, 1.0, false, false);
+        }
+        if (this.agsy != null)
+        {
+            first.AddCase(this.agsy, 1.0, false, false);
+        }
+        if (this.agsl != null)
+        {
+            // Only runs when agsl exists. It adds a paired variant of this combination under its
+            // own suffix, passing the agsk and agsl pair with a factor of +1.0, which matches the
+            // sign agsk has in this combination.
+            this.CreateVariant(first, text + StringDecoder.GetString(994730570), null, false, false, true, (this.agsk!, this.agsl!, 1.0));
+        }
+        Annotation2 second = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730589), false, false, false, false, default(AnnotationFlags), false, false, true);
+        if (this.agrt != null)
+        {
+            second.AddCase(this.agrt, 1.0, false, false);
+        }
+        if (this.agru != null)
+        {
+            second.AddCase(this.agru, 1.0, false, false);
+        }
+        if (this.agrv != null)
+        {
+            second.AddCase(this.agrv, 1.0, false, false);
+        }
+        if (this.agrw != null)
+        {
+            second.AddCase(this.agrw, 1.0, false, false);
+        }
+        if (this.agrx != null)
+        {
+            second.AddCase(this.agrx, 0.2, false, false);
+        }
+        if (this.agry != null)
+        {
+            second.AddCase(this.agry, 0.2, false, false);
+        }
+        if (this.GhostLayerThree != null)
+        {
+            second.AddCase(this.GhostLayerThree, 0.2, false, false);
+        }
+        if (this.agsa != null)
+        {
+            second.AddCase(this.agsa, 0.2, false, false);
+        }
+        if (this.agsc != null)
+        {
+            second.AddCase(this.agsc, 0.2, false, false);
+        }
+        if (this.GhostLayerFive != null)
+        {
+            second.AddCase(this.GhostLayerFive, 0.2, false, false);
+        }
+        if (this.agso != null)
+        {
+            second.AddCase(this.agso, 1.0, false, false);
+        }
+        if (this.agsk != null)
+        {
+            // This is the only factor that differs from the first combination. agsk enters at -1.0
+            // here and at +1.0 there, so the first two combinations form a positive and negative
+            // pair on that case.
+            second.AddCase(this.agsk, -1.0, false, false);
+        }
+        if (this.MarkerPlotB != null)
+        {
+            second.AddCase(this.MarkerPlotB, 1.0, false, false);
+        }
+        if (this.agsw != null)
+        {
+            second.AddCase(this.agsw, 1.0, false, false);
+        }
+        if (this.MarkerPlotD != null)
+        {
+            second.AddCase(this.MarkerPlotD, 1.0, false, false);
+        }
+        if (this.agsy != null)
+        {
+            second.AddCase(this.agsy, 1.0, false, false);
+        }
+        if (this.agsl != null)
+        {
+            // The pair factor here is -1.0, which mirrors the negated agsk in this combination.
+            // The sign of each variant must stay in step with the agsk factor of the combination
+            // it derives from.
+            this.CreateVariant(second, text + StringDecoder.GetString(994730580), null, false, false, true, (this.agsk!, this.agsl!, -1.0));
+        }
+        Annotation2 third = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730607), false, false, false, false, default(AnnotationFlags), false, false, true);
+        if (this.agrt != null)
+        {
+            third.AddCase(this.agrt, 1.0, false, false);
+        }
+        if (this.agru != null)
+        {
+            third.AddCase(this.agru, 1.0, false, false);
+        }
+        if (this.agrv != null)
+        {
+            third.AddCase(this.agrv, 1.0, false, false);
+        }
+        if (this.agrw != null)
+        {
+            third.AddCase(this.agrw, 1.0, false, false);
+        }
+        if (this.agrx != null)
+        {
+            third.AddCase(this.agrx, 0.2, false, false);
+        }
+        if (this.agry != null)
+        {
+            third.AddCase(this.agry, 0.2, false, false);
+        }
+        if (this.GhostLayerThree != null)
+        {
+            third.AddCase(this.GhostLayerThree, 0.2, false, false);
+        }
+        if (this.agsa != null)
+        {
+            third.AddCase(this.agsa, 0.2, false, false);
+        }
+        if (this.agsc != null)
+        {
+            third.AddCase(this.agsc, 0.2, false, false);
+        }
+        // The third and fourth combinations take agsd at 0.2 where the first two take
+        // GhostLayerFive. In every other respect, the third combination repeats the first.
+        if (this.agsd != null)
+        {
+            third.AddCase(this.agsd, 0.2, false, false);
+        }
+        if (this.agso != null)
+        {
+            third.AddCase(this.agso, 1.0, false, false);
+        }
+        if (this.agsk != null)
+        {
+            third.AddCase(this.agsk, 1.0, false, false);
+        }
+        if (this.MarkerPlotB != null)
+        {
+            third.AddCase(this.MarkerPlotB, 1.0, false, false);
+        }
+        if (this.agsw != null)
+        {
+            third.AddCase(this.agsw, 1.0, false, false);
+        }
+        if (this.MarkerPlotD != null)
+        {
+            third.AddCase(this.MarkerPlotD, 1.0, false, false);
+        }
+        if (this.agsy != null)
+        {
+            third.AddCase(this.agsy, 1.0, false, false);
+        }
+        if (this.agsl != null)
+        {
+            this.CreateVariant(third, text + StringDecoder.GetString(994730598), null, false, false, true, (this.agsk!, this.agsl!, 1.0));
+        }
+        Annotation2 fourth = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730617), false, false, false, false, default(AnnotationFlags), false, false, true);
+        if (this.agrt != null)
+        {
+            fourth.AddCase(this.agrt, 1.0, false, false);
+        }
+        if (this.agru != null)
+        {
+            fourth.AddCase(this.agru, 1.0, false, false);
+        }
+        if (this.agrv != null)
+        {
+            fourth.AddCase(this.agrv, 1.0, false, false);
+        }
+        if (this.agrw != null)
+        {
+            fourth.AddCase(this.agrw, 1.0, false, false);
+        }
+        if (this.agrx != null)
+        {
+            fourth.AddCase(this.agrx, 0.2, false, false);
+        }
+        if (this.agry != null)
+        {
+            fourth.AddCase(this.agry, 0.2, false, false);
+        }
+        if (this.GhostLayerThree != null)
+        {
+            fourth.AddCase(this.GhostLayerThree, 0.2, false, false);
+        }
+        if (this.agsa != null)
+        {
+            fourth.AddCase(this.agsa, 0.2, false, false);
+        }
+        if (this.agsc != null)
+        {
+            fourth.AddCase(this.agsc, 0.2, false, false);
+        }
+        if (this.agsd != null)
+        {
+            fourth.AddCase(this.agsd, 0.2, false, false);
+        }
+        if (this.agso != null)
+        {
+            fourth.AddCase(this.agso, 1.0, false, false);
+        }
+        if (this.agsk != null)
+        {
+            // agsk is negated again here. The third and fourth combinations therefore form the
+            // same +/- pair on agsk as the first and second, but with agsd in place of
+            // GhostLayerFive.
+            fourth.AddCase(this.agsk, -1.0, false, false);
+        }
+        if (this.MarkerPlotB != null)
+        {
+            fourth.AddCase(this.MarkerPlotB, 1.0, false, false);
+        }
+        if (this.agsw != null)
+        {
+            fourth.AddCase(this.agsw, 1.0, false, false);
+        }
+        if (this.MarkerPlotD != null)
+        {
+            fourth.AddCase(this.MarkerPlotD, 1.0, false, false);
+        }
+        if (this.agsy != null)
+        {
+            fourth.AddCase(this.agsy, 1.0, false, false);
+        }
+        if (this.agsl != null)
+        {
+            this.CreateVariant(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, (this.agsk!, this.agsl!, -1.0));
+        }
+    }
+    // This runs whether or not the dialog was confirmed.
+    this.GetModel().RecordChange(StringDecoder.GetString(994746002));
+    this.GetModel().Refresh();
+}, StringDecoder.GetString(994743382), null, string.Empty)}, null, null, new NaturalOrderComparer<Annotation2>(), false);
+    }
+}

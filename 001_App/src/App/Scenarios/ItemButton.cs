@@ -1,0 +1,89 @@
+using BuildingDB.CodeGeneration;
+using Fluent;
+
+namespace App.Scenarios {
+    /// <summary>
+    /// Ribbon button whose title, tooltip and context menu come from ItemDetails looked up by
+    /// ItemKey; stat 4 is the key's first argument.
+    /// </summary>
+    internal sealed class ItemButton : Fluent.Button, IItemButton
+    {
+        private ItemKey nstr;
+        private ItemDetails morphcode;
+        private byte stat = 4;
+        public ItemButton()
+        {
+            Loaded += ItemButton_Loaded;
+        }
+
+        public ItemKey GetItemKey()
+        {
+            return nstr;
+        }
+
+        public ItemDetails GetItemDetails()
+        {
+            return morphcode;
+        }
+        public void SetItemDetails(ItemDetails e)
+        {
+            this.morphcode = e;
+        }
+        public string ItemText
+        {
+            // Returns empty until a key exists.
+            get { if (nstr != null) { return nstr.yst().ToString(); } return string.Empty; }
+            // Replaces the key and re-resolves the details; when the lookup returns null, the
+            // previous header and tooltip stay.
+            set
+            {
+                nstr = new ItemKey(this.stat, value);
+                morphcode = ItemFactory.hco(nstr, this);
+                if (morphcode != null)
+                {
+                    this.Header = morphcode.Title;
+                    if (morphcode.adub() != string.Empty) this.ToolTip = morphcode.adub();
+                    else this.ToolTip = null;
+                }
+            }
+        }
+
+        private void ItemButton_Loaded(object e, System.Windows.RoutedEventArgs p)
+        {
+            nstr = new ItemKey(this.stat, this.ItemText);
+            // Falls back to details built from the current header and tooltip when nothing was
+            // resolved.
+            if (this.morphcode == null) this.morphcode = new ItemDetails(nstr, this.Header != null ? this.Header.ToString() : string.Empty, this.ToolTip != null ? this.ToolTip.ToString() : string.Empty, string.Empty,default);
+            // Attaches the menu once, keeping an existing ItemContextMenu across repeated Loaded
+            // events.
+            if (!(this.ContextMenu is ItemContextMenu))
+            {
+                ItemContextMenu ff = new ItemContextMenu(this.morphcode, this);
+                this.ContextMenu = ff;
+            }
+            // Self-assignment re-runs the setter so the resolved title and tooltip are applied.
+            this.ItemText = this.ItemText;
+        }
+
+        /// <summary>
+        /// A null argument is ignored. Foreground changes only for a non-null, non-transparent
+        /// brush.
+        /// </summary>
+        public void ApplyDetails(ItemDetails e)
+        {
+            var po = nstr.yst().ToString();
+            if (e != null)
+            {
+                this.Header = e.Title;
+                this.ToolTip = e.adub();
+                this.morphcode = e;
+                System.Windows.Media.Brush brush = DialogContext.wxf(e.adue());
+                if (brush != null && brush.ToString() != System.Windows.Media.Brushes.Transparent.ToString())
+                {
+                    Foreground = brush;
+                }
+            }
+        }
+    }
+
+}

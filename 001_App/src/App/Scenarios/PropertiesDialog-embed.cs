@@ -1,0 +1,44 @@
+using System.Windows;
+
+namespace App.Scenarios
+{
+	public sealed partial class PropertiesDialog : Window, Interfaces.IConfirmable
+	{
+		internal bool isAccepted;
+
+		/// <summary>
+		/// An empty header keeps the header text from the markup.
+		/// </summary>
+		internal PropertiesDialog(DialogContext context, PropertyContainer properties, string header = "")
+		{
+			InitializeComponent();
+			if (header != string.Empty)
+			{
+				headerText.Text = header;
+			}
+			propertiesPanel.DataContext = properties;
+			// Width of the property title column.
+			propertiesPanel.DaTitleWidth = 100;
+		}
+
+		/// <summary>
+		/// Reports false unless the dialog was closed with OK.
+		/// </summary>
+		bool Interfaces.IConfirmable.IsAccepted()
+		{
+			return isAccepted;
+		}
+
+		private void OkButton_Click(object sender, RoutedEventArgs args)
+		{
+			isAccepted = true;
+			Close();
+		}
+
+		private void CancelButton_Click(object sender, RoutedEventArgs args)
+		{
+			isAccepted = false;
+			Close();
+		}
+	}
+}

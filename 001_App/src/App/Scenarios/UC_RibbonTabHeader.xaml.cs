@@ -1,0 +1,107 @@
+using D.B.DB;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Scenarios
+{
+    internal sealed class RibbonPageTab : Fluent.RibbonTabItem, IItemButton
+    {
+        private TabModel tabModel;
+        private TabViewModel tabViewModel;
+        private byte keyKind = 5;
+
+        public RibbonPageTab()
+        {
+            Loaded += OnLoaded;
+        }
+
+        public TabModel __n2a8d6a21d4456c3ff05318e5()
+        {
+            return tabModel;
+        }
+
+        public TabViewModel ron()
+        {
+            return tabViewModel;
+        }
+
+        public void roo(TabViewModel e)
+        {
+            tabViewModel = e;
+        }
+
+        public string dje_z4TGZE4WCZE6GH8A_ejd
+        {
+            get
+            {
+                return tabModel.yst().ToString();
+            }
+            set
+            {
+                // Every assignment builds a fresh TabModel with keyKind and replaces the view
+                // model from ItemFactory; Header and ToolTip change only when the factory returns
+                // non-null.
+                tabModel = new TabModel(keyKind, value);
+                tabViewModel = ItemFactory.hco(tabModel, this);
+
+                if (tabViewModel != null)
+                {
+                    Header = tabViewModel.Title;
+                    // An empty string from adub clears the tooltip so no blank tooltip pops up.
+                    if (tabViewModel.adub() != string.Empty)
+                    {
+                        ToolTip = tabViewModel.adub();
+                    }
+                    else
+                    {
+                        ToolTip = null;
+                    }
+                }
+            }
+        }
+
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            // Rebuilds the model from the current key before the fallback view model is created,
+            // so it never points at a model from before loading.
+            tabModel = new TabModel(keyKind, dje_z4TGZE4WCZE6GH8A_ejd);
+            if (tabViewModel == null)
+            {
+                // Fallback when no factory result exists: reuses whatever Header and ToolTip were
+                // already set.
+                tabViewModel = new TabViewModel(tabModel, Header != null ? Header.ToString() : string.Empty, ToolTip != null ? ToolTip.ToString() : string.Empty, string.Empty, null);
+            }
+            // Keeps an existing ItemContextMenu across repeated Loaded events rather than stacking
+            // a new one.
+            if (!(ContextMenu is ItemContextMenu))
+            {
+                ItemContextMenu contextMenu = new ItemContextMenu(ron(), this);
+                ContextMenu = contextMenu;
+            }
+
+            // Self-assignment reruns the setter so Header and ToolTip refresh from the key after
+            // loading.
+            dje_z4TGZE4WCZE6GH8A_ejd = dje_z4TGZE4WCZE6GH8A_ejd;
+        }
+
+        public void __n9de2dfd1a519b4a9b819a93a(TabViewModel e)
+        {
+            if (e != null)
+            {
+                Header = e.Title;
+                ToolTip = e.adub();
+                tabViewModel = e;
+
+                (bool?, byte, byte, byte, byte)? color = e.adue();
+                System.Windows.Media.Brush brush = DialogContext.wxf(color);
+                // Compared by string because the brush instance can differ; a transparent colour
+                // would make the header text invisible.
+                if (brush != null && brush.ToString() != System.Windows.Media.Brushes.Transparent.ToString()) //because some tools return Transparent
+                {
+                    Foreground = brush;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using Xceed.Wpf.Toolkit;
+
+using PrilaFens.DB_SettingsData;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Scene
+{
+    /// <summary>
+    /// MediaButton.xaml 的互動邏輯
+    /// </summary>
+    public sealed partial class ItemSelector : UserControl
+    {
+        public static readonly DependencyProperty DaListProperty = DependencyProperty.Register("DaList", typeof(IEnumerable<object>), typeof(ItemSelector), new FrameworkPropertyMetadata(null, OnDaListChanged));
+
+        public static readonly DependencyProperty DaSourceProperty = DependencyProperty.Register("DaSource", typeof(IEnumerable<object>), typeof(ItemSelector), new FrameworkPropertyMetadata(null));
+
+        public IEnumerable<object> DaList
+        {
+            get
+            {
+                return (IEnumerable<object>)GetValue(DaListProperty);
+            }
+            set
+            {
+                SetValue(DaListProperty, value);
+
+                // Selection follows only setter calls from code. Changes made through a binding or
+                // SetValue skip this loop. Items must be ListBoxItem containers or the cast
+                // throws.
+                foreach (object obj in this.ItemList.Items)
+                {
+                    ListBoxItem lb = (ListBoxItem)obj;
+                    // Throws if value is null, because Contains is called on it.
+                    if (value.Contains(lb.Content))
+                    {
+                        lb.IsSelected = true;
+                    }
+                }
+            }
+        }
+
+        public event PropertyChangedEventHandler DaListChanged;
+
+        static void OnDaListChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            // Assumes d is always an ItemSelector. Any other type would throw here.
+            ItemSelector me = d as ItemSelector;
+            if (me.DaListChanged != null)
+            {
+                me.DaListChanged(me, new PropertyChangedEventArgs("DaList"));
+            }
+        }
+
+        public IEnumerable<object> DaSource
+        {
+            get
+            {
+                return (IEnumerable<object>)GetValue(DaSourceProperty);
+            }
+            set
+            {
+                SetValue(DaSourceProperty, value);
+                // Set directly, so only assignments through this setter refresh the list.
+                this.ItemList.ItemsSource = value;
+            }
+        }
+
+        public ItemSelector()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,150 @@
+namespace App.Views {
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.ComponentModel;
+    using System.CodeDom.Compiler;
+    using System.Windows;
+    using System.Windows.Data;
+    using System.Windows.Markup;
+    using System.Windows.Controls;
+    using Fluent;
+    using System.Linq;
+    using System.Windows.Media.Media3D;
+    using Dialogs;
+    using System.Windows.Input;
+    
+    public sealed class ButtonGalleryView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        
+        internal PropertyItemCollection SelectionGroup;
+        
+        internal System.Windows.Controls.WrapPanel ItemsPanel;
+        
+        internal System.Windows.Controls.ListBox ItemsListBox;
+
+        public static readonly DependencyProperty DaTitleWidthProperty =
+                     DependencyProperty.Register(StringDecoder.GetString(994815508), typeof(int), typeof(ButtonGalleryView), 
+                                                   new FrameworkPropertyMetadata(50));
+
+        internal PrilaFens.UI.UC_Properties PropertiesView;
+        
+        private bool _contentLoaded;
+        
+        public ButtonGalleryView() {
+            InitializeComponent();
+
+            PropertiesView.SetBinding(PrilaFens.UI.UC_Properties.DaTitleWidthProperty, new Binding(StringDecoder.GetString(994815508)) {
+                Source = this,
+                Mode = BindingMode.OneWay
+            });
+
+            if (DataContext is IEnumerable<object> list) {
+                ItemsListBox.SelectedItem = list.FirstOrDefault();
+            }
+            ItemsListBox.SelectionChanged += ItemsListBox_SelectionChanged;
+            PropertiesView.DataContext = null;
+            this.DataContextChanged+=OnDataContextChanged;
+        }
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
+                
+            if (DataContext is IEnumerable<object> list) {
+            ItemsListBox.SelectedItem = list.FirstOrDefault();
+        }
+        if (DataContext is DUPIVEC modifyTypeVar) {
+
+            var menuList = modifyTypeVar.__na95e484844d8c1abfd4be94d();
+            foreach (ItemCommand itemX in menuList) {
+                var wpBT = new Fluent.Button();
+                if (itemX.GetName()!=string.Empty) {
+                    wpBT.Icon = StringDecoder.GetString(994813910)+itemX.GetName()+StringDecoder.GetString(994813945);
+                    wpBT.LargeIcon = StringDecoder.GetString(994813910)+itemX.GetName()+StringDecoder.GetString(994813945);
+                }
+                    
+                
+                wpBT.Header = itemX.GetTitle();
+              
+                var routedCommand = new RoutedUICommand(StringDecoder.GetString(994813938), StringDecoder.GetString(994813938),typeof(CommandPanel),new InputGestureCollection());
+                wpBT.Command = routedCommand;
+                wpBT.SetBinding(FrameworkElement.TagProperty, new Binding(StringDecoder.GetString(994813898)) {
+                        Source = ItemsListBox,
+                        Mode = BindingMode.OneWay
+                    });
+                
+                wpBT.SetBinding(System.Windows.Controls.Primitives.ButtonBase.CommandParameterProperty, new Binding(StringDecoder.GetString(994813898)) {
+                        Source = ItemsListBox,
+                        Mode = BindingMode.OneWay
+                    });
+                CommandBinding commandBinding = new CommandBinding(routedCommand);
+                commandBinding.Executed += itemX.OnExecuted;
+                commandBinding.CanExecute += itemX.OnCanExecute;
+                CommandBindings.Add(commandBinding);
+                wpBT.Margin = new Thickness(2);
+
+                ItemsPanel.Children.Add(wpBT);
+            }
+        }
+        }
+        private void ItemsListBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            
+            if (SelectionGroup!=null){
+                ((DUDUI)SelectionGroup).Reset();
+            }
+            if (ItemsListBox.SelectedItems.Count==0){
+                PropertiesView.DataContext=null;
+                return;
+            }
+            if (ItemsListBox.SelectedItems.Count==1){
+                PropertiesView.DataContext=ItemsListBox.SelectedItem;
+                return;
+            }
+            if (ItemsListBox.SelectedItems.Count>1){
+                var plst=ItemsListBox.SelectedItems.Cast<DUPIL>().ToArray();
+                SelectionGroup=new PropertyItemCollection(plst);
+                PropertiesView.DataContext=SelectionGroup;
+                return;
+            }
+        }
+ 
+        /// <summary>
+///     DaTitleWidth - int.  Using a DependencyProperty as the backing store for
+///     DaTitleWidth.  This enables animation, styling, binding, etc...
+/// </summary>
+public int DaTitleWidth {
+get {return (int)GetValue(DaTitleWidthProperty);}
+set {SetValue(DaTitleWidthProperty, value);}}[DebuggerNonUserCodeAttribute()]
+        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (this._contentLoaded) {
+                return;
+            }
+            this._contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri(StringDecoder.GetString(994815521), System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+        
+        [DebuggerNonUserCodeAttribute()]
+        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+        
+        [DebuggerNonUserCodeAttribute()]
+        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [EditorBrowsableAttribute(EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId)
+            {
+            case 1:
+            this.ItemsPanel = ((System.Windows.Controls.WrapPanel)(target));
+            return;
+            case 2:
+            this.ItemsListBox = ((System.Windows.Controls.ListBox)(target));
+            return;
+            case 3:
+            this.PropertiesView = ((PrilaFens.UI.UC_Properties)(target));
+            return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}

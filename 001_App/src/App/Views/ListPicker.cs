@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Views {
+	public sealed partial class ListPicker : UserControl {
+		public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.Register(
+			StringDecoder.GetString(994806445),
+			typeof(IEnumerable<object>),
+			typeof(ListPicker),
+			new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnDaListChanged)));
+
+		public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
+			StringDecoder.GetString(994806432),
+			typeof(IEnumerable<object>),
+			typeof(ListPicker),
+			new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+
+		public ListPicker() {
+			InitializeComponent();
+		}
+
+		public event PropertyChangedEventHandler DaListChanged;
+
+		public IEnumerable<object> DaList {
+			get {
+				return (IEnumerable<object>)GetValue(SelectedItemsProperty);
+			}
+			set {
+				SetValue(SelectedItemsProperty, value);
+				// Only marks matching items as selected; items already selected stay selected.
+				foreach (ListBoxItem item in listBox.Items) {
+					if (value.Contains(item.Content)) {
+						item.IsSelected = true;
+					}
+				}
+			}
+		}
+
+		public IEnumerable<object> DaSource {
+			get {
+				return (IEnumerable<object>)GetValue(ItemsSourceProperty);
+			}
+			set {
+				SetValue(ItemsSourceProperty, value);
+				// The list box is filled only here, so a value set through SetValue or binding
+				// does not reach it.
+				listBox.ItemsSource = value;
+			}
+		}
+
+		private static void OnDaListChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e) {
+			var picker = sender as ListPicker;
+			// The event is raised from the property callback, so it fires whenever the stored
+			// value changes, including through binding or SetValue, not only through the DaList
+			// setter.
+			picker.DaListChanged?.Invoke(picker, new PropertyChangedEventArgs(StringDecoder.GetString(994806445)));
+		}
+	}
+}

@@ -1,0 +1,277 @@
+namespace App.Views
+{
+	using System;
+	using System.Runtime.CompilerServices;
+	using System.Windows;
+	using System.Windows.Controls;
+	using System.Windows.Controls.Primitives;
+	using System.Windows.Data;
+	using System.Runtime;
+	using System.ComponentModel;
+	using System.Windows.Markup;
+					   
+
+
+	public sealed class ToggleSelectorControl : UserControl, System.Windows.Markup.IComponentConnector
+	{
+		#region Fields
+		           
+		public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(StringDecoder.GetString(994813753), typeof(object), typeof(ToggleSelectorControl), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(SelectedItemChangedCallback)) { BindsTwoWayByDefault = true, DefaultUpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged});
+
+		private bool uTextSaved;
+		private bool uResizeChanged;
+
+		internal ToggleButton Option6Toggle, Option7Toggle, Option8Toggle, Option4Toggle, Option3Toggle, Option5Toggle, Option0Toggle, Option1Toggle, Option2Toggle;
+
+		private bool _contentLoaded;
+		#endregion
+		           
+		public ToggleSelectorControl()
+		{
+			InitializeComponent();
+			SelectedItemChanged += delegate (object sender, PropertyChangedEventArgs e)
+			{
+				var item = SelectedItem as DynamicResult19;
+				if (item != null)
+				{
+					switch (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd)
+					{
+						case ElementKindCode.btn_DimLine:
+							Option6Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Text:
+							Option8Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Note:
+							Option7Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Cir:
+							Option5Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_PolyLine:
+							Option0Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_MultipLines:
+							Option1Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_RecSize:
+							Option3Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Rec:
+							Option4Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Line:
+							Option2Toggle.IsChecked = true;
+							break;
+					}
+				}
+			};              
+		}
+
+		public bool GetIsDirty()
+		{
+			return uResizeChanged;
+		}
+
+		public void SetIsDirty(bool value)
+		{
+			uResizeChanged = value;
+		}
+
+		private void OnSelectedItemChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (SelectedItem == (object)Markers.ppt)
+			{
+				uTextSaved = true;
+				return;
+			}
+			uTextSaved = false;
+		}
+
+		public object SelectedItem                              
+		{
+			get
+			{
+				return GetValue(SelectedItemProperty);                  
+			}
+			set
+			{
+				var item = value as DynamicResult19;
+				if (item != null)
+				{
+					switch (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd)
+					{
+						case ElementKindCode.btn_DimLine:
+							Set();
+							Option6Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Text:
+							Set();
+							Option8Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Note:
+							Set();
+							Option7Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Cir:
+							Set();
+							Option5Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_PolyLine:
+							Set();
+							Option0Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_MultipLines:
+							Set();
+							Option1Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_RecSize:
+							Set();
+							Option3Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Rec:
+							Set();
+							Option4Toggle.IsChecked = true;
+							break;
+						case ElementKindCode.btn_Line:
+							Set();
+							Option2Toggle.IsChecked = true;
+							break;
+					}
+				}
+				SetValue(SelectedItemProperty, value);                        
+			}
+		}
+
+		private void Set()                    
+		{
+			Option6Toggle.IsChecked = false;
+			Option7Toggle.IsChecked = false;
+			Option8Toggle.IsChecked = false;
+			Option4Toggle.IsChecked = false;
+			Option3Toggle.IsChecked = false;
+			Option5Toggle.IsChecked = false;
+			Option0Toggle.IsChecked = false;
+			Option1Toggle.IsChecked = false;
+			Option2Toggle.IsChecked = false;
+		}                  
+
+		public event PropertyChangedEventHandler SelectedItemChanged;
+
+		private static void SelectedItemChangedCallback(System.Windows.DependencyObject obj, System.Windows.DependencyPropertyChangedEventArgs ev)
+		{
+			var ctrl = obj as ToggleSelectorControl;               
+
+			if (ctrl.SelectedItemChanged != null)
+			{
+				ctrl.SelectedItemChanged(ctrl, new PropertyChangedEventArgs(StringDecoder.GetString(994813753)));
+			}
+		}                    
+
+		private void btn_Dim_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_DimLine);
+		}
+
+		private void btn_Note_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_Note);
+		}
+
+		private void btn_Text_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_Text);
+		}
+
+		private void btn_RecFix_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_RecSize);
+		}
+
+		private void btn_RecDynamic_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_Rec);
+		}
+
+		private void btn_Cir_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_Cir);
+		}
+
+		private void btn_PolyLine_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_PolyLine);
+		}
+
+		private void btn_MultipLines_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_MultipLines);
+		}
+
+		private void btn_Line_Checked(object sender, RoutedEventArgs e)
+		{
+			SelectedItem = new DynamicResult19(ElementKindCode.btn_Line);
+		}
+
+		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[System.Diagnostics.DebuggerNonUserCode]
+		public void InitializeComponent()
+		{
+			if (_contentLoaded)
+			{
+				return;
+			}
+			_contentLoaded = true;
+			Uri resourceLocater = new Uri(StringDecoder.GetString(994805652), System.UriKind.Relative);
+
+			System.Windows.Application.LoadComponent(this, resourceLocater);          
+		}
+
+		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[System.Diagnostics.DebuggerNonUserCode]
+		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+				case 1:
+				this.Option6Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option6Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Dim_Checked);
+				return;
+				case 2:
+				this.Option7Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option7Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Note_Checked);
+				return;
+				case 3:
+				this.Option8Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option8Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Text_Checked);
+				return;
+				case 4:
+				this.Option3Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option3Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_RecFix_Checked);
+				return;
+				case 5:
+				this.Option4Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option4Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_RecDynamic_Checked);
+				return;
+				case 6:
+				this.Option5Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option5Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Cir_Checked);
+				return;
+				case 7:
+				this.Option0Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option0Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_PolyLine_Checked);
+				return;
+				case 8:
+				this.Option1Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option1Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_MultipLines_Checked);
+				return;
+				case 9:
+				this.Option2Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
+				this.Option2Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Line_Checked);
+				return;
+			}
+			this._contentLoaded = true;
+		}
+	}
+}

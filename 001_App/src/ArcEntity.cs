@@ -1,0 +1,922 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using PrilaFens;
+using devDept.Geometry;
+using Dialogs;
+
+/// <summary>
+/// An area reference whose settings live as keyed literals. It holds optional start and end beam
+/// links and an ordered list of boundary markers numbered by quantity.
+/// </summary>
+[Serializable]
+internal sealed class ArcEntity : AreaRef
+{
+
+	internal ArcEntity(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, BuildingElement element, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd history, EntityRecord load, BandPlot plot, double startX, double startY, BuildingLevel startLevel, int startIndex, double endX, double endY, BuildingLevel endLevel, int endIndex, BuildingLevel thirdLevel, int thirdIndex, BuildingLevel fourthLevel, int fourthIndex, ArcMode mode, bool flag = false, string label = "", dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd startHead = null, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd endHead = null) : base(owner, element, history, plot, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, thirdLevel, thirdIndex, fourthLevel, fourthIndex, mode, true, flag, startHead, endHead)
+	{
+		awnr = label;
+		// The marker collection is created before any literal is set.
+		Zones = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker>(this, true, GetContext());
+		SetCalcerLiteral(CalcerKeys2.Label2, false, "Vi;4Jervr#0\":/Hk%||\\6\ud0ff'Q}");
+		// The load literal must exist before the resolver below is created, since the resolver
+		// lists LoadKey as its dependency.
+		SetCalcerLiteral(LoadKey, false, load);
+		new WrappedValueResolver(atkg(EntityRelation.ashc, false), EntityRelation.ashc, this, "Vi;7Mzh!v00==&6l}{}k\ud0ff'Q}", new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]{LoadKey});
+		SetCalcerLiteral(ModeKey, false, new LayoutInfo(dje_zGN3KMMUM34PG7AQ4AHEXTN4F6RCSVB5EGMC2UQ4A_ejd.Default));
+		SetCalcerLiteral(ScaleKey, false, 0.0);
+		SetCalcerLiteral(LockedKey, false, false);
+		SetCalcerLiteral(HiddenKey, false, false);
+		SetCalcerLiteral(ReleasedKey, false, false);
+		SetCalcerLiteral(MaterialKey, false, aqox().GetWindow());
+		// Both offsets default to 15.0 and thickness to 2.0. ApplyDefaultLiterals repeats these
+		// values.
+		SetCalcerLiteral(StartOffsetKey, false, 15.0);
+		SetCalcerLiteral(FinishKey, false, aqox().GetWindowAlt());
+		SetCalcerLiteral(EndOffsetKey, false, 15.0);
+		SetCalcerLiteral(StartRotationKey, false, 0.0);
+		SetCalcerLiteral(EndRotationKey, false, 0.0);
+		SetCalcerLiteral(ThicknessKey, false, 2.0);
+		SetCalcerLiteral(EntityRelation.ashg, false, aqox().ahim());
+
+	}
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LoadKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;97C534WY$N>>w\ud0ff'Q}"), "Vi;97C534WU$N;4;\ud0ff'Q}", "Vi;97C534WU$N;/4\ud0ff'Q}", "Vi;9F-gi3`|Q\ud0ff'Q}"), typeof(BeamLoad), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LockedKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99pxyy{w||=5)5\ud0ff'Q}"), "Vi;94CE} >41\ud0ff'Q}", "Vi;94CE} >49\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd HiddenKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99pvyyw!4}\ud0ff'Q}"), "Vi;94CE} >0\ud0ff'Q}", "Vi;94CE} >:\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ReleasedKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99{v{31|\ud0ff'Q}"), "Vi;9F-h>3S\ud0ff'Q}", "Vi;9F-h?C\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd MaterialKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99{v{3C\ud0ff'Q}"), "Vi;9F-hQ5\ud0ff'Q}", "Vi;9F-hR,\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(Rebar), null, false, false);
+
+	internal static readonly TypedValueNode StartOffsetKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~2sY XX\ud0ff'Q}"), "Vi;97\beadr\tdcORCE\ud0ff'Q}", "Vi;97\b\bldistcprp\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd FinishKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;o94F3RW4~S$$\ud0ff'Q}"), "Vi;94CSO\b<7\ud0ff'Q}", "Vi;9F-i\b@9\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(Rebar), null, false, false);
+
+	internal static readonly TypedValueNode EndOffsetKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~3me<xx\ud0ff'Q}"), "Vi;94CSO\b<f\ud0ff'Q}", "Vi;9F-i\ba0\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
+
+	internal static readonly TypedValueNode StartRotationKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~32yw{3\ud0ff'Q}"), "Vi;9F-i\ba4\ud0ff'Q}", "Vi;9F-i\ba8\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
+
+	internal static readonly TypedValueNode EndRotationKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~3m{||.\ud0ff'Q}"), "Vi;94CSO\b<xx=<=v\ud0ff'Q}", "Vi;97\beadr\tdcORCE\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
+
+	internal static readonly TypedValueNode ThicknessKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~32zm}.\ud0ff'Q}"), "Vi;9F-i\ba8\ud0ff'Q}", "Vi;9F-i\ba8D1\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Literal, null, null);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ModeKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;9{~`3}}{-.9!\ud0ff'Q}"), "Vi;99/`xx53}}=<{9\ud0ff'Q}", string.Empty, "Vi;j88849\ud0ff'Q}"), typeof(LayoutInfo), null, false, false);
+
+	internal static readonly TypedValueNode ScaleKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;9){{0!}~9} \ud0ff'Q}"), "Vi;97~~zmxx5m9\ud0ff'Q}", string.Empty, "Vi;j88849\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
+
+	/// <summary>
+	/// Deserialization does not run field initializers, so the non-serialized fields would come
+	/// back as 0 and null. They are reset here to the same -1 and null they start with.
+	/// </summary>
+	[System.Runtime.Serialization.OnDeserialized]
+	private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+	{
+		CachedStart = -1;
+		Ratio = -1;
+		CachedEnd = -1;
+		Limit = -1;
+		Report = null;
+	}
+
+	/// <summary>
+	/// Returns null both when no holder exists and when the holder is empty.
+	/// </summary>
+	internal BeamRecord GetStartLinked()
+	{
+		if (startLink != null)
+		{
+			return startLink.ajiv();
+		}
+		return null;
+	}
+
+	internal BeamRecord GetEndLinked()
+	{
+		if (endLink != null)
+		{
+			return endLink.ajiv();
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// These cached values start at -1 and are not persisted.
+	/// </summary>
+	[NonSerialized]
+	internal double CachedStart = -1;
+
+	[NonSerialized]
+	internal double Ratio = -1;
+
+	[NonSerialized]
+	internal double CachedEnd = -1;
+
+	/// <summary>
+	/// Unlike the neighbouring cached fields, this flag is serialized.
+	/// </summary>
+	internal bool IsEnabled = true;
+
+	[NonSerialized]
+	internal double Limit = -1;
+
+	[NonSerialized]
+	internal SectionCalcReport Report;
+
+	/// <summary>
+	/// Fills only keys absent from stored data, using the same defaults as the constructor. Keep
+	/// the 15.0, 2.0 and false values in step with it. Other keys are left untouched.
+	/// </summary>
+	internal override void ApplyDefaultLiterals()
+	{
+		if (!HasItem(FinishKey))
+		{
+			SetCalcerLiteral(FinishKey, false, aqox().GetWindowAlt());
+		}
+		if (!HasItem(EndOffsetKey))
+		{
+			SetCalcerLiteral(EndOffsetKey, false, 15.0);
+		}
+		if (!HasItem(ThicknessKey))
+		{
+			SetCalcerLiteral(ThicknessKey, false, 2.0);
+		}
+		if (!HasItem(LockedKey))
+		{
+			SetCalcerLiteral(LockedKey, false, false);
+		}
+		base.ApplyDefaultLiterals();
+	}
+
+
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord> startLink;
+
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord> endLink;
+
+
+	/// <summary>
+	/// HiddenKey drives the start link and ReleasedKey the end link. The holder is created only
+	/// when missing, and a record only when the holder is empty, so repeated calls add nothing.
+	/// Links are not removed here when a flag is false.
+	/// </summary>
+	internal override void ResolveConnections(BuildOptions options)
+	{
+		base.ResolveConnections(options);
+		bool hasStart = atkl(HiddenKey);
+		bool hasEnd = atkl(ReleasedKey);
+		if (hasStart && GetStartLinked() == null)
+		{
+			if (startLink == null)
+			{
+				startLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(this, GetContext(), false, false);
+			}
+			if (startLink.ajiv() == null)
+			{
+				new BeamRecord(startLink, aqox());
+			}
+		}
+		if (hasEnd && GetEndLinked() == null)
+		{
+			if (endLink == null)
+			{
+				endLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(this, GetContext(), false, false);
+			}
+			if (endLink.ajiv() == null)
+			{
+				new BeamRecord(endLink, aqox());
+			}
+		}
+		atjw();
+	}
+
+	internal override SceneObject CloneWithOffset(double dx, double dy, BuildingElement target)
+	{
+		ArcEntity clone;
+		// An analysis whose spec contains this object's source info must exist. Its node states
+		// give the current coordinates of both ends.
+		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.asct().Contains<object>(GetSourceInfo()))
+			.FirstOrDefault();
+		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
+		// heads and levels unchanged.
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].euh + dx, analysis.GetNodeStates()[aufb()].eui + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].euh + dx, analysis.GetNodeStates()[aufc()].eui + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		// Settings are copied only onto a distinct object, so nothing is attached to itself when
+		// placeLine returns this entity.
+		if (clone != null && this != clone)
+		{
+			AttachChild(clone);
+		}
+		// Markers and handlers are carried over after the settings, each through a counterpart
+		// requested from the clone.
+		if (Zones != null)
+		{
+			foreach (BoundaryMarker marker in Zones)
+			{
+				BoundaryMarker copy = clone.ResolveItem(null);
+				marker.ApplyRowValues(copy);
+			}
+		}
+		if (PlacementHandlers != null)
+		{
+			foreach (CalcColumn column in PlacementHandlers)
+			{
+				CalcColumn copy = clone.auge(null);
+				column.ApplyDefaults(copy);
+			}
+		}
+		return clone;
+	}
+
+	internal override SceneObject CloneAtPoint(Point2D origin, double angle, BuildingElement target)
+	{
+		ArcEntity clone;
+		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.asct().Contains<object>(GetSourceInfo()))
+			.FirstOrDefault();
+		// Both ends are placed relative to origin and angle, while levels and heads are kept from
+		// the source.
+		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].euh, analysis.GetNodeStates()[aufb()].eui, origin, angle);
+		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].euh, analysis.GetNodeStates()[aufc()].eui, origin, angle);
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		if (clone != null && this != clone)
+		{
+			AttachChild(clone);
+		}
+		if (Zones != null)
+		{
+			foreach (BoundaryMarker marker in Zones)
+			{
+				BoundaryMarker copy = clone.ResolveItem(null);
+				marker.ApplyRowValues(copy);
+			}
+		}
+		if (PlacementHandlers != null)
+		{
+			foreach (CalcColumn column in PlacementHandlers)
+			{
+				CalcColumn copy = clone.auge(null);
+				column.ApplyDefaults(copy);
+			}
+		}
+		return clone;
+	}
+
+	/// <summary>
+	/// Both ends are projected onto the segment before placement, so the copy lies along it while
+	/// keeping the source's levels and heads.
+	/// </summary>
+	internal override SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D segment, BuildingElement target)
+	{
+		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.asct().Contains<object>(GetSourceInfo()))
+			.FirstOrDefault();
+		Point2D start = new Point2D(analysis.GetNodeStates()[aufb()].euh, analysis.GetNodeStates()[aufb()].eui);
+		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].euh, analysis.GetNodeStates()[aufc()].eui);
+		start = AnnotationToolCommand.ProjectOntoSegment(start, segment);
+		end = AnnotationToolCommand.ProjectOntoSegment(end, segment);
+		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		if (clone != null && this != clone)
+		{
+			AttachChild(clone);
+		}
+		if (Zones != null)
+		{
+			foreach (BoundaryMarker marker in Zones)
+			{
+				BoundaryMarker copy = clone.ResolveItem(null);
+				marker.ApplyRowValues(copy);
+			}
+		}
+		if (PlacementHandlers != null)
+		{
+			foreach (CalcColumn column in PlacementHandlers)
+			{
+				CalcColumn copy = clone.auge(null);
+				column.ApplyDefaults(copy);
+			}
+		}
+		return clone;
+	}
+
+	/// <summary>
+	/// Non-arc objects get only the base behaviour. For each key, a filter found on this entity is
+	/// written to the target in preference to the plain literal. Null literals are not copied,
+	/// except length and axis, which are always written. Locked, Finish and EndOffset are passed
+	/// through atjv instead.
+	/// </summary>
+	internal override void AttachChild(SceneObject other)
+	{
+		if (other == null)
+		{
+			return;
+		}
+		base.AttachChild(other);
+		if (!(other is ArcEntity))
+		{
+			return;
+		}
+		atjv(LockedKey, other);
+
+		FilterContext loadFilter = FindValue(LoadKey);
+		if (loadFilter != null)
+			loadFilter.WriteTo(other, LoadKey);
+		else
+		{
+			dynamic load = atkl(LoadKey);
+			if (load != null)
+				other.SetCalcerLiteral(LoadKey, false, load);
+		}
+
+		FilterContext lengthFilter = FindValue(AreaRef.auet);
+		if (lengthFilter != null)
+			lengthFilter.WriteTo(other, AreaRef.auet);
+		else
+		{
+			double length = atkl(AreaRef.auet);
+			other.SetCalcerLiteral(AreaRef.auet, false, length);
+		}
+
+		FilterContext axisFilter = FindValue(AreaRef.aues);
+		if (axisFilter != null)
+			axisFilter.WriteTo(other, AreaRef.aues);
+		else
+		{
+			AxisInfo axis = atkl(AreaRef.aues);
+			other.SetCalcerLiteral(AreaRef.aues, false, axis);
+		}
+
+		FilterContext sectionFilter = FindValue(AreaRef.aueu);
+		if (sectionFilter != null)
+			sectionFilter.WriteTo(other, AreaRef.aueu);
+		else
+		{
+			dynamic section = atkl(AreaRef.aueu);
+			if (section != null)
+				other.SetCalcerLiteral(AreaRef.aueu, false, section);
+		}
+
+		FilterContext modeFilter = FindValue(ModeKey);
+		if (modeFilter != null)
+			modeFilter.WriteTo(other, ModeKey);
+		else
+		{
+			dynamic mode = atkl(ModeKey);
+			if (mode != null)
+				other.SetCalcerLiteral(ModeKey, false, mode);
+		}
+
+		FilterContext scaleFilter = FindValue(ScaleKey);
+		if (scaleFilter != null)
+			scaleFilter.WriteTo(other, ScaleKey);
+		else
+		{
+			dynamic scale = atkl(ScaleKey);
+			if (scale != null)
+				other.SetCalcerLiteral(ScaleKey, false, scale);
+		}
+
+		FilterContext hiddenFilter = FindValue(HiddenKey);
+		if (hiddenFilter != null)
+			hiddenFilter.WriteTo(other, HiddenKey);
+		else
+		{
+			dynamic hidden = atkl(HiddenKey);
+			if (hidden != null)
+				other.SetCalcerLiteral(HiddenKey, false, hidden);
+		}
+
+		FilterContext releasedFilter = FindValue(ReleasedKey);
+		if (releasedFilter != null)
+			releasedFilter.WriteTo(other, ReleasedKey);
+		else
+		{
+			dynamic released = atkl(ReleasedKey);
+			if (released != null)
+				other.SetCalcerLiteral(ReleasedKey, false, released);
+		}
+
+		atjv(FinishKey, other);
+		atjv(EndOffsetKey, other);
+
+		FilterContext materialFilter = FindValue(MaterialKey);
+		if (materialFilter != null)
+			materialFilter.WriteTo(other, MaterialKey);
+		else
+		{
+			dynamic material = atkl(MaterialKey);
+			if (material != null)
+				other.SetCalcerLiteral(MaterialKey, false, material);
+		}
+
+		FilterContext startOffsetFilter = FindValue(StartOffsetKey);
+		if (startOffsetFilter != null)
+			startOffsetFilter.WriteTo(other, StartOffsetKey);
+		else
+		{
+			dynamic startOffset = atkl(StartOffsetKey);
+			if (startOffset != null)
+				other.SetCalcerLiteral(StartOffsetKey, false, startOffset);
+		}
+
+		FilterContext startRotationFilter = FindValue(StartRotationKey);
+		if (startRotationFilter != null)
+			startRotationFilter.WriteTo(other, StartRotationKey);
+		else
+		{
+			dynamic startRotation = atkl(StartRotationKey);
+			if (startRotation != null)
+				other.SetCalcerLiteral(StartRotationKey, false, startRotation);
+		}
+
+		FilterContext endRotationFilter = FindValue(EndRotationKey);
+		if (endRotationFilter != null)
+			endRotationFilter.WriteTo(other, EndRotationKey);
+		else
+		{
+			dynamic endRotation = atkl(EndRotationKey);
+			if (endRotation != null)
+				other.SetCalcerLiteral(EndRotationKey, false, endRotation);
+		}
+
+		FilterContext thicknessFilter = FindValue(ThicknessKey);
+		if (thicknessFilter != null)
+			thicknessFilter.WriteTo(other, ThicknessKey);
+		else
+		{
+			dynamic thickness = atkl(ThicknessKey);
+			if (thickness != null)
+				other.SetCalcerLiteral(ThicknessKey, false, thickness);
+		}
+
+		// Never null here, because non-arc objects returned early above.
+		ArcEntity target = other as ArcEntity;
+		if (target != null)
+		{
+			// When the source holder is empty, the target's holder is dropped. Otherwise a new
+			// record is built in the target's holder from the source record. When the source has
+			// no holder at all, the target's existing holder is passed to ajiw.
+			if (startLink != null)
+			{
+				if (target.startLink == null)
+				{
+					target.startLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(target, GetContext(), false, false);
+				}
+				if (startLink.ajiv() == null)
+				{
+					target.startLink = null;
+				}
+				else
+				{
+					new BeamRecord(target.startLink, startLink.ajiv(), WinMain.MBuilding);
+				}
+			}
+			else if (target.startLink != null)
+			{
+				target.startLink.ajiw();
+			}
+			if (endLink != null)
+			{
+				if (target.endLink == null)
+				{
+					target.endLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(target, GetContext(), false, false);
+				}
+				if (endLink.ajiv() == null)
+				{
+					target.endLink = null;
+					return;
+				}
+				new BeamRecord(target.endLink, endLink.ajiv(), WinMain.MBuilding);
+				return;
+			}
+			if (target.endLink != null)
+			{
+				target.endLink.ajiw();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Rows are registered after the base ones, in this order, with Finish and EndOffset last.
+	/// </summary>
+	protected override void RegisterProperties(Dictionary<object, DUPI> items)
+	{
+		base.RegisterProperties(items);
+		atkd(SelfProperty());
+		atkd(aufo());
+		atkd(CreateChildCollection());
+		atkd(LockedProperty());
+		atkd(CreatePrimaryKeyLink());
+		atkd(CreateSecondaryKeyLink());
+		atkd(ModeProperty());
+		atkd(ScaleProperty());
+		atkd(HiddenProperty());
+		atkd(ReleasedProperty());
+		atkd(MaterialProperty());
+		atkd(StartOffsetProperty());
+		atkd(StartRotationProperty());
+		atkd(EndRotationProperty());
+		atkd(ThicknessProperty());
+		atkd(FinishProperty());
+		atkd(EndOffsetProperty());
+	}
+
+	internal CalcItem<LayoutInfo> ModeProperty()
+	{
+		return CalcItem<LayoutInfo>.GetOrCreate(
+		 false,
+		 ModeKey,
+		 ModeKey,
+		 this,
+		 false,
+		 true,
+		 LayoutInfo.aizw(),
+		 ColumnMode.Full,
+		 false,
+		 false,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 false,
+		 "Vi;95.453}",
+		 ButtonStyle.Small);
+	}
+
+	internal DoublePropertyItem ScaleProperty()
+	{
+		return DoublePropertyItem.GetOrCreate(
+		 ScaleKey,
+		 ScaleKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	/// <summary>
+	/// Unlike the other rows, the first key is a tuple of LoadKey and this type, not LoadKey alone.
+	/// </summary>
+	internal CalcItem<BeamLoad> SelfProperty()
+	{
+		return CalcItem<BeamLoad>.GetOrCreate(
+		 false,
+		 (LoadKey, typeof(ArcEntity)),
+		 LoadKey,
+		 this,
+		 false,
+		 true,
+		 aqox().CreateSecondCaseTable(),
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 true,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 false,
+		 "Vi;95.453}",
+		 ButtonStyle.Small);
+	}
+
+	internal AlignmentProperty LockedProperty()
+	{
+		return AlignmentProperty.CreateAligned(
+		 LockedKey,
+		 LockedKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 false,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal AlignmentProperty HiddenProperty()
+	{
+		return AlignmentProperty.CreateAligned(
+		 HiddenKey,
+		 HiddenKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 false,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal AlignmentProperty ReleasedProperty()
+	{
+		return AlignmentProperty.CreateAligned(
+		 ReleasedKey,
+		 ReleasedKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 false,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal CalcItem<Rebar> MaterialProperty()
+	{
+		return CalcItem<Rebar>.GetOrCreate(
+		 false,
+		 MaterialKey,
+		 MaterialKey,
+		 this,
+		 false,
+		 true,
+		 aqox().CreateLoopList(),
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 false,
+		 "Vi;95.453}",
+		 ButtonStyle.Small);
+	}
+
+	internal DoublePropertyItem StartOffsetProperty()
+	{
+		return DoublePropertyItem.GetOrCreate(
+		 StartOffsetKey,
+		 StartOffsetKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal CalcItem<Rebar> FinishProperty()
+	{
+		return CalcItem<Rebar>.GetOrCreate(
+		 false,
+		 FinishKey,
+		 FinishKey,
+		 this,
+		 false,
+		 true,
+		 aqox().CreateLoopList(),
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 false,
+		 "Vi;95.453}",
+		 ButtonStyle.Small);
+	}
+
+	internal DoublePropertyItem EndOffsetProperty()
+	{
+		return DoublePropertyItem.GetOrCreate(
+		 EndOffsetKey,
+		 EndOffsetKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal DoublePropertyItem StartRotationProperty()
+	{
+		return DoublePropertyItem.GetOrCreate(
+		 StartRotationKey,
+		 StartRotationKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal DoublePropertyItem EndRotationProperty()
+	{
+		return DoublePropertyItem.GetOrCreate(
+		 EndRotationKey,
+		 EndRotationKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	internal DoublePropertyItem ThicknessProperty()
+	{
+		return DoublePropertyItem.GetOrCreate(
+		 ThicknessKey,
+		 ThicknessKey,
+		 this,
+		 false,
+		 true,
+		 ColumnMode.Full,
+		 false,
+		 true,
+		 false,
+		 false,
+		 true,
+		 GetContext(),
+		 atel,
+		 ButtonStyle.Small);
+	}
+
+	private ItemCommand[] CreateCommands()
+	{
+		return new ItemCommand[]
+		{
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, "Plw0?\ud0ff'Q}"), StringDecoder.GetString(994647196), string.Empty, string.Empty), OnAddItem, "Ca0PswM\ud0ff'Q}", null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, "C{z<{~{Nr\ud0ff'Q}"), "Co`.yx~Jr\ud0ff'Q}", string.Empty, string.Empty), OnReorderItems, "Co`.yx~Jr\ud0ff'Q}", null, string.Empty)
+		};
+	}
+
+	/// <summary>
+	/// Does nothing once any marker exists. On an empty list the appended LastOrDefault is null, so
+	/// ResolveItem creates the first marker. An undo stop point is added only when a marker was
+	/// actually created.
+	/// </summary>
+	private void OnAddItem(IEnumerable selection)
+	{
+		if (aufg().Count() > 0)
+		{
+			return;
+		}
+		List<BoundaryMarker> markers = new List<BoundaryMarker>();
+		foreach (BoundaryMarker marker in selection)
+		{
+			markers.Add(marker);
+		}
+		if (markers.Count == 0)
+		{
+			markers.Add(aufg().LastOrDefault());
+		}
+		if (ResolveItem(markers.LastOrDefault()) != null)
+		{
+			GetContext().AddStopPoint("Au+`w-{Dd(|l59FY(qbu0C");
+			GetContext().SwapSavedIndex();
+		}
+	}
+
+	private void OnReorderItems(IEnumerable selection)
+	{
+		List<BoundaryMarker> markers = new List<BoundaryMarker>();
+		foreach (BoundaryMarker marker in selection)
+		{
+			markers.Add(marker);
+		}
+		ReorderItems(markers);
+		// An empty selection adds no undo stop point.
+		if (markers.Count > 0)
+		{
+			GetContext().AddStopPoint("Au+`w-{Dd(|l59FY'\\46");
+			GetContext().SwapSavedIndex();
+		}
+	}
+
+	/// <summary>
+	/// Renumbers the markers only after every unverified one is accepted. Any failure or exception
+	/// truncates the history back to the index saved on entry, so a partial reorder never stays in
+	/// the undo stack. Exceptions are swallowed after the rollback.
+	/// </summary>
+	internal void ReorderItems(IEnumerable<BoundaryMarker> markers)
+	{
+		int savedIndex = GetContext().GetCurrentIndex();
+		try
+		{
+			bool failed = false;
+			foreach (var marker in markers.Where(x => !x.IsVerified()).ToArray())
+			{
+				// The || short-circuits, so after the first rejected marker the rest are not
+				// passed to the collection at all.
+				failed = failed || !Zones.__n4e74063def2d95a139496d3a(marker);
+			}
+			if (failed)
+			{
+				GetContext().TruncateAndMoveTo(savedIndex);
+				return;
+			}
+			int index = 0;
+			// OrderBy is stable, so markers with equal quantities keep their current relative
+			// order. They are then numbered 0, 1, 2, … with no gaps.
+			foreach (BoundaryMarker item in aufg().OrderBy(dl => dl.GetQuantity()).ToArray())
+			{
+				item.SetCalcerLiteral(BoundaryMarker.QuantityColumn, false, index++);
+			}
+		}
+		catch
+		{
+			GetContext().TruncateAndMoveTo(savedIndex);
+		}
+	}
+
+	/// <summary>
+	/// With a null reference, a first marker is created only when the list is empty; otherwise null
+	/// is returned. With a reference, the new marker goes right after every marker whose quantity
+	/// is not greater than the reference's, and all are renumbered. For quantities 0, 1, 2 and a
+	/// reference at 1, the new marker gets 2 and the old 2 becomes 3.
+	/// </summary>
+	internal BoundaryMarker ResolveItem(BoundaryMarker reference)
+	{
+		if (reference == null)
+		{
+			if (aufg().Count() == 0)
+			{
+				return new BoundaryMarker(Zones, aqox(), this);
+			}
+			return null;
+		}
+		// Both arrays are built before the new marker is constructed, so the new marker is never
+		// counted among them and appears only once in the ordered sequence.
+		BoundaryMarker[] before = aufg().Where(s => s.GetQuantity() <= reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
+		var after = aufg().Where(s => s.GetQuantity() > reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
+		BoundaryMarker created = new BoundaryMarker(Zones, aqox(), this);
+		IEnumerable<BoundaryMarker> ordered = before.Concat(new[] { created }).Concat(after);
+		int index = 0;
+		foreach (var item in ordered)
+		{
+			item.SetCalcerLiteral(BoundaryMarker.QuantityColumn, false, index++);
+		}
+		return created;
+	}
+
+	/// <summary>
+	/// Matching ignores direction: A→B equals B→A.
+	/// </summary>
+	internal override bool HasSameEndpoints(SceneObject other)
+	{
+		ArcEntity arc = other as ArcEntity;
+		return arc != null && (aufb().IsSameGeometry(arc.aufb()) && aufc().IsSameGeometry(arc.aufc()) || aufc().IsSameGeometry(arc.aufb()) && aufb().IsSameGeometry(arc.aufc()));
+	}
+
+	/// <summary>
+	/// Overrides the base with no action, so no layout is applied to this type.
+	/// </summary>
+	internal override void ApplyLayout(BuildOptions options)
+	{
+	}
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using CSiAPIv1;
+
+/// <summary>
+/// A step that writes one set of stiffness, mass and weight modifiers to the selected floor and
+/// wall areas.
+/// </summary>
+[Serializable]    
+internal sealed class AreaModifierCalcer :
+    CalcItemBase
+{
+internal AreaModifierCalcer(dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CalcItemBase> owner, AnnotationToolCommand command, string name, string
+    description, params Dialogs.ICalcerHost[] hosts) : base (owner, command, name, hosts)
+{
+    // Seeds all ten modifiers with 1 so a new step starts from unmodified stiffness, mass and
+    // weight.
+    SetCalcerLiteral(DynamicResult24.asdy, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asdz, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asea, false, 1d);
+    SetCalcerLiteral(DynamicResult24.aseb, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asec, false, 1d);
+    SetCalcerLiteral(DynamicResult24.ased, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asee, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asef, false, 1d);
+    SetCalcerLiteral(DynamicResult24.aseg, false, 1d);
+    SetCalcerLiteral(DynamicResult24.aseh, false, 1d);
+}
+/// <summary>
+/// Each CreateCalcer method returns the editable number row for one modifier, with a reset button;
+/// the ten differ only in which value they bind.
+/// </summary>
+internal DoublePropertyItem CreateCalcerOne() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.asdy, DynamicResult24.asdy, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerTwo() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.asdz, DynamicResult24.asdz, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerThree() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.asea, DynamicResult24.asea, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerFour() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.aseb, DynamicResult24.aseb, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerFive() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.asec, DynamicResult24.asec, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerSix() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.ased, DynamicResult24.ased, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerSeven() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.asee, DynamicResult24.asee, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerEight() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.asef, DynamicResult24.asef, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerNine() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.aseg, DynamicResult24.aseg, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+internal DoublePropertyItem CreateCalcerTen() 
+{
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.aseh, DynamicResult24.aseh, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+}
+    /// <summary>
+    /// Adds one editable row per modifier, in the same order the values are sent to the model.
+    /// </summary>
+    protected override void Populate(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    {
+        base.Populate(items);
+        atkd(this.CreateCalcerOne());
+        atkd(this.CreateCalcerTwo());
+        atkd(this.CreateCalcerThree());
+        atkd(this.CreateCalcerFour());
+        atkd(this.CreateCalcerFive());
+        atkd(this.CreateCalcerSix());
+        atkd(this.CreateCalcerSeven());
+        atkd(this.CreateCalcerEight());
+        atkd(this.CreateCalcerNine());
+        atkd(this.CreateCalcerTen());
+    }
+/// <summary>
+/// Writes the step's ten modifier values to the selected area objects of the given model.
+/// </summary>
+internal override void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel sapModel, PausableWorker worker, int index)
+{
+    // Without a live model there is nothing to write to, so the step returns quietly and leaves
+    // its stored values untouched.
+    if (sapModel == null)
+    {
+        return;
+    }
+    // Every modifier is set back to 1 here before being read, so the values sent to the model are
+    // always 1 regardless of what the grid showed before the run.
+    SetCalcerLiteral(DynamicResult24.asdy, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asdz, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asea, false, 1d);
+    SetCalcerLiteral(DynamicResult24.aseb, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asec, false, 1d);
+    SetCalcerLiteral(DynamicResult24.ased, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asee, false, 1d);
+    SetCalcerLiteral(DynamicResult24.asef, false, 1d);
+    SetCalcerLiteral(DynamicResult24.aseg, false, 1d);
+    SetCalcerLiteral(DynamicResult24.aseh, false, 1d);
+    double f11 = this.atkl(DynamicResult24.asdy);
+    double f22 = this.atkl(DynamicResult24.asdz);
+    double f12 = this.atkl(DynamicResult24.asea);
+    double m11 = this.atkl(DynamicResult24.aseb);
+    double m22 = this.atkl(DynamicResult24.asec);
+    double m12 = this.atkl(DynamicResult24.ased);
+    double v13 = this.atkl(DynamicResult24.asee);
+    double v23 = this.atkl(DynamicResult24.asef);
+    double mass = this.atkl(DynamicResult24.aseg);
+    double weight = this.atkl(DynamicResult24.aseh);
+    // The order matters: SetModifiers reads the array by position as f11, f22, f12, m11, m22, m12,
+    // v13, v23, mass, weight, so reordering these values would write membrane, bending, shear,
+    // mass and weight factors into the wrong slots.
+    double[] modifiers = new double[]{f11, f22, f12, m11, m22, m12, v13, v23, mass, weight}; 
+    // With eItemType.SelectedObjects the name argument is ignored, so the ten modifiers go to
+    // every currently selected area object and nothing else; with no selection, no area changes.
+    sapModel.AreaObj.SetModifiers(string.Empty, ref modifiers, CSiAPIv1.eItemType.SelectedObjects); 
+}
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed partial class AnnotationToolCommand : EntityBase
+{
+    /// <summary>
+    /// Returns one new annotation per combination of link choices that covers every qualifying
+    /// composite; the list is empty when skip is set, no entry is linked, or any linked entry has a
+    /// negative value.
+    /// </summary>
+    private IEnumerable<Annotation2> CollectNodes(Annotation2 source, bool skip)
+    {
+        var result = new List<Annotation2>();
+        if (skip)
+        {
+            return result;
+        }
+
+        // Composites with at least one solid-body leading term whose load case has a Linked or
+        // Grouped handle and a Primary or Secondary state; every kept combination must use all of
+        // them.
+        var composites = new HashSet<CompositeNode>();
+        foreach (Cell3 cell in source.Cells)
+        {
+            var composite = (Node)cell.GetValue(Cell3.NodeKey) as CompositeNode;
+            if (composite != null)
+            {
+                foreach (BaseNode element in composite.LeadingTerms.Nodes.Where(IsSolidBody))
+                {
+                    LoadCaseElement loadCase = element.GetValue(Accessor.ElementKey);
+                    CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.HandleKey);
+                    CalcerState state = loadCase.GetValue(LoadCaseElement.StateKey);
+                    if (handle.Kind == HandleKind.Linked || handle.Kind == HandleKind.Grouped)
+                    {
+                        if (state != null && (state.Code == AttributeCode.Primary || state.Code == AttributeCode.Secondary))
+                        {
+                            composites.Add(composite);
+                        }
+                    }
+                }
+            }
+        }
+
+        Assignment[] links = Blocks.Where(a => a is LinkAssignment).ToArray();
+        var targets = new Dictionary<Node, List<Node>>();
+        foreach (Cell3 cell in source.Cells)
+        {
+            Node node = cell.GetValue(Cell3.NodeKey);
+            double value = cell.GetValue(Cell3.ValueKey);
+            foreach (Assignment link in links)
+            {
+                var target = link.GetValue(LinkAssignment.TargetKey) as Node;
+                if (target != null && ReferenceEquals(target, node))
+                {
+                    // One negative linked value cancels the whole annotation, discarding
+                    // combinations already gathered.
+                    if (value < 0d)
+                    {
+                        return result;
+                    }
+                    if (targets.TryGetValue(node, out List<Node> list))
+                    {
+                        list.Add((Node)link);
+                    }
+                    else
+                    {
+                        targets[node] = new List<Node> { (Node)link };
+                    }
+                }
+            }
+        }
+        if (!targets.Any())
+        {
+            return result;
+        }
+
+        // Starts from one empty combination so the cartesian product can grow from it; nodes with
+        // two links and three links give 2 x 3 = 6 combinations.
+        var combinations = new List<List<(Node, Node)>> { new List<(Node, Node)>() };
+        foreach (KeyValuePair<Node, List<Node>> entry in targets)
+        {
+            // A single option is appended in place, since copying every combination would not
+            // change the count.
+            if (entry.Value.Count == 1)
+            {
+                foreach (var combination in combinations)
+                {
+                    combination.Add((entry.Key, entry.Value[0]));
+                }
+                continue;
+            }
+            var expanded = new List<List<(Node, Node)>>();
+            foreach (var combination in combinations)
+            {
+                foreach (Node option in entry.Value)
+                {
+                    // Each option gets its own copy so sibling combinations do not share a list.
+                    var extended = new List<(Node, Node)>(combination);
+                    extended.Add((entry.Key, option));
+                    expanded.Add(extended);
+                }
+            }
+            combinations = expanded;
+        }
+
+        foreach (var combination in combinations)
+        {
+            Node[] used = combination.Select(FirstItem).Where(IsSurfaceBody).Distinct().ToArray();
+            // Keeps the combination only if no qualifying composite is missing from the surface
+            // bodies it uses.
+            if (!composites.Any(c => !used.Contains(c)))
+            {
+                var annotation = new Annotation2(BuildingStore, this, GetUniqueName(BuildingStore, source.GetName() + StringDecoder.GetString(994733441), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, false);
+                foreach (Cell3 cell in source.Cells)
+                {
+                    var anchorState = new GroupState();
+                    anchorState.Anchor = cell.GetValue(Cell3.NodeKey);
+                    _ = (double)cell.GetValue(Cell3.ValueKey);
+                    Cell3 added;
+                    // Entries covered by the combination point to the chosen link; the rest keep
+                    // their own node.
+                    if (combination.Any(anchorState.IsFirstSame))
+                    {
+                        Node replacement = combination.Where(anchorState.IsFirstSameWithChildren).FirstOrDefault().Item2;
+                        // The weight 1 passed here is replaced by the source value copied just
+                        // below.
+                        added = annotation.AddCell(replacement, 1d, false, false);
+                    }
+                    else
+                    {
+                        added = annotation.AddCell(anchorState.Anchor, 1d, false, false);
+                    }
+                    CopyValue(cell, added, Cell3.ValueKey);
+                    CopyValue(cell, added, CalcerBase.OwnerKey);
+                }
+                // Copies the annotation-wide settings so the new annotation matches the source
+                // apart from its entries.
+                CopyValue(source, annotation, CalcerBase.OwnerKey);
+                CopyValue(source, annotation, Annotation2.TextKey);
+                CopyValue(source, annotation, CalcerKeys2.LayerKey);
+                CopyValue(source, annotation, Annotation2.StyleKey);
+                CopyValue(source, annotation, Annotation2.OffsetKey);
+                CopyValue(source, annotation, Annotation2.AlignmentKey);
+                CopyValue(source, annotation, Annotation2.ScaleKey);
+                result.Add(annotation);
+            }
+        }
+        return result;
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace BuildingDB.Commands.Scenarios
+{
+    public static class ComMoveXY
+    {
+        /// <summary>
+        /// No default key gestures; shortcuts must be added to the collection or elsewhere.
+        /// </summary>
+        public static RoutedUICommand MoveX = new RoutedUICommand("", "", typeof(ComMoveXY), new InputGestureCollection());
+        /// <summary>
+        /// Separate instance from MoveX, so each direction needs its own binding.
+        /// </summary>
+        public static RoutedUICommand MoveY = new RoutedUICommand("", "", typeof(ComMoveXY), new InputGestureCollection());
+    }
+}

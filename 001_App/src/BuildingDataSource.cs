@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The building export source, with all stories in one group.
+/// </summary>
+internal sealed class BuildingDataSource : ExportSource
+{
+	private FilterContext filterContext;
+
+	public BuildingDataSource()
+		: base(StringDecoder.GetString(994824524), Guid.NewGuid())
+	{
+	}
+
+	internal override StoryInfo[] GetBuildingElements()
+	{
+		List<StoryInfo> list = new List<StoryInfo>();
+		// The list copies the story references, so callers can't change the building's collection
+		// through the returned array.
+		list.AddRange(PrilaFens.WinMain.Building.dje_zBKKU7WWECCJTGWQ_ejd);
+		return list.ToArray();
+	}
+
+	internal override StoryInfo[][] GetBuildingElementGroups()
+	{
+		return new List<StoryInfo[]>
+		{
+			PrilaFens.WinMain.Building.dje_zBKKU7WWECCJTGWQ_ejd.ToArray()
+		}.ToArray();
+	}
+}

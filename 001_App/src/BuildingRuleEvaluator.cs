@@ -1,0 +1,130 @@
+using MathNet.Symbolics;
+using System.Collections.Generic;
+
+[System.Serializable]
+internal sealed class BuildingRuleEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+{
+    [System.NonSerialized]
+    private RegionBuilder2 cachedBuilding;
+    [System.NonSerialized]
+    private int cachedBuildingStamp;
+    [System.NonSerialized]
+    private SymbolicExpression cachedFirstExpression;
+    [System.NonSerialized]
+    private SymbolicExpression cachedSecondExpression;
+    [System.NonSerialized]
+    private SymbolicExpression cachedThirdExpression;
+
+    internal BuildingRuleEvaluator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key) : base(owner, key, false, StringDecoder.GetString(994725065))
+    {
+    }
+
+    internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
+    {
+        bool success = true;
+        result = null;
+        
+        Dialogs.ICalcerHost source;
+        if (host is ValuePair pair)
+        {
+            source = pair.First();
+        }
+        else
+        {
+            // Without a pair, the story lookup runs against a source that holds no hosts.
+            source = new EmptyDataSource(new Dialogs.ICalcerHost[0]);
+        }
+        
+        try
+        {
+            // A failed lookup only clears the flag. The remaining steps still run, and a result is
+            // produced only when every lookup succeeded.
+            if (!host.TryGetValue2(BuildingLevel.apfk, out dynamic levelValue1))
+            {
+                success = false;
+            }
+            if (!host.TryGetValue2(BuildingLevel.apfl, out dynamic levelValue2))
+            {
+                success = false;
+            }
+            if (!host.TryGetValue2(BuildingLevel.apfm, out dynamic levelValue3))
+            {
+                success = false;
+            }
+            if (!host.TryGetValue2(AnnotationToolCommand.agpp, out dynamic annotationValue))
+            {
+                success = false;
+            }
+
+            if (!new ValuePair(source, annotationValue).atop(StoryInfo.asby, out dynamic storyValue))
+            {
+                success = false;
+            }
+
+            // Inputs are divided by 100 before they reach the formulas. For example, a level value
+            // of 350 is bound as 3.5.
+            var variables = new Dictionary<string, FloatingPoint> {
+                [StringDecoder.GetString(994823860)] = (FloatingPoint)(0.01 * (double)levelValue1),
+                [StringDecoder.GetString(994781450)] = (FloatingPoint)(0.01 * (double)levelValue2),
+                [StringDecoder.GetString(994781442)] = (FloatingPoint)(0.01 * (double)levelValue3),
+                [StringDecoder.GetString(994833587)] = (FloatingPoint)(0.01 * (double)storyValue)
+            };
+            
+            var firstExpression = cachedFirstExpression;
+            var secondExpression = cachedSecondExpression;
+            var thirdExpression = cachedThirdExpression;
+            
+            // Parse again only when the model object is a different instance (reference comparison
+            // via the object cast) or its context stamp has changed; otherwise the cached
+            // expressions are reused. The cache fields are not serialized, so a deserialized
+            // instance starts with no cached model and no expressions.
+            if ((object)PrilaFens.WinMain.MBuilding != cachedBuilding || PrilaFens.WinMain.Building.GetContext().aubi() != cachedBuildingStamp)
+            {
+                if (!host.TryGetValue2(ResetCaseCommand.agck, out dynamic firstFormula))
+                {
+                    success = false;
+                }
+                if (!host.TryGetValue2(ResetCaseCommand.agcl, out dynamic secondFormula))
+                {
+                    success = false;
+                }
+                if (!host.TryGetValue2(ResetCaseCommand.agcm, out dynamic thirdFormula))
+                {
+                    success = false;
+                }
+                
+                var firstParsed = Infix.ParseOrThrow((string)firstFormula);
+                var secondParsed = Infix.ParseOrThrow((string)secondFormula);
+                var thirdParsed = Infix.ParseOrThrow((string)thirdFormula);
+                
+                firstExpression = new SymbolicExpression(firstParsed);
+                secondExpression = new SymbolicExpression(secondParsed);
+                thirdExpression = new SymbolicExpression(thirdParsed);
+                // The expressions are cached before evaluation, so they stay cached even if
+                // evaluation below throws.
+                cachedFirstExpression = firstExpression; cachedSecondExpression = secondExpression; cachedThirdExpression = thirdExpression;
+                cachedBuilding = PrilaFens.WinMain.MBuilding;
+                cachedBuildingStamp = PrilaFens.WinMain.Building.GetContext().aubi();
+            }
+            
+            double firstValue = firstExpression.Evaluate(variables).RealValue;
+            double secondValue = secondExpression.Evaluate(variables).RealValue;
+            double thirdValue = thirdExpression.Evaluate(variables).RealValue;
+            
+            if (success)
+            {
+                // Results are multiplied back by 100, so a formula result of 0.42 is returned as
+                // 42. The third value also passes through agwh.
+                result = (firstValue * 100d, secondValue * 100d, AnnotationToolCommand.agwh(thirdValue * 100d));
+                return true;
+            }
+            
+            result = null;
+            return success;
+        }
+        catch
+        {
+        }
+        return success;
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using Dialogs;
+
+[Serializable]
+class CalcElementBase : RequestHandlerBase
+{
+    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LinkedItemsDescriptor = new(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994624338)), StringDecoder.GetString(994624263), StringDecoder.GetString(994830809), StringDecoder.GetString(994672255), null), typeof(ConfigRecord), null, false, false);
+    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Shape = new(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994624275)), StringDecoder.GetString(994796004), StringDecoder.GetString(994784327), StringDecoder.GetString(994672255), null), typeof(ConvertedValue), null, false, false);
+
+    internal CalcElementBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, string name, double value, OperatorKind kind, dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd record) : base(parent, command, name)
+    {
+        SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994623667));
+        SetCalcerLiteral(LinkedItemsDescriptor, false, new ConfigRecord(record));
+        // The numeric value is stored under CaptionCalcer, which GetAstNodes later reads as the
+        // first factor.
+        SetCalcerLiteral(EntityRecord.CaptionCalcer, false, value);
+        SetCalcerLiteral(Shape, false, kind);
+
+        new ReferenceSetter(atkg(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
+        new CollectionSetter(atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
+    }
+
+    protected override void ApplyValues(Dictionary<object, DUPI> values)
+    {
+        // The base values are applied before the pick lists and calcers are rebuilt.
+        base.ApplyValues(values);
+        atkd(BuildLinkedItems());
+        atkd(BuildSourceItems());
+        atkd(CreateSummaryCalcer());
+        atkd(CreateTotalCalcer());
+    }
+
+    /// <summary>
+    /// The caption is stored under ItemCountKey, the same key that CreateView binds.
+    /// </summary>
+    internal string GetCaption() => atkl(CalcerKeys2.ItemCountKey);
+
+    internal void SetCaption(string caption) => SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, caption);
+
+    internal AlignmentProperty CreateView() => AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
+
+    virtual internal CalcItem<ConvertedValue> BuildSourceItems()
+    {
+        // Null entries from the calc list are filtered out so the pick list never shows an empty
+        // choice.
+        return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape,
+            this, false, true, aqox().BuildCalcList().Where(b => b != null), (ColumnMode)2, false, true, false, false,
+            true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+    }
+
+    virtual internal CalcItem<ConfigRecord> BuildLinkedItems()
+    {
+        return CalcItem<ConfigRecord>.GetOrCreate(false, LinkedItemsDescriptor, LinkedItemsDescriptor, this, false, true,
+            ConfigRecord.auwl(), (ColumnMode)2, false, true, false, false,
+            true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+    }
+
+    override internal IEnumerable<PropertyBag> GetAstNodes(ICalcerHost host)
+    {
+        ValuePair helper = new(host, this);
+
+        // If any of the four inputs is unresolved, the result is empty, so even the base entries
+        // are dropped.
+        if (!helper.atop(Shape, out var shapeValue))
+            return Array.Empty<PropertyBag>();
+
+        OperatorKind kind = shapeValue;
+
+        if (!helper.atop(EntityRecord.CaptionCalcer, out var firstValue))
+            return Array.Empty<PropertyBag>();
+
+        double first = firstValue;
+
+        ValuePair kindHelper = new(host, kind);
+
+        // The factor is read from the chosen kind, not from this element, so the kind must be
+        // resolved first.
+        if (!kindHelper.atop(OperatorKind.TertiaryProperty, out var factorValue))
+            return Array.Empty<PropertyBag>();
+
+        double factor = factorValue;
+
+        if (!helper.atop(EntityRecord.VisibilityCalcer, out var thirdValue))
+            return Array.Empty<PropertyBag>();
+
+        double third = thirdValue;
+
+        // For example, 2.5 * 4 gives a product of 10, and a factor of 1.5 gives a scaled value of
+        // 15.
+        double product = first * third;
+
+        // Get base list
+        List<PropertyBag> items = new(base.GetAstNodes(host));
+        // Add this computed value
+        PropertyBag item = new(StringDecoder.GetString(994821724), product, product * factor, new(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new(StringDecoder.GetString(994796004), kind.__n8cdb06f69e5e6d68c21a84f8()));
+
+        // The computed entry always comes after the base entries.
+        items.Add(item);
+        return items.ToArray();
+    }
+}

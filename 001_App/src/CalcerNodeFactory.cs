@@ -1,0 +1,18 @@
+/// <summary>
+/// Factory binder whose only node type is CalcerNode; the fixed false passed to the base sits
+/// between the two option flags and the descriptor.
+/// </summary>
+[System.Serializable]
+internal sealed class CalcerNodeFactory : BinderBase {
+    internal CalcerNodeFactory(
+        CalcerContext context,
+        AnnotationToolCommand command,
+        bool firstOption,
+        bool secondOption,
+        CalcerDescriptor descriptor,
+        params Dialogs.ICalcerHost[] hosts) : base(context, command, firstOption, secondOption, false, descriptor, hosts) {
+    }
+    internal override BaseNode CreateNode(CalcerContext context, AnnotationToolCommand command) {
+        return new CalcerNode(context, command, this);
+    }
+}

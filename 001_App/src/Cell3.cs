@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using System.Data;
+using System.Text;
+using Dialogs;
+
+using Microsoft.CSharp.RuntimeBinder;
+using System.Runtime.CompilerServices;
+
+
+
+
+[Serializable]
+internal sealed class Cell3 : CalcerBase
+{
+        protected readonly Annotation2 Definition;
+        internal bool UseAlternateSource;
+        internal bool IsDeferred;
+        internal bool IsCached;
+
+
+        /// <summary>
+        /// Copy constructor. It takes the source and literal from i and shares i's aqox() owner,
+        /// but the three flags are read again from e, not copied from i.
+        /// </summary>
+        internal Cell3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, Annotation2 e, Cell3 i)
+            : base(b, i.aqox())
+        {
+                Definition = e;
+                // These flags are fixed at construction. A later change to the definition does not
+                // reach an existing cell.
+                UseAlternateSource = e.IsRootOwner();
+                IsDeferred = e.IsCopyOrigin();
+                IsCached = e.IsSealedFlagSet();
+                SetCalcerLiteral(SourceKey, false, i.atkl(SourceKey));
+                SetCalcerLiteral(LiteralKey, false, i.atkl(LiteralKey));
+                // Registration comes last, once both SourceKey and LiteralKey hold values.
+                aqox().GetSourceTable().DoAddValue(this);
+        }
+
+
+        internal Cell3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, Annotation2 i, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd m, double p, bool r, bool s, params ICalcerHost[] x) : base(b, e, x)
+        {
+            Definition = i;
+            UseAlternateSource = i.IsRootOwner();
+            IsDeferred = i.IsCopyOrigin();
+            IsCached = i.IsSealedFlagSet();
+            SetCalcerLiteral(SourceKey, false, m);
+            SetCalcerLiteral(LiteralKey, false, p);
+            aqox().GetSourceTable().DoAddValue(this);
+        }
+
+
+        /// <summary>
+        /// Both keys are static, so every Cell3 shares them. Values are stored per instance through
+        /// SetCalcerLiteral and atkl.
+        /// </summary>
+        internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SourceKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994614039)), StringDecoder.GetString(994614216), StringDecoder.GetString(994614232), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd), null, false, false);
+        internal static readonly TypedValueNode LiteralKey = new TypedValueNode(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994614241)), StringDecoder.GetString(994614170), StringDecoder.GetString(994614183), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard2, null, null);
+
+
+        private static string[] ToleranceSymbols = new string[] { '\u00b1'.ToString(), StringDecoder.GetString(994831836) };
+
+
+        internal override void RegisterState(BuildOptions b)
+        {
+            base.RegisterState(b);
+            atjw();
+        }
+
+
+        protected override void CollectDependencies(Dictionary<object, DUPI> b)
+        {
+            base.CollectDependencies(b);
+            atkd(CreateLiteralNode());
+            // Both branches bind the same SourceKey, so only one source field is added. The stored
+            // value does not depend on which list supplied it.
+            if (UseAlternateSource)
+            {
+                atkd(CreateAlternateSourceNode());
+            }
+            else
+            {
+                atkd(CreateSourceNode());
+            }
+        }
+
+
+        internal DoublePropertyItem CreateLiteralNode()
+        {
+            return DoublePropertyItem.GetOrCreate(LiteralKey, LiteralKey, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), atel, ButtonStyle.None, null, false, null);
+        }
+
+
+        /// <summary>
+        /// Draws choices from GetResultColumns. The alternate node differs only in using
+        /// BuildFrameMenu.
+        /// </summary>
+        internal CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd> CreateSourceNode()
+        {
+            return CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        }
+
+
+        internal CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd> CreateAlternateSourceNode()
+        {
+            return CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        }
+
+
+        /// <summary>
+        /// Returns the stored source whichever list it was picked from.
+        /// </summary>
+        internal dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd GetTargetValue()
+        {
+            return atkl(SourceKey);
+        }
+
+
+        private void Verify()
+        {
+            CanBeVerified();
+            GetContext().aubo(StringDecoder.GetString(994614196));
+            GetContext().aube();
+        }
+}

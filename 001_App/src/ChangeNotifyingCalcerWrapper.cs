@@ -1,0 +1,172 @@
+/// <summary>
+/// Presents an inner host as its own: lookups, edits and the item list all go to `inner`. The
+/// source and fallback given at construction are only kept and handed back by GetSource and
+/// GetFallback.
+/// </summary>
+internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.DUPIL
+{
+    protected Dialogs.ICalcerHost inner;
+
+    private readonly AnnotationToolCommand Context;
+
+    private readonly Dialogs.ICalcerHost Manipulator;
+
+    protected System.Collections.Concurrent.ConcurrentDictionary<ArgsKey, object> cache = new System.Collections.Concurrent.ConcurrentDictionary<ArgsKey, object>();
+
+    private object eventLock = new object();
+
+    internal ChangeNotifyingCalcerWrapper(AnnotationToolCommand b, Dialogs.ICalcerHost e, Dialogs.ICalcerHost i)
+    {
+        this.Context = b;
+        this.Manipulator = e;
+        this.inner = i;
+        // Subscribes through WeakEventManager, so the source does not keep this wrapper alive.
+        // Both events go to the same handler.
+        System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)b, StringDecoder.GetString(994827604), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
+        System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)b, StringDecoder.GetString(994827617), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
+    }
+
+    internal AnnotationToolCommand GetSource()
+    {
+        return this.Context;
+    }
+
+    internal Dialogs.ICalcerHost GetFallback()
+    {
+        return this.Manipulator;
+    }
+
+    /// <summary>
+    /// Passes the inner item list through unchanged. The wrapper adds and removes no items.
+    /// </summary>
+    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.__n668b7ea3cc3cb8d425f621e7()
+    {
+        return this.inner.__n668b7ea3cc3cb8d425f621e7();
+    }
+
+    internal event System.EventHandler<ItemsChangedArgs> changeProperties;
+
+    /// <summary>
+    /// The explicit accessors take a lock so that handlers added or removed at the same time from
+    /// different threads are not lost.
+    /// </summary>
+    event System.EventHandler<ItemsChangedArgs> Dialogs.DUPIL.changeProperties
+    {
+        add
+        {
+            lock (eventLock)
+            {
+                changeProperties += value;
+            }
+        }
+        remove
+        {
+            lock (eventLock)
+            {
+                changeProperties -= value;
+            }
+        }
+    }
+
+    private void OnRecalcRequired(object sender, System.EventArgs e)
+    {
+    }
+
+    /// <summary>
+    /// Interface calls go through TryGet and Get, so internal callers and interface callers share
+    /// one path to `inner`.
+    /// </summary>
+    bool Dialogs.ICalcerHost.TryGetValue2(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out object e)
+    {
+        return this.TryGet(b, out e);
+    }
+
+    internal bool TryGet(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out object e)
+    {
+        return this.inner.TryGetValue2(b, out e);
+    }
+
+    object Dialogs.ICalcerHost.GetValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.Get(b);
+    }
+
+    internal object Get(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.GetValue(b);
+    }
+
+    bool Dialogs.ICalcerHost.__n333b7daca5b8fcc43e020b39(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e)
+    {
+        return this.inner.__n333b7daca5b8fcc43e020b39(b, out e);
+    }
+
+    bool Dialogs.ICalcerHost.IsEmpty(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.IsEmpty(b);
+    }
+
+    bool Dialogs.ICalcerHost.IsValid(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.IsValid(b);
+    }
+
+    bool Dialogs.ICalcerHost.IsEnabled(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.IsEnabled(b);
+    }
+
+    System.Nullable<bool> Dialogs.ICalcerHost.GetFlag(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.GetFlag(b);
+    }
+
+    FilterContext Dialogs.ICalcerHost.GetCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.GetCalcerRef(b);
+    }
+
+    FilterContext Dialogs.ICalcerHost.CreateCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    {
+        return this.inner.CreateCalcerRef(b);
+    }
+
+    /// <summary>
+    /// The call to `inner` is bound at runtime. The call site is built on first use and kept in a
+    /// static field, so later calls skip building it again.
+    /// </summary>
+    void Dialogs.ICalcerHost.SetCalcerLiteral(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, bool e, object i)
+    {
+        if (ChangeNotifyingCalcerWrapper.SiteContainer.setSite == null)
+        {
+            // The first three arguments bind by their compile-time types. The value binds by its
+            // runtime type, so the overload is chosen by the actual type of `i`.
+            ChangeNotifyingCalcerWrapper.SiteContainer.setSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995006586), (System.Collections.Generic.IEnumerable<System.Type>)null, (System.Type)typeof(ChangeNotifyingCalcerWrapper), (System.Collections.Generic.IEnumerable<Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo>)new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[4]
+            {
+                Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
+                Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
+                Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
+                Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, (string)null)
+            }));
+        }
+        ChangeNotifyingCalcerWrapper.SiteContainer.setSite.Target((System.Runtime.CompilerServices.CallSite)ChangeNotifyingCalcerWrapper.SiteContainer.setSite, this.inner, b, e, i);
+    }
+
+    /// <summary>
+    /// Forwarded unchanged, including the dependency key array.
+    /// </summary>
+    void Dialogs.ICalcerHost.SetCalcer(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, bool e, string i, FilterContext m, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] p)
+    {
+        this.inner.SetCalcer(b, e, i, m, p);
+    }
+
+    bool Dialogs.ICalcerHost.IsSameHost(Dialogs.ICalcerHost b)
+    {
+        return b.IsSameHost(b);
+    }
+
+    private static class SiteContainer
+    {
+        public static System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> setSite;
+    }
+}

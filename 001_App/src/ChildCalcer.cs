@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+internal sealed class ChildCalcer : ValueSource {
+	internal ChildCalcer(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, AnnotationToolCommand table, string? specifiedValueOrLocal, dje_zLZZ42PDU5LD9AFMRSNCV85CYL5VBC54AW6K4DLPUTD7GTF9PPDXCYXQ28GDBJ9ZUTWZ3W79TAMB4ZKA_ejd dim, bool massSpitted, params Dialogs.ICalcerHost[] variants) : base(dd, table, specifiedValueOrLocal, dim, massSpitted, variants) {
+		// The layout flag is initialised to false only when massSpitted is false.
+		if (!massSpitted) {
+			SetCalcerLiteral(LayoutDescriptor, false, false);
+		}
+
+		_ = new ExpressionEvaluator2(atkg(CommandDescriptor.agbo, false), CommandDescriptor.agbo, this);
+	}
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LayoutDescriptor = new(typeof(ChildCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994673382)), StringDecoder.GetString(994673307), string.Empty, StringDecoder.GetString(994684398), default), typeof(bool), null, false, false);
+
+	protected override void AddEntries(Dictionary<object, Dialogs.DUPI?> referencePoints) {
+		base.AddEntries(referencePoints);
+
+		// The layout entry is added only for non-derived instances whose descriptor state is
+		// nonzero.
+		if (!isDerived) {
+			if ((atkl(ValueSource.Descriptor) as StateResult).dje_zHMFBSMYLSQBX2FZ_ejd != 0)
+				atkd(BuildLayout());
+		}
+	}
+
+	/// <summary>
+	/// Builds the flag with a left horizontal alignment.
+	/// </summary>
+	internal AlignmentProperty BuildLayout() => AlignmentProperty.GetOrCreate(LayoutDescriptor, LayoutDescriptor, this, false, true, ColumnMode.Default, true, false, false, false, false, GetContext(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+}

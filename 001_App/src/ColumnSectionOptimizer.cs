@@ -1,0 +1,719 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using SectionRow = System.ValueTuple<string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, System.ValueTuple<string>>;
+using Candidate = System.ValueTuple<double, System.Collections.Generic.List<System.ValueTuple<int, ColumnSection, double, string>>>;
+
+internal sealed partial class ColumnSectionOptimizer : CalcItemBase
+{
+	internal override void Execute(CSiAPIv1.cSapModel model, PausableWorker worker, int level)
+	{
+		var projector = new PathProjector();
+		projector.Owner = this;
+		projector.alcy = worker;
+		projector.Level = level;
+
+		bool keepNewData = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { DefaultArgument });
+		if (PrilaFens.WinMain.winMainThis.etabsData == null)
+		{
+			keepNewData = true;
+		}
+		EtabsData2 savedData = PrilaFens.WinMain.winMainThis.etabsData;
+		projector.alda = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LockedFlag });
+		bool adjustDesignPreferences = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CollapseFlag });
+
+		if (PrilaFens.WinMain.winMainThis.EtabsData.Sections != null)
+		{
+			var input = new ColumnRebarInput();
+			input.alol = projector;
+
+			// This warns when fewer story levels are configured than the model has stories above
+			// the base. It only stops here when IsDisabled returns false.
+			if (PrilaFens.WinMain.winMainThis._points[15] < PrilaFens.WinMain.winMainThis.EtabsData.StoryLevels.Count - 1)
+			{
+				System.Windows.MessageBox.Show(StringDecoder.GetString2(995067292));
+				if (!IsDisabled())
+				{
+					return;
+				}
+			}
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995066965), level, true))
+			{
+				return;
+			}
+
+			#region Settings
+			input.aloe = atkl(QuantityCell);
+			input.alof = atkl(RatioCell);
+			input.Padding = atkl(AmountCell);
+			input.alnn = atkl(CountCell);
+			input.alno = atkl(LimitCell);
+			input.Right = atkl(CapCell);
+			input.alns = atkl(akyd);
+			input.alnt = atkl(RateCell);
+			input.alob = atkl(akye);
+			// These three settings are entered as percentages and stored as fractions, so 85
+			// becomes 0.85.
+			input.Width = 0.01 * atkl(ThresholdCell);
+			input.ScaleY = 0.01 * atkl(MultiplierCell);
+			input.Bottom = 0.01 * atkl(akyc);
+			input.aloa = atkl(ClipFlag);
+			input.aloc = atkl(FreezeFlag);
+			input.alod = atkl(LabelCell);
+			string sizeText = atkl(NameCell);
+			input.IsReady = atkl(HiddenFlag);
+			input.alny = atkl(ExpandFlag);
+			input.Options = atkl(ResultCell);
+			#endregion
+
+			#region Size pairs
+			input.Points = new List<(double, double)>();
+			// Sizes are read as pairs split on spaces or 'x'. The first number of each pair is
+			// divided by ten before it is stored. For example "400x600 500x500" yields (40, 600)
+			// and (50, 500). An unpaired trailing number is dropped.
+			string[] sizeParts = sizeText.Split(new char[] { ' ', 'x', 'X' });
+			double pendingWidth = -1d;
+			foreach (string part in sizeParts)
+			{
+				if (double.TryParse(part, out double value))
+				{
+					// -1 marks that no first value is pending. A parsed value of exactly -1 would
+					// therefore be treated as "nothing pending".
+					if (pendingWidth == -1d)
+					{
+						pendingWidth = value / 10d;
+					}
+					else
+					{
+						input.Points.Add((pendingWidth, value));
+						pendingWidth = -1d;
+					}
+				}
+			}
+			#endregion
+
+			#region Level ranges
+			input.Regions = new List<(bool, double[], double[], bool, bool, bool, int[])>();
+			int filledLevels = 0;
+			int itemCount = Items.apev();
+			int itemIndex = 0;
+			// Level ranges are taken in ascending order of each item's integer value, so each item
+			// only claims story levels above the levels already claimed by earlier items and up to
+			// its own upper level.
+			foreach (LiteralCalcer item in Items.OrderBy(entry => entry.ReadValueAsInt()))
+			{
+				itemIndex++;
+				double upperLevel = item.atkl(LiteralCalcer.ValueProperty);
+				bool required = item.atkl(LiteralCalcer.IsRequiredProperty);
+				string nameText = item.atkl(LiteralCalcer.NameProperty);
+				string captionText = item.atkl(LiteralCalcer.CaptionProperty);
+				string descriptionText = item.atkl(LiteralCalcer.DescriptionProperty);
+				bool visible = item.atkl(LiteralCalcer.IsVisibleProperty);
+				bool enabled = item.atkl(LiteralCalcer.IsEnabledProperty);
+				bool dirty = item.atkl(LiteralCalcer.IsDirtyProperty);
+				int[] ids = ParseScaledValues(nameText, 1d, 0).Select(DelegateCache.Selectors.TruncateToInt).ToArray();
+				double[] captionValues = ParseScaledValues(captionText, 0.1, 5);
+				double[] descriptionValues = ParseScaledValues(descriptionText, 0.1, 5);
+				foreach (KeyValuePair<string, (int, double, double)> storyLevel in PrilaFens.WinMain.winMainThis.EtabsData.StoryLevels.OrderBy(DelegateCache.Selectors.ReadCount))
+				{
+					// A story level is added at most once: it must lie above the count already
+					// filled and at or below this item's upper level, so the list grows in story
+					// order without overlaps or gaps from earlier items.
+					if (storyLevel.Value.Item1 > filledLevels && storyLevel.Value.Item1 <= upperLevel)
+					{
+						input.Regions.Add((required, captionValues, descriptionValues, visible, enabled, dirty, ids));
+						filledLevels++;
+					}
+				}
+				// The last item pads the region list up to one entry per story level except one,
+				// so stories above every upper level reuse the settings of the highest range
+				// rather than having no entry.
+				if (itemCount == itemIndex)
+				{
+					while (input.Regions.Count < PrilaFens.WinMain.winMainThis.EtabsData.StoryLevels.Count - 1)
+					{
+						input.Regions.Add((required, captionValues, descriptionValues, visible, enabled, dirty, ids));
+					}
+				}
+			}
+			#endregion
+
+			input.Entries = new ConcurrentBag<ColumnSection>();
+			foreach (ColumnSection section in PrilaFens.WinMain.winMainThis.EtabsData.Joints.Where(DelegateCache.Selectors.IsSegment))
+			{
+				input.Entries.Add(section);
+			}
+
+			List<SectionRow[]> sectionGroups = PrilaFens.WinMain.winMainThis.EtabsData.Sections
+				.Where(projector.MatchesWithPoints)
+				.GroupBy(DelegateCache.Selectors.ToPoint)
+				.Select(group => group.OrderBy(DelegateCache.Selectors.GetMarkerElevation).ToArray())
+				.ToList();
+
+			var rebarTotals = PrilaFens.WinMain.winMainThis.CalcRebars(true, false, false);
+			double roundedTotal = Math.Round(rebarTotals.Item1, 2);
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995066890) + roundedTotal.ToString() + StringDecoder.GetString2(995067115), level, false))
+			{
+				return;
+			}
+			IEnumerable<string> distinctLabels = sectionGroups
+				.Select(group => string.Join<char>(StringDecoder.GetString2(994823885), group.SelectMany(row => DelegateCache.Selectors.ConcatLabel(row))))
+				.Distinct();
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067134) + distinctLabels.Count().ToString(), level, false))
+			{
+				return;
+			}
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067741) + sectionGroups.Count.ToString(), level, false))
+			{
+				return;
+			}
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067652), level, true))
+			{
+				return;
+			}
+			PrilaFens.WinMain.winMainThis.EtabsData.ComputeSectionAngles(true);
+
+			var changedSections = new List<ColumnSection>();
+			input.aloj = new List<List<Candidate>>();
+			input.aloh = new Dictionary<string, List<Candidate>>();
+			// Only regions whose first flag is set are kept. The selector is given both their
+			// position and the region, so positions still refer to the full region list.
+			input.alog = input.Regions
+				.Select((region, index) => (index, region))
+				.Where(pair => pair.region.Item1)
+				.Select(DelegateCache.Selectors.IncrementFirst)
+				.ToArray();
+			string[] markerNames = sectionGroups
+				.SelectMany(group => DelegateCache.Selectors.AsEnumerable(group))
+				.Where(input.HasAllowedId)
+				.Select(DelegateCache.Selectors.GetMarkerName)
+				.ToArray();
+			bool useSelection = atkl(ShowTotalFlag);
+
+			(string, int)[] selections = PrilaFens.WinMain.winMainThis.GetAllSelections(model);
+			// The candidate markers are narrowed to those also selected in the model, with the
+			// selections filtered by kind. The narrowed list is thrown away when the selection
+			// flag is off, and every allowed marker is used instead.
+			input.aloi = markerNames
+				.Intersect(selections.Where(DelegateCache.Selectors.IsSecondKind).Select(DelegateCache.Selectors.GetPairName))
+				.ToArray();
+			if (!useSelection)
+			{
+				input.aloi = markerNames;
+			}
+			// Each group gets one candidate list, added in the same order as sectionGroups. Later
+			// code looks up results by group index, so this order must match sectionGroups. The
+			// same list is also reachable through the first row's key; groups that share a key
+			// overwrite each other's entry in that dictionary.
+			foreach (SectionRow[] group in sectionGroups)
+			{
+				var candidates = new List<Candidate>();
+				input.aloj.Add(candidates);
+				input.aloh[group.First().Item1] = candidates;
+			}
+			if (input.aloi.Length == 0 && !worker.ReportIndentedMessage(StringDecoder.GetString2(995067683), level, true))
+			{
+				return;
+			}
+			// Groups are evaluated in parallel, and each one fills its own candidate list created
+			// above. The lists must already exist before this call.
+			Parallel.ForEach(sectionGroups, new Action<SectionRow[]>(input.alop));
+			if (!worker.ReportIndentedMessage(string.Empty, level, true))
+			{
+				return;
+			}
+
+			#region Choose sections
+			double bestScore = double.MaxValue;
+			input.alok = null;
+			// The exhaustive path search is used only when the flag is set and the percentage is
+			// exactly 100. Otherwise each group first gets its cheapest candidate, and that pick
+			// may then be revised in batches.
+			if (input.aloc && input.alod == 100d)
+			{
+				PointListHolder[] holders = input.aloj
+					.SelectMany(list => DelegateCache.Selectors.AsSequence(list))
+					.SelectMany(candidate => DelegateCache.Selectors.GroupByOrdinal(candidate))
+					.Distinct()
+					.GroupBy(DelegateCache.Selectors.GetAnchorOrdinal)
+					.Select(group => new PointListHolder(group.Key, group.Select(DelegateCache.Selectors.GetLabel).Distinct().ToArray()))
+					.OrderBy(holder => holder.GetIndex())
+					.ToArray();
+				FindBestPath(worker, level, input.aloj, 0, holders.Length, holders, ref bestScore, ref input.alok, input.aloi);
+				if (!worker.ReportIndentedMessage(string.Empty, level, true))
+				{
+					return;
+				}
+				if (input.alok == null)
+				{
+					worker.ReportIndentedMessage(StringDecoder.GetString2(995067858), level, true);
+					return;
+				}
+			}
+			else
+			{
+				input.alok = new List<Candidate>();
+				for (int groupIndex = 0; groupIndex < input.aloj.Count; groupIndex++)
+				{
+					// A placeholder is appended so the indexer below has a slot. Groups with no
+					// candidates keep (0, null), and those groups end up in the unassigned list
+					// later.
+					input.alok.Add((0d, null));
+					input.alok[groupIndex] = input.aloj[groupIndex].Any()
+						? input.aloj[groupIndex].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(DelegateCache.Selectors.GetTotal).FirstOrDefault().Item1
+						: (0d, null);
+				}
+				if (input.alod < 100d)
+				{
+					var groupData = new ColumnGroupData();
+					int groupCount = input.aloj.Count;
+					groupData.alow = input.aloj.Select(projector.ProjectSummaries).ToArray();
+					int[] emptyGroups = input.aloj
+						.Select((list, index) => (index, list))
+						.Where(DelegateCache.Selectors.IsEmpty)
+						.Select(pair => pair.index)
+						.ToArray();
+					// Each group that has summaries is mapped to the earliest group it shares a
+					// name with. Groups that share nothing anchor to themselves, so groups with
+					// shared names form one cluster keyed by their anchor.
+					var anchors = new Dictionary<int, int>();
+					for (int first = 0; first < groupCount; first++)
+					{
+						if (CollectionHelpers.dnc(groupData.alow[first]))
+						{
+							if (!anchors.ContainsKey(first))
+							{
+								anchors[first] = first;
+							}
+							for (int second = first + 1; second < groupCount; second++)
+							{
+								if (CollectionHelpers.dnc(groupData.alow[second]))
+								{
+									IEnumerable<string> firstNames = groupData.alow[first].Select(DelegateCache.Selectors.NameOf);
+									IEnumerable<string> secondNames = groupData.alow[second].Select(entry => entry.Item2);
+									bool shared = firstNames.Intersect(secondNames).Any();
+									if (shared && !anchors.ContainsKey(second))
+									{
+										anchors[second] = first;
+									}
+								}
+							}
+						}
+					}
+
+					List<int[]> clusters = anchors.GroupBy(DelegateCache.Selectors.ValueOf).Select(DelegateCache.Selectors.KeysOf).ToList();
+					// Groups with no candidates become single-member clusters, so every group is
+					// placed in some batch.
+					clusters.AddRange(emptyGroups.Select(DelegateCache.Selectors.Singleton));
+					var batches = new List<int[]>();
+					foreach (int[] cluster in clusters)
+					{
+						double batchSize = 8d;
+						if (cluster.Length < batchSize)
+						{
+							batches.Add(cluster);
+						}
+						else
+						{
+							var splitter = new SegmentSplitter();
+							(int, int, double)[] ordered = cluster
+								.Select(new Func<int, int, (int, int, double)>(groupData.aloy))
+								.OrderBy(entry => entry.Item2)
+								.ToArray();
+							// Large clusters are split into nearly equal chunks of at most eight,
+							// after ordering by the second field. For example 20 groups gives
+							// ceil(20/8) = 3, and 20/3 truncates to 6, so the chunks hold 6, 6, 6
+							// and 2.
+							splitter.alrj = (int)(ordered.Length / Math.Ceiling(ordered.Length / batchSize));
+							splitter.alrk = 0;
+							while (splitter.alrk < ordered.Length)
+							{
+								batches.Add(ordered.Where(splitter.alrm).Select(DelegateCache.Selectors.FirstOf).ToArray());
+								splitter.alrk = splitter.alrk + splitter.alrj;
+							}
+						}
+					}
+
+					var picks = new List<(int, Candidate)>();
+					foreach (int[] batch in batches)
+					{
+						if (batch.Length == 1)
+						{
+							int only = batch.First();
+							Candidate best = input.aloj[only].Any()
+								? input.aloj[only].Select(DelegateCache.Selectors.WrapPages).OrderBy(entry => entry.Item2).FirstOrDefault().Item1
+								: (0d, null);
+							picks.AddRange(batch.Select(index => (index, best)).ToArray());
+						}
+						else
+						{
+							var split = new SplitResult();
+							List<List<Candidate>> options = batch.Select(new Func<int, List<Candidate>>(input.aloq)).ToList();
+							List<Candidate> firstChoices = batch.Select(new Func<int, Candidate>(input.alor)).ToList();
+							// The number of groups allowed to be chosen jointly in a batch is the
+							// given percentage of the batch size, rounded up. For example 5 groups
+							// at 30% gives ceil(1.5) = 2.
+							split.alrv = SelectBestGroups(options, firstChoices, batch.Length == 1 ? 1 : (int)Math.Ceiling(batch.Length * input.alod * 0.01), worker, level);
+							picks.AddRange(batch.Select(new Func<int, int, (int, Candidate)>(split.alrw)).ToArray());
+						}
+					}
+					// Picks are put back into group-index order so that alok[i] lines up with
+					// sectionGroups[i] when sections are assigned.
+					input.alok = picks.OrderBy(DelegateCache.Selectors.IdOf).Select(DelegateCache.Selectors.PagesOf).ToList();
+				}
+			}
+			#endregion
+
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067807), level, true))
+			{
+				return;
+			}
+
+			#region Save copy
+			bool saveCopy = atkl(ReadOnlyFlag);
+			if (saveCopy)
+			{
+				if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067828), level, true))
+				{
+					return;
+				}
+				string modelPath = model.GetModelFilename(true);
+				if (modelPath != null)
+				{
+					// A path is returned but the file is missing, for example for an unsaved
+					// model. The run is stopped before anything is changed.
+					if (!File.Exists(modelPath))
+					{
+						worker.ReportIndentedMessage(StringDecoder.GetString2(994804124), level, true);
+						return;
+					}
+					string fileName = Path.GetFileNameWithoutExtension(modelPath);
+					string extension = Path.GetExtension(modelPath);
+					string directory = Path.GetDirectoryName(modelPath);
+					string[] nameParts = fileName.Split(new char[] { '_' });
+					int copyIndex = 0;
+					string baseName = string.Empty;
+					// A trailing "_number" is treated as the copy counter. Otherwise counting
+					// starts at 0 and a single trailing underscore is removed. The counter is then
+					// raised until no file with that name exists, so an existing copy is never
+					// overwritten.
+					if (nameParts.Length > 1 && int.TryParse(nameParts.Last(), out int parsedIndex))
+					{
+						copyIndex = parsedIndex;
+						baseName = string.Join(StringDecoder.GetString2(994823885), nameParts.Take(nameParts.Length - 1));
+					}
+					else
+					{
+						copyIndex = 0;
+						if (fileName.Last() == '_')
+						{
+							baseName = fileName.Substring(0, fileName.Length - 1);
+						}
+						else
+						{
+							baseName = fileName;
+						}
+					}
+					do
+					{
+						copyIndex++;
+					} while (File.Exists(directory + StringDecoder.GetString2(994823733) + baseName + StringDecoder.GetString2(994823885) + copyIndex.ToString() + extension));
+					string copyPath = directory + StringDecoder.GetString2(994823733) + baseName + StringDecoder.GetString2(994823885) + copyIndex.ToString() + extension;
+					if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067473) + baseName + StringDecoder.GetString2(994823885) + copyIndex.ToString() + StringDecoder.GetString2(994835602), level, true))
+					{
+						return;
+					}
+					if (model.File.Save(copyPath) != 0)
+					{
+						worker.ReportIndentedMessage(StringDecoder.GetString2(994804124), level, true);
+						return;
+					}
+				}
+			}
+			if (!saveCopy && !worker.ReportIndentedMessage(StringDecoder.GetString2(995067396), level, true))
+			{
+				return;
+			}
+			#endregion
+
+			// The model is unlocked before section properties and assignments are written, because
+			// the model will not accept these edits while it is locked.
+			PrilaFens.WinMain.etabs_cSapModel2020.SetModelIsLocked(false);
+			if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067449), level, true))
+			{
+				return;
+			}
+
+			#region Assign sections
+			var unassigned = new List<string>();
+			for (int groupIndex = 0; groupIndex < input.aloj.Count; groupIndex++)
+			{
+				Candidate chosen = input.alok[groupIndex];
+				if (chosen.Item2 == null || !chosen.Item2.Any())
+				{
+					unassigned.AddRange(sectionGroups[groupIndex].Select(DelegateCache.Selectors.TitleOf).ToArray());
+				}
+				else
+				{
+					for (int entryIndex = 0; entryIndex < chosen.Item2.Count; entryIndex++)
+					{
+						var record = new ColumnRecord();
+						record.alpj = chosen.Item2[entryIndex].Item2;
+						FrameSectionData section = PrilaFens.WinMain.winMainThis.EtabsData.Joints.FirstOrDefault(record.alpk);
+						// A section that is not already in the model is created. If its name is
+						// already taken, a numeric suffix "_1", "_2", and so on is appended until
+						// the name is free, so existing properties are never overwritten.
+						if (section == null)
+						{
+							var createState = new ColumnCreateState();
+							if (record.alpj.apau() != record.alpj.apas())
+							{
+								changedSections.Add(record.alpj);
+							}
+							createState.TargetName = record.alpj.asqt();
+							if (PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(createState.MatchesTarget))
+							{
+								int suffix = 1;
+								while (true)
+								{
+									var matcher = new KeyMatcher();
+									matcher.aldg = createState.TargetName + StringDecoder.GetString2(994823885) + suffix.ToString();
+									if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(matcher.MatchesKey))
+									{
+										record.alpj.asqu(matcher.aldg);
+										break;
+									}
+									suffix++;
+								}
+							}
+							section = record.alpj;
+							PrilaFens.WinMain.winMainThis.EtabsData.Joints.Add(section);
+							createState.Origin = section as ColumnSection;
+							if (createState.Origin != null)
+							{
+								// The rebar and tie sizes come from the story entry that scores
+								// lowest against the new section.
+								string rebarSize = PrilaFens.WinMain.winMainThis.EtabsData.Stories
+									.Select(createState.ComputeDeltaA)
+									.OrderBy(entry => entry.Item2)
+									.First().Item1.Item1;
+								string tieSize = PrilaFens.WinMain.winMainThis.EtabsData.Stories
+									.Select(createState.ComputeDeltaB)
+									.OrderBy(DelegateCache.Selectors.ScoreOf)
+									.First().Item1.Item1;
+								if (createState.Origin.IsCircular)
+								{
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetCircle(section.asqt(), section.asrj(), section.asqx(), -1, string.Empty, string.Empty);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.aozk(), record.alpj.aozm(), record.alpj.aozo(), record.alpj.aozq(), record.alpj.aozs(), record.alpj.aozu(), record.alpj.aozw(), record.alpj.aozy(), rebarSize, tieSize, record.alpj.apae(), record.alpj.apag(), record.alpj.apai(), false);
+								}
+								else
+								{
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(section.asqt(), section.asrj(), section.asqx(), section.asqz(), -1, string.Empty, string.Empty);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.aozk(), record.alpj.aozm(), record.alpj.aozo(), record.alpj.aozq(), record.alpj.aozs(), record.alpj.aozu(), record.alpj.aozw(), record.alpj.aozy(), rebarSize, tieSize, record.alpj.apae(), record.alpj.apag(), record.alpj.apai(), false);
+								}
+							}
+						}
+						PrilaFens.WinMain.etabs_cSapModel2020.FrameObj.SetSection(chosen.Item2[entryIndex].Item4, section.asqt(), CSiAPIv1.eItemType.Objects, 0d, 0d);
+					}
+				}
+			}
+			#endregion
+
+			#region Update table
+			// The editable table is changed only when a changed section is flagged visible. Rows
+			// are walked one record at a time by stepping through the flat array by the field
+			// count, and only the value column of matching rows is rewritten.
+			if (changedSections.Any(DelegateCache.Selectors.IsVisible))
+			{
+				var table = new TableEditContext();
+				string groupName = string.Empty;
+				int tableVersion = 0;
+				string[] fieldKeys = null;
+				int recordCount = 0;
+				table.aloz = null;
+				if (model.DatabaseTables.GetTableForEditingArray(StringDecoder.GetString2(994780111), groupName, ref tableVersion, ref fieldKeys, ref recordCount, ref table.aloz) == 0)
+				{
+					table.alpa = fieldKeys.Select(DelegateCache.Selectors.MakePair).First(DelegateCache.Selectors.MatchesFirstKey).Item2;
+					int valueColumn = fieldKeys.Select(DelegateCache.Selectors.MakeEntry).Where(DelegateCache.Selectors.MatchesSecondKey).FirstOrDefault().Item2;
+					fieldKeys.Select((key, index) => (key, index)).First(DelegateCache.Selectors.MatchesThirdKey);
+					table.alpb = 0;
+					while (table.alpb < table.aloz.Length)
+					{
+						var match = new MatchHolder();
+						match.alpe = changedSections.Where(table.alpd).FirstOrDefault();
+						if (match.alpe != null)
+						{
+							string storyName = PrilaFens.WinMain.winMainThis.EtabsData.Stories
+								.Select(match.alpf)
+								.OrderBy(DelegateCache.Selectors.ScoreValue)
+								.First().Item1.Item1;
+							table.aloz[table.alpb + valueColumn] = storyName;
+						}
+						table.alpb = table.alpb + fieldKeys.Length;
+					}
+					model.DatabaseTables.SetTableForEditingArray(StringDecoder.GetString2(994780111), ref tableVersion, ref fieldKeys, recordCount, ref table.aloz);
+					int fatalErrors = 0;
+					int errorMessages = 0;
+					int warningMessages = 0;
+					int infoMessages = 0;
+					string importLog = string.Empty;
+					model.DatabaseTables.ApplyEditedTables(true, ref fatalErrors, ref errorMessages, ref warningMessages, ref infoMessages, ref importLog);
+				}
+			}
+			#endregion
+
+			model.File.Save(string.Empty);
+
+			#region Design preferences
+			string designCode = string.Empty;
+			PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.GetCode(ref designCode);
+			if (adjustDesignPreferences)
+			{
+				if (designCode == StringDecoder.GetString2(994705089))
+				{
+					// Preference items 1 and 2 are forced to 72 and 33 for the two supported
+					// codes. Each value is written only when it differs from the target. Any other
+					// code is left as it is.
+					double firstPreference = 72d;
+					PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_14.GetPreference(1, ref firstPreference);
+					if (firstPreference != 72d)
+					{
+						PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_14.SetPreference(1, 72d);
+					}
+					double secondPreference = 33d;
+					PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_14.GetPreference(2, ref secondPreference);
+					if (secondPreference != 33d)
+					{
+						PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_14.SetPreference(2, 33d);
+					}
+				}
+				else if (designCode == StringDecoder.GetString2(994705029))
+				{
+					double firstPreference = 72d;
+					PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_19.GetPreference(1, ref firstPreference);
+					if (firstPreference != 72d)
+					{
+						PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_19.SetPreference(1, 72d);
+					}
+					double secondPreference = 33d;
+					PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_19.GetPreference(2, ref secondPreference);
+					if (secondPreference != 33d)
+					{
+						PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.ACI318_19.SetPreference(2, 33d);
+					}
+				}
+			}
+			#endregion
+
+			#region Analyze and design
+			bool runAnalysis = atkl(EnabledFlag);
+			if (runAnalysis)
+			{
+				// Failures during analysis or design are swallowed, so the save, the reporting of
+				// unassigned frames and the data restore below still run.
+				try
+				{
+					if (!worker.ReportIndentedMessage(StringDecoder.GetString2(994780404), level, true))
+					{
+						return;
+					}
+					PrilaFens.WinMain.etabs_cSapModel2020.Analyze.RunAnalysis();
+					PrilaFens.WinMain.etabs_cSapModel2020.SelectObj.ClearSelection();
+					if (!worker.ReportIndentedMessage(StringDecoder.GetString2(994780327), level, true))
+					{
+						return;
+					}
+					PrilaFens.WinMain.etabs_cSapModel2020.DesignConcrete.StartDesign();
+					PrilaFens.WinMain.winMainThis.ReadEtabsData2(true, true, false, false, null, level, false, false, false);
+					var designedTotals = PrilaFens.WinMain.winMainThis.CalcRebars(true, false, false);
+					double designedTotal = Math.Round(designedTotals.Item1, 2);
+					if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067618) + designedTotal.ToString() + StringDecoder.GetString2(995067115), level, false))
+					{
+						// When the user cancels at this point, the earlier data snapshot is
+						// restored unless new data is to be kept. A missing snapshot always forces
+						// the new data to be kept.
+						if (!keepNewData)
+						{
+							PrilaFens.WinMain.winMainThis.etabsData = savedData;
+						}
+						return;
+					}
+					IEnumerable<string> designedLabels = PrilaFens.WinMain.winMainThis.EtabsData.Sections
+						.Where(projector.MatchesPointsOnly)
+						.GroupBy(DelegateCache.Selectors.PointOf)
+						.Select(DelegateCache.Selectors.SortByDepth)
+						.ToList()
+						.Select(group => string.Join<char>(StringDecoder.GetString2(994823885), group.SelectMany(row => DelegateCache.Selectors.ConcatLabel2(row))))
+						.Distinct();
+					if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995068227) + designedLabels.Count().ToString(), level, false))
+					{
+						if (!keepNewData)
+						{
+							PrilaFens.WinMain.winMainThis.etabsData = savedData;
+						}
+						return;
+					}
+				}
+				catch
+				{
+				}
+			}
+			else if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995068198), level, false))
+			{
+				if (!keepNewData)
+				{
+					PrilaFens.WinMain.winMainThis.etabsData = savedData;
+				}
+				return;
+			}
+			#endregion
+
+			if (CollectionHelpers.dnb(unassigned))
+			{
+				worker.ReportIndentedMessage(StringDecoder.GetString2(995068029), level, true);
+				model.File.Save(string.Empty);
+				// Frames that received no section are left selected in the model so they can be
+				// found after the run.
+				foreach (string frameName in unassigned)
+				{
+					model.FrameObj.SetSelected(frameName, true, CSiAPIv1.eItemType.Objects);
+				}
+				model.View.RefreshView(0, false);
+			}
+			else
+			{
+				model.File.Save(string.Empty);
+				model.View.RefreshView(0, false);
+				worker.ReportIndentedMessage(StringDecoder.GetString2(995068780), level, true);
+			}
+		}
+
+		// This runs on every normal exit path through this block, so the data read for the
+		// optimization does not replace the earlier data unless the user asked to keep it.
+		if (!keepNewData)
+		{
+			PrilaFens.WinMain.winMainThis.etabsData = savedData;
+		}
+
+		#region Export results
+		bool exportResults = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ActiveFlag });
+		if (exportResults)
+		{
+			var reader = PrilaFens.WinMain.building.CM.fyf().Where(DelegateCache.Selectors.IsStored).FirstOrDefault() as ArgumentPairReader;
+			if (reader != null)
+			{
+				BuildPass pass = default(BuildPass);
+				reader.ProcessModelResults(PrilaFens.WinMain.etabs_cSapModel2020, out ExportDataSet exportData, false, false, true, pass);
+				ArgumentPairReader.GetUnitConversionFactors(PrilaFens.WinMain.etabs_cSapModel2020, out double firstFactor, out double secondFactor);
+				ArgumentPairReader.LoadFrameSegments(PrilaFens.WinMain.etabs_cSapModel2020, firstFactor, secondFactor, out exportData.segmentLabels, pass);
+				ArgumentPairReader.ReadAreaPolygonsCsi(PrilaFens.WinMain.etabs_cSapModel2020, firstFactor, secondFactor, out exportData.polylinePoints);
+				reader.MatchSegmentBounds(exportData.segmentLabels, exportData.vectorData, true, false);
+				reader.AssignRegionLabels(exportData.polylinePoints);
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Text;
+using System.Windows;
+
+internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop.DUDUI, CalcerInterop.DUPTMUI
+{
+    private DoublePropertyItem[] items;
+
+    /// <summary>
+    /// Detaches the change handlers from each item's source. Every item must be an
+    /// AlignmentProperty, or the foreach cast throws.
+    /// </summary>
+    void CalcerInterop.DUDUI.Reset()
+    {
+        foreach (AlignmentProperty item in items)
+        {
+            if (item.GetSource() != null)
+            {
+                var obj = item.GetSource() as NotifyingSource;
+                if (obj!=null)
+                {
+                    WeakEventManager<NotifyingSource, EventArgs>.RemoveHandler(obj, StringDecoder.GetString(994827604), OnSourceChanged);
+                    WeakEventManager<NotifyingSource, EventArgs>.RemoveHandler(obj, StringDecoder.GetString(994827617), OnSourceChanged);
+                }
+            }
+        }
+    }
+/// <summary>
+/// The composite is valid only when every item is valid; with no items it counts as valid.
+/// </summary>
+override internal bool IsValid()
+{
+        foreach (var item in items)
+        {
+            if (!item.IsValid())
+            {
+                return false;
+            }
+        }
+        return true;
+}
+    override public string ValueString
+    {
+        // Shows the shared value only when all items agree; mixed values give an empty string, and
+        // no items also give an empty string.
+        get
+        {
+            if (items.Length==0)
+            {
+                return string.Empty;
+            }
+            string first = items[0].ValueString;
+            if (first == null)
+            {
+                // A null first value is returned as null before any comparison, because the Equals
+                // call below would otherwise throw.
+                return null;
+            }
+            foreach (var item in items)
+            {
+                if (!first.Equals(item.ValueString))
+                {
+                    return string.Empty;
+                }
+            }
+            return first;
+        }
+        set
+        {
+            // Writes are dropped while a transaction is running, so nested edits don't start their
+            // own commit.
+            if (Transaction.IsBusy())
+            {
+                return;
+            }
+            foreach (var item in items)
+            {
+                // Each item is suspended during its own write so that it doesn't commit
+                // separately; the whole edit is then committed once below.
+                item.SetSuspended(true);
+                item.ValueString = value;
+                item.SetSuspended(false);
+            }
+            Transaction.SetDescription("1BNU7T6BV2ZPA74XT667DBX0LGCAF.NOPUCE8O5UEF3XJOHX5D1O.GBX9103M3ZVA6B8MSL33Z3GA72HEMBZVQ!S0LEDKB62O2Z8L6K813K2F37V157A5J3O" + GetDisplayName());
+            Transaction.Commit();
+        }
+    }
+    override public object Value
+    {
+        get
+        {
+            if (items.Length == 0)
+            {
+                return null;
+            }
+            // Dynamic dispatch lets Equals run on the runtime type of the boxed value. A mismatch
+            // gives null, meaning mixed values.
+            dynamic first = items[0].Value;
+            if (first == null)
+            {
+                return null;
+            }
+            foreach (var item in items)
+            {
+                if (!first.Equals(item.Value))
+                {
+                    return null;
+                }
+            }
+            return first;
+        }
+        set
+        {
+            if (Transaction.IsBusy())
+            {
+                return;
+            }
+            foreach (var item in items)
+            {
+                item.SetSuspended(true);
+                item.Value = value;
+                item.SetSuspended(false);
+            }
+            Transaction.SetDescription("1BNU7T6BV2ZPA74XT667DBX0LGCAF.NOPUCE8O5UEF3XJOHX5D1O.GBX9103M3ZVA6B8MSL33Z3GA72HEMBZVQ!S0LEDKB62O2Z8L6K813K2F37V157A5J3O" + GetDisplayName());
+            Transaction.Commit();
+        }
+    }
+    override internal int GetOrdinal() => 0;
+    override internal string GetCategory() => string.Empty;
+    override internal string GetSuffix() => string.Empty;
+    override internal string GetHelpText() => string.Empty;
+}

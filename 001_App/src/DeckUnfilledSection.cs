@@ -1,0 +1,478 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[Serializable]
+internal sealed class DeckUnfilledSection : CalcElementBase
+{
+    /// <summary>
+    /// enabled and size default to true and 30. size goes to the base class, and enabled is stored
+    /// under EnabledKey.
+    /// </summary>
+    internal DeckUnfilledSection(
+        dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, 
+        AnnotationToolCommand command, 
+        string name, 
+        dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd source, 
+        Dimension dimension, 
+        bool enabled = true, 
+        double size = 30.0) : base(context, command, name, size, source, dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.Section)
+    {
+        // These literals are the starting input values. GetAstNodes and BuildResultRecord read
+        // Thickness, FlangeWidth, WebThickness, Area and Tolerance back through their keys, so
+        // changing a default here changes the computed thickness.
+        this.SetCalcerLiteral(EnabledKey, false, enabled);
+        // The label is set at construction, so ApplyValues shows the label row unless the label is
+        // later cleared to null or empty.
+        this.SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994639179));
+        this.SetCalcerLiteral(Scale, false, dimension);
+        this.SetCalcerLiteral(Thickness, false, 7.0);
+        this.SetCalcerLiteral(FlangeWidth, false, 17.5);
+        this.SetCalcerLiteral(WebThickness, false, 12.5);
+        this.SetCalcerLiteral(Area, false, 30.0);
+        this.SetCalcerLiteral(Tolerance, false, 0.1);
+        this.SetCalcerLiteral(Ratio, false, 2.0);
+        this.SetCalcerLiteral(Radius, false, 15.0);
+        this.SetCalcerLiteral(Length, false, 4000.0);
+
+        new dje_zHRYAA4R28AB6LK6CHPXLZTPQV7E57FX3CX8GXRM3MUXG828HDESYHCUR8RX3A6AVNUBMMLUN_ejd(this.atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
+        new TaperedSectionRow(this.atkg(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
+    }
+
+    internal static readonly TypedValueNode Thickness = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639200)), StringDecoder.GetString(994639125), StringDecoder.GetString(994639139), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
+
+    internal static readonly TypedValueNode FlangeWidth = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639233)), StringDecoder.GetString(994639290), StringDecoder.GetString(994638937), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
+
+    internal static readonly TypedValueNode WebThickness = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994638970)), StringDecoder.GetString(994638895), StringDecoder.GetString(994639055), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
+
+    internal static readonly TypedValueNode Area = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639080)), StringDecoder.GetString(994639005), StringDecoder.GetString(994639013), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
+
+    /// <summary>
+    /// Tolerance and Length use their own command values. The other numeric inputs use Standard.
+    /// </summary>
+    internal static readonly TypedValueNode Tolerance = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639690)), StringDecoder.GetString(994639743), StringDecoder.GetString(994639616), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.agqt, null, null);
+
+    internal static readonly TypedValueNode Ratio = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639667)), StringDecoder.GetString(994637070), StringDecoder.GetString(994637072), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
+
+    internal static readonly TypedValueNode Radius = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639844)), StringDecoder.GetString(994639769), StringDecoder.GetString(994637244), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
+
+    internal static readonly TypedValueNode Length = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639805)), StringDecoder.GetString(994636814), StringDecoder.GetString(994636842), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.agqx, null, null);
+
+    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Scale = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(DeckUnfilledSection), null, false, false);
+
+    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EnabledKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
+
+    protected override void ApplyValues(
+        Dictionary<object, Dialogs.DUPI> values)
+    {
+        this.atkd(base.__n86c0740e53e46fc064f1f3b0());
+        string label = base.atkl(CalcerKeys2.Label2) as string;
+        // A null label and an empty label are treated alike, and either one skips the label row.
+        if (label != null && label != string.Empty)
+        {
+            this.atkd(base.__n8de34750f79f951bf404276e());
+        }
+        this.atkd(this.CreateView());
+        this.atkd(base.__n4e5751d054e65b50b2e6f2b0());
+        this.atkd(this.BuildSourceItems());
+        this.atkd(this.CreateSecondKindList());
+        this.atkd(this.BuildEnabledItem());
+        this.atkd(this.CreateSummaryCalcer());
+        // Method names and keys do not match one to one. CreateSpacingItem edits Thickness,
+        // CreateDepthItem edits Area, CreateOffsetItem edits Radius, and CreateCapacityItem edits
+        // Length.
+        this.atkd(this.CreateSpacingItem());
+        this.atkd(this.CreateFlangeWidthItem());
+        this.atkd(this.CreateWebThicknessItem());
+        this.atkd(this.CreateDepthItem());
+        this.atkd(this.CreateToleranceItem());
+        this.atkd(this.CreateRatioItem());
+        this.atkd(this.CreateOffsetItem());
+        this.atkd(this.CreateCapacityItem());
+        this.atkd(this.CreateTotalCalcer());
+    }
+
+    internal AlignmentProperty BuildEnabledItem()
+    {
+        return AlignmentProperty.CreateAligned(
+            EnabledKey, 
+            EnabledKey, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            false, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null, 
+            false, 
+            System.Windows.HorizontalAlignment.Left);
+    }
+
+    /// <summary>
+    /// Only entries of the linked section type are offered under Shape. GetAstNodes casts the
+    /// chosen entry to ConvertedValue and reads its properties.
+    /// </summary>
+    internal override CalcItem<ConvertedValue> BuildSourceItems()
+    {
+        return CalcItem<ConvertedValue>.GetOrCreate(
+            false, 
+            CalcElementBase.Shape, 
+            CalcElementBase.Shape, 
+            this,  
+            false, 
+            true, 
+            ((IEnumerable<ConvertedValue>)this.aqox().BuildCalcList()).Where(item => (object)item is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd), 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            false, 
+            StringDecoder.GetString(994812518), 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    /// <summary>
+    /// Only Dimension entries are offered under Scale, matching the Dimension given to the
+    /// constructor.
+    /// </summary>
+    internal CalcItem<ConvertedValue> CreateSecondKindList()
+    {
+        return CalcItem<ConvertedValue>.GetOrCreate(
+            false, 
+            Scale, 
+            Scale, 
+            this, 
+            false, 
+            true, 
+            ((IEnumerable<ConvertedValue>)this.aqox().BuildCalcList()).Where(item => (object)item is Dimension), 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            false, 
+            StringDecoder.GetString(994812518), 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateSpacingItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            Thickness, 
+            Thickness, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateFlangeWidthItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            FlangeWidth, 
+            FlangeWidth, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateWebThicknessItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            WebThickness, 
+            WebThickness, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateDepthItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            Area, 
+            Area, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateToleranceItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            Tolerance, 
+            Tolerance, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateRatioItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            Ratio, 
+            Ratio, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateOffsetItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            Radius, 
+            Radius, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal DoublePropertyItem CreateCapacityItem()
+    {
+        return DoublePropertyItem.GetOrCreate(
+            Length, 
+            Length, 
+            this, 
+            false, 
+            true, 
+            ColumnMode.Wide, 
+            false, 
+            true, 
+            false, 
+            false, 
+            true, 
+            this.GetContext(), 
+            this.atel, 
+            ButtonStyle.Flat, 
+            null, 
+            false, 
+            null);
+    }
+
+    internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost host)
+    {
+        ValuePair wbcalcerEnv = new ValuePair(host, this);
+        // Each lookup follows the same rule: if the value cannot be resolved for this host, return
+        // an empty sequence rather than a partial result.
+        if (wbcalcerEnv.atop(CalcElementBase.Shape, out var o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        // These casts go through the dynamic binder. A resolved value that cannot convert to the
+        // target type throws at run time rather than taking the empty return.
+        ConvertedValue tce = (dynamic)o;
+        if (new ValuePair(host, tce).atop(OperatorKind.PrimaryProperty, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double tmHeight = (dynamic)o;
+        if (wbcalcerEnv.atop(Scale, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        Dimension dimension = (dynamic)o;
+        if (new ValuePair(host, dimension).atop(OperatorKind.PrimaryProperty, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double diameter = (dynamic)o;
+        if (wbcalcerEnv.atop(EntityRecord.CaptionCalcer, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double spacing = (dynamic)o;
+        if (wbcalcerEnv.atop(Thickness, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double thickness = (dynamic)o;
+        if (wbcalcerEnv.atop(FlangeWidth, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double flange = (dynamic)o;
+        if (wbcalcerEnv.atop(WebThickness, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double web = (dynamic)o;
+        if (wbcalcerEnv.atop(Area, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double width = (dynamic)o;
+        if (wbcalcerEnv.atop(Tolerance, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        double tolerance = (dynamic)o;
+        // w is negative when the CaptionCalcer value is below Thickness. The result then falls
+        // below Thickness.
+        double w = spacing - thickness;
+        // Effective thickness is the base thickness plus the extra depth w scaled by the mean of
+        // FlangeWidth and WebThickness over Area. With the defaults (7, 17.5, 12.5, 30) and a
+        // spacing of 17, w is 10 and the mean is 15, so the result is 7 + 10 * 15 / 30 = 12. Area
+        // is a divisor here, so an Area of zero gives an infinite or NaN result instead of an
+        // exception.
+        double cen_thick = thickness + w * (flange + web) / 2 / width;
+        // The check factor is read from the same shape that was resolved through Shape.
+        ValuePair checkEnv = new ValuePair(host, tce);
+        if (checkEnv.atop(OperatorKind.TertiaryProperty, out o) == false)
+        {
+            return Array.Empty<PropertyBag>();
+        }
+        // The tertiary property of the linked shape scales the effective thickness in the checked
+        // column. For example, 12 with a factor of 1.1 reports 13.2.
+        double exCheck = (dynamic)o;
+        // Base nodes are added only after every lookup above succeeds. A single failed lookup
+        // drops this element from the report entirely, including the base nodes.
+        var astList = new List<PropertyBag>(base.GetAstNodes(host));
+        // The node carries the effective thickness and its scaled check value, plus two labelled
+        // text pairs. The second pair takes its text from the linked shape.
+        var tReq = new PropertyBag(StringDecoder.GetString(994821724), cen_thick, cen_thick * exCheck, new ValueTuple<string, string>[] { (StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), (StringDecoder.GetString(994796004), tce.__n8cdb06f69e5e6d68c21a84f8()) });
+        astList.Add(tReq);
+        return astList.ToArray();
+    }
+
+    /// <summary>
+    /// Builds the shaded shape shown for the result. It reads the inputs from the building model
+    /// rather than from a host environment, so it has no empty-result path.
+    /// </summary>
+    internal override ProfileItem BuildResultRecord()
+    {
+        var tdesc = this.GetCaption();
+        string userTitle = this.atkf();
+        // An empty user title is treated like a missing one, and the caption is kept.
+        if (userTitle != null && userTitle != string.Empty)
+        {
+            tdesc = userTitle;
+        }
+        // Each read is cast through the dynamic binder. A value of the wrong type throws here
+        // instead of falling back.
+        double spacing = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.CaptionCalcer });
+        double pressure = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.WidthCalcer });
+        double thickness = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Thickness });
+        double flange = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { FlangeWidth });
+        double web = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { WebThickness });
+        double width = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Area });
+        double tolerance = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Tolerance });
+        // EnabledKey is read as a bool and passed as the last builder argument.
+        bool calibWaived = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EnabledKey });
+        return new BandedMeshBuilder(
+            0.0, 
+            StringDecoder.GetString(994639530) + tdesc,
+            spacing, 
+            -1.0, 
+            pressure * 10000, 
+            System.Drawing.Color.FromArgb(255, 150, 150, 150),
+            thickness, 
+            flange, 
+            web, 
+            width, 
+            tolerance, 
+            calibWaived);
+    }
+}

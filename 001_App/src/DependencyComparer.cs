@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Orders nodes so a node sorts after any node it depends on; unrelated nodes compare equal, so
+/// this alone is not a full topological order.
+/// </summary>
+internal sealed class DependencyComparer : IComparer<DependencyNode>
+{
+    int IComparer<DependencyNode>.Compare(DependencyNode first, DependencyNode second)
+    {
+        if (first.DependsOn(second))
+        {
+            return 1;
+        }
+        if (second.DependsOn(first))
+        {
+            return -1;
+        }
+        return 0;
+    }
+}

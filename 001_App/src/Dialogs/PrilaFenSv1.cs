@@ -1,0 +1,16 @@
+namespace Dialogs
+{
+    using System;
+    internal interface DDDAFRD
+    {
+        /// <summary>
+        /// The parameter is object, so null or values of unrelated types may be passed.
+        /// </summary>
+        bool Matches(object p0);
+    }
+
+    internal interface IIdentifiable
+    {
+        Guid GetIdentifier();
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using Dialogs;
+
+[Serializable]
+internal sealed class Dimension : ConvertedValue
+{
+	/// <summary>
+	/// The alternate flag picks the type code and the unit system together, so a part never mixes
+	/// an alternate code with default units. The four sizes go straight to the base.
+	/// </summary>
+	internal Dimension(CalcerNode parent, AnnotationToolCommand command, string name, double sizeA, double sizeB, double sizeC, double sizeD, double x, double y, double z, double rotation, bool alternate) : base(parent, command, name, (alternate ? new CalcerTypeCode(CalcerTypeCodeValue.Alternate) : new CalcerTypeCode(CalcerTypeCodeValue.Default)), (alternate ? new CalcerUnitSystem(CalcerUnitSystemValue.Alternate) : new CalcerUnitSystem(CalcerUnitSystemValue.Default)), true, true, sizeA, sizeB, sizeC, sizeD)
+	{
+		base.SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(995075960));
+		// The Density literal starts at zero. The steel default of 0.00785 sits in the cell below,
+		// not in this literal.
+		base.SetCalcerLiteral(Dimension.Density, false, 0.0);
+		CalcerValue densityCell = new NumericCell(this, null, 0.00785);
+		CalcerValue densityValue = new ValueBase(this, null, string.Empty, new CalcerKey[]
+		{
+			Dimension.Density
+		});
+		// The tertiary property takes two sources: the fixed default cell and a value read through
+		// the Density key. Keep both in this order when editing.
+		new PropertyBinding(base.GetItem(OperatorKind.TertiaryProperty, false), OperatorKind.TertiaryProperty, new IValueSource[]
+		{
+			densityCell,
+			densityValue
+		});
+		// The position and rotation literals are set after the density binding, straight from the
+		// constructor arguments.
+		base.SetCalcerLiteral(Dimension.PositionX, false, x);
+		base.SetCalcerLiteral(Dimension.PositionY, false, y);
+		base.SetCalcerLiteral(Dimension.PositionZ, false, z);
+		base.SetCalcerLiteral(Dimension.Rotation, false, rotation);
+	}
+
+	/// <summary>
+	/// Copy constructor: every value comes from the source, which is how Duplicate builds its copy.
+	/// </summary>
+	internal Dimension(CalcerNode parent, AnnotationToolCommand command, string name, CalcerBase source) : base(parent, command, name, source)
+	{
+	}
+
+	internal static readonly TypedValueNode PositionX = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075871)), StringDecoder.GetString(995075888), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+
+	internal static readonly TypedValueNode PositionY = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995076094)), StringDecoder.GetString(995075987), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+
+	internal static readonly TypedValueNode PositionZ = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995076010)), StringDecoder.GetString(995075679), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+
+	internal static readonly TypedValueNode Rotation = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075665)), StringDecoder.GetString(995075594), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+
+	/// <summary>
+	/// Unlike the position and rotation nodes, Density is declared against OperatorKind and sits
+	/// under the Extended command.
+	/// </summary>
+	internal static readonly TypedValueNode Density = new TypedValueNode(typeof(OperatorKind), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075612)), StringDecoder.GetString(995075633), StringDecoder.GetString(995075803), StringDecoder.GetString(995074737)), AnnotationToolCommand.Extended, null, null);
+
+	/// <summary>
+	/// Always transient, whatever its values.
+	/// </summary>
+	internal override bool IsTransient()
+	{
+		return true;
+	}
+
+	internal override void Duplicate()
+	{
+		// The copy's name is the current name plus a suffix, made unique within Parent with
+		// numbering starting at 1.
+		new Dimension(GetParent(), GetCommand(), AnnotationToolCommand.GenerateUnique(Parent, base.GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
+	}
+
+	protected override void CollectDependencies(Dictionary<object, DependencyInfo> b)
+	{
+		// Base items are collected before this part's own five items.
+		base.CollectDependencies(b);
+		base.AddItem(this.CreateDensityItem());
+		base.AddItem(this.CreatePositionXItem());
+		base.AddItem(this.CreatePositionYItem());
+		base.AddItem(this.CreatePositionZItem());
+		base.AddItem(this.CreateRotationItem());
+	}
+
+	/// <summary>
+	/// Each GetOrCreate call uses the node as both of its first two arguments.
+	/// </summary>
+	internal DoublePropertyItem CreatePositionXItem()
+	{
+		return DoublePropertyItem.GetOrCreate(Dimension.PositionX, Dimension.PositionX, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+	}
+
+	internal DoublePropertyItem CreatePositionYItem()
+	{
+		return DoublePropertyItem.GetOrCreate(Dimension.PositionY, Dimension.PositionY, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+	}
+
+	internal DoublePropertyItem CreatePositionZItem()
+	{
+		return DoublePropertyItem.GetOrCreate(Dimension.PositionZ, Dimension.PositionZ, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+	}
+
+	internal DoublePropertyItem CreateRotationItem()
+	{
+		return DoublePropertyItem.GetOrCreate(Dimension.Rotation, Dimension.Rotation, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+	}
+
+	internal override DoublePropertyItem CreateTertiaryElement()
+	{
+		return DoublePropertyItem.GetOrCreate(OperatorKind.TertiaryProperty, OperatorKind.TertiaryProperty, this, true, true, ColumnMode.Fill, false, true, false, false, false, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+	}
+
+	internal DoublePropertyItem CreateDensityItem()
+	{
+		return DoublePropertyItem.GetOrCreate(Dimension.Density, Dimension.Density, this, false, true, ColumnMode.Fill, false, true, false, false, false, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+	}
+}

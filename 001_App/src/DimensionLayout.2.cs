@@ -1,0 +1,258 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Dialogs;
+
+internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd
+{
+	internal void ArrangeAscending(IEnumerable<Candle> items, bool firstFlag, bool secondFlag)
+	{
+		bool flag = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhq);
+		if (!flag)
+		{
+			// Start from the smallest atza() value; each item then begins where the previous one's
+			// span ended, e.g. starts 0 and spans 3, 5 give starts 0 and 3, and the running total
+			// reaches 8.
+			double num = items.OrderBy((Candle z) => z.atza()).First<Candle>().atza();
+			foreach (Candle candle in (from z in items
+			orderby z.atza()
+			select z).ToArray<Candle>())
+			{
+				double num2 = candle.atzb();
+				IValueSource source;
+				bool flag4 = candle.__n333b7daca5b8fcc43e020b39(Candle.atys, out source);
+				if (flag4)
+				{
+					// Only items whose atys source is a NumericCell or the other literal type are
+					// overwritten; anything else keeps its own value.
+					bool flag5 = source is NumericCell || source is dje_zAD3EKA8E2A3R6RAUDKNT58CXDRMUN9GRFEAK6DTFFGCHS9Z_ejd;
+					if (flag5)
+					{
+						// The same start value goes into atys and atyt, and the item's own atzb()
+						// goes into atyv as its span.
+						candle.SetCalcerLiteral(Candle.atys, false, num);
+						candle.SetCalcerLiteral(Candle.atyt, false, num);
+						candle.SetCalcerLiteral(Candle.atyv, false, num2);
+					}
+				}
+				// The running total advances for every item, including ones whose source is not
+				// written, so later items still keep their place after a skipped one.
+				num += num2;
+			}
+		}
+	}
+
+	internal void ArrangeDescending(IEnumerable<Candle> items, bool firstFlag, bool secondFlag)
+	{
+		// ArrangeDescending returns at once on a null or empty list; ArrangeAscending has no such
+		// check, and First() throws on an empty list there.
+		bool flag = items == null || Enumerable.Count<Candle>(items) == 0;
+		if (!flag)
+		{
+			bool flag3 = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhq);
+			if (!flag3)
+			{
+				// Walking from the largest atyz() downwards, each item's span is the gap up to the
+				// item above it, e.g. values 200, 100, 0 give spans 0, 100, 100, and the top item
+				// always gets 0.
+				double num = items.OrderBy((Candle @as) => @as.atyz()).Last<Candle>().atyz();
+				double num2 = num;
+				foreach (Candle candle in (from @as in items
+				orderby @as.atyz() descending
+				select @as).ToArray<Candle>())
+				{
+					num2 = candle.atyz();
+					// num holds the previous, larger value, so num3 is never negative after the
+					// descending sort.
+					double num3 = num - num2;
+					IValueSource source;
+					bool flag5 = candle.__n333b7daca5b8fcc43e020b39(Candle.atys, out source);
+					if (flag5)
+					{
+						bool flag6 = source is NumericCell || source is dje_zAD3EKA8E2A3R6RAUDKNT58CXDRMUN9GRFEAK6DTFFGCHS9Z_ejd;
+						if (flag6)
+						{
+							candle.SetCalcerLiteral(Candle.atyu, false, num3);
+							candle.SetCalcerLiteral(Candle.atyv, false, num3);
+							candle.SetCalcerLiteral(Candle.atyt, false, num2);
+						}
+					}
+					// The current value becomes the upper bound for the next, smaller item.
+					num = num2;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Registers the lists in a fixed order: the akib() list, each measure from the provider, the
+	/// akic() list, the two sorted lists, then the two merged views.
+	/// </summary>
+	protected override void __n7ad289ca917183da475b037a(Dictionary<object, DUPI> b)
+	{
+		this.atkd(this.akib());
+		foreach (DUPI i in this.measureProvider.ajcr())
+		{
+			this.atkd(i);
+		}
+		this.atkd(this.akic());
+		this.atkd(this.CreateFirstSeriesList());
+		this.atkd(this.CreateDetailRowsList());
+		// Each merged view joins a sorted Candle list with its CandlePair list, so edits to either
+		// show up in one grid.
+		this.atkd(this.CreateFirstMergedList());
+		this.atkd(this.CreateDetailMergedList());
+	}
+
+	public SortedObservableList<Candle> CreateFirstSeriesList()
+	{
+		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622017)), StringDecoder.GetString(994622074), StringDecoder.GetString(994622074), StringDecoder.GetString(994621955), null), this.FirstSeries, true, this.atel, false, false, ViewMode.Grid, this.GetFirstSeriesCommands(), null, DimensionLayout.DelegateCache.ItemSizeB ?? (DimensionLayout.DelegateCache.ItemSizeB = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercent)), null, false);
+	}
+
+	public SortedObservableList<Candle> CreateDetailRowsList()
+	{
+		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994621990)), StringDecoder.GetString(994622171), StringDecoder.GetString(994622171), StringDecoder.GetString(994621955), null), this.DetailRows, true, this.atel, false, false, ViewMode.Grid, this.GetDetailRowsCommands(), null, DimensionLayout.DelegateCache.ItemOffsetA ?? (DimensionLayout.DelegateCache.ItemOffsetA = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercentAlt)), null, false);
+	}
+
+	public SortedObservableList<CandlePair> CreateLeaderList()
+	{
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.dje_zEFJUS5R55KMAZGQ_ejd, true, this.atel, false, false, ViewMode.Grid, this.aqub(), null, null, null, false);
+	}
+
+	public SortedObservableList<CandlePair> CreateExtraLeaderList()
+	{
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, this.atel, false, false, ViewMode.Grid, this.aquc(), null, null, null, false);
+	}
+
+	internal MergedCollection<GridRow> CreateFirstMergedList()
+	{
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, this.atel, false, this.aqub(), null, null, new IEnumerable<GridRow>[]
+		{
+			this.FirstSeries,
+			this.dje_zEFJUS5R55KMAZGQ_ejd
+		});
+	}
+
+	internal MergedCollection<GridRow> CreateDetailMergedList()
+	{
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, this.atel, false, this.aquc(), null, null, new IEnumerable<GridRow>[]
+		{
+			this.DetailRows,
+			this.ExtraLeaderItems
+		});
+	}
+
+	private ItemCommand[] GetFirstSeriesCommands()
+	{
+		return new ItemCommand[]
+		{
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622968)), StringDecoder.GetString(994622893), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnAddFirstSeries), StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622907)), StringDecoder.GetString(994622572), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnFirstSeriesSecondary), StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622586)), StringDecoder.GetString(994648003), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
+		};
+	}
+
+	private ItemCommand[] GetDetailRowsCommands()
+	{
+		return new ItemCommand[]
+		{
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622511)), StringDecoder.GetString(994622656), string.Empty, string.Empty, null), delegate(IEnumerable items)
+			{
+				this.AddDetailRowsItem();
+				// Name the undo step first, then refresh the view, the same order the other
+				// commands use.
+				this.atfd().aubo(StringDecoder.GetString(994623341));
+				this.atfd().aube();
+			}, StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622702)), StringDecoder.GetString(994622595), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDetailSecondary), StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622633)), StringDecoder.GetString(994648003), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
+		};
+	}
+
+	private void OnAddFirstSeries(IEnumerable items)
+	{
+		this.AddFirstSeriesItem();
+		this.atfd().aubo(StringDecoder.GetString(994623298));
+		this.atfd().aube();
+	}
+
+	private void OnFirstSeriesSecondary(IEnumerable items)
+	{
+		this.aqtz();
+		this.atfd().aubo(StringDecoder.GetString(994623298));
+		this.atfd().aube();
+	}
+
+	private void OnDetailSecondary(IEnumerable items)
+	{
+		this.aqua();
+		this.atfd().aubo(StringDecoder.GetString(994623341));
+		this.atfd().aube();
+	}
+
+	private void OnDeleteItems(IEnumerable items)
+	{
+		// Keep the undo position so a failure part way through a delete rolls back the items
+		// already removed.
+		int num = this.atfd().aubi();
+		try
+		{
+			foreach (object obj in items)
+			{
+				dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd item = obj as dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd;
+				// Entries for which atet() is true are skipped, and non-matching objects are
+				// ignored rather than reported.
+				bool flag2 = item != null && !item.atet();
+				if (flag2)
+				{
+					item.atfc();
+				}
+			}
+		}
+		catch
+		{
+			this.atfd().auca(num);
+			return;
+		}
+		this.atfd().aubo(StringDecoder.GetString(994623356));
+		this.atfd().aube();
+	}
+
+	internal void AddFirstSeriesItem()
+	{
+		// The combined rows of all four lists are handed to agum when the new item is built.
+		IEnumerable<GridRow> enumerable = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.dje_zEFJUS5R55KMAZGQ_ejd), this.ExtraLeaderItems);
+		bool flag = Enumerable.Count<Candle>(this.FirstSeries) > 0;
+		if (flag)
+		{
+			// A new item is placed 100 above the current highest atyz(), e.g. after 0 and 100 it
+			// goes at 200; an empty list starts it at 0.
+			new Candle(this.FirstSeries, this.aqox(), this, AnnotationToolCommand.agum(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, (Candle b) => b.atyz())).atyz() + 100.0, 0.0, true, AggregateMode.Series);
+		}
+		else
+		{
+			new Candle(this.FirstSeries, this.aqox(), this, AnnotationToolCommand.agum(enumerable), 0.0, 0.0, true, AggregateMode.Series);
+		}
+		// Rearranging after the add recomputes every span, so the new item gets a span of 0 and
+		// the one below it gets the 100 gap.
+		this.ArrangeDescending(this.FirstSeries, false, false);
+	}
+
+	internal void AddDetailRowsItem()
+	{
+		IEnumerable<GridRow> enumerable = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.dje_zEFJUS5R55KMAZGQ_ejd), this.ExtraLeaderItems);
+		bool flag = Enumerable.Count<Candle>(this.DetailRows) > 0;
+		if (flag)
+		{
+			// Same placement rule as the first series, but the item is created with
+			// AggregateMode.None.
+			new Candle(this.DetailRows, this.aqox(), this, AnnotationToolCommand.agum(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, (Candle b) => b.atyz())).atyz() + 100.0, 0.0, true, AggregateMode.None);
+		}
+		else
+		{
+			new Candle(this.DetailRows, this.aqox(), this, AnnotationToolCommand.agum(enumerable), 0.0, 0.0, true, AggregateMode.None);
+		}
+		this.ArrangeDescending(this.DetailRows, false, false);
+	}
+}

@@ -1,0 +1,172 @@
+using PrilaFens;
+using Dialogs;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+[Serializable]
+internal sealed partial class DimensionLayout : AnnotationEntity {
+    private readonly Openings openings;
+
+    internal Calcer2<Candle> FirstSeries;
+    internal Calcer2<Candle> DetailRows;
+    internal Calcer2<CandlePair> LeaderItems;
+    internal Calcer2<CandlePair> ExtraLeaderItems;
+    private CalcerHolder<int> _EjectIsUpdateFirstSeries;
+    private CalcerHolder<int> _EjectIsUpdateDetailRows;
+
+    internal DimensionLayout(ModelNode parent, AnnotationToolCommand command, string name, int mode, double size, int count, double gap, double xlocaloff, double ylocaloff, double zlocaloff, params ICalcerHost[] uds) :
+        base(parent, command, name, uds) {
+        FirstSeries = new Calcer2<Candle>(this, true, GetContext());
+        DetailRows = new Calcer2<Candle>(this, true, GetContext());
+        LeaderItems = new Calcer2<CandlePair>(this, true, GetContext());
+        ExtraLeaderItems = new Calcer2<CandlePair>(this, true, GetContext());
+        _EjectIsUpdateFirstSeries = new CalcerHolder<int>(this, GetContext(), false, false);
+        _EjectIsUpdateDetailRows = new CalcerHolder<int>(this, GetContext(), false, false);
+        openings = new Openings(this, GetOwner(), null, xlocaloff, ylocaloff, null, 0, true, false, true, null, false, false, zlocaloff);
+    }
+
+    internal static readonly TypedValueNode XMetadata = new TypedValueNode(typeof(DimensionLayout), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994622459)), StringDecoder.GetString(994826535), string.Empty, StringDecoder.GetString(994655651), default((bool, byte, byte, byte, byte)?)), AnnotationToolCommand.Standard3, null, null);
+    internal static readonly TypedValueNode YMetadata = new TypedValueNode(typeof(DimensionLayout), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994622380)), StringDecoder.GetString(994826559), string.Empty, StringDecoder.GetString(994655651), default((bool, byte, byte, byte, byte)?)), AnnotationToolCommand.Standard3, null, null);
+
+    internal override DescriptorNode[] GetDescriptors() {
+        return new DescriptorNode[] { XMetadata, YMetadata };
+    }
+
+    internal Openings GetPrimaryLink() => openings;
+
+    internal override IEnumerable<object> GetLinks() {
+        return new Openings[] { openings };
+    }
+
+    internal override void ContributeBlocks(BuildOptions b) {
+        base.ContributeBlocks(b);
+
+        bool changed = false;
+        bool visible = GetCalcerValue(IsVisibleDescriptor);
+        bool locked = GetCalcerValue(IsLockedDescriptor);
+        // The lock flag always mirrors visibility. The change is only recorded here, so each exit
+        // path below raises one notification at most.
+        if (visible != locked) {
+            SetCalcerLiteral(IsLockedDescriptor, false, visible);
+            changed = true;
+        }
+
+        if (!visible) {
+            bool replaced = false;
+            foreach (var edge in FirstSeries.ToArray()) {
+                // A formula-driven row value is replaced by its current number. Rows already
+                // holding a NumericCell or ConstantCell are left as they are.
+                if (edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) && !(d1 is NumericCell) && !(d1 is ConstantCell)) {
+                    double value = edge.GetCalcerValue(Candle.ValueDescriptor);
+                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, value);
+                    replaced = true;
+                }
+            }
+            foreach (var edge in DetailRows.ToArray()) {
+                if (edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) && !(d1 is NumericCell) && !(d1 is ConstantCell)) {
+                    double value = edge.GetCalcerValue(Candle.ValueDescriptor);
+                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, value);
+                    replaced = true;
+                }
+            }
+            // Re-lay the rows after freezing, then store the new hash so the next pass does not
+            // treat the frozen values as a row change.
+            if (replaced) {
+                Treat(FirstSeries, false, false);
+                _EjectIsUpdateFirstSeries.SetValue(FirstSeries.StripeHash());
+                if (changed) NotifyChanged();
+                return;
+            }
+        }
+
+        if (visible) {
+            if (changed) NotifyChanged();
+            return;
+        }
+
+        // A stored hash that differs from the current StripeHash means the rows changed since the
+        // last layout. The method returns after one re-layout, so DetailRows are checked on a
+        // later pass.
+        if (_EjectIsUpdateFirstSeries.GetValue() != FirstSeries.StripeHash()) {
+            Treat(FirstSeries, false, false);
+            _EjectIsUpdateFirstSeries.SetValue(FirstSeries.StripeHash());
+            if (changed) NotifyChanged();
+            return;
+        }
+
+        if (_EjectIsUpdateDetailRows.GetValue() != DetailRows.StripeHash()) {
+            Treat(DetailRows, false, false);
+            _EjectIsUpdateDetailRows.SetValue(DetailRows.StripeHash());
+            if (changed) NotifyChanged();
+            return;
+        }
+
+        bool first = true;
+        // Rows are walked from the highest RateB down. Each branch breaks after a single
+        // adjustment, so one pass changes at most one row per series.
+        var a0 = FirstSeries.OrderByDescending(c => c.GetRateB()).ToArray();
+        for (int i = 0; i < a0.Length; i++) {
+            var edge = a0[i];
+            if (edge.GetScaleA() != edge.GetScaleB()) {
+                // The top row's scale is pinned to 0. A later row with a scale of zero or below
+                // takes its ScaleB instead.
+                if (first && edge.GetScaleA() != 0d) {
+                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, 0d);
+                    break;
+                } else if (!first && edge.GetScaleA() <= 0d) {
+                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, edge.GetScaleB());
+                    break;
+                }
+                TreatScale(FirstSeries, WinMain.glueToGridLines, false);
+                break;
+            } else if (edge.GetRateA() != edge.GetRateB()) {
+                // Another row already has the same RateA. Only a row whose value is a plain number
+                // is moved back to its RateB. A missing or formula-driven value stops the walk
+                // unchanged.
+                if (FirstSeries.Where(c => c != edge && c.GetRateA() == edge.GetRateA()).Any()) {
+                    if (!edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) || !(d1 is NumericCell) && !(d1 is ConstantCell))
+                        break;
+                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, edge.GetRateB());
+                    break;
+                }
+                Treat(FirstSeries, WinMain.glueToGridLines, false);
+                break;
+            }
+            // A row whose A and B scale and rate both match needs nothing, so the walk moves to
+            // the next row.
+            first = false;
+        }
+
+        first = true;
+        var a1 = DetailRows.OrderByDescending(c => c.GetRateB()).ToArray();
+        for (int i = 0; i < a1.Length; i++) {
+            var edge = a1[i];
+            if (edge.GetScaleA() != edge.GetScaleB()) {
+                if (first && edge.GetScaleA() != 0d) {
+                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, 0d);
+                    break;
+                } else if (!first && edge.GetScaleA() <= 0d) {
+                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, edge.GetScaleB());
+                    break;
+                }
+                // Unlike FirstSeries, DetailRows pass true as the last argument to TreatScale and
+                // Treat.
+                TreatScale(DetailRows, WinMain.glueToGridLines, true);
+                break;
+            } else if (edge.GetRateA() != edge.GetRateB()) {
+                if (DetailRows.Where(c => c != edge && c.GetRateA() == edge.GetRateA()).Any()) {
+                    if (!edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) || !(d1 is NumericCell) && !(d1 is ConstantCell))
+                        break;
+                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, edge.GetRateB());
+                    break;
+                }
+                Treat(DetailRows, WinMain.glueToGridLines, true);
+                break;
+            }
+            first = false;
+        }
+
+        if (changed) NotifyChanged();
+    }
+}

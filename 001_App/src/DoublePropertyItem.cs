@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Security.Policy;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using devDept.Eyeshot.Entities;
+using DaDB.UI.PropertyItemValue;
+
+/// <summary>
+/// An editable numeric property row. The shown text is converted to and from a double through the
+/// unit result of its value node.
+/// </summary>
+internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IValueEditor, System.ComponentModel.INotifyDataErrorInfo, System.ComponentModel.INotifyPropertyChanged, Dialogs.IMatchable, Dialogs.DUPI
+{
+    private TypedValueNode Context;
+
+    internal DoublePropertyItem(object b, TypedValueNode e, Dialogs.ICalcerHost i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, Dialogs.DDDADGPUFT dx = null, bool dy = false)
+        : base(b, e, i, m, p, r, s, x, y, z, @as, by, da, df, @do, dx, dy)
+    {
+        Context = e;
+        // These base fields are set to this item, an empty string and the IDoubleForUI type.
+        nyv = this;
+        nyw = string.Empty;
+        nyx = typeof(IDoubleForUI);
+    }
+
+    string IDoubleForUI.Suffix => Suffix;
+
+    public string Suffix => ResultCache.GetOrCompute(Context).aymn();
+
+    string Dialogs.IValueEditor.ValueString
+    {
+        get => ValueString;
+        set => ValueString = value;
+    }
+
+    /// <summary>
+    /// Gets the raw value from the host, passes it through a member of the node's cached result
+    /// called at runtime, and converts the answer to a string. Both call sites are created once and
+    /// kept in static fields.
+    /// </summary>
+    public virtual string ValueString
+    {
+        get
+        {
+            if (DoublePropertyItem.SiteContainer.convertSite == null)
+            {
+                DoublePropertyItem.SiteContainer.convertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, string>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(string), typeof(DoublePropertyItem)));
+            }
+            System.Func<System.Runtime.CompilerServices.CallSite, object, string> target = DoublePropertyItem.SiteContainer.convertSite.Target;
+            System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, string>> site = DoublePropertyItem.SiteContainer.convertSite;
+            if (DoublePropertyItem.SiteContainer.invokeSite == null)
+            {
+                DoublePropertyItem.SiteContainer.invokeSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, ComparableItem, object, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994996360), (System.Collections.Generic.IEnumerable<System.Type>)null, (System.Type)typeof(DoublePropertyItem), (System.Collections.Generic.IEnumerable<Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo>)new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[2]
+                {
+                    Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
+                    Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, (string)null)
+                }));
+            }
+            return target(site, DoublePropertyItem.SiteContainer.invokeSite.Target(DoublePropertyItem.SiteContainer.invokeSite, ResultCache.GetOrCompute(this.Context), this.rwm.GetValue(this.rxa())));
+        }
+        set
+        {
+            // When aubd reports true, the edit is dropped without parsing.
+            if (rwu.aubd())
+            {
+                return;
+            }
+            // Parses the text with the node's unit result and stores it as a literal (flag false),
+            // not as a formula.
+            double num = ResultCache.GetOrCompute(Context).ayml(value);
+            rwm.SetCalcerLiteral(rxa(), false, (object)num);
+            // Unless rww is set, records an entry naming this row's header and then calls aube.
+            if (!rww)
+            {
+                rwu.aubo(StringDecoder.GetString(994805923) + ((Dialogs.IDisplayable)this).GetHeader());
+                rwu.aube();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Parses the shown text again, so the value has only the precision that the text shows.
+    /// </summary>
+    internal double GetValue()
+    {
+        return ResultCache.GetOrCompute(Context).ayml(ValueString);
+    }
+
+    string IDoubleForUI.ValueWithSuffix
+    {
+        get
+        {
+            return ValueWithSuffix;
+        }
+        set
+        {
+        }
+    }
+
+    public string ValueWithSuffix
+    {
+        get
+        {
+            return ValueString + StringDecoder.GetString(994829768) + ((IDoubleForUI)this).Suffix;
+        }
+        set
+        {
+        }
+    }
+
+    internal string GetTypeName()
+    {
+        return StringDecoder.GetString(994996381);
+    }
+
+    /// <summary>
+    /// After the base handler, raises change notices for two names so that bound views re-read
+    /// them.
+    /// </summary>
+    protected override void __n124320bfe530fa36f628e105(object sender, System.EventArgs e)
+    {
+        base.__n124320bfe530fa36f628e105(sender, e);
+        ibd(StringDecoder.GetString(994996381));
+        ibd(StringDecoder.GetString(994996399));
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal override string GetCategory()
+    {
+        return StringDecoder.GetString(994830660) + GetOrdinal().ToString() + StringDecoder.GetString(994996409);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    internal override string GetSuffix()
+    {
+        return StringDecoder.GetString(994830660) + GetOrdinal().ToString() + StringDecoder.GetString(994835602);
+    }
+
+    /// <summary>
+    /// When dx is true, the cache is neither read nor written and a new item is always made. Weak
+    /// references let cached items be collected. A collected entry is replaced. dy and dx are
+    /// passed in swapped order to match the constructor's parameters.
+    /// </summary>
+    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do, bool dx, Dialogs.DDDADGPUFT dy)
+    {
+        CacheKey cacheKey = new CacheKey(b, e, i);
+
+        if (!dx && da.TryGetValue(cacheKey, out var value) && value.Target != null)
+        {
+            return (DoublePropertyItem)value.Target;
+        }
+        DoublePropertyItem doublePropertyItem = new DoublePropertyItem(b, e, i, m, p, r, s, x, y, z, @as, by, da, df, @do, dy, dx);
+        if (!dx)
+        {
+            da[cacheKey] = new System.WeakReference(doublePropertyItem, false);
+        }
+        return doublePropertyItem;
+    }
+
+    /// <summary>
+    /// Same caching as GetOrCreate, keyed by this item's key and node with the new key set.
+    /// </summary>
+    internal override AlignmentProperty __nd11d88b17bf6ed7e8952dc6a(CalcerKeys2 b, ColumnMode e, bool i)
+    {
+        CacheKey key = new CacheKey(nze(), this.Context, b);
+
+        if (!rwj && rwl.TryGetValue(key, out var value) && value.Target != null)
+        {
+            return (DoublePropertyItem)value.Target;
+        }
+        DoublePropertyItem doublePropertyItem = new DoublePropertyItem(((Dialogs.DUPI)this).Key, this.Context, b, IsReadOnly, rxg(), e, i, ((Dialogs.DUPIVPIFT)this).IsVisible(), ((Dialogs.DUPIVPIFT)this).IsSelected(), ((Dialogs.DUPIVPIFT)this).IsExpanded(), rxf(), rwu, rwl, nyz, null, ((Dialogs.DUPIVPIFT)this).GetPresenter(), rwj);
+        if (!rwj)
+        {
+            rwl[key] = new System.WeakReference(doublePropertyItem, false);
+        }
+        return doublePropertyItem;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool Dialogs.IMatchable.IsReady()
+    {
+        return rxi();
+    }
+
+    Dialogs.DUPI Dialogs.IMatchable.FindFirst(System.Collections.Generic.IEnumerable<Dialogs.DUPI> b)
+    {
+        return this.FindFirst(b);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    bool Dialogs.IMatchable.IsCompleted()
+    {
+        return rxf();
+    }
+
+    /// <summary>
+    /// Two rows from different selections are equal when key, value key, descriptor, header and
+    /// state match, whatever their values. Merging selections depends on this.
+    /// </summary>
+    public override bool Equals(object obj)
+    {
+        DoublePropertyItem other = obj as DoublePropertyItem;
+        return (object)other != null
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.DUPI)this).Key, ((Dialogs.DUPI)other).Key)
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(rxa(), other.rxa())
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetDescriptor(), ((Dialogs.IDisplayable)other).GetDescriptor())
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetHeader(), ((Dialogs.IDisplayable)other).GetHeader())
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).__n8b210e5cabafd77d918ef9a6(), ((Dialogs.IDisplayable)other).__n8b210e5cabafd77d918ef9a6())
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(rxf(), other.rxf());
+    }
+
+    /// <summary>
+    /// Combines all matched rows into one composite. Every element must be a DoublePropertyItem, or
+    /// Cast throws.
+    /// </summary>
+    internal override Dialogs.DUPI FindFirst(System.Collections.Generic.IEnumerable<Dialogs.DUPI> b)
+    {
+        return new CompositeValue(b.Cast<DoublePropertyItem>().ToArray(), rwl);
+    }
+
+    /// <summary>
+    /// The struct's default equality compares all three fields, so the key equals another only when
+    /// item, node and key set all match.
+    /// </summary>
+    private struct CacheKey
+    {
+        private object item;
+
+        private dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd calcerContext;
+
+        private CalcerKeys2 modelEntity;
+
+        internal CacheKey(object item, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd calcerContext, CalcerKeys2 modelEntity)
+        {
+            this.item = item;
+            this.calcerContext = calcerContext;
+            this.modelEntity = modelEntity;
+        }
+    }
+
+    private static class SiteContainer
+    {
+        public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, ComparableItem, object, object>> invokeSite;
+
+        public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, string>> convertSite;
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+
+using System.Collections;
+
+using System.Data;
+using System.Runtime.Remoting.Lifetime;
+
+using System.Windows;
+using System.Windows.Controls;
+
+
+
+using GongSolutions.Wpf.DragDrop;
+using GongSolutions.Wpf.DragDrop.Utilities;
+
+internal sealed class DuplicateCommandHandler : ToolBase
+{
+    internal DuplicateCommandHandler(ToolContext Commanded) : base(Commanded, Commanded.GetScenarioManager())
+    {
+    }
+    public override string ToString() { return StringDecoder.GetString(994774186); }
+
+    internal override IEnumerable<ICommand> Commands { get { return new ICommand[] { BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate }; } }
+
+    internal override bool CanExecute(CommandState IDProperty)
+    {
+        if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
+        {
+            if (IDProperty.GetCommandParameter() is EntityBase c)
+            {
+                return c.CanDuplicate();
+            }
+            else
+            {
+                if (IDProperty.GetCommandParameter() is IEnumerable<object> objects)
+                {
+                    // A list parameter can duplicate only when it holds exactly one entity that
+                    // allows it.
+                    if (objects.Count() == 1 && objects.First() is EntityBase pc)
+                    {
+                        return pc.CanDuplicate();
+                    }
+                }
+            }
+        }
+        return false;
+    }
+
+    internal override void SetSettingsToCommand(CommandState IDProperty)
+    {
+        if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
+        {
+            IDProperty.SetEnabled(true);
+            IDProperty.SetKeepOpen(true);
+        }
+    }
+
+    internal override CommandResult ExecuteCommand(CommandState IDProperty)
+    {
+        if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
+        {
+            // A single entity parameter is duplicated without a fresh CanDuplicate check here.
+            if (IDProperty.GetCommandParameter() is EntityBase c)
+            {
+                c.Duplicate();
+            }
+            else
+            {
+                if (IDProperty.GetCommandParameter() is IEnumerable<object> objects)
+                {
+                    // Lists of any other length are ignored; the entity check is repeated before
+                    // duplicating.
+                    if (objects.Count() == 1)
+                    {
+                        foreach (var item in objects.Where(b => b is EntityBase pc && pc.CanDuplicate()).ToArray())
+                        {
+                            (item as EntityBase)?.Duplicate();
+                        }
+                    }
+                }
+            }
+            ResetState();
+            IDProperty.SetEnabled(true);
+            // The tool always ends after one duplicate, even when nothing was duplicated.
+            return CommandResult.Cancel;
+        }
+        return CommandResult.Cancel;
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+
+[Serializable]
+sealed class FirstSheetRegionsEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd {
+	protected readonly SpecialMarker Source;
+
+	internal FirstSheetRegionsEvaluator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd slave, SpecialMarker representer) : base(dd, slave, false, StringDecoder.GetString(994725065)) {
+		this.Source = representer;
+	}
+
+	internal override bool TryEvaluate(Dialogs.ICalcerHost dd, out object? result) {
+		Dialogs.ICalcerHost bpo = null;
+
+		if (dd is ValuePair bp) {
+			bpo = bp.First();
+			bp.Second();
+		}
+
+		// Takes the entry with the lowest CountKey value.
+		var d = Source.dje_zQTDS22PFGNT28XJMPRNWX_ejd.OrderBy(x => x.atkl(ValueHolder2.CountKey)).FirstOrDefault();
+
+		if (d is not null) {
+			NamedItem3 m = d.atkl(ValueHolder2.ChildPagesKey);
+
+			new ValuePair(bpo, m);
+
+			result = m.atkl(NamedItem3.RegionList);
+			return true;
+		}
+
+		// With no entries the result is an empty region array, not null. Both paths return true.
+		result = System.Array.Empty<Dialogs.BodySet>();
+		return true;
+	}
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+
+[Serializable]
+internal abstract class GroupCalcerBase : CalcerBase
+    {
+        internal static readonly TypedValueNode Descriptor = new TypedValueNode(typeof(GroupCalcerBase), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994612157)), StringDecoder.GetString(994611798), string.Empty, StringDecoder.GetString(994611608), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard3, null, null);
+        internal virtual void ApplyExtras(BuildOptions options) { }
+        internal GroupCalcerBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, string label) : base(context, command, new Dialogs.ICalcerHost[] { command.GetKey05() })
+        {
+            SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, label);
+            // The constructor registers every new group in the source table.
+            aqox().GetSourceTable().DoAddValue(this);
+        }
+        /// <summary>
+        /// Returns true when this group reaches other through its children, directly or through a
+        /// chain of linked groups. Every child level is checked against every story in
+        /// ElementRules. With no children it returns false.
+        /// </summary>
+        internal virtual bool DependsOn(GroupCalcerBase other)
+        {
+            // EnumerateChildren may return null here, and null is handled the same as having no
+            // children.
+            if (EnumerateChildren() != null)
+            {
+                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd child in EnumerateChildren())
+                {
+                    BuildingLevel level = child.atkl(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd.ValueDescriptor);
+                    foreach (StoryInfo story in aqox().ElementRules)
+                    {
+                        KeyedValueStore store = new KeyedValueStore(new (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object)[] { (AnnotationToolCommand.agpp, story) });
+                        GroupCalcerBase linked = new ValuePair(store, level).atoq(BuildingLevel.DynamicOperand);
+                        if (linked != null)
+                        {
+                            // The recursion follows the linked group's own children, so a chain of
+                            // any length is found.
+                            if (linked == other || linked.DependsOn(other))
+                            {
+                                return true;
+                            }
+                        }
+                    }
+                }
+            }
+            return false;
+        }
+        internal override void WriteAttributes(BuildOptions options)
+        {
+            base.WriteAttributes(options);
+            bool hasCycle = false;
+            // A group that depends on itself forms a cycle. The options are flagged, the message
+            // is recorded, and atjw runs only in that case.
+            if (DependsOn(this))
+            {
+                options.edv(true);
+                options.edr().Add(StringDecoder.GetString(994607694));
+                hasCycle = true;
+            }
+            if (hasCycle)
+            {
+                atjw();
+            }
+        }
+        protected override void CollectState(Dictionary<object, Dialogs.DUPI> items)
+        {
+            base.CollectState(items);
+            atkd(CreateColumn());
+        }
+        internal virtual void RefreshChildren()
+        {
+            // This loop expects a non-null sequence whose items are all of the child type; any
+            // other item throws InvalidCastException.
+            foreach (object child in EnumerateChildren())
+            {
+                ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)child).NoOpHook();
+            }
+        }
+        internal virtual void LayoutRegions(RegionBuilder2 builder)
+        {
+            // Every analysis is paired with every child, and each child gets an offset taken from
+            // its own cached level.
+            foreach (FrameAnalysis analysis in builder.GetItems())
+            {
+                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd child in EnumerateChildren())
+                {
+                    (FrameAnalysis, double) offset = analysis.OffsetToLevel(child.GetCachedLevel());
+                    child.ComputeLayout(analysis, offset.Item1, analysis.Context, offset.Item2);
+                }
+            }
+        }
+        internal AlignmentProperty CreateColumn()
+        {
+            return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
+        }
+    }

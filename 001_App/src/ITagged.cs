@@ -1,0 +1,211 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Microsoft.CSharp.RuntimeBinder;
+
+/// <summary>
+/// Base for options objects that keep parent and child links, a source, an entry, a record and a
+/// list as calcer values. It merges them from another instance and registers one editing calcer for
+/// each.
+/// </summary>
+[Serializable]
+internal abstract class ITagged : SceneObject
+{
+	/// <summary>
+	/// m and p fill the parent and child links, s the entry, and r the record.
+	/// </summary>
+	internal ITagged(BuildingElement b, bool e, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd i, RequestHandlerBase m, RequestHandlerBase p, AxisKind3 r, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd s, bool x = false)
+		: base(b.GetOwnedElements(), e, b, i, true, false, x, new Dialogs.ICalcerHost[1]
+		{
+			b.aqox().ahia()
+		})
+	{
+		SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994615606));
+		SetCalcerLiteral(ITagged.ParentLinkProperty, false, m);
+
+		SetCalcerLiteral(ITagged.ChildLinkProperty, false, p);
+
+		// EntryProperty is declared with ProfileSourceType as its value type, so s is wrapped
+		// rather than stored as it is.
+		SetCalcerLiteral(ITagged.EntryProperty, false, new ProfileSourceType(s));
+
+		// An empty array rather than null, because MergeFrom enumerates this value and a null list
+		// would throw there.
+		SetCalcerLiteral(EntityRelation.ashk, false, new ChildRef[0]);
+
+		SetCalcerLiteral(ITagged.RecordProperty, false, r);
+	}
+
+	/// <summary>
+	/// Each descriptor ties a setting to ITagged and fixes its value type. The constructor stores
+	/// values of exactly these types.
+	/// </summary>
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ParentLinkProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615761)), StringDecoder.GetString(994767894), StringDecoder.GetString(994615690), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RequestHandlerBase), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ChildLinkProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615374)), StringDecoder.GetString(994766837), StringDecoder.GetString(994630962), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RequestHandlerBase), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EntryProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615395)), StringDecoder.GetString(994768778), StringDecoder.GetString(994768457), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(ProfileSourceType), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd RecordProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615316)), StringDecoder.GetString(994763993), StringDecoder.GetString(994739800), StringDecoder.GetString(994644596), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(AxisKind3), null, false, false);
+
+	public override string ToString()
+	{
+		return StringDecoder.GetString(994615497) + (atem - int.MinValue).ToString() + StringDecoder.GetString(994836406);
+	}
+
+	/// <summary>
+	/// Copies settings from b. For the parent source, record and entry settings, an attached calcer
+	/// is written to b when present. Otherwise a non-null literal is passed through a dynamically
+	/// bound call.
+	/// </summary>
+	internal override void MergeFrom(SceneObject b)
+	{
+		// A null source is ignored before the base merge runs.
+		if (b == null)
+			return;
+		base.MergeFrom(b);
+		// Base state is merged for any SceneObject. The settings below are handled only when b is
+		// also an ITagged.
+		if (!(b as ITagged != null))
+			return;
+		// A calcer reference takes precedence. It is written to b, and the literal value is then
+		// not read at all.
+		FilterContext parentFilter = GetCalcerRef(EntityRelation.ashd);
+		if (parentFilter != null)
+			parentFilter.WriteTo(b, EntityRelation.ashd);
+		else
+		{
+			object parentValue = atkl(EntityRelation.ashd);
+			// This comparison is bound at run time against the value's runtime type. A null
+			// literal skips the call.
+			if ((dynamic)parentValue != null)
+			{
+				// The binder is built on first use, stored in CallSites and reused on later
+				// merges.
+				if (CallSites.ParentValueSite == null)
+				{
+					CallSites.ParentValueSite = CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615511), null, typeof(ITagged), new CSharpArgumentInfo[4]
+					{
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
+					}));
+				}
+				CallSites.ParentValueSite.Target(CallSites.ParentValueSite, this, EntityRelation.ashd, false, parentValue);
+			}
+		}
+		{
+			FilterContext recordFilter = GetCalcerRef(RecordProperty);
+			if (recordFilter != null)
+				recordFilter.WriteTo(b, RecordProperty);
+			else
+			{
+				object recordValue = atkl(RecordProperty);
+				if ((dynamic)recordValue != null)
+				{
+					if (CallSites.RecordValueSite == null)
+					{
+						CallSites.RecordValueSite = CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615528), null, typeof(ITagged), new CSharpArgumentInfo[4]
+						{
+							CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+							CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+							CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
+							CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
+						}));
+					}
+					CallSites.RecordValueSite.Target(CallSites.RecordValueSite, this, RecordProperty, false, recordValue);
+				}
+			}
+		}
+		FilterContext entryFilter = GetCalcerRef(EntryProperty);
+		if (entryFilter != null)
+			entryFilter.WriteTo(b, EntryProperty);
+		else
+		{
+			object entryValue = atkl(EntryProperty);
+			if ((dynamic)entryValue != null)
+			{
+				if (CallSites.EntryValueSite == null)
+				{
+					CallSites.EntryValueSite = CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615549), null, typeof(ITagged), new CSharpArgumentInfo[4]
+					{
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
+						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
+					}));
+				}
+				CallSites.EntryValueSite.Target(CallSites.EntryValueSite, this, EntryProperty, false, entryValue);
+			}
+		}
+		// The conversion to IList is checked at run time. A value that is not a list throws here,
+		// and a null one throws when the loop starts.
+		IList items = (dynamic)atkl(EntityRelation.ashk);
+		List<ChildItem2> list = new List<ChildItem2>();
+		// Each element is cast to ChildItem2, so an element of any other type throws
+		// InvalidCastException.
+		foreach (ChildItem2 item in items)
+		{
+			list.Add(item);
+		}
+		// The list is stored as a new array, never as the array that was read.
+		SetCalcerLiteral(EntityRelation.ashk, false, list.ToArray());
+	}
+
+	protected override void CollectState(Dictionary<object, Dialogs.DUPI> b)
+	{
+		base.CollectState(b);
+		// The base calcers are registered first, then these six.
+		atkd(BuildParentCalcer());
+		atkd(BuildChildCalcer());
+		atkd(BuildRecordCalcer());
+		atkd(BuildListCalcer());
+		atkd(BuildSourceCalcer());
+		atkd(BuildEntryCalcer());
+	}
+
+	internal CalcItem<RequestHandlerBase> BuildParentCalcer()
+	{
+		// The key pairs the property with IFlaggedElement, so the parent and child calcers get
+		// separate keys.
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+	}
+
+	internal CalcItem<RequestHandlerBase> BuildChildCalcer()
+	{
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+	}
+
+	internal CalcItem<DynamicResult24> BuildSourceCalcer()
+	{
+		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.ashd, EntityRelation.ashd, this, false, true, aqox().ahie(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+	}
+
+	internal CalcItem<ProfileSourceType> BuildEntryCalcer()
+	{
+		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.atdb(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+	}
+
+	internal CalcItem<ChildItem2> BuildListCalcer()
+	{
+		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.ashk, EntityRelation.ashk, this, false, true, aqox().ahid().__n37b3032c3c50a67d760fb062(), ColumnMode.ajmh, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+	}
+
+	internal CalcItem<AxisKind3> BuildRecordCalcer()
+	{
+		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, aqox().ahbz(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
+	}
+
+	/// <summary>
+	/// Cached binders for the three dynamic calls in MergeFrom. There is one site per setting, and
+	/// each is created only once it is null.
+	/// </summary>
+	private static class CallSites
+	{
+		public static CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> ParentValueSite;
+		public static CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> RecordValueSite;
+		public static CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> EntryValueSite;
+	}
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using Dialogs;
+
+/// <summary>
+/// A path segment that owns a set of measurements and publishes its output.
+/// </summary>
+[Serializable]
+internal sealed class MeasuredPathSegment : IPathSegment
+{
+    internal ChildBinding<MeasureItem> Binding;
+
+    internal MeasuredPathSegment(ModelNode owner, AnnotationToolCommand command, string name, AnchorPosition anchor, bool isVisible, params ICalcerHost[] inputs)
+        : base(owner, command, name, inputs)
+    {
+        // Binding must exist before the measure set below, which receives it.
+        Binding = new ChildBinding<MeasureItem>(this, GetContext(), false, false);
+        // The measure set's name is this segment's name plus a suffix.
+        new SensitivityMeasureSet(Binding, GetCommand(), GetName() + StringDecoder.GetString(994606267), anchor, true, isVisible, Array.Empty<ICalcerHost>());
+        new PathOutputCalcer(CreateOutput(IPathSegment.MainOutput, false), IPathSegment.MainOutput, this);
+        // Registered only after the binding and output are set up.
+        GetCommand().GetSourceTable().DoAddValue(this);
+    }
+
+    internal MeasureItem GetChildItem()
+    {
+        return Binding.GetValue();
+    }
+
+    internal override void InitializeView(BuildOptions options)
+    {
+        base.InitializeView(options);
+        UpdateSegments();
+    }
+
+    protected override void CollectParts(Dictionary<object, IModelPart> parts)
+    {
+        base.CollectParts(parts);
+        foreach (IModelPart part in Binding.GetValue().CreateItems())
+        {
+            AddPart(part);
+        }
+        // The output part is added after all measurement parts.
+        AddPart(GetOutputPart());
+    }
+}

@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+
+internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
+{
+
+    /// <summary>
+    /// Adds this object's editable rows to the collected state after the base rows, always building
+    /// them in comparing mode so the operand match check runs.
+    /// </summary>
+    protected override void CollectState(Dictionary<object, Dialogs.DUPI> state)
+    {
+        base.CollectState(state);
+        foreach (var item in BuildItems(true))
+        {
+            atkd(item);
+        }
+    }
+
+    /// <summary>
+    /// Builds the property rows in display order. With compare false, same is always false, so the
+    /// mismatch rows are chosen and the operands are never inspected.
+    /// </summary>
+    internal List<Dialogs.DUPI> BuildItems(bool compare)
+    {
+        List<Dialogs.DUPI> items = new List<Dialogs.DUPI>();
+        // Both operand checks must agree for same to be true. Only ajce and ajcg are compared, and
+        // the result picks between awok and awol and between the two trailing row groups.
+        bool same = compare ? PrimaryOperand.ajce() == SecondaryOperand.ajce() && PrimaryOperand.ajcg() == SecondaryOperand.ajcg() : false;
+        // The awoj row exists only while this flag is set. The same flag, negated, is passed to
+        // most row builders below.
+        if (dje_zLYZ5NLQ7_ejd)
+        {
+            items.Add(awoj());
+        }
+        items.Add(CreateSourceDescriptor());
+        // The awxb row appears only when the selected source is a NamedItem3 whose name matches
+        // one fixed string. Any other type, or null, skips it.
+        var source = atkl(SourceProperty) as NamedItem3;
+        if (source != null && source.__n8cdb06f69e5e6d68c21a84f8() == StringDecoder.GetString(994825198))
+        {
+            items.Add(awxb());
+        }
+        items.Add(CreateEnabledItem());
+        // In compact view only the source, the enabled row and the optional rows above are listed.
+        // Every later row is skipped.
+        if (!App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.IsCompact())
+        {
+            items.Add(CreateVisibleItem());
+            items.Add(CreateRatioDescriptor());
+            items.Add(CreateMinimumDescriptor());
+            items.Add(awxa());
+            items.Add(CreateExtentDescriptor());
+            items.Add(CreateScaleDescriptor());
+            items.Add(CreateStretchDescriptor());
+            items.Add(CreateOffsetDescriptor());
+            items.Add(CreateCaptionItem());
+            if (same)
+            {
+                items.Add(awok());
+            }
+            else
+            {
+                items.Add(awol());
+            }
+            items.Add(CreateChoiceDescriptor());
+            items.Add(CreateCommandDescriptor());
+            items.Add(CreateParameterDescriptor());
+            items.Add(CreateTargetDescriptor());
+        }
+        // Uses the same compact check a second time, so both groups of detail rows are present or
+        // absent together.
+        if (!App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.IsCompact())
+        {
+            // A matching pair gets the three tag, content and header rows. Otherwise it gets the
+            // six display and glyph rows, so the row count differs between the two cases.
+            if (same)
+            {
+                items.Add(CreateTagDescriptor());
+                items.Add(CreateContentItem());
+                items.Add(CreateHeaderItem());
+            }
+            else
+            {
+                items.Add(CreateDisplayDescriptor());
+                items.Add(CreateGlyphItem());
+                items.Add(awxe());
+                items.Add(awxc());
+                items.Add(awxd());
+                items.Add(awwz());
+            }
+        }
+        return items;
+    }
+
+    internal cx<DynamicResult19> CreateTagDescriptor()
+    {
+        return cx<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.aqyk(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+    }
+
+    internal DoublePropertyItem CreateContentItem()
+    {
+        return DoublePropertyItem.GetOrCreate(awwe, awwe, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    internal DoublePropertyItem CreateHeaderItem()
+    {
+        return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd> CreateDisplayDescriptor()
+    {
+        return cx<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd.awel(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+    }
+
+    internal DoublePropertyItem CreateGlyphItem()
+    {
+        return DoublePropertyItem.GetOrCreate(GlyphProperty, GlyphProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<NamedItem3> CreateSourceDescriptor()
+    {
+        // The row query builder is bound to the same aqox() context that supplies the source
+        // column list.
+        return cx<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+    }
+
+    internal DoublePropertyItem CreateEnabledItem()
+    {
+        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    internal DoublePropertyItem CreateVisibleItem()
+    {
+        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<CalcerKeys> CreateRatioDescriptor()
+    {
+        return cx<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<CalcerKeys> CreateMinimumDescriptor()
+    {
+        // Unlike the plain descriptors, this one passes true and a separate decoded string in the
+        // slot where most pass false and the shared default string.
+        return cx<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<ArcRecord> CreateExtentDescriptor()
+    {
+        return cx<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<DynamicResult16> CreateScaleDescriptor()
+    {
+        return cx<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<ChoiceParameter> CreateStretchDescriptor()
+    {
+        return cx<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<DynamicResult21> CreateOffsetDescriptor()
+    {
+        return cx<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
+    }
+
+    internal AlignmentProperty CreateLabelItem()
+    {
+        // The only builder here passing true as its fourth argument. It is not used by BuildItems.
+        return AlignmentProperty.rwy(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+    }
+
+    internal AlignmentProperty CreateCaptionItem()
+    {
+        return AlignmentProperty.rwy(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+    }
+
+    internal cx<ChildItem2> CreateChoiceDescriptor()
+    {
+        // The only descriptor whose first argument is true.
+        return cx<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().__n37b3032c3c50a67d760fb062(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+    }
+
+    internal cx<CommandDescriptor> CreateCommandDescriptor()
+    {
+        // Command, parameter and target descriptors pass true in the first flag after ColumnMode
+        // and true near the end, unlike the other rows.
+        return cx<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, aqox().ahip(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+    }
+
+    internal cx<CommandDescriptor> CreateParameterDescriptor()
+    {
+        return cx<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, aqox().ahir(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+    }
+
+    internal cx<CommandDescriptor> CreateTargetDescriptor()
+    {
+        return cx<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, aqox().ahiq(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+    }
+
+    /// <summary>
+    /// Matching ignores operand order, so (A,B) matches both (A,B) and (B,A). Any object that is
+    /// not a NodeMerger never matches.
+    /// </summary>
+    internal override bool MatchesOther(SceneObject other)
+    {
+        var merger = other as NodeMerger;
+        return merger != null && (PrimaryOperand.ajcp(merger.PrimaryOperand) && SecondaryOperand.ajcp(merger.SecondaryOperand) || SecondaryOperand.ajcp(merger.PrimaryOperand) && PrimaryOperand.ajcp(merger.SecondaryOperand));
+    }
+
+    internal override void ApplyContext(BuildOptions options)
+    {
+    }
+
+    /// <summary>
+    /// Returns only itself, so walking the children of a merger yields a single element.
+    /// </summary>
+    internal override IEnumerable<SceneObject> GetChildren()
+    {
+        return new SceneObject[] { this };
+    }
+
+    internal bool HasSameKey()
+    {
+        // The ajct values must be the same instance, not just equal, and their ajcw values must
+        // also be equal.
+        return ReferenceEquals(PrimaryOperand.ajct(), SecondaryOperand.ajct()) && PrimaryOperand.ajcw() == SecondaryOperand.ajcw();
+    }
+
+    /// <summary>
+    /// Checks whether awoc() appears in the list the analysis spec returns. The list must be
+    /// castable to IEnumerable&lt;object&gt;, otherwise the cast throws.
+    /// </summary>
+    private bool IsListedByOwner(FrameAnalysis analysis)
+    {
+        return ((IEnumerable<object>)analysis.Spec.asct()).Contains(awoc());
+    }
+
+    private bool IsListedByOwnerAlt(FrameAnalysis analysis)
+    {
+        return ((IEnumerable<object>)analysis.Spec.asct()).Contains(awoc());
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.Serialization;
+
+
+/// <summary>
+/// Abstract base that always passes true as the last base-constructor argument.
+/// </summary>
+[Serializable]
+internal abstract class PersistentBase : BeamLoad
+{
+
+
+    internal PersistentBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, string i) : base(b, e, i, true)
+    {
+    }
+
+    [OnDeserialized]
+    private void AfterDeserialized(StreamingContext b)
+    {
+    }
+
+    /// <summary>
+    /// Adds nothing of its own; only the base state is written.
+    /// </summary>
+    protected override void SaveState(System.Collections.Generic.Dictionary<object, CalcerInterop.DUPI> b)
+    {
+        base.SaveState(b);
+
+    }
+
+}

@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+
+/// <summary>
+/// Interactive pile placement: pick a pile type, set X/Y offsets, click points to place piles, then
+/// finish with Ok, right-click or Cancel.
+/// </summary>
+internal sealed class PileCommandHandler : ToolBase
+{
+	private List<Dialogs.DUPI> propertyItems;
+
+	internal SectionCommand PileTarget;
+
+	private DoubleValueItem offsetX = new DoubleValueItem(0.0, AnnotationToolCommand.agqr);
+
+	private DoubleValueItem offsetY = new DoubleValueItem(0.0, AnnotationToolCommand.agqr);
+
+	private DoubleValueItem extraValue = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
+
+	internal PileCommandHandler(ToolContext context)
+		: base(context, context.nrt())
+	{
+		PileTarget = new SectionCommand(null, null);
+	}
+
+	public override string ToString()
+	{
+		return StringDecoder.GetString(994766669);
+	}
+
+	/// <summary>
+	/// Resets the state for a new placement session. The pile type falls back to the first
+	/// StrutRules entry, which can be null when that list is empty. The level falls back through
+	/// First(), which throws if DeflectionRules is empty.
+	/// </summary>
+	internal override void InitializeState()
+	{
+		extraValue.ValueDouble = 0.0;
+		propertyItems = null;
+		nrp = null;
+		ModelSheet pileSheet = (from b in (nry() as StopLayout).GetDrawing().StrutRules
+			where b.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComElePile.afzw
+			select b).FirstOrDefault() ?? (nry() as StopLayout).GetDrawing().StrutRules.FirstOrDefault();
+		BuildingLevel level = (from b in (nry() as StopLayout).GetDrawing().DeflectionRules
+			where b.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComElePile.afzx
+			select b).FirstOrDefault() ?? (nry() as StopLayout).GetDrawing().DeflectionRules.First();
+		PileTarget = new SectionCommand(pileSheet, level);
+		nrw();
+	}
+
+	[SpecialName]
+	internal override IEnumerable<ICommand> GetCommands()
+	{
+		return new ICommand[5]
+		{
+			BuildingDB.Commands.Scenarios.ComElePile.AddNewPile,
+			BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD,
+			DaDB.UI.Commands.CommonCommandsDa.Ok,
+			DaDB.UI.Commands.CommonCommandsDa.Cancel,
+			DaDB.UI.Commands.CommonCommandsDa.RightClick
+		};
+	}
+
+	/// <summary>
+	/// The property list is built once and cached. Setting propertyItems to null forces a rebuild,
+	/// which picks up a changed PileTarget and a refreshed StrutRules list.
+	/// </summary>
+	[SpecialName]
+	internal override IEnumerable<Dialogs.DUPI> GetCommandItems()
+	{
+		if (propertyItems == null)
+		{
+			propertyItems = new List<Dialogs.DUPI>();
+			propertyItems.Add(new PropertyItem2(DrawMode.Draw));
+			propertyItems.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766685)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994766710)), PileTarget, StringDecoder.GetString(994795934), typeof(ModelSheet), isForCondition: false, enableTypeSelect: true, from b in (nry() as StopLayout).GetDrawing().StrutRules
+				orderby b.__n8cdb06f69e5e6d68c21a84f8()
+				select b, false, StringDecoder.GetString(994812518), false));
+			propertyItems.Add(new PropertyItem(StringDecoder.GetString(994762801), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766595)), StringDecoder.GetString(994762801), StringDecoder.GetString(994762801), StringDecoder.GetString(994802098)), offsetX, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
+			propertyItems.Add(new PropertyItem(StringDecoder.GetString(994763005), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766644)), StringDecoder.GetString(994763005), StringDecoder.GetString(994763005), StringDecoder.GetString(994802098)), offsetY, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
+			propertyItems.Add(new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977)), false, DaDB.UI.Commands.CommonCommandsDa.Ok, null, ButtonStyle.Normal, StringDecoder.GetString(994777250)));
+			propertyItems.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977)), false, DaDB.UI.Commands.CommonCommandsDa.Cancel, null, ButtonStyle.Normal, StringDecoder.GetString(994777867)));
+		}
+		return propertyItems;
+	}
+
+	internal override bool CanExecuteCommand(CommandState state)
+	{
+		// Only AddNewPile with a StoryInfo parameter can start this tool.
+		if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComElePile.AddNewPile && state.GetCommandParameter() is StoryInfo)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+	{
+		// These commands stay enabled and keep the tool open, so the user can click repeatedly and
+		// finish explicitly.
+		if (state.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD || state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Ok || state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel || state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.RightClick)
+		{
+			state.SetEnabled(true);
+			state.SetKeepOpen(true);
+		}
+	}
+
+	internal override CommandResult ExecuteCommand(CommandState state)
+	{
+		if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComElePile.AddNewPile && state.GetCommandParameter() is StoryInfo)
+		{
+			InitializeState();
+			// Stores the value that Cancel later hands back through aubs.
+			nrp = nrt().aubr();
+			state.SetEnabled(true);
+			return CommandResult.Continue;
+		}
+		if (state.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD && state.GetCommandParameter() is ProfileSpec)
+		{
+			ProfileSpec profile = (ProfileSpec)state.GetCommandParameter();
+			// Clicks are ignored while no pile section is chosen, and the command then falls
+			// through to return Done.
+			if (PileTarget.section != null)
+			{
+				// When the first kind is part of the selection, every distinct element in the
+				// selection gets a pile. Otherwise only the first kind's element does. The X and Y
+				// offsets are added to the clicked width and height.
+				if (profile.GetItems() != null && profile.GetItems().Contains(profile.GetFirstKind()))
+				{
+					foreach (BuildingElement item in profile.GetItems().Select((StoryInfo b) => b.ascs()).Distinct())
+					{
+						item.aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
+					}
+				}
+				else
+				{
+					profile.GetFirstKind().ascs().aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
+				}
+				state.SetEnabled(true);
+				// Forces the property list to rebuild after each placement.
+				propertyItems = null;
+				return CommandResult.Continue;
+			}
+		}
+		if (state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Ok)
+		{
+			state.SetEnabled(true);
+			return CommandResult.Done;
+		}
+		if (state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.RightClick)
+		{
+			state.SetEnabled(true);
+			return CommandResult.Done;
+		}
+		if (state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel)
+		{
+			// Cancel passes the value stored at start to aubs before finishing. Ok and right-click
+			// finish without that call.
+			nrt().aubs(nrp);
+			state.SetEnabled(true);
+			return CommandResult.Done;
+		}
+		return CommandResult.Done;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members; only its type can tell instances apart.
+/// </summary>
+internal sealed class PlaceholderMarker
+{
+}

@@ -1,0 +1,1229 @@
+#pragma warning disable
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using PrilaFens;
+using Dialogs;
+
+[Serializable]
+internal sealed partial class PlacementCalcer : CalcerBase
+{
+	internal CalcerBase GetOwner()
+	{
+		return this.owner;
+	}
+
+	internal bool HasTotalColumn()
+	{
+		return this.hasTotalColumn;
+	}
+
+	internal dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd GetInnerLayout()
+	{
+		return this.layoutHolder.ajiv();
+	}
+
+	/// <summary>
+	/// Builds the placement of one element. With a parent, this instance keeps no layout of its
+	/// own: layoutHolder stays null, and position, layout items and lead column are read from the
+	/// parent. inheritLevel and isSecondaryRun then decide whether the level index and the level
+	/// value also come from the parent.
+	/// </summary>
+	internal PlacementCalcer(CalcerBase ownerCalcer, AnnotationToolCommand command, dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd coordinateSystem, double posX, double posY, BuildingLevel level, int levelIndex, bool skipDetails = false, bool showLead = true, bool withTotal = false, PlacementCalcer parent = null, bool useParentLevel = false, bool secondaryRun = false, double totalValue = 0.0) : base(ownerCalcer, command, new ICalcerHost[]
+	{
+		command.GetKey06()
+	})
+	{
+		bool flag = parent != null;
+		if (flag)
+		{
+			this.inheritLevel = useParentLevel;
+			this.isSecondaryRun = secondaryRun;
+			// parentHolder exists only when a parent was passed. Every later check of it must also
+			// test atpb() for null.
+			this.parentHolder = new CalcerHolder<PlacementCalcer>(this, this.GetContext(), true, false);
+			this.parentHolder.atpc(parent);
+		}
+		this.owner = ownerCalcer;
+		this.hasTotalColumn = withTotal;
+		this.skipDetailColumns = skipDetails;
+		this.showLeadColumn = showLead;
+		bool flag2 = withTotal;
+		if (flag2)
+		{
+			// The total is stored under the coordinate system's description descriptor, which
+			// CreateTotalColumn edits.
+			this.SetCalcerLiteral(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor, false, totalValue);
+		}
+		FrameAnalysis frame = null;
+		bool flag3 = WinMain.MBuilding != null;
+		if (flag3)
+		{
+			SceneObject sceneObject = ownerCalcer as SceneObject;
+			bool flag4 = sceneObject != null;
+			if (flag4)
+			{
+				// Prefer the frame whose spec belongs to the owning scene object's source, else
+				// the first frame. First throws if MBuilding has no items.
+				frame = (from c in WinMain.MBuilding.GetItems()
+					where c.GetSpec().GetOwnerNode() == sceneObject.GetSourceInfo()
+					select c).FirstOrDefault<FrameAnalysis>();
+			}
+			bool flag5 = frame == null;
+			if (flag5)
+			{
+				frame = WinMain.MBuilding.GetItems().First<FrameAnalysis>();
+			}
+		}
+		bool flag6 = parent == null;
+		if (flag6)
+		{
+			this.layoutHolder = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd>(this, this.GetContext(), false, false);
+			this.SetCalcerLiteral(PlacementCalcer.ElementDescriptor, false, coordinateSystem);
+			dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd system = coordinateSystem;
+			// When no coordinate system is chosen, or it finds no intersection at (posX, posY),
+			// the raw coordinates are laid out with SeriesPairCalculator and the element literal,
+			// if set, goes through atko.
+			bool flag7 = system == null || system.FindClosestIntersection(frame, this.layoutHolder, this, posX, posY) == null;
+			if (flag7)
+			{
+				new SeriesPairCalculator(this.layoutHolder, this.aqox(), posX, posY, new ICalcerHost[0]);
+				bool flag8 = this.HasItem(PlacementCalcer.ElementDescriptor);
+				if (flag8)
+				{
+					this.atko(PlacementCalcer.ElementDescriptor);
+				}
+			}
+		}
+		// The skipDetails argument never survives construction. Detail columns are shown exactly
+		// when a level is given and hidden when it is null.
+		bool flag9 = level == null;
+		if (flag9)
+		{
+			this.skipDetailColumns = true;
+		}
+		else
+		{
+			this.skipDetailColumns = false;
+			this.SetCalcerLiteral(PlacementCalcer.ValueDescriptor, false, level);
+		}
+		this.SetCalcerLiteral(PlacementCalcer.LevelDescriptor, false, levelIndex);
+		// Registration with the source table comes last, after all literals are set.
+		this.aqox().GetSourceTable().DoAddValue(this);
+	}
+
+	internal override void AppendColumns(BuildOptions options)
+	{
+		base.AppendColumns(options);
+		dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
+		// Only a root placement rebuilds its layout. Children always use the parent's layout.
+		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		if (flag)
+		{
+			// Rebuild when a coordinate system is chosen but no layout exists, or when the
+			// layout's owner is not the chosen system by reference.
+			bool flag2 = (this.layoutHolder.ajiv() == null && coordinateSystem != null) || (this.layoutHolder.ajiv() != null && (object)this.layoutHolder.ajiv().GetOwner() != (object)coordinateSystem);
+			if (flag2)
+			{
+				// Prefer the frame whose story children contain the owner. First throws if the
+				// building has no frames.
+				FrameAnalysis frame = (from c in WinMain.MBuilding.GetItems()
+					where this.ContainsOwner(c)
+					select c).FirstOrDefault<FrameAnalysis>();
+				bool flag3 = frame == null;
+				if (flag3)
+				{
+					frame = WinMain.MBuilding.GetItems().First<FrameAnalysis>();
+				}
+				SpatialPoint point = null;
+				// The position is taken from the stored node state, then the layout's bounds, then
+				// the calcer's own X and Y. The user's placement is kept across a change of
+				// coordinate system.
+				bool flag4 = frame.GetNodeStates().ContainsKey(this);
+				if (flag4)
+				{
+					point = frame.GetNodeStates()[this];
+				}
+				bool flag5 = point == null;
+				if (flag5)
+				{
+					bool flag6 = this.layoutHolder.ajiv() != null;
+					if (flag6)
+					{
+						ValueTuple<double, double> bounds = this.layoutHolder.ajiv().ComputeBounds(frame, frame.Context);
+						point = new SpatialPoint(this, new ValueTuple<double, double, double>(bounds.Item1, bounds.Item2, 0.0), this.GetCachedHead(), this.GetCachedLevel(), this.owner, frame, frame);
+					}
+					else
+					{
+						point = new SpatialPoint(this, new ValueTuple<double, double, double>(this.GetX(), this.GetY(), 0.0), this.GetCachedHead(), this.GetCachedLevel(), this.owner, frame, frame);
+					}
+				}
+				bool flag7 = coordinateSystem == null || coordinateSystem.FindClosestIntersection(frame, this.layoutHolder, this, point.X, point.Y) == null;
+				if (flag7)
+				{
+					new SeriesPairCalculator(this.layoutHolder, this.aqox(), point.X, point.Y, new ICalcerHost[0]);
+					bool flag8 = this.HasItem(PlacementCalcer.ElementDescriptor);
+					if (flag8)
+					{
+						this.atko(PlacementCalcer.ElementDescriptor);
+					}
+				}
+				this.atjw();
+				return;
+			}
+		}
+		this.atjw();
+	}
+
+	/// <summary>
+	/// Throws when the active building has no frame for the story or that frame holds no state for
+	/// this element.
+	/// </summary>
+	internal SpatialPoint GetPlacementFor(StoryInfo story)
+	{
+		RegionBuilder2 mbuilding = WinMain.MBuilding;
+		// Inside the drawing or grid sub-dialogs, the building of added elements is used instead
+		// of the main one. Every lookup in this class follows this rule.
+		bool flag = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+		if (flag)
+		{
+			mbuilding = WinMain.MBuildingAddedElements;
+		}
+		return (from c in mbuilding.GetItems()
+			where c.Spec == story
+			select c).First<FrameAnalysis>().GetNodeStates()[this];
+	}
+
+	/// <summary>
+	/// Returns this element's X on the frame of the given story, or 0 for a null story. A story
+	/// with no frame also gives 0, and that 0 is cached until the context version changes.
+	/// useCurrent picks CurrentStates and its own cache; the two caches are never mixed.
+	/// </summary>
+	internal double ComputeOffsetX(StoryInfo story, bool useCurrent)
+	{
+		bool flag = story == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			bool flag2 = useCurrent;
+			if (flag2)
+			{
+				// The whole cache is dropped when aubi() differs from the version stored at the
+				// last miss. The version is stored again on every miss, so one change clears
+				// everything cached before it.
+				bool flag3 = this.currentOffsetXCache == null || this.currentOffsetXVersion != this.GetContext().aubi();
+				if (flag3)
+				{
+					this.currentOffsetXCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag4 = !this.currentOffsetXCache.ContainsKey(story);
+				if (flag4)
+				{
+					RegionBuilder2 mbuilding = WinMain.MBuilding;
+					bool flagRegion = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+					if (flagRegion)
+					{
+						mbuilding = WinMain.MBuildingAddedElements;
+					}
+					FrameAnalysis frame = (from c in mbuilding.GetItems()
+						where c.Spec == story
+						select c).FirstOrDefault<FrameAnalysis>();
+					// The frame was picked by Spec == story, so the frame overload has already
+					// written this value under the same key.
+					double num = this.ComputeOffsetX(frame, useCurrent);
+					this.currentOffsetXCache[story] = num;
+					this.currentOffsetXVersion = this.GetContext().aubi();
+					result = num;
+				}
+				else
+				{
+					result = this.currentOffsetXCache[story];
+				}
+			}
+			else
+			{
+				bool flag5 = this.offsetXCache == null || this.offsetXVersion != this.GetContext().aubi();
+				if (flag5)
+				{
+					this.offsetXCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag6 = !this.offsetXCache.ContainsKey(story);
+				if (flag6)
+				{
+					RegionBuilder2 mbuilding2 = WinMain.MBuilding;
+					bool flagRegion2 = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+					if (flagRegion2)
+					{
+						mbuilding2 = WinMain.MBuildingAddedElements;
+					}
+					FrameAnalysis frame2 = (from c in mbuilding2.GetItems()
+						where c.Spec == story
+						select c).FirstOrDefault<FrameAnalysis>();
+					double num2 = this.ComputeOffsetX(frame2, useCurrent);
+					this.offsetXCache[story] = num2;
+					this.offsetXVersion = this.GetContext().aubi();
+					result = num2;
+				}
+				else
+				{
+					result = this.offsetXCache[story];
+				}
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Reads X from this element's state on the frame. The indexer throws KeyNotFoundException when
+	/// the frame holds no state for this element.
+	/// </summary>
+	internal double ComputeOffsetX(FrameAnalysis frame, bool useCurrent)
+	{
+		bool flag = frame == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			bool flag2 = useCurrent;
+			if (flag2)
+			{
+				bool flag3 = this.currentOffsetXCache == null || this.currentOffsetXVersion != this.GetContext().aubi();
+				if (flag3)
+				{
+					this.currentOffsetXCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag4 = !this.currentOffsetXCache.ContainsKey(frame.Spec);
+				if (flag4)
+				{
+					double num = 0.0;
+					bool flag5 = useCurrent;
+					if (flag5)
+					{
+						num = frame.CurrentStates[this].X;
+					}
+					else
+					{
+						num = frame.GetNodeStates()[this].X;
+					}
+					this.currentOffsetXCache[frame.Spec] = num;
+					this.currentOffsetXVersion = this.GetContext().aubi();
+					result = num;
+				}
+				else
+				{
+					result = this.currentOffsetXCache[frame.Spec];
+				}
+			}
+			else
+			{
+				bool flag6 = this.offsetXCache == null || this.offsetXVersion != this.GetContext().aubi();
+				if (flag6)
+				{
+					this.offsetXCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag7 = !this.offsetXCache.ContainsKey(frame.Spec);
+				if (flag7)
+				{
+					double num2 = 0.0;
+					bool flag8 = useCurrent;
+					if (flag8)
+					{
+						num2 = frame.CurrentStates[this].X;
+					}
+					else
+					{
+						num2 = frame.GetNodeStates()[this].X;
+					}
+					this.offsetXCache[frame.Spec] = num2;
+					this.offsetXVersion = this.GetContext().aubi();
+					result = num2;
+				}
+				else
+				{
+					result = this.offsetXCache[frame.Spec];
+				}
+			}
+		}
+		return result;
+	}
+
+	internal double ComputeOffsetY(StoryInfo story, bool useCurrent)
+	{
+		bool flag = story == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			bool flag2 = useCurrent;
+			if (flag2)
+			{
+				bool flag3 = this.currentOffsetYCache == null || this.currentOffsetYVersion != this.GetContext().aubi();
+				if (flag3)
+				{
+					this.currentOffsetYCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag4 = !this.currentOffsetYCache.ContainsKey(story);
+				if (flag4)
+				{
+					RegionBuilder2 mbuilding = WinMain.MBuilding;
+					bool flagRegion = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+					if (flagRegion)
+					{
+						mbuilding = WinMain.MBuildingAddedElements;
+					}
+					FrameAnalysis frame = (from c in mbuilding.GetItems()
+						where c.Spec == story
+						select c).FirstOrDefault<FrameAnalysis>();
+					double num = this.ComputeOffsetY(frame, useCurrent);
+					this.currentOffsetYCache[story] = num;
+					this.currentOffsetYVersion = this.GetContext().aubi();
+					result = num;
+				}
+				else
+				{
+					result = this.currentOffsetYCache[story];
+				}
+			}
+			else
+			{
+				bool flag5 = this.offsetYCache == null || this.offsetYVersion != this.GetContext().aubi();
+				if (flag5)
+				{
+					this.offsetYCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag6 = !this.offsetYCache.ContainsKey(story);
+				if (flag6)
+				{
+					RegionBuilder2 mbuilding2 = WinMain.MBuilding;
+					bool flagRegion2 = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+					if (flagRegion2)
+					{
+						mbuilding2 = WinMain.MBuildingAddedElements;
+					}
+					FrameAnalysis frame2 = (from c in mbuilding2.GetItems()
+						where c.Spec == story
+						select c).FirstOrDefault<FrameAnalysis>();
+					double num2 = this.ComputeOffsetY(frame2, useCurrent);
+					this.offsetYCache[story] = num2;
+					this.offsetYVersion = this.GetContext().aubi();
+					result = num2;
+				}
+				else
+				{
+					result = this.offsetYCache[story];
+				}
+			}
+		}
+		return result;
+	}
+
+	internal double ComputeOffsetY(FrameAnalysis frame, bool useCurrent)
+	{
+		bool flag = frame == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			bool flag2 = useCurrent;
+			if (flag2)
+			{
+				bool flag3 = this.currentOffsetYCache == null || this.currentOffsetYVersion != this.GetContext().aubi();
+				if (flag3)
+				{
+					this.currentOffsetYCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag4 = !this.currentOffsetYCache.ContainsKey(frame.Spec);
+				if (flag4)
+				{
+					double num = 0.0;
+					bool flag5 = useCurrent;
+					if (flag5)
+					{
+						num = frame.CurrentStates[this].Y;
+					}
+					else
+					{
+						num = frame.GetNodeStates()[this].Y;
+					}
+					this.currentOffsetYCache[frame.Spec] = num;
+					this.currentOffsetYVersion = this.GetContext().aubi();
+					result = num;
+				}
+				else
+				{
+					result = this.currentOffsetYCache[frame.Spec];
+				}
+			}
+			else
+			{
+				bool flag6 = this.offsetYCache == null || this.offsetYVersion != this.GetContext().aubi();
+				if (flag6)
+				{
+					this.offsetYCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag7 = !this.offsetYCache.ContainsKey(frame.Spec);
+				if (flag7)
+				{
+					double num2 = 0.0;
+					bool flag8 = useCurrent;
+					if (flag8)
+					{
+						num2 = frame.CurrentStates[this].Y;
+					}
+					else
+					{
+						num2 = frame.GetNodeStates()[this].Y;
+					}
+					this.offsetYCache[frame.Spec] = num2;
+					this.offsetYVersion = this.GetContext().aubi();
+					result = num2;
+				}
+				else
+				{
+					result = this.offsetYCache[frame.Spec];
+				}
+			}
+		}
+		return result;
+	}
+
+	internal double ComputeWidth(StoryInfo story, bool useCurrent)
+	{
+		bool flag = story == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			bool flag2 = useCurrent;
+			if (flag2)
+			{
+				bool flag3 = this.currentWidthCache == null || this.currentWidthVersion != this.GetContext().aubi();
+				if (flag3)
+				{
+					this.currentWidthCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag4 = !this.currentWidthCache.ContainsKey(story);
+				if (flag4)
+				{
+					RegionBuilder2 mbuilding = WinMain.MBuilding;
+					bool flagRegion = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+					if (flagRegion)
+					{
+						mbuilding = WinMain.MBuildingAddedElements;
+					}
+					FrameAnalysis frame = (from c in mbuilding.GetItems()
+						where c.Spec == story
+						select c).FirstOrDefault<FrameAnalysis>();
+					double num = this.ComputeWidth(frame, useCurrent);
+					this.currentWidthCache[story] = num;
+					this.currentWidthVersion = this.GetContext().aubi();
+					result = num;
+				}
+				else
+				{
+					result = this.currentWidthCache[story];
+				}
+			}
+			else
+			{
+				bool flag5 = this.widthCache == null || this.widthVersion != this.GetContext().aubi();
+				if (flag5)
+				{
+					this.widthCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag6 = !this.widthCache.ContainsKey(story);
+				if (flag6)
+				{
+					RegionBuilder2 mbuilding2 = WinMain.MBuilding;
+					bool flagRegion2 = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+					if (flagRegion2)
+					{
+						mbuilding2 = WinMain.MBuildingAddedElements;
+					}
+					FrameAnalysis frame2 = (from c in mbuilding2.GetItems()
+						where c.Spec == story
+						select c).FirstOrDefault<FrameAnalysis>();
+					double num2 = this.ComputeWidth(frame2, useCurrent);
+					this.widthCache[story] = num2;
+					this.widthVersion = this.GetContext().aubi();
+					result = num2;
+				}
+				else
+				{
+					result = this.widthCache[story];
+				}
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Width is taken from the Z of the state, cached like the X and Y offsets.
+	/// </summary>
+	internal double ComputeWidth(FrameAnalysis frame, bool useCurrent)
+	{
+		bool flag = frame == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			bool flag2 = useCurrent;
+			if (flag2)
+			{
+				bool flag3 = this.currentWidthCache == null || this.currentWidthVersion != this.GetContext().aubi();
+				if (flag3)
+				{
+					this.currentWidthCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag4 = !this.currentWidthCache.ContainsKey(frame.Spec);
+				if (flag4)
+				{
+					double num = 0.0;
+					bool flag5 = useCurrent;
+					if (flag5)
+					{
+						num = frame.CurrentStates[this].Z;
+					}
+					else
+					{
+						num = frame.GetNodeStates()[this].Z;
+					}
+					this.currentWidthCache[frame.Spec] = num;
+					this.currentWidthVersion = this.GetContext().aubi();
+					result = num;
+				}
+				else
+				{
+					result = this.currentWidthCache[frame.Spec];
+				}
+			}
+			else
+			{
+				bool flag6 = this.widthCache == null || this.widthVersion != this.GetContext().aubi();
+				if (flag6)
+				{
+					this.widthCache = new Dictionary<StoryInfo, double>();
+				}
+				bool flag7 = !this.widthCache.ContainsKey(frame.Spec);
+				if (flag7)
+				{
+					double num2 = 0.0;
+					bool flag8 = useCurrent;
+					if (flag8)
+					{
+						num2 = frame.CurrentStates[this].Z;
+					}
+					else
+					{
+						num2 = frame.GetNodeStates()[this].Z;
+					}
+					this.widthCache[frame.Spec] = num2;
+					this.widthVersion = this.GetContext().aubi();
+					result = num2;
+				}
+				else
+				{
+					result = this.widthCache[frame.Spec];
+				}
+			}
+		}
+		return result;
+	}
+
+	internal double ComputeExtent(StoryInfo story)
+	{
+		bool flag = story == null;
+		double result;
+		if (flag)
+		{
+			result = 0.0;
+		}
+		else
+		{
+			RegionBuilder2 mbuilding = WinMain.MBuilding;
+			bool flag2 = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+			if (flag2)
+			{
+				mbuilding = WinMain.MBuildingAddedElements;
+			}
+			FrameAnalysis frame = (from c in mbuilding.GetItems()
+				where c.Spec == story
+				select c).FirstOrDefault<FrameAnalysis>();
+			result = this.ComputeExtent(frame);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Not cached. It always reads CurrentStates and throws when the frame has no state for this
+	/// element.
+	/// </summary>
+	internal double ComputeExtent(FrameAnalysis frame)
+	{
+		bool flag = frame == null;
+		double z;
+		if (flag)
+		{
+			z = 0.0;
+		}
+		else
+		{
+			z = frame.CurrentStates[this].Z;
+		}
+		return z;
+	}
+
+	/// <summary>
+	/// A child never stores its own position. The call is forwarded to the parent.
+	/// </summary>
+	internal void SetPosition(StoryInfo story, double x, double y)
+	{
+		bool flag = this.parentHolder != null && this.parentHolder.atpb() != null;
+		if (flag)
+		{
+			this.parentHolder.atpb().SetPosition(story, x, y);
+		}
+		else
+		{
+			FrameAnalysis frame = null;
+			RegionBuilder2 mbuilding = WinMain.MBuilding;
+			bool flag2 = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+			if (flag2)
+			{
+				mbuilding = WinMain.MBuildingAddedElements;
+			}
+			// A null story leaves frame null, and it is still passed to FindClosestIntersection.
+			bool flag3 = story != null;
+			if (flag3)
+			{
+				frame = mbuilding.FindItem(story);
+			}
+			dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
+			bool flag4 = coordinateSystem == null || coordinateSystem.FindClosestIntersection(frame, this.layoutHolder, this, x, y) == null;
+			if (flag4)
+			{
+				new SeriesPairCalculator(this.layoutHolder, this.aqox(), x, y, new ICalcerHost[0]);
+				bool flag5 = this.HasItem(PlacementCalcer.ElementDescriptor);
+				if (flag5)
+				{
+					this.atko(PlacementCalcer.ElementDescriptor);
+				}
+			}
+		}
+	}
+
+	internal void NoOpHook()
+	{
+	}
+
+	/// <summary>
+	/// Forwards up the parent chain until a placement without a parent answers.
+	/// </summary>
+	internal ValueTuple<double, double> GetPosition(FrameAnalysis frame, ICalcerHost host)
+	{
+		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		ValueTuple<double, double> result;
+		if (flag)
+		{
+			result = this.layoutHolder.ajiv().ComputeBounds(frame, host);
+		}
+		else
+		{
+			result = this.parentHolder.atpb().GetPosition(frame, host);
+		}
+		return result;
+	}
+
+	internal ValueTuple<double, double> GetDefaultPosition()
+	{
+		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		ValueTuple<double, double> result;
+		if (flag)
+		{
+			result = this.layoutHolder.ajiv().GetDefaultBounds();
+		}
+		else
+		{
+			result = this.parentHolder.atpb().GetDefaultPosition();
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Writes this element's base state on target. X and Y come from source through GetPosition,
+	/// which resolves at the root of the parent chain. The level index comes from the parent when
+	/// inheritLevel is set, and the level value comes from the parent when isSecondaryRun is set;
+	/// each choice is made on its own.
+	/// </summary>
+	internal void ComputeLayout(FrameAnalysis target, FrameAnalysis source, ICalcerHost host, double offset)
+	{
+		ValueTuple<double, double> valueTuple = this.GetPosition(source, host);
+		bool flag = false;
+		bool flag2 = false;
+		bool flag3 = this.parentHolder != null && this.parentHolder.atpb() != null;
+		if (flag3)
+		{
+			flag = this.inheritLevel;
+			flag2 = this.isSecondaryRun;
+		}
+		BuildingLevel level = null;
+		int num = 0;
+		if (flag)
+		{
+			num = (int)this.parentHolder.atpb().atkl(PlacementCalcer.LevelDescriptor, false);
+		}
+		else
+		{
+			num = (int)this.atkl(PlacementCalcer.LevelDescriptor, false);
+		}
+		bool flag4 = flag2;
+		if (flag4)
+		{
+			level = (this.parentHolder.atpb().atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
+		}
+		else
+		{
+			level = (this.atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
+		}
+		double num2 = 0.0;
+		bool flag5 = level != null;
+		if (flag5)
+		{
+			// Z is the level's cached value on source when it is a double, else 0, and offset is
+			// added either way. For example, a cached 3.5 with offset 0.25 gives Z 3.75, and with
+			// no level it gives 0.25.
+			object obj = source.GetCachedValue(level);
+			bool flag6 = obj is double;
+			if (flag6)
+			{
+				double num3 = (double)obj;
+				num2 = num3;
+			}
+		}
+		num2 += offset;
+		target.BaseStates[this] = new SpatialPoint(this, valueTuple.Item1, valueTuple.Item2, num2, level, num, this.owner, target, source);
+	}
+
+	/// <summary>
+	/// True only when one frame of the active building holds states for both placements, their X
+	/// and Y agree within 0.1, and their levels match. Any exception gives false.
+	/// </summary>
+	internal bool IsSamePlacement(PlacementCalcer other)
+	{
+		bool result;
+		try
+		{
+			bool flag = false;
+			RegionBuilder2 mbuilding = WinMain.MBuilding;
+			bool flag2 = WinMain.IsInSubDialogOfDwg || WinMain.IsInSubDialogOfGrid;
+			if (flag2)
+			{
+				mbuilding = WinMain.MBuildingAddedElements;
+			}
+			FrameAnalysis frame = (from c in mbuilding.GetItems()
+				where c.GetNodeStates().Keys.Contains(this) && c.GetNodeStates().Keys.Contains(other)
+				select c).FirstOrDefault<FrameAnalysis>();
+			bool flag3 = frame != null;
+			if (flag3)
+			{
+				// The test is strict. 10.00 against 10.05 matches, and 10.00 against 10.15 does
+				// not.
+				flag = (flag || (Math.Abs(frame.GetNodeStates()[this].X - frame.GetNodeStates()[other].X) < 0.1 && Math.Abs(frame.GetNodeStates()[this].Y - frame.GetNodeStates()[other].Y) < 0.1));
+			}
+			// A null level on this placement makes Equals throw, and the catch turns that into
+			// false.
+			flag = (flag && (this.atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel).Equals(other.atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel));
+			result = (flag && this.atkl(PlacementCalcer.LevelDescriptor, false) == other.atkl(PlacementCalcer.LevelDescriptor, false));
+		}
+		catch
+		{
+			result = false;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Same 0.1 tolerance, but it compares the calcer's own X and Y, not a frame state. A null head
+	/// throws inside the try and gives false.
+	/// </summary>
+	internal bool IsSameGeometry(PlacementCalcer other)
+	{
+		bool result;
+		try
+		{
+			result = (Math.Abs(this.GetX() - other.GetX()) < 0.1 && Math.Abs(this.GetY() - other.GetY()) < 0.1 && this.GetCachedHead().Equals(other.GetCachedHead()) && this.GetCachedLevel() == other.GetCachedLevel());
+		}
+		catch
+		{
+			result = false;
+		}
+		return result;
+	}
+
+	private IEnumerable<DUPI> GetLayoutItems()
+	{
+		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		IEnumerable<DUPI> result;
+		if (flag)
+		{
+			result = this.layoutHolder.ajiv().atkb();
+		}
+		else
+		{
+			result = this.parentHolder.atpb().GetLayoutItems();
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Columns go in this order: lead, layout items, total, value, second. AddDetailItems must keep
+	/// the same order and the same parent rules.
+	/// </summary>
+	internal IEnumerable<DUPI> BuildDetailItems()
+	{
+		List<DUPI> list = new List<DUPI>();
+		bool flag = this.inheritLevel && this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag2 = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag3 = this.parentHolder == null || this.parentHolder.atpb() == null;
+		if (flag3)
+		{
+			bool leadColumn = this.showLeadColumn;
+			if (leadColumn)
+			{
+				list.Add(this.CreateLeadColumn());
+			}
+			foreach (DUPI item in this.layoutHolder.ajiv().atkb())
+			{
+				list.Add(item);
+			}
+		}
+		else
+		{
+			bool leadColumn = this.parentHolder.atpb().showLeadColumn;
+			if (leadColumn)
+			{
+				list.Add(this.parentHolder.atpb().CreateLeadColumn());
+			}
+			foreach (DUPI item2 in this.parentHolder.atpb().GetLayoutItems())
+			{
+				list.Add(item2);
+			}
+		}
+		bool flag4 = this.hasTotalColumn;
+		if (flag4)
+		{
+			list.Add(this.CreateTotalColumn());
+		}
+		bool flag5 = !this.skipDetailColumns;
+		if (flag5)
+		{
+			// Secondary runs show the parent's value column, and inheritLevel shows the parent's
+			// index column. This mirrors ComputeLayout.
+			bool flag6 = flag2;
+			if (flag6)
+			{
+				list.Add(this.parentHolder.atpb().CreateValueColumn());
+			}
+			else
+			{
+				list.Add(this.CreateValueColumn());
+			}
+			bool flag7 = flag;
+			if (flag7)
+			{
+				list.Add(this.parentHolder.atpb().CreateSecondColumn());
+			}
+			else
+			{
+				list.Add(this.CreateSecondColumn());
+			}
+		}
+		return list;
+	}
+
+	private IEnumerable<DUPI> GetStateItems()
+	{
+		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		IEnumerable<DUPI> result;
+		if (flag)
+		{
+			result = this.layoutHolder.ajiv().atkb();
+		}
+		else
+		{
+			result = this.parentHolder.atpb().GetStateItems();
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Registers the same columns as BuildDetailItems, in the same order, through atkd.
+	/// </summary>
+	protected override void AddDetailItems(Dictionary<object, DUPI> items)
+	{
+		base.AddDetailItems(items);
+		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag2 = this.inheritLevel && this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag3 = this.parentHolder == null || this.parentHolder.atpb() == null;
+		if (flag3)
+		{
+			bool leadColumn = this.showLeadColumn;
+			if (leadColumn)
+			{
+				this.atkd(this.CreateLeadColumn());
+			}
+			foreach (DUPI value in this.layoutHolder.ajiv().atkb())
+			{
+				this.atkd(value);
+			}
+		}
+		else
+		{
+			bool leadColumn = this.parentHolder.atpb().showLeadColumn;
+			if (leadColumn)
+			{
+				this.atkd(this.parentHolder.atpb().CreateLeadColumn());
+			}
+			foreach (DUPI value2 in this.parentHolder.atpb().GetStateItems())
+			{
+				this.atkd(value2);
+			}
+		}
+		bool flag4 = this.hasTotalColumn;
+		if (flag4)
+		{
+			this.atkd(this.CreateTotalColumn());
+		}
+		bool flag5 = !this.skipDetailColumns;
+		if (flag5)
+		{
+			bool flag6 = flag;
+			if (flag6)
+			{
+				this.atkd(this.parentHolder.atpb().CreateValueColumn());
+			}
+			else
+			{
+				this.atkd(this.CreateValueColumn());
+			}
+			bool flag7 = flag2;
+			if (flag7)
+			{
+				this.atkd(this.parentHolder.atpb().CreateSecondColumn());
+			}
+			else
+			{
+				this.atkd(this.CreateSecondColumn());
+			}
+		}
+	}
+
+	internal BuildingLevel GetCachedHead()
+	{
+		bool flag = this.cachedHead == null || this.headVersion != this.GetContext().aubi();
+		if (flag)
+		{
+			this.cachedHead = (BuildingLevel)this.atkl(PlacementCalcer.ValueDescriptor, false);
+		}
+		return this.cachedHead;
+	}
+
+	internal void SetHead(BuildingLevel level)
+	{
+		this.SetCalcerLiteral(PlacementCalcer.ValueDescriptor, false, level);
+	}
+
+	/// <summary>
+	/// Secondary runs report the parent's head, since the value column they show is the parent's.
+	/// </summary>
+	internal BuildingLevel GetEffectiveHead()
+	{
+		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
+		BuildingLevel result;
+		if (flag)
+		{
+			result = this.parentHolder.atpb().GetCachedHead();
+		}
+		else
+		{
+			result = this.GetCachedHead();
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// With inheritLevel and a parent, the index is read from the parent. Otherwise it comes from
+	/// this placement's own literal.
+	/// </summary>
+	internal int GetCachedLevel()
+	{
+		bool flag = this.cachedLevel == 1000 || this.levelVersion != this.GetContext().aubi();
+		if (flag)
+		{
+			bool flag2 = false;
+			bool flag3 = this.parentHolder != null && this.parentHolder.atpb() != null;
+			if (flag3)
+			{
+				flag2 = this.inheritLevel;
+			}
+			bool flag4 = flag2;
+			if (flag4)
+			{
+				this.cachedLevel = (int)this.parentHolder.atpb().atkl(PlacementCalcer.LevelDescriptor, false);
+			}
+			else
+			{
+				this.cachedLevel = (int)this.atkl(PlacementCalcer.LevelDescriptor, false);
+			}
+		}
+		return this.cachedLevel;
+	}
+
+	internal void SetLevel(int level)
+	{
+		this.SetCalcerLiteral(PlacementCalcer.LevelDescriptor, false, level);
+	}
+
+	internal DoublePropertyItem CreateTotalColumn()
+	{
+		return DoublePropertyItem.GetOrCreate(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor, dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor, this, false, true, ColumnMode.dlj_L, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.dle_R, null, false, null);
+	}
+
+	internal CalcItem<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd> CreateLeadColumn()
+	{
+		return CalcItem<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.aqox().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), this.atel, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
+	}
+
+	internal CalcItem<BuildingLevel> CreateValueColumn()
+	{
+		return CalcItem<BuildingLevel>.GetOrCreate(false, PlacementCalcer.ValueDescriptor, PlacementCalcer.ValueDescriptor, this, false, true, this.aqox().CreateTargetList(), ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), this.atel, false, StringDecoder.GetString(994812518), ButtonStyle.dle_R, null, false, null);
+	}
+
+	internal DoublePropertyItem CreateSecondColumn()
+	{
+		return DoublePropertyItem.GetOrCreate(PlacementCalcer.LevelDescriptor, PlacementCalcer.LevelDescriptor, this, false, true, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.dle_R, null, false, null);
+	}
+
+	public bool GetSkipDetailColumns()
+	{
+		return this.skipDetailColumns;
+	}
+
+	public void SetSkipDetailColumns(bool value)
+	{
+		this.skipDetailColumns = value;
+	}
+
+	/// <summary>
+	/// Every child-cache entry must be a BuildingElement. Any other type makes the as-cast null,
+	/// and the call throws.
+	/// </summary>
+	private bool ContainsOwner(FrameAnalysis frame)
+	{
+		return frame.Spec.GetChildrenCache().Any((object e) => (e as BuildingElement).GetChildren().Contains(this.owner));
+	}
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ElementDescriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655721)), StringDecoder.GetString(994653664), StringDecoder.GetString(994655618), StringDecoder.GetString(994655651), null), typeof(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd), null, false, false);
+
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SecondaryDescriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655308)), StringDecoder.GetString(994655329), StringDecoder.GetString(994655651), StringDecoder.GetString(994655651), null), typeof(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd), null, false, false);
+
+	/// <summary>
+	/// Holds the BuildingLevel. LevelDescriptor holds the integer index, which is read back with an
+	/// int cast.
+	/// </summary>
+	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ValueDescriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655245)), StringDecoder.GetString(994777077), "", StringDecoder.GetString(994655651), null), typeof(BuildingLevel), null, false, false);
+
+	internal static readonly TypedValueNode LevelDescriptor = new TypedValueNode(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994655270)), StringDecoder.GetString(994769955), "", StringDecoder.GetString(994655651), null), AnnotationToolCommand.Literal, null, null);
+
+	private bool skipDetailColumns;
+
+	private bool showLeadColumn;
+
+	private readonly CalcerBase owner;
+
+	private bool hasTotalColumn;
+
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd> layoutHolder;
+
+	internal bool inheritLevel;
+
+	internal bool isSecondaryRun;
+
+	internal readonly CalcerHolder<PlacementCalcer> parentHolder;
+
+	[NonSerialized]
+	private int offsetXVersion;
+
+	[NonSerialized]
+	private int currentOffsetXVersion;
+
+	[NonSerialized]
+	private int offsetYVersion;
+
+	[NonSerialized]
+	private int currentOffsetYVersion;
+
+	[NonSerialized]
+	private int widthVersion;
+
+	[NonSerialized]
+	private int currentWidthVersion;
+
+	[NonSerialized]
+	private int headVersion;
+
+	[NonSerialized]
+	private BuildingLevel cachedHead;
+
+	[NonSerialized]
+	private int levelVersion;
+
+	/// <summary>
+	/// These caches are NonSerialized, so their initializers do not run on deserialization and they
+	/// come back null. Every reader therefore checks for null before use.
+	/// </summary>
+	[NonSerialized]
+	private Dictionary<StoryInfo, double> offsetXCache = new Dictionary<StoryInfo, double>();
+
+	[NonSerialized]
+	private Dictionary<StoryInfo, double> currentOffsetXCache = new Dictionary<StoryInfo, double>();
+
+	[NonSerialized]
+	private Dictionary<StoryInfo, double> offsetYCache = new Dictionary<StoryInfo, double>();
+
+	[NonSerialized]
+	private Dictionary<StoryInfo, double> currentOffsetYCache = new Dictionary<StoryInfo, double>();
+
+	[NonSerialized]
+	private Dictionary<StoryInfo, double> widthCache = new Dictionary<StoryInfo, double>();
+
+	[NonSerialized]
+	private Dictionary<StoryInfo, double> currentWidthCache = new Dictionary<StoryInfo, double>();
+
+	/// <summary>
+	/// 1000 marks "not yet read". After deserialization the field is 0, so only the version check
+	/// in GetCachedLevel forces a reload.
+	/// </summary>
+	[NonSerialized]
+	private int cachedLevel = 1000;
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+using devDept.Geometry;
+using devDept.Eyeshot.Entities;
+
+/// <summary>
+/// Treats points as equal when they lie within the given tolerance.
+/// </summary>
+public sealed class Point3DToleranceComparer : IEqualityComparer<Point3D>
+{
+    private double tolerance;
+
+    public Point3DToleranceComparer(double delta)
+    {
+        tolerance = delta;
+    }
+
+    public bool Equals(Point3D x, Point3D y)
+    {
+        return AnnotationToolCommand.AreClose(x, y, tolerance);
+    }
+
+    /// <summary>
+    /// The hash is the exact point hash, so points that are close but not identical can land in
+    /// different hash buckets and may never be compared.
+    /// </summary>
+    public int GetHashCode(Point3D obj)
+    {
+        return obj.GetHashCode();
+    }
+}

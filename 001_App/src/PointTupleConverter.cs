@@ -1,0 +1,77 @@
+using System;
+
+[System.Serializable]
+sealed class PointTupleConverter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+{
+	internal PointTupleConverter ( dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key ) : base ( owner, key, false, StringDecoder.GetString ( 994725065 ) )
+	{
+	}
+
+	/// <summary>
+	/// Every lookup runs even after an earlier one fails. Success stays true only if all of them
+	/// succeed.
+	/// </summary>
+	internal override bool TryEvaluate ( Dialogs.ICalcerHost host, out object result )
+	{
+		bool success = true;
+
+		Dialogs.ICalcerHost source;
+		if ( host is ValuePair pair )
+		{
+			source = pair.First ();
+		}
+		else
+		{
+			// When the host is not a ValuePair, the elevation is looked up against an empty
+			// source.
+			source = new EmptyDataSource ( Array.Empty <Dialogs.ICalcerHost> () );
+		}
+
+		if ( !host.TryGetValue2 ( AnnotationToolCommand.agpp, out object storyKey ) )
+		{
+			success = false;
+		}
+
+		if ( !new ValuePair ( source, (dynamic) storyKey ).atop ( StoryInfo.asby, out object elevation ) )
+		{
+			success = false;
+		}
+
+		if ( !host.TryGetValue2 ( dje_zL3CAHW4RMWQZQR7Y6PR8KPTGB8923DJ2S8F3SDEG_ejd.Definition, out object definition ) )
+		{
+			success = false;
+		}
+
+		if ( !host.TryGetValue2 ( BuildingLevel.apfk, out object xValue ) )
+		{
+			success = false;
+		}
+
+		if ( !host.TryGetValue2 ( BuildingLevel.apfl, out object yValue ) )
+		{
+			success = false;
+		}
+
+		if ( !host.TryGetValue2 ( BuildingLevel.apfm, out object baseValue ) )
+		{
+			success = false;
+		}
+
+		if ( success )
+		{
+			double x = (double) (dynamic) xValue;
+			double y = (double) (dynamic) yValue;
+			double scale = (double) (dynamic) definition;
+			double offset = (double) (dynamic) baseValue;
+			// Example: offset 1.5, scale 3 and elevation 2 give agwh(7.5).
+			result = (x, y, AnnotationToolCommand.agwh ( offset + scale * (double) (dynamic) elevation ));
+		}
+		else
+		{
+			// On any failed lookup the result is null.
+			result = default ;
+		}
+
+		return success;
+	}
+}

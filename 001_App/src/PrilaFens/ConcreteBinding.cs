@@ -1,0 +1,54 @@
+using Dialogs;
+using System;
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.CSharp.RuntimeBinder;
+namespace PrilaFenS {
+    /// <summary>
+    /// Node holding a page selection plus minimum and maximum bounds. The constructor seeds all
+    /// three literals, so a new node has values before any input is given.
+    /// </summary>
+    [Serializable]
+    sealed class ConcreteBinding : BaseNode {
+        internal ConcreteBinding(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts) : base(context, command, binder, hosts) {
+            // The page defaults to the first entry of IOffsetItem.DefaultItem(), or to null when
+            // that sequence is empty.
+            SetCalcerLiteral(PageCacheDefinition, false, System.Linq.Enumerable.FirstOrDefault(IOffsetItem.DefaultItem()));
+            // The bounds are boxed as double so they match the double property items built below.
+            // A bare 0 would box as Int32.
+            SetCalcerLiteral(MinimumValue, false, (object)0d);
+            SetCalcerLiteral(MaximumValue, false, (object)99d);
+        }
+        /// <summary>
+        /// These static definitions are shared by every instance and are initialized before any
+        /// constructor runs, so the constructor can seed them.
+        /// </summary>
+        internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd PageCacheDefinition = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ConcreteBinding), new CalcerDescriptor(new ResourceKey((Byte)11, StringDecoder.GetString(994601633)), StringDecoder.GetString(994738238), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), typeof(IOffsetItem), default(dje_zUHGC7DS3H626YTZGR3M997YC8ZHACLXWLH69U5Z3W7LEEQZJBB3VBA2DC_ejd), false, false);
+        internal static readonly TypedValueNode MinimumValue = new TypedValueNode(typeof(ConcreteBinding), new CalcerDescriptor(new ResourceKey((Byte)12, StringDecoder.GetString(994602330)), StringDecoder.GetString(994602255), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), AnnotationToolCommand.Standard2, default(ICalcerHost), default(dje_ztSXIPSJGET4NVK29867M5CC2Z82CTYY6ATC6Y28Z9ERBG3D037UESBIH6ACXD23DS_ejd));
+        internal static readonly TypedValueNode MaximumValue = new TypedValueNode(typeof(ArrayEvaluationNode), new CalcerDescriptor(new ResourceKey((Byte)12, StringDecoder.GetString(994602266)), StringDecoder.GetString(994602447), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), AnnotationToolCommand.Standard2, default(ICalcerHost), default(dje_ztSXIPSJGET4NVK29867M5CC2Z82CTYY6ATC6Y28Z9ERBG3D037UESBIH6ACXD23DS_ejd));
+        /// <summary>
+        /// A catalog instance is created with no hosts.
+        /// </summary>
+        internal static BaseNode CreateCatalog(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, BinderBase binder) {
+            return new ConcreteBinding(context, command, binder, System.Array.Empty<ICalcerHost>());
+        }
+        /// <summary>
+        /// Registration order sets the calcer order: page, then minimum, then maximum.
+        /// </summary>
+        protected override void RegisterCalcers(Dictionary<object, DUPI> map) {
+            atkd(BuildPageCalcer());
+            atkd(BuildMinimumCalcer());
+            atkd(BuildMaximumCalcer());
+        }
+        internal CalcItem<IOffsetItem> BuildPageCalcer() {
+            return CalcItem<IOffsetItem>.GetOrCreate(false, PageCacheDefinition, PageCacheDefinition, this, false, true, IOffsetItem.DefaultItem(), (ColumnMode)2, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+        }
+        internal DoublePropertyItem BuildMinimumCalcer() {
+            return DoublePropertyItem.GetOrCreate(MinimumValue, MinimumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, atfd(), atel, (ButtonStyle)2, null, false, null);
+        }
+        internal DoublePropertyItem BuildMaximumCalcer() {
+            return DoublePropertyItem.GetOrCreate(MaximumValue, MaximumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, atfd(), atel, (ButtonStyle)2, null, false, null);
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+
+namespace PrilaFens
+{
+    /// <summary>
+    /// Interaction logic for WinMain.xaml
+    /// </summary>
+    public partial class WinMain
+    {
+        /// <summary>
+        /// Returns four areas as two pairs: the first pair from the rows holding the lowest key
+        /// value, the second pair from the rows holding the highest. Elements with no entry in anbg
+        /// get (0, 0, 0, 0).
+        /// </summary>
+        private (double, double, double, double) GetAs(
+         EtabsModel etabsData,
+         FrameElement element,
+         bool addTortionRebar)
+        {
+
+
+            if (etabsData.anbg.TryGetValue(element, out var rebar))
+            {
+                if (addTortionRebar)
+                {
+
+                    // The related row name is the element's UniqueName with every "F" replaced by
+                    // "C"; an empty match makes Min below throw.
+                    var topTorsionBars = etabsData.Ridges.Where(x => x.Name == rebar.Area.UniqueName.Replace("F", "C")).ToArray();
+                    var TT1 = topTorsionBars.Min(b => b.Top_TopArea);
+                    var TT2 = topTorsionBars.Max(b => b.Top_TopArea);
+
+                    // Several rows can share the min or max key, so Max picks the largest area
+                    // among them.
+                    return (topTorsionBars.Where(a => a.Top_TopArea == TT1).Max(a => a.Item4),
+                            topTorsionBars.Where(a => a.Top_TopArea == TT1).Max(a => a.Top_BotArea),
+                            topTorsionBars.Where(a => a.Top_TopArea == TT2).Max(a => a.Item4),
+                            topTorsionBars.Where(a => a.Top_TopArea == TT2).Max(a => a.Top_p2TopArea));
+
+
+
+                }
+                else
+                {
+
+                    var torsionBars = etabsData.Pieces.Where(x => x.Name == rebar.Area.UniqueName.Replace("F", "S")).ToArray();
+
+                    // If no row name matches the "S" form of the name, Min throws
+                    // InvalidOperationException.
+                    var minStirup = torsionBars.Min(b => b.Top);
+                    var maxStirup = torsionBars.Max(b => b.Top);
+
+                    return (torsionBars.Where(b => b.Top == minStirup).Max(b => b.InnerTotalArea),
+                            torsionBars.Where(b => b.Top == minStirup).Max(b => b.OuterTotalArea),
+                            torsionBars.Where(b => b.Top == maxStirup).Max(b => b.p_1Area),
+                            torsionBars.Where(b => b.Top == maxStirup).Max(b => b.p_2Area));
+
+                }
+            }
+
+            return (0, 0, 0, 0);
+
+        }
+
+
+
+
+
+        private double GetFc (SectionProperty section)
+        {
+            if (section is ConcreteSection concrete) // concrete
+            {
+                
+                return MBuilding.ukf(concrete, [SectionProperty.auou, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Results are memoized in prev, which this method writes to, so the caller owns the cache
+        /// and can share it across calls.
+        /// </summary>
+        private (double, double, double) GetFcFyD(
+            SectionProperty section,
+            Dictionary<SectionProperty, (double, double, double)> prev)
+        {
+
+            if (prev.TryGetValue(section, out var tuple))
+            {
+                return tuple;
+            }
+
+            
+
+            if (section is BeamSection RC) // reinforced concrete
+            {
+
+                double fc = MBuilding.ukf(RC, [SectionProperty.auou, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
+                double fyL = MBuilding.ukf(RC, [BeamSection.akgy, SectionDimension.aksh]);
+                double fcL = MBuilding.ukf(RC, [ConcreteSection.ayma]);
+                double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);
+                double fyT = MBuilding.ukf(RC, [BeamSection.akgx]);
+
+                // The third value is fcL minus the mean of fyU and fyT, e.g. 50 - (10 + 20) / 2 =
+                // 35.
+                var result = (fc, fyL, fcL - (fyU + fyT) / 2);
+                
+                prev[section] = result;
+                
+                return result;
+                
+            }
+            
+            // Sections that are not BeamSection return zeros and are never cached, so they are
+            // read again on every call.
+            return (0, 0, 0);
+        }
+
+        
+    }
+}

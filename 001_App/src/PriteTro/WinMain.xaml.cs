@@ -1,0 +1,8 @@
+using Fluent;
+
+namespace PriteTro
+{
+    public partial class WinMain : RibbonWindow
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using PrilaFens.WinMain;
+using devDept.Geometry;
+using Dialogs;
+
+[Serializable]
+internal sealed class RebarSeriesFactory : SeriesFactory {
+    internal RebarSeriesFactory(SeriesContext context, PropertyKey key) : base(context, key, false, StringDecoder.GetString(994725065)) {
+    }
+
+    internal override bool TryBuild(ICalcerHost host, out object result) {
+        bool found = true;
+        object value;
+        // A missing setting only clears the flag; building continues.
+        if (!host.TryGetValue2(SettingKey.DefaultRebar, out value)) {
+            found = false;
+        }
+        // Runs even when the setting lookup failed, so the cast and size reads use whatever value
+        // the lookup left; a false return only reports the miss.
+        Rebar rebar = (dynamic)value;
+        double sizeValue = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.Size, Dimension.Value });
+        double convertedSize = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.Size, ConvertedValue.Value });
+        ChartSeries series = new ChartSeries(new SeriesDescriptor(EntityKind.Default), rebar, null, 5d, sizeValue, convertedSize,
+            new EdgeSpan(RangeKind.Angle, 10d, 90d), new EdgeSpan(RangeKind.Angle, 10d, 90d),
+            new object[] { new Point2D(0d, 0d) });
+        // Always a one-element array holding the single series.
+        result = new IChartItem[] { series };
+        return found;
+    }
+}

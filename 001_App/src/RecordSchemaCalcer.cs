@@ -1,0 +1,39 @@
+using Dialogs;
+using System;
+using System.Windows;
+
+#nullable disable
+[Serializable]
+internal sealed class RecordSchemaCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+{
+  protected readonly SchemaHost Owner;
+
+  internal RecordSchemaCalcer(
+    dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context,
+    dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd field,
+    SchemaHost host)
+    : base(context, field, false, StringDecoder.GetString(994725065))
+  {
+    this.Owner = host;
+  }
+
+  /// <summary>
+  /// Always returns true with an empty BDSRRIS array, whatever host is passed.
+  /// </summary>
+  internal override bool __n02fb95c92692e70f3974f6aa(
+    ICalcerHost host,
+    out object result)
+  {
+    switch (host)
+    {
+      // For a ValuePair, First and Second are called and their results are discarded; any other
+      // host skips straight to the result.
+      case ValuePair pair:
+        pair.First();
+        pair.Second();
+        break;
+    }
+    result = (object) new BDSRRIS[0];
+    return true;
+  }
+}

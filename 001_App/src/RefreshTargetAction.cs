@@ -1,0 +1,21 @@
+using System;
+
+[Serializable()]
+internal sealed class RefreshTargetAction : DaDB.UI.ActionDaX
+{
+    private RefreshTarget target;
+
+    public RefreshTargetAction(RefreshTarget target)
+    {
+        this.target = target;
+    }
+
+    internal override void __n1771c719ca5979d25bbcf009()
+    {
+        // A null target makes the action do nothing instead of throwing.
+        if (target != null)
+        {
+            target.auwu();
+        }
+    }
+}

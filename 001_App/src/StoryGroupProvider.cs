@@ -1,0 +1,94 @@
+using PrilaFens;
+using System.Collections.Generic;
+using System.Linq;
+
+#nullable disable
+
+internal sealed class StoryGroupProvider : ExportSource
+{
+    private FilterContext filter;
+
+    public StoryGroupProvider(FilterContext context) : base(context.Name, context)
+    {
+        filter = context;
+    }
+
+    internal FilterContext GetStory()
+    {
+        return filter;
+    }
+
+    internal void SetStory(FilterContext context)
+    {
+        filter = context;
+    }
+
+    /// <summary>
+    /// When the current story's filter value is 0, only the current story is returned. Otherwise
+    /// every story with exactly the same value is returned, the current story included.
+    /// </summary>
+    internal override StoryInfo[] GetStories()
+    {
+        List<StoryInfo> stories = new();
+
+        var current = WinMain.CurrentStoryMain;
+        double currentKey = current.GetValue(filter.GetKey());
+        if (currentKey != 0d)
+        {
+            foreach (var story in WinMain.Building.Stories)
+            {
+                double storyKey = story.GetValue(filter.GetKey());
+                if (currentKey == storyKey)
+                {
+                    stories.Add(story);
+                }
+            }
+        }
+        else
+        {
+            stories.Add(current);
+        }
+
+        return stories.ToArray();
+    }
+
+    /// <summary>
+    /// Stories with filter value 0 each become a group of one. Any other value groups all stories
+    /// that share it.
+    /// </summary>
+    internal override StoryInfo[][] GetStoryGroups()
+    {
+        var groups = new List<StoryInfo[]>();
+
+        foreach (var group in WinMain.Building.Stories
+            .Select(KeyStory)
+            .GroupBy(entry => entry.Item1))
+        {
+            var members = new List<StoryInfo>();
+            if (group.Key == 0d)
+            {
+                foreach (var (_, x) in group)
+                {
+                    groups.Add([ x ]);
+                }
+            }
+            else
+            {
+                foreach (var (_, x) in group)
+                {
+                    members.Add(x);
+                }
+            }
+            // For the 0 key this also adds an empty group, because members stays empty in that
+            // branch.
+            groups.Add(members.ToArray());
+        }
+
+        return groups.ToArray();
+    }
+
+    private (double, StoryInfo) KeyStory(StoryInfo story)
+    {
+        return ((double)story.GetValue(filter.GetKey()), story);
+    }
+}

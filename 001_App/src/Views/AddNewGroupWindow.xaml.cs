@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Views
+{
+	/// <summary>
+	/// Dialog asking for a new name that must be non-empty and not already in the given list.
+	/// </summary>
+	public sealed class NameInputWindow : Window, System.Windows.Markup.IComponentConnector
+	{
+		internal NameInputWindow(List<string> exGroups, string tit)
+		{
+			this.InitializeComponent();
+			base.Title = tit;
+			this.existingNames = exGroups;
+			// OK starts disabled because the box starts empty.
+			this.OkButton.IsEnabled = false;
+		}
+
+		/// <summary>
+		/// True only after OK. Cancel, or closing the window another way, leaves this false.
+		/// </summary>
+		internal bool IsConfirmed()
+		{
+			return this.confirmed;
+		}
+
+		internal string GetEnteredName()
+		{
+			return this.NameTextBox.Text;
+		}
+
+		private void OnOkClick(object sender, RoutedEventArgs e)
+		{
+			this.confirmed = true;
+			base.Close();
+		}
+
+		private void OnNameTextChanged(object sender, TextChangedEventArgs e)
+		{
+			// The comparison is exact and case-sensitive, with no trimming, so " A" and "a" count
+			// as new when "A" exists.
+			if (this.NameTextBox.Text == string.Empty || this.existingNames.Contains(this.NameTextBox.Text))
+			{
+				this.OkButton.IsEnabled = false;
+				return;
+			}
+			this.OkButton.IsEnabled = true;
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (this._contentLoaded)
+			{
+				return;
+			}
+			this._contentLoaded = true;
+			Uri resourceLocator = new Uri("/Auto Etabs 5;component/usercontrols/addnewgroupwindow.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+				case 1:
+					this.NameTextBox = (TextBox)target;
+					this.NameTextBox.TextChanged += this.OnNameTextChanged;
+					return;
+				case 2:
+					this.OkButton = (Button)target;
+					this.OkButton.Click += this.OnOkClick;
+					return;
+				case 3:
+					((Button)target).Click += delegate(object s, RoutedEventArgs args)
+					{
+						this.confirmed = false;
+						base.Close();
+					};
+					return;
+				default:
+					this._contentLoaded = true;
+					return;
+			}
+		}
+
+		private bool confirmed;
+
+		private List<string> existingNames;
+
+		internal TextBox NameTextBox;
+
+		internal Button OkButton;
+
+		private bool _contentLoaded;
+	}
+}

@@ -1,0 +1,76 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Ink;
+using System.Windows.Markup;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Effects;
+
+namespace Views
+{
+	/// <summary>
+	/// Wraps a TextBox and exposes its text as the DaText dependency property for outside bindings.
+	/// </summary>
+	public sealed class TextBindingControl : UserControl, System.Windows.Markup.IComponentConnector
+	{
+		public TextBindingControl()
+		{
+			this.InitializeComponent();
+			// InitializeComponent must run first so that InputTextBox exists to be the binding
+			// source.
+			Binding binding = new Binding("Text");
+			binding.Source = this.InputTextBox;
+			binding.Mode = BindingMode.TwoWay;
+			binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+			// Binding DaText to the inner box two-way makes typing update DaText immediately, and
+			// setting DaText update the box. Binding DaText from outside replaces this inner
+			// binding.
+			base.SetBinding(DaTextProperty, binding);
+		}
+
+		public static readonly DependencyProperty DaTextProperty = DependencyProperty.Register("DaText", typeof(string), typeof(TextBindingControl), new FrameworkPropertyMetadata(string.Empty));
+
+		public string DaText
+		{
+			get
+			{
+				return (string)base.GetValue(DaTextProperty);
+			}
+			set
+			{
+				base.SetValue(DaTextProperty, value);
+			}
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (this._contentLoaded)
+			{
+				return;
+			}
+			this._contentLoaded = true;
+			Uri resourceLocator = new Uri("/Auto Etabs 5;component/usercontrols/etabsaddressbar.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
+		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+		{
+			if (connectionId == 1)
+			{
+				this.InputTextBox = (TextBox)target;
+				return;
+			}
+			this._contentLoaded = true;
+		}
+
+		internal TextBox InputTextBox;
+
+		private bool _contentLoaded;
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using Dialogs;
+
+[Serializable]
+internal sealed class _245_Vert_sc : BinderBase
+{
+    internal _245_Vert_sc(Building b, AnnotationToolCommand e, bool i, bool m, CalcerDescriptor p, params ICalcerHost[] r) : base(b, e, i, m, true, p, r) { }
+
+    internal override BaseNode BuildNode(Building b, AnnotationToolCommand e)
+    {
+        // The summary node gets no calcer hosts, whatever hosts were given to this binder's
+        // constructor.
+        return new SummaryCalcer(b, e, this, Array.Empty<ICalcerHost>());
+    }
+}
