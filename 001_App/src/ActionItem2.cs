@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 
 
-internal sealed class ActionItem2 : ItemBase, Dialogs.ICommandProvider, Dialogs.IDisplayable, Dialogs.IKeyed
+internal sealed class ActionItem2 : ItemBase, Dialogs.ICommandProvider, Dialogs.IDisplayable, Dialogs.DUPI
     {
     private readonly object HostObject;
     private readonly CalcerDescriptor TabDef;
@@ -22,7 +22,7 @@ internal sealed class ActionItem2 : ItemBase, Dialogs.ICommandProvider, Dialogs.
         this.Category = Category;
         }
 
-    object Dialogs.IKeyed.Key
+    object Dialogs.DUPI.Key
         {
         get
             {

@@ -34,7 +34,7 @@ internal sealed class AngleDimension : EntityBase2
 
 	private readonly List<double> stations;
 
-	public AngleDimension(object source, Annotations.AnalysisContext context, bool first, bool second, bool third, bool highlighted, double x, double y, double direction, List<double> offsets)
+	public AngleDimension(object source, AnalysisContext context, bool first, bool second, bool third, bool highlighted, double x, double y, double direction, List<double> offsets)
 		: base(1, new object[1] { source }, context, null, null)
 	{
 		firstFlag = first;

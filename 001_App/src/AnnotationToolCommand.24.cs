@@ -24,7 +24,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// Being serializable, each builder carries its owner reference with it when serialized.
     /// </summary>
     [Serializable]
-    internal sealed class RowQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class RowQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal RowQueryBuilder(AnnotationToolCommand v) {
             owner = v;
@@ -44,7 +44,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     }
 
     [Serializable]
-    internal sealed class AlignmentQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class AlignmentQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal AlignmentQueryBuilder(AnnotationToolCommand v) {
             owner = v;
@@ -58,7 +58,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     }
 
     [Serializable]
-    internal sealed class GroupQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class GroupQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal GroupQueryBuilder(AnnotationToolCommand v) {
             owner = v;
@@ -73,7 +73,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     }
 
     [Serializable]
-    internal sealed class TimedQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class TimedQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal TimedQueryBuilder(AnnotationToolCommand v) {
             owner = v;
@@ -88,7 +88,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     }
 
     [Serializable]
-    internal sealed class CastQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class CastQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal CastQueryBuilder(AnnotationToolCommand v) {
             owner = v;
@@ -110,7 +110,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     }
 
     [Serializable]
-    internal sealed class FilterQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class FilterQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal FilterQueryBuilder(AnnotationToolCommand v) {
             owner = v;
@@ -126,7 +126,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     }
 
     [Serializable]
-    internal sealed class CountQueryBuilder : Dialogs.DDDADGPUFT {
+    internal sealed class CountQueryBuilder : Dialogs.ICalcResolver {
         private AnnotationToolCommand owner;
         internal CountQueryBuilder(AnnotationToolCommand v) {
             owner = v;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using BuildingDB.DB;
-using IF = Dialogs;
+using Dialogs;
 
 /// <summary>
 /// Builds the labelled parameter rows for one area load pattern. Each row pairs a label with a

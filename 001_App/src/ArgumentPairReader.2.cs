@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using CSiAPIv1;
 
 sealed partial class ArgumentPairReader : ScenarioCommandBase

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Serialization;
 using System.Numerics;
 using BuildingDB.DB;
-using net.NewTable;
 using NetTopologySuite.Geometries;
 
 [System.Serializable]

@@ -1,8 +1,5 @@
 using BuildingDB;
 using BuildingDB.Commands.Scenarios;
-using BuildingDB.Model;
-using BuildingDB.Utils;
-using BuildingDB.WindowManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

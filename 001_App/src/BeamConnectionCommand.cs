@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BuildingDB.Commands.Scenarios;
-using MelteRen.UI.Commands;
-using MelteRen.UI.PropertyItemValue;
+using DaDB.UI.Commands;
+using DaDB.UI.PropertyItemValue;
 using Dialogs;
 
 internal sealed partial class BeamConnectionCommand : ToolBase

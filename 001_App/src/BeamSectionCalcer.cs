@@ -7,7 +7,7 @@ using devDept.Geometry;
 using Dialogs;
 
 [Serializable]
-internal sealed class BeamSectionCalcer : CalcerBase
+internal sealed class BeamSectionCalcer : ValueSourceBase
 {
     protected readonly ParameterKey profileKey;
     protected readonly BraceCommand Parameters;

@@ -13,7 +13,7 @@ internal sealed class BeamTorsionReinforcement : CalcFormulaBase
         shapeElement = element;
     }
 
-    internal override bool Evaluate(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         ICalcerHost source;
         // Only a ValuePair host supplies a real source; any other host looks up against an empty

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// members delegate to the internal getters, so a subclass changes what the dialog sees by setting
 /// the protected fields.
 /// </summary>
-internal abstract class BindableBase : ItemBase, Dialogs.IPropertyValue, Dialogs.IDisplayable, Dialogs.IPropertyItem {
+internal abstract class BindableBase : ItemBase, Dialogs.DUPIV, Dialogs.IDisplayable, Dialogs.DUPI {
 	protected readonly object Key;
 	protected object Instance;
 	protected string PropertyName;
@@ -43,7 +43,7 @@ internal abstract class BindableBase : ItemBase, Dialogs.IPropertyValue, Dialogs
 			return isReadOnly;
 		}
 	}
-	object Dialogs.IPropertyItem.Key {
+	object Dialogs.DUPI.Key {
 		get {
 			return GetKey();
 		}
@@ -78,25 +78,25 @@ internal abstract class BindableBase : ItemBase, Dialogs.IPropertyValue, Dialogs
 	internal string GetCategory() {
 		return descriptor.GetCategory();
 	}
-	object Dialogs.IPropertyValue.GetDefaultValue() {
+	object Dialogs.DUPIV.GetDefaultValue() {
 		return GetInstance();
 	}
 	internal object GetInstance() {
 		return Instance;
 	}
-	string Dialogs.IPropertyValue.GetFormat() {
+	string Dialogs.DUPIV.GetFormat() {
 		return GetPropertyName();
 	}
 	internal string GetPropertyName() {
 		return PropertyName;
 	}
-	Type Dialogs.IPropertyValue.GetValueType() {
+	Type Dialogs.DUPIV.GetValueType() {
 		return GetPropertyType();
 	}
 	internal Type GetPropertyType() {
 		return PropertyType;
 	}
-	bool Dialogs.IPropertyValue.IsReadOnly {
+	bool Dialogs.DUPIV.IsReadOnly {
 		get {
 			return isReadOnly;
 		}
@@ -107,13 +107,13 @@ internal abstract class BindableBase : ItemBase, Dialogs.IPropertyValue, Dialogs
 	internal ButtonStyle GetEditor() {
 		return Editor;
 	}
-	bool Dialogs.IPropertyValue.IsRequired() {
+	bool Dialogs.DUPIV.IsRequired() {
 		return GetIsVisible();
 	}
 	internal bool GetIsVisible() {
 		return IsVisible2;
 	}
-	System.Windows.HorizontalAlignment Dialogs.IPropertyValue.GetHorizontalAlignment() {
+	System.Windows.HorizontalAlignment Dialogs.DUPIV.GetHorizontalAlignment() {
 		return GetAlignment();
 	}
 	internal System.Windows.HorizontalAlignment GetAlignment() {
@@ -123,10 +123,10 @@ internal abstract class BindableBase : ItemBase, Dialogs.IPropertyValue, Dialogs
 	/// Every read goes through BindingEvaluator, so the value reflects the instance's current
 	/// state.
 	/// </summary>
-	object Dialogs.IPropertyValue.GetValue() {
+	object Dialogs.DUPIV.GetValue() {
 		return BindingEvaluator.GetBoundValue(Instance, PropertyName);
 	}
-	void Dialogs.IPropertyValue.SetValue(object value) {
+	void Dialogs.DUPIV.SetValue(object value) {
 		BindingEvaluator.SetBoundValue(Instance, PropertyName, value);
 	}
 	public override int GetHashCode() {

@@ -12,7 +12,7 @@ internal sealed class BoundInvokeSite : BinderBase
     {
     }
 
-    internal override BaseNode CreateBinder(SiteContext context, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(SiteContext context, AnnotationToolCommand command)
     {
         // The new binder keeps this site as its source and gets an empty host list, so no hosts
         // carry over from this node.

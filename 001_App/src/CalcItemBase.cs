@@ -1,5 +1,5 @@
 using PrilaFens;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using CalcerContracts;
 using CSiAPIv1;
 using Dialogs;
@@ -11,7 +11,7 @@ using System.Windows;
 [Serializable]
 internal class CalcItemBase : CalcerBase, IRankable
 {
-    internal CalcItemBase(GS_Project<CalcItemBase> gS_Project, AnnotationToolCommand command, string Section, params ICalcerHost[] vs) : base(gS_Project, command, vs)
+    internal CalcItemBase(CalcerList<CalcItemBase> gS_Project, AnnotationToolCommand command, string Section, params ICalcerHost[] vs) : base(gS_Project, command, vs)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, Section);
         // The index is the item count minus one, so it assumes this item is already counted in the

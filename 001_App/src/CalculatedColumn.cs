@@ -33,7 +33,7 @@ internal sealed class CalculatedColumn : ConvertedValue
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override bool IsCalculated()
+    public override bool IsCalculated()
     {
         return true;
     }

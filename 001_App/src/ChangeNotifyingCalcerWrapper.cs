@@ -96,9 +96,9 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
         return this.inner.GetValue(b);
     }
 
-    bool Dialogs.ICalcerHost.__n333b7daca5b8fcc43e020b39(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e)
+    bool Dialogs.ICalcerHost.TryGetSource(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e)
     {
-        return this.inner.__n333b7daca5b8fcc43e020b39(b, out e);
+        return this.inner.TryGetSource(b, out e);
     }
 
     bool Dialogs.ICalcerHost.IsEmpty(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)

@@ -54,7 +54,7 @@ public static class BindingEvaluator
 /// Presents several calc hosts as one: reads report a value only when every host agrees, writes go
 /// to every host.
 /// </summary>
-internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.IChangeSource
+internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.DUPIL
 {
     private readonly object syncRoot = new object();
     private IEnumerable<Dialogs.ICalcerHost> hosts;
@@ -103,7 +103,7 @@ internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProv
     /// Interface accessors take a lock as well, so interface subscriptions are also serialised
     /// against each other.
     /// </summary>
-    event EventHandler<ItemsChangedArgs> Dialogs.IChangeSource.changeProperties
+    event EventHandler<ItemsChangedArgs> Dialogs.DUPIL.changeProperties
     {
         add
         {
@@ -160,9 +160,9 @@ internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return new CompositeCalcer(list, tracker);
     }
 
-    IEnumerable<Dialogs.IChangeItem> Dialogs.IChangeSource.GetItems()
+    IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties()
     {
-        return new Dialogs.IChangeItem[0];
+        return new Dialogs.DUPI[0];
     }
 
     /// <summary>
@@ -183,7 +183,7 @@ internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return true;
     }
 
-    bool Dialogs.ICalcerHost.TryGetValueSource(CalcerKey key, out Dialogs.IValueSource source)
+    bool Dialogs.ICalcerHost.TryGetSource(CalcerKey key, out Dialogs.IValueSource source)
     {
         source = null;
         return false;

@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-sealed class ChartSeriesCalcer : CalcerNode
+sealed class ChartSeriesCalcer : ValueSourceBase
 {
 	private PointSeriesNode pointSeries;
     /// <summary>

@@ -12,7 +12,7 @@ internal sealed class ChildGroupFactory : BinderBase
     /// <summary>
     /// Each child group node takes this factory as its parent and starts with no hosts.
     /// </summary>
-    internal override BaseNode CreateChildGroup(ModelDocument document, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(ModelDocument document, AnnotationToolCommand command)
     {
         return new ChildGroupNode(document, command, this, Array.Empty<ICalcerHost>());
     }

@@ -37,10 +37,10 @@ internal sealed class ChoiceParameter : CalcerBase
     /// These columns are static, so all instances share one column object per input. The literals
     /// in the constructor and the parts built below must refer to these same fields.
     /// </summary>
-    internal static readonly ColumnDefinition NameColumn = new ColumnDefinition(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994652800)), StringDecoder.GetString(994755868), string.Empty, StringDecoder.GetString(994755868), null), typeof(DynamicResult19), null, false, false);
-    internal static readonly ColumnDefinition ValueColumn = new ColumnDefinition(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994652853)), StringDecoder.GetString(994653550), string.Empty, StringDecoder.GetString(994755868), null), typeof(bool), null, false, false);
-    internal static readonly ColumnDefinition UnitColumn = new ColumnDefinition(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994653552)), StringDecoder.GetString(994653477), string.Empty, StringDecoder.GetString(994755868), null), typeof(bool), null, false, false);
-    internal static readonly ColumnDefinition ScaleColumn = new ColumnDefinition(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994653647)), StringDecoder.GetString(994653664), string.Empty, StringDecoder.GetString(994653576), null), typeof(AlignOptions), null, false, false);
+    internal static readonly CalcerKey NameColumn = new CalcerKey(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994652800)), StringDecoder.GetString(994755868), string.Empty, StringDecoder.GetString(994755868), null), typeof(DynamicResult19), null, false, false);
+    internal static readonly CalcerKey ValueColumn = new CalcerKey(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994652853)), StringDecoder.GetString(994653550), string.Empty, StringDecoder.GetString(994755868), null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey UnitColumn = new CalcerKey(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994653552)), StringDecoder.GetString(994653477), string.Empty, StringDecoder.GetString(994755868), null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey ScaleColumn = new CalcerKey(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994653647)), StringDecoder.GetString(994653664), string.Empty, StringDecoder.GetString(994653576), null), typeof(AlignOptions), null, false, false);
     /// <summary>
     /// The edge, margin and padding columns are TypedValueNode built with
     /// AnnotationToolCommand.Standard. The ColumnDefinition entries above instead name their value
@@ -52,7 +52,7 @@ internal sealed class ChoiceParameter : CalcerBase
     internal static readonly TypedValueNode BottomColumn = new TypedValueNode(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994653317)), StringDecoder.GetString(994653374), string.Empty, StringDecoder.GetString(994653576), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode MarginColumn = new TypedValueNode(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994654018)), StringDecoder.GetString(994654071), string.Empty, StringDecoder.GetString(994653576), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode PaddingColumn = new TypedValueNode(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994653979)), StringDecoder.GetString(994654156), string.Empty, StringDecoder.GetString(994653576), null), AnnotationToolCommand.Standard, null, null);
-    internal static readonly ColumnDefinition ExpandColumn = new ColumnDefinition(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994654160)), StringDecoder.GetString(994654085), string.Empty, StringDecoder.GetString(994653783), null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey ExpandColumn = new CalcerKey(typeof(ChoiceParameter), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994654160)), StringDecoder.GetString(994654085), string.Empty, StringDecoder.GetString(994653783), null), typeof(bool), null, false, false);
 
     protected override void RegisterParts(Dictionary<object, IOutputItem> b)
     {

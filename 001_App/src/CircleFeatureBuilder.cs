@@ -11,7 +11,7 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
     {
     }
 
-    internal override bool TryCreateFeatures(ICalcerHost b, out object? e)
+    internal override bool TryEvaluate(ICalcerHost b, out object? e)
     {
         bool a = true;
 

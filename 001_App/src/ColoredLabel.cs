@@ -54,12 +54,12 @@ internal sealed class ColoredLabel : ICalcerMetadata, IEquatable<ColoredLabel>, 
         return 0;
     }
 
-    public bool IsValid()
+    public bool IsColorShown()
     {
         return true;
     }
 
-    public (bool, byte, byte, byte, byte)? GetFlags()
+    public (bool, byte, byte, byte, byte)? GetColor()
     {
         return Flags;
     }

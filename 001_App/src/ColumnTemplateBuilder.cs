@@ -1,8 +1,5 @@
 using App.Views;
-using PrilaFens.APIs;
-using CS_PublicUI.Class;
 using DaDB.UI;
-using DaDB.UI.Properties;
 using DaDB.UI.PropertyItemValue;
 using Dialogs;
 using Fluent;

@@ -56,7 +56,7 @@ internal sealed class Comment : Assignment
 	/// Entries appear in the order they are added, so keep the name, title, flag and source fields
 	/// ahead of the mode-dependent fields.
 	/// </summary>
-	protected override void BuildSections(Dictionary<object, CalcerInterop.IPropertyEntry> entries)
+	protected override void BuildSections(Dictionary<object, CalcerInterop.DUPI> entries)
 	{
 		base.BuildSections(entries);
 		AddEntry(NameColumn());

@@ -1,5 +1,5 @@
 using Aspose.Words;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,7 @@ internal sealed class ConcreteBinder : BinderBase
     {
     }
 
-    internal override BaseNode Create(BindingTarget target, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(BindingTarget target, AnnotationToolCommand command)
     {
         // Each binding gets an empty host array rather than this binder's hosts.
         return new ConcreteBinding(target, command, this, System.Array.Empty<Dialogs.ICalcerHost>());

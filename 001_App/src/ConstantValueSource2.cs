@@ -17,7 +17,7 @@ internal sealed class ConstantValueSource2 : IValueSource
     /// <summary>
     /// Ignores the host and always succeeds, returning the stored value as it is, including null.
     /// </summary>
-    bool IValueSource.TryConvert(ICalcerHost type, out object converterValue)
+    bool IValueSource.TryEvaluate(ICalcerHost type, out object converterValue)
     {
         converterValue = value;
         return true;
@@ -26,7 +26,7 @@ internal sealed class ConstantValueSource2 : IValueSource
     /// <summary>
     /// The value never changes after construction, so the source is reported as not dynamic.
     /// </summary>
-    bool IValueSource.IsDynamic()
+    bool IValueSource.IsReadOnly()
     {
         return false;
     }

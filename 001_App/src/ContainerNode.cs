@@ -1,4 +1,3 @@
-using BuildingDB.DB.Daftarchehs;
 using Dialogs;
 using Interfaces.Database;
 using System;

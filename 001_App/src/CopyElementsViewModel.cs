@@ -1,4 +1,4 @@
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using BuildingDB.Commands.Scenarios;
 using DaDB.UI.Commands;
 using Dialogs;

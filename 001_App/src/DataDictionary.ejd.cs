@@ -146,7 +146,7 @@ internal class ConvertedValue : OperatorKind
     /// <summary>
     /// Base controls come first, then this class's six columns in fixed order.
     /// </summary>
-    protected override void CollectDependencies(System.Collections.Generic.Dictionary<object, Dialogs.IDisplayItem> controls)
+    protected override void CollectDependencies(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> controls)
     {
         base.CollectDependencies(controls);
         AddControl(CreateHeaderControl());
@@ -157,7 +157,7 @@ internal class ConvertedValue : OperatorKind
         AddControl(CreateFooterControl());
     }
 
-    internal Dialogs.IDisplayItem CreateHeaderControl()
+    internal Dialogs.DUPI CreateHeaderControl()
     {
         // When the header is not fixed, it is picked from CalcerTypeCode.GetValues(). Otherwise it
         // is shown left-aligned.
@@ -167,7 +167,7 @@ internal class ConvertedValue : OperatorKind
         return AlignmentProperty.GetOrCreate(HeaderColumn, HeaderColumn, this, false, true, (ColumnMode)1, false, false, false, false, false, GetContext(), ControlCache, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
-    internal Dialogs.IDisplayItem CreateValueControl()
+    internal Dialogs.DUPI CreateValueControl()
     {
         // Same choice as the header, using the unit system values and the valueFixed flag.
         if(!valueFixed)
@@ -178,22 +178,22 @@ internal class ConvertedValue : OperatorKind
     /// <summary>
     /// Virtual, so subclasses can supply a different status control.
     /// </summary>
-    internal virtual Dialogs.IDisplayItem CreateStatusControl()
+    internal virtual Dialogs.DUPI CreateStatusControl()
     {
         return DoublePropertyItem.GetOrCreate(StatusColumn, StatusColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
     }
 
-    internal Dialogs.IDisplayItem CreateActionControl()
+    internal Dialogs.DUPI CreateActionControl()
     {
         return DoublePropertyItem.GetOrCreate(ActionColumn, ActionColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
     }
 
-    internal Dialogs.IDisplayItem CreateNoteControl()
+    internal Dialogs.DUPI CreateNoteControl()
     {
         return DoublePropertyItem.GetOrCreate(NoteColumn, NoteColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
     }
 
-    internal Dialogs.IDisplayItem CreateFooterControl()
+    internal Dialogs.DUPI CreateFooterControl()
     {
         return DoublePropertyItem.GetOrCreate(FooterColumn, FooterColumn, this, true, true, (ColumnMode)2, false, false, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
     }

@@ -16,7 +16,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 	/// key or a bar section cannot be resolved. It returns true with an empty list when there is no
 	/// version or the operator is not a ConvertedValue.
 	/// </summary>
-	internal override bool TryExportRows(ICalcerHost b, out object e)
+	internal override bool TryEvaluate(ICalcerHost b, out object e)
 	{
 		ICalcerHost host;
 		// Without a ValuePair, an empty host is used, so section lookups through it can fail and

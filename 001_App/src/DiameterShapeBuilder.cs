@@ -18,7 +18,7 @@ internal sealed class DiameterShapeBuilder : ShapeBuilderBase {
     /// Returns an empty result with true when the unit is neither centimeter nor millimeter, so
     /// callers must not read an empty array as failure.
     /// </summary>
-    internal override bool BuildShapeResults(ICalcerHost host, out object results) {
+    internal override bool TryEvaluate(ICalcerHost host, out object results) {
         bool success = true;
         ICalcerHost source;
         if (host is ValuePair pair) {

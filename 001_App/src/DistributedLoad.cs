@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 
 internal sealed class DistributedLoad : Anchor, IEquatable<DistributedLoad>
 {

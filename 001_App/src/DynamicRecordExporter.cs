@@ -14,7 +14,7 @@ internal sealed class DynamicRecordExporter : ExporterBase
 	/// Returns false with a null result as soon as any required value is missing, so callers never
 	/// see a partial row list. Missing values are not defaulted.
 	/// </summary>
-	internal override bool TryBuildRows(ICalcerHost host, out object result)
+	internal override bool TryEvaluate(ICalcerHost host, out object result)
 	{
 		System.Collections.Generic.List<System.Collections.Generic.IEnumerable<System.ValueTuple<string, object[]>>> rows;
 		ValuePair hostPair = host as ValuePair;

@@ -23,7 +23,7 @@ internal sealed class Eima2016Spectrum : CustomSpectrum {
   /// Reads every input from the flags paired with the measures; if any one is missing, r is null
   /// and the result is false, so nothing is computed from partial input.
   /// </summary>
-  internal override bool ComputeValue(ICalcerHost o1, out object r) {
+  internal override bool TryEvaluate(ICalcerHost o1, out object r) {
 
     var flags = o1 is ValuePair bp ? bp.First() : new EmptyDataSource(new ICalcerHost[] { });
     var dp = new ValuePair(flags, measures);

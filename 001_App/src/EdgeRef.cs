@@ -29,7 +29,7 @@ internal sealed class EdgeRef : ChildRef
 		RefreshFields();
 	}
 
-	protected override void Populate(Dictionary<object, CalcerInterop.IPropertyItem> b)
+	protected override void Populate(Dictionary<object, CalcerInterop.DUPI> b)
 	{
 		base.Populate(b);
 		AddItem(CreateTypedElement());

@@ -9,6 +9,7 @@ using System.Windows;
 internal sealed class ElementListCalcer : CalcerBase
 {
     internal CalcerCollection<ElementDescriptor> items;
+    internal CalcerCollection<ElementDescriptor> Elements => items;
     private string title;
     private string description;
     private int minimumCount;

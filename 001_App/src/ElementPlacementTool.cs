@@ -16,7 +16,6 @@ using devDept.Eyeshot.Entities;
 using MessageBox = System.Windows.MessageBox;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxImage = System.Windows.MessageBoxImage;
-using DaDB.UI.PropertyItemValue.Structural;
 
 
 

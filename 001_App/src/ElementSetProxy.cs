@@ -17,17 +17,17 @@ internal sealed class ElementSetProxy : NamedItem3, IElementSet
         new ItemSourceNode(GetNode(NamedItem3.PointList, true), NamedItem3.PointList, false, this);
     }
 
-    IEnumerable<IChild> IElementSet.GetElements()
+    IEnumerable<IChild> IElementSet.GetChildren()
     {
         return GetChildren();
     }
 
     internal IEnumerable<IChild> GetChildren()
     {
-        return Source.GetElements();
+        return Source.GetChildren();
     }
 
-    internal override bool IsContainer()
+    public override bool IsContainer()
     {
         return true;
     }

@@ -1,3 +1,4 @@
+using CalcerContracts;
 using System;
 using System.Collections.Generic;
 
@@ -76,7 +77,7 @@ internal sealed class ElementTag : ICalcerMetadata, IComparable, ItemId
     /// Both interface members forward to the public methods, so callers through ICalcerMetadata or
     /// ItemId get the same result as direct callers.
     /// </summary>
-    bool ICalcerMetadata.IsShown()
+    bool ICalcerMetadata.IsColorShown()
     {
         return IsShown();
     }
@@ -89,7 +90,7 @@ internal sealed class ElementTag : ICalcerMetadata, IComparable, ItemId
         return true;
     }
 
-    (bool, byte, byte, byte, byte)? ICalcerMetadata.ResolveColor()
+    (bool, byte, byte, byte, byte)? ICalcerMetadata.GetColor()
     {
         return ResolveColor();
     }

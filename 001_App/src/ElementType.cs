@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using D.B.DB;
-using D.B.DB.D.A;
 
 /// <summary>
 /// Wraps one ElementKind. Equality, hashing and ordering depend only on Kind, so two instances of

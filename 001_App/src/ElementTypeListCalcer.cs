@@ -4,7 +4,7 @@ using BuildingDB.DB;
 using Dialogs;
 
 [Serializable]
-internal sealed class ElementTypeListCalcer : ValueCalcer {
+internal sealed class ElementTypeListCalcer : ValueSourceBase {
     internal ElementTypeListCalcer(CalcerNode parent, CalcerKey key) : base(parent, key, false, StringDecoder.GetString(994725065)) {
     }
 

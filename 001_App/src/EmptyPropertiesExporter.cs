@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class EmptyPropertiesExporter : EvaluatorBase
+internal sealed class EmptyPropertiesExporter : ValueSourceBase
 {
     internal EmptyPropertiesExporter(CalcerContext b, CalcerKey e) : base(b, e, false, StringDecoder.GetString(994725065))
     {

@@ -125,7 +125,7 @@ internal class EntityBase : CalcerKeys2
         {
             foreach (Dialogs.ICalcerProperty property in host.GetProperties())
             {
-                Dialogs.IOwnedCalcer owned = property as Dialogs.IOwnedCalcer;
+                Dialogs.ICalcerOwner owned = property as Dialogs.ICalcerOwner;
                 if (null != owned)
                 {
                     // A property is taken when its owner mode is not Default, or when its key is

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using CSiAPIv1;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using Fluent;
 using System.Windows;
 using MathNet.Symbolics;
@@ -63,7 +63,7 @@ internal abstract class EntityRecord : CalcerBase
     /// Each node pairs a resource key with its descriptor strings. The same node objects act as
     /// keys for SetCalcerLiteral, GetCalcer and the control builders below.
     /// </summary>
-    internal static readonly CalcerNode HandlerCalcer = new CalcerNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994626769)), StringDecoder.GetString(994626698), StringDecoder.GetString(994626711), StringDecoder.GetString(994672255), null), typeof(CalcerHandler), null, false, false);
+    internal static readonly CalcerKey HandlerCalcer = new CalcerKey(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994626769)), StringDecoder.GetString(994626698), StringDecoder.GetString(994626711), StringDecoder.GetString(994672255), null), typeof(CalcerHandler), null, false, false);
     internal static readonly TypedValueNode CaptionCalcer = new TypedValueNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994626742)), StringDecoder.GetString(994810866), StringDecoder.GetString(994749112), StringDecoder.GetString(994672255), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode WidthCalcer = new TypedValueNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994627435)), StringDecoder.GetString(994727031), StringDecoder.GetString(994659704), StringDecoder.GetString(994672255), null), AnnotationToolCommand.Stacked, null, null);
     internal static readonly TypedValueNode HeightCalcer = new TypedValueNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994627356)), StringDecoder.GetString(994659801), StringDecoder.GetString(994659828), StringDecoder.GetString(994672255), null), AnnotationToolCommand.Stacked, null, null);
@@ -77,8 +77,8 @@ internal abstract class EntityRecord : CalcerBase
     internal static readonly TypedValueNode AngleCalcer = new TypedValueNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994627245)), StringDecoder.GetString(994636762), string.Empty, StringDecoder.GetString(994627562), null), AnnotationToolCommand.Standard2, null, null);
     internal static readonly TypedValueNode OpacityCalcer = new TypedValueNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994627910)), StringDecoder.GetString(994753942), string.Empty, StringDecoder.GetString(994627562), null), AnnotationToolCommand.Standard2, null, null);
     internal static readonly TypedValueNode VisibilityCalcer = new TypedValueNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994627963)), StringDecoder.GetString(994654948), string.Empty, StringDecoder.GetString(994627562), null), AnnotationToolCommand.Standard2, null, null);
-    internal static readonly CalcerNode TitleCalcer = new CalcerNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994627884)), StringDecoder.GetString(994659339), string.Empty, string.Empty, null), typeof(string), null, false, false);
-    internal static readonly CalcerNode ChildrenCalcer = new CalcerNode(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994628033)), StringDecoder.GetString(994659530), string.Empty, string.Empty, null), typeof(System.Collections.Generic.IEnumerable<System.Collections.Generic.IEnumerable<System.ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey TitleCalcer = new CalcerKey(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994627884)), StringDecoder.GetString(994659339), string.Empty, string.Empty, null), typeof(string), null, false, false);
+    internal static readonly CalcerKey ChildrenCalcer = new CalcerKey(typeof(EntityRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994628033)), StringDecoder.GetString(994659530), string.Empty, string.Empty, null), typeof(System.Collections.Generic.IEnumerable<System.Collections.Generic.IEnumerable<System.ValueTuple<string, object[]>>>), null, false, false);
 
     internal bool IsRootItem()
     {
@@ -235,12 +235,12 @@ internal abstract class EntityRecord : CalcerBase
             userModelPath = _formattedPath;
         // This divider is the value of CaptionCalcer. It is used only in the CancelCaseCommand
         // branch, and only when the folder is hidden.
-        double _DIVIDER = PrilaFens.WinMain.MBuilding.ApplyConversions(this, new CalcerNode[] { CaptionCalcer });
-        double _profileMeasurement = PrilaFens.WinMain.MBuilding.ApplyConversions(this, new CalcerNode[] { WidthCalcer });
+        double _DIVIDER = PrilaFens.WinMain.MBuilding.ApplyConversions(this, new CalcerKey[] { CaptionCalcer });
+        double _profileMeasurement = PrilaFens.WinMain.MBuilding.ApplyConversions(this, new CalcerKey[] { WidthCalcer });
         var _braceColor = System.Drawing.Color.FromArgb(255, 150, 150, 150);
         if (this is CancelCaseCommand ws)
         {
-            TileStyle _folder = PrilaFens.WinMain.MBuilding.ApplyConversions(ws, new CalcerNode[] { CancelCaseCommand.MODEL_DEFINED_LOAD_FOLDER });
+            TileStyle _folder = PrilaFens.WinMain.MBuilding.ApplyConversions(ws, new CalcerKey[] { CancelCaseCommand.MODEL_DEFINED_LOAD_FOLDER });
             userModelPath = _folder.GetTag();
             // For a hidden folder the fourth value is measurement × 1,000,000 / divider. For
             // example, 0.3 and 3 give 100,000. The fifth value is measurement × 10,000, so 0.3

@@ -14,7 +14,7 @@ using devDept.Eyeshot.Toolkit;
 using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities.Utility;
 using System.Text;
-using static CalcerInterop;
+using Dialogs;
 using Microsoft.CSharp.RuntimeBinder;
 
 [System.Serializable()]
@@ -186,13 +186,13 @@ abstract class EntityRelation : SceneObject
             target.SetCalcerLiteral(_n, false, _derNom.ToArray());
         }
     }
-    protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, CalcerInterop.IPropertyItem> items)
+    protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, CalcerInterop.DUPI> items)
     {
         base.RegisterDescriptors(items);
         // In compact layout, none of this class's editable items are listed; only the base items
         // are. The order of the AddItem calls sets the order in which the properties are
         // presented.
-        if (!Annotations.LayoutState.IsCompact())
+        if (!App.Views.UIChanger.IsCompact())
         {
             AddItem(CreateFirstCollection());
             AddItem(CreateSecondCollection());

@@ -19,7 +19,7 @@ internal sealed class EtabsModelExporter : CommandCalcer
     {
     }
 
-    internal override bool TryExportRows(ICalcerHost host, out object rows)
+    internal override bool TryEvaluate(ICalcerHost host, out object rows)
     {
         // BuildRows returns null when any required parameter is missing; that becomes an empty
         // list, so the call still reports success and the caller receives no groups rather than a

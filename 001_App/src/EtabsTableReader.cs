@@ -10,7 +10,7 @@ internal sealed class EtabsTableReader : TableReaderBase {
     internal EtabsTableReader(ReaderContext context, CalcerKey key) : base(context, key, false, StringDecoder.GetString(994725065)) {
     }
 
-    internal override bool TryReadRows(ICalcerHost host, out object result) {
+    internal override bool TryEvaluate(ICalcerHost host, out object result) {
         if (host is ValuePair pair)
             pair.First();
         else

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class ExpressionEvaluator : EvaluatorBase
+internal sealed class ExpressionEvaluator : ValueSourceBase
 {
 	private CurvedEntity curvedEntity;
 

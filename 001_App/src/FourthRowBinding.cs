@@ -2,7 +2,7 @@ using Dialogs;
 using System;
 
 [Serializable]
-internal sealed class FourthRowBinding : EvaluatorBase
+internal sealed class FourthRowBinding : ValueSourceBase
 {
     private SensitivityReport sensitivityReport;
 

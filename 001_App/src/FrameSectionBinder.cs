@@ -1,4 +1,3 @@
-using UI.ViewModels;
 using System.Runtime.CompilerServices;
 
 /// <summary>

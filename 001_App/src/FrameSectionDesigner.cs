@@ -1,4 +1,3 @@
-using UI.ViewModels;
 using Microsoft.Win32;
 using System;
 using System.Collections;

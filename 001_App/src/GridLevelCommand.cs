@@ -1,5 +1,3 @@
-using A32;
-using CalcerModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +7,7 @@ using System.Windows;
 using oy = OxyPlot;
 using Microsoft;
 using Microsoft.CSharp.RuntimeBinder;
-using static CalcerInterop;
+using Dialogs;
 /// <summary>
 /// Group item that stands for a set of chosen child design items. It matches a kind when it is that
 /// item itself or when any chosen child matches it.

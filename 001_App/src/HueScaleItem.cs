@@ -46,13 +46,13 @@ sealed class HueScaleItem : CalcerContracts.ICalcerMetadata, IEquatable<HueScale
 			: (int)((Ordinal * 1e3) - (ic.Ordinal * 1e3)) : 0;
 	}
 
-	bool CalcerContracts.ICalcerMetadata.IsAvailable() {
+	bool CalcerContracts.ICalcerMetadata.IsColorShown() {
 		return IsAvailable();
 	}
 
 	public bool IsAvailable() => true;
 
-	(bool, byte, byte, byte, byte)? CalcerContracts.ICalcerMetadata.__n674eefa02edfcc756ff1a0c5() {
+	(bool, byte, byte, byte, byte)? CalcerContracts.ICalcerMetadata.GetColor() {
 		return ToArgbTuple();
 	}
 

@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-sealed class ItemActionCommand : CalcerNode
+sealed class ItemActionCommand : ValueSourceBase
 {
     internal ItemActionCommand(CalcerContext context, ValueKey key) : 
         base(context, key, false, StringDecoder.GetString(994725065))

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class ItemCountCalcer : Calcer
+internal sealed class ItemCountCalcer : ValueSourceBase
 {
     internal ItemCountCalcer(CalcerOwner owner, CalcerKey key)
         : base(owner, key, false, StringDecoder.GetString(994725065))

@@ -329,7 +329,7 @@ public sealed class CalcerDescriptor : ICalcerMetadata
   /// Explicit interface members forward to the public methods so that both paths return the same
   /// answer.
   /// </summary>
-  bool ICalcerMetadata.IsExcluded2()
+  bool ICalcerMetadata.IsColorShown()
   {
     return IsExcluded();
   }
@@ -343,7 +343,7 @@ public sealed class CalcerDescriptor : ICalcerMetadata
   }
 
   System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>
-    ICalcerMetadata.GetDefaultValue2()
+    ICalcerMetadata.GetColor()
   {
     return GetDefaultValue();
   }

@@ -299,7 +299,7 @@ internal sealed class LoadCaseElement : CalcerElement
     /// The state selector and the modifier's own members are listed only for supported action
     /// kinds. Other kinds show just the fixed properties.
     /// </summary>
-    protected override void AddDesignMembers(Dictionary<object, Dialogs.IPropertyItem> members)
+    protected override void AddDesignMembers(Dictionary<object, Dialogs.DUPI> members)
     {
         AddMember(CreateHeaderProperty());
         AddMember(CreateDescriptionProperty());

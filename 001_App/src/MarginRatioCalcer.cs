@@ -15,7 +15,7 @@ internal sealed class MarginRatioCalcer : ComputedCalcer
         _shapeElement = i;
     }
 
-    internal override sealed bool TryComputeMarginRatio(ICalcerHost b, out object e)
+    internal override sealed bool TryEvaluate(ICalcerHost b, out object e)
     {
         var pair = b as ValuePair;
         ICalcerHost source = pair?.First() ?? new EmptyDataSource(Array.Empty<ICalcerHost>());

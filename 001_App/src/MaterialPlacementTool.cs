@@ -11,7 +11,7 @@ internal sealed class MaterialPlacementTool : ToolBase
 
 {
 
-    private List<Dialogs.IPropertyUiItem> menuItems;
+    private List<Dialogs.DUPI> menuItems;
 
     internal SectionViewModel Selection;
 
@@ -90,11 +90,11 @@ internal sealed class MaterialPlacementTool : ToolBase
     /// The menu is built once and cached; setting menuItems to null forces a rebuild bound to the
     /// current Selection.
     /// </summary>
-    internal override System.Collections.Generic.IEnumerable<Dialogs.IPropertyUiItem> GetMenuItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetMenuItems()
     {
         if (menuItems == null)
         {
-            menuItems = new List<Dialogs.IPropertyUiItem>
+            menuItems = new List<Dialogs.DUPI>
             {
                 new PropertyItem2(DrawMode.Draw),
 

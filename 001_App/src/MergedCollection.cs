@@ -138,7 +138,7 @@ internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnum
 
     bool DUPIVEC.HasItems() => false;
     ViewMode DUPIVEC.GetSource() => default(ViewMode);
-    IEnumerable<ItemCommand> DUPIVEC.__na95e484844d8c1abfd4be94d() => GetExtraItems();
+    IEnumerable<ItemCommand> DUPIVEC.GetCommands() => GetExtraItems();
     IEnumerable DUPIVEC.GetEnumerable() => this;
     internal IEnumerable<ItemCommand> GetExtraItems() => extraItems;
 

@@ -13,10 +13,7 @@ using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Translators;
 using devDept.Graphics;
 using devDept.Serialization;
-using Auto_ETABS.Classes;
-using Auto_ETABS.Windows;
 using BuildingDB.DB;
-using dll;
 
 /// <summary>
 /// Reports every display and formatting option that differs from its default as a name with its

@@ -27,6 +27,7 @@ abstract class NodeBase
     Boolean optionOne;
     Boolean optionTwo;
     protected ItemRegistry Owner;
+    protected ItemRegistry ItemSource => Owner;
     [NonSerialized()]
     ConcurrentDictionary<Tuple<Object, Object>, ChangeArgs> cache;
     [NonSerialized()]

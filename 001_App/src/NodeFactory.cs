@@ -10,7 +10,7 @@ internal sealed class NodeFactory : BinderBase
     {
     }
 
-    internal override BaseNode CreateNode(NodeContext context, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(NodeContext context, AnnotationToolCommand command)
     {
         // The node receives this factory and an empty host array, so constructor hosts reach only
         // the base class.

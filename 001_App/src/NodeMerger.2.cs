@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using devDept.Geometry;
 using CalcerContracts;
 using Dialogs;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 
 internal sealed partial class NodeMerger : SceneObject, ISDD
 {

@@ -95,9 +95,9 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         return items;
     }
 
-    internal cx<DynamicResult19> CreateTagDescriptor()
+    internal CalcItem<DynamicResult19> CreateTagDescriptor()
     {
-        return cx<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.aqyk(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.aqyk(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateContentItem()
@@ -110,9 +110,9 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
-    internal cx<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd> CreateDisplayDescriptor()
+    internal CalcItem<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd> CreateDisplayDescriptor()
     {
-        return cx<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd.awel(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd.awel(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateGlyphItem()
@@ -120,11 +120,11 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         return DoublePropertyItem.GetOrCreate(GlyphProperty, GlyphProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
-    internal cx<NamedItem3> CreateSourceDescriptor()
+    internal CalcItem<NamedItem3> CreateSourceDescriptor()
     {
         // The row query builder is bound to the same aqox() context that supplies the source
         // column list.
-        return cx<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
     }
 
     internal DoublePropertyItem CreateEnabledItem()
@@ -137,36 +137,36 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
-    internal cx<CalcerKeys> CreateRatioDescriptor()
+    internal CalcItem<CalcerKeys> CreateRatioDescriptor()
     {
-        return cx<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
-    internal cx<CalcerKeys> CreateMinimumDescriptor()
+    internal CalcItem<CalcerKeys> CreateMinimumDescriptor()
     {
         // Unlike the plain descriptors, this one passes true and a separate decoded string in the
         // slot where most pass false and the shared default string.
-        return cx<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
     }
 
-    internal cx<ArcRecord> CreateExtentDescriptor()
+    internal CalcItem<ArcRecord> CreateExtentDescriptor()
     {
-        return cx<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
-    internal cx<DynamicResult16> CreateScaleDescriptor()
+    internal CalcItem<DynamicResult16> CreateScaleDescriptor()
     {
-        return cx<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
-    internal cx<ChoiceParameter> CreateStretchDescriptor()
+    internal CalcItem<ChoiceParameter> CreateStretchDescriptor()
     {
-        return cx<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
+        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
     }
 
-    internal cx<DynamicResult21> CreateOffsetDescriptor()
+    internal CalcItem<DynamicResult21> CreateOffsetDescriptor()
     {
-        return cx<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty CreateLabelItem()
@@ -180,27 +180,27 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         return AlignmentProperty.rwy(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
-    internal cx<ChildItem2> CreateChoiceDescriptor()
+    internal CalcItem<ChildItem2> CreateChoiceDescriptor()
     {
         // The only descriptor whose first argument is true.
-        return cx<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().__n37b3032c3c50a67d760fb062(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().__n37b3032c3c50a67d760fb062(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
-    internal cx<CommandDescriptor> CreateCommandDescriptor()
+    internal CalcItem<CommandDescriptor> CreateCommandDescriptor()
     {
         // Command, parameter and target descriptors pass true in the first flag after ColumnMode
         // and true near the end, unlike the other rows.
-        return cx<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, aqox().ahip(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, aqox().ahip(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
-    internal cx<CommandDescriptor> CreateParameterDescriptor()
+    internal CalcItem<CommandDescriptor> CreateParameterDescriptor()
     {
-        return cx<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, aqox().ahir(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, aqox().ahir(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
-    internal cx<CommandDescriptor> CreateTargetDescriptor()
+    internal CalcItem<CommandDescriptor> CreateTargetDescriptor()
     {
-        return cx<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, aqox().ahiq(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, aqox().ahiq(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     /// <summary>

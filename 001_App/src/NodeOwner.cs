@@ -14,7 +14,7 @@ internal sealed class ElementBinding2 : BinderBase
     {
     }
 
-    internal override BaseNode CreateNode(NodeOwner owner, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(NodeOwner owner, AnnotationToolCommand command)
     {
         // Each call builds a fresh node; the node receives no hosts of its own, only this binding,
         // which holds the hosts given at construction.
@@ -61,7 +61,7 @@ internal sealed class ContainerElement : BinderBase
     {
     }
 
-    internal override BaseNode CreateNode(NodeOwner owner, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(NodeOwner owner, AnnotationToolCommand command)
     {
         // Like the array binding, each call returns a new container node with an empty host list.
         return new ContainerNode(owner, command, this, Array.Empty<ICalcerHost>());

@@ -22,12 +22,12 @@ internal sealed class ConstantValueSource : Dialogs.IValueSource
             return string.Empty;
         }
     }
-    public bool TryGetValue(Dialogs.ICalcerHost host, out object result)
+    public bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
     {
         result = this.value;
         return true;
     }
-    public bool IsVolatile()
+    public bool IsReadOnly()
     {
         return false;
     }

@@ -51,7 +51,7 @@ internal sealed class NumericValue: ICalcerMetadata, IEquatable<NumericValue>, I
         return 0;
     }
 
-    bool ICalcerMetadata.IsSupported() {
+    bool ICalcerMetadata.IsColorShown() {
         return IsSupported();
     }
 
@@ -59,7 +59,7 @@ internal sealed class NumericValue: ICalcerMetadata, IEquatable<NumericValue>, I
         return true; 
     }
 
-    (bool, byte, byte, byte, byte)? ICalcerMetadata.ToColorTuple() {
+    (bool, byte, byte, byte, byte)? ICalcerMetadata.GetColor() {
         return ToColorTuple();
     }
     // Returns the color for the value within its range, in steps of 20% below 80% and 10% above.

@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using App.Views;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using devDept.Geometry;
 using Dialogs;
 using Microsoft.CSharp.RuntimeBinder;

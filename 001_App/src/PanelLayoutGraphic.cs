@@ -14,7 +14,7 @@ internal sealed class PanelLayoutGraphic : GraphicBase
         this.settings = settings;
     }
 
-    internal override bool BuildGeometry(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         bool success = true;
         List<IBeamSpec> specs = default(List<IBeamSpec>);

@@ -20,7 +20,7 @@ internal sealed class PathAnnotation : EntityBase2
     (bool, bool) endMarkers;
     public PathAnnotation(
         object source,
-        Annotations.AnalysisContext context,
+        AnalysisContext context,
         IEnumerable<Point3D> points,
         bool active,
         bool preview,

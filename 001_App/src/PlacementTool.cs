@@ -5,22 +5,8 @@ using System.Windows.Input;
 using BuildingDB.Commands.Scenarios;
 using DaDB.UI.Commands;
 using DaDB.UI.PropertyItemValue;
-using Model.DB.Creation;
-using ModelLayer.List;
-using ModelLayer.Live;
-using IUI;
-using Unit.Common.Unit;
-using Utilities.Algorithm;
 using PrilaFens;
 using DaDB.UI;
-using Geometrty.Plane.Implement;
-using Model.DB.Control;
-using Model.Representation;
-using Model.Representation.ComponentElevation;
-using ModelLayer;
-using ModelLayer.View;
-using Point = Point.Implement.Point;
-using IO.DB;
 using Dialogs;
 
 /// <summary>

@@ -8,7 +8,7 @@ internal sealed class PositionSolver : ValueCalculator
 	{
 	}
 
-	internal override bool TryComputePosition(ICalcerHost host, out object result)
+	internal override bool TryEvaluate(ICalcerHost host, out object result)
 	{
 		bool found = true;
 		if (!host.TryGetValue2(ValueKeys.CenterX, out dynamic centerX))

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Dialogs;
 [System.Serializable]
 internal sealed class ProductEvaluator :
-  EvaluatorBase
+  ValueSourceBase
 {
   private ShapeElement
     shapeElement;

@@ -17,7 +17,7 @@ internal sealed class ProfileBuilder:ProfileBuilderBase
 	/// Builds the paired-channel outline; returns false if a required parameter is missing, but
 	/// still runs geometry with the unassigned dynamic values.
 	/// </summary>
-	internal override bool Build(ICalcerHost host, out object result)
+	internal override bool TryEvaluate(ICalcerHost host, out object result)
 		{
 		var success=true;
 		List<wrj.ICurve>curves=new List<wrj.ICurve>();

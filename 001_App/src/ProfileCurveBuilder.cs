@@ -17,7 +17,7 @@ internal sealed class ProfileCurveBuilder : ShapeBuilderBase {
 			Parameters = parameters;
 		}
 		
-		internal override bool BuildGeometry(CalcerInterop.ICalcerHost host, out object result) {
+		internal override bool TryEvaluate(CalcerInterop.ICalcerHost host, out object result) {
 			List<ICurve> curves;
 			dynamic depth;
 			double leftA;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using devDept.Geometry;
-using IBeamSpec = CalcerInterop.IBeamSpec;
-using ICalcerHost = CalcerInterop.ICalcerHost;
+using IBeamSpec = Dialogs.IBeamSpec;
+using ICalcerHost = Dialogs.ICalcerHost;
 
 ///Two channel sections facing each other, with end plates
 [Serializable]
@@ -17,7 +17,7 @@ internal sealed class ProfileFeature : FeatureBase {
     /// Returns false if any host value is missing, but the outline is still built from whatever the
     /// conversions yield.
     /// </summary>
-    internal override bool TryBuild(ICalcerHost host, out object result) {
+    internal override bool TryEvaluate(ICalcerHost host, out object result) {
         bool success = true;
         ICalcerHost source = null;
         // When the host is a ValuePair, its first member becomes the source for plate element

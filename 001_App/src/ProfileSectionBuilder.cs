@@ -29,7 +29,7 @@ internal sealed class ProfileSectionBuilder : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
         Parameters = parameters;
     }
 
-    internal override bool TryBuildProfile(ICalcerHost host, out object bodies)
+    internal override bool TryEvaluate(ICalcerHost host, out object bodies)
     {
         // For a ValuePair, First and Second are called before any lookup, and their results are
         // discarded.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using App.Views;
-using MelteRen.UI.PropertyItemValue;
+using DaDB.UI.PropertyItemValue;
 using Dialogs;
 
 #region DoubleValueItem

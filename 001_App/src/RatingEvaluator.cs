@@ -4,7 +4,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 [System.Serializable]
-internal sealed class RatingEvaluator : CalcerNode {
+internal sealed class RatingEvaluator : ValueSourceBase {
     private SensitivityMeasureSet measureSet;
     internal RatingEvaluator(CalcerContext context, CalcerDefinition definition, SensitivityMeasureSet measures) : base(context, definition, false, StringDecoder.GetString(994725065)) {
         measureSet = measures;

@@ -13,7 +13,7 @@ internal sealed class RatioEvaluator : CalcRule
         _shapeElement = shapeElement;
     }
 
-    internal override bool TryComputeRatio(ICalcerHost variables, out object result)
+    internal override bool TryEvaluate(ICalcerHost variables, out object result)
     {
         var pair = variables as ValuePair;
         // When the variables are not a ValuePair, the lookup runs against an empty source instead.

@@ -19,7 +19,7 @@ internal sealed class RebarGroupDrawer : BarDrawerBase
     /// A missing value clears success but reading continues, so bars are still built from whatever
     /// values were read and the caller must check the result.
     /// </summary>
-    internal override bool TryBuildBars(ICalcerHost host, out object bars)
+    internal override bool TryEvaluate(ICalcerHost host, out object bars)
     {
         bool success = true;
 

@@ -1,5 +1,5 @@
 using System;
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using devDept.Geometry;
 using Dialogs;
 
@@ -8,7 +8,7 @@ internal sealed class RebarSeriesFactory : SeriesFactory {
     internal RebarSeriesFactory(SeriesContext context, PropertyKey key) : base(context, key, false, StringDecoder.GetString(994725065)) {
     }
 
-    internal override bool TryBuild(ICalcerHost host, out object result) {
+    internal override bool TryEvaluate(ICalcerHost host, out object result) {
         bool found = true;
         object value;
         // A missing setting only clears the flag; building continues.

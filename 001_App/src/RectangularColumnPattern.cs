@@ -16,7 +16,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
 
     }
 
-    internal override bool TryBuildPatternEntities(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         ICalcerHost source;
         // The first member of a pair serves as the data source for unit conversion. Any other host

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using ConversionKey = dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd;
+// using ConversionKey = dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd; (CalcerNames.cs gives it globally)
 
 internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 {

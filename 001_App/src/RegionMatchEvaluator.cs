@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 
 [Serializable]
-internal sealed class RegionMatchEvaluator : EvaluatorBase
+internal sealed class RegionMatchEvaluator : ValueSourceBase
 {
     protected readonly CalcerProperty Key;
     protected readonly ItemKeys Source;

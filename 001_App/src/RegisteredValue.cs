@@ -5,7 +5,7 @@ sealed class RegisteredValue : ValueBase
 {
     readonly FilterContext parent;
 
-    internal RegisteredValue(ValueOwner owner, ValueSource source, String name, FilterContext parentContext, params ValueSource[] dependencies)
+    internal RegisteredValue(ValueOwner owner, CalcerKey source, String name, FilterContext parentContext, params CalcerKey[] dependencies)
         : base(owner, source, name, dependencies)
     {
         // The parent is assigned before DoAddValue runs, so anything that call reaches through
@@ -27,7 +27,7 @@ sealed class RegisteredValue : ValueBase
     /// <summary>
     /// Always true, whatever the owner, source or dependencies.
     /// </summary>
-    internal override Boolean IsAlwaysAllowed()
+    internal override Boolean IsReadOnly()
     {
         return true;
     }

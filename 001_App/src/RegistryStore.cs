@@ -11,7 +11,7 @@ internal sealed class RegistryStore
 	{
 		try
 		{
-			object value = Registry.GetValue(Annotations.LabelProvider.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, (object)null);
+			object value = Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, (object)null);
 			if (value != null)
 			{
 				return true;
@@ -31,7 +31,7 @@ internal sealed class RegistryStore
 	{
 		try
 		{
-			object result = Registry.GetValue(Annotations.LabelProvider.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, defaultValue);
+			object result = Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, defaultValue);
 			return result;
 		}
 		catch
@@ -49,7 +49,7 @@ internal sealed class RegistryStore
 	{
 		try
 		{
-			object value = Registry.GetValue(Annotations.LabelProvider.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, defaultValue);
+			object value = Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, defaultValue);
 			if (value != null)
 			{
 				return double.Parse(value.ToString());
@@ -96,7 +96,7 @@ internal sealed class RegistryStore
 	{
 		try
 		{
-			Registry.SetValue(Annotations.LabelProvider.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, value);
+			Registry.SetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, value);
 		}
 		catch
 		{

@@ -32,7 +32,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
     /// Detailed and Summary blocks differ, and any other block kind yields an empty list with a
     /// true return.
     /// </summary>
-    internal override bool Generate(
+    internal override bool TryEvaluate(
                 ICalcerHost host, 
                 out object result) {
         // Child lookups resolve against the first member of the host pair. A host that is not a

@@ -10,7 +10,7 @@ internal sealed class RowBuilder : EtabsTableBase
     {
     }
 
-    internal override bool BuildRows(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         double bottom, length;
         string modeLabel;

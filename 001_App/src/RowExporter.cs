@@ -19,7 +19,7 @@ internal sealed class RowExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZ
     /// "nothing to report" rather than a failure; the item count is the only lookup whose absence
     /// returns false with null rows.
     /// </summary>
-    internal override bool TryBuildRows(
+    internal override bool TryEvaluate(
       ICalcerHost host,
       out object rows)
     {

@@ -13,7 +13,7 @@ internal sealed class ScalarValueReader : ValueReaderBase
     /// The reported value is the risk factor's entry converted to double; a missing entry returns
     /// false with a null result.
     /// </summary>
-    internal override bool TryReadValue(Dialogs.ICalcerHost host, out object result)
+    internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
     {
         var source = host is ValuePair valuePair ? 
             valuePair.First() : 

@@ -9,7 +9,7 @@ using Dialogs;
 /// whole result zero.
 /// </summary>
 [Serializable]
-internal sealed class ScaledAreaCalcer : CalcerNode
+internal sealed class ScaledAreaCalcer : ValueSourceBase
 {
     private AxisKind3 axis;
 

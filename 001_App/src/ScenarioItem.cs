@@ -4,7 +4,7 @@ using System.Windows.Input;
 /// A large command button item for one calculation module; its title, description and category all
 /// come from the descriptor.
 /// </summary>
-internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandItem, Dialogs.IKeyedItem
+internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandProvider, Dialogs.DUPI
 {
     private readonly object key;
     private readonly bool isAllowed;
@@ -23,7 +23,7 @@ internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandItem, Dialogs.IKe
     /// <summary>
     /// The key is used only through the explicit IKeyedItem interface.
     /// </summary>
-    object Dialogs.IKeyedItem.Key => key;
+    object Dialogs.DUPI.Key => key;
 
     internal CalcerDescriptor GetSource() => moduleDesc;
 
@@ -37,7 +37,7 @@ internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandItem, Dialogs.IKe
 
     internal ButtonStyle GetKind() => ButtonStyle.Large;
 
-    ICommand Dialogs.ICommandItem.GetCommand()
+    ICommand Dialogs.ICommandProvider.GetCommand()
     {
         return command;
     }

@@ -8,7 +8,7 @@ using System.Linq;
 sealed class ScriptSection {
     internal string name;
     internal TextSectionParser owner;
-    internal List<ElementGroup> rows;
+    internal List<PrilaFens.ElementGroup> rows;
 
     /// <summary>
     /// Each line becomes one row; a token that is neither quoted nor a number starts a new keyword,
@@ -19,7 +19,7 @@ sealed class ScriptSection {
         for (int x = 0; x < lines.Count; x++) {
             List<string> tokens = new List<string>();
             tokens.AddRange(lines[x]);
-            ElementGroup group = new ElementGroup(this, Array.Empty<ReportLine>());
+            PrilaFens.ElementGroup group = new PrilaFens.ElementGroup(this, Array.Empty<ReportLine>());
             string keyword = null;
             List<object> values = new List<object>();
             for (int m = 0; m < tokens.Count; m++) {
@@ -61,11 +61,11 @@ sealed class ScriptSection {
         } else {
             owner.Sections.Insert(index, this);
         }
-        rows = new List<ElementGroup>();
+        rows = new List<PrilaFens.ElementGroup>();
     }
 
-    internal ElementGroup CreateRow(ValueTuple<string, object[]>[] items) {
-        ElementGroup group = new ElementGroup(this, Array.Empty<ReportLine>());
+    internal PrilaFens.ElementGroup CreateRow(ValueTuple<string, object[]>[] items) {
+        PrilaFens.ElementGroup group = new PrilaFens.ElementGroup(this, Array.Empty<ReportLine>());
         foreach (ValueTuple<string, object[]> item in items) {
             new ReportLine(item.Item1, group, item.Item2);
         }
@@ -75,7 +75,7 @@ sealed class ScriptSection {
     internal IEnumerable<string> ToLines() {
         List<string> lines = new List<string>();
         lines.Add(StringDecoder.GetString(995024860) + name);
-        foreach (ElementGroup row in rows) {
+        foreach (PrilaFens.ElementGroup row in rows) {
             lines.Add(row.ToString());
         }
         return lines;
@@ -86,7 +86,7 @@ sealed class ScriptSection {
         // An empty section writes no lines at all, not even its header.
         if (CollectionHelpers.HasItems(rows)) {
             lines.Add(StringDecoder.GetString(995024855) + name + StringDecoder.GetString(995024871));
-            foreach (ElementGroup row in rows) {
+            foreach (PrilaFens.ElementGroup row in rows) {
                 lines.Add(row.ToFormattedString());
             }
         }

@@ -19,7 +19,7 @@ internal sealed class SectionExporter : ExporterBase
 	/// Returns true with an empty list when any required design value is missing, so the report
 	/// shows no rows; only a missing item-count value returns false with a null result.
 	/// </summary>
-	internal override bool TryBuildRows(
+	internal override bool TryEvaluate(
 		ICalcerHost b,
 		out object e
 	)

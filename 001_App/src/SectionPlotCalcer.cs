@@ -4,7 +4,7 @@ using devDept.Geometry;
 using Dialogs;
 
 [Serializable]
-internal sealed class SectionPlotCalcer : CalcerNode
+internal sealed class SectionPlotCalcer : ValueSourceBase
 {
     internal SectionPlotCalcer(CalcerContext context, ParameterKey key) : base(context, key, false, StringDecoder.GetString(994725065))
     {

@@ -25,7 +25,7 @@ internal sealed class SectionProfileBuilder : ProfileBuilderBase
         DimensionSet = dimensionSet;
     }
 
-    internal override bool TryBuildSections(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         ICalcerHost outerHost = null;
         var pair = host as ValuePair;

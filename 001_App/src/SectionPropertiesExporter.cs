@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class SectionPropertiesExporter : EvaluatorBase
+internal sealed class SectionPropertiesExporter : ValueSourceBase
 {
     internal SectionPropertiesExporter(CalcerContext b, CalcerKey e)
         : base(b, e, false, StringDecoder.GetString(994725065))

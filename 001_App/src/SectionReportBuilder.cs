@@ -18,7 +18,7 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 	/// Builds at most one block of labelled rows, each a label with a single value, for the section
 	/// read from the host.
 	/// </summary>
-	internal override bool BuildReportRows(ICalcerHost host, out object result)
+	internal override bool TryEvaluate(ICalcerHost host, out object result)
 	{
 		ICalcerHost source;
 		// Bar values are looked up through a pair of this source and the bar; when the host is not

@@ -14,7 +14,7 @@ internal sealed partial class SectionShapeBuilder : ShapeBuilderBase
         Parameters = parameters;
     }
 
-    internal override bool BuildGeometry(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         bool success = true;
         ICalcerHost calcer = null;

@@ -66,7 +66,7 @@ internal sealed class SecureStorage
 							}
 							catch (Exception ex)
 							{
-								App.Views.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
+								Activation.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
 								throw;
 							}
 						}
@@ -136,7 +136,7 @@ internal sealed class SecureStorage
 							}
 							catch (Exception ex)
 							{
-								App.Views.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
+								Activation.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
 								throw;
 							}
 						}
@@ -198,7 +198,7 @@ internal sealed class SecureStorage
 							}
 							catch (Exception ex)
 							{
-								App.Views.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
+								Activation.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
 								throw;
 							}
 						}

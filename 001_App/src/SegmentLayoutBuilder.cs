@@ -14,7 +14,7 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
         this.Parameters = parameters;
     }
 
-    internal override bool TryBuild(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         bool success = true;
         ICalcerHost owner = null;

@@ -1,4 +1,4 @@
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using CSiAPIv1;
 using Dialogs;
 using System;

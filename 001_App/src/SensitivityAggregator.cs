@@ -2,7 +2,7 @@ using System;
 using Dialogs;
 
 [Serializable]
-internal sealed class SensitivityAggregator : Calcer
+internal sealed class SensitivityAggregator : ValueSourceBase
 {
     private AxisKind3 Axis { get; }
 

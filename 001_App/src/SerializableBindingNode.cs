@@ -11,7 +11,7 @@ internal sealed class SerializableBindingNode : BinderBase
         : base(context, command, firstFlag, secondFlag, false, descriptor, hosts)
     {
     }
-    internal override BaseNode CreateChildNode(NodeContext context, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(NodeContext context, AnnotationToolCommand command)
     {
         // Each child is created with no calculation hosts of its own and receives this node as its
         // parent.

@@ -234,7 +234,7 @@ internal sealed class Serializer
                     }
                 catch (Exception ex)
                     {
-                    App.Views.MessageDialog.ShowError(ex.ToString(), "Error");
+                    Activation.ErrorDialog.ShowError(ex.ToString(), "Error");
                     throw ex;
                     }
                 }

@@ -1,4 +1,4 @@
-using PrilaFens.WinMain;
+using static PrilaFens.WinMain;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

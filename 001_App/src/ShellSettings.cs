@@ -1,5 +1,3 @@
-using A32;
-using CalcerModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +6,7 @@ using System.Windows;
 using oy = OxyPlot;
 using Microsoft;
 using Microsoft.CSharp.RuntimeBinder;
-using static CalcerInterop;
+using Dialogs;
 /// <summary>
 /// Settings for the green-building star rating check: beam and column types, star count, caption,
 /// two display symbols, and the span and deflection thresholds.

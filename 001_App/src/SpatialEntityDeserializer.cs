@@ -4,7 +4,7 @@ using devDept.Geometry;
 using Dialogs;
 
 [Serializable]
-internal sealed class SpatialEntityDeserializer : EvaluatorBase
+internal sealed class SpatialEntityDeserializer : ValueSourceBase
 {
     internal SpatialEntityDeserializer(EvaluatorContext context, ValueKey key)
         : base(context, key, false, StringDecoder.GetString(994725065))

@@ -4,7 +4,7 @@ using BuildingDB.DB;
 using Dialogs;
 
 [Serializable]
-internal sealed class TaperedSectionRow : CalcerNode
+internal sealed class TaperedSectionRow : ValueSourceBase
 {
     internal TaperedSectionRow(CalcerContext context, CalcerKey key)
         : base(context, key, false, StringDecoder.GetString(994725065))
@@ -14,7 +14,7 @@ internal sealed class TaperedSectionRow : CalcerNode
     /// <summary>
     /// Reads the tapered section inputs from the host and builds the report rows.
     /// </summary>
-    internal override bool BuildReportRows(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         // Only a ValuePair host supplies a lookup source. Any other host falls back to an empty
         // source, so the scale lookup below runs against no data.

@@ -1,13 +1,13 @@
 /// <summary>
 /// Describes one calculation template; title, description and path all come from the descriptor.
 /// </summary>
-internal sealed class TemplateItem : ItemBase, Dialogs.IProfileSource, Dialogs.IKeyed {
+internal sealed class TemplateItem : ItemBase, Dialogs.IProfileSource, Dialogs.DUPI {
     private readonly object key;
     private readonly bool isReadOnly;
     private readonly CalcerDescriptor descriptor;
     private ProfileSpec profile;
 
-    object Dialogs.IKeyed.Key {
+    object Dialogs.DUPI.Key {
         get {
             return this.key;
         }

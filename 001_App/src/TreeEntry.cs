@@ -1,5 +1,3 @@
-using A32;
-using CalcerModel;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -7,7 +5,7 @@ using System.Windows;
 using oy = OxyPlot;
 using Microsoft;
 using Microsoft.CSharp.RuntimeBinder;
-using static CalcerInterop;
+using Dialogs;
 
 /// <summary>
 /// Tree node keyed by load case. Its identity is the parent's id plus the index. The label is for

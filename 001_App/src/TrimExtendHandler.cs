@@ -2,8 +2,6 @@ using BuildingDB.Commands.Scenarios;
 using CalcerContracts;
 using DaDB.UI;
 using DaDB.UI.PropertyItemValue;
-using Dialogs.L;
-using Dialogs.W.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,7 +17,7 @@ internal sealed class VariadicCallNode : BinderBase
     /// Each child is an Accessor built with this node as its parent, so children always refer back
     /// to this call.
     /// </summary>
-    internal override BaseNode CreateChildNode(
+    internal override BaseNode CreateItem(
         NodeContext context, AnnotationToolCommand command)
         => new Accessor(context, command, this);
 }

@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-internal sealed class TypedValueNode : CalcerNode
+internal sealed class TypedValueNode : CalcerKey
 {
     private ComparableItem innerItem;
 
@@ -19,7 +19,7 @@ internal sealed class TypedValueNode : CalcerNode
         return innerItem;
     }
 
-    internal override bool IsEquivalentTo(CalcerNode other)
+    internal override bool IsEquivalentTo(CalcerKey other)
     {
         TypedValueNode node = other as TypedValueNode;
         // Equivalence needs the same node type and matching inner items; a null or differently

@@ -10,7 +10,7 @@ abstract class ValueSourceBase : CalcerList<object>, IValueSource
 {
     readonly string sourceName;
     internal abstract bool TryEvaluate(ICalcerHost host, out object value);
-    internal ValueSourceBase(CalcerNode node, CalcerProperty property, bool flag, string name) : base(node, flag, node.GetContext(), false)
+    internal ValueSourceBase(CalcerNode node, CalcerProperty property, bool recalc, string name) : base(node, recalc, node.GetContext(), false)
     {
         sourceName = name;
         // A null property, or one with no value, leaves the list empty. Otherwise its current

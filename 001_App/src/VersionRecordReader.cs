@@ -13,7 +13,7 @@ internal sealed class VersionRecordReader : ValueReaderBase
     /// Failure is reported only when the item count is absent. A missing version still succeeds,
     /// with an empty record list.
     /// </summary>
-    internal override bool TryReadValue(Dialogs.ICalcerHost host, out object result)
+    internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
     {
         var source = host is ValuePair valuePair ? 
             valuePair.First() : 

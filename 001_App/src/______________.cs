@@ -71,13 +71,13 @@ internal sealed class ValueProvider : IValueSource
 
     public string Name => StringDecoder.GetString(994725065);
 
-    public bool TryGetValue(ICalcerHost host, out object result)
+    public bool TryEvaluate(ICalcerHost host, out object result)
     {
         result = value;
         return true;
     }
 
-    public bool IsComputed()
+    public bool IsReadOnly()
     {
         return false;
     }

@@ -102,7 +102,7 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return e;
     }
 
-    bool Dialogs.ICalcerHost.__n333b7daca5b8fcc43e020b39(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e) => TryResolveValue(b, out e);
+    bool Dialogs.ICalcerHost.TryGetSource(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e) => TryResolveValue(b, out e);
 
     internal bool TryResolveValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e)
     {

@@ -1,5 +1,4 @@
 using BuildingDB.Commands.Scenarios;
-using DaDB.Units;
 using DaDB.UI.Commands;
 using DaDB.UI.PropertyItemValue;
 using Dialogs;

@@ -1,4 +1,3 @@
-using DaDB.Units;
 using Dialogs;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using BuildingDB.Commands.Scenarios;
-using DaDB.Units;
 using DaDB.UI.Commands;
 using DaDB.UI.PropertyItemValue;
 using Dialogs;

@@ -44,7 +44,7 @@ internal sealed class RegionBuilder3 : RegionCalcerBase
         Selector = selector;
     }
 
-    internal override bool TryBuildRegion(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         ICalcerHost first = null;
         ICalcerHost second = null;

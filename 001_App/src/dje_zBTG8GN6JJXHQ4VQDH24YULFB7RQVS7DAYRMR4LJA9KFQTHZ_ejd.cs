@@ -41,18 +41,18 @@ internal sealed class ElementLookupNode : NodeBase
 }
 
 [Serializable]
-internal sealed class ValuePairCommand : CommandBase
+internal sealed class ValuePairCommand : ValueSourceBase
 {
     protected readonly SchemaHost Target;
 
     internal ValuePairCommand(CommandContext b,
-        CommandOwner e, SchemaHost i)
+        CalcerKey e, SchemaHost i)
         : base(b, e, false, StringDecoder.GetString(994725065))
     {
         Target = i;
     }
 
-    internal override bool TryExecute(Dialogs.ICalcerHost b, out object e)
+    internal override bool TryEvaluate(Dialogs.ICalcerHost b, out object e)
     {
         ValuePair ce = b as ValuePair;
         if (ce != null)

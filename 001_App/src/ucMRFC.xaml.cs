@@ -4,7 +4,7 @@ using System.Linq;
 using Dialogs;
 
 [Serializable]
-internal sealed class CurveBuilder : CalcerNode
+internal sealed class CurveBuilder : ValueSourceBase
 {
     private SensitivityMeasureSet measureSet;
 

@@ -33,8 +33,8 @@ sealed class UndoableSet<T> : IEnumerable<T>
         private HashSet<T> set;
         internal RemoveOperation(T value, HashSet<T> target, UndoOwner undoOwner) : base(new UndoOwner[] { undoOwner }, null, value)
         { item = value; set = target; }
-        internal override void Apply() { set.Remove(item); }
-        internal override void Revert() { set.Add(item); }
+        internal override void ApplyState() { set.Remove(item); }
+        internal override void RevertState() { set.Add(item); }
     }
     #endregion AFVMDNV
     internal bool TryAdd(T value, bool record)
@@ -46,7 +46,7 @@ sealed class UndoableSet<T> : IEnumerable<T>
         if (record) { var operation = new AddOperation(value, items, owner); history.Record(operation); }
         // Add returns false when the value is already present; the rollback then drops the add
         // record logged for it.
-        try { if (!items.Add(value)) { history.RollbackTo(checkpoint); return false; } }
+        try { if (!items.Add(value)) { history.DiscardTo(checkpoint); return false; } }
         catch (Exception) { }
         return true;
     }
@@ -57,8 +57,8 @@ sealed class UndoableSet<T> : IEnumerable<T>
         private HashSet<T> set;
         internal AddOperation(T value, HashSet<T> target, UndoOwner undoOwner) : base(new UndoOwner[] { undoOwner }, value, null)
         { item = value; set = target; }
-        internal override void Apply() { set.Add(item); }
-        internal override void Revert() { set.Remove(item); }
+        internal override void ApplyState() { set.Add(item); }
+        internal override void RevertState() { set.Remove(item); }
     }
     #endregion AFVMDNV
     internal bool TryRemove(T value)
@@ -67,7 +67,7 @@ sealed class UndoableSet<T> : IEnumerable<T>
         // The remove is recorded before it is tried, so a value that is not in the set has its
         // record rolled back below.
         var operation = new RemoveOperation(value, items, owner); history.Record(operation);
-        if (!items.Remove(value)) { history.RollbackTo(checkpoint); return false; }
+        if (!items.Remove(value)) { history.DiscardTo(checkpoint); return false; }
         return true;
     }
     /// <summary>

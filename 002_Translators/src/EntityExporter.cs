@@ -2478,6 +2478,30 @@ internal sealed partial class EntityExporter
         }
     }
 
+    /// <summary>
+    /// As above, and renames the items of the collection too (rebuilt, as its keys change).
+    /// </summary>
+    private static void ReplaceComponentsNames<T, Q>(Dictionary<string, string> xrefNameHashCollection, IList<Entity> entities, BlockKeyedCollection blockKeyedCollection, RemapCallback functionalToExecute, ref T valuesCollection)
+        where T : EyeshotKeyedCollection<Q>, new()
+        where Q : devDept.Graphics.IKeyedCollectionItem<Q>
+    {
+        ReplaceComponentsNames<T, Q>(xrefNameHashCollection, entities, blockKeyedCollection, functionalToExecute);
+
+        T renamed = new T();
+        foreach (Q item in valuesCollection)
+        {
+            if (xrefNameHashCollection.TryGetValue(item.GetKey(), out string name))
+            {
+                if (item is TextStyle textStyle)
+                    textStyle.Name = name;
+                else if (item is LinePattern linePattern)
+                    linePattern.Name = name;
+            }
+            renamed.Add(item);
+        }
+        valuesCollection = renamed;
+    }
+
     private delegate void RemapCallback(Dictionary<string, string> xrefNameHashCollection, IList<Entity> entities);
     #endregion
 }

@@ -13,7 +13,7 @@ namespace Auto_ETABS_5
 		{
 		}
 
-		internal override BaseNode CreateBinding(CalcScope scope, AnnotationToolCommand command)
+		internal override BaseNode CreateItem(CalcScope scope, AnnotationToolCommand command)
 		{
 			// Each created node gets this binding as its owner and a fresh empty host array, so
 			// hosts passed to the constructor never reach it.

@@ -12,7 +12,7 @@ namespace Auto_ETABS_v15 {
             DoAddValue(container);
         }
     }
-    internal override bool TryResolve(Dialogs.ICalcerHost context, out object value) {
+    internal override bool TryEvaluate(Dialogs.ICalcerHost context, out object value) {
         Dialogs.ICalcerHost resolvedHost;
         ValuePair pair = context as ValuePair;
         if (pair != null) {
@@ -22,7 +22,7 @@ namespace Auto_ETABS_v15 {
         } else {
             resolvedHost = wrappedHost;
         }
-        return base.TryResolve(resolvedHost, out value);
+        return base.TryEvaluate(resolvedHost, out value);
     }
 }
 }

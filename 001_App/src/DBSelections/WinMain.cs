@@ -71,7 +71,7 @@ namespace DBSelections
 				window.Owner = owner;
 				window.ShowDialog();
 
-				if (!TheDialog.__n7263281f8624da4e77d3f287())
+				if (!TheDialog.IsAccepted())
 				{
 					//Cancel Changes
 					masterObject.agbb().agso(temp); // reselect

@@ -61,7 +61,7 @@ namespace Dialogs
         ICommand GetCommand();
     }
 
-    internal interface IResettable
+    internal interface DUDUI
     {
         void Reset();
     }
@@ -75,7 +75,7 @@ namespace Dialogs
         string ValueString { get; set; }
     }
 
-    public interface IKeyed
+    public interface DUPI
     {
         object Key { get; }
     }
@@ -89,7 +89,7 @@ namespace Dialogs
         string GetHeader();
     }
 
-    internal interface IValueItem : IDisplayable, IKeyed
+    internal interface DUPIV : IDisplayable, IKeyed
     {
         object GetDefaultValue();
         string GetFormat();
@@ -97,9 +97,11 @@ namespace Dialogs
         bool IsReadOnly { get; }
         bool IsRequired();
         System.Windows.HorizontalAlignment GetHorizontalAlignment();
+        object GetValue();
+        void SetValue(object value);
     }
 
-    internal interface IItemCollection
+    internal interface DUPIVEC
     {
         ViewMode GetSource();
         IEnumerable<ItemCommand> GetCommands();
@@ -113,7 +115,7 @@ namespace Dialogs
         bool IsActive();
     }
 
-    internal interface IValueProperty : IValueItem, IDisplayable, IKeyed, IMatchable
+    internal interface DUPIVPIFT : IValueItem, IDisplayable, IKeyed, IMatchable
     {
         dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd GetCalcer();
         ICalcerHost GetHost();
@@ -125,7 +127,7 @@ namespace Dialogs
         bool IsVisible();
         bool IsSelected();
         bool IsExpanded();
-        Presenter GetPresenter();
+        ICalcResolver GetPresenter();
     }
 
     internal interface IItemNode : IActivatable

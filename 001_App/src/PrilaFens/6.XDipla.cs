@@ -16,7 +16,7 @@ namespace PrilaFens
             listFilesImport.Clear();
             // Save to registry
             string[] filesToSave = listFilesImport.ToArray();
-            Microsoft.Win32.Registry.SetValue(XReg.GetFourthLabel(),
+            Microsoft.Win32.Registry.SetValue(UIChanger.GetFourthLabel(),
                 "Imports_list",
                 filesToSave);
         }
@@ -42,7 +42,7 @@ namespace PrilaFens
 
             // Save to registry
             string[] filesToSave = listFilesImport.ToArray();
-            Microsoft.Win32.Registry.SetValue(XReg.GetFourthLabel(),
+            Microsoft.Win32.Registry.SetValue(UIChanger.GetFourthLabel(),
                 "Imports_list",
                 filesToSave);
         }
@@ -51,7 +51,7 @@ namespace PrilaFens
             listFilesExport.Clear();
             // Save to registry
             string[] filesToSave = listFilesExport.ToArray();
-            Microsoft.Win32.Registry.SetValue(XReg.GetFourthLabel(),
+            Microsoft.Win32.Registry.SetValue(UIChanger.GetFourthLabel(),
                 "Files_list",
                 filesToSave);
         }
@@ -73,7 +73,7 @@ namespace PrilaFens
 
                 }
                 string[] filesToSave = listFilesExport.ToArray();
-                Microsoft.Win32.Registry.SetValue(XReg.GetFourthLabel(),
+                Microsoft.Win32.Registry.SetValue(UIChanger.GetFourthLabel(),
                     "Files_list",
                     filesToSave);
             }

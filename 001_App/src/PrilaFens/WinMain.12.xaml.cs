@@ -109,7 +109,7 @@ namespace PrilaFens
             {
                 // After an error codeFilters stays null, so the snapshot check below still runs
                 // and the method then returns.
-                MessageDialog.ShowError(ex.ToString(), StringDecoder.GetString(994794403));
+                Activation.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994794403));
             }
             // Sections created by the build are discarded only if the id grew.
             if (building.GetSections().GetLastSectionId() > lastSectionId)
@@ -275,7 +275,7 @@ namespace PrilaFens
                 MessageBox.Show(StringDecoder.GetString(994801534), StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
-            MessageDialog.ShowError(StringDecoder.GetString(994794403), StringDecoder.GetString(994805244));
+            Activation.ErrorDialog.ShowError(StringDecoder.GetString(994794403), StringDecoder.GetString(994805244));
         }
         private void btn_SpecialItems_Click(object sender, RoutedEventArgs e)
         {

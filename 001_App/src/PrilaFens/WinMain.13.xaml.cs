@@ -1,24 +1,4 @@
 using Aspose.Cells;
-using PrilaFens.Account;
-using PrilaFens.BimServices;
-using PrilaFens.Code04;
-using PrilaFens.Code05;
-using PrilaFens.Etabs.Updatemodel.Code.Defineloadcomb;
-using PrilaFens.Etabs.Updatemodel.Code.Foundation;
-using PrilaFens.Etabs.Updatemodel.Code.Meshing;
-using PrilaFens.Main;
-using PrilaFens.Main.Optimize;
-using PrilaFens.Models;
-using PrilaFens.Opt.Data;
-using PrilaFens.Optimize;
-using PrilaFens.Optimize.Data;
-using PrilaFens.Resources.Windows;
-using PrilaFens.ShearWall;
-using PrilaFens.Slab.Results;
-using PrilaFens.Slab.Result;
-using PrilaFens.Slab.Model;
-using PrilaFens.SlabW.Input;
-using PrilaFens.Windows;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
@@ -42,8 +22,6 @@ using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using GongSolutions.Wpf.DragDrop;
-using PrilaFens.Summary.Elevation;
-using PrilaFens.Summary.Direction;
 
 namespace PrilaFens
 {

@@ -1,19 +1,11 @@
 using Fluent;
 using CSiAPIv1;
 using System.Windows;
-using XPF.Table.Popup;
-using EtabSetup.Alert;
 using devDept.Graphics;
-using MKNumerical;
 using ETABSv1;
 using System.Windows.Controls;
-using EtabSetup;
 using System.Management;
-using PrilaFens.Check_Data;
 using System.Reflection.Emit;
-using XPF.Finders;
-using EtabSetup.UserDesign;
-using PrilaFens.SAFE_BIM_Model;
 
 using devDept.Geometry;
 

@@ -21,9 +21,6 @@ using Microsoft.CSharp;
 using devDept.Eyeshot;
 using MessageBox = System.Windows.MessageBox;
 using devDept.Graphics;
-using PrilaFens.Classes;
-using PrilaFens.Models.Tendon;
-using PrilaFens.Models.Frame;
 
 namespace PrilaFens
 {

@@ -54,7 +54,7 @@ namespace PrilaFens
             catch (Exception exception)
             {
                 building.GetBusyIndicator().Hide();
-                MessageDialog.ShowError(exception.ToString(), StringDecoder.GetString(994804124));
+                Activation.ErrorDialog.ShowError(exception.ToString(), StringDecoder.GetString(994804124));
                 IsSaving = false;
             }
         }

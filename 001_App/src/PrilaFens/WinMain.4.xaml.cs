@@ -1,8 +1,6 @@
 using Dialogs;
-using GlobalVariables;
 using Microsoft.Web.WebView2.Wpf;
 using OxyPlot.Wpf;
-using Supporting_Files;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,9 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Point = System.Windows.Point;
-using UI_EtabsModel;
-using PrilaFens.Module_Diaphragm;
-using PrilaFens.Module_Diaphragm.Modeling;
 
 namespace PrilaFens
 {

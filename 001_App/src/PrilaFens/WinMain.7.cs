@@ -4,13 +4,8 @@ using System.Linq;
 using CSiAPIv1;
 using devDept.Geometry;
 using devDept.Eyeshot.Entities;
-using PrilaFens.Colour_Object;
-using MKNumerical;
-using EtabSetup;
 using System.Windows;
-using EtabSetup.Alert;
 using MathNet.Symbolics;
-using PrilaFens.API_Class;
 using App.Views;
 
 namespace PrilaFens

@@ -108,7 +108,7 @@ public partial class WinMain : Fluent.RibbonWindow
         }
         catch (Exception e)
         {
-            Tools.ShowError(e.ToString(), "Perfect Error");
+            Activation.ErrorDialog.ShowError(e.ToString(), "Perfect Error");
         }
 
         // The case is restored only when the count grew, so an export that added no case leaves
@@ -180,7 +180,7 @@ public partial class WinMain : Fluent.RibbonWindow
         }
         catch (Exception e)
         {
-            Tools.ShowError(e.ToString(), "Perfect Error");
+            Activation.ErrorDialog.ShowError(e.ToString(), "Perfect Error");
         }
 
         // This is the same case restore as in `ExportEtabsModel`.

@@ -114,7 +114,7 @@ namespace Views
                 RecordButton.Visibility = Visibility.Collapsed;
             }
         }
-        bool IF.AUDD.__n3d40a894ef6a92c640a85a86()
+        bool IF.AUDD.IsAccepted()
         {
             return DialogAccepted;
         }

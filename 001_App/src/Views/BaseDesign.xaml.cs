@@ -64,7 +64,7 @@ namespace Views
             // directly.
             ResultsGrid.ItemsSource = resultRows;
         }
-        bool IF.AUDD.__n3d40a894ef6a92c640a85a86()
+        bool IF.AUDD.IsAccepted()
         {
             return DialogAccepted;
         }

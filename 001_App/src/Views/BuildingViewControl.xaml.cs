@@ -10,7 +10,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DwgIO;
 using Views;
 using Line = devDept.Eyeshot.Entities.Line;
 using Path = System.IO.Path;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Fluent;
-using static PrilaFens.DB_SettingsData;
+using PrilaFens.DB_SettingsData;
 using static PrilaFens.WinMain;
 using System.Collections.ObjectModel;
 

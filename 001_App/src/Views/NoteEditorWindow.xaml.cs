@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using PrilaFens;
-using static PrilaFens.DB_SettingsData;
+using PrilaFens.DB_SettingsData;
 using static PrilaFens.WinMain;
 namespace Views
 {

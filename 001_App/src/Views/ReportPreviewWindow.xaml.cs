@@ -40,7 +40,7 @@ namespace Views
         private static string HeadingFontName = string.Empty;
         private static string BodyFontName = string.Empty;
 
-        bool IF.AUDD.__n3d40a894ef6a92c640a85a86()
+        bool IF.AUDD.IsAccepted()
         {
             return IsReady;
         }

@@ -362,7 +362,7 @@ public sealed partial class RowControl : UserControl
         }
         catch (Exception ex)
         {
-            ErrorReporter.xxd(ex.ToString(), ResourceStrings.dgn(-684934572));
+            Activation.ErrorDialog.ShowError(ex.ToString(), ResourceStrings.dgn(-684934572));
             PrilaFens.WinMain.Building.aqmz().arjh(oldVals);
         }
 

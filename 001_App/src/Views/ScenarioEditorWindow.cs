@@ -6,12 +6,10 @@ using System.Windows;
 
 using Fluent;
 using BuildingDB.Commands.Scenarios;
-using BuildingDB.Model.Nodes;
 
 using System.Windows.Input;
 using System.Windows.Controls;
 using devDept.Eyeshot.Entities;
-using BuildingDB.Design;
 using devDept.Eyeshot;
 
 namespace Views
@@ -52,7 +50,7 @@ namespace Views
             Viewport.IndexProvider = RefreshSelection;
         }
 
-        bool IDialogResult.GetDialogResult()
+        bool IDialogResult.IsAccepted()
         {
             return CloseRequested;
         }

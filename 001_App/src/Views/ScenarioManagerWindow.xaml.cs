@@ -135,7 +135,7 @@ namespace Views
                 }
             }
         }
-        public bool __n3d40a894ef6a92c640a85a86() { return this.IsCloseConfirmed(); }
+        public bool IsAccepted() { return this.IsCloseConfirmed(); }
         internal bool IsCloseConfirmed() { return CloseConfirmed; } internal bool CloseConfirmed;
         /// <summary>
         /// Detaches the preview handlers and stores the current name text so it is shown again the
@@ -229,7 +229,7 @@ namespace Views
         {
             Source_onChange(null, null);
             // The previous multi-selection wrapper is notified before a new selection replaces it.
-            if (multiSelectObject != null) ((IF.DUDUI)multiSelectObject).__n85b07b7a8616cea19e1c5e68();
+            if (multiSelectObject != null) ((IF.DUDUI)multiSelectObject).Reset();
             // No selection clears the details, one item is edited directly, and several items are
             // edited together through a wrapper.
             if (ItemList.SelectedItems.Count == 0)

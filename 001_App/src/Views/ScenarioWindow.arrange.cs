@@ -108,7 +108,7 @@ namespace Views {
             // SelectionChanged.
             Closing += (object sender, System.ComponentModel.CancelEventArgs args) => {
                 if (multiSelection != null) {
-                    ((IF.DUDUI)multiSelection).__n85b07b7a8616cea19e1c5e68();
+                    ((IF.DUDUI)multiSelection).Reset();
                 }
             };
             detailsPanel.DataContext = null;
@@ -531,7 +531,7 @@ namespace Views {
                     }
                 }
                 catch (Exception ex) {
-                    ErrorReporter.xxd(ex.ToString(), ResourceStrings.dgn(-684946029));
+                    Activation.ErrorDialog.ShowError(ex.ToString(), ResourceStrings.dgn(-684946029));
                 }
             }
         }

@@ -8,7 +8,7 @@ namespace Views {
         /// Set from the constructor's option argument and only stored here.
         /// </summary>
         private bool openOption;
-        bool IF.AUDD.__n3d40a894ef6a92c640a85a86(){
+        bool IF.AUDD.IsAccepted(){
             return IsAccepted;
         }
         /// <summary>
@@ -26,7 +26,7 @@ namespace Views {
         /// </summary>
         private void ScenarioList_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             if (multiSelection != null) {
-                ((IF.DUDUI)multiSelection).__n85b07b7a8616cea19e1c5e68();
+                ((IF.DUDUI)multiSelection).Reset();
             }
             // With nothing selected, both panels are cleared rather than left showing the last
             // scenario.

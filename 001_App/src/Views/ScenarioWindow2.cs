@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DataGridColumn = System.Windows.Controls.DataGridColumn;
 using Fluent;
-using IF;
+using Dialogs;
 using PrilaFens;
 using PrilaFens.UI;
 using BuildingDB;
@@ -49,7 +49,7 @@ namespace Views
         /// Reports true only when the dialog closed through OK; Cancel and the window's own close
         /// button leave it false.
         /// </summary>
-        bool AUDD.__n3d40a894ef6a92c640a85a86() {
+        bool AUDD.IsAccepted() {
             return closeRequested;
         }
 
@@ -58,7 +58,7 @@ namespace Views
         /// the window goes away.
         /// </summary>
         private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e) {
-            ((DUDUI)multiSelection)?.__n85b07b7a8616cea19e1c5e68();
+            ((DUDUI)multiSelection)?.Reset();
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
@@ -81,7 +81,7 @@ namespace Views
         /// else.
         /// </summary>
         private void DataGrid1_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            ((DUDUI)multiSelection)?.__n85b07b7a8616cea19e1c5e68();
+            ((DUDUI)multiSelection)?.Reset();
             if (dataGrid.SelectedItems.Count == 0) {
                 detailsPanel.DataContext = null;
                 return;

@@ -5,7 +5,7 @@ namespace App.Controls
     /// </summary>
     public sealed partial class ConfirmDialog : System.Windows.Window, IF.AUDD
     {
-        bool IF.AUDD.__n24fa54b70fc8599555b43f1f () => IsConfirmed;
+        bool IF.AUDD.IsAccepted() => IsConfirmed;
         /// <summary>
         /// Stays false unless OK is clicked, so closing the window any other way reads as not
         /// confirmed.

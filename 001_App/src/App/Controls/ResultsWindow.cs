@@ -51,7 +51,7 @@ namespace App.Controls {
         /// <summary>
         /// This stays false unless OK was pressed.
         /// </summary>
-        System.Boolean IF.AUDD.__n24fa54b70fc8599555b43f1f() {
+        System.Boolean IF.AUDD.IsAccepted() {
             return this.dialogAccepted;
         }
         

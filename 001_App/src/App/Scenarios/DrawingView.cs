@@ -65,7 +65,7 @@ namespace App.Scenarios {
             //refreshViews
             WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
             WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
-            WeakEventManager<IF.DUPIL, ChangeArgs>.AddHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
+            WeakEventManager<IF.DUPIL, ItemsChangedArgs>.AddHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
         }
 
 
@@ -84,7 +84,7 @@ namespace App.Scenarios {
         private void OnWindowClosing(object e, CancelEventArgs p) {
             WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
             WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
-            WeakEventManager<IF.DUPIL, ChangeArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
+            WeakEventManager<IF.DUPIL, ItemsChangedArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
         }
 
 
@@ -145,7 +145,7 @@ namespace App.Scenarios {
             }
         }
 
-        internal void OnChangeNotified(object e, ChangeArgs p) {
+        internal void OnChangeNotified(object e, ItemsChangedArgs p) {
         }
 
 

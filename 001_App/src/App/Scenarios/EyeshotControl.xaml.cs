@@ -77,7 +77,7 @@ namespace App.Scenarios
             }
         }
 
-        internal void OnExternalEvent(object e, ChangeArgs p)
+        internal void OnExternalEvent(object e, ItemsChangedArgs p)
         {
         }
 

@@ -1,4 +1,3 @@
-using BuildingDB.CodeGeneration;
 using Fluent;
 
 namespace App.Scenarios {

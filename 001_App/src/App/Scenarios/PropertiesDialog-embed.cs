@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace App.Scenarios
 {
-	public sealed partial class PropertiesDialog : Window, Interfaces.IConfirmable
+	public sealed partial class PropertiesDialog : Window, Dialogs.AUDD
 	{
 		internal bool isAccepted;
 
@@ -24,7 +24,7 @@ namespace App.Scenarios
 		/// <summary>
 		/// Reports false unless the dialog was closed with OK.
 		/// </summary>
-		bool Interfaces.IConfirmable.IsAccepted()
+		bool Dialogs.AUDD.IsAccepted()
 		{
 			return isAccepted;
 		}

@@ -156,9 +156,9 @@ namespace App.Scenarios
 			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateFilterBinding());
 			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateItemsBinding());
 			this.PropertiesPanel.DataContext = context.CM;
-			WeakEventManager<IF.INotifyingItem, ChangeArgs>.AddHandler((IF.INotifyingItem)context.CM, StringTable.Get(-1281011765), delegate(object sender, ChangeArgs args)
+			WeakEventManager<IF.INotifyingItem, ItemsChangedArgs>.AddHandler((IF.INotifyingItem)context.CM, StringTable.Get(-1281011765), delegate(object sender, ItemsChangedArgs args)
 			{
-				if (args.ChangedItems.Where((IF.IChangeItem x) => x is IF.IMemberItem member && member.GetKind() == ItemKind.Section).Any())
+				if (args.Items.Where((IF.DUPI x) => x is IF.IMemberItem member && member.GetKind() == ItemKind.Section).Any())
 				{
 					this.ScenarioListBox.IsEnabled = false;
 					this.SelectionPropertiesPanel.IsEnabled = false;
@@ -168,17 +168,17 @@ namespace App.Scenarios
 					this.ScenarioListBox.IsEnabled = true;
 					this.SelectionPropertiesPanel.IsEnabled = true;
 				}
-				if (args.ChangedItems.Where((IF.IChangeItem x) => x is IF.ISectionPartItem).Any())
+				if (args.Items.Where((IF.DUPI x) => x is IF.ISectionPartItem).Any())
 				{
-					this.DetailsPanel.SetSectionItem(args.ChangedItems.Where((IF.IChangeItem x) => x is IF.ISectionPartItem).First() as IF.ISectionPartItem);
+					this.DetailsPanel.SetSectionItem(args.Items.Where((IF.DUPI x) => x is IF.ISectionPartItem).First() as IF.ISectionPartItem);
 				}
 				else
 				{
 					this.DetailsPanel.SetSectionItem(null);
 				}
-				if (args.ChangedItems.Where((IF.IChangeItem x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).Any())
+				if (args.Items.Where((IF.DUPI x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).Any())
 				{
-					this.DetailsPanel.GroupItem = (IF.IUniqueGroupItem)args.ChangedItems.Where((IF.IChangeItem x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).First();
+					this.DetailsPanel.GroupItem = (IF.IUniqueGroupItem)args.Items.Where((IF.DUPI x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).First();
 					return;
 				}
 				this.DetailsPanel.GroupItem = null;
@@ -192,7 +192,7 @@ namespace App.Scenarios
 			};
 			this.DetailsPanel.DataContext = null;
 			this.SelectionPropertiesPanel.DataContext = null;
-			WeakEventManager<IF.INotifyingItem, ChangeArgs>.AddHandler((IF.INotifyingItem)context.CM, StringTable.Get(-1281011765), new EventHandler<ChangeArgs>(this.DetailsPanel.OnModelChanged));
+			WeakEventManager<IF.INotifyingItem, ItemsChangedArgs>.AddHandler((IF.INotifyingItem)context.CM, StringTable.Get(-1281011765), new EventHandler<ItemsChangedArgs>(this.DetailsPanel.OnModelChanged));
 			ScenarioWindow.activeDetailsPanel = this.DetailsPanel;
 		}
 

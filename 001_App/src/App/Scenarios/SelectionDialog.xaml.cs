@@ -30,7 +30,7 @@ namespace App.Scenarios {
         /// <summary>
         /// Reports whether OK closed the dialog.
         /// </summary>
-        bool IF.AUDD.__n7263281f8624da4e77d3f287() {
+        bool IF.AUDD.IsAccepted() {
             return this.confirmed;
         }
         

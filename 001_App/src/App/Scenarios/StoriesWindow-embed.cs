@@ -7,7 +7,7 @@ using Fluent;
 
 namespace App.Scenarios
 {
-	public sealed partial class StoriesWindow : RibbonWindow, Interfaces.IConfirmable
+	public sealed partial class StoriesWindow : RibbonWindow, Dialogs.AUDD
 	{
 		internal bool isAccepted;
 
@@ -55,7 +55,7 @@ namespace App.Scenarios
 			baseLevelBox.IsEnabled = !model.UIValue__ZBase.IsReadOnly;
 		}
 
-		bool Interfaces.IConfirmable.IsAccepted()
+		bool Dialogs.AUDD.IsAccepted()
 		{
 			return isAccepted;
 		}
@@ -99,7 +99,7 @@ namespace App.Scenarios
 			else if (storiesGrid.SelectedItems.Count > 1)
 			{
 				// Every selected row must implement IPropertyItem, or the cast throws.
-				multiSelection = new MultiSelectionContext(storiesGrid.SelectedItems.Cast<Interfaces.IPropertyItem>().ToArray());
+				multiSelection = new MultiSelectionContext(storiesGrid.SelectedItems.Cast<Dialogs.DUPI>().ToArray());
 				selectionProperties.DataContext = multiSelection;
 			}
 		}

@@ -52,7 +52,7 @@ namespace App.Scenarios
         /// <summary>
         /// Tells the caller whether the dialog ended with OK.
         /// </summary>
-        bool IF.AUDD.__n7263281f8624da4e77d3f287()
+        bool IF.AUDD.IsAccepted()
         {
             return hasChanges;
         }

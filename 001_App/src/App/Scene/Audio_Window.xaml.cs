@@ -42,7 +42,7 @@ namespace App.Scene
         /// <summary>
         /// Reports whether the dialog was closed with OK.
         /// </summary>
-        public bool __n0f00d3dc80070f42d1690130()
+        public bool IsAccepted()
         {
             return Accepted;
         }

@@ -30,7 +30,7 @@ namespace App.Scene
             this.KeywordGrid.ItemsSource = this.keyList;
         }
 
-        public bool __n0f00d3dc80070f42d1690130()
+        public bool IsAccepted()
         {
             return Accepted;
         }

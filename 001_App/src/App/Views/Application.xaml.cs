@@ -22,7 +22,7 @@ namespace App.Views
 
             WinMain.prevError = WinMain.MBuilding.GetActive().GetHistory().GetRevision();
 
-            ErrorReporter.ShowError(e.Exception.ToString(), "Error Report");
+            Activation.ErrorDialog.ShowError(e.Exception.ToString(), "Error Report");
 
             // Handlers are removed before the history moves back.
             WinMain.Building.CM.RemoveHandlers();

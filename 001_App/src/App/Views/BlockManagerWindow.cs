@@ -10,7 +10,7 @@ using Fluent;
 
 namespace App.Views
 {
-	public sealed partial class BlockManagerWindow : RibbonWindow, Dialogs.IConfirmDialog
+	public sealed partial class BlockManagerWindow : RibbonWindow, Dialogs.AUDD
 	{
 		/// <summary>
 		/// Read through IConfirmDialog.IsAccepted; only OkButton_Click sets it true, Cancel resets
@@ -45,7 +45,7 @@ namespace App.Views
 			this.Viewport.PickCompleted = new Func<int>(this.RefreshSelection);
 		}
 
-		bool Dialogs.IConfirmDialog.IsAccepted()
+		bool Dialogs.AUDD.IsAccepted()
 		{
 			return this.DialogAccepted;
 		}

@@ -30,7 +30,7 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace App.Views
 {
-    public sealed partial class CombinationResultsWindow : RibbonWindow, Dialogs.IConfirmDialog
+    public sealed partial class CombinationResultsWindow : RibbonWindow, Dialogs.AUDD
     {
         /// <summary>
         /// The combos' SelectedIndex is set before report is assigned. Any SelectionChanged raised
@@ -66,7 +66,7 @@ namespace App.Views
         /// This reports false unless OK was pressed, including when the window is closed from its
         /// title bar.
         /// </summary>
-        bool Dialogs.IConfirmDialog.IsAccepted()
+        bool Dialogs.AUDD.IsAccepted()
         {
             return this.DialogAccepted;
         }

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 namespace App.Views {
-    public sealed partial class PromptWindow : Window, Dialogs.IAcceptDialog
+    public sealed partial class PromptWindow : Window, Dialogs.AUDD
     {
         /// <summary>
         /// Stays false unless OK is clicked, so closing the window any other way reads as not
@@ -26,7 +26,7 @@ namespace App.Views {
             // context.
             this.PropertiesPanel.DataContext = viewModel;
         }
-        bool Dialogs.IAcceptDialog.IsAccepted()
+        bool Dialogs.AUDD.IsAccepted()
         {
             return this.Confirmed;
         }

@@ -1,6 +1,6 @@
 namespace App.Views
 {
-	using PrilaFens.WinMain;
+	using static PrilaFens.WinMain;
 	using Dialogs;
 	using System;
 	using System.Collections.Generic;

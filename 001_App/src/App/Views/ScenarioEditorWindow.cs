@@ -6,7 +6,7 @@ using Fluent;
 
 namespace App.Views
 {
-	public sealed partial class ScenarioEditorWindow : RibbonWindow, Dialogs.IConfirmDialog
+	public sealed partial class ScenarioEditorWindow : RibbonWindow, Dialogs.AUDD
 	{
 		internal bool DialogAccepted;
 
@@ -33,7 +33,7 @@ namespace App.Views
 			this.DetailsPanel.DataContext = null;
 		}
 
-		bool Dialogs.IConfirmDialog.IsAccepted()
+		bool Dialogs.AUDD.IsAccepted()
 		{
 			return this.DialogAccepted;
 		}
@@ -45,7 +45,7 @@ namespace App.Views
 		{
 			if (this.multiSelection != null)
 			{
-				((Dialogs.IResettable)this.multiSelection).Reset();
+				((Dialogs.DUDUI)this.multiSelection).Reset();
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace App.Views
 			// The previous multi-selection is reset before the details panel is pointed elsewhere.
 			if (this.multiSelection != null)
 			{
-				((Dialogs.IResettable)this.multiSelection).Reset();
+				((Dialogs.DUDUI)this.multiSelection).Reset();
 			}
 			// Zero items empty the details panel, one shows that item directly, and two or more
 			// show a combined MultiSelection.
@@ -87,8 +87,8 @@ namespace App.Views
 			if (this.ScenarioGrid.SelectedItems.Count > 1)
 			{
 				// Every selected row must implement IPropertyItem, otherwise Cast throws.
-				this.multiSelection = new MultiSelection((from dj in this.ScenarioGrid.SelectedItems.Cast<Dialogs.IPropertyItem>()
-				select dj).ToArray<Dialogs.IPropertyItem>());
+				this.multiSelection = new MultiSelection((from dj in this.ScenarioGrid.SelectedItems.Cast<Dialogs.DUPI>()
+				select dj).ToArray<Dialogs.DUPI>());
 				this.DetailsPanel.DataContext = this.multiSelection;
 			}
 		}

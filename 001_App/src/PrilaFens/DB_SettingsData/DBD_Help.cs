@@ -1,5 +1,3 @@
-using PrilaFens.DB_ListsData;
-using Eyeshot;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,3 @@
-using PrilaFens.DB_ListsData;
-using PrilaFens.WinForms;
-using Eyeshot;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using PrilaFens.ControlclassBase.FbxInspector2;
 using PrilaFens.UI;
 using Dialogs;
 using System.Windows;

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Auto_ETABS_v18.src.MODEL;
 using MathNet.Numerics.Distributions;
 using devDept.Geometry;
 using devDept.Eyeshot;
 using System.Windows.Documents;
-using Auto_ETABS_v18.XMLTest;
 using System.Runtime;
-using Auto_ETABS_v18.src.VMODEL.PlanPile;
 
 namespace Auto_ETABS_v18.src.VMODEL
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
-using Auto_ETABS_v18.src.MODEL;
 using MathNet.Numerics.Distributions;
 using devDept.Geometry;
 using devDept.Eyeshot;
-using Auto_ETABS_v18.XMLTest;
 using System.Runtime;
 
 namespace Auto_ETABS_v18.src.VMODEL

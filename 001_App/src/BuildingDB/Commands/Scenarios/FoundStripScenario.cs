@@ -10,7 +10,6 @@ using BuildingDB.Commands;
 using DaDB.UI;
 using DaDB.UI.Commands;
 using DaDB.UI.PropertyItemValue;
-using DaDB.UI.C_UI;
 using devDept.Geometry;
 
 using Dialogs;

@@ -17,7 +17,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
 
         internal Brace
         (
-            global::ETABS_Integration.Model.ETABS_Object.CalcerNode b,
+            global::CalcerNode b,
             global::ETABS_Integration.Model.ETABS_Object.AnnotationToolCommand e,
             string i,
             global::ETABS_Integration.Model.ETABS_Object.ConvertedValue m,
@@ -28,7 +28,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
         {
             this.SetCalcerLiteral(CalcerKeys2.Label2, isOutput: false, StringDecoder.GetString(995059996));
             xmlNames =
-            new global::ETABS_Integration.Model.ETABS_Object.CalcerHolder<string[]>(this, GetContext(), false, false);
+            new global::CalcerHolder<string[]>(this, GetContext(), false, false);
 
             // Empty until a file is chosen in BrowseForFile; the constructor never loads names
             // from the XML.
@@ -61,7 +61,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
         }
 
         protected override void CollectOutputItems
-            (Dictionary<object, CalcerInterop.IDisplayItem> e)
+            (Dictionary<object, CalcerInterop.DUPI> e)
         {
             // Base items come first, followed by a fixed order: value cell, path, origin, name,
             // xml.

@@ -13,8 +13,8 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
     {
         internal EtabsVersionValidator
         (
-            global::ETABS_Integration.Model.ETABS_Object.CalcerNode b,
-            global::ETABS_Integration.Model.ETABS_Object.CalcerKey e
+            global::CalcerNode b,
+            global::CalcerKey e
 
         )
             : base(b, e, false, StringDecoder.GetString(994725065))

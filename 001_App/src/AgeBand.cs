@@ -1,0 +1,7 @@
+public enum AgeBand
+{
+    RC2,
+    RC3,
+    RC1,
+    RC0
+}

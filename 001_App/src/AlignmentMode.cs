@@ -1,0 +1,6 @@
+public enum AlignmentMode
+{
+    Center,
+    Bottom,
+    Top
+}

@@ -1,0 +1,7 @@
+public enum AnalysisMode
+{
+    Plastic,
+    Elastic,
+    Static,
+    Biaxial
+}

@@ -1,0 +1,5 @@
+public enum AngleRelation
+{
+    Same,
+    Reversed
+}

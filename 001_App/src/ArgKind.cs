@@ -1,0 +1,8 @@
+public enum ArgKind
+{
+    None,
+    Default,
+    Explicit,
+    KN,
+    Offset
+}

@@ -1,0 +1,37 @@
+using System;
+using Dialogs;
+
+/// <summary>
+/// An item of a binder (BinderBase): a calculated object numbered by its place in the binder's
+/// list (ItemIndex, kept contiguous from 0 by the binder on every insert, move and removal).
+/// </summary>
+[Serializable]
+internal class BaseNode : CalcerBase
+{
+    internal static readonly CalcerKey ItemIndex = CalcerKey.Framework(typeof(BaseNode), "ItemIndex", typeof(int));
+
+    internal static readonly CalcerKey SortIndex = CalcerKey.Framework(typeof(BaseNode), "SortIndex", typeof(int));
+
+    private readonly BinderBase binder;
+
+    internal BaseNode(CalcerNode owner, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts) : base(owner, command, hosts)
+    {
+        this.binder = binder;
+    }
+
+    internal BinderBase GetBinder()
+    {
+        return binder;
+    }
+
+    /// <summary>The item's place in its binder (0 for the first).</summary>
+    internal int GetNumber()
+    {
+        return GetValue(ItemIndex) is int number ? number : 0;
+    }
+
+    internal dynamic GetProperty(CalcerKey key)
+    {
+        return GetValue(key);
+    }
+}

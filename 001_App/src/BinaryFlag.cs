@@ -1,0 +1,5 @@
+public enum BinaryFlag
+{
+    On,
+    Off
+}

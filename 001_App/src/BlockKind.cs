@@ -1,0 +1,11 @@
+public enum BlockKind
+{
+    Comment,
+    Column,
+    Basic,
+    Detailed,
+    Summary,
+    Reference,
+    Linear,
+    Scalar
+}

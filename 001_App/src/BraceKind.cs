@@ -1,0 +1,10 @@
+public enum BraceKind
+{
+    firstSpan,
+    X,
+    V,
+    InvertedV,
+    Single,
+    Knee,
+    Diamond
+}

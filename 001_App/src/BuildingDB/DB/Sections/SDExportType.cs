@@ -1,0 +1,8 @@
+namespace BuildingDB.DB.Sections
+{
+    public enum SDExportType
+    {
+        E2K,
+        ApiDB
+    }
+}

@@ -1,0 +1,9 @@
+public enum CalcCellKind
+{
+    Default,
+    Numeric,
+    MAbove,
+    MBelow,
+    Primary,
+    ColorStatic
+}

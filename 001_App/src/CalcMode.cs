@@ -1,0 +1,7 @@
+public enum CalcMode
+{
+    Default,
+    Linear,
+    Curved,
+    Custom
+}

@@ -1,0 +1,447 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The context every calculation node of one model shares: the register of its nodes and the
+/// history of their changes. Each change is recorded as a step that can be undone and redone;
+/// moving the index back undoes steps, moving it forward redoes them. Stop points mark the
+/// indexes a user action ended at (undo and redo move between them).
+/// </summary>
+[Serializable]
+internal class CalcerContext
+{
+    [Serializable]
+    private sealed class Step
+    {
+        internal readonly Action Undo;
+        internal readonly Action Redo;
+
+        internal Step(Action undo, Action redo)
+        {
+            Undo = undo;
+            Redo = redo;
+        }
+    }
+
+    private readonly List<Step> steps = new List<Step>();
+    private readonly List<(int Id, string Name)> stopPoints = new List<(int Id, string Name)>();
+    private readonly List<CalcerNode> nodes = new List<CalcerNode>();
+    private readonly Dictionary<object, int> nodeIds = new Dictionary<object, int>();
+    private int index;
+    private int savedIndex;
+    private int revision;
+    private bool jumping;
+    private string batchName;
+    private CalcerNode root;
+    private object observers;
+
+    /// <summary>Raised after every change, undo and redo, so views can refresh.</summary>
+    [field: NonSerialized]
+    internal event EventHandler Changed;
+
+    internal CalcerContext()
+    {
+    }
+
+    /// <summary>A context stands for its root node where a node is expected.</summary>
+    public static implicit operator CalcerNode(CalcerContext context)
+    {
+        return context?.GetRoot();
+    }
+
+    /// <summary>A node stands for the context it lives in where a context is expected.</summary>
+    public static implicit operator CalcerContext(CalcerNode node)
+    {
+        return node?.GetContext();
+    }
+
+    internal CalcerNode GetRoot()
+    {
+        if (root == null)
+        {
+            root = new CalcerNode(null, this);
+        }
+        return root;
+    }
+
+    #region Nodes
+
+    internal void Register(CalcerNode node)
+    {
+        if (node == null || nodeIds.ContainsKey(node))
+        {
+            return;
+        }
+        nodeIds[node] = nodes.Count;
+        nodes.Add(node);
+    }
+
+    internal IEnumerable<CalcerNode> GetAllNodes()
+    {
+        return nodes.ToArray();
+    }
+
+    /// <summary>
+    /// The id a node got when it joined this context; an object that is not a node of it gets -1.
+    /// </summary>
+    internal int GetNodeId(object node)
+    {
+        return node != null && nodeIds.TryGetValue(node, out int id) ? id : -1;
+    }
+
+    internal void SetObservers(object visitors)
+    {
+        observers = visitors;
+    }
+
+    #endregion
+
+    #region History
+
+    /// <summary>True while the history moves the index (undo, redo): nothing may be recorded then.</summary>
+    internal bool IsJumping()
+    {
+        return jumping;
+    }
+
+    /// <summary>Raised before a change is made; views that hold pending edits are told.</summary>
+    internal void ShowPendingAlert()
+    {
+        Changed?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// Records one change that has already been made. Redo steps beyond the current index are
+    /// dropped, as a new change starts a new branch of history.
+    /// </summary>
+    internal void Record(Action undo, Action redo)
+    {
+        if (jumping)
+        {
+            return;
+        }
+        if (index < steps.Count)
+        {
+            steps.RemoveRange(index, steps.Count - index);
+            stopPoints.RemoveAll(p => p.Id > index);
+            if (savedIndex > index)
+            {
+                savedIndex = -1;
+            }
+        }
+        steps.Add(new Step(undo, redo));
+        index = steps.Count;
+        revision++;
+    }
+
+    internal void Record(ChangeRecord2 change)
+    {
+        Record(change.RevertState, change.ApplyState);
+    }
+
+    internal int GetCurrentIndex()
+    {
+        return index;
+    }
+
+    internal int GetStepCount()
+    {
+        return steps.Count;
+    }
+
+    /// <summary>A number that changes with every change, undo and redo; caches compare it.</summary>
+    internal int GetRevision()
+    {
+        return revision;
+    }
+
+    internal int aubi()
+    {
+        return GetRevision();
+    }
+
+    internal int GetCheckpoint()
+    {
+        return index;
+    }
+
+    internal int TakeSnapshot()
+    {
+        return index;
+    }
+
+    internal int CreateSnapshot()
+    {
+        return index;
+    }
+
+    /// <summary>Undoes or redoes the steps between the current index and the one given.</summary>
+    internal void MoveToIndex(int target)
+    {
+        target = Math.Max(0, Math.Min(target, steps.Count));
+        if (target == index)
+        {
+            return;
+        }
+        jumping = true;
+        try
+        {
+            while (index > target)
+            {
+                index--;
+                steps[index].Undo?.Invoke();
+            }
+            while (index < target)
+            {
+                steps[index].Redo?.Invoke();
+                index++;
+            }
+        }
+        finally
+        {
+            jumping = false;
+        }
+        revision++;
+        NotifyChanged();
+    }
+
+    /// <summary>Moves back to the index and forgets the steps after it (they cannot be redone).</summary>
+    internal void TruncateAndMoveTo(int target)
+    {
+        MoveToIndex(target);
+        if (index < steps.Count)
+        {
+            steps.RemoveRange(index, steps.Count - index);
+            stopPoints.RemoveAll(p => p.Id > index);
+        }
+    }
+
+    /// <summary>Forgets the steps after the checkpoint without undoing them (a change that did not happen).</summary>
+    internal void DiscardTo(int checkpoint)
+    {
+        if (checkpoint >= 0 && checkpoint < steps.Count && index == steps.Count)
+        {
+            steps.RemoveRange(checkpoint, steps.Count - checkpoint);
+            stopPoints.RemoveAll(p => p.Id > checkpoint);
+            index = steps.Count;
+        }
+    }
+
+    internal void RollbackTo(int checkpoint)
+    {
+        TruncateAndMoveTo(checkpoint);
+    }
+
+    internal void Rollback(int checkpoint)
+    {
+        TruncateAndMoveTo(checkpoint);
+    }
+
+    internal void RollbackBatch(int checkpoint)
+    {
+        TruncateAndMoveTo(checkpoint);
+    }
+
+    internal void RestoreCheckpoint(int checkpoint)
+    {
+        TruncateAndMoveTo(checkpoint);
+    }
+
+    internal void auca(int checkpoint)
+    {
+        RestoreCheckpoint(checkpoint);
+    }
+
+    internal void RevertTo(int target)
+    {
+        MoveToIndex(target);
+    }
+
+    internal void RestoreSnapshot(int snapshot)
+    {
+        MoveToIndex(snapshot);
+    }
+
+    internal void RestoreSnapshot(int? snapshot)
+    {
+        if (snapshot.HasValue)
+        {
+            MoveToIndex(snapshot.Value);
+        }
+    }
+
+    /// <summary>The indexes a user action ended at, oldest first.</summary>
+    internal IEnumerable<(int Id, string Name)> StopPoints => stopPoints;
+
+    /// <summary>
+    /// Ends the current user action: the steps since the last stop point become one undo step
+    /// named after the batch name, if any was set.
+    /// </summary>
+    internal void Commit()
+    {
+        AddStopPoint(batchName);
+    }
+
+    internal void CommitBatch()
+    {
+        Commit();
+    }
+
+    internal void aube()
+    {
+        Commit();
+    }
+
+    internal void AddStopPoint(string name)
+    {
+        if (stopPoints.Count > 0 && stopPoints[stopPoints.Count - 1].Id == index)
+        {
+            if (name != null)
+            {
+                stopPoints[stopPoints.Count - 1] = (index, name);
+            }
+        }
+        else if (index > 0 || stopPoints.Count == 0)
+        {
+            stopPoints.Add((index, name));
+        }
+        batchName = null;
+        NotifyChanged();
+    }
+
+    internal void AddUndoPoint(string name)
+    {
+        AddStopPoint(name);
+    }
+
+    internal void LogChange(string name)
+    {
+        AddStopPoint(name);
+    }
+
+    internal void RecordChange(string name)
+    {
+        AddStopPoint(name);
+    }
+
+    internal void aubo(string name)
+    {
+        AddStopPoint(name);
+    }
+
+    internal void MoveToStopPoint((int Id, string Name) stopPoint)
+    {
+        MoveToIndex(stopPoint.Id);
+    }
+
+    /// <summary>Undo: back to the stop point before the current index.</summary>
+    internal bool Undo()
+    {
+        int current = index;
+        var previous = stopPoints.Where(p => p.Id < current).ToList();
+        if (previous.Count == 0)
+        {
+            if (current == 0)
+            {
+                return false;
+            }
+            MoveToIndex(0);
+            return true;
+        }
+        MoveToIndex(previous[previous.Count - 1].Id);
+        return true;
+    }
+
+    /// <summary>Redo: on to the stop point after the current index.</summary>
+    internal bool Redo()
+    {
+        int current = index;
+        var next = stopPoints.Where(p => p.Id > current).ToList();
+        if (next.Count == 0)
+        {
+            return false;
+        }
+        MoveToIndex(next[0].Id);
+        return true;
+    }
+
+    /// <summary>The name the next stop point gets.</summary>
+    internal void SetBatchName(string name)
+    {
+        batchName = name;
+    }
+
+    internal void SetUndoName(string name)
+    {
+        SetBatchName(name);
+    }
+
+    internal void SetTitle(string name)
+    {
+        SetBatchName(name);
+    }
+
+    internal void SetStatusText(string name)
+    {
+        SetBatchName(name);
+    }
+
+    internal void SetMessage(string name)
+    {
+        SetBatchName(name);
+    }
+
+    internal void OpenGroup(string name)
+    {
+        SetBatchName(name);
+    }
+
+    /// <summary>True while nothing may be changed (the history is moving).</summary>
+    internal bool IsReadOnly()
+    {
+        return jumping;
+    }
+
+    /// <summary>Ends a change made through an editor: a stop point named as given.</summary>
+    internal void CommitChange(string name)
+    {
+        AddStopPoint(name);
+    }
+
+    internal string GetBatchName()
+    {
+        return batchName;
+    }
+
+    /// <summary>Drops the changes since the last stop point (an action given up).</summary>
+    internal void Remove()
+    {
+        int last = stopPoints.Count == 0 ? 0 : stopPoints[stopPoints.Count - 1].Id;
+        TruncateAndMoveTo(Math.Min(last, index));
+        batchName = null;
+    }
+
+    /// <summary>Marks the current index as the saved state.</summary>
+    internal void SwapSavedIndex()
+    {
+        savedIndex = index;
+    }
+
+    internal bool IsDirty()
+    {
+        return savedIndex != index;
+    }
+
+    internal void Refresh()
+    {
+        NotifyChanged();
+    }
+
+    internal void NotifyChanged()
+    {
+        Changed?.Invoke(this, EventArgs.Empty);
+    }
+
+    #endregion
+}

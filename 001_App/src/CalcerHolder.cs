@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A node holding one value of T for its owner. A change is a step of the context's history
+/// (unless the holder is transient, as counters are), tells the nodes depending on the holder and
+/// raises onChangeThis; when the value is itself a node, the holder depends on it.
+/// </summary>
+[Serializable]
+internal class CalcerHolder<T> : CalcerNode
+{
+    private T value;
+    private readonly bool transient;
+    private readonly bool tracksValue;
+
+    [field: NonSerialized]
+    internal event EventHandler<EventArgs> onChangeThis;
+
+    internal CalcerHolder(CalcerNode owner, CalcerContext context, bool transient, bool tracksValue) : base(owner, context)
+    {
+        this.transient = transient;
+        this.tracksValue = tracksValue;
+    }
+
+    internal CalcerContext GetDatabase()
+    {
+        return GetContext();
+    }
+
+    internal T GetValue()
+    {
+        return value;
+    }
+
+    internal T atpb() => GetValue();
+    internal T GetItem() => GetValue();
+    internal T GetPrimary() => GetValue();
+    internal T Get() => GetValue();
+    internal T GetStored() => GetValue();
+    internal T GetStoredValue() => GetValue();
+
+    /// <summary>Sets the value; false when the holder takes no change now (removed, or history moving).</summary>
+    internal bool SetValue(T newValue)
+    {
+        if (Verified || Checking)
+        {
+            return false;
+        }
+        if (EqualityComparer<T>.Default.Equals(value, newValue))
+        {
+            return true;
+        }
+        if (!transient && GetContext().IsJumping())
+        {
+            return false;
+        }
+        T old = value;
+        Put(newValue);
+        if (!transient)
+        {
+            GetContext().Record(() => Put(old), () => Put(newValue));
+        }
+        return true;
+    }
+
+    internal bool atpc(T newValue) => SetValue(newValue);
+    internal bool SetItem(T newValue) => SetValue(newValue);
+    internal bool SetStored(T newValue) => SetValue(newValue);
+    internal bool StoreValue(T newValue) => SetValue(newValue);
+    internal bool Set(T newValue) => SetValue(newValue);
+
+    private void Put(T newValue)
+    {
+        if (tracksValue && value is CalcerNode oldNode)
+        {
+            oldNode.RemoveDependency(this);
+        }
+        value = newValue;
+        if (tracksValue && value is CalcerNode newNode)
+        {
+            newNode.AddDependency(this);
+        }
+        Recalculate();
+        onChangeThis?.Invoke(this, EventArgs.Empty);
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>The state of a calculated attribute (manual, standard ...), as a value of a key (compared by its code).</summary>
+[Serializable]
+internal sealed class CalcerState : IEquatable<CalcerState>
+{
+    internal CalcerState() : this(default(AttributeCode))
+    {
+    }
+
+    internal CalcerState(AttributeCode value)
+    {
+        Code = value;
+    }
+
+    internal AttributeCode Code { get; }
+
+    internal static IEnumerable<CalcerState> GetValues()
+    {
+        return Enum.GetValues(typeof(AttributeCode)).Cast<AttributeCode>().Select(v => new CalcerState(v)).ToArray();
+    }
+
+    public bool Equals(CalcerState other)
+    {
+        return other != null && EqualityComparer<AttributeCode>.Default.Equals(Code, other.Code);
+    }
+
+    public override bool Equals(object obj)
+    {
+        return Equals(obj as CalcerState);
+    }
+
+    public override int GetHashCode()
+    {
+        return Code.GetHashCode();
+    }
+
+    public override string ToString()
+    {
+        return Code.ToString();
+    }
+}

@@ -1,0 +1,5 @@
+public enum CalcerStatus
+{
+    Default,
+    Resized
+}

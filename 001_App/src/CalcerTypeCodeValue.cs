@@ -1,0 +1,26 @@
+public enum CalcerTypeCodeValue
+{
+    None,
+    Default,
+    Finished,
+    Steel,
+    Material,
+    Reference,
+    HvacDuctCurved,
+    Hidden,
+    Text,
+    Derived,
+    Number,
+    Group,
+    Wall,
+    Pier,
+    Concrete,
+    Alternate,
+    Virtual,
+    Solid,
+    KindFour,
+    Angle,
+    Ratio,
+    Line,
+    HasTransformation
+}

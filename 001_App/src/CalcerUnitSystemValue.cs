@@ -1,0 +1,8 @@
+public enum CalcerUnitSystemValue
+{
+    None,
+    Default,
+    Metric,
+    Alternate,
+    KgfCm
+}

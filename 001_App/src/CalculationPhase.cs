@@ -1,0 +1,9 @@
+public enum CalculationPhase
+{
+    Literal,
+    Primary,
+    Secondary,
+    Manual,
+    Calculated,
+    Linked
+}

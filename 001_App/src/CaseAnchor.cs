@@ -1,0 +1,5 @@
+public enum CaseAnchor
+{
+    Default,
+    Standard
+}

@@ -1,0 +1,7 @@
+public enum CaseLayer
+{
+    Smooth,
+    Deformed,
+    Light,
+    Heavy
+}

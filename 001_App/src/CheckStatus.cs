@@ -1,0 +1,6 @@
+public enum CheckStatus
+{
+    Excluded,
+    Checked,
+    Unchecked
+}

@@ -1,0 +1,7 @@
+public enum ChoiceKind2
+{
+    None,
+    Left,
+    Center,
+    Right
+}

@@ -1,0 +1,7 @@
+public enum ColumnShape
+{
+    Rectangular,
+    Circular,
+    LShaped,
+    TShaped
+}

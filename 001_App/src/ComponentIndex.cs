@@ -1,0 +1,31 @@
+/// <summary>A dimension or property of a section profile, as the profile tables index them.</summary>
+internal enum ComponentIndex
+{
+    Width,
+    Area,
+    AuxValue,
+    AuxWidth,
+    First,
+    FlangeDepth,
+    FlangeThickness,
+    FlangeWidth,
+    GyrationX,
+    GyrationY,
+    Height,
+    InertiaX,
+    InertiaY,
+    Mass,
+    ModulusX,
+    ModulusY,
+    Radius,
+    RadiusOffset,
+    RootRadius,
+    Second,
+    Sixth,
+    WebDepth,
+    WebThickness,
+    Weight,
+    c,
+    h,
+    w
+}

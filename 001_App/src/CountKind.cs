@@ -1,0 +1,5 @@
+public enum CountKind
+{
+    Single,
+    Total
+}

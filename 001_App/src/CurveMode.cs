@@ -1,0 +1,5 @@
+public enum CurveMode
+{
+    Multi,
+    Extended
+}

@@ -1,0 +1,5 @@
+public enum DeckKind
+{
+    Filled,
+    Custom
+}

@@ -1,0 +1,7 @@
+public enum DialogKind
+{
+    Information,
+    Joint,
+    Confirm,
+    ReportBar
+}

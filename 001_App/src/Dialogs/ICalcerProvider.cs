@@ -1,0 +1,7 @@
+namespace Dialogs
+{
+    /// <summary>Marks what gives calculated values (the calculation hosts).</summary>
+    internal interface ICalcerProvider
+    {
+    }
+}

@@ -1,0 +1,8 @@
+public enum DisplayMode
+{
+    None,
+    Default,
+    Outline,
+    Extended,
+    Rendered
+}

@@ -1,0 +1,6 @@
+public enum DisplayMode2
+{
+    Default,
+    Scaled,
+    Custom
+}

@@ -1,0 +1,7 @@
+public enum DistributionMode
+{
+    Stepped,
+    Custom,
+    Linear,
+    Parabolic
+}

@@ -1,0 +1,6 @@
+public enum DriftOrigin
+{
+    Center,
+    Corner,
+    Auto
+}

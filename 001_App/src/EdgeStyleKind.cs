@@ -1,0 +1,5 @@
+public enum EdgeStyleKind
+{
+    Dimension,
+    Leader
+}

@@ -1,0 +1,5 @@
+public enum EditTarget
+{
+    LoadCase,
+    LoadCaseElement
+}

@@ -1,0 +1,7 @@
+public enum EntryKind
+{
+    Text,
+    BoldText,
+    StoryHeight,
+    RangeValues
+}

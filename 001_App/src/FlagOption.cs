@@ -1,0 +1,6 @@
+public enum FlagOption
+{
+    None,
+    Named,
+    Default
+}

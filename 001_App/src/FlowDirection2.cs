@@ -1,0 +1,5 @@
+public enum FlowDirection2
+{
+    Horizontal,
+    Vertical
+}

@@ -1,0 +1,5 @@
+public enum HandleKind
+{
+    Linked,
+    Grouped
+}

@@ -1,0 +1,5 @@
+public enum HatchKind
+{
+    Points,
+    Grid
+}

@@ -1,0 +1,6 @@
+public enum IndexOrigin
+{
+    OneBased,
+    One,
+    Zero
+}

@@ -1,0 +1,5 @@
+public enum InteractionKind
+{
+    Standard,
+    Alternate
+}

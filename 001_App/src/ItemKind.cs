@@ -1,0 +1,13 @@
+public enum ItemKind
+{
+    Section,
+    ApplyLoadMode,
+    AssignMemberMode,
+    DividePMMembersMode,
+    ManageMeshingMode,
+    DivideVertMode,
+    RebarByBeamsMode,
+    RebarByColsMode,
+    WindLoadGenMode,
+    OtherMode
+}

@@ -1,0 +1,7 @@
+public enum ItemKind2
+{
+    Basic,
+    Strict,
+    Exceeded,
+    Intermediate
+}

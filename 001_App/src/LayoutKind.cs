@@ -1,0 +1,9 @@
+public enum LayoutKind
+{
+    None,
+    Default,
+    Alternating,
+    EveryBar,
+    ControlCalc,
+    Ex
+}

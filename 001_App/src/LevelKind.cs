@@ -1,0 +1,7 @@
+public enum LevelKind
+{
+    Low,
+    Medium,
+    High,
+    Base
+}

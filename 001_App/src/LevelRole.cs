@@ -1,0 +1,5 @@
+public enum LevelRole
+{
+    Main,
+    Secondary
+}

@@ -1,0 +1,11 @@
+public enum LoadAngleCode
+{
+    PrimaryZero,
+    PrimaryPi,
+    PrimaryHalfPi,
+    PrimaryMinusHalfPi,
+    SecondaryZero,
+    SecondaryPi,
+    SecondaryHalfPi,
+    SecondaryMinusHalfPi
+}

@@ -1,0 +1,6 @@
+public enum LoadMode
+{
+    Curved,
+    Straight,
+    Automatic
+}

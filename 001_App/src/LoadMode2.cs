@@ -1,0 +1,4 @@
+public enum LoadMode2
+{
+    Wind
+}

@@ -1,0 +1,7 @@
+public enum ModeKind
+{
+    None,
+    Default,
+    Full,
+    Partial
+}

@@ -1,0 +1,5 @@
+public enum NamedKind
+{
+    None,
+    Default
+}

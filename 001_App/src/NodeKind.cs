@@ -1,0 +1,4 @@
+public enum NodeKind
+{
+    自由節点
+}

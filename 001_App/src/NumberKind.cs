@@ -1,0 +1,5 @@
+public enum NumberKind
+{
+    None,
+    General
+}

@@ -1,0 +1,7 @@
+public enum NumberingType_Enum
+{
+    None,
+    Number,
+    Custom,
+    Letter
+}

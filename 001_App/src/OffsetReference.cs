@@ -1,0 +1,6 @@
+public enum OffsetReference
+{
+    FromCenter,
+    Absolute,
+    FromFace
+}

@@ -1,0 +1,6 @@
+public enum Orientation2
+{
+    Default,
+    Vertical,
+    Horizontal
+}

@@ -1,0 +1,4 @@
+public enum PageSizeKind
+{
+    A3
+}

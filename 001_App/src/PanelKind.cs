@@ -1,0 +1,7 @@
+public enum PanelKind
+{
+    Default,
+    Wall,
+    Slab,
+    Deck
+}

@@ -1,0 +1,5 @@
+public enum ParentMode2
+{
+    None,
+    Named
+}

@@ -1,0 +1,12 @@
+public enum PatternKind
+{
+    Stiff,
+    Drop,
+    Footing,
+    Solid,
+    Outline,
+    Single,
+    Rectangular,
+    Circular,
+    Line
+}

@@ -1,0 +1,7 @@
+public enum Phase
+{
+    Stage0,
+    Stage1,
+    Stage2,
+    Stage3
+}

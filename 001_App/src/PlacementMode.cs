@@ -1,0 +1,5 @@
+public enum PlacementMode
+{
+    Default,
+    Centered
+}

@@ -1,0 +1,5 @@
+public enum PointKind
+{
+    Basic,
+    Extended
+}

@@ -1,0 +1,8 @@
+namespace PrilaFens
+{
+    public enum BuildingHelpLinesMode
+    {
+        GridLines,
+        FloorLines
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrilaFens
+{
+    public enum StripDirection
+    {
+        B
+    }
+}

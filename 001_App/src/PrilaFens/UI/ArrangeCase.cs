@@ -1,0 +1,11 @@
+namespace PrilaFens.UI
+{
+    public enum ArrangeCase
+    {
+        PropertyHorizental,
+        Command,
+        PropertyVertical,
+        Property,
+        PropertyLevel
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>Where a profile outline comes from, as a value of a key (compared by its kind).</summary>
+[Serializable]
+internal sealed class ProfileSourceType : IEquatable<ProfileSourceType>
+{
+    internal ProfileSourceType(ProfileSourceKind value)
+    {
+        Kind = value;
+    }
+
+    internal ProfileSourceKind Kind { get; }
+
+    internal ProfileSourceKind dje_zGR8WTH3SKNM9VSZ_ejd => Kind;
+
+    internal ProfileSourceKind SupportKind => Kind;
+
+    internal ProfileSourceKind State => Kind;
+
+    internal static ProfileSourceType[] GetOptions()
+    {
+        return Enum.GetValues(typeof(ProfileSourceKind)).Cast<ProfileSourceKind>().Select(v => new ProfileSourceType(v)).ToArray();
+    }
+
+    internal static ProfileSourceType[] GetAll()
+    {
+        return Enum.GetValues(typeof(ProfileSourceKind)).Cast<ProfileSourceKind>().Select(v => new ProfileSourceType(v)).ToArray();
+    }
+
+    public bool Equals(ProfileSourceType other)
+    {
+        return other != null && EqualityComparer<ProfileSourceKind>.Default.Equals(Kind, other.Kind);
+    }
+
+    public override bool Equals(object obj)
+    {
+        return Equals(obj as ProfileSourceType);
+    }
+
+    public override int GetHashCode()
+    {
+        return Kind.GetHashCode();
+    }
+
+    public override string ToString()
+    {
+        return Kind.ToString();
+    }
+}

@@ -1,0 +1,9 @@
+public enum RateBand
+{
+    Moderate,
+    VeryLow,
+    Low,
+    High,
+    VeryHigh,
+    Extreme
+}

@@ -1,0 +1,98 @@
+using System;
+using Dialogs;
+
+/// <summary>
+/// A reinforcing bar size of the model's bar list: its name, diameter (model length unit),
+/// anchorage, surface (smooth or deformed) and steel grade. Sections and designs refer to bars
+/// of this list; the area and radius follow from the diameter.
+/// </summary>
+[Serializable]
+internal sealed class Rebar : CalcerBase
+{
+    internal static readonly CalcerKey DiameterKey = Key("Diameter", typeof(double));
+    internal static readonly CalcerKey KindKey = Key("Anchor", typeof(CaseAnchor));
+    internal static readonly CalcerKey SectionKey = Key("Surface", typeof(CaseLayer));
+    internal static readonly CalcerKey Operator = Key("Grade", typeof(object));
+
+    /// <summary>The names the section and design files read the same keys by.</summary>
+    internal static CalcerKey Diameter => DiameterKey;
+    internal static CalcerKey aixy => DiameterKey;
+    internal static CalcerKey aixz => DiameterKey;
+    internal static CalcerKey Value => DiameterKey;
+    internal static CalcerKey Size => DiameterKey;
+    internal static CalcerKey Kind => KindKey;
+
+    private static CalcerKey Key(string name, Type valueType)
+    {
+        return CalcerKey.Framework(typeof(Rebar), name, valueType);
+    }
+
+    /// <param name="owner">The bar list the bar is made in.</param>
+    /// <param name="command">The model.</param>
+    /// <param name="name">The bar's name.</param>
+    /// <param name="anchor">The anchorage.</param>
+    /// <param name="surface">Smooth, deformed, light or heavy.</param>
+    /// <param name="diameter">The diameter.</param>
+    /// <param name="grade">The steel grade.</param>
+    internal Rebar(CalcerNode owner, AnnotationToolCommand command, string name, CaseAnchor anchor, CaseLayer surface, double diameter, object grade) : base(owner, command)
+    {
+        SetCalcerLiteral(ItemCountKey, false, name);
+        SetCalcerLiteral(KindKey, false, anchor);
+        SetCalcerLiteral(SectionKey, false, surface);
+        SetCalcerLiteral(DiameterKey, false, diameter);
+        SetCalcerLiteral(Operator, false, grade);
+    }
+
+    internal double GetDiameter()
+    {
+        return GetValue(DiameterKey) is double d ? d : 0d;
+    }
+
+    internal double aiyh() => GetDiameter();
+
+    internal double GetRadius()
+    {
+        return GetDiameter() / 2d;
+    }
+
+    /// <summary>The cross-section area of one bar.</summary>
+    internal double GetArea()
+    {
+        double d = GetDiameter();
+        return Math.PI * d * d / 4d;
+    }
+
+    internal double aiya() => GetArea();
+
+    /// <summary>The perimeter of one bar.</summary>
+    internal double aiyi()
+    {
+        return Math.PI * GetDiameter();
+    }
+
+    internal CaseLayer GetSurface()
+    {
+        return GetValue(SectionKey) is CaseLayer layer ? layer : default(CaseLayer);
+    }
+
+    internal object GetGrade()
+    {
+        return GetValue(Operator);
+    }
+
+    /// <summary>The bar's name, which serves as its code in the design tables.</summary>
+    internal string GetCode()
+    {
+        return GetName();
+    }
+
+    internal string Caption()
+    {
+        return GetName();
+    }
+
+    public override string ToString()
+    {
+        return GetName();
+    }
+}

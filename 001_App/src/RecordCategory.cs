@@ -1,0 +1,12 @@
+public enum RecordCategory
+{
+    Fourth,
+    Fifth,
+    Sixth,
+    First,
+    Second,
+    Third,
+    Seventh,
+    Eighth,
+    Ninth
+}

@@ -1,0 +1,5 @@
+public enum ReinfKind
+{
+    StairBars,
+    ShearReinf
+}

@@ -1,0 +1,5 @@
+public enum ResultKind
+{
+    Primary,
+    Secondary
+}

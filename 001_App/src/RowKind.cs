@@ -1,0 +1,7 @@
+public enum RowKind
+{
+    Default,
+    Normal,
+    Primary,
+    Secondary
+}

@@ -1,0 +1,5 @@
+public enum SeismicFLevel
+{
+    Medium,
+    Low
+}

@@ -1,0 +1,5 @@
+public enum StateKind2
+{
+    Default,
+    Active
+}

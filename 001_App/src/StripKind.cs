@@ -1,0 +1,6 @@
+public enum StripKind
+{
+    Secondary,
+    Mid,
+    Column
+}

@@ -1,0 +1,6 @@
+public enum StyleKind
+{
+    None,
+    Default,
+    Doubled
+}

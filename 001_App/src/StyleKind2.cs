@@ -1,0 +1,4 @@
+public enum StyleKind2
+{
+    Solid
+}

@@ -1,0 +1,6 @@
+public enum SymbolKind
+{
+    Special,
+    Phi,
+    Degree
+}

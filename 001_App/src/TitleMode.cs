@@ -1,0 +1,6 @@
+public enum TitleMode
+{
+    Tertiary,
+    Primary,
+    Secondary
+}

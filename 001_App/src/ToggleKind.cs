@@ -1,0 +1,5 @@
+public enum ToggleKind
+{
+    Off,
+    On
+}

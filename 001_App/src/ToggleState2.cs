@@ -1,0 +1,6 @@
+public enum ToggleState2
+{
+    Disabled,
+    Enabled,
+    On
+}

@@ -1,0 +1,11 @@
+public enum ValueKind
+{
+    Container,
+    Other,
+    Rebar,
+    Section,
+    Composite,
+    Values,
+    Mass,
+    Directional
+}

@@ -1,0 +1,4 @@
+public enum ValueKind2
+{
+    Percent
+}

@@ -1,0 +1,4 @@
+public enum ValueKind3
+{
+    None
+}

@@ -1,0 +1,5 @@
+public enum ValueSourceKind
+{
+    Entered,
+    Calculated
+}

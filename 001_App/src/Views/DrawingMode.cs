@@ -1,0 +1,7 @@
+namespace Views
+{
+    public enum DrawingMode
+    {
+        Draw
+    }
+}

@@ -1,0 +1,9 @@
+namespace Views
+{
+    public enum ScenarioKind
+    {
+        Analysis,
+        Design,
+        Detailing
+    }
+}

@@ -1,0 +1,151 @@
+using System;
+using devDept.Geometry;
+using Dialogs;
+
+/// <summary>
+/// A point of an element on a level: its plan coordinates, the level it stands on and the index of
+/// the storey point it is tied to (as WeightedEntry carries them). Elements keep one per end or
+/// vertex; the level is held under ValueDescriptor so it can be changed like any other value.
+/// </summary>
+[Serializable]
+internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
+{
+    internal static readonly CalcerKey XKey = Key("X", typeof(double));
+    internal static readonly CalcerKey YKey = Key("Y", typeof(double));
+    internal static readonly CalcerKey ValueDescriptor = Key("Level", typeof(BuildingLevel));
+    internal static readonly CalcerKey IndexKey2 = Key("Index", typeof(int));
+    internal static readonly CalcerKey OffsetZKey = Key("OffsetZ", typeof(double));
+
+    private static CalcerKey Key(string name, Type valueType)
+    {
+        return CalcerKey.Framework(typeof(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd), name, valueType);
+    }
+
+    private readonly CalcerNode element;
+    private readonly bool isStart;
+    private readonly bool isFixed;
+    private readonly bool isShared;
+    private readonly bool isHidden;
+    private readonly bool isLocked;
+
+    /// <param name="element">The element the point belongs to.</param>
+    /// <param name="command">The model.</param>
+    /// <param name="source">The point it was copied from, if any (its values are taken over first).</param>
+    /// <param name="x">The plan X coordinate.</param>
+    /// <param name="y">The plan Y coordinate.</param>
+    /// <param name="level">The level the point stands on.</param>
+    /// <param name="index">The index of the storey point it is tied to.</param>
+    /// <param name="isStart">The point is the start of its element.</param>
+    /// <param name="isFixed">The point does not move with the element.</param>
+    /// <param name="isShared">The point is shared with other elements.</param>
+    /// <param name="label">The label shown at the point, if any.</param>
+    /// <param name="isHidden">The point is not drawn.</param>
+    /// <param name="isLocked">The point cannot be edited.</param>
+    /// <param name="offsetZ">The height above the level.</param>
+    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(CalcerNode element, AnnotationToolCommand command, CalcerBase source, double x, double y, BuildingLevel level, int index, bool isStart, bool isFixed, bool isShared, string label, bool isHidden, bool isLocked, double offsetZ)
+        : base(element, command, null, source)
+    {
+        this.element = element;
+        this.isStart = isStart;
+        this.isFixed = isFixed;
+        this.isShared = isShared;
+        this.isHidden = isHidden;
+        this.isLocked = isLocked;
+        SetCalcerLiteral(XKey, false, x);
+        SetCalcerLiteral(YKey, false, y);
+        SetCalcerLiteral(ValueDescriptor, false, level);
+        SetCalcerLiteral(IndexKey2, false, index);
+        SetCalcerLiteral(OffsetZKey, false, offsetZ);
+        if (label != null)
+        {
+            SetCalcerLiteral(Label2, false, label);
+        }
+    }
+
+    internal double GetX()
+    {
+        return GetValue(XKey) is double x ? x : 0d;
+    }
+
+    internal double GetY()
+    {
+        return GetValue(YKey) is double y ? y : 0d;
+    }
+
+    internal double ajce() => GetX();
+
+    internal double ajcg() => GetY();
+
+    /// <summary>The level the point stands on.</summary>
+    internal BuildingLevel GetCachedHead()
+    {
+        return GetValue(ValueDescriptor) as BuildingLevel;
+    }
+
+    internal BuildingLevel GetLevel() => GetCachedHead();
+
+    internal BuildingLevel ajct() => GetCachedHead();
+
+    /// <summary>The index of the storey point the point is tied to.</summary>
+    internal int GetCachedLevel()
+    {
+        return GetValue(IndexKey2) is int index ? index : 0;
+    }
+
+    internal int ajcw() => GetCachedLevel();
+
+    /// <summary>The element the point belongs to.</summary>
+    internal CalcerNode ajbz()
+    {
+        return element;
+    }
+
+    internal bool IsStart() => isStart;
+
+    internal bool IsFixed() => isFixed;
+
+    internal bool IsShared() => isShared;
+
+    internal bool IsHidden() => isHidden;
+
+    internal bool IsLocked() => isLocked;
+
+    /// <summary>The height of the point: the level's elevation plus the point's own offset.</summary>
+    internal double GetElevation()
+    {
+        double offset = GetValue(OffsetZKey) is double z ? z : 0d;
+        return (GetCachedHead()?.GetElevation() ?? 0d) + offset;
+    }
+
+    internal double GetZ() => GetElevation();
+
+    internal Point3D ToPoint3D()
+    {
+        return new Point3D(GetX(), GetY(), GetZ());
+    }
+
+    /// <summary>Moves the point in plan and onto the level given.</summary>
+    internal void SetPosition(BuildingLevel level, double x, double y)
+    {
+        SetCalcerLiteral(XKey, true, x);
+        SetCalcerLiteral(YKey, true, y);
+        if (level != null)
+        {
+            SetCalcerLiteral(ValueDescriptor, true, level);
+        }
+    }
+
+    /// <summary>Same plan position, same level and same storey point.</summary>
+    internal bool IsSameGeometry(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other)
+    {
+        return other != null && GetX() == other.GetX() && GetY() == other.GetY() && ReferenceEquals(GetCachedHead(), other.GetCachedHead()) && GetCachedLevel() == other.GetCachedLevel();
+    }
+
+    internal bool ajco(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => IsSameGeometry(other);
+
+    /// <summary>The point as the entry other elements are built from.</summary>
+    internal WeightedEntry ToEntry()
+    {
+        return new WeightedEntry(GetX(), GetY(), GetCachedHead(), GetCachedLevel());
+    }
+}

@@ -1,0 +1,126 @@
+// Stand-in for devDept.Geometry.Point2D of the Eyeshot CAD library, which no registry serves.
+// Written from how the program calls it (called members only); the arithmetic is real.
+using System;
+using System.Globalization;
+
+namespace devDept.Geometry
+{
+    /// <summary>A point of the plane. Equality is exact equality of the coordinates.</summary>
+    [Serializable]
+    public class Point2D : ICloneable, IEquatable<Point2D>
+    {
+        private double x;
+        private double y;
+
+        public Point2D()
+        {
+        }
+
+        public Point2D(double x, double y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public Point2D(double[] xy)
+        {
+            this.x = xy.Length > 0 ? xy[0] : 0;
+            this.y = xy.Length > 1 ? xy[1] : 0;
+        }
+
+        public Point2D(Point2D other) : this(other.X, other.Y)
+        {
+        }
+
+        /// <summary>A new point at (0, 0) on every call, so callers may change it.</summary>
+        public static Point2D Origin => new Point2D(0, 0);
+
+        public virtual double X { get => x; set => x = value; }
+        public virtual double Y { get => y; set => y = value; }
+
+        public virtual double this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return X;
+                    case 1: return Y;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: X = value; break;
+                    case 1: Y = value; break;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+        }
+
+        /// <summary>Plane distance between this point and another.</summary>
+        public double DistanceTo(Point2D other)
+        {
+            double dx = other.X - X, dy = other.Y - Y;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        /// <summary>Distance to the nearest point of a segment.</summary>
+        public double DistanceTo(Segment2D segment)
+        {
+            return segment.DistanceTo(this);
+        }
+
+        /// <summary>Moves this point by the transformation (its Z taken as 0).</summary>
+        public virtual void TransformBy(Transformation transformation)
+        {
+            transformation.Apply(X, Y, 0, 1, out double tx, out double ty, out _);
+            X = tx;
+            Y = ty;
+        }
+
+        public virtual double[] ToArray() => new[] { X, Y };
+
+        public virtual object Clone() => new Point2D(X, Y);
+
+        public static Point2D operator +(Point2D a, Vector2D v) => new Point2D(a.X + v.X, a.Y + v.Y);
+        public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.X + b.X, a.Y + b.Y);
+        public static Point2D operator -(Point2D a, Vector2D v) => new Point2D(a.X - v.X, a.Y - v.Y);
+        public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
+        public static Point2D operator -(Point2D a) => new Point2D(-a.X, -a.Y);
+        public static Point2D operator *(Point2D a, double s) => new Point2D(a.X * s, a.Y * s);
+        public static Point2D operator *(double s, Point2D a) => new Point2D(a.X * s, a.Y * s);
+        public static Point2D operator /(Point2D a, double s) => new Point2D(a.X / s, a.Y / s);
+
+        public static bool operator ==(Point2D a, Point2D b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a is null || b is null) return false;
+            return a.Equals(b);
+        }
+
+        public static bool operator !=(Point2D a, Point2D b) => !(a == b);
+
+        public virtual bool Equals(Point2D other)
+        {
+            return !(other is null) && other.GetType() == GetType() && X == other.X && Y == other.Y;
+        }
+
+        public override bool Equals(object obj) => Equals(obj as Point2D);
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return (X.GetHashCode() * 397) ^ Y.GetHashCode();
+            }
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}", X, Y);
+        }
+    }
+}

@@ -1,0 +1,113 @@
+// Stand-in for devDept.Geometry.Point3D of the Eyeshot CAD library, which no registry serves.
+// Written from how the program calls it (called members only); the arithmetic is real.
+// A Point3D is also a Point2D (callers put a Point3D where a Point2D is wanted).
+using System;
+using System.Globalization;
+
+namespace devDept.Geometry
+{
+    /// <summary>A point of space. Equality is exact equality of the coordinates.</summary>
+    [Serializable]
+    public class Point3D : Point2D
+    {
+        private double z;
+
+        public Point3D()
+        {
+        }
+
+        public Point3D(double x, double y) : base(x, y)
+        {
+        }
+
+        public Point3D(double x, double y, double z) : base(x, y)
+        {
+            this.z = z;
+        }
+
+        public Point3D(double[] xyz) : base(xyz)
+        {
+            this.z = xyz.Length > 2 ? xyz[2] : 0;
+        }
+
+        /// <summary>A new point at (0, 0, 0) on every call, so callers may change it.</summary>
+        public new static Point3D Origin => new Point3D(0, 0, 0);
+
+        public virtual double Z { get => z; set => z = value; }
+
+        public override double this[int index]
+        {
+            get => index == 2 ? Z : base[index];
+            set
+            {
+                if (index == 2) Z = value;
+                else base[index] = value;
+            }
+        }
+
+        public double DistanceTo(Point3D other)
+        {
+            double dx = other.X - X, dy = other.Y - Y, dz = other.Z - Z;
+            return Math.Sqrt(dx * dx + dy * dy + dz * dz);
+        }
+
+        /// <summary>Distance to the nearest point of a segment.</summary>
+        public double DistanceTo(Segment3D segment)
+        {
+            return DistanceTo(segment.PointAt(segment.ClosestPointTo(this)));
+        }
+
+        /// <summary>Foot of the perpendicular from this point on the line of the segment.</summary>
+        public Point3D ProjectTo(Segment3D segment)
+        {
+            return segment.PointAt(segment.Project(this));
+        }
+
+        /// <summary>True when the two points lie within tolerance of each other.</summary>
+        public static bool AreEqual(Point3D a, Point3D b, double tolerance)
+        {
+            return a.DistanceTo(b) <= tolerance;
+        }
+
+        public override void TransformBy(Transformation transformation)
+        {
+            transformation.Apply(X, Y, Z, 1, out double tx, out double ty, out double tz);
+            X = tx;
+            Y = ty;
+            Z = tz;
+        }
+
+        public override double[] ToArray() => new[] { X, Y, Z };
+
+        public override object Clone() => new Point3D(X, Y, Z);
+
+        public static Point3D operator +(Point3D a, Vector3D v) => new Point3D(a.X + v.X, a.Y + v.Y, a.Z + v.Z);
+        public static Point3D operator +(Point3D a, Point3D b) => new Point3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        public static Point3D operator -(Point3D a, Vector3D v) => new Point3D(a.X - v.X, a.Y - v.Y, a.Z - v.Z);
+        public static Vector3D operator -(Point3D a, Point3D b) => new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        public static Point3D operator -(Point3D a) => new Point3D(-a.X, -a.Y, -a.Z);
+        public static Point3D operator *(Point3D a, double s) => new Point3D(a.X * s, a.Y * s, a.Z * s);
+        public static Point3D operator *(double s, Point3D a) => new Point3D(a.X * s, a.Y * s, a.Z * s);
+        public static Point3D operator /(Point3D a, double s) => new Point3D(a.X / s, a.Y / s, a.Z / s);
+
+        public override bool Equals(Point2D other)
+        {
+            return other is Point3D p && p.GetType() == GetType() && X == p.X && Y == p.Y && Z == p.Z;
+        }
+
+        public override bool Equals(object obj) => Equals(obj as Point2D);
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return (base.GetHashCode() * 397) ^ Z.GetHashCode();
+            }
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", X, Y, Z);
+        }
+    }
+}

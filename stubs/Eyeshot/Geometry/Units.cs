@@ -1,0 +1,36 @@
+// Stand-in for the unit enumerations of devDept.Geometry (Eyeshot CAD library, which no registry
+// serves). Written from the callers; the linear units follow the order of the DXF $INSUNITS codes.
+namespace devDept.Geometry
+{
+    public enum linearUnitsType
+    {
+        Unitless = 0,
+        Inches = 1,
+        Feet = 2,
+        Miles = 3,
+        Millimeters = 4,
+        Centimeters = 5,
+        Meters = 6,
+        Kilometers = 7,
+        Microinches = 8,
+        Mils = 9,
+        Yards = 10,
+        Angstroms = 11,
+        Nanometers = 12,
+        Microns = 13,
+        Decimeters = 14,
+        Decameters = 15,
+        Hectometers = 16,
+        Gigameters = 17,
+        AstronomicalUnits = 18,
+        LightYears = 19,
+        Parsecs = 20
+    }
+
+    /// <summary>The unit line weights are given in.</summary>
+    public enum lineWeightUnitsType
+    {
+        Millimeters,
+        Inches
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Eyeshot CAD library's graphics layer (devDept.Graphics), which no registry
+// serves: enums and small settings types the project names. Nothing is rendered.
+
+namespace devDept.Graphics
+{
+    using System;
+    using System.Drawing;
+
+    public enum projectionType { Perspective, Orthographic }
+    public enum shadowType { None, NoShadows, SimpleFloor, Realistic }
+    public enum lightType { Directional, Point, Spot }
+    [Flags] public enum blendStateType { None = 0, SrcInvDstInv = 1, DstDepthOn = 2, LineSmooth = 4, Triangle = 8 }
+
+    /// <summary>An item of a keyed collection: its key is its name.</summary>
+    public interface IKeyedCollectionItem<T>
+    {
+        string GetKey();
+    }
+
+    /// <summary>Settings of one light.</summary>
+    public class LightSettings
+    {
+        public LightSettings() { }
+        public LightSettings(devDept.Geometry.Vector3D direction, Color color, Color specular, bool stationary, bool active, bool yieldShadow, lightType type,
+            devDept.Geometry.Point3D position, double spotHalfAngle, double spotExponent, double constantAttenuation, double linearAttenuation, double quadraticAttenuation)
+        {
+            Direction = direction; Color = color; Specular = specular; Stationary = stationary; Active = active; YieldShadow = yieldShadow; Type = type;
+            Position = position; SpotHalfAngle = spotHalfAngle; SpotExponent = spotExponent;
+            ConstantAttenuation = constantAttenuation; LinearAttenuation = linearAttenuation; QuadraticAttenuation = quadraticAttenuation;
+        }
+        public lightType Type { get; set; } = lightType.Directional;
+        public devDept.Geometry.Vector3D Direction { get; set; }
+        public devDept.Geometry.Point3D Position { get; set; }
+        public Color Color { get; set; } = Color.White;
+        public Color Specular { get; set; } = Color.White;
+        public bool Active { get; set; }
+        public bool Stationary { get; set; }
+        public bool YieldShadow { get; set; }
+        public double SpotHalfAngle { get; set; }
+        public double SpotExponent { get; set; }
+        public double ConstantAttenuation { get; set; } = 1;
+        public double LinearAttenuation { get; set; }
+        public double QuadraticAttenuation { get; set; }
+    }
+}
