@@ -109,7 +109,7 @@ internal sealed class DeckSolidSection : CalcElementBase
         return items.ToArray();
     }
 
-    internal override ProfileItem CreateBarInfo()
+    internal override ProfileItem CreateMeasurement()
     {
         string caption = GetCaption();
         string customCaption = GetCustomCaption();

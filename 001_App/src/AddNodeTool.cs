@@ -42,7 +42,7 @@ UpdateView();
 
 internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() => new System.Windows.Input.ICommand[] {ComEleNode.AddNewNode, ComEleNode.AddNewNodeMagic, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick};
 
-internal override IEnumerable<DUPI> GetProperties() {
+internal override IEnumerable<DUPI> GetItems() {
 // The panel items are built once and cached until ResetState or a placed point clears them.
 if (lastDUPIs==null) {
 lastDUPIs=new List<DUPI>();
@@ -62,7 +62,7 @@ lastDUPIs.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDesc
 return lastDUPIs;
 }
 
-internal override bool CanExecute(CommandState b) {
+internal override bool CanExecuteCommand(CommandState b) {
 // Click mode is available only when the parameter is a storey.
 if ((b.GetCommand()==ComEleNode.AddNewNode)&&(b.GetCommandParameter() is StoryInfo)) {
 return (true);
@@ -77,7 +77,7 @@ return (true);
 return false;
 }
 
-internal override void PreviewCommand(CommandState b) {
+internal override void UpdateCommandState(CommandState b) {
 if (((((b.GetCommand()==BuildingCommands.PointTwoD)||(b.GetCommand()==CommonCommandsDa.Ok))||(b.GetCommand()==CommonCommandsDa.Cancel))||(b.GetCommand()==CommonCommandsDa.RightClick))) {
 b.SetEnabled(true);
 // Keeping the tool open lets the user place several points or confirm without leaving the tool.
@@ -85,7 +85,7 @@ b.SetKeepOpen(true);
 }
 }
 
-internal override CommandResult Execute(CommandState b) {
+internal override CommandResult ExecuteCommand(CommandState b) {
 IEnumerator<StoryInfo> enumerator;
 IEnumerable<object> enumerable;
 List<Physic> lst;

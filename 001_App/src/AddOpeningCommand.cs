@@ -20,7 +20,7 @@ using System.Windows.Input;
            return StringDecoder.GetString(994770754);
        }
 
-       internal override IEnumerable<ICommand> GetTargetCommands() {
+       internal override IEnumerable<ICommand> GetCommands() {
            return new ICommand[] { BuildingDB.Commands.Scenarios.ComAddOpening.AddOpening };
        }
 

@@ -315,7 +315,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
       && EqualityComparer<object>.Default.Equals(((Dialogs.DUPI) this).Key, ((Dialogs.DUPI) other).Key)
       && EqualityComparer<object>.Default.Equals((object) this.GetDataKey(), (object) other.GetDataKey())
       && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetHeader(), (object) ((Dialogs.IDisplayable) other).GetHeader())
-      && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetToolTip(), (object) ((Dialogs.IDisplayable) other).GetToolTip())
+      && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetDisplayName(), (object) ((Dialogs.IDisplayable) other).GetDisplayName())
       && EqualityComparer<object>.Default.Equals((object) this.GetFlagT(), (object) other.GetFlagT());
   }
 

@@ -1414,7 +1414,7 @@ internal sealed class AnalysisDrawing
 
                                     if (bounded.GetRegions() != null)
                                     {
-                                        sourceRegions = bounded.GetRegions().Where(item => item.GetProfile() != null).SelectMany(item => item.GetRegions());
+                                        sourceRegions = bounded.GetRegions().Where(item => item.GetOwner() != null).SelectMany(item => item.GetRegions());
                                         // An empty profile set falls back to a 20 by 20 rectangle.
                                         // A null region list falls back to a radius 10 circle, so
                                         // something is always drawn.

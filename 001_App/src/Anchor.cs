@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
+using PrilaFens;
 
 internal class Anchor : NamedItem, IEquatable<Anchor> {
 

@@ -244,7 +244,7 @@ internal sealed class Annotation : SceneObject
         return moved;
     }
 
-    internal override SceneObject CalculateProjected(Segment2D segment, BuildingElement target)
+    internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement target)
     {
         Point2D point = AnnotationToolCommand.ProjectOntoSegment(GetAnchor().GetX(), GetAnchor().GetY(), segment);
         Annotation moved = target.FindOrCreateNode(point.X, point.Y, GetAnchor().GetCachedHead(), GetAnchor().GetCachedLevel());

@@ -446,7 +446,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// This is saved together with its whole object graph, so everything it refers to is written
     /// into the session as well.
     /// </summary>
-    private BuildingModel mainBuilding;
+    private SweepProfile mainBuilding;
     internal ItemCollection
     <NamedItem4>
     SeismicItems;

@@ -10,13 +10,13 @@ internal sealed class ArcModel : GridModelBase
 {
     private readonly PlacementCalcer calcer;
 
-    internal OwnedCollection<ZCoordinateKey> primaryItems { get; }
+    internal CalcerList<ZCoordinateKey> primaryItems { get; }
 
-    internal OwnedCollection<AngleKey> secondaryItems { get; }
+    internal CalcerList<AngleKey> secondaryItems { get; }
 
-    internal OwnedCollection<DesignItemList> topLines { get; }
+    internal CalcerList<DesignItemList> topLines { get; }
 
-    internal OwnedCollection<DesignItemList> bottomLines { get; }
+    internal CalcerList<DesignItemList> bottomLines { get; }
 
     private CalcerHolder<int> primaryVersion { get; }
 
@@ -25,10 +25,10 @@ internal sealed class ArcModel : GridModelBase
     internal ArcModel(ModelNode b, AnnotationToolCommand e, string i, int m, double p, int r, double s, double x, double y, double z, params Dialogs.ICalcerHost[] @as)
     : base(b, e, i, @as)
     {
-        primaryItems = new OwnedCollection<ZCoordinateKey>(this, true, GetContext());
-        secondaryItems = new OwnedCollection<AngleKey>(this, true, GetContext());
-        topLines = new OwnedCollection<DesignItemList>(this, true, GetContext());
-        bottomLines = new OwnedCollection<DesignItemList>(this, true, GetContext());
+        primaryItems = new CalcerList<ZCoordinateKey>(this, true, GetContext());
+        secondaryItems = new CalcerList<AngleKey>(this, true, GetContext());
+        topLines = new CalcerList<DesignItemList>(this, true, GetContext());
+        bottomLines = new CalcerList<DesignItemList>(this, true, GetContext());
         primaryVersion = new CalcerHolder<int>(this, GetContext(), false, false);
         secondaryVersion = new CalcerHolder<int>(this, GetContext(), false, false);
         calcer = new PlacementCalcer(this, GetHosts(), null, x, y, null, 0, true, false, true, null, false, false, z);
@@ -229,7 +229,7 @@ internal sealed class ArcModel : GridModelBase
         }
     }
 
-    protected override void AddDefaultProperties(System.Collections.Generic.Dictionary<object, Dialogs.PropertyItem> b)
+    protected override void AddDefaultProperties(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
     {
         // Properties appear in this order: header, placement details, footer, the two tables, then
         // the two merged groups.

@@ -15,7 +15,7 @@ internal sealed class ArgumentInfo : CalcerBase
 {
     private readonly DetailPanel detailPanel;
 
-    internal ChildCollection<BindingSource> Stories;
+    internal CalcerList<BindingSource> Stories;
 
     internal List<ValueTuple<string, string, double, double, double, double>> Bounds;
 
@@ -62,7 +62,7 @@ internal sealed class ArgumentInfo : CalcerBase
         detailPanel = new DetailPanel(
             this, GetCommand(), null, 0.0, 0.0, r, 0, false, true, true, null, false, false, 0.0);
 
-        Stories = new ChildCollection<BindingSource>(this, true, GetContext());
+        Stories = new CalcerList<BindingSource>(this, true, GetContext());
     }
 
     static internal readonly CalcerKey StoryKey = new(typeof(ArgumentInfo), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994619975)), StringDecoder.GetString(994818957), StringDecoder.GetString(994620024), StringDecoder.GetString(994669226), null), typeof(StoryInfo), null, false, false);

@@ -44,7 +44,7 @@ sealed class AssignLocalAngleCommand : ToolBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetPropertyItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (propertyItems == null)
         {
@@ -133,7 +133,7 @@ sealed class AssignLocalAngleCommand : ToolBase
                 select e);
     }
 
-    internal override bool CanHandle(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         // Only the assign command with a non-empty object list starts the tool.
         if ((object)state.GetCommand() == (object)BuildingDB.Commands.Scenarios.ComAssignLocalAngle.AssignLocalAngle)
@@ -149,7 +149,7 @@ sealed class AssignLocalAngleCommand : ToolBase
         return false;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         bool isAssignWithSources = false;
         if ((object)state.GetCommand() == (object)BuildingDB.Commands.Scenarios.ComAssignLocalAngle.AssignLocalAngle)
@@ -169,7 +169,7 @@ sealed class AssignLocalAngleCommand : ToolBase
         }
     }
 
-    internal override CommandResult ProcessCommand(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         if ((object)state.GetCommand() == (object)BuildingDB.Commands.Scenarios.ComAssignLocalAngle.AssignLocalAngle)
         {

@@ -153,7 +153,7 @@ internal sealed class LevelCommands : ToolBase
         CommonCommandsDa.Cancel,
         CommonCommandsDa.RightClick };
 
-    internal override bool CanHandle(CommandState e)
+    internal override bool CanExecuteCommand(CommandState e)
     {
         // Only the add-level command with a StoryInfo parameter starts this tool; any other
         // parameter type leaves it to other handlers.
@@ -164,7 +164,7 @@ internal sealed class LevelCommands : ToolBase
         return false;
     }
 
-    internal override void RenewSelectableCommand(CommandState e)
+    internal override void UpdateCommandState(CommandState e)
     {
         // Point picks, Ok, Cancel and right click stay enabled and keep the tool open, so the user
         // can place several levels in one run.
@@ -178,7 +178,7 @@ internal sealed class LevelCommands : ToolBase
         }
     }
 
-    internal override CommandResult Execute(CommandState e)
+    internal override CommandResult ExecuteCommand(CommandState e)
     {
         if (e.GetCommand() == ComLevelCylindrical.AddNewLevelCylindrical && e.GetCommandParameter() is StoryInfo)
         {

@@ -13,6 +13,8 @@ internal sealed class AxisInfo : IEquatable<AxisInfo>
 
     internal ArcMode Mode { get; }
 
+    internal ArcMode ArcMode => Mode;
+
     internal ArcMode dje_zN3D4N3US59BARZQ_ejd => Mode;
 
     internal static AxisInfo[] GetAll()

@@ -30,6 +30,21 @@ internal class BaseNode : CalcerBase
         return GetValue(ItemIndex) is int number ? number : 0;
     }
 
+    /// <summary>The item's place for sorting: its sort index where one is set, else its number.</summary>
+    internal int GetSortIndex()
+    {
+        return GetValue(SortIndex) is int index && index != 0 ? index : GetNumber();
+    }
+
+    internal int GetOrder() => GetSortIndex();
+
+    internal int GetIndex() => GetNumber();
+
+    internal dynamic GetArgument(CalcerKey key)
+    {
+        return GetValue(key);
+    }
+
     internal dynamic GetProperty(CalcerKey key)
     {
         return GetValue(key);

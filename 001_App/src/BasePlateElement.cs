@@ -111,7 +111,7 @@ internal sealed class BasePlateElement : SceneObject
         return result;
     }
     
-    internal override SceneObject __n28f0e48515e4cc2795f1ebed(devDept.Geometry.Segment2D segment, BuildingElement target)
+    internal override SceneObject CalculateOnSegment(devDept.Geometry.Segment2D segment, BuildingElement target)
     {
         BasePlateElement result = null;
         // The locator position is replaced by its projection onto segment before the link is

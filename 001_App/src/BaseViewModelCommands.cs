@@ -64,7 +64,7 @@ internal sealed class AddStoryLayerCommandBinding : ToolBase
 
     internal override IEnumerable<ICommand> GetCommands() => new[] { BuildingCommands.AddNewStoryLayer };
 
-    internal override bool CanExecute(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == BuildingCommands.AddNewStoryLayer)
         {
@@ -76,7 +76,7 @@ internal sealed class AddStoryLayerCommandBinding : ToolBase
         }
     }
 
-    internal override void PreviewExecute(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         if (state.GetCommand() == BuildingCommands.AddNewStoryLayer)
         {
@@ -88,7 +88,7 @@ internal sealed class AddStoryLayerCommandBinding : ToolBase
     /// <summary>
     /// Refreshes before creating the label, so the new label is added to the refreshed layout.
     /// </summary>
-    internal override CommandResult Execute(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == BuildingCommands.AddNewStoryLayer)
         {

@@ -13,7 +13,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
     /// the offset, and Ok, Cancel or RightClick end it. Any other command ends the tool with Normal
     /// without changing the model.
     /// </summary>
-    internal override CommandResult TransitionState(CommandState em)
+    internal override CommandResult ExecuteCommand(CommandState em)
     {
         if (em.GetCommand() == ComOffset.Offset)
         {

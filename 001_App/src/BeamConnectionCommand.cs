@@ -69,7 +69,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
     // ______________________
 
-    internal override System.Collections.Generic.IEnumerable<DUPI> GetPanelItems()
+    internal override System.Collections.Generic.IEnumerable<DUPI> GetItems()
     {
         // Panel rows are built once and cached in panelItems. ResetState clears the cache so the
         // next call rebuilds every row from the current ToggleState and numericRange.
@@ -145,7 +145,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
     /// Returns true only when the command is ComOffset.Offset; the comparison is by reference
     /// against that static instance.
     /// </summary>
-    internal override bool IsOffsetCommand(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == ComOffset.Offset)
             return true;

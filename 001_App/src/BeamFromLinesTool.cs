@@ -50,7 +50,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
       BeamOptions = new BeamSectionState(section);
       nrw();
     }
-    internal override IEnumerable<DUPI> Properties() {
+    internal override IEnumerable<DUPI> GetItems() {
       if (propertyItems == null) {
         propertyItems = new List<DUPI> {
         new PropertyItem2(DrawMode.SelectMagic),
@@ -67,7 +67,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
       }
       return propertyItems;
     }
-    internal override IEnumerable<ICommand> CommandList() {
+    internal override IEnumerable<ICommand> GetCommands() {
       return new ICommand[6]
       {
         ComEleBeam.AddNewBeamMagic,
@@ -78,20 +78,20 @@ internal sealed class BeamFromLinesTool : ToolBase {
         CommonCommandsDa.RightClick
       };
     }
-    internal override bool CanHandle(CommandState state) {
+    internal override bool CanExecuteCommand(CommandState state) {
       // The tool starts only from the start command, and only with a storey as its parameter.
       if ((object)state.GetCommand() == ComEleBeam.AddNewBeamMagic && state.GetCommandParameter() is StoryInfo) {
         return true;
       }
       return false;
     }
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState state) {
+    internal override void UpdateCommandState(CommandState state) {
       if ((object)state.GetCommand() == ComEleBeam.AddNewBeamMagicOnAngle || (object)state.GetCommand() == BuildingCommands.MouseLeftButtonDown || (object)state.GetCommand() == BuildingCommands.MouseLeftButtonUp || (object)state.GetCommand() == CommonCommandsDa.Ok || (object)state.GetCommand() == CommonCommandsDa.Cancel || (object)state.GetCommand() == CommonCommandsDa.RightClick) {
         state.SetEnabled(val: true);
         state.SetKeepOpen(val: true);
       }
     }
-    internal override CommandResult Execute(CommandState state) {
+    internal override CommandResult ExecuteCommand(CommandState state) {
       if ((object)state.GetCommand() == ComEleBeam.AddNewBeamMagic && state.GetCommandParameter() is StoryInfo) {
         ResetState();
         LoadDrawingLines();

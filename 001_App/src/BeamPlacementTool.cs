@@ -83,13 +83,8 @@ internal sealed class BeamPlacementTool : ToolBase
     /// <summary>
     /// Define Right Panel Visual.
     /// </summary>
-    internal override IEnumerable<IUserInterfaceUnit> Properties
+    internal override IEnumerable<IUserInterfaceUnit> GetItems()
     {
-        // Built lazily and cached until propertyItems is nulled. The items shown depend on the
-        // mode flags and on whether a first point or arc points exist, so flags must be set before
-        // the panel is rebuilt.
-        get
-        {
             if (propertyItems == null)
             {
                 StopLayout layout = GetLayout() as StopLayout;
@@ -133,9 +128,8 @@ internal sealed class BeamPlacementTool : ToolBase
             }
             return propertyItems;
         }
-    }
 
-    internal override IEnumerable<ICommand> Commands => new ICommand[] {
+    internal override IEnumerable<ICommand> GetCommands() => new ICommand[] {
         ComEleBeam.AddNewBeamPlus,
         ComEleBeam.AddNewBeamBrace,
         ComEleBeam.AddNewBeam,
@@ -149,7 +143,7 @@ internal sealed class BeamPlacementTool : ToolBase
     /// Accepts the four start commands only when their parameter is a StoryInfo, matching the
     /// checks in ProcessCommand.
     /// </summary>
-    internal override bool IsBeamCommand(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComEleBeam.AddNewBeam && state.GetCommandParameter() is StoryInfo)
         {
@@ -170,7 +164,7 @@ internal sealed class BeamPlacementTool : ToolBase
         return false;
     }
 
-    internal override void AfterExecute(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         if (state.GetCommand() == BuildingCommands.PointTwoD || state.GetCommand() == CommonCommandsDa.Ok || state.GetCommand() == CommonCommandsDa.Cancel || state.GetCommand() == CommonCommandsDa.RightClick)
         {
@@ -185,7 +179,7 @@ internal sealed class BeamPlacementTool : ToolBase
     /// brace (first pick, then each further pick builds), cross beam (every pick builds), or arc
     /// (three picks build).
     /// </summary>
-    internal override CommandResult ProcessCommand(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         ICommand command = state.GetCommand();
         if (command == ComEleBeam.AddNewBeam || command == ComEleBeam.AddNewBeamBrace)

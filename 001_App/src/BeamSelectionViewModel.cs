@@ -40,7 +40,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
     }
     #endregion
     #region Methods
-    internal override void InitializeSelection()
+    internal override void ResetCore()
     {
         // Reset the options on each start. In compact mode the default-point flag comes from the
         // configuration and has no editor below.
@@ -121,7 +121,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
 
         return false;
     }
-    internal override void IsCommandAvaliableRegitster(CommandState command)
+    internal override void UpdateCommandState(CommandState command)
     {
         // Keeping these commands open lets the user place several members before the tool ends.
         if (command.GetCommand() == BuildingCommands.PointTwoD || command.GetCommand() == CommonCommandsDa.Ok || command.GetCommand() == CommonCommandsDa.Cancel || command.GetCommand() == CommonCommandsDa.RightClick)
@@ -139,7 +139,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
         _ = _xAdditionPosition.ValueDouble;
         if (command.GetCommand() == ComEleColumn.AddNewColumn && command.GetCommandParameter() is StoryInfo)
         {
-            InitializeSelection();
+            ResetCore();
 
             // Capture the selection as it was before any member is placed, so Cancel can restore
             // it.

@@ -104,12 +104,12 @@ internal sealed class BeamSpanCommand : EvaluatorBase
         return new System.ValueTuple<ItemKind2, double, double>(NamedItem3.SelectZone(SectionShape.Rectangle, option, xFactor, yFactor, reduction, factor, this.ComputeMaxRatio(builder, new ElementGroup[] { this.PrimaryChild, this.SecondaryChild })), xFactor, yFactor);
     }
 
-    protected override void RegisterOutputs(System.Collections.Generic.Dictionary<object, Dialogs.OutputEntry> outputs)
+    protected override void RegisterOutputs(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> outputs)
     {
         // Output items are registered in this order: base items, the result set, then the Y, X, M
         // and P rows. Segment groups follow only if they exist.
         base.RegisterOutputs(outputs);
-        this.AddOutputItem(this.CreateResultSet());
+        this.AddOutputItem(this.BuildValueCell());
         this.AddOutputItem(this.CreateYSeries());
         this.AddOutputItem(this.CreateXSeries());
         this.AddOutputItem(this.CreateMSeries());
@@ -126,7 +126,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
     }
 
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
-    internal override CalcItem<ConvertedValue> CreateResultSet()
+    internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         // Only Dimension values from the tool command are offered, and those with the curved HVAC
         // duct type code are excluded.

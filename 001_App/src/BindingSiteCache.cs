@@ -169,7 +169,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
     protected override void CollectDependencies(Dictionary<object, Dialogs.CalcerEntry> entries)
     {
         base.CollectDependencies(entries);
-        AddCalcer(BuildRecordSet());
+        AddCalcer(BuildValueCell());
         AddCalcer(CreateThirdCalcer());
         AddCalcer(EvaluateTuple());
         AddCalcer(EvaluateDouble());
@@ -185,7 +185,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         if (compressionBars != null)
             AddCalcer(compressionBars.CreateDataSource());
     }
-    internal override CalcItem<ConvertedValue> BuildRecordSet()
+    internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         // Only Dimension entries whose calcer type is not Hidden are listed.
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, GetCommand().BuildCalcList().Where((ConvertedValue b) =>

@@ -29,7 +29,7 @@ internal sealed class BlockBuildingTool : ToolBase
     /// Clears the selection and the cached menu so a new run starts empty. Options are kept unless
     /// null, so the user's checkbox choices carry over between runs.
     /// </summary>
-    internal override void Reset()
+    internal override void ResetCore()
     {
         selectedObjects = null;
         if (Options == null)
@@ -42,7 +42,7 @@ internal sealed class BlockBuildingTool : ToolBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override IEnumerable<ICommand> Commands()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[]
         {
@@ -59,7 +59,7 @@ internal sealed class BlockBuildingTool : ToolBase
     /// it against the current Options.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal override IEnumerable<DUPI> GetMenuItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (menuItems == null)
         {
@@ -89,7 +89,7 @@ internal sealed class BlockBuildingTool : ToolBase
     /// Accepts only the build-block command, and only when its parameter is a non-empty sequence
     /// whose first item is a SceneObject.
     /// </summary>
-    internal override bool CanExecute(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommandParameter() is IEnumerable<object> items && items.Any() && items.First() is SceneObject && state.GetCommand() == ComBuildBlock.BuildBlock)
         {
@@ -102,7 +102,7 @@ internal sealed class BlockBuildingTool : ToolBase
     /// Keeps the point, Ok, Cancel and right-click commands enabled while the tool is open.
     /// Commands not listed here are left unchanged.
     /// </summary>
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         if (state.GetCommand() == BuildingCommands.PointTwoD || state.GetCommand() == Ok || state.GetCommand() == Cancel || state.GetCommand() == RightClick)
         {
@@ -111,13 +111,13 @@ internal sealed class BlockBuildingTool : ToolBase
         }
     }
 
-    internal override CommandResult Execute(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         // Reset must run before nrp is captured, because Reset nulls nrp. Cancel later hands the
         // captured nrp back to aubs.
         if (state.GetCommand() == ComBuildBlock.BuildBlock)
         {
-            Reset();
+            ResetCore();
             nrp = nrt().aubr();
             if (state.GetCommandParameter() is IEnumerable<object> items)
             {

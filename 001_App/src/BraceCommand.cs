@@ -72,7 +72,7 @@ internal sealed class BraceCommand : EvaluatorBase {
             // GetInputs returns an empty sequence.
             if (createPoints) {
                 PointResolver resolver = new PointResolver(this.GetOwner(NamedItem3.LayoutKey, true), NamedItem3.LayoutKey);
-                this.InitializeInputs();
+                this.RefreshValues();
             }
         }
         #region Add calculation commands
@@ -158,7 +158,7 @@ internal sealed class BraceCommand : EvaluatorBase {
     }
     protected override void CollectDependencies(Dictionary<object, DependencyInfo> dependencies) {
         base.CollectDependencies(dependencies);
-        this.AddItem(this.BuildSeriesResult());
+        this.AddItem(this.BuildValueCell());
         this.AddItem(this.CreateScaleInput());
         this.AddItem(this.CreateWidthInput());
         this.AddItem(this.CreateHeightInput());
@@ -182,7 +182,7 @@ internal sealed class BraceCommand : EvaluatorBase {
             this.AddItem(this.edgeGroup.CreateDataSource());
         }
     }
-    internal override CalcItem<ConvertedValue> BuildSeriesResult() {
+    internal override CalcItem<ConvertedValue> BuildValueCell() {
         // Only Dimension entries are listed, and text-typed ones are excluded.
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, this.GetToolCommand().BuildCalcList().Where<ConvertedValue>(item => item is Dimension && item.GetTypeCode() != CalcerTypeCodeValue.Text), ColumnMode.Full, false, true, false, false, true, this.GetContext(), this.CaseText, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
@@ -216,14 +216,14 @@ internal sealed class BraceCommand : EvaluatorBase {
     internal AlignmentProperty CreateFlagInput() {
         return AlignmentProperty.CreateAligned(FlagKey, FlagKey, this, this.isHighlighted, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
-    internal override IEnumerable<ICalcerHost> GetInputs() {
+    internal override IEnumerable<ICalcerHost> EnumerateChildren() {
         // Never returns null; before InitializeInputs an empty array is returned.
         if (pointList == null) {
             return new ICalcerHost[0];
         }
         return pointList;
     }
-    internal override void InitializeInputs() {
+    internal override void RefreshValues() {
         // The guard makes repeated calls keep the same point instances.
         if (pointList == null) {
             // OffsetKey holds the x multiplier and WeightKey the y multiplier used by
@@ -259,9 +259,9 @@ internal sealed class BraceCommand : EvaluatorBase {
             pointList = new CalcerList<ICalcerHost>(this, false, new ICalcerHost[] { center, topLeft1, topRight1, bottomRight1, bottomLeft1, midLeft1, midRight1, topLeft2, topRight2, bottomRight2, bottomLeft2, topMid2, bottomMid2, midLeft2, midRight2 });
         }
     }
-    internal override IEnumerable<PropertyBag> BuildOutputRows(ICalcerHost host) {
+    internal override IEnumerable<PropertyBag> ComputeElements(ICalcerHost host) {
         new ValuePair(host, this);
-        List<PropertyBag> rows = new List<PropertyBag>(base.BuildOutputRows(host));
+        List<PropertyBag> rows = new List<PropertyBag>(base.ComputeElements(host));
         // Upper and lower groups are reported with weight 1 and middle and edge groups with weight
         // 2. Null groups add no rows.
         this.AddGroupRows(rows, host, upperGroup, 1d);

@@ -36,14 +36,14 @@ sealed class BuildContext
         alignment = paragraphAlignment;
         color = textColor;
     }
-    internal BuildContext(StyleSource styleSource)
+    internal BuildContext(TextStyleCalcer styleSource)
     {
-        primaryFontName = styleSource.GetCalcerValue(StyleSource.PrimaryFontName);
-        fallbackFontName = styleSource.GetCalcerValue(StyleSource.FallbackFontName);
-        fontSize = styleSource.GetCalcerValue(StyleSource.FontSize);
-        bold = styleSource.GetCalcerValue(StyleSource.IsItalic);
-        italic = styleSource.GetCalcerValue(StyleSource.IsBold);
-        alignment = styleSource.GetCalcerValue(StyleSource.ParagraphAlignmentValue);
+        primaryFontName = styleSource.GetCalcerValue(TextStyleCalcer.PrimaryFontName);
+        fallbackFontName = styleSource.GetCalcerValue(TextStyleCalcer.FallbackFontName);
+        fontSize = styleSource.GetCalcerValue(TextStyleCalcer.FontSize);
+        bold = styleSource.GetCalcerValue(TextStyleCalcer.IsItalic);
+        italic = styleSource.GetCalcerValue(TextStyleCalcer.IsBold);
+        alignment = styleSource.GetCalcerValue(TextStyleCalcer.ParagraphAlignmentValue);
         (bool, byte, byte, byte, byte)? colorValue = styleSource.GetCalcerValue(CalcerKeys2.ColorKey);
         // When Item1 is false, the stored colour bytes are ignored and the text is black.
         if(colorValue.Value.Item1)

@@ -11,8 +11,10 @@ global using ElementData = RegionHatch;
 // The named target of an equation (ExpectedNamed wraps it).
 global using NamedTarget = NamedKind;
 
+// The model (the command object) where the calculations are given it as their building.
+global using Building = AnnotationToolCommand;
+
 // Owners of calculation nodes: the first argument handed on to the node's constructor.
-global using Building = CalcerNode;
 global using DM_Module = CalcerNode;
 global using NTStory = CalcerNode;
 global using ShapeOwner = CalcerNode;
@@ -29,9 +31,86 @@ global using IDesignMember = Dialogs.DUPI;
 global using ColumnEntry = Dialogs.DUPI;
 global using IColumnEntry = Dialogs.DUPI;
 
-// A strip of a section drawing (beams, walls, plates in plan or cut).
-global using IBeamSpec = Dialogs.IBeamSpec;
-
 // A list of plates or strips of a section (ElementListCalcer: items of ElementDescriptor).
 global using ElementGroup = ElementListCalcer;
 global using ElementCollection = ElementListCalcer;
+
+// A point of an element on a level (the panels' end points are given as either name).
+global using StoryPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+
+// The chord of a frame object (4th item of the frame list EtabsData2.Sections).
+global using FrameLine = SChord;
+global using PlacedPart = SChord;
+global using LineMember = SChord;
+global using dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd = SChord;
+
+// Bar layers of a section: lists of bar rows (ElementListCalcer: items of ElementDescriptor).
+global using RebarGroup = ElementListCalcer;
+global using RebarLayer = ElementListCalcer;
+
+// Points of an element on a level made with the point's fourteen-argument form.
+global using SectionSegment = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using RebarDetail = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using Openings = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+
+// The model (the command object) where the windows and tables name it as the building model.
+global using BuildingModel = AnnotationToolCommand;
+
+// A node of the model whose change events a window listens to.
+global using ModelElement = CalcerNode;
+
+// The shape profiles of the model's profile lists (rectangle, circle, polygon, sweep ...).
+global using Profile = CalcerBase;
+
+// Field and list element types of the model named after what is put in them.
+global using InputMap = CircleProfile;
+global using CaseItem = ConcreteMaterial;
+global using RecordSet = ConcreteMaterial;
+global using MaterialEntry = MaterialGroup;
+global using MemberSegment = SChord;
+
+// The materials a design or label takes (the concrete of a column, a material of the list).
+global using ColumnMaterial = ConcreteMaterial;
+global using MaterialClass = ConvertedValue;
+
+// A concrete of the material list, where the sections name it by its obfuscated name.
+global using dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd = ConcreteMaterial;
+
+// A row of a column sequence table.
+global using dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd = LongVerticalRebars;
+
+// A point of the model the copy and move tools pick (an element's point on a level).
+global using CoordinateItem = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+
+// The history an element records its edits in.
+global using ElementContext = CalcerContext;
+
+// A material of the model's material list where a section takes it (waffle and ribbed slabs).
+global using SectionElement = ConvertedValue;
+
+// The grid-system and layout base other files name LayoutBase (DimensionLayout's partials use
+// all three names for its base; ArcModel overrides the same members).
+global using LayoutElement = LayoutBase;
+global using GridModelBase = LayoutBase;
+
+// The group a region profile belongs to (a contour ...), as RegionProfile keeps it.
+global using dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd = ElementGroupCalcer;
+
+// Items of the model's lists that a property or list picks and shows by name; their callers
+// use nothing of them but what every calculated object of the model has.
+global using ColumnSet = CalcerBase;
+global using MemberSection = CalcerBase;
+global using BeamEntity = CalcerBase;
+global using ColumnElementBase = CalcerBase;
+global using dje_z4EJ523UF67BJZ2LY2AGEY5UJYSZY3NJPYX_ejd = CalcerBase;
+global using ColumnItem = CalcerBase;
+global using AreaItem = CalcerBase;
+global using StoryRecord = CalcerBase;
+global using PlacedObject = CalcerBase;
+global using NodeSpec = CalcerBase;
+global using SectionDefinition = CalcerBase;
+global using SectionItem = CalcerBase;
+global using ModelProject = CalcerBase;
+
+// A frame section of the model's material and section list (the grid level command takes one).
+global using FrameSection = ConvertedValue;

@@ -27,7 +27,7 @@ internal sealed class ReshapeCommandSet : ToolBase
         StartNew();
     }
 
-    internal override IEnumerable<ICommand> Commands()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[] {
             ComDesignStripSplit.DesignStripSplit,
@@ -36,7 +36,7 @@ internal sealed class ReshapeCommandSet : ToolBase
         };
     }
 
-    internal override IEnumerable<DUPI> ToolItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (ScenarioIndependentTools == null)
         {
@@ -59,7 +59,7 @@ internal sealed class ReshapeCommandSet : ToolBase
         return false;
     }
 
-    internal override void OnMyCommandStarted(CommandState A_)
+    internal override void UpdateCommandState(CommandState A_)
     {
         if (A_.GetCommand() == BuildingCommands.PointTwoD || A_.GetCommand() == CommonCommandsDa.Ok || A_.GetCommand() == CommonCommandsDa.Cancel || A_.GetCommand() == CommonCommandsDa.RightClick)
         {

@@ -66,6 +66,92 @@ internal sealed class BuildingElement : CalcerBase
         return GetStory();
     }
 
+    /// <summary>The elements of this storey.</summary>
+    internal IEnumerable<SceneObject> GetSceneObjects()
+    {
+        return elements.Items.ToArray();
+    }
+
+    internal IEnumerable<SceneObject> GetElements() => GetSceneObjects();
+
+    internal IEnumerable<SceneObject> PickElemname() => GetSceneObjects();
+
+    /// <summary>Takes an element out of this storey.</summary>
+    internal void RemoveElement(SceneObject element)
+    {
+        elements.RemoveValue(element);
+    }
+
+    /// <summary>Takes this structure out of the model's list of storey structures.</summary>
+    internal void Detach()
+    {
+        (GetOwnerNode() as ItemCollection<BuildingElement>)?.RemoveValue(this);
+    }
+
+    /// <summary>The structure carries a label of its own (a storey made with a name).</summary>
+    internal bool IsLabelled()
+    {
+        return !string.IsNullOrEmpty(GetValue(Label2) as string);
+    }
+
+    /// <summary>The structure is the one of the storey given.</summary>
+    internal bool BelongsTo(StoryInfo story)
+    {
+        return story != null && ReferenceEquals(GetStory(), story);
+    }
+
+    internal AnnotationToolCommand GetCommands() => GetCommand();
+
+    internal AnnotationToolCommand GetCatalog() => GetCommand();
+
+    /// <summary>
+    /// A point of this storey at the plan position given, at the height given: it stands on the
+    /// storey's level, raised by the height above the level's elevation.
+    /// </summary>
+    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd AddPoint(double x, double y, double z)
+    {
+        BuildingLevel level = GetCommand()?.GetDefaultRoot();
+        double offset = z - (level?.GetElevation() ?? 0d);
+        return new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetCommand(), null, x, y, level, 0, false, false, false, null, false, false, offset);
+    }
+
+    /// <summary>A contour (open or closed polyline) of this storey through the points given.</summary>
+    internal ContourGroup FindOrAddContour(bool closed, WeightedEntry[] points)
+    {
+        return new ContourGroup(this, null, closed, points);
+    }
+
+    internal ContourGroup aywh(bool closed, WeightedEntry[] points) => FindOrAddContour(closed, points);
+
+    /// <summary>A pile of this storey at the plan position given, on the level given.</summary>
+    internal PileElement aywo(double x, double y, BuildingLevel level, object sheet)
+    {
+        return new PileElement(this, false, x, y, level, GetContext(), sheet as ModelSheet);
+    }
+
+    /// <summary>A base plate of this storey at the plan position given, with its origin.</summary>
+    internal BasePlateElement __na0df5a5644cbd8e6ef94b698(double x, double y, BuildingLevel level, double originX, double originY, double originZ)
+    {
+        return new BasePlateElement(this, false, x, y, 0d, level, GetContext(), originX, originY, originZ);
+    }
+
+    /// <summary>A column of this storey between the two end handlers, through the points given.</summary>
+    internal ColumnEntity amfc(RequestHandlerBase start, ArgSet end, bool isNew, double rotation, bool visible, string label, params WeightedEntry[] points)
+    {
+        ColumnEntity column = new ColumnEntity(this, GetContext(), start, end, points);
+        if (!string.IsNullOrEmpty(label))
+        {
+            column.SetCalcerLiteral(Label2, false, label);
+        }
+        return column;
+    }
+
+    /// <summary>A curved beam of this storey through three points (start, middle, end) on their levels.</summary>
+    internal ArcFrame BuildArc(double startX, double startY, double midX, double midY, double endX, double endY, BuildingLevel startLevel, BuildingLevel midLevel, BuildingLevel endLevel, int startIndex, int midIndex, int endIndex, NamedItem3 section, bool fixStart, bool fixEnd, bool chained)
+    {
+        return new ArcFrame(this, true, startX, startY, startLevel, startIndex, midX, midY, midLevel, midIndex, endX, endY, endLevel, endIndex, null, fixStart, fixEnd, chained, section, 0d);
+    }
+
     public override string ToString()
     {
         return GetName();

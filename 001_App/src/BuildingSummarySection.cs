@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using Aspose.Words;
 using Aspose.Words.Tables;
+using PrilaFens;
 
 /// <summary>
 /// Report chapter that summarises the building. Each Show* key switches one table or list on or
@@ -48,7 +49,7 @@ internal sealed class BuildingSummarySection : RenderOptions
     /// Each AddPart call adds one editable option. Only the toggles added here can be changed in
     /// the options UI. The others keep their constructor defaults.
     /// </summary>
-    protected override void RegisterSections(Dictionary<object, Dialogs.IDisplayPart> b)
+    protected override void RegisterSections(Dictionary<object, Dialogs.DUPI> b)
     {
         AddPart(BuildNameOption());
         AddPart(BuildShowTitleOption());
@@ -167,7 +168,7 @@ internal sealed class BuildingSummarySection : RenderOptions
         {
             b.AddBreak(BreakType.PageBreak, false);
         }
-        StyleSource styleSource = GetCalcerValue(StyleSourceKey);
+        TextStyleCalcer styleSource = GetCalcerValue(StyleSourceKey);
         if (styleSource != null)
         {
             // Under a parent (p set), sizes above 8 pt are halved towards 8, so nested titles stay

@@ -56,7 +56,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
             if (createChildren)
             {
                 new SectionEvaluator(EnsureCalcer(NamedItem3.ProfilePointKey, true), NamedItem3.ProfilePointKey);
-                BuildChildItems();
+                RefreshValues();
             }
         }
         // These builders are attached on every path, including restore.
@@ -147,7 +147,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
     protected override void RegisterOutputs(Dictionary<object, IOutputItem> outputs)
     {
         base.RegisterOutputs(outputs);
-        AddOutput(BuildItemSeries());
+        AddOutput(BuildValueCell());
         AddOutput(BuildEnabledFlag());
         AddOutput(BuildKindOptions());
         AddOutput(BuildInputSeries());
@@ -165,7 +165,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
         }
     }
 
-    internal override CalcItem<ConvertedValue> BuildItemSeries()
+    internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         IEnumerable<ConvertedValue> dimensions = GetCommand().BuildCalcList()
             .Where(item => item is Dimension && item.GetTypeCode() != CalcerTypeCodeValue.Derived);
@@ -211,7 +211,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
     /// <summary>
     /// The points are built once, and later calls keep the existing ones.
     /// </summary>
-    internal override void BuildChildItems()
+    internal override void RefreshValues()
     {
         if (corners != null)
         {
@@ -253,10 +253,10 @@ internal sealed class BuiltUpSection : EvaluatorBase
         return corner;
     }
 
-    internal override IEnumerable<PropertyBag> CreateReportRows(ICalcerHost host)
+    internal override IEnumerable<PropertyBag> ComputeElements(ICalcerHost host)
     {
         ValuePair reader = new ValuePair(host, this);
-        List<PropertyBag> rows = new List<PropertyBag>(base.CreateReportRows(host));
+        List<PropertyBag> rows = new List<PropertyBag>(base.ComputeElements(host));
         dynamic sizeValue;
         // If the size or the section state cannot be read, only the base rows are returned.
         if (!reader.TryRead(InputLiteral, out sizeValue))

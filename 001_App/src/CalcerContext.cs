@@ -25,7 +25,7 @@ internal class CalcerContext
     }
 
     private readonly List<Step> steps = new List<Step>();
-    private readonly List<(int Id, string Name)> stopPoints = new List<(int Id, string Name)>();
+    private readonly List<LabeledValue> stopPoints = new List<LabeledValue>();
     private readonly List<CalcerNode> nodes = new List<CalcerNode>();
     private readonly Dictionary<object, int> nodeIds = new Dictionary<object, int>();
     private int index;
@@ -272,7 +272,7 @@ internal class CalcerContext
     }
 
     /// <summary>The indexes a user action ended at, oldest first.</summary>
-    internal IEnumerable<(int Id, string Name)> StopPoints => stopPoints;
+    internal IEnumerable<LabeledValue> StopPoints => stopPoints;
 
     /// <summary>
     /// Ends the current user action: the steps since the last stop point become one undo step
@@ -299,12 +299,12 @@ internal class CalcerContext
         {
             if (name != null)
             {
-                stopPoints[stopPoints.Count - 1] = (index, name);
+                stopPoints[stopPoints.Count - 1] = new LabeledValue(index, name);
             }
         }
         else if (index > 0 || stopPoints.Count == 0)
         {
-            stopPoints.Add((index, name));
+            stopPoints.Add(new LabeledValue(index, name));
         }
         batchName = null;
         NotifyChanged();
@@ -330,9 +330,20 @@ internal class CalcerContext
         AddStopPoint(name);
     }
 
-    internal void MoveToStopPoint((int Id, string Name) stopPoint)
+    internal void MoveToStopPoint(int id)
     {
-        MoveToIndex(stopPoint.Id);
+        MoveToIndex(id);
+    }
+
+    internal void GoTo(int target)
+    {
+        MoveToIndex(target);
+    }
+
+    /// <summary>Brings the model back to the index and forgets the steps after it.</summary>
+    internal void RestoreTo(int target)
+    {
+        TruncateAndMoveTo(target);
     }
 
     /// <summary>Undo: back to the stop point before the current index.</summary>
@@ -387,6 +398,11 @@ internal class CalcerContext
         SetBatchName(name);
     }
 
+    internal void SetStatus(string name)
+    {
+        SetBatchName(name);
+    }
+
     internal void SetMessage(string name)
     {
         SetBatchName(name);
@@ -408,6 +424,89 @@ internal class CalcerContext
     {
         AddStopPoint(name);
     }
+
+    #region The same operations under the names the files give them
+
+    internal void CommitStep(string name) => AddStopPoint(name);
+    internal void AddStep(string name) => AddStopPoint(name);
+    internal void AddEntry(string name) => AddStopPoint(name);
+    internal void AppendHistory(string name) => AddStopPoint(name);
+    internal void AddCommand(string name) => AddStopPoint(name);
+    internal void Add(string name) => AddStopPoint(name);
+    internal void CloseGroup() => Commit();
+    internal void EndChange() => Commit();
+    internal void EndEdit() => Commit();
+    internal void CommitChange() => Commit();
+    internal void AppendStep(ChangeRecord2 change) => Record(change);
+    internal void aubt(ChangeRecord2 change) => Record(change);
+    internal int GetHistoryPosition() => index;
+    internal int GetPosition() => index;
+    internal int GetCurrentValue() => index;
+    internal int GetCount() => steps.Count;
+    internal void RestoreHistory(int position) => TruncateAndMoveTo(position);
+    internal void RevertChange(int position) => TruncateAndMoveTo(position);
+    internal void RemoveFrom(int position) => TruncateAndMoveTo(position);
+    internal void Restore(int position) => TruncateAndMoveTo(position);
+
+    /// <summary>Opens a named change: the checkpoint to revert to if it fails.</summary>
+    internal int BeginChange(string name)
+    {
+        SetBatchName(name);
+        return index;
+    }
+
+    internal int BeginTransaction()
+    {
+        return index;
+    }
+
+    /// <summary>The number of stop points (user actions) recorded.</summary>
+    internal int Number_Of_Logs()
+    {
+        return stopPoints.Count;
+    }
+
+    /// <summary>Forgets the stop points after the first count ones, so their steps become one action.</summary>
+    internal void Rewind_Transaction(int count)
+    {
+        if (count >= 0 && count < stopPoints.Count)
+        {
+            stopPoints.RemoveRange(count, stopPoints.Count - count);
+        }
+    }
+
+    /// <summary>Closes the merged action under the name given.</summary>
+    internal void Delete_Transaction(string name)
+    {
+        AddStopPoint(name);
+    }
+
+    internal void DoneRev(int count)
+    {
+        NotifyChanged();
+    }
+
+    /// <summary>Drops the last stop point when no step was made since the one before it.</summary>
+    internal void DeleteLastHistoryIfEmpty()
+    {
+        int last = stopPoints.Count - 1;
+        if (last >= 0 && stopPoints[last].Id == (last == 0 ? 0 : stopPoints[last - 1].Id))
+        {
+            stopPoints.RemoveAt(last);
+        }
+    }
+
+    /// <summary>Forgets the whole history (the current state stays).</summary>
+    internal void Reset()
+    {
+        steps.Clear();
+        stopPoints.Clear();
+        index = 0;
+        savedIndex = 0;
+        revision++;
+    }
+
+    #endregion
 
     internal string GetBatchName()
     {

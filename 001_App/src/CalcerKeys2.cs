@@ -9,7 +9,10 @@ using Dialogs;
 /// source against this host, so a calculated value is always computed from its current inputs.
 /// A key with no source here is looked up in the parent hosts given at construction, and lastly
 /// falls back to the key's default. Every set is recorded in the context's history (when asked to)
-/// and passed on to the nodes depending on this one.
+/// and passed on to the nodes depending on this one. Its property items (the rows a property grid
+/// shows) are gathered by the registration hooks, which the subclasses override under the names
+/// their files give them; GetProperties runs them all into one dictionary (key to item), the Add...
+/// helpers filling it.
 /// </summary>
 [Serializable]
 internal class CalcerKeys2 : CalcerNode, ICalcerHost
@@ -192,6 +195,12 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
         return key != null && sources.TryGetValue(key, out value);
     }
 
+    /// <summary>Whether this host holds a plain value (not a calculation) for the key itself.</summary>
+    internal bool HasCalcerLiteral(CalcerKey key)
+    {
+        return TryFindOwn(key, out IValueSource source) && !source.IsReadOnly();
+    }
+
     /// <summary>Only this host's own sources.</summary>
     internal virtual bool ContainsItem(CalcerKey key)
     {
@@ -307,6 +316,7 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
     internal CalcerNode GetLayer(CalcerKey key, bool record) => atkg(key, record);
     internal CalcerNode GetCalcerValue(CalcerKey key, bool record) => atkg(key, record);
     internal CalcerNode GetInput(CalcerKey key, bool record) => atkg(key, record);
+    internal CalcerNode GetItems(CalcerKey key, bool record) => atkg(key, record);
 
     internal bool GetCalcer(CalcerKey key, out IValueSource source)
     {
@@ -375,6 +385,12 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
         return GetValue(key);
     }
 
+    /// <summary>The value of the key (the flag is the one the callers pass along; reading records nothing).</summary>
+    internal dynamic atkl(CalcerKey key, bool flag)
+    {
+        return GetValue(key);
+    }
+
     /// <summary>
     /// Reads a path of keys from the object given: each key's value is the host the next key is
     /// read on; null when a step is not a host.
@@ -434,11 +450,315 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
         return ContainsRecursive(host);
     }
 
-    internal virtual IEnumerable<DUPI> GetProperties()
+    #endregion
+
+    #region Property item caches and context
+
+    /// <summary>Property items made for the hosts, kept weakly so a grid that lets go frees them.</summary>
+    internal static readonly Dictionary<object, WeakReference> CaseTextSource = new Dictionary<object, WeakReference>();
+
+    internal static Dictionary<object, WeakReference> PropertyMap => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> atel => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> CaseTexts => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> CalcerMap => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> EditorMap => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> ValueCache => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> ValueLabels => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> CaseText => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> ItemTable => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> StateItems => CaseTextSource;
+
+    [NonSerialized]
+    private Dictionary<object, DUPI> building;
+
+    /// <summary>The editing context the property items of this object record their edits in.</summary>
+    internal CalcerContext GetPropertyContext()
     {
-        return Enumerable.Empty<DUPI>();
+        return GetContext();
     }
 
+    internal CalcerContext GetDisplayOptions()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext NumericalParameter()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext atfd()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext GetEditContext()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext GetBindingInfo()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext GetScope()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext GetOwnerGroup()
+    {
+        return GetContext();
+    }
+
+    internal CalcerContext GetDocument()
+    {
+        return GetContext();
+    }
+
+    #endregion
+
+    #region Property items
+
+    /// <summary>
+    /// The property items of this object: every registration hook runs into one dictionary, in the
+    /// order below; a later item under the same key replaces an earlier one.
+    /// </summary>
+    internal virtual IEnumerable<DUPI> GetProperties()
+    {
+        var items = new Dictionary<object, DUPI>();
+        Dictionary<object, DUPI> outer = building;
+        building = items;
+        try
+        {
+            RegisterCalcers(items);
+            Populate(items);
+            RegisterChildren(items);
+            RegisterItems(items);
+            RegisterColumns(items);
+            CollectState(items);
+            CollectDependencies(items);
+            RegisterDependencies(items);
+            ApplyValues(items);
+            FillValues(items);
+            CollectItems(items);
+            CollectParameters(items);
+            PopulateParameters(items);
+            PopulateItems(items);
+            RegisterParameters(items);
+            RegisterComponents(items);
+            RegisterCalculators(items);
+            RegisterOutputs(items);
+            RegisterParts(items);
+            RegisterMembers(items);
+            RegisterDescriptors(items);
+            RegisterHandlers(items);
+            BuildDescriptors(items);
+            BuildOutputs(items);
+            BuildGrid(items);
+            CollectOutputItems(items);
+            AddRowItems(items);
+            AddColumns(items);
+            AddCalcers(items);
+            AddChildren(items);
+            AddDefaultElements(items);
+            AddDefaultProperties(items);
+            AddDesignMembers(items);
+            InitializeCells(items);
+            Initialize(items);
+            LoadState(items);
+            SaveState(items);
+            RestoreState(items);
+            ApplyState(items);
+            ApplyReferences(items);
+            CopyTo(items);
+            Register(items);
+            OnBuildComplete(items);
+            RegisterProperties(items);
+            ApplyOverrides(items);
+            __n7ad289ca917183da475b037a(items);
+            RegisterSections(items);
+            InitializeCalcers(items);
+            ApplyResults(items);
+            ApplyMetadata(items);
+            ApplyDesignLoads(items);
+            AddEntries(items);
+            RegisterNodes(items);
+            RegisterLayers(items);
+            RegisterFields(items);
+            PopulateEntries(items);
+            PopulateContents(items);
+            InitializeColumns(items);
+            FillProperties(items);
+            FillDataMap(items);
+            CollectParts(items);
+            CollectFieldMetadata(items);
+            BuildSections(items);
+            BuildNodes(items);
+            BuildItems(items);
+            AddSections(items);
+            AddRows(items);
+            AddPlotItems(items);
+            AddParagraphChildren(items);
+            AddDetailItems(items);
+            AddDependencies(items);
+            AddComponents(items);
+            AddCells(items);
+            AddCalcItems(items);
+        }
+        finally
+        {
+            building = outer;
+        }
+        return items.Values.ToList();
+    }
+
+    /// <summary>Adds an item to the dictionary being filled (keyed by the item's key).</summary>
+    private void AddToBuilding(DUPI item)
+    {
+        if (item == null)
+        {
+            return;
+        }
+        if (building == null)
+        {
+            building = new Dictionary<object, DUPI>();
+        }
+        object key = item is IKeyed keyed && keyed.Key != null ? keyed.Key : item;
+        building[key] = item;
+    }
+
+    internal void AddItem(DUPI item) => AddToBuilding(item);
+
+    internal void AddColumn(DUPI item) => AddToBuilding(item);
+
+    internal void AddCalcer(DUPI item) => AddToBuilding(item);
+
+    internal void AddProperty(DUPI item) => AddToBuilding(item);
+
+    internal void AddEditor(DUPI item) => AddToBuilding(item);
+
+    internal void AddView(DUPI item) => AddToBuilding(item);
+
+    internal void AddRow(DUPI item) => AddToBuilding(item);
+
+    internal void AddOutput(DUPI item) => AddToBuilding(item);
+
+    internal void AddOutputItem(DUPI item) => AddToBuilding(item);
+
+    internal void AddPart(DUPI item) => AddToBuilding(item);
+
+    internal void AddControl(DUPI item) => AddToBuilding(item);
+
+    internal void AddPropertyItem(DUPI item) => AddToBuilding(item);
+
+    internal void AddComponent(DUPI item) => AddToBuilding(item);
+
+    internal void AddDescriptor(DUPI item) => AddToBuilding(item);
+
+    internal void AddElement(DUPI item) => AddToBuilding(item);
+
+    internal void AddCell(DUPI item) => AddToBuilding(item);
+
+    internal void AddPropier(DUPI item) => AddToBuilding(item);
+
+    internal void atkd(DUPI item) => AddToBuilding(item);
+
+    internal void implant(DUPI item) => AddToBuilding(item);
+
+    internal void AddInput(DUPI item) => AddToBuilding(item);
+
+    internal void AssignInput(DUPI item) => AddToBuilding(item);
+
+    internal void AddChild(DUPI item) => AddToBuilding(item);
+
+    internal void Add(DUPI item) => AddToBuilding(item);
+
+    // Registration hooks: each subclass fills the dictionary through the one its file names.
+    protected virtual void RegisterCalcers(Dictionary<object, DUPI> items) { }
+    protected virtual void Populate(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterChildren(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterItems(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterColumns(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectState(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectDependencies(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterDependencies(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyValues(Dictionary<object, DUPI> items) { }
+    protected virtual void FillValues(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectItems(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectParameters(Dictionary<object, DUPI> items) { }
+    protected virtual void PopulateParameters(Dictionary<object, DUPI> items) { }
+    protected virtual void PopulateItems(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterParameters(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterComponents(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterCalculators(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterOutputs(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterParts(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterMembers(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterDescriptors(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterHandlers(Dictionary<object, DUPI> items) { }
+    protected virtual void BuildDescriptors(Dictionary<object, DUPI> items) { }
+    protected virtual void BuildOutputs(Dictionary<object, DUPI> items) { }
+    protected virtual void BuildGrid(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectOutputItems(Dictionary<object, DUPI> items) { }
+    protected virtual void AddRowItems(Dictionary<object, DUPI> items) { }
+    protected virtual void AddColumns(Dictionary<object, DUPI> items) { }
+    protected virtual void AddCalcers(Dictionary<object, DUPI> items) { }
+    protected virtual void AddChildren(Dictionary<object, DUPI> items) { }
+    protected virtual void AddDefaultElements(Dictionary<object, DUPI> items) { }
+    protected virtual void AddDefaultProperties(Dictionary<object, DUPI> items) { }
+    protected virtual void AddDesignMembers(Dictionary<object, DUPI> items) { }
+    protected virtual void InitializeCells(Dictionary<object, DUPI> items) { }
+    protected virtual void Initialize(Dictionary<object, DUPI> items) { }
+    protected virtual void LoadState(Dictionary<object, DUPI> items) { }
+    protected virtual void SaveState(Dictionary<object, DUPI> items) { }
+    protected virtual void RestoreState(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyState(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyReferences(Dictionary<object, DUPI> items) { }
+    protected virtual void CopyTo(Dictionary<object, DUPI> items) { }
+    protected virtual void Register(Dictionary<object, DUPI> items) { }
+    protected virtual void OnBuildComplete(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterProperties(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyOverrides(Dictionary<object, DUPI> items) { }
+    protected virtual void __n7ad289ca917183da475b037a(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterSections(Dictionary<object, DUPI> items) { }
+    protected virtual void InitializeCalcers(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyResults(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyMetadata(Dictionary<object, DUPI> items) { }
+    protected virtual void ApplyDesignLoads(Dictionary<object, DUPI> items) { }
+    protected virtual void AddEntries(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterNodes(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterLayers(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterFields(Dictionary<object, DUPI> items) { }
+    protected virtual void PopulateEntries(Dictionary<object, DUPI> items) { }
+    protected virtual void PopulateContents(Dictionary<object, DUPI> items) { }
+    protected virtual void InitializeColumns(Dictionary<object, DUPI> items) { }
+    protected virtual void FillProperties(Dictionary<object, DUPI> items) { }
+    protected virtual void FillDataMap(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectParts(Dictionary<object, DUPI> items) { }
+    protected virtual void CollectFieldMetadata(Dictionary<object, DUPI> items) { }
+    protected virtual void BuildSections(Dictionary<object, DUPI> items) { }
+    protected virtual void BuildNodes(Dictionary<object, DUPI> items) { }
+    protected virtual void BuildItems(Dictionary<object, DUPI> items) { }
+    protected virtual void AddSections(Dictionary<object, DUPI> items) { }
+    protected virtual void AddRows(Dictionary<object, DUPI> items) { }
+    protected virtual void AddPlotItems(Dictionary<object, DUPI> items) { }
+    protected virtual void AddParagraphChildren(Dictionary<object, DUPI> items) { }
+    protected virtual void AddDetailItems(Dictionary<object, DUPI> items) { }
+    protected virtual void AddDependencies(Dictionary<object, DUPI> items) { }
+    protected virtual void AddComponents(Dictionary<object, DUPI> items) { }
+    protected virtual void AddCells(Dictionary<object, DUPI> items) { }
+    protected virtual void AddCalcItems(Dictionary<object, DUPI> items) { }
     #endregion
 
     #region ICalcerHost

@@ -43,6 +43,8 @@ global using DesignParameterKey = CalcerKey;
 global using NodeKey = CalcerKey;
 global using CalcerColumn = CalcerKey;
 global using Conversion = CalcerKey;
+global using SourceToken = CalcerKey;
+global using ParserScope = CalcerKey;
 
 // Calculations of one key's value (ValueSourceBase): built with (owner, key, recalc, name), override TryEvaluate.
 global using dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd = ValueSourceBase;
@@ -162,6 +164,19 @@ global using UndoOwner = CalcerNode;
 global using ChangeEntry = CalcerNode;
 global using ValueOwner = CalcerNode;
 global using TrackedNode = CalcerNode;
+global using CalcContext = CalcerNode;
+global using ParseContext = CalcerNode;
+global using ParserToken = CalcerNode;
+
+// Named calculated objects (CalcerBase) under the names some files give their base.
+global using CalcerElement = CalcerBase;
+global using CalcerGroup = CalcerBase;
+global using AnnotationCalcerBase = CalcerBase;
+global using TrussCalcerBase = CalcerBase;
+global using OptionGroup = CalcerBase;
+global using FrameCalcerBase = CalcerBase;
+global using EvaluatedItem = CalcerBase;
+global using FieldBase = CalcerBase;
 
 // The context of one model's nodes: register and change history (CalcerContext).
 global using NodeRegistry = CalcerContext;
@@ -173,3 +188,23 @@ global using ItemKey = ResourceKey;
 
 // A term of a calculation sheet is one of its blocks.
 global using CalcerTerm = Assignment;
+
+// The property item type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the
+// names those overrides give it.
+global using CalcerBinding = Dialogs.DUPI;
+global using CalcerComponent = Dialogs.DUPI;
+global using CalcerDatum = Dialogs.DUPI;
+global using CalcerPropertySnap = Dialogs.DUPI;
+global using ColumnBinding = Dialogs.DUPI;
+global using DBProperty = Dialogs.DUPI;
+global using DependencyEntry = Dialogs.DUPI;
+global using FieldEntry = Dialogs.DUPI;
+global using IBindingEntry = Dialogs.DUPI;
+global using ICalcerColumn = Dialogs.DUPI;
+global using IDataItem = Dialogs.DUPI;
+global using IPropertyControl = Dialogs.DUPI;
+global using ISectionNode = Dialogs.DUPI;
+global using ItemRegistration = Dialogs.DUPI;
+global using PropertyInfoEntry = Dialogs.DUPI;
+global using PropertyState = Dialogs.DUPI;
+global using StoredValue = Dialogs.DUPI;

@@ -64,6 +64,12 @@ internal class CalcerNode
 
     internal CalcerContext Context => context;
 
+    /// <summary>The history of the model the node belongs to (its context).</summary>
+    internal CalcerContext GetHistory()
+    {
+        return context;
+    }
+
     internal CalcerNode GetOwnerNode()
     {
         return owner;

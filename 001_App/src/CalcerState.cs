@@ -17,6 +17,8 @@ internal sealed class CalcerState : IEquatable<CalcerState>
 
     internal AttributeCode Code { get; }
 
+    internal AttributeCode Attribute => Code;
+
     internal static IEnumerable<CalcerState> GetValues()
     {
         return Enum.GetValues(typeof(AttributeCode)).Cast<AttributeCode>().Select(v => new CalcerState(v)).ToArray();

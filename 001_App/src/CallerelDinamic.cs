@@ -405,7 +405,7 @@ internal sealed class SolidZoneCommand : ToolBase
     {
         return StringDecoder.GetString(994763342);
     }
-    internal override void Reset()
+    internal override void ResetCore()
     {
         items = null;
         points = [];
@@ -418,7 +418,7 @@ internal sealed class SolidZoneCommand : ToolBase
     /// Items are cached. Every state change sets items to null so that this method rebuilds them,
     /// including the point list once any point exists.
     /// </summary>
-    internal override IEnumerable<DUPI> BuildItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (items == null)
         {
@@ -441,7 +441,7 @@ internal sealed class SolidZoneCommand : ToolBase
     {
         return [ComEleSolidZone.AddNewSolidZone, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick];
     }
-    internal override bool CanExecute(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComEleSolidZone.AddNewSolidZone)
         {
@@ -453,7 +453,7 @@ internal sealed class SolidZoneCommand : ToolBase
 
         return false;
     }
-    internal override void PrepareCommand(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         if (state.GetCommand() == BuildingCommands.PointTwoD || state.GetCommand() == CommonCommandsDa.Ok || state.GetCommand() == CommonCommandsDa.Cancel || state.GetCommand() == CommonCommandsDa.RightClick)
         {
@@ -461,14 +461,14 @@ internal sealed class SolidZoneCommand : ToolBase
             state.SetKeepOpen(true);
         }
     }
-    internal override CommandResult Execute(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComEleSolidZone.AddNewSolidZone)
         {
             object parameter = state.GetCommandParameter();
             if (parameter is StoryInfo)
             {
-                Reset();
+                ResetCore();
                 // Both values start from the same capture, so Cancel before the first commit and a
                 // failed first commit pass the same value.
                 nrp = nrt().aubr(); nrq = nrp;

@@ -48,7 +48,7 @@ internal sealed class ChamferCommand : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetPropertyItems()
+    internal override IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (_items == null)
         {
@@ -73,7 +73,7 @@ internal sealed class ChamferCommand : ToolBase
         return  [ComChamfer.Chamfer,BuildingCommands.PointTwoD,CommonCommandsDa.Ok,CommonCommandsDa.Cancel];
     }
 
-    internal override bool CanExecute(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == ComChamfer.Chamfer && b.GetCommandParameter() is IEnumerable<object> ie && ie.Any())
         {
@@ -83,7 +83,7 @@ internal sealed class ChamferCommand : ToolBase
         return false;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState b)
+    internal override void UpdateCommandState(CommandState b)
     {
         if ((b.GetCommand() == ComChamfer.Chamfer && b.GetCommandParameter() is IEnumerable<object> ie && ie.Any()) || b.GetCommand() == BuildingCommands.PointTwoD || b.GetCommand() == CommonCommandsDa.Ok || b.GetCommand() == CommonCommandsDa.Cancel)
         {

@@ -39,9 +39,9 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
     /// <summary>
     /// Passes the inner item list through unchanged. The wrapper adds and removes no items.
     /// </summary>
-    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.__n668b7ea3cc3cb8d425f621e7()
+    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties()
     {
-        return this.inner.__n668b7ea3cc3cb8d425f621e7();
+        return this.inner.GetProperties();
     }
 
     internal event System.EventHandler<ItemsChangedArgs> changeProperties;

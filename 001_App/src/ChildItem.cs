@@ -1,6 +1,7 @@
 using System.Linq;
 using Aspose.Words;
 using Aspose.Words.Tables;
+using PrilaFens;
 
 internal sealed class ChildItem : NamedItem, System.IEquatable<ChildItem>
 {

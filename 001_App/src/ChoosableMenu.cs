@@ -222,7 +222,7 @@ internal sealed class MeasureDistanceCommands : ToolBase
         ResetTool();
     }
 
-    internal override IEnumerable<IPropertyItem> GetMenuItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (menuItems == null)
         {
@@ -250,7 +250,7 @@ internal sealed class MeasureDistanceCommands : ToolBase
         };
     }
 
-    internal override bool CanExecute(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         // Only Limits can start the tool. The other commands are handled once it is running.
         if (b.GetCommand() == ComLimits.Limits)

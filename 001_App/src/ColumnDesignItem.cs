@@ -5,17 +5,17 @@ using System.Windows;
 [Serializable]
 internal sealed partial class ColumnDesignItem : CalcItemBase
 {
-    internal ChildList<LiteralCalcer> Items;
+    internal CalcerList<LiteralCalcer> Items;
     /// <summary>
     /// Builds the item with every parameter's default stored as a literal, so each node holds a
     /// value before any editor reads it. Nodes never given a literal here are OffsetCell, BaseCell,
     /// MinimumCell and ManualFlag.
     /// </summary>
-    internal ColumnDesignItem(ChildList<CalcItemBase> b, AnnotationToolCommand e, string i, params ICalcerHost[] m) : base(b, e, i, m)
+    internal ColumnDesignItem(CalcerList<CalcItemBase> b, AnnotationToolCommand e, string i, params ICalcerHost[] m) : base(b, e, i, m)
     {
         // The child list is created before any literal is set, so it already exists when
         // WriteMaxSummary runs at the end of the constructor.
-        Items = new ChildList<LiteralCalcer>(this, false, GetContext());
+        Items = new CalcerList<LiteralCalcer>(this, false, GetContext());
         // The result cell is typed as CacheOptions, so its default is a CacheOptions value built
         // from LayoutKind.Default rather than a boxed number or flag.
         SetCalcerLiteral(ResultCell, false, new CacheOptions(LayoutKind.Default));

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using SectionRow = System.ValueTuple<string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, System.ValueTuple<string>>;
+using SectionRow = System.ValueTuple<string, string, int, SChord, string, double, string, System.ValueTuple<string>>;
 using Candidate = System.ValueTuple<double, System.Collections.Generic.List<System.ValueTuple<int, ColumnSection, double, string>>>;
 
 internal sealed partial class ColumnSectionOptimizer : CalcItemBase

@@ -40,7 +40,7 @@ internal sealed class ShearReinfScenario : ToolBase
     {
         return "AddNewShearReinf";
     }
-    internal override void ResetDefaults()
+    internal override void ResetCore()
     {
         _lenBorAlo.ValueDouble = 200;
         _cutWidFir.ValueDouble = 200;
@@ -67,7 +67,7 @@ internal sealed class ShearReinfScenario : ToolBase
         UpdatePropertyManager();
     }
 
-    internal override IEnumerable<ICommand> GetCommandBindings()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[] {
             ComEleShearReinf.AddNewShearReinf,
@@ -79,7 +79,7 @@ internal sealed class ShearReinfScenario : ToolBase
         };
     }
 
-    internal override IEnumerable<DUPI> GetPropertyItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (_vl == null)
         {
@@ -130,7 +130,7 @@ internal sealed class ShearReinfScenario : ToolBase
         return _vl;
     }
 
-    internal override bool CanExecute(CommandState mes)
+    internal override bool CanExecuteCommand(CommandState mes)
     {
         // Only the two start commands are accepted, and only when their parameter is a StoryInfo.
         if (mes.GetCommand() == ComEleShearReinf.AddNewShearReinf || mes.GetCommand() == ComEleShearReinf.AddNewStairBars)
@@ -142,7 +142,7 @@ internal sealed class ShearReinfScenario : ToolBase
         }
         return false;
     }
-    internal override void CommandIsIssued(CommandState mes)
+    internal override void UpdateCommandState(CommandState mes)
     {
         // Point, Ok, Cancel and right-click keep the tool open, so the user can go on picking
         // until the tool finishes.
@@ -153,11 +153,11 @@ internal sealed class ShearReinfScenario : ToolBase
         }
     }
 
-    internal override CommandResult HandleCommand(CommandState mes)
+    internal override CommandResult ExecuteCommand(CommandState mes)
     {
         if (mes.GetCommand() == ComEleShearReinf.AddNewShearReinf && mes.GetCommandParameter() is StoryInfo)
         {
-            ResetDefaults();
+            ResetCore();
             // The snapshot is taken before any point is picked, so Cancel undoes every
             // reinforcement added during this run of the command, not just the last one.
             _lastEleDesTyp = GetDocument().TakeSnapshot();
@@ -166,7 +166,7 @@ internal sealed class ShearReinfScenario : ToolBase
         }
         if (mes.GetCommand() == ComEleShearReinf.AddNewStairBars && mes.GetCommandParameter() is StoryInfo)
         {
-            ResetDefaults();
+            ResetCore();
             // The kind must be set after ResetDefaults, because ResetDefaults replaces
             // ReinfSettings with a new object that starts as ShearReinf.
             ReinfSettings.ReinfKindValue = new HatchMode(ReinfKind.StairBars);

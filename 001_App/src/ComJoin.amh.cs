@@ -17,14 +17,14 @@ sealed class JoinScenario : ToolBase {
         };
     }
 
-    internal override bool CanExecute(CommandState e) {
+    internal override bool CanExecuteCommand(CommandState e) {
         if (ReferenceEquals(e.GetCommand(), ComJoin.Join)) {
             return e.GetCommandParameter() is IEnumerable<object> enm && enm.Any();
         }
         return false;
     }
 
-    internal override void OnCanExecute(CommandState e) {
+    internal override void UpdateCommandState(CommandState e) {
         if (ReferenceEquals(e.GetCommand(), ComJoin.Join)) {
             e.SetEnabled(true);
             e.SetKeepOpen(true);
@@ -35,7 +35,7 @@ sealed class JoinScenario : ToolBase {
         return Math.Abs(b - e) < 1e-07;
     }
 
-    internal override CommandResult JoinWalls(CommandState e) {
+    internal override CommandResult ExecuteCommand(CommandState e) {
         if (!ReferenceEquals(e.GetCommand(), ComJoin.Join)) {
             return CommandResult.None;
         }

@@ -19,7 +19,7 @@ internal sealed class ScenarioIoCommands : ToolBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override IEnumerable<ICommand> EnumerateCommands()
+	internal override IEnumerable<ICommand> GetCommands()
 	{
 		return new ICommand[3]
 		{
@@ -29,7 +29,7 @@ internal sealed class ScenarioIoCommands : ToolBase
 		};
 	}
 
-	internal override bool CanRun(CommandState b)
+	internal override bool CanExecuteCommand(CommandState b)
 	{
 		ICommand command = b.GetCommand();
 		// Export and Clone share one rule: they run on a single entity, or on a selection where at
@@ -54,7 +54,7 @@ internal sealed class ScenarioIoCommands : ToolBase
 		return false;
 	}
 
-	internal override void __n87abeb5e30310f6b021c0c2d(CommandState b)
+	internal override void UpdateCommandState(CommandState b)
 	{
 		// All three commands are enabled and kept open whenever they are queried, independent of
 		// CanRun.
@@ -74,12 +74,12 @@ internal sealed class ConcreteCommands : ToolBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override IEnumerable<ICommand> EnumerateCommands()
+	internal override IEnumerable<ICommand> GetCommands()
 	{
 		return new ICommand[1] { global::BuildingDB.Commands.Scenarios.ComMaterial.BuildNewMaterialConcrete };
 	}
 
-	internal override bool CanRun(CommandState b)
+	internal override bool CanExecuteCommand(CommandState b)
 	{
 		if (b.GetCommand() == global::BuildingDB.Commands.Scenarios.ComMaterial.BuildNewMaterialConcrete)
 		{
@@ -88,7 +88,7 @@ internal sealed class ConcreteCommands : ToolBase
 		return false;
 	}
 
-	internal override void __n87abeb5e30310f6b021c0c2d(CommandState b)
+	internal override void UpdateCommandState(CommandState b)
 	{
 		if (b.GetCommand() == global::BuildingDB.Commands.Scenarios.ComMaterial.BuildNewMaterialConcrete)
 		{
@@ -97,7 +97,7 @@ internal sealed class ConcreteCommands : ToolBase
 		}
 	}
 
-	internal override CommandResult Execute(CommandState b)
+	internal override CommandResult ExecuteCommand(CommandState b)
 	{
 		if (b.GetCommand() == global::BuildingDB.Commands.Scenarios.ComMaterial.BuildNewMaterialConcrete)
 		{

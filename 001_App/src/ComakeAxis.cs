@@ -33,7 +33,7 @@ class ComakeAxis : ToolBase
     }
 
     //Выбор системы сетки, в которую будет добавлена ось
-    internal override void OnRefresh()
+    internal override void ResetCore()
     {
         cashTiPiUIPanels = null;
         ptcash = new List<ProfileSpec>();
@@ -59,10 +59,8 @@ class ComakeAxis : ToolBase
     }
 
     //Панели и кнопки для данного контекста
-    internal override IEnumerable<TiPiUIPanel> TiPiPanels
+    internal override IEnumerable<TiPiUIPanel> GetItems()
     {
-        get
-        {
             if (cashTiPiUIPanels==null)
             {
                 cashTiPiUIPanels= new List<TiPiUIPanel>();
@@ -93,18 +91,14 @@ class ComakeAxis : ToolBase
             }
             return cashTiPiUIPanels;
         }
-    }
     //Коллекция,управляющая доступностью кнопок
-    internal override IEnumerable<ICommand> spisCommand
+    internal override IEnumerable<ICommand> GetCommands()
     {
-        get
-        {
             return new ICommand[] { ComAddAxisPoly.AddAxisPoly, BuildingCommands.PointTwoD,
                 CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick };
         }
-    }
     //Вспомогательный метод управляющий доступностью команд
-    internal override bool _CheckAcceptСommand(CommandState dc_)
+    internal override bool CanExecuteCommand(CommandState dc_)
     {
         // Only AddAxisPoly with a StoryInfo parameter starts this tool.
         if (dc_.GetCommand() == ComAddAxisPoly.AddAxisPoly &&
@@ -113,7 +107,7 @@ class ComakeAxis : ToolBase
         else return false;
     }
     //Вспомогательный метод управляющий доступностью интерфейса
-    internal override void _AcceptСommand(CommandState dc_)
+    internal override void UpdateCommandState(CommandState dc_)
     {
         // Point input, Ok, Cancel and right click stay enabled and keep the tool open between
         // clicks.
@@ -127,7 +121,7 @@ class ComakeAxis : ToolBase
         }
     }
     //Метод обработки команд-их срабатывания,нажатия по кнопкам
-    internal override CommandResult OnExecuteCommand(CommandState dc_)
+    internal override CommandResult ExecuteCommand(CommandState dc_)
     {
         //Если выбрана кнопка создания оси
         if (dc_.GetCommand() == ComAddAxisPoly.AddAxisPoly)
@@ -136,7 +130,7 @@ class ComakeAxis : ToolBase
             {
                 // OnRefresh resets the picked points, the lines and the cached panels before the
                 // snapshot is taken.
-                OnRefresh();
+                ResetCore();
                 // Both snapshots start at the session's initial state. levelSnap is used by
                 // Cancel, and curGripInLevelSnap is the rollback point after a failed creation.
                 levelSnap = GetModel().TakeSnapshot();

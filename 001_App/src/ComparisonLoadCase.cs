@@ -75,7 +75,7 @@ internal sealed class ComparisonLoadCase : SerializedLoadCase
         NotifyChanged();
     }
 
-    protected override void RestoreState(Dictionary<object, Dialogs.IDesignItem> b)
+    protected override void RestoreState(Dictionary<object, Dialogs.DUPI> b)
     {
         base.RestoreState(b);
 

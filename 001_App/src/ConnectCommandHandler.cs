@@ -19,7 +19,7 @@ internal sealed class ConnectCommandHandler : ToolBase
 			global::BuildingDB.Commands.Scenarios.ComConnect.Connect
 		};
 	}
-	internal override bool CanExecute(CommandState state)
+	internal override bool CanExecuteCommand(CommandState state)
 	{
 		if (state.GetCommand() == global::BuildingDB.Commands.Scenarios.ComConnect.Connect)
 		{
@@ -39,7 +39,7 @@ internal sealed class ConnectCommandHandler : ToolBase
 			state.SetKeepOpen(true);
 		}
 	}
-	internal override CommandResult ExecuteConnect(CommandState state)
+	internal override CommandResult ExecuteCommand(CommandState state)
 	{
 		if (state.GetCommand() == global::BuildingDB.Commands.Scenarios.ComConnect.Connect)
 		{

@@ -294,7 +294,7 @@ internal sealed class ConstraintKind : ITagged
 		return copy;
 	}
 
-	internal override SceneObject __n28f0e48515e4cc2795f1ebed(devDept.Geometry.Segment2D segment, BuildingElement target)
+	internal override SceneObject CalculateOnSegment(devDept.Geometry.Segment2D segment, BuildingElement target)
 	{
 		ConstraintKind copy;
 		int startIndex, endIndex;

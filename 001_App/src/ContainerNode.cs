@@ -29,7 +29,7 @@ internal class ContainerNode : RenderOptions, IDatabaseItem
         this.SetCalcerLiteral(RenderOptions.NewPageKey, false, true);
         this.SetCalcerLiteral(NumberingTypeProperty, false, new NumberingValue(NumberingType_Enum.Number));
         this.SetCalcerLiteral(CustomTextProperty, false, StringDecoder.GetString(994697604));
-        this.SetCalcerLiteral(RenderOptions.StyleKey, false, ((TextStyle)null));
+        this.SetCalcerLiteral(RenderOptions.StyleKey, false, ((TextStyleCalcer)null));
         this.ChildItems = new ContainerElement(this, command, false, true, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994697631)), StringDecoder.GetString(994697648), StringDecoder.GetString(994697648), StringDecoder.GetString(994697303), (ValueTuple<Boolean, Byte, Byte, Byte, Byte>?)null));
         // The node is registered in the command's source table only after its defaults and child
         // list exist.
@@ -178,7 +178,7 @@ internal class ContainerNode : RenderOptions, IDatabaseItem
         Boolean newPage = this.GetValue(RenderOptions.NewPageKey);
         NumberingType_Enum numberingType = this.GetValue(NumberingTypeProperty);
         String customText = this.GetValue(CustomTextProperty);
-        TextStyle style = ((TextStyle)this.GetValue(RenderOptions.StyleKey));
+        TextStyleCalcer style = ((TextStyleCalcer)this.GetValue(RenderOptions.StyleKey));
         // Field order is label, item count, numbered, show number, new page, numbering type as an
         // int, custom text, style values.
         return (label, itemCount, numbered, showNumber, newPage, (Int32)numberingType, customText, (style.ReadStyleValues()));
@@ -191,7 +191,7 @@ internal class ContainerNode : RenderOptions, IDatabaseItem
         Boolean numbered = this.GetValue(RenderOptions.NumberedKey);
         Boolean showNumber = this.GetValue(ShowNumberProperty);
         Boolean newPage = this.GetValue(RenderOptions.NewPageKey);
-        TextStyle style = (TextStyle)this.GetValue(RenderOptions.StyleKey);
+        TextStyleCalcer style = (TextStyleCalcer)this.GetValue(RenderOptions.StyleKey);
         if (style != null)
         {
             // A style set on this node starts a new context for itself and its children; with no

@@ -129,7 +129,7 @@ internal sealed class ContourGroup : SceneObject
 		base.AttachTo(target);
 	}
 
-	protected override void CopyTo(Dictionary<object, Dialogs.CloneInfo> map)
+	protected override void CopyTo(Dictionary<object, Dialogs.DUPI> map)
 	{
 		base.CopyTo(map);
 	}

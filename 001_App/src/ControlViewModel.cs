@@ -418,7 +418,7 @@ sealed class ActionItem : ItemBase, IActionProvider, IDisplayable, IItem
         return _Descriptor.Description;
     }
 
-    string IDisplayable.GetCategoryText()
+    string IDisplayable.GetCategory()
     {
         return _Descriptor.GetCategory();
     }

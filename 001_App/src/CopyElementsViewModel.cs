@@ -31,7 +31,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
     }
 
     public override string ToString() => StringDecoder.GetString(994774269);
-    internal override void Reset() {
+    internal override void ResetCore() {
         _Items = null;
         _Diri = null;
         BrandItemX.ValueDouble = 0.0;
@@ -39,7 +39,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         Scene = new TipStoryProvider(null);
         UpdateUI();
     }
-    internal override IEnumerable<DUPI> GetCommands() {
+    internal override IEnumerable<DUPI> GetItems() {
         HashSet<BuildingElement> HQS = new HashSet<BuildingElement>();
         // Candidate storeys are the element-rule targets, taken by descending index, plus the
         // drawing's containers. The HashSet drops any element that appears in both.
@@ -69,7 +69,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         return _Items;
     }
 
-    internal override IEnumerable<ICommand> GetCommandBindings() {
+    internal override IEnumerable<ICommand> GetCommands() {
         return new ICommand[] { ComCopyToStory.CopyToStory, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel };
     }
 
@@ -77,7 +77,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
     /// Only CopyToStory with a non-empty parameter can start the tool. Every other command is
     /// refused here.
     /// </summary>
-    internal override bool CanExecute(CommandState par) {
+    internal override bool CanExecuteCommand(CommandState par) {
         if (par.GetCommand() == ComCopyToStory.CopyToStory) {
             var vcr = par.GetCommandParameter() as IEnumerable<object>;
             if (vcr != null && vcr.Any()) {
@@ -87,7 +87,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         return false;
     }
 
-    internal override void HandleUI(CommandState par) {
+    internal override void UpdateCommandState(CommandState par) {
         bool isCopy = false;
         if (par.GetCommand() == ComCopyToStory.CopyToStory) {
             var vcr = par.GetCommandParameter() as IEnumerable<object>;
@@ -103,13 +103,13 @@ internal sealed class CopyElementsViewModel : ToolBase {
         }
     }
 
-    internal override CommandResult Execute(CommandState par) {
+    internal override CommandResult ExecuteCommand(CommandState par) {
         if (par.GetCommand() == ComCopyToStory.CopyToStory) {
             var vcr = par.GetCommandParameter() as IEnumerable<object>;
             if (vcr != null && vcr.Any()) {
                 // A new selection discards any pending start point and offset before the backup is
                 // taken. Cancel therefore returns to the state from this moment.
-                Reset();
+                ResetCore();
                 _BackUpTipping = GetUserInterface().ToBackUp();
                 // The selection is copied into an array so later changes to the passed sequence
                 // cannot alter what gets copied.

@@ -32,7 +32,7 @@ internal sealed class CopyPasteAssignHandler : ToolBase
         };
     }
 
-    internal override bool CanRunCommand(CommandState e)
+    internal override bool CanExecuteCommand(CommandState e)
     {
         if (e.GetCommand() == ComCopyPastAssign.CopyAssign)
         {
@@ -71,7 +71,7 @@ internal sealed class CopyPasteAssignHandler : ToolBase
         return false;
     }
 
-    internal override void OnCanRun(CommandState e)
+    internal override void UpdateCommandState(CommandState e)
     {
         if (e.GetCommand() == ComCopyPastAssign.CopyAssign || e.GetCommand() == ComCopyPastAssign.PastAssign)
         {

@@ -40,7 +40,7 @@ internal sealed class CopyPlacementTool : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<Dialogs.DUPI> BuildPropertyItems()
+    internal override IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (propertyItems == null)
         {
@@ -88,7 +88,7 @@ internal sealed class CopyPlacementTool : ToolBase
         return false;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState b)
+    internal override void UpdateCommandState(CommandState b)
     {
         // Copy counts here only with a non-empty selection. Point, Ok and Cancel are always
         // enabled and keep the tool open.

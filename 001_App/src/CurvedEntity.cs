@@ -221,7 +221,7 @@ internal sealed class CurvedEntity : CalcElementBase
         return dx * dx * ix / 3 + (ex - dx) * (dx * ix / 2);
     }
 
-    internal override ProfileItem CreateSeriesInfo()
+    internal override ProfileItem CreateMeasurement()
     {
         string e = GetCaption();
         // A non-empty custom caption takes the place of the default caption.

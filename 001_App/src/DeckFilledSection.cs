@@ -102,7 +102,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
     internal AlignmentProperty CreateMemberList() {
         return AlignmentProperty.CreateAligned(FlagLiteral, FlagLiteral, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
-    internal override System.Collections.Generic.IEnumerable<PropertyBag> GetOutputs(Dialogs.ICalcerHost host) {
+    internal override System.Collections.Generic.IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost host) {
         ValuePair values = new ValuePair(host, this);
         dynamic sourceValue;
         // The result is all or nothing. If any source or input value is missing, an empty array is
@@ -169,7 +169,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
         }
         double height = heightValue;
         // Base outputs come first and this section's bag is appended last.
-        System.Collections.Generic.List<PropertyBag> results = new System.Collections.Generic.List<PropertyBag>(base.GetOutputs(host));
+        System.Collections.Generic.List<PropertyBag> results = new System.Collections.Generic.List<PropertyBag>(base.GetExtraItems(host));
         // Carries the thickness and the thickness-times-height product together with the source
         // name.
         PropertyBag output = new PropertyBag(StringDecoder.GetString(994821724), thickness, thickness * height, new System.ValueTuple<string, string>[]{new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new System.ValueTuple<string, string>(StringDecoder.GetString(994796004), source.GetName())});

@@ -441,7 +441,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     /// Builds the shaded shape shown for the result. It reads the inputs from the building model
     /// rather than from a host environment, so it has no empty-result path.
     /// </summary>
-    internal override ProfileItem BuildResultRecord()
+    internal override ProfileItem CreateMeasurement()
     {
         var tdesc = this.GetCaption();
         string userTitle = this.atkf();

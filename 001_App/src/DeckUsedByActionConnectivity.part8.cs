@@ -4,6 +4,7 @@ using System.Windows.Input;
 using BuildingDB.Commands.Scenarios;
 using DaDB.UI.Commands;
 using Dialogs;
+using PrilaFens;
 
 /// <summary>
 /// Two-point picking tool: the first point is stored, the second creates a frame and its label,
@@ -37,7 +38,7 @@ State = new DefaultPageSetup();
 nrw();
 }
 
-internal override IEnumerable<DUPI> GetUiItems()
+internal override IEnumerable<DUPI> GetItems()
 {
 if (uiItems == null)
 {
@@ -65,7 +66,7 @@ CommonCommandsDa.RightClick
 };
 }
 
-internal override bool CanHandle(CommandState command)
+internal override bool CanExecuteCommand(CommandState command)
 {
 if (command.GetCommand() == ComLevelSlop.AddNewLevelSlop && command.GetCommandParameter() is StoryInfo)
 {
@@ -74,7 +75,7 @@ return true;
 return false;
 }
 
-internal override void __n87abeb5e30310f6b021c0c2d(CommandState command)
+internal override void UpdateCommandState(CommandState command)
 {
 // Keep-open leaves the tool active after each pick or button.
 if (command.GetCommand() == BuildingCommands.PointTwoD || command.GetCommand() == CommonCommandsDa.Ok || command.GetCommand() == CommonCommandsDa.Cancel || command.GetCommand() == CommonCommandsDa.RightClick)
@@ -84,7 +85,7 @@ command.SetKeepOpen(true);
 }
 }
 
-internal override CommandResult Execute(CommandState command)
+internal override CommandResult ExecuteCommand(CommandState command)
 {
 if (command.GetCommand() == ComLevelSlop.AddNewLevelSlop && command.GetCommandParameter() is StoryInfo)
 {

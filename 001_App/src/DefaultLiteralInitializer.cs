@@ -8,7 +8,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     /// These are the child rows of this item. The constructor always sets this collection, and the
     /// row table in BuildRowQuery shows its contents.
     /// </summary>
-    internal OwnedCollection<ColumnItem>
+    internal CalcerList<ColumnItem>
         Children;
 
     /// <summary>
@@ -16,7 +16,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     /// has to exist before the selection call.
     /// </summary>
     internal DefaultLiteralInitializer(
-        OwnedCollection<CalcItemBase>
+        CalcerList<CalcItemBase>
             owner,
         AnnotationToolCommand command,
         string name,
@@ -27,7 +27,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         // Children has to exist before anything below runs. ApplyLastSelection and BuildRowQuery
         // both work on this collection. It is owned by this item and built with the same edit
         // context that the field editors use.
-        Children = new OwnedCollection<
+        Children = new CalcerList<
             ColumnItem
         >(this, false, GetEditContext());
         // Defaults for every stored input. Each call passes false as its second argument. The
@@ -971,7 +971,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     /// Registers every editor the settings panel shows. The panel can only show an editor added
     /// here, so a new field or flag also needs its own AddEditor call.
     /// </summary>
-    protected override void Populate(Dictionary<object, Dialogs.IEditorItem> items)
+    protected override void Populate(Dictionary<object, Dialogs.DUPI> items)
     {
         // The base editors go in first, and this item's editors are added after them.
         base.Populate(items);

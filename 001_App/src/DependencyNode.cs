@@ -11,7 +11,7 @@ internal abstract class DependencyNode : INodeVisitor
     protected ulong stateBits;
     private ValueTuple<DependencyNode, int>[] serializedDependents;
     [NonSerialized]
-    private CountedSet<DependencyNode> dependents;
+    private UndoableMultiset<DependencyNode> dependents;
     [NonSerialized]
     internal Dictionary<object, WeakReference> weakReferences;
     private bool hadWeakReferences;
@@ -75,7 +75,7 @@ internal abstract class DependencyNode : INodeVisitor
     [OnDeserialized]
     private void OnDeserialized(StreamingContext streamingContext)
     {
-        dependents = new CountedSet<DependencyNode>(context);
+        dependents = new UndoableMultiset<DependencyNode>(context);
         if (serializedDependents != null)
             dependents.AddRange(serializedDependents);
         if (hadWeakReferences)

@@ -14,7 +14,7 @@ internal abstract class DependencySource : TrackedNode
   /// </summary>
   private ValueTuple<DependencyLink, int>[] serializedDependents;
   [NonSerialized]
-  private CountedSet<DependencyLink> dependents;
+  private UndoableMultiset<DependencyLink> dependents;
 
   internal DependencySource(
     TrackedNode owner,
@@ -43,7 +43,7 @@ internal abstract class DependencySource : TrackedNode
   {
     if (this.serializedDependents == null)
       return;
-    this.dependents = new CountedSet<DependencyLink>(this.GetContext());
+    this.dependents = new UndoableMultiset<DependencyLink>(this.GetContext());
     this.dependents.AddRange(this.serializedDependents);
   }
 
@@ -79,7 +79,7 @@ internal abstract class DependencySource : TrackedNode
     if (dependent == null)
       return true;
     if (this.dependents == null)
-      this.dependents = new CountedSet<DependencyLink>(this.GetContext());
+      this.dependents = new UndoableMultiset<DependencyLink>(this.GetContext());
     this.dependents.Add(dependent, true);
     return true;
   }
@@ -89,7 +89,7 @@ internal abstract class DependencySource : TrackedNode
     if (dependent == null)
       return true;
     if (this.dependents == null)
-      this.dependents = new CountedSet<DependencyLink>(this.GetContext());
+      this.dependents = new UndoableMultiset<DependencyLink>(this.GetContext());
     this.dependents.Remove(dependent);
     return true;
   }

@@ -74,7 +74,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	internal DoublePropertyItem CreateBeamDepthItem() => DoublePropertyItem.GetOrCreate(BeamDepthLimit, BeamDepthLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
 	internal AlignmentProperty CreateShearItem() => AlignmentProperty.rwy(IsCompositeFlag, IsCompositeFlag, this, false, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
-	internal override IEnumerable<PropertyBag> GetDesignItems(Dialogs.ICalcerHost b)
+	internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost b)
 	{
 		var c = new ValuePair(b, this);
 		object d, f;
@@ -133,7 +133,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		double aa = (dynamic)z;
 		// Base items come first and this element's bag is appended after them, so callers see
 		// inherited entries before this one.
-		var ab = new List<PropertyBag>(base.GetDesignItems(b));
+		var ab = new List<PropertyBag>(base.GetExtraItems(b));
 		// The bag carries that quantity and its product with the shape's height: 0.06 with height
 		// 4 gives 0.24.
 		var ac = new PropertyBag(StringDecoder.GetString(994821724), s, s * aa, new ValueTuple<string, string>[] { new ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new ValueTuple<string, string>(StringDecoder.GetString(994796004), i.__n8cdb06f69e5e6d68c21a84f8()) });

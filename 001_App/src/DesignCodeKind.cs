@@ -168,7 +168,7 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     /// whether or not the constructor gave it a value. CountKey and the floor, option, axis and
     /// factor rows are therefore requested in both modes.
     /// </summary>
-    protected override void ApplyMetadata(Dictionary<object, Dialogs.PropertyEntry> b) {
+    protected override void ApplyMetadata(Dictionary<object, Dialogs.DUPI> b) {
         base.ApplyMetadata(b);
         AddItem(CreateDesignTypeItem());
         AddItem(CreateColumnSectionItem());

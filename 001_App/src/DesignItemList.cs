@@ -8,14 +8,14 @@ using System.Collections.Generic;
 [Serializable]
 internal sealed class DesignItemList : GridRow
 {
-    internal ChildCollection<ResultTable> Rows;
+    internal CalcerList<ResultTable> Rows;
 
     internal DesignItemList(CalcerNode owner, AnnotationToolCommand command, ArcModel model, string name, bool flag, AggregateMode mode, params (ZCoordinateKey key, RowValue value)[] rows)
         : base(owner, command, model, name, flag, mode, Array.Empty<ICalcerHost>())
     {
         // Rows must exist before the loop below, because each table is constructed with Rows as
         // its parent.
-        Rows = new ChildCollection<ResultTable>(this, false, GetContext());
+        Rows = new CalcerList<ResultTable>(this, false, GetContext());
         foreach ((ZCoordinateKey key, RowValue value) row in rows)
         {
             // The new table is not kept here. It is reached only through Rows.

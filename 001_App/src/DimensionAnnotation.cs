@@ -68,7 +68,7 @@ internal sealed class DimensionAnnotation : EntityBase2
             bandWidth == other.bandWidth && bandOffset == other.bandOffset && isMarked == other.isMarked;
     }
 
-    internal override (IEnumerable<Entity> ents, IEnumerable<Entity> labelEnts, IEnumerable<Label> labels, IEnumerable<Label> elabels) BuildGraphics(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity> ents, IEnumerable<Entity> labelEnts, IEnumerable<Label> labels, IEnumerable<Label> elabels) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         var ents = new List<Entity>();
         var ls = new Dictionary<int, IEnumerable<Entity>>();

@@ -18,7 +18,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
 {
     private TypedValueNode Context;
 
-    internal DoublePropertyItem(object b, TypedValueNode e, Dialogs.ICalcerHost i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, Dialogs.DDDADGPUFT dx = null, bool dy = false)
+    internal DoublePropertyItem(object b, TypedValueNode e, Dialogs.ICalcerHost i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, Dialogs.ICalcResolver dx = null, bool dy = false)
         : base(b, e, i, m, p, r, s, x, y, z, @as, by, da, df, @do, dx, dy)
     {
         Context = e;
@@ -30,7 +30,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
 
     string IDoubleForUI.Suffix => Suffix;
 
-    public string Suffix => ResultCache.GetOrCompute(Context).aymn();
+    public string Suffix => ResultCache.GetOrCompute(Context).GetName();
 
     string Dialogs.IValueEditor.ValueString
     {
@@ -72,7 +72,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
             }
             // Parses the text with the node's unit result and stores it as a literal (flag false),
             // not as a formula.
-            double num = ResultCache.GetOrCompute(Context).ayml(value);
+            double num = ResultCache.GetOrCompute(Context).EvaluateText(value);
             rwm.SetCalcerLiteral(rxa(), false, (object)num);
             // Unless rww is set, records an entry naming this row's header and then calls aube.
             if (!rww)
@@ -88,7 +88,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// </summary>
     internal double GetValue()
     {
-        return ResultCache.GetOrCompute(Context).ayml(ValueString);
+        return ResultCache.GetOrCompute(Context).EvaluateText(ValueString);
     }
 
     string IDoubleForUI.ValueWithSuffix
@@ -146,7 +146,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// references let cached items be collected. A collected entry is replaced. dy and dx are
     /// passed in swapped order to match the constructor's parameters.
     /// </summary>
-    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do, bool dx, Dialogs.DDDADGPUFT dy)
+    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do, bool dx, Dialogs.ICalcResolver dy)
     {
         CacheKey cacheKey = new CacheKey(b, e, i);
 
@@ -210,7 +210,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(rxa(), other.rxa())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetDescriptor(), ((Dialogs.IDisplayable)other).GetDescriptor())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetHeader(), ((Dialogs.IDisplayable)other).GetHeader())
-            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).__n8b210e5cabafd77d918ef9a6(), ((Dialogs.IDisplayable)other).__n8b210e5cabafd77d918ef9a6())
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetDisplayName(), ((Dialogs.IDisplayable)other).GetDisplayName())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(rxf(), other.rxf());
     }
 

@@ -9,8 +9,8 @@ using System.Runtime.CompilerServices;
 [Serializable]
 internal abstract class DualSectionLayer : DimensionLayer
 {
-    internal readonly ChildCollection<CommandDescriptor> PrimarySections;
-    internal readonly ChildCollection<CommandDescriptor> SecondarySections;
+    internal readonly CalcerList<CommandDescriptor> PrimarySections;
+    internal readonly CalcerList<CommandDescriptor> SecondarySections;
 
     protected abstract void LoadPrimarySections(IEnumerable items);
 
@@ -24,8 +24,8 @@ internal abstract class DualSectionLayer : DimensionLayer
     {
         // Both collections are created with the same settings. Only the load command set on each
         // list tells them apart.
-        PrimarySections = new ChildCollection<CommandDescriptor>(this, true, GetContext());
-        SecondarySections = new ChildCollection<CommandDescriptor>(this, true, GetContext());
+        PrimarySections = new CalcerList<CommandDescriptor>(this, true, GetContext());
+        SecondarySections = new CalcerList<CommandDescriptor>(this, true, GetContext());
     }
 
     protected override void BuildDescriptors(Dictionary<Object, Dialogs.IDescriptor> dict)

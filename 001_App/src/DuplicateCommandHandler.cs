@@ -23,9 +23,9 @@ internal sealed class DuplicateCommandHandler : ToolBase
     }
     public override string ToString() { return StringDecoder.GetString(994774186); }
 
-    internal override IEnumerable<ICommand> Commands { get { return new ICommand[] { BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate }; } }
+    internal override IEnumerable<ICommand> GetCommands() { return new ICommand[] { BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate }; }
 
-    internal override bool CanExecute(CommandState IDProperty)
+    internal override bool CanExecuteCommand(CommandState IDProperty)
     {
         if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
         {
@@ -49,7 +49,7 @@ internal sealed class DuplicateCommandHandler : ToolBase
         return false;
     }
 
-    internal override void SetSettingsToCommand(CommandState IDProperty)
+    internal override void UpdateCommandState(CommandState IDProperty)
     {
         if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
         {

@@ -43,7 +43,7 @@ internal sealed class ElementCommandHandler : ToolBase
         , MelteRen.UI.Commands.CommonCommandsDa.Cancel, MelteRen.UI.Commands.CommonCommandsDa.RightClick
         ];
 
-    internal override IEnumerable<DUPI> GetMenuItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         // The panel items are built once and reused until _pr is set back to null.
         if (this._pr is null)
@@ -60,7 +60,7 @@ internal sealed class ElementCommandHandler : ToolBase
     }
 
     #region Methods
-    internal override bool CanExecute(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
 
         // The command is accepted only when its parameter is a non-empty sequence whose first item
@@ -73,7 +73,7 @@ internal sealed class ElementCommandHandler : ToolBase
         return false;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState b)
+    internal override void UpdateCommandState(CommandState b)
     {
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD)
         {
@@ -97,7 +97,7 @@ internal sealed class ElementCommandHandler : ToolBase
             b.SetKeepOpen(true);
         }
     }
-    internal override CommandResult Execute(CommandState b)
+    internal override CommandResult ExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.ComConvertToMat.ConvertToMat)
         {

@@ -71,7 +71,7 @@ internal sealed class ElementPlacementTool : ToolBase
     this.UpdateProperties();
   }
 
-  internal override IEnumerable<ICommand> Commands()
+  internal override IEnumerable<ICommand> GetCommands()
   {
     return new ICommand[5]
     {
@@ -83,7 +83,7 @@ internal sealed class ElementPlacementTool : ToolBase
     };
   }
 
-  internal override IEnumerable<IPropertyItem> PropertyItemsList()
+  internal override IEnumerable<IPropertyItem> GetItems()
   {
     // Items are built once and cached until ResetState or a placement clears them.
     if (this.propertyItems == null)
@@ -105,12 +105,12 @@ internal sealed class ElementPlacementTool : ToolBase
     return this.propertyItems;
   }
 
-  internal override bool CanHandle(CommandState state)
+  internal override bool CanExecuteCommand(CommandState state)
   {
     return state.GetCommand() == ComEleColumn.AddNewColumnMagic && state.GetCommandParameter() is StoryInfo;
   }
 
-  internal override void PreviewCommand(CommandState state)
+  internal override void UpdateCommandState(CommandState state)
   {
     // Only mouse, Ok, Cancel and right-click are enabled and keep the tool open. Other commands
     // are left unchanged.
@@ -120,7 +120,7 @@ internal sealed class ElementPlacementTool : ToolBase
     state.SetKeepOpen(true);
   }
 
-  internal override CommandResult HandleCommand(CommandState state)
+  internal override CommandResult ExecuteCommand(CommandState state)
   {
     if (state.GetCommand() == ComEleColumn.AddNewColumnMagic && state.GetCommandParameter() is StoryInfo)
     {

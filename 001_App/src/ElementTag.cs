@@ -148,7 +148,7 @@ internal sealed class ElementTag : ICalcerMetadata, IComparable, ItemId
         }
     }
 
-    ResourceKey ItemId.BuildIdentity()
+    ResourceKey ItemId.GetOwnerKey()
     {
         return BuildIdentity();
     }
@@ -206,7 +206,7 @@ internal sealed class ElementTag : ICalcerMetadata, IComparable, ItemId
         }
     }
 
-    string ItemId.FormatIdentity()
+    string ItemId.GetLabel()
     {
         return FormatIdentity();
     }

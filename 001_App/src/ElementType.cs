@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using D.B.DB;
 
 /// <summary>
 /// Wraps one ElementKind. Equality, hashing and ordering depend only on Kind, so two instances of
@@ -26,89 +25,89 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 		switch (Kind)
 		{
 			case ElementKind.Node:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234035), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234035), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Beam:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281055819), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281055819), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Column:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281047274), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281047274), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Brace:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234048), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234048), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.FrameArc:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234028), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234028), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Floor:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281068885), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281068885), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.WallStruct:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234012), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234012), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.WallArch:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281233995), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281233995), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.WallArchPartition:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234363), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234363), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Ramp:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234322), string.Empty, string.Empty, null));
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234322), string.Empty, string.Empty, null));
 
 			case ElementKind.Stair:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234331),
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234331),
 					string.Empty,
 					string.Empty, null));
 
 			case ElementKind.DesignStripA:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234311), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234311), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.DesignStripB:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234430), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234430), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Elevator:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1280880125), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1280880125), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Soil:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1280990230), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1280990230), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.MatFoundation:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234385), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234385), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.StripFoundationA:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234376), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234376), string.Empty,
 					string.Empty, null));
 
 			// Uses the same label string as StripFoundationA, so only the identifier from GetId
 			// tells the two apart.
 			case ElementKind.StripFoundationB:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234376), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234376), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.Pile:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281078420), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281078420), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.BasePlate:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234237), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234237), string.Empty,
 					string.Empty, null));
 
 			case ElementKind.ShearReinforcement:
-				return ItemFactory.hcl(new ItemDetails(GetId(), StringTable.chi(-1281234224), string.Empty,
+				return LanguageResolver.GetTitle(new ItemDetails(GetId(), StringTable.chi(-1281234224), string.Empty,
 					string.Empty, null));
 
 			default:
@@ -146,96 +145,96 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 		{
 			case ElementKind.Node:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0xff, 0x37,
+					LanguageResolver.GetColor(GetId(), (0xff, 0xff, 0x37,
 						0x00));
 
 			case ElementKind.Beam:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x00, 0x00,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x00, 0x00,
 						0xff));
 
 			case ElementKind.Column:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0xff, 0x00,
+					LanguageResolver.GetColor(GetId(), (0xff, 0xff, 0x00,
 						0x00));
 
 			case ElementKind.Brace:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x00, 0xff,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x00, 0xff,
 						0x00));
 
 			// Same colour as Brace.
 			case ElementKind.FrameArc:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x00, 0xff,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x00, 0xff,
 						0x00));
 
 			case ElementKind.Floor:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x21, 0x67,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x21, 0x67,
 						0xff));
 
 			case ElementKind.WallStruct:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0xb4, 0xb4,
+					LanguageResolver.GetColor(GetId(), (0xff, 0xb4, 0xb4,
 						0xb4));
 
 			case ElementKind.WallArch:
 				return
-					ItemFactory.hcn(GetId(), (0xaa, 0xff, 0x69,
+					LanguageResolver.GetColor(GetId(), (0xaa, 0xff, 0x69,
 						0x00));
 
 			case ElementKind.WallArchPartition:
 				return
-					ItemFactory.hcn(GetId(), (0xaa, 0x8c, 0x14,
+					LanguageResolver.GetColor(GetId(), (0xaa, 0x8c, 0x14,
 						0xff));
 
 			case ElementKind.Ramp:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x82, 0xff,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x82, 0xff,
 						0x50));
 
 			case ElementKind.Stair:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0xff, 0x75,
+					LanguageResolver.GetColor(GetId(), (0xff, 0xff, 0x75,
 						0x87));
 
 			case ElementKind.DesignStripA:
-				return ItemFactory.hcn(GetId(), (0xc8, 0xff, 0x00, 0x00));
+				return LanguageResolver.GetColor(GetId(), (0xc8, 0xff, 0x00, 0x00));
 
 			case ElementKind.DesignStripB:
-				return ItemFactory.hcn(GetId(), (0xc8, 0x00, 0x00, 0xff));
+				return LanguageResolver.GetColor(GetId(), (0xc8, 0x00, 0x00, 0xff));
 
 			case ElementKind.Elevator:
 				return
-					ItemFactory.hcn(GetId(), (0x50, 0x00, 0x00,
+					LanguageResolver.GetColor(GetId(), (0x50, 0x00, 0x00,
 						0xfa));
 
 			case ElementKind.Soil:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x00, 0xbb,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x00, 0xbb,
 						0x0e));
 
 			case ElementKind.MatFoundation:
 				return
-					ItemFactory.hcn(GetId(), (0xff, 0x34, 0xdc,
+					LanguageResolver.GetColor(GetId(), (0xff, 0x34, 0xdc,
 						0x30));
 
 			case ElementKind.StripFoundationA:
-				return ItemFactory.hcn(GetId(), (0xb4, 0xdc, 0x00, 0x19));
+				return LanguageResolver.GetColor(GetId(), (0xb4, 0xdc, 0x00, 0x19));
 
 			case ElementKind.StripFoundationB:
-				return ItemFactory.hcn(GetId(), (0xb4, 0x0f, 0x23, 0xdb));
+				return LanguageResolver.GetColor(GetId(), (0xb4, 0x0f, 0x23, 0xdb));
 
 			case ElementKind.Pile:
-				return ItemFactory.hcn(GetId(), (0xff, 0x7f, 0x00, 0x00));
+				return LanguageResolver.GetColor(GetId(), (0xff, 0x7f, 0x00, 0x00));
 
 			case ElementKind.BasePlate:
-				return ItemFactory.hcn(GetId(), (0xff, 0x3f, 0xb2, 0xff));
+				return LanguageResolver.GetColor(GetId(), (0xff, 0x3f, 0xb2, 0xff));
 
 			case ElementKind.ShearReinforcement:
 				// Same colour as BasePlate.
-				return ItemFactory.hcn(GetId(), (0xff, 0x3f, 0xb2, 0xff));
+				return LanguageResolver.GetColor(GetId(), (0xff, 0x3f, 0xb2, 0xff));
 
 			default:
 				return null;

@@ -59,6 +59,17 @@ internal class EmptyDataSource : ICalcerHost
         return TryGetValue2(key, out value);
     }
 
+    // The same read under the names the files give it.
+    internal bool TryGetValue(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal bool GetValue(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal bool TryResolve(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal bool TryLookup(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal bool ReadValue(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal bool TryRead(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal bool TryEvaluate(CalcerKey key, out object value) => TryGetValue2(key, out value);
+    internal dynamic Resolve(CalcerKey key) => GetValue(key);
+    internal dynamic Get(CalcerKey key) => GetValue(key);
+
     public object GetValue(CalcerKey key)
     {
         TryGetValue2(key, out object value);

@@ -22,9 +22,10 @@ internal sealed class ExpectedNamed : IEquatable<ExpectedNamed>
         return Enum.GetValues(typeof(NamedKind)).Cast<NamedKind>().Select(v => new ExpectedNamed(v)).ToArray();
     }
 
-    internal NamedKind GetKind()
+    /// <summary>The kind's name, as the equation filters compare it.</summary>
+    internal string GetKind()
     {
-        return Kind;
+        return Kind.ToString();
     }
 
     internal string GetLabel()

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Drawing;
 using Aspose.Words;
 using Aspose.Words.Drawing;
+using PrilaFens;
 
 internal sealed class Exposure : Anchor, IEquatable<Exposure>
 {

@@ -229,7 +229,7 @@ internal sealed class FilterContext : Params<Context>, IPropertySource
             this.scopes = new Dictionary<object, IPropertyItem>();
             this.scopes.Add(this, this.CreateNameCell());
             // The resolver must return an IPropertyItem, or the cast throws.
-            this.scopes.Add(this.calcers, (IPropertyItem)this.outputs.Resolve(this.calcers, this.owner, this.recursive, this.multiple, this.detached));
+            this.scopes.Add(this.calcers, (IPropertyItem)this.outputs.Execute(this.calcers, this.owner, this.recursive, this.multiple, this.detached));
         }
 
         return this.scopes.Values;

@@ -2,5 +2,6 @@ public enum FlagOption
 {
     None,
     Named,
-    Default
+    Default,
+    Centered
 }

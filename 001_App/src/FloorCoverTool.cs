@@ -41,7 +41,7 @@ sealed class FloorCoverTool : ToolBase
     /// Rebuilds the default input type and section from the drawing, each falling back to the first
     /// entry of its list when no entry has the floor category.
     /// </summary>
-    internal override void InitializeSelection()
+    internal override void ResetCore()
     {
         _propertyItems = null;
         _startPnt = null;
@@ -78,7 +78,7 @@ sealed class FloorCoverTool : ToolBase
     /// Items are built lazily and cached; setting _propertyItems to null forces a rebuild that
     /// picks up changes in the drawing.
     /// </summary>
-    internal override IEnumerable<IPropertyItem> GetToolItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (_propertyItems == null)
         {
@@ -204,7 +204,7 @@ sealed class FloorCoverTool : ToolBase
         return false;
     }
 
-    internal override void CustomizeputtingCmd(CommandState uicommand)
+    internal override void UpdateCommandState(CommandState uicommand)
     {
         if (uicommand.GetCommand() == BuildingCommands.MouseLeftButtonDown ||
             uicommand.GetCommand() == BuildingCommands.MouseLeftButtonUp ||
@@ -219,11 +219,11 @@ sealed class FloorCoverTool : ToolBase
         }
     }
 
-    internal override CommandResult HandleCommand(CommandState uicommand)
+    internal override CommandResult ExecuteCommand(CommandState uicommand)
     {
         if (uicommand.GetCommand() == ComEleFloor.AddNewFloorMagic && uicommand.GetCommandParameter() is StoryInfo)
         {
-            InitializeSelection();
+            ResetCore();
             // Remembers the default level name so Cancel can restore it.
             nDefaultLevelNameBackup = GetModel().GetDefaultLevelName();
 

@@ -64,10 +64,8 @@ internal sealed class FloorLayoutTool : ToolBase
     /// <summary>
     /// Panel items are built once and cached; setting the cache to null forces a rebuild.
     /// </summary>
-    internal override IEnumerable<IPanelItem> Items
+    internal override IEnumerable<IPanelItem> GetItems()
     {
-        get
-        {
             if (allItems == null)
             {
                 allItems = new List<IPanelItem>();
@@ -91,15 +89,14 @@ internal sealed class FloorLayoutTool : ToolBase
             }
             return allItems;
         }
-    }
 
-    internal override IEnumerable<ICommand> Commands { get { return new ICommand[] { BuildingDB.Commands.Scenarios.ComEleFloor.AddNewFloor, BuildingDB.Commands.Scenarios.ComEleFloor.AddNewElevator, BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD, DaDB.UI.Commands.CommonCommandsDa.Ok, DaDB.UI.Commands.CommonCommandsDa.Cancel, DaDB.UI.Commands.CommonCommandsDa.RightClick }; } }
+    internal override IEnumerable<ICommand> GetCommands() { return new ICommand[] { BuildingDB.Commands.Scenarios.ComEleFloor.AddNewFloor, BuildingDB.Commands.Scenarios.ComEleFloor.AddNewElevator, BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD, DaDB.UI.Commands.CommonCommandsDa.Ok, DaDB.UI.Commands.CommonCommandsDa.Cancel, DaDB.UI.Commands.CommonCommandsDa.RightClick }; }
 
     /// <summary>
     /// Only the two start commands can start this tool, and only when their parameter is a
     /// StoryInfo.
     /// </summary>
-    internal override bool CanExecute(CommandState IDProperty)
+    internal override bool CanExecuteCommand(CommandState IDProperty)
     {
         if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComEleFloor.AddNewFloor || IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComEleFloor.AddNewElevator)
         {
@@ -111,7 +108,7 @@ internal sealed class FloorLayoutTool : ToolBase
         return false;
     }
 
-    internal override void SetSettingsToCommand(CommandState IDProperty)
+    internal override void UpdateCommandState(CommandState IDProperty)
     {
         if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD || IDProperty.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Ok || IDProperty.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel || IDProperty.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.RightClick)
         {

@@ -5,7 +5,7 @@ using System.Linq;
 internal sealed partial class FloorLoadCalcItem : CalcItemBase
 {
     [Serializable]
-    private sealed partial class DelegateCache
+    internal sealed partial class DelegateCache
     {
         /// <summary>
         /// Single instance that every cached delegate below is bound to. Each static field starts

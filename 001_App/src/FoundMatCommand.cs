@@ -48,7 +48,7 @@ internal sealed class FoundMatCommand : ToolBase{
         return "multi POINT";
     }
 
-    internal override void ResetRegions(){
+    internal override void ResetCore(){
         levelBoundaryRegions = new List<(FoundMat tag, Region region)>();
         slabRegions = new List<(FoundationElement tag, Region region)>();
         propertyItemsOnTop = null;
@@ -70,7 +70,7 @@ internal sealed class FoundMatCommand : ToolBase{
         RefreshItems();
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetUiItems(){
+    internal override IEnumerable<Dialogs.DUPI> GetItems(){
         // Built once and reused. Callers set this to null after each point so the list is rebuilt
         // with the current points.
         if (propertyItemsOnTop == null){
@@ -101,7 +101,7 @@ internal sealed class FoundMatCommand : ToolBase{
         return new ICommand[]{ ComEleFoundMat.AddNewFoundMat, ComEleFoundMat.AddNewFoundMatRect, ComEleFoundMat.AddNewFoundMatTriangle, ComEleFoundMat.AddNewElevator, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick };
     }
 
-    internal override bool CanHandleCommand(CommandState state){
+    internal override bool CanExecuteCommand(CommandState state){
         var refObj = state.GetCommand();
         // Only the four start commands open the tool. Points, Ok, Cancel and right-click are
         // handled while it is open.
@@ -111,7 +111,7 @@ internal sealed class FoundMatCommand : ToolBase{
         return false;
     }
 
-    internal override void OnItemAdded(CommandState state){
+    internal override void UpdateCommandState(CommandState state){
         var refObj = state.GetCommand();
         // Keeps these commands enabled and the tool open between clicks.
         if (refObj == BuildingCommands.PointTwoD || refObj == CommonCommandsDa.Ok || refObj == CommonCommandsDa.Cancel || refObj == CommonCommandsDa.RightClick){
@@ -144,7 +144,7 @@ internal sealed class FoundMatCommand : ToolBase{
             }
             // Must come after the mode flags are set, because the section chosen depends on
             // isElevator. It also clears the collected points.
-            ResetRegions();
+            ResetCore();
             // When objects are passed in, only those mats and slabs are candidates. If the
             // selection holds only one of the two kinds, the other kind falls back to every such
             // object in the building.

@@ -315,10 +315,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         {
             azfu = azfw[0].Item1;
 
-            var baa = azfu.ppa.xdk(m, r);
-            var bab = azfu.ppb.xdk(m, r);
-            var bac = azfu.ppc.xdk(m, r);
-            var bad = azfu.ppf.xdk(m, r);
+            var baa = azfu.ppa.Evaluate(m, r);
+            var bab = azfu.ppb.Evaluate(m, r);
+            var bac = azfu.ppc.Evaluate(m, r);
+            var bad = azfu.ppf.Evaluate(m, r);
             azfu.ppi(azfv.Origin);
             double ang = Math.Atan2(azfv.Origin.Y - azfu.pos, azfv.Origin.X - azfu.por);
 
@@ -375,10 +375,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         {
             azfu = azfw[0].Item1;
 
-            var baa = azfu.ppa.xdk(m, r);
-            var bab = azfu.ppb.xdk(m, r);
-            var haa = azfu.ppf.xdk(m, r);
-            var bac = azfu.ppc.xdk(m, r);
+            var baa = azfu.ppa.Evaluate(m, r);
+            var bab = azfu.ppb.Evaluate(m, r);
+            var haa = azfu.ppf.Evaluate(m, r);
+            var bac = azfu.ppc.Evaluate(m, r);
             var hab = azfu.ppi(azfv.Origin);
             double ang = Math.Atan2(azfv.Origin.Y - azfu.pos, azfv.Origin.X - azfu.por);
 

@@ -29,8 +29,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal double Weight;
     internal Node2 Outline;
     internal ICalcerHost Context;
-    internal System.Collections.Concurrent.ConcurrentDictionary<NodeKey, SpatialPoint> BaseStates;
-    internal System.Collections.Concurrent.ConcurrentDictionary<NodeKey, SpatialPoint> CurrentStates;
+    internal System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint> BaseStates;
+    internal System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint> CurrentStates;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, ElementModel> ElementModels;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, devDept.Geometry.Point3D[,]> GridPoints;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, devDept.Geometry.Point3D[,]> TransformedGrids;
@@ -107,11 +107,11 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         // Residual is the elevation less this storey's own height. For example, an elevation of 12
         // with a height of 3 gives 9.
         Residual = elevation - BaseHeight;
-        BaseStates = new System.Collections.Concurrent.ConcurrentDictionary<NodeKey, SpatialPoint>();
-        CurrentStates = new System.Collections.Concurrent.ConcurrentDictionary<NodeKey, SpatialPoint>();
+        BaseStates = new System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint>();
+        CurrentStates = new System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint>();
     }
 
-    internal System.Collections.Concurrent.ConcurrentDictionary<NodeKey, SpatialPoint> GetNodeStates()
+    internal System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint> GetNodeStates()
     {
         return this.BaseStates;
     }

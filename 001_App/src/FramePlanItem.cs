@@ -232,7 +232,7 @@ internal sealed class FramePlanItem : StructuralMember
                 GeneratedSources = GeneratedSources.Where(spec => spec.IsActive());
                 if (RegionSources != null)
                 {
-                    CellRegions = RegionSources.Where(body => body.GetShape() != null).SelectMany(body => body.GetRegions());
+                    CellRegions = RegionSources.Where(body => body.GetOwner() != null).SelectMany(body => body.GetRegions());
                     // A section with no drawable region falls back to a 20 by 20 rectangle, so the
                     // outline and region code always has something to work with.
                     if (CellRegions.Count() == 0)

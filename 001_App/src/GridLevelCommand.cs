@@ -70,7 +70,7 @@ internal sealed class GridLevelCommand : NamedItem3
         return false;
     }
 
-    protected override void CollectOutputItems(Dictionary<object, CalcerInterop.OutputItem> b)
+    protected override void CollectOutputItems(Dictionary<object, CalcerInterop.DUPI> b)
     {
         base.CollectOutputItems(b);
         AddItem(CreateChildGroup());

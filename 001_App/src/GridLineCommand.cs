@@ -13,12 +13,12 @@ internal sealed class GridLineCommand : ToolBase
     {
     }
 
-    internal override IEnumerable<ICommand> EnumerateCommands()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[] { ComGridLine.AutoGridLines };
     }
 
-    internal override bool CanExecute(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComGridLine.AutoGridLines)
             return true;
@@ -37,7 +37,7 @@ internal sealed class GridLineCommand : ToolBase
     /// <summary>
     /// Returns CommandResult.None in every case, including when the command is not AutoGridLines.
     /// </summary>
-    internal override CommandResult ExecuteGridLines(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComGridLine.AutoGridLines)
         {

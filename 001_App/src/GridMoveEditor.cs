@@ -106,7 +106,7 @@ internal sealed class GridMoveEditor : ToolBase
         return false;
     }
 
-    internal override void QueryCommandStatus(CommandState p)
+    internal override void UpdateCommandState(CommandState p)
     {
         if (p.GetCommand() == ComMoveXY.MoveX || p.GetCommand() == ComMoveXY.MoveY || p.GetCommand() == BuildingCommands.PointTwoD || p.GetCommand() == CommonCommandsDa.Ok || p.GetCommand() == CommonCommandsDa.Cancel)
         {

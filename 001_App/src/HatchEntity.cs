@@ -12,7 +12,7 @@ using Dialogs;
 internal sealed class HatchEntity : SceneObject
 {
     internal List<CornerPoint> Nodes;
-    internal OwnedCollection<SectionEdge> Edges;
+    internal CalcerList<SectionEdge> Edges;
 
     internal HatchEntity(BuildingElement owner, EditContext context, DesignSheet sheet, params WeightedEntry[] entries)
         : base(owner.GetOwnedElements(), false, owner, context, true, true, false, Array.Empty<ICalcerHost>())
@@ -44,7 +44,7 @@ internal sealed class HatchEntity : SceneObject
         }
         // Edges are built only after every node exists, since each edge refers to two entries of
         // Nodes.
-        Edges = new OwnedCollection<SectionEdge>(this, false, GetContext());
+        Edges = new CalcerList<SectionEdge>(this, false, GetContext());
         // For n corners this loop makes n - 1 edges, numbered 0 to n - 2. With 4 corners that is
         // 0-1, 1-2 and 2-3, and the closing edge 3-0 gets number 3.
         for (int index = 0; index < entries.Length - 1; index++)
@@ -95,7 +95,7 @@ internal sealed class HatchEntity : SceneObject
         return null;
     }
 
-    internal override SceneObject CalculateAlong(Segment2D segment, BuildingElement element)
+    internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement element)
     {
         return null;
     }

@@ -66,13 +66,13 @@ sealed class HueScaleItem : CalcerContracts.ICalcerMetadata, IEquatable<HueScale
 		return (true, color.A, color.R, color.G, color.B);
 	}
 
-	ResourceKey CalcerContracts.D.A.ItemId.GetUnit() {
+	ResourceKey CalcerContracts.D.A.ItemId.GetOwnerKey() {
 		return GetUnit();
 	}
 
 	public ResourceKey GetUnit() => null;
 
-	string CalcerContracts.D.A.ItemId.GetOrdinalText() {
+	string CalcerContracts.D.A.ItemId.GetLabel() {
 		return GetOrdinalText();
 	}
 

@@ -18,6 +18,15 @@ internal abstract class IItemSource<T> : CalcerNode, IEnumerable<T>
 
     internal abstract bool RemoveValue(T value);
 
+    /// <summary>A node made with this list as its owner joins the list.</summary>
+    protected override void OnChildCreated(CalcerNode child)
+    {
+        if (child is T item && this is CalcerList<T> list)
+        {
+            list.DoAddValue(item);
+        }
+    }
+
     internal int Count => values.GetCount();
 
     internal int ItemCount()
@@ -26,6 +35,47 @@ internal abstract class IItemSource<T> : CalcerNode, IEnumerable<T>
     }
 
     internal IEnumerable<T> Items => values;
+
+    internal IEnumerable<T> Entries => values;
+
+    internal int GetCount() => Count;
+    internal int CountItems() => Count;
+    internal int apev() => Count;
+    internal int NextIndex() => Count;
+    internal bool ContainsItem(T value) => Contains(value);
+    internal bool apew(T value) => Contains(value);
+    internal bool DoRemoveValue(T value) => RemoveValue(value);
+    internal bool RemoveItem(T value) => RemoveValue(value);
+    internal bool TryRemove(T value) => RemoveValue(value);
+
+    /// <summary>Removes every item; false when one of them cannot be removed now.</summary>
+    internal bool DoClear()
+    {
+        bool ok = true;
+        foreach (T item in new List<T>(values))
+        {
+            ok &= RemoveValue(item);
+        }
+        return ok;
+    }
+
+    internal bool Clear() => DoClear();
+    internal bool ClearItems() => DoClear();
+    internal bool ResetItems() => DoClear();
+
+    private int version;
+
+    /// <summary>A number that changes whenever the list or an item it depends on changes.</summary>
+    internal int GetVersion()
+    {
+        return version;
+    }
+
+    protected override void OnChanged()
+    {
+        version++;
+        base.OnChanged();
+    }
 
     internal bool Contains(T value)
     {

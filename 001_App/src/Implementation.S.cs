@@ -46,7 +46,7 @@ internal sealed class SlabArea : CalcElementBase
 
     #region Registration
 
-    protected override void ApplyValues(Dictionary<object, Dialogs.PropertyEntry> values)
+    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
     {
         AddItem(BuildCaption());
         AddItem(BuildItemCountEditor());

@@ -1,121 +1,64 @@
+using System;
 using System.Collections;
+using System.Linq;
 using System.Windows.Input;
 
 /// <summary>
-/// Value type, so copies hold their own target and delegates; SetTarget or SetExecute on a copy
-/// leaves the registered one unchanged.
+/// A command of a list dialog's toolbar (add, remove ...): its text, its picture, and the action
+/// it runs on the selected entries. The dialog binds a routed command to OnExecuted and OnCanExecute, with the
+/// selection as the command parameter.
 /// </summary>
-internal struct ItemCommand
+internal sealed class ItemCommand
 {
-    private CalcerDescriptor target;
+    private readonly CalcerDescriptor descriptor;
+    private readonly Action<IEnumerable> action;
+    private readonly string imageName;
+    private readonly Func<IEnumerable, bool> canExecute;
+    private readonly string category;
 
-    private string title;
-
-    private string description;
-
-	private string name;
-
-	private System.Action<System.Collections.IEnumerable> execute;
-
-    private System.Func<System.Collections.IEnumerable, bool> canExecute;
-
-    internal ItemCommand(CalcerDescriptor target, System.Action<System.Collections.IEnumerable> execute, string name, System.Func<System.Collections.IEnumerable, bool> canExecute = null, string description = "")
+    internal ItemCommand(CalcerDescriptor descriptor, Action<IEnumerable> action, string imageName, Func<IEnumerable, bool> canExecute, string category)
     {
-        this.target = target;
-        // Title is read once here, so a later SetTarget does not change GetTitle.
-        title = target.Title;
-        this.execute = execute;
-        this.name = name;
+        this.descriptor = descriptor;
+        this.action = action;
+        this.imageName = imageName;
         this.canExecute = canExecute;
-        this.description = description;
+        this.category = category;
     }
 
-    internal string GetTitle()
-    {
-        return title;
-    }
+    internal CalcerDescriptor GetTarget() => descriptor;
 
-    internal string GetDescription()
-    {
-        return description;
-    }
+    internal string GetTitle() => descriptor?.Title ?? string.Empty;
 
-	internal string GetName()
-    {
-        return name;
-    }
+    internal string GetName() => imageName ?? string.Empty;
 
-    public CalcerDescriptor GetTarget()
-    {
-        return target;
-    }
-
-    public void SetTarget(CalcerDescriptor value)
-    {
-        target = value;
-    }
-
-    public System.Action<System.Collections.IEnumerable> GetExecute()
-    {
-        return execute;
-    }
-
-    public void SetExecute(System.Action<System.Collections.IEnumerable> value)
-    {
-        execute = value;
-    }
+    /// <summary>
+    /// The group the command is shown in on the toolbar.
+    /// </summary>
+    internal string GetGroup() => category ?? string.Empty;
 
     internal void OnExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-        // Any non-list parameter, including a string or null, reaches execute as null, so execute
-        // must accept null.
-        var enumerable = e.Parameter as IEnumerable;
-        if (enumerable != null)
-        {
-            execute(enumerable);
-        }
-        else
-        {
-            // Throws if execute was never set, since no null check guards it.
-            execute(null);
-        }
+        action?.Invoke(ToItems(e.Parameter));
     }
 
     internal void OnCanExecute(object sender, CanExecuteRoutedEventArgs e)
     {
-        // With no check supplied the command is always enabled.
-        if (canExecute != null)
+        e.CanExecute = action != null && (canExecute == null || canExecute(ToItems(e.Parameter)));
+    }
+
+    /// <summary>
+    /// The selection as a list: a list as it is, one entry as a list of one, nothing as empty.
+    /// </summary>
+    private static IEnumerable ToItems(object parameter)
+    {
+        if (parameter == null)
         {
-            var enumerable = e.Parameter as IEnumerable;
-            if (enumerable != null)
-            {
-                if (canExecute(enumerable))
-                {
-                    e.CanExecute = true;
-                    // Marking the event handled stops routing to outer bindings for this command.
-                    e.Handled = true;
-                }
-                else
-                {
-                    e.CanExecute = false;
-                    e.Handled = true;
-                }
-            }
-            else if (canExecute(null))
-            {
-                e.CanExecute = true;
-                e.Handled = true;
-            }
-            else
-            {
-                e.CanExecute = false;
-                e.Handled = true;
-            }
+            return new object[0];
         }
-        else
+        if (parameter is IEnumerable items && !(parameter is string))
         {
-            e.CanExecute = true;
-            e.Handled = true;
+            return items.Cast<object>().ToArray();
         }
+        return new[] { parameter };
     }
 }

@@ -21,7 +21,7 @@ internal sealed class ItemState
         isDefault = d.IsUpSingle();
         // Only hidden ChangeArgs entries whose Data is an ItemId contribute a code; shown entries
         // and other data types are skipped. With no hidden entries the list is empty, not null.
-        items = d.TreeRebarItems.Where(x => x is ChangeArgs args && !args.IsShow).Cast<ChangeArgs>().Select(x => x.Data).Where(x => x is ItemId).Cast<ItemId>().Select(x => x.GetCode()).ToList();
+        items = d.TreeRebarItems.Where(x => x is ChangeArgs args && !args.IsShow).Cast<ChangeArgs>().Select(x => x.Data).Where(x => x is ItemId).Cast<ItemId>().Select(x => x.GetLabel()).ToList();
     }
 
     internal ItemState(string plate, bool downSingle, bool upSingle, IEnumerable<string> rebars)

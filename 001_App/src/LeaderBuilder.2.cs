@@ -152,7 +152,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
     private sealed class SourceOwnerMatcher
     {
-        public LoadCaseEntry Source;
+        public LoadCaseElement Source;
 
         internal bool MatchesSource((string, LoadCaseElement, LayerRecord) item)
         {
@@ -162,7 +162,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
     private sealed class OriginMatcher
     {
-        public LoadCaseEntry Origin;
+        public LoadCaseElement Origin;
 
         internal bool MatchesOrigin((string, LoadCaseElement, LayerRecord) item)
         {
@@ -172,7 +172,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
     private sealed class AnchorMatcher
     {
-        public LoadCaseEntry Anchor;
+        public LoadCaseElement Anchor;
 
         internal bool MatchesAnchor((string, LoadCaseElement, LayerRecord) item)
         {
@@ -196,7 +196,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
     private sealed class ReferenceOwnerMatcher
     {
-        public LoadCaseEntry Reference;
+        public LoadCaseElement Reference;
 
         internal bool MatchesReference((string, LoadCaseElement, LayerRecord) item)
         {

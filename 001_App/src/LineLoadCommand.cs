@@ -86,10 +86,10 @@ internal sealed class LineLoadCommand : EvaluatorBase
         base.RegisterOutputs(outputs);
         AddOutput(CreatePointOutput());
         AddOutput(CreateDoubleOutput());
-        AddOutput(CreateFilteredOutput());
+        AddOutput(BuildValueCell());
     }
 
-    internal override CalcItem<ConvertedValue> CreateFilteredOutput()
+    internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         // Offers every dimension of the command except angle dimensions.
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true,
@@ -173,10 +173,10 @@ internal sealed class LineLoadCommand : EvaluatorBase
         });
     }
 
-    internal override IEnumerable<PropertyBag> GetLabelItems(ICalcerHost host)
+    internal override IEnumerable<PropertyBag> ComputeElements(ICalcerHost host)
     {
         var values = new ValuePair(host, this);
-        var items = new List<PropertyBag>(base.GetLabelItems(host));
+        var items = new List<PropertyBag>(base.ComputeElements(host));
         // Without a size or a section state, only the base label items are returned.
         if (!values.TryGetValue(sizeDescriptor, out dynamic sizeValue))
         {

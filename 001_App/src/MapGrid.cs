@@ -111,7 +111,7 @@ internal sealed class MapGrid : DynaPlexModelSkeleton
 
         // Unlike the other four inputs, the class comes from the region model, not this grid. A
         // class not listed leaves the factor at 1.
-        switch (siteval.Site_ANMSiteClass)
+        switch (siteval.Kind)
         {
             case ChoiceKind.First2:
                 exans *= 1.2;

@@ -42,7 +42,7 @@ internal sealed class MaterialPlacementTool : ToolBase
     /// Resets state for a new placement run: thickness is forced to 0, the cached menu is dropped
     /// so it rebuilds against the new Selection, and the snapshot is cleared.
     /// </summary>
-    internal override void InitializeSelection()
+    internal override void ResetCore()
     {
 
         thickness.ValueDouble = 0;
@@ -90,7 +90,7 @@ internal sealed class MaterialPlacementTool : ToolBase
     /// The menu is built once and cached; setting menuItems to null forces a rebuild bound to the
     /// current Selection.
     /// </summary>
-    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetMenuItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (menuItems == null)
         {
@@ -127,7 +127,7 @@ internal sealed class MaterialPlacementTool : ToolBase
     /// <summary>
     /// Only the add command starts this tool; the other commands are handled once it is running.
     /// </summary>
-    internal override bool CanHandleCommand(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.ComRectMat.AddNewRectMat)
         {
@@ -155,7 +155,7 @@ internal sealed class MaterialPlacementTool : ToolBase
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.ComRectMat.AddNewRectMat)
         {
             // 現在の一覧を綺麗にする
-            InitializeSelection();
+            ResetCore();
 
             // The snapshot is taken after the selection is reset so that Cancel rolls back every
             // mat placed in this session.

@@ -41,7 +41,7 @@ sealed class MoveSelectionTool : ToolBase {
     #endregion Overriders
 
     #region Methods (6)
-    internal override void Reset() {
+    internal override void ResetCore() {
         x.ValueDouble = 0d;
         y.ValueDouble = 0d;
         p_PropertyItems = null;
@@ -49,7 +49,7 @@ sealed class MoveSelectionTool : ToolBase {
 
         OnUpdate();
     }
-    internal override IEnumerable<IPropertyItem> BuildItems() {
+    internal override IEnumerable<IPropertyItem> GetItems() {
         if (p_PropertyItems == null) {
             p_PropertyItems = new List<IPropertyItem>();
 
@@ -107,7 +107,7 @@ sealed class MoveSelectionTool : ToolBase {
       CommonCommandsDa.Cancel
     };
     }
-    internal override bool CanExecute(CommandState s) {
+    internal override bool CanExecuteCommand(CommandState s) {
         if (s.GetCommand() == ComMove.Move) {
             if ((s.GetCommandParameter() is IEnumerable<object>)
                 && ((IEnumerable<object>)s.GetCommandParameter()).Any()
@@ -119,7 +119,7 @@ sealed class MoveSelectionTool : ToolBase {
         }
         return false;
     }
-    internal override void PreviewExecute(CommandState s) {
+    internal override void UpdateCommandState(CommandState s) {
         if ((s.GetCommand() == ComMove.Move
                 && (s.GetCommandParameter() is IEnumerable<object>)
                 && ((IEnumerable<object>)s.GetCommandParameter()).Any())
@@ -134,14 +134,14 @@ sealed class MoveSelectionTool : ToolBase {
     /// Move stores the selection, Point2D clicks either set the start point or apply the offset, Ok
     /// applies the typed offset, and Cancel restores the copy taken on Move.
     /// </summary>
-    internal override CommandResult Execute(CommandState s) {
+    internal override CommandResult ExecuteCommand(CommandState s) {
         if (s.GetCommand() == ComMove.Move) {
             if ((s.GetCommandParameter() is IEnumerable<object>)
                 && ((IEnumerable<object>)s.GetCommandParameter()).Any()
                 ) {
 
                 // Checkings and execute
-                Reset();
+                ResetCore();
 
                 // The snapshot is taken before anything moves, so Cancel can restore the state
                 // from when Move began.

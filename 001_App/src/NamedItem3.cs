@@ -126,7 +126,7 @@ internal abstract class NamedItem3 : CalcerBase
                 DriftSummary s = PrilaFens.WinMain.MBuilding.ApplyConversions(this, DriftSummaryKey);
                 // The ratio is the square root of the two converted values. Example: 400 and 100
                 // give 2.
-                ItemKind2 achieved = ResolveZoneFactors(PrilaFens.WinMain.MBuilding, s.dje_zGR8WTH3SKNM9VSZ_ejd, Math.Sqrt(p / r)).Item1;
+                ItemKind2 achieved = ResolveZoneFactors(PrilaFens.WinMain.MBuilding, s.Option, Math.Sqrt(p / r)).Item1;
 
                 if (achieved == ItemKind2.Exceeded
                     && (required == ItemKind2.Basic || required == ItemKind2.Intermediate || required == ItemKind2.Strict))
@@ -349,7 +349,7 @@ internal abstract class NamedItem3 : CalcerBase
         {
             foreach (BodySet set in value as IEnumerable<BodySet>)
             {
-                regions.AddRange(set.__n0910542a12341a1e13334dda());
+                regions.AddRange(set.GetRegions());
             }
         }
         return regions;
@@ -434,10 +434,10 @@ internal abstract class NamedItem3 : CalcerBase
         IEnumerable<BodySet> sets = (dynamic)regionValue;
         foreach (BodySet set in sets)
         {
-            if (set.__n3d2c136b399163c7c0264a61() != null && new ValuePair(host, set.__n3d2c136b399163c7c0264a61()).atop(CalcerKeys2.ItemCountKey, out object keyValue))
+            if (set.GetOwner() != null && new ValuePair(host, set.GetOwner()).atop(CalcerKeys2.ItemCountKey, out object keyValue))
             {
                 string key = (dynamic)keyValue;
-                var weightSource = new ValuePair(host, set.__n3d2c136b399163c7c0264a61());
+                var weightSource = new ValuePair(host, set.GetOwner());
                 if (!weightSource.atop(OperatorKind.TertiaryProperty, out object weightValue)) { return new PropertyBag[0]; }
                 double price = (dynamic)weightValue;
                 var area = 0d;
@@ -447,7 +447,7 @@ internal abstract class NamedItem3 : CalcerBase
                     area = existing.Item1;
                     total = existing.Item2;
                 }
-                foreach (var region in set.__n0910542a12341a1e13334dda())
+                foreach (var region in set.GetRegions())
                 {
                     // The first contour of a region adds to the area, and every later contour
                     // subtracts from it.
@@ -573,7 +573,7 @@ internal abstract class NamedItem3 : CalcerBase
         {
             // Only sets whose owner is of this type contribute regions. The weight comes from the
             // first such set alone.
-            var rebarSets = sets.Where(set => set.__n3d2c136b399163c7c0264a61() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
+            var rebarSets = sets.Where(set => set.GetOwner() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
             regions.AddRange(rebarSets.SelectMany(set => set.__n0910542a12341a1e13334dda()));
             var firstSet = rebarSets.FirstOrDefault();
             if (firstSet != null)

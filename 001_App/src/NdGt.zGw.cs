@@ -34,7 +34,7 @@ internal sealed class RegionUnionTool : ToolBase
     /// Clears the target and the cached ribbon items; the options are kept so the delete setting
     /// survives between commands.
     /// </summary>
-    internal override void Reset()
+    internal override void ResetCore()
     {
         this.targetArea = null;
         if (options == null)
@@ -83,14 +83,14 @@ internal sealed class RegionUnionTool : ToolBase
     /// <summary>
     /// 指示当前命令是否可用。
     /// </summary>
-    internal override bool CanRunUnion(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         // Enabled only when the selection holds exactly one area and the command is one of the two
         // region commands; a selection of two areas disables it.
         return state.GetCommandParameter() is System.Collections.Generic.IEnumerable<object> enumerable && enumerable.Where((object i) => i is dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd).Count((object oi) => oi != null) == 1 && (state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionAdd || state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionRemove);
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         // Point, Ok, Cancel and right click stay enabled and keep the tool open while a region
         // command is active.
@@ -104,7 +104,7 @@ internal sealed class RegionUnionTool : ToolBase
     /// <summary>
     /// 处理命令执行事件。
     /// </summary>
-    internal override CommandResult Execute(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionAdd || state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionRemove)
         {
@@ -120,7 +120,7 @@ internal sealed class RegionUnionTool : ToolBase
             }
             // Reset runs after the mode is set, and it never changes isUnion, so the chosen mode
             // survives.
-            this.Reset();
+            this.ResetCore();
             // The snapshot is taken after Reset clears the previous one, so Cancel restores the
             // state from the start of this command.
             this.nrp = nrt().aubr();

@@ -536,7 +536,7 @@ abstract class NodeBase
                 {
                     foreach (ChangeArgs item in this.ItemList.ItemsSource)
                     {
-                        if (item.Data is CalcerContracts.D.A.ItemId z && z.GetName() == cn)
+                        if (item.Data is CalcerContracts.D.A.ItemId z && z.GetLabel() == cn)
                         {
                             selectItems.Add(item.Data);
                         }

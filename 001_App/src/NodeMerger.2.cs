@@ -97,7 +97,7 @@ internal override SceneObject CalculateAt(Point2D b, double e, BuildingElement i
     return j;
 }
 
-internal override SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D b, BuildingElement e)
+internal override SceneObject CalculateOnSegment(Segment2D b, BuildingElement e)
 {
     var d = MBuilding.ujj().Where(IsListedByOwnerAlt).FirstOrDefault();
     var c = new Point2D(d.GetNodeStates()[PrimaryOperand].euh, d.GetNodeStates()[PrimaryOperand].eui);

@@ -81,13 +81,13 @@ internal sealed class NumericValue: ICalcerMetadata, IEquatable<NumericValue>, I
         return (true, c.A, c.R, c.G, c.B);
     }
 
-    ResourceKey ItemId.GetStyle() {
+    ResourceKey ItemId.GetOwnerKey() {
         return GetStyle();
     }
     public ResourceKey GetStyle() {
         return null;
     }
-    string ItemId.GetValueText() {
+    string ItemId.GetLabel() {
         return GetValueText();
     }
     public string GetValueText() {

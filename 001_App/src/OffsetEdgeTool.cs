@@ -84,7 +84,7 @@ internal sealed class OffsetEdgeTool : ToolBase
         return _itemKits;
     }
 
-    internal override bool IsOffsetCommand(CommandState parameter)
+    internal override bool CanExecuteCommand(CommandState parameter)
     {
         // Only the OffsetEdge command counts as the offset command; point input, OK and Cancel do
         // not.
@@ -95,7 +95,7 @@ internal sealed class OffsetEdgeTool : ToolBase
         return false;
     }
 
-    internal override void PreviewCommand(CommandState parameter)
+    internal override void UpdateCommandState(CommandState parameter)
     {
         // These commands are enabled and keep the tool open, so the user can pick points or
         // confirm repeatedly without the tool closing.

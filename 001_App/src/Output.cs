@@ -408,7 +408,7 @@ internal sealed class StoryCommandBinding : ToolBase
         };
     }
 
-    internal override bool CanHandle(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         // A command is accepted for any parameter that is an IEnumerable, even an empty one or one
         // of another element type. The element type is only enforced later, by the Cast in
@@ -429,7 +429,7 @@ internal sealed class StoryCommandBinding : ToolBase
         return false;
     }
 
-    internal override void SetCommandParameter(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         // AddStoryAboveNewTipMulti is not in this list, so this method never enables it.
         if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.DeleteStories ||

@@ -14,7 +14,7 @@ sealed class PageBreakBlock : RenderOptions
 		SetCalcerLiteral(RenderOptions.PrefixFlagKey, false, (object)false);
 	}
 
-	protected override void RegisterChildren(System.Collections.Generic.Dictionary<object, Dialogs.TableReference> tableReferences)
+	protected override void RegisterChildren(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> tableReferences)
 	{
 		RegisterCalcer(GetLabelCalcer());
 		RegisterCalcer(GetStyleSourceCalcer());
@@ -58,7 +58,7 @@ sealed class PageBreakBlock : RenderOptions
 		{
 			builder.AddBreak(BreakType.PageBreak, false);
 		}
-		StyleSource style = GetCalcerValue(RenderOptions.StyleSourceKey);
+		TextStyleCalcer style = GetCalcerValue(RenderOptions.StyleSourceKey);
 		if(style != null)
 		{
 			context = new BuildContext(style);

@@ -8,7 +8,7 @@ using Dialogs;
 [Serializable]
 internal sealed class PageDrawingsOptions : RenderOptions
 {
-    internal PageDrawingsOptions(ContextNode parent, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts)
+    internal PageDrawingsOptions(CalcerNode parent, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts)
         : base(parent, command, binder, false, false, hosts)
     {
         // Defaults are: value source Entered, with title, header, footer and summary shown and
@@ -82,11 +82,11 @@ internal sealed class PageDrawingsOptions : RenderOptions
     {
         return AlignmentProperty.CreateAligned(ShowNotesLiteral, ShowNotesLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
-    internal override BaseNode CreateCalcer(ContextNode parent, AnnotationToolCommand command, BinderBase binder)
+    internal override BaseNode CreateCalcer(CalcerNode parent, AnnotationToolCommand command, BinderBase binder)
     {
         return CreateInstance(parent, command, binder);
     }
-    internal static BaseNode CreateInstance(ContextNode parent, AnnotationToolCommand command, BinderBase binder)
+    internal static BaseNode CreateInstance(CalcerNode parent, AnnotationToolCommand command, BinderBase binder)
     {
         return new PageDrawingsOptions(parent, command, binder, Array.Empty<ICalcerHost>());
     }
@@ -136,7 +136,7 @@ internal sealed class PageDrawingsOptions : RenderOptions
         bool isCalculated = valueSource.Kind.CompareTo(ValueSourceKind.Calculated) == 0;
         bool showNotes = GetLiteral(ShowNotesLiteral);
 
-        TextStyleOptions style = GetLiteral(RenderOptions.StyleLiteral);
+        TextStyleCalcer style = GetLiteral(RenderOptions.StyleLiteral);
         if (style != null)
         {
             // A set style replaces the incoming context entirely rather than merging with it.

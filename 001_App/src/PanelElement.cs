@@ -99,7 +99,7 @@ internal sealed class PanelElement : DesignObjectBase
 		base.ConnectElement(other);
 	}
 
-	protected override void RegisterProperties(Dictionary<object, Dialogs.PropertyRow> properties)
+	protected override void RegisterProperties(Dictionary<object, Dialogs.DUPI> properties)
 	{
 		base.RegisterProperties(properties);
 		// Width and height rows are added after the base rows, so they show below them.

@@ -43,7 +43,7 @@ internal sealed class ParagraphField : RenderOptions
 	/// </summary>
 	internal override double WriteToReport(ReportBuilder b, string e, bool i, BuildContext m, RenderOptions p = null, int r = 0)
 	{
-		TextStyle s = GetCalcerValue(RenderOptions.StyleKey);
+		TextStyleCalcer s = GetCalcerValue(RenderOptions.StyleKey);
 		if (s != null)
 		{
 			m = new BuildContext(s);

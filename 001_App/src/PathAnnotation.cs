@@ -87,7 +87,7 @@ internal sealed class PathAnnotation : EntityBase2
             hideBand == other.hideBand;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) CreateGeometry(ViewDisplayState display, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState display, RegionBuilder2 builder)
     {
         List<Entity> entities = new List<Entity>();
         List<Entity> overlay = new List<Entity>();

@@ -6,6 +6,7 @@ using Aspose.Words;
 using Aspose.Words.Drawing;
 
 using Color = System.Drawing.Color;
+using PrilaFens;
 
 /// <summary>
 /// Report item for a rectangular post-tensioned slab section. It writes its own paragraphs and

@@ -35,7 +35,7 @@ internal sealed class PileCommandHandler : ToolBase
 	/// StrutRules entry, which can be null when that list is empty. The level falls back through
 	/// First(), which throws if DeflectionRules is empty.
 	/// </summary>
-	internal override void InitializeState()
+	internal override void ResetCore()
 	{
 		extraValue.ValueDouble = 0.0;
 		propertyItems = null;
@@ -68,7 +68,7 @@ internal sealed class PileCommandHandler : ToolBase
 	/// which picks up a changed PileTarget and a refreshed StrutRules list.
 	/// </summary>
 	[SpecialName]
-	internal override IEnumerable<Dialogs.DUPI> GetCommandItems()
+	internal override IEnumerable<Dialogs.DUPI> GetItems()
 	{
 		if (propertyItems == null)
 		{
@@ -95,7 +95,7 @@ internal sealed class PileCommandHandler : ToolBase
 		return false;
 	}
 
-	internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+	internal override void UpdateCommandState(CommandState state)
 	{
 		// These commands stay enabled and keep the tool open, so the user can click repeatedly and
 		// finish explicitly.
@@ -110,7 +110,7 @@ internal sealed class PileCommandHandler : ToolBase
 	{
 		if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComElePile.AddNewPile && state.GetCommandParameter() is StoryInfo)
 		{
-			InitializeState();
+			ResetCore();
 			// Stores the value that Cancel later hands back through aubs.
 			nrp = nrt().aubr();
 			state.SetEnabled(true);

@@ -120,7 +120,7 @@ internal sealed class PileElement : SceneObject
     /// The pile is snapped to the point on the segment found by ProjectOntoSegment from its current
     /// position. The level and sheet carry over.
     /// </summary>
-    internal override SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D segment, BuildingElement element)
+    internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement element)
     {
         PileElement result;
         Point2D point = AnnotationToolCommand.ProjectOntoSegment(location.ajce(), location.ajcg(), segment);

@@ -62,7 +62,7 @@ internal sealed class PlacementTool : ToolBase
         RefreshInviewDUPI();
     }
 
-    internal override IEnumerable<ICommand> Commands => new ICommand[]
+    internal override IEnumerable<ICommand> GetCommands() => new ICommand[]
     {
         ComEleBasePlate.AddNewBasePlate,
         BuildingCommands.PointTwoD,
@@ -71,12 +71,8 @@ internal sealed class PlacementTool : ToolBase
         CommonCommandsDa.RightClick
     };
 
-    internal override IEnumerable<DUPI> PropertyItems
+    internal override IEnumerable<DUPI> GetItems()
     {
-        // The menu is built once and cached. Setting the field to null makes the next read rebuild
-        // it around the same value items, so edited values carry over.
-        get
-        {
             if (_drawNewBasePlateMenu == null)
             {
                 _drawNewBasePlateMenu = new List<DUPI>();
@@ -107,13 +103,12 @@ internal sealed class PlacementTool : ToolBase
 
             return _drawNewBasePlateMenu;
         }
-    }
 
 	/// <summary>
 	/// Only the add-base-plate command with a StoryInfo parameter can start this tool. The other
 	/// commands are handled only once it is running.
 	/// </summary>
-	internal override bool CanHandle(CommandState argument)
+	internal override bool CanExecuteCommand(CommandState argument)
 	{
 		if (argument.GetCommand() == ComEleBasePlate.AddNewBasePlate && argument.GetCommandParameter() is StoryInfo)
 		{
@@ -122,7 +117,7 @@ internal sealed class PlacementTool : ToolBase
         return false;
     }
 
-    internal override void Draw(CommandState argument)
+    internal override void UpdateCommandState(CommandState argument)
     {
         // Keeps the point, finish, cancel and right-click commands enabled while the tool stays
         // open between picks.
@@ -136,7 +131,7 @@ internal sealed class PlacementTool : ToolBase
         }
     }
 
-    internal override CommandResult Handle(CommandState argument)
+    internal override CommandResult ExecuteCommand(CommandState argument)
     {
         ///  The command name
         if (argument.GetCommand() == ComEleBasePlate.AddNewBasePlate &&

@@ -80,7 +80,7 @@ internal sealed class PlacementTransform
 
     internal BodySet Xform(BodySet area)
     {
-        return area.TransformBy(xformMat);
+        return area.Transform(xformMat);
     }
     internal IBeamSpec Xform(IBeamSpec area)
     {

@@ -44,7 +44,7 @@ internal sealed class PlateSection : EvaluatorBase
         // BuildChildren returns early once Corners exists, so calling it again later does not add
         // a second set of points.
         if (buildChildren)
-            BuildChildren();
+            RefreshValues();
 
         new RegionListCalcer(
             ForceAdd(NamedItem3.RegionList, true),
@@ -244,7 +244,7 @@ internal sealed class PlateSection : EvaluatorBase
         base.RegisterOutputs(outputs);
         AddItem(CreateCentroidResult());
         AddItem(CreateDepthResult());
-        AddItem(CreateFilteredResults());
+        AddItem(BuildValueCell());
         AddItem(CreateLabelResult());
     }
 
@@ -252,7 +252,7 @@ internal sealed class PlateSection : EvaluatorBase
     /// <summary>
     /// Offers only Dimension items from the command's list whose type code is not Reference.
     /// </summary>
-    internal override CalcItem<ConvertedValue> CreateFilteredResults()
+    internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         return CalcItem<ConvertedValue>.GetOrCreate(
             false,
@@ -383,7 +383,7 @@ internal sealed class PlateSection : EvaluatorBase
     /// puts a point at half the relevant width either side of the centre line, and Scale 0.5, 0.0
     /// or -0.5 puts it at the top, middle or bottom.
     /// </summary>
-    internal override void BuildChildren()
+    internal override void RefreshValues()
     {
         if (Corners != null)
             return;
@@ -601,14 +601,14 @@ internal sealed class PlateSection : EvaluatorBase
     /// Adds one label row for this section to the base rows. If the kind, depth or flag is missing
     /// for the host, only the base rows are returned.
     /// </summary>
-    internal override IEnumerable<PropertyBag> GetSummaryRows(CalcerInterop.ICalcerHost host)
+    internal override IEnumerable<PropertyBag> ComputeElements(CalcerInterop.ICalcerHost host)
     {
         string prefix;
         var values = new ValuePair(
             host,
             this
         );
-        var list = new List<PropertyBag>(base.GetSummaryRows(host));
+        var list = new List<PropertyBag>(base.ComputeElements(host));
         dynamic centroid;
         if (!values.TryGetValue(CentroidPoint, out centroid))
             return list;

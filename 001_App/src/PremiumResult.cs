@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PrilaFens;
 
 /// <summary>
 /// Report entry for one premium calculation. It holds the chosen options and their rate factors.

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
+using PrilaFens;
 
 /// <summary>
 /// Lateral earth pressure on a braced excavation wall. Every result field is worked out once, in

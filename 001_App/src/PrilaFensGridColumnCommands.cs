@@ -33,7 +33,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
         return StringDecoder.GetString(994777533);
     }
 
-    internal override void Initialize()
+    internal override void ResetCore()
     {
         _ids = null;
         pros = null;
@@ -82,7 +82,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
         yield return DaDB.UI.Commands.CommonCommandsDa.RightClick;
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetMenuItems()
+    internal override IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (pros == null)
         {
@@ -119,7 +119,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
     /// The pick command is accepted only when its parameter holds at least one NodeMerger. Any
     /// other command is reported as unavailable here.
     /// </summary>
-    internal override bool CanExecute(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.ComUpdateGridToColumn.UpdateGridToColumn)
         {
@@ -146,7 +146,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
         }
     }
 
-    internal override CommandResult Execute(CommandState b)
+    internal override CommandResult ExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.ComUpdateGridToColumn.UpdateGridToColumn)
         {
@@ -155,7 +155,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
             {
                 // Initialize resets the previous selection before the snapshot is taken. This way
                 // Cancel returns to the state from just before this pick.
-                Initialize();
+                ResetCore();
                 UndoSnapshot = GetContext().CreateSnapshot();
                 // Only NodeMerger entries in the parameter are kept, with duplicates removed. The
                 // columns whose key is one of them, and which are placed, become the measuring

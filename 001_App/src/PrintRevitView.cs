@@ -273,7 +273,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
         return false;
     }
 
-    internal override void BeforeCommandRun(CommandState callData)
+    internal override void UpdateCommandState(CommandState callData)
     {
         if (callData.GetCommand() == BuildingCommands.PointTwoD ||
             callData.GetCommand() == CommonCommandsDa.Ok ||

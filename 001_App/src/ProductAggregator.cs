@@ -10,13 +10,13 @@ sealed class ProductAggregator : AggregatorBase
         : base(token, scope, operands)
 	{
 	}
-	internal override bool Evaluate(Dialogs.ICalcerHost host, out object result)
+	internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
 	{
 		double product = ((double)(1));
 		foreach (Dialogs.IValueSource operand in Operands)
 		{
 			object value;
-			if (operand.Evaluate(host, out value))
+			if (operand.TryEvaluate(host, out value))
 			{
 				// Multiplication happens at run time via dynamic, so each operand value must be
 				// numeric or convertible; otherwise the binder throws rather than returning false.

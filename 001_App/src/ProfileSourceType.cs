@@ -15,9 +15,11 @@ internal sealed class ProfileSourceType : IEquatable<ProfileSourceType>
 
     internal ProfileSourceKind dje_zGR8WTH3SKNM9VSZ_ejd => Kind;
 
-    internal ProfileSourceKind SupportKind => Kind;
+    /// <summary>The kind read as the support condition it stands for (same order of values).</summary>
+    internal SupportKind SupportKind => (SupportKind)(int)Kind;
 
-    internal ProfileSourceKind State => Kind;
+    /// <summary>The kind read as the profile state it stands for (same order of values).</summary>
+    internal ProfileState State => (ProfileState)(int)Kind;
 
     internal static ProfileSourceType[] GetOptions()
     {

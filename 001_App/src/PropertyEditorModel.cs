@@ -66,7 +66,7 @@ internal sealed class PropertyEditorModel : ToolBase
     /// Restores the constructor defaults and drops the cached item list so the next BuildItems call
     /// rebuilds it against the cleared profile.
     /// </summary>
-    internal override void Reset()
+    internal override void ResetCore()
     {
         offsetValue.ValueDouble = 0.0;
         nodeValue.Val = new DynamicResult19(ElementKindCode.agli);
@@ -78,7 +78,7 @@ internal sealed class PropertyEditorModel : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<DUPI> BuildItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         // The list is built only once and then reused; only Reset clears it, so option rows added
         // here do not change until the next Reset.
@@ -141,7 +141,7 @@ internal sealed class PropertyEditorModel : ToolBase
     /// Only the two fix-position commands report as executable here; the point, OK and Cancel
     /// commands return false.
     /// </summary>
-    internal override bool CanExecute(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComFixPosColumn.FixPosColumn ||
             state.GetCommand() == ComFixPosColumn.FixPosGhaleb)
@@ -150,7 +150,7 @@ internal sealed class PropertyEditorModel : ToolBase
         return false;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
         // FixPosGhaleb is enabled only with a non-empty object sequence as its parameter; the
         // other listed commands are enabled unconditionally. Enabled commands also keep the tool

@@ -26,19 +26,19 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
         // A single provider's rows are copied as they are, with no matching or filtering.
         if (overrideProviders.Count() == 1)
         {
-            UnifiedList = new System.Collections.Generic.List<Dialogs.DUPI>(overrideProviders.First().__n668b7ea3cc3cb8d425f621e7());
+            UnifiedList = new System.Collections.Generic.List<Dialogs.DUPI>(overrideProviders.First().GetProperties());
             return;
         }
         // Matching starts from the first provider, so its rows come first. With two or more
         // providers, only rows that are IMatchable and completed survive.
         System.Collections.Generic.List<Dialogs.IMatchable> list = new System.Collections.Generic.List<Dialogs.IMatchable>();
-        list.AddRange(overrideProviders.First().__n668b7ea3cc3cb8d425f621e7()
+        list.AddRange(overrideProviders.First().GetProperties()
             .Where(x => x is Dialogs.IMatchable candidate && candidate.IsCompleted())
             .Cast<Dialogs.IMatchable>());
         System.Collections.Generic.List<Dialogs.DUPI> list2 = new System.Collections.Generic.List<Dialogs.DUPI>();
         foreach (Dialogs.DUPIL overrideProvider in overrideProviders)
         {
-            list2.AddRange(overrideProvider.__n668b7ea3cc3cb8d425f621e7());
+            list2.AddRange(overrideProvider.GetProperties());
         }
         // Rows found only in later providers are appended in order. Contains uses Equals, so a row
         // equal to one already listed is skipped.
@@ -111,7 +111,7 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
         }
     }
 
-    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.__n668b7ea3cc3cb8d425f621e7()
+    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties()
     {
         return UnifiedList;
     }

@@ -22,7 +22,7 @@ internal sealed class DoubleValueItem : ItemBase, IDoubleForUI, IValueEditor, IN
 	}
 
 	string IDoubleForUI.Suffix { get { return this.Suffix; } }
-	public string Suffix { get { return this._u.String(); } }
+	public string Suffix { get { return this._u.GetName(); } }
 
 	/// <summary>
 	/// The setter reads ValueString and discards the result, so a value written through
@@ -32,12 +32,12 @@ internal sealed class DoubleValueItem : ItemBase, IDoubleForUI, IValueEditor, IN
 
 	public string ValueString
 	{
-		get { return this._u.String(this._value); }
+		get { return this._u.EvaluateAt(this._value); }
 		set
 		{
 			// Text is parsed in the unit of _u. Both setters raise the ValueDouble notice, not
 			// ValueString.
-			this._value = this._u.Double(value);
+			this._value = this._u.EvaluateText(value);
 			OnPropertyChanged(nameof(ValueDouble));
 		}
 	}

@@ -22,7 +22,7 @@ internal sealed class RampEditorCommand : ToolBase
         return StringDecoder.GetString(994766825);
     }
 
-    internal override void Initialize()
+    internal override void ResetCore()
     {
         _commands = null;
         points = new List<ProfileSpec>();
@@ -72,7 +72,7 @@ internal sealed class RampEditorCommand : ToolBase
     }
 
 
-    internal override IEnumerable<Dialogs.DUPI> Items()
+    internal override IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (_commands == null)
         {
@@ -146,7 +146,7 @@ internal sealed class RampEditorCommand : ToolBase
     }
 
 
-    internal override IEnumerable<ICommand> ActiveCommands()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[]
         {
@@ -157,7 +157,7 @@ internal sealed class RampEditorCommand : ToolBase
             CommonCommandsDa.RightClick,
         };
     }
-    internal override bool CanHandle(CommandState arg)
+    internal override bool CanExecuteCommand(CommandState arg)
     {
         // The tool starts only from the add-ramp command carrying a story parameter.
         if (arg.GetCommand() == BuildingDB.Commands.Scenarios.ComEleRampPoly.AddNewRampPoly &&
@@ -168,7 +168,7 @@ internal sealed class RampEditorCommand : ToolBase
 
         return false;
     }
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState arg)
+    internal override void UpdateCommandState(CommandState arg)
     {
         // Point, Ok, Cancel and right-click stay enabled and keep the tool open between clicks.
         if (arg.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD ||
@@ -180,12 +180,12 @@ internal sealed class RampEditorCommand : ToolBase
             arg.SetKeepOpen(true);
         }
     }
-    internal override CommandResult HandleCommand(CommandState mi)
+    internal override CommandResult ExecuteCommand(CommandState mi)
     {
         if (mi.GetCommand() == BuildingDB.Commands.Scenarios.ComEleRampPoly.AddNewRampPoly &&
              mi.GetCommandParameter() is StoryInfo)
         {
-            Initialize();
+            ResetCore();
 
             // Both snapshots start as the state at tool start: nrp is used for Cancel, nrq for
             // error rollback.
@@ -214,7 +214,7 @@ internal sealed class RampEditorCommand : ToolBase
                 }
 
                 mi.SetEnabled(true);
-                // Clearing the cached items makes the next Items() call rebuild the list, so the
+                // Clearing the cached items makes the next GetItems() call rebuild the list, so the
                 // point list entry appears once points exist.
                 _commands = null;
                 return CommandResult.Continue;

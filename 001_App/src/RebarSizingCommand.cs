@@ -60,7 +60,7 @@ internal sealed class RebarSizingCommand : ToolBase
     }
 
     /// <inheritdoc />
-    internal override bool CanRunCommand(CommandState comPar)
+    internal override bool CanExecuteCommand(CommandState comPar)
     {
         // The command is available only when a non-empty selection is passed as its parameter.
         if (comPar.GetCommand() == BuildingDB.Commands.Scenarios.ComBeamRebar.AddedBars)
@@ -76,7 +76,7 @@ internal sealed class RebarSizingCommand : ToolBase
     }
 
     /// <inheritdoc />
-    internal override void CanExecute(CommandState comPar)
+    internal override void UpdateCommandState(CommandState comPar)
     {
         if (comPar.GetCommand() == CommonCommandsDa.Ok || comPar.GetCommand() == CommonCommandsDa.Cancel || comPar.GetCommand() == CommonCommandsDa.RightClick)
         {
@@ -88,7 +88,7 @@ internal sealed class RebarSizingCommand : ToolBase
     }
 
     /// <inheritdoc />
-    internal override CommandResult HandleCommand(CommandState comPar)
+    internal override CommandResult ExecuteCommand(CommandState comPar)
     {
         object sender;
 

@@ -59,7 +59,7 @@ internal sealed class RegionAreaCalculator : CalcerFunction
         dtaAreaXCurve = 0;
         foreach (CalcerInterop.BodySet section in sections)
         {
-            if (section.GetShape() != null)
+            if (section.GetOwner() != null)
             {
                 foreach (Region sss in section.GetRegions())
                 {

@@ -41,9 +41,9 @@ internal sealed class RegionAreaEvaluator: CalcerFunction {
         Object @is;
         foreach (var y in pp) {
             // Region sets without a section add nothing.
-            if (y.GetSection() != null) {
+            if (y.GetOwner() != null) {
                 Object ms;
-                if(!new ValuePair(m, y.GetSection()).TryGet(OperatorKind.PrimaryProperty, out ms)) {
+                if(!new ValuePair(m, y.GetOwner()).TryGet(OperatorKind.PrimaryProperty, out ms)) {
                     e = (Object)0.0;
                     return false;
                 }

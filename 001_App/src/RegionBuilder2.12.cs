@@ -21,7 +21,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         ChoiceValue choice = ApplyConversions(choiceSource,
             new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { dje_zMDHKZQPMRE7EJ8FGUSS9RVHE5T7A_ejd.asff });
         double dc = 0d;
-        switch (choice.dje_zFEG4ETV7K8TTM2Q_ejd)
+        switch (choice.Kind)
         {
             case ChoiceKind.First2:
                 dc = 1.4d;

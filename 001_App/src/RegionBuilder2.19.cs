@@ -189,7 +189,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         internal bool IsBdssmOfType(Dialogs.BodySet bodySet)
         {
-            return bodySet.GetValue() is ConvertedValue;
+            return bodySet.GetOwner() is ConvertedValue;
         }
 
         internal bool HasPositiveThird(ValueTuple<double, double, double, double> tuple)

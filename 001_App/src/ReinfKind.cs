@@ -1,5 +1,9 @@
 public enum ReinfKind
 {
     StairBars,
-    ShearReinf
+    ShearReinf,
+    Basic,
+    Extended,
+    Points,
+    Grid
 }

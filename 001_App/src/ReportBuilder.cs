@@ -5,6 +5,7 @@ using Aspose.Words;
 using Aspose.Words.Drawing;
 using System.Drawing;
 using System;
+using PrilaFens;
 
 /// <summary>
 /// Collects report content as an ordered list of blocks and turns it into a document only when the

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Aspose.Words;
 using Aspose.Words.Tables;
+using PrilaFens;
 
 internal sealed class ReportTableBuilder : ReportExportBase
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Aspose.Words.Drawing;
 using Aspose.Words;
 using System.Drawing;
+using PrilaFens;
 
 /// <summary>
 /// Report section for one displacement result. Percent values are stored as fractions and scaled by

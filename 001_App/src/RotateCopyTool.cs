@@ -37,17 +37,14 @@ sealed class RotateCopyTool : ToolBase
         return StringDecoder.GetString(994775704);
     }
 
-    internal override void Reset()
+    internal override void ResetCore()
     {
         items = null;
         options = new TipStoryImportOptions(null);
-        ResetState();
     }
 
-    internal override IEnumerable<IItem> Items
+    internal override IEnumerable<IItem> GetItems()
     {
-        get
-        {
             if (items == null)
             {
                 items = new List<IItem>();
@@ -66,12 +63,9 @@ sealed class RotateCopyTool : ToolBase
             }
             return items;
         }
-    }
 
-    internal override IEnumerable<ICommand> Commands
+    internal override IEnumerable<ICommand> GetCommands()
     {
-        get
-        {
             return new ICommand[]
                 {
                      ComRotate.Rotate,
@@ -81,9 +75,7 @@ sealed class RotateCopyTool : ToolBase
                 };
         }
 
-    }
-
-    internal override bool CanExecute(CommandState args)
+    internal override bool CanExecuteCommand(CommandState args)
     {
         if (args.GetCommand() == ComRotate.Rotate)
         {
@@ -95,7 +87,7 @@ sealed class RotateCopyTool : ToolBase
 
         return false;
     }
-    internal override void AfterAdjustment(CommandState args)
+    internal override void UpdateCommandState(CommandState args)
     {
         if ((args.GetCommand() == ComRotate.Rotate && args.GetCommandParameter() is IEnumerable<object> objs && objs.Any()) ||
             args.GetCommand() == BuildingCommands.PointTwoD || args.GetCommand() == CommonCommandsDa.Ok || args.GetCommand() == CommonCommandsDa.Cancel)
@@ -104,13 +96,13 @@ sealed class RotateCopyTool : ToolBase
             args.SetKeepOpen(true);
         }
     }
-    internal override CommandResult Execute(CommandState args)
+    internal override CommandResult ExecuteCommand(CommandState args)
     {
         // Rotate starts a new run: prior panel items and options are discarded, and a history mark
         // is taken so Cancel can undo everything done since.
         if (args.GetCommand() == ComRotate.Rotate && args.GetCommandParameter() is IEnumerable<object> vs && vs.Any())
         {
-            Reset();
+            ResetCore();
             historyMark = GetHistory().GetMark();
             BuildingElement MItem = null;
 

@@ -56,7 +56,7 @@ internal abstract class ScenarioCommandBase : IPropertyEntryList
         return EditContext;
     }
 
-    internal void ResetState()
+    internal virtual void ResetState()
     {
         ResetCore();
     }
@@ -112,7 +112,7 @@ internal abstract class ScenarioCommandBase : IPropertyEntryList
     {
     }
 
-    IEnumerable<IPropertyEntry> IPropertyEntryList.GetItems()
+    IEnumerable<IPropertyEntry> IPropertyEntryList.GetProperties()
     {
         return GetItems();
     }

@@ -41,4 +41,18 @@ internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandProvider, Dialogs
     {
         return command;
     }
+
+    object Dialogs.ICommandProvider.GetParameter() => null;
+
+    object Dialogs.ICommandProvider.GetTag() => GetKeyName();
+
+    ResourceKey Dialogs.IDisplayable.GetDescriptor() => moduleDesc.GetOwner();
+
+    string Dialogs.IDisplayable.GetHeader() => GetTitle();
+
+    string Dialogs.IDisplayable.GetDisplayName() => GetDescription();
+
+    string Dialogs.IDisplayable.GetCategory() => GetKeyName();
+
+    ButtonStyle Dialogs.IDisplayable.GetFormatter() => GetKind();
 }

@@ -19,7 +19,7 @@ internal sealed class SectionGripEditor : ToolBase
 
     internal SectionGripEditor(ToolContext context) : base(context, context.GetTools())
     {
-        Reset();
+        ResetCore();
     }
 
     internal override IEnumerable<ICommand> GetCommands()
@@ -182,14 +182,14 @@ internal sealed class SectionGripEditor : ToolBase
     /// Replaces SectionState with a fresh model, which drops every picked grip. items is cleared
     /// before RefreshItems so that nothing from the old state stays on the list.
     /// </summary>
-    internal override void Reset()
+    internal override void ResetCore()
     {
         SectionState = new SectionGripModel(this);
         items = null;
         RefreshItems();
     }
 
-    internal override bool CanRunCommand(CommandState e)
+    internal override bool CanExecuteCommand(CommandState e)
     {
         // A StartAddSubSection parameter is accepted only if it is a CalcerKeys3 whose IsActive is
         // true. Any other parameter, or any other command, returns false.
@@ -212,7 +212,7 @@ internal sealed class SectionGripEditor : ToolBase
         return false;
     }
 
-    internal override void OnCanRun(CommandState e)
+    internal override void UpdateCommandState(CommandState e)
     {
         // データを集める系はいつでも実行
         if (e.GetCommand() == ComSection.GripPoint || e.GetCommand() == CommonCommandsDa.Cancel)
@@ -243,7 +243,7 @@ internal sealed class SectionGripEditor : ToolBase
         if (e.GetCommand() == ComSection.StartAddSubSection)
             if (e.GetCommandParameter() is CalcerKeys3)
             {
-                Reset();
+                ResetCore();
                 PreviousTool = GetTools().GetActive();
                 SectionState.sectionMulti = e.GetCommandParameter() as CalcerKeys3;
                 e.SetEnabled(true);

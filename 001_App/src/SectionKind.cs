@@ -50,5 +50,9 @@ internal enum SectionKind
     rectangle,
     x,
     xy,
-    y
+    y,
+    Curved,
+    Third,
+    Fourth,
+    Deck
 }

@@ -67,7 +67,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
     /// Items are added in this order, with each show switch followed by its length and related
     /// switch, which differs from the field order.
     /// </summary>
-    protected override void RegisterItems(Dictionary<object, Dialogs.PropertyEntry> items)
+    protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> items)
     {
         base.RegisterItems(items);
         AddItem(CreateShowStartDimension());

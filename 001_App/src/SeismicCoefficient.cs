@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using PrilaFens;
 
 internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoefficient>
 {

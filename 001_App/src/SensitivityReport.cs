@@ -6,7 +6,7 @@ using System.Text;
 [Serializable]
 internal sealed class SensitivityReport : ElementSchema
 {
-    internal CalcerCell<SensitivityMeasureBase> RiskCell;
+    internal CalcerCell<MeasureSetBase> RiskCell;
 
     internal static readonly TypedValueNode Descriptor = new TypedValueNode(
         typeof(SensitivityReport),
@@ -25,21 +25,21 @@ internal sealed class SensitivityReport : ElementSchema
     {
         // The cell must exist before the measure set is built, because the set receives this cell
         // and GetRiskFactor reads from it.
-        RiskCell = new CalcerCell<SensitivityMeasureBase>(this, GetContext(), false, false);
+        RiskCell = new CalcerCell<MeasureSetBase>(this, GetContext(), false, false);
         new SensitivityMeasureSet(RiskCell, GetParentHost(), GetDisplayName() + StringDecoder.GetString(994606267), anchor, true, secondaryFlag, Array.Empty<Dialogs.ICalcerHost>());
         SetCalcerLiteral(Descriptor, false, 1d);
         new FirstRowBinding(GetRowSource(ElementSchema.FirstRowDescriptor, false), ElementSchema.FirstRowDescriptor, this);
         new SecondRowBinding(GetRowSource(ElementSchema.SecondRowDescriptor, false), ElementSchema.SecondRowDescriptor, this);
-        new ScalarValueReader(GetRowSource(SensitivityMeasureBase.ThirdRowDescriptor, false), SensitivityMeasureBase.ThirdRowDescriptor, this);
-        new FourthRowBinding(GetRowSource(SensitivityMeasureBase.FourthRowDescriptor, false), SensitivityMeasureBase.FourthRowDescriptor, this);
-        new FifthRowBinding(GetRowSource(SensitivityMeasureBase.FifthRowDescriptor, false), SensitivityMeasureBase.FifthRowDescriptor, this);
-        new SixthRowBinding(GetRowSource(SensitivityMeasureBase.SixthRowDescriptor, false), SensitivityMeasureBase.SixthRowDescriptor, this);
+        new ScalarValueReader(GetRowSource(MeasureSetBase.ThirdRowDescriptor, false), MeasureSetBase.ThirdRowDescriptor, this);
+        new FourthRowBinding(GetRowSource(MeasureSetBase.FourthRowDescriptor, false), MeasureSetBase.FourthRowDescriptor, this);
+        new FifthRowBinding(GetRowSource(MeasureSetBase.FifthRowDescriptor, false), MeasureSetBase.FifthRowDescriptor, this);
+        new SixthRowBinding(GetRowSource(MeasureSetBase.SixthRowDescriptor, false), MeasureSetBase.SixthRowDescriptor, this);
         // This is set only after the cell, the measure set, the literal and every row binding are
         // in place.
         IsInitialized = true;
     }
 
-    internal SensitivityMeasureBase GetRiskFactor()
+    internal MeasureSetBase GetRiskFactor()
     {
         return RiskCell.GetValue();
     }
@@ -110,11 +110,11 @@ internal sealed class SensitivityReport : ElementSchema
 
         // GetRiskFactor reads the cell again on each call, so these four reads and the final
         // calculation all go through the same cell.
-        double firstValue = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { SensitivityMeasureBase.FirstValueDescriptor });
-        double secondValue = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { SensitivityMeasureBase.SecondValueDescriptor });
+        double firstValue = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.FirstValueDescriptor });
+        double secondValue = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.SecondValueDescriptor });
         double scaleValue = region.ApplyConversions(this, new CalcerKey[] { ElementFlag.ScaleValue });
-        string fifthText = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { SensitivityMeasureBase.FifthRowDescriptor });
-        string sixthText = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { SensitivityMeasureBase.SixthRowDescriptor });
+        string fifthText = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.FifthRowDescriptor });
+        string sixthText = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.SixthRowDescriptor });
 
         // Only the options that are switched on are joined. If none are on, the line carries only
         // its prefix.

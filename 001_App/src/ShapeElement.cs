@@ -52,7 +52,7 @@ internal sealed class ShapeElement : CalcElementBase
     internal static readonly TypedValueNode Height = new TypedValueNode(typeof(ShapeElement), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994638756)), StringDecoder.GetString(994638425), StringDecoder.GetString(994637330), StringDecoder.GetString(994638661), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly CalcerKey IsLocked = new CalcerKey(typeof(ShapeElement), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994638442)), StringDecoder.GetString(994637452), StringDecoder.GetString(994637471), StringDecoder.GetString(994638661), null), typeof(bool), null, false, false);
 
-    protected override void PopulateItems(Dictionary<object, Dialogs.IPropertyRow> rows)
+    protected override void PopulateItems(Dictionary<object, Dialogs.DUPI> rows)
     {
         AddItem(NameItem());
         string label = GetCalcerLiteral(CalcerKeys2.Label2) as string;
@@ -114,7 +114,7 @@ internal sealed class ShapeElement : CalcElementBase
     {
         return AlignmentProperty.GetOrCreate(IsLocked, IsLocked, this, false, true, ColumnMode.Full, false, false, false, false, true, GetEditorContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
-    internal override IEnumerable<PropertyBag> GetReportRows(Dialogs.ICalcerHost host)
+    internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost host)
     {
         ValuePair values = new ValuePair(host, this);
         ConvertedValue shape;
@@ -187,14 +187,14 @@ internal sealed class ShapeElement : CalcElementBase
         }
         height = (dynamic)shapeHeightValue;
         // Base rows come first and this element's computed row is appended after them.
-        rows = new List<PropertyBag>(base.GetReportRows(host));
+        rows = new List<PropertyBag>(base.GetExtraItems(host));
         // The row carries the factor and the factor scaled by the section height, so factor 0.06
         // with section height 0.5 gives 0.03.
         row = new PropertyBag(StringDecoder.GetString(994821724), factor, factor * height, new ValueTuple<string, string>[]{new ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new ValueTuple<string, string>(StringDecoder.GetString(994796004), shape.GetDisplayName())});
         rows.Add(row);
         return rows.ToArray();
     }
-    internal override ProfileItem CreateProfile()
+    internal override ProfileItem CreateMeasurement()
     {
         string name = GetDefaultName(), label = GetLabelText();
         // A non-empty label replaces the default name in the drawn text; null or empty keeps the

@@ -102,7 +102,7 @@ internal sealed class ShapeParameters : EvaluatorBase
     {
         // Rows are added after the base rows, in the order listed here.
         base.RegisterItems(items);
-        this.atkd(this.ActiveItems());
+        this.atkd(this.BuildValueCell());
         this.atkd(this.CreateValueSet());
         this.atkd(this.CreateSpanItem());
         this.atkd(this.CreateClearanceItem());
@@ -117,7 +117,7 @@ internal sealed class ShapeParameters : EvaluatorBase
         this.atkd(this.CreateDetailsFlag());
     }
 
-    internal override CalcItem<ConvertedValue> ActiveItems()
+    internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         // Only Dimension items whose type code is not Hidden are offered. Any other item is
         // filtered out.
@@ -194,7 +194,7 @@ internal sealed class ShapeParameters : EvaluatorBase
         return AlignmentProperty.CreateAligned(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
-    internal override IEnumerable<ICalcerHost> GetNestedEntries()
+    internal override IEnumerable<ICalcerHost> EnumerateChildren()
     {
         // This element has no nested entries, so an empty array is returned.
         return new ICalcerHost[0];
@@ -204,10 +204,10 @@ internal sealed class ShapeParameters : EvaluatorBase
     {
     }
 
-    internal override IEnumerable<PropertyBag> CollectAnalysisSteps(ICalcerHost host)
+    internal override IEnumerable<PropertyBag> ComputeElements(ICalcerHost host)
     {
         new ValuePair(host, this);
-        return new List<PropertyBag>(base.CollectAnalysisSteps(host));
+        return new List<PropertyBag>(base.ComputeElements(host));
     }
 
     [Serializable]

@@ -8,7 +8,7 @@ internal abstract class SheetBase : DimensionLayer
     /// <summary>
     /// Holds the descriptors that the ID filter list is built from.
     /// </summary>
-    internal readonly OwnedCollection<CommandDescriptor>
+    internal readonly CalcerList<CommandDescriptor>
         Descriptors;
 
     protected abstract void ApplyItems(IEnumerable items);
@@ -18,11 +18,11 @@ internal abstract class SheetBase : DimensionLayer
         : base(owner, command, name, hosts)
     {
         // The collection is created with this sheet as its owner and with the sheet's own context.
-        Descriptors = new OwnedCollection<CommandDescriptor>(this, true,
+        Descriptors = new CalcerList<CommandDescriptor>(this, true,
             GetContext());
     }
 
-    protected override void FillProperties(Dictionary<object, Dialogs.PropertyEntry> properties)
+    protected override void FillProperties(Dictionary<object, Dialogs.DUPI> properties)
     {
         base.FillProperties(properties);
     }

@@ -84,9 +84,9 @@ internal sealed class ShellFrameCommand : NamedItem3
 
     #endregion XmlTextProperty
 
-    #region protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.OutputItem> items)
+    #region protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
 
-    protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.OutputItem> items)
+    protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
     {
         base.CollectOutputItems(items);
 
@@ -100,7 +100,7 @@ internal sealed class ShellFrameCommand : NamedItem3
         this.AddItem(this.BuildValueCell());
     }
 
-    #endregion protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.OutputItem> items)
+    #endregion protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
 
 
     #region internal AlignmentProperty CreateBinaryPathEditor()

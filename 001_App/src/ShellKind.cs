@@ -6,5 +6,13 @@ internal enum ShellKind
     PlateThin,
     ShellThick,
     Thick,
-    Thin
+    Thin,
+    APTL,
+    aptm,
+    atpm,
+    byu,
+    Section,
+    aqrm,
+    Area,
+    Standard
 }

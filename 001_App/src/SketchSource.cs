@@ -136,7 +136,7 @@ internal sealed class SketchSource : IKindedElement
         return m;
     }
 
-    internal override SceneObject CalculateAlong(Segment2D seg, BuildingElement method)
+    internal override SceneObject CalculateOnSegment(Segment2D seg, BuildingElement method)
     {
         // Each joint is replaced by its projection onto seg, which can put two joints at the same
         // spot.

@@ -15,7 +15,7 @@ internal sealed class SlabCommand : EvaluatorBase {
         // nothing.
         if (z) {
             new SlabCommand.PointPlacementRule(GetOrAddChild(NamedItem3.CornerPoint, true), NamedItem3.CornerPoint);
-            InitializeCalcItems();
+            RefreshValues();
         }
         new SlotProfileBuilder(GetOrAddChild(NamedItem3.RegionList, true), NamedItem3.RegionList, NamedItem3.CalcValueKey, this);
         new ParametricSymbolElement(GetOrAddChild(NamedItem3.SymbolKey, false), NamedItem3.SymbolKey, this);
@@ -77,7 +77,7 @@ internal sealed class SlabCommand : EvaluatorBase {
         base.RegisterItems(b);
         // CreateHeightItem edits Depth and CreateRadiusItem edits Height, so these rows go Length,
         // Depth, Count2, Height, Clearance.
-        AddItem(BuildVisibleItems());
+        AddItem(BuildValueCell());
         AddItem(CreateLengthItem());
         AddItem(CreateHeightItem());
         AddItem(CreateOffsetItem());
@@ -86,7 +86,7 @@ internal sealed class SlabCommand : EvaluatorBase {
     }
     
     [System.Runtime.CompilerServices.SpecialName]
-    internal override CalcItem<ConvertedValue> BuildVisibleItems() {
+    internal override CalcItem<ConvertedValue> BuildValueCell() {
         // Only Dimension entries are offered, and ratio-coded ones are left out.
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, ((IEnumerable<ConvertedValue>)GetTool().BuildCalcList()).Where(b => b is Dimension && !(b.GetCodeValue() == CalcerTypeCodeValue.Ratio)) , ColumnMode.Wide, false, true, false, false, true, GetContext(), ItemLookup , false, StringDecoder.GetString(994812518), ButtonStyle.Flat);
     }
@@ -112,7 +112,7 @@ internal sealed class SlabCommand : EvaluatorBase {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override System.Collections.Generic.IEnumerable<Dialogs.ICalcerHost> GetCalcItems() {
+    internal override System.Collections.Generic.IEnumerable<Dialogs.ICalcerHost> EnumerateChildren() {
         // This is empty until InitializeCalcItems has run.
         return Corners ?? Enumerable.Empty<Dialogs.ICalcerHost>();
     }
@@ -120,7 +120,7 @@ internal sealed class SlabCommand : EvaluatorBase {
     /// <summary>
     /// This builds nine points on a 3×3 grid whose X and Y factors are each −½, 0 or ½ of the span.
     /// </summary>
-    internal override void InitializeCalcItems() {
+    internal override void RefreshValues() {
         // The null guard makes repeat calls keep the existing nine points rather than building a
         // second set.
         if (Corners == null) {
@@ -166,10 +166,10 @@ internal sealed class SlabCommand : EvaluatorBase {
         }
     }
     
-    internal override System.Collections.Generic.IEnumerable<PropertyBag> AddReportRows(Dialogs.ICalcerHost b) {
+    internal override System.Collections.Generic.IEnumerable<PropertyBag> ComputeElements(Dialogs.ICalcerHost b) {
         new ValuePair(b, this);
         // The base rows come first, and this element appends exactly one row after them.
-        var _a = new System.Collections.Generic.List<PropertyBag>(base.AddReportRows(b));
+        var _a = new System.Collections.Generic.List<PropertyBag>(base.ComputeElements(b));
         var _b = new PropertyBag(StringDecoder.GetString(995059556), 1, 
             new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)), 
             new System.ValueTuple<string, string>(StringDecoder.GetString(994796021), GetDescription())

@@ -10,7 +10,7 @@ using System.Windows;
 /// A list kept in step with an item source and optionally sorted, which UI lists can bind to. Edits
 /// go through the source first, and the local copy only changes when the source accepts them.
 /// </summary>
-internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.IItemsViewSource, IEnumerable<T0>, Dialogs.IUIList, IList<T0>, IList, INotifyCollectionChanged
+internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, IEnumerable<T0>, Dialogs.IUIList, IList<T0>, IList, INotifyCollectionChanged
 {
     protected readonly bool canEdit;
     protected readonly ViewMode itemOwner;
@@ -66,22 +66,22 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.IItemsVie
         }
     }
 
-    bool Dialogs.IItemsViewSource.HasItems()
+    bool Dialogs.DUPIVEC.HasItems()
     {
         return GetCanEdit();
     }
 
-    ViewMode Dialogs.IItemsViewSource.GetSource()
+    ViewMode Dialogs.DUPIVEC.GetSource()
     {
         return GetOwner();
     }
 
-    IEnumerable<ItemCommand> Dialogs.IItemsViewSource.GetCommands()
+    IEnumerable<ItemCommand> Dialogs.DUPIVEC.GetCommands()
     {
         return GetItemRules();
     }
 
-    IEnumerable Dialogs.IItemsViewSource.GetEnumerable()
+    IEnumerable Dialogs.DUPIVEC.GetEnumerable()
     {
         return GetEnumerableSelf();
     }

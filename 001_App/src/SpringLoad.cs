@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using Aspose.Words;
 using Aspose.Words.Drawing;
+using PrilaFens;
 
 /// <summary>
 /// Report entry for spring results: the base line, a figure, then a Y and Cb pair for each point,

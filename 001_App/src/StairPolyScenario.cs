@@ -34,7 +34,7 @@ internal sealed class StairPolyScenario : ToolBase
     /// first available item when its stored default is missing. First() throws if the drawing has
     /// no item of that kind. The slope width always starts at 120.
     /// </summary>
-    internal override void InitializeState()
+    internal override void ResetCore()
     {
         PlaceInTheMiddle = false;
         PoligonalMethod = false;
@@ -120,7 +120,7 @@ internal sealed class StairPolyScenario : ToolBase
     /// The list is built once and cached until something sets it to null. Flags set after
     /// InitializeState therefore show up on the next rebuild.
     /// </summary>
-    internal override IEnumerable<Dialogs.DUPI> GetPropertyItems()
+    internal override IEnumerable<Dialogs.DUPI> GetItems()
     {
         if (MScenarioInterface == null)
         {
@@ -366,7 +366,7 @@ internal sealed class StairPolyScenario : ToolBase
     /// The tool starts only from one of the three add commands, and only with a StoryInfo
     /// parameter.
     /// </summary>
-    internal override bool CanHandle(CommandState powerline_Command)
+    internal override bool CanExecuteCommand(CommandState powerline_Command)
     {
         if (powerline_Command.GetCommand() == ComEleStairPoly.AddNewStairPoly
             || powerline_Command.GetCommand() == ComEleStairPoly.AddNewStairPoly2
@@ -380,7 +380,7 @@ internal sealed class StairPolyScenario : ToolBase
 
         return false;
     }
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState powerline_Command)
+    internal override void UpdateCommandState(CommandState powerline_Command)
     {
         // Point, Ok, Cancel and right click stay enabled and keep the tool open between picks.
         if (powerline_Command.GetCommand() == BuildingCommands.PointTwoD
@@ -393,7 +393,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
     }
 
-    internal override CommandResult Execute(CommandState powerline_Command)
+    internal override CommandResult ExecuteCommand(CommandState powerline_Command)
     {
         if (powerline_Command.GetCommand() == ComEleStairPoly.AddNewStairPoly
             || powerline_Command.GetCommand() == ComEleStairPoly.AddNewStairPoly2
@@ -401,7 +401,7 @@ internal sealed class StairPolyScenario : ToolBase
         {
             if (powerline_Command.GetCommandParameter() is StoryInfo)
             {
-                InitializeState();
+                ResetCore();
                 // nrp holds the model as it was when the tool started, and Cancel always restores
                 // it. nrq starts equal to it and is moved forward after each build.
                 nrp = nrt().aubr();

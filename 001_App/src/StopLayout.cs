@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using BuildingDB.Commands.Scenarios;
 
 internal sealed class StopLayout : ToolContext
 {
@@ -11,7 +12,7 @@ internal sealed class StopLayout : ToolContext
     internal devDept.Eyeshot.Entities.Entity CurrentEntity;
     internal AnnotationToolCommand Drawing;
 
-    internal StopLayout(DrawingView b, AnnotationToolCommand e) : base(b)
+    internal StopLayout(EditSession b, AnnotationToolCommand e) : base(b)
     {
         Drawing = e;
         AddCommand(new AddStoryLayerCommandBinding(this));
@@ -125,7 +126,7 @@ internal sealed class StopLayout : ToolContext
             // only if the tool leaves the command disabled.
             if (GetActiveCommand() != null)
             {
-                GetActiveCommand().OnCanExecuteCommand(b);
+                GetActiveCommand().UpdateCommandState(b);
                 if (b.GetEnabled())
                 {
                     return;
@@ -145,7 +146,7 @@ internal sealed class StopLayout : ToolContext
         {
             if (GetActiveCommand() != null)
             {
-                GetActiveCommand().OnCanExecuteCommand(b);
+                GetActiveCommand().UpdateCommandState(b);
                 if (b.GetEnabled())
                 {
                     return;
@@ -168,7 +169,7 @@ internal sealed class StopLayout : ToolContext
         {
             if (GetActiveCommand() != null)
             {
-                GetActiveCommand().OnExecuteCommand(b);
+                GetActiveCommand().ExecuteCommand(b);
                 if (b.GetEnabled())
                 {
                     return CommandResult.Handled;
@@ -186,7 +187,7 @@ internal sealed class StopLayout : ToolContext
         {
             if (GetActiveCommand() != null)
             {
-                GetActiveCommand().OnExecuteCommand(b);
+                GetActiveCommand().ExecuteCommand(b);
                 if (b.GetEnabled())
                 {
                     return CommandResult.Handled;

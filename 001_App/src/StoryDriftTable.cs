@@ -105,7 +105,7 @@ internal sealed class StoryDriftTable : RenderOptions
         {
             builder.AddBreak(BreakType.PageBreak, false);
         }
-        ParagraphStyle style = GetCalcerLiteral(RenderOptions.StyleLiteral);
+        TextStyleCalcer style = GetCalcerLiteral(RenderOptions.StyleLiteral);
         if (style != null)
         {
             // A paragraph style replaces the incoming context entirely.

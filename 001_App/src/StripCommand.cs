@@ -19,9 +19,9 @@ internal sealed class StripCommand : ToolBase
 
     public override string ToString() => "Combine Selected Surfaces";
 
-    internal override IEnumerable<ICommand> CommandList() => new ICommand[] { ComCombineDesignStrips.CombineDesignStrips };
+    internal override IEnumerable<ICommand> GetCommands() => new ICommand[] { ComCombineDesignStrips.CombineDesignStrips };
 
-    internal override bool CanExecute(CommandState request)
+    internal override bool CanExecuteCommand(CommandState request)
     {
         if (request.GetCommand() == ComCombineDesignStrips.CombineDesignStrips)
         {
@@ -34,7 +34,7 @@ internal sealed class StripCommand : ToolBase
         return false;
     }
 
-    internal override void Prepare(CommandState request)
+    internal override void UpdateCommandState(CommandState request)
     {
         if (request.GetCommand() == ComCombineDesignStrips.CombineDesignStrips)
         {
@@ -44,7 +44,7 @@ internal sealed class StripCommand : ToolBase
         }
     }
 
-    internal override CommandResult RunCombine(CommandState request)
+    internal override CommandResult ExecuteCommand(CommandState request)
     {
         if (request.GetCommand() == ComCombineDesignStrips.CombineDesignStrips)
         {

@@ -68,7 +68,7 @@ internal sealed class StripPolyDesignTool : ToolBase
         RefreshView();
     }
 
-    internal override IEnumerable<DUPI> GetPropertyItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (_itemCollection == null)
         {
@@ -113,7 +113,7 @@ internal sealed class StripPolyDesignTool : ToolBase
     /// <summary>
     /// Only the two start commands are gated here, and only when their parameter is a StoryInfo.
     /// </summary>
-    internal override bool CanExecuteAddStrip(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         if (b.GetCommand() == ComEleDesignStripPoly.AddNewDesignStripPolyA || b.GetCommand() == ComEleDesignStripPoly.AddNewDesignStripPolyB)
         {
@@ -125,7 +125,7 @@ internal sealed class StripPolyDesignTool : ToolBase
         }
         return false;
     }
-    internal override void PrepareCommand(CommandState b)
+    internal override void UpdateCommandState(CommandState b)
     {
         // These commands stay enabled and keep the tool open so picking can continue between
         // clicks.

@@ -230,14 +230,14 @@ internal sealed class ComparableItem
         boundInverseExpression = new SymbolicExpression(inverseExpression.Expression);
         foreach (VariableBinding binding in bindings)
         {
-            boundExpression = boundExpression.Substitute(binding.Source.Symbol, binding.Symbol);
-            boundInverseExpression = boundInverseExpression.Substitute(binding.Source.Symbol, binding.Symbol);
+            boundExpression = boundExpression.Substitute(binding.Unit.Symbol, binding.Variable);
+            boundInverseExpression = boundInverseExpression.Substitute(binding.Unit.Symbol, binding.Variable);
         }
 
         values = new Dictionary<string, FloatingPoint>();
         foreach (VariableBinding binding in bindings)
         {
-            values[binding.Symbol.VariableName] = (FloatingPoint)binding.Weight;
+            values[binding.Variable.VariableName] = (FloatingPoint)binding.Weight;
         }
 
         // The display text is the bound formula with the variable set to 1, so a formula of 1000*x

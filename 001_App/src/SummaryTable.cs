@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PrilaFens;
 
 [System.Serializable]
 internal sealed class SummaryTable : RenderOptions
@@ -59,7 +60,7 @@ internal sealed class SummaryTable : RenderOptions
                 // A page break is added only at top level, never inside a parent.
                 if (p == null) { b.AddBreak(Aspose.Words.BreakType.PageBreak, false); } 
             }                   
-            StyleSource pf = GetCalcerValue(RenderOptions.StyleKey); 
+            TextStyleCalcer pf = GetCalcerValue(RenderOptions.StyleKey); 
             // When nested, the size above 8 is halved, so 12 becomes 10. Sizes of 8 or less are
             // kept.
             if (pf != null) { m = new BuildContext(pf); if (p != null && m.GetFontSize() > 8d) { m.SetFontSize(8d + (m.GetFontSize() - 8d) / 2d); } }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
+using PrilaFens;
 
 /// <summary>
 /// Report section that writes a heading and, for top-level use, ranked combination tables for two
@@ -58,7 +59,7 @@ internal sealed class SummaryTableSection : RenderOptions
     /// though it is declared after them.
     /// </summary>
     protected override void RegisterElements(
-        Dictionary<object, Dialogs.ColumnHeader> headers)
+        Dictionary<object, Dialogs.DUPI> headers)
     {
         AddHeader(CreateNameRow());
 
@@ -312,7 +313,7 @@ internal sealed class SummaryTableSection : RenderOptions
         // Only a top-level section (parent == null) may insert a page break.
         if (pageBreakBefore && parent == null) b.AddBreak(BreakType.PageBreak, false);
 
-        StyleSource styleSource = GetCalcerValue(RenderOptions.StyleField);
+        TextStyleCalcer styleSource = GetCalcerValue(RenderOptions.StyleField);
         if (styleSource != null)
         {
             pstyle = new BuildContext(styleSource);

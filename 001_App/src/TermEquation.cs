@@ -123,7 +123,7 @@ internal sealed class TermEquation : Assignment
     /// adds the comment, and Scalar uses the single scalar term in place of the leading and
     /// trailing term lists.
     /// </summary>
-    protected override void RegisterDependencies(Dictionary<object, Dialogs.DependencyInfo> dependencies)
+    protected override void RegisterDependencies(Dictionary<object, Dialogs.DUPI> dependencies)
     {
 
         base.RegisterDependencies(dependencies);

@@ -1,4 +1,8 @@
 public enum TextKind
 {
-    Plain
+    Plain,
+    Text,
+    BoldText,
+    StoryHeight,
+    RangeValues
 }

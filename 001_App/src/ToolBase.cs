@@ -1,4 +1,4 @@
-internal abstract class ToolBase : ScenarioCommandBase
+internal abstract partial class ToolBase : ScenarioCommandBase
 {
     internal ToolBase(ToolContext _env, ToolSettings _temp) : base(_env, _temp)
     {

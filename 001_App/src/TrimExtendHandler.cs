@@ -75,7 +75,7 @@ internal sealed class TrimExtendHandler : ToolBase
         return items;
     }
 
-    internal override bool CanExecuteTrim(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         // Only Trim and Extend start this tool.
         if (state.GetCommand() == ComTrimExtend.Trim || state.GetCommand() == ComTrimExtend.Extend) return true;
@@ -95,7 +95,7 @@ internal sealed class TrimExtendHandler : ToolBase
         }
     }
 
-    internal override CommandResult Execute(CommandState state)
+    internal override CommandResult ExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == ComTrimExtend.Trim)
         {
@@ -120,7 +120,7 @@ internal sealed class TrimExtendHandler : ToolBase
             {
                 if (source.ecy() is ISDD element)
                 {
-                    var line = element.__nfac81175c28f153a66e17dab(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.__nf76cedcfe36057c4de052be5())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
+                    var line = element.GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
                     // Parameter of the click projected onto the element's own line: 0 at P0, 1 at
                     // P1. For a line from (0,0) to (10,0) and a click at (7,3), this is 0.7. A
                     // zero-length element divides by zero here.
@@ -131,9 +131,9 @@ internal sealed class TrimExtendHandler : ToolBase
                     // shortens by that fixed distance instead.
                     if (overwriteValue.ValueDouble == 0)
                     {
-                        foreach (var other in element.__nf76cedcfe36057c4de052be5().aywz().Where(obj => obj is ISDD && obj != element))
+                        foreach (var other in element.GetElement().aywz().Where(obj => obj is ISDD && obj != element))
                         {
-                            var otherLine = ((ISDD)other).__nfac81175c28f153a66e17dab(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(((ISDD)other).__nf76cedcfe36057c4de052be5())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
+                            var otherLine = ((ISDD)other).GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(((ISDD)other).GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
 
                             // t is where the two infinite lines cross, measured along this element
                             // (0 at P0, 1 at P1). u is the same crossing measured along the other
@@ -193,14 +193,14 @@ internal sealed class TrimExtendHandler : ToolBase
                         // the end at parameter lower is moved. An end moves only if a target was
                         // found.
                         if (clickParam > 0.5 && upper != double.MaxValue)
-                            element.__na117c003425eb9405074ef0b(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.__nf76cedcfe36057c4de052be5())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
+                            element.MoveEnd(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
                         else if (clickParam <= 0.5 && lower != double.MinValue)
-                            element.__n9ed6a057f4040adccfddbfa4(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.__nf76cedcfe36057c4de052be5())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                            element.MoveStart(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                     }
                     else if (lower > 0 && upper == double.MaxValue)
-                        element.__na117c003425eb9405074ef0b(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.__nf76cedcfe36057c4de052be5())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                        element.MoveEnd(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                     else if (upper < 1 && lower == double.MinValue)
-                        element.__n9ed6a057f4040adccfddbfa4(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.__nf76cedcfe36057c4de052be5())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
+                        element.MoveStart(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
                     else if (lower > 0 && upper < 1)
                     {
                         // Crossings on both sides of the click: a new piece runs from the upper
@@ -214,7 +214,7 @@ internal sealed class TrimExtendHandler : ToolBase
                             // Merges only when the count reported by aubi dropped while creating
                             // the new piece and a piece was returned.
                             if (countBefore > merger.atfd().aubi() && merged != null) merger.MergeFrom(merged);
-                            merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.__nf76cedcfe36057c4de052be5())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                            merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                         }
                     }
                     state.SetEnabled(true);

@@ -435,7 +435,7 @@ internal sealed class ValuationSheet : SheetBase
         }
     }
 
-    protected override void LoadRows(IEnumerable endedNodes)
+    protected override void ApplyItems(IEnumerable endedNodes)
     {
         // Owned by TheOwner and hosted by the basic information level, like the second level built
         // in the constructor.

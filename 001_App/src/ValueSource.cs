@@ -55,7 +55,7 @@ internal class ValueSource : CommandDescriptor
         Refresh();
     }
 
-    protected override void AddEntries(Dictionary<object, Dialogs.IDependency> entries)
+    protected override void AddEntries(Dictionary<object, Dialogs.DUPI> entries)
     {
         base.AddEntries(entries);
         // A derived source adds only the base entries, since it has no slot whose entries could be
@@ -63,7 +63,7 @@ internal class ValueSource : CommandDescriptor
         if (!isDerived)
         {
             Access(BuildOutput());
-            foreach (Dialogs.IDependency entry in valueSlot.GetValue().GetEntries())
+            foreach (Dialogs.DUPI entry in valueSlot.GetValue().GetEntries())
             {
                 Access(entry);
             }

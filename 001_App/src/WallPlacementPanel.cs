@@ -80,10 +80,8 @@ sealed class WallPlacementPanel : ToolBase
         Offset_MoveJoinJ1Top.ValueDouble = 0;
         nrw();
     }
-    internal override IEnumerable<DUPI> PropertyItems
+    internal override IEnumerable<DUPI> GetItems()
     {
-        get
-        {
             // The list is built once and cached; which rows it holds depends on wallPlacement.tfm
             // at build time, so ResetState must run whenever that changes.
             if (_contentDialog is null)
@@ -238,18 +236,17 @@ sealed class WallPlacementPanel : ToolBase
 
             return _contentDialog;
         }
-    }
-    internal override IEnumerable<System.Windows.Input.ICommand> Commands { get => new ICommand[] {
+    internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() => new ICommand[] {
 
         ComEleWall.AddNewWallShear,
         ComEleWall.AddNewWallArch,
         BuildingCommands.PointTwoD,
         CommonCommandsDa.Ok,
         CommonCommandsDa.Cancel,
-    }; }
+    };
     #endregion
 
-    internal override bool CanExecute(CommandState b)
+    internal override bool CanExecuteCommand(CommandState b)
     {
         // While a sub-dialog is open, no command of this panel may run.
         if (PrilaFens.WinMain.IsInSubDialogs)
@@ -269,7 +266,7 @@ sealed class WallPlacementPanel : ToolBase
         }
         return false;
     }
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState b)
+    internal override void UpdateCommandState(CommandState b)
     {
         if (b.GetCommand() is not null)
         {

@@ -64,7 +64,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
 			// sequence until EnsureItems runs.
 			if (createItems)
 			{
-				EnsureItems();
+				RefreshValues();
 			}
 		}
 		// These child builders are attached on every path, including restore.
@@ -109,7 +109,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
     protected override void Populate(Dictionary<object, IDisplayEntry> items)
 	{
 		base.Populate(items);
-		AddItem(CreateDisplayGroup());
+		AddItem(BuildValueCell());
 		AddItem(CreateSpanDimension());
 		AddItem(CreateDepthDimension());
 		AddItem(CreateOffsetDimension());
@@ -129,7 +129,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
     }
 
     [SpecialName]
-	internal override CalcItem<ConvertedValue> CreateDisplayGroup()
+	internal override CalcItem<ConvertedValue> BuildValueCell()
 	{
 		// Lists only Dimension entries from the command's calc list, excluding those whose type
 		// code is Text.
@@ -190,7 +190,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
 	/// <summary>
 	/// Builds the points only once; later calls leave the existing list untouched.
 	/// </summary>
-	internal override void EnsureItems()
+	internal override void RefreshValues()
 	{
 		if (Corners == null)
 		{
@@ -246,10 +246,10 @@ internal sealed class WallSectionCalcer : EvaluatorBase
 	/// Returns the base annotations first, then one entry per upper-layer element, then one per
 	/// lower-layer element.
 	/// </summary>
-	internal override IEnumerable<PropertyBag> GetAnnotations(ICalcerHost host)
+	internal override IEnumerable<PropertyBag> ComputeElements(ICalcerHost host)
 	{
 		ValuePair valuePair = new ValuePair(host, this);
-		List<PropertyBag> list = new List<PropertyBag>(base.GetAnnotations(host));
+		List<PropertyBag> list = new List<PropertyBag>(base.ComputeElements(host));
 		if (UpperLayer != null)
 		{
 			foreach (ElementDescriptor upperElement in UpperLayer.items)

@@ -184,7 +184,7 @@ internal sealed class WallTool : ToolBase
         };
     }
 
-    internal override bool IsWallCommand(CommandState eventArg)
+    internal override bool CanExecuteCommand(CommandState eventArg)
     {
         if ((eventArg.GetCommand() == BuildingDB.Commands.Scenarios.ComEleWall2.AddNewWallShear2) ||
             (eventArg.GetCommand() == BuildingDB.Commands.Scenarios.ComEleWall2.AddNewWallArch2))
@@ -199,7 +199,7 @@ internal sealed class WallTool : ToolBase
         return false;
     }
 
-    internal override void AddCommandHandler(CommandState eventArg)
+    internal override void UpdateCommandState(CommandState eventArg)
     {
         if ((eventArg.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD) ||
      (eventArg.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Ok) ||
@@ -213,7 +213,7 @@ internal sealed class WallTool : ToolBase
         }
     }
 
-    internal override CommandResult HandleCommand(CommandState eventArg)
+    internal override CommandResult ExecuteCommand(CommandState eventArg)
     {
         // Shear walls default to the first section of the second case table with the shear-wall
         // type, falling back to the first wall section. First throws when the model has no wall

@@ -54,7 +54,7 @@ internal sealed class WallDrawingTool : ToolBase
     /// Reset puts the flags and the X frame width back to their defaults and empties the picked
     /// points. The bottom offset and the Y frame width keep their current values.
     /// </summary>
-    internal override void Reset()
+    internal override void ResetCore()
     {
         this.ip_IsPier.Val = false;
         this.ip_HasLintel.Val = false;
@@ -72,7 +72,7 @@ internal sealed class WallDrawingTool : ToolBase
     /// and an alternate type source when it is set, and pier, axis, offset and frame widths when it
     /// is not.
     /// </summary>
-    internal override IEnumerable<DUPI> GetPropertyItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (this.ItemsC == null)
         {
@@ -245,7 +245,7 @@ internal sealed class WallDrawingTool : ToolBase
         return this.ItemsC;
     }
 
-    internal override IEnumerable<ICommand> GetCommandList()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[] { BuildingDB.Commands.Scenarios.ComEleWallMagic.AddNewWall, BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD, DaDB.UI.Commands.CommonCommandsDa.Ok, DaDB.UI.Commands.CommonCommandsDa.Cancel, DaDB.UI.Commands.CommonCommandsDa.RightClick };
     }
@@ -254,7 +254,7 @@ internal sealed class WallDrawingTool : ToolBase
     /// Only AddNewWall with a StoryInfo parameter starts this tool. The other commands in
     /// GetCommandList are handled while the tool is active.
     /// </summary>
-    internal override bool CanHandleCommand(CommandState Message)
+    internal override bool CanExecuteCommand(CommandState Message)
     {
         if (Message.GetCommand() == BuildingDB.Commands.Scenarios.ComEleWallMagic.AddNewWall && Message.GetCommandParameter() is StoryInfo)
         {
@@ -263,7 +263,7 @@ internal sealed class WallDrawingTool : ToolBase
         return false;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState Message)
+    internal override void UpdateCommandState(CommandState Message)
     {
         if (Message.GetCommand() == BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD || Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Ok || Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel || Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.RightClick)
         {
@@ -272,14 +272,14 @@ internal sealed class WallDrawingTool : ToolBase
         }
     }
 
-    internal override CommandResult HandleCommand(CommandState Message)
+    internal override CommandResult ExecuteCommand(CommandState Message)
     {
         if (Message.GetCommand() == BuildingDB.Commands.Scenarios.ComEleWallMagic.AddNewWall
             && Message.GetCommandParameter() is StoryInfo)
         {
             // Starting the tool always clears any points and cached items left from a previous
             // session.
-            this.Reset();
+            this.ResetCore();
 
             BeamLoad wallType = (nry() as StopLayout).GetDrawing().CreateStartCaseList()
                 .Where(x => x.aqsb() == BuildingDB.Commands.Scenarios.ComEleWall.agaq)

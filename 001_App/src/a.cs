@@ -126,7 +126,7 @@ internal sealed class DimensionOffsetTool : ToolBase
         return global::StringDecoder.GetString(994764053);
     }
 
-    internal override void Reset()
+    internal override void ResetCore()
     {
         this.offsetX.ValueDouble = 0.0;
         this.offsetY.ValueDouble = 0.0;
@@ -171,13 +171,13 @@ internal sealed class DimensionOffsetTool : ToolBase
         return result;
     }
 
-    internal override bool CanExecute(global::CommandState state)
+    internal override bool CanExecuteCommand(global::CommandState state)
     {
         bool flag = state.GetCommand() == global::BuildingDB.Commands.Scenarios.ComEDimension.AddNewDimension && state.GetCommandParameter() is global::StoryInfo;
         return flag;
     }
 
-    internal override void __n87abeb5e30310f6b021c0c2d(global::CommandState state)
+    internal override void UpdateCommandState(global::CommandState state)
     {
         // These four commands are kept enabled and the tool stays open while it is active, so
         // picks and the closing buttons reach ExecuteCommand.
@@ -199,7 +199,7 @@ internal sealed class DimensionOffsetTool : ToolBase
         {
             // Reset runs before the nrp capture, so the state saved for Cancel is taken after the
             // offsets are zeroed and the cached items dropped.
-            this.Reset();
+            this.ResetCore();
             this.nrp = this.nrt().aubr();
             state.SetEnabled(true);
             result = global::CommandResult.Continue;

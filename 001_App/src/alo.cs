@@ -66,7 +66,7 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         }
     }
 
-    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.__n668b7ea3cc3cb8d425f621e7() => CreateEmptyItems();
+    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties() => CreateEmptyItems();
 
     internal System.Collections.Generic.IEnumerable<Dialogs.DUPI> CreateEmptyItems()
     {

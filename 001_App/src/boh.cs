@@ -32,7 +32,7 @@ internal sealed class AxisDimensionTool : ToolBase
         return StringDecoder.GetString(994777533);
 
     }
-    internal override void PickTargetEntity()
+    internal override void ResetCore()
     {
         var filter = new SelectionFilter();
         // Both directions are switched back on each time the tool starts. The panel is rebuilt
@@ -78,7 +78,7 @@ internal sealed class AxisDimensionTool : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<ICommand> Commands()
+    internal override IEnumerable<ICommand> GetCommands()
     {
         return new ICommand[] { BuildingDB.Commands.Scenarios.ComAddAxis.AddAxis ,
              BuildingDB.Commands.Scenarios.BuildingCommands.PointTwoD,
@@ -92,7 +92,7 @@ internal sealed class AxisDimensionTool : ToolBase
     /// Built lazily and cached in items. Setting items to null anywhere forces a rebuild on the
     /// next call.
     /// </summary>
-    internal override IEnumerable<DUPI> PropertyItems()
+    internal override IEnumerable<DUPI> GetItems()
     {
         if (items == null)
         {
@@ -189,7 +189,7 @@ internal sealed class AxisDimensionTool : ToolBase
         return items;
     }
 
-    internal override bool CanHandle(CommandState state)
+    internal override bool CanExecuteCommand(CommandState state)
     {
         if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComAddAxis.AddAxis)
         {
@@ -197,7 +197,7 @@ internal sealed class AxisDimensionTool : ToolBase
         }
         return false;
     }
-    internal override void __n87abeb5e30310f6b021c0c2d(CommandState state)
+    internal override void UpdateCommandState(CommandState state)
     {
 
         // These commands stay enabled and keep the tool open, so the user can place several points
@@ -225,7 +225,7 @@ internal sealed class AxisDimensionTool : ToolBase
     {
         if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComAddAxis.AddAxis)
         {
-            PickTargetEntity();
+            ResetCore();
             // The value captured here is passed to aubs when the user cancels.
             nrp = nrt().aubr();
             state.SetEnabled(true);

@@ -145,7 +145,7 @@ internal sealed class SumAggregator : AggregatorBase
     {
     }
 
-    internal override bool TrySum(ICalcerHost host, out object result)
+    internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
         // With sources giving 2.5 and 4 the result is 6.5; with no sources it is 0 and the call
         // succeeds.
@@ -153,7 +153,7 @@ internal sealed class SumAggregator : AggregatorBase
         foreach (IValueSource source in Sources)
         {
             dynamic value;
-            if (source.TrySum(host, out value))
+            if (source.TryEvaluate(host, out value))
             {
                 sum += value;
             }

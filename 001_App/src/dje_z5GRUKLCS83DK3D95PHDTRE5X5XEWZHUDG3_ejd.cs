@@ -16,6 +16,12 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     internal static readonly CalcerKey IndexKey2 = Key("Index", typeof(int));
     internal static readonly CalcerKey OffsetZKey = Key("OffsetZ", typeof(double));
 
+    /// <summary>The names the copy and move tools read the coordinates by.</summary>
+    internal static CalcerKey ZKey => OffsetZKey;
+    internal static CalcerKey akns => XKey;
+    internal static CalcerKey aknt => YKey;
+    internal static CalcerKey aknu => OffsetZKey;
+
     private static CalcerKey Key(string name, Type valueType)
     {
         return CalcerKey.Framework(typeof(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd), name, valueType);
@@ -29,7 +35,7 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     private readonly bool isLocked;
 
     /// <param name="element">The element the point belongs to.</param>
-    /// <param name="command">The model.</param>
+    /// <param name="command">The model (or the context of the owner, for points made before the model is known).</param>
     /// <param name="source">The point it was copied from, if any (its values are taken over first).</param>
     /// <param name="x">The plan X coordinate.</param>
     /// <param name="y">The plan Y coordinate.</param>
@@ -42,8 +48,8 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     /// <param name="isHidden">The point is not drawn.</param>
     /// <param name="isLocked">The point cannot be edited.</param>
     /// <param name="offsetZ">The height above the level.</param>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(CalcerNode element, AnnotationToolCommand command, CalcerBase source, double x, double y, BuildingLevel level, int index, bool isStart, bool isFixed, bool isShared, string label, bool isHidden, bool isLocked, double offsetZ)
-        : base(element, command, null, source)
+    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(CalcerNode element, CalcerNode command, CalcerBase source, double x, double y, BuildingLevel level, int index = 0, bool isStart = false, bool isFixed = false, bool isShared = false, string label = null, bool isHidden = false, bool isLocked = false, double offsetZ = 0d)
+        : base(element, command as AnnotationToolCommand ?? (element as CalcerBase)?.GetCommand(), null, source)
     {
         this.element = element;
         this.isStart = isStart;
@@ -118,6 +124,12 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     }
 
     internal double GetZ() => GetElevation();
+
+    internal double Cx() => GetX();
+
+    internal double Cy() => GetY();
+
+    internal double Cz() => GetZ();
 
     internal Point3D ToPoint3D()
     {

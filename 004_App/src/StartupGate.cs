@@ -5,6 +5,6 @@ internal static class StartupGate
 {
     internal static bool cv()
     {
-        return ActivationCheck.IsActivated();
+        return LicenseGate.IsActivated();
     }
 }

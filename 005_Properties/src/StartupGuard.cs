@@ -6,6 +6,6 @@ internal static class StartupGuard
 {
     internal static bool di()
     {
-        return ActivationCheck.IsActivated();
+        return LicenseGate.IsActivated();
     }
 }

@@ -13,7 +13,7 @@ namespace Activation
     /// Ribbon button whose title, tooltip and context menu come from a menu entry looked up by an
     /// ItemKey built from keyGroup and LicenseKey.
     /// </summary>
-    internal sealed class LicenseMenuButton : Button, IActionItem
+    internal sealed class LicenseMenuButton : Button, IItemButton
     {
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(Strings.dhu(763340961), typeof(string), typeof(LicenseMenuButton), new FrameworkPropertyMetadata((object)string.Empty, OnHeaderChanged));
 
@@ -76,7 +76,7 @@ namespace Activation
                 // item is set yet, so an item given earlier through SetMenuItem or ApplyMenuItem
                 // is kept.
                 itemKey = new ItemKey(keyGroup, value);
-                MenuItemModel model = ModelFactory.jrl(itemKey, this);
+                MenuItemModel model = LanguageResolver.FindEntry(itemKey, (object)this as ElementRef);
                 if (menuItem == null)
                     menuItem = model;
                 if (menuItem != null)
@@ -136,7 +136,7 @@ namespace Activation
                 Header = item.Title;
                 ToolTip = item.Description;
                 menuItem = item;
-                System.Windows.Media.Brush brush = TextCipher.aeio(item.anlu());
+                System.Windows.Media.Brush brush = TextCipher.aeio(item.GetDefaultValue());
                 // Brushes are compared by string form. A transparent colour leaves the current
                 // Foreground unchanged.
                 if ((object)brush != null && brush.ToString() != Brushes.Transparent.ToString())

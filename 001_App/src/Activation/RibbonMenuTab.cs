@@ -2,7 +2,7 @@ using CSiAPIv1;
 using System.Windows;
 
 namespace Activation {
-	internal sealed class RibbonMenuTab : Fluent.RibbonTabItem, IActionItem {
+	internal sealed class RibbonMenuTab : Fluent.RibbonTabItem, IItemButton {
 		ItemKey _DataModel;
 		MenuItemModel _DataContract;
 
@@ -23,7 +23,7 @@ namespace Activation {
 			get { return _DataModel.aghs().ToString(); }
 			set {
 				_DataModel = new ItemKey(GroupIndex, value);
-				var dataFromStorage = ModelFactory.jrl(_DataModel, this);
+				var dataFromStorage = LanguageResolver.FindEntry(_DataModel, (object)this as ElementRef);
 				// A definition already set through SetDefinition or ApplyDefinition takes priority
 				// over the stored one.
 				if (_DataContract == null) {
@@ -44,7 +44,7 @@ namespace Activation {
 			// menu use it.
 			_DataModel = new ItemKey(GroupIndex, this.TabKeyText);
 			if (_DataContract == null) {
-				_DataContract = new MenuItemModel(_DataModel, Header != null ? Header.ToString() : string.Empty, ToolTip != null ? ToolTip.ToString() : string.Empty);
+				_DataContract = new MenuItemModel(_DataModel, Header != null ? Header.ToString() : string.Empty, ToolTip != null ? ToolTip.ToString() : string.Empty, string.Empty, null);
 			}
 			if (!(ContextMenu is MenuContext)) {
 				MenuContext cm = new MenuContext(GetCurrentDefinition(), this);
@@ -60,7 +60,7 @@ namespace Activation {
 				Header = c.Title;
 				ToolTip = c.Description;
 				_DataContract = c;
-				var color = TextCipher.aeio(c.anlu());
+				var color = TextCipher.aeio(c.GetDefaultValue());
 				// A transparent colour is skipped, so the tab keeps its current foreground instead
 				// of turning invisible.
 				if (color != null && color.ToString() != System.Windows.Media.Brushes.Transparent.ToString()) { Foreground = color; }

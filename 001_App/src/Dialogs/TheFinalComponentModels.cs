@@ -85,7 +85,7 @@ namespace Dialogs
         ResourceKey GetDescriptor();
         ButtonStyle GetFormatter();
         string GetDisplayName();
-        string GetText();
+        string GetCategory();
         string GetHeader();
     }
 

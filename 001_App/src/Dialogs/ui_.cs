@@ -40,6 +40,13 @@ namespace Dialogs {
         internal static readonly CalcerPropertyKey AmountColumn = new CalcerPropertyKey(typeof(ArcRecord), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994652765)), StringDecoder.GetString(994652790), string.Empty, string.Empty, null), typeof(PointSample), null, false, false);
         internal static readonly CalcerPropertyKey StatusColumn = new CalcerPropertyKey(typeof(ArcRecord), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994652676)), StringDecoder.GetString(994652729), string.Empty, string.Empty, null), typeof(PointSample), null, false, false);
         internal static readonly CalcerPropertyKey NotesColumn = new CalcerPropertyKey(typeof(ArcRecord), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994652870)), StringDecoder.GetString(994652923), string.Empty, string.Empty, null), typeof(PointSample), null, false, false);
+        // The six end-release columns under the names the frame members read them by.
+        internal static CalcerPropertyKey AxialProperty => IdColumn;
+        internal static CalcerPropertyKey Shear2Property => TitleColumn;
+        internal static CalcerPropertyKey Shear3Property => DateColumn;
+        internal static CalcerPropertyKey TorsionProperty => AmountColumn;
+        internal static CalcerPropertyKey Moment2Property => StatusColumn;
+        internal static CalcerPropertyKey Moment3Property => NotesColumn;
         protected override void RegisterColumns(Dictionary<object, CalcerEntry> columns) {
             // The base columns are registered first, so this class's columns are added after them
             // in declaration order.

@@ -7,8 +7,6 @@ using PrilaFens;
 using CSiAPIv1;
 using ETABSv1;
 using OxyPlot.Series;
-namespace PrilaFens
-{
 	internal sealed partial class AnnotationToolCommand : EntityBase
 	{
 		public DoublePropertyItem UIValue__ZBase
@@ -282,4 +280,3 @@ namespace PrilaFens
 			}, null, null, null, false);
 		}
 	}
-}

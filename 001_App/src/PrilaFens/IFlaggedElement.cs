@@ -115,7 +115,7 @@ namespace PrilaFens
             return StringDecoder.GetString(994646036) + (instanceNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
         }
 
-        internal override SceneObject TranslateCopy(double dx, double dy, 
+        internal override SceneObject Calculate(double dx, double dy, 
           BuildingElement factory)
         {
             // Only X and Y move. Each corner keeps its cached head and level.
@@ -128,7 +128,7 @@ namespace PrilaFens
             return copy;
         }
 
-        internal override SceneObject RotateAbout(Point2D center, 
+        internal override SceneObject CalculateAt(Point2D center, 
           double angle, BuildingElement factory)
         {
             WeightedEntry[] points = Elements
@@ -151,7 +151,7 @@ namespace PrilaFens
             return copy;
         }
 
-        internal override SceneObject ProjectCopy(Segment2D segment, BuildingElement factory)
+        internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement factory)
         {
             // Each corner is moved onto the segment and keeps its cached head and level.
             WeightedEntry[] points = Elements

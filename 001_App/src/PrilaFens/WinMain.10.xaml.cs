@@ -193,8 +193,8 @@ namespace PrilaFens
 
                     ArcSegmentValue daywind = building.GetSettings().GetValue(ContextKey.ArcSegment);
 
-                    codeFilters = new CodeFilters(t1, DB.EtabsVersion.Etabs2016, string.Empty, false, false, n, true, daywind);
-                    parametrik = new DynamicOperations(t1, codeFilters, DB.EtabsVersion.Etabs2016, false);
+                    codeFilters = new CodeFilters(t1, BuildingDB.DB.EtabsVersion.Etabs2016, string.Empty, false, false, n, true, daywind);
+                    parametrik = new DynamicOperations(t1, codeFilters, BuildingDB.DB.EtabsVersion.Etabs2016, false);
                 }
                 catch (Exception ex)
                 {

@@ -103,7 +103,7 @@ namespace PrilaFens
                     return;
                 }
                 ArcSegmentValue segment = building.GetPenSet().GetValue(ContextKey.ArcSegment);
-                codeFilters = new CodeFilters(builder, DB.EtabsVersion.Etabs2016, string.Empty, false, false, sizeCatalog, true, segment);
+                codeFilters = new CodeFilters(builder, BuildingDB.DB.EtabsVersion.Etabs2016, string.Empty, false, false, sizeCatalog, true, segment);
             }
             catch (Exception ex)
             {

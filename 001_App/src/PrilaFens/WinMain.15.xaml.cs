@@ -89,7 +89,7 @@ namespace PrilaFens
                     jointShearContext.State = designState;
                     jointShearContext.ShearsBySection = new Dictionary<SectionProperty, (double, double, double)>();
                     jointShearContext.IsSupported = (bool)MBuilding.SupportsDesign(Building.Selected_DesignCode_ConcreteFrame,
-                        new DesignCodeOption[] { DesignCodeKind.JointShear });
+                        new DesignParameterKey[] { DesignCodeKind.JointShear });
 
                     foreach (var wallLine in selectedCrossSectionsAndIsCover)
                     {

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using App.Views;
-using BuildingDB.Commands.Scenarios.ComOneStep;
+using static BuildingDB.Commands.Scenarios.ComOneStep;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using Fluent;

@@ -86,7 +86,7 @@ namespace PrilaFens
 
 			try
 			{
-				var ftpRequest = (FtpWebRequest)WebRequest.Create(@"ftp://203.0.113.10/TorsavexAutoUpdate/update.txt");
+				var ftpRequest = (FtpWebRequest)WebRequest.Create(UpdateServer + "update.txt");
 				ftpRequest.Method = WebRequestMethods.Ftp.DownloadFile;
 				ftpRequest.Credentials = new NetworkCredential(userId, password);
 
@@ -118,7 +118,7 @@ namespace PrilaFens
 				{
 					foreach (var f in FilesToChange)
 					{
-						var lookup = @"ftp://203.0.113.10/TorsavexAutoUpdate/" + f.filePath;
+						var lookup = UpdateServer + f.filePath;
 						var save = Path.GetFullPath(cusFFold.FullName + @"\" + f.filePath);
 						var saveRoot = Path.GetFullPath(cusFFold.FullName).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 						if (!save.StartsWith(saveRoot, StringComparison.OrdinalIgnoreCase))

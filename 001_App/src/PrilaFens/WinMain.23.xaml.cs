@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Fluent;
-using BuildingDB.Commands.Scenarios.ComOneStep;
+using static BuildingDB.Commands.Scenarios.ComOneStep;
 using PrilaFens.TD;
 
 namespace PrilaFens

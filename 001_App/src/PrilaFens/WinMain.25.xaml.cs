@@ -140,7 +140,7 @@ namespace PrilaFens
 			}
 			// The rollback runs before the count check. Entries left after a restore are still
 			// collapsed against the same boundary.
-			if (!daDialog.GetChangeStatus())
+			if (!daDialog.IsAccepted())
 			{
 				building.GetUndoStack().RestoreSnapshot(snapshot);
 			}

@@ -89,22 +89,22 @@ namespace PrilaFens
                 return section.name.ToUpper() == StringDecoder.GetString(994811516);
             }
 
-            internal System.Collections.Generic.IEnumerable<PropertyRow> GetObjectRows(PropertyTable table)
+            internal System.Collections.Generic.IEnumerable<ReportLine> GetObjectRows(ElementGroup table)
             {
-                return table.Rows;
+                return table.Lines;
             }
 
-            internal bool IsRowTypeA(PropertyRow row)
+            internal bool IsRowTypeA(ReportLine row)
             {
                 return row.title.ToUpper() == StringDecoder.GetString(994811405);
             }
 
-            internal System.Collections.Generic.IEnumerable<PropertyRow> GetRowsForTypeB(PropertyTable table)
+            internal System.Collections.Generic.IEnumerable<ReportLine> GetRowsForTypeB(ElementGroup table)
             {
-                return table.Rows;
+                return table.Lines;
             }
 
-            internal bool IsRowTypeB(PropertyRow row)
+            internal bool IsRowTypeB(ReportLine row)
             {
                 return row.title.ToUpper() == StringDecoder.GetString(994811393);
             }
@@ -136,11 +136,11 @@ namespace PrilaFens
                 return section.name == StringDecoder.GetString(994811623);
             }
 
-            internal string GetFirstRowValue(PropertyTable table)
+            internal string GetFirstRowValue(ElementGroup table)
             {
                 // Takes the first part of the first row. An empty Rows collection or empty parts
                 // throws InvalidOperationException, and a null part throws on ToString.
-                return System.Linq.Enumerable.First<object>((System.Collections.Generic.IEnumerable<object>)System.Linq.Enumerable.First<PropertyRow>((System.Collections.Generic.IEnumerable<PropertyRow>)table.Rows).parts).ToString();
+                return System.Linq.Enumerable.First<object>((System.Collections.Generic.IEnumerable<object>)System.Linq.Enumerable.First<ReportLine>((System.Collections.Generic.IEnumerable<ReportLine>)table.Lines).parts).ToString();
             }
 
             internal bool IsFourthCategory(ScriptSection section)
@@ -153,9 +153,9 @@ namespace PrilaFens
                 return section.name == StringDecoder.GetString(994811541);
             }
 
-            internal string GetFirstRowLabel(PropertyTable table)
+            internal string GetFirstRowLabel(ElementGroup table)
             {
-                return System.Linq.Enumerable.First<object>((System.Collections.Generic.IEnumerable<object>)System.Linq.Enumerable.First<PropertyRow>((System.Collections.Generic.IEnumerable<PropertyRow>)table.Rows).parts).ToString();
+                return System.Linq.Enumerable.First<object>((System.Collections.Generic.IEnumerable<object>)System.Linq.Enumerable.First<ReportLine>((System.Collections.Generic.IEnumerable<ReportLine>)table.Lines).parts).ToString();
             }
 
             internal bool IsSixthCategory(ScriptSection section)

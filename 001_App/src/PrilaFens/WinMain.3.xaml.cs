@@ -110,7 +110,7 @@ namespace PrilaFens
         /// Only dialogs that are WPF windows are shown, modally, with the given owner; any other
         /// form is ignored.
         /// </summary>
-        internal void DialogShow00(Dialogs.IDialogForm daDialog, Window owner)
+        internal void DialogShow00(Dialogs.AUDD daDialog, Window owner)
         {
             if (daDialog is Window dlg)
             {

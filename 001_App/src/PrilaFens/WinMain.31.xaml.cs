@@ -69,15 +69,15 @@ namespace PrilaFens
             public List<string> PriorityGroups;
             public WinMain Owner;
 
-            internal ForceSet ComputeCapacity(SectionCalcReport report)
+            internal dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd ComputeCapacity(SectionCalcReport report)
             {
-                return report.GetElement().ComputeForces(LoadFactor, AnalysisFlag, false);
+                return report.GetElement().CreateRegionInput(LoadFactor, AnalysisFlag, false);
             }
 
-            internal void ProcessGroup(IGrouping<ForceSet, SectionCalcReport> group)
+            internal void ProcessGroup(IGrouping<dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd, SectionCalcReport> group)
             {
-                ForceSet forces = group.Key;
-                (double, double, double, Dictionary<double, List<(double, double, double)>>) demand = group.First().GetElement().ComputeDemand(forces, LoadFactor, DesignFlag, UseShear, AnalysisFlag, false);
+                dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd forces = group.Key;
+                (double, double, double, Dictionary<double, List<(double, double, double)>>) demand = group.First().GetElement().ComputeScaledGrid(forces, LoadFactor, DesignFlag, UseShear, AnalysisFlag, false);
                 foreach (SectionCalcReport report in group)
                 {
                     FloorMatcher floor = new FloorMatcher();

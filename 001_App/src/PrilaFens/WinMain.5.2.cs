@@ -1,4 +1,4 @@
-using BuildingDB.Commands.Scenarios.ComOneStep;
+using static BuildingDB.Commands.Scenarios.ComOneStep;
 using Fluent;
 using System.Linq;
 using System.Windows;

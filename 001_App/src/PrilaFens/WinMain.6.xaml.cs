@@ -9,6 +9,9 @@ namespace PrilaFens {
     /// </summary>
     public partial class WinMain : Fluent.RibbonWindow {
         internal static RegionBuilder2 MBuilding { get => mBuilding; set => mBuilding = value; }
+        internal static AnnotationToolCommand Building => mBuilding?.GetActive();
+        /// <summary>The model revision the last unhandled error was reported at (-1: none yet).</summary>
+        internal static int prevError = -1;
         internal static RegionBuilder2 MBuildingAddedElements { get => mBuildingAddedElements; }
         internal static bool IsInSubDialogsAlllll { get => (isInSubDialogs || IsInSubDialogOfDwg || IsInSubDialogOfGrid); }
         /// <summary>

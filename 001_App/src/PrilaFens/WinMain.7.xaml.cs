@@ -8,7 +8,7 @@ using App.Views;
 using BuildingDB;
 using BuildingDB.Commands;
 using BuildingDB.Commands.Scenarios;
-using BuildingDB.Commands.Scenarios.ComOneStep;
+using static BuildingDB.Commands.Scenarios.ComOneStep;
 using BuildingDB.ModelPack.BuildUp;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Control.Wpf;
@@ -483,8 +483,8 @@ namespace PrilaFens
             // Registry.GetValue returns the default only when the value name is missing. If the
             // key itself is absent it returns null and the int cast throws. The stored values must
             // be DWORDs for the cast to succeed.
-            var stepAutoSave = (int)Registry.GetValue(StaticStrs.GetFourthLabel(), StringDecoder.GetString(994796175), 10);
-            var unitAutoSave = (int)Registry.GetValue(StaticStrs.GetFourthLabel(), StringDecoder.GetString(994796203), 0);
+            var stepAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), 10);
+            var unitAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), 0);
             numStepAutoSave = 0;
             numMaxStepAutoSave = 0;
             // Any running timer is stopped first, so switching to unit 0 or 1 leaves no timer
@@ -544,14 +544,14 @@ namespace PrilaFens
             try
             {
                 var dirAutoSaves = directoryAutoSave.FullName;
-                var maxFileSize = (int)Registry.GetValue(StaticStrs.GetFourthLabel(), StringDecoder.GetString(994796190), 1000);
+                var maxFileSize = (int)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), 1000);
                 var dirInfo = new System.IO.DirectoryInfo(dirAutoSaves);
                 if (dirInfo.Exists)
                 {
                     // Ordered oldest first by creation time across all subfolders, so deletion
                     // always starts from the earliest backup.
                     var q = (
-                        from file in dirInfo.GetFiles(StringDecoder.GetString(994805984) + StaticStrs.GetSecondLabel(), SearchOption.AllDirectories)
+                        from file in dirInfo.GetFiles(StringDecoder.GetString(994805984) + UIChanger.GetSecondLabel(), SearchOption.AllDirectories)
                         orderby file.CreationTime
                         select file
                         ).ToArray();
@@ -599,7 +599,7 @@ namespace PrilaFens
             FileInfo newfilename;
             if (fileMain == null)
             {
-                var unitAutoSave = (int)Registry.GetValue(StaticStrs.GetFourthLabel(), nameof(WinMainView.Default.StepAutoSave), 0);
+                var unitAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), nameof(WinMainView.Default.StepAutoSave), 0);
 
                 string openedPath = StaticStrs.RecentlyOpenFiles;
                 int num;

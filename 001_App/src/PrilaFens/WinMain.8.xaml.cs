@@ -22,7 +22,7 @@ namespace PrilaFens
                 // coordinate is scaled, and a rewrite uses the factor from the pass before it.
                 set.Scale2 = 1; double f2 = 1;
 
-                double etabsHeight = MBuilding.ApplyConversions(building, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { global::PrilaFens.BuildingModel.agpt });
+                double etabsHeight = MBuilding.ApplyConversions(building, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AnnotationToolCommand.agpt });
                 var ok = MBuilding.GetItems().ToArray();
                 bool rep = false;
                 int t1 = 0;

@@ -1,5 +1,5 @@
 using App.Views;
-using BuildingDB.Commands.Scenarios.ComOneStep;
+using static BuildingDB.Commands.Scenarios.ComOneStep;
 using Fluent;
 using System;
 using System.Linq;

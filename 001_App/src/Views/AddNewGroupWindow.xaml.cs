@@ -32,6 +32,12 @@ namespace Views
 			return this.NameTextBox.Text;
 		}
 
+		internal bool GetDialogAccepted() => this.IsConfirmed();
+
+		internal bool GetAccepted() => this.IsConfirmed();
+
+		internal string GetName() => this.GetEnteredName();
+
 		private void OnOkClick(object sender, RoutedEventArgs e)
 		{
 			this.confirmed = true;

@@ -22,6 +22,8 @@ namespace Views
 			return confirmed;
 		}
 
+		bool IF.AUDD.IsAccepted() => IsConfirmed();
+
 		private void ConfirmClick(object sender, RoutedEventArgs e)
 		{
 			confirmed = true;

@@ -15,15 +15,15 @@ namespace Views
     public sealed partial class FoundationStressWindow : RibbonWindow
     {
         private ColorPalette palette;
-        private StressData stressData;
+        private ModelData2 stressData;
         #region
 
-        System.Collections.ObjectModel.ObservableCollection<CombinationRow> rows = new System.Collections.ObjectModel.ObservableCollection<CombinationRow>();
+        System.Collections.ObjectModel.ObservableCollection<LoadCaseResult> rows = new System.Collections.ObjectModel.ObservableCollection<LoadCaseResult>();
 
         #endregion
         private cSapModel sapModel;
         private Region[] regions;
-        internal FoundationStressWindow(ColorPalette palette, StressData data, cSapModel model)
+        internal FoundationStressWindow(ColorPalette palette, ModelData2 data, cSapModel model)
         {
             this.palette = palette;
             stressData = data;
@@ -31,9 +31,9 @@ namespace Views
 
             // Regions are built from the entries whose second flag is false; entries with the flag
             // set are combined separately below and merged in with the same 0.5 tolerance.
-            regions = ColorPalette.aehu(stressData.dje_zSVB2KHVDKR9YL4Z_ejd.Where(p => !p.Item2).Select(p => ColorPalette.aehs(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
+            regions = ColorPalette.aehu(stressData.Polylines.Where(p => !p.Item2).Select(p => ColorPalette.aehs(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
 
-            var included = ColorPalette.aehu(stressData.dje_zSVB2KHVDKR9YL4Z_ejd.Where(p => p.Item2).Select(p => ColorPalette.aehs(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
+            var included = ColorPalette.aehu(stressData.Polylines.Where(p => p.Item2).Select(p => ColorPalette.aehs(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
 
             regions = ColorPalette.aehz(regions, included, 0.5, true).ToArray();
 
@@ -41,9 +41,9 @@ namespace Views
 
             // Rows are listed in natural order so that a combination named "C10" sorts after "C2"
             // rather than before it.
-            foreach (var item in stressData.dje_z8ZRD3FUZ7ZJJRBESKMYBS_ejd.OrderBy((t) => (t.Key), new NaturalStringComparer<string>()))
+            foreach (var item in stressData.Grids.OrderBy((t) => (t.Key), new NaturalOrderComparer<string>()))
             {
-                rows.Add(new CombinationRow(item.Key, string.Empty, string.Empty, string.Empty, item.Value.anxt()));
+                rows.Add(new LoadCaseResult(item.Key, string.Empty, string.Empty, string.Empty, item.Value.aqpd()));
             }
 
             resultsGrid.ItemsSource = rows;
@@ -60,7 +60,7 @@ namespace Views
             List<string> selectedCombos = new List<string>();
             // Only the combinations selected in the grid are sent to the model, so an empty
             // selection still queries the table but results exist only for what was chosen.
-            foreach (CombinationRow row in resultsGrid.SelectedItems)
+            foreach (LoadCaseResult row in resultsGrid.SelectedItems)
             {
                 selectedCombos.Add(row.LoadCombination);
             }
@@ -137,11 +137,11 @@ namespace Views
 
                     // Keyed by position and case, so a repeated point in the same case overwrites
                     // the earlier value instead of adding a second one.
-                    stressData.dje_zN8YLUJKBLFFHEK2_ejd[(X, Y, outputCase)] = Z;
+                    stressData.Lengths[(X, Y, outputCase)] = Z;
                 }
             }
 
-            (double, double)[] joints = stressData.dje_zN8YLUJKBLFFHEK2_ejd.Select(p => (p.Key.Item1, p.Key.Item2)).Distinct().ToArray();
+            (double, double)[] joints = stressData.Lengths.Select(p => (p.Key.Item1, p.Key.Item2)).Distinct().ToArray();
 
             (double, double)[] insidePoints = joints.Where(s => PointInRegions(s.Item1, s.Item2, regions) == 1).ToArray();
             (double, double)[] boundaryPoints = joints.Where(s => PointInRegions(s.Item1, s.Item2, regions) == 0.5).ToArray();
@@ -150,10 +150,10 @@ namespace Views
 
             // These throw if the collection is empty, since Min and Max on an empty sequence have
             // no result.
-            double minX = stressData.dje_zMTH6ZNL9RHKVJMA_ejd.Min(b => b.Value.Item3.X);
-            double maxX = stressData.dje_zMTH6ZNL9RHKVJMA_ejd.Max(b => b.Value.Item3.X);
-            double minY = stressData.dje_zMTH6ZNL9RHKVJMA_ejd.Min(b => b.Value.Item3.Y);
-            double maxY = stressData.dje_zMTH6ZNL9RHKVJMA_ejd.Max(b => b.Value.Item3.Y);
+            double minX = stressData.PointsByKey.Min(b => b.Value.Item3.X);
+            double maxX = stressData.PointsByKey.Max(b => b.Value.Item3.X);
+            double minY = stressData.PointsByKey.Min(b => b.Value.Item3.Y);
+            double maxY = stressData.PointsByKey.Max(b => b.Value.Item3.Y);
             // The step is one fiftieth of the extent, clamped to 10..30. Example: an extent of
             // 1000 gives 20; 300 gives 6, raised to 10; 2000 gives 40, cut to 30.
             double stepX = Math.Min(30, (maxX - minX) / 50);
@@ -196,7 +196,7 @@ namespace Views
             });
 
             ((double, double), string, double)[] weightedStresses = solutions.AsParallel().SelectMany(p =>
-              stressData.dje_zN8YLUJKBLFFHEK2_ejd.Where(k => k.Key.Item1 == p.Item1.Item1 && k.Key.Item2 == p.Item1.Item2).Select(k =>
+              stressData.Lengths.Where(k => k.Key.Item1 == p.Item1.Item1 && k.Key.Item2 == p.Item1.Item2).Select(k =>
                     (p.Item1, k.Key.Item3, p.Item2 * k.Value)
                 )
             ).ToArray();
@@ -204,9 +204,9 @@ namespace Views
             #region GeoMaterial
             (string, double)[] averageStress = weightedStresses.Where(p => p.Item3 < -0.01).GroupBy(p => p.Item2).Select(b => (b.Key, b.Sum(p => p.Item3) / b.Count())).ToArray();
             (string, double)[] upliftRatio = weightedStresses.GroupBy(p => p.Item2).Select(b => (b.Key, (double)b.Count(p => p.Item3 > -0.01) / (double)b.Count())).ToArray();
-            (string, double)[] minStress = stressData.dje_zN8YLUJKBLFFHEK2_ejd.Where(p => p.Value < -0.01).GroupBy(p => p.Key.Item3).Select(b => (b.Key, b.Min(p => p.Value))).ToArray();
+            (string, double)[] minStress = stressData.Lengths.Where(p => p.Value < -0.01).GroupBy(p => p.Key.Item3).Select(b => (b.Key, b.Min(p => p.Value))).ToArray();
 
-            foreach (CombinationRow row in rows)
+            foreach (LoadCaseResult row in rows)
             {
                 string key = row.LoadCombination;
                 (string, double) ave = averageStress.Where(p => p.Item1 == key).FirstOrDefault();
@@ -264,8 +264,8 @@ namespace Views
             MinMaxStressText.Text = string.Empty;
             MaxUpliftCombinationText.Text = string.Empty;
             MaxUpliftText.Text = string.Empty;
-            List<CombinationRow> parsedRows = new List<CombinationRow>();
-            foreach (CombinationRow r in resultsGrid.SelectedItems)
+            List<LoadCaseResult> parsedRows = new List<LoadCaseResult>();
+            foreach (LoadCaseResult r in resultsGrid.SelectedItems)
             {
                 if (double.TryParse(r.StressAve, out var valueDouble))
                 {

@@ -133,7 +133,7 @@ namespace Views
 				solid.AddData(new DBDH_Text(pars, _Window2.GetNoteXaml(), _Window2.GetTitle()));
 
 				// Each addition writes the whole solid file to disk at once, then redraws.
-				DataStore.SaveFile(solid.path, solid.innerFileName, solid);
+				ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
 				ReloadHelp();
 			}
 
@@ -160,7 +160,7 @@ namespace Views
 				{
 					solid.AddData(new DBDH_Link(pars, window3.GetLink(), window3.GetTitle()));
 
-					DataStore.SaveFile(solid.path, solid.innerFileName, solid);
+					ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
 					ReloadHelp();
 				}
 			}
@@ -202,7 +202,7 @@ namespace Views
 
 
 
-					DataStore.SaveFile(solid.path, solid.innerFileName, solid);
+					ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
 					ReloadHelp();
 				}
 			}
@@ -242,7 +242,7 @@ namespace Views
 
 
 
-					DataStore.SaveFile(solid.path, solid.innerFileName, solid);
+					ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
 					ReloadHelp();
 				}
 			}

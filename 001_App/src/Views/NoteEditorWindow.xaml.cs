@@ -53,6 +53,8 @@ namespace Views
 			return saved;
 		}
 
+		bool IF.AUDD.IsAccepted() => IsConfirmed();
+
 		internal string GetTitle()
 		{
 			return titleBox.Text;

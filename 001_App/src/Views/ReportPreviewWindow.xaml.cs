@@ -79,22 +79,22 @@ namespace Views
             }
 
             // Margins of 72 points give one inch on each side of the A4 page.
-            DocumentBuilder2 builder = new DocumentBuilder2(Color.White, Orientation.Portrait, PaperSize.A4, (72, 72, 72, 72));
+            ReportBuilder builder = new ReportBuilder(Color.White, Orientation.Portrait, PaperSize.A4, (72, 72, 72, 72));
 
-            ParagraphStyle titleStyle = new ParagraphStyle(HeadingFontName, BodyFontName, 14d, true, false, ParagraphAlignment.Center, Color.DarkRed);
-            ParagraphStyle subtitleStyle = new ParagraphStyle(HeadingFontName, BodyFontName, 14d, false, false, ParagraphAlignment.Center, Color.DarkBlue), boldStyle = new ParagraphStyle(HeadingFontName, BodyFontName, 10d, true, false, ParagraphAlignment.Center, Color.Black), normalStyle = new ParagraphStyle(HeadingFontName, BodyFontName, 10d, false, false, ParagraphAlignment.Center, Color.Black);
+            BuildContext titleStyle = new BuildContext(HeadingFontName, BodyFontName, 14d, true, false, ParagraphAlignment.Center, Color.DarkRed);
+            BuildContext subtitleStyle = new BuildContext(HeadingFontName, BodyFontName, 14d, false, false, ParagraphAlignment.Center, Color.DarkBlue), boldStyle = new BuildContext(HeadingFontName, BodyFontName, 10d, true, false, ParagraphAlignment.Center, Color.Black), normalStyle = new BuildContext(HeadingFontName, BodyFontName, 10d, false, false, ParagraphAlignment.Center, Color.Black);
 
-            ParagraphStyle firstDerived = boldStyle.akht();
-            firstDerived.akid(true);
-            ParagraphStyle secondDerived = boldStyle.akht();
-            secondDerived.akid(true);
+            BuildContext firstDerived = boldStyle.Clone();
+            firstDerived.SetItalic(true);
+            BuildContext secondDerived = boldStyle.Clone();
+            secondDerived.SetItalic(true);
 
-            builder.fct(ResourceStrings.dgn(-684942286), titleStyle, true, false, 0);
-            builder.fct(ResourceStrings.dgn(-684942269), subtitleStyle, true, false, 0);
+            builder.AddText(ResourceStrings.dgn(-684942286), titleStyle, true, false, 0);
+            builder.AddText(ResourceStrings.dgn(-684942269), subtitleStyle, true, false, 0);
             // Two empty paragraphs in the subtitle style add vertical space before the template
             // content.
-            builder.fct(string.Empty, subtitleStyle, true, false, 0);
-            builder.fct(string.Empty, subtitleStyle, true, false, 0);
+            builder.AddText(string.Empty, subtitleStyle, true, false, 0);
+            builder.AddText(string.Empty, subtitleStyle, true, false, 0);
 
             // A missing template key leaves the report with only its title block instead of
             // failing.
@@ -113,11 +113,11 @@ namespace Views
             e.Handled = true;
         }
 
-        private void ShowDocument(DocumentBuilder2 builder)
+        private void ShowDocument(ReportBuilder builder)
         {
             // The PDF bytes are Base64-encoded so they can be embedded in the string that
             // NavigateToString loads.
-            string encodedDocument = Convert.ToBase64String(builder.fcy(SaveFormat.Pdf));
+            string encodedDocument = Convert.ToBase64String(builder.SaveToBytes(SaveFormat.Pdf));
             string page = ResourceStrings.dgn(-684942147) + encodedDocument + ResourceStrings.dgn(-684941840);
 
             PreviewBrowser.CoreWebView2.NavigateToString(page);

@@ -88,19 +88,19 @@ namespace Views
             }
             if (DataContext is IF.DUPIVEC)
             {
-                foreach (IActionItem i in ((IF.DUPIVEC)DataContext).__nff4d76ba5c58639503970d95())
+                foreach (IActionItem i in ((IF.DUPIVEC)DataContext).GetCommands())
                 {
                     var btn = new ToolButton();
                     // A button gets an icon only when the item supplies a non-empty icon name.
-                    if (i.qcp() != string.Empty)
+                    if (i.GetName() != string.Empty)
                     {
-                        btn.Icon = ResourceStrings.dgn(-684923142) + i.qcp() + ResourceStrings.dgn(-684923165);
-                        btn.LargeIcon = ResourceStrings.dgn(-684923142) + i.qcp() + ResourceStrings.dgn(-684923165);
+                        btn.Icon = ResourceStrings.dgn(-684923142) + i.GetName() + ResourceStrings.dgn(-684923165);
+                        btn.LargeIcon = ResourceStrings.dgn(-684923142) + i.GetName() + ResourceStrings.dgn(-684923165);
                     }
                     btn.CanAddToQuickAccessToolBar = false;
-                    btn.Header = i.qcn();
-                    btn.dje_z2DSHP8TURYC7U6Z_ejd = i.qcq().anlr().aght().ToString();
-                    btn.xhq(i.qcq());
+                    btn.Header = i.GetTitle();
+                    btn.dje_z2DSHP8TURYC7U6Z_ejd = i.GetTarget().anlr().aght().ToString();
+                    btn.xhq(i.GetTarget());
                     // Tag and CommandParameter both follow the list selection one-way, so each
                     // action runs on whatever is selected when it is invoked.
                     btn.SetBinding(TagProperty, new System.Windows.Data.Binding(ResourceStrings.dgn(-684923186)) { Source = ItemList, Mode = System.Windows.Data.BindingMode.OneWay });
@@ -108,7 +108,7 @@ namespace Views
                     btn.Command = c; btn.SetBinding(System.Windows.Controls.Primitives.ButtonBase.CommandParameterProperty, new System.Windows.Data.Binding(ResourceStrings.dgn(-684923186)) { Source = ItemList, Mode = System.Windows.Data.BindingMode.OneWay });
                     // Each action gets its own command and binding on this window, so its execute
                     // and can-execute handlers are scoped to this window.
-                    var cb = new CommandBinding(c); cb.Executed += i.qcu; cb.CanExecute += i.qcv; CommandBindings.Add(cb);
+                    var cb = new CommandBinding(c); cb.Executed += i.OnExecuted; cb.CanExecute += i.OnCanExecute; CommandBindings.Add(cb);
                     ScenarioGroup.Items.Add(btn);
                 }
                 if (duplicables != null)
@@ -162,8 +162,8 @@ namespace Views
             // With no single selected item of the expected type, only the blank page is rendered.
             if (st != null)
             {
-                var sj = new ParagraphStyle(st);
-                ReportWriter.swg(setup, NameTextBox.Text, sj.akhw(), sj.akhu(), sj.akhy(), sj.akic(), sj.akie(), sj.akia(), sj.akig(), false, null);
+                var sj = new BuildContext(st);
+                ReportWriter.swg(setup, NameTextBox.Text, sj.GetPrefix(), sj.GetTitle(), sj.GetFontSize(), sj.GetItalic(), sj.GetAlignment(), sj.GetBold(), sj.GetColor(), false, null);
             }
             // Scale 1.25 gives a bitmap 1250 pixels wide; the height follows the page ratio, so
             // for A4 (about 842 by 595 points) it is about 1769 pixels.
@@ -248,7 +248,7 @@ namespace Views
         }
         private void ButtonOpenHelp_Click(object sender, RoutedEventArgs e)
         {
-            ItemContextMenu.ogd(new[] { itemInfo.anlr().aght().ToString() });
+            RibbonContextMenu.ShowHelpWindow(new[] { itemInfo.anlr().aght().ToString() });
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Views
 
                 // ViewMode.None shows the grid and hides the list. Every binding below must point
                 // at whichever control is visible, or buttons receive a null SelectedItem.
-                if (cdf.GetViewMode() == ViewMode.None)
+                if (cdf.GetSource() == ViewMode.None)
                 {
                     ItemDataGrid.Visibility = Visibility.Visible;
                     ScenarioList.Visibility = Visibility.Collapsed;
@@ -87,23 +87,23 @@ namespace Views
                 else if (multiSelect == true)
                     ScenarioList.SelectionMode = SelectionMode.Extended;
 
-                foreach (IActionItem flt in cdf.GetActions())
+                foreach (IActionItem flt in cdf.GetCommands())
                 {
                     ToolButton dd;
                     dd = new ToolButton();
                     // An empty icon name leaves the button without an icon instead of building a
                     // resource path for a missing bitmap.
-                    if (flt.GetIcon() != string.Empty)
+                    if (flt.GetName() != string.Empty)
                     {
-                        dd.Icon = @"pack://application:,,,/Resources/" + flt.GetIcon() + @".bmp";
-                        dd.LargeIcon = @"pack://application:,,,/Resources/" + flt.GetIcon() + @".bmp";
+                        dd.Icon = @"pack://application:,,,/Resources/" + flt.GetName() + @".bmp";
+                        dd.LargeIcon = @"pack://application:,,,/Resources/" + flt.GetName() + @".bmp";
                     }
                     dd.CanAddToQuickAccessToolBar = false;
-                    dd.Header = flt.GetHeader();
-                    dd.EngMD = flt.GetInfo().GetDefinition().GetId().ToString();
-                    dd.SetPropInfo(flt.GetInfo());
+                    dd.Header = flt.GetTitle();
+                    dd.EngMD = flt.GetTarget().GetDefinition().GetId().ToString();
+                    dd.SetPropInfo(flt.GetTarget());
 
-                    if (cdf.GetViewMode() == ViewMode.None)
+                    if (cdf.GetSource() == ViewMode.None)
                         dd.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = ItemDataGrid, Mode = BindingMode.OneWay });
                     else
                         dd.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = ScenarioList, Mode = BindingMode.OneWay });
@@ -114,15 +114,15 @@ namespace Views
                     var command = new RoutedUICommand(ResourceStrings.Get(-684923114), ResourceStrings.Get(-684923114), typeof(ScenarioDialog), new InputGestureCollection());
                     dd.Command = command;
 
-                    if (cdf.GetViewMode() == ViewMode.None)
+                    if (cdf.GetSource() == ViewMode.None)
                         dd.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = ItemDataGrid, Mode = BindingMode.OneWay });
                     else
 
                         dd.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = ScenarioList, Mode = BindingMode.OneWay });
 
                     var b1 = new CommandBinding(command);
-                    b1.Executed += flt.add; ;
-                    b1.CanExecute += flt.canAdd; ;
+                    b1.Executed += flt.OnExecuted; ;
+                    b1.CanExecute += flt.OnCanExecute; ;
                     // Bindings are registered on the window, so the routed command from the ribbon
                     // button is resolved here.
                     CommandBindings.Add(b1);
@@ -247,7 +247,7 @@ namespace Views
         {
             // Opens the context menu for the id of the AnalysisOptions passed in, not for the
             // selected item.
-            ItemContextMenu.Show(new[] { currentUI.GetDefinition().GetId().ToString() });
+            RibbonContextMenu.ShowHelpWindow(new[] { currentUI.GetDefinition().GetId().ToString() });
         }
     }
     public sealed partial class ScenarioPanel : UserControl
@@ -270,7 +270,7 @@ namespace Views
                 // is not empty and it holds more than one action. For example, a group "A" with
                 // three actions gives one split button that runs the first action and lists the
                 // other two. Actions with an empty key each become their own button.
-                var groupedPropGrids = Data.GetActions().GroupBy(dx => dx.GetGroup());
+                var groupedPropGrids = Data.GetCommands().GroupBy(dx => dx.GetGroup());
                 foreach (var item in groupedPropGrids)
                 {
                     Fluent.SplitButton splitButton = null;
@@ -288,21 +288,21 @@ namespace Views
                         // drop-down.
                         if (splitButton != null && splitButton.Header == null)
                         {
-                            if (flt.GetIcon() != string.Empty)
+                            if (flt.GetName() != string.Empty)
                             {
-                                splitButton.Icon = @"pack://application:,,,/Resources/" + flt.GetIcon() + @".bmp";
-                                splitButton.LargeIcon = @"pack://application:,,,/Resources/" + flt.GetIcon() + @".bmp";
+                                splitButton.Icon = @"pack://application:,,,/Resources/" + flt.GetName() + @".bmp";
+                                splitButton.LargeIcon = @"pack://application:,,,/Resources/" + flt.GetName() + @".bmp";
                             }
-                            splitButton.Header = flt.GetHeader();
+                            splitButton.Header = flt.GetTitle();
 
                             var command = new RoutedUICommand(ResourceStrings.Get(-684923114), ResourceStrings.Get(-684923114), typeof(ScenarioPanel), new InputGestureCollection());
                             splitButton.Command = command;
-                            if (Data.GetViewMode() == ViewMode.None)
+                            if (Data.GetSource() == ViewMode.None)
                             {
                                 splitButton.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = ResultGrid, Mode = BindingMode.OneWay });
                                 splitButton.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = ResultGrid, Mode = BindingMode.OneWay });
                             }
-                            else if (Data.GetViewMode() == ViewMode.One)
+                            else if (Data.GetSource() == ViewMode.One)
                             {
                                 splitButton.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = PrimaryList, Mode = BindingMode.OneWay });
                                 splitButton.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = PrimaryList, Mode = BindingMode.OneWay });
@@ -313,8 +313,8 @@ namespace Views
                                 splitButton.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = SecondaryList, Mode = BindingMode.OneWay });
                             }
                             var b1 = new CommandBinding(command);
-                            b1.Executed += flt.add; ;
-                            b1.CanExecute += flt.canAdd; ;
+                            b1.Executed += flt.OnExecuted; ;
+                            b1.CanExecute += flt.OnCanExecute; ;
                             CommandBindings.Add(b1);
                             // The split button's font size is reduced by 2 from its current value.
                             splitButton.FontSize = splitButton.FontSize - 2;
@@ -323,21 +323,21 @@ namespace Views
                         else
                         {
                             B2 = new Fluent.Button();
-                            if (flt.GetIcon() != string.Empty)
+                            if (flt.GetName() != string.Empty)
                             {
-                                B2.Icon = @"pack://application:,,,/Resources/" + flt.GetIcon() + @".bmp";
-                                B2.LargeIcon = @"pack://application:,,,/Resources/" + flt.GetIcon() + @".bmp";
+                                B2.Icon = @"pack://application:,,,/Resources/" + flt.GetName() + @".bmp";
+                                B2.LargeIcon = @"pack://application:,,,/Resources/" + flt.GetName() + @".bmp";
                             }
-                            B2.Header = flt.GetHeader();
+                            B2.Header = flt.GetTitle();
 
                             var command = new RoutedUICommand(ResourceStrings.Get(-684923114), ResourceStrings.Get(-684923114), typeof(ScenarioPanel), new InputGestureCollection());
                             B2.Command = command;
-                            if (Data.GetViewMode() == ViewMode.None)
+                            if (Data.GetSource() == ViewMode.None)
                             {
                                 B2.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = ResultGrid, Mode = BindingMode.OneWay });
                                 B2.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = ResultGrid, Mode = BindingMode.OneWay });
                             }
-                            else if (Data.GetViewMode() == ViewMode.One)
+                            else if (Data.GetSource() == ViewMode.One)
                             {
                                 B2.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = PrimaryList, Mode = BindingMode.OneWay });
                                 B2.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = PrimaryList, Mode = BindingMode.OneWay });
@@ -348,8 +348,8 @@ namespace Views
                                 B2.SetBinding(Button.CommandParameterProperty, new Binding("SelectedItem") { Source = SecondaryList, Mode = BindingMode.OneWay });
                             }
                             var b1 = new CommandBinding(command);
-                            b1.Executed += flt.add;
-                            b1.CanExecute += flt.canAdd;
+                            b1.Executed += flt.OnExecuted;
+                            b1.CanExecute += flt.OnCanExecute;
                             CommandBindings.Add(b1);
                             B2.Padding = new Thickness(-3);
                             B2.Margin = new Thickness(6);
@@ -365,13 +365,13 @@ namespace Views
                 }
                 // None shows the grid, One shows PrimaryList, and any other mode shows
                 // SecondaryList. This matches the binding source chosen for each button above.
-                if (Data.GetViewMode() == ViewMode.None)
+                if (Data.GetSource() == ViewMode.None)
                 {
                     ResultGrid.Visibility = Visibility.Visible;
                     PrimaryList.Visibility = Visibility.Collapsed;
                     SecondaryList.Visibility = Visibility.Collapsed;
                 }
-                else if (Data.GetViewMode() == ViewMode.One)
+                else if (Data.GetSource() == ViewMode.One)
                 {
                     ResultGrid.Visibility = Visibility.Collapsed;
                     PrimaryList.Visibility = Visibility.Visible;

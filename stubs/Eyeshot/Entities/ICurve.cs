@@ -25,6 +25,8 @@ namespace devDept.Eyeshot.Entities
         Vector3D TangentAt(double t);
         bool Project(Point3D point, out double t);
         Point3D ClosestPointTo(Point3D point);
+        bool ClosestPointTo(Point3D point, out double t);
+        bool GetLengthFromParam(double t, out double length);
         Point3D[] GetPointsByLength(double segmentLength);
         Point3D[] GetPointsByLengthPerSegment(double segmentLength);
         ICurve[] GetIndividualCurves();
@@ -106,6 +108,21 @@ namespace devDept.Eyeshot.Entities
         }
 
         public Point3D ClosestPointTo(Point3D point) { Project(point, out var t); return PointAt(t); }
+        /// <summary>Parameter of the nearest point; true when it falls inside the domain.</summary>
+        public bool ClosestPointTo(Point3D point, out double t) => Project(point, out t);
+
+        /// <summary>Length along the curve from its start to the parameter; false outside the domain.</summary>
+        public virtual bool GetLengthFromParam(double t, out double length)
+        {
+            var d = Domain; int n = Pieces; length = 0;
+            var prev = PointAt(d.t0);
+            for (int i = 1; i <= n; i++)
+            {
+                var p = PointAt(d.t0 + (t - d.t0) * i / n);
+                length += G.Dist(prev, p); prev = p;
+            }
+            return d.Includes(t);
+        }
 
         /// <summary>Points spaced by the given length along the curve, ends included.</summary>
         public virtual Point3D[] GetPointsByLength(double segmentLength)

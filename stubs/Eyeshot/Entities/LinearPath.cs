@@ -33,7 +33,7 @@ namespace devDept.Eyeshot.Entities
         public override bool IsClosed => points.Length > 2 && G.Dist(points[0], points[points.Length - 1]) < 1e-9 * Math.Max(1, Length());
 
         /// <summary>The parameter is the length along the path.</summary>
-        public double GetLengthFromParam(double t) => t;
+        public override bool GetLengthFromParam(double t, out double length) { length = t; return t >= 0 && t <= Length(); }
 
         public override bool Project(Point3D point, out double t)
         {

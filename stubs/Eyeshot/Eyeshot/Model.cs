@@ -274,6 +274,10 @@ namespace devDept.Eyeshot
 
         /// <summary>Screen position of a model point: the view is not projected, so X, Y are returned unchanged.</summary>
         public Point3D WorldToScreen(Point3D point) => G.Copy(point);
+        public Point3D WorldToScreen(double x, double y, double z) => new Point3D(x, y, z);
+
+        /// <summary>The view's drawing context (draws nothing).</summary>
+        protected RenderContextBase renderContext = new RenderContextBase();
 
         /// <summary>Removes the entities, labels and tables.</summary>
         public void Clear() { Entities.Clear(); Labels.Clear(); Blocks.Clear(); Layers.Clear(); TextStyles.Clear(); LineTypes.Clear(); }

@@ -52,7 +52,6 @@ namespace devDept.Geometry
         public Vector3D AxisX => axisX;
         public Vector3D AxisY => axisY;
         public Vector3D AxisZ => axisZ;
-        public Vector3D Normal => axisZ;
 
         /// <summary>a x + b y + c z + d = 0 with (a, b, c) the unit normal.</summary>
         public PlaneEquation Equation => new PlaneEquation(origin, axisZ);

@@ -5,16 +5,8 @@ using System;
 namespace devDept.Geometry
 {
     [Serializable]
-    public class PlaneEquation : ICloneable
+    public class PlaneEquation
     {
-        public PlaneEquation(double a, double b, double c, double d)
-        {
-            A = a;
-            B = b;
-            C = c;
-            D = d;
-        }
-
         /// <summary>The plane through a point square to a normal (the normal is made unit).</summary>
         public PlaneEquation(Point3D point, Vector3D normal)
         {
@@ -31,11 +23,7 @@ namespace devDept.Geometry
         public double C { get; set; }
         public double D { get; set; }
 
-        public Vector3D Normal => new Vector3D(A, B, C);
-
         /// <summary>Value of a x + b y + c z + d at a point: the signed distance when (a, b, c) is unit.</summary>
-        public double Evaluate(Point3D p) => A * p.X + B * p.Y + C * p.Z + D;
-
-        public object Clone() => new PlaneEquation(A, B, C, D);
+        internal double Evaluate(Point3D p) => A * p.X + B * p.Y + C * p.Z + D;
     }
 }

@@ -28,10 +28,6 @@ namespace devDept.Geometry
             this.y = xy.Length > 1 ? xy[1] : 0;
         }
 
-        public Point2D(Point2D other) : this(other.X, other.Y)
-        {
-        }
-
         /// <summary>A new point at (0, 0) on every call, so callers may change it.</summary>
         public static Point2D Origin => new Point2D(0, 0);
 
@@ -84,15 +80,6 @@ namespace devDept.Geometry
         public virtual double[] ToArray() => new[] { X, Y };
 
         public virtual object Clone() => new Point2D(X, Y);
-
-        public static Point2D operator +(Point2D a, Vector2D v) => new Point2D(a.X + v.X, a.Y + v.Y);
-        public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.X + b.X, a.Y + b.Y);
-        public static Point2D operator -(Point2D a, Vector2D v) => new Point2D(a.X - v.X, a.Y - v.Y);
-        public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
-        public static Point2D operator -(Point2D a) => new Point2D(-a.X, -a.Y);
-        public static Point2D operator *(Point2D a, double s) => new Point2D(a.X * s, a.Y * s);
-        public static Point2D operator *(double s, Point2D a) => new Point2D(a.X * s, a.Y * s);
-        public static Point2D operator /(Point2D a, double s) => new Point2D(a.X / s, a.Y / s);
 
         public static bool operator ==(Point2D a, Point2D b)
         {

@@ -5,7 +5,7 @@ using System;
 namespace devDept.Geometry
 {
     [Serializable]
-    public class Point4D : ICloneable
+    public class Point4D
     {
         public Point4D()
         {
@@ -23,8 +23,6 @@ namespace devDept.Geometry
         public double Y { get; set; }
         public double Z { get; set; }
         public double W { get; set; }
-
-        public object Clone() => new Point4D(X, Y, Z, W);
 
         /// <summary>The Cartesian point: the weighted coordinates divided by the weight.</summary>
         public static explicit operator Point3D(Point4D p)

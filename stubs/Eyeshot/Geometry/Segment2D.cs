@@ -124,12 +124,6 @@ namespace devDept.Geometry
             return false;
         }
 
-        public void TransformBy(Transformation transformation)
-        {
-            P0.TransformBy(transformation);
-            P1.TransformBy(transformation);
-        }
-
         public object Clone() => new Segment2D((Point2D)P0.Clone(), (Point2D)P1.Clone());
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0} - {1}", P0, P1);

@@ -2,7 +2,6 @@
 // Written from how the program calls it (called members only); the geometry is real.
 // Parameters run from 0 at P0 to 1 at P1.
 using System;
-using System.Globalization;
 
 namespace devDept.Geometry
 {
@@ -118,7 +117,5 @@ namespace devDept.Geometry
                 return ((P0?.GetHashCode() ?? 0) * 397) ^ (P1?.GetHashCode() ?? 0);
             }
         }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0} - {1}", P0, P1);
     }
 }

@@ -22,7 +22,7 @@ namespace devDept.Geometry
             SetFrame(origin, axisX, axisY, axisZ);
         }
 
-        public Transformation(double[,] values)
+        private Transformation(double[,] values)
         {
             for (int i = 0; i < 4; i++)
                 for (int j = 0; j < 4; j++)
@@ -35,8 +35,7 @@ namespace devDept.Geometry
             set => matrix[row, column] = value;
         }
 
-        /// <summary>Makes this the identity.</summary>
-        public void Identity()
+        private void Identity()
         {
             matrix = new double[4, 4];
             for (int i = 0; i < 4; i++)

@@ -1,7 +1,6 @@
 // Stand-in for devDept.Geometry.Vector2D of the Eyeshot CAD library, which no registry serves.
 // Written from how the program calls it (called members only); the arithmetic is real.
 using System;
-using System.Globalization;
 
 namespace devDept.Geometry
 {
@@ -56,8 +55,6 @@ namespace devDept.Geometry
             Y = -Y;
         }
 
-        public static double Dot(Vector2D a, Vector2D b) => a.X * b.X + a.Y * b.Y;
-
         /// <summary>Unsigned angle between two vectors, in [0, π].</summary>
         public static double AngleBetween(Vector2D a, Vector2D b)
         {
@@ -74,25 +71,7 @@ namespace devDept.Geometry
 
         public object Clone() => new Vector2D(X, Y);
 
-        public double[] ToArray() => new[] { X, Y };
-
         public static Vector2D operator +(Vector2D a, Vector2D b) => new Vector2D(a.X + b.X, a.Y + b.Y);
-        public static Vector2D operator -(Vector2D a, Vector2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
-        public static Vector2D operator -(Vector2D a) => new Vector2D(-a.X, -a.Y);
         public static Vector2D operator *(Vector2D a, double s) => new Vector2D(a.X * s, a.Y * s);
-        public static Vector2D operator *(double s, Vector2D a) => new Vector2D(a.X * s, a.Y * s);
-        public static Vector2D operator /(Vector2D a, double s) => new Vector2D(a.X / s, a.Y / s);
-
-        public override bool Equals(object obj) => obj is Vector2D v && v.X == X && v.Y == Y;
-
-        public override int GetHashCode()
-        {
-            unchecked
-            {
-                return (X.GetHashCode() * 397) ^ Y.GetHashCode();
-            }
-        }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0}, {1}", X, Y);
     }
 }

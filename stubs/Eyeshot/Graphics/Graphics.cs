@@ -17,6 +17,23 @@ namespace devDept.Graphics
         string GetKey();
     }
 
+    /// <summary>The drawing context of a view (plain stand-in: it keeps its state and draws nothing).</summary>
+    public class RenderContextBase
+    {
+        public bool LineStippleEnabled { get; private set; }
+        public blendStateType State { get; private set; }
+        public float LineSize { get; private set; } = 1;
+        public Color WireframeColor { get; private set; } = Color.Black;
+        public void DrawLine(devDept.Geometry.Point3D p0, devDept.Geometry.Point3D p1) { }
+        public void DrawLines(devDept.Geometry.Point3D[] points) { }
+        public void DrawLineLoop(devDept.Geometry.Point3D[] points) { }
+        public void SetLineStipple(int factor, ushort pattern, devDept.Eyeshot.Camera camera) { }
+        public void EnableLineStipple(bool enable) => LineStippleEnabled = enable;
+        public void SetState(blendStateType state) => State = state;
+        public void SetLineSize(float size, bool smooth, bool unused) => LineSize = size;
+        public void SetColorWireframe(Color color, bool unused) => WireframeColor = color;
+    }
+
     /// <summary>Settings of one light.</summary>
     public class LightSettings
     {

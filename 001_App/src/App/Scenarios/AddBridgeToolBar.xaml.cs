@@ -1,4 +1,3 @@
-using D.B.DB;
 using System.Windows.Controls;
 
 namespace App.Scenarios

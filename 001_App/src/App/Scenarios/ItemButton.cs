@@ -37,7 +37,7 @@ namespace App.Scenarios {
             set
             {
                 nstr = new ItemKey(this.stat, value);
-                morphcode = ItemFactory.hco(nstr, this);
+                morphcode = LanguageResolver.FindEntry(nstr, (object)this as ElementRef);
                 if (morphcode != null)
                 {
                     this.Header = morphcode.Title;

@@ -532,7 +532,7 @@ namespace App.Scenarios
 				this.CopyReportButton = (global::Fluent.Button)target;
 				((ButtonBase)this.CopyReportButton).Click += delegate(object sender, RoutedEventArgs args)
 				{
-					ItemContextMenu.Execute(new string[]
+					RibbonContextMenu.ShowHelpWindow(new string[]
 					{
 						this.reportDetails.GetKey().GetId().ToString(),
 						StringTable.Get(-1281008864)

@@ -74,7 +74,7 @@ namespace App.Scenarios
 
 		private void HelpButton_Click(object sender, RoutedEventArgs args)
 		{
-			ItemContextMenu.Open(new string[] { windowItem.GetKey().GetGuid().ToString(), StringTable.Get(-1281022077) });
+			RibbonContextMenu.ShowHelpWindow(new string[] { windowItem.GetKey().GetGuid().ToString(), StringTable.Get(-1281022077) });
 		}
 
 		/// <summary>

@@ -2,7 +2,6 @@ using System;
 using BuildingDB;
 using Fluent;
 using System.Windows;
-using BuildingDB.Buildings;
 using System.Windows.Input;
 using devDept.Geometry;
 using System.Windows.Controls;

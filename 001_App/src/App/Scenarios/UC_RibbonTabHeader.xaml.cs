@@ -1,4 +1,3 @@
-using D.B.DB;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -42,7 +41,7 @@ namespace App.Scenarios
                 // model from ItemFactory; Header and ToolTip change only when the factory returns
                 // non-null.
                 tabModel = new TabModel(keyKind, value);
-                tabViewModel = ItemFactory.hco(tabModel, this);
+                tabViewModel = LanguageResolver.FindEntry(tabModel, (object)this as ElementRef);
 
                 if (tabViewModel != null)
                 {

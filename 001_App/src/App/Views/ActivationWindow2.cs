@@ -80,7 +80,7 @@ namespace App.Views
 			}
 			if (this.machineId != string.Empty)
 			{
-				this.machineId = AnnotationToolCommand.agvv(this.machineId, StringDecoder.GetString(994812662));
+				this.machineId = BrushProvider.Encrypt(this.machineId, StringDecoder.GetString(994812662));
 			}
 			this.UpdateRequestCode();
 		}
@@ -93,7 +93,7 @@ namespace App.Views
 			{
 				return;
 			}
-			string text = AnnotationToolCommand.agvw(this.machineId, StringDecoder.GetString(994812662));
+			string text = BrushProvider.Decrypt(this.machineId, StringDecoder.GetString(994812662));
 			string text2 = this.NameTextBox.Text;
 			string text3 = this.FirstKeyTextBox.Text;
 			string text4 = this.CodeTextBox.Text;
@@ -138,7 +138,7 @@ namespace App.Views
 				PrilaFens.WinMain.ARM1.SetARMExtraData(array3, array3.Length);
 				return;
 			}
-			Serializer.SerializeToFile(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringDecoder.GetString(994813053), new ValueTuple<string, string>(AnnotationToolCommand.agvv(text2, StringDecoder.GetString(994812587)), AnnotationToolCommand.agvv(value.ToString(), StringDecoder.GetString(994812604))), 1, 1, 1, 1);
+			Serializer.SerializeToFile(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringDecoder.GetString(994813053), new ValueTuple<string, string>(BrushProvider.Encrypt(text2, StringDecoder.GetString(994812587)), BrushProvider.Encrypt(value.ToString(), StringDecoder.GetString(994812604))), 1, 1, 1, 1);
 		}
 
 		private void OnConfirmClick(object sender, RoutedEventArgs e)
@@ -175,7 +175,7 @@ namespace App.Views
 				this.ResultTextBox.Text = string.Empty;
 				return;
 			}
-			string text3 = AnnotationToolCommand.agvw(this.machineId, StringDecoder.GetString(994812662));
+			string text3 = BrushProvider.Decrypt(this.machineId, StringDecoder.GetString(994812662));
 			string text4 = new string(text.Where(new Func<char, bool>(char.IsNumber)).ToArray<char>());
 			string text5 = new string(text2.Where(new Func<char, bool>(char.IsNumber)).ToArray<char>());
 			string text6 = new string(this.LicenseTextBox.Text.Where((char b) => char.IsLetter(b) || char.IsNumber(b)).ToArray<char>());

@@ -52,7 +52,7 @@ namespace App.Views {
         }
         if (DataContext is DUPIVEC modifyTypeVar) {
 
-            var menuList = modifyTypeVar.__na95e484844d8c1abfd4be94d();
+            var menuList = modifyTypeVar.GetCommands();
             foreach (ItemCommand itemX in menuList) {
                 var wpBT = new Fluent.Button();
                 if (itemX.GetName()!=string.Empty) {

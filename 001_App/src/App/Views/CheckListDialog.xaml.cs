@@ -12,8 +12,8 @@ namespace App.Views
         /// </summary>
         private bool accepted = false;
         private object selectedItems = null;
-        private BrushProvider brushProvider = null;
-        internal CheckListDialog(BrushProvider provider, object context, string title)
+        private AnnotationToolCommand brushProvider = null;
+        internal CheckListDialog(AnnotationToolCommand provider, object context, string title)
         {
             InitializeComponent();
             Title = title;

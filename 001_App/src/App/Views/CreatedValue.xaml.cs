@@ -56,7 +56,7 @@ namespace App.Views
 
 			if (hardwareId != string.Empty)
 			{
-				hardwareId = AnnotationToolCommand.agvv(hardwareId, StringDecoder.GetString(994812662));
+				hardwareId = BrushProvider.Encrypt(hardwareId, StringDecoder.GetString(994812662));
 			}
 
 			// GENERATE CODE
@@ -81,7 +81,7 @@ namespace App.Views
 				return;
             }
 
-			var id = AnnotationToolCommand.agvw(hardwareId, StringDecoder.GetString(994812662));
+			var id = BrushProvider.Decrypt(hardwareId, StringDecoder.GetString(994812662));
 			var mi = StringDecoder.GetString(994813125);
 
 			var ei = StringDecoder.GetString(994813125);
@@ -106,7 +106,7 @@ namespace App.Views
 			// CHECK CHECKSUM
 			if (checkFactory[1] == cn[0] && cn[1] == 1 && cn[12] == crY && cn[13] == crP && cn[14] == cv)
 			{
-                Serializer.SerializeToFile(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + StringDecoder.GetString(994812571), (AnnotationToolCommand.agvv(mi, StringDecoder.GetString(994812587)), AnnotationToolCommand.agvv(cstic.ToString(), StringDecoder.GetString(994812604))), 1, 1, 1, 1);
+                Serializer.SerializeToFile(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + StringDecoder.GetString(994812571), (BrushProvider.Encrypt(mi, StringDecoder.GetString(994812587)), BrushProvider.Encrypt(cstic.ToString(), StringDecoder.GetString(994812604))), 1, 1, 1, 1);
 			}
 		}
 		private void Button_Cancel(object sender, RoutedEventArgs e)
@@ -139,7 +139,7 @@ namespace App.Views
 			}
 
 
-			var id = AnnotationToolCommand.agvw(hardwareId, StringDecoder.GetString(994812662));
+			var id = BrushProvider.Decrypt(hardwareId, StringDecoder.GetString(994812662));
 			var mi = new string(KeyBox.Text.Where(c => char.IsLetter(c) || char.IsNumber(c)).ToArray());
 
 

@@ -54,7 +54,7 @@ namespace App.Views
             // it.
             if (this.ngHwID != string.Empty)
             {
-                this.ngHwID = AnnotationToolCommand.HashIt(ngHwID, "SHA512");
+                this.ngHwID = BrushProvider.Encrypt(ngHwID, "SHA512");
             }
             this.Generate_KEY();
         }
@@ -71,7 +71,7 @@ namespace App.Views
                 return;
             }
             uint[] groups;
-            string new_motherboardID = AnnotationToolCommand.HashIt1(this.ngHwID, "SHA512");
+            string new_motherboardID = BrushProvider.Decrypt(this.ngHwID, "SHA512");
             string name = this.NameBox.Text;
             string serial = this.SerialBox.Text;
             uint checkSum = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(new_motherboardID));
@@ -91,7 +91,7 @@ namespace App.Views
             // The key is written under the machine-wide application data folder, so it applies to
             // all users.
             string keyPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Microsoft\\AutoEtabs\\Serial\\Serial";
-            Serializer.SerializeToFile(keyPath, (object)(AnnotationToolCommand.HashIt(name, "HashKindA"), AnnotationToolCommand.HashIt(validationKEY.ToString(), "HashKindB")), 1, 1, 1, 1);
+            Serializer.SerializeToFile(keyPath, (object)(BrushProvider.Encrypt(name, "HashKindA"), BrushProvider.Encrypt(validationKEY.ToString(), "HashKindB")), 1, 1, 1, 1);
             this.Activated = true;
         }
 
@@ -120,7 +120,7 @@ namespace App.Views
                 this.ActivationKeyBox.Text = string.Empty;
                 return;
             }
-            string DKEY = AnnotationToolCommand.HashIt1(this.ngHwID, "SHA512");
+            string DKEY = BrushProvider.Decrypt(this.ngHwID, "SHA512");
             motherboardKey = new string(token.Where(new Func<char, bool>(Char.IsNumber)).ToArray());
             this.DisplayKeyBox.Text = string.Empty;
             // The earlier check at 10 lets through 10-digit input. This check at 11 is the one

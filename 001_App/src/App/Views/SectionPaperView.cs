@@ -139,13 +139,13 @@ namespace App.Views
       }
     }
 
-    IEnumerable<DUPI> DUPIL.__n668b7ea3cc3cb8d425f621e7()
+    IEnumerable<DUPI> DUPIL.GetProperties()
     {
       DUPIL dataContext = base.DataContext as DUPIL;
       object obj;
       if (dataContext != null)
       {
-        obj = dataContext.__n668b7ea3cc3cb8d425f621e7();
+        obj = dataContext.GetProperties();
       }
       else
       {
@@ -295,12 +295,12 @@ namespace App.Views
           {
             foreach (BodySet bodySet in bodySets as IEnumerable<BodySet>)
             {
-              foreach (Region source in bodySet.__n0910542a12341a1e13334dda())
+              foreach (Region source in bodySet.GetRegions())
               {
                 Region region = source.Clone() as Region;
                 // Only regions whose body set has this value are collected. The others are cloned
                 // and then dropped.
-                if (bodySet.__n3d2c136b399163c7c0264a61() != null)
+                if (bodySet.GetOwner() != null)
                 {
                   regions.Add(region);
                 }
@@ -313,12 +313,12 @@ namespace App.Views
         {
           foreach (BodySet bodySet in this.sectionSource.agfd())
           {
-            foreach (Region source in bodySet.__n0910542a12341a1e13334dda())
+            foreach (Region source in bodySet.GetRegions())
             {
               Region region = source.Clone() as Region;
               // The overlay is drawn semi-transparent: white where the value is missing and red
               // where it is present. It is raised to z = 1 so it sits above the base regions.
-              if (bodySet.__n3d2c136b399163c7c0264a61() == null)
+              if (bodySet.GetOwner() == null)
               {
                 region.Color = System.Drawing.Color.FromArgb(100, 255, 255, 255);
               }
@@ -568,7 +568,7 @@ namespace App.Views
     {
       IGroupItem groupItem = item as IGroupItem;
       // Items that are not group items never match.
-      return (groupItem == null ? false : ReferenceEquals(groupItem.__n1a2a05249e450fc213d6c9fa(), this.selectedComponent));
+      return (groupItem == null ? false : ReferenceEquals(groupItem.GetNamedItem(), this.selectedComponent));
     }
 
     private static class ShapeBinderCache

@@ -94,7 +94,7 @@ namespace App.Views
                     var marked = i as IMarkedItem;
                     if (marked != null)
                     {
-                        object mode = marked.__nbdddafcb58cd39011cf2b248();
+                        object mode = marked.GetItemKey();
                         if (mode is DrawMode) return (DrawMode)mode == DrawMode.Draw;
                     }
                     return false;
@@ -120,9 +120,9 @@ namespace App.Views
 
                 // The placement is the first changed group item whose owner is the same instance
                 // as the panel's selected component; otherwise it is cleared.
-                if (r.Items.Any(i => { var group = i as IGroupItem; return group != null && ReferenceEquals(group.__n1a2a05249e450fc213d6c9fa(), PrimaryPanel.selectedComponent); }))
+                if (r.Items.Any(i => { var group = i as IGroupItem; return group != null && ReferenceEquals(group.GetNamedItem(), PrimaryPanel.selectedComponent); }))
                 {
-                    PrimaryPanel.placement = (IGroupItem)r.Items.First(i => { var group = i as IGroupItem; return group != null && ReferenceEquals(group.__n1a2a05249e450fc213d6c9fa(), PrimaryPanel.selectedComponent); });
+                    PrimaryPanel.placement = (IGroupItem)r.Items.First(i => { var group = i as IGroupItem; return group != null && ReferenceEquals(group.GetNamedItem(), PrimaryPanel.selectedComponent); });
                 }
                 else
                 {
@@ -299,8 +299,8 @@ namespace App.Views
             IEnumerable<BodySet> bodies = PrilaFens.WinMain.MBuilding.ukf(component, NamedItem3.auop);
             if (bodies != null)
             {
-                var concreteBodies = bodies.Where(b => b.__n3d2c136b399163c7c0264a61() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
-                var concreteRegions = concreteBodies.SelectMany(b => b.__n0910542a12341a1e13334dda());
+                var concreteBodies = bodies.Where(b => b.GetOwner() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
+                var concreteRegions = concreteBodies.SelectMany(b => b.GetRegions());
                 // With no concrete regions there is no section to integrate, so the diagram is not
                 // shown.
                 if (concreteRegions.Count() == 0) return;

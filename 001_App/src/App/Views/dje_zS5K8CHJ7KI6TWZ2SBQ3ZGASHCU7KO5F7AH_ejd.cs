@@ -25,7 +25,7 @@ namespace App.Views
             if ((source != null)) {
                 // Builds one button per action; each gets its own routed command and binding on
                 // this panel so CanExecute and Executed reach that item's handlers.
-                foreach (var item in source.__na95e484844d8c1abfd4be94d()) {
+                foreach (var item in source.GetCommands()) {
                     button = new Fluent.Button();
                     // An empty name leaves the button without icons.
                     if ((item.GetName() != string.Empty)) {

@@ -106,7 +106,7 @@ namespace PrilaFens.UI
                             gbox = isHiden ? gboxHidden : gboxShown;
                             var contentPnl = isHiden ? stackPanel2 : stackPanel1;
 
-                            var desc = p.GetGroupName();
+                            var desc = p.GetCategory();
                             // A resolver entry's category overrides the property's own group name.
                             if (ex != null) desc = ex.GetCategory();
 

@@ -51,12 +51,12 @@ namespace PrilaFens.UI
             // subscription is removed first so one DataContext never feeds two rebuilds.
             if (e.OldValue is DUPIL oldValue)
             {
-                WeakEventManager<DUPIL, ItemsChangedArgs>.RemoveHandler(oldValue, nameof(oldValue.Parameter_ValueChanged), this.PropertyList_changeProperties);
+                WeakEventManager<DUPIL, ItemsChangedArgs>.RemoveHandler(oldValue, nameof(oldValue.changeProperties), this.PropertyList_changeProperties);
             }
 
             if (e.NewValue is DUPIL newValue)
             {
-                WeakEventManager<DUPIL, ItemsChangedArgs>.AddHandler(newValue, nameof(newValue.Parameter_ValueChanged), this.PropertyList_changeProperties);
+                WeakEventManager<DUPIL, ItemsChangedArgs>.AddHandler(newValue, nameof(newValue.changeProperties), this.PropertyList_changeProperties);
             }
 
             // Rebuild now, so a null or non-DUPIL DataContext leaves an empty panel.
@@ -98,7 +98,7 @@ namespace PrilaFens.UI
 
                     // Only InputValue and Default items are listed; any other formatter is
                     // skipped.
-                    foreach (IDisplayable Item in VM.GetPropertyItems().Where(i => (i is IDisplayable ui) && (ui.GetFormatter() == ButtonStyle.InputValue || ui.GetFormatter() == ButtonStyle.Default)))
+                    foreach (IDisplayable Item in VM.GetProperties().Where(i => (i is IDisplayable ui) && (ui.GetFormatter() == ButtonStyle.InputValue || ui.GetFormatter() == ButtonStyle.Default)))
                     {
 
 

@@ -156,7 +156,7 @@ namespace PrilaFens.UI
                 }
                 // When no localized entry exists, a descriptor is built from the item itself so
                 // the context menu still has a source.
-                var FJson = ji ?? new CalcerDescriptor(value.GetDescriptor(), value.GetHeader(), value.GetDisplayName(), value.GetLabel(), null);
+                var FJson = ji ?? new CalcerDescriptor(value.GetDescriptor(), value.GetHeader(), value.GetDisplayName(), value.GetCategory(), null);
                 if (value.GetDescriptor().GetItemType() != eJRItemType.PartButton)
                 {
                     var cm = new RibbonContextMenu(FJson, null);

@@ -161,7 +161,7 @@ namespace PrilaFens.UI
                 }
                 // Without a resolved entry, a descriptor is built from the item itself so the
                 // context menu still has one.
-                var localdui = du ?? new CalcerDescriptor(value.GetDescriptor(), value.GetHeader(), value.GetDisplayName(), value.GetDataInv(), null);
+                var localdui = du ?? new CalcerDescriptor(value.GetDescriptor(), value.GetHeader(), value.GetDisplayName(), value.GetCategory(), null);
                 //右击菜单
                 if (value.GetDescriptor().GetCategory() != 13)
                 {

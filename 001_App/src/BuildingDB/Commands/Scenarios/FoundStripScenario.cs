@@ -115,7 +115,7 @@ namespace BuildingDB.Commands.Scenarios
        
 
 
-        internal override IEnumerable<DUPI> BuildPropertyItems()
+        internal override IEnumerable<DUPI> GetItems()
         {
             // The list is built once and cached in um. Any state change that affects it must set
             // um back to null.
@@ -182,7 +182,7 @@ namespace BuildingDB.Commands.Scenarios
             };
         }
 
-        internal override bool CanExecuteFoundStrip(CommandState b)
+        internal override bool CanExecuteCommand(CommandState b)
         {
             // The three start commands are accepted only with a story as parameter.
             if (b.GetCommand() == ComEleFoundStrip.AddNewFoundStripMagic && b.GetCommandParameter() is StoryInfo)
@@ -202,7 +202,7 @@ namespace BuildingDB.Commands.Scenarios
         }
 
 
-        internal override void PreviewCommand(CommandState b)
+        internal override void UpdateCommandState(CommandState b)
         {
             // The point, Ok, Cancel and right-click commands stay enabled and keep the tool open,
             // so clicks keep flowing to ExecuteCommand.

@@ -594,12 +594,12 @@ namespace PrilaFens.UI.Daftarchehs
             // the root.
             ContainerNode chapter = (ContainerNode)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ContainerNode.CreateInstance);
             chapter.SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994815304));
-            FloorLoadTable floorLoads = (FloorLoadTable)chapter.Chapter.AddItemAfter(chapter.Chapter.Children.LastOrDefault(), FloorLoadTable.CreateInstance);
-            floorLoads.SetCalcerLiteral(FloorLoadTable.ShowTitleLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(FloorLoadTable.ShowHeaderLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(FloorLoadTable.ShowUnitsLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(FloorLoadTable.ShowSummaryLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(FloorLoadTable.ShowNotesLiteral, evenIfNull: false, false);
+            PageDrawingsOptions floorLoads = (PageDrawingsOptions)chapter.Chapter.AddItemAfter(chapter.Chapter.Children.LastOrDefault(), PageDrawingsOptions.CreateInstance);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowTitleLiteral, evenIfNull: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowHeaderLiteral, evenIfNull: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowFooterLiteral, evenIfNull: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowSummaryLiteral, evenIfNull: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowNotesLiteral, evenIfNull: false, false);
             ContainerNode chapter2 = (ContainerNode)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ContainerNode.CreateInstance);
             chapter2.SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994815313));
             _ = (BuildingSummarySection)chapter2.Chapter.AddItemAfter(chapter2.Chapter.Children.LastOrDefault(), BuildingSummarySection.NewInstance);
@@ -830,7 +830,7 @@ namespace PrilaFens.UI.Daftarchehs
             {
                 if (allSelecteds.First() is ContainerNode selected)
                 {
-                    selected.Chapter.AddItemAfter(selected.Chapter.Children.LastOrDefault(), FloorLoadTable.CreateInstance);
+                    selected.Chapter.AddItemAfter(selected.Chapter.Children.LastOrDefault(), PageDrawingsOptions.CreateInstance);
                     Source_onChange(null, null);
                 }
             }

@@ -1,0 +1,46 @@
+/// <summary>
+/// The unit registry of the program and the units built from it in the static constructor
+/// (AnnotationToolCommand.Part2.cs); property rows convert the values they show and take in with them.
+/// </summary>
+internal sealed partial class AnnotationToolCommand
+{
+    internal static UnitRegistry Units;
+
+    internal static ComparableItem Standard2;
+    internal static ComparableItem Literal;
+    internal static ComparableItem RevolutionsPerSecond;
+    internal static ComparableItem GramRatio;
+    internal static ComparableItem Total;
+    internal static ComparableItem GramPerCentimeterInverse;
+    internal static ComparableItem Summary;
+    internal static ComparableItem GramCentimeter;
+    internal static ComparableItem GramCentimeterSquared;
+    internal static ComparableItem InverseHertz;
+    internal static ComparableItem SecondUnit;
+    internal static ComparableItem Paired;
+    internal static ComparableItem DegreeUnit;
+    internal static ComparableItem Standard3;
+    internal static ComparableItem Standard;
+    internal static ComparableItem DecimeterUnit;
+    internal static ComparableItem GramPerSquareMeter;
+    internal static ComparableItem GramPerSquareCentimeter;
+    internal static ComparableItem GramPerSquareCentimeterAlt;
+    internal static ComparableItem GramPerSquareMeterAlt;
+    internal static ComparableItem GramPerCubicMeter;
+    internal static ComparableItem GramPerCubicCentimeter;
+    internal static ComparableItem Stacked;
+    internal static ComparableItem GramPerCentimeterAlt;
+    internal static ComparableItem PoundCentimeterRatio;
+    internal static ComparableItem PoundPerSquareCentimeter;
+    internal static ComparableItem PoundPerCubicCentimeter;
+    internal static ComparableItem GramPerMeterInverse;
+    internal static ComparableItem GramMeterDegree;
+    internal static ComparableItem GramDegree;
+    internal static ComparableItem CentimetersPerSecond;
+    internal static ComparableItem MetersPerSecond;
+    internal static ComparableItem KilometersPerHour;
+    internal static ComparableItem ReciprocalHertz;
+    internal static ComparableItem GalUnit;
+    internal static ComparableItem GalCentimeter;
+    internal static ComparableItem GalPound;
+}

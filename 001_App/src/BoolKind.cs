@@ -1,0 +1,12 @@
+/// <summary>
+/// A Boolean operation between regions.
+/// </summary>
+internal enum BoolKind
+{
+    None,
+    Union,
+    Subtract,
+    Intersect,
+    Overlap,
+    Cut
+}

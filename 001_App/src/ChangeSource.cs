@@ -1,0 +1,5 @@
+public enum ChangeSource
+{
+    LoadCase,
+    LoadCaseElement
+}

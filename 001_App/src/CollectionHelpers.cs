@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// The "does this sequence hold anything" test, under the several names its callers use
+/// (CollectionChecks is this class under another name, see GlobalUsings.cs). Every one is
+/// null-safe: a null sequence holds nothing.
+/// </summary>
+internal static class CollectionHelpers
+{
+    internal static bool HasItems<T>(IEnumerable<T> source) => source != null && source.Any();
+
+    internal static bool HasAny<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool IsNotEmpty<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool HasElements<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool NotEmptyOrNull<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool AnyShit<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool dga<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool dgb<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool dnb<T>(IEnumerable<T> source) => HasItems(source);
+
+    internal static bool dnc<T>(IEnumerable<T> source) => HasItems(source);
+}

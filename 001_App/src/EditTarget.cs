@@ -1,5 +1,0 @@
-public enum EditTarget
-{
-    LoadCase,
-    LoadCaseElement
-}

@@ -1,7 +1,0 @@
-public enum EntryKind
-{
-    Text,
-    BoldText,
-    StoryHeight,
-    RangeValues
-}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using devDept.Geometry;
+
+internal sealed partial class FloorLoadCalcItem
+{
+    /// <summary>
+    /// The lambdas of the other calculation items that share this selector cache (their files name
+    /// it DelegateCache, see GlobalUsings.cs), each built once and reused like the ones above.
+    /// </summary>
+    internal sealed partial class DelegateCache
+    {
+        /// <summary>The same single instance as Selectors, under the name DynamicValue, FrameAnalysis use.</summary>
+        public static readonly FloorLoadCalcItem.DelegateCache Instance = Selectors;
+
+        public static Func<(double POS, List<(int, ColumnSection, double, string)> ENUM), bool> alij;
+
+        internal double GetZ(Point3D b)
+        {
+            return b.Z;
+        }
+
+        internal double PointZOf(Point3D b)
+        {
+            return b.Z;
+        }
+
+        internal double PointZOfAlt(Point3D b)
+        {
+            return b.Z;
+        }
+
+        /// <summary>Both end points of a contour segment, start first.</summary>
+        internal IEnumerable<Point3D> SegmentEndpoints(Segment3D b)
+        {
+            return new[] { b.P0, b.P1 };
+        }
+
+        internal Node2 ItemValue(KeyValuePair<PointKey, Node2> b)
+        {
+            return b.Value;
+        }
+
+        /// <summary>True for a position that carries no list of sections.</summary>
+        internal bool HasNoList((double POS, List<(int, ColumnSection, double, string)> ENUM) b)
+        {
+            return b.ENUM == null;
+        }
+
+        /// <summary>A group of entries with the sum of their weights (Item1), to order groups by it.</summary>
+        internal (List<(double, string, List<int>)>, double) SumWeights(List<(double, string, List<int>)> b)
+        {
+            return (b, b.Sum(entry => entry.Item1));
+        }
+
+        /// <summary>The label (Item2) of the first entry of a summary.</summary>
+        internal string FirstLabel((double, string, int)[] b)
+        {
+            return b.First().Item2;
+        }
+
+        internal bool IsPositiveWeight((double, string, List<int>) b)
+        {
+            return b.Item1 > 0d;
+        }
+
+        internal bool IsZeroWeight((double, string, List<int>) b)
+        {
+            return b.Item1 == 0d;
+        }
+
+        internal bool HasNoWeight((double, string, List<int>) b)
+        {
+            return b.Item1 == 0d;
+        }
+
+        /// <summary>The group a member is anchored to (anchors map each group index to its anchor).</summary>
+        internal int ValueOf(KeyValuePair<int, int> b)
+        {
+            return b.Value;
+        }
+
+        /// <summary>The group indices of one anchor's cluster.</summary>
+        internal int[] KeysOf(IGrouping<int, KeyValuePair<int, int>> b)
+        {
+            return b.Select(pair => pair.Key).ToArray();
+        }
+
+        /// <summary>A cluster of one group.</summary>
+        internal int[] Singleton(int b)
+        {
+            return new[] { b };
+        }
+
+        /// <summary>The group index of a pick, to put the picks back in group order.</summary>
+        internal int IdOf((int, (double, List<(int, ColumnSection, double, string)>)) b)
+        {
+            return b.Item1;
+        }
+
+        /// <summary>The pick itself (its cost and its sections), without the group index.</summary>
+        internal (double, List<(int, ColumnSection, double, string)>) PagesOf((int, (double, List<(int, ColumnSection, double, string)>)) b)
+        {
+            return b.Item2;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A foundation element of a storey (a strip or footing drawn between nodes): the hatch the plan
+/// draws it with (pattern, line spacing, phase) and its width (ajgz); its nodes are the points it
+/// runs through. The kinds of foundation derive from it.
+/// </summary>
+[Serializable]
+internal abstract class FoundationElement : SceneObject
+{
+    internal static readonly CalcerKey Pattern = Key("Pattern", typeof(PatternSpec));
+    internal static readonly CalcerKey Spacing = Key("Spacing", typeof(double));
+    internal static readonly CalcerKey Phase = Key("Phase", typeof(double));
+    internal static readonly CalcerKey ajgz = Key("Width", typeof(double));
+
+    private static CalcerKey Key(string name, Type valueType)
+    {
+        return CalcerKey.Framework(typeof(FoundationElement), name, valueType);
+    }
+
+    internal FoundationElement(CalcerNode owner, BuildingElement element, CalcerContext history) : base(owner, false, element, history)
+    {
+    }
+
+    /// <summary>The points the foundation runs through, in order.</summary>
+    internal abstract IEnumerable<object> GetNodes();
+}

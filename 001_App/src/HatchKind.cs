@@ -1,5 +1,0 @@
-public enum HatchKind
-{
-    Points,
-    Grid
-}

@@ -1,5 +1,0 @@
-public enum PlacementMode
-{
-    Default,
-    Centered
-}

@@ -1,5 +1,0 @@
-public enum PointKind
-{
-    Basic,
-    Extended
-}

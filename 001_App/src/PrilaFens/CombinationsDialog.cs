@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Dialogs;
+
+namespace PrilaFens
+{
+    /// <summary>
+    /// The editor of one of the model's data tables (load cases, combinations, mass sources,
+    /// diaphragms, spectra, design parameters...), opened through WinMain.DialogShow: the table's
+    /// rows beside the selected row's properties. menuGroup (with menuGroupName as its caption) are
+    /// extra items shown above the list, e.g. the default mass source; increment, when given, is the
+    /// parameter of the import command; deleteable enables Delete; withLegend shows the colour map
+    /// choice zob (the caller selects the model's colour map in it before showing the dialog).
+    /// </summary>
+    internal sealed class CombinationsDialog : BuildingDialog
+    {
+        internal readonly ComboBox zob = new ComboBox { Margin = new Thickness(0, 0, 0, 8) };
+
+        internal CombinationsDialog(AnnotationToolCommand building, object editingObject, CalcerDescriptor descriptor, bool multiSelect, IEnumerable<IDisplayable> menuGroup, string menuGroupName, object increment, bool deleteable, bool withLegend)
+            : base(building, editingObject, descriptor.Title)
+        {
+            if (itemsList != null && !multiSelect)
+            {
+                itemsList.SelectionMode = SelectionMode.Single;
+            }
+            var top = new StackPanel();
+            if (menuGroup != null && menuGroup.Any())
+            {
+                top.Children.Add(new GroupBox { Header = menuGroupName, Content = new ItemsControl { ItemsSource = menuGroup.ToList() }, Margin = new Thickness(0, 0, 0, 8) });
+            }
+            var tools = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 0, 0, 8) };
+            tools.Children.Add(new Button { Content = "Duplicate", Command = BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate, Margin = new Thickness(0, 0, 8, 0) });
+            var delete = new Button { Content = "Delete", IsEnabled = deleteable, Margin = new Thickness(0, 0, 8, 0) };
+            if (deleteable)
+            {
+                delete.Command = BuildingDB.Commands.Scenarios.ComDelete.Delete;
+            }
+            tools.Children.Add(delete);
+            if (increment != null)
+            {
+                tools.Children.Add(new Button { Content = "Export", Command = BuildingDB.Commands.Scenarios.Com_IO.Export, Margin = new Thickness(0, 0, 8, 0) });
+                tools.Children.Add(new Button { Content = "Import", Command = BuildingDB.Commands.Scenarios.Com_IO.Import, CommandParameter = increment });
+            }
+            top.Children.Add(tools);
+            if (withLegend)
+            {
+                zob.ItemsSource = new[] { building.GetColorMap() };
+                top.Children.Add(zob);
+            }
+            DockPanel.SetDock(top, Dock.Top);
+            root.Children.Insert(0, top);
+            DataContext = editingObject;
+        }
+    }
+}

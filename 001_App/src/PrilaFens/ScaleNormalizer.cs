@@ -1,0 +1,17 @@
+namespace PrilaFens
+{
+    /// <summary>
+    /// The length factor of an export to ETABS (ExAPI): Scale2 is ETABS's length unit factor, read
+    /// from the open model (GetUnitConversionFactors), and a model length divided by it is the same
+    /// length in ETABS's units. NormalizeY gives a story's height that way.
+    /// </summary>
+    internal sealed class ScaleNormalizer
+    {
+        internal double Scale2 = 1;
+
+        internal double NormalizeY(FrameAnalysis story)
+        {
+            return story.Height / Scale2;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using Dialogs;
+
+/// <summary>
+/// A default shape profile of the model's profile list (the profile a sweep is drawn with), made in the list it belongs to and known by its name.
+/// </summary>
+[Serializable]
+internal sealed class SweepProfile : CalcerBase
+{
+    internal SweepProfile(CalcerNode owner, AnnotationToolCommand command, string name) : base(owner, command)
+    {
+        SetCalcerLiteral(ItemCountKey, false, name);
+    }
+
+    public override string ToString()
+    {
+        return GetName();
+    }
+}

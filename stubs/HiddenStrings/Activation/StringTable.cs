@@ -1,0 +1,10 @@
+// Stand-in for one more of the obfuscator's string tables (called as StringTable with numeric keys in namespace
+// Activation), which the first commit does not hold. No string is decoded: each member returns the key's digits
+// as text. It is not the class StringTable of 001_App (global namespace, a set of text fields), which stays as it is.
+namespace Activation
+{
+    public static class StringTable
+    {
+        public static string dgv(int key) => key.ToString();
+    }
+}
