@@ -108,7 +108,7 @@ StoryInfo parent=enumerator.Current;
 // Members are collected storey by storey in building order, so the result follows storey order
 // rather than selection order. A member in no storey is dropped, and one listed in several storeys
 // is added once per storey.
-IEnumerable<Physic> source=array.Where<Physic>((Physic p) => parent.GetElements().Contains<object>((p.GetOwner() as SceneObject).GetElement()));
+IEnumerable<Physic> source=array.Where<Physic>((Physic p) => parent.GetDescendantItems().Contains<object>((p.GetOwner() as SceneObject).GetElement()));
 lst.AddRange(source.ToArray<Physic>());
 }
 } finally {
@@ -136,13 +136,13 @@ ProfileSpec yy=(ProfileSpec)ob;
 if (selectdLines==null) {
 if (((yy.GetItems()!=null)&&(yy.GetItems().Contains<StoryInfo>(yy.GetFirstKind())))) {
 // Distinct makes sure a storey element shared by several picked storeys gets only one node.
-foreach (BuildingElement item in yy.GetItems().Select<StoryInfo, BuildingElement>((StoryInfo ff) => ff.GetStoryElement()).Distinct<BuildingElement>()) {
+foreach (BuildingElement item in yy.GetItems().Select<StoryInfo, BuildingElement>((StoryInfo ff) => ff.GetOwnerNode()).Distinct<BuildingElement>()) {
 // The offsets are added to the clicked point, so a click at width 10 with X = 2 places the node at
 // 12.
 item.AddNode(item, yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.Restraint, false, Settings.Restraint);
 }
 } else {
-yy.GetFirstKind().GetStoryElement().AddNode(yy.GetFirstKind().GetStoryElement(), yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.Restraint, false, Settings.Restraint);
+yy.GetFirstKind().GetOwnerNode().AddNode(yy.GetFirstKind().GetOwnerNode(), yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.Restraint, false, Settings.Restraint);
 }
 b.SetEnabled(true);
 // Clearing the cache makes the next GetProperties call rebuild the panel.
@@ -158,7 +158,7 @@ foreach (Physic line in selectdLines) {
 pu=line.GetOwner() as SceneObject;
 if (pu!=null) {
 BuildingElement SelectOne=pu.GetElement();
-StoryInfo OneStory=SelectOne.GetBuilding().Stories.FirstOrDefault<StoryInfo>((StoryInfo j) => j.GetElements().Contains<object>(SelectOne));
+StoryInfo OneStory=SelectOne.GetBuilding().GetCommand().ElementRules.FirstOrDefault<StoryInfo>((StoryInfo j) => j.GetDescendantItems().Contains<object>(SelectOne));
 int step=line.GetStoryOffset();
 double XData=line.GetX(OneStory, false);
 double YData=line.GetY(OneStory, false);
@@ -170,11 +170,11 @@ if (Settings.AutoStory) {
 // The target storey index is the member's own storey index plus its storey offset, so a member on
 // index 3 with offset 2 goes to index 5. If no storey has that index, the node for that member is
 // skipped.
-targetStory=GetBuilding().Stories.FirstOrDefault<StoryInfo>((StoryInfo sd) => sd.GetIndex()==(OneStory.GetIndex()+step));
+targetStory=GetBuilding().Stories.FirstOrDefault<StoryInfo>((StoryInfo sd) => sd.GetOrder()==(OneStory.GetOrder()+step));
 if (targetStory!=null) {
 // The member itself hosts the node only if it also belongs to the target storey; otherwise the
 // target storey's own element does.
-jiedian=((targetStory.GetElements().Contains<object>(SelectOne)) ? SelectOne : targetStory.GetStoryElement());
+jiedian=((targetStory.GetDescendantItems().Contains<object>(SelectOne)) ? SelectOne : targetStory.GetOwnerNode());
 }
 // The offset is already used up by choosing the target storey, so the node gets offset 0 in that
 // case.

@@ -1362,7 +1362,7 @@ internal sealed class AnalysisDrawing
                                     member.IsSymmetric && !simplified,
                                     planItem.GetMaterial().GetName() ==
                                     StringDecoder.GetString(994825198),
-                                    offset, -Math.PI / 2 + planItem.GetRotation() * Math.PI / 180, 0, flatten,
+                                    offset, -Math.PI / 2 + planItem.GetRotationDegrees() * Math.PI / 180, 0, flatten,
                                     planItem.EndFlags, planItem, planItem.CenterX,
                                     planItem.CenterY, planItem.Thickness, true);
 
@@ -1379,7 +1379,7 @@ internal sealed class AnalysisDrawing
                                     member.IsSymmetric && !simplified,
                                     planItem.GetMaterial().GetName() ==
                                     StringDecoder.GetString(994825198),
-                                    offset, Math.PI / 2 + planItem.GetRotation() * Math.PI / 180, -maxY, flatten, planItem.EndFlags,
+                                    offset, Math.PI / 2 + planItem.GetRotationDegrees() * Math.PI / 180, -maxY, flatten, planItem.EndFlags,
                                     planItem, planItem.CenterX,
                                     planItem.CenterY, planItem.Thickness, true);
                             }

@@ -144,7 +144,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private void AddHorizontalStiffener(IEnumerable selecteditems)
     {
-        NodeMerger merger = new NodeMerger(LabelSource, GetNodeRoot().GetContainer(), false, 0.0, 100.0, GetDefaultRoot(), 0, 0.0, 0.0, GetDefaultRoot(), 0, GetHistory(), false, true, false, CalcerSource.First<NamedItem3>(), 0.0, false, true);
+        NodeMerger merger = new NodeMerger(LabelSource, GetNodeRoot().GetOwnerNode(), false, 0.0, 100.0, GetDefaultRoot(), 0, 0.0, 0.0, GetDefaultRoot(), 0, GetHistory(), false, true, false, CalcerSource.First<NamedItem3>(), 0.0, false, true);
         merger.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetUniqueName(LabelSource, StringDecoder.GetString(994760145), 1, false, true, string.Empty));
         GetHistory().AddStep(StringDecoder.GetString(994734252));
         GetHistory().Commit();
@@ -160,7 +160,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private void AddVerticalStiffener(IEnumerable selecteditems)
     {
-        IFlaggedElement element = new IFlaggedElement(TableSource, GetNodeRoot().GetContainer(), GetHistory(), CalcerOptions.FirstOrDefault<RequestHandlerBase>(), null, 0.0, true, Array.Empty<WeightedEntry>());
+        IFlaggedElement element = new IFlaggedElement(TableSource, GetNodeRoot().GetOwnerNode(), GetHistory(), CalcerOptions.FirstOrDefault<RequestHandlerBase>(), null, 0.0, true, Array.Empty<WeightedEntry>());
         element.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetUniqueName(TableSource, StringDecoder.GetString(994800641), 1, false, true, string.Empty));
         GetHistory().AddStep(StringDecoder.GetString(994735046));
         GetHistory().Commit();
@@ -176,7 +176,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private void AddWaffleSlab(IEnumerable selecteditems)
     {
-        ArcEntity entity = new ArcEntity(ChartSource, GetNodeRoot().GetContainer(), GetHistory(), ChartItemSource.FirstOrDefault<PersistentBase>(), null, 0.0, 0.0, GetDefaultRoot(), 0, 1.0, 1.0, GetDefaultRoot(), 0, inventoryC, 0, inventoryC, 0, ArcMode.Closed, true, string.Empty, null, null);
+        ArcEntity entity = new ArcEntity(ChartSource, GetNodeRoot().GetOwnerNode(), GetHistory(), ChartItemSource.FirstOrDefault<PersistentBase>(), null, 0.0, 0.0, GetDefaultRoot(), 0, 1.0, 1.0, GetDefaultRoot(), 0, inventoryC, 0, inventoryC, 0, ArcMode.Closed, true, string.Empty, null, null);
         entity.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetUniqueName(ChartSource, StringDecoder.GetString(994734714), 1, false, true, string.Empty));
         GetHistory().AddStep(StringDecoder.GetString(994734602));
         GetHistory().Commit();
@@ -188,7 +188,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994734821)), StringDecoder.GetString(994734750), string.Empty, string.Empty, null), (IEnumerable selecteditems) =>
             {
-                OffsetKind offset = new OffsetKind(OffsetSource, GetNodeRoot().GetContainer(), GetHistory(), OffsetTemplates.FirstOrDefault<OffsetTemplate>(), null, 0.0, 0.0, GetDefaultRoot(), 0, 1.0, 1.0, GetDefaultRoot(), 0, inventoryC, 0, inventoryC, 0, ArcMode.Closed, 100.0, 1.0, 0.0, false, true, null, null);
+                OffsetKind offset = new OffsetKind(OffsetSource, GetNodeRoot().GetOwnerNode(), GetHistory(), OffsetTemplates.FirstOrDefault<OffsetTemplate>(), null, 0.0, 0.0, GetDefaultRoot(), 0, 1.0, 1.0, GetDefaultRoot(), 0, inventoryC, 0, inventoryC, 0, ArcMode.Closed, 100.0, 1.0, 0.0, false, true, null, null);
                 offset.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetUniqueName(OffsetSource, StringDecoder.GetString(994734754), 1, false, true, string.Empty));
                 GetHistory().AddStep(StringDecoder.GetString(994734771));
                 GetHistory().Commit();

@@ -23,7 +23,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (frameRule == null) {
             frameRule = new WeatherState(this, GetDocument());
-            frameRule.SetCalcerLiteral(StoryInfo.HeightKey, false, 300);
+            frameRule.SetCalcerLiteral(StoryInfo.Amount, false, 300);
             frameRule.SetCalcerLiteral(OwnerKey, false, this);
             new FilterContext((EntityContainer)frameRule.GetContainer(), (CalcerKeys2)frameRule, MakeUniqueName(frameRule.GetContainer(), StringDecoder.GetString(994773383), 1, true, true, string.Empty), StringDecoder.GetString(994736088), Literal, 0d, (IQueryBuilder)new CastQueryBuilder(this), SectionKey, new CalcerKey[0], StringDecoder.GetString(994736005), false, false);
         }
@@ -367,9 +367,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         if (inventoryA != null) {
             BuildingElement building = inventoryA.GetBuilding();
             GetSourceTable().Remove(inventoryA);
-            inventoryA.SetCalcerLiteral(StoryInfo.BelowKey, false, null);
-            inventoryA.SetCalcerLiteral(StoryInfo.AboveKey, false, null);
-            inventoryA.SetCalcerLiteral(StoryInfo.ReferenceKey, false, null);
+            inventoryA.SetCalcerLiteral(StoryInfo.Previous, false, null);
+            inventoryA.SetCalcerLiteral(StoryInfo.Next, false, null);
+            inventoryA.SetCalcerLiteral(StoryInfo.Category, false, null);
             GetSourceTable().Remove(building);
             building.Detach();
             inventoryA.Detach();

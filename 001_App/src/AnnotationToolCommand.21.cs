@@ -116,7 +116,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         foreach (FrameAnalysis analysis in builder.GetItems())
         {
-            object[] targets = analysis.Spec.asct();
+            object[] targets = analysis.Spec.GetDescendantItems();
             for (int index = 0; index < targets.Length; index++)
             {
                 ElementFilter filter = new ElementFilter();

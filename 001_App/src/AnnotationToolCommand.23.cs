@@ -242,7 +242,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal int GetCountValue(StoryInfo b)
 		{
-			return b.GetCount();
+			return b.FoundationCount();
 		}
 
 		internal bool IsSeparatorChar(char b)

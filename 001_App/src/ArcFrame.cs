@@ -236,7 +236,7 @@ internal sealed class ArcFrame : SceneObject
     }
 
     private bool ContainsSource(FrameAnalysis analysis) {
-        return analysis.Spec.GetSources().Contains<object>(GetSourceInfo());
+        return analysis.Spec.GetDescendantItems().Contains<object>(GetSourceInfo());
     }
 
     private static class OffsetCallSites

@@ -22,7 +22,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         (string, Segment3D, SceneObject)[] array = (from pp in Enumerable.Cast<FramePlanItem>(from zp in PrilaFens.WinMain.MBuilding.ulq()
                                                                                            where zp.GetPrimaryKey() is NodeMerger
                                                                                            select zp)
-                                                    select (pp.aqke(), pp.cgs(), (SceneObject)pp.GetPrimaryKey())).ToArray<(string, Segment3D, SceneObject)>();
+                                                    select (pp.GetLabel(), pp.Axis, (SceneObject)pp.GetPrimaryKey())).ToArray<(string, Segment3D, SceneObject)>();
         IEnumerable<NamedItem3> enumerable = Enumerable.Concat<NamedItem3>(
             this.calcModel.dje_zSXWNVGP2_ejd,
             this.calcModel.dje_zCNKDD3E5H77TLXA_ejd

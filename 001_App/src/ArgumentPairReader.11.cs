@@ -31,7 +31,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             // Except(values) skips copies made earlier in this pass, so a moved arc is not moved
             // again when its new story comes up. ToArray takes a snapshot, so RemoveItem below
             // does not change the sequence being looped over.
-            foreach (object obj in story.GetContainer().GetItems().Except(values).ToArray<object>())
+            foreach (object obj in story.GetOwnerNode().GetItems().Except(values).ToArray<object>())
             {
                 arc = (obj as ArcEntity);
                 bool flag = arc != null;
@@ -46,7 +46,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     bool flag2 = num != 0;
                     if (flag2)
                     {
-                        StoryInfo targetStory = story.GetOffsetStory(num);
+                        StoryInfo targetStory = story.GetAncestor(num);
                         // If no story exists at that offset, the arc is left unchanged in its
                         // current story.
                         bool flag3 = targetStory != null;
@@ -55,9 +55,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                             // The clone is made before the original is removed, so the arc exists
                             // in at least one container at every point. The zero arguments place
                             // it with no shift.
-                            ArcEntity copy = (ArcEntity)arc.CloneInto(0.0, 0.0, targetStory.GetContainer());
+                            ArcEntity copy = (ArcEntity)arc.CloneInto(0.0, 0.0, targetStory.GetOwnerNode());
                             values.Add(copy);
-                            story.GetContainer().RemoveItem(arc);
+                            story.GetOwnerNode().RemoveItem(arc);
                         }
                     }
                 }

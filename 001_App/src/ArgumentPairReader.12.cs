@@ -341,7 +341,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		internal bool MatchesCode(StoryInfo b)
 		{
 			// Integer equality on the value returned by asdc.
-			return b.asdc() == this.Code;
+			return b.GetOrder() == this.Code;
 		}
 	}
 

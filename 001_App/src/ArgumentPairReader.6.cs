@@ -37,9 +37,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     // The first story takes its height from the second entry and later stories
                     // from their own entry. This branch needs at least two levels.
                     if (index == 0)
-                        story.SetCalcerLiteral(StoryInfo.HeightProperty, false, (object)context.entries[index + 1].Item3);
+                        story.SetCalcerLiteral(StoryInfo.Amount, false, (object)context.entries[index + 1].Item3);
                     else
-                        story.SetCalcerLiteral(StoryInfo.HeightProperty, false, (object)context.entries[index].Item3);
+                        story.SetCalcerLiteral(StoryInfo.Amount, false, (object)context.entries[index].Item3);
                 }
                 // The base elevation is read from the unshifted labels, so it keeps the exported
                 // absolute value.

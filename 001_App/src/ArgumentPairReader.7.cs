@@ -58,7 +58,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
                 StoryInfo storyInfo = area.ElementRules.FirstOrDefault(matcher.MatchesCode);
                 if (storyInfo != null) {
                     ElevationFilter filter = new ElevationFilter();
-                    BuildingElement xz = storyInfo.ascs();
+                    BuildingElement xz = storyInfo.GetOwnerNode();
                     // The elevation is taken relative to the matched entry's Y; for example, Z 350
                     // with Y 300 gives 50.
                     filter.minimumElevation = location.Z - holeLocations[matcher.lat].Item4;

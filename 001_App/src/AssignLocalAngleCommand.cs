@@ -252,7 +252,7 @@ sealed class AssignLocalAngleCommand : ToolBase
                     // unmatched ones are skipped.
                     var member = PrilaFens.WinMain.MBuilding.GetAllItemsWithChildren()
                         .FirstOrDefault(az => (object)az.GetPrimaryKey() == (object)target) as FramePlanItem;
-                    if (member != null && member.pvc())
+                    if (member != null && member.IsColumn())
                     {
                         target.SetCalcerLiteral(NodeMerger.IsEnabledProperty, false, num2);
                     }

@@ -68,7 +68,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                 // the Continue at the end, leaving the tool active.
                 if (entity.GetFirstKind() != null)
                 {
-                    var story = entity.GetFirstKind().asdf(entity.GetCount());
+                    var story = entity.GetFirstKind().GetAncestor(entity.GetCount());
                     // The pick in plan coordinates. Both the side and, in the preselected paths,
                     // the distance are measured from it.
                     var testPoint2D = new Point2D(entity.GetWidth(), entity.GetHeight());
@@ -715,7 +715,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             // once for each distinct storey set in the pick.
                             if (beam != null && entity.GetItems() != null && entity.GetItems().Contains(story))
                             {
-                                foreach (var element in entity.GetItems().Select(item => item.ascs()).Distinct())
+                                foreach (var element in entity.GetItems().Select(item => item.GetOwnerNode()).Distinct())
                                 {
                                     var connector = new EndpointConnector { Builder = connection };
                                     var storey = connector.Builder.Storey;

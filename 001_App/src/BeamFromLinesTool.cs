@@ -111,7 +111,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
         ProfileSpec endSpec = (ProfileSpec)state.GetCommandParameter();
         if (endSpec.GetFirstKind() != null && BeamOptions.sectionData != null) {
           ProfileSpec startSpec = dragStart.Value;
-          StoryInfo story = endSpec.GetFirstKind().asdf(endSpec.GetCount());
+          StoryInfo story = endSpec.GetFirstKind().GetAncestor(endSpec.GetCount());
           // A drag that ends left of where it started counts as a crossing selection. This only
           // affects which drawing-layer lines are picked up further down.
           bool isCrossing = endSpec.GetWidth() < startSpec.GetWidth();
@@ -168,7 +168,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                   List<(Point3D P0, Point3D P1)> list4 = list2.Where(isInsideBounds).ToList();
                   foreach (var item4 in list4) {
                     // When no level is given, the current level is used for both ends of the beam.
-                    current.ascs().BuildBeam(item4.P0.X, item4.P0.Y, item4.P1.X, item4.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                    current.GetOwnerNode().BuildBeam(item4.P0.X, item4.P0.Y, item4.P1.X, item4.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
                   }
                 }
               } finally {
@@ -204,7 +204,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
               }
               List<(Point3D P0, Point3D P1)> list8 = list6.Where(isInsideBounds).ToList();
               foreach (var item8 in list8) {
-                story.ascs().BuildBeam(item8.P0.X, item8.P0.Y, item8.P1.X, item8.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                story.GetOwnerNode().BuildBeam(item8.P0.X, item8.P0.Y, item8.P1.X, item8.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
               }
             }
           }
@@ -219,15 +219,15 @@ internal sealed class BeamFromLinesTool : ToolBase {
                 // gridline pieces, the window here has no 2.0 margin. A point is skipped when
                 // aguu, with 5.0, matches it against a point already kept, so columns stacked at
                 // one spot count once.
-                foreach (FramePlanItem item9 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).pvg().X == ((FramePlanItem)ls).pvh().X && ((FramePlanItem)ls).pvg().Y == ((FramePlanItem)ls).pvh().Y)) {
-                  if (!hashSet.Any((Point2D pp2d) => AnnotationToolCommand.aguu(item9.pvg().X, item9.pvg().Y, pp2d.X, pp2d.Y, 5.0)) && item9.pvg().X >= minX && item9.pvg().X <= maxX && item9.pvh().X >= minX && item9.pvh().X <= maxX && item9.pvg().Y >= minY && item9.pvg().Y <= maxY && item9.pvh().Y >= minY && item9.pvh().Y <= maxY) {
-                    hashSet.Add(new Point2D(item9.pvg().X, item9.pvg().Y));
+                foreach (FramePlanItem item9 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
+                  if (!hashSet.Any((Point2D pp2d) => AnnotationToolCommand.aguu(item9.GetStartPoint().X, item9.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item9.GetStartPoint().X >= minX && item9.GetStartPoint().X <= maxX && item9.GetEndPoint().X >= minX && item9.GetEndPoint().X <= maxX && item9.GetStartPoint().Y >= minY && item9.GetStartPoint().Y <= maxY && item9.GetEndPoint().Y >= minY && item9.GetEndPoint().Y <= maxY) {
+                    hashSet.Add(new Point2D(item9.GetStartPoint().X, item9.GetStartPoint().Y));
                   }
                 }
                 // Members whose ends share Z lie flat on the storey. They act as obstacles that a
                 // new beam may not pass through.
-                foreach (FramePlanItem item10 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).pvg().Z == ((FramePlanItem)ls).pvh().Z)) {
-                  list9.Add(new Segment2D(item10.pvg().X, item10.pvg().Y, item10.pvh().X, item10.pvh().Y));
+                foreach (FramePlanItem item10 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().Z == ((FramePlanItem)ls).GetEndPoint().Z)) {
+                  list9.Add(new Segment2D(item10.GetStartPoint().X, item10.GetStartPoint().Y, item10.GetEndPoint().X, item10.GetEndPoint().Y));
                 }
                 // Segments made by earlier drags in this session also count as obstacles, so
                 // dragging again over the same area does not draw beams across ones already
@@ -248,7 +248,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                   createdSegments[current2] = list11;
                 }
                 foreach (var item11 in list10) {
-                  current2.ascs().BuildBeam(item11.Item1.X, item11.Item1.Y, item11.Item2.X, item11.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                  current2.GetOwnerNode().BuildBeam(item11.Item1.X, item11.Item1.Y, item11.Item2.X, item11.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
                 }
               }
             } finally {
@@ -260,13 +260,13 @@ internal sealed class BeamFromLinesTool : ToolBase {
           else if (story != null) {
             HashSet<Point2D> hashSet2 = new HashSet<Point2D>();
             List<Segment2D> list12 = new List<Segment2D>();
-            foreach (FramePlanItem item12 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).pvg().X == ((FramePlanItem)ls).pvh().X && ((FramePlanItem)ls).pvg().Y == ((FramePlanItem)ls).pvh().Y)) {
-              if (!hashSet2.Any((Point2D pp2d) => AnnotationToolCommand.aguu(item12.pvg().X, item12.pvg().Y, pp2d.X, pp2d.Y, 5.0)) && item12.pvg().X >= minX && item12.pvg().X <= maxX && item12.pvh().X >= minX && item12.pvh().X <= maxX && item12.pvg().Y >= minY && item12.pvg().Y <= maxY && item12.pvh().Y >= minY && item12.pvh().Y <= maxY) {
-                hashSet2.Add(new Point2D(item12.pvg().X, item12.pvg().Y));
+            foreach (FramePlanItem item12 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
+              if (!hashSet2.Any((Point2D pp2d) => AnnotationToolCommand.aguu(item12.GetStartPoint().X, item12.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item12.GetStartPoint().X >= minX && item12.GetStartPoint().X <= maxX && item12.GetEndPoint().X >= minX && item12.GetEndPoint().X <= maxX && item12.GetStartPoint().Y >= minY && item12.GetStartPoint().Y <= maxY && item12.GetEndPoint().Y >= minY && item12.GetEndPoint().Y <= maxY) {
+                hashSet2.Add(new Point2D(item12.GetStartPoint().X, item12.GetStartPoint().Y));
               }
             }
-            foreach (FramePlanItem item13 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).pvg().Z == ((FramePlanItem)ls).pvh().Z)) {
-              list12.Add(new Segment2D(item13.pvg().X, item13.pvg().Y, item13.pvh().X, item13.pvh().Y));
+            foreach (FramePlanItem item13 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().Z == ((FramePlanItem)ls).GetEndPoint().Z)) {
+              list12.Add(new Segment2D(item13.GetStartPoint().X, item13.GetStartPoint().Y, item13.GetEndPoint().X, item13.GetEndPoint().Y));
             }
             if (createdSegments.TryGetValue(story, out var value3)) {
               list12.AddRange(value3);
@@ -280,7 +280,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
               createdSegments[story] = list14;
             }
             foreach (var item14 in list13) {
-              story.ascs().BuildBeam(item14.Item1.X, item14.Item1.Y, item14.Item2.X, item14.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+              story.GetOwnerNode().BuildBeam(item14.Item1.X, item14.Item1.Y, item14.Item2.X, item14.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
             }
           }
           // The drawing lines are reloaded on every drag, so lines follow the drawing as it is
@@ -291,13 +291,13 @@ internal sealed class BeamFromLinesTool : ToolBase {
             if (endSpec.GetItems() != null && endSpec.GetItems().Contains(story)) {
               foreach (StoryInfo item15 in endSpec.GetItems().Distinct()) {
                 foreach (Segment2D item16 in list15) {
-                  item15.ascs().BuildBeam(item16.P0.X, item16.P0.Y, item16.P1.X, item16.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                  item15.GetOwnerNode().BuildBeam(item16.P0.X, item16.P0.Y, item16.P1.X, item16.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
                 }
               }
             }
             else if (story != null) {
               foreach (Segment2D current3 in list15) {
-                story.ascs().BuildBeam(current3.P0.X, current3.P0.Y, current3.P1.X, current3.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                story.GetOwnerNode().BuildBeam(current3.P0.X, current3.P0.Y, current3.P1.X, current3.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
               }
             }
           }

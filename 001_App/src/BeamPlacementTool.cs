@@ -268,7 +268,7 @@ internal sealed class BeamPlacementTool : ToolBase
                     // the offset between their stories. A negative value means the new pick lies
                     // below the first one, and the endpoints are then swapped so the beam is built
                     // from the lower end.
-                    int floorOffset = point.GetCount() - first.GetCount() + first.GetFirstKind().GetOffsetTo(point.GetFirstKind());
+                    int floorOffset = point.GetCount() - first.GetCount() + first.GetFirstKind().GetDistanceTo(point.GetFirstKind());
                     // Offset is applied along the left-hand normal of the pick direction. Example:
                     // for a pick along +X, the direction is 0, which gives shiftX = 0 and shiftY =
                     // +offset.
@@ -277,24 +277,24 @@ internal sealed class BeamPlacementTool : ToolBase
                     double shiftY = Math.Cos(direction) * offset.ValueDouble;
                     if (floorOffset < 0)
                     {
-                        StoryInfo story = first.GetFirstKind().GetRelative(first.GetCount());
+                        StoryInfo story = first.GetFirstKind().GetAncestor(first.GetCount());
                         if (point.GetItems() != null && point.GetItems().Contains(story))
                         {
                             // Distinct keeps several items that share one element from building
                             // duplicate beams.
-                            foreach (BuildingElement element in point.GetItems().Select(entry => entry.GetElement()).Distinct())
+                            foreach (BuildingElement element in point.GetItems().Select(entry => entry.GetOwnerNode()).Distinct())
                             {
                                 BuildShiftedBeam(element, point, first, shiftX, shiftY, floorOffset);
                             }
                         }
                         else if (story != null)
                         {
-                            BuildShiftedBeam(story.GetElement(), point, first, shiftX, shiftY, floorOffset);
+                            BuildShiftedBeam(story.GetOwnerNode(), point, first, shiftX, shiftY, floorOffset);
                         }
                     }
                     else
                     {
-                        StoryInfo story = point.GetFirstKind().GetRelative(point.GetCount());
+                        StoryInfo story = point.GetFirstKind().GetAncestor(point.GetCount());
                         if (point.GetItems() != null && point.GetItems().Contains(story))
                         {
                             if (isBrace)
@@ -303,14 +303,14 @@ internal sealed class BeamPlacementTool : ToolBase
                                 // items that share an element each build into it.
                                 foreach (StoryInfo item in point.GetItems())
                                 {
-                                    BuildBraces(item.GetElement(), first, point, shiftX, shiftY);
+                                    BuildBraces(item.GetOwnerNode(), first, point, shiftX, shiftY);
                                 }
                             }
                             else
                             {
                                 foreach (StoryInfo item in point.GetItems())
                                 {
-                                    BuildShiftedBeam(item.GetElement(), first, point, shiftX, shiftY, -floorOffset);
+                                    BuildShiftedBeam(item.GetOwnerNode(), first, point, shiftX, shiftY, -floorOffset);
                                 }
                             }
                         }
@@ -318,11 +318,11 @@ internal sealed class BeamPlacementTool : ToolBase
                         {
                             if (isBrace)
                             {
-                                BuildBraces(story.GetElement(), first, point, shiftX, shiftY);
+                                BuildBraces(story.GetOwnerNode(), first, point, shiftX, shiftY);
                             }
                             else
                             {
-                                BuildShiftedBeam(story.GetElement(), first, point, shiftX, shiftY, -floorOffset);
+                                BuildShiftedBeam(story.GetOwnerNode(), first, point, shiftX, shiftY, -floorOffset);
                             }
                         }
                     }
@@ -390,8 +390,8 @@ internal sealed class BeamPlacementTool : ToolBase
                 // Later arc points are stored relative to the story of the first point, with
                 // floorOffset holding the floor difference, so all three points share one base
                 // story.
-                int floorOffset = arcPoint.GetCount() - origin.GetCount() + origin.GetFirstKind().GetOffsetTo(arcPoint.GetFirstKind());
-                StoryInfo story = origin.GetFirstKind().GetRelative(origin.GetCount());
+                int floorOffset = arcPoint.GetCount() - origin.GetCount() + origin.GetFirstKind().GetDistanceTo(arcPoint.GetFirstKind());
+                StoryInfo story = origin.GetFirstKind().GetAncestor(origin.GetCount());
                 arcPoints.Add(new ProfileSpec(arcPoint.GetWidth(), arcPoint.GetHeight(), story, arcPoint.GetSecondKind() ?? WinMain.CurrentLevel, floorOffset, arcPoint.GetItems()));
                 if (arcPoints.Count < 3)
                 {
@@ -416,7 +416,7 @@ internal sealed class BeamPlacementTool : ToolBase
                         List<ProfileSpec> shiftedPoints = new List<ProfileSpec>();
                         foreach (ProfileSpec item in arcPoints)
                         {
-                            shiftedPoints.Add(new ProfileSpec(item.GetWidth(), item.GetHeight(), item.GetFirstKind().GetRelative(item.GetCount() + maxCount), item.GetSecondKind(), item.GetCount() - maxCount, arcPoints.Last().GetItems()));
+                            shiftedPoints.Add(new ProfileSpec(item.GetWidth(), item.GetHeight(), item.GetFirstKind().GetAncestor(item.GetCount() + maxCount), item.GetSecondKind(), item.GetCount() - maxCount, arcPoints.Last().GetItems()));
                         }
                         arcPoints = shiftedPoints;
                     }
@@ -427,14 +427,14 @@ internal sealed class BeamPlacementTool : ToolBase
                     StoryInfo lowest = arcPoints.OrderBy(entry => entry.GetCount()).First().GetFirstKind();
                     if (arcPoints.Last().GetItems().Contains(lowest))
                     {
-                        foreach (BuildingElement element in arcPoints.Last().GetItems().Select(entry => entry.GetElement()).Distinct())
+                        foreach (BuildingElement element in arcPoints.Last().GetItems().Select(entry => entry.GetOwnerNode()).Distinct())
                         {
                             BuildArcBeam(element);
                         }
                     }
                     else if (lowest != null)
                     {
-                        BuildArcBeam(lowest.GetElement());
+                        BuildArcBeam(lowest.GetOwnerNode());
                     }
 
                     // stepState records the model after a successful arc, so a failure on a later
@@ -591,7 +591,7 @@ internal sealed class BeamPlacementTool : ToolBase
     /// </summary>
     private void BuildCrossBeam(FrameAnalysis building, StoryInfo target, BuildingLevel level, double centerX, double centerY, double normalX, double normalY)
     {
-        (NodeMerger, Segment2D)[] candidates = building.GetSpec().GetElement().GetObjects()
+        (NodeMerger, Segment2D)[] candidates = building.GetSpec().GetOwnerNode().GetObjects()
             .Where(entry => entry is NodeMerger merger && merger.HasSameKey())
             .Cast<NodeMerger>()
             .Where(merger => merger.GetStart().GetLevel() == level)
@@ -611,7 +611,7 @@ internal sealed class BeamPlacementTool : ToolBase
         Point2D backHit = FindNearestHit(new Segment2D(center, backEnd), candidates);
         if (backHit != null && frontHit != null)
         {
-            target.GetElement().BuildBeam(backHit.X, backHit.Y, frontHit.X, frontHit.Y, level, level, 0, 0, beamSettings.Section, false, false, true, string.Empty);
+            target.GetOwnerNode().BuildBeam(backHit.X, backHit.Y, frontHit.X, frontHit.Y, level, level, 0, 0, beamSettings.Section, false, false, true, string.Empty);
         }
     }
 

@@ -161,14 +161,14 @@ internal sealed class BeamSelectionViewModel : ToolBase
                     {
                         // Warn once per pick when any picked item has a zero count and default
                         // points are off. Those items are skipped by the filter below.
-                        if (realpoint.GetItems().Any(p => p.GetCount() == 0) && !_isPoint.Val)
+                        if (realpoint.GetItems().Any(p => p.FoundationCount() == 0) && !_isPoint.Val)
                         {
                             _ = System.Windows.MessageBox.Show(StringDecoder.GetString(994763586), StringDecoder.GetString(994804196), MessageBoxButton.OK, MessageBoxImage.Warning);
                         }
 
                         // Distinct means an element reached through several picked items gets only
                         // one member per pick.
-                        foreach (BuildingElement bounded in realpoint.GetItems().Where(p => p.GetCount() > 0 || _isPoint.Val).Select(p => p.AsType()).Distinct())
+                        foreach (BuildingElement bounded in realpoint.GetItems().Where(p => p.FoundationCount() > 0 || _isPoint.Val).Select(p => p.AsType()).Distinct())
                         {
                             // The offsets shift the picked point. For example, a width of 1200
                             // with a horizontal offset of 50 gives 1250. Both level arguments are
@@ -177,9 +177,9 @@ internal sealed class BeamSelectionViewModel : ToolBase
                         }
 
                     }
-                    else if (realpoint.GetFirstKind().GetCount() > 0 || _isPoint.Val)
+                    else if (realpoint.GetFirstKind().FoundationCount() > 0 || _isPoint.Val)
                     {
-                        realpoint.GetFirstKind().AsType().CreateByHoleStrandSection(null, realpoint.GetWidth() + this._xAdditionPosition.ValueDouble, realpoint.GetHeight() + this._yAdditionPosition.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, selection.Section, _rotationZangle.ValueDouble, _isPoint.Val, _ignoreIntersect.Val);
+                        realpoint.GetFirstKind().GetOwnerNode().CreateByHoleStrandSection(null, realpoint.GetWidth() + this._xAdditionPosition.ValueDouble, realpoint.GetHeight() + this._yAdditionPosition.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, selection.Section, _rotationZangle.ValueDouble, _isPoint.Val, _ignoreIntersect.Val);
                     }
                     else
                     {

@@ -114,3 +114,10 @@ global using ModelProject = CalcerBase;
 
 // A frame section of the model's material and section list (the grid level command takes one).
 global using FrameSection = ConvertedValue;
+
+// A row of the bar table the column sequence code makes with the table's context.
+global using BarItem = LongVerticalRebars;
+
+// The section of a frame element as the design steps read it: the model's section (NamedItem3);
+// WinMain's matchers take KeyValuePair<NamedItem3, ColumnSection> pairs under this name.
+global using SectionProperty = NamedItem3;

@@ -152,6 +152,27 @@ internal sealed class BuildingElement : CalcerBase
         return new ArcFrame(this, true, startX, startY, startLevel, startIndex, midX, midY, midLevel, midIndex, endX, endY, endLevel, endIndex, null, fixStart, fixEnd, chained, section, 0d);
     }
 
+    /// <summary>
+    /// A beam (frame) of this storey from the start to the end point given, each on its level and
+    /// tied to the storey point of the index given, with the section given; a label, if given,
+    /// names it.
+    /// </summary>
+    internal NodeMerger BuildBeam(double startX, double startY, double endX, double endY, BuildingLevel startLevel, BuildingLevel endLevel, int startIndex, int endIndex, NamedItem3 section, bool isChained, bool flagB, bool flagC = true, string label = "")
+    {
+        NodeMerger beam = new NodeMerger(GetOwnedElements(), this, true, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, GetContext(), isChained, flagB, flagC, section, 0d);
+        if (!string.IsNullOrEmpty(label))
+        {
+            beam.SetCalcerLiteral(Label2, false, label);
+        }
+        return beam;
+    }
+
+    /// <summary>The copy of a beam: the same as BuildBeam, with the copy's chained parts.</summary>
+    internal NodeMerger dje_zSVUWUHO25IT4948ZU9_ejd(double startX, double startY, double endX, double endY, BuildingLevel startLevel, BuildingLevel endLevel, int startIndex, int endIndex, NamedItem3 section, bool isChained, bool chainedParts)
+    {
+        return BuildBeam(startX, startY, endX, endY, startLevel, endLevel, startIndex, endIndex, section, isChained, chainedParts);
+    }
+
     public override string ToString()
     {
         return GetName();

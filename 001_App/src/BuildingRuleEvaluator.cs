@@ -56,7 +56,7 @@ internal sealed class BuildingRuleEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
                 success = false;
             }
 
-            if (!new ValuePair(source, annotationValue).atop(StoryInfo.asby, out dynamic storyValue))
+            if (!new ValuePair(source, annotationValue).atop(StoryInfo.Amount, out dynamic storyValue))
             {
                 success = false;
             }

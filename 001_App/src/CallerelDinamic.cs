@@ -553,8 +553,8 @@ internal sealed class SolidZoneCommand : ToolBase
                 {
                     // The count is shifted by how far the clicked point's count is from the first
                     // point's, so that every point refers back to the storey of the first point.
-                    int offset = clicked.GetCount() - points[0].GetCount(); int count = offset + points[0].GetFirstKind().asde(clicked.GetFirstKind());
-                    StoryInfo story = points[0].GetFirstKind().asdf(points[0].GetCount());
+                    int offset = clicked.GetCount() - points[0].GetCount(); int count = offset + points[0].GetFirstKind().GetDistanceTo(clicked.GetFirstKind());
+                    StoryInfo story = points[0].GetFirstKind().GetAncestor(points[0].GetCount());
 
                     if (clicked.GetSecondKind() == null)
                     { points.Add(new(clicked.GetWidth(), clicked.GetHeight(), story, PrilaFens.WinMain.CurrentLevel, count, clicked.GetItems())); }
@@ -574,7 +574,7 @@ internal sealed class SolidZoneCommand : ToolBase
                 try
                 {
 
-                    StoryInfo story = points[0].GetFirstKind().asdf(points[0].GetCount());
+                    StoryInfo story = points[0].GetFirstKind().GetAncestor(points[0].GetCount());
                     ProfileSpec last = points.Last();
                     // When the last point's items include the first point's storey, the outline is
                     // applied to each distinct element of those items. Otherwise it is applied
@@ -582,11 +582,11 @@ internal sealed class SolidZoneCommand : ToolBase
                     if (last.GetItems().Contains(story))
                     {
                         last = points.Last();
-                        foreach (BuildingElement element in last.GetItems().Select(item => item.ascs()).Distinct())
+                        foreach (BuildingElement element in last.GetItems().Select(item => item.GetOwnerNode()).Distinct())
                         { element.aywh(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); }
                     }
                     else
-                    { if (story != null) { story.ascs().aywh(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); } }
+                    { if (story != null) { story.GetOwnerNode().aywh(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); } }
 
                     // nrq is refreshed only after a successful commit, and the points are cleared
                     // for the next outline.

@@ -1491,7 +1491,7 @@ internal sealed partial class CodeFilters
                     FramePlanItem[] lanes = curve.GetFrame().Bundles.Where(groupKey.IsKindA).SelectMany(DelegateCache.Instance.LanesOf).Where(lane => lane != null).Distinct().ToArray();
                     if (CollectionHelpers.HasElements(lanes))
                     {
-                        material = curve.GetFrame().ResolveCached(lanes.First().GetProfile(), new QueryKey[] { NamedItem3.MaterialKey });
+                        material = curve.GetFrame().ResolveCached(lanes.First().GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
                     }
                 }
                 CalcerKeys3 section = new CalcerKeys3(GetSurface().GetSource().allies, GetSurface().GetSource(), groupKey.Kind.GetName() + StringDecoder.GetString(994823885) + curve.GetTitle(), material);
@@ -1523,7 +1523,7 @@ internal sealed partial class CodeFilters
                             FramePlanItem lane = link.GetStyle() as FramePlanItem;
                             if (lane != null)
                             {
-                                NamedItem3 profile = lane.GetProfile();
+                                NamedItem3 profile = lane.GetSection();
                                 if (profile != null && profile.GetName() != string.Empty)
                                 {
                                     IEnumerable<NamedItem2> layers = builder.ApplyConversions(profile, new QueryKey[] { NamedItem3.LayersKey });
@@ -1580,11 +1580,11 @@ internal sealed partial class CodeFilters
                     }
                     else if (state.start != null)
                     {
-                        areaMaterial = curve.GetFrame().ResolveCached(state.start.GetProfile(), new QueryKey[] { NamedItem3.MaterialKey });
+                        areaMaterial = curve.GetFrame().ResolveCached(state.start.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
                     }
                     else if (state.end != null)
                     {
-                        areaMaterial = curve.GetFrame().ResolveCached(state.end.GetProfile(), new QueryKey[] { NamedItem3.MaterialKey });
+                        areaMaterial = curve.GetFrame().ResolveCached(state.end.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
                     }
                     PolygonArea area = new PolygonArea(GetSurface().GetSource().allies, GetSurface().GetSource(), StringDecoder.GetString(995023678) + (areaIndex++).ToString(), state.region.GetPointsForBb(), areaMaterial);
                     // Areas are placed unrotated at the origin, because their points are already
@@ -1600,11 +1600,11 @@ internal sealed partial class CodeFilters
                     }
                     else if (state.start != null)
                     {
-                        groupMaterial = curve.GetFrame().ResolveCached(state.start.GetProfile(), new QueryKey[] { NamedItem3.MaterialKey });
+                        groupMaterial = curve.GetFrame().ResolveCached(state.start.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
                     }
                     else if (state.end != null)
                     {
-                        groupMaterial = curve.GetFrame().ResolveCached(state.end.GetProfile(), new QueryKey[] { NamedItem3.MaterialKey });
+                        groupMaterial = curve.GetFrame().ResolveCached(state.end.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
                     }
                     // If any group in the bundle is braced, braced and plain groups get separate
                     // pen sets. Otherwise the default pens apply.

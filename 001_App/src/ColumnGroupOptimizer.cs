@@ -210,8 +210,8 @@ internal sealed partial class ColumnGroupOptimizer : CalcItemBase
         {
             foreach (ColumnSection second in secondSections)
             {
-                Dictionary<object, ValueTuple<double, double>> firstCapacity = WinMain.winMainThis.EtabsData.GetCapacitiesByKey(loadsByName[firstName], false, first, true);
-                Dictionary<object, ValueTuple<double, double>> secondCapacity = WinMain.winMainThis.EtabsData.GetCapacitiesByKey(loadsByName[secondName], true, second, true);
+                Dictionary<object, ValueTuple<double, double>> firstCapacity = WinMain.winMainThis.EtabsData.BuildAngleMap(loadsByName[firstName], false, first, true);
+                Dictionary<object, ValueTuple<double, double>> secondCapacity = WinMain.winMainThis.EtabsData.BuildAngleMap(loadsByName[secondName], true, second, true);
                 double minFirst = firstCapacity.Concat(secondCapacity).GroupBy(kv => kv.Key).Select(grouped => grouped.Sum(kv => kv.Value.Item1)).Min();
                 double minSecond = firstCapacity.Concat(secondCapacity).GroupBy(kv => kv.Key).Select(grouped => grouped.Sum(kv => kv.Value.Item2)).Min();
                 double firstRatio = 1.2 * demands[firstName].Item1 / minFirst;

@@ -10,7 +10,7 @@ internal sealed partial class ColumnGroupingItem : CalcItemBase
     ColumnGroupingItem.NameMatchFilter filter = new ColumnGroupingItem.NameMatchFilter();
     filter.ExpectedName = name;
     // True when any section entry matches name under the filter's rule.
-    return winMainThis.EtabsData.SectionEntries.Any<(string, string, double, double, double, double, double, (double, double))>(new Func<(string, string, double, double, double, double, double, (double, double)), bool>(filter.MatchesExpectedName));
+    return winMainThis.EtabsData.Sectors.Any<(string, string, double, double, double, double, double, (double, double))>(new Func<(string, string, double, double, double, double, double, (double, double)), bool>(filter.MatchesExpectedName));
   }
 
   private bool IsDisabled() => false;
@@ -18,7 +18,7 @@ internal sealed partial class ColumnGroupingItem : CalcItemBase
   private bool HasElementNamed(string name)
   {
     // Only the first frame section with that name counts, and it must be a ColumnSection.
-    return winMainThis.EtabsData.FrameSections.Where<FrameSectionData>((Func<FrameSectionData, bool>) (i => i.GetName() == name)).FirstOrDefault<FrameSectionData>() is ColumnSection;
+    return winMainThis.EtabsData.Joints.Where<FrameSectionData>((Func<FrameSectionData, bool>) (i => i.GetName() == name)).FirstOrDefault<FrameSectionData>() is ColumnSection;
   }
 
   private List<(double, List<(int, ColumnSection, double, string)>)> SelectBestGroups(

@@ -319,7 +319,7 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
                 WinMain.winMainThis.ReadEtabsData2(false, false, false, false, null, 0, false, false, false);
                 // Frame assignments are grouped by their third field and the groups are visited
                 // from the highest key down. Each nonzero group yields one new row.
-                foreach (IGrouping<int, (string, string, int, FrameObjectType, string, double, string, ValueTuple<string>)> item in from da in WinMain.winMainThis.EtabsData.FrameAssignments
+                foreach (IGrouping<int, (string, string, int, FrameObjectType, string, double, string, ValueTuple<string>)> item in from da in WinMain.winMainThis.EtabsData.Sections
                                                                                                                       group da by da.Item3 into db
                                                                                                                       orderby db.Key descending
                                                                                                                       select db)
@@ -340,7 +340,7 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
                     {
                         // The section is looked up by name. A name with no match, or a match that
                         // is not a ColumnSection, is skipped and adds nothing to the sets.
-                        ColumnSection section = WinMain.winMainThis.EtabsData.FrameSections.Where((FrameSectionData dcf) => dcf.Name == row.Item2).FirstOrDefault() as ColumnSection;
+                        ColumnSection section = WinMain.winMainThis.EtabsData.Joints.Where((FrameSectionData dcf) => dcf.Name == row.Item2).FirstOrDefault() as ColumnSection;
                         if (section != null)
                         {
                             if (section.IsCircular)

@@ -54,9 +54,9 @@ internal sealed partial class ColumnSection : FrameSectionData
                                                           ref cornerRebarArea);
         if (rebarSize == null) { throw new Exception("You are trying to create a section made of rebar of material '" + rebarSize + "' which is not defined in the csi model."); }
         if (iRetVal != 0) { throw new Exception("You are trying to create a section made of rebars of material '" + rebarSize + "' but this material is not defined."); }
-        MaterialData sectionMaterialData = data.Materials.FirstOrDefault(x => x.Key == materialName).Value;
+        MaterialData sectionMaterialData = data.Properties.FirstOrDefault(x => x.Key == materialName).Value;
         if (sectionMaterialData != null) { MajorRatioA = sectionMaterialData.Toughness; MajorRatioB = sectionMaterialData.Density; }
-        MaterialData longitudinalRebarData = data.Materials.FirstOrDefault(x => x.Key == longitudinalMaterial).Value;
+        MaterialData longitudinalRebarData = data.Properties.FirstOrDefault(x => x.Key == longitudinalMaterial).Value;
         if (longitudinalRebarData != null) { MinorRatioA = longitudinalRebarData.DampingRatio; MinorRatioB = longitudinalRebarData.Density; }
         // Diameter from bar area. For example, 2.01 gives sqrt(8.04 / π) ≈ 1.6.
         rebarDiameter = Math.Round(Math.Sqrt(4.0 * rebarArea / Math.PI), 2);

@@ -185,7 +185,7 @@ internal sealed class ShearReinfScenario : ToolBase
                 {
                     // Distinct makes sure an element that owns several picked items gets only one
                     // reinforcement per pick.
-                    var allPar = vall.GetItems().Select(p => p.GetElement()).Distinct();
+                    var allPar = vall.GetItems().Select(p => p.GetOwnerNode()).Distinct();
                     foreach (var element in allPar)
                     {
                         element.AddNewShearReinf(ReinfSettings.ReinfType.Kind, vall.GetWidth(), vall.GetHeight(),
@@ -195,7 +195,7 @@ internal sealed class ShearReinfScenario : ToolBase
                 }
                 else
                 {
-                    vall.GetFirstKind().GetElement().AddNewShearReinf(ReinfSettings.ReinfType.Kind, vall.GetWidth(), vall.GetHeight(),
+                    vall.GetFirstKind().GetOwnerNode().AddNewShearReinf(ReinfSettings.ReinfType.Kind, vall.GetWidth(), vall.GetHeight(),
                     WinMain.CurrentLevel, _lenBorAlo.ValueDouble, _cutWidFir.ValueDouble, _cutWidLas.ValueDouble,
                     _spaPltBetLegLon.ValueDouble, _recTie.ValueDouble, _recLon.ValueDouble, _spaTieSta.ValueDouble, _spaTieEnd.ValueDouble, ReinfSettings.RebarLong, ReinfSettings.RebarTie);
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 [Serializable]
-internal class ContainerNode : RenderOptions, IDatabaseItem
+internal class ContainerNode : RenderOptions, IInfoProvider
 {
     internal static readonly CalcerKey NumberingTypeProperty = new CalcerKey(typeof(ContainerNode), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994697338)), StringDecoder.GetString(994697263), StringDecoder.GetString(994697267), StringDecoder.GetString(994697448), (ValueTuple<Boolean, Byte, Byte, Byte, Byte>?)null), typeof(NumberingValue), null, false, false);
     
@@ -15,6 +15,8 @@ internal class ContainerNode : RenderOptions, IDatabaseItem
     protected bool IsLocked;
     
     internal BinderBase ChildItems;
+
+    internal BinderBase Chapter => ChildItems;
     
     /// <summary>
     /// Defaults: numbered, number shown, new page, numbering by digits, no style.
@@ -39,7 +41,7 @@ internal class ContainerNode : RenderOptions, IDatabaseItem
     /// <summary>
     /// Returns DB object of this
     /// </summary>
-    BinderBase IDatabaseItem.GetInfo()
+    BinderBase IInfoProvider.GetInfo()
     {
         return this.DatabaseBinder;
     }

@@ -43,7 +43,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         HashSet<BuildingElement> HQS = new HashSet<BuildingElement>();
         // Candidate storeys are the element-rule targets, taken by descending index, plus the
         // drawing's containers. The HashSet drops any element that appears in both.
-        HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().ElementRules.OrderBy(b => -b.GetIndex()).Select(b => b.GetBuildingElement()));
+        HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().ElementRules.OrderBy(b => -b.GetOrder()).Select(b => b.GetBuildingElement()));
         HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().Containers);
         // The item list is cached. Code that changes _Diri sets _Items to null so the start-point
         // template item is added or dropped on the next call.

@@ -153,9 +153,9 @@ ProfileSpec secondPoint = (ProfileSpec)info2;
 if (secondPoint.GetFirstKind() != null)
 {
 // The second point's count is taken relative to the first point's count and kind.
-count = secondPoint.GetCount() - pickedProfiles[0].GetCount() + pickedProfiles[0].GetFirstKind().asde(secondPoint.GetFirstKind());
+count = secondPoint.GetCount() - pickedProfiles[0].GetCount() + pickedProfiles[0].GetFirstKind().GetDistanceTo(secondPoint.GetFirstKind());
 // Story is derived from the first point, so both ends share it.
-StoryInfo story = pickedProfiles[0].GetFirstKind().asdf(pickedProfiles[0].GetCount());
+StoryInfo story = pickedProfiles[0].GetFirstKind().GetAncestor(pickedProfiles[0].GetCount());
 if (secondPoint.GetSecondKind() == null)
 {
 pickedProfiles.Add(new ProfileSpec(secondPoint.GetWidth(), secondPoint.GetHeight(), story, PrilaFens.WinMain.CurrentLevel, count, secondPoint.GetItems()));

@@ -242,7 +242,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 				// Frames are grouped by how many '-' separated parts their first field has, and
 				// the group with the most parts is handled first. Each group produces one new row,
 				// with the part count as its key.
-				foreach (IGrouping<int, ValueTuple<string, string, int, FrameAssignment, string, double, string, ValueTuple<string>>> grouping in from s in WinMain.winMainThis.EtabsData.FrameList
+				foreach (IGrouping<int, ValueTuple<string, string, int, FrameAssignment, string, double, string, ValueTuple<string>>> grouping in from s in WinMain.winMainThis.EtabsData.Sections
 				group s by s.Item1.Split(new char[] { '-' }, StringSplitOptions.None).Length into s
 				orderby s.Key descending
 				select s)
@@ -268,7 +268,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 								// The section is looked up by the text before the first '-' only.
 								// A frame whose section is not a ColumnSection, or is not found,
 								// adds nothing to the group's sets.
-								ColumnSection section = WinMain.winMainThis.EtabsData.SectionList.Where((FrameSectionData dy) => dy.Name == valueTuple9.Item1.Split(new char[] { '-' }, StringSplitOptions.None)[0]).FirstOrDefault<FrameSectionData>() as ColumnSection;
+								ColumnSection section = WinMain.winMainThis.EtabsData.Joints.Where((FrameSectionData dy) => dy.Name == valueTuple9.Item1.Split(new char[] { '-' }, StringSplitOptions.None)[0]).FirstOrDefault<FrameSectionData>() as ColumnSection;
 								bool flag4 = section != null;
 								if (flag4)
 								{

@@ -7,7 +7,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 {
     internal override void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel sapModel, PausableWorker worker, int level)
     {
-        if (PrilaFens.WinMain.winMainThis.EtabsData.dje_zCDGGP6W7WKZWACQ_ejd != null)
+        if (PrilaFens.WinMain.winMainThis.EtabsData.Sections != null)
         {
             if (PrilaFens.WinMain.winMainThis._points[15] < 99)
             {
@@ -77,7 +77,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 // with 0 digits and are then truncated to int.
                 double[] firstValues = ParseScaledValues(firstText, 0.1, 5);
                 double[] secondValues = ParseScaledValues(descriptionText, 0.1, 5);
-                foreach (KeyValuePair<string, System.ValueTuple<int, double, double>> storey in PrilaFens.WinMain.winMainThis.EtabsData.dje_z8Y3JJRMXT2CLG5A_ejd.OrderBy(_ => _.Value.Item1))
+                foreach (KeyValuePair<string, System.ValueTuple<int, double, double>> storey in PrilaFens.WinMain.winMainThis.EtabsData.StoryLevels.OrderBy(_ => _.Value.Item1))
                 {
                     // Storeys are taken in ascending order of Item1. Each row claims the storeys
                     // above the last one assigned, up to its own upper limit. num3 counts the
@@ -93,7 +93,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 // there are no rows, nothing is padded.
                 if (count == num5)
                 {
-                    while (segments.Count < (PrilaFens.WinMain.winMainThis.EtabsData.dje_z8Y3JJRMXT2CLG5A_ejd.Count - 1))
+                    while (segments.Count < (PrilaFens.WinMain.winMainThis.EtabsData.StoryLevels.Count - 1))
                     {
                         segments.Add((firstValues, firstValues, isVisible, secondFlag, thirdFlag, retRevitIds));
                     }

@@ -15,7 +15,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     {
         // True only when the first line whose DXF name matches is a ColumnSection; no match gives
         // false.
-        return PrilaFens.WinMain.winMainThis.EtabsData.LineData.Where(i => i.GetDxfName() == opening).FirstOrDefault() is ColumnSection;
+        return PrilaFens.WinMain.winMainThis.EtabsData.Joints.Where(i => i.GetDxfName() == opening).FirstOrDefault() is ColumnSection;
     }
 
     private List<(double, List<(int, ColumnSection, double, string)>)> SelectClusterGroups(List<List<(double, List<(int, ColumnSection, double, string)>)>> openingList, List<(double, List<(int, ColumnSection, double, string)>)> openingListDivide, int minOpen, PausableWorker worker, int itterationThreshold)

@@ -253,8 +253,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             {
                 // The first link uses the false flag and the second uses true; swapping the
                 // arguments changes which side each pair is read from.
-                var split1 = WinMain.winMainThis.EtabsData.getPropNamesFromPropPairs(dicPropPairs[linkName1], false, b1, true);
-                var split2 = WinMain.winMainThis.EtabsData.getPropNamesFromPropPairs(dicPropPairs[linkName2], true, b2, true);
+                var split1 = WinMain.winMainThis.EtabsData.BuildAngleMap(dicPropPairs[linkName1], false, b1, true);
+                var split2 = WinMain.winMainThis.EtabsData.BuildAngleMap(dicPropPairs[linkName2], true, b2, true);
 
                 // Capacities from both links are added per key, and the weakest key sets the
                 // capacity. An empty pair of splits makes Min throw.

@@ -19,7 +19,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 List<List<ValueTuple<ColumnSection, ColumnSection>>> pairings;
                 var groups = GroupedCandidates[candidates[0].Item1];
                 levels = new List<ValueTuple<int, Dictionary<ColumnSection, double>, double, string>>();
-                var resolvedColumns = (from t in PrilaFens.WinMain.winMainThis.EtabsData.dje_z8ZRD3FUZ7ZJJRBESKMYBS_ejd where DelegateCache.DefaultInstance.IsResolved(t) select t).ToArray();
+                var resolvedColumns = (from t in PrilaFens.WinMain.winMainThis.EtabsData.Braces where DelegateCache.DefaultInstance.IsResolved(t) select t).ToArray();
                 pairings = new List<List<ValueTuple<ColumnSection, ColumnSection>>>();
                 for(matcher.CurrentIndex = 0; matcher.CurrentIndex < matcher.Candidates.Length; ++matcher.CurrentIndex) {
                     var filter = new DefaultLiteralInitializer.CandidateFilter();
@@ -27,14 +27,14 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                         // Of the matching records, the one with the largest pair key is kept. Last
                         // throws when nothing matches, so every candidate needs at least one
                         // record here.
-                        filter.CandidateRecord = (from c in PrilaFens.WinMain.winMainThis.EtabsData.dje_zKBC9KLDNSFXUCL2_ejd where matcher.MatchesCandidateProfile(c) select c).Select(t => DelegateCache.DefaultInstance.PairByLength(t)).OrderBy(t => DelegateCache.DefaultInstance.GetPairKey(t)).Select(t => DelegateCache.DefaultInstance.GetPairValue(t)).Last();
+                        filter.CandidateRecord = (from c in PrilaFens.WinMain.winMainThis.EtabsData.Segments where matcher.MatchesCandidateProfile(c) select c).Select(t => DelegateCache.DefaultInstance.PairByLength(t)).OrderBy(t => DelegateCache.DefaultInstance.GetPairKey(t)).Select(t => DelegateCache.DefaultInstance.GetPairValue(t)).Last();
                         // First throws on no match, so every candidate must have a matching part
                         // entry.
-                        filter.CandidateName = (from t in PrilaFens.WinMain.winMainThis.EtabsData.dje_zCDGGP6W7WKZWACQ_ejd where matcher.MatchesCandidatePart(t) select t).First().Item5;
+                        filter.CandidateName = (from t in PrilaFens.WinMain.winMainThis.EtabsData.Sections where matcher.MatchesCandidatePart(t) select t).First().Item5;
                         // FirstOrDefault can yield null when no section has this name, and apay is
                         // then called on it without a check.
-                        var section = (ColumnSection)(object)PrilaFens.WinMain.winMainThis.EtabsData.dje_zQ939VY7CFMX4XLQ_ejd.Where(filter.MatchesCandidateName).FirstOrDefault();
-                        var samples = PrilaFens.WinMain.winMainThis.EtabsData.dje_zSSLYSU68XKVMW8XV4KY9YYJ36NLA_ejd.Where(matcher.MatchesCandidateSample).ToArray();
+                        var section = (ColumnSection)(object)PrilaFens.WinMain.winMainThis.EtabsData.Joints.Where(filter.MatchesCandidateName).FirstOrDefault();
+                        var samples = PrilaFens.WinMain.winMainThis.EtabsData.Sectors.Where(matcher.MatchesCandidateSample).ToArray();
                         // Only samples whose Item3 exactly equals the chosen record's Item3 are
                         // kept; exact double equality means values that differ slightly are left
                         // out.
@@ -48,7 +48,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                         if(!(!(matcher.CurrentIndex > 0 & avse))) {
                             // Reads levels at CurrentIndex - 1, which exists only because every
                             // earlier pass added exactly one level before this pass began.
-                            var pairs = DefaultLiteralInitializer.FilterByDemandRatio(matcher.Candidates[matcher.CurrentIndex - 1].Item1, levels[matcher.CurrentIndex - 1].Item2.Keys.ToArray(), matcher.Candidates[matcher.CurrentIndex].Item1, ratios.Keys.ToArray(), PrilaFens.WinMain.winMainThis.EtabsData.dje_zJC6QCJ5EADXYF8Q_ejd, PrilaFens.WinMain.winMainThis.EtabsData.dje_zKCWGJQFJS9YPRLZD6LPY2VU7HCPFT2KSC2_ejd, Penalty);
+                            var pairs = DefaultLiteralInitializer.FilterByDemandRatio(matcher.Candidates[matcher.CurrentIndex - 1].Item1, levels[matcher.CurrentIndex - 1].Item2.Keys.ToArray(), matcher.Candidates[matcher.CurrentIndex].Item1, ratios.Keys.ToArray(), PrilaFens.WinMain.winMainThis.EtabsData.LayerPlans, PrilaFens.WinMain.winMainThis.EtabsData.Angles, Penalty);
                             pairings.Add(pairs);
                         }
                         else pairings.Add(null);

@@ -95,7 +95,7 @@ internal sealed class DeleteCommandHandler : ToolBase
 					BuildingElement item2 = item.GetElement();
 					// Offsets are measured on the story sheet that contains the element, or null
 					// when none does.
-					StoryInfo story = item2.GetBuilding().CalcTargetSheet.FirstOrDefault((StoryInfo s) => s.GetElements().Contains<object>(item2));
+					StoryInfo story = item2.GetBuilding().GetCommand().ElementRules.FirstOrDefault((StoryInfo s) => s.GetDescendantItems().Contains<object>(item2));
 					double item3 = item.GetPlacement().GetOffsetX(story, false);
 					double item4 = item.GetPlacement().GetOffsetY(story, false);
 					int item5 = item.GetPlacement().GetSide();

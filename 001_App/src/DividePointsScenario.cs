@@ -86,7 +86,7 @@ internal sealed class DividePointsScenario : ToolBase
             }
             ProfileSpec first = firstPoint.Value;
             firstPoint = null;
-            BuildingElement element = first.GetFirstKind().GetStoryElement();
+            BuildingElement element = first.GetFirstKind().GetOwnerNode();
             foreach ((double X, double Y) division in DivisionPoints(first.GetWidth(), first.GetHeight(), point.GetWidth(), point.GetHeight(), (int)parts.ValueDouble))
             {
                 element.AddNode(element, division.X, division.Y, PrilaFens.WinMain.CurrentLevel, 0);

@@ -8,10 +8,10 @@ internal sealed class DynamicResult19 : IEquatable<DynamicResult19>
 {
     internal DynamicResult19(ElementKindCode value)
     {
-        Value = value;
+        Kind = value;
     }
 
-    internal ElementKindCode Value { get; }
+    internal ElementKindCode Kind { get; }
 
     internal static DynamicResult19[] GetAll()
     {
@@ -30,7 +30,7 @@ internal sealed class DynamicResult19 : IEquatable<DynamicResult19>
 
     public bool Equals(DynamicResult19 other)
     {
-        return other != null && EqualityComparer<ElementKindCode>.Default.Equals(Value, other.Value);
+        return other != null && EqualityComparer<ElementKindCode>.Default.Equals(Kind, other.Kind);
     }
 
     public override bool Equals(object obj)
@@ -40,11 +40,11 @@ internal sealed class DynamicResult19 : IEquatable<DynamicResult19>
 
     public override int GetHashCode()
     {
-        return Value.GetHashCode();
+        return Kind.GetHashCode();
     }
 
     public override string ToString()
     {
-        return Value.ToString();
+        return Kind.ToString();
     }
 }

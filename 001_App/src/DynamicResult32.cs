@@ -8,10 +8,12 @@ internal sealed class DynamicResult32 : IEquatable<DynamicResult32>
 {
     internal DynamicResult32(AnnotationFlags value)
     {
-        Value = value;
+        Kind = value;
     }
 
-    internal AnnotationFlags Value { get; }
+    internal AnnotationFlags Kind { get; }
+
+    internal AnnotationFlags Value => Kind;
 
     internal static DynamicResult32[] GetAll()
     {
@@ -26,12 +28,12 @@ internal sealed class DynamicResult32 : IEquatable<DynamicResult32>
     /// <summary>The name of the flags, the text a table row gives for them.</summary>
     internal string aysu()
     {
-        return Value.ToString();
+        return Kind.ToString();
     }
 
     public bool Equals(DynamicResult32 other)
     {
-        return other != null && EqualityComparer<AnnotationFlags>.Default.Equals(Value, other.Value);
+        return other != null && EqualityComparer<AnnotationFlags>.Default.Equals(Kind, other.Kind);
     }
 
     public override bool Equals(object obj)
@@ -41,11 +43,11 @@ internal sealed class DynamicResult32 : IEquatable<DynamicResult32>
 
     public override int GetHashCode()
     {
-        return Value.GetHashCode();
+        return Kind.GetHashCode();
     }
 
     public override string ToString()
     {
-        return Value.ToString();
+        return Kind.ToString();
     }
 }

@@ -158,10 +158,10 @@ internal sealed class ElementPlacementTool : ToolBase
           // Each distinct element gets pedestals, using the first story found for it.
           if (click.GetItems() != null && System.Linq.Enumerable.Contains<StoryInfo>((System.Collections.Generic.IEnumerable<StoryInfo>) click.GetItems(), click.GetFirstKind()))
           {
-            foreach (BuildingElement element in click.GetItems().Select<StoryInfo, BuildingElement>((Func<StoryInfo, BuildingElement>) (item => item.GetElement())).Distinct<BuildingElement>())
+            foreach (BuildingElement element in click.GetItems().Select<StoryInfo, BuildingElement>((Func<StoryInfo, BuildingElement>) (item => item.GetOwnerNode())).Distinct<BuildingElement>())
             {
               BuildingElement layer = element;
-              StoryInfo story = click.GetItems().First<StoryInfo>((Func<StoryInfo, bool>) (item => item.GetElement() == layer));
+              StoryInfo story = click.GetItems().First<StoryInfo>((Func<StoryInfo, bool>) (item => item.GetOwnerNode() == layer));
               // Without a foundation, and with hybrid mode off, the warning stops the whole loop.
               // Elements already processed keep their pedestals.
               if (story.FoundationCount() == 0 && !this.hybridMode.Val)
@@ -227,9 +227,9 @@ internal sealed class ElementPlacementTool : ToolBase
                 point3DList.AddRange((System.Collections.Generic.IEnumerable<Point3D>) first.IntersectWith((ICurve) linearPath));
             }
             foreach (Point3D p in point3DList.Where<Point3D>((Func<Point3D, bool>) (pt => pt.X >= minX - 2.0 && pt.X <= maxX + 2.0 && pt.Y >= minY - 2.0 && pt.Y <= maxY + 2.0)))
-              click.GetFirstKind().GetElement().AddPedestal((ISection) null, p.X + this.offsetX.ValueDouble, p.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
+              click.GetFirstKind().GetOwnerNode().AddPedestal((ISection) null, p.X + this.offsetX.ValueDouble, p.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
             foreach (Point2D point2D in snapPoints)
-              click.GetFirstKind().GetElement().AddPedestal((ISection) null, point2D.X + this.offsetX.ValueDouble, point2D.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
+              click.GetFirstKind().GetOwnerNode().AddPedestal((ISection) null, point2D.X + this.offsetX.ValueDouble, point2D.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
           }
           else
           {
@@ -256,11 +256,11 @@ internal sealed class ElementPlacementTool : ToolBase
                 {
                   // Here stories without a foundation are filtered out through CanPlaceOn, unless
                   // hybrid mode is on, rather than stopping the loop.
-                  foreach (BuildingElement element in click.GetItems().Where<StoryInfo>(this.CanPlaceOn).Select<StoryInfo, BuildingElement>((Func<StoryInfo, BuildingElement>) (item => item.GetElement())).Distinct<BuildingElement>())
+                  foreach (BuildingElement element in click.GetItems().Where<StoryInfo>(this.CanPlaceOn).Select<StoryInfo, BuildingElement>((Func<StoryInfo, BuildingElement>) (item => item.GetOwnerNode())).Distinct<BuildingElement>())
                     element.AddPedestal((ISection) null, input.Bounds.X + key + this.offsetX.ValueDouble, input.Bounds.Y + num5 + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
                 }
                 else if (click.GetFirstKind().FoundationCount() > 0 || this.hybridMode.Val)
-                  click.GetFirstKind().GetElement().AddPedestal((ISection) null, input.Bounds.X + key + this.offsetX.ValueDouble, input.Bounds.Y + num5 + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
+                  click.GetFirstKind().GetOwnerNode().AddPedestal((ISection) null, input.Bounds.X + key + this.offsetX.ValueDouble, input.Bounds.Y + num5 + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
                 else
                 {
                   MessageBox.Show("فاندانسیون درمحل موردنظر وجود ندارد", "خطا", MessageBoxButton.OK, MessageBoxImage.Exclamation);

@@ -5,7 +5,7 @@ using PrilaFens;
 using devDept.Geometry;
 
 [Serializable]
-internal sealed class EtabsData2
+internal sealed partial class EtabsData2
 {
     internal double BaseLevel;
 

@@ -325,12 +325,12 @@ sealed class FloorCoverTool : ToolBase
                             // floor goes on each distinct building element once; otherwise only on
                             // the picked story.
                             if (endPnt.GetItems() != null && endPnt.GetItems().Contains(endPnt.GetFirstKind()))
-                                foreach (var cllt in endPnt.GetItems().Select(_ => _.GetBuildingElement()).Distinct())
+                                foreach (var cllt in endPnt.GetItems().Select(_ => _.GetOwnerNode()).Distinct())
                                 {
                                     cllt.AddFloor(FloorSettings.Section, FloorSettings.FloorCover, false, _thickness.ValueDouble, true, string.Empty, __selectDataforDlg.ToArray());
                                 }
                             else if (_originDB != null)
-                                _originDB.GetBuildingElement().AddFloor(FloorSettings.Section, FloorSettings.FloorCover, false, _thickness.ValueDouble, true, string.Empty, __selectDataforDlg.ToArray());
+                                _originDB.GetOwnerNode().AddFloor(FloorSettings.Section, FloorSettings.FloorCover, false, _thickness.ValueDouble, true, string.Empty, __selectDataforDlg.ToArray());
                         }
 
                         #endregion
@@ -372,12 +372,12 @@ sealed class FloorCoverTool : ToolBase
                                     PrilaFens.WinMain.CurrentLevel, 0));
 
                                 if (endPnt.GetItems() != null && endPnt.GetItems().Contains(endPnt.GetFirstKind()))
-                                    foreach (var cllt in endPnt.GetItems().Select(_ => _.GetBuildingElement()).Distinct())
+                                    foreach (var cllt in endPnt.GetItems().Select(_ => _.GetOwnerNode()).Distinct())
                                     {
                                         cllt.AddFloor(FloorSettings.Section, FloorSettings.FloorCover, false, _thickness.ValueDouble, true, string.Empty, __selectDataforDlg.ToArray());
                                     }
                                 else if (_originDB != null)
-                                    _originDB.GetBuildingElement().AddFloor(FloorSettings.Section, FloorSettings.FloorCover, false, _thickness.ValueDouble, true, string.Empty, __selectDataforDlg.ToArray());
+                                    _originDB.GetOwnerNode().AddFloor(FloorSettings.Section, FloorSettings.FloorCover, false, _thickness.ValueDouble, true, string.Empty, __selectDataforDlg.ToArray());
                             }
                             #endregion
                         }

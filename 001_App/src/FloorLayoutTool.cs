@@ -205,10 +205,10 @@ internal sealed class FloorLayoutTool : ToolBase
                         // The new count g is offset from the first pick's count by the level
                         // difference between the two picked stories; e.g. first count 2, this
                         // count 3, one level apart gives 3 - 2 + 1 = 2.
-                        int g = (f - _PointTwoDs[0].GetCount()) + _PointTwoDs[0].GetFirstKind().GetLevelDifference(e.GetFirstKind());
+                        int g = (f - _PointTwoDs[0].GetCount()) + _PointTwoDs[0].GetFirstKind().GetDistanceTo(e.GetFirstKind());
                         // Every later pick is anchored to the story found from the first pick, so
                         // all entries share one base story.
-                        StoryInfo x = _PointTwoDs[0].GetFirstKind().GetStoryAt(_PointTwoDs[0].GetCount());
+                        StoryInfo x = _PointTwoDs[0].GetFirstKind().GetAncestor(_PointTwoDs[0].GetCount());
                         if (e.GetSecondKind() == null)
                         {
                             _PointTwoDs.Add(new ProfileSpec(e.GetWidth(), e.GetHeight(), x, PrilaFens.WinMain.CurrentLevel, g, e.GetItems()));
@@ -242,7 +242,7 @@ internal sealed class FloorLayoutTool : ToolBase
                             {
                                 // Each shifted entry takes the item list of the last pick, not its
                                 // own.
-                                pointTwoD.Add(new ProfileSpec(pp.GetWidth(), pp.GetHeight(), pp.GetFirstKind().GetStoryAt(pp.GetCount() + num), pp.GetSecondKind(), pp.GetCount() - num, this._PointTwoDs.Last().GetItems()));
+                                pointTwoD.Add(new ProfileSpec(pp.GetWidth(), pp.GetHeight(), pp.GetFirstKind().GetAncestor(pp.GetCount() + num), pp.GetSecondKind(), pp.GetCount() - num, this._PointTwoDs.Last().GetItems()));
                             }
                             _PointTwoDs = pointTwoD;
                         }
@@ -255,7 +255,7 @@ internal sealed class FloorLayoutTool : ToolBase
                             // null.
                             if (_PointTwoDs.Last().GetItems().Contains(je))
                             {
-                                foreach (BuildingElement item4 in _PointTwoDs.Last().GetItems().Select(id => id.GetElement()).Distinct())
+                                foreach (BuildingElement item4 in _PointTwoDs.Last().GetItems().Select(id => id.GetOwnerNode()).Distinct())
                                 {
                                     item4.CreateFloor(FloorSettings.Section, FloorSettings.FloorCover, isFloor, FloorDoubleForUI.ValueDouble, true, string.Empty, _PointTwoDs.Select(id => new WeightedEntry(id.GetWidth(), id.GetHeight(), id.GetSecondKind(), id.GetCount())).ToArray());
                                 }
@@ -264,7 +264,7 @@ internal sealed class FloorLayoutTool : ToolBase
                             {
                                 if (je != null)
                                 {
-                                    je.GetElement().CreateFloor(FloorSettings.Section, FloorSettings.FloorCover, isFloor, FloorDoubleForUI.ValueDouble, true, string.Empty, _PointTwoDs.Select(id => new WeightedEntry(id.GetWidth(), id.GetHeight(), id.GetSecondKind(), id.GetCount())).ToArray());
+                                    je.GetOwnerNode().CreateFloor(FloorSettings.Section, FloorSettings.FloorCover, isFloor, FloorDoubleForUI.ValueDouble, true, string.Empty, _PointTwoDs.Select(id => new WeightedEntry(id.GetWidth(), id.GetHeight(), id.GetSecondKind(), id.GetCount())).ToArray());
                                 }
                             }
                         }

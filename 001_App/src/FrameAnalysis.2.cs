@@ -297,7 +297,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                 .ToDictionary(item => SegmentCoordinatesGet(item));
             // The first pass matches verticals by their start point and sets start caps. The
             // second pass matches by PointCoordinates and sets end caps.
-            foreach (IGrouping<(double, double, double), FramePlanItem> group in verticals.GroupBy(item => (item.GetStart().X, item.GetStart().Y, item.GetStart().Z)))
+            foreach (IGrouping<(double, double, double), FramePlanItem> group in verticals.GroupBy(item => (item.GetStartPoint().X, item.GetStartPoint().Y, item.GetStartPoint().Z)))
             {
                 if (midSegments.TryGetValue(group.Key, out FramePlanItem reference))
                 {
@@ -307,7 +307,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                         {
                             // The factor 0.5 * (1 + |cos 2θ|) runs from 0.5 to 1. It is 1 at θ = 0
                             // or 90°, and 0.5 at 45°.
-                            member.StartCap = 0.5 * (1 + Math.Abs(Math.Cos(2 * member.RotationAngle))) * ComputeWeightedDistance(reference.SectionHeight, reference.SectionWidth, reference.RotationAngle + Math.PI / 2, Math.Atan2(member.GetEnd().Y - member.GetStart().Y, member.GetEnd().X - member.GetStart().X));
+                            member.StartCap = 0.5 * (1 + Math.Abs(Math.Cos(2 * member.RotationAngle))) * ComputeWeightedDistance(reference.SectionHeight, reference.SectionWidth, reference.RotationAngle + Math.PI / 2, Math.Atan2(member.GetEndPoint().Y - member.GetStartPoint().Y, member.GetEndPoint().X - member.GetStartPoint().X));
                         }
                     }
                     if (reference.IsOpen)
@@ -326,7 +326,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     {
                         if (member.IsOpen)
                         {
-                            member.EndCap = 0.5 * (1 + Math.Abs(Math.Cos(2 * member.RotationAngle))) * ComputeWeightedDistance(reference.SectionHeight, reference.SectionWidth, reference.RotationAngle + Math.PI / 2, Math.Atan2(member.GetEnd().Y - member.GetStart().Y, member.GetEnd().X - member.GetStart().X));
+                            member.EndCap = 0.5 * (1 + Math.Abs(Math.Cos(2 * member.RotationAngle))) * ComputeWeightedDistance(reference.SectionHeight, reference.SectionWidth, reference.RotationAngle + Math.PI / 2, Math.Atan2(member.GetEndPoint().Y - member.GetStartPoint().Y, member.GetEndPoint().X - member.GetStartPoint().X));
                         }
                     }
                     if (reference.IsOpen)

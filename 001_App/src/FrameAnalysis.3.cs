@@ -76,7 +76,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
             foreach (var @out in b)
             {
-                @if.pvr(@out.Item1, @and, @out.Item2 * ans * sec, bkw, @out.Item2 * csi * sec);
+                @if.AddLinearLoad(@out.Item1, @and, @out.Item2 * ans * sec, bkw, @out.Item2 * csi * sec);
             }
 
             // 投影
@@ -402,13 +402,13 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         {
             // Matches a vertical member whose start is within 0.1 in plan of StartPoint and whose
             // span reaches StartPoint's level from below.
-            return AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.pvh().Z >= StartPoint.Z;
+            return AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesEnd(FramePlanItem b)
         {
             // Level test uses StartPoint.Z, not EndPoint.Z.
-            return AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.pvh().Z >= StartPoint.Z;
+            return AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesLevel(Wire b)
@@ -521,12 +521,12 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
         internal bool MatchesStart(FramePlanItem b)
         {
-            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.pvh().Z >= StartPoint.Z;
+            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesEnd(FramePlanItem b)
         {
-            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.pvh().Z >= StartPoint.Z;
+            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesLevel(OffsetState b)

@@ -29,8 +29,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal double Weight;
     internal Node2 Outline;
     internal ICalcerHost Context;
-    internal System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint> BaseStates;
-    internal System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint> CurrentStates;
+    internal System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint> BaseStates;
+    internal System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint> CurrentStates;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, ElementModel> ElementModels;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, devDept.Geometry.Point3D[,]> GridPoints;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, devDept.Geometry.Point3D[,]> TransformedGrids;
@@ -91,7 +91,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         Context = new EmptyDataSource(new ICalcerHost[]
         {
             GetFallback(),
-            GetSpec().GetHost()
+            GetSpec().GetDetailCalcer()
         });
         Neighbor = neighbor;
         if (neighbor != null)
@@ -107,11 +107,11 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         // Residual is the elevation less this storey's own height. For example, an elevation of 12
         // with a height of 3 gives 9.
         Residual = elevation - BaseHeight;
-        BaseStates = new System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint>();
-        CurrentStates = new System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint>();
+        BaseStates = new System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint>();
+        CurrentStates = new System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint>();
     }
 
-    internal System.Collections.Concurrent.ConcurrentDictionary<StoryPoint, SpatialPoint> GetNodeStates()
+    internal System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint> GetNodeStates()
     {
         return this.BaseStates;
     }

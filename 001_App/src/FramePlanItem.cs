@@ -10,7 +10,7 @@ using System.Linq;
 /// <summary>
 /// Frame member (column, beam or brace) of the replicated structure
 /// </summary>
-internal sealed class FramePlanItem : StructuralMember
+internal sealed partial class FramePlanItem : StructuralMember
 {
     internal double StartCap;
     internal double EndCap;

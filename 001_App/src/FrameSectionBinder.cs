@@ -10,7 +10,7 @@ internal sealed class FrameSectionBinder : ChangeNotifyingCalcerWrapper
         : base(command, host, new ValuePair(new EmptyDataSource(new CalcerInterop.ICalcerHost[]
         {
             host,
-            analysis.GetSpec().ascq()
+            analysis.GetSpec().GetDetailCalcer()
         }), level))
     {
     }

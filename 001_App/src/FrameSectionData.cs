@@ -53,6 +53,11 @@ internal class FrameSectionData
         Item = item;
     }
 
+    /// <summary>A section whose dimensions are set by the derived section itself.</summary>
+    internal FrameSectionData() : this(null, string.Empty, default(eFramePropType), 0d, 0d, 0d, 0d, 0d, 0d)
+    {
+    }
+
     internal string GetName()
     {
         return Name;

@@ -11,8 +11,8 @@ using Aspose.Words;
 internal sealed class HeadingBlock(NamedObject source, BuildContext settings, bool addLine, bool enabled) : Block2(enabled)
 {
     private readonly bool writeLineAfter = addLine;
-    private readonly string fontName = settings.GetFontName();
-    private readonly string fontNameAlt = settings.GetFontNameAlt();
+    private readonly string fontName = settings.GetPrefix();
+    private readonly string fontNameAlt = settings.GetTitle();
     private readonly double fontSize = settings.GetFontSize();
 
     private readonly bool bold = settings.GetBold();
@@ -21,7 +21,7 @@ internal sealed class HeadingBlock(NamedObject source, BuildContext settings, bo
 
     private readonly NamedObject namedSource = source;
 
-    private readonly bool alignFlag = settings.GetAlignFlag();
+    private readonly bool alignFlag = settings.GetItalic();
 
     private readonly Color color = settings.GetColor();
 

@@ -58,7 +58,7 @@ internal class ItemCalcer : CalcerBase {
 		public SortCache() {
 		}
 		internal int GetSortKey(StoryInfo story) {
-			return (story.GetSortIndex());
+			return (story.GetOrder());
 		}
 	}
 }

@@ -608,7 +608,7 @@ internal sealed class ItemRegistry
 
         // The stacks and their text are rebuilt on every call, even when the cached dictionary is
         // returned below.
-        var redDrop = GetVertices(model).Where(z => z.IsVertical()).ToArray();
+        var redDrop = GetVertices(model).Where(z => z.IsColumn()).ToArray();
 
         // Vertical members are grouped by the X and Y of their start point, and each group is
         // sorted by start height into one stack. Stacks are ordered by X then Y and grouped again

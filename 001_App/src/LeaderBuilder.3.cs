@@ -50,7 +50,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         {
             // Only FramePlanItem members can pass; any other StructuralMember type returns false
             // without pvc() being called.
-            return (member is FramePlanItem item && item.pvc());
+            return (member is FramePlanItem item && item.IsColumn());
         }
         internal bool IsNamedFirst(NamedItem2 item)
         {

@@ -2,22 +2,32 @@ using System;
 using Dialogs;
 
 /// <summary>
-/// One row of a column sequence table (the longitudinal bars of a run of columns): its position in
-/// the sequence (atfs), the last storey it reaches (atft), its id, description, visibility and the
-/// values the row shows. Rows are made in the table's children, taking over the values of the row
-/// they are made from.
+/// One row of a column bar table (the longitudinal bars of a run of columns): its level index in
+/// the run (LevelIndexColumn, what ReadCount gives), the last storey it reaches (atft), the bar
+/// size it is for (key and value), the bars' ids, edge bars and descriptions listed, and the flags
+/// the table shows (visible, lower bar number, different corner bar). Rows are made in the table's
+/// children; a row made from another row (or the table) starts with its values.
 /// </summary>
 [Serializable]
 internal sealed class LongVerticalRebars : CalcerBase
 {
-    internal static readonly CalcerKey atfs = Key("Position", typeof(int));
+    internal static readonly CalcerKey LevelIndexColumn = Key("LevelIndex", typeof(int));
+    internal static readonly CalcerKey SplitIndexColumn = Key("SplitIndex", typeof(int));
     internal static readonly CalcerKey atft = Key("UpperLimit", typeof(double));
+    internal static readonly CalcerKey KeyColumn = Key("Key", typeof(object));
+    internal static readonly CalcerKey KeyValueColumn = Key("KeyValue", typeof(double));
     internal static readonly CalcerKey IdColumn = Key("Id", typeof(string));
+    internal static readonly CalcerKey EdgeRebarsColumn = Key("EdgeRebars", typeof(string));
     internal static readonly CalcerKey DescriptionColumn = Key("Description", typeof(string));
     internal static readonly CalcerKey IsVisibleColumn = Key("IsVisible", typeof(bool));
+    internal static readonly CalcerKey LowerRebarNumberColumn = Key("LowerRebarNumber", typeof(bool));
+    internal static readonly CalcerKey DifferentCornerBarColumn = Key("DifferentCornerBar", typeof(bool));
     internal static readonly CalcerKey atfo = Key("First", typeof(string));
     internal static readonly CalcerKey atfr = Key("Second", typeof(string));
     internal static readonly CalcerKey atfu = Key("Third", typeof(string));
+
+    /// <summary>The name the sequence code sets the level index by.</summary>
+    internal static CalcerKey atfs => LevelIndexColumn;
 
     private static CalcerKey Key(string name, Type valueType)
     {
@@ -31,15 +41,29 @@ internal sealed class LongVerticalRebars : CalcerBase
     {
     }
 
-    /// <summary>The row's position in the sequence.</summary>
+    /// <param name="owner">The rows of the table.</param>
+    /// <param name="context">The context of the table.</param>
+    /// <param name="table">The table the row belongs to.</param>
+    /// <param name="hosts">The hosts the row reads inherited values from.</param>
+    internal LongVerticalRebars(CalcerNode owner, CalcerContext context, CalcerBase table, params ICalcerHost[] hosts) : base(owner, table?.GetCommand(), hosts)
+    {
+    }
+
+    /// <summary>The row's level index in the run.</summary>
     internal int ReadCount()
     {
-        return GetValue(atfs) is int position ? position : 0;
+        return GetValue(LevelIndexColumn) is int position ? position : 0;
     }
 
     /// <summary>The last storey the row reaches.</summary>
     internal double ReadSummaryCount()
     {
         return GetValue(atft) is double limit ? limit : 0d;
+    }
+
+    /// <summary>A row hidden from the table is left out when the table is updated.</summary>
+    internal bool IsIgnored()
+    {
+        return GetValue(IsVisibleColumn) is bool visible && !visible;
     }
 }

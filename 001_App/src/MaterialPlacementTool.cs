@@ -193,7 +193,7 @@ internal sealed class MaterialPlacementTool : ToolBase
                         if (t.GetItems().Contains(t.GetFirstKind()))
                         {
                             // 一気に作る
-                            foreach (var q in t.GetItems().Select(a => a.GetElement()).Distinct())
+                            foreach (var q in t.GetItems().Select(a => a.GetOwnerNode()).Distinct())
                             {
                                 q.BuildFoundMat(Selection.Section, thickness.ValueDouble, ArgKind.Default, new WeightedEntry[] { n1, n2, n3, n4 });
                             }
@@ -201,13 +201,13 @@ internal sealed class MaterialPlacementTool : ToolBase
                         else
                         {
                             // 作成
-                            t.GetFirstKind().GetElement().BuildFoundMat(Selection.Section, thickness.ValueDouble, ArgKind.Default, new WeightedEntry[] { n1, n2, n3, n4 });
+                            t.GetFirstKind().GetOwnerNode().BuildFoundMat(Selection.Section, thickness.ValueDouble, ArgKind.Default, new WeightedEntry[] { n1, n2, n3, n4 });
                         }
                     }
                     else
                     {
                         // 作成
-                        t.GetFirstKind().GetElement().BuildFoundMat(Selection.Section, thickness.ValueDouble, ArgKind.Default, new WeightedEntry[] { n1, n2, n3, n4 });
+                        t.GetFirstKind().GetOwnerNode().BuildFoundMat(Selection.Section, thickness.ValueDouble, ArgKind.Default, new WeightedEntry[] { n1, n2, n3, n4 });
                     }
 
 

@@ -30,7 +30,7 @@ internal sealed class MemberLookupNode : NodeBase
             {
                 // Yields at most the records that are the same instance as the vertex's line
                 // record; the query is deferred and re-reads the region when enumerated.
-                return ItemSource.GetLineRecords(region).Where(record => (object)record == (object)child.GetLineRecord());
+                return ItemSource.GetLineRecords(region).Where(record => (object)record == (object)child.GetArcRecord());
             }
         }
         // Non-scene items and owners without a vertex give an empty list, never null.

@@ -574,12 +574,12 @@ internal abstract class NamedItem3 : CalcerBase
             // Only sets whose owner is of this type contribute regions. The weight comes from the
             // first such set alone.
             var rebarSets = sets.Where(set => set.GetOwner() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
-            regions.AddRange(rebarSets.SelectMany(set => set.__n0910542a12341a1e13334dda()));
+            regions.AddRange(rebarSets.SelectMany(set => set.GetRegions()));
             var firstSet = rebarSets.FirstOrDefault();
             if (firstSet != null)
             {
                 // Example: a converted value of 250 gives 250 * 0.0980665 = 24.52.
-                weight = fc * PrilaFens.WinMain.MBuilding.ApplyConversions(firstSet.__n3d2c136b399163c7c0264a61(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.CalculatedColumnInfo);
+                weight = fc * PrilaFens.WinMain.MBuilding.ApplyConversions(firstSet.GetOwner(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.CalculatedColumnInfo);
             }
         }
 

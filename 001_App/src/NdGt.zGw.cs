@@ -140,7 +140,7 @@ internal sealed class RegionUnionTool : ToolBase
         {
             if (state.GetCommandParameter() is ProfileSpec profile && profile.GetFirstKind() != null)
             {
-                StoryInfo storyInfo = profile.GetFirstKind().asdf(profile.GetCount());
+                StoryInfo storyInfo = profile.GetFirstKind().GetAncestor(profile.GetCount());
                 devDept.Geometry.Point3D point3D = new devDept.Geometry.Point3D(profile.GetWidth(), profile.GetHeight(), 0.0);
                 if (storyInfo != null)
                 {
@@ -157,7 +157,7 @@ internal sealed class RegionUnionTool : ToolBase
                     list.Add(list.First());
                     devDept.Eyeshot.Entities.Region region = new devDept.Eyeshot.Entities.Region(new devDept.Eyeshot.Entities.LinearPath(list));
                     region.Regen(1.0);
-                    foreach (dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd other in storyInfo.ascs().aywz().Where(delegate (SceneObject sceneObject)
+                    foreach (dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd other in storyInfo.GetOwnerNode().aywz().Where(delegate (SceneObject sceneObject)
                     {
                         dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd area = sceneObject as dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd;
                         // The target itself is excluded so it is never merged with or cut by
@@ -280,7 +280,7 @@ internal sealed class RegionUnionTool : ToolBase
     private bool ContainsTargetElement(FrameAnalysis frame)
     {
         // Selects the frame whose spec contains the element of the current target area.
-        return ((IEnumerable<object>)frame.Spec.asct()).Contains(targetArea.awoc());
+        return ((IEnumerable<object>)frame.Spec.GetDescendantItems()).Contains(targetArea.awoc());
     }
 
     /// <summary>

@@ -238,11 +238,11 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     /// </summary>
     private bool IsListedByOwner(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.asct()).Contains(awoc());
+        return ((IEnumerable<object>)analysis.Spec.GetDescendantItems()).Contains(awoc());
     }
 
     private bool IsListedByOwnerAlt(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.asct()).Contains(awoc());
+        return ((IEnumerable<object>)analysis.Spec.GetDescendantItems()).Contains(awoc());
     }
 }

@@ -464,7 +464,7 @@ internal sealed class StoryCommandBinding : ToolBase
             {
                 // Stories are sorted by StoryOrder so that First and Last below give the lowest
                 // and highest selected story. Cast throws if any element is not a StoryInfo.
-                IEnumerable<StoryInfo> stories = items.Cast<StoryInfo>().OrderBy(x => x.StoryOrder);
+                IEnumerable<StoryInfo> stories = items.Cast<StoryInfo>().OrderBy(x => x.GetOrder());
                 if (stories.Count() > 0)
                 {
                     if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.MoveStoriesUp)

@@ -128,14 +128,14 @@ internal sealed class PileCommandHandler : ToolBase
 				// offsets are added to the clicked width and height.
 				if (profile.GetItems() != null && profile.GetItems().Contains(profile.GetFirstKind()))
 				{
-					foreach (BuildingElement item in profile.GetItems().Select((StoryInfo b) => b.ascs()).Distinct())
+					foreach (BuildingElement item in profile.GetItems().Select((StoryInfo b) => b.GetOwnerNode()).Distinct())
 					{
 						item.aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
 					}
 				}
 				else
 				{
-					profile.GetFirstKind().ascs().aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
+					profile.GetFirstKind().GetOwnerNode().aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
 				}
 				state.SetEnabled(true);
 				// Forces the property list to rebuild after each placement.

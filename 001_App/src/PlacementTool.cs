@@ -157,14 +157,14 @@ internal sealed class PlacementTool : ToolBase
                 // wall gets exactly one plate. Otherwise only the wall of the first kind gets one.
                 if (mouse.GetItems() != null && mouse.GetItems().Contains(mouse.GetFirstKind()))
                 {
-                    foreach (var wall in mouse.GetItems().Select(x => x.ScenarioWall).Distinct())
+                    foreach (var wall in mouse.GetItems().Select(x => x.GetOwnerNode()).Distinct())
                     {
                         wall.AddStrechPlate(mouse.GetWidth(), mouse.GetHeight(), PrilaFens.WinMain.CurrentLevel, _strechingHeightValue.ValueDouble, _marginFromWallValue.ValueDouble, _distanceScalarValue.ValueDouble);
                     }
                 }
                 else
                 {
-                    mouse.GetFirstKind().ScenarioWall.AddStrechPlate(mouse.GetWidth(), mouse.GetHeight(), PrilaFens.WinMain.CurrentLevel, _strechingHeightValue.ValueDouble, _marginFromWallValue.ValueDouble, _distanceScalarValue.ValueDouble);
+                    mouse.GetFirstKind().GetOwnerNode().AddStrechPlate(mouse.GetWidth(), mouse.GetHeight(), PrilaFens.WinMain.CurrentLevel, _strechingHeightValue.ValueDouble, _marginFromWallValue.ValueDouble, _distanceScalarValue.ValueDouble);
                 }
 
                 argument.SetEnabled(true);

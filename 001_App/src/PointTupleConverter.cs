@@ -32,7 +32,7 @@ sealed class PointTupleConverter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZE
 			success = false;
 		}
 
-		if ( !new ValuePair ( source, (dynamic) storyKey ).atop ( StoryInfo.asby, out object elevation ) )
+		if ( !new ValuePair ( source, (dynamic) storyKey ).atop ( StoryInfo.Amount, out object elevation ) )
 		{
 			success = false;
 		}

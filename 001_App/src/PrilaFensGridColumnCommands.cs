@@ -199,7 +199,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                     {
                         Segment2D seg = contour.GetSegmentsByEntity().First().Value.First();
                         var projected = framePoints
-                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetPosition().X, i.Item1.GetPosition().Y, i.Item2.Item1, i.Item2.Item2))
+                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetStartPoint().X, i.Item1.GetStartPoint().Y, i.Item2.Item1, i.Item2.Item2))
                             .ToArray();
                         var mergedProjected = mergedFramePoints
                             .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetPosition().X, i.Item1.GetPosition().Y, i.Item2.Item1, i.Item2.Item2))
@@ -262,7 +262,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                     {
                         Segment2D seg = contour.GetSegmentsByEntity().First().Value.First();
                         var projected = framePoints
-                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetPosition().X, i.Item1.GetPosition().Y, i.Item2.Item1, i.Item2.Item2))
+                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetStartPoint().X, i.Item1.GetStartPoint().Y, i.Item2.Item1, i.Item2.Item2))
                             .ToArray();
                         var mergedProjected = mergedFramePoints
                             .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetPosition().X, i.Item1.GetPosition().Y, i.Item2.Item1, i.Item2.Item2))
@@ -548,7 +548,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
     /// </summary>
     private (double, double) GetVertexPoint(FramePlanItem b)
     {
-        return (b.GetPosition().X + b.CenterX * Math.Cos(b.RotationAngle) - b.CenterY * Math.Sin(b.RotationAngle),
-            b.GetPosition().Y + b.CenterY * Math.Cos(b.RotationAngle) + b.CenterX * Math.Sin(b.RotationAngle));
+        return (b.GetStartPoint().X + b.CenterX * Math.Cos(b.RotationAngle) - b.CenterY * Math.Sin(b.RotationAngle),
+            b.GetStartPoint().Y + b.CenterY * Math.Cos(b.RotationAngle) + b.CenterX * Math.Sin(b.RotationAngle));
     }
 }

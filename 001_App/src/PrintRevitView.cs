@@ -156,13 +156,13 @@ internal abstract class ReportExportBase
                     Report.AddBreak(BreakType.PageBreak, false);
                     Report.AddText(
                         "Position: " +
-                        "X: " + markerPosition.GetMarkerPosition().X.ToString() +
+                        "X: " + markerPosition.GetStartPoint().X.ToString() +
                         ", " +
-                        "Y: " + markerPosition.GetMarkerPosition().Y.ToString() +
+                        "Y: " + markerPosition.GetStartPoint().Y.ToString() +
                         ", " +
-                        "Z: " + markerPosition.GetMarkerPosition().Z.ToString() +
+                        "Z: " + markerPosition.GetStartPoint().Z.ToString() +
                         ", " +
-                        "Height: " + markerPosition.GetMarkerHeight().Z.ToString(), buildingFontTitle, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
+                        "Height: " + markerPosition.GetEndPoint().Z.ToString(), buildingFontTitle, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
                 }
 
                 objectDtm.eleSoilWall.WriteSection(

@@ -184,7 +184,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
       KeyedValueStore     values = new KeyedValueStore   (new (ParameterKey, object)[] {((ParameterKey     )BuildingLevel.XKey,x),((ParameterKey     )BuildingLevel.YKey,y)}) ;
 
-      ValuePair   pair = new ValuePair   (new EmptyDataSource   (new CalcerInterop.ICalcerHost[] {GetFallback(),target.GetSpec () .AsHost(),values}),level) ;
+      ValuePair   pair = new ValuePair   (new EmptyDataSource   (new CalcerInterop.ICalcerHost[] {GetFallback(),target.GetSpec () .GetDetailCalcer(),values}),level) ;
 
       return pair.Evaluate(BuildingLevel.ValueKey) ;
       } 

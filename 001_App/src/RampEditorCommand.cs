@@ -252,10 +252,10 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                 // The offset adds the level difference between the first point's story and this
                 // point's story to the raw count difference, so points on another floor keep a
                 // consistent height relative to the first.
-                int levelOffset = ElevDiff + points[0].GetFirstKind().asde(g.GetFirstKind());
+                int levelOffset = ElevDiff + points[0].GetFirstKind().GetDistanceTo(g.GetFirstKind());
                 // Every later point is anchored to the story derived from the first point, not to
                 // the story it was picked on, so all points share one base story.
-                StoryInfo edge = points[0].GetFirstKind().asdf(points[0].GetCount());
+                StoryInfo edge = points[0].GetFirstKind().GetAncestor(points[0].GetCount());
 
                 if (g.GetSecondKind() == null)
                 {
@@ -297,7 +297,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                                 // point, so the collection checked afterwards is the last point's
                                 // list.
                                 shiftedPoints.Add(new ProfileSpec(c2.GetWidth(), c2.GetHeight(),
-                                 c2.GetFirstKind().asdf(c2.GetCount() + Maxd), c2.GetSecondKind(), 
+                                 c2.GetFirstKind().GetAncestor(c2.GetCount() + Maxd), c2.GetSecondKind(), 
                                  c2.GetCount() - Maxd, points.Last().GetItems()));
                             }
 
@@ -314,7 +314,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                         // bottom story's owner.
                         if (points.Last().GetItems().Contains(FlrBounds))
                         {
-                            foreach (var VV in points.Last().GetItems().Select(_ => _.ascs()).Distinct())
+                            foreach (var VV in points.Last().GetItems().Select(_ => _.GetOwnerNode()).Distinct())
                             {
                                 VV.aywg(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
                                 points.Select(
@@ -327,7 +327,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                         {
                             // With a null bottom story nothing is built, yet the state is still
                             // saved and the points are cleared below.
-                            FlrBounds?.ascs().aywg(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
+                            FlrBounds?.GetOwnerNode().aywg(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
 
                                 points.Select(
                                   id => new WeightedEntry(

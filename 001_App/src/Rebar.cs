@@ -64,6 +64,8 @@ internal sealed class Rebar : CalcerBase
 
     internal double aiya() => GetArea();
 
+    internal double Area => GetArea();
+
     /// <summary>The perimeter of one bar.</summary>
     internal double aiyi()
     {
@@ -90,6 +92,8 @@ internal sealed class Rebar : CalcerBase
     {
         return GetName();
     }
+
+    internal string Describe() => Caption();
 
     public override string ToString()
     {

@@ -45,7 +45,7 @@ internal sealed class RebarBeamSection : FrameSectionData
         }
         // FirstOrDefault on a dictionary returns a default pair when nothing matches. Its Value is
         // then null, which the check below relies on.
-        dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd material = data.dje_z3LYQY73QMZJXYSL4GUDDS_ejd.FirstOrDefault(context.MatchesName).Value;
+        dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd material = data.Properties.FirstOrDefault(context.MatchesName).Value;
         if (material != null)
         {
             this.TopRebarArea = material.Toughness;
@@ -53,7 +53,7 @@ internal sealed class RebarBeamSection : FrameSectionData
         }
         // Matches on the LayoutName filled in by GetRebarBeam above, so this lookup must run after
         // that call.
-        dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd layoutMaterial = data.dje_z3LYQY73QMZJXYSL4GUDDS_ejd.FirstOrDefault(context.MatchesLayoutName).Value;
+        dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd layoutMaterial = data.Properties.FirstOrDefault(context.MatchesLayoutName).Value;
         if (layoutMaterial != null)
         {
             this.BottomRebarArea = layoutMaterial.DampingRatio;

@@ -105,7 +105,7 @@ internal sealed class RebarSizingCommand : ToolBase
                 nrp = nrt().aubr();
                 // Only the chosen beams are kept: frame items whose key is a NodeMerger contained
                 // in the command parameter and for which pvc() is false.
-                arrAlls = WinMain.MBuilding.ulr().Where(pp => pp is FramePlanItem s && !s.pvc() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
+                arrAlls = WinMain.MBuilding.ulr().Where(pp => pp is FramePlanItem s && !s.IsColumn() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
                 comPar.SetEnabled(true);
 
                 return CommandResult.Reload;
@@ -137,7 +137,7 @@ internal sealed class RebarSizingCommand : ToolBase
                         }
                         // Design rows for this frame; each row holds the station in Item2. Only
                         // the first and last stations are used as the two beam ends.
-                        var fl = WinMain.winMainThis.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd.Where(sf => sf.Item1 == df.Key).ToArray();
+                        var fl = WinMain.winMainThis.EtabsData.Pieces.Where(sf => sf.Item1 == df.Key).ToArray();
                         // Beams without design rows are skipped without any warning, since they
                         // are neither added to the list nor flag missing results.
                         if (CollectionHelpers.dnc(fl))
@@ -147,20 +147,20 @@ internal sealed class RebarSizingCommand : ToolBase
 
                             // Several rows can share a station, so the largest required area at
                             // that station is taken.
-                            double topStart = WinMain.winMainThis.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item4);
-                            double bottomStart = WinMain.winMainThis.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item6);
-                            double topEnd = WinMain.winMainThis.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item4);
-                            double bottomEnd = WinMain.winMainThis.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item6);
+                            double topStart = WinMain.winMainThis.EtabsData.Pieces.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item4);
+                            double bottomStart = WinMain.winMainThis.EtabsData.Pieces.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item6);
+                            double topEnd = WinMain.winMainThis.EtabsData.Pieces.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item4);
+                            double bottomEnd = WinMain.winMainThis.EtabsData.Pieces.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item6);
 
                             // When the flag is set, required areas come from the second result
                             // table, whose bottom value is in Item9 rather than Item6; this
                             // replaces the four values read above.
                             if (su_Val.Val)
                             {
-                                topStart = WinMain.winMainThis.EtabsData.dje_z4VWCTCBW7L7JERXB2TFY2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item4);
-                                bottomStart = WinMain.winMainThis.EtabsData.dje_z4VWCTCBW7L7JERXB2TFY2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item9);
-                                topEnd = WinMain.winMainThis.EtabsData.dje_z4VWCTCBW7L7JERXB2TFY2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item4);
-                                bottomEnd = WinMain.winMainThis.EtabsData.dje_z4VWCTCBW7L7JERXB2TFY2_ejd.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item9);
+                                topStart = WinMain.winMainThis.EtabsData.Ridges.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item4);
+                                bottomStart = WinMain.winMainThis.EtabsData.Ridges.Where(t => t.Item1 == df.Key && t.Item2 == minStation).Max(t => t.Item9);
+                                topEnd = WinMain.winMainThis.EtabsData.Ridges.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item4);
+                                bottomEnd = WinMain.winMainThis.EtabsData.Ridges.Where(t => t.Item1 == df.Key && t.Item2 == maxStation).Max(t => t.Item9);
                             }
 
                             // Bar slots: 0 = existing top count, 1 = its diameter, 2 = existing

@@ -84,14 +84,14 @@ internal sealed class RegionBuilder
 		Point3D[] array = null;
 		// With an outline, dimension regions are offset by 12, unioned and their points collected;
 		// without one, a default rectangle rotated by the default angle in degrees is used.
-		array = ((Outline != null) ? AnnotationToolCommand.UnionRegions(Outline.GetBodies().Where((CalcerInterop.BodySet x) => x.GetOwner() is Dimension || x.GetOwner() is LinearDimension).SelectMany((CalcerInterop.BodySet x) => x.GetRegions()).Select((Region x) => GeometryHelper.BuildRegion(x, 12.0, 12.0, true)), 0.01, false).SelectMany((Region x) => x.GetPointsForBb()).ToArray() : devDept.Eyeshot.Entities.Region.CreateRectangle(0.0, 0.0, defaultWidth, defaultHeight, defaultAngle * Math.PI / 180.0, true)
+		array = ((Outline != null) ? AnnotationToolCommand.UnionRegions(Outline.GetRegionSources().Where((CalcerInterop.BodySet x) => x.GetOwner() is Dimension || x.GetOwner() is LinearDimension).SelectMany((CalcerInterop.BodySet x) => x.GetRegions()).Select((Region x) => GeometryHelper.BuildRegion(x, 12.0, 12.0, true)), 0.01, false).SelectMany((Region x) => x.GetPointsForBb()).ToArray() : devDept.Eyeshot.Entities.Region.CreateRectangle(0.0, 0.0, defaultWidth, defaultHeight, defaultAngle * Math.PI / 180.0, true)
 			.GetPointsForBb());
 		Region region = AnnotationToolCommand.CreateRegion(array, 0.1, true, true, false);
 		if (Outline != null)
 		{
 			// The outline rotation is in degrees with 90 as the neutral value, so a rotation of 90
 			// leaves the region unrotated.
-			region.Rotate((Outline.GetRotation() - 90.0) * Math.PI / 180.0, Vector3D.AxisZ);
+			region.Rotate((Outline.GetRotationDegrees() - 90.0) * Math.PI / 180.0, Vector3D.AxisZ);
 		}
 		Point3D[] pointsForBb = region.GetPointsForBb();
 		if (Margins != null)

@@ -545,7 +545,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     if (dx == 0.35 && IsRigidKind(seismicElement.ToItemHandle().dje_zA63YNQGH5R4CQHA_ejd) || dx != 0.35)
                     {
                         Markers.Add((plan, seismicElement, StringDecoder.GetString(995011961), StringDecoder.GetString(994827259),
-                            StringDecoder.GetString(995011853), dy * regionsById[plan.pvn()].ful, new ScaledOperand(dy, null)));
+                            StringDecoder.GetString(995011853), dy * regionsById[plan.GetSection()].ful, new ScaledOperand(dy, null)));
                     }
                 }
             }

@@ -138,7 +138,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         // These checks are skipped when _points[3] is 1 or 2.
         if (PrilaFens.WinMain.winMainThis._points[3] != 1 && PrilaFens.WinMain.winMainThis._points[3] != 2)
         {
-            if (Layers.Any((FrameAnalysis b) => b.Spec.GetScene().GetObjects().Any(DelegateCache.Instance.IsHn8Item)))
+            if (Layers.Any((FrameAnalysis b) => b.Spec.GetOwnerNode().GetObjects().Any(DelegateCache.Instance.IsHn8Item)))
             {
                 IsSafe = false;
             }

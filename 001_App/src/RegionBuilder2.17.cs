@@ -54,7 +54,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		}
 		// Exact floating-point comparison: a start point only a rounding error off the lowest
 		// layer's elevation counts as not on the first level. This throws if Layers is empty.
-		return framePlanItem.IsHorizontal() && framePlanItem.GetStartPoint().Z == this.Layers.First().GetElevation();
+		return framePlanItem.IsBeam() && framePlanItem.GetStartPoint().Z == this.Layers.First().GetElevation();
 	}
 
 	private void BuildWallPolygons(FramePlanItem b)

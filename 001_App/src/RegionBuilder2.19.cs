@@ -513,12 +513,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         internal IEnumerable<Point3D[]> GetPolylines(FramePlanItem item)
         {
-            return item.GetPolylines();
+            return item.GetOutlines();
         }
 
         internal IEnumerable<Point3D[]> GetPolylineSegments(FramePlanItem item)
         {
-            return item.GetPolylines();
+            return item.GetOutlines();
         }
 
         internal IEnumerable<double> ToDoubles(ValueTuple<double, double, double, double, bool> tuple)

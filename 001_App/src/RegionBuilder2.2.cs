@@ -82,7 +82,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         System.Collections.Generic.List<devDept.Geometry.Segment3D> list = new System.Collections.Generic.List<devDept.Geometry.Segment3D>();
         foreach (FramePlanItem current in this.segments)
         {
-            list.Add(new devDept.Geometry.Segment3D(current.pvg(), current.pvh()));
+            list.Add(new devDept.Geometry.Segment3D(current.GetStartPoint(), current.GetEndPoint()));
         }
         foreach (DynamicValue current2 in this.closedLoops)
         {

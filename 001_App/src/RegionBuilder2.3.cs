@@ -9,7 +9,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
         // Each member's weighted points are first reduced to their stacked points, lowest per X,
         // Y, before being merged across all members here.
         var p = (from x in GetAllItemsWithChildren()
-                 where (x is DynamicValue n3 && n3.IsCapped() && n3.GetFinish().aqsa()) || (x is FramePlanItem n5 && n5.pvc())
+                 where (x is DynamicValue n3 && n3.IsCapped() && n3.GetFinish().aqsa()) || (x is FramePlanItem n5 && n5.IsColumn())
                  select x).SelectMany((StructuralMember da) => CollapseGroups(da.WeightedPoints)).ToArray();
 
         //(Item1, Item2 = 같은 평면좌표, Item3 = 높이좌표, Item4 = 원본 점객체, Item5 = 연결 부재객체)
@@ -74,8 +74,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
         HashSet<FramePlanItem> ProcessedNodes = new HashSet<FramePlanItem>();
         foreach (var a in segments)
         {
-            Point3D point1 = a.pvg();
-            Point3D point2 = a.pvh();
+            Point3D point1 = a.GetStartPoint();
+            Point3D point2 = a.GetEndPoint();
             ProcessedNodes.Add(a);
 
             // ProcessedNodes에 포함되지 않은 링크만 대상
@@ -84,8 +84,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
                 .ToArray()
             )
             {
-                Point3D b2 = b1.pvg();
-                Point3D point4 = b1.pvh();
+                Point3D b2 = b1.GetStartPoint();
+                Point3D point4 = b1.GetEndPoint();
                 // Both tolerance arguments are the fixed value 100, not b.
                 var overlapResult = ClipSegment(point1, point2, b2, point4, 100d, 100d);
                 if (overlapResult.Item1)

@@ -146,8 +146,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
                     double eip0 = angplan[y], eip3 = angplan[y + 1];
                     foreach (var quemove in framePlanItems) {
                         double pi1 = eip0, pi2 = eip3;
-                        var pi3 = quemove.pvg();
-                        var pi4 = quemove.pvh();
+                        var pi3 = quemove.GetStartPoint();
+                        var pi4 = quemove.GetEndPoint();
 
                         //now try intersecture
                         var c4 = quemove.StartPoint.GetIntersection(pi4, eip1, eip4);

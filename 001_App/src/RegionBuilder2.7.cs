@@ -275,7 +275,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         return StringDecoder.GetString(995002624) + index.ToString();
     }
 
-    internal object ApplyConversions(ICalcerHost host, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] conversions)
+    internal dynamic ApplyConversions(ICalcerHost host, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] conversions)
     {
         var key = new ArgsKey(host, conversions);
         object obj;
@@ -316,7 +316,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         matrixContext.vab = linearTransform;
         // The shared result list is replaced on every call, so results from an earlier run never
         // stay in it.
-        PrilaFens.WinMain.winMainThis.EtabsData.dje_zSSLYSU68XKVMW8XV4KY9YYJ36NLA_ejd = new List<(string, string, double, double, double, double, double, (double, double))>();
+        PrilaFens.WinMain.winMainThis.EtabsData.Sectors = new List<(string, string, double, double, double, double, double, (double, double))>();
         foreach (FrameElement frame in solvers.Where(DelegateCache.Instance.IsWrappedPlanar).ToArray())
         {
             var columnSolver = new ColumnSolver();
@@ -360,7 +360,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 vectorsByName[loadCombination.Key] = columns.Select(difference.SubtractColumn).ToArray();
             }
 
-            foreach (var column in PrilaFens.WinMain.winMainThis.EtabsData.dje_z8ZRD3FUZ7ZJJRBESKMYBS_ejd.Where(DelegateCache.Instance.HasAqpg))
+            foreach (var column in PrilaFens.WinMain.winMainThis.EtabsData.Braces.Where(DelegateCache.Instance.HasAqpg))
             {
                 var combined = new List<Vector<double>>();
                 foreach (var loadCase in column.Value.azfg)
@@ -405,14 +405,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 vectorsByName[column.Key] = combined.ToArray();
             }
 
-            foreach (var column in PrilaFens.WinMain.winMainThis.EtabsData.dje_z8ZRD3FUZ7ZJJRBESKMYBS_ejd.Where(DelegateCache.Instance.HasAqpgEntry))
+            foreach (var column in PrilaFens.WinMain.winMainThis.EtabsData.Braces.Where(DelegateCache.Instance.HasAqpgEntry))
             {
                 foreach (Vector<double> vector in vectorsByName[column.Key])
                 {
                     // Each vector gives two rows: the start station at x * length, and the end
                     // station at y * length. The start row negates components 0, 1, 2 and 5. The
                     // end row negates only component 10.
-                    PrilaFens.WinMain.winMainThis.EtabsData.dje_zSSLYSU68XKVMW8XV4KY9YYJ36NLA_ejd.Add(
+                    PrilaFens.WinMain.winMainThis.EtabsData.Sectors.Add(
                         (columnSolver.solver.solverSettings.GetPrimaryKey().awnr,
                         column.Key,
                         x * length,
@@ -421,7 +421,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         -vector[2],
                         vector[3],
                         (vector[4], -vector[5])));
-                    PrilaFens.WinMain.winMainThis.EtabsData.dje_zSSLYSU68XKVMW8XV4KY9YYJ36NLA_ejd.Add(
+                    PrilaFens.WinMain.winMainThis.EtabsData.Sectors.Add(
                         (columnSolver.solver.solverSettings.GetPrimaryKey().awnr,
                         column.Key,
                         y * length,

@@ -402,7 +402,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // ToArray fixes the result at the time of the first call. Stories added to
             // UIListStories later are not seen for that element, because the cache has no reset.
             this.storyPartCache[element] = this.GetSource().UIListStories
-            .Where(story => story.Owner == element)
+            .Where(story => story.GetOwnerNode() == element)
             .ToArray();
         }
 

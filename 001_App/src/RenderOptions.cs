@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Dialogs;
+using Interfaces.Database;
 
 /// <summary>
 /// A block of the calculation booklet (a chapter, a paragraph, a table, a page break...): the
@@ -14,7 +15,7 @@ using Dialogs;
 /// likewise for making a copy of a block and copying settings into it.
 /// </summary>
 [Serializable]
-internal class RenderOptions : BaseNode
+internal class RenderOptions : BaseNode, IBatchWriter
 {
     internal static readonly CalcerKey ShowTitleKey = CalcerKey.Framework(typeof(RenderOptions), "ShowTitle", typeof(bool));
     internal static readonly CalcerKey ShowTitleLiteral = ShowTitleKey;
@@ -99,6 +100,22 @@ internal class RenderOptions : BaseNode
     internal virtual double WriteReport(ReportBuilder builder, string prefix, bool applyPrefix, BuildContext context, RenderOptions parent = null, int level = 0)
     {
         return 0d;
+    }
+
+    /// <summary>The blocks inside this one, in order (none unless the block holds others).</summary>
+    internal new virtual IBatchWriter[] GetChildren()
+    {
+        return new IBatchWriter[0];
+    }
+
+    IBatchWriter[] IBatchWriter.GetChildren()
+    {
+        return GetChildren();
+    }
+
+    void IBatchWriter.Write(ReportBuilder builder, string prefix, bool applyPrefix, BuildContext context, int level)
+    {
+        Render(builder, prefix, applyPrefix, context, null, level);
     }
 
     /// <summary>Makes a new block of the same kind under the owner given (null when the kind makes none).</summary>

@@ -71,7 +71,7 @@ internal sealed class ReportTableBuilder : ReportExportBase
     {
         // The heading style is the title style enlarged by 3 points, centred and not bold; a
         // 12-point title gives 15-point headings.
-        BuildContext headingStyle = titleStyle.Derive(titleStyle.GetFontSize() + 3d, false, ParagraphAlignment.Center);
+        BuildContext headingStyle = titleStyle.CloneWith(titleStyle.GetFontSize() + 3d, false, ParagraphAlignment.Center);
         headingStyle.SetBold(false);
         Color headerColor = Color.DeepSkyBlue;
         Color highlightColor = Color.Yellow;

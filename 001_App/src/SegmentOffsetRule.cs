@@ -244,7 +244,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
             {
                 // Atan2 of the edge direction is converted to degrees so the line faces along the
                 // edge. An edge running in +Y gives 90.
-                startLine.SetRotation(Math.Atan2(startEdges[1].Item1.Y - startEdges[0].Item1.Y, startEdges[1].Item1.X - startEdges[0].Item1.X) * 180 / Math.PI);
+                startLine.SetRotationDegrees(Math.Atan2(startEdges[1].Item1.Y - startEdges[0].Item1.Y, startEdges[1].Item1.X - startEdges[0].Item1.X) * 180 / Math.PI);
                 // Each item is added to the model's element list and to the matching list on the
                 // profile, which records what was created for that profile.
                 model.Elements.Add(startLine);
@@ -262,7 +262,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
             FramePlanItem endLine = new FramePlanItem(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), null, lineStyle, model, StringDecoder.GetString(994619661), new Point3D(endX, endY, extendSecond ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(endX, endY, extendSecond ? lastCoords.Item3 : endEdges[0].Item1.Z), lineValue, lineValue, 0.5, profile);
             if (!endLine.IsDegenerate())
             {
-                endLine.SetRotation(Math.Atan2(endEdges[1].Item1.Y - endEdges[0].Item1.Y, endEdges[1].Item1.X - endEdges[0].Item1.X) * 180 / Math.PI);
+                endLine.SetRotationDegrees(Math.Atan2(endEdges[1].Item1.Y - endEdges[0].Item1.Y, endEdges[1].Item1.X - endEdges[0].Item1.X) * 180 / Math.PI);
                 profile.Lines.Add(endLine);
                 model.Elements.Add(endLine);
             }

@@ -298,7 +298,7 @@ internal sealed class SegmentProfile : StructuralMember
             if (start.Z == end.Z)
             {
                 var supports = from l in OwnerModel.Model.ulp()
-                               where l is FramePlanItem item && AnnotationToolCommand.agus(item.pvg().Z, start.Z, 1e-07) && AnnotationToolCommand.agus(item.pvh().Z, start.Z, 1e-07)
+                               where l is FramePlanItem item && AnnotationToolCommand.agus(item.GetStartPoint().Z, start.Z, 1e-07) && AnnotationToolCommand.agus(item.GetEndPoint().Z, start.Z, 1e-07)
                                select (l as FramePlanItem, SegmentProfile.ComputeIntersection(start, end, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                into plr
                                where plr.Item2.Item1
@@ -369,7 +369,7 @@ internal sealed class SegmentProfile : StructuralMember
                     top1 = top[0].Item1;
                     top2 = top[1].Item1;
                     var topSupports = from l in OwnerModel.Model.ulp()
-                                      where l is FramePlanItem k && AnnotationToolCommand.agus(k.pvg().Z, top1.Z, 1e-07) && AnnotationToolCommand.agus(k.pvh().Z, top1.Z, 1e-07)
+                                      where l is FramePlanItem k && AnnotationToolCommand.agus(k.GetStartPoint().Z, top1.Z, 1e-07) && AnnotationToolCommand.agus(k.GetEndPoint().Z, top1.Z, 1e-07)
                                       select (l as FramePlanItem, SegmentProfile.ComputeIntersection(top1, top2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                       into plr
                                       where plr.Item2.Item1

@@ -491,8 +491,8 @@ internal sealed class StairPolyScenario : ToolBase
                         // offset between the two kinds. Its first kind is always the one derived
                         // from the first point (m3), so the whole route shares a single base.
                         var ghp = m1.GetCount() - PointsOnPolyRoute[0].GetCount();
-                        var m = ghp + PointsOnPolyRoute[0].GetFirstKind().asde(m1.GetFirstKind());
-                        var m3 = PointsOnPolyRoute[0].GetFirstKind().asdf(PointsOnPolyRoute[0].GetCount());
+                        var m = ghp + PointsOnPolyRoute[0].GetFirstKind().GetDistanceTo(m1.GetFirstKind());
+                        var m3 = PointsOnPolyRoute[0].GetFirstKind().GetAncestor(PointsOnPolyRoute[0].GetCount());
                         if (m1.GetSecondKind() == null)
                         {
                             PointsOnPolyRoute.Add(new ProfileSpec(m1.GetWidth(), m1.GetHeight(), m3, PrilaFens.WinMain.CurrentLevel, m, m1.GetItems()));
@@ -538,7 +538,7 @@ internal sealed class StairPolyScenario : ToolBase
                         {
                             // Each shifted point takes the item list of the last picked point, so
                             // all points carry the same items in the later check.
-                            m.Add(new ProfileSpec(item.GetWidth(), item.GetHeight(), item.GetFirstKind().asdf(item.GetCount() + max), item.GetSecondKind(), item.GetCount() - max, PointsOnPolyRoute.Last().GetItems()));
+                            m.Add(new ProfileSpec(item.GetWidth(), item.GetHeight(), item.GetFirstKind().GetAncestor(item.GetCount() + max), item.GetSecondKind(), item.GetCount() - max, PointsOnPolyRoute.Last().GetItems()));
                         }
                         PointsOnPolyRoute = m;
                     }
@@ -647,7 +647,7 @@ internal sealed class StairPolyScenario : ToolBase
                     var last = PointsOnPolyRoute.Last();
                     if (last.GetItems().Contains(tu))
                     {
-                        foreach (var item in last.GetItems().Select(a => a.ascs()).Distinct())
+                        foreach (var item in last.GetItems().Select(a => a.GetOwnerNode()).Distinct())
                         {
                             var sp = item.aywf(stairParameters.SecLanding,
                                 stairParameters.SecRamp,
@@ -696,7 +696,7 @@ internal sealed class StairPolyScenario : ToolBase
                     {
                         if (tu != null)
                         {
-                            tu.ascs().aywf(stairParameters.SecLanding,
+                            tu.GetOwnerNode().aywf(stairParameters.SecLanding,
                          stairParameters.SecRamp,
                          stairParameters.CoverValue,
                          stairParameters.ExportCase.dje_zGR8WTH3SKNM9VSZ_ejd,

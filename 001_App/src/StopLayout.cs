@@ -295,16 +295,16 @@ internal sealed class StopLayout : ToolContext
             // that is about to be removed.
             foreach (var z in Drawing.ElementRules.ToArray())
             {
-                z.SetCalcerLiteral(StoryInfo.PreviousKey, false, null);
-                z.SetCalcerLiteral(StoryInfo.NextKey, false, null);
+                z.SetCalcerLiteral(StoryInfo.Previous, false, null);
+                z.SetCalcerLiteral(StoryInfo.Next, false, null);
             }
 
             // Labels are read and detached from every level not at the end before any removal. The
             // collected labels are then removed from Containers.
             foreach (var z in b.Where(i => !i.IsAtEnd()).ToArray())
             {
-                labels.Add((dynamic)z.GetValue(StoryInfo.LabelKey));
-                z.SetCalcerLiteral(StoryInfo.LabelKey, false, null);
+                labels.Add((dynamic)z.GetValue(StoryInfo.OwnerNode));
+                z.SetCalcerLiteral(StoryInfo.OwnerNode, false, null);
             }
 
             foreach (var z in labels)
@@ -325,13 +325,13 @@ internal sealed class StopLayout : ToolContext
                 // The remaining levels are renumbered 0..n-1 in their old index order and
                 // relinked. For surviving indices 0,2,5 the result is 0,1,2.
                 int i = 0; StoryInfo p = null;
-                foreach (var z in Drawing.ElementRules.OrderBy(s => s.GetIndex()).ToArray())
+                foreach (var z in Drawing.ElementRules.OrderBy(s => s.GetOrder()).ToArray())
                 {
-                    z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-                    z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+                    z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+                    z.SetCalcerLiteral(StoryInfo.Previous, false, p);
                     if (p != null)
                     {
-                        p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                        p.SetCalcerLiteral(StoryInfo.Next, false, z);
                     }
                     p = z;
                 }
@@ -345,8 +345,8 @@ internal sealed class StopLayout : ToolContext
         // Selected levels are processed from the highest index down. This way, a selected level
         // whose upper neighbour is also selected stays put, and a block of selected levels moves
         // as one.
-        var l = b.OrderBy(t => -t.GetIndex()).ToList();
-        var g = GetDrawing().ElementRules.Except(b).OrderBy(t => t.GetIndex()).ToList();
+        var l = b.OrderBy(t => -t.GetOrder()).ToList();
+        var g = GetDrawing().ElementRules.Except(b).OrderBy(t => t.GetOrder()).ToList();
         // Does nothing when nothing is selected or when every level is selected.
         if (l.Count == 0 || g.Count == 0) { return; }
 
@@ -355,7 +355,7 @@ internal sealed class StopLayout : ToolContext
             // A selected level moves up by one only when it is not already last and the slot above
             // it is not selected.
             if (l_.GetIndex() < GetDrawing().ElementRules.GetCount() - 1 && !l.Any(t => t.GetIndex() == l_.GetIndex() + 1))
-                l_.SetCalcerLiteral(StoryInfo.IndexKey, false, l_.GetIndex() + 1);
+                l_.SetCalcerLiteral(StoryInfo.Order, false, l_.GetIndex() + 1);
         }
 
         foreach (var g_ in g.ToArray())
@@ -364,17 +364,17 @@ internal sealed class StopLayout : ToolContext
             // selected level at 1 and others at 0,2,3, the selected one goes to 2 and the old 2
             // goes to 1.
             while (l.Any(t => t.GetIndex() == g_.GetIndex()))
-                g_.SetCalcerLiteral(StoryInfo.IndexKey, false, g_.GetIndex() - 1);
+                g_.SetCalcerLiteral(StoryInfo.Order, false, g_.GetIndex() - 1);
         }
 
         int i = 0; StoryInfo p = null;
-        foreach (var z in Drawing.ElementRules.OrderBy(t => t.GetIndex()).ToArray())
+        foreach (var z in Drawing.ElementRules.OrderBy(t => t.GetOrder()).ToArray())
         {
-            z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-            z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+            z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+            z.SetCalcerLiteral(StoryInfo.Previous, false, p);
             if (p != null)
             {
-                p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
         }
@@ -384,31 +384,31 @@ internal sealed class StopLayout : ToolContext
     {
         // This is the mirror of LinkStopsBothWays. Selected levels go down by one unless they are
         // at 0 or the slot below is selected, and unselected levels step up out of their way.
-        var l = b.OrderBy(t => t.GetIndex()).ToList();
-        var g = GetDrawing().ElementRules.Except(b).OrderBy(t => -t.GetIndex()).ToList();
+        var l = b.OrderBy(t => t.GetOrder()).ToList();
+        var g = GetDrawing().ElementRules.Except(b).OrderBy(t => -t.GetOrder()).ToList();
         if (l.Count == 0 || g.Count == 0) { return; }
 
         foreach (var l_ in l.ToArray())
         {
             if (l_.GetIndex() > 0 && !l.Any(t => t.GetIndex() == l_.GetIndex() - 1))
-                l_.SetCalcerLiteral(StoryInfo.IndexKey, false, l_.GetIndex() - 1);
+                l_.SetCalcerLiteral(StoryInfo.Order, false, l_.GetIndex() - 1);
         }
 
         foreach (var g_ in g.ToArray())
         {
             while (l.Any(t => t.GetIndex() == g_.GetIndex()))
-                g_.SetCalcerLiteral(StoryInfo.IndexKey, false, g_.GetIndex() + 1);
+                g_.SetCalcerLiteral(StoryInfo.Order, false, g_.GetIndex() + 1);
         }
 
         // Collapses any gaps or duplicates left by the shifts into a contiguous 0..n-1 chain.
         int i = 0; StoryInfo p = null;
-        foreach (var z in Drawing.ElementRules.OrderBy(t => t.GetIndex()).ToArray())
+        foreach (var z in Drawing.ElementRules.OrderBy(t => t.GetOrder()).ToArray())
         {
-            z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-            z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+            z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+            z.SetCalcerLiteral(StoryInfo.Previous, false, p);
             if (p != null)
             {
-                p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
         }
@@ -425,24 +425,24 @@ internal sealed class StopLayout : ToolContext
 
         // Non-annotation objects are copied first and annotations second. Annotations are
         // de-duplicated so that a shared one is copied only once.
-        foreach (var z in b.GetObjects().Where(t => t != null && !(t is Annotation)))
+        foreach (var z in b.GetDescendantItems().Where(t => t != null && !(t is Annotation)))
         {
-            z.CopyTo(0d, 0d, i.GetGeometry());
+            z.CopyTo(0d, 0d, i.GetOwnerNode());
         }
 
-        foreach (var z in b.GetObjects().Where(t => t is Annotation).Distinct())
+        foreach (var z in b.GetDescendantItems().Where(t => t is Annotation).Distinct())
         {
-            z.CopyTo(0d, 0d, i.GetGeometry());
+            z.CopyTo(0d, 0d, i.GetOwnerNode());
         }
 
         // Coordinate points are read back as X/Y/Z values and appended as new points, rather than
         // being shared with the source geometry.
-        foreach (CoordinateItem z in b.GetGeometry().GetItems().Where(t => t is CoordinateItem).Distinct())
+        foreach (CoordinateItem z in b.GetOwnerNode().GetItems().Where(t => t is CoordinateItem).Distinct())
         {
             double x = PrilaFens.WinMain.MBuilding.ReadValue(z, new CalcerKey[] { CoordinateItem.XKey });
             double y = PrilaFens.WinMain.MBuilding.ReadValue(z, new CalcerKey[] { CoordinateItem.YKey });
             double h = PrilaFens.WinMain.MBuilding.ReadValue(z, new CalcerKey[] { CoordinateItem.ZKey });
-            i.GetGeometry().AppendPoint(x, y, h);
+            i.GetOwnerNode().AppendPoint(x, y, h);
         }
     }
 
@@ -455,22 +455,22 @@ internal sealed class StopLayout : ToolContext
         // Unlike AddStopLabels, the copy is placed directly after the source level.
         i = InsertStopBetween(l, b);
 
-        foreach (var z in b.GetObjects().Where(t => t != null && !(t is Annotation)))
+        foreach (var z in b.GetDescendantItems().Where(t => t != null && !(t is Annotation)))
         {
-            z.CopyTo(0d, 0d, i.GetGeometry());
+            z.CopyTo(0d, 0d, i.GetOwnerNode());
         }
 
-        foreach (var z in b.GetObjects().Where(t => t is Annotation).Distinct())
+        foreach (var z in b.GetDescendantItems().Where(t => t is Annotation).Distinct())
         {
-            z.CopyTo(0d, 0d, i.GetGeometry());
+            z.CopyTo(0d, 0d, i.GetOwnerNode());
         }
 
-        foreach (CoordinateItem z in b.GetGeometry().GetItems().Where(t => t is CoordinateItem).Distinct())
+        foreach (CoordinateItem z in b.GetOwnerNode().GetItems().Where(t => t is CoordinateItem).Distinct())
         {
             double x = PrilaFens.WinMain.MBuilding.ReadValue(z, new CalcerKey[] { CoordinateItem.XKey });
             double y = PrilaFens.WinMain.MBuilding.ReadValue(z, new CalcerKey[] { CoordinateItem.YKey });
             double h = PrilaFens.WinMain.MBuilding.ReadValue(z, new CalcerKey[] { CoordinateItem.ZKey });
-            i.GetGeometry().AppendPoint(x, y, h);
+            i.GetOwnerNode().AppendPoint(x, y, h);
         }
     }
     internal void AddStopAtEnd(StoryInfo b)
@@ -520,12 +520,12 @@ internal sealed class StopLayout : ToolContext
     {
         // Only levels whose geometry object is shared with another level get a new label. Levels
         // with their own geometry are left unchanged.
-        foreach (var z in b.Where(t => Drawing.ElementRules.Any(o => (object)t != o && (object)t.GetGeometry() == o.GetGeometry())))
+        foreach (var z in b.Where(t => Drawing.ElementRules.Any(o => (object)t != o && (object)t.GetOwnerNode() == o.GetOwnerNode())))
         {
             // The label is named uniquely within Containers, starting from the geometry's name.
             BuildingElement i = CreateLabel(AnnotationToolCommand.GetUniqueName(Drawing.Containers, z.GetGeometry().GetName(), 1, false, true, string.Empty));
             CopyPlacementTool.MoveObjects(z.GetObjects(), 0d, 0d);
-            z.SetCalcerLiteral(StoryInfo.LabelKey, false, i);
+            z.SetCalcerLiteral(StoryInfo.OwnerNode, false, i);
         }
     }
 
@@ -546,8 +546,8 @@ internal sealed class StopLayout : ToolContext
 
         // Levels at or below e's index come before the new level, and the rest come after it. For
         // indices 0,1,2 with e at 1, the order becomes 0,1,new,2, renumbered as 0,1,2,3.
-        var d = Drawing.ElementRules.Where(t => t.GetIndex() <= e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetIndex() > e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
 
         StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e, c);
 
@@ -559,11 +559,11 @@ internal sealed class StopLayout : ToolContext
         int i = 0; StoryInfo p = null;
         foreach (var z in x)
         {
-            z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-            z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+            z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+            z.SetCalcerLiteral(StoryInfo.Previous, false, p);
             if (p != null)
             {
-                p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
         }
@@ -585,8 +585,8 @@ internal sealed class StopLayout : ToolContext
         // Here e itself goes after the new level, so the new level takes e's index and e and
         // everything above it shift up by one. For indices 0,1,2 with e at 1, the order becomes
         // 0,new,1,2.
-        var d = Drawing.ElementRules.Where(t => t.GetIndex() < e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetIndex() >= e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
 
         StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e, (object)null);
 
@@ -595,11 +595,11 @@ internal sealed class StopLayout : ToolContext
         int i = 0; StoryInfo p = null;
         foreach (var z in x)
         {
-            z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-            z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+            z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+            z.SetCalcerLiteral(StoryInfo.Previous, false, p);
             if (p != null)
             {
-                p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
         }
@@ -620,21 +620,21 @@ internal sealed class StopLayout : ToolContext
 
         // Same split as CreateStopBefore, so the new level lands just after e. It is built from
         // e.GetBase() rather than from e.
-        var d = Drawing.ElementRules.Where(t => t.GetIndex() <= e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetIndex() > e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
 
-        StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetBase(), (object)null, (EntityCollection)null);
+        StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetAmount(), (object)null, (EntityCollection)null);
 
         var x = d.Concat(new[] { s }).Concat(aa);
 
         int i = 0; StoryInfo p = null;
         foreach (var z in x)
         {
-            z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-            z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+            z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+            z.SetCalcerLiteral(StoryInfo.Previous, false, p);
             if (p != null)
             {
-                p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
         }
@@ -655,21 +655,21 @@ internal sealed class StopLayout : ToolContext
 
         // Strict less-than puts e after the new level, so the new level takes e's position. It is
         // built from e.GetBase().
-        var d = Drawing.ElementRules.Where(t => t.GetIndex() < e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetIndex() >= e.GetIndex()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
 
-        StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetBase(), (object)null, (EntityCollection)null);
+        StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetAmount(), (object)null, (EntityCollection)null);
 
         var x = d.Concat(new[] { s }).Concat(aa);
 
         int i = 0; StoryInfo p = null;
         foreach (var z in x)
         {
-            z.SetCalcerLiteral(StoryInfo.IndexKey, false, i++);
-            z.SetCalcerLiteral(StoryInfo.PreviousKey, false, p);
+            z.SetCalcerLiteral(StoryInfo.Order, false, i++);
+            z.SetCalcerLiteral(StoryInfo.Previous, false, p);
             if (p != null)
             {
-                p.SetCalcerLiteral(StoryInfo.NextKey, false, z);
+                p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
         }

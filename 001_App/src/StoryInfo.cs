@@ -5,7 +5,7 @@ using System.Collections;
 using System.Windows;
 
 [Serializable()]
-internal sealed class StoryInfo: CalcerBase {
+internal sealed partial class StoryInfo: CalcerBase {
 
     #region Constructors
 

@@ -229,11 +229,11 @@ internal sealed class StripPolyDesignTool : ToolBase
                         // count 2 and this pick has count 5, that gives 3. With a first-kind
                         // offset of 4, the stored count is 7.
                         int logagsh = Sel.GetCount() - PointTwoDAddedList[0].GetCount();
-                        int blewinput = logagsh + PointTwoDAddedList[0].GetFirstKind().GetOffsetTo(Sel.GetFirstKind());
+                        int blewinput = logagsh + PointTwoDAddedList[0].GetFirstKind().GetDistanceTo(Sel.GetFirstKind());
 
                         // Every later point shares one base story, which is the first point's
                         // first kind shifted by the first point's count.
-                        StoryInfo fORAREA = PointTwoDAddedList[0].GetFirstKind().GetShifted(PointTwoDAddedList[0].GetCount());
+                        StoryInfo fORAREA = PointTwoDAddedList[0].GetFirstKind().GetAncestor(PointTwoDAddedList[0].GetCount());
                         if (Sel.GetSecondKind() == null)
                         {
                             PointTwoDAddedList.Add(new ProfileSpec(Sel.GetWidth(), Sel.GetHeight(), fORAREA, PrilaFens.WinMain.CurrentLevel, blewinput, Sel.GetItems()));
@@ -259,7 +259,7 @@ internal sealed class StripPolyDesignTool : ToolBase
                     try
                     {
                         // This is the same base story used for the rebased points.
-                        StoryInfo regionscheck = PointTwoDAddedList[0].GetFirstKind().GetShifted(PointTwoDAddedList[0].GetCount());
+                        StoryInfo regionscheck = PointTwoDAddedList[0].GetFirstKind().GetAncestor(PointTwoDAddedList[0].GetCount());
                         // If the last pick's items include the base story, the strip is built once
                         // on each distinct owner of those items. Otherwise it is built only on the
                         // base story's owner.

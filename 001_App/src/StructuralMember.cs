@@ -35,7 +35,7 @@ internal class StructuralMember : ChangeNotifyingCalcerWrapper, BuildContext2
 
     internal string Label = string.Empty;
 
-    internal StructuralMember (AnnotationToolCommand command, ICalcerHost host, FrameAnalysis model, SceneObject primaryKey, SceneObject secondaryKey, string label, StructuralMember parent = null) : base (command, host, new ValuePair (new EmptyDataSource (new ICalcerHost[] { host, model.GetSpec ().GetCalcerHost () }), secondaryKey == null ? primaryKey : secondaryKey))
+    internal StructuralMember (AnnotationToolCommand command, ICalcerHost host, FrameAnalysis model, SceneObject primaryKey, SceneObject secondaryKey, string label, StructuralMember parent = null) : base (command, host, new ValuePair (new EmptyDataSource (new ICalcerHost[] { host, model.GetSpec ().GetDetailCalcer () }), secondaryKey == null ? primaryKey : secondaryKey))
     {
         // Each construction draws a fresh id from the model, so building a member just to inspect
         // it still consumes an id.

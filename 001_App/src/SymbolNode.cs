@@ -33,7 +33,7 @@ internal sealed class SymbolNode : NodeBase {
         }
 
         if (target is NodeMerger merger) {
-            var match = ItemSource.GetVertices(builder).Where(vertex => vertex.tgw() == merger).FirstOrDefault();
+            var match = ItemSource.GetVertices(builder).Where(vertex => vertex.SourceObject == merger).FirstOrDefault();
             if (match != null && match.tgi != null) {
                 return new object[] { match.tgi };
             }

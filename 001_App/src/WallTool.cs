@@ -344,7 +344,7 @@ internal sealed class WallTool : ToolBase
                     {
                         // Set bottom floor level of Wall.
                         int floorBasis = endWPT.GetCount() - startWPT.Value.GetCount()
-                                         + startWPT.Value.GetFirstKind().GetLevelDifference(endWPT.GetFirstKind());
+                                         + startWPT.Value.GetFirstKind().GetDistanceTo(endWPT.GetFirstKind());
                         double dy = endWPT.GetHeight() - startWPT.Value.GetHeight();
                         double dx = endWPT.GetWidth() - startWPT.Value.GetWidth();
 
@@ -370,12 +370,12 @@ internal sealed class WallTool : ToolBase
                             // The story under the start point, taken at the start point's count,
                             // decides between placing on every distinct element of the end point's
                             // items or on that single story only.
-                            var dogo_this_new_startPointWP = startWPT.Value.GetFirstKind().GetStoryAt(startWPT.Value.GetCount());
+                            var dogo_this_new_startPointWP = startWPT.Value.GetFirstKind().GetAncestor(startWPT.Value.GetCount());
                             if ((endWPT.GetItems() != null) && (endWPT.GetItems().Contains(dogo_this_new_startPointWP)))
                             {
                                 //Underneath Modelize of endWPT
                                 foreach (var levelWP in endWPT.GetItems().Select(
-                                    (cUMPjR) => { return cUMPjR.GetElement(); }).Distinct())
+                                    (cUMPjR) => { return cUMPjR.GetOwnerNode(); }).Distinct())
                                 {
                                     // Make segment shearwall.
                                     var basementWallLevel = wallSetup.Level2 == null ? PrilaFens.WinMain.CurrentLevel : wallSetup.Level2;
@@ -420,14 +420,14 @@ internal sealed class WallTool : ToolBase
                             // Non-negative floorBasis: the end point's story, at the end point's
                             // count, is the reference, and every item of the end point gets a
                             // segment when that story is among them.
-                            var dogo_this_WP = endWPT.GetFirstKind().GetStoryAt(endWPT.GetCount());
+                            var dogo_this_WP = endWPT.GetFirstKind().GetAncestor(endWPT.GetCount());
                             if ((endWPT.GetItems() != null) && (endWPT.GetItems().Contains(dogo_this_WP)))
                             {
                                 //Upper Modelize of StartWPT
                                 foreach (var levelWP in endWPT.GetItems())
                                 {
                                     // Make segment shearwall.
-                                    levelWP.GetElement().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
+                                    levelWP.GetOwnerNode().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
                                                       startWPT.Value.GetWidth() + dX, startWPT.Value.GetHeight() + dY, startWPT.Value.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, -floorBasis,
                                                       endWPT.GetWidth() + dX, endWPT.GetHeight() + dY, endWPT.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0,
                                                       endLvl, zero2ndwptFloorNum,

@@ -387,8 +387,8 @@ internal sealed class WallDrawingTool : ToolBase
                         // The offset is expressed relative to the first point's story. For
                         // example, with a first count of 2, a new count of 5 and a story
                         // difference of 1 from asde, the offset is 5 - 2 + 1 = 4.
-                        int offset = LineMessage.GetCount() - this.LinesList[0].GetCount() + this.LinesList[0].GetFirstKind().asde(LineMessage.GetFirstKind());
-                        StoryInfo baseStory = this.LinesList[0].GetFirstKind().asdf(this.LinesList[0].GetCount());
+                        int offset = LineMessage.GetCount() - this.LinesList[0].GetCount() + this.LinesList[0].GetFirstKind().GetDistanceTo(LineMessage.GetFirstKind());
+                        StoryInfo baseStory = this.LinesList[0].GetFirstKind().GetAncestor(this.LinesList[0].GetCount());
 
                         if (LineMessage.GetSecondKind() == null)
                         {
@@ -431,7 +431,7 @@ internal sealed class WallDrawingTool : ToolBase
                                 list.Add(new ProfileSpec(
                                     item.GetWidth(),
                                     item.GetHeight(),
-                                    item.GetFirstKind().asdf(item.GetCount() + maxCount),
+                                    item.GetFirstKind().GetAncestor(item.GetCount() + maxCount),
                                     item.GetSecondKind(),
                                     item.GetCount() - maxCount,
                                     this.LinesList.Last().GetItems()));
@@ -467,7 +467,7 @@ internal sealed class WallDrawingTool : ToolBase
                                 // batch.
                                 FrameAnalysis hostElement = PrilaFens.WinMain.MBuilding.ujj().Where(dgt => dgt.Spec == story).FirstOrDefault();
 
-                                (NodeMerger Merger, Segment2D Segment)[] segments = hostElement.GetSpec().ascs().aywz()
+                                (NodeMerger Merger, Segment2D Segment)[] segments = hostElement.GetSpec().GetOwnerNode().aywz()
                                     .Where(o => o is NodeMerger merger && merger.HasSameKey())
                                     .Cast<NodeMerger>()
                                     .Select(merger => (Merger: merger, Segment: new Segment2D(
@@ -514,7 +514,7 @@ internal sealed class WallDrawingTool : ToolBase
                                         BuildingLevel bottomLevel = this.WallSpec.Level == null ? wallLevel : this.WallSpec.Level;
                                         BuildingLevel topLevel = this.WallSpec.Level == null ? wallLevel : this.WallSpec.Level;
 
-                                        hostElement.GetSpec().ascs().aywm(
+                                        hostElement.GetSpec().GetOwnerNode().aywm(
                                             this.WallSpec.tfo,
                                             this.WallSpec.WallCover,
                                             edge.Item3.GetX(),

@@ -218,7 +218,7 @@ internal sealed class DimensionOffsetTool : ToolBase
                     // selected.
                     if (spec.GetItems() != null && System.Linq.Enumerable.Contains(spec.GetItems(), spec.GetFirstKind()))
                     {
-                        global::System.Collections.Generic.IEnumerable<global::BuildingElement> enumerable = System.Linq.Enumerable.Select(spec.GetItems(), (global::StoryInfo b) => b.ascs());
+                        global::System.Collections.Generic.IEnumerable<global::BuildingElement> enumerable = System.Linq.Enumerable.Select(spec.GetItems(), (global::StoryInfo b) => b.GetOwnerNode());
                         // Several stories can map to the same BuildingElement, and Distinct keeps
                         // one aywr call per element so none is annotated twice at the same spot.
                         foreach (global::BuildingElement element in System.Linq.Enumerable.Distinct(enumerable))
@@ -230,7 +230,7 @@ internal sealed class DimensionOffsetTool : ToolBase
                     }
                     else
                     {
-                        spec.GetFirstKind().ascs().aywr(spec.GetWidth() + this.offsetX.ValueDouble, spec.GetHeight() + this.offsetY.ValueDouble, this.elevation.ValueDouble);
+                        spec.GetFirstKind().GetOwnerNode().aywr(spec.GetWidth() + this.offsetX.ValueDouble, spec.GetHeight() + this.offsetY.ValueDouble, this.elevation.ValueDouble);
                     }
                     state.SetEnabled(true);
                     // Dropping the cached items after a placement makes GetItems rebuild the

@@ -155,6 +155,46 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
 
     internal bool ajco(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => IsSameGeometry(other);
 
+    /// <summary>The plan X of the point as the analysis placed it (its node state), or its own X.</summary>
+    internal double GetX(FrameAnalysis analysis, bool reshaped)
+    {
+        return analysis != null && analysis.GetNodeStates().TryGetValue(this, out SpatialPoint state) && state != null ? state.X : GetX();
+    }
+
+    /// <summary>The plan Y of the point as the analysis placed it (its node state), or its own Y.</summary>
+    internal double GetY(FrameAnalysis analysis, bool reshaped)
+    {
+        return analysis != null && analysis.GetNodeStates().TryGetValue(this, out SpatialPoint state) && state != null ? state.Y : GetY();
+    }
+
+    internal double ajcd(FrameAnalysis analysis, bool reshaped) => GetX(analysis, reshaped);
+
+    internal double ajcf(FrameAnalysis analysis, bool reshaped) => GetY(analysis, reshaped);
+
+    internal double ComputeOffsetX(FrameAnalysis analysis, bool reshaped) => GetX(analysis, reshaped);
+
+    internal double ComputeOffsetY(FrameAnalysis analysis, bool reshaped) => GetY(analysis, reshaped);
+
+    internal int GetIndex() => GetCachedLevel();
+
+    /// <summary>Moves the point in plan, keeping its level (the storey given is the one it is moved in).</summary>
+    internal void MoveTo(object story, double x, double y)
+    {
+        SetPosition(null, x, y);
+    }
+
+    internal void SetXY(object story, double x, double y) => MoveTo(story, x, y);
+
+    internal void ajcj(object story, double x, double y) => MoveTo(story, x, y);
+
+    internal bool IsSameAs(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => IsSameGeometry(other);
+
+    /// <summary>A point belongs to its element and goes with it: it is never deleted on its own.</summary>
+    internal bool Delete()
+    {
+        return false;
+    }
+
     /// <summary>The point as the entry other elements are built from.</summary>
     internal WeightedEntry ToEntry()
     {

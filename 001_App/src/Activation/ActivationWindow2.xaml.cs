@@ -124,7 +124,7 @@ namespace Activation
             {
                 // The identifier is kept encrypted in the field and decrypted with the same key
                 // wherever it is used.
-                MotherBoardID = TextCipher.aeih(MotherBoardID, "rC6Wl5yuleVfTbHeqcnt");
+                MotherBoardID = App.Views.BrushProvider.Encrypt(MotherBoardID, "rC6Wl5yuleVfTbHeqcnt");
             }
 
             #endregion
@@ -159,7 +159,7 @@ namespace Activation
                 return;
             }
 
-            string machineId = TextCipher.aeii(MotherBoardID, "rC6Wl5yuleVfTbHeqcnt");
+            string machineId = App.Views.BrushProvider.Decrypt(MotherBoardID, "rC6Wl5yuleVfTbHeqcnt");
             string registeredName = NameBox.Text;
             string registeredemail = CodeBox.Text;
             string license = SerialBox.Text;
@@ -169,7 +169,7 @@ namespace Activation
                 registeredName = Strings.dhu(763010701);
             }
 
-            uint CheckSum = CodeCalculator.taa(CodeCalculator.szy(machineId));
+            uint CheckSum = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(machineId));
 
             string filteredEmail = new string(registeredemail.ToArray().Where(c => (Char.IsNumber(c))).ToArray());
             // The first digit is skipped. The digits "01234567890" give licenseNr1 = 12345 and
@@ -186,17 +186,17 @@ namespace Activation
 
             // Only letters and digits of the entered key are decoded, so dashes and mask
             // characters are ignored.
-            BigInteger bytePassword = CodeCalculator.taj(new string(InputBox.Text.ToArray().Where(c => (Char.IsLetter(c) || Char.IsNumber(c))).ToArray()));
+            BigInteger bytePassword = BigNumberCodec.DecodeBase32Alternate(new string(InputBox.Text.ToArray().Where(c => (Char.IsLetter(c) || Char.IsNumber(c))).ToArray()));
 
             // Splits the decoded key into ten decimal fields with the same widths as the request
             // layout, so each index lines up with a request field: 9 is the checksum, 8 and 7 are
             // the two password parts, 5 and 4 the two licence numbers, and 1 must be 1.
-            uint[] AcceptedKeys = CodeCalculator.tab(bytePassword, new int[] { 2, 1, 1, 2, 5, 5, 2, 5, 5, 8 });
+            uint[] AcceptedKeys = BigNumberCodec.SplitIntoGroups(bytePassword, new int[] { 2, 1, 1, 2, 5, 5, 2, 5, 5, 8 });
 
             // Every field must match what this machine and these entries would produce, and field
             // 0 must equal the second part of field 9 split into widths 6 and 2. Any mismatch
             // stores nothing, but the dialog still counts as confirmed.
-            if (CodeCalculator.tab((BigInteger)AcceptedKeys[9], new int[] { 6, 2 })[1] == AcceptedKeys[0]
+            if (BigNumberCodec.SplitIntoGroups((BigInteger)AcceptedKeys[9], new int[] { 6, 2 })[1] == AcceptedKeys[0]
                 && AcceptedKeys[1] == 1
                 && AcceptedKeys[4] == licenseNr2
                 && AcceptedKeys[5] == licenseNr1
@@ -209,14 +209,14 @@ namespace Activation
                     byte[] buffer;
                     // With the protection module, the name and key go into its extra data and
                     // nothing is written to disk.
-                    FileStore.jfl(out buffer, (registeredName, bytePassword), 1, 1, 1, 1);
+                    Serializer.SerializeToBytes(out buffer, (registeredName, bytePassword), 1, 1, 1, 1);
                     PrilaFens.WinMain.ARM1.SetARMExtraData(buffer, buffer.Length);
                     return;
                 }
 
                 // Otherwise the name and key are stored encrypted in a file under the common
                 // application data folder, shared by all users.
-                FileStore.jfk(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Strings.dhu(763010837), (TextCipher.aeih(registeredName, Strings.dhu(763010735)), TextCipher.aeih(bytePassword.ToString(), Strings.dhu(763010772))), 1, 1, 1, 1);
+                Serializer.SerializeToFile(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Strings.dhu(763010837), (App.Views.BrushProvider.Encrypt(registeredName, Strings.dhu(763010735)), App.Views.BrushProvider.Encrypt(bytePassword.ToString(), Strings.dhu(763010772))), 1, 1, 1, 1);
             }
         }
 
@@ -264,7 +264,7 @@ namespace Activation
                 return;
             }
 
-            string machineId = TextCipher.aeii(MotherBoardID, "rC6Wl5yuleVfTbHeqcnt");
+            string machineId = App.Views.BrushProvider.Decrypt(MotherBoardID, "rC6Wl5yuleVfTbHeqcnt");
             string filteredEmail = new string(registeredemail.ToArray().Where(c => (Char.IsNumber(c))).ToArray());
             string filteredTextLicense = new string(license.ToArray().Where(c => (Char.IsNumber(c))).ToArray());
             string filteredTextPassword = new string(InputBox.Text.ToArray().Where(c => (Char.IsNumber(c) || Char.IsLetter(c))).ToArray());
@@ -306,7 +306,7 @@ namespace Activation
 
             uint CheckSum = 0;
 
-            CheckSum = CodeCalculator.taa(CodeCalculator.szy(machineId));
+            CheckSum = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(machineId));
 
             uint licenseNr1 = System.Convert.ToUInt32(filteredEmail.Substring(1, 5));
             uint licenseNr2 = System.Convert.ToUInt32(filteredEmail.Substring(6, 5));
@@ -341,7 +341,7 @@ namespace Activation
             // Field widths add up to 36 digits (2+1+1+2+5+5+2+5+5+8). The packed number is
             // rendered as a 24-character code, the same length the input box must reach before OK
             // is enabled.
-            string requestCode = CodeCalculator.tag(CodeCalculator.tac(new (uint, int)[]
+            string requestCode = BigNumberCodec.EncodeBase32Alternate(BigNumberCodec.JoinGroups(new (uint, int)[]
             {
                 (tick8, 2),
                 (reserved, 1),

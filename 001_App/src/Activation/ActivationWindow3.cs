@@ -97,7 +97,7 @@ namespace Activation
             // The identifier is kept only in encoded form; UpdateResult and Confirm decode it with
             // the same key string.
             if (this.machineId != string.Empty) {
-                this.machineId = TextCipher.aeih(
+                this.machineId = App.Views.BrushProvider.Encrypt(
                     this.machineId, Strings.dhu(763010690));
             }
             this.UpdateResult();
@@ -114,7 +114,7 @@ namespace Activation
             if (this.machineId == string.Empty) {
                 return;
             }
-            string machineCode = TextCipher.aeii(
+            string machineCode = App.Views.BrushProvider.Decrypt(
                 this.machineId, Strings.dhu(763010690));
 
             string userName = this.NameBox.Text;
@@ -124,7 +124,7 @@ namespace Activation
                 userName = Strings.dhu(763010701);
             }
 
-            uint machineHash = CodeCalculator.taa(CodeCalculator.szy(machineCode));
+            uint machineHash = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(machineCode));
 
             string serialDigits = new string(serial.Where(_ => char.IsNumber(
                 _)).ToArray());
@@ -134,28 +134,28 @@ namespace Activation
             uint serialPart1 = System.Convert.ToUInt32(serialDigits.Substring(1, 5));
             uint serialPart2 = System.Convert.ToUInt32(serialDigits.Substring(6, 5));
 
-            System.Numerics.BigInteger key = CodeCalculator.tai(new string(this.KeyBox.Text.Where(
+            System.Numerics.BigInteger key = BigNumberCodec.DecodeBase32Primary(new string(this.KeyBox.Text.Where(
                 _ => char.IsLetter(_) || char.IsNumber(_)).ToArray()));
 
             // Splits the key into 15 fields whose widths mirror the request-code layout in
             // UpdateResult, so both lists must change together.
-            uint[] fields = CodeCalculator.tab(key, new int[] { 2, 1, 1, 2, 2, 2, 2, 1, 1, 1, 1, 2, 5, 5, 8 });
+            uint[] fields = BigNumberCodec.SplitIntoGroups(key, new int[] { 2, 1, 1, 2, 2, 2, 2, 1, 1, 1, 1, 2, 5, 5, 8 });
 
             // The key is valid only if its upper six bits of field 14 equal field 0, field 1 is 1,
             // fields 12 and 13 match the serial halves and field 14 matches the machine hash;
             // otherwise nothing is stored.
-            if (CodeCalculator.tab(fields[14], new int[] { 6, 2 })[1] == fields[0] && fields[1] == 1 &&
+            if (BigNumberCodec.SplitIntoGroups(fields[14], new int[] { 6, 2 })[1] == fields[0] && fields[1] == 1 &&
                 fields[12] == serialPart1 && fields[13] == serialPart2 && fields[14] == machineHash) {
                 if (this.ArmMode == true) {
                     byte[] data;
-                    FileStore.jfl(out data, (userName, key), 1, 1, 1, 1);
+                    Serializer.SerializeToBytes(out data, (userName, key), 1, 1, 1, 1);
                     PrilaFens.WinMain.ARM1.SetARMExtraData(data, data.Length);
                 } else {
-                    FileStore.jfk(System.Environment.GetFolderPath(
+                    Serializer.SerializeToFile(System.Environment.GetFolderPath(
                         System.Environment.SpecialFolder.CommonApplicationData) +
                         Strings.dhu(763010751),
-                        (TextCipher.aeih(userName, Strings.dhu(763010735)),
-                        TextCipher.aeih(key.ToString(),
+                        (App.Views.BrushProvider.Encrypt(userName, Strings.dhu(763010735)),
+                        App.Views.BrushProvider.Encrypt(key.ToString(),
                         Strings.dhu(763010772))), 1, 1, 1, 1);
                 }
             }
@@ -185,7 +185,7 @@ namespace Activation
                 return;
             }
 
-            string machineCode = TextCipher.aeii(
+            string machineCode = App.Views.BrushProvider.Decrypt(
                 this.machineId, Strings.dhu(763010690));
 
             string serialDigits = new string(this.SerialBox.Text.Where(
@@ -214,7 +214,7 @@ namespace Activation
                 .ToString());
 
             uint machineHash = 0;
-            machineHash = CodeCalculator.taa(CodeCalculator.szy(machineCode));
+            machineHash = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(machineCode));
             uint serialPart1 = System.Convert.ToUInt32(serialDigits.Substring(1, 5));
             uint serialPart2 = System.Convert.ToUInt32(serialDigits.Substring(6, 5));
             // Entries 0, 2 to 6, 8, 9 and 11 of parts must hold values convertible to uint at run
@@ -239,7 +239,7 @@ namespace Activation
             uint part11 = (uint)(dynamic)this.parts[11];
             // Field order and widths here are the request layout the key fields are read back
             // with; the packed value is rendered as 24 characters.
-            string requestCode = CodeCalculator.taf(CodeCalculator.tac(new (uint, int)[] { (part8, 2), (reserved, 1), (armFlag, 1), (part9, 2), (randomPart, 2),
+            string requestCode = BigNumberCodec.EncodeBase32Primary(BigNumberCodec.JoinGroups(new (uint, int)[] { (part8, 2), (reserved, 1), (armFlag, 1), (part9, 2), (randomPart, 2),
                 (part2, 2), (part0, 2), (part3, 1), (part4, 1), (part5, 1), (part6, 1), (part11, 2),
                 (serialPart1, 5), (serialPart2, 5), (machineHash, 8) }), 24);
 

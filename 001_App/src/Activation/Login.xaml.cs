@@ -45,7 +45,7 @@ namespace Activation
                 hardwareId += value;
             }
             if (hardwareId != string.Empty)
-                hardwareId = TextCipher.aeih(hardwareId, Strings.dhu(763010690));
+                hardwareId = App.Views.BrushProvider.Encrypt(hardwareId, Strings.dhu(763010690));
             UpdateRequestCode();
         }
 
@@ -67,20 +67,20 @@ namespace Activation
             if (hardwareId == string.Empty)
                 return;
             uint[] parts;
-            string decodedId = TextCipher.aeii(hardwareId, Strings.dhu(763010690));
+            string decodedId = App.Views.BrushProvider.Decrypt(hardwareId, Strings.dhu(763010690));
             string name = NameBox.Text;
             string key = ((TextBox)KeyBox).Text;
-            uint idCode = CodeCalculator.taa(CodeCalculator.szy(decodedId));
+            uint idCode = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(decodedId));
             string keyDigits = new string(((IEnumerable<char>)key).Where<char>(c => char.IsNumber(c)).ToArray<char>());
             // Needs at least 11 digits, which UpdateConfirmButton enforces before the button is
             // enabled. The leading digit is skipped: from "01234567890" this gives 12345 and
             // 67890.
             uint keyFirst = System.Convert.ToUInt32(keyDigits.Substring(1, 5));
             uint keySecond = System.Convert.ToUInt32(keyDigits.Substring(6, 5));
-            BigInteger code = CodeCalculator.tai(new string(((IEnumerable<char>)((TextBox)CodeBox).Text).Where<char>(c => char.IsLetter(c) || char.IsNumber(c)).ToArray<char>()));
+            BigInteger code = BigNumberCodec.DecodeBase32Primary(new string(((IEnumerable<char>)((TextBox)CodeBox).Text).Where<char>(c => char.IsLetter(c) || char.IsNumber(c)).ToArray<char>()));
             // These widths total 36. Field 2 (8 digits) is the hardware code, and fields 4 and 7
             // (5 digits each) are the two key halves checked below.
-            parts = CodeCalculator.tab(code, new int[]
+            parts = BigNumberCodec.SplitIntoGroups(code, new int[]
 			{
 				2,
 				1,
@@ -99,7 +99,7 @@ namespace Activation
                 return;
             // The name and the activation code are stored enciphered, each with its own cipher
             // argument, under the machine-wide application data folder.
-            FileStore.jfk(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Strings.dhu(763010682), (object)new ValueTuple<string, string>(TextCipher.aeih(name, Strings.dhu(763010735)), TextCipher.aeih(code.ToString(), Strings.dhu(763010772))), 1, 1, 1, 1);
+            Serializer.SerializeToFile(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + Strings.dhu(763010682), (object)new ValueTuple<string, string>(App.Views.BrushProvider.Encrypt(name, Strings.dhu(763010735)), App.Views.BrushProvider.Encrypt(code.ToString(), Strings.dhu(763010772))), 1, 1, 1, 1);
         }
 
         private void CancelButton_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -142,7 +142,7 @@ namespace Activation
             }
             string numberDigits;
             uint idCode;
-            string decodedId = TextCipher.aeii(hardwareId, Strings.dhu(763010690));
+            string decodedId = App.Views.BrushProvider.Decrypt(hardwareId, Strings.dhu(763010690));
             numberDigits = new string(((IEnumerable<char>)numberText).Where<char>(c => char.IsNumber(c)).ToArray<char>());
             string keyDigits = new string(((IEnumerable<char>)keyText).Where<char>(c => char.IsNumber(c)).ToArray<char>());
             if (numberDigits.Length < 10)
@@ -179,7 +179,7 @@ namespace Activation
             randomValue = random.Next();
             lastDigit = randomValue.ToString().Last().ToString();
             uint padding4 = System.Convert.ToUInt32(lastDigit);
-            idCode = CodeCalculator.taa(CodeCalculator.szy(decodedId));
+            idCode = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash(decodedId));
             uint numberFirst = System.Convert.ToUInt32(encodedNumber.Substring(1, 5));
             uint numberSecond = System.Convert.ToUInt32(encodedNumber.Substring(6, 5));
             uint keyFirst = System.Convert.ToUInt32(keyDigits.Substring(1, 5));
@@ -187,7 +187,7 @@ namespace Activation
             // Widths total 36, in a different field order from the one Activate decodes. The
             // packed value is rendered as 24 characters, matching the 24 that UpdateConfirmButton
             // requires of CodeBox.
-            string requestCode = CodeCalculator.taf(CodeCalculator.tac(new ValueTuple<uint, int>[]
+            string requestCode = BigNumberCodec.EncodeBase32Primary(BigNumberCodec.JoinGroups(new ValueTuple<uint, int>[]
 			{
 				new ValueTuple<uint, int>(11u, 2),
 				new ValueTuple<uint, int>(padding1, 1),

@@ -35,7 +35,7 @@ namespace PrilaFens
             private (((FramePlanItem, NodeMerger), bool, (double, double, double)), (SectionProperty, double, double, (double, double, double)), (double, double, double, double)) Measure(((FramePlanItem, NodeMerger), bool, (double, double, double)) entry)
             {
                 FramePlanItem frame = entry.Item1.Item1;
-                SectionProperty section = frame.pvn();
+                SectionProperty section = frame.GetSection();
                 WinMain window = winMainThis;
                 (double, double, double) materials = section == null ? (0d, 0d, 0d) : window.GetFcFyD(section, ShearsBySection);
                 return (entry, (section, frame.SectionWidth, frame.SectionHeight, materials), GetEndAreas(window.EtabsData, frame));

@@ -45,7 +45,7 @@ namespace PrilaFens
 
                 if (!XReadLoads2020(etabs_cSapModel2020, default(BuildPass))) { ErrRead(); return; }
 
-                var storyNames = etabsData.LoadCases.Where(b => !string.IsNullOrEmpty(b.Value.BoundDiaphragm)).Select(b => b.Value).ToArray();
+                var storyNames = etabsData.Columns.Where(b => !string.IsNullOrEmpty(b.Value.BoundDiaphragm)).Select(b => b.Value).ToArray();
 
                 if (!Read_Displace_2020(etabs_cSapModel2020, storyNames.Select(x => x.BoundDiaphragm).Distinct().ToArray())) { ErrRead(); return; }
             }
@@ -61,7 +61,7 @@ namespace PrilaFens
             var storyLevels = etabsData.Joints.Select(j => (j.Value.Item2.Z, j.Value.Item3)).Distinct().ToArray();
 
             var regnions = new Dictionary<(double, string), List<Region>>();
-            foreach (var group in etabsData.Areas.Where(x => x.Item2.Select(p => p.Z).Distinct().Count() == 1).ToArray())
+            foreach (var group in etabsData.Routes.Where(x => x.Item2.Select(p => p.Z).Distinct().Count() == 1).ToArray())
             {
                 var storyName = string.Empty;
                 var elev = group.Item2[0].Z;
@@ -138,15 +138,15 @@ namespace PrilaFens
                     }
                 }
             }
-            etabsData.JointDiaphragms = new List<(string, string, string)>();
+            etabsData.Assignments = new List<(string, string, string)>();
 
             foreach (var j in etabsData.Joints)
             {
                 // Diaphragm points match on the two names and on X and Y within 0.01. A default
                 // tuple means there is no match.
-                var ddts = etabsData.DiaphragmPoints.Where(xb => xb.Item2 == j.Value.Item3 && xb.Item1 == j.Value.Item4 && Math.Abs(xb.Item3 - j.Value.Item2.X) < 0.01 && Math.Abs(xb.Item4 - j.Value.Item2.Y) < 0.01).FirstOrDefault();
+                var ddts = etabsData.NodeLoads.Where(xb => xb.Item2 == j.Value.Item3 && xb.Item1 == j.Value.Item4 && Math.Abs(xb.Item3 - j.Value.Item2.X) < 0.01 && Math.Abs(xb.Item4 - j.Value.Item2.Y) < 0.01).FirstOrDefault();
                 if (!ddts.Equals(default((string, string, double, double))))
-                    etabsData.JointDiaphragms.Add((ddts.Item1, ddts.Item2, j.Key));
+                    etabsData.Assignments.Add((ddts.Item1, ddts.Item2, j.Key));
                 
             }
 
@@ -156,7 +156,7 @@ namespace PrilaFens
                 .Where(b => b.Item4 != null)
                 .SelectMany(b => new[] { b.Item4.StartPoint, b.Item4.EndPoint }.Select(p => (p.X, p.Y, p.Z)))
                 .ToArray()
-                .Union(etabsData.Areas
+                .Union(etabsData.Routes
                     .Where(xb => xb.Item2.Count > 2)
                     .SelectMany(xb => xb.Item2.Select(xx => (xx.X, xx.Y, xx.Z)))
                     .ToArray()
@@ -226,7 +226,7 @@ namespace PrilaFens
                     // heights are never compared with each other.
                     foreach (var level in storyDrifts.GroupBy(b => etabsData.Joints[b.Item1].Item2.Z))
                     {
-                        if (etabsData.LoadCases[aaa.Item1].GetDirectionFlags().IsXDirection())
+                        if (etabsData.Columns[aaa.Item1].GetDirectionFlags().IsXDirection())
                         {
                             var maxCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item7)).Max();
                             var minCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item7)).Min();
@@ -237,7 +237,7 @@ namespace PrilaFens
                             var meanCasePattern = (minCasePattern + maxCasePattern) / 2;
                             if (maxCasePattern / meanCasePattern > naMonazzamPicheshi) naMonazzamPicheshi = (maxCasePattern / meanCasePattern);
                         }
-                        else if (etabsData.LoadCases[aaa.Item1].GetDirectionFlags().IsYDirection())
+                        else if (etabsData.Columns[aaa.Item1].GetDirectionFlags().IsYDirection())
                         {
                             var maxCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item8)).Max();
                             var minCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item8)).Min();

@@ -13,7 +13,7 @@ internal sealed class ParagraphElement : Block2
 	/// Takes font, style, size, bold, italic and colour from the build context instead of from the
 	/// caller.
 	/// </summary>
-	public ParagraphElement(string text, BuildContext context, bool addLineBreak, bool enabled, int level = 0) : this(text, context.amxw(), context.amxu(), context.amxy(), context.amyc(), context.amye(), context.amya(), context.amyg(), addLineBreak, enabled, level)
+	public ParagraphElement(string text, BuildContext context, bool addLineBreak, bool enabled, int level = 0) : this(text, context.GetPrefix(), context.GetTitle(), context.GetFontSize(), context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), addLineBreak, enabled, level)
 	{
 	}
 
@@ -74,7 +74,7 @@ internal sealed class ParagraphElement : Block2
 			{
 				// With a level set, the text is first written at the context's size minus level
 				// plus one, so level 1 keeps the base size and level 3 at size 12 gives 10.
-				DocumentHelpers.WriteFormattedText(builder, this.text, context.amxw(), context.amxu(), (double)context.amxy() - (double)this.level + 1.0, context.amyc(), context.amye(), context.amya(), context.amyg(), base.IsEnabled(), setting);
+				DocumentHelpers.WriteFormattedText(builder, this.text, context.GetPrefix(), context.GetTitle(), (double)context.GetFontSize() - (double)this.level + 1.0, context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), base.IsEnabled(), setting);
 			}
 			// Written a second time in the element's own formatting, and without the level setting
 			// on this path.
@@ -84,7 +84,7 @@ internal sealed class ParagraphElement : Block2
 		{
 			if (setting != null)
 			{
-				DocumentHelpers.WriteFormattedText(builder, this.text, context.amxw(), context.amxu(), (double)context.amxy() - (double)this.level + 1.0, context.amyc(), context.amye(), context.amya(), context.amyg(), base.IsEnabled(), setting);
+				DocumentHelpers.WriteFormattedText(builder, this.text, context.GetPrefix(), context.GetTitle(), (double)context.GetFontSize() - (double)this.level + 1.0, context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), base.IsEnabled(), setting);
 			}
 			// The non-aligned path passes the level setting again, unlike the aligned path.
 			DocumentHelpers.WriteFormattedText(builder, this.text, this.fontName, this.styleName, this.fontSize, this.bold, this.italic, this.color, base.IsEnabled(), setting);

@@ -15,7 +15,7 @@ namespace PrilaFens
         /// get (0, 0, 0, 0).
         /// </summary>
         private (double, double, double, double) GetAs(
-         EtabsModel etabsData,
+         EtabsData2 etabsData,
          FrameElement element,
          bool addTortionRebar)
         {

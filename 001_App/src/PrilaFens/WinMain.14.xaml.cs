@@ -90,10 +90,10 @@ namespace PrilaFens
                                 // Column data takes precedence over beam data for the same line;
                                 // the break stops searching further girders once this frame has
                                 // been assigned.
-                                if (MBuilding.FrameDataByEntity.ContainsKey(line1.Item1.pvn()))
+                                if (MBuilding.FrameDataByEntity.ContainsKey(line1.Item1.GetSection()))
                                 {
                                     var concSection = new ColumnSectionMatch();
-                                    concSection.Reference = MBuilding.FrameDataByEntity[line1.Item1.pvn()];
+                                    concSection.Reference = MBuilding.FrameDataByEntity[line1.Item1.GetSection()];
 
                                     var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.abab);
                                     var allSections = allSectionDBs.FirstOrDefault();
@@ -122,10 +122,10 @@ namespace PrilaFens
                                     break;
                                 }
 
-                                if (MBuilding.uid.ContainsKey(line1.Item1.pvn()))
+                                if (MBuilding.uid.ContainsKey(line1.Item1.GetSection()))
                                 {
                                     var concSection = new BeamSectionMatch();
-                                    concSection.Target = MBuilding.uid[line1.Item1.pvn()];
+                                    concSection.Target = MBuilding.uid[line1.Item1.GetSection()];
 
                                     var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.abac);
                                     var allSections = allSectionDBs.FirstOrDefault();
@@ -156,13 +156,13 @@ namespace PrilaFens
                                 // exported first and assigned afterwards.
                                 if (report.GetCells().Any(pairFilter.MatchesRecord))
                                 {
-                                    if (frameObj.Item5 == line1.Item1.pvn().__n8cdb06f69e5e6d68c21a84f8())
+                                    if (frameObj.Item5 == line1.Item1.GetSection().__n8cdb06f69e5e6d68c21a84f8())
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        missingBeamSections.Add((frameObj.Item1, line1.Item1.pvn().__n8cdb06f69e5e6d68c21a84f8()));
+                                        missingBeamSections.Add((frameObj.Item1, line1.Item1.GetSection().__n8cdb06f69e5e6d68c21a84f8()));
                                         break;
                                     }
                                 }
@@ -172,7 +172,7 @@ namespace PrilaFens
                                     // assignment; it is written onto the frame so the omission is
                                     // visible in the analysis model, but only if the frame already
                                     // had a section name.
-                                    if (line1.Item1.pvn().__n8cdb06f69e5e6d68c21a84f8() == "You_Forgot_To_Assign_Steel_Lateral_Support_To_This_Beam")
+                                    if (line1.Item1.GetSection().__n8cdb06f69e5e6d68c21a84f8() == "You_Forgot_To_Assign_Steel_Lateral_Support_To_This_Beam")
                                     {
                                         if (frameObj.Item5 != string.Empty)
                                         {

@@ -60,8 +60,8 @@ namespace PrilaFens
                     var rc = complexSecHash.Where(b => b.GetKey() == e.Value).FirstOrDefault();
                     if (rc != null)
                     {
-                        winMainThis.EtabsData.ObjectsByName[e.Key] = rc;
-                        winMainThis.EtabsData.NamesByObject[rc] = e.Key;
+                        winMainThis.EtabsData.SceneObjects[e.Key] = rc;
+                        winMainThis.EtabsData.SceneNames[rc] = e.Key;
                     }
                     if (rc is NodeMerger wallSect)
                     {

@@ -1519,7 +1519,7 @@ namespace PrilaFens
 						new ReportLine(StringDecoder.GetString(994810533), wallProps, new object[] { Math.Round(wall.GetStartPoint().Y, 4) });
 						new ReportLine(StringDecoder.GetString(994810556), wallProps, new object[] { Math.Round(wall.GetEndPoint().X, 4) });
 						new ReportLine(StringDecoder.GetString(994810551), wallProps, new object[] { Math.Round(wall.GetEndPoint().Y, 4) });
-						List<Segment2D> wallSegments = wall.GetSegments();
+						List<Segment2D> wallSegments = wall.GetAllEdges();
 						if (CollectionHelpers.IsNotEmpty<Segment2D>(wallSegments))
 						{
 							ElementGroup wallHeader = new ElementGroup(framesSection, Array.Empty<ReportLine>());
@@ -1561,7 +1561,7 @@ namespace PrilaFens
 					new ReportLine(StringDecoder.GetString(994831115), columnProps, new object[] { column.SectionWidth });
 					new ReportLine(StringDecoder.GetString(994801729), columnProps, new object[] { column.CenterX });
 					new ReportLine(StringDecoder.GetString(994801751), columnProps, new object[] { column.CenterY });
-					new ReportLine(StringDecoder.GetString(994801765), columnProps, new object[] { column.GetRotation() });
+					new ReportLine(StringDecoder.GetString(994801765), columnProps, new object[] { column.GetRotationDegrees() });
 					if (column.RegionArray != null && column.RegionArray.Any())
 					{
 						ElementGroup sectionHeader = new ElementGroup(framesSection, Array.Empty<ReportLine>());
@@ -1579,7 +1579,7 @@ namespace PrilaFens
 						// turns with the column. Swapping these two steps places eccentric
 						// sections wrongly.
 						section.Translate(column.CenterX, column.CenterY, 200.0);
-						section.Rotate(column.GetRotation() * Math.PI / 180.0, Vector3D.AxisZ);
+						section.Rotate(column.GetRotationDegrees() * Math.PI / 180.0, Vector3D.AxisZ);
 						section.Translate(column.GetStartPoint().X, column.GetStartPoint().Y, 0.0);
 						Point3D[] sectionPoints = section.GetPointsForBb();
 						for (int k = 0; k < sectionPoints.Length - 1; k++)

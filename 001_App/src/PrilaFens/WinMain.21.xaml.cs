@@ -313,7 +313,7 @@ namespace PrilaFens
 			};
 			if (saveDialog.ShowDialog().Value)
 			{
-				var mBuilding = new EtabsBuilding(building, building.GetSelectedEntry(), true, new BuildOptions());
+				var mBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 				mBuilding.ModeL(true, true, false, null, null, true, true, false, false);
 
 				D_Punch_Word(saveDialog.FileName, false, mBuilding);
@@ -332,7 +332,7 @@ namespace PrilaFens
 				D_Punch_Word(saveDialog.FileName, true, MBuilding);
 		}
 
-		private void D_Punch_Word(string path, bool isPdf, EtabsBuilding mBuilding)
+		private void D_Punch_Word(string path, bool isPdf, RegionBuilder2 mBuilding)
 		{
 			var cstDoc = new Document(AppDomain.CurrentDomain.BaseDirectory + @"\Object Files\Formatted Punch.doc");
 
@@ -478,7 +478,7 @@ namespace PrilaFens
 				cstDoc.Save(path, SaveFormat.Docx);
 		}
 
-		private System.Drawing.Bitmap BuildTotalPicture(EtabsBuilding mBuilding, List<SectionCalculator> punchDaftarche)
+		private System.Drawing.Bitmap BuildTotalPicture(RegionBuilder2 mBuilding, List<SectionCalculator> punchDaftarche)
 		{
 			var env = new AnalysisContext();
 			env.InitializeViewports();
@@ -562,7 +562,7 @@ namespace PrilaFens
 			};
 			if (saveDialog.ShowDialog().Value)
 			{
-				var mBuilding = new EtabsBuilding(building, building.GetSelectedEntry(), true, new BuildOptions());
+				var mBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 				mBuilding.ModeL(true, true, true, null, null, true, true, false, false);
 
 				D_Metreh(saveDialog.FileName, false, false, mBuilding.GetAllItemsWithChildren().Where(p => p.IsSymmetric));
@@ -579,7 +579,7 @@ namespace PrilaFens
 			};
 			if (saveDialog.ShowDialog().Value)
 			{
-				var mBuilding = new EtabsBuilding(building, building.GetSelectedEntry(), true, new BuildOptions());
+				var mBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 				mBuilding.ModeL(true, true, true, null, null, true, true, false, false);
 				D_Metreh(saveDialog.FileName, true, false, mBuilding.GetAllItemsWithChildren().Where(p => p.IsSymmetric));
 			}
@@ -595,7 +595,7 @@ namespace PrilaFens
 			};
 			if (saveDialog1.ShowDialog().Value)
 			{
-				var mBuilding = new EtabsBuilding(building, building.GetSelectedEntry(), true, new BuildOptions());
+				var mBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 				mBuilding.ModeL(true, true, true, null, null, true, true, false, false);
 
 				D_Metreh(saveDialog1.FileName, false, true, mBuilding.GetAllItemsWithChildren().Where(b => b.IsSymmetric));
@@ -612,7 +612,7 @@ namespace PrilaFens
 			};
 			if (saveDialog1.ShowDialog().Value)
 			{
-				var mBuilding = new EtabsBuilding(building, building.GetSelectedEntry(), true, new BuildOptions());
+				var mBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 				mBuilding.ModeL(true, true, true, null, null, true, true, false, false);
 
 				D_Metreh(saveDialog1.FileName, false, false, mBuilding.GetAllItemsWithChildren().Where(b => b.IsSymmetric));
@@ -629,7 +629,7 @@ namespace PrilaFens
 			};
 			if (saveDialog1.ShowDialog().Value)
 			{
-				var mBuilding = new EtabsBuilding(building, building.GetSelectedEntry(), true, new BuildOptions());
+				var mBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 				mBuilding.ModeL(true, true, true, null, null, true, true, false, false);
 				D_Metreh(saveDialog1.FileName, true, false, mBuilding.GetAllItemsWithChildren().Where(b => b.IsSymmetric));
 			}

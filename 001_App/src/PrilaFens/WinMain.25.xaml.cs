@@ -88,7 +88,7 @@ namespace PrilaFens
 			}
 			// A container counts when any ElementRules entry targets it. Any scans the rules once
 			// per container, so the cost grows as containers × rules.
-			IEnumerable<object> items = building.Containers.Where((BuildingElement element) => building.ElementRules.Any((StoryInfo story) => story.Target == element)).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject.Direction == StripDirection.B);
+			IEnumerable<object> items = building.Containers.Where((BuildingElement element) => building.ElementRules.Any((StoryInfo story) => story.GetOwnerNode() == element)).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject.Direction == StripDirection.B);
 			if (SelectedObjects == null)
 			{
 				SelectedObjects = items;

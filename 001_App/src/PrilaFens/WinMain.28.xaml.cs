@@ -46,7 +46,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesTarget(StoryInfo b)
             {
-                return b.ascs() == (object)this.Target;
+                return b.GetOwnerNode() == (object)this.Target;
             }
         }
 
@@ -77,7 +77,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesTarget(StoryInfo b)
             {
-                return b.ascs() == (object)this.Target;
+                return b.GetOwnerNode() == (object)this.Target;
             }
         }
 
@@ -290,14 +290,14 @@ namespace PrilaFens
                 e.PierInfo = b;
                 // The type and flag checks run before the scan of the ETABS entries, so the linear
                 // Any over that list is skipped for frames that are not columns.
-                return e.PierInfo.Item1.Item1.pvc() && e.PierInfo.Item1.Item1.pvn() is ColumnDesign && ((IEnumerable<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>)this.Owner.EtabsData.dje_zKBC9KLDNSFXUCL2_ejd).Any<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>(new Func<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>, bool>(e.MatchesPier));
+                return e.PierInfo.Item1.Item1.pvc() && e.PierInfo.Item1.Item1.pvn() is ColumnDesign && ((IEnumerable<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>)this.Owner.EtabsData.Segments).Any<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>(new Func<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>, bool>(e.MatchesPier));
             }
 
             internal ValueTuple<System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>>, System.ValueTuple<SectionProperty, double, double, double>> AttachFcInfo(System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
             {
                 // Pairs the frame with its section, width, height and the fc value from GetFc, so
                 // later steps need not look up the section again.
-                return new ValueTuple<ValueTuple<ValueTuple<FramePlanItem, NodeMerger>, bool, ValueTuple<double, double, double>>, ValueTuple<SectionProperty, double, double, double>>(b, new ValueTuple<SectionProperty, double, double, double>(b.Item1.Item1.pvn(), b.Item1.Item1.SectionWidth, b.Item1.Item1.SectionHeight, this.Owner.GetFc(b.Item1.Item1.pvn())));
+                return new ValueTuple<ValueTuple<ValueTuple<FramePlanItem, NodeMerger>, bool, ValueTuple<double, double, double>>, ValueTuple<SectionProperty, double, double, double>>(b, new ValueTuple<SectionProperty, double, double, double>(b.Item1.Item1.GetSection(), b.Item1.Item1.SectionWidth, b.Item1.Item1.SectionHeight, this.Owner.GetFc(b.Item1.Item1.GetSection())));
             }
 
             internal bool HasLinkedEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -307,7 +307,7 @@ namespace PrilaFens
                 e.abcc = b;
                 // Only beam frames with a BeamSection are matched against the ETABS beam entries;
                 // the flag and type checks short-circuit first.
-                return e.abcc.Item1.Item1.pve() && e.abcc.Item1.Item1.pvn() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.abce));
+                return e.abcc.Item1.Item1.pve() && e.abcc.Item1.Item1.pvn() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.abce));
             }
 
             internal bool HasPendingEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -315,7 +315,7 @@ namespace PrilaFens
                 AttributeMatchFilter e = new AttributeMatchFilter();
                 e.Context = this;
                 e.Source = b;
-                return e.Source.Item1.Item1.pve() && e.Source.Item1.Item1.pvn() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.dje_zQCF3WDVQYDDQ498MTU5Z2_ejd).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesAttribute));
+                return e.Source.Item1.Item1.pve() && e.Source.Item1.Item1.pvn() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesAttribute));
             }
         }
 
@@ -513,7 +513,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesTarget(StoryInfo b)
             {
-                return b.ascs() == (object)this.Target;
+                return b.GetOwnerNode() == (object)this.Target;
             }
         }
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
@@ -582,7 +582,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesTarget(StoryInfo b)
             {
-                return b.ascs() == (object)this.Target;
+                return b.GetOwnerNode() == (object)this.Target;
             }
         }
 
@@ -595,7 +595,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesTarget(StoryInfo b)
             {
-                return b.ascs() == (object)this.Target;
+                return b.GetOwnerNode() == (object)this.Target;
             }
         }
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]

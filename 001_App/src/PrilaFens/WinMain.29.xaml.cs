@@ -522,7 +522,7 @@ namespace PrilaFens
                 // The member must be a frame item whose primary key is a NodeMerger and whose
                 // design result is a beam or column section. Any other kind of design result is
                 // skipped.
-                return frameItem != null && (object)member.GetPrimaryKey() is NodeMerger && ((object)frameItem.GetDesignResult() is BeamSection || (object)frameItem.GetDesignResult() is ColumnDesign);
+                return frameItem != null && (object)member.GetPrimaryKey() is NodeMerger && ((object)frameItem.GetSection() is BeamSection || (object)frameItem.GetSection() is ColumnDesign);
             }
 
             internal System.ValueTuple<FramePlanItem, NodeMerger> PairLineWithBeamKindBeta(StructuralMember member)
@@ -547,7 +547,7 @@ namespace PrilaFens
                 // The rotation is converted from degrees to radians for later use with Math.Cos,
                 // so 90° becomes about 1.5708. The first field holds the bool flag carried over
                 // from the start tuple.
-                return new System.ValueTuple<bool, FramePlanItem, devDept.Geometry.Segment3D, System.ValueTuple<SectionProperty, double, double, double>, double>(entry.Item1.Item2, entry.Item1.Item1.Item1, entry.Item1.Item1.Item1.Axis, entry.Item2, entry.Item1.Item1.Item1.GetRotation() * 3.141592653589793 / 180d);
+                return new System.ValueTuple<bool, FramePlanItem, devDept.Geometry.Segment3D, System.ValueTuple<SectionProperty, double, double, double>, double>(entry.Item1.Item2, entry.Item1.Item1.Item1, entry.Item1.Item1.Item1.Axis, entry.Item2, entry.Item1.Item1.Item1.GetRotationDegrees() * 3.141592653589793 / 180d);
             }
 
             internal bool SelectSegmentFlag(System.ValueTuple<bool, FramePlanItem, devDept.Geometry.Segment3D, System.ValueTuple<SectionProperty, double, double, double>, double> entry)

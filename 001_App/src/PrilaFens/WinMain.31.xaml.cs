@@ -89,7 +89,7 @@ namespace PrilaFens
                         SettingsMatcher matcher = new SettingsMatcher();
                         matcher.Context = floor;
                         matcher.TargetEntity = column;
-                        foreach (var row in WinMain.winMainThis.EtabsData.ColumnForces.Where(matcher.MatchesSettings))
+                        foreach (var row in WinMain.winMainThis.EtabsData.Corners.Where(matcher.MatchesSettings))
                         {
                             double dx = -demand.Item1 * row.Item6;
                             double dy = demand.Item2 * row.Rest.Item3;
@@ -144,8 +144,8 @@ namespace PrilaFens
                 matcher.Target.Checks = SectionProperties;
                 matcher.Target.Names = Names;
                 matcher.Target.Codes = PriorityGroups.ToArray();
-                bool hasSeveralLevels = Owner.etabsData.FrameAssignments.Where(matcher.MatchesNames).Select(row => row.Item5).Distinct().Count() > 1;
-                foreach (var group in Owner.etabsData.ColumnForces.Where(matcher.Filter ?? (matcher.Filter = matcher.MatchesPrefixed)).GroupBy(row => row.Item3))
+                bool hasSeveralLevels = Owner.etabsData.Sections.Where(matcher.MatchesNames).Select(row => row.Item5).Distinct().Count() > 1;
+                foreach (var group in Owner.etabsData.Corners.Where(matcher.Filter ?? (matcher.Filter = matcher.MatchesPrefixed)).GroupBy(row => row.Item3))
                 {
                     foreach (var row in group.Where(r => r.Item5.ToLower() == StringDecoder.GetString(994810737)))
                     {
@@ -316,7 +316,7 @@ namespace PrilaFens
 
             internal bool MatchesTargetGroup(StoryInfo story)
             {
-                return ReferenceEquals(story.GetBuildingElement(), TargetGroup);
+                return ReferenceEquals(story.GetOwnerNode(), TargetGroup);
             }
         }
 
@@ -336,7 +336,7 @@ namespace PrilaFens
 
             internal bool MatchesTargetKind(StoryInfo story)
             {
-                return ReferenceEquals(story.GetBuildingElement(), TargetElement);
+                return ReferenceEquals(story.GetOwnerNode(), TargetElement);
             }
         }
 

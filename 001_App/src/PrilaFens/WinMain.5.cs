@@ -112,7 +112,7 @@ public partial class WinMain : Fluent.RibbonWindow
 
         // Without wall sections no geometry, design or steel is produced, but members stay reset
         // and flagged dirty.
-        if (etabsData.WallSections == null)
+        if (etabsData.Notes == null)
         {
             return;
         }
@@ -146,7 +146,7 @@ public partial class WinMain : Fluent.RibbonWindow
             // across axis below is its swap (sin, cos). Length 100 is multiplied back after
             // Project to get plan distances.
             var along = new Segment2D(0d, 0d, 100d * Math.Cos(holder.Owner.root.Height * Math.PI / 180d), 100d * Math.Sin(holder.Owner.root.Height * Math.PI / 180d));
-            IEnumerable<double> alongEnds = etabsData.WallSections.Where(holder.MatchesAlong).SelectMany(b => new double[]
+            IEnumerable<double> alongEnds = etabsData.Notes.Where(holder.MatchesAlong).SelectMany(b => new double[]
             {
                 along.Project((Point2D)b.Item6.GetStart()) * along.Length,
                 along.Project((Point2D)b.Item6.GetEnd()) * along.Length
@@ -157,7 +157,7 @@ public partial class WinMain : Fluent.RibbonWindow
 
             var mapper = new ProjectionMapper();
             mapper.Segment = new Segment2D(0d, 0d, 100d * Math.Sin(holder.Owner.root.Height * Math.PI / 180d), 100d * Math.Cos(holder.Owner.root.Height * Math.PI / 180d));
-            IEnumerable<double> acrossEnds = etabsData.WallSections.Where(holder.MatchesAcross).SelectMany(mapper.ProjectEnds);
+            IEnumerable<double> acrossEnds = etabsData.Notes.Where(holder.MatchesAcross).SelectMany(mapper.ProjectEnds);
             holder.Owner.originX = acrossEnds.Max() - acrossEnds.Min();
             // Field names do not match their contents: sizeX holds height above the supported
             // base, originZ the full height, sizeZ the base elevation, and sizeY a story count.
@@ -175,7 +175,7 @@ public partial class WinMain : Fluent.RibbonWindow
         // ProcessDesign reads them.
         Parallel.ForEach(allp, request.ProcessDesign);
 
-        foreach (var wallSection in etabsData.WallSections)
+        foreach (var wallSection in etabsData.Notes)
         {
             var item = new ItemMatchFilter();
             item.Owner = request;

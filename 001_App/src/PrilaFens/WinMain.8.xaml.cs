@@ -122,14 +122,14 @@ namespace PrilaFens
                     if (!onlySelectedObjects || sodMember.Contains(cd.GetPrimaryKey()))
                     {
                         if (cd.IsSymmetric == false) { continue; }
-                        var ay = cd.pvg();
-                        var b = cd.pvh();
+                        var ay = cd.GetStartPoint();
+                        var b = cd.GetEndPoint();
                         string n1 = string.Empty;
                         // Coordinates are divided by the scale to convert them into the program's
                         // units. A nonzero return means the object wasn't created, so that item
                         // gets no section, pier, spandrel or axes.
                         if (etabs_cSapModel2020.FrameObj.AddByCoord(ay.X / set.Scale2, ay.Y / set.Scale2, ay.Z / set.Scale2, b.X / set.Scale2, b.Y / set.Scale2, b.Z / set.Scale2, ref n1, StringDecoder.GetString(994801902), string.Empty, StringDecoder.GetString(994798772)) != 0) { continue; }
-                        string fr = cd.pvn().__n8cdb06f69e5e6d68c21a84f8();
+                        string fr = cd.GetSection().__n8cdb06f69e5e6d68c21a84f8();
                         // Section names the program doesn't know are replaced by the default
                         // section, which keeps the object valid instead of leaving it without a
                         // section.
@@ -142,7 +142,7 @@ namespace PrilaFens
                         { etabs_cSapModel2020.FrameObj.SetPier(n1, cd.InitialState.__n8cdb06f69e5e6d68c21a84f8()); }
                         if (cd.FinalState != null)
                         { etabs_cSapModel2020.FrameObj.SetSpandrel(n1, cd.FinalState.__n8cdb06f69e5e6d68c21a84f8()); }
-                        etabs_cSapModel2020.FrameObj.SetLocalAxes(n1, cd.pvp());
+                        etabs_cSapModel2020.FrameObj.SetLocalAxes(n1, cd.GetRotationDegrees());
                     }
                 }
                 foreach (DynamicValue cd in MBuilding.GetAllItemsWithChildren().Where(x => x is DynamicValue))

@@ -322,7 +322,7 @@ public partial class WinMain : Fluent.RibbonWindow
 
     private void comboBoxShowWindDirection_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        currentShowWindDirection = comboBoxShowWindDirection.SelectedItem;
+        currentShowWindDirection = comboBoxShowWindDirection.SelectedItem?.ToString();
 
        BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute("WindDirectionChanged", this);
 

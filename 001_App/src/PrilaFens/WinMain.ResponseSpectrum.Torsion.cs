@@ -52,7 +52,7 @@ if (entry.Item2 != null)
 filter.afio = 0d;
 if (!this.afuk.IsFiltered)
 {
-System.Collections.Generic.List<(string, int, double, string, double, double, string, double, string, double, string, string)> modalRows = WinMain.winMainThis.EtabsData.dje_zKBC9KLDNSFXUCL2_ejd;
+System.Collections.Generic.List<(string, int, double, string, double, double, string, double, string, double, string, string)> modalRows = WinMain.winMainThis.EtabsData.Segments;
 // With no matching modal row the whole row is skipped. That row sets no value and does not become
 // the previous storey.
 if (!modalRows.Any(cursor.MatchesRowA))
@@ -69,12 +69,12 @@ filter.afio = lastRow.Item3;
 }
 // Only the side effect of First matters here: it throws when no matching row exists and stops the
 // whole update.
-WinMain.winMainThis.EtabsData.dje_zCDGGP6W7WKZWACQ_ejd.Where(cursor.MatchesRowC).First();
+WinMain.winMainThis.EtabsData.Sections.Where(cursor.MatchesRowC).First();
 ColumnSection section = null;
-if (WinMain.MBuilding.uic.TryGetValue(entry.Item1.pvn(), out section))
+if (WinMain.MBuilding.uic.TryGetValue(entry.Item1.GetSection(), out section))
 {
 filter.afin = cursor.Rows[cursor.RowIndex].Item1;
-(string, string, double, double, double, double, double, double, double)[] storyRows = WinMain.winMainThis.EtabsData.dje_zSSLYSU68XKVMW8XV4KY9YYJ36NLA_ejd.Where(filter.NameEquals).ToArray();
+(string, string, double, double, double, double, double, double, double)[] storyRows = WinMain.winMainThis.EtabsData.Sectors.Where(filter.NameEquals).ToArray();
 // A storey with no rows in the table keeps its old awwu and is left out as a comparison base.
 if (storyRows.Length != 0)
 {
@@ -84,16 +84,16 @@ entry.Item2.awwu = value;
 ColumnSection currentSection = section;
 // Ratios need two adjacent storeys. The first row and rows after a missing section are skipped,
 // and the ratio step is also skipped when the table is null.
-if (cursor.RowIndex > 0 && previousSection != null && currentSection != null && WinMain.winMainThis.EtabsData.dje_zJC6QCJ5EADXYF8Q_ejd != null)
+if (cursor.RowIndex > 0 && previousSection != null && currentSection != null && WinMain.winMainThis.EtabsData.LayerPlans != null)
 {
-System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, double>>> storyData = WinMain.winMainThis.EtabsData.dje_zJC6QCJ5EADXYF8Q_ejd;
-System.Collections.Generic.Dictionary<string, System.ValueTuple<double, double>> storyForces = WinMain.winMainThis.EtabsData.dje_zKCWGJQFJS9YPRLZD6LPY2VU7HCPFT2KSC2_ejd;
+System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, double>>> storyData = WinMain.winMainThis.EtabsData.LayerPlans;
+System.Collections.Generic.Dictionary<string, System.ValueTuple<double, double>> storyForces = WinMain.winMainThis.EtabsData.Angles;
 string previousStory = cursor.Rows[cursor.RowIndex - 1].Item1;
 string currentStory = cursor.Rows[cursor.RowIndex].Item1;
 // The previous storey is read with false and the current storey with true. Swapping the flags
 // changes which side of the pair each storey is read as.
-System.Collections.Generic.Dictionary<object, System.ValueTuple<double, double>> previousValues = WinMain.winMainThis.EtabsData.anbj(storyData[previousStory], false, previousSection, true);
-System.Collections.Generic.Dictionary<object, System.ValueTuple<double, double>> currentValues = WinMain.winMainThis.EtabsData.anbj(storyData[currentStory], true, currentSection, true);
+System.Collections.Generic.Dictionary<object, System.ValueTuple<double, double>> previousValues = WinMain.winMainThis.EtabsData.BuildAngleMap(storyData[previousStory], false, previousSection, true);
+System.Collections.Generic.Dictionary<object, System.ValueTuple<double, double>> currentValues = WinMain.winMainThis.EtabsData.BuildAngleMap(storyData[currentStory], true, currentSection, true);
 // Pairs from both storeys are grouped by key and summed per group before the minimum is taken. Min
 // throws if both dictionaries are empty.
 double minX = previousValues.Concat(currentValues).GroupBy(WinMain.DelegateCache.Instance.SelectGroupKey).Select(WinMain.DelegateCache.Instance.SumValueXGroup).Min();

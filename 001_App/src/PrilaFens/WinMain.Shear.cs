@@ -45,17 +45,17 @@ public partial class WinMain : Fluent.RibbonWindow, System.Windows.Markup.ICompo
             // in the Y groups.
             var DirX = angDirX == 0;
 
-            FrameDesignType designType = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.DesignType });
-            JointDesignOptions designOptions = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.DesignOptions });
+            FrameDesignType designType = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.DesignTypeKey });
+            JointDesignOptions designOptions = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.InteractionTypeKey });
             // The tolerance is stored in degrees and converted to radians for the direction
             // filters.
-            filter.AngleTolerance = Math.PI / 180 * MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.AngleTolerance });
-            ColumnSection2 columnSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ColumnSection });
-            BeamSection beamSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.BeamSection });
+            filter.AngleTolerance = Math.PI / 180 * MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.RatioKey });
+            ColumnSection2 columnSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ColumnSectionKey });
+            BeamSection beamSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.BeamSectionKey });
             // The value is discarded, but the lookup is still made.
-            _ = (ResultWriter)MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ResultWriter });
-            bool checkTransverse = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ConsiderTransverseBeams });
-            bool strongColumn = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.StrongColumnCheck });
+            _ = (ResultWriter)MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ResultKey });
+            bool checkTransverse = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.CheckFlagAKey });
+            bool strongColumn = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.CheckFlagBKey });
 
             bool isDefaultShape = columnSection.Shape == default(ColumnShape);
 

@@ -515,11 +515,11 @@ namespace PrilaFens
 
         private void Find_EQ_Elements()
         {
-            winMainThis.EtabsData.allNsec = new Dictionary<string, SceneObject>();
+            winMainThis.EtabsData.SceneObjects = new Dictionary<string, SceneObject>();
 
             var sChords = MBuilding.GetAllItemsFiltered().Where(member => member is FramePlanItem)
                 .Cast<FramePlanItem>()
-                .Select(item => (item.Name, item.Segment, item.Element)).ToArray();
+                .Select(item => (item.GetLabel(), item.Axis, item.GetPrimaryKey())).ToArray();
 
             var tol = 1.0;
 
@@ -536,7 +536,7 @@ namespace PrilaFens
                             Vector3D.AreOpposite(v0, v1, 0.1))
                         {
                             sChrd.Item3.Name = spier.Item1;
-                            winMainThis.EtabsData.allNsec[spier.Item1] = sChrd.Item3;
+                            winMainThis.EtabsData.SceneObjects[spier.Item1] = sChrd.Item3;
                             winMainThis.EtabsData.Layers[spier.Item1] = sChrd.Item3.Get4DesignInfo();
                         }
                     }

@@ -18,12 +18,12 @@ namespace PrilaFens
             }
             // All result lists are replaced before any early return. A call that stops early
             // therefore leaves them empty instead of holding stale data.
-            etabsData.DesignForces = new List<(string, string, double, double, double, double, double, double, double)>();
-            etabsData.ColumnResults = new List<(string, int, double, string, double, double, string,
+            etabsData.Sectors = new List<(string, string, double, double, double, double, double, double, double)>();
+            etabsData.Segments = new List<(string, int, double, string, double, double, string,
                 double, string, double, string, string)>();
-            etabsData.BeamResults = new List<(string, double, string, double, string, double, string,
+            etabsData.Pieces = new List<(string, double, string, double, string, double, string,
                 double, string, double, string, double, string, string)>();
-            etabsData.DetailedBeamResults = new List<(string, double, string, double, double, double, double,
+            etabsData.Ridges = new List<(string, double, string, double, double, double, double,
                 string, double, double, double, double, string, double,
                 double, double, double, string, double, string, double,
                 string, string)>();
@@ -36,7 +36,7 @@ namespace PrilaFens
                 String[] combos;
                 List<String[]> batches;
                 TableData forcesTable;
-                var selectedCombos = etabsData.Combinations
+                var selectedCombos = etabsData.Braces
                     .Where(DelegateCache.Instance.HasFlagG)
                     .Select(b => b.Key)
                     .Distinct().ToArray();
@@ -128,16 +128,16 @@ namespace PrilaFens
                     {
                         // Only the third value passes through ConvertLength. The force values are
                         // stored as read from the table.
-                        etabsData.DesignForces.Add(
-                            (forcesTable.Values[index * columnCount + column1],
-                            forcesTable.Values[index * columnCount + column2],
-                            etabsData.ConvertLength(Double.Parse(forcesTable.Values[index * columnCount + column3])),
-                            Double.Parse(forcesTable.Values[index * columnCount + column4]),
-                            Double.Parse(forcesTable.Values[index * columnCount + column5]),
-                            Double.Parse(forcesTable.Values[index * columnCount + column6]),
-                            Double.Parse(forcesTable.Values[index * columnCount + column7]),
-                            Double.Parse(forcesTable.Values[index * columnCount + column8]),
-                            Double.Parse(forcesTable.Values[index * columnCount + column9])));
+                        etabsData.Sectors.Add(
+                            (forcesTable.Cells[index * columnCount + column1],
+                            forcesTable.Cells[index * columnCount + column2],
+                            etabsData.ConvertLength(Double.Parse(forcesTable.Cells[index * columnCount + column3])),
+                            Double.Parse(forcesTable.Cells[index * columnCount + column4]),
+                            Double.Parse(forcesTable.Cells[index * columnCount + column5]),
+                            Double.Parse(forcesTable.Cells[index * columnCount + column6]),
+                            Double.Parse(forcesTable.Cells[index * columnCount + column7]),
+                            Double.Parse(forcesTable.Cells[index * columnCount + column8]),
+                            Double.Parse(forcesTable.Cells[index * columnCount + column9])));
                     }
                 }
                 #endregion
@@ -172,7 +172,7 @@ namespace PrilaFens
 
             for (var i = 0; i < numberColumns; i++)
             {
-                etabsData.ColumnResults.Add((columnFrames[i], columnOptions[i], etabsData.ConvertLength(columnLocations[i]),
+                etabsData.Segments.Add((columnFrames[i], columnOptions[i], etabsData.ConvertLength(columnLocations[i]),
                     pmmCombos[i], pmmAreas[i], pmmRatios[i], vMajorCombos[i],
                     avMajors[i], vMinorCombos[i], avMinors[i], columnErrors[i], columnWarnings[i]));
             }
@@ -181,10 +181,10 @@ namespace PrilaFens
             #region Summary Results
             // DesignSummary is recreated only when the column read succeeds, so after an earlier
             // return it keeps its previous contents.
-            etabsData.DesignSummary = new List<(string, string, string, double, double, double)>();
+            etabsData.Spans = new List<(string, string, string, double, double, double)>();
             var code = String.Empty;
             etabs_cSapModel2020.DesignConcrete.GetCode(ref code);
-            var designCombos = etabsData.Combinations
+            var designCombos = etabsData.Braces
                 .Where(b => b.Value.IsDesignCombination())
                 .Select(b => b.Key)
                 .Distinct().ToArray();
@@ -206,13 +206,13 @@ namespace PrilaFens
                 Int32 summaryColumnCount = tmp1.ColumnCount;
                 for (int index = 0; index < tmp1.RowCount; index++)
                 {
-                    etabsData.DesignSummary.Add(
-                        (tmp1.Values[index * summaryColumnCount + summaryColumn1]
-                        , tmp1.Values[index * summaryColumnCount + summaryColumn2]
-                        , tmp1.Values[index * summaryColumnCount + summaryColumn3]
-                        , Double.Parse(tmp1.Values[index * summaryColumnCount + summaryColumn4])
-                        , Double.Parse(tmp1.Values[index * summaryColumnCount + summaryColumn5])
-                        , Double.Parse(tmp1.Values[index * summaryColumnCount + summaryColumn6])
+                    etabsData.Spans.Add(
+                        (tmp1.Cells[index * summaryColumnCount + summaryColumn1]
+                        , tmp1.Cells[index * summaryColumnCount + summaryColumn2]
+                        , tmp1.Cells[index * summaryColumnCount + summaryColumn3]
+                        , Double.Parse(tmp1.Cells[index * summaryColumnCount + summaryColumn4])
+                        , Double.Parse(tmp1.Cells[index * summaryColumnCount + summaryColumn5])
+                        , Double.Parse(tmp1.Cells[index * summaryColumnCount + summaryColumn6])
                         ));
                 }
             }
@@ -221,9 +221,9 @@ namespace PrilaFens
             {
                 // Limits are rebuilt only when design forces were read, because they are derived
                 // from DesignForces.
-                etabsData.MajorLimits = new Dictionary<String, Double>();
-                etabsData.MinorLimits = new Dictionary<string, double>();
-                foreach (var summaryRow in etabsData.DesignSummary
+                etabsData.MaxDisplacements = new Dictionary<String, Double>();
+                etabsData.MinDisplacements = new Dictionary<string, double>();
+                foreach (var summaryRow in etabsData.Spans
                     .Where(DelegateCache.Instance.MatchesItem3))
                 {
                     var filter = new ReferencePointFilter
@@ -232,7 +232,7 @@ namespace PrilaFens
                         Reference = summaryRow
                     };
                     var row1 = filter.Reference;
-                    var diafCols = etabsData.DesignForces.Where(filter.MatchesReference).ToArray();
+                    var diafCols = etabsData.Sectors.Where(filter.MatchesReference).ToArray();
 
                     if (CollectionHelpers.HasItems(diafCols))
                     {
@@ -244,9 +244,9 @@ namespace PrilaFens
                             .First().Item2;
                         var selector = new MemberSelector
                         {
-                            Assignment = etabsData.FrameAssignments.Where(filter.MatchesReferenceName).First()
+                            Assignment = etabsData.Sections.Where(filter.MatchesReferenceName).First()
                         };
-                        var section = etabsData.FrameSections.Where(selector.MatchesKind).First();
+                        var section = etabsData.Joints.Where(selector.MatchesKind).First();
                         // Minimum moment per unit of axial force is 1.524 plus 0.03 times the
                         // section dimension, times the axial force in Item4. For example, a
                         // dimension of 20 gives 1.524 + 0.6 = 2.124, and with Item4 = 100 the
@@ -285,12 +285,12 @@ namespace PrilaFens
                                 Math.Abs(axialForce / (0.75 * (1 - (1 / majorFactor))));
                             // Several summary rows can share a name, so only the smallest limit
                             // per name is kept.
-                            if (etabsData.MajorLimits.TryGetValue(row1.Item1, out var val))
+                            if (etabsData.MaxDisplacements.TryGetValue(row1.Item1, out var val))
                             {
-                                etabsData.MajorLimits[row1.Item1] = Math.Min(newValue2, val);
+                                etabsData.MaxDisplacements[row1.Item1] = Math.Min(newValue2, val);
                             }
                             else
-                                etabsData.MajorLimits[row1.Item1] = newValue2;
+                                etabsData.MaxDisplacements[row1.Item1] = newValue2;
                         }
                         if (minorFactor > 1)
                         {
@@ -299,12 +299,12 @@ namespace PrilaFens
                             var newValue1 =
                                 Math.Abs(axialForce / (0.75 * (1 - (1 / minorFactor))));
                             // Keeps the smallest minor limit seen for this name.
-                            if (etabsData.MinorLimits.TryGetValue(row1.Item1, out var val1))
+                            if (etabsData.MinDisplacements.TryGetValue(row1.Item1, out var val1))
                             {
-                                etabsData.MinorLimits[row1.Item1] = Math.Min(newValue1, val1);
+                                etabsData.MinDisplacements[row1.Item1] = Math.Min(newValue1, val1);
                             }
                             else
-                                etabsData.MinorLimits[row1.Item1] = newValue1;
+                                etabsData.MinDisplacements[row1.Item1] = newValue1;
                         }
                     }
                 }
@@ -357,7 +357,7 @@ namespace PrilaFens
             }
 
             for (var i = 0; i < numberBeams; i++)
-                etabsData.DetailedBeamResults.Add((beamFrames[i],
+                etabsData.Ridges.Add((beamFrames[i],
                     etabsData.ConvertLength(beamLocations[i]),
                     topCombos[i], topAreas[i],
                     topAreasRequired[i], topAreasMin[i], topAreasMax[i],
@@ -381,7 +381,7 @@ namespace PrilaFens
                 return;
             }
             for (var i = 0; i < numberBeams; i++)
-                etabsData.BeamResults.Add((beamFrames[i], etabsData.ConvertLength(beamLocations[i]), topCombos[i],
+                etabsData.Pieces.Add((beamFrames[i], etabsData.ConvertLength(beamLocations[i]), topCombos[i],
                     topAreas[i], botCombos[i], botAreas[i], shearCombos[i],
                     shearAreas[i], tlCombos[i], tlAreas[i], ttCombos[i], ttAreas[i], beamErrors[i], beamWarnings[i]));
 
@@ -395,7 +395,7 @@ namespace PrilaFens
                     Name = frameNames[i]
                 };
                 var mP =
-                    winMainThis.EtabsData.ColumnResults
+                    winMainThis.EtabsData.Segments
                         .Where(selector.MatchesName)
                         .ToArray();
 

@@ -220,7 +220,7 @@ namespace PrilaFens
         {
             // All three collections are rebuilt from scratch on every call.
             EtabsData.Joints = new List<FrameSectionData>();
-            EtabsData.etabsMaterials = new Dictionary<string, IEtabsMaterial>();
+            EtabsData.Properties = new Dictionary<string, IEtabsMaterial>();
             EtabsData.Stories = new List<(string, double, double)>();
 
             // The model-unit factor. It scales bar areas and all frame dimensions below.
@@ -245,7 +245,7 @@ namespace PrilaFens
                                         {
                         var mat = BuildMaterial(EtabsData, eMatType.Steel, matname);
                         if (mat != null)
-                                                EtabsData.etabsMaterials[mat.GetName()] = mat;
+                                                EtabsData.Properties[mat.GetName()] = mat;
                     }
                     
                 }
@@ -261,7 +261,7 @@ namespace PrilaFens
                                                 {
                             var mat = BuildMaterial(EtabsData, eMatType.Rebar, matname);
                             if (mat != null)
-                                                        EtabsData.etabsMaterials[mat.GetName()] = mat;
+                                                        EtabsData.Properties[mat.GetName()] = mat;
                         }
                         
                     }
@@ -278,7 +278,7 @@ namespace PrilaFens
                         {
                             var mat = BuildMaterial(EtabsData, eMatType.Concrete, matname);
                             if (mat != null)
-                                                        EtabsData.etabsMaterials[mat.GetName()] = mat;
+                                                        EtabsData.Properties[mat.GetName()] = mat;
                         }
                     }
                 }
@@ -291,7 +291,7 @@ namespace PrilaFens
                                         {
                         var mat = BuildMaterial(EtabsData, eMatType.NoDesign, matname);
                         if (mat != null)
-                                                EtabsData.etabsMaterials[mat.GetName()] = mat;
+                                                EtabsData.Properties[mat.GetName()] = mat;
                     }
                                 }
 
@@ -338,7 +338,7 @@ namespace PrilaFens
                         // above, are skipped entirely.
                         if (ret == 0)
                                                 {
-                            var ee = EtabsData.etabsMaterials.Where(b => b.Key == matprop).FirstOrDefault();
+                            var ee = EtabsData.Properties.Where(b => b.Key == matprop).FirstOrDefault();
                             if (ee.Value != null)
                                                         {
                                 int reinf = 0;

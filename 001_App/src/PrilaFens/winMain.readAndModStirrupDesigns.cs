@@ -38,8 +38,8 @@ namespace PrilaFens
                 {
                     var keyFilter = new LayerStyleKeyFilter();
                     TableData settingsTable = ReadTable(etabs_cSapModel2020, StringDecoder.GetString(994797875));
-                    int keyIndex = settingsTable.fieldsIndex[StringDecoder.GetString(994798050).ToLower()];
-                    keyFilter.Key = settingsTable.strData[keyIndex];
+                    int keyIndex = settingsTable.ColumnIndex[StringDecoder.GetString(994798050).ToLower()];
+                    keyFilter.Key = settingsTable.Cells[keyIndex];
                     // First() throws when no damping entry matches the key, and that exception is
                     // caught and rethrown below.
                     etabsData.SelectedDampingRatio = etabsData.DampingEntries.Where(keyFilter.MatchesKey).First().Value.DampingRatio;
@@ -51,11 +51,11 @@ namespace PrilaFens
 
                 // Every result list is replaced here, before the results check, so an early return
                 // still leaves empty lists and never stale rows from an earlier read.
-                etabsData.PierFlexuralDesigns = new List<(string, string, string, string, string, double, double, double, double, double, double)>();
-                etabsData.PierShearDesigns = new List<(string, string, string, string, string, string, double, double, double, double, double, double)>();
-                etabsData.PierSections = new List<(string, string, string, string, string, double, double, string, double, double, double, double, double, double)>();
-                etabsData.PierForces = new List<(string, string, string, string, string, double, double, double)>();
-                etabsData.AreaAssignments = new List<(string, string, string, string, string, string, string, string, string, double, double, double, double, double, double)>();
+                etabsData.Corners = new List<(string, string, string, string, string, double, double, double, double, double, double)>();
+                etabsData.Lanes = new List<(string, string, string, string, string, string, double, double, double, double, double, double)>();
+                etabsData.Slabs = new List<(string, string, string, string, string, double, double, string, double, double, double, double, double, double)>();
+                etabsData.Bands = new List<(string, string, string, string, string, double, double, double)>();
+                etabsData.Strips = new List<(string, string, string, string, string, string, string, string, string, double, double, double, double, double, double)>();
 
                 // Without concrete design results the design tables would be empty or unreadable,
                 // so only the reset lists are kept.
@@ -66,7 +66,7 @@ namespace PrilaFens
                 // after each failed read, so a large selection is fetched in smaller pieces.
                 int numberOfTables = 1;
 
-                string[] combinationKeys = etabsData.LoadCombinations.Where(DelegateCache.Instance.HasFlagO).Select(b => b.Key).Distinct().ToArray();
+                string[] combinationKeys = etabsData.Braces.Where(DelegateCache.Instance.HasFlagO).Select(b => b.Key).Distinct().ToArray();
 
                 TableData designTable = null, legTable = null;
 
@@ -162,16 +162,16 @@ namespace PrilaFens
 
                 // Column names are looked up lower-cased, so fieldsIndex is expected to be keyed
                 // in lower case. A missing required column throws KeyNotFoundException.
-                int designStoryIndex = designTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()];
-                int designPierIndex = designTable.fieldsIndex[StringDecoder.GetString(994797601).ToLower()];
-                int designLabelIndex = designTable.fieldsIndex[StringDecoder.GetString(994797241).ToLower()];
-                int designComboIndex = designTable.fieldsIndex[StringDecoder.GetString(994797848).ToLower()];
-                int designValue1Index = designTable.fieldsIndex[StringDecoder.GetString(994834397).ToLower()];
-                int designValue2Index = designTable.fieldsIndex[StringDecoder.GetString(994797891).ToLower()];
-                int designValue3Index = designTable.fieldsIndex[StringDecoder.GetString(994797914).ToLower()];
-                int designValue4Index = designTable.fieldsIndex[StringDecoder.GetString(994831620).ToLower()];
-                int designValue5Index = designTable.fieldsIndex[StringDecoder.GetString(994827310).ToLower()];
-                int designValue6Index = designTable.fieldsIndex[StringDecoder.GetString(994827293).ToLower()];
+                int designStoryIndex = designTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()];
+                int designPierIndex = designTable.ColumnIndex[StringDecoder.GetString(994797601).ToLower()];
+                int designLabelIndex = designTable.ColumnIndex[StringDecoder.GetString(994797241).ToLower()];
+                int designComboIndex = designTable.ColumnIndex[StringDecoder.GetString(994797848).ToLower()];
+                int designValue1Index = designTable.ColumnIndex[StringDecoder.GetString(994834397).ToLower()];
+                int designValue2Index = designTable.ColumnIndex[StringDecoder.GetString(994797891).ToLower()];
+                int designValue3Index = designTable.ColumnIndex[StringDecoder.GetString(994797914).ToLower()];
+                int designValue4Index = designTable.ColumnIndex[StringDecoder.GetString(994831620).ToLower()];
+                int designValue5Index = designTable.ColumnIndex[StringDecoder.GetString(994827310).ToLower()];
+                int designValue6Index = designTable.ColumnIndex[StringDecoder.GetString(994827293).ToLower()];
 
                 // Cells are stored row-major, and this row uses the column count as its stride:
                 // cell = row * fieldsCount + column.
@@ -184,7 +184,7 @@ namespace PrilaFens
                     // becomes the suffix. Otherwise the whole label is kept and the suffix stays
                     // empty.
                     string suffix = string.Empty;
-                    string label = designTable.strData[t * fieldsCount + designLabelIndex];
+                    string label = designTable.Cells[t * fieldsCount + designLabelIndex];
                     string[] labelParts = label.Split('-');
 
                     if (labelParts.Length > 1)
@@ -193,7 +193,7 @@ namespace PrilaFens
                         // All parts except the last are joined again with a decoded separator.
                         splitter.Key = string.Join(StringDecoder.GetString(994836406), labelParts.Take(labelParts.Length - 1));
 
-                        if (etabsData.LoadCombinations.Any(splitter.MatchesKey))
+                        if (etabsData.Braces.Any(splitter.MatchesKey))
                         {
                             label = splitter.Key;
                             suffix = labelParts.Last();
@@ -202,56 +202,56 @@ namespace PrilaFens
 
                     // double.Parse follows the current culture, so the numbers in the table must
                     // use that culture's decimal format.
-                    etabsData.PierFlexuralDesigns.Add((
-                                designTable.strData[t * fieldsCount + designStoryIndex],
-                                designTable.strData[t * fieldsCount + designPierIndex],
+                    etabsData.Corners.Add((
+                                designTable.Cells[t * fieldsCount + designStoryIndex],
+                                designTable.Cells[t * fieldsCount + designPierIndex],
                                 label,
                                 suffix,
-                                designTable.strData[t * fieldsCount + designComboIndex],
-                                double.Parse(designTable.strData[t * fieldsCount + designValue1Index]),
-                                double.Parse(designTable.strData[t * fieldsCount + designValue2Index]),
-                                double.Parse(designTable.strData[t * fieldsCount + designValue3Index]),
-                                double.Parse(designTable.strData[t * fieldsCount + designValue4Index]),
-                                double.Parse(designTable.strData[t * fieldsCount + designValue5Index]),
-                                double.Parse(designTable.strData[t * fieldsCount + designValue6Index])));
+                                designTable.Cells[t * fieldsCount + designComboIndex],
+                                double.Parse(designTable.Cells[t * fieldsCount + designValue1Index]),
+                                double.Parse(designTable.Cells[t * fieldsCount + designValue2Index]),
+                                double.Parse(designTable.Cells[t * fieldsCount + designValue3Index]),
+                                double.Parse(designTable.Cells[t * fieldsCount + designValue4Index]),
+                                double.Parse(designTable.Cells[t * fieldsCount + designValue5Index]),
+                                double.Parse(designTable.Cells[t * fieldsCount + designValue6Index])));
                 }
 
-                int legStoryIndex = legTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()];
-                int legPierIndex = legTable.fieldsIndex[StringDecoder.GetString(994797601).ToLower()];
-                int legStationIndex = legTable.fieldsIndex[StringDecoder.GetString(994813973).ToLower()];
-                int legLocationIndex = legTable.fieldsIndex[StringDecoder.GetString(994795865).ToLower()];
+                int legStoryIndex = legTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()];
+                int legPierIndex = legTable.ColumnIndex[StringDecoder.GetString(994797601).ToLower()];
+                int legStationIndex = legTable.ColumnIndex[StringDecoder.GetString(994813973).ToLower()];
+                int legLocationIndex = legTable.ColumnIndex[StringDecoder.GetString(994795865).ToLower()];
 
                 // -1 marks the optional column as absent, and the tuple then gets an empty string
                 // in its place.
                 int legOptionalIndex = -1;
                 if (legTable.ColumnNames.Any(DelegateCache.Instance.IsTokenMatch1))
-                    legOptionalIndex = legTable.fieldsIndex[StringDecoder.GetString(994810628).ToLower()];
+                    legOptionalIndex = legTable.ColumnIndex[StringDecoder.GetString(994810628).ToLower()];
 
-                int legComboIndex = legTable.fieldsIndex[StringDecoder.GetString(994797848).ToLower()];
-                int legValue1Index = legTable.fieldsIndex[StringDecoder.GetString(994834397).ToLower()];
-                int legValue2Index = legTable.fieldsIndex[StringDecoder.GetString(994797891).ToLower()];
-                int legValue3Index = legTable.fieldsIndex[StringDecoder.GetString(994797914).ToLower()];
-                int legValue4Index = legTable.fieldsIndex[StringDecoder.GetString(994831620).ToLower()];
-                int legValue5Index = legTable.fieldsIndex[StringDecoder.GetString(994827310).ToLower()];
-                int legValue6Index = legTable.fieldsIndex[StringDecoder.GetString(994827293).ToLower()];
+                int legComboIndex = legTable.ColumnIndex[StringDecoder.GetString(994797848).ToLower()];
+                int legValue1Index = legTable.ColumnIndex[StringDecoder.GetString(994834397).ToLower()];
+                int legValue2Index = legTable.ColumnIndex[StringDecoder.GetString(994797891).ToLower()];
+                int legValue3Index = legTable.ColumnIndex[StringDecoder.GetString(994797914).ToLower()];
+                int legValue4Index = legTable.ColumnIndex[StringDecoder.GetString(994831620).ToLower()];
+                int legValue5Index = legTable.ColumnIndex[StringDecoder.GetString(994827310).ToLower()];
+                int legValue6Index = legTable.ColumnIndex[StringDecoder.GetString(994827293).ToLower()];
 
                 int legFieldsCount = legTable.ColumnNames.Length;
 
                 for (int i = 0; i < legTable.RowCount; i++)
                 {
-                    etabsData.PierShearDesigns.Add((
-                        legTable.strData[i * legFieldsCount + legStoryIndex],
-                        legTable.strData[i * legFieldsCount + legPierIndex],
-                        legTable.strData[i * legFieldsCount + legStationIndex],
-                        legTable.strData[i * legFieldsCount + legLocationIndex],
-                        legOptionalIndex >= 0 ? legTable.strData[i * legFieldsCount + legOptionalIndex] : string.Empty,
-                        legTable.strData[i * legFieldsCount + legComboIndex],
-                        double.Parse(legTable.strData[i * legFieldsCount + legValue1Index]),
-                        double.Parse(legTable.strData[i * legFieldsCount + legValue2Index]),
-                        double.Parse(legTable.strData[i * legFieldsCount + legValue3Index]),
-                        double.Parse(legTable.strData[i * legFieldsCount + legValue4Index]),
-                        double.Parse(legTable.strData[i * legFieldsCount + legValue5Index]),
-                        double.Parse(legTable.strData[i * legFieldsCount + legValue6Index])));
+                    etabsData.Lanes.Add((
+                        legTable.Cells[i * legFieldsCount + legStoryIndex],
+                        legTable.Cells[i * legFieldsCount + legPierIndex],
+                        legTable.Cells[i * legFieldsCount + legStationIndex],
+                        legTable.Cells[i * legFieldsCount + legLocationIndex],
+                        legOptionalIndex >= 0 ? legTable.Cells[i * legFieldsCount + legOptionalIndex] : string.Empty,
+                        legTable.Cells[i * legFieldsCount + legComboIndex],
+                        double.Parse(legTable.Cells[i * legFieldsCount + legValue1Index]),
+                        double.Parse(legTable.Cells[i * legFieldsCount + legValue2Index]),
+                        double.Parse(legTable.Cells[i * legFieldsCount + legValue3Index]),
+                        double.Parse(legTable.Cells[i * legFieldsCount + legValue4Index]),
+                        double.Parse(legTable.Cells[i * legFieldsCount + legValue5Index]),
+                        double.Parse(legTable.Cells[i * legFieldsCount + legValue6Index])));
                 }
 
                 // Unlike the earlier tables, this result is checked for null, and a null table
@@ -264,12 +264,12 @@ namespace PrilaFens
                     // otherwise -1. The predicate and the id must refer to the same column, or the
                     // lookup can throw.
                     Func<Func<string, bool>, int, int> optionalIndex = (hasColumn, id) =>
-                        sectionTable.ColumnNames.Any(hasColumn) ? sectionTable.fieldsIndex[StringDecoder.GetString(id).ToLower()] : -1;
+                        sectionTable.ColumnNames.Any(hasColumn) ? sectionTable.ColumnIndex[StringDecoder.GetString(id).ToLower()] : -1;
 
-                    int sectionStoryIndex = sectionTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()];
-                    int sectionPierIndex = sectionTable.fieldsIndex[StringDecoder.GetString(994797601).ToLower()];
-                    int sectionNameIndex = sectionTable.fieldsIndex[StringDecoder.GetString(994797901).ToLower()];
-                    int sectionLocationIndex = sectionTable.fieldsIndex[StringDecoder.GetString(994797796).ToLower()];
+                    int sectionStoryIndex = sectionTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()];
+                    int sectionPierIndex = sectionTable.ColumnIndex[StringDecoder.GetString(994797601).ToLower()];
+                    int sectionNameIndex = sectionTable.ColumnIndex[StringDecoder.GetString(994797901).ToLower()];
+                    int sectionLocationIndex = sectionTable.ColumnIndex[StringDecoder.GetString(994797796).ToLower()];
 
                     int optLabelIndex = optionalIndex(DelegateCache.Instance.IsTokenMatch2, 994810645);
                     int optFirstIndex = optionalIndex(DelegateCache.Instance.IsTokenMatch3, 994810667);
@@ -285,14 +285,14 @@ namespace PrilaFens
                     // Only checks that these columns exist. Each missing one throws
                     // KeyNotFoundException and stops the read.
                     foreach (int requiredId in new[] { 994797815, 994797702, 994797718, 994797728, 994797747, 994798402, 994798445, 994798463, 994798345, 994798364, 994798355, 994798369 })
-                        _ = sectionTable.fieldsIndex[StringDecoder.GetString(requiredId).ToLower()];
+                        _ = sectionTable.ColumnIndex[StringDecoder.GetString(requiredId).ToLower()];
 
                     int sectionFieldsCount = sectionTable.ColumnNames.Length;
 
                     // Absent columns read as 0. The test is index > 0, so a column found at index
                     // 0 is also read as 0.
                     Func<int, int, double> optionalDouble = (row, index) =>
-                        index > 0 ? double.Parse(sectionTable.strData[row * sectionFieldsCount + index]) : 0d;
+                        index > 0 ? double.Parse(sectionTable.Cells[row * sectionFieldsCount + index]) : 0d;
 
                     for (int t = 0; t < sectionTable.RowCount; t++)
                     {
@@ -300,15 +300,15 @@ namespace PrilaFens
                         // own details are dropped.
                         try
                         {
-                            etabsData.PierSections.Add((
-                                sectionTable.strData[t * sectionFieldsCount + sectionStoryIndex],
-                                sectionTable.strData[t * sectionFieldsCount + sectionPierIndex],
-                                sectionTable.strData[t * sectionFieldsCount + sectionNameIndex],
-                                sectionTable.strData[t * sectionFieldsCount + sectionLocationIndex],
-                                optLabelIndex > 0 ? sectionTable.strData[t * sectionFieldsCount + optLabelIndex] : string.Empty,
+                            etabsData.Slabs.Add((
+                                sectionTable.Cells[t * sectionFieldsCount + sectionStoryIndex],
+                                sectionTable.Cells[t * sectionFieldsCount + sectionPierIndex],
+                                sectionTable.Cells[t * sectionFieldsCount + sectionNameIndex],
+                                sectionTable.Cells[t * sectionFieldsCount + sectionLocationIndex],
+                                optLabelIndex > 0 ? sectionTable.Cells[t * sectionFieldsCount + optLabelIndex] : string.Empty,
                                 optionalDouble(t, optFirstIndex),
                                 optionalDouble(t, optSecondIndex),
-                                optTextIndex > 0 ? sectionTable.strData[t * sectionFieldsCount + optTextIndex] : string.Empty,
+                                optTextIndex > 0 ? sectionTable.Cells[t * sectionFieldsCount + optTextIndex] : string.Empty,
                                 optionalDouble(t, optThirdIndex),
                                 optionalDouble(t, optFourthIndex),
                                 optionalDouble(t, startXIndex),
@@ -342,7 +342,7 @@ namespace PrilaFens
                         arc.IsPrimary = true;
                     }
 
-                    foreach (var section in etabsData.PierSections)
+                    foreach (var section in etabsData.Slabs)
                     {
                         var record = new SegmentRecord();
                         record.Record = section;
@@ -404,30 +404,30 @@ namespace PrilaFens
                     {
                         TableData forceTable = ReadTable(etabs_cSapModel2020, StringDecoder.GetString(994798503));
 
-                        int forceStoryIndex = forceTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()];
-                        int forceText1Index = forceTable.fieldsIndex[StringDecoder.GetString(994798147).ToLower()];
-                        int forceText2Index = forceTable.fieldsIndex[StringDecoder.GetString(994798161).ToLower()];
-                        int forceText3Index = forceTable.fieldsIndex[StringDecoder.GetString(994798183).ToLower()];
-                        int forceText4Index = forceTable.fieldsIndex[StringDecoder.GetString(994798196).ToLower()];
-                        int forceValue1Index = forceTable.fieldsIndex[StringDecoder.GetString(994814065).ToLower()];
-                        int forceValue2Index = forceTable.fieldsIndex[StringDecoder.GetString(994813959).ToLower()];
-                        int forceValue3Index = forceTable.fieldsIndex[StringDecoder.GetString(994798090).ToLower()];
+                        int forceStoryIndex = forceTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()];
+                        int forceText1Index = forceTable.ColumnIndex[StringDecoder.GetString(994798147).ToLower()];
+                        int forceText2Index = forceTable.ColumnIndex[StringDecoder.GetString(994798161).ToLower()];
+                        int forceText3Index = forceTable.ColumnIndex[StringDecoder.GetString(994798183).ToLower()];
+                        int forceText4Index = forceTable.ColumnIndex[StringDecoder.GetString(994798196).ToLower()];
+                        int forceValue1Index = forceTable.ColumnIndex[StringDecoder.GetString(994814065).ToLower()];
+                        int forceValue2Index = forceTable.ColumnIndex[StringDecoder.GetString(994813959).ToLower()];
+                        int forceValue3Index = forceTable.ColumnIndex[StringDecoder.GetString(994798090).ToLower()];
 
                         // These tables use xLim as the row stride and not the column count, as the
                         // earlier tables do.
-                        int forceStride = forceTable.xLim;
+                        int forceStride = forceTable.ColumnCount;
 
                         for (int t = 0; t < forceTable.RowCount; t++)
                         {
-                            etabsData.PierForces.Add((
-                                    forceTable.strData[t * forceStride + forceStoryIndex],
-                                    forceTable.strData[t * forceStride + forceText1Index],
-                                    forceTable.strData[t * forceStride + forceText2Index],
-                                    forceTable.strData[t * forceStride + forceText3Index],
-                                    forceTable.strData[t * forceStride + forceText4Index],
-                                    double.Parse(forceTable.strData[t * forceStride + forceValue1Index]),
-                                    double.Parse(forceTable.strData[t * forceStride + forceValue2Index]),
-                                    double.Parse(forceTable.strData[t * forceStride + forceValue3Index])));
+                            etabsData.Bands.Add((
+                                    forceTable.Cells[t * forceStride + forceStoryIndex],
+                                    forceTable.Cells[t * forceStride + forceText1Index],
+                                    forceTable.Cells[t * forceStride + forceText2Index],
+                                    forceTable.Cells[t * forceStride + forceText3Index],
+                                    forceTable.Cells[t * forceStride + forceText4Index],
+                                    double.Parse(forceTable.Cells[t * forceStride + forceValue1Index]),
+                                    double.Parse(forceTable.Cells[t * forceStride + forceValue2Index]),
+                                    double.Parse(forceTable.Cells[t * forceStride + forceValue3Index])));
                         }
                     }
                     catch { }
@@ -441,56 +441,56 @@ namespace PrilaFens
                         // Load cases are cleared and a single combination is selected, so the area
                         // table returns the rows of just that one combination.
                         string[] noLoadCases = new string[0];
-                        string[] firstCombination = etabsData.LoadCombinations.Where(DelegateCache.Instance.HasFlagOAlt).Select(b => b.Key).Distinct().Take(1).ToArray();
+                        string[] firstCombination = etabsData.Braces.Where(DelegateCache.Instance.HasFlagOAlt).Select(b => b.Key).Distinct().Take(1).ToArray();
 
                         etabs_cSapModel2020.DatabaseTables.SetLoadCasesSelectedForDisplay(ref noLoadCases);
                         etabs_cSapModel2020.DatabaseTables.SetLoadCombinationsSelectedForDisplay(ref firstCombination);
 
                         TableData areaTable = ReadTable(etabs_cSapModel2020, StringDecoder.GetString(994798104));
 
-                        int areaStoryIndex = areaTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()];
-                        int areaText1Index = areaTable.fieldsIndex[StringDecoder.GetString(994798132).ToLower()];
-                        int areaText2Index = areaTable.fieldsIndex[StringDecoder.GetString(994795633).ToLower()];
-                        int areaText3Index = areaTable.fieldsIndex[StringDecoder.GetString(994798279).ToLower()];
-                        int areaText4Index = areaTable.fieldsIndex[StringDecoder.GetString(994795645).ToLower()];
-                        int areaStationIndex = areaTable.fieldsIndex[StringDecoder.GetString(994813973).ToLower()];
-                        int areaLocationIndex = areaTable.fieldsIndex[StringDecoder.GetString(994795865).ToLower()];
+                        int areaStoryIndex = areaTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()];
+                        int areaText1Index = areaTable.ColumnIndex[StringDecoder.GetString(994798132).ToLower()];
+                        int areaText2Index = areaTable.ColumnIndex[StringDecoder.GetString(994795633).ToLower()];
+                        int areaText3Index = areaTable.ColumnIndex[StringDecoder.GetString(994798279).ToLower()];
+                        int areaText4Index = areaTable.ColumnIndex[StringDecoder.GetString(994795645).ToLower()];
+                        int areaStationIndex = areaTable.ColumnIndex[StringDecoder.GetString(994813973).ToLower()];
+                        int areaLocationIndex = areaTable.ColumnIndex[StringDecoder.GetString(994795865).ToLower()];
 
                         int areaOptional1Index = -1;
                         if (areaTable.ColumnNames.Any(DelegateCache.Instance.IsTokenMatch12))
-                            areaOptional1Index = areaTable.fieldsIndex[StringDecoder.GetString(994810628).ToLower()];
+                            areaOptional1Index = areaTable.ColumnIndex[StringDecoder.GetString(994810628).ToLower()];
 
                         int areaOptional2Index = -1;
                         if (areaTable.ColumnNames.Any(DelegateCache.Instance.IsTokenMatch13))
-                            areaOptional2Index = areaTable.fieldsIndex[StringDecoder.GetString(994810768).ToLower()];
+                            areaOptional2Index = areaTable.ColumnIndex[StringDecoder.GetString(994810768).ToLower()];
 
-                        int areaValue1Index = areaTable.fieldsIndex[StringDecoder.GetString(994805085).ToLower()];
-                        int areaValue2Index = areaTable.fieldsIndex[StringDecoder.GetString(994805076).ToLower()];
-                        int areaValue3Index = areaTable.fieldsIndex[StringDecoder.GetString(994824605).ToLower()];
-                        int areaValue4Index = areaTable.fieldsIndex[StringDecoder.GetString(994795557).ToLower()];
-                        int areaValue5Index = areaTable.fieldsIndex[StringDecoder.GetString(994827310).ToLower()];
-                        int areaValue6Index = areaTable.fieldsIndex[StringDecoder.GetString(994827293).ToLower()];
+                        int areaValue1Index = areaTable.ColumnIndex[StringDecoder.GetString(994805085).ToLower()];
+                        int areaValue2Index = areaTable.ColumnIndex[StringDecoder.GetString(994805076).ToLower()];
+                        int areaValue3Index = areaTable.ColumnIndex[StringDecoder.GetString(994824605).ToLower()];
+                        int areaValue4Index = areaTable.ColumnIndex[StringDecoder.GetString(994795557).ToLower()];
+                        int areaValue5Index = areaTable.ColumnIndex[StringDecoder.GetString(994827310).ToLower()];
+                        int areaValue6Index = areaTable.ColumnIndex[StringDecoder.GetString(994827293).ToLower()];
 
-                        int areaStride = areaTable.xLim;
+                        int areaStride = areaTable.ColumnCount;
 
                         for (int i = 0; i < areaTable.RowCount; i++)
                         {
-                            etabsData.AreaAssignments.Add((
-                                areaTable.strData[i * areaStride + areaStoryIndex],
-                                areaTable.strData[i * areaStride + areaText1Index],
-                                areaTable.strData[i * areaStride + areaText2Index],
-                                areaTable.strData[i * areaStride + areaText3Index],
-                                areaTable.strData[i * areaStride + areaText4Index],
-                                areaTable.strData[i * areaStride + areaStationIndex],
-                                areaTable.strData[i * areaStride + areaLocationIndex],
-                                areaOptional1Index > 0 ? areaTable.strData[i * areaStride + areaOptional1Index] : string.Empty,
-                                areaOptional2Index > 0 ? areaTable.strData[i * areaStride + areaOptional2Index] : string.Empty,
-                                double.Parse(areaTable.strData[i * areaStride + areaValue1Index]),
-                                double.Parse(areaTable.strData[i * areaStride + areaValue2Index]),
-                                double.Parse(areaTable.strData[i * areaStride + areaValue3Index]),
-                                double.Parse(areaTable.strData[i * areaStride + areaValue4Index]),
-                                double.Parse(areaTable.strData[i * areaStride + areaValue5Index]),
-                                double.Parse(areaTable.strData[i * areaStride + areaValue6Index])));
+                            etabsData.Strips.Add((
+                                areaTable.Cells[i * areaStride + areaStoryIndex],
+                                areaTable.Cells[i * areaStride + areaText1Index],
+                                areaTable.Cells[i * areaStride + areaText2Index],
+                                areaTable.Cells[i * areaStride + areaText3Index],
+                                areaTable.Cells[i * areaStride + areaText4Index],
+                                areaTable.Cells[i * areaStride + areaStationIndex],
+                                areaTable.Cells[i * areaStride + areaLocationIndex],
+                                areaOptional1Index > 0 ? areaTable.Cells[i * areaStride + areaOptional1Index] : string.Empty,
+                                areaOptional2Index > 0 ? areaTable.Cells[i * areaStride + areaOptional2Index] : string.Empty,
+                                double.Parse(areaTable.Cells[i * areaStride + areaValue1Index]),
+                                double.Parse(areaTable.Cells[i * areaStride + areaValue2Index]),
+                                double.Parse(areaTable.Cells[i * areaStride + areaValue3Index]),
+                                double.Parse(areaTable.Cells[i * areaStride + areaValue4Index]),
+                                double.Parse(areaTable.Cells[i * areaStride + areaValue5Index]),
+                                double.Parse(areaTable.Cells[i * areaStride + areaValue6Index])));
                         }
                     }
                     catch { }
@@ -499,49 +499,49 @@ namespace PrilaFens
 
                     #region read wall groups and sections
 
-                    etabsData.PierLegs = new List<(string, string, string, string, int, LineGeometry, double, double, double, List<(string, string)>)>();
-                    etabsData.WallGroups = new List<(string, string, string, string)>();
+                    etabsData.Openings = new List<(string, string, string, string, int, LineGeometry, double, double, double, List<(string, string)>)>();
+                    etabsData.Markers = new List<(string, string, string, string)>();
 
                     // This read and the ones after it are not wrapped in try, so a missing group
                     // or wall-section table stops the whole read.
                     TableData groupTable = ReadTable(etabs_cSapModel2020, StringDecoder.GetString(994798292));
-                    int groupStride = groupTable.xLim;
+                    int groupStride = groupTable.ColumnCount;
 
                     for (int i = 0; i < groupTable.RowCount; i++)
                     {
-                        etabsData.WallGroups.Add((
-                            groupTable.strData[i * groupStride + groupTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()]],
-                            groupTable.strData[i * groupStride + groupTable.fieldsIndex[StringDecoder.GetString(994798323).ToLower()]],
-                            groupTable.strData[i * groupStride + groupTable.fieldsIndex[StringDecoder.GetString(994795633).ToLower()]],
-                            groupTable.strData[i * groupStride + groupTable.fieldsIndex[StringDecoder.GetString(994798215).ToLower()]]));
+                        etabsData.Markers.Add((
+                            groupTable.Cells[i * groupStride + groupTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()]],
+                            groupTable.Cells[i * groupStride + groupTable.ColumnIndex[StringDecoder.GetString(994798323).ToLower()]],
+                            groupTable.Cells[i * groupStride + groupTable.ColumnIndex[StringDecoder.GetString(994795633).ToLower()]],
+                            groupTable.Cells[i * groupStride + groupTable.ColumnIndex[StringDecoder.GetString(994798215).ToLower()]]));
                     }
 
-                    etabsData.WallSections = new List<(string, string, string, string, string, List<string>)>();
+                    etabsData.Notes = new List<(string, string, string, string, string, List<string>)>();
 
                     TableData wallSectionTable = ReadTable(etabs_cSapModel2020, StringDecoder.GetString(994798228));
-                    int wallSectionStride = wallSectionTable.xLim;
+                    int wallSectionStride = wallSectionTable.ColumnCount;
 
                     for (int i = 0; i < wallSectionTable.RowCount; i++)
                     {
-                        etabsData.WallSections.Add((
-                            wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994818957).ToLower()]],
-                            wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798147).ToLower()]],
-                            wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798161).ToLower()]],
-                            wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798183).ToLower()]],
-                            wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798196).ToLower()]],
+                        etabsData.Notes.Add((
+                            wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994818957).ToLower()]],
+                            wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798147).ToLower()]],
+                            wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798161).ToLower()]],
+                            wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798183).ToLower()]],
+                            wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798196).ToLower()]],
                             new List<string>(new string[]
                             {
-                                wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798257).ToLower()]],
-                                wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798916).ToLower()]],
-                                wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798939).ToLower()]],
-                                wallSectionTable.strData[i * wallSectionStride + wallSectionTable.fieldsIndex[StringDecoder.GetString(994798958).ToLower()]]
+                                wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798257).ToLower()]],
+                                wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798916).ToLower()]],
+                                wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798939).ToLower()]],
+                                wallSectionTable.Cells[i * wallSectionStride + wallSectionTable.ColumnIndex[StringDecoder.GetString(994798958).ToLower()]]
                             }.Where(DelegateCache.Instance.IsNonEmpty))));
                     }
 
                     // Wall groups are collected by Item4, and wall sections are kept only where
                     // the lower-cased Item3 equals the decoded value, grouped by story.
-                    var wallGroupsByName = etabsData.WallGroups.GroupBy(b => b.Item4).ToArray();
-                    var wallSectionsByStory = etabsData.WallSections.Where(b => b.Item3.ToLower() == StringDecoder.GetString(994810787)).GroupBy(b => b.Item1).ToArray();
+                    var wallGroupsByName = etabsData.Markers.GroupBy(b => b.Item4).ToArray();
+                    var wallSectionsByStory = etabsData.Notes.Where(b => b.Item3.ToLower() == StringDecoder.GetString(994810787)).GroupBy(b => b.Item1).ToArray();
 
                     for (int groupNumber = 0; groupNumber < wallGroupsByName.Length; groupNumber++)
                     {
@@ -558,9 +558,9 @@ namespace PrilaFens
 
                             legGroup.Sections = sectionGroup.Where(legGroup.Parent.HasMatchingGroup).Select(DelegateCache.Instance.ToItem5Item6).ToArray();
 
-                            legGroup.Pairs = etabsData.AreaAssignments.Where(legGroup.MatchesRecord).Select(b => (b.Item5, b.Item3)).Distinct().ToArray();
+                            legGroup.Pairs = etabsData.Strips.Where(legGroup.MatchesRecord).Select(b => (b.Item5, b.Item3)).Distinct().ToArray();
 
-                            var legForces = etabsData.PierForces.Where(legGroup.HasPair).Select(legGroup.BuildRecord);
+                            var legForces = etabsData.Bands.Where(legGroup.HasPair).Select(legGroup.BuildRecord);
 
                             // Max and Min throw InvalidOperationException when no force row
                             // matches this leg group.
@@ -568,7 +568,7 @@ namespace PrilaFens
                             double maxElevation = elevations.Max();
                             double minElevation = elevations.Min();
 
-                            foreach (var sectionGrouping in etabsData.PierSections.Where(legGroup.MatchesLayer).GroupBy(DelegateCache.Instance.GetRestItem1Text).ToArray())
+                            foreach (var sectionGrouping in etabsData.Slabs.Where(legGroup.MatchesLayer).GroupBy(DelegateCache.Instance.GetRestItem1Text).ToArray())
                             {
                                 var segment = new PierSegment();
                                 segment.Leg = legGroup;
@@ -597,7 +597,7 @@ namespace PrilaFens
                                     .SelectMany(DelegateCache.Instance.SelectGroupItems)
                                     .ToList();
 
-                                etabsData.PierLegs.Add((segment.Leg.Code, segment.Leg.Parent.Label, location, sectionGrouping.Key,
+                                etabsData.Openings.Add((segment.Leg.Code, segment.Leg.Parent.Label, location, sectionGrouping.Key,
                                     GetID(sectionGrouping.Key), new LineGeometry(line), Angle(line),
                                     firstSection.Item9, firstSection.Item10, areaPairs));
                             }
@@ -609,20 +609,20 @@ namespace PrilaFens
                     #region read design values per leg
 
                     // Design rows are grouped per pier key and then by station, Item3.
-                    etabsData.LegDesignValues = new List<((string, string, string), string, List<(double, double, double, double, double, double)>)>();
-                    etabsData.LegSectionForces = new List<((string, string, string, string, int), string, List<double>)>();
+                    etabsData.Zones = new List<((string, string, string), string, List<(double, double, double, double, double, double)>)>();
+                    etabsData.Curves = new List<((string, string, string, string, int), string, List<double>)>();
 
-                    context.CombinationNames = etabsData.LoadCombinations.Where(DelegateCache.Instance.HasFlagOB).Select(DelegateCache.Instance.GetKeyNi).ToArray();
+                    context.CombinationNames = etabsData.Braces.Where(DelegateCache.Instance.HasFlagOB).Select(DelegateCache.Instance.GetKeyNi).ToArray();
 
-                    foreach (var legsByPier in etabsData.PierLegs.GroupBy(DelegateCache.Instance.ToTripleA))
+                    foreach (var legsByPier in etabsData.Openings.GroupBy(DelegateCache.Instance.ToTripleA))
                     {
                         var matcher = new GroupMatcher();
                         matcher.Owner = context;
                         matcher.Group = legsByPier;
 
-                        foreach (var shearGroup in etabsData.PierShearDesigns.Where(matcher.MatchesGroup).ToArray().GroupBy(b => b.Item3))
+                        foreach (var shearGroup in etabsData.Lanes.Where(matcher.MatchesGroup).ToArray().GroupBy(b => b.Item3))
                         {
-                            etabsData.LegDesignValues.Add((matcher.Group.Key, shearGroup.Key,
+                            etabsData.Zones.Add((matcher.Group.Key, shearGroup.Key,
                                 shearGroup.Select(b => (b.Item7, b.Item8, b.Item9, b.Item10, b.Item11, b.Item12)).ToList()));
                         }
                     }
@@ -678,7 +678,7 @@ namespace PrilaFens
 
                     string empty = string.Empty;
 
-                    foreach (var legsByPier in etabsData.PierLegs.GroupBy(DelegateCache.Instance.ToTripleB))
+                    foreach (var legsByPier in etabsData.Openings.GroupBy(DelegateCache.Instance.ToTripleB))
                     {
                         foreach (var leg in legsByPier)
                         {
@@ -774,8 +774,8 @@ namespace PrilaFens
 
                     // Selects one load case and the design combinations, so the cut table returns
                     // combination rows.
-                    string[] firstLoadCase = etabsData.LoadCases.Select(DelegateCache.Instance.GetKeyNo).Distinct().Take(1).ToArray();
-                    string[] designCombinations = etabsData.LoadCombinations.Where(DelegateCache.Instance.HasFlagOC).Select(b => b.Key).Distinct().ToArray();
+                    string[] firstLoadCase = etabsData.Columns.Select(DelegateCache.Instance.GetKeyNo).Distinct().Take(1).ToArray();
+                    string[] designCombinations = etabsData.Braces.Where(DelegateCache.Instance.HasFlagOC).Select(b => b.Key).Distinct().ToArray();
 
                     etabs_cSapModel2020.DatabaseTables.SetLoadCasesSelectedForDisplay(ref firstLoadCase);
                     etabs_cSapModel2020.DatabaseTables.SetLoadCombinationsSelectedForDisplay(ref designCombinations);
@@ -784,29 +784,29 @@ namespace PrilaFens
 
                     TableData cutTable = ReadTable(etabs_cSapModel2020, StringDecoder.GetString(994798847));
 
-                    int cutNameIndex = cutTable.fieldsIndex[StringDecoder.GetString(994798747).ToLower()];
-                    int cutComboIndex = cutTable.fieldsIndex[StringDecoder.GetString(994813973).ToLower()];
-                    int cutLocationIndex = cutTable.fieldsIndex[StringDecoder.GetString(994795865).ToLower()];
-                    int cutValue1Index = cutTable.fieldsIndex[StringDecoder.GetString(994805085).ToLower()];
-                    int cutValue2Index = cutTable.fieldsIndex[StringDecoder.GetString(994805076).ToLower()];
-                    int cutValue3Index = cutTable.fieldsIndex[StringDecoder.GetString(994824605).ToLower()];
-                    int cutValue4Index = cutTable.fieldsIndex[StringDecoder.GetString(994795557).ToLower()];
-                    int cutValue5Index = cutTable.fieldsIndex[StringDecoder.GetString(994827310).ToLower()];
-                    int cutValue6Index = cutTable.fieldsIndex[StringDecoder.GetString(994827293).ToLower()];
+                    int cutNameIndex = cutTable.ColumnIndex[StringDecoder.GetString(994798747).ToLower()];
+                    int cutComboIndex = cutTable.ColumnIndex[StringDecoder.GetString(994813973).ToLower()];
+                    int cutLocationIndex = cutTable.ColumnIndex[StringDecoder.GetString(994795865).ToLower()];
+                    int cutValue1Index = cutTable.ColumnIndex[StringDecoder.GetString(994805085).ToLower()];
+                    int cutValue2Index = cutTable.ColumnIndex[StringDecoder.GetString(994805076).ToLower()];
+                    int cutValue3Index = cutTable.ColumnIndex[StringDecoder.GetString(994824605).ToLower()];
+                    int cutValue4Index = cutTable.ColumnIndex[StringDecoder.GetString(994795557).ToLower()];
+                    int cutValue5Index = cutTable.ColumnIndex[StringDecoder.GetString(994827310).ToLower()];
+                    int cutValue6Index = cutTable.ColumnIndex[StringDecoder.GetString(994827293).ToLower()];
 
                     int cutStride = cutTable.ColumnNames.Length;
 
                     for (int i = 0; i < cutTable.RowCount; i++)
                     {
-                        string cutName = cutTable.strData[i * cutStride + cutNameIndex];
-                        string cutCombo = cutTable.strData[i * cutStride + cutComboIndex];
-                        string cutLocation = cutTable.strData[i * cutStride + cutLocationIndex];
-                        double value1 = double.Parse(cutTable.strData[i * cutStride + cutValue1Index]);
-                        double value2 = double.Parse(cutTable.strData[i * cutStride + cutValue2Index]);
-                        double value3 = double.Parse(cutTable.strData[i * cutStride + cutValue3Index]);
-                        double value4 = double.Parse(cutTable.strData[i * cutStride + cutValue4Index]);
-                        double value5 = double.Parse(cutTable.strData[i * cutStride + cutValue5Index]);
-                        double value6 = double.Parse(cutTable.strData[i * cutStride + cutValue6Index]);
+                        string cutName = cutTable.Cells[i * cutStride + cutNameIndex];
+                        string cutCombo = cutTable.Cells[i * cutStride + cutComboIndex];
+                        string cutLocation = cutTable.Cells[i * cutStride + cutLocationIndex];
+                        double value1 = double.Parse(cutTable.Cells[i * cutStride + cutValue1Index]);
+                        double value2 = double.Parse(cutTable.Cells[i * cutStride + cutValue2Index]);
+                        double value3 = double.Parse(cutTable.Cells[i * cutStride + cutValue3Index]);
+                        double value4 = double.Parse(cutTable.Cells[i * cutStride + cutValue4Index]);
+                        double value5 = double.Parse(cutTable.Cells[i * cutStride + cutValue5Index]);
+                        double value6 = double.Parse(cutTable.Cells[i * cutStride + cutValue6Index]);
 
                         // Only rows at the decoded location whose combination is in
                         // CombinationNames are kept.
@@ -814,7 +814,7 @@ namespace PrilaFens
                             sectionForces.Add((cutName, cutCombo, cutLocation, value1, value2, value3, value4, value5, value6));
                     }
 
-                    foreach (var legsByPier in etabsData.PierLegs.GroupBy(b => (b.Item1, b.Item2, b.Item3)))
+                    foreach (var legsByPier in etabsData.Openings.GroupBy(b => (b.Item1, b.Item2, b.Item3)))
                     {
                         foreach (var leg in legsByPier)
                         {
@@ -827,7 +827,7 @@ namespace PrilaFens
 
                             foreach (var forceGroup in sectionForces.Where(b => b.Item1 == legName).GroupBy(b => b.Item2))
                             {
-                                etabsData.LegSectionForces.Add((
+                                etabsData.Curves.Add((
                                     (legKey.Leg.Item1, legKey.Leg.Item2, legKey.Leg.Item3, legKey.Leg.Item4, legKey.Leg.Item5),
                                     forceGroup.Key,
                                     forceGroup.Select(legKey.SelectValue).ToList()));
@@ -837,8 +837,8 @@ namespace PrilaFens
 
                     // Restores a broad display selection of all load cases and all combinations
                     // for whatever reads tables next.
-                    string[] allLoadCases = etabsData.LoadCases.Select(DelegateCache.Instance.GetKeyNt).Distinct().ToArray();
-                    string[] allCombinations = etabsData.LoadCombinations.Where(DelegateCache.Instance.HasFlagOD).Select(b => b.Key).Distinct().ToArray();
+                    string[] allLoadCases = etabsData.Columns.Select(DelegateCache.Instance.GetKeyNt).Distinct().ToArray();
+                    string[] allCombinations = etabsData.Braces.Where(DelegateCache.Instance.HasFlagOD).Select(b => b.Key).Distinct().ToArray();
 
                     etabs_cSapModel2020.DatabaseTables.SetLoadCasesSelectedForDisplay(ref allLoadCases);
                     etabs_cSapModel2020.DatabaseTables.SetLoadCombinationsSelectedForDisplay(ref allCombinations);

@@ -31,11 +31,11 @@ namespace Views
 
             // Regions are built from the entries whose second flag is false; entries with the flag
             // set are combined separately below and merged in with the same 0.5 tolerance.
-            regions = ColorPalette.aehu(stressData.Polylines.Where(p => !p.Item2).Select(p => ColorPalette.aehs(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
+            regions = ColorPalette.UnionRegions(stressData.Polylines.Where(p => !p.Item2).Select(p => ColorPalette.CreateRegion(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
 
-            var included = ColorPalette.aehu(stressData.Polylines.Where(p => p.Item2).Select(p => ColorPalette.aehs(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
+            var included = ColorPalette.UnionRegions(stressData.Polylines.Where(p => p.Item2).Select(p => ColorPalette.CreateRegion(p.Item3, 0.5, false, false, false)), 1e-05, false).ToArray();
 
-            regions = ColorPalette.aehz(regions, included, 0.5, true).ToArray();
+            regions = ColorPalette.SubtractRegions(regions, included, 0.5, true).ToArray();
 
             this.InitializeComponent();
 

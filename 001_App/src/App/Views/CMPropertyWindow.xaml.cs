@@ -94,7 +94,7 @@ namespace App.Views
             var elementsGroupTemplates = new ResourceKey[]
             {
                 CalcerKeys2.tagType.GetResourceKey(),
-                StoryInfo.tagHash.GetResourceKey(),
+                StoryInfo.TagKey.GetResourceKey(),
             };
 
             // Lazy queries, so the template lists are rebuilt for every column tested in the loop

@@ -109,7 +109,7 @@ namespace App.Views
                 PropertiesPanel.DataContext = tool.CommandSet;
             }
 
-            if (dataContext is ICommandProvider provider)
+            if (dataContext is DUPIVEC provider)
             {
                 foreach (ItemCommand itemCommand in provider.GetCommands())
                 {

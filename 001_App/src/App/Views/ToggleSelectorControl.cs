@@ -34,7 +34,7 @@ namespace App.Views
 				var item = SelectedItem as DynamicResult19;
 				if (item != null)
 				{
-					switch (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd)
+					switch (item.Kind)
 					{
 						case ElementKindCode.btn_DimLine:
 							Option6Toggle.IsChecked = true;
@@ -99,7 +99,7 @@ namespace App.Views
 				var item = value as DynamicResult19;
 				if (item != null)
 				{
-					switch (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd)
+					switch (item.Kind)
 					{
 						case ElementKindCode.btn_DimLine:
 							Set();

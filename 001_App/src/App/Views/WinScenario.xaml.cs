@@ -305,7 +305,7 @@ namespace App.Views
                 // shown.
                 if (concreteRegions.Count() == 0) return;
                 regions.AddRange(concreteRegions);
-                concreteStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(concreteBodies.First().__n3d2c136b399163c7c0264a61(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz);
+                concreteStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(concreteBodies.First().GetOwner(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz);
             }
 
             Rebar lastRebar = null;

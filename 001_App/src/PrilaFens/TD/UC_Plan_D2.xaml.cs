@@ -1189,19 +1189,19 @@ namespace PrilaFens.TD
                             AnalysisDrawing.Add(settings, dd_plan.Model.GetBuildingElements(ghostModel), false, ghostModel.LoadMaterial(), model1, null, true, null, true);
                         else if (WinMain.Ghost is string tt && tt == "DownNearest")
                         {
-                            StoryInfo @sp = daModel.MergeZs(StoryInfo.DownNearest);
+                            StoryInfo @sp = daModel.GetCalcerValue(StoryInfo.Previous);
                             if (@sp != null)
                                 AnalysisDrawing.Add(settings, dd_plan.Model.GetBuildingElements(@sp), false, @sp.LoadMaterial(), model1, null, true, null, true);
                         }
                         else if (WinMain.Ghost is string rt && rt == "TopNearest")
                         {
-                            StoryInfo @sp = daModel.MergeZs(StoryInfo.TopNearest);
+                            StoryInfo @sp = daModel.GetCalcerValue(StoryInfo.Next);
                             if (@sp != null)
                                 AnalysisDrawing.Add(settings, dd_plan.Model.GetBuildingElements(@sp), false, @sp.LoadMaterial(), model1, null, true, null, true);
                         }
                         else if (WinMain.Ghost is string bt && bt == "DWall")
                         {
-                            BlockSource block = daModel.MergeZs(StoryInfo.Nearest);
+                            BlockSource block = daModel.GetCalcerValue(StoryInfo.Category);
                             if (block != null)
                                 block.DrawOn(model1, true, false, false, false);
                         }

@@ -272,7 +272,7 @@ namespace BuildingDB.Commands.Scenarios
                         {
                             FrameAnalysis frame = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(p => p.Spec == target.GetFirstKind()).FirstOrDefault();
 
-                            IEnumerable<FoundationElement> founds = frame.GetSpec().GetElement().GetSceneObjects().Where(p => p is FoundationElement).Cast<FoundationElement>();
+                            IEnumerable<FoundationElement> founds = frame.GetSpec().GetOwnerNode().GetSceneObjects().Where(p => p is FoundationElement).Cast<FoundationElement>();
 
                             List<(FoundationElement, Segment2D)> segggggg = new List<(FoundationElement, Segment2D)>();
 
@@ -345,7 +345,7 @@ namespace BuildingDB.Commands.Scenarios
                             // click.
                             if (pn2 != null && pn != null)
                             {
-                                target.GetFirstKind().GetElement().AddStrip(StripBuilder.section, fchbreadth.ValueDouble, StripBuilder.StripLayer.Item,
+                                target.GetFirstKind().GetOwnerNode().AddStrip(StripBuilder.section, fchbreadth.ValueDouble, StripBuilder.StripLayer.Item,
                                     new WeightedEntry[]
                                     { new WeightedEntry(pn2.X, pn2.Y, level, 0), new WeightedEntry(pn.X, pn.Y, level, 0)
                                     }
@@ -423,8 +423,8 @@ namespace BuildingDB.Commands.Scenarios
                             // offset combines the count difference with the story offset between
                             // the two picks, so points clicked on other stories stay aligned to
                             // the first.
-                            int offset = o1.GetCount() - Selection[0].GetCount() + Selection[0].GetFirstKind().GetStoryOffset(o1.GetFirstKind());
-                            StoryInfo story = Selection[0].GetFirstKind().GetRelativeStory(Selection[0].GetCount());
+                            int offset = o1.GetCount() - Selection[0].GetCount() + Selection[0].GetFirstKind().GetDistanceTo(o1.GetFirstKind());
+                            StoryInfo story = Selection[0].GetFirstKind().GetAncestor(Selection[0].GetCount());
                             if (o1.GetSecondKind() == null)
                             {
                                 Selection.Add(new ProfileSpec(o1.GetWidth(), o1.GetHeight(), story, PrilaFens.WinMain.CurrentLevel, offset, o1.GetItems()));
@@ -447,20 +447,20 @@ namespace BuildingDB.Commands.Scenarios
                     {
                         try
                         {
-                            StoryInfo story = Selection[0].GetFirstKind().GetRelativeStory(Selection[0].GetCount());
+                            StoryInfo story = Selection[0].GetFirstKind().GetAncestor(Selection[0].GetCount());
                             // If the last pick's items include the first pick's relative story,
                             // the strip is added once to each distinct element of those items.
                             // Otherwise it is added only to that story's element.
                             if (Selection.Last().GetItems().Contains(story))
                             {
-                                foreach (BuildingElement element in Selection.Last().GetItems().Select(p => p.GetElement()).Distinct())
+                                foreach (BuildingElement element in Selection.Last().GetItems().Select(p => p.GetOwnerNode()).Distinct())
                                 {
                                     element.AddStrip(StripBuilder.section, fchbreadth.ValueDouble, StripBuilder.StripLayer.Item, Selection.Select(p => new WeightedEntry(p.GetWidth(), p.GetHeight(), p.GetSecondKind(), 0)).ToArray());
                                 }
                             }
                             else if (story != null)
                             {
-                                story.GetElement().AddStrip(StripBuilder.section, fchbreadth.ValueDouble, StripBuilder.StripLayer.Item, Selection.Select(p => new WeightedEntry(p.GetWidth(), p.GetHeight(), p.GetSecondKind(), 0)).ToArray());
+                                story.GetOwnerNode().AddStrip(StripBuilder.section, fchbreadth.ValueDouble, StripBuilder.StripLayer.Item, Selection.Select(p => new WeightedEntry(p.GetWidth(), p.GetHeight(), p.GetSecondKind(), 0)).ToArray());
                             }
                             // The snapshot is taken after each finished strip. A later failure
                             // then rolls back only to this point and keeps strips already placed.

@@ -151,7 +151,7 @@ namespace PrilaFens.UI.Daftarchehs
 
             // A fresh EtabsModel is set before the document is built, so earlier state is not
             // reused.
-            WinMain.winMainThis.EtabsData = new EtabsModel();
+            WinMain.winMainThis.EtabsData = new EtabsData2();
             // The page is white portrait A4 with four equal margins of 72.
             ReportBuilder builder = new ReportBuilder(System.Drawing.Color.White, Aspose.Words.Orientation.Portrait, Aspose.Words.PaperSize.A4, new ValueTuple<int, int, int, int>(72, 72, 72, 72));
             // The document is built before the column values are read. Those values are then

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>The set of checks a design runs (a OneKind), as the value of a design parameter key (compared by the kind; the choices are every kind).</summary>
+[Serializable]
+internal sealed class CheckSet : IEquatable<CheckSet>
+{
+    internal CheckSet(OneKind value)
+    {
+        Mode = value;
+    }
+
+    internal OneKind Mode { get; }
+
+    internal static CheckSet[] GetAll()
+    {
+        return Enum.GetValues(typeof(OneKind)).Cast<OneKind>().Select(v => new CheckSet(v)).ToArray();
+    }
+
+    internal static CheckSet[] GetOptions()
+    {
+        return GetAll();
+    }
+
+    public bool Equals(CheckSet other)
+    {
+        return other != null && EqualityComparer<OneKind>.Default.Equals(Mode, other.Mode);
+    }
+
+    public override bool Equals(object obj)
+    {
+        return Equals(obj as CheckSet);
+    }
+
+    public override int GetHashCode()
+    {
+        return Mode.GetHashCode();
+    }
+
+    public override string ToString()
+    {
+        return Mode.ToString();
+    }
+}

@@ -1,0 +1,28 @@
+using System.Linq;
+
+/// <summary>
+/// Members of the storey that its callers use and no other file holds.
+/// </summary>
+internal sealed partial class StoryInfo {
+
+    /// <summary>
+    /// The number of foundations (footings, piles, mats, strips) among the storey's elements.
+    /// Tools that place pedestals or columns on foundations warn when it is 0.
+    /// </summary>
+    internal int FoundationCount()
+        => this.GetDescendantItems().Count(x => x is FoundationElement || x is FoundMat);
+
+    /// <summary>
+    /// The storey at Order 0 is the base of the chain: deleting storeys leaves it in place.
+    /// </summary>
+    internal bool IsAtEnd() => this.GetOrder() == 0;
+
+    /// <summary>
+    /// Takes the storey out of the list of storeys it was made in (the same way a storey's
+    /// structure leaves the model's list), then removes it as a node.
+    /// </summary>
+    internal void Detach() {
+        (((CalcerNode)this).GetOwnerNode() as CalcerList<StoryInfo>)?.RemoveValue(this);
+        this.Remove();
+    }
+}
