@@ -108,7 +108,7 @@ StoryInfo parent=enumerator.Current;
 // Members are collected storey by storey in building order, so the result follows storey order
 // rather than selection order. A member in no storey is dropped, and one listed in several storeys
 // is added once per storey.
-IEnumerable<Physic> source=array.Where<Physic>((Physic p) => parent.GetDescendantItems().Contains<object>((p.GetOwner() as SceneObject).GetElement()));
+IEnumerable<Physic> source=array.Where<Physic>((Physic p) => parent.GetChildrenCache().Contains<object>((p.GetOwner() as SceneObject).GetElement()));
 lst.AddRange(source.ToArray<Physic>());
 }
 } finally {
@@ -157,8 +157,8 @@ if (((selectdLines!=null)&&(CollectionHelpers.IsNotEmpty<Physic>(selectdLines)))
 foreach (Physic line in selectdLines) {
 pu=line.GetOwner() as SceneObject;
 if (pu!=null) {
-BuildingElement SelectOne=pu.GetElement();
-StoryInfo OneStory=SelectOne.GetBuilding().GetCommand().ElementRules.FirstOrDefault<StoryInfo>((StoryInfo j) => j.GetDescendantItems().Contains<object>(SelectOne));
+BuildingElement SelectOne=pu.GetSourceInfo();
+StoryInfo OneStory=SelectOne.GetBuilding().GetCommand().ElementRules.FirstOrDefault<StoryInfo>((StoryInfo j) => j.GetChildrenCache().Contains<object>(SelectOne));
 int step=line.GetStoryOffset();
 double XData=line.GetX(OneStory, false);
 double YData=line.GetY(OneStory, false);
@@ -174,7 +174,7 @@ targetStory=GetBuilding().Stories.FirstOrDefault<StoryInfo>((StoryInfo sd) => sd
 if (targetStory!=null) {
 // The member itself hosts the node only if it also belongs to the target storey; otherwise the
 // target storey's own element does.
-jiedian=((targetStory.GetDescendantItems().Contains<object>(SelectOne)) ? SelectOne : targetStory.GetOwnerNode());
+jiedian=((targetStory.GetChildrenCache().Contains<object>(SelectOne)) ? SelectOne : targetStory.GetOwnerNode());
 }
 // The offset is already used up by choosing the target storey, so the node gets offset 0 in that
 // case.

@@ -1057,7 +1057,7 @@ internal sealed class AnalysisDrawing
                 {
                     if (element != null)
                     {
-                        if (member.GetPrimaryKey().GetOwnerElement() != element)
+                        if (member.GetPrimaryKey().GetSourceInfo() != element)
                             continue;
                     }
 
@@ -1464,9 +1464,9 @@ internal sealed class AnalysisDrawing
                     if (member != null)
                     {
                         member.SetValidationFlag(true);
-                        level.Model.Diagnostics.GetMessages().Add(StringDecoder.GetString(994825097));
-                        level.Model.Diagnostics.Report(member.GetPrimaryKey(), StringDecoder.GetString(994825097));
-                        level.Model.Diagnostics.Report(member.GetPrimaryKey(), ex.Message);
+                        level.Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(994825097));
+                        level.Model.Diagnostics.AddItemMessage(member.GetPrimaryKey(), StringDecoder.GetString(994825097));
+                        level.Model.Diagnostics.AddItemMessage(member.GetPrimaryKey(), ex.Message);
                     }
                 }
             }

@@ -354,7 +354,7 @@ internal sealed class Annotation : SceneObject
 
     internal AlignmentProperty CreateLabelVisibleItem()
     {
-        return AlignmentProperty.Create(PropertyLabelVisible, PropertyLabelVisible, this, false, true, ColumnMode.Standard, false, true, true, false, true, GetScope(), CaseTexts, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(PropertyLabelVisible, PropertyLabelVisible, this, false, true, ColumnMode.Standard, false, true, true, false, true, GetScope(), CaseTexts, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal CalcItem<ParentLink> CreateParentItem()

@@ -211,8 +211,8 @@ internal sealed class Annotation2 : AnnotationBase {
     internal override void ReportDependency(BuildOptions options) {
         // If a linked annotation hides this one
         if (SelectPairs(PrilaFens.WinMain.MBuilding).Any(x => x.Entity is Annotation2 linked && linked.IsHiddenIn(this))) {
-            options.GetCommands().Add(StringDecoder.GetString(994614483));
-            options.SetRebuild(true);
+            options.GetErrors().Add(StringDecoder.GetString(994614483));
+            options.SetHasErrors(true);
         }
     }
     internal override void SyncReadOnlyChildren() {
@@ -319,19 +319,19 @@ internal sealed class Annotation2 : AnnotationBase {
         return false;
     }
     internal AlignmentProperty CreateTitleRow() {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateActiveRow() {
-        return AlignmentProperty.CreateAligned(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateVisibleRow() {
-        return AlignmentProperty.CreateAligned(VisibleDescriptor, VisibleDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(VisibleDescriptor, VisibleDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateEnabledRow() {
-        return AlignmentProperty.CreateAligned(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateReadOnlyRow() {
-        return AlignmentProperty.CreateAligned(ReadOnlyDescriptor, ReadOnlyDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ReadOnlyDescriptor, ReadOnlyDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<DynamicResult32> CreateLinkColumn() {
         // Its key also indexes the frozen entity list stored in ApplyValue.

@@ -69,17 +69,17 @@ internal sealed class AnnotationRecordEntity : EntityBase {
     internal AlignmentProperty CreateNameColumn()
     {
         // Name and Label use Default mode with left alignment, while the other columns stretch.
-        return AlignmentProperty.CreateAligned(NameProperty, NameProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left
+        return AlignmentProperty.GetOrCreate(NameProperty, NameProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left
         );
     }
     internal AlignmentProperty CreateLabelColumn()
     {
-        return AlignmentProperty.CreateAligned(LabelProperty, LabelProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left
+        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left
         );
     }
     internal AlignmentProperty CreateEnabledColumn()
     {
-        return AlignmentProperty.CreateAligned(EnabledProperty, EnabledProperty, this, false, true, ColumnMode.Stretch, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left
+        return AlignmentProperty.GetOrCreate(EnabledProperty, EnabledProperty, this, false, true, ColumnMode.Stretch, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left
         );
     }
     [System.Serializable]

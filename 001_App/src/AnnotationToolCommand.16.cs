@@ -17,7 +17,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     private void AttachAreaNodes(Annotation2 クリーニングするノード, bool 間引くかどうか, double その面積)
     {
         // Iterates a snapshot because AddCell below grows the Cells collection during the loop.
-        foreach (var g in クリーニングするノード.Cells.ToArray())
+        foreach (var g in クリーニングするノード.Items.ToArray())
         {
             ModelItem z2 = g.GetCalcerValue(Cell3.NodeKey);
             double w2ss = g.GetCalcerValue(Cell3.AreaKey);
@@ -121,7 +121,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         var リーフ = new Annotation2(の配線.GetParent(), this, 到, false, false, false, false, default, d, flag2, flag3);
 
         // 節点-面積テーブルに格納
-        foreach (var node_q in の配線.Cells)
+        foreach (var node_q in の配線.Items)
         {
             var 追加節点 = new CellCursor();
             追加節点.Node = node_q.GetCalcerValue(Cell3.NodeKey);

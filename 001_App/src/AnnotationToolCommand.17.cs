@@ -207,7 +207,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     public SortedObservableList<ItemCalcer> SlabWithRebar()
     {
-        return SortedObservableList<ItemCalcer>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994735383)), StringDecoder.GetString(994773995), StringDecoder.GetString(994773995), StringDecoder.GetString(994818859), null), ItemCalcerSource, true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[1]
+        return SortedObservableList<ItemCalcer>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994735383)), StringDecoder.GetString(994773995), StringDecoder.GetString(994773995), StringDecoder.GetString(994818859), null), ItemCalcers, true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[1]
         {
             new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994735560)), StringDecoder.GetString(994735613), string.Empty, string.Empty, null), AddSlabWithRebar, StringDecoder.GetString(994774351), null, string.Empty)
         }, null, null, null, false);
@@ -215,7 +215,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private void AddSlabWithRebar(IEnumerable selecteditems)
     {
-        new FilterReport(ItemCalcerSource, this, GetUniqueName(ItemCalcerSource, StringDecoder.GetString(994735499), 1, false, true, string.Empty));
+        new FilterReport(ItemCalcers, this, GetUniqueName(ItemCalcers, StringDecoder.GetString(994735499), 1, false, true, string.Empty));
         GetHistory().AddStep(StringDecoder.GetString(994735514));
         GetHistory().Commit();
     }

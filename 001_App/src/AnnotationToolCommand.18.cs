@@ -45,8 +45,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			{
 				layout.FirstSeries.Clear();
 				layout.DetailRows.Clear();
-				layout.UpdateSeries(layout.FirstSeries, false, false);
-				layout.UpdateSeries(layout.DetailRows, false, false);
+				layout.ArrangeDescending(layout.FirstSeries, false, false);
+				layout.ArrangeDescending(layout.DetailRows, false, false);
 			}
 		}
 		catch
@@ -111,22 +111,22 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal Assignment GetPort01()
 	{
-		return SolidLayerOne;
+		return BaseLayerOne;
 	}
 
 	internal Assignment GetPort02()
 	{
-		return SolidLayerTwo;
+		return BaseLayerTwo;
 	}
 
 	internal Assignment GetPort03()
 	{
-		return SolidLayerThree;
+		return BaseLayerThree;
 	}
 
 	internal Assignment GetPort04()
 	{
-		return SolidLayerFour;
+		return BaseLayerFour;
 	}
 
 	internal Assignment GetPort05()
@@ -156,32 +156,32 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal Assignment GetPort10()
 	{
-		return PlotLayerOne;
+		return GhostLayerSix;
 	}
 
 	internal Assignment GetPort11()
 	{
-		return PlotLayerTwo;
+		return GhostLayerSeven;
 	}
 
 	internal Assignment GetPort12()
 	{
-		return PlotLayerThree;
+		return GhostLayerEight;
 	}
 
 	internal Assignment GetPort13()
 	{
-		return PlotLayerFour;
+		return GhostLayerNine;
 	}
 
 	internal Assignment GetPort14()
 	{
-		return PlotLayerFive;
+		return GhostLayerTen;
 	}
 
 	internal Assignment GetPort15()
 	{
-		return PlotLayerSix;
+		return GhostLayerEleven;
 	}
 
 	internal Assignment GetPort16()
@@ -216,22 +216,22 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal Assignment GetPort22()
 	{
-		return LinkedPlotG;
+		return PlotSeriesA;
 	}
 
 	internal Assignment GetPort23()
 	{
-		return TracePlotA;
+		return PlotSeriesB;
 	}
 
 	internal Assignment GetPort24()
 	{
-		return TracePlotB;
+		return PlotSeriesC;
 	}
 
 	internal Assignment GetPort25()
 	{
-		return TracePlotC;
+		return PlotSeriesD;
 	}
 
 	internal Assignment GetPort26()

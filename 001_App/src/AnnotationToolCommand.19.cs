@@ -365,7 +365,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // above and reference links are cleared, then its building is removed and detached, and
         // finally the story itself is detached. The field is cleared so this runs only once.
         if (inventoryA != null) {
-            BuildingElement building = inventoryA.GetBuilding();
+            BuildingElement building = inventoryA.GetOwnerNode();
             GetSourceTable().Remove(inventoryA);
             inventoryA.SetCalcerLiteral(StoryInfo.Previous, false, null);
             inventoryA.SetCalcerLiteral(StoryInfo.Next, false, null);
@@ -399,7 +399,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // patterns that exist. That is also how a null linkedPlot is left out.
             foreach (var (pattern, factor) in entries) {
                 if (pattern != null) {
-                    combination.AddCase((LoadPattern)pattern, factor, false, false);
+                    combination.CreateEntry((LoadPattern)pattern, factor, false, false);
                 }
             }
             return combination;

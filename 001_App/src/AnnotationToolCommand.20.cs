@@ -20,9 +20,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // At least one block must pass IsNamedRef.
         if (Blocks.Where(IsNamedRef).Count() < 1)
         {
-            report.edr().Add(StringDecoder.GetString(994723919));
+            report.GetErrors().Add(StringDecoder.GetString(994723919));
 
-            report.edv(true);
+            report.SetHasErrors(true);
         }
 
         #region
@@ -92,9 +92,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // The value must lie in 1 to 20 inclusive; both bounds are allowed.
         if (rangeValue < 1d || rangeValue > 20d)
         {
-            report.edr().Add(StringDecoder.GetString(994724091));
+            report.GetErrors().Add(StringDecoder.GetString(994724091));
 
-            report.edv(true);
+            report.SetHasErrors(true);
         }
 
         // ToArray takes a snapshot, so the loop is unaffected if arih or atkl changes Columns.
@@ -102,9 +102,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             if ((bool)!element.atkl(CalcerBase.aqov) && scoreBoard.arih(element))
             {
-                report.eds().Add(StringDecoder.GetString(994723975) + element.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994723984));
+                report.GetWarnings().Add(StringDecoder.GetString(994723975) + element.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994723984));
 
-                report.edx(true);
+                report.SetHasWarnings(true);
             }
         }
 
@@ -121,16 +121,16 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 // both as empty and as a duplicate.
                 if (name == string.Empty)
                 {
-                    report.edr().Add(name + StringDecoder.GetString(994724659));
+                    report.GetErrors().Add(name + StringDecoder.GetString(994724659));
 
-                    report.edv(true);
+                    report.SetHasErrors(true);
                 }
 
                 if (names.Where(n => n == name).Any())
                 {
-                    report.edr().Add(name + StringDecoder.GetString(994724845));
+                    report.GetErrors().Add(name + StringDecoder.GetString(994724845));
 
-                    report.edv(true);
+                    report.SetHasErrors(true);
                 }
 
                 names.Add(name);
@@ -158,20 +158,20 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // More than one HatchEntity among all items is an error; zero or one is accepted.
             if (SelectAllItems().Where(da => da is HatchEntity).Count() > 1)
             {
-                report.edr().Add(new string(StringDecoder.GetString(994724741).ToArray()));
+                report.GetErrors().Add(new string(StringDecoder.GetString(994724741).ToArray()));
 
-                report.edv(true);
+                report.SetHasErrors(true);
             }
 
             // Values 1 and 3 in slot 13 add four error lines at once.
             if (WinMain.winMainThis._points[13] == 1 || WinMain.winMainThis._points[13] == 3)
             {
-                report.edr().Add(StringDecoder.GetString(994724432));
-                report.edr().Add(StringDecoder.GetString(994724381));
-                report.edr().Add(StringDecoder.GetString(994724506));
-                report.edr().Add(StringDecoder.GetString(994725139));
+                report.GetErrors().Add(StringDecoder.GetString(994724432));
+                report.GetErrors().Add(StringDecoder.GetString(994724381));
+                report.GetErrors().Add(StringDecoder.GetString(994724506));
+                report.GetErrors().Add(StringDecoder.GetString(994725139));
 
-                report.edv(true);
+                report.SetHasErrors(true);
             }
         }
     }
@@ -195,15 +195,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
                 if (asWarning)
                 {
-                    report.eds().Add(TextValidity + StringDecoder.GetString(994725372));
+                    report.GetWarnings().Add(TextValidity + StringDecoder.GetString(994725372));
 
-                    report.edx(true);
+                    report.SetHasWarnings(true);
                 }
                 else
                 {
-                    report.edr().Add(TextValidity + StringDecoder.GetString(994725372));
+                    report.GetErrors().Add(TextValidity + StringDecoder.GetString(994725372));
 
-                    report.edv(true);
+                    report.SetHasErrors(true);
                 }
 
                 #endregion
@@ -224,15 +224,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     {
                         if (asWarning)
                         {
-                            report.eds().Add(TextValidity + StringDecoder.GetString(994725372));
+                            report.GetWarnings().Add(TextValidity + StringDecoder.GetString(994725372));
 
-                            report.edx(true);
+                            report.SetHasWarnings(true);
                         }
                         else
                         {
-                            report.edr().Add(TextValidity + StringDecoder.GetString(994725372));
+                            report.GetErrors().Add(TextValidity + StringDecoder.GetString(994725372));
 
-                            report.edv(true);
+                            report.SetHasErrors(true);
                         }
                     }
 
@@ -250,15 +250,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
                 if (asWarning)
                 {
-                    report.eds().Add(TextValidity + StringDecoder.GetString(994725252));
+                    report.GetWarnings().Add(TextValidity + StringDecoder.GetString(994725252));
 
-                    report.edx(true);
+                    report.SetHasWarnings(true);
                 }
                 else
                 {
-                    report.edr().Add(TextValidity + StringDecoder.GetString(994725252));
+                    report.GetErrors().Add(TextValidity + StringDecoder.GetString(994725252));
 
-                    report.edv(true);
+                    report.SetHasErrors(true);
                 }
 
                 #endregion
@@ -285,9 +285,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // so duplicates are not reported.
             if (text == string.Empty || text.Any(@as => new[] { '\x0009', '\x000A', '\x000B', '\x000D', '\x0085', '\x2028', '\x2029', '\x0020', '\x00A0', '\x1680', '\x2000', '\x2001', '\x2002', '\x2003', '\x2004', '\x2005', '\x2006', '\x2007', '\x2008', '\x2009', '\x200A', '\x202F', '\x205f', '\x3000' }.Contains(@as)))
             {
-                report.edr().Add(StringDecoder.GetString(994725290));
+                report.GetErrors().Add(StringDecoder.GetString(994725290));
 
-                report.edv(true);
+                report.SetHasErrors(true);
             }
 
             labels.Add(item.ToString());
@@ -302,9 +302,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // ElementChecks.apew.
         if (currentPlayer != null && !ElementChecks.apew(currentPlayer))
         {
-            report.edr().Add(StringDecoder.GetString(994725299));
+            report.GetErrors().Add(StringDecoder.GetString(994725299));
 
-            report.edv(true);
+            report.SetHasErrors(true);
         }
     }
 

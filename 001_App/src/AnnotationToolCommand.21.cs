@@ -20,8 +20,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             || tendonRule.atet() || cableRule.atet() || primaryFlag.atet() || gridRule.atet()
             || dje_zJXAWV84J7A5GYH7UFFL9A_ejd.atet() || hingeRule.atet() || supportRule.atet())
         {
-            options.edr().Add(StringDecoder.GetString(994724964));
-            options.edv(true);
+            options.GetErrors().Add(StringDecoder.GetString(994724964));
+            options.SetHasErrors(true);
         }
     }
 
@@ -60,8 +60,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // bounds are inclusive.
         if (items.Count() < min || items.Count() > max)
         {
-            options.edr().Add(StringDecoder.GetString(994724871) + name + StringDecoder.GetString(994724886));
-            options.edv(true);
+            options.GetErrors().Add(StringDecoder.GetString(994724871) + name + StringDecoder.GetString(994724886));
+            options.SetHasErrors(true);
         }
     }
 
@@ -116,7 +116,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         foreach (FrameAnalysis analysis in builder.GetItems())
         {
-            object[] targets = analysis.Spec.GetDescendantItems();
+            object[] targets = analysis.Spec.GetChildrenCache();
             for (int index = 0; index < targets.Length; index++)
             {
                 ElementFilter filter = new ElementFilter();

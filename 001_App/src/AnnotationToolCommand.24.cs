@@ -16,7 +16,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal bool IsTarget(SceneObject item) {
             // Matches by reference identity only. An equal but separate BuildingElement instance
             // is not treated as the target.
-            return ReferenceEquals(item.awoc(), target);
+            return ReferenceEquals(item.GetSourceInfo(), target);
         }
     }
 
@@ -50,7 +50,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
             owner = v;
         }
         public Dialogs.DUPIVPIFT Execute(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
-            return AlignmentProperty.rwy(v, v, keys, false, true, ColumnMode.Fill, false, option1, option2, option3, true, owner.atfd(), owner.atel, ButtonStyle.Flat, null, true, null, false, System.Windows.HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(v, v, keys, false, true, ColumnMode.Fill, false, option1, option2, option3, true, owner.atfd(), owner.atel, ButtonStyle.Flat, null, true, null, false, System.Windows.HorizontalAlignment.Left);
         }
         public override bool Equals(object v) {
             return v is AlignmentQueryBuilder;

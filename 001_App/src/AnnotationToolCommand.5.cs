@@ -81,7 +81,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                             }
                             // Every selected item is added with a weight of 1, and all of them
                             // land on the one annotation created for this invocation.
-                            annotation.AddMember(item, 1d, false, false);
+                            annotation.CreateEntry(item, 1d, false, false);
                         }
                     }
                     // Null here means the selection was null or held no items; the user is told,
@@ -258,7 +258,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     // entries also use.
                     annotation = new Annotation2(braceRows, this, name, false, false, false, false, AnnotationFlags.FromSelection, true, false, false);
                 }
-                annotation.AddMember(item, 1d, false, false);
+                annotation.CreateEntry(item, 1d, false, false);
             }
         }
         // Null means nothing was selected; the message is shown and the history entry is still

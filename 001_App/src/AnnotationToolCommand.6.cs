@@ -64,70 +64,70 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					// even if every case is null, so it may hold no terms.
 					if (agrt != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
 						// The group of cases from agrx through GhostLayerFive uses 0.2, while the
 						// surrounding groups use 1.0. Keep this split identical across all four
 						// combinations.
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
 					}
 					if (GhostLayerFive != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						first.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
 					}
 					// The link is added only when LinkedPlotB exists. It pairs agsi with
 					// LinkedPlotB, and its factor must match the sign agsi was given in this
@@ -144,70 +144,70 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					Annotation2 second = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730589), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
 					}
 					if (GhostLayerFive != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
 					}
 					// Only agsi changes sign between the four combinations: +1.0 in the first and
 					// third, −1.0 in the second and fourth. Every other case keeps the same factor
 					// in all four.
 					if (agsi != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						second.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
 					}
 					// Same link as for the first combination, but with −1.0 to match agsi's −1.0
 					// factor above.
@@ -223,69 +223,69 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					Annotation2 third = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730607), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
 					}
 					// The third and fourth combinations take agsd at 0.2, where the first two take
 					// GhostLayerFive. Keep both pairs in step with each other when editing.
 					if (agsd != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						third.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
 					}
 					// Link factor +1.0, matching agsi's +1.0 in the third combination.
 					if (LinkedPlotB != null)
@@ -300,67 +300,67 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					Annotation2 fourth = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730617), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
 					}
 					if (agsd != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						fourth.ayay((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
 					}
 					// Link factor −1.0, matching agsi's −1.0 in the fourth combination.
 					if (LinkedPlotB != null)

@@ -64,19 +64,19 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         Annotation2 first = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730931), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
         {
-            first.AddCase(this.agrt, 1.0, false, false);
+            first.CreateEntry(this.agrt, 1.0, false, false);
         }
         if (this.agru != null)
         {
-            first.AddCase(this.agru, 1.0, false, false);
+            first.CreateEntry(this.agru, 1.0, false, false);
         }
         if (this.agrv != null)
         {
-            first.AddCase(this.agrv, 1.0, false, false);
+            first.CreateEntry(this.agrv, 1.0, false, false);
         }
         if (this.agrw != null)
         {
-            first.AddCase(this.agrw, 1.0, false, false);
+            first.CreateEntry(this.agrw, 1.0, false, false);
         }
         if (this.agrx != null)
         {
@@ -84,51 +84,51 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // all four combinations with the rest. The cases from agrx through GhostLayerFive or
             // agsd are scaled by 0.2, and all others by 1.0 or -1.0. For example, a load of 50 in
             // agrx contributes 10.
-            first.AddCase(this.agrx, 0.2, false, false);
+            first.CreateEntry(this.agrx, 0.2, false, false);
         }
         if (this.agry != null)
         {
-            first.AddCase(this.agry, 0.2, false, false);
+            first.CreateEntry(this.agry, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
-            first.AddCase(this.GhostLayerThree, 0.2, false, false);
+            first.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
         if (this.agsa != null)
         {
-            first.AddCase(this.agsa, 0.2, false, false);
+            first.CreateEntry(this.agsa, 0.2, false, false);
         }
         if (this.agsc != null)
         {
-            first.AddCase(this.agsc, 0.2, false, false);
+            first.CreateEntry(this.agsc, 0.2, false, false);
         }
         if (this.GhostLayerFive != null)
         {
-            first.AddCase(this.GhostLayerFive, 0.2, false, false);
+            first.CreateEntry(this.GhostLayerFive, 0.2, false, false);
         }
         if (this.agso != null)
         {
-            first.AddCase(this.agso, 1.0, false, false);
+            first.CreateEntry(this.agso, 1.0, false, false);
         }
         if (this.agsk != null)
         {
-            first.AddCase(this.agsk, 1.0, false, false);
+            first.CreateEntry(this.agsk, 1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
-            first.AddCase(this.MarkerPlotB, 1.0, false, false);
+            first.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
         if (this.agsw != null)
         {
-            first.AddCase(this.agsw, 1.0, false, false);
+            first.CreateEntry(this.agsw, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
-            first.AddCase(this.MarkerPlotD, 1.0, false, false);
+            first.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
         if (this.agsy != null)
         {
-            first.AddCase(this.agsy, 1.0, false, false);
+            first.CreateEntry(this.agsy, 1.0, false, false);
         }
         if (this.agsl != null)
         {
@@ -140,70 +140,70 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         Annotation2 second = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730589), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
         {
-            second.AddCase(this.agrt, 1.0, false, false);
+            second.CreateEntry(this.agrt, 1.0, false, false);
         }
         if (this.agru != null)
         {
-            second.AddCase(this.agru, 1.0, false, false);
+            second.CreateEntry(this.agru, 1.0, false, false);
         }
         if (this.agrv != null)
         {
-            second.AddCase(this.agrv, 1.0, false, false);
+            second.CreateEntry(this.agrv, 1.0, false, false);
         }
         if (this.agrw != null)
         {
-            second.AddCase(this.agrw, 1.0, false, false);
+            second.CreateEntry(this.agrw, 1.0, false, false);
         }
         if (this.agrx != null)
         {
-            second.AddCase(this.agrx, 0.2, false, false);
+            second.CreateEntry(this.agrx, 0.2, false, false);
         }
         if (this.agry != null)
         {
-            second.AddCase(this.agry, 0.2, false, false);
+            second.CreateEntry(this.agry, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
-            second.AddCase(this.GhostLayerThree, 0.2, false, false);
+            second.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
         if (this.agsa != null)
         {
-            second.AddCase(this.agsa, 0.2, false, false);
+            second.CreateEntry(this.agsa, 0.2, false, false);
         }
         if (this.agsc != null)
         {
-            second.AddCase(this.agsc, 0.2, false, false);
+            second.CreateEntry(this.agsc, 0.2, false, false);
         }
         if (this.GhostLayerFive != null)
         {
-            second.AddCase(this.GhostLayerFive, 0.2, false, false);
+            second.CreateEntry(this.GhostLayerFive, 0.2, false, false);
         }
         if (this.agso != null)
         {
-            second.AddCase(this.agso, 1.0, false, false);
+            second.CreateEntry(this.agso, 1.0, false, false);
         }
         if (this.agsk != null)
         {
             // This is the only factor that differs from the first combination. agsk enters at -1.0
             // here and at +1.0 there, so the first two combinations form a positive and negative
             // pair on that case.
-            second.AddCase(this.agsk, -1.0, false, false);
+            second.CreateEntry(this.agsk, -1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
-            second.AddCase(this.MarkerPlotB, 1.0, false, false);
+            second.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
         if (this.agsw != null)
         {
-            second.AddCase(this.agsw, 1.0, false, false);
+            second.CreateEntry(this.agsw, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
-            second.AddCase(this.MarkerPlotD, 1.0, false, false);
+            second.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
         if (this.agsy != null)
         {
-            second.AddCase(this.agsy, 1.0, false, false);
+            second.CreateEntry(this.agsy, 1.0, false, false);
         }
         if (this.agsl != null)
         {
@@ -215,69 +215,69 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         Annotation2 third = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730607), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
         {
-            third.AddCase(this.agrt, 1.0, false, false);
+            third.CreateEntry(this.agrt, 1.0, false, false);
         }
         if (this.agru != null)
         {
-            third.AddCase(this.agru, 1.0, false, false);
+            third.CreateEntry(this.agru, 1.0, false, false);
         }
         if (this.agrv != null)
         {
-            third.AddCase(this.agrv, 1.0, false, false);
+            third.CreateEntry(this.agrv, 1.0, false, false);
         }
         if (this.agrw != null)
         {
-            third.AddCase(this.agrw, 1.0, false, false);
+            third.CreateEntry(this.agrw, 1.0, false, false);
         }
         if (this.agrx != null)
         {
-            third.AddCase(this.agrx, 0.2, false, false);
+            third.CreateEntry(this.agrx, 0.2, false, false);
         }
         if (this.agry != null)
         {
-            third.AddCase(this.agry, 0.2, false, false);
+            third.CreateEntry(this.agry, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
-            third.AddCase(this.GhostLayerThree, 0.2, false, false);
+            third.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
         if (this.agsa != null)
         {
-            third.AddCase(this.agsa, 0.2, false, false);
+            third.CreateEntry(this.agsa, 0.2, false, false);
         }
         if (this.agsc != null)
         {
-            third.AddCase(this.agsc, 0.2, false, false);
+            third.CreateEntry(this.agsc, 0.2, false, false);
         }
         // The third and fourth combinations take agsd at 0.2 where the first two take
         // GhostLayerFive. In every other respect, the third combination repeats the first.
         if (this.agsd != null)
         {
-            third.AddCase(this.agsd, 0.2, false, false);
+            third.CreateEntry(this.agsd, 0.2, false, false);
         }
         if (this.agso != null)
         {
-            third.AddCase(this.agso, 1.0, false, false);
+            third.CreateEntry(this.agso, 1.0, false, false);
         }
         if (this.agsk != null)
         {
-            third.AddCase(this.agsk, 1.0, false, false);
+            third.CreateEntry(this.agsk, 1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
-            third.AddCase(this.MarkerPlotB, 1.0, false, false);
+            third.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
         if (this.agsw != null)
         {
-            third.AddCase(this.agsw, 1.0, false, false);
+            third.CreateEntry(this.agsw, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
-            third.AddCase(this.MarkerPlotD, 1.0, false, false);
+            third.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
         if (this.agsy != null)
         {
-            third.AddCase(this.agsy, 1.0, false, false);
+            third.CreateEntry(this.agsy, 1.0, false, false);
         }
         if (this.agsl != null)
         {
@@ -286,70 +286,70 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         Annotation2 fourth = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730617), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
         {
-            fourth.AddCase(this.agrt, 1.0, false, false);
+            fourth.CreateEntry(this.agrt, 1.0, false, false);
         }
         if (this.agru != null)
         {
-            fourth.AddCase(this.agru, 1.0, false, false);
+            fourth.CreateEntry(this.agru, 1.0, false, false);
         }
         if (this.agrv != null)
         {
-            fourth.AddCase(this.agrv, 1.0, false, false);
+            fourth.CreateEntry(this.agrv, 1.0, false, false);
         }
         if (this.agrw != null)
         {
-            fourth.AddCase(this.agrw, 1.0, false, false);
+            fourth.CreateEntry(this.agrw, 1.0, false, false);
         }
         if (this.agrx != null)
         {
-            fourth.AddCase(this.agrx, 0.2, false, false);
+            fourth.CreateEntry(this.agrx, 0.2, false, false);
         }
         if (this.agry != null)
         {
-            fourth.AddCase(this.agry, 0.2, false, false);
+            fourth.CreateEntry(this.agry, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
-            fourth.AddCase(this.GhostLayerThree, 0.2, false, false);
+            fourth.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
         if (this.agsa != null)
         {
-            fourth.AddCase(this.agsa, 0.2, false, false);
+            fourth.CreateEntry(this.agsa, 0.2, false, false);
         }
         if (this.agsc != null)
         {
-            fourth.AddCase(this.agsc, 0.2, false, false);
+            fourth.CreateEntry(this.agsc, 0.2, false, false);
         }
         if (this.agsd != null)
         {
-            fourth.AddCase(this.agsd, 0.2, false, false);
+            fourth.CreateEntry(this.agsd, 0.2, false, false);
         }
         if (this.agso != null)
         {
-            fourth.AddCase(this.agso, 1.0, false, false);
+            fourth.CreateEntry(this.agso, 1.0, false, false);
         }
         if (this.agsk != null)
         {
             // agsk is negated again here. The third and fourth combinations therefore form the
             // same +/- pair on agsk as the first and second, but with agsd in place of
             // GhostLayerFive.
-            fourth.AddCase(this.agsk, -1.0, false, false);
+            fourth.CreateEntry(this.agsk, -1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
-            fourth.AddCase(this.MarkerPlotB, 1.0, false, false);
+            fourth.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
         if (this.agsw != null)
         {
-            fourth.AddCase(this.agsw, 1.0, false, false);
+            fourth.CreateEntry(this.agsw, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
-            fourth.AddCase(this.MarkerPlotD, 1.0, false, false);
+            fourth.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
         if (this.agsy != null)
         {
-            fourth.AddCase(this.agsy, 1.0, false, false);
+            fourth.CreateEntry(this.agsy, 1.0, false, false);
         }
         if (this.agsl != null)
         {

@@ -125,28 +125,28 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     ElementRules;
     internal ItemCollection
     <NamedItem3>
-    SourceItems;
+    CalcerSource;
     internal ItemCollection
     <NamedItem3>
-    DetailItems;
+    ResultsDetailList;
     internal ItemCollection
     <NamedItem3>
-    ConnectionItems;
+    ConnectionRules;
     internal ItemCollection
     <RequestHandlerBase>
-    OptionHandlers;
+    CalcerOptions;
     internal ItemCollection
     <RequestHandlerBase>
     RequestHandlers;
     internal ItemCollection
     <PersistentBase>
-    ChartItems;
+    ChartItemSource;
     internal ItemCollection
     <PersistentBase>
     PersistentItems;
     internal ItemCollection
     <PanelItem>
-    PanelItems;
+    AuxiliaryItems;
     internal ItemCollection
     <CheckTarget>
     ElementChecks;
@@ -176,7 +176,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     braceRows;
     internal ItemCollection
     <Annotation2>
-    annotationRows;
+    Annotations;
     internal ItemCollection
     <Annotation2>
     parentLayer;
@@ -194,13 +194,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     TertiaryItems;
     internal ItemCollection
     <ArgSet>
-    ArgSets;
+    SecondarySource;
     internal ItemCollection
     <AxisKind3>
-    AxisItems;
+    TertiarySource;
     internal ItemCollection
     <BandPlot>
-    BandPlots;
+    CalcerListSource;
     internal ItemCollection
     <StepItem>
     OrderedSteps;
@@ -209,19 +209,19 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     FinalSteps;
     internal ItemCollection
     <UnitItem>
-    UnitItems;
+    UnitSource;
     internal ItemCollection
     <UnitItem>
-    ExtraUnitItems;
+    AltUnitSource;
     internal ItemCollection
     <AreaItem>
-    AreaItems;
+    SectionItems;
     internal ItemCollection
     <AreaItem>
-    ExtraAreaItems;
+    AreaList;
     internal ItemCollection
     <GridSheet>
-    GridSheets;
+    TendonRules;
     internal ItemCollection
     <CalcItemBase>
     CalcItems;
@@ -230,28 +230,28 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     DesignSheets;
     internal ItemCollection
     <ModelSheet>
-    ModelSheets;
+    StrutRules;
     internal ItemCollection
     <ArgumentInfo>
     BindingSources;
     internal ItemCollection
     <ListEntry>
-    ListEntries;
+    ListSource;
     internal ItemCollection
     <SourceItem>
-    SourceEntries;
+    PrimarySource;
     internal ItemCollection
     <NodeMerger>
-    NodeMergers;
+    LabelSource;
     internal ItemCollection
     <IFlaggedElement>
-    FlaggedElements;
+    TableSource;
     internal ItemCollection
     <ArcEntity>
-    ArcEntities;
+    ChartSource;
     internal ItemCollection
     <OffsetKind>
-    OffsetKinds;
+    Offsets;
     internal ItemCollection
     <ItemCalcer>
     ItemCalcers;
@@ -267,13 +267,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// must be rebuilt before anything draws or reads them.
     /// </summary>
     [NonSerialized]
-    private Assignment PreviewLayerOne;
+    private Assignment BaseLayerOne;
     [NonSerialized]
-    private Assignment PreviewLayerTwo;
+    private Assignment BaseLayerTwo;
     [NonSerialized]
-    private Assignment PreviewLayerThree;
+    private Assignment BaseLayerThree;
     [NonSerialized]
-    private Assignment PreviewLayerFour;
+    private Assignment BaseLayerFour;
     [NonSerialized]
     private Assignment GhostLayerOne;
     [NonSerialized]
@@ -285,17 +285,17 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     [NonSerialized]
     private Assignment GhostLayerFive;
     [NonSerialized]
-    private Assignment LinkedLayerOne;
+    private Assignment GhostLayerSix;
     [NonSerialized]
-    private Assignment LinkedLayerTwo;
+    private Assignment GhostLayerSeven;
     [NonSerialized]
-    private Assignment LinkedLayerThree;
+    private Assignment GhostLayerEight;
     [NonSerialized]
-    private Assignment LinkedLayerFour;
+    private Assignment GhostLayerNine;
     [NonSerialized]
-    private Assignment LinkedLayerFive;
+    private Assignment GhostLayerTen;
     [NonSerialized]
-    private Assignment LinkedLayerSix;
+    private Assignment GhostLayerEleven;
     [NonSerialized]
     private Assignment LinkedPlotA;
     [NonSerialized]
@@ -309,17 +309,17 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     [NonSerialized]
     private Assignment LinkedPlotF;
     [NonSerialized]
-    private Assignment LinkedPlotG;
+    private Assignment PlotSeriesA;
     [NonSerialized]
-    private Assignment LinkedPlotH;
+    private Assignment PlotSeriesB;
     [NonSerialized]
-    private Assignment LinkedPlotI;
+    private Assignment PlotSeriesC;
     [NonSerialized]
-    private Assignment LinkedPlotJ;
+    private Assignment PlotSeriesD;
     [NonSerialized]
-    private Assignment LinkedPlotK;
+    private Assignment PlotSeriesE;
     [NonSerialized]
-    private Assignment LinkedPlotL;
+    private Assignment PlotSeriesF;
     [NonSerialized]
     private Assignment MarkerPlotA;
     [NonSerialized]
@@ -335,69 +335,69 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// null, while the Columns collection above is saved and restored.
     /// </summary>
     [NonSerialized]
-    private LoadCaseElement caseElement01;
+    private LoadCaseElement slot01;
     [NonSerialized]
-    private LoadCaseElement caseElement02;
+    private LoadCaseElement slot02;
     [NonSerialized]
-    private LoadCaseElement caseElement03;
+    private LoadCaseElement slot03;
     [NonSerialized]
-    private LoadCaseElement caseElement04;
+    private LoadCaseElement slot04;
     [NonSerialized]
-    private LoadCaseElement caseElement05;
+    private LoadCaseElement slot05;
     [NonSerialized]
-    private LoadCaseElement caseElement06;
+    private LoadCaseElement slot06;
     [NonSerialized]
-    private LoadCaseElement caseElement07;
+    private LoadCaseElement slot07;
     [NonSerialized]
-    private LoadCaseElement caseElement08;
+    private LoadCaseElement slot08;
     [NonSerialized]
-    private LoadCaseElement caseElement09;
+    private LoadCaseElement slot09;
     [NonSerialized]
-    private LoadCaseElement caseElement10;
+    private LoadCaseElement slot10;
     [NonSerialized]
-    private LoadCaseElement caseElement11;
+    private LoadCaseElement slot11;
     [NonSerialized]
-    private LoadCaseElement caseElement12;
+    private LoadCaseElement slot12;
     [NonSerialized]
-    private LoadCaseElement caseElement13;
+    private LoadCaseElement slot13;
     [NonSerialized]
-    private LoadCaseElement caseElement14;
+    private LoadCaseElement slot14;
     [NonSerialized]
-    private LoadCaseElement caseElement15;
+    private LoadCaseElement slot15;
     [NonSerialized]
-    private LoadCaseElement caseElement16;
+    private LoadCaseElement slot16;
     [NonSerialized]
-    private LoadCaseElement caseElement17;
+    private LoadCaseElement slot17;
     [NonSerialized]
-    private LoadCaseElement caseElement18;
+    private LoadCaseElement slot18;
     [NonSerialized]
-    private LoadCaseElement caseElement19;
+    private LoadCaseElement slot19;
     [NonSerialized]
-    private LoadCaseElement caseElement20;
+    private LoadCaseElement slot20;
     [NonSerialized]
-    private LoadCaseElement caseElement21;
+    private LoadCaseElement slot21;
     [NonSerialized]
-    private LoadCaseElement caseElement22;
+    private LoadCaseElement slot22;
     [NonSerialized]
-    private LoadCaseElement caseElement23;
+    private LoadCaseElement slot23;
     [NonSerialized]
-    private LoadCaseElement caseElement24;
+    private LoadCaseElement slot24;
     [NonSerialized]
-    private LoadCaseElement caseElement25;
+    private LoadCaseElement slot25;
     [NonSerialized]
-    private LoadCaseElement caseElement26;
+    private LoadCaseElement slot26;
     [NonSerialized]
-    private LoadCaseElement caseElement27;
+    private LoadCaseElement slot27;
     [NonSerialized]
-    private LoadCaseElement caseElement28;
+    private LoadCaseElement slot28;
     [NonSerialized]
-    private LoadCaseElement caseElement29;
+    private LoadCaseElement slot29;
     [NonSerialized]
-    private LoadCaseElement caseElement30;
+    private LoadCaseElement slot30;
     [NonSerialized]
-    private LoadCaseElement caseElement31;
+    private LoadCaseElement slot31;
     [NonSerialized]
-    private LoadCaseElement caseElement32;
+    private LoadCaseElement slot32;
     /// <summary>
     /// From here on the single-item fields are saved, so each must be null or of a serializable
     /// type for saving to succeed.

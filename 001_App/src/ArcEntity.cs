@@ -197,7 +197,7 @@ internal sealed class ArcEntity : AreaRef
 		ArcEntity clone;
 		// An analysis whose spec contains this object's source info must exist. Its node states
 		// give the current coordinates of both ends.
-		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetDescendantItems().Contains<object>(GetSourceInfo()))
+		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
@@ -232,7 +232,7 @@ internal sealed class ArcEntity : AreaRef
 	internal override SceneObject CloneAtPoint(Point2D origin, double angle, BuildingElement target)
 	{
 		ArcEntity clone;
-		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetDescendantItems().Contains<object>(GetSourceInfo()))
+		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
 			.FirstOrDefault();
 		// Both ends are placed relative to origin and angle, while levels and heads are kept from
 		// the source.
@@ -268,7 +268,7 @@ internal sealed class ArcEntity : AreaRef
 	/// </summary>
 	internal override SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D segment, BuildingElement target)
 	{
-		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetDescendantItems().Contains<object>(GetSourceInfo()))
+		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
 			.FirstOrDefault();
 		Point2D start = new Point2D(analysis.GetNodeStates()[aufb()].euh, analysis.GetNodeStates()[aufb()].eui);
 		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].euh, analysis.GetNodeStates()[aufc()].eui);
@@ -590,7 +590,7 @@ internal sealed class ArcEntity : AreaRef
 
 	internal AlignmentProperty LockedProperty()
 	{
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 		 LockedKey,
 		 LockedKey,
 		 this,
@@ -609,7 +609,7 @@ internal sealed class ArcEntity : AreaRef
 
 	internal AlignmentProperty HiddenProperty()
 	{
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 		 HiddenKey,
 		 HiddenKey,
 		 this,
@@ -628,7 +628,7 @@ internal sealed class ArcEntity : AreaRef
 
 	internal AlignmentProperty ReleasedProperty()
 	{
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 		 ReleasedKey,
 		 ReleasedKey,
 		 this,

@@ -227,7 +227,7 @@ internal sealed class ArcFrame : SceneObject
         for (int i = 0; i < points.Length - 1; i++) {
             var pnt1 = points[i];
             var pnt2 = points[i + 1];
-            FramePlanItem segment = new FramePlanItem(analysis.GetModel(), analysis.GetStory(), this, this.Arc, section, analysis, StringDecoder.GetString(994648643), pnt1, pnt2, 0d, 0d, 0d, null);
+            FramePlanItem segment = new FramePlanItem(analysis.GetSource(), analysis.GetFallback(), this, this.Arc, section, analysis, StringDecoder.GetString(994648643), pnt1, pnt2, 0d, 0d, 0d, null);
             // Segments reported as degenerate are left out of the analysis elements.
             if (!segment.IsDegenerate()) {
                 analysis.Elements.Add(segment);
@@ -236,7 +236,7 @@ internal sealed class ArcFrame : SceneObject
     }
 
     private bool ContainsSource(FrameAnalysis analysis) {
-        return analysis.Spec.GetDescendantItems().Contains<object>(GetSourceInfo());
+        return analysis.Spec.GetChildrenCache().Contains<object>(GetSourceInfo());
     }
 
     private static class OffsetCallSites

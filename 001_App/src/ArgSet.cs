@@ -181,7 +181,7 @@ internal sealed class ArgSet : CalcerBase
 
     internal AlignmentProperty CreateTitleLabel()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<Bounds> CreateSectionField()
@@ -191,7 +191,7 @@ internal sealed class ArgSet : CalcerBase
 
     internal AlignmentProperty CreateIsActiveLabel()
     {
-        return AlignmentProperty.CreateAligned(IsActiveProperty, IsActiveProperty, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsActiveProperty, IsActiveProperty, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<DynamicResultC> CreateMaterialField()
@@ -211,7 +211,7 @@ internal sealed class ArgSet : CalcerBase
 
     internal AlignmentProperty CreateProfileLabel()
     {
-        return AlignmentProperty.CreateAligned(ProfileProperty, ProfileProperty, this, true, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, true, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ProfileProperty, ProfileProperty, this, true, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, true, null, false, HorizontalAlignment.Left);
     }
 
     internal IEnumerable<PropertyBag> GetReportItems(ICalcerHost b)

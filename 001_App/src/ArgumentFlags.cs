@@ -1129,7 +1129,7 @@ internal sealed class ArgumentFlags : CalcerContainer
     /// </summary>
     internal AlignmentProperty CreateCountItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             CalcerKeys2.ItemCountKey,
             CalcerKeys2.ItemCountKey,
             this,
@@ -1919,7 +1919,7 @@ internal sealed class ArgumentFlags : CalcerContainer
     /// </summary>
     internal AlignmentProperty CreateFirstFlagItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             FirstFlagKey,
             FirstFlagKey,
             this,
@@ -1983,7 +1983,7 @@ internal sealed class ArgumentFlags : CalcerContainer
 
     internal AlignmentProperty CreateSecondFlagItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             SecondFlagKey,
             SecondFlagKey,
             this,
@@ -2008,7 +2008,7 @@ internal sealed class ArgumentFlags : CalcerContainer
 
     internal AlignmentProperty CreateThirdFlagItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             ThirdFlagKey,
             ThirdFlagKey,
             this,
@@ -2033,7 +2033,7 @@ internal sealed class ArgumentFlags : CalcerContainer
 
     internal AlignmentProperty CreateFourthFlagItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             FourthFlagKey,
             FourthFlagKey,
             this,
@@ -2058,7 +2058,7 @@ internal sealed class ArgumentFlags : CalcerContainer
 
     internal AlignmentProperty CreateIncludeChildrenItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             IncludeChildrenKey,
             IncludeChildrenKey,
             this,

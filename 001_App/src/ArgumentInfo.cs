@@ -233,7 +233,7 @@ internal sealed class ArgumentInfo : CalcerBase
 
     internal AlignmentProperty? CreateTitleColumn()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Unsorted, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Inline, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Unsorted, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Inline, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal SortedObservableList<BindingSource>? CreateStoryList()
@@ -248,7 +248,7 @@ internal sealed class ArgumentInfo : CalcerBase
 
     internal AlignmentProperty? CreateNameColumn()
     {
-        return AlignmentProperty.CreateAligned(TitleKey, TitleKey, this, true, true, ColumnMode.Unsorted, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Inline, null, true, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(TitleKey, TitleKey, this, true, true, ColumnMode.Unsorted, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Inline, null, true, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<CacheItem>? CreateSortedGrid()

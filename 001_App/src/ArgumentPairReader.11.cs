@@ -55,7 +55,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                             // The clone is made before the original is removed, so the arc exists
                             // in at least one container at every point. The zero arguments place
                             // it with no shift.
-                            ArcEntity copy = (ArcEntity)arc.CloneInto(0.0, 0.0, targetStory.GetOwnerNode());
+                            ArcEntity copy = (ArcEntity)arc.CloneWithOffset(0.0, 0.0, targetStory.GetOwnerNode());
                             values.Add(copy);
                             story.GetOwnerNode().RemoveItem(arc);
                         }

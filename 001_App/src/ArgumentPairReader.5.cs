@@ -873,7 +873,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					Annotation2 combination = new Annotation2(calcModel.BuildingStore, calcModel, matcher.ItemTuple.Item1, flagA, flagB, flagC, flagD, AnnotationFlags.None, false, false, false);
 					foreach (ValueTuple<NamedItem, double> part in parts)
 					{
-						new Cell3(combination.Children, calcModel, combination, part.Item1, part.Item2, false, false, Array.Empty<ICalcerHost>());
+						new Cell3(combination.Items, calcModel, combination, part.Item1, part.Item2, false, false, Array.Empty<ICalcerHost>());
 					}
 					combinationSources = calcModel.Blocks.Concat<NamedItem>(calcModel.BuildingStore.Cast<NamedItem>()).ToArray();
 				}
@@ -932,7 +932,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					Annotation2 combination = new Annotation2(calcModel.braceRows, calcModel, record.Record.Item1, flagA, flagB, flagC, flagD, AnnotationFlags.None, true, false, false);
 					foreach (ValueTuple<NamedItem, double> part in parts)
 					{
-						new Cell3(combination.Children, calcModel, combination, part.Item1, part.Item2, false, false, Array.Empty<ICalcerHost>());
+						new Cell3(combination.Items, calcModel, combination, part.Item1, part.Item2, false, false, Array.Empty<ICalcerHost>());
 					}
 					braceSources = calcModel.Blocks.Concat<NamedItem>(calcModel.braceRows.Cast<NamedItem>()).ToArray();
 				}

@@ -110,15 +110,15 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 // assigned, including a tag that already existed.
                 if (primaryTag != null && primaryTag.GetName().ToLower() != StringDecoder.GetString(994758758)
                     && primaryTag.GetName() != string.Empty)
-                    beam.SetCalcerLiteral(SceneObject.PrimaryTagProperty, false, primaryTag);
+                    beam.SetCalcerLiteral(SceneObject.PrimaryKeyProperty, false, primaryTag);
                 else
-                    beam.SetCalcerLiteral(SceneObject.PrimaryTagProperty, false, null);
+                    beam.SetCalcerLiteral(SceneObject.PrimaryKeyProperty, false, null);
 
                 if (secondaryTag != null && secondaryTag.GetName().ToLower() != StringDecoder.GetString(994758758)
                     && secondaryTag.GetName() != string.Empty)
-                    beam.SetCalcerLiteral(SceneObject.SecondaryTagProperty, false, secondaryTag);
+                    beam.SetCalcerLiteral(SceneObject.SecondaryKeyProperty, false, secondaryTag);
                 else
-                    beam.SetCalcerLiteral(SceneObject.SecondaryTagProperty, false, null);
+                    beam.SetCalcerLiteral(SceneObject.SecondaryKeyProperty, false, null);
             }
 
             PrilaFens.WinMain.MBuilding.GetElements()
@@ -304,15 +304,15 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
                 if (primaryTag != null && primaryTag.GetName().ToLower() != StringDecoder.GetString(994758758)
                     && primaryTag.GetName() != string.Empty)
-                    panel.SetCalcerLiteral(SceneObject.PrimaryTagProperty, false, primaryTag);
+                    panel.SetCalcerLiteral(SceneObject.PrimaryKeyProperty, false, primaryTag);
                 else
-                    panel.SetCalcerLiteral(SceneObject.PrimaryTagProperty, false, null);
+                    panel.SetCalcerLiteral(SceneObject.PrimaryKeyProperty, false, null);
 
                 if (secondaryTag != null && secondaryTag.GetName().ToLower() != StringDecoder.GetString(994758758)
                     && secondaryTag.GetName() != string.Empty)
-                    panel.SetCalcerLiteral(SceneObject.SecondaryTagProperty, false, secondaryTag);
+                    panel.SetCalcerLiteral(SceneObject.SecondaryKeyProperty, false, secondaryTag);
                 else
-                    panel.SetCalcerLiteral(SceneObject.SecondaryTagProperty, false, null);
+                    panel.SetCalcerLiteral(SceneObject.SecondaryKeyProperty, false, null);
             }
         }
         catch

@@ -106,7 +106,7 @@ internal sealed class ArrayCopyTool : ToolBase
                 // The same offset copy the copy tool makes, once per cell of the array.
                 foreach (SceneObject item in selection.OfType<SceneObject>().Distinct())
                 {
-                    item.__nb6694c55a281ae37dc71767a(offset.X, offset.Y, item.awoc());
+                    item.Calculate(offset.X, offset.Y, item.GetSourceInfo());
                 }
             }
             PrilaFens.WinMain.Building.EndBatch(PrilaFens.WinMain.MBuilding);

@@ -40,6 +40,102 @@ internal class Assignment : CalcerBase
         SetCalcerLiteral(KindKey, false, kind);
     }
 
+    internal static readonly CalcerKey FrozenKey = Key3("Frozen", typeof(bool));
+
+    /// <summary>What the object held when it was frozen (per property item key), shown in place of its live items.</summary>
+    private Dictionary<object, List<object>> frozenValues;
+
+    /// <summary>A load case or combination of the model's command (the block kind is left at its default).</summary>
+    internal Assignment(CalcerNode owner, AnnotationToolCommand command, string name, params ICalcerHost[] hosts) : this(owner, command, name, default(BlockKind), hosts)
+    {
+    }
+
+    /// <summary>The model command the object belongs to.</summary>
+    internal AnnotationToolCommand GetTool()
+    {
+        return GetCommand();
+    }
+
+    /// <summary>The node that owns the object (the collection it is listed in).</summary>
+    internal CalcerNode Parent => GetOwnerNode();
+
+    /// <summary>A frozen object keeps the values it had when it was frozen (results applied); it takes no edits.</summary>
+    internal bool IsFrozen()
+    {
+        return GetValue(FrozenKey) is bool frozen && frozen;
+    }
+
+    /// <summary>Freezes or thaws the object, as one undoable change.</summary>
+    internal void SetFrozen(bool frozen)
+    {
+        SetCalcerLiteral(FrozenKey, true, frozen);
+        if (!frozen)
+        {
+            frozenValues = null;
+        }
+    }
+
+    internal Dictionary<object, List<object>> GetFrozenValues()
+    {
+        return frozenValues ?? (frozenValues = new Dictionary<object, List<object>>());
+    }
+
+    /// <summary>The frozen values stored under a key, ready to be shown as property rows.</summary>
+    internal IEnumerable<KeyValuePair<CalcerKey, object>> GetFrozenProperties()
+    {
+        return GetFrozenValues().Where(entry => entry.Key is CalcerKey).Select(entry => new KeyValuePair<CalcerKey, object>((CalcerKey)entry.Key, entry.Value)).ToList();
+    }
+
+    /// <summary>Whether the user may edit the object now.</summary>
+    internal virtual bool IsEditable()
+    {
+        return !IsFrozen();
+    }
+
+    /// <summary>Makes a copy of the object (each kind its own way).</summary>
+    internal virtual void RefreshCalc()
+    {
+    }
+
+    /// <summary>Applies the value given (results of a run) to the object; true when it was taken.</summary>
+    internal virtual bool ApplyValue(bool apply, object value)
+    {
+        return apply;
+    }
+
+    /// <summary>Adds the object's own problems to the check report.</summary>
+    internal virtual void ReportDependency(BuildOptions options)
+    {
+    }
+
+    /// <summary>Brings the read-only state of the object's items in line with the object.</summary>
+    internal virtual void SyncReadOnlyChildren()
+    {
+    }
+
+    internal virtual bool IsReadOnly()
+    {
+        return IsFrozen();
+    }
+
+    /// <summary>Whether this object is contained in the other (it is the other or one of its parts).</summary>
+    internal virtual bool IsHiddenIn(Assignment other)
+    {
+        return ReferenceEquals(this, other);
+    }
+
+    /// <summary>The text the object stands for in a formula: its caption.</summary>
+    internal string GetDisplayText()
+    {
+        return atkf();
+    }
+
+    /// <summary>The name results are stored under for the object.</summary>
+    internal string GetUnitStore()
+    {
+        return GetName();
+    }
+
     internal BlockKind GetKind()
     {
         return GetValue(KindKey) is BlockKind kind ? kind : default(BlockKind);

@@ -94,7 +94,7 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateTitleLabel()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateEnabledToggle()
@@ -109,7 +109,7 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateVisibilityPicker()
     {
-        return AlignmentProperty.CreateAligned(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Split, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Split, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<ItemSlot> CreateSelectedItemList()
@@ -125,7 +125,7 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateEnabledPicker()
     {
-        return AlignmentProperty.CreateAligned(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Split, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Split, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<BucketItem> CreateItemsSourceList()
@@ -137,7 +137,7 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateSelectedPicker()
     {
-        return AlignmentProperty.CreateAligned(IsSelectedProperty, IsSelectedProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsSelectedProperty, IsSelectedProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateStrokeWidthInput()
@@ -148,7 +148,7 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateReadOnlyPicker()
     {
-        return AlignmentProperty.CreateAligned(IsReadOnlyProperty, IsReadOnlyProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsReadOnlyProperty, IsReadOnlyProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<BucketItem> CreateValuesList()
@@ -160,7 +160,7 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateLegendPicker()
     {
-        return AlignmentProperty.CreateAligned(IsLegendProperty, IsLegendProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsLegendProperty, IsLegendProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateThicknessInput()
@@ -170,18 +170,18 @@ internal sealed class AxisKind : TrussCalcerBase
 
     internal AlignmentProperty CreateAnimatedPicker()
     {
-        return AlignmentProperty.CreateAligned(IsAnimatedProperty, IsAnimatedProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsAnimatedProperty, IsAnimatedProperty, this, false, true, ColumnMode.Split, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateTitleField()
     {
         // Unlike the other inputs, the label and unit fields pass true as the fourth argument and
         // use the wide column.
-        return AlignmentProperty.CreateAligned(LabeledCalcer.LabelText, LabeledCalcer.LabelText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabeledCalcer.LabelText, LabeledCalcer.LabelText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateSubtitleField()
     {
-        return AlignmentProperty.CreateAligned(LabeledCalcer.UnitText, LabeledCalcer.UnitText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabeledCalcer.UnitText, LabeledCalcer.UnitText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -21,7 +21,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Grouped handle and a Primary or Secondary state; every kept combination must use all of
         // them.
         var composites = new HashSet<CompositeNode>();
-        foreach (Cell3 cell in source.Cells)
+        foreach (Cell3 cell in source.Items)
         {
             var composite = (Node)cell.GetValue(Cell3.NodeKey) as CompositeNode;
             if (composite != null)
@@ -44,7 +44,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         Assignment[] links = Blocks.Where(a => a is LinkAssignment).ToArray();
         var targets = new Dictionary<Node, List<Node>>();
-        foreach (Cell3 cell in source.Cells)
+        foreach (Cell3 cell in source.Items)
         {
             Node node = cell.GetValue(Cell3.NodeKey);
             double value = cell.GetValue(Cell3.ValueKey);
@@ -112,7 +112,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             if (!composites.Any(c => !used.Contains(c)))
             {
                 var annotation = new Annotation2(BuildingStore, this, GetUniqueName(BuildingStore, source.GetName() + StringDecoder.GetString(994733441), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, false);
-                foreach (Cell3 cell in source.Cells)
+                foreach (Cell3 cell in source.Items)
                 {
                     var anchorState = new GroupState();
                     anchorState.Anchor = cell.GetValue(Cell3.NodeKey);

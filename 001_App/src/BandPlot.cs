@@ -37,7 +37,7 @@ internal sealed class BandPlot : CalcerBase {
 		AddRow(CreateGroupRow());
 	}
 	internal AlignmentProperty CreateGroupLabel() {
-		return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	internal DoublePropertyItem CreateGroupRow() {
 		return DoublePropertyItem.CreateNumeric(GroupKey, GroupKey, this, true, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);

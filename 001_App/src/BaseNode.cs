@@ -40,6 +40,17 @@ internal class BaseNode : CalcerBase
 
     internal int GetIndex() => GetNumber();
 
+    /// <summary>A new item of the same kind made with the owner, command and binder given (null where the kind cannot be copied).</summary>
+    internal virtual BaseNode CreateItem(CalcerNode owner, AnnotationToolCommand command, BinderBase binder)
+    {
+        return null;
+    }
+
+    /// <summary>Copies this item's settings into the target (each kind adds its own).</summary>
+    internal virtual void AttachItems(BaseNode target)
+    {
+    }
+
     internal dynamic GetArgument(CalcerKey key)
     {
         return GetValue(key);

@@ -165,7 +165,7 @@ internal sealed class BasePlateElement : SceneObject
                 OriginX
             );
             
-            other.ayvw(
+            other.SetCalcerLiteral(
             OriginX
             , false, originXValue);
         }
@@ -181,7 +181,7 @@ internal sealed class BasePlateElement : SceneObject
                 OriginY
             );
             
-            other.ayvw(
+            other.SetCalcerLiteral(
             OriginY
             , false, originYValue);
         }
@@ -197,7 +197,7 @@ internal sealed class BasePlateElement : SceneObject
                 OriginZ
             );
             
-            other.ayvw(
+            other.SetCalcerLiteral(
             OriginZ
             , false, originZValue);
         }
@@ -213,7 +213,7 @@ internal sealed class BasePlateElement : SceneObject
                 SlopeX
             );
             
-            other.ayvw(
+            other.SetCalcerLiteral(
             SlopeX
             , false, slopeXValue);
         }
@@ -229,7 +229,7 @@ internal sealed class BasePlateElement : SceneObject
                 SlopeY
             );
             
-            other.ayvw(
+            other.SetCalcerLiteral(
             SlopeY
             , false, slopeYValue);
         }

@@ -79,7 +79,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                         var context = new ModelContext { owner = this, entity = null };
                         if (story != null)
                         {
-                            var lst = story.ascs().aywz().Where(AngleFilters.Shared.IsActiveItem).Cast<NodeMerger>();
+                            var lst = story.GetOwnerNode().aywz().Where(AngleFilters.Shared.IsActiveItem).Cast<NodeMerger>();
                             // Only beams closer than 500 to the click can be chosen. A click
                             // further away than 500 from every beam selects nothing and changes
                             // nothing.
@@ -445,7 +445,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             // picked storeys. Only beams whose keys match are considered, and
                             // there is no 500 distance cap.
                             var nearest = new NearestSelection { Context = context };
-                            var candidates = story.ascs().aywz().Where(item => item is NodeMerger node && node.HasSameKey()).Cast<NodeMerger>();
+                            var candidates = story.GetOwnerNode().aywz().Where(item => item is NodeMerger node && node.HasSameKey()).Cast<NodeMerger>();
                             nearest.Anchor = null;
                             var nearestDist = double.MaxValue;
                             foreach (var beam in candidates)

@@ -33,7 +33,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool ContainsTarget(FrameAnalysis frame)
         {
-            return frame.Spec.GetDescendantItems().Contains<object>(target.awoc());
+            return frame.Spec.GetChildrenCache().Contains<object>(target.awoc());
         }
     }
 
@@ -135,7 +135,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsInSameGroup(FrameAnalysis frame)
         {
-            return frame.Spec.GetDescendantItems().Contains<object>(Anchor.awoc());
+            return frame.Spec.GetChildrenCache().Contains<object>(Anchor.awoc());
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsMemberOfGroup(FrameAnalysis frame)
         {
-            return frame.Spec.GetDescendantItems().Contains<object>(Anchor.awoc());
+            return frame.Spec.GetChildrenCache().Contains<object>(Anchor.awoc());
         }
 
         /// <summary>

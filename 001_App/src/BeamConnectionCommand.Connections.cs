@@ -51,7 +51,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool HasMatchingKind(FrameAnalysis analysis)
         {
-            return analysis.Spec.GetDescendantItems().Contains<object>(entity.awoc());
+            return analysis.Spec.GetChildrenCache().Contains<object>(entity.awoc());
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsInSelection(FrameAnalysis analysis)
         {
-            return analysis.Spec.GetDescendantItems().Contains<object>(entity.awoc());
+            return analysis.Spec.GetChildrenCache().Contains<object>(entity.awoc());
         }
     }
 

@@ -123,13 +123,13 @@ internal sealed class BeamDesign : ColumnDesignLegacyJob
 
     internal DoublePropertyItem BuildLengthSpec() => DoublePropertyItem.GetOrCreate(Length, Length, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null);
 
-    internal AlignmentProperty BuildFixedFlag() => AlignmentProperty.CreateAligned(IsFixed, IsFixed, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    internal AlignmentProperty BuildFixedFlag() => AlignmentProperty.GetOrCreate(IsFixed, IsFixed, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 
     internal DoublePropertyItem BuildHeightSpec() => DoublePropertyItem.GetOrCreate(Height, Height, this, DefaultFlag, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null);
 
     internal DoublePropertyItem BuildSpacingSpec() => DoublePropertyItem.GetOrCreate(Spacing, Spacing, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null);
 
-    internal AlignmentProperty BuildHollowFlag() => AlignmentProperty.CreateAligned(IsHollow, IsHollow, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    internal AlignmentProperty BuildHollowFlag() => AlignmentProperty.GetOrCreate(IsHollow, IsHollow, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 
     internal override IEnumerable<PropertyBag> CalculateResults(ICalcerHost host)
     {

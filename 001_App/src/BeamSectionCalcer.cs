@@ -55,7 +55,7 @@ internal sealed class BeamSectionCalcer : ValueSourceBase
         }
 
         object heightValue;
-        if (!host.TryGetValue2(BraceCommand.Height, out heightValue))
+        if (!host.TryGetValue2(BraceCommand.HeightKey, out heightValue))
         {
             complete = false;
         }
@@ -63,7 +63,7 @@ internal sealed class BeamSectionCalcer : ValueSourceBase
         double heightNumber = height;
 
         object widthValue;
-        if (!host.TryGetValue2(BraceCommand.Width, out widthValue))
+        if (!host.TryGetValue2(BraceCommand.WidthKey, out widthValue))
         {
             complete = false;
         }
@@ -180,21 +180,21 @@ internal sealed class BeamSectionCalcer : ValueSourceBase
         object halfHeight = height / 2d;
         // Top plates are turned by pi/2 and bottom plates by -pi/2, with height/2 as the offset,
         // so they stack outward from the upper and lower flange faces.
-        CallSiteCache.InvokeLayoutSite.Target(CallSiteCache.InvokeLayoutSite, this, innerHost, regions, Parameters.TopPlates, Parameters.TopPlateSizes, halfHeight, Math.PI / 2d);
+        CallSiteCache.InvokeLayoutSite.Target(CallSiteCache.InvokeLayoutSite, this, innerHost, regions, Parameters.upperGroup, Parameters.samplePointsA, halfHeight, Math.PI / 2d);
 
         if (CallSiteCache.InvokeLayoutSiteB == null)
         {
             CallSiteCache.InvokeLayoutSiteB = CreateLayoutSite(995041649);
         }
         object halfHeightB = height / 2d;
-        CallSiteCache.InvokeLayoutSiteB.Target(CallSiteCache.InvokeLayoutSiteB, this, innerHost, regions, Parameters.BottomPlates, Parameters.BottomPlateSizes, halfHeightB, -Math.PI / 2d);
+        CallSiteCache.InvokeLayoutSiteB.Target(CallSiteCache.InvokeLayoutSiteB, this, innerHost, regions, Parameters.lowerGroup, Parameters.samplePointsB, halfHeightB, -Math.PI / 2d);
 
         // Web and side plates are each laid out twice, once at angle 0 and once at pi, so the same
         // stack appears mirrored on both sides.
-        AddPlates(innerHost, regions, Parameters.WebPlates, Parameters.WebPlateSizes, webOffset, 0d);
-        AddPlates(innerHost, regions, Parameters.WebPlates, Parameters.WebPlateSizes, webOffset, Math.PI);
-        AddPlates(innerHost, regions, Parameters.SidePlates, Parameters.SidePlateSizes, flangeOffset, 0d);
-        AddPlates(innerHost, regions, Parameters.SidePlates, Parameters.SidePlateSizes, flangeOffset, Math.PI);
+        AddPlates(innerHost, regions, Parameters.middleGroup, Parameters.samplePointsC, webOffset, 0d);
+        AddPlates(innerHost, regions, Parameters.middleGroup, Parameters.samplePointsC, webOffset, Math.PI);
+        AddPlates(innerHost, regions, Parameters.edgeGroup, Parameters.samplePointsD, flangeOffset, 0d);
+        AddPlates(innerHost, regions, Parameters.edgeGroup, Parameters.samplePointsD, flangeOffset, Math.PI);
 
         RegionCollection collection = new RegionCollection(kind, regions.ToArray());
         result = new BodySet[] { collection };

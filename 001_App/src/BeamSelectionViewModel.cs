@@ -168,7 +168,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
 
                         // Distinct means an element reached through several picked items gets only
                         // one member per pick.
-                        foreach (BuildingElement bounded in realpoint.GetItems().Where(p => p.FoundationCount() > 0 || _isPoint.Val).Select(p => p.AsType()).Distinct())
+                        foreach (BuildingElement bounded in realpoint.GetItems().Where(p => p.FoundationCount() > 0 || _isPoint.Val).Select(p => p.GetOwnerNode()).Distinct())
                         {
                             // The offsets shift the picked point. For example, a width of 1200
                             // with a horizontal offset of 50 gives 1250. Both level arguments are

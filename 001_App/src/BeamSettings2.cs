@@ -83,43 +83,43 @@ internal sealed class BeamSettings2 : EntityBase
 
     internal AlignmentProperty BuildNameColumn()
     {
-        return AlignmentProperty.CreateAligned(NameProperty, NameProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NameProperty, NameProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildTitleColumn()
     {
-        return AlignmentProperty.CreateAligned(TitleProperty, TitleProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(TitleProperty, TitleProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildPathColumn()
     {
-        return AlignmentProperty.CreateAligned(PathProperty, PathProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(PathProperty, PathProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildDescriptionColumn()
     {
-        return AlignmentProperty.CreateAligned(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildAuthorColumn()
     {
-        return AlignmentProperty.CreateAligned(AuthorProperty, AuthorProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(AuthorProperty, AuthorProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildStatusColumn()
     {
-        return AlignmentProperty.CreateAligned(StatusProperty, StatusProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(StatusProperty, StatusProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildDateColumn()
     {
-        return AlignmentProperty.CreateAligned(DateProperty, DateProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(DateProperty, DateProperty, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildIsActiveColumn()
     {
         // Unlike the text columns, this column uses ColumnMode.Custom and sets three flags the
         // text columns leave false. Its value type is Boolean, and it starts as true.
-        return AlignmentProperty.CreateAligned(IsActiveProperty, IsActiveProperty, this, false, true, ColumnMode.Custom, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsActiveProperty, IsActiveProperty, this, false, true, ColumnMode.Custom, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, global::System.Windows.HorizontalAlignment.Left);
     }
 }

@@ -50,7 +50,7 @@ internal abstract partial class BinderBase :
 
     internal AlignmentProperty CreateTreeColumn()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Regular, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Regular, null, false, null, false, HorizontalAlignment.Left);
     }
 
     public SortedObservableList<BaseNode> CreateTreeView()

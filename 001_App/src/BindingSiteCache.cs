@@ -140,7 +140,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
             if (flangeThickness - tableValue < 0d)
             {
                 options.SetHasErrors(true);
-                options.GetMessages().Add("T3F + T3 > Shape Depth");
+                options.GetErrors().Add("T3F + T3 > Shape Depth");
                 SetCalcerLiteral(flangeThicknessKey, false, (object)stressLimit.GetStored());
                 base.UpdateState(options);
                 return;
@@ -161,7 +161,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         if (stemThickness < 0d)
         {
             options.SetHasErrors(true);
-            options.GetMessages().Add("T3F + T3 > Shape Depth");
+            options.GetErrors().Add("T3F + T3 > Shape Depth");
             SetCalcerLiteral(stemThicknessKey, false, (object)0d);
         }
         base.UpdateState(options);

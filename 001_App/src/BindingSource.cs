@@ -56,7 +56,7 @@ internal sealed class BindingSource : CalcerBase
     internal AlignmentProperty BuildTitleView()
     {
         // This is the only view on this page that passes true as the fourth argument.
-        return AlignmentProperty.CreateAligned(damageTypeLab, damageTypeLab, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(damageTypeLab, damageTypeLab, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal CalcItem<LayerRecord> BuildCountView()
     {
@@ -67,6 +67,6 @@ internal sealed class BindingSource : CalcerBase
     internal AlignmentProperty BuildStatusView()
     {
         // The show-options switch is drawn as a check box, unlike the label-style title view.
-        return AlignmentProperty.CreateAligned(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.CheckBox, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.CheckBox, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -371,14 +371,14 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 		{
 			// Any failure marks the strip invalid and reports the message against the source.
 			IsValidated = true;
-			GetOwnerModel().Model.uhw.edy(source, ex.Message);
+			GetOwnerModel().Model.uhw.AddItemMessage(source, ex.Message);
 		}
 		// IsValidProfile returns true for invalid strips, so despite its name this branch reports
 		// the invalid case.
 		if (IsValidProfile())
 		{
-			GetOwnerModel().Model.uhw.edr().Add(StringDecoder.GetString(995005172));
-			GetOwnerModel().Model.uhw.edy(source, StringDecoder.GetString(995005172));
+			GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005172));
+			GetOwnerModel().Model.uhw.AddItemMessage(source, StringDecoder.GetString(995005172));
 		}
 	}
 

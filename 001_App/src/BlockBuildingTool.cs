@@ -139,7 +139,7 @@ internal sealed class BlockBuildingTool : ToolBase
             {
                 // Objects are grouped by awoc(), so two objects with the same key produce one
                 // BlockInsertCommand between them.
-                foreach (var gbase in selectedObjects.GroupBy(x => x.awoc()))
+                foreach (var gbase in selectedObjects.GroupBy(x => x.GetSourceInfo()))
                 {
                     new BlockInsertCommand(gbase.Key, gbase.Key.atfd(), gbase.ToArray(), false);
                 }

@@ -233,7 +233,7 @@ internal sealed class BlockSource : CalcerBase
 
     internal AlignmentProperty CreateNameRow()
     {
-        return AlignmentProperty.rwy(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.bim,
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.bim,
             false, false, false, false, false, atfd(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
@@ -262,7 +262,7 @@ internal sealed class BlockSource : CalcerBase
 
     internal AlignmentProperty CreateFrameRow()
     {
-        return AlignmentProperty.rwy(ShowBorder, ShowBorder, this, false, true, ColumnMode.bin,
+        return AlignmentProperty.GetOrCreate(ShowBorder, ShowBorder, this, false, true, ColumnMode.bin,
             false, false, false, false, true, atfd(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 

@@ -62,7 +62,7 @@ internal sealed class BoundaryMarker : CalcerBase
 	/// Only the quantity column is created with CreateAligned and left alignment. The decimal
 	/// columns use the numeric mode and button style.
 	/// </summary>
-	internal AlignmentProperty BuildQuantityColumn() => AlignmentProperty.CreateAligned(QuantityColumn, QuantityColumn, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnLookup, ButtonStyle.none, null, false, null, false, HorizontalAlignment.Left);
+	internal AlignmentProperty BuildQuantityColumn() => AlignmentProperty.GetOrCreate(QuantityColumn, QuantityColumn, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnLookup, ButtonStyle.none, null, false, null, false, HorizontalAlignment.Left);
 
 	internal DoublePropertyItem BuildPriceColumn() => DoublePropertyItem.GetOrCreate(PriceColumn, PriceColumn, this, false, true, ColumnMode.Numeric, false, false, false, false, true, GetContext(), ColumnLookup, ButtonStyle.num, null, false, null);
 

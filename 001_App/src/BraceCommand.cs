@@ -10,7 +10,7 @@ using Dialogs;
 /// layout points are placed by PointResolver.
 /// </summary>
 [Serializable]
-internal sealed class BraceCommand : EvaluatorBase {
+internal sealed partial class BraceCommand : EvaluatorBase {
     private CalcerList<ICalcerHost> pointList;
     private readonly CalcerHolder<double> previousValue;
     internal ElementGroup upperGroup;
@@ -134,8 +134,8 @@ internal sealed class BraceCommand : EvaluatorBase {
             // A load below the limit would need a negative minimum. The edit is rejected, the last
             // accepted load is put back, and the method returns early with MinimumKey unchanged.
             if (load - limit < 0) {
-                options.SetFailed(true);
-                options.GetMessages().Add("Iterations began to oscillate.");
+                options.SetHasErrors(true);
+                options.GetErrors().Add("Iterations began to oscillate.");
                 this.SetCalcerLiteral(LoadKey, false, previousValue.GetValue());
                 base.ApplyLimits(options);
                 return;
@@ -150,8 +150,8 @@ internal sealed class BraceCommand : EvaluatorBase {
         // This tests the minimum read at entry, not a value written above, so a negative entered
         // minimum fails the pass and is reset to zero.
         if (minimum < 0) {
-            options.SetFailed(true);
-            options.GetMessages().Add("Iterations began to oscillate.");
+            options.SetHasErrors(true);
+            options.GetErrors().Add("Iterations began to oscillate.");
             this.SetCalcerLiteral(MinimumKey, false, 0d);
         }
         base.ApplyLimits(options);
@@ -214,7 +214,7 @@ internal sealed class BraceCommand : EvaluatorBase {
         return DoublePropertyItem.GetOrCreate(ScaleKey, ScaleKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal AlignmentProperty CreateFlagInput() {
-        return AlignmentProperty.CreateAligned(FlagKey, FlagKey, this, this.isHighlighted, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(FlagKey, FlagKey, this, this.isHighlighted, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
     internal override IEnumerable<ICalcerHost> EnumerateChildren() {
         // Never returns null; before InitializeInputs an empty array is returned.

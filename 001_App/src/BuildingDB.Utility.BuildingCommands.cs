@@ -104,7 +104,7 @@ internal sealed class ReshapeCommandSet : ToolBase
                     SketchSource L = MarkedGridTies[i];
                     // Member is null when no frame analysis holds this strip's element; the cut
                     // coordinates are then read with a null member.
-                    var member = WinMain.MBuilding.GetFrameAnalyses().Where(TA => TA.Spec.GetElements().Contains<object>(L.GetElement())).FirstOrDefault();
+                    var member = WinMain.MBuilding.GetFrameAnalyses().Where(TA => TA.Spec.GetChildrenCache().Contains<object>(L.GetElement())).FirstOrDefault();
 
                     var t1 = new Point2D(L.Cuts[0].GetX(member, WinMain.ApplyReshapers), L.Cuts[0].GetY(member, WinMain.ApplyReshapers));
                     var t2 = new Point2D(L.Cuts[1].GetX(member, WinMain.ApplyReshapers), L.Cuts[1].GetY(member, WinMain.ApplyReshapers));

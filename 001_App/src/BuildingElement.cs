@@ -76,11 +76,15 @@ internal sealed class BuildingElement : CalcerBase
 
     internal IEnumerable<SceneObject> PickElemname() => GetSceneObjects();
 
+    internal IEnumerable<SceneObject> GetObjects() => GetSceneObjects();
+
     /// <summary>Takes an element out of this storey.</summary>
     internal void RemoveElement(SceneObject element)
     {
         elements.RemoveValue(element);
     }
+
+    internal void RemoveItem(SceneObject element) => RemoveElement(element);
 
     /// <summary>Takes this structure out of the model's list of storey structures.</summary>
     internal void Detach()

@@ -118,7 +118,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
             if (total - width < 0d)
             {
                 options.SetHasErrors(true);
-                options.GetMessages().Add(StringDecoder.GetString(995042979));
+                options.GetErrors().Add(StringDecoder.GetString(995042979));
                 SetCalcerLiteral(TotalLiteral, false, totalHolder.GetStoredValue());
                 base.ValidateResults(options);
                 return;
@@ -138,7 +138,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
         if (baseLevel < 0d)
         {
             options.SetHasErrors(true);
-            options.GetMessages().Add(StringDecoder.GetString(995042979));
+            options.GetErrors().Add(StringDecoder.GetString(995042979));
             SetCalcerLiteral(BaseLiteral, false, 0d);
         }
         base.ValidateResults(options);
@@ -194,7 +194,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
 
     internal AlignmentProperty BuildEnabledFlag()
     {
-        return AlignmentProperty.CreateAligned(EnabledLiteral, EnabledLiteral, this, isHighlighted, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledLiteral, EnabledLiteral, this, isHighlighted, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<ICalcerHost> GetChildItems()

@@ -40,7 +40,7 @@ class CalcElementBase : RequestHandlerBase
 
     internal void SetCaption(string caption) => SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, caption);
 
-    internal AlignmentProperty CreateView() => AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
+    internal AlignmentProperty CreateView() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
 
     virtual internal CalcItem<ConvertedValue> BuildSourceItems()
     {

@@ -111,7 +111,7 @@ internal sealed class CalcEntry : CalcerBase
     /// Unlike the content view, this passes a fixed true where the content view passes IsActive, so
     /// the header does not follow the active state.
     /// </summary>
-    internal AlignmentProperty CreateHeaderView() => AlignmentProperty.CreateAligned(
+    internal AlignmentProperty CreateHeaderView() => AlignmentProperty.GetOrCreate(
         Header,
         Header,
         this,
@@ -137,7 +137,7 @@ internal sealed class CalcEntry : CalcerBase
     /// IsActive is read once, when this view is built, and passed as a plain bool; later changes to
     /// IsActive do not reach this argument unless the view is created again.
     /// </summary>
-    internal AlignmentProperty CreateContentView() => AlignmentProperty.CreateAligned(
+    internal AlignmentProperty CreateContentView() => AlignmentProperty.GetOrCreate(
         Owner,
         Owner,
         this,

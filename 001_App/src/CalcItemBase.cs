@@ -27,7 +27,7 @@ internal class CalcItemBase : CalcerBase, IRankable
     { }
     internal AlignmentProperty CreateLabelItem()
     {
-        return AlignmentProperty.NewGrbPropier(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, NumericalParameter(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, NumericalParameter(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     int IRankable.__nb9884bd24845a6003cc15853()

@@ -117,7 +117,7 @@ internal class CalcerContext
     /// </summary>
     internal void Record(Action undo, Action redo)
     {
-        if (jumping)
+        if (jumping || recordingSuspended > 0)
         {
             return;
         }
@@ -156,9 +156,10 @@ internal class CalcerContext
         return revision;
     }
 
+    /// <summary>The current index of the history (saved-state marks and checkpoints are taken with it).</summary>
     internal int aubi()
     {
-        return GetRevision();
+        return index;
     }
 
     internal int GetCheckpoint()
@@ -166,14 +167,31 @@ internal class CalcerContext
         return index;
     }
 
-    internal int TakeSnapshot()
+    /// <summary>The state to come back to: the current index and the stop points recorded so far.</summary>
+    internal Snapshot TakeSnapshot()
     {
-        return index;
+        return new Snapshot(index, new List<ChangeRecord2>(), new System.Collections.ObjectModel.ObservableCollection<LabeledValue>(stopPoints));
     }
 
-    internal int CreateSnapshot()
+    internal Snapshot CreateSnapshot()
     {
-        return index;
+        return TakeSnapshot();
+    }
+
+    /// <summary>Moves the history back (or on) to the snapshot's index and gives back its stop points.</summary>
+    internal void RestoreSnapshot(Snapshot snapshot)
+    {
+        if (snapshot == null)
+        {
+            return;
+        }
+        MoveToIndex(snapshot.Index);
+        if (index == snapshot.Index)
+        {
+            stopPoints.Clear();
+            stopPoints.AddRange(snapshot.Entries.Where(p => p.Id <= steps.Count));
+        }
+        snapshot.MarkDone();
     }
 
     /// <summary>Undoes or redoes the steps between the current index and the one given.</summary>
@@ -447,6 +465,7 @@ internal class CalcerContext
     internal void RevertChange(int position) => TruncateAndMoveTo(position);
     internal void RemoveFrom(int position) => TruncateAndMoveTo(position);
     internal void Restore(int position) => TruncateAndMoveTo(position);
+    internal void Restore(Snapshot snapshot) => RestoreSnapshot(snapshot);
 
     /// <summary>Opens a named change: the checkpoint to revert to if it fails.</summary>
     internal int BeginChange(string name)
@@ -505,6 +524,76 @@ internal class CalcerContext
         savedIndex = 0;
         revision++;
     }
+
+    #endregion
+
+    #region Snapshots under the names the tools and windows give them (take an index, go back to it)
+
+    internal int aubr() => index;
+    internal void aubs(int? snapshot) => RestoreSnapshot(snapshot);
+    internal int CreateCheckpoint() => index;
+    internal int CreateUndoPoint() => index;
+    internal int SaveUndoPoint() => index;
+    internal void RestoreUndoPoint(int? point) => RestoreSnapshot(point);
+    internal int GetActiveModifyIndex() => index;
+    internal void UndoToSetNewActiveModifyIndex(int target) => TruncateAndMoveTo(target);
+    internal int CaptureState() => index;
+    internal void RestoreState(int? state) => RestoreSnapshot(state);
+    internal int CaptureViewState() => index;
+    internal void RestoreViewState(int? state) => RestoreSnapshot(state);
+    internal int GetMetaState() => index;
+    internal void SetMetaState(int? state) => RestoreSnapshot(state);
+    internal int CaptureSelection() => index;
+    internal void RestoreSelection(object state)
+    {
+        if (state is int snapshot)
+        {
+            MoveToIndex(snapshot);
+        }
+    }
+    internal int GetMark() => index;
+    internal void RestoreMark(int? mark) => RestoreSnapshot(mark);
+    internal int ToBackUp() => index;
+    internal void BackUp(int? state) => RestoreSnapshot(state);
+    internal int GetActive() => index;
+    internal void SetActive(int? state) => RestoreSnapshot(state);
+    internal int NewCopyForLocalProcess() => index;
+    internal void RestoreFrom(int? state) => RestoreSnapshot(state);
+    internal int GetSelection() => index;
+    internal void SetSelection(int? state) => RestoreSnapshot(state);
+
+    /// <summary>Opens a transaction: the index to abort to.</summary>
+    internal int InTnx() => index;
+
+    /// <summary>Aborts the transaction opened at the index: its steps are undone and forgotten.</summary>
+    internal void AbortTnx(int start) => TruncateAndMoveTo(start);
+
+    internal int BeginBatch() => index;
+
+    /// <summary>The index at the last stop point (the state a save wrote).</summary>
+    internal int GetSavedState() => index;
+
+    internal void CommitChanges() => Commit();
+    internal void Commit(int start) => Commit();
+    internal void RecordUndo(string name) => AddStopPoint(name);
+    internal void Rename(string name) => AddStopPoint(name);
+    internal void aubp(string name) => AddStopPoint(name);
+
+    /// <summary>Merges the user actions after the index into one (their stop points go; the next stop point closes them).</summary>
+    internal void Collapse(int start)
+    {
+        stopPoints.RemoveAll(p => p.Id > start && p.Id < index);
+        stopPoints.RemoveAll(p => p.Id == index);
+    }
+
+    internal void aubq(int start) => Collapse(start);
+
+    /// <summary>Suspends and resumes recording around a save (the file written must not count as a change).</summary>
+    internal void auav() => recordingSuspended++;
+    internal void auaw() => recordingSuspended = Math.Max(0, recordingSuspended - 1);
+
+    [NonSerialized]
+    private int recordingSuspended;
 
     #endregion
 

@@ -179,6 +179,15 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
         target.SetSource(key, true, value);
     }
 
+    /// <summary>Gives the target this host's own value of the key (a literal or a calculation; none where this has none).</summary>
+    internal void CopyValueTo(CalcerKey key, CalcerKeys2 target)
+    {
+        if (target != null && !ReferenceEquals(target, this))
+        {
+            CopyValue(this, target, key);
+        }
+    }
+
     internal bool TryGetValueSource(CalcerKey key, out IValueSource value)
     {
         return TryFindValue(key, out value);
@@ -615,6 +624,7 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
             AddComponents(items);
             AddCells(items);
             AddCalcItems(items);
+            RegisterElements(items);
         }
         finally
         {
@@ -759,6 +769,7 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
     protected virtual void AddComponents(Dictionary<object, DUPI> items) { }
     protected virtual void AddCells(Dictionary<object, DUPI> items) { }
     protected virtual void AddCalcItems(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterElements(Dictionary<object, DUPI> items) { }
     #endregion
 
     #region ICalcerHost

@@ -182,12 +182,19 @@ global using FieldBase = CalcerBase;
 global using NodeRegistry = CalcerContext;
 global using UndoHistory = CalcerContext;
 global using EditingManager = CalcerContext;
+global using CalcerSettings = CalcerContext;
 
 // Resource keys (level and id) under another name.
 global using ItemKey = ResourceKey;
 
 // A term of a calculation sheet is one of its blocks.
 global using CalcerTerm = Assignment;
+
+// Load cases and combinations of the model command (BuildMenu lists them) are Assignments too.
+global using dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd = Assignment;
+
+// The grid-system view model is the base of DimensionLayout (LayoutBase).
+global using AxisSystemViewModel = LayoutBase;
 
 // The property item type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the
 // names those overrides give it.

@@ -125,7 +125,7 @@ internal sealed class ChamferCommand : ToolBase
                 {
                     // The story is found by which element rule holds the shape's owner; the
                     // matching analysis model supplies the node coordinates.
-                    var story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(pp => pp.GetDescendantItems().Contains<object>(cur.awoc()));
+                    var story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(pp => pp.GetChildrenCache().Contains<object>(cur.awoc()));
 
                     var model = PrilaFens.WinMain.MBuilding.ujj().First(analysis => analysis.Spec == story);
 

@@ -155,7 +155,7 @@ internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         List<Dialogs.ICalcerHost> list = new List<Dialogs.ICalcerHost>();
         foreach (AlignmentProperty item in items)
         {
-            list.Add(item.GetCalcerHost());
+            list.Add(item.GetDataSource());
         }
         return new CompositeCalcer(list, tracker);
     }

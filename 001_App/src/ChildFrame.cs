@@ -46,7 +46,7 @@ internal sealed class ChildFrame : BaseNode
 
 	internal AlignmentProperty BuildLabel()
 	{
-		return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 
 	internal static readonly CalcerKey Text = new CalcerKey(typeof(ChildFrame), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994698411)), StringDecoder.GetString(994699100), string.Empty, StringDecoder.GetString(994699116), default((bool, byte, byte, byte, byte)?)), typeof(TextValue), null, false, false);

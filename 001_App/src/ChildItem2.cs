@@ -29,7 +29,7 @@ internal class ChildItem2 : CalcerBase
 
 	internal AlignmentProperty CreateElement()
 	{
-		return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Inline, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Inline, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<ColumnSet> CreateTypedElement()

@@ -45,7 +45,7 @@ internal sealed class ChoiceField : FieldBase
 
     internal AlignmentProperty CreateHeader()
     {
-        return AlignmentProperty.CreateAligned(ItemCountKey, ItemCountKey, this, false, true, ColumnMode.Default,
+        return AlignmentProperty.GetOrCreate(ItemCountKey, ItemCountKey, this, false, true, ColumnMode.Default,
             false, false, false, false, false,
             GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false,
             HorizontalAlignment.Left);

@@ -75,7 +75,7 @@ internal sealed class ChoiceParameter : CalcerBase
 
     internal AlignmentProperty CreateTitleLabel()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, ReadOnly, true, ColumnMode.Title, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, ReadOnly, true, ColumnMode.Title, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<DynamicResult19> CreateNameSelector()
@@ -89,12 +89,12 @@ internal sealed class ChoiceParameter : CalcerBase
     {
         // The value, unit and expand flags use the same aligned-property part as the title,
         // left-aligned, in ColumnMode.Value.
-        return AlignmentProperty.CreateAligned(ValueColumn, ValueColumn, this, ReadOnly, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ValueColumn, ValueColumn, this, ReadOnly, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateUnitBox()
     {
-        return AlignmentProperty.CreateAligned(UnitColumn, UnitColumn, this, ReadOnly, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(UnitColumn, UnitColumn, this, ReadOnly, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<AlignOptions> CreateScaleSelector()
@@ -138,6 +138,6 @@ internal sealed class ChoiceParameter : CalcerBase
 
     internal AlignmentProperty CreateExpandToggle()
     {
-        return AlignmentProperty.CreateAligned(ExpandColumn, ExpandColumn, this, ReadOnly, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ExpandColumn, ExpandColumn, this, ReadOnly, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -1154,8 +1154,8 @@ internal sealed partial class CodeFilters
                     {
                         placement.Location = item.GetStartPoint();
                     }
-                    NamedItem4 named = item.EvaluateQuery(item.GetPrimaryKey(), new QueryKey[] { SceneObject.NamedItemKey });
-                    FinalState state = item.EvaluateQuery(item.GetPrimaryKey(), new QueryKey[] { SceneObject.StateKey });
+                    NamedItem4 named = item.EvaluateQuery(item.GetPrimaryKey(), new QueryKey[] { SceneObject.PrimaryKeyProperty });
+                    FinalState state = item.EvaluateQuery(item.GetPrimaryKey(), new QueryKey[] { SceneObject.SecondaryKeyProperty });
                     placement.Target = Loops.Where(placement.MatchesLocation).First();
                     SectionCalcReport report = Cells.Where(linkContext.MatchesProfile).FirstOrDefault();
                     ElementHolder holder = null;
@@ -1335,8 +1335,8 @@ internal sealed partial class CodeFilters
                 if (value.IsSymmetric && value.GetFinish().IsActive())
                 {
                     flag.Point = value.GetPointList().OrderBy(DelegateCache.Instance.NegatedZC).First();
-                    NamedItem4 named = value.EvaluateQuery(value.GetPrimaryKey(), new QueryKey[] { SceneObject.NamedItemKey });
-                    FinalState state = value.EvaluateQuery(value.GetPrimaryKey(), new QueryKey[] { SceneObject.StateKey });
+                    NamedItem4 named = value.EvaluateQuery(value.GetPrimaryKey(), new QueryKey[] { SceneObject.PrimaryKeyProperty });
+                    FinalState state = value.EvaluateQuery(value.GetPrimaryKey(), new QueryKey[] { SceneObject.SecondaryKeyProperty });
                     SceneAttribute attribute = value.EvaluateQuery(value.GetPrimaryKey(), new QueryKey[] { SceneObject.AttributeKey });
                     flag.Target = Loops.Where(flag.MatchesPoint).First();
                     CommandGroup group = Fragments.Where(boundary.MatchesType).FirstOrDefault();
@@ -1382,8 +1382,8 @@ internal sealed partial class CodeFilters
                     if (profile.IsSymmetric && profile.GetFinish().IsActive())
                     {
                         chain.Point = contourPoint.Points.OrderBy(point => -point.Z).First();
-                        NamedItem4 named = profile.EvaluateQuery(profile.GetPrimaryKey(), new QueryKey[] { SceneObject.NamedItemKey });
-                        FinalState state = profile.EvaluateQuery(profile.GetPrimaryKey(), new QueryKey[] { SceneObject.StateKey });
+                        NamedItem4 named = profile.EvaluateQuery(profile.GetPrimaryKey(), new QueryKey[] { SceneObject.PrimaryKeyProperty });
+                        FinalState state = profile.EvaluateQuery(profile.GetPrimaryKey(), new QueryKey[] { SceneObject.SecondaryKeyProperty });
                         SceneAttribute attribute = profile.EvaluateQuery(profile.GetPrimaryKey(), new QueryKey[] { SceneObject.AttributeKey });
                         chain.Curve = Loops.Where(chain.HitsPoint).First();
                         CommandGroup group = Fragments.Where(contour.IsSameOwner).FirstOrDefault();

@@ -129,7 +129,7 @@ internal sealed class ColumnDefinitions : CalcerGroup {
     /// false, where the numeric columns pass true.
     /// </summary>
     internal AlignmentProperty CreateSelectColumn() {
-        return AlignmentProperty.CreateAligned(SelectColumn, SelectColumn, this, false, true, ColumnMode.Default, true, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(SelectColumn, SelectColumn, this, false, true, ColumnMode.Default, true, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     /// <summary>
     /// Numeric columns share one pattern: Stretch mode, hidden button, no extra options. Only the
@@ -151,7 +151,7 @@ internal sealed class ColumnDefinitions : CalcerGroup {
         return DoublePropertyItem.GetOrCreate(LimitColumn, LimitColumn, this, false, true, ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
     internal AlignmentProperty CreateEnabledColumn() {
-        return AlignmentProperty.CreateAligned(EnabledColumn, EnabledColumn, this, false, true, ColumnMode.Default, true, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledColumn, EnabledColumn, this, false, true, ColumnMode.Default, true, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateMarginColumn() {
         return DoublePropertyItem.GetOrCreate(MarginColumn, MarginColumn, this, false, true, ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);

@@ -95,7 +95,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 			dynamic m = atkl(LengthLimit);
 			if (m != null)
 			{
-				b.Param(LengthLimit, false, m);
+				b.SetCalcerLiteral(LengthLimit, false, m);
 			}
 		}
 		i = FindValue(WidthLimit);
@@ -108,7 +108,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 			dynamic o = atkl(WidthLimit);
 			if (o != null)
 			{
-				b.Param(WidthLimit, false, o);
+				b.SetCalcerLiteral(WidthLimit, false, o);
 			}
 		}
 	}

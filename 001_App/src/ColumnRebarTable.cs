@@ -348,20 +348,20 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
                                 hashSet.Add((double)section.GetCircularBarCount());
                                 // Bar sizes are multiplied by 10 before they are stored and
                                 // listed. For example, a bar size of 1.6 is listed as 16.
-                                hashSet2.Add(section.GetBarSize() * 10.0);
+                                hashSet2.Add(section.GetRebarDiameter() * 10.0);
                             }
                             else
                             {
                                 // Rectangular perimeter bar count: two faces along 3 plus two
                                 // faces along 2, minus the 4 corner bars that both faces count.
                                 // Example: 4 along 3 and 3 along 2 gives 8 + 6 - 4 = 10 bars.
-                                hashSet.Add((double)(section.GetBarsAlong3() * 2 + section.GetBarsAlong2() * 2 - 4));
-                                hashSet2.Add(section.GetBarSize() * 10.0);
-                                hashSet3.Add(section.GetCornerBarSize() * 10.0);
+                                hashSet.Add((double)(section.GetR3BarCount() * 2 + section.GetR2BarCount() * 2 - 4));
+                                hashSet2.Add(section.GetRebarDiameter() * 10.0);
+                                hashSet3.Add(section.GetCornerRebarDiameter() * 10.0);
                                 // The flag is raised if any rectangular section in the group has a
                                 // corner bar size different from its main bar size. It ends up as
                                 // the row's dirty flag.
-                                if (section.GetCornerBarSize() != section.GetBarSize())
+                                if (section.GetCornerRebarDiameter() != section.GetRebarDiameter())
                                 {
                                     flag = true;
                                 }

@@ -239,7 +239,7 @@ sealed class ColumnSettings : EntityBase {
 			null );				
 	}
 	internal AlignmentProperty BuildTitleColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Title, 
 			Title, 
 			this,
@@ -261,7 +261,7 @@ sealed class ColumnSettings : EntityBase {
 			System.Windows.HorizontalAlignment.Left );
 	}
 	internal AlignmentProperty BuildDescriptionColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Description,
 			Description, 
 			this,
@@ -285,7 +285,7 @@ sealed class ColumnSettings : EntityBase {
 
 
 	internal AlignmentProperty BuildCodeColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Code,
 			Code,
 			this,
@@ -307,7 +307,7 @@ sealed class ColumnSettings : EntityBase {
 			System.Windows.HorizontalAlignment.Left );
 	}	
 	internal AlignmentProperty BuildNameColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			ItemName,
 			ItemName,
 			this,
@@ -329,7 +329,7 @@ sealed class ColumnSettings : EntityBase {
 			System.Windows.HorizontalAlignment.Left );
 	}
 	internal AlignmentProperty BuildRemarkColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Remark,
 			Remark,
 			this,
@@ -351,7 +351,7 @@ sealed class ColumnSettings : EntityBase {
 			System.Windows.HorizontalAlignment.Left );
 	}
 	internal AlignmentProperty BuildNotesColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Notes,
 			Notes,
 			this,
@@ -373,7 +373,7 @@ sealed class ColumnSettings : EntityBase {
 			System.Windows.HorizontalAlignment.Left );
 	}		
 	internal AlignmentProperty BuildStatusColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Status,
 			Status,
 			this,
@@ -395,7 +395,7 @@ sealed class ColumnSettings : EntityBase {
 			System.Windows.HorizontalAlignment.Left );
 	}
 	internal AlignmentProperty BuildOwnerColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			Owner,
 			Owner,
 			this,
@@ -422,7 +422,7 @@ sealed class ColumnSettings : EntityBase {
 	/// call.
 	/// </summary>
 	internal AlignmentProperty BuildActiveColumn() {
-		return AlignmentProperty.CreateAligned(
+		return AlignmentProperty.GetOrCreate(
 			IsActive,
 			IsActive,
 			this,

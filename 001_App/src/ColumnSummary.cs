@@ -71,7 +71,7 @@ internal class ColumnSummary : CalcerBase
 
     internal AlignmentProperty CreateTitleView()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), TextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), TextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateSummaryView()

@@ -50,7 +50,7 @@ sealed class JoinScenario : ToolBase {
                 var f = nodes.First();
                 nodes.RemoveAt(0);
 
-                var gga = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().FirstOrDefault(b => b.Spec.GetElements().Contains<object>(f.GetOwner()));
+                var gga = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().FirstOrDefault(b => b.Spec.GetChildrenCache().Contains<object>(f.GetOwner()));
                 var ddf = Math.Atan2(gga.GetNodeStates()[f.GetEndNode()].Y - gga.GetNodeStates()[f.GetStartNode()].Y, gga.GetNodeStates()[f.GetEndNode()].X - gga.GetNodeStates()[f.GetStartNode()].X);
                 var changed = false;
                 foreach (var h in lines) {
@@ -90,7 +90,7 @@ sealed class JoinScenario : ToolBase {
                 var sst = h.First().Item1;
                 var stories = GetModel().GetCount();
                 var story = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().FirstOrDefault(pp => 
-                    pp.Spec.GetElements().Contains<object>(sst.GetOwner()));
+                    pp.Spec.GetChildrenCache().Contains<object>(sst.GetOwner()));
 
                 do {
                     stories = GetModel().GetCount();

@@ -172,7 +172,7 @@ class ComakeAxis : ToolBase
                             // The full list of existing lines, including earlier added and extra
                             // ones, feeds GetNextName so that the new axis name does not clash
                             // with them.
-                            ov_selectedWorkLinesArr = ov_.FirstSeries.Cast<GridRow>().Concat(ov_.DetailRows).Concat(ov_.AddedLines).Concat(ov_.ExtraLeaderItems).ToArray();
+                            ov_selectedWorkLinesArr = ov_.FirstSeries.Cast<GridRow>().Concat(ov_.DetailRows).Concat(ov_.LeaderItems).Concat(ov_.ExtraLeaderItems).ToArray();
                             selectedAxes = ov_.FirstSeries.ToArray();
                             selectedCols = ov_.DetailRows.ToArray();
 
@@ -313,7 +313,7 @@ class ComakeAxis : ToolBase
                             if (doXMirror)
                             {
                                 var col = new CandlePair(
-            seeaBeton.AddedLines, GetDocument(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+            seeaBeton.LeaderItems, GetDocument(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
             alllines.Select(pt => ((Candle)pt.b1, (Candle)pt.b2)).ToArray());
                             }
                             else

@@ -170,7 +170,7 @@ internal abstract class CommandChain : ScenarioCommandBase
 		catch
 		{
 			SetActiveChild(null);
-			if (UndoSnapshot != null && UndoSnapshot.StepIndex < GetContext().GetStepCount())
+			if (UndoSnapshot != null && UndoSnapshot.Index < GetContext().GetStepCount())
 			{
 				GetContext().RestoreSnapshot(UndoSnapshot);
 				UndoSnapshot = null;

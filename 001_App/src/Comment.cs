@@ -90,7 +90,7 @@ internal sealed class Comment : Assignment
 	}
 	internal AlignmentProperty CreateEnabledToggle()
 	{
-		return AlignmentProperty.CreateAligned(EnabledCalcer, EnabledCalcer, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), EditorMap, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(EnabledCalcer, EnabledCalcer, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), EditorMap, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	internal CalcItem<ReadResult> CreateTitleField()
 	{

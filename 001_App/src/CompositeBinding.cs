@@ -29,8 +29,8 @@ internal sealed partial class CompositeBinding<TV> : CalcItem<TV>, Dialogs.DUDUI
         // Each child is cast to AlignmentProperty here, so this loop throws if any child is a
         // different CalcItem type.
         foreach (AlignmentProperty property in this.items) {
-            if (property.GetSource() != null) {
-                NotifyingSource source = (object)property.GetSource() as NotifyingSource;
+            if (property.GetDataSource() != null) {
+                NotifyingSource source = (object)property.GetDataSource() as NotifyingSource;
                 if (source != null) {
                     // Both change events are detached so the weak event manager stops forwarding
                     // to this composite after a reset.

@@ -14,9 +14,9 @@ internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop
     {
         foreach (AlignmentProperty item in items)
         {
-            if (item.GetSource() != null)
+            if (item.GetDataSource() != null)
             {
-                var obj = item.GetSource() as NotifyingSource;
+                var obj = item.GetDataSource() as NotifyingSource;
                 if (obj!=null)
                 {
                     WeakEventManager<NotifyingSource, EventArgs>.RemoveHandler(obj, StringDecoder.GetString(994827604), OnSourceChanged);

@@ -24,7 +24,7 @@ internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, 
         canExpand = items.All(x => x.CanExpand());
 
         foreach (AlignmentProperty item in items) {
-            ChangeNotifier source = item.GetSource() as ChangeNotifier;
+            ChangeNotifier source = item.GetDataSource() as ChangeNotifier;
             if (source != null) {
                 WeakEventManager<ChangeNotifier, EventArgs>.AddHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
             }
@@ -39,7 +39,7 @@ internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, 
 
     void IResettable.Reset() {
         foreach (AlignmentProperty item in items) {
-            ChangeNotifier source = item.GetSource() as ChangeNotifier;
+            ChangeNotifier source = item.GetDataSource() as ChangeNotifier;
             if (source != null) {
                 WeakEventManager<ChangeNotifier, EventArgs>.RemoveHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
                 WeakEventManager<ChangeNotifier, EventArgs>.RemoveHandler(source, StringDecoder.GetString(994827617), OnSourceChanged);

@@ -110,8 +110,8 @@ internal sealed class ConnectionNode : StructuralMember
         // is still built but flagged.
         if (IsLocationEmpty())
         {
-            GetModel().Model.Messages.GetLines().Add(StringDecoder.GetString(995004992));
-            GetModel().Model.Messages.Mark(annotation, StringDecoder.GetString(995004992));
+            GetModel().Model.Messages.GetErrors().Add(StringDecoder.GetString(995004992));
+            GetModel().Model.Messages.AddItemMessage(annotation, StringDecoder.GetString(995004992));
         }
     }
     internal ConnectionNode(AnnotationToolCommand command, SegmentProfile profile, devDept.Geometry.Point3D point, bool option, FrameAnalysis analysis, bool allTrue) : base
@@ -194,8 +194,8 @@ internal sealed class ConnectionNode : StructuralMember
         // PointHandle and PointMarker are built from it either way.
         if (IsLocationEmpty())
         {
-            GetModel().Model.Messages.GetLines().Add(StringDecoder.GetString(995004992));
-            GetModel().Model.Messages.Mark(PrimaryKey, StringDecoder.GetString(995004992));
+            GetModel().Model.Messages.GetErrors().Add(StringDecoder.GetString(995004992));
+            GetModel().Model.Messages.AddItemMessage(PrimaryKey, StringDecoder.GetString(995004992));
         }
     }
 

@@ -412,7 +412,7 @@ internal sealed class ConstraintKind : ITagged
 
 	internal AlignmentProperty CreateClosedProperty()
 	{
-		return AlignmentProperty.CreateAligned(IsClosed, IsClosed, this, false, true, ColumnMode.Wide, false, true, true, false, true, atfd(), atel, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsClosed, IsClosed, this, false, true, ColumnMode.Wide, false, true, true, false, true, atfd(), atel, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<NamedItem3> CreateStartStyleProperty()
@@ -483,8 +483,8 @@ internal sealed class ConstraintKind : ITagged
 		// only runs on markers that can form a segment.
 		if (System.Linq.Enumerable.Count<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(Nodes) < 2)
 		{
-			options.edr().Add(StringDecoder.GetString(994616559));
-			options.edv(true);
+			options.GetErrors().Add(StringDecoder.GetString(994616559));
+			options.SetHasErrors(true);
 			return;
 		}
 		foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node in Nodes)
@@ -494,8 +494,8 @@ internal sealed class ConstraintKind : ITagged
 			// are not reported, and the work grows with the square of the node count.
 			if (System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(Nodes, (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => !other.Equals(node) && other.IsSameGeometry(node))))
 			{
-				options.edr().Add(StringDecoder.GetString(994616462));
-				options.edv(true);
+				options.GetErrors().Add(StringDecoder.GetString(994616462));
+				options.SetHasErrors(true);
 				return;
 			}
 		}

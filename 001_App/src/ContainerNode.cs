@@ -111,12 +111,12 @@ internal class ContainerNode : RenderOptions, IInfoProvider
     
     internal AlignmentProperty CreateCustomTextControl()
     {
-        return AlignmentProperty.CreateAligned(CustomTextProperty, CustomTextProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, this.GetContext(), this.TextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CustomTextProperty, CustomTextProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, this.GetContext(), this.TextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateShowNumberControl()
     {
-        return AlignmentProperty.CreateAligned(ShowNumberProperty, ShowNumberProperty, this, false, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), this.TextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowNumberProperty, ShowNumberProperty, this, false, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), this.TextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     [System.Runtime.CompilerServices.SpecialName]

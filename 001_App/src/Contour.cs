@@ -94,7 +94,7 @@ internal sealed class Contour : ElementGroupCalcer
 
     internal AlignmentProperty CreateLabelField()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateDiameterColumn()
@@ -151,7 +151,7 @@ internal sealed class Contour : ElementGroupCalcer
 
     internal AlignmentProperty CreateIsEnabledColumn()
     {
-        return AlignmentProperty.CreateAligned(IsEnabled, IsEnabled, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsEnabled, IsEnabled, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<PropertyBag> GetFooterItems(ICalcerHost host)

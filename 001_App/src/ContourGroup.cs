@@ -75,7 +75,7 @@ internal sealed class ContourGroup : SceneObject
 		// A transform can land on this same contour, and it must not attach to itself.
 		if (multicurve != null && this != multicurve)
 		{
-			AttachTo(multicurve);
+			MergeFrom(multicurve);
 		}
 
 		return multicurve;
@@ -94,7 +94,7 @@ internal sealed class ContourGroup : SceneObject
 
 		if (multicurve != null && this != multicurve)
 		{
-			AttachTo(multicurve);
+			MergeFrom(multicurve);
 		}
 
 		return multicurve;
@@ -113,20 +113,20 @@ internal sealed class ContourGroup : SceneObject
 
 		if (multicurve != null && this != multicurve)
 		{
-			AttachTo(multicurve);
+			MergeFrom(multicurve);
 		}
 
 		return multicurve;
 	}
 
-	internal override void AttachTo(SceneObject target)
+	internal override void MergeFrom(SceneObject target)
 	{
 		if (target == null)
 		{
 			return;
 		}
 
-		base.AttachTo(target);
+		base.MergeFrom(target);
 	}
 
 	protected override void CopyTo(Dictionary<object, Dialogs.DUPI> map)
@@ -171,8 +171,8 @@ internal sealed class ContourGroup : SceneObject
 		// An empty outline fails validation before the duplicate check.
 		if (Vertices.Count < 1)
 		{
-			options.GetMessages().Add("There are no points");
-			options.SetFailed(true);
+			options.GetErrors().Add("There are no points");
+			options.SetHasErrors(true);
 			return;
 		}
 
@@ -182,8 +182,8 @@ internal sealed class ContourGroup : SceneObject
 			// Validation stops at the first shared location, so the message is added only once.
 			if (Vertices.Where(pj => !pj.Equals(pi) && pj.HasSameLocation(pi)).Any())
 			{
-				options.GetMessages().Add("There are two or more points with the same coordinates; please only keep one");
-				options.SetFailed(true);
+				options.GetErrors().Add("There are two or more points with the same coordinates; please only keep one");
+				options.SetHasErrors(true);
 				return;
 			}
 		}

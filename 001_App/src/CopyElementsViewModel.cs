@@ -43,7 +43,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         HashSet<BuildingElement> HQS = new HashSet<BuildingElement>();
         // Candidate storeys are the element-rule targets, taken by descending index, plus the
         // drawing's containers. The HashSet drops any element that appears in both.
-        HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().ElementRules.OrderBy(b => -b.GetOrder()).Select(b => b.GetBuildingElement()));
+        HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().ElementRules.OrderBy(b => -b.GetOrder()).Select(b => b.GetOwnerNode()));
         HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().Containers);
         // The item list is cached. Code that changes _Diri sets _Items to null so the start-point
         // template item is added or dropped on the next call.
@@ -119,9 +119,9 @@ internal sealed class CopyElementsViewModel : ToolBase {
                 // levels differ. It also stays null when nothing selected is a SceneObject.
                 SceneObject first = _Selection.Where(b => b is SceneObject).FirstOrDefault() as SceneObject;
                 if (first != null) {
-                    merm = first.GetLevel();
+                    merm = first.GetSourceInfo();
                     foreach (var ysia in _Selection.Where(b => b is SceneObject)) {
-                        if ((ysia as SceneObject).GetLevel() != merm) {
+                        if ((ysia as SceneObject).GetSourceInfo() != merm) {
                             merm = null;
                             break;
                         }
@@ -222,13 +222,13 @@ internal sealed class CopyElementsViewModel : ToolBase {
     /// </summary>
     internal static void ApplyCopyOffset(IEnumerable<object> elements, BuildingElement level, double offsetX, double offsetY) {
         foreach (SceneObject s in elements.Where(b => b is Annotation).Distinct()) {
-            s.CopyTo(offsetX, offsetY, level == null ? s.GetLevel() : level);
+            s.CopyTo(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
         }
         foreach (SceneObject s in elements.Where(b => b is SceneObject && !(b is Annotation) && !(b is AreaRef)).Distinct()) {
-            s.CopyTo(offsetX, offsetY, level == null ? s.GetLevel() : level);
+            s.CopyTo(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
         }
         foreach (SceneObject s in elements.Where(b => b is AreaRef).Distinct()) {
-            s.CopyTo(offsetX, offsetY, level == null ? s.GetLevel() : level);
+            s.CopyTo(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
         }
         foreach (CoordinateItem r in elements.Where(da => da is CoordinateItem).Distinct()) {
             double rfIII = MBuilding.GetParameter(r, CoordinateItem.XKey);

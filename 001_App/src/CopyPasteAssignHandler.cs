@@ -54,7 +54,7 @@ internal sealed class CopyPasteAssignHandler : ToolBase
         {
             // Paste is unavailable until a source has been copied, and also when that source has
             // since been disposed.
-            if (copiedObject != null && !copiedObject.IsDisposed())
+            if (copiedObject != null && !copiedObject.IsVerified())
             {
                 if (e.GetCommandParameter() is IEnumerable<object> An)
                 {
@@ -101,7 +101,7 @@ internal sealed class CopyPasteAssignHandler : ToolBase
 
         else if (e.GetCommand() == ComCopyPastAssign.PastAssign)
         {
-            if (copiedObject != null && !copiedObject.IsDisposed())
+            if (copiedObject != null && !copiedObject.IsVerified())
             {
                 if (e.GetCommandParameter() is IEnumerable<object> An)
                 {
@@ -114,7 +114,7 @@ internal sealed class CopyPasteAssignHandler : ToolBase
                         {
                             foreach (SceneObject abi in ab)
                             {
-                                copiedObject.AssignTo(abi);
+                                copiedObject.MergeFrom(abi);
                             }
                         }
                     }

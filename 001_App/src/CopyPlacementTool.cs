@@ -125,10 +125,10 @@ internal sealed class CopyPlacementTool : ToolBase
                 BuildingElement storey = null;
                 if (p != null)
                 {
-                    storey = p.awoc();
+                    storey = p.GetSourceInfo();
                     foreach (var r in targets.Where(r => r is SceneObject))
                     {
-                        if (((SceneObject)r).awoc() != storey)
+                        if (((SceneObject)r).GetSourceInfo() != storey)
                         {
                             storey = null;
                             break;
@@ -212,11 +212,11 @@ internal sealed class CopyPlacementTool : ToolBase
                                         // that MoveObjects keeps.
                                         foreach (var stirrop in targets.Where(r => r is SceneObject).Distinct())
                                         {
-                                            ((SceneObject)stirrop).__nb6694c55a281ae37dc71767a
+                                            ((SceneObject)stirrop).Calculate
                                                 (
                                                 oldX + dx,
                                                 oldY + dy,
-                                                ((SceneObject)stirrop).awoc()
+                                                ((SceneObject)stirrop).GetSourceInfo()
                                                 );
                                         }
 
@@ -322,21 +322,21 @@ internal sealed class CopyPlacementTool : ToolBase
         // move once their hosts have moved.
         foreach (var pt in b.Where(r => r is SceneObject && !(r is Annotation)).Distinct())
         {
-            ((SceneObject)pt).__nb6694c55a281ae37dc71767a
+            ((SceneObject)pt).Calculate
                 (
                 dx,
                 dy,
-                ((SceneObject)pt).awoc()
+                ((SceneObject)pt).GetSourceInfo()
                 );
         }
         // Distinct keeps an object that appears twice in the selection from being shifted twice.
         foreach (var w in b.Where(r => r is Annotation).Distinct())
         {
-            ((SceneObject)w).__nb6694c55a281ae37dc71767a
+            ((SceneObject)w).Calculate
                 (
                 dx,
                 dy,
-                ((SceneObject)w).awoc()
+                ((SceneObject)w).GetSourceInfo()
                 );
         }
         foreach (var s in b.Where(r => r is CoordinateItem).Distinct())

@@ -127,11 +127,11 @@ internal sealed class CurvedEntity : CalcElementBase
     }
     internal AlignmentProperty ShowGridField()
     {
-        return AlignmentProperty.CreateAligned(ShowGrid, ShowGrid, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowGrid, ShowGrid, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty ShowLabelsField()
     {
-        return AlignmentProperty.CreateAligned(ShowLabels, ShowLabels, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowLabels, ShowLabels, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost b)

@@ -71,8 +71,8 @@ internal abstract class ColumnDrawingBase : CalcerBase
             ColumnDrawingBase nested = ((LayoutElement)child).GetPropertyValue(LayoutElement.ElementDescriptor) as ColumnDrawingBase;
             if (nested != null && nested.ContainsDescendant(this))
             {
-                options.SetRequiresRebuild(true);
-                options.GetMessages().Add(StringDecoder.GetString(994607694));
+                options.SetHasErrors(true);
+                options.GetErrors().Add(StringDecoder.GetString(994607694));
                 hasCycle = true;
             }
         }
@@ -93,12 +93,12 @@ internal abstract class ColumnDrawingBase : CalcerBase
 
     internal AlignmentProperty CreateHeaderProperty()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Text, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Text, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateFooterProperty()
     {
-        return AlignmentProperty.CreateAligned(IsVisibleDescriptor, IsVisibleDescriptor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Text, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsVisibleDescriptor, IsVisibleDescriptor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Text, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal virtual void ResetState()

@@ -100,7 +100,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
         return CalcItem<DeckKindValue>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, DeckKindValue.GetAll(), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal AlignmentProperty CreateMemberList() {
-        return AlignmentProperty.CreateAligned(FlagLiteral, FlagLiteral, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(FlagLiteral, FlagLiteral, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal override System.Collections.Generic.IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost host) {
         ValuePair values = new ValuePair(host, this);

@@ -94,7 +94,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
 
     internal AlignmentProperty BuildEnabledItem()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             EnabledKey, 
             EnabledKey, 
             this, 

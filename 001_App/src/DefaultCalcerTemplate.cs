@@ -190,6 +190,6 @@ internal sealed class DefaultCalcerTemplate : ExtendedSegmentDimension
     {
         // Unlike the numeric columns, this one uses ColumnMode.Star, passes false in the last flag
         // before GetContext(), and adds left horizontal alignment.
-        return AlignmentProperty.CreateAligned(IsVisible, IsVisible, this, false, true, ColumnMode.Star, true, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Double, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsVisible, IsVisible, this, false, true, ColumnMode.Star, true, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Double, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -276,12 +276,12 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 									// both faces, so the four corners are subtracted once; for
 									// example, 4 bars along 3 and 3 along 2 give 4*2 + 3*2 - 4 =
 									// 10.
-									hashSet.Add((double)(section.GetBarCount3() * 2 + section.GetBarCount2() * 2 - 4));
+									hashSet.Add((double)(section.GetR3BarCount() * 2 + section.GetR2BarCount() * 2 - 4));
 									// Diameters are scaled by 10 before formatting; for example,
 									// 2.5 becomes "25.00" under "N2".
-									hashSet2.Add(section.GetEdgeBarDiameter() * 10.0);
-									hashSet3.Add(section.GetCornerBarDiameter() * 10.0);
-									bool flag5 = section.GetCornerBarDiameter() != section.GetEdgeBarDiameter();
+									hashSet2.Add(section.GetRebarDiameter() * 10.0);
+									hashSet3.Add(section.GetCornerRebarDiameter() * 10.0);
+									bool flag5 = section.GetCornerRebarDiameter() != section.GetRebarDiameter();
 									if (flag5)
 									{
 										flag3 = true;

@@ -43,7 +43,7 @@ internal sealed class DeleteCommand : SerializedLoadCase
     }
     internal AlignmentProperty CreateFlagColumn()
     {
-        return AlignmentProperty.CreateAligned(FlagKey, FlagKey, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(FlagKey, FlagKey, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateAmountColumn()
     {

@@ -79,7 +79,7 @@ internal sealed class DeleteCommandHandler : ToolBase
 			{
 				// Scene objects still present when deletion starts; placements owned by these are
 				// not saved for reattaching.
-				object[] removed = source.Where((object entry) => entry is SceneObject sceneObject && !sceneObject.IsRemoved()).ToArray();
+				object[] removed = source.Where((object entry) => entry is SceneObject sceneObject && !sceneObject.IsVerified()).ToArray();
 				// Placements whose own owner survives but whose connected opposite owner is in the
 				// removal set.
 				Placement[] array = (from owner in (GetHost() as StopLayout).GetDrawing().GetObjects()
@@ -95,7 +95,7 @@ internal sealed class DeleteCommandHandler : ToolBase
 					BuildingElement item2 = item.GetElement();
 					// Offsets are measured on the story sheet that contains the element, or null
 					// when none does.
-					StoryInfo story = item2.GetBuilding().GetCommand().ElementRules.FirstOrDefault((StoryInfo s) => s.GetDescendantItems().Contains<object>(item2));
+					StoryInfo story = item2.GetBuilding().GetCommand().ElementRules.FirstOrDefault((StoryInfo s) => s.GetChildrenCache().Contains<object>(item2));
 					double item3 = item.GetPlacement().GetOffsetX(story, false);
 					double item4 = item.GetPlacement().GetOffsetY(story, false);
 					int item5 = item.GetPlacement().GetSide();

@@ -160,14 +160,14 @@ internal abstract class DependencyNode : INodeVisitor
     {
         if (IsVerified())
         {
-            options.GetMessages().Add(StringDecoder.GetString(994995200));
+            options.GetErrors().Add(StringDecoder.GetString(994995200));
             options.SetHasErrors(true);
         }
         if (GetParent() != null)
         {
             if (checkParent)
             {
-                options.GetMessages().Add(StringDecoder.GetString(994995257));
+                options.GetErrors().Add(StringDecoder.GetString(994995257));
                 options.SetHasErrors(true);
             }
         }
@@ -182,7 +182,7 @@ internal abstract class DependencyNode : INodeVisitor
             // Every subscriber must have this node as its parent.
             if ((object)subscriber.GetParent() != (object)this)
             {
-                options.GetMessages().Add(StringDecoder.GetString(994995418));
+                options.GetErrors().Add(StringDecoder.GetString(994995418));
                 options.SetHasErrors(true);
             }
             // Subscribers pass false because having a parent is expected for them.
@@ -198,7 +198,7 @@ internal abstract class DependencyNode : INodeVisitor
             // each dependent lists it among its dependencies.
             if (!dependency.dependents.Contains(this))
             {
-                options.GetMessages().Add(StringDecoder.GetString(994995450));
+                options.GetErrors().Add(StringDecoder.GetString(994995450));
                 options.SetHasErrors(true);
             }
         }
@@ -206,7 +206,7 @@ internal abstract class DependencyNode : INodeVisitor
         {
             if (!dependent.GetDependencies().Contains(this))
             {
-                options.GetMessages().Add(StringDecoder.GetString(994995350));
+                options.GetErrors().Add(StringDecoder.GetString(994995350));
                 options.SetHasErrors(true);
             }
         }

@@ -72,7 +72,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	internal DoublePropertyItem CreateSpanRatioItem() => DoublePropertyItem.GetOrCreate(SpanRatioLimit, SpanRatioLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
 	internal DoublePropertyItem CreateColumnHeightItem() => DoublePropertyItem.GetOrCreate(ColumnHeightLimit, ColumnHeightLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
 	internal DoublePropertyItem CreateBeamDepthItem() => DoublePropertyItem.GetOrCreate(BeamDepthLimit, BeamDepthLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
-	internal AlignmentProperty CreateShearItem() => AlignmentProperty.rwy(IsCompositeFlag, IsCompositeFlag, this, false, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+	internal AlignmentProperty CreateShearItem() => AlignmentProperty.GetOrCreate(IsCompositeFlag, IsCompositeFlag, this, false, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
 	internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost b)
 	{

@@ -237,10 +237,10 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     /// and number rows pass true before the context argument.
     /// </summary>
     internal AlignmentProperty CreateCheckFlagAItem() {
-        return AlignmentProperty.CreateAligned(CheckFlagAKey, CheckFlagAKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CheckFlagAKey, CheckFlagAKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateCheckFlagBItem() {
-        return AlignmentProperty.CreateAligned(CheckFlagBKey, CheckFlagBKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CheckFlagBKey, CheckFlagBKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<CountRecord> CreateCountItem() {
         return CalcItem<CountRecord>.GetOrCreate(false, CountKey, CountKey, this, false, true, CountRecord.GetValues(), ColumnMode.Full, true, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
@@ -252,10 +252,10 @@ internal sealed class DesignCodeKind : CurveSourceBase {
         return DoublePropertyItem.GetOrCreate(FloorValueBKey, FloorValueBKey, this, false, true, ColumnMode.Full, true, true, false, false, true, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null);
     }
     internal AlignmentProperty CreateOptionFlagAItem() {
-        return AlignmentProperty.CreateAligned(OptionFlagAKey, OptionFlagAKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(OptionFlagAKey, OptionFlagAKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateOptionFlagBItem() {
-        return AlignmentProperty.CreateAligned(OptionFlagBKey, OptionFlagBKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(OptionFlagBKey, OptionFlagBKey, this, false, true, ColumnMode.Compact, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<AxisWrapper> CreateAxisItem() {
         return CalcItem<AxisWrapper>.GetOrCreate(false, AxisKey, AxisKey, this, false, true, AxisWrapper.GetValues(), ColumnMode.Full, true, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);

@@ -78,31 +78,31 @@ internal sealed class DesignItemEntry : EntityBase
     {
         // The six text columns are built with identical settings, left-aligned, and differ only in
         // the property they bind.
-        return AlignmentProperty.CreateAligned(NameCalcer, NameCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NameCalcer, NameCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildLabelColumn()
     {
-        return AlignmentProperty.CreateAligned(LabelCalcer, LabelCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelCalcer, LabelCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildUnitColumn()
     {
-        return AlignmentProperty.CreateAligned(UnitCalcer, UnitCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(UnitCalcer, UnitCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildCommentColumn()
     {
-        return AlignmentProperty.CreateAligned(CommentCalcer, CommentCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CommentCalcer, CommentCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildSourceColumn()
     {
-        return AlignmentProperty.CreateAligned(SourceCalcer, SourceCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(SourceCalcer, SourceCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildNoteColumn()
     {
-        return AlignmentProperty.CreateAligned(NoteCalcer, NoteCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NoteCalcer, NoteCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -117,26 +117,26 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 
 	public SortedObservableList<CandlePair> CreateLeaderList()
 	{
-		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.dje_zEFJUS5R55KMAZGQ_ejd, true, this.atel, false, false, ViewMode.Grid, this.aqub(), null, null, null, false);
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.LeaderItems, true, this.atel, false, false, ViewMode.Grid, this.GetLeaderCommands(), null, null, null, false);
 	}
 
 	public SortedObservableList<CandlePair> CreateExtraLeaderList()
 	{
-		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, this.atel, false, false, ViewMode.Grid, this.aquc(), null, null, null, false);
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, this.atel, false, false, ViewMode.Grid, this.GetExtraLeaderCommands(), null, null, null, false);
 	}
 
 	internal MergedCollection<GridRow> CreateFirstMergedList()
 	{
-		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, this.atel, false, this.aqub(), null, null, new IEnumerable<GridRow>[]
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, this.atel, false, this.GetLeaderCommands(), null, null, new IEnumerable<GridRow>[]
 		{
 			this.FirstSeries,
-			this.dje_zEFJUS5R55KMAZGQ_ejd
+			this.LeaderItems
 		});
 	}
 
 	internal MergedCollection<GridRow> CreateDetailMergedList()
 	{
-		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, this.atel, false, this.aquc(), null, null, new IEnumerable<GridRow>[]
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, this.atel, false, this.GetExtraLeaderCommands(), null, null, new IEnumerable<GridRow>[]
 		{
 			this.DetailRows,
 			this.ExtraLeaderItems
@@ -179,14 +179,14 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 
 	private void OnFirstSeriesSecondary(IEnumerable items)
 	{
-		this.aqtz();
+		this.AddFirstSeriesCandle();
 		this.atfd().aubo(StringDecoder.GetString(994623298));
 		this.atfd().aube();
 	}
 
 	private void OnDetailSecondary(IEnumerable items)
 	{
-		this.aqua();
+		this.AddDetailCandle();
 		this.atfd().aubo(StringDecoder.GetString(994623341));
 		this.atfd().aube();
 	}
@@ -222,7 +222,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 	internal void AddFirstSeriesItem()
 	{
 		// The combined rows of all four lists are handed to agum when the new item is built.
-		IEnumerable<GridRow> enumerable = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.dje_zEFJUS5R55KMAZGQ_ejd), this.ExtraLeaderItems);
+		IEnumerable<GridRow> enumerable = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		bool flag = Enumerable.Count<Candle>(this.FirstSeries) > 0;
 		if (flag)
 		{
@@ -241,7 +241,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 
 	internal void AddDetailRowsItem()
 	{
-		IEnumerable<GridRow> enumerable = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.dje_zEFJUS5R55KMAZGQ_ejd), this.ExtraLeaderItems);
+		IEnumerable<GridRow> enumerable = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		bool flag = Enumerable.Count<Candle>(this.DetailRows) > 0;
 		if (flag)
 		{

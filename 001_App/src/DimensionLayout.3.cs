@@ -27,7 +27,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		// The view is refreshed only after construction. The Candle constructor receives the
 		// series, and the code relies on it to add the marker there, since the new object is not
 		// stored.
-		this.RefreshCollection(this.FirstSeries, false, false);
+		this.ArrangeDescending(this.FirstSeries, false, false);
 	}
 
 	internal void AddDetailCandle()
@@ -41,7 +41,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		{
 			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), 0d, 0d, true, AggregateMode.Default);
 		}
-		this.RefreshCollection(this.DetailRows, false, false);
+		this.ArrangeDescending(this.DetailRows, false, false);
 	}
 
 	/// <summary>
@@ -53,7 +53,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		{
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623236)), StringDecoder.GetString(994623289), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnAddLeader), StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623425)), StringDecoder.GetString(994623482), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnAddLeaderAlt), StringDecoder.GetString(994774351), null, string.Empty),
-			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623362)), StringDecoder.GetString(994835995), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnCancel), StringDecoder.GetString(994835995), null, string.Empty)
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623362)), StringDecoder.GetString(994835995), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
 		};
 	}
 
@@ -66,33 +66,33 @@ internal sealed partial class DimensionLayout : LayoutBase
 				// The status and redraw run even when pairing added nothing because a series had
 				// fewer than two markers.
 				this.AddExtraLeaderPairs();
-				this.GetHost().SetStatus(StringDecoder.GetString(994623216));
-				this.GetHost().Redraw();
+				this.atfd().SetStatus(StringDecoder.GetString(994623216));
+				this.atfd().aube();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623088)), StringDecoder.GetString(994623013), string.Empty, string.Empty, null), delegate(System.Collections.IEnumerable b)
 			{
 				// Unlike the pair command above, this searches for pairs instead of linking the
 				// first two markers.
 				this.FindIntersectionPairs();
-				this.GetHost().SetStatus(StringDecoder.GetString(994623216));
-				this.GetHost().Redraw();
+				this.atfd().SetStatus(StringDecoder.GetString(994623216));
+				this.atfd().aube();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
-			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623181)), StringDecoder.GetString(994835995), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnCancel), StringDecoder.GetString(994835995), null, string.Empty)
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623181)), StringDecoder.GetString(994835995), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
 		};
 	}
 
 	private void OnAddLeaderAlt(System.Collections.IEnumerable b)
 	{
 		this.AddLeaderPairsAlt();
-		this.GetHost().SetStatus(StringDecoder.GetString(994623206));
-		this.GetHost().Redraw();
+		this.atfd().SetStatus(StringDecoder.GetString(994623206));
+		this.atfd().aube();
 	}
 
 	private void OnAddLeader(System.Collections.IEnumerable b)
 	{
 		this.AddLeaderPairs();
-		this.GetHost().SetStatus(StringDecoder.GetString(994623206));
-		this.GetHost().Redraw();
+		this.atfd().SetStatus(StringDecoder.GetString(994623206));
+		this.atfd().aube();
 	}
 
 	/// <summary>

@@ -68,32 +68,32 @@ internal sealed class DynamicResult11 : CalcerBase
     {
         // The label passes false in the eighth and eleventh arguments, where each option row
         // passes true.
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, deletionActivation, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, deletionActivation, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty BuildOptionOneView()
     {
         // The six option builders differ only in their member. A new option needs a descriptor, a
         // constructor literal, a builder and an implant call.
-        return AlignmentProperty.CreateAligned(deletionPermitOfAll, deletionPermitOfAll, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(deletionPermitOfAll, deletionPermitOfAll, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty BuildOptionTwoView()
     {
-        return AlignmentProperty.CreateAligned(resetPassworld, resetPassworld, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(resetPassworld, resetPassworld, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty BuildOptionThreeView()
     {
-        return AlignmentProperty.CreateAligned(resetPermissio, resetPermissio, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(resetPermissio, resetPermissio, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty BuildOptionFourView()
     {
-        return AlignmentProperty.CreateAligned(allowlock, allowlock, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(allowlock, allowlock, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty BuildOptionFiveView()
     {
-        return AlignmentProperty.CreateAligned(resestFiles, resestFiles, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(resestFiles, resestFiles, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty BuildOptionSixView()
     {
-        return AlignmentProperty.CreateAligned(OptionSix, OptionSix, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(OptionSix, OptionSix, this, deletionActivation, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -50,7 +50,7 @@ internal sealed class DynamicResult12 : CalcerBase
     /// </summary>
     internal AlignmentProperty CreateLabelCell()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, _readOnly, true, ColumnMode.Default, false,
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, _readOnly, true, ColumnMode.Default, false,
             false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     /// <summary>

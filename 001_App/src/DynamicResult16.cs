@@ -58,12 +58,12 @@ internal sealed class DynamicResult16 : CalcerBase
 	internal AlignmentProperty CreateLabelColumn()
 	{
 		// Unlike the other columns, the label column uses ColumnMode.None.
-		return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, this.isReadOnly, true, ColumnMode.None, false, false, false, false, false, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, this.isReadOnly, true, ColumnMode.None, false, false, false, false, false, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty CreateVisibleColumn()
 	{
-		return AlignmentProperty.CreateAligned(DynamicResult16.Visible, DynamicResult16.Visible, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(DynamicResult16.Visible, DynamicResult16.Visible, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal DoublePropertyItem CreateWidthColumn()

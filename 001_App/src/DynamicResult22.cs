@@ -43,7 +43,7 @@ internal sealed class DynamicResult22 : CalcerBase
 
     internal AlignmentProperty CreateTextParameter()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, readOnly, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, readOnly, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<DynamicResult23> CreateTargetParameter()
@@ -55,6 +55,6 @@ internal sealed class DynamicResult22 : CalcerBase
 
     internal AlignmentProperty CreateEnabledParameter()
     {
-        return AlignmentProperty.CreateAligned(EnabledLiteral, EnabledLiteral, this, readOnly, true, ColumnMode.Split, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledLiteral, EnabledLiteral, this, readOnly, true, ColumnMode.Split, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -88,7 +88,7 @@ internal sealed class DynamicResult24 : CalcerBase {
 		AddRow(CreateUnitLengthRow());
 	}
 	internal AlignmentProperty CreateNameRow() {
-		return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, isLocked, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, isLocked, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	internal DoublePropertyItem CreateHeightRow() {
 		return DoublePropertyItem.CreateNumeric(HeightFactor, HeightFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);

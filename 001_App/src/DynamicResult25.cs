@@ -59,7 +59,7 @@ internal sealed class DynamicResult25 : CalcerBase
     internal AlignmentProperty CreateNameView()
     {
         // The one readOnly flag is passed to every row, so it locks or unlocks all five together.
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, this.readOnly, true, ColumnMode.Default,
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, this.readOnly, true, ColumnMode.Default,
             false, false, false, false, false, this.GetContext(), this.weakCache, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 

@@ -71,8 +71,8 @@ internal sealed partial class DynamicValue : StructuralMember
             Attachment = record;
             if (target is EntityRelation)
             {
-                InitialState = EvaluateQuery(target, new CalcerKey[] { SceneObject.InitialStateKey });
-                FinalState = EvaluateQuery(target, new CalcerKey[] { SceneObject.FinalStateKey });
+                InitialState = EvaluateQuery(target, new CalcerKey[] { SceneObject.PrimaryKeyProperty });
+                FinalState = EvaluateQuery(target, new CalcerKey[] { SceneObject.SecondaryKeyProperty });
                 Attachment = EvaluateQuery(target, new CalcerKey[] { EntityRelation.AttachmentKey });
                 cachedLength = EvaluateQuery(target, new CalcerKey[] { EntityRelation.LengthKey });
                 DeckFilledSection filledDeck = Attachment as DeckFilledSection;
@@ -667,7 +667,7 @@ internal sealed partial class DynamicValue : StructuralMember
             // Any failure during setup marks the member degenerate and reports its message against
             // the source. The geometry checks below still run.
             IsValidated = true;
-            GetOwnerModel().Model.Diagnostics.Report(source, ex.Message);
+            GetOwnerModel().Model.Diagnostics.AddItemMessage(source, ex.Message);
         }
         if (hasPendingUpdate)
         {
@@ -676,8 +676,8 @@ internal sealed partial class DynamicValue : StructuralMember
             // global list and to the source report, and the constructor returns early.
             if (HasInteriorPoint() || AnnotationToolCommand.HasCoincidentPoints(new Point3D[] { PlanarPoints[0], PlanarPoints[1] }, 1d))
             {
-                GetOwnerModel().Model.Diagnostics.GetMessages().Add(StringDecoder.GetString(995005781));
-                GetOwnerModel().Model.Diagnostics.Report(source, StringDecoder.GetString(995005781));
+                GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995005781));
+                GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995005781));
                 return;
             }
         }
@@ -685,8 +685,8 @@ internal sealed partial class DynamicValue : StructuralMember
         {
             // All other members check every planar point. The message is recorded the same way,
             // but the constructor simply ends afterwards.
-            GetOwnerModel().Model.Diagnostics.GetMessages().Add(StringDecoder.GetString(995005738));
-            GetOwnerModel().Model.Diagnostics.Report(source, StringDecoder.GetString(995005738));
+            GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995005738));
+            GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995005738));
         }
     }
 }

@@ -272,7 +272,7 @@ internal sealed partial class DynamicValue : StructuralMember
 			// Any failure during setup marks the member invalid and logs the message against its
 			// key rather than propagating.
 			IsValidated = true;
-			GetOwnerModel().Model.Log.ReportError(PrimaryKey, ex.Message);
+			GetOwnerModel().Model.Log.AddItemMessage(PrimaryKey, ex.Message);
 		}
 
 		// This check runs even when the try block failed, so a point array with fewer than two
@@ -283,8 +283,8 @@ internal sealed partial class DynamicValue : StructuralMember
 			i[1]
 		}, 1.0))) || (!hasPendingUpdate && (HasInteriorPoint() || AnnotationToolCommand.IsDegenerate(i, 1.0))))
 		{
-			GetOwnerModel().Model.Log.GetMessages().Add(StringDecoder.GetString(995005949));
-			GetOwnerModel().Model.Log.ReportError(PrimaryKey, StringDecoder.GetString(995005949));
+			GetOwnerModel().Model.Log.GetErrors().Add(StringDecoder.GetString(995005949));
+			GetOwnerModel().Model.Log.AddItemMessage(PrimaryKey, StringDecoder.GetString(995005949));
 		}
 	}
 }

@@ -149,7 +149,7 @@ internal sealed class DynamicResult13 : CalcerBase {
     AlignmentProperty
     CreateLabelItem() {
         // The label item uses ItemCountKey for both key arguments and is left-aligned.
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             CalcerKeys2.ItemCountKey,
             CalcerKeys2.ItemCountKey,
             this,

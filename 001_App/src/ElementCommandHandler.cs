@@ -121,7 +121,7 @@ internal sealed class ElementCommandHandler : ToolBase
                     var ba1 = item.awoc();
                     // First throws if no building entry has a spec matching the element's owner,
                     // so an unmatched element aborts the whole Ok run partway through.
-                    var baa = PrilaFens.WinMain.MBuilding.ujj().Where(f => (object)f.Spec.ascs() == (object)ba1).First();
+                    var baa = PrilaFens.WinMain.MBuilding.ujj().Where(f => (object)f.Spec.GetOwnerNode() == (object)ba1).First();
                     // The hatch is found by reference identity with the element; FirstOrDefault
                     // returns null when none matches, and p is dereferenced below without a check.
                     var p = baa.GetElements().Where(w => (object)w.GetPrimaryKey() == (object)item).FirstOrDefault() as HatchFill;

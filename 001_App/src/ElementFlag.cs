@@ -141,7 +141,7 @@ abstract class ElementFlag : EvaluatedItem
     /// </summary>
     internal AlignmentProperty CreateSortColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             Option1Property,
             Option1Property,
             this,
@@ -165,7 +165,7 @@ abstract class ElementFlag : EvaluatedItem
     }
     internal AlignmentProperty CreateFilterColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             Option2Property,
             Option2Property,
             this,
@@ -189,7 +189,7 @@ abstract class ElementFlag : EvaluatedItem
     }
     internal AlignmentProperty CreateGroupColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             Option3Property,
             Option3Property,
             this,
@@ -213,7 +213,7 @@ abstract class ElementFlag : EvaluatedItem
     }
     internal AlignmentProperty CreateResizeColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             Option4Property,
             Option4Property,
             this,
@@ -237,7 +237,7 @@ abstract class ElementFlag : EvaluatedItem
     }
     internal AlignmentProperty CreateEditColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             Option5Property,
             Option5Property,
             this,
@@ -261,7 +261,7 @@ abstract class ElementFlag : EvaluatedItem
     }
     internal AlignmentProperty CreateHiddenColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             Option6Property,
             Option6Property,
             this,
@@ -365,7 +365,7 @@ abstract class ElementFlag : EvaluatedItem
     /// </summary>
     internal AlignmentProperty CreateSumColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             SummaryItem.LabelText,
             SummaryItem.LabelText,
             this,
@@ -392,7 +392,7 @@ abstract class ElementFlag : EvaluatedItem
     /// </summary>
     internal AlignmentProperty CreateAverageColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             SummaryItem.UnitText,
             SummaryItem.UnitText,
             this,

@@ -47,7 +47,7 @@ internal sealed class ElementListCalcer : CalcerBase
 
     internal AlignmentProperty CreateColumn()
     {
-      return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Icon, null, false, null, false, HorizontalAlignment.Left);
+      return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Icon, null, false, null, false, HorizontalAlignment.Left);
     }
 
     public SortedObservableList<ElementDescriptor> CreateDataSource()

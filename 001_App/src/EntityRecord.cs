@@ -138,7 +138,7 @@ internal abstract class EntityRecord : CalcerBase
     /// </summary>
     internal AlignmentProperty CreateHeaderCalcer()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.LABEL_CONTROL, false, false, false, false, false, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.LABEL_CONTROL, false, false, false, false, false, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateSummaryCalcer()

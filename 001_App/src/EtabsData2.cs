@@ -355,7 +355,7 @@ internal sealed partial class EtabsData2
         {
             // Each key is paired with its capacity at 0 and at 90 degrees, matching the along-axis
             // and across-axis sums.
-            result[entry.Key] = (section.ComputeCapacity(entry.Value, 0d, false), section.ComputeCapacity(entry.Value, 90d, false));
+            result[entry.Key] = (section.GetMomentCapacity(entry.Value, 0d, false), section.GetMomentCapacity(entry.Value, 90d, false));
         }
 
         return result;
@@ -372,7 +372,7 @@ internal sealed partial class EtabsData2
 
         foreach (KeyValuePair<object, double> entry in plans[level])
         {
-            result[entry.Key] = (section.ComputeCapacity(entry.Value, 0d, true), section.ComputeCapacity(entry.Value, 90d, true));
+            result[entry.Key] = (section.GetMomentCapacity(entry.Value, 0d, true), section.GetMomentCapacity(entry.Value, 90d, true));
         }
 
         return result;

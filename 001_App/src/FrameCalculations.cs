@@ -120,7 +120,7 @@ internal abstract class AxisKind3 : CalcerBase
     /// Shows the name stored under ItemCountKey in the constructor, aligned left.
     /// </summary>
     internal AlignmentProperty CreateLabel() {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<Bounds> CreateFilteredView() {
         // The filter delegate is created on first use and cached in a static field. Only bounds

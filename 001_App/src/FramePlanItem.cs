@@ -197,8 +197,8 @@ internal sealed partial class FramePlanItem : StructuralMember
         sectionItem = section;
         if (merger != null)
         {
-            InitialState = EvaluateQuery(merger, new PropertyKey[] { SceneObject.InitialStateProperty });
-            FinalState = EvaluateQuery(merger, new PropertyKey[] { SceneObject.FinalStateProperty });
+            InitialState = EvaluateQuery(merger, new PropertyKey[] { SceneObject.PrimaryKeyProperty });
+            FinalState = EvaluateQuery(merger, new PropertyKey[] { SceneObject.SecondaryKeyProperty });
             // With a merger present, its own section property replaces the section argument.
             sectionItem = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.SourceProperty });
         }
@@ -849,8 +849,8 @@ internal sealed partial class FramePlanItem : StructuralMember
         // also attached to the source object.
         if (IsDegenerate() || AnnotationToolCommand.HasCoincidentPoints(endPoints, 1d))
         {
-            GetOwnerModel().Model.Warnings.GetMessages().Add(StringDecoder.GetString(995005208));
-            GetOwnerModel().Model.Warnings.Attach(PrimaryKey, StringDecoder.GetString(995005208));
+            GetOwnerModel().Model.Warnings.GetErrors().Add(StringDecoder.GetString(995005208));
+            GetOwnerModel().Model.Warnings.AddItemMessage(PrimaryKey, StringDecoder.GetString(995005208));
         }
     }
 

@@ -11,7 +11,7 @@ using CSiAPIv1;
 /// dimensions. Column and beam sections with their reinforcement derive from it.
 /// </summary>
 [Serializable]
-internal class FrameSectionData
+internal partial class FrameSectionData
 {
     internal readonly EtabsData2 Owner;
     internal string Name;

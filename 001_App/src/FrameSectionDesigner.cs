@@ -209,7 +209,7 @@ internal sealed class FrameSectionDesigner
                     {
                         // Sections where apau differs from apas are collected so that their table
                         // value can be patched afterwards.
-                        if (section.apau() != section.apas())
+                        if (section.GetCornerRebarDiameter() != section.GetRebarDiameter())
                         {
                             resizedSections.Add(section);
                         }
@@ -224,7 +224,7 @@ internal sealed class FrameSectionDesigner
                                 string name = baseName + StringDecoder.GetString(994823885) + suffix.ToString();
                                 if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(b => b.asqt() == name))
                                 {
-                                    section.asqu(name);
+                                    section.SetName(name);
                                     break;
                                 }
                                 suffix++;
@@ -233,7 +233,7 @@ internal sealed class FrameSectionDesigner
                         existing = section;
                         PrilaFens.WinMain.winMainThis.EtabsData.Joints.Add(existing);
                         PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(existing.asqt(), existing.asrj(), existing.asqx(), existing.asqz(), -1, string.Empty, string.Empty);
-                        PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(existing.asqt(), section.aozk(), section.aozm(), section.aozo(), section.aozq(), section.aozs(), section.aozu(), section.aozw(), section.aozy(), section.apaa(), section.apac(), section.apae(), section.apag(), section.apai(), section.apak());
+                        PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(existing.asqt(), section.GetLongitudinalMaterial(), section.GetConfinementMaterial(), section.GetPattern(), section.GetConfineType(), section.GetCover(), section.GetCircularBarCount(), section.GetR3BarCount(), section.GetR2BarCount(), section.GetRebarSize(), section.GetTieSize(), section.GetTieSpacing(), section.GetTies2Count(), section.GetTies3Count(), section.GetToBeDesigned());
                     }
                     PrilaFens.WinMain.etabs_cSapModel2020.FrameObj.SetSection(((ScaledFeature)best.GetSegments()[index]).GetLabel(), existing.asqt(), CSiAPIv1.eItemType.Objects, 0.0, 0.0);
                 }
@@ -264,7 +264,7 @@ internal sealed class FrameSectionDesigner
                     ColumnSection match = resizedSections.Where(b => b.asqt().ToLower() == tableData[row + nameColumn].ToLower()).FirstOrDefault();
                     if (match != null)
                     {
-                        tableData[row + valueColumn] = match.apam();
+                        tableData[row + valueColumn] = match.GetCornerRebarSize();
                     }
                 }
                 PrilaFens.WinMain.etabs_cSapModel2020.DatabaseTables.SetTableForEditingArray(StringDecoder.GetString(994780111), ref tableVersion, ref fieldKeys, recordCount, ref tableData);

@@ -143,8 +143,8 @@ internal sealed class GridLineCommand : ToolBase
 
             // Both sets are passed with the same two false arguments after either branch, so
             // created and renamed lines are treated alike.
-            layout.ShowHideGridLines(layout.FirstSeries, false, false);
-            layout.ShowHideGridLines(layout.DetailRows, false, false);
+            layout.ArrangeDescending(layout.FirstSeries, false, false);
+            layout.ArrangeDescending(layout.DetailRows, false, false);
             OnRefresh();
             state.SetEnabled(true);
         }

@@ -187,7 +187,7 @@ internal sealed class GridMoveEditor : ToolBase
                         {
                             // Each point's coordinates are read and written in the spec of the
                             // analysis whose members contain the point's scene object.
-                            FrameAnalysis owner = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(a => a.GetSpec().GetMembers().Contains<object>(sceneObject.GetOwner())).FirstOrDefault();
+                            FrameAnalysis owner = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(a => a.GetSpec().GetChildrenCache().Contains<object>(sceneObject.GetOwner())).FirstOrDefault();
 
                             double pointX = point.GetX(owner.Spec, PrilaFens.WinMain.ApplyReshapers);
 

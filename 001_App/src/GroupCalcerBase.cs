@@ -53,8 +53,8 @@ internal abstract class GroupCalcerBase : CalcerBase
             // is recorded, and atjw runs only in that case.
             if (DependsOn(this))
             {
-                options.edv(true);
-                options.edr().Add(StringDecoder.GetString(994607694));
+                options.SetHasErrors(true);
+                options.GetErrors().Add(StringDecoder.GetString(994607694));
                 hasCycle = true;
             }
             if (hasCycle)

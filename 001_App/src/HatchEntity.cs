@@ -166,7 +166,7 @@ internal sealed class HatchEntity : SceneObject
 
     internal AlignmentProperty CreateLabelParameter()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.CommentKey, CalcerKeys2.CommentKey, this, false, true, ColumnMode.Wide, true, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.CommentKey, CalcerKeys2.CommentKey, this, false, true, ColumnMode.Wide, true, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     /// <summary>

@@ -224,7 +224,7 @@ internal sealed class HatchFill : StructuralMember
         if (this.IsEmpty() || AnnotationToolCommand.IsDegenerate(this.points, 1))
         {
             this.GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995004648));
-            this.GetOwnerModel().Model.Diagnostics.MarkElement(element, StringDecoder.GetString(995004648));
+            this.GetOwnerModel().Model.Diagnostics.AddItemMessage(element, StringDecoder.GetString(995004648));
         }
     }
 

@@ -65,7 +65,7 @@ internal abstract class IKindedElement : SceneObject
             dynamic caseType = atkl(ZeroLiteral);
             if (caseType != null)
             {
-                target.atjr(ZeroLiteral, false, caseType);
+                target.SetCalcerLiteral(ZeroLiteral, false, caseType);
             }
         }
         var ratioContext = FindValue(RatioLiteral);
@@ -78,7 +78,7 @@ internal abstract class IKindedElement : SceneObject
             dynamic ratio = atkl(RatioLiteral);
             if (ratio != null)
             {
-                target.atjr(RatioLiteral, false, ratio);
+                target.SetCalcerLiteral(RatioLiteral, false, ratio);
             }
         }
         var scaleContext = FindValue(ScaleLiteral);
@@ -91,7 +91,7 @@ internal abstract class IKindedElement : SceneObject
             dynamic scale = atkl(ScaleLiteral);
             if (scale != null)
             {
-                target.atjr(ScaleLiteral, false, scale);
+                target.SetCalcerLiteral(ScaleLiteral, false, scale);
             }
         }
         var labelContext = FindValue(LabelLiteral);
@@ -104,7 +104,7 @@ internal abstract class IKindedElement : SceneObject
             dynamic label = atkl(LabelLiteral);
             if (label != null)
             {
-                target.atjr(LabelLiteral, false, label);
+                target.SetCalcerLiteral(LabelLiteral, false, label);
             }
         }
         var titleContext = FindValue(TitleLiteral);
@@ -117,7 +117,7 @@ internal abstract class IKindedElement : SceneObject
             dynamic title = atkl(TitleLiteral);
             if (title != null)
             {
-                target.atjr(TitleLiteral, false, title);
+                target.SetCalcerLiteral(TitleLiteral, false, title);
             }
         }
         var indexContext = FindValue(IndexLiteral);
@@ -130,7 +130,7 @@ internal abstract class IKindedElement : SceneObject
             dynamic index = atkl(IndexLiteral);
             if (index != null)
             {
-                target.atjr(IndexLiteral, false, index);
+                target.SetCalcerLiteral(IndexLiteral, false, index);
             }
         }
     }

@@ -157,7 +157,7 @@ internal class OperatorKind : CalcerBase, IMapCell
     /// </summary>
     public override string ToString() => (dynamic)GetLiteral(CalcerKeys2.ItemCountKey);
 
-    internal AlignmentProperty CreateTitleBlock() => AlignmentProperty.CreateAligned(
+    internal AlignmentProperty CreateTitleBlock() => AlignmentProperty.GetOrCreate(
             CalcerKeys2.ItemCountKey,
             CalcerKeys2.ItemCountKey,
             this,

@@ -83,7 +83,7 @@ internal sealed class SlabArea : CalcElementBase
     #region Encoders & Input Encoders
     internal AlignmentProperty BuildItemCountEditor()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey,
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey,
             CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Inline, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 

@@ -50,6 +50,6 @@ internal abstract class KeyNames : CalcerBase
     }
     internal AlignmentProperty BuildFilterView()
     {
-        return AlignmentProperty.CreateAligned(Damage_Summary_Graph, Damage_Summary_Graph, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Damage_Summary_Graph, Damage_Summary_Graph, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.StaticText, null, false, null, false, HorizontalAlignment.Left);
     }
 }

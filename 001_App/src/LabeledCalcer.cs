@@ -48,11 +48,11 @@ internal abstract class LabeledCalcer : CalcerBase
 
     internal AlignmentProperty NameColumn()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty FlagColumn()
     {
-        return AlignmentProperty.CreateAligned(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
     }
 }

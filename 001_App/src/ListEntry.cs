@@ -87,7 +87,7 @@ internal sealed class ListEntry : ContainerNode
     internal AlignmentProperty CreateFirstColumn()
     {
 
-        return AlignmentProperty.CreateAligned(FirstColumnKey, FirstColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
+        return AlignmentProperty.GetOrCreate(FirstColumnKey, FirstColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
             GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
     }
@@ -95,7 +95,7 @@ internal sealed class ListEntry : ContainerNode
     internal AlignmentProperty CreateSecondColumn()
     {
 
-        return AlignmentProperty.CreateAligned(SecondColumnKey, SecondColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
+        return AlignmentProperty.GetOrCreate(SecondColumnKey, SecondColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
             GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
     }
@@ -103,7 +103,7 @@ internal sealed class ListEntry : ContainerNode
     internal AlignmentProperty CreateThirdColumn()
     {
 
-        return AlignmentProperty.CreateAligned(ThirdColumnKey, ThirdColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
+        return AlignmentProperty.GetOrCreate(ThirdColumnKey, ThirdColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
             GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
     }
@@ -111,7 +111,7 @@ internal sealed class ListEntry : ContainerNode
     internal AlignmentProperty CreateFourthColumn()
     {
 
-        return AlignmentProperty.CreateAligned(FourthColumnKey, FourthColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
+        return AlignmentProperty.GetOrCreate(FourthColumnKey, FourthColumnKey, this, false, true, ColumnMode.Ignore, false, false, false, false, false,
             GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
     }

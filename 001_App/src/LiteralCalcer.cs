@@ -109,21 +109,21 @@ internal sealed class LiteralCalcer : CalcerBase
 
     internal AlignmentProperty BuildNameCalcer()
     {
-      return AlignmentProperty.Create(NameProperty, NameProperty, this, false, true, ColumnMode.Default,
+      return AlignmentProperty.GetOrCreate(NameProperty, NameProperty, this, false, true, ColumnMode.Default,
         false, false, false, false, false, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildCaptionCalcer()
     {
-      return AlignmentProperty.Create(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Default,
+      return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Default,
         false, false, false, false, false, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildDescriptionCalcer()
     {
-      return AlignmentProperty.Create(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Default,
+      return AlignmentProperty.GetOrCreate(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Default,
         false, false, false, false, false, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
@@ -132,21 +132,21 @@ internal sealed class LiteralCalcer : CalcerBase
     {
       // The three boolean flags and dirty use the editable column mode and pass true in the fifth
       // flag position, unlike the text rows, which use the default mode.
-      return AlignmentProperty.Create(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Editable,
+      return AlignmentProperty.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Editable,
         false, false, false, false, true, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildIsEnabledCalcer()
     {
-      return AlignmentProperty.Create(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Editable,
+      return AlignmentProperty.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Editable,
         false, false, false, false, true, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildIsRequiredCalcer()
     {
-      return AlignmentProperty.Create(IsRequiredProperty, IsRequiredProperty, this, false, true, ColumnMode.Editable,
+      return AlignmentProperty.GetOrCreate(IsRequiredProperty, IsRequiredProperty, this, false, true, ColumnMode.Editable,
         false, false, false, false, true, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
@@ -155,7 +155,7 @@ internal sealed class LiteralCalcer : CalcerBase
     {
       // Unlike the other rows, order passes true as the first flag and uses the standard button
       // style with the default column mode.
-      return AlignmentProperty.Create(OrderProperty, OrderProperty, this, true, true, ColumnMode.Default,
+      return AlignmentProperty.GetOrCreate(OrderProperty, OrderProperty, this, true, true, ColumnMode.Default,
         false, false, false, false, false, GetPropertyContext(), PropertyMap, ButtonStyle.Standard, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }
@@ -169,7 +169,7 @@ internal sealed class LiteralCalcer : CalcerBase
 
     internal AlignmentProperty BuildIsDirtyCalcer()
     {
-      return AlignmentProperty.Create(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Editable,
+      return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Editable,
         false, false, false, false, true, GetPropertyContext(), PropertyMap, ButtonStyle.None, null,
         false, null, false, System.Windows.HorizontalAlignment.Left);
     }

@@ -21,7 +21,7 @@ internal sealed class MapGrid : DynaPlexModelSkeleton
     internal static readonly ReadOnlyMemberDecl PaymentModeDescriptor = new ReadOnlyMemberDecl(typeof(MapGrid), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995031772)), "SiteClass", "Site Class", StringDecoder.GetString(994736174), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(PaymentModeValue), null, false, false);
     internal static readonly ReadOnlyMemberDecl RiskDescriptor = new ReadOnlyMemberDecl(typeof(MapGrid), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995031716)), "IoModel", "IO Shaking Table Duration", StringDecoder.GetString(994736174), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RiskValue), null, false, false);
     internal static readonly ReadOnlyMemberDecl AgeDescriptor = new ReadOnlyMemberDecl(typeof(MapGrid), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995032332)), "ImModel", "Is S imulation Based Intl", StringDecoder.GetString(994736174), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(AgeValue), null, false, false);
-    protected override void RegisterItems(Dictionary<object, Dialogs.CalcerRegistration> b)
+    protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> b)
     {
         base.RegisterItems(b);
         AddFactory(CreateTierColumn());
@@ -31,7 +31,7 @@ internal sealed class MapGrid : DynaPlexModelSkeleton
     }
     internal AlignmentProperty CreateSummaryRow()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), Mapper, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), Mapper, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<TierValue> CreateTierColumn()
     {

@@ -121,10 +121,10 @@ internal sealed class MirrorToolViewModel : ToolBase
             BuildingElement story = null;
             if (first != null)
             {
-                story = first.GetStory();
+                story = first.GetSourceInfo();
                 foreach (object item in _selection.Where(o => o is SceneObject))
                 {
-                    if (!ReferenceEquals(((SceneObject)item).GetStory(), story))
+                    if (!ReferenceEquals(((SceneObject)item).GetSourceInfo(), story))
                     {
                         story = null;
                         break;
@@ -202,15 +202,15 @@ internal sealed class MirrorToolViewModel : ToolBase
     {
         foreach (SceneObject item in items.Where(o => o is Annotation).Distinct())
         {
-            item.Mirror(axis, story ?? item.GetStory());
+            item.Mirror(axis, story ?? item.GetSourceInfo());
         }
         foreach (SceneObject item in items.Where(o => o is SceneObject && !(o is Annotation) && !(o is AreaRef)).Distinct())
         {
-            item.Mirror(axis, story ?? item.GetStory());
+            item.Mirror(axis, story ?? item.GetSourceInfo());
         }
         foreach (SceneObject item in items.Where(o => o is AreaRef).Distinct())
         {
-            item.Mirror(axis, story ?? item.GetStory());
+            item.Mirror(axis, story ?? item.GetSourceInfo());
         }
     }
 

@@ -94,7 +94,7 @@ class ModelSheet : CalcerBase
 	/// </summary>
 	internal AlignmentProperty CreateHeaderColumn ()
 	{
-		return AlignmentProperty.CreateAligned ( CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default ( ColumnMode ), false, false, false, false, false, GetContext (), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left );
+		return AlignmentProperty.GetOrCreate ( CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default ( ColumnMode ), false, false, false, false, false, GetContext (), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left );
 	}
 
 	/// <summary>

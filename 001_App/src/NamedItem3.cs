@@ -392,12 +392,12 @@ internal abstract class NamedItem3 : CalcerBase
     }
 
     internal virtual AlignmentProperty BuildHeaderRow()
-    { return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
+    { return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
 
     internal virtual CalcItem<ConvertedValue> BuildValueCell()
     { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, aqox().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, atfd(), atel, true, "Solution", ButtonStyle.Standard, null, false, null); }
     internal AlignmentProperty BuildNoteRow()
-    { return AlignmentProperty.CreateAligned(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
+    { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
     internal CalcItem<ForceSummary> BuildForceCell()
     {
         return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.ambw(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);

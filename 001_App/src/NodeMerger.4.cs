@@ -172,12 +172,12 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     internal AlignmentProperty CreateLabelItem()
     {
         // The only builder here passing true as its fourth argument. It is not used by BuildItems.
-        return AlignmentProperty.rwy(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateCaptionItem()
     {
-        return AlignmentProperty.rwy(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<ChildItem2> CreateChoiceDescriptor()
@@ -238,11 +238,11 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     /// </summary>
     private bool IsListedByOwner(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.GetDescendantItems()).Contains(awoc());
+        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(awoc());
     }
 
     private bool IsListedByOwnerAlt(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.GetDescendantItems()).Contains(awoc());
+        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(awoc());
     }
 }

@@ -239,14 +239,14 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
     /// </summary>
     internal AlignmentProperty CreateDisplacementItem()
     {
-        return AlignmentProperty.CreateAligned(Displacement, Displacement, this, false, true, ColumnMode.Default,
+        return AlignmentProperty.GetOrCreate(Displacement, Displacement, this, false, true, ColumnMode.Default,
             false, false, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, true, null, false,
             System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateRotationItem()
     {
-        return AlignmentProperty.CreateAligned(Rotation, Rotation, this, false, true, ColumnMode.Default,
+        return AlignmentProperty.GetOrCreate(Rotation, Rotation, this, false, true, ColumnMode.Default,
             false, false, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, true, null, false,
             System.Windows.HorizontalAlignment.Left);
     }

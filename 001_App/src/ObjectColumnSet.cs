@@ -53,23 +53,23 @@ internal sealed class ObjectColumnSet : EntityBase
     /// </summary>
     internal AlignmentProperty KindColumn()
     {
-        return AlignmentProperty.CreateAligned(KindProperty, KindProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(KindProperty, KindProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty NameColumn()
     {
-        return AlignmentProperty.CreateAligned(NameProperty, NameProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NameProperty, NameProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty TitleColumn()
     {
-        return AlignmentProperty.CreateAligned(TitleProperty, TitleProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(TitleProperty, TitleProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty DescriptionColumn()
     {
-        return AlignmentProperty.CreateAligned(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Prefix, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty ColorColumn()
     {
-        return AlignmentProperty.CreateAligned(ColorProperty, ColorProperty, this, false, true, ColumnMode.Prefix, true, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ColorProperty, ColorProperty, this, false, true, ColumnMode.Prefix, true, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
 }

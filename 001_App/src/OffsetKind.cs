@@ -326,13 +326,13 @@ internal sealed class OffsetKind : AreaRef
 
     internal AlignmentProperty BuildSingleDescriptor()
     {
-        return AlignmentProperty.CreateAligned(IsLocked, IsLocked, this, false, true, ColumnMode.Stretch, false, true, true, false, true,
+        return AlignmentProperty.GetOrCreate(IsLocked, IsLocked, this, false, true, ColumnMode.Stretch, false, true, true, false, true,
             GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildGammaDescriptor()
     {
-        return AlignmentProperty.CreateAligned(IsMirrored, IsMirrored, this, false, true, ColumnMode.Stretch, false, true, true, false, true,
+        return AlignmentProperty.GetOrCreate(IsMirrored, IsMirrored, this, false, true, ColumnMode.Stretch, false, true, true, false, true,
             GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 

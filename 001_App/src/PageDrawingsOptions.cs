@@ -34,7 +34,7 @@ internal sealed class PageDrawingsOptions : RenderOptions
 
     internal static readonly CalcerDefinition ShowNotesLiteral = new CalcerDefinition(typeof(PageDrawingsOptions), new CalcerDescriptor(new ResourceKey(11, "Visibility"), "Solution_Warn_Decreasing_Pgate", "Solution_Warn_Decreasing_Pgate", "PGate_Value_Warn_Decreasing", null), typeof(bool), null, false, false);
 
-    protected override void RegisterCalcers(Dictionary<object, CalcerRegistration> registrations)
+    protected override void RegisterCalcers(Dictionary<object, Dialogs.DUPI> registrations)
     {
         AddItem(BuildNameItem());
         AddItem(BuildStyleItem());
@@ -60,27 +60,27 @@ internal sealed class PageDrawingsOptions : RenderOptions
 
     internal AlignmentProperty BuildShowTitleItem()
     {
-        return AlignmentProperty.CreateAligned(ShowTitleLiteral, ShowTitleLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowTitleLiteral, ShowTitleLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildShowHeaderItem()
     {
-        return AlignmentProperty.CreateAligned(ShowHeaderLiteral, ShowHeaderLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowHeaderLiteral, ShowHeaderLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildShowFooterItem()
     {
-        return AlignmentProperty.CreateAligned(ShowFooterLiteral, ShowFooterLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowFooterLiteral, ShowFooterLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildShowSummaryItem()
     {
-        return AlignmentProperty.CreateAligned(ShowSummaryLiteral, ShowSummaryLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowSummaryLiteral, ShowSummaryLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildShowNotesItem()
     {
-        return AlignmentProperty.CreateAligned(ShowNotesLiteral, ShowNotesLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowNotesLiteral, ShowNotesLiteral, this, false, true, ColumnMode.before, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.before, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal override BaseNode CreateCalcer(CalcerNode parent, AnnotationToolCommand command, BinderBase binder)
     {

@@ -94,16 +94,16 @@ internal sealed class PageSettings : EntityBase {
     internal AlignmentProperty CreateNameColumn() {
         // The text columns use ColumnMode.Fill and left alignment. The numeric columns use
         // ColumnMode.Auto.
-        return AlignmentProperty.CreateAligned(NameDescriptor, NameDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NameDescriptor, NameDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateTitleColumn() {
-        return AlignmentProperty.CreateAligned(TitleDescriptor, TitleDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(TitleDescriptor, TitleDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateLabelColumn() {
-        return AlignmentProperty.CreateAligned(LabelDescriptor, LabelDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelDescriptor, LabelDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateNoteColumn() {
-        return AlignmentProperty.CreateAligned(NoteDescriptor, NoteDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NoteDescriptor, NoteDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateLowThresholdColumn() {
         return DoublePropertyItem.GetOrCreate(LowThresholdDescriptor, LowThresholdDescriptor, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
@@ -114,6 +114,6 @@ internal sealed class PageSettings : EntityBase {
     internal AlignmentProperty CreateEnabledColumn() {
         // Enabled passes the same alignment as the text columns but uses ColumnMode.Auto and its
         // own set of flags.
-        return AlignmentProperty.CreateAligned(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Auto, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Auto, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 }

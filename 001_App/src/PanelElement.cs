@@ -142,8 +142,8 @@ internal sealed class PanelElement : DesignObjectBase
 	{
 		PanelElement.ConvertToDouble(ref PanelElement.FaceCallSites.FaceWidthCallSite, this.GetLiteral(PanelElement.WidthLiteral));
 		PanelElement.ConvertToDouble(ref PanelElement.FaceCallSites.FaceHeightCallSite, this.GetLiteral(PanelElement.HeightLiteral));
-		options.GetLines().Add(StringDecoder.GetString(994671322));
-		options.SetHandled(true);
+		options.GetErrors().Add(StringDecoder.GetString(994671322));
+		options.SetHasErrors(true);
 	}
 
 	/// <summary>

@@ -34,13 +34,13 @@ internal sealed class PanelLayoutGraphic : GraphicBase
         }
 
         OperatorKind kind = kindValue;
-        if (!host.TryGetValue2(BraceCommand.Height, out dynamic heightValue))
+        if (!host.TryGetValue2(BraceCommand.HeightKey, out dynamic heightValue))
         {
             success = false;
         }
 
         double height = heightValue;
-        if (!host.TryGetValue2(BraceCommand.Width, out dynamic widthValue))
+        if (!host.TryGetValue2(BraceCommand.WidthKey, out dynamic widthValue))
         {
             success = false;
         }
@@ -108,12 +108,12 @@ internal sealed class PanelLayoutGraphic : GraphicBase
         double capOffset = System.Math.Max(width, spacing) / 2 + (count - 1) * pitch / 2;
         // The same start and end groups are each added twice, at angle 0 and at pi, so the layout
         // gets mirrored copies on both sides.
-        AddSegments(parentHost, specs, settings.PrimaryAnchor, settings.PrimaryPoints, heightValue / 2, Math.PI / 2, kindValue);
-        AddSegments(parentHost, specs, settings.Alignment, settings.SecondaryPoints, heightValue / 2, -Math.PI / 2, kindValue);
-        AddSegments(parentHost, specs, settings.StartAnchor, settings.StartOffset, sideOffset, 0, kindValue);
-        AddSegments(parentHost, specs, settings.StartAnchor, settings.StartOffset, sideOffset, Math.PI, kindValue);
-        AddSegments(parentHost, specs, settings.EndAnchor, settings.EndOffset, capOffset, 0, kindValue);
-        AddSegments(parentHost, specs, settings.EndAnchor, settings.EndOffset, capOffset, Math.PI, kindValue);
+        AddSegments(parentHost, specs, settings.upperGroup, settings.samplePointsA, heightValue / 2, Math.PI / 2, kindValue);
+        AddSegments(parentHost, specs, settings.lowerGroup, settings.samplePointsB, heightValue / 2, -Math.PI / 2, kindValue);
+        AddSegments(parentHost, specs, settings.middleGroup, settings.samplePointsC, sideOffset, 0, kindValue);
+        AddSegments(parentHost, specs, settings.middleGroup, settings.samplePointsC, sideOffset, Math.PI, kindValue);
+        AddSegments(parentHost, specs, settings.edgeGroup, settings.samplePointsD, capOffset, 0, kindValue);
+        AddSegments(parentHost, specs, settings.edgeGroup, settings.samplePointsD, capOffset, Math.PI, kindValue);
         result = specs.ToArray();
         return success;
     }

@@ -267,7 +267,7 @@ internal sealed class ParameterFields : CollectionViewBase
     {
         // Switch fields use AlignmentProperty with a single column and left alignment. They pass
         // false as the eleventh argument where the numeric fields pass true.
-        return AlignmentProperty.CreateAligned(EnabledSpec, EnabledSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledSpec, EnabledSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateRateEntry()
@@ -319,17 +319,17 @@ internal sealed class ParameterFields : CollectionViewBase
 
     internal AlignmentProperty CreateVisibleEntry()
     {
-        return AlignmentProperty.CreateAligned(VisibleSpec, VisibleSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(VisibleSpec, VisibleSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLockedEntry()
     {
-        return AlignmentProperty.CreateAligned(LockedSpec, LockedSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LockedSpec, LockedSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateHiddenEntry()
     {
-        return AlignmentProperty.CreateAligned(HiddenSpec, HiddenSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(HiddenSpec, HiddenSpec, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CaseTexts, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateWeightEntry()

@@ -154,7 +154,7 @@ internal abstract class PhaseSeriesCalcer : CalcerBase
     }
     internal AlignmentProperty CreateTitleItem()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<PhaseChoice> CreateModeChoice()
     {
@@ -180,15 +180,15 @@ internal abstract class PhaseSeriesCalcer : CalcerBase
     }
     internal AlignmentProperty CreateLabelEntry()
     {
-        return AlignmentProperty.CreateAligned(LabelText, LabelText, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelText, LabelText, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateUnitEntry()
     {
-        return AlignmentProperty.CreateAligned(UnitText, UnitText, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(UnitText, UnitText, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateStatusEntry()
     {
-        return AlignmentProperty.CreateAligned(StatusInfo, StatusInfo, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(StatusInfo, StatusInfo, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     /// <summary>
     /// Each cached site converts an object to double, for the first and second limit values

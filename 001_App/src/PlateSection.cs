@@ -342,7 +342,7 @@ internal sealed class PlateSection : EvaluatorBase
 
     internal AlignmentProperty CreateLabelResult()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             IsVisible,
             IsVisible,
             this,

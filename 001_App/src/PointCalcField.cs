@@ -118,7 +118,7 @@ internal sealed class PointCalcField : NamedItem3
     {
         // This is the only column built through AlignmentProperty, and its content is
         // left-aligned.
-        return AlignmentProperty.CreateAligned(IsVisible, IsVisible, this, false, true, ColumnMode.Full, false, false, false, false, true, GetContext(), ItemMap, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsVisible, IsVisible, this, false, true, ColumnMode.Full, false, false, false, false, true, GetContext(), ItemMap, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem BuildYAxisColumn()

@@ -89,9 +89,9 @@ internal sealed class PointSample : CalcerBase {
         // Uses the same test as Visit. When it holds, a message goes to b.edr() and b.edv(true) is
         // called. A step built with skipCheck never adds the message.
         if (!skipFlagCheck && atkl(FirstFlag) && atkl(SecondFlag)) {
-            b.edr().Add(StringDecoder.GetString(994649174));
+            b.GetErrors().Add(StringDecoder.GetString(994649174));
 
-            b.edv(true);
+            b.SetHasErrors(true);
         }
     }
     #endregion
@@ -135,8 +135,8 @@ internal sealed class PointSample : CalcerBase {
 
     #region Props
 
-    internal AlignmentProperty CreateFlagItem() => AlignmentProperty.CreateAligned(FirstFlag, FirstFlag, this, false, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
-    internal AlignmentProperty CreateSecondFlagItem() => AlignmentProperty.CreateAligned(SecondFlag, SecondFlag, this, false, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    internal AlignmentProperty CreateFlagItem() => AlignmentProperty.GetOrCreate(FirstFlag, FirstFlag, this, false, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    internal AlignmentProperty CreateSecondFlagItem() => AlignmentProperty.GetOrCreate(SecondFlag, SecondFlag, this, false, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
 
     internal DoublePropertyItem CreateRangeStartItem() => DoublePropertyItem.GetOrCreate(RangeStart, RangeStart, this, false, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     internal DoublePropertyItem CreateAltRangeStartItem() => DoublePropertyItem.GetOrCreate(AltRangeStart, AltRangeStart, this, false, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);

@@ -76,13 +76,13 @@ internal sealed class PointSetEntity : StructuralMember
 		catch (Exception ex)
 		{
 			this.IsValidated = true;
-			this.GetOwnerModel().Model.uhw.edy(hatch, ex.Message);
+			this.GetOwnerModel().Model.uhw.AddItemMessage(hatch, ex.Message);
 		}
 		bool flag7 = this.HasNullPoints() || AnnotationToolCommand.aguy(this.points, 1.0);
 		if (flag7)
 		{
-			this.GetOwnerModel().Model.uhw.edr().Add(StringDecoder.GetString(995005576));
-			this.GetOwnerModel().Model.uhw.edy(hatch, StringDecoder.GetString(995005576));
+			this.GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005576));
+			this.GetOwnerModel().Model.uhw.AddItemMessage(hatch, StringDecoder.GetString(995005576));
 		}
 	}
 

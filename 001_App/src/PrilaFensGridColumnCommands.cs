@@ -210,7 +210,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                         {
                             // When several columns sit on the same line, the one with the lowest Z
                             // sets the offset for the whole contour.
-                            var nearest = onSegment.OrderBy(i => i.Item1.GetPosition().Z).First();
+                            var nearest = onSegment.OrderBy(i => i.Item1.GetStartPoint().Z).First();
                             double distance = nearest.Item3.DistanceTo(nearest.Item5);
                             if (!(distance < 1e-05))
                             {
@@ -271,7 +271,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                         var mergedOnSegment = mergedProjected.Where(i => i.Item2.DistanceTo(i.Item4) < 1e-05).ToArray();
                         if (CollectionHelpers.HasItems(onSegment))
                         {
-                            var nearest = onSegment.OrderBy(i => i.Item1.GetPosition().Z).First();
+                            var nearest = onSegment.OrderBy(i => i.Item1.GetStartPoint().Z).First();
                             double distance = nearest.Item3.DistanceTo(nearest.Item5);
                             if (!(distance < 1e-05))
                             {
@@ -315,7 +315,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                     foreach (PositionedItem item in sceneObject.GetChildren())
                     {
                         FrameAnalysis story = PrilaFens.WinMain.MBuilding.GetAnalyses()
-                            .FirstOrDefault(i => ((IEnumerable<object>)i.GetSpec().GetStories()).Contains((object)sceneObject.GetStory()));
+                            .FirstOrDefault(i => ((IEnumerable<object>)i.GetSpec().GetChildrenCache()).Contains((object)sceneObject.GetSourceInfo()));
                         double x = item.GetX(story.Spec, PrilaFens.WinMain.ApplyReshapers);
                         double y = item.GetY(story.Spec, PrilaFens.WinMain.ApplyReshapers);
                         var point = new Point2D(x, y);
@@ -379,8 +379,8 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                 {
                     // Both series are rebuilt only after some offset or position has actually
                     // changed.
-                    layout.Rebuild(layout.FirstSeries, false, false);
-                    layout.Rebuild(layout.DetailRows, false, false);
+                    layout.ArrangeDescending(layout.FirstSeries, false, false);
+                    layout.ArrangeDescending(layout.DetailRows, false, false);
                     if (RotateCorners2.Val)
                     {
                         // In these states the grid data is not pushed. Report runs instead.

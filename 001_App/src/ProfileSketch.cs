@@ -60,15 +60,15 @@ internal sealed class ProfileSketch : StructuralMember
 			// Any failure while reading the model marks the sketch unusable and reports it against
 			// the source.
 			IsValidated = true;
-			GetOwnerModel().Model.Diagnostics.GetMessages().Add(StringDecoder.GetString(995004788));
-			GetOwnerModel().Model.Diagnostics.Report(source, StringDecoder.GetString(995004788));
+			GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995004788));
+			GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995004788));
 		}
 		// Runs even after the catch, where points may still be null; HasInvalidPoints returns true
 		// first in that case because IsValidated is set.
 		if (HasInvalidPoints() || AnnotationToolCommand.HasCoincidentPoints(points, 1.0))
 		{
-			GetOwnerModel().Model.Diagnostics.GetMessages().Add(StringDecoder.GetString(995004788));
-			GetOwnerModel().Model.Diagnostics.Report(source, StringDecoder.GetString(995004788));
+			GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995004788));
+			GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995004788));
 		}
 	}
 

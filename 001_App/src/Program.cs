@@ -161,11 +161,11 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             profile.CreateObjects () ;
             } 
          catch(Exception error) {
-            builder.Diagnostics.GetMessages () .Add(StringDecoder.GetString(995006015)) ;
+            builder.Diagnostics.GetErrors () .Add(StringDecoder.GetString(995006015)) ;
 
-            builder.Diagnostics.Report (profile,StringDecoder.GetString(995006015)) ;
+            builder.Diagnostics.AddItemMessage (profile,StringDecoder.GetString(995006015)) ;
 
-            builder.Diagnostics.Report (profile,error.Message ) ;
+            builder.Diagnostics.AddItemMessage (profile,error.Message ) ;
             } 
          } 
       } 

@@ -61,7 +61,7 @@ internal sealed class ProgramOptions : EntityBase
         return DoublePropertyItem.GetOrCreate(AutoSaveOptionInfo, AutoSaveOptionInfo, this, false, true, ColumnMode.Span, false, true, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
     internal AlignmentProperty CreateFolderPathEditor() {
-        return AlignmentProperty.CreateAligned(FolderPath, FolderPath, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(FolderPath, FolderPath, this, true, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal ActionItem CreateBrowseButton() {
         return new ActionItem("Browse", new CalcerDescriptor(new ResourceKey((byte)1, "Browse"), "Browse", "Locate your etabs executable in case the app doesn't locate it automatically.", StringDecoder.GetString2(995019003)), false, new Action(BrowseAutoSaveFolder), ButtonStyle.Flat);

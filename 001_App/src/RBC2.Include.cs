@@ -87,8 +87,8 @@ internal sealed class BeamRecord : CalcerBase
             // build invalid. The default of 100.0 passes.
             if (e < 20.0)
             {
-                b.GetMessages().Add(StringDecoder.GetString(994643614));
-                b.SetInvalid(true);
+                b.GetErrors().Add(StringDecoder.GetString(994643614));
+                b.SetHasErrors(true);
             }
         }
 
@@ -136,7 +136,7 @@ internal sealed class BeamRecord : CalcerBase
 
     internal AlignmentProperty BuildEnabledColumn()
     {
-        return AlignmentProperty.CreateAligned(IsEnabled, IsEnabled, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsEnabled, IsEnabled, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal BuildingElement GetRecord() => GetSingletonRecord().GetElement();

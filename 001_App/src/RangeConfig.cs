@@ -112,7 +112,7 @@ internal sealed class RangeConfig : ItemCalcer {
     /// ColumnMode.None and passes false in the flag just before the context.
     /// </summary>
     internal AlignmentProperty CreateRootItem() {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     /// <summary>
@@ -120,31 +120,31 @@ internal sealed class RangeConfig : ItemCalcer {
     /// bound setting differs between them.
     /// </summary>
     internal AlignmentProperty CreatePointFlagItem() {
-        return AlignmentProperty.CreateAligned(ShowPoints, ShowPoints, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowPoints, ShowPoints, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateSnapItem() {
-        return AlignmentProperty.CreateAligned(SnapEnabled, SnapEnabled, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(SnapEnabled, SnapEnabled, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateGridItem() {
-        return AlignmentProperty.CreateAligned(ShowGrid, ShowGrid, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowGrid, ShowGrid, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateAxesItem() {
-        return AlignmentProperty.CreateAligned(ShowAxes, ShowAxes, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowAxes, ShowAxes, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateRulersItem() {
-        return AlignmentProperty.CreateAligned(ShowRulers, ShowRulers, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowRulers, ShowRulers, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateAutoScaleItem() {
-        return AlignmentProperty.CreateAligned(AutoScale, AutoScale, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(AutoScale, AutoScale, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateLegendItem() {
-        return AlignmentProperty.CreateAligned(ShowLegend, ShowLegend, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowLegend, ShowLegend, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     /// <summary>
@@ -179,7 +179,7 @@ internal sealed class RangeConfig : ItemCalcer {
     }
     
     internal AlignmentProperty CreateVisibleItem() {
-        return AlignmentProperty.CreateAligned(Visible, Visible, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Visible, Visible, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal DoublePropertyItem CreateLimitItem() {

@@ -37,11 +37,11 @@ internal sealed class RebarGroupDrawer : BarDrawerBase
             success = false;
 
         OperatorKind material = materialValue;
-        if (!host.TryGetValue2(BraceCommand.Height, out dynamic heightValue))
+        if (!host.TryGetValue2(BraceCommand.HeightKey, out dynamic heightValue))
             success = false;
 
         double height = heightValue;
-        if (!host.TryGetValue2(BraceCommand.Width, out dynamic widthValue))
+        if (!host.TryGetValue2(BraceCommand.WidthKey, out dynamic widthValue))
             success = false;
 
         double width = widthValue;
@@ -93,14 +93,14 @@ internal sealed class RebarGroupDrawer : BarDrawerBase
 
         // The top and bottom plate groups sit half the height out and are turned a quarter turn up
         // and down.
-        AddPlates(partner, specs, settings.PrimaryGroup, settings.PrimaryPoints, heightValue / 2, Math.PI / 2, materialValue);
-        AddPlates(partner, specs, settings.Alignment, settings.SecondaryPoints, heightValue / 2, -Math.PI / 2, materialValue);
+        AddPlates(partner, specs, settings.upperGroup, settings.samplePointsA, heightValue / 2, Math.PI / 2, materialValue);
+        AddPlates(partner, specs, settings.lowerGroup, settings.samplePointsB, heightValue / 2, -Math.PI / 2, materialValue);
         // Side and end groups are each placed twice, at angle 0 and at a half turn, so both
         // opposite faces get the same plates.
-        AddPlates(partner, specs, settings.StartAnchor, settings.StartOffset, sideOffset, 0, materialValue);
-        AddPlates(partner, specs, settings.StartAnchor, settings.StartOffset, sideOffset, Math.PI, materialValue);
-        AddPlates(partner, specs, settings.EndAnchor, settings.EndOffset, endOffset, 0, materialValue);
-        AddPlates(partner, specs, settings.EndAnchor, settings.EndOffset, endOffset, Math.PI, materialValue);
+        AddPlates(partner, specs, settings.middleGroup, settings.samplePointsC, sideOffset, 0, materialValue);
+        AddPlates(partner, specs, settings.middleGroup, settings.samplePointsC, sideOffset, Math.PI, materialValue);
+        AddPlates(partner, specs, settings.edgeGroup, settings.samplePointsD, endOffset, 0, materialValue);
+        AddPlates(partner, specs, settings.edgeGroup, settings.samplePointsD, endOffset, Math.PI, materialValue);
 
         bars = specs.ToArray();
 

@@ -99,7 +99,7 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal AlignmentProperty GetIndexItem()
   {
-    return AlignmentProperty.rwy(RecordSchema.Index, RecordSchema.Index, (CalcerBase) this, true, true, ColumnMode.awsx, false, false, false, false, false, this.atfd(), this.atel, ButtonStyle.atjh, (string) null, false, (DependencyProperty) null, false, HorizontalAlignment.Left);
+    return AlignmentProperty.GetOrCreate(RecordSchema.Index, RecordSchema.Index, (CalcerBase) this, true, true, ColumnMode.awsx, false, false, false, false, false, this.atfd(), this.atel, ButtonStyle.atjh, (string) null, false, (DependencyProperty) null, false, HorizontalAlignment.Left);
   }
 
   /// <summary>

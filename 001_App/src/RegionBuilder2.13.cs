@@ -145,8 +145,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
             if (GetSource().Arguments.Count() > 1)
             {
-                Diagnostics.GetMessages().Add(StringDecoder.GetString(995004280));
-                Diagnostics.SetMultipleSources(true);
+                Diagnostics.GetErrors().Add(StringDecoder.GetString(995004280));
+                Diagnostics.SetHasErrors(true);
                 IsSafe = false;
             }
         }
@@ -206,8 +206,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         // At least two layers are required.
         if (Layers.Count() < 2)
         {
-            Diagnostics.GetMessages().Add(StringDecoder.GetString(995004031));
-            Diagnostics.SetTooFewLayers(true);
+            Diagnostics.GetErrors().Add(StringDecoder.GetString(995004031));
+            Diagnostics.SetHasErrors(true);
             IsSafe = false;
         }
 

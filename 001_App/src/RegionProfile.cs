@@ -128,7 +128,7 @@ internal sealed class RegionProfile : StructuralMember
             // Any failure while reading the element marks it unusable and logs the message against
             // the element, so construction never throws.
             IsValidated = true;
-            GetOwnerModel().Model.uhw.edy(element, value.Message);
+            GetOwnerModel().Model.uhw.AddItemMessage(element, value.Message);
         }
 
         // This runs after the try block, so an outline rejected in the constructor or by the
@@ -136,8 +136,8 @@ internal sealed class RegionProfile : StructuralMember
         // against a tolerance of 1.0.
         if (HasNoValidPoints() || AnnotationToolCommand.aguy(points, 1.0d))
         {
-            GetOwnerModel().Model.uhw.edr().Add(StringDecoder.GetString(995004847));
-            GetOwnerModel().Model.uhw.edy(element, StringDecoder.GetString(995004847));
+            GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995004847));
+            GetOwnerModel().Model.uhw.AddItemMessage(element, StringDecoder.GetString(995004847));
         }
     }
 

@@ -40,7 +40,7 @@ internal sealed class RelationshipBetweenSupports : CalcerBase
 
     internal AlignmentProperty CreateItemCountEditor()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, readOnly, true, ColumnMode.Single, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, readOnly, true, ColumnMode.Single, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal CalcItem<DynamicResult02> CreateResultEditor()

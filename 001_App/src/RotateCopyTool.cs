@@ -114,10 +114,10 @@ sealed class RotateCopyTool : ToolBase
             if (selection.Where(by => by is SceneObject)
                                               .FirstOrDefault() is SceneObject first)
             {
-                MItem = first.GetStory();
+                MItem = first.GetSourceInfo();
                 foreach (var item1 in selection.Where(by => by is SceneObject))
                 {
-                    if ((item1 as SceneObject).GetStory() != MItem)
+                    if ((item1 as SceneObject).GetSourceInfo() != MItem)
                     {
                         MItem = null;
                         break;
@@ -209,18 +209,18 @@ sealed class RotateCopyTool : ToolBase
     {
         foreach (SceneObject item3 in objs.Where(y => y is Annotation).Distinct())
         {
-            item3.Rotate(origin, angle, item == null ? item3.GetStory() : item);
+            item3.Rotate(origin, angle, item == null ? item3.GetSourceInfo() : item);
         }
 
         foreach (SceneObject item4 in objs.Where(iaj => iaj is SceneObject && !(iaj is Annotation) &&
                                                         !(iaj is AreaRef)).Distinct())
         {
-            item4.Rotate(origin, angle, item == null ? item4.GetStory() : item);
+            item4.Rotate(origin, angle, item == null ? item4.GetSourceInfo() : item);
         }
 
         foreach (SceneObject item5 in objs.Where(z => z is AreaRef).Distinct())
         {
-            item5.Rotate(origin, angle, item == null ? item5.GetStory() : item);
+            item5.Rotate(origin, angle, item == null ? item5.GetSourceInfo() : item);
         }
     }
 }

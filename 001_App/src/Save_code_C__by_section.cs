@@ -172,6 +172,6 @@ internal sealed class ChildGroupNode : BaseNode
 
     internal AlignmentProperty BuildEnabledLayer()
     {
-        return AlignmentProperty.CreateAligned(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTexts, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -38,7 +38,7 @@ internal sealed class ScaledFeature : ScaledGeometryBase
     {
         if (c is ValueHolder x)
         {
-            return AreaUnit * x.GetInner().apba(null, LayoutKind.Default);
+            return AreaUnit * x.GetInner().ComputeSteelQuantity(null, LayoutKind.Default);
         }
         else
         {

@@ -150,7 +150,7 @@ internal sealed class ScaledValueRow : CalcerBase
 
 	internal AlignmentProperty IndexColumn()
 	{
-		return AlignmentProperty.CreateAligned(ScaledValueRow.Index, ScaledValueRow.Index, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Index, ScaledValueRow.Index, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<TileStyle> ItemsSelector()
@@ -171,17 +171,17 @@ internal sealed class ScaledValueRow : CalcerBase
 
 	internal AlignmentProperty LabelColumn()
 	{
-		return AlignmentProperty.CreateAligned(ScaledValueRow.Label, ScaledValueRow.Label, this, false, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Label, ScaledValueRow.Label, this, false, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty DisplayColumn()
 	{
-		return AlignmentProperty.CreateAligned(ScaledValueRow.Display, ScaledValueRow.Display, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Display, ScaledValueRow.Display, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty ModeColumn()
 	{
-		return AlignmentProperty.CreateAligned(ScaledValueRow.Mode, ScaledValueRow.Mode, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Mode, ScaledValueRow.Mode, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal Dialogs.IMapCell GetItem()

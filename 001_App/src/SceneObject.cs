@@ -250,22 +250,22 @@ internal abstract class SceneObject : CalcerBase
 	{
 		// The value, secondary, editable and dirty columns differ only in their property. Each
 		// passes !compactMode in the same position.
-		return AlignmentProperty.CreateAligned(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildSecondaryColumn()
 	{
-		return AlignmentProperty.CreateAligned(VisibleProperty, VisibleProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(VisibleProperty, VisibleProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildEditableColumn()
 	{
-		return AlignmentProperty.CreateAligned(IsEditableProperty, IsEditableProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsEditableProperty, IsEditableProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildDirtyColumn()
 	{
-		return AlignmentProperty.CreateAligned(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd> CreateParentLink()
@@ -282,7 +282,7 @@ internal abstract class SceneObject : CalcerBase
 	{
 		// This column uses the item count key from CalcerKeys2 and AutomaticInNameColumn, and it
 		// passes false for flags the other columns set.
-		return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.AutomaticInNameColumn, false, false, false, false, false, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.AutomaticInNameColumn, false, false, false, false, false, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<NamedItem4> CreatePrimaryKeyLink()

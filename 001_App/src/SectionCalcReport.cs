@@ -385,13 +385,13 @@ internal sealed class SectionCalcReport
                 {
                     // All four brace parts must each be null or empty. Only then is the member
                     // written as a braced shape 1, with isBraced set to true.
-                    if (brace.dje_z4E4RAR826YE58X6ASSURA_ejd == null || brace.dje_z4E4RAR826YE58X6ASSURA_ejd.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
+                    if (brace.upperGroup == null || brace.upperGroup.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
                     {
-                        if (brace.dje_zRX92EAQZ8DCGFHBJ7MAB5_ejd == null || brace.dje_zRX92EAQZ8DCGFHBJ7MAB5_ejd.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
+                        if (brace.lowerGroup == null || brace.lowerGroup.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
                         {
-                            if (brace.dje_zWCABL7L62783C6FL7FD7S_ejd == null || brace.dje_zWCABL7L62783C6FL7FD7S_ejd.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
+                            if (brace.middleGroup == null || brace.middleGroup.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
                             {
-                                if (brace.dje_zC5XV8SK8MRGYUF5CR454A_ejd == null || brace.dje_zC5XV8SK8MRGYUF5CR454A_ejd.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
+                                if (brace.edgeGroup == null || brace.edgeGroup.dje_zVQJ6K6JUUYKGBFA_ejd.apev() == 0)
                                 {
                                     if (shape == 0)
                                     {
@@ -606,9 +606,9 @@ internal sealed class SectionCalcReport
             {
                 if (isBraced)
                 {
-                    double braceHeight = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Height });
+                    double braceHeight = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.HeightKey });
                     double stepY = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Depth });
-                    double braceWidth = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Width });
+                    double braceWidth = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.WidthKey });
                     double braceGap = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Gap });
                     double braceSpacing = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Spacing });
                     double braceMargin = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Margin });

@@ -92,19 +92,19 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
     }
     internal AlignmentProperty CreateShowStartDimension()
     {
-        return AlignmentProperty.CreateAligned(ShowStartDimension, ShowStartDimension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowStartDimension, ShowStartDimension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowEndDimension()
     {
-        return AlignmentProperty.CreateAligned(ShowEndDimension, ShowEndDimension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowEndDimension, ShowEndDimension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowStartExtension()
     {
-        return AlignmentProperty.CreateAligned(ShowStartExtension, ShowStartExtension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowStartExtension, ShowStartExtension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowEndExtension()
     {
-        return AlignmentProperty.CreateAligned(ShowEndExtension, ShowEndExtension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowEndExtension, ShowEndExtension, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateStartExtensionLength()
     {
@@ -116,23 +116,23 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
     }
     internal AlignmentProperty CreateExtendFirstSegment()
     {
-        return AlignmentProperty.CreateAligned(ExtendFirstSegment, ExtendFirstSegment, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ExtendFirstSegment, ExtendFirstSegment, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateExtendSecondSegment()
     {
-        return AlignmentProperty.CreateAligned(ExtendSecondSegment, ExtendSecondSegment, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ExtendSecondSegment, ExtendSecondSegment, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateUseReversedSegments()
     {
-        return AlignmentProperty.CreateAligned(UseReversedSegments, UseReversedSegments, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(UseReversedSegments, UseReversedSegments, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowFirstLabel()
     {
-        return AlignmentProperty.CreateAligned(ShowFirstLabel, ShowFirstLabel, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowFirstLabel, ShowFirstLabel, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowSecondLabel()
     {
-        return AlignmentProperty.CreateAligned(ShowSecondLabel, ShowSecondLabel, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowSecondLabel, ShowSecondLabel, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateFirstLabelOffset()
     {
@@ -144,19 +144,19 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
     }
     internal AlignmentProperty CreateReverseLabels()
     {
-        return AlignmentProperty.CreateAligned(ReverseLabels, ReverseLabels, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ReverseLabels, ReverseLabels, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowLabelLeaders()
     {
-        return AlignmentProperty.CreateAligned(ShowLabelLeaders, ShowLabelLeaders, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowLabelLeaders, ShowLabelLeaders, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateShowTextBorder()
     {
-        return AlignmentProperty.CreateAligned(ShowTextBorder, ShowTextBorder, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowTextBorder, ShowTextBorder, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateCenterTextOnLine()
     {
-        return AlignmentProperty.CreateAligned(CenterTextOnLine, CenterTextOnLine, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CenterTextOnLine, CenterTextOnLine, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateLeaderLength()
     {
@@ -205,10 +205,10 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         double regionValue = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.ThirdValue);
         // The heights of the first and last profile points are the outer limits for the vertical
         // items below.
-        PointNode firstPoint = (PointNode)profile.GetPrimaryKey().EnumerateChildren().First();
-        PointNode lastPoint = (PointNode)profile.GetPrimaryKey().EnumerateChildren().Last();
-        _ = (PointNode)profile.GetPrimaryKey().EnumerateChildren().ToArray()[segmentIndex];
-        _ = (PointNode)profile.GetPrimaryKey().EnumerateChildren().ToArray()[segmentIndex + 1];
+        PointNode firstPoint = (PointNode)profile.GetPrimaryKey().GetChildren().First();
+        PointNode lastPoint = (PointNode)profile.GetPrimaryKey().GetChildren().Last();
+        _ = (PointNode)profile.GetPrimaryKey().GetChildren().ToArray()[segmentIndex];
+        _ = (PointNode)profile.GetPrimaryKey().GetChildren().ToArray()[segmentIndex + 1];
         (double, double, double) firstCoords = GetPointCoordinates(firstPoint, model, flag);
         (double, double, double) lastCoords = GetPointCoordinates(lastPoint, model, flag);
         List<(Point3D, Point3D, int)> startEdges = new List<(Point3D, Point3D, int)>();
@@ -238,7 +238,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
             // Both ends share X and Y, so this is a vertical line. With extendFirst it runs from
             // the edge height to the last point's height; otherwise it runs from the first point's
             // height to the edge height.
-            FramePlanItem startLine = new FramePlanItem(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), null, lineStyle, model, StringDecoder.GetString(994619661), new Point3D(startX, startY, extendFirst ? startEdges[0].Item1.Z : firstCoords.Item3), new Point3D(startX, startY, extendFirst ? lastCoords.Item3 : startEdges[0].Item1.Z), lineValue, lineValue, 0.5, profile);
+            FramePlanItem startLine = new FramePlanItem(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), null, lineStyle, model, StringDecoder.GetString(994619661), new Point3D(startX, startY, extendFirst ? startEdges[0].Item1.Z : firstCoords.Item3), new Point3D(startX, startY, extendFirst ? lastCoords.Item3 : startEdges[0].Item1.Z), lineValue, lineValue, 0.5, profile);
             // Zero-length lines, for example when both heights are equal, are not added.
             if (!startLine.IsDegenerate())
             {
@@ -259,7 +259,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
             endSegment.ExtendBy(0, -endExtensionLength);
             double endX = endSegment.P1.X;
             double endY = endSegment.P1.Y;
-            FramePlanItem endLine = new FramePlanItem(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), null, lineStyle, model, StringDecoder.GetString(994619661), new Point3D(endX, endY, extendSecond ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(endX, endY, extendSecond ? lastCoords.Item3 : endEdges[0].Item1.Z), lineValue, lineValue, 0.5, profile);
+            FramePlanItem endLine = new FramePlanItem(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), null, lineStyle, model, StringDecoder.GetString(994619661), new Point3D(endX, endY, extendSecond ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(endX, endY, extendSecond ? lastCoords.Item3 : endEdges[0].Item1.Z), lineValue, lineValue, 0.5, profile);
             if (!endLine.IsDegenerate())
             {
                 endLine.SetRotationDegrees(Math.Atan2(endEdges[1].Item1.Y - endEdges[0].Item1.Y, endEdges[1].Item1.X - endEdges[0].Item1.X) * 180 / Math.PI);
@@ -292,7 +292,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
                 }
                 // The four corners are two at one height and two at the other over the same two
                 // plan points, so the region is a vertical rectangle standing on the trimmed edge.
-                DynamicValue firstRegion = new DynamicValue(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), profile.GetPrimaryKey(), (EntityRecord)regionLoad, model, StringDecoder.GetString(994619684), new Point3D[] { new Point3D(firstSegment.P0.X, firstSegment.P0.Y, reverseLabels ? lastCoords.Item3 : startEdges[0].Item1.Z), new Point3D(firstSegment.P1.X, firstSegment.P1.Y, reverseLabels ? lastCoords.Item3 : startEdges[0].Item1.Z), new Point3D(firstSegment.P1.X, firstSegment.P1.Y, reverseLabels ? startEdges[0].Item1.Z : firstCoords.Item3), new Point3D(firstSegment.P0.X, firstSegment.P0.Y, reverseLabels ? startEdges[0].Item1.Z : firstCoords.Item3) }, regionValue, profile);
+                DynamicValue firstRegion = new DynamicValue(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), profile.GetPrimaryKey(), (EntityRecord)regionLoad, model, StringDecoder.GetString(994619684), new Point3D[] { new Point3D(firstSegment.P0.X, firstSegment.P0.Y, reverseLabels ? lastCoords.Item3 : startEdges[0].Item1.Z), new Point3D(firstSegment.P1.X, firstSegment.P1.Y, reverseLabels ? lastCoords.Item3 : startEdges[0].Item1.Z), new Point3D(firstSegment.P1.X, firstSegment.P1.Y, reverseLabels ? startEdges[0].Item1.Z : firstCoords.Item3), new Point3D(firstSegment.P0.X, firstSegment.P0.Y, reverseLabels ? startEdges[0].Item1.Z : firstCoords.Item3) }, regionValue, profile);
                 if (!firstRegion.HasInteriorPoint())
                 {
                     model.Elements.Add(firstRegion);
@@ -308,7 +308,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
                     // sits against the end of the edge.
                     secondSegment.ExtendBy(secondLabelOffset - secondSegment.Length, 0);
                 }
-                DynamicValue secondRegion = new DynamicValue(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), profile.GetPrimaryKey(), (EntityRecord)regionLoad, model, StringDecoder.GetString(994619684), new Point3D[] { new Point3D(secondSegment.P0.X, secondSegment.P0.Y, showLabelLeaders ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(secondSegment.P1.X, secondSegment.P1.Y, showLabelLeaders ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(secondSegment.P1.X, secondSegment.P1.Y, showLabelLeaders ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(secondSegment.P0.X, secondSegment.P0.Y, showLabelLeaders ? endEdges[0].Item1.Z : firstCoords.Item3) }, regionValue, profile);
+                DynamicValue secondRegion = new DynamicValue(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), profile.GetPrimaryKey(), (EntityRecord)regionLoad, model, StringDecoder.GetString(994619684), new Point3D[] { new Point3D(secondSegment.P0.X, secondSegment.P0.Y, showLabelLeaders ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(secondSegment.P1.X, secondSegment.P1.Y, showLabelLeaders ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(secondSegment.P1.X, secondSegment.P1.Y, showLabelLeaders ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(secondSegment.P0.X, secondSegment.P0.Y, showLabelLeaders ? endEdges[0].Item1.Z : firstCoords.Item3) }, regionValue, profile);
                 if (!secondRegion.HasInteriorPoint())
                 {
                     model.Elements.Add(secondRegion);
@@ -322,7 +322,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
             // The span runs across the whole segment, from the first start-edge point to the
             // second end-edge point.
             Segment2D spanSegment = new Segment2D(startEdges[0].Item1.X, startEdges[0].Item1.Y, endEdges[1].Item1.X, endEdges[1].Item1.Y);
-            DynamicValue spanRegion = new DynamicValue(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), profile.GetPrimaryKey(), (EntityRecord)regionLoad, model, StringDecoder.GetString(994619684), new Point3D[] { new Point3D(spanSegment.P0.X, spanSegment.P0.Y, useReversed ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(spanSegment.P1.X, spanSegment.P1.Y, useReversed ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(spanSegment.P1.X, spanSegment.P1.Y, useReversed ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(spanSegment.P0.X, spanSegment.P0.Y, useReversed ? endEdges[0].Item1.Z : firstCoords.Item3) }, regionValue, profile);
+            DynamicValue spanRegion = new DynamicValue(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), profile.GetPrimaryKey(), (EntityRecord)regionLoad, model, StringDecoder.GetString(994619684), new Point3D[] { new Point3D(spanSegment.P0.X, spanSegment.P0.Y, useReversed ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(spanSegment.P1.X, spanSegment.P1.Y, useReversed ? lastCoords.Item3 : endEdges[0].Item1.Z), new Point3D(spanSegment.P1.X, spanSegment.P1.Y, useReversed ? endEdges[0].Item1.Z : firstCoords.Item3), new Point3D(spanSegment.P0.X, spanSegment.P0.Y, useReversed ? endEdges[0].Item1.Z : firstCoords.Item3) }, regionValue, profile);
             if (!spanRegion.HasInteriorPoint())
             {
                 model.Elements.Add(spanRegion);
@@ -348,7 +348,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
                 }
                 // Both ends are at the edge height, so this item lies flat in plan, unlike the
                 // vertical extension lines.
-                FramePlanItem firstArc = new FramePlanItem(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), null, arcStyle, model, StringDecoder.GetString(994619661), new Point3D(firstArcSegment.P0.X, firstArcSegment.P0.Y, startEdges[0].Item1.Z), new Point3D(firstArcSegment.P1.X, firstArcSegment.P1.Y, startEdges[0].Item1.Z), arcValue, 1.0, 0.5, profile);
+                FramePlanItem firstArc = new FramePlanItem(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), null, arcStyle, model, StringDecoder.GetString(994619661), new Point3D(firstArcSegment.P0.X, firstArcSegment.P0.Y, startEdges[0].Item1.Z), new Point3D(firstArcSegment.P1.X, firstArcSegment.P1.Y, startEdges[0].Item1.Z), arcValue, 1.0, 0.5, profile);
                 if (!firstArc.IsDegenerate())
                 {
                     model.Elements.Add(firstArc);
@@ -366,7 +366,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
                 }
                 // This piece takes its height from the second end-edge point, while the first
                 // piece uses the first start-edge point.
-                FramePlanItem secondArc = new FramePlanItem(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), null, arcStyle, model, StringDecoder.GetString(994619661), new Point3D(secondArcSegment.P0.X, secondArcSegment.P0.Y, endEdges[1].Item1.Z), new Point3D(secondArcSegment.P1.X, secondArcSegment.P1.Y, endEdges[1].Item1.Z), arcValue, 1.0, 0.5, profile);
+                FramePlanItem secondArc = new FramePlanItem(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), null, arcStyle, model, StringDecoder.GetString(994619661), new Point3D(secondArcSegment.P0.X, secondArcSegment.P0.Y, endEdges[1].Item1.Z), new Point3D(secondArcSegment.P1.X, secondArcSegment.P1.Y, endEdges[1].Item1.Z), arcValue, 1.0, 0.5, profile);
                 if (!secondArc.IsDegenerate())
                 {
                     model.Elements.Add(secondArc);
@@ -377,7 +377,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         else
         {
             Segment2D spanArcSegment = new Segment2D(startEdges[0].Item1.X, startEdges[0].Item1.Y, endEdges[1].Item1.X, endEdges[1].Item1.Y);
-            FramePlanItem spanArc = new FramePlanItem(model.GetModelContext(), model.GetDrawingContext(), profile.GetPrimaryKey(), null, arcStyle, model, StringDecoder.GetString(994619661), new Point3D(spanArcSegment.P0.X, spanArcSegment.P0.Y, startEdges[0].Item1.Z), new Point3D(spanArcSegment.P1.X, spanArcSegment.P1.Y, startEdges[0].Item1.Z), arcValue, 1.0, 0.5, profile);
+            FramePlanItem spanArc = new FramePlanItem(model.GetSource(), model.GetFallback(), profile.GetPrimaryKey(), null, arcStyle, model, StringDecoder.GetString(994619661), new Point3D(spanArcSegment.P0.X, spanArcSegment.P0.Y, startEdges[0].Item1.Z), new Point3D(spanArcSegment.P1.X, spanArcSegment.P1.Y, startEdges[0].Item1.Z), arcValue, 1.0, 0.5, profile);
             if (!spanArc.IsDegenerate())
             {
                 model.Elements.Add(spanArc);

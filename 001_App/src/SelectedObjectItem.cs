@@ -29,7 +29,7 @@ internal sealed class SelectedObjectItem : CalcItemBase
 
     internal AlignmentProperty CreateSelectedFlagItem()
     {
-        return AlignmentProperty.NewGrbPropier(IsSelectedProperty, IsSelectedProperty, this, false, true, ColumnMode.Stretch, false, true, false, false, true, NumericalParameter(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsSelectedProperty, IsSelectedProperty, this, false, true, ColumnMode.Stretch, false, true, false, false, true, NumericalParameter(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<PropiertyType> CreateObjectTypeItem()

@@ -32,7 +32,7 @@ internal sealed class SerializedNode : NodeBase
 		{
 			// ToArray materializes the parts at this point, so the children list won't track later
 			// changes to the story.
-			return builder.GetStoryParts(sceneObject.GetStory()).ToArray();
+			return builder.GetStoryParts(sceneObject.GetSourceInfo()).ToArray();
 		}
 		return new object[0];
 	}

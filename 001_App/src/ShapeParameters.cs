@@ -85,14 +85,14 @@ internal sealed class ShapeParameters : EvaluatorBase
         double right = this.atkl(ClearanceRight);
         if (left < 0.0)
         {
-            options.edv(true);
-            options.edr().Add(StringDecoder.GetString(995042979));
+            options.SetHasErrors(true);
+            options.GetErrors().Add(StringDecoder.GetString(995042979));
             this.SetCalcerLiteral(ClearanceLeft, false, 0.0);
         }
         if (right < 0.0)
         {
-            options.edv(true);
-            options.edr().Add(StringDecoder.GetString(995042979));
+            options.SetHasErrors(true);
+            options.GetErrors().Add(StringDecoder.GetString(995042979));
             this.SetCalcerLiteral(ClearanceRight, false, 0.0);
         }
         base.ValidateInputs(options);
@@ -186,12 +186,12 @@ internal sealed class ShapeParameters : EvaluatorBase
 
     internal AlignmentProperty CreateAutoSpacingFlag()
     {
-        return AlignmentProperty.CreateAligned(EnableAutoSpacing, EnableAutoSpacing, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnableAutoSpacing, EnableAutoSpacing, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateDetailsFlag()
     {
-        return AlignmentProperty.CreateAligned(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<ICalcerHost> EnumerateChildren()

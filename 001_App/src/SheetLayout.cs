@@ -170,6 +170,6 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// </summary>
 	internal AlignmentProperty CreateVisibleCell()
 	{
-		return AlignmentProperty.CreateAligned(VisibleCell, VisibleCell, this, false, true, (ColumnMode)0, true, true, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(VisibleCell, VisibleCell, this, false, true, (ColumnMode)0, true, true, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 }

@@ -106,7 +106,7 @@ internal sealed class ShellFrameCommand : NamedItem3
     #region internal AlignmentProperty CreateBinaryPathEditor()
     internal AlignmentProperty CreateBinaryPathEditor()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             ShellFrameCommand.BinaryPathProperty,
             ShellFrameCommand.BinaryPathProperty,
             this,
@@ -142,7 +142,7 @@ internal sealed class ShellFrameCommand : NamedItem3
     #region internal AlignmentProperty CreateXmlPathEditor()
     internal AlignmentProperty CreateXmlPathEditor()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             ShellFrameCommand.XmlPathProperty,
             ShellFrameCommand.XmlPathProperty,
             this,

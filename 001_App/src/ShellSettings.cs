@@ -152,15 +152,15 @@ internal sealed class ShellSettings : EntityBase
     {
         // The caption and symbol boxes use ColumnMode.Default with left alignment, while the type
         // pickers and numeric cells use ColumnMode.Span.
-        return AlignmentProperty.CreateAligned(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Picker, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Picker, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateLabelBox()
     {
-        return AlignmentProperty.CreateAligned(LabelProperty, LabelProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Picker, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Picker, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateDescriptionBox()
     {
-        return AlignmentProperty.CreateAligned(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Picker, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(DescriptionProperty, DescriptionProperty, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Picker, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal DoublePropertyItem CreateLowToleranceCell()
     {

@@ -219,8 +219,8 @@ internal sealed class SketchSource : IKindedElement
     {
         if (Joints.Count < 2)
         {
-            info.GetMessages().Add("This elbow has too few points.");
-            info.SetInvalid(true);
+            info.GetErrors().Add("This elbow has too few points.");
+            info.SetHasErrors(true);
             return;
         }
         // Every joint is checked against all the others, so the work grows with the square of the
@@ -232,8 +232,8 @@ internal sealed class SketchSource : IKindedElement
             if (Joints.Where((SketchPoint mp) => !mp.Equals(joint) && mp.IsSameGeometry
 (joint)).Any())
             {
-                info.GetMessages().Add("This elbow has a duplicate point.");
-                info.SetInvalid(true);
+                info.GetErrors().Add("This elbow has a duplicate point.");
+                info.SetHasErrors(true);
                 return;
             }
         }

@@ -239,7 +239,7 @@ internal sealed class SlotTypeSix : EntityBase {
     /// </summary>
     internal AlignmentProperty CreateTitleColumn()
     {
-        return AlignmentProperty.CreateAligned(TitleProperty
+        return AlignmentProperty.GetOrCreate(TitleProperty
         , TitleProperty
         , this
         , false
@@ -253,7 +253,7 @@ internal sealed class SlotTypeSix : EntityBase {
 
     internal AlignmentProperty CreateNameColumn()
     {
-        return AlignmentProperty.CreateAligned(NameProperty
+        return AlignmentProperty.GetOrCreate(NameProperty
         , NameProperty
         , this
         , false
@@ -267,7 +267,7 @@ internal sealed class SlotTypeSix : EntityBase {
 
     internal AlignmentProperty CreatePathColumn()
     {
-        return AlignmentProperty.CreateAligned(PathProperty
+        return AlignmentProperty.GetOrCreate(PathProperty
         , PathProperty
         , this
         , false
@@ -281,7 +281,7 @@ internal sealed class SlotTypeSix : EntityBase {
 
     internal AlignmentProperty CreateHeaderColumn()
     {
-        return AlignmentProperty.CreateAligned(HeaderProperty
+        return AlignmentProperty.GetOrCreate(HeaderProperty
         , HeaderProperty
         , this
         , false
@@ -295,7 +295,7 @@ internal sealed class SlotTypeSix : EntityBase {
 
     internal AlignmentProperty CreateSizeColumn()
     {
-        return AlignmentProperty.CreateAligned(SizeProperty
+        return AlignmentProperty.GetOrCreate(SizeProperty
         , SizeProperty
         , this
         , false
@@ -309,7 +309,7 @@ internal sealed class SlotTypeSix : EntityBase {
 
     internal AlignmentProperty CreateModifiedColumn()
     {
-        return AlignmentProperty.CreateAligned(ModifiedProperty
+        return AlignmentProperty.GetOrCreate(ModifiedProperty
         , ModifiedProperty
         , this
         , false
@@ -323,7 +323,7 @@ internal sealed class SlotTypeSix : EntityBase {
 
     internal AlignmentProperty CreateTypeColumn()
     {
-        return AlignmentProperty.CreateAligned(TypeProperty
+        return AlignmentProperty.GetOrCreate(TypeProperty
         , TypeProperty
         , this
         , false
@@ -342,7 +342,7 @@ internal sealed class SlotTypeSix : EntityBase {
     /// </summary>
     internal AlignmentProperty CreateEnabledColumn()
     {
-        return AlignmentProperty.CreateAligned(EnabledProperty
+        return AlignmentProperty.GetOrCreate(EnabledProperty
         , EnabledProperty
         , this
         , false

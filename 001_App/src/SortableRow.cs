@@ -41,7 +41,7 @@ internal sealed partial class SortableRow : CalcerBase {
   }
 
   internal AlignmentProperty CreateTagColumn() {
-    return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), this.atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), this.atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
   }
 
   public SortedObservableList<ScaledValueRow> CreateItemsList() {

@@ -47,7 +47,7 @@ internal sealed class SplitCommand : ToolBase
         var ends = new List<(NodeMerger Frame, FrameAnalysis Story, double X0, double Y0, double X1, double Y1)>();
         foreach (NodeMerger frame in frames)
         {
-            FrameAnalysis story = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().FirstOrDefault(analysis => analysis.Spec.GetElements().Contains<object>(frame.GetOwner()));
+            FrameAnalysis story = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().FirstOrDefault(analysis => analysis.Spec.GetChildrenCache().Contains<object>(frame.GetOwner()));
             if (story == null)
             {
                 continue;

@@ -354,8 +354,8 @@ internal sealed class StopLayout : ToolContext
         {
             // A selected level moves up by one only when it is not already last and the slot above
             // it is not selected.
-            if (l_.GetIndex() < GetDrawing().ElementRules.GetCount() - 1 && !l.Any(t => t.GetIndex() == l_.GetIndex() + 1))
-                l_.SetCalcerLiteral(StoryInfo.Order, false, l_.GetIndex() + 1);
+            if (l_.GetOrder() < GetDrawing().ElementRules.GetCount() - 1 && !l.Any(t => t.GetOrder() == l_.GetOrder() + 1))
+                l_.SetCalcerLiteral(StoryInfo.Order, false, l_.GetOrder() + 1);
         }
 
         foreach (var g_ in g.ToArray())
@@ -363,8 +363,8 @@ internal sealed class StopLayout : ToolContext
             // Unselected levels step down until no selected level shares their index. With a
             // selected level at 1 and others at 0,2,3, the selected one goes to 2 and the old 2
             // goes to 1.
-            while (l.Any(t => t.GetIndex() == g_.GetIndex()))
-                g_.SetCalcerLiteral(StoryInfo.Order, false, g_.GetIndex() - 1);
+            while (l.Any(t => t.GetOrder() == g_.GetOrder()))
+                g_.SetCalcerLiteral(StoryInfo.Order, false, g_.GetOrder() - 1);
         }
 
         int i = 0; StoryInfo p = null;
@@ -390,14 +390,14 @@ internal sealed class StopLayout : ToolContext
 
         foreach (var l_ in l.ToArray())
         {
-            if (l_.GetIndex() > 0 && !l.Any(t => t.GetIndex() == l_.GetIndex() - 1))
-                l_.SetCalcerLiteral(StoryInfo.Order, false, l_.GetIndex() - 1);
+            if (l_.GetOrder() > 0 && !l.Any(t => t.GetOrder() == l_.GetOrder() - 1))
+                l_.SetCalcerLiteral(StoryInfo.Order, false, l_.GetOrder() - 1);
         }
 
         foreach (var g_ in g.ToArray())
         {
-            while (l.Any(t => t.GetIndex() == g_.GetIndex()))
-                g_.SetCalcerLiteral(StoryInfo.Order, false, g_.GetIndex() + 1);
+            while (l.Any(t => t.GetOrder() == g_.GetOrder()))
+                g_.SetCalcerLiteral(StoryInfo.Order, false, g_.GetOrder() + 1);
         }
 
         // Collapses any gaps or duplicates left by the shifts into a contiguous 0..n-1 chain.
@@ -523,8 +523,8 @@ internal sealed class StopLayout : ToolContext
         foreach (var z in b.Where(t => Drawing.ElementRules.Any(o => (object)t != o && (object)t.GetOwnerNode() == o.GetOwnerNode())))
         {
             // The label is named uniquely within Containers, starting from the geometry's name.
-            BuildingElement i = CreateLabel(AnnotationToolCommand.GetUniqueName(Drawing.Containers, z.GetGeometry().GetName(), 1, false, true, string.Empty));
-            CopyPlacementTool.MoveObjects(z.GetObjects(), 0d, 0d);
+            BuildingElement i = CreateLabel(AnnotationToolCommand.GetUniqueName(Drawing.Containers, z.GetOwnerNode().GetName(), 1, false, true, string.Empty));
+            CopyPlacementTool.MoveObjects(z.GetDescendantItems(), 0d, 0d);
             z.SetCalcerLiteral(StoryInfo.OwnerNode, false, i);
         }
     }
@@ -546,8 +546,8 @@ internal sealed class StopLayout : ToolContext
 
         // Levels at or below e's index come before the new level, and the rest come after it. For
         // indices 0,1,2 with e at 1, the order becomes 0,1,new,2, renumbered as 0,1,2,3.
-        var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
 
         StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e, c);
 
@@ -585,8 +585,8 @@ internal sealed class StopLayout : ToolContext
         // Here e itself goes after the new level, so the new level takes e's index and e and
         // everything above it shift up by one. For indices 0,1,2 with e at 1, the order becomes
         // 0,new,1,2.
-        var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
 
         StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e, (object)null);
 
@@ -620,8 +620,8 @@ internal sealed class StopLayout : ToolContext
 
         // Same split as CreateStopBefore, so the new level lands just after e. It is built from
         // e.GetBase() rather than from e.
-        var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
 
         StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetAmount(), (object)null, (EntityCollection)null);
 
@@ -655,8 +655,8 @@ internal sealed class StopLayout : ToolContext
 
         // Strict less-than puts e after the new level, so the new level takes e's position. It is
         // built from e.GetBase().
-        var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
-        var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetIndex()).ToArray();
+        var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
+        var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
 
         StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetAmount(), (object)null, (EntityCollection)null);
 

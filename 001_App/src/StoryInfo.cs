@@ -183,7 +183,7 @@ internal sealed partial class StoryInfo: CalcerBase {
     }
 
     internal AlignmentProperty CreateNameColumn()
-       => AlignmentProperty.CreateAligned(
+       => AlignmentProperty.GetOrCreate(
          Order,
          Order,
          this,
@@ -196,7 +196,7 @@ internal sealed partial class StoryInfo: CalcerBase {
          ButtonStyle.Compact,
          null, false, null, false, HorizontalAlignment.Left);
     internal AlignmentProperty CreateKeyColumn()
-       => AlignmentProperty.CreateAligned(
+       => AlignmentProperty.GetOrCreate(
          CalcerKeys2.ItemCountKey,
          CalcerKeys2.ItemCountKey,
          this,

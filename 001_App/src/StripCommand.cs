@@ -60,7 +60,7 @@ internal sealed class StripCommand : ToolBase
                 {
                     // The story is found as the building item whose spec lists the strip's owner;
                     // it may be null if none matches.
-                    var story = PrilaFens.WinMain.MBuilding.GetItems().FirstOrDefault(b => b.Spec.GetDescendantItems().Contains<object>(designStrip.GetOwner()));
+                    var story = PrilaFens.WinMain.MBuilding.GetItems().FirstOrDefault(b => b.Spec.GetChildrenCache().Contains<object>(designStrip.GetOwner()));
 
                     var s = new Point3D(designStrip.Points[0].GetX(story, PrilaFens.WinMain.ApplyReshapers), designStrip.Points[0].GetY(story, PrilaFens.WinMain.ApplyReshapers), 0);
                     var e = new Point3D(designStrip.Points[1].GetX(story, PrilaFens.WinMain.ApplyReshapers), designStrip.Points[1].GetY(story, PrilaFens.WinMain.ApplyReshapers), 0);

@@ -56,7 +56,7 @@ internal class StructuralMember : ChangeNotifyingCalcerWrapper, BuildContext2
 
         // Cached state is always looked up by the primary key, even when a secondary key is
         // supplied.
-        cachedResult = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.CachedResultKey);
+        cachedResult = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.CountProperty);
 
         var satisfiedValue = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.SatisfiedKey);
         var exceededValue = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.RatioExceededKey);

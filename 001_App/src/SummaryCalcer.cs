@@ -51,7 +51,7 @@ internal sealed class SummaryCalcer : BaseNode {
     /// spare space.
     /// </summary>
     internal AlignmentProperty CreateTitleColumn() {
-        return AlignmentProperty.Create(
+        return AlignmentProperty.GetOrCreate(
             CalcerKeys2.ItemCountKey, 
             CalcerKeys2.ItemCountKey, 
             this, 
@@ -99,7 +99,7 @@ internal sealed class SummaryCalcer : BaseNode {
     }
 
     internal AlignmentProperty CreateFlagColumn() {
-        return AlignmentProperty.Create(
+        return AlignmentProperty.GetOrCreate(
             SummaryCalcer.IsEnabled, 
             SummaryCalcer.IsEnabled, 
             this, 

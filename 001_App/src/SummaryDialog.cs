@@ -21,8 +21,8 @@ internal sealed class SummaryDialog : IPathSegment
         // Adds the message and sets the flag once, however many rows share a width.
         if (items.Where(HasDuplicateWidth).Any())
         {
-            b.edr().Add(StringDecoder.GetString(994591171));
-            b.edv(true);
+            b.GetErrors().Add(StringDecoder.GetString(994591171));
+            b.SetHasErrors(true);
         }
     }
     protected override void __n7ad289ca917183da475b037a(Dictionary<object, Dialogs.DUPI> b)

@@ -83,7 +83,7 @@ internal sealed class SummaryTableSection : RenderOptions
     #region Calcer Headers
     internal AlignmentProperty CreateTitleRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             TitleField,
             TitleField,
             this,
@@ -107,7 +107,7 @@ internal sealed class SummaryTableSection : RenderOptions
 
     internal AlignmentProperty CreateSubtitleRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             SubtitleField,
             SubtitleField,
             this,
@@ -131,7 +131,7 @@ internal sealed class SummaryTableSection : RenderOptions
 
     internal AlignmentProperty CreateTotalRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             TotalField,
             TotalField,
             this,
@@ -155,7 +155,7 @@ internal sealed class SummaryTableSection : RenderOptions
 
     internal AlignmentProperty CreateCountRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             CountField,
             CountField,
             this,
@@ -179,7 +179,7 @@ internal sealed class SummaryTableSection : RenderOptions
 
     internal AlignmentProperty CreateAverageRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             AverageField,
             AverageField,
             this,
@@ -203,7 +203,7 @@ internal sealed class SummaryTableSection : RenderOptions
 
     internal AlignmentProperty CreateMaximumRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             MaximumField,
             MaximumField,
             this,
@@ -227,7 +227,7 @@ internal sealed class SummaryTableSection : RenderOptions
 
     internal AlignmentProperty CreateMinimumRow()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             MinimumField,
             MinimumField,
             this,
@@ -457,9 +457,9 @@ internal sealed class SummaryTableSection : RenderOptions
                 DynamicResult32 factoredStrengthCandidate =
                     PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.ValueDescriptor);
                 bool isActive = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.ActiveDescriptor);
-                bool hasFifth = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.FifthDescriptor);
-                bool hasThird = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.ThirdDescriptor);
-                bool hasFourth = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.FourthDescriptor);
+                bool hasFifth = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.ReadOnlyDescriptor);
+                bool hasThird = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.VisibleDescriptor);
+                bool hasFourth = PrilaFens.WinMain.MBuilding.Evaluate(p, Annotation2.EnabledDescriptor);
 
                 // Any one matching filter admits a member. calcPDPileDesign needs no member flag,
                 // so while it is on every shown member is admitted.

@@ -21,7 +21,7 @@ internal sealed class SymbolNode2 : NodeBase {
             var member = ItemSource.GetEntities(region).FirstOrDefault(ba => (ba.GetPrimaryKey() == target));
             if ((member != null)) {
                 var records = ItemSource.GetCircleRecords(region);
-                System.Collections.IList linked = member.EvaluateQuery(target, new QueryTerm[] { SceneObject.LinkedItemsQuery });
+                System.Collections.IList linked = member.EvaluateQuery(target, new QueryTerm[] { SceneObject.ChildrenProperty });
                 var shared = new System.Collections.Generic.List<SymbolRecord>();
                 // Every element of the linked list is cast to SymbolRecord, so a different element
                 // type throws here.

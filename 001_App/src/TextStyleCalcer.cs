@@ -72,7 +72,7 @@ internal sealed class TextStyleCalcer : CalcerBase
 
     internal AlignmentProperty CreateFontNameSetting()
     {
-        return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal CalcItem<string> CreateFontNameList()
@@ -96,17 +96,17 @@ internal sealed class TextStyleCalcer : CalcerBase
 
     internal AlignmentProperty CreateBoldSetting()
     {
-        return AlignmentProperty.CreateAligned(IsBold, IsBold, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsBold, IsBold, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateItalicSetting()
     {
-        return AlignmentProperty.CreateAligned(IsItalic, IsItalic, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsItalic, IsItalic, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateAlignmentSetting()
     {
-        return AlignmentProperty.CreateAligned(ParagraphAlignmentValue, ParagraphAlignmentValue, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ParagraphAlignmentValue, ParagraphAlignmentValue, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     /// <summary>

@@ -120,7 +120,7 @@ internal sealed class TrimExtendHandler : ToolBase
             {
                 if (source.ecy() is ISDD element)
                 {
-                    var line = element.GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
+                    var line = element.GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
                     // Parameter of the click projected onto the element's own line: 0 at P0, 1 at
                     // P1. For a line from (0,0) to (10,0) and a click at (7,3), this is 0.7. A
                     // zero-length element divides by zero here.
@@ -133,7 +133,7 @@ internal sealed class TrimExtendHandler : ToolBase
                     {
                         foreach (var other in element.GetElement().aywz().Where(obj => obj is ISDD && obj != element))
                         {
-                            var otherLine = ((ISDD)other).GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(((ISDD)other).GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
+                            var otherLine = ((ISDD)other).GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(((ISDD)other).GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
 
                             // t is where the two infinite lines cross, measured along this element
                             // (0 at P0, 1 at P1). u is the same crossing measured along the other
@@ -193,14 +193,14 @@ internal sealed class TrimExtendHandler : ToolBase
                         // the end at parameter lower is moved. An end moves only if a target was
                         // found.
                         if (clickParam > 0.5 && upper != double.MaxValue)
-                            element.MoveEnd(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
+                            element.MoveEnd(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
                         else if (clickParam <= 0.5 && lower != double.MinValue)
-                            element.MoveStart(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                            element.MoveStart(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                     }
                     else if (lower > 0 && upper == double.MaxValue)
-                        element.MoveEnd(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                        element.MoveEnd(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                     else if (upper < 1 && lower == double.MinValue)
-                        element.MoveStart(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
+                        element.MoveStart(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y));
                     else if (lower > 0 && upper < 1)
                     {
                         // Crossings on both sides of the click: a new piece runs from the upper
@@ -214,7 +214,7 @@ internal sealed class TrimExtendHandler : ToolBase
                             // Merges only when the count reported by aubi dropped while creating
                             // the new piece and a piece was returned.
                             if (countBefore > merger.atfd().aubi() && merged != null) merger.MergeFrom(merged);
-                            merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.asct().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                            merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                         }
                     }
                     state.SetEnabled(true);

@@ -108,41 +108,41 @@ internal sealed class ReinforcementSettings2 : EntityBase
     {
         // The caption editors use a fixed column with left-aligned text, while the value, factor
         // and flag items stretch.
-        return AlignmentProperty.CreateAligned(Label1Key, Label1Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Label1Key, Label1Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLabel2Item()
     {
-        return AlignmentProperty.CreateAligned(Label2Key, Label2Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Label2Key, Label2Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLabel3Item()
     {
-        return AlignmentProperty.CreateAligned(Label3Key, Label3Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Label3Key, Label3Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLabel4Item()
     {
-        return AlignmentProperty.CreateAligned(Label4Key, Label4Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Label4Key, Label4Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLabel5Item()
     {
-        return AlignmentProperty.CreateAligned(Label5Key, Label5Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Label5Key, Label5Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLabel6Item()
     {
-        return AlignmentProperty.CreateAligned(Label6Key, Label6Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Label6Key, Label6Key, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateFlag1Item()
     {
-        return AlignmentProperty.CreateAligned(Flag1Key, Flag1Key, this, false, true, ColumnMode.Stretch, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Flag1Key, Flag1Key, this, false, true, ColumnMode.Stretch, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateFlag2Item()
     {
-        return AlignmentProperty.CreateAligned(Flag2Key, Flag2Key, this, false, true, ColumnMode.Stretch, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Flag2Key, Flag2Key, this, false, true, ColumnMode.Stretch, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -565,7 +565,7 @@ internal sealed class ValuationSheet : SheetBase
     /// </summary>
     internal AlignmentProperty CreateAutoSpacingColumn()
     {
-        return AlignmentProperty.CreateAligned(
+        return AlignmentProperty.GetOrCreate(
             AutoSpacing
             , AutoSpacing
             , this

@@ -173,10 +173,10 @@ internal sealed class ValueFormatSettings : CommandDescriptor {
 	/// the eleventh argument and are left-aligned.
 	/// </summary>
 	internal global::AlignmentProperty CreateIsVisibleItem() {
-		return global::AlignmentProperty.CreateAligned(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CalcerMap, ButtonStyle.Reset, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return global::AlignmentProperty.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CalcerMap, ButtonStyle.Reset, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	internal global::AlignmentProperty CreateIsEnabledItem() {
-		return global::AlignmentProperty.CreateAligned(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CalcerMap, ButtonStyle.Reset, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return global::AlignmentProperty.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Single, true, true, false, false, false, GetContext(), CalcerMap, ButtonStyle.Reset, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	/// <summary>
 	/// Built the same way as CreateScaleModeItem, with ChoiceWrapper.GetValues() as the options.

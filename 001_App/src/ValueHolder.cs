@@ -29,6 +29,6 @@ internal sealed class ValueHolder : ZeroValueProvider
     internal override double GetDefaultValue()
     {
         // The default value is computed from the section with a null argument and LayoutKind.None.
-        return section.Compute(null, LayoutKind.None);
+        return section.ComputeSteelQuantity(null, LayoutKind.None);
     }
 }

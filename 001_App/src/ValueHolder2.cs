@@ -64,7 +64,7 @@ internal sealed class ValueHolder2 : CalcerBase
     internal AlignmentProperty CountColumn()
     {
         // Unlike the other columns, count keeps the default ColumnMode and uses a compact button.
-        return AlignmentProperty.CreateAligned(CountKey, CountKey, this, true, true, default(ColumnMode), false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CountKey, CountKey, this, true, true, default(ColumnMode), false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<NamedItem3> ChildPagesColumn()

@@ -393,7 +393,7 @@ internal sealed class WallTool : ToolBase
                             {
                                 //Underneath Modelize of endWPT
                                 //Make segment shearwall.
-                                dogo_this_new_startPointWP.GetElement().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
+                                dogo_this_new_startPointWP.GetOwnerNode().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
                                           startWPT.Value.GetWidth() + dX, startWPT.Value.GetHeight() + dY, startWPT.Value.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0,
                                           endWPT.GetWidth() + dX, endWPT.GetHeight() + dY, endWPT.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, floorBasis,
                                           endLvl, zero2ndwptFloorNum + floorBasis,
@@ -441,7 +441,7 @@ internal sealed class WallTool : ToolBase
                             {
                                 //Upper Modelize of startWPT
                                 //Make segment shearwall.
-                                dogo_this_WP.GetElement().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
+                                dogo_this_WP.GetOwnerNode().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
                                           startWPT.Value.GetWidth() + dX, startWPT.Value.GetHeight() + dY, startWPT.Value.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, -floorBasis,
                                           endWPT.GetWidth() + dX, endWPT.GetHeight() + dY, endWPT.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0,
                                           endLvl, zero2ndwptFloorNum,

@@ -280,7 +280,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     var gridRows =
                       layout.FirstSeries.Cast<GridRow>().
                       Concat(layout.DetailRows).
-                      Concat(layout.dje_zEFJUS5R55KMAZGQ_ejd).
+                      Concat(layout.LeaderItems).
                      Concat(layout.ExtraLeaderItems);
 
                     var firstValues = layout.FirstSeries.Select(d => d.atyz()).ToArray();
@@ -329,8 +329,8 @@ internal sealed class AxisDimensionTool : ToolBase
 
                     // aqtj is called on both series after any additions, whether or not a line was
                     // actually added.
-                    layout.aqtj(layout.FirstSeries, false, false);
-                    layout.aqtj(layout.DetailRows, false, false);
+                    layout.ArrangeDescending(layout.FirstSeries, false, false);
+                    layout.ArrangeDescending(layout.DetailRows, false, false);
                 }
                 else if (target is ArcModel)
                 {

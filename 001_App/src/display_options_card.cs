@@ -135,9 +135,9 @@ internal class GridRow : CalcerBase
         AddItem(CreateDefaultItem());
         return;
     }
-    internal AlignmentProperty CreateTextEditor() => AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    internal AlignmentProperty CreateTextEditor() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     internal CalcItem<CutSettings> CreateSelectorField() => CalcItem<CutSettings>.GetOrCreate(false, KindKey, KindKey, this, false, true, CutSettings.GetOptions(), ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
-    internal AlignmentProperty CreateToggleEditor() => AlignmentProperty.CreateAligned(EnabledKey, EnabledKey, this, false, true, ColumnMode.Default, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    internal AlignmentProperty CreateToggleEditor() => AlignmentProperty.GetOrCreate(EnabledKey, EnabledKey, this, false, true, ColumnMode.Default, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     internal CutSettings GetKind() => GetCalcerValue(KindKey);
     internal System.Nullable<System.Drawing.Color> GetHighlightColor()
     {

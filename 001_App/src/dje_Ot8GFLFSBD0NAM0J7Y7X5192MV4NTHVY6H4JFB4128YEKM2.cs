@@ -72,7 +72,7 @@ internal sealed class XmlImportEntity : EntityBase {
     /// <summary>
     /// Textbox containing the path of the XML file selected by the user at CreateBrowseCommand.
     /// </summary>
-    internal AlignmentProperty CreatePathEditor() => AlignmentProperty.CreateAligned(PathMeta, PathMeta, this, true, true, ColumnMode.Inline, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    internal AlignmentProperty CreatePathEditor() => AlignmentProperty.GetOrCreate(PathMeta, PathMeta, this, true, true, ColumnMode.Inline, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     /// <summary>
     /// ButtonControl. Give the user a file browser dialog where they can select an XML file. 
     /// </summary>

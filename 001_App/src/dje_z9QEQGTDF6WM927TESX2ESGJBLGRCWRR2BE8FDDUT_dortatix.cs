@@ -18,27 +18,27 @@ internal sealed partial class dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dort
 	{
 		if (requireExact && candidate.asqz() == reference.asqz() && candidate.asqx() == reference.asqx())
 		{
-			if (candidate.aozu() != reference.aozu())
+			if (candidate.GetCircularBarCount() != reference.GetCircularBarCount())
 			{
 				return false;
 			}
 
-			if (candidate.aozy() != reference.aozy())
+			if (candidate.GetR2BarCount() != reference.GetR2BarCount())
 			{
 				return false;
 			}
 
-			if (candidate.aozw() != reference.aozw())
+			if (candidate.GetR3BarCount() != reference.GetR3BarCount())
 			{
 				return false;
 			}
 
-			if (candidate.apas() != reference.apas())
+			if (candidate.GetRebarDiameter() != reference.GetRebarDiameter())
 			{
 				return false;
 			}
 
-			if (candidate.apau() != reference.apau())
+			if (candidate.GetCornerRebarDiameter() != reference.GetCornerRebarDiameter())
 			{
 				return false;
 			}
@@ -47,39 +47,39 @@ internal sealed partial class dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dort
 		{
 			if (checkPrimary)
 			{
-				if (candidate.aozu() < reference.aozu() || primaryTolerance > 0.0 && candidate.aozu() - reference.aozu() > primaryTolerance)
+				if (candidate.GetCircularBarCount() < reference.GetCircularBarCount() || primaryTolerance > 0.0 && candidate.GetCircularBarCount() - reference.GetCircularBarCount() > primaryTolerance)
 				{
 					return false;
 				}
 			}
 
-			if (checkSecondary && (candidate.apas() < reference.apas() || secondaryTolerance > 0.0 && candidate.apas() - reference.apas() > secondaryTolerance))
+			if (checkSecondary && (candidate.GetRebarDiameter() < reference.GetRebarDiameter() || secondaryTolerance > 0.0 && candidate.GetRebarDiameter() - reference.GetRebarDiameter() > secondaryTolerance))
 			{
 				return false;
 			}
 		}
 		else if (!candidate.IsCircular && !reference.IsCircular)
 		{
-			if (checkPrimary && candidate.aozy() < reference.aozy())
+			if (checkPrimary && candidate.GetR2BarCount() < reference.GetR2BarCount())
 			{
 				return false;
 			}
 
-			if (checkPrimary && candidate.aozw() < reference.aozw())
+			if (checkPrimary && candidate.GetR3BarCount() < reference.GetR3BarCount())
 			{
 				return false;
 			}
 
 			// The primary tolerance limits the growth of 2*aozw + 2*aozy - 4 rather than each
 			// dimension; for example, 5x3 against 4x3 gives 12 - 10 = 2.
-			if (checkPrimary && primaryTolerance > 0.0 && candidate.aozw() * 2 + candidate.aozy() * 2 - 4 - (reference.aozw() * 2 + reference.aozy() * 2 - 4) > primaryTolerance)
+			if (checkPrimary && primaryTolerance > 0.0 && candidate.GetR3BarCount() * 2 + candidate.GetR2BarCount() * 2 - 4 - (reference.GetR3BarCount() * 2 + reference.GetR2BarCount() * 2 - 4) > primaryTolerance)
 			{
 				return false;
 			}
 
 			if (checkSecondary)
 			{
-				if (candidate.apas() < reference.apas() || secondaryTolerance > 0.0 && candidate.apas() - reference.apas() > secondaryTolerance)
+				if (candidate.GetRebarDiameter() < reference.GetRebarDiameter() || secondaryTolerance > 0.0 && candidate.GetRebarDiameter() - reference.GetRebarDiameter() > secondaryTolerance)
 				{
 					return false;
 				}
@@ -87,7 +87,7 @@ internal sealed partial class dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dort
 
 			if (checkSecondary)
 			{
-				if (candidate.apau() < reference.apau() || secondaryTolerance > 0.0 && candidate.apau() - reference.apau() > secondaryTolerance)
+				if (candidate.GetCornerRebarDiameter() < reference.GetCornerRebarDiameter() || secondaryTolerance > 0.0 && candidate.GetCornerRebarDiameter() - reference.GetCornerRebarDiameter() > secondaryTolerance)
 				{
 					return false;
 				}
@@ -256,7 +256,7 @@ internal sealed partial class dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dort
 		/// </summary>
 		internal ((string, double, double), double) ComputeDeltaA((string, double, double) entry)
 		{
-			return (entry, Math.Abs(entry.Item3 - Origin.apas()));
+			return (entry, Math.Abs(entry.Item3 - Origin.GetRebarDiameter()));
 		}
 
 		internal ((string, double, double), double) ComputeDeltaB((string, double, double) entry)

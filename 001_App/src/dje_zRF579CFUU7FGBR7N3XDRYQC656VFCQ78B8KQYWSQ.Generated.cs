@@ -309,7 +309,7 @@ internal sealed class DynamicResult30 : CalcerBase
 		// The same key is passed as both arguments. Every column here uses the same settings, so a
 		// column differs only by its key.
 		return
-			AlignmentProperty . CreateAligned (
+			AlignmentProperty . GetOrCreate (
 				CalcerKeys2.ItemCountKey ,
 				CalcerKeys2.ItemCountKey ,
 				this ,
@@ -330,7 +330,7 @@ internal sealed class DynamicResult30 : CalcerBase
 		CreateShowHeaderColumn ()
 	{
 		return
-			AlignmentProperty . CreateAligned (
+			AlignmentProperty . GetOrCreate (
 				ShowHeaderKey,
 				ShowHeaderKey,
 				this ,
@@ -351,7 +351,7 @@ internal sealed class DynamicResult30 : CalcerBase
 		CreateSortableColumn ()
 	{
 		return
-			AlignmentProperty . CreateAligned (
+			AlignmentProperty . GetOrCreate (
 				SortableKey,
 				SortableKey,
 				this ,
@@ -372,7 +372,7 @@ internal sealed class DynamicResult30 : CalcerBase
 		CreateFilterableColumn ()
 	{
 		return
-			AlignmentProperty . CreateAligned (
+			AlignmentProperty . GetOrCreate (
 				FilterableKey,
 				FilterableKey,
 				this ,
@@ -393,7 +393,7 @@ internal sealed class DynamicResult30 : CalcerBase
 		CreateResizableColumn ()
 	{
 		return
-			AlignmentProperty . CreateAligned (
+			AlignmentProperty . GetOrCreate (
 				ResizableKey,
 				ResizableKey,
 				this ,
@@ -414,14 +414,14 @@ internal sealed class DynamicResult30 : CalcerBase
 		CreateReadOnlyColumn ()
 	{
 		return
-			AlignmentProperty . CreateAligned ( ReadOnlyKey, ReadOnlyKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext (), CaseTextSource, ButtonStyle.Icon );
+			AlignmentProperty . GetOrCreate ( ReadOnlyKey, ReadOnlyKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext (), CaseTextSource, ButtonStyle.Icon );
 	}
 
 	internal AlignmentProperty
 		CreateEnabledColumn ()
 	{
 		return
-			AlignmentProperty . CreateAligned (
+			AlignmentProperty . GetOrCreate (
 				EnabledKey,
 				EnabledKey,
 				this ,

@@ -62,27 +62,27 @@ namespace Dialogs {
         internal AlignmentProperty CreateRootColumn() {
             // The root column alone uses the default ColumnMode and false for the flag that the
             // six sample columns set to true.
-            return AlignmentProperty.CreateAligned(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, isReadOnly, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, isReadOnly, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
         internal AlignmentProperty CreateIdColumn() {
             // Each sample column passes its key twice, and the six creators differ only in that
             // key.
-            return AlignmentProperty.CreateAligned(IdColumn, IdColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(IdColumn, IdColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
         internal AlignmentProperty CreateTitleColumn() {
-            return AlignmentProperty.CreateAligned(TitleColumn, TitleColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(TitleColumn, TitleColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
         internal AlignmentProperty CreateDateColumn() {
-            return AlignmentProperty.CreateAligned(DateColumn, DateColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(DateColumn, DateColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
         internal AlignmentProperty CreateAmountColumn() {
-            return AlignmentProperty.CreateAligned(AmountColumn, AmountColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(AmountColumn, AmountColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
         internal AlignmentProperty CreateStatusColumn() {
-            return AlignmentProperty.CreateAligned(StatusColumn, StatusColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(StatusColumn, StatusColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
         internal AlignmentProperty CreateNotesColumn() {
-            return AlignmentProperty.CreateAligned(NotesColumn, NotesColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(NotesColumn, NotesColumn, this, isReadOnly, true, ColumnMode.Bar, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Pie, null, false, null, false, HorizontalAlignment.Left);
         }
     }
     [Serializable]

@@ -275,7 +275,7 @@ namespace PrilaFens
 
         internal AlignmentProperty BuildGridItem()
         {
-            return AlignmentProperty.CreateAligned(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
         }
 
         internal DoublePropertyItem BuildLinkItem()

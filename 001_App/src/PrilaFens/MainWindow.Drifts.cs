@@ -31,7 +31,7 @@ namespace PrilaFens
             var maxElev = groquna.Value.Item3;
 
             var loadNames = loadsX0.Concat(loadsY0).Distinct().ToArray();
-            var joints = etabsData.Joints
+            var joints = etabsData.PointCache
                 .Where(j => j.Value.Item3 != string.Empty)
                 .Where(j => !(onlyDiaphragmJoints && j.Key.Last() != 'M'))
                 .ToArray();
@@ -58,7 +58,7 @@ namespace PrilaFens
             var miny = joints.Select(j => j.Value.Item2.Y).Min();
             var maxy = joints.Select(j => j.Value.Item2.Y).Max();
 
-            var storyLevels = etabsData.Joints.Select(j => (j.Value.Item2.Z, j.Value.Item3)).Distinct().ToArray();
+            var storyLevels = etabsData.PointCache.Select(j => (j.Value.Item2.Z, j.Value.Item3)).Distinct().ToArray();
 
             var regnions = new Dictionary<(double, string), List<Region>>();
             foreach (var group in etabsData.Routes.Where(x => x.Item2.Select(p => p.Z).Distinct().Count() == 1).ToArray())
@@ -75,7 +75,7 @@ namespace PrilaFens
                         storyName = string.Empty;
                         break;
                     }
-                    var groupStoryName = etabsData.Joints[pointName].Item3;
+                    var groupStoryName = etabsData.PointCache[pointName].Item3;
                     if (groupStoryName == storyName || storyName == string.Empty) storyName = groupStoryName;
                     else { storyName = string.Empty; break; }
                 }
@@ -110,7 +110,7 @@ namespace PrilaFens
             }
             var jointStories = new Dictionary<string, (double, string)>();
 
-            foreach (var joint in etabsData.Joints)
+            foreach (var joint in etabsData.PointCache)
             {
                 var pn = new Point3D(joint.Value.Item2.X, joint.Value.Item2.Y, 0);
                 // Joints without a storey take the first region level at their Z that contains
@@ -140,7 +140,7 @@ namespace PrilaFens
             }
             etabsData.Assignments = new List<(string, string, string)>();
 
-            foreach (var j in etabsData.Joints)
+            foreach (var j in etabsData.PointCache)
             {
                 // Diaphragm points match on the two names and on X and Y within 0.01. A default
                 // tuple means there is no match.
@@ -166,11 +166,11 @@ namespace PrilaFens
             drifts = new Dictionary<string, List<(LoadCase, int, double, double, double, double, double, double)>>();
             // Drift ratios are rounded to 14 decimal places.
             var coor = 14;
-            var krc = etabsData.Joints.Where(j => uniquejoints.Contains(j.Key)).Select(j => j.Key).Distinct();
+            var krc = etabsData.PointCache.Where(j => uniquejoints.Contains(j.Key)).Select(j => j.Key).Distinct();
             foreach (var jointName in krc.ToArray())
             {
-                var joi = etabsData.Joints[jointName].Item4;
-                var jif = etabsData.Joints[jointName].Item2;
+                var joi = etabsData.PointCache[jointName].Item4;
+                var jif = etabsData.PointCache[jointName].Item2;
                 var jw = new Point3D(jif.X, jif.Y, 0);
                 drifts[jointName] = new List<(LoadCase, int, double, double, double, double, double, double)>();
                 var fFinded = false;
@@ -220,11 +220,11 @@ namespace PrilaFens
                 foreach (var aaa in cssc)
                 {
                     var storyDrifts = drifts
-                        .Where(b => etabsData.Joints[b.Key].Item4 == storyName)
+                        .Where(b => etabsData.PointCache[b.Key].Item4 == storyName)
                         .Select(b => (b.Key, b.Value.FirstOrDefault(w => w.Item1.Name == aaa.Item1 && w.Item2 == aaa.Item2)));
                     // Joints of one storey are grouped by elevation, so joints at different
                     // heights are never compared with each other.
-                    foreach (var level in storyDrifts.GroupBy(b => etabsData.Joints[b.Item1].Item2.Z))
+                    foreach (var level in storyDrifts.GroupBy(b => etabsData.PointCache[b.Item1].Item2.Z))
                     {
                         if (etabsData.Columns[aaa.Item1].GetDirectionFlags().IsXDirection())
                         {
@@ -255,8 +255,8 @@ namespace PrilaFens
             {
                 // The plan contour is built from all joints with tolerance 1. Any joint within 1
                 // of that contour counts as a corner joint.
-                var ghfg = AnnotationToolCommand.CreateRegion(etabsData.Joints.Select(b => new Point3D(b.Value.Item2.X, b.Value.Item2.Y, 0)).ToArray(), 1, true, true, false);
-                foreach (var joint in etabsData.Joints)
+                var ghfg = AnnotationToolCommand.CreateRegion(etabsData.PointCache.Select(b => new Point3D(b.Value.Item2.X, b.Value.Item2.Y, 0)).ToArray(), 1, true, true, false);
+                foreach (var joint in etabsData.PointCache)
                 {
                     if (ghfg.IsPointOnContour(new Point3D(joint.Value.Item2.X, joint.Value.Item2.Y, 0), 1))
                     {
@@ -281,7 +281,7 @@ namespace PrilaFens
                 driftX[storyName] = (string.Empty, 0, 0, 0, 0, string.Empty, 0, 0);
                 driftY[storyName] = (string.Empty, 0, 0, 0, 0, string.Empty, 0, 0);
 
-                foreach (var jointLetter in etabsData.Joints.Where(x => x.Value.Item4 == storyName))
+                foreach (var jointLetter in etabsData.PointCache.Where(x => x.Value.Item4 == storyName))
                 {
                     var driftList = drifts.Where(b => b.Key == jointLetter.Key).SelectMany(b => b.Value);
                     // Sorting ascending and taking the last entry yields the joint's largest

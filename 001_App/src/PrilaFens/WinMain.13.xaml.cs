@@ -136,7 +136,7 @@ namespace PrilaFens
 							// is read at record start (num4) plus its column index. num4 advances
 							// by names.Length per record; e.g. with 5 columns, record 2's name
 							// column is fieldsKeysIncluded[10 + num3].
-							ColumnSection etbeam = beam_EtabsSections.Where(new Func<ColumnSection, bool>(b => !b.IsCircular && b.GetSectionName().ToLower() == fieldsKeysIncluded[num4 + num3].ToLower())).FirstOrDefault<ColumnSection>();
+							ColumnSection etbeam = beam_EtabsSections.Where(new Func<ColumnSection, bool>(b => !b.IsCircular && b.GetName().ToLower() == fieldsKeysIncluded[num4 + num3].ToLower())).FirstOrDefault<ColumnSection>();
 							if (etbeam != null)
 							{
 								// Picks the story whose third tuple value is closest to the

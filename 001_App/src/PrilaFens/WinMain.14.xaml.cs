@@ -336,7 +336,7 @@ namespace PrilaFens
         {
             // Sections whose two bar counts differ are recorded here so their corner bars can be
             // rewritten in the table afterwards.
-            if (secOk.apau() != secOk.apas())
+            if (secOk.GetCornerRebarDiameter() != secOk.GetRebarDiameter())
                 addedCornerRebarSections.Add(secOk);
 
             string newMember1 = secOk.asqt();
@@ -350,7 +350,7 @@ namespace PrilaFens
                         (b) => (b.asqt() == newMember2));
                     if (res2proc == false)
                     {
-                        secOk.asqu(newMember2);
+                        secOk.SetName(newMember2);
                         break;
                     }
                 }
@@ -374,9 +374,9 @@ namespace PrilaFens
                     retCode = etabs_cSapModel2020.PropFrame.SetCircle(secOk.asqt(),
                         secOk.asrj(), secOk.asqx());
                     retCode2 = etabs_cSapModel2020.PropFrame.SetRebarColumn(secOk.asqt(),
-                        secOk.aozk(),
-                        secOk.aozm(), secOk.aozo(), secOk.aozq(), secOk.aozs(), secOk.aozu(), secOk.aozw(), secOk.aozy(),
-                        bart1, bart2, secOk.apae(), secOk.apag(), secOk.apai(), false);
+                        secOk.GetLongitudinalMaterial(),
+                        secOk.GetConfinementMaterial(), secOk.GetPattern(), secOk.GetConfineType(), secOk.GetCover(), secOk.GetCircularBarCount(), secOk.GetR3BarCount(), secOk.GetR2BarCount(),
+                        bart1, bart2, secOk.GetTieSpacing(), secOk.GetTies2Count(), secOk.GetTies3Count(), false);
 
                     if (retCode != 0 || retCode2 != 0)
                     {
@@ -395,9 +395,9 @@ namespace PrilaFens
                         secOk.asrj(), secOk.asqx(), secOk.asqz());
 
                     retCode2 = etabs_cSapModel2020.PropFrame.SetRebarColumn(secOk.asqt(),
-                        secOk.aozk(),
-                        secOk.aozm(), secOk.aozo(), secOk.aozq(), secOk.aozs(), secOk.aozu(), secOk.aozw(), secOk.aozy(),
-                        bart1, bart2, secOk.apae(), secOk.apag(), secOk.apai(), false);
+                        secOk.GetLongitudinalMaterial(),
+                        secOk.GetConfinementMaterial(), secOk.GetPattern(), secOk.GetConfineType(), secOk.GetCover(), secOk.GetCircularBarCount(), secOk.GetR3BarCount(), secOk.GetR2BarCount(),
+                        bart1, bart2, secOk.GetTieSpacing(), secOk.GetTies2Count(), secOk.GetTies3Count(), false);
 
                     if (retCode != 0 || retCode2 != 0)
                     {

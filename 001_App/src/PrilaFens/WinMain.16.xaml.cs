@@ -121,7 +121,7 @@ public partial class WinMain : RibbonWindow
 
     private double GetPercent(string secName)
     {
-        var aa = WinMain.winMainThis.EtabsData.Joints.Where(x => x.Item3 == secName).FirstOrDefault() as ColumnSection;
+        var aa = WinMain.winMainThis.EtabsData.Joints.Where(x => x.Name == secName).FirstOrDefault() as ColumnSection;
         if (aa != null)
         {
             // Reinforcement ratio as a percentage to two decimals, e.g. rebar 2000 over gross

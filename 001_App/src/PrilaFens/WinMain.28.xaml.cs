@@ -353,12 +353,12 @@ namespace PrilaFens
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
             {
-                return b.Value.Item1 == this.Section.apas();
+                return b.Value.Item1 == this.Section.GetRebarDiameter();
             }
 
             internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
             {
-                return b.Value.Item1 == this.Section.apau();
+                return b.Value.Item1 == this.Section.GetCornerRebarDiameter();
             }
 
             internal bool MatchesThirdValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
@@ -655,7 +655,7 @@ namespace PrilaFens
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
             {
-                return b.Value.Item1 == this.Target.apas();
+                return b.Value.Item1 == this.Target.GetRebarDiameter();
             }
 
             internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)

@@ -128,7 +128,7 @@ namespace PrilaFens
                         {
                             ((object)pair.Item1.GetPrimaryKey() as ArcEntity).Ratio = floor.Report.Gap;
                             ((object)pair.Item1.GetPrimaryKey() as ArcEntity).Report = floor.Report;
-                            ((object)pair.Item1.GetPrimaryKey() as ArcEntity).IsPrimary = ReferenceEquals(pair.Item1, first.Item1);
+                            ((object)pair.Item1.GetPrimaryKey() as ArcEntity).IsEnabled = ReferenceEquals(pair.Item1, first.Item1);
                         }
                     }
                 }

@@ -136,7 +136,7 @@ public partial class WinMain : Fluent.RibbonWindow
                 if (candidate.Entries.Any(DelegateCache.Instance.HasBaseSupport))
                 {
                     holder.Owner.root = candidate;
-                    baseStory = candidate.Entries.First().GetOwnerModel().StoryIndex - 1;
+                    baseStory = candidate.Entries.First().GetOwnerModel().Ordinal - 1;
                     baseElevation = candidate.Entries.SelectMany(b => b.GetPointList()).Select(b => b.Z).ToArray().Min();
                     break;
                 }

@@ -40,17 +40,17 @@ namespace PrilaFens
                         ColumnFrame _frame = new ColumnFrame();
                         var comp = MBuilding.FrameSections[prop];
 
-                        double bw = comp.Direction_X();
-                        double h = comp.Direction_Y();
+                        double bw = comp.GetWidth();
+                        double h = comp.GetDepth();
                         #region Revalidation 
 
-                        double edge_B = comp.Area_Web();
-                        double corner_B = comp.Area_Heel();
+                        double edge_B = comp.GetRebarDiameter();
+                        double corner_B = comp.GetCornerRebarDiameter();
                         var spacing = comp.ClearSpacing;
-                        double n3 = comp.NUM_RebarXWeb();
-                        double n2 = comp.NUM_RebarXFlange();
-                        double cover = comp.Cover();
-                        var isAuto = comp.IsAutoDesign();
+                        double n3 = comp.GetR3BarCount();
+                        double n2 = comp.GetR2BarCount();
+                        double cover = comp.GetCover();
+                        var isAuto = comp.GetToBeDesigned();
 
                         // A combo box with no selection, or one holding a non-double item, leaves
                         // the member's current value as it is.
@@ -97,7 +97,7 @@ namespace PrilaFens
                             var ishorisontal = false;
                             // Total perimeter bar count. Each of the four corners is shared by two
                             // faces, so 4 is subtracted. For example, 2*4 + 2*3 - 4 = 10.
-                            double ans = (ishorisontal ? _frame.Section.NUM_Rebar() : (2 * _frame.Section.NUM_RebarXWeb() + 2 * _frame.Section.NUM_RebarXFlange() - 4));
+                            double ans = (ishorisontal ? _frame.Section.GetCircularBarCount() : (2 * _frame.Section.GetR3BarCount() + 2 * _frame.Section.GetR2BarCount() - 4));
                             m_Bug.Text2 = ishorisontal ? StringDecoder.GetString(994823869) : StringDecoder.GetString(994833601);
                             m_Bug.Text2 += h;
                             if (!ishorisontal)
@@ -121,7 +121,7 @@ namespace PrilaFens
 
                             // Total bar area. The corner bars use the heel diameter and the rest
                             // use the web diameter, since area per bar is pi*d²/4.
-                            double ARap = ishorisontal ? (cMaxBars * Math.PI * _frame.Section.Area_Web() * _frame.Section.Area_Web() / 4) : (Math.PI * (_frame.Section.Area_Web() * _frame.Section.Area_Web() * (cMaxBars - 4) + _frame.Section.Area_Heel() * _frame.Section.Area_Heel() * 4) / 4);
+                            double ARap = ishorisontal ? (cMaxBars * Math.PI * _frame.Section.GetRebarDiameter() * _frame.Section.GetRebarDiameter() / 4) : (Math.PI * (_frame.Section.GetRebarDiameter() * _frame.Section.GetRebarDiameter() * (cMaxBars - 4) + _frame.Section.GetCornerRebarDiameter() * _frame.Section.GetCornerRebarDiameter() * 4) / 4);
                             // Reinforcement ratio over the gross rectangular area bw*h.
                             double ReiAp = ishorisontal ? ARap / (Math.PI * bw * bw / 4) : ARap / (bw * h);
 
@@ -144,14 +144,14 @@ namespace PrilaFens
                                     // Clear gap between adjacent bars on each face. A face with a
                                     // single bar divides by zero, which gives infinity or NaN, and
                                     // neither is caught by the check below.
-                                    double s_h = (h - 2 * cover - 2 * _frame.Section.ClearSpacing - cant_web * _frame.Section.Area_Web()) / (cant_web - 1);
-                                    double s_b = (bw - 2 * cover - 2 * _frame.Section.ClearSpacing - card_heel * _frame.Section.Area_Web()) / (card_heel - 1);
+                                    double s_h = (h - 2 * cover - 2 * _frame.Section.ClearSpacing - cant_web * _frame.Section.GetRebarDiameter()) / (cant_web - 1);
+                                    double s_b = (bw - 2 * cover - 2 * _frame.Section.ClearSpacing - card_heel * _frame.Section.GetRebarDiameter()) / (card_heel - 1);
 
 
                                     // The minimum clear gap is the largest of 4, 1.5 bar diameters
                                     // and 1.33 times the aggregate size. The 0.97 factor allows a
                                     // 3% tolerance.
-                                    if (Math.Min(s_h, s_b) < 0.97 * (Math.Max(4, Math.Max(1.5 * _frame.Section.Area_Web(), 1.33 * let))))
+                                    if (Math.Min(s_h, s_b) < 0.97 * (Math.Max(4, Math.Max(1.5 * _frame.Section.GetRebarDiameter(), 1.33 * let))))
                                     {
                                         outMsg = true;
                                         continue;
@@ -165,21 +165,21 @@ namespace PrilaFens
                                         // When the web and heel diameters are equal, the name
                                         // lists a single bar group. Otherwise it lists the web
                                         // bars, then the four corner bars.
-                                        if (_frame.Section.Area_Web() == _frame.Section.Area_Heel())
+                                        if (_frame.Section.GetRebarDiameter() == _frame.Section.GetCornerRebarDiameter())
                                         {
                                             m_Bug.Text2 += cMaxBars;
                                             m_Bug.Text2 += StringDecoder.GetString(994831620);
-                                            m_Bug.Text2 += (_frame.Section.Area_Web() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
+                                            m_Bug.Text2 += (_frame.Section.GetRebarDiameter() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
                                         }
                                         else
                                         {
                                             m_Bug.Text2 += cMaxBars - 4;
                                             m_Bug.Text2 += StringDecoder.GetString(994831620);
-                                            m_Bug.Text2 += (_frame.Section.Area_Web() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
+                                            m_Bug.Text2 += (_frame.Section.GetRebarDiameter() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
                                             m_Bug.Text2 += StringDecoder.GetString(994831836);
                                             m_Bug.Text2 += 4;
                                             m_Bug.Text2 += StringDecoder.GetString(994831620);
-                                            m_Bug.Text2 += (_frame.Section.Area_Heel() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
+                                            m_Bug.Text2 += (_frame.Section.GetCornerRebarDiameter() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
                                         }
 
                                         m_Bug.Suffix2 = string.Empty;
@@ -195,13 +195,13 @@ namespace PrilaFens
 
                                         m_Bug.Text2 += m_Bug.Suffix2;
                                         var _SH_INST = new ColumnDesign(building.SectionProperties, building, m_Bug.Text2,
-                                            _frame.Section.Direction_Y(), _frame.Section.Direction_X(),
+                                            _frame.Section.GetDepth(), _frame.Section.GetWidth(),
                                             (Material)(object)building.buildings.FirstOrDefault(_frame.MatchesHash),
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesFirstValue).Key,
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesSecondValue).Key,
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesThirdValue).Key,
-                                            _frame.Section.NUM_RebarXWeb(), _frame.Section.NUM_RebarXFlange(), false, false,
-                                            _frame.Section.Cover(), 2, 2, false, 10, 10, 15, !_frame.Section.IsAutoDesign(), true);
+                                            _frame.Section.GetR3BarCount(), _frame.Section.GetR2BarCount(), false, false,
+                                            _frame.Section.GetCover(), 2, 2, false, 10, 10, 15, !_frame.Section.GetToBeDesigned(), true);
                                         obj.GetPrimaryKey().SetCalcerLiteral(NodeMerger.SourceProperty, false, _SH_INST);
                                         // The computed layout is registered under the new section.
                                         // Later members with the same settings then match it and
@@ -220,15 +220,15 @@ namespace PrilaFens
                         BeamFrame _frame = new BeamFrame();
                         var comp = MBuilding.FrameSections[prop];
                         #region Revalidation
-                        double bh = comp.Direction_Y();
-                        double h = comp.Direction_X();
-                        double dia = comp.Area_Web();
+                        double bh = comp.GetDepth();
+                        double h = comp.GetWidth();
+                        double dia = comp.GetRebarDiameter();
                         var spacing = comp.ClearSpacing;
-                        double num = comp.NUM_Rebar();
+                        double num = comp.GetCircularBarCount();
                         // In this branch the beam is treated as circular: bh acts as the diameter
                         // and num as the total bar count.
-                        double cover = comp.Cover();
-                        var isAuto = comp.IsAutoDesign();
+                        double cover = comp.GetCover();
+                        var isAuto = comp.GetToBeDesigned();
 
                         // Both dimensions are read from the same combo box, so any selection sets
                         // bh and h to the same value.

@@ -63,7 +63,7 @@ namespace PrilaFens
                         .Where(_ => _.Item1 == grp.Key).First().Item4.GetLength();
                     var name = winMainThis.EtabsData.Sections
                         .Where(_ => _.Item1 == grp.Key).First().Item5;
-                    var columnData = winMainThis.EtabsData.Joints.Where(_ => _.sectionName == name)
+                    var columnData = winMainThis.EtabsData.Joints.Where(_ => _.Name == name)
                         .First();
                     totColRebar += columnData.GetRebarArea() * height;
                 }

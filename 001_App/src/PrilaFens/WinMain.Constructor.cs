@@ -12,9 +12,6 @@ namespace PrilaFens
 		/// <summary>The file named on the command line (PrilaFensApplication sets it at start-up), or empty.</summary>
 		internal static string startupFileName;
 
-		/// <summary>The history revision of the last error reported, so an error repeated there is reported once.</summary>
-		internal static int prevError = -1;
-
 		public WinMain()
 		{
 			winMainThis = this;

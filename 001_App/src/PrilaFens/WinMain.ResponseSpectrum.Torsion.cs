@@ -79,7 +79,7 @@ filter.afin = cursor.Rows[cursor.RowIndex].Item1;
 if (storyRows.Length != 0)
 {
 (string, string, double, double, double, double, double, double, double)[] matchingRows = storyRows.Where(filter.ValueEquals).ToArray();
-double value = section.apax(matchingRows, storyRows, WinMain.winMainThis.EtabsData, cursor.Rows[cursor.RowIndex].Item1, this.afuk.IsFiltered);
+double value = section.ComputeMaxDemandRatio(matchingRows, storyRows, WinMain.winMainThis.EtabsData, cursor.Rows[cursor.RowIndex].Item1, this.afuk.IsFiltered);
 entry.Item2.awwu = value;
 ColumnSection currentSection = section;
 // Ratios need two adjacent storeys. The first row and rows after a missing section are skipped,

@@ -535,7 +535,7 @@ namespace PrilaFens
                         if (Vector3D.AreParallel(v0, v1, 0.1) ||
                             Vector3D.AreOpposite(v0, v1, 0.1))
                         {
-                            sChrd.Item3.Name = spier.Item1;
+                            sChrd.Item3.DisplayName = spier.Item1;
                             winMainThis.EtabsData.SceneObjects[spier.Item1] = sChrd.Item3;
                             winMainThis.EtabsData.Layers[spier.Item1] = sChrd.Item3.Get4DesignInfo();
                         }

@@ -50,9 +50,9 @@ namespace PrilaFens
             winMainThis.mEleFrames = MBuilding.GetAllItemsWithChildren().Where(b => selectedObjects_Frame.Contains(b)).Cast<FramePlanItem>().ToArray();
 
             // 2nd D.
-            var s2Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsHidden).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetEntity()].GetDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s2Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
-            var b2s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsHidden).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetEntity()].B2).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var b2s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].B2).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
             // Members with IsHidden set supply their diameter here and the others supply B2, so a
             // mixed selection preselects width only when both kinds share one number.
@@ -60,48 +60,48 @@ namespace PrilaFens
             if (s2BCs.Count() == 1)
                 winMainThis.comb_B2.SelectedItem = s2BCs[0];
 
-            var s3Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsHidden).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetEntity()].GetDimension3()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s3Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDimension3()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
-            var b3s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsHidden).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetEntity()].B3).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var b3s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].B3).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
             // Same merge for depth: hidden members contribute GetDimension3, the rest B3.
             var s3BCs = b3s.Concat(s3Ds).Distinct().OrderBy(b => b).ToArray();
             if (s3BCs.Count() == 1)
                 winMainThis.comb_B3.SelectedItem = s3BCs[0];
 
-            var s4Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsHidden).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetEntity()].GetDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s4Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
             // Diameter is shown only when the selection holds hidden members and they all share
             // one value.
             if (s4Ds.Count() == 1)
                 winMainThis.comb_D.SelectedItem = s4Ds[0];
 
-            var s10BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].N2).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s10BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetR2BarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s10BCs.Count() == 1)
                 winMainThis.comb_N2.SelectedItem = s10BCs[0];
 
-            var s11BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].N3).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s11BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetR3BarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s11BCs.Count() == 1)
                 winMainThis.comb_N3.SelectedItem = s11BCs[0];
 
-            var s12BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].NC).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s12BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetCircularBarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s12BCs.Count() == 1)
                 winMainThis.comb_NC.SelectedItem = s12BCs[0];
 
             // Along D.
-            var edgeBarCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].BarEdge).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var edgeBarCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetRebarDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             // Stored bar sizes are multiplied by 10 to match the combo entries; for example, a
             // stored 1.6 selects 16.
             if (edgeBarCs.Count() == 1)
                 winMainThis.comb_BarEdge.SelectedItem = edgeBarCs[0] * 10;
 
             // Along S.
-            var cornerBarCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].BarCorner).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var cornerBarCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetCornerRebarDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (cornerBarCs.Count() == 1)
                 winMainThis.comb_BarCorner.SelectedItem = cornerBarCs[0] * 10;
 
             // Circular.
-            var s15BCs = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity.ContainsKey(b.GetSection()) && MBuilding.FrameDataByEntity[b.GetSection()].IsHidden).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetEntity()].BarCircle).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s15BCs = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity.ContainsKey(b.GetSection()) && MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].BarCircle).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s15BCs.Count() == 1)
                 winMainThis.comb_BarCircle.SelectedItem = s15BCs[0] * 10;
 

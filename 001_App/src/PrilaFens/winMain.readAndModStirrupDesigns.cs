@@ -334,12 +334,12 @@ namespace PrilaFens
                     foreach (StructuralMember member in wallMembers)
                     {
                         var arc = member.GetPrimaryKey() as ArcEntity;
-                        arc.FirstValue = -1d;
-                        arc.SecondValue = -1d;
-                        arc.ThirdValue = -1d;
-                        arc.FourthValue = -1d;
-                        arc.Label = null;
-                        arc.IsPrimary = true;
+                        arc.CachedStart = -1d;
+                        arc.Ratio = -1d;
+                        arc.CachedEnd = -1d;
+                        arc.Limit = -1d;
+                        arc.Report = null;
+                        arc.IsEnabled = true;
                     }
 
                     foreach (var section in etabsData.Slabs)
@@ -380,12 +380,12 @@ namespace PrilaFens
                                 var arc = candidate.Item1.GetPrimaryKey() as ArcEntity;
                                 // A wall matched by several sections keeps the largest Item6 and
                                 // Item7 seen across all of them.
-                                arc.FirstValue = Math.Max(record.Record.Item6, arc.FirstValue);
-                                arc.SecondValue = Math.Max(record.Record.Item7, arc.SecondValue);
-                                arc.Label = null;
+                                arc.CachedStart = Math.Max(record.Record.Item6, arc.CachedStart);
+                                arc.Ratio = Math.Max(record.Record.Item7, arc.Ratio);
+                                arc.Report = null;
                                 // A later section can clear IsPrimary on an arc that an earlier
                                 // section set, so only the last matching section decides it.
-                                arc.IsPrimary = ReferenceEquals(candidate.Item1, first.Item1);
+                                arc.IsEnabled = ReferenceEquals(candidate.Item1, first.Item1);
                             }
                         }
                     }

@@ -7,10 +7,6 @@ namespace devDept.Geometry
     [Serializable]
     public class Vector2D : ICloneable
     {
-        public Vector2D()
-        {
-        }
-
         public Vector2D(double x, double y)
         {
             X = x;

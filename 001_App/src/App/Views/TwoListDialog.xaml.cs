@@ -13,8 +13,8 @@ namespace App.Views {
         /// </summary>
         public TwoListDialog(BuildOptions options) {
             InitializeComponent();
-            LeftList.ItemsSource = options.GetFirstItems();
-            RightList.ItemsSource = options.GetSecondItems();
+            LeftList.ItemsSource = options.GetErrors();
+            RightList.ItemsSource = options.GetWarnings();
         }
 
         private void OnCloseClick(object sender, RoutedEventArgs e) {

@@ -1217,7 +1217,7 @@ namespace PrilaFens.TD
 
                         if(WinMain.ShowDwgArch)
                         {
-                            foreach (BlockSource g in daModel.GetBuilding().FinalSteps)
+                            foreach (BlockSource g in daModel.GetCommand().FinalSteps)
                             {
                                 if (((IList)g.MergeZs(BlockSource.StoryGroups)).Contains(daModel))
                                 {

@@ -226,7 +226,7 @@ namespace PrilaFenS.Snippets.Codes
         {
             // The index column is left-aligned and uses ColumnMode.None with a small button. Its
             // first two flags are true, where the numeric columns pass false then true.
-            return AlignmentProperty.CreateAligned(ValueColumn, ValueColumn, this, true, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(ValueColumn, ValueColumn, this, true, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
         }
 
         internal DoublePropertyItem CreateStartSeries()

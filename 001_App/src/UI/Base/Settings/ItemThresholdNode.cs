@@ -39,6 +39,6 @@ internal sealed class ItemThresholdNode : BaseNode {
     }
     internal AlignmentProperty BuildEnabledCalcer() {
         // The on/off row is the only one given an explicit alignment: left.
-        return AlignmentProperty.CreateAligned(EnabledLiteral, EnabledLiteral, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledLiteral, EnabledLiteral, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 }

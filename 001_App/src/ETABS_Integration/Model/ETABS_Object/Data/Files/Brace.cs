@@ -73,9 +73,9 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
             AddItem(CreateXmlItem());
         }
 
-        internal AlignmentProperty CreateFilePathItem() => AlignmentProperty.CreateAligned(FilePathKey, FilePathKey, this, true, true, ColumnMode.TextBox, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
-        internal AlignmentProperty CreateFileNameItem() => AlignmentProperty.CreateAligned(FileNameKey, FileNameKey, this, true, true, ColumnMode.TextBox, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
-        internal AlignmentProperty CreateXmlItem() => AlignmentProperty.CreateAligned(XmlKey, XmlKey, this, true, true, ColumnMode.TextBox, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        internal AlignmentProperty CreateFilePathItem() => AlignmentProperty.GetOrCreate(FilePathKey, FilePathKey, this, true, true, ColumnMode.TextBox, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        internal AlignmentProperty CreateFileNameItem() => AlignmentProperty.GetOrCreate(FileNameKey, FileNameKey, this, true, true, ColumnMode.TextBox, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        internal AlignmentProperty CreateXmlItem() => AlignmentProperty.GetOrCreate(XmlKey, XmlKey, this, true, true, ColumnMode.TextBox, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
 
         internal CalcItem<OriginSetting> CreateOriginItem()
             => CalcItem<OriginSetting>.GetOrCreate(false, OriginKey, OriginKey, this, false, true, OriginSetting.GetOptions(), ColumnMode.ComboBox, false, false, false, true, false, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
