@@ -108,7 +108,7 @@ StoryInfo parent=enumerator.Current;
 // Members are collected storey by storey in building order, so the result follows storey order
 // rather than selection order. A member in no storey is dropped, and one listed in several storeys
 // is added once per storey.
-IEnumerable<Physic> source=array.Where<Physic>((Physic p) => parent.GetChildrenCache().Contains<object>((p.GetOwner() as SceneObject).GetElement()));
+IEnumerable<Physic> source=array.Where<Physic>((Physic p) => parent.GetChildrenCache().Contains<object>((p.GetOwner() as SceneObject).GetSourceInfo()));
 lst.AddRange(source.ToArray<Physic>());
 }
 } finally {

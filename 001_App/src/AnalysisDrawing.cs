@@ -421,7 +421,7 @@ internal sealed class AnalysisDrawing
             return;
         }
 
-        current.GetOutline().GetGridLines(analysis, out var lines, out _);
+        current.GetOutline().GetSegments(analysis, out var lines, out _);
         // The path is re-resolved by contour against the current grid lines, so a stale reference
         // is replaced by the live one.
         current = lines.Where(line => line.GetContour() == current.GetContour()).FirstOrDefault();
@@ -1478,7 +1478,7 @@ internal sealed class AnalysisDrawing
             {
                 foreach (GridSystem grid in builder.GetSource().OrderedSteps)
                 {
-                    grid.GetGridLines(gridLevel, out var gridLines, out var dimensions);
+                    grid.GetSegments(gridLevel, out var gridLines, out var dimensions);
                     DrawGridLayer(state,
                         gridLevel,
                         context,

@@ -321,10 +321,10 @@ internal sealed class Annotation : SceneObject
     /// The anchor's own entries come first, then its value column, then this annotation's settings,
     /// parent and children.
     /// </summary>
-    protected override void CollectState(Dictionary<object, Dialogs.ICalcerEntry> state)
+    protected override void CollectState(Dictionary<object, Dialogs.DUPI> state)
     {
         base.CollectState(state);
-        foreach (Dialogs.ICalcerEntry item in GetAnchor().GetItems())
+        foreach (Dialogs.DUPI item in GetAnchor().GetItems())
         {
             AddItem(item);
         }

@@ -228,7 +228,7 @@ internal sealed class Annotation2 : AnnotationBase {
     /// Adds the relevant annotation properties to the panel.
     /// </summary>
     /// <param name="columns">The final panel contents list to add the properties to.</param>
-    protected override void RegisterColumns(Dictionary<object, CalcerInterop.ColumnEntry> columns) {
+    protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> columns) {
         base.RegisterColumns(columns);
         AddColumn(CreateTitleRow());
         // A sealed or copy-origin annotation shows only the title, the summary and the frozen or

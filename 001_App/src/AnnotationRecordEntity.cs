@@ -99,12 +99,12 @@ internal sealed class AnnotationRecordEntity : EntityBase {
         internal bool IsCompleted(ConvertedValue value)
         {
             // Throws if value is null. Callers that may pass nulls use IsCompletedOrNull.
-            return value.GetTypeCodeValue() == CalcerTypeCodeValue.Finished;
+            return value.GetPrimaryItem() == CalcerTypeCodeValue.Finished;
         }
         internal bool IsClosed(ConvertedValue value)
         {
             // Same test as IsCompleted, so Status and Time filters always agree.
-            return value.GetTypeCodeValue() == CalcerTypeCodeValue.Finished;
+            return value.GetPrimaryItem() == CalcerTypeCodeValue.Finished;
         }
         internal bool IsHeaderRecord(ConvertedValue value)
         {
@@ -115,7 +115,7 @@ internal sealed class AnnotationRecordEntity : EntityBase {
             // A null entry counts as not finished instead of throwing.
             if (value != null) {
                 ConvertedValue e = value;
-                return e.GetTypeCodeValue() == CalcerTypeCodeValue.Finished;
+                return e.GetPrimaryItem() == CalcerTypeCodeValue.Finished;
             }
             return false;
         }
@@ -124,7 +124,7 @@ internal sealed class AnnotationRecordEntity : EntityBase {
             // A null entry counts as not finished, matching IsCompletedOrNull.
             if (value != null) {
                 ConvertedValue e = value;
-                return e.GetTypeCodeValue() == CalcerTypeCodeValue.Finished;
+                return e.GetPrimaryItem() == CalcerTypeCodeValue.Finished;
             }
             return false;
         }

@@ -21,33 +21,33 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         // This slot is matched by exact, case-sensitive name equality, and the creation branch
         // below uses the same decoded name, so an entry created on one call is found again on the
         // next instead of being duplicated.
-        slot06 = Columns.Where(element => element.Name == StringDecoder.GetString(994754002)).FirstOrDefault();
+        slot06 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994754002)).FirstOrDefault();
         slot07 = Columns.Where(DelegateCache.IsLabeledKindG ?? (DelegateCache.IsLabeledKindG = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryDoor))).FirstOrDefault();
         slot08 = Columns.Where(DelegateCache.IsLabeledKindH ?? (DelegateCache.IsLabeledKindH = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryWindow))).FirstOrDefault();
-        slot09 = Columns.Where(element => element.Name == StringDecoder.GetString(994823791)).FirstOrDefault();
+        slot09 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994823791)).FirstOrDefault();
         slot10 = Columns.Where(DelegateCache.IsLabeledKindJ ?? (DelegateCache.IsLabeledKindJ = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryStair))).FirstOrDefault();
-        slot11 = Columns.Where(element => element.Name == StringDecoder.GetString(994753925)).FirstOrDefault();
+        slot11 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753925)).FirstOrDefault();
         slot12 = Columns.Where(DelegateCache.IsLabeledKindL ?? (DelegateCache.IsLabeledKindL = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryRamp))).FirstOrDefault();
-        slot13 = Columns.Where(element => element.Name == StringDecoder.GetString(994753942)).FirstOrDefault();
+        slot13 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753942)).FirstOrDefault();
         slot14 = Columns.Where(DelegateCache.IsLabeledKindN ?? (DelegateCache.IsLabeledKindN = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryRailing))).FirstOrDefault();
-        slot15 = Columns.Where(element => element.Name == StringDecoder.GetString(994753981)).FirstOrDefault();
+        slot15 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753981)).FirstOrDefault();
         slot16 = Columns.Where(DelegateCache.IsLabeledKindP ?? (DelegateCache.IsLabeledKindP = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryCeiling))).FirstOrDefault();
         slot17 = Columns.Where(DelegateCache.IsLabeledKindQ ?? (DelegateCache.IsLabeledKindQ = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryFurniture))).FirstOrDefault();
-        slot18 = Columns.Where(element => element.Name == StringDecoder.GetString(994753603)).FirstOrDefault();
-        slot19 = Columns.Where(element => element.Name == StringDecoder.GetString(994753626)).FirstOrDefault();
-        slot20 = Columns.Where(element => element.Name == StringDecoder.GetString(994753645)).FirstOrDefault();
-        slot21 = Columns.Where(element => element.Name == StringDecoder.GetString(994753636)).FirstOrDefault();
+        slot18 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753603)).FirstOrDefault();
+        slot19 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753626)).FirstOrDefault();
+        slot20 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753645)).FirstOrDefault();
+        slot21 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753636)).FirstOrDefault();
         slot22 = Columns.Where(DelegateCache.IsLabeledKindV ?? (DelegateCache.IsLabeledKindV = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryPlumbing))).FirstOrDefault();
         slot23 = Columns.Where(DelegateCache.IsLabeledKindW ?? (DelegateCache.IsLabeledKindW = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryDuct))).FirstOrDefault();
         slot24 = Columns.Where(DelegateCache.IsLabeledKindX ?? (DelegateCache.IsLabeledKindX = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryCable))).FirstOrDefault();
         slot25 = Columns.Where(DelegateCache.IsLabeledKindY ?? (DelegateCache.IsLabeledKindY = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryPipe))).FirstOrDefault();
-        slot26 = Columns.Where(element => element.Name == StringDecoder.GetString(994753573)).FirstOrDefault();
-        slot27 = Columns.Where(element => element.Name == StringDecoder.GetString(994753594)).FirstOrDefault();
+        slot26 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753573)).FirstOrDefault();
+        slot27 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753594)).FirstOrDefault();
         slot28 = Columns.Where(DelegateCache.IsLabeledKindAB ?? (DelegateCache.IsLabeledKindAB = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryZone))).FirstOrDefault();
         slot29 = Columns.Where(DelegateCache.IsLabeledKindAC ?? (DelegateCache.IsLabeledKindAC = new Func<LoadCaseElement, bool>(DelegateCache.Instance.IsCategoryGrid))).FirstOrDefault();
-        slot30 = Columns.Where(element => element.Name == StringDecoder.GetString(994753775)).FirstOrDefault();
-        slot31 = Columns.Where(element => element.Name == StringDecoder.GetString(994753762)).FirstOrDefault();
-        slot32 = Columns.Where(element => element.Name == StringDecoder.GetString(994753777)).FirstOrDefault();
+        slot30 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753775)).FirstOrDefault();
+        slot31 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753762)).FirstOrDefault();
+        slot32 = Columns.Where(element => element.GetName() == StringDecoder.GetString(994753777)).FirstOrDefault();
         // Every branch below runs only for a slot still null after lookup, so an existing entry is
         // never replaced or given new defaults; calling this again with createMissing true adds
         // nothing once all slots are filled.

@@ -174,7 +174,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         var 参照 = 元.GetCalcerRef(属性);
         if (参照 is { } 参照あり)
         {
-            参照あり.Attach(チェック対象, 属性);
+            参照あり.WriteTo(チェック対象, 属性);
         }
         else
         {

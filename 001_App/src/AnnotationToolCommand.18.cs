@@ -54,42 +54,42 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		}
 		try
 		{
-			calcEngine.SetCalcerLiteral(CalcerLiterals.FirstLiteral, false, 0d);
+			axisKind.SetCalcerLiteral(CalcerLiterals.FirstLiteral, false, 0d);
 		}
 		catch
 		{
 		}
 		try
 		{
-			calcEngine.SetCalcerLiteral(CalcerLiterals.SecondLiteral, false, 0d);
+			axisKind.SetCalcerLiteral(CalcerLiterals.SecondLiteral, false, 0d);
 		}
 		catch
 		{
 		}
 		try
 		{
-			calcEngine.SetCalcerLiteral(AxisKind.ToleranceA, false, 0.1);
+			axisKind.SetCalcerLiteral(AxisKind.ToleranceA, false, 0.1);
 		}
 		catch
 		{
 		}
 		try
 		{
-			calcEngine.SetCalcerLiteral(AxisKind.EnabledA, false, true);
+			axisKind.SetCalcerLiteral(AxisKind.EnabledA, false, true);
 		}
 		catch
 		{
 		}
 		try
 		{
-			calcEngine.SetCalcerLiteral(AxisKind.ToleranceB, false, 0.1);
+			axisKind.SetCalcerLiteral(AxisKind.ToleranceB, false, 0.1);
 		}
 		catch
 		{
 		}
 		try
 		{
-			calcEngine.SetCalcerLiteral(AxisKind.EnabledB, false, true);
+			axisKind.SetCalcerLiteral(AxisKind.EnabledB, false, true);
 		}
 		catch
 		{
@@ -465,7 +465,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal RequestHandlerBase GetValueSet()
 	{
-		return valueSet;
+		return defaultSlab;
 	}
 
 	internal Rebar GetWindow()
@@ -495,12 +495,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal Dimension GetLookupTableAlt()
 	{
-		return frameSet.Build();
+		return highGradeSet.Build();
 	}
 
 	internal Dimension GetFormatTable()
 	{
-		return sectionSet.Build();
+		return frameSet.Build();
 	}
 
 	internal InputRegion GetRegion()
@@ -515,7 +515,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal AxisKind GetCalcEngine()
 	{
-		return calcEngine;
+		return axisKind;
 	}
 
 	internal PanelParameter GetTextLayout()

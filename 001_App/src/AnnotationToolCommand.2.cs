@@ -36,7 +36,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		List<Point3D> closed = new List<Point3D>(points);
 		// The loop below needs the outline to end where it starts, so an open outline is closed
 		// here. At least one point is required, otherwise closed[0] throws.
-		if (!ArePointsClose(closed[0], closed.Last(), 1E-07))
+		if (!AreEqual3D(closed[0], closed.Last(), 1E-07))
 		{
 			closed.Add(closed[0]);
 		}
@@ -44,7 +44,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		int count = closed.Count;
 		for (int index = 1; index < count - 1; index++)
 		{
-			if (!ArePointsClose(previous, closed[index], tolerance) && !ArePointsClose(closed[index], closed[index + 1], tolerance) && !IsCollinearWithin(previous, closed[index], closed[index + 1], 0.1))
+			if (!AreEqual3D(previous, closed[index], tolerance) && !AreEqual3D(closed[index], closed[index + 1], tolerance) && !IsCollinearWithin(previous, closed[index], closed[index + 1], 0.1))
 			{
 				result.Add(closed[index]);
 				previous = closed[index];
@@ -70,7 +70,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	private static bool IsCollinearWithin(Point3D start, Point3D middle, Point3D end, double tolerance)
 	{
-		if (ArePointsClose(start, middle, tolerance) || ArePointsClose(middle, end, tolerance))
+		if (AreEqual3D(start, middle, tolerance) || AreEqual3D(middle, end, tolerance))
 		{
 			return true;
 		}
@@ -271,7 +271,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		{
 			Region cleaned = new Region(contours);
 			// A region whose area is within tolerance squared of zero is treated as degenerate.
-			if (AreValuesClose(GetTotalArea(new Region[1] { cleaned }), 0.0, tolerance * tolerance))
+			if (AreClose(GetTotalArea(new Region[1] { cleaned }), 0.0, tolerance * tolerance))
 			{
 				return null;
 			}

@@ -67,7 +67,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			{
 				LoadCaseElement loadCase = node.GetProperty(Accessor.LoadCase);
 				loadCase.ValueHolder.Evaluate();
-				if (((CalcItemHandle)loadCase.GetProperty(LoadCaseElement.StatusKey)).State == CheckStatus.Excluded)
+				if (((CalcItemHandle)loadCase.GetProperty(LoadCaseElement.ActionKindProperty)).State == CheckStatus.Excluded)
 				{
 					return false;
 				}
@@ -93,7 +93,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			{
 				LoadCaseElement loadCase = node.GetProperty(Accessor.LoadCase);
 				EvaluatedItem evaluated = loadCase.ValueHolder.Evaluate();
-				CalcItemHandle handle = loadCase.GetProperty(LoadCaseElement.StatusKey);
+				CalcItemHandle handle = loadCase.GetProperty(LoadCaseElement.ActionKindProperty);
 				if (!(evaluated is ElementSchema))
 				{
 					return false;

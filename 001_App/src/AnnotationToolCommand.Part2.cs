@@ -13,7 +13,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         Tolerance = 1E-07;
         // The fixed seed 0 makes the random sequence the same on every run.
         random = new Random(0);
-        OwnerNode = new ObjectValueNode(typeof(AnnotationToolCommand), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994753668)), StringDecoder.GetString(994818859), string.Empty, string.Empty, null), typeof(AnnotationToolCommand), null, false, false);
+        OwnerKey = new ObjectValueNode(typeof(AnnotationToolCommand), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994753668)), StringDecoder.GetString(994818859), string.Empty, string.Empty, null), typeof(AnnotationToolCommand), null, false, false);
         KeyNode1 = new ObjectValueNode(typeof(AnnotationToolCommand), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994753721)), StringDecoder.GetString(994818957), string.Empty, string.Empty, null), typeof(CalcerKeys2), null, false, false);
         KeyNode2 = new ObjectValueNode(typeof(AnnotationToolCommand), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994754386)), StringDecoder.GetString(994754311), string.Empty, string.Empty, null), typeof(CalcerKeys2), null, false, false);
         KeyNode3 = new ObjectValueNode(typeof(AnnotationToolCommand), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994754321)), StringDecoder.GetString(994811095), string.Empty, string.Empty, null), typeof(CalcerKeys2), null, false, false);
@@ -77,9 +77,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     internal ObservableCollection<NamedGuid> CellItems = new ObservableCollection<NamedGuid>();
 
-    internal List<ValueTuple<double, double, double, double>> RectangleBounds = new List<ValueTuple<double, double, double, double>>();
+    internal List<ValueTuple<double, double, double, double>> Lines = new List<ValueTuple<double, double, double, double>>();
 
-    internal List<ValueTuple<double, double, double>> Points3D = new List<ValueTuple<double, double, double>>();
+    internal List<ValueTuple<double, double, double>> Circles = new List<ValueTuple<double, double, double>>();
 
     /// <summary>
     /// Not part of serialized state.

@@ -20,7 +20,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// Static fields are not part of the serialized state, so this value is shared by every
     /// instance and is not saved or restored with a session.
     /// </summary>
-    private static double lastOffset;
+    private static double Tolerance;
     /// <summary>
     /// This single Random instance is shared by all instances; Random is not thread-safe, so calls
     /// from more than one thread need outside coordination.
@@ -34,17 +34,17 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// <summary>
     /// These static values are not saved with a session and are shared by all instances.
     /// </summary>
-    internal static LiteralValue LiteralA;
-    internal static LiteralValue LiteralB;
-    internal static LiteralValue LiteralC;
-    internal static LiteralValue LiteralD;
-    internal static LiteralValue LiteralE;
-    internal static TypedValueNode NodeA;
-    internal static TypedValueNode NodeB;
-    internal static TypedValueNode NodeC;
-    internal static TypedValueNode NodeD;
-    internal static LiteralValue LiteralF;
-    internal static LiteralValue LiteralG;
+    internal static LiteralValue OwnerKey;
+    internal static LiteralValue KeyNode1;
+    internal static LiteralValue KeyNode2;
+    internal static LiteralValue KeyNode3;
+    internal static LiteralValue KeyNode4;
+    internal static TypedValueNode LengthNode;
+    internal static TypedValueNode FactorNode;
+    internal static TypedValueNode ScaleNode;
+    internal static TypedValueNode DistanceNode;
+    internal static LiteralValue ResultNode;
+    internal static LiteralValue GridNode;
     /// <summary>
     /// These can only be assigned in a static initializer or the static constructor, and they stay
     /// fixed for the life of the process.
@@ -109,7 +109,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// This readonly field can only be assigned in a constructor, yet deserialization still fills
     /// it in from the saved data.
     /// </summary>
-    internal readonly CalcerList<Dialogs.CalcerDialog> dialogList;
+    internal readonly CalcerList<INodeVisitor> nodeVisitors;
     private CheckTarget currentPlayer;
     internal ItemCollection
     <CalcEntry>
@@ -258,7 +258,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// <summary>
     /// This field is static, so it is not saved and keeps whatever value the running process has.
     /// </summary>
-    internal static double defaultScale;
+    internal static double ScaleFactor;
     internal CalcerHolder
     <DimensionLayout>
     tileIndex;
@@ -406,14 +406,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     private StoryInfo inventoryB;
     private BuildingLevel inventoryC;
     private WeatherState frameRule;
-    private CalcerKeys2 spacingRule;
+    private CalcerKeys2 generalRule;
     private CalcerKeys2 beamRule;
     private CalcerKeys2 columnRule;
     private CalcerKeys2 wallRule;
     private CalcerKeys2 slabRule;
     private CalcerKeys2 braceRule;
     private CaseRule loadCaseRule;
-    private RequestHandlerBase requestHandler;
+    private RequestHandlerBase defaultSlab;
     private Rebar pierRule;
     private Rebar spanRule;
     private CalcerHolder
@@ -427,10 +427,10 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     areaSet;
     private CalcerHolder
     <Dimension>
-    frameSet;
+    highGradeSet;
     private CalcerHolder
     <Dimension>
-    dimensionSet;
+    frameSet;
     private InputMap inputMap;
     private ArgumentFlags scoreBoard;
     private AxisKind axisKind;
@@ -449,13 +449,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     private SweepProfile mainBuilding;
     internal ItemCollection
     <NamedItem4>
-    SeismicItems;
+    seismicRules;
     internal ItemCollection
     <FinalState>
-    WindItems;
+    windRules;
     internal ItemCollection
     <MaterialEntry>
-    ReportItems;
+    reportRules;
     private MaterialEntry materialRule;
     private CalcerKeys2 calcEngine;
     private CommandMenu settingsGroup;
@@ -512,19 +512,19 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     private DynamicResult22 secondaryOffset;
     internal ItemCollection
     <DimensionLayer>
-    dimensionLayersA;
+    DimensionLayers1;
     private CalcerHolder
     <LayerItemA>
     layerItemsA;
     internal ItemCollection
     <DimensionLayer>
-    dimensionLayersB;
+    DimensionLayers2;
     private CalcerHolder
     <LayerItemB>
     layerItemsB;
     internal ItemCollection
     <DimensionLayer>
-    dimensionLayersC;
+    DimensionLayers3;
     private CalcerHolder
     <LayerItemC>
     layerItemsC;
@@ -532,19 +532,19 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     private CalcerKeys2 calcKeyH;
     internal ItemCollection
     <DimensionLayer>
-    dimensionLayersD;
+    DimensionLayers4;
     private CalcerHolder
     <LayerItemD>
     layerItemsD;
     internal ItemCollection
     <DimensionLayer>
-    dimensionLayersE;
+    DimensionLayers5;
     private CalcerHolder
     <LayerItemE>
     layerItemsE;
     internal ItemCollection
     <DimensionLayer>
-    dimensionLayersF;
+    DimensionLayers6;
     private CalcerHolder
     <LayerItemF>
     missionIndex;
@@ -556,7 +556,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// This semaphore is static, so it is shared by every instance and is not part of the saved
     /// state.
     /// </summary>
-    private static readonly SemaphoreSlim syncLock;
+    private static readonly SemaphoreSlim Semaphore;
     /// <summary>
     /// After a restore this is false, whatever it was when the session was saved.
     /// </summary>

@@ -201,7 +201,7 @@ internal sealed class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].euh + dx, analysis.GetNodeStates()[aufb()].eui + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].euh + dx, analysis.GetNodeStates()[aufc()].eui + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
 		// Settings are copied only onto a distinct object, so nothing is attached to itself when
 		// placeLine returns this entity.
 		if (clone != null && this != clone)
@@ -236,8 +236,8 @@ internal sealed class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Both ends are placed relative to origin and angle, while levels and heads are kept from
 		// the source.
-		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].euh, analysis.GetNodeStates()[aufb()].eui, origin, angle);
-		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].euh, analysis.GetNodeStates()[aufc()].eui, origin, angle);
+		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y, origin, angle);
+		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y, origin, angle);
 		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
@@ -270,8 +270,8 @@ internal sealed class ArcEntity : AreaRef
 	{
 		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
 			.FirstOrDefault();
-		Point2D start = new Point2D(analysis.GetNodeStates()[aufb()].euh, analysis.GetNodeStates()[aufb()].eui);
-		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].euh, analysis.GetNodeStates()[aufc()].eui);
+		Point2D start = new Point2D(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y);
+		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y);
 		start = AnnotationToolCommand.ProjectOntoSegment(start, segment);
 		end = AnnotationToolCommand.ProjectOntoSegment(end, segment);
 		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
@@ -817,8 +817,8 @@ internal sealed class ArcEntity : AreaRef
 		}
 		if (ResolveItem(markers.LastOrDefault()) != null)
 		{
-			GetContext().AddStopPoint("Au+`w-{Dd(|l59FY(qbu0C");
-			GetContext().SwapSavedIndex();
+			atfd().AddStopPoint("Au+`w-{Dd(|l59FY(qbu0C");
+			atfd().SwapSavedIndex();
 		}
 	}
 
@@ -833,8 +833,8 @@ internal sealed class ArcEntity : AreaRef
 		// An empty selection adds no undo stop point.
 		if (markers.Count > 0)
 		{
-			GetContext().AddStopPoint("Au+`w-{Dd(|l59FY'\\46");
-			GetContext().SwapSavedIndex();
+			atfd().AddStopPoint("Au+`w-{Dd(|l59FY'\\46");
+			atfd().SwapSavedIndex();
 		}
 	}
 
@@ -845,7 +845,7 @@ internal sealed class ArcEntity : AreaRef
 	/// </summary>
 	internal void ReorderItems(IEnumerable<BoundaryMarker> markers)
 	{
-		int savedIndex = GetContext().GetCurrentIndex();
+		int savedIndex = atfd().GetCurrentIndex();
 		try
 		{
 			bool failed = false;
@@ -857,7 +857,7 @@ internal sealed class ArcEntity : AreaRef
 			}
 			if (failed)
 			{
-				GetContext().TruncateAndMoveTo(savedIndex);
+				atfd().TruncateAndMoveTo(savedIndex);
 				return;
 			}
 			int index = 0;
@@ -870,7 +870,7 @@ internal sealed class ArcEntity : AreaRef
 		}
 		catch
 		{
-			GetContext().TruncateAndMoveTo(savedIndex);
+			atfd().TruncateAndMoveTo(savedIndex);
 		}
 	}
 

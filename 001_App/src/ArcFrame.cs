@@ -80,26 +80,26 @@ internal sealed class ArcFrame : SceneObject
         FrameAnalysis analysis = PrilaFens.WinMain.MBuilding.GetAnalyses().Where(ContainsSource).FirstOrDefault();
         var states = analysis.GetNodeStates();
         return CreateCopy(ref OffsetCallSites.OffsetInvokeSite, 994648992, element, analysis,
-            states[startNode].PlanX + dx, states[startNode].PlanY + dy,
-            states[midNode].PlanX + dx, states[midNode].PlanY + dy,
-            states[endNode].PlanX + dx, states[endNode].PlanY + dy);
+            states[startNode].X + dx, states[startNode].Y + dy,
+            states[midNode].X + dx, states[midNode].Y + dy,
+            states[endNode].X + dx, states[endNode].Y + dy);
     }
 
     internal override SceneObject CalculateAt(Point2D center, double angle, BuildingElement element) {
         FrameAnalysis analysis = PrilaFens.WinMain.MBuilding.GetAnalyses().Where(ContainsSource).FirstOrDefault();
         var states = analysis.GetNodeStates();
-        Point2D start = AnnotationToolCommand.OffsetPoint(states[startNode].PlanX, states[startNode].PlanY, center, angle);
-        Point2D mid = AnnotationToolCommand.OffsetPoint(states[midNode].PlanX, states[midNode].PlanY, center, angle);
-        Point2D end = AnnotationToolCommand.OffsetPoint(states[endNode].PlanX, states[endNode].PlanY, center, angle);
+        Point2D start = AnnotationToolCommand.OffsetPoint(states[startNode].X, states[startNode].Y, center, angle);
+        Point2D mid = AnnotationToolCommand.OffsetPoint(states[midNode].X, states[midNode].Y, center, angle);
+        Point2D end = AnnotationToolCommand.OffsetPoint(states[endNode].X, states[endNode].Y, center, angle);
         return CreateCopy(ref RotateCallSites.RotateInvokeSite, 994649013, element, analysis, start.X, start.Y, mid.X, mid.Y, end.X, end.Y);
     }
 
     internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement element) {
         FrameAnalysis analysis = PrilaFens.WinMain.MBuilding.GetAnalyses().Where(ContainsSource).FirstOrDefault();
         var states = analysis.GetNodeStates();
-        Point2D start = new Point2D(states[startNode].PlanX, states[startNode].PlanY);
-        Point2D mid = new Point2D(states[midNode].PlanX, states[midNode].PlanY);
-        Point2D end = new Point2D(states[endNode].PlanX, states[endNode].PlanY);
+        Point2D start = new Point2D(states[startNode].X, states[startNode].Y);
+        Point2D mid = new Point2D(states[midNode].X, states[midNode].Y);
+        Point2D end = new Point2D(states[endNode].X, states[endNode].Y);
         // Each node is projected onto the segment independently.
         start = AnnotationToolCommand.ProjectOntoSegment(start, segment);
         mid = AnnotationToolCommand.ProjectOntoSegment(mid, segment);
@@ -117,7 +117,7 @@ internal sealed class ArcFrame : SceneObject
         var states = analysis.GetNodeStates();
         object result = site.Target(site, element, startX, startY, midX, midY, endX, endY,
             states[startNode].Level, states[midNode].Level, states[endNode].Level,
-            states[startNode].LevelIndex, states[midNode].LevelIndex, states[endNode].LevelIndex,
+            states[startNode].Level, states[midNode].Level, states[endNode].Level,
             (object)Arc.GetValue(NodeMerger.SourceProperty), false, Arc.chainedParts);
         ArcFrame copy = (dynamic)result;
         // The copy's values are merged only when the factory returned a different object from this
@@ -197,7 +197,7 @@ internal sealed class ArcFrame : SceneObject
     internal void AddArcSegments(FrameAnalysis analysis, bool useSolvedPositions) {
         double angleStep = analysis.ResolveCached(this, new CalcerKey[] { CPI });
         (FrameNode, Point3D)[] nodePoints = GetNodes().Cast<FrameNode>()
-            .Select(node => (node, new Point3D(analysis.GetNodeStates()[node].GetGlobalX(), analysis.GetNodeStates()[node].GetGlobalY(), analysis.GetNodeStates()[node].GetGlobalZ())))
+            .Select(node => (node, new Point3D(analysis.GetNodeStates()[node].X, analysis.GetNodeStates()[node].Y, analysis.GetNodeStates()[node].Z)))
             .ToArray();
         (FrameNode, Point3D)[] arcPoints;
         // Each node's point is replaced by its solved position, and it stays paired with its node.

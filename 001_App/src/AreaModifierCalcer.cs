@@ -15,16 +15,16 @@ internal AreaModifierCalcer(dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A
 {
     // Seeds all ten modifiers with 1 so a new step starts from unmodified stiffness, mass and
     // weight.
-    SetCalcerLiteral(DynamicResult24.asdy, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asdz, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asea, false, 1d);
-    SetCalcerLiteral(DynamicResult24.aseb, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asec, false, 1d);
-    SetCalcerLiteral(DynamicResult24.ased, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asee, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asef, false, 1d);
-    SetCalcerLiteral(DynamicResult24.aseg, false, 1d);
-    SetCalcerLiteral(DynamicResult24.aseh, false, 1d);
+    SetCalcerLiteral(DynamicResult24.HeightFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.WidthFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.DepthFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.MassFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.DampingFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.StiffnessFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.StrengthFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.DuctilityFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.UnitWeightFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.UnitLengthFactor, false, 1d);
 }
 /// <summary>
 /// Each CreateCalcer method returns the editable number row for one modifier, with a reset button;
@@ -32,43 +32,43 @@ internal AreaModifierCalcer(dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A
 /// </summary>
 internal DoublePropertyItem CreateCalcerOne() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.asdy, DynamicResult24.asdy, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.HeightFactor, DynamicResult24.HeightFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerTwo() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.asdz, DynamicResult24.asdz, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.WidthFactor, DynamicResult24.WidthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerThree() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.asea, DynamicResult24.asea, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.DepthFactor, DynamicResult24.DepthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerFour() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.aseb, DynamicResult24.aseb, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.MassFactor, DynamicResult24.MassFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerFive() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.asec, DynamicResult24.asec, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.DampingFactor, DynamicResult24.DampingFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerSix() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.ased, DynamicResult24.ased, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.StiffnessFactor, DynamicResult24.StiffnessFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerSeven() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.asee, DynamicResult24.asee, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.StrengthFactor, DynamicResult24.StrengthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerEight() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.asef, DynamicResult24.asef, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.DuctilityFactor, DynamicResult24.DuctilityFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerNine() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.aseg, DynamicResult24.aseg, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.UnitWeightFactor, DynamicResult24.UnitWeightFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerTen() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.aseh, DynamicResult24.aseh, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.UnitLengthFactor, DynamicResult24.UnitLengthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Reset, null, false, null);
 }
     /// <summary>
     /// Adds one editable row per modifier, in the same order the values are sent to the model.
@@ -100,26 +100,26 @@ internal override void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel sapModel, 
     }
     // Every modifier is set back to 1 here before being read, so the values sent to the model are
     // always 1 regardless of what the grid showed before the run.
-    SetCalcerLiteral(DynamicResult24.asdy, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asdz, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asea, false, 1d);
-    SetCalcerLiteral(DynamicResult24.aseb, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asec, false, 1d);
-    SetCalcerLiteral(DynamicResult24.ased, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asee, false, 1d);
-    SetCalcerLiteral(DynamicResult24.asef, false, 1d);
-    SetCalcerLiteral(DynamicResult24.aseg, false, 1d);
-    SetCalcerLiteral(DynamicResult24.aseh, false, 1d);
-    double f11 = this.atkl(DynamicResult24.asdy);
-    double f22 = this.atkl(DynamicResult24.asdz);
-    double f12 = this.atkl(DynamicResult24.asea);
-    double m11 = this.atkl(DynamicResult24.aseb);
-    double m22 = this.atkl(DynamicResult24.asec);
-    double m12 = this.atkl(DynamicResult24.ased);
-    double v13 = this.atkl(DynamicResult24.asee);
-    double v23 = this.atkl(DynamicResult24.asef);
-    double mass = this.atkl(DynamicResult24.aseg);
-    double weight = this.atkl(DynamicResult24.aseh);
+    SetCalcerLiteral(DynamicResult24.HeightFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.WidthFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.DepthFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.MassFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.DampingFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.StiffnessFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.StrengthFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.DuctilityFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.UnitWeightFactor, false, 1d);
+    SetCalcerLiteral(DynamicResult24.UnitLengthFactor, false, 1d);
+    double f11 = this.atkl(DynamicResult24.HeightFactor);
+    double f22 = this.atkl(DynamicResult24.WidthFactor);
+    double f12 = this.atkl(DynamicResult24.DepthFactor);
+    double m11 = this.atkl(DynamicResult24.MassFactor);
+    double m22 = this.atkl(DynamicResult24.DampingFactor);
+    double m12 = this.atkl(DynamicResult24.StiffnessFactor);
+    double v13 = this.atkl(DynamicResult24.StrengthFactor);
+    double v23 = this.atkl(DynamicResult24.DuctilityFactor);
+    double mass = this.atkl(DynamicResult24.UnitWeightFactor);
+    double weight = this.atkl(DynamicResult24.UnitLengthFactor);
     // The order matters: SetModifiers reads the array by position as f11, f22, f12, m11, m22, m12,
     // v13, v23, mass, weight, so reordering these values would write membrane, bending, shear,
     // mass and weight factors into the wrong slots.

@@ -514,15 +514,15 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                                         Contour contour = new Contour(calcModel.ContourSections, calcModel, area.Text, thickness, solidConcrete);
                                         if (slabType == eSlabType.Stiff)
                                         {
-                                            contour.SetCalcerLiteral(Contour.PatternKey, false, new PatternSpec(PatternKind.Stiff));
+                                            contour.SetCalcerLiteral(Contour.Kind, false, new PatternSpec(PatternKind.Stiff));
                                         }
                                         if (slabType == eSlabType.Drop)
                                         {
-                                            contour.SetCalcerLiteral(Contour.PatternKey, false, new PatternSpec(PatternKind.Drop));
+                                            contour.SetCalcerLiteral(Contour.Kind, false, new PatternSpec(PatternKind.Drop));
                                         }
                                         if (slabType == eSlabType.Footing)
                                         {
-                                            contour.SetCalcerLiteral(Contour.PatternKey, false, new PatternSpec(PatternKind.Footing));
+                                            contour.SetCalcerLiteral(Contour.Kind, false, new PatternSpec(PatternKind.Footing));
                                         }
                                     }
                                 }

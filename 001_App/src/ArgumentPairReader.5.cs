@@ -117,7 +117,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						// or empty first field means no table data for this column.
 						if (tableRow.Item1 != null && tableRow.Item1 != string.Empty)
 						{
-							column.SetCalcerLiteral(LoadCaseElement.KindKey, false, new CalcerState(AttributeCode.Standard));
+							column.SetCalcerLiteral(LoadCaseElement.StateProperty, false, new CalcerState(AttributeCode.Standard));
 							new ElementSchema(column.ValueHolder, calcModel, tableRow.Item3,
 								tableRow.Item4.Any(DelegateCache.IsTextA ?? (DelegateCache.IsTextA = new Func<string, bool>(DelegateCache.Instance.MatchesUpperToken1))),
 								tableRow.Item4.Any(DelegateCache.IsTextB ?? (DelegateCache.IsTextB = new Func<string, bool>(DelegateCache.Instance.MatchesUpperToken2))),
@@ -131,7 +131,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						// table data and a link, the linked kind wins.
 						if (filter.spec.Item4 != string.Empty)
 						{
-							column.SetCalcerLiteral(LoadCaseElement.KindKey, false, new CalcerState(AttributeCode.Linked));
+							column.SetCalcerLiteral(LoadCaseElement.StateProperty, false, new CalcerState(AttributeCode.Linked));
 							new NodeLoadRecord(column.ValueHolder, calcModel, calcModel.Columns.Where(filter.MatchesExactSpecName).FirstOrDefault(), (filter.spec.Item6.ToLower() == StringDecoder.GetString(994823860)) ? RowKind2.Primary : RowKind2.Secondary, filter.spec.Item5, Array.Empty<ICalcerHost>());
 						}
 					}

@@ -37,7 +37,7 @@ using System.Windows;
       >
      arc.ProvidedArea)
      {
-      Rebar bar = (dynamic)arc.GetValue(ArcEntity.DiameterKey);
+      Rebar bar = (dynamic)arc.GetValue(ArcEntity.MaterialKey);
       double spacing = (dynamic)arc.GetValue(ArcEntity.SpacingKey);
       // Provided area per unit length for two bar layers: 2·π·d²/4 / spacing. Example: d = 10 and
       // spacing = 200 give 2·78.54/200 ≈ 0.785. A spacing of zero yields infinity, and the ratio

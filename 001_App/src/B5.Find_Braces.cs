@@ -29,8 +29,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 foreach (BaseNode element in composite.LeadingTerms.Nodes.Where(IsSolidBody))
                 {
                     LoadCaseElement loadCase = element.GetValue(Accessor.ElementKey);
-                    CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.HandleKey);
-                    CalcerState state = loadCase.GetValue(LoadCaseElement.StateKey);
+                    CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.ActionKindProperty);
+                    CalcerState state = loadCase.GetValue(LoadCaseElement.StateProperty);
                     if (handle.Kind == HandleKind.Linked || handle.Kind == HandleKind.Grouped)
                     {
                         if (state != null && (state.Code == AttributeCode.Primary || state.Code == AttributeCode.Secondary))

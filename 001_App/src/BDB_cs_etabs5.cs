@@ -117,7 +117,7 @@ internal abstract class CommandBase : CalcerBase {
     internal void ReloadRecords() {
         this.records.ValidateItems();
     }
-    protected override void ApplyValues(System.Collections.Generic.Dictionary<object, Dialogs.IDependencyNode> values) {
+    protected override void ApplyValues(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> values) {
         base.ApplyValues(values);
     }
     /// <summary>

@@ -40,7 +40,7 @@ internal sealed class BandPlot : CalcerBase {
 		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	internal DoublePropertyItem CreateGroupRow() {
-		return DoublePropertyItem.CreateNumeric(GroupKey, GroupKey, this, true, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(GroupKey, GroupKey, this, true, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	/// <summary>
 	/// Returns the nodes for every Modeling item, then every Behavior item, all built for host b.

@@ -134,7 +134,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                   StoryInfo current = enumerator.Current;
                   List<LinearPath> list = new List<LinearPath>();
                   foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd item in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
-                    item.__nfb709f0d3c6dbcdb61e0c1a9(PrilaFens.WinMain.MBuilding.ulo(current), out var lstLine, out var _);
+                    item.GetSegments(PrilaFens.WinMain.MBuilding.ulo(current), out var lstLine, out var _);
                     list.AddRange(lstLine.Select((ContourPath path) => path.BuildLinearPath(current, 0.0)));
                   }
                   List<(Point3D P0, Point3D P1)> list2 = new List<(Point3D P0, Point3D P1)>();
@@ -180,7 +180,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
             else if (story != null) {
               List<LinearPath> list5 = new List<LinearPath>();
               foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd item5 in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
-                item5.__nfb709f0d3c6dbcdb61e0c1a9(PrilaFens.WinMain.MBuilding.ulo(story), out var lstLine2, out var _);
+                item5.GetSegments(PrilaFens.WinMain.MBuilding.ulo(story), out var lstLine2, out var _);
                 list5.AddRange(lstLine2.Select((ContourPath path) => path.BuildLinearPath(story, 0.0)));
               }
               List<(Point3D P0, Point3D P1)> list6 = new List<(Point3D P0, Point3D P1)>();
@@ -379,7 +379,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
           // Each entity is cloned before the block transform is applied, so the block's own
           // entities are left untouched.
           Entity entity2 = (Entity)entity.Clone();
-          entity2.TransformBy(block.source.akew());
+          entity2.TransformBy(block.source.BuildTransform());
           if (entity2 is Line line) {
             drawingLines.Add(line);
             layerNames.Add(((Entity)line).LayerName);

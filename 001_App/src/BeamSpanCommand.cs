@@ -130,7 +130,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
     {
         // Only Dimension values from the tool command are offered, and those with the curved HVAC
         // duct type code are excluded.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.Group, NamedItem3.Group, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(this.GetToolCommand().BuildCalcList(), value => (value is Dimension) && (value.GetCalcerTypeCode() != CalcerTypeCodeValue.HvacDuctCurved)), ColumnMode.Auto, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.On, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.Group, NamedItem3.Group, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(this.GetToolCommand().BuildCalcList(), value => (value is Dimension) && (value.GetPrimaryItem() != CalcerTypeCodeValue.HvacDuctCurved)), ColumnMode.Auto, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.On, null, false, null);
     }
 
     internal DoublePropertyItem CreateYSeries()

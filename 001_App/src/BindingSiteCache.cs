@@ -166,7 +166,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         }
         base.UpdateState(options);
     }
-    protected override void CollectDependencies(Dictionary<object, Dialogs.CalcerEntry> entries)
+    protected override void CollectDependencies(Dictionary<object, Dialogs.DUPI> entries)
     {
         base.CollectDependencies(entries);
         AddCalcer(BuildValueCell());

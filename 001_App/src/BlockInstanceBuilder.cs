@@ -115,7 +115,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 			};
 		// When this check fails, empty entity and label sets are returned under key 0.
 		if (!viewState.GetMasterSelectObject()
-		              .aonn(viewState, eoe[0], PrilaFens.WinMain.MBuilding, eof)
+		              .CollectAppearance(viewState, eoe[0], PrilaFens.WinMain.MBuilding, eof)
 		              .Item1)
 		{
 			return eom(environmentVisibleEntities, dictionary2);
@@ -142,12 +142,12 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		// the block is used, because its entities refer to them by name.
 		eog
 			.TextStyles
-			.AddRange(source.aker()
+			.AddRange(source.GetTextStyles()
 			                .Where(style => !eog
 			                                 .TextStyles.Select(e =>
 				                                 e.Name.ToLower())
 			                                 .Contains(style.Name.ToLower())));
-		eog.LineTypes.AddRange(source.aket()
+		eog.LineTypes.AddRange(source.GetLinePatterns()
 		                             .Where(pattern => !eog
 		                                                .LineTypes.Select(l =>
 			                                                l.Name.ToLower())
@@ -155,7 +155,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		                                                                 .ToLower())));
 		eog
 			.Layers
-			.AddRange(source.akep()
+			.AddRange(source.GetLayers()
 			                .Where(layer =>
 				                !eog
 				                 .Layers.Select(l => l.Name.ToLower())

@@ -15,6 +15,8 @@ internal sealed class BoundaryOwner : IEquatable<BoundaryOwner>
 
     internal ElementKind Value => Kind;
 
+    internal ElementKind Item => Kind;
+
     internal ElementKind ElementKind => Kind;
 
     internal ElementKind dje_z7CNQDRRAJNTYA72_ejd => Kind;

@@ -121,3 +121,30 @@ global using BarItem = LongVerticalRebars;
 // The section of a frame element as the design steps read it: the model's section (NamedItem3);
 // WinMain's matchers take KeyValuePair<NamedItem3, ColumnSection> pairs under this name.
 global using SectionProperty = NamedItem3;
+
+// The foundation sections a mat is made with (the model's foundation section list; a mat's
+// hatch resolves its section as a Contour).
+global using FoundationSection = Contour;
+
+// A block of the calculation sheet built from an imported component: TermEquation (its reference
+// form (blocks, command, name, mode, parent) and its linear and scalar forms; LeadingTerms,
+// TrailingTerms read on it).
+global using TermSection = TermEquation;
+
+// A bar of a column section's bar pattern (its diameter agiw(), its grade agin), as the section
+// interaction window reads it.
+global using SectionPoint = Rebar;
+
+// The history a point element is made with (PointSceneObject hands it on as SceneObject's).
+global using ObjectGroup = CalcerContext;
+
+// The history a hatched region is made with (HatchEntity hands it on as SceneObject's).
+global using EditContext = CalcerContext;
+
+// Where along a member a connection result belongs (bottom, middle, top): the record of the result
+// lists RegionBuilder2 keeps (its Absent partial types them with PlacementInfo).
+global using SectionRecord = PlacementInfo;
+global using SectionsDirection = PlacementInfo;
+
+// The model's save slot where AnnotationToolCommand.GetIndexMap() hands it out.
+global using IndexMap = SaveSlot;

@@ -9,7 +9,7 @@ using Dialogs;
 /// created; the elements take GetOwnedElements() as their owner, so they are found through Items.
 /// </summary>
 [Serializable]
-internal sealed class BuildingElement : CalcerBase
+internal sealed partial class BuildingElement : CalcerBase
 {
     internal static readonly CalcerKey RoleKey = CalcerKey.Framework(typeof(BuildingElement), "Role", typeof(LevelRole));
     internal static readonly CalcerKey StoryKey = CalcerKey.Framework(typeof(BuildingElement), "Story", typeof(StoryInfo));

@@ -250,7 +250,7 @@ internal sealed class BuildingSummarySection : RenderOptions
                     {
                         continue;
                     }
-                    CalcItemHandle handle = PrilaFens.WinMain.MBuilding.GetValue(element, new CalcerKey[] { LoadCaseElement.HandleKey });
+                    CalcItemHandle handle = PrilaFens.WinMain.MBuilding.GetValue(element, new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     double value = PrilaFens.WinMain.MBuilding.GetValue(element, new CalcerKey[] { LoadCaseElement.ValueKey });
                     // Scratch builder for one row. Its blocks become the last cell, and the child
                     // items it resolves go into the shared set.

@@ -164,7 +164,13 @@ internal class CalcerBase : CalcerKeys2
     }
 
     /// <summary>Gives the target this object's own value of the key, as one change of the history.</summary>
-    internal void CopyLiteral(CalcerKeys2 target, CalcerKey key, int changeName)
+    internal void CopyLiteral(CalcerKeys2 target, CalcerKey key, int changeName = 0)
+    {
+        CopyValue(this, target, key);
+    }
+
+    /// <summary>The same copy with the key first (the order some files give it).</summary>
+    internal void CopyLiteral(CalcerKey key, CalcerKeys2 target)
     {
         CopyValue(this, target, key);
     }
@@ -254,8 +260,6 @@ internal class CalcerBase : CalcerKeys2
     internal virtual void RegisterState(BuildOptions options) { }
     internal virtual void ContributeBlocks(BuildOptions options) { }
     internal virtual void Apply(BuildOptions options) { }
-    internal virtual void Visit(BuildOptions options) { }
-    internal virtual void Leave(BuildOptions options) { }
     internal virtual void OnCreate(BuildOptions options) { }
     internal virtual void WriteAttributes(BuildOptions options) { }
     internal virtual void UpdateValues(BuildOptions options) { }

@@ -588,6 +588,37 @@ internal class CalcerContext
 
     internal void aubq(int start) => Collapse(start);
 
+    // The same operations under the names the model's windows give them (agbb(), aqmz(),
+    // GetSections(), GetModelOption(), GetUndoStack()): the index to compare with, going back to
+    // it, merging the actions after it into one and naming that one.
+    internal int ariy() => revision;
+    internal int agsg() => index;
+    internal int arix() => index;
+    internal int GetLastSectionId() => index;
+    internal int GetCountCase() => index;
+    internal void agsd() => Commit();
+    internal void agsd(int start) => Commit();
+    internal void arit() => Commit();
+    internal void arit(int start) => Commit();
+    internal void Release(int start) => Commit();
+    internal void SetLastSectionId(int start) => Commit();
+    internal void agsk(string name) => AddStopPoint(name);
+    internal void arjd(string name) => AddStopPoint(name);
+    internal void AddMessage(string name) => AddStopPoint(name);
+    internal void RecordStep(string name) => AddStopPoint(name);
+    internal void agsw(int start) => TruncateAndMoveTo(start);
+    internal void arjp(int start) => TruncateAndMoveTo(start);
+    internal void Delete(int start) => TruncateAndMoveTo(start);
+    internal void agsm(int start) => Collapse(start);
+    internal void arjf(int start) => Collapse(start);
+    internal void CollapseFrom(int start) => Collapse(start);
+    internal Snapshot agsn() => TakeSnapshot();
+    internal Snapshot arjg() => TakeSnapshot();
+    internal Snapshot GetCurrentCaseBuild() => TakeSnapshot();
+    internal void agso(Snapshot snapshot) => RestoreSnapshot(snapshot);
+    internal void arjh(Snapshot snapshot) => RestoreSnapshot(snapshot);
+    internal void SetCurrentCaseBuild(Snapshot snapshot) => RestoreSnapshot(snapshot);
+
     /// <summary>Suspends and resumes recording around a save (the file written must not count as a change).</summary>
     internal void auav() => recordingSuspended++;
     internal void auaw() => recordingSuspended = Math.Max(0, recordingSuspended - 1);

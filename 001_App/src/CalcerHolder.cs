@@ -69,6 +69,19 @@ internal class CalcerHolder<T> : CalcerNode
     internal bool StoreValue(T newValue) => SetValue(newValue);
     internal bool Set(T newValue) => SetValue(newValue);
 
+    /// <summary>Puts the value the holder starts with (no step of the history).</summary>
+    internal void Initialize(T initial)
+    {
+        value = initial;
+    }
+
+    // The same set and get under the names the model command gives them (one material or
+    // setting kept per holder: Add puts it, Build and CreateDefault hand it out).
+    internal bool Add(T newValue) => SetValue(newValue);
+    internal bool SetLocationCode(T newValue) => SetValue(newValue);
+    internal T Build() => GetValue();
+    internal T CreateDefault() => GetValue();
+
     private void Put(T newValue)
     {
         if (tracksValue && value is CalcerNode oldNode)

@@ -90,6 +90,12 @@ internal class CalcerKey
         return descriptor;
     }
 
+    /// <summary>The resource key of the key's descriptor (its level and id).</summary>
+    internal ResourceKey GetResourceKey()
+    {
+        return GetDescriptor()?.GetOwner();
+    }
+
     internal string GetDisplayName()
     {
         return descriptor?.Title ?? string.Empty;

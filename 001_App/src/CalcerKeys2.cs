@@ -15,7 +15,7 @@ using Dialogs;
 /// helpers filling it.
 /// </summary>
 [Serializable]
-internal class CalcerKeys2 : CalcerNode, ICalcerHost
+internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
 {
     internal static readonly CalcerKey ItemCountKey = Key("ItemCount", typeof(string));
     internal static readonly CalcerKey Label2 = Key("Label", typeof(string));
@@ -123,6 +123,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
         SetSource(key, record, new ConstantValueSource(value));
     }
 
+    internal void xAnfB4frtUTJDh(CalcerKey key, bool record, object value) => SetCalcerLiteral(key, record, value);
+
     /// <summary>
     /// Makes the key read its value through a path of keys: the first key's value on this host is
     /// the host the second key is read on, and so on.
@@ -177,6 +179,11 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
     {
         source.TryFindOwn(key, out IValueSource value);
         target.SetSource(key, true, value);
+    }
+
+    internal void CopyValue(CalcerKey key, CalcerKeys2 target)
+    {
+        CopyValueTo(key, target);
     }
 
     /// <summary>Gives the target this host's own value of the key (a literal or a calculation; none where this has none).</summary>
@@ -372,6 +379,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
         return false;
     }
 
+    internal bool atkk(CalcerKey key, out object value) => TryGetValue2(key, out value);
+
     internal object GetValue(CalcerKey key)
     {
         TryGetValue2(key, out object value);
@@ -473,6 +482,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
     internal static Dictionary<object, WeakReference> CaseTexts => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> CalcerMap => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> ColumnLookup => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> EditorMap => CaseTextSource;
 
@@ -771,6 +782,15 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost
     protected virtual void AddCalcItems(Dictionary<object, DUPI> items) { }
     protected virtual void RegisterElements(Dictionary<object, DUPI> items) { }
     #endregion
+
+    /// <summary>Called when a build pass reaches the object.</summary>
+    internal virtual void Visit(BuildOptions options) { }
+
+    /// <summary>Called when a build pass is done with the object.</summary>
+    internal virtual void Leave(BuildOptions options) { }
+
+    void INodeVisitor.Visit(BuildOptions options) => Visit(options);
+    void INodeVisitor.Leave(BuildOptions options) => Leave(options);
 
     #region ICalcerHost
 

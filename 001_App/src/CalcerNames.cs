@@ -45,6 +45,9 @@ global using CalcerColumn = CalcerKey;
 global using Conversion = CalcerKey;
 global using SourceToken = CalcerKey;
 global using ParserScope = CalcerKey;
+global using LiteralValue = CalcerKey;
+global using ResolveStep = CalcerKey;
+global using CalcerArg = CalcerKey;
 
 // Calculations of one key's value (ValueSourceBase): built with (owner, key, recalc, name), override TryEvaluate.
 global using dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd = ValueSourceBase;
@@ -167,6 +170,7 @@ global using TrackedNode = CalcerNode;
 global using CalcContext = CalcerNode;
 global using ParseContext = CalcerNode;
 global using ParserToken = CalcerNode;
+global using ModelSource = CalcerNode;
 
 // Named calculated objects (CalcerBase) under the names some files give their base.
 global using CalcerElement = CalcerBase;
@@ -184,6 +188,10 @@ global using UndoHistory = CalcerContext;
 global using EditingManager = CalcerContext;
 global using CalcerSettings = CalcerContext;
 
+// A state of the history to come back to (CalcerContext.TakeSnapshot) under the names some windows give it.
+global using SavedPosition = Snapshot;
+global using StateSnapshot = Snapshot;
+
 // Resource keys (level and id) under another name.
 global using ItemKey = ResourceKey;
 
@@ -193,8 +201,19 @@ global using CalcerTerm = Assignment;
 // Load cases and combinations of the model command (BuildMenu lists them) are Assignments too.
 global using dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd = Assignment;
 
-// The grid-system view model is the base of DimensionLayout (LayoutBase).
-global using AxisSystemViewModel = LayoutBase;
+// The path source that reads through a stored host (Auto_ETABS_v15) and its owner and key names.
+global using WrappedValueResolver = Auto_ETABS_v15.WrappedValueResolver;
+global using ValueContainer = CalcerNode;
+global using ValueToken = CalcerKey;
+
+// The source kind of a tagged profile (ITagged, ConstraintKind), which ProfileSourceType wraps.
+global using dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd = ProfileSourceKind;
+
+// The range kind an edge span keeps (ChartSeriesCalcer reads it from a key and hands it to EdgeSpan).
+global using BoxedValue = Tuple1;
+
+// A dependent of a DependencySource, asked whether it accepts the source's change.
+global using DependencyLink = Dialogs.DDDAFRD;
 
 // The property item type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the
 // names those overrides give it.
@@ -215,3 +234,8 @@ global using ItemRegistration = Dialogs.DUPI;
 global using PropertyInfoEntry = Dialogs.DUPI;
 global using PropertyState = Dialogs.DUPI;
 global using StoredValue = Dialogs.DUPI;
+global using IOutputItem = Dialogs.DUPI;
+global using CalcerEntry = Dialogs.DUPI;
+global using ICalcerEntry = Dialogs.DUPI;
+global using ICalcerItem = Dialogs.DUPI;
+global using ICalcerProperty = Dialogs.DUPI;

@@ -75,6 +75,9 @@ internal class CalcerNode
         return owner;
     }
 
+    /// <summary>The owner node (the collection or object the node was made under).</summary>
+    internal CalcerNode ParentNode => owner;
+
     /// <summary>Notes that the node given depends on this one (it is told when this one changes).</summary>
     internal void AddDependency(CalcerNode dependent)
     {

@@ -24,6 +24,24 @@ internal sealed class CalcerState : IEquatable<CalcerState>
         return Enum.GetValues(typeof(AttributeCode)).Cast<AttributeCode>().Select(v => new CalcerState(v)).ToArray();
     }
 
+    /// <summary>The states a period kind offers: no modifier, or the two ways to modify the period.</summary>
+    internal static IEnumerable<CalcerState> GetPeriodStates()
+    {
+        return new[] { new CalcerState(AttributeCode.NoModifier), new CalcerState(AttributeCode.ModifyDK1), new CalcerState(AttributeCode.ModifyK2) };
+    }
+
+    /// <summary>The states a kind with a hand-entered modifier offers: none, or manual.</summary>
+    internal static IEnumerable<CalcerState> GetManualStates()
+    {
+        return new[] { new CalcerState(AttributeCode.NoModifier), new CalcerState(AttributeCode.Manual) };
+    }
+
+    /// <summary>The states a kind without modifier offers: none to choose.</summary>
+    internal static IEnumerable<CalcerState> GetEmptyStates()
+    {
+        return Array.Empty<CalcerState>();
+    }
+
     public bool Equals(CalcerState other)
     {
         return other != null && EqualityComparer<AttributeCode>.Default.Equals(Code, other.Code);

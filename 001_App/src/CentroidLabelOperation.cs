@@ -80,7 +80,7 @@ internal sealed class CentroidLabelOperation : EntityBase2
 
 
         (bool found, Color color, string[] label_Text) t_Item = mainWin.GetMasterSelectObject()
-            .GetMember(
+            .CollectAppearance(
             mainWin,
             Args[0],
             WinMain.MBuilding,

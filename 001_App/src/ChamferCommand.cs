@@ -141,7 +141,7 @@ internal sealed class ChamferCommand : ToolBase
                         {
                             // An unselected corner is copied as is, adding one point to the
                             // outline.
-                            four.Add(new Point3D(model.GetNodeStates()[vertex].euh, model.GetNodeStates()[vertex].eui));
+                            four.Add(new Point3D(model.GetNodeStates()[vertex].X, model.GetNodeStates()[vertex].Y));
                         }
 
                         else
@@ -154,7 +154,7 @@ internal sealed class ChamferCommand : ToolBase
                                 // The tangent points from this vertex toward the previous one;
                                 // moving P0 along it by the first distance gives the first cut
                                 // point.
-                                var seg = new Segment2D(model.GetNodeStates()[vertex].euh, model.GetNodeStates()[vertex].eui, model.GetNodeStates()[pointIndices[i - 1]].euh, model.GetNodeStates()[pointIndices[i - 1]].eui);
+                                var seg = new Segment2D(model.GetNodeStates()[vertex].X, model.GetNodeStates()[vertex].Y, model.GetNodeStates()[pointIndices[i - 1]].X, model.GetNodeStates()[pointIndices[i - 1]].Y);
 
                                 var stan = seg.Tan();
                                 stan.Normalize();
@@ -165,7 +165,7 @@ internal sealed class ChamferCommand : ToolBase
                             }
                             else
                             {
-                                var seg = new Segment2D(model.GetNodeStates()[vertex].euh, model.GetNodeStates()[vertex].eui, model.GetNodeStates()[pointIndices[i + count - 1]].euh, model.GetNodeStates()[pointIndices[i + count - 1]].eui);
+                                var seg = new Segment2D(model.GetNodeStates()[vertex].X, model.GetNodeStates()[vertex].Y, model.GetNodeStates()[pointIndices[i + count - 1]].X, model.GetNodeStates()[pointIndices[i + count - 1]].Y);
 
                                 var stan = seg.Tan();
                                 stan.Normalize();
@@ -180,7 +180,7 @@ internal sealed class ChamferCommand : ToolBase
                             // second cut point at the second distance along the next edge.
                             if (i < count - 1)
                             {
-                                var seg = new Segment2D(model.GetNodeStates()[vertex].euh, model.GetNodeStates()[vertex].eui, model.GetNodeStates()[pointIndices[ i + 1]].euh, model.GetNodeStates()[pointIndices[ i + 1]].eui);
+                                var seg = new Segment2D(model.GetNodeStates()[vertex].X, model.GetNodeStates()[vertex].Y, model.GetNodeStates()[pointIndices[ i + 1]].X, model.GetNodeStates()[pointIndices[ i + 1]].Y);
 
                                 var stan = seg.Tan();
                                 stan.Normalize();
@@ -191,7 +191,7 @@ internal sealed class ChamferCommand : ToolBase
                             }
                             else
                             {
-                                var seg = new Segment2D(model.GetNodeStates()[vertex].euh, model.GetNodeStates()[vertex].eui, model.GetNodeStates()[pointIndices[ 0]].euh, model.GetNodeStates()[pointIndices[ 0]].eui);
+                                var seg = new Segment2D(model.GetNodeStates()[vertex].X, model.GetNodeStates()[vertex].Y, model.GetNodeStates()[pointIndices[ 0]].X, model.GetNodeStates()[pointIndices[ 0]].Y);
 
                                 var stan = seg.Tan();
                                 stan.Normalize();

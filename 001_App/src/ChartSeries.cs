@@ -9,7 +9,7 @@ using Microsoft.CSharp.RuntimeBinder;
 /// the one it is called on.
 /// </summary>
 [System.Serializable()]
-internal sealed class ChartSeries : CalcerInterop.ISeriesParameters {
+internal sealed class ChartSeries : CalcerInterop.BDSRRIS {
     
     private readonly SeriesSource source;
     

@@ -85,7 +85,7 @@ internal sealed class ColoredRegionItem : EntityBase2
 		textResults[0] = textsAll;
 
 		// When the selection check fails, the empty lists go back unchanged and nothing is drawn.
-		if (!viewState.GetMasterSelectObject().aonn(viewState, eoe[0], WinMain.MBuilding, eof).Item1)
+		if (!viewState.GetMasterSelectObject().CollectAppearance(viewState, eoe[0], WinMain.MBuilding, eof).Item1)
 			return eom(results, textResults);
 
 		// With no existing entities, one rectangle mesh is built; otherwise the existing entities

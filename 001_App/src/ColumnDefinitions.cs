@@ -46,10 +46,10 @@ internal sealed class ColumnDefinitions : CalcerGroup {
         } else {
             // The primary calculator goes first and gets an empty host list, because the next
             // calculator names it as its host.
-            primaryCalculator = new ScoreCalculator(this, GetScope(), StringDecoder.GetString(994692371), this, true, System.Array.Empty<Dialogs.ICalcerHost>());
+            primaryCalculator = new ScoreCalculator(this, GetCommand(), StringDecoder.GetString(994692371), this, true, System.Array.Empty<Dialogs.ICalcerHost>());
             // This one is attached to ParentNode rather than this table and depends on
             // primaryCalculator. It must stay after the line above, where that field is assigned.
-            new ScoreCalculator(ParentNode, GetScope(), StringDecoder.GetString(994692388), this, false, new Dialogs.ICalcerHost[]{primaryCalculator});
+            new ScoreCalculator(ParentNode, GetCommand(), StringDecoder.GetString(994692388), this, false, new Dialogs.ICalcerHost[]{primaryCalculator});
         }
     }
     /// <summary>
@@ -119,7 +119,7 @@ internal sealed class ColumnDefinitions : CalcerGroup {
     protected override void OnInitialized(System.Collections.IEnumerable items) {
         // This third calculator is named from ParentNode with index 1 and hosted by
         // primaryCalculator, which is null when the table was built with defaults.
-        new ScoreCalculator(ParentNode, GetScope(), AnnotationToolCommand.BuildName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new Dialogs.ICalcerHost[]{primaryCalculator});
+        new ScoreCalculator(ParentNode, GetCommand(), AnnotationToolCommand.BuildName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new Dialogs.ICalcerHost[]{primaryCalculator});
         // The title is set before Refresh so that the refresh picks up the new title.
         GetContext().SetTitle(StringDecoder.GetString(994694141));
         GetContext().Refresh();

@@ -10,7 +10,7 @@ internal sealed partial class ColumnGroupingItem : CalcItemBase
     ColumnGroupingItem.NameMatchFilter filter = new ColumnGroupingItem.NameMatchFilter();
     filter.ExpectedName = name;
     // True when any section entry matches name under the filter's rule.
-    return winMainThis.EtabsData.Sectors.Any<(string, string, double, double, double, double, double, (double, double))>(new Func<(string, string, double, double, double, double, double, (double, double)), bool>(filter.MatchesExpectedName));
+    return winMainThis.EtabsData.Sectors.Any<(string, string, double, double, double, double, double, double, double)>(new Func<(string, string, double, double, double, double, double, double, double), bool>(filter.MatchesExpectedName));
   }
 
   private bool IsDisabled() => false;

@@ -118,13 +118,13 @@ internal static class ColumnTemplateBuilder
                 if (actionColumn != null)
                 {
                     cellFactory = new FrameworkElementFactory(typeof(ActionInvokeButton));
-                    cellFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(actionColumn.GetDisplayPath()));
+                    cellFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(actionColumn.GetLabel()));
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !actionColumn.IsReadOnly);
-                    cellFactory.SetValue(ContentControl.ContentProperty, actionColumn.GetHeaderText());
+                    cellFactory.SetValue(ContentControl.ContentProperty, actionColumn.GetTitle());
                     editFactory = new FrameworkElementFactory(typeof(ActionInvokeButton));
-                    editFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(actionColumn.GetEditPath()));
+                    editFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(actionColumn.GetDescription2()));
                     editFactory.SetValue(UIElement.IsEnabledProperty, !actionColumn.IsReadOnly);
-                    editFactory.SetValue(ContentControl.ContentProperty, actionColumn.GetHeaderText());
+                    editFactory.SetValue(ContentControl.ContentProperty, actionColumn.GetTitle());
                 }
                 return actionButton;
             }
@@ -247,7 +247,7 @@ internal static class ColumnTemplateBuilder
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(Xceed.Wpf.Toolkit.CheckComboBox));
                     editFactory.SetBinding(ItemsControl.ItemsSourceProperty, itemsBinding);
-                    editFactory.SetBinding(Xceed.Wpf.Toolkit.Primitives.Selector.SelectedItemsOverrideProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                    editFactory.SetBinding(Xceed.Wpf.Toolkit.Primitives.Selector.SelectedItemsOverrideProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory.SetValue(Control.VerticalContentAlignmentProperty, VerticalAlignment.Stretch);
                 }
@@ -461,9 +461,9 @@ internal static class ColumnTemplateBuilder
                 {
                     // In a table the number is shown as plain text through the display path and is
                     // only edited with NumericInput. Edits commit on LostFocus.
-                    cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+                    cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(NumericInput));
-                    editFactory.SetBinding(NumericInput.DoubleForUIProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                    editFactory.SetBinding(NumericInput.DoubleForUIProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                 }
                 return numericInput;
@@ -476,9 +476,9 @@ internal static class ColumnTemplateBuilder
                 propertiesControl.IsEnabled = !value.IsReadOnly;
                 if (column != null)
                 {
-                    cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+                    cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(PrilaFens.UI.UC_Properties));
-                    editFactory.SetBinding(FrameworkElement.DataContextProperty, new Binding(column.GetEditPath()));
+                    editFactory.SetBinding(FrameworkElement.DataContextProperty, new Binding(column.GetDescription2()));
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                 }
                 return propertiesControl;
@@ -495,11 +495,11 @@ internal static class ColumnTemplateBuilder
                 if (column != null)
                 {
                     cellFactory = new FrameworkElementFactory(typeof(ActionInvokeButton));
-                    cellFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(column.GetDisplayPath()));
+                    cellFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(column.GetLabel()));
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !column.IsReadOnly);
                     cellFactory.SetValue(ContentControl.ContentProperty, value.GetHeader());
                     editFactory = new FrameworkElementFactory(typeof(ActionInvokeButton));
-                    editFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(column.GetEditPath()));
+                    editFactory.SetBinding(ActionInvokeButton.ActionProperty, new Binding(column.GetDescription2()));
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory.SetValue(ContentControl.ContentProperty, value.GetHeader());
                 }
@@ -515,11 +515,11 @@ internal static class ColumnTemplateBuilder
                 if (column != null)
                 {
                     cellFactory = new FrameworkElementFactory(typeof(ActionButton));
-                    cellFactory.SetBinding(ActionButton.ActionProperty, new Binding(column.GetDisplayPath()));
+                    cellFactory.SetBinding(ActionButton.ActionProperty, new Binding(column.GetLabel()));
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !column.IsReadOnly);
                     cellFactory.SetValue(ContentControl.ContentProperty, value.GetHeader());
                     editFactory = new FrameworkElementFactory(typeof(ActionButton));
-                    editFactory.SetBinding(ActionButton.ActionProperty, new Binding(column.GetEditPath()));
+                    editFactory.SetBinding(ActionButton.ActionProperty, new Binding(column.GetDescription2()));
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory.SetValue(ContentControl.ContentProperty, value.GetHeader());
                 }
@@ -547,9 +547,9 @@ internal static class ColumnTemplateBuilder
                 }
                 if (column != null)
                 {
-                    cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+                    cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(RtlAwareTextBox));
-                    editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                    editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                 }
                 return textElement;
@@ -567,10 +567,10 @@ internal static class ColumnTemplateBuilder
                 if (column != null)
                 {
                     cellFactory = new FrameworkElementFactory(typeof(FilePathBox));
-                    cellFactory.SetBinding(FilePathBox.TextProperty, new Binding(column.GetDisplayPath()));
+                    cellFactory.SetBinding(FilePathBox.TextProperty, new Binding(column.GetLabel()));
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(FilePathBox));
-                    editFactory.SetBinding(FilePathBox.TextProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                    editFactory.SetBinding(FilePathBox.TextProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                 }
                 return pathBox;
@@ -607,10 +607,10 @@ internal static class ColumnTemplateBuilder
                 if (column != null)
                 {
                     cellFactory = new FrameworkElementFactory(typeof(ColorSwatch));
-                    cellFactory.SetBinding(ColorSwatch.ColorProperty, new Binding(column.GetDisplayPath()) { Converter = new ArgbTupleConverter() });
+                    cellFactory.SetBinding(ColorSwatch.ColorProperty, new Binding(column.GetLabel()) { Converter = new ArgbTupleConverter() });
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(Xceed.Wpf.Toolkit.ColorPicker));
-                    editFactory.SetBinding(Xceed.Wpf.Toolkit.ColorPicker.SelectedColorProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus, Converter = new ArgbTupleConverter() });
+                    editFactory.SetBinding(Xceed.Wpf.Toolkit.ColorPicker.SelectedColorProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus, Converter = new ArgbTupleConverter() });
                     editFactory.SetValue(Xceed.Wpf.Toolkit.ColorPicker.ColorModeProperty, Xceed.Wpf.Toolkit.ColorMode.ColorPalette);
                     // The table editor reuses the same palette collection instance as the
                     // standalone picker.
@@ -649,12 +649,12 @@ internal static class ColumnTemplateBuilder
                 }
                 if (column != null)
                 {
-                    cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+                    cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
                     cellFactory.SetValue(TextBlock.TextWrappingProperty, TextWrapping.Wrap);
                     if (value.IsReadOnly)
                     {
                         editFactory = new FrameworkElementFactory(typeof(DirectionalTextBlock));
-                        editFactory.SetBinding(TextBlock.TextProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                        editFactory.SetBinding(TextBlock.TextProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                         // The read-only edit cell is a text block but is still marked enabled.
                         editFactory.SetValue(UIElement.IsEnabledProperty, true);
                         editFactory.SetValue(TextBlock.TextWrappingProperty, TextWrapping.Wrap);
@@ -662,7 +662,7 @@ internal static class ColumnTemplateBuilder
                     else
                     {
                         editFactory = new FrameworkElementFactory(typeof(RtlAwareTextBox));
-                        editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                        editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                         editFactory.SetValue(UIElement.IsEnabledProperty, true);
                         editFactory.SetValue(TextBox.TextWrappingProperty, TextWrapping.Wrap);
                         editFactory.SetValue(System.Windows.Controls.Primitives.TextBoxBase.AcceptsReturnProperty, true);
@@ -680,9 +680,9 @@ internal static class ColumnTemplateBuilder
                 xmlBox.IsEnabled = false;
                 if (column != null)
                 {
-                    cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+                    cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(RtlAwareTextBox));
-                    editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                    editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                 }
                 return xmlBox;
@@ -697,9 +697,9 @@ internal static class ColumnTemplateBuilder
                 numberBox.IsEnabled = !value.IsReadOnly;
                 if (column != null)
                 {
-                    cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+                    cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(RtlAwareTextBox));
-                    editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
+                    editFactory.SetBinding(TextBox.TextProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                 }
                 return numberBox;
@@ -726,11 +726,11 @@ internal static class ColumnTemplateBuilder
                     // The display cell is a disabled check box, so clicks only take effect in edit
                     // mode. There the value commits on every toggle.
                     cellFactory = new FrameworkElementFactory(typeof(CheckBox));
-                    cellFactory.SetBinding(ToggleButton.IsCheckedProperty, new Binding(column.GetDisplayPath()));
+                    cellFactory.SetBinding(ToggleButton.IsCheckedProperty, new Binding(column.GetLabel()));
                     cellFactory.SetValue(UIElement.IsEnabledProperty, false);
                     cellFactory.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
                     editFactory = new FrameworkElementFactory(typeof(CheckBox));
-                    editFactory.SetBinding(ToggleButton.IsCheckedProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                    editFactory.SetBinding(ToggleButton.IsCheckedProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
                     editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
                 }
@@ -744,9 +744,9 @@ internal static class ColumnTemplateBuilder
             if (column != null)
             {
                 cellFactory = new FrameworkElementFactory(typeof(DirectionalTextBlock));
-                cellFactory.SetBinding(TextBlock.TextProperty, new Binding(column.GetDisplayPath()));
+                cellFactory.SetBinding(TextBlock.TextProperty, new Binding(column.GetLabel()));
                 editFactory = new FrameworkElementFactory(typeof(DirectionalTextBlock));
-                editFactory.SetBinding(TextBlock.TextProperty, new Binding(column.GetEditPath()));
+                editFactory.SetBinding(TextBlock.TextProperty, new Binding(column.GetDescription2()));
             }
             return fallbackText;
         }
@@ -797,10 +797,10 @@ internal static class ColumnTemplateBuilder
         AlignmentProperty column = value as AlignmentProperty;
         if (column != null)
         {
-            cellFactory = CreateTextCell(column.GetDisplayPath(), !value.IsReadOnly);
+            cellFactory = CreateTextCell(column.GetLabel(), !value.IsReadOnly);
             editFactory = new FrameworkElementFactory(typeof(NullableComboBox));
             editFactory.SetBinding(NullableComboBox.ItemsSourceProperty, itemsBinding);
-            editFactory.SetBinding(NullableComboBox.SelectedItemProperty, new Binding(column.GetEditPath()) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            editFactory.SetBinding(NullableComboBox.SelectedItemProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
             editFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
             editFactory.SetValue(Control.VerticalContentAlignmentProperty, VerticalAlignment.Stretch);
             editFactory.SetValue(NullableComboBox.IsNullableProperty, nullableSource.IsActive());

@@ -313,13 +313,13 @@ class ComakeAxis : ToolBase
                             if (doXMirror)
                             {
                                 var col = new CandlePair(
-            seeaBeton.LeaderItems, GetDocument(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+            seeaBeton.LeaderItems, GetAnnotationCommand(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
             alllines.Select(pt => ((Candle)pt.b1, (Candle)pt.b2)).ToArray());
                             }
                             else
                             {
                                 var col = new CandlePair(
-            seeaBeton.ExtraLeaderItems, GetDocument(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+            seeaBeton.ExtraLeaderItems, GetAnnotationCommand(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
             alllines.Select(pt => ((Candle)pt.b1, (Candle)pt.b2)).ToArray());
                             }
 

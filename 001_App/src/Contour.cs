@@ -99,7 +99,7 @@ internal sealed class Contour : ElementGroupCalcer
 
     internal DoublePropertyItem CreateDiameterColumn()
     {
-        return DoublePropertyItem.CreateNumeric(Diameter, Diameter, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Diameter, Diameter, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<Rebar> CreateUpstreamNodeColumn()
@@ -126,27 +126,27 @@ internal sealed class Contour : ElementGroupCalcer
 
     internal DoublePropertyItem CreateDepthColumn()
     {
-        return DoublePropertyItem.CreateNumeric(Depth, Depth, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Depth, Depth, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateRoughnessColumn()
     {
-        return DoublePropertyItem.CreateNumeric(Roughness, Roughness, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Roughness, Roughness, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateSlopeColumn()
     {
-        return DoublePropertyItem.CreateNumeric(Slope, Slope, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Slope, Slope, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateBendColumn()
     {
-        return DoublePropertyItem.CreateNumeric(Bend, Bend, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Bend, Bend, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateDischargeColumn()
     {
-        return DoublePropertyItem.CreateNumeric(Discharge, Discharge, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Discharge, Discharge, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty CreateIsEnabledColumn()

@@ -66,7 +66,7 @@ internal sealed class CurvedEntity : CalcElementBase
     /// Rows are added in display order. The label row appears only when Label2 holds a non-empty
     /// string.
     /// </summary>
-    protected override void ApplyValues(Dictionary<object, Dialogs.CalcerEntry> b)
+    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> b)
     {
         Add(CreateTitleItem());
         if (GetLiteral(CalcerKeys2.Label2) is string atje && atje != string.Empty)

@@ -31,6 +31,7 @@ public sealed class ResourceKey : System.IEquatable<ResourceKey>
     {
         return id;
     }
+    public System.Guid GetText() => id;
     public void SetId(System.Guid value)
     {
         id = value;

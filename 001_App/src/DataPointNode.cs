@@ -40,7 +40,7 @@ internal sealed class DataPointNode : NodeBase {
         // item, that item's key is a NodeMerger, and the larger of ValueA and ValueB is not
         // negative, e.g. 0.81245 and 0.7 give 0.812.
         if (source is SceneObject sceneObject &&
-            System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Where(ItemSource.GetFramePlanItems(region), candidate => ReferenceEquals(candidate.GetPrimaryKey(), sceneObject))) is FramePlanItem item &&
+            System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Where(ItemSource.GetVertices(region), candidate => ReferenceEquals(candidate.GetPrimaryKey(), sceneObject))) is FramePlanItem item &&
             item.GetPrimaryKey() is NodeMerger merger &&
             System.Math.Max(merger.ValueA, merger.ValueB) is var value && 0 <= value) {
             return new object[] { new NumericValue(

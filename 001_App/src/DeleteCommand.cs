@@ -47,7 +47,7 @@ internal sealed class DeleteCommand : SerializedLoadCase
     }
     internal DoublePropertyItem CreateAmountColumn()
     {
-        return DoublePropertyItem.CreateNumeric(AmountKey, AmountKey, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(AmountKey, AmountKey, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
     internal DesignResultSet ConvertToResult()
     {

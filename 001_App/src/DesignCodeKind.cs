@@ -30,7 +30,7 @@ internal sealed class DesignCodeKind : CurveSourceBase {
         SetCalcerLiteral(InteractionTypeKey, false, new InteractionType(InteractionKind.Standard));
         SetCalcerLiteral(RatioKey, false, 30d);
         SetCalcerLiteral(ColumnSectionKey, false, new ColumnSection2(ColumnShape.Rectangular));
-        SetCalcerLiteral(BeamSectionKey, false, new BeamSection(LiteralKindD.Default));
+        SetCalcerLiteral(BeamSectionKey, false, new BeamReinforcement(LiteralKindD.Default));
         SetCalcerLiteral(ResultKey, false, new ResultWriter(LiteralKindE.None));
         SetCalcerLiteral(CheckFlagAKey, false, false);
         SetCalcerLiteral(CheckFlagBKey, false, false);
@@ -66,10 +66,10 @@ internal sealed class DesignCodeKind : CurveSourceBase {
         else {
             // Passed true here and false for the parent layout on the next line; designLayout is
             // the one the other layouts are given.
-            designLayout = new SheetLayout(this, GetDocument(), StringDecoder.GetString(994692371), this, true);
+            designLayout = new SheetLayout(this, GetCommand(), StringDecoder.GetString(994692371), this, true);
             // This layout on the parent node receives designLayout, so designLayout has to be
             // built on the line before.
-            new SheetLayout(ParentNode, GetDocument(), StringDecoder.GetString(994692388), this, false, designLayout);
+            new SheetLayout(ParentNode, GetCommand(), StringDecoder.GetString(994692388), this, false, designLayout);
         }
     }
 
@@ -87,7 +87,7 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     /// The column section, beam section and result keys use the same resource string in their
     /// ResourceKey.
     /// </summary>
-    internal static readonly CalcerKey BeamSectionKey = new CalcerKey(typeof(DesignCodeKind), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994682175)), StringDecoder.GetString(994821823), StringDecoder.GetString(994682294), StringDecoder.GetString(994681388), default((bool, byte, byte, byte, byte)?)), typeof(BeamSection), null, false, false);
+    internal static readonly CalcerKey BeamSectionKey = new CalcerKey(typeof(DesignCodeKind), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994682175)), StringDecoder.GetString(994821823), StringDecoder.GetString(994682294), StringDecoder.GetString(994681388), default((bool, byte, byte, byte, byte)?)), typeof(BeamReinforcement), null, false, false);
     internal static readonly CalcerKey ResultKey = new CalcerKey(typeof(DesignCodeKind), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994682175)), StringDecoder.GetString(994681951), StringDecoder.GetString(994681874), StringDecoder.GetString(994681388), default((bool, byte, byte, byte, byte)?)), typeof(ResultWriter), null, false, false);
     internal static readonly CalcerKey CheckFlagAKey = new CalcerKey(typeof(DesignCodeKind), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994681919)), StringDecoder.GetString(994822526), StringDecoder.GetString(994682064), StringDecoder.GetString(994681388), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
     internal static readonly CalcerKey CheckFlagBKey = new CalcerKey(typeof(DesignCodeKind), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994681994)), StringDecoder.GetString(994822593), StringDecoder.GetString(994747687), StringDecoder.GetString(994681388), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
@@ -137,7 +137,7 @@ internal sealed class DesignCodeKind : CurveSourceBase {
             SetCalcerLiteral(ColumnSectionKey, false, new ColumnSection2(ColumnShape.Rectangular));
         }
         if(!HasItem(BeamSectionKey)) {
-            SetCalcerLiteral(BeamSectionKey, false, new BeamSection(LiteralKindD.Default));
+            SetCalcerLiteral(BeamSectionKey, false, new BeamReinforcement(LiteralKindD.Default));
         }
         if(!HasItem(ResultKey)) {
             SetCalcerLiteral(ResultKey, false, new ResultWriter(LiteralKindE.None));
@@ -198,7 +198,7 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     protected override void ApplyValues(System.Collections.IEnumerable b) {
         // Each call builds a new layout on the parent node and hands it designLayout. On an object
         // built with m true that argument is null. The argument b is not read.
-        new SheetLayout(ParentNode, GetDocument(), AnnotationToolCommand.BuildTitle(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, designLayout);
+        new SheetLayout(ParentNode, GetCommand(), AnnotationToolCommand.BuildTitle(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, designLayout);
         // The group is opened and closed with nothing written between the two calls.
         GetContext().OpenGroup(StringDecoder.GetString(994694141));
         GetContext().CloseGroup();
@@ -223,8 +223,8 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     internal CalcItem<ColumnSection2> CreateColumnSectionItem() {
         return CalcItem<ColumnSection2>.GetOrCreate(false, ColumnSectionKey, ColumnSectionKey, this, false, true, ColumnSection2.GetValues(), ColumnMode.Full, true, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
-    internal CalcItem<BeamSection> CreateBeamSectionItem() {
-        return CalcItem<BeamSection>.GetOrCreate(false, BeamSectionKey, BeamSectionKey, this, false, true, BeamSection.GetValues(), ColumnMode.Full, true, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+    internal CalcItem<BeamReinforcement> CreateBeamSectionItem() {
+        return CalcItem<BeamReinforcement>.GetOrCreate(false, BeamSectionKey, BeamSectionKey, this, false, true, BeamReinforcement.GetValues(), ColumnMode.Full, true, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     /// <summary>
     /// Unlike the other list rows, the result row passes true as its fifth argument.

@@ -186,7 +186,7 @@ internal sealed class DesignParameterCalcer : DesignCalcerBase
     /// Base descriptors go in first. Every builder below then runs in both modes, including
     /// ScaleIndex and the literal settings, whether or not they were set.
     /// </summary>
-    protected override void BuildDescriptors(Dictionary<object, Dialogs.DescriptorEntry> descriptors)
+    protected override void BuildDescriptors(Dictionary<object, Dialogs.DUPI> descriptors)
     {
       base.BuildDescriptors(descriptors);
       AddDescriptor(BuildZeroCalcer());

@@ -14,14 +14,14 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 			// Start from the smallest atza() value; each item then begins where the previous one's
 			// span ended, e.g. starts 0 and spans 3, 5 give starts 0 and 3, and the running total
 			// reaches 8.
-			double num = items.OrderBy((Candle z) => z.atza()).First<Candle>().atza();
+			double num = items.OrderBy((Candle z) => z.GetRateB()).First<Candle>().GetRateB();
 			foreach (Candle candle in (from z in items
-			orderby z.atza()
+			orderby z.GetRateB()
 			select z).ToArray<Candle>())
 			{
-				double num2 = candle.atzb();
+				double num2 = candle.GetScaleA();
 				IValueSource source;
-				bool flag4 = candle.__n333b7daca5b8fcc43e020b39(Candle.atys, out source);
+				bool flag4 = candle.__n333b7daca5b8fcc43e020b39(Candle.RateAProperty, out source);
 				if (flag4)
 				{
 					// Only items whose atys source is a NumericCell or the other literal type are
@@ -31,9 +31,9 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 					{
 						// The same start value goes into atys and atyt, and the item's own atzb()
 						// goes into atyv as its span.
-						candle.SetCalcerLiteral(Candle.atys, false, num);
-						candle.SetCalcerLiteral(Candle.atyt, false, num);
-						candle.SetCalcerLiteral(Candle.atyv, false, num2);
+						candle.SetCalcerLiteral(Candle.RateAProperty, false, num);
+						candle.SetCalcerLiteral(Candle.RateBProperty, false, num);
+						candle.SetCalcerLiteral(Candle.ScaleBProperty, false, num2);
 					}
 				}
 				// The running total advances for every item, including ones whose source is not
@@ -56,26 +56,26 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 				// Walking from the largest atyz() downwards, each item's span is the gap up to the
 				// item above it, e.g. values 200, 100, 0 give spans 0, 100, 100, and the top item
 				// always gets 0.
-				double num = items.OrderBy((Candle @as) => @as.atyz()).Last<Candle>().atyz();
+				double num = items.OrderBy((Candle @as) => @as.GetRateA()).Last<Candle>().GetRateA();
 				double num2 = num;
 				foreach (Candle candle in (from @as in items
-				orderby @as.atyz() descending
+				orderby @as.GetRateA() descending
 				select @as).ToArray<Candle>())
 				{
-					num2 = candle.atyz();
+					num2 = candle.GetRateA();
 					// num holds the previous, larger value, so num3 is never negative after the
 					// descending sort.
 					double num3 = num - num2;
 					IValueSource source;
-					bool flag5 = candle.__n333b7daca5b8fcc43e020b39(Candle.atys, out source);
+					bool flag5 = candle.__n333b7daca5b8fcc43e020b39(Candle.RateAProperty, out source);
 					if (flag5)
 					{
 						bool flag6 = source is NumericCell || source is dje_zAD3EKA8E2A3R6RAUDKNT58CXDRMUN9GRFEAK6DTFFGCHS9Z_ejd;
 						if (flag6)
 						{
-							candle.SetCalcerLiteral(Candle.atyu, false, num3);
-							candle.SetCalcerLiteral(Candle.atyv, false, num3);
-							candle.SetCalcerLiteral(Candle.atyt, false, num2);
+							candle.SetCalcerLiteral(Candle.ScaleAProperty, false, num3);
+							candle.SetCalcerLiteral(Candle.ScaleBProperty, false, num3);
+							candle.SetCalcerLiteral(Candle.RateBProperty, false, num2);
 						}
 					}
 					// The current value becomes the upper bound for the next, smaller item.
@@ -92,7 +92,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 	protected override void __n7ad289ca917183da475b037a(Dictionary<object, DUPI> b)
 	{
 		this.atkd(this.akib());
-		foreach (DUPI i in this.measureProvider.ajcr())
+		foreach (DUPI i in this.openings.ajcr())
 		{
 			this.atkd(i);
 		}
@@ -228,7 +228,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 		{
 			// A new item is placed 100 above the current highest atyz(), e.g. after 0 and 100 it
 			// goes at 200; an empty list starts it at 0.
-			new Candle(this.FirstSeries, this.aqox(), this, AnnotationToolCommand.agum(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, (Candle b) => b.atyz())).atyz() + 100.0, 0.0, true, AggregateMode.Series);
+			new Candle(this.FirstSeries, this.aqox(), this, AnnotationToolCommand.agum(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, (Candle b) => b.GetRateA())).GetRateA() + 100.0, 0.0, true, AggregateMode.Series);
 		}
 		else
 		{
@@ -247,7 +247,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 		{
 			// Same placement rule as the first series, but the item is created with
 			// AggregateMode.None.
-			new Candle(this.DetailRows, this.aqox(), this, AnnotationToolCommand.agum(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, (Candle b) => b.atyz())).atyz() + 100.0, 0.0, true, AggregateMode.None);
+			new Candle(this.DetailRows, this.aqox(), this, AnnotationToolCommand.agum(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, (Candle b) => b.GetRateA())).GetRateA() + 100.0, 0.0, true, AggregateMode.None);
 		}
 		else
 		{

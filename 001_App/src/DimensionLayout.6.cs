@@ -385,32 +385,32 @@ LayoutElement
 		public static Func<ContourPath,double> PlacedItemUpperB;
 		internal double ItemAtza(
 			Candle b) { 
-			return b.GetPosition(); 
+			return b.GetRateB(); 
 		} 
 		internal double ItemAtzaAlt(
 			Candle b) { 
-			return b.GetPosition(); 
+			return b.GetRateB(); 
 		} 
 		internal double ItemAtyz(
 			Candle b) { 
-			return b.GetRatio(); 
+			return b.GetRateA(); 
 		} 
 		internal double ItemPercent(
 			Candle b) { 
 			// Truncates toward zero. A ratio of 0.456 gives 45, not 46.
-			return (int)(b.GetRatio()*100d); 
+			return (int)(b.GetRateA()*100d); 
 		} 
 		internal double ItemPercentAlt(
 			Candle b) { 
-			return (int)(b.GetRatio()*100d); 
+			return (int)(b.GetRateA()*100d); 
 		} 
 		internal double ItemAtyzAlt(
 			Candle b) { 
-			return b.GetRatio(); 
+			return b.GetRateA(); 
 		} 
 		internal double ItemAtyzSecond(
 			Candle b) { 
-			return b.GetRatio(); 
+			return b.GetRateA(); 
 		} 
 		internal devDept.Geometry.Point2D ClonePoint(
 			devDept.Geometry.Point2D b) {

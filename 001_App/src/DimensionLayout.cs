@@ -8,19 +8,19 @@ using System.Linq;
 internal sealed partial class DimensionLayout : AnnotationEntity {
     private readonly Openings openings;
 
-    internal Calcer2<Candle> FirstSeries;
-    internal Calcer2<Candle> DetailRows;
-    internal Calcer2<CandlePair> LeaderItems;
-    internal Calcer2<CandlePair> ExtraLeaderItems;
+    internal CalcerList<Candle> FirstSeries;
+    internal CalcerList<Candle> DetailRows;
+    internal CalcerList<CandlePair> LeaderItems;
+    internal CalcerList<CandlePair> ExtraLeaderItems;
     private CalcerHolder<int> _EjectIsUpdateFirstSeries;
     private CalcerHolder<int> _EjectIsUpdateDetailRows;
 
     internal DimensionLayout(ModelNode parent, AnnotationToolCommand command, string name, int mode, double size, int count, double gap, double xlocaloff, double ylocaloff, double zlocaloff, params ICalcerHost[] uds) :
         base(parent, command, name, uds) {
-        FirstSeries = new Calcer2<Candle>(this, true, GetContext());
-        DetailRows = new Calcer2<Candle>(this, true, GetContext());
-        LeaderItems = new Calcer2<CandlePair>(this, true, GetContext());
-        ExtraLeaderItems = new Calcer2<CandlePair>(this, true, GetContext());
+        FirstSeries = new CalcerList<Candle>(this, true, GetContext());
+        DetailRows = new CalcerList<Candle>(this, true, GetContext());
+        LeaderItems = new CalcerList<CandlePair>(this, true, GetContext());
+        ExtraLeaderItems = new CalcerList<CandlePair>(this, true, GetContext());
         _EjectIsUpdateFirstSeries = new CalcerHolder<int>(this, GetContext(), false, false);
         _EjectIsUpdateDetailRows = new CalcerHolder<int>(this, GetContext(), false, false);
         openings = new Openings(this, GetOwner(), null, xlocaloff, ylocaloff, null, 0, true, false, true, null, false, false, zlocaloff);

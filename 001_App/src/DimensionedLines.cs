@@ -45,7 +45,7 @@ internal sealed class DimensionedLines : EntityBase2
 		labelGroups[0] = labels;
 		// Item1 decides whether anything is drawn, Item2 is the selection colour (Empty when none)
 		// and Item3 the label parts.
-		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().aonn(viewState, eoe[0], regionBuilder, eof);
+		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().CollectAppearance(viewState, eoe[0], regionBuilder, eof);
 		if (!selection.Item1)
 		{
 			return eom(entityGroups, labelGroups);

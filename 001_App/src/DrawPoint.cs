@@ -90,7 +90,7 @@ internal sealed class PathOverlay : EntityBase2
         };
 
         var (draw, colorFromQuery, userStrings) = canvasDrawer.GetMasterSelectObject()
-                                .GetLineAnimationForceDraw(canvasDrawer,
+                                .CollectAppearance(canvasDrawer,
                                 entityData[0],
                                 regionBuilder,
                                 entityTag);

@@ -59,7 +59,7 @@ internal sealed class DualArrowEntity : EntityBase2
         var labels = new Dictionary<int, IEnumerable<Label>>();
         var textOnly = new List<Label>();
         labels[0] = textOnly;
-        (bool attr, System.Drawing.Color penColor, string[] texts) = view.GetMasterSelectObject().aonn(view, eoe[0], builder, eof);
+        (bool attr, System.Drawing.Color penColor, string[] texts) = view.GetMasterSelectObject().CollectAppearance(view, eoe[0], builder, eof);
 
         if (attr == false)
         {

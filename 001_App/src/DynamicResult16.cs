@@ -38,7 +38,7 @@ internal sealed class DynamicResult16 : CalcerBase
 		this.UpdateState();
 	}
 
-	protected override void RegisterColumns(Dictionary<object, CalcerInterop.ColumnEntry> b)
+	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> b)
 	{
 		base.RegisterColumns(b);
 		base.AddColumn(this.CreateLabelColumn());
@@ -68,17 +68,17 @@ internal sealed class DynamicResult16 : CalcerBase
 
 	internal DoublePropertyItem CreateWidthColumn()
 	{
-		return DoublePropertyItem.CreateNumeric(DynamicResult16.Width, DynamicResult16.Width, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DynamicResult16.Width, DynamicResult16.Width, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateHeightColumn()
 	{
-		return DoublePropertyItem.CreateNumeric(DynamicResult16.Height, DynamicResult16.Height, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DynamicResult16.Height, DynamicResult16.Height, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateMarginColumn()
 	{
-		return DoublePropertyItem.CreateNumeric(DynamicResult16.Margin, DynamicResult16.Margin, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DynamicResult16.Margin, DynamicResult16.Margin, this, this.isReadOnly, true, ColumnMode.Standard, false, true, false, false, true, this.GetContext(), CalcerBase.CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 
 	internal CalcItem<DynamicResult17> CreateAlignmentColumn()

@@ -91,33 +91,33 @@ internal sealed class DynamicResult24 : CalcerBase {
 		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, isLocked, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 	internal DoublePropertyItem CreateHeightRow() {
-		return DoublePropertyItem.CreateNumeric(HeightFactor, HeightFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(HeightFactor, HeightFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateWidthRow() {
-		return DoublePropertyItem.CreateNumeric(WidthFactor, WidthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(WidthFactor, WidthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateDepthRow() {
-		return DoublePropertyItem.CreateNumeric(DepthFactor, DepthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DepthFactor, DepthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateMassRow() {
-		return DoublePropertyItem.CreateNumeric(MassFactor, MassFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(MassFactor, MassFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateDampingRow() {
-		return DoublePropertyItem.CreateNumeric(DampingFactor, DampingFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DampingFactor, DampingFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateStiffnessRow() {
-		return DoublePropertyItem.CreateNumeric(StiffnessFactor, StiffnessFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(StiffnessFactor, StiffnessFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateStrengthRow() {
-		return DoublePropertyItem.CreateNumeric(StrengthFactor, StrengthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(StrengthFactor, StrengthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateDuctilityRow() {
-		return DoublePropertyItem.CreateNumeric(DuctilityFactor, DuctilityFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DuctilityFactor, DuctilityFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateUnitWeightRow() {
-		return DoublePropertyItem.CreateNumeric(UnitWeightFactor, UnitWeightFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(UnitWeightFactor, UnitWeightFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 	internal DoublePropertyItem CreateUnitLengthRow() {
-		return DoublePropertyItem.CreateNumeric(UnitLengthFactor, UnitLengthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(UnitLengthFactor, UnitLengthFactor, this, isLocked, true, ColumnMode.Normal, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 }

@@ -150,31 +150,31 @@ internal sealed partial class DynamicValue : StructuralMember
                 // are read and stored, so later members with the same style reuse them.
                 if (startStyle != null && !analysis.Model.stylesByKey.TryGetValue(startStyle, out StartCap))
                 {
-                    StartCap.FactorD = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorDKey });
-                    StartCap.FactorF = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorFKey });
-                    StartCap.FactorE = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorEKey });
-                    StartCap.FactorA = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorAKey });
-                    StartCap.FactorC = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorCKey });
-                    StartCap.FactorB = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorBKey });
-                    StartCap.FactorG = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorGKey });
-                    StartCap.FactorH = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorHKey });
-                    StartCap.FactorI = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorIKey });
-                    StartCap.FactorJ = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.FactorJKey });
+                    StartCap.FactorD = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.MassFactor });
+                    StartCap.FactorF = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.StiffnessFactor });
+                    StartCap.FactorE = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.DampingFactor });
+                    StartCap.FactorA = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.HeightFactor });
+                    StartCap.FactorC = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.DepthFactor });
+                    StartCap.FactorB = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.WidthFactor });
+                    StartCap.FactorG = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.StrengthFactor });
+                    StartCap.FactorH = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.DuctilityFactor });
+                    StartCap.FactorI = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.UnitWeightFactor });
+                    StartCap.FactorJ = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.UnitLengthFactor });
                     analysis.Model.stylesByKey[startStyle] = StartCap;
                 }
                 DynamicResult24 endStyle = EvaluateQuery(source, new CalcerKey[] { EntityRelation.EndStyleKey });
                 if (endStyle != null && !analysis.Model.stylesByKey.TryGetValue(endStyle, out EndCap))
                 {
-                    EndCap.FactorD = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorDKey });
-                    EndCap.FactorF = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorFKey });
-                    EndCap.FactorE = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorEKey });
-                    EndCap.FactorA = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorAKey });
-                    EndCap.FactorC = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorCKey });
-                    EndCap.FactorB = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorBKey });
-                    EndCap.FactorG = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorGKey });
-                    EndCap.FactorH = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorHKey });
-                    EndCap.FactorI = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorIKey });
-                    EndCap.FactorJ = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.FactorJKey });
+                    EndCap.FactorD = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.MassFactor });
+                    EndCap.FactorF = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.StiffnessFactor });
+                    EndCap.FactorE = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.DampingFactor });
+                    EndCap.FactorA = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.HeightFactor });
+                    EndCap.FactorC = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.DepthFactor });
+                    EndCap.FactorB = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.WidthFactor });
+                    EndCap.FactorG = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.StrengthFactor });
+                    EndCap.FactorH = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.DuctilityFactor });
+                    EndCap.FactorI = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.UnitWeightFactor });
+                    EndCap.FactorJ = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.UnitLengthFactor });
                     analysis.Model.stylesByKey[endStyle] = EndCap;
                 }
                 // With no end style, the end cap shares the start cap. Changing one then changes
@@ -433,7 +433,7 @@ internal sealed partial class DynamicValue : StructuralMember
                     if (area is ArcEntity)
                     {
                         IsEnabled2 = EvaluateQuery(target, new CalcerKey[] { ArcEntity.EnabledKey });
-                        Layout = EvaluateQuery(target, new CalcerKey[] { ArcEntity.LayoutKey });
+                        Layout = EvaluateQuery(target, new CalcerKey[] { ArcEntity.ModeKey });
                         MinBound = EvaluateQuery(target, new CalcerKey[] { ArcEntity.MinBoundKey });
                     }
                     // The guide line is the plan axis shortened by one unit at each end. A

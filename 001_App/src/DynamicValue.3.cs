@@ -78,16 +78,16 @@ internal sealed partial class DynamicValue : StructuralMember
 				// CreateUnit are not the starting values for the queried fields.
 				if (!p.Model.FactorCache.TryGetValue(startSource, out StartCap))
 				{
-					StartCap.FactorD = EvaluateQuery(startSource, new[] { DynamicResult24.FactorDKey });
-					StartCap.FactorF = EvaluateQuery(startSource, new[] { DynamicResult24.FactorFKey });
-					StartCap.FactorE = EvaluateQuery(startSource, new[] { DynamicResult24.FactorEKey });
-					StartCap.FactorA = EvaluateQuery(startSource, new[] { DynamicResult24.FactorAKey });
-					StartCap.FactorC = EvaluateQuery(startSource, new[] { DynamicResult24.FactorCKey });
-					StartCap.FactorB = EvaluateQuery(startSource, new[] { DynamicResult24.FactorBKey });
-					StartCap.FactorG = EvaluateQuery(startSource, new[] { DynamicResult24.FactorGKey });
-					StartCap.FactorH = EvaluateQuery(startSource, new[] { DynamicResult24.FactorHKey });
-					StartCap.FactorI = EvaluateQuery(startSource, new[] { DynamicResult24.FactorIKey });
-					StartCap.FactorJ = EvaluateQuery(startSource, new[] { DynamicResult24.FactorJKey });
+					StartCap.FactorD = EvaluateQuery(startSource, new[] { DynamicResult24.MassFactor });
+					StartCap.FactorF = EvaluateQuery(startSource, new[] { DynamicResult24.StiffnessFactor });
+					StartCap.FactorE = EvaluateQuery(startSource, new[] { DynamicResult24.DampingFactor });
+					StartCap.FactorA = EvaluateQuery(startSource, new[] { DynamicResult24.HeightFactor });
+					StartCap.FactorC = EvaluateQuery(startSource, new[] { DynamicResult24.DepthFactor });
+					StartCap.FactorB = EvaluateQuery(startSource, new[] { DynamicResult24.WidthFactor });
+					StartCap.FactorG = EvaluateQuery(startSource, new[] { DynamicResult24.StrengthFactor });
+					StartCap.FactorH = EvaluateQuery(startSource, new[] { DynamicResult24.DuctilityFactor });
+					StartCap.FactorI = EvaluateQuery(startSource, new[] { DynamicResult24.UnitWeightFactor });
+					StartCap.FactorJ = EvaluateQuery(startSource, new[] { DynamicResult24.UnitLengthFactor });
 					// Filling the cache makes later members sharing this source reuse the same
 					// factor set instead of querying all ten factors again.
 					p.Model.FactorCache[startSource] = StartCap;
@@ -98,16 +98,16 @@ internal sealed partial class DynamicValue : StructuralMember
 				{
 					if (!p.Model.FactorCache.TryGetValue(endSource, out EndCap))
 					{
-						EndCap.FactorD = EvaluateQuery(endSource, new[] { DynamicResult24.FactorDKey });
-						EndCap.FactorF = EvaluateQuery(endSource, new[] { DynamicResult24.FactorFKey });
-						EndCap.FactorE = EvaluateQuery(endSource, new[] { DynamicResult24.FactorEKey });
-						EndCap.FactorA = EvaluateQuery(endSource, new[] { DynamicResult24.FactorAKey });
-						EndCap.FactorC = EvaluateQuery(endSource, new[] { DynamicResult24.FactorCKey });
-						EndCap.FactorB = EvaluateQuery(endSource, new[] { DynamicResult24.FactorBKey });
-						EndCap.FactorG = EvaluateQuery(endSource, new[] { DynamicResult24.FactorGKey });
-						EndCap.FactorH = EvaluateQuery(endSource, new[] { DynamicResult24.FactorHKey });
-						EndCap.FactorI = EvaluateQuery(endSource, new[] { DynamicResult24.FactorIKey });
-						EndCap.FactorJ = EvaluateQuery(endSource, new[] { DynamicResult24.FactorJKey });
+						EndCap.FactorD = EvaluateQuery(endSource, new[] { DynamicResult24.MassFactor });
+						EndCap.FactorF = EvaluateQuery(endSource, new[] { DynamicResult24.StiffnessFactor });
+						EndCap.FactorE = EvaluateQuery(endSource, new[] { DynamicResult24.DampingFactor });
+						EndCap.FactorA = EvaluateQuery(endSource, new[] { DynamicResult24.HeightFactor });
+						EndCap.FactorC = EvaluateQuery(endSource, new[] { DynamicResult24.DepthFactor });
+						EndCap.FactorB = EvaluateQuery(endSource, new[] { DynamicResult24.WidthFactor });
+						EndCap.FactorG = EvaluateQuery(endSource, new[] { DynamicResult24.StrengthFactor });
+						EndCap.FactorH = EvaluateQuery(endSource, new[] { DynamicResult24.DuctilityFactor });
+						EndCap.FactorI = EvaluateQuery(endSource, new[] { DynamicResult24.UnitWeightFactor });
+						EndCap.FactorJ = EvaluateQuery(endSource, new[] { DynamicResult24.UnitLengthFactor });
 						p.Model.FactorCache[endSource] = EndCap;
 					}
 				}

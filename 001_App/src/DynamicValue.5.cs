@@ -143,7 +143,7 @@ internal sealed partial class DynamicValue : StructuralMember
         // gets 0 and an existing key keeps its value.
         if (!IsClosed)
         {
-            foreach (var load in GetOwnerModel().Loads.Assignments.Where(b =>
+            foreach (var load in GetOwnerModel().Model.Assignments.Where(b =>
                 b.Item1 == this && b.Item3 == StringDecoder.GetString(994827259)))
             {
                 // Load cases with no factor in fak are skipped.

@@ -181,7 +181,7 @@ internal sealed class ElementPlacementTool : ToolBase
                 FrameAnalysis analysis = PrilaFens.WinMain.MBuilding.GetFrameAnalysis(story);
                 System.Collections.Generic.IEnumerable<ContourPath> contours;
                 System.Collections.Generic.IEnumerable<Segment2D> segments;
-                grid.GetGridLines(analysis, out contours, out segments);
+                grid.GetSegments(analysis, out contours, out segments);
                 list.AddRange(contours.Select<ContourPath, LinearPath>((Func<ContourPath, LinearPath>) (contour => contour.BuildLinearPath(story, 0.0))));
               }
               System.Collections.Generic.List<Point3D> point3DList = new System.Collections.Generic.List<Point3D>();
@@ -215,7 +215,7 @@ internal sealed class ElementPlacementTool : ToolBase
               FrameAnalysis analysis = PrilaFens.WinMain.MBuilding.GetFrameAnalysis(story);
               System.Collections.Generic.IEnumerable<ContourPath> contours;
               System.Collections.Generic.IEnumerable<Segment2D> segments;
-              grid.GetGridLines(analysis, out contours, out segments);
+              grid.GetSegments(analysis, out contours, out segments);
               list.AddRange(contours.Select<ContourPath, LinearPath>((Func<ContourPath, LinearPath>) (contour => contour.BuildLinearPath(story, 0.0))));
             }
             System.Collections.Generic.List<Point3D> point3DList = new System.Collections.Generic.List<Point3D>();
@@ -307,12 +307,12 @@ internal sealed class ElementPlacementTool : ToolBase
     if (alt1 == null)
       return;
     this.LinesByKey = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Line>>();
-    foreach (Entity entity1 in alt1.source.Block.Entities)
+    foreach (Entity entity1 in alt1.source.ContentBlock.Entities)
     {
       // A clone is transformed into model space, so the block definition's own entities stay
       // untouched.
       Entity entity = (Entity) entity1.Clone();
-      entity.TransformBy(alt1.source.GetTransformation());
+      entity.TransformBy(alt1.source.BuildTransform());
       // The signature is the vertex offsets relative to the first vertex, rounded to
       // roundingDigits, plus the color. Position drops out, so translated copies match. Example: a
       // line from (5,5) to (6,7) gives ",1,2" and then the color.

@@ -123,7 +123,7 @@ internal class EntityBase : CalcerKeys2
 
         foreach (Dialogs.ICalcerHost host in Children)
         {
-            foreach (Dialogs.ICalcerProperty property in host.GetProperties())
+            foreach (Dialogs.DUPI property in host.GetProperties())
             {
                 Dialogs.ICalcerOwner owned = property as Dialogs.ICalcerOwner;
                 if (null != owned)

@@ -37,26 +37,26 @@ internal sealed class EntityLabelProvider : EntityBase2
 
         // Every field compared in Equals is folded into the hash, so two equal instances always
         // hash alike; a field added to Equals needs a line here too.
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + _point2DInputData.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + isVertical.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + isRectagular.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + offsetDistance.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + isBreaking.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + capMode.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + doWall.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + doBraceFrame.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + width.GetHashCode();
-        this._cachedHashCode =
-            this._cachedHashCode * 23 + height.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + _point2DInputData.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + isVertical.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + isRectagular.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + offsetDistance.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + isBreaking.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + capMode.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + doWall.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + doBraceFrame.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + width.GetHashCode();
+        this.HashCode =
+            this.HashCode * 23 + height.GetHashCode();
     }
 
     #region Object

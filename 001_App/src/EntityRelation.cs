@@ -89,7 +89,7 @@ abstract class EntityRelation : SceneObject
             var _n = UseRaw;
             var _5 = GetCalcerRef(_n);
             if (_5 != null)
-                _5.ApplyTo(target, _n);
+                _5.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);
@@ -101,7 +101,7 @@ abstract class EntityRelation : SceneObject
             var _n = UseRawDesign;
             var _6 = GetCalcerRef(_n);
             if (_6 != null)
-                _6.ApplyTo(target, _n);
+                _6.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);
@@ -113,7 +113,7 @@ abstract class EntityRelation : SceneObject
             var _n = FromCurrentRaw;
             var _7 = GetCalcerRef(_n);
             if (_7 != null)
-                _7.ApplyTo(target, _n);
+                _7.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);
@@ -125,7 +125,7 @@ abstract class EntityRelation : SceneObject
             var _n = FromPreviousRaw;
             var _8 = GetCalcerRef(_n);
             if (_8 != null)
-                _8.ApplyTo(target, _n);
+                _8.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);
@@ -137,7 +137,7 @@ abstract class EntityRelation : SceneObject
             var _n = UseImportCaseRaw;
             var _9 = GetCalcerRef(_n);
             if (_9 != null)
-                _9.ApplyTo(target, _n);
+                _9.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);
@@ -149,7 +149,7 @@ abstract class EntityRelation : SceneObject
             var _n = OverrideRequestedTasks;
             var _10 = GetCalcerRef(_n);
             if (_10 != null)
-                _10.ApplyTo(target, _n);
+                _10.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);
@@ -161,7 +161,7 @@ abstract class EntityRelation : SceneObject
             var _n = GroupSelectorB;
             var _11 = GetCalcerRef(_n);
             if (_11 != null)
-                _11.ApplyTo(target, _n);
+                _11.WriteTo(target, _n);
             else
             {
                 dynamic _0 = GetLiteral(_n);

@@ -517,7 +517,7 @@ internal sealed class FrameElement : SolverBase
 
         if (frame != null)
         {
-            var loads = frame.GetOwnerModel().Loads;
+            var loads = frame.GetOwnerModel().Model;
 
             foreach (var load in loads.UniformLoads.Where(p => ReferenceEquals(p.Item1, frame)))
             {

@@ -47,7 +47,7 @@ internal sealed class GeometryExporter : NamedGuid
 
             var Selected = WinMain.winMainThis.AllSelectables(new[] { 1 });
 
-            var MaskMStoriesDetailed = WinMain.MasterSelectObject.GetSelectedObjects(new ViewDisplayState(), WinMain.MBuilding, Selected, GroupNames);
+            var MaskMStoriesDetailed = WinMain.MasterSelectObject.IntersectResults(new ViewDisplayState(), WinMain.MBuilding, Selected, GroupNames);
 
             // Only frame items whose key appears in the selection are kept. Distinct drops repeats
             // before the cast, so each frame axis is sent once.

@@ -9,6 +9,7 @@ global using CalcerInterop = Dialogs;
 global using IF = Dialogs;
 global using MelteRen = DaDB;
 global using DB_SettingsData = PrilaFens.DB_SettingsData;
+global using ArmData = ARM;
 
 // Types in a namespace their users (global-namespace files) do not import.
 global using WeightedEntry = Auto_ETABS_v18.src.VMODEL.WeightedEntry;
@@ -39,6 +40,7 @@ global using CalcerPlacement = ShellKind;
 // Helpers named twice: the same members under another class name.
 global using CollectionChecks = CollectionHelpers;
 global using RtlDetector = RtlHelper;
+global using ArmIdFormatter = ArmDataReader;
 
 // The selector cache of the calculation items (the compiler's lambda holder): FloorLoadCalcItem
 // holds it; ColumnSectionOptimizer, ColumnRebarTable, ColumnGroupingItem, LiteralCalcerGroup,

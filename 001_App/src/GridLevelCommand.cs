@@ -79,7 +79,7 @@ internal sealed class GridLevelCommand : NamedItem3
     /// The type picker offers only FrameSection entries whose type code is not Virtual.
     /// </summary>
     [SpecialName]
-    internal override CalcItem<ConvertedValue> BuildValueCell() { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, GetCommand().BuildCalcList().Where(value => value is FrameSection && !(value.GetTypeCodeValue() == CalcerTypeCodeValue.Virtual)), ColumnMode.Span, false, true, false, false, true, GetContext(), CaseTextSource, false, "类型选择", ButtonStyle.Picker, null, false, null); }
+    internal override CalcItem<ConvertedValue> BuildValueCell() { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, GetCommand().BuildCalcList().Where(value => value is FrameSection && !(value.GetPrimaryItem() == CalcerTypeCodeValue.Virtual)), ColumnMode.Span, false, true, false, false, true, GetContext(), CaseTextSource, false, "类型选择", ButtonStyle.Picker, null, false, null); }
     /// <summary>
     /// Child candidates come from the command's ConnectionRules, narrowed by IsSelectableChild.
     /// </summary>

@@ -43,6 +43,15 @@ internal sealed class BeamDesignResultJob : AngleKeys
 
     internal static readonly ReferenceValueNode HighBandSeries = new ReferenceValueNode(typeof(BeamDesignResultJob), new CalcerDescriptor(new ResourceKey(11, "TFLIRU"), "Flange_Thick_IRU", "FlangeThickIRU", "FlangeThickIRU", default), typeof(OperatorKind), null, false, false);
 
+    // The names the section readers and the main window use for these keys: the start and end bar
+    // dimensions (LowBandSeries, HighBandSeries) and the two lengths (LowCalcer, HighCalcer).
+    internal static ReferenceValueNode akgy => LowBandSeries;
+    internal static ReferenceValueNode akgz => HighBandSeries;
+    internal static ReferenceValueNode StartDimensionKey => LowBandSeries;
+    internal static ReferenceValueNode EndDimensionKey => HighBandSeries;
+    internal static TypedValueNode akgw => LowCalcer;
+    internal static TypedValueNode akgx => HighCalcer;
+
     [System.Runtime.CompilerServices.SpecialName]
     internal override bool IsEditable() => !this.DefaultFlag;
 
@@ -85,7 +94,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// </summary>
     internal CalcItem<OperatorKind> BuildLowBandSeries() => CalcItem<OperatorKind>.GetOrCreate(false, LowBandSeries, LowBandSeries,
     this, false, true, System.Linq.Enumerable.Where(this.GetCommand().BuildCalcList(),
-    x => (x != null) && (x.GetTypeCodeValue() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
+    x => (x != null) && (x.GetPrimaryItem() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
     "The length of internal bridge steel section", ButtonStyle.Standard, null, false, null
     );
     /// <summary>
@@ -93,7 +102,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// </summary>
     internal CalcItem<OperatorKind> BuildHighBandSeries() => CalcItem<OperatorKind>.GetOrCreate(false, HighBandSeries, HighBandSeries,
     this, false, true, System.Linq.Enumerable.Where(this.GetCommand().BuildCalcList(),
-    x => (x != null) && (x.GetTypeCodeValue() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
+    x => (x != null) && (x.GetPrimaryItem() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
     "The length of internal bridge steel section", ButtonStyle.Standard, null, false, null
     );
 }

@@ -20,11 +20,11 @@ internal sealed class LineAngle : NodeBase
     {
         if (target is SceneObject sceneObject)
         {
-            var frame = ItemSource.GetFramePlanItems(region).FirstOrDefault(s => ReferenceEquals(s.GetPrimaryKey(), sceneObject));
+            var frame = ItemSource.GetVertices(region).FirstOrDefault(s => ReferenceEquals(s.GetPrimaryKey(), sceneObject));
             if (frame != null)
             {
                 // A vertical member has no direction in plan, so no value is proposed.
-                if (frame.IsVertical()) { return new object[] { }; }
+                if (frame.IsColumn()) { return new object[] { }; }
                 var axisAngle = Math.Atan2(frame.GetEndPoint().Y - frame.GetStartPoint().Y, frame.GetEndPoint().X - frame.GetStartPoint().X) * 180 / Math.PI;
                 // Rounding before folding keeps the proposal in whole degrees.
                 axisAngle = Math.Round(axisAngle, 0);

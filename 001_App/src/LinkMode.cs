@@ -1,4 +1,2 @@
-public enum LinkMode
-{
-    Default
-}
+// The named target a linear equation writes to: TermEquation's NamedTarget, i.e. NamedKind (AnnotationToolCommand.4.cs passes LinkMode.Default there).
+global using LinkMode = NamedKind;

@@ -23,7 +23,7 @@ internal sealed class LinkedItemResolver : NodeBase
         {
             // The casts to object make this a reference comparison, so only the plan item keyed to
             // this exact owner instance matches.
-            var LevelsChosen = ((IEnumerable<FramePlanItem>)ItemSource.GetFramePlanItems(currArea)).Where(i => (object)i.GetPrimaryKey() == (object)owner);
+            var LevelsChosen = ((IEnumerable<FramePlanItem>)ItemSource.GetVertices(currArea)).Where(i => (object)i.GetPrimaryKey() == (object)owner);
             var Bldg_Levels = LevelsChosen.FirstOrDefault();
 
             if (Bldg_Levels != null)

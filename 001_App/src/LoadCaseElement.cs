@@ -4,7 +4,7 @@ using System.Linq;
 using BuildingDB.DB;
 
 [Serializable]
-internal sealed class LoadCaseElement : CalcerElement
+internal sealed class LoadCaseElement : AnnotationBase
 {
     internal ChildHolder<EvaluatedItem> ValueHolder;
 

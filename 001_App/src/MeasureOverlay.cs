@@ -88,7 +88,7 @@ internal sealed class MeasureOverlay : EntityBase2
 
         // When the master selection object rejects this overlay's data, an empty result is
         // returned and nothing is drawn or cached.
-        var result = state.GetMasterSelectObject().Evaluate(state, data[0], builder, displayOptions);
+        var result = state.GetMasterSelectObject().CollectAppearance(state, data[0], builder, displayOptions);
         if (!result.Item1) return BuildResult(Blocks, LabelsBlocks);
 
         // Geometry is rebuilt only while the cache is empty; otherwise the cached entities for

@@ -65,7 +65,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         FilterContext filter = FindFilter(key);
         if (filter != null)
         {
-            filter.ApplyTo(b, key);
+            filter.WriteTo(b, key);
             return;
         }
         dynamic value = GetStoredValue(key);
@@ -81,7 +81,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         FilterContext filter = FindFilter(key);
         if (filter != null)
         {
-            filter.ApplyTo(b, key);
+            filter.WriteTo(b, key);
             return;
         }
         dynamic value = GetStoredValue(key);

@@ -46,7 +46,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         items.Add(CreateEnabledItem());
         // In compact view only the source, the enabled row and the optional rows above are listed.
         // Every later row is skipped.
-        if (!App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.IsCompact())
+        if (!App.Views.UIChanger.IsCompact())
         {
             items.Add(CreateVisibleItem());
             items.Add(CreateRatioDescriptor());
@@ -72,7 +72,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         }
         // Uses the same compact check a second time, so both groups of detail rows are present or
         // absent together.
-        if (!App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.IsCompact())
+        if (!App.Views.UIChanger.IsCompact())
         {
             // A matching pair gets the three tag, content and header rows. Otherwise it gets the
             // six display and glyph rows, so the row count differs between the two cases.

@@ -340,7 +340,7 @@ internal sealed class OffsetKind : AreaRef
     {
         // The undo position is saved before anything is removed, so a failure or exception can
         // truncate history back to it and drop the partial edit.
-        int savedIndex = GetContext().GetCurrentIndex();
+        int savedIndex = atfd().GetCurrentIndex();
         try
         {
             bool failed = false;
@@ -353,7 +353,7 @@ internal sealed class OffsetKind : AreaRef
             }
             if (failed)
             {
-                GetContext().TruncateAndMoveTo(savedIndex);
+                atfd().TruncateAndMoveTo(savedIndex);
                 return;
             }
 
@@ -368,7 +368,7 @@ internal sealed class OffsetKind : AreaRef
         catch
         {
             // Any exception is swallowed after rolling back, so callers see no error.
-            GetContext().TruncateAndMoveTo(savedIndex);
+            atfd().TruncateAndMoveTo(savedIndex);
         }
     }
 

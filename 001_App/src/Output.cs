@@ -74,7 +74,7 @@ internal sealed class BracingSymbol : EntityBase2
         dictionary[0] = entities;
         Dictionary<int, IEnumerable<Label>> labelDictionary = new Dictionary<int, IEnumerable<Label>>();
         labelDictionary[0] = list;
-        (bool, Color, string[]) tuple = view.GetMasterSelectObject().GetColorAndBehaviors(view, sub_Entity[0], PrilaFens.WinMain.MBuilding, sub_ExpnandedStory);
+        (bool, Color, string[]) tuple = view.GetMasterSelectObject().CollectAppearance(view, sub_Entity[0], PrilaFens.WinMain.MBuilding, sub_ExpnandedStory);
         // When the selection lookup says the item is not shown, the method returns empty entity
         // and label dictionaries and draws nothing.
         if (!tuple.Item1)

@@ -177,7 +177,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		List<Label> labels = new List<Label>();
 		Dictionary<int, IEnumerable<Label>> labelGroups = new Dictionary<int, IEnumerable<Label>>();
 		labelGroups[0] = labels;
-		var (visible, displayColor, labelLines) = displayState.GetMasterSelectObject().aonn(displayState, base.eoe[0], PrilaFens.WinMain.MBuilding, base.eof);
+		var (visible, displayColor, labelLines) = displayState.GetMasterSelectObject().CollectAppearance(displayState, base.eoe[0], PrilaFens.WinMain.MBuilding, base.eof);
 		if (!visible)
 		{
 			return eom(entityGroups, labelGroups);

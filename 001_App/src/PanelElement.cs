@@ -111,12 +111,12 @@ internal sealed class PanelElement : DesignObjectBase
 	{
 		// The same literal serves as both key and label, so the row edits the stored width
 		// directly.
-		return DoublePropertyItem.CreateNumeric(PanelElement.WidthLiteral, PanelElement.WidthLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(PanelElement.WidthLiteral, PanelElement.WidthLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem BuildHeightDescriptor()
 	{
-		return DoublePropertyItem.CreateNumeric(PanelElement.HeightLiteral, PanelElement.HeightLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(PanelElement.HeightLiteral, PanelElement.HeightLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal override bool IsEquivalentTo(SceneObject other)

@@ -68,10 +68,10 @@ internal sealed class ParameterFields : CollectionViewBase
         {
             // formatSettings hangs under this node and has no hosts of its own. It must be built
             // before the next line, which lists it as a host.
-            formatSettings = new ValueFormatSettings(this, GetScope(), StringDecoder.GetString(994692371), this, true, System.Array.Empty<ICalcerHost>());
+            formatSettings = new ValueFormatSettings(this, GetCommand(), StringDecoder.GetString(994692371), this, true, System.Array.Empty<ICalcerHost>());
             // This second node sits under ParentNode, not under this node, and is tied back
             // through formatSettings. It is not kept in a field.
-            new ValueFormatSettings(ParentNode, GetScope(), StringDecoder.GetString(994692388), this, false, new ICalcerHost[] { formatSettings });
+            new ValueFormatSettings(ParentNode, GetCommand(), StringDecoder.GetString(994692388), this, false, new ICalcerHost[] { formatSettings });
         }
     }
 
@@ -151,7 +151,7 @@ internal sealed class ParameterFields : CollectionViewBase
     protected override void ApplyItems(System.Collections.IEnumerable items)
     {
         // formatSettings is null here if the instance was built with useDefaults true.
-        new ValueFormatSettings(ParentNode, GetScope(), AnnotationToolCommand.BuildLabel(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new ICalcerHost[] { formatSettings });
+        new ValueFormatSettings(ParentNode, GetCommand(), AnnotationToolCommand.BuildLabel(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new ICalcerHost[] { formatSettings });
         GetContext().SetMessage(StringDecoder.GetString(994694141));
         GetContext().Commit();
     }

@@ -1,5 +1,3 @@
-public enum ParentMode2
-{
-    None,
-    Named
-}
+// The range of an imported linear or scalar equation block (ArgumentPairReader.5.cs hands it to
+// TermEquation's range parameter): the same enum as RangeSpec.
+global using ParentMode2 = RangeSpec;

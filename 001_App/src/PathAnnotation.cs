@@ -103,7 +103,7 @@ internal sealed class PathAnnotation : EntityBase2
         };
         // Item1 decides visibility, Item2 is the override colour and Item3 holds the label parts;
         // a hidden annotation returns empty layers.
-        var state = display.GetMasterSelectObject().Evaluate(display, Sources[0], builder, Key);
+        var state = display.GetMasterSelectObject().CollectAppearance(display, Sources[0], builder, Key);
         if (!state.Item1)
         {
             return ComposeResult(layers, labelLayers);

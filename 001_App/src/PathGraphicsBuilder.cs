@@ -134,7 +134,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
 
         // Item1 false means nothing is drawn and empty entity and label sets are returned; Item2
         // feeds GetColor and Item3 holds the label lines.
-        var csi2Do = view.GetMasterSelectObject().aonn(view, eoe[0], builder, eof);
+        var csi2Do = view.GetMasterSelectObject().CollectAppearance(view, eoe[0], builder, eof);
         if (csi2Do.Item1 == false)
         {
             return eom(ents, lbs);

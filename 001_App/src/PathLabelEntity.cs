@@ -64,7 +64,7 @@ internal sealed class PathLabelEntity : EntityBase2
         Dictionary<int, IEnumerable<Label>> labelGroups = new Dictionary<int, IEnumerable<Label>>();
         labelGroups[0] = labels;
 
-        (bool, Color, string[]) style = state.GetMasterSelectObject().aonn(state, eoe[0], builder, eof);
+        (bool, Color, string[]) style = state.GetMasterSelectObject().CollectAppearance(state, eoe[0], builder, eof);
         // When the first style value is false, the groups are returned empty and nothing is drawn.
         if (!style.Item1)
         {

@@ -90,7 +90,7 @@ internal sealed class PathLabelGraphic : EntityBase2
 
         // When CheckRegenerate reports false, empty lists are returned rather than the cached
         // entities.
-        var regenable=visualizedDocument.GetMasterSelectObject().CheckRegenerate(visualizedDocument, _edata[0], regionBuilder, _regenerationKey);
+        var regenable=visualizedDocument.GetMasterSelectObject().CollectAppearance(visualizedDocument, _edata[0], regionBuilder, _regenerationKey);
         if (regenable.Item1 == false)
         {
             return CreateResult(eentities, elabels);

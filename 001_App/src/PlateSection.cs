@@ -238,7 +238,7 @@ internal sealed class PlateSection : EvaluatorBase
     /// the flag.
     /// </summary>
     protected override void RegisterOutputs(
-        Dictionary<object, CalcerInterop.IOutputItem> outputs
+        Dictionary<object, Dialogs.DUPI> outputs
     )
     {
         base.RegisterOutputs(outputs);
@@ -263,7 +263,7 @@ internal sealed class PlateSection : EvaluatorBase
             true,
             GetToolCommand().BuildCalcList()
                 .Where(
-                    (ConvertedValue item) => item is Dimension && item.GetCalcerTypeCode() != CalcerTypeCodeValue.Reference
+                    (ConvertedValue item) => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Reference
                 ),
             ColumnMode.Stretch,
             false,

@@ -73,7 +73,7 @@ internal sealed class PointLabelGenerator : EntityBase2
         {
             [0] = labels
         };
-        (bool isSelected, Color color, string[] details) selection = state.GetMasterSelectObject().aonn(state, this.eoe[0], WinMain.MBuilding, this.eof);
+        (bool isSelected, Color color, string[] details) selection = state.GetMasterSelectObject().CollectAppearance(state, this.eoe[0], WinMain.MBuilding, this.eof);
         // When eoj yields nothing, a new point is made each call; when it yields entities they are
         // reused and only recoloured when their colour differs.
         if (!this.eoj().Any<devDept.Eyeshot.Entities.Entity>())

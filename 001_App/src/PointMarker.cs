@@ -38,7 +38,7 @@ internal sealed class PointMarker : EntityBase2
 		List<Label> labels = new List<Label>();
 		labelGroups[0] = labels;
 		// Item1 gates drawing, Item2 is the selection colour and Item3 the label parts.
-		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().aonn(viewState, eoe[0], regionBuilder, eof);
+		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().CollectAppearance(viewState, eoe[0], regionBuilder, eof);
 		if (!selection.Item1)
 		{
 			return eom(entityGroups, labelGroups);

@@ -84,7 +84,7 @@ internal sealed class PointMarkerDrawing : EntityBase2
             [0] = labels,
         };
 
-        var prop = model.GetMasterSelectObject().GetModalResult(model, sources[0], luaApp, context);
+        var prop = model.GetMasterSelectObject().CollectAppearance(model, sources[0], luaApp, context);
         // When Item1 is false, nothing is drawn: the empty lists under key 0 are returned as they
         // are.
         if (!prop.Item1)

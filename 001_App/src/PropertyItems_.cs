@@ -129,7 +129,7 @@ internal sealed class RegionLabelEntity : EntityBase2
 		var labelsCol   = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>>();
 		labelsCol[0] = labels;
 
-		var colorQ = displayState.GetMasterSelectObject().GetViewModelAndColor(displayState, this._actorObjs[0], builder, this.Context);
+		var colorQ = displayState.GetMasterSelectObject().CollectAppearance(displayState, this._actorObjs[0], builder, this.Context);
 
 		// When the view model rejects the actor, an empty result is returned and the marker draws
 		// nothing.
@@ -351,7 +351,7 @@ internal sealed class PointLabelEntity : EntityBase2
 		var labelsCol   = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>>();
 		labelsCol[0] = labels;
 
-		var q = displayState.GetMasterSelectObject().GetViewModelAndColor(displayState, this._actorObjs[0], PrilaFens.WinMain.MBuilding, this.Context);
+		var q = displayState.GetMasterSelectObject().CollectAppearance(displayState, this._actorObjs[0], PrilaFens.WinMain.MBuilding, this.Context);
 
 		global::System.Drawing.Color clrrrrrr;
 

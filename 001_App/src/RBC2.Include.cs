@@ -139,7 +139,7 @@ internal sealed class BeamRecord : CalcerBase
         return AlignmentProperty.GetOrCreate(IsEnabled, IsEnabled, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
-    internal BuildingElement GetRecord() => GetSingletonRecord().GetElement();
+    internal BuildingElement GetRecord() => GetSingletonRecord().GetSourceInfo();
 
     /// <summary>
     /// Requires the grandparent node to be an ArcEntity. Any other type makes the cast throw

@@ -21,6 +21,7 @@ internal sealed class Rebar : CalcerBase
     internal static CalcerKey Value => DiameterKey;
     internal static CalcerKey Size => DiameterKey;
     internal static CalcerKey Kind => KindKey;
+    internal static CalcerKey agin => Operator;
 
     private static CalcerKey Key(string name, Type valueType)
     {
@@ -49,6 +50,8 @@ internal sealed class Rebar : CalcerBase
     }
 
     internal double aiyh() => GetDiameter();
+
+    internal double agiw() => GetDiameter();
 
     internal double GetRadius()
     {

@@ -86,7 +86,7 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 		List<Label> list2 = new List<Label>();
 		Dictionary<int, IEnumerable<Label>> dictionary2 = new Dictionary<int, IEnumerable<Label>>();
 		dictionary2[0] = list2;
-		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().GetDisplayInfo(typeOfEntity, base.DataItems[0], da, this.DisplayOptions);
+		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().CollectAppearance(typeOfEntity, base.DataItems[0], da, this.DisplayOptions);
 		ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> result;
 		if (!valueTuple.Item1)
 		{

@@ -24,8 +24,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         double windSpeed = (double)ApplyConversions(GetSource().GetPanelSettings(), new ConversionKey[] { PanelParameter.WindSpeed }) / 100.0;
         foreach (LoadCaseElement element in GetSource().FrameElements)
         {
-            CalcItemHandle handle = element.GetAttribute(LoadCaseElement.HandleKey);
-            CalcerState state = element.GetAttribute(LoadCaseElement.StateKey);
+            CalcItemHandle handle = element.GetCalcerValue(LoadCaseElement.ActionKindProperty);
+            CalcerState state = element.GetCalcerValue(LoadCaseElement.StateProperty);
             // Only area loads flagged as wind with a value holder are processed; everything else
             // in FrameElements is skipped.
             if (handle.ItemType == CalcItemType.AreaLoad && state != null && state.Attribute == AttributeCode.Wind && element.ValueHolder != null)

@@ -316,7 +316,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         matrixContext.vab = linearTransform;
         // The shared result list is replaced on every call, so results from an earlier run never
         // stay in it.
-        PrilaFens.WinMain.winMainThis.EtabsData.Sectors = new List<(string, string, double, double, double, double, double, (double, double))>();
+        PrilaFens.WinMain.winMainThis.EtabsData.Sectors = new List<(string, string, double, double, double, double, double, double, double)>();
         foreach (FrameElement frame in solvers.Where(DelegateCache.Instance.IsWrappedPlanar).ToArray())
         {
             var columnSolver = new ColumnSolver();

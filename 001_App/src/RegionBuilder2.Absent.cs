@@ -35,6 +35,8 @@ internal sealed partial class RegionBuilder2
     internal AnnotationToolCommand omn() => GetSource();
     internal AnnotationToolCommand kbp() => GetSource();
     internal AnnotationToolCommand jsb() => GetSource();
+    internal AnnotationToolCommand GetBuildingModel() => GetSource();
+    internal AnnotationToolCommand GetApplicationModel() => GetSource();
 
     // The analysed storeys (GetItems).
     internal List<FrameAnalysis> ujj() => GetItems();

@@ -74,7 +74,7 @@ internal sealed class RegionDimensionGraphic : EntityBase2
         // drawn.
         if (state.GetMasterSelectObject() == null) return eom(entityLayers, labelLayers);
         // When this check's first item is false, nothing is drawn, again with empty layers.
-        if (!state.GetMasterSelectObject().aonn(state, eoe[0], builder, eof).Item1) return eom(entityLayers, labelLayers);
+        if (!state.GetMasterSelectObject().CollectAppearance(state, eoe[0], builder, eof).Item1) return eom(entityLayers, labelLayers);
         // Entities already built are reused instead of being rebuilt.
         if (Enumerable.Any<Entity>(eoj()))
         {

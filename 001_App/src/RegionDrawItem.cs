@@ -52,17 +52,17 @@ internal sealed class RegionDrawItem : EntityBase2
 		this.isTemporary = temp;
 		foreach (RegionWrapper region in this.regions)
 		{
-			this.hasher = this.hasher * 23 + region.GetHashCode();
+			this.HashCode = this.HashCode * 23 + region.GetHashCode();
 		}
-		this.hasher = this.hasher * 23 + isLoadCase.GetHashCode();
-		this.hasher = this.hasher * 23 + actual.GetHashCode();
-		this.hasher = this.hasher * 23 + inf.GetHashCode();
-		this.hasher = this.hasher * 23 + isSelected.GetHashCode();
-		this.hasher = this.hasher * 23 + temp.GetHashCode();
+		this.HashCode = this.HashCode * 23 + isLoadCase.GetHashCode();
+		this.HashCode = this.HashCode * 23 + actual.GetHashCode();
+		this.HashCode = this.HashCode * 23 + inf.GetHashCode();
+		this.HashCode = this.HashCode * 23 + isSelected.GetHashCode();
+		this.HashCode = this.HashCode * 23 + temp.GetHashCode();
 		// Regions hash in order, so the same regions listed in a different order make a different
 		// item.
-		this.hasher = this.hasher * 23 + this.position.GetHashCode();
-		this.hasher = this.hasher * 23 + wid.GetHashCode();
+		this.HashCode = this.HashCode * 23 + this.position.GetHashCode();
+		this.HashCode = this.HashCode * 23 + wid.GetHashCode();
 	}
 
 	public override bool Equals(object obj)
@@ -90,7 +90,7 @@ internal sealed class RegionDrawItem : EntityBase2
 		dictionary2[0] = list2;
 		// Item1 says whether to draw, Item2 is the colour to use (Empty means use the fallback),
 		// Item3 holds the label lines.
-		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().GetDisplayInfo(typeOfEntity, base.DataItems[0], da, this.DisplayOptions);
+		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().CollectAppearance(typeOfEntity, base.DataItems[0], da, this.DisplayOptions);
 		ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> result;
 		if (!valueTuple.Item1)
 		{

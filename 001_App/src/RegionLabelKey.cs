@@ -48,7 +48,7 @@ internal sealed class RegionLabelKey : EntityBase2
         // With no master selection object, or when it rejects this state, empty groups are
         // returned and nothing is drawn.
         if (state.GetMasterSelectObject() == null) return eom(entityGroups, labelGroups);
-        if (!state.GetMasterSelectObject().aonn(state, eoe[0], builder, eof).Item1) return eom(entityGroups, labelGroups);
+        if (!state.GetMasterSelectObject().CollectAppearance(state, eoe[0], builder, eof).Item1) return eom(entityGroups, labelGroups);
         // Geometry is built only when eoj() yields nothing; otherwise the entities held in eoh[0]
         // are reused.
         if (!eoj().Any())

@@ -67,7 +67,7 @@ internal sealed class RegionMeshBuilder : EntityBase2
             [0] = labelsToAdd
         };
 
-        var vr = displayState.GetMasterSelectObject().aonn(displayState, this.eoe[0], regionBuilder, this.eof);
+        var vr = displayState.GetMasterSelectObject().CollectAppearance(displayState, this.eoe[0], regionBuilder, this.eof);
 
         // When the selection query fails, returns the empty preview lists without building
         // anything.

@@ -74,7 +74,7 @@ internal sealed class RegionMeshGroup : EntityBase2 {
     var labelsByLayer = new Dictionary<int, IEnumerable<Label>>();
     labelsByLayer[0] = labels;
 
-    var display = view.GetMasterSelectObject().GetDisplayInfo(view, Items[0], PrilaFens.WinMain.MBuilding, Context);
+    var display = view.GetMasterSelectObject().CollectAppearance(view, Items[0], PrilaFens.WinMain.MBuilding, Context);
     if (!display.Item1) return BuildResult(entitiesByLayer, labelsByLayer);
 
     // Meshes are built only when no cached entities exist; otherwise the cached ones are reused

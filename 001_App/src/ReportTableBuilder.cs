@@ -10,7 +10,7 @@ internal sealed class ReportTableBuilder : ReportExportBase
     internal FrameDesignType SecondaryLabel;
     internal DesignStandard TertiaryLabel;
     internal ColumnSection2 PrimaryLabel;
-    internal BeamSection DesignSection;
+    internal BeamReinforcement DesignSection;
     internal bool ShowFirstFlag;
     internal bool ShowSecondFlag;
     internal double Rate;

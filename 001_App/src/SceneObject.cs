@@ -130,7 +130,7 @@ internal abstract class SceneObject : CalcerBase
 		base.CollectState(b);
 		// In the compact view no columns are added at all. Otherwise the order is value,
 		// secondary, count, editable, dirty, then the children link.
-		if (!App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.IsCompact())
+		if (!App.Views.UIChanger.IsCompact())
 		{
 			if (hasValueColumn)
 			{

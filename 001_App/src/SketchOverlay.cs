@@ -133,7 +133,7 @@ internal sealed class SketchOverlay : EntityBase2 {
         Dictionary<int, IEnumerable<Entity>> entityGroups = new Dictionary<int, IEnumerable<Entity>> {
             { 0, entities }
         };
-        (bool success, Color color, string[] drawStrings) = displayState.GetMasterSelectObject().aonn(displayState, eoe[0], regionBuilder, eof);
+        (bool success, Color color, string[] drawStrings) = displayState.GetMasterSelectObject().CollectAppearance(displayState, eoe[0], regionBuilder, eof);
 
         // On failure an empty label group is still returned so callers always get both groups
         // keyed by 0.

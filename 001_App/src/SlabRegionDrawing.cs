@@ -86,7 +86,7 @@ internal sealed class SlabRegionDrawing : EntityBase2
 
         // When Item1 is false, nothing is drawn: the empty lists under key 0 are returned as they
         // are.
-        var prop = model.GetMasterSelectObject().GetModalResult(model, sources[0], luaApp, context);
+        var prop = model.GetMasterSelectObject().CollectAppearance(model, sources[0], luaApp, context);
         if (!prop.Item1)
         {
             return Result(selentities, sellabels);

@@ -209,7 +209,7 @@ internal sealed class SlotTypeSix : EntityBase {
     /// The base columns are added first. The calls below then add this type's columns in an order
     /// that differs from the order the properties are declared in, with Enabled fourth.
     /// </summary>
-    protected override void InitializeColumns(Dictionary<object, CalcerInterop.ColumnInfo> b)
+    protected override void InitializeColumns(Dictionary<object, Dialogs.DUPI> b)
     {
         base.InitializeColumns(b);
         AddColumn(CreateChildrenColumn());
@@ -230,7 +230,7 @@ internal sealed class SlotTypeSix : EntityBase {
         // dimensions and non-dimension items never appear. If nothing matches, the sequence is
         // empty rather than null.
         return
-        CalcItem<ConvertedValue>.GetOrCreate(false, ChildrenProperty, ChildrenProperty, this, false, true, command.BuildCalcList().Where(b => b is Dimension && b.GetCalcerTypeCode() != CalcerTypeCodeValue.Reference), ColumnMode.Editable, false, true, false, false, true, GetContext(), ColumnStyles, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        CalcItem<ConvertedValue>.GetOrCreate(false, ChildrenProperty, ChildrenProperty, this, false, true, command.BuildCalcList().Where(b => b is Dimension && b.GetPrimaryItem() != CalcerTypeCodeValue.Reference), ColumnMode.Editable, false, true, false, false, true, GetContext(), ColumnStyles, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     /// <summary>

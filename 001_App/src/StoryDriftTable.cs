@@ -315,7 +315,7 @@ internal sealed class StoryDriftTable : RenderOptions
                 foreach (BaseNode node in expression.LeadingTerms.Children.Where(child => child is Accessor))
                 {
                     LoadCaseElement element = node.GetCalcerLiteral(Accessor.ElementProperty);
-                    CalcItemHandle handle = element.GetCalcerLiteral(LoadCaseElement.HandleProperty);
+                    CalcItemHandle handle = element.GetCalcerLiteral(LoadCaseElement.ActionKindProperty);
                     CalcerState state = element.GetCalcerLiteral(LoadCaseElement.StateProperty);
                     // Only linear or nonlinear dynamic elements are considered, and only when
                     // their state code is Primary or Secondary.

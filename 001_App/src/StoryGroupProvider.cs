@@ -32,12 +32,12 @@ internal sealed class StoryGroupProvider : ExportSource
         List<StoryInfo> stories = new();
 
         var current = WinMain.CurrentStoryMain;
-        double currentKey = current.GetValue(filter.GetKey());
+        double currentKey = current.GetValue(filter.GetCalcCell());
         if (currentKey != 0d)
         {
             foreach (var story in WinMain.Building.Stories)
             {
-                double storyKey = story.GetValue(filter.GetKey());
+                double storyKey = story.GetValue(filter.GetCalcCell());
                 if (currentKey == storyKey)
                 {
                     stories.Add(story);
@@ -89,6 +89,6 @@ internal sealed class StoryGroupProvider : ExportSource
 
     private (double, StoryInfo) KeyStory(StoryInfo story)
     {
-        return ((double)story.GetValue(filter.GetKey()), story);
+        return ((double)story.GetValue(filter.GetCalcCell()), story);
     }
 }

@@ -67,12 +67,12 @@ internal class AngleKeys : NamedItem3
 
     internal DoublePropertyItem BuildFirstValue()
     {
-        return DoublePropertyItem.CreateNumeric(FirstValue, FirstValue, this, DefaultFlag, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Spin, null, false, null);
+        return DoublePropertyItem.GetOrCreate(FirstValue, FirstValue, this, DefaultFlag, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Spin, null, false, null);
     }
 
     internal DoublePropertyItem BuildSecondValue()
     {
-        return DoublePropertyItem.CreateNumeric(SecondValue, SecondValue, this, DefaultFlag, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Spin, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SecondValue, SecondValue, this, DefaultFlag, true, ColumnMode.Value, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Spin, null, false, null);
     }
 
     internal override IEnumerable<ICalcerHost> EnumerateChildren()

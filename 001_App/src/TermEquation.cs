@@ -8,6 +8,7 @@ internal sealed class TermEquation : Assignment
     internal BinderBase LeadingTerms;
     internal BinderBase TrailingTerms;
     internal BinderBase ScalarTerm;
+    internal BinderBase Summaries => ScalarTerm;
 
     /// <summary>
     /// Reference form: holds a flag and a source equation as target. Unlike the other two forms, it

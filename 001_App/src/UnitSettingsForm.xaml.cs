@@ -85,14 +85,14 @@ internal sealed class ReinforcementSettings2 : EntityBase
         // Only Dimension entries qualify, and those with a Text type code are dropped. An empty
         // result gives a picker with no choices.
         return CalcItem<ConvertedValue>.CreateItem(false, ValueKey, ValueKey, this, false, true,
-            command.BuildCalcList().Where(v => v is Dimension && v.GetCalcerTypeCode() != CalcerTypeCodeValue.Text),
+            command.BuildCalcList().Where(v => v is Dimension && v.GetPrimaryItem() != CalcerTypeCodeValue.Text),
             ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, false,
             StringDecoder.GetString2(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal DoublePropertyItem CreateFactorItem()
     {
-        return DoublePropertyItem.CreateNumeric(FactorNode, FactorNode, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(FactorNode, FactorNode, this, false, true, ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<SectionState> CreateStateItem()

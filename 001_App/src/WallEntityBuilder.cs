@@ -92,7 +92,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
         var lb = new List<devDept.Eyeshot.Labels.Label>();
         labels[0] = lb;
 
-        (bool show, Color clr, string[] lbl) res = rn.GetMasterSelectObject().aonn(rn, eoe[0], MBuilding, eof);
+        (bool show, Color clr, string[] lbl) res = rn.GetMasterSelectObject().CollectAppearance(rn, eoe[0], MBuilding, eof);
         if (!res.show)
             return eom(itmsd, labels);
 

@@ -255,13 +255,13 @@ internal sealed class AxisDimensionTool : ToolBase
                     var firstState = new FirstDimensionState();
 
                     var analysis = PrilaFens.WinMain.MBuilding.ujj().First();
-                    var offsetX = layout.aqtg().ajcd(analysis, false);
-                    var offsetY = layout.aqtg().ajcf(analysis, false);
+                    var offsetX = layout.GetPrimaryLink().ajcd(analysis, false);
+                    var offsetY = layout.GetPrimaryLink().ajcf(analysis, false);
                     var angle = 0d;
-                    if (layout.aqtg().ajca())
+                    if (layout.GetPrimaryLink().ajca())
                     {
 
-                        angle = new ValuePair(analysis.Context, layout.aqtg()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
+                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
                     }
                     // atoq returns degrees, and devDept Rotation expects radians.
                     angle = angle * (Math.PI / 180);
@@ -283,8 +283,8 @@ internal sealed class AxisDimensionTool : ToolBase
                       Concat(layout.LeaderItems).
                      Concat(layout.ExtraLeaderItems);
 
-                    var firstValues = layout.FirstSeries.Select(d => d.atyz()).ToArray();
-                    var secondValues = layout.DetailRows.Select(d => d.atyz()).ToArray();
+                    var firstValues = layout.FirstSeries.Select(d => d.GetRateA()).ToArray();
+                    var secondValues = layout.DetailRows.Select(d => d.GetRateA()).ToArray();
 
 
                     // Snaps the picked point to a multiple of 100 units at roundOffDigits decimals
@@ -338,12 +338,12 @@ internal sealed class AxisDimensionTool : ToolBase
                     var secondState = new SecondDimensionState();
                     var analysis = PrilaFens.WinMain.MBuilding.ujj().First();
 
-                    var offsetX = arc.aggh().ajcd(analysis, false);
-                    var offsetY = arc.aggh().ajcf(analysis, false);
+                    var offsetX = arc.GetCalcer().ajcd(analysis, false);
+                    var offsetY = arc.GetCalcer().ajcf(analysis, false);
                     var angle = 0d;
-                    if (arc.aggh().ajca())
+                    if (arc.GetCalcer().ajca())
                     {
-                        angle = new ValuePair(analysis.Context, arc.aggh()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
+                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
                     }
 
                     angle = angle * (Math.PI / 180);

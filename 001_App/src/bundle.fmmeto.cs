@@ -99,7 +99,7 @@ internal sealed class GeometryLabelSet : EntityBase2 {
     /// first build does not reach the scene through this method.
     /// </summary>
     internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) BuildSceneEntities(ViewDisplayState view, RegionBuilder2 builder) {
-        var appearance = view.GetMasterSelectObject().ResolveAppearance(view, Sources[0], PrilaFens.WinMain.MBuilding, Analysis);
+        var appearance = view.GetMasterSelectObject().CollectAppearance(view, Sources[0], PrilaFens.WinMain.MBuilding, Analysis);
         List<devDept.Eyeshot.Entities.Entity> entities = new List<devDept.Eyeshot.Entities.Entity>();
         Dictionary<int, IEnumerable<devDept.Eyeshot.Entities.Entity>> entityLayers = new Dictionary<int, IEnumerable<devDept.Eyeshot.Entities.Entity>>();
         entityLayers[0] = entities;

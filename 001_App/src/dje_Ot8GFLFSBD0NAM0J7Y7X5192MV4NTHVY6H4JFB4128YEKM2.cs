@@ -62,7 +62,7 @@ internal sealed class XmlImportEntity : EntityBase {
     /// Create list of the dimension items that have no transformation.
     /// </summary>
     internal CalcItem<ConvertedValue> CreateCalcItemsView() =>
-        CalcItem<ConvertedValue>.GetOrCreate(false, CalcItemsMeta, CalcItemsMeta, this, false, true, command.BuildCalcList().Where(b => b is Dimension && b.GetCalcerTypeCode() != CalcerTypeCodeValue.HasTransformation), ColumnMode.FullWidth, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        CalcItem<ConvertedValue>.GetOrCreate(false, CalcItemsMeta, CalcItemsMeta, this, false, true, command.BuildCalcList().Where(b => b is Dimension && b.GetPrimaryItem() != CalcerTypeCodeValue.HasTransformation), ColumnMode.FullWidth, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
 
     /// <summary>
     /// Create list with all of the entries in the file selected above.

@@ -155,6 +155,27 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
 
     internal bool ajco(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => IsSameGeometry(other);
 
+    internal bool IsSamePlacement(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => IsSameGeometry(other);
+
+    /// <summary>The level the point stands on, where the frame tools compare two end points' storeys.</summary>
+    internal BuildingLevel GetStory() => GetCachedHead();
+
+    internal BuildingLevel GetBuildingLevel() => GetCachedHead();
+
+    /// <summary>The index of the storey point the point is tied to (the analysis' level offset).</summary>
+    internal int GetLevelIndex() => GetCachedLevel();
+
+    internal int GetStoryOffset() => GetCachedLevel();
+
+    /// <summary>The element the point belongs to.</summary>
+    internal CalcerNode GetHost() => ajbz();
+
+    /// <summary>The storey structure the point belongs to: its element, or the storey of the element it is a point of.</summary>
+    internal BuildingElement aynz()
+    {
+        return element as BuildingElement ?? (element as SceneObject)?.GetSourceInfo();
+    }
+
     /// <summary>The plan X of the point as the analysis placed it (its node state), or its own X.</summary>
     internal double GetX(FrameAnalysis analysis, bool reshaped)
     {

@@ -84,7 +84,7 @@ using OxyPlot.Series;
 		/// </summary>
 		internal CalcerList<Dialogs.SourceDefinition> GetSourceTable()
 		{
-			return sourceTable;
+			return nodeVisitors;
 		}
 
 		internal SelectionEntry GetSelectedEntry()

@@ -72,6 +72,13 @@ namespace PrilaFens
          new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994646426)), StringDecoder.GetString(994646095), StringDecoder.GetString(994646122), StringDecoder.GetString(994645991), default),
                typeof(BeamEntity), null, false, false);
 
+        // The names other files read these keys by: the area's section, its cover, its beam and its profile.
+        internal static PropertyKey aqkq => StartPointDescriptor;
+        internal static PropertyKey ArgSetKey => EndPointDescriptor;
+        internal static PropertyKey BeamKey => LengthDescriptor;
+        internal static PropertyKey ProfileKey => AngleDescriptor;
+        internal static PropertyKey SectionKey => AngleDescriptor;
+
         internal CalcItem<BeamEntity> BuildLengthItem()
         {
             return CalcItem<BeamEntity>.GetOrCreate(false, LengthDescriptor, LengthDescriptor, 
@@ -249,7 +256,7 @@ namespace PrilaFens
             site.Target(site, target, key, false, value);
         }
 
-        protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, Dialogs.DescriptorEntry> b)
+        protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
         {
             base.RegisterDescriptors(b);
             AddPropertyItem(BuildAttributeView());
@@ -297,7 +304,7 @@ namespace PrilaFens
         /// Two shapes match when their corners form the same ring, from any starting corner and in
         /// either direction. For example, A,B,C matches B,C,A (shift 2) and C,B,A (reversed pass).
         /// </summary>
-        internal override bool IsEquivalentTo(SceneObject b)
+        internal override bool MatchesOther(SceneObject b)
         {
             if (!(b is IFlaggedElement other))
                 return false;
@@ -350,7 +357,7 @@ namespace PrilaFens
             return a < b ? a : a - b;
         }
 
-        internal override void Visit(BuildOptions b)
+        internal override void ApplyContext(BuildOptions b)
         {
         }
     }

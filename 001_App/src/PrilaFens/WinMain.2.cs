@@ -191,14 +191,14 @@ namespace PrilaFens
 					foreach ((double, BlockSource) pair in blockGroup)
 					{
 						BlockSource block = pair.Item2;
-						double baseX = block.GetValue(BlockSource.BaseX);
-						double baseY = block.GetValue(BlockSource.BaseY);
-						double insertX = block.Insertion.GetX();
-						double insertY = block.Insertion.GetY();
+						double baseX = block.GetValue(BlockSource.XOffset);
+						double baseY = block.GetValue(BlockSource.YOffset);
+						double insertX = block.Element.GetX();
+						double insertY = block.Element.GetY();
 						// Converts degrees to radians (the constant is π/180), so 90 becomes about
 						// 1.5708. The rotation is always resolved through the first story in
 						// MBuilding, whichever story the block sits on.
-						double rotation = 0.017453292519943295 * this.MBuilding.GetItems().First().ResolveCached(block.Insertion, new CalcerKey[]
+						double rotation = 0.017453292519943295 * this.MBuilding.GetItems().First().ResolveCached(block.Element, new CalcerKey[]
 						{
 							DrawingStep.RotationKey
 						});
@@ -1608,7 +1608,7 @@ namespace PrilaFens
 				// IsRebarItem must admit only items whose primary key is an ArcEntity. Otherwise
 				// the cast gives null and the read throws. Each item also needs at least two
 				// points.
-				Rebar rebar = (item.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.RebarKey);
+				Rebar rebar = (item.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.MaterialKey);
 				double spacing = (item.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.SpacingKey);
 				ElementGroup rebarProps = new ElementGroup(rebarSection, Array.Empty<ReportLine>());
 				new ReportLine(StringDecoder.GetString(994801680), rebarProps, new object[] { item.GetOwnerModel().GetSpecLabel() });

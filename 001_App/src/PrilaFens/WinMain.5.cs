@@ -130,7 +130,7 @@ public partial class WinMain : Fluent.RibbonWindow
             holder.Owner.root = ordered.First();
             // Default base is the narrowest element's story minus one; a supported element found
             // in width order overrides it.
-            baseStory = ordered.First().Entries.First().GetOwnerModel().StoryIndex - 1;
+            baseStory = ordered.First().Entries.First().GetOwnerModel().Ordinal - 1;
             foreach (SectionCalcReport candidate in ordered)
             {
                 if (candidate.Entries.Any(DelegateCache.Instance.HasBaseSupport))
@@ -292,7 +292,7 @@ public partial class WinMain : Fluent.RibbonWindow
                         Math.Max(Veticallyreinforcepercentage, (n.GetPrimaryKey() as ArcEntity).VerticalSteel);
                     (n.GetPrimaryKey() as ArcEntity).HorizontalSteel =
                         Math.Max(needhoritall * wallThickness, (n.GetPrimaryKey() as ArcEntity).HorizontalSteel);
-                    Rebar typ = (n.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.BarSizeKey);
+                    Rebar typ = (n.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.MaterialKey);
 
 
                     double fi = (n.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.SpacingKey);

@@ -65,7 +65,7 @@ namespace PrilaFens
                         .Where(_ => _.Item1 == grp.Key).First().Item5;
                     var columnData = winMainThis.EtabsData.Joints.Where(_ => _.Name == name)
                         .First();
-                    totColRebar += columnData.GetRebarArea() * height;
+                    totColRebar += columnData.GetSteelQuantity() * height;
                 }
 
             double areaOfNeedReinf_SqCm = 0;

@@ -258,12 +258,12 @@ window.data_ProgramOptions = new ProgramOptions(WinMain.building);
 int countValue;
 int delayValue;
 int modeValue;
-string textValue = (string)Microsoft.Win32.Registry.GetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796258), (object)string.Empty);
+string textValue = (string)Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), (object)string.Empty);
 // A missing value falls back to the default given. The int cast throws if the stored value is not
 // a DWORD.
-countValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796175), (object)10) ?? 10);
-delayValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796190), (object)1000) ?? 1000);
-modeValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796203), (object)0) ?? 0);
+countValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), (object)10) ?? 10);
+delayValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), (object)1000) ?? 1000);
+modeValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), (object)0) ?? 0);
 window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avvd, false, textValue);
 window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avvb, false, (object)countValue);
 window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avvc, false, (object)delayValue);
@@ -312,10 +312,10 @@ if (delayValue < 500)
 {
 delayValue = 500;
 }
-Microsoft.Win32.Registry.SetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796258), (object)textValue, Microsoft.Win32.RegistryValueKind.String);
-Microsoft.Win32.Registry.SetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796175), (object)countValue);
-Microsoft.Win32.Registry.SetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796203), (object)modeValue);
-Microsoft.Win32.Registry.SetValue(global::App.Views.dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), StringDecoder.GetString(994796190), (object)delayValue);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), (object)textValue, Microsoft.Win32.RegistryValueKind.String);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), (object)countValue);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), (object)modeValue);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), (object)delayValue);
 // The timer restarts only after all four values are stored, so it picks up the new settings.
 window.ResetAutoSaveTimer();
 }

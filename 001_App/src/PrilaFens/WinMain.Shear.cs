@@ -51,7 +51,7 @@ public partial class WinMain : Fluent.RibbonWindow, System.Windows.Markup.ICompo
             // filters.
             filter.AngleTolerance = Math.PI / 180 * MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.RatioKey });
             ColumnSection2 columnSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ColumnSectionKey });
-            BeamSection beamSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.BeamSectionKey });
+            BeamReinforcement beamSection = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.BeamSectionKey });
             // The value is discarded, but the lookup is still made.
             _ = (ResultWriter)MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.ResultKey });
             bool checkTransverse = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.CheckFlagAKey });

@@ -50,9 +50,9 @@ namespace PrilaFens
             winMainThis.mEleFrames = MBuilding.GetAllItemsWithChildren().Where(b => selectedObjects_Frame.Contains(b)).Cast<FramePlanItem>().ToArray();
 
             // 2nd D.
-            var s2Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s2Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDepth()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
-            var b2s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].B2).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var b2s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].T2).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
             // Members with IsHidden set supply their diameter here and the others supply B2, so a
             // mixed selection preselects width only when both kinds share one number.
@@ -60,16 +60,16 @@ namespace PrilaFens
             if (s2BCs.Count() == 1)
                 winMainThis.comb_B2.SelectedItem = s2BCs[0];
 
-            var s3Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDimension3()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s3Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDepth()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
-            var b3s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].B3).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var b3s = winMainThis.mEleFrames.Where(b => !MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].T3).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
             // Same merge for depth: hidden members contribute GetDimension3, the rest B3.
             var s3BCs = b3s.Concat(s3Ds).Distinct().OrderBy(b => b).ToArray();
             if (s3BCs.Count() == 1)
                 winMainThis.comb_B3.SelectedItem = s3BCs[0];
 
-            var s4Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s4Ds = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetDepth()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
 
             // Diameter is shown only when the selection holds hidden members and they all share
             // one value.
@@ -101,7 +101,7 @@ namespace PrilaFens
                 winMainThis.comb_BarCorner.SelectedItem = cornerBarCs[0] * 10;
 
             // Circular.
-            var s15BCs = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity.ContainsKey(b.GetSection()) && MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].BarCircle).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s15BCs = winMainThis.mEleFrames.Where(b => MBuilding.FrameDataByEntity.ContainsKey(b.GetSection()) && MBuilding.FrameDataByEntity[b.GetSection()].IsCircular).AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetRebarDiameter()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s15BCs.Count() == 1)
                 winMainThis.comb_BarCircle.SelectedItem = s15BCs[0] * 10;
 

@@ -8,7 +8,7 @@ namespace Views
 	/// <summary>
 	/// Dialog asking for a new name that must be non-empty and not already in the given list.
 	/// </summary>
-	public sealed class NameInputWindow : Window, System.Windows.Markup.IComponentConnector
+	public sealed partial class NameInputWindow : Window, System.Windows.Markup.IComponentConnector
 	{
 		internal NameInputWindow(List<string> exGroups, string tit)
 		{
@@ -56,52 +56,14 @@ namespace Views
 			this.OkButton.IsEnabled = true;
 		}
 
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
+		private void OnCancelClick(object sender, RoutedEventArgs e)
 		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			Uri resourceLocator = new Uri("/Auto Etabs 5;component/usercontrols/addnewgroupwindow.xaml", UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-				case 1:
-					this.NameTextBox = (TextBox)target;
-					this.NameTextBox.TextChanged += this.OnNameTextChanged;
-					return;
-				case 2:
-					this.OkButton = (Button)target;
-					this.OkButton.Click += this.OnOkClick;
-					return;
-				case 3:
-					((Button)target).Click += delegate(object s, RoutedEventArgs args)
-					{
-						this.confirmed = false;
-						base.Close();
-					};
-					return;
-				default:
-					this._contentLoaded = true;
-					return;
-			}
+			this.confirmed = false;
+			base.Close();
 		}
 
 		private bool confirmed;
 
 		private List<string> existingNames;
-
-		internal TextBox NameTextBox;
-
-		internal Button OkButton;
-
-		private bool _contentLoaded;
 	}
 }

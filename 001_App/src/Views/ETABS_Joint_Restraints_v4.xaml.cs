@@ -8,7 +8,7 @@ namespace Views
 	/// Editor for twelve small whole numbers held by an ArrayValue. Each box shows one slot; on
 	/// leaving the control, all twelve boxes are read back into a new ArrayValue.
 	/// </summary>
-	public sealed class ArrayValueEditor : UserControl, System.Windows.Markup.IComponentConnector
+	public sealed partial class ArrayValueEditor : UserControl, System.Windows.Markup.IComponentConnector
 	{
 		public ArrayValueEditor()
 		{
@@ -144,68 +144,6 @@ namespace Views
 			}
 		}
 
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			System.Uri resourceLocator = new System.Uri("/Auto Etabs 5;component/usercontrols/etabs_joint_restraints_v4.xaml", System.UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocator);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-				case 1:
-					((ArrayValueEditor)target).LostFocus += this.OnLostFocus;
-					return;
-				case 2:
-					this.Value1Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 3:
-					this.Value2Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 4:
-					this.Value3Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 5:
-					this.Value4Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 6:
-					this.Value5Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 7:
-					this.Value6Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 8:
-					this.Value7Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 9:
-					this.Value8Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 10:
-					this.Value9Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 11:
-					this.Value10Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 12:
-					this.Value11Box = (System.Windows.Controls.TextBox)target;
-					return;
-				case 13:
-					this.Value12Box = (System.Windows.Controls.TextBox)target;
-					return;
-				default:
-					this._contentLoaded = true;
-					return;
-			}
-		}
-
 		/// <summary>
 		/// Two-way by default, with immediate updates, so each rebuilt value goes straight back to
 		/// the bound source.
@@ -217,31 +155,5 @@ namespace Views
 		});
 
 		private bool isDirty;
-
-		internal System.Windows.Controls.TextBox Value1Box;
-
-		internal System.Windows.Controls.TextBox Value2Box;
-
-		internal System.Windows.Controls.TextBox Value3Box;
-
-		internal System.Windows.Controls.TextBox Value4Box;
-
-		internal System.Windows.Controls.TextBox Value5Box;
-
-		internal System.Windows.Controls.TextBox Value6Box;
-
-		internal System.Windows.Controls.TextBox Value7Box;
-
-		internal System.Windows.Controls.TextBox Value8Box;
-
-		internal System.Windows.Controls.TextBox Value9Box;
-
-		internal System.Windows.Controls.TextBox Value10Box;
-
-		internal System.Windows.Controls.TextBox Value11Box;
-
-		internal System.Windows.Controls.TextBox Value12Box;
-
-		private bool _contentLoaded;
 	}
 }

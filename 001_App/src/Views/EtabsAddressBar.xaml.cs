@@ -15,7 +15,7 @@ namespace Views
 	/// <summary>
 	/// Wraps a TextBox and exposes its text as the DaText dependency property for outside bindings.
 	/// </summary>
-	public sealed class TextBindingControl : UserControl, System.Windows.Markup.IComponentConnector
+	public sealed partial class TextBindingControl : UserControl, System.Windows.Markup.IComponentConnector
 	{
 		public TextBindingControl()
 		{
@@ -45,32 +45,5 @@ namespace Views
 				base.SetValue(DaTextProperty, value);
 			}
 		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			Uri resourceLocator = new Uri("/Auto Etabs 5;component/usercontrols/etabsaddressbar.xaml", UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			if (connectionId == 1)
-			{
-				this.InputTextBox = (TextBox)target;
-				return;
-			}
-			this._contentLoaded = true;
-		}
-
-		internal TextBox InputTextBox;
-
-		private bool _contentLoaded;
 	}
 }

@@ -12,7 +12,7 @@ namespace Views
 	/// Card for a file path given as DataContext. It shows type, name, folder, size and modified
 	/// time, and can open the file or its folder.
 	/// </summary>
-	public sealed class FilePreviewControl : UserControl, System.Windows.Markup.IComponentConnector
+	public sealed partial class FilePreviewControl : UserControl, System.Windows.Markup.IComponentConnector
 	{
 		public FilePreviewControl()
 		{
@@ -124,67 +124,6 @@ namespace Views
 			}
 		}
 
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			Uri resourceLocator = new Uri("/Auto Etabs 5;component/usercontrols/fileordirectoryitem.xaml", UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-				case 1:
-					((Button)target).Click += this.OnOpenFolderClick;
-					return;
-				case 2:
-					((Button)target).Click += this.OnOpenFileClick;
-					return;
-				case 3:
-					this.PreviewImage = (Image)target;
-					return;
-				case 4:
-					this.TypeTextBlock = (TextBlock)target;
-					return;
-				case 5:
-					this.FileNameTextBlock = (TextBlock)target;
-					return;
-				case 6:
-					this.FolderTextBlock = (TextBlock)target;
-					return;
-				case 7:
-					this.SizeTextBlock = (TextBlock)target;
-					return;
-				case 8:
-					this.ModifiedTextBlock = (TextBlock)target;
-					return;
-				default:
-					this._contentLoaded = true;
-					return;
-			}
-		}
-
 		private bool opensInApplication;
-
-		internal Image PreviewImage;
-
-		internal TextBlock TypeTextBlock;
-
-		internal TextBlock FileNameTextBlock;
-
-		internal TextBlock FolderTextBlock;
-
-		internal TextBlock SizeTextBlock;
-
-		internal TextBlock ModifiedTextBlock;
-
-		private bool _contentLoaded;
 	}
 }

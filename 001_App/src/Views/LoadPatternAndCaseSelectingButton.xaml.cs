@@ -15,7 +15,7 @@ namespace Views
 	/// Pair of buttons driven by an ActionSet in the DataContext. Each button is enabled only when
 	/// its action is set.
 	/// </summary>
-	public sealed class ActionButtonsControl : UserControl, System.Windows.Markup.IComponentConnector
+	public sealed partial class ActionButtonsControl : UserControl, System.Windows.Markup.IComponentConnector
 	{
 		public ActionButtonsControl()
 		{
@@ -47,57 +47,24 @@ namespace Views
 			this.RepairButton.IsEnabled = false;
 		}
 
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
+		private void OnSelectClick(object s, RoutedEventArgs args)
 		{
-			if (this._contentLoaded)
+			// The check is repeated on click because the action may have been cleared
+			// since the buttons were enabled.
+			ActionSet actions = this.DataContext as ActionSet;
+			if (actions != null && actions.Action_Select != null)
 			{
-				return;
-			}
-			this._contentLoaded = true;
-			Uri resourceLocator = new Uri("/Auto Etabs 5;component/usercontrols/loadpatternandcaseselectingbutton.xaml", UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-				case 1:
-					this.SelectButton = (Button)target;
-					this.SelectButton.Click += delegate(object s, RoutedEventArgs args)
-					{
-						// The check is repeated on click because the action may have been cleared
-						// since the buttons were enabled.
-						ActionSet actions = this.DataContext as ActionSet;
-						if (actions != null && actions.Action_Select != null)
-						{
-							actions.Action_Select();
-						}
-					};
-					return;
-				case 2:
-					this.RepairButton = (Button)target;
-					this.RepairButton.Click += delegate(object s, RoutedEventArgs args)
-					{
-						ActionSet actions = this.DataContext as ActionSet;
-						if (actions != null && actions.Action_Repair != null)
-						{
-							actions.Action_Repair();
-						}
-					};
-					return;
-				default:
-					this._contentLoaded = true;
-					return;
+				actions.Action_Select();
 			}
 		}
 
-		internal Button SelectButton;
-
-		internal Button RepairButton;
-
-		private bool _contentLoaded;
+		private void OnRepairClick(object s, RoutedEventArgs args)
+		{
+			ActionSet actions = this.DataContext as ActionSet;
+			if (actions != null && actions.Action_Repair != null)
+			{
+				actions.Action_Repair();
+			}
+		}
 	}
 }

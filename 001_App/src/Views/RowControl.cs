@@ -344,7 +344,7 @@ public sealed partial class RowControl : UserControl
                         // later selections reuse the same binder.
                         if (CallSiteCache.SetValueSite == null)
                         {
-                            CallSiteCache.SetValueSite = CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934614), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                            CallSiteCache.SetValueSite = CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934614), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                         }
                         CallSiteCache.SetValueSite.Target(CallSiteCache.SetValueSite, propertyItem.GetHost(), propertyItem.GetCalcer(), false, option);
                     }
@@ -352,7 +352,7 @@ public sealed partial class RowControl : UserControl
                     {
                         if (CallSiteCache.SetByNameSite == null)
                         {
-                            CallSiteCache.SetByNameSite = CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934623), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                            CallSiteCache.SetByNameSite = CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934623), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                         }
                         CallSiteCache.SetByNameSite.Target(CallSiteCache.SetByNameSite, propertyItem.GetHost(), propertyItem.GetCalcer(), false, propertyItem.GetCalcer().awkd);
                     }
@@ -391,7 +391,7 @@ public sealed partial class RowControl : UserControl
     private static class CallSiteCache
     {
 
-        public static CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetValueSite;
-        public static CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetByNameSite;
+        public static CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetValueSite;
+        public static CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetByNameSite;
     }
 }

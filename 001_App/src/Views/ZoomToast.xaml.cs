@@ -7,7 +7,7 @@ namespace Views
 	/// <summary>
 	/// Read-only window showing one line per message under the given title.
 	/// </summary>
-	public sealed class MessageListWindow : Window, System.Windows.Markup.IComponentConnector
+	public sealed partial class MessageListWindow : Window, System.Windows.Markup.IComponentConnector
 	{
 		public MessageListWindow(string tit, string[] msgs)
 		{
@@ -27,32 +27,5 @@ namespace Views
 				this.ItemsPanel.Children.Add(textBlock);
 			}
 		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			System.Uri resourceLocator = new System.Uri("/Auto Etabs 5;component/usercontrols/zoomtoast.xaml", System.UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocator);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			if (connectionId == 1)
-			{
-				this.ItemsPanel = (StackPanel)target;
-				return;
-			}
-			this._contentLoaded = true;
-		}
-
-		internal StackPanel ItemsPanel;
-
-		private bool _contentLoaded;
 	}
 }

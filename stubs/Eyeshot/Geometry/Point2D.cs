@@ -5,7 +5,10 @@ using System.Globalization;
 
 namespace devDept.Geometry
 {
-    /// <summary>A point of the plane. Equality is exact equality of the coordinates.</summary>
+    /// <summary>
+    /// A point of the plane. Equality is exact equality of the coordinates; a plane point never
+    /// equals a space point (Point3D and the types derived from it compare by X, Y, Z).
+    /// </summary>
     [Serializable]
     public class Point2D : ICloneable, IEquatable<Point2D>
     {
@@ -92,7 +95,7 @@ namespace devDept.Geometry
 
         public virtual bool Equals(Point2D other)
         {
-            return !(other is null) && other.GetType() == GetType() && X == other.X && Y == other.Y;
+            return !(other is null) && !(other is Point3D) && X == other.X && Y == other.Y;
         }
 
         public override bool Equals(object obj) => Equals(obj as Point2D);

@@ -86,7 +86,8 @@ namespace devDept.Geometry
 
         public override bool Equals(Point2D other)
         {
-            return other is Point3D p && p.GetType() == GetType() && X == p.X && Y == p.Y && Z == p.Z;
+            // Any Point3D-derived point (a vector, a B-rep vertex...) with the same coordinates is equal.
+            return other is Point3D p && X == p.X && Y == p.Y && Z == p.Z;
         }
 
         public override bool Equals(object obj) => Equals(obj as Point2D);

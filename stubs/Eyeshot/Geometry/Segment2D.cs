@@ -75,12 +75,17 @@ namespace devDept.Geometry
             return PointAt(ClosestPointTo(point)).DistanceTo(point);
         }
 
-        /// <summary>Moves P0 back by startLength and P1 forward by endLength along the direction (negative values shorten).</summary>
+        /// <summary>
+        /// Moves P0 back by startLength and P1 forward by endLength along the direction (negative
+        /// values shorten). The end points are moved in place, so points shared with the caller move too.
+        /// </summary>
         public void ExtendBy(double startLength, double endLength)
         {
             var t = Tan();
-            P0 = new Point2D(P0.X - t.X * startLength, P0.Y - t.Y * startLength);
-            P1 = new Point2D(P1.X + t.X * endLength, P1.Y + t.Y * endLength);
+            P0.X -= t.X * startLength;
+            P0.Y -= t.Y * startLength;
+            P1.X += t.X * endLength;
+            P1.Y += t.Y * endLength;
         }
 
         /// <summary>A parallel copy at a distance, positive to the left of P0 -> P1.</summary>

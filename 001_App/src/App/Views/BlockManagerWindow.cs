@@ -78,7 +78,7 @@ namespace App.Views
 				{
 					// Passing the current source as the last argument rebuilds it from the same
 					// file; Add passes null to create a fresh one.
-					BlockSource value = new BlockSource(this.owner.FinalSteps, this.owner, selected.GetFilePath(), selected);
+					BlockSource value = new BlockSource(this.owner.FinalSteps, this.owner, selected.GetCaption(), selected);
 					// EndChange comes before RecordChange so the recorded step covers everything
 					// done since BeginChange.
 					this.owner.GetHistory().EndChange();
@@ -129,14 +129,14 @@ namespace App.Views
 			if (selected != null)
 			{
 				// Nothing happens unless at least one entity carries EmptyEntityData.
-				if (selected.Block.Entities.Any((Entity dj) => dj.EntityData is EmptyEntityData))
+				if (selected.ContentBlock.Entities.Any((Entity dj) => dj.EntityData is EmptyEntityData))
 				{
 					int num = this.owner.GetHistory().BeginChange();
 					try
 					{
 						// Deferred query over the current entities; it is materialised by AddRange
 						// or the List constructor before SetEntities replaces the set.
-						IEnumerable<Entity> untagged = selected.Block.Entities.Where((Entity dj) => !(dj.EntityData is EmptyEntityData));
+						IEnumerable<Entity> untagged = selected.ContentBlock.Entities.Where((Entity dj) => !(dj.EntityData is EmptyEntityData));
 						if (this.AddedEntities.ContainsKey(selected))
 						{
 							this.AddedEntities[selected].AddRange(untagged);
@@ -149,7 +149,7 @@ namespace App.Views
 						selected.Settings.SetVersion(selected.Settings.GetVersion() + 1);
 						// Only entities with EmptyEntityData stay in the block; the rest are kept
 						// in AddedEntities.
-						selected.SetEntities(selected.Block.Entities.Where((Entity dj) => dj.EntityData is EmptyEntityData).ToArray<Entity>());
+						selected.SetEntities(selected.ContentBlock.Entities.Where((Entity dj) => dj.EntityData is EmptyEntityData).ToArray<Entity>());
 						this.owner.GetHistory().EndChange();
 						this.owner.GetHistory().RecordChange(StringDecoder.GetString(994815918));
 					}
@@ -200,7 +200,7 @@ namespace App.Views
 			}
 			foreach (KeyValuePair<BlockSource, List<Entity>> keyValuePair2 in this.AddedEntities)
 			{
-				keyValuePair2.Key.Block.Entities.AddRange(keyValuePair2.Value);
+				keyValuePair2.Key.ContentBlock.Entities.AddRange(keyValuePair2.Value);
 			}
 			// Closing is queued at Render priority so pending UI work finishes first, as in
 			// OkButton_Click.

@@ -14,22 +14,14 @@ namespace App.Views {
     using Dialogs;
     using System.Windows.Input;
     
-    public sealed class ButtonGalleryView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public sealed partial class ButtonGalleryView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         internal PropertyItemCollection SelectionGroup;
         
-        internal System.Windows.Controls.WrapPanel ItemsPanel;
-        
-        internal System.Windows.Controls.ListBox ItemsListBox;
-
         public static readonly DependencyProperty DaTitleWidthProperty =
                      DependencyProperty.Register(StringDecoder.GetString(994815508), typeof(int), typeof(ButtonGalleryView), 
                                                    new FrameworkPropertyMetadata(50));
 
-        internal PrilaFens.UI.UC_Properties PropertiesView;
-        
-        private bool _contentLoaded;
-        
         public ButtonGalleryView() {
             InitializeComponent();
 
@@ -111,40 +103,6 @@ namespace App.Views {
 /// </summary>
 public int DaTitleWidth {
 get {return (int)GetValue(DaTitleWidthProperty);}
-set {SetValue(DaTitleWidthProperty, value);}}[DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (this._contentLoaded) {
-                return;
-            }
-            this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringDecoder.GetString(994815521), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsableAttribute(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.ItemsPanel = ((System.Windows.Controls.WrapPanel)(target));
-            return;
-            case 2:
-            this.ItemsListBox = ((System.Windows.Controls.ListBox)(target));
-            return;
-            case 3:
-            this.PropertiesView = ((PrilaFens.UI.UC_Properties)(target));
-            return;
-            }
-            this._contentLoaded = true;
-        }
+set {SetValue(DaTitleWidthProperty, value);}}
     }
 }

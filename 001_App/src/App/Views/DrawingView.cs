@@ -175,7 +175,7 @@ public sealed partial class DrawingView : UserControl
                 // The inverse of the view model's transformation maps the picked scene point back
                 // to drawing coordinates. A transform that shifts by (100, 50) turns a pick at
                 // (130, 70) into (30, 20), giving offsets of -30 and -20.
-                var AntiTransform = vm.GetTransformation().Clone() as Transformation;
+                var AntiTransform = vm.BuildTransform().Clone() as Transformation;
                 AntiTransform.Invert();
                 var newpt = pt.Clone() as Point3D;
                 newpt.TransformBy(AntiTransform);

@@ -311,7 +311,7 @@ namespace App.Views
 		{
 			if (context.GetTarget().IsEquivalentTo(item))
 			{
-				return context.AppliesTo(host);
+				return context.IsOwnedBy(host);
 			}
 			return false;
 		}
@@ -320,7 +320,7 @@ namespace App.Views
 		{
 			if (context.GetTarget().IsEquivalentTo(item))
 			{
-				return context.AppliesTo(host);
+				return context.IsOwnedBy(host);
 			}
 			return false;
 		}
@@ -329,7 +329,7 @@ namespace App.Views
 		{
 			if (context.GetTarget().IsEquivalentTo(item))
 			{
-				return context.AppliesTo(host);
+				return context.IsOwnedBy(host);
 			}
 			return false;
 		}

@@ -11,13 +11,9 @@ namespace App.Views {
     using System.Windows.Media.Media3D;
     using Dialogs;
     
-    public sealed class ToggleButtonBar : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public sealed partial class ToggleButtonBar : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
 
         private Dictionary<string, ToggleButton> toggleButtons;
-        
-        internal System.Windows.Controls.StackPanel ButtonsPanel;
-        
-        private bool _contentLoaded;
 
         public ToggleButtonBar() {
             InitializeComponent();
@@ -64,28 +60,6 @@ namespace App.Views {
             if (toggleButtons.ContainsKey(header))
                 return toggleButtons[header].IsChecked;
             return false;
-        }
-        [DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringDecoder.GetString(994807947), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [DebuggerNonUserCodeAttribute()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsableAttribute(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            if (connectionId == 1) {
-            this.ButtonsPanel = ((System.Windows.Controls.StackPanel)(target));
-            }
-            else {
-            this._contentLoaded = true;
-            }
         }
     }
 }

@@ -264,7 +264,7 @@ namespace App.Views
 					}
 					else
 					{
-						itemPickerWindow.GetSelectedItem().ApplyTo(propertyItem.GetHost(), propertyItem.GetCalcer());
+						itemPickerWindow.GetSelectedItem().WriteTo(propertyItem.GetHost(), propertyItem.GetCalcer());
 					}
 				}
 				else if (actionList.SelectedItem == clearItem)

@@ -144,7 +144,7 @@ namespace App.Views
             List<string> devices = new List<string>();
             // The last used microphone is found by product name; if it is gone or nothing is
             // saved, the first device (index 0) is selected.
-            string savedDevice = ((string)(Microsoft.Win32.Registry.GetValue(dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), "AudioDevice", string.Empty)));
+            string savedDevice = ((string)(Microsoft.Win32.Registry.GetValue(UIChanger.GetFourthLabel(), "AudioDevice", string.Empty)));
             int selectedIndex = 0;
             for (int index = 0; (index < deviceCount); index = (index + 1)) {
                 string productName = WaveIn.GetCapabilities(index).ProductName;
@@ -197,7 +197,7 @@ namespace App.Views
         private void OnOkClick(object sender, RoutedEventArgs e) {
             string device = this.DeviceBox.SelectedItem as string;
             if ((device != null)) {
-                Microsoft.Win32.Registry.SetValue(dje_z6MXJWYZ5UN93BV3HAUT2Z_ejd.GetFourthLabel(), "AudioDevice", device, Microsoft.Win32.RegistryValueKind.String);
+                Microsoft.Win32.Registry.SetValue(UIChanger.GetFourthLabel(), "AudioDevice", device, Microsoft.Win32.RegistryValueKind.String);
             }
             // Accepted is what IsAccepted reports after the dialog closes; OK also saves the
             // chosen device name for next time.

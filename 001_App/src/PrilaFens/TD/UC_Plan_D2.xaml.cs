@@ -1203,10 +1203,10 @@ namespace PrilaFens.TD
                         {
                             BlockSource block = daModel.GetCalcerValue(StoryInfo.Category);
                             if (block != null)
-                                block.DrawOn(model1, true, false, false, false);
+                                block.Insert(model1, true, false, false, false);
                         }
                         else if (WinMain.Ghost is BlockSource ghostBlock)
-                            ghostBlock.DrawOn(model1, true, false, false, false);
+                            ghostBlock.Insert(model1, true, false, false, false);
 
                         // The base elevation is set before the storey is drawn. The tooltips add
                         // it to the cursor Z.
@@ -1219,9 +1219,9 @@ namespace PrilaFens.TD
                         {
                             foreach (BlockSource g in daModel.GetCommand().FinalSteps)
                             {
-                                if (((IList)g.MergeZs(BlockSource.StoryGroups)).Contains(daModel))
+                                if (((IList)g.GetCalcerValue(BlockSource.Items)).Contains(daModel))
                                 {
-                                    g.DrawOn(model1, false, false, false, true);
+                                    g.Insert(model1, false, false, false, true);
                                 }
                             }
                         }

@@ -86,7 +86,7 @@ namespace PrilaFenS.Snippets.Codes
         /// Each key gets one column, added in the same order as the key fields are declared. The
         /// factories pass the key twice, as both arguments of GetOrCreate.
         /// </summary>
-        protected override void RegisterCalculators(Dictionary<object, Dialogs.CalcerEntry> b)
+        protected override void RegisterCalculators(Dictionary<object, Dialogs.DUPI> b)
         {
             AddCalcer(CreateKeyColumn());
             AddCalcer(CreateShareRateSeries());
@@ -193,6 +193,11 @@ namespace PrilaFenS.Snippets.Codes
 
         internal static readonly TypedReferenceNode ValueColumn = new TypedReferenceNode(typeof(ElementDescriptor), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995061902)), StringDecoder.GetString(994726398), StringDecoder.GetString(994726386), StringDecoder.GetString(995061958), null), typeof(int), null, false, false);
 
+        // The names other files read the start and end values by (the width of a plate is its end value).
+        internal static TypedValueNode aypu => DepthKey;
+
+        internal static TypedValueNode Depth => EndValue;
+
         /// <summary>
         /// m is stored as the start value under DepthKey and p as the end value under EndValue.
         /// Both are stored as given, and no ordering between them is enforced here.
@@ -212,7 +217,7 @@ namespace PrilaFenS.Snippets.Codes
             return GetCalcerValue(ValueColumn);
         }
 
-        protected override void RegisterCalculators(Dictionary<object, Dialogs.CalcerEntry> b)
+        protected override void RegisterCalculators(Dictionary<object, Dialogs.DUPI> b)
         {
             // The base registration runs first, so its calculators come before the index, start
             // and end columns.

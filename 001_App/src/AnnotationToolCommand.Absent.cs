@@ -1,0 +1,171 @@
+/// <summary>
+/// Members of the building document that its callers name and no partial file holds: other names
+/// the decompiler gave to its lists, load cases, history and command set; each points at the
+/// member it stands for.
+/// </summary>
+internal sealed partial class AnnotationToolCommand
+{
+    // The command set (the document's StopLayout tool context, made in the constructor).
+    internal StopLayout CM => clock;
+
+    // The model history (undo steps, snapshots).
+    internal CalcerContext GetUndoStack() => GetHistory();
+    internal CalcerContext GetUndoManager() => GetHistory();
+    internal CalcerContext GetChangeTracker() => GetHistory();
+    internal CalcerContext GetSections() => GetHistory();
+    internal CalcerContext GetModelOption() => GetHistory();
+    internal CalcerContext aqmz() => GetHistory();
+    internal CalcerContext agbb() => GetHistory();
+    internal CalcerContext GetModel() => GetHistory();
+
+    // The unit and argument settings the values are read through.
+    internal ArgumentFlags GetHost() => GetLayout();
+    internal ArgumentFlags ahfw() => GetLayout();
+    internal AxisKind ahfx() => GetCalcEngine();
+    internal InputRegion ahfv() => GetRegion();
+    internal BuildingLevel ahfd() => GetDefaultRoot();
+
+    // The lists offered in the property grids (the order of the list builders).
+    internal SortedObservableList<AxisKind3> ahbz() => Struct_Br_Sections();
+    internal SortedObservableList<NodeMerger> ahcg() => Horizontal_Stiffener();
+    internal SortedObservableList<IFlaggedElement> ahci() => Vertical_Stiffener();
+    internal MergedCollection<AreaRef> ahco() => UIListSlabs();
+    internal SortedObservableList<ItemCalcer> ahcp() => SlabWithRebar();
+    internal MergedCollection<FilterContext> ahct() => UIList_Groups_Slab();
+
+    // The document's collections under their other names.
+    internal ItemCollection<BuildingLevel> DeflectionRules { get => Levels; set => Levels = value; }
+    internal ItemCollection<BuildingLevel> dje_zXSJKP46MKYNJG2Q_ejd => Levels;
+    internal ItemCollection<Rebar> ColumnRules { get => Rebars; set => Rebars = value; }
+    internal ItemCollection<Rebar> rebars => Rebars;
+    internal ItemCollection<RequestHandlerBase> AreaSections => CalcerOptions;
+    internal ItemCollection<RequestHandlerBase> dje_z39H6YBTLTFRG7XMAT5BR4_ejd => RequestHandlers;
+    internal ItemCollection<NamedItem3> sections => ConnectionRules;
+    internal ItemCollection<NamedItem3> SectionProperties => ConnectionRules;
+    internal ItemCollection<NamedItem3> FrameSections => ConnectionRules;
+    private ItemCollection<NamedItem3> designs => ConnectionRules;
+    private ItemCollection<NamedItem3> details => CalcerSource;
+    private ItemCollection<RequestHandlerBase> decks => CalcerOptions;
+    private ItemCollection<RequestHandlerBase> Sections => CalcerOptions;
+    internal ItemCollection<PersistentBase> WallSections => PersistentItems;
+    private ItemCollection<PersistentBase> walls => PersistentItems;
+    private ItemCollection<BuildingLevel> levels => Levels;
+    private ItemCollection<AreaItem> areas => AreaList;
+    private ItemCollection<Annotation2> serviceCombos => Annotations;
+    internal ItemCollection<NamedItem4> SeismicRules => seismicRules;
+    internal ItemCollection<NamedItem4> PrimaryTags => seismicRules;
+    private ItemCollection<NamedItem4> namedItems { get => seismicRules; set => seismicRules = value; }
+    internal ItemCollection<FinalState> WindRules => windRules;
+    internal ItemCollection<FinalState> SecondaryTags => windRules;
+    private ItemCollection<FinalState> finalStates { get => windRules; set => windRules = value; }
+    internal ItemCollection<MaterialEntry> ReportRules => reportRules;
+    internal ItemCollection<BandPlot> dje_z9B4KVVF2MGTA3KKSWKHHV_ejd => CalcerListSource;
+    internal CalcerHolder<DimensionLayout> CoordinateSystems => tileIndex;
+    internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Stories => CellItems;
+
+    // The default-building state (AnnotationToolCommand.19.cs): whether the document is new (set
+    // for a new document, cleared once its defaults are made; a loaded document has it false),
+    // and the lists of section profiles it fills.
+    private bool isNewModel = true;
+    private ItemCollection<Profile> profiles;
+    private ItemCollection<Profile> sweepProfiles;
+    private AxisKind axisProfile { get => axisKind; set => axisKind = value; }
+    private ItemCollection<MaterialEntry> materialGroups { get => reportRules; set => reportRules = value; }
+
+    /// <summary>Each load pattern the document makes gets its own load case (PopulateSlots).</summary>
+    private void RegisterSlot(LoadCaseElement element) => AddCaseAssignment(element);
+
+    /// <summary>The unit labels the property rows show (CalcerKeys2.CaseTextSource).</summary>
+    private static System.Collections.Generic.Dictionary<object, System.WeakReference> unitLabels => CaseTextSource;
+
+    // The choices offered by the property grids: the document's list of that kind.
+    internal System.Collections.Generic.IEnumerable<Rebar> CreateLoopList() => Rebars;
+    internal System.Collections.Generic.IEnumerable<BuildingLevel> CreateTargetList() => Levels;
+    internal System.Collections.Generic.IEnumerable<ArgSet> CreateArgSetTable() => SecondarySource;
+    internal System.Collections.Generic.IEnumerable<ModelSheet> CreateModelCommand() => StrutRules;
+
+    // The unique names of new items (GetUniqueName).
+    internal string NextFreeName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+    internal static string MakeUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+    internal static string CreateUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+    internal ItemCollection<ConvertedValue> materialsFolder => buildings;
+    internal ItemCollection<PersistentBase> dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd => PersistentItems;
+    internal ItemCollection<OffsetKind> OffsetSource => Offsets;
+
+    // The keys that tie the rule nodes together (made in the static constructor as KeyNode1..3,
+    // in the order the rules use them).
+    private static LiteralValue FrameRuleKey => KeyNode1;
+    private static LiteralValue SectionKey => KeyNode2;
+    private static LiteralValue WallRuleKey => KeyNode3;
+    internal CalcerContext aqmy() => GetContext();
+
+    // The load cases of the combinations, by their obfuscated names (declaration order) and by
+    // the names the combination builders use.
+    private Assignment agrt => BaseLayerOne;
+    private Assignment agru => BaseLayerTwo;
+    private Assignment agrv => BaseLayerThree;
+    private Assignment agrw => BaseLayerFour;
+    private Assignment agrx => GhostLayerOne;
+    private Assignment agry => GhostLayerTwo;
+    private Assignment agsa => GhostLayerFour;
+    private Assignment agsc => GhostLayerSix;
+    private Assignment agsd => GhostLayerSeven;
+    private Assignment agsi => LinkedPlotA;
+    private Assignment agsk => LinkedPlotC;
+    private Assignment agsl => LinkedPlotD;
+    private Assignment agso => PlotSeriesA;
+    private Assignment agsw => MarkerPlotC;
+    private Assignment agsy => MarkerPlotE;
+    private Assignment DeadCaseA => BaseLayerOne;
+    private Assignment DeadCaseB => BaseLayerTwo;
+    private Assignment DeadCaseC => BaseLayerThree;
+    private Assignment DeadCaseD => BaseLayerFour;
+    private Assignment CoverLayer => GhostLayerSix;
+    private Assignment TopLayer => GhostLayerSeven;
+    private Assignment VerticalPlot => PlotSeriesA;
+    private Assignment CrossPlotA => LinkedPlotE;
+    private Assignment CrossPlotB => LinkedPlotF;
+
+    /// <summary>
+    /// Derives a combination from <paramref name="source"/>: a new combination named
+    /// <paramref name="name"/> next to it, with the same settings and the same terms, where each
+    /// substitution (From, To, Factor) puts To at Factor in place of the term on From (From and To
+    /// may be the same case to change only the factor). A term whose case is null is left out.
+    /// The last three flags are the new combination's own (as the combination constructor takes
+    /// them); the collected leaf combinations are read by no step here and are left as they are.
+    /// </summary>
+    internal Annotation2 CloneCombination(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions)
+    {
+        Annotation2 combination = new Annotation2(source.Parent, this, name, true, false, false, true, default(AnnotationFlags), flag, copyOrigin, sealedFlag);
+        combination.SetCalcerLiteral(Annotation2.ValueDescriptor, false, source.GetCalcerValue(Annotation2.ValueDescriptor));
+        combination.SetCalcerLiteral(Annotation2.ActiveDescriptor, false, source.GetCalcerValue(Annotation2.ActiveDescriptor));
+        combination.SetCalcerLiteral(Annotation2.VisibleDescriptor, false, source.GetCalcerValue(Annotation2.VisibleDescriptor));
+        combination.SetCalcerLiteral(Annotation2.EnabledDescriptor, false, source.GetCalcerValue(Annotation2.EnabledDescriptor));
+        combination.SetCalcerLiteral(Annotation2.ReadOnlyDescriptor, false, source.GetCalcerValue(Annotation2.ReadOnlyDescriptor));
+        foreach (Cell3 term in source.Items)
+        {
+            Assignment target = term.GetTargetValue();
+            double factor = (double)term.GetCalcerValue(Cell3.LiteralKey);
+            foreach ((Assignment From, Assignment To, double Factor) substitution in substitutions)
+            {
+                if (substitution.From != null && ReferenceEquals(substitution.From, target))
+                {
+                    target = substitution.To;
+                    factor = substitution.Factor;
+                    break;
+                }
+            }
+            if (target != null)
+            {
+                combination.CreateEntry(target, factor, false, false);
+            }
+        }
+        return combination;
+    }
+
+    // The same derivation under the names its callers give it.
+    internal Annotation2 DeriveCombination(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
+    internal Annotation2 CreateVariant(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
+    internal Annotation2 AddEnvelope(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
+    internal Annotation2 ahbn(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using devDept.Geometry;
+using Region = devDept.Eyeshot.Entities.Region;
+using RegionGroup = System.Collections.Generic.KeyValuePair<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Region>>;
+
+namespace PrilaFens
+{
+    public partial class WinMain
+    {
+        /// <summary>
+        /// The cached lambdas of the main window's handlers that no other file holds, each written from
+        /// the call that uses it (the handlers next to them spell the same step out as a lambda).
+        /// </summary>
+        private sealed partial class DelegateCache
+        {
+            // Report levels (WinMain.2.cs): elevations are the start Z rounded up to 0.1, like the
+            // secondary groups beside them; a group's elevation is its key.
+            internal bool IsLegHatch(StructuralMember b) => b is RegionHatch;
+
+            internal bool IsBoundedGeometryItem(StructuralMember b) => b is BoundedGeometryItem;
+
+            internal bool IsRebarItem(StructuralMember b) => b is DynamicValue && b.GetPrimaryKey() is ArcEntity;
+
+            internal double GetPairElevation((double, BlockSource) b) => b.Item1;
+
+            internal double GetGroupElevation(IGrouping<double, (double, BlockSource)> b) => b.Key;
+
+            internal double GetStoryElevation(FrameAnalysis b) => b.GetElevation();
+
+            internal double SortValue(double b) => b;
+
+            internal double GetPrimaryElevation(FramePlanItem b) => Math.Ceiling(b.GetStartPoint().Z * 10.0) / 10.0;
+
+            internal double GetDynamicValueElevation(DynamicValue b) => Math.Ceiling(b.GetPointList()[0].Z * 10.0) / 10.0;
+
+            internal double GetPrimaryGroupKey(IGrouping<double, FramePlanItem> b) => b.Key;
+
+            internal double GetSecondaryGroupKey(IGrouping<double, FramePlanItem> b) => b.Key;
+
+            internal double GetHatchGroupKey(IGrouping<double, HatchFill> b) => b.Key;
+
+            // Model units are scaled by 0.01 for the annotation view (points and segments alike).
+            internal Point3D ScalePoint(Point3D b) => new Point3D(0.01 * b.X, 0.01 * b.Y, 0.01 * b.Z);
+
+            internal Segment2D ScaleSegment(Segment2D b) => new Segment2D(0.01 * b.P0.X, 0.01 * b.P0.Y, 0.01 * b.P1.X, 0.01 * b.P1.Y);
+
+            // Region groups are keyed by depth; these take a group's regions.
+            internal IEnumerable<Region> SelectRegions(RegionGroup b) => b.Value;
+
+            internal IEnumerable<Region> SelectOutlineRegions(RegionGroup b) => b.Value;
+
+            internal IEnumerable<Region> SelectThresholdRegions(RegionGroup b) => b.Value;
+
+            internal IEnumerable<Region> SelectMergedRegions(RegionGroup b) => b.Value;
+
+            internal IEnumerable<Region> SelectMergedOutlineRegions(RegionGroup b) => b.Value;
+
+            internal IEnumerable<Region> SelectOutlines(RegionGroup b) => b.Value;
+
+            internal Region GetOffsetRegion((Region, double) b) => b.Item1;
+
+            internal (double, double, double, double) GetSegmentKey((DynamicValue, (double, double, double, double)) b) => b.Item2;
+
+            // Select/deselect by kind: the structures of the building's storeys (as WinMain.25
+            // spells it out), then their elements.
+            internal bool IsStoryStructure(BuildingElement b) => WinMain.building.ElementRules.Any(story => story.GetOwnerNode() == b);
+
+            internal bool FilterSelectBraces(BuildingElement b) => IsStoryStructure(b);
+            internal bool FilterSelectNodes(BuildingElement b) => IsStoryStructure(b);
+            internal bool FilterSelectBeams(BuildingElement b) => IsStoryStructure(b);
+            internal bool FilterSelectGroup(BuildingElement b) => IsStoryStructure(b);
+            internal bool FilterDeselectGroup(BuildingElement b) => IsStoryStructure(b);
+            internal bool FilterDeselectBeams(BuildingElement b) => IsStoryStructure(b);
+            internal bool IsBraceContainer(BuildingElement b) => IsStoryStructure(b);
+            internal bool ExistsInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool IsReferencedInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasLinkedInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasSpanInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasTaggedInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool IsInBuildingByIdentity(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasBoxInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool IsInBuildingByValue(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasSegmentInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasUnitInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool IsInBuildingByHandle(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasBayInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool HasTrackInBuilding(BuildingElement b) => IsStoryStructure(b);
+            internal bool IsInBuildingByKey(BuildingElement b) => IsStoryStructure(b);
+
+            internal IEnumerable<SceneObject> ExpandSelectBraces(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandSelectNodes(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandSelectBeams(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandSelectGroup(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandSelectColumns(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandDeselectGroup(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandDeselectColumns(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandDeselectNodes(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> ExpandStoryChildren(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetBraces(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildElements(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildNodes(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildSegments(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildGroups(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildItems(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildParts(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildLayers(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildBranches(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildLeaves(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildCells(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildFaces(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildZones(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildPanels(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildSlots(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildSpans(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildTiles(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildCaps(BuildingElement b) => b.GetChildren();
+            internal IEnumerable<SceneObject> GetChildHeads(BuildingElement b) => b.GetChildren();
+        }
+    }
+}

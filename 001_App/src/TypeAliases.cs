@@ -1,0 +1,92 @@
+// Names that stand for one class already in the project (joins by helper "types"; don't alias these again).
+
+// The load combinations of the calculation sheet are TermEquations: AnnotationToolCommand.4.cs builds
+// them with TermEquation's reference form (owner, command, name, flag, source) and its linear form
+// (..., result, range, target, comment, named target) and reads LeadingTerms.Terms on them.
+global using PolylineSketch = TermEquation;
+global using TermAssignment = TermEquation;
+// The flag a reference equation and a comment wrap in a FlagValue.
+global using FlagKind = FlagOption;
+// The owner the blocks are made in is the command's Blocks list itself.
+global using BlockList = ItemCollection<Assignment>;
+// The rows of the frame menu, merged from Blocks (Assignment) and braceRows (Annotation2 : Assignment).
+global using ModelItem = Assignment;
+// The options a sketch element is made with: the second argument of IKindedElement, the history (CalcerContext).
+global using SketchOwner = CalcerContext;
+// The ETABS material record: RegionBuilder2.8.cs builds EtabsMaterial(etabsData, name, eMatType) and sets the
+// fields MaterialData has (Density, YieldStrength, SetMaterialType, Toughness...); RegionBuilder2 keeps it as the
+// NodePoint of its lookups, which FramePlanItem reads back as MaterialInfo; EtabsData2.Properties holds it as
+// IEtabsMaterial / PropertyRecord (GetName()).
+global using EtabsMaterial = MaterialData;
+global using NodePoint = MaterialData;
+global using MaterialInfo = MaterialData;
+global using IEtabsMaterial = MaterialData;
+global using PropertyRecord = MaterialData;
+global using dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd = MaterialData;
+// The grid model a ContourPath is drawn for (ArcModel, DimensionLayout pass 'this').
+global using OutlineData = LayoutBase;
+// The key a ribbon item and an analysis option are made with: (byte level, string id), like ResourceKey
+// (AnalysisOptions(TextCodec, title, description, note, color) has CalcerDescriptor's shape).
+global using TextCodec = ResourceKey;
+// The data source whose two change events the bindings listen to weakly: a CalcerNode (onChange, onChange2).
+global using NotifyingSource = CalcerNode;
+global using INotifyingSource = CalcerNode;
+// The node a member's weighted points carry and FrameAnalysis.GetNodePosition takes: the element point
+// (SegmentProfile adds its dje_z5GRUK... keys, ProfileSketch its sketch points, to StructuralMember.WeightedPoints).
+global using PointWeight = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using NodeReference = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using ItemRecord = CacheItem; // a name with (name, factor) pairs, like the cache items beside it (ElementTotals, ArgumentInfo.Groups)
+// The unit an amount of a summary line is given in (BuildingSummarySection.AddAmount calls GetDisplayName()).
+global using UnitType = BaseUnit;
+// A cost line of the summary has the amount and unit keys of a UnitItem (BuildingSummarySection reads both alike).
+global using CostLine = UnitItem;
+global using dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd = SeriesSource; // ChartSeries' first argument, made from an EntityKind (RectangularColumnPattern)
+// The picked points AddNodeTool adds nodes at: element points of scene objects (GetOwner() is the SceneObject,
+// GetLevel(), GetX/GetY at a story, GetStoryOffset() = its cached level index).
+global using Physic = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+// The entities the import name tests run over: DimensionLayout or ArcModel (both LayoutBase) by name (ArgumentPairReader.13.cs).
+global using ModelEntity = CalcerBase;
+// The key a picker edits (ItemPickerWindow: UC_Abcs passes propertyItem.GetCalcer(); FilterContext takes it as Calcer = CalcerKey): DefaultValue, GetItemType() (= GetValueType()), GetAssignedContext() (= GetDependency(), a FilterContext).
+global using EditableItem = CalcerKey;
+// The data context of a drawing view: the imported drawing placed in the model (BlockSource: Counter, SetEntities/
+// SetLayers/SetTextStyles/SetLinePatterns, Insert(view, 4 flags) = ApplyToView, BuildTransform = GetTransformation).
+global using DrawingViewModel = BlockSource;
+// The plate/descriptor list the section profiles read (.items of ElementDescriptor): ElementListCalcer.
+global using dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd = ElementListCalcer;
+// The terms a combination adds (Annotation2.AddComponent): load cases and other combinations, i.e. Assignments.
+global using AnnotationComponent = Assignment;
+// The change event of the model's CM (Dialogs.DUPIL.changeProperties) and its arguments (the changed rows, rtq = Items).
+global using StateArgs = ItemsChangedArgs;
+global using IManageMemoryItems = Dialogs.DUPIL;
+// EntityRelation hands these on to SceneObject(owner, enabled, element, history, ...): the owner node and the history
+// (CalcerContext); the scene views give their BuildingScene a fresh one (new SceneSettings(false)).
+global using SceneDocument = CalcerNode;
+global using SceneSettings = CalcerContext;
+// The selected model objects whose rows the property panel shows (WinMain.4: PropertyItemCollection(IMdEntity[]) takes DUPILs).
+global using IMdEntity = Dialogs.DUPIL;
+// The model object a weak value listens to (its two change events; CalcerHolder casts to it) and the mirror tool
+// deletes (Delete(), IsPoint()): a CalcerNode.
+global using DatabaseObject = CalcerNode;
+// The finding a validation row's buttons act on (Action_Select, Action_Repair): a ValidationNotice.
+global using ActionSet = ValidationNotice;
+// The grid system an AddAxisSystemHolder edits (boh.cs passes a dje_z7M58Q..., i.e. LayoutBase).
+global using AxisSystemViewModel = LayoutBase;
+// The grid system a column-grid selection holds (PrilaFensGridColumnCommands passes a DimensionLayout; GetIndex()).
+global using StructuralSystem = LayoutBase;
+// The owner node the valuation items and the curve builder are made in.
+global using CalcerModel = CalcerNode;
+global using TermSet = TermEquation; // the equation whose terms a ReportRowBuilder walks (TermEquation passes 'this')
+global using ModelPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd; // the nodes of a level's node set / a member's key (AnalysisDrawing reads GetX/GetY(FrameAnalysis, bool) on them)
+// The report's material rule (AnnotationToolCommand.18: new ReportExporter(reportRules, this, name, false) lands in
+// reportRules, an ItemCollection<MaterialEntry>, and GetThirdEntity() returns materialRule): MaterialGroup.
+global using ReportExporter = MaterialGroup;
+// The item calcers' row (AnnotationToolCommand.17: new FilterReport(ItemCalcers, this, name), the ItemCalcer form).
+global using FilterReport = ItemCalcer;
+global using PrimaryItem = SourceItem; // AddStructSection makes it in PrimarySource (ItemCollection<SourceItem>)
+// The material rules a scene object lists as its children (SceneObject.cs:83 stores the command's GetThirdEntity(), a MaterialGroup).
+global using dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd = MaterialGroup;
+// The shared property rows of a multi-selection (WinMain.multiSelectionProperties is a PropertyItemCollection over the
+// selected DUPILs; the scenario windows keep theirs as MultiSelectionContext).
+global using MultiSelectionContext = PropertyItemCollection;
+global using ContourVertex = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd; // the vertices ContourGroup makes like SketchSource's joints (this, command, null, amount, weight, category, index, flags)
+global using EntityTag = SeriesSource; // ChartSeries' first argument in DiameterShapeBuilder (EntityTag(EntityKind.None)); the scenario drawing view tags entities with one
