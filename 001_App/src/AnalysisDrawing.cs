@@ -1182,7 +1182,7 @@ internal sealed class AnalysisDrawing
                                         new LoadMeshBuilder(value.GetPrimaryKey(), context,
                                             TransformPoints(builder.GetItems().First(), path, group), value.GetFinish(),
                                             value.IsReversed, value.GetWidth(), value.IsSymmetric,
-                                            value.GetFinish().GetCode() == StringDecoder.GetString(994825198), offset,
+                                            value.GetFinish().GetName() == StringDecoder.GetString(994825198), offset,
                                             value.MaxBound, flatten, value, groupIndex));
                                     groupIndex++;
                                 }
@@ -1191,7 +1191,7 @@ internal sealed class AnalysisDrawing
                                 context.AddOperation(1,
                                     new LoadMeshBuilder(value.GetPrimaryKey(), context, TransformPoints(builder.GetItems().First(), path, value.GetPointList().ToArray()),
                                         value.GetFinish(),
-                                        value.IsReversed, value.GetWidth(), value.IsSymmetric, value.GetFinish().GetCode() == StringDecoder.GetString(994825198),
+                                        value.IsReversed, value.GetWidth(), value.IsSymmetric, value.GetFinish().GetName() == StringDecoder.GetString(994825198),
                                         offset, value.MaxBound, flatten, value, null));
 
                             foreach (var pair in value.PendingSegmentPairs)
@@ -1222,8 +1222,8 @@ internal sealed class AnalysisDrawing
                             context.AddOperation(1,
                                 new WallEntityBuilder(value.GetPrimaryKey(), context,
                                     TransformPoints(builder.GetItems().First(), path, value.GetPointList().ToArray()), value.GetFinish(),
-                                    value.GetWidth(), value.IsSymmetric, value.GetFinish().GetCode() == StringDecoder.GetString(994825198),
-                                    value.GetFinish().GetCode() == StringDecoder.GetString(994825215), offset, flatten,
+                                    value.GetWidth(), value.IsSymmetric, value.GetFinish().GetName() == StringDecoder.GetString(994825198),
+                                    value.GetFinish().GetName() == StringDecoder.GetString(994825215), offset, flatten,
                                     value.ContourSegments, value.IsConnected, builder.GetScale(), value.Steps, value));
                     }
 

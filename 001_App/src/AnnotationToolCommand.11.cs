@@ -53,33 +53,33 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		// Blocks, so it never fills two slots.
 		List<CaseAssignment> list = new List<CaseAssignment>();
 		// The reference arguments are read once before the scan rather than for each node.
-		LoadCaseElement arg = scoreBoard.GetArgument(ArgumentFlags.Slot1);
-		LoadCaseElement arg2 = scoreBoard.GetArgument(ArgumentFlags.Slot2);
-		LoadCaseElement arg3 = scoreBoard.GetArgument(ArgumentFlags.Slot3);
-		LoadCaseElement arg4 = scoreBoard.GetArgument(ArgumentFlags.Slot4);
-		LoadCaseElement arg5 = scoreBoard.GetArgument(ArgumentFlags.Slot5);
-		LoadCaseElement arg6 = scoreBoard.GetArgument(ArgumentFlags.Slot6);
-		LoadCaseElement arg7 = scoreBoard.GetArgument(ArgumentFlags.Slot7);
-		LoadCaseElement arg8 = scoreBoard.GetArgument(ArgumentFlags.Slot8);
-		LoadCaseElement arg9 = scoreBoard.GetArgument(ArgumentFlags.Slot9);
-		LoadCaseElement arg10 = scoreBoard.GetArgument(ArgumentFlags.Slot10);
-		LoadCaseElement arg11 = scoreBoard.GetArgument(ArgumentFlags.Slot11);
-		LoadCaseElement arg12 = scoreBoard.GetArgument(ArgumentFlags.Slot12);
-		LoadCaseElement arg13 = scoreBoard.GetArgument(ArgumentFlags.Slot13);
-		LoadCaseElement arg14 = scoreBoard.GetArgument(ArgumentFlags.Slot14);
-		LoadCaseElement arg15 = scoreBoard.GetArgument(ArgumentFlags.Slot15);
-		LoadCaseElement arg16 = scoreBoard.GetArgument(ArgumentFlags.Slot16);
-		LoadCaseElement arg17 = scoreBoard.GetArgument(ArgumentFlags.Slot17);
-		LoadCaseElement arg18 = scoreBoard.GetArgument(ArgumentFlags.Slot18);
-		LoadCaseElement arg19 = scoreBoard.GetArgument(ArgumentFlags.Slot19);
-		LoadCaseElement arg20 = scoreBoard.GetArgument(ArgumentFlags.Slot20);
-		LoadCaseElement arg21 = scoreBoard.GetArgument(ArgumentFlags.Slot21);
-		LoadCaseElement arg22 = scoreBoard.GetArgument(ArgumentFlags.Slot22);
-		LoadCaseElement arg23 = scoreBoard.GetArgument(ArgumentFlags.Slot23);
-		LoadCaseElement arg24 = scoreBoard.GetArgument(ArgumentFlags.Slot24);
-		LoadCaseElement arg25 = scoreBoard.GetArgument(ArgumentFlags.Slot25);
-		LoadCaseElement arg26 = scoreBoard.GetArgument(ArgumentFlags.Slot26);
-		LoadCaseElement arg27 = scoreBoard.GetArgument(ArgumentFlags.Slot27);
+		LoadCaseElement arg = scoreBoard.atkl(ArgumentFlags.CaseKey01);
+		LoadCaseElement arg2 = scoreBoard.atkl(ArgumentFlags.CaseKey02);
+		LoadCaseElement arg3 = scoreBoard.atkl(ArgumentFlags.CaseKey03);
+		LoadCaseElement arg4 = scoreBoard.atkl(ArgumentFlags.CaseKey04);
+		LoadCaseElement arg5 = scoreBoard.atkl(ArgumentFlags.CaseKey05);
+		LoadCaseElement arg6 = scoreBoard.atkl(ArgumentFlags.CaseKey06);
+		LoadCaseElement arg7 = scoreBoard.atkl(ArgumentFlags.CaseKey07);
+		LoadCaseElement arg8 = scoreBoard.atkl(ArgumentFlags.CaseKey08);
+		LoadCaseElement arg9 = scoreBoard.atkl(ArgumentFlags.CaseKey09);
+		LoadCaseElement arg10 = scoreBoard.atkl(ArgumentFlags.CaseKey10);
+		LoadCaseElement arg11 = scoreBoard.atkl(ArgumentFlags.CaseKey11);
+		LoadCaseElement arg12 = scoreBoard.atkl(ArgumentFlags.CaseKey12);
+		LoadCaseElement arg13 = scoreBoard.atkl(ArgumentFlags.CaseKey13);
+		LoadCaseElement arg14 = scoreBoard.atkl(ArgumentFlags.CaseKey14);
+		LoadCaseElement arg15 = scoreBoard.atkl(ArgumentFlags.CaseKey15);
+		LoadCaseElement arg16 = scoreBoard.atkl(ArgumentFlags.CaseKey16);
+		LoadCaseElement arg17 = scoreBoard.atkl(ArgumentFlags.CaseKey17);
+		LoadCaseElement arg18 = scoreBoard.atkl(ArgumentFlags.CaseKey18);
+		LoadCaseElement arg19 = scoreBoard.atkl(ArgumentFlags.CaseKey19);
+		LoadCaseElement arg20 = scoreBoard.atkl(ArgumentFlags.CaseKey20);
+		LoadCaseElement arg21 = scoreBoard.atkl(ArgumentFlags.CaseKey21);
+		LoadCaseElement arg22 = scoreBoard.atkl(ArgumentFlags.CaseKey22);
+		LoadCaseElement arg23 = scoreBoard.atkl(ArgumentFlags.CaseKey23);
+		LoadCaseElement arg24 = scoreBoard.atkl(ArgumentFlags.CaseKey24);
+		LoadCaseElement arg25 = scoreBoard.atkl(ArgumentFlags.CaseKey25);
+		LoadCaseElement arg26 = scoreBoard.atkl(ArgumentFlags.CaseKey26);
+		LoadCaseElement arg27 = scoreBoard.atkl(ArgumentFlags.CaseKey27);
 		foreach (CaseAssignment entry in from item in this.Blocks
 		where DelegateCache.Instance.IsSourceEntity(item)
 		select item)

@@ -100,7 +100,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // ToArray takes a snapshot, so the loop is unaffected if arih or atkl changes Columns.
         foreach (LoadCaseElement element in Columns.ToArray())
         {
-            if ((bool)!element.atkl(CalcerBase.aqov) && scoreBoard.arih(element))
+            if ((bool)!element.atkl(CalcerBase.aqov) && scoreBoard.References(element))
             {
                 report.GetWarnings().Add(StringDecoder.GetString(994723975) + element.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994723984));
 

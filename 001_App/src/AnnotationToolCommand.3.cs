@@ -221,13 +221,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 Array.Empty<Dialogs.ICalcerHost>());
             // CaseOffset values act as dictionary keys here, so adding the same offset twice to
             // one factor list would repeat a key; every list in this method uses distinct offsets.
-            firstArgs.PrimaryFactors.Add(CaseOffset.Create(4, 3, 1), 7.0);
-            firstArgs.PrimaryFactors.Add(CaseOffset.Create(3, 2, 1), 3.0);
-            firstArgs.PrimaryFactors.Add(CaseOffset.Create(20, 7, 1), 2.0);
+            firstArgs.PrimaryGroup.AddItem(CaseOffset.Create(4, 3, 1), 7.0);
+            firstArgs.PrimaryGroup.AddItem(CaseOffset.Create(3, 2, 1), 3.0);
+            firstArgs.PrimaryGroup.AddItem(CaseOffset.Create(20, 7, 1), 2.0);
             // All three sets share the same secondary list: offset (7,2,1) weighted 2.0 and offset
             // (4,2,1) weighted 1.0.
-            firstArgs.SecondaryFactors.Add(CaseOffset.Create(7, 2, 1), 2.0);
-            firstArgs.SecondaryFactors.Add(CaseOffset.Create(4, 2, 1), 1.0);
+            firstArgs.SecondaryGroup.AddItem(CaseOffset.Create(7, 2, 1), 2.0);
+            firstArgs.SecondaryGroup.AddItem(CaseOffset.Create(4, 2, 1), 1.0);
             firstArgs.SetEnabled(true);
             ArgSet secondArgs = new ArgSet(
                 this.SecondarySource,
@@ -239,12 +239,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // Only the second set gets an explicit enabled literal and a result object of
             // DisplayMode.Default before its factors are added; the other two sets rely on
             // SetEnabled alone.
-            secondArgs.SetCalcerLiteral(ArgSet.IsEnabledKey, disableIfBold: false, (object)true);
-            secondArgs.SetCalcerLiteral(ArgSet.ResultKey, disableIfBold: false, new DynamicResultC(DisplayMode.Default));
-            secondArgs.PrimaryFactors.Add(CaseOffset.Create(3, 2, 1), 3.0);
-            secondArgs.PrimaryFactors.Add(CaseOffset.Create(4, 5, 1), 2.0);
-            secondArgs.SecondaryFactors.Add(CaseOffset.Create(7, 2, 1), 2.0);
-            secondArgs.SecondaryFactors.Add(CaseOffset.Create(4, 2, 1), 1.0);
+            secondArgs.SetCalcerLiteral(ArgSet.IsActiveProperty, disableIfBold: false, (object)true);
+            secondArgs.SetCalcerLiteral(ArgSet.MaterialProperty, disableIfBold: false, new DynamicResultC(DisplayMode.Default));
+            secondArgs.PrimaryGroup.AddItem(CaseOffset.Create(3, 2, 1), 3.0);
+            secondArgs.PrimaryGroup.AddItem(CaseOffset.Create(4, 5, 1), 2.0);
+            secondArgs.SecondaryGroup.AddItem(CaseOffset.Create(7, 2, 1), 2.0);
+            secondArgs.SecondaryGroup.AddItem(CaseOffset.Create(4, 2, 1), 1.0);
             secondArgs.SetEnabled(true);
             ArgSet thirdArgs = new ArgSet(
                 this.SecondarySource,
@@ -255,12 +255,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 Array.Empty<Dialogs.ICalcerHost>());
             // The third set is the only one with four primary entries, and it uses the largest
             // weight in this method, 12.0 on offset (4,3,1).
-            thirdArgs.PrimaryFactors.Add(CaseOffset.Create(4, 3, 1), 12.0);
-            thirdArgs.PrimaryFactors.Add(CaseOffset.Create(3, 8, 1), 1.0);
-            thirdArgs.PrimaryFactors.Add(CaseOffset.Create(3, 2, 1), 3.0);
-            thirdArgs.PrimaryFactors.Add(CaseOffset.Create(6, 7, 1), 2.0);
-            thirdArgs.SecondaryFactors.Add(CaseOffset.Create(7, 2, 1), 2.0);
-            thirdArgs.SecondaryFactors.Add(CaseOffset.Create(4, 2, 1), 1.0);
+            thirdArgs.PrimaryGroup.AddItem(CaseOffset.Create(4, 3, 1), 12.0);
+            thirdArgs.PrimaryGroup.AddItem(CaseOffset.Create(3, 8, 1), 1.0);
+            thirdArgs.PrimaryGroup.AddItem(CaseOffset.Create(3, 2, 1), 3.0);
+            thirdArgs.PrimaryGroup.AddItem(CaseOffset.Create(6, 7, 1), 2.0);
+            thirdArgs.SecondaryGroup.AddItem(CaseOffset.Create(7, 2, 1), 2.0);
+            thirdArgs.SecondaryGroup.AddItem(CaseOffset.Create(4, 2, 1), 1.0);
             thirdArgs.SetEnabled(true);
         }
 

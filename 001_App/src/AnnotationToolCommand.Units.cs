@@ -43,4 +43,29 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem GalUnit;
     internal static ComparableItem GalCentimeter;
     internal static ComparableItem GalPound;
+
+    // The same units under the names the tools and value nodes give them: lengths (the metre-bound
+    // length unit; the small ones of sections the centimetre-bound one), angles (degrees), plain
+    // numbers and counts.
+    internal static ComparableItem LengthUnit => Standard;
+    internal static ComparableItem Length => Standard;
+    internal static ComparableItem Distance => Standard;
+    internal static ComparableItem DistanceUnit => Standard;
+    internal static ComparableItem DefaultRange => Standard;
+    internal static ComparableItem SizeUnit => Standard;
+    internal static ComparableItem ThicknessUnit => Standard;
+    internal static ComparableItem CoordinateUnit => Standard;
+    internal static ComparableItem ElevationUnit => Standard;
+    internal static ComparableItem FloorUnit => Standard;
+    internal static ComparableItem NumberUnit_Length => Standard;
+    internal static ComparableItem agqr => Standard;
+    internal static ComparableItem LengthMm => Standard3;
+    internal static ComparableItem Millimeter => Standard3;
+    internal static ComparableItem Angle => DegreeUnit;
+    internal static ComparableItem AngleUnit => DegreeUnit;
+    internal static ComparableItem NumberUnit_Angle => DegreeUnit;
+    internal static ComparableItem NumberUnit_Int => Literal;
+    internal static ComparableItem DefaultUnit => Standard2;
+    internal static ComparableItem ScaleUnit => Standard2;
+    internal static ComparableItem Unit => Standard2;
 }

@@ -11,7 +11,7 @@ using Dialogs;
 /// values to the settings file in CollectResults.
 /// </summary>
 [Serializable]
-internal sealed class ArgSet : CalcerBase
+internal sealed partial class ArgSet : CalcerBase
 {
     internal SortableRow PrimaryGroup;
     internal SortableRow SecondaryGroup;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// be serializable too.
 /// </summary>
 [Serializable]
-internal sealed class ArgumentFlags : CalcerContainer
+internal sealed partial class ArgumentFlags : CalcerContainer
 {
     /// <summary>
     /// Null until Initialize runs. Reset and RegisterItems use it without a null check; References

@@ -251,7 +251,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     // Unlike the slab lookup above, this wall section lookup ignores case.
                     PersistentBase persistent = Enumerable.FirstOrDefault<PersistentBase>(Enumerable.Where<PersistentBase>(enumerable2, (PersistentBase seg) => seg.aqsb().ToLower() == obj2.ToLower()));
                     EntityRecord entityRecord = tuple3.Item2.atkl(ArcEntity.arcn);
-                    if (persistent != null && entityRecord != null && persistent.aqsb() != entityRecord.aqsb())
+                    if (persistent != null && entityRecord != null && persistent.aqsb() != entityRecord.GetName())
                     {
                         tuple3.Item2.SetCalcerLiteral(ArcEntity.arcn, false, persistent);
                     }

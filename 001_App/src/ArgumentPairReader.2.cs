@@ -229,10 +229,10 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                             ConcreteMaterial sectionMaterial = material as ConcreteMaterial;
                             if (sectionMaterial != null && section != null)
                             {
-                                string currentMaterial = MBuilding.GetCalcerValue(section, new CalcerKey[] { NamedItem3.MaterialKey, CalcerKeys2.ItemCountKey });
+                                string currentMaterial = MBuilding.GetCalcerValue(section, new CalcerKey[] { NamedItem3.CalcValueKey, CalcerKeys2.ItemCountKey });
                                 if (currentMaterial.ToLower() != sectionMaterial.GetName().ToLower())
                                 {
-                                    section.SetCalcerLiteral(NamedItem3.MaterialKey, false, sectionMaterial);
+                                    section.SetCalcerLiteral(NamedItem3.CalcValueKey, false, sectionMaterial);
                                 }
                             }
                             continue;

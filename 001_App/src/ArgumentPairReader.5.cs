@@ -21,7 +21,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		// they use.
 		if (clearExisting)
 		{
-			calcModel.GetLayout().ResetLayout();
+			calcModel.GetLayout().Reset();
 			calcModel.BindingSources.ClearItems();
 			calcModel.GetSecondLayout().ResetItems();
 			calcModel.GetThirdLayout().ResetItems();

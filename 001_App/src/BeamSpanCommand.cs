@@ -69,7 +69,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
 
         // These builders are attached in every case, after the segment groups have been settled
         // above.
-        new SectionProfileBuilder(this.GetChildNode(NamedItem3.RegionList, false), NamedItem3.RegionList, NamedItem3.Group, this);
+        new SectionProfileBuilder(this.GetChildNode(NamedItem3.RegionList, false), NamedItem3.RegionList, NamedItem3.CalcValueKey, this);
         new SectionProfileBuilder3(this.GetChildNode(NamedItem3.ProfileKey, false), NamedItem3.ProfileKey, this);
         new SectionGeometryBuilder(this.GetChildNode(NamedItem3.Inherited, false), NamedItem3.Inherited, this);
     }
@@ -130,7 +130,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
     {
         // Only Dimension values from the tool command are offered, and those with the curved HVAC
         // duct type code are excluded.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.Group, NamedItem3.Group, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(this.GetToolCommand().BuildCalcList(), value => (value is Dimension) && (value.GetPrimaryItem() != CalcerTypeCodeValue.HvacDuctCurved)), ColumnMode.Auto, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.On, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(this.GetToolCommand().BuildCalcList(), value => (value is Dimension) && (value.GetPrimaryItem() != CalcerTypeCodeValue.HvacDuctCurved)), ColumnMode.Auto, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.On, null, false, null);
     }
 
     internal DoublePropertyItem CreateYSeries()

@@ -189,6 +189,6 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
     {
         // Only Dimension entries whose calcer type is not Hidden are listed.
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, GetCommand().BuildCalcList().Where((ConvertedValue b) =>
-            b is Dimension && !(b.GetCalcerType() == CalcerTypeCodeValue.Hidden)), ColumnMode.Grouped, false, true, false, false, true, GetContext(), CaseTexts, false, "T", ButtonStyle.Flat, null, false, null);
+            b is Dimension && !(b.GetPrimaryItem() == CalcerTypeCodeValue.Hidden)), ColumnMode.Grouped, false, true, false, false, true, GetContext(), CaseTexts, false, "T", ButtonStyle.Flat, null, false, null);
     }
 }

@@ -350,12 +350,12 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 					double scale = 0.0;
 					if (HatchPattern != null)
 					{
-						scale = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.arsw });
+						scale = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.WidthProperty });
 					}
-					PatternOffset = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.artb });
-					dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd pattern = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.arta });
-					Bounds bounds = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.arst });
-					bool flag = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.arsu });
+					PatternOffset = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
+					dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd pattern = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.ScaleProperty });
+					Bounds bounds = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SectionProperty });
+					bool flag = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.IsActiveProperty });
 					if (bounds != null)
 					{
 						// Only anchors with a non-null element become segments, each flagged true.

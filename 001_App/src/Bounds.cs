@@ -200,8 +200,8 @@ internal sealed class Bounds
         if (isSingle)
         {
             List<Anchor> list = new List<Anchor>();
-            dynamic type = command.GetLayout().GetElement(ArgumentFlags.Start);
-            dynamic type2 = command.GetLayout().GetElement(ArgumentFlags.End);
+            dynamic type = command.GetLayout().atkl(ArgumentFlags.Start);
+            dynamic type2 = command.GetLayout().atkl(ArgumentFlags.End);
             type = member.GetOwnerModel().Regions.FindPairedEntity(member.IsDetailed, type, member.GetOwnerModel().Regions.GetActiveTool().GetLayout(), flag);
             type2 = member.GetOwnerModel().Regions.FindPairedEntity(member.IsDetailed, type2, member.GetOwnerModel().Regions.GetActiveTool().GetLayout(), flag);
             // An element without a paired entity is skipped, so this list may hold zero, one or
@@ -229,19 +229,19 @@ internal sealed class Bounds
         // The primary and extended flags together pick one of four layout elements.
         if (flag2 && extendedFlag)
         {
-            element = command.GetLayout().GetElement(ArgumentFlags.PairedExtended);
+            element = command.GetLayout().atkl(ArgumentFlags.PairedExtended);
         }
         else if (!flag2 && extendedFlag)
         {
-            element = command.GetLayout().GetElement(ArgumentFlags.Extended);
+            element = command.GetLayout().atkl(ArgumentFlags.Extended);
         }
         else if (flag2 && !extendedFlag)
         {
-            element = command.GetLayout().GetElement(ArgumentFlags.Paired);
+            element = command.GetLayout().atkl(ArgumentFlags.Paired);
         }
         else
         {
-            element = command.GetLayout().GetElement(ArgumentFlags.Standard);
+            element = command.GetLayout().atkl(ArgumentFlags.Standard);
         }
         // No matching element gives an empty array rather than null.
         if (element == null)

@@ -184,7 +184,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
     }
     internal override CalcItem<ConvertedValue> BuildValueCell() {
         // Only Dimension entries are listed, and text-typed ones are excluded.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, this.GetToolCommand().BuildCalcList().Where<ConvertedValue>(item => item is Dimension && item.GetTypeCode() != CalcerTypeCodeValue.Text), ColumnMode.Full, false, true, false, false, true, this.GetContext(), this.CaseText, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, this.GetToolCommand().BuildCalcList().Where<ConvertedValue>(item => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Text), ColumnMode.Full, false, true, false, false, true, this.GetContext(), this.CaseText, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateWidthInput() {
         return DoublePropertyItem.GetOrCreate(WidthKey, WidthKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);

@@ -148,3 +148,16 @@ global using SectionsDirection = PlacementInfo;
 
 // The model's save slot where AnnotationToolCommand.GetIndexMap() hands it out.
 global using IndexMap = SaveSlot;
+
+// The concrete of a section, where the main window reads it back from the section (and casts the
+// model's concretes to it to make a section).
+global using Material = ConcreteMaterial;
+// The material of a section as FramePlanItem reads it to look up the analysis material.
+global using MaterialCode = ConvertedValue;
+
+// The model (the command object) where a view listens to its refresh events.
+global using BuildingClass = AnnotationToolCommand;
+
+// The end conditions the model seeds its path-segment list with (name, start or end, flag):
+// MeasuredPathSegment, the list's segment with that constructor.
+global using SupportCondition = MeasuredPathSegment;

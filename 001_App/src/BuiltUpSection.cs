@@ -168,7 +168,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
     internal override CalcItem<ConvertedValue> BuildValueCell()
     {
         IEnumerable<ConvertedValue> dimensions = GetCommand().BuildCalcList()
-            .Where(item => item is Dimension && item.GetTypeCode() != CalcerTypeCodeValue.Derived);
+            .Where(item => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Derived);
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, dimensions, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class Candle : GridRow
+internal sealed partial class Candle : GridRow
 {
     internal Candle(PropertyNode context, AnnotationToolCommand command, DimensionLayout layout, string name, double rate, double scale, bool enabled, AggregateMode mode)
         : base(context, command, layout, name, enabled, mode, System.Array.Empty<CalcerInterop.ICalcerHost>())

@@ -662,7 +662,7 @@ internal sealed partial class CodeFilters
                     link.Offset = hits.OrderBy(hit => hit.Item1.GetIndex()).Last().Item1.GetIndex();
                     link.Entries = new List<(LabelPosition, int)>(hits.Select(link.ToIndexedVertex).Distinct());
                     link.Flag = false;
-                    if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825198) || value.GetFinish().GetTypeName() == StringDecoder.GetString(994825215))
+                    if (value.GetFinish().GetName() == StringDecoder.GetString(994825198) || value.GetFinish().GetName() == StringDecoder.GetString(994825215))
                     {
                         link.Flag = true;
                     }
@@ -689,7 +689,7 @@ internal sealed partial class CodeFilters
                                 break;
                             }
                         }
-                        if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825198))
+                        if (value.GetFinish().GetName() == StringDecoder.GetString(994825198))
                         {
                             while (Paths.Where(codes.MatchesLevelG).Any())
                             {
@@ -698,7 +698,7 @@ internal sealed partial class CodeFilters
                             series = new NamedSeries(StringDecoder.GetString(994831489) + codes.Level.ToString(), StringDecoder.GetString(994758586), link.Flag, link.Entries.ToArray());
                             Paths.Add(series);
                         }
-                        else if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825215) || value.IsConnected)
+                        else if (value.GetFinish().GetName() == StringDecoder.GetString(994825215) || value.IsConnected)
                         {
                             while (Paths.Where(codes.MatchesLevelH).Any())
                             {
@@ -765,7 +765,7 @@ internal sealed partial class CodeFilters
                         run.Offset = hits.OrderBy(hit => hit.Item1.GetIndex()).Last().Item1.GetIndex();
                         run.Entries = new List<(LabelPosition, int)>(hits.Select(run.ToIndexedVertex).Distinct());
                         run.Flag = false;
-                        if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825198) || value.GetFinish().GetTypeName() == StringDecoder.GetString(994825215))
+                        if (value.GetFinish().GetName() == StringDecoder.GetString(994825198) || value.GetFinish().GetName() == StringDecoder.GetString(994825215))
                         {
                             run.Flag = true;
                         }
@@ -786,7 +786,7 @@ internal sealed partial class CodeFilters
                                     break;
                                 }
                             }
-                            if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825198))
+                            if (value.GetFinish().GetName() == StringDecoder.GetString(994825198))
                             {
                                 while (Paths.Where(codes.MatchesLevelJ).Any())
                                 {
@@ -795,7 +795,7 @@ internal sealed partial class CodeFilters
                                 series = new NamedSeries(StringDecoder.GetString(994831489) + codes.Level.ToString(), StringDecoder.GetString(994758586), run.Flag, run.Entries.ToArray());
                                 Paths.Add(series);
                             }
-                            else if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825215))
+                            else if (value.GetFinish().GetName() == StringDecoder.GetString(994825215))
                             {
                                 while (Paths.Where(codes.MatchesLevelK).Any())
                                 {
@@ -988,17 +988,17 @@ internal sealed partial class CodeFilters
             // selected target version.
             KeyedValueStore store = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion) });
             EmptyDataSource args = new EmptyDataSource(new ICalcerHost[] { rule, store });
-            OperatorKind operatorKind = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.MaterialKey });
-            IEnumerable<IEnumerable<(string, object[])>> tableA = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.TableA });
-            IEnumerable<IEnumerable<(string, object[])>> tableB = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.TableB });
-            IEnumerable<IEnumerable<(string, object[])>> tableC = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.TableC });
-            IEnumerable<IEnumerable<(string, object[])>> tableD = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.TableD });
+            OperatorKind operatorKind = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.CalcValueKey });
+            IEnumerable<IEnumerable<(string, object[])>> tableA = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.Caption });
+            IEnumerable<IEnumerable<(string, object[])>> tableB = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.Unit });
+            IEnumerable<IEnumerable<(string, object[])>> tableC = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.GroupedNotes });
+            IEnumerable<IEnumerable<(string, object[])>> tableD = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.AnchorageLength });
             bool active = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.ActiveKey });
             SupportSetting support = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.SupportKey });
             // Shape and design are queried only when the rule defines them. Otherwise they fall
             // back to the default enum values.
-            ShapeSetting shape = rule.IsValid(NamedItem3.ShapeKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.ShapeKey }) : new ShapeSetting(default(SectionShape));
-            DesignSetting design = rule.IsValid(NamedItem3.DesignKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DesignKey }) : new DesignSetting(default(DesignOption));
+            ShapeSetting shape = rule.IsValid(NamedItem3.MomentSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.MomentSummaryKey }) : new ShapeSetting(default(SectionShape));
+            DesignSetting design = rule.IsValid(NamedItem3.DriftSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DriftSummaryKey }) : new DesignSetting(default(DesignOption));
             bool isDefault = false;
             string name = defaultName;
             // For a brace, a default support kind marks it as default and keeps the default name.
@@ -1025,7 +1025,7 @@ internal sealed partial class CodeFilters
             }
             else if (!(rule is ItemKeys) & active && support.SupportKind != default(SupportKind) && etabsVersion != default(BuildingDB.DB.EtabsVersion))
             {
-                IEnumerable<NamedItem2> layers = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.LayersKey }) as IEnumerable<NamedItem2>;
+                IEnumerable<NamedItem2> layers = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DesignSectionKey }) as IEnumerable<NamedItem2>;
                 Cells.Add(new SectionCalcReport(builder, etabsVersion, rule, operatorKind, layers, defaultName, support.SupportKind, shape.SupportKind, design.SupportKind));
             }
             else
@@ -1348,11 +1348,11 @@ internal sealed partial class CodeFilters
                     }
                     if (group == null)
                     {
-                        if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825198))
+                        if (value.GetFinish().GetName() == StringDecoder.GetString(994825198))
                         {
                             group = primaryArea;
                         }
-                        if (value.GetFinish().GetTypeName() == StringDecoder.GetString(994825215))
+                        if (value.GetFinish().GetName() == StringDecoder.GetString(994825215))
                         {
                             group = secondaryArea;
                         }
@@ -1389,11 +1389,11 @@ internal sealed partial class CodeFilters
                         CommandGroup group = Fragments.Where(contour.IsSameOwner).FirstOrDefault();
                         if (group == null)
                         {
-                            if (profile.GetFinish().GetTypeName() == StringDecoder.GetString(994825198))
+                            if (profile.GetFinish().GetName() == StringDecoder.GetString(994825198))
                             {
                                 group = primaryArea;
                             }
-                            if (profile.GetFinish().GetTypeName() == StringDecoder.GetString(994825215))
+                            if (profile.GetFinish().GetName() == StringDecoder.GetString(994825215))
                             {
                                 group = secondaryArea;
                             }
@@ -1491,7 +1491,7 @@ internal sealed partial class CodeFilters
                     FramePlanItem[] lanes = curve.GetFrame().Bundles.Where(groupKey.IsKindA).SelectMany(DelegateCache.Instance.LanesOf).Where(lane => lane != null).Distinct().ToArray();
                     if (CollectionHelpers.HasElements(lanes))
                     {
-                        material = curve.GetFrame().ResolveCached(lanes.First().GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
+                        material = curve.GetFrame().ResolveCached(lanes.First().GetSection(), new QueryKey[] { NamedItem3.CalcValueKey });
                     }
                 }
                 CalcerKeys3 section = new CalcerKeys3(GetSurface().GetSource().allies, GetSurface().GetSource(), groupKey.Kind.GetName() + StringDecoder.GetString(994823885) + curve.GetTitle(), material);
@@ -1526,7 +1526,7 @@ internal sealed partial class CodeFilters
                                 NamedItem3 profile = lane.GetSection();
                                 if (profile != null && profile.GetName() != string.Empty)
                                 {
-                                    IEnumerable<NamedItem2> layers = builder.ApplyConversions(profile, new QueryKey[] { NamedItem3.LayersKey });
+                                    IEnumerable<NamedItem2> layers = builder.ApplyConversions(profile, new QueryKey[] { NamedItem3.DesignSectionKey });
                                     NamedItem2 layer = layers.Where(DelegateCache.Instance.IsNamedLayer).FirstOrDefault();
                                     if (layer != null)
                                     {
@@ -1580,11 +1580,11 @@ internal sealed partial class CodeFilters
                     }
                     else if (state.start != null)
                     {
-                        areaMaterial = curve.GetFrame().ResolveCached(state.start.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
+                        areaMaterial = curve.GetFrame().ResolveCached(state.start.GetSection(), new QueryKey[] { NamedItem3.CalcValueKey });
                     }
                     else if (state.end != null)
                     {
-                        areaMaterial = curve.GetFrame().ResolveCached(state.end.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
+                        areaMaterial = curve.GetFrame().ResolveCached(state.end.GetSection(), new QueryKey[] { NamedItem3.CalcValueKey });
                     }
                     PolygonArea area = new PolygonArea(GetSurface().GetSource().allies, GetSurface().GetSource(), StringDecoder.GetString(995023678) + (areaIndex++).ToString(), state.region.GetPointsForBb(), areaMaterial);
                     // Areas are placed unrotated at the origin, because their points are already
@@ -1600,11 +1600,11 @@ internal sealed partial class CodeFilters
                     }
                     else if (state.start != null)
                     {
-                        groupMaterial = curve.GetFrame().ResolveCached(state.start.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
+                        groupMaterial = curve.GetFrame().ResolveCached(state.start.GetSection(), new QueryKey[] { NamedItem3.CalcValueKey });
                     }
                     else if (state.end != null)
                     {
-                        groupMaterial = curve.GetFrame().ResolveCached(state.end.GetSection(), new QueryKey[] { NamedItem3.MaterialKey });
+                        groupMaterial = curve.GetFrame().ResolveCached(state.end.GetSection(), new QueryKey[] { NamedItem3.CalcValueKey });
                     }
                     // If any group in the bundle is braced, braced and plain groups get separate
                     // pen sets. Otherwise the default pens apply.
@@ -1643,13 +1643,13 @@ internal sealed partial class CodeFilters
                     }
                 }
                 section.SetCalcerLiteral(ContextKey.ArcValue, false, arcValue);
-                KeyedValueStore e2kStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), ((QueryKey)NamedItem3.RotationKey, (object)0d), (NamedItem3.ExportTypeKey, (object)BuildingDB.DB.Sections.SDExportType.E2K), (NamedItem3.SizeKey, (object)sizes), (ContextKey.ArcValue, (object)arcValue) });
-                KeyedValueStore apiStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), ((QueryKey)NamedItem3.RotationKey, (object)0d), (NamedItem3.ExportTypeKey, (object)BuildingDB.DB.Sections.SDExportType.ApiDB), (NamedItem3.SizeKey, (object)sizes), (ContextKey.ArcValue, (object)arcValue) });
+                KeyedValueStore e2kStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), ((QueryKey)NamedItem3.RotationKey, (object)0d), (NamedItem3.ExportType, (object)BuildingDB.DB.Sections.SDExportType.E2K), (NamedItem3.LayerKey, (object)sizes), (ContextKey.ArcValue, (object)arcValue) });
+                KeyedValueStore apiStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), ((QueryKey)NamedItem3.RotationKey, (object)0d), (NamedItem3.ExportType, (object)BuildingDB.DB.Sections.SDExportType.ApiDB), (NamedItem3.LayerKey, (object)sizes), (ContextKey.ArcValue, (object)arcValue) });
                 EmptyDataSource e2kArgs = new EmptyDataSource(new ICalcerHost[] { section, e2kStore });
                 EmptyDataSource apiArgs = new EmptyDataSource(new ICalcerHost[] { section, apiStore });
                 // The bodies come from the export-file evaluation. If there are none, the section
                 // is not added to SecondaryCells.
-                IEnumerable<BodySet> bodies = builder.ApplyConversions(e2kArgs, new QueryKey[] { NamedItem3.BodiesKey });
+                IEnumerable<BodySet> bodies = builder.ApplyConversions(e2kArgs, new QueryKey[] { NamedItem3.RegionList });
                 IEnumerable<Point3D> bodyPoints = bodies.SelectMany(DelegateCache.Instance.BodyPointsOf);
                 double sectionRadians = angle * Math.PI / 180d;
                 if (bodyPoints.Any())
@@ -1687,10 +1687,10 @@ internal sealed partial class CodeFilters
                         }
                     }
                     List<IEnumerable<(string, object[])>> tableA = new List<IEnumerable<(string, object[])>>();
-                    IEnumerable<IEnumerable<(string, object[])>> tableB = builder.ApplyConversions(e2kArgs, new QueryKey[] { NamedItem3.TableB });
+                    IEnumerable<IEnumerable<(string, object[])>> tableB = builder.ApplyConversions(e2kArgs, new QueryKey[] { NamedItem3.Unit });
                     // The same table is queried twice, once for the export file and once for the
                     // API database layout.
-                    Dictionary<string, List<Dictionary<string, string>>> apiTable = builder.ApplyConversions(apiArgs, new QueryKey[] { NamedItem3.TableB });
+                    Dictionary<string, List<Dictionary<string, string>>> apiTable = builder.ApplyConversions(apiArgs, new QueryKey[] { NamedItem3.Unit });
                     List<IEnumerable<(string, object[])>> tableC = new List<IEnumerable<(string, object[])>>();
                     List<IEnumerable<(string, object[])>> tableD = new List<IEnumerable<(string, object[])>>();
                     SecondaryCells.Add(new SectionCalcReport(etabsVersion, (NamedItem3)section, (OperatorKind)material, tableA, tableB, apiTable, tableC, tableD, groupKey.Kind.GetName(), curve.GetTitle(), minimumHeight, angle));

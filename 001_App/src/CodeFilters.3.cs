@@ -278,7 +278,7 @@ internal sealed partial class CodeFilters
 
         internal bool IsSameOwner(CommandGroup b)
         {
-            return b.GetLabel() == this.Profile.GetFinish().GetLabel();
+            return b.GetLabel() == this.Profile.GetFinish().GetName();
         }
     }
 

@@ -109,7 +109,7 @@ internal sealed class ColumnDesign : AngleKeys
 	internal override CalcItem<ConvertedValue> BuildValueCell()
 	{
 		// Offers only ReferenceValue entries from the command's calc list as choices.
-		return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.Group, NamedItem3.Group, this, false, true, Enumerable.Where(GetCommand().BuildCalcList(), (ConvertedValue b) => b is ReferenceValue), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+		return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where(GetCommand().BuildCalcList(), (ConvertedValue b) => b is ReferenceValue), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
 	}
 
 	internal CalcItem<Rebar> RoughnessResult()

@@ -222,7 +222,7 @@ sealed class ColumnSettings : EntityBase {
 			true, 
 			System.Linq.Enumerable.Where<ConvertedValue>(
 				(System.Collections.Generic.IEnumerable<ConvertedValue>)command.BuildCalcList(), 
-				( ConvertedValue b )=> { return b is Dimension && !( b.aixn() == CalcerTypeCodeValue.Group ); } ), 
+				( ConvertedValue b )=> { return b is Dimension && !( b.GetPrimaryItem() == CalcerTypeCodeValue.Group ); } ), 
 			ColumnMode.Custom, 
 			false,
 			true, 

@@ -31,7 +31,7 @@ internal sealed class Comment : Assignment
 	{
 		return GetValue(TitleCalcer);
 	}
-	internal Comment(ContextOwner owner, AnnotationToolCommand command, string name, RowKind rowKind, FlagOption flagOption, DependencySource source, params CalcerInterop.ICalcerHost[] hosts) : base(owner, command, name, BlockKind.Comment, hosts)
+	internal Comment(ContextOwner owner, AnnotationToolCommand command, string name, RowKind rowKind, FlagOption flagOption, Assignment source, params CalcerInterop.ICalcerHost[] hosts) : base(owner, command, name, BlockKind.Comment, hosts)
 	{
 		// Defaults for a new block: enabled, first value 3, second 1, third and fourth 0, fifth
 		// 1E-09. The title starts from the given rowKind.

@@ -11,6 +11,7 @@ internal sealed class ConcreteMaterial : ConvertedValue
 
     /// <summary>The name the section and design steps read the strength key by.</summary>
     internal static CalcerKey ayjz => StrengthKey;
+    internal static CalcerKey avow => StrengthKey;
 
     /// <param name="owner">The material list the concrete is made in.</param>
     /// <param name="command">The model.</param>

@@ -8,7 +8,7 @@ using static PrilaFens.WinMain;
 /// and produces an effective section value and a profile marker.
 /// </summary>
 [Serializable]
-internal sealed class CurvedEntity : CalcElementBase
+internal sealed partial class CurvedEntity : CalcElementBase
 {
     internal CurvedEntity(ModelNode b, AnnotationToolCommand e, string i, SectionElement m, double p = 30, LengthUnit r = LengthUnit.Inch) : base(b, e, i, p, m, r)
     {

@@ -67,7 +67,7 @@ public sealed class ResourceKey : System.IEquatable<ResourceKey>
 }
 
 [System.Serializable]
-internal class ConvertedValue : OperatorKind
+internal partial class ConvertedValue : OperatorKind
 {
     private bool headerFixed;
     private bool valueFixed;

@@ -106,7 +106,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             // cells share it.
             foreach (SectionCalcReport report in filters.GetSecondaryCells().Where(DelegateCache.DefaultInstance.HasSource).Distinct().ToArray())
             {
-                report.GetElement().auqg(null, 0d, false, false, false, false);
+                report.GetElement().ComputeScaledGrid(null, 0d, false, false, false, false);
             }
         }
 

@@ -37,7 +37,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 		// The dynamic conversions throw at run time if a stored value has an incompatible type.
 		EtabsVersion version = (dynamic)versionValue;
 		SDExportType exportType = SDExportType.E2K;
-		if (b.TryGetValue2(NamedItem3.ExportTypeKey, out object exportTypeValue))
+		if (b.TryGetValue2(NamedItem3.ExportType, out object exportTypeValue))
 		{
 			exportType = (dynamic)exportTypeValue;
 		}
@@ -84,7 +84,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 			return false;
 		}
 		CalcerTypeCode typeCode = (dynamic)typeCodeValue;
-		if (!b.TryGetValue2(NamedItem3.BodiesKey, out object bodiesValue))
+		if (!b.TryGetValue2(NamedItem3.RegionList, out object bodiesValue))
 		{
 			e = null;
 			return false;

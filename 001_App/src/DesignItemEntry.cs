@@ -64,7 +64,7 @@ internal sealed class DesignItemEntry : EntityBase
     {
         // The combo box offers only Dimension values whose type code is not None. The explicit
         // cast throws if BuildCalcList does not return IEnumerable<ConvertedValue>.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, ItemKindCalcer, ItemKindCalcer, this, false, true, ((IEnumerable<ConvertedValue>)command.BuildCalcList()).Where(item => item is Dimension && !(item.GetTypeCode() == CalcerTypeCodeValue.None)), ColumnMode.ComboBox, false, true, false, false, true, GetContext(), Bindings, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, ItemKindCalcer, ItemKindCalcer, this, false, true, ((IEnumerable<ConvertedValue>)command.BuildCalcList()).Where(item => item is Dimension && !(item.GetPrimaryItem() == CalcerTypeCodeValue.None)), ColumnMode.ComboBox, false, true, false, false, true, GetContext(), Bindings, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<SectionState> BuildCategoryColumn()

@@ -130,3 +130,17 @@ global using GridSystemOption = DimensionLayout;
 // A key of a row's value, built with the key's six-argument form (owner type, descriptor, value
 // type, default, list, owned).
 global using PropiertyBuilder = CalcerKey;
+
+// The data context of the building drawing view (Views/BuildingViewControl): the imported drawing
+// placed in the model, as DrawingView's DrawingViewModel.
+global using BuildingViewModel = BlockSource;
+
+// The content row of a story argument (ArgumentInfo): a point of the story's element, made with
+// the element point's fourteen-argument form.
+global using DetailPanel = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+
+// What a row's presenter is (DUPIVPIFT.GetPresenter()): the resolver that makes its choices.
+global using DetailPresenter = Dialogs.ICalcResolver;
+
+// The owner node of a model record (EntityRecord's parent): subclasses pass the owner node there.
+global using Project = CalcerNode;

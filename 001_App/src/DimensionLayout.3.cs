@@ -17,7 +17,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		{
 			// The new marker goes 100 above the highest existing level, whatever the insertion
 			// order. For example, levels 0, 250 and 100 give a new level of 350.
-			new Candle(this.FirstSeries, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, candle => candle.GetLevel())).GetLevel() + 100d, 0d, true, AggregateMode.Alternate);
+			new Candle(this.FirstSeries, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, candle => candle.GetRateA())).GetRateA() + 100d, 0d, true, AggregateMode.Alternate);
 		}
 		else
 		{
@@ -35,7 +35,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		IEnumerable<GridRow> b = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		if (Enumerable.Count<Candle>(this.DetailRows) > 0)
 		{
-			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, candle => candle.GetLevel())).GetLevel() + 100d, 0d, true, AggregateMode.Default);
+			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, candle => candle.GetRateA())).GetRateA() + 100d, 0d, true, AggregateMode.Default);
 		}
 		else
 		{

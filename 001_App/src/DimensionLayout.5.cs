@@ -77,9 +77,9 @@ internal sealed partial class DimensionLayout
 
             // Sorting by position is required: the chain lines further down join neighbouring
             // entries in list order, so unsorted input would give overlapping chain segments.
-            foreach (var candle in FirstSeries.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.Position)))
+            foreach (var candle in FirstSeries.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.RateAProperty)))
             {
-                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.Position);
+                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.RateAProperty);
                 if (position < xleft)
                 {
                     xleft = position;
@@ -88,19 +88,19 @@ internal sealed partial class DimensionLayout
                 {
                     xrigt = position;
                 }
-                if (candle.IsLabelled() && candle.GetLabelSettings().Side == AggregateMode.Start || candle.GetLabelSettings().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.Start || candle.GetKind().Side == AggregateMode.Both)
                 {
                     topLej.Add((position, candle));
                 }
-                if (candle.IsLabelled() && candle.GetLabelSettings().Side == AggregateMode.End || candle.GetLabelSettings().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.End || candle.GetKind().Side == AggregateMode.Both)
                 {
                     topRej.Add((position, candle));
                 }
             }
 
-            foreach (var candle in DetailRows.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.Position)))
+            foreach (var candle in DetailRows.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.RateAProperty)))
             {
-                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.Position);
+                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.RateAProperty);
                 if (position < ybot)
                 {
                     ybot = position;
@@ -109,19 +109,19 @@ internal sealed partial class DimensionLayout
                 {
                     ytop = position;
                 }
-                if (candle.IsLabelled() && candle.GetLabelSettings().Side == AggregateMode.Start || candle.GetLabelSettings().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.Start || candle.GetKind().Side == AggregateMode.Both)
                 {
                     botLej.Add((position, candle));
                 }
-                if (candle.IsLabelled() && candle.GetLabelSettings().Side == AggregateMode.End || candle.GetLabelSettings().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.End || candle.GetKind().Side == AggregateMode.Both)
                 {
                     botRej.Add((position, candle));
                 }
             }
 
-            foreach (var candle in FirstSeries.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.Position)))
+            foreach (var candle in FirstSeries.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.RateAProperty)))
             {
-                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.Position);
+                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.RateAProperty);
                 var path = frame.SampleGroups[this].Where(s => (object)s.GetContour() == (object)candle).FirstOrDefault();
                 path.SetOffset(position);
                 path.SetSpanX(position);
@@ -166,9 +166,9 @@ internal sealed partial class DimensionLayout
                 path.GetSegmentLists()[frame.Spec] = new List<Segment2D>();
             }
 
-            foreach (var candle in DetailRows.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.Position)))
+            foreach (var candle in DetailRows.OrderBy(c => new ValuePair(frame.Context, c).Evaluate(Candle.RateAProperty)))
             {
-                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.Position);
+                double position = new ValuePair(frame.Context, candle).Evaluate(Candle.RateAProperty);
                 var path = frame.SampleGroups[this].Where(s => (object)s.GetContour() == (object)candle).FirstOrDefault();
                 path.SetOffset(position);
                 path.SetSpanX(position);
@@ -218,8 +218,8 @@ internal sealed partial class DimensionLayout
                 {
                     // Leader coordinates are evaluated in local axes. The whole path and its ticks
                     // are oriented afterwards.
-                    double px = new ValuePair(frame.Context, point.GetXSource()).Evaluate(Candle.Position);
-                    double py = new ValuePair(frame.Context, point.GetYSource()).Evaluate(Candle.Position);
+                    double px = new ValuePair(frame.Context, point.GetXSource()).Evaluate(Candle.RateAProperty);
+                    double py = new ValuePair(frame.Context, point.GetYSource()).Evaluate(Candle.RateAProperty);
                     leaderPoints.Add(new Point3D(px, py));
                 }
                 var leader = frame.SampleGroups[this].Where(s => (object)s.GetContour() == (object)group).FirstOrDefault();
@@ -260,8 +260,8 @@ internal sealed partial class DimensionLayout
                 var leaderPoints = new List<Point3D>();
                 foreach (var point in group.Points)
                 {
-                    double px = new ValuePair(frame.Context, point.GetXSource()).Evaluate(Candle.Position);
-                    double py = new ValuePair(frame.Context, point.GetYSource()).Evaluate(Candle.Position);
+                    double px = new ValuePair(frame.Context, point.GetXSource()).Evaluate(Candle.RateAProperty);
+                    double py = new ValuePair(frame.Context, point.GetYSource()).Evaluate(Candle.RateAProperty);
                     leaderPoints.Add(new Point3D(px, py));
                 }
                 var leader = frame.SampleGroups[this].Where(s => (object)s.GetContour() == (object)group).FirstOrDefault();

@@ -268,7 +268,7 @@ LayoutElement
                     x,
                     new PropertyKey[]
                     {
-                        Candle.LengthKey
+                        Candle.RateAProperty
                     }));
             if (DimensionLayout.MixedSiteCache.ResultSite == null)
             {
@@ -464,7 +464,7 @@ LayoutElement
 			return Context.ResolveCached(
 				b, 
 				new PropertyKey[] { 
-					Candle.LengthKey 
+					Candle.RateAProperty 
 				}); 
 		} 
 	} 

@@ -57,16 +57,16 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
             foreach (var edge in FirstSeries.ToArray()) {
                 // A formula-driven row value is replaced by its current number. Rows already
                 // holding a NumericCell or ConstantCell are left as they are.
-                if (edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) && !(d1 is NumericCell) && !(d1 is ConstantCell)) {
-                    double value = edge.GetCalcerValue(Candle.ValueDescriptor);
-                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, value);
+                if (edge.TryGetValueSource(Candle.RateAProperty, out IValueSource d1) && !(d1 is NumericCell) && !(d1 is ConstantCell)) {
+                    double value = edge.GetCalcerValue(Candle.RateAProperty);
+                    edge.SetCalcerLiteral(Candle.RateAProperty, false, value);
                     replaced = true;
                 }
             }
             foreach (var edge in DetailRows.ToArray()) {
-                if (edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) && !(d1 is NumericCell) && !(d1 is ConstantCell)) {
-                    double value = edge.GetCalcerValue(Candle.ValueDescriptor);
-                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, value);
+                if (edge.TryGetValueSource(Candle.RateAProperty, out IValueSource d1) && !(d1 is NumericCell) && !(d1 is ConstantCell)) {
+                    double value = edge.GetCalcerValue(Candle.RateAProperty);
+                    edge.SetCalcerLiteral(Candle.RateAProperty, false, value);
                     replaced = true;
                 }
             }
@@ -112,10 +112,10 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                 // The top row's scale is pinned to 0. A later row with a scale of zero or below
                 // takes its ScaleB instead.
                 if (first && edge.GetScaleA() != 0d) {
-                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, 0d);
+                    edge.SetCalcerLiteral(Candle.ScaleAProperty, false, 0d);
                     break;
                 } else if (!first && edge.GetScaleA() <= 0d) {
-                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, edge.GetScaleB());
+                    edge.SetCalcerLiteral(Candle.ScaleAProperty, false, edge.GetScaleB());
                     break;
                 }
                 TreatScale(FirstSeries, WinMain.glueToGridLines, false);
@@ -125,9 +125,9 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                 // is moved back to its RateB. A missing or formula-driven value stops the walk
                 // unchanged.
                 if (FirstSeries.Where(c => c != edge && c.GetRateA() == edge.GetRateA()).Any()) {
-                    if (!edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) || !(d1 is NumericCell) && !(d1 is ConstantCell))
+                    if (!edge.TryGetValueSource(Candle.RateAProperty, out IValueSource d1) || !(d1 is NumericCell) && !(d1 is ConstantCell))
                         break;
-                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, edge.GetRateB());
+                    edge.SetCalcerLiteral(Candle.RateAProperty, false, edge.GetRateB());
                     break;
                 }
                 Treat(FirstSeries, WinMain.glueToGridLines, false);
@@ -144,10 +144,10 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
             var edge = a1[i];
             if (edge.GetScaleA() != edge.GetScaleB()) {
                 if (first && edge.GetScaleA() != 0d) {
-                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, 0d);
+                    edge.SetCalcerLiteral(Candle.ScaleAProperty, false, 0d);
                     break;
                 } else if (!first && edge.GetScaleA() <= 0d) {
-                    edge.SetCalcerLiteral(Candle.ScaleDescriptor, false, edge.GetScaleB());
+                    edge.SetCalcerLiteral(Candle.ScaleAProperty, false, edge.GetScaleB());
                     break;
                 }
                 // Unlike FirstSeries, DetailRows pass true as the last argument to TreatScale and
@@ -156,9 +156,9 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                 break;
             } else if (edge.GetRateA() != edge.GetRateB()) {
                 if (DetailRows.Where(c => c != edge && c.GetRateA() == edge.GetRateA()).Any()) {
-                    if (!edge.TryGetCalcer(Candle.ValueDescriptor, out IValueSource d1) || !(d1 is NumericCell) && !(d1 is ConstantCell))
+                    if (!edge.TryGetValueSource(Candle.RateAProperty, out IValueSource d1) || !(d1 is NumericCell) && !(d1 is ConstantCell))
                         break;
-                    edge.SetCalcerLiteral(Candle.ValueDescriptor, false, edge.GetRateB());
+                    edge.SetCalcerLiteral(Candle.RateAProperty, false, edge.GetRateB());
                     break;
                 }
                 Treat(DetailRows, WinMain.glueToGridLines, true);

@@ -109,7 +109,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 }
                 if (Attachment is CurvedEntity)
                 {
-                    IsEnabled3 = analysis.ResolveCached(Attachment, new CalcerKey[] { CurvedEntity.IsSolidKey });
+                    IsEnabled3 = analysis.ResolveCached(Attachment, new CalcerKey[] { CurvedEntity.OneWay });
                     // In the real-beams plan view, curved attachments never have IsEnabled3 set,
                     // whatever their solid flag is.
                     if (PrilaFens.WinMain.ShowRealBeamsPlan)
@@ -206,8 +206,8 @@ internal sealed partial class DynamicValue : StructuralMember
                     {
                         ConvertedValue material = EvaluateQuery(Attachment, new CalcerKey[] { MarkerPlot.MaterialKey });
                         ConfigRecord config = EvaluateQuery(Attachment, new CalcerKey[] { MarkerPlot.ConfigKey });
-                        double firstValue = EvaluateQuery(material, new CalcerKey[] { ConvertedValue.FirstValueKey });
-                        double secondValue = EvaluateQuery(material, new CalcerKey[] { ConvertedValue.SecondValueKey });
+                        double firstValue = EvaluateQuery(material, new CalcerKey[] { ConvertedValue.PrimaryProperty });
+                        double secondValue = EvaluateQuery(material, new CalcerKey[] { ConvertedValue.SecondaryProperty });
                         cachedArea = EvaluateQuery(Attachment, new CalcerKey[] { EntityRecord.Spacing });
                         SegmentSpec spec = new SegmentSpec(cachedArea, firstValue, secondValue, config.Kind, false, false, false, pressure);
                         analysis.Model.statesByKey[Attachment] = spec;
@@ -222,8 +222,8 @@ internal sealed partial class DynamicValue : StructuralMember
                             isRibbed = true;
                             isDeck = true;
                             ConvertedValue deckShape = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.ShapeKey });
-                            double firstValue = EvaluateQuery(deckShape, new CalcerKey[] { ConvertedValue.FirstValueKey });
-                            double secondValue = EvaluateQuery(deckShape, new CalcerKey[] { ConvertedValue.SecondValueKey });
+                            double firstValue = EvaluateQuery(deckShape, new CalcerKey[] { ConvertedValue.PrimaryProperty });
+                            double secondValue = EvaluateQuery(deckShape, new CalcerKey[] { ConvertedValue.SecondaryProperty });
                             cachedArea = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.SlabDepthKey });
                             double slabDepth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.SlabDepthKey });
                             double ribDepth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.RibDepthKey });
@@ -252,8 +252,8 @@ internal sealed partial class DynamicValue : StructuralMember
                             isDeck = config.Kind == SlabType.Deck;
                             cachedArea = EvaluateQuery(Attachment, new CalcerKey[] { EntityRecord.Spacing });
                             ConvertedValue shape = EvaluateQuery(Attachment, new CalcerKey[] { CalcElementBase.Shape });
-                            double firstValue = EvaluateQuery(shape, new CalcerKey[] { ConvertedValue.FirstValueKey });
-                            double secondValue = EvaluateQuery(shape, new CalcerKey[] { ConvertedValue.SecondValueKey });
+                            double firstValue = EvaluateQuery(shape, new CalcerKey[] { ConvertedValue.PrimaryProperty });
+                            double secondValue = EvaluateQuery(shape, new CalcerKey[] { ConvertedValue.SecondaryProperty });
                             if (Attachment is DeckUnfilledSection)
                             {
                                 isRibbed = true;
@@ -271,12 +271,12 @@ internal sealed partial class DynamicValue : StructuralMember
                             double bottomHeight = cachedArea;
                             if (Attachment is CurvedEntity)
                             {
-                                double ribDepth = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibDepthKey });
-                                double topWidth = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibWidthTopKey });
-                                double bottomWidth = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibWidthBottomKey });
-                                double spacingX = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibSpacingXKey });
-                                double spacingY = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibSpacingYKey });
-                                isDeck = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.IsSolidKey });
+                                double ribDepth = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.SlabThickness });
+                                double topWidth = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.StemWidthTop });
+                                double bottomWidth = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.StemWidthBottom });
+                                double spacingX = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibSpacing1 });
+                                double spacingY = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.RibSpacing2 });
+                                isDeck = EvaluateQuery(Attachment, new CalcerKey[] { CurvedEntity.OneWay });
                                 SectionCalculator2.SectionResult sectionX = SectionCalculator2.ComputeTrapezoidSection(cachedArea, ribDepth, topWidth, bottomWidth, spacingX);
                                 SectionCalculator2.SectionResult sectionY = SectionCalculator2.ComputeTrapezoidSection(cachedArea, ribDepth, topWidth, bottomWidth, spacingY);
                                 topHeight = sectionX.RadiusOfGyration;
@@ -336,12 +336,12 @@ internal sealed partial class DynamicValue : StructuralMember
                     double shrink = 0d;
                     if (Finish != null)
                     {
-                        shrink = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.ShrinkKey });
+                        shrink = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.WidthProperty });
                     }
-                    Cost = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.CostKey });
-                    DirectionInfo direction = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.DirectionKey });
-                    Bounds bounds = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.BoundsKey });
-                    bool flag = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.FlagKey });
+                    Cost = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.SortOrderProperty });
+                    DirectionInfo direction = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.ScaleProperty });
+                    Bounds bounds = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.SectionProperty });
+                    bool flag = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.IsActiveProperty });
                     if (bounds != null)
                     {
                         // Only anchors that resolve to a face are kept.
@@ -409,12 +409,12 @@ internal sealed partial class DynamicValue : StructuralMember
                         Shrink = 0d;
                         if (Finish != null)
                         {
-                            Shrink = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.ShrinkKey });
+                            Shrink = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.WidthProperty });
                         }
-                        Cost = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.CostKey });
-                        DirectionInfo direction = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.DirectionKey });
-                        Bounds bounds = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.BoundsKey });
-                        bool flag = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.FlagKey });
+                        Cost = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.SortOrderProperty });
+                        DirectionInfo direction = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.ScaleProperty });
+                        Bounds bounds = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.SectionProperty });
+                        bool flag = EvaluateQuery(Finish, new CalcerKey[] { ArgSet.IsActiveProperty });
                         if (bounds != null)
                         {
                             // The bool attached to each anchor is true only when the member is

@@ -119,7 +119,7 @@ internal sealed partial class DynamicValue : StructuralMember
 
 				// Section specs are built once per attachment; the cache check skips members whose
 				// section is already known.
-				if (Attachment.GetTypeName() != StringDecoder.GetString(994825198)) if (!p.Model.SegmentCache.ContainsKey(Attachment))
+				if (Attachment.GetName() != StringDecoder.GetString(994825198)) if (!p.Model.SegmentCache.ContainsKey(Attachment))
 				{
 					double num = 0.0;
 
@@ -134,8 +134,8 @@ internal sealed partial class DynamicValue : StructuralMember
 					{
 						ConvertedValue dimensions = EvaluateQuery(Attachment, new[] { MarkerPlot.DimensionsKey });
 						ConfigRecord config = EvaluateQuery(Attachment, new[] { MarkerPlot.ConfigKey });
-						double width = EvaluateQuery(dimensions, new[] { ConvertedValue.WidthKey });
-						double height = EvaluateQuery(dimensions, new[] { ConvertedValue.HeightKey });
+						double width = EvaluateQuery(dimensions, new[] { ConvertedValue.PrimaryProperty });
+						double height = EvaluateQuery(dimensions, new[] { ConvertedValue.SecondaryProperty });
 						cachedArea = EvaluateQuery(Attachment, new[] { EntityRecord.Spacing });
 						SegmentSpec spec = new SegmentSpec(cachedArea, width, height, config.Kind, false, false, false, num);
 						p.Model.SegmentCache[Attachment] = spec;
@@ -151,8 +151,8 @@ internal sealed partial class DynamicValue : StructuralMember
 							isCONS = true;
 							isephVisible = true;
 							ConvertedValue shape = EvaluateQuery(Attachment, new[] { DeckFilledSection.ShapeKey });
-							double width = EvaluateQuery(shape, new[] { ConvertedValue.WidthKey });
-							double height = EvaluateQuery(shape, new[] { ConvertedValue.HeightKey });
+							double width = EvaluateQuery(shape, new[] { ConvertedValue.PrimaryProperty });
+							double height = EvaluateQuery(shape, new[] { ConvertedValue.SecondaryProperty });
 							cachedArea = EvaluateQuery(Attachment, new[] { DeckFilledSection.DeckDepthKey });
 
 							double top = cachedArea;
@@ -188,8 +188,8 @@ internal sealed partial class DynamicValue : StructuralMember
 							isephVisible = config.Kind == SectionKind.Filled;
 							cachedArea = EvaluateQuery(Attachment, new[] { EntityRecord.Spacing });
 							ConvertedValue shape = EvaluateQuery(Attachment, new[] { CalcElementBase.Shape });
-							double width = EvaluateQuery(shape, new[] { ConvertedValue.WidthKey });
-							double height = EvaluateQuery(shape, new[] { ConvertedValue.HeightKey });
+							double width = EvaluateQuery(shape, new[] { ConvertedValue.PrimaryProperty });
+							double height = EvaluateQuery(shape, new[] { ConvertedValue.SecondaryProperty });
 
 							if (Attachment is DeckUnfilledSection)
 							{
@@ -208,14 +208,14 @@ internal sealed partial class DynamicValue : StructuralMember
 
 							if (Attachment is CurvedEntity)
 							{
-								double sectionHeight = EvaluateQuery(Attachment, new[] { CurvedEntity.HeightKey });
-								double topWidth = EvaluateQuery(Attachment, new[] { CurvedEntity.TopWidthKey });
-								double bottomWidth = EvaluateQuery(Attachment, new[] { CurvedEntity.BottomWidthKey });
-								double length = EvaluateQuery(Attachment, new[] { CurvedEntity.LengthKey });
-								double altLength = EvaluateQuery(Attachment, new[] { CurvedEntity.AltLengthKey });
+								double sectionHeight = EvaluateQuery(Attachment, new[] { CurvedEntity.SlabThickness });
+								double topWidth = EvaluateQuery(Attachment, new[] { CurvedEntity.StemWidthTop });
+								double bottomWidth = EvaluateQuery(Attachment, new[] { CurvedEntity.StemWidthBottom });
+								double length = EvaluateQuery(Attachment, new[] { CurvedEntity.RibSpacing1 });
+								double altLength = EvaluateQuery(Attachment, new[] { CurvedEntity.RibSpacing2 });
 								// When this flag is set, the bottom height below becomes the raw
 								// section height instead of the second trapezoid result.
-								isephVisible = EvaluateQuery(Attachment, new[] { CurvedEntity.UseHeightKey });
+								isephVisible = EvaluateQuery(Attachment, new[] { CurvedEntity.OneWay });
 
 								SectionCalculator2.SectionResult first = SectionCalculator2.ComputeTrapezoidSection(cachedArea, sectionHeight, topWidth, bottomWidth, length);
 								SectionCalculator2.SectionResult second = SectionCalculator2.ComputeTrapezoidSection(cachedArea, sectionHeight, topWidth, bottomWidth, altLength);

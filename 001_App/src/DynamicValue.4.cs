@@ -69,7 +69,7 @@ internal sealed partial class DynamicValue : StructuralMember
 
         if (Attachment is not null)
         {
-            label = label + StringDecoder.GetString(995004496) + Attachment.GetTypeName() + StringDecoder.GetString(994830606);
+            label = label + StringDecoder.GetString(995004496) + Attachment.GetName() + StringDecoder.GetString(994830606);
         }
 
         if (Finish is not null)
@@ -104,7 +104,7 @@ internal sealed partial class DynamicValue : StructuralMember
             label = label + StringDecoder.GetString(995004635) + Math.Round(Drop / 100.0, 4).ToString() + StringDecoder.GetString(994816637);
         }
 
-        if (cachedArea > 0.0 && Attachment.GetTypeName() != StringDecoder.GetString(994825215) && Attachment.GetTypeName() != StringDecoder.GetString(994825198))
+        if (cachedArea > 0.0 && Attachment.GetName() != StringDecoder.GetString(994825215) && Attachment.GetName() != StringDecoder.GetString(994825198))
         {
             label = label + StringDecoder.GetString(995004512) + Math.Round(cachedArea, 4).ToString() + StringDecoder.GetString(995004060);
         }

@@ -14,7 +14,7 @@ using Dialogs;
 /// serializable. The static node fields are not part of the serialized state.
 /// </summary>
 [Serializable]
-internal abstract class EntityRecord : CalcerBase
+internal abstract partial class EntityRecord : CalcerBase
 {
     /// <summary>
     /// The ten factor controls are added in AddCalcers only while this is false. The constructor

@@ -46,42 +46,42 @@ internal sealed class ExpressionEvaluator : ValueSourceBase
 		}
 		double depth = depthValue;
 
-		if (!host.TryGetValue2(CurvedEntity.LowerLevel, out dynamic lowerDepthValue))
+		if (!host.TryGetValue2(CurvedEntity.SlabThickness, out dynamic lowerDepthValue))
 		{
 			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
 			return true;
 		}
 		double lowerDepth = lowerDepthValue;
 
-		if (!host.TryGetValue2(CurvedEntity.EndOffset, out dynamic endOffsetValue))
+		if (!host.TryGetValue2(CurvedEntity.StemWidthTop, out dynamic endOffsetValue))
 		{
 			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
 			return true;
 		}
 		double endOffset = endOffsetValue;
 
-		if (!host.TryGetValue2(CurvedEntity.StartOffset, out dynamic startOffsetValue))
+		if (!host.TryGetValue2(CurvedEntity.StemWidthBottom, out dynamic startOffsetValue))
 		{
 			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
 			return true;
 		}
 		double startOffset = startOffsetValue;
 
-		if (!host.TryGetValue2(CurvedEntity.SizeX, out dynamic sizeXValue))
+		if (!host.TryGetValue2(CurvedEntity.RibSpacing1, out dynamic sizeXValue))
 		{
 			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
 			return true;
 		}
 		double sizeX = sizeXValue;
 
-		if (!host.TryGetValue2(CurvedEntity.SizeY, out dynamic sizeYValue))
+		if (!host.TryGetValue2(CurvedEntity.RibSpacing2, out dynamic sizeYValue))
 		{
 			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
 			return true;
 		}
 		double sizeY = sizeYValue;
 
-		if (!host.TryGetValue2(CurvedEntity.IsUniform, out dynamic isUniformValue))
+		if (!host.TryGetValue2(CurvedEntity.OneWay, out dynamic isUniformValue))
 		{
 			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
 			return true;

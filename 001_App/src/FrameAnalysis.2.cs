@@ -41,10 +41,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             double top, bottom;
             if (item.Finish != null)
             {
-                bounds = ResolveCached(item.Finish, new QueryKey[] { ArgSet.Extents });
-                distribution = ResolveCached(item.Finish, new QueryKey[] { ArgSet.Distribution });
-                top = ResolveCached(item.Finish, new QueryKey[] { ArgSet.Top });
-                bottom = ResolveCached(item.Finish, new QueryKey[] { ArgSet.Bottom });
+                bounds = ResolveCached(item.Finish, new QueryKey[] { ArgSet.SectionProperty });
+                distribution = ResolveCached(item.Finish, new QueryKey[] { ArgSet.MaterialProperty });
+                top = ResolveCached(item.Finish, new QueryKey[] { ArgSet.HeightProperty });
+                bottom = ResolveCached(item.Finish, new QueryKey[] { ArgSet.DepthProperty });
             }
             else
             {

@@ -226,8 +226,8 @@ internal sealed partial class FramePlanItem : StructuralMember
             else
             {
                 KeyedValueStore overrides = new KeyedValueStore(new (PropertyKey, object)[] { (NamedItem3.ExpandProperty, true) });
-                RegionSources = EvaluateQuery(new ValuePair(overrides, sectionItem), new PropertyKey[] { NamedItem3.BodiesProperty });
-                GeneratedSources = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.SpecsProperty });
+                RegionSources = EvaluateQuery(new ValuePair(overrides, sectionItem), new PropertyKey[] { NamedItem3.RegionList });
+                GeneratedSources = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.Inherited });
                 LeftDepth = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DepthProperty });
                 GeneratedSources = GeneratedSources.Where(spec => spec.IsActive());
                 if (RegionSources != null)
@@ -267,7 +267,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                     {
                         MaterialInfo cornerMaterial = analysis.Model.RebarLookup[cornerBar].Item2;
                         MaterialInfo tieMaterial = analysis.Model.RebarLookup[tieBar].Item2;
-                        MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.MaterialProperty });
+                        MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
                         double cover = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.CoverProperty });
                         double tieCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.TieCountAProperty });
@@ -294,7 +294,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                         double tieLegs = 0d;
                         MaterialInfo mainMaterial = analysis.Model.RebarLookup[mainBar].Item2;
                         MaterialInfo stirrupMaterial = analysis.Model.RebarLookup[stirrup].Item2;
-                        MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.MaterialProperty });
+                        MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
                         bool twoLayers = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
                         double spacing = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.SpacingProperty });
@@ -307,7 +307,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     double depth = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.DepthKey });
                     double width = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.WidthKey });
-                    MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.MaterialProperty });
+                    MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                     OperatorKind topCode = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.TopCodeProperty });
                     OperatorKind bottomCode = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.BottomCodeProperty });
                     double topCover = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.TopCoverProperty });
@@ -338,10 +338,10 @@ internal sealed partial class FramePlanItem : StructuralMember
                 // the bar depth, and it takes its height from the member further down.
                 if (sectionItem.GetName() != StringDecoder.GetString(994825198))
                 {
-                    ConvertedValue material = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.MaterialProperty });
-                    double stiffness = EvaluateQuery(material, new PropertyKey[] { ConvertedValue.StiffnessProperty });
+                    ConvertedValue material = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
+                    double stiffness = EvaluateQuery(material, new PropertyKey[] { ConvertedValue.ElasticModulus });
                     double weight = EvaluateQuery(material, new PropertyKey[] { ConvertedValue.WeightProperty });
-                    IEnumerable<NamedItem2> parameters = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.ParametersProperty }) as IEnumerable<NamedItem2>;
+                    IEnumerable<NamedItem2> parameters = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DesignSectionKey }) as IEnumerable<NamedItem2>;
                     // Any of these thirteen parameters that is missing makes FirstOrDefault return
                     // null, and GetValue then fails. Only the four option parameters below are
                     // checked for absence.

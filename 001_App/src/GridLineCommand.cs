@@ -101,8 +101,8 @@ internal sealed class GridLineCommand : ToolBase
             {
                 // Lines are sorted by coordinate first so names run in spatial order regardless of
                 // the order they are stored in.
-                var arrSpacings = layout.FirstSeries.OrderBy(x => x.GetCoordinate()).ToArray();
-                var arrStories = layout.DetailRows.OrderBy(x => x.GetCoordinate()).ToArray();
+                var arrSpacings = layout.FirstSeries.OrderBy(x => x.GetRateA()).ToArray();
+                var arrStories = layout.DetailRows.OrderBy(x => x.GetRateA()).ToArray();
                 var namesYY = new List<string>();
                 var namesZZ = new List<string>();
                 if (!optionsWindow.GetFirstFlag())

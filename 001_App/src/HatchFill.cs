@@ -201,12 +201,12 @@ internal sealed class HatchFill : StructuralMember
                 var dy = 0D;
                 if (this.Source != null)
                 {
-                    dy = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.Spacing });
+                    dy = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.WidthProperty });
                 }
-                this.Spacing = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.Offset });
-                OrientationSpec orientation = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.Orientation });
-                Bounds bounds = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.Bounds });
-                bool alternate = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.Alternate });
+                this.Spacing = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SortOrderProperty });
+                OrientationSpec orientation = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.ScaleProperty });
+                Bounds bounds = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SectionProperty });
+                bool alternate = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.IsActiveProperty });
                 if (bounds != null)
                 {
                     // Anchors without a shape are discarded. Every item added here starts flagged

@@ -7,7 +7,7 @@ using devDept.Geometry;
 using Dialogs;
 
 [Serializable]
-internal abstract class NamedItem3 : CalcerBase
+internal abstract partial class NamedItem3 : CalcerBase
 {
     internal bool DefaultFlag;
 
@@ -17,6 +17,11 @@ internal abstract class NamedItem3 : CalcerBase
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd WallSections = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Walls"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd BarPosition = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Pos"), "SKETCHER", "", "", null), typeof(Point2D), null, false, false);
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd CalcValueKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Size"), "Loc", "", "", null), typeof(ConvertedValue), null, false, false);
+
+    // The names other files read the section's material by.
+    internal static dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd MaterialKey => CalcValueKey;
+    internal static dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Material => CalcValueKey;
+    internal static dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd MaterialProperty => CalcValueKey;
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsEnabled = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Covered"), "Under ", "Cover", "", null), typeof(bool), null, false, false);
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ShowDetails = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Is Slab"), "Slab", "Top", "", null), typeof(bool), null, false, false);
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd DesignSectionKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Hook Angle"), "Hook Angle Default is ", "", "", null), typeof(EmptyPayload), null, false, false);
@@ -121,7 +126,7 @@ internal abstract class NamedItem3 : CalcerBase
         {
             try
             {
-                double p = PrilaFens.WinMain.MBuilding.ApplyConversions(dimension, ConvertedValue.aixj);
+                double p = PrilaFens.WinMain.MBuilding.ApplyConversions(dimension, ConvertedValue.ElasticModulus);
                 double r = PrilaFens.WinMain.MBuilding.ApplyConversions(dimension, Dimension.aksh);
                 DriftSummary s = PrilaFens.WinMain.MBuilding.ApplyConversions(this, DriftSummaryKey);
                 // The ratio is the square root of the two converted values. Example: 400 and 100
@@ -514,7 +519,7 @@ internal abstract class NamedItem3 : CalcerBase
         {
             foreach (var placement in placements)
             {
-                var barSource = new ValuePair(host, placement.__na89e3bf99ce70500c2c2f0b0());
+                var barSource = new ValuePair(host, placement.GetRebar());
                 if (!barSource.atop(Rebar.Label2, out object memberValue))
                 {
                     return new PropertyBag[0];
@@ -542,13 +547,13 @@ internal abstract class NamedItem3 : CalcerBase
                 var weight = Math.PI * diameter * diameter / 4d * unitWeight;
                 // Only Single placements produce a bag. Every placement must still resolve its
                 // member, diameter and unit weight, or the whole result is empty.
-                if (placement.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single)
+                if (placement.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single)
                 {
                     var bag = new PropertyBag("Beam Rebar", 1d, weight,
                         new ValueTuple<string, string>[]
                         {
                             new ValueTuple<string, string>("Sct", "Beam"),
-                            new ValueTuple<string, string>("Beam", placement.__na89e3bf99ce70500c2c2f0b0().aiya()),
+                            new ValueTuple<string, string>("Beam", placement.GetRebar().aiya()),
                             new ValueTuple<string, string>("Metah", ""),
                         });
                     results.Add(bag);
@@ -588,36 +593,36 @@ internal abstract class NamedItem3 : CalcerBase
         {
             foreach (var cp in placements)
             {
-                if (cp != null && cp.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single)
+                if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single)
                 {
                     // A Single placement uses only its first point.
-                    var np = (Point2D)cp.azez[0];
+                    var np = (Point2D)cp.Elements[0];
                     // The diameter comes from the placement's rebar when it is set, and otherwise
                     // from its other item.
-                    if (cp.__na89e3bf99ce70500c2c2f0b0() != null)
+                    if (cp.GetRebar() != null)
                     {
-                        var diameter = cp.__na89e3bf99ce70500c2c2f0b0().aiyh();
+                        var diameter = cp.GetRebar().aiyh();
                         // Each bar is (x, y, area, first strength, second strength), with both
                         // strengths scaled by fc. With i set, the first is also raised by 1.25.
                         // Example: 4200 gives 411.88, or 514.85 with i.
-                        bars.Add(new ValueTuple<double, double, double, double, double>(np.X, np.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.__nc88a79a06eaa63305a2d37ef() : fc * cp.__nc88a79a06eaa63305a2d37ef(), fc * cp.__n7667da92f8469dfebdaafaa1()));
+                        bars.Add(new ValueTuple<double, double, double, double, double>(np.X, np.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                     }
                     else
                     {
-                        var diameter = cp.__nfacbb2b484b296ea7d2b75f2().svj();
-                        bars.Add(new ValueTuple<double, double, double, double, double>(np.X, np.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.__nc88a79a06eaa63305a2d37ef() : fc * cp.__nc88a79a06eaa63305a2d37ef(), fc * cp.__n7667da92f8469dfebdaafaa1()));
+                        var diameter = cp.GetSection().svj();
+                        bars.Add(new ValueTuple<double, double, double, double, double>(np.X, np.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                     }
                 }
-                else if (cp != null && cp.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Grid)
+                else if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Grid)
                 {
-                    Point2D corner = cp.azez[0];
-                    Point2D endX = cp.azez[1];
-                    Point2D endY = cp.azez[2];
-                    double countX = cp.azez[3];
-                    double countY = cp.azez[4];
-                    Rebar cornerBar = cp.azez[5];
-                    Rebar sideBar = cp.azez[6];
-                    Rebar edgeBar = cp.azez[7];
+                    Point2D corner = cp.Elements[0];
+                    Point2D endX = cp.Elements[1];
+                    Point2D endY = cp.Elements[2];
+                    double countX = cp.Elements[3];
+                    double countY = cp.Elements[4];
+                    Rebar cornerBar = cp.Elements[5];
+                    Rebar sideBar = cp.Elements[6];
+                    Rebar edgeBar = cp.Elements[7];
                     // Inset from the outline to the bar centres is the edge bar size plus half the
                     // larger of the side and corner bars. Example: 10, 16 and 20 give 10 + 20 / 2
                     // = 20.
@@ -656,17 +661,17 @@ internal abstract class NamedItem3 : CalcerBase
                             if (!onEdgeX && !onEdgeY) continue;
                             var bar = onEdgeX && onEdgeY ? cornerBar : sideBar;
                             var diameter = bar.aiyh();
-                            bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.__nc88a79a06eaa63305a2d37ef() : fc * cp.__nc88a79a06eaa63305a2d37ef(), fc * cp.__n7667da92f8469dfebdaafaa1()));
+                            bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                         }
                     }
                 }
-                else if (cp != null && cp.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Circle)
+                else if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Circle)
                 {
-                    Point2D center = cp.azez[0];
-                    Point2D edge = cp.azez[1];
-                    double count = cp.azez[2];
-                    Rebar mainBar = cp.azez[3];
-                    Rebar coverBar = cp.azez[4];
+                    Point2D center = cp.Elements[0];
+                    Point2D edge = cp.Elements[1];
+                    double count = cp.Elements[2];
+                    Rebar mainBar = cp.Elements[3];
+                    Rebar coverBar = cp.Elements[4];
                     // The inset is the cover bar size plus half the main bar size.
                     var inset = coverBar.aiyh() + mainBar.aiyh() / 2d;
                     var radius = edge.DistanceTo(center) - inset;
@@ -679,16 +684,16 @@ internal abstract class NamedItem3 : CalcerBase
                         var diameter = mainBar.aiyh();
 
                         bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y,
-                            Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.__nc88a79a06eaa63305a2d37ef() : fc * cp.__nc88a79a06eaa63305a2d37ef(), fc * cp.__n7667da92f8469dfebdaafaa1()));
+                            Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                     }
                 }
-                else if (cp != null && cp.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Line)
+                else if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Line)
                 {
-                    Point2D lineStart = cp.azez[0];
-                    Point2D lineEnd = cp.azez[1];
-                    double count = cp.azez[2];
-                    bool includeEnds = cp.azez[3];
-                    Rebar lineBar = cp.azez[4];
+                    Point2D lineStart = cp.Elements[0];
+                    Point2D lineEnd = cp.Elements[1];
+                    double count = cp.Elements[2];
+                    bool includeEnds = cp.Elements[3];
+                    Rebar lineBar = cp.Elements[4];
                     // A count of 1 divides by zero here.
                     var stepX = (lineEnd.X - lineStart.X) / (count - 1d);
                     var stepY = (lineEnd.Y - lineStart.Y) / (count - 1d);
@@ -704,7 +709,7 @@ internal abstract class NamedItem3 : CalcerBase
                             var diameter = lineBar.aiyh();
 
                             bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y,
-                                Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.__nc88a79a06eaa63305a2d37ef() : fc * cp.__nc88a79a06eaa63305a2d37ef(), fc * cp.__n7667da92f8469dfebdaafaa1()));
+                                Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                         }
                     }
                 }

@@ -36,7 +36,7 @@ internal sealed class ParametricSymbolElement : SegmentSourceBase
         List<IBeamSpec> segments = new List<IBeamSpec>();
 
         dynamic group;
-        if (!host.TryGetValue2(NamedItem3.Group, out group))
+        if (!host.TryGetValue2(NamedItem3.CalcValueKey, out group))
         {
             success = false;
         }

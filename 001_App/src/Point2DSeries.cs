@@ -27,7 +27,7 @@ internal sealed class Point2DSeries : NamedItem3
         this.SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(995062477));
 
         // This formula fills each point from its FactorX, FactorY and Radius values.
-        new Point2DSeries.Point2DComposer(this.FindNode(NamedItem3.PointKey, false), NamedItem3.PointKey);
+        new Point2DSeries.Point2DComposer(this.FindNode(NamedItem3.BarPosition, false), NamedItem3.BarPosition);
 
         this.SetCalcerLiteral(FromPoint, true, fromPoint);
 

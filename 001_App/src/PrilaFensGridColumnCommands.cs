@@ -234,8 +234,8 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                                 if (Math.Abs(distance) > 0.0000001)
                                 {
                                     Candle candle = (Candle)contour.GetContour();
-                                    double currentOffset = nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.OffsetProperty });
-                                    candle.SetCalcerLiteral(Candle.OffsetProperty, false, currentOffset + distance);
+                                    double currentOffset = nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
+                                    candle.SetCalcerLiteral(Candle.RateAProperty, false, currentOffset + distance);
                                     contourOffsets[candle] = distance;
                                     isModified = true;
                                     // Vector from the column centre to its projection on the grid
@@ -285,8 +285,8 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                                 if (Math.Abs(distance) > 0.0000001)
                                 {
                                     Candle candle = (Candle)contour.GetContour();
-                                    double currentOffset = nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.OffsetProperty });
-                                    candle.SetCalcerLiteral(Candle.OffsetProperty, false, currentOffset + distance);
+                                    double currentOffset = nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
+                                    candle.SetCalcerLiteral(Candle.RateAProperty, false, currentOffset + distance);
                                     // Stored negated so that it matches the sign convention of
                                     // contourOffsets.
                                     contourOffsets2[candle] = -distance;

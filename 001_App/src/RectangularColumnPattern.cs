@@ -51,7 +51,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         }
         double cover = coverValue;
 
-        if (!host.TryGetValue2(NamedItem3.auou, out dynamic operatorValue))
+        if (!host.TryGetValue2(NamedItem3.CalcValueKey, out dynamic operatorValue))
         {
             result = null;
             return false;
@@ -75,12 +75,12 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         Dimension mainDimension = mainBar.atkl(Rebar.aixy);
         var mainPair = new ValuePair(source, mainDimension);
         double mainSpanS = mainPair.atoq(Dimension.aksh);
-        double mainSpanX = mainPair.atoq(ConvertedValue.aixj);
+        double mainSpanX = mainPair.atoq(ConvertedValue.ElasticModulus);
 
         Dimension tieDimension = tieBar.atkl(Rebar.aixy);
         var tiePair = new ValuePair(source, tieDimension);
         double tieSpanS = tiePair.atoq(Dimension.aksh);
-        double tieSpanX = tiePair.atoq(ConvertedValue.aixj);
+        double tieSpanX = tiePair.atoq(ConvertedValue.ElasticModulus);
 
         if (!host.TryGetValue2(ColumnDesign.apvi, out dynamic secondaryValue))
         {
@@ -146,7 +146,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
             spacingX = spacingXValue;
         }
 
-        if (!host.TryGetValue2(NamedItem3.aupc, out dynamic labelValue))
+        if (!host.TryGetValue2(NamedItem3.ConcreteType, out dynamic labelValue))
         {
             result = null;
             return false;

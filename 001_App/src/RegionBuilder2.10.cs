@@ -12,9 +12,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         // The three unit amounts are read once here and passed to the rounding calls below.
         // Collections rounded with Amount.None do not use the model's units.
-        Amount forceAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.Force })).Amount;
-        Amount lengthAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.Length })).Amount;
-        Amount areaAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.Area })).Amount;
+        Amount forceAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.FirstTargetKey })).Amount;
+        Amount lengthAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.SecondTargetKey })).Amount;
+        Amount areaAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.ThirdTargetKey })).Amount;
 
         // hatch entries: summed forces per element, bucket and load
         var hatchGroups = HatchEntries

@@ -43,40 +43,40 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         // skipped.
         double dy = 0.6d * dx * dc;
 
-        bool useFullValue = ApplyConversions(flags, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhz });
+        bool useFullValue = ApplyConversions(flags, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.SecondFlagKey });
         bool m = MatchesSelection();
         LoadCaseElement seismicCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhf });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey12 });
         LoadCaseElement s = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.argu });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey01 });
         LoadCaseElement extraCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.argz });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey06 });
         LoadCaseElement phaseCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.argy });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey05 });
         LoadCaseElement stepCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.argx });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey04 });
         LoadCaseElement finishCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.argv });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey02 });
         LoadCaseElement trimCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhg });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey13 });
         bool allowNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.aria });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.ThirdFlagKey });
         LoadCaseElement sinCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhh });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey14 });
         LoadCaseElement sinCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhi });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey15 });
         LoadCaseElement cosCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhj });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey16 });
         LoadCaseElement cosCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhk });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey17 });
         LoadCaseElement densitySinCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhl });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey18 });
         LoadCaseElement densitySinCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhm });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey19 });
         LoadCaseElement densityCosCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arhn });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey20 });
         LoadCaseElement densityCosCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.arho });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey21 });
 
         foreach (DynamicValue item in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsQuEntity))
         {
@@ -379,7 +379,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 // The channel case is resolved again for every result. When it is null, the
                 // channel results of that plan are dropped.
                 LoadCaseElement channelCase = ApplyConversions(GetSource().ahfw(),
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.argw });
+                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey03 });
                 if (channelCase != null)
                 {
                     LoadCaseElement channelElement = FindPairedEntity(plan.IsDetailed, channelCase, GetSource().ahfw(), m);
@@ -641,7 +641,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (region.boundary != null && region.GetCategory().aykh() != StringDecoder.GetString(994825215))
                 {
                     double boundaryValue = region.EvaluateQuery(region.boundary,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.artb });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
                         LoadCaseElement finishElement = FindPairedEntity(region.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -701,7 +701,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (fill.Source != null && fill.GetContour().axnn() != StringDecoder.GetString(994825215))
                 {
                     double sourceValue = fill.EvaluateQuery(fill.Source,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.artb });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
                         LoadCaseElement finishElement = FindPairedEntity(fill.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -777,10 +777,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         Math.Abs(item.Offset) > 0d ? StringDecoder.GetString(994827148) : StringDecoder.GetString(994827259),
                         item.Step, new PatternInfo(stepElement, item.Step, item.Pattern), item.Step));
                 }
-                if (item.Finish != null && item.GetFinish().aqsb() != StringDecoder.GetString(994825215))
+                if (item.Finish != null && item.GetFinish().GetName() != StringDecoder.GetString(994825215))
                 {
                     double finishValue = item.EvaluateQuery(item.Finish,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.artb });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
                         LoadCaseElement finishElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);

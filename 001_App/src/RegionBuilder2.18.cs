@@ -84,7 +84,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			DynamicValue wire = member as DynamicValue;
 			// A wire must be closed and its finish code must differ from one fixed code to be
 			// selectable.
-			return wire != null && !wire.IsOpen() && !(wire.GetFinish().GetCode() == StringDecoder.GetString(994825215));
+			return wire != null && !wire.IsOpen() && !(wire.GetFinish().GetName() == StringDecoder.GetString(994825215));
 		}
 
 		internal IEnumerable<Point3D> GetWirePoints(DynamicValue wire)

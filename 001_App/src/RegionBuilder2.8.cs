@@ -96,7 +96,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // Dimension; a rule matching both ends as steel because that check runs last.
             EtabsMaterial material = new EtabsMaterial(PrilaFens.WinMain.winMainThis.EtabsData, rule.GetName(), eMatType.Aluminum);
             PointIndexByNode[(OperatorKind)rule] = material;
-            material.Density = (double)ApplyConversions(rule, new ConversionKey[] { ConvertedValue.DensityKey });
+            material.Density = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.Density });
             material.YieldStrength = (double)ApplyConversions(rule, new ConversionKey[] { OperatorKind.Lookup });
 
             if (rule is ConcreteRule)

@@ -18,7 +18,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // Skipping existing entries keeps repeated calls from rebuilding or replacing sections
             // made earlier.
             if (FrameDataByEntity.ContainsKey(seg)) continue;
-            OperatorKind nodeKey = ApplyConversions(seg, new ConversionKey[] { NamedItem3.auou });
+            OperatorKind nodeKey = ApplyConversions(seg, new ConversionKey[] { NamedItem3.CalcValueKey });
             // The indexer throws if the node was never registered in PointIndexByNode, so points
             // must be indexed before this runs.
             var nodeIndex = PointIndexByNode[nodeKey];

@@ -109,11 +109,11 @@ internal sealed class RegionProfile : StructuralMember
                     {
                         var num2 = 0.0;
                         if (boundary != null)
-                            num2 = EvaluateQuery(boundary, ArgSet.arsw);
-                        boundaryLength = EvaluateQuery(boundary, ArgSet.artb);
-                        dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd orientationInfo = EvaluateQuery(boundary, ArgSet.arta);
-                        Bounds bounds = EvaluateQuery(boundary, ArgSet.arst);
-                        bool flag = EvaluateQuery(boundary, ArgSet.arsu);
+                            num2 = EvaluateQuery(boundary, ArgSet.WidthProperty);
+                        boundaryLength = EvaluateQuery(boundary, ArgSet.SortOrderProperty);
+                        dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd orientationInfo = EvaluateQuery(boundary, ArgSet.ScaleProperty);
+                        Bounds bounds = EvaluateQuery(boundary, ArgSet.SectionProperty);
+                        bool flag = EvaluateQuery(boundary, ArgSet.IsActiveProperty);
                         // Anchors whose fcd() is null are dropped. Each kept anchor is paired with
                         // whether offsetDistance is nonzero.
                         if (bounds != null)

@@ -49,37 +49,37 @@ internal sealed class RowBuilder : EtabsTableBase
             return true;
         }
         spacing = (dynamic)spacingValue;
-        if (!host.TryGetValue2(CurvedEntity.Offset, out object offsetValue))
+        if (!host.TryGetValue2(CurvedEntity.SlabThickness, out object offsetValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         offset = (dynamic)offsetValue;
-        if (!host.TryGetValue2(CurvedEntity.Top, out object topValue))
+        if (!host.TryGetValue2(CurvedEntity.StemWidthTop, out object topValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         top = (dynamic)topValue;
-        if (!host.TryGetValue2(CurvedEntity.Bottom, out object bottomValue))
+        if (!host.TryGetValue2(CurvedEntity.StemWidthBottom, out object bottomValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         bottom = (dynamic)bottomValue;
-        if (!host.TryGetValue2(CurvedEntity.Length, out object lengthValue))
+        if (!host.TryGetValue2(CurvedEntity.RibSpacing1, out object lengthValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         length = (dynamic)lengthValue;
-        if (!host.TryGetValue2(CurvedEntity.Scale, out object scaleValue))
+        if (!host.TryGetValue2(CurvedEntity.RibSpacing2, out object scaleValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         scale = (dynamic)scaleValue;
-        if (!host.TryGetValue2(CurvedEntity.IsUniform, out object isUniformValue))
+        if (!host.TryGetValue2(CurvedEntity.OneWay, out object isUniformValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;

@@ -143,7 +143,7 @@ internal sealed class SectionCalcReport
         // Both stiffness values are converted through the builder for this material before the
         // ratio is taken.
         double stiffnessA =
-            builder.ApplyConversions(material, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ConvertedValue.aixj });
+            builder.ApplyConversions(material, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ConvertedValue.ElasticModulus });
 
         double stiffnessB =
             builder.ApplyConversions(material, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Dimension.aksh });
@@ -158,7 +158,7 @@ internal sealed class SectionCalcReport
         IEnumerable<NamedItem2> properties =
             builder.ApplyConversions(
                 element,
-                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { NamedItem3.auox }
+                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { NamedItem3.DesignSectionKey }
             ) as IEnumerable<NamedItem2>;
 
         double top =
@@ -311,7 +311,7 @@ internal sealed class SectionCalcReport
 
         // The unit flag comes from the element and depends on the original kind, before kind 1 is
         // replaced below.
-        this.IsMetric = element.aupp(kind);
+        this.IsMetric = element.PassesLimitCheck(kind);
 
         // The identification block has four rows: label, material, label again, and section name,
         // in that order.
@@ -327,14 +327,14 @@ internal sealed class SectionCalcReport
         double countY = 0.0;
         (ItemKind2, double, double) division;
 
-        division = element.__nd8185e2516fe64a7dc1365e7(builder, option, ratio);
+        division = element.ResolveZoneFactors(builder, option, ratio);
 
         // Kind 1 is replaced by the kind that the division call picks. Only kind 2 takes explicit
         // division counts. For every other kind both counts stay 0, so the steps are limited by
         // ratio instead.
         if (kind == (ItemKind2)1)
         {
-            kind = element.__nd8185e2516fe64a7dc1365e7(builder, option, ratio).Item1;
+            kind = element.ResolveZoneFactors(builder, option, ratio).Item1;
         }
         else if (kind == (ItemKind2)2)
         {
@@ -518,10 +518,10 @@ internal sealed class SectionCalcReport
         double altRatioY = ratio;
 
         // aupt adjusts both ratios in place. Each one starts from the shared stiffness ratio.
-        NamedItem3.aupt(shape, kind, option, shearFactor, ref maxRatioX, ref maxRatioY);
+        NamedItem3.ApplyFactors(shape, kind, option, shearFactor, ref maxRatioX, ref maxRatioY);
         // This second call uses kind 6 no matter what kind was passed. The ratio it gives is the
         // alternate floor for the cap applied below.
-        NamedItem3.aupt(shape, (ItemKind2)6, option, shearFactor, ref altRatioX, ref altRatioY);
+        NamedItem3.ApplyFactors(shape, (ItemKind2)6, option, shearFactor, ref altRatioX, ref altRatioY);
 
         // The 0.99 factor keeps each step ratio just under the bound returned by aupt rather than
         // exactly on it.

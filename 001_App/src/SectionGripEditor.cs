@@ -87,17 +87,17 @@ internal sealed class SectionGripEditor : ToolBase
         if (SectionState.sectionUsed != null && SectionState.gripPointOfSectionSub1 != null)
         {
             // セクションはクリックポイント（始終点ともに）
-            Point2D SectionStartP = new EmptyDataSource(new ICalcerHost[] { SectionState.gripPointOfSectionSub1, SectionState.SectionUsed }).Evaluate(NamedItem3.PointKey);
+            Point2D SectionStartP = new EmptyDataSource(new ICalcerHost[] { SectionState.gripPointOfSectionSub1, SectionState.SectionUsed }).Evaluate(NamedItem3.BarPosition);
 
             if (SectionState.GripPointOfSectionMulti1 != null)
             {
                 // 複数断面はクリックポイント（始終点ともに）
-                Point2D MultiStartP = new EmptyDataSource(new ICalcerHost[] { SectionState.GripPointOfSectionMulti1, SectionState.SectionMulti }).Evaluate(NamedItem3.PointKey);
+                Point2D MultiStartP = new EmptyDataSource(new ICalcerHost[] { SectionState.GripPointOfSectionMulti1, SectionState.SectionMulti }).Evaluate(NamedItem3.BarPosition);
 
                 if (SectionState.GripPointOfSectionSub2 != null)
                 {
                     // セクションの終点
-                    Point2D SectionEndP = new EmptyDataSource(new ICalcerHost[] { SectionState.gripPointOfSectionSub2, SectionState.SectionUsed }).Evaluate(NamedItem3.PointKey);
+                    Point2D SectionEndP = new EmptyDataSource(new ICalcerHost[] { SectionState.gripPointOfSectionSub2, SectionState.SectionUsed }).Evaluate(NamedItem3.BarPosition);
 
                     // Mode 2 is used when all three points are known, so the end point is passed
                     // as well.

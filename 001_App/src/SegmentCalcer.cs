@@ -39,14 +39,14 @@ internal sealed class SegmentCalcer : CalcerBase
 
         // A source list that is null or empty is initialised before labels are registered. The
         // second null check below still guards against it remaining null afterwards.
-        if (item.GetSources() == null || !item.GetSources().Any())
+        if (item.EnumerateChildren() == null || !item.EnumerateChildren().Any())
         {
-            item.InitSources();
+            item.RefreshValues();
         }
 
-        if (item.GetSources() != null)
+        if (item.EnumerateChildren() != null)
         {
-            foreach (ICalcerHost source in item.GetSources())
+            foreach (ICalcerHost source in item.EnumerateChildren())
             {
                 // The count lookup's success is ignored, so the label is built from whatever value
                 // comes back, including null.
@@ -205,14 +205,14 @@ internal sealed class SegmentCalcer : CalcerBase
         object pointValue;
         // The point to place is resolved from the supplied point source, falling back to the local
         // scope.
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { pointSource, scope })).TryGet(NamedItem3.PointKey, out pointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { pointSource, scope })).TryGet(NamedItem3.BarPosition, out pointValue))
         {
             succeeded = false;
         }
         Point2D point = (dynamic)pointValue;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
         {
             succeeded = false;
         }
@@ -221,7 +221,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
             {
                 succeeded = false;
             }
@@ -232,7 +232,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // The third and fourth points are resolved against the caller's input rather than the
         // local scope, while the first and second use the scope, so the two pairs can come from
         // different contexts.
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
         {
             succeeded = false;
         }
@@ -241,7 +241,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
             {
                 succeeded = false;
             }
@@ -316,7 +316,7 @@ internal sealed class SegmentCalcer : CalcerBase
         double fifthValue = (dynamic)fifthValueObject;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
         {
             return false;
         }
@@ -325,7 +325,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
             {
                 return false;
             }
@@ -333,7 +333,7 @@ internal sealed class SegmentCalcer : CalcerBase
         }
 
         object thirdPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
         {
             return false;
         }
@@ -342,7 +342,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
             {
                 return false;
             }
@@ -430,7 +430,7 @@ internal sealed class SegmentCalcer : CalcerBase
         double fifthValue = (dynamic)fifthValueObject;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
         {
             return false;
         }
@@ -439,7 +439,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
             {
                 return false;
             }
@@ -447,7 +447,7 @@ internal sealed class SegmentCalcer : CalcerBase
         }
 
         object thirdPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
         {
             return false;
         }
@@ -456,7 +456,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
             {
                 return false;
             }
@@ -542,7 +542,7 @@ internal sealed class SegmentCalcer : CalcerBase
         double fifthValue = (dynamic)fifthValueObject;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
         {
             return false;
         }
@@ -551,7 +551,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
             {
                 return false;
             }
@@ -559,7 +559,7 @@ internal sealed class SegmentCalcer : CalcerBase
         }
 
         object thirdPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
         {
             return false;
         }
@@ -568,7 +568,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
             {
                 return false;
             }

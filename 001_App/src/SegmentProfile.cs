@@ -74,14 +74,14 @@ internal sealed class SegmentProfile : StructuralMember
                 double startValue = EvaluateQuery(Template, AxisKind3.ayol);
                 double endValue = EvaluateQuery(Template, AxisKind3.ayom);
                 bool detailedMode = GetOwnerModel().Model.ume();
-                loadCase = command.GetLayout().atkl(ArgumentFlags.argv);
+                loadCase = command.GetLayout().atkl(ArgumentFlags.CaseKey02);
                 if (loadCase != null)
                 {
                     element = GetOwnerModel().Model.umf(IsDetailed, loadCase, GetSource().GetLayout(), detailedMode);
                     Pairs.Add(((Anchor)new ThermalLoad(false, element, startValue, 2, Template), (Anchor)new ThermalLoad(true, element, endValue, 1, Template), false));
                 }
                 bounds = EvaluateQuery(Template, AxisKind3.ayok);
-                bool addFlag = command.GetLayout().atkl(ArgumentFlags.arib);
+                bool addFlag = command.GetLayout().atkl(ArgumentFlags.FourthFlagKey);
                 if (bounds != null)
                 {
                     Pairs.AddRange(bounds.asot(command, position, false, this, true, 90d, addFlag).Where(anchor => anchor.fcd() != null).Select(anchor => (anchor, anchor, true)));

@@ -12,7 +12,7 @@ internal sealed class SettingKey : NamedItem3
         // CreateDefinition binds its panel item to this same ElementMetadata node, so it shows
         // this rebar.
         SetCalcerLiteral(ElementMetadata, true, rebar);
-        SetCalcerLiteral(NamedItem3.Origin, true, new devDept.Geometry.Point2D(0d, 0d));
+        SetCalcerLiteral(NamedItem3.BarPosition, true, new devDept.Geometry.Point2D(0d, 0d));
 
         CalcerKeys2 keys = new CalcerKeys2(this, GetContext());
         keys.SetCalcerLiteral(CalcerKeys2.ItemCountKey, true, StringDecoder.GetString(994833601));

@@ -31,8 +31,8 @@ internal sealed class ShapeParameters : EvaluatorBase
         this.SetCalcerLiteral(EnableAutoSpacing, false, false);
         this.SetCalcerLiteral(ShowDetails, false, false);
         // Only this calculator is created with true as the second argument to atkg.
-        new PointCalculator(this.atkg(NamedItem3.auot, true), NamedItem3.auot);
-        new SectionFrameFeature(this.atkg(NamedItem3.auos, false), NamedItem3.auos, this);
+        new PointCalculator(this.atkg(NamedItem3.BarPosition, true), NamedItem3.BarPosition);
+        new SectionFrameFeature(this.atkg(NamedItem3.WallSections, false), NamedItem3.WallSections, this);
         new StrengthCalculator(this.atkg(NamedItem3.Inherited, false), NamedItem3.Inherited, this);
         new BoundCalculator(this.atkg(NamedItem3.IsEnabled, false), NamedItem3.IsEnabled, this);
     }
@@ -130,7 +130,7 @@ internal sealed class ShapeParameters : EvaluatorBase
             }
             else
             {
-                result = (item.aixn() != CalcerTypeCodeValue.Hidden);
+                result = (item.GetPrimaryItem() != CalcerTypeCodeValue.Hidden);
             }
             return result;
         })), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);

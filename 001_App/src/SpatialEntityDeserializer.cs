@@ -67,7 +67,7 @@ internal sealed class SpatialEntityDeserializer : ValueSourceBase
         Dimension dimension = (dynamic)rebar.Get(Rebar.Label2);
         ValuePair measured = new ValuePair(source, dimension);
         double primary = (dynamic)measured.Get(Dimension.Primary);
-        double secondary = (dynamic)measured.Get(ConvertedValue.Secondary);
+        double secondary = (dynamic)measured.Get(ConvertedValue.SecondaryProperty);
 
         object thicknessValue;
         if (!host.TryGetValue2(BeamDesign.Thickness, out thicknessValue))

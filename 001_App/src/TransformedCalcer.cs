@@ -21,15 +21,15 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         holder.Set(item);
         // An empty host list is treated like a missing one, so the hosts are rebuilt once before
         // labelling.
-        if (item.GetHosts() == null || !item.GetHosts().Any())
+        if (item.EnumerateChildren() == null || !item.EnumerateChildren().Any())
         {
-            item.RefreshHosts();
+            item.RefreshValues();
         }
         // The hosts are queried again because the refresh may still leave them null. In that case
         // no labels are written.
-        if (item.GetHosts() != null)
+        if (item.EnumerateChildren() != null)
         {
-            foreach (ICalcerHost host in item.GetHosts())
+            foreach (ICalcerHost host in item.EnumerateChildren())
             {
                 object count;
                 host.TryGetValue2(CalcerKeys2.ItemCountKey, out count);
@@ -193,7 +193,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         // Bodies are searched in the component's values before the raw input.
         ValuePair bodiesPair = new ValuePair(source, new EmptyDataSource(new ICalcerHost[] { values, input }));
         object bodiesValue;
-        if (!bodiesPair.TryGet(NamedItem3.BodiesKey, out bodiesValue))
+        if (!bodiesPair.TryGet(NamedItem3.RegionList, out bodiesValue))
         {
             return false;
         }

@@ -90,3 +90,10 @@ global using dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd = MaterialGroup;
 global using MultiSelectionContext = PropertyItemCollection;
 global using ContourVertex = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd; // the vertices ContourGroup makes like SketchSource's joints (this, command, null, amount, weight, category, index, flags)
 global using EntityTag = SeriesSource; // ChartSeries' first argument in DiameterShapeBuilder (EntityTag(EntityKind.None)); the scenario drawing view tags entities with one
+global using LineLoadSpec = FillCoordinates; // (load case, pressure, steps, value, handler): FillCoordinates' form; regionLabels keeps it as its NamedItem
+global using LoadEntity = LoadCaseElement; // the load case of RegionBuilder2's force entries (RegionBuilder2.12 adds deadElement / LoadCaseElement targets)
+global using ShapeResult = Dialogs.BDSRRIS; // the series a shape builder yields (DiameterShapeBuilder: new ShapeResult[] { series }, a ChartSeries)
+// Classes that exist in a namespace their users don't import.
+global using PointSelectionItem = PrilaFens.PointSelectionItem;
+// The picked point of the stair-polygon drawing (WinMain.7: new SnapPoint(width, height, StoryInfo, BuildingLevel, int, StoryInfo[]) is ProfileSpec's form).
+global using SnapPoint = ProfileSpec;

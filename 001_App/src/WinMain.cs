@@ -167,7 +167,7 @@ internal sealed class BoundedGeometryItem : StructuralMember
         {
             Depth = EvaluateQuery(Category, new PropertyKey[] { CategoryWithDepth.DepthKey });
             Layer = EvaluateQuery(Category, new PropertyKey[] { CategoryWithDepth.LayerKey });
-            Walls = EvaluateQuery(Layer, new PropertyKey[] { NamedItem3.BodiesKey });
+            Walls = EvaluateQuery(Layer, new PropertyKey[] { NamedItem3.RegionList });
 
             // Both start at 0 rather than at the first wall's values, so the range always includes
             // Y = 0; walls lying entirely above or below zero still stretch Extent to reach it

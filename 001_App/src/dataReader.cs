@@ -82,7 +82,7 @@ internal sealed class RegionBuilder3 : RegionCalcerBase
             }
 
             object point;
-            if (!source.TryGetValue2(NamedItem3.PointKey, out point))
+            if (!source.TryGetValue2(NamedItem3.BarPosition, out point))
             {
                 // A missing point only marks the result as failed; the loop goes on, so every
                 // boundary keeps its full point count.
@@ -110,7 +110,7 @@ internal sealed class RegionBuilder3 : RegionCalcerBase
                 }
 
                 object point;
-                if (!source.TryGetValue2(NamedItem3.PointKey, out point))
+                if (!source.TryGetValue2(NamedItem3.BarPosition, out point))
                 {
                     success = false;
                 }

@@ -85,7 +85,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
   }
 
   internal bool MatchesSelection() {
-    return ApplyConversions(GetSource().ahfw(), new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.aric });
+    return ApplyConversions(GetSource().ahfw(), new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.IncludeChildrenKey });
   }
 
   internal LoadCaseElement FindPairedEntity(bool b, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd e, ArgumentFlags i, bool m) {

@@ -62,6 +62,11 @@ namespace Activation
             menuItem = item;
         }
 
+        ResourceKey ElementRef.GetCurrentEntry() => GetKeyData();
+        CalcerDescriptor ElementRef.GetCurrentInfo() => GetItemData();
+        CalcerDescriptor ElementRef.GetItemInfo() => GetMenuItem();
+        void ElementRef.SetItemInfo(CalcerDescriptor info) => SetMenuItem(info);
+
         public string LicenseKey
         {
             get

@@ -17,6 +17,10 @@ namespace Activation {
 		public MenuItemModel GetItemModel() => _DataContract;
 		public MenuItemModel GetCurrentDefinition() => _DataContract;
 		public void SetDefinition(MenuItemModel value) => _DataContract = value;
+		ResourceKey ElementRef.GetCurrentEntry() => GetTabKey();
+		CalcerDescriptor ElementRef.GetCurrentInfo() => GetCurrentDefinition();
+		CalcerDescriptor ElementRef.GetItemInfo() => GetItemModel();
+		void ElementRef.SetItemInfo(CalcerDescriptor info) => SetDefinition(info);
 
 
 		public string TabKeyText {

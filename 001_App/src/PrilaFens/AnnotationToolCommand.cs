@@ -82,7 +82,7 @@ using OxyPlot.Series;
 		/// <summary>
 		/// Returns the stored table itself, not a copy.
 		/// </summary>
-		internal CalcerList<Dialogs.SourceDefinition> GetSourceTable()
+		internal CalcerList<INodeVisitor> GetSourceTable()
 		{
 			return nodeVisitors;
 		}

@@ -73,7 +73,7 @@ namespace PrilaFens
             if (section is ConcreteSection concrete) // concrete
             {
                 
-                return MBuilding.ukf(concrete, [SectionProperty.auou, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
+                return MBuilding.ukf(concrete, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
             }
             return 0;
         }
@@ -97,7 +97,7 @@ namespace PrilaFens
             if (section is BeamSection RC) // reinforced concrete
             {
 
-                double fc = MBuilding.ukf(RC, [SectionProperty.auou, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
+                double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
                 double fyL = MBuilding.ukf(RC, [BeamSection.akgy, SectionDimension.aksh]);
                 double fcL = MBuilding.ukf(RC, [ConcreteSection.ayma]);
                 double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);

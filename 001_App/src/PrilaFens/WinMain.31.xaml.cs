@@ -138,8 +138,8 @@ namespace PrilaFens
             {
                 NamePairMatcher matcher = new NamePairMatcher();
                 matcher.Target = model.root;
-                matcher.Target.Moments = matcher.Target.GetElement().ComputeForces(0d, AnalysisFlag, true);
-                (double, double, double, Dictionary<double, List<(double, double, double)>>) demand = matcher.Target.GetElement().ComputeDemand(matcher.Target.Moments, 0d, true, false, false, true);
+                matcher.Target.Moments = matcher.Target.GetElement().CreateRegionInput(0d, AnalysisFlag, true);
+                (double, double, double, Dictionary<double, List<(double, double, double)>>) demand = matcher.Target.GetElement().ComputeScaledGrid(matcher.Target.Moments, 0d, true, false, false, true);
                 matcher.Target.Results = CheckType;
                 matcher.Target.Checks = SectionProperties;
                 matcher.Target.Names = Names;

@@ -158,7 +158,7 @@ namespace PrilaFens
                         var c3 = b.Select(d => d.Z / set.Scale2).ToArray();
                         string ss = string.Empty;
                         if (etabs_cSapModel2020.AreaObj.AddByCoord(c1.Length, ref c1, ref c2, ref c3, ref ss, StringDecoder.GetString(994801902), string.Empty, StringDecoder.GetString(994798772)) != 0) { continue; }
-                        var ind = cd.GetFinish().aqsb();
+                        var ind = cd.GetFinish().GetName();
                         // This finish marks the area as an opening, so it gets no area property.
                         if (ind == StringDecoder.GetString(994825215))
                         {

@@ -139,7 +139,7 @@ namespace PrilaFens
                                     // The stored text is hbchm * 0.01 rounded to 2 decimals, for
                                     // example 25 becomes "0.25". ToString() uses the current
                                     // culture, so the decimal separator depends on the machine.
-                                    PropertyBag wi = new PropertyBag(areaSurfaceBottom, 1, 1, new[] { (key: resultType, value: StringDecoder.GetString(994795915)), (key: StringDecoder.GetString(994810879), value: Math.Round(hbchm * 0.01, 2).ToString()), (key: StringDecoder.GetString(994795934), value: mw.GetFinish().GetLabel()) });
+                                    PropertyBag wi = new PropertyBag(areaSurfaceBottom, 1, 1, new[] { (key: resultType, value: StringDecoder.GetString(994795915)), (key: StringDecoder.GetString(994810879), value: Math.Round(hbchm * 0.01, 2).ToString()), (key: StringDecoder.GetString(994795934), value: mw.GetFinish().GetName()) });
                                     results.Add(wi);
                                 }
                             }
@@ -185,7 +185,7 @@ namespace PrilaFens
                         {
                             // The primary key is passed under AnnotationToolCommand.Section so
                             // that the results are evaluated for this element's section.
-                            IEnumerable<PropertyBag> ress = mw.Finish.GetResults(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, mw.GetPrimaryKey()) }));
+                            IEnumerable<PropertyBag> ress = mw.Finish.GetReportItems(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, mw.GetPrimaryKey()) }));
                             foreach (PropertyBag areaItem in ress.Where(DelegateCache.FilterAstItem12 ?? (DelegateCache.FilterAstItem12 = DelegateCache.Instance.MatchAstItem12)))
                             {
                                 PropertyBag wi = new PropertyBag(areaVolume, 1E-6 * pl * areaItem.GetFirstValue(), pl * areaItem.GetSecondValue(), areaItem.ToPairs());
@@ -375,7 +375,7 @@ namespace PrilaFens
 
                                 if (blended.HatchPattern != null)
                                 {
-                                    IEnumerable<PropertyBag> ress = blended.HatchPattern.GetResults(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, blended.GetPrimaryKey()) }));
+                                    IEnumerable<PropertyBag> ress = blended.HatchPattern.GetReportItems(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, blended.GetPrimaryKey()) }));
                                     foreach (PropertyBag areaItem in ress.Where(DelegateCache.FilterAstItem29 ?? (DelegateCache.FilterAstItem29 = DelegateCache.Instance.MatchAstItem29)))
                                     {
                                         PropertyBag wi = new PropertyBag(areaVolume, 1E-6 * surface * areaItem.GetFirstValue(), surface * areaItem.GetSecondValue(), areaItem.ToPairs());

@@ -21,7 +21,7 @@ namespace Views {
         /// Static so RefreshActiveProperties can reach the panel without an instance; each new
         /// window replaces it.
         /// </summary>
-        private static PropertiesPanel activePanel;
+        private static App.Views.SectionPaperView activePanel;
         private static NameSetterSite numberingSite;
         private static NameSetterSite strippingSite;
         /// <summary>
@@ -90,18 +90,18 @@ namespace Views {
                 // Only the first matching item is passed to the details panel; with none, the
                 // panel gets null.
                 if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).Any()) {
-                    detailsPanel.wzo(args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
+                    detailsPanel.SetInsertionSettings(args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
                 }
                 else {
-                    detailsPanel.wzo(null);
+                    detailsPanel.SetInsertionSettings(null);
                 }
                 // Any() and First() use the same test, so the cast to the section type always
                 // succeeds.
                 if (args.rtq.Where(IsActiveSection).Any()) {
-                    detailsPanel.wzb = (IF.BCPUGP)args.rtq.Where(IsActiveSectionItem).First();
+                    detailsPanel.placement = (IGroupItem)args.rtq.Where(IsActiveSectionItem).First();
                 }
                 else {
-                    detailsPanel.wzb = null;
+                    detailsPanel.placement = null;
                 }
             });
             // Also detach the multi-selection wrapper on close, because a close does not raise
@@ -113,14 +113,14 @@ namespace Views {
             };
             detailsPanel.DataContext = null;
             secondaryPropertiesPanel.DataContext = null;
-            WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), detailsPanel.wzq);
+            WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), detailsPanel.HandleChangeProperties);
             activePanel = detailsPanel;
         }
         /// <summary>
         /// Throws if no window has been built yet, since activePanel starts null.
         /// </summary>
         internal static void RefreshActiveProperties(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd item) {
-            activePanel.wzm(item);
+            activePanel.SetSectionSource(item);
         }
         /// <summary>
         /// Compares the items with the snapshot from the last change. Exactly one new item, for
@@ -217,23 +217,23 @@ namespace Views {
             IEnumerable<IF.BDSRRIS> patterns = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.artz);
             if (patterns != null) {
                 foreach (IF.BDSRRIS pattern in patterns) {
-                    if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Single) {
-                        Point2D position = (Point2D)pattern.awka[0];
-                        double diameter = pattern.__ncd39031ec5399beda4f14c83().agiw();
+                    if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Single) {
+                        Point2D position = (Point2D)pattern.Elements[0];
+                        double diameter = pattern.GetRebar().agiw();
                         // Each bar is stored as (x, y, area), with area = pi*d^2/4; for example, d
                         // = 20 gives about 314.2.
                         bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
-                        lastBar = pattern.__ncd39031ec5399beda4f14c83();
+                        lastBar = pattern.GetRebar();
                     }
-                    else if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Rectangular) {
-                        Point2D corner = pattern.awka[0];
-                        Point2D endA = pattern.awka[1];
-                        Point2D endB = pattern.awka[2];
-                        double countA = pattern.awka[3];
-                        double countB = pattern.awka[4];
-                        SectionPoint cornerBar = pattern.awka[5];
-                        SectionPoint sideBar = pattern.awka[6];
-                        SectionPoint tie = pattern.awka[7];
+                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Rectangular) {
+                        Point2D corner = pattern.Elements[0];
+                        Point2D endA = pattern.Elements[1];
+                        Point2D endB = pattern.Elements[2];
+                        double countA = pattern.Elements[3];
+                        double countB = pattern.Elements[4];
+                        SectionPoint cornerBar = pattern.Elements[5];
+                        SectionPoint sideBar = pattern.Elements[6];
+                        SectionPoint tie = pattern.Elements[7];
                         // Cover to the bar centre = tie diameter + half the larger of the corner
                         // and side bars; for example, 10 + 25/2 = 22.5.
                         double cover = tie.agiw() + Math.Max(sideBar.agiw(), cornerBar.agiw()) / 2;
@@ -259,13 +259,13 @@ namespace Views {
                                 bool onEdgeB = j == 0 || j == countB - 1;
                                 SectionPoint bar;
                                 if (onEdgeA && onEdgeB) {
-                                    bar = pattern.awka[5];
+                                    bar = pattern.Elements[5];
                                 }
                                 else if (!onEdgeA && !onEdgeB) {
                                     continue;
                                 }
                                 else {
-                                    bar = pattern.awka[6];
+                                    bar = pattern.Elements[6];
                                 }
                                 double diameter = bar.agiw();
                                 bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
@@ -273,12 +273,12 @@ namespace Views {
                             }
                         }
                     }
-                    else if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Circular) {
-                        Point2D center = pattern.awka[0];
-                        Point2D edge = pattern.awka[1];
-                        double count = pattern.awka[2];
-                        SectionPoint bar = pattern.awka[3];
-                        SectionPoint tie = pattern.awka[4];
+                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Circular) {
+                        Point2D center = pattern.Elements[0];
+                        Point2D edge = pattern.Elements[1];
+                        double count = pattern.Elements[2];
+                        SectionPoint bar = pattern.Elements[3];
+                        SectionPoint tie = pattern.Elements[4];
                         double offset = tie.agiw() + bar.agiw() / 2;
                         // Bars lie on a circle moved in by the tie diameter plus half the bar
                         // diameter, and are spaced evenly at 360/count degrees starting from angle
@@ -291,12 +291,12 @@ namespace Views {
                             lastBar = bar;
                         }
                     }
-                    else if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Line) {
-                        Point2D start = pattern.awka[0];
-                        Point2D end = pattern.awka[1];
-                        double count = pattern.awka[2];
-                        bool includeEnds = pattern.awka[3];
-                        SectionPoint bar = pattern.awka[4];
+                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Line) {
+                        Point2D start = pattern.Elements[0];
+                        Point2D end = pattern.Elements[1];
+                        double count = pattern.Elements[2];
+                        bool includeEnds = pattern.Elements[3];
+                        SectionPoint bar = pattern.Elements[4];
                         // Needs count > 1. End bars are left out unless includeEnds is set; for
                         // example, a count of 5 without ends gives the 3 inner bars.
                         double stepX = (end.X - start.X) / (count - 1);

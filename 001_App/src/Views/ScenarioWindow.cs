@@ -55,7 +55,7 @@ namespace Views {
         private void Cancel_Click(object sender, RoutedEventArgs e) {
             scenarioList.SelectedItem = null;
             detailsPanel.DataContext = null;
-            detailsPanel.wzj = null;
+            detailsPanel.selectedComponent = null;
             IsAccepted = false;
             this.Close();
         }
@@ -64,12 +64,12 @@ namespace Views {
         /// item type gives false.
         /// </summary>
         private bool IsActiveSection(IF.DUPI item) {
-            IF.BCPUGP section = item as IF.BCPUGP;
-            return section != null && (object)section.__nbdf5c585484647f8a66256d9() == (object)detailsPanel.wzj;
+            IGroupItem section = item as IGroupItem;
+            return section != null && (object)section.GetNamedItem() == (object)detailsPanel.selectedComponent;
         }
         private bool IsActiveSectionItem(IF.DUPI item) {
-            IF.BCPUGP section = item as IF.BCPUGP;
-            return section != null && (object)section.__nbdf5c585484647f8a66256d9() == (object)detailsPanel.wzj;
+            IGroupItem section = item as IGroupItem;
+            return section != null && (object)section.GetNamedItem() == (object)detailsPanel.selectedComponent;
         }
     }
 }

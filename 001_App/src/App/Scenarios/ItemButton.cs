@@ -28,6 +28,11 @@ namespace App.Scenarios {
         {
             this.morphcode = e;
         }
+
+        ResourceKey ElementRef.GetCurrentEntry() => GetItemKey();
+        CalcerDescriptor ElementRef.GetCurrentInfo() => GetItemDetails();
+        CalcerDescriptor ElementRef.GetItemInfo() => GetItemDetails();
+        void ElementRef.SetItemInfo(CalcerDescriptor info) => SetItemDetails(info);
         public string ItemText
         {
             // Returns empty until a key exists.

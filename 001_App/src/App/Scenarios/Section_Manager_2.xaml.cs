@@ -16,7 +16,7 @@ using Microsoft.Win32;
 namespace App.Scenarios
 {
 
-	public sealed partial class ScenarioWindow : Fluent.RibbonWindow, IF.ICloseConfirmable, IComponentConnector
+	public sealed partial class ScenarioWindow : Fluent.RibbonWindow, IF.AUDD, IComponentConnector
 	{
 		internal bool closeConfirmed;
 
@@ -68,13 +68,13 @@ namespace App.Scenarios
 			this.context = context;
 			base.DataContext = context;
 			context.CM.RegisterWindow(this, false);
-			BindingFactory factory = new BindingFactory(context.GetItemSource(), null);
-			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateFilterBinding());
-			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateItemsBinding());
+			SearchableItemsView factory = new SearchableItemsView(context.GetItemSource(), null);
+			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateSearchTextBinding());
+			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateSourceBinding());
 			this.PropertiesPanel.DataContext = context.CM;
 			WeakEventManager<IF.DUPIL, ItemsChangedArgs>.AddHandler((IF.DUPIL)context.CM, StringTable.Get(-1281011765), delegate(object sender, ItemsChangedArgs args)
 			{
-				if (args.Items.Where((IF.DUPI x) => x is IF.IMemberItem member && member.GetKind() == ItemKind.Section).Any())
+				if (args.Items.Where((IF.DUPI x) => x is IMarkedItem member && member.GetItemKey() is ItemKind.Section).Any())
 				{
 					this.ScenarioListBox.IsEnabled = false;
 					this.SelectionPropertiesPanel.IsEnabled = false;
@@ -84,17 +84,17 @@ namespace App.Scenarios
 					this.ScenarioListBox.IsEnabled = true;
 					this.SelectionPropertiesPanel.IsEnabled = true;
 				}
-				if (args.Items.Where((IF.DUPI x) => x is IF.ISectionPartItem).Any())
+				if (args.Items.Where((IF.DUPI x) => x is IF.BCPPISSP).Any())
 				{
-					this.DetailsPanel.SetSectionItem(args.Items.Where((IF.DUPI x) => x is IF.ISectionPartItem).First() as IF.ISectionPartItem);
+					this.DetailsPanel.SetSectionItem(args.Items.Where((IF.DUPI x) => x is IF.BCPPISSP).First() as IF.BCPPISSP);
 				}
 				else
 				{
 					this.DetailsPanel.SetSectionItem(null);
 				}
-				if (args.Items.Where((IF.DUPI x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).Any())
+				if (args.Items.Where((IF.DUPI x) => x is IGroupItem groupItem && groupItem.GetNamedItem() == this.DetailsPanel.SelectedGroup).Any())
 				{
-					this.DetailsPanel.GroupItem = (IF.IUniqueGroupItem)args.Items.Where((IF.DUPI x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).First();
+					this.DetailsPanel.GroupItem = (IGroupItem)args.Items.Where((IF.DUPI x) => x is IGroupItem groupItem && groupItem.GetNamedItem() == this.DetailsPanel.SelectedGroup).First();
 					return;
 				}
 				this.DetailsPanel.GroupItem = null;
@@ -103,7 +103,7 @@ namespace App.Scenarios
 			{
 				if (this.multiSelection != null)
 				{
-					((IF.IReleasable)this.multiSelection).Release();
+					((IF.DUDUI)this.multiSelection).Reset();
 				}
 			};
 			this.DetailsPanel.DataContext = null;
@@ -112,7 +112,7 @@ namespace App.Scenarios
 			ScenarioWindow.activeDetailsPanel = this.DetailsPanel;
 		}
 
-		bool IF.ICloseConfirmable.IsCloseConfirmed()
+		bool IF.AUDD.IsAccepted()
 		{
 			return this.closeConfirmed;
 		}
@@ -152,7 +152,7 @@ namespace App.Scenarios
 		{
 			if (this.multiSelection != null)
 			{
-				((IF.IReleasable)this.multiSelection).Release();
+				((IF.DUDUI)this.multiSelection).Reset();
 			}
 			if (this.ScenarioListBox.SelectedItems.Count == 0)
 			{
@@ -214,8 +214,8 @@ namespace App.Scenarios
 				try
 				{
 					FileInfo fileInfo = new FileInfo(saveFileDialog.FileName);
-					ModelExporter exporter = new ModelExporter(PrilaFens.WinMain.MBuilding, BuildingDB.DB.EtabsVersion.Etabs2016, fileInfo.FullName, false, true, null);
-					if (exporter.GetItems().Any((ExportItem item) => item.HasIssue))
+					CodeFilters exporter = new CodeFilters(PrilaFens.WinMain.MBuilding, BuildingDB.DB.EtabsVersion.Etabs2016, fileInfo.FullName, false, true, null);
+					if (exporter.GetCells().Any((SectionCalcReport item) => item.IsImported))
 					{
 						using (StreamWriter writer = new StreamWriter(fileInfo.FullName))
 						{
@@ -235,9 +235,9 @@ namespace App.Scenarios
 							writer.WriteLine(StringTable.Get(-1281022931));
 							writer.WriteLine(StringTable.Get(-1281022784));
 							writer.WriteLine();
-							foreach (ExportItem item in exporter.GetItems().Where((ExportItem exportItem) => exportItem.HasIssue))
+							foreach (SectionCalcReport item in exporter.GetCells().Where((SectionCalcReport exportItem) => exportItem.IsImported))
 							{
-								foreach (string line in item.Lines)
+								foreach (string line in item.ReportLines)
 								{
 									writer.WriteLine(line);
 								}
@@ -249,7 +249,7 @@ namespace App.Scenarios
 				}
 				catch (Exception ex)
 				{
-					ErrorLogger.Log(ex.ToString(), StringTable.Get(-1281022730));
+					Activation.ErrorDialog.ShowError(ex.ToString(), StringTable.Get(-1281022730));
 				}
 			}
 		}

@@ -8,16 +8,16 @@ namespace App.Scenarios
     /// </summary>
     internal sealed class SelectionDetailsPanel : UserControl
     {
-        private IF.ISectionPartItem sectionItem;
+        private IF.BCPPISSP sectionItem;
 
         /// <summary>The group whose item the window looks for among the changed items.</summary>
         internal object SelectedGroup { get; set; }
 
         /// <summary>The changed item of the selected group, null when the last change had none.</summary>
-        internal IF.IUniqueGroupItem GroupItem { get; set; }
+        internal IGroupItem GroupItem { get; set; }
 
         /// <summary>Shows the section part (null: none).</summary>
-        internal void SetSectionItem(IF.ISectionPartItem item)
+        internal void SetSectionItem(IF.BCPPISSP item)
         {
             this.sectionItem = item;
             this.Refresh();

@@ -29,6 +29,11 @@ namespace App.Scenarios
             tabViewModel = e;
         }
 
+        ResourceKey ElementRef.GetCurrentEntry() => __n2a8d6a21d4456c3ff05318e5();
+        CalcerDescriptor ElementRef.GetCurrentInfo() => ron();
+        CalcerDescriptor ElementRef.GetItemInfo() => ron();
+        void ElementRef.SetItemInfo(CalcerDescriptor info) => roo(info);
+
         public string dje_z4TGZE4WCZE6GH8A_ejd
         {
             get

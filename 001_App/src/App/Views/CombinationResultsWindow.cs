@@ -240,7 +240,7 @@ namespace App.Views
                     bool forceMode = this.ModeCombo.SelectedIndex == 0;
                     if (forceMode)
                     {
-                        this.simulation = this.report.GetElement().Simulate(this.report.Forces, 0.0, true, false, false, false);
+                        this.simulation = this.report.GetElement().ComputeScaledGrid(this.report.Forces, 0.0, true, false, false, false);
                         this.Viewport.segment = this.report.SegmentsByName[primaryKey];
                         flag = (this.report.PositionsByName != null && Enumerable.Any<KeyValuePair<string, ValueTuple<double, Point3D>>>(this.report.PositionsByName));
                         if (flag)
@@ -258,7 +258,7 @@ namespace App.Views
                     }
                     else
                     {
-                        this.simulation = this.report.GetElement().Simulate(this.report.Moments, 0.0, true, false, false, true);
+                        this.simulation = this.report.GetElement().ComputeScaledGrid(this.report.Moments, 0.0, true, false, false, true);
                         this.Viewport.segment = this.report.SegmentsByName[primaryKey];
                         flag = (this.report.PositionsByName != null && Enumerable.Any<KeyValuePair<string, ValueTuple<double, Point3D>>>(this.report.PositionsByName));
                         if (flag)

@@ -180,11 +180,11 @@ namespace App.Views
 
     private void HandleMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
-      if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.placement != null && this.selectedComponent.__n8c91571ded3d36ae70fb66a5() != null)
+      if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.placement != null && this.selectedComponent.EnumerateChildren() != null)
       {
-        foreach (ICalcerHost host in this.selectedComponent.__n8c91571ded3d36ae70fb66a5())
+        foreach (ICalcerHost host in this.selectedComponent.EnumerateChildren())
         {
-          devDept.Geometry.Point2D point2D = new EmptyDataSource(new ICalcerHost[] { host, this.selectedComponent }).atoq(NamedItem3.auot) as devDept.Geometry.Point2D;
+          devDept.Geometry.Point2D point2D = new EmptyDataSource(new ICalcerHost[] { host, this.selectedComponent }).atoq(NamedItem3.BarPosition) as devDept.Geometry.Point2D;
           // A grip counts as hit only when the cursor matches its coordinates exactly. The point
           // that is the same object as the placement's own point is never treated as a grip.
           if (!ReferenceEquals(point2D, this.placement.__n1d09624c2e70cc872c78b446()) && point2D.X == ((devDept.Geometry.Point2D)this.model1.ygp()).X && point2D.Y == ((devDept.Geometry.Point2D)this.model1.ygp()).Y)
@@ -291,7 +291,7 @@ namespace App.Views
         {
           List<Region> regions = new List<Region>();
           object bodySets;
-          if (((ICalcerHost)this.selectedComponent).TryGetValue2(NamedItem3.auop, out bodySets))
+          if (((ICalcerHost)this.selectedComponent).TryGetValue2(NamedItem3.RegionList, out bodySets))
           {
             foreach (BodySet bodySet in bodySets as IEnumerable<BodySet>)
             {
@@ -332,20 +332,20 @@ namespace App.Views
             }
           }
         }
-        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.selectedComponent.atkl(NamedItem3.auoq) != null)
+        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.selectedComponent.atkl(NamedItem3.PointList) != null)
         {
-          foreach (dynamic shape in this.selectedComponent.atkl(NamedItem3.auoq))
+          foreach (dynamic shape in this.selectedComponent.atkl(NamedItem3.PointList))
           {
             List<Entity> shapeEntities = SectionPaperView.BuildShapeEntities((BDSRRIS)shape);
             this.model1.Entities.AddRange(shapeEntities);
           }
         }
-        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.selectedComponent.__n8c91571ded3d36ae70fb66a5() != null)
+        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.selectedComponent.EnumerateChildren() != null)
         {
-          foreach (ICalcerHost host in this.selectedComponent.__n8c91571ded3d36ae70fb66a5())
+          foreach (ICalcerHost host in this.selectedComponent.EnumerateChildren())
           {
             devDept.Geometry.Point2D point2D;
-            if (this.selectedComponent.aupw(host, out point2D))
+            if (this.selectedComponent.TryGetOrigin(host, out point2D))
             {
               // Each grip is marked with a red X two units wide and registered as a snap point, so
               // a click can land exactly on it.
@@ -375,29 +375,29 @@ namespace App.Views
     internal static List<Entity> BuildShapeEntities(BDSRRIS shape)
     {
       List<Entity> entities = new List<Entity>();
-      if (shape != null && shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)0)
+      if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)0)
       {
         // A single bar uses the first stored point as its centre. The radius comes from the first
         // source when that source is present and from the second source otherwise.
-        Circle circle = new Circle(Plane.XY, (devDept.Geometry.Point2D)shape.azez[0], (shape.__na89e3bf99ce70500c2c2f0b0() != null ? shape.__na89e3bf99ce70500c2c2f0b0().aiyh() / 2 : shape.__nfacbb2b484b296ea7d2b75f2().svj() / 2));
+        Circle circle = new Circle(Plane.XY, (devDept.Geometry.Point2D)shape.Elements[0], (shape.GetRebar() != null ? shape.GetRebar().aiyh() / 2 : shape.GetSection().svj() / 2));
         circle.Color = System.Drawing.Color.Blue;
         circle.LineWeight = 2;
         circle.LineWeightMethod = colorMethodType.byEntity;
         circle.ColorMethod = colorMethodType.byEntity;
         entities.Add(circle);
       }
-      else if (shape != null && (shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)5 || shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)7))
+      else if (shape != null && (shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)5 || shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)7))
       {
         // Kind 7 fills the whole grid with edge bars inside. Kind 5 keeps only the perimeter bars.
-        bool skipInterior = shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd != (EntityKind)7;
-        devDept.Geometry.Point2D origin = shape.azez[0];
-        devDept.Geometry.Point2D xEnd = shape.azez[1];
-        devDept.Geometry.Point2D yEnd = shape.azez[2];
-        double countX = shape.azez[3];
-        double countY = shape.azez[4];
-        Rebar cornerBar = shape.azez[5];
-        Rebar edgeBar = shape.azez[6];
-        Rebar tieBar = shape.azez[7];
+        bool skipInterior = shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd != (EntityKind)7;
+        devDept.Geometry.Point2D origin = shape.Elements[0];
+        devDept.Geometry.Point2D xEnd = shape.Elements[1];
+        devDept.Geometry.Point2D yEnd = shape.Elements[2];
+        double countX = shape.Elements[3];
+        double countY = shape.Elements[4];
+        Rebar cornerBar = shape.Elements[5];
+        Rebar edgeBar = shape.Elements[6];
+        Rebar tieBar = shape.Elements[7];
         // Cover from each outer face to a bar centre is the tie diameter plus half the larger of
         // the corner and edge bar diameters. With a 10 tie, 25 corner and 20 edge bars it is 10 +
         // 12.5 = 22.5.
@@ -456,13 +456,13 @@ namespace App.Views
           }
         }
       }
-      else if (shape != null && shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)6)
+      else if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)6)
       {
-        devDept.Geometry.Point2D center = shape.azez[0];
-        devDept.Geometry.Point2D rimPoint = shape.azez[1];
-        double count = shape.azez[2];
-        Rebar bar = shape.azez[3];
-        Rebar tieBar = shape.azez[4];
+        devDept.Geometry.Point2D center = shape.Elements[0];
+        devDept.Geometry.Point2D rimPoint = shape.Elements[1];
+        double count = shape.Elements[2];
+        Rebar bar = shape.Elements[3];
+        Rebar tieBar = shape.Elements[4];
         // Cover is the tie diameter plus half the bar diameter. The bars sit on a circle that far
         // inside the rim point, so a 300 rim distance with a 10 tie and 20 bars gives radius 280.
         double cover = tieBar.aiyh() + bar.aiyh() / 2;
@@ -480,13 +480,13 @@ namespace App.Views
           entities.Add(circle2);
         }
       }
-      else if (shape != null && shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)4)
+      else if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)4)
       {
-        devDept.Geometry.Point2D start = shape.azez[0];
-        devDept.Geometry.Point2D end = shape.azez[1];
-        double count = shape.azez[2];
-        bool includeEnds = shape.azez[3];
-        Rebar bar = shape.azez[4];
+        devDept.Geometry.Point2D start = shape.Elements[0];
+        devDept.Geometry.Point2D end = shape.Elements[1];
+        double count = shape.Elements[2];
+        bool includeEnds = shape.Elements[3];
+        Rebar bar = shape.Elements[4];
         // Spacing splits the start-to-end vector into count - 1 gaps, so bar 0 sits at start and
         // bar count - 1 sits at end. With a count of 1 the step becomes non-finite.
         double stepX = (end.X - start.X) / (count - 1);
@@ -507,9 +507,9 @@ namespace App.Views
           }
         }
       }
-      else if (shape != null && shape.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)1)
+      else if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)1)
       {
-        object[] points = shape.azez;
+        object[] points = shape.Elements;
         // Each entry joins to the next one, so n entries make n - 1 lines. A single entry or an
         // empty array draws nothing.
         for (int m = 0; m < points.Length - 1; m++)
@@ -556,7 +556,7 @@ namespace App.Views
     private IEnumerable<Entity> CloneRegions(NamedItem3 component)
     {
       List<Entity> entities = new List<Entity>();
-      foreach (Region source in component.aupu())
+      foreach (Region source in component.GetRegions())
       {
         Region region = source.Clone() as Region;
         entities.Add(region);

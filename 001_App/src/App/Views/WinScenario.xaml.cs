@@ -27,7 +27,7 @@ namespace App.Views
         private AnnotationToolCommand toolCommand;
 
         CalcerDescriptor helpDescriptor = new CalcerDescriptor(new ResourceKey((byte)8, StringDecoder.GetString(994819547)), StringDecoder.GetString(994819468), StringDecoder.GetString(994819499), string.Empty, new ValueTuple<bool, byte, byte, byte, byte>?());
-        static dje_zPX2JNW2XH9B4F6FMALFE47LEYH8A55MH79WMLUD2_ejd activePanel;
+        static SectionPaperView activePanel;
         PropertyItemCollection multiSelection;
         internal List<object> previousItems = new List<object>();
 
@@ -296,7 +296,7 @@ namespace App.Views
             bool spiral = false;
             List<Region> regions = new List<Region>();
 
-            IEnumerable<BodySet> bodies = PrilaFens.WinMain.MBuilding.ukf(component, NamedItem3.auop);
+            IEnumerable<BodySet> bodies = PrilaFens.WinMain.MBuilding.ukf(component, NamedItem3.RegionList);
             if (bodies != null)
             {
                 var concreteBodies = bodies.Where(b => b.GetOwner() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
@@ -309,30 +309,30 @@ namespace App.Views
             }
 
             Rebar lastRebar = null;
-            IEnumerable<BDSRRIS> layouts = PrilaFens.WinMain.MBuilding.ukf(component, NamedItem3.auoq);
+            IEnumerable<BDSRRIS> layouts = PrilaFens.WinMain.MBuilding.ukf(component, NamedItem3.PointList);
             if (layouts != null)
             {
                 foreach (BDSRRIS layout in layouts)
                 {
                     // Point-type layouts give one bar at the first stored point, with area πd²/4;
                     // a 20 diameter gives about 314.2.
-                    if (layout != null && layout.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)0)
+                    if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)0)
                     {
-                        Point2D point = (Point2D)layout.azez[0];
-                        double diameter = layout.__na89e3bf99ce70500c2c2f0b0().aiyh();
+                        Point2D point = (Point2D)layout.Elements[0];
+                        double diameter = layout.GetRebar().aiyh();
                         bars.Add((point.X, point.Y, Math.PI * diameter * diameter / 4));
-                        lastRebar = layout.__na89e3bf99ce70500c2c2f0b0();
+                        lastRebar = layout.GetRebar();
                     }
-                    else if (layout != null && layout.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)5)
+                    else if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)5)
                     {
-                        Point2D corner = layout.azez[0];
-                        Point2D edgeX = layout.azez[1];
-                        Point2D edgeY = layout.azez[2];
-                        double countX = layout.azez[3];
-                        double countY = layout.azez[4];
-                        Rebar cornerBar = layout.azez[5];
-                        Rebar sideBar = layout.azez[6];
-                        Rebar stirrup = layout.azez[7];
+                        Point2D corner = layout.Elements[0];
+                        Point2D edgeX = layout.Elements[1];
+                        Point2D edgeY = layout.Elements[2];
+                        double countX = layout.Elements[3];
+                        double countY = layout.Elements[4];
+                        Rebar cornerBar = layout.Elements[5];
+                        Rebar sideBar = layout.Elements[6];
+                        Rebar stirrup = layout.Elements[7];
                         // Bars sit inside the stirrup, so the edge points are pulled inward by
                         // stirrup diameter plus half the larger longitudinal bar.
                         double cover = stirrup.aiyh() + Math.Max(sideBar.aiyh(), cornerBar.aiyh()) / 2;
@@ -363,11 +363,11 @@ namespace App.Views
                                 // skipped.
                                 if (onEdgeX && onEdgeY)
                                 {
-                                    bar = layout.azez[5];
+                                    bar = layout.Elements[5];
                                 }
                                 else if (onEdgeX || onEdgeY)
                                 {
-                                    bar = layout.azez[6];
+                                    bar = layout.Elements[6];
                                 }
                                 else
                                 {
@@ -379,13 +379,13 @@ namespace App.Views
                             }
                         }
                     }
-                    else if (layout != null && layout.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)6)
+                    else if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)6)
                     {
-                        Point2D center = layout.azez[0];
-                        Point2D edge = layout.azez[1];
-                        double count = layout.azez[2];
-                        Rebar bar = layout.azez[3];
-                        Rebar tie = layout.azez[4];
+                        Point2D center = layout.Elements[0];
+                        Point2D edge = layout.Elements[1];
+                        double count = layout.Elements[2];
+                        Rebar bar = layout.Elements[3];
+                        Rebar tie = layout.Elements[4];
                         // Bars are placed on a circle shrunk by tie diameter plus half the bar
                         // diameter, evenly spaced at 360°/count starting on the +X axis.
                         double offset = tie.aiyh() + bar.aiyh() / 2;
@@ -398,13 +398,13 @@ namespace App.Views
                             lastRebar = bar;
                         }
                     }
-                    else if (layout != null && layout.__n304b06eb8184d76b8c56fdad().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)4)
+                    else if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)4)
                     {
-                        Point2D from = layout.azez[0];
-                        Point2D to = layout.azez[1];
-                        double count = layout.azez[2];
-                        bool includeEnds = layout.azez[3];
-                        Rebar bar = layout.azez[4];
+                        Point2D from = layout.Elements[0];
+                        Point2D to = layout.Elements[1];
+                        double count = layout.Elements[2];
+                        bool includeEnds = layout.Elements[3];
+                        Rebar bar = layout.Elements[4];
                         double stepX = (to.X - from.X) / (count - 1);
                         double stepY = (to.Y - from.Y) / (count - 1);
                         for (int i = 0; i < count; i++)
@@ -429,7 +429,7 @@ namespace App.Views
             if (lastRebar != null && steelStrength == 0)
             {
                 steelStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.aixy, Dimension.aksh);
-                steelModulus = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.aixy, ConvertedValue.aixj);
+                steelModulus = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.aixy, ConvertedValue.ElasticModulus);
             }
 
             // Defaults apply up to 28 MPa. Between 28 and 55 only beta1 drops: 35 MPa gives 0.85 −
@@ -724,7 +724,7 @@ namespace App.Views
             foreach (NamedItem3 item in ItemList.Items)
             {
 
-                    if (item.aupp(kind) != false) continue;
+                    if (item.PassesLimitCheck(kind) != false) continue;
                     ItemList.SelectedItems.Add(item);
      
             }
@@ -788,7 +788,7 @@ namespace App.Views
         /// </summary>
         double AreaOfUSABStress(NamedItem3 item)
         {
-            var properties = PrilaFens.WinMain.MBuilding.ukf(item, NamedItem3.auox) as IEnumerable<NamedItem2>;
+            var properties = PrilaFens.WinMain.MBuilding.ukf(item, NamedItem3.DesignSectionKey) as IEnumerable<NamedItem2>;
 
             var matches = properties.Where(e => e.Name == StringDecoder.GetString(994819526));
 
@@ -815,7 +815,7 @@ namespace App.Views
 
             for (int j = 0; j < ordered.Count; j++)
             {
-                ordered[j].Item1.SetProperty(CalcerKeys2.ItemCountKey, false, GetOrderName(j + 1, ordered[j].Item1.__n8cdb06f69e5e6d68c21a84f8()));
+                ordered[j].Item1.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetOrderName(j + 1, ordered[j].Item1.__n8cdb06f69e5e6d68c21a84f8()));
             }
             // The view is refreshed so the list shows the new names without rebuilding the source.
             CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
@@ -828,7 +828,7 @@ namespace App.Views
             if (ItemList.SelectedItems.Count == 0) return;
             foreach (NamedItem3 shape in ItemList.SelectedItems)
             {
-                shape.SetProperty(CalcerKeys2.ItemCountKey, false, GetOriginalName(shape.__n8cdb06f69e5e6d68c21a84f8()));
+                shape.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetOriginalName(shape.__n8cdb06f69e5e6d68c21a84f8()));
             }
             CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
         }

@@ -37,7 +37,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
             _ = new ReferenceLink(GetValueSource(NamedItem3.DesignSectionKey, false), NamedItem3.DesignSectionKey, this);
             this.SetCalcerLiteral(NamedItem3.RegionList, isOutput: false, new CalcerInterop.BodySet[0]);
             this.SetCalcerLiteral(NamedItem3.PointList, isOutput: false, new CalcerInterop.PointSet[0]);
-            this.SetCalcerLiteral(NamedItem3.OriginPoint, isOutput: false, (new devDept.Geometry.Point2D(0d, 0d)));
+            this.SetCalcerLiteral(NamedItem3.BarPosition, isOutput: false, (new devDept.Geometry.Point2D(0d, 0d)));
             this.SetCalcerLiteral(OriginKey, isOutput: false, new OriginSetting(ScaleUnit.Millimetre));
             this.SetCalcerLiteral(FilePathKey, isOutput: false, p);
             this.SetCalcerLiteral(FileNameKey, isOutput: false, r);

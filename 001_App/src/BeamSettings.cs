@@ -1,0 +1,9 @@
+/// <summary>
+/// The switches of the beam-connection tool (BeamConnectionCommand.ToggleState): the object its
+/// three check rows (PropertyItem bound by member name) read and write. The names of those members
+/// are hidden strings at the rows, and no file of the first commit declares them, so none is
+/// written here.
+/// </summary>
+internal sealed class BeamSettings
+{
+}

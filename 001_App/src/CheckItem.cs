@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+/// <summary>
+/// The check box of the property panels and the grouped check lists (ColumnTemplateBuilder outside the
+/// ribbon, GroupedCheckList); ppy(text) sets the text shown beside the box.
+/// </summary>
+public sealed class CheckItem : CheckBox
+{
+    internal void ppy(string text)
+    {
+        Content = text;
+    }
+}
