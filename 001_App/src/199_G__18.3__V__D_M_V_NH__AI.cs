@@ -102,7 +102,7 @@ internal sealed class DeckSolidSection : CalcElementBase
                     new (string, string)[]
                     {
                             (StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)),
-                            (StringDecoder.GetString(994796004), converted.GetDescription()),
+                            (StringDecoder.GetString(994796004), converted.ToString()),
                     }
         );
         items.Add(summary);

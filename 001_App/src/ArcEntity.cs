@@ -23,7 +23,7 @@ internal sealed class ArcEntity : AreaRef
 		// The load literal must exist before the resolver below is created, since the resolver
 		// lists LoadKey as its dependency.
 		SetCalcerLiteral(LoadKey, false, load);
-		new WrappedValueResolver(atkg(EntityRelation.ashc, false), EntityRelation.ashc, this, "Vi;7Mzh!v00==&6l}{}k\ud0ff'Q}", new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]{LoadKey});
+		new WrappedValueResolver(atkg(EntityRelation.ActionRawType, false), EntityRelation.ActionRawType, this, "Vi;7Mzh!v00==&6l}{}k\ud0ff'Q}", new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]{LoadKey});
 		SetCalcerLiteral(ModeKey, false, new LayoutInfo(dje_zGN3KMMUM34PG7AQ4AHEXTN4F6RCSVB5EGMC2UQ4A_ejd.Default));
 		SetCalcerLiteral(ScaleKey, false, 0.0);
 		SetCalcerLiteral(LockedKey, false, false);
@@ -38,7 +38,7 @@ internal sealed class ArcEntity : AreaRef
 		SetCalcerLiteral(StartRotationKey, false, 0.0);
 		SetCalcerLiteral(EndRotationKey, false, 0.0);
 		SetCalcerLiteral(ThicknessKey, false, 2.0);
-		SetCalcerLiteral(EntityRelation.ashg, false, aqox().ahim());
+		SetCalcerLiteral(EntityRelation.FromPreviousRaw, false, aqox().ahim());
 
 	}
 

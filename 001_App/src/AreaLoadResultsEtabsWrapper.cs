@@ -56,7 +56,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                 // The same factor fills both of the last two rows.
                 result.Add(new (string, object[])[] {
                     (StringDecoder.GetString(994659552), new object[1] { countText }),
-                    (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                    (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                     (StringDecoder.GetString(994659568), new object[1] { handler.GetTypeName() }),
                     (StringDecoder.GetString(994801269), new object[1] { StringDecoder.GetString(994636387) }),
                     (StringDecoder.GetString(994660121), new object[1] { factor }),
@@ -69,7 +69,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                 // of six.
                 result.Add(new (string, object[])[] {
                     (StringDecoder.GetString(994659552), new object[1] { countText }),
-                    (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                    (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                     (StringDecoder.GetString(994659568), new object[1] { handler.GetTypeName() }),
                     (StringDecoder.GetString(994801269), new object[1] { StringDecoder.GetString(994636387) }),
                     (StringDecoder.GetString(994636379), new object[1] { StringDecoder.GetString(994799370) }),
@@ -83,7 +83,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                 // own fifth row, which differs between gravity and lateral only in its value.
                 result.Add(new (string, object[])[] {
                     (StringDecoder.GetString(994659552), new object[1] { countText }),
-                    (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                    (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                     (StringDecoder.GetString(994659568), new object[1] { handler.GetTypeName() }),
                     (StringDecoder.GetString(994801269), new object[1] { StringDecoder.GetString(994660193) }),
                     (StringDecoder.GetString(994660213), new object[1] { StringDecoder.GetString(994627792) }),
@@ -95,7 +95,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
             {
                 result.Add(new (string, object[])[] {
                     (StringDecoder.GetString(994659552), new object[1] { countText }),
-                    (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                    (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                     (StringDecoder.GetString(994659568), new object[1] { handler.GetTypeName() }),
                     (StringDecoder.GetString(994801269), new object[1] { StringDecoder.GetString(994660193) }),
                     (StringDecoder.GetString(994660213), new object[1] { StringDecoder.GetString(994660101) }),
@@ -120,7 +120,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994636362) }),
                         (StringDecoder.GetString(994636379), new object[1] { StringDecoder.GetString(994802120) }),
                         (StringDecoder.GetString(994685784), new object[1] { StringDecoder.GetString(994742265) }),
@@ -133,7 +133,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994636362) }),
                         (StringDecoder.GetString(994636379), new object[1] { StringDecoder.GetString(994799370) }),
                         (StringDecoder.GetString(994685784), new object[1] { StringDecoder.GetString(994742265) }),
@@ -147,7 +147,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994660177) }),
                         (StringDecoder.GetString(994685784), new object[1] { StringDecoder.GetString(994742265) }),
                         (StringDecoder.GetString(994659517), new object[1] { factor }),
@@ -159,7 +159,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994659474) }),
                         (StringDecoder.GetString(994685784), new object[1] { StringDecoder.GetString(994742265) }),
                         (StringDecoder.GetString(994659517), new object[1] { factor }),
@@ -177,7 +177,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994636362) }),
                         (StringDecoder.GetString(994636379), new object[1] { StringDecoder.GetString(994802120) }),
                         (StringDecoder.GetString(994685784), new object[1] { StringDecoder.GetString(994742265) }),
@@ -190,7 +190,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994636362) }),
                         (StringDecoder.GetString(994636379), new object[1] { StringDecoder.GetString(994799370) }),
                         (StringDecoder.GetString(994685784), new object[1] { StringDecoder.GetString(994742265) }),
@@ -205,7 +205,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994660177) }),
                         (StringDecoder.GetString(994627813), new object[1] { factor }),
                         (StringDecoder.GetString(994660169), new object[1] { factor })
@@ -216,7 +216,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
                     result.Add(new (string, object[])[] {
                         (StringDecoder.GetString(994659552), new object[1] { countText }),
                         (StringDecoder.GetString(994659568), new object[1] { loadNature }),
-                        (StringDecoder.GetString(994687650), new object[1] { load.Name() }),
+                        (StringDecoder.GetString(994687650), new object[1] { load.ToString() }),
                         (StringDecoder.GetString(994659457), new object[1] { StringDecoder.GetString(994659474) }),
                         (StringDecoder.GetString(994627813), new object[1] { factor }),
                         (StringDecoder.GetString(994660169), new object[1] { factor })

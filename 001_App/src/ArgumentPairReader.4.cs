@@ -88,7 +88,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 x = new Dimension((ValueCollection)calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,bb,bi,bj,bk,false);
                             }
                             if (x is Dimension us) {
-                                us.SetCalcerLiteral(OperatorKind.Lookup, false, z);
+                                us.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
                                 us.SetCalcerLiteral(ConvertedValue.ElasticModulus, false, aa);
                                 us.SetCalcerLiteral(ConvertedValue.PoissonRatio, false, ac);
                                 us.SetCalcerLiteral(ConvertedValue.ThermalCoefficient, false, ao);
@@ -128,7 +128,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                     y = new Dimension((ValueCollection)calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,ak,al,ab4,abb,true);
                                 }
                                 if (y is Dimension yi) {
-                                    yi.SetCalcerLiteral(OperatorKind.Lookup, false, z);
+                                    yi.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
                                     yi.SetCalcerLiteral(ConvertedValue.ElasticModulus, false,aa);
                                     yi.SetCalcerLiteral(ConvertedValue.PoissonRatio, false,ac);
                                     yi.SetCalcerLiteral(ConvertedValue.ThermalCoefficient, false,ao);
@@ -160,7 +160,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 af = new ConcreteDesignData((ValueCollection)calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,abd);
                             }
                             if (af is ConcreteDesignData ap) {
-                                ap.SetCalcerLiteral(OperatorKind.Lookup, false, z);
+                                ap.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
                                 ap.SetCalcerLiteral(ConvertedValue.ElasticModulus, false,aa);
                                 ap.SetCalcerLiteral(ConvertedValue.PoissonRatio, false,ac);
                                 ap.SetCalcerLiteral(ConvertedValue.ThermalCoefficient, false,ao);
@@ -186,7 +186,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                             // No subtype cast is needed because only base-class properties are
                             // set.
                             if (aeo != null) {
-                                aeo.SetCalcerLiteral(OperatorKind.Lookup, false, z);
+                                aeo.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
                                 aeo.SetCalcerLiteral(ConvertedValue.ElasticModulus, false,aa);
                                 aeo.SetCalcerLiteral(ConvertedValue.PoissonRatio, false,ac);
                                 aeo.SetCalcerLiteral(ConvertedValue.ThermalCoefficient, false,ao);

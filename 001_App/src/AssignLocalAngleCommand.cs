@@ -265,7 +265,7 @@ sealed class AssignLocalAngleCommand : ToolBase
                         .FirstOrDefault(az => (object)az.GetPrimaryKey() == (object)target) as DynamicValue;
                     if (member != null && member.IsSingleLevel())
                     {
-                        target.SetCalcerLiteral(EntityRelation.ashi, false, num2);
+                        target.SetCalcerLiteral(EntityRelation.OverrideRequestedTasks, false, num2);
                     }
                 }
 

@@ -78,7 +78,7 @@ internal sealed class EtabsVersionReader : CalcerEvaluator {
             // One set of four (label, values) pairs: item count, operator symbol, model text,
             // model path. The XML branch uses the same labels in the same order, so readers handle
             // both versions alike.
-            rows.Add(new System.ValueTuple<string, object[]>[]{new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757762), new object[]{itemCount}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994687650), new object[]{operatorKind.GetSymbol()}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995073512), new object[]{binaryText}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995059979), new object[]{binaryPath})});
+            rows.Add(new System.ValueTuple<string, object[]>[]{new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757762), new object[]{itemCount}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994687650), new object[]{operatorKind.ToString()}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995073512), new object[]{binaryText}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995059979), new object[]{binaryPath})});
         } else {
             object xmlTextValue;
             var notXmlVersion = !(version == BuildingDB.DB.EtabsVersion.Etabs2016 || version == BuildingDB.DB.EtabsVersion.Etabs2022);
@@ -98,7 +98,7 @@ internal sealed class EtabsVersionReader : CalcerEvaluator {
                 } else {
                     xmlPath = (dynamic)xmlPathValue;
                 }
-                rows.Add(new System.ValueTuple<string, object[]>[]{new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757762), new object[]{itemCount}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994687650), new object[]{operatorKind.GetSymbol()}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995073512), new object[]{xmlText}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995059979), new object[]{xmlPath})});
+                rows.Add(new System.ValueTuple<string, object[]>[]{new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757762), new object[]{itemCount}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994687650), new object[]{operatorKind.ToString()}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995073512), new object[]{xmlText}), new System.ValueTuple<string, object[]>(StringDecoder.GetString(995059979), new object[]{xmlPath})});
             }
         }
         result = rows;

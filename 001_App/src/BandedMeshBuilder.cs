@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using devDept.Eyeshot.Entities;
+using Region = devDept.Eyeshot.Entities.Region;
 using devDept.Geometry;
 
 /// <summary>

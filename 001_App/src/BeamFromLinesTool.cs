@@ -375,7 +375,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
       // Only the first block instance in the plan view is read.
       BlockInstanceBuilder block = PrilaFens.WinMain.winMainThis.daModel_PlanD2.model1.ygd(1).FirstOrDefault((EntityBase2 dp3) => dp3 is BlockInstanceBuilder) as BlockInstanceBuilder;
       if (block != null) {
-        foreach (Entity entity in block.source.dje_zUY9NZHYT_ejd.Entities) {
+        foreach (Entity entity in block.source.ContentBlock.Entities) {
           // Each entity is cloned before the block transform is applied, so the block's own
           // entities are left untouched.
           Entity entity2 = (Entity)entity.Clone();

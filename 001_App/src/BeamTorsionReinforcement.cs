@@ -39,7 +39,7 @@ internal sealed class BeamTorsionReinforcement : CalcFormulaBase
         ConvertedValue shape = shapeValue;
 
         dynamic lookupValue;
-        if (!new ValuePair(source, shape).TryGetValue(OperatorKind.Lookup, out lookupValue))
+        if (!new ValuePair(source, shape).TryGetValue(OperatorKind.PrimaryProperty, out lookupValue))
         {
             result = 0d;
             return true;

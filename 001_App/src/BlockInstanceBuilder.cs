@@ -183,7 +183,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		Block block = eog
 		              .Blocks
 		              .FirstOrDefault(b => b.Name ==
-		                                   source.dje_zUY9NZHYT_ejd.Name);
+		                                   source.ContentBlock.Name);
 		// The regenerated block is named from the two source fields, so a block with that name is
 		// removed first to avoid keeping two blocks under one name. Only entities whose EntityData
 		// is LineStyle2 are copied into it.
@@ -191,17 +191,17 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		{
 			Block block2 = eog
 			               .Blocks.FirstOrDefault(b => b.Name ==
-				               source.dje_zESH683SFTPENP8A_ejd +
-				               source.dje_zUQ93DS47_ejd.atpb().ToString());
+				               source.BlockName +
+				               source.Counter.atpb().ToString());
 			if (block2 != null)
 			{
 				eog.Blocks.Remove(block2);
 			}
 
-			string text = source.dje_zESH683SFTPENP8A_ejd +
-			              source.dje_zUQ93DS47_ejd.atpb().ToString();
+			string text = source.BlockName +
+			              source.Counter.atpb().ToString();
 			block = new Block(text, new Point3D(0, 0, 0));
-			block.Entities.AddRange(source.dje_zUY9NZHYT_ejd.Entities
+			block.Entities.AddRange(source.ContentBlock.Entities
 			                              .Where(b =>
 				                              b.EntityData is LineStyle2)
 			                              .ToArray());
@@ -213,7 +213,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		// the scene.
 		if (block == null)
 		{
-			block = source.dje_zUY9NZHYT_ejd.Clone() as Block;
+			block = source.ContentBlock.Clone() as Block;
 			eog.Blocks.Add(block);
 		}
 

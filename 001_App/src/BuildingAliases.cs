@@ -152,8 +152,8 @@ global using IndexMap = SaveSlot;
 // The concrete of a section, where the main window reads it back from the section (and casts the
 // model's concretes to it to make a section).
 global using Material = ConcreteMaterial;
-// The material of a section as FramePlanItem reads it to look up the analysis material.
-global using MaterialCode = ConvertedValue;
+// The concrete of a section as FramePlanItem reads it to look up the analysis material.
+global using MaterialCode = ConcreteMaterial;
 
 // The model (the command object) where a view listens to its refresh events.
 global using BuildingClass = AnnotationToolCommand;

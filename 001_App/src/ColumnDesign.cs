@@ -229,7 +229,7 @@ internal sealed class ColumnDesign : AngleKeys
 		}
 		double size = (dynamic)sizeValue;
 		ValuePair kindValues = new ValuePair(b, kind);
-		if (!kindValues.TryGetValue(OperatorKind.Height, out var heightValue))
+		if (!kindValues.TryGetValue(OperatorKind.SecondaryProperty, out var heightValue))
 		{
 			return new PropertyBag[0];
 		}

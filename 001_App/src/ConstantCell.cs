@@ -2,7 +2,9 @@ using System;
 using Dialogs;
 
 /// <summary>
-/// A value cell holding a fixed value of any type (a text, a flag, an item): it evaluates to that value on every host. DimensionLayout leaves a candle's value alone while its source is such a cell.
+/// A value cell holding a fixed value of any type (a text, a flag, a number, a key's default until the user sets one):
+/// it evaluates to that value on every host and can be typed over. Layouts leave a key alone while its source is such a
+/// cell (DimensionLayout, ArcModel, CalculatedColumn). NumericCell and DefaultCell are its other names.
 /// </summary>
 [Serializable]
 internal sealed class ConstantCell : ValueEvaluator

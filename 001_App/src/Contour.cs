@@ -170,14 +170,14 @@ internal sealed class Contour : ElementGroupCalcer
         double diameter = diameterValue;
 
         var componentValues = new ValuePair(host, component);
-        if (!componentValues.TryGet(OperatorKind.Height, out dynamic heightValue)) return new PropertyBag[0];
+        if (!componentValues.TryGet(OperatorKind.SecondaryProperty, out dynamic heightValue)) return new PropertyBag[0];
         double height = heightValue;
 
         // The second value is diameter times the element height. For example, 0.5 × 3 = 1.5.
         items.Add(new PropertyBag(StringDecoder.GetString2(994821724), diameter, diameter * height, new (string, string)[]
         {
             (StringDecoder.GetString2(994810521), StringDecoder.GetString2(994795787)),
-            (StringDecoder.GetString2(994796004), component.GetDescription())
+            (StringDecoder.GetString2(994796004), component.ToString())
         }));
 
         // From here on, a missing side or spacing returns the base items plus the diameter row. A
@@ -211,7 +211,7 @@ internal sealed class Contour : ElementGroupCalcer
             double size = sizeValue;
 
             var kindValues = new ValuePair(host, nodeKind);
-            if (!kindValues.TryGet(OperatorKind.Height, out dynamic countValue)) return null;
+            if (!kindValues.TryGet(OperatorKind.SecondaryProperty, out dynamic countValue)) return null;
             double count = countValue;
 
             // Bar area per unit length is the area of one bar, π·size²/4, times count, divided by

@@ -237,7 +237,7 @@ internal sealed class SpliceTableEvaluator : TableEvaluator
             }),
             (StringDecoder.GetString(994687650), new object[]
             {
-                kind.GetDisplayValue()
+                kind.ToString()
             }),
             (StringDecoder.GetString(995073512), new object[]
             {

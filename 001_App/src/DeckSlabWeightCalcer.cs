@@ -44,7 +44,7 @@ internal sealed class DeckSlabWeightCalcer : ValueCalcerBase
         }
         shape = (dynamic)shapeValue;
         object factorValue;
-        if (!new ValuePair(source, shape).TryLookup(OperatorKind.Lookup, out factorValue))
+        if (!new ValuePair(source, shape).TryLookup(OperatorKind.PrimaryProperty, out factorValue))
         {
             value = 0d;
             return true;
@@ -70,7 +70,7 @@ internal sealed class DeckSlabWeightCalcer : ValueCalcerBase
             factor = 0d;
         }
         object densityValue;
-        if (!new ValuePair(source, scale).TryLookup(OperatorKind.Lookup, out densityValue))
+        if (!new ValuePair(source, scale).TryLookup(OperatorKind.PrimaryProperty, out densityValue))
         {
             value = 0d;
             return true;

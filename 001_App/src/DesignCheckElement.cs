@@ -87,7 +87,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		// The shape value is converted at run time through dynamic, so a shape of the wrong type
 		// throws here instead of being skipped.
 		ConvertedValue i = (dynamic)d;
-		if (!new ValuePair(b, i).atop(OperatorKind.Lookup, out f)) {
+		if (!new ValuePair(b, i).atop(OperatorKind.PrimaryProperty, out f)) {
 			return new PropertyBag[0];
 		}
 
@@ -126,7 +126,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		// give 0.06.
 		var s = x * r;
 		var y = new ValuePair(b, i);
-		if (!y.atop(OperatorKind.Height, out object z)) {
+		if (!y.atop(OperatorKind.SecondaryProperty, out object z)) {
 			return new PropertyBag[0];
 		}
 

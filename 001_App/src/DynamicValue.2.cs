@@ -73,7 +73,7 @@ internal sealed partial class DynamicValue : StructuralMember
             {
                 InitialState = EvaluateQuery(target, new CalcerKey[] { SceneObject.PrimaryKeyProperty });
                 FinalState = EvaluateQuery(target, new CalcerKey[] { SceneObject.SecondaryKeyProperty });
-                Attachment = EvaluateQuery(target, new CalcerKey[] { EntityRelation.AttachmentKey });
+                Attachment = EvaluateQuery(target, new CalcerKey[] { EntityRelation.ActionRawType });
                 cachedLength = EvaluateQuery(target, new CalcerKey[] { EntityRelation.LengthKey });
                 DeckFilledSection filledDeck = Attachment as DeckFilledSection;
                 if (filledDeck != null)
@@ -144,7 +144,7 @@ internal sealed partial class DynamicValue : StructuralMember
             {
                 StartCap = ScaleFactors.CreateUnit();
                 EndCap = ScaleFactors.CreateUnit();
-                DynamicResult24 startStyle = EvaluateQuery(source, new CalcerKey[] { EntityRelation.StartStyleKey });
+                DynamicResult24 startStyle = EvaluateQuery(source, new CalcerKey[] { EntityRelation.UseRaw });
                 // Styles are cached per style object in the model. On a hit, StartCap becomes the
                 // cached instance and the factor queries are skipped. On a miss, all ten factors
                 // are read and stored, so later members with the same style reuse them.
@@ -162,7 +162,7 @@ internal sealed partial class DynamicValue : StructuralMember
                     StartCap.FactorJ = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.UnitLengthFactor });
                     analysis.Model.stylesByKey[startStyle] = StartCap;
                 }
-                DynamicResult24 endStyle = EvaluateQuery(source, new CalcerKey[] { EntityRelation.EndStyleKey });
+                DynamicResult24 endStyle = EvaluateQuery(source, new CalcerKey[] { EntityRelation.UseRawDesign });
                 if (endStyle != null && !analysis.Model.stylesByKey.TryGetValue(endStyle, out EndCap))
                 {
                     EndCap.FactorD = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.MassFactor });

@@ -73,7 +73,7 @@ internal sealed partial class DynamicValue : StructuralMember
 				StartCap = ScaleFactors.CreateUnit();
 				EndCap = ScaleFactors.CreateUnit();
 
-				DynamicResult24 startSource = EvaluateQuery(PrimaryKey, new[] { EntityRelation.StartCapKey });
+				DynamicResult24 startSource = EvaluateQuery(PrimaryKey, new[] { EntityRelation.UseRaw });
 				// TryGetValue overwrites StartCap with default on a miss, so the unit factors from
 				// CreateUnit are not the starting values for the queried fields.
 				if (!p.Model.FactorCache.TryGetValue(startSource, out StartCap))
@@ -93,7 +93,7 @@ internal sealed partial class DynamicValue : StructuralMember
 					p.Model.FactorCache[startSource] = StartCap;
 				}
 
-				DynamicResult24 endSource = EvaluateQuery(PrimaryKey, new[] { EntityRelation.EndCapKey });
+				DynamicResult24 endSource = EvaluateQuery(PrimaryKey, new[] { EntityRelation.UseRawDesign });
 				if (endSource != null)
 				{
 					if (!p.Model.FactorCache.TryGetValue(endSource, out EndCap))

@@ -391,7 +391,7 @@ internal sealed partial class DynamicValue : StructuralMember
 
     private void LoadEntities()
     {
-        foreach (ChildRef child in EvaluateQuery(GetPrimaryKey(), new QueryKey[] { EntityRelation.Children }))
+        foreach (ChildRef child in EvaluateQuery(GetPrimaryKey(), new QueryKey[] { EntityRelation.RawDesignResults }))
         {
             if (child is EdgeRef)
             {

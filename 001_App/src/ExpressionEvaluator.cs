@@ -32,7 +32,7 @@ internal sealed class ExpressionEvaluator : ValueSourceBase
 		}
 		ConvertedValue converted = shape;
 
-		if (!new ValuePair(source, converted).TryGetValue(OperatorKind.Lookup, out dynamic rateValue))
+		if (!new ValuePair(source, converted).TryGetValue(OperatorKind.PrimaryProperty, out dynamic rateValue))
 		{
 			result = 0.0;
 			return true;

@@ -72,7 +72,7 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
                 (StringDecoder.GetString(994687722), new object[] { firstValue }),
                 (StringDecoder.GetString(994687732), new object[] { secondValue }),
                 (StringDecoder.GetString(994687623), new object[] { flag ? StringDecoder.GetString(994687662) : StringDecoder.GetString(994759261) }),
-                (StringDecoder.GetString(994687650), new object[] { op.GetSymbol() })
+                (StringDecoder.GetString(994687650), new object[] { op.ToString() })
             });
             result = rows;
             return true;
@@ -153,7 +153,7 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
             // This operator cell uses the same label as the operator cell in the rebar row.
             rows.Add(new (string, object[])[]
             {
-                (StringDecoder.GetString(994687650), new object[] { op.GetSymbol() }),
+                (StringDecoder.GetString(994687650), new object[] { op.ToString() }),
                 (StringDecoder.GetString(994688389), new object[] { value13 }),
                 (StringDecoder.GetString(994688409), new object[] { value14 })
             });

@@ -20,7 +20,7 @@ internal abstract class IPlaceholder : SceneObject
         // Set Literal Value
         SetCalcerLiteral(ValueField, false, new ProfileSourceType(ProfileSourceKind.Manual));
         // Set Literal Value
-        SetCalcerLiteral(EntityRelation.ChildrenField, false, new ChildRef[] { });
+        SetCalcerLiteral(EntityRelation.RawDesignResults, false, new ChildRef[] { });
         // Set Literal Value
         SetCalcerLiteral(ItemsField, false, p);
         // Set Literal Value
@@ -64,15 +64,15 @@ internal abstract class IPlaceholder : SceneObject
         // For each field, a bound calculation is written to b in preference to a literal. If there
         // is no calculation and the literal is null, b keeps its own value. The same rule repeats
         // for items and both bounds.
-        var keyCalc = GetCalcerRef(EntityRelation.KeyField);
+        var keyCalc = GetCalcerRef(EntityRelation.UseRaw);
         if (keyCalc != null)
-            keyCalc.WriteTo(b, EntityRelation.KeyField);
+            keyCalc.WriteTo(b, EntityRelation.UseRaw);
         else
         {
-            var value = GetCalcerLiteral(EntityRelation.KeyField);
+            var value = GetCalcerLiteral(EntityRelation.UseRaw);
             if (value != null)
             {
-                b.SetCalcerLiteral(EntityRelation.KeyField, false, value);
+                b.SetCalcerLiteral(EntityRelation.UseRaw, false, value);
             }
         }
         var itemsCalc = GetCalcerRef(ItemsField);
@@ -113,13 +113,13 @@ internal abstract class IPlaceholder : SceneObject
         // array, so later changes to one element's array do not resize the other's. The items
         // themselves are shared. Every entry must be a ChildItem2 or the cast throws. An empty
         // children list gives b an empty array.
-        System.Collections.IList childItems = GetCalcerLiteral(EntityRelation.ChildrenField);
+        System.Collections.IList childItems = GetCalcerLiteral(EntityRelation.RawDesignResults);
         var local = new List<ChildItem2>();
         foreach (var item in childItems)
         {
             local.Add((ChildItem2)item);
         }
-        b.SetCalcerLiteral(EntityRelation.ChildrenField, false, local.ToArray());
+        b.SetCalcerLiteral(EntityRelation.RawDesignResults, false, local.ToArray());
     }
 
     /// <summary>
@@ -149,7 +149,7 @@ internal abstract class IPlaceholder : SceneObject
     internal CalcItem<DynamicResult24> CreateKeyDescriptor()
     {
         return CalcItem<DynamicResult24>
-        .GetOrCreate(false, EntityRelation.KeyField, EntityRelation.KeyField, this, false, true, GetToolCommand().BuildKeyList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetToolCommand().BuildKeyList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<ProfileSourceType> CreateValueDescriptor()
@@ -161,7 +161,7 @@ internal abstract class IPlaceholder : SceneObject
     internal CalcItem<ChildItem2> CreateChildrenDescriptor()
     {
         return CalcItem<ChildItem2>
-        .GetOrCreate(true, EntityRelation.ChildrenField, EntityRelation.ChildrenField, this, false, true, GetToolCommand().BuildChildList().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetToolCommand().BuildChildList().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<ArgSet> CreateItemsDescriptor()

@@ -32,7 +32,7 @@ internal abstract class ITagged : SceneObject
 
 		// An empty array rather than null, because MergeFrom enumerates this value and a null list
 		// would throw there.
-		SetCalcerLiteral(EntityRelation.ashk, false, new ChildRef[0]);
+		SetCalcerLiteral(EntityRelation.RawDesignResults, false, new ChildRef[0]);
 
 		SetCalcerLiteral(ITagged.RecordProperty, false, r);
 	}
@@ -71,12 +71,12 @@ internal abstract class ITagged : SceneObject
 			return;
 		// A calcer reference takes precedence. It is written to b, and the literal value is then
 		// not read at all.
-		FilterContext parentFilter = GetCalcerRef(EntityRelation.ashd);
+		FilterContext parentFilter = GetCalcerRef(EntityRelation.UseRaw);
 		if (parentFilter != null)
-			parentFilter.WriteTo(b, EntityRelation.ashd);
+			parentFilter.WriteTo(b, EntityRelation.UseRaw);
 		else
 		{
-			object parentValue = atkl(EntityRelation.ashd);
+			object parentValue = atkl(EntityRelation.UseRaw);
 			// This comparison is bound at run time against the value's runtime type. A null
 			// literal skips the call.
 			if ((dynamic)parentValue != null)
@@ -93,7 +93,7 @@ internal abstract class ITagged : SceneObject
 						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
 					}));
 				}
-				CallSites.ParentValueSite.Target(CallSites.ParentValueSite, this, EntityRelation.ashd, false, parentValue);
+				CallSites.ParentValueSite.Target(CallSites.ParentValueSite, this, EntityRelation.UseRaw, false, parentValue);
 			}
 		}
 		{
@@ -142,7 +142,7 @@ internal abstract class ITagged : SceneObject
 		}
 		// The conversion to IList is checked at run time. A value that is not a list throws here,
 		// and a null one throws when the loop starts.
-		IList items = (dynamic)atkl(EntityRelation.ashk);
+		IList items = (dynamic)atkl(EntityRelation.RawDesignResults);
 		List<ChildItem2> list = new List<ChildItem2>();
 		// Each element is cast to ChildItem2, so an element of any other type throws
 		// InvalidCastException.
@@ -151,7 +151,7 @@ internal abstract class ITagged : SceneObject
 			list.Add(item);
 		}
 		// The list is stored as a new array, never as the array that was read.
-		SetCalcerLiteral(EntityRelation.ashk, false, list.ToArray());
+		SetCalcerLiteral(EntityRelation.RawDesignResults, false, list.ToArray());
 	}
 
 	protected override void CollectState(Dictionary<object, Dialogs.DUPI> b)
@@ -180,7 +180,7 @@ internal abstract class ITagged : SceneObject
 
 	internal CalcItem<DynamicResult24> BuildSourceCalcer()
 	{
-		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.ashd, EntityRelation.ashd, this, false, true, aqox().ahie(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, aqox().ahie(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ProfileSourceType> BuildEntryCalcer()
@@ -190,7 +190,7 @@ internal abstract class ITagged : SceneObject
 
 	internal CalcItem<ChildItem2> BuildListCalcer()
 	{
-		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.ashk, EntityRelation.ashk, this, false, true, aqox().ahid().__n37b3032c3c50a67d760fb062(), ColumnMode.ajmh, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, aqox().ahid().__n37b3032c3c50a67d760fb062(), ColumnMode.ajmh, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<AxisKind3> BuildRecordCalcer()

@@ -165,7 +165,7 @@ internal sealed class SlabArea : CalcElementBase
         }
         double firstDiameter = (dynamic)firstDiameterValue;
         ValuePair firstKindValues = new ValuePair(host, firstKind);
-        if (!firstKindValues.TryGetValue(OperatorKind.Height, out object firstFactorValue))
+        if (!firstKindValues.TryGetValue(OperatorKind.SecondaryProperty, out object firstFactorValue))
         {
             return new PropertyBag[0];
         }
@@ -203,7 +203,7 @@ internal sealed class SlabArea : CalcElementBase
         }
         double secondDiameter = (dynamic)secondDiameterValue;
         ValuePair secondKindValues = new ValuePair(host, secondKind);
-        if (!secondKindValues.TryGetValue(OperatorKind.Height, out object secondFactorValue))
+        if (!secondKindValues.TryGetValue(OperatorKind.SecondaryProperty, out object secondFactorValue))
         {
             return new PropertyBag[0];
         }

@@ -37,7 +37,7 @@ internal sealed class MarginRatioCalcer : ComputedCalcer
             return true;
         }
         shape = shapeValue;
-        var found = new ValuePair(source, shape).TryEvaluate(OperatorKind.Lookup, out dynamic lookupResult);
+        var found = new ValuePair(source, shape).TryEvaluate(OperatorKind.PrimaryProperty, out dynamic lookupResult);
         if (!found)
         {
             e = 0.0;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Dialogs;
 using Microsoft.CSharp.RuntimeBinder;
-using devDept.Utility;
 using BuildingDB;
 using System.Linq;
 using System.Text;

@@ -609,7 +609,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                     }
                     else
                     {
-                        var diameter = cp.GetSection().svj();
+                        var diameter = cp.GetSection().GetDiameter();
                         bars.Add(new ValueTuple<double, double, double, double, double>(np.X, np.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                     }
                 }

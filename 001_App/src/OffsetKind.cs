@@ -34,7 +34,7 @@ internal sealed class OffsetKind : AreaRef
         SetCalcerLiteral(IsLocked, false, (object)locked);
         SetCalcerLiteral(IsMirrored, false, (object)locked);
         SetCalcerLiteral(Load, false, record);
-        new WrappedValueResolver(GetCalcer(EntityRelation.Children, false), EntityRelation.Children, this,
+        new WrappedValueResolver(GetCalcer(EntityRelation.RawDesignResults, false), EntityRelation.RawDesignResults, this,
             StringDecoder.GetString(994820992), new CalcerKey[] { Load });
         SetCalcerLiteral(StartValue, false, (object)startValue);
         SetCalcerLiteral(EndValue, false, (object)endValue);

@@ -62,7 +62,7 @@ internal sealed class ProductEvaluator :
     if (!new ValuePair(
       source,
       shape).TryApply(
-        OperatorKind.Lookup,
+        OperatorKind.PrimaryProperty,
         out
         lookupValue))
     {

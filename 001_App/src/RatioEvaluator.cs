@@ -30,7 +30,7 @@ internal sealed class RatioEvaluator : CalcRule
         }
         ConvertedValue shape = (dynamic) shapeValue;
 
-        if (!new ValuePair(source, shape).TryEvaluate(OperatorKind.Lookup, out object lookupValue))
+        if (!new ValuePair(source, shape).TryEvaluate(OperatorKind.PrimaryProperty, out object lookupValue))
         {
             result = 0d;
             return true;

@@ -261,7 +261,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, deadElement, 0d, 0d, -total));
                 }
                 dynamic relations = bound.Item2.EvaluateQuery(bound.Item2.GetPrimaryKey(),
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.ashk });
+                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.RawDesignResults });
                 foreach (ChildRef child in relations)
                 {
                     if (child is EdgeRef edge)
@@ -326,7 +326,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         AddElement(plan, deadElement, StringDecoder.GetString(994827259), total, total, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                     }
                     dynamic relations = plan.EvaluateQuery(pending.Item1.GetPrimaryKey(),
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.ashk });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.RawDesignResults });
                     foreach (ChildRef child in relations)
                     {
                         if (child is EdgeRef edge)

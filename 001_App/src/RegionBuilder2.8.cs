@@ -97,7 +97,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             EtabsMaterial material = new EtabsMaterial(PrilaFens.WinMain.winMainThis.EtabsData, rule.GetName(), eMatType.Aluminum);
             PointIndexByNode[(OperatorKind)rule] = material;
             material.Density = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.Density });
-            material.YieldStrength = (double)ApplyConversions(rule, new ConversionKey[] { OperatorKind.Lookup });
+            material.YieldStrength = (double)ApplyConversions(rule, new ConversionKey[] { OperatorKind.PrimaryProperty });
 
             if (rule is ConcreteRule)
             {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using App.Views;
 using devDept.Eyeshot.Entities;
+using Region = devDept.Eyeshot.Entities.Region;
 using devDept.Eyeshot.Labels;
 using devDept.Geometry;
 

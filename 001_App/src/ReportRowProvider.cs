@@ -99,8 +99,8 @@ internal sealed class ReportRowProvider : ComputedCalcerBase
             rows.Add(new (string, object[])[]
             {
                 (StringDecoder.GetString(995058679), new object[] { name }),
-                (StringDecoder.GetString(995058276), new object[] { lowBand.ToText() }),
-                (StringDecoder.GetString(995058290), new object[] { highBand.ToText() }),
+                (StringDecoder.GetString(995058276), new object[] { lowBand.ToString() }),
+                (StringDecoder.GetString(995058290), new object[] { highBand.ToString() }),
                 (StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(994800715) }),
                 (StringDecoder.GetString(994685160), new object[] { low }),
                 (StringDecoder.GetString(995049626), new object[] { high }),

@@ -108,7 +108,7 @@ internal sealed class RowExporter2
             {
                 (StringDecoder.GetString(994659552), new object[] { result }),
                 (StringDecoder.GetString(994659568), new object[] { head }),
-                (StringDecoder.GetString(994687650), new object[] { PrjData.GetLabel() + message }),
+                (StringDecoder.GetString(994687650), new object[] { PrjData.ToString() + message }),
                 (StringDecoder.GetString(994659457), new object[] { StringDecoder.GetString(994659474) }),
                 (StringDecoder.GetString(994685784), new object[] { PlanData.ToString() }),
                 (StringDecoder.GetString(994659517), new object[] { Val }),
@@ -121,7 +121,7 @@ internal sealed class RowExporter2
             {
                 (StringDecoder.GetString(994659552), new object[] { result }),
                 (StringDecoder.GetString(994659568), new object[] { head }),
-                (StringDecoder.GetString(994687650), new object[] { PrjData.GetLabel() + message }),
+                (StringDecoder.GetString(994687650), new object[] { PrjData.ToString() + message }),
                 (StringDecoder.GetString(994659457), new object[] { StringDecoder.GetString(994660177) }),
                 (StringDecoder.GetString(994685784), new object[] { PlanData.ToString() }),
                 (StringDecoder.GetString(994659517), new object[] { Val }),

@@ -50,7 +50,7 @@ internal sealed class ScaledValueEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BS
         }
         converted = CallSiteCache.ConvertToValueSite.Target(CallSiteCache.ConvertToValueSite, shapeValue);
         object lookupValue;
-        if (!new ValuePair(inner, converted).atop(OperatorKind.Lookup, out lookupValue))
+        if (!new ValuePair(inner, converted).atop(OperatorKind.PrimaryProperty, out lookupValue))
         {
             result = 0.0;
             return true;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using devDept.Geometry;
+using Rotation = devDept.Geometry.Rotation;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using Dialogs;

@@ -133,7 +133,7 @@ internal sealed class ShapeElement : CalcElementBase
         object lookupValue;
         // The lookup comes from the selected section, not from this element, so a section without
         // that operator also yields an empty report.
-        if (!new ValuePair(host, shape).TryGetValue(OperatorKind.Lookup, out lookupValue))
+        if (!new ValuePair(host, shape).TryGetValue(OperatorKind.PrimaryProperty, out lookupValue))
         {
             return new PropertyBag[0];
         }
@@ -181,7 +181,7 @@ internal sealed class ShapeElement : CalcElementBase
         // element's own values read through values.
         ValuePair shapeValues = new ValuePair(host, shape);
         object shapeHeightValue;
-        if (!shapeValues.TryGetValue(OperatorKind.Height, out shapeHeightValue))
+        if (!shapeValues.TryGetValue(OperatorKind.SecondaryProperty, out shapeHeightValue))
         {
             return new PropertyBag[0];
         }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using devDept.Eyeshot.Entities;
+using Region = devDept.Eyeshot.Entities.Region;
 using devDept.Eyeshot.Labels;
 using devDept.Geometry;
 

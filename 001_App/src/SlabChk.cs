@@ -276,8 +276,8 @@ internal sealed class SlabChk : FullResultTask
                 results.Add(new (string, object[])[]
                 {
                     ("metric", new object[]{s}),
-                    (StringDecoder.GetString(995058276), new object[]{mainKind.Describe()}),
-                    (StringDecoder.GetString(995058290), new object[]{tieKind.Describe()}),
+                    (StringDecoder.GetString(995058276), new object[]{mainKind.ToString()}),
+                    (StringDecoder.GetString(995058290), new object[]{tieKind.ToString()}),
                     ("checkName", new object[]{StringDecoder.GetString(994801481)}),
                     (StringDecoder.GetString(995058576), new object[]{StringDecoder.GetString(995050012) + countAlongWidth.ToString() + StringDecoder.GetString(994836406) + countAlongDepth.ToString()}),
                     ("resultPart", new object[]{"Pavimento:"}),
@@ -296,8 +296,8 @@ internal sealed class SlabChk : FullResultTask
                 results.Add(new (string, object[])[]
                 {
                     ("metric", new object[]{s}),
-                    (StringDecoder.GetString(995058276), new object[]{mainKind.Describe()}),
-                    (StringDecoder.GetString(995058290), new object[]{tieKind.Describe()}),
+                    (StringDecoder.GetString(995058276), new object[]{mainKind.ToString()}),
+                    (StringDecoder.GetString(995058290), new object[]{tieKind.ToString()}),
                     ("checkName", new object[]{StringDecoder.GetString(994801481)}),
                     (StringDecoder.GetString(995058576), new object[]{StringDecoder.GetString(995050012) + barsAlongWidth.ToString() + StringDecoder.GetString(994836406) + barsAlongDepth.ToString()}),
                     ("resultPart", new object[]{"Pavimento:"}),

@@ -57,7 +57,7 @@ internal sealed class TaperedSectionRow : ValueSourceBase
         }
         Dimension scale = (dynamic)scaleValue;
 
-        if (!new ValuePair(source, scale).TryEvaluate(OperatorKind.Lookup, out object lookupValue))
+        if (!new ValuePair(source, scale).TryEvaluate(OperatorKind.PrimaryProperty, out object lookupValue))
         {
             result = 0d;
             return true;

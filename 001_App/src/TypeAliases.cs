@@ -97,3 +97,6 @@ global using ShapeResult = Dialogs.BDSRRIS; // the series a shape builder yields
 global using PointSelectionItem = PrilaFens.PointSelectionItem;
 // The picked point of the stair-polygon drawing (WinMain.7: new SnapPoint(width, height, StoryInfo, BuildingLevel, int, StoryInfo[]) is ProfileSpec's form).
 global using SnapPoint = ProfileSpec;
+// One value cell under three names (the same constructor and use: DimensionLayout, ArcModel, Dimension, ILClass).
+global using NumericCell = ConstantCell;
+global using DefaultCell = ConstantCell;

@@ -89,14 +89,14 @@ internal sealed class EtabsReportBuilder : ReportNode
             result = NoEntries();
             return true;
         }
-        entries.Add((StringDecoder.GetString(994688440), new object[] { ((OperatorKind)(dynamic)value).ToLabel() }));
+        entries.Add((StringDecoder.GetString(994688440), new object[] { ((OperatorKind)(dynamic)value).ToString() }));
 
         if (!host.TryGetValue2(OutputKeys.SecondFlagSetting, out value))
         {
             result = NoEntries();
             return true;
         }
-        entries.Add((StringDecoder.GetString(994688068), new object[] { ((OperatorKind)(dynamic)value).ToLabel() }));
+        entries.Add((StringDecoder.GetString(994688068), new object[] { ((OperatorKind)(dynamic)value).ToString() }));
         groups.Add(entries.ToArray());
 
         // Analysis group

@@ -1,5 +1,4 @@
 using devDept.Eyeshot;
-using devDept.Eyeshot.Camera;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using devDept.Graphics;
@@ -145,7 +144,7 @@ namespace Views
                     {
                         // The counter is increased by one, presumably so that other code watching
                         // it can tell the drawing items have changed.
-                        dc.dje_zUQ93DS47_ejd.aqwu(dc.dje_zUQ93DS47_ejd.aqwt() + 1);
+                        dc.Counter.aqwu(dc.Counter.aqwt() + 1);
                     }
                     OnBuildingChanged(null, null);
                 }
@@ -310,9 +309,9 @@ namespace Views
         {
             // When the view model already holds entities, the file is not read again; this keeps
             // hidden and cleared markings, which live on those same entity objects.
-            if (dc.ahpi() != null)
+            if (dc.GetBlock() != null)
             {
-                dc.ahpl(scene, true, false, true, false);
+                dc.Insert(scene, true, false, true, false);
             }
             else
             {
@@ -327,7 +326,7 @@ namespace Views
 
                 try
                 {
-                    var filepath = dc.ahom();
+                    var filepath = dc.GetCaption();
 
                     XPFData dwgData = PrilaFens.WinMain.DwgRead(filepath, true);
 
@@ -442,12 +441,12 @@ namespace Views
                 foreach (var ent in entArr)
                     ent.Translate(-translateXxc, -translateYxc, 0);
 
-                dc.ahpf(scene.TextStyles.ToArray());
-                dc.ahph(scene.LineTypes.ToArray());
-                dc.ahpd(scene.Layers.ToArray());
-                dc.ahpb(entArr);
+                dc.SetTextStyles(scene.TextStyles.ToArray());
+                dc.SetLinePatterns(scene.LineTypes.ToArray());
+                dc.SetLayers(scene.Layers.ToArray());
+                dc.SetEntities(entArr);
 
-                dc.ahpl(scene, true, false, true, false);
+                dc.Insert(scene, true, false, true, false);
             }
 
             scene.xzl(new ViewSettings(), PrilaFens.WinMain.MBuilding, 1, false);

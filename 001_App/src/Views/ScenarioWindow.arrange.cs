@@ -217,7 +217,7 @@ namespace Views {
             IEnumerable<IF.BDSRRIS> patterns = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.artz);
             if (patterns != null) {
                 foreach (IF.BDSRRIS pattern in patterns) {
-                    if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Single) {
+                    if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single) {
                         Point2D position = (Point2D)pattern.Elements[0];
                         double diameter = pattern.GetRebar().agiw();
                         // Each bar is stored as (x, y, area), with area = pi*d^2/4; for example, d
@@ -225,7 +225,7 @@ namespace Views {
                         bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                         lastBar = pattern.GetRebar();
                     }
-                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Rectangular) {
+                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Grid) {
                         Point2D corner = pattern.Elements[0];
                         Point2D endA = pattern.Elements[1];
                         Point2D endB = pattern.Elements[2];
@@ -273,7 +273,7 @@ namespace Views {
                             }
                         }
                     }
-                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Circular) {
+                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Circle) {
                         Point2D center = pattern.Elements[0];
                         Point2D edge = pattern.Elements[1];
                         double count = pattern.Elements[2];
@@ -291,7 +291,7 @@ namespace Views {
                             lastBar = bar;
                         }
                     }
-                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Line) {
+                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Line) {
                         Point2D start = pattern.Elements[0];
                         Point2D end = pattern.Elements[1];
                         double count = pattern.Elements[2];

@@ -107,7 +107,7 @@ namespace App.Scenarios {
             if (this.DataContext is DrawingViewModel context_i) {
                 devDept.Geometry.Point3D line = this.Scene.rvu();
                 if (line != null) {
-                    devDept.Geometry.Transformation rotationMatrix = context_i.zwu().Clone() as devDept.Geometry.Transformation; rotationMatrix.Invert();
+                    devDept.Geometry.Transformation rotationMatrix = context_i.BuildTransform().Clone() as devDept.Geometry.Transformation; rotationMatrix.Invert();
                     devDept.Geometry.Point3D point = line.Clone() as devDept.Geometry.Point3D; point.TransformBy(rotationMatrix);
                     context_i.zwa().Value = -point.X; context_i.zwb().Value = -point.Y;
                     PrilaFens.WinMain.MBuilding.kbp().agbb().agsk(StringTable.chi(-1281011758));
@@ -196,8 +196,8 @@ namespace App.Scenarios {
 
 
         private void LoadDrawing(DrawingViewModel e) {
-            if (e.zwt() != null) {
-                e.zww(this.Scene, true, false, true, false);
+            if (e.GetBlock() != null) {
+                e.Insert(this.Scene, true, false, true, false);
             } else {
                 this.Scene.Entities.Clear();
                 this.Scene.Labels.Clear();
@@ -207,7 +207,7 @@ namespace App.Scenarios {
                 this.Scene.Layers.Clear();
                 MemoryMappedFile memoryMappedFile = MemoryMappedFile.CreateOrOpen("StringData", 50000000, MemoryMappedFileAccess.ReadWrite);
                 Process process = new Process {
-                    StartInfo = {FileName = "XPF.exe", Arguments = e.zvx(), UseShellExecute = false, CreateNoWindow = true}
+                    StartInfo = {FileName = "XPF.exe", Arguments = e.GetCaption(), UseShellExecute = false, CreateNoWindow = true}
                 }; process.Start(); process.PriorityClass = ProcessPriorityClass.High; process.WaitForExit();
                 devDept.Eyeshot.Entities.Entity[] exploded = null;
                 try {
@@ -258,11 +258,11 @@ namespace App.Scenarios {
                 if (xCoords != null && xCoords.cic()) offsetX = xCoords.Min();
                 if (yCoords != null && yCoords.cic()) offsetY = yCoords.Min();
                 foreach (var po in exploded) po.Translate(-offsetX, -offsetY, 0);
-                e.zwq(this.Scene.TextStyles.ToArray());
-                e.zws(this.Scene.LineTypes.ToArray());
-                e.zwo(this.Scene.Layers.ToArray());
-                e.zwm(exploded);
-                e.zww(this.Scene, true, false, true, false);
+                e.SetTextStyles(this.Scene.TextStyles.ToArray());
+                e.SetLinePatterns(this.Scene.LineTypes.ToArray());
+                e.SetLayers(this.Scene.Layers.ToArray());
+                e.SetEntities(exploded);
+                e.Insert(this.Scene, true, false, true, false);
             }
 
             this.Scene.rvl(new RegenerationArgs(), PrilaFens.WinMain.MBuilding, 1, false);

@@ -90,7 +90,7 @@ namespace App.Scenarios
                 entry.Key.EntityData = entry.Value;
 
             foreach (var entry in entitiesByItem)
-                entry.Key.dje_zUY9NZHYT_ejd.Entities.AddRange(entry.Value);
+                entry.Key.ContentBlock.Entities.AddRange(entry.Value);
 
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -111,7 +111,7 @@ namespace App.Scenarios
                 int lastcashindex = this.bld.agbb().agsg();
                 try
                 {
-                    var cash = new DrawingViewModel(bld.dje_zCRFQ2N3AG9X8BP2CH5NJ4_ejd, this.bld, lvlItem.zvx(), lvlItem);
+                    var cash = new DrawingViewModel(bld.dje_zCRFQ2N3AG9X8BP2CH5NJ4_ejd, this.bld, lvlItem.GetCaption(), lvlItem);
                     
                     this.bld.agbb().agsd();
                     itemList.SelectedItem = cash;
@@ -135,21 +135,21 @@ namespace App.Scenarios
             DrawingViewModel cashblhl = itemList.SelectedItem as DrawingViewModel;
             if (cashblhl != null)
             {
-                if (cashblhl.dje_zUY9NZHYT_ejd.Entities.Any(by => by.EntityData is EntityTag))
+                if (cashblhl.ContentBlock.Entities.Any(by => by.EntityData is EntityTag))
                 {
                     int lastcashindex = bld.agbb().agsg();
                     try
                     {
                         // The query is deferred; it is materialized here before zwm replaces the
                         // entities.
-                        IEnumerable<devDept.Eyeshot.Entities.Entity> lvls = (from ent in cashblhl.dje_zUY9NZHYT_ejd.Entities where !(ent.EntityData is EntityTag) select ent);
+                        IEnumerable<devDept.Eyeshot.Entities.Entity> lvls = (from ent in cashblhl.ContentBlock.Entities where !(ent.EntityData is EntityTag) select ent);
                         // The list is appended to, not replaced, so repeated hides on one item all
                         // come back on Cancel.
                         if (entitiesByItem.ContainsKey(cashblhl)) entitiesByItem[cashblhl].AddRange(lvls);
                         else entitiesByItem[cashblhl] = new List<devDept.Eyeshot.Entities.Entity>(lvls);
-                        cashblhl.dje_zUQ93DS47_ejd.agib(cashblhl.dje_zUQ93DS47_ejd.agia() + 1);
-                        cashblhl.zwm(
-                            (from ent in cashblhl.dje_zUY9NZHYT_ejd.Entities where ent.EntityData is EntityTag select ent).ToArray());
+                        cashblhl.Counter.agib(cashblhl.Counter.agia() + 1);
+                        cashblhl.SetEntities(
+                            (from ent in cashblhl.ContentBlock.Entities where ent.EntityData is EntityTag select ent).ToArray());
                         bld.agbb().agsd();
                         bld.agbb().agsk(StringTable.chi(-1281008296));
                     }

@@ -129,7 +129,7 @@ namespace App.Views
                     // and invalidating.
                     this.Viewport.selectedAngle = level;
                     this.Viewport.HighlightSelectedLevel();
-                    (this.Viewport.scene as devDept.Eyeshot.Environment).Invalidate();
+                    (this.Viewport.scene as devDept.Eyeshot.Model).Invalidate();
                 }
             }
             catch

@@ -106,7 +106,7 @@ public sealed partial class DrawingView : UserControl
                 {
                     // Bumping the counter signals a redraw to anything observing the view model;
                     // with no DrawingViewModel this step is skipped.
-                    dscntx.RedrawCounter.SetValue(dscntx.RedrawCounter.GetValue() + 1);
+                    dscntx.Counter.SetValue(dscntx.Counter.GetValue() + 1);
                 }
 
                 OnBuildingChanged(null, null);
@@ -318,9 +318,9 @@ public sealed partial class DrawingView : UserControl
     {
         // Entities already loaded on the view model are reused; the file is only read and
         // normalized the first time.
-        if (DrawModel.GetLoadedEntities() != null)
+        if (DrawModel.GetBlock() != null)
         {
-            DrawModel.ApplyToView(Scene, true, false, true, false);
+            DrawModel.Insert(Scene, true, false, true, false);
         }
         else
         {
@@ -334,7 +334,7 @@ public sealed partial class DrawingView : UserControl
             Entity[] result = null;
             try
             {
-                XPFData ss = WinMain.DwgRead(DrawModel.GetDrawingPath(), true);
+                XPFData ss = WinMain.DwgRead(DrawModel.GetCaption(), true);
                 foreach (var pnew in ss.LinePatterns)
                 {
                     if (!Scene.LineTypes.Any(b => b.Name == pnew.Name))
@@ -455,7 +455,7 @@ public sealed partial class DrawingView : UserControl
             DrawModel.SetLinePatterns(Scene.LineTypes.ToArray());
             DrawModel.SetLayers(Scene.Layers.ToArray());
             DrawModel.SetEntities(result);
-            DrawModel.ApplyToView(Scene, true, false, true, false);
+            DrawModel.Insert(Scene, true, false, true, false);
         }
         // Regeneration follows application of the drawing so the building model is drawn over it
         // before fitting and redrawing.

@@ -187,11 +187,11 @@ namespace App.Views
           devDept.Geometry.Point2D point2D = new EmptyDataSource(new ICalcerHost[] { host, this.selectedComponent }).atoq(NamedItem3.BarPosition) as devDept.Geometry.Point2D;
           // A grip counts as hit only when the cursor matches its coordinates exactly. The point
           // that is the same object as the placement's own point is never treated as a grip.
-          if (!ReferenceEquals(point2D, this.placement.__n1d09624c2e70cc872c78b446()) && point2D.X == ((devDept.Geometry.Point2D)this.model1.ygp()).X && point2D.Y == ((devDept.Geometry.Point2D)this.model1.ygp()).Y)
+          if (!ReferenceEquals(point2D, this.placement.GetHost()) && point2D.X == ((devDept.Geometry.Point2D)this.model1.ygp()).X && point2D.Y == ((devDept.Geometry.Point2D)this.model1.ygp()).Y)
           {
             // Only the first grip hit runs the command. The method then returns, so the section
             // source is kept.
-            BuildingDB.Commands.Scenarios.ComSection.GripPoint.Execute(new TaggedItem(this.selectedComponent, host, this.placement.__n060d0cfba54d6361e6fa6de5()), this);
+            BuildingDB.Commands.Scenarios.ComSection.GripPoint.Execute(new TaggedItem(this.selectedComponent, host, this.placement.GetOrder()), this);
             return;
           }
         }
@@ -379,7 +379,7 @@ namespace App.Views
       {
         // A single bar uses the first stored point as its centre. The radius comes from the first
         // source when that source is present and from the second source otherwise.
-        Circle circle = new Circle(Plane.XY, (devDept.Geometry.Point2D)shape.Elements[0], (shape.GetRebar() != null ? shape.GetRebar().aiyh() / 2 : shape.GetSection().svj() / 2));
+        Circle circle = new Circle(Plane.XY, (devDept.Geometry.Point2D)shape.Elements[0], (shape.GetRebar() != null ? shape.GetRebar().aiyh() / 2 : shape.GetSection().GetDiameter() / 2));
         circle.Color = System.Drawing.Color.Blue;
         circle.LineWeight = 2;
         circle.LineWeightMethod = colorMethodType.byEntity;

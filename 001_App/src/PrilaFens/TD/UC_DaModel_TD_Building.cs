@@ -148,7 +148,7 @@ namespace PrilaFens.TD
                     Math.Round((seg.P1.Y - seg.P0.Y) / 100, 4).ToString() +
                     StringDecoder.GetString(994830532);
 
-                Point posM = e.GetPosition(this);
+                System.Windows.Point posM = e.GetPosition(this);
                 if (!_toolTip.IsOpen) _toolTip.IsOpen = true;
                 _toolTip.Placement = System.Windows.Controls.Primitives.PlacementMode.RelativePoint;
                 // The tooltip sits 10 units right of and below the mouse, relative to this
