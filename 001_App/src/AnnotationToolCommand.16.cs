@@ -82,7 +82,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                                                     {
                                                         var ms = new PointNode(
                                                             (NodeCollection)Blocks, this,
-                                                            n.GetNodeName(),
+                                                            n.GetName(),
                                                             NodeKind.自由節点,
                                                             default(PointNode),
                                                             System.Array.Empty<ICalcerHost>());

@@ -34,92 +34,92 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		/// </summary>
 		internal bool IsCategoryWall(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994823954);
+			return b.GetName() == StringDecoder.GetString(994823954);
 		}
 
 		internal bool IsCategoryFloor(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753847);
+			return b.GetName() == StringDecoder.GetString(994753847);
 		}
 
 		internal bool IsCategoryRoof(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994824067);
+			return b.GetName() == StringDecoder.GetString(994824067);
 		}
 
 		internal bool IsCategoryBeam(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753994);
+			return b.GetName() == StringDecoder.GetString(994753994);
 		}
 
 		internal bool IsCategoryColumn(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994754009);
+			return b.GetName() == StringDecoder.GetString(994754009);
 		}
 
 		internal bool IsCategoryDoor(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994754017);
+			return b.GetName() == StringDecoder.GetString(994754017);
 		}
 
 		internal bool IsCategoryWindow(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994754037);
+			return b.GetName() == StringDecoder.GetString(994754037);
 		}
 
 		internal bool IsCategoryStair(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994787939);
+			return b.GetName() == StringDecoder.GetString(994787939);
 		}
 
 		internal bool IsCategoryRamp(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994768236);
+			return b.GetName() == StringDecoder.GetString(994768236);
 		}
 
 		internal bool IsCategoryRailing(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753963);
+			return b.GetName() == StringDecoder.GetString(994753963);
 		}
 
 		internal bool IsCategoryCeiling(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753975);
+			return b.GetName() == StringDecoder.GetString(994753975);
 		}
 
 		internal bool IsCategoryFurniture(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753609);
+			return b.GetName() == StringDecoder.GetString(994753609);
 		}
 
 		internal bool IsCategoryPlumbing(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753656);
+			return b.GetName() == StringDecoder.GetString(994753656);
 		}
 
 		internal bool IsCategoryDuct(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753548);
+			return b.GetName() == StringDecoder.GetString(994753548);
 		}
 
 		internal bool IsCategoryCable(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753536);
+			return b.GetName() == StringDecoder.GetString(994753536);
 		}
 
 		internal bool IsCategoryPipe(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753556);
+			return b.GetName() == StringDecoder.GetString(994753556);
 		}
 
 		internal bool IsCategoryZone(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753739);
+			return b.GetName() == StringDecoder.GetString(994753739);
 		}
 
 		internal bool IsCategoryGrid(LoadCaseElement b)
 		{
-			return b.GetCategory() == StringDecoder.GetString(994753752);
+			return b.GetName() == StringDecoder.GetString(994753752);
 		}
 
 		internal bool IsSolidBody(BaseNode b)
@@ -339,7 +339,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal bool HasSameKind(Assignment b)
 		{
-			return b.GetCategory() == Element.GetCategory();
+			return b.GetCategory() == Element.GetName();
 		}
 	}
 

@@ -14,7 +14,7 @@ internal sealed class CalculatedColumn : ConvertedValue
         // The calculated value is stored under CalculatedColumnInfo, separately from the value
         // held under ValueInfo.
         SetCalcerLiteral(CalculatedColumnInfo, false, (object)calculatedValue);
-        new ItemActionCommand(GetCalcer(ConvertedValue.ValueInfo, false), ConvertedValue.ValueInfo);
+        new ItemActionCommand(GetCalcer(ConvertedValue.StatusColumn, false), ConvertedValue.StatusColumn);
     }
 
     /// <summary>
@@ -27,9 +27,9 @@ internal sealed class CalculatedColumn : ConvertedValue
 
     internal static readonly TypedValueNode CalculatedColumnInfo = new TypedValueNode(typeof(CalculatedColumn), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(995075414)), StringDecoder.GetString(994822358), string.Empty, StringDecoder.GetString(995075339), default((bool, byte, byte, byte, byte)?)), AnnotationToolCommand.Calculated, null, null);
 
-    internal override void InitializeColumn()
+    internal override void EnsureDefaults()
     {
-        base.InitializeColumn();
+        base.EnsureDefaults();
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -57,11 +57,11 @@ internal sealed class CalculatedColumn : ConvertedValue
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override IColumnView BuildInfo()
+    internal override IColumnView CreateStatusControl()
     {
         // The tuple key never equals ValueInfo alone, so this view stays apart from any view keyed
         // by ValueInfo itself.
-        return DoublePropertyItem.GetOrCreate((ConvertedValue.ValueInfo, StringDecoder.GetString(995075386)), ConvertedValue.ValueInfo, this, false, true, ColumnMode.Fill, false, true, false, true, true, GetContext(), TextSource, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate((ConvertedValue.StatusColumn, StringDecoder.GetString(995075386)), ConvertedValue.StatusColumn, this, false, true, ColumnMode.Fill, false, true, false, true, true, GetContext(), TextSource, ButtonStyle.Hidden, null, false, null);
     }
 
     internal bool IsVisible()
@@ -69,7 +69,7 @@ internal sealed class CalculatedColumn : ConvertedValue
         IValueSource source;
         // The column is hidden only when a value source exists and is a NumericCell. When there is
         // no source, it stays visible.
-        if (TryGetValueSource(ConvertedValue.ValueInfo, out source) && source is NumericCell)
+        if (TryGetValueSource(ConvertedValue.StatusColumn, out source) && source is NumericCell)
         {
             return false;
         }

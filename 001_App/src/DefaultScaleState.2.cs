@@ -78,7 +78,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 		}
 		string typeName = (dynamic)typeNameValue;
 		// The type code is read from the operator through the host, not from b.
-		if (!new ValuePair(host, kind).TryGetValue(ConvertedValue.TypeCodeKey, out object typeCodeValue))
+		if (!new ValuePair(host, kind).TryGetValue(ConvertedValue.HeaderColumn, out object typeCodeValue))
 		{
 			e = null;
 			return false;

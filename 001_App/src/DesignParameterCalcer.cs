@@ -231,13 +231,13 @@ internal sealed class DesignParameterCalcer : DesignCalcerBase
     {
       // Offers only Dimension entries whose kind code is Concrete. Cast cannot throw because Where
       // has already checked the type. If the list holds no such entry, the picker has no options.
-      return CalcItem<Dimension>.GetOrCreate(false, FlagSetting, FlagSetting, this, false, true, GetCommand().BuildCalcList().Where(item => item is Dimension dimension && dimension.GetKindCode() == CalcerTypeCodeValue.Concrete).Cast<Dimension>(), ColumnMode.Stretch, true, true, false, false, true, GetContext(), ValueLabels, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+      return CalcItem<Dimension>.GetOrCreate(false, FlagSetting, FlagSetting, this, false, true, GetCommand().BuildCalcList().Where(item => item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Concrete).Cast<Dimension>(), ColumnMode.Stretch, true, true, false, false, true, GetContext(), ValueLabels, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal CalcItem<Dimension> BuildFilteredCalcerB()
     {
       // Uses the same Concrete filter as BuildFilteredCalcerA, so keep the two filters in step.
-      return CalcItem<Dimension>.GetOrCreate(false, SecondFlagSetting, SecondFlagSetting, this, false, true, GetCommand().BuildCalcList().Where(item => item is Dimension dimension && dimension.GetKindCode() == CalcerTypeCodeValue.Concrete).Cast<Dimension>(), ColumnMode.Stretch, true, true, false, false, true, GetContext(), ValueLabels, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+      return CalcItem<Dimension>.GetOrCreate(false, SecondFlagSetting, SecondFlagSetting, this, false, true, GetCommand().BuildCalcList().Where(item => item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Concrete).Cast<Dimension>(), ColumnMode.Stretch, true, true, false, false, true, GetContext(), ValueLabels, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     /// <summary>

@@ -144,3 +144,6 @@ global using DetailPresenter = Dialogs.ICalcResolver;
 
 // The owner node of a model record (EntityRecord's parent): subclasses pass the owner node there.
 global using Project = CalcerNode;
+
+// The marker item of the pickers (FloatingMenu names its holder so).
+global using Sentinels = SelectionSentinels;

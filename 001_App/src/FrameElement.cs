@@ -523,7 +523,7 @@ internal sealed class FrameElement : SolverBase
             {
                 double factor = 1;
                 var dir = LoadDirection(load.Item4.ToLower(), ref factor);
-                var caseName = load.Item2.GetCaseName();
+                var caseName = load.Item2.GetName();
 
                 foreach (var entry in typeFD.Where(typ => typ.Key == caseName))
                 {
@@ -711,7 +711,7 @@ internal sealed class FrameElement : SolverBase
                 if (pos < startFraction || pos > endFraction) continue;
 
                 var dir = PointLoadDirection(load.Item4.ToLower());
-                var caseName = load.Item2.GetCaseName();
+                var caseName = load.Item2.GetName();
 
                 foreach (var entry in typeFD.Where(typ => typ.Key == caseName))
                 {

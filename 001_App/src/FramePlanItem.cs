@@ -250,14 +250,14 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     double depth = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.DepthKey });
                     double width = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.WidthKey });
-                    Rebar cornerBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.CornerBarProperty });
+                    Rebar cornerBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Roughness });
                     RightDepth = analysis.Model.RebarLookup[cornerBar].Item1;
-                    Rebar sideBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.SideBarProperty });
+                    Rebar sideBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Height });
                     TopDepth = analysis.Model.RebarLookup[sideBar].Item1;
-                    Rebar tieBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.TieBarProperty });
+                    Rebar tieBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Width });
                     ReferenceDepth = analysis.Model.RebarLookup[tieBar].Item1;
-                    double barCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.BarCountAProperty });
-                    double barCountB = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.BarCountBProperty });
+                    double barCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Slope });
+                    double barCountB = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Pressure });
                     // This is the count of side bars when the four corner bars are excluded.
                     // Example: 3 bars along A and 4 along B give 2*3 + 2*4 - 4 = 10.
                     BottomDepth = 2d * barCountA + 2d * barCountB - 4d;
@@ -269,11 +269,11 @@ internal sealed partial class FramePlanItem : StructuralMember
                         MaterialInfo tieMaterial = analysis.Model.RebarLookup[tieBar].Item2;
                         MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
-                        double cover = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.CoverProperty });
-                        double tieCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.TieCountAProperty });
-                        double tieCountB = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.TieCountBProperty });
-                        double tieSpacing = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.TieSpacingProperty });
-                        bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.IsCheckedProperty });
+                        double cover = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Diameter });
+                        double tieCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Depth });
+                        double tieCountB = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Friction });
+                        double tieSpacing = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Flow });
+                        bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.IsEnabled4 });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieCountA, (int)tieCountB, 1, 1, PrilaFens.WinMain.winMainThis.etabsData, width, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, 0, (int)barCountB, (int)barCountA, tieSpacing, false, !isChecked, sectionItem, concrete, cornerMaterial, tieMaterial);
                     }
                 }

@@ -177,6 +177,6 @@ internal abstract class IKindedElement : SceneObject
     {
         // The solid choices are the Dimension items in the build list whose aixn() is Solid. Every
         // item left already passed the Dimension test, so the Cast cannot fail.
-        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, aqox().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.aixn() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), this.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, aqox().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), this.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 }

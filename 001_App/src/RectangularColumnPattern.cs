@@ -39,12 +39,12 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         }
 
         bool sideBars = true;
-        if (host.TryGetValue2(ColumnDesign.apvs, out dynamic sides))
+        if (host.TryGetValue2(ColumnDesign.IsReversed, out dynamic sides))
         {
             sideBars = sides;
         }
 
-        if (!host.TryGetValue2(ColumnDesign.apvf, out dynamic coverValue))
+        if (!host.TryGetValue2(ColumnDesign.Diameter, out dynamic coverValue))
         {
             result = null;
             return false;
@@ -58,14 +58,14 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         }
         OperatorKind operatorKind = operatorValue;
 
-        if (!host.TryGetValue2(ColumnDesign.apvg, out dynamic mainBarValue))
+        if (!host.TryGetValue2(ColumnDesign.Roughness, out dynamic mainBarValue))
         {
             result = null;
             return false;
         }
         Rebar mainBar = mainBarValue;
 
-        if (!host.TryGetValue2(ColumnDesign.apvh, out dynamic tieBarValue))
+        if (!host.TryGetValue2(ColumnDesign.Width, out dynamic tieBarValue))
         {
             result = null;
             return false;
@@ -82,21 +82,21 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         double tieSpanS = tiePair.atoq(Dimension.aksh);
         double tieSpanX = tiePair.atoq(ConvertedValue.ElasticModulus);
 
-        if (!host.TryGetValue2(ColumnDesign.apvi, out dynamic secondaryValue))
+        if (!host.TryGetValue2(ColumnDesign.Height, out dynamic secondaryValue))
         {
             result = null;
             return false;
         }
         Rebar secondaryBar = secondaryValue;
 
-        if (!host.TryGetValue2(ColumnDesign.apvk, out dynamic countXValue))
+        if (!host.TryGetValue2(ColumnDesign.Slope, out dynamic countXValue))
         {
             result = null;
             return false;
         }
         double countX = countXValue;
 
-        if (!host.TryGetValue2(ColumnDesign.apvl, out dynamic countYValue))
+        if (!host.TryGetValue2(ColumnDesign.Pressure, out dynamic countYValue))
         {
             result = null;
             return false;
@@ -119,7 +119,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
 
         // A missing spacing flag, or missing spacing values, produces an empty successful result.
         // A missing required value produces a failure with a null result.
-        if (!host.TryGetValue2(ColumnDesign.apvp, out dynamic spacingFlag))
+        if (!host.TryGetValue2(ColumnDesign.IsClosed, out dynamic spacingFlag))
         {
             result = new List<IEnumerable<ValueTuple<string, object[]>>>();
             return true;
@@ -131,14 +131,14 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         double spacingX = 0d;
         if (useSpacing)
         {
-            if (!host.TryGetValue2(ColumnDesign.apvr, out dynamic spacingYValue))
+            if (!host.TryGetValue2(ColumnDesign.Margin, out dynamic spacingYValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             spacingY = spacingYValue;
 
-            if (!host.TryGetValue2(ColumnDesign.apvq, out dynamic spacingXValue))
+            if (!host.TryGetValue2(ColumnDesign.Tolerance, out dynamic spacingXValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
@@ -169,14 +169,14 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         {
             // The main and secondary bars are read again here so that their diameters can be taken
             // through the source for the spacing count.
-            if (!host.TryGetValue2(ColumnDesign.apvg, out dynamic firstBarValue))
+            if (!host.TryGetValue2(ColumnDesign.Roughness, out dynamic firstBarValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             Rebar firstBar = firstBarValue;
 
-            if (!host.TryGetValue2(ColumnDesign.apvi, out dynamic secondBarValue))
+            if (!host.TryGetValue2(ColumnDesign.Height, out dynamic secondBarValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;

@@ -32,7 +32,7 @@ internal sealed class RegionAreaCalculator : CalcerFunction
             e = 0d;
             return true;
         }
-        if (!new ValuePair(source, operatorKind).TryResolve(ConvertedValue.TypeCodeKey, out object typeCodeValue))
+        if (!new ValuePair(source, operatorKind).TryResolve(ConvertedValue.HeaderColumn, out object typeCodeValue))
         {
             e = null;
             return false;

@@ -26,7 +26,7 @@ internal sealed class RegionAreaEvaluator: CalcerFunction {
             return true;
         }
         Object @if;
-        if(!new ValuePair(m, @as).TryGet(ConvertedValue.TypeCode, out @if)) {
+        if(!new ValuePair(m, @as).TryGet(ConvertedValue.HeaderColumn, out @if)) {
             e = null;
             return false;
         }

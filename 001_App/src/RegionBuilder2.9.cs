@@ -25,21 +25,21 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (seg is ColumnDesign wall) {
                 double angle1 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.aylz });
                 double angle2 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.ayma });
-                Rebar rebar1 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvg });
+                Rebar rebar1 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Roughness });
                 var coord1 = PointCoordinates[rebar1].Item1;
-                Rebar rebar2 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvh });
+                Rebar rebar2 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Width });
                 var coord2 = PointCoordinates[rebar2].Item1;
-                Rebar rebar3 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvi });
+                Rebar rebar3 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Height });
                 var coord3 = PointCoordinates[rebar3].Item1;
-                double countA = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvk });
+                double countA = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Slope });
                 var data1 = PointCoordinates[rebar1].Item2;
                 var data3 = PointCoordinates[rebar3].Item2;
-                double countB = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvl });
-                double value = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvf });
-                bool flag = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvj });
-                double size = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvm });
-                double countC = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvo });
-                double countD = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.apvn });
+                double countB = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Pressure });
+                double value = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Diameter });
+                bool flag = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.IsEnabled4 });
+                double size = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Flow });
+                double countC = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Friction });
+                double countD = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Depth });
                 // The section is built with zero shear legs, a count of 1 on each axis, and the
                 // negated flag passed through.
                 var wallPiers = new ColumnSection("", "", size, (int)countC, (int)countD, 1, 1,

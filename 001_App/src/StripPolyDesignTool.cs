@@ -81,7 +81,7 @@ internal sealed class StripPolyDesignTool : ToolBase
             _itemCollection.Add(new PropertyItem("Beam Width", new CalcerDescriptor(new ResourceKey(1, "Beam Width"), "Beam Width", "Beam Width", "Beam Width", null), BeamWidth, string.Empty, typeof(IDoubleForUI), false, true));
             _itemCollection.Add(new PropertyItem("Beam Depth", new CalcerDescriptor(new ResourceKey(1, "Beam Depth"), "Beam Depth", "Beam Depth", "Beam Depth", null), BeamDepth, string.Empty, typeof(IDoubleForUI), false, true));
 
-            _itemCollection.Add(new KeyedPropertyItem("Material Steel", new CalcerDescriptor(new ResourceKey(1, "Material Steel"), "Material Steel", "Material Steel", "Material Steel", null), stripDesign, nameof(StripPolyDesign.MaterialSteel), typeof(Dimension), false, true, (GetHost() as StopLayout).GetDrawing().buildings.Where(item => item is Dimension dimension && dimension.GetTypeCode() == CalcerTypeCodeValue.Steel).Cast<Dimension>(), false, "", false));
+            _itemCollection.Add(new KeyedPropertyItem("Material Steel", new CalcerDescriptor(new ResourceKey(1, "Material Steel"), "Material Steel", "Material Steel", "Material Steel", null), stripDesign, nameof(StripPolyDesign.MaterialSteel), typeof(Dimension), false, true, (GetHost() as StopLayout).GetDrawing().buildings.Where(item => item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Steel).Cast<Dimension>(), false, "", false));
             _itemCollection.Add(new KeyedPropertyItem("Design Type", new CalcerDescriptor(new ResourceKey(1, "Design Type"), "Design Type", "Design Type", "Design Type", null), stripDesign, nameof(StripPolyDesign.StripType), typeof(SketchOrientation), false, true, SketchOrientation.AddAll(), false, "", false));
 
 

@@ -167,7 +167,7 @@ internal sealed class TaperedSectionRow : ValueSourceBase
             (StringDecoder.GetString(994659568), new object[] { StringDecoder.GetString(994636398) }),
             (StringDecoder.GetString(994636400), new object[] { flagText }),
             (StringDecoder.GetString(994636289), new object[] { shape.Describe() + note }),
-            (StringDecoder.GetString(994638371), new object[] { scale.Describe() + note }),
+            (StringDecoder.GetString(994638371), new object[] { scale.ToString() + note }),
             (StringDecoder.GetString(994636498), new object[] { thickness }),
             (StringDecoder.GetString(994638540), new object[] { spacing - thickness }),
             (StringDecoder.GetString(994638553), new object[] { width }),

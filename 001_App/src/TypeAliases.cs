@@ -100,3 +100,9 @@ global using SnapPoint = ProfileSpec;
 // One value cell under three names (the same constructor and use: DimensionLayout, ArcModel, Dimension, ILClass).
 global using NumericCell = ConstantCell;
 global using DefaultCell = ConstantCell;
+// The pier-design report the results window shows (ResultsWindow reads Forces/Moments, the by-name tables and Units.root like CombinationResultsWindow).
+global using ResultSource = SectionCalcReport;
+// The Spanish-named calc version (ManejadorNudo, ChangeTrackingCache): the node a value source is made on and its key,
+// as ManejadorDireccionAsCalc3D (= ValueSourceBase) takes them.
+global using ContenedorReporteAsCalc = CalcerNode;
+global using ClaveCalculo = CalcerKey;

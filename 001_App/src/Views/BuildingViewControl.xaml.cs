@@ -144,7 +144,7 @@ namespace Views
                     {
                         // The counter is increased by one, presumably so that other code watching
                         // it can tell the drawing items have changed.
-                        dc.Counter.aqwu(dc.Counter.aqwt() + 1);
+                        dc.Counter.SetValue(dc.Counter.GetValue() + 1);
                     }
                     OnBuildingChanged(null, null);
                 }

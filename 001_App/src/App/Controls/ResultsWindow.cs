@@ -34,7 +34,7 @@ namespace App.Controls {
             this.source = source;
             // With no pdy entries the mode stays at its initial index 0, so only the pds results
             // are shown.
-            if (((source.pdy == null) || !System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<System.String, (System.Double, devDept.Geometry.Point3D)>>(source.pdy))) {
+            if (((source.PositionsByName == null) || !System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<System.String, (System.Double, devDept.Geometry.Point3D)>>(source.PositionsByName))) {
                 this.modeComboBox.IsEnabled = false;
             }
             this.RefreshResults(null, null);
@@ -178,30 +178,30 @@ namespace App.Controls {
                     System.String firstName = this.firstComboBox.SelectedItem.ToString();
                     System.String secondName = ((this.secondComboBox.SelectedItem != null) ? this.secondComboBox.SelectedItem.ToString() : System.String.Empty);
                     if ((this.modeComboBox.SelectedIndex == 0)) {
-                        this.results = this.source.pfl().aulu(this.source.pds, 0, true, false, false, false);
+                        this.results = this.source.GetElement().ComputeScaledGrid(this.source.Forces, 0, true, false, false, false);
                         // A name missing from pdw throws here, and the catch leaves the previous
                         // results.
-                        this.modelViewer.aabn = this.source.pdw[firstName];
-                        if (((this.source.pdy != null) && System.Linq.Enumerable.Any(this.source.pdy))) {
-                            this.modelViewer.aabp = this.source.pdy[firstName];
+                        this.modelViewer.aabn = this.source.SegmentsByName[firstName];
+                        if (((this.source.PositionsByName != null) && System.Linq.Enumerable.Any(this.source.PositionsByName))) {
+                            this.modelViewer.aabp = this.source.PositionsByName[firstName];
                         }
-                        if (((this.source.pdz != null) && System.Linq.Enumerable.Any(this.source.pdz))) {
-                            this.modelViewer.aabq = this.source.pdz[firstName];
+                        if (((this.source.OffsetsByName != null) && System.Linq.Enumerable.Any(this.source.OffsetsByName))) {
+                            this.modelViewer.aabq = this.source.OffsetsByName[firstName];
                         }
                         // The first mode always clears aabo.
                         this.modelViewer.aabo = null;
                     }
                     else {
-                        this.results = this.source.pfl().aulu(this.source.pdt, 0, true, false, false, true);
-                        this.modelViewer.aabn = this.source.pdw[firstName];
-                        if (((this.source.pdy != null) && System.Linq.Enumerable.Any(this.source.pdy))) {
-                            this.modelViewer.aabp = this.source.pdy[firstName];
+                        this.results = this.source.GetElement().ComputeScaledGrid(this.source.Moments, 0, true, false, false, true);
+                        this.modelViewer.aabn = this.source.SegmentsByName[firstName];
+                        if (((this.source.PositionsByName != null) && System.Linq.Enumerable.Any(this.source.PositionsByName))) {
+                            this.modelViewer.aabp = this.source.PositionsByName[firstName];
                         }
-                        if (((this.source.pdz != null) && System.Linq.Enumerable.Any(this.source.pdz))) {
-                            this.modelViewer.aabq = this.source.pdz[firstName];
+                        if (((this.source.OffsetsByName != null) && System.Linq.Enumerable.Any(this.source.OffsetsByName))) {
+                            this.modelViewer.aabq = this.source.OffsetsByName[firstName];
                         }
-                        if (this.source.pdx.ContainsKey(firstName)) {
-                            this.modelViewer.aabo = this.source.pdx[firstName];
+                        if (this.source.ProfilesByName.ContainsKey(firstName)) {
+                            this.modelViewer.aabo = this.source.ProfilesByName[firstName];
                         }
                         else {
                             // This is cleared before the rebuild. If the rebuild below throws, the
@@ -214,7 +214,7 @@ namespace App.Controls {
                             this.modelViewer.aabo = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Select(System.Linq.Enumerable.OrderBy<System.Double, System.Double>(profile.Keys, ((System.Double level) => {
                                 return level;
                             })), ((System.Double level) => {
-                                return GeometryMath.asnx(profile[level], (this.source.pdz[firstName].Item2.X * this.results.Item1), level);
+                                return GeometryMath.asnx(profile[level], (this.source.OffsetsByName[firstName].Item2.X * this.results.Item1), level);
                             })), ((System.ValueTuple<System.Double, System.Double, System.Double> point, System.Int32 index) => {
                                 return (index, point.Item1, point.Item2);
                             })));
@@ -224,36 +224,36 @@ namespace App.Controls {
                     this.modelViewer.aabl = (this.modeComboBox.SelectedIndex != 0);
                     this.modelViewer.DataContext = this.results;
                     System.String text;
-                    ResultSource reference = this.source.pdp.nhl;
+                    ResultSource reference = this.source.Units.root;
                     // The summary is built only when peg has entries. Otherwise it is cleared, and
                     // a missing (firstName, secondName) pair throws into the catch, leaving the
                     // old text.
-                    if (System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>>(this.source.peg)) {
-                        (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double) pair = this.source.peg[(firstName, secondName)];
-                        (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double) referenceValues = reference.pea[firstName];
-                        (System.String, System.Double) governing = System.Linq.Enumerable.Last(System.Linq.Enumerable.OrderBy<System.ValueTuple<System.String, System.Double>, System.Double>(System.Linq.Enumerable.Select<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>, System.ValueTuple<System.String, System.Double>>(System.Linq.Enumerable.Where<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>>(this.source.peg, v => v.Key.Item2 == secondName), v => (v.Key.Item1, v.Value.Item5)), v => v.Item2));
-                        (System.String, System.Double) largestBound = System.Linq.Enumerable.Last(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Select(this.source.pdw, (System.Collections.Generic.KeyValuePair<System.String, (System.Double, devDept.Geometry.Point3D, devDept.Geometry.Point3D)> v) => (v.Key, v.Value.Item1)), v => v.Item2));
+                    if (System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>>(this.source.DimensionsByPair)) {
+                        (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double) pair = this.source.DimensionsByPair[(firstName, secondName)];
+                        (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double) referenceValues = reference.DimensionsByName[firstName];
+                        (System.String, System.Double) governing = System.Linq.Enumerable.Last(System.Linq.Enumerable.OrderBy<System.ValueTuple<System.String, System.Double>, System.Double>(System.Linq.Enumerable.Select<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>, System.ValueTuple<System.String, System.Double>>(System.Linq.Enumerable.Where<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>>(this.source.DimensionsByPair, v => v.Key.Item2 == secondName), v => (v.Key.Item1, v.Value.Item5)), v => v.Item2));
+                        (System.String, System.Double) largestBound = System.Linq.Enumerable.Last(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Select(this.source.SegmentsByName, (System.Collections.Generic.KeyValuePair<System.String, (System.Double, devDept.Geometry.Point3D, devDept.Geometry.Point3D)> v) => (v.Key, v.Value.Item1)), v => v.Item2));
                         // governing is the peg entry for secondName with the largest Item5, and
                         // largestBound is the pdw entry with the largest Item1. Both use Last
                         // after a stable sort, so on equal values the last one enumerated wins.
                         text = System.String.Empty;
                         text = (text 
-                                    + (this.source.pdn + (TextLookup.dnc(1952437661) + (this.source.pdm + (TextLookup.dnc(1952421095) + (secondName + TextLookup.dnc(1952421109)))))));
-                        text = (text + (TextLookup.dnc(1952421119) + (System.Math.Round((reference.peh / 100), 2).ToString() + (TextLookup.dnc(1952421069) + (System.Math.Round((reference.pei / 100), 2).ToString() + (TextLookup.dnc(1952421085) + (TextLookup.dnc(1952421032) + (System.Math.Round((reference.pek / 100), 2).ToString() + (TextLookup.dnc(1952421050) + (System.Math.Round((reference.pej / 100), 2).ToString() + (TextLookup.dnc(1952421085) + (TextLookup.dnc(1952421007) + (System.Math.Round((pair.Item1 / 100), 2).ToString() + (TextLookup.dnc(1952421023) + (System.Math.Round((pair.Item2 / 100), 2).ToString() + (TextLookup.dnc(1952421085) + TextLookup.dnc(1952421750)))))))))))))))));
-                        if ((reference.pdu != null)) {
+                                    + (this.source.Note + (TextLookup.dnc(1952437661) + (this.source.Title + (TextLookup.dnc(1952421095) + (secondName + TextLookup.dnc(1952421109)))))));
+                        text = (text + (TextLookup.dnc(1952421119) + (System.Math.Round((reference.TorsionConstant / 100), 2).ToString() + (TextLookup.dnc(1952421069) + (System.Math.Round((reference.WarpingConstant / 100), 2).ToString() + (TextLookup.dnc(1952421085) + (TextLookup.dnc(1952421032) + (System.Math.Round((reference.Perimeter / 100), 2).ToString() + (TextLookup.dnc(1952421050) + (System.Math.Round((reference.Weight / 100), 2).ToString() + (TextLookup.dnc(1952421085) + (TextLookup.dnc(1952421007) + (System.Math.Round((pair.Item1 / 100), 2).ToString() + (TextLookup.dnc(1952421023) + (System.Math.Round((pair.Item2 / 100), 2).ToString() + (TextLookup.dnc(1952421085) + TextLookup.dnc(1952421750)))))))))))))))));
+                        if ((reference.Results != null)) {
                             // Any value other than 1 takes the second text. Nothing is appended
                             // when pdu is null.
-                            if ((((System.Int32)(reference.pdu.dje_zSXHK7NZMMRN68U2_ejd)) == 1)) {
+                            if ((((System.Int32)(reference.Results.Mode)) == 1)) {
                                 text = (text + TextLookup.dnc(1952421684));
                             }
                             else {
                                 text = (text + TextLookup.dnc(1952421883));
                             }
                         }
-                        if ((reference.pdv != null)) {
+                        if ((reference.Checks != null)) {
                             // Any value other than 0 takes the second text. Nothing is appended
                             // when pdv is null.
-                            if ((((System.Int32)(reference.pdv.dje_zSXHK7NZMMRN68U2_ejd)) == 0)) {
+                            if ((((System.Int32)(reference.Checks.Mode)) == 0)) {
                                 text = (text + TextLookup.dnc(1952421808));
                             }
                             else {
@@ -263,29 +263,29 @@ namespace App.Controls {
                         text = (text + TextLookup.dnc(1952421750));
                         // This branch is chosen by whether the reference pdy entry's point is
                         // null.
-                        if ((reference.pdy[firstName].Item2 == null)) {
+                        if ((reference.PositionsByName[firstName].Item2 == null)) {
                             // Item5 is negated and divided by 1000, while Item6 and Item7 are
                             // divided by 100000. An Item5 of -2,500,000 prints as 2500.
-                            text = text + TextLookup.dnc(1952421386) + System.Math.Round((-reference.pea[firstName].Item5 / 1000), 3).ToString() + TextLookup.dnc(1952421398) + System.Math.Round((reference.pea[firstName].Item6 / 100000), 3).ToString() + TextLookup.dnc(1952421608) + System.Math.Round((reference.pea[firstName].Item7 / 100000), 3).ToString() + TextLookup.dnc(1952421628);
-                            text = text + TextLookup.dnc(1952421579) + System.Math.Round((reference.pdz[firstName].Item1 / 100000), 3).ToString() + TextLookup.dnc(1952421592);
+                            text = text + TextLookup.dnc(1952421386) + System.Math.Round((-reference.DimensionsByName[firstName].Item5 / 1000), 3).ToString() + TextLookup.dnc(1952421398) + System.Math.Round((reference.DimensionsByName[firstName].Item6 / 100000), 3).ToString() + TextLookup.dnc(1952421608) + System.Math.Round((reference.DimensionsByName[firstName].Item7 / 100000), 3).ToString() + TextLookup.dnc(1952421628);
+                            text = text + TextLookup.dnc(1952421579) + System.Math.Round((reference.OffsetsByName[firstName].Item1 / 100000), 3).ToString() + TextLookup.dnc(1952421592);
                             text = text + TextLookup.dnc(1952421542) + System.Math.Round(referenceValues.Item4, 3).ToString() + TextLookup.dnc(1952433084);
                         }
                         else {
-                            text = text + TextLookup.dnc(1952421386) + System.Math.Round((-reference.pea[firstName].Item5 / 1000), 3).ToString() + TextLookup.dnc(1952421557) + System.Math.Round((reference.pea[firstName].Item6 / 100000), 3).ToString() + TextLookup.dnc(1952421514) + System.Math.Round((reference.pea[firstName].Item7 / 100000), 3).ToString() + TextLookup.dnc(1952421628);
-                            text = text + TextLookup.dnc(1952420193) + System.Math.Round((reference.pdz[firstName].Item1 / 100000), 3).ToString() + TextLookup.dnc(1952420212) + System.Math.Round((reference.pdy[firstName].Item1 / 100000), 3).ToString() + TextLookup.dnc(1952421628);
+                            text = text + TextLookup.dnc(1952421386) + System.Math.Round((-reference.DimensionsByName[firstName].Item5 / 1000), 3).ToString() + TextLookup.dnc(1952421557) + System.Math.Round((reference.DimensionsByName[firstName].Item6 / 100000), 3).ToString() + TextLookup.dnc(1952421514) + System.Math.Round((reference.DimensionsByName[firstName].Item7 / 100000), 3).ToString() + TextLookup.dnc(1952421628);
+                            text = text + TextLookup.dnc(1952420193) + System.Math.Round((reference.OffsetsByName[firstName].Item1 / 100000), 3).ToString() + TextLookup.dnc(1952420212) + System.Math.Round((reference.PositionsByName[firstName].Item1 / 100000), 3).ToString() + TextLookup.dnc(1952421628);
                             text = text + TextLookup.dnc(1952420175) + System.Math.Round(referenceValues.Item4, 3).ToString() + TextLookup.dnc(1952420138) + System.Math.Round(referenceValues.Item3, 3).ToString() + TextLookup.dnc(1952421592);
                         }
-                        text = text + TextLookup.dnc(1952420115) + System.Math.Round(reference.peb, 3).ToString() + TextLookup.dnc(1952420322) + System.Math.Round(reference.pec, 3).ToString() + TextLookup.dnc(1952433084);
+                        text = text + TextLookup.dnc(1952420115) + System.Math.Round(reference.Area, 3).ToString() + TextLookup.dnc(1952420322) + System.Math.Round(reference.InertiaMajor, 3).ToString() + TextLookup.dnc(1952433084);
                         text = text + TextLookup.dnc(1952420293) + System.Math.Round(pair.Item4, 3).ToString() + TextLookup.dnc(1952420312) + System.Math.Round(pair.Item3, 3).ToString() + TextLookup.dnc(1952433084);
                         // Values at or above 0.75 are printed, and lower values get fixed text
                         // instead. NaN fails the comparison and is printed.
-                        text = text + ((!(this.source.ped < 0.75)) ? (TextLookup.dnc(1952420269) + System.Math.Round(this.source.ped, 3).ToString() + TextLookup.dnc(1952433084)) : TextLookup.dnc(1952419906));
+                        text = text + ((!(this.source.InertiaMinor < 0.75)) ? (TextLookup.dnc(1952420269) + System.Math.Round(this.source.InertiaMinor, 3).ToString() + TextLookup.dnc(1952433084)) : TextLookup.dnc(1952419906));
                         // A zero pair.Item4 yields Infinity or NaN text rather than an exception.
                         text = text + TextLookup.dnc(1952419924) + secondName + TextLookup.dnc(1952419934) + System.Math.Round((pair.Item7 / 1000 / pair.Item4), 4).ToString() + TextLookup.dnc(1952419882) + System.Math.Round((pair.Item7 / 1000), 4).ToString() + TextLookup.dnc(1952419853);
                         // The first text is chosen only when Item5 strictly exceeds Item6. Equal
                         // values take the second.
                         text = text + TextLookup.dnc(1952419866) + System.Math.Round(pair.Item5, 4).ToString() + ((pair.Item5 > pair.Item6) ? TextLookup.dnc(1952420084) : TextLookup.dnc(1952420070)) + TextLookup.dnc(1952420043) + System.Math.Round(governing.Item2, 4).ToString() + TextLookup.dnc(1952420058) + governing.Item1 + TextLookup.dnc(1952447771);
-                        text = text + TextLookup.dnc(1952420004) + System.Math.Round(this.source.pdw[firstName].Item1, 4).ToString() + TextLookup.dnc(1952420043) + System.Math.Round(largestBound.Item2, 4).ToString() + TextLookup.dnc(1952420058) + largestBound.Item1 + TextLookup.dnc(1952434798);
+                        text = text + TextLookup.dnc(1952420004) + System.Math.Round(this.source.SegmentsByName[firstName].Item1, 4).ToString() + TextLookup.dnc(1952420043) + System.Math.Round(largestBound.Item2, 4).ToString() + TextLookup.dnc(1952420058) + largestBound.Item1 + TextLookup.dnc(1952434798);
                         this.summaryText.Text = text;
                     }
                     else {

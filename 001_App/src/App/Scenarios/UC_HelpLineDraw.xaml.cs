@@ -147,7 +147,7 @@ namespace App.Scenarios
                         // come back on Cancel.
                         if (entitiesByItem.ContainsKey(cashblhl)) entitiesByItem[cashblhl].AddRange(lvls);
                         else entitiesByItem[cashblhl] = new List<devDept.Eyeshot.Entities.Entity>(lvls);
-                        cashblhl.Counter.agib(cashblhl.Counter.agia() + 1);
+                        cashblhl.Counter.SetValue(cashblhl.Counter.GetValue() + 1);
                         cashblhl.SetEntities(
                             (from ent in cashblhl.ContentBlock.Entities where ent.EntityData is EntityTag select ent).ToArray());
                         bld.agbb().agsd();
