@@ -147,8 +147,8 @@ internal sealed partial class ArgSet : CalcerBase
         AddEditor(CreateSectionField());
         AddEditor(CreateWidthEditor());
         AddEditor(CreateProfileLabel());
-        AddEditor(PrimaryGroup.CreateGroupEditor());
-        AddEditor(SecondaryGroup.CreateGroupEditor());
+        AddEditor(PrimaryGroup.CreateTagColumn());
+        AddEditor(SecondaryGroup.CreateTagColumn());
         AddEditor(CreateIsActiveLabel());
         AddEditor(CreateMaterialField());
         DynamicResultC material = GetCalcerValue(MaterialProperty);

@@ -32,8 +32,8 @@ internal sealed class BandPlot : CalcerBase {
 		AddRow(CreateGroupLabel());
 		AddRow(CreateTitleRow());
 		// Modeling is added before Behavior, matching the order used by GetItems and WriteData.
-		AddRow(StartSide.CreateSectionRow());
-		AddRow(EndSide.CreateSectionRow());
+		AddRow(StartSide.CreateTagColumn());
+		AddRow(EndSide.CreateTagColumn());
 		AddRow(CreateGroupRow());
 	}
 	internal AlignmentProperty CreateGroupLabel() {

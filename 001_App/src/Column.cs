@@ -89,11 +89,12 @@ internal sealed class Column
         visited.Remove(this);
     }
 
-    internal IEnumerable<LoadCase> aqpd()
+    /// <summary>The load cases of the combination with their factors, as the result tables' review column shows them.</summary>
+    internal string aqpd()
     {
         var cases = new List<(LoadCase, double)>();
         CollectLoadCases(cases, 1d);
-        return cases.Select(c => c.Item1).Distinct().ToArray();
+        return string.Join(" + ", cases.GroupBy(c => c.Item1).Select(g => g.Sum(c => c.Item2).ToString("0.###") + " " + g.Key.Name));
     }
 
     public override string ToString()

@@ -33,7 +33,7 @@ internal sealed class ElementTypeListCalcer : ValueSourceBase {
         object firstValue;
         // A missing flag ends evaluation with an empty array, dropping any pairs already
         // collected.
-        if (!host.TryGetValue2(ElementFlag.Option1, out firstValue)) {
+        if (!host.TryGetValue2(ElementFlag.Option1Property, out firstValue)) {
             value = Array.Empty<string>();
             return true;
         }
@@ -46,7 +46,7 @@ internal sealed class ElementTypeListCalcer : ValueSourceBase {
         }
 
         object secondValue;
-        if (!host.TryGetValue2(ElementFlag.Option2, out secondValue)) {
+        if (!host.TryGetValue2(ElementFlag.Option2Property, out secondValue)) {
             value = Array.Empty<string>();
             return true;
         }
@@ -56,7 +56,7 @@ internal sealed class ElementTypeListCalcer : ValueSourceBase {
         }
 
         object thirdValue;
-        if (!host.TryGetValue2(ElementFlag.Option3, out thirdValue)) {
+        if (!host.TryGetValue2(ElementFlag.Option3Property, out thirdValue)) {
             value = Array.Empty<string>();
             return true;
         }
@@ -66,7 +66,7 @@ internal sealed class ElementTypeListCalcer : ValueSourceBase {
         }
 
         object fourthValue;
-        if (!host.TryGetValue2(ElementFlag.Option4, out fourthValue)) {
+        if (!host.TryGetValue2(ElementFlag.Option4Property, out fourthValue)) {
             value = Array.Empty<string>();
             return true;
         }
@@ -76,7 +76,7 @@ internal sealed class ElementTypeListCalcer : ValueSourceBase {
         }
 
         object fifthValue;
-        if (!host.TryGetValue2(ElementFlag.Option5, out fifthValue)) {
+        if (!host.TryGetValue2(ElementFlag.Option5Property, out fifthValue)) {
             value = Array.Empty<string>();
             return true;
         }
@@ -86,7 +86,7 @@ internal sealed class ElementTypeListCalcer : ValueSourceBase {
         }
 
         object sixthValue;
-        if (!host.TryGetValue2(ElementFlag.Option6, out sixthValue)) {
+        if (!host.TryGetValue2(ElementFlag.Option6Property, out sixthValue)) {
             value = Array.Empty<string>();
             return true;
         }

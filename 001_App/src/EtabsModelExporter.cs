@@ -50,7 +50,7 @@ internal sealed class EtabsModelExporter : CommandCalcer
         // On V16 the shape row always uses the fixed argument, whatever shape is stored, but the
         // shape parameter must still be present or nothing is exported.
         AddChoice(group, 994681063, isV16 ? 994681076 : ShapeArgument(((ShapeWrapper)(dynamic)value).Value));
-        if (!host.TryGetValue2(ParameterFields.PositionOption, out value))
+        if (!host.TryGetValue2(ParameterFields.IntegerSpec, out value))
             return null;
         AddChoice(group, 994676797, PositionArgument(((PositionWrapper)(dynamic)value).Value));
         // Each group is copied to an array before it is added, so the later reuse of the group
@@ -59,68 +59,68 @@ internal sealed class EtabsModelExporter : CommandCalcer
 
         // Axis
         group = NewGroup();
-        if (!host.TryGetValue2(ParameterFields.AxisOption, out value))
+        if (!host.TryGetValue2(ParameterFields.ListSpec, out value))
             return null;
         AddChoice(group, 994681655, AxisArgument(((AxisWrapper)(dynamic)value).Value));
         // Axis values are passed on exactly as stored, with no conversion or range check.
-        if (!AddValue(host, group, ParameterFields.AxisValueA, 994676941)) return null;
-        if (!AddValue(host, group, ParameterFields.AxisValueB, 994676954)) return null;
-        if (!AddValue(host, group, ParameterFields.AxisValueC, 994676970)) return null;
+        if (!AddValue(host, group, ParameterFields.GrowthRateSpec, 994676941)) return null;
+        if (!AddValue(host, group, ParameterFields.DiscountRateSpec, 994676954)) return null;
+        if (!AddValue(host, group, ParameterFields.InflationRateSpec, 994676970)) return null;
         groups.Add(group.ToArray());
 
         // Spacing
         group = NewGroup();
-        if (!AddValue(host, group, ParameterFields.SpacingA, 994676986)) return null;
-        if (!AddValue(host, group, ParameterFields.SpacingB, 994681801)) return null;
-        if (!AddValue(host, group, ParameterFields.SpacingC, 994676872)) return null;
+        if (!AddValue(host, group, ParameterFields.TermYearsSpec, 994676986)) return null;
+        if (!AddValue(host, group, ParameterFields.PeriodCountSpec, 994681801)) return null;
+        if (!AddValue(host, group, ParameterFields.RoundingDigitsSpec, 994676872)) return null;
         groups.Add(group.ToArray());
 
         // Options
         group = NewGroup();
-        if (!host.TryGetValue2(ParameterFields.ToggleOption, out value))
+        if (!host.TryGetValue2(ParameterFields.SelectionSpec, out value))
             return null;
         // On V16 each of these option rows always takes one fixed argument, the same one a later
         // version gets for the first enum case; the stored option is still read and required.
         AddChoice(group, 994676889, isV16 ? 994676905 : ToggleArgument(((ToggleWrapper)(dynamic)value).Value));
-        if (!host.TryGetValue2(ParameterFields.LevelOption, out value))
+        if (!host.TryGetValue2(ParameterFields.DateSpec, out value))
             return null;
         AddChoice(group, 994676916, isV16 ? 994677571 : LevelArgument(((LevelWrapper)(dynamic)value).Value));
-        if (!host.TryGetValue2(ParameterFields.StateOption, out value))
+        if (!host.TryGetValue2(ParameterFields.TextSpec, out value))
             return null;
         AddChoice(group, 994677534, isV16 ? 994677542 : StateArgument(((StateWrapper)(dynamic)value).Value));
-        if (!host.TryGetValue2(ParameterFields.PanelOption, out value))
+        if (!host.TryGetValue2(ParameterFields.ChoiceSpec, out value))
             return null;
         AddChoice(group, 994677712, isV16 ? 994677745 : PanelArgument(((KindWrapper)(dynamic)value).Value));
         // The panel flag and its two values are exported only for versions other than V16, so on
         // V16 these parameters may be absent without emptying the result.
         if (!isV16)
         {
-            if (!AddFlag(host, group, ParameterFields.PanelFlag, 994677694)) return null;
-            if (!AddValue(host, group, ParameterFields.PanelValueA, 994677342)) return null;
-            if (!AddValue(host, group, ParameterFields.PanelValueB, 994677331)) return null;
+            if (!AddFlag(host, group, ParameterFields.EnabledSpec, 994677694)) return null;
+            if (!AddValue(host, group, ParameterFields.RateSpec, 994677342)) return null;
+            if (!AddValue(host, group, ParameterFields.MultiplierSpec, 994677331)) return null;
         }
         groups.Add(group.ToArray());
 
         // Loads
         group = NewGroup();
-        if (!AddValue(host, group, ParameterFields.LoadA, 994677347)) return null;
-        if (!AddValue(host, group, ParameterFields.LoadB, 994677362)) return null;
-        if (!AddValue(host, group, ParameterFields.LoadC, 994677277)) return null;
-        if (!AddValue(host, group, ParameterFields.LoadD, 994677295)) return null;
+        if (!AddValue(host, group, ParameterFields.ShareSpec, 994677347)) return null;
+        if (!AddValue(host, group, ParameterFields.RatioSpec, 994677362)) return null;
+        if (!AddValue(host, group, ParameterFields.RetentionSpec, 994677277)) return null;
+        if (!AddValue(host, group, ParameterFields.FactorSpec, 994677295)) return null;
         groups.Add(group.ToArray());
 
         // Factors
         group = NewGroup();
-        if (!AddValue(host, group, ParameterFields.FactorA, 994677305)) return null;
-        if (!AddValue(host, group, ParameterFields.FactorB, 994677448)) return null;
-        if (!AddValue(host, group, ParameterFields.FactorC, 994677456)) return null;
+        if (!AddValue(host, group, ParameterFields.ScalarSpec, 994677305)) return null;
+        if (!AddValue(host, group, ParameterFields.UnitSpec, 994677448)) return null;
+        if (!AddValue(host, group, ParameterFields.MarginSpec, 994677456)) return null;
         groups.Add(group.ToArray());
 
         // Flags
         group = NewGroup();
-        if (!AddFlag(host, group, ParameterFields.FlagA, 994677497)) return null;
-        if (!AddFlag(host, group, ParameterFields.FlagB, 994677377)) return null;
-        if (!AddFlag(host, group, ParameterFields.FlagC, 994677414)) return null;
+        if (!AddFlag(host, group, ParameterFields.VisibleSpec, 994677497)) return null;
+        if (!AddFlag(host, group, ParameterFields.LockedSpec, 994677377)) return null;
+        if (!AddFlag(host, group, ParameterFields.HiddenSpec, 994677414)) return null;
         groups.Add(group.ToArray());
 
         // Fixed settings
@@ -173,9 +173,9 @@ internal sealed class EtabsModelExporter : CommandCalcer
         group = NewGroup();
         // The extras are required like the earlier values; a missing one empties the whole result
         // even though every fixed group has already been built.
-        if (!AddValue(host, group, ParameterFields.ExtraA, 994690570)) return null;
-        if (!AddValue(host, group, ParameterFields.ExtraB, 994678007)) return null;
-        if (!AddValue(host, group, ParameterFields.ExtraC, 994690581)) return null;
+        if (!AddValue(host, group, ParameterFields.WeightSpec, 994690570)) return null;
+        if (!AddValue(host, group, ParameterFields.DepreciationSpec, 994678007)) return null;
+        if (!AddValue(host, group, ParameterFields.SalvageSpec, 994690581)) return null;
         groups.Add(group.ToArray());
 
         return groups;

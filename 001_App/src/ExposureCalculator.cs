@@ -29,7 +29,7 @@ internal sealed class ExposureCalculator : LoadCalcer
         double total = 0d;
 
         // A row missing any of its three values drops everything summed so far and yields zero.
-        foreach (ScaledValueRow row in _axis.TopCell.Rows)
+        foreach (ScaledValueRow row in _axis.TopCell.Items)
         {
             if (!TryAddRow(source, row, ref total))
             {
@@ -40,7 +40,7 @@ internal sealed class ExposureCalculator : LoadCalcer
             }
         }
 
-        foreach (ScaledValueRow row in _axis.BottomCell.Rows)
+        foreach (ScaledValueRow row in _axis.BottomCell.Items)
         {
             if (!TryAddRow(source, row, ref total))
             {

@@ -185,9 +185,9 @@ internal override void RefreshLiterals(){  base.RefreshLiterals();if (!HasItem(F
                 AddView(CreateThirdNodeResult());
                 AddView(CreateFourthNodeResult());
                 AddView(CreateRotationResult());
-                AddView(LeftCell.CreateView());
-                AddView(RightCell.CreateView());
-                AddView(BottomCell.CreateView());
+                AddView(LeftCell.CreateTagColumn());
+                AddView(RightCell.CreateTagColumn());
+                AddView(BottomCell.CreateTagColumn());
                 AddView(CreateHeaderView());
                 AddView(CreateRowView());
                 AddView(CreateFooterView());
@@ -208,18 +208,18 @@ internal DoublePropertyItem CreateRotationResult() {  return DoublePropertyItem.
 internal override global::System.Collections.Generic.IEnumerable<PropertyBag>GetBeforeItems(Dialogs.ICalcerHost b){  new ValuePair(b,this);
                 // Row nodes from the left cell come first, then those from the right cell.
                 global::System.Collections.Generic.List<PropertyBag>e=new System.Collections.Generic.List<PropertyBag>();
-                foreach (var m in LeftCell.Rows)
+                foreach (var m in LeftCell.Items)
                 {e.AddRange(m.CreateNodes(b));
-}foreach (var p in RightCell.Rows)
+}foreach (var p in RightCell.Items)
                 {e.AddRange(p.CreateNodes(b));
 }return e.ToArray();
 } internal override global::System.Collections.Generic.IEnumerable<PropertyBag>GetAfterItems(Dialogs.ICalcerHost b){  PropertyBag e;global::System.Collections.Generic.List<PropertyBag>i;ValuePair m=new ValuePair(b,this);
                 // Row nodes from the left and bottom cells lead the list. They are dropped along
                 // with everything else if any input read below is missing.
                 i=new System.Collections.Generic.List<PropertyBag>();
-                foreach (var dx in LeftCell.Rows)
+                foreach (var dx in LeftCell.Items)
                 {i.AddRange(dx.CreateNodes(b));
-}foreach (var dy in BottomCell.Rows)
+}foreach (var dy in BottomCell.Items)
                 {i.AddRange(dy.CreateNodes(b));
 }{
                 // All eight inputs must be present, or the result is an empty array. The fourth
@@ -287,15 +287,15 @@ return i.ToArray();
 // choices are dereferenced here without the null checks used when building results.
 Bounds p=GetCalcerValue(AxisKind3.BoundsKey)
 ;double r=GetCalcerValue(PrimaryAxialLoad);double s=GetCalcerValue(SecondaryAxialLoad);double x=GetCalcerValue(TertiaryAxialLoad);double y=GetCalcerValue(ShearYLoad);double z=GetCalcerValue(ShearZLoad);TileStyle e=GetCalcerValue(FirstNodeRef);TileStyle i=GetCalcerValue(SecondNodeRef);TileStyle m=GetCalcerValue(ThirdNodeRef);PrilaFens.DB_SettingsData.StairCoverData @as=new PrilaFens.DB_SettingsData.StairCoverData(GetStoreKey()
-,p.GetSubtype(),p.GetKindId(),LeftCell.Rows.Select(dx=>dx.ReadState()).ToArray()
+,p.GetSubtype(),p.GetKindId(),LeftCell.Items.Select(dx=>dx.ReadState()).ToArray()
 ,
-                RightCell.Rows.Select(dx=>dx.ReadState()
+                RightCell.Items.Select(dx=>dx.ReadState()
                 ).ToArray()
 ,
-                TopCell.Rows.Select(dx=>dx.ReadState()
+                TopCell.Items.Select(dx=>dx.ReadState()
                 ).ToArray()
 ,
-                BottomCell.Rows.Select(dy=>dy.ReadState()).ToArray()
+                BottomCell.Items.Select(dy=>dy.ReadState()).ToArray()
 ,
                 r,s,x,y,z,(e.GetLevel(),e.GetRow(),e.GetColumn()),(i.GetLevel(),i.GetRow(),i.GetColumn()),(m.GetLevel(),m.GetRow(),m.GetColumn()));
 // Adds this component's record to the given data file under its store key.

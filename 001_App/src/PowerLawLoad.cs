@@ -54,13 +54,13 @@ internal sealed class PowerLawLoad
         }
         var startIndex = (int)builder.ApplyConversions(element, new ConversionKey[] { RangeSchema.StartKey });
         var endIndex = (int)builder.ApplyConversions(element, new ConversionKey[] { RangeSchema.EndKey });
-        HasLeftPos = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.LeftPosKey });
-        HasMidPos = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.MidPosKey });
-        HasRightPos = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.RightPosKey });
-        HasLeftRot = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.LeftRotKey });
-        HasMidRot = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.MidRotKey });
-        HasRightRot = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.RightRotKey });
-        Spacing = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.SpacingKey });
+        HasLeftPos = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.Option1Property });
+        HasMidPos = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.Option2Property });
+        HasRightPos = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.Option3Property });
+        HasLeftRot = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.Option4Property });
+        HasMidRot = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.Option5Property });
+        HasRightRot = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.Option6Property });
+        Spacing = builder.ApplyConversions(element, new ConversionKey[] { ElementFlag.ValueProperty });
 
         FlagValues = new List<int>();
         FlagValues.Add(HasLeftPos ? 1 : 0);

@@ -128,14 +128,14 @@ internal sealed class ProfileBuilder:ProfileBuilderBase
 			}
 		// Each copy is shifted by half the gap in opposite directions, leaving the full gap
 		// between them.
-		first.JoinAllSegments(gap/2.0,0);
+		first.Translate(gap/2.0,0);
 		regions.Add(new wrj.Region(first,erj.Plane.XY));
 		wrj.CompositeCurve second=outline.Clone() as wrj.CompositeCurve;
 		if(!mirrored)
 			{
 			second.Rotate(Math.PI,erj.Vector3D.AxisZ);
 			}
-		second.JoinAllSegments(-gap/2.0,0);
+		second.Translate(-gap/2.0,0);
 		regions.Add(new wrj.Region(second,erj.Plane.XY));
 		// End plates start at the outer face of the pair: half the flange width plus half the gap.
 		double plateOffset=SteelSectionTables.GetValue(SectionKind.Channel,Axis.FlangeWidth,sizeValue)/2+gapValue/2;

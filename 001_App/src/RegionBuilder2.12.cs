@@ -426,7 +426,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (trimElement != null)
                 {
                     CalcItemHandle handle = ApplyConversions(trimElement,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     // Every segment carries a Breakdown over all of the splitter's entities, not
                     // only those that make up that segment.
                     AddElement(plan, trimElement,
@@ -448,7 +448,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var entry in HatchEntries.Where(levelFilter.HasSameLevel).ToArray())
                 {
                     CalcItemHandle handle = node.EvaluateQuery(entry.Item3,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     LoadCaseElement seismicElement = FindPairedEntity(node.IsDetailed, seismicCase, GetSource().ahfw(), m);
                     // dx is compared exactly against 0.35, so a converted value that differs only
                     // by rounding takes the other branch and uses IsKnownKind instead of
@@ -479,7 +479,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var label in styledLabels.Where(ownerFilter.IsSameEntity).ToArray())
                 {
                     CalcItemHandle handle = plan.EvaluateQuery(label.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     if (label.Item3 == StringDecoder.GetString(995004261) && label.Item4 == StringDecoder.GetString(994827259) && seismicElement != null)
                     {
                         if (dx == 0.35 && IsRigidKind(label.Item2.ToItemHandle().dje_zA63YNQGH5R4CQHA_ejd)
@@ -493,7 +493,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var segmentEntry in GetEntries(plan))
                 {
                     CalcItemHandle handle = plan.EvaluateQuery(segmentEntry.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     if (segmentEntry.Item3 == StringDecoder.GetString(995012150))
                     {
                         if (segmentEntry.Item4 == StringDecoder.GetString(994827259) || segmentEntry.Item4 == StringDecoder.GetString(994827148))
@@ -516,7 +516,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var marker in Markers.Where(ownerFilter.IsSameEntityAlt).ToArray())
                 {
                     CalcItemHandle handle = plan.EvaluateQuery(marker.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     if (marker.Item3 == StringDecoder.GetString(995011961))
                     {
                         if (marker.Item4 == StringDecoder.GetString(994827259) || marker.Item4 == StringDecoder.GetString(994827148)
@@ -536,7 +536,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 // seismicElement is queried here before the null check below.
                 CalcItemHandle planHandle = plan.EvaluateQuery(seismicElement,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                 if (seismicElement != null)
                 {
                     // Unlike the per-entry checks above, the plan-level marker is added for any dx
@@ -885,7 +885,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var label in regionLabels.Where(targetFilter.IsSameTarget).ToArray())
                 {
                     CalcItemHandle handle = item.EvaluateQuery(label.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.armc });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     if (label.Item3 == StringDecoder.GetString(994827259) || label.Item3 == StringDecoder.GetString(994821719)
                         || label.Item3 == StringDecoder.GetString(994827148))
                     {

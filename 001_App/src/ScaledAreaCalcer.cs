@@ -42,7 +42,7 @@ internal sealed class ScaledAreaCalcer : ValueSourceBase
         }
         total = 0.0;
         // Top and bottom rows use the same formula. An empty Rows collection adds nothing.
-        foreach (ScaledValueRow row in axis.TopCell.Rows)
+        foreach (ScaledValueRow row in axis.TopCell.Items)
         {
             // Row values are read through the first host of the pair, but the loads further down
             // are read from b itself.
@@ -88,7 +88,7 @@ internal sealed class ScaledAreaCalcer : ValueSourceBase
                 total = total + nominal * current * 0.000001;
             }
         }
-        foreach (ScaledValueRow row in axis.BottomCell.Rows)
+        foreach (ScaledValueRow row in axis.BottomCell.Items)
         {
             ValuePair rowPair = new ValuePair(source, row);
             object currentObj;

@@ -27,7 +27,7 @@ internal sealed class SensitivityAggregator : ValueSourceBase
             source = new EmptyDataSource(Array.Empty<ICalcerHost>());
         }
 
-        foreach (ScaledValueRow row in this.Axis.LeftCell.Rows)
+        foreach (ScaledValueRow row in this.Axis.LeftCell.Items)
         {
             var props = new ValuePair(source, row);
             if (!props.TryGetValue(ScaledValueRow.CurrentValue, out var spacingValue))
@@ -63,7 +63,7 @@ internal sealed class SensitivityAggregator : ValueSourceBase
                 res += area * spacing * 0.000001;
         }
 
-        foreach (ScaledValueRow row in this.Axis.RightCell.Rows)
+        foreach (ScaledValueRow row in this.Axis.RightCell.Items)
         {
             var props = new ValuePair(source, row);
             if (!props.TryGetValue(ScaledValueRow.CurrentValue, out var spacingValue))

@@ -83,27 +83,27 @@ internal sealed class SensitivityReport : ElementSchema
     internal override List<ChildItem> BuildReport(ReportBuilder builder, RegionBuilder2 region, BuildContext context, string suffix)
     {
         List<string> options = new List<string>();
-        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.FirstOption }) == true)
+        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.Option1Property }) == true)
         {
             options.Add(StringDecoder.GetString(994826535));
         }
-        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.SecondOption }) == true)
+        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.Option2Property }) == true)
         {
             options.Add(StringDecoder.GetString(994757274));
         }
-        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.ThirdOption }) == true)
+        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.Option3Property }) == true)
         {
             options.Add(StringDecoder.GetString(994757294));
         }
-        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.FourthOption }) == true)
+        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.Option4Property }) == true)
         {
             options.Add(StringDecoder.GetString(994826559));
         }
-        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.FifthOption }) == true)
+        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.Option5Property }) == true)
         {
             options.Add(StringDecoder.GetString(994757282));
         }
-        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.SixthOption }) == true)
+        if (region.ApplyConversions(this, new CalcerKey[] { ElementFlag.Option6Property }) == true)
         {
             options.Add(StringDecoder.GetString(994757302));
         }
@@ -112,7 +112,7 @@ internal sealed class SensitivityReport : ElementSchema
         // calculation all go through the same cell.
         double firstValue = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.FirstValueDescriptor });
         double secondValue = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.SecondValueDescriptor });
-        double scaleValue = region.ApplyConversions(this, new CalcerKey[] { ElementFlag.ScaleValue });
+        double scaleValue = region.ApplyConversions(this, new CalcerKey[] { ElementFlag.ValueProperty });
         string fifthText = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.FifthRowDescriptor });
         string sixthText = region.ApplyConversions(GetRiskFactor(), new CalcerKey[] { MeasureSetBase.SixthRowDescriptor });
 

@@ -326,12 +326,12 @@ internal sealed class StoryDriftTable : RenderOptions
                             ElementFlag flags = element.ValueHolder.GetValue() as ElementFlag;
                             if (flags != null)
                             {
-                                bool flagOne = flags.GetCalcerLiteral(ElementFlag.FlagOne);
-                                bool flagTwo = flags.GetCalcerLiteral(ElementFlag.FlagTwo);
-                                bool flagThree = flags.GetCalcerLiteral(ElementFlag.FlagThree);
-                                bool flagFour = flags.GetCalcerLiteral(ElementFlag.FlagFour);
-                                bool flagFive = flags.GetCalcerLiteral(ElementFlag.FlagFive);
-                                bool flagSix = flags.GetCalcerLiteral(ElementFlag.FlagSix);
+                                bool flagOne = flags.GetCalcerLiteral(ElementFlag.Option1Property);
+                                bool flagTwo = flags.GetCalcerLiteral(ElementFlag.Option2Property);
+                                bool flagThree = flags.GetCalcerLiteral(ElementFlag.Option3Property);
+                                bool flagFour = flags.GetCalcerLiteral(ElementFlag.Option4Property);
+                                bool flagFive = flags.GetCalcerLiteral(ElementFlag.Option5Property);
+                                bool flagSix = flags.GetCalcerLiteral(ElementFlag.Option6Property);
                                 // Binary | binds tighter than &&, so this reads as xDirection &&
                                 // (flagOne or flagTwo or flagThree). The break adds the block once
                                 // and stops scanning its other terms.

@@ -106,3 +106,5 @@ global using ResultSource = SectionCalcReport;
 // as ManejadorDireccionAsCalc3D (= ValueSourceBase) takes them.
 global using ContenedorReporteAsCalc = CalcerNode;
 global using ClaveCalculo = CalcerKey;
+// The summary whose footer rows a DelegatingOperation computes (ColumnSummary passes itself; GetFooterItems(host)).
+global using FooterSource = ColumnSummary;

@@ -73,18 +73,12 @@ namespace devDept.Eyeshot.Entities
             return new CompositeCurve(new Line(p[0], p[1]), new Line(p[1], p[2]), new Line(p[2], p[3]), new Line(p[3], p[0]));
         }
 
-        /// <summary>Replaces runs of consecutive lines by their lines merged when collinear.</summary>
-        public void JoinAllSegments()
+        /// <summary>The same rectangle placed with its corner (or centre) at (x, y) and turned by rotation (radians) about it.</summary>
+        public static CompositeCurve CreateRectangle(double x, double y, double width, double height, double rotation, bool centered)
         {
-            var res = new List<ICurve>();
-            foreach (var c in CurveList)
-            {
-                if (res.Count > 0 && res[res.Count - 1] is Line a && c is Line b && G.Dist(a.EndPoint, b.StartPoint) < 1e-9
-                    && G.Len(G.Cross(a.Tangent, b.Tangent)) < 1e-9 && G.Dot(a.Tangent, b.Tangent) > 0)
-                    a.EndPoint = b.EndPoint;
-                else res.Add(c);
-            }
-            CurveList = res;
+            var r = CreateRectangle(width, height, centered);
+            r.TransformBy(G.Move(x, y, 0) * G.Turn(rotation, new Vector3D(0, 0, 1), new Point3D(0, 0, 0)));
+            return r;
         }
 
         public override void TransformBy(Transformation xform) { foreach (var c in CurveList) c.TransformBy(xform); }

@@ -189,7 +189,7 @@ namespace devDept.Eyeshot.Entities
         }
 
         /// <summary>The region's face as triangles (the chordal tolerance is unused).</summary>
-        public Mesh ConvertToMesh(double tolerance, Mesh.natureType nature = Mesh.natureType.Plain)
+        public Mesh ConvertToMesh(double tolerance = 0, Mesh.natureType nature = Mesh.natureType.Plain)
         {
             var tris = NetTopologySuite.Triangulate.Polygon.PolygonTriangulator.Triangulate(ToNts());
             var v = new List<Point3D>(); var t = new List<IndexTriangle>();
@@ -263,6 +263,7 @@ namespace devDept.Eyeshot.Entities
             return region;
         }
 
+        public static Region CreateCircle(double radius) => CreateCircle(Plane.XY, 0, 0, radius);
         public static Region CreateCircle(double x, double y, double radius) => CreateCircle(Plane.XY, x, y, radius);
         public static Region CreateCircle(Plane plane, double x, double y, double radius) => new Region(new Circle(plane, new Point2D(x, y), radius), plane);
         public static Region CreateCircle(Plane plane, Point2D center, double radius) => CreateCircle(plane, center.X, center.Y, radius);
@@ -281,6 +282,15 @@ namespace devDept.Eyeshot.Entities
             var a = new Arc(plane, new Point2D(length / 2, 0), radius, -Math.PI / 2, Math.PI / 2);
             var b = new Arc(plane, new Point2D(-length / 2, 0), radius, Math.PI / 2, 3 * Math.PI / 2);
             return new Region(new CompositeCurve(a, new Line(a.EndPoint, b.StartPoint), b, new Line(b.EndPoint, a.StartPoint)), plane);
+        }
+
+        /// <summary>The slot on XY with its middle (centered) or its lower-left extent corner at (x, y), turned by rotation (radians) about that point.</summary>
+        public static Region CreateSlot(double x, double y, double length, double radius, double rotation, bool centered)
+        {
+            var region = CreateSlot(Plane.XY, length, radius);
+            double dx = centered ? 0 : length / 2 + radius, dy = centered ? 0 : radius;
+            region.TransformBy(G.Move(x, y, 0) * G.Turn(rotation, new Vector3D(0, 0, 1), new Point3D(0, 0, 0)) * G.Move(dx, dy, 0));
+            return region;
         }
     }
 }

@@ -133,7 +133,12 @@ namespace devDept.Eyeshot
 
     [Serializable] public class LayerKeyedCollection : EyeshotKeyedCollection<Layer> { }
     [Serializable] public class TextStyleKeyedCollection : EyeshotKeyedCollection<TextStyle> { }
-    [Serializable] public class LineTypeKeyedCollection : EyeshotKeyedCollection<LinePattern> { }
+    [Serializable]
+    public class LineTypeKeyedCollection : EyeshotKeyedCollection<LinePattern>
+    {
+        /// <summary>Adds (or replaces) a line type made of the given dash lengths.</summary>
+        public void Add(string name, float[] segments) => Add(new LinePattern(name, segments));
+    }
 
     [Serializable]
     public class BlockKeyedCollection : EyeshotKeyedCollection<Block>

@@ -277,7 +277,7 @@ namespace devDept.Eyeshot
         public Point3D WorldToScreen(double x, double y, double z) => new Point3D(x, y, z);
 
         /// <summary>The view's drawing context (draws nothing).</summary>
-        protected RenderContextBase renderContext = new RenderContextBase();
+        public RenderContextBase renderContext = new RenderContextBase();
 
         /// <summary>Removes the entities, labels and tables.</summary>
         public void Clear() { Entities.Clear(); Labels.Clear(); Blocks.Clear(); Layers.Clear(); TextStyles.Clear(); LineTypes.Clear(); }

@@ -100,6 +100,12 @@ namespace devDept.Geometry
 
         public override bool Equals(object obj) => Equals(obj as Point2D);
 
+        /// <summary>True when each coordinate differs by at most the tolerance.</summary>
+        public virtual bool Equals(Point2D other, double tolerance)
+        {
+            return !(other is null) && Math.Abs(X - other.X) <= tolerance && Math.Abs(Y - other.Y) <= tolerance;
+        }
+
         public override int GetHashCode()
         {
             unchecked

@@ -92,6 +92,11 @@ namespace devDept.Geometry
 
         public override bool Equals(object obj) => Equals(obj as Point2D);
 
+        public override bool Equals(Point2D other, double tolerance)
+        {
+            return base.Equals(other, tolerance) && Math.Abs(Z - (other is Point3D p ? p.Z : 0)) <= tolerance;
+        }
+
         public override int GetHashCode()
         {
             unchecked

@@ -214,8 +214,8 @@ namespace App.Controls {
                             this.modelViewer.aabo = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Select(System.Linq.Enumerable.OrderBy<System.Double, System.Double>(profile.Keys, ((System.Double level) => {
                                 return level;
                             })), ((System.Double level) => {
-                                return GeometryMath.asnx(profile[level], (this.source.OffsetsByName[firstName].Item2.X * this.results.Item1), level);
-                            })), ((System.ValueTuple<System.Double, System.Double, System.Double> point, System.Int32 index) => {
+                                return FrameSectionData.Evaluate(profile[level], (this.source.OffsetsByName[firstName].Item2.X * this.results.Item1), level);
+                            })), ((System.ValueTuple<System.Double, System.Double> point, System.Int32 index) => {
                                 return (index, point.Item1, point.Item2);
                             })));
                         }

@@ -292,7 +292,7 @@ namespace App.Views
                     // tells the viewport how to read polarPoints.
                     this.Viewport.polarMode = (this.ModeCombo.SelectedIndex != 0);
                     this.Viewport.DataContext = this.simulation;
-                    SectionCalcReport section = this.report.Units.Report;
+                    SectionCalcReport section = this.report.Units.root;
                     // The summary is built only when pair dimensions exist. The lookup below then
                     // requires the exact (primary, secondary) pair, and a missing pair throws into
                     // the catch.

@@ -218,7 +218,7 @@ namespace App.Views
 
             // With no single ScenarioItem selected, the page stays empty and the preview shows a
             // blank white sheet.
-            if (ScenarioList.SelectedItem is ScenarioItem item)
+            if (ScenarioList.SelectedItem is TextStyleCalcer item)
             {
                 var context = new BuildContext(item);
                 DocumentHelpers.WriteFormattedText(builder, OutputPathBox.Text, context.GetTitle(), context.GetText(), context.GetFontSize(), context.GetBold(), context.GetAlignment(), context.GetItalic(), context.GetColor(), false, null);
