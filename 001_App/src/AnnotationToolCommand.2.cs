@@ -61,7 +61,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		// then throws.
 		Point3D first = result.First();
 		Point3D last = result.Last();
-		if (!AreClose(first.X, first.Y, last.X, last.Y, tolerance))
+		if (!AreNear2D(first.X, first.Y, last.X, last.Y, tolerance))
 		{
 			result.Add(first);
 		}
@@ -153,7 +153,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		}
 		Point3D first = list.First();
 		Point3D last = list.Last();
-		if (!AreClose(first.X, first.Y, last.X, last.Y, tolerance))
+		if (!AreNear2D(first.X, first.Y, last.X, last.Y, tolerance))
 		{
 			list.Add(first);
 		}
@@ -299,7 +299,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		}
 		// The area check uses the sampled points closed here, not the simplified curve.
 		outline.Add(outline[0]);
-		if (curve == null || !curve.IsClosed || curve.IsPoint || GetPolygonArea(outline) < tolerance * tolerance)
+		if (curve == null || !curve.IsClosed || curve.IsPoint || ComputeArea(outline) < tolerance * tolerance)
 		{
 			return null;
 		}

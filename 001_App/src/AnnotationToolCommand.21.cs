@@ -83,12 +83,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     internal void BeginBatch()
     {
-        agug = true;
+        isBusy = true;
     }
 
     internal void EndBatch(RegionBuilder2 builder)
     {
-        agug = false;
+        isBusy = false;
         // The array copy is taken before the list is replaced, so objects queued during the batch
         // are bound exactly once and the next batch starts empty.
         ApplyBindings(builder, pendingDependencies.ToArray());
@@ -105,7 +105,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         // While a batch is open, objects are only queued and no level or state work happens;
         // EndBatch clears the flag first so the queued objects take the binding path below.
-        if (agug)
+        if (isBusy)
         {
             foreach (SceneObject item in objects)
             {

@@ -17,7 +17,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730871)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
 				// Adds a single combination with a generated default name and no terms.
-				new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, agul(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
+				new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, GetUniqueName(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
 				// Every command finishes with the same two calls, so follow-up work runs after any
 				// change to the list.
 				atfd().aubo(StringDecoder.GetString(994730507));

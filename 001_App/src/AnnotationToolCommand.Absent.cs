@@ -50,6 +50,7 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<PersistentBase> WallSections => PersistentItems;
     private ItemCollection<PersistentBase> walls => PersistentItems;
     private ItemCollection<BuildingLevel> levels => Levels;
+    private ItemCollection<BuildingLevel> deflectionLevels => Levels;
     private ItemCollection<AreaItem> areas => AreaList;
     private ItemCollection<Annotation2> serviceCombos => Annotations;
     internal ItemCollection<NamedItem4> SeismicRules => seismicRules;
@@ -88,9 +89,36 @@ internal sealed partial class AnnotationToolCommand
     internal string NextFreeName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     internal static string MakeUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     internal static string CreateUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+    private string CreateScope(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+
+    // The history a new list item is reported to (as ParameterFields.ApplyItems does: name, then refresh).
+    internal CalcerContext GetStatus() => GetContext();
+
     internal ItemCollection<ConvertedValue> materialsFolder => buildings;
     internal ItemCollection<PersistentBase> dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd => PersistentItems;
     internal ItemCollection<OffsetKind> OffsetSource => Offsets;
+    internal ItemCollection<Rebar> RebarSizes => Rebars;
+
+    // The three section lists the result builders offer (PrilaFens/AnnotationToolCommand.cs), in
+    // declaration order; by code = summary + extra = CalcerSource + ConnectionRules (as the beam
+    // section choices merge them), by name = detail + extra.
+    private ItemCollection<NamedItem3> SummaryResults => CalcerSource;
+    private ItemCollection<NamedItem3> DetailResults => ResultsDetailList;
+    private ItemCollection<NamedItem3> ExtraResults => ConnectionRules;
+    internal ItemCollection<ConvertedValue> Materials => buildings;
+
+    // The wall covers the wall tool offers (typeof(BandPlot) rows): the document's BandPlot list.
+    internal ItemCollection<BandPlot> WallMaterials => CalcerListSource;
+
+    // The choices of the parameter rows (NodeMerger.4.cs, ITagged.cs): the document's list of that
+    // parameter kind, one list per item type (no constructor in these files makes them yet).
+    internal ItemCollection<CalcerKeys> ahgr() => numericParameters;
+    internal ItemCollection<ArcRecord> ahgv() => flagParameters;
+    internal ItemCollection<DynamicResult16> ahgz() => gridParameters;
+    internal ItemCollection<ChoiceParameter> ahhd() => choiceParameters;
+    internal ItemCollection<DynamicResult21> ahhh() => textParameters;
+    internal ItemCollection<DynamicResult24> ahie() => hingeParameters;
+    internal ItemCollection<IFlaggedElement> agxi() => TableSource;
 
     // The keys that tie the rule nodes together (made in the static constructor as KeyNode1..3,
     // in the order the rules use them).
@@ -98,6 +126,23 @@ internal sealed partial class AnnotationToolCommand
     private static LiteralValue SectionKey => KeyNode2;
     private static LiteralValue WallRuleKey => KeyNode3;
     internal CalcerContext aqmy() => GetContext();
+
+    // The keys of the document's own rows (PrilaFens/AnnotationToolCommand.cs), in the order the
+    // static constructor makes them: four numbers (a centimetre length, two plain factors, a metre
+    // length), then the default mass source (DynamicResult30) and the default soil (GridSheet).
+    private static TypedValueNode zBase => LengthNode;
+    private static TypedValueNode percentMax => FactorNode;
+    private static TypedValueNode percentMin => ScaleNode;
+    private static TypedValueNode sandSize => DistanceNode;
+    private static LiteralValue defaultMassSource => ResultNode;
+    private static LiteralValue defaultSoil => GridNode;
+
+    // The document's active mass source is stored under the default-mass-source key.
+    private static LiteralValue MassSourceKey => ResultNode;
+
+    // Their choices: the mass sources (the DynamicResult30 list) and the soils (the GridSheet items).
+    internal SortedObservableList<DynamicResult30> GetMassSources() => CreatePrimaryList();
+    internal System.Collections.Generic.IEnumerable<GridSheet> CreateGridCommand() => TendonRules;
 
     // The load cases of the combinations, by their obfuscated names (declaration order) and by
     // the names the combination builders use.
@@ -125,6 +170,55 @@ internal sealed partial class AnnotationToolCommand
     private Assignment VerticalPlot => PlotSeriesA;
     private Assignment CrossPlotA => LinkedPlotE;
     private Assignment CrossPlotB => LinkedPlotF;
+    // The patterns of the default combinations (AnnotationToolCommand.19.cs CreateCombination):
+    // the four base layers, and the vertical case between the ghost layers and the linked case
+    // (the place VerticalPlot takes in AnnotationToolCommand.14.cs).
+    private Assignment BasePlotA => BaseLayerOne;
+    private Assignment BasePlotB => BaseLayerTwo;
+    private Assignment BasePlotC => BaseLayerThree;
+    private Assignment BasePlotD => BaseLayerFour;
+    private Assignment OffsetPlot => PlotSeriesA;
+
+    // The paired seismic cases of AnnotationToolCommand.10.cs/.14.cs: the X case and its
+    // alternate, the Y case and its alternate, on the slots ResolveCallSites fills from
+    // CaseKey18..21 (pins 21..24), next to LinkedPlotA..D on CaseKey23/24/26/27 (pins 14..17).
+    private Assignment PairPlotA => PlotSeriesD;
+    private Assignment PairPlotB => PlotSeriesE;
+    private Assignment PairPlotC => PlotSeriesF;
+    private Assignment PairPlotD => MarkerPlotA;
+
+    // The load patterns the case keys default to (GetPin01..28, ArgumentFlags.Initialize): pin N is
+    // slot N of PopulateSlots; the kinds line up (pins 14..19 and 25..28 on the seven-kind slots the
+    // seismic and marker cases take, 21..24 on the four eight-kind slots of the pairs); slots 29..32
+    // have no pin.
+    private LoadCaseElement LoadPin01 => slot01;
+    private LoadCaseElement LoadPin02 => slot02;
+    private LoadCaseElement LoadPin03 => slot03;
+    private LoadCaseElement LoadPin04 => slot04;
+    private LoadCaseElement LoadPin05 => slot05;
+    private LoadCaseElement LoadPin06 => slot06;
+    private LoadCaseElement LoadPin07 => slot07;
+    private LoadCaseElement LoadPin08 => slot08;
+    private LoadCaseElement LoadPin09 => slot09;
+    private LoadCaseElement LoadPin10 => slot10;
+    private LoadCaseElement LoadPin11 => slot11;
+    private LoadCaseElement LoadPin12 => slot12;
+    private LoadCaseElement LoadPin13 => slot13;
+    private LoadCaseElement LoadPin14 => slot14;
+    private LoadCaseElement LoadPin15 => slot15;
+    private LoadCaseElement LoadPin16 => slot16;
+    private LoadCaseElement LoadPin17 => slot17;
+    private LoadCaseElement LoadPin18 => slot18;
+    private LoadCaseElement LoadPin19 => slot19;
+    private LoadCaseElement LoadPin20 => slot20;
+    private LoadCaseElement LoadPin21 => slot21;
+    private LoadCaseElement LoadPin22 => slot22;
+    private LoadCaseElement LoadPin23 => slot23;
+    private LoadCaseElement LoadPin24 => slot24;
+    private LoadCaseElement LoadPin25 => slot25;
+    private LoadCaseElement LoadPin26 => slot26;
+    private LoadCaseElement LoadPin27 => slot27;
+    private LoadCaseElement LoadPin28 => slot28;
 
     /// <summary>
     /// Derives a combination from <paramref name="source"/>: a new combination named

@@ -19,7 +19,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         // When the first two corners share a plan position (within 1E-07), the first edge is
         // vertical. Walking the corners the other way from the same start makes the first edge
         // horizontal.
-        if (AnnotationToolCommand.aguu(v.Vertices[0].X, v.Vertices[0].Y, v.Vertices[1].X, v.Vertices[1].Y, 1E-07)) {
+        if (AnnotationToolCommand.AreNear2D(v.Vertices[0].X, v.Vertices[0].Y, v.Vertices[1].X, v.Vertices[1].Y, 1E-07)) {
             list = new List<Point3D> {
                 v.Vertices[0],
                 v.Vertices[3],
@@ -67,7 +67,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
                         // No level exists at this elevation, so one is created. Its name ends with
                         // the elevation divided by 100 and rounded to two places, so 50 becomes
                         // 0.5.
-                        buildingLevel = new BuildingLevel(area.dje_zXSJKP46MKYNJG2Q_ejd, area, AnnotationToolCommand.agul(area.dje_zXSJKP46MKYNJG2Q_ejd, StringDecoder.GetString(994777077) + Math.Round(filter.minimumElevation / 100.0, 2), 1, false, true, string.Empty), default(CalcCellKind), filter.minimumElevation, -0.5, null, null);
+                        buildingLevel = new BuildingLevel(area.dje_zXSJKP46MKYNJG2Q_ejd, area, AnnotationToolCommand.GetUniqueName(area.dje_zXSJKP46MKYNJG2Q_ejd, StringDecoder.GetString(994777077) + Math.Round(filter.minimumElevation / 100.0, 2), 1, false, true, string.Empty), default(CalcCellKind), filter.minimumElevation, -0.5, null, null);
                         array = (from p in area.dje_zXSJKP46MKYNJG2Q_ejd
                                  where DelegateCache.Instance.IsPointRecordB(p)
                                  orderby DelegateCache.Instance.PointRecordKeyB(p)

@@ -62,7 +62,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool StartPointMatches((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P0, entry.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P0, entry.Item2.P0, 0.01);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool StartMatchesEnd((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P0, entry.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P0, entry.Item2.P1, 0.01);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool EndPointMatches((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P1, entry.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P1, entry.Item2.P0, 0.01);
         }
 
         internal (NodeMerger, bool, double, devDept.Geometry.Segment2D) AngleAtEnd((NodeMerger, devDept.Geometry.Segment2D) entry)
@@ -106,7 +106,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool EndMatchesEnd((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P1, entry.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P1, entry.Item2.P1, 0.01);
         }
 
         internal (NodeMerger, bool, double, devDept.Geometry.Segment2D) ReversedAngleAtEnd((NodeMerger, devDept.Geometry.Segment2D) entry)
@@ -466,7 +466,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool StartMatchesStart((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P0, entry.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P0, entry.Item2.P0, 0.01);
         }
 
         /// <summary>
@@ -480,7 +480,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool StartMatchesEnd((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P0, entry.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P0, entry.Item2.P1, 0.01);
         }
 
         internal (NodeMerger, bool, double, devDept.Geometry.Segment2D) ReversedAngleAtStart((NodeMerger, devDept.Geometry.Segment2D) entry)
@@ -494,7 +494,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool EndMatchesStart((NodeMerger, devDept.Geometry.Segment2D) entry)
         {
-            return AnnotationToolCommand.aguu(Reference.P1, entry.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P1, entry.Item2.P0, 0.01);
         }
     }
 }

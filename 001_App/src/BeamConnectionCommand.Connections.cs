@@ -21,7 +21,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool IsStartMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(Reference.P1, item.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(Reference.P1, item.Item2.P1, 0.01);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool IsStartMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P0, item.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P0, item.Item2.P0, 0.01);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool IsStartToEndMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P0, item.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P0, item.Item2.P1, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateEndTrim((NodeMerger, Segment2D) item)
@@ -163,7 +163,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool IsEndToStartMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P1, item.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P1, item.Item2.P0, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateStartTrimFromEnd((NodeMerger, Segment2D) item)
@@ -176,7 +176,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool IsEndMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P1, item.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P1, item.Item2.P1, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateEndTrimFromStart((NodeMerger, Segment2D) item)
@@ -205,7 +205,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsStartMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P0, item.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P0, item.Item2.P0, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateStartTrim((NodeMerger, Segment2D) item)
@@ -215,7 +215,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsStartEndMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P0, item.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P0, item.Item2.P1, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateEndTrim((NodeMerger, Segment2D) item)
@@ -225,7 +225,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsEndStartMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P1, item.Item2.P0, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P1, item.Item2.P0, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateStartTrimRepeat((NodeMerger, Segment2D) item)
@@ -235,7 +235,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsEndMatch((NodeMerger, Segment2D) item)
         {
-            return AnnotationToolCommand.aguu(segment.P1, item.Item2.P1, 0.01);
+            return AnnotationToolCommand.AreNear2D(segment.P1, item.Item2.P1, 0.01);
         }
 
         internal (NodeMerger, bool, double, Segment2D) CreateEndTrimRepeat((NodeMerger, Segment2D) item)

@@ -220,7 +220,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                 // aguu, with 5.0, matches it against a point already kept, so columns stacked at
                 // one spot count once.
                 foreach (FramePlanItem item9 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
-                  if (!hashSet.Any((Point2D pp2d) => AnnotationToolCommand.aguu(item9.GetStartPoint().X, item9.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item9.GetStartPoint().X >= minX && item9.GetStartPoint().X <= maxX && item9.GetEndPoint().X >= minX && item9.GetEndPoint().X <= maxX && item9.GetStartPoint().Y >= minY && item9.GetStartPoint().Y <= maxY && item9.GetEndPoint().Y >= minY && item9.GetEndPoint().Y <= maxY) {
+                  if (!hashSet.Any((Point2D pp2d) => AnnotationToolCommand.AreNear2D(item9.GetStartPoint().X, item9.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item9.GetStartPoint().X >= minX && item9.GetStartPoint().X <= maxX && item9.GetEndPoint().X >= minX && item9.GetEndPoint().X <= maxX && item9.GetStartPoint().Y >= minY && item9.GetStartPoint().Y <= maxY && item9.GetEndPoint().Y >= minY && item9.GetEndPoint().Y <= maxY) {
                     hashSet.Add(new Point2D(item9.GetStartPoint().X, item9.GetStartPoint().Y));
                   }
                 }
@@ -261,7 +261,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
             HashSet<Point2D> hashSet2 = new HashSet<Point2D>();
             List<Segment2D> list12 = new List<Segment2D>();
             foreach (FramePlanItem item12 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
-              if (!hashSet2.Any((Point2D pp2d) => AnnotationToolCommand.aguu(item12.GetStartPoint().X, item12.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item12.GetStartPoint().X >= minX && item12.GetStartPoint().X <= maxX && item12.GetEndPoint().X >= minX && item12.GetEndPoint().X <= maxX && item12.GetStartPoint().Y >= minY && item12.GetStartPoint().Y <= maxY && item12.GetEndPoint().Y >= minY && item12.GetEndPoint().Y <= maxY) {
+              if (!hashSet2.Any((Point2D pp2d) => AnnotationToolCommand.AreNear2D(item12.GetStartPoint().X, item12.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item12.GetStartPoint().X >= minX && item12.GetStartPoint().X <= maxX && item12.GetEndPoint().X >= minX && item12.GetEndPoint().X <= maxX && item12.GetStartPoint().Y >= minY && item12.GetStartPoint().Y <= maxY && item12.GetEndPoint().Y >= minY && item12.GetEndPoint().Y <= maxY) {
                 hashSet2.Add(new Point2D(item12.GetStartPoint().X, item12.GetStartPoint().Y));
               }
             }
@@ -353,7 +353,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
           };
           {
             foreach (Line item in drawingLines.Where((Line line) => ((Entity)line).LayerName == layerName)) {
-              if (boxEdges.Any(((Point2D P0, Point2D P1) edge) => AnnotationToolCommand.agur(edge.P0, edge.P1, item.StartPoint, item.EndPoint, true, true, 0.0, 0.0).HasValue)) {
+              if (boxEdges.Any(((Point2D P0, Point2D P1) edge) => AnnotationToolCommand.IntersectLines(edge.P0, edge.P1, item.StartPoint, item.EndPoint, true, true, 0.0, 0.0).HasValue)) {
                 list.Add(new Segment2D(item.StartPoint, item.EndPoint));
               }
               else if (item.StartPoint.X >= left && item.StartPoint.X <= right && item.StartPoint.Y >= topDown && item.StartPoint.Y <= bottomDown && item.EndPoint.X >= left && item.EndPoint.X <= right && item.EndPoint.Y >= topDown && item.EndPoint.Y <= bottomDown) {
@@ -429,7 +429,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
           if (!(num3 > System.Math.Abs(tolerance))) {
             bool flag = false;
             foreach (Segment2D item in obstacles) {
-              if (AnnotationToolCommand.agur(point2D, point2D3, item.P0, item.P1, true, true, 0.0, 0.0) is {
+              if (AnnotationToolCommand.IntersectLines(point2D, point2D3, item.P0, item.P1, true, true, 0.0, 0.0) is {
                 Item1: var item5,
                 Item3: var item6
               } && item5 >= 1E-05 && item5 <= 0.99999 && item6 >= 1E-05 && item6 <= 0.99999) {

@@ -161,7 +161,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				Point2D rightEndControl;
 				Point2D leftCenter;
 				Point2D rightCenter;
-				(double, Point2D, double, Point2D, bool, bool)? intersection = AnnotationToolCommand.agur(leftStart, rightStart, leftStop, rightStop, false, false, 0.0, 0.0);
+				(double, Point2D, double, Point2D, bool, bool)? intersection = AnnotationToolCommand.IntersectLines(leftStart, rightStart, leftStop, rightStop, false, false, 0.0, 0.0);
 				if (intersection.HasValue)
 				{
 					Point2D crossing = intersection.Value.Item2;
@@ -460,7 +460,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 		if (points.Count != 0)
 		{
 			Point3D last = points.Last();
-			if (last is null || AnnotationToolCommand.aguv(last, point, tolerance))
+			if (last is null || AnnotationToolCommand.AreEqual3D(last, point, tolerance))
 			{
 				return;
 			}

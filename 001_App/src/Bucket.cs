@@ -26,7 +26,7 @@ internal sealed class Bucket : IEquatable<Bucket>
     public bool Equals(Bucket other)
     {
         if (other == null) return false;
-        return AnnotationToolCommand.aguv(Point, other.Point, 1e-07);
+        return AnnotationToolCommand.AreEqual3D(Point, other.Point, 1e-07);
     }
 
     public override int GetHashCode() => hash;

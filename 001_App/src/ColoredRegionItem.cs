@@ -61,7 +61,7 @@ internal sealed class ColoredRegionItem : EntityBase2
 		// Origins match within a 1e-7 tolerance while sizes, justify value and colour must match
 		// exactly.
 		if (data != null &&
-			AnnotationToolCommand.aguv(origin, data.origin, 0.0000001) &&
+			AnnotationToolCommand.AreEqual3D(origin, data.origin, 0.0000001) &&
 			width == data.width &&
 			height == data.height &&
 			lineJustify == data.lineJustify && 

@@ -241,7 +241,7 @@ internal sealed class SegmentComparer : IEqualityComparer<Segment3D>
     {
         // Each endpoint must match within 1e-7. P0 is compared only with P0, so a segment and its
         // reverse are not equal.
-        return AnnotationToolCommand.PointsEqual(x.P0, y.P0, 0.0000001) && AnnotationToolCommand.PointsEqual(x.P1, y.P1, 0.0000001);
+        return AnnotationToolCommand.AreEqual3D(x.P0, y.P0, 0.0000001) && AnnotationToolCommand.AreEqual3D(x.P1, y.P1, 0.0000001);
     }
 
     /// <summary>

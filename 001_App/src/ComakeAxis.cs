@@ -313,13 +313,13 @@ class ComakeAxis : ToolBase
                             if (doXMirror)
                             {
                                 var col = new CandlePair(
-            seeaBeton.LeaderItems, GetAnnotationCommand(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+            seeaBeton.LeaderItems, GetAnnotationCommand(), seeaBeton, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
             alllines.Select(pt => ((Candle)pt.b1, (Candle)pt.b2)).ToArray());
                             }
                             else
                             {
                                 var col = new CandlePair(
-            seeaBeton.ExtraLeaderItems, GetAnnotationCommand(), seeaBeton, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+            seeaBeton.ExtraLeaderItems, GetAnnotationCommand(), seeaBeton, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
             alllines.Select(pt => ((Candle)pt.b1, (Candle)pt.b2)).ToArray());
                             }
 
@@ -364,13 +364,13 @@ class ComakeAxis : ToolBase
                                 {
 
                                     var col = new ArcLinePair(
-                                seebDb.AddedLines, GetDocument(), seebDb, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+                                seebDb.AddedLines, GetDocument(), seebDb, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
                                 alllines.Select(pt => ((ZCoordinateKey)pt.b1, (ArcGridLine)pt.b2)).ToArray());
                                 }
                                 else
                                 {
                                     var col = new ArcLinePair(
-                                seebDb.ExtraLeaderItems, GetDocument(), seebDb, AnnotationToolCommand.GetNextName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+                                seebDb.ExtraLeaderItems, GetDocument(), seebDb, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
                                 alllines.Select(pt => ((ZCoordinateKey)pt.b1, (ArcGridLine)pt.b2)).ToArray());
                                 }
 

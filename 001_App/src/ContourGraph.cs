@@ -201,7 +201,7 @@ internal sealed class ContourGraph
         {
             // A sweep only counts as a cell when it has at least three walls, ends where it starts
             // within 1E-07, and is not the same cycle as one already kept in either direction.
-            if (sweep.Count < 3 || !AnnotationToolCommand.agut(sweep.First().Item3.GetX(), sweep.First().Item3.GetY(), sweep.Last().Item4.GetX(), sweep.Last().Item4.GetY(), 1E-07) || closedLoops.Any((List<(PipeSegment, double, GraphNode, GraphNode)> existing) => LoopsMatch(existing, sweep)))
+            if (sweep.Count < 3 || !AnnotationToolCommand.AreEqual2D(sweep.First().Item3.GetX(), sweep.First().Item3.GetY(), sweep.Last().Item4.GetX(), sweep.Last().Item4.GetY(), 1E-07) || closedLoops.Any((List<(PipeSegment, double, GraphNode, GraphNode)> existing) => LoopsMatch(existing, sweep)))
             {
                 continue;
             }

@@ -254,7 +254,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 								// Drops the closing vertex again, so the exported contour never
 								// repeats its first point. This also removes a closing point that
 								// was already present within 1e-7.
-								if (AnnotationToolCommand.PointsEqual(points[0], points[points.Count - 1], 1E-07))
+								if (AnnotationToolCommand.AreEqual3D(points[0], points[points.Count - 1], 1E-07))
 								{
 									points.RemoveAt(points.Count - 1);
 								}

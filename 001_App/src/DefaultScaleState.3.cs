@@ -53,11 +53,11 @@ internal sealed partial class DefaultScaleState
                 var side = new Vector2D(points[0], points[3]);
                 var oppositeSide = new Vector2D(points[1], points[2]);
 
-                if (AnnotationToolCommand.IsClose(first.Angle, opposite.Angle, 1e-07)
-                    && AnnotationToolCommand.IsClose(first.Length, opposite.Length, 1e-07)
-                    && AnnotationToolCommand.IsClose(side.Angle, oppositeSide.Angle, 1e-07)
-                    && AnnotationToolCommand.IsClose(side.Length, oppositeSide.Length, 1e-07)
-                    && AnnotationToolCommand.IsClose(Vector2D.AngleBetween(first, side), Math.PI / 2, 1e-07))
+                if (AnnotationToolCommand.AreClose(first.Angle, opposite.Angle, 1e-07)
+                    && AnnotationToolCommand.AreClose(first.Length, opposite.Length, 1e-07)
+                    && AnnotationToolCommand.AreClose(side.Angle, oppositeSide.Angle, 1e-07)
+                    && AnnotationToolCommand.AreClose(side.Length, oppositeSide.Length, 1e-07)
+                    && AnnotationToolCommand.AreClose(Vector2D.AngleBetween(first, side), Math.PI / 2, 1e-07))
                 {
                     // Rotation rounds to 0.1 degree, e.g. 0.5236 rad gives 30.0.
                     var rotation = Math.Round(first.Angle * 180d / Math.PI, 1);

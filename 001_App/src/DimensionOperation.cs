@@ -82,8 +82,8 @@ internal sealed class DimensionOperation : EntityBase2
         return c != null &&
             z == c.z &&
             defaultTextScale == c.defaultTextScale &&
-            AnnotationToolCommand.AreEqual(pointX, c.pointX, 0.0000001) &&
-            AnnotationToolCommand.AreEqual(pointY, c.pointY, 0.0000001);
+            AnnotationToolCommand.AreClose(pointX, c.pointX, 0.0000001) &&
+            AnnotationToolCommand.AreClose(pointY, c.pointY, 0.0000001);
     }
 
     internal override (

@@ -285,7 +285,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
     {
         if (content.Length <= lineLength)
         {
-            string line0 = AnnotationToolCommand.agul(lines, content, 1, false, true, string.Empty);
+            string line0 = AnnotationToolCommand.GetUniqueName(lines, content, 1, false, true, string.Empty);
             lines.Add(line0);
             return line0;
         }
@@ -298,7 +298,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
         {
             probingContent = content.Substring(0, lineLength - num);
 
-            line = AnnotationToolCommand.agul(lines, probingContent, 1, false, false, string.Empty);
+            line = AnnotationToolCommand.GetUniqueName(lines, probingContent, 1, false, false, string.Empty);
 
             // agul can lengthen the text, for example with a prefix, so the formatted line is
             // measured rather than the raw substring.

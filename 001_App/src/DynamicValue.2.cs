@@ -674,14 +674,14 @@ internal sealed partial class DynamicValue : StructuralMember
             // Members with a pending update are checked only on their first two points, with a
             // coincidence tolerance of 1. When this check fails, the message goes both to the
             // global list and to the source report, and the constructor returns early.
-            if (HasInteriorPoint() || AnnotationToolCommand.HasCoincidentPoints(new Point3D[] { PlanarPoints[0], PlanarPoints[1] }, 1d))
+            if (HasInteriorPoint() || AnnotationToolCommand.HasDuplicatePoints(new Point3D[] { PlanarPoints[0], PlanarPoints[1] }, 1d))
             {
                 GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995005781));
                 GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995005781));
                 return;
             }
         }
-        else if (HasInteriorPoint() || AnnotationToolCommand.HasCoincidentPoints(PlanarPoints, 1d))
+        else if (HasInteriorPoint() || AnnotationToolCommand.HasDuplicatePoints(PlanarPoints, 1d))
         {
             // All other members check every planar point. The message is recorded the same way,
             // but the constructor simply ends afterwards.

@@ -402,18 +402,18 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         {
             // Matches a vertical member whose start is within 0.1 in plan of StartPoint and whose
             // span reaches StartPoint's level from below.
-            return AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
+            return AnnotationToolCommand.AreNear2D(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesEnd(FramePlanItem b)
         {
             // Level test uses StartPoint.Z, not EndPoint.Z.
-            return AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
+            return AnnotationToolCommand.AreNear2D(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesLevel(Wire b)
         {
-            return AnnotationToolCommand.agus(b.originY, Level, 1e-05) && AnnotationToolCommand.agus(b.originX, RefEdge.StartPoint.Z, 1e-05);
+            return AnnotationToolCommand.AreClose(b.originY, Level, 1e-05) && AnnotationToolCommand.AreClose(b.originX, RefEdge.StartPoint.Z, 1e-05);
         }
     }
 
@@ -437,7 +437,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
         internal bool IsWithinTolerance(Point3D b)
         {
-            return Origin != b && AnnotationToolCommand.aguv(Origin, b, Context.Threshold);
+            return Origin != b && AnnotationToolCommand.AreEqual3D(Origin, b, Context.Threshold);
         }
     }
 
@@ -503,12 +503,12 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         internal bool MatchesStartNode(OffsetState b)
         {
             // Another state of the same source whose start coincides with the anchor's end.
-            return !ReferenceEquals(b, Anchor) && ReferenceEquals(b.source, Anchor.source) && AnnotationToolCommand.aguu(b.segment.P0, Anchor.segment.P1, 1e-07);
+            return !ReferenceEquals(b, Anchor) && ReferenceEquals(b.source, Anchor.source) && AnnotationToolCommand.AreNear2D(b.segment.P0, Anchor.segment.P1, 1e-07);
         }
 
         internal bool MatchesEndNode(OffsetState b)
         {
-            return !ReferenceEquals(b, Anchor) && ReferenceEquals(b.source, Anchor.source) && AnnotationToolCommand.aguu(b.segment.P1, Anchor.segment.P1, 1e-07);
+            return !ReferenceEquals(b, Anchor) && ReferenceEquals(b.source, Anchor.source) && AnnotationToolCommand.AreNear2D(b.segment.P1, Anchor.segment.P1, 1e-07);
         }
     }
 
@@ -521,17 +521,17 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
         internal bool MatchesStart(FramePlanItem b)
         {
-            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
+            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.AreNear2D(b.StartPoint.X, b.StartPoint.Y, StartPoint.X, StartPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesEnd(FramePlanItem b)
         {
-            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.aguu(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
+            return ReferenceEquals(b.InitialState, Source.InitialState) && AnnotationToolCommand.AreNear2D(b.StartPoint.X, b.StartPoint.Y, EndPoint.X, EndPoint.Y, 0.1) && b.StartPoint.Z < StartPoint.Z && b.GetEndPoint().Z >= StartPoint.Z;
         }
 
         internal bool MatchesLevel(OffsetState b)
         {
-            return AnnotationToolCommand.agus(b.tolerance, Level, 1e-05) && ReferenceEquals(b.source, Source.InitialState);
+            return AnnotationToolCommand.AreClose(b.tolerance, Level, 1e-05) && ReferenceEquals(b.source, Source.InitialState);
         }
     }
 

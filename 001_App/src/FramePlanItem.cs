@@ -847,7 +847,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         }
         // Members with a missing or coincident end are still built, but a warning is logged and
         // also attached to the source object.
-        if (IsDegenerate() || AnnotationToolCommand.HasCoincidentPoints(endPoints, 1d))
+        if (IsDegenerate() || AnnotationToolCommand.HasDuplicatePoints(endPoints, 1d))
         {
             GetOwnerModel().Model.Warnings.GetErrors().Add(StringDecoder.GetString(995005208));
             GetOwnerModel().Model.Warnings.AddItemMessage(PrimaryKey, StringDecoder.GetString(995005208));
@@ -913,12 +913,12 @@ internal sealed partial class FramePlanItem : StructuralMember
     /// <summary>
     /// Verify if both ends share the same plan position
     /// </summary>
-    internal bool IsColumn() => AnnotationToolCommand.AreClose2D(StartPoint.X, StartPoint.Y, EndPoint.X, EndPoint.Y, 1d);
+    internal bool IsColumn() => AnnotationToolCommand.AreEqual2D(StartPoint.X, StartPoint.Y, EndPoint.X, EndPoint.Y, 1d);
 
     /// <summary>
     /// Verify if the member changes both plan position and elevation
     /// </summary>
-    internal bool IsBrace() => !AnnotationToolCommand.AreClose2D(StartPoint.X, StartPoint.Y, EndPoint.X, EndPoint.Y, 1d) && !AnnotationToolCommand.AreClose(StartPoint.Z, EndPoint.Z, 1e-07);
+    internal bool IsBrace() => !AnnotationToolCommand.AreEqual2D(StartPoint.X, StartPoint.Y, EndPoint.X, EndPoint.Y, 1d) && !AnnotationToolCommand.AreClose(StartPoint.Z, EndPoint.Z, 1e-07);
 
     /// <summary>
     /// Verify if the member is neither a column nor a brace
@@ -1096,7 +1096,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         Point3D[] endPoints = new Point3D[] { StartPoint, EndPoint };
         // A member is incomplete when either end is null or the two ends lie within 1 of each
         // other.
-        return StartPoint == null || EndPoint == null || AnnotationToolCommand.HasCoincidentPoints(endPoints, 1d);
+        return StartPoint == null || EndPoint == null || AnnotationToolCommand.HasDuplicatePoints(endPoints, 1d);
     }
 
     /// <summary>

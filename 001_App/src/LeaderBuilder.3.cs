@@ -108,7 +108,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         /// </summary>
         internal bool IsWithinTolerance(SectionCalculator calculator)
         {
-            return AnnotationToolCommand.aguu(calculator.OriginX, calculator.OriginY, Element.wvs(), Element.wvu(), 0.1);
+            return AnnotationToolCommand.AreNear2D(calculator.OriginX, calculator.OriginY, Element.wvs(), Element.wvu(), 0.1);
         }
     }
     private sealed class OwnerMatcher

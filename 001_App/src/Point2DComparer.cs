@@ -5,7 +5,7 @@ internal sealed class Point2DComparer : System.Collections.Generic.IEqualityComp
 {
     public bool Equals(devDept.Geometry.Point2D first, devDept.Geometry.Point2D second)
     {
-        return AnnotationToolCommand.aguu(first, second, 1e-07);
+        return AnnotationToolCommand.AreNear2D(first, second, 1e-07);
     }
 
     /// <summary>

@@ -78,7 +78,7 @@ internal sealed class PointSetEntity : StructuralMember
 			this.IsValidated = true;
 			this.GetOwnerModel().Model.uhw.AddItemMessage(hatch, ex.Message);
 		}
-		bool flag7 = this.HasNullPoints() || AnnotationToolCommand.aguy(this.points, 1.0);
+		bool flag7 = this.HasNullPoints() || AnnotationToolCommand.HasDuplicatePoints(this.points, 1.0);
 		if (flag7)
 		{
 			this.GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005576));

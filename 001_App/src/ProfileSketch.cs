@@ -65,7 +65,7 @@ internal sealed class ProfileSketch : StructuralMember
 		}
 		// Runs even after the catch, where points may still be null; HasInvalidPoints returns true
 		// first in that case because IsValidated is set.
-		if (HasInvalidPoints() || AnnotationToolCommand.HasCoincidentPoints(points, 1.0))
+		if (HasInvalidPoints() || AnnotationToolCommand.HasDuplicatePoints(points, 1.0))
 		{
 			GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995004788));
 			GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995004788));

@@ -190,7 +190,7 @@ internal sealed class PropertyEditorModel : ToolBase
             // and get no hit.
             Segment2D horizontal = new Segment2D(-1000.0, point.Y, 1000.0, point.Y);
 
-            var intersection = AnnotationToolCommand.agur(segment.P0, segment.P1, horizontal.P0, horizontal.P1, false, false, 0.0, 0.0);
+            var intersection = AnnotationToolCommand.IntersectLines(segment.P0, segment.P1, horizontal.P0, horizontal.P1, false, false, 0.0, 0.0);
             if (intersection.HasValue && intersection.Value.Item2 != null)
                 return (distToRef: intersection.Value.Item2.DistanceTo(point), nearestCoo: Math.Round(point.X - intersection.Value.Item2.X));
         }
@@ -198,7 +198,7 @@ internal sealed class PropertyEditorModel : ToolBase
         {
             Segment2D vertical = new Segment2D(point.X, -1000.0, point.X, 1000.0);
 
-            var intersection = AnnotationToolCommand.agur(segment.P0, segment.P1, vertical.P0, vertical.P1, false, false, 0.0, 0.0);
+            var intersection = AnnotationToolCommand.IntersectLines(segment.P0, segment.P1, vertical.P0, vertical.P1, false, false, 0.0, 0.0);
             if (intersection.HasValue && intersection.Value.Item2 != null)
                 return (distToRef: intersection.Value.Item2.DistanceTo(point), nearestCoo: Math.Round(point.Y - intersection.Value.Item2.Y));
         }
@@ -216,7 +216,7 @@ internal sealed class PropertyEditorModel : ToolBase
         {
             Segment2D horizontal = new Segment2D(-1000.0, point.Y, 1000.0, point.Y);
             
-            var intersection = AnnotationToolCommand.agur(segment.P0, segment.P1, horizontal.P0, horizontal.P1, false, false, 0.0, 0.0);
+            var intersection = AnnotationToolCommand.IntersectLines(segment.P0, segment.P1, horizontal.P0, horizontal.P1, false, false, 0.0, 0.0);
             if (intersection.HasValue && intersection.Value.Item2 != null)
                 return Math.Round(point.X - intersection.Value.Item2.X, 5);
 
@@ -225,7 +225,7 @@ internal sealed class PropertyEditorModel : ToolBase
         {
             Segment2D vertical = new Segment2D(point.X, -1000.0, point.X, 1000.0);
 
-            var intersection = AnnotationToolCommand.agur(segment.P0, segment.P1, vertical.P0, vertical.P1, false, false, 0.0, 0.0);
+            var intersection = AnnotationToolCommand.IntersectLines(segment.P0, segment.P1, vertical.P0, vertical.P1, false, false, 0.0, 0.0);
             if (intersection.HasValue && intersection.Value.Item2 != null)
                 return Math.Round(point.Y - intersection.Value.Item2.Y, 5);
         }

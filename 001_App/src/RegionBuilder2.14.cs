@@ -110,7 +110,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         // the bound at its far end.
         var endRadEnd2 = startRadEnd + Math.PI;
         while (endRadEnd2 > Math.PI) endRadEnd2 -= 2 * Math.PI;
-        var res = AnnotationToolCommand.GetLineLineIntersection(p0, p1, segment.P0, segment.P1, true, true, 0, 0);
+        var res = AnnotationToolCommand.IntersectLines(p0, p1, segment.P0, segment.P1, true, true, 0, 0);
         // Item1 near 1 means the crossing sits at p1. Item3 is the position along the segment: 0
         // at P0, 1 at P1, and in between it gives bounds for both directions.
         if (res != null && res.Value.Item1 > .99999 && res.Value.Item1 < 1.00001) {
@@ -183,7 +183,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             var s4 = new Segment2D(point2D.X, point2D.Y, point2D.X + 1000 * Math.Cos(endRadangle), point2D.Y + 1000 * Math.Sin(endRadangle));
             s3 = s3.Offset(item22.Item3);
             s4 = s4.Offset(-item12.Item2);
-            var res = AnnotationToolCommand.GetLineLineIntersection(s3.P0, s3.P1, s4.P0, s4.P1, false, false, 0, 0);
+            var res = AnnotationToolCommand.IntersectLines(s3.P0, s3.P1, s4.P0, s4.P1, false, false, 0, 0);
             if (res != null)
             {
                 item4 = res.Value.Item2;
@@ -216,7 +216,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 var tov = new Segment2D(point2D2.X, point2D2.Y, point2D.X, point2D.Y);
                 tov = tov.Offset(-startRad);
-                var res2 = AnnotationToolCommand.GetLineLineIntersection(s2.P0, s2.P1, tov.P0,
+                var res2 = AnnotationToolCommand.IntersectLines(s2.P0, s2.P1, tov.P0,
                     tov.P1, false, false, 0, 0);
                 if (!res2.Value.Item6)
                 {
@@ -225,7 +225,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 var tov2 = new Segment2D(point2D.X, point2D.Y, s.P0.X,
                     s.P0.Y);
-                res2 = AnnotationToolCommand.GetLineLineIntersection(s.P0, s.P1, tov2.P0,
+                res2 = AnnotationToolCommand.IntersectLines(s.P0, s.P1, tov2.P0,
                     tov2.P1, false, false, 0, 0);
 
                 item4 = res2.Value.Item2;
@@ -235,7 +235,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 // Here the start setback is zero and the corner is the offset lines' intersection,
                 // if one exists.
                 item1= 0;
-                var res2 = AnnotationToolCommand.GetLineLineIntersection(s2.P0, s2.P1, s.P0,
+                var res2 = AnnotationToolCommand.IntersectLines(s2.P0, s2.P1, s.P0,
                     s.P1, false, true, 0, 0);
                 if (res2 != null)
                 {
@@ -246,7 +246,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 var tov2 = new Segment2D(point2D.X, point2D.Y, s.P0.X,
                     s.P0.Y);
-                var res3 = AnnotationToolCommand.GetLineLineIntersection(s2.P0, s2.P1, tov2.P0,
+                var res3 = AnnotationToolCommand.IntersectLines(s2.P0, s2.P1, tov2.P0,
                     tov2.P1, false, false, 0, 0);
 
                 item4 = res3.Value.Item2;
@@ -266,7 +266,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 var tov = new Segment2D(point2D2.X, point2D2.Y, point2D.X, point2D.Y);
                 var tovedio = tov.Offset(endRad);
-                var res2 = AnnotationToolCommand.GetLineLineIntersection(s.P0, s.P1, tovedio.P0,
+                var res2 = AnnotationToolCommand.IntersectLines(s.P0, s.P1, tovedio.P0,
                     tovedio.P1, false, false, 0, 0);
                 if (!res2.Value.Item6)
                 {
@@ -275,7 +275,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 var tov2 = new Segment2D(point2D.X, point2D.Y, s2.P0.X,
                     s2.P0.Y);
-                var res3 = AnnotationToolCommand.GetLineLineIntersection(s.P0, s.P1, tov2.P0,
+                var res3 = AnnotationToolCommand.IntersectLines(s.P0, s.P1, tov2.P0,
                     tov2.P1, false, false, 0, 0);
 
                 item3 = res3.Value.Item2;
@@ -283,7 +283,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             else
             {
                 item2 = 0;
-                var res2 = AnnotationToolCommand.GetLineLineIntersection(s.P0, s.P1, s2.P0,
+                var res2 = AnnotationToolCommand.IntersectLines(s.P0, s.P1, s2.P0,
                     s2.P1, false, true, 0, 0);
                 if (res2 != null)
                 {
@@ -295,7 +295,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 var tov2 = new Segment2D(point2D.X, point2D.Y, s2.P0.X,
                     s2.P0.Y);
-                var res3 = AnnotationToolCommand.GetLineLineIntersection(s.P0, s.P1, tov2.P0,
+                var res3 = AnnotationToolCommand.IntersectLines(s.P0, s.P1, tov2.P0,
                     tov2.P1, false, false, 0, 0);
 
                 item3 = res3.Value.Item2;
@@ -440,7 +440,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             for (var index = 0; index < points.Length-1; index++)
             {
 
-                var pInt = AnnotationToolCommand.GetLineLineIntersection(sweep.P0, sweep.P1, points[index], points[index + 1], true, true, 0, 0);
+                var pInt = AnnotationToolCommand.IntersectLines(sweep.P0, sweep.P1, points[index], points[index + 1], true, true, 0, 0);
                 if (pInt == null)
                 {
                     continue;
@@ -448,7 +448,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
                 // Hits within 20 units of the first hit are skipped, so a vertex shared by two
                 // edges isn't counted twice.
-                if (segmentPoints.Count > 0 && AnnotationToolCommand.AreNear(segmentPoints[0].X, pInt.Value.Item4.X, 20)  && AnnotationToolCommand.AreNear(segmentPoints[0].Y ,pInt.Value.Item4.Y, 20))
+                if (segmentPoints.Count > 0 && AnnotationToolCommand.AreClose(segmentPoints[0].X, pInt.Value.Item4.X, 20)  && AnnotationToolCommand.AreClose(segmentPoints[0].Y ,pInt.Value.Item4.Y, 20))
                 {
                     continue;
                 }

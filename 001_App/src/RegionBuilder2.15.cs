@@ -80,8 +80,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         // A crossing within 20 units of the first one is ignored. This covers the
                         // line passing through a shared vertex, which is reported by both adjacent
                         // edges.
-                        if (crossings.Count() > 0 && AnnotationToolCommand.agus(crossings[0].X, intersection.Value.Item4.X, 20d) &&
-                            AnnotationToolCommand.agus(crossings[0].Y, intersection.Value.Item4.Y, 20d))
+                        if (crossings.Count() > 0 && AnnotationToolCommand.AreClose(crossings[0].X, intersection.Value.Item4.X, 20d) &&
+                            AnnotationToolCommand.AreClose(crossings[0].Y, intersection.Value.Item4.Y, 20d))
                         {
                             continue;
                         }

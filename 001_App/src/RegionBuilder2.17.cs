@@ -84,7 +84,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			// The centre-line end is added as an extra vertex only when it matches neither corner
 			// and its projection falls inside the wall's width. Otherwise the polygon would get a
 			// duplicate or out-of-line point.
-			if (!AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P0, frontStart, 1E-07) && !AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P0, backStart, 1E-07) && this.NearlyEquals(normal.Project(b.PlanSegment.P0), innerProjection, outerProjection))
+			if (!AnnotationToolCommand.AreEqual2D(b.PlanSegment.P0, frontStart, 1E-07) && !AnnotationToolCommand.AreEqual2D(b.PlanSegment.P0, backStart, 1E-07) && this.NearlyEquals(normal.Project(b.PlanSegment.P0), innerProjection, outerProjection))
 			{
 				wallPoints.Add(b.PlanSegment.P0);
 			}
@@ -92,7 +92,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			// walked around once without crossing itself.
 			wallPoints.Add(frontStart);
 			wallPoints.Add(frontEnd);
-			if (!AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P1, frontEnd, 1E-07) && !AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P1, backEnd, 1E-07) && this.NearlyEquals(normal.Project(b.PlanSegment.P1), innerProjection, outerProjection))
+			if (!AnnotationToolCommand.AreEqual2D(b.PlanSegment.P1, frontEnd, 1E-07) && !AnnotationToolCommand.AreEqual2D(b.PlanSegment.P1, backEnd, 1E-07) && this.NearlyEquals(normal.Project(b.PlanSegment.P1), innerProjection, outerProjection))
 			{
 				wallPoints.Add(b.PlanSegment.P1);
 			}
@@ -175,13 +175,13 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			List<Point2D> extentPoints = new List<Point2D>();
 			// As with the wall polygon, the segment end is kept only when it doesn't match a
 			// corner of the extent.
-			if (!AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P0, minEdge.P0, 1E-07) && !AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P0, maxEdge.P0, 1E-07))
+			if (!AnnotationToolCommand.AreEqual2D(b.PlanSegment.P0, minEdge.P0, 1E-07) && !AnnotationToolCommand.AreEqual2D(b.PlanSegment.P0, maxEdge.P0, 1E-07))
 			{
 				extentPoints.Add(b.PlanSegment.P0);
 			}
 			extentPoints.Add(minEdge.P0);
 			extentPoints.Add(minEdge.P1);
-			if (!AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P1, minEdge.P1, 1E-07) && !AnnotationToolCommand.ArePointsEqual(b.PlanSegment.P1, maxEdge.P1, 1E-07))
+			if (!AnnotationToolCommand.AreEqual2D(b.PlanSegment.P1, minEdge.P1, 1E-07) && !AnnotationToolCommand.AreEqual2D(b.PlanSegment.P1, maxEdge.P1, 1E-07))
 			{
 				extentPoints.Add(b.PlanSegment.P1);
 			}
@@ -489,7 +489,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		internal bool IsNearTarget(double b)
 		{
 			// Matches within 0.01 of the target's first value. This throws if Target has no value.
-			return AnnotationToolCommand.AreEqual(b, this.Target.Value.Item1, 0.01);
+			return AnnotationToolCommand.AreClose(b, this.Target.Value.Item1, 0.01);
 		}
 	}
 
@@ -499,7 +499,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
 		internal bool MatchesSourcePoint((Point3D, RegionBuilder) b)
 		{
-			return AnnotationToolCommand.ArePointsEqual(b.Item1.X, b.Item1.Y, this.Source.GetAnchor().X, this.Source.GetAnchor().Y, 1E-07);
+			return AnnotationToolCommand.AreEqual2D(b.Item1.X, b.Item1.Y, this.Source.GetAnchor().X, this.Source.GetAnchor().Y, 1E-07);
 		}
 	}
 

@@ -210,7 +210,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		{
 			// Uses a 1e-07 tolerance, so a Y value within that distance of zero counts as on the
 			// axis.
-			return AnnotationToolCommand.AreEqual(point.Y, 0d, 1e-07);
+			return AnnotationToolCommand.AreClose(point.Y, 0d, 1e-07);
 		}
 
 		internal double GetPlanarXSecond(Point2D point)

@@ -31,7 +31,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
         {
             // A stack is reported only if no flagged point lies within 0.01 of it; this 0.01 is
             // fixed and does not use the parameter b.
-            if (!flaggedPoints.Any((dx) => AnnotationToolCommand.aguv(e.Point, dx, 0.01)))
+            if (!flaggedPoints.Any((dx) => AnnotationToolCommand.AreEqual3D(e.Point, dx, 0.01)))
             {
                 //원본점 객체 연결선을 따로 유형 설정 후 리스트 추가
                 list.Add(new PointInfoItem(e.Point, new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[] { e.OriginalPt }));
@@ -59,7 +59,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
                 Point3D coordinate2 = b1.GetLocation();
 
                 // X, Y, Z 좌표 비교
-                if (AnnotationToolCommand.aguv(coordinate1, coordinate2, b))
+                if (AnnotationToolCommand.AreEqual3D(coordinate1, coordinate2, b))
                 {
                     // 서로 겹치는 좌표 발견 시 리스트에 추가
                     list.Add(new PointSelectionItem(coordinate1, new SceneObject[] { a.GetPrimaryKey(), b1.GetPrimaryKey() }));

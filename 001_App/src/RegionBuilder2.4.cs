@@ -19,9 +19,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             case ChoiceKind.Third: break;
             case ChoiceKind.Fourth: break;
         }
-        double referenceValue = ApplyConversions(GetSource().GetPanelSettings(), new ConversionKey[] { PanelParameter.ReferenceValue });
+        double referenceValue = ApplyConversions(GetSource().GetTextLayout(), new ConversionKey[] { PanelParameter.ReferenceValue });
         // The stored wind speed is divided by 100 before use.
-        double windSpeed = (double)ApplyConversions(GetSource().GetPanelSettings(), new ConversionKey[] { PanelParameter.WindSpeed }) / 100.0;
+        double windSpeed = (double)ApplyConversions(GetSource().GetTextLayout(), new ConversionKey[] { PanelParameter.WindSpeed }) / 100.0;
         foreach (LoadCaseElement element in GetSource().FrameElements)
         {
             CalcItemHandle handle = element.GetCalcerValue(LoadCaseElement.ActionKindProperty);

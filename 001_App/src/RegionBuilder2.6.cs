@@ -36,9 +36,9 @@ internal sealed partial class RegionBuilder2
                 break;
         }
 
-        double spacing = ApplyConversions(GetSource().GetParameters(), new ParameterDescriptor[] { PanelParameter.SectionSpacing });
-        double exposureFactor = ApplyConversions(GetSource().GetParameters(), new ParameterDescriptor[] { PanelParameter.ExposureFactor });
-        double rawWindSpeed = ApplyConversions(GetSource().GetParameters(), new ParameterDescriptor[] { PanelParameter.WindSpeed });
+        double spacing = ApplyConversions(GetSource().GetTextLayout(), new ParameterDescriptor[] { PanelParameter.SectionSpacing });
+        double exposureFactor = ApplyConversions(GetSource().GetTextLayout(), new ParameterDescriptor[] { PanelParameter.ExposureFactor });
+        double rawWindSpeed = ApplyConversions(GetSource().GetTextLayout(), new ParameterDescriptor[] { PanelParameter.WindSpeed });
         // The raw speed is divided by 100 before it is squared, so the pressure grows with the
         // square of the converted input. For example, a raw 3000 gives 30, which squared is 900.
         double windSpeed = rawWindSpeed / 100d;

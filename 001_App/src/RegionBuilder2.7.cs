@@ -118,7 +118,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             return pointResult;
         }
-        Point2D existingPoint = dictionaryPointsWithoutRepeat.Where(s => AnnotationToolCommand.agut(pointResult, s, proximityResult)).FirstOrDefault();
+        Point2D existingPoint = dictionaryPointsWithoutRepeat.Where(s => AnnotationToolCommand.AreEqual2D(pointResult, s, proximityResult)).FirstOrDefault();
         if (existingPoint is null)
         {
             existingPoint = pointResult;
@@ -506,7 +506,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             for (int j = 0; j < mergedSupport.Length - 1; j++)
             {
-                t = AnnotationToolCommand.agur(mainSegment2D.P0, mainSegment2D.P1, mergedSupport[j], mergedSupport[j + 1], false, true, 0, 0)?.Item1;
+                t = AnnotationToolCommand.IntersectLines(mainSegment2D.P0, mainSegment2D.P1, mergedSupport[j], mergedSupport[j + 1], false, true, 0, 0)?.Item1;
                 if (t != null)
                 {
                     if (t > maximumValue)
@@ -518,7 +518,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         minimumValue = (double)t;
                     }
                 }
-                t = AnnotationToolCommand.agur(mainSegment2DLeft.P0, mainSegment2DLeft.P1, mergedSupport[j], mergedSupport[j + 1], false, true, 0, 0)?.Item1;
+                t = AnnotationToolCommand.IntersectLines(mainSegment2DLeft.P0, mainSegment2DLeft.P1, mergedSupport[j], mergedSupport[j + 1], false, true, 0, 0)?.Item1;
                 if (t != null)
                 {
                     if (t > maximumValue)
@@ -530,7 +530,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         minimumValue = (double)t;
                     }
                 }
-                t = AnnotationToolCommand.agur(mainSegment2DRight.P0, mainSegment2DRight.P1, mergedSupport[j], mergedSupport[j + 1], false, true, 0, 0)?.Item1;
+                t = AnnotationToolCommand.IntersectLines(mainSegment2DRight.P0, mainSegment2DRight.P1, mergedSupport[j], mergedSupport[j + 1], false, true, 0, 0)?.Item1;
                 if (t != null)
                 {
                     if (t > maximumValue)
@@ -548,7 +548,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             for (int j = 0; j < supportPointsNoWalls.Length - 1; j++)
             {
-                t = AnnotationToolCommand.agur(mainSegment2D.P0, mainSegment2D.P1, supportPointsNoWalls[j], supportPointsNoWalls[j + 1], false, true, 0, 0)?.Item1;
+                t = AnnotationToolCommand.IntersectLines(mainSegment2D.P0, mainSegment2D.P1, supportPointsNoWalls[j], supportPointsNoWalls[j + 1], false, true, 0, 0)?.Item1;
                 if (t != null)
                 {
                     if (t < maximumValueWithoutOpenings)
@@ -560,7 +560,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         minimumValueWithoutOpenings = (double)t;
                     }
                 }
-                t = AnnotationToolCommand.agur(mainSegment2DLeft.P0, mainSegment2DLeft.P1, supportPointsNoWalls[j], supportPointsNoWalls[j + 1], false, true, 0, 0)?.Item1;
+                t = AnnotationToolCommand.IntersectLines(mainSegment2DLeft.P0, mainSegment2DLeft.P1, supportPointsNoWalls[j], supportPointsNoWalls[j + 1], false, true, 0, 0)?.Item1;
                 if (t != null)
                 {
                     if (t < maximumValueWithoutOpenings)
@@ -572,7 +572,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         minimumValueWithoutOpenings = (double)t;
                     }
                 }
-                t = AnnotationToolCommand.agur(mainSegment2DRight.P0, mainSegment2DRight.P1, supportPointsNoWalls[j], supportPointsNoWalls[j + 1], false, true, 0, 0)?.Item1;
+                t = AnnotationToolCommand.IntersectLines(mainSegment2DRight.P0, mainSegment2DRight.P1, supportPointsNoWalls[j], supportPointsNoWalls[j + 1], false, true, 0, 0)?.Item1;
                 if (t != null)
                 {
                     if (t < maximumValueWithoutOpenings)

@@ -134,13 +134,13 @@ internal sealed class RegionBuilder4
                 bool flag = false;
                 // Members touching at an end point are connected even if the intersection test
                 // below returns no point for them, for example when the lines are collinear.
-                if (AnnotationToolCommand.aguu(entities[i].BaseSegment.P0, entities[j].BaseSegment.P0, Tolerance) || AnnotationToolCommand.aguu(entities[i].BaseSegment.P1, entities[j].BaseSegment.P0, Tolerance) || AnnotationToolCommand.aguu(entities[i].BaseSegment.P0, entities[j].BaseSegment.P1, Tolerance) || AnnotationToolCommand.aguu(entities[i].BaseSegment.P1, entities[j].BaseSegment.P1, Tolerance))
+                if (AnnotationToolCommand.AreNear2D(entities[i].BaseSegment.P0, entities[j].BaseSegment.P0, Tolerance) || AnnotationToolCommand.AreNear2D(entities[i].BaseSegment.P1, entities[j].BaseSegment.P0, Tolerance) || AnnotationToolCommand.AreNear2D(entities[i].BaseSegment.P0, entities[j].BaseSegment.P1, Tolerance) || AnnotationToolCommand.AreNear2D(entities[i].BaseSegment.P1, entities[j].BaseSegment.P1, Tolerance))
                 {
                     MergeGroups(entities[i], entities[j]);
                     flag = true;
                 }
 
-                r = AnnotationToolCommand.agur(entities[i].BaseSegment.P0, entities[i].BaseSegment.P1, entities[j].BaseSegment.P0, entities[j].BaseSegment.P1, true, true, 0.0, 0.0);
+                r = AnnotationToolCommand.IntersectLines(entities[i].BaseSegment.P0, entities[i].BaseSegment.P1, entities[j].BaseSegment.P0, entities[j].BaseSegment.P1, true, true, 0.0, 0.0);
                 if (r.HasValue && r.Value.Item2 != null)
                 {
                     if (!flag)
@@ -277,14 +277,14 @@ internal sealed class RegionBuilder4
             // The centerline start is added as its own outline point only when it differs from
             // both face corners and does not lie on the line across the face ends; otherwise the
             // polygon would get a repeated or in-line point.
-            if (!AnnotationToolCommand.aguu(be3.BaseSegment.P0, startTop, 1E-07) && !AnnotationToolCommand.aguu(be3.BaseSegment.P0, p, 1E-07) && IsDistinct(other2.Project(be3.BaseSegment.P0), topProjection, bottomProjection))
+            if (!AnnotationToolCommand.AreNear2D(be3.BaseSegment.P0, startTop, 1E-07) && !AnnotationToolCommand.AreNear2D(be3.BaseSegment.P0, p, 1E-07) && IsDistinct(other2.Project(be3.BaseSegment.P0), topProjection, bottomProjection))
             {
                 list.Add(be3.BaseSegment.P0);
             }
 
             list.Add(startTop);
             list.Add(endTop);
-            if (!AnnotationToolCommand.aguu(be3.BaseSegment.P1, endTop, 1E-07) && !AnnotationToolCommand.aguu(be3.BaseSegment.P1, endBottom, 1E-07) && IsDistinct(other2.Project(be3.BaseSegment.P1), topProjection, bottomProjection))
+            if (!AnnotationToolCommand.AreNear2D(be3.BaseSegment.P1, endTop, 1E-07) && !AnnotationToolCommand.AreNear2D(be3.BaseSegment.P1, endBottom, 1E-07) && IsDistinct(other2.Project(be3.BaseSegment.P1), topProjection, bottomProjection))
             {
                 list.Add(be3.BaseSegment.P1);
             }
@@ -299,14 +299,14 @@ internal sealed class RegionBuilder4
             other = be3.BaseSegment.Offset(value3);
             segment2D3 = be3.BaseSegment.Offset(value4);
             List<Point2D> list2 = new List<Point2D>();
-            if (!AnnotationToolCommand.aguu(be3.BaseSegment.P0, other.P0, 1E-07) && !AnnotationToolCommand.aguu(be3.BaseSegment.P0, segment2D3.P0, 1E-07))
+            if (!AnnotationToolCommand.AreNear2D(be3.BaseSegment.P0, other.P0, 1E-07) && !AnnotationToolCommand.AreNear2D(be3.BaseSegment.P0, segment2D3.P0, 1E-07))
             {
                 list2.Add(be3.BaseSegment.P0);
             }
 
             list2.Add(other.P0);
             list2.Add(other.P1);
-            if (!AnnotationToolCommand.aguu(be3.BaseSegment.P1, other.P1, 1E-07) && !AnnotationToolCommand.aguu(be3.BaseSegment.P1, segment2D3.P1, 1E-07))
+            if (!AnnotationToolCommand.AreNear2D(be3.BaseSegment.P1, other.P1, 1E-07) && !AnnotationToolCommand.AreNear2D(be3.BaseSegment.P1, segment2D3.P1, 1E-07))
             {
                 list2.Add(be3.BaseSegment.P1);
             }
@@ -337,7 +337,7 @@ internal sealed class RegionBuilder4
         // neighbouring sides are paired.
         devDept.Geometry.Segment2D segment2D = (b.AtEnd ? b.Owner.BottomSegments[b.Index] : b.Owner.TopSegments[b.Index]);
         devDept.Geometry.Segment2D segment2D2 = (e.AtEnd ? e.Owner.TopSegments[e.Index] : e.Owner.BottomSegments[e.Index]);
-        (double, Point2D, double, Point2D, bool, bool)? r = AnnotationToolCommand.agur(segment2D.P0, segment2D.P1, segment2D2.P0, segment2D2.P1, false, false, 0.0, 0.0);
+        (double, Point2D, double, Point2D, bool, bool)? r = AnnotationToolCommand.IntersectLines(segment2D.P0, segment2D.P1, segment2D2.P0, segment2D2.P1, false, false, 0.0, 0.0);
         // The intersection is accepted only within half a length past either face, with parameters
         // between -0.5 and 1.5; nearly parallel faces meet far away and fall through to a plain
         // side segment.
@@ -457,12 +457,12 @@ internal sealed class RegionBuilder4
                 devDept.Geometry.Segment2D nseg = null;
                 devDept.Geometry.Segment2D seg = null;
                 nseg = (from b in hashSet
-                        where AnnotationToolCommand.aguu(current.P1, b.P0, tolerance)
+                        where AnnotationToolCommand.AreNear2D(current.P1, b.P0, tolerance)
                         select b).FirstOrDefault();
                 if (nseg is null)
                 {
                     seg = (from b in hashSet
-                           where AnnotationToolCommand.aguu(current.P1, b.P1, tolerance)
+                           where AnnotationToolCommand.AreNear2D(current.P1, b.P1, tolerance)
                            select b).FirstOrDefault();
                     if (!(seg is null))
                     {
@@ -478,7 +478,7 @@ internal sealed class RegionBuilder4
                 if (!(nseg is null))
                 {
                     list2.Add(nseg);
-                    if (AnnotationToolCommand.aguu(seg1.P0, nseg.P1, tolerance))
+                    if (AnnotationToolCommand.AreNear2D(seg1.P0, nseg.P1, tolerance))
                     {
                         list.Add(list2);
                         seg1 = null;

@@ -134,7 +134,7 @@ internal sealed class RegionProfile : StructuralMember
         // This runs after the try block, so an outline rejected in the constructor or by the
         // exception handler still reports its message. It also reports when aguy flags the points
         // against a tolerance of 1.0.
-        if (HasNoValidPoints() || AnnotationToolCommand.aguy(points, 1.0d))
+        if (HasNoValidPoints() || AnnotationToolCommand.HasDuplicatePoints(points, 1.0d))
         {
             GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995004847));
             GetOwnerModel().Model.uhw.AddItemMessage(element, StringDecoder.GetString(995004847));

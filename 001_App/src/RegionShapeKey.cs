@@ -111,7 +111,7 @@ internal sealed class RegionShapeKey : IEquatable<RegionShapeKey>
                 }
                 for (int pointIndex = 0; pointIndex < this.contours[contourIndex].Count; pointIndex++)
                 {
-                    if (!AnnotationToolCommand.aguv(this.contours[contourIndex][pointIndex], other.contours[contourIndex][pointIndex], 0.0000001))
+                    if (!AnnotationToolCommand.AreEqual3D(this.contours[contourIndex][pointIndex], other.contours[contourIndex][pointIndex], 0.0000001))
                     {
                         return false;
                     }

@@ -86,7 +86,7 @@ internal sealed class RegionWrapper : IEquatable<RegionWrapper>
             }
             for (int j = 0; j < this.contours[i].Count; j++)
             {
-                if (!AnnotationToolCommand.aguv(this.contours[i][j], b.contours[i][j], 1E-07))
+                if (!AnnotationToolCommand.AreEqual3D(this.contours[i][j], b.contours[i][j], 1E-07))
                 {
                     return false;
                 }

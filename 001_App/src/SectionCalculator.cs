@@ -205,7 +205,7 @@ internal sealed class SectionCalculator
                         if (!(Vector2D.SignedAngleBetween(s1, s2) < -Math.PI /
                             2))
                         {
-                            var u = AnnotationToolCommand.agur(aa.P0, aa.P1, aa2.P0, aa2.P1, false, false, 0, 0);
+                            var u = AnnotationToolCommand.IntersectLines(aa.P0, aa.P1, aa2.P0, aa2.P1, false, false, 0, 0);
                             // If the edges don't meet beyond their ends, both are extended by a,
                             // which exceeds the outline size by 1000, so that the closing polygon
                             // stays open-ended far out.
@@ -254,7 +254,7 @@ internal sealed class SectionCalculator
                         if (!(Vector2D.SignedAngleBetween(s1, s2) < -Math.PI /
                             2))
                         {
-                            var u = AnnotationToolCommand.agur(aa.P0, aa.P1, aa2.P0, aa2.P1, false, false, 0, 0);
+                            var u = AnnotationToolCommand.IntersectLines(aa.P0, aa.P1, aa2.P0, aa2.P1, false, false, 0, 0);
                             if (u == null || u.Value.Item1 <= 1 || u.Value.Item3 <= 1)
                             {
                                 var bbb = (aa.Clone() as Segment2D);
@@ -529,7 +529,7 @@ internal sealed class SectionCalculator
         {
             var angle = seg.Item1.Tan().Angle;
             var found = bc.FirstOrDefault(c =>
-                AnnotationToolCommand.agus(AngleDistance(c.Height, angle), 0.05, 1e-7));
+                AnnotationToolCommand.AreClose(AngleDistance(c.Height, angle), 0.05, 1e-7));
             if (found != null)
                 found.Width += seg.Item1.Length;
             else
@@ -549,7 +549,7 @@ internal sealed class SectionCalculator
             {
                 var nearest = samples.First().Item2;
                 foreach (double angle in samples
-                    .Where(c => AnnotationToolCommand.agus(c.Item2, nearest, 0.01))
+                    .Where(c => AnnotationToolCommand.AreClose(c.Item2, nearest, 0.01))
                     .Select(c => c.Item1).Distinct())
                     sweep.Add((seg.Item1, angle));
             }
@@ -574,7 +574,7 @@ internal sealed class SectionCalculator
             {
                 var nearest = samples.First().Item2;
                 foreach (double angle in samples
-                    .Where(c => AnnotationToolCommand.agus(c.Item2, nearest, 0.01))
+                    .Where(c => AnnotationToolCommand.AreClose(c.Item2, nearest, 0.01))
                     .Select(c => c.Item1).Distinct())
                     lmn.Add((seg.Item1, angle));
             }

@@ -205,7 +205,7 @@ internal sealed class SegmentProfile : StructuralMember
             }
             // IsValid() returns true for an invalid strip, so this reports both bad input and a
             // path that fails the point check with tolerance 1.
-            if (IsValid() || AnnotationToolCommand.aguy(from seg in points select seg.Position, 1d))
+            if (IsValid() || AnnotationToolCommand.HasDuplicatePoints(from seg in points select seg.Position, 1d))
             {
                 GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005949));
                 GetOwnerModel().Model.uhw.AddItemMessage(definition, StringDecoder.GetString(995005949));
@@ -298,7 +298,7 @@ internal sealed class SegmentProfile : StructuralMember
             if (start.Z == end.Z)
             {
                 var supports = from l in OwnerModel.Model.ulp()
-                               where l is FramePlanItem item && AnnotationToolCommand.agus(item.GetStartPoint().Z, start.Z, 1e-07) && AnnotationToolCommand.agus(item.GetEndPoint().Z, start.Z, 1e-07)
+                               where l is FramePlanItem item && AnnotationToolCommand.AreClose(item.GetStartPoint().Z, start.Z, 1e-07) && AnnotationToolCommand.AreClose(item.GetEndPoint().Z, start.Z, 1e-07)
                                select (l as FramePlanItem, SegmentProfile.ComputeIntersection(start, end, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                into plr
                                where plr.Item2.Item1
@@ -369,7 +369,7 @@ internal sealed class SegmentProfile : StructuralMember
                     top1 = top[0].Item1;
                     top2 = top[1].Item1;
                     var topSupports = from l in OwnerModel.Model.ulp()
-                                      where l is FramePlanItem k && AnnotationToolCommand.agus(k.GetStartPoint().Z, top1.Z, 1e-07) && AnnotationToolCommand.agus(k.GetEndPoint().Z, top1.Z, 1e-07)
+                                      where l is FramePlanItem k && AnnotationToolCommand.AreClose(k.GetStartPoint().Z, top1.Z, 1e-07) && AnnotationToolCommand.AreClose(k.GetEndPoint().Z, top1.Z, 1e-07)
                                       select (l as FramePlanItem, SegmentProfile.ComputeIntersection(top1, top2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                       into plr
                                       where plr.Item2.Item1
@@ -412,7 +412,7 @@ internal sealed class SegmentProfile : StructuralMember
                     var bot1 = bot[0].Item1;
                     var bot2 = bot[1].Item1;
                     var bottomSupports = from l in OwnerModel.Model.ulp()
-                                         where l is FramePlanItem k && AnnotationToolCommand.agus((l as FramePlanItem).pvg().Z, bot1.Z, 1e-07) && AnnotationToolCommand.agus((l as FramePlanItem).pvh().Z, bot1.Z, 1e-07)
+                                         where l is FramePlanItem k && AnnotationToolCommand.AreClose((l as FramePlanItem).pvg().Z, bot1.Z, 1e-07) && AnnotationToolCommand.AreClose((l as FramePlanItem).pvh().Z, bot1.Z, 1e-07)
                                          select (l as FramePlanItem, SegmentProfile.ComputeIntersection(bot1, bot2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                          into plr
                                          where plr.Item2.Item1

@@ -41,7 +41,7 @@ internal sealed class SegmentSet : IEquatable<SegmentSet>
         {
             for (int i = 0; i < this.Segments.Count; i++)
             {
-                if (!AnnotationToolCommand.ArePointsEqual(this.Segments[i].P0, b.Segments[i].P0, 1E-07) || !AnnotationToolCommand.ArePointsEqual(this.Segments[i].P1, b.Segments[i].P1, 1E-07))
+                if (!AnnotationToolCommand.AreEqual2D(this.Segments[i].P0, b.Segments[i].P0, 1E-07) || !AnnotationToolCommand.AreEqual2D(this.Segments[i].P1, b.Segments[i].P1, 1E-07))
                 {
                     return false;
                 }

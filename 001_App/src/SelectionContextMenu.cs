@@ -33,7 +33,7 @@ internal sealed class SelectionContextMenu : ContextMenu
         Reshape.Header = Reshaper.tHeader;
         // Only switches into reshape mode when it is not already checked, so a second click does
         // not toggle it back off.
-        Reshape.Click += (b, e) => { if (WinMain.winMainThis.btn_Reshape.IsChecked != true) { WinMain.winMainThis.btn_Reshape.IsChecked = true; WinMain.winMainThis.btn_Reshape_Click(null, null); } };
+        Reshape.Click += (b, e) => { if (WinMain.winMainThis.btn_Reshape.IsChecked != true) { WinMain.winMainThis.btn_Reshape.IsChecked = true; WinMain.winMainThis.btn_Select_Reshape_Click(null, null); } };
         Reshape.Icon = new Image { Source = new BitmapImage(new Uri("pack://application:,,,/Icons/wand.png", UriKind.Relative)) };
         Items.Add(Reshape);
     }

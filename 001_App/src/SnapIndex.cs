@@ -423,7 +423,7 @@ internal sealed class SnapIndex {
                 if ((mask & item.Item2) != 0) {
                     foreach (devDept.Geometry.Point2D rayEnd in rayEnds) {
                         // Each piece is tested using only its start and end points.
-                        System.Nullable<(double, devDept.Geometry.Point2D, double, devDept.Geometry.Point2D, bool, bool)> hit = AnnotationToolCommand.agur(origin, rayEnd, part.StartPoint, part.EndPoint, false, true, 0.0d, 0.0d);
+                        System.Nullable<(double, devDept.Geometry.Point2D, double, devDept.Geometry.Point2D, bool, bool)> hit = AnnotationToolCommand.IntersectLines(origin, rayEnd, part.StartPoint, part.EndPoint, false, true, 0.0d, 0.0d);
                         if (hit != null) {
                             result.Add((new devDept.Geometry.Point3D(hit.Value.Item2.X, hit.Value.Item2.Y), (item.Item2 & DrawMode2.Base) != 0));
                         }

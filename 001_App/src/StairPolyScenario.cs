@@ -780,7 +780,7 @@ internal sealed class StairPolyScenario : ToolBase
             pg = pg + (Math.Round(Math.Abs(1 - Math.Abs(p * 100)), 0)).ToString();
         }
 
-        return new BuildingLevel(fob().DeflectionRules, fob(), AnnotationToolCommand.agul(fob().DeflectionRules, pg, 0, false, true, string.Empty), levelSelection, mm, p, Color.FromRgb(0, 250, 0), null);
+        return new BuildingLevel(fob().DeflectionRules, fob(), AnnotationToolCommand.GetUniqueName(fob().DeflectionRules, pg, 0, false, true, string.Empty), levelSelection, mm, p, Color.FromRgb(0, 250, 0), null);
     }
 
 }

@@ -309,7 +309,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (firstSideEnabled.Val && !firstValues.Any(d => Math.Abs(d - firstState.Anchor.X) < 1))
                     {
                         new Candle(layout.FirstSeries
-                    , (nry() as StopLayout).GetDrawing(), layout, AnnotationToolCommand.agul(gridRows,
+                    , (nry() as StopLayout).GetDrawing(), layout, AnnotationToolCommand.GetUniqueName(gridRows,
                     StringDecoder.GetString(994826535)
                     , 1, false, false, string.Empty), firstState.Anchor.X, 10,
                     true, AggregateMode.Vertical);
@@ -321,7 +321,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (secondSideEnabled.Val && !secondValues.Any(d => Math.Abs(d - firstState.Anchor.Y) < 1))
                     {
                         new Candle(layout.DetailRows
-                    , (nry() as StopLayout).GetDrawing(), layout, AnnotationToolCommand.agul(gridRows,
+                    , (nry() as StopLayout).GetDrawing(), layout, AnnotationToolCommand.GetUniqueName(gridRows,
                     StringDecoder.GetString(994826559)
                     , 1, false, false, string.Empty), firstState.Anchor.Y, 10,
                     true, AggregateMode.Horizontal);
@@ -381,7 +381,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     {
                         new ZCoordinateKey
                            (arc.dje_zA8BPXBG6_ejd, (nry() as StopLayout).GetDrawing(),
-                           arc, AnnotationToolCommand.agul(gridRows,
+                           arc, AnnotationToolCommand.GetUniqueName(gridRows,
                            StringDecoder.GetString(994831505), 1, false
                          , false, string.Empty),
                            distance, 10, true, AggregateMode.Vertical);
@@ -392,7 +392,7 @@ internal sealed class AxisDimensionTool : ToolBase
 
                         new dje_zK9DCSLQ45CCUF7BU2A2VHCJRKALADY5TXWMEX5JJQ3XC3N8CHHZZ4_ejd(arc.dje_zQATHKF6G_ejd,
                             (nry() as StopLayout).GetDrawing(), arc,
-                            AnnotationToolCommand.agul(gridRows, StringDecoder.GetString(994831620), 1, false, false
+                            AnnotationToolCommand.GetUniqueName(gridRows, StringDecoder.GetString(994831620), 1, false, false
                             , string.Empty),
                             (angleDegrees), 10, true,
                             AggregateMode.Horizontal);

@@ -288,7 +288,7 @@ namespace PrilaFens
             // all three.
             SelectedObjects = AllSelectables(new int[] { 1 }).Except(selectedObjects ?? new object[0]);
         }
-        private void btn_Select_Reshape_Click(object sender, RoutedEventArgs e)
+        internal void btn_Select_Reshape_Click(object sender, RoutedEventArgs e)
         {
             if (building.CommandSet.CurrentScn() is not null)
             {

@@ -760,7 +760,7 @@ namespace PrilaFens
                         System.Runtime.CompilerServices.TaskAwaiter taskAwaiter;
                         if (num != 0)
                         {
-                            taskAwaiter = owner.D5(this.Sender, this.EventArgs).GetAwaiter();
+                            taskAwaiter = owner.SaveOnClick(this.Sender, this.EventArgs).GetAwaiter();
                             if (!taskAwaiter.IsCompleted)
                             {
                                 num = (this.State = 0);

@@ -350,7 +350,7 @@ namespace PrilaFens
                                 lines[k].GetSegment();
                             System.Nullable<System.ValueTuple<double, Point2D, double, Point2D, bool, bool>>
                                 nullable =
-                                    AnnotationToolCommand.agur(segment2D.P0, segment2D.P1, segment2D2.P0, segment2D2.P1,
+                                    AnnotationToolCommand.IntersectLines(segment2D.P0, segment2D.P1, segment2D2.P0, segment2D2.P1,
                                         false, false, 0.0, 0.0);
                             // Item2 of the agur result is used as the meeting point. It must lie
                             // strictly closer than SnapDistance to the current pivot. A null
@@ -419,7 +419,7 @@ namespace PrilaFens
                     {
                         Segment2D segment2D4 = candidates[0];
                         System.Nullable<ValueTuple<double, Point2D, double, Point2D, bool, bool>> nullable2 = AnnotationToolCommand
-                            .agur(segment2D3.P0,
+                            .IntersectLines(segment2D3.P0,
                                 segment2D3.P1, segment2D4.P0, segment2D4.P1, false, false, 0.0, 0.0);
                         // Same SnapDistance rule as the pairwise case. A crossing farther away
                         // leaves the pivot unchanged and returns false.

@@ -82,7 +82,7 @@ namespace PrilaFens
                     // that list unchanged.
                     var allGreds = selectedObjects.Where(b => b is GridRow).ToArray();
                     if (allGreds.Count() == 1)
-                        winMainThis.listBox_Elevations.SelectedItem = winMainThis.allGrides.Where(b => b.gride == allGreds[0])
+                        winMainThis.listBox_Elevations.SelectedItem = winMainThis.allGrides.Where(b => b.GetContour() == allGreds[0])
                                 .FirstOrDefault();
                 }
 

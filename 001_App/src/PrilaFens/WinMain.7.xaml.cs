@@ -873,7 +873,7 @@ namespace PrilaFens
             var title = Title + " " + StaticStrs.Soft_Name + " " + StaticStrs.BuildingType;
             if (Building.ETABSApi.AttachToInstance())
             {
-                var fileInfo = new FileInfo(MainWindow.Building.SQLite.Location).Directory;
+                var fileInfo = new FileInfo(WinMain.Building.SQLite.Location).Directory;
                 if (!Directory.Exists(fileInfo.FullName))
                 {
                     Directory.CreateDirectory(fileInfo.FullName);
@@ -965,7 +965,7 @@ namespace PrilaFens
         {
             if (Building.ETABSApi.AttachToInstance())
             {
-                var fileInfo = new FileInfo(MainWindow.Building.SQLite.Location).Directory;
+                var fileInfo = new FileInfo(WinMain.Building.SQLite.Location).Directory;
                 if (!Directory.Exists(fileInfo.FullName))
                 {
                     Directory.CreateDirectory(fileInfo.FullName);

@@ -455,5 +455,173 @@ namespace PrilaFens
         }
 
         #endregion
+
+        #region window upkeep
+
+        /// <summary>Opens the model file at path (the file views and recent-file items call it).</summary>
+        internal void OP(string path)
+        {
+            Window_OpenFileChoice1(null, path);
+        }
+
+        /// <summary>
+        /// Leaves the File tab, the window's backstage, for the next tab (the file views, the
+        /// licence buttons and the notebook windows call it after their click).
+        /// </summary>
+        internal void CloseBackStage()
+        {
+            if (ribbon1.SelectedIndex == 0 && ribbon1.Items.Count > 1)
+            {
+                ribbon1.SelectedIndex = 1;
+            }
+        }
+
+        /// <summary>Redraws every view from the model (the plan, 3D, story 3D and elevation views).</summary>
+        internal void OnModelChanged(object sender, EventArgs e)
+        {
+            RefreshPlanModel();
+            RefreshThreeDModel();
+            RefreshStoryThreeDModel();
+            RefreshElevationModel();
+        }
+
+        /// <summary>Refreshes every view's commands after the current command has changed.</summary>
+        private void ResetUI2()
+        {
+            RefreshPlanCommands();
+            RefreshThreeDCommands();
+            RefreshStoryThreeDCommands();
+            RefreshElevationCommands();
+        }
+
+        /// <summary>
+        /// Sets the window up again for a freshly loaded model: live analysis off, then every view
+        /// drawn from the new model.
+        /// </summary>
+        internal void InitMe()
+        {
+            ResetLiveAnalyzeButton();
+            RefreshPlanModelOnLoad();
+            RefreshThreeDModelOnLoad();
+            RefreshStoryModelOnLoad();
+            RefreshElevationModelOnLoad();
+        }
+
+        private static ContourPath currentGridMLine;
+
+        /// <summary>The grid line the elevation view shows (picked in the elevations list).</summary>
+        internal static ContourPath CurrentGridMLine
+        {
+            get => currentGridMLine;
+            set => currentGridMLine = value;
+        }
+
+        /// <summary>The grid lines the elevations list offers.</summary>
+        internal IEnumerable<ContourPath> allGrides => listBox_Elevations.Items.OfType<ContourPath>();
+
+        /// <summary>What the last ETABS read gave (ReadEtabsData).</summary>
+        private ExportDataSet readEtabsData;
+
+        /// <summary>The selection without the static items (SelectedObjectsNoStatic), set with the selection.</summary>
+        public static readonly DependencyProperty SelectedObjectsNoStaticProperty = DependencyProperty.Register(nameof(SelectedObjectsNoStatic), typeof(IEnumerable<object>), typeof(WinMain));
+
+        /// <summary>
+        /// Reads the model of the given API link (ETABS or SAP2000) into the window: units, stories,
+        /// points, frames, shells and sections, then its loads unless only the geometry is wanted.
+        /// The first step that fails shows the read error and stops the rest.
+        /// </summary>
+        internal void Read_F2k_API(bool refreshOnly, cSapModel cSapModel, BuildPass csi)
+        {
+            if (!GetUnits_2020() || !ReadStories_2020(cSapModel) || !ReadPoint_2020(cSapModel) || !ReadFrame_2020(cSapModel)
+                || !ReadShell_2020(cSapModel) || !ReadSectionsData2020(cSapModel, csi)
+                || (!refreshOnly && !XReadLoads2020(cSapModel, csi)))
+            {
+                ErrRead();
+            }
+        }
+
+        /// <summary>A table row's cells, one after another (the rows are flattened into one list).</summary>
+        private static IEnumerable<string> AsStringEnumerable(List<string> row) => row;
+
+        /// <summary>Asks for a model file and opens it (the User Data shortcut).</summary>
+        internal void btn_OpenAllData_ItemClick(object sender, RoutedEventArgs e)
+        {
+            OP(WinTitle(Title));
+        }
+
+        /// <summary>Commits the pending edits, so that a save includes them.</summary>
+        private void CM()
+        {
+            building.CM.CommitPendingChanges();
+        }
+
+        /// <summary>The folder the ETABS sample model is saved into beside the program's model.</summary>
+        internal static readonly Lazy<DirectoryInfo> DirectorySampleName = new Lazy<DirectoryInfo>(() => Directory.CreateDirectory(StaticStrs.SampleDir));
+
+        // The section tables sent to ETABS (WinMain.12): the reports that carry property groups,
+        // their group keys, the groups with records, and the names the records replace (the
+        // values under the same name header the table's name column is found by).
+        private static bool HasLookupTable(SectionCalcReport report) => report.GetPropertyGroups() != null;
+
+        private static IEnumerable<string> GetLookupKeys(SectionCalcReport report) => report.GetPropertyGroups().Keys;
+
+        private static bool HasAnyEntries(KeyValuePair<string, List<Dictionary<string, string>>> group) => group.Value.Any();
+
+        private static IEnumerable<string> SelectRecordNames(KeyValuePair<string, List<Dictionary<string, string>>> group)
+        {
+            string nameHeader = StringDecoder.GetString(994795855).ToLower();
+            return group.Value.SelectMany(record => record.Where(cell => cell.Key != null && cell.Key.ToLower() == nameHeader).Select(cell => cell.Value));
+        }
+
+        /// <summary>
+        /// The document paths the help and language export handlers use: the folder that holds
+        /// the current help file (zipped whole, as ExportHelpArchive does), and the current
+        /// language file (whose folder's parent the language packs unpack into).
+        /// </summary>
+        internal static class AppPath
+        {
+            internal static string DirDocuments => new FileInfo(curr_Help.path).Directory.FullName;
+
+            internal static string DirDocument => curr_Language.path;
+        }
+
+        /// <summary>The layer story last picked in the layers box.</summary>
+        internal BuildingElement currentLayerStory;
+
+        /// <summary>The program's folder name under CommonApplicationData (the autosave fallback).</summary>
+        internal string folderName => StaticStrs.Soft_Name;
+
+        /// <summary>The start of the resource URIs of the views' cursors.</summary>
+        internal static string uriGbResources = "/PrilaFenSv1;component/Resources/";
+
+        /// <summary>
+        /// The fields the properties panel hides: the context menu adds and removes ids, the panel
+        /// asks for property names, the window writes them to the registry on closing.
+        /// </summary>
+        internal static HashSet<object> hiddenFields = new HashSet<object>();
+
+        /// <summary>The ids of the elements kept on the quick access toolbar.</summary>
+        internal List<string> quickAccessGuids = new List<string>();
+
+        /// <summary>The registry subkey and value names the window's settings are written under.</summary>
+        private const string _pg_xai = nameof(WinMain);
+        private const string _prop_xai_enabledTabsbITs = nameof(_prop_xai_enabledTabsbITs);
+        private const string _prop_xai_shortcuts = nameof(_prop_xai_shortcuts);
+        private const string _prop_xai_hiddenFields = nameof(_prop_xai_hiddenFields);
+        private const string _prop_xai_backColors = nameof(_prop_xai_backColors);
+        private const string _prop_xai_backColors3 = nameof(_prop_xai_backColors3);
+
+        /// <summary>
+        /// The rebar values the rebar tables paste into the chosen rows (bar count, edge bars,
+        /// corner bars, lower bar size and count, different corner bar); null until set.
+        /// </summary>
+        internal static object copyData_RebarsNumber;
+        internal static object copyData_EdgeRebars;
+        internal static object copyData_CornerRebars;
+        internal static object copyData_LowerRebarDiameter;
+        internal static object copyData_LowerRebarNumber;
+        internal static object copyData_DifferentCornerBar;
+
+        #endregion
     }
 }

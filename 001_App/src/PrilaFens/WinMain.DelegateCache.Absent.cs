@@ -117,6 +117,12 @@ namespace PrilaFens
             internal IEnumerable<SceneObject> GetChildTiles(BuildingElement b) => b.GetChildren();
             internal IEnumerable<SceneObject> GetChildCaps(BuildingElement b) => b.GetChildren();
             internal IEnumerable<SceneObject> GetChildHeads(BuildingElement b) => b.GetChildren();
+
+            // The delegates the selectors above build on first use and keep (WinMain.14, WinMain.29).
+            public static Func<Point3D, double> acaa;
+            public static Func<(string, string), (string, string)> PairIdentitySelector;
+            public static Func<KeyValuePair<object, (double, double)>, double> MeasureObjectDoubleWeight01;
+            public static Func<KeyValuePair<object, (double, double)>, double> acut;
         }
     }
 }

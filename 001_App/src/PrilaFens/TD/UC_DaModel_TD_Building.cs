@@ -789,7 +789,7 @@ namespace PrilaFens.TD
                         // in the first item with another grid's segments is recorded for the label
                         // layout. It is stored by its X after TransformPoint3D, paired with that
                         // grid.
-                        List<ContourPath> listAok = new List<ContourPath>(_WinMain.AllGrides.Where(g => g != _da_ucGridrt && (g.GetOutline() != _da_ucGridrt.GetOutline() || g.IsFilled() != _da_ucGridrt.IsFilled())));
+                        List<ContourPath> listAok = new List<ContourPath>(_WinMain.allGrides.Where(g => g != _da_ucGridrt && (g.GetOutline() != _da_ucGridrt.GetOutline() || g.IsFilled() != _da_ucGridrt.IsFilled())));
                         List<(double location, ContourPath grid)> listi = new List<(double location, ContourPath grid)>();
                         var myGridDatad = _da_ucGridrt.GetPaths()[d.GetSpec()];
                         foreach (var otherGrid in listAok)
