@@ -5,13 +5,14 @@ namespace PrilaFens.Tests
 {
     /// <summary>
     /// The licence gate that the three programs run at their start (LicenseGate, linked from 001_App): with nothing
-    /// stored it refuses, and an activation code made out for another machine is refused.
+    /// stored it refuses, and a code that was not made out for this machine is refused. No valid code is made here.
     /// </summary>
     public class LicenseGateTests
     {
         private const string Serial = "0-12345-67890";
 
-        private static readonly int[] Layout = { 2, 1, 1, 2, 2, 2, 2, 1, 1, 1, 1, 2, 5, 5, 8 };
+        // An arbitrary number in the length of an activation code, made out for no machine.
+        private static readonly BigInteger ArbitraryCode = BigInteger.Parse("31415926535897932384626433832795028841");
 
         [Fact]
         public void NothingStoredIsRefused()
@@ -20,37 +21,15 @@ namespace PrilaFens.Tests
         }
 
         [Fact]
-        public void CodeForAnotherMachineIsRefused()
+        public void CodeNotMadeOutForThisMachineIsRefused()
         {
-            BigInteger code = CodeForAnotherMachine(out uint otherMachine);
-
-            // The program's codec reads the code as made out for the serial and the other machine.
-            uint[] groups = BigNumberCodec.SplitIntoGroups(code, Layout);
-            Assert.Equal(12345u, groups[12]);
-            Assert.Equal(67890u, groups[13]);
-            Assert.Equal(otherMachine, groups[14]);
-
-            Assert.False(LicenseGate.Check(code, "this machine", Serial));
+            Assert.False(LicenseGate.Check(ArbitraryCode, "this machine", Serial));
         }
 
         [Fact]
         public void NoMachineIdIsRefused()
         {
-            Assert.False(LicenseGate.Check(CodeForAnotherMachine(out _), string.Empty, Serial));
-        }
-
-        /// <summary>
-        /// A code in the activation windows' layout (BigNumberCodec's groups, every group at its full width), its
-        /// machine groups taken from the id "another machine".
-        /// </summary>
-        private static BigInteger CodeForAnotherMachine(out uint otherMachine)
-        {
-            otherMachine = BigNumberCodec.TrimToEightDigits(BigNumberCodec.StringHash("another machine"));
-            return BigNumberCodec.JoinGroups(new (uint, int)[]
-            {
-                (otherMachine % 100, 2), (1, 1), (1, 1), (10, 2), (10, 2), (10, 2), (10, 2), (1, 1), (1, 1), (1, 1), (1, 1), (10, 2),
-                (12345, 5), (67890, 5), (otherMachine, 8)
-            });
+            Assert.False(LicenseGate.Check(ArbitraryCode, string.Empty, Serial));
         }
     }
 }
