@@ -47,16 +47,16 @@ internal sealed class AngleDimension : EntityBase2
 		stations = offsets;
 		// The hash takes in every field that Equals compares, so equal dimensions give equal
 		// hashes.
-		Hash = Hash * 23 + first.GetHashCode();
-		Hash = Hash * 23 + second.GetHashCode();
-		Hash = Hash * 23 + third.GetHashCode();
-		Hash = Hash * 23 + highlighted.GetHashCode();
-		Hash = Hash * 23 + x.GetHashCode();
-		Hash = Hash * 23 + y.GetHashCode();
-		Hash = Hash * 23 + direction.GetHashCode();
+		HashCode = HashCode * 23 + first.GetHashCode();
+		HashCode = HashCode * 23 + second.GetHashCode();
+		HashCode = HashCode * 23 + third.GetHashCode();
+		HashCode = HashCode * 23 + highlighted.GetHashCode();
+		HashCode = HashCode * 23 + x.GetHashCode();
+		HashCode = HashCode * 23 + y.GetHashCode();
+		HashCode = HashCode * 23 + direction.GetHashCode();
 		foreach (double item in offsets)
 		{
-			Hash = Hash * 23 + item.GetHashCode();
+			HashCode = HashCode * 23 + item.GetHashCode();
 		}
 	}
 

@@ -56,17 +56,17 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		this.scaleMultiplier = scaleMultiplier;
 		// Every field that Equals compares is folded into eoc with the multiply-by-23 pattern, so
 		// equal instances get equal hashes. A new field must be added both here and in Equals.
-		eoc = eoc * 23 + source.GetHashCode();
-		eoc = eoc * 23 + useBlockColors.GetHashCode();
-		eoc = eoc * 23 + forceRegenerateBlock.GetHashCode();
-		eoc = eoc * 23 + blockTransparency.GetHashCode();
-		eoc = eoc * 23 + uniformColor.GetHashCode();
-		eoc = eoc * 23 + this.insertX.GetHashCode();
-		eoc = eoc * 23 + this.insertY.GetHashCode();
-		eoc = eoc * 23 + this.offsetX.GetHashCode();
-		eoc = eoc * 23 + this.offsetY.GetHashCode();
-		eoc = eoc * 23 + this.rotationRadians.GetHashCode();
-		eoc = eoc * 23 + this.scaleMultiplier.GetHashCode();
+		HashCode = HashCode * 23 + source.GetHashCode();
+		HashCode = HashCode * 23 + useBlockColors.GetHashCode();
+		HashCode = HashCode * 23 + forceRegenerateBlock.GetHashCode();
+		HashCode = HashCode * 23 + blockTransparency.GetHashCode();
+		HashCode = HashCode * 23 + uniformColor.GetHashCode();
+		HashCode = HashCode * 23 + this.insertX.GetHashCode();
+		HashCode = HashCode * 23 + this.insertY.GetHashCode();
+		HashCode = HashCode * 23 + this.offsetX.GetHashCode();
+		HashCode = HashCode * 23 + this.offsetY.GetHashCode();
+		HashCode = HashCode * 23 + this.rotationRadians.GetHashCode();
+		HashCode = HashCode * 23 + this.scaleMultiplier.GetHashCode();
 	}
 
 	public override bool Equals(object obj)

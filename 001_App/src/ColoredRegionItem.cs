@@ -41,15 +41,15 @@ internal sealed class ColoredRegionItem : EntityBase2
 
         // Mixes every field that Equals compares into the hash, folding with multiplier 23 onto
         // the base value.
-        eoc = eoc * 23 + id3DOnly.GetHashCode();
-        eoc = eoc * 23 + showText.GetHashCode();
-        eoc = eoc * 23 + simpleLabel.GetHashCode();
-        eoc = eoc * 23 + showPackets.GetHashCode();
-        eoc = eoc * 23 + zero.GetHashCode();
-        eoc = eoc * 23 + setback.GetHashCode();
-        eoc = eoc * 23 + lineJustify.GetHashCode();
-        eoc = eoc * 23 + fillColor.GetHashCode();
-        eoc = eoc * 23 + origin.GetHashCode();
+        HashCode = HashCode * 23 + id3DOnly.GetHashCode();
+        HashCode = HashCode * 23 + showText.GetHashCode();
+        HashCode = HashCode * 23 + simpleLabel.GetHashCode();
+        HashCode = HashCode * 23 + showPackets.GetHashCode();
+        HashCode = HashCode * 23 + zero.GetHashCode();
+        HashCode = HashCode * 23 + setback.GetHashCode();
+        HashCode = HashCode * 23 + lineJustify.GetHashCode();
+        HashCode = HashCode * 23 + fillColor.GetHashCode();
+        HashCode = HashCode * 23 + origin.GetHashCode();
     }
 
 	public override System.Boolean Equals(object obj) {

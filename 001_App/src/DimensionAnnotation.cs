@@ -41,17 +41,17 @@ internal sealed class DimensionAnnotation : EntityBase2
         isAlternate = alternate;
         bandWidth = width;
         bandOffset = gap;
-        hashSeed = hashSeed * 23 + (path.GetHashCode());
-        hashSeed = hashSeed * 23 + (ghost.GetHashCode());
-        hashSeed = hashSeed * 23 + (active.GetHashCode());
-        hashSeed = hashSeed * 23 + (offset.GetHashCode());
-        hashSeed = hashSeed * 23 + (marked.GetHashCode());
-        hashSeed = hashSeed * 23 + (satisfied.GetHashCode());
-        hashSeed = hashSeed * 23 + (neutral.GetHashCode());
-        hashSeed = hashSeed * 23 + (verified.GetHashCode());
-        hashSeed = hashSeed * 23 + (alternate.GetHashCode());
-        hashSeed = hashSeed * 23 + (width.GetHashCode());
-        hashSeed = hashSeed * 23 + (gap.GetHashCode());
+        HashCode = HashCode * 23 + (path.GetHashCode());
+        HashCode = HashCode * 23 + (ghost.GetHashCode());
+        HashCode = HashCode * 23 + (active.GetHashCode());
+        HashCode = HashCode * 23 + (offset.GetHashCode());
+        HashCode = HashCode * 23 + (marked.GetHashCode());
+        HashCode = HashCode * 23 + (satisfied.GetHashCode());
+        HashCode = HashCode * 23 + (neutral.GetHashCode());
+        HashCode = HashCode * 23 + (verified.GetHashCode());
+        HashCode = HashCode * 23 + (alternate.GetHashCode());
+        HashCode = HashCode * 23 + (width.GetHashCode());
+        HashCode = HashCode * 23 + (gap.GetHashCode());
     }
 
     /// <summary>

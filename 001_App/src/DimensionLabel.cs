@@ -40,20 +40,20 @@ internal sealed class DimensionLabel : EntityBase2
         // The hash is computed once from the bounds as passed in, before the margin is added. Two
         // labels that share elevation, title, bounds and colour therefore get the same hash. title
         // must not be null here.
-        hashCode = 17;
-        hashCode = hashCode * 23 + elevation.GetHashCode();
-        hashCode = hashCode * 23 + title.GetHashCode();
-        hashCode = hashCode * 23 + minX.GetHashCode();
-        hashCode = hashCode * 23 + minY.GetHashCode();
-        hashCode = hashCode * 23 + maxX.GetHashCode();
-        hashCode = hashCode * 23 + maxY.GetHashCode();
-        hashCode = hashCode * 23 + colorSpec.GetHashCode();
+        HashCode = 17;
+        HashCode = HashCode * 23 + elevation.GetHashCode();
+        HashCode = HashCode * 23 + title.GetHashCode();
+        HashCode = HashCode * 23 + minX.GetHashCode();
+        HashCode = HashCode * 23 + minY.GetHashCode();
+        HashCode = HashCode * 23 + maxX.GetHashCode();
+        HashCode = HashCode * 23 + maxY.GetHashCode();
+        HashCode = HashCode * 23 + colorSpec.GetHashCode();
         if (contour != null)
         {
             // The contour adds to the hash by its GetContour() value, while Equals compares the
             // contour by reference. Equal labels share the same contour object and so still hash
             // alike.
-            hashCode = hashCode * 23 + contour.GetContour().GetHashCode();
+            HashCode = HashCode * 23 + contour.GetContour().GetHashCode();
         }
     }
 
@@ -89,7 +89,7 @@ internal sealed class DimensionLabel : EntityBase2
 
     public override int GetHashCode()
     {
-        return hashCode;
+        return HashCode;
     }
 
     internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) GetEntitiesAndLabels(ViewDisplayState state, RegionBuilder2 builder)

@@ -63,10 +63,10 @@ internal sealed class DimensionOperation : EntityBase2
         this.defaultTextScale = defaultTextScale;
 
         // Hash uses exact values while Equals compares points with a 1e-7 tolerance.
-        Hash = Hash * 23 + p1.GetHashCode();
-        Hash = Hash * 23 + p2.GetHashCode();
-        Hash = Hash * 23 + z.GetHashCode();
-        Hash = Hash * 23 + defaultTextScale.GetHashCode();
+        HashCode = HashCode * 23 + p1.GetHashCode();
+        HashCode = HashCode * 23 + p2.GetHashCode();
+        HashCode = HashCode * 23 + z.GetHashCode();
+        HashCode = HashCode * 23 + defaultTextScale.GetHashCode();
 
     }
 

@@ -16,9 +16,9 @@ internal sealed class DimensionedLines : EntityBase2
 		this.isHighlighted = isHighlighted; this.isActive = isActive; this.elevation = elevation; this.hideSegments = hideSegments; pointChain = new PointChain(points, false); segmentSet = new SegmentSet(segments); this.isValid = isValid; this.dimensionA = dimensionA; this.dimensionB = dimensionB; this.showOffsetLine = showOffsetLine;
 		// The hash folds in every field that Equals compares, so equal instances always hash
 		// alike; any new field must be added to both.
-		eoc = (eoc * 23) + pointChain.GetHashCode(); eoc = (eoc * 23) + segmentSet.GetHashCode(); eoc = (eoc * 23) + isHighlighted.GetHashCode(); eoc = (eoc * 23) + isActive.GetHashCode();
-		eoc = (eoc * 23) + elevation.GetHashCode(); eoc = (eoc * 23) + hideSegments.GetHashCode(); eoc = (eoc * 23) + isValid.GetHashCode(); eoc = (eoc * 23) + dimensionA.GetHashCode();
-		eoc = (eoc * 23) + dimensionB.GetHashCode(); eoc = (eoc * 23) + showOffsetLine.GetHashCode();
+		HashCode = (HashCode * 23) + pointChain.GetHashCode(); HashCode = (HashCode * 23) + segmentSet.GetHashCode(); HashCode = (HashCode * 23) + isHighlighted.GetHashCode(); HashCode = (HashCode * 23) + isActive.GetHashCode();
+		HashCode = (HashCode * 23) + elevation.GetHashCode(); HashCode = (HashCode * 23) + hideSegments.GetHashCode(); HashCode = (HashCode * 23) + isValid.GetHashCode(); HashCode = (HashCode * 23) + dimensionA.GetHashCode();
+		HashCode = (HashCode * 23) + dimensionB.GetHashCode(); HashCode = (HashCode * 23) + showOffsetLine.GetHashCode();
 	}
 	public override bool Equals(object obj)
 	{

@@ -30,12 +30,12 @@ internal sealed class DualArrowEntity : EntityBase2
         startChain = new PointChain(startPoints, false);
         endChain = new PointChain(endPoints, false);
         // The hash mixes every field that Equals compares, so equal entities hash alike.
-        eoc = eoc * 23 + startChain.GetHashCode();
-        eoc = eoc * 23 + endChain.GetHashCode();
-        eoc = eoc * 23 + isHighlighted.GetHashCode();
-        eoc = eoc * 23 + isChecked.GetHashCode();
-        eoc = eoc * 23 + elevation.GetHashCode();
-        eoc = eoc * 23 + isReversed.GetHashCode();
+        HashCode = HashCode * 23 + startChain.GetHashCode();
+        HashCode = HashCode * 23 + endChain.GetHashCode();
+        HashCode = HashCode * 23 + isHighlighted.GetHashCode();
+        HashCode = HashCode * 23 + isChecked.GetHashCode();
+        HashCode = HashCode * 23 + elevation.GetHashCode();
+        HashCode = HashCode * 23 + isReversed.GetHashCode();
     }
 
     public override bool Equals(object obj)

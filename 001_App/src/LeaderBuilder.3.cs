@@ -315,11 +315,11 @@ internal sealed class LeaderMarker : EntityBase2
         showZAxis = withZAxis;
         // Mixes every field that Equals compares into the base hash with the usual multiply-by-23
         // step, so markers that compare equal also hash equal.
-        this.eoc = this.eoc * 23 + origin.GetHashCode();
-        this.eoc = this.eoc * 23 + first.GetHashCode();
-        this.eoc = this.eoc * 23 + second.GetHashCode();
-        this.eoc = this.eoc * 23 + third.GetHashCode();
-        this.eoc = this.eoc * 23 + withZAxis.GetHashCode();
+        this.HashCode = this.HashCode * 23 + origin.GetHashCode();
+        this.HashCode = this.HashCode * 23 + first.GetHashCode();
+        this.HashCode = this.HashCode * 23 + second.GetHashCode();
+        this.HashCode = this.HashCode * 23 + third.GetHashCode();
+        this.HashCode = this.HashCode * 23 + withZAxis.GetHashCode();
     }
     /// <summary>
     /// Base equality must hold first; after that the origin, the three values and the Z-axis flag

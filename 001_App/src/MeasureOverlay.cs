@@ -43,17 +43,17 @@ internal sealed class MeasureOverlay : EntityBase2
         {
             // Every field that Equals compares is folded into the hash in the same constructor, so
             // equal overlays hash alike. Any field added to Equals must be added here too.
-            _cachedHash = _cachedHash * 23 + StartPoint.GetHashCode();
-            _cachedHash = _cachedHash * 23 + EndPoint.GetHashCode();
-            _cachedHash = _cachedHash * 23 + isPreview.GetHashCode();
-            _cachedHash = _cachedHash * 23 + referenceLengthX.GetHashCode();
-            _cachedHash = _cachedHash * 23 + referenceLengthY.GetHashCode();
-            _cachedHash = _cachedHash * 23 + markerAX.GetHashCode();
-            _cachedHash = _cachedHash * 23 + markerAY.GetHashCode();
-            _cachedHash = _cachedHash * 23 + markerBX.GetHashCode();
-            _cachedHash = _cachedHash * 23 + markerBY.GetHashCode();
-            _cachedHash = _cachedHash * 23 + showDimensions.GetHashCode();
-            _cachedHash = _cachedHash * 23 + showMarkers.GetHashCode();
+            HashCode = HashCode * 23 + StartPoint.GetHashCode();
+            HashCode = HashCode * 23 + EndPoint.GetHashCode();
+            HashCode = HashCode * 23 + isPreview.GetHashCode();
+            HashCode = HashCode * 23 + referenceLengthX.GetHashCode();
+            HashCode = HashCode * 23 + referenceLengthY.GetHashCode();
+            HashCode = HashCode * 23 + markerAX.GetHashCode();
+            HashCode = HashCode * 23 + markerAY.GetHashCode();
+            HashCode = HashCode * 23 + markerBX.GetHashCode();
+            HashCode = HashCode * 23 + markerBY.GetHashCode();
+            HashCode = HashCode * 23 + showDimensions.GetHashCode();
+            HashCode = HashCode * 23 + showMarkers.GetHashCode();
         }
     }
 

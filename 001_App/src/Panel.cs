@@ -148,15 +148,15 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		// The hash is folded from every field that Equals compares, so two builders that are equal
 		// get the same hash.
 		pointChain = new PointChain(points, logSizeMismatch: false);
-		eoc = eoc * 23 + pointChain.GetHashCode();
-		eoc = eoc * 23 + selectable.GetHashCode();
-		eoc = eoc * 23 + hidden.GetHashCode();
-		eoc = eoc * 23 + elevationOffset.GetHashCode();
-		eoc = eoc * 23 + profileType.GetHashCode();
-		eoc = eoc * 23 + thickness.GetHashCode();
-		eoc = eoc * 23 + height.GetHashCode();
-		eoc = eoc * 23 + snappable.GetHashCode();
-		eoc = eoc * 23 + allowProjection.GetHashCode();
+		HashCode = HashCode * 23 + pointChain.GetHashCode();
+		HashCode = HashCode * 23 + selectable.GetHashCode();
+		HashCode = HashCode * 23 + hidden.GetHashCode();
+		HashCode = HashCode * 23 + elevationOffset.GetHashCode();
+		HashCode = HashCode * 23 + profileType.GetHashCode();
+		HashCode = HashCode * 23 + thickness.GetHashCode();
+		HashCode = HashCode * 23 + height.GetHashCode();
+		HashCode = HashCode * 23 + snappable.GetHashCode();
+		HashCode = HashCode * 23 + allowProjection.GetHashCode();
 	}
 
 	public override bool Equals(object b)

@@ -53,17 +53,17 @@ internal sealed class PathAnnotation : EntityBase2
         showOffsetLine = offsetLine;
         // Every field that Equals compares is folded into the hash with the usual multiply-by-23
         // mix, so equal annotations hash alike; keep both lists in step.
-        Hash = Hash * 23 + path.GetHashCode();
-        Hash = Hash * 23 + preview.GetHashCode();
-        Hash = Hash * 23 + active.GetHashCode();
-        Hash = Hash * 23 + z.GetHashCode();
-        Hash = Hash * 23 + noBand.GetHashCode();
-        Hash = Hash * 23 + confirmed.GetHashCode();
-        Hash = Hash * 23 + width.GetHashCode();
-        Hash = Hash * 23 + offset.GetHashCode();
-        Hash = Hash * 23 + offsetLine.GetHashCode();
-        Hash = Hash * 23 + markers.Item1.GetHashCode();
-        Hash = Hash * 23 + markers.Item2.GetHashCode();
+        HashCode = HashCode * 23 + path.GetHashCode();
+        HashCode = HashCode * 23 + preview.GetHashCode();
+        HashCode = HashCode * 23 + active.GetHashCode();
+        HashCode = HashCode * 23 + z.GetHashCode();
+        HashCode = HashCode * 23 + noBand.GetHashCode();
+        HashCode = HashCode * 23 + confirmed.GetHashCode();
+        HashCode = HashCode * 23 + width.GetHashCode();
+        HashCode = HashCode * 23 + offset.GetHashCode();
+        HashCode = HashCode * 23 + offsetLine.GetHashCode();
+        HashCode = HashCode * 23 + markers.Item1.GetHashCode();
+        HashCode = HashCode * 23 + markers.Item2.GetHashCode();
     }
 
     public override bool Equals(object obj)

@@ -64,32 +64,32 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             // Folds every drawing input into the inherited hash with multiply-by-23 steps;
             // unchecked lets the product wrap instead of throwing on overflow. Holes and regions
             // are folded in list order, so reordering them changes the hash.
-            this.eoc *= 23;
-            this.eoc += isAssigned.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += isSelected.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += exportTexture.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += useStateColor.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += markOffset.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += Filtered.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += isFlagged.GetHashCode();
-            this.eoc *= 23;
-            this.eoc += this.boundary.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += isAssigned.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += isSelected.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += exportTexture.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += useStateColor.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += markOffset.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += Filtered.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += isFlagged.GetHashCode();
+            this.HashCode *= 23;
+            this.HashCode += this.boundary.GetHashCode();
 
             foreach (var item in this.holes)
             {
-                this.eoc *= 23;
-                this.eoc += item.GetHashCode();
+                this.HashCode *= 23;
+                this.HashCode += item.GetHashCode();
             }
             foreach (var item in this.regions)
             {
-                this.eoc *= 23;
-                this.eoc += item.GetHashCode();
+                this.HashCode *= 23;
+                this.HashCode += item.GetHashCode();
             }
         }
     }

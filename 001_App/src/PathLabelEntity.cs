@@ -30,12 +30,12 @@ internal sealed class PathLabelEntity : EntityBase2
         this.points = new PointChain(points, false);
         this.isWarning = isWarning;
         // points holds a new PointChain, so this hash comes from PointChain's own GetHashCode.
-        eoc = eoc * 23 + this.points.GetHashCode();
-        eoc = eoc * 23 + isPreview.GetHashCode();
-        eoc = eoc * 23 + isEmphasized.GetHashCode();
-        eoc = eoc * 23 + measure.GetHashCode();
-        eoc = eoc * 23 + extraFlag.GetHashCode();
-        eoc = eoc * 23 + isWarning.GetHashCode();
+        HashCode = HashCode * 23 + this.points.GetHashCode();
+        HashCode = HashCode * 23 + isPreview.GetHashCode();
+        HashCode = HashCode * 23 + isEmphasized.GetHashCode();
+        HashCode = HashCode * 23 + measure.GetHashCode();
+        HashCode = HashCode * 23 + extraFlag.GetHashCode();
+        HashCode = HashCode * 23 + isWarning.GetHashCode();
     }
 
     public override bool Equals(object obj)

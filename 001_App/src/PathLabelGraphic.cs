@@ -51,14 +51,14 @@ internal sealed class PathLabelGraphic : EntityBase2
         _lwScale = lwScale;
         // The hash mixes every field that Equals compares except noTranslation, so two instances
         // that differ only in that flag hash alike.
-        _hash = (_hash * 23) + zHght.GetHashCode();
-        _hash = (_hash * 23) + asAnnot.GetHashCode();
-        _hash = (_hash * 23) + area.GetHashCode();
-        _hash = (_hash * 23) + hExt.GetHashCode();
-        _hash = (_hash * 23) + _h.GetHashCode();
-        _hash = (_hash * 23) + _fwdKg.GetHashCode();
-        _hash = (_hash * 23) + _fwdGg.GetHashCode();
-        _hash = (_hash * 23) + lwScale.GetHashCode();
+        HashCode = (HashCode * 23) + zHght.GetHashCode();
+        HashCode = (HashCode * 23) + asAnnot.GetHashCode();
+        HashCode = (HashCode * 23) + area.GetHashCode();
+        HashCode = (HashCode * 23) + hExt.GetHashCode();
+        HashCode = (HashCode * 23) + _h.GetHashCode();
+        HashCode = (HashCode * 23) + _fwdKg.GetHashCode();
+        HashCode = (HashCode * 23) + _fwdGg.GetHashCode();
+        HashCode = (HashCode * 23) + lwScale.GetHashCode();
 
     }
     public override bool Equals(object obj)

@@ -31,16 +31,16 @@ internal sealed class PointBlockGenerator : EntityBase2
 
 		// Each field folded into eoc must also be compared in Equals, so equal generators share
 		// one hash.
-		eoc = (eoc * 23) + Three.GetHashCode();
-		eoc = (eoc * 23) + Ax.GetHashCode();
-		eoc = (eoc * 23) + Ay.GetHashCode();
-		eoc = (eoc * 23) + _Az.GetHashCode();
-		eoc = (eoc * 23) + _Angl.GetHashCode();
+		HashCode = (HashCode * 23) + Three.GetHashCode();
+		HashCode = (HashCode * 23) + Ax.GetHashCode();
+		HashCode = (HashCode * 23) + Ay.GetHashCode();
+		HashCode = (HashCode * 23) + _Az.GetHashCode();
+		HashCode = (HashCode * 23) + _Angl.GetHashCode();
 		// A null Obj adds nothing, so generators with and without a marker differ only through
 		// Equals.
 		if (Obj != null)
 		{
-			eoc = (eoc * 23) + Obj.GetHashCode();
+			HashCode = (HashCode * 23) + Obj.GetHashCode();
 		}
 	}
 

@@ -34,12 +34,12 @@ internal sealed class PointLabelGenerator : EntityBase2
         // The hash mixes every field that Equals compares, starting from the base value, so two
         // generators equal under Equals get the same eoc; a field added to Equals must be added
         // here too.
-        this.eoc = this.eoc * 23 + highlighted.GetHashCode();
-        this.eoc = this.eoc * 23 + text.GetHashCode();
-        this.eoc = this.eoc * 23 + x.GetHashCode();
-        this.eoc = this.eoc * 23 + y.GetHashCode();
-        this.eoc = this.eoc * 23 + z.GetHashCode();
-        this.eoc = this.eoc * 23 + fontSize.GetHashCode();
+        this.HashCode = this.HashCode * 23 + highlighted.GetHashCode();
+        this.HashCode = this.HashCode * 23 + text.GetHashCode();
+        this.HashCode = this.HashCode * 23 + x.GetHashCode();
+        this.HashCode = this.HashCode * 23 + y.GetHashCode();
+        this.HashCode = this.HashCode * 23 + z.GetHashCode();
+        this.HashCode = this.HashCode * 23 + fontSize.GetHashCode();
     }
 
     /// <summary>

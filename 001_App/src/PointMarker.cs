@@ -15,8 +15,8 @@ internal sealed class PointMarker : EntityBase2
 	{
 		this.isHighlighted = isHighlighted; this.isActive = isActive; this.x = x; this.y = y; this.z = z; this.firstKind = firstKind; this.secondKind = secondKind;
 		// Every compared field is hashed, keeping the hash consistent with Equals.
-		eoc = (eoc * 23) + isHighlighted.GetHashCode(); eoc = (eoc * 23) + isActive.GetHashCode(); eoc = (eoc * 23) + x.GetHashCode(); eoc = (eoc * 23) + y.GetHashCode();
-		eoc = (eoc * 23) + z.GetHashCode(); eoc = (eoc * 23) + firstKind.GetHashCode(); eoc = (eoc * 23) + secondKind.GetHashCode();
+		HashCode = (HashCode * 23) + isHighlighted.GetHashCode(); HashCode = (HashCode * 23) + isActive.GetHashCode(); HashCode = (HashCode * 23) + x.GetHashCode(); HashCode = (HashCode * 23) + y.GetHashCode();
+		HashCode = (HashCode * 23) + z.GetHashCode(); HashCode = (HashCode * 23) + firstKind.GetHashCode(); HashCode = (HashCode * 23) + secondKind.GetHashCode();
 	}
 	public override bool Equals(object obj)
 	{

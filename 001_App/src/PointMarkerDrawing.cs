@@ -41,15 +41,15 @@ internal sealed class PointMarkerDrawing : EntityBase2
 
         // Every constructor argument is folded into the hash. Keep this list in step with Equals
         // so that equal drawings always hash alike.
-        hash = (hash * 23) + emphasis.GetHashCode();
-        hash = (hash * 23) + directLink.GetHashCode();
-        hash = (hash * 23) + visible.GetHashCode();
-        hash = (hash * 23) + size.GetHashCode();
-        hash = (hash * 23) + X.GetHashCode();
-        hash = (hash * 23) + Y.GetHashCode();
-        hash = (hash * 23) + Z.GetHashCode();
-        hash = (hash * 23) + CM.GetHashCode();
-        hash = (hash * 23) + CR.GetHashCode();
+        HashCode = (HashCode * 23) + emphasis.GetHashCode();
+        HashCode = (HashCode * 23) + directLink.GetHashCode();
+        HashCode = (HashCode * 23) + visible.GetHashCode();
+        HashCode = (HashCode * 23) + size.GetHashCode();
+        HashCode = (HashCode * 23) + X.GetHashCode();
+        HashCode = (HashCode * 23) + Y.GetHashCode();
+        HashCode = (HashCode * 23) + Z.GetHashCode();
+        HashCode = (HashCode * 23) + CM.GetHashCode();
+        HashCode = (HashCode * 23) + CR.GetHashCode();
     }
     public override bool Equals(object obj)
     {

@@ -92,14 +92,14 @@ internal sealed class RegionLabelEntity : EntityBase2
 		{
 			// Each field is folded in as hash*23+field inside unchecked, so the result may wrap
 			// around instead of throwing.
-			this.hashCode = this.hashCode * 23 + this._region.GetHashCode();
-			this.hashCode = this.hashCode * 23 + isGreen.GetHashCode();
-			this.hashCode = this.hashCode * 23 + isTarg.GetHashCode();
+			this.HashCode = this.HashCode * 23 + this._region.GetHashCode();
+			this.HashCode = this.HashCode * 23 + isGreen.GetHashCode();
+			this.HashCode = this.HashCode * 23 + isTarg.GetHashCode();
 			// The hash mixes in every field that Equals compares, so equal markers always share a
 			// hash code.
-			this.hashCode = this.hashCode * 23 + fixedScale.GetHashCode();
-			this.hashCode = this.hashCode * 23 + enable.GetHashCode();
-			this.hashCode = this.hashCode * 23 + isBlue.GetHashCode();
+			this.HashCode = this.HashCode * 23 + fixedScale.GetHashCode();
+			this.HashCode = this.HashCode * 23 + enable.GetHashCode();
+			this.HashCode = this.HashCode * 23 + isBlue.GetHashCode();
 		}
 	}
 
@@ -303,22 +303,22 @@ internal sealed class PointLabelEntity : EntityBase2
 		this._effective = effective;
 		// Unlike RegionLabelEntity, this hash is not in an unchecked block, so overflow follows
 		// the project's checked setting.
-		this.hashCode = this.hashCode * 23 + enable.GetHashCode();
+		this.HashCode = this.HashCode * 23 + enable.GetHashCode();
 		// Sections are enumerated here, in Equals and in BuildEntities, so they must give the same
 		// order each time.
 		foreach (var scn in sections)
 		{
-			this.hashCode = this.hashCode * 23 + scn.loadCase.GetHashCode();
-			this.hashCode = this.hashCode * 23 + scn.thickness.GetHashCode();
-			this.hashCode = this.hashCode * 23 + scn.X.GetHashCode();
-			this.hashCode = this.hashCode * 23 + scn.Y.GetHashCode();
+			this.HashCode = this.HashCode * 23 + scn.loadCase.GetHashCode();
+			this.HashCode = this.HashCode * 23 + scn.thickness.GetHashCode();
+			this.HashCode = this.HashCode * 23 + scn.X.GetHashCode();
+			this.HashCode = this.HashCode * 23 + scn.Y.GetHashCode();
 		}
 
-		this.hashCode = this.hashCode * 23 + lpX.GetHashCode();
-		this.hashCode = this.hashCode * 23 + lpY.GetHashCode();
-		this.hashCode = this.hashCode * 23 + lpZ.GetHashCode();
-		this.hashCode = this.hashCode * 23 + cumulative.GetHashCode();
-		this.hashCode = this.hashCode * 23 + effective.GetHashCode();
+		this.HashCode = this.HashCode * 23 + lpX.GetHashCode();
+		this.HashCode = this.HashCode * 23 + lpY.GetHashCode();
+		this.HashCode = this.HashCode * 23 + lpZ.GetHashCode();
+		this.HashCode = this.HashCode * 23 + cumulative.GetHashCode();
+		this.HashCode = this.HashCode * 23 + effective.GetHashCode();
 	}
 
 	public override bool Equals(object obj)

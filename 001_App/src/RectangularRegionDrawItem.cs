@@ -50,17 +50,17 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 		this.yOrigin = yOrigin;
 		this.angle = angle;
 		this.isTemporary = temp;
-		this.hasher = this.hasher * 23 + isLoadCase.GetHashCode();
-		this.hasher = this.hasher * 23 + actual.GetHashCode();
-		this.hasher = this.hasher * 23 + inf.GetHashCode();
-		this.hasher = this.hasher * 23 + isSelected.GetHashCode();
-		this.hasher = this.hasher * 23 + temp.GetHashCode();
-		this.hasher = this.hasher * 23 + this.position.GetHashCode();
-		this.hasher = this.hasher * 23 + wid.GetHashCode();
-		this.hasher = this.hasher * 23 + length.GetHashCode();
-		this.hasher = this.hasher * 23 + xOrigin.GetHashCode();
-		this.hasher = this.hasher * 23 + yOrigin.GetHashCode();
-		this.hasher = this.hasher * 23 + angle.GetHashCode();
+		this.HashCode = this.HashCode * 23 + isLoadCase.GetHashCode();
+		this.HashCode = this.HashCode * 23 + actual.GetHashCode();
+		this.HashCode = this.HashCode * 23 + inf.GetHashCode();
+		this.HashCode = this.HashCode * 23 + isSelected.GetHashCode();
+		this.HashCode = this.HashCode * 23 + temp.GetHashCode();
+		this.HashCode = this.HashCode * 23 + this.position.GetHashCode();
+		this.HashCode = this.HashCode * 23 + wid.GetHashCode();
+		this.HashCode = this.HashCode * 23 + length.GetHashCode();
+		this.HashCode = this.HashCode * 23 + xOrigin.GetHashCode();
+		this.HashCode = this.HashCode * 23 + yOrigin.GetHashCode();
+		this.HashCode = this.HashCode * 23 + angle.GetHashCode();
 	}
 
 	public override bool Equals(object obj)

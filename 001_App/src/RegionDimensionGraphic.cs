@@ -39,18 +39,18 @@ internal sealed class RegionDimensionGraphic : EntityBase2
         // Each field is folded into the hash with multiplier 23, matching the fields compared in
         // Equals. A new field must be added to both. The three caption strings and segments must
         // be non-null, or GetHashCode throws here.
-        this.eoc = this.eoc * 23 + this.region.GetHashCode();
-        this.eoc = this.eoc * 23 + storyLabelY.GetHashCode();
-        this.eoc = this.eoc * 23 + showStoryLabel.GetHashCode();
-        this.eoc = this.eoc * 23 + labelX.GetHashCode();
-        this.eoc = this.eoc * 23 + labelY.GetHashCode();
-        this.eoc = this.eoc * 23 + storyNumber.GetHashCode();
-        this.eoc = this.eoc * 23 + dimensionValue.GetHashCode();
-        this.eoc = this.eoc * 23 + bottomText.GetHashCode();
-        this.eoc = this.eoc * 23 + extraText.GetHashCode();
-        this.eoc = this.eoc * 23 + topText.GetHashCode();
-        this.eoc = this.eoc * 23 + segments.GetHashCode();
-        this.eoc = this.eoc * 23 + segmentColor.GetHashCode();
+        this.HashCode = this.HashCode * 23 + this.region.GetHashCode();
+        this.HashCode = this.HashCode * 23 + storyLabelY.GetHashCode();
+        this.HashCode = this.HashCode * 23 + showStoryLabel.GetHashCode();
+        this.HashCode = this.HashCode * 23 + labelX.GetHashCode();
+        this.HashCode = this.HashCode * 23 + labelY.GetHashCode();
+        this.HashCode = this.HashCode * 23 + storyNumber.GetHashCode();
+        this.HashCode = this.HashCode * 23 + dimensionValue.GetHashCode();
+        this.HashCode = this.HashCode * 23 + bottomText.GetHashCode();
+        this.HashCode = this.HashCode * 23 + extraText.GetHashCode();
+        this.HashCode = this.HashCode * 23 + topText.GetHashCode();
+        this.HashCode = this.HashCode * 23 + segments.GetHashCode();
+        this.HashCode = this.HashCode * 23 + segmentColor.GetHashCode();
     }
     public override bool Equals(object b)
     {

@@ -44,16 +44,16 @@ internal sealed class RegionEntityBuilder : EntityBase2
         // hashes; order matters because each step multiplies by 23.
         foreach (var item in AllEntities)
         {
-            hashCode = (hashCode * 23) + item.GetHashCode();
+            HashCode = (HashCode * 23) + item.GetHashCode();
         }
-        hashCode = (hashCode * 23) + bp.GetHashCode();
-        hashCode = (hashCode * 23) + tp.GetHashCode();
-        hashCode = (hashCode * 23) + soilwall.GetHashCode();
-        hashCode = (hashCode * 23) + removewall.GetHashCode();
-        hashCode = (hashCode * 23) + basez.GetHashCode();
-        hashCode = (hashCode * 23) + topz.GetHashCode();
-        hashCode = (hashCode * 23) + speed.GetHashCode();
-        hashCode = (hashCode * 23) + reset.GetHashCode();
+        HashCode = (HashCode * 23) + bp.GetHashCode();
+        HashCode = (HashCode * 23) + tp.GetHashCode();
+        HashCode = (HashCode * 23) + soilwall.GetHashCode();
+        HashCode = (HashCode * 23) + removewall.GetHashCode();
+        HashCode = (HashCode * 23) + basez.GetHashCode();
+        HashCode = (HashCode * 23) + topz.GetHashCode();
+        HashCode = (HashCode * 23) + speed.GetHashCode();
+        HashCode = (HashCode * 23) + reset.GetHashCode();
     }
 
     public override bool Equals(object obj)

@@ -22,8 +22,8 @@ internal sealed class RegionLabelKey : EntityBase2
         this.forceValue = forceValue;
         // Folds region and force value into the inherited hash seed with the multiply-by-23
         // pattern, so keys equal under Equals hash alike.
-        this.eoc = (this.eoc * 23) + this.region.GetHashCode();
-        this.eoc = (this.eoc * 23) + forceValue.GetHashCode();
+        this.HashCode = (this.HashCode * 23) + this.region.GetHashCode();
+        this.HashCode = (this.HashCode * 23) + forceValue.GetHashCode();
     }
 
     public override bool Equals(object obj)

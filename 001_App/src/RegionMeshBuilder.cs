@@ -32,12 +32,12 @@ internal sealed class RegionMeshBuilder : EntityBase2
 
         // Multiply-by-23 hash chain; its order matches Equals so that equal builders produce equal
         // hashes.
-        this.eoc = this.eoc * 23 + this.regionWrapper.GetHashCode();
-        this.eoc = this.eoc * 23 + show_label.GetHashCode();
-        this.eoc = this.eoc * 23 + boolBindType.GetHashCode();
-        this.eoc = this.eoc * 23 + par3.GetHashCode();
-        this.eoc = this.eoc * 23 + color.GetHashCode();
-        this.eoc = this.eoc * 23 + par4.GetHashCode();
+        this.HashCode = this.HashCode * 23 + this.regionWrapper.GetHashCode();
+        this.HashCode = this.HashCode * 23 + show_label.GetHashCode();
+        this.HashCode = this.HashCode * 23 + boolBindType.GetHashCode();
+        this.HashCode = this.HashCode * 23 + par3.GetHashCode();
+        this.HashCode = this.HashCode * 23 + color.GetHashCode();
+        this.HashCode = this.HashCode * 23 + par4.GetHashCode();
     }
 
     public override bool Equals(object obj)

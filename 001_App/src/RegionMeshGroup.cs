@@ -32,18 +32,18 @@ internal sealed class RegionMeshGroup : EntityBase2 {
     this.factor = factor;
     this.elevation = elevation;
     this.regions = new List<RegionWrapper>(regions.Select(region => new RegionWrapper(region)));
-    hashValue = hashValue * 23 + elevation.GetHashCode();
-    hashValue = hashValue * 23 + isSelected.GetHashCode();
-    hashValue = hashValue * 23 + isFaded.GetHashCode();
-    hashValue = hashValue * 23 + isActive.GetHashCode();
-    hashValue = hashValue * 23 + offset.GetHashCode();
-    hashValue = hashValue * 23 + groupKey.GetHashCode();
-    hashValue = hashValue * 23 + thickness.GetHashCode();
-    hashValue = hashValue * 23 + isFlat.GetHashCode();
+    HashCode = HashCode * 23 + elevation.GetHashCode();
+    HashCode = HashCode * 23 + isSelected.GetHashCode();
+    HashCode = HashCode * 23 + isFaded.GetHashCode();
+    HashCode = HashCode * 23 + isActive.GetHashCode();
+    HashCode = HashCode * 23 + offset.GetHashCode();
+    HashCode = HashCode * 23 + groupKey.GetHashCode();
+    HashCode = HashCode * 23 + thickness.GetHashCode();
+    HashCode = HashCode * 23 + isFlat.GetHashCode();
     foreach (var region in regions) {
-      hashValue = hashValue * 23 + ((object)region).GetHashCode();
+      HashCode = HashCode * 23 + ((object)region).GetHashCode();
     }
-    hashValue = hashValue * 23 + factor.GetHashCode();
+    HashCode = HashCode * 23 + factor.GetHashCode();
   }
 
   /// <summary>

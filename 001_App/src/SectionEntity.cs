@@ -52,29 +52,29 @@ internal sealed class SectionEntity : EntityBase2
 
         // Each field is folded in with a multiplier of 23. Null groups are skipped, so a missing
         // first group and a missing second group give the same contribution.
-        HashValue = HashValue * 23 + option1.GetHashCode();
-        HashValue = HashValue * 23 + option2.GetHashCode();
-        HashValue = HashValue * 23 + option3.GetHashCode();
-        HashValue = HashValue * 23 + isHighlighted.GetHashCode();
-        HashValue = HashValue * 23 + elevation.GetHashCode();
-        HashValue = HashValue * 23 + region.GetHashCode();
+        HashCode = HashCode * 23 + option1.GetHashCode();
+        HashCode = HashCode * 23 + option2.GetHashCode();
+        HashCode = HashCode * 23 + option3.GetHashCode();
+        HashCode = HashCode * 23 + isHighlighted.GetHashCode();
+        HashCode = HashCode * 23 + elevation.GetHashCode();
+        HashCode = HashCode * 23 + region.GetHashCode();
         if (firstGroup != null)
         {
-            HashValue = HashValue * 23 + firstGroup.GetHashCode();
+            HashCode = HashCode * 23 + firstGroup.GetHashCode();
         }
         if (secondGroup != null)
         {
-            HashValue = HashValue * 23 + secondGroup.GetHashCode();
+            HashCode = HashCode * 23 + secondGroup.GetHashCode();
         }
         // The groups and pairs sequences are enumerated here and again on Equals and draw, so they
         // must yield the same items in the same order each time.
         foreach (Group group in groups)
         {
-            HashValue = HashValue * 23 + group.GetHashCode();
+            HashCode = HashCode * 23 + group.GetHashCode();
         }
         foreach ((Segment2D, Segment2D) pair in segmentPairs)
         {
-            HashValue = HashValue * 23 + pair.GetHashCode();
+            HashCode = HashCode * 23 + pair.GetHashCode();
         }
     }
 

@@ -39,18 +39,18 @@ internal sealed class SectionEntityBuilder : EntityBase2
         this.contour = contour;
 
         // ---- identity ----
-        hashCode = 17;
+        HashCode = 17;
         if (analysis != null && analysis.GetSpec() != null)
-            hashCode = hashCode * 23 + analysis.GetSpec().GetHashCode();
+            HashCode = HashCode * 23 + analysis.GetSpec().GetHashCode();
         if (level != null)
-            hashCode = hashCode * 23 + level.GetHashCode();
-        hashCode = hashCode * 23 + transformed.GetHashCode();
-        hashCode = hashCode * 23 + showGrid.GetHashCode();
-        hashCode = hashCode * 23 + showMarker.GetHashCode();
-        hashCode = hashCode * 23 + showLabel.GetHashCode();
-        hashCode = hashCode * 23 + zOffset.GetHashCode();
+            HashCode = HashCode * 23 + level.GetHashCode();
+        HashCode = HashCode * 23 + transformed.GetHashCode();
+        HashCode = HashCode * 23 + showGrid.GetHashCode();
+        HashCode = HashCode * 23 + showMarker.GetHashCode();
+        HashCode = HashCode * 23 + showLabel.GetHashCode();
+        HashCode = HashCode * 23 + zOffset.GetHashCode();
         if (contour != null)
-            hashCode = hashCode * 23 + contour.GetContour().GetHashCode();
+            HashCode = HashCode * 23 + contour.GetContour().GetHashCode();
     }
 
     public override bool Equals(object obj)
@@ -76,7 +76,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
     /// The hash is computed once in the constructor. It stays valid only while the fields it was
     /// built from keep their values.
     /// </summary>
-    public override int GetHashCode() => hashCode;
+    public override int GetHashCode() => HashCode;
 
     internal override (IEnumerable<Entity> Rendered, IEnumerable<Entity> Highlighted, IEnumerable<Label> LabelsRendered, IEnumerable<Label> LabelsHighlighted)
         BuildSectionEntities(ViewDisplayState state, RegionBuilder2 region)

@@ -79,26 +79,26 @@ internal sealed class SketchOverlay : EntityBase2 {
         this.secondRebar = secondRebar;
         // Every value compared in Equals is folded into eoc with the factor 23, so overlays that
         // compare equal also hash alike; a field added to one must be added to the other.
-        eoc = eoc * 23 + useDrawPoint.GetHashCode();
-        eoc = eoc * 23 + usePointInput.GetHashCode();
-        eoc = eoc * 23 + useEntryPoint.GetHashCode();
-        eoc = eoc * 23 + isPlate.GetHashCode();
-        eoc = eoc * 23 + auxiliaryFlag.GetHashCode();
-        eoc = eoc * 23 + position.GetHashCode();
-        eoc = eoc * 23 + param1.GetHashCode();
-        eoc = eoc * 23 + param2.GetHashCode();
-        eoc = eoc * 23 + param3.GetHashCode();
-        eoc = eoc * 23 + param4.GetHashCode();
-        eoc = eoc * 23 + param5.GetHashCode();
-        eoc = eoc * 23 + param6.GetHashCode();
-        eoc = eoc * 23 + param7.GetHashCode();
-        eoc = eoc * 23 + param8.GetHashCode();
-        eoc = eoc * 23 + param9.GetHashCode();
-        eoc = eoc * 23 + firstRebar.GetHashCode();
-        eoc = eoc * 23 + secondRebar.GetHashCode();
-        eoc = eoc * 23 + this.primarySegments.GetHashCode();
-        eoc = eoc * 23 + this.secondarySegments.GetHashCode();
-        eoc = eoc * 23 + this.markerPoints.GetHashCode();
+        HashCode = HashCode * 23 + useDrawPoint.GetHashCode();
+        HashCode = HashCode * 23 + usePointInput.GetHashCode();
+        HashCode = HashCode * 23 + useEntryPoint.GetHashCode();
+        HashCode = HashCode * 23 + isPlate.GetHashCode();
+        HashCode = HashCode * 23 + auxiliaryFlag.GetHashCode();
+        HashCode = HashCode * 23 + position.GetHashCode();
+        HashCode = HashCode * 23 + param1.GetHashCode();
+        HashCode = HashCode * 23 + param2.GetHashCode();
+        HashCode = HashCode * 23 + param3.GetHashCode();
+        HashCode = HashCode * 23 + param4.GetHashCode();
+        HashCode = HashCode * 23 + param5.GetHashCode();
+        HashCode = HashCode * 23 + param6.GetHashCode();
+        HashCode = HashCode * 23 + param7.GetHashCode();
+        HashCode = HashCode * 23 + param8.GetHashCode();
+        HashCode = HashCode * 23 + param9.GetHashCode();
+        HashCode = HashCode * 23 + firstRebar.GetHashCode();
+        HashCode = HashCode * 23 + secondRebar.GetHashCode();
+        HashCode = HashCode * 23 + this.primarySegments.GetHashCode();
+        HashCode = HashCode * 23 + this.secondarySegments.GetHashCode();
+        HashCode = HashCode * 23 + this.markerPoints.GetHashCode();
     }
     public override bool Equals(object obj) {
         if (!base.Equals(obj)) {

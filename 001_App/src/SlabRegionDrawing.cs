@@ -41,15 +41,15 @@ internal sealed class SlabRegionDrawing : EntityBase2
 
         // Every constructor argument is folded into the hash. Keep this list in step with Equals
         // so that equal drawings always hash alike.
-        hash = (hash * 23) + emphasis.GetHashCode();
-        hash = (hash * 23) + directLink.GetHashCode();
-        hash = (hash * 23) + color.GetHashCode();
-        hash = (hash * 23) + add.GetHashCode();
-        hash = (hash * 23) + _Pt.GetHashCode();
-        hash = (hash * 23) + l.GetHashCode();
-        hash = (hash * 23) + h.GetHashCode();
-        hash = (hash * 23) + rot.GetHashCode();
-        hash = (hash * 23) + ptZ.GetHashCode();
+        HashCode = (HashCode * 23) + emphasis.GetHashCode();
+        HashCode = (HashCode * 23) + directLink.GetHashCode();
+        HashCode = (HashCode * 23) + color.GetHashCode();
+        HashCode = (HashCode * 23) + add.GetHashCode();
+        HashCode = (HashCode * 23) + _Pt.GetHashCode();
+        HashCode = (HashCode * 23) + l.GetHashCode();
+        HashCode = (HashCode * 23) + h.GetHashCode();
+        HashCode = (HashCode * 23) + rot.GetHashCode();
+        HashCode = (HashCode * 23) + ptZ.GetHashCode();
     }
     public override bool Equals(Object obj)
     {

@@ -38,20 +38,20 @@ base(1, new object[] { ent }, ns, objInd, stm)
         // Every parameter that changes the built geometry or colour is folded into eoc with the
         // usual multiply-by-23 hash step, so two builders with equal inputs hash alike and match
         // Equals below.
-        eoc = eoc * 23 + msh.GetHashCode();
-        eoc = eoc * 23 + showWallWidth.GetHashCode();
-        eoc = eoc * 23 + showLinesOnly.GetHashCode();
-        eoc = eoc * 23 + showWallFill.GetHashCode();
-        eoc = eoc * 23 + Height.GetHashCode();
-        eoc = eoc * 23 + clrMeth.GetHashCode();
-        eoc = eoc * 23 + ext.GetHashCode();
-        eoc = eoc * 23 + showFaces.GetHashCode();
+        HashCode = HashCode * 23 + msh.GetHashCode();
+        HashCode = HashCode * 23 + showWallWidth.GetHashCode();
+        HashCode = HashCode * 23 + showLinesOnly.GetHashCode();
+        HashCode = HashCode * 23 + showWallFill.GetHashCode();
+        HashCode = HashCode * 23 + Height.GetHashCode();
+        HashCode = HashCode * 23 + clrMeth.GetHashCode();
+        HashCode = HashCode * 23 + ext.GetHashCode();
+        HashCode = HashCode * 23 + showFaces.GetHashCode();
         // A null segment list adds nothing to the hash, so null and an empty list hash the same.
         if (triagnles != null)
             foreach (var itm in triagnles)
-                eoc = eoc * 23 + itm.GetHashCode();
-        eoc = eoc * 23 + useMeshForEdges.GetHashCode();
-        eoc = eoc * 23 + HeightOffset.GetHashCode();
+                HashCode = HashCode * 23 + itm.GetHashCode();
+        HashCode = HashCode * 23 + useMeshForEdges.GetHashCode();
+        HashCode = HashCode * 23 + HeightOffset.GetHashCode();
         this.showWallFill = showWallFill;
         this.showWallWidth = showWallWidth;
         this.clrMeth = clrMeth;
