@@ -139,10 +139,10 @@ if (((yy.GetItems()!=null)&&(yy.GetItems().Contains<StoryInfo>(yy.GetFirstKind()
 foreach (BuildingElement item in yy.GetItems().Select<StoryInfo, BuildingElement>((StoryInfo ff) => ff.GetOwnerNode()).Distinct<BuildingElement>()) {
 // The offsets are added to the clicked point, so a click at width 10 with X = 2 places the node at
 // 12.
-item.AddNode(item, yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.Restraint, false, Settings.Restraint);
+item.AddNode(item, yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.PropertyStyle, false, Settings.Restraint);
 }
 } else {
-yy.GetFirstKind().GetOwnerNode().AddNode(yy.GetFirstKind().GetOwnerNode(), yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.Restraint, false, Settings.Restraint);
+yy.GetFirstKind().GetOwnerNode().AddNode(yy.GetFirstKind().GetOwnerNode(), yy.GetWidth()+X.ValueDouble, yy.GetHeight()+Y.ValueDouble, WinMain.CurrentLevel, 0).SetCalcerLiteral(Annotation.PropertyStyle, false, Settings.Restraint);
 }
 b.SetEnabled(true);
 // Clearing the cache makes the next GetProperties call rebuild the panel.
@@ -181,7 +181,7 @@ jiedian=((targetStory.GetChildrenCache().Contains<object>(SelectOne)) ? SelectOn
 jj=0;
 }
 if (targetStory!=null) {
-jiedian.AddNode(SelectOne, XData, YData, level, jj).SetCalcerLiteral(Annotation.Restraint, false, Settings.Restraint);
+jiedian.AddNode(SelectOne, XData, YData, level, jj).SetCalcerLiteral(Annotation.PropertyStyle, false, Settings.Restraint);
 }
 }
 }

@@ -77,7 +77,7 @@ sealed class RegionLabelGroup : EntityBase2
                                 Regions.SequenceEqual(other.Regions) && ThicknessElementMax == other.ThicknessElementMax;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildEntitiesAndLabels(ViewDisplayState displayState, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState displayState, RegionBuilder2 builder)
     {
         List<Entity> ents = new List<Entity>();
         Dictionary<int, IEnumerable<Entity>> ents_b = new Dictionary<int, IEnumerable<Entity>> { [0] = ents };
@@ -85,10 +85,10 @@ sealed class RegionLabelGroup : EntityBase2
         List<Label> labels = new List<Label>();
         Dictionary<int, IEnumerable<Label>> labels_b = new Dictionary<int, IEnumerable<Label>> { [0] = labels };
 
-        var mt = displayState.GetMasterSelectObject().Query_MaterialInModel_Profile(displayState, EntityData[0], PrilaFens.WinMain.MBuilding, OnGiveMessageToGridLister);
+        var mt = displayState.GetMasterSelectObject().CollectAppearance(displayState, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter);
 
         // When the material query fails, no meshes or labels are produced, only the empty output.
-        if (!mt.Item1) { return CreateOutput(ents_b, labels_b); }
+        if (!mt.Item1) { return UpdateCollections(ents_b, labels_b); }
 
         Color GetMaterialColorFinal(Color material)
         {
@@ -110,7 +110,7 @@ sealed class RegionLabelGroup : EntityBase2
 
         // Meshes are built from the regions only when no prebuilt entities exist; otherwise the
         // prebuilt ones are reused and only recoloured.
-        if (!GetPrebuiltEntities().Any())
+        if (!GetEntities().Any())
         {
             Mesh mesh2 = null;
             foreach (var item in Regions)
@@ -129,7 +129,7 @@ sealed class RegionLabelGroup : EntityBase2
                     // for dependent regions the mesh stays flat.
                     mesh2.ExtrudePlanar(0, 0, -Height);
                 }
-                mesh2.EntityData = EntityData[0];
+                mesh2.EntityData = Arguments[0];
                 mesh2.ColorMethod = colorMethodType.byLayer;
                 mesh2.Color = GetMaterialColorFinal(mt.Item2);
                 ents.Add(mesh2);
@@ -137,7 +137,7 @@ sealed class RegionLabelGroup : EntityBase2
         }
         else
         {
-            ents.AddRange(GetPrebuiltEntities());
+            ents.AddRange(GetEntities());
             var m2 = GetMaterialColorFinal(mt.Item2);
             foreach (var item in ents)
             {
@@ -168,12 +168,12 @@ sealed class RegionLabelGroup : EntityBase2
             var average_y = ents_b[0].SelectMany(e => e.Vertices == null ? new double[] { } : e.Vertices.Select(v => v.Y)).Average();
             var average_z = ents_b[0].SelectMany(e => e.Vertices == null ? new double[] { } : e.Vertices.Select(v => v.Z)).Average();
 
-            var labeldata = CreateSimpleTextLabel(new Point3D(average_x, average_y, average_z), name_label, Color.Red, displayState.GetFontSize());
+            var labeldata = CreateTextLabel(new Point3D(average_x, average_y, average_z), name_label, Color.Red, displayState.GetFontSize());
             labeldata.FillColor = Color.FromArgb(150, 255, 255, 255);
             labels.Add(labeldata);
         }
 
-        return CreateOutput(ents_b, labels_b);
+        return UpdateCollections(ents_b, labels_b);
     }
 }
 

@@ -631,7 +631,7 @@ internal sealed class AnalysisDrawing
 
         var showWind = false;
         double windAngle = 0;
-        var windLayer = RegionBuilder2.LayerKey.Vertical;
+        var windLayer = RegionBuilder2.LayerKey.Secondary;
         if (path == null && story == null)
         {
             var windEntities = new List<Entity>();
@@ -645,42 +645,42 @@ internal sealed class AnalysisDrawing
                     if (direction == StringDecoder.GetString(994825043))
                     {
                         windAngle = 0;
-                        windLayer = RegionBuilder2.LayerKey.Horizontal;
+                        windLayer = RegionBuilder2.LayerKey.Primary;
                     }
                     else if (direction == StringDecoder.GetString(994825079))
                     {
                         windAngle = Math.PI;
-                        windLayer = RegionBuilder2.LayerKey.Horizontal;
+                        windLayer = RegionBuilder2.LayerKey.Primary;
                     }
                     else if (direction == StringDecoder.GetString(994825057))
                     {
                         windAngle = Math.PI / 2;
-                        windLayer = RegionBuilder2.LayerKey.Horizontal;
+                        windLayer = RegionBuilder2.LayerKey.Primary;
                     }
                     else if (direction == StringDecoder.GetString(994824965))
                     {
                         windAngle = -Math.PI / 2;
-                        windLayer = RegionBuilder2.LayerKey.Horizontal;
+                        windLayer = RegionBuilder2.LayerKey.Primary;
                     }
                     else if (direction == StringDecoder.GetString(994824987))
                     {
                         windAngle = 0;
-                        windLayer = RegionBuilder2.LayerKey.Vertical;
+                        windLayer = RegionBuilder2.LayerKey.Secondary;
                     }
                     else if (direction == StringDecoder.GetString(994825017))
                     {
                         windAngle = Math.PI;
-                        windLayer = RegionBuilder2.LayerKey.Vertical;
+                        windLayer = RegionBuilder2.LayerKey.Secondary;
                     }
                     else if (direction == StringDecoder.GetString(994825000))
                     {
                         windAngle = Math.PI / 2;
-                        windLayer = RegionBuilder2.LayerKey.Vertical;
+                        windLayer = RegionBuilder2.LayerKey.Secondary;
                     }
                     else if (direction == StringDecoder.GetString(994825166))
                     {
                         windAngle = -Math.PI / 2;
-                        windLayer = RegionBuilder2.LayerKey.Vertical;
+                        windLayer = RegionBuilder2.LayerKey.Secondary;
                     }
 
                     // Only sections whose base angle matches the wind angle to within 1e-7 radians
@@ -860,7 +860,7 @@ internal sealed class AnalysisDrawing
 
                                     var deformed = new List<Entity>();
                                     var frames = builder.ElementRefs.Where(item => item is FrameElement).Cast<FrameElement>().ToArray();
-                                    object[] assignments = builder.ApplyConversions(builder.GetSource(), AnnotationToolCommand.ClearedLiteral);
+                                    object[] assignments = builder.ApplyConversions(builder.GetSource(), new CalcerKey[] { AnnotationToolCommand.ClearedLiteral });
                                     if (assignments != null)
                                     {
                                         foreach (Assignment assignment in assignments.Where(item => item is Assignment))
@@ -994,7 +994,7 @@ internal sealed class AnalysisDrawing
                             // Inputs closer than 1 unit to one already placed are skipped to avoid
                             // duplicate markers. The check compares raw bounds against stored
                             // points that include the origin offset.
-                            if (placed.Any(point => AnnotationToolCommand.AreCoordinatesClose(point.x, point.y, input.Bounds.X, input.Bounds.Y, 1)))
+                            if (placed.Any(point => AnnotationToolCommand.AreNear2D(point.x, point.y, input.Bounds.X, input.Bounds.Y, 1)))
                                 continue;
 
                             placed.Add((input.Bounds.X + originX, input.Bounds.Y + originY));
@@ -1343,7 +1343,7 @@ internal sealed class AnalysisDrawing
                             var maxY = 0.0;
                             foreach (var cell in cellRegions)
                             {
-                                var bounds = AnnotationToolCommand.GetRegionBounds(cell);
+                                var bounds = AnnotationToolCommand.GetRegionBoundingBox(cell);
                                 maxY = Math.Max(maxY, bounds.Item4);
                             }
 
@@ -1427,7 +1427,7 @@ internal sealed class AnalysisDrawing
                                     var maxY = 0.0;
                                     foreach (var sourceRegion in sourceRegions)
                                     {
-                                        var bounds = AnnotationToolCommand.GetRegionBounds(sourceRegion);
+                                        var bounds = AnnotationToolCommand.GetRegionBoundingBox(sourceRegion);
                                         maxY = Math.Max(maxY, bounds.Item4);
                                     }
 
@@ -1510,7 +1510,7 @@ internal sealed class AnalysisDrawing
         if (showStories)
             DrawMemberAnalysis(state, false, context, current, state.GetCurrentLevel(), applyReshapers, false, true, 0, path);
 
-        context.CompleteDrawing(state, builder, 2, false);
+        context.DrawBuilding(state, builder, 2, false);
     }
 
     /// <summary>
@@ -1580,7 +1580,7 @@ internal sealed class AnalysisDrawing
 
         for (var index = 0; index < count; index++)
         {
-            if (!(AnnotationToolCommand.ArePointsClose(first[index], second[index], 0.0000001)))
+            if (!(AnnotationToolCommand.AreNear2D(first[index], second[index], 0.0000001)))
                 return false;
         }
 

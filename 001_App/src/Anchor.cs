@@ -56,7 +56,7 @@ internal class Anchor : NamedItem, IEquatable<Anchor> {
     #endregion
 
     #region Overrides
-    internal override string __n8687c8adfd5df05c3f512275(Scope2 document) {
+    internal override string GetLabel(Scope2 document) {
         // Scaling by 10000 turns the 4-decimal amount into a whole number. Rounding to 0 removes
         // floating error such as 1234.9999999. Example: 0.1235 shows as 1235. A null unit throws
         // here.

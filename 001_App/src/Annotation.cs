@@ -28,7 +28,7 @@ internal sealed class Annotation : SceneObject
             false,
             true,
             hidden,
-            new Dialogs.ICalcerHost[] { startElement.GetToolCommand().GetDefaultHost() })
+            new Dialogs.ICalcerHost[] { startElement.GetToolCommand().GetHost() })
     {
         // The holder must exist before SetSplitAnchor runs, because that method reads and replaces
         // the holder's current item. On this first call the item is null, so nothing is released.

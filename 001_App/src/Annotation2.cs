@@ -82,7 +82,7 @@ internal sealed class Annotation2 : AnnotationBase {
     /// </summary>
     internal override void RefreshCalc() {
         // Copies the annotation under a unique name
-        new Annotation2(this, AnnotationToolCommand.GetUniqueName((EntityCollection<Annotation2>)Parent, GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty));
+        new Annotation2(this, AnnotationToolCommand.GetUniqueName((ItemCollection<Annotation2>)Parent, GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty));
     }
     internal List<(double Offset, AnnotationBase Entity)> Pairs {
         get {
@@ -130,7 +130,7 @@ internal sealed class Annotation2 : AnnotationBase {
                 }
                 // Store the resolved entity and offset of each item
                 foreach (Cell3 item in Items) {
-                    var entity = (AnnotationBase)builder.ApplyConversions(item, new[] { Cell3.TargetKey });
+                    var entity = (AnnotationBase)builder.ApplyConversions(item, new[] { Cell3.SourceKey });
                     var offset = (double)builder.ApplyConversions(item, new[] { Cell3.LiteralKey });
                     // Pairs are appended, not replaced, so any pairs already present stay in front
                     // of the new ones.
@@ -201,7 +201,7 @@ internal sealed class Annotation2 : AnnotationBase {
             foreach (Cell3 item in Items) {
                 // With no builder, the raw target and offset stored on the item are used instead
                 // of converted values.
-                var entity = (AnnotationBase)(builder == null ? item.GetCalcerValue(Cell3.TargetKey) : builder.ApplyConversions(item, new[] { Cell3.TargetKey }));
+                var entity = (AnnotationBase)(builder == null ? item.GetCalcerValue(Cell3.SourceKey) : builder.ApplyConversions(item, new[] { Cell3.SourceKey }));
                 var offset = (double)(builder == null ? item.GetCalcerValue(Cell3.LiteralKey) : builder.ApplyConversions(item, new[] { Cell3.LiteralKey }));
                 result.Add((offset, entity));
             }
@@ -300,6 +300,8 @@ internal sealed class Annotation2 : AnnotationBase {
     internal Cell3 CreateEntry(AnnotationBase target, double offset, bool deferred, bool cached) {
         return new Cell3(Items, GetTool(), this, target, offset, deferred, cached);
     }
+    // The combination builders name it AddComponent (a term: load case or combination, factor, flags).
+    internal Cell3 AddComponent(AnnotationBase target, double offset, bool deferred, bool cached) => CreateEntry(target, offset, deferred, cached);
     /// <summary>
     /// Gets if the entity is hidden in another.
     /// </summary>
@@ -319,30 +321,30 @@ internal sealed class Annotation2 : AnnotationBase {
         return false;
     }
     internal AlignmentProperty CreateTitleRow() {
-        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateActiveRow() {
-        return AlignmentProperty.GetOrCreate(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateVisibleRow() {
-        return AlignmentProperty.GetOrCreate(VisibleDescriptor, VisibleDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(VisibleDescriptor, VisibleDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateEnabledRow() {
-        return AlignmentProperty.GetOrCreate(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledDescriptor, EnabledDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty CreateReadOnlyRow() {
-        return AlignmentProperty.GetOrCreate(ReadOnlyDescriptor, ReadOnlyDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), ColumnSettings, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ReadOnlyDescriptor, ReadOnlyDescriptor, this, false, true, ColumnMode.Default, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Toggle, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<DynamicResult32> CreateLinkColumn() {
         // Its key also indexes the frozen entity list stored in ApplyValue.
-        return CalcItem<DynamicResult32>.GetOrCreate(false, ValueDescriptor, ValueDescriptor, this, false, true, DynamicResult32.GetValues(), ColumnMode.Wide, false, false, false, false, true, GetContext(), ColumnSettings, false, StringDecoder.GetString(994812518), ButtonStyle.Toggle, null, false, null);
+        return CalcItem<DynamicResult32>.GetOrCreate(false, ValueDescriptor, ValueDescriptor, this, false, true, DynamicResult32.GetValues(), ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Toggle, null, false, null);
     }
     /// <summary>
     /// Get the grid of items
     /// </summary>
     /// <returns></returns>
     public SortedObservableList<Cell3> CreateItemsGrid() {
-        return SortedObservableList<Cell3>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994614517)), StringDecoder.GetString(994614465), StringDecoder.GetString(994614465), StringDecoder.GetString(994613989), default(Nullable<(bool, byte, byte, byte, byte)>)), Items, true, ColumnSettings, false, false, ViewMode.Table, CreateItemCommands(), null, null, null, false);
+        return SortedObservableList<Cell3>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994614517)), StringDecoder.GetString(994614465), StringDecoder.GetString(994614465), StringDecoder.GetString(994613989), default(Nullable<(bool, byte, byte, byte, byte)>)), Items, true, CaseTextSource, false, false, ViewMode.Table, CreateItemCommands(), null, null, null, false);
     }
     private ItemCommand[] CreateItemCommands() {
         return new ItemCommand[] {

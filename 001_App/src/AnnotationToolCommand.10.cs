@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 internal sealed partial class AnnotationToolCommand : EntityBase {
 
-    private void BuildLadder(AnnotationStore<Annotation2> store, bool nodeFlag, string prefix, double spectralValue, double xScale, double yScale, double reserved, bool createEnvelopes) {
+    private void BuildLadder(ItemCollection<Annotation2> store, bool nodeFlag, string prefix, double spectralValue, double xScale, double yScale, double reserved, bool createEnvelopes) {
         ResolveCallSites();
         List<Annotation2> combinations = new List<Annotation2>();
         List<Annotation2> collected = new List<Annotation2>();

@@ -51,7 +51,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		this.LinkedPlotD = null;
 		// Holds the entries already given a slot. An entry is skipped if it turns up again in
 		// Blocks, so it never fills two slots.
-		List<CaseAssignment> list = new List<CaseAssignment>();
+		List<TermEquation> list = new List<TermEquation>();
 		// The reference arguments are read once before the scan rather than for each node.
 		LoadCaseElement arg = scoreBoard.atkl(ArgumentFlags.CaseKey01);
 		LoadCaseElement arg2 = scoreBoard.atkl(ArgumentFlags.CaseKey02);
@@ -80,7 +80,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		LoadCaseElement arg25 = scoreBoard.atkl(ArgumentFlags.CaseKey25);
 		LoadCaseElement arg26 = scoreBoard.atkl(ArgumentFlags.CaseKey26);
 		LoadCaseElement arg27 = scoreBoard.atkl(ArgumentFlags.CaseKey27);
-		foreach (CaseAssignment entry in from item in this.Blocks
+		foreach (TermEquation entry in from item in this.Blocks
 		where DelegateCache.Instance.IsSourceEntity(item)
 		select item)
 		{

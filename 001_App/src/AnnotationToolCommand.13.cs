@@ -13,13 +13,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // The result of Any is discarded, so this line only runs HasSameKind over Blocks; an
         // existing assignment of the same kind does not stop a new one being added.
         Blocks.Any((System.Func<Assignment, bool>)context.HasSameKind);
-        TermNode node = new TermNode(
-            (ItemSource)Blocks,
+        TermEquation node = new TermEquation(
+            Blocks,
             this, context.Element.GetName(),
-            NodeFlags.None, null,
+            FlagKind.None, null,
             System.Array.Empty<ICalcerHost>());
         Accessor accessor = new Accessor(
-            node.LeadingTerms.Parent, this,
+            node.LeadingTerms.Children, this,
             node.LeadingTerms, System.Array.Empty<ICalcerHost>());
         accessor.SetCalcerLiteral(Accessor.ElementKey, false, context.Element);
         // Every new assignment starts with a factor of 1.0.

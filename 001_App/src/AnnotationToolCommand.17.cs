@@ -111,11 +111,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }, null, null, null, false);
     }
 
-    public SortedObservableList<CoordinateSystemItem> UIListCoordinateSystems
+    public SortedObservableList<ColumnDrawingBase> UIListCoordinateSystems
     {
         get
         {
-            return SortedObservableList<CoordinateSystemItem>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994734536)), StringDecoder.GetString(994734589), StringDecoder.GetString(994734589), StringDecoder.GetString(994818859), null), OrderedSteps, true, CaseTextSource, false, false, default(ViewMode), null, null, null, null, false);
+            return SortedObservableList<ColumnDrawingBase>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994734536)), StringDecoder.GetString(994734589), StringDecoder.GetString(994734589), StringDecoder.GetString(994818859), null), OrderedSteps, true, CaseTextSource, false, false, default(ViewMode), null, null, null, null, false);
         }
     }
 

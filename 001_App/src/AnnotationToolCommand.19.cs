@@ -15,7 +15,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     private void BuildScene()
     {
         if (materialGroups == null) {
-            materialGroups = new EntityCollection<MaterialGroup>(this, false, GetDocument());
+            materialGroups = new ItemCollection<MaterialGroup>(this, false, GetDocument());
         }
         if (materialRule == null) {
             materialRule = new MaterialGroup(materialGroups, this, StringDecoder.GetString(994814032), true);
@@ -161,7 +161,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             new FlangedSection((EntityContainer)details, this, StringDecoder.GetString(994736434), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 10d, false, 10d);
         }
         if (profiles == null) {
-            profiles = new EntityCollection<Profile>(this, false, GetDocument());
+            profiles = new ItemCollection<Profile>(this, false, GetDocument());
         }
         if (!Enumerable.Any((IEnumerable<Profile>)profiles, DelegateCache.Instance.IsRectangleProfile)) {
             audioBank = new TimerState(profiles, this, StringDecoder.GetString(994736601));
@@ -200,7 +200,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             resourcePool = new RingProfile(profiles, this, StringDecoder.GetString(994736984));
         }
         if (sweepProfiles == null) {
-            sweepProfiles = new EntityCollection<Profile>(this, false, GetDocument());
+            sweepProfiles = new ItemCollection<Profile>(this, false, GetDocument());
         }
         if (!Enumerable.Any((IEnumerable<Profile>)sweepProfiles, DelegateCache.Instance.IsSweepProfile)) {
             mainBuilding = new SweepProfile(sweepProfiles, this, StringDecoder.GetString(994736911));
@@ -349,10 +349,10 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             CreateCombination((EntityContainer)serviceCombos, servicePrefix + StringDecoder.GetString(994832160), 1d, GhostLayerSeven, null, 0d);
         }
         if (namedItems == null) {
-            namedItems = new EntityCollection<NamedItem4>(this, false, GetDocument());
+            namedItems = new ItemCollection<NamedItem4>(this, false, GetDocument());
         }
         if (finalStates == null) {
-            finalStates = new EntityCollection<FinalState>(this, false, GetDocument());
+            finalStates = new ItemCollection<FinalState>(this, false, GetDocument());
         }
         // The update passes run after every default exists, so they see the complete set of
         // patterns, combinations, sections and groups.

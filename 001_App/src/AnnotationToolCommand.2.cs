@@ -230,14 +230,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				{
 					if (segment is Line)
 					{
-						if (!AreClose(segment.StartPoint, segment.EndPoint, tolerance))
+						if (!AreEqual3D(segment.StartPoint, segment.EndPoint, tolerance))
 						{
 							segments.Add(segment);
 						}
 					}
 					else if (segment is Arc)
 					{
-						if (!AreClose(segment.StartPoint, segment.EndPoint, tolerance))
+						if (!AreEqual3D(segment.StartPoint, segment.EndPoint, tolerance))
 						{
 							segments.Add(segment);
 						}
@@ -271,7 +271,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		{
 			Region cleaned = new Region(contours);
 			// A region whose area is within tolerance squared of zero is treated as degenerate.
-			if (AreClose(GetTotalArea(new Region[1] { cleaned }), 0.0, tolerance * tolerance))
+			if (AreClose(ComputeAreaCentroid(tolerance, new Region[1] { cleaned }).Item1, 0.0, tolerance * tolerance))
 			{
 				return null;
 			}
@@ -314,7 +314,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			}
 			ICurve holeCurve = CreateCurve(hole, tolerance, simplify, false);
 			hole.Add(hole[0]);
-			if (holeCurve.IsClosed && !holeCurve.IsPoint && GetPolygonArea(hole) > tolerance * tolerance)
+			if (holeCurve.IsClosed && !holeCurve.IsPoint && ComputeArea(hole) > tolerance * tolerance)
 			{
 				contours.Add(holeCurve);
 			}
@@ -475,7 +475,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			{
 				foreach (List<Point3D> outline in outlines)
 				{
-					SectionProperties.Compute(outline, out double partArea, out double partQx, out double partQy, ref unused, ref unused, ref unused, ref unused);
+					global::SectionProperties.Compute(outline, out double partArea, out double partQx, out double partQy, ref unused, ref unused, ref unused, ref unused);
 					// The sign of the area follows the winding direction. Flipping the area and
 					// both first moments together makes every outline add and every hole subtract,
 					// whatever its orientation. For example, an outline of -12 with Qx of -30
@@ -497,7 +497,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			}
 			foreach (List<Point3D> hole in holes)
 			{
-				SectionProperties.Compute(hole, out double holeArea, out double holeQx, out double holeQy, ref unused, ref unused, ref unused, ref unused);
+				global::SectionProperties.Compute(hole, out double holeArea, out double holeQx, out double holeQy, ref unused, ref unused, ref unused, ref unused);
 				if (holeArea < 0.0)
 				{
 					holeArea = 0.0 - holeArea;

@@ -18,7 +18,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         ReportIfAnyFlagged(report);
 
         // At least one block must pass IsNamedRef.
-        if (Blocks.Where(IsNamedRef).Count() < 1)
+        if (Blocks.Where(DelegateCache.Instance.IsNamedRef).Count() < 1)
         {
             report.GetErrors().Add(StringDecoder.GetString(994723919));
 
@@ -87,7 +87,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         #endregion
 
-        double rangeValue = eventChannel.atkl(RangeConfig.asly);
+        double rangeValue = eventChannel.atkl(RangeConfig.Scale);
 
         // The value must lie in 1 to 20 inclusive; both bounds are allowed.
         if (rangeValue < 1d || rangeValue > 20d)

@@ -123,7 +123,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 filter.target = (BuildingElement)targets[index];
                 foreach (SceneObject item in objects.Where(filter.predicate ?? (filter.predicate = new Func<SceneObject, bool>(filter.IsTarget))))
                 {
-                    foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in item.__n8c91571ded3d36ae70fb66a5())
+                    foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in item.GetNodes())
                     {
                         ApplyLevel(analysis, point);
                     }
@@ -134,7 +134,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (FrameAnalysis analysis in builder.GetItems())
             {
-                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in source.__n8c91571ded3d36ae70fb66a5())
+                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in source.GetNodes())
                 {
                     ApplyLevel(analysis, point);
                 }
@@ -221,7 +221,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (SceneObject item in container.aywz())
             {
-                foreach (object point in item.__n8c91571ded3d36ae70fb66a5())
+                foreach (object point in item.GetNodes())
                 {
                     ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).ajck();
                 }
@@ -229,7 +229,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         foreach (ArgumentInfo source in BindingSources)
         {
-            foreach (object point in source.__n8c91571ded3d36ae70fb66a5())
+            foreach (object point in source.GetNodes())
             {
                 ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).ajck();
             }
@@ -245,7 +245,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (FrameAnalysis analysis in builder.GetItems())
             {
-                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in source.__n8c91571ded3d36ae70fb66a5())
+                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in source.GetNodes())
                 {
                     ApplyLevel(analysis, point);
                 }

@@ -13,22 +13,22 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         foreach (CalcEntry entry in Entries)
         {
             i++;
-            string label = entry.GetCalcerValue(CalcEntry.LabelKey);
+            string label = entry.GetCalcerValue(CalcEntry.Header);
             // Only the final entry, and only when its label equals _points[7], is unchecked; every
             // earlier entry and a non-matching last entry are rechecked. Entries is counted from
             // 1, so i equals GetCount() only on the last pass.
             if (i == Entries.GetCount() && WinMain.winMainThis._points[7] == label)
             {
-                if (entry.GetCalcerValue(CalcEntry.CheckedKey))
+                if (entry.GetCalcerValue(CalcEntry.IsActive))
                 {
-                    entry.SetCalcerLiteral(CalcEntry.CheckedKey, false, false);
+                    entry.SetCalcerLiteral(CalcEntry.IsActive, false, false);
                 }
             }
             else
             {
-                if (!entry.GetCalcerValue(CalcEntry.CheckedKey))
+                if (!entry.GetCalcerValue(CalcEntry.IsActive))
                 {
-                    entry.SetCalcerLiteral(CalcEntry.CheckedKey, false, true);
+                    entry.SetCalcerLiteral(CalcEntry.IsActive, false, true);
                 }
             }
         }

@@ -7,6 +7,47 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 {
 	private sealed partial class DelegateCache
 	{
+		public static readonly DelegateCache Instance = new DelegateCache();
+
+		public static Func<LoadCaseElement, bool> IsLabeledKindA, IsLabeledKindB, IsLabeledKindC, IsLabeledKindD, IsLabeledKindE, IsLabeledKindG, IsLabeledKindH, IsLabeledKindJ, IsLabeledKindL, IsLabeledKindN, IsLabeledKindP, IsLabeledKindQ, IsLabeledKindV, IsLabeledKindW, IsLabeledKindX, IsLabeledKindY, IsLabeledKindAB, IsLabeledKindAC;
+
+		public static Action<FrameAnalysis> ActionOnTarget;
+
+		public static Func<(PipeSegment, double, GraphNode, GraphNode), GraphNode> SelectThirdItem;
+
+		public static Func<Point3D, GraphNode> PointToNode;
+
+		public static Func<object, string> ToLowerText;
+
+		public static Func<object, string> ToLowerName;
+
+		internal GraphNode GetThirdItem((PipeSegment, double, GraphNode, GraphNode) b)
+		{
+			return b.Item3;
+		}
+
+		/// <summary>The plan position of a point as a node (the area reads only X and Y).</summary>
+		internal GraphNode ToCircle(Point3D b)
+		{
+			return new GraphNode(b.X, b.Y, 0.0);
+		}
+
+		internal string ToLowerString(object b)
+		{
+			return b.ToString().ToLower();
+		}
+
+		internal string ToLowerStringAlt(object b)
+		{
+			return b.ToString().ToLower();
+		}
+
+		/// <summary>The rows of the frame menu sort by name.</summary>
+		internal string ReadDetailKeyAlt(Assignment b)
+		{
+			return b.GetName();
+		}
+
 		internal ValuationInputs FirstOfGroup2(IGrouping<string, ValuationInputs> b)
 		{
 			// Groups from GroupBy are never empty, so First cannot throw here.
@@ -25,7 +66,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal bool IsSourceEntity(Assignment b)
 		{
-			return b is SourceSurface;
+			return b is TermEquation;
 		}
 
 		/// <summary>
@@ -340,6 +381,27 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		internal bool HasSameKind(Assignment b)
 		{
 			return b.GetCategory() == Element.GetName();
+		}
+	}
+
+	/// <summary>The name GetUniqueName looks for: the base name, its separator and the index tried; the items' names
+	/// it is matched against are lower case.</summary>
+	private sealed class NameSearch
+	{
+		public string BaseName;
+
+		public string Separator;
+
+		public int Index;
+
+		internal bool ContainsBaseName(string b)
+		{
+			return b.Contains((BaseName + Separator).ToLower());
+		}
+
+		internal bool ContainsIndexedName(string b)
+		{
+			return b.Contains((BaseName + Separator + Index.ToString()).ToLower());
 		}
 	}
 

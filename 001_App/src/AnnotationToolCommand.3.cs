@@ -12,27 +12,27 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         // The three numeric factors are written only when their key is not valid, so values set by
         // the user survive a second call.
-        if (!this.IsValid(this.FirstFactorKey))
+        if (!this.IsValid(FactorNode))
         {
-            this.SetCalcerLiteral(this.FirstFactorKey, disableIfBold: false, (object)3.1);
+            this.SetCalcerLiteral(FactorNode, record: false, (object)3.1);
         }
-        if (!this.IsValid(this.SecondFactorKey))
+        if (!this.IsValid(ScaleNode))
         {
-            this.SetCalcerLiteral(this.SecondFactorKey, disableIfBold: false, (object)1.0);
+            this.SetCalcerLiteral(ScaleNode, record: false, (object)1.0);
         }
-        if (!this.IsValid(this.ThirdFactorKey))
+        if (!this.IsValid(DistanceNode))
         {
-            this.SetCalcerLiteral(this.ThirdFactorKey, disableIfBold: false, (object)2.5);
+            this.SetCalcerLiteral(DistanceNode, record: false, (object)2.5);
         }
         // The next two collections and the holder pass true as the second constructor argument;
         // every other collection in this method passes false.
         if (this.enemies == null)
         {
-            this.enemies = new EntityCollection<EntityBase>(this, true, this.GetContext());
+            this.enemies = new ItemCollection<EntityBase>(this, true, this.GetContext());
         }
         if (this.allies == null)
         {
-            this.allies = new EntityCollection<EntityBase>(this, true, this.GetContext());
+            this.allies = new ItemCollection<EntityBase>(this, true, this.GetContext());
         }
         if (this.tileIndex == null)
         {
@@ -40,15 +40,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.Containers == null)
         {
-            this.Containers = new EntityCollection<BuildingElement>(this, false, this.GetContext());
+            this.Containers = new ItemCollection<BuildingElement>(this, false, this.GetContext());
         }
         if (this.ElementRules == null)
         {
-            this.ElementRules = new EntityCollection<StoryInfo>(this, false, this.GetContext());
+            this.ElementRules = new ItemCollection<StoryInfo>(this, false, this.GetContext());
         }
         if (this.CalcerSource == null)
         {
-            this.CalcerSource = new EntityCollection<NamedItem3>(this, false, this.GetContext());
+            this.CalcerSource = new ItemCollection<NamedItem3>(this, false, this.GetContext());
             // The created object is not kept in a local; the constructor is given CalcerSource and
             // this, which is how it ends up tied to the new collection.
             new AngleKeys(
@@ -59,11 +59,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 20.0,
                 (ConvertedValue)null,
                 false,
-                false).SetCalcerLiteral(CalcerKeys2.DisplayColor, disableIfBold: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
+                false).SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
         }
         if (this.CalcerOptions == null)
         {
-            CalcerOptions = new EntityCollection<RequestHandlerBase>(this, false, this.GetContext());
+            CalcerOptions = new ItemCollection<RequestHandlerBase>(this, false, this.GetContext());
             // Both elements share the same 20.0 value and FaceKind.Top and differ only in name and
             // display colour.
             CalcElementBase firstElement = new CalcElementBase(
@@ -82,42 +82,42 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 FaceKind.Top);
             // Colour tuples hold a leading flag followed by four bytes. Across the defaults here,
             // the first item uses 255,0,255,0 and the second item uses 150,0,0,255.
-            firstElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, disableIfBold: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
-            secondElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, disableIfBold: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)150, item3: (byte)0, item4: (byte)0, item5: (byte)255));
+            firstElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
+            secondElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)150, item3: (byte)0, item4: (byte)0, item5: (byte)255));
         }
         if (this.ChartItemSource == null)
         {
-            this.ChartItemSource = new EntityCollection<PersistentBase>(this, false, this.GetContext());
+            this.ChartItemSource = new ItemCollection<PersistentBase>(this, false, this.GetContext());
             new MarkerPlot(
                 this.ChartItemSource,
                 this,
                 StringDecoder.GetString(994825198),
                 20.0,
-                null).SetCalcerLiteral(CalcerKeys2.DisplayColor, disableIfBold: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
+                null).SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
         }
         if (this.ResultsDetailList == null)
         {
-            this.ResultsDetailList = new EntityCollection<NamedItem3>(this, false, this.GetContext());
+            this.ResultsDetailList = new ItemCollection<NamedItem3>(this, false, this.GetContext());
         }
         if (this.ConnectionRules == null)
         {
-            this.ConnectionRules = new EntityCollection<NamedItem3>(this, false, this.GetContext());
+            this.ConnectionRules = new ItemCollection<NamedItem3>(this, false, this.GetContext());
         }
         if (this.RequestHandlers == null)
         {
-            this.RequestHandlers = new EntityCollection<RequestHandlerBase>(this, false, this.GetContext());
+            this.RequestHandlers = new ItemCollection<RequestHandlerBase>(this, false, this.GetContext());
         }
         if (this.PersistentItems == null)
         {
-            this.PersistentItems = new EntityCollection<PersistentBase>(this, false, this.GetContext());
+            this.PersistentItems = new ItemCollection<PersistentBase>(this, false, this.GetContext());
         }
         if (this.AuxiliaryItems == null)
         {
-            this.AuxiliaryItems = new EntityCollection<AuxiliaryItem>(this, false, this.GetContext());
+            this.AuxiliaryItems = new ItemCollection<AuxiliaryItem>(this, false, this.GetContext());
         }
         if (this.buildings == null)
         {
-            this.buildings = new EntityCollection<ConvertedValue>(this, false, this.GetContext());
+            this.buildings = new ItemCollection<ConvertedValue>(this, false, this.GetContext());
             // A new model starts with one material entry holding these fixed numeric properties.
             // It is enabled right away so it is usable without further setup.
             Dimension dimension = new Dimension(
@@ -137,7 +137,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.SectionItems == null)
         {
-            this.SectionItems = new EntityCollection<SectionItem>(this, false, this.GetContext());
+            this.SectionItems = new ItemCollection<SectionItem>(this, false, this.GetContext());
             // As with the design sheet, the sample section is added only when the list is null,
             // not when it is empty.
             new SectionItem(
@@ -148,67 +148,67 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.ElementChecks == null)
         {
-            this.ElementChecks = new EntityCollection<CheckItem>(this, false, this.GetContext());
+            this.ElementChecks = new ItemCollection<CheckItem>(this, false, this.GetContext());
         }
         if (this.DeflectionRules == null)
         {
-            this.DeflectionRules = new EntityCollection<BuildingLevel>(this, false, this.GetContext());
+            this.DeflectionRules = new ItemCollection<BuildingLevel>(this, false, this.GetContext());
         }
         if (this.Processors == null)
         {
-            this.Processors = new EntityCollection<ProcessorItem>(this, false, this.GetContext());
+            this.Processors = new ItemCollection<ProcessorItem>(this, false, this.GetContext());
         }
         if (this.ColumnRules == null)
         {
-            this.ColumnRules = new EntityCollection<Rebar>(this, false, this.GetContext());
+            this.ColumnRules = new ItemCollection<Rebar>(this, false, this.GetContext());
         }
         if (this.Columns == null)
         {
-            this.Columns = new EntityCollection<LoadCaseElement>(this, false, this.GetContext());
+            this.Columns = new ItemCollection<LoadCaseElement>(this, false, this.GetContext());
         }
         if (this.Blocks == null)
         {
-            this.Blocks = new EntityCollection<Assignment>(this, false, this.GetContext());
+            this.Blocks = new ItemCollection<Assignment>(this, false, this.GetContext());
         }
         if (this.valves == null)
         {
-            this.valves = new EntityCollection<IPathSegment>(this, false, this.GetContext());
+            this.valves = new ItemCollection<IPathSegment>(this, false, this.GetContext());
         }
         if (this.BuildingStore == null)
         {
-            this.BuildingStore = new EntityCollection<Annotation2>(this, false, this.GetContext());
+            this.BuildingStore = new ItemCollection<Annotation2>(this, false, this.GetContext());
         }
         if (this.Annotations == null)
         {
-            this.Annotations = new EntityCollection<Annotation2>(this, false, this.GetContext());
+            this.Annotations = new ItemCollection<Annotation2>(this, false, this.GetContext());
         }
         if (this.parentLayer == null)
         {
-            this.parentLayer = new EntityCollection<Annotation2>(this, false, this.GetContext());
+            this.parentLayer = new ItemCollection<Annotation2>(this, false, this.GetContext());
         }
         if (this.Elements == null)
         {
-            this.Elements = new EntityCollection<Annotation2>(this, false, this.GetContext());
+            this.Elements = new ItemCollection<Annotation2>(this, false, this.GetContext());
         }
         if (this.braceRows == null)
         {
-            this.braceRows = new EntityCollection<Annotation2>(this, false, this.GetContext());
+            this.braceRows = new ItemCollection<Annotation2>(this, false, this.GetContext());
         }
         if (this.PrimaryItems == null)
         {
-            this.PrimaryItems = new EntityCollection<DynamicResult30>(this, false, this.GetContext());
+            this.PrimaryItems = new ItemCollection<DynamicResult30>(this, false, this.GetContext());
         }
         if (this.SecondaryItems == null)
         {
-            this.SecondaryItems = new EntityCollection<SecondaryModel>(this, false, this.GetContext());
+            this.SecondaryItems = new ItemCollection<SecondaryModel>(this, false, this.GetContext());
         }
         if (this.TertiaryItems == null)
         {
-            this.TertiaryItems = new EntityCollection<PierItem>(this, false, this.GetContext());
+            this.TertiaryItems = new ItemCollection<PierItem>(this, false, this.GetContext());
         }
         if (this.SecondarySource == null)
         {
-            this.SecondarySource = new EntityCollection<ArgSet>(this, false, this.GetContext());
+            this.SecondarySource = new ItemCollection<ArgSet>(this, false, this.GetContext());
             // Each ArgSet is a weighted combination: PrimaryFactors and SecondaryFactors map a
             // case offset to its weight. For example, the first set weights offset (4,3,1) by 7.0
             // and offset (3,2,1) by 3.0 in its primary list.
@@ -239,8 +239,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // Only the second set gets an explicit enabled literal and a result object of
             // DisplayMode.Default before its factors are added; the other two sets rely on
             // SetEnabled alone.
-            secondArgs.SetCalcerLiteral(ArgSet.IsActiveProperty, disableIfBold: false, (object)true);
-            secondArgs.SetCalcerLiteral(ArgSet.MaterialProperty, disableIfBold: false, new DynamicResultC(DisplayMode.Default));
+            secondArgs.SetCalcerLiteral(ArgSet.IsActiveProperty, record: false, (object)true);
+            secondArgs.SetCalcerLiteral(ArgSet.MaterialProperty, record: false, new DynamicResultC(DisplayMode.Default));
             secondArgs.PrimaryGroup.AddItem(CaseOffset.Create(3, 2, 1), 3.0);
             secondArgs.PrimaryGroup.AddItem(CaseOffset.Create(4, 5, 1), 2.0);
             secondArgs.SecondaryGroup.AddItem(CaseOffset.Create(7, 2, 1), 2.0);
@@ -266,7 +266,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         if (this.CalcerListSource == null)
         {
-            this.CalcerListSource = new EntityCollection<BandPlot>(this, false, this.GetContext());
+            this.CalcerListSource = new ItemCollection<BandPlot>(this, false, this.GetContext());
             // Each band plot has an upper and a lower factor list. All three bands use the same
             // upper list, (7,2,1)×2.0 and (4,2,1)×1.0, and differ only in the lower list.
             BandPlot firstBand = new BandPlot(
@@ -302,11 +302,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.ListSource == null)
         {
-            this.ListSource = new EntityCollection<ListEntry>(this, false, this.GetContext());
+            this.ListSource = new ItemCollection<ListEntry>(this, false, this.GetContext());
         }
         if (this.PrimarySource == null)
         {
-            this.PrimarySource = new EntityCollection<SourceItem>(this, false, this.GetContext());
+            this.PrimarySource = new ItemCollection<SourceItem>(this, false, this.GetContext());
         }
         // This check sits outside the null test, so an existing but empty PrimarySource also gets
         // a default item; the collection is never left empty after this method.
@@ -317,7 +317,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             new SourceItem(
                 this.PrimarySource,
                 this,
-                this.CreateUniqueName(
+                CreateUniqueName(
                     this.PrimarySource,
                     StringDecoder.GetString(994810464),
                     1,
@@ -328,7 +328,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.TertiarySource == null)
         {
-            this.TertiarySource = new EntityCollection<AxisKind3>(this, false, this.GetContext());
+            this.TertiarySource = new ItemCollection<AxisKind3>(this, false, this.GetContext());
             // The area plot carries three factor lists; its third list weights both offsets by
             // 1.0, unlike the 2.0/1.0 split in its first list.
             AreaPlot areaPlot = new AreaPlot(
@@ -347,47 +347,47 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.OrderedSteps == null)
         {
-            this.OrderedSteps = new EntityCollection<StepItem>(this, false, this.GetContext());
+            this.OrderedSteps = new ItemCollection<ColumnDrawingBase>(this, false, this.GetContext());
         }
         if (this.FinalSteps == null)
         {
-            this.FinalSteps = new EntityCollection<BlockSource>(this, false, this.GetContext());
+            this.FinalSteps = new ItemCollection<BlockSource>(this, false, this.GetContext());
         }
         if (this.DimensionLayers1 == null)
         {
-            this.DimensionLayers1 = new EntityCollection<DimensionLayer>(this, false, this.GetContext());
+            this.DimensionLayers1 = new ItemCollection<DimensionLayer>(this, false, this.GetContext());
         }
         if (this.DimensionLayers2 == null)
         {
-            this.DimensionLayers2 = new EntityCollection<DimensionLayer>(this, false, this.GetContext());
+            this.DimensionLayers2 = new ItemCollection<DimensionLayer>(this, false, this.GetContext());
         }
         if (this.DimensionLayers3 == null)
         {
-            this.DimensionLayers3 = new EntityCollection<DimensionLayer>(this, false, this.GetContext());
+            this.DimensionLayers3 = new ItemCollection<DimensionLayer>(this, false, this.GetContext());
         }
         if (this.DimensionLayers4 == null)
         {
-            this.DimensionLayers4 = new EntityCollection<DimensionLayer>(this, false, this.GetContext());
+            this.DimensionLayers4 = new ItemCollection<DimensionLayer>(this, false, this.GetContext());
         }
         if (this.DimensionLayers5 == null)
         {
-            this.DimensionLayers5 = new EntityCollection<DimensionLayer>(this, false, this.GetContext());
+            this.DimensionLayers5 = new ItemCollection<DimensionLayer>(this, false, this.GetContext());
         }
         if (this.DimensionLayers6 == null)
         {
-            this.DimensionLayers6 = new EntityCollection<DimensionLayer>(this, false, this.GetContext());
+            this.DimensionLayers6 = new ItemCollection<DimensionLayer>(this, false, this.GetContext());
         }
         if (this.Entries == null)
         {
-            this.Entries = new EntityCollection<CalcEntry>(this, false, this.GetContext());
+            this.Entries = new ItemCollection<CalcEntry>(this, false, this.GetContext());
         }
         if (this.AreaList == null)
         {
-            this.AreaList = new EntityCollection<SectionItem>(this, false, this.GetContext());
+            this.AreaList = new ItemCollection<SectionItem>(this, false, this.GetContext());
         }
         if (this.TendonRules == null)
         {
-            this.TendonRules = new EntityCollection<GridSheet>(this, false, this.GetContext());
+            this.TendonRules = new ItemCollection<GridSheet>(this, false, this.GetContext());
             // One default grid sheet is created here so that the default-key step further down has
             // a sheet to point at.
             new GridSheet(
@@ -397,18 +397,18 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.CalcItems == null)
         {
-            this.CalcItems = new EntityCollection<CalcItemBase>(this, false, this.GetContext());
+            this.CalcItems = new ItemCollection<CalcItemBase>(this, false, this.GetContext());
         }
         // The default grid sheet is chosen after TendonRules exists. On a new model it points at
         // the sheet created above; on a loaded model with an empty TendonRules, FirstOrDefault
         // yields null.
-        if (!this.IsValid(this.DefaultGridSheetKey))
+        if (!this.IsValid(GridNode))
         {
-            this.SetCalcerLiteral(this.DefaultGridSheetKey, disableIfBold: false, this.TendonRules.FirstOrDefault());
+            this.SetCalcerLiteral(GridNode, record: false, this.TendonRules.FirstOrDefault());
         }
         if (this.DesignSheets == null)
         {
-            this.DesignSheets = new EntityCollection<DesignSheet>(this, false, this.GetContext());
+            this.DesignSheets = new ItemCollection<DesignSheet>(this, false, this.GetContext());
             // A new model starts with a single design sheet; this only happens when the list
             // itself is missing, so an existing empty list stays empty.
             new DesignSheet(
@@ -418,31 +418,31 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.StrutRules == null)
         {
-            this.StrutRules = new EntityCollection<ModelSheet>(this, false, this.GetContext());
+            this.StrutRules = new ItemCollection<ModelSheet>(this, false, this.GetContext());
         }
         if (this.BindingSources == null)
         {
-            this.BindingSources = new EntityCollection<ArgumentInfo>(this, false, this.GetContext());
+            this.BindingSources = new ItemCollection<ArgumentInfo>(this, false, this.GetContext());
         }
         if (this.LabelSource == null)
         {
-            this.LabelSource = new EntityCollection<NodeMerger>(this, false, this.GetContext());
+            this.LabelSource = new ItemCollection<NodeMerger>(this, false, this.GetContext());
         }
         if (this.TableSource == null)
         {
-            this.TableSource = new EntityCollection<IFlaggedElement>(this, false, this.GetContext());
+            this.TableSource = new ItemCollection<IFlaggedElement>(this, false, this.GetContext());
         }
         if (this.ChartSource == null)
         {
-            this.ChartSource = new EntityCollection<ArcEntity>(this, false, this.GetContext());
+            this.ChartSource = new ItemCollection<ArcEntity>(this, false, this.GetContext());
         }
         if (this.Offsets == null)
         {
-            this.Offsets = new EntityCollection<OffsetKind>(this, false, this.GetContext());
+            this.Offsets = new ItemCollection<OffsetKind>(this, false, this.GetContext());
         }
         if (this.ItemCalcers == null)
         {
-            this.ItemCalcers = new EntityCollection<ItemCalcer>(this, false, this.GetContext());
+            this.ItemCalcers = new ItemCollection<ItemCalcer>(this, false, this.GetContext());
         }
         // Scene building and calc rules run only after every collection above is non-null, so they
         // can walk those lists without null checks; moving these calls earlier would expose them
@@ -457,7 +457,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // already set on a loaded assignment is left unchanged.
             if (!p.IsValid(FlaggedAssignment.FlagKey))
             {
-                p.SetCalcerLiteral(FlaggedAssignment.FlagKey, disableIfBold: false, null);
+                p.SetCalcerLiteral(FlaggedAssignment.FlagKey, record: false, null);
             }
         }
         // The base defaults run last, after this type's own collections and values exist.

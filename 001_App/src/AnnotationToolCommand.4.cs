@@ -8,24 +8,24 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 	internal CalcItem<PolylineSketch> GetSupportedCombos()
 	{
 		this.ApplyCheckedFilter();
-		return CalcItem<PolylineSketch>.GetOrCreate(true, this.CheckedLiteral, this.CheckedLiteral, this, false, true, (from b in this.Blocks
+		return CalcItem<PolylineSketch>.GetOrCreate(true, CheckedLiteral, CheckedLiteral, this, false, true, (from b in this.Blocks
 		where this.MatchesCheckState(b, null)
-		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), this.CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
 	}
 
 	internal CalcItem<PolylineSketch> GetUnsupportedCombos()
 	{
 		this.ApplyUncheckedFilter();
-		return CalcItem<PolylineSketch>.GetOrCreate(true, this.UncheckedLiteral, this.UncheckedLiteral, this, false, true, (from b in this.Blocks
+		return CalcItem<PolylineSketch>.GetOrCreate(true, UncheckedLiteral, UncheckedLiteral, this, false, true, (from b in this.Blocks
 		where this.IsEnabledByDefault(b)
-		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), this.CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
 	}
 
 	private void ClearFilterLiteral()
 	{
-		if (this.Blocks != null && !IsValid(this.ClearedLiteral))
+		if (this.Blocks != null && !IsValid(ClearedLiteral))
 		{
-			this.SetCalcerLiteral(this.ClearedLiteral, false, new Assignment[0]);
+			this.SetCalcerLiteral(ClearedLiteral, false, new Assignment[0]);
 			this.GetDocument().CommitChange(StringDecoder.GetString(994743349));
 			PrilaFens.WinMain.winMainThis.currSaved = this.GetDocument().GetSavedState();
 		}
@@ -33,9 +33,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	private void ApplyCheckedFilter()
 	{
-		if (this.Blocks != null && !IsValid(this.CheckedLiteral) && this.Blocks != null)
+		if (this.Blocks != null && !IsValid(CheckedLiteral) && this.Blocks != null)
 		{
-			this.SetCalcerLiteral(this.CheckedLiteral, false, ((IEnumerable<Assignment>)this.Blocks).Where(new Func<Assignment, bool>(this.IsForcedOn)).ToArray<Assignment>());
+			this.SetCalcerLiteral(CheckedLiteral, false, ((IEnumerable<Assignment>)this.Blocks).Where(new Func<Assignment, bool>(this.IsForcedOn)).ToArray<Assignment>());
 			this.GetDocument().CommitChange(StringDecoder.GetString(994743434));
 			PrilaFens.WinMain.winMainThis.currSaved = this.GetDocument().GetSavedState();
 		}
@@ -43,9 +43,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	private void ApplyUncheckedFilter()
 	{
-		if (this.Blocks != null && !IsValid(this.UncheckedLiteral) && this.Blocks != null)
+		if (this.Blocks != null && !IsValid(UncheckedLiteral) && this.Blocks != null)
 		{
-			this.SetCalcerLiteral(this.UncheckedLiteral, false, ((IEnumerable<Assignment>)this.Blocks).Where(new Func<Assignment, bool>(this.IsForcedOff)).ToArray<Assignment>());
+			this.SetCalcerLiteral(UncheckedLiteral, false, ((IEnumerable<Assignment>)this.Blocks).Where(new Func<Assignment, bool>(this.IsForcedOff)).ToArray<Assignment>());
 			this.GetDocument().CommitChange(StringDecoder.GetString(994743434));
 			PrilaFens.WinMain.winMainThis.currSaved = this.GetDocument().GetSavedState();
 		}
@@ -59,15 +59,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			return false;
 		}
 		PolylineSketch sketch2 = b as PolylineSketch;
-		if (sketch2 != null && sketch2.LeadingTerms.Terms.GetCount() == 1)
+		if (sketch2 != null && sketch2.LeadingTerms.Nodes.GetCount() == 1)
 		{
-			foreach (BaseNode node in from e in sketch2.LeadingTerms.Terms
+			foreach (BaseNode node in from e in sketch2.LeadingTerms.Nodes
 			where e.GetProperty(Accessor.LoadCase).HasValue
 			select e)
 			{
 				LoadCaseElement loadCase = node.GetProperty(Accessor.LoadCase);
 				loadCase.ValueHolder.Evaluate();
-				if (((CalcItemHandle)loadCase.GetProperty(LoadCaseElement.ActionKindProperty)).State == CheckStatus.Excluded)
+				if (((CalcItemHandle)loadCase.GetValue(LoadCaseElement.ActionKindProperty)).State == CheckStatus.Excluded)
 				{
 					return false;
 				}
@@ -85,15 +85,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			return false;
 		}
 		PolylineSketch sketch2 = b as PolylineSketch;
-		if (sketch2 != null && sketch2.LeadingTerms.Terms.GetCount() > 0)
+		if (sketch2 != null && sketch2.LeadingTerms.Nodes.GetCount() > 0)
 		{
-			foreach (BaseNode node in from n in sketch2.LeadingTerms.Terms
+			foreach (BaseNode node in from n in sketch2.LeadingTerms.Nodes
 			where n.GetProperty(Accessor.LoadCase).HasValue
 			select n)
 			{
 				LoadCaseElement loadCase = node.GetProperty(Accessor.LoadCase);
 				EvaluatedItem evaluated = loadCase.ValueHolder.Evaluate();
-				CalcItemHandle handle = loadCase.GetProperty(LoadCaseElement.ActionKindProperty);
+				CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.ActionKindProperty);
 				if (!(evaluated is ElementSchema))
 				{
 					return false;
@@ -114,7 +114,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	public SortedObservableList<Assignment> BuildMenu()
 	{
-		return SortedObservableList<Assignment>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994743479)), StringDecoder.GetString(994744168), StringDecoder.GetString(994744168), StringDecoder.GetString(994818859), null), this.Blocks, true, this.CaseTexts, false, false, ViewMode.Default, new ItemCommand[]
+		return SortedObservableList<Assignment>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994743479)), StringDecoder.GetString(994744168), StringDecoder.GetString(994744168), StringDecoder.GetString(994818859), null), this.Blocks, true, CaseTexts, false, false, ViewMode.Default, new ItemCommand[]
 		{
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994744187)), StringDecoder.GetString(994758978), string.Empty, string.Empty, null), this.RunDesignCheck, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994744108)), StringDecoder.GetString(994759022), string.Empty, string.Empty, null), this.RunSectionCheck, StringDecoder.GetString(994774351), null, string.Empty),
@@ -140,7 +140,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				where e is PolylineSketch
 				select e)
 				{
-					foreach (BaseNode node in from e in sketch.LeadingTerms.Terms
+					foreach (BaseNode node in from e in sketch.LeadingTerms.Nodes
 					where e.GetProperty(Accessor.LoadCase).HasValue
 					select e)
 					{

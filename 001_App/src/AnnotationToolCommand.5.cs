@@ -102,7 +102,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     // while enumerating it directly would invalidate the enumerator.
                     foreach (Annotation2 annotation in BuildingStore.ToArray())
                     {
-                        BuildingStore.Remove(annotation);
+                        BuildingStore.RemoveValue(annotation);
                     }
                     GetHistory().AddEntry(StringDecoder.GetString(994746039));
                     GetHistory().Commit();
@@ -287,7 +287,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // it directly would invalidate the enumerator.
         foreach (Annotation2 annotation in braceRows.ToArray())
         {
-            braceRows.Remove(annotation);
+            braceRows.RemoveValue(annotation);
         }
         GetHistory().AddEntry(StringDecoder.GetString(994730239));
         GetHistory().Commit();

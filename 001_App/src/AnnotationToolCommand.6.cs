@@ -30,7 +30,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				Annotation2[] array = parentLayer.ToArray();
 				foreach (Annotation2 item in array)
 				{
-					parentLayer.__n4e74063def2d95a139496d3a(item);
+					parentLayer.TryRemove(item);
 				}
 				atfd().aubo(StringDecoder.GetString(994730552));
 				atfd().aube();

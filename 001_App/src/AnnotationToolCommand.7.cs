@@ -17,11 +17,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         // The three ItemCommand entries below define the toolbar actions. Each action ends by
         // recording the change and refreshing the model.
-        return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730724)), StringDecoder.GetString(994730649), StringDecoder.GetString(994730649), StringDecoder.GetString(994818859), default((bool, byte, byte, byte, byte)?)), this.Elements, true, this.CaseTextSource, false, false, default(ViewMode), new ItemCommand[3]{ new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731343)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+        return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730724)), StringDecoder.GetString(994730649), StringDecoder.GetString(994730649), StringDecoder.GetString(994818859), default((bool, byte, byte, byte, byte)?)), this.Elements, true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[3]{ new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731343)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
 {
     // MakeUniqueName picks a name not already in Elements, so repeated use of this command never
     // collides with existing names.
-    new Annotation2(this.Elements, this, this.MakeUniqueName(this.Elements, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, default(AnnotationFlags), false, false, true);
+    new Annotation2(this.Elements, this, MakeUniqueName(this.Elements, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, default(AnnotationFlags), false, false, true);
     // Recording the change comes before Refresh so the view redraws from a model that already
     // holds the new combination.
     this.GetModel().RecordChange(StringDecoder.GetString(994730507));
@@ -32,7 +32,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     // it directly would invalidate the enumerator.
     foreach (Annotation2 element in this.Elements.ToArray())
     {
-        this.Elements.Remove(element);
+        this.Elements.RemoveValue(element);
     }
     // The change is recorded once, after all removals, so the whole clear counts as a single
     // change. An empty list still records a change and refreshes.

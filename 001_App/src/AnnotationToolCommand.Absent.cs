@@ -91,6 +91,20 @@ internal sealed partial class AnnotationToolCommand
     internal static string CreateUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     private string CreateScope(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
 
+    // The node restraints (six fixity flags each) and the default one: the tool offers them as the choices of a node's
+    // restraint (AddNodeTool) and of an annotation's style row.
+    internal ItemCollection<DynamicResult11> Restraints => cableParameters;
+    internal System.Collections.Generic.IEnumerable<DynamicResult11> GetRestraintChoices() => cableParameters;
+    internal System.Collections.Generic.IEnumerable<DynamicResult11> GetStyleOptions() => cableParameters;
+    // The choices of an annotation's top-offset and format rows: the tool's lists of those kinds.
+    internal System.Collections.Generic.IEnumerable<DynamicResult13> GetTopOffsetOptions() => listParameters;
+    internal System.Collections.Generic.IEnumerable<DynamicResult12> GetFormatOptions() => tableParameters;
+
+    // A table value rounded to the model tolerance (Tolerance, 1E-07).
+    internal static double RoundValue(double value) => System.Math.Round(value / Tolerance) * Tolerance;
+    // An explicit end point snapped to that tolerance, so neighbouring members share the same coordinates.
+    internal devDept.Geometry.Point3D Snap(devDept.Geometry.Point3D point) => new devDept.Geometry.Point3D(RoundValue(point.X), RoundValue(point.Y), RoundValue(point.Z));
+
     // The history a new list item is reported to (as ParameterFields.ApplyItems does: name, then refresh).
     internal CalcerContext GetStatus() => GetContext();
 

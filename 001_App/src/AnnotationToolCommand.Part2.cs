@@ -114,7 +114,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // before PropagateChange runs.
         GetContext().SetObservers(nodeVisitors);
         nodeVisitors.DoAddValue(this);
-        PropagateChange();
+        ApplyDefaults();
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, true, StringDecoder.GetString(994818859));
         clock = new StopLayout(GetContext(), this);
     }

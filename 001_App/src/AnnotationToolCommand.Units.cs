@@ -68,4 +68,12 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem DefaultUnit => Standard2;
     internal static ComparableItem ScaleUnit => Standard2;
     internal static ComparableItem Unit => Standard2;
+    internal static ComparableItem Coefficient => Standard2;
+    internal static ComparableItem Scalar => Standard2;
+    // The obfuscated names follow the unit fields' order (agqd = Standard2, agqe = Literal, ... agqr = Standard).
+    internal static ComparableItem agqe => Literal;
+    internal static ComparableItem agqp => DegreeUnit;
+    internal static ComparableItem agrf => GramMeterDegree;
+    internal static ComparableItem agrg => GramDegree;
+    internal static ComparableItem Integer => Literal;
 }

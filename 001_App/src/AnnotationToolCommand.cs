@@ -202,7 +202,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     <BandPlot>
     CalcerListSource;
     internal ItemCollection
-    <StepItem>
+    <ColumnDrawingBase>
     OrderedSteps;
     internal ItemCollection
     <BlockSource>

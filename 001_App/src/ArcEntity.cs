@@ -201,7 +201,7 @@ internal sealed class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
 		// Settings are copied only onto a distinct object, so nothing is attached to itself when
 		// placeLine returns this entity.
 		if (clone != null && this != clone)
@@ -238,7 +238,7 @@ internal sealed class ArcEntity : AreaRef
 		// the source.
 		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y, origin, angle);
 		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y, origin, angle);
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -272,9 +272,9 @@ internal sealed class ArcEntity : AreaRef
 			.FirstOrDefault();
 		Point2D start = new Point2D(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y);
 		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y);
-		start = AnnotationToolCommand.ProjectOntoSegment(start, segment);
-		end = AnnotationToolCommand.ProjectOntoSegment(end, segment);
-		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.angz), atkl(OffsetKind.anha), atkl(OffsetKind.IsLocked), false);
+		start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
+		end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
+		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -315,7 +315,7 @@ internal sealed class ArcEntity : AreaRef
 		{
 			return;
 		}
-		atjv(LockedKey, other);
+		CopyValue(LockedKey, other);
 
 		FilterContext loadFilter = FindValue(LoadKey);
 		if (loadFilter != null)
@@ -395,8 +395,8 @@ internal sealed class ArcEntity : AreaRef
 				other.SetCalcerLiteral(ReleasedKey, false, released);
 		}
 
-		atjv(FinishKey, other);
-		atjv(EndOffsetKey, other);
+		CopyValue(FinishKey, other);
+		CopyValue(EndOffsetKey, other);
 
 		FilterContext materialFilter = FindValue(MaterialKey);
 		if (materialFilter != null)
@@ -802,7 +802,7 @@ internal sealed class ArcEntity : AreaRef
 	/// </summary>
 	private void OnAddItem(IEnumerable selection)
 	{
-		if (aufg().Count() > 0)
+		if (GetMarkers().Count() > 0)
 		{
 			return;
 		}
@@ -813,7 +813,7 @@ internal sealed class ArcEntity : AreaRef
 		}
 		if (markers.Count == 0)
 		{
-			markers.Add(aufg().LastOrDefault());
+			markers.Add(GetMarkers().LastOrDefault());
 		}
 		if (ResolveItem(markers.LastOrDefault()) != null)
 		{
@@ -853,7 +853,7 @@ internal sealed class ArcEntity : AreaRef
 			{
 				// The || short-circuits, so after the first rejected marker the rest are not
 				// passed to the collection at all.
-				failed = failed || !Zones.__n4e74063def2d95a139496d3a(marker);
+				failed = failed || !Zones.TryRemove(marker);
 			}
 			if (failed)
 			{
@@ -863,7 +863,7 @@ internal sealed class ArcEntity : AreaRef
 			int index = 0;
 			// OrderBy is stable, so markers with equal quantities keep their current relative
 			// order. They are then numbered 0, 1, 2, … with no gaps.
-			foreach (BoundaryMarker item in aufg().OrderBy(dl => dl.GetQuantity()).ToArray())
+			foreach (BoundaryMarker item in GetMarkers().OrderBy(dl => dl.GetQuantity()).ToArray())
 			{
 				item.SetCalcerLiteral(BoundaryMarker.QuantityColumn, false, index++);
 			}
@@ -884,7 +884,7 @@ internal sealed class ArcEntity : AreaRef
 	{
 		if (reference == null)
 		{
-			if (aufg().Count() == 0)
+			if (GetMarkers().Count() == 0)
 			{
 				return new BoundaryMarker(Zones, aqox(), this);
 			}
@@ -892,8 +892,8 @@ internal sealed class ArcEntity : AreaRef
 		}
 		// Both arrays are built before the new marker is constructed, so the new marker is never
 		// counted among them and appears only once in the ordered sequence.
-		BoundaryMarker[] before = aufg().Where(s => s.GetQuantity() <= reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
-		var after = aufg().Where(s => s.GetQuantity() > reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
+		BoundaryMarker[] before = GetMarkers().Where(s => s.GetQuantity() <= reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
+		var after = GetMarkers().Where(s => s.GetQuantity() > reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
 		BoundaryMarker created = new BoundaryMarker(Zones, aqox(), this);
 		IEnumerable<BoundaryMarker> ordered = before.Concat(new[] { created }).Concat(after);
 		int index = 0;

@@ -16,9 +16,9 @@ using FactorySite = System.Runtime.CompilerServices.CallSite<DynamicInvoker<Syst
 internal sealed class ArcFrame : SceneObject
 {
     #region Fields
-    private readonly FrameNode startNode;
-    private readonly FrameNode midNode;
-    private readonly FrameNode endNode;
+    private readonly ModelPoint startNode;
+    private readonly ModelPoint midNode;
+    private readonly ModelPoint endNode;
     internal NodeMerger Arc;
     #endregion
 
@@ -31,9 +31,9 @@ internal sealed class ArcFrame : SceneObject
         this.Arc = new NodeMerger(this, element, isNew, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, project, fixStart, fixEnd, chained, section, offset, isCopy, false);
         // This default angle step in degrees is used by AddArcSegments to split the arc.
         SetCalcerLiteral(CPI, false, 15);
-        this.startNode = new FrameNode(this, GetOwnerCommand(), null, startX, startY, startLevel, startIndex, false, true, false, null, false, false, 0d);
-        this.midNode = new FrameNode(this, GetOwnerCommand(), null, midX, midY, midLevel, midIndex, false, true, false, null, false, false, 0d);
-        this.endNode = new FrameNode(this, GetOwnerCommand(), null, endX, endY, endLevel, endIndex, false, true, false, null, false, false, 0d);
+        this.startNode = new ModelPoint(this, GetOwnerCommand(), null, startX, startY, startLevel, startIndex, false, true, false, null, false, false, 0d);
+        this.midNode = new ModelPoint(this, GetOwnerCommand(), null, midX, midY, midLevel, midIndex, false, true, false, null, false, false, 0d);
+        this.endNode = new ModelPoint(this, GetOwnerCommand(), null, endX, endY, endLevel, endIndex, false, true, false, null, false, false, 0d);
         // Bindings are applied only after all three nodes exist.
         GetOwnerCommand().ApplyBindings(PrilaFens.WinMain.MBuilding, new SceneObject[] { this });
     }
@@ -44,9 +44,9 @@ internal sealed class ArcFrame : SceneObject
         typeof(ArcFrame),
         new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994648874)), StringDecoder.GetString(994649055), StringDecoder.GetString(994649067), StringDecoder.GetString(994800935), default((bool, byte, byte, byte, byte)?)),
         AnnotationToolCommand.Paired, null, null);
-    internal FrameNode GetStartNode() { return this.startNode; }
-    internal FrameNode GetMidNode() { return this.midNode; }
-    internal FrameNode GetEndNode() { return this.endNode; }
+    internal ModelPoint GetStartNode() { return this.startNode; }
+    internal ModelPoint GetMidNode() { return this.midNode; }
+    internal ModelPoint GetEndNode() { return this.endNode; }
     #endregion
 
     #region Methods
@@ -55,7 +55,7 @@ internal sealed class ArcFrame : SceneObject
     /// 0, 1 and 2.
     /// </summary>
     internal override IEnumerable<object> GetNodes() {
-        return new FrameNode[] { startNode, midNode, endNode };
+        return new ModelPoint[] { startNode, midNode, endNode };
     }
 
     public override string ToString() {
@@ -101,9 +101,9 @@ internal sealed class ArcFrame : SceneObject
         Point2D mid = new Point2D(states[midNode].X, states[midNode].Y);
         Point2D end = new Point2D(states[endNode].X, states[endNode].Y);
         // Each node is projected onto the segment independently.
-        start = AnnotationToolCommand.ProjectOntoSegment(start, segment);
-        mid = AnnotationToolCommand.ProjectOntoSegment(mid, segment);
-        end = AnnotationToolCommand.ProjectOntoSegment(end, segment);
+        start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
+        mid = AnnotationToolCommand.ProjectOntoSegment(mid.X, mid.Y, segment);
+        end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
         return CreateCopy(ref MirrorCallSites.MirrorInvokeSite, 994648654, element, analysis, start.X, start.Y, mid.X, mid.Y, end.X, end.Y);
     }
 
@@ -159,14 +159,14 @@ internal sealed class ArcFrame : SceneObject
 
     protected override void CollectState(Dictionary<object, DUPI> items) {
         base.CollectState(items);
-        AddDetail(CreateProperties());
+        AddItem(CreateProperties());
         foreach (DUPI item in this.Arc.BuildItems(false)) {
-            AddDetail(item);
+            AddItem(item);
         }
     }
 
     internal DoublePropertyItem CreateProperties() {
-        return DoublePropertyItem.GetOrCreate(CPI, CPI, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetProject(), CaseTextSource, ButtonStyle.Compact, null, false, null);
+        return DoublePropertyItem.GetOrCreate(CPI, CPI, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
     }
 
     internal override bool MatchesOther(SceneObject candidate) {
@@ -196,10 +196,10 @@ internal sealed class ArcFrame : SceneObject
 
     internal void AddArcSegments(FrameAnalysis analysis, bool useSolvedPositions) {
         double angleStep = analysis.ResolveCached(this, new CalcerKey[] { CPI });
-        (FrameNode, Point3D)[] nodePoints = GetNodes().Cast<FrameNode>()
+        (ModelPoint, Point3D)[] nodePoints = GetNodes().Cast<ModelPoint>()
             .Select(node => (node, new Point3D(analysis.GetNodeStates()[node].X, analysis.GetNodeStates()[node].Y, analysis.GetNodeStates()[node].Z)))
             .ToArray();
-        (FrameNode, Point3D)[] arcPoints;
+        (ModelPoint, Point3D)[] arcPoints;
         // Each node's point is replaced by its solved position, and it stays paired with its node.
         if (useSolvedPositions) {
             arcPoints = nodePoints

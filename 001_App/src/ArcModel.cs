@@ -31,7 +31,7 @@ internal sealed class ArcModel : GridModelBase
         bottomLines = new CalcerList<DesignItemList>(this, true, GetContext());
         primaryVersion = new CalcerHolder<int>(this, GetContext(), false, false);
         secondaryVersion = new CalcerHolder<int>(this, GetContext(), false, false);
-        calcer = new PlacementCalcer(this, GetHosts(), null, x, y, null, 0, true, false, true, null, false, false, z);
+        calcer = new PlacementCalcer(this, GetCommand(), null, x, y, null, 0, true, false, true, null, false, false, z);
     }
 
     internal static readonly TypedValueNode LeftVariant = new TypedValueNode(typeof(ArcModel), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994608360)), StringDecoder.GetString(994811214), string.Empty, StringDecoder.GetString(994655651)), AnnotationToolCommand.Standard3, null, null);
@@ -65,7 +65,7 @@ internal sealed class ArcModel : GridModelBase
             var y = false;
             foreach (var z in primaryItems.ToArray())
             {
-                if (z.TryGetSource(ZCoordinateKey.ScaleLiteral, out var da) && (da is not NumericCell) && (da is not DefaultCell))
+                if (z.TryGetValueSource(ZCoordinateKey.ScaleLiteral, out var da) && (da is not NumericCell) && (da is not DefaultCell))
                 {
                     double df = z.GetCalcerValue(ZCoordinateKey.ScaleLiteral);
                     z.SetCalcerLiteral(ZCoordinateKey.ScaleLiteral, false, df);
@@ -75,7 +75,7 @@ internal sealed class ArcModel : GridModelBase
 
             foreach (var @as in secondaryItems.ToArray())
             {
-                if (@as.TryGetSource(AngleKey.AngleLiteral, out var @do) && (@do is not NumericCell) && (@do is not DefaultCell))
+                if (@as.TryGetValueSource(AngleKey.AngleLiteral, out var @do) && (@do is not NumericCell) && (@do is not DefaultCell))
                 {
                     double dx = @as.GetCalcerValue(AngleKey.AngleLiteral);
                     @as.SetCalcerLiteral(AngleKey.AngleLiteral, false, dx);
@@ -90,7 +90,7 @@ internal sealed class ArcModel : GridModelBase
                 AlignEntries(primaryItems, false, false);
                 primaryVersion.SetValue(primaryItems.GetVersion());
                 if (p)
-                    NotifyChanged();
+                    Invalidate();
                 return;
             }
         }
@@ -99,7 +99,7 @@ internal sealed class ArcModel : GridModelBase
         if (x)
         {
             if (p)
-                NotifyChanged();
+                Invalidate();
             return;
         }
 
@@ -111,7 +111,7 @@ internal sealed class ArcModel : GridModelBase
             AlignEntries(primaryItems, false, false);
             primaryVersion.SetValue(primaryItems.GetVersion());
             if (p)
-                NotifyChanged();
+                Invalidate();
             return;
         }
 
@@ -120,7 +120,7 @@ internal sealed class ArcModel : GridModelBase
             AlignEntries(secondaryItems, false, false);
             secondaryVersion.SetValue(secondaryItems.GetVersion());
             if (p)
-                NotifyChanged();
+                Invalidate();
             return;
         }
 
@@ -139,7 +139,7 @@ internal sealed class ArcModel : GridModelBase
                 // labels 300 and 200 reset the first entry's scale to 300.
                 if (primaryItems.Where(@in => (@in != e) && (@in.GetScale() == e.GetScale())).Any())
                 {
-                    if (!e.TryGetSource(ZCoordinateKey.ScaleLiteral, out var dy) || ((dy is not NumericCell) && (dy is not DefaultCell)))
+                    if (!e.TryGetValueSource(ZCoordinateKey.ScaleLiteral, out var dy) || ((dy is not NumericCell) && (dy is not DefaultCell)))
                         break;
 
                     e.SetCalcerLiteral(ZCoordinateKey.ScaleLiteral, false, e.GetLabelHeight());
@@ -162,7 +162,7 @@ internal sealed class ArcModel : GridModelBase
             {
                 if (secondaryItems.Where(@is => (@is != i) && (@is.GetAngle() == i.GetAngle())).Any())
                 {
-                    if (!i.TryGetSource(AngleKey.AngleLiteral, out var id) || ((id is not NumericCell) && (id is not DefaultCell)))
+                    if (!i.TryGetValueSource(AngleKey.AngleLiteral, out var id) || ((id is not NumericCell) && (id is not DefaultCell)))
                         break;
 
                     i.SetCalcerLiteral(AngleKey.AngleLiteral, false, i.GetAngleLabel());
@@ -175,7 +175,7 @@ internal sealed class ArcModel : GridModelBase
         }
 
         if (p)
-            NotifyChanged();
+            Invalidate();
     }
 
     /// <summary>
@@ -194,7 +194,7 @@ internal sealed class ArcModel : GridModelBase
         foreach (var s in b.OrderByDescending(item => item.GetScale()).ToArray())
         {
             var m = s.GetScale();
-            if (s.TryGetSource(ZCoordinateKey.ScaleLiteral, out var x))
+            if (s.TryGetValueSource(ZCoordinateKey.ScaleLiteral, out var x))
             {
                 if ((x is NumericCell) || (x is DefaultCell))
                 {
@@ -219,7 +219,7 @@ internal sealed class ArcModel : GridModelBase
         foreach (var s in b.OrderByDescending(item => item.GetAngle()).ToArray())
         {
             var m = s.GetAngle();
-            if (s.TryGetSource(AngleKey.AngleLiteral, out var x))
+            if (s.TryGetValueSource(AngleKey.AngleLiteral, out var x))
             {
                 if ((x is NumericCell) || (x is DefaultCell))
                 {
@@ -273,12 +273,12 @@ internal sealed class ArcModel : GridModelBase
     {
         // Rings are listed together with the top lines and use the top-line commands. The ray
         // group below pairs rays with bottom lines.
-        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609130)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetTopLineCommands(), null, null, primaryItems, topLines);
+        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609130)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetTopLineCommands(), null, null, new System.Collections.Generic.IEnumerable<GridRow>[] { primaryItems, topLines });
     }
 
     internal MergedCollection<GridRow> BuildSecondaryGroup()
     {
-        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609055)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetBottomLineCommands(), null, null, secondaryItems, bottomLines);
+        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609055)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetBottomLineCommands(), null, null, new System.Collections.Generic.IEnumerable<GridRow>[] { secondaryItems, bottomLines });
     }
 
     private ItemCommand[] GetPrimaryCommands() => [
@@ -393,14 +393,14 @@ internal sealed class ArcModel : GridModelBase
         {
             // A new ring goes 100 beyond the largest existing radius. For example, radii 0, 100
             // and 250 give 350. The first ring goes at 0.
-            new ZCoordinateKey(primaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateName(e), primaryItems.OrderBy(item => item.GetScale()).Last().GetScale() + 100d,
+            new ZCoordinateKey(primaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextLetterName(e), primaryItems.OrderBy(item => item.GetScale()).Last().GetScale() + 100d,
             0d, true, AggregateMode.End);
         }
         else
         {
-            new ZCoordinateKey(primaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateName(e), 0d, 0d, true, AggregateMode.End);
+            new ZCoordinateKey(primaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextLetterName(e), 0d, 0d, true, AggregateMode.End);
         }
 
         AlignEntries(primaryItems, false, false);
@@ -413,14 +413,14 @@ internal sealed class ArcModel : GridModelBase
         {
             // A new ray goes 10 beyond the largest existing angle. For example, 0, 30 and 45 give
             // 55. The first ray goes at 0.
-            new AngleKey(secondaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateName(e), secondaryItems.OrderBy(item => item.GetAngle()).Last().GetAngle() + 10d,
+            new AngleKey(secondaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextLetterName(e), secondaryItems.OrderBy(item => item.GetAngle()).Last().GetAngle() + 10d,
             0d, true, AggregateMode.Start);
         }
         else
         {
-            new AngleKey(secondaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateName(e), 0d, 0d, true, AggregateMode.Start);
+            new AngleKey(secondaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextLetterName(e), 0d, 0d, true, AggregateMode.Start);
         }
 
         AlignEntries(secondaryItems, false, false);
@@ -431,14 +431,14 @@ internal sealed class ArcModel : GridModelBase
         var e = primaryItems.Cast<GridRow>().Concat(secondaryItems).Concat(topLines).Concat(bottomLines);
         if (primaryItems.Count() > 0)
         {
-            new ZCoordinateKey(primaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateAlternateName(e), primaryItems.OrderBy(item => item.GetScale()).Last().GetScale() + 100d,
+            new ZCoordinateKey(primaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextNumberName(e), primaryItems.OrderBy(item => item.GetScale()).Last().GetScale() + 100d,
             0d, true, AggregateMode.End);
         }
         else
         {
-            new ZCoordinateKey(primaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateAlternateName(e), 0d, 0d, true, AggregateMode.End);
+            new ZCoordinateKey(primaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextNumberName(e), 0d, 0d, true, AggregateMode.End);
         }
 
         AlignEntries(primaryItems, false, false);
@@ -449,14 +449,14 @@ internal sealed class ArcModel : GridModelBase
         var e = primaryItems.Cast<GridRow>().Concat(secondaryItems).Concat(topLines).Concat(bottomLines);
         if (secondaryItems.Count() > 0)
         {
-            new AngleKey(secondaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateAlternateName(e), secondaryItems.OrderBy(item => item.GetAngle()).Last().GetAngle() + 10d,
+            new AngleKey(secondaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextNumberName(e), secondaryItems.OrderBy(item => item.GetAngle()).Last().GetAngle() + 10d,
             0d, true, AggregateMode.Start);
         }
         else
         {
-            new AngleKey(secondaryItems, GetHosts(), this,
-            AnnotationToolCommand.GenerateAlternateName(e), 0d, 0d, true, AggregateMode.Start);
+            new AngleKey(secondaryItems, GetCommand(), this,
+            AnnotationToolCommand.GetNextNumberName(e), 0d, 0d, true, AggregateMode.Start);
         }
 
         AlignEntries(secondaryItems, false, false);
@@ -470,8 +470,8 @@ internal sealed class ArcModel : GridModelBase
         // order.
         if ((primaryItems.Count() > 1) && (secondaryItems.Count() > 1))
         {
-            new DesignItemList(topLines, GetHosts(), this,
-            AnnotationToolCommand.GenerateName(e), true, AggregateMode.End, [
+            new DesignItemList(topLines, GetCommand(), this,
+            AnnotationToolCommand.GetNextLetterName(e), true, AggregateMode.End, [
                 (primaryItems.ToArray()[0], secondaryItems.ToArray()[0]), (primaryItems.ToArray()[1], secondaryItems.ToArray()[1])]);
         }
     }
@@ -481,8 +481,8 @@ internal sealed class ArcModel : GridModelBase
         var e = primaryItems.Cast<GridRow>().Concat(secondaryItems).Concat(topLines).Concat(bottomLines);
         if ((primaryItems.Count() > 1) && (secondaryItems.Count() > 1))
         {
-            new DesignItemList(topLines, GetHosts(), this,
-            AnnotationToolCommand.GenerateAlternateName(e), true, AggregateMode.End, [
+            new DesignItemList(topLines, GetCommand(), this,
+            AnnotationToolCommand.GetNextNumberName(e), true, AggregateMode.End, [
                 (primaryItems.ToArray()[0], secondaryItems.ToArray()[0]), (primaryItems.ToArray()[1], secondaryItems.ToArray()[1])]);
         }
     }
@@ -492,8 +492,8 @@ internal sealed class ArcModel : GridModelBase
         var e = primaryItems.Cast<GridRow>().Concat(secondaryItems).Concat(topLines).Concat(bottomLines);
         if ((primaryItems.Count() > 1) && (secondaryItems.Count() > 1))
         {
-            new DesignItemList(bottomLines, GetHosts(), this,
-            AnnotationToolCommand.GenerateName(e), true, AggregateMode.End, [
+            new DesignItemList(bottomLines, GetCommand(), this,
+            AnnotationToolCommand.GetNextLetterName(e), true, AggregateMode.End, [
                 (primaryItems.ToArray()[0], secondaryItems.ToArray()[0]), (primaryItems.ToArray()[1], secondaryItems.ToArray()[1])]);
         }
     }
@@ -503,8 +503,8 @@ internal sealed class ArcModel : GridModelBase
         var e = primaryItems.Cast<GridRow>().Concat(secondaryItems).Concat(topLines).Concat(bottomLines);
         if ((primaryItems.Count() > 1) && (secondaryItems.Count() > 1))
         {
-            new DesignItemList(bottomLines, GetHosts(), this,
-            AnnotationToolCommand.GenerateAlternateName(e), true, AggregateMode.End, [
+            new DesignItemList(bottomLines, GetCommand(), this,
+            AnnotationToolCommand.GetNextNumberName(e), true, AggregateMode.End, [
                 (primaryItems.ToArray()[0], secondaryItems.ToArray()[0]), (primaryItems.ToArray()[1], secondaryItems.ToArray()[1])]);
         }
     }
@@ -559,7 +559,7 @@ internal sealed class ArcModel : GridModelBase
         }
 
         if (item1 != null && item2 != null)
-            return new ResultItem2(e, this.GetHosts(), string.Empty, this, item1, item2, i);
+            return new ResultItem2(e, this.GetCommand(), string.Empty, this, item1, item2, i);
 
         return null;
     }
@@ -569,9 +569,9 @@ internal sealed class ArcModel : GridModelBase
         base.ResetState();
     }
 
-    internal override void PrepareSheet(RegionBuilder2 b)
+    internal override void LayoutChildren(RegionBuilder2 b)
     {
-        base.PrepareSheet(b);
+        base.LayoutChildren(b);
 
         // Each sheet gets a fresh path list: rings sorted by radius, then rays sorted by angle,
         // then top lines, then bottom lines. The two flags mark the ring side versus the ray side,
@@ -777,7 +777,7 @@ internal sealed class ArcModel : GridModelBase
                         {
                             var newg = CreateExtendedLine(lp[1], lp[0],
                         GridModelBase.DefaultSpacing,
-                        GridModelBase.SpacingHeight);
+                        GridModelBase.MaxLength);
                             newg.TransformBy(r);
                             s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                         }
@@ -790,7 +790,7 @@ internal sealed class ArcModel : GridModelBase
                         {
                             var newg = CreateExtendedLine(lp[lp.Count - 2], lp[lp.Count - 1],
                         GridModelBase.DefaultSpacing,
-                        GridModelBase.SpacingHeight);
+                        GridModelBase.MaxLength);
                             newg.TransformBy(r);
                             s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                         }
@@ -824,7 +824,7 @@ internal sealed class ArcModel : GridModelBase
                         {
                             var newg = CreateExtendedLine(lp[1], lp[0],
                         GridModelBase.DefaultSpacing,
-                        GridModelBase.SpacingHeight);
+                        GridModelBase.MaxLength);
                             newg.TransformBy(r);
                             s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                         }
@@ -837,7 +837,7 @@ internal sealed class ArcModel : GridModelBase
                         {
                             var newg = CreateExtendedLine(lp[lp.Count - 2], lp[lp.Count - 1],
                         GridModelBase.DefaultSpacing,
-                        GridModelBase.SpacingHeight);
+                        GridModelBase.MaxLength);
                             newg.TransformBy(r);
                             s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                         }
@@ -953,8 +953,8 @@ internal sealed class ArcModel : GridModelBase
             else
                 at = b.ResolveCached(x, new CalcerKey[] { AngleKey.AngleLiteral });
 
-            CutSettings isO1 = b.ResolveCached(x, new CalcerKey[] { GridRow.CutSettingsKey });
-            bool isM1 = b.ResolveCached(x, new CalcerKey[] { GridRow.FlagKey });
+            CutSettings isO1 = b.ResolveCached(x, new CalcerKey[] { GridRow.KindKey });
+            bool isM1 = b.ResolveCached(x, new CalcerKey[] { GridRow.EnabledKey });
             for (var index1 = 0; index1 < e.Length; index1++)
             {
                 var ss = string.Empty;

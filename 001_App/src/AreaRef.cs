@@ -36,6 +36,13 @@ internal abstract class AreaRef : SceneObject
     /// <summary>The four corners: start, end, and the end and start points on the other levels.</summary>
     internal readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[] Corners;
 
+    /// <summary>The panel's boundary markers (numbered by quantity) and the placement handlers a copy carries over;
+    /// null until a panel kind makes them.</summary>
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker> Zones;
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CalcColumn> PlacementHandlers;
+
+    internal IEnumerable<BoundaryMarker> GetMarkers() => Zones ?? Enumerable.Empty<BoundaryMarker>();
+
     internal AreaRef(CalcerNode parent, BuildingElement element, CalcerContext history, BandPlot plot,
         double startX, double startY, BuildingLevel startLevel, int startIndex,
         double endX, double endY, BuildingLevel endLevel, int endIndex,

@@ -137,7 +137,7 @@ internal sealed partial class ArgSet : CalcerBase
         UpdateCalcers();
     }
 
-    public override bool IsCalculated => true;
+    public override bool IsCalculated() => true;
 
     protected override void RegisterCalcers(Dictionary<object, DBProperty> b)
     {

@@ -3,6 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ETABSv1;
+// The unit factors are read from a CSiAPIv1 model (what the main window holds; an ETABSv1 model is one too).
+using cSapModel = CSiAPIv1.cSapModel;
+using eForce = CSiAPIv1.eForce;
+using eLength = CSiAPIv1.eLength;
+using eTemperature = CSiAPIv1.eTemperature;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
@@ -51,7 +56,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 {
                     // A frame is a candidate when the imported segment's midpoint lies on it
                     // within the given tolerance.
-                    if (AnnotationToolCommand.agwl(segment.Item2.MidPoint, frame.Item2, 1E-07, num))
+                    if (AnnotationToolCommand.PointOnLine(segment.Item2.MidPoint, frame.Item2, 1E-07, num))
                     {
                         Vector3D v = new Vector3D(segment.Item2.P0, segment.Item2.P1);
                         Vector3D v2 = new Vector3D(frame.Item2.P0, frame.Item2.P1);
@@ -128,7 +133,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         (List<Point3D>, IFlaggedElement)[] array = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.ulq()
                                                                                         where pp.aqkp()
                                                                                         select pp)
-                                                    select (aa.aqsc(), (IFlaggedElement)aa.atkk())).ToArray<(List<Point3D>, IFlaggedElement)>();
+                                                    select (aa.GetPointList(), (IFlaggedElement)aa.GetPrimaryKey())).ToArray<(List<Point3D>, IFlaggedElement)>();
         IEnumerable<RequestHandlerBase> enumerable = Enumerable.Concat<RequestHandlerBase>(
             this.calcModel.dje_z39H6YBTLTFRG7XMAT5BR4_ejd,
             this.calcModel.dje_zD2YXL9AUMYLYHZMSRQDDQ_ejd
@@ -136,7 +141,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         (List<Point3D>, ArcEntity)[] array2 = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.ulq()
                                                                                    where pp.aqkq()
                                                                                    select pp)
-                                               select (aa.aqsc(), (ArcEntity)aa.atkk())).ToArray<(List<Point3D>, ArcEntity)>();
+                                               select (aa.GetPointList(), (ArcEntity)aa.GetPrimaryKey())).ToArray<(List<Point3D>, ArcEntity)>();
         IEnumerable<PersistentBase> enumerable2 = Enumerable.Concat<PersistentBase>(
             this.calcModel.dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd,
             this.calcModel.dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd
@@ -203,11 +208,11 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     {
                         obj = StringDecoder.GetString(994825198);
                     }
-                    RequestHandlerBase section = Enumerable.FirstOrDefault<RequestHandlerBase>(Enumerable.Where<RequestHandlerBase>(enumerable, (RequestHandlerBase sec) => sec.aqsb() == obj));
+                    RequestHandlerBase section = Enumerable.FirstOrDefault<RequestHandlerBase>(Enumerable.Where<RequestHandlerBase>(enumerable, (RequestHandlerBase sec) => sec.GetName() == obj));
                     RequestHandlerBase section2 = tuple2.Item2.atkl(IFlaggedElement.aqkq);
                     // The section is reassigned only when both sections exist and their names
                     // differ.
-                    if (section != null && section2 != null && section.aqsb() != section2.aqsb())
+                    if (section != null && section2 != null && section.GetName() != section2.GetName())
                     {
                         tuple2.Item2.SetCalcerLiteral(IFlaggedElement.aqkq, false, section);
                     }
@@ -249,9 +254,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                         obj2 = StringDecoder.GetString(994825198);
                     }
                     // Unlike the slab lookup above, this wall section lookup ignores case.
-                    PersistentBase persistent = Enumerable.FirstOrDefault<PersistentBase>(Enumerable.Where<PersistentBase>(enumerable2, (PersistentBase seg) => seg.aqsb().ToLower() == obj2.ToLower()));
+                    PersistentBase persistent = Enumerable.FirstOrDefault<PersistentBase>(Enumerable.Where<PersistentBase>(enumerable2, (PersistentBase seg) => seg.GetName().ToLower() == obj2.ToLower()));
                     EntityRecord entityRecord = tuple3.Item2.atkl(ArcEntity.arcn);
-                    if (persistent != null && entityRecord != null && persistent.aqsb() != entityRecord.GetName())
+                    if (persistent != null && entityRecord != null && persistent.GetName() != entityRecord.GetName())
                     {
                         tuple3.Item2.SetCalcerLiteral(ArcEntity.arcn, false, persistent);
                     }
@@ -260,12 +265,16 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             }
         }
     }
+
+    // The same factors read from a model alone (the main window asks for them with no helper at hand).
+    internal static bool GetUnitConversionFactors(cSapModel i, out double m, out double p) => ReadUnitFactors(null, null, i, out m, out p);
+
     /// <summary>
     /// Converts the model's database units into factors toward kilogram-force and centimetres. m is
     /// centimetres per length unit and p is kilogram-force per force unit. A unit not listed in a
     /// switch leaves its factor at 1.0.
     /// </summary>
-    private bool ReadUnitFactors(cOAPI b, cHelper e, cSapModel i, out double m, out double p)
+    private static bool ReadUnitFactors(cOAPI b, cHelper e, cSapModel i, out double m, out double p)
     {
         // This is standard gravity in cm/s², used to turn newton-based units into kilogram-force.
         // For example, 1 kN = 100000 / 980.665 ≈ 101.97 kgf, and 1 N ≈ 0.10197 kgf.

@@ -201,7 +201,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesPartText(RequestHandlerBase b)
 		{
-			return b.aqsb().ToLower() == this.Text.ToLower();
+			return b.GetName().ToLower() == this.Text.ToLower();
 		}
 
 		/// <summary>
@@ -218,7 +218,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesPartSource(RequestHandlerBase b)
 		{
-			return b.aqsb().ToLower() == this.Text.ToLower();
+			return b.GetName().ToLower() == this.Text.ToLower();
 		}
 
 		/// <summary>
@@ -226,7 +226,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesPartLabel(RequestHandlerBase b)
 		{
-			return b.aqsb().ToLower() == this.Text.ToLower();
+			return b.GetName().ToLower() == this.Text.ToLower();
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesPartCode(RequestHandlerBase b)
 		{
-			return b.aqsb().ToLower() == this.Text.ToLower();
+			return b.GetName().ToLower() == this.Text.ToLower();
 		}
 
 		/// <summary>
@@ -242,7 +242,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesBlockText(PersistentBase b)
 		{
-			return b.aqsb().ToLower() == this.Text.ToLower();
+			return b.GetName().ToLower() == this.Text.ToLower();
 		}
 	}
 

@@ -345,7 +345,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							// A column term whose column is not found is still created, with a
 							// null column.
-							ChildGroupNode groupNode = new ChildGroupNode(comment.Entries.Container, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
+							ChildGroupNode groupNode = new ChildGroupNode(comment.Entries.Children, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
 							LoadCaseElement column = calcModel.Columns.Where(termClosure.MatchesDynamicTupleValue2).FirstOrDefault();
 							groupNode.SetCalcerLiteral(ChildGroupNode.ColumnKey, false, column);
 							groupNode.SetCalcerLiteral(ChildGroupNode.FactorKey, false, termClosure.Tuple.Item3);
@@ -355,7 +355,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							// The offset node is placed in the Extras container but takes Entries
 							// as its owner argument.
-							OffsetGroupNode offsetNode = new OffsetGroupNode(comment.Extras.Container, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
+							OffsetGroupNode offsetNode = new OffsetGroupNode(comment.Extras.Children, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(termClosure.MatchesDynamicTupleItem2).FirstOrDefault();
 							offsetNode.SetCalcerLiteral(OffsetGroupNode.ItemKey, false, offsetItem);
 							offsetNode.SetCalcerLiteral(OffsetGroupNode.FactorKey, false, termClosure.Tuple.Item3);
@@ -407,7 +407,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						termClosure.Tuple = term;
 						if (termClosure.Tuple.Item1 == StringDecoder.GetString(994759111))
 						{
-							ArrayEvaluationNode evaluationNode = new ArrayEvaluationNode(comment.Evaluations.Container, calcModel, comment.Evaluations, Array.Empty<ICalcerHost>());
+							ArrayEvaluationNode evaluationNode = new ArrayEvaluationNode(comment.Evaluations.Children, calcModel, comment.Evaluations, Array.Empty<ICalcerHost>());
 							LoadCaseElement column = calcModel.Columns.Where(termClosure.MatchesDynamicTupleValue).FirstOrDefault();
 							evaluationNode.SetCalcerLiteral(ArrayEvaluationNode.ColumnKey, false, column);
 							evaluationNode.SetCalcerLiteral(ArrayEvaluationNode.FactorKey, false, termClosure.Tuple.Item3);
@@ -428,7 +428,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						}
 						else if (termClosure.Tuple.Item1 == StringDecoder.GetString(994759125))
 						{
-							ConcreteBinding binding = new ConcreteBinding(comment.Bindings.Container, calcModel, comment.Evaluations, Array.Empty<ICalcerHost>());
+							ConcreteBinding binding = new ConcreteBinding(comment.Bindings.Children, calcModel, comment.Evaluations, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(termClosure.MatchesDynamicTupleItem).FirstOrDefault();
 							binding.SetCalcerLiteral(ConcreteBinding.ItemKey, false, offsetItem);
 							binding.SetCalcerLiteral(ConcreteBinding.FactorKey, false, termClosure.Tuple.Item3);
@@ -477,7 +477,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						var currentTerm = term;
 						if (currentTerm.Item1 == StringDecoder.GetString(994759111))
 						{
-							Accessor accessor = new Accessor(section.LeadingTerms.Container, calcModel, section.LeadingTerms, Array.Empty<ICalcerHost>());
+							Accessor accessor = new Accessor(section.LeadingTerms.Children, calcModel, section.LeadingTerms, Array.Empty<ICalcerHost>());
 							LoadCaseElement column = calcModel.Columns.Where(candidate =>
 							{
 								if (CallSiteCache2.Promote == null)
@@ -494,7 +494,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						}
 						else if (currentTerm.Item1 == StringDecoder.GetString(994759125))
 						{
-							Axis2 axis = new Axis2(section.TrailingTerms.Container, calcModel, section.TrailingTerms, Array.Empty<ICalcerHost>());
+							Axis2 axis = new Axis2(section.TrailingTerms.Children, calcModel, section.TrailingTerms, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(candidate => candidate.GetLabel() == (dynamic)currentTerm.Item2).FirstOrDefault();
 							axis.SetCalcerLiteral(Axis2.ItemKey, false, offsetItem);
 							axis.SetCalcerLiteral(Axis2.FactorKey, false, currentTerm.Item3);
@@ -577,14 +577,14 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						option.KeyValueTuple = term;
 						if (option.KeyValueTuple.Item1 == StringDecoder.GetString(994759111))
 						{
-							Accessor accessor = new Accessor(section.LeadingTerms.Container, calcModel, section.LeadingTerms, Array.Empty<ICalcerHost>());
+							Accessor accessor = new Accessor(section.LeadingTerms.Children, calcModel, section.LeadingTerms, Array.Empty<ICalcerHost>());
 							LoadCaseElement column = calcModel.Columns.Where(option.MatchesConvertedValue).FirstOrDefault();
 							accessor.SetCalcerLiteral(Accessor.ColumnKey, false, column);
 							accessor.SetCalcerLiteral(Accessor.FactorKey, false, option.KeyValueTuple.Item3);
 						}
 						else if (option.KeyValueTuple.Item1 == StringDecoder.GetString(994759125))
 						{
-							Axis2 axis = new Axis2(section.TrailingTerms.Container, calcModel, section.TrailingTerms, Array.Empty<ICalcerHost>());
+							Axis2 axis = new Axis2(section.TrailingTerms.Children, calcModel, section.TrailingTerms, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(option.MatchesKeyAndItem).FirstOrDefault();
 							axis.SetCalcerLiteral(Axis2.ItemKey, false, offsetItem);
 							axis.SetCalcerLiteral(Axis2.FactorKey, false, option.KeyValueTuple.Item3);
@@ -639,7 +639,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					// defaults to true when those properties are absent.
 					foreach (var summary in component.componentTemplate.Item5)
 					{
-						SummaryCalcer calcer = new SummaryCalcer(section.Summaries.Container, calcModel, section.Summaries, Array.Empty<ICalcerHost>());
+						SummaryCalcer calcer = new SummaryCalcer(section.Summaries.Children, calcModel, section.Summaries, Array.Empty<ICalcerHost>());
 						if (CallSiteCache2.AssignByName == null)
 						{
 							CallSiteCache2.AssignByName = CallSite<Action<CallSite, SummaryCalcer, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994759159), null, typeof(ArgumentPairReader), new CSharpArgumentInfo[]
@@ -667,7 +667,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							PipeShapeFilter pipeFilter = new PipeShapeFilter();
 							pipeFilter.pipe = pipeRow;
-							BoundChildNode childNode = new BoundChildNode(calcer.Body.Container, calcModel, calcer.Body, Array.Empty<ICalcerHost>());
+							BoundChildNode childNode = new BoundChildNode(calcer.Body.Children, calcModel, calcer.Body, Array.Empty<ICalcerHost>());
 							Group2 phase = new Group2(Phase.Stage0);
 							// A missing or unknown phase name leaves Stage0.
 							if (pipeFilter.pipe.Item1 != null)
@@ -811,7 +811,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 							IPathSegment segment = calcModel.valves.Where(argument.MatchesTaggedName).FirstOrDefault();
 							double start = argument.TupleValue.Item3;
 							double end = argument.TupleValue.Item4;
-							new CursorKeys(tendon.Segments.Container, calcModel, tendon.Segments, body, segment, start, end, Array.Empty<ICalcerHost>());
+							new CursorKeys(tendon.Segments.Children, calcModel, tendon.Segments, body, segment, start, end, Array.Empty<ICalcerHost>());
 						}
 					}
 				}

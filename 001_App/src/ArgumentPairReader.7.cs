@@ -54,14 +54,14 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
             // non-empty list reaches a lookup.
             if (location.Z <= holeLocations[num].Y || num == holeLocations.Length - 1) {
                 CodeMatcher matcher = new CodeMatcher();
-                matcher.lat = num;
+                matcher.Code = num;
                 StoryInfo storyInfo = area.ElementRules.FirstOrDefault(matcher.MatchesCode);
                 if (storyInfo != null) {
                     ElevationFilter filter = new ElevationFilter();
                     BuildingElement xz = storyInfo.GetOwnerNode();
                     // The elevation is taken relative to the matched entry's Y; for example, Z 350
                     // with Y 300 gives 50.
-                    filter.minimumElevation = location.Z - holeLocations[matcher.lat].Item4;
+                    filter.minimumElevation = location.Z - holeLocations[matcher.Code].Item4;
                     BuildingLevel buildingLevel = array.FirstOrDefault(filter.MatchesElevation);
                     if (buildingLevel == null) {
                         // No level exists at this elevation, so one is created. Its name ends with
@@ -73,7 +73,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
                                  orderby DelegateCache.Instance.PointRecordKeyB(p)
                                  select p).ToArray();
                     }
-                    return (location.X, location.Y, buildingLevel, xz, matcher.lat);
+                    return (location.X, location.Y, buildingLevel, xz, matcher.Code);
                 }
             }
         }

@@ -19,6 +19,28 @@ internal sealed partial class ArgumentPairReader {
 			return b.GetOrder();
 		}
 
+		/// <summary>A located point keyed by its divider index (Item5); the area goes to the point with the greatest key.</summary>
+		internal (int, (double, double, BuildingLevel, BuildingElement, int)) KeyByItem5((double, double, BuildingLevel, BuildingElement, int) b)
+		{
+			return (b.Item5, b);
+		}
+
+		internal int GetKey((int, (double, double, BuildingLevel, BuildingElement, int)) b)
+		{
+			return b.Item1;
+		}
+
+		/// <summary>The same keying for the foundation mats.</summary>
+		internal (int, (double, double, BuildingLevel, BuildingElement, int)) PairByIndex((double, double, BuildingLevel, BuildingElement, int) b)
+		{
+			return (b.Item5, b);
+		}
+
+		internal int GetPairKey((int, (double, double, BuildingLevel, BuildingElement, int)) b)
+		{
+			return b.Item1;
+		}
+
 		/// <summary>The name of the column a text row belongs to.</summary>
 		internal string GetFirstLabel((string, string, double, string, double, string) b)
 		{

@@ -7,13 +7,13 @@ using System.Windows;
  internal sealed class RebarAreaCheckNode : NodeBase {
 
   internal RebarAreaCheckNode(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onUpdated, bool enabled, Action<NodeBase> onRemoved):base(registry, children, name, onChanged, onAdded, onUpdated, enabled, onRemoved){
-    this.TitleKey = new ResourceKey((byte) 21, StringDecoder.GetString(994992538));
+    this.Context = new ResourceKey((byte) 21, StringDecoder.GetString(994992538));
    }
 
    /// <summary>
    /// Returns the first seismic rule whose name matches exactly, or null when none does.
    /// </summary>
-   internal override object FindItem(string name, RegionBuilder2 builder){
+   internal override object FindValue(string name, RegionBuilder2 builder){
     var wanted = 
     name
     ;
@@ -25,7 +25,7 @@ using System.Windows;
    }
 
    protected override System.Collections.Generic.IEnumerable<object>
-    ComputeResults(ViewDisplayState displayState, object element, RegionBuilder2 builder, object context, bool flag)
+    ResolveValues(ViewDisplayState displayState, object element, RegionBuilder2 builder, object context, bool flag)
    {
     var arc = element as ArcEntity
     ;

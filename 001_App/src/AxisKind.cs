@@ -43,8 +43,8 @@ internal sealed class AxisKind : TrussCalcerBase
 
         // The binding objects are not kept, so anything they do must happen inside their
         // constructors. They are created after all the defaults above are set.
-        new EventBinding(GetCalcer(LabeledCalcer.LabelText, false), LabeledCalcer.LabelText, command);
-        new FieldBinding(GetCalcer(LabeledCalcer.UnitText, false), LabeledCalcer.UnitText, command);
+        new EventBinding(GetCalcer(PhaseSeriesCalcer.LabelText, false), PhaseSeriesCalcer.LabelText, command);
+        new FieldBinding(GetCalcer(PhaseSeriesCalcer.UnitText, false), PhaseSeriesCalcer.UnitText, command);
     }
 
     /// <summary>
@@ -177,11 +177,11 @@ internal sealed class AxisKind : TrussCalcerBase
     {
         // Unlike the other inputs, the label and unit fields pass true as the fourth argument and
         // use the wide column.
-        return AlignmentProperty.GetOrCreate(LabeledCalcer.LabelText, LabeledCalcer.LabelText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(PhaseSeriesCalcer.LabelText, PhaseSeriesCalcer.LabelText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateSubtitleField()
     {
-        return AlignmentProperty.GetOrCreate(LabeledCalcer.UnitText, LabeledCalcer.UnitText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(PhaseSeriesCalcer.UnitText, PhaseSeriesCalcer.UnitText, this, true, true, ColumnMode.Wide, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

@@ -65,48 +65,48 @@ internal sealed class ColumnDefinitionCalcer : CalcerBase
 	
 	internal AlignmentProperty BuildIdColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IdColumn, IdColumn, this, false, true, (ColumnMode)(0), false, false, false, false, false, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2));
+		return AlignmentProperty.GetOrCreate(IdColumn, IdColumn, this, false, true, (ColumnMode)(0), false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)(2));
 	}
 	
 	internal AlignmentProperty BuildTitleColumn()
 	{
-		return AlignmentProperty.GetOrCreate(TitleColumn, TitleColumn, this, false, true, (ColumnMode)(0), false, false, false, false, false, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2));
+		return AlignmentProperty.GetOrCreate(TitleColumn, TitleColumn, this, false, true, (ColumnMode)(0), false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)(2));
 	}
 	
 	internal AlignmentProperty BuildDescriptionColumn()
 	{
-		return AlignmentProperty.GetOrCreate(DescriptionColumn, DescriptionColumn, this, false, true, (ColumnMode)(0), false, false, false, false, false, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2));
+		return AlignmentProperty.GetOrCreate(DescriptionColumn, DescriptionColumn, this, false, true, (ColumnMode)(0), false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)(2));
 	}
 	
 	internal AlignmentProperty BuildIsVisibleColumn()
 	{
 		// Bool-valued and summary editors use ColumnMode 2 and pass true in the eleventh argument.
 		// String editors use mode 0 and false.
-		return AlignmentProperty.GetOrCreate(IsVisibleColumn, IsVisibleColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2));
+		return AlignmentProperty.GetOrCreate(IsVisibleColumn, IsVisibleColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)(2));
 	}
 	
 	internal AlignmentProperty BuildIsEnabledColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IsEnabledColumn, IsEnabledColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2));
+		return AlignmentProperty.GetOrCreate(IsEnabledColumn, IsEnabledColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)(2));
 	}
 	
 	internal AlignmentProperty BuildCountColumn()
 	{
 		// This is the only editor built with true in the fourth argument and ButtonStyle 1. The
 		// other editors use false and ButtonStyle 2.
-		return AlignmentProperty.GetOrCreate(CountColumn, CountColumn, this, true, true, (ColumnMode)(0), false, false, false, false, false, GetColumnGroup(), ColumnSettings, (ButtonStyle)(1));
+		return AlignmentProperty.GetOrCreate(CountColumn, CountColumn, this, true, true, (ColumnMode)(0), false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)(1));
 	}
 	
 	internal DoublePropertyItem BuildSummaryColumn()
 	{
 		// The trailing null, false and null go to parameters that only
 		// DoublePropertyItem.GetOrCreate takes.
-		return DoublePropertyItem.GetOrCreate(SummaryColumn, SummaryColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2), null, false, null);
+		return DoublePropertyItem.GetOrCreate(SummaryColumn, SummaryColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)(2), null, false, null);
 	}
 	
 	internal AlignmentProperty BuildIsDirtyColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IsDirtyColumn, IsDirtyColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetColumnGroup(), ColumnSettings, (ButtonStyle)(2));
+		return AlignmentProperty.GetOrCreate(IsDirtyColumn, IsDirtyColumn, this, false, true, (ColumnMode)(2), false, false, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)(2));
 	}
 	
 	internal DefaultLiteralInitializer GetContext()

@@ -719,7 +719,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 {
                                     var connector = new EndpointConnector { Builder = connection };
                                     var storey = connector.Builder.Storey;
-                                    var d = new Segment2D(beam.awxj().ajcd(storey.GetSpec(), ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
+                                    var d = new Segment2D(beam.awxj().ajcd(storey, ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
                                         beam.awxk().ajcd(storey, ApplyReshapers), beam.awxk().ajcf(storey, ApplyReshapers));
 
                                     // Moving by (click distance + value) puts the beam through the
@@ -961,7 +961,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             else if (story != null)
                             {
                                 var storey = connection.Storey;
-                                var d = new Segment2D(beam.awxj().ajcd(storey.GetSpec(), ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
+                                var d = new Segment2D(beam.awxj().ajcd(storey, ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
                                     beam.awxk().ajcd(storey, ApplyReshapers), beam.awxk().ajcf(storey, ApplyReshapers));
 
                                 var dist = testPoint2D.DistanceTo(d);

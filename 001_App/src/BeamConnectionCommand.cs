@@ -50,7 +50,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         }
         panelItems = null;
         prompt = null;
-        RefreshPanel();
+        Refresh();
     }
 
     // ______________________

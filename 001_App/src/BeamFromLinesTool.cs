@@ -17,7 +17,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
     internal BeamSectionState BeamOptions;
     private DoubleValueItem startAngle = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
     private DoubleValueItem angleTolerance = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
-    private ObservableFlag useColumns = new ObservableFlag(isHideResult: false);
+    private ObservableFlag useColumns = new ObservableFlag(false);
     private Dictionary<StoryInfo, List<Segment2D>> createdSegments = new Dictionary<StoryInfo, List<Segment2D>>();
     private DoubleValueItem offset = new DoubleValueItem(0.0, AnnotationToolCommand.agqr);
     internal BeamFromLinesTool(ToolContext cad_InstanceCommand)
@@ -54,15 +54,15 @@ internal sealed class BeamFromLinesTool : ToolBase {
       if (propertyItems == null) {
         propertyItems = new List<DUPI> {
         new PropertyItem2(DrawMode.SelectMagic),
-        new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994779006)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994778475)), BeamOptions, StringDecoder.GetString(994795934), typeof(NamedItem3), isSaveDefValue: false, isPropertyExtend: true, from se in ((StopLayout)nry()).GetDrawing().CalcerSource.Concat(((StopLayout)nry()).GetDrawing().ConnectionRules)
+        new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994779006)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994778475)), BeamOptions, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, from se in ((StopLayout)nry()).GetDrawing().CalcerSource.Concat(((StopLayout)nry()).GetDrawing().ConnectionRules)
                orderby se.__n8cdb06f69e5e6d68c21a84f8()
                select se, isRefreshHpd: false, StringDecoder.GetString(994812518)),
-        new PropertyItem(StringDecoder.GetString(994778899), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778939)), StringDecoder.GetString(994778899), StringDecoder.GetString(994779116), StringDecoder.GetString(994779017)), useColumns, StringDecoder.GetString(994777145), typeof(bool), isSaveDefValue: false, isPropertyExtend: true),
-        new KeyedPropertyItem(StringDecoder.GetString(994778702), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778718)), StringDecoder.GetString(994778702), StringDecoder.GetString(994778702), StringDecoder.GetString(994778739)), BeamOptions, StringDecoder.GetString(994776193), typeof(string), isSaveDefValue: false, isPropertyExtend: true, layerNames.OrderBy((string str) => str).ToArray(), isRefreshHpd: true, StringDecoder.GetString(994820992)),
-        new PropertyItem(StringDecoder.GetString(994811276), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778658)), StringDecoder.GetString(994778839), StringDecoder.GetString(994778778), StringDecoder.GetString(994779017)), startAngle, string.Empty, typeof(IDoubleForUI), isSaveDefValue: false, isPropertyExtend: true),
-        new PropertyItem(StringDecoder.GetString(994811276), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778791)), StringDecoder.GetString(994763096), StringDecoder.GetString(994763123), StringDecoder.GetString(994779017)), angleTolerance, string.Empty, typeof(IDoubleForUI), isSaveDefValue: false, isPropertyExtend: true),
-        new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977)), isLeftOrInData: false, CommonCommandsDa.Ok, null, ButtonStyle.Primary, StringDecoder.GetString(994777250)),
-        new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977)), isLeftOrInData: false, CommonCommandsDa.Cancel, null, ButtonStyle.Primary, StringDecoder.GetString(994777867))
+        new PropertyItem(StringDecoder.GetString(994778899), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778939)), StringDecoder.GetString(994778899), StringDecoder.GetString(994779116), StringDecoder.GetString(994779017)), useColumns, StringDecoder.GetString(994777145), typeof(bool), false, true),
+        new KeyedPropertyItem(StringDecoder.GetString(994778702), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778718)), StringDecoder.GetString(994778702), StringDecoder.GetString(994778702), StringDecoder.GetString(994778739)), BeamOptions, StringDecoder.GetString(994776193), typeof(string), false, true, layerNames.OrderBy((string str) => str).ToArray(), true, StringDecoder.GetString(994820992)),
+        new PropertyItem(StringDecoder.GetString(994811276), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778658)), StringDecoder.GetString(994778839), StringDecoder.GetString(994778778), StringDecoder.GetString(994779017)), startAngle, string.Empty, typeof(IDoubleForUI), false, true),
+        new PropertyItem(StringDecoder.GetString(994811276), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778791)), StringDecoder.GetString(994763096), StringDecoder.GetString(994763123), StringDecoder.GetString(994779017)), angleTolerance, string.Empty, typeof(IDoubleForUI), false, true),
+        new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977)), false, CommonCommandsDa.Ok, null, ButtonStyle.Primary, StringDecoder.GetString(994777250)),
+        new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977)), false, CommonCommandsDa.Cancel, null, ButtonStyle.Primary, StringDecoder.GetString(994777867))
       };
       }
       return propertyItems;
@@ -87,8 +87,8 @@ internal sealed class BeamFromLinesTool : ToolBase {
     }
     internal override void UpdateCommandState(CommandState state) {
       if ((object)state.GetCommand() == ComEleBeam.AddNewBeamMagicOnAngle || (object)state.GetCommand() == BuildingCommands.MouseLeftButtonDown || (object)state.GetCommand() == BuildingCommands.MouseLeftButtonUp || (object)state.GetCommand() == CommonCommandsDa.Ok || (object)state.GetCommand() == CommonCommandsDa.Cancel || (object)state.GetCommand() == CommonCommandsDa.RightClick) {
-        state.SetEnabled(val: true);
-        state.SetKeepOpen(val: true);
+        state.SetEnabled(true);
+        state.SetKeepOpen(true);
       }
     }
     internal override CommandResult ExecuteCommand(CommandState state) {
@@ -97,13 +97,13 @@ internal sealed class BeamFromLinesTool : ToolBase {
         LoadDrawingLines();
         // The value kept here is handed back to aubs when Cancel is chosen.
         nrp = nrt().aubr();
-        state.SetEnabled(val: true);
+        state.SetEnabled(true);
         return CommandResult.JustUpdatWS;
       }
       if ((object)state.GetCommand() == BuildingCommands.MouseLeftButtonDown && state.GetCommandParameter() is ProfileSpec) {
         if (((ProfileSpec)state.GetCommandParameter()).GetFirstKind() != null) {
           dragStart = state.GetCommandParameter() as ProfileSpec?;
-          state.SetEnabled(val: true);
+          state.SetEnabled(true);
           return CommandResult.JustUpdatWS;
         }
       }
@@ -168,7 +168,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                   List<(Point3D P0, Point3D P1)> list4 = list2.Where(isInsideBounds).ToList();
                   foreach (var item4 in list4) {
                     // When no level is given, the current level is used for both ends of the beam.
-                    current.GetOwnerNode().BuildBeam(item4.P0.X, item4.P0.Y, item4.P1.X, item4.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                    current.GetOwnerNode().BuildBeam(item4.P0.X, item4.P0.Y, item4.P1.X, item4.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, false, false, true);
                   }
                 }
               } finally {
@@ -204,7 +204,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
               }
               List<(Point3D P0, Point3D P1)> list8 = list6.Where(isInsideBounds).ToList();
               foreach (var item8 in list8) {
-                story.GetOwnerNode().BuildBeam(item8.P0.X, item8.P0.Y, item8.P1.X, item8.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                story.GetOwnerNode().BuildBeam(item8.P0.X, item8.P0.Y, item8.P1.X, item8.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, false, false, true);
               }
             }
           }
@@ -248,7 +248,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                   createdSegments[current2] = list11;
                 }
                 foreach (var item11 in list10) {
-                  current2.GetOwnerNode().BuildBeam(item11.Item1.X, item11.Item1.Y, item11.Item2.X, item11.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                  current2.GetOwnerNode().BuildBeam(item11.Item1.X, item11.Item1.Y, item11.Item2.X, item11.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, false, false, true);
                 }
               }
             } finally {
@@ -280,7 +280,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
               createdSegments[story] = list14;
             }
             foreach (var item14 in list13) {
-              story.GetOwnerNode().BuildBeam(item14.Item1.X, item14.Item1.Y, item14.Item2.X, item14.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+              story.GetOwnerNode().BuildBeam(item14.Item1.X, item14.Item1.Y, item14.Item2.X, item14.Item2.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, false, false, true);
             }
           }
           // The drawing lines are reloaded on every drag, so lines follow the drawing as it is
@@ -291,17 +291,17 @@ internal sealed class BeamFromLinesTool : ToolBase {
             if (endSpec.GetItems() != null && endSpec.GetItems().Contains(story)) {
               foreach (StoryInfo item15 in endSpec.GetItems().Distinct()) {
                 foreach (Segment2D item16 in list15) {
-                  item15.GetOwnerNode().BuildBeam(item16.P0.X, item16.P0.Y, item16.P1.X, item16.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                  item15.GetOwnerNode().BuildBeam(item16.P0.X, item16.P0.Y, item16.P1.X, item16.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, false, false, true);
                 }
               }
             }
             else if (story != null) {
               foreach (Segment2D current3 in list15) {
-                story.GetOwnerNode().BuildBeam(current3.P0.X, current3.P0.Y, current3.P1.X, current3.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, bIsSomePoints: false, IsNeedUpdateMBuilding: false, bMagicalIntersection: true);
+                story.GetOwnerNode().BuildBeam(current3.P0.X, current3.P0.Y, current3.P1.X, current3.P1.Y, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, endSpec.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0, 0, BeamOptions.Section, false, false, true);
               }
             }
           }
-          state.SetEnabled(val: true);
+          state.SetEnabled(true);
           // Clearing the cache makes the property list rebuild, which picks up the layer names
           // just reloaded.
           propertyItems = null;
@@ -309,17 +309,17 @@ internal sealed class BeamFromLinesTool : ToolBase {
         }
       }
       if ((object)state.GetCommand() == CommonCommandsDa.Ok) {
-        state.SetEnabled(val: true);
+        state.SetEnabled(true);
         return CommandResult.JustEndofCommand;
       }
       if ((object)state.GetCommand() == CommonCommandsDa.Cancel) {
         nrt().aubs(nrp);
-        state.SetEnabled(val: true);
+        state.SetEnabled(true);
         return CommandResult.JustEndofCommand;
       }
       if ((object)state.GetCommand() == CommonCommandsDa.RightClick) {
         propertyItems = null;
-        state.SetEnabled(val: true);
+        state.SetEnabled(true);
         return CommandResult.JustEndofCommand;
       }
       return CommandResult.JustEndofCommand;
@@ -373,7 +373,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
       drawingLines = new List<Line>();
       layerNames = new HashSet<string>();
       // Only the first block instance in the plan view is read.
-      BlockInstanceBuilder block = PrilaFens.WinMain.winMainThis.daModel_PlanD2.model1.ygd(1).FirstOrDefault((EntityBase2 dp3) => dp3 is BlockInstanceBuilder) as BlockInstanceBuilder;
+      BlockInstanceBuilder block = PrilaFens.WinMain.winMainThis.daModel_PlanD2.model1.GetEntities(1).FirstOrDefault((EntityBase2 dp3) => dp3 is BlockInstanceBuilder) as BlockInstanceBuilder;
       if (block != null) {
         foreach (Entity entity in block.source.ContentBlock.Entities) {
           // Each entity is cloned before the block transform is applied, so the block's own

@@ -36,6 +36,9 @@ internal sealed class BeamPlacementTool : ToolBase
     /// </summary>
     private List<IUserInterfaceUnit> propertyItems;
     internal BeamSectionState beamSettings;
+    /// <summary>The history position when the tool started (Cancel goes back to it) and after the last built arc.</summary>
+    private int? savedState;
+    private int? stepState;
     private DoubleValueItem offset = new DoubleValueItem(0, AnnotationToolCommand.Millimeter);
     private DoubleValueItem secondShrink = new DoubleValueItem(0, AnnotationToolCommand.Millimeter);
     private DoubleValueItem firstShrink = new DoubleValueItem(0, AnnotationToolCommand.Millimeter);
@@ -77,7 +80,7 @@ internal sealed class BeamPlacementTool : ToolBase
             section = layout.GetDrawing().ConnectionRules.First<NamedItem3>();
         }
         beamSettings = new BeamSectionState(section);
-        RefreshView();
+        Refresh();
     }
 
     /// <summary>

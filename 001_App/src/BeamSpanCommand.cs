@@ -63,14 +63,14 @@ internal sealed class BeamSpanCommand : EvaluatorBase
             if (createPoints == true)
             {
                 new BeamSpanCommand.PointBuilder(this.GetChildNode(NamedItem3.PointList, true), NamedItem3.PointList);
-                this.BuildItems();
+                this.RefreshValues();
             }
         }
 
         // These builders are attached in every case, after the segment groups have been settled
         // above.
         new SectionProfileBuilder(this.GetChildNode(NamedItem3.RegionList, false), NamedItem3.RegionList, NamedItem3.CalcValueKey, this);
-        new SectionProfileBuilder3(this.GetChildNode(NamedItem3.ProfileKey, false), NamedItem3.ProfileKey, this);
+        new SectionProfileBuilder3(this.GetChildNode(NamedItem3.SegmentKey, false), NamedItem3.SegmentKey, this);
         new SectionGeometryBuilder(this.GetChildNode(NamedItem3.Inherited, false), NamedItem3.Inherited, this);
     }
 
@@ -86,7 +86,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
 
     internal static readonly CalcerProperty NormalizedY = new CalcerProperty(typeof(BeamSpanCommand), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995055991)), StringDecoder.GetString(994610978), string.Empty, string.Empty, default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(double), default(System.Enum), false, false);
 
-    internal override System.ValueTuple<ItemKind2, double, double> ComputeCoefficients(RegionBuilder2 builder, DesignOption option, double factor)
+    internal override System.ValueTuple<ItemKind2, double, double> ResolveZoneFactors(RegionBuilder2 builder, DesignOption option, double factor)
     {
         double xSize = builder.ApplyConversions(this, XCoordinate);
         double ySize = builder.ApplyConversions(this, YCoordinate);
@@ -130,31 +130,31 @@ internal sealed class BeamSpanCommand : EvaluatorBase
     {
         // Only Dimension values from the tool command are offered, and those with the curved HVAC
         // duct type code are excluded.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(this.GetToolCommand().BuildCalcList(), value => (value is Dimension) && (value.GetPrimaryItem() != CalcerTypeCodeValue.HvacDuctCurved)), ColumnMode.Auto, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.On, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(this.GetToolCommand().BuildCalcList(), value => (value is Dimension) && (value.GetPrimaryItem() != CalcerTypeCodeValue.HvacDuctCurved)), ColumnMode.Auto, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.On, null, false, null);
     }
 
     internal DoublePropertyItem CreateYSeries()
     {
-        return DoublePropertyItem.GetOrCreate(YCoordinate, YCoordinate, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.On, null, false, null);
+        return DoublePropertyItem.GetOrCreate(YCoordinate, YCoordinate, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.On, null, false, null);
     }
 
     internal DoublePropertyItem CreateXSeries()
     {
-        return DoublePropertyItem.GetOrCreate(XCoordinate, XCoordinate, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.On, null, false, null);
+        return DoublePropertyItem.GetOrCreate(XCoordinate, XCoordinate, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.On, null, false, null);
     }
 
     internal DoublePropertyItem CreateMSeries()
     {
-        return DoublePropertyItem.GetOrCreate(MRatio, MRatio, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.On, null, false, null);
+        return DoublePropertyItem.GetOrCreate(MRatio, MRatio, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.On, null, false, null);
     }
 
     internal DoublePropertyItem CreatePSeries()
     {
-        return DoublePropertyItem.GetOrCreate(PRatio, PRatio, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.On, null, false, null);
+        return DoublePropertyItem.GetOrCreate(PRatio, PRatio, this, this.DefaultFlag, true, ColumnMode.Auto, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.On, null, false, null);
     }
 
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
-    internal override System.Collections.Generic.IEnumerable<Dialogs.ICalcerHost> GetItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.ICalcerHost> EnumerateChildren()
     {
         if (this.corners == null)
         {
@@ -164,7 +164,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
         return this.corners;
     }
 
-    internal override void BuildItems()
+    internal override void RefreshValues()
     {
         // Building is skipped when the list already exists, so repeated calls never create a
         // second grid.
@@ -216,10 +216,10 @@ internal sealed class BeamSpanCommand : EvaluatorBase
         }
     }
 
-    internal override System.Collections.Generic.IEnumerable<PropertyBag> GetSeries(Dialogs.ICalcerHost host)
+    internal override System.Collections.Generic.IEnumerable<PropertyBag> ComputeElements(Dialogs.ICalcerHost host)
     {
         var values = new ValuePair(host, this);
-        var rows = new System.Collections.Generic.List<PropertyBag>(base.GetSeries(host));
+        var rows = new System.Collections.Generic.List<PropertyBag>(base.ComputeElements(host));
 
         // If any of the four values is missing, only the base rows are returned, with no summary
         // or segment rows.

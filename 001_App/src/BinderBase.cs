@@ -13,6 +13,9 @@ internal abstract partial class BinderBase :
     /// every insert, move or removal.
     /// </summary>
     internal CalcerCollection<BaseNode> Children;
+
+    /// <summary>The children under the name the equation terms give them.</summary>
+    internal CalcerCollection<BaseNode> Nodes => Children;
     private bool IsStoriesHolder;
     private bool LetPray;
     private bool IsItemEditable;
@@ -41,7 +44,7 @@ internal abstract partial class BinderBase :
         return item.GetNumber();
     });
 
-    protected override void AddColumns(Dictionary<object, Dialogs.CalcerControl> controlsList)
+    protected override void AddColumns(Dictionary<object, Dialogs.DUPI> controlsList)
     {
         base.AddColumns(controlsList);
         AddControl(CreateTreeColumn());
@@ -135,6 +138,28 @@ internal abstract partial class BinderBase :
         // Uses the last item in selection order, not the one with the highest number. Logs and
         // commits only when an item was actually created.
         if (InsertItemAfter(items.LastOrDefault(), null) != null)
+        {
+            GetContext().LogChange(StringDecoder.GetString(994610185));
+            GetContext().Commit();
+        }
+    }
+
+    /// <summary>
+    /// Mirror of View30SbsOutput: the new item goes before the first selected item, or before the
+    /// first child when nothing is selected.
+    /// </summary>
+    private void ViewDeflectionDrift(IEnumerable collection)
+    {
+        List<BaseNode> items = new List<BaseNode>();
+        foreach (BaseNode item in collection)
+        {
+            items.Add(item);
+        }
+        if (items.Count == 0)
+        {
+            items.Add(Children.OrderBy(x => x.GetNumber()).FirstOrDefault());
+        }
+        if (InsertItemBefore(items.FirstOrDefault(), null) != null)
         {
             GetContext().LogChange(StringDecoder.GetString(994610185));
             GetContext().Commit();
@@ -248,7 +273,7 @@ internal abstract partial class BinderBase :
             // so Children can change while it is walked.
             foreach (BaseNode item in items.Where((BaseNode x) => !x.IsVerified()).ToArray())
             {
-                failed = failed || !Children.Remove(item);
+                failed = failed || !Children.RemoveValue(item);
             }
             if (failed)
             {
@@ -350,7 +375,7 @@ internal abstract partial class BinderBase :
         {
             if (Children.Count() == 0)
             {
-                return add != null ? add(Children, GetEntry(), this) : CreateItem(Children, GetEntry());
+                return add != null ? add(Children, GetCommand(), this) : CreateItem(Children, GetCommand());
             }
             return null;
         }
@@ -361,11 +386,11 @@ internal abstract partial class BinderBase :
         BaseNode newItem = null;
         if (add != null)
         {
-            newItem = add(Children, GetEntry(), this);
+            newItem = add(Children, GetCommand(), this);
         }
         else
         {
-            newItem = CreateItem(Children, GetEntry());
+            newItem = CreateItem(Children, GetCommand());
         }
         // Example: target 2 in 0..4 gives 0,1,2, new 3, and old 3,4 become 4,5.
         IEnumerable<BaseNode> allItems = Types_.Concat(new BaseNode[]
@@ -392,7 +417,7 @@ internal abstract partial class BinderBase :
         {
             if (Children.Count() == 0)
             {
-                return add != null ? add(Children, GetEntry(), this) : CreateItem(Children, GetEntry());
+                return add != null ? add(Children, GetCommand(), this) : CreateItem(Children, GetCommand());
             }
             return null;
         }
@@ -401,11 +426,11 @@ internal abstract partial class BinderBase :
         BaseNode newItem = null;
         if (add != null)
         {
-            newItem = add(Children, GetEntry(), this);
+            newItem = add(Children, GetCommand(), this);
         }
         else
         {
-            newItem = CreateItem(Children, GetEntry());
+            newItem = CreateItem(Children, GetCommand());
         }
         IEnumerable<BaseNode> allItems = Types_.Concat(new BaseNode[]
         {

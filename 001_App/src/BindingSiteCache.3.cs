@@ -2,23 +2,23 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
     internal override System.Collections.Generic.IEnumerable<PropertyBag> BuildElements(Dialogs.ICalcerHost b) {
         // Base entries come first, so the section and bar entries always follow whatever the base
         // class produced.
-        System.Collections.Generic.List<PropertyBag> i = new System.Collections.Generic.List<PropertyBag>(base.BuildElements(b));
+        System.Collections.Generic.List<PropertyBag> i = new System.Collections.Generic.List<PropertyBag>(base.ComputeElements(b));
         ValuePair r = new ValuePair(b, this);
 
         // If any of the four section values can't be read, only the base entries are returned,
         // with no section or bar entries at all.
         if (!r.atop(baseCalcerKey, out var sectionValue))
             return i;
-        SectionState s = sectionValue;
-        if (!r.atop(akok, out var xValue))
+        SectionState s = (SectionState)sectionValue;
+        if (!r.atop(depthKey, out var xValue))
             return i;
-        double x = xValue;
-        if (!r.atop(akon, out var yValue))
+        double x = (double)xValue;
+        if (!r.atop(topWidthKey, out var yValue))
             return i;
-        double y = yValue;
-        if (!r.atop(akoo, out var zValue))
+        double y = (double)yValue;
+        if (!r.atop(tensionModifierKey, out var zValue))
             return i;
-        bool z = zValue;
+        bool z = (bool)zValue;
 
         // A kind not listed below leaves the shape code empty, so the entry holds just the
         // optional prefix and the size.
@@ -53,15 +53,15 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
 
         // A null group adds nothing. The order of the four groups fixes the order of their
         // entries.
-        if (dje_z4E4RAR826YE58X6ASSURA_ejd != null) {
-            foreach (var da in dje_z4E4RAR826YE58X6ASSURA_ejd.items) {
+        if (topBars != null) {
+            foreach (var da in topBars.items) {
                 var sec = new ValuePair(b, da);
                 // The lookup results are ignored here, so a failed read still produces an entry,
                 // unlike the section values above.
                 sec.atop(ElementDescriptor.aypu, out var startValue);
-                double df = startValue;
+                double df = (double)startValue;
                 sec.atop(ElementDescriptor.EndValue, out var endValue);
-                double de = endValue;
+                double de = (double)endValue;
                 // Both positions are scaled by ten, e.g. start 3 and end 4.5 give "30" and "45".
                 // The first two groups pass 1.
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 1, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
@@ -74,22 +74,22 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
             foreach (var da in bottomBars.items) {
                 var sec = new ValuePair(b, da);
                 sec.atop(ElementDescriptor.aypu, out var startValue);
-                double df = startValue;
+                double df = (double)startValue;
                 sec.atop(ElementDescriptor.EndValue, out var endValue);
-                double de = endValue;
+                double de = (double)endValue;
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 1, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
                     new System.ValueTuple<string, string>(StringDecoder.GetString(994796021), StringDecoder.GetString(995056078) + (df * 10).ToString() + StringDecoder.GetString(994823860) + (de * 10).ToString()));
                 i.Add(dd);
             }
         }
 
-        if (dje_zWCABL7L62783C6FL7FD7S_ejd != null) {
-            foreach (var da in dje_zWCABL7L62783C6FL7FD7S_ejd.items) {
+        if (haunchBars != null) {
+            foreach (var da in haunchBars.items) {
                 var sec = new ValuePair(b, da);
                 sec.atop(ElementDescriptor.aypu, out var startValue);
-                double df = startValue;
+                double df = (double)startValue;
                 sec.atop(ElementDescriptor.EndValue, out var endValue);
-                double de = endValue;
+                double de = (double)endValue;
                 // The last two groups pass 2 instead of 1.
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 2, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
                     new System.ValueTuple<string, string>(StringDecoder.GetString(994796021), StringDecoder.GetString(995056078) + (df * 10).ToString() + StringDecoder.GetString(994823860) + (de * 10).ToString()));
@@ -101,9 +101,9 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
             foreach (var da in compressionBars.items) {
                 var sec = new ValuePair(b, da);
                 sec.atop(ElementDescriptor.aypu, out var startValue);
-                double df = startValue;
+                double df = (double)startValue;
                 sec.atop(ElementDescriptor.EndValue, out var endValue);
-                double de = endValue;
+                double de = (double)endValue;
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 2, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
                     new System.ValueTuple<string, string>(StringDecoder.GetString(994796021), StringDecoder.GetString(995056078) + (df * 10).ToString() + StringDecoder.GetString(994823860) + (de * 10).ToString()));
                 i.Add(dd);

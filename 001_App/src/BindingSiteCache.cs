@@ -62,7 +62,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
             if (buildCalcers)
             {
                 new BindingSiteCache.ArithmeticSiteGroup(GetSiteHost(NamedItem3.ArithmeticKey, true), NamedItem3.ArithmeticKey);
-                BuildCalcers();
+                RefreshValues();
             }
         }
         // These site builders are attached whether or not the section is being restored.
@@ -80,7 +80,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
     internal static readonly CalcerKey colorKey = new CalcerKey(typeof(BindingSiteCache), new CalcerDescriptor(new ResourceKey((byte)11, "General"), "Color", string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), typeof(int), null, false, false);
     internal static readonly CalcerKey lowLiteral = new CalcerKey(typeof(BindingSiteCache), new CalcerDescriptor(new ResourceKey((byte)11, "General"), "Notes", string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), typeof(double), null, false, false);
     internal static readonly CalcerKey unitWeightKey = new CalcerKey(typeof(BindingSiteCache), new CalcerDescriptor(new ResourceKey((byte)11, "General"), "TotalWeightPerUnitVolume", string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), typeof(double), null, false, false);
-    internal override (ItemKind2, double, double) CalculateRelation(RegionBuilder2 builder, DesignOption option, double factor)
+    internal override (ItemKind2, double, double) ResolveZoneFactors(RegionBuilder2 builder, DesignOption option, double factor)
     {
         SectionState state = (SectionState)builder.ApplyConversions(this, baseCalcerKey);
         double depth = (double)builder.ApplyConversions(this, depthKey), topWidth = (double)builder.ApplyConversions(this, topWidthKey), flangeWidth = 0d, webThickness = 0d, flangeThickness = 0d;
@@ -117,7 +117,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         // the two ratios are also returned to the caller.
         return new System.ValueTuple<ItemKind2, double, double>(NamedItem3.SelectZone(SectionShape.Tee, option, flangeRatio, webRatio, reduction, factor, ComputeMaxRatio(builder, new RebarGroup[]{topBars, bottomBars, compressionBars, haunchBars})), flangeRatio, webRatio);
     }
-    internal override void UpdateState(BuildOptions options)
+    internal override void Validate(BuildOptions options)
     {
         double depth = (double)GetValue(depthKey);
         SectionState state = (SectionState)GetValue(baseCalcerKey);
@@ -142,7 +142,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
                 options.SetHasErrors(true);
                 options.GetErrors().Add("T3F + T3 > Shape Depth");
                 SetCalcerLiteral(flangeThicknessKey, false, (object)stressLimit.GetStored());
-                base.UpdateState(options);
+                base.Validate(options);
                 return;
             }
             stressLimit.SetStored(flangeThickness);
@@ -164,7 +164,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
             options.GetErrors().Add("T3F + T3 > Shape Depth");
             SetCalcerLiteral(stemThicknessKey, false, (object)0d);
         }
-        base.UpdateState(options);
+        base.Validate(options);
     }
     protected override void CollectDependencies(Dictionary<object, Dialogs.DUPI> entries)
     {

@@ -97,7 +97,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 	}
 
 	internal override (IEnumerable<Entity>, IEnumerable<Entity>,
-		IEnumerable<Label>, IEnumerable<Label>) BuildGeometry(
+		IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(
 		ViewDisplayState viewState,
 		RegionBuilder2 regionBuilder)
 	{
@@ -115,24 +115,24 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 			};
 		// When this check fails, empty entity and label sets are returned under key 0.
 		if (!viewState.GetMasterSelectObject()
-		              .CollectAppearance(viewState, eoe[0], PrilaFens.WinMain.MBuilding, eof)
+		              .CollectAppearance(viewState, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter)
 		              .Item1)
 		{
-			return eom(environmentVisibleEntities, dictionary2);
+			return UpdateCollections(environmentVisibleEntities, dictionary2);
 		}
 
-		// Geometry is built only when eoj() is empty. Otherwise the entities already in eoh[0] are
+		// Geometry is built only when GetEntities() is empty. Otherwise the entities already in EntitiesByLayer[0] are
 		// reused as they are.
-		if (!eoj().Any())
+		if (!GetEntities().Any())
 		{
 			var (block, transformation, color) = PrepareEnvironment();
 			InsertOrUpdateBlockReference(entities, block, transformation, color);
 		}
 		else
 		{
-			entities.AddRange(eoh[0]);
+			entities.AddRange(EntitiesByLayer[0]);
 		}
-		return eom(environmentVisibleEntities, dictionary2);
+		return UpdateCollections(environmentVisibleEntities, dictionary2);
 	}
 
 	private (Block, Transformation, Color) PrepareEnvironment()
@@ -140,24 +140,24 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		// Names are matched without regard to case, so a style whose name differs only in case
 		// from an existing one is not added again. Styles, line types and layers are copied before
 		// the block is used, because its entities refer to them by name.
-		eog
+		Source
 			.TextStyles
 			.AddRange(source.GetTextStyles()
-			                .Where(style => !eog
+			                .Where(style => !Source
 			                                 .TextStyles.Select(e =>
 				                                 e.Name.ToLower())
 			                                 .Contains(style.Name.ToLower())));
-		eog.LineTypes.AddRange(source.GetLinePatterns()
-		                             .Where(pattern => !eog
+		Source.LineTypes.AddRange(source.GetLinePatterns()
+		                             .Where(pattern => !Source
 		                                                .LineTypes.Select(l =>
 			                                                l.Name.ToLower())
 		                                                .Contains(pattern.Name
 		                                                                 .ToLower())));
-		eog
+		Source
 			.Layers
 			.AddRange(source.GetLayers()
 			                .Where(layer =>
-				                !eog
+				                !Source
 				                 .Layers.Select(l => l.Name.ToLower())
 				                 .Contains(layer.Name.ToLower())));
 		Scaling scaling = new Scaling(new Point3D(-insertX, -insertY, 0),
@@ -171,16 +171,16 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		// point, and the Z scale stays 1 so the block remains flat.
 		Transformation transformation = translation * rotation * scaling;
 		// The chosen colour is used only when the tuple is present and its first item is true. In
-		// every other case the BlockSource.akdx default is used. The byte order is alpha, red,
+		// every other case the BlockSource.HighlightColor default is used. The byte order is alpha, red,
 		// green, blue.
 		Color value = (!uniformColor.HasValue)
-			? BlockSource.akdx
+			? BlockSource.HighlightColor
 			: (uniformColor.Value.Item1
 				? Color.FromArgb(uniformColor.Value.Item2,
 					uniformColor.Value.Item3,
 					uniformColor.Value.Item4, uniformColor.Value.Item5)
-				: BlockSource.akdx);
-		Block block = eog
+				: BlockSource.HighlightColor);
+		Block block = Source
 		              .Blocks
 		              .FirstOrDefault(b => b.Name ==
 		                                   source.ContentBlock.Name);
@@ -189,13 +189,13 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		// is LineStyle2 are copied into it.
 		if (forceRegenerateBlock)
 		{
-			Block block2 = eog
+			Block block2 = Source
 			               .Blocks.FirstOrDefault(b => b.Name ==
 				               source.BlockName +
 				               source.Counter.atpb().ToString());
 			if (block2 != null)
 			{
-				eog.Blocks.Remove(block2);
+				Source.Blocks.Remove(block2);
 			}
 
 			string text = source.BlockName +
@@ -205,7 +205,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 			                              .Where(b =>
 				                              b.EntityData is LineStyle2)
 			                              .ToArray());
-			eog.Blocks.Add(block);
+			Source.Blocks.Add(block);
 		}
 
 		// If regeneration is off and the scene has no block with the source block's name, a clone
@@ -214,7 +214,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		if (block == null)
 		{
 			block = source.ContentBlock.Clone() as Block;
-			eog.Blocks.Add(block);
+			Source.Blocks.Add(block);
 		}
 
 		// This changes the shared block in the scene, so every reference to it picks up the last
@@ -244,7 +244,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 		{
 			InsertionPoint = new Point3D(0, 0, 0),
 			Transformation = transformation,
-			EntityData = eoe[0],
+			EntityData = Arguments[0],
 			ColorMethod = ColorMethodType.byLayer,
 			Color = value
 		};

@@ -8,17 +8,17 @@ internal sealed class BottomDepthNode : NodeBase
     internal BottomDepthNode(ItemRegistry registry, List<NodeBase> children, string name, Action changed, Action<NodeBase> selected, Action<NodeBase, bool, ChangeArgs> valueChanged, bool flag, Action<NodeBase> removed)
       : base(registry, children, name, changed, selected, valueChanged, flag, removed)
     {
-        descriptor = new ResourceKey((byte)21, StringDecoder.GetString(995008296));
+        Context = new ResourceKey((byte)21, StringDecoder.GetString(995008296));
     }
 
-    internal override object ParseValue(string text, RegionBuilder2 builder)
+    internal override object FindValue(string text, RegionBuilder2 builder)
     {
         // Typed text goes through double.Parse, so empty or non-numeric text throws instead of
         // returning a value.
         return new NumericValue(double.Parse(text), 4.0, 40.0, string.Empty, true, true);
     }
 
-    protected override IEnumerable<object> YieldMatchingValues(ViewDisplayState state, object target, RegionBuilder2 builder, object context, bool flag)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 builder, object context, bool flag)
     {
         MatchContext match = new MatchContext();
         // Targets that are not SceneObject instances fall through to the empty result.

@@ -98,7 +98,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
     /// <summary>
     /// Returns the selected zone together with the ratio and slenderness it was chosen from.
     /// </summary>
-    internal override (ItemKind2, double, double) ComputeResult(RegionBuilder2 builder, DesignOption option, double factor) {
+    internal override (ItemKind2, double, double) ResolveZoneFactors(RegionBuilder2 builder, DesignOption option, double factor) {
         double width = builder.ApplyConversions(this, new CalcerKey[] { WidthKey });
         double scale = builder.ApplyConversions(this, new CalcerKey[] { ScaleKey });
         double baseValue = builder.ApplyConversions(this, new CalcerKey[] { BaseKey });
@@ -122,7 +122,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
     /// never below zero. For example, BaseKey 20 and TopKey 25 give a limit of 25, so a load of 30
     /// stores a minimum of 5.
     /// </summary>
-    internal override void ApplyLimits(BuildOptions options) {
+    internal override void Validate(BuildOptions options) {
         double baseValue = this.GetLiteral(BaseKey);
         double top = this.GetLiteral(TopKey);
         double limit = Math.Max(baseValue, top);
@@ -137,7 +137,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
                 options.SetHasErrors(true);
                 options.GetErrors().Add("Iterations began to oscillate.");
                 this.SetCalcerLiteral(LoadKey, false, previousValue.GetValue());
-                base.ApplyLimits(options);
+                base.Validate(options);
                 return;
             }
             // Accepting the load comes first; the minimum is then derived from it.
@@ -154,7 +154,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
             options.GetErrors().Add("Iterations began to oscillate.");
             this.SetCalcerLiteral(MinimumKey, false, 0d);
         }
-        base.ApplyLimits(options);
+        base.Validate(options);
     }
     protected override void CollectDependencies(Dictionary<object, DependencyInfo> dependencies) {
         base.CollectDependencies(dependencies);
@@ -184,37 +184,37 @@ internal sealed partial class BraceCommand : EvaluatorBase {
     }
     internal override CalcItem<ConvertedValue> BuildValueCell() {
         // Only Dimension entries are listed, and text-typed ones are excluded.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, this.GetToolCommand().BuildCalcList().Where<ConvertedValue>(item => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Text), ColumnMode.Full, false, true, false, false, true, this.GetContext(), this.CaseText, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, this.GetToolCommand().BuildCalcList().Where<ConvertedValue>(item => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Text), ColumnMode.Full, false, true, false, false, true, this.GetContext(), CaseText, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateWidthInput() {
-        return DoublePropertyItem.GetOrCreate(WidthKey, WidthKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(WidthKey, WidthKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateHeightInput() {
-        return DoublePropertyItem.GetOrCreate(HeightKey, HeightKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(HeightKey, HeightKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateBaseInput() {
-        return DoublePropertyItem.GetOrCreate(BaseKey, BaseKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(BaseKey, BaseKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateSpanInput() {
-        return DoublePropertyItem.GetOrCreate(SpanKey, SpanKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpanKey, SpanKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateTopInput() {
-        return DoublePropertyItem.GetOrCreate(TopKey, TopKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(TopKey, TopKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateSpanRatioInput() {
-        return DoublePropertyItem.GetOrCreate(SpanRatioKey, SpanRatioKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpanRatioKey, SpanRatioKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateLoadInput() {
-        return DoublePropertyItem.GetOrCreate(LoadKey, LoadKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(LoadKey, LoadKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateMinimumInput() {
-        return DoublePropertyItem.GetOrCreate(MinimumKey, MinimumKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(MinimumKey, MinimumKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateScaleInput() {
-        return DoublePropertyItem.GetOrCreate(ScaleKey, ScaleKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ScaleKey, ScaleKey, this, this.isHighlighted, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null);
     }
     internal AlignmentProperty CreateFlagInput() {
-        return AlignmentProperty.GetOrCreate(FlagKey, FlagKey, this, this.isHighlighted, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), this.CaseText, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(FlagKey, FlagKey, this, this.isHighlighted, true, ColumnMode.Full, false, true, true, false, true, this.GetContext(), CaseText, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
     internal override IEnumerable<ICalcerHost> EnumerateChildren() {
         // Never returns null; before InitializeInputs an empty array is returned.

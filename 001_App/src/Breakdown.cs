@@ -28,9 +28,9 @@ internal sealed class Breakdown : NamedItem, IEquatable<Breakdown>
         return string.Join("", GetChildren().Select((Func<NamedItem, string>)(e => e.ToString())));
     }
 
-    internal override string toCode(Scope2 cgen)
+    internal override string GetLabel(Scope2 cgen)
     {
-        return string.Join("", GetChildren().Select((Func<NamedItem, string>)(e => e.toCode(cgen))));
+        return string.Join("", GetChildren().Select((Func<NamedItem, string>)(e => e.GetLabel(cgen))));
     }
 
     public override bool Equals(object obj)

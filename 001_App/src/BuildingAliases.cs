@@ -88,10 +88,12 @@ global using ElementContext = CalcerContext;
 // A material of the model's material list where a section takes it (waffle and ribbed slabs).
 global using SectionElement = ConvertedValue;
 
-// The grid-system and layout base other files name LayoutBase (DimensionLayout's partials use
-// all three names for its base; ArcModel overrides the same members).
-global using LayoutElement = LayoutBase;
-global using GridModelBase = LayoutBase;
+// The grid-system and layout base (ColumnDrawingBase, first commit) under the names DimensionLayout's
+// partials and ArcModel give their base.
+global using LayoutBase = ColumnDrawingBase;
+global using GridModelBase = ColumnDrawingBase;
+// The child a ColumnDrawingBase lays out (ElementDescriptor, NoOpHook, GetCachedLevel, ComputeLayout).
+global using LayoutElement = PlacementCalcer;
 
 // The group a region profile belongs to (a contour ...), as RegionProfile keeps it.
 global using dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd = ElementGroupCalcer;
@@ -141,10 +143,9 @@ global using ObjectGroup = CalcerContext;
 // The history a hatched region is made with (HatchEntity hands it on as SceneObject's).
 global using EditContext = CalcerContext;
 
-// Where along a member a connection result belongs (bottom, middle, top): the record of the result
-// lists RegionBuilder2 keeps (its Absent partial types them with PlacementInfo).
-global using SectionRecord = PlacementInfo;
-global using SectionsDirection = PlacementInfo;
+// The load case a record of RegionBuilder2's force lists (HatchEntries etc.) belongs to.
+global using SectionRecord = Assignment;
+global using SectionsDirection = Assignment;
 
 // The model's save slot where AnnotationToolCommand.GetIndexMap() hands it out.
 global using IndexMap = SaveSlot;

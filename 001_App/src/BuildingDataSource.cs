@@ -14,20 +14,20 @@ internal sealed class BuildingDataSource : ExportSource
 	{
 	}
 
-	internal override StoryInfo[] GetBuildingElements()
+	internal override StoryInfo[] GetSegments()
 	{
 		List<StoryInfo> list = new List<StoryInfo>();
 		// The list copies the story references, so callers can't change the building's collection
 		// through the returned array.
-		list.AddRange(PrilaFens.WinMain.Building.dje_zBKKU7WWECCJTGWQ_ejd);
+		list.AddRange(PrilaFens.WinMain.Building.ElementRules);
 		return list.ToArray();
 	}
 
-	internal override StoryInfo[][] GetBuildingElementGroups()
+	internal override StoryInfo[][] GetSegmentGroups()
 	{
 		return new List<StoryInfo[]>
 		{
-			PrilaFens.WinMain.Building.dje_zBKKU7WWECCJTGWQ_ejd.ToArray()
+			PrilaFens.WinMain.Building.ElementRules.ToArray()
 		}.ToArray();
 	}
 }

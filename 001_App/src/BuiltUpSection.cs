@@ -80,7 +80,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
         return new ElementCollection(this, command, groupName, groupName, 0, isRestoring, Array.Empty<ICalcerHost>());
     }
 
-    internal override (ItemKind2, double, double) CalculateSection(RegionBuilder2 region, DesignOption option, double factor)
+    internal override (ItemKind2, double, double) ResolveZoneFactors(RegionBuilder2 region, DesignOption option, double factor)
     {
         double size = region.ApplyConversions(this, new LiteralKey[] { InputLiteral });
         // These lookups always use the I-beam table, whatever kind is stored in the section state.
@@ -97,7 +97,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
         return (zone, flangeRatio, webRatio);
     }
 
-    internal override void ValidateResults(BuildOptions options)
+    internal override void Validate(BuildOptions options)
     {
         double size = GetCalcerValue(InputLiteral);
         // A size not in the scaled first column of the I-beam table is reset to 10.
@@ -120,7 +120,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
                 options.SetHasErrors(true);
                 options.GetErrors().Add(StringDecoder.GetString(995042979));
                 SetCalcerLiteral(TotalLiteral, false, totalHolder.GetStoredValue());
-                base.ValidateResults(options);
+                base.Validate(options);
                 return;
             }
             totalHolder.StoreValue(total);
@@ -141,7 +141,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
             options.GetErrors().Add(StringDecoder.GetString(995042979));
             SetCalcerLiteral(BaseLiteral, false, 0d);
         }
-        base.ValidateResults(options);
+        base.Validate(options);
     }
 
     protected override void RegisterOutputs(Dictionary<object, IOutputItem> outputs)
@@ -174,30 +174,30 @@ internal sealed class BuiltUpSection : EvaluatorBase
 
     internal CalcItem<SectionState> BuildKindOptions()
     {
-        return CalcItem<SectionState>.GetOrCreate(false, new ValueTuple<int, LiteralKey>(2, LineLoadCommand.pointDescriptor), LineLoadCommand.pointDescriptor, this, isHighlighted, true, SectionState.GetOptions(), ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<SectionState>.GetOrCreate(false, new ValueTuple<int, LiteralKey>(2, LineLoadCommand.pointDescriptor), LineLoadCommand.pointDescriptor, this, DefaultFlag, true, SectionState.GetOptions(), ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal CalcItem<double> BuildInputSeries()
     {
-        return CalcItem<double>.GetOrCreate(false, InputLiteral, InputLiteral, this, isHighlighted, true, SteelSectionTables.GetScaledFirstColumn(SectionKind.IBeam), ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<double>.GetOrCreate(false, InputLiteral, InputLiteral, this, DefaultFlag, true, SteelSectionTables.GetScaledFirstColumn(SectionKind.IBeam), ColumnMode.Fill, false, false, false, false, false, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem BuildTotalScalar()
     {
-        return DoublePropertyItem.GetOrCreate(TotalLiteral, TotalLiteral, this, isHighlighted, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(TotalLiteral, TotalLiteral, this, DefaultFlag, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem BuildBaseScalar()
     {
-        return DoublePropertyItem.GetOrCreate(BaseLiteral, BaseLiteral, this, isHighlighted, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(BaseLiteral, BaseLiteral, this, DefaultFlag, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
 
     internal AlignmentProperty BuildEnabledFlag()
     {
-        return AlignmentProperty.GetOrCreate(EnabledLiteral, EnabledLiteral, this, isHighlighted, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnabledLiteral, EnabledLiteral, this, DefaultFlag, true, ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
-    internal override IEnumerable<ICalcerHost> GetChildItems()
+    internal override IEnumerable<ICalcerHost> EnumerateChildren()
     {
         // Before the points are built an empty array is returned, so callers can enumerate without
         // a null check.

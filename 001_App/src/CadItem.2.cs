@@ -2,16 +2,6 @@ using System.Linq;
 
 internal sealed partial class CadItem
 {
-    private int id;
-    private string name;
-    private string category;
-    private string category2;
-    private string note;
-    private int order;
-    private double minValue;
-    private double maxValue;
-    private int count;
-
     public int GetId()
     {
         return id;

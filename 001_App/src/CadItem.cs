@@ -19,7 +19,7 @@ using MathNet.Numerics;
 /// Immutable holder for one catalogue entry; fields are set only in the constructor and nothing
 /// here reads them back.
 /// </summary>
-internal sealed class CadItem
+internal sealed partial class CadItem
 {
     int id;
     string name;

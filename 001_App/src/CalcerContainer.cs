@@ -9,5 +9,5 @@ internal abstract class CalcerContainer : CalcerBase
     {
     }
 
-    internal abstract void PropagateChange();
+    internal virtual void PropagateChange() { }
 }

@@ -657,6 +657,13 @@ internal class CalcerContext
         NotifyChanged();
     }
 
+    /// <summary>Ends a change as a stop point named as given, then tells the views.</summary>
+    internal void Refresh(string name)
+    {
+        AddStopPoint(name);
+        NotifyChanged();
+    }
+
     internal void NotifyChanged()
     {
         Changed?.Invoke(this, EventArgs.Empty);

@@ -56,6 +56,12 @@ internal class CalcerKey
         }
     }
 
+    /// <summary>A framework number key shown with the unit given (the same descriptor as Framework's).</summary>
+    internal static TypedValueNode FrameworkValue(Type ownerType, string name, ComparableItem unit)
+    {
+        return new TypedValueNode(ownerType, Framework(ownerType, name, typeof(double)).GetDescriptor(), unit);
+    }
+
     /// <summary>The keys declared by the type given and by the types it derives from.</summary>
     internal static IEnumerable<CalcerKey> GetKeys(Type type)
     {

@@ -8,14 +8,14 @@ using Dialogs;
 [Serializable]
 internal class CalcerKeys : CalcerBase
 {
-    internal static readonly CalcerKey ModifierArea = CalcerKey.Framework(typeof(CalcerKeys), "ModifierArea", typeof(double));
-    internal static readonly CalcerKey ModifierInertia22 = CalcerKey.Framework(typeof(CalcerKeys), "ModifierInertia22", typeof(double));
-    internal static readonly CalcerKey ModifierInertia33 = CalcerKey.Framework(typeof(CalcerKeys), "ModifierInertia33", typeof(double));
-    internal static readonly CalcerKey ModifierMass = CalcerKey.Framework(typeof(CalcerKeys), "ModifierMass", typeof(double));
-    internal static readonly CalcerKey ModifierShearArea2 = CalcerKey.Framework(typeof(CalcerKeys), "ModifierShearArea2", typeof(double));
-    internal static readonly CalcerKey ModifierShearArea3 = CalcerKey.Framework(typeof(CalcerKeys), "ModifierShearArea3", typeof(double));
-    internal static readonly CalcerKey ModifierTorsion = CalcerKey.Framework(typeof(CalcerKeys), "ModifierTorsion", typeof(double));
-    internal static readonly CalcerKey ModifierWeight = CalcerKey.Framework(typeof(CalcerKeys), "ModifierWeight", typeof(double));
+    internal static readonly TypedValueNode ModifierArea = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierArea", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierInertia22 = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierInertia22", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierInertia33 = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierInertia33", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierMass = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierMass", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierShearArea2 = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierShearArea2", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierShearArea3 = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierShearArea3", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierTorsion = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierTorsion", AnnotationToolCommand.Standard2);
+    internal static readonly TypedValueNode ModifierWeight = CalcerKey.FrameworkValue(typeof(CalcerKeys), "ModifierWeight", AnnotationToolCommand.Standard2);
     internal static readonly CalcerKey AreaKey = CalcerKey.Framework(typeof(CalcerKeys), "AreaKey", typeof(double));
     internal static readonly CalcerKey CountKey = CalcerKey.Framework(typeof(CalcerKeys), "CountKey", typeof(int));
     internal static readonly CalcerKey DepthKey = CalcerKey.Framework(typeof(CalcerKeys), "DepthKey", typeof(double));

@@ -186,6 +186,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
         CopyValueTo(key, target);
     }
 
+    internal void atjv(CalcerKey key, CalcerKeys2 target) => CopyValueTo(key, target);
+
     /// <summary>Gives the target this host's own value of the key (a literal or a calculation; none where this has none).</summary>
     internal void CopyValueTo(CalcerKey key, CalcerKeys2 target)
     {
@@ -381,7 +383,7 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
 
     internal bool atkk(CalcerKey key, out object value) => TryGetValue2(key, out value);
 
-    internal object GetValue(CalcerKey key)
+    internal dynamic GetValue(CalcerKey key)
     {
         TryGetValue2(key, out object value);
         return value;
@@ -492,6 +494,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal static Dictionary<object, WeakReference> ValueLabels => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> CaseText => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> TextSource => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> ItemTable => CaseTextSource;
 
@@ -704,6 +708,16 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal void AddChild(DUPI item) => AddToBuilding(item);
 
     internal void Add(DUPI item) => AddToBuilding(item);
+
+    internal void AddEntry(DUPI item) => AddToBuilding(item);
+
+    internal void AddField(DUPI item) => AddToBuilding(item);
+
+    internal void AddMember(DUPI item) => AddToBuilding(item);
+
+    internal void AddNode(DUPI item) => AddToBuilding(item);
+
+    internal void AddFactory(DUPI item) => AddToBuilding(item);
 
     // Registration hooks: each subclass fills the dictionary through the one its file names.
     protected virtual void RegisterCalcers(Dictionary<object, DUPI> items) { }

@@ -4,6 +4,7 @@
 // Keys (CalcerKey): built with the six-argument form (owner type, descriptor, value type, default, list, owned).
 global using dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd = CalcerKey;
 global using CalcerProperty = CalcerKey;
+global using InputParam = CalcerKey;
 global using PropertyKey = CalcerKey;
 global using ValueNode = CalcerKey;
 global using ObjectValueNode = CalcerKey;
@@ -58,6 +59,7 @@ global using ComputedCalcer = ValueSourceBase;
 global using ShapeBuilderBase = ValueSourceBase;
 global using CalcerEvaluator = ValueSourceBase;
 global using CalcRuleBase = ValueSourceBase;
+global using SiteGroupBase = ValueSourceBase;
 global using RuleBase = ValueSourceBase;
 global using SectionCalcerBase = ValueSourceBase;
 global using ResolverBase = ValueSourceBase;
@@ -123,6 +125,9 @@ global using CalcerSession = CalcerNode;
 global using CalcerOwner = CalcerNode;
 global using CalcerScope = CalcerNode;
 global using ModelNode = CalcerNode;
+global using ModelContext = CalcerNode;
+global using Job = CalcerNode;
+global using GeneratorOwner = CalcerNode;
 global using NodeOwner = CalcerNode;
 global using NodeContext = CalcerNode;
 global using CalcerParent = CalcerNode;
@@ -239,3 +244,6 @@ global using CalcerEntry = Dialogs.DUPI;
 global using ICalcerEntry = Dialogs.DUPI;
 global using ICalcerItem = Dialogs.DUPI;
 global using ICalcerProperty = Dialogs.DUPI;
+
+// The column design item under the name LiteralCalcer gives its host (it reads the host's ManualFlag).
+global using CalcerItem = ColumnDesignItem;

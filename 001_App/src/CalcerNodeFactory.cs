@@ -12,7 +12,7 @@ internal sealed class CalcerNodeFactory : BinderBase {
         CalcerDescriptor descriptor,
         params Dialogs.ICalcerHost[] hosts) : base(context, command, firstOption, secondOption, false, descriptor, hosts) {
     }
-    internal override BaseNode CreateNode(CalcerContext context, AnnotationToolCommand command) {
+    internal override BaseNode CreateItem(CalcerNode context, AnnotationToolCommand command) {
         return new CalcerNode(context, command, this);
     }
 }

@@ -42,7 +42,7 @@ internal sealed class CalculatedColumn : ConvertedValue
     {
         // The copy is created under the same parent. Its name gets a suffix and is made unique
         // within that parent's collection, with numbering starting at 1.
-        new CalculatedColumn(GetParent(), GetOwner(), AnnotationToolCommand.MakeUniqueName((CalcerCollection<ConvertedValue>)(object)Parent, GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
+        new CalculatedColumn(GetParent(), GetCommand(), AnnotationToolCommand.MakeUniqueName((CalcerCollection<ConvertedValue>)(object)GetParent(), GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
     }
 
     protected override void RegisterMembers(System.Collections.Generic.Dictionary<object, IColumnView> views)

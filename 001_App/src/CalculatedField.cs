@@ -44,7 +44,7 @@ internal sealed class CalculatedField : CalcerBase
         return ConvertCache.ConvertSite.Target(ConvertCache.ConvertSite, this.GetCalcerValue(IntValueColumn));
     }
     
-    protected override void OnBuildComplete(global::System.Collections.Generic.Dictionary<object, Dialogs.ICalcerNode> items)
+    protected override void OnBuildComplete(global::System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
     {
         // Base items are added first, then the double row is appended after them.
         base.OnBuildComplete(items);
@@ -54,13 +54,13 @@ internal sealed class CalculatedField : CalcerBase
     internal AlignmentProperty BuildIntColumn()
     {
         // The int value is edited through a spin button, left-aligned.
-        return AlignmentProperty.GetOrCreate(IntValueColumn, IntValueColumn, this, true, true, ColumnMode.Default, false, false, false, false, false, this.GetDisplayFormat(), this.CaseTextSource, ButtonStyle.Spin, default, false, default, false, global::System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IntValueColumn, IntValueColumn, this, true, true, ColumnMode.Default, false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Spin, default, false, default, false, global::System.Windows.HorizontalAlignment.Left);
     }
     
     internal DoublePropertyItem BuildTypeView()
     {
         // The double value is edited through a combo button in a wide column.
-        return DoublePropertyItem.GetOrCreate(DoubleValueNode, DoubleValueNode, this, false, true, ColumnMode.Wide, false, false, false, false, true, this.GetDisplayFormat(), this.CaseTextSource, ButtonStyle.Combo, default, false, default);
+        return DoublePropertyItem.GetOrCreate(DoubleValueNode, DoubleValueNode, this, false, true, ColumnMode.Wide, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Combo, default, false, default);
     }
     
     private static class ConvertCache

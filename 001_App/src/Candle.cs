@@ -4,7 +4,7 @@ using System.Collections.Generic;
 [Serializable]
 internal sealed partial class Candle : GridRow
 {
-    internal Candle(PropertyNode context, AnnotationToolCommand command, DimensionLayout layout, string name, double rate, double scale, bool enabled, AggregateMode mode)
+    internal Candle(CalcerNode context, AnnotationToolCommand command, DimensionLayout layout, string name, double rate, double scale, bool enabled, AggregateMode mode)
         : base(context, command, layout, name, enabled, mode, System.Array.Empty<CalcerInterop.ICalcerHost>())
     {
         // Each rate is written to both slots, and so is each scale, so A and B start out equal.

@@ -35,7 +35,7 @@ internal sealed class CentroidLabelOperation : EntityBase2
         // Each member is tagged with the sender so the selection lookup can map the entity back to
         // its group.
         foreach (Entity en in ene)
-            en.EntityData = Args[0];
+            en.EntityData = Arguments[0];
     }
 
     public override bool Equals(object obj)
@@ -58,9 +58,9 @@ internal sealed class CentroidLabelOperation : EntityBase2
     internal override (
         IEnumerable<Entity>,
         IEnumerable<Entity>,
-        IEnumerable<Labels.Label>,
-        IEnumerable<Labels.Label>)
-        BuildEntitiesAndLabels(ViewDisplayState mainWin, RegionBuilder2 e)
+        IEnumerable<Label>,
+        IEnumerable<Label>)
+        ClassifyItems(ViewDisplayState mainWin, RegionBuilder2 e)
     {
 
         #region int and out
@@ -71,8 +71,8 @@ internal sealed class CentroidLabelOperation : EntityBase2
             { 0, membrs },
             { 1, nodes },
         };
-        List<Labels.Label> label = new List<Labels.Label>();
-        Dictionary<int, IEnumerable<Labels.Label>> list1 = new Dictionary<int, IEnumerable<Labels.Label>>()
+        List<Label> label = new List<Label>();
+        Dictionary<int, IEnumerable<Label>> list1 = new Dictionary<int, IEnumerable<Label>>()
         {
             { 0, label },
         };
@@ -82,17 +82,17 @@ internal sealed class CentroidLabelOperation : EntityBase2
         (bool found, Color color, string[] label_Text) t_Item = mainWin.GetMasterSelectObject()
             .CollectAppearance(
             mainWin,
-            Args[0],
+            Arguments[0],
             WinMain.MBuilding,
-            CmdVal);
+            Parameter);
         // With no match, empty member, node and label lists are returned and nothing is
         // recoloured.
         if (t_Item.found == false)
-            return CmdReturn(list0, list1);
+            return UpdateCollections(list0, list1);
 
         // On the first build the supplied entities are used; afterwards the backed-up lists are
         // recoloured instead, so the same objects are reused.
-        if (BackupEntities().Any() == false)
+        if (GetEntities().Any() == false)
         {
             membrs.AddRange(memberEntities);
             nodes.AddRange(nodeEntities);
@@ -105,8 +105,8 @@ internal sealed class CentroidLabelOperation : EntityBase2
         }
         else
         {
-            membrs.AddRange(Backup[0]);
-            nodes.AddRange(Backup[1]);
+            membrs.AddRange(EntitiesByLayer[0]);
+            nodes.AddRange(EntitiesByLayer[1]);
             Color td_ = GetColor(t_Item.color);
             foreach (Entity item in membrs)
             {
@@ -149,7 +149,7 @@ internal sealed class CentroidLabelOperation : EntityBase2
                 .SelectMany(msv => msv.Vertices == null ? new double[] { } :
                 msv.Vertices.Select(i => i.Z))
                 .Average();
-            TextOnly guid = CreateTextOnly(
+            TextOnly guid = CreateTextLabel(
                 new Point3D(x_avg, y_avg, z_avg),
                 label_text,
                 Color.Red,
@@ -161,7 +161,7 @@ internal sealed class CentroidLabelOperation : EntityBase2
             label.Add(guid);
         }
 
-        return CmdReturn(list0, list1);
+        return UpdateCollections(list0, list1);
 
     }
 

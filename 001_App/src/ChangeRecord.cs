@@ -21,6 +21,8 @@ internal sealed class ChangeRecord : IEquatable<ChangeRecord>
 
     internal RecordCategory Category => value is RecordCategory category ? category : default(RecordCategory);
 
+    internal LoadDirection Direction => value is LoadDirection direction ? direction : default(LoadDirection);
+
     internal dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd dje_z4JHM5JWSAQ3BZGQ_ejd => value is dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd type ? type : default(dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd);
 
     /// <summary>True unless the choice is the first (none) value of its kind.</summary>

@@ -14,9 +14,9 @@ internal sealed class ChildFrame : BaseNode
 	internal ChildFrame(CalcerOwner owner, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] children)
 		: base(owner, command, binder, children)
 	{
-		SetCalcerLiteral(CalcerKeys2.ItemCountKey, preserveType: false, string.Empty);
-		SetCalcerLiteral(CalcerKeys2.ItemLabelKey, preserveType: false, string.Empty);
-		SetCalcerLiteral(Text, preserveType: false, new TextValue(TextKind.Plain));
+		SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, string.Empty);
+		SetCalcerLiteral(CalcerKeys2.ItemLabelKey, false, string.Empty);
+		SetCalcerLiteral(Text, false, new TextValue(TextKind.Plain));
 	}
 
 	/// <summary>

@@ -111,11 +111,11 @@ internal sealed class ChildItem : NamedItem, System.IEquatable<ChildItem>
         return base.ToString();
     }
 
-    internal override string __n8687c8adfd5df05c3f512275(Scope2 mode)
+    internal override string GetLabel(Scope2 mode)
     {
         if (mode == default(Scope2))
         {
-            return string.Join(StringDecoder.GetString(994830606), children.Select((NamedItem c) => c.__n8687c8adfd5df05c3f512275(mode)));
+            return string.Join(StringDecoder.GetString(994830606), children.Select((NamedItem c) => c.GetLabel(mode)));
         }
         return title + StringDecoder.GetString(994829768) + GetDepth();
     }

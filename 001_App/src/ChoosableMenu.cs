@@ -153,7 +153,7 @@ internal sealed class BlankTextProvider : NamedItem
     {
     }
 
-    internal override string GetText(Scope2 scope)
+    internal override string GetLabel(Scope2 scope)
     {
         return string.Empty;
     }
@@ -228,12 +228,12 @@ internal sealed class MeasureDistanceCommands : ToolBase
         {
             menuItems = new List<IPropertyItem>();
             menuItems.Add(new PropertyItem2(DrawMode.Draw));
-            menuItems.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977), null), isTransparent: false, DaDB.UI.Commands.CommonCommandsDa.Cancel, null, ButtonStyle.Cancel, StringDecoder.GetString(994777867)));
+            menuItems.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977), null), false, DaDB.UI.Commands.CommonCommandsDa.Cancel, null, ButtonStyle.Cancel, StringDecoder.GetString(994777867)));
             // The point item is only offered once a first point is stored. The cached list must be
             // set to null whenever firstPoint changes, or it goes stale.
             if (firstPoint.HasValue)
             {
-                menuItems.Add(new TemplateItem(StringDecoder.GetString(994778319), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994756090)), StringDecoder.GetString(994778319), StringDecoder.GetString(994778319), StringDecoder.GetString(994756015), null), isTransparent: false, firstPoint.Value));
+                menuItems.Add(new TemplateItem(StringDecoder.GetString(994778319), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994756090)), StringDecoder.GetString(994778319), StringDecoder.GetString(994778319), StringDecoder.GetString(994756015), null), false, firstPoint.Value));
             }
         }
         return menuItems;
@@ -315,10 +315,10 @@ internal sealed class MeasureDistanceCommands : ToolBase
                     // limits unchanged, but the pick pair is still cleared and the tool finishes.
                     if (segment2D.Length > 100.0)
                     {
-                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinX, set: false, segment2D.P0.X);
-                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinY, set: false, segment2D.P0.Y);
-                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxX, set: false, segment2D.P1.X);
-                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxY, set: false, segment2D.P1.Y);
+                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinX, false, segment2D.P0.X);
+                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinY, false, segment2D.P0.Y);
+                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxX, false, segment2D.P1.X);
+                        GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxY, false, segment2D.P1.Y);
                     }
                     firstPoint = null;
                     b.SetEnabled(true);
@@ -334,10 +334,10 @@ internal sealed class MeasureDistanceCommands : ToolBase
             Segment2D segment2D2 = new Segment2D(-1000.0, -1000.0, 1000.0, 1000.0);
             if (segment2D2.Length > 100.0)
             {
-                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinX, set: false, segment2D2.P0.X);
-                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinY, set: false, segment2D2.P0.Y);
-                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxX, set: false, segment2D2.P1.X);
-                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxY, set: false, segment2D2.P1.Y);
+                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinX, false, segment2D2.P0.X);
+                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMinY, false, segment2D2.P0.Y);
+                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxX, false, segment2D2.P1.X);
+                GetAnnotationCommand().GetBorderStyle().SetCalcerLiteral(TimerState.LimitMaxY, false, segment2D2.P1.Y);
             }
             b.SetEnabled(true);
             return CommandResult.Finished;

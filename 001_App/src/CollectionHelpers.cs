@@ -8,23 +8,23 @@ using System.Linq;
 /// </summary>
 internal static class CollectionHelpers
 {
-    internal static bool HasItems<T>(IEnumerable<T> source) => source != null && source.Any();
+    internal static bool HasItems<T>(this IEnumerable<T> source) => source != null && source.Any();
 
-    internal static bool HasAny<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool HasAny<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool IsNotEmpty<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool IsNotEmpty<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool HasElements<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool HasElements<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool NotEmptyOrNull<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool NotEmptyOrNull<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool AnyShit<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool AnyShit<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool dga<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool dga<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool dgb<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool dgb<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool dnb<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool dnb<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool dnc<T>(IEnumerable<T> source) => HasItems(source);
+    internal static bool dnc<T>(this IEnumerable<T> source) => HasItems(source);
 }

@@ -72,7 +72,7 @@ internal sealed class ColoredRegionItem : EntityBase2
 			return false;
 	}
 
-	internal override (IEnumerable<devDept.Eyeshot.Entities.Entity> regen, IEnumerable<devDept.Eyeshot.Entities.Entity> show2D, IEnumerable<Label> regenOtherView, IEnumerable<Label> show2DOtherView) BuildEntities(ViewDisplayState viewState, RegionBuilder2 builder) 
+	internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState viewState, RegionBuilder2 builder) 
 	{
 		List<Entity> ents = new List<Entity>();
 
@@ -85,18 +85,18 @@ internal sealed class ColoredRegionItem : EntityBase2
 		textResults[0] = textsAll;
 
 		// When the selection check fails, the empty lists go back unchanged and nothing is drawn.
-		if (!viewState.GetMasterSelectObject().CollectAppearance(viewState, eoe[0], WinMain.MBuilding, eof).Item1)
-			return eom(results, textResults);
+		if (!viewState.GetMasterSelectObject().CollectAppearance(viewState, Arguments[0], WinMain.MBuilding, Parameter).Item1)
+			return UpdateCollections(results, textResults);
 
 		// With no existing entities, one rectangle mesh is built; otherwise the existing entities
 		// are reused and only recoloured.
-		if (!eoj().Any()) {
+		if (!GetEntities().Any()) {
 			var color = Color.FromArgb(fillColor.alpha, fillColor.red, fillColor.green, fillColor.blue);
 
 			var mesh = devDept.Eyeshot.Entities.Region.CreateRectangle(0, 0, width, height, lineJustify, true).ConvertToMesh(0, Mesh.natureType.ColorSmooth);
 			// Raised by 1.0 on Z so the fill sits above geometry at the origin height.
 			mesh.Translate(origin.X, origin.Y, origin.Z + 1.0);
-			mesh.EntityData = eoe[0];
+			mesh.EntityData = Arguments[0];
 			mesh.EdgeStyle = Mesh.edgeStyleType.Sharp;
 
             // The colour method is set to by-layer before the fill colour is assigned.
@@ -106,7 +106,7 @@ internal sealed class ColoredRegionItem : EntityBase2
 			ents.Add(mesh);
 		}
 		else {
-			ents.AddRange(eoh[0]);
+			ents.AddRange(EntitiesByLayer[0]);
 
 			var color = Color.FromArgb(fillColor.alpha, fillColor.red, fillColor.green, fillColor.blue);
 
@@ -118,7 +118,7 @@ internal sealed class ColoredRegionItem : EntityBase2
 			}
 		}
 
-		return eom(results, textResults);
+		return UpdateCollections(results, textResults);
 	}
 	
 

@@ -124,11 +124,11 @@ internal sealed class ColumnEntity : IFlaggedElement
 
 	internal DoublePropertyItem BuildLengthItem2()
 	{
-		return DoublePropertyItem.GetOrCreate(param: LengthLimit, config: LengthLimit, form: this, isfield: false, notdef: true, typeselector: ColumnMode.ExplicitTypeSelector, canbeinput: false, canbeoutput: true, initializer: true, selectadditem: false, editable: true, body: atfd(), tt: atel, excel: ButtonStyle.ParameterAndVariableObjectToExcel, oper: null, sqlize: false, dafault: null);
+		return DoublePropertyItem.GetOrCreate(LengthLimit, LengthLimit, this, false, true, ColumnMode.ExplicitTypeSelector, false, true, true, false, true, atfd(), atel, ButtonStyle.ParameterAndVariableObjectToExcel, null, false, null);
 	}
 
 	internal DoublePropertyItem BuildWidthItem()
 	{
-		return DoublePropertyItem.GetOrCreate(param: WidthLimit, config: WidthLimit, form: this, isfield: false, notdef: true, typeselector: ColumnMode.ExplicitTypeSelector, canbeinput: false, canbeoutput: true, initializer: true, selectadditem: false, editable: true, body: atfd(), tt: atel, excel: ButtonStyle.ParameterAndVariableObjectToExcel, oper: null, sqlize: false, dafault: null);
+		return DoublePropertyItem.GetOrCreate(WidthLimit, WidthLimit, this, false, true, ColumnMode.ExplicitTypeSelector, false, true, true, false, true, atfd(), atel, ButtonStyle.ParameterAndVariableObjectToExcel, null, false, null);
 	}
 }

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed partial class ColumnGroupOptimizer : CalcItemBase
+internal sealed partial class ColumnDesignItem : CalcItemBase
 {
     /// <summary>
     /// Builds every way to split items 0..itemCount-1 into exactly groupCount non-empty groups,

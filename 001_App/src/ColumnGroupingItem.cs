@@ -3,11 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed partial class ColumnGroupingItem : CalcItemBase
+internal sealed partial class ColumnDesignItem : CalcItemBase
 {
   private bool HasMatchingEntry(string name)
   {
-    ColumnGroupingItem.NameMatchFilter filter = new ColumnGroupingItem.NameMatchFilter();
+    ColumnDesignItem.NameMatchFilter filter = new ColumnDesignItem.NameMatchFilter();
     filter.ExpectedName = name;
     // True when any section entry matches name under the filter's rule.
     return winMainThis.EtabsData.Sectors.Any<(string, string, double, double, double, double, double, double, double)>(new Func<(string, string, double, double, double, double, double, double, double), bool>(filter.MatchesExpectedName));
@@ -66,10 +66,10 @@ internal sealed partial class ColumnGroupingItem : CalcItemBase
     // yields nothing, and a paused worker makes EnumerateGroupCandidates return null, which Select
     // rejects with an exception.
     List<(double, string, List<int>)> rev = this.EnumerateGroupCandidates(groupCount, overlaps, Count, summaries, worker, indent).Select<List<(double, string, List<int>)>, (List<(double, string, List<int>)>, double)>(DelegateCache.Selectors.SumWeights).OrderBy<(List<(double, string, List<int>)>, double), double>((Func<(List<(double, string, List<int>)>, double), double>) (item => item.Item2)).First<(List<(double, string, List<int>)>, double)>().Item1;
-    ColumnGroupingItem.IndexCursor cursor = new ColumnGroupingItem.IndexCursor();
+    ColumnDesignItem.IndexCursor cursor = new ColumnDesignItem.IndexCursor();
     for (cursor.TargetIndex = 0; cursor.TargetIndex < Count; ++cursor.TargetIndex)
     {
-      ColumnGroupingItem.SelectionState selection = new ColumnGroupingItem.SelectionState();
+      ColumnDesignItem.SelectionState selection = new ColumnDesignItem.SelectionState();
       // Every candidate lands in exactly one group of the best grouping, so First() finds the
       // group holding TargetIndex and takes its chosen section name.
       selection.SelectedId = ((IEnumerable<(double, string, List<int>)>) rev).Where<(double, string, List<int>)>(new Func<(double, string, List<int>), bool>(cursor.ContainsTarget)).First<(double, string, List<int>)>().Item2;
@@ -171,7 +171,7 @@ internal sealed partial class ColumnGroupingItem : CalcItemBase
     (double, string, int)[][] summaries,
     Dictionary<(string, int), double> costs)
   {
-    ColumnGroupingItem.GroupCostContext context = new ColumnGroupingItem.GroupCostContext();
+    ColumnDesignItem.GroupCostContext context = new ColumnDesignItem.GroupCostContext();
     context.AllowedIds = ids;
     context.PairCosts = costs;
     string[][] nameSets = ((IEnumerable<(double, string, int)[]>) summaries).Where<(double, string, int)[]>(new Func<(double, string, int)[], int, bool>(context.IsAllowedId)).Select<(double, string, int)[], string[]>((Func<(double, string, int)[], string[]>) (ans => ans.Select<(double, string, int), string>((Func<(double, string, int), string>) (pid => pid.Item2)).ToArray<string>())).ToArray<string[]>();
@@ -194,7 +194,7 @@ internal sealed partial class ColumnGroupingItem : CalcItemBase
     (double, string)[][] entries,
     Dictionary<string, double> weights)
   {
-    ColumnGroupingItem.IdSetFilter filter = new ColumnGroupingItem.IdSetFilter();
+    ColumnDesignItem.IdSetFilter filter = new ColumnDesignItem.IdSetFilter();
     filter.GroupIndices = ids;
     filter.NameCosts = weights;
     string[][] nameSets = ((IEnumerable<(double, string)[]>) entries).Where<(double, string)[]>(new Func<(double, string)[], int, bool>(filter.IsIndexAllowed)).Select<(double, string)[], string[]>((Func<(double, string)[], string[]>) (ans => ans.Select<(double, string), string>((Func<(double, string), string>) (pid => pid.Item2)).ToArray<string>())).ToArray<string[]>();

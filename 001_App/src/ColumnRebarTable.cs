@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-internal sealed partial class ColumnRebarTable : CalcItemBase
+internal sealed partial class ColumnDesignItem : CalcItemBase
 {
     internal DoublePropertyItem CreateCountColumn()
     {
@@ -95,75 +95,75 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
         base.RefreshCalcers();
         if (!IsValid(ResultCell))
         {
-            SetCalcerLiteral(ResultCell, isStatic: false, new CacheOptions(LayoutKind.Ex));
+            SetCalcerLiteral(ResultCell, false, new CacheOptions(LayoutKind.Ex));
         }
         if (!IsValid(LimitCell))
         {
-            SetCalcerLiteral(LimitCell, isStatic: false, 3.0);
+            SetCalcerLiteral(LimitCell, false, 3.0);
         }
         if (!IsValid(CapCell))
         {
-            SetCalcerLiteral(CapCell, isStatic: false, 20.0);
+            SetCalcerLiteral(CapCell, false, 20.0);
         }
         if (!IsValid(LockedFlag))
         {
-            SetCalcerLiteral(LockedFlag, isStatic: false, false);
+            SetCalcerLiteral(LockedFlag, false, false);
         }
         if (!IsValid(CollapseFlag))
         {
-            SetCalcerLiteral(CollapseFlag, isStatic: false, true);
+            SetCalcerLiteral(CollapseFlag, false, true);
         }
         if (!IsValid(EnabledFlag))
         {
-            SetCalcerLiteral(EnabledFlag, isStatic: false, true);
+            SetCalcerLiteral(EnabledFlag, false, true);
         }
         if (!IsValid(ShowTotalFlag))
         {
-            SetCalcerLiteral(ShowTotalFlag, isStatic: false, false);
+            SetCalcerLiteral(ShowTotalFlag, false, false);
         }
         if (!IsValid(ReadOnlyFlag))
         {
-            SetCalcerLiteral(ReadOnlyFlag, isStatic: false, true);
+            SetCalcerLiteral(ReadOnlyFlag, false, true);
         }
         if (!IsValid(RateCell))
         {
-            SetCalcerLiteral(RateCell, isStatic: false, 1.0);
+            SetCalcerLiteral(RateCell, false, 1.0);
         }
         if (!IsValid(LabelCell))
         {
-            SetCalcerLiteral(LabelCell, isStatic: false, 100.0);
+            SetCalcerLiteral(LabelCell, false, 100.0);
         }
         if (!IsValid(AmountCell))
         {
-            SetCalcerLiteral(AmountCell, isStatic: false, 0.0);
+            SetCalcerLiteral(AmountCell, false, 0.0);
         }
         if (!IsValid(RatioCell))
         {
-            SetCalcerLiteral(RatioCell, isStatic: false, 0.3);
+            SetCalcerLiteral(RatioCell, false, 0.3);
         }
         if (!IsValid(QuantityCell))
         {
-            SetCalcerLiteral(QuantityCell, isStatic: false, 8.0);
+            SetCalcerLiteral(QuantityCell, false, 8.0);
         }
         if (!IsValid(NameCell))
         {
-            SetCalcerLiteral(NameCell, isStatic: false, StringDecoder.GetString(995077917));
+            SetCalcerLiteral(NameCell, false, StringDecoder.GetString(995077917));
         }
         if (!IsValid(HiddenFlag))
         {
-            SetCalcerLiteral(HiddenFlag, isStatic: false, false);
+            SetCalcerLiteral(HiddenFlag, false, false);
         }
         if (!IsValid(ExpandFlag))
         {
-            SetCalcerLiteral(ExpandFlag, isStatic: false, true);
+            SetCalcerLiteral(ExpandFlag, false, true);
         }
         if (!IsValid(DefaultArgument))
         {
-            SetCalcerLiteral(DefaultArgument, isStatic: false, true);
+            SetCalcerLiteral(DefaultArgument, false, true);
         }
         if (!IsValid(ActiveFlag))
         {
-            SetCalcerLiteral(ActiveFlag, isStatic: false, false);
+            SetCalcerLiteral(ActiveFlag, false, false);
         }
         // When the value has not been set yet, it is seeded from OffsetCell scaled by 100, for
         // example 0.0315 gives 3.15. Otherwise it uses the literal 3.15.
@@ -171,12 +171,12 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
         {
             if (!IsValid(OffsetCell))
             {
-                SetCalcerLiteral(ThresholdCell, isStatic: false, 3.15);
+                SetCalcerLiteral(ThresholdCell, false, 3.15);
             }
             else
             {
                 double num = (double)GetCalcerValue(OffsetCell);
-                SetCalcerLiteral(ThresholdCell, isStatic: false, 100.0 * num);
+                SetCalcerLiteral(ThresholdCell, false, 100.0 * num);
             }
         }
         // MultiplierCell follows the same pattern as ThresholdCell, but seeds from BaseCell.
@@ -184,26 +184,26 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
         {
             if (!IsValid(BaseCell))
             {
-                SetCalcerLiteral(MultiplierCell, isStatic: false, 3.15);
+                SetCalcerLiteral(MultiplierCell, false, 3.15);
             }
             else
             {
                 double num2 = (double)GetCalcerValue(BaseCell);
-                SetCalcerLiteral(MultiplierCell, isStatic: false, 100.0 * num2);
+                SetCalcerLiteral(MultiplierCell, false, 100.0 * num2);
             }
         }
         // This block must stay last, because the early return in the branch below skips anything
         // placed after it.
-        if (!IsValid(MinimumPercentCell))
+        if (!IsValid(ScaleCell))
         {
             if (!IsValid(MinimumCell))
             {
-                SetCalcerLiteral(MinimumPercentCell, isStatic: false, 0.98);
+                SetCalcerLiteral(ScaleCell, false, 0.98);
                 return;
             }
             // MinimumCell is scaled by 100 in the same way, for example 0.0098 gives 0.98.
             double num3 = (double)GetCalcerValue(MinimumCell);
-            SetCalcerLiteral(MinimumPercentCell, isStatic: false, 100.0 * num3);
+            SetCalcerLiteral(ScaleCell, false, 100.0 * num3);
         }
     }
 
@@ -319,7 +319,7 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
                 WinMain.winMainThis.ReadEtabsData2(false, false, false, false, null, 0, false, false, false);
                 // Frame assignments are grouped by their third field and the groups are visited
                 // from the highest key down. Each nonzero group yields one new row.
-                foreach (IGrouping<int, (string, string, int, FrameObjectType, string, double, string, ValueTuple<string>)> item in from da in WinMain.winMainThis.EtabsData.Sections
+                foreach (var item in from da in WinMain.winMainThis.EtabsData.Sections
                                                                                                                       group da by da.Item3 into db
                                                                                                                       orderby db.Key descending
                                                                                                                       select db)
@@ -382,14 +382,14 @@ internal sealed partial class ColumnRebarTable : CalcItemBase
                     // The row is built against Items. The keys and the joined lists are written as
                     // literals, so the row reflects the model at the time it was read.
                     LiteralCalcer calcer = new LiteralCalcer(Items, GetModel(), this, Array.Empty<ICalcerHost>());
-                    calcer.SetCalcerLiteral(LiteralCalcer.OrderProperty, isStatic: false, item.Key);
-                    calcer.SetCalcerLiteral(LiteralCalcer.ValueProperty, isStatic: false, (double)item.Key);
-                    calcer.SetCalcerLiteral(LiteralCalcer.NameProperty, isStatic: false, text);
-                    calcer.SetCalcerLiteral(LiteralCalcer.CaptionProperty, isStatic: false, text2);
-                    calcer.SetCalcerLiteral(LiteralCalcer.DescriptionProperty, isStatic: false, text3);
-                    calcer.SetCalcerLiteral(LiteralCalcer.IsVisibleProperty, isStatic: false, item: true);
-                    calcer.SetCalcerLiteral(LiteralCalcer.IsEnabledProperty, isStatic: false, item: true);
-                    calcer.SetCalcerLiteral(LiteralCalcer.IsDirtyProperty, isStatic: false, flag);
+                    calcer.SetCalcerLiteral(LiteralCalcer.OrderProperty, false, item.Key);
+                    calcer.SetCalcerLiteral(LiteralCalcer.ValueProperty, false, (double)item.Key);
+                    calcer.SetCalcerLiteral(LiteralCalcer.NameProperty, false, text);
+                    calcer.SetCalcerLiteral(LiteralCalcer.CaptionProperty, false, text2);
+                    calcer.SetCalcerLiteral(LiteralCalcer.DescriptionProperty, false, text3);
+                    calcer.SetCalcerLiteral(LiteralCalcer.IsVisibleProperty, false, true);
+                    calcer.SetCalcerLiteral(LiteralCalcer.IsEnabledProperty, false, true);
+                    calcer.SetCalcerLiteral(LiteralCalcer.IsDirtyProperty, false, flag);
                 }
             }
             catch (Exception)

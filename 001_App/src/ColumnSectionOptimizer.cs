@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using SectionRow = System.ValueTuple<string, string, int, SChord, string, double, string, System.ValueTuple<string>>;
 using Candidate = System.ValueTuple<double, System.Collections.Generic.List<System.ValueTuple<int, ColumnSection, double, string>>>;
 
-internal sealed partial class ColumnSectionOptimizer : CalcItemBase
+internal sealed partial class ColumnDesignItem : CalcItemBase
 {
 	internal override void Execute(CSiAPIv1.cSapModel model, PausableWorker worker, int level)
 	{

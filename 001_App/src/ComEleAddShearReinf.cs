@@ -16,6 +16,8 @@ using devDept.Geometry;
 internal sealed class ShearReinfScenario : ToolBase
 {
     List<DUPI> _vl;
+    /// <summary>The history state when the command started; Cancel goes back to it.</summary>
+    Snapshot _lastEleDesTyp;
     internal ReinforcementSettings ReinfSettings;
     /// <summary>
     /// The field defaults here must stay in step with the values set again in ResetDefaults.
@@ -64,7 +66,7 @@ internal sealed class ShearReinfScenario : ToolBase
         }
 
         ReinfSettings = new ReinforcementSettings(frame, WinMain.Building.GetWindow(), WinMain.Building.GetWindowAlt());
-        UpdatePropertyManager();
+        Refresh();
     }
 
     internal override IEnumerable<ICommand> GetCommands()
@@ -319,7 +321,7 @@ internal sealed class ReinforcementSettings : ItemBase
             if (ReinfKindValue != value)
             {
                 ReinfKindValue = value;
-                IsPropertiesPropertyChanged("Rebar TYpe");
+                OnPropertyChanged("Rebar TYpe");
             }
         }
     }
@@ -334,7 +336,7 @@ internal sealed class ReinforcementSettings : ItemBase
             if (!ReferenceEquals(RebarLongValue, value))
             {
                 RebarLongValue = value;
-                IsPropertiesPropertyChanged("Rebar Long");
+                OnPropertyChanged("Rebar Long");
             }
         }
     }
@@ -347,7 +349,7 @@ internal sealed class ReinforcementSettings : ItemBase
             if (!ReferenceEquals(RebarTieValue, value))
             {
                 RebarTieValue = value;
-                IsPropertiesPropertyChanged("Rebar Tie");
+                OnPropertyChanged("Rebar Tie");
             }
         }
     }

@@ -112,7 +112,7 @@ sealed class JoinScenario : ToolBase {
             }
         }
 
-        RefreshView();
+        Refresh();
         e.SetEnabled(true);
         return CommandResult.None;
     }

@@ -21,29 +21,29 @@ internal sealed class CommandMenu : CommandBase
 		base.AddDesignMembers(members);
 		// The child items are rebuilt after the base members are added, so they see the full
 		// member set.
-		SetChildItems(GetChildItems());
+		AddProperty(BuildQuery());
 	}
 
 	[SpecialName]
-	internal override SortedObservableList<ChildItem2> GetChildItems()
+	internal override SortedObservableList<ChildItem2> BuildQuery()
 	{
 		// The menu holds four items in this order: edit, rename, duplicate, delete. All four share
 		// one status string and add no image.
-		return SortedObservableList<ChildItem2>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994651371)), StringDecoder.GetString(994745018), StringDecoder.GetString(994745018), StringDecoder.GetString(994818859), null), Context, true, DesignMembers, false, true, default(ViewMode), new ItemCommand[]
+		return SortedObservableList<ChildItem2>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994651371)), StringDecoder.GetString(994745018), StringDecoder.GetString(994745018), StringDecoder.GetString(994818859), null), records, true, CaseTextSource, false, true, default(ViewMode), new ItemCommand[]
 		{
-			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994651292)), StringDecoder.GetString(994651313), string.Empty, string.Empty, null), RunEdit, StringDecoder.GetString(994774351), (Image)null, string.Empty),
-			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994651968)), StringDecoder.GetString(994738548), string.Empty, string.Empty, null), RunRename, StringDecoder.GetString(994774351), (Image)null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994651292)), StringDecoder.GetString(994651313), string.Empty, string.Empty, null), RunEdit, StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994651968)), StringDecoder.GetString(994738548), string.Empty, string.Empty, null), RunRename, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994652021)), StringDecoder.GetString(994651950), string.Empty, string.Empty, null), delegate
 			{
 				// The duplicate action is inline but follows the same pattern as the named
 				// handlers: status and refresh happen only when a command was built.
 				if (CreateDuplicateCommand(string.Empty) != null)
 				{
-					GetHost().SetStatus(StringDecoder.GetString(994740445));
-					GetHost().Refresh();
+					GetContext().SetStatus(StringDecoder.GetString(994740445));
+					GetContext().Refresh();
 				}
-			}, StringDecoder.GetString(994774351), (Image)null, string.Empty),
-			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994651959)), StringDecoder.GetString(994652136), string.Empty, string.Empty, null), RunDelete, StringDecoder.GetString(994774351), (Image)null, string.Empty)
+			}, StringDecoder.GetString(994774351), null, string.Empty),
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994651959)), StringDecoder.GetString(994652136), string.Empty, string.Empty, null), RunDelete, StringDecoder.GetString(994774351), null, string.Empty)
 		}, null, null, null, false);
 	}
 
@@ -54,8 +54,8 @@ internal sealed class CommandMenu : CommandBase
 	{
 		if (CreateEditCommand(string.Empty) != null)
 		{
-			GetHost().SetStatus(StringDecoder.GetString(994740445));
-			GetHost().Refresh();
+			GetContext().SetStatus(StringDecoder.GetString(994740445));
+			GetContext().Refresh();
 		}
 	}
 
@@ -85,8 +85,8 @@ internal sealed class CommandMenu : CommandBase
 	{
 		if (CreateDeleteCommand(string.Empty) != null)
 		{
-			GetHost().SetStatus(StringDecoder.GetString(994740445));
-			GetHost().Refresh();
+			GetContext().SetStatus(StringDecoder.GetString(994740445));
+			GetContext().Refresh();
 		}
 	}
 
@@ -105,8 +105,8 @@ internal sealed class CommandMenu : CommandBase
 	{
 		if (CreateRenameCommand(string.Empty) != null)
 		{
-			GetHost().SetStatus(StringDecoder.GetString(994740445));
-			GetHost().Refresh();
+			GetContext().SetStatus(StringDecoder.GetString(994740445));
+			GetContext().Refresh();
 		}
 	}
 

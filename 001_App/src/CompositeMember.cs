@@ -15,7 +15,7 @@ internal sealed class CompositeMember: ChildRef
 	{
 		// The copy goes under the same parent with a unique name derived from this entry's display
 		// name.
-		CompositeMember b = new CompositeMember(Parent,GetCommand(),AnnotationToolCommand.GetUniqueName((NodeContainer<ChildItem2>)Parent,GetDisplayName()+StringDecoder.GetString(994823885),1,false,false,string.Empty));
+		CompositeMember b = new CompositeMember(GetParent(),GetCommand(),AnnotationToolCommand.GetUniqueName((CalcerCollection<ChildItem2>)GetParent(),GetDisplayName()+StringDecoder.GetString(994823885),1,false,false,string.Empty));
 		int e =0;
 		// Terms are copied in their current index order and renumbered from zero, so gaps or
 		// out-of-order indices in the source become a contiguous sequence in the copy.

@@ -52,7 +52,7 @@ internal sealed class ConnectCommandHandler : ToolBase
 					return merger != null && !merger.IsDeleted() && merger.HasSameKey();
 				})));
 				List<NodeMerger> list = new List<NodeMerger>();
-				using (IEnumerator<StoryInfo> enumerator = GetModel().Stories.GetEnumerator())
+				using (IEnumerator<StoryInfo> enumerator = GetFaTarget().UIListStories.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -108,7 +108,7 @@ internal sealed class ConnectCommandHandler : ToolBase
 					}
 				}
 			}
-			RefreshView();
+			Refresh();
 			state.SetEnabled(true);
 			return CommandResult.None;
 		}

@@ -16,7 +16,7 @@ internal sealed class ConnectionCodeParser : NamedObject
         string lower = tag.ToLower();
         if (lower == StringDecoder.GetString(994822019))
         {
-            this.list.Add(new SpecialSymbol(SymbolKind.Special));
+            this.list.Add(new SymbolLabel(SymbolKind.Special));
         }
         else if (lower == StringDecoder.GetString(994822063))
         {

@@ -62,7 +62,7 @@ internal sealed class ConnectionNode : StructuralMember
             // contributes nothing.
             foreach (ProfileFeature2 feature in sections)
             {
-                SectionRecord record = EvaluateQuery(feature, new QueryKey[] { ChildItem2.RecordKey });
+                SectionRecord record = EvaluateQuery(feature, new QueryKey[] { ChildItem2.Descriptor });
                 if (feature is BeamElement)
                 {
                     double start = EvaluateQuery(feature, new QueryKey[] { BeamElement.FirstValueKey });

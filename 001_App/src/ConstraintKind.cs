@@ -116,7 +116,7 @@ internal sealed class ConstraintKind : ITagged
 	/// GetEndHandles instead.
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName()]
-	internal override System.Collections.Generic.IEnumerable<object> EnumerateChildren()
+	internal override System.Collections.Generic.IEnumerable<object> GetChildObjects()
 	{
 		return Nodes;
 	}
@@ -134,7 +134,7 @@ internal sealed class ConstraintKind : ITagged
 		return EndHandles;
 	}
 
-	internal override void InitializeDefaults()
+	internal override void ApplyDefaults()
 	{
 		// Older data may lack end handles. They are rebuilt one per start handle so the two sets
 		// stay the same length, but with a fixed size of 100.0 instead of the size the marker was
@@ -168,7 +168,7 @@ internal sealed class ConstraintKind : ITagged
 			SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd));
 		}
 		// The base defaults run only after this marker's own values are filled in.
-		base.InitializeDefaults();
+		base.ApplyDefaults();
 	}
 
 	internal override SceneObject Calculate(double offsetX, double offsetY, BuildingElement target)
@@ -197,8 +197,8 @@ internal sealed class ConstraintKind : ITagged
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> invokeSite = ConstructCallSites.InvokeCreateSite;
 		BuildingElement element = target;
 		object parentLink = atkl(ITagged.ParentLinkProperty);
-		object secondLink = atkl(ITagged.apor);
-		object thirdLink = atkl(ITagged.apot);
+		object secondLink = atkl(ITagged.ChildLinkProperty);
+		object thirdLink = atkl(ITagged.RecordProperty);
 		if (ConstructCallSites.ExplicitConvertSite == null)
 		{
 			ConstructCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
@@ -207,7 +207,7 @@ internal sealed class ConstraintKind : ITagged
 		// three links read from this marker, a value taken from the explicitly converted apos
 		// entry, the fixed 120.0, the closed flag and the new entries. A null result ends the call
 		// with null before any handle is touched.
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ConstructCallSites.ExplicitConvertSite.Target(ConstructCallSites.ExplicitConvertSite, atkl(ITagged.apos)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ConstructCallSites.ExplicitConvertSite.Target(ConstructCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -264,13 +264,13 @@ internal sealed class ConstraintKind : ITagged
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> invokeSite = TransformCallSites.InvokeTransformSite;
 		BuildingElement element = target;
 		object parentLink = atkl(ITagged.ParentLinkProperty);
-		object secondLink = atkl(ITagged.apor);
-		object thirdLink = atkl(ITagged.apot);
+		object secondLink = atkl(ITagged.ChildLinkProperty);
+		object thirdLink = atkl(ITagged.RecordProperty);
 		if (TransformCallSites.ExplicitConvertSite == null)
 		{
 			TransformCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
 		}
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, TransformCallSites.ExplicitConvertSite.Target(TransformCallSites.ExplicitConvertSite, atkl(ITagged.apos)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, TransformCallSites.ExplicitConvertSite.Target(TransformCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -321,13 +321,13 @@ internal sealed class ConstraintKind : ITagged
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> invokeSite = ProjectionCallSites.InvokeProjectSite;
 		BuildingElement element = target;
 		object parentLink = atkl(ITagged.ParentLinkProperty);
-		object secondLink = atkl(ITagged.apor);
-		object thirdLink = atkl(ITagged.apot);
+		object secondLink = atkl(ITagged.ChildLinkProperty);
+		object thirdLink = atkl(ITagged.RecordProperty);
 		if (ProjectionCallSites.ExplicitConvertSite == null)
 		{
 			ProjectionCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
 		}
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ProjectionCallSites.ExplicitConvertSite.Target(ProjectionCallSites.ExplicitConvertSite, atkl(ITagged.apos)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ProjectionCallSites.ExplicitConvertSite.Target(ProjectionCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;

@@ -9,7 +9,7 @@ internal sealed class ContainerNode2 : KeyNames
         : base(context, command, name)
     {
         // Set at construction so every instance reports itself as a container.
-        this.SetCalcerLiteral(KeyNames.ContainerFlag, false, true);
+        this.SetCalcerLiteral(KeyNames.Damage_Summary_Graph, false, true);
     }
 
     protected override void RegisterChildren(Dictionary<object, IPropertyItem> items)

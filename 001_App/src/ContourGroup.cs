@@ -33,7 +33,7 @@ internal sealed class ContourGroup : SceneObject
 	}
 
 	[SpecialName]
-	internal override IEnumerable<object> GetChildren()
+	internal override IEnumerable<object> GetChildObjects()
 	{
 		return Vertices;
 	}
@@ -58,7 +58,7 @@ internal sealed class ContourGroup : SceneObject
 		UpdateShape();
 	}
 
-	internal override SceneObject Translate(double dx, double dy, BuildingElement element)
+	internal override SceneObject Calculate(double dx, double dy, BuildingElement element)
 	{
 		// Only the coordinates change; each vertex keeps its category and index.
 		WeightedEntry[] multicurvePoints = Vertices.Select(v => new WeightedEntry(v.GetX() + dx, v.GetY() + dy, v.GetCategory(), v.GetIndex())).Cast<WeightedEntry>().ToArray();
@@ -81,7 +81,7 @@ internal sealed class ContourGroup : SceneObject
 		return multicurve;
 	}
 
-	internal override SceneObject Rotate(Point2D center, double angle, BuildingElement element)
+	internal override SceneObject CalculateAt(Point2D center, double angle, BuildingElement element)
 	{
 		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.RotatePoint(v.GetX(), v.GetY(), center, angle))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCategory(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
 
@@ -100,7 +100,7 @@ internal sealed class ContourGroup : SceneObject
 		return multicurve;
 	}
 
-	internal override SceneObject Mirror(Segment2D axis, BuildingElement element)
+	internal override SceneObject CalculateOnSegment(Segment2D axis, BuildingElement element)
 	{
 		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.MirrorPoint(v.GetX(), v.GetY(), axis))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCategory(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
 
@@ -134,7 +134,7 @@ internal sealed class ContourGroup : SceneObject
 		base.CopyTo(map);
 	}
 
-	internal override bool IsEquivalentTo(SceneObject other)
+	internal override bool MatchesOther(SceneObject other)
 	{
 		ContourGroup o = other as ContourGroup;
 
@@ -166,7 +166,7 @@ internal sealed class ContourGroup : SceneObject
 		return false;
 	}
 
-	internal override void Validate(BuildOptions options)
+	internal override void ApplyContext(BuildOptions options)
 	{
 		// An empty outline fails validation before the duplicate check.
 		if (Vertices.Count < 1)

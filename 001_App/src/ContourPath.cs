@@ -277,7 +277,7 @@ internal sealed class ContourPath : BuildContext2
             {
                 foreach (PermanentLoadEntity entity in entities)
                 {
-                    var point = entity.GetCoordinates(analysis, analysis.Context);
+                    var point = (entity.GetX(analysis, false), entity.GetY(analysis, false));
                     var point1 = new Point2D(point.Item1, point.Item2);
                     // A point counts as on the path only if it lies within 1e-5 of some segment
                     // and projects inside it, with the same 1e-5 slack at both ends (parameter

@@ -124,7 +124,7 @@ internal sealed class CopyPasteAssignHandler : ToolBase
 
         // Whether or not anything was copied or pasted, the tool resets and returns Stop after
         // every command.
-        Reset();
+        ResetState();
         e.SetEnabled(true);
         return CommandResult.Stop;
     }

@@ -103,35 +103,35 @@ internal sealed partial class CurvedEntity : CalcElementBase
     {
         // Only SectionElement items from the command's list are offered as shapes. GetAstNodes
         // reads its values from the chosen one.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, GetCommand().BuildCalcList().Where(x => x is SectionElement), ColumnMode.Auto, false, true, false, false, true, GetContext(), ValueMap, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, GetCommand().BuildCalcList().Where(x => x is SectionElement), ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
     }
     internal DoublePropertyItem ThicknessColumn()
     {
-        return DoublePropertyItem.GetOrCreate(ThicknessLiteral, ThicknessLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ThicknessLiteral, ThicknessLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
     internal DoublePropertyItem HeightColumn()
     {
-        return DoublePropertyItem.GetOrCreate(HeightLiteral, HeightLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(HeightLiteral, HeightLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
     internal DoublePropertyItem SpacingColumn()
     {
-        return DoublePropertyItem.GetOrCreate(SpacingLiteral, SpacingLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpacingLiteral, SpacingLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
     internal DoublePropertyItem WeightColumn()
     {
-        return DoublePropertyItem.GetOrCreate(WeightLiteral, WeightLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(WeightLiteral, WeightLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
     internal DoublePropertyItem DepthColumn()
     {
-        return DoublePropertyItem.GetOrCreate(DepthLiteral, DepthLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(DepthLiteral, DepthLiteral, this, false, true, ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
     internal AlignmentProperty ShowGridField()
     {
-        return AlignmentProperty.GetOrCreate(ShowGrid, ShowGrid, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowGrid, ShowGrid, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal AlignmentProperty ShowLabelsField()
     {
-        return AlignmentProperty.GetOrCreate(ShowLabels, ShowLabels, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), ValueMap, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowLabels, ShowLabels, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost b)

@@ -137,17 +137,17 @@ internal sealed class RoundedPercentFunction : NodeBase
 	internal RoundedPercentFunction(ItemRegistry registry, List<NodeBase> children, string name, global::System.Action onChanged, global::System.Action<NodeBase> onAdded, global::System.Action<NodeBase, bool, ChangeArgs> onToggled, bool flag, global::System.Action<NodeBase> onRemoved)
 		: base(registry, children, name, onChanged, onAdded, onToggled, flag, onRemoved)
 	{
-		NameKey = new ResourceKey(21, StringDecoder.GetString(995008477));
+		Context = new ResourceKey(21, StringDecoder.GetString(995008477));
 	}
 
-	internal override object ParseNode(string text, RegionBuilder2 builder)
+	internal override object FindValue(string text, RegionBuilder2 builder)
 	{
 		// double.Parse uses the current culture and throws on text that is not a number; the other
 		// arguments match those used for displayed rows.
 		return new NumericValue(double.Parse(text), 1d, 3.5, string.Empty, true, true);
 	}
 
-	protected override global::System.Collections.Generic.IEnumerable<object> BuildRows(ViewDisplayState state, object target, RegionBuilder2 builder, object context, bool refresh)
+	protected override global::System.Collections.Generic.IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 builder, object context, bool refresh)
 	{
 		ItemMatcher matcher = new ItemMatcher();
 		matcher.Owner = target as SceneObject;

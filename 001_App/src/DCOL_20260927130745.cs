@@ -5,7 +5,7 @@ using devDept.Geometry;
 using devDept.Eyeshot.Entities;
 
 [Serializable]
-internal abstract class ColumnDrawingBase : CalcerBase
+internal abstract partial class ColumnDrawingBase : CalcerBase
 {
     internal abstract CalcerProperty[] GetDescriptors();
 
@@ -66,7 +66,7 @@ internal abstract class ColumnDrawingBase : CalcerBase
         // child requests a rebuild and adds one message. The drawing itself is invalidated only
         // once, after all children are checked.
         bool hasCycle = false;
-        foreach (object child in this.EnumerateChildren())
+        foreach (object child in this.GetChildren())
         {
             ColumnDrawingBase nested = ((LayoutElement)child).GetPropertyValue(LayoutElement.ElementDescriptor) as ColumnDrawingBase;
             if (nested != null && nested.ContainsDescendant(this))
@@ -103,7 +103,7 @@ internal abstract class ColumnDrawingBase : CalcerBase
 
     internal virtual void ResetState()
     {
-        foreach (object child in this.EnumerateChildren())
+        foreach (object child in this.GetChildren())
         {
             ((LayoutElement)child).NoOpHook();
         }
@@ -116,7 +116,7 @@ internal abstract class ColumnDrawingBase : CalcerBase
         // the child's cached level for each analysis, not carried over between analyses.
         foreach (FrameAnalysis analysis in builder.GetItems())
         {
-            foreach (LayoutElement element in this.EnumerateChildren())
+            foreach (LayoutElement element in this.GetChildren())
             {
                 level = analysis.OffsetToLevel(element.GetCachedLevel()); 
                 element.ComputeLayout(analysis, level.Item1, analysis.Context, level.Item2);
@@ -131,7 +131,7 @@ internal abstract class ColumnDrawingBase : CalcerBase
     /// </summary>
     internal virtual bool ContainsDescendant(ColumnDrawingBase target)
     {
-        foreach (object child in this.EnumerateChildren())
+        foreach (object child in this.GetChildren())
         {
             ColumnDrawingBase nested = ((LayoutElement)child).GetPropertyValue(LayoutElement.ElementDescriptor) as ColumnDrawingBase;
             if (nested != null)

@@ -163,17 +163,17 @@ internal partial class ConvertedValue : OperatorKind
         // When the header is not fixed, it is picked from CalcerTypeCode.GetValues(). Otherwise it
         // is shown left-aligned.
         if(!headerFixed)
-            return CalcItem<CalcerTypeCode>.GetOrCreate(false, HeaderColumn, HeaderColumn, this, false, true, CalcerTypeCode.GetValues(), (ColumnMode)2, false, false, false, false, true, GetContext(), ControlCache, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+            return CalcItem<CalcerTypeCode>.GetOrCreate(false, HeaderColumn, HeaderColumn, this, false, true, CalcerTypeCode.GetValues(), (ColumnMode)2, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
 
-        return AlignmentProperty.GetOrCreate(HeaderColumn, HeaderColumn, this, false, true, (ColumnMode)1, false, false, false, false, false, GetContext(), ControlCache, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(HeaderColumn, HeaderColumn, this, false, true, (ColumnMode)1, false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal Dialogs.DUPI CreateValueControl()
     {
         // Same choice as the header, using the unit system values and the valueFixed flag.
         if(!valueFixed)
-            return CalcItem<CalcerUnitSystem>.GetOrCreate(false, ValueColumn, ValueColumn, this, false, true, CalcerUnitSystem.GetValues(), (ColumnMode)2, false, false, false, false, true, GetContext(), ControlCache, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
-        return AlignmentProperty.GetOrCreate(ValueColumn, ValueColumn, this, false, true, (ColumnMode)1, false, false, false, false, false, GetContext(), ControlCache, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+            return CalcItem<CalcerUnitSystem>.GetOrCreate(false, ValueColumn, ValueColumn, this, false, true, CalcerUnitSystem.GetValues(), (ColumnMode)2, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+        return AlignmentProperty.GetOrCreate(ValueColumn, ValueColumn, this, false, true, (ColumnMode)1, false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     /// <summary>
@@ -181,22 +181,22 @@ internal partial class ConvertedValue : OperatorKind
     /// </summary>
     internal virtual Dialogs.DUPI CreateStatusControl()
     {
-        return DoublePropertyItem.GetOrCreate(StatusColumn, StatusColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
+        return DoublePropertyItem.GetOrCreate(StatusColumn, StatusColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
     internal Dialogs.DUPI CreateActionControl()
     {
-        return DoublePropertyItem.GetOrCreate(ActionColumn, ActionColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ActionColumn, ActionColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
     internal Dialogs.DUPI CreateNoteControl()
     {
-        return DoublePropertyItem.GetOrCreate(NoteColumn, NoteColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
+        return DoublePropertyItem.GetOrCreate(NoteColumn, NoteColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
     internal Dialogs.DUPI CreateFooterControl()
     {
-        return DoublePropertyItem.GetOrCreate(FooterColumn, FooterColumn, this, true, true, (ColumnMode)2, false, false, false, false, true, GetContext(), ControlCache, (ButtonStyle)2, null, false, null);
+        return DoublePropertyItem.GetOrCreate(FooterColumn, FooterColumn, this, true, true, (ColumnMode)2, false, false, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
     private static class CallSiteHolder

@@ -13,10 +13,10 @@ internal sealed class DataPointNode : NodeBase {
         System.Action<NodeBase, bool, ChangeArgs> onStateChanged, 
         bool isExpanded, 
         System.Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onStateChanged, isExpanded, onRemoved) {
-        this.Description = new ResourceKey(21, StringDecoder.GetString(995007639));
+        this.Context = new ResourceKey(21, StringDecoder.GetString(995007639));
     }
 
-    internal override object ParseValue(
+    internal override object FindValue(
         string text, 
         RegionBuilder2 region) {
         // double.Parse throws on text that is not a number and follows the current culture's
@@ -30,7 +30,7 @@ internal sealed class DataPointNode : NodeBase {
             true);
     }
 
-    protected override System.Collections.Generic.IEnumerable<object> GetPoints(
+    protected override System.Collections.Generic.IEnumerable<object> ResolveValues(
         ViewDisplayState state, 
         object source, 
         RegionBuilder2 region, 

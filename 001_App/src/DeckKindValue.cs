@@ -18,9 +18,10 @@ internal sealed class DeckKindValue : IEquatable<DeckKindValue>
         return Enum.GetValues(typeof(DeckKind)).Cast<DeckKind>().Select(v => new DeckKindValue(v)).ToArray();
     }
 
-    internal static DeckKindValue GetDefaultValue()
+    /// <summary>The input F a deck of this kind is held to (a filled deck's F is 0, as a new one is made).</summary>
+    internal double GetDefaultValue()
     {
-        return new DeckKindValue(default(DeckKind));
+        return 0d;
     }
 
     public bool Equals(DeckKindValue other)

@@ -50,13 +50,13 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     /// <summary>
     /// Tolerance and Length use their own command values. The other numeric inputs use Standard.
     /// </summary>
-    internal static readonly TypedValueNode Tolerance = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639690)), StringDecoder.GetString(994639743), StringDecoder.GetString(994639616), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.agqt, null, null);
+    internal static readonly TypedValueNode Tolerance = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639690)), StringDecoder.GetString(994639743), StringDecoder.GetString(994639616), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerSquareMeter, null, null);
 
     internal static readonly TypedValueNode Ratio = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639667)), StringDecoder.GetString(994637070), StringDecoder.GetString(994637072), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
 
     internal static readonly TypedValueNode Radius = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639844)), StringDecoder.GetString(994639769), StringDecoder.GetString(994637244), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
 
-    internal static readonly TypedValueNode Length = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639805)), StringDecoder.GetString(994636814), StringDecoder.GetString(994636842), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.agqx, null, null);
+    internal static readonly TypedValueNode Length = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639805)), StringDecoder.GetString(994636814), StringDecoder.GetString(994636842), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerCubicMeter, null, null);
 
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Scale = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(DeckUnfilledSection), null, false, false);
 
@@ -107,7 +107,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -137,7 +137,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             false, 
             StringDecoder.GetString(994812518), 
             ButtonStyle.Flat, 
@@ -167,7 +167,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             false, 
             StringDecoder.GetString(994812518), 
             ButtonStyle.Flat, 
@@ -191,7 +191,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -213,7 +213,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -235,7 +235,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -257,7 +257,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -279,7 +279,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -301,7 +301,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -323,7 +323,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 
@@ -345,7 +345,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             false, 
             true, 
             this.GetContext(), 
-            this.atel, 
+            atel, 
             ButtonStyle.Flat, 
             null, 
             false, 

@@ -18,7 +18,7 @@ private List<DUPI> uiItems;
 
 internal DefaultPageSetup State;
 
-private DoubleValueItem valueItem = new DoubleValueItem(0d, AnnotationToolCommand.agqp);
+private DoubleValueItem valueItem = new DoubleValueItem(0d, AnnotationToolCommand.DegreeUnit);
 
 internal ScenarioCommandHandler(ToolContext context) : base(context, context.nrt())
 {

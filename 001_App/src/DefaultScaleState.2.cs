@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-[Serializable]
 internal sealed partial class DefaultScaleState : ScaleStateBase
 {
 	/// <summary>

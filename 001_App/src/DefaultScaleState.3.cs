@@ -5,7 +5,6 @@ using devDept.Geometry;
 
 internal sealed partial class DefaultScaleState
 {
-    private double scaleFactor;
 
     private double ToScaledValue(double value)
     {

@@ -13,7 +13,7 @@ internal sealed partial class DefaultScaleState
     /// Passes false as the fixed flag to the base state.
     /// </summary>
     internal DefaultScaleState(
-      StateContext b, StateEnvironment e)
+      StateContext b, CalcerProperty e)
           : base(b, e, false, StringDecoder.GetString(994725065)) {
     }
     #endregion

@@ -294,11 +294,11 @@ internal abstract class DependencyNode : INodeVisitor
         private DependencyNode node;
         internal ComputationGuard(DependencyNode constraint) : base(new DependencyNode[0], null, null) { this.node = constraint; }
 
-        internal override void Enter()
+        internal override void ApplyState()
         {
             node.Verified = true;
         }
-        internal override void Exit()
+        internal override void RevertState()
         {
             node.Verified = false;
         }

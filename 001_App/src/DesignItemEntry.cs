@@ -64,45 +64,45 @@ internal sealed class DesignItemEntry : EntityBase
     {
         // The combo box offers only Dimension values whose type code is not None. The explicit
         // cast throws if BuildCalcList does not return IEnumerable<ConvertedValue>.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, ItemKindCalcer, ItemKindCalcer, this, false, true, ((IEnumerable<ConvertedValue>)command.BuildCalcList()).Where(item => item is Dimension && !(item.GetPrimaryItem() == CalcerTypeCodeValue.None)), ColumnMode.ComboBox, false, true, false, false, true, GetContext(), Bindings, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, ItemKindCalcer, ItemKindCalcer, this, false, true, ((IEnumerable<ConvertedValue>)command.BuildCalcList()).Where(item => item is Dimension && !(item.GetPrimaryItem() == CalcerTypeCodeValue.None)), ColumnMode.ComboBox, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<SectionState> BuildCategoryColumn()
     {
         // Unlike the kind column, the key here is the tuple (1, CategoryCalcer), and the choices
         // are every SectionState from GetAll.
-        return CalcItem<SectionState>.GetOrCreate(false, (1, CategoryCalcer), CategoryCalcer, this, false, true, SectionState.GetAll(), ColumnMode.ComboBox, false, false, false, false, false, GetContext(), Bindings, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<SectionState>.GetOrCreate(false, (1, CategoryCalcer), CategoryCalcer, this, false, true, SectionState.GetAll(), ColumnMode.ComboBox, false, false, false, false, false, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal AlignmentProperty BuildNameColumn()
     {
         // The six text columns are built with identical settings, left-aligned, and differ only in
         // the property they bind.
-        return AlignmentProperty.GetOrCreate(NameCalcer, NameCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NameCalcer, NameCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildLabelColumn()
     {
-        return AlignmentProperty.GetOrCreate(LabelCalcer, LabelCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelCalcer, LabelCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildUnitColumn()
     {
-        return AlignmentProperty.GetOrCreate(UnitCalcer, UnitCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(UnitCalcer, UnitCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildCommentColumn()
     {
-        return AlignmentProperty.GetOrCreate(CommentCalcer, CommentCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CommentCalcer, CommentCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildSourceColumn()
     {
-        return AlignmentProperty.GetOrCreate(SourceCalcer, SourceCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(SourceCalcer, SourceCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty BuildNoteColumn()
     {
-        return AlignmentProperty.GetOrCreate(NoteCalcer, NoteCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), Bindings, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(NoteCalcer, NoteCalcer, this, false, true, ColumnMode.Text, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
 }

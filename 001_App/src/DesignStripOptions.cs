@@ -24,7 +24,7 @@ internal sealed class DesignStripOptions : ItemBase
             if (this.DesignStripEnabled != value)
             {
                 this.DesignStripEnabled = value;
-                this.ibd(StringDecoder.GetString(994776773));
+                this.OnPropertyChanged(StringDecoder.GetString(994776773));
             }
         }
     }
@@ -37,7 +37,7 @@ internal sealed class DesignStripOptions : ItemBase
             if (this.DesignStrip2Enabled != value)
             {
                 this.DesignStrip2Enabled = value;
-                this.ibd(StringDecoder.GetString(994776784));
+                this.OnPropertyChanged(StringDecoder.GetString(994776784));
             }
         }
     }
@@ -50,7 +50,7 @@ internal sealed class DesignStripOptions : ItemBase
             if (this.OriginDeleted != value)
             {
                 this.OriginDeleted = value;
-                this.ibd(StringDecoder.GetString(994776830));
+                this.OnPropertyChanged(StringDecoder.GetString(994776830));
             }
         }
     }

@@ -87,31 +87,31 @@ internal sealed class Dimension : ConvertedValue
 	/// </summary>
 	internal DoublePropertyItem CreatePositionXItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.PositionX, Dimension.PositionX, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.PositionX, Dimension.PositionX, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreatePositionYItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.PositionY, Dimension.PositionY, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.PositionY, Dimension.PositionY, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreatePositionZItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.PositionZ, Dimension.PositionZ, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.PositionZ, Dimension.PositionZ, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateRotationItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.Rotation, Dimension.Rotation, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.Rotation, Dimension.Rotation, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal override DoublePropertyItem CreateTertiaryElement()
 	{
-		return DoublePropertyItem.GetOrCreate(OperatorKind.TertiaryProperty, OperatorKind.TertiaryProperty, this, true, true, ColumnMode.Fill, false, true, false, false, false, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(OperatorKind.TertiaryProperty, OperatorKind.TertiaryProperty, this, true, true, ColumnMode.Fill, false, true, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateDensityItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.Density, Dimension.Density, this, false, true, ColumnMode.Fill, false, true, false, false, false, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.Density, Dimension.Density, this, false, true, ColumnMode.Fill, false, true, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 }

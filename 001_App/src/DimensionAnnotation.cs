@@ -68,7 +68,7 @@ internal sealed class DimensionAnnotation : EntityBase2
             bandWidth == other.bandWidth && bandOffset == other.bandOffset && isMarked == other.isMarked;
     }
 
-    internal override (IEnumerable<Entity> ents, IEnumerable<Entity> labelEnts, IEnumerable<Label> labels, IEnumerable<Label> elabels) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         var ents = new List<Entity>();
         var ls = new Dictionary<int, IEnumerable<Entity>>();
@@ -81,13 +81,13 @@ internal sealed class DimensionAnnotation : EntityBase2
 
         // Item1 says whether the annotation is drawn at all; Item2 gives an override colour, and
         // Item3 gives the label texts.
-        var ooq = state.GetMasterSelectObject().GetSelectionInfo(state, items[0], builder, itemContext);
+        var ooq = state.GetMasterSelectObject().CollectAppearance(state, Arguments[0], builder, Parameter);
         if (!ooq.Item1)
-            return ComposeResult(ls, labs);
+            return UpdateCollections(ls, labs);
 
         // Entities are built only when the cache is empty; otherwise the cached ones are reused
         // and only recoloured.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             // Only the first two points are used, so a path with fewer than two points fails here.
             var pp = new List<Point3D>(path.Points);
@@ -101,8 +101,8 @@ internal sealed class DimensionAnnotation : EntityBase2
             // Ghost entities get no EntityData, so they are not linked to the item.
             if (!isGhost)
             {
-                mm.EntityData = items[0];
-                ln.EntityData = items[0];
+                mm.EntityData = Arguments[0];
+                ln.EntityData = Arguments[0];
             }
 
             mm.ColorMethod = colorMethodType.byEntity; mm.LineWeightMethod = colorMethodType.byEntity; mm.LineWeight = 10f;
@@ -134,11 +134,11 @@ internal sealed class DimensionAnnotation : EntityBase2
             rectangle.Rotate(angle, Vector3D.AxisZ, new(lineStart.X, lineStart.Y));
 
 
-            var me = AnnotationToolCommand.CreateRegion(rectangle.GetPointsForBb(), 1.0).ConvertToMesh();
+            var me = AnnotationToolCommand.CreateRegion(rectangle.GetPointsForBb(), 1.0, false, false, false).ConvertToMesh();
             me.ColorMethod = colorMethodType.byEntity; me.LineWeightMethod = colorMethodType.byEntity; me.LineTypeMethod = colorMethodType.byEntity; me.LineWeight = 1f;
             me.EdgeStyle = devDept.Eyeshot.Entities.Mesh.edgeStyleType.Full;
             if (!isGhost)
-                me.EntityData = items[0];
+                me.EntityData = Arguments[0];
 
             me.Color = Color.FromArgb(50, 255, 33, 33);
             ents.Add(me);
@@ -160,8 +160,8 @@ internal sealed class DimensionAnnotation : EntityBase2
         {
             // Cached layer 0 also holds the band mesh and the mark, so all of them take the
             // resolved colour, losing the band's translucency.
-            ents.AddRange(cachedEntities[0]);
-            ents2.AddRange(cachedEntities[1]);
+            ents.AddRange(EntitiesByLayer[0]);
+            ents2.AddRange(EntitiesByLayer[1]);
             var iit = ResolveColor(ooq.Item2);
 
             foreach (var oo in ents)
@@ -194,12 +194,12 @@ internal sealed class DimensionAnnotation : EntityBase2
             var iioY = ls[0].SelectMany(csi => csi.Vertices == null ? [] : csi.Vertices.Select(i => i.Y)).Average();
             var iioZ = ls[0].SelectMany(csi => csi.Vertices == null ? [] : csi.Vertices.Select(i => i.Z)).Average();
 
-            var l1 = CreateLabel(new Point3D(iioX, iioY, iioZ),
+            var l1 = CreateTextLabel(new Point3D(iioX, iioY, iioZ),
               request, Color.Red, state.GetFontSize());
             l1.FillColor = Color.FromArgb(150, 255, 255, 255);
             labs1.Add(l1);
         }
-        return ComposeResult(ls, labs);
+        return UpdateCollections(ls, labs);
 
     }
 

@@ -92,7 +92,7 @@ internal sealed class DimensionLabel : EntityBase2
         return HashCode;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) GetEntitiesAndLabels(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         List<Entity> entities = new List<Entity>();
         List<Label> labels = new List<Label>();
@@ -102,7 +102,7 @@ internal sealed class DimensionLabel : EntityBase2
         labelsByLayer[0] = labels;
         // Lines and text are only built when the cache is empty. Otherwise the cached entities are
         // returned as they are.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             List<Line> lines = new List<Line>();
             lines.Add(new Line(minX, minY, elevation, maxX, minY, elevation));
@@ -169,7 +169,7 @@ internal sealed class DimensionLabel : EntityBase2
                 // The name sits 100 to the left of the start, above y = 5, and the elevation text
                 // sits below y = -5, so the two labels flank the line.
                 Text nameText = new Text(Plane.XZ, new Point3D(startX - 100d, 5d, elevation), name, 50d, Text.alignmentType.TopRight);
-                nameText.EntityData = DataItems[0];
+                nameText.EntityData = Arguments[0];
                 nameText.ColorMethod = colorMethodType.byLayer;
                 nameText.LineWeightMethod = colorMethodType.byLayer;
                 nameText.LineWeight = 2f;
@@ -179,7 +179,7 @@ internal sealed class DimensionLabel : EntityBase2
                 // shown as 3.5.
                 string level = string.Format(StringDecoder.GetString(994826482), elevation / 100d) + StringDecoder.GetString(994830532);
                 Text levelText = new Text(Plane.XZ, new Point3D(startX - 100d, -5d, elevation), level, 30d, Text.alignmentType.BaselineRight);
-                levelText.EntityData = DataItems[0];
+                levelText.EntityData = Arguments[0];
                 levelText.ColorMethod = colorMethodType.byLayer;
                 levelText.LineWeightMethod = colorMethodType.byLayer;
                 levelText.LineWeight = 2f;
@@ -198,7 +198,7 @@ internal sealed class DimensionLabel : EntityBase2
                 }
                 string name = title;
                 Text nameText = new Text(Plane.XZ, new Point3D(minX - 100d, minY + 5d, elevation), name, 50d, Text.alignmentType.TopRight);
-                nameText.EntityData = DataItems[0];
+                nameText.EntityData = Arguments[0];
                 nameText.ColorMethod = colorMethodType.byLayer;
                 nameText.LineWeightMethod = colorMethodType.byLayer;
                 nameText.LineWeight = 2f;
@@ -206,7 +206,7 @@ internal sealed class DimensionLabel : EntityBase2
                 entities.Add(nameText);
                 string level = string.Format(StringDecoder.GetString(994826482), elevation / 100d) + StringDecoder.GetString(994830532);
                 Text levelText = new Text(Plane.XZ, new Point3D(minX - 100d, minY - 5d, elevation), level, 30d, Text.alignmentType.BaselineRight);
-                levelText.EntityData = DataItems[0];
+                levelText.EntityData = Arguments[0];
                 levelText.ColorMethod = colorMethodType.byLayer;
                 levelText.LineWeightMethod = colorMethodType.byLayer;
                 levelText.LineWeight = 2f;
@@ -216,8 +216,8 @@ internal sealed class DimensionLabel : EntityBase2
         }
         else
         {
-            entities.AddRange(GetCachedEntities());
+            entities.AddRange(GetEntities());
         }
-        return BuildResult(entitiesByLayer, labelsByLayer);
+        return UpdateCollections(entitiesByLayer, labelsByLayer);
     }
 }

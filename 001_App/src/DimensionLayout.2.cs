@@ -8,7 +8,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 {
 	internal void ArrangeAscending(IEnumerable<Candle> items, bool firstFlag, bool secondFlag)
 	{
-		bool flag = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhq);
+		bool flag = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor);
 		if (!flag)
 		{
 			// Start from the smallest atza() value; each item then begins where the previous one's
@@ -26,7 +26,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 				{
 					// Only items whose atys source is a NumericCell or the other literal type are
 					// overwritten; anything else keeps its own value.
-					bool flag5 = source is NumericCell || source is dje_zAD3EKA8E2A3R6RAUDKNT58CXDRMUN9GRFEAK6DTFFGCHS9Z_ejd;
+					bool flag5 = source is NumericCell || source is ConstantCell;
 					if (flag5)
 					{
 						// The same start value goes into atys and atyt, and the item's own atzb()
@@ -50,7 +50,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 		bool flag = items == null || Enumerable.Count<Candle>(items) == 0;
 		if (!flag)
 		{
-			bool flag3 = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhq);
+			bool flag3 = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor);
 			if (!flag3)
 			{
 				// Walking from the largest atyz() downwards, each item's span is the gap up to the
@@ -70,7 +70,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 					bool flag5 = candle.__n333b7daca5b8fcc43e020b39(Candle.RateAProperty, out source);
 					if (flag5)
 					{
-						bool flag6 = source is NumericCell || source is dje_zAD3EKA8E2A3R6RAUDKNT58CXDRMUN9GRFEAK6DTFFGCHS9Z_ejd;
+						bool flag6 = source is NumericCell || source is ConstantCell;
 						if (flag6)
 						{
 							candle.SetCalcerLiteral(Candle.ScaleAProperty, false, num3);
@@ -91,12 +91,12 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 	/// </summary>
 	protected override void __n7ad289ca917183da475b037a(Dictionary<object, DUPI> b)
 	{
-		this.atkd(this.akib());
-		foreach (DUPI i in this.openings.ajcr())
+		this.atkd(this.CreateHeaderProperty());
+		foreach (DUPI i in this.openings.GetProperties())
 		{
 			this.atkd(i);
 		}
-		this.atkd(this.akic());
+		this.atkd(this.CreateFooterProperty());
 		this.atkd(this.CreateFirstSeriesList());
 		this.atkd(this.CreateDetailRowsList());
 		// Each merged view joins a sorted Candle list with its CandlePair list, so edits to either
@@ -107,27 +107,27 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 
 	public SortedObservableList<Candle> CreateFirstSeriesList()
 	{
-		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622017)), StringDecoder.GetString(994622074), StringDecoder.GetString(994622074), StringDecoder.GetString(994621955), null), this.FirstSeries, true, this.atel, false, false, ViewMode.Grid, this.GetFirstSeriesCommands(), null, DimensionLayout.DelegateCache.ItemSizeB ?? (DimensionLayout.DelegateCache.ItemSizeB = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercent)), null, false);
+		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622017)), StringDecoder.GetString(994622074), StringDecoder.GetString(994622074), StringDecoder.GetString(994621955), null), this.FirstSeries, true, atel, false, false, ViewMode.Grid, this.GetFirstSeriesCommands(), null, DimensionLayout.DelegateCache.ItemSizeB ?? (DimensionLayout.DelegateCache.ItemSizeB = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercent)), null, false);
 	}
 
 	public SortedObservableList<Candle> CreateDetailRowsList()
 	{
-		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994621990)), StringDecoder.GetString(994622171), StringDecoder.GetString(994622171), StringDecoder.GetString(994621955), null), this.DetailRows, true, this.atel, false, false, ViewMode.Grid, this.GetDetailRowsCommands(), null, DimensionLayout.DelegateCache.ItemOffsetA ?? (DimensionLayout.DelegateCache.ItemOffsetA = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercentAlt)), null, false);
+		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994621990)), StringDecoder.GetString(994622171), StringDecoder.GetString(994622171), StringDecoder.GetString(994621955), null), this.DetailRows, true, atel, false, false, ViewMode.Grid, this.GetDetailRowsCommands(), null, DimensionLayout.DelegateCache.ItemOffsetA ?? (DimensionLayout.DelegateCache.ItemOffsetA = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercentAlt)), null, false);
 	}
 
 	public SortedObservableList<CandlePair> CreateLeaderList()
 	{
-		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.LeaderItems, true, this.atel, false, false, ViewMode.Grid, this.GetLeaderCommands(), null, null, null, false);
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.LeaderItems, true, atel, false, false, ViewMode.Grid, this.GetLeaderCommands(), null, null, null, false);
 	}
 
 	public SortedObservableList<CandlePair> CreateExtraLeaderList()
 	{
-		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, this.atel, false, false, ViewMode.Grid, this.GetExtraLeaderCommands(), null, null, null, false);
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, atel, false, false, ViewMode.Grid, this.GetExtraLeaderCommands(), null, null, null, false);
 	}
 
 	internal MergedCollection<GridRow> CreateFirstMergedList()
 	{
-		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, this.atel, false, this.GetLeaderCommands(), null, null, new IEnumerable<GridRow>[]
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, atel, false, this.GetLeaderCommands(), null, null, new IEnumerable<GridRow>[]
 		{
 			this.FirstSeries,
 			this.LeaderItems
@@ -136,7 +136,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 
 	internal MergedCollection<GridRow> CreateDetailMergedList()
 	{
-		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, this.atel, false, this.GetExtraLeaderCommands(), null, null, new IEnumerable<GridRow>[]
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, atel, false, this.GetExtraLeaderCommands(), null, null, new IEnumerable<GridRow>[]
 		{
 			this.DetailRows,
 			this.ExtraLeaderItems

@@ -17,12 +17,12 @@ internal sealed partial class DimensionLayout : LayoutBase
 		{
 			// The new marker goes 100 above the highest existing level, whatever the insertion
 			// order. For example, levels 0, 250 and 100 give a new level of 350.
-			new Candle(this.FirstSeries, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, candle => candle.GetRateA())).GetRateA() + 100d, 0d, true, AggregateMode.Alternate);
+			new Candle(this.FirstSeries, this.GetModel(), this, AnnotationToolCommand.GetNextLetterName(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, candle => candle.GetRateA())).GetRateA() + 100d, 0d, true, AggregateMode.Alternate);
 		}
 		else
 		{
 			// An empty series starts at level 0, so the first marker of a series always sits at 0.
-			new Candle(this.FirstSeries, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), 0d, 0d, true, AggregateMode.Alternate);
+			new Candle(this.FirstSeries, this.GetModel(), this, AnnotationToolCommand.GetNextLetterName(b), 0d, 0d, true, AggregateMode.Alternate);
 		}
 		// The view is refreshed only after construction. The Candle constructor receives the
 		// series, and the code relies on it to add the marker there, since the new object is not
@@ -35,11 +35,11 @@ internal sealed partial class DimensionLayout : LayoutBase
 		IEnumerable<GridRow> b = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		if (Enumerable.Count<Candle>(this.DetailRows) > 0)
 		{
-			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, candle => candle.GetRateA())).GetRateA() + 100d, 0d, true, AggregateMode.Default);
+			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.GetNextLetterName(b), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, candle => candle.GetRateA())).GetRateA() + 100d, 0d, true, AggregateMode.Default);
 		}
 		else
 		{
-			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), 0d, 0d, true, AggregateMode.Default);
+			new Candle(this.DetailRows, this.GetModel(), this, AnnotationToolCommand.GetNextLetterName(b), 0d, 0d, true, AggregateMode.Default);
 		}
 		this.ArrangeDescending(this.DetailRows, false, false);
 	}
@@ -105,7 +105,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		IEnumerable<GridRow> b = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		if (Enumerable.Count<Candle>(this.FirstSeries) > 1 && Enumerable.Count<Candle>(this.DetailRows) > 1)
 		{
-			new CandlePair(this.LeaderItems, this.GetModel(), this, AnnotationToolCommand.ResolveStyle(b), true, AggregateMode.Alternate, new ValueTuple<Candle, Candle>[]
+			new CandlePair(this.LeaderItems, this.GetModel(), this, AnnotationToolCommand.GetNextNumberName(b), true, AggregateMode.Alternate, new ValueTuple<Candle, Candle>[]
 			{
 				new ValueTuple<Candle, Candle>(Enumerable.ToArray<Candle>(this.FirstSeries)[0], Enumerable.ToArray<Candle>(this.DetailRows)[0]),
 				new ValueTuple<Candle, Candle>(Enumerable.ToArray<Candle>(this.FirstSeries)[1], Enumerable.ToArray<Candle>(this.DetailRows)[1])
@@ -122,7 +122,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		IEnumerable<GridRow> b = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		if (Enumerable.Count<Candle>(this.FirstSeries) > 1 && Enumerable.Count<Candle>(this.DetailRows) > 1)
 		{
-			new CandlePair(this.LeaderItems, this.GetModel(), this, AnnotationToolCommand.ResolveAltStyle(b), true, AggregateMode.Alternate, new ValueTuple<Candle, Candle>[]
+			new CandlePair(this.LeaderItems, this.GetModel(), this, AnnotationToolCommand.GetNextLetterName(b), true, AggregateMode.Alternate, new ValueTuple<Candle, Candle>[]
 			{
 				new ValueTuple<Candle, Candle>(Enumerable.ToArray<Candle>(this.FirstSeries)[0], Enumerable.ToArray<Candle>(this.DetailRows)[0]),
 				new ValueTuple<Candle, Candle>(Enumerable.ToArray<Candle>(this.FirstSeries)[1], Enumerable.ToArray<Candle>(this.DetailRows)[1])
@@ -138,7 +138,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 		IEnumerable<GridRow> b = Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Concat<GridRow>(Enumerable.Cast<GridRow>(this.FirstSeries), this.DetailRows), this.LeaderItems), this.ExtraLeaderItems);
 		if (Enumerable.Count<Candle>(this.FirstSeries) > 1 && Enumerable.Count<Candle>(this.DetailRows) > 1)
 		{
-			new CandlePair(this.ExtraLeaderItems, this.GetModel(), this, AnnotationToolCommand.ResolveStyle(b), true, AggregateMode.Alternate, new ValueTuple<Candle, Candle>[]
+			new CandlePair(this.ExtraLeaderItems, this.GetModel(), this, AnnotationToolCommand.GetNextNumberName(b), true, AggregateMode.Alternate, new ValueTuple<Candle, Candle>[]
 			{
 				new ValueTuple<Candle, Candle>(Enumerable.ToArray<Candle>(this.FirstSeries)[0], Enumerable.ToArray<Candle>(this.DetailRows)[0]),
 				new ValueTuple<Candle, Candle>(Enumerable.ToArray<Candle>(this.FirstSeries)[1], Enumerable.ToArray<Candle>(this.DetailRows)[1])

@@ -12,8 +12,8 @@ internal sealed partial class DimensionLayout
         {
             Point2D[] localBoundary = (from f in boundary select f).ToArray();
 
-            double originX = measureProvider.GetOriginX(region.FindItem(frame.Spec), false);
-            double originY = measureProvider.GetOriginY(region.FindItem(frame.Spec), false);
+            double originX = openings.GetX(region.FindItem(frame.Spec), false);
+            double originY = openings.GetY(region.FindItem(frame.Spec), false);
 
             double thetaDeg = 0d;
             if (measureProvider.HasRotation())
@@ -143,7 +143,7 @@ internal sealed partial class DimensionLayout
                     {
                         // The direction runs from the second point back to the first, so the tick
                         // sits at the start end of the line.
-                        Line startTick = BuildTickLine(pathPoints[1], pathPoints[0], TickLength, TickGap);
+                        Line startTick = CreateExtendedLine(pathPoints[1], pathPoints[0], DefaultWidth, MaxHeight);
                         ((Entity)startTick).TransformBy(orientTransform);
                         path.GetStartSegments()[frame.Spec] = new Segment2D((Point2D)startTick.StartPoint, (Point2D)startTick.EndPoint);
                         topLE.Add(path);
@@ -155,7 +155,7 @@ internal sealed partial class DimensionLayout
                     {
                         // The last two points give the direction at the far end, so the tick sits
                         // at the end of the line.
-                        Line endTick = BuildTickLine(pathPoints[pathPoints.Length - 2], pathPoints[pathPoints.Length - 1], TickLength, TickGap);
+                        Line endTick = CreateExtendedLine(pathPoints[pathPoints.Length - 2], pathPoints[pathPoints.Length - 1], DefaultWidth, MaxHeight);
                         ((Entity)endTick).TransformBy(orientTransform);
                         path.GetEndSegments()[frame.Spec] = new Segment2D((Point2D)endTick.StartPoint, (Point2D)endTick.EndPoint);
                         topRE.Add(path);
@@ -185,7 +185,7 @@ internal sealed partial class DimensionLayout
                 {
                     if (path.GetCutSettings().Side == AggregateMode.Start || path.GetCutSettings().Side == AggregateMode.Both)
                     {
-                        Line startTick = BuildTickLine(pathPoints[1], pathPoints[0], TickLength, TickGap);
+                        Line startTick = CreateExtendedLine(pathPoints[1], pathPoints[0], DefaultWidth, MaxHeight);
                         ((Entity)startTick).TransformBy(orientTransform);
                         path.GetStartSegments()[frame.Spec] = new Segment2D((Point2D)startTick.StartPoint, (Point2D)startTick.EndPoint);
                         botLE.Add(path);
@@ -195,7 +195,7 @@ internal sealed partial class DimensionLayout
                 {
                     if (path.GetCutSettings().Side == AggregateMode.End || path.GetCutSettings().Side == AggregateMode.Both)
                     {
-                        Line endTick = BuildTickLine(pathPoints[pathPoints.Length - 2], pathPoints[pathPoints.Length - 1], TickLength, TickGap);
+                        Line endTick = CreateExtendedLine(pathPoints[pathPoints.Length - 2], pathPoints[pathPoints.Length - 1], DefaultWidth, MaxHeight);
                         ((Entity)endTick).TransformBy(orientTransform);
                         path.GetEndSegments()[frame.Spec] = new Segment2D((Point2D)endTick.StartPoint, (Point2D)endTick.EndPoint);
                         botRE.Add(path);
@@ -214,12 +214,12 @@ internal sealed partial class DimensionLayout
             foreach (var group in LeaderItems)
             {
                 var leaderPoints = new List<Point3D>();
-                foreach (var point in group.Points)
+                foreach (var point in group.Pairs)
                 {
                     // Leader coordinates are evaluated in local axes. The whole path and its ticks
                     // are oriented afterwards.
-                    double px = new ValuePair(frame.Context, point.GetXSource()).Evaluate(Candle.RateAProperty);
-                    double py = new ValuePair(frame.Context, point.GetYSource()).Evaluate(Candle.RateAProperty);
+                    double px = new ValuePair(frame.Context, point.First).Evaluate(Candle.RateAProperty);
+                    double py = new ValuePair(frame.Context, point.Second).Evaluate(Candle.RateAProperty);
                     leaderPoints.Add(new Point3D(px, py));
                 }
                 var leader = frame.SampleGroups[this].Where(s => (object)s.GetContour() == (object)group).FirstOrDefault();
@@ -231,7 +231,7 @@ internal sealed partial class DimensionLayout
                     {
                         if (leader.GetCutSettings().Side == AggregateMode.Start || leader.GetCutSettings().Side == AggregateMode.Both)
                         {
-                            Line startTick = BuildTickLine(leaderPoints[1], leaderPoints[0], LeaderTickLength, LeaderTickGap);
+                            Line startTick = CreateExtendedLine(leaderPoints[1], leaderPoints[0], DefaultSpacing, MaxLength);
                             ((Entity)startTick).TransformBy(orientTransform);
                             leader.GetStartSegments()[frame.Spec] = new Segment2D((Point2D)startTick.StartPoint, (Point2D)startTick.EndPoint);
                         }
@@ -240,7 +240,7 @@ internal sealed partial class DimensionLayout
                     {
                         if (leader.GetCutSettings().Side == AggregateMode.End || leader.GetCutSettings().Side == AggregateMode.Both)
                         {
-                            Line endTick = BuildTickLine(leaderPoints[leaderPoints.Count - 2], leaderPoints[leaderPoints.Count - 1], LeaderTickLength, LeaderTickGap);
+                            Line endTick = CreateExtendedLine(leaderPoints[leaderPoints.Count - 2], leaderPoints[leaderPoints.Count - 1], DefaultSpacing, MaxLength);
                             ((Entity)endTick).TransformBy(orientTransform);
                             leader.GetEndSegments()[frame.Spec] = new Segment2D((Point2D)endTick.StartPoint, (Point2D)endTick.EndPoint);
                         }
@@ -258,10 +258,10 @@ internal sealed partial class DimensionLayout
             foreach (var group in ExtraLeaderItems)
             {
                 var leaderPoints = new List<Point3D>();
-                foreach (var point in group.Points)
+                foreach (var point in group.Pairs)
                 {
-                    double px = new ValuePair(frame.Context, point.GetXSource()).Evaluate(Candle.RateAProperty);
-                    double py = new ValuePair(frame.Context, point.GetYSource()).Evaluate(Candle.RateAProperty);
+                    double px = new ValuePair(frame.Context, point.First).Evaluate(Candle.RateAProperty);
+                    double py = new ValuePair(frame.Context, point.Second).Evaluate(Candle.RateAProperty);
                     leaderPoints.Add(new Point3D(px, py));
                 }
                 var leader = frame.SampleGroups[this].Where(s => (object)s.GetContour() == (object)group).FirstOrDefault();
@@ -271,7 +271,7 @@ internal sealed partial class DimensionLayout
                     {
                         if (leader.GetCutSettings().Side == AggregateMode.Start || leader.GetCutSettings().Side == AggregateMode.Both)
                         {
-                            Line startTick = BuildTickLine(leaderPoints[1], leaderPoints[0], LeaderTickLength, LeaderTickGap);
+                            Line startTick = CreateExtendedLine(leaderPoints[1], leaderPoints[0], DefaultSpacing, MaxLength);
                             ((Entity)startTick).TransformBy(orientTransform);
                             leader.GetStartSegments()[frame.Spec] = new Segment2D((Point2D)startTick.StartPoint, (Point2D)startTick.EndPoint);
                         }
@@ -280,7 +280,7 @@ internal sealed partial class DimensionLayout
                     {
                         if (leader.GetCutSettings().Side == AggregateMode.End || leader.GetCutSettings().Side == AggregateMode.Both)
                         {
-                            Line endTick = BuildTickLine(leaderPoints[leaderPoints.Count - 2], leaderPoints[leaderPoints.Count - 1], LeaderTickLength, LeaderTickGap);
+                            Line endTick = CreateExtendedLine(leaderPoints[leaderPoints.Count - 2], leaderPoints[leaderPoints.Count - 1], DefaultSpacing, MaxLength);
                             ((Entity)endTick).TransformBy(orientTransform);
                             leader.GetEndSegments()[frame.Spec] = new Segment2D((Point2D)endTick.StartPoint, (Point2D)endTick.EndPoint);
                         }
@@ -302,44 +302,44 @@ internal sealed partial class DimensionLayout
             {
                 // The start-side chain for the first series sits ChainOffset below the lowest
                 // extent.
-                chainLines.Add(new Line(topLej[i].Item1, ybot - ChainOffset, topLej[i + 1].Item1, ybot - ChainOffset));
+                chainLines.Add(new Line(topLej[i].Item1, ybot - DefaultOffset, topLej[i + 1].Item1, ybot - DefaultOffset));
             }
             for (int i = 0; i < topRej.Count - 1; i++)
             {
                 // The end-side chain for the first series sits ChainOffset above the highest
                 // extent.
-                chainLines.Add(new Line(topRej[i].Item1, ytop + ChainOffset, topRej[i + 1].Item1, ytop + ChainOffset));
+                chainLines.Add(new Line(topRej[i].Item1, ytop + DefaultOffset, topRej[i + 1].Item1, ytop + DefaultOffset));
             }
             for (int i = 0; i < botLej.Count - 1; i++)
             {
                 // The start-side chain for the detail rows sits ChainOffset left of the leftmost
                 // extent.
-                chainLines.Add(new Line(xleft - ChainOffset, botLej[i].Item1, xleft - ChainOffset, botLej[i + 1].Item1));
+                chainLines.Add(new Line(xleft - DefaultOffset, botLej[i].Item1, xleft - DefaultOffset, botLej[i + 1].Item1));
             }
             for (int i = 0; i < botRej.Count - 1; i++)
             {
                 // The end-side chain for the detail rows sits ChainOffset right of the rightmost
                 // extent.
-                chainLines.Add(new Line(xrigt + ChainOffset, botRej[i].Item1, xrigt + ChainOffset, botRej[i + 1].Item1));
+                chainLines.Add(new Line(xrigt + DefaultOffset, botRej[i].Item1, xrigt + DefaultOffset, botRej[i + 1].Item1));
             }
             // The overall dimension runs from the first to the last sorted position, one
             // OverallOffset further out than the chain. For 0, 3000 and 7000 it is a single 0–7000
             // line.
             if (topLej.Count > 1)
             {
-                chainLines.Add(new Line(topLej[0].Item1, ybot - ChainOffset - OverallOffset, topLej[topLej.Count - 1].Item1, ybot - ChainOffset - OverallOffset));
+                chainLines.Add(new Line(topLej[0].Item1, ybot - DefaultOffset - DefaultHeight, topLej[topLej.Count - 1].Item1, ybot - DefaultOffset - DefaultHeight));
             }
             if (topRej.Count > 1)
             {
-                chainLines.Add(new Line(topRej[0].Item1, ytop + ChainOffset + OverallOffset, topRej[topRej.Count - 1].Item1, ytop + ChainOffset + OverallOffset));
+                chainLines.Add(new Line(topRej[0].Item1, ytop + DefaultOffset + DefaultHeight, topRej[topRej.Count - 1].Item1, ytop + DefaultOffset + DefaultHeight));
             }
             if (botLej.Count > 1)
             {
-                chainLines.Add(new Line(xleft - ChainOffset - OverallOffset, botLej[0].Item1, xleft - ChainOffset - OverallOffset, botLej[botLej.Count - 1].Item1));
+                chainLines.Add(new Line(xleft - DefaultOffset - DefaultHeight, botLej[0].Item1, xleft - DefaultOffset - DefaultHeight, botLej[botLej.Count - 1].Item1));
             }
             if (botRej.Count > 1)
             {
-                chainLines.Add(new Line(xrigt + ChainOffset + OverallOffset, botRej[0].Item1, xrigt + ChainOffset + OverallOffset, botRej[botRej.Count - 1].Item1));
+                chainLines.Add(new Line(xrigt + DefaultOffset + DefaultHeight, botRej[0].Item1, xrigt + DefaultOffset + DefaultHeight, botRej[botRej.Count - 1].Item1));
             }
 
             // The lines are oriented here, before any segment is taken from them, so the stored

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 internal sealed partial class DimensionLayout :
-LayoutElement
+LayoutBase
 {
     /// <summary>
     /// Spreads labels along one axis so that neighbouring labels sit at least s apart, then
@@ -172,10 +172,10 @@ LayoutElement
         double p)
     {
         string s = GetName();
-        double d = measureProvider.MeasureX(
+        double d = openings.GetX(
             b,
             false);
-        double w = measureProvider.MeasureY(
+        double w = openings.GetY(
             b,
             false);
         var a = 0d;
@@ -250,7 +250,7 @@ LayoutElement
             ++i;
             // Items that are in FirstSeries get the first flag text. Items that are only in
             // DetailRows get the other.
-            bool dx = FirstSeries.IncludesItem(x);
+            bool dx = FirstSeries.Contains(x);
             if (DimensionLayout.MixedSiteCache.NumericSite == null)
             {
                 DimensionLayout.MixedSiteCache.NumericSite = CallSite<Func<CallSite, object, double>>.Create(
@@ -284,7 +284,7 @@ LayoutElement
                     x,
                     new PropertyKey[]
                     {
-                        GridRow.CutSettingsKey
+                        GridRow.KindKey
                     }));
             if (DimensionLayout.MixedSiteCache.BoolSite == null)
             {
@@ -335,7 +335,7 @@ LayoutElement
     /// </summary>
     internal override void ResetCollections()
     {
-        CandlePairs.ClearItems();
+        LeaderItems.ClearItems();
         ExtraLeaderItems.ClearItems();
         FirstSeries.ClearItems();
         DetailRows.ClearItems();

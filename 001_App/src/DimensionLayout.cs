@@ -73,32 +73,32 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
             // Re-lay the rows after freezing, then store the new hash so the next pass does not
             // treat the frozen values as a row change.
             if (replaced) {
-                Treat(FirstSeries, false, false);
-                _EjectIsUpdateFirstSeries.SetValue(FirstSeries.StripeHash());
-                if (changed) NotifyChanged();
+                ArrangeDescending(FirstSeries, false, false);
+                _EjectIsUpdateFirstSeries.SetValue(FirstSeries.GetVersion());
+                if (changed) Invalidate();
                 return;
             }
         }
 
         if (visible) {
-            if (changed) NotifyChanged();
+            if (changed) Invalidate();
             return;
         }
 
         // A stored hash that differs from the current StripeHash means the rows changed since the
         // last layout. The method returns after one re-layout, so DetailRows are checked on a
         // later pass.
-        if (_EjectIsUpdateFirstSeries.GetValue() != FirstSeries.StripeHash()) {
-            Treat(FirstSeries, false, false);
-            _EjectIsUpdateFirstSeries.SetValue(FirstSeries.StripeHash());
-            if (changed) NotifyChanged();
+        if (_EjectIsUpdateFirstSeries.GetValue() != FirstSeries.GetVersion()) {
+            ArrangeDescending(FirstSeries, false, false);
+            _EjectIsUpdateFirstSeries.SetValue(FirstSeries.GetVersion());
+            if (changed) Invalidate();
             return;
         }
 
-        if (_EjectIsUpdateDetailRows.GetValue() != DetailRows.StripeHash()) {
-            Treat(DetailRows, false, false);
-            _EjectIsUpdateDetailRows.SetValue(DetailRows.StripeHash());
-            if (changed) NotifyChanged();
+        if (_EjectIsUpdateDetailRows.GetValue() != DetailRows.GetVersion()) {
+            ArrangeDescending(DetailRows, false, false);
+            _EjectIsUpdateDetailRows.SetValue(DetailRows.GetVersion());
+            if (changed) Invalidate();
             return;
         }
 
@@ -118,7 +118,7 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                     edge.SetCalcerLiteral(Candle.ScaleAProperty, false, edge.GetScaleB());
                     break;
                 }
-                TreatScale(FirstSeries, WinMain.glueToGridLines, false);
+                ArrangeAscending(FirstSeries, WinMain.glueToGridLines, false);
                 break;
             } else if (edge.GetRateA() != edge.GetRateB()) {
                 // Another row already has the same RateA. Only a row whose value is a plain number
@@ -130,7 +130,7 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                     edge.SetCalcerLiteral(Candle.RateAProperty, false, edge.GetRateB());
                     break;
                 }
-                Treat(FirstSeries, WinMain.glueToGridLines, false);
+                ArrangeDescending(FirstSeries, WinMain.glueToGridLines, false);
                 break;
             }
             // A row whose A and B scale and rate both match needs nothing, so the walk moves to
@@ -152,7 +152,7 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                 }
                 // Unlike FirstSeries, DetailRows pass true as the last argument to TreatScale and
                 // Treat.
-                TreatScale(DetailRows, WinMain.glueToGridLines, true);
+                ArrangeAscending(DetailRows, WinMain.glueToGridLines, true);
                 break;
             } else if (edge.GetRateA() != edge.GetRateB()) {
                 if (DetailRows.Where(c => c != edge && c.GetRateA() == edge.GetRateA()).Any()) {
@@ -161,12 +161,12 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
                     edge.SetCalcerLiteral(Candle.RateAProperty, false, edge.GetRateB());
                     break;
                 }
-                Treat(DetailRows, WinMain.glueToGridLines, true);
+                ArrangeDescending(DetailRows, WinMain.glueToGridLines, true);
                 break;
             }
             first = false;
         }
 
-        if (changed) NotifyChanged();
+        if (changed) Invalidate();
     }
 }

@@ -82,16 +82,16 @@ internal sealed class DimensionOperation : EntityBase2
         return c != null &&
             z == c.z &&
             defaultTextScale == c.defaultTextScale &&
-            AnnotationToolCommand.AreClose(pointX, c.pointX, 0.0000001) &&
-            AnnotationToolCommand.AreClose(pointY, c.pointY, 0.0000001);
+            AnnotationToolCommand.AreEqual2D(pointX, c.pointX, 0.0000001) &&
+            AnnotationToolCommand.AreEqual2D(pointY, c.pointY, 0.0000001);
     }
 
     internal override (
         IEnumerable<Entity>,
         IEnumerable<Entity>,
-        IEnumerable<Labels.Label>,
-        IEnumerable<Labels.Label>)
-        BuildDimension(ViewDisplayState mainWin, RegionBuilder2 e)
+        IEnumerable<devDept.Eyeshot.Labels.Label>,
+        IEnumerable<devDept.Eyeshot.Labels.Label>)
+        ClassifyItems(ViewDisplayState mainWin, RegionBuilder2 e)
     {
         List<Entity> list = new List<Entity>();
 
@@ -100,17 +100,17 @@ internal sealed class DimensionOperation : EntityBase2
             { 0, list },
         };
 
-        Dictionary<int, IEnumerable<Labels.Label>> list1 = new Dictionary<int, IEnumerable<Labels.Label>>()
+        Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>> list1 = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>>()
         {
-            { 0, new List<Labels.Label>() },
+            { 0, new List<devDept.Eyeshot.Labels.Label>() },
         };
 
         if (mainWin.GetMasterSelectObject() == null)
-            return CmdReturn(list0, list1);
+            return UpdateCollections(list0, list1);
 
         // Geometry is built only on the first call; later calls return the backed-up entities
         // unchanged.
-        if (!BackupEntities().Any())
+        if (!GetEntities().Any())
         {
 
             double optDis = 30;
@@ -295,9 +295,9 @@ internal sealed class DimensionOperation : EntityBase2
         }
         else
         {
-            list.AddRange(Backup[0]);
+            list.AddRange(EntitiesByLayer[0]);
         }
 
-        return CmdReturn(list0, list1);
+        return UpdateCollections(list0, list1);
     }
 }

@@ -30,7 +30,7 @@ internal sealed class DimensionedLines : EntityBase2
 		return ((other != null) && (pointChain == other.pointChain) && (segmentSet == other.segmentSet) && (isHighlighted == other.isHighlighted) && (isActive == other.isActive) && (isValid == other.isValid) && (showOffsetLine == other.showOffsetLine) &&
 			(elevation == other.elevation) && (dimensionA == other.dimensionA) && (dimensionB == other.dimensionB) && (hideSegments == other.hideSegments));
 	}
-	internal override System.ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> BuildGeometry(ViewDisplayState viewState, 
+	internal override System.ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> ClassifyItems(ViewDisplayState viewState, 
 		RegionBuilder2 regionBuilder)
 	{
 		List<Entity> segmentEntities = new List<Entity>();
@@ -45,14 +45,14 @@ internal sealed class DimensionedLines : EntityBase2
 		labelGroups[0] = labels;
 		// Item1 decides whether anything is drawn, Item2 is the selection colour (Empty when none)
 		// and Item3 the label parts.
-		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().CollectAppearance(viewState, eoe[0], regionBuilder, eof);
+		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().CollectAppearance(viewState, Arguments[0], regionBuilder, Parameter);
 		if (!selection.Item1)
 		{
-			return eom(entityGroups, labelGroups);
+			return UpdateCollections(entityGroups, labelGroups);
 		}
 		// With no cached entities the geometry is built from scratch; otherwise the cached groups
 		// are reused and only recoloured.
-		if (!eoj().Any())
+		if (!GetEntities().Any())
 		{
 			double offsetX = 0, offsetY = 0;
 			if (showOffsetLine)
@@ -74,7 +74,7 @@ internal sealed class DimensionedLines : EntityBase2
 				// when picked.
 				if (!isHighlighted)
 				{
-					offsetLine.EntityData = eoe[0];
+					offsetLine.EntityData = Arguments[0];
 				}
 				offsetLine.ColorMethod = colorMethodType.byEntity;
 				offsetLine.LineWeightMethod = colorMethodType.byEntity;
@@ -99,8 +99,8 @@ internal sealed class DimensionedLines : EntityBase2
 			Line pickLine = new Line(new Point3D(pointChain.hpr[0].X, pointChain.hpr[0].Y, elevation + 50), new Point3D(pointChain.hpr[1].X, pointChain.hpr[1].Y, elevation + 50));
 			if (!isHighlighted)
 			{
-				dashedLine.EntityData = eoe[0];
-				pickLine.EntityData = eoe[0];
+				dashedLine.EntityData = Arguments[0];
+				pickLine.EntityData = Arguments[0];
 			}
 			System.Drawing.Color dashColor = System.Drawing.Color.FromArgb(255, 120, 120, 120);
 			dashedLine.ColorMethod = colorMethodType.byEntity;
@@ -130,13 +130,13 @@ internal sealed class DimensionedLines : EntityBase2
 			// dimension lines so they are not hidden behind them.
 			if (!hideSegments && isActive)
 			{
-				foreach (Segment2D segment in segmentSet.gfb)
+				foreach (Segment2D segment in segmentSet.Segments)
 				{
 					Line segmentLine = new Line(segment);
 					segmentLine.Translate(0, 0, elevation + 200);
 					if (!isHighlighted)
 					{
-						segmentLine.EntityData = eoe[0];
+						segmentLine.EntityData = Arguments[0];
 					}
 					segmentLine.ColorMethod = colorMethodType.byEntity;
 					segmentLine.LineWeightMethod = colorMethodType.byEntity;
@@ -172,9 +172,9 @@ internal sealed class DimensionedLines : EntityBase2
 		{
 			// Cached groups are reused in the same order as they were built: segments, marks,
 			// lines.
-			segmentEntities.AddRange(eoh[0]);
-			markEntities.AddRange(eoh[1]);
-			lineEntities.AddRange(eoh[2]);
+			segmentEntities.AddRange(EntitiesByLayer[0]);
+			markEntities.AddRange(EntitiesByLayer[1]);
+			lineEntities.AddRange(EntitiesByLayer[2]);
 			System.Drawing.Color lineColor = GetLineColor(selection.Item2);
 			// Only segment entities are recoloured; marks and lines keep their cached colours.
 			foreach (Entity entity in segmentEntities)
@@ -208,11 +208,11 @@ internal sealed class DimensionedLines : EntityBase2
 			double centerX = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.X)).Average();
 			double centerY = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.Y)).Average();
 			double centerZ = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.Z)).Average();
-			TextOnly textLabel = eon(new Point3D(centerX, centerY, centerZ), labelText, System.Drawing.Color.Red, labelSize);
+			TextOnly textLabel = CreateTextLabel(new Point3D(centerX, centerY, centerZ), labelText, System.Drawing.Color.Red, labelSize);
 			textLabel.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
 			labels.Add(textLabel);
 		}
-		return eom(entityGroups, labelGroups);
+		return UpdateCollections(entityGroups, labelGroups);
 	}
 	/// <summary>
 	/// A selection colour takes precedence unless the item is highlighted; with no selection

@@ -11,16 +11,16 @@ internal sealed class DistanceMeasure : NodeBase
     internal DistanceMeasure(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onSelected, Action<NodeBase, bool, ChangeArgs> onStateChanged, bool isEnabled, Action<NodeBase> onRemoved)
         : base(registry, children, name, onChanged, onSelected, onStateChanged, isEnabled, onRemoved)
     {
-        Key = new ResourceKey(21, StringDecoder.GetString(994793043));
+        Context = new ResourceKey(21, StringDecoder.GetString(994793043));
     }
 
-    internal override object CreateFromText(string text, RegionBuilder2 builder)
+    internal override object FindValue(string text, RegionBuilder2 builder)
     {
         // double.Parse throws on text that is not a number.
         return new NumericValue(double.Parse(text), 1d, 10d, StringDecoder.GetString(994830532), true, true);
     }
 
-    protected override IEnumerable<object> CreateMeasures(ViewDisplayState state, object target, RegionBuilder2 builder, object context, bool isPreview)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 builder, object context, bool isPreview)
     {
         SceneObject sceneObject = target as SceneObject;
         if (sceneObject != null)

@@ -28,6 +28,6 @@ internal sealed class DoubleLiteralCalcer : CalcerBase
 	
 	internal DoublePropertyItem BuildSpec()
 	{
-		return DoublePropertyItem.GetOrCreate(Definition, Definition, this, false, true, ColumnMode.Numeric, false, true, true, false, true, GetContext(), PropertyOptions, ButtonStyle.Hidden, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Definition, Definition, this, false, true, ColumnMode.Numeric, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
 	}
 }

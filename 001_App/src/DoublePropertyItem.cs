@@ -23,9 +23,9 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     {
         Context = e;
         // These base fields are set to this item, an empty string and the IDoubleForUI type.
-        nyv = this;
-        nyw = string.Empty;
-        nyx = typeof(IDoubleForUI);
+        Instance = this;
+        PropertyName = string.Empty;
+        PropertyType = typeof(IDoubleForUI);
     }
 
     string IDoubleForUI.Suffix => Suffix;
@@ -61,24 +61,24 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
                     Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, (string)null)
                 }));
             }
-            return target(site, DoublePropertyItem.SiteContainer.invokeSite.Target(DoublePropertyItem.SiteContainer.invokeSite, ResultCache.GetOrCompute(this.Context), this.rwm.GetValue(this.rxa())));
+            return target(site, DoublePropertyItem.SiteContainer.invokeSite.Target(DoublePropertyItem.SiteContainer.invokeSite, ResultCache.GetOrCompute(this.Context), this.dataSource.GetValue(this.GetDataKey())));
         }
         set
         {
             // When aubd reports true, the edit is dropped without parsing.
-            if (rwu.aubd())
+            if (session.IsReadOnly())
             {
                 return;
             }
             // Parses the text with the node's unit result and stores it as a literal (flag false),
             // not as a formula.
             double num = ResultCache.GetOrCompute(Context).EvaluateText(value);
-            rwm.SetCalcerLiteral(rxa(), false, (object)num);
+            dataSource.SetCalcerLiteral(GetDataKey(), false, (object)num);
             // Unless rww is set, records an entry naming this row's header and then calls aube.
-            if (!rww)
+            if (!isBusy)
             {
-                rwu.aubo(StringDecoder.GetString(994805923) + ((Dialogs.IDisplayable)this).GetHeader());
-                rwu.aube();
+                session.aubo(StringDecoder.GetString(994805923) + ((Dialogs.IDisplayable)this).GetHeader());
+                session.aube();
             }
         }
     }
@@ -122,23 +122,23 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// After the base handler, raises change notices for two names so that bound views re-read
     /// them.
     /// </summary>
-    protected override void __n124320bfe530fa36f628e105(object sender, System.EventArgs e)
+    protected override void OnSourceChanged(object sender, System.EventArgs e)
     {
-        base.__n124320bfe530fa36f628e105(sender, e);
-        ibd(StringDecoder.GetString(994996381));
-        ibd(StringDecoder.GetString(994996399));
+        base.OnSourceChanged(sender, e);
+        OnPropertyChanged(StringDecoder.GetString(994996381));
+        OnPropertyChanged(StringDecoder.GetString(994996399));
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override string GetCategory()
+    internal override string GetLabel()
     {
-        return StringDecoder.GetString(994830660) + GetOrdinal().ToString() + StringDecoder.GetString(994996409);
+        return StringDecoder.GetString(994830660) + GetPosition().ToString() + StringDecoder.GetString(994996409);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override string GetSuffix()
+    internal override string GetCaption()
     {
-        return StringDecoder.GetString(994830660) + GetOrdinal().ToString() + StringDecoder.GetString(994835602);
+        return StringDecoder.GetString(994830660) + GetPosition().ToString() + StringDecoder.GetString(994835602);
     }
 
     /// <summary>
@@ -146,7 +146,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// references let cached items be collected. A collected entry is replaced. dy and dx are
     /// passed in swapped order to match the constructor's parameters.
     /// </summary>
-    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do, bool dx, Dialogs.ICalcResolver dy)
+    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, bool dx = false, Dialogs.ICalcResolver dy = null)
     {
         CacheKey cacheKey = new CacheKey(b, e, i);
 
@@ -165,18 +165,18 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// <summary>
     /// Same caching as GetOrCreate, keyed by this item's key and node with the new key set.
     /// </summary>
-    internal override AlignmentProperty __nd11d88b17bf6ed7e8952dc6a(CalcerKeys2 b, ColumnMode e, bool i)
+    internal override AlignmentProperty Evaluate(CalcerKeys2 b, ColumnMode e, bool i)
     {
-        CacheKey key = new CacheKey(nze(), this.Context, b);
+        CacheKey key = new CacheKey(GetKey(), this.Context, b);
 
-        if (!rwj && rwl.TryGetValue(key, out var value) && value.Target != null)
+        if (!ForceCreateNew && WeakCache.TryGetValue(key, out var value) && value.Target != null)
         {
             return (DoublePropertyItem)value.Target;
         }
-        DoublePropertyItem doublePropertyItem = new DoublePropertyItem(((Dialogs.DUPI)this).Key, this.Context, b, IsReadOnly, rxg(), e, i, ((Dialogs.DUPIVPIFT)this).IsVisible(), ((Dialogs.DUPIVPIFT)this).IsSelected(), ((Dialogs.DUPIVPIFT)this).IsExpanded(), rxf(), rwu, rwl, nyz, null, ((Dialogs.DUPIVPIFT)this).GetPresenter(), rwj);
-        if (!rwj)
+        DoublePropertyItem doublePropertyItem = new DoublePropertyItem(((Dialogs.DUPI)this).Key, this.Context, b, IsReadOnly, GetReadOnlyFlag(), e, i, ((Dialogs.DUPIVPIFT)this).IsVisible(), ((Dialogs.DUPIVPIFT)this).IsSelected(), ((Dialogs.DUPIVPIFT)this).IsExpanded(), GetFlagT(), session, WeakCache, Editor, null, ((Dialogs.DUPIVPIFT)this).GetPresenter(), ForceCreateNew);
+        if (!ForceCreateNew)
         {
-            rwl[key] = new System.WeakReference(doublePropertyItem, false);
+            WeakCache[key] = new System.WeakReference(doublePropertyItem, false);
         }
         return doublePropertyItem;
     }
@@ -184,7 +184,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     [System.Runtime.CompilerServices.SpecialName]
     bool Dialogs.IMatchable.IsReady()
     {
-        return rxi();
+        return GetIsBusy();
     }
 
     Dialogs.DUPI Dialogs.IMatchable.FindFirst(System.Collections.Generic.IEnumerable<Dialogs.DUPI> b)
@@ -195,7 +195,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     [System.Runtime.CompilerServices.SpecialName]
     bool Dialogs.IMatchable.IsCompleted()
     {
-        return rxf();
+        return GetFlagT();
     }
 
     /// <summary>
@@ -207,11 +207,11 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
         DoublePropertyItem other = obj as DoublePropertyItem;
         return (object)other != null
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.DUPI)this).Key, ((Dialogs.DUPI)other).Key)
-            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(rxa(), other.rxa())
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(GetDataKey(), other.GetDataKey())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetDescriptor(), ((Dialogs.IDisplayable)other).GetDescriptor())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetHeader(), ((Dialogs.IDisplayable)other).GetHeader())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetDisplayName(), ((Dialogs.IDisplayable)other).GetDisplayName())
-            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(rxf(), other.rxf());
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(GetFlagT(), other.GetFlagT());
     }
 
     /// <summary>
@@ -220,7 +220,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// </summary>
     internal override Dialogs.DUPI FindFirst(System.Collections.Generic.IEnumerable<Dialogs.DUPI> b)
     {
-        return new CompositeValue(b.Cast<DoublePropertyItem>().ToArray(), rwl);
+        return new CompositeValue(b.Cast<DoublePropertyItem>().ToArray(), WeakCache);
     }
 
     /// <summary>

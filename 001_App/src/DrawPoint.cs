@@ -23,11 +23,11 @@ internal sealed class PathOverlay : EntityBase2
         double deckElevatrion,
         bool drawIncludePDeltaEffect)
     : base(
-          type: ListEntityDrawingType.CreateLinearPath,
-          tags: new object[] { tag },
-          entityData: entityData,
-          lineStyle: null,
-          lineTypeName: null
+          b: (int)ListEntityDrawingType.CreateLinearPath,
+          e: new object[] { tag },
+          i: entityData,
+          m: null,
+          p: null
           )
     {
         _drawIncludePDeltaEffect = drawIncludePDeltaEffect;
@@ -39,11 +39,11 @@ internal sealed class PathOverlay : EntityBase2
 
         // Every field that affects the drawing is folded into the hash with the usual
         // multiply-by-23 step, so two overlays with the same inputs share a hash.
-        this.entityDrawingHashCodes = this.entityDrawingHashCodes * 23 + _ForcePath.GetHashCode();
-        this.entityDrawingHashCodes = this.entityDrawingHashCodes * 23 + drawForceY.GetHashCode();
-        this.entityDrawingHashCodes = this.entityDrawingHashCodes * 23 + drawForceX.GetHashCode();
-        this.entityDrawingHashCodes = this.entityDrawingHashCodes * 23 + deckElevatrion.GetHashCode();
-        this.entityDrawingHashCodes = this.entityDrawingHashCodes * 23 + drawIncludePDeltaEffect.GetHashCode();
+        this.HashCode = this.HashCode * 23 + _ForcePath.GetHashCode();
+        this.HashCode = this.HashCode * 23 + drawForceY.GetHashCode();
+        this.HashCode = this.HashCode * 23 + drawForceX.GetHashCode();
+        this.HashCode = this.HashCode * 23 + deckElevatrion.GetHashCode();
+        this.HashCode = this.HashCode * 23 + drawIncludePDeltaEffect.GetHashCode();
     }
     public override bool Equals(object obj)
     {
@@ -71,7 +71,7 @@ internal sealed class PathOverlay : EntityBase2
         IEnumerable<Entity>,
         IEnumerable<Label>,
         IEnumerable<Label>
-        ) BuildScene(
+        ) ClassifyItems(
         ViewDisplayState canvasDrawer,
         RegionBuilder2 regionBuilder
         )
@@ -91,19 +91,19 @@ internal sealed class PathOverlay : EntityBase2
 
         var (draw, colorFromQuery, userStrings) = canvasDrawer.GetMasterSelectObject()
                                 .CollectAppearance(canvasDrawer,
-                                entityData[0],
+                                Arguments[0],
                                 regionBuilder,
-                                entityTag);
+                                Parameter);
         // When the query says not to draw, empty entity and label lists are returned under key 0
         // so the result keeps the same shape.
         if (!draw)
         {
-            return ToDrawingResult(entityNeedToBeSaved, labelNeedToBeSaved);
+            return UpdateCollections(entityNeedToBeSaved, labelNeedToBeSaved);
         }
 
         // Geometry is built only on the first draw; later draws reuse the cached path and only
         // recolour it, so changes to the points need a new overlay.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             LinearPath linearPath = new(new List<Point3D>(_ForcePath.vertices));
 
@@ -118,7 +118,7 @@ internal sealed class PathOverlay : EntityBase2
             // link back to the analysis object.
             if (!_drawForceY)
             {
-                linearPath.EntityData = entityData[0];
+                linearPath.EntityData = Arguments[0];
 
             }
             linearPath.ColorMethod = colorMethodType.byEntity;
@@ -129,7 +129,7 @@ internal sealed class PathOverlay : EntityBase2
         }
         else
         {
-            entityToBeAdded.AddRange(entityDrawingResults[0]);
+            entityToBeAdded.AddRange(EntitiesByLayer[0]);
 
             Color desiredColor = ChangeColor(colorFromQuery);
             foreach (var linearPath in entityToBeAdded)
@@ -152,7 +152,7 @@ internal sealed class PathOverlay : EntityBase2
                 {
                     if (labelToAdd != string.Empty)
                     {
-                        labelToAdd += EtabsObjects.NewLine;
+                        labelToAdd += Environment.NewLine;
                     }
                     labelToAdd += label;
                 }
@@ -186,7 +186,7 @@ internal sealed class PathOverlay : EntityBase2
             }
         }
 
-        return ToDrawingResult(entityNeedToBeSaved, labelNeedToBeSaved);
+        return UpdateCollections(entityNeedToBeSaved, labelNeedToBeSaved);
 
     }
     private Color ChangeColor(Color color)
@@ -212,7 +212,7 @@ internal sealed class PathOverlay : EntityBase2
 internal abstract class NamedSource
 {
     private string label;
-    internal abstract IEnumerable<SegmentBehavior> GetPropertiesForGrid();
+    internal abstract IEnumerable<SegmentBehavior> Segments { get; }
     internal NamedSource(
         string label
         )

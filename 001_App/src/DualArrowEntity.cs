@@ -48,7 +48,7 @@ internal sealed class DualArrowEntity : EntityBase2
         return (object)other != null && startChain == other.startChain && endChain == other.endChain && isHighlighted == other.isHighlighted && isChecked == other.isChecked && elevation == other.elevation && isReversed == other.isReversed;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildGeometry(ViewDisplayState view, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState view, RegionBuilder2 builder)
     {
         var entities = new Dictionary<int, IEnumerable<Entity>>();
         var eCheckHoldArmors = new List<Entity>();
@@ -59,17 +59,17 @@ internal sealed class DualArrowEntity : EntityBase2
         var labels = new Dictionary<int, IEnumerable<Label>>();
         var textOnly = new List<Label>();
         labels[0] = textOnly;
-        (bool attr, System.Drawing.Color penColor, string[] texts) = view.GetMasterSelectObject().CollectAppearance(view, eoe[0], builder, eof);
+        (bool attr, System.Drawing.Color penColor, string[] texts) = view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], builder, Parameter);
 
         if (attr == false)
         {
-            return eom(entities, labels);
+            return UpdateCollections(entities, labels);
         }
         // With no eoj() items, one tick is drawn per point pair. endChain must hold at least as
         // many points as startChain.
-        if (!eoj().Any())
+        if (!GetEntities().Any())
         {
-            for (int p = 0; p < startChain.hpr.Count; p++)
+            for (int p = 0; p < startChain.hpr.Length; p++)
             {
                 var pp = startChain.hpr[p];
                 var sp = endChain.hpr[p];
@@ -94,8 +94,8 @@ internal sealed class DualArrowEntity : EntityBase2
         else
         {
             // Slot 0 of eoh is recoloured by state, while slot 1 keeps its own colours.
-            eCheckHoldArmors.AddRange(eoh[0]);
-            porthole.AddRange(eoh[1]);
+            eCheckHoldArmors.AddRange(EntitiesByLayer[0]);
+            porthole.AddRange(EntitiesByLayer[1]);
             System.Drawing.Color eHookakonCheckMultilph = ButtonMode(penColor);
 
             foreach (Entity entity in eCheckHoldArmors)
@@ -130,12 +130,12 @@ internal sealed class DualArrowEntity : EntityBase2
             var labelPosX = entities[0].SelectMany(x => x.Vertices == null ? new double[0] : x.Vertices.Select(p => p.X)).Average();
             var labelPosY = entities[0].SelectMany(x => x.Vertices == null ? new double[0] : x.Vertices.Select(p => p.Y)).Average();
             var labelPosz = entities[0].SelectMany(x => x.Vertices == null ? new double[0] : x.Vertices.Select(p => p.Z)).Average();
-            TextOnly textOnly2 = eon(new Point3D(labelPosX, labelPosY, labelPosz), value, System.Drawing.Color.Red, view.GetFontSize());
+            TextOnly textOnly2 = CreateTextLabel(new Point3D(labelPosX, labelPosY, labelPosz), value, System.Drawing.Color.Red, view.GetFontSize());
             textOnly2.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
             textOnly.Add(textOnly2);
         }
 
-        return eom(entities, labels);
+        return UpdateCollections(entities, labels);
     }
 
     /// <summary>

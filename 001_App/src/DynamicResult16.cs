@@ -35,7 +35,7 @@ internal sealed class DynamicResult16 : CalcerBase
 	internal override void InitializeLayout(BuildOptions b)
 	{
 		base.InitializeLayout(b);
-		this.UpdateState();
+		this.Invalidate();
 	}
 
 	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> b)

@@ -60,31 +60,31 @@ internal sealed class DynamicResult25 : CalcerBase
     {
         // The one readOnly flag is passed to every row, so it locks or unlocks all five together.
         return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, this.readOnly, true, ColumnMode.Default,
-            false, false, false, false, false, this.GetContext(), this.weakCache, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+            false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateWidthView()
     {
         return DoublePropertyItem.GetOrCreate(WidthColumn, WidthColumn, this, this.readOnly, true, ColumnMode.Default,
-            false, true, false, false, true, this.GetContext(), this.weakCache, ButtonStyle.None, null, false, null);
+            false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateHeightView()
     {
         return DoublePropertyItem.GetOrCreate(HeightColumn, HeightColumn, this, this.readOnly, true, ColumnMode.Default,
-            false, true, false, false, true, this.GetContext(), this.weakCache, ButtonStyle.None, null, false, null);
+            false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateDepthView()
     {
         return DoublePropertyItem.GetOrCreate(DepthColumn, DepthColumn, this, this.readOnly, true, ColumnMode.Default,
-            false, true, false, false, true, this.GetContext(), this.weakCache, ButtonStyle.None, null, false, null);
+            false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<NumberOption> CreateLabelView()
     {
         // The label is chosen from a combo box filled with NumberOption.GetValues().
         return CalcItem<NumberOption>.GetOrCreate(false, LabelColumn, LabelColumn, this, this.readOnly, true, NumberOption.GetValues(), ColumnMode.ComboBox,
-            false, true, false, false, true, this.GetContext(), this.weakCache, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 }

@@ -109,7 +109,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 }
                 if (Attachment is CurvedEntity)
                 {
-                    IsEnabled3 = analysis.ResolveCached(Attachment, new CalcerKey[] { CurvedEntity.OneWay });
+                    IsEnabled3 = (bool)analysis.ResolveCached(Attachment, new CalcerKey[] { CurvedEntity.OneWay });
                     // In the real-beams plan view, curved attachments never have IsEnabled3 set,
                     // whatever their solid flag is.
                     if (PrilaFens.WinMain.ShowRealBeamsPlan)

@@ -442,8 +442,8 @@ internal sealed partial class DynamicValue : StructuralMember
                 // type and an anchor named after the composite.
                 foreach (BaseNode member in composite.Group.Members)
                 {
-                    var loadCase = (LoadCaseElement)EvaluateQuery(member, new QueryKey[] { CallNode.ElementKey });
-                    var value = (double)EvaluateQuery(member, new QueryKey[] { CallNode.ValueKey });
+                    var loadCase = (LoadCaseElement)EvaluateQuery(member, new QueryKey[] { CallNode.LoadCaseKey });
+                    var value = (double)EvaluateQuery(member, new QueryKey[] { CallNode.FactorKey });
                     OwnerModel.Data.LoadAssignments.Add((this, loadCase, StringDecoder.GetString(994827259), value, new Anchor(StringDecoder.GetString(995004479) + composite.GetName(), loadCase, value, Steps), value));
                 }
             }

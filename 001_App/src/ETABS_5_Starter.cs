@@ -6,7 +6,7 @@ using Dialogs;
 [Serializable]
 internal sealed class CollectResultsStep : UserIntegrator
 {
-    internal CollectResultsStep(ApplicationData data, Interoperation hostProgram) : base(data, hostProgram, false, StringDecoder.GetString(994725065)) { }
+    internal CollectResultsStep(ApplicationData data, CalcerProperty hostProgram) : base(data, hostProgram, false, StringDecoder.GetString(994725065)) { }
 
     internal override bool TryEvaluate(ICalcerHost dataIn, out object dataOut)
     {
@@ -33,7 +33,7 @@ internal sealed class CollectResultsStep : UserIntegrator
 internal sealed class PointSelectStep : UserIntegrator
 {
     private PointSeriesNode StartLevel_;
-    internal PointSelectStep(ApplicationData data, Interoperation hostProgram, PointSeriesNode StartLevel_) : base(data, hostProgram, false, StringDecoder.GetString(994725065))
+    internal PointSelectStep(ApplicationData data, CalcerProperty hostProgram, PointSeriesNode StartLevel_) : base(data, hostProgram, false, StringDecoder.GetString(994725065))
     {
         this.StartLevel_ = StartLevel_;
     }

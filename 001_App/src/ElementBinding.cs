@@ -8,10 +8,10 @@ internal sealed class ElementBinding : NodeBase
     internal ElementBinding(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onSelected, Action<NodeBase, bool, ChangeArgs> onUpdated, bool isEnabled, Action<NodeBase> onRemoved)
         : base(registry, children, name, onChanged, onSelected, onUpdated, isEnabled, onRemoved)
     {
-        NodeKey = new ResourceKey(21, StringDecoder.GetString(994992149));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992149));
     }
 
-    internal override object FindByName(string name, RegionBuilder2 builder)
+    internal override object FindValue(string name, RegionBuilder2 builder)
     {
         // Returns the first record whose name matches exactly, or null when none does or the name
         // is null.
@@ -21,7 +21,7 @@ internal sealed class ElementBinding : NodeBase
         return null;
     }
 
-    protected override IEnumerable<object> ResolveMatches(ViewDisplayState state, object target, RegionBuilder2 builder, object mode, bool flag)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 builder, object mode, bool flag)
     {
         // A mode that is not an int leaves side at 0, so both ends of a constraint's segment are
         // listed.

@@ -6,14 +6,14 @@ internal sealed class ElementClassifier : NodeBase
     internal ElementClassifier(ItemRegistry registry, System.Collections.Generic.List<NodeBase> children, string name, System.Action onRefresh, System.Action<NodeBase> onSelect, System.Action<NodeBase, bool, ChangeArgs> onChange, bool isExpanded, System.Action<NodeBase> onRemove)
         : base(registry, children, name, onRefresh, onSelect, onChange, isExpanded, onRemove)
     {
-        elementKey = new ResourceKey((byte)21, StringDecoder.GetString(994992943));
+        Context = new ResourceKey((byte)21, StringDecoder.GetString(994992943));
     }
 
     /// <summary>
     /// Matching is by exact, case-sensitive comparison with each tag's string form; the first match
     /// wins and null is returned when none match.
     /// </summary>
-    internal override object FindElementByName(string name, RegionBuilder2 region)
+    internal override object FindValue(string name, RegionBuilder2 region)
     {
         var patternPoint = System.Linq.Enumerable.Where
         (
@@ -33,7 +33,7 @@ internal sealed class ElementClassifier : NodeBase
     /// Each element yields at most one tag; an element matching no branch yields an empty array, so
     /// it is left out of every category rather than causing an error.
     /// </summary>
-    protected override System.Collections.Generic.IEnumerable<object> ClassifyElement(ViewDisplayState state, object element, RegionBuilder2 region, object context, bool refresh)
+    protected override System.Collections.Generic.IEnumerable<object> ResolveValues(ViewDisplayState state, object element, RegionBuilder2 region, object context, bool refresh)
     {
         if (element is Annotation)
         {

@@ -125,13 +125,13 @@ internal sealed class ElementCommandHandler : ToolBase
                     // The hatch is found by reference identity with the element; FirstOrDefault
                     // returns null when none matches, and p is dereferenced below without a check.
                     var p = baa.GetElements().Where(w => (object)w.GetPrimaryKey() == (object)item).FirstOrDefault() as HatchFill;
-                    BoundaryOwner css = baa.ResolveCached(item, new[] { IKindedElement.amki });
-                    Contour ax = baa.ResolveCached(item, new[] { ProfileKey.apub });
-                    double j = baa.ResolveCached(item, new[] { FoundationElement.ajgz });
-                    Rebar kx = baa.ResolveCached(ax, new[] { Contour.axnc });
-                    Rebar ky = baa.ResolveCached(ax, new[] { Contour.axne });
-                    Dimension sr = baa.ResolveCached(kx, new[] { Rebar.aixy });
-                    Dimension sy = baa.ResolveCached(ky, new[] { Rebar.aixy });
+                    BoundaryOwner css = (BoundaryOwner)baa.ResolveCached(item, new[] { IKindedElement.amki });
+                    Contour ax = (Contour)baa.ResolveCached(item, new[] { ProfileKey.IdentityLiteral });
+                    double j = (double)baa.ResolveCached(item, new[] { FoundationElement.ajgz });
+                    Rebar kx = (Rebar)baa.ResolveCached(ax, new[] { Contour.UpstreamNode });
+                    Rebar ky = (Rebar)baa.ResolveCached(ax, new[] { Contour.LeftNode });
+                    Dimension sr = (Dimension)baa.ResolveCached(kx, new[] { Rebar.aixy });
+                    Dimension sy = (Dimension)baa.ResolveCached(ky, new[] { Rebar.aixy });
                     var elevation = item.dje_zKPQDETNSBG34PJA_ejd.First().ajct();
 
                     foreach (RegionEntry tmr in p.Regions)

@@ -9,9 +9,9 @@ internal sealed class ElementNode : NodeBase
 {
     internal ElementNode(ItemRegistry registry, List<NodeBase> nodes, string key, Action onUpdate, Action<NodeBase> onAdd, Action<NodeBase, bool, ChangeArgs> onChange, bool isEnabled, Action<NodeBase> onRemove) : base(registry, nodes, key, onUpdate, onAdd, onChange, isEnabled, onRemove)
     {
-        dje_zWN46V52P_ejd = new ResourceKey(21, StringDecoder.GetString(994992207));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992207));
     }
-    internal override object FindByName(string name, RegionBuilder2 builder)
+    internal override object FindValue(string name, RegionBuilder2 builder)
     {
         var match = Enumerable.FirstOrDefault(Enumerable.Where<NamedItem4>(builder.GetSource().dje_zUCKMG6TXBZZ752NF3Y92W_ejd, u => u.__n8cdb06f69e5e6d68c21a84f8() == name));
         if (match != null)
@@ -20,7 +20,7 @@ internal sealed class ElementNode : NodeBase
         }
         return null;
     }
-    protected override IEnumerable<object> GenerateLabels(ViewDisplayState state, object entity, RegionBuilder2 builder, object context, bool flag)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object entity, RegionBuilder2 builder, object context, bool flag)
     {
         var arc = entity as ArcEntity;
         if (arc is object && arc.arde is object)

@@ -30,7 +30,7 @@ internal sealed class ElementPlacementTool : ToolBase
   private double projectionTolerance = 0.01;
   private int roundingDigits = 2;
   internal BeamSectionState SectionSelection;
-  private ObservableFlag hybridMode = new ObservableFlag(DisplaySettings.IsCompact());
+  private ObservableFlag hybridMode = new ObservableFlag(App.Views.UIChanger.IsCompact());
   private ObservableFlag restrictCreation = new ObservableFlag(false);
   private DoubleValueItem offsetX = new DoubleValueItem(0.0, AnnotationToolCommand.CoordinateUnit);
   private DoubleValueItem offsetY = new DoubleValueItem(0.0, AnnotationToolCommand.CoordinateUnit);
@@ -40,6 +40,7 @@ internal sealed class ElementPlacementTool : ToolBase
   internal System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<LinearPath>> LinearPathsByKey;
   internal System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Entity>> EntitiesByKey;
   private System.Collections.Generic.List<IPropertyItem> propertyItems;
+  private Snapshot Snapshot;
 
   internal ElementPlacementTool(ToolContext context)
     : base(context, context.GetHistory())
@@ -53,7 +54,7 @@ internal sealed class ElementPlacementTool : ToolBase
   {
     this.offsetX.ValueDouble = 0.0;
     this.offsetY.ValueDouble = 0.0;
-    this.hybridMode.Val = DisplaySettings.IsCompact();
+    this.hybridMode.Val = App.Views.UIChanger.IsCompact();
     this.heightAboveFoundation.ValueDouble = 0.0;
     this.firstCorner = new ProfileSpec?();
     this.propertyItems = (System.Collections.Generic.List<IPropertyItem>) null;
@@ -61,14 +62,14 @@ internal sealed class ElementPlacementTool : ToolBase
     string cid = ComEleBeam.DefaultSectionName;
     // The default section name is preferred. If it is missing, the first connection rule is used,
     // and an empty list throws.
-    NamedItem3 lt = ((StopLayout) this.GetOwner()).GetDrawing().ResultColumnsByCode().Where<NamedItem3>((Func<NamedItem3, bool>) (item => item.GetName() == cid)).FirstOrDefault<NamedItem3>();
+    NamedItem3 lt = ((StopLayout) this.GetHost()).GetDrawing().ResultColumnsByCode().Where<NamedItem3>((Func<NamedItem3, bool>) (item => item.GetName() == cid)).FirstOrDefault<NamedItem3>();
     if (lt == null)
-      lt = ((StopLayout) this.GetOwner()).GetDrawing().ConnectionRules.First<NamedItem3>();
+      lt = ((StopLayout) this.GetHost()).GetDrawing().ConnectionRules.First<NamedItem3>();
     // The lookup result is discarded; only First's throw on an empty list has an effect.
-    if (((StopLayout) this.GetOwner()).GetDrawing().DeflectionRules.Where<BuildingLevel>((Func<BuildingLevel, bool>) (level => level.GetName() == ComEleBeam.DefaultLevelName)).FirstOrDefault<BuildingLevel>() == null)
-      ((StopLayout) this.GetOwner()).GetDrawing().DeflectionRules.First<BuildingLevel>();
+    if (((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.Where<BuildingLevel>((Func<BuildingLevel, bool>) (level => level.GetName() == ComEleBeam.DefaultLevelName)).FirstOrDefault<BuildingLevel>() == null)
+      ((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.First<BuildingLevel>();
     this.SectionSelection = new BeamSectionState(lt);
-    this.UpdateProperties();
+    this.Refresh();
   }
 
   internal override IEnumerable<ICommand> GetCommands()
@@ -92,14 +93,14 @@ internal sealed class ElementPlacementTool : ToolBase
       this.propertyItems.Add((IPropertyItem) new PropertyItem2((object) DrawMode.SelectMagic));
       // The hybrid toggle is shown only outside compact display, where its value was set from the
       // display mode at reset.
-      if (!DisplaySettings.IsCompact())
+      if (!App.Views.UIChanger.IsCompact())
         this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "حالت هیبرید", new CalcerDescriptor(new ResourceKey((byte) 1, "حالت هیبرید نازک کاری یک شاخه برای اضافه شدن امنیت و استحکام فولادی"), "حالت هیبرید", "حالت هیبرید", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.hybridMode, "IsTrueFalse", typeof (bool)));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "محدودیت در ایجاد پی", new CalcerDescriptor(new ResourceKey((byte) 1, "برای جلوگیری از ایجاد پی های ناخواسته در بخش های تداخلی ملحوظ شده است"), "محدودیت در ایجاد پی", "محدودیت در ایجاد پی", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.restrictCreation, "IsTrueFalse", typeof (bool)));
-      this.propertyItems.Add((IPropertyItem) new KeyedPropertyItem("جنس و مقطع", new CalcerDescriptor(new ResourceKey((byte) 1, "جنس و مقطع تیر یک شاخه به صورت پیشفرض ثبت می شوند و از طریق کمبو باکس قابل تغییر می باشند."), "جنس و مقطع", "جنس و مقطع", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), this.SectionSelection, "جنس و مقطع", typeof (NamedItem3), false, true, ((StopLayout) this.GetOwner()).GetDrawing().CalcerSource.Concat<NamedItem3>(((StopLayout) this.GetOwner()).GetDrawing().ConnectionRules).OrderBy<NamedItem3, string>((Func<NamedItem3, string>) (x => x.GetName())), false, "Section Name", false));
+      this.propertyItems.Add((IPropertyItem) new KeyedPropertyItem("جنس و مقطع", new CalcerDescriptor(new ResourceKey((byte) 1, "جنس و مقطع تیر یک شاخه به صورت پیشفرض ثبت می شوند و از طریق کمبو باکس قابل تغییر می باشند."), "جنس و مقطع", "جنس و مقطع", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), this.SectionSelection, "جنس و مقطع", typeof (NamedItem3), false, true, ((StopLayout) this.GetHost()).GetDrawing().CalcerSource.Concat<NamedItem3>(((StopLayout) this.GetHost()).GetDrawing().ConnectionRules).OrderBy<NamedItem3, string>((Func<NamedItem3, string>) (x => x.GetName())), false, "Section Name", false));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "ارتفاع پی تا بالای فندانسیون", new CalcerDescriptor(new ResourceKey((byte) 1, "فاصله از سطح بالایی فونداسیون تا بالای پی در حالت پی برجسته این مقدار به شروع ظاهر شدن فونداسیون از کف پی اضافه می شود در حالت پی فرورفته این مقدار به عمق پی اضافه می شود که در نهایت کل ارتفاع پی به دست می آید"), "ارتفاع پی تا بالای فندانسیون", "ارتفاع پی تا بالای فندانسیون", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.heightAboveFoundation, valueUnit: typeof (IDoubleForUI)));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "مختصات X", new CalcerDescriptor(new ResourceKey((byte) 1, "مختصات x بر مبنای مختصات مطلق"), "مختصات X", "مختصات X", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.offsetX, valueUnit: typeof (IDoubleForUI)));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "مختصات Y", new CalcerDescriptor(new ResourceKey((byte) 1, "مختصات y بر مبنای مختصات مطلق"), "مختصات Y", "مختصات Y", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.offsetY, valueUnit: typeof (IDoubleForUI)));
-      this.propertyItems.Add((IPropertyItem) new ActionItem2("تایید و ایجاد", new CalcerDescriptor(new ResourceKey((byte) 1, "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد"), "تایید و ایجاد", "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, (ICommand) CommonCommandsDa.Ok, targerProp: (string) null, printItemType: ButtonStyle.Standard, opreationType: "تایید و ایجاد"));
+      this.propertyItems.Add((IPropertyItem) new ActionItem2("تایید و ایجاد", new CalcerDescriptor(new ResourceKey((byte) 1, "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد"), "تایید و ایجاد", "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, (ICommand) CommonCommandsDa.Ok, HeaderCommandParameter: (string) null, IconKind: ButtonStyle.Standard, Category: "تایید و ایجاد"));
       this.propertyItems.Add((IPropertyItem) new ActionItem2("لغو و خروج", new CalcerDescriptor(new ResourceKey((byte) 1, "عملیات درج پی را لغو و خروج می کند"), "لغو و خروج", "عملیات درج پی را لغو و خروج می کند", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, (ICommand) CommonCommandsDa.Cancel, targerProp: (string) null, printItemType: ButtonStyle.Standard, opreationType: "لغو و خروج"));
     }
     return this.propertyItems;
@@ -237,7 +238,7 @@ internal sealed class ElementPlacementTool : ToolBase
           }
           // Annotated inputs on the primary story are checked against the same widened rectangle.
           // This runs even after the no-foundation warning above.
-          foreach (ArgumentInfo argument in ((StopLayout) this.GetOwner()).GetDrawing().BindingSources.Where<ArgumentInfo>((Func<ArgumentInfo, bool>) (item => item.GetStory() == click.GetFirstKind())))
+          foreach (ArgumentInfo argument in ((StopLayout) this.GetHost()).GetDrawing().BindingSources.Where<ArgumentInfo>((Func<ArgumentInfo, bool>) (item => item.GetStory() == click.GetFirstKind())))
           {
             double num1 = Math.Min(this.firstCorner.Value.GetWidth(), click.GetWidth());
             double num2 = Math.Max(this.firstCorner.Value.GetWidth(), click.GetWidth());
@@ -428,7 +429,7 @@ internal sealed class ElementPlacementTool : ToolBase
           Point2D key = segment2D.PointAt(num1);
           // Candidates within snapTolerance of an existing point merge into it and raise its count
           // instead of adding a near-duplicate.
-          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreClose(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
+          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
           if (pt2 != (Point2D) null)
             dictionary[pt2] = dictionary[pt2] + 1;
           else
@@ -460,7 +461,7 @@ internal sealed class ElementPlacementTool : ToolBase
         {
           Segment2D segment2D = new Segment2D((Point2D) linearPath.StartPoint, (Point2D) linearPath.EndPoint);
           Point2D key = segment2D.PointAt(num1);
-          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreClose(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
+          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
           if (pt2 != (Point2D) null)
             dictionary[pt2] = dictionary[pt2] + 1;
           else
@@ -484,13 +485,13 @@ internal sealed class ElementPlacementTool : ToolBase
         // A closed outline repeats its first vertex at the end. Dropping it keeps the centroid
         // from leaning toward that corner. Example: square (0,0),(2,0),(2,2),(0,2),(0,0) averages
         // to (1,1) only after removal.
-        if (point2DList.Count<Point2D>() > 1 && AnnotationToolCommand.AreClose(point2DList.First<Point2D>(), point2DList.Last<Point2D>(), 0.1))
+        if (point2DList.Count<Point2D>() > 1 && AnnotationToolCommand.AreEqual2D(point2DList.First<Point2D>(), point2DList.Last<Point2D>(), 0.1))
         {
           point2DList.RemoveAt(0);
           num3 = 2;
         }
         Point2D p1 = new Point2D(point2DList.Select<Point2D, double>((Func<Point2D, double>) (pt => pt.X)).Average(), point2DList.Select<Point2D, double>((Func<Point2D, double>) (pt => pt.Y)).Average());
-        if (AnnotationToolCommand.AreClose(p1, p, this.snapTolerance))
+        if (AnnotationToolCommand.AreEqual2D(p1, p, this.snapTolerance))
         {
           keyValuePair3 = keyValuePair;
           break;
@@ -501,7 +502,7 @@ internal sealed class ElementPlacementTool : ToolBase
         {
           foreach (Point2D vertex in point2DList)
           {
-            if (AnnotationToolCommand.AreClose(vertex, p, this.snapTolerance))
+            if (AnnotationToolCommand.AreEqual2D(vertex, p, this.snapTolerance))
             {
               keyValuePair3 = keyValuePair;
               // The grabbed vertex is stored as an offset from the symbol centroid. That offset is
@@ -522,11 +523,11 @@ internal sealed class ElementPlacementTool : ToolBase
           // Same closing-vertex removal as in the search pass, but checked with snapTolerance
           // rather than 0.1. Outlines whose ends are between 0.1 and snapTolerance apart are
           // treated differently in the two passes.
-          if (point2DList.Count<Point2D>() > 1 && AnnotationToolCommand.AreClose(point2DList.First<Point2D>(), point2DList.Last<Point2D>(), this.snapTolerance))
+          if (point2DList.Count<Point2D>() > 1 && AnnotationToolCommand.AreEqual2D(point2DList.First<Point2D>(), point2DList.Last<Point2D>(), this.snapTolerance))
             point2DList.RemoveAt(0);
           Point2D p1 = new Point2D(point2DList.Select<Point2D, double>((Func<Point2D, double>) (pt => pt.X)).Average(), point2DList.Select<Point2D, double>((Func<Point2D, double>) (pt => pt.Y)).Average());
           Point2D key = new Point2D(p1.X + num1, p1.Y + num2);
-          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreClose(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
+          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
           if (pt2 != (Point2D) null)
             dictionary[pt2] = dictionary[pt2] + num3;
           else

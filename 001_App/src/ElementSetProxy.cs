@@ -32,7 +32,7 @@ internal sealed class ElementSetProxy : NamedItem3, IElementSet
         return true;
     }
 
-    internal override void Rebuild()
+    internal override void Duplicate()
     {
         string Directory = GetDirectory();
         // The two strings are joined with no separator, so GetDirectory must return a path that
@@ -41,10 +41,10 @@ internal sealed class ElementSetProxy : NamedItem3, IElementSet
 
         new ElementSetProxy(GetParent(), GetCommand(), DBFile, this);
 
-        base.Rebuild();
+        base.Duplicate();
     }
 
-    internal override bool IsSingle()
+    internal override bool IsTransient()
     {
         return false;
     }

@@ -68,7 +68,7 @@ internal sealed class ElementTotals
                             // and height in place of price. For example, share 2, factor 0.5 and
                             // price 10 add 10 to the total.
                             total += share.Item2 * factor.Item2 * current.Price;
-                            momentX += share.Item2 * factor.Item2 * current.Weight;
+                            momentX += share.Item2 * factor.Item2 * current.Depth;
                             momentY += share.Item2 * factor.Item2 * current.Height;
                         }
                     }

@@ -334,7 +334,7 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 	public string GetIdText()
 	{
 		// Expects a listed kind, because GetId returns null for any other.
-		return GetId().yst().ToString();
+		return GetId().GetId().ToString();
 	} // GetIdText
 
 	/// <summary>

@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class EmptyTextProvider : NamedItem
 {
-    internal override string __n8687c8adfd5df05c3f512275(Scope2 b)
+    internal override string GetLabel(Scope2 b)
     {
         return string.Empty;
     }

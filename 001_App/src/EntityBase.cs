@@ -52,6 +52,21 @@ internal class EntityBase : CalcerKeys2
     {
     }
 
+    /// <summary>Fills in what a loaded object lacks; the base has nothing to fill.</summary>
+    internal virtual void ApplyDefaults()
+    {
+    }
+
+    /// <summary>The object's check run; the base has nothing to check.</summary>
+    internal virtual void Validate(BuildOptions options)
+    {
+    }
+
+    /// <summary>Applies the object's rules; the base has none.</summary>
+    internal virtual void Validate2(BuildOptions options)
+    {
+    }
+
     internal virtual bool AllowsChildren()
     {
         return false;

@@ -88,7 +88,7 @@ internal sealed class EntityLabelProvider : EntityBase2
       IEnumerable<devDept.Eyeshot.Entities.Entity>,
       IEnumerable<devDept.Eyeshot.Labels.Label>,
       IEnumerable<devDept.Eyeshot.Labels.Label>)
-      CreateEntitiesAndLabels(ViewDisplayState spaceCondition, RegionBuilder2 data)
+      ClassifyItems(ViewDisplayState spaceCondition, RegionBuilder2 data)
     {
         var highLightList = new List<devDept.Eyeshot.Entities.Entity>();
         var highLabelList = new List<devDept.Eyeshot.Labels.Label>();
@@ -97,17 +97,17 @@ internal sealed class EntityLabelProvider : EntityBase2
         var highLabels = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>> {
     [0] = highLabelList };
 
-        var result = spaceCondition.GetMasterSelectObject().GetBaseDataOnMNetViewForSelectObjPUI
-          (spaceCondition, _MviewIndexs[0], data, _This_PUI);
+        var result = spaceCondition.GetMasterSelectObject().CollectAppearance
+          (spaceCondition, Arguments[0], data, Parameter);
         // When the base data says the page is not visible, no highlight or label is built.
         if (!result.Item1)
         {
-            return WhenPageNotVisible(highLights, highLabels);
+            return UpdateCollections(highLights, highLabels);
         }
 
-        if (GetMviewEntities().Any())
+        if (GetEntities().Any())
         {
-            highLightList.AddRange(_LeftHighlights[0]);
+            highLightList.AddRange(EntitiesByLayer[0]);
             // Colour is worked out once and applied only to entities whose colour differs, leaving
             // matching ones untouched.
             var entityColor = GetColorLv3(result.Item2);
@@ -165,7 +165,7 @@ internal sealed class EntityLabelProvider : EntityBase2
                 return p.Vertices.Select(v => v.Z).ToArray();
             }).Average();
 
-            var newLabel = CreateLabel
+            var newLabel = CreateTextLabel
               (new devDept.Geometry.Point3D(refX, refY, refZ), labelContent, Color.Red,
                   spaceCondition.GetFontSize());
             // Alpha 150 makes the label background partly see-through so the geometry behind stays
@@ -176,7 +176,7 @@ internal sealed class EntityLabelProvider : EntityBase2
 
         // Both exit paths return through WhenPageNotVisible with the lists built so far, empty on
         // the early return.
-        return WhenPageNotVisible(highLights, highLabels);
+        return UpdateCollections(highLights, highLabels);
     }
 
     /// <summary>

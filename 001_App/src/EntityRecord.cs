@@ -138,19 +138,19 @@ internal abstract partial class EntityRecord : CalcerBase
     /// </summary>
     internal AlignmentProperty CreateHeaderCalcer()
     {
-        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.LABEL_CONTROL, false, false, false, false, false, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.LABEL_CONTROL, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateSummaryCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(CaptionCalcer, CaptionCalcer, this, false, true, ColumnMode.FULL_ASYMMETRIC_HEIGHT, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(CaptionCalcer, CaptionCalcer, this, false, true, ColumnMode.FULL_ASYMMETRIC_HEIGHT, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateTotalCalcer()
     {
         // This is the only factor-style builder that passes true as the fourth argument. The
         // others pass IsReady instead.
-        return DoublePropertyItem.GetOrCreate(WidthCalcer, WidthCalcer, this, true, true, ColumnMode.FULL_ASYMMETRIC_HEIGHT, false, false, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(WidthCalcer, WidthCalcer, this, true, true, ColumnMode.FULL_ASYMMETRIC_HEIGHT, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     /// <summary>
@@ -162,52 +162,52 @@ internal abstract partial class EntityRecord : CalcerBase
     {
         // Through AddCalcers this is reached only while IsReady is false, so the fourth argument
         // is false there.
-        return DoublePropertyItem.GetOrCreate(LeftCalcer, LeftCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(LeftCalcer, LeftCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateHeightCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(TopCalcer, TopCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(TopCalcer, TopCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateLeftCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(RightCalcer, RightCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(RightCalcer, RightCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateTopCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(BottomCalcer, BottomCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(BottomCalcer, BottomCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateRightCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(OffsetCalcer, OffsetCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OffsetCalcer, OffsetCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateBottomCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(ScaleCalcer, ScaleCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ScaleCalcer, ScaleCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateOffsetCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(RatioCalcer, RatioCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(RatioCalcer, RatioCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateScaleCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(AngleCalcer, AngleCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(AngleCalcer, AngleCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateRatioCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(OpacityCalcer, OpacityCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OpacityCalcer, OpacityCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     internal DoublePropertyItem CreateAngleCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(VisibilityCalcer, VisibilityCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), MImageSizing, ButtonStyle._LARGE, null, false, null);
+        return DoublePropertyItem.GetOrCreate(VisibilityCalcer, VisibilityCalcer, this, IsReady, true, ColumnMode.LABEL_CONTROL, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle._LARGE, null, false, null);
     }
 
     /// <summary>

@@ -59,7 +59,7 @@ abstract class EntityRelation : SceneObject
     /// </summary>
     internal DoublePropertyItem CreateFirstRelation()
     {
-        return DoublePropertyItem.GetOrCreate(ResultsOrigin, ResultsOrigin, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, ButtonStyle.ExcelData, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ResultsOrigin, ResultsOrigin, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.ExcelData, null, false, null);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ abstract class EntityRelation : SceneObject
     /// </summary>
     internal DoublePropertyItem CreateSecondRelation()
     {
-        return DoublePropertyItem.GetOrCreate(DesignResultsOrigin, DesignResultsOrigin, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, ButtonStyle.ExcelData, null, false, null);
+        return DoublePropertyItem.GetOrCreate(DesignResultsOrigin, DesignResultsOrigin, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.ExcelData, null, false, null);
     }
     internal override void ApplyState(SceneObject target)
     {
@@ -214,31 +214,31 @@ abstract class EntityRelation : SceneObject
     /// </summary>
     internal CalcItem<DynamicResult24> CreateFirstCollection()
     {
-        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRaw, UseRaw, this, false, true, GetCatalog().GetToggleChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRaw, UseRaw, this, false, true, GetCatalog().GetToggleChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult24> CreateSecondCollection()
     {
-        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRawDesign, UseRawDesign, this, false, true, GetCatalog().GetToggleChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, true, StringDecoder.GetString(994648909), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRawDesign, UseRawDesign, this, false, true, GetCatalog().GetToggleChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994648909), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult25> CreateThirdCollection()
     {
-        return CalcItem<DynamicResult25>.GetOrCreate(false, FromCurrentRaw, FromCurrentRaw, this, false, true, GetCatalog().GetCurrentRawChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, true, StringDecoder.GetString(994648928), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult25>.GetOrCreate(false, FromCurrentRaw, FromCurrentRaw, this, false, true, GetCatalog().GetCurrentRawChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994648928), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult22> CreateFourthCollection()
     {
-        return CalcItem<DynamicResult22>.GetOrCreate(false, FromPreviousRaw, FromPreviousRaw, this, false, true, GetCatalog().GetPreviousRawChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult22>.GetOrCreate(false, FromPreviousRaw, FromPreviousRaw, this, false, true, GetCatalog().GetPreviousRawChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult26> CreateFifthCollection()
     {
-        return CalcItem<DynamicResult26>.GetOrCreate(false, UseImportCaseRaw, UseImportCaseRaw, this, false, true, DynamicResult26.GetChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, true, StringDecoder.GetString(994797439), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult26>.GetOrCreate(false, UseImportCaseRaw, UseImportCaseRaw, this, false, true, DynamicResult26.GetChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994797439), ButtonStyle.ExcelData, null, false, null);
     }
     internal DoublePropertyItem CreateThirdRelation()
     {
-        return DoublePropertyItem.GetOrCreate(OverrideRequestedTasks, OverrideRequestedTasks, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, ButtonStyle.ExcelData, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OverrideRequestedTasks, OverrideRequestedTasks, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.ExcelData, null, false, null);
     }
     internal DoublePropertyItem CreateFourthRelation()
     {
-        return DoublePropertyItem.GetOrCreate(GroupSelectorB, GroupSelectorB, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetSettings(), PropertyItems, ButtonStyle.ExcelData, null, false, null);
+        return DoublePropertyItem.GetOrCreate(GroupSelectorB, GroupSelectorB, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.ExcelData, null, false, null);
     }
     /// <summary>
     /// This builder is not among the items registered above. Unlike the others, its first argument
@@ -246,7 +246,7 @@ abstract class EntityRelation : SceneObject
     /// </summary>
     internal CalcItem<ChildItem2> CreateChildCollection()
     {
-        return CalcItem<ChildItem2>.GetOrCreate(true, RawDesignResults, RawDesignResults, this, false, true, GetCatalog().GetChildItems().ToOptions(), ColumnMode.OverwriteByMaster, false, false, false, false, true, GetSettings(), PropertyItems, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, RawDesignResults, RawDesignResults, this, false, true, GetCatalog().GetChildItems().ToOptions(), ColumnMode.OverwriteByMaster, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
 
 

@@ -99,7 +99,7 @@ internal sealed class SegmentEntry : RankedItemSource
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal override IEnumerable<(LabelPosition, int)> __n36dec97d64c4154419a4e670()
+	internal override IEnumerable<(LabelPosition, int)> GetRankedPositions()
 	{
 		// The primary position always ranks at 0; the secondary ranks at the entry's weight.
 		return new (LabelPosition, int)[2]

@@ -80,7 +80,7 @@ internal sealed class FillCoordinates : Anchor, IEquatable<FillCoordinates>
     {
         return !(left == right);
     }
-    internal override string Format(Scope2 scope)
+    internal override string GetLabel(Scope2 scope)
     {
         // A nonzero amount wins. With zero, Function_ and the caption are used instead, and a null
         // measure throws. Scaling uses round-half-to-even, e.g. 0.00125 becomes 12.5, which rounds

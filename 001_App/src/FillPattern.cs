@@ -33,14 +33,14 @@ internal sealed class FillPattern : NamedItem, IEquatable<FillPattern>
         this._value = value;
     }
 
-    internal override string ProduceLegacyString(Scope2 para)
+    internal override string GetLabel(Scope2 para)
     {
         // A null or empty left part leaves out the ": " separator. A null right part leaves a
         // trailing ": ", as in "A: ".
         string output = string.Empty;
         if (this._title != null)
         {
-            output += this._title.ProduceLegacyString(para);
+            output += this._title.GetLabel(para);
         }
         if (output != string.Empty)
         {
@@ -48,7 +48,7 @@ internal sealed class FillPattern : NamedItem, IEquatable<FillPattern>
         }
         if (this._value != null)
         {
-            output += this._value.ProduceLegacyString(para);
+            output += this._value.GetLabel(para);
         }
         return output;
     }

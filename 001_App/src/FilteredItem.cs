@@ -51,6 +51,6 @@ internal sealed class FilteredItem : PropertyItem, IGroupItem {
     /// not overridden to match.
     /// </summary>
     public override bool Equals(object obj) {
-        return obj is FilteredItem other && EqualityComparer<object>.Default.Equals(GetValue(), other.GetValue());
+        return obj is FilteredItem other && EqualityComparer<object>.Default.Equals(GetInstance(), other.GetInstance());
     }
 }

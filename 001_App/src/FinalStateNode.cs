@@ -18,12 +18,12 @@ internal sealed class FinalStateNode
         Action<NodeBase> onRemoved)
         : base(registry, children, name, onChanged, onAdded, onStateChanged, isEnabled, onRemoved)
     {
-        DisplayKey = new ResourceKey(
+        Context = new ResourceKey(
             ((byte)21),
             StringDecoder.GetString(((int)994992224)));
     }
 
-    internal override object FindByName(
+    internal override object FindValue(
         string name,
         RegionBuilder2 builder)
     {
@@ -35,7 +35,7 @@ internal sealed class FinalStateNode
     }
 
     protected override System.Collections.Generic.IEnumerable<object>
-        ResolveTargets(
+        ResolveValues(
         ViewDisplayState state,
         object target,
         RegionBuilder2 builder,

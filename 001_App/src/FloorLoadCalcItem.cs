@@ -4,6 +4,8 @@ using System.Linq;
 
 internal sealed partial class FloorLoadCalcItem : CalcItemBase
 {
+    internal FloorLoadCalcItem(CalcerList<CalcItemBase> owner, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(owner, command, name, hosts) { }
+
     [Serializable]
     internal sealed partial class DelegateCache
     {

@@ -7,17 +7,17 @@ internal sealed class FormulaNode : NodeBase
 {
 	internal FormulaNode(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onNodeChanged, bool isEnabled, Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onNodeChanged, isEnabled, onRemoved)
 	{
-		this.Key = new ResourceKey(21, StringDecoder.GetString(995008427));
+		this.Context = new ResourceKey(21, StringDecoder.GetString(995008427));
 	}
 
-	internal override object CreateFromText(string text, RegionBuilder2 region)
+	internal override object FindValue(string text, RegionBuilder2 region)
 	{
 		// double.Parse throws on text that is not a number and uses the current culture's decimal
 		// separator.
 		return new NumericValue(double.Parse(text), 0.4, 1.0, string.Empty, true, true);
 	}
 
-	protected override IEnumerable<object> BuildResults(ViewDisplayState state, object selection, RegionBuilder2 region, object context, bool refresh)
+	protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object selection, RegionBuilder2 region, object context, bool refresh)
 	{
 		TargetMatcher matcher = new TargetMatcher();
 		matcher.target = selection as SceneObject;

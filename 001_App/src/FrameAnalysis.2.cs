@@ -41,10 +41,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             double top, bottom;
             if (item.Finish != null)
             {
-                bounds = ResolveCached(item.Finish, new QueryKey[] { ArgSet.SectionProperty });
-                distribution = ResolveCached(item.Finish, new QueryKey[] { ArgSet.MaterialProperty });
-                top = ResolveCached(item.Finish, new QueryKey[] { ArgSet.HeightProperty });
-                bottom = ResolveCached(item.Finish, new QueryKey[] { ArgSet.DepthProperty });
+                bounds = (Bounds)ResolveCached(item.Finish, new QueryKey[] { ArgSet.SectionProperty });
+                distribution = (DynamicResultC)ResolveCached(item.Finish, new QueryKey[] { ArgSet.MaterialProperty });
+                top = (double)ResolveCached(item.Finish, new QueryKey[] { ArgSet.HeightProperty });
+                bottom = (double)ResolveCached(item.Finish, new QueryKey[] { ArgSet.DepthProperty });
             }
             else
             {
@@ -117,7 +117,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         // contributes no area.
         if (points.Count < 4) { return 0; }
         // An open ring whose ends are not within the tolerance contributes no area.
-        if (!AnnotationToolCommand.ArePointsNear(points.First(), points.Last(), tolerance)) { return 0; }
+        if (!AnnotationToolCommand.AreEqual3D(points.First(), points.Last(), tolerance)) { return 0; }
         foreach (Point3D point in points)
         {
             if (points.Any(other => IsWithinTolerance(point, other, tolerance)))
@@ -237,7 +237,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                 {
                     GetDimensions(item, false);
                     GetDimensions(item, true);
-                    DynamicResult16 settings = item.EvaluateQuery(merger, new QueryKey[] { NodeMerger.ScaleProperty });
+                    DynamicResult16 settings = (DynamicResult16)item.EvaluateQuery(merger, new QueryKey[] { NodeMerger.ScaleProperty });
                     // Settings are cached per settings object in the model. Every item sharing
                     // those settings reuses the values read by the first item, even if they change
                     // afterwards.

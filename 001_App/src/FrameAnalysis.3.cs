@@ -225,15 +225,15 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         }
         List<Point2D[]> p = new List<Point2D[]>();
         var @is = @do.Length;
-        foreach (var on in df.OrderBy(sd => sd.fkj()))
+        foreach (var on in df.OrderBy(sd => sd.GetRoundedValue()))
         {
             HashSet<BreakPoint> z = new HashSet<BreakPoint>();
-            Segment2D s = @in.Offset(on.fkh() * @is);
+            Segment2D s = @in.Offset(on.GetRawValue() * @is);
             // Each cut is intersected with every edge. Vertices lying on the cut are added too, so
             // the extreme hits give the chord across the outline.
             for (int x = 0; x < b.Length - 1; x++)
             {
-                var @or = agur(s.P0, s.P1, b[x], b[x + 1], false, true);
+                var @or = AnnotationToolCommand.IntersectLines(s.P0, s.P1, b[x], b[x + 1], false, true, 0d, 0d);
                 if (@or.HasValue)
                 {
                     z.Add(new BreakPoint(@or.Value.Item1));
@@ -247,12 +247,12 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             // boundary.
             if (z.Any())
             {
-                var da = z.OrderBy(sn => sn.fkh()).First();
-                var dy = z.OrderBy(sn => sn.fkh()).Last();
+                var da = z.OrderBy(sn => sn.GetRawValue()).First();
+                var dy = z.OrderBy(sn => sn.GetRawValue()).Last();
                 if (da != dy)
-                    p.Add(new Point2D[] { s.PointAt(da.fkh()), s.PointAt(dy.fkh()) });
+                    p.Add(new Point2D[] { s.PointAt(da.GetRawValue()), s.PointAt(dy.GetRawValue()) });
                 else
-                    p.Add(new Point2D[] { s.PointAt(da.fkh()) });
+                    p.Add(new Point2D[] { s.PointAt(da.GetRawValue()) });
             }
         }
 

@@ -62,8 +62,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal System.Collections.Generic.List<System.ValueTuple<string, double, double>> LabelOffsets = new System.Collections.Generic.List<System.ValueTuple<string, double, double>>();
     internal System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Line>> LinesByLevel = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Line>>();
     internal System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Region>> RegionsByLevel = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Region>>();
-    internal System.Collections.Concurrent.ConcurrentDictionary<SampleKey, System.Collections.Generic.List<ContourPath>> SampleGroups = new System.Collections.Concurrent.ConcurrentDictionary<SampleKey, System.Collections.Generic.List<ContourPath>>();
-    internal System.Collections.Concurrent.ConcurrentDictionary<SampleKey, System.Collections.Generic.IEnumerable<devDept.Geometry.Segment2D>> SegmentSources = new System.Collections.Concurrent.ConcurrentDictionary<SampleKey, System.Collections.Generic.IEnumerable<devDept.Geometry.Segment2D>>();
+    internal System.Collections.Concurrent.ConcurrentDictionary<LayoutBase, System.Collections.Generic.List<ContourPath>> SampleGroups = new System.Collections.Concurrent.ConcurrentDictionary<LayoutBase, System.Collections.Generic.List<ContourPath>>();
+    internal System.Collections.Concurrent.ConcurrentDictionary<LayoutBase, System.Collections.Generic.IEnumerable<devDept.Geometry.Segment2D>> SegmentSources = new System.Collections.Concurrent.ConcurrentDictionary<LayoutBase, System.Collections.Generic.IEnumerable<devDept.Geometry.Segment2D>>();
     internal System.Collections.Generic.List<devDept.Geometry.Segment2D> Segments = new System.Collections.Generic.List<devDept.Geometry.Segment2D>();
 
     /// <summary>
@@ -125,7 +125,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     /// Results are cached per host and step sequence. Steps run in order against Context, each
     /// one's output feeding the next. An empty step array caches and returns the host itself.
     /// </summary>
-    internal object ResolveCached(ICalcerHost host, ResolveStep[] steps)
+    internal object ResolveCached(ICalcerHost host, params ResolveStep[] steps)
     {
         var key = new ArgsKey(host, steps);
 

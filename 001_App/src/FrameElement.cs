@@ -703,7 +703,7 @@ internal sealed class FrameElement : SolverBase
             {
                 double clearStart = offsetI / Length;
                 double clearEnd = (Length - offsetJ) / Length;
-                double pos = BreakPoint.RoundFraction(load.Item7);
+                double pos = BreakPoint.Round(load.Item7);
 
                 // A point load exactly at an interior segment start belongs to the previous
                 // segment, so it is never counted twice.

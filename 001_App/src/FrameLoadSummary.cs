@@ -16,10 +16,10 @@ internal sealed class FrameLoadSummary : NodeBase
 
     {
 
-        dje_zWN46V52P_ejd = new ResourceKey(21, StringDecoder.GetString(995008165));
+        Context = new ResourceKey(21, StringDecoder.GetString(995008165));
     }
 
-    internal override object CreateValue(string b, RegionBuilder2 e)
+    internal override object FindValue(string b, RegionBuilder2 e)
     {
 
         return null;
@@ -29,7 +29,7 @@ internal sealed class FrameLoadSummary : NodeBase
     /// Returns a single string, or an empty sequence when the object is not a NodeMerger or no plan
     /// item has it as its primary key.
     /// </summary>
-    protected override IEnumerable<object> BuildChangeLines(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
     {
 
         NodeMerger owner = e as NodeMerger;

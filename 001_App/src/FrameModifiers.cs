@@ -28,35 +28,35 @@ internal sealed class FrameModifiers : CalcItemBase
   /// </summary>
   internal DoublePropertyItem BuildModifier1()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierArea, CalcerKeys.ModifierArea, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierArea, CalcerKeys.ModifierArea, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier2()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierShearArea2, CalcerKeys.ModifierShearArea2, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierShearArea2, CalcerKeys.ModifierShearArea2, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier3()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierShearArea3, CalcerKeys.ModifierShearArea3, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierShearArea3, CalcerKeys.ModifierShearArea3, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier4()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierTorsion, CalcerKeys.ModifierTorsion, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierTorsion, CalcerKeys.ModifierTorsion, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier5()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierInertia22, CalcerKeys.ModifierInertia22, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierInertia22, CalcerKeys.ModifierInertia22, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier6()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierInertia33, CalcerKeys.ModifierInertia33, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierInertia33, CalcerKeys.ModifierInertia33, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier7()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierMass, CalcerKeys.ModifierMass, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierMass, CalcerKeys.ModifierMass, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   internal DoublePropertyItem BuildModifier8()
   {
-    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierWeight, CalcerKeys.ModifierWeight, this, false, true, ColumnMode.Default, false, true, false, false, true, GetUnitContext(), DisplayOptions, ButtonStyle.Hidden, null, false, null);
+    return DoublePropertyItem.GetOrCreate(CalcerKeys.ModifierWeight, CalcerKeys.ModifierWeight, this, false, true, ColumnMode.Default, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
   }
   /// <summary>
   /// Items are added in the same order as the API array, so the dialog lists them in that order.

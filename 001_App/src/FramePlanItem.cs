@@ -186,7 +186,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         }
         if (merger != null)
         {
-            rotationDegrees = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.IsEnabledProperty });
+            rotationDegrees = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.IsEnabledProperty });
         }
         if (section == null)
         {
@@ -197,10 +197,10 @@ internal sealed partial class FramePlanItem : StructuralMember
         sectionItem = section;
         if (merger != null)
         {
-            InitialState = EvaluateQuery(merger, new PropertyKey[] { SceneObject.PrimaryKeyProperty });
-            FinalState = EvaluateQuery(merger, new PropertyKey[] { SceneObject.SecondaryKeyProperty });
+            InitialState = (NamedItem4)EvaluateQuery(merger, new PropertyKey[] { SceneObject.PrimaryKeyProperty });
+            FinalState = (FinalState)EvaluateQuery(merger, new PropertyKey[] { SceneObject.SecondaryKeyProperty });
             // With a merger present, its own section property replaces the section argument.
-            sectionItem = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.SourceProperty });
+            sectionItem = (NamedItem3)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.SourceProperty });
         }
 
         if (sectionItem != null)
@@ -226,9 +226,9 @@ internal sealed partial class FramePlanItem : StructuralMember
             else
             {
                 KeyedValueStore overrides = new KeyedValueStore(new (PropertyKey, object)[] { (NamedItem3.ExpandProperty, true) });
-                RegionSources = EvaluateQuery(new ValuePair(overrides, sectionItem), new PropertyKey[] { NamedItem3.RegionList });
-                GeneratedSources = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.Inherited });
-                LeftDepth = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DepthProperty });
+                RegionSources = (IEnumerable<BodySet>)EvaluateQuery(new ValuePair(overrides, sectionItem), new PropertyKey[] { NamedItem3.RegionList });
+                GeneratedSources = (IEnumerable<IBeamSpec>)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.Inherited });
+                LeftDepth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DepthProperty });
                 GeneratedSources = GeneratedSources.Where(spec => spec.IsActive());
                 if (RegionSources != null)
                 {
@@ -248,16 +248,16 @@ internal sealed partial class FramePlanItem : StructuralMember
 
                 if (sectionItem is ColumnDesign)
                 {
-                    double depth = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.DepthKey });
-                    double width = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.WidthKey });
-                    Rebar cornerBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Roughness });
+                    double depth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.SecondValue });
+                    double width = (double)EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.FirstValue });
+                    Rebar cornerBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Roughness });
                     RightDepth = analysis.Model.RebarLookup[cornerBar].Item1;
-                    Rebar sideBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Height });
+                    Rebar sideBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Height });
                     TopDepth = analysis.Model.RebarLookup[sideBar].Item1;
-                    Rebar tieBar = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Width });
+                    Rebar tieBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Width });
                     ReferenceDepth = analysis.Model.RebarLookup[tieBar].Item1;
-                    double barCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Slope });
-                    double barCountB = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Pressure });
+                    double barCountA = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Slope });
+                    double barCountB = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Pressure });
                     // This is the count of side bars when the four corner bars are excluded.
                     // Example: 3 bars along A and 4 along B give 2*3 + 2*4 - 4 = 10.
                     BottomDepth = 2d * barCountA + 2d * barCountB - 4d;
@@ -267,26 +267,26 @@ internal sealed partial class FramePlanItem : StructuralMember
                     {
                         MaterialInfo cornerMaterial = analysis.Model.RebarLookup[cornerBar].Item2;
                         MaterialInfo tieMaterial = analysis.Model.RebarLookup[tieBar].Item2;
-                        MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
+                        MaterialCode code = (MaterialCode)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
-                        double cover = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Diameter });
-                        double tieCountA = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Depth });
-                        double tieCountB = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Friction });
-                        double tieSpacing = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Flow });
-                        bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.IsEnabled4 });
+                        double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Diameter });
+                        double tieCountA = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Depth });
+                        double tieCountB = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Friction });
+                        double tieSpacing = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.Flow });
+                        bool isChecked = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesign.IsEnabled4 });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieCountA, (int)tieCountB, 1, 1, PrilaFens.WinMain.winMainThis.etabsData, width, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, 0, (int)barCountB, (int)barCountA, tieSpacing, false, !isChecked, sectionItem, concrete, cornerMaterial, tieMaterial);
                     }
                 }
                 else if (sectionItem is BeamDesign)
                 {
-                    double depth = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesignLegacyJob.DepthProperty });
-                    Rebar mainBar = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TopBarProperty });
+                    double depth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesignLegacyJob.DepthProperty });
+                    Rebar mainBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.InnerDiameter });
                     RightDepth = analysis.Model.RebarLookup[mainBar].Item1;
                     // A beam section uses the main bar diameter for both the corner and the side
                     // bar slots.
                     TopDepth = RightDepth;
-                    BottomDepth = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.BarCountProperty });
-                    Rebar stirrup = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.StirrupProperty });
+                    BottomDepth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Length });
+                    Rebar stirrup = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Diameter });
                     ReferenceDepth = analysis.Model.RebarLookup[stirrup].Item1;
                     if (!analysis.Model.ColumnSections.ContainsKey(sectionItem))
                     {
@@ -294,24 +294,24 @@ internal sealed partial class FramePlanItem : StructuralMember
                         double tieLegs = 0d;
                         MaterialInfo mainMaterial = analysis.Model.RebarLookup[mainBar].Item2;
                         MaterialInfo stirrupMaterial = analysis.Model.RebarLookup[stirrup].Item2;
-                        MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
+                        MaterialCode code = (MaterialCode)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
-                        bool twoLayers = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
-                        double spacing = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.SpacingProperty });
-                        bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsCheckedProperty });
-                        double cover = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.CoverProperty });
+                        bool twoLayers = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsFixed });
+                        double spacing = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Spacing });
+                        bool isChecked = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsHollow });
+                        double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Height });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieLegs, (int)tieLegs, twoLayers ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.etabsData, depth, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, (int)BottomDepth, 0, 0, spacing, true, !isChecked, sectionItem, concrete, mainMaterial, stirrupMaterial);
                     }
                 }
                 else if (sectionItem is BeamDesignResultJob && !analysis.Model.ColumnSections.ContainsKey(sectionItem))
                 {
-                    double depth = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.DepthKey });
-                    double width = EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.WidthKey });
-                    MaterialCode code = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
-                    OperatorKind topCode = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.TopCodeProperty });
-                    OperatorKind bottomCode = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.BottomCodeProperty });
-                    double topCover = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.TopCoverProperty });
-                    double bottomCover = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.BottomCoverProperty });
+                    double depth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.SecondValue });
+                    double width = (double)EvaluateQuery(sectionItem, new PropertyKey[] { AngleKeys.FirstValue });
+                    MaterialCode code = (MaterialCode)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
+                    OperatorKind topCode = (OperatorKind)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.LowBandSeries });
+                    OperatorKind bottomCode = (OperatorKind)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.HighBandSeries });
+                    double topCover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.LowCalcer });
+                    double bottomCover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesignResultJob.HighCalcer });
                     analysis.Model.BeamSections[sectionItem] = new RebarBeamSection(PrilaFens.WinMain.winMainThis.etabsData, width, depth, code, topCode, bottomCode, topCover, bottomCover, sectionItem);
                 }
 
@@ -319,7 +319,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 double minX = 0d;
                 double maxY = 0d;
                 double minY = 0d;
-                ReferenceValue = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.ReferenceProperty });
+                ReferenceValue = (double)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.ReferenceProperty });
                 // The bounding box starts at the origin, so it always contains the origin. A
                 // section lying wholly on one side of it is measured from the origin, not from its
                 // own edge.
@@ -338,9 +338,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                 // the bar depth, and it takes its height from the member further down.
                 if (sectionItem.GetName() != StringDecoder.GetString(994825198))
                 {
-                    ConvertedValue material = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
-                    double stiffness = EvaluateQuery(material, new PropertyKey[] { ConvertedValue.ElasticModulus });
-                    double weight = EvaluateQuery(material, new PropertyKey[] { ConvertedValue.WeightProperty });
+                    ConvertedValue material = (ConvertedValue)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
+                    double stiffness = (double)EvaluateQuery(material, new PropertyKey[] { ConvertedValue.ElasticModulus });
+                    double weight = (double)EvaluateQuery(material, new PropertyKey[] { ConvertedValue.WeightProperty });
                     IEnumerable<NamedItem2> parameters = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DesignSectionKey }) as IEnumerable<NamedItem2>;
                     // Any of these thirteen parameters that is missing makes FirstOrDefault return
                     // null, and GetValue then fails. Only the four option parameters below are
@@ -417,17 +417,17 @@ internal sealed partial class FramePlanItem : StructuralMember
         {
             (bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool) releases = (false, false, false, false, false, false, false, false, false, false, false, false);
             List<int> releasedIndices = new List<int>();
-            ElementKey = EvaluateQuery(PrimaryKey, new PropertyKey[] { NodeMerger.ExtentProperty });
+            ElementKey = (ArcRecord)EvaluateQuery(PrimaryKey, new PropertyKey[] { NodeMerger.ExtentProperty });
             // Releases are read once for each release record and cached on the model. Members that
             // share a record reuse both the flags and the index list.
             if (!analysis.Model.EndReleases.TryGetValue(ElementKey, out releases))
             {
-                PointSample axial = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.AxialProperty });
+                PointSample axial = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.AxialProperty });
                 // Tuple items 1 to 6 hold the start releases in the order axial, shear 2, shear 3,
                 // torsion, moment 2, moment 3. Items 7 to 12 hold the end releases in the same
                 // order. The index list uses 0 to 5 and 6 to 11 to match.
-                releases.Item1 = EvaluateQuery(axial, new PropertyKey[] { PointSample.StartProperty });
-                releases.Item7 = EvaluateQuery(axial, new PropertyKey[] { PointSample.EndProperty });
+                releases.Item1 = (bool)EvaluateQuery(axial, new PropertyKey[] { PointSample.FirstFlag });
+                releases.Item7 = (bool)EvaluateQuery(axial, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item1)
                 {
                     releasedIndices.Add(0);
@@ -436,9 +436,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(6);
                 }
-                PointSample shear2 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear2Property });
-                releases.Item2 = EvaluateQuery(shear2, new PropertyKey[] { PointSample.StartProperty });
-                releases.Item8 = EvaluateQuery(shear2, new PropertyKey[] { PointSample.EndProperty });
+                PointSample shear2 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear2Property });
+                releases.Item2 = (bool)EvaluateQuery(shear2, new PropertyKey[] { PointSample.FirstFlag });
+                releases.Item8 = (bool)EvaluateQuery(shear2, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item2)
                 {
                     releasedIndices.Add(1);
@@ -447,9 +447,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(7);
                 }
-                PointSample shear3 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear3Property });
-                releases.Item3 = EvaluateQuery(shear3, new PropertyKey[] { PointSample.StartProperty });
-                releases.Item9 = EvaluateQuery(shear3, new PropertyKey[] { PointSample.EndProperty });
+                PointSample shear3 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear3Property });
+                releases.Item3 = (bool)EvaluateQuery(shear3, new PropertyKey[] { PointSample.FirstFlag });
+                releases.Item9 = (bool)EvaluateQuery(shear3, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item3)
                 {
                     releasedIndices.Add(2);
@@ -458,9 +458,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(8);
                 }
-                PointSample torsion = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.TorsionProperty });
-                releases.Item4 = EvaluateQuery(torsion, new PropertyKey[] { PointSample.StartProperty });
-                releases.Item10 = EvaluateQuery(torsion, new PropertyKey[] { PointSample.EndProperty });
+                PointSample torsion = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.TorsionProperty });
+                releases.Item4 = (bool)EvaluateQuery(torsion, new PropertyKey[] { PointSample.FirstFlag });
+                releases.Item10 = (bool)EvaluateQuery(torsion, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item4)
                 {
                     releasedIndices.Add(3);
@@ -469,9 +469,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(9);
                 }
-                PointSample moment2 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment2Property });
-                releases.Item5 = EvaluateQuery(moment2, new PropertyKey[] { PointSample.StartProperty });
-                releases.Item11 = EvaluateQuery(moment2, new PropertyKey[] { PointSample.EndProperty });
+                PointSample moment2 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment2Property });
+                releases.Item5 = (bool)EvaluateQuery(moment2, new PropertyKey[] { PointSample.FirstFlag });
+                releases.Item11 = (bool)EvaluateQuery(moment2, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item5)
                 {
                     releasedIndices.Add(4);
@@ -480,9 +480,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(10);
                 }
-                PointSample moment3 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment3Property });
-                releases.Item6 = EvaluateQuery(moment3, new PropertyKey[] { PointSample.StartProperty });
-                releases.Item12 = EvaluateQuery(moment3, new PropertyKey[] { PointSample.EndProperty });
+                PointSample moment3 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment3Property });
+                releases.Item6 = (bool)EvaluateQuery(moment3, new PropertyKey[] { PointSample.FirstFlag });
+                releases.Item12 = (bool)EvaluateQuery(moment3, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item6)
                 {
                     releasedIndices.Add(5);
@@ -508,9 +508,9 @@ internal sealed partial class FramePlanItem : StructuralMember
         {
             if (StartPoint != null && EndPoint != null && IsColumn())
             {
-                Placement = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.TagProperty });
-                OffsetX = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.OffsetProperty });
-                OffsetY = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.HeaderProperty });
+                Placement = (DynamicResult19)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.TagProperty });
+                OffsetX = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.OffsetProperty });
+                OffsetY = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.HeaderProperty });
                 CenterX = OffsetX;
                 CenterY = OffsetY;
                 // The placement moves the section centre away from the insertion point by half the
@@ -590,8 +590,8 @@ internal sealed partial class FramePlanItem : StructuralMember
             }
             else if (StartPoint != null && EndPoint != null)
             {
-                CurveSpec = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.DisplayProperty });
-                SkewAngle = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.GlyphProperty });
+                CurveSpec = (CurveDefinition)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.DisplayProperty });
+                SkewAngle = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.GlyphProperty });
             }
         }
         else
@@ -628,15 +628,15 @@ internal sealed partial class FramePlanItem : StructuralMember
         Point3D[] endPoints = new Point3D[] { StartPoint, EndPoint };
         if (merger != null)
         {
-            IList loadEntries = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.ChoiceProperty });
+            IList loadEntries = (IList)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.ChoiceProperty });
             if (loadEntries != null)
             {
                 foreach (SerializedLoadCase entry in loadEntries)
                 {
-                    LoadCaseElement loadCase = EvaluateQuery(entry, new PropertyKey[] { ChildItem2.LoadCaseProperty });
+                    LoadCaseElement loadCase = (LoadCaseElement)EvaluateQuery(entry, new PropertyKey[] { ChildItem2.Descriptor });
                     if (entry is EditCommand)
                     {
-                        ChangeRecord change = EvaluateQuery(entry, new PropertyKey[] { EditCommand.DirectionProperty });
+                        ChangeRecord change = (ChangeRecord)EvaluateQuery(entry, new PropertyKey[] { EditCommand.ValueDescriptor });
                         string direction = string.Empty;
                         switch (change.Direction)
                         {
@@ -660,17 +660,17 @@ internal sealed partial class FramePlanItem : StructuralMember
                                 break;
                         }
                         double position;
-                        DistanceSpec distanceSpec = EvaluateQuery(entry, new PropertyKey[] { EditCommand.DistanceTypeProperty });
-                        if (distanceSpec.Mode == DistanceMode.Absolute)
+                        CountCalcer distanceSpec = (CountCalcer)EvaluateQuery(entry, new PropertyKey[] { EditCommand.FlagDescriptor });
+                        if (distanceSpec.Kind != CountValue.Default)
                         {
-                            double distance = EvaluateQuery(entry, new PropertyKey[] { EditCommand.AbsoluteDistanceProperty });
+                            double distance = (double)EvaluateQuery(entry, new PropertyKey[] { EditCommand.SummaryDescriptor });
                             // Absolute distances are turned into a fraction of the member length.
                             // A member with coincident ends divides by zero here.
                             position = distance / Math.Abs(GetEndPoint().DistanceTo(GetStartPoint()));
                         }
                         else
                         {
-                            position = EvaluateQuery(entry, new PropertyKey[] { EditCommand.RelativeDistanceProperty });
+                            position = (double)EvaluateQuery(entry, new PropertyKey[] { EditCommand.DetailDescriptor });
                         }
                         // IsFlipped is set to false just above, so no position is mirrored here.
                         // For a flipped member a position p would become 1 - p.
@@ -681,24 +681,24 @@ internal sealed partial class FramePlanItem : StructuralMember
                         double magnitude;
                         string unitLabel;
                         string typeLabel;
-                        LoadTypeSpec loadType = EvaluateQuery(entry, new PropertyKey[] { EditCommand.LoadTypeProperty });
-                        if (loadType.Kind == LoadKind.Moment)
+                        StateCalcer loadType = (StateCalcer)EvaluateQuery(entry, new PropertyKey[] { EditCommand.StateDescriptor });
+                        if (loadType.Kind == StateKind2.Active)
                         {
-                            magnitude = EvaluateQuery(new ValuePair(new KeyedValueStore(new (PropertyKey, object)[] { (AnnotationToolCommand.OwnerKey, GetPrimaryKey()) }), entry), new PropertyKey[] { EditCommand.MomentProperty });
+                            magnitude = (double)EvaluateQuery(new ValuePair(new KeyedValueStore(new (PropertyKey, object)[] { (AnnotationToolCommand.OwnerKey, GetPrimaryKey()) }), entry), new PropertyKey[] { EditCommand.AltDetailDescriptor });
                             unitLabel = StringDecoder.GetString(995005248);
                             typeLabel = StringDecoder.GetString(995005269);
                         }
                         else
                         {
-                            magnitude = EvaluateQuery(new ValuePair(new KeyedValueStore(new (PropertyKey, object)[] { (AnnotationToolCommand.OwnerKey, GetPrimaryKey()) }), entry), new PropertyKey[] { EditCommand.ForceProperty });
+                            magnitude = (double)EvaluateQuery(new ValuePair(new KeyedValueStore(new (PropertyKey, object)[] { (AnnotationToolCommand.OwnerKey, GetPrimaryKey()) }), entry), new PropertyKey[] { EditCommand.AltSummaryDescriptor });
                             unitLabel = StringDecoder.GetString(995011853);
                             typeLabel = StringDecoder.GetString(995004261);
                         }
                         GetOwnerModel().Model.PointLoads.Add((this, loadCase, typeLabel, direction, unitLabel, magnitude, position, new PointLoadItem(string.Concat(StringDecoder.GetString(995004479), entry.GetName()), loadCase, direction, magnitude, position)));
                     }
-                    else if (entry is SpanCommand)
+                    else if (entry is ComparisonLoadCase)
                     {
-                        ChangeRecord change = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.DirectionProperty });
+                        ChangeRecord change = (ChangeRecord)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.ToggleLiteral });
                         string direction = string.Empty;
                         switch (change.Direction)
                         {
@@ -732,18 +732,18 @@ internal sealed partial class FramePlanItem : StructuralMember
                         }
                         double startPosition;
                         double endPosition;
-                        DistanceSpec distanceSpec = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.DistanceTypeProperty });
-                        if (distanceSpec.Mode == DistanceMode.Absolute)
+                        CountCalcer distanceSpec = (CountCalcer)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.CountLiteral });
+                        if (distanceSpec.Kind != CountValue.Default)
                         {
                             double startDistance = 0d;
                             double endDistance = 0d;
-                            if (entry.IsValid(SpanCommand.StartDistanceProperty))
+                            if (entry.IsValid(ComparisonLoadCase.StepOneLiteral))
                             {
-                                startDistance = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.StartDistanceProperty });
+                                startDistance = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StepOneLiteral });
                             }
-                            if (entry.IsValid(SpanCommand.EndDistanceProperty))
+                            if (entry.IsValid(ComparisonLoadCase.StepThreeLiteral))
                             {
-                                endDistance = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.EndDistanceProperty });
+                                endDistance = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StepThreeLiteral });
                             }
                             // An absolute distance that is missing counts as zero, which is the
                             // member start.
@@ -752,8 +752,8 @@ internal sealed partial class FramePlanItem : StructuralMember
                         }
                         else
                         {
-                            startPosition = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.StartRelativeProperty });
-                            endPosition = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.EndRelativeProperty });
+                            startPosition = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StepTwoLiteral });
+                            endPosition = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StepFourLiteral });
                         }
                         if (IsFlipped)
                         {
@@ -765,19 +765,19 @@ internal sealed partial class FramePlanItem : StructuralMember
                         string unitLabel;
                         string perLengthLabel;
                         string typeLabel;
-                        LoadTypeSpec loadType = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.LoadTypeProperty });
-                        if (loadType.Kind == LoadKind.Moment)
+                        StateCalcer loadType = (StateCalcer)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StateLiteral });
+                        if (loadType.Kind == StateKind2.Active)
                         {
-                            startValue = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.StartMomentProperty });
-                            endValue = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.EndMomentProperty });
+                            startValue = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StepFiveLiteral });
+                            endValue = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StepSixLiteral });
                             unitLabel = StringDecoder.GetString(995005288);
                             perLengthLabel = StringDecoder.GetString(995005311);
                             typeLabel = StringDecoder.GetString(995005296);
                         }
                         else
                         {
-                            startValue = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.StartForceProperty });
-                            endValue = EvaluateQuery(entry, new PropertyKey[] { SpanCommand.EndForceProperty });
+                            startValue = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StateOneLiteral });
+                            endValue = (double)EvaluateQuery(entry, new PropertyKey[] { ComparisonLoadCase.StateTwoLiteral });
                             unitLabel = StringDecoder.GetString(995012298);
                             perLengthLabel = StringDecoder.GetString(995012313);
                             typeLabel = StringDecoder.GetString(995012150);
@@ -786,7 +786,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                     }
                     else if (entry is RenameCommand)
                     {
-                        ChangeRecord change = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.DirectionProperty });
+                        ChangeRecord change = (ChangeRecord)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.DirectionProperty });
                         string direction = string.Empty;
                         switch (change.Direction)
                         {
@@ -821,16 +821,16 @@ internal sealed partial class FramePlanItem : StructuralMember
                         double magnitude;
                         string unitLabel;
                         string typeLabel;
-                        LoadTypeSpec loadType = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.LoadTypeProperty });
-                        if (loadType.Kind == LoadKind.Moment)
+                        StateCalcer loadType = (StateCalcer)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.LoadTypeProperty });
+                        if (loadType.Kind == StateKind2.Active)
                         {
-                            magnitude = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.MomentProperty });
+                            magnitude = (double)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.MomentProperty });
                             unitLabel = StringDecoder.GetString(995005248);
                             typeLabel = StringDecoder.GetString(995005188);
                         }
                         else
                         {
-                            magnitude = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.ForceProperty });
+                            magnitude = (double)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.ForceProperty });
                             unitLabel = StringDecoder.GetString(995011853);
                             typeLabel = StringDecoder.GetString(995011961);
                         }
@@ -838,8 +838,8 @@ internal sealed partial class FramePlanItem : StructuralMember
                     }
                     else if (entry is DeleteCommand)
                     {
-                        double value = EvaluateQuery(entry, new PropertyKey[] { DeleteCommand.ValueProperty });
-                        bool flag = EvaluateQuery(entry, new PropertyKey[] { DeleteCommand.FlagProperty });
+                        double value = (double)EvaluateQuery(entry, new PropertyKey[] { DeleteCommand.AmountKey });
+                        bool flag = (bool)EvaluateQuery(entry, new PropertyKey[] { DeleteCommand.FlagKey });
                         GetOwnerModel().Model.ScalarLoads.Add((this, loadCase, value, flag ? StringDecoder.GetString(994799370) : StringDecoder.GetString(994802120)));
                     }
                 }
@@ -1107,7 +1107,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         // The record is fetched lazily from the source object only when it has not been set yet.
         if (ElementKey == null && SourceObject != null)
         {
-            ElementKey = EvaluateQuery(SourceObject, new PropertyKey[] { NodeMerger.ExtentProperty });
+            ElementKey = (ArcRecord)EvaluateQuery(SourceObject, new PropertyKey[] { NodeMerger.ExtentProperty });
         }
         return ElementKey;
     }
@@ -1287,7 +1287,7 @@ internal sealed partial class FramePlanItem : StructuralMember
             double eccentricity = sweep.eccentricity;
             // Break parameters are sorted so that consecutive pairs form the elements. With fewer
             // than two parameters the loop does not run and no element is made.
-            double[] stations = SplitParameters.Select(point => point.GetParameter()).OrderBy(value => value).ToArray();
+            double[] stations = SplitParameters.Select(point => point.GetRawValue()).OrderBy(value => value).ToArray();
             for (int index = 0; index < stations.Length - 1; index++)
             {
                 double startOffset = 0d;

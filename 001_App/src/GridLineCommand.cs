@@ -145,7 +145,7 @@ internal sealed class GridLineCommand : ToolBase
             // created and renamed lines are treated alike.
             layout.ArrangeDescending(layout.FirstSeries, false, false);
             layout.ArrangeDescending(layout.DetailRows, false, false);
-            OnRefresh();
+            Refresh();
             state.SetEnabled(true);
         }
         return CommandResult.None;

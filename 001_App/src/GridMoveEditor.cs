@@ -236,7 +236,7 @@ internal sealed class GridMoveEditor : ToolBase
                     // the move axis, so it is compared with referencePosition without projecting.
                     foreach (ContourPath contour in contours.Where(c => (isXDirection ? c.IsFilled() : !c.IsFilled()) && c.GetContour() is Candle))
                     {
-                        double position = analysis.ResolveCached(contour.GetContour(), new CalcerKey[] { Candle.RateAProperty });
+                        double position = (double)analysis.ResolveCached(contour.GetContour(), new CalcerKey[] { Candle.RateAProperty });
 
                         bool shift = false;
 
@@ -258,7 +258,7 @@ internal sealed class GridMoveEditor : ToolBase
                             Candle candle = (Candle)contour.GetContour();
                             // The offset is resolved again just before writing, and the distance
                             // is added to it. A negative distance shifts the line the other way.
-                            double current = analysis.ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
+                            double current = (double)analysis.ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
                             candle.SetCalcerLiteral(Candle.RateAProperty, false, current + distance.ValueDouble);
                             moved = true;
                         }

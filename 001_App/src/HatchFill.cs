@@ -95,7 +95,7 @@ internal sealed class HatchFill : StructuralMember
         if (primaryContour != null)
         {
             this.contour = primaryContour;
-            this.Density = this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Depth });
+            this.Density = (double)this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Depth });
             this.Angle = this.Density - this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Height });
             this.ContourDepth = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Height });
             this.ContourHeight = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Height });
@@ -122,8 +122,8 @@ internal sealed class HatchFill : StructuralMember
         this.Outlines = new List<RegionEntry>();
         this.Islands = new List<RegionEntry>();
 
-        this.LineSpacing = this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Spacing });
-        this.Phase = this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Phase });
+        this.LineSpacing = (double)this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Spacing });
+        this.Phase = (double)this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Phase });
         this.Pattern = this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Pattern });
         // Phase moves the band relative to the node line. Its meaning depends on the pattern
         // alignment.
@@ -201,12 +201,12 @@ internal sealed class HatchFill : StructuralMember
                 var dy = 0D;
                 if (this.Source != null)
                 {
-                    dy = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.WidthProperty });
+                    dy = (double)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.WidthProperty });
                 }
-                this.Spacing = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SortOrderProperty });
+                this.Spacing = (double)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SortOrderProperty });
                 OrientationSpec orientation = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.ScaleProperty });
-                Bounds bounds = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SectionProperty });
-                bool alternate = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.IsActiveProperty });
+                Bounds bounds = (Bounds)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SectionProperty });
+                bool alternate = (bool)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.IsActiveProperty });
                 if (bounds != null)
                 {
                     // Anchors without a shape are discarded. Every item added here starts flagged
@@ -353,7 +353,7 @@ internal sealed class HatchFill : StructuralMember
         {
             if (child is EdgeRef)
             {
-                ChangeRecord change = this.EvaluateQuery(child, new QueryKey[] { EdgeRef.Change });
+                ChangeRecord change = this.EvaluateQuery(child, new QueryKey[] { EdgeRef.NumberLiteral });
                 string tableExtensionType = string.Empty;
                 switch (change.Kind)
                 {
@@ -385,16 +385,16 @@ internal sealed class HatchFill : StructuralMember
                         tableExtensionType = StringDecoder.GetString(994827148);
                         break;
                 }
-                double d = this.EvaluateQuery(child, new QueryKey[] { EdgeRef.Weight });
-                LoadCaseElement loadCase = this.EvaluateQuery(child, new QueryKey[] { ChildItem2.LoadCase });
+                double d = this.EvaluateQuery(child, new QueryKey[] { EdgeRef.ScaleLiteral });
+                LoadCaseElement loadCase = this.EvaluateQuery(child, new QueryKey[] { ChildItem2.Descriptor });
                 this.OwnerModel.Model.LoadEntries.Add((this, loadCase, tableExtensionType, d, new Anchor(StringDecoder.GetString(995004479) + child.GetName(), loadCase, d, null), d));
             }
             else if (child is CompositeMember composite)
             {
                 foreach (BaseNode node in composite.Definition.Nodes)
                 {
-                    LoadCaseElement loadCase = (LoadCaseElement)this.EvaluateQuery(node, new QueryKey[] { CallNode.LoadCase });
-                    double weight = (double)this.EvaluateQuery(node, new QueryKey[] { CallNode.Weight });
+                    LoadCaseElement loadCase = (LoadCaseElement)this.EvaluateQuery(node, new QueryKey[] { CallNode.LoadCaseKey });
+                    double weight = (double)this.EvaluateQuery(node, new QueryKey[] { CallNode.FactorKey });
                     this.OwnerModel.Model.LoadEntries.Add((this, loadCase, StringDecoder.GetString(994827259), weight, new Anchor(StringDecoder.GetString(995004479) + composite.GetName(), loadCase, weight, null), weight));
                 }
             }
@@ -647,7 +647,7 @@ internal sealed class HatchFill : StructuralMember
             {
                 var mama = burger[toaster];
                 var papa = burger[toaster + 1];
-                var son = AnnotationToolCommand.IntersectSegments(
+                var son = AnnotationToolCommand.IntersectLines(
                     mama.P0,
                     mama.P1,
                     papa.P0,
@@ -704,7 +704,7 @@ internal sealed class HatchFill : StructuralMember
             {
                 blue_glue.Add(segment);
                 previousSegment = segment;
-            }else if (AnnotationToolCommand.AreClose(previousSegment.P1, segment.P0, 0.01))
+            }else if (AnnotationToolCommand.AreNear2D(previousSegment.P1, segment.P0, 0.01))
             {
                 blue_glue.Add(segment);
                 previousSegment = segment;
@@ -745,7 +745,7 @@ internal sealed class HatchFill : StructuralMember
         }
         foreach (var edge in itsBasically)
         {
-            var hit = AnnotationToolCommand.IntersectSegments(
+            var hit = AnnotationToolCommand.IntersectLines(
                     b.P0,
                     b.P1,
                     edge.P0,

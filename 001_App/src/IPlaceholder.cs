@@ -143,42 +143,42 @@ internal abstract class IPlaceholder : SceneObject
     internal CalcItem<RequestHandlerBase> CreateNameDescriptor()
     {
         return CalcItem<RequestHandlerBase>
-        .GetOrCreate(false, (PropertyKey, Type)(NameField, typeof(IFlaggedElement)), NameField, this, false, true, GetToolCommand().BuildActionList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, (PropertyKey, Type)(NameField, typeof(IFlaggedElement)), NameField, this, false, true, GetToolCommand().BuildActionList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<DynamicResult24> CreateKeyDescriptor()
     {
         return CalcItem<DynamicResult24>
-        .GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetToolCommand().BuildKeyList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetToolCommand().BuildKeyList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<ProfileSourceType> CreateValueDescriptor()
     {
         return CalcItem<ProfileSourceType>
-        .GetOrCreate(false, ValueField, ValueField, this, false, true, ProfileSourceType.GetOptions(), ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, ValueField, ValueField, this, false, true, ProfileSourceType.GetOptions(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<ChildItem2> CreateChildrenDescriptor()
     {
         return CalcItem<ChildItem2>
-        .GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetToolCommand().BuildChildList().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetToolCommand().BuildChildList().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<ArgSet> CreateItemsDescriptor()
     {
         return CalcItem<ArgSet>
-        .GetOrCreate(false, ItemsField, ItemsField, this, false, true, GetToolCommand().BuildItemList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, ItemsField, ItemsField, this, false, true, GetToolCommand().BuildItemList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Compact, null, false, null);
     }
 
     internal DoublePropertyItem CreateMinBoundDescriptor()
     {
         return DoublePropertyItem.GetOrCreate
-        (MinBoundField, MinBoundField, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, ButtonStyle.Compact, null, false, null);
+        (MinBoundField, MinBoundField, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
     }
 
     internal DoublePropertyItem CreateMaxBoundDescriptor()
     {
         return DoublePropertyItem.GetOrCreate
-        (MaxBoundField, MaxBoundField, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetContext(), TextSource, ButtonStyle.Compact, null, false, null);
+        (MaxBoundField, MaxBoundField, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
     }
 }

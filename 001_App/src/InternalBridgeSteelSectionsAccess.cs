@@ -74,17 +74,17 @@ internal sealed class BeamDesignResultJob : AngleKeys
     }
 
     internal DoublePropertyItem BuildLowCalcer() => DoublePropertyItem.GetOrCreate(LowCalcer, LowCalcer,
-    this, false, true, ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null
+    this, false, true, ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, ButtonStyle.Standard, null, false, null
     );
 
     internal DoublePropertyItem BuildHighCalcer() => DoublePropertyItem.GetOrCreate(HighCalcer, HighCalcer,
-    this, false, true, ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, ButtonStyle.Standard, null, false, null
+    this, false, true, ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, ButtonStyle.Standard, null, false, null
     );
 
     [System.Runtime.CompilerServices.SpecialName]
     internal override CalcItem<ConvertedValue> BuildValueCell() => CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey,
     this, false, true, System.Linq.Enumerable.Where(this.GetCommand().BuildCalcList(),
-    x => x is CalculatedValue), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
+    x => x is CalculatedValue), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
     "The length of internal bridge steel section", ButtonStyle.Standard, null, false, null
     );
 
@@ -94,7 +94,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// </summary>
     internal CalcItem<OperatorKind> BuildLowBandSeries() => CalcItem<OperatorKind>.GetOrCreate(false, LowBandSeries, LowBandSeries,
     this, false, true, System.Linq.Enumerable.Where(this.GetCommand().BuildCalcList(),
-    x => (x != null) && (x.GetPrimaryItem() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
+    x => (x != null) && (x.GetPrimaryItem() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
     "The length of internal bridge steel section", ButtonStyle.Standard, null, false, null
     );
     /// <summary>
@@ -102,7 +102,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// </summary>
     internal CalcItem<OperatorKind> BuildHighBandSeries() => CalcItem<OperatorKind>.GetOrCreate(false, HighBandSeries, HighBandSeries,
     this, false, true, System.Linq.Enumerable.Where(this.GetCommand().BuildCalcList(),
-    x => (x != null) && (x.GetPrimaryItem() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), this.CaseTextSource, false,
+    x => (x != null) && (x.GetPrimaryItem() == CalcerTypeCodeValue.KindFour)), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
     "The length of internal bridge steel section", ButtonStyle.Standard, null, false, null
     );
 }
@@ -137,10 +137,10 @@ internal sealed class ParameterizedCall : BaseNode
     }
 
     internal CalcItem<LoadCaseElement> BuildFirstValueSeries() => CalcItem<LoadCaseElement>.GetOrCreate(false, FirstValueSeries, FirstValueSeries,
-        this, false, true, this.GetCommand().CreateRepeatList(), ColumnMode.Selection, false, false, false, false, true, this.GetContext(), this.CaseTextSource, false,
+        this, false, true, this.GetCommand().CreateRepeatList(), ColumnMode.Selection, false, false, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
         "Section For Internal Bridge steel", ButtonStyle.Standard, null, false, null);
 
     internal CalcItem<LoadCaseElement> BuildSecondValueSeries() => CalcItem<LoadCaseElement>.GetOrCreate(false, SecondValueSeries, SecondValueSeries,
-        this, false, true, this.GetCommand().CreateRepeatList(), ColumnMode.Selection, false, false, false, false, true, this.GetContext(), this.CaseTextSource, false,
+        this, false, true, this.GetCommand().CreateRepeatList(), ColumnMode.Selection, false, false, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
         "Section For Internal Bridge steel", ButtonStyle.Standard, null, false, null);
 }

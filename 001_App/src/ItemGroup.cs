@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Auto_ETABS_v18.src.VMODEL;
 
 /// <summary>
 /// Marked serializable so the whole group can be saved, including its name, its states, the
@@ -119,9 +120,9 @@ internal sealed class ItemGroup
             }
             else if (label == StringDecoder.GetString(995007714))
             {
-                if (registry.Items.Any(p => p is ItemKind02Node) == false)
+                if (registry.Items.Any(p => p is MemberLookupNode) == false)
                 {
-                    new ItemKind02Node(registry, registry.Items,
+                    new MemberLookupNode(registry, registry.Items,
                         StringDecoder.GetString(994658923), registry.ChangedCallback, registry.RaiseChanged, registry.ChangedWithFlagsCallback,
                         true, registry.RemoveItem);
                 }
@@ -219,10 +220,10 @@ internal sealed class ItemGroup
             }
             else if (label == StringDecoder.GetString(994992224))
             {
-                if (registry.Items.Any(p => p is ItemKind13Node) ==
+                if (registry.Items.Any(p => p is FinalStateNode) ==
                     false)
                 {
-                    new ItemKind13Node(registry, registry.Items,
+                    new FinalStateNode(registry, registry.Items,
                         StringDecoder.GetString(995007432), registry.ChangedCallback, registry.RaiseChanged, registry.ChangedWithFlagsCallback,
                         true, registry.RemoveItem);
                 }
@@ -260,10 +261,10 @@ internal sealed class ItemGroup
             }
             else if (label == StringDecoder.GetString(995008296))
             {
-                if (registry.Items.Any(p => p is ItemKind18Node) ==
+                if (registry.Items.Any(p => p is BottomDepthNode) ==
                     false)
                 {
-                    new ItemKind18Node(registry, registry.Items,
+                    new BottomDepthNode(registry, registry.Items,
                         StringDecoder.GetString(995007482), registry.ChangedCallback, registry.RaiseChanged, registry.ChangedWithFlagsCallback,
                         true, registry.RemoveItem);
                 }
@@ -319,10 +320,10 @@ internal sealed class ItemGroup
             }
             else if (label == StringDecoder.GetString(995008092))
             {
-                if (registry.Items.Any(p => p is ItemKind23Node) ==
+                if (registry.Items.Any(p => p is SolidStressResult) ==
                     false)
                 {
-                    new ItemKind23Node(registry, registry.Items,
+                    new SolidStressResult(registry, registry.Items,
                         StringDecoder.GetString(995007195), registry.ChangedCallback, registry.RaiseChanged, registry.ChangedWithFlagsCallback,
                         true, registry.RemoveItem);
                 }
@@ -370,9 +371,9 @@ internal sealed class ItemGroup
             }
             else if (label == StringDecoder.GetString(994992538))
             {
-                if (registry.Items.Any(p => p is ItemKind28Node) == false)
+                if (registry.Items.Any(p => p is RebarAreaCheckNode) == false)
                 {
-                    new ItemKind28Node(registry, registry.Items,
+                    new RebarAreaCheckNode(registry, registry.Items,
                         StringDecoder.GetString(995007099), registry.ChangedCallback, registry.RaiseChanged, registry.ChangedWithFlagsCallback,
                         true, registry.RemoveItem);
                 }
@@ -428,10 +429,10 @@ internal sealed class ItemGroup
             }
             else if (label == StringDecoder.GetString(994993141))
             {
-                if (registry.Items.Any(p => p is ItemKind34Node) ==
+                if (registry.Items.Any(p => p is ModeParameter) ==
                     false)
                 {
-                    new ItemKind34Node(registry, registry.Items,
+                    new ModeParameter(registry, registry.Items,
                         StringDecoder.GetString(995006697), registry.ChangedCallback, registry.RaiseChanged, registry.ChangedWithFlagsCallback,
                         true, registry.RemoveItem);
                 }

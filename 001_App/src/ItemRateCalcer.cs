@@ -111,29 +111,29 @@ internal sealed class ItemRateCalcer : CalcerBase {
 		/// Each getter passes the same key twice and offers the full list from the type's GetAll()
 		/// as its choices. The item getters use ItemCatalog.GetAll() for this.
 		/// </summary>
-		internal CalcItem<PageSize> BuildPrimaryCalc() => CalcItem<PageSize>.GetOrCreate(false, PrimaryKey, PrimaryKey, this, false, true, PageSize.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetGroup(), Controls, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
-		internal CalcItem<ItemSlot> BuildSecondaryCalc() => CalcItem<ItemSlot>.GetOrCreate(false, SecondaryKey, SecondaryKey, this, false, true, ItemSlot.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetGroup(), Controls, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
-		internal CalcItem<SortOrder> BuildSortCalc() => CalcItem<SortOrder>.GetOrCreate(false, SortKey, SortKey, this, false, true, SortOrder.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetGroup(), Controls, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
-		internal CalcItem<Item> BuildFirstItemsCalc() => CalcItem<Item>.GetOrCreate(false, FirstItem, FirstItem, this, false, true, ItemCatalog.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetGroup(), Controls, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		internal CalcItem<PageSize> BuildPrimaryCalc() => CalcItem<PageSize>.GetOrCreate(false, PrimaryKey, PrimaryKey, this, false, true, PageSize.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		internal CalcItem<ItemSlot> BuildSecondaryCalc() => CalcItem<ItemSlot>.GetOrCreate(false, SecondaryKey, SecondaryKey, this, false, true, ItemSlot.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		internal CalcItem<SortOrder> BuildSortCalc() => CalcItem<SortOrder>.GetOrCreate(false, SortKey, SortKey, this, false, true, SortOrder.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		internal CalcItem<Item> BuildFirstItemsCalc() => CalcItem<Item>.GetOrCreate(false, FirstItem, FirstItem, this, false, true, ItemCatalog.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
 		/// <summary>
 		/// Unlike the other selectors, this one passes true as its fifth argument. It is the only
 		/// place where the two item selectors differ.
 		/// </summary>
-		internal CalcItem<Item> BuildSecondItemsCalc() => CalcItem<Item>.GetOrCreate(false, SecondItem, SecondItem, this, true, true, ItemCatalog.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetGroup(), Controls, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
-		internal AlignmentProperty BuildEnabledLabel() => AlignmentProperty.GetOrCreate(IsEnabled, IsEnabled, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetGroup(), Controls, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
-		internal DoublePropertyItem BuildZeroAmountCalc() => DoublePropertyItem.GetOrCreate(ZeroAmount, ZeroAmount, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetGroup(), Controls, ButtonStyle.Compact, null, false, null);
-		internal DoublePropertyItem BuildBaseRateCalc() => DoublePropertyItem.GetOrCreate(BaseRate, BaseRate, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetGroup(), Controls, ButtonStyle.Compact, null, false, null);
-		internal DoublePropertyItem BuildUnitRateCalc() => DoublePropertyItem.GetOrCreate(UnitRate, UnitRate, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetGroup(), Controls, ButtonStyle.Compact, null, false, null);
+		internal CalcItem<Item> BuildSecondItemsCalc() => CalcItem<Item>.GetOrCreate(false, SecondItem, SecondItem, this, true, true, ItemCatalog.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		internal AlignmentProperty BuildEnabledLabel() => AlignmentProperty.GetOrCreate(IsEnabled, IsEnabled, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+		internal DoublePropertyItem BuildZeroAmountCalc() => DoublePropertyItem.GetOrCreate(ZeroAmount, ZeroAmount, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
+		internal DoublePropertyItem BuildBaseRateCalc() => DoublePropertyItem.GetOrCreate(BaseRate, BaseRate, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
+		internal DoublePropertyItem BuildUnitRateCalc() => DoublePropertyItem.GetOrCreate(UnitRate, UnitRate, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
 		/// <summary>
 		/// The ZeroRate label is built differently from the other entries. It uses ColumnMode.None,
 		/// ButtonStyle.None and true in the place where the others pass false, and it turns off
 		/// several of the flags the others turn on.
 		/// </summary>
-		internal AlignmentProperty BuildZeroRateLabel() => AlignmentProperty.GetOrCreate(ZeroRate, ZeroRate, this, false, true, ColumnMode.None, false, false, false, false, false, GetGroup(), Controls, ButtonStyle.None, null, true, null, false, HorizontalAlignment.Left);
-		internal CalcItem<ChoiceValue> BuildChoiceCalc() => CalcItem<ChoiceValue>.GetOrCreate(false, DefaultChoice, DefaultChoice, this, false, true, ChoiceValue.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetGroup(), Controls, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
-		internal DoublePropertyItem BuildFirstCountCalc() => DoublePropertyItem.GetOrCreate(FirstCount, FirstCount, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetGroup(), Controls, ButtonStyle.Compact, null, false, null);
-		internal DoublePropertyItem BuildSecondCountCalc() => DoublePropertyItem.GetOrCreate(SecondCount, SecondCount, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetGroup(), Controls, ButtonStyle.Compact, null, false, null);
-		internal AlignmentProperty BuildKeyLabel() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetGroup(), Controls, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+		internal AlignmentProperty BuildZeroRateLabel() => AlignmentProperty.GetOrCreate(ZeroRate, ZeroRate, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, true, null, false, HorizontalAlignment.Left);
+		internal CalcItem<ChoiceValue> BuildChoiceCalc() => CalcItem<ChoiceValue>.GetOrCreate(false, DefaultChoice, DefaultChoice, this, false, true, ChoiceValue.GetAll(), ColumnMode.Stretch, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+		internal DoublePropertyItem BuildFirstCountCalc() => DoublePropertyItem.GetOrCreate(FirstCount, FirstCount, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
+		internal DoublePropertyItem BuildSecondCountCalc() => DoublePropertyItem.GetOrCreate(SecondCount, SecondCount, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
+		internal AlignmentProperty BuildKeyLabel() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
 		#endregion
 
 		/// <summary>
@@ -144,13 +144,13 @@ internal sealed class ItemRateCalcer : CalcerBase {
 		internal override void ResetDefaults() {
 			// The values below must match those in the constructor, or a restored instance would
 			// differ from a newly built one.
-			if (!HasValue(ZeroRate)) {
+			if (!HasItem(ZeroRate)) {
 				SetCalcerLiteral(ZeroRate, false, 0d);
 				SetCalcerLiteral(UnitRate, false, 1d);
 				SetCalcerLiteral(BaseRate, false, 2777.777777777778);
 				SetCalcerLiteral(DefaultChoice, false, new ChoiceValue(ChoiceKind.Third));
 			}
-			if (!HasValue(FirstCount)) {
+			if (!HasItem(FirstCount)) {
 				SetCalcerLiteral(FirstCount, false, 2);
 				SetCalcerLiteral(SecondCount, false, 2);
 			}
@@ -166,19 +166,19 @@ internal sealed class ItemRateCalcer : CalcerBase {
 		/// </summary>
 		protected override void RegisterItems(Dictionary<object, IInputItem> items) {
 			base.RegisterItems(items);
-			Register(BuildChoiceCalc());
-			Register(BuildEnabledLabel());
-			Register(BuildZeroAmountCalc());
-			Register(BuildSortCalc());
-			Register(BuildPrimaryCalc());
-			Register(BuildSecondaryCalc());
-			Register(BuildFirstItemsCalc());
-			Register(BuildSecondItemsCalc());
-			Register(BuildBaseRateCalc());
-			Register(BuildZeroRateLabel());
-			Register(BuildUnitRateCalc());
-			Register(BuildFirstCountCalc());
-			Register(BuildSecondCountCalc());
+			AddItem(BuildChoiceCalc());
+			AddItem(BuildEnabledLabel());
+			AddItem(BuildZeroAmountCalc());
+			AddItem(BuildSortCalc());
+			AddItem(BuildPrimaryCalc());
+			AddItem(BuildSecondaryCalc());
+			AddItem(BuildFirstItemsCalc());
+			AddItem(BuildSecondItemsCalc());
+			AddItem(BuildBaseRateCalc());
+			AddItem(BuildZeroRateLabel());
+			AddItem(BuildUnitRateCalc());
+			AddItem(BuildFirstCountCalc());
+			AddItem(BuildSecondCountCalc());
 		}
 		#endregion
 }

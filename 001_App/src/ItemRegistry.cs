@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Controls;
 using devDept.Geometry;
+using Auto_ETABS_v18.src.VMODEL;
 
 [Serializable]
 internal sealed class ItemRegistry
@@ -40,17 +41,17 @@ internal sealed class ItemRegistry
             }
 
             // The view option picks which of the two default items is added, so only one of
-            // BindingNode or NamedMemberNode is present by default.
-            if (App.Views.ViewOptions.IsCompact())
+            // ModeParameter or MemberLookupNode is present by default.
+            if (App.Views.UIChanger.IsCompact())
             {
-                if (!Items.Any(x => x is BindingNode))
+                if (!Items.Any(x => x is ModeParameter))
                 {
-                    new BindingNode(this, Items, StringDecoder.GetString(995006697), tb, RaiseChanged, visChanged, false, RemoveItem);
+                    new ModeParameter(this, Items, StringDecoder.GetString(995006697), tb, RaiseChanged, visChanged, false, RemoveItem);
                 }
             }
-            else if (!Items.Any(x => x is NamedMemberNode))
+            else if (!Items.Any(x => x is MemberLookupNode))
             {
-                new NamedMemberNode(this, Items, StringDecoder.GetString(994658923), tb, RaiseChanged, visChanged, false, RemoveItem);
+                new MemberLookupNode(this, Items, StringDecoder.GetString(994658923), tb, RaiseChanged, visChanged, false, RemoveItem);
             }
         }
     }
@@ -77,7 +78,7 @@ internal sealed class ItemRegistry
         if (name == StringDecoder.GetString(994818957))
             return AddIfMissing<SerializedNode>(() => new SerializedNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, true, RemoveItem));
         if (name == StringDecoder.GetString(994658923))
-            return AddIfMissing<NamedMemberNode>(() => new NamedMemberNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<MemberLookupNode>(() => new MemberLookupNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(994648831))
             return AddIfMissing<NodeLookupScope>(() => new NodeLookupScope(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007333))
@@ -99,7 +100,7 @@ internal sealed class ItemRegistry
         if (name == StringDecoder.GetString(995007263))
             return AddIfMissing<SymbolNode>(() => new SymbolNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007432))
-            return AddIfMissing<NamedLookupNode>(() => new NamedLookupNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<FinalStateNode>(() => new FinalStateNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007305))
             return AddIfMissing<ValueNode>(() => new ValueNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007323))
@@ -107,7 +108,7 @@ internal sealed class ItemRegistry
         if (name == StringDecoder.GetString(995007447))
             return AddIfMissing<RoundedPercentFunction>(() => new RoundedPercentFunction(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007482))
-            return AddIfMissing<ParsedValueNode>(() => new ParsedValueNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<BottomDepthNode>(() => new BottomDepthNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007062))
             return AddIfMissing<LinkedItemResolver>(() => new LinkedItemResolver(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007004))
@@ -119,7 +120,7 @@ internal sealed class ItemRegistry
         if (name == StringDecoder.GetString(995007127))
             return AddIfMissing<DataPointNode>(() => new DataPointNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007195))
-            return AddIfMissing<LiteralNode>(() => new LiteralNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<SolidStressResult>(() => new SolidStressResult(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         // GroupItem made by name always gets this fixed flag set; use CreateWithFlags to choose
         // the flags.
         if (name == StringDecoder.GetString(995007278))
@@ -134,7 +135,7 @@ internal sealed class ItemRegistry
         if (name == StringDecoder.GetString(995006593))
             return AddIfMissing<RoundedRatioNode>(() => new RoundedRatioNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007099))
-            return AddIfMissing<ItemLookupNode>(() => new ItemLookupNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<RebarAreaCheckNode>(() => new RebarAreaCheckNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007289))
             return AddIfMissing<RangeMarkerCalcer>(() => new RangeMarkerCalcer(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         // The ScaledEffect branch passes a different display name than the one it was matched by.
@@ -145,7 +146,7 @@ internal sealed class ItemRegistry
         if (name == StringDecoder.GetString(995007055))
             return AddIfMissing<CalculatedResultNode>(() => new CalculatedResultNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995006697))
-            return AddIfMissing<BindingNode>(() => new BindingNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<ModeParameter>(() => new ModeParameter(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         return null;
     }
 
@@ -173,7 +174,7 @@ internal sealed class ItemRegistry
         {
             foreach (var item in Items)
             {
-                item.Invalidate();
+                item.RefreshItems();
             }
         }
     }
@@ -182,7 +183,7 @@ internal sealed class ItemRegistry
     {
         foreach (var item in Items)
         {
-            item.Reset(null, null);
+            item.OnClearClicked(null, null);
         }
     }
 
@@ -190,7 +191,7 @@ internal sealed class ItemRegistry
     {
         foreach (var item in Items)
         {
-            item.Release(null, null);
+            item.OnSelectAllClicked(null, null);
         }
     }
 
@@ -231,7 +232,7 @@ internal sealed class ItemRegistry
     {
         foreach (var item in Items)
         {
-            item.FilteredView(connectViewModel, selection, sp, ds, group);
+            item.Populate(connectViewModel, selection, sp, ds, group);
         }
     }
 
@@ -248,17 +249,17 @@ internal sealed class ItemRegistry
 
         // Every key in the map must match the Gid of an existing item, or the whole call fails
         // before any selection runs.
-        if (guid.Any(i => !Items.Select(j => j.Gid.ToGuid()).Contains(i.Key)))
+        if (guid.Any(i => !Items.Select(j => j.Context.GetId()).Contains(i.Key)))
         {
             throw new Exception(StringDecoder.GetString(995007811));
         }
 
-        foreach (var tr in Items.Where(q => guid.Keys.Contains(q.Gid.ToGuid())))
+        foreach (var tr in Items.Where(q => guid.Keys.Contains(q.Context.GetId())))
         {
             var puesto2 = new List<object>();
-            foreach (var newSel in guid[tr.Gid.ToGuid()])
+            foreach (var newSel in guid[tr.Context.GetId()])
             {
-                var pt = tr.FindByName(newSel, display);
+                var pt = tr.FindValue(newSel, display);
                 if (pt != null)
                 {
                     puesto2.Add(pt);
@@ -267,7 +268,7 @@ internal sealed class ItemRegistry
 
             if (firstAssigned)
             {
-                foreach (var sel2 in tr.GetSelection(connectViewModel, sel, display, null, puesto2))
+                foreach (var sel2 in tr.CollectMatches(connectViewModel, sel, display, null, puesto2))
                 {
                     condition1.Add(sel2);
                 }
@@ -277,7 +278,7 @@ internal sealed class ItemRegistry
             else
             {
                 HashSet<object> condition2 = new HashSet<object>();
-                foreach (var sel2 in tr.GetSelection(connectViewModel, sel, display, null, puesto2))
+                foreach (var sel2 in tr.CollectMatches(connectViewModel, sel, display, null, puesto2))
                 {
                     condition2.Add(sel2);
                 }
@@ -298,11 +299,11 @@ internal sealed class ItemRegistry
     {
         HashSet<object> selections = new HashSet<object>();
         var firstAssign = true;
-        foreach (var item in Items.Where(item => item.CheckAppear()))
+        foreach (var item in Items.Where(item => item.HasSelection()))
         {
             if (firstAssign)
             {
-                foreach (var item2 in item.GetSelection(connectViewModel, selection, ds, null, null))
+                foreach (var item2 in item.CollectMatches(connectViewModel, selection, ds, null, null))
                 {
                     selections.Add(item2);
                 }
@@ -313,7 +314,7 @@ internal sealed class ItemRegistry
             else
             {
                 HashSet<object> cases = new HashSet<object>();
-                foreach (var item2 in item.GetSelection(connectViewModel, selection, ds, null, null))
+                foreach (var item2 in item.CollectMatches(connectViewModel, selection, ds, null, null))
                 {
                     cases.Add(item2);
                 }
@@ -332,14 +333,14 @@ internal sealed class ItemRegistry
         var _gid = gid;
         HashSet<object> selections = new HashSet<object>();
         var firstAssign = true;
-        foreach (var item in Items.Where(item => item.Gid.ToGuid().ToString() == _gid))
+        foreach (var item in Items.Where(item => item.Context.GetId().ToString() == _gid))
         {
             if (firstAssign)
             {
                 // The first matching item is asked with src, and later ones are asked with the
                 // plain selection overload, so the two calls can return different sets.
                 foreach (var item2 in
-                    item.GetSelection(connectViewModel, src, selection, ds, null))
+                    item.CollectMatchingItems(connectViewModel, src, selection, ds, null))
                 {
                     selections.Add(item2);
                 }
@@ -351,7 +352,7 @@ internal sealed class ItemRegistry
             else
             {
                 HashSet<object> cases = new HashSet<object>();
-                foreach (var item2 in item.GetSelection(connectViewModel, selection, ds, null, null))
+                foreach (var item2 in item.CollectMatches(connectViewModel, selection, ds, null, null))
                 {
                     cases.Add(item2);
                 }
@@ -378,13 +379,13 @@ internal sealed class ItemRegistry
         string[] oop = null;
         foreach (var item in Items)
         {
-            var op = item.GetBlockErrors(connectViewModel, o, ds, selectedItem);
+            var op = item.GetDisplayInfo(connectViewModel, o, ds, selectedItem);
             isSelected = isSelected && op.Item1;
-            if (item.IsColorActive() && color == Color.Empty && op.Item2 != Color.Empty)
+            if (item.GetOptionOne() && color == Color.Empty && op.Item2 != Color.Empty)
             {
                 color = op.Item2;
             }
-            if (item.IsMessageActive() && op.Item3 != null)
+            if (item.GetOptionTwo() && op.Item3 != null)
             {
                 foreach (var item1 in op.Item3)
                 {
@@ -417,7 +418,7 @@ internal sealed class ItemRegistry
     private RegionBuilder2 _lineRecordsModel;
     private ArcRecord[] _arcRecords;
     private RegionBuilder2 _arcRecordsModel;
-    private CircleRecord[] _circleRecords;
+    private MaterialEntry[] _circleRecords;
     private RegionBuilder2 _circleRecordsModel;
     private EntityRecord[] _entityRecords;
     private RegionBuilder2 _entityRecordsModel;
@@ -468,12 +469,12 @@ internal sealed class ItemRegistry
         if (_arcRecords == null || _arcRecordsModel != md)
         {
             _arcRecordsModel = md;
-            _arcRecords = md.GetSource().GetArcs().ToArray();
+            _arcRecords = md.GetSource().ahgv().ToArray();
         }
         return _arcRecords;
     }
 
-    internal CircleRecord[] GetCircleRecords(RegionBuilder2 md)
+    internal MaterialEntry[] GetCircleRecords(RegionBuilder2 md)
     {
         if (md == null)
             return null;
@@ -616,9 +617,9 @@ internal sealed class ItemRegistry
         // number. For example, two columns each built from the same sections at the same heights
         // get the same index.
         var poly = redDrop.GroupBy(z =>
-                new ValueTuple<double, double>(((Point2D)z.StartPoint()).X, ((Point2D)z.StartPoint()).Y)).Select(z =>
-                z.OrderBy(by => by.StartPoint().Z).ToArray()).OrderBy(k => ((Point2D)k[0].StartPoint()).X)
-            .ThenBy(k => ((Point2D)k[0].StartPoint()).Y).GroupBy(Print)
+                new ValueTuple<double, double>(((Point2D)z.StartPoint).X, ((Point2D)z.StartPoint).Y)).Select(z =>
+                z.OrderBy(by => by.StartPoint.Z).ToArray()).OrderBy(k => ((Point2D)k[0].StartPoint).X)
+            .ThenBy(k => ((Point2D)k[0].StartPoint).Y).GroupBy(Print)
             .Select((da, e) => (e, da.SelectMany(i => i).ToArray()));
 
         // The cache holds only for the same model reference; passing another model replaces it, so
@@ -644,29 +645,29 @@ internal sealed class ItemRegistry
 
     private string Print(FramePlanItem[] d)
     {
-        var actualheight = d[0].StartPoint().Z;
-        var nextheight = d[0].StartPoint().Z;
+        var actualheight = d[0].StartPoint.Z;
+        var nextheight = d[0].StartPoint.Z;
         var LastMaterial = string.Empty;
         var resultMaterial = string.Empty;
         foreach (var item in d)
         {
-            if (item.GetSection().GetName() != LastMaterial || item.StartPoint().Z != nextheight)
+            if (item.GetSection().GetName() != LastMaterial || item.StartPoint.Z != nextheight)
             {
                 // The first pass always appends a segment, because LastMaterial starts empty and
                 // no section name is expected to be empty; that segment carries the first member's
                 // own height with an empty material.
                 resultMaterial += StringDecoder.GetString(994823885) + actualheight.ToString() + StringDecoder.GetString(994831036) + LastMaterial;
-                actualheight = item.StartPoint().Z;
+                actualheight = item.StartPoint.Z;
                 LastMaterial = item.GetSection().GetName();
 
             }
 
-            nextheight = d[0].EndPoint().Z;
+            nextheight = d[0].EndPoint.Z;
         }
 
         // After the loop the last member's start height and section name are appended as a closing
         // segment, so the last run is listed once more even if the loop already added it.
-        actualheight = d.Last().StartPoint().Z;
+        actualheight = d.Last().StartPoint.Z;
         LastMaterial = d.Last().GetSection().GetName();
 
         resultMaterial += StringDecoder.GetString(994823885) + actualheight.ToString() + StringDecoder.GetString(994831036) + LastMaterial;

@@ -10,19 +10,19 @@ internal sealed class SubItemNode : NodeBase
         System.Action m, System.Action<NodeBase> p,
         System.Action<NodeBase, bool, ChangeArgs> r, bool s, System.Action<NodeBase> x) : base(b, e, i, m, p, r, s, x)
     {
-        IconKey = new ResourceKey(21, StringDecoder.GetString(995008502));
+        Context = new ResourceKey(21, StringDecoder.GetString(995008502));
     }
 
     /// <summary>
     /// Throws on text that double.Parse cannot read; the bounds 10 and 80 match those used for the
     /// offered choices.
     /// </summary>
-    internal override object ParseValue(string b, RegionBuilder2
+    internal override object FindValue(string b, RegionBuilder2
         e)
     {
         return new NumericValue(double.Parse(b), 10, 80, StringDecoder.GetString(994829432), true, true);
     }
-    protected override IEnumerable<object> FindMatchingItems(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
     {
         if (e is SceneObject owner)
         {
@@ -63,7 +63,7 @@ internal abstract class LinkedBaseRule : CalcerBase
     {
         return _scope;
     }
-    protected override void ApplyReferences(Dictionary<object, CalcerLink> b)
+    protected override void ApplyReferences(Dictionary<object, Dialogs.DUPI> b)
     {
         base.ApplyReferences(b);
     }

@@ -66,7 +66,7 @@ internal sealed class LabelLayout : EntityBase2
         return false;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) BuildEntities(ViewDisplayState layerStatus, RegionBuilder2 layerIndex)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState layerStatus, RegionBuilder2 layerIndex)
     {
         List<Entity> entities = new List<Entity>();
         Dictionary<int, IEnumerable<Entity>> mDictionary = new Dictionary<int, IEnumerable<Entity>>();
@@ -78,7 +78,7 @@ internal sealed class LabelLayout : EntityBase2
 
         // Marker entities are built only when the base holds no stored host objects. Otherwise the
         // stored entities are reused unchanged.
-        if (!UnitHostObjects.Any())
+        if (!GetEntities().Any())
         {
             // The circle radius which located at the end of the line
             double R = 50;
@@ -175,9 +175,9 @@ internal sealed class LabelLayout : EntityBase2
         }
         else
         {
-            entities.AddRange(UnitHostObjects);
+            entities.AddRange(GetEntities());
         }
 
-        return BuildResult(mDictionary, mDictionary1);
+        return UpdateCollections(mDictionary, mDictionary1);
     }
 }

@@ -343,11 +343,11 @@ internal sealed class LeaderMarker : EntityBase2
         return isEqual;
     }
     /// <summary>
-    /// Builds the axis leaders only when eoj() yields nothing; otherwise it reuses the entities
-    /// already held in eoh[0]. Everything goes into layer 0 of both dictionaries, and no labels are
+    /// Builds the axis leaders only when GetEntities() yields nothing; otherwise it reuses the entities
+    /// already held in EntitiesByLayer[0]. Everything goes into layer 0 of both dictionaries, and no labels are
     /// added.
     /// </summary>
-    internal override System.ValueTuple<System.Collections.Generic.IEnumerable<Entity>, System.Collections.Generic.IEnumerable<Entity>, System.Collections.Generic.IEnumerable<Label>, System.Collections.Generic.IEnumerable<Label>> BuildLeaders(
+    internal override System.ValueTuple<System.Collections.Generic.IEnumerable<Entity>, System.Collections.Generic.IEnumerable<Entity>, System.Collections.Generic.IEnumerable<Label>, System.Collections.Generic.IEnumerable<Label>> ClassifyItems(
         ViewDisplayState displayState,
         RegionBuilder2 regionBuilder)
     {
@@ -362,7 +362,7 @@ internal sealed class LeaderMarker : EntityBase2
         entityLayers[0] = entities;
         labelLayers = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.IEnumerable<Label>>();
         labelLayers[0] = labels;
-        if (!System.Linq.Enumerable.Any(eoj()))
+        if (!System.Linq.Enumerable.Any(GetEntities()))
         {
             // Each leader starts 80 units along its axis and ends at (0, 0, origin.jao), so the
             // lines meet at X = 0, Y = 0 at the level height. The origin's other coordinates are
@@ -452,9 +452,9 @@ internal sealed class LeaderMarker : EntityBase2
         }
         else
         {
-            entities.AddRange(eoh[0]);
+            entities.AddRange(EntitiesByLayer[0]);
         }
-        return eom(entityLayers, labelLayers);
+        return UpdateCollections(entityLayers, labelLayers);
     }
 }
 /// <summary>

@@ -54,21 +54,21 @@ internal sealed class LegendBoxCalcer : AnnotationCalcerBase
     internal AlignmentProperty CreateLabelItem()
     {
         // The label row uses ColumnMode.None and does not span the columns used by the other rows.
-        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetLayoutGroup(), TextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateLegendItem()
     {
-        return AlignmentProperty.GetOrCreate(ShowLegend, ShowLegend, this, false, true, ColumnMode.Both, false, true, false, false, true, GetLayoutGroup(), TextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowLegend, ShowLegend, this, false, true, ColumnMode.Both, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateHeightRow()
     {
-        return DoublePropertyItem.GetOrCreate(Height, Height, this, false, true, ColumnMode.Both, false, true, false, false, true, GetLayoutGroup(), TextSource, ButtonStyle.Compact, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Height, Height, this, false, true, ColumnMode.Both, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
     }
 
     internal DoublePropertyItem CreateMarginRow()
     {
-        return DoublePropertyItem.GetOrCreate(Margin, Margin, this, false, true, ColumnMode.Both, false, true, false, false, true, GetLayoutGroup(), TextSource, ButtonStyle.Compact, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Margin, Margin, this, false, true, ColumnMode.Both, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null);
     }
 }

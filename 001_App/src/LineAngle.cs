@@ -7,16 +7,16 @@ internal sealed class LineAngle : NodeBase
 {
     internal LineAngle(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onSelected, Action<NodeBase, bool, ChangeArgs> onValueChanged, bool isReadOnly, Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onSelected, onValueChanged, isReadOnly, onRemoved)
     {
-        TitleKey = new ResourceKey(21, StringDecoder.GetString(995007491));
+        Context = new ResourceKey(21, StringDecoder.GetString(995007491));
     }
 
-    internal override object ParseValue(string text, RegionBuilder2 region)
+    internal override object FindValue(string text, RegionBuilder2 region)
     {
         // double.Parse throws on non-numeric text and uses the current culture.
         return new NumericValue(double.Parse(text), 0, 90, "Axis Direction", true, true);
     }
 
-    protected override IEnumerable<object> ComputeAngleValues(ViewDisplayState state, object target, RegionBuilder2 region, object value, bool refresh)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 region, object value, bool refresh)
     {
         if (target is SceneObject sceneObject)
         {

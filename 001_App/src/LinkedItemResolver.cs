@@ -8,16 +8,16 @@ internal sealed class LinkedItemResolver : NodeBase
     internal LinkedItemResolver(ItemRegistry building, List<NodeBase> myList, string name, Action onClose, Action<NodeBase> select, Action<NodeBase, bool, ChangeArgs> loadAsDrop, bool load, Action<NodeBase> onEditCurve)
         : base(building, myList, name, onClose, select, loadAsDrop, load, onEditCurve)
     {
-        GenerateBasedOn = new ResourceKey((byte)21, "Elevator core location");
+        Context = new ResourceKey((byte)21, "Elevator core location");
     }
 
-    internal override object CreateFromText(string elem, RegionBuilder2 fr)
+    internal override object FindValue(string elem, RegionBuilder2 fr)
     {
         // The text is parsed with double.Parse, which uses the current culture's number format.
         return new NumericValue(double.Parse(elem), 4, 25, "m²", true, true);
     }
 
-    protected override IEnumerable<object> ResolveItems(ViewDisplayState ds, object b, RegionBuilder2 currArea, object element, bool forced)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState ds, object b, RegionBuilder2 currArea, object element, bool forced)
     {
         if (b is SceneObject owner)
         {

@@ -16,7 +16,7 @@ internal sealed class NamedValue : NamedItem, IEquatable<NamedValue>
     /// <summary>
     /// This load always exports an empty string.
     /// </summary>
-    internal override string __n8687c8adfd5df05c3f512275(Scope2 unit)
+    internal override string GetLabel(Scope2 unit)
     {
         // 노드 하중은 Excel Input 형식으로 저장하지 않음
         return string.Empty;
@@ -129,7 +129,7 @@ internal sealed class NodeLoadSpec : Anchor, IEquatable<NodeLoadSpec>
         return pointLoadArrayTemp;
     }
 
-    internal override string __n8687c8adfd5df05c3f512275(Scope2 unit)
+    internal override string GetLabel(Scope2 unit)
     {
         if (GetAmount() != 0)
         {

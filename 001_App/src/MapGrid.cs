@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class MapGrid : DynaPlexModelSkeleton
+internal sealed class MapGrid : CalcerBase
 {
-    internal MapGrid(DynaPlexInstanceBase b, AnnotationToolCommand e, string i) : base(b, e)
+    internal MapGrid(CalcerNode b, AnnotationToolCommand e, string i) : base(b, e)
     {
         // Defaults for a new grid: Moderate level, flag On, Medium impact and band RC2.
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, i);
@@ -31,23 +31,23 @@ internal sealed class MapGrid : DynaPlexModelSkeleton
     }
     internal AlignmentProperty CreateSummaryRow()
     {
-        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), Mapper, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal CalcItem<TierValue> CreateTierColumn()
     {
-        return CalcItem<TierValue>.GetOrCreate(false, TierDescriptor, TierDescriptor, this, false, true, TierValue.CalcerImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), Mapper, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
+        return CalcItem<TierValue>.GetOrCreate(false, TierDescriptor, TierDescriptor, this, false, true, TierValue.CalcerImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), CaseTextSource, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<PaymentModeValue> CreatePaymentModeColumn()
     {
-        return CalcItem<PaymentModeValue>.GetOrCreate(false, PaymentModeDescriptor, PaymentModeDescriptor, this, false, true, PaymentModeValue.SiteImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), Mapper, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
+        return CalcItem<PaymentModeValue>.GetOrCreate(false, PaymentModeDescriptor, PaymentModeDescriptor, this, false, true, PaymentModeValue.SiteImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), CaseTextSource, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<RiskValue> CreateRiskColumn()
     {
-        return CalcItem<RiskValue>.GetOrCreate(false, RiskDescriptor, RiskDescriptor, this, false, true, RiskValue.IOImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), Mapper, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
+        return CalcItem<RiskValue>.GetOrCreate(false, RiskDescriptor, RiskDescriptor, this, false, true, RiskValue.IOImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), CaseTextSource, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<AgeValue> CreateAgeColumn()
     {
-        return CalcItem<AgeValue>.GetOrCreate(false, AgeDescriptor, AgeDescriptor, this, false, true, AgeValue.IMImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), Mapper, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
+        return CalcItem<AgeValue>.GetOrCreate(false, AgeDescriptor, AgeDescriptor, this, false, true, AgeValue.IMImplementationPos(), ColumnMode.Editable, false, false, false, false, true, GetContext(), CaseTextSource, false, "Seismic Risk Level", ButtonStyle.Flat, null, false, null);
     }
     /// <summary>
     /// Combines rate, class, paired-choice, band and frequency factors into one value. With the
@@ -168,7 +168,7 @@ internal sealed class MapGrid : DynaPlexModelSkeleton
 
         // The band sets both a factor and the peak. useFor picks the lower set of peaks (5 to 15)
         // over the higher one (30 or 45).
-        switch (siteref.ANM_ShakingGround)
+        switch (siteref.Band)
         {
             case AgeBand.RC3:
                 gans = gans;

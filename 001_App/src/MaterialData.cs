@@ -27,12 +27,14 @@ internal sealed class MaterialData
     internal int ColorIndex;
     internal int SetIndex;
     internal double ShearModulus;
+    internal double ShearStiffness;
     internal double DampingRatio;
     internal double WeightPerVolume;
     internal double MassPerVolume;
     internal double CompressiveStrength;
     internal double TensileStrength;
-    internal double StrainAtUltimate;
+    internal double StrainAtMaxStress;
+    internal double UltimateStrain;
     internal double Cost;
     internal bool IsTemperatureDependent;
     internal double Toughness;

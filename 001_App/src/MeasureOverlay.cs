@@ -77,7 +77,7 @@ internal sealed class MeasureOverlay : EntityBase2
                EndPoint == other.EndPoint;
     }
 
-    internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>> BuildEntitiesAndLabels(ViewDisplayState state, RegionBuilder2 builder)
+    internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>> ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         List<devDept.Eyeshot.Entities.Entity> Lst_controlEntities = new List<devDept.Eyeshot.Entities.Entity>();
         var Blocks = new Dictionary<int, IEnumerable<devDept.Eyeshot.Entities.Entity>>();
@@ -88,12 +88,12 @@ internal sealed class MeasureOverlay : EntityBase2
 
         // When the master selection object rejects this overlay's data, an empty result is
         // returned and nothing is drawn or cached.
-        var result = state.GetMasterSelectObject().CollectAppearance(state, data[0], builder, displayOptions);
-        if (!result.Item1) return BuildResult(Blocks, LabelsBlocks);
+        var result = state.GetMasterSelectObject().CollectAppearance(state, Arguments[0], builder, Parameter);
+        if (!result.Item1) return UpdateCollections(Blocks, LabelsBlocks);
 
         // Geometry is rebuilt only while the cache is empty; otherwise the cached entities for
         // block 0 are reused as they stand.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             if (ShowDimensions)
             {
@@ -118,7 +118,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     y.ColorMethod = colorMethodType.byLayer;
                     // Preview entities get no EntityData, so only the committed overlay carries
                     // the data object. Every entity below repeats this rule.
-                    if (!IsPreview) y.EntityData = data[0];
+                    if (!IsPreview) y.EntityData = Arguments[0];
                     // Preview shows free edges; the committed overlay has no edges drawn.
                     if (IsPreview) { y.EdgeStyle = Mesh.edgeStyleType.Free; } else { y.EdgeStyle = Mesh.edgeStyleType.None; }
                     y.LineWeightMethod = colorMethodType.byLayer;
@@ -129,7 +129,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     tmplin = new Line(StartPoint.X, StartPoint.Y, StartPoint.Z, EndPoint.X, EndPoint.Y, EndPoint.Z);
                     tmplin.Translate(0d, 0d, 50);
                     tmplin.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) tmplin.EntityData = data[0];
+                    if (!IsPreview) tmplin.EntityData = Arguments[0];
                     tmplin.LineWeightMethod = colorMethodType.byLayer;
                     tmplin.LineWeight = 1f;
                     Lst_controlEntities.Add(tmplin);
@@ -140,7 +140,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     x = circle.ConvertToMesh(0.0, Mesh.natureType.MulticolorSmooth);
                     x.Translate(0d, 0d, 200);
                     x.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) x.EntityData = data[0];
+                    if (!IsPreview) x.EntityData = Arguments[0];
                     if (IsPreview) { x.EdgeStyle = Mesh.edgeStyleType.Free; } else { x.EdgeStyle = Mesh.edgeStyleType.None; }
                     x.LineWeightMethod = colorMethodType.byLayer;
                     x.LineWeight = 2f;
@@ -152,7 +152,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     textE1 = new devDept.Eyeshot.Entities.Text(StartPoint.X, StartPoint.Y - myleLin / 3.0, 0.0, StringDecoder.GetString(994826335), Math.Max(5, myleLin / 12.0), devDept.Eyeshot.Entities.Text.alignmentType.BaselineCenter);
                     textE1.Translate(0d, 0d, 200);
                     textE1.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) textE1.EntityData = data[0];
+                    if (!IsPreview) textE1.EntityData = Arguments[0];
                     textE1.LineWeightMethod = colorMethodType.byLayer;
                     textE1.LineWeight = 2f;
                     textE1.Color = Color.FromArgb(255, 0, 0, 255);
@@ -162,7 +162,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     x2 = region2.ConvertToMesh(0.0, Mesh.natureType.MulticolorSmooth);
                     x2.Translate(0d, 0d, 200);
                     x2.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) x2.EntityData = data[0];
+                    if (!IsPreview) x2.EntityData = Arguments[0];
                     if (IsPreview) { x2.EdgeStyle = Mesh.edgeStyleType.Free; } else { x2.EdgeStyle = Mesh.edgeStyleType.None; }
                     x2.LineWeightMethod = colorMethodType.byLayer;
                     x2.LineWeight = 2f;
@@ -172,7 +172,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     textE2 = new devDept.Eyeshot.Entities.Text(EndPoint.X, EndPoint.Y - myleLin / 3.0, 0.0, StringDecoder.GetString(994823869), Math.Max(5, myleLin / 12.0), devDept.Eyeshot.Entities.Text.alignmentType.BaselineCenter);
                     textE2.Translate(0d, 0d, 200);
                     textE2.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) textE2.EntityData = data[0];
+                    if (!IsPreview) textE2.EntityData = Arguments[0];
                     textE2.LineWeightMethod = colorMethodType.byLayer;
                     textE2.LineWeight = 2f;
                     textE2.Color = Color.FromArgb(255, 255, 0, 0);
@@ -196,7 +196,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     textE3 = new devDept.Eyeshot.Entities.Text(basez, basey, 0.0, baseh, Math.Max(10, myleLin / 6.0), devDept.Eyeshot.Entities.Text.alignmentType.MiddleLeft);
                     textE3.Translate(0d, 0d, 200);
                     textE3.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) textE3.EntityData = data[0];
+                    if (!IsPreview) textE3.EntityData = Arguments[0];
                     textE3.LineWeightMethod = colorMethodType.byLayer;
                     textE3.LineWeight = 2f;
                     textE3.Color = Color.FromArgb(255, 234, 10, 0);
@@ -215,7 +215,7 @@ internal sealed class MeasureOverlay : EntityBase2
                     textE4 = new devDept.Eyeshot.Entities.Text(basex2, basez2, 0.0, baseh2, Math.Max(10, myleLin / 6.0), devDept.Eyeshot.Entities.Text.alignmentType.TopCenter);
                     textE4.Translate(0d, 0d, 200);
                     textE4.ColorMethod = colorMethodType.byLayer;
-                    if (!IsPreview) textE4.EntityData = data[0];
+                    if (!IsPreview) textE4.EntityData = Arguments[0];
                     textE4.LineWeightMethod = colorMethodType.byLayer;
                     textE4.LineWeight = 2f;
                     textE4.Color = Color.FromArgb(255, 234, 10, 0);
@@ -243,9 +243,9 @@ internal sealed class MeasureOverlay : EntityBase2
         }
         else
         {
-            Lst_controlEntities.AddRange(cachedEntities[0]);
+            Lst_controlEntities.AddRange(EntitiesByLayer[0]);
         }
-        return BuildResult(Blocks, LabelsBlocks);
+        return UpdateCollections(Blocks, LabelsBlocks);
     }
 
     /// <summary>
@@ -256,14 +256,14 @@ internal sealed class MeasureOverlay : EntityBase2
     private void DrawMarker(double centerX, double centerY, double elevation, int innerRadius, int outerRadius, bool horizontal, List<devDept.Eyeshot.Entities.Entity> Lst_controlEntities, float LineW)
     {
         Circle x1 = new Circle(centerX, centerY, elevation, innerRadius);
-        if (!IsPreview) x1.EntityData = data[0];
+        if (!IsPreview) x1.EntityData = Arguments[0];
         x1.LineWeightMethod = colorMethodType.byLayer;
         x1.LineWeight = LineW;
         x1.ColorMethod = colorMethodType.byLayer;
         x1.Color = Color.FromArgb(255, 255, 142, 43);
         Lst_controlEntities.Add(x1);
         Circle x2 = new Circle(centerX, centerY, elevation, outerRadius);
-        if (!IsPreview) x2.EntityData = data[0];
+        if (!IsPreview) x2.EntityData = Arguments[0];
         x2.LineWeightMethod = colorMethodType.byLayer;
         x2.LineWeight = LineW;
         x2.ColorMethod = colorMethodType.byLayer;
@@ -273,7 +273,7 @@ internal sealed class MeasureOverlay : EntityBase2
         // elevation.
         Line l1 = new Line(centerX - 2.0 * outerRadius, centerY, centerX + 2.0 * outerRadius, centerY);
         if (!horizontal) { l1.Rotate(System.Math.PI / 2, Vector3D.AxisZ, new Point3D(centerX, centerY, 0d)); }
-        if (!IsPreview) l1.EntityData = data[0];
+        if (!IsPreview) l1.EntityData = Arguments[0];
         l1.LineWeightMethod = colorMethodType.byLayer;
         l1.LineWeight = LineW;
         l1.ColorMethod = colorMethodType.byLayer;
@@ -281,7 +281,7 @@ internal sealed class MeasureOverlay : EntityBase2
         Lst_controlEntities.Add(l1);
         Line l2 = new Line(centerX, centerY - 1.0 * innerRadius * 0.5, centerX, centerY + 1.0 * innerRadius * 0.5);
         if (!horizontal) { l2.Rotate(System.Math.PI / 2, Vector3D.AxisZ, new Point3D(centerX, centerY, 0d)); }
-        if (!IsPreview) l2.EntityData = data[0];
+        if (!IsPreview) l2.EntityData = Arguments[0];
         l2.LineWeightMethod = colorMethodType.byLayer;
         l2.LineWeight = LineW;
         l2.ColorMethod = colorMethodType.byLayer;
@@ -295,7 +295,7 @@ internal sealed class MeasureOverlay : EntityBase2
         // is −100 for radius 50.
         line = new Line(centerX - 2.0 * innerRadius, centerY, centerX - 2.0 * innerRadius + x, centerY + x);
         if (!horizontal) { line.Rotate(System.Math.PI / 2, Vector3D.AxisZ, new Point3D(centerX, centerY, 0d)); }
-        if (!IsPreview) line.EntityData = data[0];
+        if (!IsPreview) line.EntityData = Arguments[0];
         line.LineWeightMethod = colorMethodType.byLayer;
         line.LineWeight = LineW;
         line.ColorMethod = colorMethodType.byLayer;
@@ -304,7 +304,7 @@ internal sealed class MeasureOverlay : EntityBase2
         devDept.Eyeshot.Entities.Entity line2;
         line2 = new Line(centerX - 2.0 * innerRadius, centerY, centerX - 2.0 * innerRadius + x, centerY - x);
         if (!horizontal) { line2.Rotate(System.Math.PI / 2, Vector3D.AxisZ, new Point3D(centerX, centerY, 0d)); }
-        if (!IsPreview) line2.EntityData = data[0];
+        if (!IsPreview) line2.EntityData = Arguments[0];
         line2.LineWeightMethod = colorMethodType.byLayer;
         line2.LineWeight = LineW;
         line2.ColorMethod = colorMethodType.byLayer;
@@ -314,7 +314,7 @@ internal sealed class MeasureOverlay : EntityBase2
         // The right chevron mirrors the left one about the centre.
         line3 = new Line(centerX + 2.0 * innerRadius, centerY, centerX + 2.0 * innerRadius - x, centerY + x);
         if (!horizontal) { line3.Rotate(System.Math.PI / 2, Vector3D.AxisZ, new Point3D(centerX, centerY, 0d)); }
-        if (!IsPreview) line3.EntityData = data[0];
+        if (!IsPreview) line3.EntityData = Arguments[0];
         line3.LineWeightMethod = colorMethodType.byLayer;
         line3.LineWeight = LineW;
         line3.ColorMethod = colorMethodType.byLayer;
@@ -323,7 +323,7 @@ internal sealed class MeasureOverlay : EntityBase2
         devDept.Eyeshot.Entities.Entity line4;
         line4 = new Line(centerX + 2.0 * innerRadius, centerY, centerX + 2.0 * innerRadius - x, centerY - x);
         if (!horizontal) { line4.Rotate(System.Math.PI / 2, Vector3D.AxisZ, new Point3D(centerX, centerY, 0d)); }
-        if (!IsPreview) line4.EntityData = data[0];
+        if (!IsPreview) line4.EntityData = Arguments[0];
         line4.LineWeightMethod = colorMethodType.byLayer;
         line4.LineWeight = LineW;
         line4.ColorMethod = colorMethodType.byLayer;

@@ -7,14 +7,14 @@ internal sealed class MemberLookup : NodeBase
 {
     internal MemberLookup(ItemRegistry registry, System.Collections.Generic.List<NodeBase> children, string name, System.Action onChanged, System.Action<NodeBase> onAdded, System.Action<NodeBase, bool, ChangeArgs> onStateChanged, bool flag, System.Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onStateChanged, flag, onRemoved)
     {
-        dje_zWN46V52P_ejd = new ResourceKey((byte)21, StringDecoder.GetString(995007598));
+        Context = new ResourceKey((byte)21, StringDecoder.GetString(995007598));
     }
 
     /// <summary>
     /// Searches texts, then dimensions, then solids and returns the first match, so a name used in
     /// several kinds resolves to the text record. Returns null when nothing matches.
     /// </summary>
-    internal override object ResolveMember(string name, RegionBuilder2 region)
+    internal override object FindValue(string name, RegionBuilder2 region)
     {
         var a = ItemSource.GetTextRecords(region).Where(item => item.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
         if (a != null)
@@ -34,7 +34,7 @@ internal sealed class MemberLookup : NodeBase
 
         return null;
     }
-    protected override System.Collections.Generic.IEnumerable<object> GetMemberCandidates(ViewDisplayState state, object element, RegionBuilder2 region, object index, bool flag)
+    protected override System.Collections.Generic.IEnumerable<object> ResolveValues(ViewDisplayState state, object element, RegionBuilder2 region, object index, bool flag)
     {
         // The type checks run in this order, so an element matching more than one type takes the
         // first branch.

@@ -7,10 +7,10 @@ internal sealed class MemberLookupNode : NodeBase
 {
     internal MemberLookupNode(ItemRegistry registry, List<NodeBase> children, string title, Action refresh, Action<NodeBase> select, Action<NodeBase, bool, ChangeArgs> change, bool flag, Action<NodeBase> remove) : base(registry, children, title, refresh, select, change, flag, remove)
     {
-        this.ItemKey = new ResourceKey(21, StringDecoder.GetString(995007714));
+        this.Context = new ResourceKey(21, StringDecoder.GetString(995007714));
     }
 
-    internal override object FindNamedMember(string name, RegionBuilder2 region)
+    internal override object FindValue(string name, RegionBuilder2 region)
     {
         var records = ItemSource.GetLineRecords(region);
         var matches = records.Where(record => record.GetName() == name);
@@ -18,7 +18,7 @@ internal sealed class MemberLookupNode : NodeBase
         return found;
     }
 
-    protected override IEnumerable<object> GetChildMembers(ViewDisplayState state, object item, RegionBuilder2 region, object tag, bool flag)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object item, RegionBuilder2 region, object tag, bool flag)
     {
         if (item is SceneObject owner)
         {

@@ -8,10 +8,10 @@ internal sealed class ModeParameter : NodeBase
     internal ModeParameter(ItemRegistry registry, List<NodeBase> children, string name, Action refresh, Action<NodeBase> onSelected, Action<NodeBase, bool, ChangeArgs> onChanged, bool isEnabled, Action<NodeBase> onRemoved) : base(registry, children, name, refresh, onSelected, onChanged, isEnabled, onRemoved)
     {
         // Number is passed to StringDecoder as it stands.
-        Key = new ResourceKey(21, StringDecoder.GetString(994993141));
+        Context = new ResourceKey(21, StringDecoder.GetString(994993141));
     }
 
-    internal override object ResolveBinding(string path, RegionBuilder2 region)
+    internal override object FindValue(string path, RegionBuilder2 region)
     {
         return null;
     }
@@ -21,33 +21,33 @@ internal sealed class ModeParameter : NodeBase
     /// value, otherwise all of them. Source that is not OffsetKind, or has null Values, yields an
     /// empty sequence.
     /// </summary>
-    protected override IEnumerable<object> BuildPoints(ViewDisplayState state, object source, RegionBuilder2 region, object index, bool flag)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object source, RegionBuilder2 region, object index, bool flag)
     {
         if (source is OffsetKind)
         {
             OffsetKind offsets = (OffsetKind)source;
-            if (offsets.Values != null)
+            if (offsets.cachedValues != null)
             {
                 if (index is int)
                 {
                     int position = Convert.ToInt32(index);
                     // A negative or too-large index falls back to the full list rather than
                     // failing.
-                    if (position >= 0 && offsets.Values.Length > position)
+                    if (position >= 0 && offsets.cachedValues.Length > position)
                     {
                         return new object[]
 						{
-							new NumericValue(Math.Round(offsets.Values[position], 3), 0.5, 1.0, string.Empty, true, true)
+							new NumericValue(Math.Round(offsets.cachedValues[position], 3), 0.5, 1.0, string.Empty, true, true)
 						};
                     } else
                     {
                         // Deferred query; rounding runs when the result is enumerated, so later
                         // changes to Values show up.
-                        return from x in offsets.Values select new NumericValue(Math.Round(x, 3), 0.5, 1.0, string.Empty, true, true);
+                        return from x in offsets.cachedValues select new NumericValue(Math.Round(x, 3), 0.5, 1.0, string.Empty, true, true);
                     }
                 } else
                 {
-                    return from x in offsets.Values select new NumericValue(Math.Round(x, 3), 0.5, 1.0, string.Empty, true, true);
+                    return from x in offsets.cachedValues select new NumericValue(Math.Round(x, 3), 0.5, 1.0, string.Empty, true, true);
                 }
             } else
             {

@@ -52,19 +52,19 @@ internal sealed class NTColumn : Assignment {
   }
   protected override void BuildNodes(Dictionary<object, CalcerPropertySnap> b) {
     base.BuildNodes(b);
-    ResaveCalcerPropertySnap(CreateFilteredRows());
-    ResaveCalcerPropertySnap(CreateRowCollection());
-    ResaveCalcerPropertySnap(CreateOffsetCalc());
-    ResaveCalcerPropertySnap(CreateIndexCalc());
-    ResaveCalcerPropertySnap(CreateXCalc());
-    ResaveCalcerPropertySnap(CreateYCalc());
+    AddItem(CreateFilteredRows());
+    AddItem(CreateRowCollection());
+    AddItem(CreateOffsetCalc());
+    AddItem(CreateIndexCalc());
+    AddItem(CreateXCalc());
+    AddItem(CreateYCalc());
     // SectionCalc must hold an NTSectionBeam here. The scale editor appears only for Custom
     // sections; other section types never show it.
     if ((this.GetCalced(SectionCalc) as NTSectionBeam).SectionType == DisplayMode2.Custom) {
-      ResaveCalcerPropertySnap(CreateFlagCalc());
+      AddItem(CreateFlagCalc());
     }
     // The sheet's tree view is added after the member's own editors.
-    ResaveCalcerPropertySnap(sheet.CreateTreeView());
+    AddItem(sheet.CreateTreeView());
   }
   internal CalcItem<Comment> CreateRowCollection() {
     // The material picker offers only Comment blocks from the command's menu.

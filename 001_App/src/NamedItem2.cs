@@ -28,7 +28,7 @@ internal sealed class NamedItem2
 
     internal string GetName() => Name;
 
-    internal string akll() => label;
+    internal double akll() => value;
 
     internal string GetCode() => code;
 

@@ -44,4 +44,7 @@ internal abstract partial class NamedItem3
     internal static readonly CalcerKey NamedItemsKey = CalcerKey.Framework(typeof(NamedItem3), "NamedItemsKey", typeof(object));
     internal static readonly CalcerKey SizeCatalogKey = CalcerKey.Framework(typeof(NamedItem3), "SizeCatalogKey", typeof(object));
     internal static readonly CalcerKey LayoutsKey = CalcerKey.Framework(typeof(NamedItem3), "LayoutsKey", typeof(object));
+
+    /// <summary>The section's material: the value of its material key.</summary>
+    internal MaterialCode GetMaterial() => GetValue(CalcValueKey) as MaterialCode;
 }

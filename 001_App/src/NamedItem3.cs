@@ -162,7 +162,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     /// starts at 1, so it is never below 1, and null groups are skipped. Example: 600 over 300
     /// gives 2. An EndValue of 0 gives infinity, or NaN when both are 0.
     /// </summary>
-    protected double ComputeMaxRatio(RegionBuilder2 builder, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd[] groups)
+    protected double ComputeMaxRatio(RegionBuilder2 builder, params dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd[] groups)
     {
         var ratio = 1d;
         for (var index = 0; index < groups.Length; index++)

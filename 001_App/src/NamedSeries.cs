@@ -29,7 +29,7 @@ internal sealed class NamedSeries : RankedItemSource
         _label = label;
     }
 
-    internal override IEnumerable<(LabelPosition, int)> GetPositions()
+    internal override IEnumerable<(LabelPosition, int)> GetRankedPositions()
     {
         return _positions;
     }

@@ -132,7 +132,7 @@ abstract class NodeBase
             // This requires Context to be set whenever dre is non-null.
             if (dre != null)
             {
-                ItemState element_Is_Checked_I = dre.GetItems().Where(i => i.GetLabel() == Context.GetKey().ToString()).FirstOrDefault();
+                ItemState element_Is_Checked_I = dre.GetItems().Where(i => i.GetLabel() == Context.GetText().ToString()).FirstOrDefault();
                 if (element_Is_Checked_I != null)
                 {
                     OptionOneCheckBox.IsChecked = element_Is_Checked_I.GetIsDefault();

@@ -16,10 +16,10 @@ internal sealed class NodeLookupScope : NodeBase
         Action<NodeBase> onRemoved)
         : base(registry, children, name, onChanged, onAdded, onNodeChanged, isReadOnly, onRemoved)
     {
-        Key = new ResourceKey((byte)21, StringDecoder.GetString(995007689));
+        Context = new ResourceKey((byte)21, StringDecoder.GetString(995007689));
     }
 
-    internal override object FindByName(string name, RegionBuilder2 region)
+    internal override object FindValue(string name, RegionBuilder2 region)
     {
         // Names compare case-sensitively; with duplicate names the first record wins, and null
         // means no match.
@@ -33,7 +33,7 @@ internal sealed class NodeLookupScope : NodeBase
         return null;
     }
 
-    protected override IEnumerable<object> SelectMatchingItems(ViewDisplayState state, object target, RegionBuilder2 region, object context, bool includeAll)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 region, object context, bool includeAll)
     {
         SceneObject owner = target as SceneObject;
         if (owner != null)

@@ -104,8 +104,8 @@ internal override SceneObject CalculateOnSegment(Segment2D b, BuildingElement e)
     var P = new Point2D(d.GetNodeStates()[SecondaryOperand].euh, d.GetNodeStates()[SecondaryOperand].eui);
     // Both ends are projected onto the same segment b independently, with euk and eul still taken
     // from the unprojected nodes.
-    c = AnnotationToolCommand.ProjectOntoSegment(c, b);
-    P = AnnotationToolCommand.ProjectOntoSegment(P, b);
+    c = AnnotationToolCommand.ProjectOntoSegment(c.X, c.Y, b);
+    P = AnnotationToolCommand.ProjectOntoSegment(P.X, P.Y, b);
     NodeMerger j = e.dje_zSVUWUHO25IT4948ZU9_ejd(c.X, c.Y, P.X, P.Y, d.GetNodeStates()[PrimaryOperand].euk, d.GetNodeStates()[SecondaryOperand].euk, d.GetNodeStates()[PrimaryOperand].eul, d.GetNodeStates()[SecondaryOperand].eul, atkl(SourceProperty), false, chainedParts);
     if (j != null && (object)this != j)
     {

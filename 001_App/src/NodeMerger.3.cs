@@ -16,12 +16,12 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         if (!(b is NodeMerger)) return;
 
         MergeList(ItemsProperty, b);
-        var source = FindFilter(SourceProperty);
+        var source = FindValue(SourceProperty);
         // Unlike the other settings, Source is copied even when its stored value is null.
-        if (source != null) source.ApplyTo(b, SourceProperty);
+        if (source != null) source.WriteTo(b, SourceProperty);
         else
         {
-            object sourceValue = GetStoredValue(SourceProperty);
+            object sourceValue = GetValue(SourceProperty);
             InvokeSetter(994648148, b, SourceProperty, sourceValue);
         }
         MergeValue(994648169, b, RatioProperty);
@@ -50,7 +50,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
 
         // Choice items are copied into a new array, so b never shares this node's list; an empty
         // list still sets an empty array on b.
-        IList choices = GetStoredValue(ChoiceProperty);
+        IList choices = GetValue(ChoiceProperty);
         List<ChildItem2> items = new List<ChildItem2>();
         foreach (ChildItem2 item in choices) items.Add(item);
         b.SetCalcerLiteral(ChoiceProperty, false, items.ToArray());
@@ -62,13 +62,13 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
     /// </summary>
     private void MergeValue(int nameId, SceneObject b, PropertyKey key)
     {
-        FilterContext filter = FindFilter(key);
+        FilterContext filter = FindValue(key);
         if (filter != null)
         {
             filter.WriteTo(b, key);
             return;
         }
-        dynamic value = GetStoredValue(key);
+        dynamic value = GetValue(key);
         if (value != null)
         {
             object argument = value;
@@ -78,13 +78,13 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
 
     private void MergeValue(int nameId, SceneObject b, TypedValueNode key)
     {
-        FilterContext filter = FindFilter(key);
+        FilterContext filter = FindValue(key);
         if (filter != null)
         {
             filter.WriteTo(b, key);
             return;
         }
-        dynamic value = GetStoredValue(key);
+        dynamic value = GetValue(key);
         if (value != null)
         {
             object argument = value;

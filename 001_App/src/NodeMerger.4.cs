@@ -31,7 +31,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         bool same = compare ? PrimaryOperand.ajce() == SecondaryOperand.ajce() && PrimaryOperand.ajcg() == SecondaryOperand.ajcg() : false;
         // The awoj row exists only while this flag is set. The same flag, negated, is passed to
         // most row builders below.
-        if (dje_zLYZ5NLQ7_ejd)
+        if (chainedParts)
         {
             items.Add(awoj());
         }
@@ -110,9 +110,9 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
-    internal CalcItem<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd> CreateDisplayDescriptor()
+    internal CalcItem<CurveDefinition> CreateDisplayDescriptor()
     {
-        return CalcItem<dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, dje_zTK23FRNUMESDE7459NDMTP2HESFDGLH86A_ejd.awel(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.awel(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateGlyphItem()
@@ -124,49 +124,49 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     {
         // The row query builder is bound to the same aqox() context that supplies the source
         // column list.
-        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
     }
 
     internal DoublePropertyItem CreateEnabledItem()
     {
-        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateVisibleItem()
     {
-        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateRatioDescriptor()
     {
-        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateMinimumDescriptor()
     {
         // Unlike the plain descriptors, this one passes true and a separate decoded string in the
         // slot where most pass false and the shared default string.
-        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ArcRecord> CreateExtentDescriptor()
     {
-        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult16> CreateScaleDescriptor()
     {
-        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ChoiceParameter> CreateStretchDescriptor()
     {
-        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
+        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult21> CreateOffsetDescriptor()
     {
-        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !dje_zLYZ5NLQ7_ejd, false, true, atfd(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty CreateLabelItem()
@@ -210,7 +210,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     internal override bool MatchesOther(SceneObject other)
     {
         var merger = other as NodeMerger;
-        return merger != null && (PrimaryOperand.ajcp(merger.PrimaryOperand) && SecondaryOperand.ajcp(merger.SecondaryOperand) || SecondaryOperand.ajcp(merger.PrimaryOperand) && PrimaryOperand.ajcp(merger.SecondaryOperand));
+        return merger != null && (PrimaryOperand.IsSameGeometry(merger.PrimaryOperand) && SecondaryOperand.IsSameGeometry(merger.SecondaryOperand) || SecondaryOperand.IsSameGeometry(merger.PrimaryOperand) && PrimaryOperand.IsSameGeometry(merger.SecondaryOperand));
     }
 
     internal override void ApplyContext(BuildOptions options)

@@ -12,8 +12,8 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
     /// <summary>
     /// Both endpoint operands are readonly and assigned only in the constructor.
     /// </summary>
-    private readonly OperandNode PrimaryOperand;
-    private readonly OperandNode SecondaryOperand;
+    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd PrimaryOperand;
+    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd SecondaryOperand;
     /// <summary>
     /// Set from isChained at construction, and left internal and writable.
     /// </summary>
@@ -57,7 +57,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         SetCalcerLiteral(TagProperty, false, new DynamicResult19(ElementKindCode.Frame));
         SetCalcerLiteral(SpacingProperty, false, 0d);
         SetCalcerLiteral(HeaderProperty, false, 0d);
-        SetCalcerLiteral(DisplayProperty, false, new CountSetting(CountKind.Total));
+        SetCalcerLiteral(DisplayProperty, false, new CurveDefinition(CurveKind.Straight));
         SetCalcerLiteral(GlyphProperty, false, 0d);
         // The ratio default is read from the tool command when the object is built, not at use
         // time.
@@ -80,21 +80,21 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
             SetCalcerLiteral(CalcerBase.ShowOptions, false, false);
         }
 
-        PrimaryOperand = new OperandNode(this, GetToolCommand(), null, mz, pz, targetYZ1, targetYank1,
+        PrimaryOperand = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetToolCommand(), null, mz, pz, targetYZ1, targetYank1,
             false, true, false, null, false, false, 0d);
 
         // A chained merger passes PrimaryOperand as the link argument of the second endpoint, so
         // PrimaryOperand must be built before this branch runs.
         if (isChained)
         {
-            SecondaryOperand = new OperandNode(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
+            SecondaryOperand = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
                 false, true, false, PrimaryOperand, false, false, 0d);
         }
         else
         {
             // An unchained merger builds its second endpoint with no link, independent of the
             // first.
-            SecondaryOperand = new OperandNode(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
+            SecondaryOperand = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
                 false, true, false, null, false, false, 0d);
         }
 
@@ -199,7 +199,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
 
     internal static readonly CalcerProperty DisplayProperty = new CalcerProperty(typeof(NodeMerger),
         new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994663647)), StringDecoder.GetString(994663664), string.Empty, StringDecoder.GetString(994802098), null),
-        typeof(CountSetting), null, false, false);
+        typeof(CurveDefinition), null, false, false);
 
     internal static readonly TypedValueNode GlyphProperty = new TypedValueNode(typeof(NodeMerger),
         new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994663583)), StringDecoder.GetString(994663600), string.Empty, StringDecoder.GetString(994802098), null),

@@ -15,19 +15,19 @@ internal sealed class NormalizedAngle : NodeBase
 
     {
 
-        dje_zWN46V52P_ejd = new ResourceKey(21, StringDecoder.GetString(994992961));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992961));
     }
 
     /// <summary>
     /// Parsing does not round or fold the input; any out-of-range handling is left to NumericValue.
     /// </summary>
-    internal override object ParseAngle(string b, RegionBuilder2 e)
+    internal override object FindValue(string b, RegionBuilder2 e)
     {
 
         return new NumericValue(double.Parse(b), 0, 180, StringDecoder.GetString(995007540), true, true);
     }
 
-    protected override IEnumerable<object> ComputeAngle(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
     {
 
         IFlaggedElement source = e as IFlaggedElement;
@@ -41,7 +41,7 @@ GetPrimaryKey() == source).FirstOrDefault();
 )
             {
 
-                double angle = value.EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.OverrideRequestedTasks });
+                double angle = (double)value.EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.OverrideRequestedTasks });
                 // Rounded before folding, so 179.6 becomes 180 and stays 180 rather than wrapping
                 // to 0.
                 angle = Math.Round(angle, 0

@@ -119,7 +119,7 @@ sealed class SectionProfile : NamedSource
         description = value;
     }
 
-    internal override IEnumerable<SegmentBehavior> Entries
+    internal override IEnumerable<SegmentBehavior> Segments
     {
         get
         {

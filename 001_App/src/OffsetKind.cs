@@ -40,7 +40,7 @@ internal sealed class OffsetKind : AreaRef
         SetCalcerLiteral(EndValue, false, (object)endValue);
         // CompactValue is seeded only in compact display mode. ApplyDefaultLiterals fills it later
         // if it is missing.
-        if (DisplayOptions.IsCompact())
+        if (UIChanger.IsCompact())
         {
             SetCalcerLiteral(CompactValue, false, (object)500d);
         }
@@ -116,11 +116,11 @@ internal sealed class OffsetKind : AreaRef
         }
         // IsMirrored and CompactValue get defaults only in compact mode, matching the
         // constructor's default of 500.
-        if (DisplayOptions.IsCompact() && !HasItem(IsMirrored))
+        if (UIChanger.IsCompact() && !HasItem(IsMirrored))
         {
             SetCalcerLiteral(IsMirrored, false, (object)false);
         }
-        if (DisplayOptions.IsCompact() && !HasItem(CompactValue))
+        if (UIChanger.IsCompact() && !HasItem(CompactValue))
         {
             SetCalcerLiteral(CompactValue, false, (object)500d);
         }
@@ -137,10 +137,10 @@ internal sealed class OffsetKind : AreaRef
         FrameAnalysis analysis = FindAnalysis();
         // End coordinates come from the analysis node states and are shifted by the offset. For
         // example, a start at (2, 3) with an offset of (5, -1) gives (7, 2).
-        double startX = analysis.GetNodeStates()[GetStartPoint()].X + offsetX;
-        double startY = analysis.GetNodeStates()[GetStartPoint()].Y + offsetY;
-        double endX = analysis.GetNodeStates()[GetEndPoint()].X + offsetX;
-        double endY = analysis.GetNodeStates()[GetEndPoint()].Y + offsetY;
+        double startX = analysis.GetNodeStates()[GetStart()].X + offsetX;
+        double startY = analysis.GetNodeStates()[GetStart()].Y + offsetY;
+        double endX = analysis.GetNodeStates()[GetEnd()].X + offsetX;
+        double endY = analysis.GetNodeStates()[GetEnd()].Y + offsetY;
         return CreateCopy(ref createAtSite, 994631888, target, startX, startY, endX, endY);
     }
 
@@ -148,21 +148,21 @@ internal sealed class OffsetKind : AreaRef
     {
         FrameAnalysis analysis = FindAnalysis();
         // Both ends go through the same OffsetPoint call with the same origin and angle.
-        Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetStartPoint()].X,
-            analysis.GetNodeStates()[GetStartPoint()].Y, origin, angle);
-        Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetEndPoint()].X,
-            analysis.GetNodeStates()[GetEndPoint()].Y, origin, angle);
+        Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetStart()].X,
+            analysis.GetNodeStates()[GetStart()].Y, origin, angle);
+        Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetEnd()].X,
+            analysis.GetNodeStates()[GetEnd()].Y, origin, angle);
         return CreateCopy(ref createAtPointSite, 994631909, target, start.X, start.Y, end.X, end.Y);
     }
 
     internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement target)
     {
         FrameAnalysis analysis = FindAnalysis();
-        Point2D start = new Point2D(analysis.GetNodeStates()[GetStartPoint()].X, analysis.GetNodeStates()[GetStartPoint()].Y);
-        Point2D end = new Point2D(analysis.GetNodeStates()[GetEndPoint()].X, analysis.GetNodeStates()[GetEndPoint()].Y);
+        Point2D start = new Point2D(analysis.GetNodeStates()[GetStart()].X, analysis.GetNodeStates()[GetStart()].Y);
+        Point2D end = new Point2D(analysis.GetNodeStates()[GetEnd()].X, analysis.GetNodeStates()[GetEnd()].Y);
         // Each end is projected on its own, so the two projected points may coincide.
-        start = AnnotationToolCommand.ProjectOntoSegment(start, segment);
-        end = AnnotationToolCommand.ProjectOntoSegment(end, segment);
+        start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
+        end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
         return CreateCopy(ref createOnSegmentSite, 994631934, target, start.X, start.Y, end.X, end.Y);
     }
 
@@ -251,20 +251,20 @@ internal sealed class OffsetKind : AreaRef
             }
         }
 
-        CopyCalcer(EndValue, other);
-        CopyCalcer(IsLocked, other);
-        CopyCalcer(IsMirrored, other);
-        CopyCalcer(CompactValue, other);
+        CopyLiteral(EndValue, other);
+        CopyLiteral(IsLocked, other);
+        CopyLiteral(IsMirrored, other);
+        CopyLiteral(CompactValue, other);
 
         // The type check above guarantees this cast succeeds. The heads and levels of the end
         // points are set after all values are copied.
         OffsetKind target = other as OffsetKind;
         if (target != null)
         {
-            target.GetStartPoint().SetHead(GetStartPoint().GetCachedHead());
-            target.GetStartPoint().SetLevel(GetStartPoint().GetCachedLevel());
-            target.GetEndPoint().SetHead(GetEndPoint().GetCachedHead());
-            target.GetEndPoint().SetLevel(GetEndPoint().GetCachedLevel());
+            target.GetStart().SetHead(GetStart().GetCachedHead());
+            target.GetStart().SetLevel(GetStart().GetCachedLevel());
+            target.GetEnd().SetHead(GetEnd().GetCachedHead());
+            target.GetEnd().SetLevel(GetEnd().GetCachedLevel());
         }
     }
 
@@ -277,12 +277,12 @@ internal sealed class OffsetKind : AreaRef
         base.CollectFieldMetadata(fields);
         AddField(BuildMainEntry());
         AddField(BuildThirdBaseDescriptor());
-        if (!DisplayOptions.IsCompact())
+        if (!UIChanger.IsCompact())
         {
             AddField(CreateChildCollection());
         }
         AddField(BuildFirstBaseDescriptor());
-        if (DisplayOptions.IsCompact())
+        if (UIChanger.IsCompact())
         {
             AddField(BuildGammaDescriptor());
             AddField(BuildDeltaDescriptor());
@@ -292,7 +292,7 @@ internal sealed class OffsetKind : AreaRef
             AddField(BuildSingleDescriptor());
         }
         AddField(BuildSecondBaseDescriptor());
-        if (!DisplayOptions.IsCompact())
+        if (!UIChanger.IsCompact())
         {
             AddField(BuildAlphaDescriptor());
             AddField(BuildBetaDescriptor());
@@ -413,8 +413,8 @@ internal sealed class OffsetKind : AreaRef
         // Two spans match when their end points coincide in either direction.
         OffsetKind kind = other as OffsetKind;
         return kind != null
-               && (GetStartPoint().IsSameGeometry(kind.GetStartPoint()) && GetEndPoint().IsSameGeometry(kind.GetEndPoint())
-                   || GetEndPoint().IsSameGeometry(kind.GetStartPoint()) && GetStartPoint().IsSameGeometry(kind.GetEndPoint()));
+               && (GetStart().IsSameGeometry(kind.GetStart()) && GetEnd().IsSameGeometry(kind.GetEnd())
+                   || GetEnd().IsSameGeometry(kind.GetStart()) && GetStart().IsSameGeometry(kind.GetEnd()));
     }
 
     /// <summary>
@@ -449,8 +449,8 @@ internal sealed class OffsetKind : AreaRef
         object created = InvokeFactorySite(site, new object[]
         {
             target, (object)GetValue(Load), (object)GetValue(AreaRef.Plot),
-            startX, startY, GetStartPoint().GetCachedHead(), GetStartPoint().GetCachedLevel(),
-            endX, endY, GetEndPoint().GetCachedHead(), GetEndPoint().GetCachedLevel(),
+            startX, startY, GetStart().GetCachedHead(), GetStart().GetCachedLevel(),
+            endX, endY, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(),
             Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(),
             Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(),
             ((AxisInfo)GetValue(AreaRef.Axis)).Mode,

@@ -37,13 +37,13 @@ internal sealed class BracingSymbol : EntityBase2
         // Each field is folded into Key with the multiplier 23, so two symbols that differ in any
         // field get different keys. Every field added here must also be compared in Equals, or
         // equal objects could report different keys.
-        this.Key = this.Key * 23 + isPreview.GetHashCode();
-        this.Key = this.Key * 23 + isSelected.GetHashCode();
-        this.Key = this.Key * 23 + posX.GetHashCode();
-        this.Key = this.Key * 23 + posY.GetHashCode();
-        this.Key = this.Key * 23 + elevation.GetHashCode();
-        this.Key = this.Key * 23 + kindX.GetHashCode();
-        this.Key = this.Key * 23 + kindY.GetHashCode();
+        this.HashCode = this.HashCode * 23 + isPreview.GetHashCode();
+        this.HashCode = this.HashCode * 23 + isSelected.GetHashCode();
+        this.HashCode = this.HashCode * 23 + posX.GetHashCode();
+        this.HashCode = this.HashCode * 23 + posY.GetHashCode();
+        this.HashCode = this.HashCode * 23 + elevation.GetHashCode();
+        this.HashCode = this.HashCode * 23 + kindX.GetHashCode();
+        this.HashCode = this.HashCode * 23 + kindY.GetHashCode();
     }
     public override bool Equals(object obj)
     {
@@ -65,7 +65,7 @@ internal sealed class BracingSymbol : EntityBase2
         return isPreview == other.isPreview && isSelected == other.isSelected && posX == other.posX && posY == other.posY && posZ == other.posZ && kindX == other.kindX && kindY == other.kindY;
     }
     internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>)
-         BuildGraphics(ViewDisplayState view, RegionBuilder2 region)
+         ClassifyItems(ViewDisplayState view, RegionBuilder2 region)
     {
         double size;
         List<Entity> entities = new List<Entity>();
@@ -74,23 +74,23 @@ internal sealed class BracingSymbol : EntityBase2
         dictionary[0] = entities;
         Dictionary<int, IEnumerable<Label>> labelDictionary = new Dictionary<int, IEnumerable<Label>>();
         labelDictionary[0] = list;
-        (bool, Color, string[]) tuple = view.GetMasterSelectObject().CollectAppearance(view, sub_Entity[0], PrilaFens.WinMain.MBuilding, sub_ExpnandedStory);
+        (bool, Color, string[]) tuple = view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter);
         // When the selection lookup says the item is not shown, the method returns empty entity
         // and label dictionaries and draws nothing.
         if (!tuple.Item1)
         {
-            return AddEntityLabelDictionaries(dictionary, labelDictionary);
+            return UpdateCollections(dictionary, labelDictionary);
         }
         // The symbol is built from scratch only when no sub drawing was supplied. Otherwise the
         // supplied entities are reused and only recolored.
-        if (!sub_SubDraw.Any())
+        if (!GetEntities().Any())
         {
             Point point = new Point(posX, posY, posZ);
             // Preview entities get no EntityData, so they cannot be picked back to the model
             // object. The same rule applies to the block below.
             if (!isPreview)
             {
-                point.EntityData = sub_Entity[0];
+                point.EntityData = Arguments[0];
             }
 
             entities.Add(point);
@@ -100,7 +100,7 @@ internal sealed class BracingSymbol : EntityBase2
             blockReference.Color = ResolveColor(tuple.Item2);
             if (!isPreview)
             {
-                blockReference.EntityData = sub_Entity[0];
+                blockReference.EntityData = Arguments[0];
             }
             entities.Add(blockReference);
 
@@ -301,7 +301,7 @@ internal sealed class BracingSymbol : EntityBase2
         }
         else
         {
-            entities.AddRange(sub_SubDraw);
+            entities.AddRange(GetEntities());
             Color color = ResolveColor(tuple.Item2);
             // This loop recolors the supplied entities in place, so the change also reaches
             // whoever else holds them. Only entities whose color differs are touched.
@@ -344,13 +344,13 @@ internal sealed class BracingSymbol : EntityBase2
             double average2 = dictionary[0].SelectMany((Func<Entity, IEnumerable<double>>)((Entity par) => (par.Vertices == null) ? new double[0] : par.Vertices.Select(item => item.Y))).Average();
             double average3 = dictionary[0].SelectMany((Func<Entity, IEnumerable<double>>)((Entity par) => (par.Vertices == null) ? new double[0] : par.Vertices.Select(item => item.Z))).Average();
             Point3D point3D = new Point3D(average, average2, average3);
-            TextOnly textOnly = EntityBase2.CreateTextOnly(point3D, text2, color2, view.GetFontSize());
+            TextOnly textOnly = EntityBase2.CreateTextLabel(point3D, text2, color2, view.GetFontSize());
             // The label gets a semi-transparent white fill (alpha 150) so its red text stays
             // readable over the lines behind it.
             textOnly.FillColor = Color.FromArgb(150, 255, 255, 255);
             list.Add(textOnly);
         }
-        return AddEntityLabelDictionaries(dictionary, labelDictionary);
+        return UpdateCollections(dictionary, labelDictionary);
     }
 
     /// <summary>
@@ -504,7 +504,7 @@ internal sealed class StoryCommandBinding : ToolBase
         }
         // The refresh and the re-enable run even when the parameter was null or empty and nothing
         // was changed.
-        OnRefresh();
+        Refresh();
 
         state.SetEnabled(true);
         return CommandResult.Completed;

@@ -9,16 +9,16 @@ internal sealed class OwnerLookupNode : NodeBase
 		: base(dcrZLqIV, lstBOM, strWPFViewEventTypeSectionIndex, actionOnWPFViewEvent, actionOnBOMEvent, actionOnBOMDrag, blnIsGroupByCheckBoxVisible, actionOnFilterChanged)
 	{
 		// Preset scale factors, separated by '|'.
-		dje_zWN46V52P_ejd = new ResourceKey(21, "0.01|0.05|0.1|0.5|1.0|5.0|10.0|50.0|100.0|500.0");
+		Context = new ResourceKey(21, "0.01|0.05|0.1|0.5|1.0|5.0|10.0|50.0|100.0|500.0");
 	}
 
-	internal override object ParseLiteral(string cell, RegionBuilder2 currentColumnRecord)
+	internal override object FindValue(string cell, RegionBuilder2 currentColumnRecord)
 	{
 		// double.Parse uses the current culture and throws on empty or non-numeric text.
 		return new NumericValue(double.Parse(cell), 0, 1, string.Empty,true, true);
 	}
 
-	protected override IEnumerable<object> ExpandResults(ViewDisplayState ecDevComponentsThread, object oRowObject, RegionBuilder2 currentColumnRecord, object oCellObject = null, bool blnGetUniqueValues = false)
+	protected override IEnumerable<object> ResolveValues(ViewDisplayState ecDevComponentsThread, object oRowObject, RegionBuilder2 currentColumnRecord, object oCellObject = null, bool blnGetUniqueValues = false)
 	{
 		if (oRowObject is OffsetKind dice)
 		{

@@ -169,7 +169,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		return other != null && pointChain == other.pointChain && selectable == other.selectable && hidden == other.hidden && elevationOffset == other.elevationOffset && profileType == other.profileType && thickness == other.thickness && height == other.height && snappable == other.snappable && allowProjection == other.allowProjection;
 	}
 
-	internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildEntities(ViewDisplayState displayState, RegionBuilder2 generationContext)
+	internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState displayState, RegionBuilder2 generationContext)
 	{
 		List<Entity> entities = new List<Entity>();
 		Dictionary<int, IEnumerable<Entity>> entityGroups = new Dictionary<int, IEnumerable<Entity>>();
@@ -177,14 +177,14 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		List<Label> labels = new List<Label>();
 		Dictionary<int, IEnumerable<Label>> labelGroups = new Dictionary<int, IEnumerable<Label>>();
 		labelGroups[0] = labels;
-		var (visible, displayColor, labelLines) = displayState.GetMasterSelectObject().CollectAppearance(displayState, base.eoe[0], PrilaFens.WinMain.MBuilding, base.eof);
+		var (visible, displayColor, labelLines) = displayState.GetMasterSelectObject().CollectAppearance(displayState, base.Arguments[0], PrilaFens.WinMain.MBuilding, base.Parameter);
 		if (!visible)
 		{
-			return eom(entityGroups, labelGroups);
+			return UpdateCollections(entityGroups, labelGroups);
 		}
 		// Geometry is built only when nothing is cached; otherwise the cached entities are reused
 		// and only recoloured.
-		if (!eoj().Any())
+		if (!GetEntities().Any())
 		{
 			List<Point3D> closedPoints = new List<Point3D>(pointChain.hpr);
 			// The first point is repeated at the end so that the outline closes.
@@ -207,7 +207,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 					mesh.ColorMethod = colorMethodType.byEntity;
 					mesh.LineWeightMethod = colorMethodType.byEntity;
 					mesh.LineWeight = 3f;
-					mesh.EntityData = base.eoe[0];
+					mesh.EntityData = base.Arguments[0];
 					// This repeats the ColorMethod set a few lines above.
 					mesh.ColorMethod = colorMethodType.byEntity;
 					mesh.Color = ResolveColor(displayColor);
@@ -237,13 +237,13 @@ internal sealed class LoadMeshBuilder : EntityBase2
 				double angle = 1.5707963267948966 + System.Math.Atan2(pointChain.hpr[1].Y - pointChain.hpr[0].Y, pointChain.hpr[1].X - pointChain.hpr[0].X);
 				extruded.ExtrudePlanar(extrusion);
 				extruded.Translate((0.0 - height) * System.Math.Cos(angle), (0.0 - height) * System.Math.Sin(angle), 0.0);
-				extruded.EntityData = base.eoe[0];
+				extruded.EntityData = base.Arguments[0];
 				extruded.ColorMethod = colorMethodType.byEntity;
 				extruded.Color = ResolveColor(displayColor);
 				// The extruded mesh is turned into a solid and back, so the mesh that is added is
 				// the regenerated one.
 				Mesh solidMesh = extruded.ConvertToSolid().ConvertToMesh(regen: true);
-				solidMesh.EntityData = base.eoe[0];
+				solidMesh.EntityData = base.Arguments[0];
 				solidMesh.ColorMethod = colorMethodType.byEntity;
 				solidMesh.Color = ResolveColor(displayColor);
 				entities.Add(solidMesh);
@@ -252,7 +252,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		else
 		{
 			// Cached entities are recoloured in place, and only when the colour differs.
-			entities.AddRange(base.eoh[0]);
+			entities.AddRange(base.EntitiesByLayer[0]);
 			Color color = ResolveColor(displayColor);
 			foreach (Entity entity in entities)
 			{
@@ -288,12 +288,12 @@ internal sealed class LoadMeshBuilder : EntityBase2
 			double centerZ = entityGroups[0].SelectMany((Entity entity) =>
 				entity.Vertices?.Select((Point3D vertex) => vertex.Z) ?? new double[0]
 			).Average();
-			TextOnly textOnly = EntityBase2.eon(new Point3D(centerX, centerY, centerZ), labelText, Color.Red, displayState.GetFontSize());
+			TextOnly textOnly = EntityBase2.CreateTextLabel(new Point3D(centerX, centerY, centerZ), labelText, Color.Red, displayState.GetFontSize());
 			// The label has a semi-transparent white fill behind its red text.
 			textOnly.FillColor = Color.FromArgb(150, 255, 255, 255);
 			labels.Add(textOnly);
 		}
-		return eom(entityGroups, labelGroups);
+		return UpdateCollections(entityGroups, labelGroups);
 	}
 
 	/// <summary>

@@ -26,17 +26,17 @@ internal sealed partial class SensitivityMeasureSet : MeasureSetBase
 	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> ditDict)
 	{
 		base.RegisterColumns(ditDict);
-		RegisterItem(BuildFrequencyColumn());
-		RegisterItem(BuildMeasureRow());
-		RegisterItem(BuildTenorColumn());
-		RegisterItem(BuildMaturityColumn());
-		RegisterItem(BuildShiftColumn());
-		RegisterItem(BuildBucketColumn());
-		RegisterItem(BuildEnabledColumn());
-		RegisterItem(BuildToleranceRow());
-		RegisterItem(BuildOwnerColumn());
-		RegisterItem(BuildRegionColumn());
-		RegisterItem(BuildResultColumn());
+		AddItem(BuildFrequencyColumn());
+		AddItem(BuildMeasureRow());
+		AddItem(BuildTenorColumn());
+		AddItem(BuildMaturityColumn());
+		AddItem(BuildShiftColumn());
+		AddItem(BuildBucketColumn());
+		AddItem(BuildEnabledColumn());
+		AddItem(BuildToleranceRow());
+		AddItem(BuildOwnerColumn());
+		AddItem(BuildRegionColumn());
+		AddItem(BuildResultColumn());
 	}
 
 	internal DoublePropertyItem BuildMeasureRow()

@@ -103,14 +103,14 @@ internal sealed class PathAnnotation : EntityBase2
         };
         // Item1 decides visibility, Item2 is the override colour and Item3 holds the label parts;
         // a hidden annotation returns empty layers.
-        var state = display.GetMasterSelectObject().CollectAppearance(display, Sources[0], builder, Key);
+        var state = display.GetMasterSelectObject().CollectAppearance(display, Arguments[0], builder, Parameter);
         if (!state.Item1)
         {
-            return ComposeResult(layers, labelLayers);
+            return UpdateCollections(layers, labelLayers);
         }
         // Geometry is built only on the first call; later calls reuse the cached entities and just
         // recolour them.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             double offsetX = 0, offsetY = 0;
             if (showOffsetLine)
@@ -133,7 +133,7 @@ internal sealed class PathAnnotation : EntityBase2
                 Line offsetLine = new Line(new Point3D(offsetX + path.Points[0].X, offsetY + path.Points[0].Y, elevation + 50), new Point3D(-offsetX + path.Points[1].X, -offsetY + path.Points[1].Y, elevation + 50));
                 if (!isPreview)
                 {
-                    offsetLine.EntityData = Sources[0];
+                    offsetLine.EntityData = Arguments[0];
                 }
                 offsetLine.ColorMethod = colorMethodType.byEntity;
                 offsetLine.LineWeightMethod = colorMethodType.byEntity;
@@ -158,8 +158,8 @@ internal sealed class PathAnnotation : EntityBase2
             Line pickLine = new Line(new Point3D(path.Points[0].X, path.Points[0].Y, elevation + 50), new Point3D(path.Points[1].X, path.Points[1].Y, elevation + 50));
             if (!isPreview)
             {
-                mainLine.EntityData = Sources[0];
-                pickLine.EntityData = Sources[0];
+                mainLine.EntityData = Arguments[0];
+                pickLine.EntityData = Arguments[0];
             }
             mainLine.ColorMethod = colorMethodType.byEntity;
             mainLine.LineWeightMethod = colorMethodType.byEntity;
@@ -197,7 +197,7 @@ internal sealed class PathAnnotation : EntityBase2
                     sphere.ColorMethod = colorMethodType.byEntity;
                     sphere.LineWeightMethod = colorMethodType.byEntity;
                     // Unlike the lines and band, spheres always carry the source, even in preview.
-                    sphere.EntityData = Sources[0];
+                    sphere.EntityData = Arguments[0];
                     sphere.ColorMethod = colorMethodType.byEntity;
                     sphere.Color = ResolveColor(state.Item2);
                     entities.Add(sphere);
@@ -209,7 +209,7 @@ internal sealed class PathAnnotation : EntityBase2
                     sphere.Translate(center.X, center.Y, center.Z);
                     sphere.ColorMethod = colorMethodType.byEntity;
                     sphere.LineWeightMethod = colorMethodType.byEntity;
-                    sphere.EntityData = Sources[0];
+                    sphere.EntityData = Arguments[0];
                     sphere.ColorMethod = colorMethodType.byEntity;
                     sphere.Color = ResolveColor(state.Item2);
                     entities.Add(sphere);
@@ -227,7 +227,7 @@ internal sealed class PathAnnotation : EntityBase2
                 band.Rotate(ang, Vector3D.AxisZ, new Point3D(path.Points[0].X, path.Points[0].Y));
                 if (!isPreview)
                 {
-                    band.EntityData = Sources[0];
+                    band.EntityData = Arguments[0];
                 }
                 band.ColorMethod = colorMethodType.byEntity;
                 band.LineWeightMethod = colorMethodType.byEntity;
@@ -259,8 +259,8 @@ internal sealed class PathAnnotation : EntityBase2
         }
         else
         {
-            entities.AddRange(CachedEntities[0]);
-            overlay.AddRange(CachedEntities[1]);
+            entities.AddRange(EntitiesByLayer[0]);
+            overlay.AddRange(EntitiesByLayer[1]);
             // Cached entities may hold an earlier colour; only those whose colour differs are
             // written.
             Color color = ResolveColor(state.Item2);
@@ -311,11 +311,11 @@ internal sealed class PathAnnotation : EntityBase2
             double centerX = layers[0].SelectMany(entity => (entity.Vertices == null) ? new double[] { } : entity.Vertices.Select(v => v.X)).Average();
             double centerY = layers[0].SelectMany(entity => (entity.Vertices == null) ? new double[] { } : entity.Vertices.Select(v => v.Y)).Average();
             double centerZ = layers[0].SelectMany(entity => (entity.Vertices == null) ? new double[] { } : entity.Vertices.Select(v => v.Z)).Average();
-            TextOnly label = EntityBase2.CreateLabel(new Point3D(centerX, centerY, centerZ), text, Color.Red, fontSize);
+            TextOnly label = EntityBase2.CreateTextLabel(new Point3D(centerX, centerY, centerZ), text, Color.Red, fontSize);
             label.FillColor = Color.FromArgb(150, 255, 255, 255);
             labels.Add(label);
         }
-        return ComposeResult(layers, labelLayers);
+        return UpdateCollections(layers, labelLayers);
     }
     private Color ResolveColor(Color color)
     {

@@ -117,9 +117,9 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             ;
     }
 
-    internal override (IEnumerable<Entity> visibleEntities, IEnumerable<Entity> boundaryEntities,
-        IEnumerable<Label> visibleLabels, IEnumerable<Label> boundaryLabels)
-        GetEntitiesAndLabels(ViewDisplayState view, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>,
+        IEnumerable<Label>, IEnumerable<Label>)
+        ClassifyItems(ViewDisplayState view, RegionBuilder2 builder)
     {
         var entities = new List<Entity>();
         var entities2 = new List<Entity>();
@@ -134,15 +134,15 @@ internal sealed class PathGraphicsBuilder : EntityBase2
 
         // Item1 false means nothing is drawn and empty entity and label sets are returned; Item2
         // feeds GetColor and Item3 holds the label lines.
-        var csi2Do = view.GetMasterSelectObject().CollectAppearance(view, eoe[0], builder, eof);
+        var csi2Do = view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], builder, Parameter);
         if (csi2Do.Item1 == false)
         {
-            return eom(ents, lbs);
+            return UpdateCollections(ents, lbs);
         }
 
-        // Geometry is rebuilt only when eoj() yields nothing; otherwise the entities in eoh are
+        // Geometry is rebuilt only when GetEntities() yields nothing; otherwise the entities in EntitiesByLayer are
         // reused and only their color is refreshed.
-        if (!eoj().Any())
+        if (!GetEntities().Any())
         {
             // Lifts outlines and marks 200 units in Z, presumably so they draw above the shaded
             // regions at Z 0.
@@ -156,7 +156,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             {
                 // When exporting a texture no EntityData is attached to the outline, holes or
                 // meshes.
-                this.boundaryPath.EntityData = this.eoe[0];
+                this.boundaryPath.EntityData = this.Arguments[0];
             }
             this.boundaryPath.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
             this.boundaryPath.LineWeightMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
@@ -190,7 +190,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
 
                     if (!exportTexture)
                     {
-                        hole.EntityData = this.eoe[0];
+                        hole.EntityData = this.Arguments[0];
                     }
                     hole.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
                     hole.LineWeightMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
@@ -244,7 +244,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
 
                 if (!exportTexture)
                 {
-                    meshEntity.EntityData = this.eoe[0];
+                    meshEntity.EntityData = this.Arguments[0];
                 }
 
                 if (exportTexture)
@@ -265,8 +265,8 @@ internal sealed class PathGraphicsBuilder : EntityBase2
         }
         else
         {
-            entities.AddRange(eoh[0]);
-            entities2.AddRange(eoh[1]);
+            entities.AddRange(EntitiesByLayer[0]);
+            entities2.AddRange(EntitiesByLayer[1]);
 
             var color = GetColor(csi2Do.Item2);
 
@@ -326,7 +326,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
                 y = ents[0].SelectMany(csi => csi.Vertices == null ? new double[0] : csi.Vertices.Select(i => i.Y)).Average();
                 z = ents[0].SelectMany(dgt => dgt.Vertices == null ? new double[0] : dgt.Vertices.Select(i => i.Z)).Average();
             }
-            TextOnly aa = EntityBase2.eon(new Point3D(x, y, z),
+            TextOnly aa = EntityBase2.CreateTextLabel(new Point3D(x, y, z),
                 labString,
                 System.Drawing.Color.Red,
                 view.GetFontSize());
@@ -338,7 +338,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             labs.Add(aa);
         }
 
-        return eom(ents, lbs);
+        return UpdateCollections(ents, lbs);
     }
 
     /// <summary>

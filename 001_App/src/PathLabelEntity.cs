@@ -55,7 +55,7 @@ internal sealed class PathLabelEntity : EntityBase2
             && extraFlag == other.extraFlag;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildEntitiesAndLabels(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         List<Entity> entities = new List<Entity>();
         List<Label> labels = new List<Label>();
@@ -64,22 +64,22 @@ internal sealed class PathLabelEntity : EntityBase2
         Dictionary<int, IEnumerable<Label>> labelGroups = new Dictionary<int, IEnumerable<Label>>();
         labelGroups[0] = labels;
 
-        (bool, Color, string[]) style = state.GetMasterSelectObject().CollectAppearance(state, eoe[0], builder, eof);
+        (bool, Color, string[]) style = state.GetMasterSelectObject().CollectAppearance(state, Arguments[0], builder, Parameter);
         // When the first style value is false, the groups are returned empty and nothing is drawn.
         if (!style.Item1)
         {
-            return eom(entityGroups, labelGroups);
+            return UpdateCollections(entityGroups, labelGroups);
         }
 
-        // With no entities from eoj(), a 2-weight path is built from the points. A preview path
-        // gets no EntityData, so it is not linked back to eoe[0].
-        if (!eoj().Any())
+        // With no entities from GetEntities(), a 2-weight path is built from the points. A preview path
+        // gets no EntityData, so it is not linked back to Arguments[0].
+        if (!GetEntities().Any())
         {
             LinearPath path = new LinearPath(new List<Point3D>(points.hpr));
             path.LineWeight = 2f;
             if (!isPreview)
             {
-                path.EntityData = eoe[0];
+                path.EntityData = Arguments[0];
             }
             path.ColorMethod = colorMethodType.byLayer;
             path.LineWeightMethod = colorMethodType.byLayer;
@@ -88,8 +88,8 @@ internal sealed class PathLabelEntity : EntityBase2
         }
         else
         {
-            // Entities from eoh[0] are recoloured in place, and only where the colour differs.
-            entities.AddRange(eoh[0]);
+            // Entities from EntitiesByLayer[0] are recoloured in place, and only where the colour differs.
+            entities.AddRange(EntitiesByLayer[0]);
             Color color = GetColor(style.Item2);
             foreach (Entity entity in entities)
             {
@@ -121,12 +121,12 @@ internal sealed class PathLabelEntity : EntityBase2
             double x = entityGroups[0].SelectMany(entity => Coordinates(entity, vertex => vertex.X)).Average();
             double y = entityGroups[0].SelectMany(entity => Coordinates(entity, vertex => vertex.Y)).Average();
             double z = entityGroups[0].SelectMany(entity => Coordinates(entity, vertex => vertex.Z)).Average();
-            TextOnly label = EntityBase2.eon(new Point3D(x, y, z), text, Color.Red, state.GetFontSize());
+            TextOnly label = EntityBase2.CreateTextLabel(new Point3D(x, y, z), text, Color.Red, state.GetFontSize());
             // Semi-transparent white fill, alpha 150, behind the red text.
             label.FillColor = Color.FromArgb(150, 255, 255, 255);
             labels.Add(label);
         }
-        return eom(entityGroups, labelGroups);
+        return UpdateCollections(entityGroups, labelGroups);
     }
 
     private static IEnumerable<double> Coordinates(Entity entity, Func<Point3D, double> selector)

@@ -74,7 +74,7 @@ internal sealed class PathLabelGraphic : EntityBase2
         return Other != null && _lwScale == Other._lwScale &&  _h == Other._h && _fwdGg == Other._fwdGg && _fwdKg == Other._fwdKg && _zHght== Other._zHght && _asAnnot == Other._asAnnot && _area == Other._area && _color == Other._color;
     }
      
-    internal override (IEnumerable<Entity> entities, IEnumerable<Entity> deferredEntities, IEnumerable<Label> labels, IEnumerable<Label> deferredLabels) BuildEntities(ViewDisplayState visualizedDocument, RegionBuilder2 regionBuilder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState visualizedDocument, RegionBuilder2 regionBuilder)
     {
         List<Entity> entities = new List<Entity>();
         var legends = new List<Label>();
@@ -85,20 +85,20 @@ internal sealed class PathLabelGraphic : EntityBase2
         // Without a master select object nothing is drawn and empty lists are returned.
         if (visualizedDocument.GetMasterSelectObject() == null)
         {
-            return CreateResult(eentities, elabels);
+            return UpdateCollections(eentities, elabels);
         }
 
         // When CheckRegenerate reports false, empty lists are returned rather than the cached
         // entities.
-        var regenable=visualizedDocument.GetMasterSelectObject().CollectAppearance(visualizedDocument, _edata[0], regionBuilder, _regenerationKey);
+        var regenable=visualizedDocument.GetMasterSelectObject().CollectAppearance(visualizedDocument, Arguments[0], regionBuilder, Parameter);
         if (regenable.Item1 == false)
         {
-            return CreateResult(eentities, elabels);
+            return UpdateCollections(eentities, elabels);
         }
 
         // Entities are built only when nothing is cached; otherwise the cached set at index 0 is
         // reused unchanged.
-        if (GetCachedEntities().Any() == false)
+        if (GetEntities().Any() == false)
         {
             float lineWeight = 3f;
             LinearPath outline = new LinearPath((ICollection<Point3D>)_h.Points);
@@ -147,7 +147,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                     var xDim = s.P1.X + (procC * Math.Cos(theta));
                     var yDim = s.P1.Y + (procC * Math.Sin(theta));
                     var line1 = new Line(x1, y1, _zHght, x2, y2, _zHght);
-                    line1.EntityData = _edata[0];
+                    line1.EntityData = Arguments[0];
                     line1.ColorMethod = colorMethodType.byEntity;
                     line1.Color = _color;
                     if (_noTranslation == true)
@@ -166,7 +166,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                     {
                         Region fillCir = Region.CreateCircle(Plane.XY, xDim, yDim, procC);
                         fillCir.Translate(0, 0, _zHght - 0.01);
-                        fillCir.EntityData = this._edata[0];
+                        fillCir.EntityData = this.Arguments[0];
                         fillCir.Color = Color.Transparent;
                         fillCir.ColorMethod = colorMethodType.byEntity;
                         entities.Add(fillCir);
@@ -174,7 +174,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                     if (_asAnnot == true)
                     {
                         Circle lineCir = new Circle(xDim, yDim, _zHght, procC);
-                        lineCir.EntityData = this._edata[0];
+                        lineCir.EntityData = this.Arguments[0];
                         lineCir.Color = _color;
                         lineCir.ColorMethod = colorMethodType.byEntity;
                         lineCir.LineWeightMethod = colorMethodType.byEntity;
@@ -184,7 +184,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                     else
                     {
                         Circle lineCir = new Circle(xDim, yDim, _zHght, procC);
-                        lineCir.EntityData = this._edata[0];
+                        lineCir.EntityData = this.Arguments[0];
                         lineCir.Color = _color;
                         lineCir.ColorMethod = colorMethodType.byEntity;
                         if(_noTranslation == true)
@@ -196,7 +196,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                         // The plain style draws a second ring at 85% of the radius, 29.75 when the
                         // radius is 35.
                         Circle lineCir2 = new Circle(xDim, yDim, _zHght, procC * 0.85);
-                        lineCir2.EntityData = this._edata[0];
+                        lineCir2.EntityData = this.Arguments[0];
                         lineCir2.Color = _color;
                         lineCir2.ColorMethod = colorMethodType.byEntity;
                         if (_noTranslation == true)
@@ -209,7 +209,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                     {
                          // The label height is 80% of the radius and is centred on the marker.
                          var cTxt = (new Text(xDim, yDim, _zHght, _area, procC * 0.8, Text.alignmentType.MiddleCenter));
-                        cTxt.EntityData = this._edata[0];
+                        cTxt.EntityData = this.Arguments[0];
                         cTxt.Color = _color;
                         cTxt.ColorMethod = colorMethodType.byEntity;
                         if (_noTranslation == true)
@@ -232,7 +232,7 @@ internal sealed class PathLabelGraphic : EntityBase2
                     var x1 = s.P0.X;
                     var y1 = s.P0.Y;
                     var line1 = new Line(x1, y1, _zHght, x2, y2, _zHght);
-                    line1.EntityData = _edata[0];
+                    line1.EntityData = Arguments[0];
                     line1.ColorMethod = colorMethodType.byEntity;
                     line1.Color = _color;
                     if (_noTranslation == true)
@@ -250,9 +250,9 @@ internal sealed class PathLabelGraphic : EntityBase2
         }
         else
         {
-            entities.AddRange(_cachedEntities[0]);
+            entities.AddRange(EntitiesByLayer[0]);
         }
-        return CreateResult(eentities, elabels);
+        return UpdateCollections(eentities, elabels);
        
     }
 }

@@ -32,7 +32,7 @@ internal sealed class PileElement : SceneObject
         return location;
     }
 
-    internal override IEnumerable<object> EnumerateChildren()
+    internal override IEnumerable<object> GetChildObjects()
     {
         // The location is the only child, so callers walking children see the position and nothing
         // else.

@@ -13,16 +13,16 @@ internal sealed class PlacedPoint : StructuralMember {
         : base(command, host, analysis, element, otherElement, "Edge Constraint Result", null) {
         // Each measured value is read once at construction and is not refreshed if the element
         // changes later.
-        length = EvaluateQuery(element, new[] { BasePlateElement.apte });
-        width = EvaluateQuery(element, new[] { BasePlateElement.aptf });
-        angle = EvaluateQuery(element, new[] { BasePlateElement.aptg });
-        thickness = EvaluateQuery(element, new[] { BasePlateElement.apth });
-        depth = EvaluateQuery(element, new[] { BasePlateElement.apti });
+        length = EvaluateQuery(element, new[] { BasePlateElement.OriginX });
+        width = EvaluateQuery(element, new[] { BasePlateElement.OriginY });
+        angle = EvaluateQuery(element, new[] { BasePlateElement.OriginZ });
+        thickness = EvaluateQuery(element, new[] { BasePlateElement.SlopeX });
+        depth = EvaluateQuery(element, new[] { BasePlateElement.SlopeY });
 
         // The anchor follows the model's UseAltAxis setting, so the same node can give a different
         // position when that setting changes.
-        anchor = analysis.GetNodePosition(element.aptk(), GetOwnerModel().Model.UseAltAxis, 0, null);
-        WeightedPoints.Add((anchor, element.aptk()));
+        anchor = analysis.GetNodePosition(element.GetLocator(), GetOwnerModel().Model.UseAltAxis, 0, null);
+        WeightedPoints.Add((anchor, element.GetLocator()));
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -158,13 +158,13 @@ internal sealed class PlateSection : EvaluatorBase
     /// A depth not listed in the first table column for the current kind is replaced by 10.0 before
     /// base validation runs, so the base check and later lookups see the corrected value.
     /// </summary>
-    internal override void ValidateDepth(BuildOptions options)
+    internal override void Validate(BuildOptions options)
     {
         double depth = GetValue(Depth);
         SectionState state = GetValue(CentroidPoint);
         if (!StepTables.SelectFirstColumn(state.Kind).Contains(depth))
             SetCalcerLiteral(Depth, false, 10.0);
-        base.ValidateDepth(options);
+        base.Validate(options);
     }
 
     /// <summary>
@@ -172,10 +172,10 @@ internal sealed class PlateSection : EvaluatorBase
     /// was based on.
     /// </summary>
     internal override (
-        ItemKind2 item1,
-        double item2,
-        double item3
-    ) ComputeShapeFactors(
+        ItemKind2,
+        double,
+        double
+    ) ResolveZoneFactors(
         RegionBuilder2 regions,
         DesignOption option,
         double factor
@@ -293,7 +293,7 @@ internal sealed class PlateSection : EvaluatorBase
             Depth,
             Depth,
             this,
-            isHighlighted,
+            DefaultFlag,
             true,
             StepTables.SelectFirstColumn(((SectionState)GetValue(CentroidPoint)).Kind),
             ColumnMode.Stretch,
@@ -346,7 +346,7 @@ internal sealed class PlateSection : EvaluatorBase
             IsVisible,
             IsVisible,
             this,
-            isHighlighted,
+            DefaultFlag,
             true,
             ColumnMode.Stretch,
             false,
@@ -371,7 +371,7 @@ internal sealed class PlateSection : EvaluatorBase
     /// <summary>
     /// Hands back an empty array rather than null when no children were built.
     /// </summary>
-    internal override IEnumerable<CalcerInterop.ICalcerHost> GetChildren()
+    internal override IEnumerable<CalcerInterop.ICalcerHost> EnumerateChildren()
     {
         if (Corners == null)
             return new CalcerInterop.ICalcerHost[0];
@@ -663,7 +663,7 @@ internal sealed class PlateSection : EvaluatorBase
     /// own Axis, Offset and Scale.
     /// </summary>
     [Serializable]
-    internal sealed class StressCalcer : ValueCalcer
+    internal sealed class StressCalcer : ValueSourceBase
     {
         /// <summary>
         /// Created once and shared. It binds a Math member by name at run time against the runtime

@@ -14,7 +14,7 @@ internal sealed class Point2DKey : IEquatable<Point2DKey> {
     }
     public bool Equals(Point2DKey other) {
         return other != null &&
-            AnnotationToolCommand.Approx(Point, other.Point, 0.0000001);
+            AnnotationToolCommand.AreEqual2D(Point, other.Point, 0.0000001);
     }
     public override int GetHashCode() {
         return _combinedHash;

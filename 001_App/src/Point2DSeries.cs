@@ -39,7 +39,7 @@ internal sealed class Point2DSeries : NamedItem3
         // literal is set below.
         this.RefreshValues();
 
-        new ItemBinding(this.FindNode(NamedItem3.PointList, false), NamedItem3.PointList);
+        new ListEvaluator(this.FindNode(NamedItem3.PointList, false), NamedItem3.PointList);
 
         this.SetCalcerLiteral(Radius, false, radius);
     }
@@ -64,7 +64,7 @@ internal sealed class Point2DSeries : NamedItem3
 
     internal static readonly TypedValueNode Caption2 = new TypedValueNode(typeof(Point2DSeries), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995063284)), StringDecoder.GetString(995063209), StringDecoder.GetString(995058893), StringDecoder.GetString(995062477), null), AnnotationToolCommand.Literal, null, null);
 
-    internal override bool IsPlottable()
+    internal override bool IsTransient()
     {
         return true;
     }
@@ -77,7 +77,7 @@ internal sealed class Point2DSeries : NamedItem3
         base.Duplicate();
     }
 
-    internal override bool SupportsLabels()
+    public override bool IsPersistent()
     {
         return true;
     }
@@ -95,25 +95,25 @@ internal sealed class Point2DSeries : NamedItem3
 
     internal DoublePropertyItem CreateRadiusBinding()
     {
-        DoublePropertyItem result = DoublePropertyItem.GetOrCreate(Radius, Radius, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.ItemCache, ButtonStyle.Hidden, null, false, null);
+        DoublePropertyItem result = DoublePropertyItem.GetOrCreate(Radius, Radius, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
         return result;
     }
 
     internal CalcItem<Rebar> CreateFromPointBinding()
     {
-        CalcItem<Rebar> result = CalcItem<Rebar>.GetOrCreate(false, FromPoint, FromPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.ItemCache, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        CalcItem<Rebar> result = CalcItem<Rebar>.GetOrCreate(false, FromPoint, FromPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
         return result;
     }
 
     internal CalcItem<Rebar> CreateToPointBinding()
     {
-        CalcItem<Rebar> result = CalcItem<Rebar>.GetOrCreate(false, ToPoint, ToPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.ItemCache, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        CalcItem<Rebar> result = CalcItem<Rebar>.GetOrCreate(false, ToPoint, ToPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
         return result;
     }
 
     internal DoublePropertyItem CreateCaptionBinding()
     {
-        DoublePropertyItem result = DoublePropertyItem.GetOrCreate(Caption2, Caption2, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.ItemCache, ButtonStyle.Hidden, null, false, null);
+        DoublePropertyItem result = DoublePropertyItem.GetOrCreate(Caption2, Caption2, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
         return result;
     }
 

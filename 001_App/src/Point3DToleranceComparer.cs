@@ -17,7 +17,7 @@ public sealed class Point3DToleranceComparer : IEqualityComparer<Point3D>
 
     public bool Equals(Point3D x, Point3D y)
     {
-        return AnnotationToolCommand.AreClose(x, y, tolerance);
+        return AnnotationToolCommand.AreEqual3D(x, y, tolerance);
     }
 
     /// <summary>

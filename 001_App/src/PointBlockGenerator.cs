@@ -59,7 +59,7 @@ internal sealed class PointBlockGenerator : EntityBase2
 		return false;
 	}
 
-	internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) BuildEntities(ViewDisplayState _State, RegionBuilder2 _Region)
+	internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState _State, RegionBuilder2 _Region)
 	{
 		List<Entity> draw = new List<Entity>();
 		Dictionary<int, IEnumerable<Entity>> snap = new Dictionary<int, IEnumerable<Entity>>() { { 0, draw } };
@@ -68,13 +68,13 @@ internal sealed class PointBlockGenerator : EntityBase2
 
 		// Entities from eoj take precedence; a fresh point and marker are built only when it
 		// yields none.
-		if (!eoj().Any())
+		if (!GetEntities().Any())
 		{
 			Point3D _pt = new Point3D(Ax, Ay, Az);
 			LabeledPoint pt = new LabeledPoint(_pt);
 			pt.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
 			pt.Color = Color.FromArgb(180, 180, 180);
-			pt.EntityData = eoe[0];
+			pt.EntityData = Arguments[0];
 			draw.Add(pt);
 
 			if (Obj != null)
@@ -93,9 +93,9 @@ internal sealed class PointBlockGenerator : EntityBase2
 		}
 		else
 		{
-			draw.AddRange(eoj());
+			draw.AddRange(GetEntities());
 		}
 
-		return eom(snap, snapLabels);
+		return UpdateCollections(snap, snapLabels);
 	}
 }

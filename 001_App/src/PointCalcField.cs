@@ -14,7 +14,7 @@ internal sealed class PointCalcField : NamedItem3
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(995062477));
         // The converter turns each corner's Weight and this item's Length into the PointValue
         // point.
-        new Point2DConverter(GetCalcerNode(PointValue, false), PointValue);
+        new Point2DConverter(GetCalcerNode(NamedItem3.ScaledPoint, false), NamedItem3.ScaledPoint);
 
         SetCalcerLiteral(IsReversed, false, isReversed);
         if (isReversed)
@@ -46,7 +46,7 @@ internal sealed class PointCalcField : NamedItem3
         // Anything that reads corners by index must follow this order.
         Corners = new CalcerList<CalcerInterop.ICalcerHost>(this, false, new CalcerInterop.ICalcerHost[] { first, last, middle });
 
-        new PointListEvaluator(GetCalcerNode(PointList, false), PointList);
+        new ListEvaluator(GetCalcerNode(NamedItem3.PointList, false), NamedItem3.PointList);
         SetCalcerLiteral(Length, false, length);
     }
 
@@ -68,7 +68,7 @@ internal sealed class PointCalcField : NamedItem3
     internal static readonly CalcerParameter IsReversed = new CalcerParameter(typeof(PointCalcField), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995063591)), StringDecoder.GetString(995063768), StringDecoder.GetString(994676326), StringDecoder.GetString(995063807), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
     internal static readonly TypedValueNode Scale = new TypedValueNode(typeof(PointCalcField), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995063712)), StringDecoder.GetString(995063381), StringDecoder.GetString(995063414), StringDecoder.GetString(995063807), default((bool, byte, byte, byte, byte)?)), AnnotationToolCommand.Standard, null, null);
 
-    internal override bool SupportsFormula()
+    internal override bool IsTransient()
     {
         return true;
     }
@@ -81,7 +81,7 @@ internal sealed class PointCalcField : NamedItem3
         base.Duplicate();
     }
 
-    internal override bool HasDependencies()
+    public override bool IsPersistent()
     {
         return true;
     }
@@ -101,29 +101,29 @@ internal sealed class PointCalcField : NamedItem3
 
     internal DoublePropertyItem BuildXAxisColumn()
     {
-        return DoublePropertyItem.GetOrCreate(Length, Length, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), ItemMap, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Length, Length, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
 
     internal CalcItem<Rebar> BuildFirstDerivedColumn()
     {
-        return CalcItem<Rebar>.GetOrCreate(false, StartPoint, StartPoint, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, GetContext(), ItemMap, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Rebar>.GetOrCreate(false, StartPoint, StartPoint, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal CalcItem<Rebar> BuildSecondDerivedColumn()
     {
-        return CalcItem<Rebar>.GetOrCreate(false, EndPoint, EndPoint, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, GetContext(), ItemMap, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Rebar>.GetOrCreate(false, EndPoint, EndPoint, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal AlignmentProperty BuildAlignmentColumn()
     {
         // This is the only column built through AlignmentProperty, and its content is
         // left-aligned.
-        return AlignmentProperty.GetOrCreate(IsVisible, IsVisible, this, false, true, ColumnMode.Full, false, false, false, false, true, GetContext(), ItemMap, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsVisible, IsVisible, this, false, true, ColumnMode.Full, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem BuildYAxisColumn()
     {
-        return DoublePropertyItem.GetOrCreate(Offset, Offset, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), ItemMap, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Offset, Offset, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
 
     internal override IEnumerable<CalcerInterop.ICalcerHost> EnumerateChildren()

@@ -28,17 +28,17 @@ internal class PointElement : NamedItem, IEquatable<PointElement>
     #endregion PointElement_Properties
     #region __.__PointElement_Methods
 
-    internal override string Format(Scope2 scope)
+    internal override string GetLabel(Scope2 scope)
     {
         return Math.Round(Amount*100,0).ToString()
             + StringDecoder.GetString(994830711) + Source.ToString()
             + StringDecoder.GetString(994830717) + DescriptionText
-            + (Inner == null || scope == Scope2.Summary ? string.Empty : StringDecoder.GetString(994829768) + Inner.Format(scope))
+            + (Inner == null || scope == Scope2.Summary ? string.Empty : StringDecoder.GetString(994829768) + Inner.GetLabel(scope))
             ;
     }
     internal override List<ChildItem> BuildItems(ReportBuilder _, BuildContext style, bool addnewline, Scope2 scope)
     {
-        _.AddText(Format(scope), style, !addnewline, false, 0);
+        _.AddText(GetLabel(scope), style, !addnewline, false, 0);
         return new List<ChildItem>();
     }
     public override bool Equals(object obj)

@@ -61,7 +61,7 @@ internal sealed class PointLabelGenerator : EntityBase2
     /// Builds the single layer-0 entity and label lists, reusing the entities from eoj when there
     /// are any and otherwise making one point marker at the stored position.
     /// </summary>
-    internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) CreateEntitiesAndLabels(ViewDisplayState state, RegionBuilder2 regionBuilder)
+    internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 regionBuilder)
     {
         List<devDept.Eyeshot.Entities.Entity> entities = new List<devDept.Eyeshot.Entities.Entity>();
         List<devDept.Eyeshot.Labels.Label> labels = new List<devDept.Eyeshot.Labels.Label>();
@@ -73,14 +73,14 @@ internal sealed class PointLabelGenerator : EntityBase2
         {
             [0] = labels
         };
-        (bool isSelected, Color color, string[] details) selection = state.GetMasterSelectObject().CollectAppearance(state, this.eoe[0], WinMain.MBuilding, this.eof);
+        (bool isSelected, Color color, string[] details) selection = state.GetMasterSelectObject().CollectAppearance(state, this.Arguments[0], WinMain.MBuilding, this.Parameter);
         // When eoj yields nothing, a new point is made each call; when it yields entities they are
         // reused and only recoloured when their colour differs.
-        if (!this.eoj().Any<devDept.Eyeshot.Entities.Entity>())
+        if (!this.GetEntities().Any<devDept.Eyeshot.Entities.Entity>())
         {
             devDept.Eyeshot.Entities.Point point = new devDept.Eyeshot.Entities.Point(this.positionX, this.positionY, this.positionZ)
             {
-                EntityData = this.eoe[0],
+                EntityData = this.Arguments[0],
                 LineWeight = 3f,
                 ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer,
                 Color = this.ResolveColor(selection.color)
@@ -89,7 +89,7 @@ internal sealed class PointLabelGenerator : EntityBase2
         }
         else
         {
-            entities.AddRange(this.eoj());
+            entities.AddRange(this.GetEntities());
             Color color = this.ResolveColor(selection.color);
             foreach (devDept.Eyeshot.Entities.Entity entity in entities)
             {
@@ -106,7 +106,7 @@ internal sealed class PointLabelGenerator : EntityBase2
             // The label sits at the mean of every vertex coordinate across all entities; entities
             // with null Vertices add nothing, so if none has vertices Average throws on the empty
             // sequence.
-            devDept.Eyeshot.Labels.TextOnly label = EntityBase2.eon(new Point3D(
+            devDept.Eyeshot.Labels.TextOnly label = EntityBase2.CreateTextLabel(new Point3D(
                 entityMap[0].SelectMany((devDept.Eyeshot.Entities.Entity i) => i.Vertices == null ? new double[0] : i.Vertices.Select((Point3D j) => j.X)).Average(),
                 entityMap[0].SelectMany((devDept.Eyeshot.Entities.Entity i) => i.Vertices == null ? new double[0] : i.Vertices.Select((Point3D j) => j.Y)).Average(),
                 entityMap[0].SelectMany((devDept.Eyeshot.Entities.Entity i) => i.Vertices == null ? new double[0] : i.Vertices.Select((Point3D j) => j.Z)).Average()), this.labelText, Color.Red, this.fontSize);
@@ -114,7 +114,7 @@ internal sealed class PointLabelGenerator : EntityBase2
             label.FillColor = Color.FromArgb(220, 255, 255, 0);
             labels.Add(label);
         }
-        return this.eom(entityMap, labelMap);
+        return this.UpdateCollections(entityMap, labelMap);
     }
 
     /// <summary>
@@ -284,9 +284,9 @@ internal sealed class PointLabelGenerator : EntityBase2
                         text = text + weight.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994827230) + weight.Item4.ToString() + StringDecoder.GetString(994827239);
                     }
                 }
-                double x = seg.enq.X;
-                double y = seg.enq.Y;
-                double z = seg.enq.Z;
+                double x = seg.Point.X;
+                double y = seg.Point.Y;
+                double z = seg.Point.Z;
                 // With fixedHeight every label sits at the same elevation height; otherwise height
                 // is an offset above the element's own Z.
                 context.ygf(1, new PointLabelGenerator(null, context, true, x, y, fixedHeight ? height : z + height, text, state.GetFontSize()));
@@ -349,7 +349,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                 + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826863) : StringDecoder.GetString(994826403));
                         }
                     }
-                    foreach ((FramePlanItem, LoadCaseElement, string, string, string, double, double, ValueTuple<NamedItem>) styled in from j in builder.styledLabels
+                    foreach (ValueTuple<FramePlanItem, LoadCaseElement, string, string, string, double, double, ValueTuple<NamedItem>> styled in from j in builder.styledLabels
                                                                                                                                      where ReferenceEquals(j.Item1, lines)
                                                                                                                                      select j)
                     {
@@ -382,7 +382,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                             + StringDecoder.GetString(994826954) + (marker.Item6 * 100.0).ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826792) : StringDecoder.GetString(994826403));
                     }
-                    foreach ((FramePlanItem, LoadCaseElement, string, string, string, double, string, ValueTuple<double, double, double, NamedItem>) entry in builder.GetEntries(lines))
+                    foreach (ValueTuple<FramePlanItem, LoadCaseElement, string, string, string, double, string, ValueTuple<double, double, double, NamedItem>> entry in builder.GetEntries(lines))
                     {
                         text = text + entry.Item2.__n8cdb06f69e5e6d68c21a84f8()
                             + StringDecoder.GetString(994826973) + entry.Item4
@@ -394,7 +394,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                             + StringDecoder.GetString(994829768) + (entry.Rest.Item1 * 100.0).ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826863) : StringDecoder.GetString(994826403));
                     }
-                    foreach ((FramePlanItem, LoadCaseElement, string, string, string, double, double, ValueTuple<NamedItem>) styled in from j in builder.styledLabels
+                    foreach (ValueTuple<FramePlanItem, LoadCaseElement, string, string, string, double, double, ValueTuple<NamedItem>> styled in from j in builder.styledLabels
                                                                                                                                      where ReferenceEquals(j.Item1, lines)
                                                                                                                                      select j)
                     {

@@ -28,7 +28,7 @@ internal sealed class PointMarker : EntityBase2
 		return ((other != null) && (isHighlighted == other.isHighlighted) && (isActive == other.isActive) && (x == other.x) && (y == other.y) && (z == other.z) && (firstKind == other.firstKind) &&
 			(secondKind == other.secondKind));
 	}
-	internal override System.ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> BuildGeometry(ViewDisplayState viewState,
+	internal override System.ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> ClassifyItems(ViewDisplayState viewState,
 		RegionBuilder2 regionBuilder)
 	{
 		List<Entity> markerEntities = new List<Entity>();
@@ -38,19 +38,19 @@ internal sealed class PointMarker : EntityBase2
 		List<Label> labels = new List<Label>();
 		labelGroups[0] = labels;
 		// Item1 gates drawing, Item2 is the selection colour and Item3 the label parts.
-		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().CollectAppearance(viewState, eoe[0], regionBuilder, eof);
+		System.ValueTuple<bool, System.Drawing.Color, string[]> selection = viewState.GetMasterSelectObject().CollectAppearance(viewState, Arguments[0], regionBuilder, Parameter);
 		if (!selection.Item1)
 		{
-			return eom(entityGroups, labelGroups);
+			return UpdateCollections(entityGroups, labelGroups);
 		}
 		// When built fresh, the group holds a point entity plus the block marker at the same
 		// position; cached entities are reused and only recoloured.
-		if (!eoj().Any())
+		if (!GetEntities().Any())
 		{
 			Point point = new Point(x, y, z);
 			if (!isHighlighted)
 			{
-				point.EntityData = eoe[0];
+				point.EntityData = Arguments[0];
 			}
 			markerEntities.Add(point);
 			BlockReference marker = new BlockReference(AnalysisDrawing.DoubleBarBlock);
@@ -59,7 +59,7 @@ internal sealed class PointMarker : EntityBase2
 			marker.Color = GetMarkerColor(selection.Item2);
 			if (!isHighlighted)
 			{
-				marker.EntityData = eoe[0];
+				marker.EntityData = Arguments[0];
 			}
 			markerEntities.Add(marker);
 		}
@@ -67,7 +67,7 @@ internal sealed class PointMarker : EntityBase2
 		{
 			// The cached entities here come from eoj(), not from the grouped eoh used by
 			// DimensionedLines.
-			markerEntities.AddRange(eoj());
+			markerEntities.AddRange(GetEntities());
 			System.Drawing.Color markerColor = GetMarkerColor(selection.Item2);
 			foreach (Entity entity in markerEntities)
 			{
@@ -96,11 +96,11 @@ internal sealed class PointMarker : EntityBase2
 			double centerX = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.X)).Average();
 			double centerY = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.Y)).Average();
 			double centerZ = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.Z)).Average();
-			TextOnly textLabel = eon(new Point3D(centerX, centerY, centerZ), labelText, System.Drawing.Color.Red, (double)viewState.GetFontSize());
+			TextOnly textLabel = CreateTextLabel(new Point3D(centerX, centerY, centerZ), labelText, System.Drawing.Color.Red, (float)viewState.GetFontSize());
 			textLabel.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
 			labels.Add(textLabel);
 		}
-		return eom(entityGroups, labelGroups);
+		return UpdateCollections(entityGroups, labelGroups);
 	}
 	/// <summary>
 	/// Same priority as the line colour: a highlight overrides any selection colour, and an Empty

@@ -69,7 +69,7 @@ internal sealed class PointMarkerDrawing : EntityBase2
             cR == o.cR;
     }
 
-    internal override (IEnumerable<Entity> entites, IEnumerable<Entity> selentites, IEnumerable<devDept.Eyeshot.Labels.Label> labels, IEnumerable<devDept.Eyeshot.Labels.Label> sellabels) BuildEntities(
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(
         ViewDisplayState model, RegionBuilder2 luaApp)
     {
 

@@ -140,19 +140,19 @@ internal sealed class PointSceneObject : SceneObject {
         if (!(other is PointSceneObject)) {
             return;
         }
-        CopyCalcerValue(PointSceneObject.Length, other);
-        CopyCalcerValue(PointSceneObject.CoordX, other);
-        CopyCalcerValue(PointSceneObject.CoordY, other);
-        CopyCalcerValue(PointSceneObject.CoordZ, other);
+        CopyValueTo(PointSceneObject.Length, other);
+        CopyValueTo(PointSceneObject.CoordX, other);
+        CopyValueTo(PointSceneObject.CoordY, other);
+        CopyValueTo(PointSceneObject.CoordZ, other);
         // Copying PointParameter can change this point's kind, and with it which rows CollectState
         // shows.
-        CopyCalcerValue(PointSceneObject.PointParameter, other);
-        CopyCalcerValue(PointSceneObject.Thickness, other);
-        CopyCalcerValue(PointSceneObject.Height, other);
-        CopyCalcerValue(PointSceneObject.Rotation, other);
-        CopyCalcerValue(PointSceneObject.Offset, other);
-        CopyCalcerValue(PointSceneObject.LoadSeries, other);
-        CopyCalcerValue(PointSceneObject.DetailSeries, other);
+        CopyValueTo(PointSceneObject.PointParameter, other);
+        CopyValueTo(PointSceneObject.Thickness, other);
+        CopyValueTo(PointSceneObject.Height, other);
+        CopyValueTo(PointSceneObject.Rotation, other);
+        CopyValueTo(PointSceneObject.Offset, other);
+        CopyValueTo(PointSceneObject.LoadSeries, other);
+        CopyValueTo(PointSceneObject.DetailSeries, other);
     }
     /// <summary>
     /// Which rows appear depends on the kind. Basic hides the kind selector, CoordX, Offset and
@@ -183,38 +183,38 @@ internal sealed class PointSceneObject : SceneObject {
         }
     }
     internal DoublePropertyItem CreateLengthItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.Length, PointSceneObject.Length, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.Length, PointSceneObject.Length, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateCoordXItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.CoordX, PointSceneObject.CoordX, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.CoordX, PointSceneObject.CoordX, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateCoordYItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.CoordY, PointSceneObject.CoordY, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.CoordY, PointSceneObject.CoordY, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateCoordZItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.CoordZ, PointSceneObject.CoordZ, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.CoordZ, PointSceneObject.CoordZ, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateRotationItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.Rotation, PointSceneObject.Rotation, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.Rotation, PointSceneObject.Rotation, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateOffsetItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.Offset, PointSceneObject.Offset, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.Offset, PointSceneObject.Offset, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateThicknessItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.Thickness, PointSceneObject.Thickness, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.Thickness, PointSceneObject.Thickness, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal DoublePropertyItem CreateHeightItem() {
-        return DoublePropertyItem.GetOrCreate(PointSceneObject.Height, PointSceneObject.Height, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, ButtonStyle.Hidden);
+        return DoublePropertyItem.GetOrCreate(PointSceneObject.Height, PointSceneObject.Height, this, false, true, ColumnMode.Single, false, true, false, false, true, this.GetOwnerGroup(), StateItems, ButtonStyle.Hidden);
     }
     internal CalcItem<Rebar> CreateLoadSeries() {
 
-        return CalcItem<Rebar>.GetOrCreate(false, PointSceneObject.LoadSeries, PointSceneObject.LoadSeries, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden);
+        return CalcItem<Rebar>.GetOrCreate(false, PointSceneObject.LoadSeries, PointSceneObject.LoadSeries, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, this.GetOwnerGroup(), StateItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden);
     }
     internal CalcItem<Rebar> CreateDetailSeries() {
-        return CalcItem<Rebar>.GetOrCreate(false, PointSceneObject.DetailSeries, PointSceneObject.DetailSeries, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden);
+        return CalcItem<Rebar>.GetOrCreate(false, PointSceneObject.DetailSeries, PointSceneObject.DetailSeries, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Full, false, true, false, false, true, this.GetOwnerGroup(), StateItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden);
     }
     internal CalcItem<HatchMode> CreatePointSeries() {
-        return CalcItem<HatchMode>.GetOrCreate(false, PointSceneObject.PointParameter, PointSceneObject.PointParameter, this, false, true, HatchMode.GetOptions(), ColumnMode.Full, false, true, false, false, true, this.GetOwnerGroup(), this.StateItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden);
+        return CalcItem<HatchMode>.GetOrCreate(false, PointSceneObject.PointParameter, PointSceneObject.PointParameter, this, false, true, HatchMode.GetOptions(), ColumnMode.Full, false, true, false, false, true, this.GetOwnerGroup(), StateItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden);
     }
     /// <summary>
     /// Equality here looks only at node geometry, so two points at the same place with different

@@ -31,7 +31,7 @@ internal sealed class PositionSolver : ValueCalculator
 		// A rise above the half-span takes this branch, which adds no arch height.
 		if (rise > halfSpan)
 		{
-			result = ((double)pointX, (double)pointY, AnnotationToolCommand.Round((double)pointZ + (double)elevation));
+			result = ((double)pointX, (double)pointY, AnnotationToolCommand.RoundValue((double)pointZ + (double)elevation));
 			return true;
 		}
 
@@ -51,7 +51,7 @@ internal sealed class PositionSolver : ValueCalculator
 				// gives 0.
 				height = chord - (radius - rise);
 			}
-			result = ((double)pointX, (double)pointY, AnnotationToolCommand.Round((double)pointZ + (double)elevation + height));
+			result = ((double)pointX, (double)pointY, AnnotationToolCommand.RoundValue((double)pointZ + (double)elevation + height));
 		}
 		else
 		{

@@ -119,12 +119,12 @@ internal abstract class ReportExportBase
             buildingFontTitleTable.SetItalic(true);
             // Cover page order: application name, the word "Report", a blank line, the logo at
             // width 450, then another blank line.
-            Report.AddText(ProgramExports.ThisApplicationNameStripped, agencyFontDarkRed, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
-            Report.AddText("Report", agencyFontDarkBlueTitle, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
-            Report.AddText(string.Empty, agencyFontDarkBlueTitle, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
+            Report.AddText(ProgramExports.ThisApplicationNameStripped, agencyFontDarkRed, true, false, 0);
+            Report.AddText("Report", agencyFontDarkBlueTitle, true, false, 0);
+            Report.AddText(string.Empty, agencyFontDarkBlueTitle, true, false, 0);
             var strBmp = DocumentHelpers.LoadEmbeddedBitmap("Logo");
-            Report.AddImage(strBmp, 450, ParagraphAlignment.Center, writePageNo: true, shiftToNewPage: false, Aspose.Words.Drawing.WrapType.Inline);
-            Report.AddText(string.Empty, agencyFontDarkBlueTitle, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
+            Report.AddImage(strBmp, 450, ParagraphAlignment.Center, true, false, Aspose.Words.Drawing.WrapType.Inline);
+            Report.AddText(string.Empty, agencyFontDarkBlueTitle, true, false, 0);
             // The first object is written twice: once here with ignorePointOrigin true, then again
             // by the normal pass below with ignorePointOrigin false.
             var firstEntry1 = true;
@@ -145,7 +145,7 @@ internal abstract class ReportExportBase
                         DA_Table_Format: buildingFontTable,
                         DA_BoldTable_Format: buildingFontTitleTable
                         );
-                    Report.AddText(string.Empty, buildingFont, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
+                    Report.AddText(string.Empty, buildingFont, true, false, 0);
                 }
 
                 // Only FramePlanItem objects start on a new page with a position line. Other
@@ -162,7 +162,7 @@ internal abstract class ReportExportBase
                         ", " +
                         "Z: " + markerPosition.GetStartPoint().Z.ToString() +
                         ", " +
-                        "Height: " + markerPosition.GetEndPoint().Z.ToString(), buildingFontTitle, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
+                        "Height: " + markerPosition.GetEndPoint().Z.ToString(), buildingFontTitle, true, false, 0);
                 }
 
                 objectDtm.eleSoilWall.WriteSection(
@@ -176,7 +176,7 @@ internal abstract class ReportExportBase
                     DA_Table_Format: buildingFontTable,
                     DA_BoldTable_Format: buildingFontTitleTable
                     );
-                Report.AddText(string.Empty, buildingFont, writeDateToReport: true, writePageNo: false, borderHeightMultiplier: 0);
+                Report.AddText(string.Empty, buildingFont, true, false, 0);
             }
             // FullName resolves the chosen path to an absolute one before it is passed to
             // AddExports.

@@ -15,7 +15,7 @@ internal abstract class ProfileKey : SceneObject
     /// for both numbers, no summary and an empty check list.
     /// </summary>
     internal ProfileKey(CalcNode node, bool isNew, BuildingElement element, CalcContext context, MemberSection section, bool external = false)
-        : base(node, isNew, element, context, true, true, external, new ICalcerHost[] { element.GetCommands().GetHost() })
+        : base(node, isNew, element, context, true, true, external, new ICalcerHost[] { element.GetCommand().GetHost() })
     {
         SetCalcerLiteral(IdentityLiteral, false, section);
         SetCalcerLiteral(PrimaryKeyLiteral, false, null);
@@ -106,7 +106,7 @@ internal abstract class ProfileKey : SceneObject
         {
             return;
         }
-        CopyCalcer(SummaryLiteral, copy);
+        CopyValueTo(SummaryLiteral, copy);
 
         FilterContext cls = FindValue(IdentityLiteral);
         // A value that has a FilterContext is written through it. Only a value without one falls
@@ -185,13 +185,13 @@ internal abstract class ProfileKey : SceneObject
     protected override void CollectState(Dictionary<object, CalcerEntry> dicLoadedCalcers)
     {
         base.CollectState(dicLoadedCalcers);
-        RegisterCalcer(BuildIdentityCalcer());
-        RegisterCalcer(BuildPrimaryKeyCalcer());
-        RegisterCalcer(BuildLinkCalcer());
-        RegisterCalcer(BuildChildItemsCalcer());
-        RegisterCalcer(BuildCollectionCalcer());
-        RegisterCalcer(BuildListCalcer());
-        RegisterCalcer(BuildSummaryCalcer());
+        AddCalcer(BuildIdentityCalcer());
+        AddCalcer(BuildPrimaryKeyCalcer());
+        AddCalcer(BuildLinkCalcer());
+        AddCalcer(BuildChildItemsCalcer());
+        AddCalcer(BuildCollectionCalcer());
+        AddCalcer(BuildListCalcer());
+        AddCalcer(BuildSummaryCalcer());
     }
     #endregion
 
@@ -208,7 +208,7 @@ internal abstract class ProfileKey : SceneObject
             this,
             false,
             true,
-            GetCommands().CreateGridCommand(),
+            GetCommand().CreateGridCommand(),
             ColumnMode.Wide,
             false,
             true,
@@ -216,7 +216,7 @@ internal abstract class ProfileKey : SceneObject
             false,
             true,
             GetContext(),
-            CalcerLookup,
+            CaseTextSource,
             true,
             StringDecoder.GetString(994739484),
             ButtonStyle.Flat,
@@ -235,7 +235,7 @@ internal abstract class ProfileKey : SceneObject
             this,
             false,
             true,
-            GetCommands().CreateTreeGroup(),
+            GetCommand().CreateTreeGroup(),
             ColumnMode.Wide,
             false,
             true,
@@ -243,7 +243,7 @@ internal abstract class ProfileKey : SceneObject
             false,
             true,
             GetContext(),
-            CalcerLookup,
+            CaseTextSource,
             false,
             StringDecoder.GetString(994812518),
             ButtonStyle.Flat,
@@ -262,7 +262,7 @@ internal abstract class ProfileKey : SceneObject
             this,
             false,
             true,
-            GetCommands().CreateLinkGroup(),
+            GetCommand().CreateLinkGroup(),
             ColumnMode.Wide,
             false,
             true,
@@ -270,7 +270,7 @@ internal abstract class ProfileKey : SceneObject
             false,
             true,
             GetContext(),
-            CalcerLookup,
+            CaseTextSource,
             false,
             StringDecoder.GetString(994812518),
             ButtonStyle.Flat,
@@ -296,7 +296,7 @@ internal abstract class ProfileKey : SceneObject
            false,
            true,
            GetContext(),
-           CalcerLookup,
+           CaseTextSource,
            ButtonStyle.Flat,
            null,
            false,
@@ -313,7 +313,7 @@ internal abstract class ProfileKey : SceneObject
             this,
             false,
             true,
-            GetCommands().GetListTool().CreateGroup(),
+            GetCommand().GetListTool().CreateGroup(),
             ColumnMode.Wide,
             false,
             false,
@@ -321,7 +321,7 @@ internal abstract class ProfileKey : SceneObject
             false,
             true,
             GetContext(),
-            CalcerLookup,
+            CaseTextSource,
             false,
             StringDecoder.GetString(994812518),
             ButtonStyle.Flat,
@@ -347,7 +347,7 @@ internal abstract class ProfileKey : SceneObject
            false,
            true,
            GetContext(),
-           CalcerLookup,
+           CaseTextSource,
            ButtonStyle.Flat,
            null,
            false,
@@ -364,7 +364,7 @@ internal abstract class ProfileKey : SceneObject
             this,
             false,
             true,
-            GetCommands().CreateSummaryGroup(),
+            GetCommand().CreateSummaryGroup(),
             ColumnMode.Wide,
             false,
             true,
@@ -372,7 +372,7 @@ internal abstract class ProfileKey : SceneObject
             false,
             true,
             GetContext(),
-            CalcerLookup,
+            CaseTextSource,
             true,
             StringDecoder.GetString(994656357),
             ButtonStyle.Flat,

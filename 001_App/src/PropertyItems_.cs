@@ -120,7 +120,7 @@ internal sealed class RegionLabelEntity : EntityBase2
 	}
 
 	internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>,
-		IEnumerable<devDept.Eyeshot.Labels.Label>) BuildEntities(ViewDisplayState displayState, RegionBuilder2 builder)
+		IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState displayState, RegionBuilder2 builder)
 	{
 		var entities   = new List<devDept.Eyeshot.Entities.Entity>();
 		var entitiesCol = new Dictionary<int, IEnumerable<devDept.Eyeshot.Entities.Entity>>();
@@ -129,25 +129,25 @@ internal sealed class RegionLabelEntity : EntityBase2
 		var labelsCol   = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>>();
 		labelsCol[0] = labels;
 
-		var colorQ = displayState.GetMasterSelectObject().CollectAppearance(displayState, this._actorObjs[0], builder, this.Context);
+		var colorQ = displayState.GetMasterSelectObject().CollectAppearance(displayState, this.Arguments[0], builder, this.Parameter);
 
 		// When the view model rejects the actor, an empty result is returned and the marker draws
 		// nothing.
 		if (!colorQ.Item1)
 		{
-			return GetResult(entitiesCol, labelsCol);
+			return UpdateCollections(entitiesCol, labelsCol);
 		}
 
-		if (!GetAffectedEntities().Any())
+		if (!GetEntities().Any())
 		{
 			// Without affected entities the region is meshed afresh at each build, and the marker
 			// draws that mesh.
-			var rendEnt1 = _region.ToRegion().ConvertToMesh(1, global::devDept.Eyeshot.Entities.Mesh.natureType.RichSmooth);
+			var rendEnt1 = _region.GetRegion().ConvertToMesh(1, global::devDept.Eyeshot.Entities.Mesh.natureType.RichSmooth);
 			// Fixed-scale meshes carry no EntityData, so picking the mesh cannot resolve it to the
 			// actor.
 			if (!this._fixedScale)
 			{
-				rendEnt1.EntityData = this._actorObjs[0];
+				rendEnt1.EntityData = this.Arguments[0];
 			}
 
 			rendEnt1.ColorMethod     = global::devDept.Eyeshot.Entities.colorMethodType.byEntity;
@@ -177,7 +177,7 @@ internal sealed class RegionLabelEntity : EntityBase2
 		{
 			// Reused entities are recoloured only where their colour differs, so matching entities
 			// are left untouched.
-			entities.AddRange(AffectedEnts[0]);
+			entities.AddRange(EntitiesByLayer[0]);
 			var color = this.GetColor(colorQ.Item2);
 			foreach (var eee in entities)
 			{
@@ -221,7 +221,7 @@ internal sealed class RegionLabelEntity : EntityBase2
 				// The label sits at the mean of all vertices. With vertices (0,0,0) and (10,4,2)
 				// it lands at (5,2,1).
 				var        transl = new devDept.Geometry.Point3D(zLo, xLo, yLo);
-				var lab11     = NewLabel(transl, nameS, global::System.Drawing.Color.Red, displayState.GetFontSize());
+				var lab11     = CreateTextLabel(transl, nameS, global::System.Drawing.Color.Red, displayState.GetFontSize());
 
 				lab11.FillColor = global::System.Drawing.Color.FromArgb(150, 255, 255, 255);
 
@@ -229,7 +229,7 @@ internal sealed class RegionLabelEntity : EntityBase2
 			}
 		}
 
-		return GetResult(entitiesCol, labelsCol);
+		return UpdateCollections(entitiesCol, labelsCol);
 	}
 
 	/// <summary>
@@ -339,7 +339,7 @@ internal sealed class PointLabelEntity : EntityBase2
 	}
 
 	internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>,
-		IEnumerable<devDept.Eyeshot.Labels.Label>) BuildEntities(ViewDisplayState displayState, RegionBuilder2 builder)
+		IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState displayState, RegionBuilder2 builder)
 	{
 		string mmmmm;
 
@@ -351,15 +351,15 @@ internal sealed class PointLabelEntity : EntityBase2
 		var labelsCol   = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>>();
 		labelsCol[0] = labels;
 
-		var q = displayState.GetMasterSelectObject().CollectAppearance(displayState, this._actorObjs[0], PrilaFens.WinMain.MBuilding, this.Context);
+		var q = displayState.GetMasterSelectObject().CollectAppearance(displayState, this.Arguments[0], PrilaFens.WinMain.MBuilding, this.Parameter);
 
 		global::System.Drawing.Color clrrrrrr;
 
-		if (!GetAffectedEntities().Any())
+		if (!GetEntities().Any())
 		{
 			var trial2 = new devDept.Eyeshot.Entities.Point(_lpX, _lpY, _lpZ);
 
-			trial2.EntityData = this._actorObjs[0];
+			trial2.EntityData = this.Arguments[0];
 			trial2.LineWeight = 3;
 			trial2.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
 			trial2.Color = GetColorB(q.Item2);
@@ -368,7 +368,7 @@ internal sealed class PointLabelEntity : EntityBase2
 		}
 		else
 		{
-			entities.AddRange(GetAffectedEntities());
+			entities.AddRange(GetEntities());
 			clrrrrrr = this.GetColorB(q.Item2);
 			foreach (var eee in entities)
 			{
@@ -417,14 +417,14 @@ internal sealed class PointLabelEntity : EntityBase2
 			var zAvg = entitiesCol[0].SelectMany(xx => xx.Vertices == null ? new double[] { } : xx.Vertices.Select(x => x.Z)).Average();
 			// The point label uses font size 9, not the display state's font size used for region
 			// labels.
-			var lab11 = NewLabel(new devDept.Geometry.Point3D(xAvg, yAvg, zAvg), mmmmm, global::System.Drawing.Color.Red, 9);
+			var lab11 = CreateTextLabel(new devDept.Geometry.Point3D(xAvg, yAvg, zAvg), mmmmm, global::System.Drawing.Color.Red, 9);
 			lab11.FillColor = global::System.Drawing.Color.FromArgb(150, 255, 255, 0);
 
 
 			labels.Add(lab11);
 		}
 
-		return GetResult(entitiesCol, labelsCol);
+		return UpdateCollections(entitiesCol, labelsCol);
 	}
 
 	/// <summary>

@@ -31,7 +31,7 @@ internal sealed class RampEditorCommand : ToolBase
         // Each default setting is the drawing's entry that matches the ramp command's preferred
         // key, or the first entry when none matches.
         RequestHandlerBase AecRampLeft =
-            (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd.Where(_ => _.aqsb() == BuildingDB.Commands.Scenarios.ComEleRampPoly.afzy)
+            (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd.Where(_ => _.GetName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.afzy)
                 .FirstOrDefault();
 
         if (AecRampLeft == null)

@@ -71,7 +71,7 @@ internal sealed class RangeConfig : ItemCalcer {
     /// Only settings with no stored entry are refilled, so values already set are kept. Only Limit,
     /// SnapEnabled and ShowGrid are covered here, and the base class runs after them.
     /// </summary>
-    internal override void RestoreDefaultLiterals() {
+    internal override void EnsureDefaults() {
         // The value 50.0 must stay equal to the constructor default for Limit.
         if ((this.HasItem(Limit) == false)) {
             this.SetCalcerLiteral(Limit, false, 50.0);
@@ -82,7 +82,7 @@ internal sealed class RangeConfig : ItemCalcer {
         if ((this.HasItem(ShowGrid) == false)) {
             this.SetCalcerLiteral(ShowGrid, false, true);
         }
-        base.RestoreDefaultLiterals();
+        base.EnsureDefaults();
     }
     
     /// <summary>
@@ -112,7 +112,7 @@ internal sealed class RangeConfig : ItemCalcer {
     /// ColumnMode.None and passes false in the flag just before the context.
     /// </summary>
     internal AlignmentProperty CreateRootItem() {
-        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     /// <summary>
@@ -120,31 +120,31 @@ internal sealed class RangeConfig : ItemCalcer {
     /// bound setting differs between them.
     /// </summary>
     internal AlignmentProperty CreatePointFlagItem() {
-        return AlignmentProperty.GetOrCreate(ShowPoints, ShowPoints, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowPoints, ShowPoints, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateSnapItem() {
-        return AlignmentProperty.GetOrCreate(SnapEnabled, SnapEnabled, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(SnapEnabled, SnapEnabled, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateGridItem() {
-        return AlignmentProperty.GetOrCreate(ShowGrid, ShowGrid, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowGrid, ShowGrid, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateAxesItem() {
-        return AlignmentProperty.GetOrCreate(ShowAxes, ShowAxes, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowAxes, ShowAxes, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateRulersItem() {
-        return AlignmentProperty.GetOrCreate(ShowRulers, ShowRulers, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowRulers, ShowRulers, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateAutoScaleItem() {
-        return AlignmentProperty.GetOrCreate(AutoScale, AutoScale, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(AutoScale, AutoScale, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal AlignmentProperty CreateLegendItem() {
-        return AlignmentProperty.GetOrCreate(ShowLegend, ShowLegend, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowLegend, ShowLegend, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     /// <summary>
@@ -152,7 +152,7 @@ internal sealed class RangeConfig : ItemCalcer {
     /// argument. CreateLimitItem does the same.
     /// </summary>
     internal DoublePropertyItem CreateToleranceItem() {
-        return DoublePropertyItem.GetOrCreate(Tolerance, Tolerance, this, false, true, ColumnMode.Full, false, true, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Tolerance, Tolerance, this, false, true, ColumnMode.Full, false, true, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null);
     }
     
     /// <summary>
@@ -160,29 +160,29 @@ internal sealed class RangeConfig : ItemCalcer {
     /// string argument is shared by all three lists.
     /// </summary>
     internal CalcItem<OriginOption> CreateOriginList() {
-        return CalcItem<OriginOption>.GetOrCreate(false, Origin, Origin, this, false, true, OriginOption.GetOptions(), ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<OriginOption>.GetOrCreate(false, Origin, Origin, this, false, true, OriginOption.GetOptions(), ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     
     internal CalcItem<ByteLiteral> CreateOffsetList() {
-        return CalcItem<ByteLiteral>.GetOrCreate(false, Offset, Offset, this, false, true, ByteLiteral.GetOptions(), ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<ByteLiteral>.GetOrCreate(false, Offset, Offset, this, false, true, ByteLiteral.GetOptions(), ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     
     internal CalcItem<AngleOption> CreateAngleList() {
-        return CalcItem<AngleOption>.GetOrCreate(false, Angle, Angle, this, false, true, AngleOption.GetOptions(), ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<AngleOption>.GetOrCreate(false, Angle, Angle, this, false, true, AngleOption.GetOptions(), ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     
     /// <summary>
     /// Scale passes false in the eighth argument, where Tolerance and Limit pass true.
     /// </summary>
     internal DoublePropertyItem CreateScaleItem() {
-        return DoublePropertyItem.GetOrCreate(Scale, Scale, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Scale, Scale, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null);
     }
     
     internal AlignmentProperty CreateVisibleItem() {
-        return AlignmentProperty.GetOrCreate(Visible, Visible, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(Visible, Visible, this, false, true, ColumnMode.Full, false, false, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     
     internal DoublePropertyItem CreateLimitItem() {
-        return DoublePropertyItem.GetOrCreate(Limit, Limit, this, false, true, ColumnMode.Full, false, true, false, false, true, this.GetContext(), this.ItemTable, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Limit, Limit, this, false, true, ColumnMode.Full, false, true, false, false, true, this.GetContext(), ItemTable, ButtonStyle.Flat, null, false, null);
     }
 }

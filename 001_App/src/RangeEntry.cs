@@ -101,7 +101,7 @@ internal sealed class RangeEntry : NamedItem, IEquatable<RangeEntry>
         return hashCode;
     }
 
-    internal override string nspNombreClaveDiccionario(Scope2 cp)
+    internal override string GetLabel(Scope2 cp)
     {
         // The key rounds to whole units and leaves out the label, so 299.6 and 300.4 both give
         // "300", and entries differing only there share a key.
@@ -110,7 +110,7 @@ internal sealed class RangeEntry : NamedItem, IEquatable<RangeEntry>
 
     internal override List<ChildItem> BuildItems(ReportBuilder nsec, BuildContext cDoc, bool ssccsec, Scope2 cp)
     {
-        nsec.AddText(nspNombreClaveDiccionario(cp), cDoc, !ssccsec, false, 0);
+        nsec.AddText(GetLabel(cp), cDoc, !ssccsec, false, 0);
         // Always empty, since this entry contributes only its key line.
         return new List<ChildItem>();
     }

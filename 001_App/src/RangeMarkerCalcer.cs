@@ -8,17 +8,17 @@ internal sealed class RangeMarkerCalcer : NodeBase
     internal RangeMarkerCalcer(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onUpdated, bool isReadOnly, Action<NodeBase> onRemoved)
         : base(registry, children, name, onChanged, onAdded, onUpdated, isReadOnly, onRemoved)
     {
-        DisplayKey = new ResourceKey(21, StringDecoder.GetString(995007925));
+        Context = new ResourceKey(21, StringDecoder.GetString(995007925));
     }
 
-    internal override object CreateFromText(string value1, RegionBuilder2 Analyzer)
+    internal override object FindValue(string value1, RegionBuilder2 Analyzer)
     {
         // Parses with the current culture and throws on text that is not a number. The limits are
         // fixed at 10 and 80.
         return new NumericValue(double.Parse(value1), 10d, 80d, StringDecoder.GetString(994829432), true, true);
     }
 
-    protected override IEnumerable<object> BuildMarkers(ViewDisplayState story, object component, RegionBuilder2 Analyzer, object _12_groups, bool interval_basedGroups_)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState story, object component, RegionBuilder2 Analyzer, object _12_groups, bool interval_basedGroups_)
     {
         if (component is SceneObject diaphragm)
         {

@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed partial class RebarSetUp : CalcItemBase {
+internal sealed partial class ColumnDesignItem : CalcItemBase {
 
     /// <summary>
     /// Bv is read into a list once, so the history entry below is added only when at least one item

@@ -78,7 +78,7 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 		return result;
 	}
 
-	internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> BuildEntities(ViewDisplayState typeOfEntity, RegionBuilder2 da)
+	internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> ClassifyItems(ViewDisplayState typeOfEntity, RegionBuilder2 da)
 	{
 		List<Entity> list = new List<Entity>();
 		Dictionary<int, IEnumerable<Entity>> dictionary = new Dictionary<int, IEnumerable<Entity>>();
@@ -86,15 +86,15 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 		List<Label> list2 = new List<Label>();
 		Dictionary<int, IEnumerable<Label>> dictionary2 = new Dictionary<int, IEnumerable<Label>>();
 		dictionary2[0] = list2;
-		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().CollectAppearance(typeOfEntity, base.DataItems[0], da, this.DisplayOptions);
+		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().CollectAppearance(typeOfEntity, Arguments[0], da, this.Parameter);
 		ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> result;
 		if (!valueTuple.Item1)
 		{
-			result = this.BuildResult(dictionary, dictionary2);
+			result = this.UpdateCollections(dictionary, dictionary2);
 		}
 		else
 		{
-			if (!Enumerable.Any<Entity>(this.GetCachedEntities()))
+			if (!Enumerable.Any<Entity>(this.GetEntities()))
 			{
 				Mesh mesh = new RectangularRegion(this.width, this.length, true).ConvertToMesh(0.0, (Mesh.natureType)5);
 				// Offset and Z are applied before the rotation, so the offset turns with the
@@ -106,7 +106,7 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 				mesh.ColorMethod = (colorMethodType)0;
 				if (!this.isInfill)
 				{
-					mesh.EntityData = base.DataItems[0];
+					mesh.EntityData = Arguments[0];
 				}
 				if (this.isInfill)
 				{
@@ -125,7 +125,7 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 			{
 				// The cached mesh is reused as is, so geometry changes need a new item with a
 				// different hash to rebuild.
-				list.AddRange(this.CachedEntities[0]);
+				list.AddRange(this.EntitiesByLayer[0]);
 				Color color = this.GetFillColor(valueTuple.Item2);
 				foreach (Entity entity in list)
 				{
@@ -156,11 +156,11 @@ internal sealed class RectangularRegionDrawItem : EntityBase2
 				double minx = this.position.X;
 				double miny = this.position.Y;
 				double minz = this.position.Z;
-				TextOnly textOnly = EntityBase2.CreateLabel(new Point3D(minx, miny, minz), text, Color.Red, typeOfEntity.GetFontSize());
+				TextOnly textOnly = EntityBase2.CreateTextLabel(new Point3D(minx, miny, minz), text, Color.Red, typeOfEntity.GetFontSize());
 				textOnly.FillColor = Color.FromArgb(150, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 				list2.Add(textOnly);
 			}
-			result = this.BuildResult(dictionary, dictionary2);
+			result = this.UpdateCollections(dictionary, dictionary2);
 		}
 		return result;
 	}

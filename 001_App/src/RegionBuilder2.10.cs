@@ -23,7 +23,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             .ToArray();
         // The groups were already made into an array, so the old entries are fully read before the
         // field is replaced. After this, the list holds only the summed results.
-        HatchEntries = new List<(FrameAnalysis, Bucket, LoadEntity, double, double, double)>();
+        HatchEntries = new List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
         foreach (var group in hatchGroups)
         {
             double sumX = RoundToIncrement(group.Sum(b => b.Item4), forceAmount, 1d);
@@ -41,7 +41,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             .GroupBy(b => (b.Item1, b.Item2, b.Item3))
             .OrderBy(b => b.Key.Item3.GetDisplayName())
             .ToArray();
-        SourceLowerItems = new List<(FrameAnalysis, Bucket, LoadEntity, double, double, double)>();
+        SourceLowerItems = new List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
         foreach (var group in lowerGroups)
         {
             double sumX = RoundToIncrement(group.Sum(b => b.Item4), Amount.None, 1d);
@@ -57,7 +57,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             .GroupBy(b => (b.Item1, b.Item2, b.Item3))
             .OrderBy(b => b.Key.Item3.GetDisplayName())
             .ToArray();
-        itemOffsetsD = new List<(FrameAnalysis, Bucket, LoadEntity, double, double, double)>();
+        itemOffsetsD = new List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
         foreach (var group in offsetGroupsD)
         {
             double sumX = RoundToIncrement(group.Sum(b => b.Item4), Amount.None, 1d);
@@ -75,7 +75,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             .GroupBy(b => (b.Item1, b.Item2, b.Item3))
             .OrderBy(b => b.Key.Item3.GetDisplayName())
             .ToArray();
-        itemOffsetsC = new List<(FrameAnalysis, Bucket, LoadEntity, double, double, double)>();
+        itemOffsetsC = new List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
         foreach (var group in offsetGroupsC)
         {
             double sumX = RoundToIncrement(group.Sum(b => b.Item4), Amount.None, 1d);
@@ -91,7 +91,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             .GroupBy(b => (b.Item1, b.Item2, b.Item3))
             .OrderBy(b => b.Key.Item3.GetDisplayName())
             .ToArray();
-        itemWeights = new List<(FrameAnalysis, Bucket, LoadEntity, double)>();
+        itemWeights = new List<(FrameAnalysis, Bucket, Assignment, double)>();
         foreach (var group in weightGroups)
         {
             double weight = RoundToIncrement(group.Sum(b => b.Item4), Amount.None, 1d);

@@ -243,14 +243,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     // Each pair uses Item4 or Item5 as its second factor, depending on its
                     // boolean. The first factor is always Item3.
                     double factor = pairEntry.Item3 ? bound.Item4 : bound.Item5;
-                    double value = pairEntry.Item1.fcb() * bound.Item3 + pairEntry.Item2.fcb() * factor;
+                    double value = pairEntry.Item1.GetAmount() * bound.Item3 + pairEntry.Item2.GetAmount() * factor;
                     // Point entries are stored negated, so a positive computed value becomes a
                     // downward point load.
-                    HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, pairEntry.Item2.fcd(), 0d, 0d, -value));
+                    HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, pairEntry.Item2.GetUnit(), 0d, 0d, -value));
                 }
-                double startPressure = bound.Item2.EvaluateQuery(bound.Item2.StartMark,
+                double startPressure = (double)bound.Item2.EvaluateQuery(bound.Item2.StartMark,
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
-                double endPressure = bound.Item2.EvaluateQuery(bound.Item2.EndMark,
+                double endPressure = (double)bound.Item2.EvaluateQuery(bound.Item2.EndMark,
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
                 // The end pressure is weighted by Item5 only, without a choice between Item4 and
                 // Item5 as in the pair loop.
@@ -266,12 +266,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     if (child is EdgeRef edge)
                     {
-                        ChangeRecord record = bound.Item2.EvaluateQuery(edge,
-                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ajxd });
-                        double share = bound.Item2.EvaluateQuery(edge,
-                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ajxe });
-                        dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd target = bound.Item2.EvaluateQuery(child,
-                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChildItem2.axzj });
+                        ChangeRecord record = (ChangeRecord)bound.Item2.EvaluateQuery(edge,
+                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.NumberLiteral });
+                        double share = (double)bound.Item2.EvaluateQuery(edge,
+                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ScaleLiteral });
+                        dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd target = (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)bound.Item2.EvaluateQuery(child,
+                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChildItem2.Descriptor });
                         // Kind 5 adds two entries weighted by Item3 and Item5; kind 8 uses Item3
                         // and Item4. Every other kind adds nothing.
                         if (record.dje_z4JHM5JWSAQ3BZGQ_ejd == (dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd)5)
@@ -287,12 +287,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     }
                     else if (child is CompositeMember composite)
                     {
-                        foreach (BaseNode node in composite.dje_zX8BADTW9BG2QPX399STHK3MK3D5Q_ejd.dje_z82DKLDRJPJAW9JA_ejd)
+                        foreach (BaseNode node in composite.Evaluator.Children)
                         {
-                            double share = bound.Item2.EvaluateQuery(node,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.arcj });
-                            dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd target = bound.Item2.EvaluateQuery(node,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.arci });
+                            double share = (double)bound.Item2.EvaluateQuery(node,
+                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.FactorKey });
+                            dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd target = (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)bound.Item2.EvaluateQuery(node,
+                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.LoadCaseKey });
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item3 * share));
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item5 * share));
                         }
@@ -312,12 +312,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         double factor = pairEntry.Item3 ? pending.Item3 : pending.Item7;
                         // Dividing by Item6 turns the combined weights into a per-length value. An
                         // Item6 of zero gives an infinite or NaN load, not an exception.
-                        double value = (pairEntry.Item1.fcb() * pending.Item2 + pairEntry.Item2.fcb() * factor) / pending.Item6;
-                        AddElement(plan, pairEntry.Item2.fcd(), StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
+                        double value = (pairEntry.Item1.GetAmount() * pending.Item2 + pairEntry.Item2.GetAmount() * factor) / pending.Item6;
+                        AddElement(plan, pairEntry.Item2.GetUnit(), StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                     }
-                    double startPressure = pending.Item1.EvaluateQuery(pending.Item1.StartMark,
+                    double startPressure = (double)pending.Item1.EvaluateQuery(pending.Item1.StartMark,
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
-                    double endPressure = pending.Item1.EvaluateQuery(pending.Item1.EndMark,
+                    double endPressure = (double)pending.Item1.EvaluateQuery(pending.Item1.EndMark,
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
                     double total = (startPressure * pending.Item2 + endPressure * pending.Item7) / pending.Item6;
                     if (s != null)
@@ -331,12 +331,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     {
                         if (child is EdgeRef edge)
                         {
-                            ChangeRecord record = plan.EvaluateQuery(edge,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ajxd });
-                            double share = plan.EvaluateQuery(edge,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ajxe });
-                            LoadCaseElement target = plan.EvaluateQuery(child,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChildItem2.axzj });
+                            ChangeRecord record = (ChangeRecord)plan.EvaluateQuery(edge,
+                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.NumberLiteral });
+                            double share = (double)plan.EvaluateQuery(edge,
+                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ScaleLiteral });
+                            LoadCaseElement target = (LoadCaseElement)plan.EvaluateQuery(child,
+                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChildItem2.Descriptor });
                             if (record.dje_z4JHM5JWSAQ3BZGQ_ejd == (dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd)5)
                             {
                                 // Spreads the share over the loaded length, plan.Length × (end −
@@ -354,15 +354,15 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         }
                         else if (child is CompositeMember composite)
                         {
-                            foreach (BaseNode node in composite.dje_zX8BADTW9BG2QPX399STHK3MK3D5Q_ejd.dje_z82DKLDRJPJAW9JA_ejd)
+                            foreach (BaseNode node in composite.Evaluator.Children)
                             {
                                 // This node branch reads share and target through
                                 // ApplyConversions, while the bound pass above uses EvaluateQuery
                                 // on the bound's entity.
                                 double share = ApplyConversions(node,
-                                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.arcj });
+                                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.FactorKey });
                                 LoadCaseElement target = ApplyConversions(node,
-                                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.arci });
+                                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.LoadCaseKey });
                                 double value = share * (pending.Item2 + pending.Item7) / (plan.Length * (pending.Item5 - pending.Item4));
                                 AddElement(plan, target, StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                             }
@@ -492,7 +492,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 foreach (var segmentEntry in GetEntries(plan))
                 {
-                    CalcItemHandle handle = plan.EvaluateQuery(segmentEntry.Item2,
+                    CalcItemHandle handle = (CalcItemHandle)plan.EvaluateQuery(segmentEntry.Item2,
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                     if (segmentEntry.Item3 == StringDecoder.GetString(995012150))
                     {
@@ -535,7 +535,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     }
                 }
                 // seismicElement is queried here before the null check below.
-                CalcItemHandle planHandle = plan.EvaluateQuery(seismicElement,
+                CalcItemHandle planHandle = (CalcItemHandle)plan.EvaluateQuery(seismicElement,
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
                 if (seismicElement != null)
                 {
@@ -561,7 +561,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             double finishPressure = 0d;
             if (item.GetFinish() != null)
             {
-                finishPressure = item.EvaluateQuery(item.GetFinish(),
+                finishPressure = (double)item.EvaluateQuery(item.GetFinish(),
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
             }
             // Point loads are divided evenly among the item's points, so the sum over all points
@@ -613,7 +613,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         // The node spec is created only when the contour's name differs, ignoring
                         // case, from the decoded reference string. Otherwise a null spec is
                         // exported.
-                        if (contour != null && contour.axnn().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                        if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                         {
                             spec = new NodeLoadSpec(deadElement, fullValue, null, fullValue, contour);
                         }
@@ -625,7 +625,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     LoadCaseElement deadElement = FindPairedEntity(region.IsDetailed, s, GetSource().ahfw(), m);
                     NodeLoadSpec spec = null;
-                    if (contour != null && contour.axnn().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                    if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                     {
                         // In reduced mode the spec starts at 0 but keeps the full value as its
                         // reference, while the entry itself carries the reduced value.
@@ -638,9 +638,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (region.GetCategory() is Contour)
             {
                 // This comparison is case-sensitive, unlike the contour checks above.
-                if (region.boundary != null && region.GetCategory().aykh() != StringDecoder.GetString(994825215))
+                if (region.boundary != null && region.GetCategory().GetName() != StringDecoder.GetString(994825215))
                 {
-                    double boundaryValue = region.EvaluateQuery(region.boundary,
+                    double boundaryValue = (double)region.EvaluateQuery(region.boundary,
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
@@ -651,9 +651,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 foreach (var entry in region.pendingEntries)
                 {
-                    textOffsets.Add((region, entry.Item1.fcd(),
+                    textOffsets.Add((region, entry.Item1.GetUnit(),
                         entry.Item2 ? StringDecoder.GetString(994827148) : StringDecoder.GetString(994827259),
-                        entry.Item1.fcb(), entry.Item1, entry.Item1.fcb()));
+                        entry.Item1.GetAmount(), entry.Item1, entry.Item1.GetAmount()));
                 }
             }
         }
@@ -674,7 +674,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     {
                         LoadCaseElement deadElement = FindPairedEntity(fill.IsDetailed, s, GetSource().ahfw(), m);
                         NodeLoadSpec spec = null;
-                        if (contour != null && contour.axnn().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                        if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                         {
                             spec = new NodeLoadSpec(deadElement, fullValue, null, fullValue, contour);
                         }
@@ -686,7 +686,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     LoadCaseElement deadElement = FindPairedEntity(fill.IsDetailed, s, GetSource().ahfw(), m);
                     NodeLoadSpec spec = null;
-                    if (contour != null && contour.axnn().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                    if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                     {
                         spec = new NodeLoadSpec(deadElement, 0d, null, fullValue, contour);
                     }
@@ -698,9 +698,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 // Case-sensitive comparison, unlike the case-insensitive checks earlier in this
                 // loop.
-                if (fill.Source != null && fill.GetContour().axnn() != StringDecoder.GetString(994825215))
+                if (fill.Source != null && fill.GetContour().GetName() != StringDecoder.GetString(994825215))
                 {
-                    double sourceValue = fill.EvaluateQuery(fill.Source,
+                    double sourceValue = (double)fill.EvaluateQuery(fill.Source,
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
@@ -711,9 +711,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 foreach (var entry in fill.PendingItems)
                 {
-                    dimensionOffsets.Add((fill, entry.Item1.fcd(),
+                    dimensionOffsets.Add((fill, entry.Item1.GetUnit(),
                         entry.Item2 ? StringDecoder.GetString(994827148) : StringDecoder.GetString(994827259),
-                        entry.Item1.fcb(), entry.Item1, entry.Item1.fcb()));
+                        entry.Item1.GetAmount(), entry.Item1, entry.Item1.GetAmount()));
                 }
             }
         }
@@ -724,9 +724,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             RequestHandlerBase handler = item.GetFinish() as RequestHandlerBase;
             if (handler != null)
             {
-                double fullPressure = item.EvaluateQuery(handler,
+                double fullPressure = (double)item.EvaluateQuery(handler,
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
-                double reducedPressure = item.EvaluateQuery(handler,
+                double reducedPressure = (double)item.EvaluateQuery(handler,
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.aqrn });
                 // In full mode ExtraWeight is reset to 0. In reduced mode it holds the difference
                 // that was left out: (full − reduced) × StartCap.sni. Example: 5 − 3 at sni 2
@@ -737,7 +737,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     {
                         LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m);
                         LineLoadSpec spec = null;
-                        if (handler != null && handler.aqsb().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                        if (handler != null && handler.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                         {
                             spec = new LineLoadSpec(deadElement, fullPressure, item.Steps, fullPressure * item.StartCap.sni, handler);
                         }
@@ -749,7 +749,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m);
                     LineLoadSpec spec = null;
-                    if (handler != null && handler.aqsb().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                    if (handler != null && handler.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                     {
                         spec = new LineLoadSpec(deadElement, 0d, item.Steps, fullPressure, handler);
                     }
@@ -779,7 +779,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 if (item.Finish != null && item.GetFinish().GetName() != StringDecoder.GetString(994825215))
                 {
-                    double finishValue = item.EvaluateQuery(item.Finish,
+                    double finishValue = (double)item.EvaluateQuery(item.Finish,
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
@@ -791,7 +791,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Texture != null && !item.IsMixed())
                 {
                     double textureValue = item.EvaluateQuery(item.Texture,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind3.ayol });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind3.HeaderDescriptor });
                     if (finishCase != null)
                     {
                         LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -802,7 +802,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Texture != null && item.IsMixed())
                 {
                     double textureValue = item.EvaluateQuery(item.Texture,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind3.ayom });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind3.RowDescriptor });
                     if (finishCase != null)
                     {
                         LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -812,9 +812,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 foreach (var link in item.Links)
                 {
-                    regionLabels.Add((item, link.Item1.fcd(),
+                    regionLabels.Add((item, link.Item1.GetUnit(),
                         link.Item2 ? StringDecoder.GetString(994827148) : StringDecoder.GetString(994827259),
-                        link.Item1.fcb(), link.Item1, link.Item1.fcb()));
+                        link.Item1.GetAmount(), link.Item1, link.Item1.GetAmount()));
                 }
                 if (trimElement != null)
                 {
@@ -835,7 +835,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             BeamLoad beamLoad = item.GetFinish() as BeamLoad;
             if (beamLoad != null)
             {
-                double pressure = item.EvaluateQuery(beamLoad,
+                double pressure = (double)item.EvaluateQuery(beamLoad,
                     new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
                 if (s != null)
                 {
@@ -843,11 +843,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     FillCoordinates fillSpec = null;
                     if (beamLoad != null)
                     {
-                        if (!beamLoad.aqsa() || item.Hatch != null)
+                        if (!beamLoad.IsRootItem() || item.Hatch != null)
                         {
-                            if (beamLoad.aqsb().ToLower() != StringDecoder.GetString(994825215).ToLower())
+                            if (beamLoad.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                             {
-                                fillSpec = new FillCoordinates(deadElement, pressure, item.Steps, pressure, beamLoad.aqsa() ? null : beamLoad);
+                                fillSpec = new FillCoordinates(deadElement, pressure, item.Steps, pressure, beamLoad.IsRootItem() ? null : beamLoad);
                             }
                         }
                     }
@@ -861,7 +861,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BandPlot.aset });
                     // The band value is applied only when the finish's aqsa flag is set; otherwise
                     // the label carries 0 but the load object keeps the band value.
-                    double appliedValue = item.GetFinish().aqsa() ? bandValue : 0d;
+                    double appliedValue = item.GetFinish().IsRootItem() ? bandValue : 0d;
                     if (s != null)
                     {
                         // ConcentratedLoad is given the base case s, not the paired element used
@@ -906,5 +906,35 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
             }
         }
+    }
+
+    private sealed partial class DelegateCache
+    {
+        // The member tests of the load passes above: each keeps the members of one kind.
+        internal bool IsQuEntity(StructuralMember member) => member is DynamicValue;
+
+        internal bool IsQuEntityCopy1(StructuralMember member) => member is DynamicValue;
+
+        internal bool IsQuEntityCopy2(StructuralMember member) => member is DynamicValue;
+
+        internal bool IsFlaggedQu(StructuralMember member) => member is DynamicValue wire && wire.IsCapped();
+
+        internal bool IsUnflaggedQu(StructuralMember member) => member is DynamicValue wire && !wire.IsCapped();
+
+        internal bool IsAlpEntity(StructuralMember member) => member is FramePlanItem;
+
+        internal bool IsAlpEntityCopy1(StructuralMember member) => member is FramePlanItem;
+
+        internal bool IsAlpEntityCopy2(StructuralMember member) => member is FramePlanItem;
+
+        internal bool IsAlpEntityCopy3(StructuralMember member) => member is FramePlanItem;
+
+        internal bool IsAlpEntityCopy4(StructuralMember member) => member is FramePlanItem;
+
+        internal bool IsAxnEntity(StructuralMember member) => member is ConnectionNode;
+
+        internal bool IsKyEntity(StructuralMember member) => member is RegionProfile;
+
+        internal bool IsSoEntity(StructuralMember member) => member is HatchFill;
     }
 }

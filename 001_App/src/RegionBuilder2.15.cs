@@ -302,7 +302,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 foreach (DynamicValue item in GetAllItemsFiltered()
                              .Where(member =>
-                                 member is DynamicValue candidate && !candidate.GetFinish().aqsa() && candidate.IsSymmetric && !candidate.IsReversed &&
+                                 member is DynamicValue candidate && !candidate.GetFinish().IsRootItem() && candidate.IsSymmetric && !candidate.IsReversed &&
                                  CollectionHelpers.dnb(candidate.ParameterRanges)))
                 {
                     foreach (var range in item.ParameterRanges)

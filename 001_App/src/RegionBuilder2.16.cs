@@ -258,12 +258,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		foreach (ValueTuple<FrameAnalysis, Bucket, SectionsDirection, double, double, double> valueTuple in this.HatchEntries)
 		{
 			// Keys are rebuilt from each bucket, so the lists keep no reference to the analysis.
-			PointKey key = new PointKey(valueTuple.Item2.Key);
+			PointKey key = new PointKey(valueTuple.Item2.Point);
 			this.UpperItems.Add(new ValueTuple<PointKey, SectionsDirection, double, double, double>(key, valueTuple.Item3, valueTuple.Item4, valueTuple.Item5, valueTuple.Item6));
 		}
 		foreach (ValueTuple<FrameAnalysis, Bucket, SectionsDirection, double, double, double> valueTuple2 in this.SourceLowerItems)
 		{
-			PointKey key2 = new PointKey(valueTuple2.Item2.Key);
+			PointKey key2 = new PointKey(valueTuple2.Item2.Point);
 			this.LowerItems.Add(new ValueTuple<PointKey, SectionsDirection, double, double, double>(key2, valueTuple2.Item3, valueTuple2.Item4, valueTuple2.Item5, valueTuple2.Item6));
 		}
 	}

@@ -26,7 +26,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			double secondRise = face.GetPointList()[2].Z - face.GetPointList()[1].Z;
 			Point3D topFirst = face.GetPointList()[3];
 			Point3D topSecond = face.GetPointList()[2];
-			(bool, double, double, double, double, double, double, bool) topHit = this.IntersectSegments(start, end, topFirst, topSecond, firstRise, secondRise);
+			(bool, double, double, double, double, double, double, bool) topHit = IntersectSegments(start, end, topFirst, topSecond, firstRise, secondRise);
 			// Crossings with the top edge (vertices 3 to 2) go to the completed lists; crossings
 			// with the bottom edge (vertices 0 to 1) go to the pending lists.
 			if (topHit.Item1)
@@ -36,7 +36,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			}
 			Point3D bottomFirst = face.GetPointList()[0];
 			Point3D bottomSecond = face.GetPointList()[1];
-			(bool, double, double, double, double, double, double, bool) bottomHit = this.IntersectSegments(start, end, bottomFirst, bottomSecond, firstRise, secondRise);
+			(bool, double, double, double, double, double, double, bool) bottomHit = IntersectSegments(start, end, bottomFirst, bottomSecond, firstRise, secondRise);
 			if (bottomHit.Item1)
 			{
 				b.PendingSamples.Add((bottomHit.Item2, bottomHit.Item3, bottomHit.Item4, bottomHit.Item5, bottomHit.Item6, bottomHit.Item7, face, bottomHit.Item8));
@@ -272,6 +272,47 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			NameMatcher nameMatcher = new NameMatcher();
 			nameMatcher.document = b;
 			return this.SecondaryNames.Any<string>(new Func<string, bool>(nameMatcher.NameEquals)) && (nameMatcher.document.HasLeftRot || nameMatcher.document.HasMidRot || nameMatcher.document.HasRightRot);
+		}
+	}
+
+	// The captures of the four name tests above: the load whose label the names are matched against.
+	private sealed class LayerNameContext
+	{
+		public PowerLawLoad document;
+
+		internal bool MatchesName(string b)
+		{
+			return b == this.document.Label;
+		}
+	}
+
+	private sealed class LayerFlagContext
+	{
+		public PowerLawLoad document;
+
+		internal bool NameEqualsIgnoreCase(string b)
+		{
+			return string.Equals(b, this.document.Label, StringComparison.OrdinalIgnoreCase);
+		}
+	}
+
+	private sealed class NameCheck
+	{
+		public PowerLawLoad document;
+
+		internal bool NameMatches(string b)
+		{
+			return b == this.document.Label;
+		}
+	}
+
+	private sealed class NameMatcher
+	{
+		public PowerLawLoad document;
+
+		internal bool NameEquals(string b)
+		{
+			return b == this.document.Label;
 		}
 	}
 

@@ -14,6 +14,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		/// </summary>
 		public static readonly DelegateCache Instance = new DelegateCache();
 
+		// The selector delegates SelectStripRegions and SelectRegionsOfSurface build on first use.
+		public static Func<RegionEntry, Region> RegionSelector;
+
+		public static Func<RegionEntry, Region> CachedRegionSelector;
+
 		internal bool IsLineEntity(StructuralMember member)
 		{
 			return member is ConnectionNode;
@@ -271,7 +276,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			DynamicValue wire = member as DynamicValue;
 			// The same test appears in IsPlainChain and IsUnlockedPlainWire. Keep all three in
 			// step if the rule changes.
-			return wire != null && !wire.GetFinish().IsNone() && wire.IsSymmetric && !wire.IsReversed;
+			return wire != null && !wire.GetFinish().IsRootItem() && wire.IsSymmetric && !wire.IsReversed;
 		}
 
 		/// <summary>
@@ -305,7 +310,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		internal bool IsPlainChain(StructuralMember member)
 		{
 			DynamicValue wire = member as DynamicValue;
-			return wire != null && !wire.GetFinish().IsNone() && wire.IsSymmetric && !wire.IsReversed;
+			return wire != null && !wire.GetFinish().IsRootItem() && wire.IsSymmetric && !wire.IsReversed;
 		}
 
 		internal bool IsEdgeItem(StructuralMember member)
@@ -332,7 +337,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		internal bool IsUnlockedPlainWire(StructuralMember member)
 		{
 			DynamicValue wire = member as DynamicValue;
-			return wire != null && !wire.GetFinish().IsNone() && wire.IsSymmetric && !wire.IsReversed;
+			return wire != null && !wire.GetFinish().IsRootItem() && wire.IsSymmetric && !wire.IsReversed;
 		}
 
 		/// <summary>
@@ -788,22 +793,22 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			// A capped wire counts only when it has no finish and a non-null InitialState, and
 			// when the index of its third weighted point plus the owner's ordinal is zero. This
 			// needs at least three weighted points.
-			return wire != null && wire.IsCapped() && wire.GetFinish().IsNone() && wire.InitialState != null && wire.WeightedPoints[2].Item2.GetIndex() + wire.GetOwnerModel().GetOrdinal() == 0;
+			return wire != null && wire.IsCapped() && wire.GetFinish().IsRootItem() && wire.InitialState != null && wire.WeightedPoints[2].Item2.GetIndex() + wire.GetOwnerModel().GetOrdinal() == 0;
 		}
 
 		internal bool HasNoSub((Point3D, RegionBuilder) item)
 		{
-			return item.Item2.sub == null;
+			return item.Item2.SharedState == null;
 		}
 
 		internal bool HasSub((Point3D, RegionBuilder) item)
 		{
-			return item.Item2.sub != null;
+			return item.Item2.SharedState != null;
 		}
 
 		internal NamedItem4 GetSub((Point3D, RegionBuilder) item)
 		{
-			return item.Item2.sub;
+			return item.Item2.SharedState;
 		}
 
 		internal RegionBuilder GetLink((Point3D, RegionBuilder) item)

@@ -9,7 +9,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
         // Each member's weighted points are first reduced to their stacked points, lowest per X,
         // Y, before being merged across all members here.
         var p = (from x in GetAllItemsWithChildren()
-                 where (x is DynamicValue n3 && n3.IsCapped() && n3.GetFinish().aqsa()) || (x is FramePlanItem n5 && n5.IsColumn())
+                 where (x is DynamicValue n3 && n3.IsCapped() && n3.GetFinish().IsRootItem()) || (x is FramePlanItem n5 && n5.IsColumn())
                  select x).SelectMany((StructuralMember da) => CollapseGroups(da.WeightedPoints)).ToArray();
 
         //(Item1, Item2 = 같은 평면좌표, Item3 = 높이좌표, Item4 = 원본 점객체, Item5 = 연결 부재객체)

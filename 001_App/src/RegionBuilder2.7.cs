@@ -127,14 +127,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         return existingPoint;
     }
 
-    internal List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, (double, double, double, NamedItem))> GetEntries(StructuralMember member)
+    internal List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, double, double, double, NamedItem)> GetEntries(StructuralMember member)
     {
         // A miss returns a new empty list each time, so changes to it do not reach groupsByKey.
         if (groupsByKey.TryGetValue((FramePlanItem)(object)member, out var entries))
         {
             return entries;
         }
-        return new List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, (double, double, double, NamedItem))>(0);
+        return new List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, double, double, double, NamedItem)>(0);
     }
 
     internal int NextId()
@@ -275,7 +275,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         return StringDecoder.GetString(995002624) + index.ToString();
     }
 
-    internal dynamic ApplyConversions(ICalcerHost host, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] conversions)
+    internal dynamic ApplyConversions(ICalcerHost host, params dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] conversions)
     {
         var key = new ArgsKey(host, conversions);
         object obj;

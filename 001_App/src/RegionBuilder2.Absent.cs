@@ -83,11 +83,11 @@ internal sealed partial class RegionBuilder2
     internal List<(HatchFill, LoadCaseElement, string, double, NamedItem, double)> LoadEntries => dimensionOffsets;
     internal List<(RegionProfile, LoadCaseElement, string, double, NamedItem, double)> ugj => textOffsets;
     internal List<(Bucket, SegmentProfile, double, double, double)> ugn => itemBounds;
-    internal List<(FrameAnalysis, Bucket, PlacementInfo, double)> PlateValues => itemWeights;
-    internal List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> BeamStartValues => HatchEntries;
-    internal List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> BeamEndValues => SourceLowerItems;
-    internal List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> ColumnStartValues => itemOffsetsC;
-    internal List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> ColumnEndValues => itemOffsetsD;
+    internal List<(FrameAnalysis, Bucket, Assignment, double)> PlateValues => itemWeights;
+    internal List<(FrameAnalysis, Bucket, Assignment, double, double, double)> BeamStartValues => HatchEntries;
+    internal List<(FrameAnalysis, Bucket, Assignment, double, double, double)> BeamEndValues => SourceLowerItems;
+    internal List<(FrameAnalysis, Bucket, Assignment, double, double, double)> ColumnStartValues => itemOffsetsC;
+    internal List<(FrameAnalysis, Bucket, Assignment, double, double, double)> ColumnEndValues => itemOffsetsD;
 
     /// <summary>The distributed loads of one member.</summary>
     internal List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, double, double, double, NamedItem)> GetDistributedLoadsFor(FramePlanItem member)

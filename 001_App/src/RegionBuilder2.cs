@@ -94,9 +94,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
     internal double sampleScale;
 
-    internal System.Collections.Generic.List<(PointKey, PlacementInfo, double, double, double)> UpperItems;
+    internal System.Collections.Generic.List<(PointKey, Assignment, double, double, double)> UpperItems;
 
-    internal System.Collections.Generic.List<(PointKey, PlacementInfo, double, double, double)> LowerItems;
+    internal System.Collections.Generic.List<(PointKey, Assignment, double, double, double)> LowerItems;
 
     internal double[] weights;
 
@@ -118,15 +118,15 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
     internal System.Collections.Generic.List<(FramePlanItem, LoadCaseElement, string, string, double, double, double, double)> sheetLabels = new System.Collections.Generic.List<(FramePlanItem, LoadCaseElement, string, string, double, double, double, double)>();
 
-    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> HatchEntries = new System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)>();
+    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)> HatchEntries = new System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
 
-    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> SourceLowerItems = new System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)>();
+    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)> SourceLowerItems = new System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
 
-    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> itemOffsetsC = new System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)>();
+    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)> itemOffsetsC = new System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
 
-    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)> itemOffsetsD = new System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double, double, double)>();
+    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)> itemOffsetsD = new System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double, double, double)>();
 
-    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double)> itemWeights = new System.Collections.Generic.List<(FrameAnalysis, Bucket, PlacementInfo, double)>();
+    internal System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double)> itemWeights = new System.Collections.Generic.List<(FrameAnalysis, Bucket, Assignment, double)>();
 
     internal System.Collections.Generic.List<(FramePlanItem, LoadCaseElement, string, string, string, double, double, NamedItem)> styledLabels = new System.Collections.Generic.List<(FramePlanItem, LoadCaseElement, string, string, string, double, double, NamedItem)>();
 
@@ -329,7 +329,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         System.Collections.Generic.HashSet<ChildItem> labelsWithSameName = null;
         ChildItem matchingLabel = null;
-        string labelName = item.GetName();
+        string labelName = item.GetKey();
 
         // Items are grouped by the name they report at registration time. An item whose name
         // changes later stays filed under its old key until ResetCache runs.
@@ -352,7 +352,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // The index is the set's size right after the add, so the first item with a given name
             // gets 1, the second gets 2, and so on. Indexes never go back to 0 for a name, because
             // items are not removed here.
-            item.SetIndex(labelsWithSameName.Count);
+            item.SetDepth(labelsWithSameName.Count);
             return;
         }
         else
@@ -368,7 +368,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 matchingLabel.GetNames().UnionWith(item.GetNames().ToArray());
                 // The duplicate takes the index of the item it merged into, so both report the
                 // same number.
-                item.SetIndex(matchingLabel.GetIndex()); // Set to duplicate index
+                item.SetDepth(matchingLabel.GetDepth()); // Set to duplicate index
             }
         }
     }

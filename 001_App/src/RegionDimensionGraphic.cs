@@ -60,7 +60,7 @@ internal sealed class RegionDimensionGraphic : EntityBase2
         // that differ only by rounding count as different annotations.
         return other != null && region == other.region && storyLabelY == other.storyLabelY && showStoryLabel == other.showStoryLabel && labelX == other.labelX && labelY == other.labelY && storyNumber == other.storyNumber && dimensionValue == other.dimensionValue && bottomText == other.bottomText && extraText == other.extraText && topText == other.topText && Enumerable.SequenceEqual(segments, other.segments) && segmentColor == other.segmentColor;
     }
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildGraphics(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         List<Entity> entities = new List<Entity>();
         Dictionary<int, IEnumerable<Entity>> entityLayers;
@@ -72,20 +72,20 @@ internal sealed class RegionDimensionGraphic : EntityBase2
         labelLayers[0] = labels;
         // With no master select object, the empty layer dictionaries are returned, so nothing is
         // drawn.
-        if (state.GetMasterSelectObject() == null) return eom(entityLayers, labelLayers);
+        if (state.GetMasterSelectObject() == null) return UpdateCollections(entityLayers, labelLayers);
         // When this check's first item is false, nothing is drawn, again with empty layers.
-        if (!state.GetMasterSelectObject().CollectAppearance(state, eoe[0], builder, eof).Item1) return eom(entityLayers, labelLayers);
+        if (!state.GetMasterSelectObject().CollectAppearance(state, Arguments[0], builder, Parameter).Item1) return UpdateCollections(entityLayers, labelLayers);
         // Entities already built are reused instead of being rebuilt.
-        if (Enumerable.Any<Entity>(eoj()))
+        if (Enumerable.Any<Entity>(GetEntities()))
         {
-            entities.AddRange(eoh[0]);
+            entities.AddRange(EntitiesByLayer[0]);
         }
         else
         {
             // The region sits at z = r - 10 = 290, segment lines at r = 300, and the large texts
             // at 400. This keeps the shading underneath the edges and the labels.
             double r = 300;
-            Region cen = region.xcz();
+            Region cen = region.GetRegion();
             cen.Translate(0, 0, r - 10);
             Mesh mesh = cen.ConvertToMesh(0, Mesh.natureType.ColorSmooth);
             mesh.ColorMethod = colorMethodType.byLayer;
@@ -155,7 +155,7 @@ internal sealed class RegionDimensionGraphic : EntityBase2
                 entities.Add(t2);
             }
         }
-        return eom(entityLayers, labelLayers);
+        return UpdateCollections(entityLayers, labelLayers);
     }
     private Color GetColorOrDefault(Color color)
     {

@@ -81,7 +81,7 @@ internal sealed class RegionDrawItem : EntityBase2
 		return result;
 	}
 
-	internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> BuildEntities(ViewDisplayState typeOfEntity, RegionBuilder2 da)
+	internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> ClassifyItems(ViewDisplayState typeOfEntity, RegionBuilder2 da)
 	{
 		List<Entity> list = new List<Entity>();
 		Dictionary<int, IEnumerable<Entity>> dictionary = new Dictionary<int, IEnumerable<Entity>>();
@@ -91,18 +91,18 @@ internal sealed class RegionDrawItem : EntityBase2
 		dictionary2[0] = list2;
 		// Item1 says whether to draw, Item2 is the colour to use (Empty means use the fallback),
 		// Item3 holds the label lines.
-		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().CollectAppearance(typeOfEntity, base.DataItems[0], da, this.DisplayOptions);
+		ValueTuple<bool, Color, string[]> valueTuple = typeOfEntity.GetMasterSelectObject().CollectAppearance(typeOfEntity, Arguments[0], da, this.Parameter);
 		ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> result;
 		if (!valueTuple.Item1)
 		{
 			// Hidden items return empty entity and label lists but keep their cache.
-			result = this.BuildResult(dictionary, dictionary2);
+			result = this.UpdateCollections(dictionary, dictionary2);
 		}
 		else
 		{
 			// Meshes are built only when nothing is cached; otherwise the cached entities are
 			// reused and only recoloured.
-			if (!Enumerable.Any<Entity>(this.GetCachedEntities()))
+			if (!Enumerable.Any<Entity>(this.GetEntities()))
 			{
 				foreach (RegionWrapper regionWrapper in this.regions)
 				{
@@ -117,7 +117,7 @@ internal sealed class RegionDrawItem : EntityBase2
 					{
 						// Infill entities carry no EntityData, so picking cannot resolve them to
 						// the data item.
-						mesh.EntityData = base.DataItems[0];
+						mesh.EntityData = Arguments[0];
 					}
 					if (this.isInfill)
 					{
@@ -138,7 +138,7 @@ internal sealed class RegionDrawItem : EntityBase2
 				circle.ColorMethod = (colorMethodType)0;
 				if (!this.isInfill)
 				{
-					circle.EntityData = base.DataItems[0];
+					circle.EntityData = Arguments[0];
 				}
 				circle.LineWeightMethod = (colorMethodType)0;
 				circle.LineWeight = 2f;
@@ -147,7 +147,7 @@ internal sealed class RegionDrawItem : EntityBase2
 			}
 			else
 			{
-				list.AddRange(this.CachedEntities[0]);
+				list.AddRange(this.EntitiesByLayer[0]);
 				Color color = this.GetFillColor(valueTuple.Item2);
 				foreach (Entity entity in list)
 				{
@@ -181,11 +181,11 @@ internal sealed class RegionDrawItem : EntityBase2
 				double minz = this.position.Z;
 				// The label is placed at the item position, not at a computed bounding-box
 				// minimum.
-				TextOnly textOnly = EntityBase2.CreateLabel(new Point3D(minx, miny, minz), text, Color.Red, typeOfEntity.GetFontSize());
+				TextOnly textOnly = EntityBase2.CreateTextLabel(new Point3D(minx, miny, minz), text, Color.Red, typeOfEntity.GetFontSize());
 				textOnly.FillColor = Color.FromArgb(150, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 				list2.Add(textOnly);
 			}
-			result = this.BuildResult(dictionary, dictionary2);
+			result = this.UpdateCollections(dictionary, dictionary2);
 		}
 		return result;
 	}

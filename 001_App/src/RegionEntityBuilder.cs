@@ -76,7 +76,7 @@ internal sealed class RegionEntityBuilder : EntityBase2
 
 
 
-    internal override (IEnumerable<Entity> one, IEnumerable<Entity> two, IEnumerable<Label> three, IEnumerable<Label> four) BuildEntitiesAndLabels(ViewDisplayState b, RegionBuilder2 e)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState b, RegionBuilder2 e)
     {
         List<Entity> ens = new List<Entity>();
 
@@ -88,26 +88,26 @@ internal sealed class RegionEntityBuilder : EntityBase2
         dicText[0] = alltxt;
 
 
-        var t = b.GetMasterSelectObject().GetGridInforByGUID(b, _Level[0], PrilaFens.WinMain.MBuilding, Session);
+        var t = b.GetMasterSelectObject().CollectAppearance(b, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter);
         // Without grid info for the level nothing is drawn; empty collections are still returned
         // through ChangeDrawEntity.
-        if (t.Item1 != true) { return ChangeDrawEntity(dic, dicText); }
+        if (t.Item1 != true) { return UpdateCollections(dic, dicText); }
 
 
         // Existing entities are reused and only recoloured; geometry is rebuilt only when there
         // are none.
-        if (!EventEntities().Any())
+        if (!GetEntities().Any())
         {
             if (_reset)
             {
 
                 // Both ends are lifted by _basez, so the line sits at base elevation rather than
                 // at the picked points.
-                Line l = new Line(new Point3D(_FirstPoint.Pt.X, _FirstPoint.Pt.Y, _FirstPoint.Pt.Z + _basez), new Point3D(_SecondPoint.Pt.X, _SecondPoint.Pt.Y, _SecondPoint.Pt.Z + _basez));
+                Line l = new Line(new Point3D(_FirstPoint.Point.X, _FirstPoint.Point.Y, _FirstPoint.Point.Z + _basez), new Point3D(_SecondPoint.Point.X, _SecondPoint.Point.Y, _SecondPoint.Point.Z + _basez));
                 l.ColorMethod = colorMethodType.byLayer;
                 l.LineWeightMethod = colorMethodType.byLayer;
                 l.LineWeight = 3;
-                l.EntityData = _Level[0];
+                l.EntityData = Arguments[0];
                 l.ColorMethod = colorMethodType.byLayer;
                 l.Color = GetColor(t.Item2);
                 ens.Add(l);
@@ -121,8 +121,8 @@ internal sealed class RegionEntityBuilder : EntityBase2
                     // fewer blocks than regions, or none.
                     try
                     {
-                        BlockReference blockReference = CreateBlockReferece(BuildingInfo, p, _FirstPoint.Pt, _SecondPoint.Pt, _soilwall, _basez, _topz, _speed);
-                        blockReference.EntityData = _Level[0];
+                        BlockReference blockReference = CreateBlockReferece(Source, p, _FirstPoint.Point, _SecondPoint.Point, _soilwall, _basez, _topz, _speed);
+                        blockReference.EntityData = Arguments[0];
                         blockReference.ColorMethod = colorMethodType.byLayer;
                         blockReference.Color = GetColor(t.Item2);
                         ens.Add(blockReference);
@@ -134,7 +134,7 @@ internal sealed class RegionEntityBuilder : EntityBase2
         }
         else
         {
-            ens.AddRange(EventEntities());
+            ens.AddRange(GetEntities());
             var color1 = GetColor(t.Item2);
 
             //只修改颜色 外观
@@ -168,16 +168,16 @@ internal sealed class RegionEntityBuilder : EntityBase2
             // picked points, e.g. (0,0,0) and (4,2,0) give (2,1,0).
             if (dic[0].Any())
             {
-                double X = (_FirstPoint.Pt.X + _SecondPoint.Pt.X) / 2;
-                double Y = (_FirstPoint.Pt.Y + _SecondPoint.Pt.Y) / 2;
-                double Z = (_FirstPoint.Pt.Z + _SecondPoint.Pt.Z) / 2;
-                var  t2 = GetLabel(new Point3D(X, Y, Z), txt, System.Drawing.Color.Red, b.GetFontSize());
+                double X = (_FirstPoint.Point.X + _SecondPoint.Point.X) / 2;
+                double Y = (_FirstPoint.Point.Y + _SecondPoint.Point.Y) / 2;
+                double Z = (_FirstPoint.Point.Z + _SecondPoint.Point.Z) / 2;
+                var  t2 = CreateTextLabel(new Point3D(X, Y, Z), txt, System.Drawing.Color.Red, b.GetFontSize());
                 t2.FillColor = System.Drawing.Color.FromArgb(alpha: 150, red: 255, green: 255, blue: 255);
                 alltxt.Add(t2);
 
             }
         }
-        return ChangeDrawEntity(dic, dicText);
+        return UpdateCollections(dic, dicText);
     }
 
     /// <summary>

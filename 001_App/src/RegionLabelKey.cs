@@ -39,7 +39,7 @@ internal sealed class RegionLabelKey : EntityBase2
         return other != null && this.region == other.region && this.forceValue == other.forceValue;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildEntities(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         var entities = new List<Entity>();
         var entityGroups = new Dictionary<int, IEnumerable<Entity>> { [0] = entities };
@@ -47,14 +47,14 @@ internal sealed class RegionLabelKey : EntityBase2
         var labelGroups = new Dictionary<int, IEnumerable<Label>> { [0] = labels };
         // With no master selection object, or when it rejects this state, empty groups are
         // returned and nothing is drawn.
-        if (state.GetMasterSelectObject() == null) return eom(entityGroups, labelGroups);
-        if (!state.GetMasterSelectObject().CollectAppearance(state, eoe[0], builder, eof).Item1) return eom(entityGroups, labelGroups);
+        if (state.GetMasterSelectObject() == null) return UpdateCollections(entityGroups, labelGroups);
+        if (!state.GetMasterSelectObject().CollectAppearance(state, Arguments[0], builder, Parameter).Item1) return UpdateCollections(entityGroups, labelGroups);
         // Geometry is built only when eoj() yields nothing; otherwise the entities held in eoh[0]
         // are reused.
-        if (!eoj().Any())
+        if (!GetEntities().Any())
         {
             var elevation = 1200d;
-            var outline = region.xcz();
+            var outline = region.GetRegion();
             // The mesh sits 10 units below the caption plane, so with elevation 1200 the mesh is
             // at 1190 and the text at 1200.
             outline.Translate(0, 0, elevation - 10);
@@ -80,10 +80,10 @@ internal sealed class RegionLabelKey : EntityBase2
         }
         else
         {
-            entities.AddRange(eoh[0]);
+            entities.AddRange(EntitiesByLayer[0]);
         }
 
-        return eom(entityGroups, labelGroups);
+        return UpdateCollections(entityGroups, labelGroups);
     }
 
     private Color GetColorOrDefault(Color c)

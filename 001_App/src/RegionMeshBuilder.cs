@@ -53,8 +53,8 @@ internal sealed class RegionMeshBuilder : EntityBase2
                 this.bindColor == other.bindColor &&
                this.par4 == other.par4;
     }
-    internal override (IEnumerable<Entity> entitiesToAdd, IEnumerable<Entity> previewEntities,
-        IEnumerable<Label> labelsToAdd, IEnumerable<Label> previewLabels) BuildEntitiesAndLabels(ViewDisplayState displayState, RegionBuilder2 regionBuilder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>,
+        IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState displayState, RegionBuilder2 regionBuilder)
     {
         var entitiesToAdd = new List<Entity>();
         var entitiesPreview = new Dictionary<int, IEnumerable<Entity>>
@@ -67,11 +67,11 @@ internal sealed class RegionMeshBuilder : EntityBase2
             [0] = labelsToAdd
         };
 
-        var vr = displayState.GetMasterSelectObject().CollectAppearance(displayState, this.eoe[0], regionBuilder, this.eof);
+        (bool result, System.Drawing.Color color, string[] stringValue) vr = displayState.GetMasterSelectObject().CollectAppearance(displayState, this.Arguments[0], regionBuilder, this.Parameter);
 
         // When the selection query fails, returns the empty preview lists without building
         // anything.
-        if (!vr.result) return this.eom(entitiesPreview, labelsPreview);
+        if (!vr.result) return this.UpdateCollections(entitiesPreview, labelsPreview);
 
         var labelText = string.Empty;
         if (vr.stringValue != null && vr.stringValue.Length > 0)
@@ -86,13 +86,13 @@ internal sealed class RegionMeshBuilder : EntityBase2
 
         // Meshes a clone, leaving the wrapped region untouched. Cached entities in eoh[0] are
         // reused when eoj() is non-empty.
-        if (!this.eoj().Any())
+        if (!this.GetEntities().Any())
         {
-            var meshedRegion = ((Region)this.regionWrapper.xcz().Clone())
+            var meshedRegion = ((Region)this.regionWrapper.GetRegion().Clone())
                 .ConvertToMesh(1, Mesh.natureType.ColorSmooth);
 
             // EntityData is set only in unlabelled mode.
-            if (!this.showLabel) meshedRegion.EntityData = this.eoe[0];
+            if (!this.showLabel) meshedRegion.EntityData = this.Arguments[0];
             meshedRegion.ColorMethod = colorMethodType.byEntity;
             meshedRegion.LineWeightMethod = colorMethodType.byEntity;
 
@@ -105,7 +105,7 @@ internal sealed class RegionMeshBuilder : EntityBase2
         }
         else
         {
-            entitiesToAdd.AddRange(this.eoh[0]);
+            entitiesToAdd.AddRange(this.EntitiesByLayer[0]);
 
             var colorToUse = ResolveColor(vr.color);
             foreach (var e in entitiesToAdd)
@@ -129,13 +129,13 @@ internal sealed class RegionMeshBuilder : EntityBase2
             var avgZ = entitiesPreview[0]
                 .SelectMany(e => e.Vertices?.Select(v => v.Z) ?? new double[0]).Average();
 
-            var label = eon(new Point3D(avgX, avgY, avgZ), labelText,
+            var label = CreateTextLabel(new Point3D(avgX, avgY, avgZ), labelText,
                  Color.Red, displayState.GetFontSize());
             label.FillColor = Color.FromArgb(150, 255, 255, 255);
             labelsToAdd.Add(label);
         }
 
-        return this.eom(entitiesPreview, labelsPreview);
+        return this.UpdateCollections(entitiesPreview, labelsPreview);
     }
 
     /// <summary>

@@ -17,10 +17,10 @@ internal sealed class RegionMeshGroup : EntityBase2 {
   private double offset;
   private double factor;
   private bool isFlat;
-  private RegionGroupKey groupKey;
+  private Contour groupKey;
   private double thickness;
 
-  public RegionMeshGroup(object owner, AnalysisContext context, double elevation, IEnumerable<Region> regions, RegionGroupKey groupKey, double thickness, bool isActive, bool isSelected, bool isFaded, double offset, bool isFlat, double factor, BuildContext2 buildContext)
+  public RegionMeshGroup(object owner, AnalysisContext context, double elevation, IEnumerable<Region> regions, Contour groupKey, double thickness, bool isActive, bool isSelected, bool isFaded, double offset, bool isFlat, double factor, BuildContext2 buildContext)
     : base(1, new object[] { owner }, context, null, buildContext) {
     this.isSelected = isSelected;
     this.isFaded = isFaded;
@@ -66,7 +66,7 @@ internal sealed class RegionMeshGroup : EntityBase2 {
       && factor == other.factor;
   }
 
-  internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildGeometry(ViewDisplayState view, RegionBuilder2 builder) {
+  internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState view, RegionBuilder2 builder) {
     var entities = new List<Entity>();
     var labels = new List<Label>();
     var entitiesByLayer = new Dictionary<int, IEnumerable<Entity>>();
@@ -74,12 +74,12 @@ internal sealed class RegionMeshGroup : EntityBase2 {
     var labelsByLayer = new Dictionary<int, IEnumerable<Label>>();
     labelsByLayer[0] = labels;
 
-    var display = view.GetMasterSelectObject().CollectAppearance(view, Items[0], PrilaFens.WinMain.MBuilding, Context);
-    if (!display.Item1) return BuildResult(entitiesByLayer, labelsByLayer);
+    var display = view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter);
+    if (!display.Item1) return UpdateCollections(entitiesByLayer, labelsByLayer);
 
     // Meshes are built only when no cached entities exist; otherwise the cached ones are reused
     // and only their colour is refreshed.
-    if (!GetCachedEntities().Any()) {
+    if (!GetEntities().Any()) {
       foreach (var wrapper in regions) {
         // Each region is cloned before meshing, so the source region handed to the constructor is
         // never modified by the flattening or extrusion below.
@@ -94,13 +94,13 @@ internal sealed class RegionMeshGroup : EntityBase2 {
           // elevation; with a thickness of 0.3 the bottom sits 0.3 below.
           mesh.ExtrudePlanar(0d, 0d, -thickness);
         }
-        mesh.EntityData = Items[0];
+        mesh.EntityData = Arguments[0];
         mesh.ColorMethod = colorMethodType.byLayer;
         mesh.Color = ResolveColor(display.Item2);
         entities.Add(mesh);
       }
     } else {
-      entities.AddRange(GetCachedEntities());
+      entities.AddRange(GetEntities());
       var color = ResolveColor(display.Item2);
       foreach (var entity in entities) {
         // Only entities whose colour differs are written, so a cached mesh that already has the
@@ -129,11 +129,11 @@ internal sealed class RegionMeshGroup : EntityBase2 {
       var centerX = entitiesByLayer[0].SelectMany(entity => VertexValues(entity, point => point.X)).Average();
       var centerY = entitiesByLayer[0].SelectMany(entity => VertexValues(entity, point => point.Y)).Average();
       var centerZ = entitiesByLayer[0].SelectMany(entity => VertexValues(entity, point => point.Z)).Average();
-      var label = EntityBase2.CreateLabel(new Point3D(centerX, centerY, centerZ), text, Color.Red, view.GetFontSize());
+      var label = EntityBase2.CreateTextLabel(new Point3D(centerX, centerY, centerZ), text, Color.Red, view.GetFontSize());
       label.FillColor = Color.FromArgb(150, 255, 255, 255);
       labels.Add(label);
     }
-    return BuildResult(entitiesByLayer, labelsByLayer);
+    return UpdateCollections(entitiesByLayer, labelsByLayer);
   }
 
   private static IEnumerable<double> VertexValues(Entity entity, Func<Point3D, double> selector) {

@@ -48,23 +48,23 @@ internal sealed class RegionProfile : StructuralMember
         {
             pendingEntries = new List<(Anchor, bool)>();
 
-            category = EvaluateQuery(element, ProfileKey.apub);
+            category = EvaluateQuery(element, ProfileKey.IdentityLiteral);
 
             tooling = EvaluateQuery(element, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd.amhg);
             if (element.IsValid(dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd.amhh))
                 leadIn = EvaluateQuery(element, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd.amhh);
 
 
-            depth = EvaluateQuery(element, ProfileKey.apue);
+            depth = EvaluateQuery(element, ProfileKey.ChildItemsLiteral);
 
             if (category is Contour)
             {
-                stepDepth = EvaluateQuery(category, Contour.axnb);
+                stepDepth = EvaluateQuery(category, Contour.Diameter);
                 // The width is derived from the depth. For example, a depth of 5 with a second
                 // reading of 3 gives a width of 2, which matches the defaults.
-                stepWidth = stepDepth - EvaluateQuery(category, Contour.axnk);
+                stepWidth = stepDepth - EvaluateQuery(category, Contour.Discharge);
 
-                pattern = EvaluateQuery(category, Contour.axnm);
+                pattern = EvaluateQuery(category, Contour.Kind);
                 dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd curBoundaryCfg = EvaluateQuery(category, dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd.ayke);
                 if (curBoundaryCfg != null)
                     leadOut = EvaluateQuery(curBoundaryCfg, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz);
@@ -73,10 +73,10 @@ internal sealed class RegionProfile : StructuralMember
 
             // Cutting is skipped when there is no category, or when its name equals one specific
             // value. BuildSlices then keeps the source regions whole.
-            if (category == null || category.aykh() == StringDecoder.GetString(994825215))
+            if (category == null || category.GetName() == StringDecoder.GetString(994825215))
                 skipCutting = true;
             
-            sourceKind = EvaluateQuery(element, ProfileKey.apuc);
+            sourceKind = EvaluateQuery(element, ProfileKey.PrimaryKeyLiteral);
             if (element != null)
             {
                 points = new List<Point3D>();
@@ -102,10 +102,10 @@ internal sealed class RegionProfile : StructuralMember
                     pts.Add(pts[0]);
                     var linePath = new LinearPath(new List<Point3D>(pts.Select(ans => new Point3D(ans.X, ans.Y, 0))));
                     outerRegion = new Region(linePath);
-                    boundary = EvaluateQuery(element, ProfileKey.apuh);
+                    boundary = EvaluateQuery(element, ProfileKey.SummaryLiteral);
                     // Boundary anchors are gathered only for a category that allows cutting, which
                     // is the same test used for skipCutting.
-                    if (boundary != null && category != null && category.aykh() != StringDecoder.GetString(994825215))
+                    if (boundary != null && category != null && category.GetName() != StringDecoder.GetString(994825215))
                     {
                         var num2 = 0.0;
                         if (boundary != null)
@@ -180,7 +180,7 @@ internal sealed class RegionProfile : StructuralMember
 
         if (category != null)
         {
-            text = text + StringDecoder.GetString(995004496) + category.aykh() + StringDecoder.GetString(994830606);
+            text = text + StringDecoder.GetString(995004496) + category.GetName() + StringDecoder.GetString(994830606);
         }
 
         if (stepDepth > 0 && !skipCutting)
@@ -247,11 +247,11 @@ internal sealed class RegionProfile : StructuralMember
     private void CollectLoads()
     {
         // Edge loads take their label from the load type. An unlisted type leaves the label empty.
-        foreach (ChildRef item in EvaluateQuery(GetPrimaryKey(), ProfileKey.apuf))
+        foreach (ChildRef item in EvaluateQuery(GetPrimaryKey(), ProfileKey.ListLiteral))
         {
             if (item is EdgeRef)
             {
-                ChangeRecord record = EvaluateQuery(item, EdgeRef.ajxd);
+                ChangeRecord record = (ChangeRecord)EvaluateQuery(item, EdgeRef.NumberLiteral);
                 var text = string.Empty;
                 switch (record.dje_z4JHM5JWSAQ3BZGQ_ejd)
                 {
@@ -284,21 +284,21 @@ internal sealed class RegionProfile : StructuralMember
                         break;
                 }
 
-                double num = EvaluateQuery(item, EdgeRef.ajxe);
-                LoadCaseElement loadCase = EvaluateQuery(item, ChildItem2.axzj);
+                double num = (double)EvaluateQuery(item, EdgeRef.ScaleLiteral);
+                LoadCaseElement loadCase = (LoadCaseElement)EvaluateQuery(item, ChildItem2.Descriptor);
                 OwnerModel.Model.ugj.Add((this, loadCase, text, num,
-                    new Anchor(StringDecoder.GetString(995004479) + item.__n8cdb06f69e5e6d68c21a84f8(), loadCase, num), num));
+                    new Anchor(StringDecoder.GetString(995004479) + item.__n8cdb06f69e5e6d68c21a84f8(), loadCase, num, null), num));
             }
             else if (item is CompositeMember composite)
             {
-                foreach (BaseNode node in composite.dje_zX8BADTW9BG2QPX399STHK3MK3D5Q_ejd.dje_z82DKLDRJPJAW9JA_ejd)
+                foreach (BaseNode node in composite.Evaluator.Children)
                 {
-                    var loadCase = (LoadCaseElement)EvaluateQuery(node, CallNode.arci);
-                    var num = (double)EvaluateQuery(node, CallNode.arcj);
+                    var loadCase = (LoadCaseElement)EvaluateQuery(node, CallNode.LoadCaseKey);
+                    var num = (double)EvaluateQuery(node, CallNode.FactorKey);
                     // Every node of a composite member is registered with the same label as the
                     // Wind case.
                     OwnerModel.Model.ugj.Add((this, loadCase, StringDecoder.GetString(994827259), num,
-                        new Anchor(StringDecoder.GetString(995004479) + composite.__n8cdb06f69e5e6d68c21a84f8(), loadCase, num), num));
+                        new Anchor(StringDecoder.GetString(995004479) + composite.__n8cdb06f69e5e6d68c21a84f8(), loadCase, num, null), num));
                 }
             }
         }

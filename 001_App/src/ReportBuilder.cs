@@ -370,7 +370,7 @@ internal sealed class ReportBuilder
     }
     internal void AddText(string text, BuildContext spec, bool prenextline, bool nextline, int spacingbetweenlines)
     {
-        AddText(text, spec.GetPrefix(), spec.GetTitle(), spec.GetFontSize(), spec.GetItalic(), spec.GetAlignment(), spec.GetBold(), spec.GetColor(), prenextline, nextline, spacingbetweenlines);
+        AddText(text, spec.GetPrefix(), spec.GetTitle(), spec.GetFontSize(), spec.GetBold(), spec.GetAlignment(), spec.GetItalic(), spec.GetColor(), prenextline, nextline, spacingbetweenlines);
     }
     /// <summary>
     /// This overload passes no alignment, and the line spacing is fixed at 0.

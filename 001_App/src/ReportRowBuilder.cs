@@ -59,7 +59,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             result = null;
             return false;
         }
-        ItemKind kind = (dynamic)kindValue;
+        BlockKind kind = (dynamic)kindValue;
         object handleValue;
         if ((host.TryGetValue2(Assignment.HandleKey, out handleValue) == false)) {
             result = null;
@@ -71,7 +71,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
         List<IEnumerable<(string, object[])>> rows = new List<IEnumerable<(string, object[])>>();
         // A Basic block emits a header row, then one row per leading term, then one row per
         // trailing term. Its amounts are shown unscaled.
-        if ((kind.Block == BlockKind.Basic)) {
+        if ((kind == BlockKind.Basic)) {
             object flagValue;
             if ((host.TryGetValue2(Assignment.FlagKey, out flagValue) == false)) {
                 result = null;
@@ -87,7 +87,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             // Status starts as a fixed text. It is replaced only when the flag is Set: with a
             // second fixed text when no linked terms exist, otherwise with their display name.
             string status = StringDecoder.GetString(994758960);
-            if ((flag.State == FlagState.Set)) {
+            if ((flag.Kind == FlagOption.Default)) {
                 if ((linkedTerms == null)) {
                     status = StringDecoder.GetString(994758586);
                 }
@@ -99,41 +99,41 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             // handle label, so header width varies between items.
             if ((handle == null)) {
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173), 
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994801269),
                                 new object[] {
-                                    kind.GetLabel()}),
-                            new (string, object[])(
+                                    kind.ToString()}),
+                            (
                                 StringDecoder.GetString(994757962), 
                                 new object[] {
                                     status})});
             }
             else {
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994801269),
                                 new object[] {
-                                    kind.GetLabel()}),
-                            new (string, object[])(
+                                    kind.ToString()}),
+                            (
                                 StringDecoder.GetString(994757962),
                                 new object[] {
                                     status}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994757979),
                                 new object[] {
                                     handle.GetLabel()})});
             }
             // The terms walked here come from the TermSet given to the constructor, not from the
             // linked terms read from the host. Those only feed the status text.
-            foreach (BaseNode node in terms.LeadingTerms.Items) {
+            foreach (BaseNode node in terms.LeadingTerms.Children) {
                 ValuePair entry = new ValuePair(source, node);
                 object elementValue;
                 if ((entry.TryGetValue(Accessor.ElementKey, out elementValue) == false)) {
@@ -148,51 +148,51 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                 }
                 double amount = (dynamic)amountValue;
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759111),
                                 new object[] {
                                     element.GetDisplayName()}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994799309),
                                 new object[] {
                                     amount})});
             }
             // Trailing terms are keyed by offset. The offset is shown through ToString here, while
             // the Summary child rows use GetLabel.
-            foreach (BaseNode node in terms.TrailingTerms.Items) {
+            foreach (BaseNode node in terms.TrailingTerms.Children) {
                 ValuePair entry = new ValuePair(source, node);
                 object offsetValue;
-                if ((entry.TryGetValue(Axis2.OffsetKey, out offsetValue) == false)) {
+                if ((entry.TryGetValue(Axis2.SelectedItem, out offsetValue) == false)) {
                     result = null;
                     return false;
                 }
                 IOffsetItem offset = (dynamic)offsetValue;
                 object amountValue;
-                if ((entry.TryGetValue(Axis2.AmountKey, out amountValue) == false)) {
+                if ((entry.TryGetValue(Axis2.Weight, out amountValue) == false)) {
                     result = null;
                     return false;
                 }
                 double amount = (dynamic)amountValue;
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759125),
                                 new object[] {
                                     offset.ToString()}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994799309),
                                 new object[] {
                                     amount})});
             }
         }
-        else if ((kind.Block == BlockKind.Detailed)) {
+        else if ((kind == BlockKind.Detailed)) {
             // A Detailed block reads mode, linked terms, result, expected and comment. All five
             // are required, so missing any one of them aborts the whole section.
             object modeValue;
@@ -228,7 +228,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             string status = StringDecoder.GetString(994758960);
             // Status follows the same rule as in the Basic block, but it is driven by the mode
             // being Default instead of a flag.
-            if ((mode.Mode == ModeKind.Default)) {
+            if ((mode.Kind == ModeKind.Default)) {
                 if ((linkedTerms == null)) {
                     status = StringDecoder.GetString(994758586);
                 }
@@ -252,36 +252,36 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             // conditionally after the fixed pairs.
             List<(string, object[])> headerRow = new List<(string, object[])>();
             headerRow.AddRange(new (string, object[])[] {
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994759173),
                             new object[] {
                                 label}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994801269),
                             new object[] {
-                                kind.GetLabel()}),
-                        new (string, object[])(
+                                kind.ToString()}),
+                        (
                             StringDecoder.GetString(994757962),
                             new object[] {
                                 status}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994757994),
                             new object[] {
                                 commentText})});
             if ((resultText != string.Empty)) {
-                headerRow.Add(new (string, object[])(
+                headerRow.Add((
                             StringDecoder.GetString(994757893),
                             new object[] {
                                 resultText}));
             }
             if ((handle != null)) {
-                headerRow.Add(new (string, object[])(
+                headerRow.Add((
                             StringDecoder.GetString(994757979),
                             new object[] {
                                 handle.GetLabel()}));
             }
             rows.Add(headerRow.ToArray());
-            foreach (BaseNode node in terms.LeadingTerms.Items) {
+            foreach (BaseNode node in terms.LeadingTerms.Children) {
                 ValuePair entry = new ValuePair(source, node);
                 object elementValue;
                 if ((entry.TryGetValue(Accessor.ElementKey, out elementValue) == false)) {
@@ -296,29 +296,29 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                 }
                 double amount = (dynamic)amountValue;
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759111),
                                 new object[] {
                                     element.GetDisplayName()}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994799309),
                                 new object[] {
                                     amount})});
             }
-            foreach (BaseNode node in terms.TrailingTerms.Items) {
+            foreach (BaseNode node in terms.TrailingTerms.Children) {
                 ValuePair entry = new ValuePair(source, node);
                 object offsetValue;
-                if ((entry.TryGetValue(Axis2.OffsetKey, out offsetValue) == false)) {
+                if ((entry.TryGetValue(Axis2.SelectedItem, out offsetValue) == false)) {
                     result = null;
                     return false;
                 }
                 IOffsetItem offset = (dynamic)offsetValue;
                 object amountValue;
-                if ((entry.TryGetValue(Axis2.AmountKey, out amountValue) == false)) {
+                if ((entry.TryGetValue(Axis2.Weight, out amountValue) == false)) {
                     result = null;
                     return false;
                 }
@@ -344,15 +344,15 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                         break;
                 }
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759125),
                                 new object[] {
                                     offset.ToString()}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994799309),
                                 new object[] {
                                     amount})});
@@ -361,17 +361,17 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             // after all term rows.
             if ((expected.Status != ExpectedStatus.None)) {
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994758010),
                                 new object[] {
                                     expected.GetLabel()})});
             }
         }
-        else if ((kind.Block == BlockKind.Summary)) {
+        else if ((kind == BlockKind.Summary)) {
             // A Summary block has the same header shape as Detailed but has no comment pair. Its
             // expected row comes before the summary rows rather than after them.
             object modeValue;
@@ -399,7 +399,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             }
             ExpectedNamed expected = (dynamic)expectedValue;
             string status = StringDecoder.GetString(994758960);
-            if ((mode.Mode == ModeKind.Default)) {
+            if ((mode.Kind == ModeKind.Default)) {
                 if ((linkedTerms == null)) {
                     status = StringDecoder.GetString(994758586);
                 }
@@ -413,26 +413,26 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             }
             List<(string, object[])> headerRow = new List<(string, object[])>();
             headerRow.AddRange(new (string, object[])[] {
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994759173), 
                             new object[] {
                                 label}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994801269), 
                             new object[] {
-                                kind.GetLabel()}),
-                        new (string, object[])(
+                                kind.ToString()}),
+                        (
                             StringDecoder.GetString(994757962), 
                             new object[] {
                                 status})});
             if ((resultText != string.Empty)) {
-                headerRow.Add(new (string, object[])(
+                headerRow.Add((
                             StringDecoder.GetString(994757893), 
                             new object[] {
                                 resultText}));
             }
             if ((handle != null)) {
-                headerRow.Add(new (string, object[])(
+                headerRow.Add((
                             StringDecoder.GetString(994757979), 
                             new object[] {
                                 handle.GetLabel()}));
@@ -440,18 +440,18 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             rows.Add(headerRow.ToArray());
             if ((expected.Status != ExpectedStatus.None)) {
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173), 
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994758010), 
                                 new object[] {
                                     expected.GetLabel()})});
             }
             // Summaries are listed in SortIndex order. The foreach casts each node to
             // SummaryCalcer, so a node of any other type throws an InvalidCastException.
-            foreach (SummaryCalcer summary in System.Linq.Enumerable.OrderBy<BaseNode, int>(terms.Summaries.Items, node => node.SortIndex())) {
+            foreach (SummaryCalcer summary in System.Linq.Enumerable.OrderBy<BaseNode, int>(terms.Summaries.Children, node => node.GetSortIndex())) {
                 ValuePair summaryEntry = new ValuePair(source, summary);
                 object nameValue;
                 // A summary's name is read through the same item count key that supplies the
@@ -477,31 +477,31 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                 // state shown as one of two fixed texts. Its bound children follow directly after
                 // it.
                 rows.Add(new (string, object[])[] {
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994757908),
                                 new object[] {
                                     name}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994757928),
                                 new object[] {
                                     weight}),
-                            new (string, object[])(
+                            (
                                 StringDecoder.GetString(994757945),
                                 new object[] {
                                     (enabled ? StringDecoder.GetString(994828780) : StringDecoder.GetString(994828774))})});
                 // Children are also taken in SortIndex order. Each child row repeats the label and
                 // the summary name so it can be traced back to its parent.
-                foreach (BoundChildNode child in System.Linq.Enumerable.OrderBy<BaseNode, int>(summary.Body.Items, node => node.SortIndex())) {
+                foreach (BoundChildNode child in System.Linq.Enumerable.OrderBy<BaseNode, int>(summary.Body.Children, node => node.GetSortIndex())) {
                     List<(string, object[])> childRow = new List<(string, object[])>();
-                    childRow.Add(new (string, object[])(
+                    childRow.Add((
                                 StringDecoder.GetString(994759173),
                                 new object[] {
                                     label}));
-                    childRow.Add(new (string, object[])(
+                    childRow.Add((
                                 StringDecoder.GetString(994757908),
                                 new object[] {
                                     name}));
@@ -512,7 +512,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                         return false;
                     }
                     Group2 group = (dynamic)groupValue;
-                    childRow.Add(new (string, object[])(
+                    childRow.Add((
                                 StringDecoder.GetString(994759245),
                                 new object[] {
                                     group.GetLabel()}));
@@ -527,7 +527,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                     // adds neither, so that row has no value column.
                     switch (resultKind) {
                         case ResultKind.Primary:
-                            childRow.Add(new (string, object[])(
+                            childRow.Add((
                                         StringDecoder.GetString(994601455),
                                         new object[] {
                                             StringDecoder.GetString(994820307)}));
@@ -538,13 +538,13 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                             }
                             // The value is shown through ToString, which throws if the stored
                             // value is null.
-                            childRow.Add(new (string, object[])(
+                            childRow.Add((
                                         StringDecoder.GetString(994601470),
                                         new object[] {
                                             primaryValue.ToString()}));
                             break;
                         case ResultKind.Secondary:
-                            childRow.Add(new (string, object[])(
+                            childRow.Add((
                                         StringDecoder.GetString(994601455),
                                         new object[] {
                                             StringDecoder.GetString(994818957)}));
@@ -553,7 +553,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                                 result = null;
                                 return false;
                             }
-                            childRow.Add(new (string, object[])(
+                            childRow.Add((
                                         StringDecoder.GetString(994601470),
                                         new object[] {
                                             secondaryValue.ToString()}));
@@ -565,7 +565,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                         return false;
                     }
                     double factor = (dynamic)factorValue;
-                    childRow.Add(new (string, object[])(
+                    childRow.Add((
                                 StringDecoder.GetString(994757656),
                                 new object[] {
                                     factor}));
@@ -579,7 +579,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                             return false;
                         }
                         Spec spec = (dynamic)specValue;
-                        childRow.Add(new (string, object[])(
+                        childRow.Add((
                                     StringDecoder.GetString(994757650),
                                     new object[] {
                                         spec.GetLabel()}));
@@ -601,11 +601,11 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                                     return false;
                                 }
                                 IOffsetItem offsetItem = (dynamic)offsetItemValue;
-                                childRow.Add(new (string, object[])(
+                                childRow.Add((
                                             StringDecoder.GetString(994757667),
                                             new object[] {
                                                 offsetItem.GetLabel()}));
-                                childRow.Add(new (string, object[])(
+                                childRow.Add((
                                             StringDecoder.GetString(994799309),
                                             new object[] {
                                                 (magnitude / 10d)}));
@@ -617,11 +617,11 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                                     return false;
                                 }
                                 LoadCaseElement loadCase = (dynamic)loadCaseValue;
-                                childRow.Add(new (string, object[])(
+                                childRow.Add((
                                             StringDecoder.GetString(994757667),
                                             new object[] {
                                                 loadCase.GetDisplayName()}));
-                                childRow.Add(new (string, object[])(
+                                childRow.Add((
                                             StringDecoder.GetString(994799309),
                                             new object[] {
                                                 magnitude}));
@@ -634,32 +634,32 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
             // The Summary block always ends with two fixed rows. The second of them carries the
             // constant numbers 200, 50 and 24.
             rows.Add(new (string, object[])[] {
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994759173),
                             new object[] {
                                 label}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994601353),
                             new object[] {
                                 StringDecoder.GetString(994601360)})});
             rows.Add(new (string, object[])[] {
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994759173),
                             new object[] {
                                 label}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994601404),
                             new object[] {
                                 StringDecoder.GetString(994601035)}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994601040),
                             new object[] {
                                 200d}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994601084),
                             new object[] {
                                 50d}),
-                        new (string, object[])(
+                        (
                             StringDecoder.GetString(994600969),
                             new object[] {
                                 24d})});

@@ -149,7 +149,7 @@ internal sealed class ResultItem : Anchor, IEquatable<ResultItem>
                     {
                         new TextLabel(StringDecoder.GetString(994833178)),
                         new LengthLabel(1.5),
-                        new OperatorSymbol(OperatorKind.Multiply),
+                        new OperatorSymbol(SymbolKind.Multiply),
                         new LengthLabel(gap),
                         new TextLabel(StringDecoder.GetString(994833193)),
                         new LengthLabel(500.0),

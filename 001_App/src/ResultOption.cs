@@ -15,12 +15,12 @@ internal sealed class ResultOption : OptionGroup
 	internal ResultOption(CalcerOwner owner, AnnotationToolCommand command, string caption)
 		: base(owner, command)
 	{
-		SetCalcerLiteral(CalcerKeys2.ItemCountKey, preserveType: false, caption);
-		SetCalcerLiteral(IsVisible, preserveType: false, true);
-		SetCalcerLiteral(Orientation, preserveType: false, new OrientationValue(OrientationKind.Vertical));
-		SetCalcerLiteral(Density, preserveType: false, new Handle(CurveMode.Multi));
-		SetCalcerLiteral(Style, preserveType: false, new StyleValue(StyleKind2.Solid));
-		SetCalcerLiteral(Opacity, preserveType: false, 0.75);
+		SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, caption);
+		SetCalcerLiteral(IsVisible, false, true);
+		SetCalcerLiteral(Orientation, false, new OrientationValue(OrientationKind.Vertical));
+		SetCalcerLiteral(Density, false, new Handle(CurveMode.Multi));
+		SetCalcerLiteral(Style, false, new StyleValue(StyleKind2.Solid));
+		SetCalcerLiteral(Opacity, false, 0.75);
 	}
 
 	protected override void RegisterItems(System.Collections.Generic.Dictionary<object, RegisteredItem> items)

@@ -14,6 +14,8 @@ internal sealed class RibbonContextMenu : ContextMenu
 	ResourceKey resourceKey;
 	UIElement targetElement;
 	MenuItem addToQuickAccessItem, removeFromQuickAccessItem;
+	// The one help window the menu reuses while it stays loaded (ShowHelpWindow).
+	static HelpEditorWindow win_Help;
 	CalcerDescriptor descriptor;
 	public RibbonContextMenu(CalcerDescriptor calcerDescriptor, UIElement element = null)
 	{
@@ -163,7 +165,7 @@ internal sealed class RibbonContextMenu : ContextMenu
 		else
 		{
 			win_Help.SetKeywords(keywords);
-			win_Help.Refresh(null, null);
+			win_Help.LoadHelps(null, null);
 		}
 
 		win_Help.Show();

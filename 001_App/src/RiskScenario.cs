@@ -147,20 +147,20 @@ internal sealed class RiskScenario : NamedItem3
     internal static readonly TypedValueNode backingBeamThickness = new TypedValueNode(typeof(RiskScenario), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995064811)), StringDecoder.GetString(995064732), StringDecoder.GetString(995063414), StringDecoder.GetString(995063807), null), AnnotationToolCommand.Standard, null, null);
 
 
-    internal override bool IsIncremental()
+    internal override bool IsTransient()
     {
         return true;
     }
 
-    internal override void Rebuild()
+    internal override void Duplicate()
     {
         // The copy takes over these same child point hosts instead of building a new grid, and it
         // is created before the base rebuild runs.
-        new RiskScenario(GetParent(), BoundFClass(), qName() + StringDecoder.GetString(994829646), Corners, this);
-        base.Rebuild();
+        new RiskScenario(GetParent(), GetCommand(), GetName() + StringDecoder.GetString(994829646), Corners, this);
+        base.Duplicate();
     }
 
-    internal override bool IsFinal()
+    public override bool IsPersistent()
     {
         return true;
     }
@@ -170,13 +170,13 @@ internal sealed class RiskScenario : NamedItem3
         // Property rows are shared in this order: width, height, the three rebar layouts, then the
         // x and y division counts.
         base.CollectOutputItems(toShare);
-        Share(SpotRisk());
-        Share(VolRisk());
-        Share(BuildFirstLegSeries());
-        Share(BuildSecondLegSeries());
-        Share(BuildThirdLegSeries());
-        Share(TenorRisk());
-        Share(MaturityRisk());
+        AddItem(SpotRisk());
+        AddItem(VolRisk());
+        AddItem(BuildFirstLegSeries());
+        AddItem(BuildSecondLegSeries());
+        AddItem(BuildThirdLegSeries());
+        AddItem(TenorRisk());
+        AddItem(MaturityRisk());
     }
 
     internal DoublePropertyItem SpotRisk()
@@ -191,17 +191,17 @@ internal sealed class RiskScenario : NamedItem3
 
     internal CalcItem<Rebar> BuildFirstLegSeries()
     {
-        return CalcItem<Rebar>.GetOrCreate(false, boundingSolid, boundingSolid, this, false, true, BoundFClass().CreateLoopList(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Rebar>.GetOrCreate(false, boundingSolid, boundingSolid, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal CalcItem<Rebar> BuildSecondLegSeries()
     {
-        return CalcItem<Rebar>.GetOrCreate(false, reinforceSolidStart, reinforceSolidStart, this, false, true, BoundFClass().CreateLoopList(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Rebar>.GetOrCreate(false, reinforceSolidStart, reinforceSolidStart, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal CalcItem<Rebar> BuildThirdLegSeries()
     {
-        return CalcItem<Rebar>.GetOrCreate(false, reinforceSolidCenter, reinforceSolidCenter, this, false, true, BoundFClass().CreateLoopList(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Rebar>.GetOrCreate(false, reinforceSolidCenter, reinforceSolidCenter, this, false, true, GetCommand().CreateLoopList(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem TenorRisk()

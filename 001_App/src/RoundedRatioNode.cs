@@ -8,7 +8,7 @@ internal sealed class RoundedRatioNode : NodeBase {
         dje_zWN46V52P_ejd = new ResourceKey((byte)21, StringDecoder.GetString(994992420));
     }
 
-    internal override object FindChild(string name, RegionBuilder2 builder) {
+    internal override object FindValue(string name, RegionBuilder2 builder) {
         // Returns the first seismic rule whose name matches; later duplicates are never reached,
         // and no match gives null.
         NamedItem4 item = builder.omn().SeismicRules.Where(i => i.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
@@ -16,7 +16,7 @@ internal sealed class RoundedRatioNode : NodeBase {
         return null;
     }
 
-    protected override IEnumerable<object> ProjectRounded(ViewDisplayState state, object source, RegionBuilder2 builder, object context, bool flag) {
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object source, RegionBuilder2 builder, object context, bool flag) {
         ArcEntity arc = source as ArcEntity;
         // Negative ratios yield no value at all. Math.Round uses banker's rounding at four places,
         // so 0.12345 becomes 0.1234. The label compares the unrounded ratio, so a ratio just above

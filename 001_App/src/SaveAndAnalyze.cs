@@ -18,12 +18,12 @@ internal sealed class SaveAndAnalyze : CalcItemBase
 
     internal AlignmentProperty CreateRunAnalysisItem()
     {
-        return AlignmentProperty.GetOrCreate(RunAnalysisFlag, RunAnalysisFlag, this, false, true, ColumnMode.Full, false, true, false, false, true, GetCaseTexts(), CaseTextSource, ButtonStyle.CheckBox, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(RunAnalysisFlag, RunAnalysisFlag, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.CheckBox, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateRunDesignItem()
     {
-        return AlignmentProperty.GetOrCreate(RunDesignFlag, RunDesignFlag, this, false, true, ColumnMode.Full, false, true, false, false, true, GetCaseTexts(), CaseTextSource, ButtonStyle.CheckBox, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(RunDesignFlag, RunDesignFlag, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.CheckBox, null, false, null, false, HorizontalAlignment.Left);
     }
 
     protected override void Populate(Dictionary<object, ICalcerProperty> items)

@@ -155,9 +155,9 @@ internal sealed class ChildGroupNode : BaseNode
 
     protected override void RegisterLayers(Dictionary<object, IViewItem> layers)
     {
-        AddLayer(BuildStartLayer());
-        AddLayer(BuildValueLayer());
-        AddLayer(BuildEnabledLayer());
+        AddItem(BuildStartLayer());
+        AddItem(BuildValueLayer());
+        AddItem(BuildEnabledLayer());
     }
 
     internal CalcItem<ColumnElementBase> BuildStartLayer()

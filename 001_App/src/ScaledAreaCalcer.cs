@@ -59,7 +59,7 @@ internal sealed class ScaledAreaCalcer : ValueSourceBase
                 CallSiteCache.SdConverter = CallSite<Func<CallSite, object, double>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(double), typeof(ScaledAreaCalcer)));
             double current = CallSiteCache.SdConverter.Target(CallSiteCache.SdConverter, currentObj);
             object styleObj;
-            if (!rowPair.TryGetValue(ScaledValueRow.StyleValue, out styleObj))
+            if (!rowPair.TryGetValue(ScaledValueRow.Style, out styleObj))
             {
                 e = 0.0;
                 return true;
@@ -101,7 +101,7 @@ internal sealed class ScaledAreaCalcer : ValueSourceBase
                 CallSiteCache.AndConverter = CallSite<Func<CallSite, object, double>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(double), typeof(ScaledAreaCalcer)));
             double current = CallSiteCache.AndConverter.Target(CallSiteCache.AndConverter, currentObj);
             object styleObj;
-            if (!rowPair.TryGetValue(ScaledValueRow.StyleValue, out styleObj))
+            if (!rowPair.TryGetValue(ScaledValueRow.Style, out styleObj))
             {
                 e = 0.0;
                 return true;

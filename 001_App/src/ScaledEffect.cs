@@ -9,16 +9,16 @@ internal sealed class ScaledEffect : NodeBase
         Action action, Action<NodeBase> nodeAction, Action<NodeBase, bool, ChangeArgs> navigateAction,
         bool flag, Action<NodeBase> secondNodeAction) : base(row, all, type, action, nodeAction, navigateAction, flag, secondNodeAction)
     {
-        ShetabNumber = new ResourceKey(21, StringDecoder.GetString(994992334));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992334));
     }
 
-    internal override object ParseValue(string text, RegionBuilder2 region)
+    internal override object FindValue(string text, RegionBuilder2 region)
     {
         // double.Parse throws on text that is not a number.
         return new NumericValue(double.Parse(text), 4, 25, StringDecoder.GetString(995008381), true, true);
     }
 
-    protected override IEnumerable<object> BuildEffects(ViewDisplayState state, object target, RegionBuilder2 region, object context, bool p)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 region, object context, bool p)
     {
         var owner = target as SceneObject;
         if (owner != null)

@@ -17,5 +17,5 @@ internal sealed class ScaledOperand : NamedItem
     internal NamedItem GetInner() => y;
     internal void SetInner(NamedItem d1) => y = d1;
 
-    internal override string GetText(Scope2 scope) => string.Empty;
+    internal override string GetLabel(Scope2 scope) => string.Empty;
 }

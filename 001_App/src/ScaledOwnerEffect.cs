@@ -8,16 +8,16 @@ internal sealed class ScaledOwnerEffect : NodeBase
 
 	internal ScaledOwnerEffect(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onUpdated, bool enabled, Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onUpdated, enabled, onRemoved)
 	{
-		DisplayKey = new ResourceKey(21, StringDecoder.GetString(995008375));
+		Context = new ResourceKey(21, StringDecoder.GetString(995008375));
 	}
 
-	internal override object ParseValue(string text, RegionBuilder2 region)
+	internal override object FindValue(string text, RegionBuilder2 region)
 	{
 		// Throws on text double.Parse cannot read.
 		return new NumericValue(double.Parse(text), 4, 25, StringDecoder.GetString(995008381), true, true);
 	}
 
-	protected override System.Collections.Generic.IEnumerable<object> BuildEffects(ViewDisplayState state, object target, RegionBuilder2 region, object context, bool flag)
+	protected override System.Collections.Generic.IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 region, object context, bool flag)
 	{
 		// Any target that is not a SceneObject yields no label; the same empty result as an
 		// unmatched or non-positive depth.

@@ -60,7 +60,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		// The color is set just below, so the flag stops UpdateValues from applying it a second
 		// time.
 		this.colorApplied = true;
-		base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.agwe(new Color?(style.GetColor())));
+		base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(style.GetColor())));
 		// Runs last, so the source table receives a row whose values are already set.
 		this.aqox().GetSourceTable().DoAddValue(this);
 	}
@@ -79,7 +79,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		{
 			this.colorApplied = true;
 			TileStyle appliedStyle = this.atkl(ScaledValueRow.Style);
-			base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.agwe(new Color?(appliedStyle.GetColor())));
+			base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(appliedStyle.GetColor())));
 		}
 		// If Style does not hold a TileStyle, clamping and display updates are skipped, but atjw
 		// still runs.

@@ -100,41 +100,41 @@ internal sealed class ScenarioCalcer : EntityBase
 
     internal DoublePropertyItem CreateFirstNumberNode()
     {
-        return DoublePropertyItem.GetOrCreate(FirstNumber, FirstNumber, this, false, true, ColumnMode.Wide, true, false, false, false, true, GetContext(), NodeLookup, ButtonStyle.Small, null, true, null);
+        return DoublePropertyItem.GetOrCreate(FirstNumber, FirstNumber, this, false, true, ColumnMode.Wide, true, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Small, null, true, null);
     }
 
     internal DoublePropertyItem CreateSecondNumberNode()
     {
-        return DoublePropertyItem.GetOrCreate(SecondNumber, SecondNumber, this, false, true, ColumnMode.Wide, true, false, false, false, true, GetContext(), NodeLookup, ButtonStyle.Small, null, true, null);
+        return DoublePropertyItem.GetOrCreate(SecondNumber, SecondNumber, this, false, true, ColumnMode.Wide, true, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Small, null, true, null);
     }
 
     internal CalcItem<string> CreatePageNamesNode()
     {
         // The choice list is pageNamesDefault, which stays null until SetPageNamesDefault is
         // called. A node created before that call receives null.
-        return CalcItem<string>.GetOrCreate(true, StoryDriftTable.StoryNamesLiteral, StoryDriftTable.StoryNamesLiteral, this, false, true, pageNamesDefault, ColumnMode.Wide, false, false, false, true, true, GetContext(), NodeLookup, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+        return CalcItem<string>.GetOrCreate(true, StoryDriftTable.StoryNamesLiteral, StoryDriftTable.StoryNamesLiteral, this, false, true, pageNamesDefault, ColumnMode.Wide, false, false, false, true, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
     }
 
     internal CalcItem<string> CreateTagNamesNode()
     {
         // The choice list is tagNamesDefault, which stays null until SetTagNamesDefault is called.
-        return CalcItem<string>.GetOrCreate(true, StoryDriftTable.LoadNamesLiteral, StoryDriftTable.LoadNamesLiteral, this, false, true, tagNamesDefault, ColumnMode.Wide, false, false, false, true, true, GetContext(), NodeLookup, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+        return CalcItem<string>.GetOrCreate(true, StoryDriftTable.LoadNamesLiteral, StoryDriftTable.LoadNamesLiteral, this, false, true, tagNamesDefault, ColumnMode.Wide, false, false, false, true, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
     }
 
     internal CalcItem<BucketItem> CreateFirstSlotNode()
     {
         // Both slots offer the same choices from BucketCatalog.GetItems().
-        return CalcItem<BucketItem>.GetOrCreate(false, FirstSlot, FirstSlot, this, false, true, BucketCatalog.GetItems(), ColumnMode.Wide, false, false, false, false, true, GetContext(), NodeLookup, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+        return CalcItem<BucketItem>.GetOrCreate(false, FirstSlot, FirstSlot, this, false, true, BucketCatalog.GetItems(), ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
     }
 
     internal CalcItem<BucketItem> CreateSecondSlotNode()
     {
-        return CalcItem<BucketItem>.GetOrCreate(false, SecondSlot, SecondSlot, this, false, true, BucketCatalog.GetItems(), ColumnMode.Wide, false, false, false, false, true, GetContext(), NodeLookup, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+        return CalcItem<BucketItem>.GetOrCreate(false, SecondSlot, SecondSlot, this, false, true, BucketCatalog.GetItems(), ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
     }
 
     internal CalcItem<ChoiceValue> CreateLevelNode()
     {
-        return CalcItem<ChoiceValue>.GetOrCreate(false, StoryLevelTable.LevelLiteral, StoryLevelTable.LevelLiteral, this, false, true, ChoiceValue.GetChoices(), ColumnMode.Wide, false, false, false, false, true, GetContext(), NodeLookup, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+        return CalcItem<ChoiceValue>.GetOrCreate(false, StoryLevelTable.LevelLiteral, StoryLevelTable.LevelLiteral, this, false, true, ChoiceValue.GetChoices(), ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
     }
 
     internal string[] GetPageNamesDefault()
@@ -218,6 +218,6 @@ internal sealed class ScenarioCalcer : EntityBase
 
     internal CalcItem<RunContext> CreateModeNode()
     {
-        return CalcItem<RunContext>.GetOrCreate(false, StoryDriftTable.ModeLiteral, StoryDriftTable.ModeLiteral, this, false, true, RunContext.GetChoices(), ColumnMode.Wide, false, true, false, false, true, GetContext(), NodeLookup, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+        return CalcItem<RunContext>.GetOrCreate(false, StoryDriftTable.ModeLiteral, StoryDriftTable.ModeLiteral, this, false, true, RunContext.GetChoices(), ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
     }
 }

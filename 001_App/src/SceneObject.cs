@@ -61,26 +61,26 @@ internal abstract class SceneObject : CalcerBase
 		element = i;
 		hasValueColumn = p;
 		hasSecondaryColumn = r;
-		SetCalcerLiteral(AnnotationToolCommand.agpr, value: true, i);
+		SetCalcerLiteral(AnnotationToolCommand.agpr, true, i);
 		// ShowOptions starts as the inverse of p: false when the value column is shown, true when
 		// it is not.
 		if (p)
 		{
-			SetCalcerLiteral(CalcerBase.ShowOptions, value: false, true);
+			SetCalcerLiteral(CalcerBase.ShowOptions, false, true);
 		}
 		else
 		{
-			SetCalcerLiteral(CalcerBase.ShowOptions, value: true, true);
+			SetCalcerLiteral(CalcerBase.ShowOptions, true, true);
 		}
-		SetCalcerLiteral(VisibleProperty, value: false, false);
-		SetCalcerLiteral(PrimaryKeyProperty, value: false, null);
-		SetCalcerLiteral(SecondaryKeyProperty, value: false, null);
+		SetCalcerLiteral(VisibleProperty, false, false);
+		SetCalcerLiteral(PrimaryKeyProperty, false, null);
+		SetCalcerLiteral(SecondaryKeyProperty, false, null);
 		// keys is built after the literals above are set and is pointed back at this object.
 		// GetContext returns null only for code that runs before this line.
 		keys = new CalcerKeys2(this, atfd());
-		keys.SetCalcerLiteral(AnnotationToolCommand.agps, value: true, this);
+		keys.SetCalcerLiteral(AnnotationToolCommand.agps, true, this);
 		// Children always start as a one-item array holding the element's third entity.
-		SetCalcerLiteral(ChildrenProperty, value: false, new dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd[] { aqox().GetThirdEntity() });
+		SetCalcerLiteral(ChildrenProperty, false, new dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd[] { aqox().GetThirdEntity() });
 		_ = new ConditionRule(atkg(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
 		_ = new TextBinder(atkg(CalcerBase.aqow, false), CalcerBase.aqow, this);
 		// Registration in the element's source table comes last, so the table only ever receives
@@ -115,7 +115,7 @@ internal abstract class SceneObject : CalcerBase
 				list.Add(item);
 			}
 			list.Add(aqox().GetThirdEntity());
-			SetCalcerLiteral(ChildrenProperty, value: false, list.ToArray());
+			SetCalcerLiteral(ChildrenProperty, false, list.ToArray());
 			atjw();
 		}
 	}
@@ -190,7 +190,7 @@ internal abstract class SceneObject : CalcerBase
 				else
 				{
 					bool value = (bool)atkl(CalcerBase.ShowOptions);
-					b.SetCalcerLiteral(CalcerBase.ShowOptions, value: false, value);
+					b.SetCalcerLiteral(CalcerBase.ShowOptions, false, value);
 				}
 			}
 			FilterContext filterContext2 = GetCalcerRef(PrimaryKeyProperty);
@@ -205,7 +205,7 @@ internal abstract class SceneObject : CalcerBase
 				// had.
 				if (obj != null)
 				{
-					b.SetCalcerLiteral(PrimaryKeyProperty, value: false, obj);
+					b.SetCalcerLiteral(PrimaryKeyProperty, false, obj);
 				}
 			}
 			FilterContext filterContext3 = GetCalcerRef(SecondaryKeyProperty);
@@ -218,7 +218,7 @@ internal abstract class SceneObject : CalcerBase
 				object obj2 = atkl(SecondaryKeyProperty);
 				if (obj2 != null)
 				{
-					b.SetCalcerLiteral(SecondaryKeyProperty, value: false, obj2);
+					b.SetCalcerLiteral(SecondaryKeyProperty, false, obj2);
 				}
 			}
 			FilterContext filterContext4 = GetCalcerRef(ParentProperty);
@@ -231,7 +231,7 @@ internal abstract class SceneObject : CalcerBase
 				object obj3 = atkl(ParentProperty);
 				if (obj3 != null)
 				{
-					b.SetCalcerLiteral(ParentProperty, value: false, obj3);
+					b.SetCalcerLiteral(ParentProperty, false, obj3);
 				}
 			}
 			// Children are always copied, even when empty, into a new array so that source and
@@ -242,7 +242,7 @@ internal abstract class SceneObject : CalcerBase
 			{
 				obj4.Add(item);
 			}
-			b.SetCalcerLiteral(ChildrenProperty, value: false, obj4.ToArray());
+			b.SetCalcerLiteral(ChildrenProperty, false, obj4.ToArray());
 		}
 	}
 

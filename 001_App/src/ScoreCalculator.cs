@@ -71,16 +71,16 @@ internal sealed class ScoreCalculator : CommandDescriptor
 	protected override void ApplyOverrides(global::System.Collections.Generic.Dictionary<object, PropertyState> states)
 	{
 		base.ApplyOverrides(states);
-		RegisterItem(CreatePrimaryScaleItem());
-		RegisterItem(CreatePrimaryOffsetItem());
-		RegisterItem(CreateSecondaryScaleItem());
-		RegisterItem(CreateSecondaryOffsetItem());
-		RegisterItem(CreateTertiaryScaleItem());
-		RegisterItem(CreateLowerBoundItem());
-		RegisterItem(CreateUpperBoundItem());
-		RegisterItem(CreateThresholdItem());
-		RegisterItem(CreateMultiplierItem());
-		RegisterItem(CreateMaxIterationsItem());
+		AddItem(CreatePrimaryScaleItem());
+		AddItem(CreatePrimaryOffsetItem());
+		AddItem(CreateSecondaryScaleItem());
+		AddItem(CreateSecondaryOffsetItem());
+		AddItem(CreateTertiaryScaleItem());
+		AddItem(CreateLowerBoundItem());
+		AddItem(CreateUpperBoundItem());
+		AddItem(CreateThresholdItem());
+		AddItem(CreateMultiplierItem());
+		AddItem(CreateMaxIterationsItem());
 	}
 
 	/// <summary>
@@ -93,7 +93,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			PrimaryScale, PrimaryScale,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreatePrimaryOffsetItem()
 	{
@@ -101,7 +101,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			PrimaryOffset, PrimaryOffset,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateSecondaryScaleItem()
 	{
@@ -109,7 +109,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			SecondaryScale, SecondaryScale,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateSecondaryOffsetItem()
 	{
@@ -117,7 +117,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			SecondaryOffset, SecondaryOffset,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateTertiaryScaleItem()
 	{
@@ -125,7 +125,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			TertiaryScale, TertiaryScale,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateLowerBoundItem()
 	{
@@ -133,7 +133,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			LowerBound, LowerBound,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateUpperBoundItem()
 	{
@@ -141,7 +141,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			UpperBound, UpperBound,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateThresholdItem()
 	{
@@ -149,7 +149,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			Threshold, Threshold,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateMultiplierItem()
 	{
@@ -157,7 +157,7 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			Multiplier, Multiplier,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 	internal DoublePropertyItem CreateMaxIterationsItem()
 	{
@@ -165,6 +165,6 @@ internal sealed class ScoreCalculator : CommandDescriptor
 			MaxIterations, MaxIterations,
 			this, false, true, ColumnMode.Fill, true, true, false, false, true,
 			GetContext(),
-			PropertyOverrides, ButtonStyle.Spin, null, false, null);
+			CaseTextSource, ButtonStyle.Spin, null, false, null);
 	}
 }

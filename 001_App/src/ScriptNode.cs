@@ -10,14 +10,14 @@ internal sealed class ScriptNode : NodeBase
 {
     internal ScriptNode(ItemRegistry registry, System.Collections.Generic.List<NodeBase> nodes, string title, System.Action refresh, System.Action<NodeBase> select, System.Action<NodeBase, bool, ChangeArgs> change, bool flag, System.Action<NodeBase> remove) : base(registry, nodes, title, refresh, select, change, flag, remove)
     {
-        dje_zWN46V52P_ejd = new ResourceKey(21, StringDecoder.GetString(995008113));
+        Context = new ResourceKey(21, StringDecoder.GetString(995008113));
     }
-    internal override object ParseValue(string text, RegionBuilder2 region)
+    internal override object FindValue(string text, RegionBuilder2 region)
     {
         // double.Parse uses the current culture and throws on text that is not a number.
         return new NumericValue(double.Parse(text), 0.4, 1, string.Empty, true, true);
     }
-    protected override System.Collections.Generic.IEnumerable<object> EnumerateRoundedValues(ViewDisplayState state, object item, RegionBuilder2 region, object context, bool flag)
+    protected override System.Collections.Generic.IEnumerable<object> ResolveValues(ViewDisplayState state, object item, RegionBuilder2 region, object context, bool flag)
     {
         if (item is SceneObject div)
         {

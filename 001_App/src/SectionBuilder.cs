@@ -44,7 +44,7 @@ internal sealed class SectionBuilder : ShapeEvaluator {
             m = false;
         }
         double @do = (dynamic)offset;
-        if(!b.TryGetValue2(SectionLayout.WidthKey, out var width)) {
+        if(!b.TryGetValue2(SectionLayout.StressKey, out var width)) {
             m = false;
         }
         double @as = (dynamic)width;

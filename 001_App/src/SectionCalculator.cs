@@ -57,7 +57,7 @@ internal sealed class SectionCalculator
         IEnumerable<RegionBuilder> loadCases, RegionBuilder2 converter)
     {
         Handle curveOptions = converter.ApplyConversions(converter.GetSource().GetMaskSet(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ResultOption.axhh });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ResultOption.Density });
         LoadCases = loadCases;
         // For a single load case, each label keeps the source value nearest to the load point.
         if (LoadCases.Count() == 1 && converter != null && converter.GetSource().agpn != null)
@@ -72,8 +72,8 @@ internal sealed class SectionCalculator
                 ValuesByLabel[x] = y.Item2;
         unitConverter = converter;
         unitFactor = converter.ApplyConversions(converter.GetSource().GetMaskSet(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ResultOption.axhf });
-        Footprint = LoadCases.First().sub;
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ResultOption.Opacity });
+        Footprint = LoadCases.First().SharedState;
         if (LoadCases.Count() == 1)
         {
             var x = LoadCases.First();
@@ -190,7 +190,7 @@ internal sealed class SectionCalculator
             c.RemoveAt(count - 1);
             c.AddRange(c);
             c.Add(c[0]);
-            if (curveOptions.dje_z8YXJNKETTNZSPJTHKD8UE_ejd == CurveMode.Extended)
+            if (curveOptions.Kind == CurveMode.Extended)
                 for (int i = 0; i < count - 1; i++)
                     for (int i2 = i + 2; i2 < i + count - 1; i2++)
                     {
@@ -241,7 +241,7 @@ internal sealed class SectionCalculator
             t.RemoveAt(count - 1);
             t.AddRange(t);
             t.Add(t[0]);
-            if (curveOptions.dje_z8YXJNKETTNZSPJTHKD8UE_ejd == CurveMode.Extended)
+            if (curveOptions.Kind == CurveMode.Extended)
                 for (int i = 0; i < count - 1; i++)
                     for (int i2 = i + 2; i2 < i + count - 1; i2++)
                     {

@@ -124,7 +124,7 @@ internal sealed class SectionEntity : EntityBase2
             && _isHighlighted == other._isHighlighted;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) GenerateEntities(ViewDisplayState view, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState view, RegionBuilder2 builder)
     {
         var entities = new List<Entity>();
         var labels = new List<Label>();
@@ -134,13 +134,13 @@ internal sealed class SectionEntity : EntityBase2
         labelSets[0] = labels;
 
         // When preparation fails, empty sets are returned and nothing is drawn or cached.
-        if (!view.GetMasterSelectObject().Prepare(view, Sources[0], builder, Options).Item1)
+        if (!view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], builder, Options).Item1)
         {
-            return CreateResult(entitySets, labelSets);
+            return UpdateCollections(entitySets, labelSets);
         }
 
         // Entities are generated only once; later draws reuse cached set 0.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             if (_firstGroup != null)
             {
@@ -206,9 +206,9 @@ internal sealed class SectionEntity : EntityBase2
         }
         else
         {
-            entities.AddRange(CachedEntitySets[0]);
+            entities.AddRange(EntitiesByLayer[0]);
         }
-        return CreateResult(entitySets, labelSets);
+        return UpdateCollections(entitySets, labelSets);
     }
 
     private static Mesh CreateGroupMesh(Group group)

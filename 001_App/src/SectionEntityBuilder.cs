@@ -78,8 +78,8 @@ internal sealed class SectionEntityBuilder : EntityBase2
     /// </summary>
     public override int GetHashCode() => HashCode;
 
-    internal override (IEnumerable<Entity> Rendered, IEnumerable<Entity> Highlighted, IEnumerable<Label> LabelsRendered, IEnumerable<Label> LabelsHighlighted)
-        BuildSectionEntities(ViewDisplayState state, RegionBuilder2 region)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>)
+        ClassifyItems(ViewDisplayState state, RegionBuilder2 region)
     {
         var rendered = new List<Entity>();
         var labelsRendered = new List<Label>();
@@ -88,7 +88,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
 
         // Entities are built only when the cache is empty; otherwise the cached set is returned
         // unchanged.
-        if (!GetCachedEntities().Any())
+        if (!GetEntities().Any())
         {
             var lines = new List<Line>();
 
@@ -137,9 +137,9 @@ internal sealed class SectionEntityBuilder : EntityBase2
                     foreach (Line l in gridLines)
                     {
                         var gl = new Segment2D(l.StartPoint.X, l.StartPoint.Y, l.EndPoint.X, l.EndPoint.Y);
-                        var res = AnnotationToolCommand.IntersectSegments(first.P0, first.P1, gl.P0, gl.P1, false, false, 0d, 0d);
+                        var res = AnnotationToolCommand.IntersectLines(first.P0, first.P1, gl.P0, gl.P1, false, false, 0d, 0d);
                         if (res.HasValue && res.Value.Item1 < tMin) { tMin = res.Value.Item1; pMin = res.Value.Item2; clipNear = tMin * first.Length; }
-                        var res2 = AnnotationToolCommand.IntersectSegments(first.P0, first.P1, gl.P0, gl.P1, false, false, 0d, 0d);
+                        var res2 = AnnotationToolCommand.IntersectLines(first.P0, first.P1, gl.P0, gl.P1, false, false, 0d, 0d);
                         if (res2.HasValue && res2.Value.Item1 > tMax) { tMax = res2.Value.Item1; pMax = res2.Value.Item2; clipFar = tMax * last.Length; }
                     }
 
@@ -148,7 +148,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
                     gridLines.Clear();
                     if (pMin != null && pMax != null) gridLines.Add(new Line(clipNear, 5, z, clipFar, 5, z));
 
-                    (bool, byte, byte, byte, byte)? rawColor = analysis.ResolveCached(analysis.Spec, new[] { CalcerKeys2.DisplayColor });
+                    (bool, byte, byte, byte, byte)? rawColor = ((bool, byte, byte, byte, byte)?)analysis.ResolveCached(analysis.Spec, new[] { CalcerKeys2.DisplayColor });
                     // Value requires the display colour to resolve. A null colour throws here
                     // instead of falling back.
                     Color mesh1Color = AnnotationToolCommand.ToColor(rawColor).Value;
@@ -175,7 +175,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
                 }
                 else
                 {
-                    (bool, byte, byte, byte, byte)? rawColor = analysis.ResolveCached(analysis.Spec, new[] { CalcerKeys2.DisplayColor });
+                    (bool, byte, byte, byte, byte)? rawColor = ((bool, byte, byte, byte, byte)?)analysis.ResolveCached(analysis.Spec, new[] { CalcerKeys2.DisplayColor });
                     Color mesh1Color = AnnotationToolCommand.ToColor(rawColor).Value;
                     foreach (var grid in gridLines)
                     {
@@ -220,7 +220,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
 
             if (showGrid)
             {
-                (bool, byte, byte, byte, byte)? rawGridColor = analysis.ResolveCached(level, new[] { CalcerKeys2.DisplayColor });
+                (bool, byte, byte, byte, byte)? rawGridColor = ((bool, byte, byte, byte, byte)?)analysis.ResolveCached(level, new[] { CalcerKeys2.DisplayColor });
                 Color? gridColor = AnnotationToolCommand.ToColor(rawGridColor);
                 // The semi-transparent fallback keeps grid lines visible when the level has no
                 // display colour.
@@ -348,11 +348,11 @@ internal sealed class SectionEntityBuilder : EntityBase2
         }
         else
         {
-            rendered.AddRange(GetCachedEntities());
+            rendered.AddRange(GetEntities());
         }
 
         // Everything goes into group 0. No labels are ever added to the label group.
-        return BuildResult(renderedGroups, labelsRenderedGroups);
+        return UpdateCollections(renderedGroups, labelsRenderedGroups);
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ internal sealed class SectionGripModel : ItemBase
                 // Refresh runs before the change notice, so listeners see the updated scenario
                 // state.
                 scenarioCommand.Refresh();
-                ibd(StringDecoder.GetString(994777374));
+                OnPropertyChanged(StringDecoder.GetString(994777374));
             }
         }
     }
@@ -56,7 +56,7 @@ internal sealed class SectionGripModel : ItemBase
             {
                 sectionUsed = value;
                 scenarioCommand.Refresh();
-                ibd(StringDecoder.GetString(994777387));
+                OnPropertyChanged(StringDecoder.GetString(994777387));
             }
         }
     }
@@ -73,7 +73,7 @@ internal sealed class SectionGripModel : ItemBase
             {
                 gripPointOfSectionMulti1 = value;
                 scenarioCommand.Refresh();
-                ibd(StringDecoder.GetString(994777397));
+                OnPropertyChanged(StringDecoder.GetString(994777397));
             }
         }
     }
@@ -90,7 +90,7 @@ internal sealed class SectionGripModel : ItemBase
             {
                 gripPointOfSectionMulti2 = value;
                 scenarioCommand.Refresh();
-                ibd(StringDecoder.GetString(994777562));
+                OnPropertyChanged(StringDecoder.GetString(994777562));
             }
         }
     }
@@ -107,7 +107,7 @@ internal sealed class SectionGripModel : ItemBase
             {
                 gripPointOfSectionSub1 = value;
                 scenarioCommand.Refresh();
-                ibd(StringDecoder.GetString(994777595));
+                OnPropertyChanged(StringDecoder.GetString(994777595));
             }
         }
     }
@@ -124,7 +124,7 @@ internal sealed class SectionGripModel : ItemBase
             {
                 gripPointOfSectionSub2 = value;
                 scenarioCommand.Refresh();
-                ibd(StringDecoder.GetString(994777502));
+                OnPropertyChanged(StringDecoder.GetString(994777502));
             }
         }
     }

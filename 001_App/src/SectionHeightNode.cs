@@ -4,14 +4,14 @@ using System;
 [System.Serializable]
 internal sealed class SectionHeightNode : NodeBase {
 	internal SectionHeightNode(ItemRegistry registry, List<NodeBase> children, string name, System.Action onChanged, System.Action<NodeBase> onSelected, System.Action<NodeBase, bool, ChangeArgs> onToggled, bool isExpanded, System.Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onSelected, onToggled, isExpanded, onRemoved) {
-		HeaderKey = new ResourceKey((byte) 21, StringDecoder.GetString(995008042));
+		Context = new ResourceKey((byte) 21, StringDecoder.GetString(995008042));
 	}
-	internal override object CreateValue(string text, RegionBuilder2 builder) {
+	internal override object FindValue(string text, RegionBuilder2 builder) {
 		// Throws if the text is not a number parsable by the current culture. The value is offered
 		// within the range 10 to 80.
 		return (new NumericValue(double.Parse(text), 10d, 80d, StringDecoder.GetString(994829432), true, true));
 	}
-	protected override IEnumerable<object> GenerateChildren(ViewDisplayState state, object item, RegionBuilder2 builder, object context, bool refresh) {
+	protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object item, RegionBuilder2 builder, object context, bool refresh) {
 		SectionHeightNode.ParentMatcher matcher = new ParentMatcher();
 		matcher.Parent = item as SceneObject;
 		if (matcher.Parent != null) {

@@ -71,7 +71,7 @@ internal sealed class SectionProfileBuilder2 : ProfileBuilderBase {
         }
         depth = SectionProfileBuilder2.ParameterCallSites.DepthSite.Target(SectionProfileBuilder2.ParameterCallSites.DepthSite, depthValue);
         object webLengthValue;
-        if ((host.TryGetValue2(SectionParameterSet.WebLengthKey, out webLengthValue) == false)) {
+        if ((host.TryGetValue2(SectionParameterSet.StressKey, out webLengthValue) == false)) {
             success = false;
         }
         if ((SectionProfileBuilder2.ParameterCallSites.WebLengthSite == null)) {
@@ -87,7 +87,7 @@ internal sealed class SectionProfileBuilder2 : ProfileBuilderBase {
         }
         offset = SectionProfileBuilder2.ParameterCallSites.OffsetSite.Target(SectionProfileBuilder2.ParameterCallSites.OffsetSite, offsetValue);
         object flangeWidthValue;
-        if ((host.TryGetValue2(SectionParameterSet.FlangeWidthKey, out flangeWidthValue) == false)) {
+        if ((host.TryGetValue2(SectionParameterSet.ThicknessKey, out flangeWidthValue) == false)) {
             success = false;
         }
         if ((SectionProfileBuilder2.ParameterCallSites.FlangeWidthSite == null)) {
@@ -150,7 +150,7 @@ internal sealed class SectionProfileBuilder2 : ProfileBuilderBase {
     /// group or a null array adds nothing. In each pair, Item1 is the strip depth and Item2 is its
     /// length along the run.
     /// </summary>
-    private void AddStrips(ICalcerHost host, System.Collections.Generic.List<IBeamSpec> specs, SegmentGroup group, (double Item1, double Item2)[] extraStrips, double startOffset, double angle, OperatorKind kind) {
+    private void AddStrips(ICalcerHost host, System.Collections.Generic.List<IBeamSpec> specs, ElementListCalcer group, (double Item1, double Item2)[] extraStrips, double startOffset, double angle, OperatorKind kind) {
         double position = 0;
         System.Collections.Generic.List<System.ValueTuple<double, double>> strips = new System.Collections.Generic.List<System.ValueTuple<double, double>>();
         double stripDepth;

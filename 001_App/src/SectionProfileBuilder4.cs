@@ -10,9 +10,9 @@ using Dialogs;
 internal sealed class SectionProfileBuilder4 : ProfileBuilderBase
 {
   protected readonly ValueKey kindKey;
-  protected readonly ProfileParameters parameters;
+  protected readonly WallSectionCalcer parameters;
 
-  internal SectionProfileBuilder4 (BuilderContext context,  ValueKey key, ValueKey kindKey, ProfileParameters parameters) : base (context, key, false, StringDecoder.GetString(994725065))
+  internal SectionProfileBuilder4 (BuilderContext context,  ValueKey key, ValueKey kindKey, WallSectionCalcer parameters) : base (context, key, false, StringDecoder.GetString(994725065))
 {
     this.kindKey = kindKey;
     this.parameters = parameters;
@@ -80,49 +80,49 @@ internal sealed class SectionProfileBuilder4 : ProfileBuilderBase
             return true;
     }
     object verticalValue;
-    if (!host.TryGetValue2(ProfileParameters.SpanKey, out verticalValue))
+    if (!host.TryGetValue2(WallSectionCalcer.SpanKey, out verticalValue))
     {
       success = false;
     }
     verticalSize = (dynamic)verticalValue;
     object horizontalValue;
-    if (!host.TryGetValue2(ProfileParameters.DepthKey, out horizontalValue))
+    if (!host.TryGetValue2(WallSectionCalcer.DepthKey, out horizontalValue))
     {
       success = false;
     }
     horizontalSize = (dynamic)horizontalValue;
     object webWidthValue;
-    if (!host.TryGetValue2(ProfileParameters.WebKey, out webWidthValue))
+    if (!host.TryGetValue2(WallSectionCalcer.StressKey, out webWidthValue))
     {
       success = false;
     }
     webWidth = (dynamic)webWidthValue;
     object barDepthValue;
-    if (!host.TryGetValue2(ProfileParameters.OffsetKey, out barDepthValue))
+    if (!host.TryGetValue2(WallSectionCalcer.OffsetKey, out barDepthValue))
     {
       success = false;
     }
     double barDepth = (dynamic)barDepthValue;
     object capWidthValue;
-    if (!host.TryGetValue2(ProfileParameters.ThicknessKey, out capWidthValue))
+    if (!host.TryGetValue2(WallSectionCalcer.ThicknessKey, out capWidthValue))
     {
       success = false;
     }
     capWidth = (dynamic)capWidthValue;
     object capThicknessValue;
-    if (!host.TryGetValue2(ProfileParameters.LoadKey, out capThicknessValue))
+    if (!host.TryGetValue2(WallSectionCalcer.LoadKey, out capThicknessValue))
     {
       success = false;
     }
     capThickness = (dynamic)capThicknessValue;
     object endPlateHeightValue;
-    if (!host.TryGetValue2(ProfileParameters.RatioKey, out endPlateHeightValue))
+    if (!host.TryGetValue2(WallSectionCalcer.RatioKey, out endPlateHeightValue))
     {
       success = false;
     }
     endPlateHeight = (dynamic)endPlateHeightValue;
     object endPlateThicknessValue;
-    if (!host.TryGetValue2(ProfileParameters.FactorKey, out endPlateThicknessValue))
+    if (!host.TryGetValue2(WallSectionCalcer.FactorKey, out endPlateThicknessValue))
     {
       success = false;
     }
@@ -213,7 +213,7 @@ internal sealed class SectionProfileBuilder4 : ProfileBuilderBase
   /// equally to both sides. Example: offset 200 with lengths 50 then 30 puts the centres at 225 and
   /// 265.
   /// </summary>
-  private void AddSegments(ICalcerHost host, List<Region> regions, ElementList elements, (double, double)[] bounds, double offset, double angle) {
+  private void AddSegments(ICalcerHost host, List<Region> regions, ElementListCalcer elements, (double, double)[] bounds, double offset, double angle) {
         double segmentLength;
         double segmentDepth;
 

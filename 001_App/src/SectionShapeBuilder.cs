@@ -44,31 +44,31 @@ internal sealed partial class SectionShapeBuilder : ShapeBuilderBase
         }
         OperatorKind plateKind = kindValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.WidthKey, out dynamic widthValue))
+        if (!host.TryGetValue2(BindingSiteCache.depthKey, out dynamic widthValue))
         {
             success = false;
         }
         double width = widthValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.CountKey, out dynamic countValue))
+        if (!host.TryGetValue2(BindingSiteCache.flangeThicknessKey, out dynamic countValue))
         {
             success = false;
         }
         double count = countValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.SpacingKey, out dynamic spacingValue))
+        if (!host.TryGetValue2(BindingSiteCache.stemThicknessKey, out dynamic spacingValue))
         {
             success = false;
         }
         double spacing = spacingValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.StepKey, out dynamic stepValue))
+        if (!host.TryGetValue2(BindingSiteCache.topWidthKey, out dynamic stepValue))
         {
             success = false;
         }
         double step = stepValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.FlagKey, out dynamic flagValue))
+        if (!host.TryGetValue2(BindingSiteCache.tensionModifierKey, out dynamic flagValue))
         {
             success = false;
         }
@@ -144,12 +144,12 @@ internal sealed partial class SectionShapeBuilder : ShapeBuilderBase
         // The angles pick the side for each stack: π/2 is the top, -π/2 the bottom, and 0 and π
         // are the two lateral sides. The start pair and the end pair reuse the same anchor for
         // both of their sides.
-        DrawFirstRow(calcer, specs, Parameters.PrimaryAlignment, Parameters.PrimaryPoints, gap + widthValue / 2d, Math.PI / 2d, kindValue);
-        DrawSecond(calcer, specs, Parameters.Alignment, Parameters.SecondaryPoints, gap + widthValue / 2d, -Math.PI / 2d, kindValue);
-        DrawThird(calcer, specs, Parameters.StartAnchor, Parameters.StartOffset, startReach, 0d, kindValue);
-        DrawFourth(calcer, specs, Parameters.StartAnchor, Parameters.StartOffset, startReach, Math.PI, kindValue);
-        DrawFifth(calcer, specs, Parameters.EndAnchor, Parameters.EndOffset, endReach, 0d, kindValue);
-        DrawSixth(calcer, specs, Parameters.EndAnchor, Parameters.EndOffset, endReach, Math.PI, kindValue);
+        AddPlateStack(calcer, specs, Parameters.topBars, Parameters.elasticCurve, gap + widthValue / 2d, Math.PI / 2d, kindValue);
+        AddPlateStack(calcer, specs, Parameters.bottomBars, Parameters.tensionCurve, gap + widthValue / 2d, -Math.PI / 2d, kindValue);
+        AddPlateStack(calcer, specs, Parameters.haunchBars, Parameters.compressionCurve, startReach, 0d, kindValue);
+        AddPlateStack(calcer, specs, Parameters.haunchBars, Parameters.compressionCurve, startReach, Math.PI, kindValue);
+        AddPlateStack(calcer, specs, Parameters.compressionBars, Parameters.crackCurve, endReach, 0d, kindValue);
+        AddPlateStack(calcer, specs, Parameters.compressionBars, Parameters.crackCurve, endReach, Math.PI, kindValue);
 
         result = specs.ToArray();
         return success;

@@ -24,8 +24,8 @@ internal sealed class SectionViewModel : ItemBase
             if (SectionData != value)
             {
                 SectionData = value;
-                BuildingDB.Commands.Scenarios.ComEleFoundMat.afzq = value.aykh();
-                ibd(StringDecoder.GetString(994795934));
+                BuildingDB.Commands.Scenarios.ComEleFoundMat.FoundMatNameText = value.GetName();
+                OnPropertyChanged(StringDecoder.GetString(994795934));
             }
         }
     }
@@ -40,7 +40,7 @@ internal sealed class SectionViewModel : ItemBase
             if (BoolTypeData != value)
             {
                 BoolTypeData = value;
-                ibd(StringDecoder.GetString(994776936));
+                OnPropertyChanged(StringDecoder.GetString(994776936));
             }
         }
     }

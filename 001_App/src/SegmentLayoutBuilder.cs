@@ -36,23 +36,23 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
         { success = false; }
         OperatorKind kind = kindValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.HeightKey, out dynamic heightValue))
+        if (!host.TryGetValue2(BindingSiteCache.depthKey, out dynamic heightValue))
         { success = false; }
         double height = heightValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.CountKey, out dynamic countValue))
+        if (!host.TryGetValue2(BindingSiteCache.flangeThicknessKey, out dynamic countValue))
         { success = false; }
         double count = countValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.SpacingKey, out dynamic spacingValue))
+        if (!host.TryGetValue2(BindingSiteCache.stemThicknessKey, out dynamic spacingValue))
         { success = false; }
         double spacing = spacingValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.LengthKey, out dynamic lengthValue))
+        if (!host.TryGetValue2(BindingSiteCache.topWidthKey, out dynamic lengthValue))
         { success = false; }
         double length = lengthValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.SplitKey, out dynamic splitValue))
+        if (!host.TryGetValue2(BindingSiteCache.tensionModifierKey, out dynamic splitValue))
         { success = false; }
         bool split = splitValue;
 
@@ -135,14 +135,14 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
 
         // Top and bottom marks start at the outer flange centreline and are turned by +90 and -90
         // degrees.
-        AddSectionLegend(owner, segments, Parameters.PrimaryAlignment, Parameters.PrimaryPoints, splitOffset + heightValue / 2.0d, 1.5707963267948966, kindValue);
-        AddSectionLegend(owner, segments, Parameters.Alignment, Parameters.SecondaryPoints, splitOffset + heightValue / 2.0d, -1.5707963267948966, kindValue);
+        AddSectionLegend(owner, segments, Parameters.topBars, Parameters.elasticCurve, splitOffset + heightValue / 2.0d, 1.5707963267948966, kindValue);
+        AddSectionLegend(owner, segments, Parameters.bottomBars, Parameters.tensionCurve, splitOffset + heightValue / 2.0d, -1.5707963267948966, kindValue);
         // Each side group is added twice, at 0 and 180 degrees, so it appears mirrored on both
         // sides.
-        AddSectionLegend(owner, segments, Parameters.StartAnchor, Parameters.StartOffset, webOffset, 0d, kindValue);
-        AddSectionLegend(owner, segments, Parameters.StartAnchor, Parameters.StartOffset, webOffset, 3.141592653589793, kindValue);
-        AddSectionLegend(owner, segments, Parameters.EndAnchor, Parameters.EndOffset, flangeOffset, 0d, kindValue);
-        AddSectionLegend(owner, segments, Parameters.EndAnchor, Parameters.EndOffset, flangeOffset, 3.141592653589793, kindValue);
+        AddSectionLegend(owner, segments, Parameters.haunchBars, Parameters.compressionCurve, webOffset, 0d, kindValue);
+        AddSectionLegend(owner, segments, Parameters.haunchBars, Parameters.compressionCurve, webOffset, 3.141592653589793, kindValue);
+        AddSectionLegend(owner, segments, Parameters.compressionBars, Parameters.crackCurve, flangeOffset, 0d, kindValue);
+        AddSectionLegend(owner, segments, Parameters.compressionBars, Parameters.crackCurve, flangeOffset, 3.141592653589793, kindValue);
 
         result = segments.ToArray();
 
@@ -154,7 +154,7 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
     /// Lays out marks end to end from mainAxisLength along +X, then rotates the whole row by angle
     /// about Z. Each entry is (extent across the axis, length along it).
     /// </summary>
-    private void AddSectionLegend(ICalcerHost host, List<IBeamSpec> legend, DimensionGroup sectionParameters, (double Item1, double Item2)[] additionalDimensions, double mainAxisLength, double angle, OperatorKind sectionDesign)
+    private void AddSectionLegend(ICalcerHost host, List<IBeamSpec> legend, ElementGroup sectionParameters, (double Item1, double Item2)[] additionalDimensions, double mainAxisLength, double angle, OperatorKind sectionDesign)
     {
         double width = 0;
 

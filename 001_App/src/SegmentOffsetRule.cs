@@ -197,18 +197,18 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
     internal override void UpdateSegment(int segmentIndex, SegmentProfile profile, bool flag)
     {
         FrameAnalysis model = profile.GetOwnerModel();
-        NamedItem3 lineStyle = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.FirstStyle);
-        NamedItem3 arcStyle = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.SecondStyle);
-        BeamLoad regionLoad = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.FillStyle);
-        double arcValue = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.FirstValue);
-        double lineValue = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.SecondValue);
-        double regionValue = model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.ThirdValue);
+        NamedItem3 lineStyle = (NamedItem3)model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.StartStyle);
+        NamedItem3 arcStyle = (NamedItem3)model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.EndStyle);
+        BeamLoad regionLoad = (BeamLoad)model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.Label);
+        double arcValue = (double)model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.InnerRatio);
+        double lineValue = (double)model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.MiddleRatio);
+        double regionValue = (double)model.ResolveCached(profile.GetPrimaryKey(), ConstraintKind.OuterRatio);
         // The heights of the first and last profile points are the outer limits for the vertical
         // items below.
-        PointNode firstPoint = (PointNode)profile.GetPrimaryKey().GetChildren().First();
-        PointNode lastPoint = (PointNode)profile.GetPrimaryKey().GetChildren().Last();
-        _ = (PointNode)profile.GetPrimaryKey().GetChildren().ToArray()[segmentIndex];
-        _ = (PointNode)profile.GetPrimaryKey().GetChildren().ToArray()[segmentIndex + 1];
+        CornerPoint firstPoint = (CornerPoint)profile.GetPrimaryKey().GetChildObjects().First();
+        CornerPoint lastPoint = (CornerPoint)profile.GetPrimaryKey().GetChildObjects().Last();
+        _ = (CornerPoint)profile.GetPrimaryKey().GetChildObjects().ToArray()[segmentIndex];
+        _ = (CornerPoint)profile.GetPrimaryKey().GetChildObjects().ToArray()[segmentIndex + 1];
         (double, double, double) firstCoords = GetPointCoordinates(firstPoint, model, flag);
         (double, double, double) lastCoords = GetPointCoordinates(lastPoint, model, flag);
         List<(Point3D, Point3D, int)> startEdges = new List<(Point3D, Point3D, int)>();
@@ -216,14 +216,14 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         // This fills the edge points on the segment's start side and end side. Only Item1 of the
         // first two entries in each list is read.
         CollectBoundaryEdges(segmentIndex, startEdges, endEdges, profile);
-        bool showStart = model.ResolveCached(this, ShowStartDimension);
-        bool showEnd = model.ResolveCached(this, ShowEndDimension);
-        bool showStartExtension = model.ResolveCached(this, ShowStartExtension);
-        bool showEndExtension = model.ResolveCached(this, ShowEndExtension);
-        double startExtensionLength = model.ResolveCached(this, StartExtensionLength);
-        double endExtensionLength = model.ResolveCached(this, EndExtensionLength);
-        bool extendFirst = model.ResolveCached(this, ExtendFirstSegment);
-        bool extendSecond = model.ResolveCached(this, ExtendSecondSegment);
+        bool showStart = (bool)model.ResolveCached(this, ShowStartDimension);
+        bool showEnd = (bool)model.ResolveCached(this, ShowEndDimension);
+        bool showStartExtension = (bool)model.ResolveCached(this, ShowStartExtension);
+        bool showEndExtension = (bool)model.ResolveCached(this, ShowEndExtension);
+        double startExtensionLength = (double)model.ResolveCached(this, StartExtensionLength);
+        double endExtensionLength = (double)model.ResolveCached(this, EndExtensionLength);
+        bool extendFirst = (bool)model.ResolveCached(this, ExtendFirstSegment);
+        bool extendSecond = (bool)model.ResolveCached(this, ExtendSecondSegment);
         // Both operands of & are always evaluated. The count test is needed because the body reads
         // the first two edge points.
         if (startEdges.Count >= 2 & showStartExtension)
@@ -272,12 +272,12 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         // point.
         if (!showEnd)
         {
-            bool showFirstLabel = model.ResolveCached(this, ShowFirstLabel);
-            bool showSecondLabel = model.ResolveCached(this, ShowSecondLabel);
-            double firstLabelOffset = model.ResolveCached(this, FirstLabelOffset);
-            double secondLabelOffset = model.ResolveCached(this, SecondLabelOffset);
-            bool reverseLabels = model.ResolveCached(this, ReverseLabels);
-            bool showLabelLeaders = model.ResolveCached(this, ShowLabelLeaders);
+            bool showFirstLabel = (bool)model.ResolveCached(this, ShowFirstLabel);
+            bool showSecondLabel = (bool)model.ResolveCached(this, ShowSecondLabel);
+            double firstLabelOffset = (double)model.ResolveCached(this, FirstLabelOffset);
+            double secondLabelOffset = (double)model.ResolveCached(this, SecondLabelOffset);
+            bool reverseLabels = (bool)model.ResolveCached(this, ReverseLabels);
+            bool showLabelLeaders = (bool)model.ResolveCached(this, ShowLabelLeaders);
             if (startEdges.Count >= 2 & showFirstLabel)
             {
                 Segment2D firstSegment = new Segment2D(startEdges[0].Item1.X, startEdges[0].Item1.Y, startEdges[1].Item1.X, startEdges[1].Item1.Y);
@@ -318,7 +318,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         }
         else
         {
-            bool useReversed = model.ResolveCached(this, UseReversedSegments);
+            bool useReversed = (bool)model.ResolveCached(this, UseReversedSegments);
             // The span runs across the whole segment, from the first start-edge point to the
             // second end-edge point.
             Segment2D spanSegment = new Segment2D(startEdges[0].Item1.X, startEdges[0].Item1.Y, endEdges[1].Item1.X, endEdges[1].Item1.Y);
@@ -333,10 +333,10 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         // when it is off, and one full-span piece when it is on.
         if (!showStart)
         {
-            bool showTextBorder = model.ResolveCached(this, ShowTextBorder);
-            bool centerText = model.ResolveCached(this, CenterTextOnLine);
-            double leaderLength = model.ResolveCached(this, LeaderLength);
-            double textMargin = model.ResolveCached(this, TextMargin);
+            bool showTextBorder = (bool)model.ResolveCached(this, ShowTextBorder);
+            bool centerText = (bool)model.ResolveCached(this, CenterTextOnLine);
+            double leaderLength = (double)model.ResolveCached(this, LeaderLength);
+            double textMargin = (double)model.ResolveCached(this, TextMargin);
             if (startEdges.Count >= 2 & showTextBorder)
             {
                 Segment2D firstArcSegment = new Segment2D(startEdges[0].Item1.X, startEdges[0].Item1.Y, startEdges[1].Item1.X, startEdges[1].Item1.Y);
@@ -416,9 +416,9 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
             CollectBoundaryEdges(segmentIndex + 1, nextEdges, unusedEdges, profile);
         }
         _ = (bool)model.ResolveCached(this, ShowStartDimension);
-        bool showEnd = model.ResolveCached(this, ShowEndDimension);
-        bool showStartExtension = model.ResolveCached(this, ShowStartExtension);
-        bool showEndExtension = model.ResolveCached(this, ShowEndExtension);
+        bool showEnd = (bool)model.ResolveCached(this, ShowEndDimension);
+        bool showStartExtension = (bool)model.ResolveCached(this, ShowStartExtension);
+        bool showEndExtension = (bool)model.ResolveCached(this, ShowEndExtension);
         // The rules that draw items against a neighbour edge in UpdateSegment are mirrored here.
         // Each one marks that side for adjustment, as long as the neighbour has at least two edge
         // points.
@@ -432,8 +432,8 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
         }
         if (!showEnd)
         {
-            bool showFirstLabel = model.ResolveCached(this, ShowFirstLabel);
-            bool showSecondLabel = model.ResolveCached(this, ShowSecondLabel);
+            bool showFirstLabel = (bool)model.ResolveCached(this, ShowFirstLabel);
+            bool showSecondLabel = (bool)model.ResolveCached(this, ShowSecondLabel);
             if (previousEdges.Count >= 2 & showFirstLabel)
             {
                 extendPrevious = true;
@@ -482,7 +482,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
                     }
                     else if (points[index].Item1 == previousEdges[1].Item1)
                     {
-                        (double, Point2D, double, Point2D, bool, bool)? previousIntersection = AnnotationToolCommand.IntersectSegments(currentStart[0].Item1, currentEnd[0].Item1, previousLine.P0, previousLine.P1, false, false, 0, 0);
+                        (double, Point2D, double, Point2D, bool, bool)? previousIntersection = AnnotationToolCommand.IntersectLines(currentStart[0].Item1, currentEnd[0].Item1, previousLine.P0, previousLine.P1, false, false, 0, 0);
                         // With no crossing, for example when the two lines are parallel, the point
                         // is kept where it was, not dropped.
                         if (previousIntersection != null)
@@ -519,7 +519,7 @@ internal sealed class SegmentOffsetRule : SolidCalcerBase
                     }
                     else if (points[index].Item1 == nextEdges[0].Item1)
                     {
-                        (double, Point2D, double, Point2D, bool, bool)? nextIntersection = AnnotationToolCommand.IntersectSegments(currentStart[0].Item1, currentEnd[0].Item1, nextLine.P0, nextLine.P1, false, false, 0, 0);
+                        (double, Point2D, double, Point2D, bool, bool)? nextIntersection = AnnotationToolCommand.IntersectLines(currentStart[0].Item1, currentEnd[0].Item1, nextLine.P0, nextLine.P1, false, false, 0, 0);
                         if (nextIntersection != null)
                         {
                             adjusted.Add((new Point3D(nextIntersection.Value.Item2.X, nextIntersection.Value.Item2.Y, points[index].Item1.Z), points[index].Item2, points[index].Item3));

@@ -34,18 +34,18 @@ internal sealed class SegmentProfile : StructuralMember
     {
         try
         {
-            this.Direction = EvaluateQuery(definition, ITagged.apos);
-            this.StartMark = EvaluateQuery(definition, ITagged.apoq);
-            this.EndMark = EvaluateQuery(definition, ITagged.apor);
-            this.Template = EvaluateQuery(definition, ITagged.apot);
+            this.Direction = EvaluateQuery(definition, ITagged.EntryProperty);
+            this.StartMark = EvaluateQuery(definition, ITagged.ParentLinkProperty);
+            this.EndMark = EvaluateQuery(definition, ITagged.ChildLinkProperty);
+            this.Template = EvaluateQuery(definition, ITagged.RecordProperty);
             this.points = new List<SpatialPoint>();
             int count = 0;
             double offset;
             int segment;
             double crossRatio, nextRatio;
             double side;
-            List<dje_z5XM9MMSXTYNV5E85CEA646JWX4RXY46EKW_ejd> spans = new List<dje_z5XM9MMSXTYNV5E85CEA646JWX4RXY46EKW_ejd>(definition.ayug());
-            this.IsReversed = EvaluateQuery(definition, ConstraintKind.aytz);
+            List<StartHandle> spans = new List<StartHandle>(definition.GetStartHandles());
+            this.IsReversed = EvaluateQuery(definition, ConstraintKind.IsClosed);
             side = 1d;
             // The reversed setting flips every offset to the other side of the path without
             // changing the point order.
@@ -54,7 +54,7 @@ internal sealed class SegmentProfile : StructuralMember
                 side = -1d;
             }
             this.Profile = new List<(Point3D, Point3D, int)>();
-            foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd key in definition.__n8c91571ded3d36ae70fb66a5())
+            foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd key in definition.GetChildObjects())
             {
                 points.Add(analysis.CurrentStates[key]);
                 WeightedPoints.Add((points.Last().Position, key));
@@ -71,8 +71,8 @@ internal sealed class SegmentProfile : StructuralMember
                 Bounds bounds;
                 LoadCaseElement element;
                 double position = 0;
-                double startValue = EvaluateQuery(Template, AxisKind3.ayol);
-                double endValue = EvaluateQuery(Template, AxisKind3.ayom);
+                double startValue = EvaluateQuery(Template, AxisKind3.HeaderDescriptor);
+                double endValue = EvaluateQuery(Template, AxisKind3.RowDescriptor);
                 bool detailedMode = GetOwnerModel().Model.ume();
                 loadCase = command.GetLayout().atkl(ArgumentFlags.CaseKey02);
                 if (loadCase != null)
@@ -80,7 +80,7 @@ internal sealed class SegmentProfile : StructuralMember
                     element = GetOwnerModel().Model.umf(IsDetailed, loadCase, GetSource().GetLayout(), detailedMode);
                     Pairs.Add(((Anchor)new ThermalLoad(false, element, startValue, 2, Template), (Anchor)new ThermalLoad(true, element, endValue, 1, Template), false));
                 }
-                bounds = EvaluateQuery(Template, AxisKind3.ayok);
+                bounds = EvaluateQuery(Template, AxisKind3.BoundsDescriptor);
                 bool addFlag = command.GetLayout().atkl(ArgumentFlags.FourthFlagKey);
                 if (bounds != null)
                 {
@@ -93,7 +93,7 @@ internal sealed class SegmentProfile : StructuralMember
                     // With exactly two points there is no joint, so the band is simply the single
                     // segment and its parallel offset. Profile gets one row per end, tagged 0 and
                     // 1.
-                    offset = side * EvaluateQuery(spans[0], dje_z5XM9MMSXTYNV5E85CEA646JWX4RXY46EKW_ejd.ajmc);
+                    offset = side * EvaluateQuery(spans[0], StartHandle.WidthKey);
                     LineSegment line = new LineSegment(points[0].GetX(), points[0].GetY(), points[1].GetX(), points[1].GetY());
                     var shifted = line.Offset(offset);
                     Profile.Add((new Point3D(line.GetStartX(), line.GetStartY(), points[0].GetZ()), new Point3D(shifted.GetStartX(), shifted.GetStartY(), points[0].GetZ()), 0));
@@ -109,8 +109,8 @@ internal sealed class SegmentProfile : StructuralMember
                         LineSegment current, next;
                         Point3D corner, outer, inner;
                         double currentOffset = 0, nextOffset = 0;
-                        currentOffset = side * EvaluateQuery(spans[segment], dje_z5XM9MMSXTYNV5E85CEA646JWX4RXY46EKW_ejd.ajmc);
-                        nextOffset = side * EvaluateQuery(spans[segment + 1], dje_z5XM9MMSXTYNV5E85CEA646JWX4RXY46EKW_ejd.ajmc);
+                        currentOffset = side * EvaluateQuery(spans[segment], StartHandle.WidthKey);
+                        nextOffset = side * EvaluateQuery(spans[segment + 1], StartHandle.WidthKey);
                         current = new LineSegment(points[segment].GetX(), points[segment].GetY(), points[segment + 1].GetX(), points[segment + 1].GetY());
                         var currentShifted = current.Offset(currentOffset);
                         next = new LineSegment(points[segment + 1].GetX(), points[segment + 1].GetY(), points[segment + 2].GetX(), points[segment + 2].GetY());
@@ -183,11 +183,11 @@ internal sealed class SegmentProfile : StructuralMember
             var index = 0;
             var duplicates = new List<int>();
             {
-                foreach (var target in definition.dje_zASVGV7VVR2VUJXZ_ejd)
+                foreach (var target in definition.GetEndHandles())
                 {
                     if (target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv() != null)
                     {
-                        target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv().__n4a484127e44b2218ff61b489(index, this, Profile, duplicates);
+                        target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv().CollectEdges(index, this, Profile, duplicates);
                     }
                     index += 1;
                 }
@@ -229,11 +229,11 @@ internal sealed class SegmentProfile : StructuralMember
         }
         if (EndMark != null)
         {
-            label += StringDecoder.GetString(995006400) + EndMark.aqsb() + StringDecoder.GetString(994830606);
+            label += StringDecoder.GetString(995006400) + EndMark.GetName() + StringDecoder.GetString(994830606);
         }
         if (StartMark != null)
         {
-            label += StringDecoder.GetString(995006447) + StartMark.aqsb() + StringDecoder.GetString(994830606);
+            label += StringDecoder.GetString(995006447) + StartMark.GetName() + StringDecoder.GetString(994830606);
         }
         if (Template != null)
         {
@@ -923,11 +923,11 @@ internal sealed class SegmentProfile : StructuralMember
     {
         var index = 0;
         {
-            foreach (var target in ((ConstraintKind)(object)PrimaryKey).dje_zASVGV7VVR2VUJXZ_ejd)
+            foreach (var target in ((ConstraintKind)(object)PrimaryKey).GetEndHandles())
             {
                 if (target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv() != null)
                 {
-                    target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv().__n8f5d7b9a63bf81d05e1b6fdc(index, this, enabled);
+                    target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv().UpdateSegment(index, this, enabled);
                 }
                 index += 1;
             }

@@ -111,7 +111,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
     /// multiplications wrap on overflow, because this is an unchecked context by default.
     /// </summary>
     public override int GetHashCode() { return ((((((((0x67E5D844 + importanceFactor.GetHashCode()) * -1521134295 + acceleration.GetHashCode()) * -1521134295 + height.GetHashCode()) * -1521134295 + EqualityComparer<ChoiceValue>.Default.GetHashCode(soil)) * -1521134295 + EqualityComparer<ItemSlot>.Default.GetHashCode(spectrum)) * -1521134295 + EqualityComparer<BucketItem>.Default.GetHashCode(structuralSystem)) * -1521134295 + applyReduction.GetHashCode()) * -1521134295 + analysisPeriod.GetHashCode()) * -1521134295 + EqualityComparer<Coordinate2>.Default.GetHashCode(settings); }
-    internal override string GetDescription(Scope2 scope) { return string.Empty; }
+    internal override string GetLabel(Scope2 scope) { return string.Empty; }
     /// <summary>
     /// Writes an intro line, the spectrum chart, the input table and the step table straight into
     /// val, and returns an empty list. It also recomputes and stores period and all the derived
@@ -204,13 +204,13 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
             {
                 period = 0.05 * Math.Pow(height, 0.9);
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994830497), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.05), new OperatorSymbol(OperatorKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831107)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false)));
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.05), new OperatorSymbol(SymbolKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831107)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false)));
             }
             else
             {
                 period = 0.08 * Math.Pow(height, 0.75);
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994831149), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.08), new OperatorSymbol(OperatorKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831328)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.08), new OperatorSymbol(SymbolKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831328)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
                     );
             }
 
@@ -218,7 +218,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
             {
                 period = period * 0.8;
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994831349), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831252)), new OperatorSymbol(OperatorKind.Multiply), new LengthLabel(0.8), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831252)), new OperatorSymbol(SymbolKind.Multiply), new LengthLabel(0.8), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
                     );
             }
 
@@ -227,13 +227,13 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
         {
             period = 0.08 * Math.Pow(height, 0.75);
             celulas.Add((new ParagraphElement(StringDecoder.GetString(994831278), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.08), new OperatorSymbol(OperatorKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831328)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.08), new OperatorSymbol(SymbolKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831328)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
                     );
             if (applyReduction)
             {
                 period = period * 0.8;
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994831349), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831252)), new OperatorSymbol(OperatorKind.Multiply), new LengthLabel(0.8), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831252)), new OperatorSymbol(SymbolKind.Multiply), new LengthLabel(0.8), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
                     );
             }
         }
@@ -241,7 +241,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
         {
             period = 0.05 * Math.Pow(height, 0.75);
             celulas.Add((new ParagraphElement(StringDecoder.GetString(994830871), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.05), new OperatorSymbol(OperatorKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831328)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831216)), new LengthLabel(0.05), new OperatorSymbol(SymbolKind.Multiply), new CompositeFormula(StringDecoder.GetString(994831115), string.Empty, StringDecoder.GetString(994831328)), new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
                     );
         }
 
@@ -257,7 +257,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
                 double vs = Math.Round(period, 3);
                 period = Math.Min(period * 1.25, analysisPeriod);
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994831080), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831017)), new LengthLabel(1.25), new OperatorSymbol(OperatorKind.Multiply), new LengthLabel(vs), new TextLabel(StringDecoder.GetString(994831036)), new LengthLabel(analysisPeriod), new TextLabel(StringDecoder.GetString(994831028)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831017)), new LengthLabel(1.25), new OperatorSymbol(SymbolKind.Multiply), new LengthLabel(vs), new TextLabel(StringDecoder.GetString(994831036)), new LengthLabel(analysisPeriod), new TextLabel(StringDecoder.GetString(994831028)), new LengthLabel(Math.Round(period, 3)) }), forRed, false, false))
                     );
             } 
         }
@@ -382,7 +382,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
                 new CompositeBlock(new NamedObject[] { new CompositeFormula(StringDecoder.GetString(994831812), StringDecoder.GetString(994829646), string.Empty),
                 new TextLabel(StringDecoder.GetString(994831125)), new CompositeFormula(StringDecoder.GetString(994831663), StringDecoder.GetString(994828982), string.Empty),
                 new PrefixedDescriptor(StringDecoder.GetString(994831836)), new TextLabel(StringDecoder.GetString(994831828)), new CompositeFormula(StringDecoder.GetString(994831663), StringDecoder.GetString(994828982), string.Empty),
-                new TextLabel(StringDecoder.GetString(994831848)), new OperatorSymbol(OperatorKind.Multiply), new TextLabel(StringDecoder.GetString(994831870)), new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994828982), string.Empty),
+                new TextLabel(StringDecoder.GetString(994831848)), new OperatorSymbol(SymbolKind.Multiply), new TextLabel(StringDecoder.GetString(994831870)), new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994828982), string.Empty),
                 new TextLabel(StringDecoder.GetString(994831856)), new LengthLabel(Math.Round(amplification, 3)) }), forRed, false, false)));
         } else if (period < periodC)
         {
@@ -397,7 +397,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
             amplification = (plateau + 1) * (periodC / period);
             celulas.Add((new ParagraphElement(StringDecoder.GetString(994831655), pcd, false, true, 0), new HeadingBlock(
                 new CompositeBlock(new NamedObject[] { new CompositeFormula(StringDecoder.GetString(994831812), StringDecoder.GetString(994829646), string.Empty),
-                new TextLabel(StringDecoder.GetString(994831770)), new OperatorSymbol(OperatorKind.Multiply), new TextLabel(StringDecoder.GetString(994831786)), 
+                new TextLabel(StringDecoder.GetString(994831770)), new OperatorSymbol(SymbolKind.Multiply), new TextLabel(StringDecoder.GetString(994831786)), 
                 new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994831644), string.Empty),
                 new PrefixedDescriptor(StringDecoder.GetString(994831778)), new TextLabel(StringDecoder.GetString(994831802)),
                 new LengthLabel(Math.Round(amplification, 3)) }), forRed, false, false)));
@@ -417,7 +417,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
             } else if (period < 4) {
                 correction = (0.7 * (period - periodC) / (4-periodC)) + 1.0;
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994831433), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831487)), new OperatorSymbol(OperatorKind.Multiply), new TextLabel(StringDecoder.GetString(994831373)),
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831487)), new OperatorSymbol(SymbolKind.Multiply), new TextLabel(StringDecoder.GetString(994831373)),
                     new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994831644), string.Empty),
                     new PrefixedDescriptor(StringDecoder.GetString(994831367)), 
                     new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994831644), string.Empty),
@@ -442,7 +442,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
             {
                 correction = (0.4 * (period - periodC) / (4 - periodC)) + 1.0;
                 celulas.Add((new ParagraphElement(StringDecoder.GetString(994831433), pcd, false, true, 0), new HeadingBlock(
-                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831402)), new OperatorSymbol(OperatorKind.Multiply), new TextLabel(StringDecoder.GetString(994831373)),
+                    new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831402)), new OperatorSymbol(SymbolKind.Multiply), new TextLabel(StringDecoder.GetString(994831373)),
                     new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994831644), string.Empty),
                     new PrefixedDescriptor(StringDecoder.GetString(994831367)),
                     new CompositeFormula(StringDecoder.GetString(994831620), StringDecoder.GetString(994831644), string.Empty),
@@ -460,7 +460,7 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
         celulas.Add((new ParagraphElement(StringDecoder.GetString(994831416), pcd, false, true, 0), new HeadingBlock(
                     new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831583)),
                     new CompositeFormula(StringDecoder.GetString(994831812), StringDecoder.GetString(994829646), string.Empty),
-                    new OperatorSymbol(OperatorKind.Multiply), 
+                    new OperatorSymbol(SymbolKind.Multiply), 
                     new TextLabel(StringDecoder.GetString(994831569)),
                     new LengthLabel(Math.Round(product, 3)) }), forRed, false, false)));
 
@@ -470,8 +470,8 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
         coefficient = acceleration * product * soilFactor / sq;
         celulas.Add((new ParagraphElement(StringDecoder.GetString(994831595), pr, false, true, 0), new HeadingBlock(
                     new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831500)),
-                    new CombinedPath(new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831489)), new OperatorSymbol(OperatorKind.Multiply),
-                    new TextLabel(StringDecoder.GetString(994831812)), new OperatorSymbol(OperatorKind.Multiply), new TextLabel(StringDecoder.GetString(994831513)) }), 
+                    new CombinedPath(new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994831489)), new OperatorSymbol(SymbolKind.Multiply),
+                    new TextLabel(StringDecoder.GetString(994831812)), new OperatorSymbol(SymbolKind.Multiply), new TextLabel(StringDecoder.GetString(994831513)) }), 
                     new TextLabel(StringDecoder.GetString(994831505))),
                     new TextLabel(StringDecoder.GetString(994831125)), new LengthLabel(Math.Round(coefficient, 5)) }), forRed, false, false)));
 
@@ -481,9 +481,9 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
         {
             celulas.Add((new ParagraphElement(StringDecoder.GetString(994831529), pr, false, true, 0), new HeadingBlock(
                     new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994832218)),
-                    new OperatorSymbol(OperatorKind.Multiply), new TextLabel(StringDecoder.GetString(994832233)),
+                    new OperatorSymbol(SymbolKind.Multiply), new TextLabel(StringDecoder.GetString(994832233)),
                     new LengthLabel(coefficient),
-                    new OperatorSymbol(OperatorKind.Multiply), new LengthLabel(importanceFactor), 
+                    new OperatorSymbol(SymbolKind.Multiply), new LengthLabel(importanceFactor), 
                     new TextLabel(StringDecoder.GetString(994832226)), new LengthLabel(Math.Round(importanceFactor * coefficient, 3)) }), forRed, false, false)));
         }
 

@@ -7,10 +7,10 @@ internal sealed class SerializedNode : NodeBase
 {
 	internal SerializedNode(ItemRegistry registry, List<NodeBase> children, string name, Action onRefresh, Action<NodeBase> onSelected, Action<NodeBase, bool, ChangeArgs> onChanged, bool isExpandable, Action<NodeBase> onRemoved) : base(registry, children, name, onRefresh, onSelected, onChanged, isExpandable, onRemoved)
 	{
-		Key = new ResourceKey(21, StringDecoder.GetString(994993018));
+		Context = new ResourceKey(21, StringDecoder.GetString(994993018));
 	}
 
-	internal override object FindByName(string name, RegionBuilder2 builder)
+	internal override object FindValue(string name, RegionBuilder2 builder)
 	{
 		NameMatcher matcher = new NameMatcher();
 		matcher.Name = name;
@@ -24,7 +24,7 @@ internal sealed class SerializedNode : NodeBase
 		return null;
 	}
 
-	protected override IEnumerable<object> GetChildren(ViewDisplayState state, object item, RegionBuilder2 builder, object parent, bool includeAll)
+	protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object item, RegionBuilder2 builder, object parent, bool includeAll)
 	{
 		// Any item that isn't a SceneObject, null included, yields an empty array instead of null.
 		SceneObject sceneObject = item as SceneObject;

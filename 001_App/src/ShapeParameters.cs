@@ -59,7 +59,7 @@ internal sealed class ShapeParameters : EvaluatorBase
     /// Converts span, clearance and load, then returns the zone chosen by SelectZone together with
     /// the two ratios it was given.
     /// </summary>
-    internal override ValueTuple<ItemKind2, double, double> ComputeSpacing(RegionBuilder2 builder, DesignOption option, double value)
+    internal override ValueTuple<ItemKind2, double, double> ResolveZoneFactors(RegionBuilder2 builder, DesignOption option, double value)
     {
         double span = builder.ApplyConversions(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { SpanLimit });
         double clearance = builder.ApplyConversions(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { MinClearance });
@@ -76,7 +76,7 @@ internal sealed class ShapeParameters : EvaluatorBase
         return new ValueTuple<ItemKind2, double, double>(NamedItem3.SelectZone(SectionShape.Rectangle, option, ratio, secondRatio, factor, value, this.ComputeMaxRatio(builder, Array.Empty<dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd>())), ratio, secondRatio);
     }
 
-    internal override void ValidateInputs(BuildOptions options)
+    internal override void Validate(BuildOptions options)
     {
         // Negative clearances are reported and reset to 0 before base validation runs, so the base
         // sees only non-negative values. Each negative side adds its own message, so two negative
@@ -95,7 +95,7 @@ internal sealed class ShapeParameters : EvaluatorBase
             options.GetErrors().Add(StringDecoder.GetString(995042979));
             this.SetCalcerLiteral(ClearanceRight, false, 0.0);
         }
-        base.ValidateInputs(options);
+        base.Validate(options);
     }
 
     protected override void RegisterItems(Dictionary<object, DUPI> items)
@@ -133,7 +133,7 @@ internal sealed class ShapeParameters : EvaluatorBase
                 result = (item.GetPrimaryItem() != CalcerTypeCodeValue.Hidden);
             }
             return result;
-        })), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
+        })), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
     }
 
     /// <summary>
@@ -146,52 +146,52 @@ internal sealed class ShapeParameters : EvaluatorBase
             1.0,
             2.0,
             4.0
-        }, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), this.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
+        }, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateSpanItem()
     {
-        return DoublePropertyItem.GetOrCreate(SpanLimit, SpanLimit, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpanLimit, SpanLimit, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateClearanceItem()
     {
-        return DoublePropertyItem.GetOrCreate(MinClearance, MinClearance, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(MinClearance, MinClearance, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateLoadItem()
     {
-        return DoublePropertyItem.GetOrCreate(LoadFactor, LoadFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(LoadFactor, LoadFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateReductionItem()
     {
-        return DoublePropertyItem.GetOrCreate(ReductionFactor, ReductionFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ReductionFactor, ReductionFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateSafetyItem()
     {
-        return DoublePropertyItem.GetOrCreate(SafetyFactor, SafetyFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SafetyFactor, SafetyFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateStartOffsetItem()
     {
-        return DoublePropertyItem.GetOrCreate(ClearanceLeft, ClearanceLeft, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ClearanceLeft, ClearanceLeft, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateSpacingItem()
     {
-        return DoublePropertyItem.GetOrCreate(ClearanceRight, ClearanceRight, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ClearanceRight, ClearanceRight, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
     }
 
     internal AlignmentProperty CreateAutoSpacingFlag()
     {
-        return AlignmentProperty.GetOrCreate(EnableAutoSpacing, EnableAutoSpacing, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnableAutoSpacing, EnableAutoSpacing, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateDetailsFlag()
     {
-        return AlignmentProperty.GetOrCreate(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), this.atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<ICalcerHost> EnumerateChildren()
@@ -200,7 +200,7 @@ internal sealed class ShapeParameters : EvaluatorBase
         return new ICalcerHost[0];
     }
 
-    internal override void ResetState()
+    internal override void RefreshValues()
     {
     }
 

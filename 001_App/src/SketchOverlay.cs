@@ -77,7 +77,7 @@ internal sealed class SketchOverlay : EntityBase2 {
         this.param9 = param9;
         this.firstRebar = firstRebar;
         this.secondRebar = secondRebar;
-        // Every value compared in Equals is folded into eoc with the factor 23, so overlays that
+        // Every value compared in Equals is folded into HashCode with the factor 23, so overlays that
         // compare equal also hash alike; a field added to one must be added to the other.
         HashCode = HashCode * 23 + useDrawPoint.GetHashCode();
         HashCode = HashCode * 23 + usePointInput.GetHashCode();
@@ -129,17 +129,17 @@ internal sealed class SketchOverlay : EntityBase2 {
             && markerPoints == other.markerPoints
             && auxiliaryFlag == other.auxiliaryFlag;
     }
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) BuildEntities(ViewDisplayState displayState, RegionBuilder2 regionBuilder) {
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState displayState, RegionBuilder2 regionBuilder) {
         List<Entity> entities = new List<Entity>();
         Dictionary<int, IEnumerable<Entity>> entityGroups = new Dictionary<int, IEnumerable<Entity>> {
             { 0, entities }
         };
-        (bool success, Color color, string[] drawStrings) = displayState.GetMasterSelectObject().CollectAppearance(displayState, eoe[0], regionBuilder, eof);
+        (bool success, Color color, string[] drawStrings) = displayState.GetMasterSelectObject().CollectAppearance(displayState, Arguments[0], regionBuilder, Parameter);
 
         // On failure an empty label group is still returned so callers always get both groups
         // keyed by 0.
         if (!success) {
-            return eom(entityGroups, new Dictionary<int, IEnumerable<Label>> {
+            return UpdateCollections(entityGroups, new Dictionary<int, IEnumerable<Label>> {
                     { 0, new List<Label>() }
                 });
         }
@@ -148,19 +148,19 @@ internal sealed class SketchOverlay : EntityBase2 {
             { 0, labels }
         };
         Color entityColor = ResolveColor(color);
-        // Geometry is built from the segments only when eoj() yields nothing; otherwise the
-        // entities in eoh[0] are reused and only recoloured.
-        if (!eoj().Any()) {
+        // Geometry is built from the segments only when GetEntities() yields nothing; otherwise the
+        // entities in EntitiesByLayer[0] are reused and only recoloured.
+        if (!GetEntities().Any()) {
             // Every line is lifted to z = 500 so the overlay sits above the model plane, and
             // markers go to 500.1 so they are not hidden by coincident lines.
             double elevation = 500;
-            foreach (Segment2D segment in primarySegments.gfb) {
+            foreach (Segment2D segment in primarySegments.Segments) {
                 Line line = new Line(segment);
                 line.Translate(0, 0, elevation);
                 line.ColorMethod = colorMethodType.byLayer;
                 // With useEntryPoint set, lines carry no EntityData, while markers below always
-                // carry eoe[0].
-                if (!useEntryPoint) { line.EntityData = eoe[0]; }
+                // carry Arguments[0].
+                if (!useEntryPoint) { line.EntityData = Arguments[0]; }
                 line.LineWeightMethod = colorMethodType.byLayer;
                 // Primary segments are drawn at weight 2 and secondary ones at weight 1, so
                 // primary edges read as the thick lines.
@@ -168,11 +168,11 @@ internal sealed class SketchOverlay : EntityBase2 {
                 line.Color = ResolveColor(color);
                 entities.Add(line);
             }
-            foreach (Segment2D segment in secondarySegments.gfb) {
+            foreach (Segment2D segment in secondarySegments.Segments) {
                 Line line = new Line(segment);
                 line.Translate(0, 0, elevation);
                 line.ColorMethod = colorMethodType.byLayer;
-                if (!useEntryPoint) { line.EntityData = eoe[0]; }
+                if (!useEntryPoint) { line.EntityData = Arguments[0]; }
                 line.LineWeightMethod = colorMethodType.byLayer;
                 line.LineWeight = 1f;
                 line.Color = ResolveColor(color);
@@ -184,14 +184,14 @@ internal sealed class SketchOverlay : EntityBase2 {
                 var marker = Region.CreateCircle(point.X, point.Y, 1.5);
                 marker.Translate(0, 0, elevation + 0.1);
                 marker.ColorMethod = colorMethodType.byLayer;
-                marker.EntityData = eoe[0];
+                marker.EntityData = Arguments[0];
                 marker.LineWeightMethod = colorMethodType.byLayer;
                 marker.LineWeight = 1f;
                 marker.Color = ResolveColor(color);
                 entities.Add(marker);
             }
         } else {
-            entities.AddRange(eoh[0]);
+            entities.AddRange(EntitiesByLayer[0]);
             foreach (Entity entity in entities) {
                 // Only entities whose colour differs are reassigned, so reused entities keep their
                 // instance and get the current state colour.
@@ -217,14 +217,14 @@ internal sealed class SketchOverlay : EntityBase2 {
         // A label is added only when there are strings and at least one entity, so a result with
         // no geometry shows no floating text.
         if (drawStrings != null && drawStrings.Length > 0 && entityGroups[0].Any()) {
-            var labelPosition = new Point3D(position.jam, position.jan, position.jao);
-            var label = eon(labelPosition, labelText, Color.Red, displayState.GetFontSize());
+            var labelPosition = new Point3D(position.X, position.Y, position.Z);
+            var label = CreateTextLabel(labelPosition, labelText, Color.Red, displayState.GetFontSize());
             // The fill is white at alpha 150 of 255, a partly see-through backing behind the red
             // text.
             label.FillColor = Color.FromArgb(150, 255, 255, 255);
             labels.Add(label);
         }
-        return eom(entityGroups, labelGroups);
+        return UpdateCollections(entityGroups, labelGroups);
     }
     private Color ResolveColor(Color color) {
         // useEntryPoint always overrides the supplied colour; otherwise a colour is substituted

@@ -14,7 +14,7 @@ internal sealed class SlabCommand : EvaluatorBase {
         // The point rule and corner points exist only when z is set. Otherwise GetCalcItems yields
         // nothing.
         if (z) {
-            new SlabCommand.PointPlacementRule(GetOrAddChild(NamedItem3.CornerPoint, true), NamedItem3.CornerPoint);
+            new SlabCommand.PointPlacementRule(GetOrAddChild(NamedItem3.BarPosition, true), NamedItem3.BarPosition);
             RefreshValues();
         }
         new SlotProfileBuilder(GetOrAddChild(NamedItem3.RegionList, true), NamedItem3.RegionList, NamedItem3.CalcValueKey, this);
@@ -36,7 +36,7 @@ internal sealed class SlabCommand : EvaluatorBase {
     /// <summary>
     /// Returns the chosen zone together with the depth and length ratios it was chosen from.
     /// </summary>
-    internal override (ItemKind2, double, double) ComputeOutline(RegionBuilder2 b, DesignOption e, double i) {
+    internal override (ItemKind2, double, double) ResolveZoneFactors(RegionBuilder2 b, DesignOption e, double i) {
         double s = b.ApplyConversions(this, Length);
         double x = b.ApplyConversions(this, Depth);
         double m = b.ApplyConversions(this, Height);
@@ -48,12 +48,12 @@ internal sealed class SlabCommand : EvaluatorBase {
         return (NamedItem3.SelectZone(SectionShape.Rectangular, e, p, r, y, i, ComputeMaxRatio(b)), p, r);
     }
     
-    internal override void ValidateGeometry(BuildOptions b) {
-        double e = GetValue(Length);
-        double i = GetValue(Height);
-        double m = GetValue(Depth);
-        double p = GetValue(Count2);
-        double r = GetValue(Clearance);
+    internal override void Validate(BuildOptions b) {
+        double e = GetCalcerValue(Length);
+        double i = GetCalcerValue(Height);
+        double m = GetCalcerValue(Depth);
+        double p = GetCalcerValue(Count2);
+        double r = GetCalcerValue(Clearance);
         double s = r + i;
         double da = i / 2;
         double x = m - 3 * i / 2;
@@ -88,27 +88,27 @@ internal sealed class SlabCommand : EvaluatorBase {
     [System.Runtime.CompilerServices.SpecialName]
     internal override CalcItem<ConvertedValue> BuildValueCell() {
         // Only Dimension entries are offered, and ratio-coded ones are left out.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, ((IEnumerable<ConvertedValue>)GetTool().BuildCalcList()).Where(b => b is Dimension && !(b.GetCodeValue() == CalcerTypeCodeValue.Ratio)) , ColumnMode.Wide, false, true, false, false, true, GetContext(), ItemLookup , false, StringDecoder.GetString(994812518), ButtonStyle.Flat);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, ((IEnumerable<ConvertedValue>)GetToolCommand().BuildCalcList()).Where(b => b is Dimension && !(b.GetPrimaryItem() == CalcerTypeCodeValue.Ratio)) , ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource , false, StringDecoder.GetString(994812518), ButtonStyle.Flat);
     }
     
     internal DoublePropertyItem CreateLengthItem() {
-        return DoublePropertyItem.GetOrCreate(Length, Length, this, isHighlighted, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), ItemLookup , ButtonStyle.Flat);
+        return DoublePropertyItem.GetOrCreate(Length, Length, this, DefaultFlag, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource , ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem CreateRadiusItem() {
-        return DoublePropertyItem.GetOrCreate(Height, Height, this, isHighlighted, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), ItemLookup , ButtonStyle.Flat);
+        return DoublePropertyItem.GetOrCreate(Height, Height, this, DefaultFlag, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource , ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem CreateHeightItem() {
-        return DoublePropertyItem.GetOrCreate(Depth, Depth, this, isHighlighted, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), ItemLookup , ButtonStyle.Flat);
+        return DoublePropertyItem.GetOrCreate(Depth, Depth, this, DefaultFlag, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource , ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem CreateOffsetItem() {
-        return DoublePropertyItem.GetOrCreate(Count2, Count2, this, isHighlighted, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), ItemLookup , ButtonStyle.Flat);
+        return DoublePropertyItem.GetOrCreate(Count2, Count2, this, DefaultFlag, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource , ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem CreateClearanceItem() {
-        return DoublePropertyItem.GetOrCreate(Clearance, Clearance, this, isHighlighted, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), ItemLookup , ButtonStyle.Flat);
+        return DoublePropertyItem.GetOrCreate(Clearance, Clearance, this, DefaultFlag, true, ColumnMode.Wide, false, false, false, false, true, GetContext(), CaseTextSource , ButtonStyle.Flat, null, false, null);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

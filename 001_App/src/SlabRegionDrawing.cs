@@ -69,7 +69,7 @@ internal sealed class SlabRegionDrawing : EntityBase2
     }
 
     internal override
-    (IEnumerable<Entity> entites, IEnumerable<Entity> selentites, IEnumerable<devDept.Eyeshot.Labels.Label> labels, IEnumerable<devDept.Eyeshot.Labels.Label> sellabels) BuildEntities(
+    (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(
         ViewDisplayState model, RegionBuilder2 luaApp)
     {
 
@@ -86,15 +86,15 @@ internal sealed class SlabRegionDrawing : EntityBase2
 
         // When Item1 is false, nothing is drawn: the empty lists under key 0 are returned as they
         // are.
-        var prop = model.GetMasterSelectObject().CollectAppearance(model, sources[0], luaApp, context);
+        var prop = model.GetMasterSelectObject().CollectAppearance(model, Arguments[0], luaApp, Parameter);
         if (!prop.Item1)
         {
-            return Result(selentities, sellabels);
+            return UpdateCollections(selentities, sellabels);
         }
 
         // Geometry is created only on the first build. Later builds reuse the earlier entities and
         // only update their colour.
-        if (!PreviousEntities().Any())
+        if (!GetEntities().Any())
         {
             var mainEnt = devDept.Eyeshot.Entities.Region.CreateSlot(_Pt.X, _Pt.Y, 100, 7, _Rot, true);
             // Lifts the slot to 2000 plus the point's Z, so a point at Z = 500 is drawn at Z =
@@ -106,13 +106,13 @@ internal sealed class SlabRegionDrawing : EntityBase2
             // Only a marker without emphasis carries the source object as its EntityData.
             if (!_Emphasis)
             {
-                mainEnt.EntityData = sources[0];
+                mainEnt.EntityData = Arguments[0];
             }
             entites.Add(mainEnt);
         }
         else
         {
-            entites.AddRange(othentities[0]);
+            entites.AddRange(EntitiesByLayer[0]);
             var color = Cl(prop.Item2);
             foreach (var e in entites)
             {
@@ -144,13 +144,13 @@ internal sealed class SlabRegionDrawing : EntityBase2
         {
             var textPt = new Point3D(_Pt.X, _Pt.Y, _Pt.Z);
 
-            var label = CreateTextOnly(textPt, combinedVariables, Color.Red, model.GetFontSize());
+            var label = CreateTextLabel(textPt, combinedVariables, Color.Red, model.GetFontSize());
             // Alpha 150 of 255 gives a partly see-through white backing behind the red text.
             label.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
             labels.Add(label);
         }
 
-        return Result(selentities, sellabels);
+        return UpdateCollections(selentities, sellabels);
     }
 
     private Color Cl(Color color)

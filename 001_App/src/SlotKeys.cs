@@ -14,11 +14,11 @@ internal sealed class SlotKeys : KeyNames
 	internal SlotKeys(CalcerOwner owner, AnnotationToolCommand command, string name)
 		: base(owner, command, name)
 	{
-		SetCalcerLiteral(TitleProperty, preserveType: false, GetCommand().GetWindow());
-		SetCalcerLiteral(SubtitleProperty, preserveType: false, GetCommand().GetWindow());
-		SetCalcerLiteral(PageSize, preserveType: false, 15);
-		SetCalcerLiteral(SortIndex, preserveType: false, 3);
-		SetCalcerLiteral(EnabledKey, preserveType: false, true);
+		SetCalcerLiteral(TitleProperty, false, GetCommand().GetWindow());
+		SetCalcerLiteral(SubtitleProperty, false, GetCommand().GetWindow());
+		SetCalcerLiteral(PageSize, false, 15);
+		SetCalcerLiteral(SortIndex, false, 3);
+		SetCalcerLiteral(EnabledKey, false, true);
 	}
 
 	protected override void RegisterChildren(System.Collections.Generic.Dictionary<object, RegisteredItem> items)

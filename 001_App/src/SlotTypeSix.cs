@@ -230,7 +230,7 @@ internal sealed class SlotTypeSix : EntityBase {
         // dimensions and non-dimension items never appear. If nothing matches, the sequence is
         // empty rather than null.
         return
-        CalcItem<ConvertedValue>.GetOrCreate(false, ChildrenProperty, ChildrenProperty, this, false, true, command.BuildCalcList().Where(b => b is Dimension && b.GetPrimaryItem() != CalcerTypeCodeValue.Reference), ColumnMode.Editable, false, true, false, false, true, GetContext(), ColumnStyles, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        CalcItem<ConvertedValue>.GetOrCreate(false, ChildrenProperty, ChildrenProperty, this, false, true, command.BuildCalcList().Where(b => b is Dimension && b.GetPrimaryItem() != CalcerTypeCodeValue.Reference), ColumnMode.Editable, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     /// <summary>
@@ -243,7 +243,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , TitleProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -257,7 +257,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , NameProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -271,7 +271,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , PathProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -285,7 +285,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , HeaderProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -299,7 +299,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , SizeProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -313,7 +313,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , ModifiedProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -327,7 +327,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , TypeProperty
         , this
         , false
-        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,
@@ -346,7 +346,7 @@ internal sealed class SlotTypeSix : EntityBase {
         , EnabledProperty
         , this
         , false
-        , true, ColumnMode.Editable, false, true, true, false, true, GetContext(), ColumnStyles, ButtonStyle.Hidden, null, false
+        , true, ColumnMode.Editable, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false
         , null
         , false
         ,

@@ -12,14 +12,14 @@ internal sealed class SolidStressResult : NodeBase
 	internal SolidStressResult(ItemRegistry prRegistry, List<NodeBase> prChildren, string prName, Action prOnChanged, Action<NodeBase> prOnAdded, Action<NodeBase, bool, ChangeArgs> prOnValueChanged, bool prIsEnabled, Action<NodeBase> prOnRemoved)
 		: base(prRegistry, prChildren, prName, prOnChanged, prOnAdded, prOnValueChanged, prIsEnabled, prOnRemoved)
 	{
-		Property = new ResourceKey((byte)0x15, StringDecoder.GetString(995008092));
+		Context = new ResourceKey((byte)0x15, StringDecoder.GetString(995008092));
 	}
 
 	#endregion
 
 	#region ParseLiteral
 
-	internal override object ParseLiteral(string value, RegionBuilder2 prBuilder)
+	internal override object FindValue(string value, RegionBuilder2 prBuilder)
 	{
 		// double.Parse uses the current culture and throws on empty or malformed text rather than
 		// returning a default.
@@ -30,7 +30,7 @@ internal sealed class SolidStressResult : NodeBase
 
 	#region GetPeakValues
 
-	protected override IEnumerable<object> GetPeakValues(ViewDisplayState prDisplayState, object prParentResult, RegionBuilder2 prBuilder, object newValue, bool AddToList)
+	protected override IEnumerable<object> ResolveValues(ViewDisplayState prDisplayState, object prParentResult, RegionBuilder2 prBuilder, object newValue, bool AddToList)
 	{
 		SceneObject xTarget = prParentResult as SceneObject;
 		if (xTarget == null)

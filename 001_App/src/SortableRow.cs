@@ -41,17 +41,17 @@ internal sealed partial class SortableRow : CalcerBase {
   }
 
   internal AlignmentProperty CreateTagColumn() {
-    return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), this.atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
   }
 
   public SortedObservableList<ScaledValueRow> CreateItemsList() {
-    return SortedObservableList<ScaledValueRow>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994725059)), tag, caption, StringDecoder.GetString(994725108), default((bool, byte, byte, byte, byte)?)), Items, true, this.atel, false, false, ViewMode.Grid, this.CreateCommands(), null, this.GetSortKey, null, false);
+    return SortedObservableList<ScaledValueRow>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994725059)), tag, caption, StringDecoder.GetString(994725108), default((bool, byte, byte, byte, byte)?)), Items, true, atel, false, false, ViewMode.Grid, this.CreateCommands(), null, this.GetSortKey, null, false);
   }
 
   private ItemCommand[] CreateCommands() {
     return new ItemCommand[] {
       new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994724997)), StringDecoder.GetString(994725054), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), this.OnAddRow, StringDecoder.GetString(994725706), null, string.Empty),
-      new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994725726)), StringDecoder.GetString(994725747), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), this.anfb, StringDecoder.GetString(994725663), null, string.Empty),
+      new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994725726)), StringDecoder.GetString(994725747), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), this.OnDeleteRows, StringDecoder.GetString(994725663), null, string.Empty),
       new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994725677)), StringDecoder.GetString(994725830), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), this.OnMoveDown, StringDecoder.GetString(994725844), null, string.Empty),
       new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994725871)), StringDecoder.GetString(994725760), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), this.OnMoveUp, StringDecoder.GetString(994725776), null, string.Empty),
       new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994725797)), StringDecoder.GetString(994725470), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), this.OnDeleteRows, StringDecoder.GetString(994835995), null, string.Empty)
@@ -144,7 +144,7 @@ internal sealed partial class SortableRow : CalcerBase {
       // Verified rows are never removed. Once one removal fails, the `||` short-circuits and no
       // further removals are attempted.
       foreach (ScaledValueRow row in rows.Where(x => !x.IsVerified()).ToArray()) {
-        failed = failed || !Items.__n4e74063def2d95a139496d3a(row);
+        failed = failed || !Items.RemoveValue(row);
       }
 
       if (failed) {
@@ -158,7 +158,7 @@ internal sealed partial class SortableRow : CalcerBase {
 
       // Removed rows leave gaps, so the remaining rows are renumbered in their existing order.
       foreach (ScaledValueRow row in Items.OrderBy(x => x.ReadIndex()).ToArray()) {
-        row.SetCalcerLiteral(ScaledValueRow.atgl, false, index++);
+        row.SetCalcerLiteral(ScaledValueRow.Index, false, index++);
       }
     } catch {
       // Exceptions are swallowed after the rollback, so callers cannot tell a failed delete from a
@@ -183,7 +183,7 @@ internal sealed partial class SortableRow : CalcerBase {
       // A row stays put when it is already last or when the slot below is held by a selected row
       // that could not move.
       if (row.ReadIndex() < Items.Count() - 1 && !selected.Any(x => x.ReadIndex() == row.ReadIndex() + 1)) {
-        row.SetCalcerLiteral(ScaledValueRow.atgl, false, row.ReadIndex() + 1);
+        row.SetCalcerLiteral(ScaledValueRow.Index, false, row.ReadIndex() + 1);
       }
     }
 
@@ -191,7 +191,7 @@ internal sealed partial class SortableRow : CalcerBase {
       // An unselected row that now shares an index with a selected row steps upward past the whole
       // moved block. In the example above, old row 4 goes to 3 and then to 2.
       while (selected.Any(x => x.ReadIndex() == row.ReadIndex())) {
-        row.SetCalcerLiteral(ScaledValueRow.atgl, false, row.ReadIndex() - 1);
+        row.SetCalcerLiteral(ScaledValueRow.Index, false, row.ReadIndex() - 1);
       }
     }
 
@@ -199,7 +199,7 @@ internal sealed partial class SortableRow : CalcerBase {
 
     // Renumbering closes any gaps or ties, so indices are always 0..Count-1 afterwards.
     foreach (ScaledValueRow row in Items.OrderBy(x => x.ReadIndex()).ToArray())
-      row.SetCalcerLiteral(ScaledValueRow.atgl, false, index++);
+      row.SetCalcerLiteral(ScaledValueRow.Index, false, index++);
   }
 
   internal void MoveUp(IEnumerable<ScaledValueRow> rows) {
@@ -214,20 +214,20 @@ internal sealed partial class SortableRow : CalcerBase {
 
     foreach (ScaledValueRow row in selected.ToArray()) {
       if (row.ReadIndex() > 0 && !selected.Any(x => x.ReadIndex() == row.ReadIndex() - 1)) {
-        row.SetCalcerLiteral(ScaledValueRow.atgl, false, row.ReadIndex() - 1);
+        row.SetCalcerLiteral(ScaledValueRow.Index, false, row.ReadIndex() - 1);
       }
     }
 
     foreach (ScaledValueRow row in others.ToArray()) {
       while (selected.Any(x => x.ReadIndex() == row.ReadIndex())) {
-        row.SetCalcerLiteral(ScaledValueRow.atgl, false, row.ReadIndex() + 1);
+        row.SetCalcerLiteral(ScaledValueRow.Index, false, row.ReadIndex() + 1);
       }
     }
 
     int index = 0;
 
     foreach (ScaledValueRow row in Items.OrderBy(x => x.ReadIndex()).ToArray())
-      row.SetCalcerLiteral(ScaledValueRow.atgl, false, index++);
+      row.SetCalcerLiteral(ScaledValueRow.Index, false, index++);
   }
 
   internal ScaledValueRow InsertAfter(ScaledValueRow anchor, TileStyle style) {
@@ -252,7 +252,7 @@ internal sealed partial class SortableRow : CalcerBase {
     index = 0;
 
     foreach (ScaledValueRow row in ordered)
-      row.SetCalcerLiteral(ScaledValueRow.atgl, false, index++);
+      row.SetCalcerLiteral(ScaledValueRow.Index, false, index++);
 
     return added;
   }
@@ -276,7 +276,7 @@ internal sealed partial class SortableRow : CalcerBase {
     index = 0;
 
     foreach (ScaledValueRow row in ordered)
-      row.SetCalcerLiteral(ScaledValueRow.atgl, false, index++);
+      row.SetCalcerLiteral(ScaledValueRow.Index, false, index++);
 
     return added;
   }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The quick case of a stair polygon (StairPolyViewModel.QuickCase, BuildingCommands.StairPolyShape):
@@ -14,6 +15,12 @@ internal sealed class StairPolyOutline : IEquatable<StairPolyOutline>
     }
 
     internal dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd dje_zG82KLH98K53PM6A_ejd { get; }
+
+    /// <summary>One outline per case, in the order of the cases (the choices the stair tool offers).</summary>
+    internal static StairPolyOutline[] GetAll()
+    {
+        return Enum.GetValues(typeof(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd)).Cast<dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd>().Select(v => new StairPolyOutline(v)).ToArray();
+    }
 
     public bool Equals(StairPolyOutline other)
     {

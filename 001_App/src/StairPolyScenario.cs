@@ -21,7 +21,7 @@ internal sealed class StairPolyScenario : ToolBase
     {
         stairParameters = new StairPolyViewModel(null, null, null, null,
             new ProfileSourceType(default(dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd)),
-            new dje_zN3LPTC9H7XTNU9T4JMS23SY4CFJQZYBBN9RC7JRG_ejd(default(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd)),
+            new StairPolyOutline(default(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd)),
             null, null, null);
     }
     public override string ToString()
@@ -43,7 +43,7 @@ internal sealed class StairPolyScenario : ToolBase
         SlopeDoubleForUI.ValueDouble = 120;
         var landingSection = (nry() as StopLayout).GetDrawing()
             .dje_z39H6YBTLTFRG7XMAT5BR4_ejd
-            .Where(a => a.aqsb() == ComEleStairPoly.agag)
+            .Where(a => a.GetName() == ComEleStairPoly.StairPolyNameText)
             .FirstOrDefault();
         if (landingSection == null)
         {
@@ -51,7 +51,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var stairLandingSection = (nry() as StopLayout).GetDrawing()
             .dje_z39H6YBTLTFRG7XMAT5BR4_ejd
-            .Where(a => a.aqsb() == ComEleStairPoly.agah)
+            .Where(a => a.GetName() == ComEleStairPoly.StairPolyTitleText)
             .FirstOrDefault();
         if (stairLandingSection == null)
         {
@@ -59,7 +59,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var level = (nry() as StopLayout).GetDrawing()
             .DeflectionRules
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.agaj)
+            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyNoteText)
             .FirstOrDefault();
         if (level == null)
         {
@@ -67,27 +67,27 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var axis = (nry() as StopLayout).GetDrawing()
             .TertiarySource
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.agai)
+            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyLevelText)
             .FirstOrDefault();
         if (axis == null)
         {
             axis = (nry() as StopLayout).GetDrawing().TertiarySource.FirstOrDefault();
         }
-        ProfileSourceType profileSource = ComEleStairPoly.agak;
+        ProfileSourceType profileSource = ComEleStairPoly.StairPolyProfileSource;
         if (profileSource == null)
         {
-            profileSource = ProfileSourceType.atdb().First();
+            profileSource = ProfileSourceType.GetAll().First();
         }
 
-        dje_zN3LPTC9H7XTNU9T4JMS23SY4CFJQZYBBN9RC7JRG_ejd stairKind = ComEleStairPoly.agal;
+        StairPolyOutline stairKind = ComEleStairPoly.StairPolyShape;
         if (stairKind == null)
         {
-            stairKind = dje_zN3LPTC9H7XTNU9T4JMS23SY4CFJQZYBBN9RC7JRG_ejd.aspn().First();
+            stairKind = StairPolyOutline.GetAll().First();
         }
 
         var firstType = (nry() as StopLayout).GetDrawing()
             .ResultColumnsByCode()
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.agam)
+            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyRiserText)
             .FirstOrDefault();
         if (firstType == null)
         {
@@ -95,7 +95,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var secondType = (nry() as StopLayout).GetDrawing()
             .ResultColumnsByCode()
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.agan)
+            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyWidthText)
             .FirstOrDefault();
         if (secondType == null)
         {
@@ -103,7 +103,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var beamLoad = (nry() as StopLayout).GetDrawing()
             .CreateSecondCaseTable()
-            .Where(a => a.aqsb() == ComEleStairPoly.agao)
+            .Where(a => a.GetName() == ComEleStairPoly.StairPolyTreadText)
             .FirstOrDefault();
         if (beamLoad == null)
         {
@@ -216,7 +216,7 @@ internal sealed class StairPolyScenario : ToolBase
                 typeof(ProfileSourceType),
                 false,
                 true,
-                ProfileSourceType.atdb(),
+                ProfileSourceType.GetAll(),
                 false,
                 StringDecoder.GetString(994812518),
                 false));
@@ -234,10 +234,10 @@ internal sealed class StairPolyScenario : ToolBase
                         default((bool, byte, byte, byte, byte)?)),
                     stairParameters,
                     StringDecoder.GetString(994777012),
-                    typeof(dje_zN3LPTC9H7XTNU9T4JMS23SY4CFJQZYBBN9RC7JRG_ejd),
+                    typeof(StairPolyOutline),
                     false,
                     true,
-                    dje_zN3LPTC9H7XTNU9T4JMS23SY4CFJQZYBBN9RC7JRG_ejd.aspn(),
+                    StairPolyOutline.GetAll(),
                     false,
                     StringDecoder.GetString(994812518),
                     false));
@@ -661,10 +661,10 @@ internal sealed class StairPolyScenario : ToolBase
                             // that the chosen stair kind needs. A kind not listed sets no flags.
                             if (PlaceInTheMiddle)
                             {
-                                sp.SetCalcerLiteral(ConstraintKind.ayua, false, stairParameters.SectionBeam);
-                                sp.SetCalcerLiteral(ConstraintKind.ayub, false, stairParameters.SectionCol);
-                                sp.SetCalcerLiteral(ConstraintKind.ayuc, false, stairParameters.SectionWall);
-                                var f = sp.dje_zASVGV7VVR2VUJXZ_ejd.ToArray<RefreshTarget>()[1];
+                                sp.SetCalcerLiteral(ConstraintKind.StartStyle, false, stairParameters.SectionBeam);
+                                sp.SetCalcerLiteral(ConstraintKind.EndStyle, false, stairParameters.SectionCol);
+                                sp.SetCalcerLiteral(ConstraintKind.Label, false, stairParameters.SectionWall);
+                                var f = sp.GetEndHandles().ToArray<RefreshTarget>()[1];
                                 var hf2 = new dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd(dje_zS34VW287WRT85DM5U3NNGBANV67TUDM5KZU9MF6Z_ejd.True);
                                 f.SetCalcerLiteral(RefreshTarget.auwo, false, hf2);
 
@@ -744,7 +744,7 @@ internal sealed class StairPolyScenario : ToolBase
     /// returned.
     /// </summary>
     BuildingLevel helpGetFromPowerlineByKind(RegionBuilder2 builder,
-                           dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BuildingLevel> levels,
+                           ItemCollection<BuildingLevel> levels,
                            CalcCellKind levelSelection,
                            double mm,
                            double p)

@@ -33,6 +33,15 @@ internal sealed class StairPolyViewModel : ItemBase
     }
 
     /// <summary>
+    /// Commits a changed setting: the view is told that the calling property changed. The note
+    /// names the change for the reader only.
+    /// </summary>
+    private void Commit(string note, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+    {
+        OnPropertyChanged(propertyName);
+    }
+
+    /// <summary>
     /// Setters for reference-typed sections compare by reference, so assigning a distinct instance
     /// with equal content still rewrites the shared field and calls Commit.
     /// </summary>
@@ -46,7 +55,7 @@ internal sealed class StairPolyViewModel : ItemBase
                 SectionBeamValue = value;
                 // The shared static field is written before Commit runs, so anything Commit
                 // triggers already sees the new value.
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agam = value.GetValue();
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyRiserText = value.GetName();
                 Commit("d/ghép dầm thang");
             }
         }
@@ -60,7 +69,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (!ReferenceEquals(SectionColValue, value))
             {
                 SectionColValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agan = value.GetValue();
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyWidthText = value.GetName();
                 Commit("d/ghép cột thang");
             }
         }
@@ -74,7 +83,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (!ReferenceEquals(SectionWallValue, value))
             {
                 SectionWallValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyTreadText = value.GetSection();
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyTreadText = value.GetName();
                 Commit("d/ghép tường thang");
             }
         }
@@ -89,7 +98,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (QuickCaseValue != value)
             {
                 QuickCaseValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agal = QuickCaseValue;
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyShape = QuickCaseValue;
                 Commit("d/ghép quick-case");
             }
         }
@@ -103,7 +112,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (ExportCaseValue != value)
             {
                 ExportCaseValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agak = ExportCaseValue;
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyProfileSource = ExportCaseValue;
                 Commit("d/ghép export-case");
             }
         }
@@ -117,7 +126,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (!ReferenceEquals(CoverValue, value))
             {
                 CoverValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agai = value.GetValue();
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyLevelText = value.GetName();
                 Commit("d/ghép kho-bài-thang");
             }
         }
@@ -131,7 +140,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (!ReferenceEquals(LandingSectionValue, value))
             {
                 LandingSectionValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agag = value.GetSection();
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyNameText = value.GetName();
                 Commit("d/ghép bản-thang-đầu");
             }
         }
@@ -145,7 +154,7 @@ internal sealed class StairPolyViewModel : ItemBase
             if (!ReferenceEquals(RampSectionValue, value))
             {
                 RampSectionValue = value;
-                BuildingDB.Commands.Scenarios.ComEleStairPoly.agah = value.GetSection();
+                BuildingDB.Commands.Scenarios.ComEleStairPoly.StairPolyTitleText = value.GetName();
                 Commit("d/ghép bản-thang");
             }
         }

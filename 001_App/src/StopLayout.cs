@@ -228,7 +228,7 @@ internal sealed class StopLayout : ToolContext
     }
     internal bool ContainsElement(ConvertedValue b)
     {
-        return Drawing.buildings.Remove(b);
+        return Drawing.buildings.RemoveValue(b);
     }
     internal LayoutItem AddPoint(string b, int e, double i, int m, double p)
     {
@@ -309,12 +309,12 @@ internal sealed class StopLayout : ToolContext
 
             foreach (var z in labels)
             {
-                appliedWrong = appliedWrong || !Drawing.Containers.Remove(z);
+                appliedWrong = appliedWrong || !Drawing.Containers.RemoveValue(z);
             }
 
             foreach (var z in b.Where(i => !i.IsAtEnd()).ToArray())
             {
-                appliedWrong = appliedWrong || !Drawing.ElementRules.Remove(z);
+                appliedWrong = appliedWrong || !Drawing.ElementRules.RemoveValue(z);
             }
 
             // A failed removal of any label or level undoes the whole operation by rolling back to
@@ -427,12 +427,12 @@ internal sealed class StopLayout : ToolContext
         // de-duplicated so that a shared one is copied only once.
         foreach (var z in b.GetDescendantItems().Where(t => t != null && !(t is Annotation)))
         {
-            z.CopyTo(0d, 0d, i.GetOwnerNode());
+            z.Calculate(0d, 0d, i.GetOwnerNode());
         }
 
         foreach (var z in b.GetDescendantItems().Where(t => t is Annotation).Distinct())
         {
-            z.CopyTo(0d, 0d, i.GetOwnerNode());
+            z.Calculate(0d, 0d, i.GetOwnerNode());
         }
 
         // Coordinate points are read back as X/Y/Z values and appended as new points, rather than
@@ -457,12 +457,12 @@ internal sealed class StopLayout : ToolContext
 
         foreach (var z in b.GetDescendantItems().Where(t => t != null && !(t is Annotation)))
         {
-            z.CopyTo(0d, 0d, i.GetOwnerNode());
+            z.Calculate(0d, 0d, i.GetOwnerNode());
         }
 
         foreach (var z in b.GetDescendantItems().Where(t => t is Annotation).Distinct())
         {
-            z.CopyTo(0d, 0d, i.GetOwnerNode());
+            z.Calculate(0d, 0d, i.GetOwnerNode());
         }
 
         foreach (CoordinateItem z in b.GetOwnerNode().GetItems().Where(t => t is CoordinateItem).Distinct())

@@ -27,7 +27,7 @@ internal sealed class StoryGroupProvider : ExportSource
     /// When the current story's filter value is 0, only the current story is returned. Otherwise
     /// every story with exactly the same value is returned, the current story included.
     /// </summary>
-    internal override StoryInfo[] GetStories()
+    internal override StoryInfo[] GetSegments()
     {
         List<StoryInfo> stories = new();
 
@@ -35,7 +35,7 @@ internal sealed class StoryGroupProvider : ExportSource
         double currentKey = current.GetValue(filter.GetCalcCell());
         if (currentKey != 0d)
         {
-            foreach (var story in WinMain.Building.Stories)
+            foreach (var story in WinMain.Building.ElementRules.Items)
             {
                 double storyKey = story.GetValue(filter.GetCalcCell());
                 if (currentKey == storyKey)
@@ -56,11 +56,11 @@ internal sealed class StoryGroupProvider : ExportSource
     /// Stories with filter value 0 each become a group of one. Any other value groups all stories
     /// that share it.
     /// </summary>
-    internal override StoryInfo[][] GetStoryGroups()
+    internal override StoryInfo[][] GetSegmentGroups()
     {
         var groups = new List<StoryInfo[]>();
 
-        foreach (var group in WinMain.Building.Stories
+        foreach (var group in WinMain.Building.ElementRules.Items
             .Select(KeyStory)
             .GroupBy(entry => entry.Item1))
         {

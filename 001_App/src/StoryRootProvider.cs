@@ -17,7 +17,7 @@ internal sealed class StoryRootProvider : ExportSource
 
     }
 
-    internal override StoryInfo[] GetStories()
+    internal override StoryInfo[] GetSegments()
     {
         List<StoryInfo> stories = new();
         var current = WinMain.CurrentStoryMain;
@@ -26,11 +26,11 @@ internal sealed class StoryRootProvider : ExportSource
         return stories.ToArray();
     }
 
-    internal override StoryInfo[][] GetStoryGroups()
+    internal override StoryInfo[][] GetSegmentGroups()
     {
         List<StoryInfo[]> groups = new();
 
-        foreach (var story in WinMain.Building.Stories)
+        foreach (var story in WinMain.Building.ElementRules.Items)
         {
             groups.Add(new StoryInfo[] {story});
         }

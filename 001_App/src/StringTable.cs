@@ -22,4 +22,7 @@ internal sealed class StringTable
     internal string Text16 = "";
     internal string Text17 = "";
     internal string Text18 = "";
+
+    /// <summary>The hidden-string table read under this class's name (ElementType); see stubs/HiddenStrings.</summary>
+    internal static string chi(int key) => App.Scenarios.StringTable.chi(key);
 }

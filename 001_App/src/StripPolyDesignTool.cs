@@ -17,6 +17,8 @@ internal sealed class StripPolyDesignTool : ToolBase
 {
     private List<DUPI> _itemCollection = null;
     private List<ProfileSpec> PointTwoDAddedList;
+    private int? _enUndoMethod;
+    private int? _enUndoMethodPreCommand;
 
     internal StripPolyDesign stripDesign;
 
@@ -30,8 +32,8 @@ internal sealed class StripPolyDesignTool : ToolBase
     internal StripPolyDesignTool(ToolContext win)
         : base(win, win.GetModel())
     {
-        ComEleDesignStripPoly.CurrentStripLayer = new BoundaryOwner(ElementKind.Top);
-        ComEleDesignStripPoly.CurrentStripType = new SketchOrientation(StripKind.Column);
+        ComEleDesignStripPoly.StripPolyAnchor = new BoundaryOwner(ElementKind.Top);
+        ComEleDesignStripPoly.StripPolyOutline = new SketchOrientation(StripKind.Column);
         stripDesign = new StripPolyDesign(null, new BoundaryOwner(ElementKind.Top), new SketchOrientation(StripKind.Column));
     }
     public override string ToString()
@@ -44,12 +46,12 @@ internal sealed class StripPolyDesignTool : ToolBase
         PointTwoDAddedList = new List<ProfileSpec>();
         BeamWidth.ValueDouble = 50;
         BeamDepth.ValueDouble = 50;
-        if ((GetHost() as StopLayout).GetDrawing().levels.FirstOrDefault(level => level.GetName() == ComEleDesignStripPoly.CurrentLevelName) == null)
+        if ((GetHost() as StopLayout).GetDrawing().levels.FirstOrDefault(level => level.GetName() == ComEleDesignStripPoly.StripPolyNameText) == null)
         {
             (GetHost() as StopLayout).GetDrawing().levels.First();
         }
 
-        Dimension fakev = (Dimension)(GetHost() as StopLayout).GetDrawing().buildings.FirstOrDefault(item => item.GetName() == ComEleDesignStripPoly.CurrentMaterialName);
+        Dimension fakev = (Dimension)(GetHost() as StopLayout).GetDrawing().buildings.FirstOrDefault(item => item.GetName() == ComEleDesignStripPoly.StripPolyTitleText);
 
 
         // When no building matches the stored material name, the drawing's format table is used so
@@ -58,14 +60,14 @@ internal sealed class StripPolyDesignTool : ToolBase
         {
             fakev = (GetHost() as StopLayout).GetDrawing().GetFormatTable();
         }
-        BoundaryOwner f = ComEleDesignStripPoly.CurrentStripLayer;
+        BoundaryOwner f = ComEleDesignStripPoly.StripPolyAnchor;
 
-        SketchOrientation g = ComEleDesignStripPoly.CurrentStripType;
+        SketchOrientation g = ComEleDesignStripPoly.StripPolyOutline;
 
 
         stripDesign = new StripPolyDesign(fakev, f, g);
 
-        RefreshView();
+        Refresh();
     }
 
     internal override IEnumerable<DUPI> GetItems()

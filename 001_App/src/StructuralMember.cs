@@ -110,7 +110,7 @@ internal class StructuralMember : ChangeNotifyingCalcerWrapper, BuildContext2
     /// Results are memoised per host and key set. A repeated call returns the stored value, null
     /// included, without resolving again.
     /// </summary>
-    internal object EvaluateQuery(ICalcerHost host, params QueryKey[] keys)
+    internal dynamic EvaluateQuery(ICalcerHost host, params QueryKey[] keys)
     {
         var argsKey = new ArgsKey(host, keys);
 

@@ -2,5 +2,6 @@ public enum SymbolKind
 {
     Special,
     Phi,
-    Degree
+    Degree,
+    Multiply
 }

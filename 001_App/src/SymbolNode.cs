@@ -7,10 +7,10 @@ internal sealed class SymbolNode : NodeBase {
     internal SymbolNode(ItemRegistry registry, List<NodeBase> children, string name, Action refresh, Action<NodeBase> add, Action<NodeBase, bool, ChangeArgs> change, bool flag, Action<NodeBase> remove)
         : base(registry, children, name, refresh, add, change, flag, remove) {
         // The resource key is fixed at construction.
-        dje_zWN46V52P_ejd = new ResourceKey(21, StringDecoder.GetString2(994992499));
+        Context = new ResourceKey(21, StringDecoder.GetString2(994992499));
     }
 
-    internal override object FindNamedItem(string name, RegionBuilder2 builder) {
+    internal override object FindValue(string name, RegionBuilder2 builder) {
         // Only the first rule with an exact, case-sensitive name match is returned; null when none
         // matches.
         var match = builder.GetSource().SeismicRules.Where(rule => rule.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
@@ -21,7 +21,7 @@ internal sealed class SymbolNode : NodeBase {
     /// Returns at most one target; an empty array, never null, when the target is neither an arc
     /// nor a node merger, or when no linked entry exists or that entry's target is null.
     /// </summary>
-    protected override IEnumerable<object> ResolveReferenceTargets(ViewDisplayState state, object target, RegionBuilder2 builder, object index, bool flag) {
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 builder, object index, bool flag) {
         if (target is ArcEntity arc)
         {
             // The first measure whose tgw() is this same arc instance wins; later matches are

@@ -9,13 +9,13 @@ using System.Collections;
 internal sealed class SymbolNode2 : NodeBase {
     internal SymbolNode2(ItemRegistry registry, System.Collections.Generic.List<NodeBase> children, string title, System.Action action, System.Action<NodeBase> onSelected, System.Action<NodeBase, bool, ChangeArgs> onChanged, bool expanded, System.Action<NodeBase> onRemoved) : 
             base(registry, children, title, action, onSelected, onChanged, expanded, onRemoved) {
-        Key = new ResourceKey((byte)21, StringDecoder.GetString(995008223));
+        Context = new ResourceKey((byte)21, StringDecoder.GetString(995008223));
     }
     /// <summary>
     /// Returns an empty array when the item is not a SceneObject or no region entity has it as its
     /// primary key.
     /// </summary>
-    protected override System.Collections.Generic.IEnumerable<object> ResolveSharedItems(ViewDisplayState state, object item, RegionBuilder2 region, object context, bool refresh) {
+    protected override System.Collections.Generic.IEnumerable<object> ResolveValues(ViewDisplayState state, object item, RegionBuilder2 region, object context, bool refresh) {
         var target = item as SceneObject;
         if ((target != null)) {
             var member = ItemSource.GetEntities(region).FirstOrDefault(ba => (ba.GetPrimaryKey() == target));
@@ -39,7 +39,7 @@ internal sealed class SymbolNode2 : NodeBase {
         }
         return new object[0];
     }
-    internal override object FindSymbol(string name, RegionBuilder2 region) {
+    internal override object FindValue(string name, RegionBuilder2 region) {
         // When several records share a name, only the first is returned. Null means no match.
         var matches = ItemSource.GetCircleRecords(region).Where(record => record.GetName() == name);
         var found = matches.FirstOrDefault();

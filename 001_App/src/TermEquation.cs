@@ -119,6 +119,14 @@ internal sealed class TermEquation : Assignment
 
     }
 
+    // The slots (child nodes) of the equation's keys that RegisterDependencies depends on.
+    private CalcerNode GetFlagSlot() => GetSlot(Assignment.FlagKey, false);
+    private CalcerNode GetTargetSlot() => GetSlot(Assignment.TargetKey, false);
+    private CalcerNode GetResultSlot() => GetSlot(Assignment.ResultKey, false);
+    private CalcerNode GetRangeSlot() => GetSlot(Assignment.RangeKey, false);
+    private CalcerNode GetNamedSlot() => GetSlot(Assignment.NamedKey, false);
+    private CalcerNode GetCommentSlot() => GetSlot(Assignment.CommentKey, false);
+
     /// <summary>
     /// Each kind registers only the slots its constructor filled: Reference uses the flag, Linear
     /// adds the comment, and Scalar uses the single scalar term in place of the leading and
@@ -131,34 +139,34 @@ internal sealed class TermEquation : Assignment
 
         this.AddDependency(this.GetOwnerSlot());
 
-        if (this.GetKindInfo().Kind == BlockKind.Reference)
+        if (this.GetKind() == BlockKind.Reference)
         {
 
             this.AddDependency(this.GetFlagSlot());
             this.AddDependency(this.GetTargetSlot());
-            this.AddDependency(this.LeadingTerms.GetSlot());
-            this.AddDependency(this.TrailingTerms.GetSlot());
+            this.AddDependency(this.LeadingTerms.Children);
+            this.AddDependency(this.TrailingTerms.Children);
 
         }
-        else if (this.GetKindInfo().Kind == BlockKind.Linear)
+        else if (this.GetKind() == BlockKind.Linear)
         {
 
             this.AddDependency(this.GetResultSlot());
             this.AddDependency(this.GetRangeSlot());
             this.AddDependency(this.GetTargetSlot());
-            this.AddDependency(this.LeadingTerms.GetSlot());
-            this.AddDependency(this.TrailingTerms.GetSlot());
+            this.AddDependency(this.LeadingTerms.Children);
+            this.AddDependency(this.TrailingTerms.Children);
             this.AddDependency(this.GetNamedSlot());
             this.AddDependency(this.GetCommentSlot());
 
         }
-        else if (this.GetKindInfo().Kind == BlockKind.Scalar)
+        else if (this.GetKind() == BlockKind.Scalar)
         {
 
             this.AddDependency(this.GetResultSlot());
             this.AddDependency(this.GetRangeSlot());
             this.AddDependency(this.GetTargetSlot());
-            this.AddDependency(this.ScalarTerm.GetSlot());
+            this.AddDependency(this.ScalarTerm.Children);
             this.AddDependency(this.GetNamedSlot());
 
         }
@@ -169,7 +177,7 @@ internal sealed class TermEquation : Assignment
     {
 
         string leadingText = string.Empty;
-        foreach (BaseNode node in this.LeadingTerms.Arguments)
+        foreach (BaseNode node in this.LeadingTerms.Children)
         {
             Accessor accessor = node as Accessor;
             if (accessor != null)
@@ -221,7 +229,7 @@ internal sealed class TermEquation : Assignment
         }
 
         string trailingText = string.Empty;
-        foreach (BaseNode node in this.TrailingTerms.Arguments)
+        foreach (BaseNode node in this.TrailingTerms.Children)
         {
             Axis2 axis = node as Axis2;
             if (axis != null)
@@ -230,8 +238,8 @@ internal sealed class TermEquation : Assignment
                 // Trailing terms are axis offsets and are written with the same sign and
                 // coefficient rules as the leading terms, using the offset's own text in place of
                 // a term name.
-                IOffsetItem offset = region.ApplyConversions(axis, new Conversion[] { Axis2.OffsetKey });
-                double coefficient = region.ApplyConversions(axis, new Conversion[] { Axis2.CoefficientKey });
+                IOffsetItem offset = region.ApplyConversions(axis, new Conversion[] { Axis2.SelectedItem });
+                double coefficient = region.ApplyConversions(axis, new Conversion[] { Axis2.Weight });
                 if (coefficient != 0)
                 {
 

@@ -14,15 +14,15 @@ internal sealed class TextExportNode : NodeBase
         bool sisArrival, Action<NodeBase> xdeleteMethod, bool yuptadeytalanoktalari = true)
         : base(eitabs, ecustomProperties, iinfo, mmethod, pbuttonMethod, rvalueMethod, sisArrival, xdeleteMethod)
     {
-        dje_zWN46V52P_ejd = new ResourceKey(21, StringDecoder.GetString(995008240));
+        Context = new ResourceKey(21, StringDecoder.GetString(995008240));
         usePrimaryScope = yuptadeytalanoktalari;
     }
 
-    internal override object ResolveValue(string binfo, RegionBuilder2 ecustomNode)
+    internal override object FindValue(string binfo, RegionBuilder2 ecustomNode)
     {
         return null;
     }
-    protected override IEnumerable<object> EnumerateOutput(ViewDisplayState icommand, object uprotectedReactor, RegionBuilder2 qnode, object ysender, bool zinit)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState icommand, object uprotectedReactor, RegionBuilder2 qnode, object ysender, bool zinit)
     {
         string rhibritNokta;
         NodeMerger iCommandystTx = uprotectedReactor as NodeMerger;
@@ -44,16 +44,16 @@ internal sealed class TextExportNode : NodeBase
                 // is expanded again in TekrarlananEksenUzakliklariniSil.
                 var _uzaklar = qnode.Markers
                     .Where(ys => (object)ys.Item1.GetPrimaryKey() == (object)_frameNesnesi.GetPrimaryKey())
-                    .SelectMany(ys => (ys.Item7 is Breakdown _parcalar) ? _parcalar.fnp().Cast<NamedItem>().ToArray() : new[] { ys.Item7 })
+                    .SelectMany(ys => (ys.Item7 is Breakdown _parcalar) ? _parcalar.GetChildren().Cast<NamedItem>().ToArray() : new[] { ys.Item7 })
                     .ToArray();
 
                 var _kayitlar = qnode.GetEntries(_frameNesnesi)
-                    .SelectMany(ys => (ys.Rest.Item4 is Breakdown _parcalar) ? _parcalar.fnp().Cast<NamedItem>().ToArray() : new[] { ys.Rest.Item4 })
+                    .SelectMany(ys => (ys.Rest.Item4 is Breakdown _parcalar) ? _parcalar.GetChildren().Cast<NamedItem>().ToArray() : new[] { ys.Rest.Item4 })
                     .ToArray();
 
                 var _benzerIliskisizSonuclar = qnode.styledLabels
                     .Where(dy => (object)dy.Item1.GetPrimaryKey() == (object)_frameNesnesi.GetPrimaryKey())
-                    .SelectMany(dy => (dy.Rest.Item1 is Breakdown _parcalar) ? _parcalar.fnp().Cast<NamedItem>().ToArray() : new[] { dy.Rest.Item1 })
+                    .SelectMany(dy => (dy.Rest.Item1 is Breakdown _parcalar) ? _parcalar.GetChildren().Cast<NamedItem>().ToArray() : new[] { dy.Rest.Item1 })
                     .ToArray();
 
                 // Order is fixed: markers first, then entries, then styled labels. Duplicates
@@ -95,9 +95,9 @@ internal sealed class TextExportNode : NodeBase
         // at that point.
         if (_kesisim is Breakdown isKayitVarmi)
         {
-            foreach (NamedItem x in isKayitVarmi.fnp()) rmetin += TekrarlananEksenUzakliklariniSil(x, uBirim);
+            foreach (NamedItem x in isKayitVarmi.GetChildren()) rmetin += TekrarlananEksenUzakliklariniSil(x, uBirim);
         }
-        else rmetin += (rmetin == string.Empty ? string.Empty : StringDecoder.GetString(994830606)) + _kesisim.__n8687c8adfd5df05c3f512275(uBirim);
+        else rmetin += (rmetin == string.Empty ? string.Empty : StringDecoder.GetString(994830606)) + _kesisim.GetLabel(uBirim);
         return rmetin;
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using static PrilaFens.WinMain.MBuilding;
+using static PrilaFens.WinMain;
 
 internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
 {
@@ -22,32 +22,32 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
 
         // These values are read once here; the row builders use the stored numbers and fetch only
         // the styles again.
-        this.Notional = ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Notional = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
         {
             AreaPlot.RotationLoad
         });
 
-        this.Duration = ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Duration = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
         {
             AreaPlot.ShearYLoad
         });
 
-        this.Convexity = ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Convexity = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
         {
-            AreaPlot.akbe
+            AreaPlot.ShearZLoad
         });
 
-        this.Volatility = ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Volatility = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
         {
-            AreaPlot.akba
+            AreaPlot.PrimaryAxialLoad
         });
 
-        this.Drift = ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Drift = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
         {
             AreaPlot.SecondaryAxialLoad
         });
 
-        this.Rate = ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Rate = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
         {
             AreaPlot.TertiaryAxialLoad
         });
@@ -95,19 +95,19 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
         {
             List<ProfileItem> list = new List<ProfileItem>();
             array = new ProfileItem[2];
-            TileStyle firstStyle = ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle firstStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
             {
                 AreaPlot.FirstNodeRef
             });
-            TileStyle thirdStyle = ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle thirdStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
             {
                 AreaPlot.ThirdNodeRef
             });
-            TileStyle fourthStyle = ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle fourthStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
             {
                 AreaPlot.FourthNodeRef
             });
-            TileStyle secondStyle = ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle secondStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
             {
                 AreaPlot.SecondNodeRef
             });
@@ -137,7 +137,7 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
             // gives 0.5, which rounds to 0, not 1.
             num2 = Math.Round(num2 / num * 0.01, 0);
             list.Add(new CornerSection(index, StringDecoder.GetString(994832087), Rate, -1.0, num2, Color.Green, Volatility, Drift, Rate, Duration, Convexity, firstStyle, secondStyle, thirdStyle, fourthStyle, Notional));
-            TileStyle extraStyle = ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle extraStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
             {
                 AreaPlot.FourthNodeRef
             });
@@ -162,7 +162,7 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
                 // midpoint scale, so 20 stays 20, while a hidden one yields midpoint times
                 // Notional over 100, so 20 and 50 give 10. A visible style reports -1 as its
                 // scale.
-                list.Add(new ProfileItem(index, item, Notional, extraStyle.IsVisible() ? (-1.0) : num3, num4 * 10000.0, AnnotationToolCommand.agwd(AnnotationToolCommand.agwe(extraStyle.GetColor())).Value));
+                list.Add(new ProfileItem(index, item, Notional, extraStyle.IsVisible() ? (-1.0) : num3, num4 * 10000.0, AnnotationToolCommand.ToColor(AnnotationToolCommand.FromColor(extraStyle.GetColor())).Value));
             }
 
             array = list.ToArray();
@@ -218,20 +218,20 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
             {
                 // The counter starts at -1, so the first row fills slot 0.
                 num++;
-                double num2 = ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                double num2 = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
                 {
                     ScaledValueRow.CurrentValue
                 });
-                TileStyle style = ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                TileStyle style = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
                 {
-                    ScaledValueRow.atgh
+                    ScaledValueRow.Style
                 });
-                double num3 = ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                double num3 = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
                 {
                     ScaledValueRow.NominalValue
                 });
                 string text = style.GetTag();
-                string text2 = ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                string text2 = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
                 {
                     ScaledValueRow.Label
                 });
@@ -253,7 +253,7 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
 
                 // Every row gets the same caller index; only its position in the array tells rows
                 // apart.
-                array[num] = new ProfileItem(index, text, num2, style.IsVisible() ? (-1.0) : num3, num4 * 10000.0, AnnotationToolCommand.agwd(item.aqoz()).Value);
+                array[num] = new ProfileItem(index, text, num2, style.IsVisible() ? (-1.0) : num3, num4 * 10000.0, AnnotationToolCommand.ToColor(item.GetCalcerValue(CalcerKeys2.atjg)).Value);
             }
         }
         else

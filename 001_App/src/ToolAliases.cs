@@ -34,10 +34,10 @@ global using ChangeTracker = CalcerContext;
 // The grid systems' base (DimensionLayout derives from it under all these names; the model's
 // CoordinateSystems hold them) is LayoutBase; the descriptors a grid system lists are its keys;
 // the owner a grid crossing is made in is a node; a tool's panel items are property items.
-global using AnnotationEntity = LayoutBase;
-global using LayoutItem = LayoutBase;
-global using dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd = LayoutBase;
-global using GridSystem = LayoutBase;
+global using AnnotationEntity = ColumnDrawingBase;
+global using LayoutItem = ColumnDrawingBase;
+global using dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd = ColumnDrawingBase;
+global using GridSystem = ColumnDrawingBase;
 global using DescriptorNode = CalcerKey;
 global using DrawingLayer = CalcerNode;
 global using IToolItem = Dialogs.DUPI;

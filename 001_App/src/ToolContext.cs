@@ -11,7 +11,7 @@ using System.Windows.Input;
 /// changes in the one edit session (the model's history) the host is made with; the host hands it
 /// out under the names the tools ask for it.
 /// </summary>
-internal abstract class ToolContext
+internal abstract class ToolContext : Dialogs.DUPIL
 {
     private readonly EditSession context;
     private readonly List<ScenarioCommandBase> commands = new List<ScenarioCommandBase>();
@@ -20,7 +20,7 @@ internal abstract class ToolContext
     private bool dirty;
 
     /// <summary>Raised by Refresh when a tool changed; the views then read GetItems().</summary>
-    internal event EventHandler<ItemsChangedArgs> changeProperties;
+    public event EventHandler<ItemsChangedArgs> changeProperties;
 
     protected ToolContext(EditSession context)
     {
@@ -97,6 +97,8 @@ internal abstract class ToolContext
 
     internal ScenarioCommandBase GetDrawingPlane() => activeCommand;
 
+    internal ScenarioCommandBase GetCurCompo() => activeCommand;
+
     /// <summary>
     /// The panel items of the running tool (none when no tool runs); the views read from them how
     /// to draw and pick (draw mode, last point, selection).
@@ -107,6 +109,12 @@ internal abstract class ToolContext
     }
 
     internal IEnumerable<object> Reason() => GetItems();
+
+    /// <summary>The property items the views list for this host: those of the running tool.</summary>
+    public IEnumerable<Dialogs.DUPI> GetProperties()
+    {
+        return activeCommand == null ? Enumerable.Empty<Dialogs.DUPI>() : activeCommand.GetItems();
+    }
 
     /// <summary>Stops the running tool: its open steps are dropped by its own reset.</summary>
     internal void Reset()

@@ -24,7 +24,7 @@ global using IEtabsMaterial = MaterialData;
 global using PropertyRecord = MaterialData;
 global using dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd = MaterialData;
 // The grid model a ContourPath is drawn for (ArcModel, DimensionLayout pass 'this').
-global using OutlineData = LayoutBase;
+global using OutlineData = ColumnDrawingBase;
 // The key a ribbon item and an analysis option are made with: (byte level, string id), like ResourceKey
 // (AnalysisOptions(TextCodec, title, description, note, color) has CalcerDescriptor's shape).
 global using TextCodec = ResourceKey;
@@ -70,9 +70,9 @@ global using DatabaseObject = CalcerNode;
 // The finding a validation row's buttons act on (Action_Select, Action_Repair): a ValidationNotice.
 global using ActionSet = ValidationNotice;
 // The grid system an AddAxisSystemHolder edits (boh.cs passes a dje_z7M58Q..., i.e. LayoutBase).
-global using AxisSystemViewModel = LayoutBase;
+global using AxisSystemViewModel = ColumnDrawingBase;
 // The grid system a column-grid selection holds (PrilaFensGridColumnCommands passes a DimensionLayout; GetIndex()).
-global using StructuralSystem = LayoutBase;
+global using StructuralSystem = ColumnDrawingBase;
 // The owner node the valuation items and the curve builder are made in.
 global using CalcerModel = CalcerNode;
 global using TermSet = TermEquation; // the equation whose terms a ReportRowBuilder walks (TermEquation passes 'this')
@@ -108,3 +108,21 @@ global using ContenedorReporteAsCalc = CalcerNode;
 global using ClaveCalculo = CalcerKey;
 // The summary whose footer rows a DelegatingOperation computes (ColumnSummary passes itself; GetFooterItems(host)).
 global using FooterSource = ColumnSummary;
+// The wall section under the names its builders give it: WallSectionCalcer hands itself to
+// SectionProfileBuilder2 and SectionBuilder, which read its keys (span, depth, offset, load ...).
+global using SectionParameterSet = WallSectionCalcer;
+global using SectionLayout = WallSectionCalcer;
+// The owner a section's builder is made in (the child node of the key it fills).
+global using BuilderOwner = CalcerNode;
+// The history an entity base is made with (EntityBase(owner, NodeRegistry, hosts)), under the names
+// its subclasses give the fresh one they pass (`new CalcerOptions()`, `new EntityOptions()`, `new CacheSchema()`).
+global using CalcerOptions = CalcerContext;
+global using EntityOptions = CalcerContext;
+global using CacheSchema = CalcerContext;
+// The owner an entity base is made in (the command's allies list, or none), under another name.
+global using EntityContext = CalcerNode;
+// The ray of a radial grid (ArcModel, AngleKey) under the names its users give it: DesignItemList pairs
+// it with the ring (ZCoordinateKey); the result table keeps it as the second row, which ArcModel reads
+// with AngleKey.AngleLiteral.
+global using RowValue = AngleKey;
+global using PlanCoordinateKey = AngleKey;

@@ -252,7 +252,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <summary>
         /// Redo the removal
         /// </summary>
-        internal override void __ncd579ce0962adffac154c665()
+        internal override void ApplyState()
         {
             int count;
             // An absent item is skipped here, so redoing a removal never sets a count below zero.
@@ -273,7 +273,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <summary>
         /// Undo the removal
         /// </summary>
-        internal override void Undo()
+        internal override void RevertState()
         {
             int count;
             if (this.multiset.counts.TryGetValue(this.item, out count))
@@ -321,7 +321,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <summary>
         /// Redo the adding
         /// </summary>
-        internal override void __ncd579ce0962adffac154c665()
+        internal override void ApplyState()
         {
             int count;
             if (this.multiset.counts.TryGetValue(this.item, out count))
@@ -340,7 +340,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <summary>
         /// Undo the adding
         /// </summary>
-        internal override void Undo()
+        internal override void RevertState()
         {
             int count;
             // Undoing an add removes one instance and drops the key when the last instance goes,
@@ -409,7 +409,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <summary>
         /// Redo the clearing of items
         /// </summary>
-        internal override void __ncd579ce0962adffac154c665()
+        internal override void ApplyState()
         {
             // destroy the container
             this.multiset.counts = null;
@@ -422,7 +422,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <summary>
         /// Undo the clearing of items
         /// </summary>
-        internal override void Undo()
+        internal override void RevertState()
         {
             // recreate it
             this.multiset.counts = this.savedCounts;

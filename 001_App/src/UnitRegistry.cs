@@ -147,8 +147,8 @@ internal sealed class UnitRegistry
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
         // The denominator symbol is applied twice, once for each power. A compound unit that used
         // one power fewer would need the binding-free square replaced by a single symbol.
-        var to_base = v * CgsLength.Symbol / ((Length.Symbol) * (Length.Symbol));
-        var to_unit = v * ((Length.Symbol) * (Length.Symbol)) / CgsLength.Symbol;
+        var to_base = v * CgsLength.Symbol / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol)) / CgsLength.Symbol;
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_meter, unit_to_second });
     }
@@ -159,8 +159,8 @@ internal sealed class UnitRegistry
     internal ComparableItem CreateFromScaledAndDerivedCube(string unit_dim, ScaledUnit unit_meter, ObjectSelectionOperation unit_to_second)
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
-        var to_base = v * CgsLength.Symbol / ((Length.Symbol) * (Length.Symbol) * (Length.Symbol));
-        var to_unit = v * ((Length.Symbol) * (Length.Symbol) * (Length.Symbol)) / CgsLength.Symbol;
+        var to_base = v * CgsLength.Symbol / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol) * (Length.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol) * (Length.Symbol)) / CgsLength.Symbol;
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_meter, unit_to_second });
     }
@@ -190,8 +190,8 @@ internal sealed class UnitRegistry
     internal ComparableItem CreateFromDerivedAndTimeUnits(string unit_dim, ObjectSelectionOperation unit_to_second, CodedRecord unit_newton)
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
-        var to_base = v * Length.Symbol / ((Time.Symbol) * (Time.Symbol));
-        var to_unit = v * ((Time.Symbol) * (Time.Symbol)) / Length.Symbol;
+        var to_base = v * Length.Symbol / (((MathNet.Symbolics.SymbolicExpression)Time.Symbol) * (Time.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Time.Symbol) * (Time.Symbol)) / Length.Symbol;
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_second, unit_newton });
     }
@@ -231,7 +231,7 @@ internal sealed class UnitRegistry
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
         var to_base = v * Mass.Symbol * Length.Symbol / Angle.Symbol;
-        var to_unit = v * (Angle.Symbol) / (Mass.Symbol * Length.Symbol);
+        var to_unit = v * (Angle.Symbol) / ((MathNet.Symbolics.SymbolicExpression)Mass.Symbol * Length.Symbol);
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_pa, unit_to_second, unit_newton });
     }
@@ -240,7 +240,7 @@ internal sealed class UnitRegistry
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
         var to_base = v * Mass.Symbol * Length.Symbol;
-        var to_unit = v / ((Mass.Symbol) * (Length.Symbol));
+        var to_unit = v / (((MathNet.Symbolics.SymbolicExpression)Mass.Symbol) * (Length.Symbol));
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }
@@ -253,7 +253,7 @@ internal sealed class UnitRegistry
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
         var to_base = v * Mass.Symbol * (Length.Symbol) / (Length.Symbol);
-        var to_unit = v * (Length.Symbol) / ((Length.Symbol) * (Mass.Symbol));
+        var to_unit = v * (Length.Symbol) / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Mass.Symbol));
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }
@@ -266,7 +266,7 @@ internal sealed class UnitRegistry
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
         var to_base = v * (ImperialMassBase.Symbol) * Length.Symbol * Length.Symbol;
-        var to_unit = v / ((ImperialMassBase.Symbol) * (Length.Symbol) * (Length.Symbol));
+        var to_unit = v / (((MathNet.Symbolics.SymbolicExpression)ImperialMassBase.Symbol) * (Length.Symbol) * (Length.Symbol));
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }
@@ -283,8 +283,8 @@ internal sealed class UnitRegistry
     internal ComparableItem CreateFromRatioAndDerivedSquareInverse(string unit_dim, RatioUnit unit_to_kg, ObjectSelectionOperation unit_to_second)
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
-        var to_base = v * (Mass.Symbol) / ((Length.Symbol) * (Length.Symbol));
-        var to_unit = v * ((Length.Symbol) * (Length.Symbol)) / (Mass.Symbol);
+        var to_base = v * (Mass.Symbol) / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol)) / (Mass.Symbol);
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }
@@ -292,8 +292,8 @@ internal sealed class UnitRegistry
     internal ComparableItem CreateFromRatioAndDerivedCube(string unit_dim, RatioUnit unit_to_kg, ObjectSelectionOperation unit_to_second)
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
-        var to_base = v * (Mass.Symbol) / ((Length.Symbol) * (Length.Symbol) * (Length.Symbol));
-        var to_unit = v * ((Length.Symbol) * (Length.Symbol) * (Length.Symbol)) / (Mass.Symbol);
+        var to_base = v * (Mass.Symbol) / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol) * (Length.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol) * (Length.Symbol)) / (Mass.Symbol);
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }
@@ -310,8 +310,8 @@ internal sealed class UnitRegistry
     internal ComparableItem CreateFromMetricAndDerivedSquared(string unit_dim, MetricUnit unit_to_kg, ObjectSelectionOperation unit_to_second)
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
-        var to_base = v * (ImperialMassBase.Symbol) / ((Length.Symbol) * (Length.Symbol));
-        var to_unit = v * ((Length.Symbol) * (Length.Symbol)) / (ImperialMassBase.Symbol);
+        var to_base = v * (ImperialMassBase.Symbol) / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol)) / (ImperialMassBase.Symbol);
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }
@@ -319,8 +319,8 @@ internal sealed class UnitRegistry
     internal ComparableItem CreateFromMetricAndDerivedCube(string unit_dim, MetricUnit unit_to_kg, ObjectSelectionOperation unit_to_second)
     {
         var v = MathNet.Symbolics.SymbolicExpression.Variable("x");
-        var to_base = v * (ImperialMassBase.Symbol) / ((Length.Symbol) * (Length.Symbol) * (Length.Symbol));
-        var to_unit = v * ((Length.Symbol) * (Length.Symbol) * (Length.Symbol)) / (ImperialMassBase.Symbol);
+        var to_base = v * (ImperialMassBase.Symbol) / (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol) * (Length.Symbol));
+        var to_unit = v * (((MathNet.Symbolics.SymbolicExpression)Length.Symbol) * (Length.Symbol) * (Length.Symbol)) / (ImperialMassBase.Symbol);
 
         return new ComparableItem(unit_dim, v, to_base, to_unit, new VariableBinding[] { unit_to_kg, unit_to_second });
     }

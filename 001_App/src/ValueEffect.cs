@@ -7,16 +7,16 @@ internal sealed class ValueEffect : NodeBase
 {
   internal ValueEffect(ItemRegistry n, List<NodeBase> e, string i, Action a, Action<NodeBase> u, Action<NodeBase, bool, ChangeArgs> p, bool s, Action<NodeBase> x) : base(n, e, i, a, u, p, s, x)
   {
-    Icon = new ResourceKey((byte)21, StringDecoder.GetString(994992355));
+    Context = new ResourceKey((byte)21, StringDecoder.GetString(994992355));
   }
 
-  internal override object ParseValue(string parameterText, RegionBuilder2 builder)
+  internal override object FindValue(string parameterText, RegionBuilder2 builder)
   {
     // The parsed number gets the same 5 to 30 bounds as values built from a tolerance.
     return new NumericValue(double.Parse(parameterText), 5, 30, StringDecoder.GetString(994829432), true, true);
   }
 
-  protected override IEnumerable<object> GetEffects(ViewDisplayState displayState, object parameter, RegionBuilder2 builder, object objectInstance, bool listStandardValuesOnly)
+  protected override IEnumerable<object> ResolveValues(ViewDisplayState displayState, object parameter, RegionBuilder2 builder, object objectInstance, bool listStandardValuesOnly)
   {
     if (parameter is SceneObject item)
     {

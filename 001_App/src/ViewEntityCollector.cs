@@ -21,7 +21,7 @@ internal sealed class ViewEntityCollector : EntityBase2
         return obj is ViewEntityCollector;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) CollectGeometry(ViewDisplayState state, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState state, RegionBuilder2 builder)
     {
         var entities = new List<Entity>();
         var labels = new List<Label>();
@@ -34,13 +34,13 @@ internal sealed class ViewEntityCollector : EntityBase2
 
         // When the source cannot be selected in the current state, empty entity and label groups
         // are returned.
-        if (!state.GetMasterSelectObject().IsSelectable(state, Sources[0], PrilaFens.WinMain.MBuilding, Context).Item1)
-            return BuildResult(entityGroups, labelGroups);
+        if (!state.GetMasterSelectObject().CollectAppearance(state, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter).Item1)
+            return UpdateCollections(entityGroups, labelGroups);
 
         // All entities go into group 0; the label list is always left empty.
         if (GetEntities().Any())
             entities.AddRange(GetEntities());
 
-        return BuildResult(entityGroups, labelGroups);
+        return UpdateCollections(entityGroups, labelGroups);
     }
 }

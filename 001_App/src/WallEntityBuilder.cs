@@ -35,7 +35,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
     {
         this.HeightOffset = HeightOffset;
         msh = new PointChain(points, false);
-        // Every parameter that changes the built geometry or colour is folded into eoc with the
+        // Every parameter that changes the built geometry or colour is folded into HashCode with the
         // usual multiply-by-23 hash step, so two builders with equal inputs hash alike and match
         // Equals below.
         HashCode = HashCode * 23 + msh.GetHashCode();
@@ -77,7 +77,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
              && Enumerable.SequenceEqual(Segments, tp.Segments);
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) BuildEntities(ViewDisplayState rn, RegionBuilder2 vp)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState rn, RegionBuilder2 vp)
     {
         Dictionary<int, IEnumerable<Entity>> itmsd = new Dictionary<int, IEnumerable<Entity>>();
 
@@ -92,13 +92,13 @@ base(1, new object[] { ent }, ns, objInd, stm)
         var lb = new List<devDept.Eyeshot.Labels.Label>();
         labels[0] = lb;
 
-        (bool show, Color clr, string[] lbl) res = rn.GetMasterSelectObject().CollectAppearance(rn, eoe[0], MBuilding, eof);
+        (bool show, Color clr, string[] lbl) res = rn.GetMasterSelectObject().CollectAppearance(rn, Arguments[0], MBuilding, Parameter);
         if (!res.show)
-            return eom(itmsd, labels);
+            return UpdateCollections(itmsd, labels);
 
-        // Geometry is built only when eoj() yields nothing. Otherwise the entities in eoh are
+        // Geometry is built only when GetEntities() yields nothing. Otherwise the entities in EntitiesByLayer are
         // reused and only their colour is refreshed.
-        if (!eoj().Any())
+        if (!GetEntities().Any())
         {
 
             // Segments must be non-null here or the foreach throws. Each segment is lifted by
@@ -107,7 +107,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
             {
                 var lns = new Line(col.P0.X, col.P0.Y, col.P0.Z + Height, col.P1.X, col.P1.Y, col.P1.Z + Height)
                 {
-                    EntityData = eoe[0],
+                    EntityData = Arguments[0],
                     ColorMethod = colorMethodType.byEntity,
                     LineWeightMethod = colorMethodType.byEntity,
                     LineWeight = 2,
@@ -150,9 +150,9 @@ base(1, new object[] { ent }, ns, objInd, stm)
             if (!showFaces)
                 mesh3.ExtrudePlanar(0, 0, -ext);
 
-            mesh3.EntityData = eoe[0];
+            mesh3.EntityData = Arguments[0];
             if (offsetMesh != null)
-                offsetMesh.EntityData = eoe[0];
+                offsetMesh.EntityData = Arguments[0];
 
             mesh3.EdgeStyle = devDept.Eyeshot.Entities.Mesh.edgeStyleType.Boundaries;
             mesh3.ColorMethod = colorMethodType.byEntity;
@@ -177,9 +177,9 @@ base(1, new object[] { ent }, ns, objInd, stm)
         }
         else
         {
-            ents.AddRange(eoh[0]);
-            edgeEnts.AddRange(eoh[1]);
-            shadowingEnts.AddRange(eoh[2]);
+            ents.AddRange(EntitiesByLayer[0]);
+            edgeEnts.AddRange(EntitiesByLayer[1]);
+            shadowingEnts.AddRange(EntitiesByLayer[2]);
 
             var clr = getClerWall(res.clr);
             foreach (var itm in ents)
@@ -208,11 +208,11 @@ base(1, new object[] { ent }, ns, objInd, stm)
             var avrgY = itmsd[0].SelectMany(ans => ans.Vertices == null ? new double[] { } : ans.Vertices.Select(y => y.Y)).Average();
             var avrgZ = itmsd[0].SelectMany(csi => csi.Vertices == null ? new double[] { } : csi.Vertices.Select(y => y.Z)).Average();
 
-            var lab = eon(new Point3D(avrgX, avrgY, avrgZ), lbln, Color.Red, rn.GetFontSize());
+            var lab = CreateTextLabel(new Point3D(avrgX, avrgY, avrgZ), lbln, Color.Red, rn.GetFontSize());
             lab.FillColor = Color.FromArgb(150, 255, 255, 255);
             lb.Add(lab);
         }
-        return eom(itmsd, labels);
+        return UpdateCollections(itmsd, labels);
     }
     private PointChain msh;
 

@@ -312,17 +312,17 @@ sealed class WallPlacementPanel : ToolBase
                         // the first entry of the list; First throws when that list is empty, while
                         // the band lookup uses FirstOrDefault and may leave null.
                         BeamLoad oldsec = (nry() as StopLayout).GetDrawing().CreateSecondCaseTable()
-                            .Where<PersistentBase>(w => w.aqsb() == ComEleWall.agap).FirstOrDefault();
+                            .Where<PersistentBase>(w => w.GetName() == ComEleWall.WallNameText).FirstOrDefault();
                         if (oldsec == null)
                             oldsec = (nry() as StopLayout).GetDrawing().dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd.First<PersistentBase>();
 
                         BandPlot osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.agar).FirstOrDefault();
+                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallLevelText).FirstOrDefault();
                         if (osec == null)
                             osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd.FirstOrDefault();
 
                         BuildingLevel nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.agas).FirstOrDefault();
+                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallThicknessText).FirstOrDefault();
                         if (nsec == null)
                             nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.First();
 
@@ -358,17 +358,17 @@ sealed class WallPlacementPanel : ToolBase
                         // Same fallback for arch walls, but over the arch list; First throws when
                         // it holds no entry.
                         BeamLoad oldsec = (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd
-                            .Where(w => w.aqsb() == ComEleWall.agaq).FirstOrDefault();
+                            .Where(w => w.GetName() == ComEleWall.WallTitleText).FirstOrDefault();
                         if (oldsec == null)
                             oldsec = (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd.First();
 
                         BandPlot osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.agar).FirstOrDefault();
+                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallLevelText).FirstOrDefault();
                         if (osec == null)
                             osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd.FirstOrDefault();
 
                         BuildingLevel nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.agas).FirstOrDefault();
+                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallThicknessText).FirstOrDefault();
                         if (nsec == null)
                             nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.First();
 

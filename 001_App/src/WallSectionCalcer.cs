@@ -76,7 +76,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
     /// <summary>
     /// Returns the selected zone together with the aspect and spacing that led to it.
     /// </summary>
-    internal override (ItemKind2, double, double) Evaluate(RegionBuilder2 builder, DesignOption option, double value)
+    internal override (ItemKind2, double, double) ResolveZoneFactors(RegionBuilder2 builder, DesignOption option, double value)
     {
         double depth = (double)builder.ApplyConversions(this, DepthKey);
         double span = (double)builder.ApplyConversions(this, SpanKey);
@@ -177,7 +177,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
 	}
 
 	[SpecialName]
-	internal override IEnumerable<ICalcerHost> Items()
+	internal override IEnumerable<ICalcerHost> EnumerateChildren()
 	{
 		// Callers always get a sequence, never null, even before the points exist.
 		if (this.Corners == null)

@@ -98,7 +98,7 @@ internal sealed class SelectedStoriesProvider : ExportSource
 
     public SelectedStoriesProvider() : base(StringDecoder.GetString(994824558), Guid.NewGuid()) { }
 
-    internal override StoryInfo[] GetSelectedStories()
+    internal override StoryInfo[] GetSegments()
     {
         List<StoryInfo> modelObjects = new List<StoryInfo>();
 
@@ -113,7 +113,7 @@ internal sealed class SelectedStoriesProvider : ExportSource
         return modelObjects.ToArray();
     }
 
-    internal override StoryInfo[][] GetStoryGroups()
+    internal override StoryInfo[][] GetSegmentGroups()
     {
         List<StoryInfo[]> modelObjectsLists = new List<StoryInfo[]>();
 

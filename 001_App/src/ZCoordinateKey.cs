@@ -53,7 +53,7 @@ internal sealed class ZCoordinateKey : GridRow {
 		row, firstFlag, secondFlag,
 		(ColumnMode)columnMode, thirdFlag, isVisible,
 		(bool)this.Owner.atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor), false, false,
-		this.atfd(), this.atel, ButtonStyle.ajmg, null, true, null);
+		this.atfd(), atel, ButtonStyle.ajmg, null, true, null);
 	}
 
 	internal double GetScale() {

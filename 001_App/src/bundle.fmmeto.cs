@@ -98,22 +98,22 @@ internal sealed class GeometryLabelSet : EntityBase2 {
     /// cached entities and only recolours them, so a change to the segments or points after the
     /// first build does not reach the scene through this method.
     /// </summary>
-    internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) BuildSceneEntities(ViewDisplayState view, RegionBuilder2 builder) {
-        var appearance = view.GetMasterSelectObject().CollectAppearance(view, Sources[0], PrilaFens.WinMain.MBuilding, Analysis);
+    internal override (IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Entities.Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState view, RegionBuilder2 builder) {
+        var appearance = view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter);
         List<devDept.Eyeshot.Entities.Entity> entities = new List<devDept.Eyeshot.Entities.Entity>();
         Dictionary<int, IEnumerable<devDept.Eyeshot.Entities.Entity>> entityLayers = new Dictionary<int, IEnumerable<devDept.Eyeshot.Entities.Entity>>();
         entityLayers[0] = entities;
         List<devDept.Eyeshot.Labels.Label> labels = new List<devDept.Eyeshot.Labels.Label>();
         Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>> labelLayers = new Dictionary<int, IEnumerable<devDept.Eyeshot.Labels.Label>>();
         labelLayers[0] = labels;
-        if (!GetCachedEntities().Any()) {
+        if (!GetEntities().Any()) {
             foreach (var segment in primarySegments.Segments) {
                 var line = new devDept.Eyeshot.Entities.Line(segment);
                 // Every entity is lifted 0.1 along Z, presumably to keep it off the drawing plane
                 // at Z = 0; a circle at (x, y) ends up at (x, y, 0.1).
                 line.Translate(0d, 0d, 0.1);
                 line.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
-                line.EntityData = Sources[0];
+                line.EntityData = Arguments[0];
                 line.LineWeightMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
                 line.LineWeight = 2;
                 line.Color = ResolveColor(appearance.Item2);
@@ -124,7 +124,7 @@ internal sealed class GeometryLabelSet : EntityBase2 {
                 var line = new devDept.Eyeshot.Entities.Line(segment);
                 line.Translate(0d, 0d, 0.1);
                 line.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
-                line.EntityData = Sources[0];
+                line.EntityData = Arguments[0];
                 line.LineWeightMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
                 line.LineWeight = 1;
                 line.Color = ResolveColor(appearance.Item2);
@@ -137,14 +137,14 @@ internal sealed class GeometryLabelSet : EntityBase2 {
                 var circle = devDept.Eyeshot.Entities.Region.CreateCircle(point.X, point.Y, 1.5);
                 circle.Translate(0d, 0d, 0.1);
                 circle.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
-                circle.EntityData = Sources[0];
+                circle.EntityData = Arguments[0];
                 circle.LineWeightMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
                 circle.LineWeight = 1;
                 circle.Color = ResolveColor(appearance.Item2);
                 entities.Add(circle);
             }
         } else {
-            entities.AddRange(GetCachedEntities());
+            entities.AddRange(GetEntities());
             var color = ResolveColor(appearance.Item2);
             foreach (var entity in entities) {
                 // Only entities whose colour differs are assigned, so matching entities are left
@@ -178,14 +178,14 @@ internal sealed class GeometryLabelSet : EntityBase2 {
             var centerX = entityLayers[0].SelectMany(item => item.Vertices == null ? new double[] { } : item.Vertices.Select(vertex => vertex.X)).Average();
             var centerY = entityLayers[0].SelectMany(item => item.Vertices == null ? new double[] { } : item.Vertices.Select(vertex => vertex.Y)).Average();
             var centerZ = entityLayers[0].SelectMany(item => item.Vertices == null ? new double[] { } : item.Vertices.Select(vertex => vertex.Z)).Average();
-            var label = EntityBase2.CreateLabel(new devDept.Geometry.Point3D(centerX, centerY, centerZ), text, System.Drawing.Color.Red, view.GetFontSize());
+            var label = EntityBase2.CreateTextLabel(new devDept.Geometry.Point3D(centerX, centerY, centerZ), text, System.Drawing.Color.Red, view.GetFontSize());
             // The label fill is white at alpha 150 of 255, so geometry behind the label stays
             // partly visible.
             label.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
             labels.Add(label);
         }
 
-        return CombineResults(entityLayers, labelLayers);
+        return UpdateCollections(entityLayers, labelLayers);
     }
 
     /// <summary>

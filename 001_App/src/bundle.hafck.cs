@@ -14,6 +14,8 @@ using Dialogs;
 internal sealed class AddLevelTool: ToolBase {
     List<ProfileSpec> points;
     List<DUPI> ribbonItems;
+    int startCheckpoint;
+    int lastCheckpoint;
     internal SoilWallDefaults levelHistory;
     /// <summary>
     /// Defaults are a top height of 0 and an elevation of 1000 in the default unit.
@@ -37,10 +39,10 @@ internal sealed class AddLevelTool: ToolBase {
         ribbonItems = null;
         points = new List<ProfileSpec>();
         levelHistory = new SoilWallDefaults();
-        ResetToolState();
+        base.ResetState();
     }
 
-    internal override IEnumerable<DUPI> BuildRibbonItems() {
+    internal override IEnumerable<DUPI> GetItems() {
         if (ribbonItems == null) {
             ribbonItems = new List<DUPI>();
             ribbonItems.Add(new PropertyItem2(DrawMode.Draw));
@@ -59,11 +61,11 @@ internal sealed class AddLevelTool: ToolBase {
         return ribbonItems;
     }
 
-    internal override IEnumerable<ICommand> GetActiveCommands() {
+    internal override IEnumerable<ICommand> GetCommands() {
         return new ICommand[] { ComLevelSpherical.AddNewLevelSpherical, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick };
     }
 
-    internal override bool CanExecute(CommandState state) {
+    internal override bool CanExecuteCommand(CommandState state) {
         if (state.GetCommand() == ComLevelSpherical.AddNewLevelSpherical && (state.GetCommandParameter() is StoryInfo)) {
             return true;
         }

@@ -27,7 +27,7 @@ internal abstract class SolidCalcerBase : CalcerBase
     /// </summary>
     internal SolidCalcerBase(CalcerSession b, AnnotationToolCommand e, params CalcerInterop.ICalcerHost[] i) : base(b, e, [.. new CalcerInterop.ICalcerHost[]{e.GetKey06()}.Union(i)]) { }
     protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b) => base.RegisterItems(b);
-    protected (double, double, double) GetPointCoordinates(FrameNode b, FrameAnalysis e, bool i)
+    protected (double, double, double) GetPointCoordinates(CornerPoint b, FrameAnalysis e, bool i)
     {
         (double, double, double) m = (e.GetNodeStates()[b].GetX(), e.GetNodeStates()[b].GetY(), e.GetNodeStates()[b].GetZ());
         (double, double, double) p = m;
@@ -103,8 +103,8 @@ internal abstract class SolidCalcerBase : CalcerBase
 [System.Serializable]
 internal class GridRow : CalcerBase
 {
-    protected OwnerCalcer Owner;
-    internal GridRow(CalcerSession b, AnnotationToolCommand e, OwnerCalcer i, string m, bool p, AggregateMode r, params CalcerInterop.ICalcerHost[] s) : base(b, e, [.. new CalcerInterop.ICalcerHost[]{e.GetKey05()}.Union(s)])
+    protected LayoutBase Owner;
+    internal GridRow(CalcerSession b, AnnotationToolCommand e, LayoutBase i, string m, bool p, AggregateMode r, params CalcerInterop.ICalcerHost[] s) : base(b, e, [.. new CalcerInterop.ICalcerHost[]{e.GetKey05()}.Union(s)])
     {
         Owner = i;
         // A null name is stored as empty text, so this literal always holds a string.
@@ -121,7 +121,7 @@ internal class GridRow : CalcerBase
     }
     internal static readonly CalcerKey EnabledKey = new(typeof(GridRow), new(new(11, StringDecoder.GetString(994608536)), StringDecoder.GetString(994761230), StringDecoder.GetString(994608205), StringDecoder.GetString(994621855), null), typeof(bool), null, false, false);
     internal static readonly CalcerKey KindKey = new(typeof(GridRow), new(new(11, StringDecoder.GetString(994608210)), StringDecoder.GetString(994608135), StringDecoder.GetString(994608150), StringDecoder.GetString(994621855), null), typeof(CutSettings), null, false, false);
-    internal OwnerCalcer GetOwner() => Owner;
+    internal LayoutBase GetOwner() => Owner;
     [System.Runtime.CompilerServices.SpecialName]
     public override bool IsActive() => true;
     protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)

@@ -33,6 +33,7 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     private readonly bool isShared;
     private readonly bool isHidden;
     private readonly bool isLocked;
+    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd linked;
 
     /// <param name="element">The element the point belongs to.</param>
     /// <param name="command">The model (or the context of the owner, for points made before the model is known).</param>
@@ -44,11 +45,11 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     /// <param name="isStart">The point is the start of its element.</param>
     /// <param name="isFixed">The point does not move with the element.</param>
     /// <param name="isShared">The point is shared with other elements.</param>
-    /// <param name="label">The label shown at the point, if any.</param>
+    /// <param name="linked">The point this one is tied to (a chained merger ties its second end to the first), if any.</param>
     /// <param name="isHidden">The point is not drawn.</param>
     /// <param name="isLocked">The point cannot be edited.</param>
     /// <param name="offsetZ">The height above the level.</param>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(CalcerNode element, CalcerNode command, CalcerBase source, double x, double y, BuildingLevel level, int index = 0, bool isStart = false, bool isFixed = false, bool isShared = false, string label = null, bool isHidden = false, bool isLocked = false, double offsetZ = 0d)
+    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(CalcerNode element, CalcerNode command, CalcerBase source, double x, double y, BuildingLevel level, int index = 0, bool isStart = false, bool isFixed = false, bool isShared = false, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd linked = null, bool isHidden = false, bool isLocked = false, double offsetZ = 0d)
         : base(element, command as AnnotationToolCommand ?? (element as CalcerBase)?.GetCommand(), null, source)
     {
         this.element = element;
@@ -62,10 +63,7 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
         SetCalcerLiteral(ValueDescriptor, false, level);
         SetCalcerLiteral(IndexKey2, false, index);
         SetCalcerLiteral(OffsetZKey, false, offsetZ);
-        if (label != null)
-        {
-            SetCalcerLiteral(Label2, false, label);
-        }
+        this.linked = linked;
     }
 
     internal double GetX()
@@ -115,6 +113,9 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     internal bool IsHidden() => isHidden;
 
     internal bool IsLocked() => isLocked;
+
+    /// <summary>The point this one is tied to, or null.</summary>
+    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetLinkedPoint() => linked;
 
     /// <summary>The height of the point: the level's elevation plus the point's own offset.</summary>
     internal double GetElevation()
@@ -187,6 +188,18 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
     {
         return analysis != null && analysis.GetNodeStates().TryGetValue(this, out SpatialPoint state) && state != null ? state.Y : GetY();
     }
+
+    /// <summary>The height of the point as the analysis placed it (its node state), or its own height.</summary>
+    internal double GetZ(FrameAnalysis analysis, bool reshaped)
+    {
+        return analysis != null && analysis.GetNodeStates().TryGetValue(this, out SpatialPoint state) && state != null ? state.Z : GetZ();
+    }
+
+    /// <summary>The plan X of the point as the analysis of the storey given placed it.</summary>
+    internal double GetX(StoryInfo story, bool reshaped) => GetX(PrilaFens.WinMain.MBuilding?.FindEntity(story), reshaped);
+
+    /// <summary>The plan Y of the point as the analysis of the storey given placed it.</summary>
+    internal double GetY(StoryInfo story, bool reshaped) => GetY(PrilaFens.WinMain.MBuilding?.FindEntity(story), reshaped);
 
     internal double ajcd(FrameAnalysis analysis, bool reshaped) => GetX(analysis, reshaped);
 

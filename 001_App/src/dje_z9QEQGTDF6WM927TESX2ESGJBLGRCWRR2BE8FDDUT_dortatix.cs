@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using devDept.Geometry;
 using static CalcItemBase;
 
-internal sealed partial class dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dortatix : CalcItemBase
+internal sealed partial class ColumnDesignItem : CalcItemBase
 {
 	/// <summary>
 	/// Returns true when candidate may stand in for reference. With requireExact and equal
@@ -343,7 +343,7 @@ internal sealed partial class dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dort
 
 	private sealed class PathProjector
 	{
-		public dje_z9QEQGTDF6WM927TESX2ESGJBLGRCWRR2BE8FDDUT_dortatix Owner;
+		public ColumnDesignItem Owner;
 		public PausableWorker Worker;
 		public int Level;
 		public bool IsActive;

@@ -10,10 +10,10 @@ internal sealed class ElementLookupNode : NodeBase
         bool s, Action<NodeBase> x)
         : base(b, e, i, m, p, r, s, x)
     {
-        Key = new ResourceKey(21, StringDecoder.GetString(994992609));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992609));
     }
 
-    internal override object FindNodeByName(string b, RegionBuilder2 e)
+    internal override object FindValue(string b, RegionBuilder2 e)
     {
         NamedItem4 arz =
             System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.Where(e.GetSource().SeismicRules,
@@ -21,7 +21,7 @@ internal sealed class ElementLookupNode : NodeBase
         return arz != null ? (object)arz : null;
     }
 
-    protected override IEnumerable<object> BuildValueItems(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
+    protected override IEnumerable<object> ResolveValues(ViewDisplayState b, object e, RegionBuilder2 i, object m, bool p)
     {
         ArcEntity r = e as ArcEntity;
         // Only an ArcEntity with a value of zero or more gets an item, so negative values and

@@ -35,7 +35,7 @@ internal abstract class CollectionViewBase : DimensionLayer
 			IEnumerable items );
 
 	internal CollectionViewBase(
-		CalcerElement owner,
+		CalcerNode owner,
 		AnnotationToolCommand command ,
 		string caption ,
 		params ICalcerHost [] hosts)
@@ -123,7 +123,7 @@ internal sealed class DynamicResult30 : CalcerBase
 		Entries;
 
 	internal DynamicResult30(
-		CalcerElement owner,
+		CalcerNode owner,
 		AnnotationToolCommand command,
 		string itemCount,
 		params ICalcerHost [] hosts)
@@ -622,7 +622,7 @@ internal sealed class BinaryOperationCalcer : CalcerFunction
 		elements;
 
 	internal BinaryOperationCalcer(
-		CalcerElement owner,
+		CalcerNode owner,
 		CalcerKey key,
 		bool isReadOnly,
 		IElementSet elementSet)

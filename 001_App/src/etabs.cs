@@ -25,16 +25,16 @@ internal sealed class MaterialRecord : ProfileBinding {
         // the highest Item2. It throws on an empty sequence, and the sequence is enumerated once
         // per coordinate.
         return (
-            path.__n36dec97d64c4154419a4e670().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).Last().Item1.GetPositionX(),
-            path.__n36dec97d64c4154419a4e670().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).Last().Item1.GetPositionY()
+            path.GetRankedPositions().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).Last().Item1.GetPositionX(),
+            path.GetRankedPositions().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).Last().Item1.GetPositionY()
         );
     }
     internal (double x, double y) GetFirstPosition() {
         // Same ordering as GetLastPosition, so First picks the lowest Z and, among ties, the
         // lowest Item2. It throws when the path yields nothing.
         return (
-            path.__n36dec97d64c4154419a4e670().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).First().Item1.GetPositionX(),
-            path.__n36dec97d64c4154419a4e670().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).First().Item1.GetPositionY()
+            path.GetRankedPositions().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).First().Item1.GetPositionX(),
+            path.GetRankedPositions().OrderBy(item => item.Item2).OrderBy(item => item.Item1.GetPositionZ()).First().Item1.GetPositionY()
         );
     }
     internal ExtrudedPath GetPath() {

@@ -101,6 +101,11 @@ namespace CSiAPIv1
             temperature = Store.Temperature;
             return 0;
         }
+
+        public int GetDatabaseUnits_2(ref eForce force, ref eLength length, ref eTemperature temperature)
+        {
+            return GetPresentUnits_2(ref force, ref length, ref temperature);
+        }
     }
 
     /// <summary>Base of the model's parts: each works on the model's store.</summary>

@@ -72,7 +72,7 @@ namespace Activation
             get
             {
                 if (itemKey != (ItemKey)null)
-                    return itemKey.aghs().ToString();
+                    return itemKey.GetId().ToString();
                 return string.Empty;
             }
             set
@@ -141,7 +141,7 @@ namespace Activation
                 Header = item.Title;
                 ToolTip = item.Description;
                 menuItem = item;
-                System.Windows.Media.Brush brush = TextCipher.aeio(item.GetDefaultValue());
+                System.Windows.Media.Brush brush = App.Views.BrushProvider.ToBrush(item.GetDefaultValue());
                 // Brushes are compared by string form. A transparent colour leaves the current
                 // Foreground unchanged.
                 if ((object)brush != null && brush.ToString() != Brushes.Transparent.ToString())

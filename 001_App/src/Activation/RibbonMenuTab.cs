@@ -24,7 +24,7 @@ namespace Activation {
 
 
 		public string TabKeyText {
-			get { return _DataModel.aghs().ToString(); }
+			get { return _DataModel.GetId().ToString(); }
 			set {
 				_DataModel = new ItemKey(GroupIndex, value);
 				var dataFromStorage = LanguageResolver.FindEntry(_DataModel, (object)this as ElementRef);
@@ -64,7 +64,7 @@ namespace Activation {
 				Header = c.Title;
 				ToolTip = c.Description;
 				_DataContract = c;
-				var color = TextCipher.aeio(c.GetDefaultValue());
+				var color = App.Views.BrushProvider.ToBrush(c.GetDefaultValue());
 				// A transparent colour is skipped, so the tab keeps its current foreground instead
 				// of turning invisible.
 				if (color != null && color.ToString() != System.Windows.Media.Brushes.Transparent.ToString()) { Foreground = color; }

@@ -148,7 +148,7 @@ namespace Auto_ETABS_5
                 {
                     if (curve is Line)
                     {
-                        if (!AnnotationToolCommand.AreClose(curve.StartPoint, curve.EndPoint, e))
+                        if (!AnnotationToolCommand.AreEqual3D(curve.StartPoint, curve.EndPoint, e))
                         {
                             points.Add(curve.StartPoint);
                         }
@@ -163,7 +163,7 @@ namespace Auto_ETABS_5
 
                     // Stops as soon as the collected points meet the start again within e, so
                     // curves past a closed loop are ignored.
-                    if (points.Count > 1 && AnnotationToolCommand.AreClose(points[0], points.Last(), e))
+                    if (points.Count > 1 && AnnotationToolCommand.AreEqual3D(points[0], points.Last(), e))
                     {
                         break;
                     }
@@ -180,7 +180,7 @@ namespace Auto_ETABS_5
             }
             else if (b is Line line)
             {
-                if (!AnnotationToolCommand.AreClose(line.StartPoint, line.EndPoint, e))
+                if (!AnnotationToolCommand.AreEqual3D(line.StartPoint, line.EndPoint, e))
                 {
                     points.Add(line.StartPoint);
                 }

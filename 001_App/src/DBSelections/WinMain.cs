@@ -23,7 +23,7 @@ namespace DBSelections
 			// its contents.
 			if (masterObject == null)
 			{
-				masterObject = new BuildingModel(null, null, false);
+				masterObject = new BuildingModel();
 			}
 		} // btn_New_Click_Build
 
@@ -42,7 +42,7 @@ namespace DBSelections
 			// nothing.
 			if (result.Value)
 			{
-				ModelSerializer.icq(aDialog.FileName, masterObject, 1, 1, 1, 1);
+				Serializer.SerializeToFile(aDialog.FileName, masterObject, 1, 1, 1, 1);
 			}
 		} // btn_New_Click_Save
 

@@ -51,13 +51,13 @@ namespace Dialogs {
             // The base columns are registered first, so this class's columns are added after them
             // in declaration order.
             base.RegisterColumns(columns);
-            this.AddSetterExpression(CreateRootColumn());
-            this.AddSetterExpression(CreateIdColumn());
-            this.AddSetterExpression(CreateTitleColumn());
-            this.AddSetterExpression(CreateDateColumn());
-            this.AddSetterExpression(CreateAmountColumn());
-            this.AddSetterExpression(CreateStatusColumn());
-            this.AddSetterExpression(CreateNotesColumn());
+            this.AddColumn(CreateRootColumn());
+            this.AddColumn(CreateIdColumn());
+            this.AddColumn(CreateTitleColumn());
+            this.AddColumn(CreateDateColumn());
+            this.AddColumn(CreateAmountColumn());
+            this.AddColumn(CreateStatusColumn());
+            this.AddColumn(CreateNotesColumn());
         }
         internal AlignmentProperty CreateRootColumn() {
             // The root column alone uses the default ColumnMode and false for the flag that the

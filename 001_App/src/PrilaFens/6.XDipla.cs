@@ -200,7 +200,7 @@ namespace PrilaFens
             var b = colorBack_Plan.SelectedColor.Value.B;
 
             // Only the first viewport's top background colour changes.
-            daModel_PlanD2.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToDrawingColor((true, a, r, g, b));
+            daModel_PlanD2.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToColor((true, a, r, g, b)).Value;
         }
 
         private void colorBack_3D_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color?> e)
@@ -211,9 +211,9 @@ namespace PrilaFens
             var b = colorBack_3D.SelectedColor.Value.B;
 
             // One 3D colour is shared by the 3D, story 3D and elevation views.
-            daModel_ThreeD.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToDrawingColor((true, a, r, g, b));
-            daModel_StoryThreeD.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToDrawingColor((true, a, r, g, b));
-            daModel_Elevation.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToDrawingColor((true, a, r, g, b));
+            daModel_ThreeD.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToColor((true, a, r, g, b)).Value;
+            daModel_StoryThreeD.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToColor((true, a, r, g, b)).Value;
+            daModel_Elevation.model1.Viewports.First().Background.TopColor = AnnotationToolCommand.ToColor((true, a, r, g, b)).Value;
         }
 
         #endregion

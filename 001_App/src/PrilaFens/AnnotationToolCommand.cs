@@ -87,12 +87,12 @@ using OxyPlot.Series;
 			return nodeVisitors;
 		}
 
-		internal SelectionEntry GetSelectedEntry()
+		internal CheckTarget GetSelectedEntry()
 		{
 			return currentPlayer;
 		}
 
-		internal void SetSelectedEntry(SelectionEntry b)
+		internal void SetSelectedEntry(CheckTarget b)
 		{
 			currentPlayer = b;
 		}
@@ -121,7 +121,7 @@ using OxyPlot.Series;
 			new CalcEntry(Entries, this, PrilaFens.WinMain.winMainThis._points[1], PrilaFens.WinMain.winMainThis._points[7], false);
 			// Record then Commit is the pattern every add command in this class follows, so each
 			// addition becomes one history step after the item already exists.
-			GetHistory().Record(StringDecoder.GetString(994739947));
+			GetHistory().RecordChange(StringDecoder.GetString(994739947));
 			GetHistory().Commit();
 		}
 
@@ -134,7 +134,7 @@ using OxyPlot.Series;
 					// The new item gets a name made unique within the buildings list, starting the
 					// numbering at 1, so repeated clicks never produce duplicate names.
 					new ConvertedValue(buildings, this, CreateUniqueName(buildings, StringDecoder.GetString(994824084), 1, false, true, string.Empty), new CalcerTypeCode(CalcerTypeCodeValue.Steel), new CalcerUnitSystem(CalcerUnitSystemValue.KgfCm), true, true, 0.007833, 2038902.0, 0.3, 1.17E-05);
-					GetHistory().Record(StringDecoder.GetString(994740666));
+					GetHistory().RecordChange(StringDecoder.GetString(994740666));
 					GetHistory().Commit();
 				}, StringDecoder.GetString(994774351), null, string.Empty),
 				new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994740584)), StringDecoder.GetString(994740508), string.Empty, string.Empty, null), new Action<IEnumerable>(ApplyPrimaryCase), StringDecoder.GetString(994774351), null, string.Empty),
@@ -148,7 +148,7 @@ using OxyPlot.Series;
 			// The numeric arguments are fixed defaults for a new concrete material; each click
 			// adds another material with the same values under a fresh unique name.
 			new ConcreteMaterial(buildings, this, CreateUniqueName(buildings, StringDecoder.GetString(994759268), 1, false, true, string.Empty), 0.0025, 218751.0, 0.2, 9.9E-06, 210.0);
-			GetHistory().Record(StringDecoder.GetString(994740666));
+			GetHistory().RecordChange(StringDecoder.GetString(994740666));
 			GetHistory().Commit();
 		}
 
@@ -157,7 +157,7 @@ using OxyPlot.Series;
 			// Same default physical constants as the tertiary case, but with four nonzero trailing
 			// values and a false flag.
 			new Dimension(buildings, this, CreateUniqueName(buildings, StringDecoder.GetString(994759248), 1, false, true, string.Empty), 0.00785, 2038902.13, 0.3, 1.17E-05, 2447.32, 3772.95, 2814.42, 4338.89, false);
-			GetHistory().Record(StringDecoder.GetString(994740666));
+			GetHistory().RecordChange(StringDecoder.GetString(994740666));
 			GetHistory().Commit();
 		}
 
@@ -166,7 +166,7 @@ using OxyPlot.Series;
 			// Differs from the secondary case only in the last five arguments: two trailing values
 			// are zero and the flag is true.
 			new Dimension(buildings, this, CreateUniqueName(buildings, StringDecoder.GetString(994740295), 1, false, true, string.Empty), 0.00785, 2038902.13, 0.3, 1.17E-05, 4078.86, 6118.3, 0.0, 0.0, true);
-			GetHistory().Record(StringDecoder.GetString(994740666));
+			GetHistory().RecordChange(StringDecoder.GetString(994740666));
 			GetHistory().Commit();
 		}
 
@@ -183,7 +183,7 @@ using OxyPlot.Series;
 			// The element is given the shared history object so its own edits can be recorded in
 			// the same undo stream as this list.
 			new BuildingElement(Containers, this, CreateUniqueName(Containers, StringDecoder.GetString(994740427), 1, false, true, string.Empty), GetHistory(), null);
-			GetHistory().Record(StringDecoder.GetString(994740445));
+			GetHistory().RecordChange(StringDecoder.GetString(994740445));
 			GetHistory().Commit();
 		}
 
@@ -247,7 +247,7 @@ using OxyPlot.Series;
 					// Shell sections start at thickness 20.0 and draw on the shared record set;
 					// the slab command below uses the same defaults.
 					new CalcElementBase(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994800641), 1, false, true, string.Empty), 20.0, GetRecordSet(), ShellKind.ShellThick);
-					GetHistory().Record(StringDecoder.GetString(994742223));
+					GetHistory().RecordChange(StringDecoder.GetString(994742223));
 					GetHistory().Commit();
 				}, StringDecoder.GetString(994774351), null, string.Empty),
 				new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994740968)), StringDecoder.GetString(994740893), string.Empty, string.Empty, null), delegate(IEnumerable b)
@@ -255,7 +255,7 @@ using OxyPlot.Series;
 					// This filled deck uses the same base name as the shell section above, so both
 					// kinds share one numbering sequence within Sections.
 					new DeckFilledSection(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994800641), 1, false, true, string.Empty), DeckKind.Filled);
-					GetHistory().Record(StringDecoder.GetString(994742231));
+					GetHistory().RecordChange(StringDecoder.GetString(994742231));
 					GetHistory().Commit();
 				}, StringDecoder.GetString(994774351), null, string.Empty),
 				new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994740902)), StringDecoder.GetString(994741595), string.Empty, string.Empty, null), delegate(IEnumerable b)
@@ -263,7 +263,7 @@ using OxyPlot.Series;
 					// This command records the same history message as the filled-deck command
 					// above.
 					new SlabArea(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994742265), 1, false, true, string.Empty), 20.0, GetRecordSet(), ShellKind.ShellThick);
-					GetHistory().Record(StringDecoder.GetString(994742231));
+					GetHistory().RecordChange(StringDecoder.GetString(994742231));
 					GetHistory().Commit();
 				}, StringDecoder.GetString(994774351), null, string.Empty),
 				new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994741624)), StringDecoder.GetString(994741549), string.Empty, string.Empty, null), new Action<IEnumerable>(OnPauseCase), StringDecoder.GetString(994774351), null, string.Empty),
@@ -274,9 +274,98 @@ using OxyPlot.Series;
 					// The unfilled deck takes a freshly created default from the joint set and the
 					// lookup table, with the flag set to true and a default value of 30.0.
 					new DeckUnfilledSection(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994741875), 1, false, true, string.Empty), jointSet.CreateDefault(), GetLookupTable(), true, 30.0);
-					GetHistory().Record(StringDecoder.GetString(994741764));
+					GetHistory().RecordChange(StringDecoder.GetString(994741764));
 					GetHistory().Commit();
 				}, StringDecoder.GetString(994774351), null, string.Empty)
 			}, null, null, null, false);
+		}
+
+		/// <summary>
+		/// Whether a point lies on a segment: its foot on the segment's line falls between the two
+		/// ends (tolerance, a fraction of the length, is the slack at each end) and the point is no
+		/// farther than distance from the line. A segment of no length takes its start as the line.
+		/// </summary>
+		internal static bool PointOnLine(devDept.Geometry.Point3D point, devDept.Geometry.Segment3D line, double tolerance, double distance)
+		{
+			double dx = line.P1.X - line.P0.X;
+			double dy = line.P1.Y - line.P0.Y;
+			double dz = line.P1.Z - line.P0.Z;
+			double lengthSquared = dx * dx + dy * dy + dz * dz;
+			double t = lengthSquared == 0.0 ? 0.0 : ((point.X - line.P0.X) * dx + (point.Y - line.P0.Y) * dy + (point.Z - line.P0.Z) * dz) / lengthSquared;
+			if (t < -tolerance || t > 1.0 + tolerance)
+			{
+				return false;
+			}
+			double ex = line.P0.X + t * dx - point.X;
+			double ey = line.P0.Y + t * dy - point.Y;
+			double ez = line.P0.Z + t * dz - point.Z;
+			return Math.Sqrt(ex * ex + ey * ey + ez * ez) <= distance;
+		}
+
+		/// <summary>The plan point (x, y) turned about center by angle (radians, counter-clockwise).</summary>
+		internal static devDept.Geometry.Point2D OffsetPoint(double x, double y, devDept.Geometry.Point2D center, double angle)
+		{
+			double cos = Math.Cos(angle);
+			double sin = Math.Sin(angle);
+			return new devDept.Geometry.Point2D(center.X + (x - center.X) * cos - (y - center.Y) * sin, center.Y + (x - center.X) * sin + (y - center.Y) * cos);
+		}
+
+		/// <summary>The plan point (x, y) moved onto the segment's line.</summary>
+		internal static devDept.Geometry.Point2D ProjectOntoSegment(double x, double y, devDept.Geometry.Segment2D segment)
+		{
+			return ClosestPointOnSegment(segment, new devDept.Geometry.Point2D(x, y));
+		}
+
+		/// <summary>
+		/// The colour of a descriptor (set flag, alpha, red, green, blue) for the drawing views; a
+		/// colour not set (null or flag false) is null.
+		/// </summary>
+		internal static System.Drawing.Color? ToColor((bool, byte, byte, byte, byte)? color)
+		{
+			return color.HasValue && color.Value.Item1 ? System.Drawing.Color.FromArgb(color.Value.Item2, color.Value.Item3, color.Value.Item4, color.Value.Item5) : (System.Drawing.Color?)null;
+		}
+
+		/// <summary>A drawing colour as a descriptor's colour: (true, A, R, G, B), or null for none.</summary>
+		internal static (bool, byte, byte, byte, byte)? FromColor(System.Drawing.Color? color)
+		{
+			return color.HasValue ? (true, color.Value.A, color.Value.R, color.Value.G, color.Value.B) : ((bool, byte, byte, byte, byte)?)null;
+		}
+
+		/// <summary>The same colour as a WPF brush; a colour not set is transparent.</summary>
+		internal static System.Windows.Media.Brush ToBrush((bool, byte, byte, byte, byte)? color)
+		{
+			return color.HasValue && color.Value.Item1 ? new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(color.Value.Item2, color.Value.Item3, color.Value.Item4, color.Value.Item5)) : System.Windows.Media.Brushes.Transparent;
+		}
+
+		private sealed partial class DelegateCache
+		{
+			public static Func<BuildingElement, IEnumerable<SceneObject>> GetChildNodes;
+
+			public static Func<StoryInfo, double> GetStoryMeasure;
+
+			public static Func<NamedItem3, string> GetLabelTag;
+
+			public static Func<NamedItem3, string> GetNameTag;
+
+			internal IEnumerable<SceneObject> GetSegments(BuildingElement b)
+			{
+				return b.GetChildren();
+			}
+
+			/// <summary>The stories list runs from the highest level down.</summary>
+			internal double NegateMeasure(StoryInfo b)
+			{
+				return -b.GetAmount();
+			}
+
+			internal string ReadLabel(NamedItem3 b)
+			{
+				return b.GetName();
+			}
+
+			internal string ReadLabelCopy(NamedItem3 b)
+			{
+				return b.GetName();
+			}
 		}
 	}

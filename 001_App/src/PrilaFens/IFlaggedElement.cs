@@ -85,7 +85,7 @@ namespace PrilaFens
               this, false, true, 
               BeamEntity.GetAvailable(), ColumnMode.Full, false, false, 
               false, false, true, GetContext(), 
-              descriptorItems, true, StringDecoder.GetString(994646139), ButtonStyle.Hidden, null, 
+              CaseTextSource, true, StringDecoder.GetString(994646139), ButtonStyle.Hidden, null, 
               false, null);
         }
 
@@ -272,32 +272,32 @@ namespace PrilaFens
 
         internal CalcItem<RequestHandlerBase> BuildAttributeView()
         {
-            return CalcItem<RequestHandlerBase>.GetOrCreate(false, (StartPointDescriptor, typeof(IFlaggedElement)), StartPointDescriptor, this, false, true, GetCommand().CreateFirstCaseTable(), ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+            return CalcItem<RequestHandlerBase>.GetOrCreate(false, (StartPointDescriptor, typeof(IFlaggedElement)), StartPointDescriptor, this, false, true, GetCommand().CreateFirstCaseTable(), ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
         }
 
         internal CalcItem<ArgSet> BuildPropertyView()
         {
-            return CalcItem<ArgSet>.GetOrCreate(false, EndPointDescriptor, EndPointDescriptor, this, false, true, GetCommand().CreateArgSetTable(), ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, true, StringDecoder.GetString(994656357), ButtonStyle.Hidden, null, false, null);
+            return CalcItem<ArgSet>.GetOrCreate(false, EndPointDescriptor, EndPointDescriptor, this, false, true, GetCommand().CreateArgSetTable(), ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Hidden, null, false, null);
         }
 
         internal AlignmentProperty BuildGridItem()
         {
-            return AlignmentProperty.GetOrCreate(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(ActiveDescriptor, ActiveDescriptor, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
         }
 
         internal DoublePropertyItem BuildLinkItem()
         {
-            return DoublePropertyItem.GetOrCreate(WeightDescriptor, WeightDescriptor, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, ButtonStyle.Hidden, null, false, null);
+            return DoublePropertyItem.GetOrCreate(WeightDescriptor, WeightDescriptor, this, false, true, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
         }
 
         internal CalcItem<CommandDescriptor> BuildHistoryView()
         {
-            return CalcItem<CommandDescriptor>.GetOrCreate(false, ShearDescriptor, ShearDescriptor, this, false, true, GetCommand().CreateCommandTable(), ColumnMode.Full, true, false, false, false, true, GetContext(), descriptorItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, true, null);
+            return CalcItem<CommandDescriptor>.GetOrCreate(false, ShearDescriptor, ShearDescriptor, this, false, true, GetCommand().CreateCommandTable(), ColumnMode.Full, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, true, null);
         }
 
         internal CalcItem<NamedItem3> BuildMatrixView()
         {
-            return CalcItem<NamedItem3>.GetOrCreate(false, AngleDescriptor, AngleDescriptor, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Full, false, true, true, false, true, GetContext(), descriptorItems, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
+            return CalcItem<NamedItem3>.GetOrCreate(false, AngleDescriptor, AngleDescriptor, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
         }
 
         /// <summary>

@@ -226,7 +226,7 @@ namespace PrilaFens
                     // heights are never compared with each other.
                     foreach (var level in storyDrifts.GroupBy(b => etabsData.PointCache[b.Item1].Item2.Z))
                     {
-                        if (etabsData.Columns[aaa.Item1].GetDirectionFlags().IsXDirection())
+                        if (etabsData.Columns[aaa.Item1].GetDirectionFlags().AnyOfFirstThreeSet())
                         {
                             var maxCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item7)).Max();
                             var minCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item7)).Min();
@@ -237,7 +237,7 @@ namespace PrilaFens
                             var meanCasePattern = (minCasePattern + maxCasePattern) / 2;
                             if (maxCasePattern / meanCasePattern > naMonazzamPicheshi) naMonazzamPicheshi = (maxCasePattern / meanCasePattern);
                         }
-                        else if (etabsData.Columns[aaa.Item1].GetDirectionFlags().IsYDirection())
+                        else if (etabsData.Columns[aaa.Item1].GetDirectionFlags().OnlyLastThreeSet())
                         {
                             var maxCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item8)).Max();
                             var minCasePattern = level.Select(tt => Math.Abs(tt.Item2.Item8)).Min();
@@ -269,8 +269,8 @@ namespace PrilaFens
             maxDispX = drifts.Where(b => cornerJoints.Contains(b.Key)).SelectMany(b => b.Value).Select(b => b.Item4 * cdX).Max();
             maxDispY = drifts.Where(b => cornerJoints.Contains(b.Key)).SelectMany(b => b.Value).Select(oo => oo.Item5 * cdY).Max();
 
-            var loadNamesFD = drifts.SelectMany(b => b.Value.Where(g => g.Item1.GetDirectionFlags().IsXDirection())).Select(x => (x.Item1.Name, x.Item2)).Distinct().ToArray();
-            var loadNamesFDB = drifts.SelectMany(b => b.Value.Where(g => g.Item1.GetDirectionFlags().IsYDirection())).Select(x => (x.Item1.Name, x.Item2)).Distinct().ToArray();
+            var loadNamesFD = drifts.SelectMany(b => b.Value.Where(g => g.Item1.GetDirectionFlags().AnyOfFirstThreeSet())).Select(x => (x.Item1.Name, x.Item2)).Distinct().ToArray();
+            var loadNamesFDB = drifts.SelectMany(b => b.Value.Where(g => g.Item1.GetDirectionFlags().OnlyLastThreeSet())).Select(x => (x.Item1.Name, x.Item2)).Distinct().ToArray();
             foreach (var storyName in driftStories)
             {
                 var maxUserDisp_DriftX = 0d;

@@ -13,7 +13,7 @@ internal sealed class ParagraphElement : Block2
 	/// Takes font, style, size, bold, italic and colour from the build context instead of from the
 	/// caller.
 	/// </summary>
-	public ParagraphElement(string text, BuildContext context, bool addLineBreak, bool enabled, int level = 0) : this(text, context.GetPrefix(), context.GetTitle(), context.GetFontSize(), context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), addLineBreak, enabled, level)
+	public ParagraphElement(string text, BuildContext context, bool addLineBreak = false, bool enabled = true, int level = 0) : this(text, context.GetPrefix(), context.GetTitle(), context.GetFontSize(), context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), addLineBreak, enabled, level)
 	{
 	}
 

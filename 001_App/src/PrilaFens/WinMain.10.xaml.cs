@@ -107,8 +107,8 @@ namespace PrilaFens
                 var unitRow = unitSection.rows.SelectMany(DelegateCache.Instance.GetObjectRows)
                     .Where(DelegateCache.Instance.IsRowTypeA).FirstOrDefault();
                 // The first matching row holds the force unit, then the length unit.
-                string forceUnit = unitRow.parts[0];
-                string lengthUnit = unitRow.parts[1];
+                string forceUnit = (string)unitRow.parts[0];
+                string lengthUnit = (string)unitRow.parts[1];
 
                 var unit = 1d;
                 var inverseForceUnit = 1d;
@@ -163,7 +163,7 @@ namespace PrilaFens
                     // length factor, then held for SetMergeTol after the reopen. The file gets
                     // 0.001 / factor instead, e.g. file 0.5 with "ft" gives tol 15.24 and writes
                     // back about 0.0000328.
-                    tol = tolRow.parts[0] * inverseForceUnit;
+                    tol = Convert.ToDouble(tolRow.parts[0]) * inverseForceUnit;
                     tolRow.parts[0] = 0.001 / inverseForceUnit;
                 }
 
@@ -177,7 +177,7 @@ namespace PrilaFens
                 var p = building.GetUndoManager().CreateSnapshot();
                 try
                 {
-                    var t1 = new RegionBuilder2(building, building.GetLevels(), true, new BuildOptions());
+                    var t1 = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
                     t1.Build(true, true, true, null, null, false, false, false, false);
                     // A region that is not stable, or _points[13] being negative, 1 or 3, ends the
                     // export after a report.
@@ -191,14 +191,14 @@ namespace PrilaFens
                     n.SetMaxSize(unit);
                     n.SetMinSize(inverseForceUnit);
 
-                    ArcSegmentValue daywind = building.GetSettings().GetValue(ContextKey.ArcSegment);
+                    ArcSegmentValue daywind = (ArcSegmentValue)building.GetPenSet().GetValue(ContextKey.ArcSegment);
 
                     codeFilters = new CodeFilters(t1, BuildingDB.DB.EtabsVersion.Etabs2016, string.Empty, false, false, n, true, daywind);
                     parametrik = new DynamicOperations(t1, codeFilters, BuildingDB.DB.EtabsVersion.Etabs2016, false);
                 }
                 catch (Exception ex)
                 {
-                    Log.ShowError(ex.ToString(), "Export ETABS model");
+                    Activation.ErrorDialog.ShowError(ex.ToString(), "Export ETABS model");
                     return;
                 }
 
@@ -212,7 +212,7 @@ namespace PrilaFens
                 if (rArray != null && dArray != null)
                 {
                     var h = new TypeNameFilter();
-                    h.Names = n.CustomSections.Select(DelegateCache.Instance.SelectStringItem)
+                    h.TypeNames = n.CustomSections.Select(DelegateCache.Instance.SelectStringItem)
                         .Distinct().ToArray();
                     dArray.rows.RemoveAll(h.MatchesTypeName);
                     dArray.rows.AddRange(rArray.rows.Where(h.MatchesTypeNameAlt).ToArray());
@@ -388,7 +388,7 @@ namespace PrilaFens
             etabsData = data;
             // This is reached when the model has no filename or any required section pair is
             // missing.
-            Log.ShowError("ماژول محاسبات برای خروجی مدل اتبس نیاز هست ", "خطا");
+            Activation.ErrorDialog.ShowError("ماژول محاسبات برای خروجی مدل اتبس نیاز هست ", "خطا");
         }
     }
 }

@@ -102,7 +102,7 @@ namespace PrilaFens
                     Report();
                     return;
                 }
-                ArcSegmentValue segment = building.GetPenSet().GetValue(ContextKey.ArcSegment);
+                ArcSegmentValue segment = (ArcSegmentValue)building.GetPenSet().GetValue(ContextKey.ArcSegment);
                 codeFilters = new CodeFilters(builder, BuildingDB.DB.EtabsVersion.Etabs2016, string.Empty, false, false, sizeCatalog, true, segment);
             }
             catch (Exception ex)

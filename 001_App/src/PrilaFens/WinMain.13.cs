@@ -310,7 +310,7 @@ namespace PrilaFens
             {
                 BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute(StringDecoder.GetString(994793272), this);
             }
-            BC_Select cc = new BC_Select(building, building.ElementRules.OrderByDescending(b => b.Key)
+            BC_Select cc = new BC_Select(building, building.ElementRules.OrderByDescending(b => b.GetAmount())
                                                                 , StringDecoder.GetString(994784810));
             cc.Owner = this;
             cc.ShowDialog();
@@ -326,7 +326,7 @@ namespace PrilaFens
                     var kgt = hel.Select(b => ((StoryInfo)b).GetOwnerNode()).Distinct();
                     // Each owner node is itself an IEnumerable<SceneObject>, so this flattens them
                     // into their objects.
-                    var it = kgt.SelectMany((Func<BuildingElement,IEnumerable<SceneObject>>)((b) => b));
+                    var it = kgt.SelectMany((Func<BuildingElement,IEnumerable<SceneObject>>)((b) => b.GetChildren()));
                     if (SelectedObjects is null)
                     {
                         SelectedObjects = it;
@@ -355,7 +355,7 @@ namespace PrilaFens
                 if (hel is not null && hel.Count() > 0)
                 {
                     var kgt = hel.Select(b => ((StoryInfo)b).GetOwnerNode()).Distinct();
-                    var it = kgt.SelectMany((Func<BuildingElement, IEnumerable<SceneObject>>)((b) => b));
+                    var it = kgt.SelectMany((Func<BuildingElement, IEnumerable<SceneObject>>)((b) => b.GetChildren()));
                     // With nothing selected there is nothing to remove.
                     if (SelectedObjects is not null)
                     {
@@ -372,7 +372,7 @@ namespace PrilaFens
             {
                 BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute(StringDecoder.GetString(994793272), this);
             }
-            BC_Select d = new BC_Select(building, building.Groups, StringDecoder.GetString(994784984));
+            BC_Select d = new BC_Select(building, building.UIList_Groups(), StringDecoder.GetString(994784984));
             d.Owner = this;
             d.ShowDialog();
             if (d.GetDialogAccepted())
@@ -412,7 +412,7 @@ namespace PrilaFens
             {
                 BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute(StringDecoder.GetString(994793272), this);
             }
-            BC_Select d = new BC_Select(building, building.Groups, StringDecoder.GetString(994784984));
+            BC_Select d = new BC_Select(building, building.UIList_Groups(), StringDecoder.GetString(994784984));
             d.Owner = this;
             d.ShowDialog();
             if (d.GetDialogAccepted())
@@ -451,7 +451,7 @@ namespace PrilaFens
                 BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute(StringDecoder.GetString(994793272), this);
             }
             var n1 = building.Containers.Where(
-                                b => b.BelongsTo(building.ElementRules)
+                                b => building.ElementRules.Any(m => b.BelongsTo(m))
                                 ).SelectMany((Func<BuildingElement, IEnumerable<SceneObject>>)
                                          (b => b.GetChildren()));
             // Only Annotation children count as nodes.

@@ -601,7 +601,7 @@ namespace PrilaFens
 				return b.GetPrimaryKey() is NodeMerger;
 			}
 
-			internal (string, Segment3D, FrameElement) ToSegmentTuple(FramePlanItem b)
+			internal (string, Segment3D, SceneObject) ToSegmentTuple(FramePlanItem b)
 			{
 				// The label starts empty, and the segment is built from the item's start and end
 				// points in that order.

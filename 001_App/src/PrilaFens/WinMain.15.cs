@@ -30,7 +30,7 @@ namespace PrilaFens
             var saveFileDialog = new Microsoft.Win32.SaveFileDialog
             {
                 FileName = filePath,
-                Filter = App.Views.Labels.GetThirdLabel(),
+                Filter = App.Views.UIChanger.GetThirdLabel(),
                 AddExtension = true, // Automatically adds the selected extension to the file name
                 CheckPathExists = true
             };

@@ -15,7 +15,7 @@ namespace PrilaFens
         internal void DoDesign(bool doJointShear, bool doConcColDesign, bool AE_Analyze = false)
         {
             var request = new AnalysisRequest();
-            request.Window = this;
+            request.Owner = this;
             request.IsFiltered = AE_Analyze;
             if (winMainThis.EtabsData == null || winMainThis.EtabsData.Columns == null)
             {

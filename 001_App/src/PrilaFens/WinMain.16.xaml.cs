@@ -21,7 +21,7 @@ public partial class WinMain : RibbonWindow
     /// Two elements are connected when any endpoint of one is close to any endpoint of the other;
     /// only the first two points are compared.
     /// </summary>
-    bool IsConnected(DynamicValue w1, DynamicValue w2) => AnnotationToolCommand.ArePointsClose(w1.GetPointList()[0], w2.GetPointList()[0]) || AnnotationToolCommand.ArePointsClose(w1.GetPointList()[0], w2.GetPointList()[1]) || AnnotationToolCommand.ArePointsClose(w1.GetPointList()[1], w2.GetPointList()[0]) || AnnotationToolCommand.ArePointsClose(w1.GetPointList()[1], w2.GetPointList()[1]);
+    bool IsConnected(DynamicValue w1, DynamicValue w2) => AnnotationToolCommand.AreEqual3D(w1.GetPointList()[0], w2.GetPointList()[0], 1E-07) || AnnotationToolCommand.AreEqual3D(w1.GetPointList()[0], w2.GetPointList()[1], 1E-07) || AnnotationToolCommand.AreEqual3D(w1.GetPointList()[1], w2.GetPointList()[0], 1E-07) || AnnotationToolCommand.AreEqual3D(w1.GetPointList()[1], w2.GetPointList()[1], 1E-07);
     private void Button_Click_Read_EtabsAnalyzeData_ColsOnly(object sender, RoutedEventArgs e)
     {
         ReadEtabsData2(true, true, false, true);
@@ -38,7 +38,7 @@ public partial class WinMain : RibbonWindow
     }
     private void Button_Click_Read_EtabsAnalyzeData(object sender, RoutedEventArgs e)
     {
-        ReadEtabsData2(true, true, false, true, readReinforcements: true);
+        ReadEtabsData2(true, true, false, true, readPierForces: true);
 
         try
         {
@@ -51,7 +51,7 @@ public partial class WinMain : RibbonWindow
 
     private void Button_Click_ReadAndMerge_EtabsAnalyzeData(object sender, RoutedEventArgs e)
     {
-        ReadEtabsData2(true, true, false, true, readReinforcements: true, mergeData: true);
+        ReadEtabsData2(true, true, false, true, readPierForces: true, mergeWithPrev: true);
 
         try
         {
@@ -89,7 +89,7 @@ public partial class WinMain : RibbonWindow
     private void Button_Click_ReadEtabsDesignData(object sender, RoutedEventArgs e)
     {
 
-        ReadEtabsData2(false, true, true);
+        ReadEtabsData2(false, true, true, false);
 
         // Column entries (Item3 from 0 to 2) are grouped by plan X,Y, so each group is one
         // vertical stack, ordered bottom to top by Z.

@@ -77,7 +77,7 @@ namespace PrilaFens
                         // geometry set.
                         foreach (var x in allObjects)
                         {
-                            var etabGridLine = (etabsGridLines.FirstOrDefault(b => b is FramePlanItem c && c._entrySelection == x) as FramePlanItem);
+                            var etabGridLine = (etabsGridLines.FirstOrDefault(b => b is FramePlanItem c && c.GetPrimaryKey() == x) as FramePlanItem);
                             if (etabGridLine != null)
                             {
                                 dicEtabsGridLines.Add(
@@ -85,7 +85,7 @@ namespace PrilaFens
                             }
                             else
                             {
-                                var csiGridLine = (csiGridLines.FirstOrDefault(b => b is DynamicValue c && c._entrySelection == x) as DynamicValue);
+                                var csiGridLine = (csiGridLines.FirstOrDefault(b => b is DynamicValue c && c.GetPrimaryKey() == x) as DynamicValue);
                                 if (csiGridLine != null)
                                 {
                                     dicCsiGridLines.Add(
@@ -105,7 +105,7 @@ namespace PrilaFens
                                 // that line within the 1e-7 tolerance and the two directions agree
                                 // within 0.1, in either sense. Each saved segment removes at most
                                 // one line, the first match.
-                                if (AnnotationToolCommand.IsOnCurve(segment3D.MidPoint, tuple.Item2, 1e-7, 1))
+                                if (AnnotationToolCommand.PointOnLine(segment3D.MidPoint, tuple.Item2, 1e-7, 1))
                                 {
                                     var vector1 = new Vector3D(segment3D.P0, segment3D.P1);
                                     var vector2 = new Vector3D(tuple.Item2.P0, tuple.Item2.P1);
@@ -265,14 +265,14 @@ namespace PrilaFens
 
                 foreach (var x in SelectedObjects)
                 {
-                    var etabsGridLine = allEtabsGridLines.FirstOrDefault(b => b is FramePlanItem c && c._entrySelection == x) as FramePlanItem;
+                    var etabsGridLine = allEtabsGridLines.FirstOrDefault(b => b is FramePlanItem c && c.GetPrimaryKey() == x) as FramePlanItem;
                     if (etabsGridLine != null)
                     {
                         foundLineSegments.Add(etabsGridLine.Axis);
                     }
                     else
                     {
-                        var csiGridLine = allCsiGridLines.FirstOrDefault(b => b is DynamicValue c && c._entrySelection == x) as DynamicValue;
+                        var csiGridLine = allCsiGridLines.FirstOrDefault(b => b is DynamicValue c && c.GetPrimaryKey() == x) as DynamicValue;
                         if (csiGridLine != null)
                         {
                             foundQuads.Add(csiGridLine.GetPointList());
@@ -314,10 +314,10 @@ namespace PrilaFens
             // selection sends empty lists and selects nothing.
             var selectedObjectsInput = SelectedObjects;
             var selectedEtabsGridLines =
-                MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((FramePlanItem)b)._entrySelection)).Cast<FramePlanItem>()
+                MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((FramePlanItem)b).GetPrimaryKey())).Cast<FramePlanItem>()
                     .ToArray();
             var selectedCsiGridLines =
-                MBuilding.GetAllItemsWithChildren().Where(b => b is DynamicValue).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((DynamicValue)b)._entrySelection)).Cast<DynamicValue>()
+                MBuilding.GetAllItemsWithChildren().Where(b => b is DynamicValue).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((DynamicValue)b).GetPrimaryKey())).Cast<DynamicValue>()
                     .ToArray();
 
             var foundLineSegments = selectedEtabsGridLines.Select(b => b.Axis).ToList();
@@ -357,10 +357,10 @@ namespace PrilaFens
             var selectedObjectsInput = SelectedObjects;
             // This is the same lookup as in the select handler. Only the SelectMode differs.
             var selectedEtabsGridLines =
-                MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((FramePlanItem)b)._entrySelection)).Cast<FramePlanItem>()
+                MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((FramePlanItem)b).GetPrimaryKey())).Cast<FramePlanItem>()
                     .ToArray();
             var selectedCsiGridLines =
-                MBuilding.GetAllItemsWithChildren().Where(b => b is DynamicValue).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((DynamicValue)b)._entrySelection)).Cast<DynamicValue>()
+                MBuilding.GetAllItemsWithChildren().Where(b => b is DynamicValue).Distinct().Where(b=>(selectedObjectsInput??new List<object>()).Contains(((DynamicValue)b).GetPrimaryKey())).Cast<DynamicValue>()
                     .ToArray();
 
             var foundLineSegments = selectedEtabsGridLines.Select(b => b.Axis).ToList();

@@ -21,7 +21,7 @@ namespace PrilaFens
 		{
 			StringTable labels = new StringTable();
 			// The model must be built before any of the item queries below run.
-			RegionBuilder2 model = new RegionBuilder2(this.building, this.building.GetSelectedEntry(), true, new BuildOptions());
+			RegionBuilder2 model = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
 			model.Build(true, true, false, null, null, true, true, false, false);
 			TextSectionParser report = new TextSectionParser();
 
@@ -168,14 +168,14 @@ namespace PrilaFens
 			Dictionary<string, TextStyle> textStyles = new Dictionary<string, TextStyle>();
 			Dictionary<string, Layer> layers = new Dictionary<string, Layer>();
 			ScriptSection blockSection = new ScriptSection(StringDecoder.GetString(994810937), report, 0);
-			FrameAnalysis[] stories = this.MBuilding.GetItems().ToArray();
+			FrameAnalysis[] stories = MBuilding.GetItems().ToArray();
 			foreach (FrameAnalysis story in stories)
 			{
 				BuildingItemFilter storyFilter = new BuildingItemFilter();
 				storyFilter.Owner = this;
 				storyFilter.Story = story;
 				// Blocks on this story are grouped by elevation and written lowest first.
-				IGrouping<double, (double, BlockSource)>[] blockGroups = this.building.FinalSteps
+				IGrouping<double, (double, BlockSource)>[] blockGroups = building.FinalSteps
 					.Where(new Func<BlockSource, bool>(storyFilter.IsOnStory))
 					.Select(new Func<BlockSource, (double, BlockSource)>(storyFilter.ToElevationPair))
 					.ToArray()
@@ -198,7 +198,7 @@ namespace PrilaFens
 						// Converts degrees to radians (the constant is π/180), so 90 becomes about
 						// 1.5708. The rotation is always resolved through the first story in
 						// MBuilding, whichever story the block sits on.
-						double rotation = 0.017453292519943295 * this.MBuilding.GetItems().First().ResolveCached(block.Element, new CalcerKey[]
+						double rotation = 0.017453292519943295 * MBuilding.GetItems().First().ResolveCached(block.Element, new CalcerKey[]
 						{
 							DrawingStep.RotationKey
 						});
@@ -229,7 +229,7 @@ namespace PrilaFens
 						}
 						else
 						{
-							overrideColor = BlockSource.DefaultColor;
+							overrideColor = BlockSource.HighlightColor;
 						}
 
 						List<Entity> blockEntities = new List<Entity>();
@@ -458,10 +458,10 @@ namespace PrilaFens
 							}
 
 							TextFilter textFilter = new TextFilter();
-							textFilter.Text = entity as Text;
-							if (textFilter.Text != null)
+							textFilter.TargetText = entity as Text;
+							if (textFilter.TargetText != null)
 							{
-								Text text = textFilter.Text;
+								Text text = textFilter.TargetText;
 								if (text.LayerName != null)
 								{
 									Layer layer = block.GetLayers().Where(new Func<Layer, bool>(textFilter.MatchesTextLayer)).FirstOrDefault();
@@ -561,7 +561,7 @@ namespace PrilaFens
 			context.Entities.UpdateBoundingBox();
 
 			List<Entity> annotationEntities = new List<Entity>();
-			FrameAnalysis firstStory = this.MBuilding.GetItems().First();
+			FrameAnalysis firstStory = MBuilding.GetItems().First();
 			foreach (DrawingStep step in firstStory.Model.GetSource().OrderedSteps)
 			{
 				IEnumerable<ContourPath> contours;
@@ -575,7 +575,7 @@ namespace PrilaFens
 					// segments use the same factor as the points.
 					Segment2D[] boundary = contour.GetBoundarySegments(firstStory.Spec).Select((Segment2D b) => new Segment2D(0.01 * b.P0.X, 0.01 * b.P0.Y, 0.01 * b.P1.X, 0.01 * b.P1.Y)).ToArray();
 					Segment2D[] inner = contour.GetSegmentLists()[firstStory.Spec].Select(new Func<Segment2D, Segment2D>(DelegateCache.Instance.ScaleSegment)).ToArray();
-					foreach (Entity entity in new PathLabelGraphic(null, context, points, boundary, inner, 0.0, contour.GetKey(), System.Drawing.Color.Black, false, true, 0.0, contour).BuildEntities(new ViewDisplayState(), this.MBuilding).Item2)
+					foreach (Entity entity in new PathLabelGraphic(null, context, points, boundary, inner, 0.0, contour.GetKey(), System.Drawing.Color.Black, false, true, 0.0, contour).BuildEntities(new ViewDisplayState(), MBuilding).Item2)
 					{
 						entity.Color = System.Drawing.Color.FromArgb(255, 16, 85, 136);
 						entity.ColorMethod = colorMethodType.byLayer;
@@ -621,7 +621,7 @@ namespace PrilaFens
 					{
 						Point3D start = new Point3D(0.01 * opening.P0.X, 0.01 * opening.P0.Y, 0.0);
 						Point3D end = new Point3D(0.01 * opening.P1.X, 0.01 * opening.P1.Y, 0.0);
-						foreach (Entity entity in new DimensionOperation(null, context, start, end, context, 0.0, true, 0.0).BuildDimension(new ViewDisplayState(), this.MBuilding).Item2)
+						foreach (Entity entity in new DimensionOperation(null, context, start, end, context, 0.0, true, 0.0).BuildDimension(new ViewDisplayState(), MBuilding).Item2)
 						{
 							entity.Color = System.Drawing.Color.FromArgb(255, 16, 85, 136);
 							entity.ColorMethod = colorMethodType.byLayer;
@@ -804,27 +804,27 @@ namespace PrilaFens
 			}
 
 			ScriptSection framesSection = new ScriptSection(StringDecoder.GetString(994810992), report, 0);
-			FramePlanItem[] primaryItems = this.MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
+			FramePlanItem[] primaryItems = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				FramePlanItem item = b as FramePlanItem;
 				return item != null && item.IsPrimary();
 			}).Cast<FramePlanItem>().Distinct().ToArray();
-			FramePlanItem[] secondaryItems = this.MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
+			FramePlanItem[] secondaryItems = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				FramePlanItem item = b as FramePlanItem;
 				return item != null && !item.IsHidden() && !item.IsPrimary();
 			}).Cast<FramePlanItem>().Distinct().ToArray();
-			DynamicValue[] reportedValues = this.MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsReportedDynamicValue)).Cast<DynamicValue>().Distinct().ToArray();
-			DynamicValue[] cappedValues = this.MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
+			DynamicValue[] reportedValues = MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsReportedDynamicValue)).Cast<DynamicValue>().Distinct().ToArray();
+			DynamicValue[] cappedValues = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				DynamicValue value = b as DynamicValue;
 				return value != null && value.IsCapped() && value.GetFinish() != null && value.GetFinish().IsActive();
 			}).Cast<DynamicValue>().Distinct().ToArray();
-			RegionProfile[] profiles = this.MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) => b is RegionProfile).Cast<RegionProfile>().Distinct().ToArray();
-			HatchFill[] fills = this.MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) => b is HatchFill).Cast<HatchFill>().Distinct().ToArray();
-			BoundedGeometryItem[] boundedItems = this.MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsBoundedGeometryItem)).Cast<BoundedGeometryItem>().Distinct().ToArray();
+			RegionProfile[] profiles = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) => b is RegionProfile).Cast<RegionProfile>().Distinct().ToArray();
+			HatchFill[] fills = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) => b is HatchFill).Cast<HatchFill>().Distinct().ToArray();
+			BoundedGeometryItem[] boundedItems = MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsBoundedGeometryItem)).Cast<BoundedGeometryItem>().Distinct().ToArray();
 
-			double[] storyElevations = this.MBuilding.GetItems().Select(new Func<FrameAnalysis, double>(DelegateCache.Instance.GetStoryElevation)).OrderBy(new Func<double, double>(DelegateCache.Instance.SortValue)).ToArray();
+			double[] storyElevations = MBuilding.GetItems().Select(new Func<FrameAnalysis, double>(DelegateCache.Instance.GetStoryElevation)).OrderBy(new Func<double, double>(DelegateCache.Instance.SortValue)).ToArray();
 			IGrouping<double, FramePlanItem>[] primaryGroups = primaryItems.GroupBy(new Func<FramePlanItem, double>(DelegateCache.Instance.GetPrimaryElevation)).ToArray();
 			// Grouping keys are rounded up to 0.1: Ceiling(z * 10) / 10, so 3.01 becomes 3.1 and
 			// 3.0 stays 3.0. Items a hair apart therefore land on one level. The same rounding is
@@ -857,13 +857,13 @@ namespace PrilaFens
 			foreach (double elevation in elevations)
 			{
 				ElevationLevel level = new ElevationLevel();
-				level.Elevation = elevation;
+				level.Threshold = elevation;
 				ElevationFilter filter = new ElevationFilter();
 				filter.Settings = level;
 				// The lowest elevation gets a band 2.0 above itself as its upper limit, so items
 				// just above the lowest level are still caught there. Every other level uses its
 				// own elevation as the limit.
-				filter.MaxZ = (filter.Settings.Elevation == lowestElevation) ? (filter.Settings.Elevation + 2.0) : filter.Settings.Elevation;
+				filter.MaxZ = (filter.Settings.Threshold == lowestElevation) ? (filter.Settings.Threshold + 2.0) : filter.Settings.Threshold;
 				// LastOrDefault and FirstOrDefault on doubles give 0.0 when nothing matches, so a
 				// level with no story below gets 0 for MinZ, and one with no story at or above
 				// gets 0 for TopZ.
@@ -877,13 +877,13 @@ namespace PrilaFens
 				}
 				// The story used for the level label is the first one that
 				// IsMeasureAtOrAboveThreshold accepts. When none does, the last story is used.
-				FrameAnalysis levelStory = this.MBuilding.GetItems().Where(new Func<FrameAnalysis, bool>(filter.Settings.IsMeasureAtOrAboveThreshold)).FirstOrDefault();
+				FrameAnalysis levelStory = MBuilding.GetItems().Where(new Func<FrameAnalysis, bool>(filter.Settings.IsMeasureAtOrAboveThreshold)).FirstOrDefault();
 				if (levelStory == null)
 				{
-					levelStory = this.MBuilding.GetItems().Last();
+					levelStory = MBuilding.GetItems().Last();
 				}
 				ElementGroup levelProps = new ElementGroup(framesSection, Array.Empty<ReportLine>());
-				new ReportLine(StringDecoder.GetString(994811079), levelProps, new object[] { filter.Settings.Elevation });
+				new ReportLine(StringDecoder.GetString(994811079), levelProps, new object[] { filter.Settings.Threshold });
 				new ReportLine(StringDecoder.GetString(994818957), levelProps, new object[] { levelStory.GetSpecLabel() });
 
 				Dictionary<double, List<Region>> regions = new Dictionary<double, List<Region>>();
@@ -1601,7 +1601,7 @@ namespace PrilaFens
 				}
 			}
 
-			DynamicValue[] rebarItems = this.MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsRebarItem)).Cast<DynamicValue>().ToArray();
+			DynamicValue[] rebarItems = MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsRebarItem)).Cast<DynamicValue>().ToArray();
 			ScriptSection rebarSection = new ScriptSection(StringDecoder.GetString(994801776), report, 0);
 			foreach (DynamicValue item in rebarItems)
 			{

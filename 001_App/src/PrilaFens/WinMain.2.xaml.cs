@@ -289,7 +289,7 @@ namespace PrilaFens
             }
 
             tempData_Drift.SetPageNamesDefault(etabsData.Columns.Where(b => b.Key.ToCaseName().EndsWith(StringDecoder.GetString(994800128))).Select(b => b.Key).Distinct().ToArray());
-            tempData_Drift.SetTagNamesDefault(etabsData.Columns.Where(b => b.Value.GetDirectionFlags().HasAny()).Select(b => b.Key).Distinct().ToArray());
+            tempData_Drift.SetTagNamesDefault(etabsData.Columns.Where(b => !b.Value.GetDirectionFlags().NoneSet()).Select(b => b.Key).Distinct().ToArray());
             var win1 = new DriftDialog(tempData_Drift, StringDecoder.GetString(994799669));
             win1.ShowDialog();
 

@@ -490,7 +490,7 @@ namespace PrilaFens
 			var dcv = new ViewDisplayState();
 			AnalysisDrawing.DrawPier(dcv, mBuilding.GetItems().First(), false, mBuilding.GetItems().First().Spec.GetMaterialType(), env, null, false, punchDaftarche, true);
 
-			env.Draw_Stories(dcv, mBuilding, 1, true);
+			env.DrawBuilding(dcv, mBuilding, 1, true);
 			env.SetView(viewType.Left);
 			env.Camera.ProjectionMode = projectionType.Perspective;
 			env.AdjustNearAndFarPlanes();

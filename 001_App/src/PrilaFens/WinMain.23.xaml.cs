@@ -26,7 +26,7 @@ namespace PrilaFens
 			IEnumerable<object> enumerable = WinMain.building.Containers
 				.Where(DelegateCache.Instance.IsBraceContainer)
 				.SelectMany(DelegateCache.Instance.GetBraces)
-				.Where((FrameElement b) =>
+				.Where((SceneObject b) =>
 				{
 					NodeMerger merger = b as NodeMerger;
 					if (merger != null)
@@ -73,7 +73,7 @@ namespace PrilaFens
 					return WinMain.building.ElementRules.Any(filter.Matches);
 				})
 				.SelectMany(DelegateCache.Instance.GetChildElements)
-				.Where((FrameElement b) =>
+				.Where((SceneObject b) =>
 				{
 					IFlaggedElement flagged = b as IFlaggedElement;
 					return flagged != null && !flagged.IsUniform();
@@ -163,7 +163,7 @@ namespace PrilaFens
 			IEnumerable<object> enumerable = WinMain.building.Containers
 				.Where(DelegateCache.Instance.HasSpanInBuilding)
 				.SelectMany(DelegateCache.Instance.GetChildGroups)
-				.Where((FrameElement b) => b is ITagged);
+				.Where((SceneObject b) => b is ITagged);
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
@@ -236,11 +236,11 @@ namespace PrilaFens
 			IEnumerable<object> enumerable = WinMain.building.Containers
 				.Where(DelegateCache.Instance.HasTaggedInBuilding)
 				.SelectMany(DelegateCache.Instance.GetChildLayers)
-				.Where((FrameElement b) =>
+				.Where((SceneObject b) =>
 				{
 					IKindedElement kinded = b as IKindedElement;
 					// Strips A match the X block direction. Strips B below match the Y direction.
-					return kinded != null && kinded.ConvertLabel().Kind == ElementKind.Block_Direction_X;
+					return kinded != null && kinded.ConvertLabel().Kind == ElementKind.DesignStripA;
 				});
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
@@ -267,10 +267,10 @@ namespace PrilaFens
 					return WinMain.building.ElementRules.Any(filter.Matches);
 				})
 				.SelectMany(DelegateCache.Instance.GetChildBranches)
-				.Where((FrameElement b) =>
+				.Where((SceneObject b) =>
 				{
 					IKindedElement kinded = b as IKindedElement;
-					return kinded != null && kinded.ConvertLabel().Kind == ElementKind.Block_Direction_Y;
+					return kinded != null && kinded.ConvertLabel().Kind == ElementKind.DesignStripB;
 				});
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
@@ -292,10 +292,10 @@ namespace PrilaFens
 			IEnumerable<object> enumerable = WinMain.building.Containers
 				.Where(DelegateCache.Instance.IsInBuildingByIdentity)
 				.SelectMany(DelegateCache.Instance.GetChildLeaves)
-				.Where((FrameElement b) =>
+				.Where((SceneObject b) =>
 				{
 					IKindedElement kinded = b as IKindedElement;
-					return kinded != null && kinded.ConvertLabel().Kind == ElementKind.Block_Direction_Y;
+					return kinded != null && kinded.ConvertLabel().Kind == ElementKind.DesignStripB;
 				});
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)

@@ -25,7 +25,7 @@ namespace PrilaFens
 			{
 				// Items that are not IKindedElement are skipped rather than cast.
 				IKindedElement kindedElement = b as IKindedElement;
-				return kindedElement != null && kindedElement.ConvertLabel().Kind == ElementKind.StripA;
+				return kindedElement != null && kindedElement.ConvertLabel().Kind == ElementKind.DesignStripA;
 			});
 			// A null selection means nothing is selected yet, so the strips become the whole
 			// selection.

@@ -44,7 +44,7 @@ public partial class WinMain : RibbonWindow
 		{
 			if (item.Key is ElementRef elementRef)
 			{
-				guids.Add(elementRef.__nb6661a890e55575a4f05b6b2().aixe().ToString());
+				guids.Add(elementRef.__nb6661a890e55575a4f05b6b2().GetOwner().GetId().ToString());
 			}
 		}
 		// Restores only saved entries that are not already on the toolbar, so running this again
@@ -53,7 +53,7 @@ public partial class WinMain : RibbonWindow
 		{
 			// Candidates come from the elements the resolver has queued; an entry whose element is
 			// null, or that matches no element, is passed over silently.
-			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.__nb6661a890e55575a4f05b6b2().aixe().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
+			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.__nb6661a890e55575a4f05b6b2().GetOwner().GetId().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
 			{
 				ribbon1.AddToQuickAccessToolBar(element);
 			}
@@ -131,7 +131,7 @@ public partial class WinMain : RibbonWindow
 			// selection pushes back to its source on every change.
 			Binding driftSelectionBinding = new Binding(driftSelection.GetFormat()) { Mode = BindingMode.TwoWay, Source = driftSelection.GetDefaultValue(), UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
 			driftSelectionBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-			uc_LC_Drift.SetBinding(CheckListWithColor.aalt, driftItemsBinding);
+			uc_LC_Drift.SetBinding(CheckListWithColor.ItemsSourceProperty, driftItemsBinding);
 			uc_LC_Drift.SetBinding(CheckListWithColor.SelectedItemsProperty, driftSelectionBinding);
 			uc_LC_Drift.IsEnabled = !driftSelection.IsReadOnly;
 
@@ -141,7 +141,7 @@ public partial class WinMain : RibbonWindow
 			irregularityItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 			Binding irregularitySelectionBinding = new Binding(irregularitySelection.GetFormat()) { Mode = BindingMode.TwoWay, Source = irregularitySelection.GetDefaultValue(), UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
 			irregularitySelectionBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-			uc_LC_Irregularity.SetBinding(CheckListWithColor.aalt, irregularityItemsBinding);
+			uc_LC_Irregularity.SetBinding(CheckListWithColor.ItemsSourceProperty, irregularityItemsBinding);
 			uc_LC_Irregularity.SetBinding(CheckListWithColor.SelectedItemsProperty, irregularitySelectionBinding);
 			uc_LC_Irregularity.IsEnabled = !irregularitySelection.IsReadOnly;
 
@@ -151,7 +151,7 @@ public partial class WinMain : RibbonWindow
 			deformationItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 			Binding deformationSelectionBinding = new Binding(deformationSelection.GetFormat()) { Mode = BindingMode.TwoWay, Source = deformationSelection.GetDefaultValue(), UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
 			deformationSelectionBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-			uc_LC_Deformation.SetBinding(CheckListWithColor.aalt, deformationItemsBinding);
+			uc_LC_Deformation.SetBinding(CheckListWithColor.ItemsSourceProperty, deformationItemsBinding);
 			uc_LC_Deformation.SetBinding(CheckListWithColor.SelectedItemsProperty, deformationSelectionBinding);
 			uc_LC_Deformation.IsEnabled = !deformationSelection.IsReadOnly;
 		}

@@ -25,6 +25,9 @@ namespace PrilaFens
         private sealed partial class PartKeyMatcher
         {
             
+            // Fields
+            public KeyValuePair<string, List<ValueTuple<LoadCase, int, double, double, double, double, double, ValueTuple<double>>>> TargetPair;
+
             // Methods
             internal bool MatchesKeyOne(KeyValuePair<string, List<ValueTuple<LoadCase, int, double, double, double, double, double, ValueTuple<double>>>> b)
             {
@@ -640,27 +643,27 @@ namespace PrilaFens
         {
             
             // Fields
-            public ColumnSection Target;
+            public ColumnSection Section;
 
             // Methods
             internal bool MatchesPair(KeyValuePair<SectionProperty, ColumnSection> b)
             {
-                return b.Value.Equals((object)this.Target);
+                return b.Value.Equals((object)this.Section);
             }
 
             internal bool MatchesHash(ConvertedValue b)
             {
-                return b.__n8cdb06f69e5e6d68c21a84f8() == this.Target.asrj();
+                return b.__n8cdb06f69e5e6d68c21a84f8() == this.Section.asrj();
             }
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
             {
-                return b.Value.Item1 == this.Target.GetRebarDiameter();
+                return b.Value.Item1 == this.Section.GetRebarDiameter();
             }
 
             internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
             {
-                return b.Value.Item1 == this.Target.ClearSpacing;
+                return b.Value.Item1 == this.Section.ClearSpacing;
             }
         }
 

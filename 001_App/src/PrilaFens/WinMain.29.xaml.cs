@@ -116,7 +116,7 @@ namespace PrilaFens
                 return section.name == StringDecoder.GetString(994811414);
             }
 
-            internal string SelectStringItem(System.ValueTuple<double, string, SectionDimension> entry)
+            internal string SelectStringItem(System.ValueTuple<double, string, Dimension> entry)
             {
                 return entry.Item2;
             }

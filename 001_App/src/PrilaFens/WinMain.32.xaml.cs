@@ -35,17 +35,12 @@ namespace PrilaFens
         /// for X and MaximumValue for Y, despite the names. IsClosed moves it onto an intersection
         /// or projection only when that lands within SnapDistance of the current pivot.
         /// </summary>
-        internal sealed class AnchorFinder : WinMain.GeometryBase
+        internal sealed partial class AnchorFinder : WinMain.GeometryBase
         {
             /// <summary>
             /// Each sample is (X, Y, entity, flag). Reset uses the flag to choose which samples
             /// feed the starting pivot.
             /// </summary>
-            private List<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>> Samples;
-            private double MinimumValue;
-            private double MaximumValue;
-            private List<WinMain.LineShape> Segments;
-            private List<Segment2D> Segments2D;
             /// <summary>
             /// Sets the starting pivot from the samples. If any sample is flagged, only flagged
             /// samples count; otherwise all of them do. An empty sample list leaves nothing to

@@ -49,7 +49,7 @@ public partial class WinMain : Fluent.RibbonWindow
 
         SectionCalcReport[] walltypes = ssApplication.GetSecondaryCells().Where(b => b.GetPropertyGroups() != null).Distinct().ToArray();
         request.Elements = winMainThis.EtabsData.ColumnsByName.Where(b => b.Value.IsWall()).Select(b => b.Value).ToArray();
-        request.Labels = request.Elements.Select(DelegateCache.Instance.GetColumnLabel).Distinct().ToArray();
+        request.Names = request.Elements.Select(DelegateCache.Instance.GetColumnLabel).Distinct().ToArray();
         request.PriorityGroups = new List<string>();
         foreach (var odm in request.Elements)
         {
@@ -60,10 +60,10 @@ public partial class WinMain : Fluent.RibbonWindow
                 request.PriorityGroups.Add(odm.Name);
             }
         }
-        request.Members = MBuilding.GetMembers().Where(DelegateCache.Instance.IsDesignMember).Cast<DynamicValue>().ToArray();
+        request.Outlines = MBuilding.GetMembers().Where(DelegateCache.Instance.IsDesignMember).Cast<DynamicValue>().ToArray();
         // All design members are reset to -1 so the Math.Max updates below start from a value
         // below any real result.
-        foreach (var km in request.Members)
+        foreach (var km in request.Outlines)
         {
             (km.GetPrimaryKey() as ArcEntity).ShearRatio = -1;
             (km.GetPrimaryKey() as ArcEntity).VerticalSteel = -1;
@@ -79,7 +79,7 @@ public partial class WinMain : Fluent.RibbonWindow
             var connection = new ConnectionGroup();
             connection.Filter = f;
             var grouped = new GroupedMembers();
-            grouped.Points = request.Members.Where(connection.MatchesFilter).SelectMany(connection.GetSpans).ToArray();
+            grouped.Points = request.Outlines.Where(connection.MatchesFilter).SelectMany(connection.GetSpans).ToArray();
             var ppp = new ModelData(new[] { connection.Filter }, grouped.Points);
             // Every existing pier overlapping this group's spans is absorbed, so one wall type can
             // join several earlier piers into one.
@@ -99,13 +99,13 @@ public partial class WinMain : Fluent.RibbonWindow
         {
             var assignment = new PierAssignment();
             assignment.Data = f;
-            assignment.Data.SetLayers(request.Members.Where(assignment.Matches).ToList());
+            assignment.Data.SetLayers(request.Outlines.Where(assignment.Matches).ToList());
         }
 
         request.LoadFactor = 0d;
-        request.UseFlexure = true;
+        request.AnalysisFlag = true;
         request.UseShear = true;
-        request.UseTorsion = false;
+        request.DesignFlag = false;
         // Groups are processed in parallel; ProcessGroup must not share unsynchronised state
         // across groups.
         Parallel.ForEach(walltypes.GroupBy(request.ComputeCapacity), request.ProcessGroup);

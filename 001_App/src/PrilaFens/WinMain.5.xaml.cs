@@ -80,7 +80,7 @@ namespace PrilaFens
                             cover, false, isAuto, prop, null, null, null);
                         // If an existing section already matches the recomputed layout, it is
                         // reused instead of creating a duplicate.
-                        var simBeam = MBuilding.FrameSections.FirstOrDefault(_frame.MatchesSelection);
+                        var simBeam = MBuilding.FrameSections.FirstOrDefault(_frame.MatchesPair);
 
                         if (simBeam.Key != null)
                         {
@@ -245,7 +245,7 @@ namespace PrilaFens
                             winMainThis.EtabsData, h, bh,
                             prop.GetName().GetText(), dia, dia, spacing, (int)num, 0, 0,
                             cover, true, isAuto, prop, null, null, null);
-                        var simBeam = MBuilding.FrameSections.FirstOrDefault(_frame.MatchesSelection);
+                        var simBeam = MBuilding.FrameSections.FirstOrDefault(_frame.MatchesPair);
 
                         if (simBeam.Key != null)
                         {
@@ -386,7 +386,7 @@ namespace PrilaFens
                         SectionDimension startDim = MBuilding.GetLiteralValue(prop, new PropertyKey[] { BeamSection.StartDimensionKey });
                         SectionDimension endDim = MBuilding.GetLiteralValue(prop, new PropertyKey[] { BeamSection.EndDimensionKey });
                         _frame.Section = new RebarBeamSection(winMainThis.EtabsData, newBh, hNew, material, (OperatorKind)startDim, (OperatorKind)endDim, h_1, h_2, prop);
-                        var simBeam = MBuilding.BraceSections.FirstOrDefault(_frame.MatchesSelection);
+                        var simBeam = MBuilding.BraceSections.FirstOrDefault(_frame.MatchesPair);
 
                         if (simBeam.Key != null)
                         {
@@ -442,9 +442,9 @@ namespace PrilaFens
             // and show the new sections.
             if (building.GetHistory().Number_Of_Logs() > m_Log)
             {
-                var frames = this.SelectedObjects.ToArray();
-                this.SelectedObjects = new object[0];
-                this.SelectedObjects = frames;
+                var frames = SelectedObjects.ToArray();
+                SelectedObjects = new object[0];
+                SelectedObjects = frames;
             }
         }
     }

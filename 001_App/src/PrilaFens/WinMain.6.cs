@@ -94,7 +94,7 @@ namespace PrilaFens
                         {
                             // Only X and Y are used, so the area is measured in plan with Z set to
                             // 0.
-                            areaOfNeedReinf_SqCm += AnnotationToolCommand.GetArea(reg
+                            areaOfNeedReinf_SqCm += AnnotationToolCommand.ComputeArea(reg
                                 .Select(b => new Point3D(b.Item3.GetX(), b.Item3.GetY(), 0)).ToList());
                         }
                 }

@@ -131,7 +131,7 @@ namespace PrilaFens {
                     foreach (var frame in Enumerable.ToArray(Enumerable.Except(allFrames, results))) {
                         // Here the candidate runs in the same direction as the current frame, with
                         // end meeting start, so both vectors are compared as they stand.
-                        if (AnnotationToolCommand.AIAlmostEqual(resule.EndPoint, frame.GetStartPoint(), 0.01) || AnnotationToolCommand.AIAlmostEqual(frame.EndPoint, resule.GetStartPoint(), 0.01))  //st
+                        if (AnnotationToolCommand.AreEqual3D(resule.EndPoint, frame.GetStartPoint(), 0.01) || AnnotationToolCommand.AreEqual3D(frame.EndPoint, resule.GetStartPoint(), 0.01))  //st
                         {
                             var v1 = new Vector3D(resule.GetStartPoint(), resule.EndPoint);
                             var v2 = new Vector3D(frame.GetStartPoint(), frame.EndPoint);
@@ -141,7 +141,7 @@ namespace PrilaFens {
                             // 30 degrees.
                             if (Math.Cos(angle) > 0.866)  //less than 30 angle
                             {
-                                if (AnnotationToolCommand.AIAlmostEqual(resule.EndPoint, frame.GetStartPoint(), 0.01)) {
+                                if (AnnotationToolCommand.AreEqual3D(resule.EndPoint, frame.GetStartPoint(), 0.01)) {
                                     // A junction point already used for an extension is never used
                                     // again, so a chain does not branch at a node it has passed.
                                     if (!points.Any(b => b == (resule.GetEndPoint())))
@@ -152,14 +152,14 @@ namespace PrilaFens {
                                 continueSelect = true;
                             }
                         }
-                        else if (AnnotationToolCommand.AIAlmostEqual(resule.EndPoint, frame.EndPoint, 0.01) || AnnotationToolCommand.AIAlmostEqual(frame.GetStartPoint(), resule.GetStartPoint(), 0.01)) {
+                        else if (AnnotationToolCommand.AreEqual3D(resule.EndPoint, frame.EndPoint, 0.01) || AnnotationToolCommand.AreEqual3D(frame.GetStartPoint(), resule.GetStartPoint(), 0.01)) {
                             var v1 = new Vector3D(resule.EndPoint, resule.GetStartPoint());
                             var v2 = new Vector3D(frame.GetStartPoint(), frame.EndPoint);
                             v1.Normalize(); v2.Normalize();
                             var angle = Vector3D.AngleBetween(v1, v2);
                             if (Math.Cos(angle) > 0.866)  //less than 30 angle
                             {
-                                if (AnnotationToolCommand.AIAlmostEqual(frame.GetStartPoint(), resule.GetStartPoint(), 0.01)) {
+                                if (AnnotationToolCommand.AreEqual3D(frame.GetStartPoint(), resule.GetStartPoint(), 0.01)) {
                                     if (!points.Any(b => b == (resule.GetStartPoint())))
                                         dist_j.Add((frame, Math.Cos(angle), resule.GetStartPoint()));
                                 }
@@ -211,14 +211,14 @@ namespace PrilaFens {
                     foreach (var item in Enumerable.ToArray(Enumerable.Except(allShells, results))) {
                         var point_i = item.GetFinish().IsLinear() ? item.GetPointList()[3] : item.GetPointList()[0];
                         var point_j = item.GetFinish().IsLinear() ? item.GetPointList()[2] : item.GetPointList()[1];
-                        if ((AnnotationToolCommand.AIAlmostEqual(frame_j, point_i, 0.01) || AnnotationToolCommand.AIAlmostEqual(point_j, frame_i, 0.01))) {
+                        if ((AnnotationToolCommand.AreEqual3D(frame_j, point_i, 0.01) || AnnotationToolCommand.AreEqual3D(point_j, frame_i, 0.01))) {
                             var v1 = new Vector3D(frame_i, frame_j);
                             var v2 = new Vector3D(point_i, point_j);
                             v1.Normalize(); v2.Normalize();
                             var angle = Vector3D.AngleBetween(v1, v2);
                             if (Math.Cos(angle) > 0.866)  //less than 30 angle
                             {
-                                if (AnnotationToolCommand.AIAlmostEqual(frame_j, point_i, 0.01)) {
+                                if (AnnotationToolCommand.AreEqual3D(frame_j, point_i, 0.01)) {
                                     if (!points.Any(b => b == (frame_j)))
                                         dist_j.Add((item, Math.Cos(angle), frame_j));
                                 }
@@ -227,14 +227,14 @@ namespace PrilaFens {
                                 continueSelect = true;
                             }
                         }
-                        else if (AnnotationToolCommand.AIAlmostEqual(frame_j, point_j, 0.01) || AnnotationToolCommand.AIAlmostEqual(point_i, frame_i, 0.01)) {
+                        else if (AnnotationToolCommand.AreEqual3D(frame_j, point_j, 0.01) || AnnotationToolCommand.AreEqual3D(point_i, frame_i, 0.01)) {
                             var v1 = new Vector3D(frame_j, frame_i);
                             var v2 = new Vector3D(point_i, point_j);
                             v1.Normalize(); v2.Normalize();
                             var angle = Vector3D.AngleBetween(v1, v2);
                             if (Math.Cos(angle) > 0.866)  //less than 30 angle
                             {
-                                if (AnnotationToolCommand.AIAlmostEqual(point_i, frame_i, 0.01)) {
+                                if (AnnotationToolCommand.AreEqual3D(point_i, frame_i, 0.01)) {
                                     if (!points.Any(b => b == (frame_i)))
                                         dist_j.Add((item, Math.Cos(angle), frame_i));
                                 }

@@ -9,7 +9,6 @@ using BuildingDB;
 using BuildingDB.Commands;
 using BuildingDB.Commands.Scenarios;
 using static BuildingDB.Commands.Scenarios.ComOneStep;
-using BuildingDB.ModelPack.BuildUp;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Control.Wpf;
 using devDept.Eyeshot.Entities;
@@ -116,7 +115,7 @@ namespace PrilaFens
                 if (command is IImagesItem exist1)
                 {
                     // With no points, LastOrDefault gives null, so pointPrev becomes null.
-                    SnapPoint? iP = exist1.GetPoints().LastOrDefault();
+                    SnapPoint? iP = exist1.GetImages().LastOrDefault();
                     if (iP.HasValue)
                     {
                         if (iP.Value.GetSecondKind() == null)

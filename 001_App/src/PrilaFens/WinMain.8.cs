@@ -19,7 +19,7 @@ namespace PrilaFens
             {
                 OneStep.Execute(StringDecoder.GetString(994793272), this);
             }
-            var imgbox = new ImgBoxAdder(building, building.ListViewGroupsCtrl, StringDecoder.GetString(994784984));
+            var imgbox = new ImgBoxAdder(building, building.UIList_Groups(), StringDecoder.GetString(994784984));
             imgbox.Owner = this;
             imgbox.ShowDialog();
             // A cancelled dialog or an empty pick leaves the selection as it was.

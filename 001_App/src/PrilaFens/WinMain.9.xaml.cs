@@ -41,7 +41,7 @@ public partial class WinMain : Fluent.RibbonWindow
             FileInfo f2 = new(f1.DirectoryName + "\\" + Path.GetFileNameWithoutExtension(f1.FullName) +
                               ".log");
 
-            ArcSegmentValue arcSegment = building.GetPenSet().GetValue(ContextKey.ArcSegment);
+            ArcSegmentValue arcSegment = (ArcSegmentValue)building.GetPenSet().GetValue(ContextKey.ArcSegment);
             var des = new CodeFilters(user, isEtabs22 ? EtabsVersion.Etabs22 : EtabsVersion.Etabs18, f2.FullName, fullModel, false, null, true, arcSegment);
             var gad = new DynamicOperations(user, des, isEtabs22 ? EtabsVersion.Etabs22 : EtabsVersion.Etabs18, fullModel);
             // This method writes the error log only when at least one cell is not imported.
@@ -296,7 +296,7 @@ public partial class WinMain : Fluent.RibbonWindow
         if (listBoxBuildingCases1.SelectedItem != null)
         {
             
-                building.SetSelectedEntry(listBoxBuildingCases1.SelectedItem as BuildingCase);
+                building.SetSelectedEntry(listBoxBuildingCases1.SelectedItem as CheckTarget);
         }
 
             // The entry is set even before the 3D and plan views are initialised, but lists are
@@ -334,8 +334,8 @@ public partial class WinMain : Fluent.RibbonWindow
         building.scoresByPlayer.SetLocationCode(
             (listBoxLocation.SelectedItem as CadItem).GetId());
         // Picking a location marks the model options as not applied before they are refreshed.
-        building.GetModelOption().SetAppliedStatus("Not Applied");
-        building.GetModelOption().RefreshData();
+        building.GetModelOption().SetStatus("Not Applied");
+        building.GetModelOption().Refresh();
         RefreshLocationData();
 
     }

@@ -454,6 +454,221 @@ namespace PrilaFens
             }
         }
 
+        // The select/deselect handlers keep a structure when one of the building's storeys owns it
+        // (as EntityReferenceMatcher in WinMain.28); each handler names its own matcher.
+        private sealed class EntityHandleFilter
+        {
+            public BuildingElement Target;
+
+            internal bool Matches(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        private sealed class ElementKeyFilter
+        {
+            public BuildingElement Target;
+
+            internal bool Matches(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        private sealed class EntityKeyFilter
+        {
+            public BuildingElement Target;
+
+            internal bool Matches(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        private sealed class AssignmentMatcher
+        {
+            public BuildingElement Target;
+
+            internal bool MatchesTarget(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        private sealed class EntityTypeFilter
+        {
+            public BuildingElement TargetEntity;
+
+            internal bool IsTargetEntity(StoryInfo b) => b.GetOwnerNode() == (object)TargetEntity;
+        }
+
+        private sealed class EntityMatcher
+        {
+            public BuildingElement TargetEntity;
+
+            internal bool IsTargetEntity(StoryInfo b) => b.GetOwnerNode() == (object)TargetEntity;
+        }
+
+        private sealed class EntityIdFilter2
+        {
+            public BuildingElement Target;
+
+            internal bool IsTargetEntity(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        private sealed class EntityFilter
+        {
+            public BuildingElement Target;
+
+            internal bool IsEntity(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        /// <summary>
+        /// The joint-shear check's view of the beams framing into a joint (WinMain.Shear): the
+        /// column's depth (MinSpan) and width (MaxSpan), the angle tolerance of the design code in
+        /// radians, and the direction tests: beams along the checked direction (their angle's sine
+        /// within the tolerance), beams across it (their cosine within it), and the faces a beam
+        /// reaches past (projected length over depth at least +1 or at most -1).
+        /// </summary>
+        private sealed class DirectionFilter
+        {
+            public WinMain Owner;
+
+            public double MinSpan;
+
+            public double MaxSpan;
+
+            public double AngleTolerance;
+
+            internal bool IsHorizontalPrimary((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) b) => Math.Abs(Math.Sin(b.Item6)) <= Math.Sin(AngleTolerance);
+
+            internal bool IsHorizontalTolerant((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) b) => Math.Abs(Math.Sin(b.Item6)) <= Math.Sin(AngleTolerance);
+
+            internal bool IsVerticalTolerant((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) b) => Math.Abs(Math.Cos(b.Item6)) <= Math.Sin(AngleTolerance);
+
+            internal bool IsPositiveLongX(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 >= 1;
+
+            internal bool IsPositiveLongXAlt(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 >= 1;
+
+            internal bool IsNegativeLongX(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 <= -1;
+
+            internal bool IsNegativeLongXAlt(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 <= -1;
+
+            internal bool IsPositiveLongY(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 >= 1;
+
+            internal bool IsPositiveLongYAlt(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 >= 1;
+
+            internal bool IsNegativeLongY(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 <= -1;
+
+            internal bool IsNegativeLongYAlt(((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)), double, double) b) => b.Item3 <= -1;
+        }
+
+        /// <summary>
+        /// The transverse beam of a beam on the near face: the beams pointing nearly opposite it
+        /// (within the code's angle tolerance), ranked by the cosine of the angle between them, as
+        /// AngleRangeFilter does for the far face.
+        /// </summary>
+        private sealed class CosineFilter
+        {
+            public DirectionFilter Owner;
+
+            public (bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) Reference;
+
+            internal bool WithinAngle((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) b) => Math.Cos(b.Item6 - Reference.Item6) < Math.Cos(Math.PI - Owner.AngleTolerance);
+
+            internal double AngleDelta((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) b) => Math.Cos(b.Item6 - Reference.Item6);
+        }
+
+        // The ETABS text export (WinMain.10) replaces the rows named by the custom sizes, tools and
+        // transformations: a row is named by the first part of its first report line, as
+        // TypeNameFilter (WinMain.28) matches the custom sections.
+        private static bool IsRowNamed(string[] names, ElementGroup b) => names.Contains(b.oca.First().parts.First().ToString());
+
+        private sealed class ColumnFilter2
+        {
+            public string[] Names;
+
+            internal bool Matches(ElementGroup b) => IsRowNamed(Names, b);
+
+            internal bool MatchesAlt(ElementGroup b) => IsRowNamed(Names, b);
+        }
+
+        private sealed class AllowedNameFilter
+        {
+            public string[] AllowedNames;
+
+            internal bool MatchesAllowedFirst(ElementGroup b) => IsRowNamed(AllowedNames, b);
+
+            internal bool MatchesAllowedFirstAlt(ElementGroup b) => IsRowNamed(AllowedNames, b);
+        }
+
+        private sealed class FirstItemFilter
+        {
+            public string[] Names;
+
+            internal bool NameInList(ElementGroup b) => IsRowNamed(Names, b);
+
+            internal bool NameInListB(ElementGroup b) => IsRowNamed(Names, b);
+
+            internal bool NameInListC(ElementGroup b) => IsRowNamed(Names, b);
+
+            internal bool NameInListD(ElementGroup b) => IsRowNamed(Names, b);
+        }
+
+        // The drawing report (WinMain.2) looks up the layer (and text style) a block's entity names,
+        // as TextFilter in WinMain.28 does for texts.
+        private sealed class LineFilter
+        {
+            public devDept.Eyeshot.Entities.Line Line;
+
+            internal bool MatchesLayer(devDept.Eyeshot.Layer b) => b.Name == Line.LayerName;
+        }
+
+        private sealed class ArcLayerFilter
+        {
+            public devDept.Eyeshot.Entities.EllipticalArc Arc;
+
+            internal bool MatchesLayerName(devDept.Eyeshot.Layer b) => b.Name == Arc.LayerName;
+        }
+
+        private sealed class MultilineTextFilter
+        {
+            public devDept.Eyeshot.Entities.MultilineText Text;
+
+            internal bool IsSameLayerAsText(devDept.Eyeshot.Layer b) => b.Name == Text.LayerName;
+
+            internal bool IsSameStyleAsText(devDept.Eyeshot.TextStyle b) => b.Name == Text.StyleName;
+        }
+
+        /// <summary>
+        /// One level of the drawing report: its elevation settings, the story band around it
+        /// (MinZ below, TopZ at or above, MaxZ the upper limit) and the region-group key the hole
+        /// and outline merging works at (Threshold); the KeyAbove tests take the groups above it.
+        /// </summary>
+        private sealed class ElevationFilter
+        {
+            public ElevationLevel Settings;
+
+            public double MaxZ;
+
+            public double MinZ;
+
+            public double TopZ;
+
+            public double Threshold;
+
+            internal bool ValueAbove(double b) => b > Threshold;
+
+            internal bool KeyAtThreshold(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => b.Key == Threshold;
+
+            internal bool KeyAbove(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => b.Key > Threshold;
+
+            internal bool KeyAboveB(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveC(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveD(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveE(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveF(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveG(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveH(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            internal bool KeyAboveI(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+        }
+
         #endregion
 
         #region window upkeep

@@ -118,6 +118,58 @@ namespace PrilaFens
             internal IEnumerable<SceneObject> GetChildCaps(BuildingElement b) => b.GetChildren();
             internal IEnumerable<SceneObject> GetChildHeads(BuildingElement b) => b.GetChildren();
 
+            // The element tests of the select/deselect handlers; each is the test its counterpart
+            // handler (select vs deselect, WinMain.10/13/23/24) spells out as a lambda.
+            // Columns: a line whose ends share X and Y.
+            internal bool IsColumnLine(SceneObject b) => b is NodeMerger line && line.GetStartEndpoint().GetX() == line.GetEndEndpoint().GetX() && line.GetStartEndpoint().GetY() == line.GetEndEndpoint().GetY();
+
+            // Beams: a non-vertical line with both ends on one storey at one Z.
+            internal bool IsLevelLine(SceneObject b) => b is NodeMerger line && !IsColumnLine(b) && ReferenceEquals(line.GetStartEndpoint().GetStory(), line.GetEndEndpoint().GetStory()) && line.GetStartEndpoint().GetZ() == line.GetEndEndpoint().GetZ();
+
+            // Braces: a non-vertical line that is no level beam.
+            internal bool IsSlopedLine(SceneObject b) => b is NodeMerger && !IsColumnLine(b) && !IsLevelLine(b);
+
+            // Floors are the flagged elements whose corners share head and level; ramps the others.
+            internal bool IsFlatFloor(SceneObject b) => b is IFlaggedElement flagged && !flagged.IsUniform();
+
+            internal bool IsRampOrPlaceholder(SceneObject b) => b is IFlaggedElement flagged && flagged.IsUniform() || b is IPlaceholder;
+
+            internal bool IsSelectBeam(SceneObject b) => IsLevelLine(b);
+            internal bool IsDeselectBeam(SceneObject b) => IsLevelLine(b);
+            internal bool HasDifferentEndpoints(SceneObject b) => IsLevelLine(b);
+            internal bool IsSelectBrace(SceneObject b) => IsSlopedLine(b);
+            internal bool IsDeselectColumn(SceneObject b) => IsColumnLine(b);
+            internal bool HasMatchingEndpoints(SceneObject b) => IsColumnLine(b);
+            internal bool HasSameExtent(SceneObject b) => IsColumnLine(b);
+            internal bool IsDeselectNode(SceneObject b) => b is Annotation;
+            internal bool IsUnresolvedItem(SceneObject b) => IsFlatFloor(b);
+            internal bool IsOpen(SceneObject b) => IsFlatFloor(b);
+            internal bool IsPending(SceneObject b) => IsFlatFloor(b);
+            internal bool IsResolvedOrPlaceholder(SceneObject b) => IsRampOrPlaceholder(b);
+            internal bool IsResolvedOrMarked(SceneObject b) => IsRampOrPlaceholder(b);
+            internal bool IsDone(SceneObject b) => IsRampOrPlaceholder(b);
+            internal bool IsTagged(SceneObject b) => b is ITagged;
+            internal bool IsLabelled(SceneObject b) => b is ITagged;
+            internal bool HasKindZero(SceneObject b) => b is IKindedElement kinded && kinded.ConvertLabel().Kind == ElementKind.DesignStripA;
+
+            // Wall design (WinMain.5): a combination's label is its name; the design members are the
+            // dynamic values on an arc entity, as the rebar report picks them (IsRebarItem).
+            internal string GetColumnLabel(Column b) => b.Name;
+            internal bool IsDesignMember(StructuralMember b) => IsRebarItem(b);
+
+            // The drawing report (WinMain.2): a hole's path as a region, a region's outline points
+            // and a point's plan coordinates, each as the branches beside them spell it out.
+            internal Region ToRegion(devDept.Eyeshot.Entities.LinearPath b) => AnnotationToolCommand.CreateRegion(b.GetPointsForBb(), 1.0, false, false, false);
+
+            internal IEnumerable<Point3D> ExpandRegionPoints(Region b) => b.GetPointsForBb();
+
+            internal IEnumerable<Point3D> ExpandRegionPointsAlt(Region b) => b.GetPointsForBb();
+
+            internal IEnumerable<object> ToCoordinates(Point3D b) => new object[] { Math.Round(b.X, 4), Math.Round(b.Y, 4) };
+
+            // Stories are listed from the highest level down, as the model's story list orders them.
+            internal double SortStoryKey(StoryInfo b) => b.GetAmount();
+
             // The delegates the selectors above build on first use and keep (WinMain.14, WinMain.29).
             public static Func<Point3D, double> acaa;
             public static Func<(string, string), (string, string)> PairIdentitySelector;

@@ -25,6 +25,9 @@ namespace PrilaFens
 
             private System.Collections.Generic.List<devDept.Geometry.Segment2D> Segments2D = new System.Collections.Generic.List<devDept.Geometry.Segment2D>();
 
+            // The (X, Y) of every sample, the points the cluster was built from.
+            internal IEnumerable<(double, double)> Coordinates => Samples.Select(s => (s.Item1, s.Item2));
+
             public AnchorFinder(System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>[] b)
             {
                 // The samples are copied into a new list, so later changes to the caller's array
@@ -50,7 +53,7 @@ if (entry.Item2 != null)
 {
 // afio starts at zero and stays zero when afuk is filtered.
 filter.afio = 0d;
-if (!this.afuk.IsFiltered)
+if (!this.Request.IsFiltered)
 {
 System.Collections.Generic.List<(string, int, double, string, double, double, string, double, string, double, string, string)> modalRows = WinMain.winMainThis.EtabsData.Segments;
 // With no matching modal row the whole row is skipped. That row sets no value and does not become
@@ -79,7 +82,7 @@ filter.afin = cursor.Rows[cursor.RowIndex].Item1;
 if (storyRows.Length != 0)
 {
 (string, string, double, double, double, double, double, double, double)[] matchingRows = storyRows.Where(filter.ValueEquals).ToArray();
-double value = section.ComputeMaxDemandRatio(matchingRows, storyRows, WinMain.winMainThis.EtabsData, cursor.Rows[cursor.RowIndex].Item1, this.afuk.IsFiltered);
+double value = section.ComputeMaxDemandRatio(matchingRows, storyRows, WinMain.winMainThis.EtabsData, cursor.Rows[cursor.RowIndex].Item1, this.Request.IsFiltered);
 entry.Item2.awwu = value;
 ColumnSection currentSection = section;
 // Ratios need two adjacent storeys. The first row and rows after a missing section are skipped,
@@ -264,21 +267,21 @@ string textValue = (string)Microsoft.Win32.Registry.GetValue(global::App.Views.U
 countValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), (object)10) ?? 10);
 delayValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), (object)1000) ?? 1000);
 modeValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), (object)0) ?? 0);
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avvd, false, textValue);
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avvb, false, (object)countValue);
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avvc, false, (object)delayValue);
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.FolderPath, false, textValue);
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.StartupOptionInfo, false, (object)countValue);
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.AutoSaveOptionInfo, false, (object)delayValue);
 // Stored codes map 0 to Full, 1 to Partial and 2 to None. Any other code leaves the mode option
 // unchanged.
 switch (modeValue)
 {
 case 0:
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avva, false, new ModeValue(ModeKind.Full));
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.FolderPathItemInfo, false, new ModeValue(ModeKind.Full));
 break;
 case 1:
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avva, false, new ModeValue(ModeKind.Partial));
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.FolderPathItemInfo, false, new ModeValue(ModeKind.Partial));
 break;
 case 2:
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.avva, false, new ModeValue(ModeKind.None));
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.FolderPathItemInfo, false, new ModeValue(ModeKind.None));
 break;
 }
 global::App.Views.dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd dialog = new global::App.Views.dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd(window.data_ProgramOptions, string.Empty){Owner = window};
@@ -286,11 +289,11 @@ dialog.ShowDialog();
 // Nothing is written back to the registry unless the dialog sets zpx.
 if (dialog.zpx)
 {
-textValue = window.data_ProgramOptions.atkl(ProgramOptions.avvd);
-countValue = (int)window.data_ProgramOptions.atkl(ProgramOptions.avvb);
-delayValue = (int)window.data_ProgramOptions.atkl(ProgramOptions.avvc);
-ModeValue selectedMode = window.data_ProgramOptions.atkl(ProgramOptions.avva);
-switch (selectedMode.dje_zMAM33SLHLS9RACQ_ejd)
+textValue = window.data_ProgramOptions.atkl(ProgramOptions.FolderPath);
+countValue = (int)window.data_ProgramOptions.atkl(ProgramOptions.StartupOptionInfo);
+delayValue = (int)window.data_ProgramOptions.atkl(ProgramOptions.AutoSaveOptionInfo);
+ModeValue selectedMode = window.data_ProgramOptions.atkl(ProgramOptions.FolderPathItemInfo);
+switch (selectedMode.Kind)
 {
 case ModeKind.Full:
 modeValue = 0;

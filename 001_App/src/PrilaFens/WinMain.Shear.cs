@@ -423,7 +423,7 @@ public partial class WinMain : Fluent.RibbonWindow, System.Windows.Markup.ICompo
             foreach (var beam in beams.Where(b => Math.Abs(b.AngY) > Math.PI / 2))
             {
                 var range = new AngleRangeFilter();
-                range.Owner = filter;
+                range.Direction = filter;
                 range.Reference = beam;
 
                 var cosangle = Math.Abs(Math.Cos(beam.AngY));

@@ -15,7 +15,7 @@ namespace PrilaFens
             double endTrim = 0;
             foreach (var beam in beamsOffset)
             {
-                var intersection = BuildingModel.IntersectSegments(segment.P0, segment.P1, beam.Item1.P0, beam.Item1.P1, true, true, 0, 0);
+                var intersection = BuildingModel.IntersectLines(segment.P0, segment.P1, beam.Item1.P0, beam.Item1.P1, true, true, 0, 0);
                 if (intersection.HasValue)
                 {
                     double tircheAngle = segment.Tan().Angle;

@@ -133,7 +133,7 @@ namespace PrilaFens
                 }
 
                 // Read forces
-                etabsData.Arcs = new List<(string, int, double, string, string, double, double, (double, double, double, double, double))>();
+                etabsData.Arcs = new List<(string, int, double, string, string, double, double, double, double, double, double, double)>();
 
                 // Without design results Arcs stays an empty list and Cells is not reset.
                 if (!etabs_cSapModel2020.DesignConcrete.GetResultsAvailable()) return;
@@ -178,7 +178,7 @@ namespace PrilaFens
                 for (int i = 0; i < NumberResults; i++)
                     etabsData.Arcs.Add((SimpleName(elmName[i]), GetSegment(elmName[i]),
                         etabsData.RoundToDigits(objSta[i]), loadCaseName[i], stepType[i],
-                        stepNum[i], P[i], (V2[i], V3[i], T[i], M2[i], M3[i])));
+                        stepNum[i], P[i], V2[i], V3[i], T[i], M2[i], M3[i]));
 
                 winMainThis.EtabsData.Cells = new Dictionary<string, Dictionary<((int, double), (string, int)), (double, double, double, double, double, double)>>();
             }
@@ -363,7 +363,7 @@ namespace PrilaFens
         private bool ReadFrame_2020(cSapModel cSapModel)
         {
             var ret = true;
-            etabsData.Sections = new List<(string, string, int, SChord, string, double, string, ValueTuple<string>)>();
+            etabsData.Sections = new List<(string, string, int, SChord, string, double, string, string)>();
 
             try
             {
@@ -425,7 +425,7 @@ namespace PrilaFens
                     etabsData.Sections.Add((names[i], sstory[i],
                         etabsData.StoryLevels.First(y1 => y1.Key.ToLower() == sstory[i].ToLower()).Value.Item1,
                         new SChord(p01, p02), sctn, p7[i],
-                        pier, new ValueTuple<string>(spandrel)));
+                        pier, spandrel));
                 }
             }
             catch
@@ -525,7 +525,7 @@ namespace PrilaFens
 
             foreach (var spier in EtabsData.Sections)
                 foreach (var sChrd in sChords)
-                    if (AnnotationToolCommand.sChordChordDist(spier.Item4.ToSegment(), sChrd.Item2, 1E-7, tol))
+                    if (AnnotationToolCommand.PointOnLine(spier.Item4.ToSegment().MidPoint, sChrd.Item2, 1E-7, tol))
                     {
                         var v0 = new Vector3D(spier.Item4.StartPoint(), spier.Item4.EndPoint());
                         var v1 = new Vector3D(sChrd.Item2.P0, sChrd.Item2.P1);

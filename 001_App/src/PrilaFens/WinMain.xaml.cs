@@ -65,8 +65,8 @@ namespace PrilaFens
                         .OrderBy(pp => pp.Item3).First();
                     var puntopwr = pbot.Item2;
 
-                    foreach (var y in displaces[pointName].Where(ss => ss.Item1.OutputCaseType == eCaseType.LinearStatic &&
-                        allLoads.Contains(ss.Item1.InputCase.Name)))
+                    foreach (var y in displaces[pointName].Where(ss => ss.Item1.GetLoadCaseType() == CSiAPIv1.eLoadCaseType.LinearStatic &&
+                        allLoads.Contains(ss.Item1.Name)))
                                 {
                         // Displacements are matched to the bottom point by output case name.
                         var u1 = displaces[pbot.Key].Where(c => c.Item1.Name == y.Item1.Name).FirstOrDefault();
@@ -122,8 +122,8 @@ namespace PrilaFens
                     var yy = displaces[p3.Key];
 
                     x = p.Z - csi.Z;
-                    foreach (var y in displaces[pointName].Where(ss => ss.Item1.OutputCaseType == eCaseType.LinearStatic &&
-                        allLoads.Contains(ss.Item1.InputCase.Name)))
+                    foreach (var y in displaces[pointName].Where(ss => ss.Item1.GetLoadCaseType() == CSiAPIv1.eLoadCaseType.LinearStatic &&
+                        allLoads.Contains(ss.Item1.Name)))
                     {
                         var y2 = yy.Where(ff => ff.Item1.Name == y.Item1.Name).FirstOrDefault();
 

@@ -64,23 +64,23 @@ namespace Views
                 var d = DataContext as BuildingViewModel;
                 if (d != null)
                 {
-                    var p = this.scene.xzu();
+                    var p = this.scene.GetLastPoint();
                     if (p != null)
                     {
                         // The point under the cursor is taken back through the inverse of the
                         // model transform into drawing coordinates; the origin is stored as its
                         // negation, so that point becomes 0,0.
-                        var t = d.ahpj().Clone() as Transformation;
+                        var t = d.BuildTransform().Clone() as Transformation;
                         t.Invert();
 
                         var pt = p.Clone() as Point;
                         pt.TransformBy(t);
 
-                        d.ahop().Value = -pt.X;
-                        d.ahoq().Value = -pt.Y;
+                        d.CreateXEditor().Value = -pt.X;
+                        d.CreateYEditor().Value = -pt.Y;
 
-                        PrilaFens.WinMain.MBuilding.qjc().aqmz().arjd(ResourceStrings.dgn(-684922675));
-                        PrilaFens.WinMain.MBuilding.qjc().aqmz().arit();
+                        PrilaFens.WinMain.MBuilding.GetProject().GetUndoManager().RecordStep(ResourceStrings.dgn(-684922675));
+                        PrilaFens.WinMain.MBuilding.GetProject().GetUndoManager().Commit();
 
                         // OriginPicked has no null check, so it must be assigned before the first
                         // click outside the special modes.
@@ -93,15 +93,15 @@ namespace Views
 
             this.scene.DaSelectionChanged += DesignTileSelectionChanged;
 
-            this.scene.xxz = new SceneSettings(false);
+            this.scene.SnapIndex = new SnapIndex(false);
 
-            this.scene.xxr = true;
+            this.scene.IsInteractive = true;
             System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
             System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
             System.Windows.WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
         }
 
-        private void DesignTileSelectionChanged(SelectionSource sender, IEnumerable<object> selected)
+        private void DesignTileSelectionChanged(SelectionSender sender, IEnumerable<object> selected)
         {
             // Selection only edits drawing items in the two special modes; in normal mode it is
             // ignored.
@@ -166,7 +166,7 @@ namespace Views
         {
             // Interaction is switched off in either special mode, matching the early return in the
             // click handler.
-            scene.xxr = !HideMode && !ClearMode;
+            scene.IsInteractive = !HideMode && !ClearMode;
         }
 
         private void OnWindowClosing(object b, System.ComponentModel.CancelEventArgs e)
@@ -190,7 +190,7 @@ namespace Views
                         this.scene.ZoomFit();
                     zoomFitOnDraw = true;
 
-                    scene.yac();
+                    scene.Invalidate();
                 }), System.Windows.Threading.DispatcherPriority.ContextIdle, null);
             }
             catch
@@ -204,14 +204,14 @@ namespace Views
                 return;
 
             // Scene settings are reset before each redraw, in the same way ReloadScene does.
-            scene.xxz = new SceneSettings(false);
+            scene.SnapIndex = new SnapIndex(false);
 
             // Outside Draw mode a full reload is done; in Draw mode the scene is cleared and
             // redrawn from the view model without resetting the settings again.
-            if (PrilaFens.WinMain.IsInDrawingMode != DrawingMode.Draw)
+            if (PrilaFens.WinMain.IsInDrawingMode != DrawMode.Draw)
             {
                 ReloadScene();
-                scene.yac();
+                scene.Invalidate();
                 return;
             }
 
@@ -230,10 +230,10 @@ namespace Views
                             this.scene.ZoomFit();
                         zoomFitOnDraw = true;
 
-                        scene.yac();
+                        scene.Invalidate();
                     }), System.Windows.Threading.DispatcherPriority.ContextIdle, null);
 
-                    scene.yas();
+                    scene.FinalizeUpdate();
                 }
             }
         }
@@ -244,7 +244,7 @@ namespace Views
 
         protected void OnSceneInitialized(object sender, System.EventArgs e)
         {
-            this.scene.xzr(Plane.XY);
+            this.scene.SetWorkingPlane(Plane.XY);
             this.scene.WaitCursorMode = default(devDept.Eyeshot.waitCursorType);
             this.scene.Layers[0].Color = System.Drawing.Color.Gold;
 
@@ -278,7 +278,7 @@ namespace Views
                 return;
 
             this.scene.Clear();
-            this.scene.xxz = new SceneSettings(false);
+            this.scene.SnapIndex = new SnapIndex(false);
 
             try
             {
@@ -293,10 +293,10 @@ namespace Views
                             if (zoomFitOnDraw)
                                 this.scene.ZoomFit();
                             zoomFitOnDraw = true;
-                            scene.yac();
+                            scene.Invalidate();
                         }), System.Windows.Threading.DispatcherPriority.ContextIdle, null);
 
-                        scene.yas();
+                        scene.FinalizeUpdate();
                     }
                 }
             }
@@ -449,11 +449,11 @@ namespace Views
                 dc.Insert(scene, true, false, true, false);
             }
 
-            scene.xzl(new ViewSettings(), PrilaFens.WinMain.MBuilding, 1, false);
+            scene.DrawBuilding(new ViewDisplayState(), PrilaFens.WinMain.MBuilding, 1, false);
 
-            scene.yas();
+            scene.FinalizeUpdate();
 
-            scene.yac();
+            scene.Invalidate();
         }
     }
 }

@@ -150,7 +150,7 @@ namespace Views
 			this.SelectedItem = new StateItem(ItemState.Two);
 		}
 	}
-	public sealed partial class HorizontalScrollEditor : System.Windows.Controls.UserControl
+	public partial class HorizontalScrollEditor : System.Windows.Controls.UserControl
 	{
 		public HorizontalScrollEditor()
 		{

@@ -128,7 +128,7 @@ namespace Views
                 ToolTip = b.Description;
                 info = b;
 
-                Brush brush = ColorPalette.ToBrush(b.GetColor());
+                Brush brush = App.Views.BrushProvider.ToBrush(b.GetColor());
                 if (brush is not null)
                 {
                     // A transparent colour leaves the foreground unchanged; the brushes are

@@ -126,7 +126,7 @@ public sealed partial class RowControl : UserControl
 
         // The builder returns the editor and fills the value and label factories through out
         // parameters, replacing any factories from an earlier item.
-        UIElement element = ElementBuilder.rtc(propertyItem, this.isDesignMode, null, out this.ValueFactory, out this.LabelFactory);
+        UIElement element = ColumnTemplateBuilder.CreateEditor(propertyItem, this.isDesignMode, null, out this.ValueFactory, out this.LabelFactory);
 
         Grid.SetColumn(element, 0);
         // The editor goes into column 0, the same cell as MessageText; UpdateStatus shows one of

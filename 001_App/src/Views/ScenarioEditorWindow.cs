@@ -24,7 +24,7 @@ namespace Views
         /// </summary>
         internal bool CloseRequested;
 
-        private ScenarioContext context;
+        private AnnotationToolCommand context;
 
         internal Dictionary<ModelItem, List<Entity>> AddedEntities = new Dictionary<ModelItem, List<Entity>>();
 
@@ -32,7 +32,7 @@ namespace Views
         /// Scenarios Viewer
         /// </summary>
         /// <param name="scenarioContext"></param>
-        internal ScenarioEditorWindow(ScenarioContext scenarioContext)
+        internal ScenarioEditorWindow(AnnotationToolCommand scenarioContext)
         {
             InitializeComponent();
             DeleteButton.Command = ComDelete.Delete;
@@ -41,7 +41,7 @@ namespace Views
             context = scenarioContext;
 
             DataContext = scenarioContext.GetViewModel();
-            scenarioContext.CM.AttachWindow(this, false);
+            scenarioContext.CM.Attach(this, false);
             PropertiesPanel.DataContext = scenarioContext.CM;
 
             this.Closing += WindowClosing;

@@ -26,7 +26,7 @@ namespace Views
         internal List<Object> knownItems = new List<Object>();
         private ColorPalette source;
         private string importHeader;
-        private IEnumerable<IF.IDuplicableItem> duplicableItems;
+        private IEnumerable<IF.IDisplayable> duplicableItems;
         private AnalysisOptions itemInfo;
         private MultiSelection multiSelectObject;
 
@@ -36,7 +36,7 @@ namespace Views
         /// </summary>
         internal ScenarioManagerWindow(
             ColorPalette Source, Object DataContext, AnalysisOptions info,
-            IEnumerable<IF.IDuplicableItem> duplicables = null, string header = "" , Object importParameter = null, bool canDelete = true)
+            IEnumerable<IF.IDisplayable> duplicables = null, string header = "" , Object importParameter = null, bool canDelete = true)
         {
             InitializeComponent();
             itemInfo = info;
@@ -78,19 +78,19 @@ namespace Views
             this.DataContext = DataContext;
             // Weak subscriptions so the source does not keep this window alive; they are removed
             // again in OnClosing.
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)Source.dje_zAE5CRWSBHQJVBEA_ejd, ResourceStrings.dgn(-684922735), Source_onChange);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)Source.dje_zAE5CRWSBHQJVBEA_ejd, ResourceStrings.dgn(-684922692), Source_onChange);
+            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)Source, ResourceStrings.dgn(-684922735), Source_onChange);
+            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)Source, ResourceStrings.dgn(-684922692), Source_onChange);
             Closing += OnClosing;
             if (Source != null)
             {
-                Source.CM.__n2fd08b2a22e0cfd42bb8b4e4(this, false);
+                Source.CM.Attach(this, false);
                 ScenarioProperties.DataContext = Source.CM;
             }
             if (DataContext is IF.DUPIVEC)
             {
                 foreach (IActionItem i in ((IF.DUPIVEC)DataContext).GetCommands())
                 {
-                    var btn = new ToolButton();
+                    var btn = new App.Views.CommandButton();
                     // A button gets an icon only when the item supplies a non-empty icon name.
                     if (i.GetName() != string.Empty)
                     {
@@ -99,12 +99,12 @@ namespace Views
                     }
                     btn.CanAddToQuickAccessToolBar = false;
                     btn.Header = i.GetTitle();
-                    btn.dje_z2DSHP8TURYC7U6Z_ejd = i.GetTarget().anlr().aght().ToString();
-                    btn.xhq(i.GetTarget());
+                    btn.HelpKey = i.GetTarget().GetOwner().GetId().ToString();
+                    btn.SetTarget(i.GetTarget());
                     // Tag and CommandParameter both follow the list selection one-way, so each
                     // action runs on whatever is selected when it is invoked.
                     btn.SetBinding(TagProperty, new System.Windows.Data.Binding(ResourceStrings.dgn(-684923186)) { Source = ItemList, Mode = System.Windows.Data.BindingMode.OneWay });
-                    var c = new System.Windows.Input.RoutedUICommand(ResourceStrings.dgn(-684923114), ResourceStrings.dgn(-684923114), typeof(dje_zN7K5REXYXS7B6LFG2JUM254WCCVRXV2SY8EN8B3L_ejd), new InputGestureCollection());
+                    var c = new System.Windows.Input.RoutedUICommand(ResourceStrings.dgn(-684923114), ResourceStrings.dgn(-684923114), typeof(ScenarioManagerWindow), new InputGestureCollection());
                     btn.Command = c; btn.SetBinding(System.Windows.Controls.Primitives.ButtonBase.CommandParameterProperty, new System.Windows.Data.Binding(ResourceStrings.dgn(-684923186)) { Source = ItemList, Mode = System.Windows.Data.BindingMode.OneWay });
                     // Each action gets its own command and binding on this window, so its execute
                     // and can-execute handlers are scoped to this window.
@@ -120,7 +120,7 @@ namespace Views
                     {
                         // Duplicable items for which no element is built are skipped and get no
                         // panel.
-                        FrameworkElementFactory p, r; var UI = ElementBuilder.rtb(d, false, null, out p, out r);
+                        FrameworkElementFactory p, r; var UI = ColumnTemplateBuilder.CreateEditor(d, false, null, out p, out r);
                         if (UI != null)
                         {
                             var dp = new DockPanel();
@@ -143,8 +143,8 @@ namespace Views
         /// </summary>
         void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)source.dje_zAE5CRWSBHQJVBEA_ejd, ResourceStrings.dgn(-684922735), Source_onChange);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)source.dje_zAE5CRWSBHQJVBEA_ejd, ResourceStrings.dgn(-684922692), Source_onChange);
+            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)source, ResourceStrings.dgn(-684922735), Source_onChange);
+            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)source, ResourceStrings.dgn(-684922692), Source_onChange);
             Microsoft.Win32.Registry.SetValue(ResourceStrings.dgn(-684923402), ResourceStrings.dgn(-684942819), NameTextBox.Text, Microsoft.Win32.RegistryValueKind.String);
         }
         internal void Source_onChange(object sender, EventArgs e)
@@ -248,7 +248,7 @@ namespace Views
         }
         private void ButtonOpenHelp_Click(object sender, RoutedEventArgs e)
         {
-            RibbonContextMenu.ShowHelpWindow(new[] { itemInfo.anlr().aght().ToString() });
+            RibbonContextMenu.ShowHelpWindow(new[] { itemInfo.anlr().GetId().ToString() });
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Views {
             DataContext = context;
             // The window is passed to the model's manager here, before the bindings and handlers
             // below are attached.
-            context.CM.__n2fd08b2a22e0cfd42bb8b4e4(this, false);
+            context.CM.Attach(this, false);
             PickerBindings bindings = new PickerBindings(context.aejs(), null);
             searchBox.SetBinding(TextBox.TextProperty, bindings.qcc());
             scenarioList.SetBinding(ItemsControl.ItemsSourceProperty, bindings.qcd());

@@ -18,7 +18,7 @@ namespace Views {
         internal bool IsAccepted;
         private MultiSelection multiSelection;
         private void ShowInfo(object sender, RoutedEventArgs e) {
-            RibbonContextMenu.ShowHelpWindow(new string[] { infoEntry.anlr().aght().ToString(), ResourceStrings.dgn(-684947031) });
+            RibbonContextMenu.ShowHelpWindow(new string[] { infoEntry.anlr().GetId().ToString(), ResourceStrings.dgn(-684947031) });
         }
         /// <summary>
         /// Detach the previous multi-selection wrapper before building a new one or clearing the

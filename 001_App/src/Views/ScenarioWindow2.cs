@@ -22,14 +22,14 @@ namespace Views
         /// <summary>
         /// Also set as the window's DataContext; the view model panel binds to its CM instead.
         /// </summary>
-        private ScenarioContext parentContext;
+        private AnnotationToolCommand parentContext;
         /// <summary>
         /// The current properties being viewed
         /// </summary>
         private MultiSelection multiSelection;
 
         /// <param name="parent"> The parent of the window. </param>
-        internal ScenarioWindow2(ScenarioContext parent) {
+        internal ScenarioWindow2(AnnotationToolCommand parent) {
             InitializeComponent();
             oneStepButton.Command = ComOneStep.OneStep;
             deleteButton.Command = ComDelete.Delete;
@@ -37,7 +37,7 @@ namespace Views
             DataContext = parent;
             // Runs before the panels get their DataContext, so the registration happens ahead of
             // any bindings.
-            parent.CM.__n2fd08b2a22e0cfd42bb8b4e4(this, false);
+            parent.CM.Attach(this, false);
             viewModelPanel.DataContext = parent.CM;
             DataContextChanged += OnDataContextChanged;
             Closing += OnClosing;

@@ -43,7 +43,7 @@ namespace Views
 				}
 				this.RebuildScene();
 			};
-			this.Scene.xxz = new SceneSettings(false);
+			this.Scene.SnapIndex = new SnapIndex(false);
 			// Weak subscriptions let the view be collected without unsubscribing from the
 			// long-lived Building object.
 			WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, global::System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), new global::System.EventHandler<global::System.EventArgs>(this.OnBuildingChanged));
@@ -71,9 +71,9 @@ namespace Views
 			{
 				return;
 			}
-			this.Scene.xxz = new SceneSettings(false);
+			this.Scene.SnapIndex = new SnapIndex(false);
 			this.RebuildScene();
-			this.Scene.yac();
+			this.Scene.Invalidate();
 		}
 
 		internal void OnStateChanged(object b, StateArgs e)
@@ -82,7 +82,7 @@ namespace Views
 
 		protected void OnInitializeScene(object b, global::System.EventArgs e)
 		{
-			this.Scene.xzr(global::devDept.Geometry.Plane.XY);
+			this.Scene.SetWorkingPlane(global::devDept.Geometry.Plane.XY);
 			this.Scene.WaitCursorMode = global::devDept.Eyeshot.waitCursorType.Disabled;
 			this.Scene.CreateControl();
 			this.Scene.GetGrid().Visible = false;
@@ -145,8 +145,8 @@ namespace Views
 			// and nothing is drawn twice.
 			this.Scene.Entities.Clear();
 			this.Scene.Labels.Clear();
-			SceneHelper.oka(this.Scene);
-			this.Scene.xxz = new SceneSettings(false);
+			AnalysisDrawing.EnsureStandardSymbols(this.Scene);
+			this.Scene.SnapIndex = new SnapIndex(false);
 			try
 			{
 				if (base.DataContext != null)
@@ -323,11 +323,11 @@ namespace Views
 					// Runs after the full surface is added so the highlighted lines are drawn on
 					// top of the BlueViolet mesh.
 					this.HighlightSelectedCurve();
-					ViewSettings initialLayout = new ViewSettings();
-					this.Scene.xzl(initialLayout, PrilaFens.WinMain.MBuilding, 1, false);
-					this.Scene.xzl(initialLayout, PrilaFens.WinMain.MBuilding, 2, false);
+					ViewDisplayState initialLayout = new ViewDisplayState();
+					this.Scene.DrawBuilding(initialLayout, PrilaFens.WinMain.MBuilding, 1, false);
+					this.Scene.DrawBuilding(initialLayout, PrilaFens.WinMain.MBuilding, 2, false);
 					this.Scene.ZoomFit(15);
-					this.Scene.yac();
+					this.Scene.Invalidate();
 				}
 			}
 			catch
@@ -386,7 +386,7 @@ namespace Views
 		private void ZoomToFit()
 		{
 			this.Scene.ZoomFit();
-			this.Scene.yac();
+			this.Scene.Invalidate();
 		}
 
 		internal List<Entity> CurveEntities = new List<Entity>();

@@ -14,7 +14,7 @@ namespace Views
         internal bool DialogAccepted;
         private ColorPalette obj;
         private string valuesHeader;
-        private IEnumerable<IF.IDuplicableItem> valuesToSelect;
+        private IEnumerable<IF.IDisplayable> valuesToSelect;
         private AnalysisOptions currentUI;
         private MultiSelection su;
         internal List<object> PreviousItems = new List<object>();
@@ -24,7 +24,7 @@ namespace Views
         /// reads it again later. Action buttons, value pickers and the grid layout are built only
         /// when dataContext is an IF.DUPIVEC.
         /// </summary>
-        internal ScenarioDialog(ColorPalette context, object dataContext, AnalysisOptions info, bool multiSelect = true, IEnumerable<IF.IDuplicableItem> valuesToSelect = null, string valuesHeader = "", object ioParameter = null, bool canDelete = true)
+        internal ScenarioDialog(ColorPalette context, object dataContext, AnalysisOptions info, bool multiSelect = true, IEnumerable<IF.IDisplayable> valuesToSelect = null, string valuesHeader = "", object ioParameter = null, bool canDelete = true)
         {
             InitializeComponent();
             currentUI = info;
@@ -61,8 +61,8 @@ namespace Views
 
             if (context != null)
             {
-                // The second argument passed to RegisterWindow is false here.
-                context.CM.RegisterWindow(this, false);
+                // The second argument passed to Attach is false here.
+                context.CM.Attach(this, false);
                 PropertiesPanel.DataContext = context.CM;
             }
 
@@ -89,8 +89,8 @@ namespace Views
 
                 foreach (IActionItem flt in cdf.GetCommands())
                 {
-                    ToolButton dd;
-                    dd = new ToolButton();
+                    App.Views.CommandButton dd;
+                    dd = new App.Views.CommandButton();
                     // An empty icon name leaves the button without an icon instead of building a
                     // resource path for a missing bitmap.
                     if (flt.GetName() != string.Empty)
@@ -100,8 +100,8 @@ namespace Views
                     }
                     dd.CanAddToQuickAccessToolBar = false;
                     dd.Header = flt.GetTitle();
-                    dd.EngMD = flt.GetTarget().GetDefinition().GetId().ToString();
-                    dd.SetPropInfo(flt.GetTarget());
+                    dd.HelpKey = flt.GetTarget().GetOwner().GetId().ToString();
+                    dd.SetTarget(flt.GetTarget());
 
                     if (cdf.GetSource() == ViewMode.None)
                         dd.SetBinding(FrameworkElement.TagProperty, new Binding("SelectedItem") { Source = ItemDataGrid, Mode = BindingMode.OneWay });
@@ -137,7 +137,7 @@ namespace Views
                         // Values for which ElementBuilder returns null get no picker. Each picker
                         // is docked above its label, and because LastChildFill is set it takes the
                         // space the label leaves.
-                        UIElement xx = ElementBuilder.Build(dd, false, null, out _, out _);
+                        UIElement xx = ColumnTemplateBuilder.CreateEditor(dd, false, null, out _, out _);
                         if (xx != null)
                         {
                             DockPanel dockPanel = new DockPanel();
@@ -147,8 +147,8 @@ namespace Views
                             dockPanel.Margin = new Thickness(3);
 
                             Label _label = new Label();
-                            _label.Content = dd.GetCaption();
-                            _label.ToolTip = dd.GetDescription();
+                            _label.Content = dd.GetHeader();
+                            _label.ToolTip = dd.GetDisplayName();
                             _label.HorizontalAlignment = HorizontalAlignment.Center;
                             DockPanel.SetDock(_label, Dock.Bottom);
 

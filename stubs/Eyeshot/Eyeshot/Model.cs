@@ -276,6 +276,18 @@ namespace devDept.Eyeshot
         public Point3D WorldToScreen(Point3D point) => G.Copy(point);
         public Point3D WorldToScreen(double x, double y, double z) => new Point3D(x, y, z);
 
+        /// <summary>The screen point onto a plane: the stand-in's view maps world to screen one to one, so the
+        /// point is where the line through (x, y) along Z crosses the plane; false when the plane is parallel to it.</summary>
+        public bool ScreenToPlane(System.Drawing.Point mousePosition, Plane plane, out Point3D point)
+        {
+            Vector3D normal = plane.AxisZ;
+            point = null;
+            if (Math.Abs(normal.Z) < 1e-12) return false;
+            double t = (normal.X * (plane.Origin.X - mousePosition.X) + normal.Y * (plane.Origin.Y - mousePosition.Y) + normal.Z * plane.Origin.Z) / normal.Z;
+            point = new Point3D(mousePosition.X, mousePosition.Y, t);
+            return true;
+        }
+
         /// <summary>The view's drawing context (draws nothing).</summary>
         public RenderContextBase renderContext = new RenderContextBase();
 

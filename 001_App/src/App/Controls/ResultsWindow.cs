@@ -41,8 +41,8 @@ namespace App.Controls {
             // This runs on Closing for OK, Cancel and the title bar alike. After it, aabt is null,
             // and any later export or level change throws.
             this.Closing += new System.ComponentModel.CancelEventHandler(((System.Object closingSender, System.ComponentModel.CancelEventArgs args) => {
-                this.modelViewer.aabt.Dispose();
-                this.modelViewer.aabt = null;
+                this.modelViewer.scene.Dispose();
+                this.modelViewer.scene = null;
             }));
             this.UpdateRows(null, null);
             this.dataGrid.ItemsSource = this.rows;
@@ -98,9 +98,9 @@ namespace App.Controls {
                 }
                 // The level is set before aacd so the call sees the new value. Invalidate then
                 // redraws.
-                this.modelViewer.aabr = level;
-                this.modelViewer.aacd();
-                this.modelViewer.aabt.Invalidate();
+                this.modelViewer.selectedAngle = level;
+                this.modelViewer.HighlightSelectedLevel();
+                this.modelViewer.scene.Invalidate();
             }
             catch {
             }
@@ -115,7 +115,7 @@ namespace App.Controls {
             if (dialog.ShowDialog().Value) {
                 System.Drawing.Bitmap bitmap = null;
                 // The render size is fixed at 2000 by 2000 regardless of window size.
-                bitmap = this.modelViewer.aabt.RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);
+                bitmap = this.modelViewer.scene.RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);
                 System.IO.FileInfo file = new System.IO.FileInfo(dialog.FileName);
                 // The extension is lower-cased so that matching ignores case.
                 System.String extension = file.Extension.ToLower();
@@ -151,7 +151,7 @@ namespace App.Controls {
                 CheckPathExists = true
             };
             if (dialog.ShowDialog().Value) {
-                PrilaFens.WinMain.DwgWrite(this.modelViewer.aabt, dialog.FileName, false);
+                PrilaFens.WinMain.DwgWrite(this.modelViewer.scene, dialog.FileName, false);
                 PrilaFens.WinMain.AddExports(new System.IO.FileInfo(dialog.FileName).FullName);
             }
         }
@@ -165,7 +165,7 @@ namespace App.Controls {
             if (dialog.ShowDialog().Value) {
                 // This differs from the plain DWG export only by the last argument, true instead
                 // of false.
-                PrilaFens.WinMain.DwgWrite(this.modelViewer.aabt, dialog.FileName, true);
+                PrilaFens.WinMain.DwgWrite(this.modelViewer.scene, dialog.FileName, true);
                 PrilaFens.WinMain.AddExports(new System.IO.FileInfo(dialog.FileName).FullName);
             }
         }
@@ -181,37 +181,37 @@ namespace App.Controls {
                         this.results = this.source.GetElement().ComputeScaledGrid(this.source.Forces, 0, true, false, false, false);
                         // A name missing from pdw throws here, and the catch leaves the previous
                         // results.
-                        this.modelViewer.aabn = this.source.SegmentsByName[firstName];
+                        this.modelViewer.startforce = this.source.SegmentsByName[firstName];
                         if (((this.source.PositionsByName != null) && System.Linq.Enumerable.Any(this.source.PositionsByName))) {
-                            this.modelViewer.aabp = this.source.PositionsByName[firstName];
+                            this.modelViewer.leftAnnotation = this.source.PositionsByName[firstName];
                         }
                         if (((this.source.OffsetsByName != null) && System.Linq.Enumerable.Any(this.source.OffsetsByName))) {
-                            this.modelViewer.aabq = this.source.OffsetsByName[firstName];
+                            this.modelViewer.rightAnnotation = this.source.OffsetsByName[firstName];
                         }
                         // The first mode always clears aabo.
-                        this.modelViewer.aabo = null;
+                        this.modelViewer.polarPoints = null;
                     }
                     else {
                         this.results = this.source.GetElement().ComputeScaledGrid(this.source.Moments, 0, true, false, false, true);
-                        this.modelViewer.aabn = this.source.SegmentsByName[firstName];
+                        this.modelViewer.startforce = this.source.SegmentsByName[firstName];
                         if (((this.source.PositionsByName != null) && System.Linq.Enumerable.Any(this.source.PositionsByName))) {
-                            this.modelViewer.aabp = this.source.PositionsByName[firstName];
+                            this.modelViewer.leftAnnotation = this.source.PositionsByName[firstName];
                         }
                         if (((this.source.OffsetsByName != null) && System.Linq.Enumerable.Any(this.source.OffsetsByName))) {
-                            this.modelViewer.aabq = this.source.OffsetsByName[firstName];
+                            this.modelViewer.rightAnnotation = this.source.OffsetsByName[firstName];
                         }
                         if (this.source.ProfilesByName.ContainsKey(firstName)) {
-                            this.modelViewer.aabo = this.source.ProfilesByName[firstName];
+                            this.modelViewer.polarPoints = this.source.ProfilesByName[firstName];
                         }
                         else {
                             // This is cleared before the rebuild. If the rebuild below throws, the
                             // viewer holds null rather than the previous item's array.
-                            this.modelViewer.aabo = null;
+                            this.modelViewer.polarPoints = null;
                             System.Collections.Generic.Dictionary<System.Double, System.Collections.Generic.List<(System.Double, System.Double, System.Double)>> profile = this.results.Item4;
                             // Levels are taken in ascending order and numbered by position, so
                             // levels 0, 3000 and 6000 get indices 0, 1 and 2. Unlike the guarded
                             // reads above, pdz[firstName] is read here unconditionally.
-                            this.modelViewer.aabo = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Select(System.Linq.Enumerable.OrderBy<System.Double, System.Double>(profile.Keys, ((System.Double level) => {
+                            this.modelViewer.polarPoints = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Select(System.Linq.Enumerable.OrderBy<System.Double, System.Double>(profile.Keys, ((System.Double level) => {
                                 return level;
                             })), ((System.Double level) => {
                                 return FrameSectionData.Evaluate(profile[level], (this.source.OffsetsByName[firstName].Item2.X * this.results.Item1), level);
@@ -221,7 +221,7 @@ namespace App.Controls {
                         }
                     }
                     // This is true for any mode other than the first.
-                    this.modelViewer.aabl = (this.modeComboBox.SelectedIndex != 0);
+                    this.modelViewer.polarMode = (this.modeComboBox.SelectedIndex != 0);
                     this.modelViewer.DataContext = this.results;
                     System.String text;
                     ResultSource reference = this.source.Units.root;

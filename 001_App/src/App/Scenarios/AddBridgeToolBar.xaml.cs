@@ -55,9 +55,9 @@ namespace App.Scenarios
                     {
                         var color = colorSource.__nef2844731c61fa69ba7b9224();
                         // wxg acts as a validity check; the brush itself comes from wxf.
-                        if (DialogContext.wxg(color) != null)
+                        if (App.Views.BrushProvider.ToColor(color) != null)
                         {
-                            bdLbl.Background = DialogContext.wxf(color);
+                            bdLbl.Background = App.Views.BrushProvider.ToBrush(color);
                             // Twelve pixels gives the swatch Border visible room in the first
                             // column.
                             cdRndLbl.Width = new System.Windows.GridLength(12, System.Windows.GridUnitType.Pixel);

@@ -54,13 +54,13 @@ namespace App.Scenarios {
                     }
                     if (isViewsUpdated) {
                         fitOnRefresh = false;
-                        if (this.DataContext is DrawingViewModel context_i) context_i.dje_zUQ93DS47_ejd.agib(context_i.dje_zUQ93DS47_ejd.agia() + 1);
+                        if (this.DataContext is DrawingViewModel context_i) context_i.Counter.SetValue(context_i.Counter.GetValue() + 1);
                         this.OnBuildingChanged(null, null);
                     }
                 }
             };
-            this.Scene.ruf = new RenderLock(false);
-            this.Scene.rua = true;
+            this.Scene.SnapIndex = new SnapIndex(false);
+            this.Scene.IsInteractive = true;
 
             //refreshViews
             WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
@@ -77,7 +77,7 @@ namespace App.Scenarios {
 
 
         internal void RefreshSelectionState() {
-            this.Scene.rua = !this.TagSelectionEnabled && !this.ClearSelectionEnabled;
+            this.Scene.IsInteractive = !this.TagSelectionEnabled && !this.ClearSelectionEnabled;
         }
 
 
@@ -97,7 +97,7 @@ namespace App.Scenarios {
                     } else {
                         this.fitOnRefresh = true;
                     }
-                    this.Scene.rwc();
+                    this.Scene.Invalidate();
                 }), DispatcherPriority.ContextIdle);
             } catch { }
         }
@@ -105,11 +105,11 @@ namespace App.Scenarios {
         private void OnSceneMouseDown(object e, MouseButtonEventArgs p) {
             if (this.TagSelectionEnabled || this.ClearSelectionEnabled) return;
             if (this.DataContext is DrawingViewModel context_i) {
-                devDept.Geometry.Point3D line = this.Scene.rvu();
+                devDept.Geometry.Point3D line = this.Scene.GetLastPoint();
                 if (line != null) {
                     devDept.Geometry.Transformation rotationMatrix = context_i.BuildTransform().Clone() as devDept.Geometry.Transformation; rotationMatrix.Invert();
                     devDept.Geometry.Point3D point = line.Clone() as devDept.Geometry.Point3D; point.TransformBy(rotationMatrix);
-                    context_i.zwa().Value = -point.X; context_i.zwb().Value = -point.Y;
+                    context_i.CreateXEditor().Value = -point.X; context_i.CreateYEditor().Value = -point.Y;
                     PrilaFens.WinMain.MBuilding.kbp().agbb().agsk(StringTable.chi(-1281011758));
                     PrilaFens.WinMain.MBuilding.kbp().agbb().agsd();
                     this.ResetCallback();
@@ -121,10 +121,10 @@ namespace App.Scenarios {
 
         internal void OnBuildingChanged(object e, EventArgs p) {
             if (this.Scene == null) return;
-            this.Scene.ruf = new RenderLock(false);
-            if (!this.Scene.rua) {
+            this.Scene.SnapIndex = new SnapIndex(false);
+            if (!this.Scene.IsInteractive) {
                 this.RebuildScene();
-                this.Scene.rwc();
+                this.Scene.Invalidate();
                 return;
             }
 
@@ -138,9 +138,9 @@ namespace App.Scenarios {
                         } else {
                             this.fitOnRefresh = true;
                         }
-                        this.Scene.rwc();
+                        this.Scene.Invalidate();
                     }), DispatcherPriority.ContextIdle);
-                    this.Scene.rwo();
+                    this.Scene.FinalizeUpdate();
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace App.Scenarios {
 
 
         protected void OnSceneInitialized(object e, EventArgs p) {
-            this.Scene.rvr(devDept.Geometry.Plane.XY);
+            this.Scene.SetWorkingPlane(devDept.Geometry.Plane.XY);
             this.Scene.WaitCursorMode = devDept.Eyeshot.waitCursorType.Off;
             this.Scene.Layers[0].Color = System.Drawing.Color.Gold;
 
@@ -175,7 +175,7 @@ namespace App.Scenarios {
         internal void RebuildScene() {
             if (this.Scene == null) return;
             this.Scene.Clear();
-            this.Scene.ruf = new RenderLock(false);
+            this.Scene.SnapIndex = new SnapIndex(false);
             try {
                 if (this.DataContext != null) {
                     if (this.DataContext is DrawingViewModel context_i) {
@@ -186,9 +186,9 @@ namespace App.Scenarios {
                             } else {
                                 this.fitOnRefresh = true;
                             }
-                            this.Scene.rwc();
+                            this.Scene.Invalidate();
                         }), DispatcherPriority.ContextIdle);
-                        this.Scene.rwo();
+                        this.Scene.FinalizeUpdate();
                     }
                 }
             } catch { }
@@ -233,14 +233,14 @@ namespace App.Scenarios {
                 double minY = 9e20, maxY = -9e20;
                 double[] xCoords = exploded.Where(entity => entity is devDept.Eyeshot.Entities.ICurve).Cast<devDept.Eyeshot.Entities.ICurve>().Select(curve => new double[] { curve.StartPoint.X, curve.EndPoint.X }).SelectMany(values => values).ToArray();
                 double[] yCoords = exploded.Where(entity => entity is devDept.Eyeshot.Entities.ICurve).Cast<devDept.Eyeshot.Entities.ICurve>().Select(curve => new double[] { curve.StartPoint.Y, curve.EndPoint.Y }).SelectMany(values => values).ToArray();
-                if (xCoords.cic()) {
+                if (xCoords.Any()) {
                     minX = Math.Min(minX, xCoords.Min());
                     maxX = Math.Max(maxX, xCoords.Max());
                 } else {
                     minX = -1000;
                     maxX = 1000;
                 }
-                if (yCoords.cic()) {
+                if (yCoords.Any()) {
                     minY = Math.Min(minY, yCoords.Min());
                     maxY = Math.Max(maxY, yCoords.Max());
                 } else {
@@ -255,8 +255,8 @@ namespace App.Scenarios {
                 }
                 double offsetX = Math.Round((minX + maxX) / 2.0, 0);
                 double offsetY = Math.Round((minY + maxY) / 2.0, 0);
-                if (xCoords != null && xCoords.cic()) offsetX = xCoords.Min();
-                if (yCoords != null && yCoords.cic()) offsetY = yCoords.Min();
+                if (xCoords != null && xCoords.Any()) offsetX = xCoords.Min();
+                if (yCoords != null && yCoords.Any()) offsetY = yCoords.Min();
                 foreach (var po in exploded) po.Translate(-offsetX, -offsetY, 0);
                 e.SetTextStyles(this.Scene.TextStyles.ToArray());
                 e.SetLinePatterns(this.Scene.LineTypes.ToArray());
@@ -265,9 +265,9 @@ namespace App.Scenarios {
                 e.Insert(this.Scene, true, false, true, false);
             }
 
-            this.Scene.rvl(new RegenerationArgs(), PrilaFens.WinMain.MBuilding, 1, false);
-            this.Scene.rwo();
-            this.Scene.rwc();
+            this.Scene.DrawBuilding(new ViewDisplayState(), PrilaFens.WinMain.MBuilding, 1, false);
+            this.Scene.FinalizeUpdate();
+            this.Scene.Invalidate();
         }
     }
 }

@@ -39,7 +39,7 @@ namespace App.Scenarios
 
             };
 
-            viewport.ruf = new RenderLock(false);
+            viewport.SnapIndex = new SnapIndex(false);
 
             // Weak subscriptions keep the long-lived shared building from holding this viewer
             // alive after its window closes.
@@ -69,11 +69,11 @@ namespace App.Scenarios
         internal void OnBuildingChanged(object e, EventArgs p)
         {
             if (viewport == null) return;
-            viewport.ruf = new RenderLock(false);
-            if (viewport.rua == false)
+            viewport.SnapIndex = new SnapIndex(false);
+            if (viewport.IsInteractive == false)
             {
                 LoadBuildingScene();
-                viewport.rwc();
+                viewport.Invalidate();
             }
         }
 
@@ -87,7 +87,7 @@ namespace App.Scenarios
         /// </summary>
         protected void OnSceneInitialized(object e, System.EventArgs p)
         {
-            viewport.rvr(devDept.Geometry.Plane.XY);
+            viewport.SetWorkingPlane(devDept.Geometry.Plane.XY);
 
             viewport.WaitCursorMode = devDept.Eyeshot.waitCursorType.None;
 
@@ -146,44 +146,44 @@ namespace App.Scenarios
         /// </summary>
         internal void LoadBuildingScene()
         {
-            viewport.ruf = new RenderLock(false);
+            viewport.SnapIndex = new SnapIndex(false);
             try
             {
-                BuildingViewModel hl = DataContext as BuildingViewModel;
+                DimensionLayout hl = DataContext as DimensionLayout;
                 if (hl != null)
                 {
-                    BuildingStory nstry = PrilaFens.WinMain.MBuilding.csi().First();
+                    FrameAnalysis nstry = PrilaFens.WinMain.MBuilding.Stories().First();
 
-                    IEnumerable<BuildingMember> circles;
+                    IEnumerable<ContourPath> circles;
                     IEnumerable<devDept.Geometry.Segment2D> secs;
 
-                    hl.__n829b5beaade9f87577b0e0d0(nstry, out circles, out secs);
-                    SceneLoader.eob(new RegenerationArgs(), nstry, viewport, hl, circles, secs, 1, 0.1);
-                    RegenerationArgs drlayers = new RegenerationArgs();
+                    hl.GetSegments(nstry, out circles, out secs);
+                    AnalysisDrawing.DrawGridLayer(new ViewDisplayState(), nstry, viewport, hl, circles, secs, 1, 0.1);
+                    ViewDisplayState drlayers = new ViewDisplayState();
                     // Layers 1 and 2 share one RegenerationArgs and are regenerated after the
                     // scene is built.
-                    viewport.rvl(drlayers, PrilaFens.WinMain.MBuilding, 1, false);
-                    viewport.rvl(drlayers, PrilaFens.WinMain.MBuilding, 2, false);
+                    viewport.DrawBuilding(drlayers, PrilaFens.WinMain.MBuilding, 1, false);
+                    viewport.DrawBuilding(drlayers, PrilaFens.WinMain.MBuilding, 2, false);
                     viewport.ZoomFit(15);
-                    viewport.rwc();
+                    viewport.Invalidate();
                 }
                 else
                 {
-                    ModelViewModel ed = DataContext as ModelViewModel;
+                    ArcModel ed = DataContext as ArcModel;
                     if (ed != null)
                     {
-                        BuildingStory nstry = PrilaFens.WinMain.MBuilding.csi().First();
+                        FrameAnalysis nstry = PrilaFens.WinMain.MBuilding.Stories().First();
 
-                        IEnumerable<BuildingMember> circles;
+                        IEnumerable<ContourPath> circles;
                         IEnumerable<devDept.Geometry.Segment2D> secs;
 
-                        ed.__n829b5beaade9f87577b0e0d0(nstry, out circles, out secs);
-                        SceneLoader.eob(new RegenerationArgs(), nstry, viewport, ed, circles, secs, 1, 0.1);
-                        RegenerationArgs drlayers = new RegenerationArgs();
-                        viewport.rvl(drlayers, PrilaFens.WinMain.MBuilding, 1, false);
-                        viewport.rvl(drlayers, PrilaFens.WinMain.MBuilding, 2, false);
+                        ed.GetSegments(nstry, out circles, out secs);
+                        AnalysisDrawing.DrawGridLayer(new ViewDisplayState(), nstry, viewport, ed, circles, secs, 1, 0.1);
+                        ViewDisplayState drlayers = new ViewDisplayState();
+                        viewport.DrawBuilding(drlayers, PrilaFens.WinMain.MBuilding, 1, false);
+                        viewport.DrawBuilding(drlayers, PrilaFens.WinMain.MBuilding, 2, false);
                         viewport.ZoomFit(15);
-                        viewport.rwc();
+                        viewport.Invalidate();
                     }
                 }
 
@@ -197,7 +197,7 @@ namespace App.Scenarios
         private void ZoomToFit()
         {
             viewport.ZoomFit();
-            viewport.rwc();
+            viewport.Invalidate();
         }
     }
 }

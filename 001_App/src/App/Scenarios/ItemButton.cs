@@ -36,7 +36,7 @@ namespace App.Scenarios {
         public string ItemText
         {
             // Returns empty until a key exists.
-            get { if (nstr != null) { return nstr.yst().ToString(); } return string.Empty; }
+            get { if (nstr != null) { return nstr.GetId().ToString(); } return string.Empty; }
             // Replaces the key and re-resolves the details; when the lookup returns null, the
             // previous header and tooltip stay.
             set
@@ -46,7 +46,7 @@ namespace App.Scenarios {
                 if (morphcode != null)
                 {
                     this.Header = morphcode.Title;
-                    if (morphcode.adub() != string.Empty) this.ToolTip = morphcode.adub();
+                    if (morphcode.Description != string.Empty) this.ToolTip = morphcode.Description;
                     else this.ToolTip = null;
                 }
             }
@@ -75,13 +75,13 @@ namespace App.Scenarios {
         /// </summary>
         public void ApplyDetails(ItemDetails e)
         {
-            var po = nstr.yst().ToString();
+            var po = nstr.GetId().ToString();
             if (e != null)
             {
                 this.Header = e.Title;
-                this.ToolTip = e.adub();
+                this.ToolTip = e.Description;
                 this.morphcode = e;
-                System.Windows.Media.Brush brush = DialogContext.wxf(e.adue());
+                System.Windows.Media.Brush brush = App.Views.BrushProvider.ToBrush(e.GetDefaultValue());
                 if (brush != null && brush.ToString() != System.Windows.Media.Brushes.Transparent.ToString())
                 {
                     Foreground = brush;

@@ -67,7 +67,7 @@ namespace App.Scenarios
 			((ButtonBase)this.AddSubSectionButton).Command = ComSection.StartAddSubSection;
 			this.context = context;
 			base.DataContext = context;
-			context.CM.RegisterWindow(this, false);
+			context.CM.Attach(this, false);
 			SearchableItemsView factory = new SearchableItemsView(context.GetItemSource(), null);
 			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateSearchTextBinding());
 			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateSourceBinding());
@@ -317,7 +317,7 @@ namespace App.Scenarios
 		{
 			RibbonContextMenu.ShowHelpWindow(new string[]
 			{
-				this.reportDetails.GetKey().GetId().ToString(),
+				this.reportDetails.GetOwner().GetId().ToString(),
 				StringTable.Get(-1281008864)
 			});
 		}

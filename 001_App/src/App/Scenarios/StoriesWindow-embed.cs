@@ -43,11 +43,11 @@ namespace App.Scenarios
 			{
 				if (multiSelection != null)
 				{
-					((Interfaces.IReleasable)multiSelection).Release();
+					((Dialogs.DUDUI)multiSelection).Reset();
 				}
 			};
 			selectionProperties.DataContext = null;
-			baseLevelBox.SetBinding(NumericBox.DoubleForUIProperty, new Binding(StringTable.Get(-1281022046))
+			baseLevelBox.SetBinding(App.Views.NumericInput.DoubleForUIProperty, new Binding(StringTable.Get(-1281022046))
 			{
 				Source = model
 			});
@@ -74,7 +74,7 @@ namespace App.Scenarios
 
 		private void HelpButton_Click(object sender, RoutedEventArgs args)
 		{
-			RibbonContextMenu.ShowHelpWindow(new string[] { windowItem.GetKey().GetGuid().ToString(), StringTable.Get(-1281022077) });
+			RibbonContextMenu.ShowHelpWindow(new string[] { windowItem.GetOwner().GetId().ToString(), StringTable.Get(-1281022077) });
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ namespace App.Scenarios
 		{
 			if (multiSelection != null)
 			{
-				((Interfaces.IReleasable)multiSelection).Release();
+				((Dialogs.DUDUI)multiSelection).Reset();
 			}
 			if (storiesGrid.SelectedItems.Count == 0)
 			{
@@ -98,8 +98,8 @@ namespace App.Scenarios
 			}
 			else if (storiesGrid.SelectedItems.Count > 1)
 			{
-				// Every selected row must implement IPropertyItem, or the cast throws.
-				multiSelection = new MultiSelectionContext(storiesGrid.SelectedItems.Cast<Dialogs.DUPI>().ToArray());
+				// Every selected row must implement DUPIL, or the cast throws.
+				multiSelection = new MultiSelectionContext(storiesGrid.SelectedItems.Cast<Dialogs.DUPIL>().ToArray());
 				selectionProperties.DataContext = multiSelection;
 			}
 		}
@@ -110,17 +110,17 @@ namespace App.Scenarios
 			bool showFixed = fixedColumnsToggle.IsChecked ?? false, showFirstGroup = firstGroupColumnsToggle.IsChecked ?? false, showSecondGroup = secondGroupColumnsToggle.IsChecked ?? false;
 			var fixedKeys = new[]
 			{
-				StoryFieldSet.Primary.ToKey(), LevelFieldSet.Primary.ToKey()
+				CalcerKeys2.tagType.GetResourceKey(), StoryInfo.TagKey.GetResourceKey()
 			};
-			var firstGroupKeys = context.GetColumnSet().GetFirstGroup().Select(entry => entry.GetField().ToKey());
-			var secondGroupKeys = context.GetColumnSet().GetSecondGroup().Select(entry => entry.GetField().ToKey());
+			var firstGroupKeys = context.GetPrimaryKey().GetStoryTemplates().Select(t => t.GetTemplate().GetResourceKey());
+			var secondGroupKeys = context.GetPrimaryKey().GetMaterialTemplates().Select(t => t.GetTemplate().GetResourceKey());
 			// Only keyed columns are touched. Fixed keys are checked first, so a key also found in
 			// a group follows the fixed toggle. Columns matching no set keep their visibility.
-			foreach (DataGridColumn column in storiesGrid.Grid.Columns)
+			foreach (DataGridColumn column in storiesGrid.MainGrid.Columns)
 			{
-				if (column is KeyedColumn)
+				if (column is TaggedGridColumn)
 				{
-					var key = (ItemKey)((KeyedColumn)column).Key;
+					var key = (ItemKey)((TaggedGridColumn)column).Tag;
 					if (fixedKeys.Contains(key))
 					{
 						if (showFixed)

@@ -35,7 +35,7 @@ namespace App.Scenarios
             this.bld = bld;
             this.DataContext = bld.xcm();
 
-            bld.CM.__n134e3e67a87536d7307583d8(this, false);
+            bld.CM.Attach(this, false);
             propertiesPanel.DataContext = bld.CM;
             // The scene is disposed on every close, OK included, and nulled so it is not used
             // afterwards.

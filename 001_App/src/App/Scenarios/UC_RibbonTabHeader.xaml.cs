@@ -38,7 +38,7 @@ namespace App.Scenarios
         {
             get
             {
-                return tabModel.yst().ToString();
+                return tabModel.GetId().ToString();
             }
             set
             {
@@ -52,9 +52,9 @@ namespace App.Scenarios
                 {
                     Header = tabViewModel.Title;
                     // An empty string from adub clears the tooltip so no blank tooltip pops up.
-                    if (tabViewModel.adub() != string.Empty)
+                    if (tabViewModel.Description != string.Empty)
                     {
-                        ToolTip = tabViewModel.adub();
+                        ToolTip = tabViewModel.Description;
                     }
                     else
                     {
@@ -94,11 +94,11 @@ namespace App.Scenarios
             if (e != null)
             {
                 Header = e.Title;
-                ToolTip = e.adub();
+                ToolTip = e.Description;
                 tabViewModel = e;
 
-                (bool?, byte, byte, byte, byte)? color = e.adue();
-                System.Windows.Media.Brush brush = DialogContext.wxf(color);
+                (bool, byte, byte, byte, byte)? color = e.GetDefaultValue();
+                System.Windows.Media.Brush brush = App.Views.BrushProvider.ToBrush(color);
                 // Compared by string because the brush instance can differ; a transparent colour
                 // would make the header text invisible.
                 if (brush != null && brush.ToString() != System.Windows.Media.Brushes.Transparent.ToString()) //because some tools return Transparent

@@ -288,14 +288,14 @@ namespace App.Scene
             // capture.
             this.Recorder.StartRecording();
 
-            ConfirmWindow confirmWindow = new ConfirmWindow();
+            global::Views.ConfirmWindow confirmWindow = new global::Views.ConfirmWindow();
             confirmWindow.ShowDialog();
 
             // RecordingStopped disposes the recorder and the writer, which finalizes the WAV
             // header. OpenFile runs after that request.
             this.Recorder.StopRecording();
             this.isRecording = false;
-            if (confirmWindow.tof)
+            if (confirmWindow.confirmed)
             {
                 this.OpenFile(NextFileinFo.FullName);
             }

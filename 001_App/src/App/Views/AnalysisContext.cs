@@ -50,11 +50,23 @@ namespace App.Views
                 InitializeViewports();
                 InitializeScene?.Invoke(this, EventArgs.Empty);
             };
+            MouseRightButtonUp += (sender, args) => rightClick?.Invoke(HoverObject);
+            MouseMove += (sender, args) =>
+            {
+                System.Windows.Point position = args.GetPosition(this);
+                MousePosition = new System.Drawing.Point((int)position.X, (int)position.Y);
+                ActionRegen?.Invoke(this, true, false);
+            };
+            MouseLeave += (sender, args) => ActionRegen?.Invoke(this, false, false);
         }
 
         internal SnapIndex Snaps => SnapIndex;
 
-        internal SnapIndex DynamicLines => SnapIndex;
+        internal SnapIndex DynamicLines
+        {
+            get => SnapIndex;
+            set => SnapIndex = value;
+        }
 
         internal SnapIndex yer => SnapIndex;
 
@@ -81,6 +93,52 @@ namespace App.Views
 
         internal void ygf(int layer, object operation) => AddOperation(layer, operation);
 
+        /// <summary>
+        /// Builds the drawing objects of one layer against the building and puts what they give into the view:
+        /// entities and labels an object no longer gives are taken out, new ones are added (each standing for
+        /// its object in itemsDictionary). With refresh, the entities are regenerated and the view redrawn.
+        /// </summary>
+        internal void DrawBuilding(ViewDisplayState state, RegionBuilder2 building, int layer, bool refresh)
+        {
+            if (operations.TryGetValue(layer, out List<object> list))
+            {
+                foreach (EntityBase2 operation in list.OfType<EntityBase2>().ToList())
+                {
+                    var (removedEntities, addedEntities, removedLabels, addedLabels) = operation.ClassifyItems(state, building);
+                    foreach (devDept.Eyeshot.Entities.Entity entity in removedEntities)
+                    {
+                        Entities.Remove(entity);
+                        itemsDictionary.Remove(entity);
+                    }
+                    foreach (devDept.Eyeshot.Entities.Entity entity in addedEntities)
+                    {
+                        Entities.Add(entity);
+                        itemsDictionary[entity] = operation;
+                    }
+                    foreach (devDept.Eyeshot.Labels.Label label in removedLabels)
+                    {
+                        Labels.Remove(label);
+                        itemsDictionary.Remove(label);
+                    }
+                    foreach (devDept.Eyeshot.Labels.Label label in addedLabels)
+                    {
+                        Labels.Add(label);
+                        itemsDictionary[label] = operation;
+                    }
+                }
+            }
+            if (refresh)
+            {
+                DrawAll(true);
+            }
+        }
+
+        /// <summary>The drawing objects of one layer that build entities and labels.</summary>
+        internal IEnumerable<EntityBase2> GetEntities(int layer)
+        {
+            return operations.TryGetValue(layer, out List<object> list) ? list.OfType<EntityBase2>().ToList() : new List<EntityBase2>();
+        }
+
         /// <summary>The drawing objects of every layer, lowest layer first.</summary>
         internal IEnumerable<object> GetOperations() => operations.Values.SelectMany(list => list);
 
@@ -104,6 +162,12 @@ namespace App.Views
             Invalidate();
         }
 
+        /// <summary>Brings the shown entities up to date after a batch of them was added or changed; the views redraw after it.</summary>
+        internal void FinalizeUpdate()
+        {
+            Entities.Regen();
+        }
+
         /// <summary>Sets (or clears, with null) the highlighted grid path.</summary>
         internal void SetGridPath(ViewDisplayState state, object model, object path, bool refresh)
         {
@@ -112,6 +176,107 @@ namespace App.Views
             {
                 Invalidate();
             }
+        }
+
+        /// <summary>Whether a change of the building only reloads the view's drawing; the views clear it while they hide or detach entities, so each change rebuilds the whole scene.</summary>
+        internal bool IsInteractive;
+
+        /// <summary>Lays the grids of every viewport on the plane.</summary>
+        internal void SetWorkingPlane(Plane plane)
+        {
+            InitializeViewports();
+            foreach (devDept.Eyeshot.Viewport viewport in Viewports)
+            {
+                foreach (devDept.Eyeshot.Grid grid in viewport.Grids)
+                {
+                    grid.Plane = plane;
+                }
+            }
+        }
+
+        /// <summary>The view shows a plan; the 3D and elevation views leave it off.</summary>
+        internal bool IsPlanView;
+
+        /// <summary>A window selection draws its rectangle while the mouse is dragged.</summary>
+        internal bool isDrawRectangle;
+
+        /// <summary>A grip of the selected object is being dragged.</summary>
+        internal bool IsHandlePressOn;
+
+        /// <summary>With HideSmall on, entities smaller than SmallSize pixels on screen are skipped while drawing.</summary>
+        internal bool HideSmall;
+
+        internal int SmallSize;
+
+        /// <summary>The shown item under the cursor, or null.</summary>
+        internal object HoverObject;
+
+        /// <summary>The deformed model drawn over the building, or null when none is shown.</summary>
+        internal object Deformation;
+
+        /// <summary>Redraws the temporary preview: the view, whether the mouse is in it, whether it is over the toolbar.</summary>
+        internal Action<AnalysisContext, bool, bool> ActionRegen;
+
+        /// <summary>Runs when a window selection ends, with its two corners in screen pixels.</summary>
+        internal Action<AnalysisContext, System.Drawing.Point, System.Drawing.Point> ActActionSelection;
+
+        private Action<object> rightClick;
+
+        /// <summary>Adds a handler of a right click in the view; it gets the shown item clicked, or null.</summary>
+        internal void AddDaRightClick(Action<object> handler)
+        {
+            rightClick += handler;
+        }
+
+        internal System.Drawing.Point GetCursorPosition() => MousePosition;
+
+        /// <summary>The model point under the cursor (the last one picked).</summary>
+        internal Point3D GetMouseWorldPoint() => GetLastPoint();
+
+        /// <summary>What the selected entities stand for (their item in itemsDictionary, else their own data), each once.</summary>
+        internal IEnumerable<object> GetSelectedObjects()
+        {
+            return Entities.Where(entity => entity.Selected).Select(GetItem).Where(item => item != null).Distinct().ToList();
+        }
+
+        /// <summary>Selects exactly the entities that stand for the given items, then redraws.</summary>
+        internal void ObjSelectionOverride(IEnumerable<object> items)
+        {
+            HashSet<object> wanted = new HashSet<object>(items ?? Enumerable.Empty<object>());
+            foreach (devDept.Eyeshot.Entities.Entity entity in Entities)
+            {
+                entity.Selected = wanted.Contains(GetItem(entity));
+            }
+            Invalidate();
+        }
+
+        /// <summary>Adds the entities that stand for the given items to the selection, then redraws.</summary>
+        internal void AddSelection_Draw(IEnumerable<object> items)
+        {
+            HashSet<object> wanted = new HashSet<object>(items ?? Enumerable.Empty<object>());
+            foreach (devDept.Eyeshot.Entities.Entity entity in Entities)
+            {
+                if (wanted.Contains(GetItem(entity)))
+                {
+                    entity.Selected = true;
+                }
+            }
+            Invalidate();
+        }
+
+        /// <summary>What the drawing objects of one layer stand for, each once.</summary>
+        internal IEnumerable<object> Map_FindSelectablesInLayer(int layer)
+        {
+            if (!operations.TryGetValue(layer, out List<object> list))
+            {
+                return Enumerable.Empty<object>();
+            }
+            return list.Select(operation => itemsDictionary.TryGetValue(operation, out object item) ? item : null).Where(item => item != null).Distinct().ToList();
+        }
+
+        private object GetItem(devDept.Eyeshot.Entities.Entity entity)
+        {
+            return itemsDictionary.TryGetValue(entity, out object item) ? item : entity.EntityData;
         }
 
         internal Point3D yhs(Point3D point) => WorldToScreen(point);

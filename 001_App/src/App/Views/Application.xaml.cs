@@ -25,7 +25,7 @@ namespace App.Views
             Activation.ErrorDialog.ShowError(e.Exception.ToString(), "Error Report");
 
             // Handlers are removed before the history moves back.
-            WinMain.Building.CM.RemoveHandlers();
+            WinMain.Building.CM.Reset();
 
             // Last() needs at least one stop point at or before the current index.
             IEnumerable<LabeledValue> StopPoints = WinMain.Building.GetHistory().StopPoints.Where(m => m.Id <= WinMain.Building.GetHistory().GetCurrentIndex());

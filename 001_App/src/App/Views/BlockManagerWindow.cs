@@ -73,14 +73,14 @@ namespace App.Views
 			{
 				// The returned mark lets a failing step roll history back to the state before this
 				// change.
-				int num = this.owner.GetHistory().BeginChange();
+				int num = this.owner.GetHistory().BeginTransaction();
 				try
 				{
 					// Passing the current source as the last argument rebuilds it from the same
 					// file; Add passes null to create a fresh one.
 					BlockSource value = new BlockSource(this.owner.FinalSteps, this.owner, selected.GetCaption(), selected);
 					// EndChange comes before RecordChange so the recorded step covers everything
-					// done since BeginChange.
+					// done since BeginTransaction.
 					this.owner.GetHistory().EndChange();
 					this.EntityList.SelectedItem = value;
 					this.owner.GetHistory().RecordChange(StringDecoder.GetString(994815874));
@@ -108,7 +108,7 @@ namespace App.Views
 			bool flag = dialog.Value;
 			if (flag)
 			{
-				int num = this.owner.GetHistory().BeginChange();
+				int num = this.owner.GetHistory().BeginTransaction();
 				try
 				{
 					BlockSource value = new BlockSource(this.owner.FinalSteps, this.owner, openFileDialog.FileName, null);
@@ -131,7 +131,7 @@ namespace App.Views
 				// Nothing happens unless at least one entity carries EmptyEntityData.
 				if (selected.ContentBlock.Entities.Any((Entity dj) => dj.EntityData is EmptyEntityData))
 				{
-					int num = this.owner.GetHistory().BeginChange();
+					int num = this.owner.GetHistory().BeginTransaction();
 					try
 					{
 						// Deferred query over the current entities; it is materialised by AddRange
@@ -146,7 +146,7 @@ namespace App.Views
 							this.AddedEntities[selected] = new List<Entity>(untagged);
 						}
 						// Version is bumped once per Apply, e.g. 3 becomes 4.
-						selected.Settings.SetVersion(selected.Settings.GetVersion() + 1);
+						selected.Counter.SetValue(selected.Counter.GetValue() + 1);
 						// Only entities with EmptyEntityData stay in the block; the rest are kept
 						// in AddedEntities.
 						selected.SetEntities(selected.ContentBlock.Entities.Where((Entity dj) => dj.EntityData is EmptyEntityData).ToArray<Entity>());

@@ -31,7 +31,7 @@ namespace App.Views
 
             // Height is bound straight to the command object, so edits reach it while the dialog
             // is open, before OK or Cancel.
-            HeightInput.SetBinding(NumericInput.DoubleForUIProperty, new System.Windows.Data.Binding(nameof(AnnotationToolCommand.TEST)) { Source = properties });
+            HeightInput.SetBinding(NumericInput.DoubleForUIProperty, new System.Windows.Data.Binding(nameof(AnnotationToolCommand.UIValue__ZBase)) { Source = properties });
 
             // Editing is enabled once, when the window is built; a later read-only change is not
             // reflected.
@@ -135,7 +135,7 @@ namespace App.Views
 
         private void Button_OpenHelp_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            RibbonContextMenu.ShowHelpWindow(new string[] { CM_BVTA_HC.GetOwner().GetKey().ToString(), "Результаты" });
+            RibbonContextMenu.ShowHelpWindow(new string[] { CM_BVTA_HC.GetOwner().GetId().ToString(), "Результаты" });
         }
     }
 }

@@ -27,6 +27,7 @@ using System.Xml.Linq;
 using Xceed.Wpf.Toolkit;
 using Xceed.Wpf.Toolkit.Primitives;
 using MessageBox = System.Windows.MessageBox;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 
 namespace App.Views
 {
@@ -241,7 +242,7 @@ namespace App.Views
                     if (forceMode)
                     {
                         this.simulation = this.report.GetElement().ComputeScaledGrid(this.report.Forces, 0.0, true, false, false, false);
-                        this.Viewport.segment = this.report.SegmentsByName[primaryKey];
+                        this.Viewport.startforce = this.report.SegmentsByName[primaryKey];
                         flag = (this.report.PositionsByName != null && Enumerable.Any<KeyValuePair<string, ValueTuple<double, Point3D>>>(this.report.PositionsByName));
                         if (flag)
                         {
@@ -259,7 +260,7 @@ namespace App.Views
                     else
                     {
                         this.simulation = this.report.GetElement().ComputeScaledGrid(this.report.Moments, 0.0, true, false, false, true);
-                        this.Viewport.segment = this.report.SegmentsByName[primaryKey];
+                        this.Viewport.startforce = this.report.SegmentsByName[primaryKey];
                         flag = (this.report.PositionsByName != null && Enumerable.Any<KeyValuePair<string, ValueTuple<double, Point3D>>>(this.report.PositionsByName));
                         if (flag)
                         {

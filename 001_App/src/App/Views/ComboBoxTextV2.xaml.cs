@@ -35,7 +35,7 @@ namespace App.Views
     {
         /// <summary>
         /// Wraps an inner ComboBox and mirrors SelectedItem both ways. When IsNullable is set, a
-        /// Token built from NullTitle stands in for a null selection. Markers._dynamicText is kept
+        /// Token built from NullTitle stands in for a null selection. SelectionSentinels.qzq is kept
         /// in the list only while it is the selected value.
         /// </summary>
         public ComboBoxTextV2()
@@ -49,7 +49,7 @@ namespace App.Views
             {
                 // The flag is recalculated on every change so that each rebuild of the list knows
                 // whether to keep the dynamic marker at the head.
-                if (this.SelectedItem == Markers._dynamicText)
+                if (this.SelectedItem == SelectionSentinels.qzq)
                 {
                     this._isDynamicText = true;
                 }
@@ -207,14 +207,14 @@ namespace App.Views
         {
             // The flag is cleared only when it was set, so it always matches the current
             // SelectedItem before the list is built.
-            if (this.SelectedItem == Markers._dynamicText) this._isDynamicText = true;
+            if (this.SelectedItem == SelectionSentinels.qzq) this._isDynamicText = true;
             else if (this._isDynamicText == true) this._isDynamicText = false;
 
             if (this.IsNullable)
             {
                 List<Object> full = new List<Object>();
 
-                if (this._isDynamicText) full.Add(Markers._dynamicText);
+                if (this._isDynamicText) full.Add(SelectionSentinels.qzq);
 
                 full.Add(new Token(this.NullTitle));
 
@@ -235,7 +235,7 @@ namespace App.Views
                 {
                     List<Object> full = new List<Object>();
 
-                    full.Add(Markers._dynamicText);
+                    full.Add(SelectionSentinels.qzq);
 
                     if (this.ItemsSource != null)
                     {
@@ -294,7 +294,7 @@ namespace App.Views
             set {
                 // The flag is set before SetValue so that the change callbacks it triggers already
                 // see the right state.
-                if(value == Markers._dynamicText)
+                if(value == SelectionSentinels.qzq)
                 {
                     this._isDynamicText = true;
                 }
@@ -410,7 +410,7 @@ namespace App.Views
         /// </summary>
         private void ComboBoxTextV2_NullTitleChanged(Object sender, PropertyChangedEventArgs e)
         {
-            if (this.SelectedItem == Markers._dynamicText) this._isDynamicText = true;
+            if (this.SelectedItem == SelectionSentinels.qzq) this._isDynamicText = true;
             else this._isDynamicText = false;
 
             if (this.ItemsSource == null) return;
@@ -419,7 +419,7 @@ namespace App.Views
             {
                 List<Object> full = new List<Object>();
 
-                if (this._isDynamicText) full.Add(Markers._dynamicText);
+                if (this._isDynamicText) full.Add(SelectionSentinels.qzq);
 
                 full.Add(new Token(this.NullTitle));
 
@@ -438,7 +438,7 @@ namespace App.Views
                 {
                     List<Object> full = new List<Object>();
 
-                    full.Add(Markers._dynamicText);
+                    full.Add(SelectionSentinels.qzq);
 
                     foreach (Object i in this.ItemsSource)
                     {
@@ -463,12 +463,12 @@ namespace App.Views
             {
                 this.SelectedItem = null;
             }
-            else if (!(this.comboBox.SelectedItem is Token) && this.comboBox.SelectedItem != Markers._dynamicText && this.SelectedItem != this.comboBox.SelectedItem)
+            else if (!(this.comboBox.SelectedItem is Token) && this.comboBox.SelectedItem != SelectionSentinels.qzq && this.SelectedItem != this.comboBox.SelectedItem)
             {
                 this.SelectedItem = this.comboBox.SelectedItem;
             }
 
-            if(this.comboBox.SelectedItem != Markers._dynamicText)
+            if(this.comboBox.SelectedItem != SelectionSentinels.qzq)
             {
                 ComboBoxTextV2_ItemsSourceChanged(sender, null);
             }

@@ -32,7 +32,7 @@ public sealed partial class DrawingView : UserControl
         DataContextChanged += DwgDraw_DataContextChanged;
         Scene.MouseLeftButtonDown += DwgView_MouseLeftButtonDown;
         Scene.DaSelectionChanged += DwgView_SelectionChanged;
-        Scene.ViewState = new DisplayState(false);
+        Scene.SnapIndex = new SnapIndex(false);
         Scene.IsInteractive = true;
         // Weak handlers keep the long-lived building model from holding this view alive; they are
         // still removed explicitly in w_Closing.
@@ -169,7 +169,7 @@ public sealed partial class DrawingView : UserControl
         var vm = this.DataContext as DrawingViewModel;
         if (vm != null)
         {
-            var pt = Scene.GetPoint();
+            var pt = Scene.GetLastPoint();
             if (pt != null)
             {
                 // The inverse of the view model's transformation maps the picked scene point back
@@ -179,8 +179,8 @@ public sealed partial class DrawingView : UserControl
                 AntiTransform.Invert();
                 var newpt = pt.Clone() as Point3D;
                 newpt.TransformBy(AntiTransform);
-                vm.GetOffsetX().Value = -newpt.X;
-                vm.GetOffsetY().Value = -newpt.Y;
+                vm.CreateXEditor().Value = -newpt.X;
+                vm.CreateYEditor().Value = -newpt.Y;
                 // The undo step is recorded and committed before PickCompleted and the reload, so
                 // it captures the new offset values.
                 WinMain.MBuilding.GetProject().GetUndoManager().RecordStep(StringDecoder.GetString(994827536));
@@ -197,14 +197,14 @@ public sealed partial class DrawingView : UserControl
         {
             return;
         }
-        Scene.ViewState = new DisplayState(false);
+        Scene.SnapIndex = new SnapIndex(false);
         // Outside Draw mode a full reload is done and the method returns before the
         // clear-and-rebuild path below.
         if (WinMain.IsInDrawingMode != DrawMode.Draw)
         {
 
             ReloadScene();
-            Scene.Redraw();
+            Scene.Invalidate();
 
             return;
         }
@@ -228,9 +228,9 @@ public sealed partial class DrawingView : UserControl
                         // to fit again.
                         zoomToFit = true; // Reset for next time
                     }
-                    Scene.Redraw();
+                    Scene.Invalidate();
                 }), System.Windows.Threading.DispatcherPriority.Render);
-                Scene.FitDrawingToLandingZone();
+                Scene.FinalizeUpdate();
             }
         }
     }
@@ -240,7 +240,7 @@ public sealed partial class DrawingView : UserControl
 
     protected void OnSceneInitialized(object sender, EventArgs e)
     {
-        Scene.SetWorkPlane(Plane.XY);
+        Scene.SetWorkingPlane(Plane.XY);
         Scene.WaitCursorMode = devDept.Eyeshot.waitCursorType.None;
         Scene.Layers[0].Color = System.Drawing.Color.Gold;
         Scene.CreateControl();
@@ -279,7 +279,7 @@ public sealed partial class DrawingView : UserControl
         // Clearing happens before the try, so a failure while rebuilding leaves an empty scene
         // instead of stale content.
         Scene.Clear();
-        Scene.ViewState = new DisplayState(false);
+        Scene.SnapIndex = new SnapIndex(false);
         try
         {
 
@@ -299,9 +299,9 @@ public sealed partial class DrawingView : UserControl
                         {
                             zoomToFit = true; // Reset for next time
                         }
-                        Scene.Redraw();
+                        Scene.Invalidate();
                     }), System.Windows.Threading.DispatcherPriority.Render);
-                    Scene.FitDrawingToLandingZone();
+                    Scene.FinalizeUpdate();
                 }
             }
         }
@@ -459,10 +459,10 @@ public sealed partial class DrawingView : UserControl
         }
         // Regeneration follows application of the drawing so the building model is drawn over it
         // before fitting and redrawing.
-        Scene.Regenerate(new ModelLayer(), WinMain.MBuilding, 1, false);
+        Scene.DrawBuilding(new ViewDisplayState(), WinMain.MBuilding, 1, false);
 
-        Scene.FitDrawingToLandingZone();
-        Scene.Redraw();
+        Scene.FinalizeUpdate();
+        Scene.Invalidate();
     }
 
     void DwgRefreshThen1()
@@ -475,6 +475,6 @@ public sealed partial class DrawingView : UserControl
         {
             zoomToFit = true; // Reset for next time
         }
-        Scene.Redraw();
+        Scene.Invalidate();
     }
 }

@@ -183,7 +183,7 @@ namespace App.Views
 			MainGrid.Columns.Clear();
 
 			TaggedGridColumn newColumn;
-			var roots = ItemsSource as IEnumerable<IPropertyHost>;
+			var roots = ItemsSource as IEnumerable<DUPIL>;
 
 			// A source that is empty, or that does not enumerate as IPropertyHost, gives no
 			// columns. They can still be built later, when the collection raises a change.
@@ -216,7 +216,7 @@ namespace App.Views
 					{
 						// A column is added only when both the display factory and the editing
 						// factory are produced. Otherwise the property is skipped without notice.
-						ColumnTemplateBuilder.BuildCellFactories(property, false, null, out var frameworkElementFactory, out var frameworkElementFactoryForEditableCell);
+						ColumnTemplateBuilder.CreateEditor(property, false, null, out var frameworkElementFactory, out var frameworkElementFactoryForEditableCell);
 
 						if (frameworkElementFactory != null && frameworkElementFactoryForEditableCell != null)
 						{

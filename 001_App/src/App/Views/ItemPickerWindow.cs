@@ -151,7 +151,7 @@ namespace App.Views
 			// OK is disabled when nothing is selected, or when both the selection and the
 			// currently assigned context are children of the principal; any other selection can be
 			// confirmed.
-			if (itemList.SelectedItem != null && (principal == null || item.GetAssignedContext() == null || !principal.GetChildContexts().Contains(itemList.SelectedItem) || !principal.GetChildContexts().Contains(item.GetAssignedContext())))
+			if (itemList.SelectedItem != null && (principal == null || item.GetDependency() == null || !principal.GetChildContexts().Contains(itemList.SelectedItem) || !principal.GetChildContexts().Contains(item.GetDependency())))
 			{
 				okButton.IsEnabled = true;
 			}
@@ -196,7 +196,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetItemType(), (dynamic)value, filter, AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
 			// Committing before RefreshList means the new context is already in the model when the
 			// list is rebuilt, so it becomes the single added entry and gets selected.
@@ -228,7 +228,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetItemType(), (dynamic)value, filter, AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			command.GetHistory().Commit();
 			Building.GetHistory().Refresh(StringDecoder.GetString(994818872));
@@ -253,7 +253,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(principal.GetItems(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetChildContexts(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), item.GetItemType(), (dynamic)value, filter, venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
+				new FilterContext(principal.GetItems(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetChildContexts(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), item.GetValueType(), (dynamic)value, filter, venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
 			}
 			command.GetHistory().Commit();
 			Building.GetHistory().Refresh(StringDecoder.GetString(994818872));

@@ -56,7 +56,7 @@ namespace App.Views
 			else if (settings.Length != 0)
 			{
 				//Add Data
-				DBSolid_Data.AddData(new PrilaFens.DB_SettingsData.DBD_KeyWords(MainMenu.aixe().ToString(), settings));
+				DBSolid_Data.AddData(new PrilaFens.DB_SettingsData.DBD_KeyWords(MainMenu.GetId().ToString(), settings));
 				ZipSerializer.SaveToZip(DBSolid_Data.path, StringDecoder.GetString(994809459), DBSolid_Data);
 			}
 
@@ -98,13 +98,13 @@ namespace App.Views
 			this._contentLoaded = true;
 		}
 
-		private bool Rule(string x) { return x != string.Empty && x != MainMenu.aixe().ToString(); }
+		private bool Rule(string x) { return x != string.Empty && x != MainMenu.GetId().ToString(); }
 
 		private bool Rule1(PrilaFens.DB_SettingsData.DBData x) 
 		{ 
 			var s = x as PrilaFens.DB_SettingsData.DBD_KeyWords;
 			if (s != null)
-				return s.GUID == MainMenu.aixe().ToString();
+				return s.GUID == MainMenu.GetId().ToString();
 			return false;
 		}
 	}

@@ -47,7 +47,7 @@ namespace App.Views
             foreach (var s in allitems)
             {
                 editors.Add(s.z.Editor);
-                itemsPanel.Children.Add(new UC_DBLang(s.z, s.y, Reload));
+                itemsPanel.Children.Add(new LanguageEntryControl(s.z, s.y, Reload));
             }
             foreach (var ed in editors)
             {
@@ -101,12 +101,12 @@ namespace App.Views
                     // order.
                     color = Color.FromArgb(defaultValue.Value.Item2, defaultValue.Value.Item3, defaultValue.Value.Item4, defaultValue.Value.Item5);
                 }
-                var wnd = new ColorPickerWindow(ucbtn.Title, ucbtn.Description, ucbtn.GetCategory(), color, ucbtn.GetOwner().GetGuid().ToString());
+                var wnd = new ColorPickerWindow(ucbtn.Title, ucbtn.Description, ucbtn.GetCategory(), color, ucbtn.GetOwner().GetId().ToString());
                 wnd.Owner = this;
                 wnd.ShowDialog();
                 if (wnd.isConfirmed && wnd.primaryTextBox.Text.Length > 0)
                 {
-                    string guid = ucbtn.GetOwner().GetGuid().ToString();
+                    string guid = ucbtn.GetOwner().GetId().ToString();
                     // The colour is read only when adding; editing an existing label keeps its
                     // stored colour.
                     Color selected = wnd.colorPicker.SelectedColor.Value;

@@ -137,7 +137,7 @@ namespace App.Views
                 this.Header = info.Title;
                 this.ToolTip = info.Description;
                 this.descriptor = info;
-                Brush brush = AnnotationToolCommand.GetBrush(info.GetDefaultValue());
+                Brush brush = BrushProvider.ToBrush(info.GetDefaultValue());
                 // Brushes are compared by their string form, so a transparent default leaves the
                 // current foreground unchanged.
                 if (brush != null && brush.ToString() != Brushes.Transparent.ToString())

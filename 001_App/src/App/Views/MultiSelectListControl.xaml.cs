@@ -130,13 +130,13 @@ namespace App.Views {
 
         /// <summary>
         /// Builds a new collection from the cached source, or returns an empty one when nothing was
-        /// cached. Each element is cast to ListItem, so an element of any other type throws
+        /// cached. Each element is cast to ChangeArgs, so an element of any other type throws
         /// InvalidCastException.
         /// </summary>
-        internal ObservableCollection<ListItem> ToObservableItems() {
-            var items = new ObservableCollection<ListItem>();
+        internal ObservableCollection<ChangeArgs> ToObservableItems() {
+            var items = new ObservableCollection<ChangeArgs>();
             if (itemsSourceValue is System.Collections.IEnumerable source) {
-                foreach (ListItem item in source) {
+                foreach (ChangeArgs item in source) {
                     items.Add(item);
                 }
             }

@@ -86,9 +86,9 @@ namespace App.Views
 			}
 			if (this.ScenarioGrid.SelectedItems.Count > 1)
 			{
-				// Every selected row must implement IPropertyItem, otherwise Cast throws.
-				this.multiSelection = new MultiSelection((from dj in this.ScenarioGrid.SelectedItems.Cast<Dialogs.DUPI>()
-				select dj).ToArray<Dialogs.DUPI>());
+				// Every selected row must implement DUPIL, otherwise Cast throws.
+				this.multiSelection = new MultiSelection((from dj in this.ScenarioGrid.SelectedItems.Cast<Dialogs.DUPIL>()
+				select dj).ToArray<Dialogs.DUPIL>());
 				this.DetailsPanel.DataContext = this.multiSelection;
 			}
 		}

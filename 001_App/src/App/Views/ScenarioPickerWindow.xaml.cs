@@ -40,7 +40,7 @@ namespace App.Views
             {
                 // A missing key or a failing registry read is ignored here. The blank check below
                 // then supplies the fallback path.
-                OutputPathBox.Text = (string)Registry.GetValue(AppRegistryKey.GetFourthLabel(), StringDecoder.GetString(994814099), string.Empty);
+                OutputPathBox.Text = (string)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994814099), string.Empty);
             }
             catch
             {
@@ -89,16 +89,16 @@ namespace App.Views
             // These are weak subscriptions, so the model source does not keep the window alive.
             // They are still removed on Closing, so no preview refresh runs against a closed
             // window.
-            WeakEventManager<ModelSource, EventArgs>.AddHandler((ModelSource)tool.Source, StringDecoder.GetString(994827604), Source_onChange);
-            WeakEventManager<ModelSource, EventArgs>.AddHandler((ModelSource)tool.Source, StringDecoder.GetString(994827617), Source_onChange);
+            WeakEventManager<ModelSource, EventArgs>.AddHandler((ModelSource)tool, StringDecoder.GetString(994827604), Source_onChange);
+            WeakEventManager<ModelSource, EventArgs>.AddHandler((ModelSource)tool, StringDecoder.GetString(994827617), Source_onChange);
 
             Closing += (sender, args) =>
             {
-                WeakEventManager<ModelSource, EventArgs>.RemoveHandler((ModelSource)_tool.Source, StringDecoder.GetString(994827604), Source_onChange);
-                WeakEventManager<ModelSource, EventArgs>.RemoveHandler((ModelSource)_tool.Source, StringDecoder.GetString(994827617), Source_onChange);
+                WeakEventManager<ModelSource, EventArgs>.RemoveHandler((ModelSource)_tool, StringDecoder.GetString(994827604), Source_onChange);
+                WeakEventManager<ModelSource, EventArgs>.RemoveHandler((ModelSource)_tool, StringDecoder.GetString(994827617), Source_onChange);
                 // The output path is written back on every close, cancel included, so the next
                 // window opens with the last text typed.
-                Registry.SetValue(AppRegistryKey.GetFourthLabel(), StringDecoder.GetString(994814099), OutputPathBox.Text, RegistryValueKind.String);
+                Registry.SetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994814099), OutputPathBox.Text, RegistryValueKind.String);
             };
 
             // This null check comes after tool.Source has already been read above. A null tool
@@ -121,7 +121,7 @@ namespace App.Views
                     }
                     button.CanAddToQuickAccessToolBar = false;
                     button.Header = itemCommand.GetTitle();
-                    button.HelpKey = itemCommand.GetTarget().GetOwner().GetKey().ToString();
+                    button.HelpKey = itemCommand.GetTarget().GetOwner().GetId().ToString();
                     button.SetTarget(itemCommand.GetTarget());
                     // Tag and CommandParameter are both bound one-way to the list, so each command
                     // sees the current selection without a handler refreshing it.
@@ -130,7 +130,7 @@ namespace App.Views
                     // Each button gets its own RoutedUICommand, bound on this window. Execute and
                     // CanExecute then route to the matching ItemCommand, even though all the
                     // commands share one name.
-                    var command = new RoutedUICommand(StringDecoder.GetString(994813938), StringDecoder.GetString(994813938), typeof(ScenarioCommandOwner), new InputGestureCollection());
+                    var command = new RoutedUICommand(StringDecoder.GetString(994813938), StringDecoder.GetString(994813938), typeof(ScenarioPickerWindow), new InputGestureCollection());
                     button.Command = command;
                     button.SetBinding(ButtonBase.CommandParameterProperty, new Binding(StringDecoder.GetString(994813898)) { Source = ScenarioList, Mode = BindingMode.OneWay });
 
@@ -152,7 +152,7 @@ namespace App.Views
                     foreach (IDisplayable displayable in displayables)
                     {
                         // Displayables that give no element are skipped and leave no empty slot.
-                        UIElement element = ColumnTemplateBuilder.BuildElement(displayable, false, null, out FrameworkElementFactory _, out FrameworkElementFactory _);
+                        UIElement element = ColumnTemplateBuilder.CreateEditor(displayable, false, null, out FrameworkElementFactory _, out FrameworkElementFactory _);
                         if (element != null)
                         {
                             var panel = new DockPanel
@@ -221,7 +221,7 @@ namespace App.Views
             if (ScenarioList.SelectedItem is TextStyleCalcer item)
             {
                 var context = new BuildContext(item);
-                DocumentHelpers.WriteFormattedText(builder, OutputPathBox.Text, context.GetTitle(), context.GetText(), context.GetFontSize(), context.GetBold(), context.GetAlignment(), context.GetItalic(), context.GetColor(), false, null);
+                DocumentHelpers.WriteFormattedText(builder, OutputPathBox.Text, context.GetTitle(), context.GetPrefix(), context.GetFontSize(), context.GetBold(), context.GetAlignment(), context.GetItalic(), context.GetColor(), false, null);
             }
 
             // The bitmap is 1250 px wide. Its height follows the page ratio, so for A4 (about 595
@@ -321,16 +321,16 @@ namespace App.Views
 
             if (ScenarioList.SelectedItems.Count > 1)
             {
-                // Every selected item must be an IPropertyItem. Otherwise the cast throws when two
+                // Every selected item must be a DUPIL. Otherwise the cast throws when two
                 // or more items are selected.
-                _multiSelection = new PropertyItemCollection(ScenarioList.SelectedItems.Cast<IPropertyItem>().ToArray());
+                _multiSelection = new PropertyItemCollection(ScenarioList.SelectedItems.Cast<Dialogs.DUPIL>().ToArray());
                 DetailsPanel.DataContext = _multiSelection;
             }
         }
 
         private void OpenButton_Click(object sender, RoutedEventArgs e)
         {
-            RibbonContextMenu.ShowHelpWindow(new[] { _descriptor.GetOwner().GetKey().ToString() });
+            RibbonContextMenu.ShowHelpWindow(new[] { _descriptor.GetOwner().GetId().ToString() });
         }
     }
 }

@@ -15,6 +15,8 @@ namespace App.Views
         internal (double startforce, devDept.Geometry.Point3D startLocation, devDept.Geometry.Point3D endLocation) startforce;
 
         internal (int gridLine, double angle, double radius)[] polarPoints;
+        /// <summary>Whether the results shown are moments, whose polarPoints are read as a polar diagram; forces leave it off.</summary>
+        internal bool polarMode;
         internal (double axial, devDept.Geometry.Point3D axialLocation) leftAnnotation;
         internal (double axial, devDept.Geometry.Point3D axialLocation) rightAnnotation;
         internal double selectedAngle;
@@ -66,7 +68,7 @@ namespace App.Views
             this.scene.Loaded += UserControl1_Loaded;
             // Handle DataContextChanged event
             DataContextChanged += OnDataContextChanged;
-            this.scene.DisplayState = new DisplayState(false);
+            this.scene.SnapIndex = new SnapIndex(false);
             // The weak event manager lets the panel be collected even though the building model
             // outlives it.
             System.Windows.WeakEventManager<BuildingModel, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "SelectionChanged", OnBuildingChanged);
@@ -83,7 +85,7 @@ namespace App.Views
             }
             // The display state is reset before rebuilding so a stale state does not carry into
             // the new scene.
-            scene.DisplayState = new DisplayState(false);
+            scene.SnapIndex = new SnapIndex(false);
             RebuildScene();
             scene.Refresh();
         }
@@ -94,7 +96,7 @@ namespace App.Views
 
         protected void OnInitializeScene(object sender, EventArgs e)
         {
-            scene.SetViewPlane(devDept.Geometry.Plane.XY);
+            scene.SetWorkingPlane(devDept.Geometry.Plane.XY);
 
             scene.WaitCursorMode = devDept.Eyeshot.waitCursorType.None;
             // The control is created before grid and viewport settings are applied, because those
@@ -188,8 +190,8 @@ namespace App.Views
             // The standard symbols are then restored before anything is drawn.
             scene.Entities.Clear();
             scene.Labels.Clear();
-            SceneHelper.EnsureStandardSymbols(scene);
-            scene.DisplayState = new DisplayState(false);
+            AnalysisDrawing.EnsureStandardSymbols(scene);
+            scene.SnapIndex = new SnapIndex(false);
             try
             {
                 if (DataContext != null)
@@ -369,7 +371,7 @@ namespace App.Views
                     // added on top of them.
                     HighlightSelectedLevel();
 
-                    var layer = new ModelLayer();
+                    var layer = new ViewDisplayState();
                     // The building is drawn twice into one layer, with modes 1 and 2, before the
                     // final zoom.
                     scene.DrawBuilding(layer, PrilaFens.WinMain.MBuilding, 1, false);

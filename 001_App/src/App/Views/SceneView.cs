@@ -32,7 +32,7 @@ namespace App.Views
             this.Viewer.Loaded += this.Environment_Loaded;
             this.DataContextChanged += this.Environment_DataContextChanged;
 
-            this.Viewer.Snap = new SnapIndex(false);
+            this.Viewer.SnapIndex = new SnapIndex(false);
             // Weak subscriptions keep the shared building from holding this view alive after it is
             // closed. Both events route to the same full reload.
             WeakEventManager<BuildingClass, EventArgs>.AddHandler((BuildingClass)WinMain.Building, "RefreshMaXYZEvent", this.OnBuildingChanged);
@@ -65,9 +65,9 @@ namespace App.Views
             }
             // Snap state is reset before every rebuild so snap data from the old geometry is not
             // reused.
-            this.Viewer.Snap = new SnapIndex(false);
+            this.Viewer.SnapIndex = new SnapIndex(false);
             LoadBuilding();
-            this.Viewer.RefreshDisplay();
+            this.Viewer.Invalidate();
         }
         internal void HandleSceneEvent(object sender, ItemsChangedArgs e)
         {
@@ -75,11 +75,11 @@ namespace App.Views
         private void ZoomFitAndRefreshViewport()
         {
             this.Viewer.ZoomFit();
-            this.Viewer.RefreshDisplay();
+            this.Viewer.Invalidate();
         }
         protected void OnEnvironmentInitialized(object sender, EventArgs e)
         {
-            this.Viewer.SetGridPlane(Plane.XY);
+            this.Viewer.SetWorkingPlane(Plane.XY);
             this.Viewer.WaitCursorMode = waitCursorType.Never;
             this.Viewer.Layers[0].Color = System.Drawing.Color.Gold;
             this.Viewer.CreateControl();
@@ -118,7 +118,7 @@ namespace App.Views
         internal void LoadBuilding()
         {
             AnalysisDrawing.EnsureStandardSymbols(this.Viewer);
-            this.Viewer.Snap = new SnapIndex(false);
+            this.Viewer.SnapIndex = new SnapIndex(false);
             try
             {
                 if (this.DataContext != null)
@@ -134,12 +134,12 @@ namespace App.Views
                         // shared display state over them.
                         AnalysisDrawing.DrawGridLayer(new ViewDisplayState(), story, this.Viewer, towerAutomisationSettingsData, pts, segs, 1, 0.1);
                         ViewDisplayState layer = new ViewDisplayState();
-                        this.Viewer.DisplayPolyPoints(layer, WinMain.MBuilding, 1, false);
-                        this.Viewer.DisplayPolyPoints(layer, WinMain.MBuilding, 2, false);
+                        this.Viewer.DrawBuilding(layer, WinMain.MBuilding, 1, false);
+                        this.Viewer.DrawBuilding(layer, WinMain.MBuilding, 2, false);
                         // The zoom-fit margin of 15 keeps the outer grid lines off the viewport
                         // edge.
                         this.Viewer.ZoomFit(15);
-                        this.Viewer.RefreshDisplay();
+                        this.Viewer.Invalidate();
                         return;
                     }
                 }
@@ -156,10 +156,10 @@ namespace App.Views
                         towerAutomisationSettingsDataApp.GetSegments(firstStory, out pts, out segs);
                         AnalysisDrawing.DrawGridLayer(new ViewDisplayState(), firstStory, this.Viewer, towerAutomisationSettingsDataApp, pts, segs, 1, 0.1);
                         ViewDisplayState layer2 = new ViewDisplayState();
-                        this.Viewer.DisplayPolyPoints(layer2, WinMain.MBuilding, 1, false);
-                        this.Viewer.DisplayPolyPoints(layer2, WinMain.MBuilding, 2, false);
+                        this.Viewer.DrawBuilding(layer2, WinMain.MBuilding, 1, false);
+                        this.Viewer.DrawBuilding(layer2, WinMain.MBuilding, 2, false);
                         this.Viewer.ZoomFit(15);
-                        this.Viewer.RefreshDisplay();
+                        this.Viewer.Invalidate();
                     }
                 }
             }

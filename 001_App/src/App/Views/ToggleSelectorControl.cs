@@ -80,7 +80,7 @@ namespace App.Views
 
 		private void OnSelectedItemChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (SelectedItem == (object)Markers.ppt)
+			if (SelectedItem == SelectionSentinels.qzq)
 			{
 				uTextSaved = true;
 				return;

@@ -311,7 +311,7 @@ namespace App.Views
 			}
 			catch (Exception ex)
 			{
-				ReportsStatic.ShowError(ex.ToString(), StringDecoder.GetString(994805894));
+				Activation.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994805894));
 				PrilaFens.WinMain.Building.GetHistory().Restore(snapshot);
 			}
 			// Several new entries are merged into one and named after the property header; a

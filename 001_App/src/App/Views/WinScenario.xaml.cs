@@ -77,7 +77,7 @@ namespace App.Views
             toolCommand = command;
 
             this.DataContext = command;
-            command.CM.__n124a1dafa5784a8df4e455de(this, false);
+            command.CM.Attach(this, false);
             SearchableItemsView itemsView = new SearchableItemsView(command.BuildExtraResults(), null);
             this.SearchBox.SetBinding(TextBox.TextProperty, itemsView.CreateSearchTextBinding());
             ItemList.SetBinding(ItemsControl.ItemsSourceProperty, itemsView.CreateSourceBinding());
@@ -248,7 +248,7 @@ namespace App.Views
             this.toolCommand.CM.__n3f7370b915426072b5a83d44();
             this.PropertiesPanel.DoPause();
             int j = this.toolCommand.atfd().aubi();
-            Snapshot snapshot = this.toolCommand.atfd().aubr();
+            int snapshot = this.toolCommand.atfd().aubr();
 
             try
             {
@@ -274,7 +274,7 @@ namespace App.Views
 
         private void btnCaseFactor_Click(object sender, RoutedEventArgs e)
         {
-            RibbonContextMenu.ShowHelpWindow(new string[] { this.helpDescriptor.GetOwner().aixe().ToString(), StringDecoder.GetString(994819510) });
+            RibbonContextMenu.ShowHelpWindow(new string[] { this.helpDescriptor.GetOwner().GetId().ToString(), StringDecoder.GetString(994819510) });
         }
 
         private void MenuInteractionDiagram_Click(object sender, RoutedEventArgs e)

@@ -308,7 +308,7 @@ namespace App.Views
                             + (index.ToString() + ".wav")));
             this.Writer = new NAudio.Wave.WaveFileWriter(target.FullName, this.Capture.WaveFormat);
             this.Capture.StartRecording();
-            PromptDialog prompt = new PromptDialog();
+            global::Views.ConfirmWindow prompt = new global::Views.ConfirmWindow();
             prompt.Owner = this;
             // ShowDialog blocks while capture runs on its own callbacks; recording lasts exactly
             // as long as this prompt is open, and StopRecording follows once it closes.
@@ -317,7 +317,7 @@ namespace App.Views
             this.isRecording = false;
             // Only a confirmed prompt loads the new file; otherwise the .wav stays on disk but is
             // not selected.
-            if (prompt.xnu) {
+            if (prompt.confirmed) {
                 this.LoadFile(target.FullName);
             }
             this.isRecording = false;

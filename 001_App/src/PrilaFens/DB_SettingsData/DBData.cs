@@ -23,7 +23,7 @@ namespace PrilaFens.DB_SettingsData
             // A new key is created per instance, and its string is kept so the same identity
             // returns after deserialisation.
             iid = new ResourceKey(31);
-            iid_Str = iid.Value.ToString();
+            iid_Str = iid.GetId().ToString();
             
             this.title = title;
         }

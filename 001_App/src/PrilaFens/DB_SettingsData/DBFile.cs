@@ -29,7 +29,7 @@ abstract class DBFile
     internal DBFile(string path, string innerFileName, string title, string password, DBEditor creator)
     {
         iid = new ResourceKey(30);
-        iid_Str = iid.aixe().ToString();
+        iid_Str = iid.GetId().ToString();
 
         this.title = title;
         version = 1;

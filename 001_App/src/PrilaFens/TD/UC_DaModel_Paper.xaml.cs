@@ -49,7 +49,7 @@ namespace PrilaFens.TD
 
         private void D1()
         {
-            model1.SetWorkPlane(Plane.XY);
+            model1.SetWorkingPlane(Plane.XY);
 
             model1.WaitCursorMode = waitCursorType.None;
 
@@ -87,7 +87,7 @@ namespace PrilaFens.TD
             // its entities after the clear.
             model1.Clear();
 
-            model1.FitView();//fit view
+            model1.ZoomFit();//fit view
             
         }
     }

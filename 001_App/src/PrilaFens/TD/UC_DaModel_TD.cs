@@ -82,7 +82,7 @@ namespace PrilaFens.TD
             // Replaces the snap index before hover handling runs, because the mouse-move handler
             // queries GetSnapIndex for point snaps.
             model1.SnapIndex = new SnapIndex(false);
-            model1.Setup_DaRightClick(Model1_DaRightClick);
+            model1.AddDaRightClick(Model1_DaRightClick);
             MouseMove += UC_DaModel_TD_MouseMove;
 
             _toolTip = new System.Windows.Controls.ToolTip();
@@ -143,7 +143,7 @@ namespace PrilaFens.TD
                 e.Handled = true;
             }
             //当控件绘制时禁用上下文菜单显示
-            if ((WinMain.IsInDrawingMode != InCommand.不在命令中))
+            if ((WinMain.IsInDrawingMode != DrawMode.NoCommand))
             {
                 e.Handled = true;
             }
@@ -181,7 +181,7 @@ namespace PrilaFens.TD
 
             if (WinMain.ShowTextDialog)
             {
-                if (WinMain.IsInDrawingMode != InCommand.不在命令中 && e!=null)
+                if (WinMain.IsInDrawingMode != DrawMode.NoCommand && e!=null)
                 {
                     ActionShowText(model1, _toolTip, e);
                 }
@@ -199,12 +199,12 @@ namespace PrilaFens.TD
 
                     if (isPointSelected)
                     {
-                        double x = Math.Round(model1.Get光标点位().X, 2);
-                        double y = Math.Round(model1.Get光标点位().Y, 2);
+                        double x = Math.Round(model1.GetMouseWorldPoint().X, 2);
+                        double y = Math.Round(model1.GetMouseWorldPoint().Y, 2);
                         // The shown height is the cursor height added to the point's Z, rounded to
                         // 2 places like X and Y. The same rounded values go into the result key
                         // below.
-                        double z = Math.Round(model1.Get光标高度() + model1.Get光标点位().Z, 2);
+                        double z = Math.Round(model1.GetBaseElevation() + model1.GetMouseWorldPoint().Z, 2);
 
                         tipStr = "选中点位" + "全局坐标" + x + "," + y + "," + z + "\r\n";
                         object[] unit_Stores = WinMain.MBuilding.Exe_ETABS_Function(WinMain.MBuilding.GetAnalysisResults(), new AnalysisResultKind[] { AnnotationToolCommand.ClearedLiteral });
@@ -343,7 +343,7 @@ namespace PrilaFens.TD
         {
             // In drawing or helper-line mode, a right click ends or adjusts the command, so the
             // context menu that would follow it is marked for suppression.
-            if (WinMain.IsInDrawingMode != InCommand.不在命令中|| WinMain.HelpLinesMode!=HelpLine_Mode.不绘制自定义辅助线)
+            if (WinMain.IsInDrawingMode != DrawMode.NoCommand|| WinMain.HelpLinesMode!=HelpLinesKind.None)
             {
                 isInRightClick = true;
             }
@@ -358,7 +358,7 @@ namespace PrilaFens.TD
 
         }
 
-        protected virtual void Model1_DaSelectionChanged(SelectionSender selectType, IEnumerable<object> selecteds)
+        private protected virtual void Model1_DaSelectionChanged(SelectionSender selectType, IEnumerable<object> selecteds)
         {
             
         }
@@ -465,7 +465,7 @@ namespace PrilaFens.TD
         internal virtual void Draw()
         {
             model1.Clear();
-            model1.ElementDraw();
+            model1.DrawAll(true);
         }
     }
 }

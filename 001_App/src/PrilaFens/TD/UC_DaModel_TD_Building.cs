@@ -92,7 +92,7 @@ namespace PrilaFens.TD
             this.OnCommandsChanged(null, null);
         }
 
-        protected override void Model1_DaSelectionChanged(SelectionSender selectType, IEnumerable<object> selecteds)
+        private protected override void Model1_DaSelectionChanged(SelectionSender selectType, IEnumerable<object> selecteds)
         {
             Model1_DaSelectionChanged_UC_DaModel_TD_BuildingD2(selectType, selecteds);
         }
@@ -500,7 +500,7 @@ namespace PrilaFens.TD
                 AnalysisDrawing.DrawMemberResults(colorMethod, WinMain.MBuildingAddedElements, model1, 0, null, null, false, grid, false, false, true);
 
             }
-            model1.SimpleModifyEntities(colorMethod, WinMain.MBuilding, 1, true);
+            model1.DrawBuilding(colorMethod, WinMain.MBuilding, 1, true);
         }
         internal void OnCommandsChanged(object sender, ItemsChangedArgs e)
         {
@@ -570,12 +570,12 @@ namespace PrilaFens.TD
                 else if (item is Dialogs.IImagesItem myCommandFloorP)
                 {
 
-                    this.closed = myCommandFloorP.IsClosed();
-                    this.isRamp = myCommandFloorP.IsRamp();
+                    this.closed = myCommandFloorP.ShowImages();
+                    this.isRamp = myCommandFloorP.IsLarge();
                     if (this.FloorTemp != null) FloorTemp = null;
                     FloorTemp = new List<Segment3D>();
 
-                    var dps = myCommandFloorP.GetPoints();
+                    var dps = myCommandFloorP.GetImages();
                     if (model1.tempGrid != null && this.gridMLineTemp != null)
                     {
                         List<ProfileSpec> list = new List<ProfileSpec>();
@@ -599,7 +599,7 @@ namespace PrilaFens.TD
                     {
                         Add_FloorTemp(dps[i - 1], dps[i]);
                     }
-                    if (myCommandFloorP.GetPoints().Length > 1)
+                    if (myCommandFloorP.GetImages().Length > 1)
                         Add_FloorTemp(dps.Last(), dps.Last());
 
 
@@ -753,7 +753,7 @@ namespace PrilaFens.TD
             // In sub-dialogs nothing is drawn, not even the final refresh.
             if (WinMain.IsInSubDialogs) return;
             ViewDisplayState colorMethod = new ViewDisplayState();
-            _this.model1.regenResults = new SnapIndex(false);
+            _this.model1.SnapIndex = new SnapIndex(false);
             try
             {
 
@@ -804,7 +804,7 @@ namespace PrilaFens.TD
                                 }
 
                         }
-                        _this.model1.SetLabelLayout(1, new LabelLayout(null, model1, _da_ucGridrt, listi, building.GetItems().First().GetResidual(), building.GetItems().Last().GetElevation(), _da_ucGridrt));
+                        _this.model1.AddOperation(1, new LabelLayout(null, model1, _da_ucGridrt, listi, building.GetItems().First().GetResidual(), building.GetItems().Last().GetElevation(), _da_ucGridrt));
 
                         _this.model1.SelectedStoriesElevation = 0;
 
@@ -839,8 +839,8 @@ namespace PrilaFens.TD
             {
 
             }
-            _this.model1.SimpleModifyEntities(colorMethod, WinMain.MBuilding, 1, false);
-            _this.model1.RefreshScene();
+            _this.model1.DrawBuilding(colorMethod, WinMain.MBuilding, 1, false);
+            _this.model1.Invalidate();
         }
 
     }

@@ -91,7 +91,7 @@ namespace PrilaFens.TD
             model1.MouseLeftButtonDown += Model1_MouseLeftButtonDown;
             model1.MouseLeftButtonUp += Model1_MouseLeftButtonUp;
             model1.MouseRightButtonDown += Model1_MouseRightButtonDown;
-            model1.regenPreview = ActionRegenTempPreviewEntities;
+            model1.ActionRegen = ActionRegenTempPreviewEntities;
             model1.DaSelectionChanged += Model1_DaSelectionChanged;
             model1.DynamicLines = new SnapIndex(true);
             model1.ActActionSelection = ActionSelection;
@@ -372,7 +372,7 @@ namespace PrilaFens.TD
                             // on every later redraw.
                             WinMain.mustZoomFitPlane = false;
                             model1.ZoomFit();
-                            this.model1.ZoomFit_Factor();
+                            this.model1.ZoomFit();
                         }
                         catch
                         {
@@ -389,7 +389,7 @@ namespace PrilaFens.TD
                 {
                     WinMain.mustZoomFitPlane = false;
                     model1.ZoomFit();
-                    this.model1.ZoomFit_Factor();
+                    this.model1.ZoomFit();
                 }
             }
         }
@@ -417,10 +417,10 @@ namespace PrilaFens.TD
                 WinMain.SelectedObjects = WinMain.SimilarStorySelect(selecteds, hasLines);
             else if (selectType is SelectionSender.Add or SelectionSender.AddByLinesLock)
                 WinMain.SelectedObjects_AddRemove(
-                    model1.GetSelection().Union(WinMain.SimilarStorySelect(selecteds, hasLines)));
+                    model1.GetSelectedObjects().Union(WinMain.SimilarStorySelect(selecteds, hasLines)));
             else if (selectType is SelectionSender.Remove or SelectionSender.RemoveByLinesLock)
                 WinMain.SelectedObjects_AddRemove(
-                    (model1.GetSelection().Except(WinMain.SimilarStorySelect(selecteds, hasLines))));
+                    (model1.GetSelectedObjects().Except(WinMain.SimilarStorySelect(selecteds, hasLines))));
         }
 
 
@@ -436,7 +436,7 @@ namespace PrilaFens.TD
             if (!isMouseIn)
                 p = new Point3D(0, 0, 0);
             else
-                p = model1.GetCursorWorldPositionObjectSnap();
+                p = model1.GetMouseWorldPoint();
             List<Point3D> entitiesTemp = new List<Point3D>();
 
             // Over the toolbar only the cursor changes. No preview is drawn.
@@ -1006,41 +1006,41 @@ namespace PrilaFens.TD
             else if (command is IImagesItem comm2)
             {
 
-                closed = comm2.IsClosed();
-                isRamp = comm2.Access_Stair();
+                closed = comm2.ShowImages();
+                isRamp = comm2.IsLarge();
 
                 // The outline is built as a start marker, then one segment per pair of consecutive
                 // points, then an end marker. Only the last segment is moved by the mouse. With a
                 // single point, only the start marker is added.
                 FloorTemp = new List<Segment3D>();
 
-                AddFloorTemp(comm2.P0()[0].GetWidth(),
-                comm2.P0()[0].GetHeight(), 200,
-                comm2.P0()[0].GetWidth(),
-                comm2.P0()[0].GetHeight(), 1000);
+                AddFloorTemp(comm2.GetImages()[0].GetWidth(),
+                comm2.GetImages()[0].GetHeight(), 200,
+                comm2.GetImages()[0].GetWidth(),
+                comm2.GetImages()[0].GetHeight(), 1000);
 
 
-                for (int i = 1; i < comm2.P0().Length; i++)
+                for (int i = 1; i < comm2.GetImages().Length; i++)
                 {
-                    AddFloorTemp(comm2.P0()[i - 1].GetWidth(),
-                comm2.P0()[i - 1].GetHeight(),
+                    AddFloorTemp(comm2.GetImages()[i - 1].GetWidth(),
+                comm2.GetImages()[i - 1].GetHeight(),
                 200,
-                comm2.P0()[i].GetWidth(),
-                comm2.P0()[i].GetHeight(), 200);
+                comm2.GetImages()[i].GetWidth(),
+                comm2.GetImages()[i].GetHeight(), 200);
                 }
 
-                if (comm2.P0().Length > 1)
-                    AddFloorTemp(comm2.P0()[comm2.P0().Length - 1].GetWidth(),
-                comm2.P0()[comm2.P0().Length - 1].GetHeight(),
+                if (comm2.GetImages().Length > 1)
+                    AddFloorTemp(comm2.GetImages()[comm2.GetImages().Length - 1].GetWidth(),
+                comm2.GetImages()[comm2.GetImages().Length - 1].GetHeight(),
                 200,
-                comm2.P0()[comm2.P0().Length - 1].GetWidth(),
-                comm2.P0()[comm2.P0().Length - 1].GetHeight(), 1000);
+                comm2.GetImages()[comm2.GetImages().Length - 1].GetWidth(),
+                comm2.GetImages()[comm2.GetImages().Length - 1].GetHeight(), 1000);
 
-                model1.pointCurrent = new Point3D(comm2.P0()[comm2.P0().Length - 1].GetWidth(),
-                comm2.P0()[comm2.P0().Length - 1].GetHeight(), 0);
+                model1.pointCurrent = new Point3D(comm2.GetImages()[comm2.GetImages().Length - 1].GetWidth(),
+                comm2.GetImages()[comm2.GetImages().Length - 1].GetHeight(), 0);
                 isAdded = false;
-                circleTemp = new Point3D(comm2.P0().Last().GetWidth(),
-                comm2.P0().Last().GetHeight(), 200);
+                circleTemp = new Point3D(comm2.GetImages().Last().GetWidth(),
+                comm2.GetImages().Last().GetHeight(), 200);
 
             }
         }
@@ -1254,7 +1254,7 @@ namespace PrilaFens.TD
                    WinMain.winMainThis.toggle_LockY.IsChecked.Value ||
                    WinMain.winMainThis.Comb_Polar.SelectedIndex != 0
                 ? WinMain.CoordinateXY.Item1
-                : AnnotationToolCommand.RoundCoordinate(model1.GetLastPoint().X);
+                : AnnotationToolCommand.RoundValue(model1.GetLastPoint().X);
         }
 
         private double GetCoordY()
@@ -1263,7 +1263,7 @@ namespace PrilaFens.TD
                        WinMain.winMainThis.toggle_LockY.IsChecked.Value ||
                        WinMain.winMainThis.Comb_Polar.SelectedIndex != 0
                 ? WinMain.CoordinateXY.Item2
-                : AnnotationToolCommand.RoundCoordinate(model1.GetLastPoint().Y);
+                : AnnotationToolCommand.RoundValue(model1.GetLastPoint().Y);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace PrilaFens.UI
                         if (item.DaCildControl != null)
                         {
                             ex = LanguageResolver.FindEntry(p.GetDescriptor(), null);
-                            var isHiden = WinMain.hiddenFields.Contains(p.GetDescriptor().GetPropertyName());
+                            var isHiden = WinMain.hiddenFields.Contains(p.GetDescriptor().GetId());
                             // Hidden fields use their own group dictionary. A category can then
                             // appear both above and inside the expander, with no shared GroupBox.
                             gbox = isHiden ? gboxHidden : gboxShown;

@@ -104,7 +104,7 @@ namespace PrilaFens.UI
                 if (this.arrangeCase == ArrangeCase.Command)
                 {
                     // These item kinds show their own caption on a ribbon, so the label is hidden.
-                    if (value is DUCPIC || value is IActionProvider)
+                    if (value is ICommandProvider || value is IActionProvider)
                     {
                         this.lable1.Visibility = Visibility.Collapsed;
                     }
@@ -157,7 +157,7 @@ namespace PrilaFens.UI
                 // When no localized entry exists, a descriptor is built from the item itself so
                 // the context menu still has a source.
                 var FJson = ji ?? new CalcerDescriptor(value.GetDescriptor(), value.GetHeader(), value.GetDisplayName(), value.GetCategory(), null);
-                if (value.GetDescriptor().GetItemType() != eJRItemType.PartButton)
+                if (value.GetDescriptor().GetLevel() != 13)
                 {
                     var cm = new RibbonContextMenu(FJson, null);
                     this.lable1.ContextMenu = cm;
@@ -168,13 +168,13 @@ namespace PrilaFens.UI
                 this.border1.Child = null;
                 FrameworkElementFactory ChildF;
                 FrameworkElementFactory parentF;
-                var result = ColumnTemplateBuilder.CreateItem(value, isOnRibbon, new Binding("DaTitleWidth") { Source = this, Mode = BindingMode.OneWay }, out ChildF, out parentF);
+                var result = ColumnTemplateBuilder.CreateEditor(value, isOnRibbon, new Binding("DaTitleWidth") { Source = this, Mode = BindingMode.OneWay }, out ChildF, out parentF);
                 border1.Child = result;
 
 
                 // List items need the full row width, so a side-labelled layout switches to
                 // stacked after the child is built.
-                if (value is SortedObservableList<DUCPIT> && this.ArrangeCase == ArrangeCase.Property)
+                if (value is SortedObservableList<PropertyEntry> && this.ArrangeCase == ArrangeCase.Property)
                 {
                     this.ArrangeCase = ArrangeCase.PropertyVertical;
                 }

@@ -163,7 +163,7 @@ namespace PrilaFens.UI
                 // context menu still has one.
                 var localdui = du ?? new CalcerDescriptor(value.GetDescriptor(), value.GetHeader(), value.GetDisplayName(), value.GetCategory(), null);
                 //右击菜单
-                if (value.GetDescriptor().GetCategory() != 13)
+                if (value.GetDescriptor().GetLevel() != 13)
                 {
                     RibbonContextMenu cMenu = new RibbonContextMenu(localdui, null);
                     lable1.ContextMenu = cMenu;
@@ -173,7 +173,7 @@ namespace PrilaFens.UI
                 // The old editor is detached first, so a failing build leaves the row empty rather
                 // than showing a stale editor.
                 border1.Child = null;
-                var uiElement = ColumnTemplateBuilder.BuildPropertyElement(value, this.isOnRibbon, new Binding(StringDecoder.GetString(994815508)) { Source = this, Mode = BindingMode.OneWay }, out FrameworkElementFactory frameworkInputUIEleFt, out FrameworkElementFactory frameworkOutUIEleFt);
+                var uiElement = ColumnTemplateBuilder.CreateEditor(value, this.isOnRibbon, new Binding(StringDecoder.GetString(994815508)) { Source = this, Mode = BindingMode.OneWay }, out FrameworkElementFactory frameworkInputUIEleFt, out FrameworkElementFactory frameworkOutUIEleFt);
                 border1.Child = uiElement;
                 #endregion
 

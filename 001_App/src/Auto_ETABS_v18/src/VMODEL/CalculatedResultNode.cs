@@ -18,14 +18,14 @@ namespace Auto_ETABS_v18.src.VMODEL
         ChangeArgs> notify, bool flag, Action<NodeBase> remove) : base(registry, children, title, refresh, select, 
         notify, flag, remove)
         {
-            Key = new ResourceKey(21, StringDecoder.GetString(994992276));
+            Context = new ResourceKey(21, StringDecoder.GetString(994992276));
         }
-        internal override object ParseResult(string text, RegionBuilder2 region)
+        internal override object FindValue(string text, RegionBuilder2 region)
         {
             // Double.Parse uses the current culture and throws on text it cannot read.
             return new NumericValue(Double.Parse(text), 4, 25, StringDecoder.GetString(995008381), true, true);
         }
-        protected override IEnumerable<object> BuildResults(ViewDisplayState state, object source, RegionBuilder2 region, object
+        protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object source, RegionBuilder2 region, object
         context, bool refresh)
         {
             SceneObject target = source as SceneObject;

@@ -226,8 +226,8 @@ namespace BuildingDB.Commands.Scenarios
                 plusMode = false;
                 // The snapshot must be taken before any strip is added, so that Cancel can return
                 // to this state.
-                startSnapshot = GetHistory().TakeSnapshot();
-                lastSnapshot = startSnapshot;
+                UndoSnapshot = GetHistory().TakeSnapshot();
+                RedoSnapshot = UndoSnapshot;
                 StripBuilder.stripLayer = new BoundaryOwner(ElementKind.None);
                 b.SetEnabled(true);
                 return CommandResult.Continue;
@@ -236,8 +236,8 @@ namespace BuildingDB.Commands.Scenarios
             {
                 ResetState();
                 plusMode = true;
-                startSnapshot = GetHistory().TakeSnapshot();
-                lastSnapshot = startSnapshot;
+                UndoSnapshot = GetHistory().TakeSnapshot();
+                RedoSnapshot = UndoSnapshot;
                 StripBuilder.stripLayer = new BoundaryOwner(ElementKind.None);
                 b.SetEnabled(true);
                 return CommandResult.Continue;
@@ -401,7 +401,7 @@ namespace BuildingDB.Commands.Scenarios
                 {
                     // Cancel restores the snapshot from tool start. This undoes every strip placed
                     // in this session, not just the current one.
-                    GetHistory().RestoreSnapshot(startSnapshot);
+                    GetHistory().RestoreSnapshot(UndoSnapshot);
                     b.SetEnabled(true);
                     return CommandResult.Done;
                 }
@@ -464,7 +464,7 @@ namespace BuildingDB.Commands.Scenarios
                             }
                             // The snapshot is taken after each finished strip. A later failure
                             // then rolls back only to this point and keeps strips already placed.
-                            lastSnapshot = GetHistory().TakeSnapshot();
+                            RedoSnapshot = GetHistory().TakeSnapshot();
                             um = null;
                             Selection = new List<ProfileSpec>();
                         }
@@ -472,7 +472,7 @@ namespace BuildingDB.Commands.Scenarios
                         {
                             // Any exception while adding undoes the partial strip back to the last
                             // good snapshot and ends the tool.
-                            GetHistory().RestoreSnapshot(lastSnapshot);
+                            GetHistory().RestoreSnapshot(RedoSnapshot);
                             b.SetEnabled(true);
                             return CommandResult.Done;
                         }
@@ -488,7 +488,7 @@ namespace BuildingDB.Commands.Scenarios
                 }
                 if (b.GetCommand() == CommonCommandsDa.Cancel)
                 {
-                    GetHistory().RestoreSnapshot(startSnapshot);
+                    GetHistory().RestoreSnapshot(UndoSnapshot);
                     b.SetEnabled(true);
                     return CommandResult.Done;
                 }

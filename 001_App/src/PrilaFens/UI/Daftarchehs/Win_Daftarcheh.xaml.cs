@@ -44,7 +44,7 @@ namespace PrilaFens.UI.Daftarchehs
             // Registry.GetValue returns the default argument when the value name is absent, and
             // null when the key itself is absent. So the toggle starts checked when only the value
             // is missing, and unchecked when the key is missing.
-            string autoOpen = (string)Microsoft.Win32.Registry.GetValue(AppSettings.GetFourthLabel(), StringDecoder.GetString(994814915), StringDecoder.GetString(994826559));
+            string autoOpen = (string)Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994814915), StringDecoder.GetString(994826559));
             btn_AutoOpen.IsChecked = autoOpen == StringDecoder.GetString(994826559);
             this.building = building;
             DataContext = building;
@@ -492,7 +492,7 @@ namespace PrilaFens.UI.Daftarchehs
 
                     // The owner reorders the node; Source_onChange then rebuilds the tree so the
                     // new order shows.
-                    chapter.GetOwner().PromoteItem(chapter);
+                    ((BinderBase)chapter.GetOwner()).PromoteItem(chapter);
                     Source_onChange(null, null);
                 }
 
@@ -506,7 +506,7 @@ namespace PrilaFens.UI.Daftarchehs
                 if (fe.Tag is BaseNode chapter)
                 {
 
-                    chapter.GetOwner().DemoteItem(chapter);
+                    ((BinderBase)chapter.GetOwner()).DemoteItem(chapter);
                     Source_onChange(null, null);
                 }
 
@@ -522,7 +522,7 @@ namespace PrilaFens.UI.Daftarchehs
                 {
                     // The selection is reset to the booklet alone, since the removed node may
                     // still be in allSelecteds.
-                    chapter.GetOwner().ReindexItem(chapter);
+                    ((BinderBase)chapter.GetOwner()).ReindexItem(chapter);
                     allSelecteds = new System.Collections.Generic.HashSet<object>();
                     if (listBox1.SelectedItem is ListEntry daftarcheh)
                     {
@@ -586,29 +586,29 @@ namespace PrilaFens.UI.Daftarchehs
             // order of these statements. Reordering the lines reorders the template. Each cast
             // throws if a factory returns a different type.
             ListEntry daftarcheh = new ListEntry(building.materialsFolder, building, BuildingModel.GetUniqueName(building.materialsFolder, StringDecoder.GetString(994814679), 1, false, true, string.Empty), Array.Empty<ICalcerHost>());
-            ((PageBreakBlock)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), PageBreakBlock.Create)).SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994814688));
+            ((PageBreakBlock)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), PageBreakBlock.Create)).SetCalcerLiteral(CalcerKeys2.ItemCountKey, record: false, StringDecoder.GetString(994814688));
             _ = (ChapterCalcer)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ChapterCalcer.CreateInstance);
-            ((PageBreakBlock)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), PageBreakBlock.Create)).SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994814615));
-            ((TableOfContents)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), TableOfContents.CreateInstance)).SetCalcerLiteral(RenderOptions.VisibleKey, evenIfNull: false, true);
+            ((PageBreakBlock)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), PageBreakBlock.Create)).SetCalcerLiteral(CalcerKeys2.ItemCountKey, record: false, StringDecoder.GetString(994814615));
+            ((TableOfContents)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), TableOfContents.CreateInstance)).SetCalcerLiteral(RenderOptions.VisibleKey, record: false, true);
             // Chapters are added to the booklet root; each table goes inside its own chapter, not
             // the root.
             ContainerNode chapter = (ContainerNode)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ContainerNode.CreateInstance);
-            chapter.SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994815304));
+            chapter.SetCalcerLiteral(CalcerKeys2.ItemCountKey, record: false, StringDecoder.GetString(994815304));
             PageDrawingsOptions floorLoads = (PageDrawingsOptions)chapter.Chapter.AddItemAfter(chapter.Chapter.Children.LastOrDefault(), PageDrawingsOptions.CreateInstance);
-            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowTitleLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowHeaderLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowFooterLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowSummaryLiteral, evenIfNull: false, true);
-            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowNotesLiteral, evenIfNull: false, false);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowTitleLiteral, record: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowHeaderLiteral, record: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowFooterLiteral, record: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowSummaryLiteral, record: false, true);
+            floorLoads.SetCalcerLiteral(PageDrawingsOptions.ShowNotesLiteral, record: false, false);
             ContainerNode chapter2 = (ContainerNode)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ContainerNode.CreateInstance);
-            chapter2.SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994815313));
+            chapter2.SetCalcerLiteral(CalcerKeys2.ItemCountKey, record: false, StringDecoder.GetString(994815313));
             _ = (BuildingSummarySection)chapter2.Chapter.AddItemAfter(chapter2.Chapter.Children.LastOrDefault(), BuildingSummarySection.NewInstance);
             ContainerNode chapter3 = (ContainerNode)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ContainerNode.CreateInstance);
-            chapter3.SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994815350));
-            ((SummaryTableSection)chapter3.Chapter.AddItemAfter(chapter3.Chapter.Children.LastOrDefault(), SummaryTableSection.CreateDefault)).SetCalcerLiteral(RenderOptions.ExpandedKey, evenIfNull: false, false);
+            chapter3.SetCalcerLiteral(CalcerKeys2.ItemCountKey, record: false, StringDecoder.GetString(994815350));
+            ((SummaryTableSection)chapter3.Chapter.AddItemAfter(chapter3.Chapter.Children.LastOrDefault(), SummaryTableSection.CreateDefault)).SetCalcerLiteral(RenderOptions.ExpandedKey, record: false, false);
             ContainerNode chapter4 = (ContainerNode)daftarcheh.Chapter.AddItemAfter(daftarcheh.Chapter.Children.LastOrDefault(), ContainerNode.CreateInstance);
-            chapter4.SetCalcerLiteral(CalcerKeys2.ItemCountKey, evenIfNull: false, StringDecoder.GetString(994815253));
-            ((StoryDriftTable)chapter4.Chapter.AddItemAfter(chapter4.Chapter.Children.LastOrDefault(), StoryDriftTable.CreateInstance)).SetCalcerLiteral(RenderOptions.ExpandedKey, evenIfNull: false, false);
+            chapter4.SetCalcerLiteral(CalcerKeys2.ItemCountKey, record: false, StringDecoder.GetString(994815253));
+            ((StoryDriftTable)chapter4.Chapter.AddItemAfter(chapter4.Chapter.Children.LastOrDefault(), StoryDriftTable.CreateInstance)).SetCalcerLiteral(RenderOptions.ExpandedKey, record: false, false);
             listBox1.SelectedItem = daftarcheh;
             building.GetContext().NotifyChanged();
         }
@@ -679,7 +679,7 @@ namespace PrilaFens.UI.Daftarchehs
                 {
                     // Only objects that are both IBatchWriter and IPropertyOwner go into the
                     // shared property editor; other selected objects are ignored there.
-                    List<IPropertyOwner> laf2 = new List<IPropertyOwner>(allSelecteds.Where(b => b is IBatchWriter && b is IPropertyOwner).Cast<IPropertyOwner>().ToArray());
+                    List<Dialogs.DUPIL> laf2 = new List<Dialogs.DUPIL>(allSelecteds.Where(b => b is IBatchWriter && b is Dialogs.DUPIL).Cast<Dialogs.DUPIL>().ToArray());
                     multiSelectionProperties = new PropertyItemCollection(laf2.ToArray());
                     prop3.DataContext = multiSelectionProperties;
                     return;
@@ -893,7 +893,7 @@ namespace PrilaFens.UI.Daftarchehs
                     sfd.CheckPathExists = true;
                     if ((bool)sfd.ShowDialog())
                     {
-                        ((ImageLoader)selected.Chapter.AddItemAfter(selected.Chapter.Children.LastOrDefault(), ImageLoader.CreateInstance)).SetCalcerLiteral(FileBlock.FilePathKey, evenIfNull: false, sfd.FileName);
+                        ((ImageLoader)selected.Chapter.AddItemAfter(selected.Chapter.Children.LastOrDefault(), ImageLoader.CreateInstance)).SetCalcerLiteral(FileBlock.FilePathKey, record: false, sfd.FileName);
                         Source_onChange(null, null);
                     }
                 }
@@ -914,7 +914,7 @@ namespace PrilaFens.UI.Daftarchehs
                     sfd.CheckPathExists = true;
                     if ((bool)sfd.ShowDialog())
                     {
-                        ((ExcelLoader)selected.Chapter.AddItemAfter(selected.Chapter.Children.LastOrDefault(), ExcelLoader.CreateInstance)).SetCalcerLiteral(FileBlock.FilePathKey, evenIfNull: false, sfd.FileName);
+                        ((ExcelLoader)selected.Chapter.AddItemAfter(selected.Chapter.Children.LastOrDefault(), ExcelLoader.CreateInstance)).SetCalcerLiteral(FileBlock.FilePathKey, record: false, sfd.FileName);
                         Source_onChange(null, null);
                     }
                 }
@@ -926,7 +926,7 @@ namespace PrilaFens.UI.Daftarchehs
             // The checked state is written as the same string that the constructor compares
             // against, so the next window opens with this choice.
             string val = (bool)btn_AutoOpen.IsChecked ? StringDecoder.GetString(994826559) : StringDecoder.GetString(994815396);
-            Microsoft.Win32.Registry.SetValue(AppSettings.GetFourthLabel(), StringDecoder.GetString(994814915), val, RegistryValueKind.String);
+            Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994814915), val, RegistryValueKind.String);
         }
     }
 }

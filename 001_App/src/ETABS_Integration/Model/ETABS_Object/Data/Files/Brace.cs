@@ -9,24 +9,24 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
     [Serializable]
     internal sealed class Brace : NamedItem3
     {
-        internal static readonly CalcerKey FilePathKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995060273)), StringDecoder.GetString(995060458), string.Empty, StringDecoder.GetString(995060467)), typeof(string));
-        internal static readonly CalcerKey FileNameKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995060376)), StringDecoder.GetString(995061069), string.Empty, StringDecoder.GetString(995060467)), typeof(string));
-        internal static readonly CalcerKey XmlKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995061083)), StringDecoder.GetString(995061004), string.Empty, StringDecoder.GetString(995060467)), typeof(XElement));
-        internal static readonly CalcerKey OriginKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995061021)), StringDecoder.GetString(995061046), StringDecoder.GetString(994768457), StringDecoder.GetString(995060467)), typeof(OriginSetting));
+        internal static readonly CalcerKey FilePathKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new global::ResourceKey(11, StringDecoder.GetString(995060273)), StringDecoder.GetString(995060458), string.Empty, StringDecoder.GetString(995060467)), typeof(string));
+        internal static readonly CalcerKey FileNameKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new global::ResourceKey(11, StringDecoder.GetString(995060376)), StringDecoder.GetString(995061069), string.Empty, StringDecoder.GetString(995060467)), typeof(string));
+        internal static readonly CalcerKey XmlKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new global::ResourceKey(11, StringDecoder.GetString(995061083)), StringDecoder.GetString(995061004), string.Empty, StringDecoder.GetString(995060467)), typeof(XElement));
+        internal static readonly CalcerKey OriginKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new global::ResourceKey(11, StringDecoder.GetString(995061021)), StringDecoder.GetString(995061046), StringDecoder.GetString(994768457), StringDecoder.GetString(995060467)), typeof(OriginSetting));
         private CalcerHolder<string[]> xmlNames;
 
         internal Brace
         (
             global::CalcerNode b,
-            global::ETABS_Integration.Model.ETABS_Object.AnnotationToolCommand e,
+            global::AnnotationToolCommand e,
             string i,
-            global::ETABS_Integration.Model.ETABS_Object.ConvertedValue m,
+            global::ConvertedValue m,
             string p, string r, XElement s
 
         )
             : base(b, e, m, i, true)
         {
-            this.SetCalcerLiteral(CalcerKeys2.Label2, isOutput: false, StringDecoder.GetString(995059996));
+            this.SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(995059996));
             xmlNames =
             new global::CalcerHolder<string[]>(this, GetContext(), false, false);
 
@@ -35,15 +35,15 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
             xmlNames.SetValue(new string[0]);
 
             _ = new ReferenceLink(GetValueSource(NamedItem3.DesignSectionKey, false), NamedItem3.DesignSectionKey, this);
-            this.SetCalcerLiteral(NamedItem3.RegionList, isOutput: false, new CalcerInterop.BodySet[0]);
-            this.SetCalcerLiteral(NamedItem3.PointList, isOutput: false, new CalcerInterop.PointSet[0]);
-            this.SetCalcerLiteral(NamedItem3.BarPosition, isOutput: false, (new devDept.Geometry.Point2D(0d, 0d)));
-            this.SetCalcerLiteral(OriginKey, isOutput: false, new OriginSetting(ScaleUnit.Millimetre));
-            this.SetCalcerLiteral(FilePathKey, isOutput: false, p);
-            this.SetCalcerLiteral(FileNameKey, isOutput: false, r);
+            this.SetCalcerLiteral(NamedItem3.RegionList, false, new CalcerInterop.BodySet[0]);
+            this.SetCalcerLiteral(NamedItem3.PointList, false, new CalcerInterop.PointSet[0]);
+            this.SetCalcerLiteral(NamedItem3.BarPosition, false, (new devDept.Geometry.Point2D(0d, 0d)));
+            this.SetCalcerLiteral(OriginKey, false, new OriginSetting(ScaleUnit.Millimetre));
+            this.SetCalcerLiteral(FilePathKey, false, p);
+            this.SetCalcerLiteral(FileNameKey, false, r);
             _ = new DiameterShapeBuilder(GetValueSource(NamedItem3.PointList, false), NamedItem3.PointList);
             // A null s is stored as an empty string, never as null.
-            this.SetCalcerLiteral(XmlKey, isOutput: false, s != null ? s.ToString() : string.Empty);
+            this.SetCalcerLiteral(XmlKey, false, s != null ? s.ToString() : string.Empty);
             _ = new SchemaLink(GetValueSource(NamedItem3.Caption, false), NamedItem3.Caption);
             _ = new EmptyCompositePath(GetValueSource(NamedItem3.Unit, false), NamedItem3.Unit);
             _ = new GroupLink(GetValueSource(NamedItem3.Description, false), NamedItem3.Description);
@@ -95,7 +95,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
                 // name or path is changed. The old file name is cleared so it is not kept
                 // alongside the new path.
                 xmlNames.SetValue(LoadXmlStrings(fileDialog.FileName));
-                this.SetCalcerLiteral(FileNameKey, isOutput: false, string.Empty);
+                this.SetCalcerLiteral(FileNameKey, false, string.Empty);
 
                 CreateFilePathItem().Value = fileDialog.FileName;
                 NotifyChanged();

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The members of the grid-system base (ColumnDrawingBase, named LayoutBase, GridModelBase and the like by
+/// its subclasses) that the subclasses and their users read and the first part does not hold.
+/// </summary>
+internal abstract partial class ColumnDrawingBase
+{
+    /// <summary>The keys under the names that follow the base's declaration order (boh, SeriesPairCalculator, DimensionLayout).</summary>
+    internal static CalcerKey akhq => IsVisibleDescriptor;
+
+    internal static TypedValueNode akhs => DescriptionDescriptor;
+
+    internal static TypedValueNode akht => TitleDescriptor;
+
+    internal static TypedValueNode akhu => CaptionDescriptor;
+
+    /// <summary>The objects a system links to (a dimension layout's openings); none by default.</summary>
+    internal virtual IEnumerable<object> GetLinks()
+    {
+        return new object[0];
+    }
+}
