@@ -62,7 +62,7 @@ using System.Numerics;
         }
         spacing = CallSiteCache.ToDoubleSecond.Target.Invoke((System.Runtime.CompilerServices.CallSite)CallSiteCache.ToDoubleSecond, spacingValue);
         object baseObject;
-        if (!host.TryGetValue2(ShapeElement.BaseValue, out baseObject)) {
+        if (!host.TryGetValue2(ShapeElement.FinalStiffness, out baseObject)) {
             value = new System.Collections.Generic.List<System.Collections.Generic.IEnumerable<System.ValueTuple<string, object[]>>>();
             return true;
         }

@@ -101,7 +101,7 @@ if (((enumerable!=null)&&(enumerable.Any<object>()))) {
 lst=new List<Physic>();
 // Only objects whose owner is a scene object are kept, because the owner's element is read below.
 Physic[] array=enumerable.Where<object>(new Func<object, bool>(IsLinkedCandidate)).Cast<Physic>().ToArray<Physic>();
-enumerator=GetBuilding().Stories.GetEnumerator();
+enumerator=GetBuilding().ElementRules.GetEnumerator();
 try {
 while (enumerator.MoveNext()) {
 StoryInfo parent=enumerator.Current;
@@ -170,7 +170,7 @@ if (Settings.AutoStory) {
 // The target storey index is the member's own storey index plus its storey offset, so a member on
 // index 3 with offset 2 goes to index 5. If no storey has that index, the node for that member is
 // skipped.
-targetStory=GetBuilding().Stories.FirstOrDefault<StoryInfo>((StoryInfo sd) => sd.GetOrder()==(OneStory.GetOrder()+step));
+targetStory=GetBuilding().ElementRules.FirstOrDefault<StoryInfo>((StoryInfo sd) => sd.GetOrder()==(OneStory.GetOrder()+step));
 if (targetStory!=null) {
 // The member itself hosts the node only if it also belongs to the target storey; otherwise the
 // target storey's own element does.

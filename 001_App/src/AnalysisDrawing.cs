@@ -571,7 +571,7 @@ internal sealed class AnalysisDrawing
             return;
         if (analysis.TransformedGrids[level] == null)
             return;
-        context.Snaps.Clear(DrawMode2.Level);
+        context.Snaps.RemoveFlagged(DrawMode2.Level);
         NodeSet nodes = analysis.ResolveCached(level, BuildingLevel.DynamicOperand);
 
         if (state.GetCanSelectLevel() && nodes != null && path == null)
@@ -1332,7 +1332,7 @@ internal sealed class AnalysisDrawing
                         if (planItem != null)
                         {
                             if (path == null)
-                                context.Snaps.AddEdge(new Line(
+                                context.Snaps.AddLine(new Line(
                                     new Point3D(planItem.GetStartPoint().X, planItem.GetStartPoint().Y,
                                         planItem.GetStartPoint().Z + offset),
                                     new Point3D(planItem.GetEndPoint().X, planItem.GetEndPoint().Y,
@@ -1366,7 +1366,7 @@ internal sealed class AnalysisDrawing
                                     planItem.EndFlags, planItem, planItem.CenterX,
                                     planItem.CenterY, planItem.Thickness, true);
 
-                                context.Snaps.AddEdge(new Line(
+                                context.Snaps.AddLine(new Line(
                                     new Point3D(planItem.GetStartPoint().X, planItem.GetStartPoint().Y,
                                         planItem.GetStartPoint().Z + offset),
                                     new Point3D(planItem.GetEndPoint().X, planItem.GetEndPoint().Y,

@@ -20,7 +20,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             double holehoriz = OpeningArea.aanb();
             double dimholevert = OpeningArea.aana();
             bool wallchecked = OpeningArea.aanc();
-            ahbk(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
+            BuildLadder(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
         }
         // Runs whether or not the dialog was confirmed, so the view refreshes even after a cancel.
         atfd().aubo(StringDecoder.GetString(994746002));
@@ -36,7 +36,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // InvalidCastException.
             foreach (Annotation2 annotation in b)
             {
-                annotation.__n6ef65edb5926680c59e302b9(true, PrilaFens.WinMain.MBuilding);
+                annotation.ApplyValue(true, PrilaFens.WinMain.MBuilding);
             }
         }
         atfd().aubo(StringDecoder.GetString(994746002));

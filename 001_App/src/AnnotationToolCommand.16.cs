@@ -19,8 +19,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Iterates a snapshot because AddCell below grows the Cells collection during the loop.
         foreach (var g in クリーニングするノード.Items.ToArray())
         {
-            ModelItem z2 = g.GetCalcerValue(Cell3.NodeKey);
-            double w2ss = g.GetCalcerValue(Cell3.AreaKey);
+            ModelItem z2 = g.GetCalcerValue(Cell3.SourceKey);
+            double w2ss = g.GetCalcerValue(Cell3.LiteralKey);
 
             if (z2 is PointNode z2i)
             {
@@ -56,7 +56,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                                                     {
                                                         var oh = or as PointNode;
 
-                                                        foreach (var pidxg in oh.LeadingTerms.Nodes.Where(IsSolidShell))
+                                                        foreach (var pidxg in oh.LeadingTerms.Nodes.Where(DelegateCache.Instance.IsSolidShell))
                                                         {
                                                             if (ReferenceEquals((LoadCaseElement)pidxg.GetCalcerValue(Accessor.AnchorKey), n))
                                                             {
@@ -66,7 +66,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                                                                 // break.
                                                                 if (!見つかった)
                                                                 {
-                                                                    var なし = クリーニングするノード.AddCell((ModelItem)oh, その面積 * w2ss, false, false);
+                                                                    var なし = クリーニングするノード.AddComponent((ModelItem)oh, その面積 * w2ss, false, false);
 
                                                                     CopyCalcer(g, なし, CalcerBase.DefaultKey);
                                                                 }
@@ -95,7 +95,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
                                                         // Same area rule as the reuse branch, so both paths
                                                         // yield identical cell areas.
-                                                        var 追加セル = クリーニングするノード.AddCell((ModelItem)ms, その面積 * w2ss, false, false);
+                                                        var 追加セル = クリーニングするノード.AddComponent((ModelItem)ms, その面積 * w2ss, false, false);
                                                         CopyCalcer(g, 追加セル, CalcerBase.DefaultKey);
                                                         見つかった = true;
                                                     }
@@ -124,16 +124,16 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         foreach (var node_q in の配線.Items)
         {
             var 追加節点 = new CellCursor();
-            追加節点.Node = node_q.GetCalcerValue(Cell3.NodeKey);
-            double 面積 = node_q.GetCalcerValue(Cell3.AreaKey);
+            追加節点.Node = node_q.GetCalcerValue(Cell3.SourceKey);
+            double 面積 = node_q.GetCalcerValue(Cell3.LiteralKey);
             Cell3 lk;
             // The default tuple has a null first item, so a null check tells "no match" apart from
             // a real entry.
             var vx = wrs.Where(追加節点.MatchesReference).FirstOrDefault();
             if (vx.a != null)
-                lk = リーフ.AddCell(vx.b, vx.r, false, false);
+                lk = リーフ.AddComponent(vx.b, vx.r, false, false);
             else
-                lk = リーフ.AddCell(追加節点.Node, 面積, false, false);
+                lk = リーフ.AddComponent(追加節点.Node, 面積, false, false);
 
             // Copies the default setting after AddCell, so it applies to the new cell whichever
             // branch created it.
@@ -143,12 +143,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Copies the default and every link setting, so the copy keeps the same links as the
         // source.
         CopyCalcer(の配線, リーフ, CalcerBase.DefaultKey);
-        CopyCalcer(の配線, リーフ, Annotation2.LinkKey1);
+        CopyCalcer(の配線, リーフ, Annotation2.ValueDescriptor);
         CopyCalcer(の配線, リーフ, CalcerKeys2.BaseLinkKey);
-        CopyCalcer(の配線, リーフ, Annotation2.LinkKey2);
-        CopyCalcer(の配線, リーフ, Annotation2.LinkKey5);
-        CopyCalcer(の配線, リーフ, Annotation2.LinkKey4);
-        CopyCalcer(の配線, リーフ, Annotation2.LinkKey3);
+        CopyCalcer(の配線, リーフ, Annotation2.ActiveDescriptor);
+        CopyCalcer(の配線, リーフ, Annotation2.ReadOnlyDescriptor);
+        CopyCalcer(の配線, リーフ, Annotation2.EnabledDescriptor);
+        CopyCalcer(の配線, リーフ, Annotation2.VisibleDescriptor);
 
         // Collected nodes are appended only when the caller passes a list; a null result from
         // CollectNodes adds nothing.

@@ -35,9 +35,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		catch
 		{
 		}
-		StoryInfo rootStory = CommandSet.AddStoryLevel(StringDecoder.GetString(994773660), null, new ValueTuple<bool, byte, byte, byte, byte>(true, byte.MaxValue, 0, 230, 0));
-		StoryInfo childStory = CommandSet.AddStoryLevel(StringDecoder.GetString(994773649), rootStory, new ValueTuple<bool, byte, byte, byte, byte>(true, byte.MaxValue, 230, 0, 0));
-		_ = CommandSet.AddStoryLevel(StringDecoder.GetString(994773668), childStory, new ValueTuple<bool, byte, byte, byte, byte>(true, byte.MaxValue, 0, 128, 230));
+		StoryInfo rootStory = CommandSet.CreateStopBefore(StringDecoder.GetString(994773660), null, new ValueTuple<bool, byte, byte, byte, byte>(true, byte.MaxValue, 0, 230, 0));
+		StoryInfo childStory = CommandSet.CreateStopBefore(StringDecoder.GetString(994773649), rootStory, new ValueTuple<bool, byte, byte, byte, byte>(true, byte.MaxValue, 230, 0, 0));
+		_ = CommandSet.CreateStopBefore(StringDecoder.GetString(994773668), childStory, new ValueTuple<bool, byte, byte, byte, byte>(true, byte.MaxValue, 0, 128, 230));
 		try
 		{
 			DimensionLayout layout = (DimensionLayout)System.Linq.Enumerable.First(OrderedSteps);
@@ -54,49 +54,49 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		}
 		try
 		{
-			axisKind.SetCalcerLiteral(CalcerLiterals.FirstLiteral, false, 0d);
+			axisKind.SetCalcerLiteral(LabeledCalcer.LengthProperty, false, 0d);
 		}
 		catch
 		{
 		}
 		try
 		{
-			axisKind.SetCalcerLiteral(CalcerLiterals.SecondLiteral, false, 0d);
+			axisKind.SetCalcerLiteral(LabeledCalcer.HeightProperty, false, 0d);
 		}
 		catch
 		{
 		}
 		try
 		{
-			axisKind.SetCalcerLiteral(AxisKind.ToleranceA, false, 0.1);
+			axisKind.SetCalcerLiteral(AxisKind.StrokeWidthProperty, false, 0.1);
 		}
 		catch
 		{
 		}
 		try
 		{
-			axisKind.SetCalcerLiteral(AxisKind.EnabledA, false, true);
+			axisKind.SetCalcerLiteral(AxisKind.IsReadOnlyProperty, false, true);
 		}
 		catch
 		{
 		}
 		try
 		{
-			axisKind.SetCalcerLiteral(AxisKind.ToleranceB, false, 0.1);
+			axisKind.SetCalcerLiteral(AxisKind.ThicknessProperty, false, 0.1);
 		}
 		catch
 		{
 		}
 		try
 		{
-			axisKind.SetCalcerLiteral(AxisKind.EnabledB, false, true);
+			axisKind.SetCalcerLiteral(AxisKind.IsAnimatedProperty, false, true);
 		}
 		catch
 		{
 		}
 		try
 		{
-			SetCalcerLiteral(DefaultLiteral, false, 0d);
+			SetCalcerLiteral(LengthNode, false, 0d);
 		}
 		catch
 		{

@@ -166,7 +166,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             steps.Sort(new SortableItemComparer());
             foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd step in steps)
             {
-                step.__n122cbfe86a64677e82bafd53(builder);
+                step.LayoutChildren(builder);
             }
             // Closed paths are built between the ordered steps and the final steps, so the final
             // steps see completed contour paths.
@@ -182,7 +182,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             }
             foreach (BlockSource step in FinalSteps)
             {
-                step.__n122cbfe86a64677e82bafd53(builder);
+                step.UpdateLayout(builder);
             }
             foreach (FrameAnalysis analysis in builder.GetItems())
             {

@@ -380,7 +380,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal bool HasSameKind(Assignment b)
 		{
-			return b.GetCategory() == Element.GetName();
+			return b.GetName() == Element.GetName();
 		}
 	}
 
@@ -402,6 +402,18 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		internal bool ContainsIndexedName(string b)
 		{
 			return b.Contains((BaseName + Separator + Index.ToString()).ToLower());
+		}
+	}
+
+	/// <summary>The target of a cell being copied into a leaf combination, matched against the (from, to, factor)
+	/// substitutions (CreateLeaf).</summary>
+	private sealed class CellCursor
+	{
+		public Assignment Node;
+
+		internal bool MatchesReference((Assignment a, Assignment b, double r) b)
+		{
+			return b.a == Node;
 		}
 	}
 

@@ -52,7 +52,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // The created object is not kept in a local; the constructor is given CalcerSource and
             // this, which is how it ends up tied to the new collection.
             new AngleKeys(
-                (EntityListBase)this.CalcerSource,
+                this.CalcerSource,
                 this,
                 StringDecoder.GetString(994825198),
                 20.0,
@@ -113,7 +113,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.AuxiliaryItems == null)
         {
-            this.AuxiliaryItems = new ItemCollection<AuxiliaryItem>(this, false, this.GetContext());
+            this.AuxiliaryItems = new ItemCollection<PanelItem>(this, false, this.GetContext());
         }
         if (this.buildings == null)
         {
@@ -121,7 +121,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // A new model starts with one material entry holding these fixed numeric properties.
             // It is enabled right away so it is usable without further setup.
             Dimension dimension = new Dimension(
-                (EntityListBase)this.buildings,
+                this.buildings,
                 this,
                 StringDecoder.GetString(994740077),
                 0.00785,
@@ -156,7 +156,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.Processors == null)
         {
-            this.Processors = new ItemCollection<ProcessorItem>(this, false, this.GetContext());
+            this.Processors = new ItemCollection<DisplayItem>(this, false, this.GetContext());
         }
         if (this.ColumnRules == null)
         {
@@ -204,7 +204,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.TertiaryItems == null)
         {
-            this.TertiaryItems = new ItemCollection<PierItem>(this, false, this.GetContext());
+            this.TertiaryItems = new ItemCollection<CaseRule>(this, false, this.GetContext());
         }
         if (this.SecondarySource == null)
         {

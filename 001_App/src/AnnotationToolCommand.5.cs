@@ -307,7 +307,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             double step = dialog.GetStep();
             double width = dialog.GetWidth();
             bool alternate = dialog.GetAlternate();
-            UpdateLadder(braceRows, true, dialog.GetLabel(), step, start, end, width, alternate);
+            BuildLadder(braceRows, true, dialog.GetLabel(), step, start, end, width, alternate);
         }
         GetHistory().AddEntry(StringDecoder.GetString(994730207));
         GetHistory().Commit();

@@ -110,6 +110,18 @@ internal sealed partial class AnnotationToolCommand
 
     internal ItemCollection<ConvertedValue> materialsFolder => buildings;
     internal ItemCollection<PersistentBase> dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd => PersistentItems;
+    // The second list of each pair the import concatenates (ArgumentPairReader.10.cs: wall sections after
+    // PersistentItems, area sections after RequestHandlers): the list the defaults seed (AnnotationToolCommand.3.cs).
+    internal ItemCollection<PersistentBase> dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd => ChartItemSource;
+    internal ItemCollection<PersistentBase> OtherWallSections => ChartItemSource;
+    internal ItemCollection<RequestHandlerBase> dje_zD2YXL9AUMYLYHZMSRQDDQ_ejd => CalcerOptions;
+    // The same pairs under the import's other names (ArgumentPairReader.6.cs: AreaSections then ExtraAreaSections,
+    // PanelSections then ExtraPanelSections).
+    internal ItemCollection<RequestHandlerBase> ExtraAreaSections => RequestHandlers;
+    internal ItemCollection<PersistentBase> PanelSections => PersistentItems;
+    internal ItemCollection<PersistentBase> ExtraPanelSections => ChartItemSource;
+    // The wall sections offered as choices (both lists).
+    internal System.Collections.Generic.IEnumerable<PersistentBase> CreateSecondCaseTable() => System.Linq.Enumerable.Concat(PersistentItems, ChartItemSource);
     internal ItemCollection<OffsetKind> OffsetSource => Offsets;
     internal ItemCollection<Rebar> RebarSizes => Rebars;
 

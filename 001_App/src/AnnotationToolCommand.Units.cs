@@ -76,4 +76,7 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem agrf => GramMeterDegree;
     internal static ComparableItem agrg => GramDegree;
     internal static ComparableItem Integer => Literal;
+    internal static ComparableItem Degree => DegreeUnit;
+    internal static ComparableItem WidthSetting => Standard;
+    internal static ComparableItem HeightSetting => Standard;
 }

@@ -116,7 +116,7 @@ internal sealed class ArcFrame : SceneObject
         }
         var states = analysis.GetNodeStates();
         object result = site.Target(site, element, startX, startY, midX, midY, endX, endY,
-            states[startNode].Level, states[midNode].Level, states[endNode].Level,
+            states[startNode].Category, states[midNode].Category, states[endNode].Category,
             states[startNode].Level, states[midNode].Level, states[endNode].Level,
             (object)Arc.GetValue(NodeMerger.SourceProperty), false, Arc.chainedParts);
         ArcFrame copy = (dynamic)result;

@@ -330,6 +330,35 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		}
 	}
 
+	/// <summary>
+	/// The material name a material import looks up; the model's materials are matched ignoring case
+	/// (one matcher per import branch).
+	/// </summary>
+	private sealed class CaseInsensitiveNameFilter
+	{
+		public string TargetName;
+
+		internal bool MatchesTargetNameA(ConvertedValue b)
+		{
+			return string.Equals(b.GetName(), TargetName, StringComparison.OrdinalIgnoreCase);
+		}
+
+		internal bool MatchesTargetNameB(ConvertedValue b)
+		{
+			return string.Equals(b.GetName(), TargetName, StringComparison.OrdinalIgnoreCase);
+		}
+
+		internal bool MatchesTargetNameC(ConvertedValue b)
+		{
+			return string.Equals(b.GetName(), TargetName, StringComparison.OrdinalIgnoreCase);
+		}
+
+		internal bool MatchesTargetNameD(ConvertedValue b)
+		{
+			return string.Equals(b.GetName(), TargetName, StringComparison.OrdinalIgnoreCase);
+		}
+	}
+
 	private sealed class CodeMatcher
 	{
 		public int Code;

@@ -85,7 +85,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 // The constructor receives the same values the setters write next.
                                 // For a new record the setters only repeat them, and for an
                                 // existing record they refresh the stored values.
-                                x = new Dimension((ValueCollection)calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,bb,bi,bj,bk,false);
+                                x = new Dimension(calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,bb,bi,bj,bk,false);
                             }
                             if (x is Dimension us) {
                                 us.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
@@ -125,7 +125,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 if (y == null) {
                                     // The final true flag tells the rebar record apart from the
                                     // steel record built with false.
-                                    y = new Dimension((ValueCollection)calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,ak,al,ab4,abb,true);
+                                    y = new Dimension(calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,ak,al,ab4,abb,true);
                                 }
                                 if (y is Dimension yi) {
                                     yi.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
@@ -157,7 +157,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
                             af = ((IEnumerable<ConvertedValue>)calcModel.buildings).Where(r.MatchesTargetNameC).FirstOrDefault();
                             if (af == null) {
-                                af = new ConcreteDesignData((ValueCollection)calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,abd);
+                                af = new ConcreteDesignData(calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,abd);
                             }
                             if (af is ConcreteDesignData ap) {
                                 ap.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
@@ -179,7 +179,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 // When no record exists, it is built with fixed elastic, Poisson
                                 // and thermal defaults. The setters below then overwrite them with
                                 // the values read from the model.
-                                aeo = new ConvertedValue((ValueCollection)calcModel.buildings, calcModel, r.TargetName, new CalcerTypeCode(CalcerTypeCodeValue.Material), new CalcerUnitSystem(CalcerUnitSystemValue.None), true, true, z, 2.038902e+06, 0.3d, 1.17e-5d);
+                                aeo = new ConvertedValue(calcModel.buildings, calcModel, r.TargetName, new CalcerTypeCode(CalcerTypeCodeValue.Material), new CalcerUnitSystem(CalcerUnitSystemValue.None), true, true, z, 2.038902e+06, 0.3d, 1.17e-5d);
                             }
 
                             // This check only skips the update when no record was found or built.

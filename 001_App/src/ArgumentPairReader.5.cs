@@ -67,7 +67,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 			}
 			foreach (DynamicResult30 primaryItem in calcModel.PrimaryItems)
 			{
-				primaryItem.Children.ClearItems();
+				primaryItem.Entries.ClearItems();
 			}
 			// Columns are removed last among the model items, once every weighted entry, factor
 			// and section term that could point at them is gone.
@@ -255,9 +255,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				keyEntry.weight = weights[i];
 				LoadCaseElement column = calcModel.Columns.Where(keyEntry.MatchesWeightName).FirstOrDefault();
 				bool flag2 = false;
-				foreach (FactorEntry factor in item.Children)
+				foreach (LoadCaseEntry factor in item.Entries)
 				{
-					NamedItem target = factor.GetCalcerValue(FactorEntry.TargetKey);
+					NamedItem target = factor.GetCalcerValue(LoadCaseEntry.LoadCaseKey);
 					if (column != null && column.GetName() == target.GetName())
 					{
 						flag2 = true;
@@ -266,7 +266,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				}
 				if (!flag2 && column != null)
 				{
-					new FactorEntry(item.Children, calcModel, item, column, keyEntry.weight.Item2, Array.Empty<ICalcerHost>());
+					new LoadCaseEntry(item.Entries, calcModel, item, column, keyEntry.weight.Item2, Array.Empty<ICalcerHost>());
 				}
 			}
 		}
@@ -347,9 +347,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 							// null column.
 							ChildGroupNode groupNode = new ChildGroupNode(comment.Entries.Children, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
 							LoadCaseElement column = calcModel.Columns.Where(termClosure.MatchesDynamicTupleValue2).FirstOrDefault();
-							groupNode.SetCalcerLiteral(ChildGroupNode.ColumnKey, false, column);
-							groupNode.SetCalcerLiteral(ChildGroupNode.FactorKey, false, termClosure.Tuple.Item3);
-							groupNode.SetCalcerLiteral(ChildGroupNode.FlagKey, false, ((string)termClosure.Tuple.Item4).ToUpper() == StringDecoder.GetString(994799370));
+							groupNode.SetCalcerLiteral(ChildGroupNode.StartDescriptor, false, column);
+							groupNode.SetCalcerLiteral(ChildGroupNode.ValueDescriptor, false, termClosure.Tuple.Item3);
+							groupNode.SetCalcerLiteral(ChildGroupNode.EnabledDescriptor, false, ((string)termClosure.Tuple.Item4).ToUpper() == StringDecoder.GetString(994799370));
 						}
 						else if (termClosure.Tuple.Item1 == StringDecoder.GetString(994759125))
 						{
@@ -409,8 +409,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							ArrayEvaluationNode evaluationNode = new ArrayEvaluationNode(comment.Evaluations.Children, calcModel, comment.Evaluations, Array.Empty<ICalcerHost>());
 							LoadCaseElement column = calcModel.Columns.Where(termClosure.MatchesDynamicTupleValue).FirstOrDefault();
-							evaluationNode.SetCalcerLiteral(ArrayEvaluationNode.ColumnKey, false, column);
-							evaluationNode.SetCalcerLiteral(ArrayEvaluationNode.FactorKey, false, termClosure.Tuple.Item3);
+							evaluationNode.SetCalcerLiteral(ArrayEvaluationNode.PageInfo, false, column);
+							evaluationNode.SetCalcerLiteral(ArrayEvaluationNode.MinimumLimit, false, termClosure.Tuple.Item3);
 							if (CallSiteCache2.AssignIndexed == null)
 							{
 								CallSiteCache2.AssignIndexed = CallSite<Action<CallSite, ArrayEvaluationNode, TypedValueNode, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994759145), null, typeof(ArgumentPairReader), new CSharpArgumentInfo[]
@@ -424,14 +424,14 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 							// The note value is dynamic and its type is known only at run time, so
 							// the setter call is bound dynamically and its call site is cached on
 							// first use.
-							CallSiteCache2.AssignIndexed.Target(CallSiteCache2.AssignIndexed, evaluationNode, ArrayEvaluationNode.NoteKey, false, (object)termClosure.Tuple.Item4);
+							CallSiteCache2.AssignIndexed.Target(CallSiteCache2.AssignIndexed, evaluationNode, ArrayEvaluationNode.MaximumLimit, false, (object)termClosure.Tuple.Item4);
 						}
 						else if (termClosure.Tuple.Item1 == StringDecoder.GetString(994759125))
 						{
 							ConcreteBinding binding = new ConcreteBinding(comment.Bindings.Children, calcModel, comment.Evaluations, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(termClosure.MatchesDynamicTupleItem).FirstOrDefault();
-							binding.SetCalcerLiteral(ConcreteBinding.ItemKey, false, offsetItem);
-							binding.SetCalcerLiteral(ConcreteBinding.FactorKey, false, termClosure.Tuple.Item3);
+							binding.SetCalcerLiteral(ConcreteBinding.PageCacheDefinition, false, offsetItem);
+							binding.SetCalcerLiteral(ConcreteBinding.MinimumValue, false, termClosure.Tuple.Item3);
 							if (CallSiteCache2.AssignField == null)
 							{
 								CallSiteCache2.AssignField = CallSite<Action<CallSite, ConcreteBinding, TypedValueNode, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994759138), null, typeof(ArgumentPairReader), new CSharpArgumentInfo[]
@@ -442,7 +442,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 									CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
 								}));
 							}
-							CallSiteCache2.AssignField.Target(CallSiteCache2.AssignField, binding, ConcreteBinding.NoteKey, false, (object)termClosure.Tuple.Item4);
+							CallSiteCache2.AssignField.Target(CallSiteCache2.AssignField, binding, ConcreteBinding.MaximumValue, false, (object)termClosure.Tuple.Item4);
 						}
 					}
 				}
@@ -496,8 +496,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							Axis2 axis = new Axis2(section.TrailingTerms.Children, calcModel, section.TrailingTerms, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(candidate => candidate.GetLabel() == (dynamic)currentTerm.Item2).FirstOrDefault();
-							axis.SetCalcerLiteral(Axis2.ItemKey, false, offsetItem);
-							axis.SetCalcerLiteral(Axis2.FactorKey, false, currentTerm.Item3);
+							axis.SetCalcerLiteral(Axis2.SelectedItem, false, offsetItem);
+							axis.SetCalcerLiteral(Axis2.Weight, false, currentTerm.Item3);
 						}
 					}
 				}
@@ -586,8 +586,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							Axis2 axis = new Axis2(section.TrailingTerms.Children, calcModel, section.TrailingTerms, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(option.MatchesKeyAndItem).FirstOrDefault();
-							axis.SetCalcerLiteral(Axis2.ItemKey, false, offsetItem);
-							axis.SetCalcerLiteral(Axis2.FactorKey, false, option.KeyValueTuple.Item3);
+							axis.SetCalcerLiteral(Axis2.SelectedItem, false, offsetItem);
+							axis.SetCalcerLiteral(Axis2.Weight, false, option.KeyValueTuple.Item3);
 						}
 					}
 				}

@@ -185,8 +185,8 @@ internal sealed class LevelCommands : ToolBase
             // The snapshot is taken after the reset, so it is what Ok, Cancel and right click
             // later roll back to.
             ResetState();
-            InitialState = GetProjectView().CaptureState();
-            CurrentState = InitialState;
+            nrp = GetProjectView().CaptureState();
+            nrq = nrp;
 
             e.SetEnabled(true);
             return CommandResult.Started;
@@ -227,10 +227,10 @@ internal sealed class LevelCommands : ToolBase
                     // The level takes the three panel values in the order offset, width, height;
                     // swapping the arguments silently mixes up the dimensions.
                     LevelDefinition cos = new LevelDefinition(
-                        GetModel().Processors,
-                        GetModel(),
-                        AnnotationToolCommand.CreateParameter(
-                            GetModel().Processors,
+                        GetBuilding().Processors,
+                        GetBuilding(),
+                        AnnotationToolCommand.GetUniqueName(
+                            GetBuilding().Processors,
                             StringDecoder.GetString(994766100),
                             1,
                             false,
@@ -245,10 +245,10 @@ internal sealed class LevelCommands : ToolBase
                     // Creating the annotation adds it to the model, so the result is not stored.
                     // Its name is a prefix plus the level name, which links the two.
                     new BuildingLevel(
-                        GetModel().DeflectionRules,
-                        GetModel(),
-                        AnnotationToolCommand.CreateParameter(
-                            GetModel().DeflectionRules,
+                        GetBuilding().DeflectionRules,
+                        GetBuilding(),
+                        AnnotationToolCommand.GetUniqueName(
+                            GetBuilding().DeflectionRules,
                             StringDecoder.GetString(994780025) + cos.GetName(),
                             1,
                             false,
@@ -262,7 +262,7 @@ internal sealed class LevelCommands : ToolBase
 
                     // Each success moves the checkpoint forward, so a later failure undoes only
                     // its own partial work and keeps earlier levels.
-                    CurrentState = GetProjectView().CaptureState();
+                    nrq = GetProjectView().CaptureState();
                     _source = null;
                     listRoom = new List<ProfileSpec>();
                 }
@@ -270,7 +270,7 @@ internal sealed class LevelCommands : ToolBase
                 {
                     // Any failure restores the last successful checkpoint. listRoom is not cleared
                     // here, so the failed pick stays queued for the next attempt.
-                    GetProjectView().RestoreState(CurrentState);
+                    GetProjectView().RestoreState(nrq);
                     e.SetEnabled(true);
                     return CommandResult.Handled;
                 }
@@ -287,7 +287,7 @@ internal sealed class LevelCommands : ToolBase
         {
             // Ok, Cancel and right click all restore the state captured at start, which discards
             // every level made during this run.
-            GetProjectView().RestoreState(InitialState);
+            GetProjectView().RestoreState(nrp);
             e.SetEnabled(true);
             return CommandResult.Handled;
         }

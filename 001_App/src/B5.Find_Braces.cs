@@ -20,13 +20,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Composites with at least one solid-body leading term whose load case has a Linked or
         // Grouped handle and a Primary or Secondary state; every kept combination must use all of
         // them.
-        var composites = new HashSet<CompositeNode>();
+        var composites = new HashSet<TermEquation>();
         foreach (Cell3 cell in source.Items)
         {
-            var composite = (Node)cell.GetValue(Cell3.NodeKey) as CompositeNode;
+            var composite = (Assignment)cell.GetValue(Cell3.SourceKey) as TermEquation;
             if (composite != null)
             {
-                foreach (BaseNode element in composite.LeadingTerms.Nodes.Where(IsSolidBody))
+                foreach (BaseNode element in composite.LeadingTerms.Nodes.Where(DelegateCache.Instance.IsSolidBody))
                 {
                     LoadCaseElement loadCase = element.GetValue(Accessor.ElementKey);
                     CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.ActionKindProperty);
@@ -43,14 +43,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
 
         Assignment[] links = Blocks.Where(a => a is LinkAssignment).ToArray();
-        var targets = new Dictionary<Node, List<Node>>();
+        var targets = new Dictionary<Assignment, List<Assignment>>();
         foreach (Cell3 cell in source.Items)
         {
-            Node node = cell.GetValue(Cell3.NodeKey);
-            double value = cell.GetValue(Cell3.ValueKey);
+            Assignment node = cell.GetValue(Cell3.SourceKey);
+            double value = cell.GetValue(Cell3.LiteralKey);
             foreach (Assignment link in links)
             {
-                var target = link.GetValue(LinkAssignment.TargetKey) as Node;
+                var target = link.GetValue(LinkAssignment.TargetKey) as Assignment;
                 if (target != null && ReferenceEquals(target, node))
                 {
                     // One negative linked value cancels the whole annotation, discarding
@@ -59,13 +59,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     {
                         return result;
                     }
-                    if (targets.TryGetValue(node, out List<Node> list))
+                    if (targets.TryGetValue(node, out List<Assignment> list))
                     {
-                        list.Add((Node)link);
+                        list.Add((Assignment)link);
                     }
                     else
                     {
-                        targets[node] = new List<Node> { (Node)link };
+                        targets[node] = new List<Assignment> { (Assignment)link };
                     }
                 }
             }
@@ -77,8 +77,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         // Starts from one empty combination so the cartesian product can grow from it; nodes with
         // two links and three links give 2 x 3 = 6 combinations.
-        var combinations = new List<List<(Node, Node)>> { new List<(Node, Node)>() };
-        foreach (KeyValuePair<Node, List<Node>> entry in targets)
+        var combinations = new List<List<(Assignment, Assignment)>> { new List<(Assignment, Assignment)>() };
+        foreach (KeyValuePair<Assignment, List<Assignment>> entry in targets)
         {
             // A single option is appended in place, since copying every combination would not
             // change the count.
@@ -90,13 +90,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 }
                 continue;
             }
-            var expanded = new List<List<(Node, Node)>>();
+            var expanded = new List<List<(Assignment, Assignment)>>();
             foreach (var combination in combinations)
             {
-                foreach (Node option in entry.Value)
+                foreach (Assignment option in entry.Value)
                 {
                     // Each option gets its own copy so sibling combinations do not share a list.
-                    var extended = new List<(Node, Node)>(combination);
+                    var extended = new List<(Assignment, Assignment)>(combination);
                     extended.Add((entry.Key, option));
                     expanded.Add(extended);
                 }
@@ -106,7 +106,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         foreach (var combination in combinations)
         {
-            Node[] used = combination.Select(FirstItem).Where(IsSurfaceBody).Distinct().ToArray();
+            Assignment[] used = combination.Select(DelegateCache.Instance.FirstItem).Where(DelegateCache.Instance.IsSurfaceBody).Distinct().ToArray();
             // Keeps the combination only if no qualifying composite is missing from the surface
             // bodies it uses.
             if (!composites.Any(c => !used.Contains(c)))
@@ -115,14 +115,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 foreach (Cell3 cell in source.Items)
                 {
                     var anchorState = new GroupState();
-                    anchorState.Anchor = cell.GetValue(Cell3.NodeKey);
-                    _ = (double)cell.GetValue(Cell3.ValueKey);
+                    anchorState.Anchor = cell.GetValue(Cell3.SourceKey);
+                    _ = (double)cell.GetValue(Cell3.LiteralKey);
                     Cell3 added;
                     // Entries covered by the combination point to the chosen link; the rest keep
                     // their own node.
                     if (combination.Any(anchorState.IsFirstSame))
                     {
-                        Node replacement = combination.Where(anchorState.IsFirstSameWithChildren).FirstOrDefault().Item2;
+                        Assignment replacement = combination.Where(anchorState.IsFirstSameWithChildren).FirstOrDefault().Item2;
                         // The weight 1 passed here is replaced by the source value copied just
                         // below.
                         added = annotation.AddCell(replacement, 1d, false, false);
@@ -131,7 +131,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     {
                         added = annotation.AddCell(anchorState.Anchor, 1d, false, false);
                     }
-                    CopyValue(cell, added, Cell3.ValueKey);
+                    CopyValue(cell, added, Cell3.LiteralKey);
                     CopyValue(cell, added, CalcerBase.OwnerKey);
                 }
                 // Copies the annotation-wide settings so the new annotation matches the source

@@ -1,5 +1,5 @@
 internal sealed partial class BindingSiteCache : EvaluatorBase {
-    internal override System.Collections.Generic.IEnumerable<PropertyBag> BuildElements(Dialogs.ICalcerHost b) {
+    internal override System.Collections.Generic.IEnumerable<PropertyBag> ComputeElements(Dialogs.ICalcerHost b) {
         // Base entries come first, so the section and bar entries always follow whatever the base
         // class produced.
         System.Collections.Generic.List<PropertyBag> i = new System.Collections.Generic.List<PropertyBag>(base.ComputeElements(b));

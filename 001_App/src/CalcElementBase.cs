@@ -58,7 +58,7 @@ class CalcElementBase : RequestHandlerBase
             true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
     }
 
-    override internal IEnumerable<PropertyBag> GetAstNodes(ICalcerHost host)
+    override internal IEnumerable<PropertyBag> GetExtraItems(ICalcerHost host)
     {
         ValuePair helper = new(host, this);
 
@@ -67,12 +67,12 @@ class CalcElementBase : RequestHandlerBase
         if (!helper.atop(Shape, out var shapeValue))
             return Array.Empty<PropertyBag>();
 
-        OperatorKind kind = shapeValue;
+        OperatorKind kind = (OperatorKind)shapeValue;
 
         if (!helper.atop(EntityRecord.CaptionCalcer, out var firstValue))
             return Array.Empty<PropertyBag>();
 
-        double first = firstValue;
+        double first = (double)firstValue;
 
         ValuePair kindHelper = new(host, kind);
 
@@ -81,19 +81,19 @@ class CalcElementBase : RequestHandlerBase
         if (!kindHelper.atop(OperatorKind.TertiaryProperty, out var factorValue))
             return Array.Empty<PropertyBag>();
 
-        double factor = factorValue;
+        double factor = (double)factorValue;
 
         if (!helper.atop(EntityRecord.VisibilityCalcer, out var thirdValue))
             return Array.Empty<PropertyBag>();
 
-        double third = thirdValue;
+        double third = (double)thirdValue;
 
         // For example, 2.5 * 4 gives a product of 10, and a factor of 1.5 gives a scaled value of
         // 15.
         double product = first * third;
 
         // Get base list
-        List<PropertyBag> items = new(base.GetAstNodes(host));
+        List<PropertyBag> items = new(base.GetExtraItems(host));
         // Add this computed value
         PropertyBag item = new(StringDecoder.GetString(994821724), product, product * factor, new(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new(StringDecoder.GetString(994796004), kind.__n8cdb06f69e5e6d68c21a84f8()));
 

@@ -40,6 +40,19 @@ internal class CalcerBase : CalcerKeys2
 
     private readonly AnnotationToolCommand command;
 
+    private static int serialCounter = int.MinValue;
+
+    /// <summary>
+    /// The object's serial: one more than the last object's, counted from int.MinValue; the
+    /// objects' ToString prints it as (serial - int.MinValue).
+    /// </summary>
+    internal readonly int SerialNumber = System.Threading.Interlocked.Increment(ref serialCounter);
+
+    internal int atem => SerialNumber;
+    internal int EncodedId => SerialNumber;
+    internal int Ordinal => SerialNumber;
+    internal int instanceNumber => SerialNumber;
+
     internal CalcerBase(CalcerNode owner, AnnotationToolCommand command, params ICalcerHost[] hosts) : base(owner, hosts)
     {
         this.command = command;
@@ -219,6 +232,8 @@ internal class CalcerBase : CalcerKeys2
     public virtual bool IsAvailable() => false;
     public virtual bool IsGroup() => false;
     public virtual bool IsCalculated() => false;
+
+    internal virtual bool HasDesignData => false;
     public virtual bool IsExpandable() => false;
     public virtual bool CanEdit() => false;
     public virtual bool IsPersistent() => false;

@@ -11,7 +11,7 @@ internal sealed class CalcerColumns : EntityBase {
     private AnnotationToolCommand command;
 
     internal CalcerColumns(AnnotationToolCommand command, double width, double height, BuildingLevel level)
-        : base((EntityParent)null, new CalcerSettings(), Array.Empty<ICalcerHost>()) {
+        : base((CalcerNode)null, new CalcerSettings(), Array.Empty<ICalcerHost>()) {
         this.command = command;
         // command.Levels must hold at least one entry; First() throws on an empty list. The
         // initial name is always the first level, whatever level is passed in.
@@ -76,19 +76,19 @@ internal sealed class CalcerColumns : EntityBase {
     internal CalcItem<string> BuildItemNames() {
         return CalcItem<string>.GetOrCreate(false, ItemNameLiteral, ItemNameLiteral, this, false, true,
             command.CreateTargetList().Select(level => level.ToString()),
-            ColumnMode.Full, false, false, false, false, true, GetCalcerSettings(), CaseTextSource, false,
+            ColumnMode.Full, false, false, false, false, true, GetContext(), CaseTextSource, false,
             StringDecoder.GetString2(994812518), ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem BuildWidthCalc() {
         return DoublePropertyItem.GetOrCreate(WidthLiteral, WidthLiteral, this, false, true,
-            ColumnMode.Full, false, false, false, false, true, GetCalcerSettings(), CaseTextSource,
+            ColumnMode.Full, false, false, false, false, true, GetContext(), CaseTextSource,
             ButtonStyle.Flat, null, false, null);
     }
 
     internal DoublePropertyItem BuildHeightCalc() {
         return DoublePropertyItem.GetOrCreate(HeightLiteral, HeightLiteral, this, false, true,
-            ColumnMode.Full, false, false, false, false, true, GetCalcerSettings(), CaseTextSource,
+            ColumnMode.Full, false, false, false, false, true, GetContext(), CaseTextSource,
             ButtonStyle.Flat, null, false, null);
     }
 }

@@ -26,7 +26,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 		return StringDecoder.GetString(994645243) + (atem - int.MinValue).ToString() + StringDecoder.GetString(994836406);
 	}
 
-	internal override SceneObject TranslateCopy(double b, double e, BuildingElement i)
+	internal override SceneObject Calculate(double b, double e, BuildingElement i)
 	{
 		// Each point moves by (b, e) and keeps its cached head and level, so (2, 3) moved by (10,
 		// 0) becomes (12, 3).
@@ -45,7 +45,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 	/// Each point is turned about b by e, keeping its head and level; the copy is built and filled
 	/// the same way as in TranslateCopy.
 	/// </summary>
-	internal override SceneObject RotateAbout(Point2D b, double e, BuildingElement i)
+	internal override SceneObject CalculateAt(Point2D b, double e, BuildingElement i)
 	{
 		WeightedEntry[] p = Elements.Select(x => (x, AnnotationToolCommand.OffsetPoint(x.ajce(), x.ajcg(), b, e))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
 		ColumnEntity r = i.amfc(atkl(IFlaggedElement.StartPointDescriptor), atkl(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, p);
@@ -59,7 +59,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 	/// <summary>
 	/// Each point is moved to its projection on the segment b, keeping its head and level.
 	/// </summary>
-	internal override SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D b, BuildingElement e)
+	internal override SceneObject CalculateOnSegment(Segment2D b, BuildingElement e)
 	{
 		WeightedEntry[] m = Elements.Select(x => (x, AnnotationToolCommand.ProjectOntoSegment(x.ajce(), x.ajcg(), b))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
 		ColumnEntity p = e.amfc(atkl(IFlaggedElement.StartPointDescriptor), atkl(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, m);

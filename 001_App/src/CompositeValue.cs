@@ -7,6 +7,16 @@ internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop
     private DoublePropertyItem[] items;
 
     /// <summary>
+    /// The row of a multi-selection: it takes the first item's key, host, flags and editor, and
+    /// reads and writes the values through all the items.
+    /// </summary>
+    internal CompositeValue(DoublePropertyItem[] items, System.Collections.Generic.Dictionary<object, WeakReference> cache)
+        : base(items[0].GetKey(), (TypedValueNode)items[0].GetDataKey(), items[0].GetDataSource(), items[0].IsReadOnly, items[0].GetReadOnlyFlag(), items[0].GetOwner4(), items[0].GetIsEnabled(), items[0].GetUseLoader(), items[0].GetFlagR(), items[0].GetFlagS(), items[0].GetFlagT(), items[0].session, cache, items[0].GetEditor(), items[0].GetDefinition(), items[0].GetFactory(), items[0].ForceCreateNewUI2)
+    {
+        this.items = items;
+    }
+
+    /// <summary>
     /// Detaches the change handlers from each item's source. Every item must be an
     /// AlignmentProperty, or the foreach cast throws.
     /// </summary>
@@ -77,11 +87,11 @@ override internal bool IsValid()
             {
                 // Each item is suspended during its own write so that it doesn't commit
                 // separately; the whole edit is then committed once below.
-                item.SetSuspended(true);
+                item.SetIsBusy(true);
                 item.ValueString = value;
-                item.SetSuspended(false);
+                item.SetIsBusy(false);
             }
-            Transaction.SetDescription("1BNU7T6BV2ZPA74XT667DBX0LGCAF.NOPUCE8O5UEF3XJOHX5D1O.GBX9103M3ZVA6B8MSL33Z3GA72HEMBZVQ!S0LEDKB62O2Z8L6K813K2F37V157A5J3O" + GetDisplayName());
+            Transaction.SetDescription("1BNU7T6BV2ZPA74XT667DBX0LGCAF.NOPUCE8O5UEF3XJOHX5D1O.GBX9103M3ZVA6B8MSL33Z3GA72HEMBZVQ!S0LEDKB62O2Z8L6K813K2F37V157A5J3O" + GetTitle());
             Transaction.Commit();
         }
     }
@@ -117,16 +127,16 @@ override internal bool IsValid()
             }
             foreach (var item in items)
             {
-                item.SetSuspended(true);
+                item.SetIsBusy(true);
                 item.Value = value;
-                item.SetSuspended(false);
+                item.SetIsBusy(false);
             }
-            Transaction.SetDescription("1BNU7T6BV2ZPA74XT667DBX0LGCAF.NOPUCE8O5UEF3XJOHX5D1O.GBX9103M3ZVA6B8MSL33Z3GA72HEMBZVQ!S0LEDKB62O2Z8L6K813K2F37V157A5J3O" + GetDisplayName());
+            Transaction.SetDescription("1BNU7T6BV2ZPA74XT667DBX0LGCAF.NOPUCE8O5UEF3XJOHX5D1O.GBX9103M3ZVA6B8MSL33Z3GA72HEMBZVQ!S0LEDKB62O2Z8L6K813K2F37V157A5J3O" + GetTitle());
             Transaction.Commit();
         }
     }
-    override internal int GetOrdinal() => 0;
-    override internal string GetCategory() => string.Empty;
-    override internal string GetSuffix() => string.Empty;
-    override internal string GetHelpText() => string.Empty;
+    override internal int GetPosition() => 0;
+    override internal string GetLabel() => string.Empty;
+    override internal string GetCaption() => string.Empty;
+    override internal string GetDescription2() => string.Empty;
 }

@@ -6,43 +6,43 @@ using System.Windows;
 using Microsoft.CSharp.RuntimeBinder;
 using Dialogs;
 
-internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, ICompositeProperty {
+internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, Dialogs.DUPTMUI {
     private AlignmentProperty[] items;
 
     private static CallSite<Func<CallSite, object, object, object>> invokeSite;
 
     internal CompositeValue2(AlignmentProperty[] items, Dictionary<object, WeakReference> cache)
-        : base(items[0].GetName(), items[0].GetDisplayName(), CompositeCalcer.FromItems(items, items[0].History), items[0].IsReadOnly, items[0].GetCategory(), items[0].GetDescription(), items[0].CanEdit(), items[0].CanCopy(), items[0].CanReset(), items[0].CanExpand(), items[0].GetOrder(), items[0].History, cache, items[0].Owner, items[0].GetUnit(), items[0].GetTag(), items[0].ForceCreateNewUI2) {
+        : base(items[0].GetKey(), items[0].GetDataKey(), CompositeCalcer.FromItems(items, items[0].session), items[0].IsReadOnly, items[0].GetReadOnlyFlag(), items[0].GetOwner4(), items[0].GetIsEnabled(), items[0].GetUseLoader(), items[0].GetFlagR(), items[0].GetFlagS(), items[0].GetFlagT(), items[0].session, cache, items[0].GetEditor(), items[0].GetDefinition(), items[0].GetFactory(), items[0].ForceCreateNewUI2) {
         this.items = items;
         // Change tracking is turned off here, and updates arrive through the source-change
         // handlers registered below.
         trackValueChanges = false;
         // Each capability holds only if every selected item allows it.
-        canEdit = items.All(x => x.CanEdit());
-        canCopy = items.All(x => x.CanCopy());
-        canReset = items.All(x => x.CanReset());
-        canExpand = items.All(x => x.CanExpand());
+        isEnabled = items.All(x => x.GetIsEnabled());
+        useLoader = items.All(x => x.GetUseLoader());
+        flagR = items.All(x => x.GetFlagR());
+        flagS = items.All(x => x.GetFlagS());
 
         foreach (AlignmentProperty item in items) {
-            ChangeNotifier source = item.GetDataSource() as ChangeNotifier;
+            ObservableCalcerHost source = item.GetDataSource() as ObservableCalcerHost;
             if (source != null) {
-                WeakEventManager<ChangeNotifier, EventArgs>.AddHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
+                WeakEventManager<ObservableCalcerHost, EventArgs>.AddHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
             }
         }
 
-        tag = items[0].tag;
-        // The tag is kept only when every item carries an equal tag. Otherwise it becomes null.
-        if (tag != null && items.Any(x => !tag.Equals(x.GetTag()))) {
-            tag = null;
+        viewFactory = items[0].GetFactory();
+        // The resolver (the tag) is kept only when every item carries an equal one. Otherwise it becomes null.
+        if (viewFactory != null && items.Any(x => !viewFactory.Equals(x.GetFactory()))) {
+            viewFactory = null;
         }
     }
 
     void IResettable.Reset() {
         foreach (AlignmentProperty item in items) {
-            ChangeNotifier source = item.GetDataSource() as ChangeNotifier;
+            ObservableCalcerHost source = item.GetDataSource() as ObservableCalcerHost;
             if (source != null) {
-                WeakEventManager<ChangeNotifier, EventArgs>.RemoveHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
-                WeakEventManager<ChangeNotifier, EventArgs>.RemoveHandler(source, StringDecoder.GetString(994827617), OnSourceChanged);
+                WeakEventManager<ObservableCalcerHost, EventArgs>.RemoveHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
+                WeakEventManager<ObservableCalcerHost, EventArgs>.RemoveHandler(source, StringDecoder.GetString(994827617), OnSourceChanged);
             }
         }
     }
@@ -87,35 +87,35 @@ internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, 
         set {
             // While history is replaying, writes are ignored, so undo and redo do not record a new
             // step.
-            if (History.IsReplaying()) {
+            if (session.IsJumping()) {
                 return;
             }
             // History is suppressed for each item, so the per-item writes are not recorded one by
             // one. The single Record and Flush afterwards turn the whole change into one undoable
             // step.
             foreach (AlignmentProperty item in items) {
-                item.SuppressHistory(true);
+                item.SetIsBusy(true);
                 item.Value = value;
-                item.SuppressHistory(false);
+                item.SetIsBusy(false);
             }
-            History.Record(StringDecoder.GetString(994805923) + GetTitle());
-            History.Flush();
+            session.AddStopPoint(StringDecoder.GetString(994805923) + GetTitle());
+            session.Refresh();
         }
     }
 
-    internal override int Depth() {
+    internal override int GetPosition() {
         return 0;
     }
 
-    internal override string Prefix() {
+    internal override string GetLabel() {
         return string.Empty;
     }
 
-    internal override string Suffix() {
+    internal override string GetCaption() {
         return string.Empty;
     }
 
-    internal override string Label() {
+    internal override string GetDescription2() {
         return string.Empty;
     }
 }

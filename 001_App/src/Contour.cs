@@ -48,7 +48,7 @@ internal sealed class Contour : ElementGroupCalcer
     internal static readonly ValueNode IsEnabled = new ValueNode(typeof(Contour), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString2(994661375)), StringDecoder.GetString2(994661264), StringDecoder.GetString2(994661281), StringDecoder.GetString2(994659609), null), typeof(bool), null, false, false);
     internal static readonly ValueNode Kind = new ValueNode(typeof(Contour), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString2(994660982)), StringDecoder.GetString2(994660907), StringDecoder.GetString2(994660916), StringDecoder.GetString2(994659609), null), typeof(PatternSpec), null, false, false);
 
-    public override bool IsGrouped => true;
+    public override bool IsGrouped() => true;
 
     /// <summary>
     /// Inputs are added in this order: header, label, pattern, list, diameter, enabled, discharge,

@@ -559,13 +559,13 @@ internal sealed class ContourGraph
                     Point2D from = line.PointAt(contacts[0].Item3);
                     Point2D to = otherLine.PointAt(contacts[0].Item4);
                     // Bridges are built with thickness 0.01.
-                    bridges.Add(new SegmentDimension(from, to, 0.01, segment.__n3d2c136b399163c7c0264a61(), null, false));
+                    bridges.Add(new SegmentDimension(from, to, 0.01, segment.GetStyle(), null, false));
                 }
                 else if (contacts.Count() > 1)
                 {
                     Point2D from = line.PointAt((contacts[0].Item3 + contacts[1].Item3) / 2.0);
                     Point2D to = otherLine.PointAt((contacts[0].Item4 + contacts[1].Item4) / 2.0);
-                    bridges.Add(new SegmentDimension(from, to, 0.01, segment.__n3d2c136b399163c7c0264a61(), null, false));
+                    bridges.Add(new SegmentDimension(from, to, 0.01, segment.GetStyle(), null, false));
                 }
             }
         }

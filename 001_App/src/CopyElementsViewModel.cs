@@ -20,6 +20,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
     ProfileSpec? _Diri;
     internal TipStoryProvider Scene;
     IEnumerable<object> _Selection;
+    int? _BackUpTipping;
 
     internal CopyElementsViewModel(ToolContext context) : base(context, context.GetUserInterface()) {
         BrandItemX = new DoubleValueItem(0.0, AnnotationToolCommand.Length);
@@ -37,14 +38,14 @@ internal sealed class CopyElementsViewModel : ToolBase {
         BrandItemX.ValueDouble = 0.0;
         BrandItemY.ValueDouble = 0.0;
         Scene = new TipStoryProvider(null);
-        UpdateUI();
+        Refresh();
     }
     internal override IEnumerable<DUPI> GetItems() {
         HashSet<BuildingElement> HQS = new HashSet<BuildingElement>();
         // Candidate storeys are the element-rule targets, taken by descending index, plus the
         // drawing's containers. The HashSet drops any element that appears in both.
-        HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().ElementRules.OrderBy(b => -b.GetOrder()).Select(b => b.GetOwnerNode()));
-        HQS.UnionWith((GetOwner() as StopLayout).GetDrawing().Containers);
+        HQS.UnionWith((GetHost() as StopLayout).GetDrawing().ElementRules.OrderBy(b => -b.GetOrder()).Select(b => b.GetOwnerNode()));
+        HQS.UnionWith((GetHost() as StopLayout).GetDrawing().Containers);
         // The item list is cached. Code that changes _Diri sets _Items to null so the start-point
         // template item is added or dropped on the next call.
         if (_Items == null) {
@@ -163,12 +164,12 @@ internal sealed class CopyElementsViewModel : ToolBase {
                         var lacgY = BrandItemY.ValueDouble * javM;
                         foreach (SceneObject element in _Selection.Where(sd => sd is SceneObject && !(sd is Annotation))) {
                             foreach (BuildingElement level in Scene.items) {
-                                element.CopyTo(lacgX, lacgY, level);
+                                element.Calculate(lacgX, lacgY, level);
                             }
                         }
                         foreach (SceneObject annotation in _Selection.Where(b => b is Annotation).Distinct()) {
                             foreach (BuildingElement level in Scene.items) {
-                                annotation.CopyTo(lacgX, lacgY, level);
+                                annotation.Calculate(lacgX, lacgY, level);
                             }
                         }
                         // Points are shifted in X and Y only. Z is copied as it is.
@@ -222,13 +223,13 @@ internal sealed class CopyElementsViewModel : ToolBase {
     /// </summary>
     internal static void ApplyCopyOffset(IEnumerable<object> elements, BuildingElement level, double offsetX, double offsetY) {
         foreach (SceneObject s in elements.Where(b => b is Annotation).Distinct()) {
-            s.CopyTo(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
+            s.Calculate(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
         }
         foreach (SceneObject s in elements.Where(b => b is SceneObject && !(b is Annotation) && !(b is AreaRef)).Distinct()) {
-            s.CopyTo(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
+            s.Calculate(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
         }
         foreach (SceneObject s in elements.Where(b => b is AreaRef).Distinct()) {
-            s.CopyTo(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
+            s.Calculate(offsetX, offsetY, level == null ? s.GetSourceInfo() : level);
         }
         foreach (CoordinateItem r in elements.Where(da => da is CoordinateItem).Distinct()) {
             double rfIII = MBuilding.GetParameter(r, CoordinateItem.XKey);

@@ -25,12 +25,12 @@ internal sealed class CursorKeys : BaseNode
         SetCalcerLiteral(QuaternaryCalcer, false, quaternaryValue);
     }
 
-    internal static readonly FieldDefine PrimaryCalcer = new FieldDefine(
+    internal static readonly CalcerKey PrimaryCalcer = new CalcerKey(
         typeof(CursorKeys),
         new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994607058)), StringDecoder.GetString(994738238), string.Empty, StringDecoder.GetString(994606983), default((bool, byte, byte, byte, byte)?)),
         typeof(BodyRegistry),
         null, false, false);
-    internal static readonly FieldDefine SecondaryCalcer = new FieldDefine(
+    internal static readonly CalcerKey SecondaryCalcer = new CalcerKey(
         typeof(CursorKeys),
         new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994606995)), StringDecoder.GetString(994606660), StringDecoder.GetString(994606677), StringDecoder.GetString(994606983), default((bool, byte, byte, byte, byte)?)),
         typeof(IPathSegment),

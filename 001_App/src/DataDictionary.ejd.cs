@@ -245,7 +245,7 @@ internal abstract class EvaluatorBase : NamedItem3
             SetCalcerLiteral(NamedItem3.DriftSummaryKey, false, new DriftSummary((DesignOption)0));
         // The point list source is replaced only when one exists and is not a
         // CircleFeatureBuilder. If no source exists, nothing is attached here.
-        if(TryGetSource(NamedItem3.PointList, out Dialogs.IValueSource source) && !(source is CircleFeatureBuilder))
+        if(TryFindValue(NamedItem3.PointList, out Dialogs.IValueSource source) && !(source is CircleFeatureBuilder))
             new CircleFeatureBuilder(GetSlot(NamedItem3.PointList, false), NamedItem3.PointList);
         base.EnsureDefaults();
     }

@@ -207,7 +207,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995080179),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -237,7 +237,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -257,7 +257,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -272,7 +272,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -287,7 +287,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -302,7 +302,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -317,7 +317,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -332,7 +332,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995080179),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );
@@ -347,7 +347,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995080179),
                 null
             ),
-            AnnotationToolCommand.Input,
+            AnnotationToolCommand.Coefficient,
             null,
             null
         );

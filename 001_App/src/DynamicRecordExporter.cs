@@ -110,25 +110,25 @@ internal sealed class DynamicRecordExporter : ExporterBase
 			// Each node gets a fresh pair, so values read for one node never carry over to the
 			// next.
 			pair = new ValuePair(source, node);
-			if (!pair.TryGetValue(CursorKeys.CellKey, out object cellValue))
+			if (!pair.TryGetValue(CursorKeys.PrimaryCalcer, out object cellValue))
 			{
 				result = null;
 				return false;
 			}
 			body = (dynamic)cellValue;
-			if (!pair.TryGetValue(CursorKeys.ExtraKey, out object extraValue))
+			if (!pair.TryGetValue(CursorKeys.SecondaryCalcer, out object extraValue))
 			{
 				result = null;
 				return false;
 			}
 			segment = (dynamic)extraValue;
-			if (!pair.TryGetValue(CursorKeys.XKey, out object xValue))
+			if (!pair.TryGetValue(CursorKeys.TertiaryCalcer, out object xValue))
 			{
 				result = null;
 				return false;
 			}
 			x = (dynamic)xValue;
-			if (!pair.TryGetValue(CursorKeys.YKey, out object yValue))
+			if (!pair.TryGetValue(CursorKeys.QuaternaryCalcer, out object yValue))
 			{
 				result = null;
 				return false;

@@ -462,8 +462,8 @@ internal sealed partial class DynamicValue : StructuralMember
                             PlanarPoints = new List<Point3D>();
                             for (int index = 0; index < 2; index++)
                             {
-                                PlanarPoints.Add(analysis.GetNodePosition(area.Nodes[index], GetOwnerModel().Model.UseAltAxis, 0, null));
-                                WeightedPoints.Add((PlanarPoints.Last(), area.Nodes[index]));
+                                PlanarPoints.Add(analysis.GetNodePosition(area.Corners[index], GetOwnerModel().Model.UseAltAxis, 0, null));
+                                WeightedPoints.Add((PlanarPoints.Last(), area.Corners[index]));
                             }
                             // The node path orders the points as base 0, base 1, top 0, top 1. The
                             // supplied-points path below orders them as base 0, base 1, top 1, top
@@ -492,8 +492,8 @@ internal sealed partial class DynamicValue : StructuralMember
                             PlanarPoints = new List<Point3D>();
                             for (int index = 0; index < 4; index++)
                             {
-                                PlanarPoints.Add(analysis.GetNodePosition(area.Nodes[index], GetOwnerModel().Model.UseAltAxis, 0, null));
-                                WeightedPoints.Add((PlanarPoints.Last(), area.Nodes[index]));
+                                PlanarPoints.Add(analysis.GetNodePosition(area.Corners[index], GetOwnerModel().Model.UseAltAxis, 0, null));
+                                WeightedPoints.Add((PlanarPoints.Last(), area.Corners[index]));
                             }
                         }
                         else

@@ -56,7 +56,7 @@ internal sealed class EditCommand : SerializedLoadCase
         base.WriteState(b);
         // Listeners are notified only after the base class has written its state, so they see the
         // written values.
-        NotifyChanged();
+        Invalidate();
     }
 
     protected override void RestoreState(Dictionary<object, Dialogs.DUPI> b)

@@ -17,7 +17,7 @@ internal sealed class ElementClassifier : NodeBase
     {
         var patternPoint = System.Linq.Enumerable.Where
         (
-            ElementTag.GetAll(),
+            ElementTag.GetAllKinds(),
             tag => tag.ToString() == name
         ).FirstOrDefault();
 

@@ -125,7 +125,7 @@ internal sealed class ElementCommandHandler : ToolBase
                     // The hatch is found by reference identity with the element; FirstOrDefault
                     // returns null when none matches, and p is dereferenced below without a check.
                     var p = baa.GetElements().Where(w => (object)w.GetPrimaryKey() == (object)item).FirstOrDefault() as HatchFill;
-                    BoundaryOwner css = (BoundaryOwner)baa.ResolveCached(item, new[] { IKindedElement.amki });
+                    BoundaryOwner css = (BoundaryOwner)baa.ResolveCached(item, new[] { IKindedElement.LabelLiteral });
                     Contour ax = (Contour)baa.ResolveCached(item, new[] { ProfileKey.IdentityLiteral });
                     double j = (double)baa.ResolveCached(item, new[] { FoundationElement.ajgz });
                     Rebar kx = (Rebar)baa.ResolveCached(ax, new[] { Contour.UpstreamNode });

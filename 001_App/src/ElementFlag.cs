@@ -95,23 +95,23 @@ abstract class ElementFlag : EvaluatedItem
         SetCalcerLiteral(Option5Property, false, option5);
         SetCalcerLiteral(Option6Property, false, option6);
         SetCalcerLiteral(ValueProperty, false, value);
-        SetCalcerLiteral(SummaryItem.FirstValue, false, 0.0);
-        SetCalcerLiteral(SummaryItem.SecondValue, false, 0.0);
+        SetCalcerLiteral(PhaseSeriesCalcer.FirstValue, false, 0.0);
+        SetCalcerLiteral(PhaseSeriesCalcer.SecondValue, false, 0.0);
         // The binding objects are not kept here. LabelText and UnitText are tied to the command,
         // while ValueKey is bound without one. Each GetComponent call looks up its component by
         // that same key.
         new EventBinding(
-            GetComponent(SummaryItem.LabelText, false),
-            SummaryItem.LabelText,
+            GetSlot(PhaseSeriesCalcer.LabelText, false),
+            PhaseSeriesCalcer.LabelText,
             command
         );
         new FieldBinding(
-            GetComponent(SummaryItem.UnitText, false),
-            SummaryItem.UnitText,
+            GetSlot(PhaseSeriesCalcer.UnitText, false),
+            PhaseSeriesCalcer.UnitText,
             command
         );
         new EvaluationBinding(
-            GetComponent(EvaluatedItem.ValueKey, false),
+            GetSlot(EvaluatedItem.ValueKey, false),
             EvaluatedItem.ValueKey
         );
     }
@@ -310,13 +310,13 @@ abstract class ElementFlag : EvaluatedItem
         );
     }
     /// <summary>
-    /// Shows SummaryItem.FirstValue, which the constructor always sets to 0.0.
+    /// Shows PhaseSeriesCalcer.FirstValue, which the constructor always sets to 0.0.
     /// </summary>
     internal DoublePropertyItem CreateSumSummary()
     {
         return DoublePropertyItem.GetOrCreate(
-            SummaryItem.FirstValue,
-            SummaryItem.FirstValue,
+            PhaseSeriesCalcer.FirstValue,
+            PhaseSeriesCalcer.FirstValue,
             this,
             false,
             true,
@@ -335,13 +335,13 @@ abstract class ElementFlag : EvaluatedItem
         );
     }
     /// <summary>
-    /// Shows SummaryItem.SecondValue, which the constructor always sets to 0.0.
+    /// Shows PhaseSeriesCalcer.SecondValue, which the constructor always sets to 0.0.
     /// </summary>
     internal DoublePropertyItem CreateAverageSummary()
     {
         return DoublePropertyItem.GetOrCreate(
-            SummaryItem.SecondValue,
-            SummaryItem.SecondValue,
+            PhaseSeriesCalcer.SecondValue,
+            PhaseSeriesCalcer.SecondValue,
             this,
             false,
             true,
@@ -360,14 +360,14 @@ abstract class ElementFlag : EvaluatedItem
         );
     }
     /// <summary>
-    /// Builds the SummaryItem.LabelText column. It has fixed width and the fourth argument true,
+    /// Builds the PhaseSeriesCalcer.LabelText column. It has fixed width and the fourth argument true,
     /// and its last five flags are false, which is the opposite of the option columns.
     /// </summary>
     internal AlignmentProperty CreateSumColumn()
     {
         return AlignmentProperty.GetOrCreate(
-            SummaryItem.LabelText,
-            SummaryItem.LabelText,
+            PhaseSeriesCalcer.LabelText,
+            PhaseSeriesCalcer.LabelText,
             this,
             true,
             true,
@@ -388,13 +388,13 @@ abstract class ElementFlag : EvaluatedItem
         );
     }
     /// <summary>
-    /// Builds the SummaryItem.UnitText column with the same settings as the LabelText column.
+    /// Builds the PhaseSeriesCalcer.UnitText column with the same settings as the LabelText column.
     /// </summary>
     internal AlignmentProperty CreateAverageColumn()
     {
         return AlignmentProperty.GetOrCreate(
-            SummaryItem.UnitText,
-            SummaryItem.UnitText,
+            PhaseSeriesCalcer.UnitText,
+            PhaseSeriesCalcer.UnitText,
             this,
             true,
             true,

@@ -56,7 +56,7 @@ internal sealed class ElementListCalcer : CalcerBase
         new CalcerDescriptor(
           new ResourceKey((byte) 1, 
             StringDecoder.GetString(995062636)), title, description, StringDecoder.GetString(995062529),
-          correspondingColor: null), items, true, CaseTextSource, isHighlighted
+          p: null), items, true, CaseTextSource, isHighlighted
         , false, ViewMode.Grid
         , CreateToolbarButtons(), null, 
         (ElementDescriptor b) => b.ReadIntValue(), null, false);
@@ -75,13 +75,13 @@ internal sealed class ElementListCalcer : CalcerBase
         new ItemCommand
         (new CalcerDescriptor(
             new ResourceKey(
-              (byte) 20, StringDecoder.GetString(995062560)), StringDecoder.GetString(994647196), string.Empty, string.Empty, correspondingColor: null)
+              (byte) 20, StringDecoder.GetString(995062560)), StringDecoder.GetString(994647196), string.Empty, string.Empty, p: null)
             , new System.Action<IEnumerable>(AddEntryAfterSelection), imageName: StringDecoder.GetString(994774351), null, string.Empty
           ),
         new ItemCommand
           (new CalcerDescriptor(
               new ResourceKey((byte) 20, 
-                StringDecoder.GetString(995062741)), StringDecoder.GetString(994835995), string.Empty, string.Empty, correspondingColor: null)
+                StringDecoder.GetString(995062741)), StringDecoder.GetString(994835995), string.Empty, string.Empty, p: null)
         ,
             new System.Action<IEnumerable>(RemoveSelection), imageName: StringDecoder.GetString(994835995), null, string.Empty
           )
@@ -163,7 +163,7 @@ internal sealed class ElementListCalcer : CalcerBase
                   x => x.ReadIntValue())))
           {
             entry.SetCalcerLiteral(
-                ElementDescriptor.ValueColumn, itsValueShouldntBeSaved: false, (object) num2++);
+                ElementDescriptor.ValueColumn, record: false, (object) num2++);
           }
         }
       }
@@ -216,7 +216,7 @@ internal sealed class ElementListCalcer : CalcerBase
             Enumerable.Concat(before, 
               new[]{inserted}), after))
       {
-        entry.SetCalcerLiteral(ElementDescriptor.ValueColumn, itsValueShouldntBeSaved: false, (object) num++);
+        entry.SetCalcerLiteral(ElementDescriptor.ValueColumn, record: false, (object) num++);
       }
       return inserted;
     }

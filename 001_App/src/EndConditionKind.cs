@@ -1,4 +1,6 @@
 public enum EndConditionKind
 {
-    Fixed
+    Fixed,
+    Smooth,
+    Straight
 }

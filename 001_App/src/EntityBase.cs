@@ -160,7 +160,7 @@ internal class EntityBase : CalcerKeys2
                             {
                                 // Only aligned properties are also indexed by the node id of their
                                 // target.
-                                PropertiesByNodeId[GetContext().GetNodeId(aligned.GetTarget())] = evaluated;
+                                PropertiesByNodeId[GetContext().GetNodeId(aligned.GetKey())] = evaluated;
                             }
 
                             PropertiesByCalcer[owned.GetCalcer()] = evaluated;
@@ -184,7 +184,7 @@ internal class EntityBase : CalcerKeys2
 
         foreach (Dialogs.ICalcerHost host in Children)
         {
-            if (host.TryFindValue(key, out value))
+            if (host.TryGetSource(key, out value))
             {
                 return true;
             }

@@ -46,7 +46,7 @@ sealed class FloorCoverTool : ToolBase
         _propertyItems = null;
         _startPnt = null;
 
-        var drawing = (GetOwner() as StopLayout).GetDrawing();
+        var drawing = (GetHost() as StopLayout).GetDrawing();
 
         RequestHandlerBase inputType = null;
         inputType = drawing.CreateFirstCaseTable()
@@ -71,7 +71,7 @@ sealed class FloorCoverTool : ToolBase
         // The cover found above is not passed on; only input type and section reach the new
         // settings.
         FloorSettings = new FloorConfig(inputType, section);
-        UpdateItems();
+        Refresh();
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ sealed class FloorCoverTool : ToolBase
     {
         if (_propertyItems == null)
         {
-            var drawing = (GetOwner() as StopLayout).GetDrawing();
+            var drawing = (GetHost() as StopLayout).GetDrawing();
 
             _propertyItems = new List<IPropertyItem>();
 

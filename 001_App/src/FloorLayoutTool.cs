@@ -25,6 +25,8 @@ internal sealed class FloorLayoutTool : ToolBase
     private bool isFloor = false;
     private bool isFirstClickInitial = false;
     private List<IPanelItem> allItems = null;
+    private Snapshot _Nodes3DOriginal;
+    private Snapshot _Nodes3DChanged;
 
     internal FloorConfig FloorSettings;
     DoubleValueItem FloorDoubleForUI = new DoubleValueItem(0, AnnotationToolCommand.FloorUnit);
@@ -58,7 +60,7 @@ internal sealed class FloorLayoutTool : ToolBase
             _ = (ManagerScenario() as StopLayout).GetDrawing().DeflectionRules.First();
         }
         FloorSettings = new FloorConfig(projectObject, projectObject2);
-        Complete();
+        Refresh();
     }
 
     /// <summary>

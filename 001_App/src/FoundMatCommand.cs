@@ -24,6 +24,8 @@ internal sealed class FoundMatCommand : ToolBase{
     private bool isRect;
     private bool isElevator;
     private bool isTrinang;
+    private int startUndoPoint;
+    private int lastUndoPoint;
     /// <summary>
     /// Rectangle size defaults to 200 by 200, centered on the click.
     /// </summary>
@@ -67,7 +69,7 @@ internal sealed class FoundMatCommand : ToolBase{
             levelTemp = drawing.DeflectionRules.First();
         }
         SectionContext = new SectionViewModel(sectionTemp, levelTemp);
-        RefreshItems();
+        Refresh();
     }
 
     internal override IEnumerable<Dialogs.DUPI> GetItems(){

@@ -559,8 +559,8 @@ internal sealed class FrameElement : SolverBase
                 }
             }
 
-            var segmentLoads = loads.DistributedLoads
-                .Concat(loads.GetSegmentLoads(frame).Select(t => (t.Item1, t.Item2, t.Item3, t.Item4, t.Item6, t.Item8, t.Item9, t.Item10)))
+            var segmentLoads = loads.LinearLoads
+                .Concat(loads.GetDistributedLoadsFor(frame).Select(t => (t.Item1, t.Item2, t.Item3, t.Item4, t.Item6, t.Item8, t.Item9, t.Item10)))
                 .ToArray();
 
             foreach (var sec in segmentLoads)
@@ -609,7 +609,7 @@ internal sealed class FrameElement : SolverBase
                 loadStart *= factor;
                 loadEnd *= factor;
 
-                var caseName = sec.Item2.GetCaseName();
+                var caseName = sec.Item2.GetName();
 
                 foreach (var entry in typeFD.Where(typ => typ.Key == caseName))
                 {
@@ -1014,5 +1014,17 @@ internal sealed class FrameElement : SolverBase
     internal override double GetTolerance()
     {
         return Math.Max(StartNode.Z, EndNode.Z);
+    }
+
+    /// <summary>The rows given of the matrix, in the order given, with all its columns.</summary>
+    private static Matrix<double> SelectRows(Matrix<double> matrix, int[] rows)
+    {
+        return Matrix<double>.Build.Dense(rows.Length, matrix.ColumnCount, (i, j) => matrix[rows[i], j]);
+    }
+
+    /// <summary>The block of the matrix at the rows and columns given, in the order given.</summary>
+    private static Matrix<double> SelectSubMatrix(Matrix<double> matrix, int[] rows, int[] columns)
+    {
+        return Matrix<double>.Build.Dense(rows.Length, columns.Length, (i, j) => matrix[rows[i], columns[j]]);
     }
 }

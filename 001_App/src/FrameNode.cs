@@ -7,7 +7,7 @@ using System;
 [Serializable]
 internal sealed class FrameNode : BinderBase
 {
-    internal FrameNode(BinderContext context,
+    internal FrameNode(CalcerNode context,
         AnnotationToolCommand command, bool primary, bool marked,
         CalcerDescriptor descriptor, params Dialogs.ICalcerHost[] hosts)
         : base(context, command, primary, marked, false, descriptor, hosts)
@@ -15,7 +15,7 @@ internal sealed class FrameNode : BinderBase
     /// <summary>
     /// Each child frame receives this node as its parent link.
     /// </summary>
-    internal override BaseNode CreateFrame(
-        BinderContext context, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(
+        CalcerNode context, AnnotationToolCommand command)
     { return new ChildFrame(context, command, this); }
 }

@@ -13,7 +13,7 @@ internal sealed class GravityBody : BinderBase
     {
     }
 
-    internal override BaseNode CreateBody(ModelContext context, AnnotationToolCommand command)
+    internal override BaseNode CreateItem(ModelContext context, AnnotationToolCommand command)
     {
         // FirstOrDefault passes null when BodyRegistry.GetItems() or command.valves is empty; 9.81
         // is gravity acceleration and the offset is zero.

@@ -40,7 +40,7 @@ internal sealed class HatchEntity : SceneObject
         }
         for (int index = 0; index < entries.Length; index++)
         {
-            Nodes.Add(new CornerPoint(this, GetAnnotationTool(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0d));
+            Nodes.Add(new CornerPoint(this, GetCommand(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0d));
         }
         // Edges are built only after every node exists, since each edge refers to two entries of
         // Nodes.
@@ -49,10 +49,10 @@ internal sealed class HatchEntity : SceneObject
         // 0-1, 1-2 and 2-3, and the closing edge 3-0 gets number 3.
         for (int index = 0; index < entries.Length - 1; index++)
         {
-            new SectionEdge(Edges, GetAnnotationTool(), this, Nodes[index], Nodes[index + 1], index, 0d, Array.Empty<ICalcerHost>());
+            new SectionEdge(Edges, GetCommand(), this, Nodes[index], Nodes[index + 1], index, 0d, Array.Empty<ICalcerHost>());
         }
         // Closing edge from the last corner back to the first one.
-        new SectionEdge(Edges, GetAnnotationTool(), this, Nodes.Last(), Nodes.First(), entries.Length - 1, 0d, Array.Empty<ICalcerHost>());
+        new SectionEdge(Edges, GetCommand(), this, Nodes.Last(), Nodes.First(), entries.Length - 1, 0d, Array.Empty<ICalcerHost>());
     }
 
     internal static readonly LiteralKey ReferenceLiteral = new LiteralKey(typeof(HatchEntity), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994629677)), StringDecoder.GetString(994768236), StringDecoder.GetString(994672177), StringDecoder.GetString(994629722), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(DesignSheet), null, false, false);
@@ -146,7 +146,7 @@ internal sealed class HatchEntity : SceneObject
 
     internal CalcItem<DesignSheet> CreateNameParameter()
     {
-        return CalcItem<DesignSheet>.GetOrCreate(false, (object)new ValueTuple<LiteralKey, Type>(ReferenceLiteral, typeof(HatchEntity)), ReferenceLiteral, this, false, true, GetAnnotationTool().CreateDesignCommand(), ColumnMode.Split, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<DesignSheet>.GetOrCreate(false, (object)new ValueTuple<LiteralKey, Type>(ReferenceLiteral, typeof(HatchEntity)), ReferenceLiteral, this, false, true, GetCommand().CreateDesignCommand(), ColumnMode.Split, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal DoublePropertyItem CreateToleranceParameter()

@@ -12,7 +12,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// HighCalcer, s sets LowBandSeries and x sets HighBandSeries. Keep this mapping when
     /// reordering arguments at call sites.
     /// </summary>
-    internal BeamDesignResultJob(ContextNode b, AnnotationToolCommand e, string i, double m, double p, CalculatedValue r, Dimension s, Dimension x, double y, double z, bool @as, bool by) :
+    internal BeamDesignResultJob(CalcerNode b, AnnotationToolCommand e, string i, double m, double p, ConvertedValue r, Dimension s, Dimension x, double y, double z, bool @as, bool by) :
         base(b, e, i, m, p, r, @as, by)
     {
         // Label2 holds the string "False", not a bool.
@@ -22,8 +22,8 @@ internal sealed class BeamDesignResultJob : AngleKeys
         this.SetCalcerLiteral(LowBandSeries, false, s);
         this.SetCalcerLiteral(HighBandSeries, false, x);
 
-        new CaptionRowProvider(this.GetCalcer(NamedItem3.Caption, false), NamedItem3.Caption);
-        new UnitRowProvider(this.GetCalcer(NamedItem3.Unit, false), NamedItem3.Unit);
+        new SummaryExporter(this.GetCalcer(NamedItem3.Caption, false), NamedItem3.Caption);
+        new UnitReportBuilder(this.GetCalcer(NamedItem3.Unit, false), NamedItem3.Unit);
         new ReportRowProvider(this.GetCalcer(NamedItem3.GroupedNotes, false), NamedItem3.GroupedNotes);
     }
 
@@ -31,7 +31,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// Copy constructor for Duplicate. It takes the source's children and the source node itself,
     /// and sets no literals.
     /// </summary>
-    internal BeamDesignResultJob(ContextNode b, AnnotationToolCommand e, string i, IEnumerable<ICalcerHost> m, CalcerBase p) : base(b, e, i, m, p)
+    internal BeamDesignResultJob(CalcerNode b, AnnotationToolCommand e, string i, IEnumerable<ICalcerHost> m, CalcerBase p) : base(b, e, i, m, p)
     {
     }
 
@@ -59,7 +59,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     /// Each duplicate appends ".Wrapper" to the source path, so duplicating a duplicate gives
     /// "&lt;path&gt;.Wrapper.Wrapper".
     /// </summary>
-    internal override void Duplicate() => new BeamDesignResultJob(this.GetParent(), this.GetCommand(), this.GetPath() + "." + "Wrapper", this.EnumerateChildren(), this);
+    internal override void Duplicate() => new BeamDesignResultJob(this.GetParent(), this.GetCommand(), this.GetName() + "." + "Wrapper", this.EnumerateChildren(), this);
 
     protected override void CollectOutputItems(Dictionary<object, IDependency> b)
     {
@@ -84,7 +84,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
     [System.Runtime.CompilerServices.SpecialName]
     internal override CalcItem<ConvertedValue> BuildValueCell() => CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey,
     this, false, true, System.Linq.Enumerable.Where(this.GetCommand().BuildCalcList(),
-    x => x is CalculatedValue), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
+    x => x is ConvertedValue), ColumnMode.Selection, false, true, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
     "The length of internal bridge steel section", ButtonStyle.Standard, null, false, null
     );
 
@@ -109,7 +109,7 @@ internal sealed class BeamDesignResultJob : AngleKeys
 [Serializable]
 internal sealed class ParameterizedCall : BaseNode
 {
-    internal ParameterizedCall(ContextNode b, AnnotationToolCommand e, BinderBase i, params ICalcerHost[] m) :
+    internal ParameterizedCall(CalcerNode b, AnnotationToolCommand e, BinderBase i, params ICalcerHost[] m) :
         base(b, e, i, m)
     {
         // Both pickers start on the first column. First() throws InvalidOperationException if
@@ -128,7 +128,7 @@ internal sealed class ParameterizedCall : BaseNode
     /// <summary>
     /// Creates the node with no child hosts.
     /// </summary>
-    internal static BaseNode Create(ContextNode b, AnnotationToolCommand e, BinderBase i) => new ParameterizedCall(b, e, i, System.Array.Empty<ICalcerHost>());
+    internal static BaseNode Create(CalcerNode b, AnnotationToolCommand e, BinderBase i) => new ParameterizedCall(b, e, i, System.Array.Empty<ICalcerHost>());
 
     protected override void RegisterCalcers(Dictionary<object, IDependency> b)
     {
@@ -137,10 +137,10 @@ internal sealed class ParameterizedCall : BaseNode
     }
 
     internal CalcItem<LoadCaseElement> BuildFirstValueSeries() => CalcItem<LoadCaseElement>.GetOrCreate(false, FirstValueSeries, FirstValueSeries,
-        this, false, true, this.GetCommand().CreateRepeatList(), ColumnMode.Selection, false, false, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
+        this, false, true, this.GetCommand().Columns, ColumnMode.Selection, false, false, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
         "Section For Internal Bridge steel", ButtonStyle.Standard, null, false, null);
 
     internal CalcItem<LoadCaseElement> BuildSecondValueSeries() => CalcItem<LoadCaseElement>.GetOrCreate(false, SecondValueSeries, SecondValueSeries,
-        this, false, true, this.GetCommand().CreateRepeatList(), ColumnMode.Selection, false, false, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
+        this, false, true, this.GetCommand().Columns, ColumnMode.Selection, false, false, false, false, true, this.GetContext(), CalcerKeys2.CaseTextSource, false,
         "Section For Internal Bridge steel", ButtonStyle.Standard, null, false, null);
 }

@@ -10,7 +10,7 @@ internal sealed class InvocationText
 {
 	internal string name;
 
-	internal List<object> arguments;
+	internal List<dynamic> arguments;
 
 	public InvocationText(string name, object[] arguments)
 	{

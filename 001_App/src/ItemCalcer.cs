@@ -41,15 +41,15 @@ internal class ItemCalcer : CalcerBase {
 	internal virtual void ProcessGroup(RegionBuilder2 builder, IGrouping<ItemCalcer, StructuralMember> group, bool refresh) {
 	}
 	internal AlignmentProperty CreateTitleElement() {
-		return (AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetTextStyle(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left));
+		return (AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left));
 	}
 	internal CalcItem<StoryInfo> CreateItemsSource() {
 		// Stories are ordered by descending sort index, so the story with the highest index is
 		// listed first. For example, indices 3, 1 and 2 show as 3, 2, 1.
-		return (CalcItem<StoryInfo>.GetOrCreate(true, ItemsColumn, ItemsColumn, this, false, true, System.Linq.Enumerable.OrderByDescending<StoryInfo, int>((IEnumerable<StoryInfo>) GetCommand().ElementRules, ItemCalcer.SortCache.SortKey??(ItemCalcer.SortCache.SortKey = new System.Func<StoryInfo, int>(ItemCalcer.SortCache.Instance.GetSortKey))), ColumnMode.Fill, false, false, false, true, true, GetTextStyle(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null));
+		return (CalcItem<StoryInfo>.GetOrCreate(true, ItemsColumn, ItemsColumn, this, false, true, System.Linq.Enumerable.OrderByDescending<StoryInfo, int>((IEnumerable<StoryInfo>) GetCommand().ElementRules, ItemCalcer.SortCache.SortKey??(ItemCalcer.SortCache.SortKey = new System.Func<StoryInfo, int>(ItemCalcer.SortCache.Instance.GetSortKey))), ColumnMode.Fill, false, false, false, true, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null));
 	}
 	internal DoublePropertyItem CreateSummaryElement() {
-		return (DoublePropertyItem.GetOrCreate(CountColumn, CountColumn, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetTextStyle(), CaseTextSource, ButtonStyle.Flat, null, false, null));
+		return (DoublePropertyItem.GetOrCreate(CountColumn, CountColumn, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null));
 	}
 	[System.Serializable]
 	private sealed class SortCache {

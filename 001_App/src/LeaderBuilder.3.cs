@@ -26,17 +26,17 @@ internal sealed partial class LeaderBuilder : TextSectionParser
             {
                 LeaderBuilder.CallSiteCache.StringSite86 = CallSite<Func<CallSite, object, string>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(string), typeof(LeaderBuilder)));
             }
-            string name = LeaderBuilder.CallSiteCache.StringSite86.Target(LeaderBuilder.CallSiteCache.StringSite86, source.atkl(BindingSource.avan));
+            string name = LeaderBuilder.CallSiteCache.StringSite86.Target(LeaderBuilder.CallSiteCache.StringSite86, source.atkl(BindingSource.damageTypeLab));
             if (LeaderBuilder.CallSiteCache.EntitySite87 == null)
             {
                 LeaderBuilder.CallSiteCache.EntitySite87 = CallSite<Func<CallSite, object, LoadCaseElement>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(LoadCaseElement), typeof(LeaderBuilder)));
             }
-            LoadCaseElement element = LeaderBuilder.CallSiteCache.EntitySite87.Target(LeaderBuilder.CallSiteCache.EntitySite87, source.atkl(BindingSource.avao));
+            LoadCaseElement element = LeaderBuilder.CallSiteCache.EntitySite87.Target(LeaderBuilder.CallSiteCache.EntitySite87, source.atkl(BindingSource.loadCaseItem));
             if (LeaderBuilder.CallSiteCache.EntitySite88 == null)
             {
                 LeaderBuilder.CallSiteCache.EntitySite88 = CallSite<Func<CallSite, object, LayerRecord>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(LayerRecord), typeof(LeaderBuilder)));
             }
-            return new System.ValueTuple<string, LoadCaseElement, LayerRecord>(name, element, LeaderBuilder.CallSiteCache.EntitySite88.Target(LeaderBuilder.CallSiteCache.EntitySite88, source.atkl(BindingSource.avap)));
+            return new System.ValueTuple<string, LoadCaseElement, LayerRecord>(name, element, LeaderBuilder.CallSiteCache.EntitySite88.Target(LeaderBuilder.CallSiteCache.EntitySite88, source.atkl(BindingSource.delFileKnot)));
         }
         internal bool IsNotHidden(Curve2 curve)
         {
@@ -364,7 +364,7 @@ internal sealed class LeaderMarker : EntityBase2
         labelLayers[0] = labels;
         if (!System.Linq.Enumerable.Any(GetEntities()))
         {
-            // Each leader starts 80 units along its axis and ends at (0, 0, origin.jao), so the
+            // Each leader starts 80 units along its axis and ends at (0, 0, origin.Z), so the
             // lines meet at X = 0, Y = 0 at the level height. The origin's other coordinates are
             // not used here.
             xLeader = new Leader(
@@ -374,11 +374,11 @@ internal sealed class LeaderMarker : EntityBase2
                     new devDept.Geometry.Point3D(
                         80,
                         0,
-                        this.origin.jao),
+                        this.origin.Z),
                     new devDept.Geometry.Point3D(
                         0,
                         0,
-                        this.origin.jao)
+                        this.origin.Z)
                 });
             xLeader.Selectable = false;
             xLeader.ColorMethod = colorMethodType.byLayer;
@@ -402,11 +402,11 @@ internal sealed class LeaderMarker : EntityBase2
                     new devDept.Geometry.Point3D(
                         0,
                         80,
-                        this.origin.jao),
+                        this.origin.Z),
                     new devDept.Geometry.Point3D(
                         0,
                         0,
-                        this.origin.jao)
+                        this.origin.Z)
                 });
             yLeader.Selectable = false;
             yLeader.ColorMethod = colorMethodType.byLayer;
@@ -421,7 +421,7 @@ internal sealed class LeaderMarker : EntityBase2
                 yLeader);
             if (showZAxis)
             {
-                // The Z leader runs from origin.jao + 80 down to origin.jao, so it stands 80 units
+                // The Z leader runs from origin.Z + 80 down to origin.Z, so it stands 80 units
                 // above the level. It lies in the XZ plane because a vertical line has no extent
                 // in XY.
                 zLeader = new Leader(
@@ -431,11 +431,11 @@ internal sealed class LeaderMarker : EntityBase2
                         new devDept.Geometry.Point3D(
                             0,
                             0,
-                            origin.jao + 80),
+                            origin.Z + 80),
                         new devDept.Geometry.Point3D(
                             0,
                             0,
-                            origin.jao)
+                            origin.Z)
                     });
                 zLeader.Selectable = false;
                 zLeader.ColorMethod = colorMethodType.byLayer;

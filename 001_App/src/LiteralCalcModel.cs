@@ -47,15 +47,15 @@ internal sealed class LiteralCalcModel : BaseNode {
     /// options are identical.
     /// </summary>
     internal DoublePropertyItem CreatePrimaryItem() {
-        return DoublePropertyItem.GetOrCreate(PrimaryLiteral, PrimaryLiteral, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetEditorScope(), CaseTextSource,
+        return DoublePropertyItem.GetOrCreate(PrimaryLiteral, PrimaryLiteral, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource,
             ButtonStyle.Spinner, null, false, null);
     }
     internal DoublePropertyItem CreateSecondaryItem() {
-        return DoublePropertyItem.GetOrCreate(SecondaryLiteral, SecondaryLiteral, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetEditorScope(), CaseTextSource,
+        return DoublePropertyItem.GetOrCreate(SecondaryLiteral, SecondaryLiteral, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource,
             ButtonStyle.Spinner, null, false, null);
     }
     internal DoublePropertyItem CreateTertiaryItem() {
-        return DoublePropertyItem.GetOrCreate(TertiaryLiteral, TertiaryLiteral, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetEditorScope(), CaseTextSource,
+        return DoublePropertyItem.GetOrCreate(TertiaryLiteral, TertiaryLiteral, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource,
             ButtonStyle.Spinner, null, false, null);
     }
 }

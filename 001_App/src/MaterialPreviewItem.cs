@@ -74,9 +74,9 @@ internal sealed class MaterialPreviewItem : EntityBase2
          && elevation == _t.elevation;
     }
 
-    internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> BuildEntities(ViewDisplayState _Eq, RegionBuilder2 _Dix)
+    internal override ValueTuple<IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>> ClassifyItems(ViewDisplayState _Eq, RegionBuilder2 _Dix)
     {
-        var Fig = _Eq.GetMasterSelectObject().GetDisplayStyle(_Eq, Sources[0], PrilaFens.WinMain.MBuilding, Context);
+        var Fig = _Eq.GetMasterSelectObject().CollectAppearance(_Eq, Arguments[0], PrilaFens.WinMain.MBuilding, Parameter);
 
         List<Entity> WHTemp = new List<Entity>();
         List<Label> LOTemp = new List<Label>();
@@ -88,7 +88,7 @@ internal sealed class MaterialPreviewItem : EntityBase2
         Dictionary<int, IEnumerable<Label>> LISTLa = new Dictionary<int, IEnumerable<Label>>();
         LISTLa[0] = LOTemp;
 
-        if (!(GetExistingEntities().Any()))
+        if (!(GetEntities().Any()))
         {
             // A 0.001 extrusion makes the mesh almost flat. The order matters: it is offset and
             // lifted to thickness + elevation, rotated about the origin Z axis, and only then
@@ -99,7 +99,7 @@ internal sealed class MaterialPreviewItem : EntityBase2
             // π/2.
             Ent.Rotate(angle * Math.PI / 180, Vector3D.AxisZ);
             Ent.Translate(positionX, positionY, 0);
-            Ent.EntityData = Sources[0];
+            Ent.EntityData = Arguments[0];
 
             Ent.EdgeStyle = Mesh.edgeStyleType.Free;
             Ent.ColorMethod = colorMethodType.byLayer;
@@ -111,7 +111,7 @@ internal sealed class MaterialPreviewItem : EntityBase2
         {
             // Existing meshes are reused and only recoloured, so geometry changes made after the
             // first build are not reflected here.
-            WHTemp.AddRange(GetExistingEntities());
+            WHTemp.AddRange(GetEntities());
 
             var C = GetFillColor(Fig.Item2);
 
@@ -150,14 +150,14 @@ internal sealed class MaterialPreviewItem : EntityBase2
             double Y = LISTEn[0].SelectMany(a => a.Vertices == null ? new double[0] : a.Vertices.Select(i => i.Y)).Average();
             double Z = LISTEn[0].SelectMany(a => a.Vertices == null ? new double[0] : a.Vertices.Select(s => s.Z)).Average();
 
-            var Het = EntityBase2.CreateLabel(new Point3D(X, Y, Z), Name, System.Drawing.Color.Red, _Eq.GetFontSize());
+            var Het = EntityBase2.CreateTextLabel(new Point3D(X, Y, Z), Name, System.Drawing.Color.Red, _Eq.GetFontSize());
             // The label gets a semi-transparent white background (alpha 150) so it stays readable
             // over the mesh.
             Het.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
             LOTemp.Add(Het);
         }
 
-        return CreateResult(LISTEn, LISTLa);
+        return UpdateCollections(LISTEn, LISTLa);
     }
 
     /// <summary>

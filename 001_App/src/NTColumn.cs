@@ -68,26 +68,26 @@ internal sealed class NTColumn : Assignment {
   }
   internal CalcItem<Comment> CreateRowCollection() {
     // The material picker offers only Comment blocks from the command's menu.
-    return CalcItem<Comment>.GetOrCreate(false, Assignment.MaterialProp, Assignment.MaterialProp, this, true, true, this.GetCommand().BuildMenu().Where((b) => (b is Comment)).Cast<Comment>(), ColumnMode.Fixed, false, false, false, false, true, GetContext(), ValueSource, false, StringDecoder.GetString(994812518), ButtonStyle.Dropdown, null, false, null);
+    return CalcItem<Comment>.GetOrCreate(false, Assignment.MaterialProp, Assignment.MaterialProp, this, true, true, this.GetCommand().BuildMenu().Where((b) => (b is Comment)).Cast<Comment>(), ColumnMode.Fixed, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Dropdown, null, false, null);
   }
   internal DoublePropertyItem CreateOffsetCalc() {
-    return DoublePropertyItem.GetOrCreate(LeftCalc, LeftCalc, this, false, true, ColumnMode.Fixed, false, true, false, false, true, GetContext(), ValueSource, ButtonStyle.Dropdown, null, false, null);
+    return DoublePropertyItem.GetOrCreate(LeftCalc, LeftCalc, this, false, true, ColumnMode.Fixed, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Dropdown, null, false, null);
   }
   internal DoublePropertyItem CreateIndexCalc() {
-    return DoublePropertyItem.GetOrCreate(RightCalc, RightCalc, this, false, true, ColumnMode.Fixed, false, true, false, false, true, GetContext(), ValueSource, ButtonStyle.Dropdown, null, false, null);
+    return DoublePropertyItem.GetOrCreate(RightCalc, RightCalc, this, false, true, ColumnMode.Fixed, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Dropdown, null, false, null);
   }
   internal CalcItem<GroupInfo> CreateXCalc() {
-    return CalcItem<GroupInfo>.GetOrCreate(false, ResultCalc, ResultCalc, this, false, true, GroupInfo.GetDefault(), ColumnMode.Fixed, false, false, false, false, true, GetContext(), ValueSource, false, StringDecoder.GetString(994812518), ButtonStyle.Dropdown, null, false, null);
+    return CalcItem<GroupInfo>.GetOrCreate(false, ResultCalc, ResultCalc, this, false, true, GroupInfo.GetDefault(), ColumnMode.Fixed, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Dropdown, null, false, null);
   }
   internal CalcItem<NTSectionBeam> CreateYCalc() {
-    return CalcItem<NTSectionBeam>.GetOrCreate(false, SectionCalc, SectionCalc, this, false, true, NTSectionBeam.GetDefault(), ColumnMode.Fixed, false, false, false, false, true, GetContext(), ValueSource, false, StringDecoder.GetString(994812518), ButtonStyle.Dropdown, null, false, null);
+    return CalcItem<NTSectionBeam>.GetOrCreate(false, SectionCalc, SectionCalc, this, false, true, NTSectionBeam.GetDefault(), ColumnMode.Fixed, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Dropdown, null, false, null);
   }
   internal DoublePropertyItem CreateFlagCalc() {
-    return DoublePropertyItem.GetOrCreate(ScaleCalc, ScaleCalc, this, false, true, ColumnMode.Fixed, false, false, false, false, true, GetContext(), ValueSource, ButtonStyle.Dropdown, null, false, null);
+    return DoublePropertyItem.GetOrCreate(ScaleCalc, ScaleCalc, this, false, true, ColumnMode.Fixed, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Dropdown, null, false, null);
   }
   internal CalcItem<Assignment> CreateFilteredRows() {
     // The range picker offers only RangeReference blocks from the command's menu.
-    return CalcItem<Assignment>.GetOrCreate(false, RangeCalc, RangeCalc, this, false, true, this.GetCommand().BuildMenu().Where((b) => (b is RangeReference)), ColumnMode.Fixed, true, false, false, false, true, GetContext(), ValueSource, true, StringDecoder.GetString(994592158), ButtonStyle.Dropdown, null, false, null);
+    return CalcItem<Assignment>.GetOrCreate(false, RangeCalc, RangeCalc, this, false, true, this.GetCommand().BuildMenu().Where((b) => (b is RangeReference)), ColumnMode.Fixed, true, false, false, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994592158), ButtonStyle.Dropdown, null, false, null);
   }
   internal override bool IsEvaluable() {
     return true;

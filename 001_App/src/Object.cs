@@ -206,12 +206,9 @@ sealed class ExtrudedPath : RankedItemSource
         layer = value;
     }
 
-    internal override IEnumerable<(LabelPosition, int)> Entries
+    internal override IEnumerable<(LabelPosition, int)> GetRankedPositions()
     {
-        get
-        {
-            return labels;
-        }
+        return labels;
     }
 
     /// <summary>

@@ -16,7 +16,7 @@ internal sealed class ObservableFlag : ItemBase
             if (Boo != value)
             {
                 Boo = value;
-                PermitChange("YbgFAA");
+                OnPropertyChanged("YbgFAA");
             }
         }
     }

@@ -210,12 +210,12 @@ internal sealed class PageDrawingsOptions : RenderOptions
                 // Entities are drawn first, then the camera is set to an orthographic top view.
                 // ZoomFit runs only after that, so the bitmap frames the drawn page.
                 AnalysisDrawing.Draw(display, page, false, page.Spec.GetDrawingScope(), view, null, false, null, true);
-                view.DrawRegions(display, regions, 1, true);
+                view.DrawBuilding(display, regions, 1, true);
                 view.SetView(viewType.Top);
                 view.Camera.ProjectionMode = projectionType.Orthographic;
                 view.AdjustNearAndFarPlanes();
                 view.ZoomFit();
-                view.UpdateView();
+                view.Invalidate();
                 view.Entities.UpdateBoundingBox();
                 Bitmap bitmap = view.RenderToBitmap(new Size(2000, 2000), false, true);
 

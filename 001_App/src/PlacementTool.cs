@@ -45,12 +45,12 @@ internal sealed class PlacementTool : ToolBase
 
         _drawNewBasePlateMenu = null;
 
-        _runningDraw = null;
+        SavedSelection = null;
 
-        var scenario = ActiveScenario as StopLayout;
+        var scenario = GetHost() as StopLayout;
         // Prefers the rule tagged as a base plate and falls back to the first rule when none is
         // tagged.
-        var drawinghWall = scenario.GetDrawing().DeflectionRules.FirstOrDefault(x => x.Tag == ComEleBasePlate.BasePlateTag);
+        var drawinghWall = scenario.GetDrawing().DeflectionRules.FirstOrDefault(x => x.__n8cdb06f69e5e6d68c21a84f8() == ComEleBasePlate.BasePlateNameText);
 
         if (drawinghWall == null)
         {
@@ -59,7 +59,7 @@ internal sealed class PlacementTool : ToolBase
 
         selection = new ScenarioAxisStub(drawinghWall);
 
-        RefreshInviewDUPI();
+        Refresh();
     }
 
     internal override IEnumerable<ICommand> GetCommands() => new ICommand[]
@@ -141,7 +141,7 @@ internal sealed class PlacementTool : ToolBase
             // can restore it.
             ResetState();
 
-            _runningDraw = ActiveBaseModel.CurrentViewContext;
+            SavedSelection = GetRT().CaptureSelection();
 
             argument.SetEnabled(true);
 
@@ -190,7 +190,7 @@ internal sealed class PlacementTool : ToolBase
         {
             // Cancel restores the view saved at start. Plates already added by earlier picks are
             // not removed here.
-            ActiveBaseModel.CurrentViewContext = _runningDraw;
+            GetRT().RestoreSelection(SavedSelection);
             argument.SetEnabled(true);
             return CommandResult.Done;
         }

@@ -84,17 +84,17 @@ internal sealed class PointMarkerDrawing : EntityBase2
             [0] = labels,
         };
 
-        var prop = model.GetMasterSelectObject().CollectAppearance(model, sources[0], luaApp, context);
+        var prop = model.GetMasterSelectObject().CollectAppearance(model, Arguments[0], luaApp, Parameter);
         // When Item1 is false, nothing is drawn: the empty lists under key 0 are returned as they
         // are.
         if (!prop.Item1)
         {
-            return Result(selentities, sellabels);
+            return UpdateCollections(selentities, sellabels);
         }
 
         // Geometry is created only on the first build. Later builds reuse the earlier entities and
         // only recolour them.
-        if (!PreviousEntities().Any())
+        if (!GetEntities().Any())
         {
             // Point
             var loadPoint = new devDept.Eyeshot.Entities.Point(_X, _Y, _Z);
@@ -102,7 +102,7 @@ internal sealed class PointMarkerDrawing : EntityBase2
             // EntityData. The symbol block never does.
             if (!_emphasis)
             {
-                loadPoint.EntityData = sources[0];
+                loadPoint.EntityData = Arguments[0];
             }
             entites.Add(loadPoint);
 
@@ -129,7 +129,7 @@ internal sealed class PointMarkerDrawing : EntityBase2
         }
         else
         {
-            entites.AddRange(PreviousEntities());
+            entites.AddRange(GetEntities());
             var color = Ck(prop.Item2);
             foreach (var e in entites)
             {
@@ -165,13 +165,13 @@ internal sealed class PointMarkerDrawing : EntityBase2
             var centerY = selentities[0].SelectMany(en => en.Vertices == null ? new double[0] : en.Vertices.Select(v => v.Y)).Average();
             var centerZ = selentities[0].SelectMany(en => en.Vertices == null ? new double[0] : en.Vertices.Select(v => v.Z)).Average();
             var textPt = new Point3D(centerX, centerY, centerZ);
-            var label = CreateTextOnly(textPt, combinedVariables, Color.Red, model.GetFontSize());
+            var label = CreateTextLabel(textPt, combinedVariables, Color.Red, model.GetFontSize());
             // Alpha 150 of 255 gives a partly see-through white backing behind the red text.
             label.FillColor = System.Drawing.Color.FromArgb(150, 255, 255, 255);
             labels.Add(label);
         }
 
-        return Result(selentities, sellabels);
+        return UpdateCollections(selentities, sellabels);
     }
 
     private Color Ck(Color color)

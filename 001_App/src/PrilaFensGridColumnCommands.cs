@@ -162,7 +162,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                 // set.
                 _ids = values.Where(i => i is NodeMerger).Distinct().Cast<NodeMerger>().ToArray();
                 nodes = PrilaFens.WinMain.MBuilding.GetMembers()
-                    .Where(i => i is FramePlanItem frame && frame.IsPlaced() && frame.GetPrimaryKey() is NodeMerger merger && _ids.Contains(merger))
+                    .Where(i => i is FramePlanItem frame && frame.IsColumn() && frame.GetPrimaryKey() is NodeMerger merger && _ids.Contains(merger))
                     .Distinct()
                     .Cast<FramePlanItem>()
                     .ToArray();
@@ -178,7 +178,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
             // Every placed merged frame is collected, not just the picked ones. Any of them on a
             // shifted line must follow the move.
             var mergedFramePoints = PrilaFens.WinMain.MBuilding.GetMembers()
-                .Where(i => i is FramePlanItem frame && frame.IsPlaced() && frame.GetPrimaryKey() is NodeMerger)
+                .Where(i => i is FramePlanItem frame && frame.IsColumn() && frame.GetPrimaryKey() is NodeMerger)
                 .Cast<FramePlanItem>()
                 .Select(i => (i, GetVertexPoint(i)))
                 .ToArray();
@@ -202,7 +202,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                             .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetStartPoint().X, i.Item1.GetStartPoint().Y, i.Item2.Item1, i.Item2.Item2))
                             .ToArray();
                         var mergedProjected = mergedFramePoints
-                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetPosition().X, i.Item1.GetPosition().Y, i.Item2.Item1, i.Item2.Item2))
+                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetStartPoint().X, i.Item1.GetStartPoint().Y, i.Item2.Item1, i.Item2.Item2))
                             .ToArray();
                         var onSegment = projected.Where(i => i.Item2.DistanceTo(i.Item4) < 1e-05).ToArray();
                         var mergedOnSegment = mergedProjected.Where(i => i.Item2.DistanceTo(i.Item4) < 1e-05).ToArray();
@@ -234,7 +234,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                                 if (Math.Abs(distance) > 0.0000001)
                                 {
                                     Candle candle = (Candle)contour.GetContour();
-                                    double currentOffset = nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
+                                    double currentOffset = (double)nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
                                     candle.SetCalcerLiteral(Candle.RateAProperty, false, currentOffset + distance);
                                     contourOffsets[candle] = distance;
                                     isModified = true;
@@ -265,7 +265,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                             .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetStartPoint().X, i.Item1.GetStartPoint().Y, i.Item2.Item1, i.Item2.Item2))
                             .ToArray();
                         var mergedProjected = mergedFramePoints
-                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetPosition().X, i.Item1.GetPosition().Y, i.Item2.Item1, i.Item2.Item2))
+                            .Select(i => GetExVertex(i.Item1, seg, i.Item1.GetStartPoint().X, i.Item1.GetStartPoint().Y, i.Item2.Item1, i.Item2.Item2))
                             .ToArray();
                         var onSegment = projected.Where(i => i.Item2.DistanceTo(i.Item4) < 1e-05).ToArray();
                         var mergedOnSegment = mergedProjected.Where(i => i.Item2.DistanceTo(i.Item4) < 1e-05).ToArray();
@@ -285,7 +285,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                                 if (Math.Abs(distance) > 0.0000001)
                                 {
                                     Candle candle = (Candle)contour.GetContour();
-                                    double currentOffset = nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
+                                    double currentOffset = (double)nearest.Item1.GetOwnerModel().ResolveCached(candle, new CalcerKey[] { Candle.RateAProperty });
                                     candle.SetCalcerLiteral(Candle.RateAProperty, false, currentOffset + distance);
                                     // Stored negated so that it matches the sign convention of
                                     // contourOffsets.

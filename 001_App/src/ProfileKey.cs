@@ -78,7 +78,7 @@ internal abstract class ProfileKey : SceneObject
         // Index is shifted by int.MinValue, so an Index of int.MinValue shows as 0 and
         // int.MinValue + 3 shows as 3. In the default unchecked context a non-negative Index wraps
         // to a negative number.
-        return StringDecoder.GetString(994656667) + (Index - int.MinValue).ToString() + StringDecoder.GetString(994836406);
+        return StringDecoder.GetString(994656667) + (SerialNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
     }
     internal override void ResetLiterals()
     {

@@ -59,42 +59,42 @@ internal sealed class ProfileSectionBuilder : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
             bodies = new BodySet[0];
             return true;
         }
-        if (!host.TryGetValue2(ShapeParameters.aocu, out dynamic depth))
+        if (!host.TryGetValue2(ShapeParameters.SpanLimit, out dynamic depth))
         {
             result = false;
         }
         double depthValue = depth;
-        if (!host.TryGetValue2(ShapeParameters.aocv, out dynamic topWidthValue))
+        if (!host.TryGetValue2(ShapeParameters.MinClearance, out dynamic topWidthValue))
         {
             result = false;
         }
         double topWidth = topWidthValue;
-        if (!host.TryGetValue2(ShapeParameters.aocz, out dynamic bottomWidthValue))
+        if (!host.TryGetValue2(ShapeParameters.ClearanceLeft, out dynamic bottomWidthValue))
         {
             result = false;
         }
         double bottomWidth = bottomWidthValue;
-        if (!host.TryGetValue2(ShapeParameters.aocx, out dynamic topThicknessValue))
+        if (!host.TryGetValue2(ShapeParameters.ReductionFactor, out dynamic topThicknessValue))
         {
             result = false;
         }
         double topThickness = topThicknessValue;
-        if (!host.TryGetValue2(ShapeParameters.aocy, out dynamic bottomThicknessValue))
+        if (!host.TryGetValue2(ShapeParameters.SafetyFactor, out dynamic bottomThicknessValue))
         {
             result = false;
         }
         double bottomThickness = bottomThicknessValue;
-        if (!host.TryGetValue2(ShapeParameters.aocw, out dynamic outerWidthValue))
+        if (!host.TryGetValue2(ShapeParameters.LoadFactor, out dynamic outerWidthValue))
         {
             result = false;
         }
         double outerWidth = outerWidthValue;
-        if (!host.TryGetValue2(ShapeParameters.aoda, out dynamic ignoredValue))
+        if (!host.TryGetValue2(ShapeParameters.ClearanceRight, out dynamic ignoredValue))
         {
             result = false;
         }
         double ignoredDimension = ignoredValue;
-        if (!host.TryGetValue2(ShapeParameters.aodb, out dynamic countValue))
+        if (!host.TryGetValue2(ShapeParameters.Spacing, out dynamic countValue))
         {
             result = false;
         }

@@ -21,7 +21,7 @@ internal sealed class ProgramOptions : EntityBase
     internal List<XElement> XmlElements;
 
 
-    internal ProgramOptions(AnnotationToolCommand parent) : base(parent.allies, new ItemContext(), Array.Empty<Dialogs.ICalcerHost>())
+    internal ProgramOptions(AnnotationToolCommand parent) : base(parent.allies, new CalcerContext(), Array.Empty<Dialogs.ICalcerHost>())
     {
         owner = parent;
     }

@@ -31,7 +31,7 @@ internal sealed class StripSelection : ItemBase
 
 				// The scenario section is written before the notice, so handlers see the updated
 				// value. A null value throws here.
-				s::ComEleFoundStrip.Section = value.GetReferenceID();
+				s::ComEleFoundStrip.FoundStripNameText = value.__n8cdb06f69e5e6d68c21a84f8();
 
 				OnPropertyChanged(nameof(StripSelection.Section));
 			}
@@ -49,7 +49,7 @@ internal sealed class StripSelection : ItemBase
 
 				// The scenario layer follows the strip layer only when the value differs by the !=
 				// operator.
-				s::ComEleDesignStripPoly.Layer = value;
+				s::ComEleDesignStripPoly.StripPolyAnchor = value;
 
 				OnPropertyChanged(nameof(StripSelection.StripLayer));
 			}
@@ -105,7 +105,7 @@ internal sealed class BeamSectionState : ItemBase
 
 				// The scenario section number is updated before the notice, and a null section
 				// throws here.
-				s::ComEleBeam.Section = value.GetSectionNumber();
+				s::ComEleBeam.BeamNameText = value.__n8cdb06f69e5e6d68c21a84f8();
 
 				OnPropertyChanged(nameof(BeamSectionState.Section));
 			}
@@ -139,7 +139,7 @@ internal sealed class PanelCalcer : EntityBase
 	private AnnotationToolCommand command;
 
 	internal PanelCalcer(AnnotationToolCommand command, double width, double height, BuildingLevel level)
-		: base(null, new CalcerState(), Array.Empty<ICalcerHost>())
+		: base(null, new CalcerContext(), Array.Empty<ICalcerHost>())
 	{
 		this.command = command;
 		// The name is preset from the first level of the command, so the command must have at
@@ -149,7 +149,7 @@ internal sealed class PanelCalcer : EntityBase
 		SetCalcerLiteral(HeightLiteral, false, height);
 	}
 
-	internal static readonly LiteralValueNode NameLiteral = new LiteralValueNode(
+	internal static readonly CalcerKey NameLiteral = new CalcerKey(
 		typeof(PanelCalcer),
 		new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994751888)),
 		                     StringDecoder.GetString(994777077),
@@ -193,21 +193,21 @@ internal sealed class PanelCalcer : EntityBase
 		return CalcItem<string>.GetOrCreate(false, NameLiteral, NameLiteral, this, false, true,
 		                                    command.CreateTargetList().Select(level => level.ToString()),
 		                                    ColumnMode.Stretch, false, false, false, false, true,
-		                                    GetCalcerState(), CalcerMap, false, StringDecoder.GetString(994812518),
+		                                    GetContext(), CalcerMap, false, StringDecoder.GetString(994812518),
 		                                    ButtonStyle.Flat, null, false, null);
 	}
 
 	internal DoublePropertyItem BuildWidth()
 	{
 		return DoublePropertyItem.GetOrCreate(WidthLiteral, WidthLiteral, this, false, true, ColumnMode.Stretch,
-		                                      false, false, false, false, true, GetCalcerState(), CalcerMap,
+		                                      false, false, false, false, true, GetContext(), CalcerMap,
 		                                      ButtonStyle.Flat, null, false, null);
 	}
 
 	internal DoublePropertyItem BuildHeight()
 	{
 		return DoublePropertyItem.GetOrCreate(HeightLiteral, HeightLiteral, this, false, true, ColumnMode.Stretch,
-		                                      false, false, false, false, true, GetCalcerState(), CalcerMap,
+		                                      false, false, false, false, true, GetContext(), CalcerMap,
 		                                      ButtonStyle.Flat, null, false, null);
 	}
 }

@@ -31,7 +31,7 @@ internal sealed class RampEditorCommand : ToolBase
         // Each default setting is the drawing's entry that matches the ramp command's preferred
         // key, or the first entry when none matches.
         RequestHandlerBase AecRampLeft =
-            (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd.Where(_ => _.GetName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.afzy)
+            (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd.Where(_ => _.GetName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyNameText)
                 .FirstOrDefault();
 
         if (AecRampLeft == null)
@@ -43,7 +43,7 @@ internal sealed class RampEditorCommand : ToolBase
 
         BuildingLevel AecRampRight =
             (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd
-            .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.agaa).FirstOrDefault();
+            .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyLevelText).FirstOrDefault();
 
         // For the level, First() throws when the drawing has no levels; the other two lookups give
         // null instead.
@@ -57,7 +57,7 @@ internal sealed class RampEditorCommand : ToolBase
 
         ArgSet RBD =
             (nry() as StopLayout).GetDrawing().dje_zYGZZN2JYDNHFNX4EA7CC3_ejd
-            .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.afzz).FirstOrDefault();
+            .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText).FirstOrDefault();
 
 
         if (RBD == null)

@@ -66,7 +66,7 @@ internal sealed class RampPolygon : ItemBase
                 floorCover = value;
                 // This calls GetIdentifier on value, so a null assignment throws here after the
                 // field has already changed and before the notification is raised.
-                BuildingDB.Commands.Scenarios.ComEleRampPoly.LastFloorCover = value.GetIdentifier();
+                BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText = value.__n8cdb06f69e5e6d68c21a84f8();
                 OnPropertyChanged(StringDecoder.GetString(994776921));
             }
         }
@@ -85,7 +85,7 @@ internal sealed class RampPolygon : ItemBase
                 secRamp = value;
                 // Records the last chosen section so that later ramp polygons can reuse it; a null
                 // value throws in the same way as FloorCover.
-                BuildingDB.Commands.Scenarios.ComEleRampPoly.LastSecRamp = value.GetIdentifier();
+                BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyNameText = value.GetName();
                 OnPropertyChanged(StringDecoder.GetString(994776886));
             }
         }

@@ -11,7 +11,7 @@ using System.Windows;
 internal sealed class RangeConfig : ItemCalcer {
     
     internal RangeConfig(CalcerNode node, AnnotationToolCommand command, string name) : 
-            base(node, command) {
+            base(node, command, name) {
         // The display name is stored under the shared item-count key, which is the same key
         // CreateRootItem binds to.
         this.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);

@@ -26,7 +26,7 @@ internal sealed class RangeMarkerCalcer : NodeBase
             // found, and an equal copy is not. FirstOrDefault leaves null when nothing matches,
             // and no marker is built then.
             FramePlanItem storyVerticalElement = ItemSource.GetVertices(Analyzer).Where(z => ReferenceEquals(z.GetPrimaryKey(), diaphragm)).FirstOrDefault();
-            if (storyVerticalElement != null && storyVerticalElement.IsActive())
+            if (storyVerticalElement != null && storyVerticalElement.IsColumn())
             {
                 Dictionary<FramePlanItem, double> vertical_drifts_ = ItemSource.GetVertexLayers(Analyzer);
                 // The indexer throws if the element is missing from the layer map. Min and Max

@@ -111,7 +111,7 @@ internal sealed class RebarGroupDrawer : BarDrawerBase
     /// Plates from the group come first, then the extra pairs; each is stacked outward from the
     /// offset along its own thickness, then the stack is rotated about Z.
     /// </summary>
-    private void AddPlates(ICalcerHost host, List<IBeamSpec> specs, PlateGroup group, (double, double)[] extraPlates, double offset, double angle, OperatorKind material)
+    private void AddPlates(ICalcerHost host, List<IBeamSpec> specs, ElementListCalcer group, (double, double)[] extraPlates, double offset, double angle, OperatorKind material)
     {
         double position = 0;
 

@@ -83,7 +83,7 @@ internal sealed class RebarLineCalcer : FieldCalcer
         // The segment is centred on the origin, e.g. length 4 gives (-2, 0) to (2, 0).
         var coord2 = new Point2D(length / 2, 0);
 
-        Dimension dimension = startPoint.GetProperty(Rebar.Label2);
+        Dimension dimension = startPoint.GetValue(Rebar.Label2);
         var dimensionPair = new ValuePair(parent, dimension);
         double x = dimensionPair.GetValue(Dimension.X);
         double y = dimensionPair.GetValue(ConvertedValue.Y);

@@ -12,9 +12,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         // The three unit amounts are read once here and passed to the rounding calls below.
         // Collections rounded with Amount.None do not use the model's units.
-        Amount forceAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.FirstTargetKey })).Amount;
-        Amount lengthAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.SecondTargetKey })).Amount;
-        Amount areaAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.ThirdTargetKey })).Amount;
+        Amount forceAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionKey[] { ArgumentFlags.FirstTargetKey })).Amount;
+        Amount lengthAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionKey[] { ArgumentFlags.SecondTargetKey })).Amount;
+        Amount areaAmount = ((ConvertTarget)ApplyConversions(GetSource().GetHost(), new ConversionKey[] { ArgumentFlags.ThirdTargetKey })).Amount;
 
         // hatch entries: summed forces per element, bucket and load
         var hatchGroups = HatchEntries
@@ -178,7 +178,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         // region labels: the selected load case and its pair get an exposure item
         bool selectionMatches = MatchesSelection();
-        LoadCaseElement loadCase = ApplyConversions(GetSource().GetHost(), new ConversionArg[] { ArgumentFlags.LoadCase });
+        LoadCaseElement loadCase = ApplyConversions(GetSource().GetHost(), new ConversionKey[] { ArgumentFlags.LoadCase });
         // The paired case depends on the selection check made just above. It may be the same
         // object as loadCase.
         LoadCaseElement pairedCase = FindPairedEntity(true, loadCase, GetSource().GetHost(), selectionMatches);

@@ -296,4 +296,23 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             }
         }
     }
+
+    private sealed partial class DelegateCache
+    {
+        // The extents above walk each element's weighted points (its corners with their nodes).
+        internal IEnumerable<(devDept.Geometry.Point3D, PointTag)> GetTaggedPoints(StructuralMember member)
+        {
+            return member.WeightedPoints;
+        }
+
+        internal IEnumerable<(devDept.Geometry.Point3D, PointTag)> GetTaggedPointsCopy(StructuralMember member)
+        {
+            return member.WeightedPoints;
+        }
+
+        internal bool HasItems(FrameAnalysis layer)
+        {
+            return layer.GetElements().Any();
+        }
+    }
 }

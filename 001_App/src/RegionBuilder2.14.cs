@@ -25,8 +25,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 foreach (Accessor accessor in ((TermSource)(object)q.Item2).LeadingTerms.Accessors)
                 {
-                    LoadCaseElement element = ApplyConversions(accessor, new ConversionStep[] { Accessor.ElementStep });
-                    double ayark = ApplyConversions(accessor, new ConversionStep[] { Accessor.FactorStep });
+                    LoadCaseElement element = ApplyConversions(accessor, new ConversionKey[] { Accessor.ElementStep });
+                    double ayark = ApplyConversions(accessor, new ConversionKey[] { Accessor.FactorStep });
                     // The list count grows multiplicatively. For example, two accessors with 2 and
                     // 3 names give 2 × 3 = 6 lists.
                     var moreParts = new List<List<(double, (SectionItem, string), Annotation2, string)>>();
@@ -471,5 +471,19 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             }
         }
         return intervalf;
+    }
+
+    private sealed partial class DelegateCache
+    {
+        // Copies of the outline points, so the hatch work below never moves the member's own points.
+        internal Point3D ToPoint3DKeepZ(Point3D point)
+        {
+            return new Point3D(point.X, point.Y, point.Z);
+        }
+
+        internal Point3D ToPoint3DKeepZCopy1(Point3D point)
+        {
+            return new Point3D(point.X, point.Y, point.Z);
+        }
     }
 }

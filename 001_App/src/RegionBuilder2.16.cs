@@ -168,7 +168,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 							Region[] array4 = Region.Intersection<Region>(valueTuple.Item2, valueTuple2.Item1);
 							if (CollectionHelpers.HasItems<Region>(array4))
 							{
-								double num10 = AnnotationToolCommand.TotalArea(array4);
+								double num10 = AnnotationToolCommand.ComputeAreaCentroid(1E-07, array4).Item1;
 								// The share is the overlap area divided by the panel's whole
 								// projected area, so a panel fully covered by one strip takes that
 								// strip's full value.
@@ -180,7 +180,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 								{
 									// The profile keeps the largest-magnitude pressure seen. It
 									// comes from the whole-depth result, not from the strip.
-									if (valueTuple.Item1.Profile == null || valueTuple.Item1.Profile.Magnitude < item3.Item5.Magnitude)
+									if (valueTuple.Item1.Profile == null || valueTuple.Item1.Profile.GetAmount() < item3.Item5.GetAmount())
 									{
 										valueTuple.Item1.Profile = item3.Item5;
 									}
@@ -211,7 +211,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			list2.Add(list2[0]);
 			Region region = new Region(new LinearPath((from p in list2
 			select new Point3D(p.X, p.Y, 0.0)).ToArray<Point3D>()));
-			double num = AnnotationToolCommand.TotalArea(new Region[] { region });
+			double num = AnnotationToolCommand.ComputeAreaCentroid(1E-07, new Region[] { region }).Item1;
 			// Panels seen edge-on project to almost no area. They are dropped so the area share
 			// never divides by about zero.
 			if (num > 1E-05)

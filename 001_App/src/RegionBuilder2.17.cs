@@ -550,7 +550,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
 		internal bool IsNearAnchorPoint(Point3D b)
 		{
-			return AnnotationToolCommand.ArePointsClose(this.Anchor.Item1, b, 0.01);
+			return AnnotationToolCommand.AreEqual3D(this.Anchor.Item1, b, 0.01);
 		}
 
 		internal bool IsOnAnchorLine(FramePlanItem b)

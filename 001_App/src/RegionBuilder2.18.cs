@@ -546,7 +546,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		internal bool ConvertToBool(Annotation2 annotation)
 		{
 			// Compares against true, so a null or false member value both give false.
-			return annotation.GetMember(Annotation2.EnabledKey) == true;
+			return annotation.GetValue(Annotation2.EnabledKey) == true;
 		}
 
 		internal (string, LoadCaseElement, LayerRecord) BindTupleSpec(BindingSource source)

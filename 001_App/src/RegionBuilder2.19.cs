@@ -339,7 +339,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             DynamicValue value = member as DynamicValue;
             // Only capped, symmetric values whose finish is empty pass. IsSolidNonEmpty below
             // takes the non-empty finishes.
-            return value != null && value.IsCapped() && value.IsSymmetric && value.GetFinish().IsEmpty();
+            return value != null && value.IsCapped() && value.IsSymmetric && value.GetFinish().IsRootItem();
         }
 
         internal bool IsSolidUnder(StructuralMember member)
@@ -502,7 +502,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             DynamicValue value = member as DynamicValue;
             // This is the counterpart of IsSolidCompound: the key must be an OffsetKind and the
             // finish must not be empty.
-            return value != null && value.GetPrimaryKey() is OffsetKind && value.IsCapped() && !value.GetFinish().IsEmpty();
+            return value != null && value.GetPrimaryKey() is OffsetKind && value.IsCapped() && !value.GetFinish().IsRootItem();
         }
 
         internal bool IsFaceWithDepthFlag(StructuralMember member)

@@ -17,7 +17,7 @@ internal sealed partial class RegionBuilder2
     {
         const double HalfPi = Math.PI / 2;
 
-        ChoiceValue category = ApplyConversions(GetSource().GetChoices(), new ParameterDescriptor[] { ChoiceParameter.RiskCategory });
+        ChoiceValue category = ApplyConversions(GetSource().GetChoices(), new ConversionKey[] { ChoiceParameter.RiskCategory });
         // The default of 1 applies to any category kind not listed below.
         double importanceFactor = 1d;
         switch (category.Kind)
@@ -36,9 +36,9 @@ internal sealed partial class RegionBuilder2
                 break;
         }
 
-        double spacing = ApplyConversions(GetSource().GetTextLayout(), new ParameterDescriptor[] { PanelParameter.SectionSpacing });
-        double exposureFactor = ApplyConversions(GetSource().GetTextLayout(), new ParameterDescriptor[] { PanelParameter.ExposureFactor });
-        double rawWindSpeed = ApplyConversions(GetSource().GetTextLayout(), new ParameterDescriptor[] { PanelParameter.WindSpeed });
+        double spacing = ApplyConversions(GetSource().GetTextLayout(), new ConversionKey[] { PanelParameter.SectionSpacing });
+        double exposureFactor = ApplyConversions(GetSource().GetTextLayout(), new ConversionKey[] { PanelParameter.ExposureFactor });
+        double rawWindSpeed = ApplyConversions(GetSource().GetTextLayout(), new ConversionKey[] { PanelParameter.WindSpeed });
         // The raw speed is divided by 100 before it is squared, so the pressure grows with the
         // square of the converted input. For example, a raw 3000 gives 30, which squared is 900.
         double windSpeed = rawWindSpeed / 100d;

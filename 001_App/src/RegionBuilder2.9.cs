@@ -50,24 +50,24 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 FrameDataByEntity[seg] = wallPiers;
             }
             else if (seg is BeamDesign beam) {
-                double angle1 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aiyx });
-                Rebar rebar1 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aiyy });
+                double angle1 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.Length });
+                Rebar rebar1 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.Diameter });
                 double width = ApplyConversions(seg, new ConversionKey[] { ColumnDesignLegacyJob.apdm });
                 // Depth is set equal to width, so every beam section built here is square in these
                 // two dimensions.
                 double depth = width;
-                Rebar rebar2 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aiyz });
+                Rebar rebar2 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.InnerDiameter });
                 double coord2 = PointCoordinates[rebar2].Item1;
-                bool doubled = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aizb });
-                double count = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aizc });
+                bool doubled = ApplyConversions(seg, new ConversionKey[] { BeamDesign.IsHollow });
+                double count = ApplyConversions(seg, new ConversionKey[] { BeamDesign.Height });
                 var data1 = PointCoordinates[rebar1].Item2;
                 var data2 = PointCoordinates[rebar2].Item2;
                 double coord1 = PointCoordinates[rebar1].Item1;
                 // The same rebar coordinate is passed twice, so both of these section positions
                 // share one value.
                 double coord1Copy = coord1;
-                bool flag = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aiza });
-                double size = ApplyConversions(seg, new ConversionKey[] { BeamDesign.aizd });
+                bool flag = ApplyConversions(seg, new ConversionKey[] { BeamDesign.IsFixed });
+                double size = ApplyConversions(seg, new ConversionKey[] { BeamDesign.Spacing });
                 // Beams use two layers when the doubled setting is true and one otherwise.
                 var wallCoupling = new ColumnSection("", "", size, (int)zero, (int)zero,
                     doubled ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.EtabsData, depth,

@@ -140,7 +140,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                     result = null;
                     return false;
                 }
-                ElementRef element = (dynamic)elementValue;
+                LoadCaseElement element = (dynamic)elementValue;
                 object amountValue;
                 if ((entry.TryGetValue(Accessor.ValueKey, out amountValue) == false)) {
                     result = null;
@@ -288,7 +288,7 @@ internal sealed class ReportRowBuilder : RowBuilderBase {
                     result = null;
                     return false;
                 }
-                ElementRef element = (dynamic)elementValue;
+                LoadCaseElement element = (dynamic)elementValue;
                 object amountValue;
                 if ((entry.TryGetValue(Accessor.ValueKey, out amountValue) == false)) {
                     result = null;

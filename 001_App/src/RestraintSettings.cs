@@ -36,7 +36,7 @@ internal sealed class RestraintSettings : ItemBase
 				RestraintRef = value;
 				// Also publishes the restraint name as the current node restraint; a null value
 				// throws here before the notification.
-				BuildingDB.Commands.Scenarios.ComEleNode.CurrentRestraint = value.GetName();
+				BuildingDB.Commands.Scenarios.ComEleNode.NodeNameText = value.GetName();
 				OnPropertyChanged(StringDecoder.GetString(994776841));
 			}
 		}

@@ -9,7 +9,7 @@ internal sealed class ScenarioCalcer : EntityBase
     private string[] tagNamesDefault;
 
     internal ScenarioCalcer(AnnotationToolCommand b) :
-            base((CalcerContainer)b.allies, new CalcerOptions(), System.Array.Empty<Dialogs.ICalcerHost>())
+            base(b.allies, new CalcerOptions(), System.Array.Empty<Dialogs.ICalcerHost>())
     {
         owner = b;
 

@@ -79,7 +79,7 @@ internal sealed class SectionBuilder : ShapeEvaluator {
         e = i.ToArray();
         return m;
     }
-    private void AddSideSegments(ICalcerHost b, List<IBeamSpec> e, ElementLayer i, (double L, double B)[] m, double p, double r, OperatorKind s) {
+    private void AddSideSegments(ICalcerHost b, List<IBeamSpec> e, ElementListCalcer i, (double L, double B)[] m, double p, double r, OperatorKind s) {
         var z = 0d;
         var @as = new List<(double L, double B)>();
         if(i != null) {

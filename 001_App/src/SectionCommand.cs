@@ -22,8 +22,8 @@ internal sealed class SectionCommand : ItemBase
                 section = value;
                 // Updates the shared afzw static before the change notice, so listeners see the
                 // new value.
-                BuildingDB.Commands.Scenarios.ComElePile.afzw = value.__n8cdb06f69e5e6d68c21a84f8();
-                ibd(StringDecoder.GetString(994795934));
+                BuildingDB.Commands.Scenarios.ComElePile.PileNameText = value.__n8cdb06f69e5e6d68c21a84f8();
+                OnPropertyChanged(StringDecoder.GetString(994795934));
             }
         }
     }

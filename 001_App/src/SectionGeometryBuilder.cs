@@ -83,7 +83,7 @@ internal sealed class SectionGeometryBuilder : GeometryCalcer
     /// <summary>
     /// Item strips come first, then vertex strips, each stacked outward after the previous one.
     /// </summary>
-    private void AddSegments(ICalcerHost host, List<IBeamSpec> segments, SegmentList child, (double,double)[] vertices, double offset, double angle, OperatorKind style)
+    private void AddSegments(ICalcerHost host, List<IBeamSpec> segments, ElementListCalcer child, (double,double)[] vertices, double offset, double angle, OperatorKind style)
     {
         double position = 0;
         List<(double, double)> sizes = new List<(double, double)>();

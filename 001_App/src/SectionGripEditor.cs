@@ -37,7 +37,7 @@ internal sealed class SectionGripEditor : ToolBase
     /// Builds the list again on every call from the current SectionState. What is shown, and in
     /// what order, therefore depends only on which grips have been picked so far.
     /// </summary>
-    internal override IEnumerable<IDisplayItem> BuildItems()
+    internal override IEnumerable<IDisplayItem> GetItems()
     {
         items = new List<IDisplayItem>();
         items.Add(new PropertyItem2(DrawMode.Draw));
@@ -186,7 +186,7 @@ internal sealed class SectionGripEditor : ToolBase
     {
         SectionState = new SectionGripModel(this);
         items = null;
-        RefreshItems();
+        Refresh();
     }
 
     internal override bool CanExecuteCommand(CommandState e)

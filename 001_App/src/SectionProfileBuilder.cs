@@ -56,19 +56,19 @@ internal sealed class SectionProfileBuilder : ProfileBuilderBase
             return true;
         }
 
-        if (!host.TryGetValue2(BeamSpanCommand.HeightKey, out dynamic height))
+        if (!host.TryGetValue2(BeamSpanCommand.YCoordinate, out dynamic height))
             success = false;
         double heightValue = height;
 
-        if (!host.TryGetValue2(BeamSpanCommand.WidthKey, out dynamic width))
+        if (!host.TryGetValue2(BeamSpanCommand.XCoordinate, out dynamic width))
             success = false;
         double widthValue = width;
 
-        if (!host.TryGetValue2(BeamSpanCommand.OffsetXKey, out dynamic offsetX))
+        if (!host.TryGetValue2(BeamSpanCommand.MRatio, out dynamic offsetX))
             success = false;
         double offsetXValue = offsetX;
 
-        if (!host.TryGetValue2(BeamSpanCommand.OffsetYKey, out dynamic offsetY))
+        if (!host.TryGetValue2(BeamSpanCommand.PRatio, out dynamic offsetY))
             success = false;
         double offsetYValue = offsetY;
 
@@ -100,10 +100,10 @@ internal sealed class SectionProfileBuilder : ProfileBuilderBase
         // The top and bottom sides use the half height as their start distance, and the left and
         // right sides use the half width. The same element group and sizes are stacked on both
         // opposite sides.
-        AddSideBlocks(outerHost, regions, DimensionSet.TopBottomElements, DimensionSet.TopBottomSizes, heightValue / 2d, Math.PI / 2d);
-        AddSideBlocks(outerHost, regions, DimensionSet.TopBottomElements, DimensionSet.TopBottomSizes, heightValue / 2d, -Math.PI / 2d);
-        AddSideBlocks(outerHost, regions, DimensionSet.LeftRightElements, DimensionSet.LeftRightSizes, widthValue / 2d, 0d);
-        AddSideBlocks(outerHost, regions, DimensionSet.LeftRightElements, DimensionSet.LeftRightSizes, widthValue / 2d, Math.PI);
+        AddSideBlocks(outerHost, regions, DimensionSet.PrimaryChild, DimensionSet.FirstVertices, heightValue / 2d, Math.PI / 2d);
+        AddSideBlocks(outerHost, regions, DimensionSet.PrimaryChild, DimensionSet.FirstVertices, heightValue / 2d, -Math.PI / 2d);
+        AddSideBlocks(outerHost, regions, DimensionSet.SecondaryChild, DimensionSet.SecondVertices, widthValue / 2d, 0d);
+        AddSideBlocks(outerHost, regions, DimensionSet.SecondaryChild, DimensionSet.SecondVertices, widthValue / 2d, Math.PI);
 
         var collection = new RegionCollection(kind, regions.ToArray());
         result = new BodySet[] { collection };

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Dialogs;
 
 [Serializable]
 internal abstract class SheetBase : DimensionLayer
@@ -13,7 +14,7 @@ internal abstract class SheetBase : DimensionLayer
 
     protected abstract void ApplyItems(IEnumerable items);
 
-    internal SheetBase(ContextNode owner,
+    internal SheetBase(CalcerNode owner,
         AnnotationToolCommand command, string name, params ICalcerHost[] hosts)
         : base(owner, command, name, hosts)
     {

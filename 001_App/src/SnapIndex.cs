@@ -336,7 +336,7 @@ internal sealed class SnapIndex {
             this.midPoints.Add((part.PointAt(part.Length() / 2), mode));
         }
     }
-    internal void AddPoint(devDept.Geometry.Point3D point, devDept.Geometry.Transformation transformation, DrawMode2 mode, object[] data) {
+    internal void AddPoint(devDept.Geometry.Point3D point, devDept.Geometry.Transformation transformation, DrawMode2 mode, params object[] data) {
         if (transformation != null) {
             point = (point as devDept.Geometry.Point2D).Clone() as devDept.Geometry.Point3D;
             point.TransformBy(transformation);

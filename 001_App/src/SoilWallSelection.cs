@@ -26,7 +26,7 @@ internal sealed class SoilWallSelection : ItemBase
             {
                 sectionValue = value;
                 // value must be non-null, since GetGuID is called on it.
-                BuildingDB.Commands.Scenarios.ComEleSoilWall.Section = value.GetGuID();
+                BuildingDB.Commands.Scenarios.ComEleSoilWall.SoilWallNameText = value.GetName();
                 RaisePropertyChangedEvent();
             }
         }
@@ -39,7 +39,7 @@ internal sealed class SoilWallSelection : ItemBase
             if (!ReferenceEquals(levelValue, value))
             {
                 levelValue = value;
-                BuildingDB.Commands.Scenarios.ComEleSoilWall.Level = value.GetGuID();
+                BuildingDB.Commands.Scenarios.ComEleSoilWall.SoilWallLevelText = value.GetName();
                 RaisePropertyChangedEvent();
             }
         }

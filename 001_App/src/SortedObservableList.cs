@@ -24,7 +24,7 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, 
     internal SortedObservableList(IItemSource<T0> source, bool watchSubChanges, object owner, CalcerDescriptor descriptor, bool isReadOnly, bool canEdit, ViewMode itemOwner, IEnumerable<ItemCommand> itemRules, Func<T0, string> nameSelector = null, Func<T0, double> valueSelector = null, NaturalOrderComparer<T0> comparer = null)
         : base(owner, descriptor, null, string.Empty, typeof(IEnumerable<T0>), isReadOnly, ButtonStyle.List)
     {
-        Value = this;
+        Instance = this;
         this.nameSelector = nameSelector;
         this.valueSelector = valueSelector;
         this.comparer = comparer;
@@ -59,10 +59,10 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, 
         }
         // Weak handlers stop the source from keeping this list alive, which lets the weak cache in
         // GetOrCreate release it.
-        WeakEventManager<ChangeNotifier, EventArgs>.AddHandler((ChangeNotifier)source, StringDecoder.GetString(994827604), OnSourceChanged);
+        WeakEventManager<CalcerNode, EventArgs>.AddHandler(source, StringDecoder.GetString(994827604), OnSourceChanged);
         if (watchSubChanges)
         {
-            WeakEventManager<ChangeNotifier, EventArgs>.AddHandler((ChangeNotifier)source, StringDecoder.GetString(994827617), OnSubsChanged);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(source, StringDecoder.GetString(994827617), OnSubsChanged);
         }
     }
 
@@ -86,7 +86,7 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, 
         return GetEnumerableSelf();
     }
 
-    internal static SortedObservableList<T0> GetOrCreate(CalcerDescriptor descriptor, IItemSource<T0> source, bool watchSubChanges, Dictionary<object, WeakReference> cache, bool isReadOnly, bool canEdit, ViewMode itemOwner, IEnumerable<ItemCommand> itemRules, Func<T0, string> nameSelector, Func<T0, double> valueSelector, NaturalOrderComparer<T0> comparer, bool forceNew)
+    internal static SortedObservableList<T0> GetOrCreate(CalcerDescriptor descriptor, IItemSource<T0> source, bool watchSubChanges, Dictionary<object, WeakReference> cache, bool isReadOnly, bool canEdit, ViewMode itemOwner, IEnumerable<ItemCommand> itemRules, Func<T0, string> nameSelector = null, Func<T0, double> valueSelector = null, NaturalOrderComparer<T0> comparer = null, bool forceNew = false)
     {
         WeakReference reference;
         // A cached list is reused only while it is still alive and forceNew is false. Any other
@@ -218,7 +218,7 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, 
     public override bool Equals(object obj)
     {
         SortedObservableList<T0> other = obj as SortedObservableList<T0>;
-        return other != null && EqualityComparer<object>.Default.Equals(GetValue(), other.GetValue());
+        return other != null && EqualityComparer<object>.Default.Equals(GetInstance(), other.GetInstance());
     }
 
     public int Count

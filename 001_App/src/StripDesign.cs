@@ -26,7 +26,7 @@ internal sealed class StripDesign(
             SteelMaterialValue = value;
             // Every change is mirrored into the static ComEleDesignStripPolyMagic settings before
             // bound views are notified.
-            ComEleDesignStripPolyMagic.SteelMaterial = value.GetValue();
+            ComEleDesignStripPolyMagic.StripPolyMagicTitleText = value.GetName();
 
             OnPropertyChanged(StringDecoder.GetString(994776210));
         }
@@ -41,7 +41,7 @@ internal sealed class StripDesign(
             {
                 // The assignment also updates the shared static value, which keeps the two in
                 // step.
-                StripLayerValue = ComEleDesignStripPolyMagic.StripLayer = value;
+                StripLayerValue = ComEleDesignStripPolyMagic.StripPolyMagicAnchor = value;
 
                 OnPropertyChanged(StringDecoder.GetString(994776254));
             }
@@ -55,7 +55,7 @@ internal sealed class StripDesign(
         {
             if (StripTypeValue != value)
             {
-                StripTypeValue = ComEleDesignStripPolyMagic.StripType = value;
+                StripTypeValue = ComEleDesignStripPolyMagic.StripPolyMagicOutline = value;
 
                 OnPropertyChanged(StringDecoder.GetString(994776905));
             }

@@ -28,7 +28,7 @@ internal sealed class StripPolyDesign : ItemBase
             if (!ReferenceEquals(materialValue, value))
             {
                 materialValue = value;
-                BuildingDB.Commands.Scenarios.ComEleDesignStripPoly.SteelMat = value.GetGuID();
+                BuildingDB.Commands.Scenarios.ComEleDesignStripPoly.StripPolyTitleText = value.GetName();
                 RaisePropertyChangedEvent();
             }
         }
@@ -42,7 +42,7 @@ internal sealed class StripPolyDesign : ItemBase
             if (stripLayerValue != value)
             {
                 stripLayerValue = value;
-                BuildingDB.Commands.Scenarios.ComEleDesignStripPoly.layer = value;
+                BuildingDB.Commands.Scenarios.ComEleDesignStripPoly.StripPolyAnchor = value;
                 RaisePropertyChangedEvent();
             }
         }
@@ -55,7 +55,7 @@ internal sealed class StripPolyDesign : ItemBase
             if (stripTypeValue != value)
             {
                 stripTypeValue = value;
-                BuildingDB.Commands.Scenarios.ComEleDesignStripPoly.type = value;
+                BuildingDB.Commands.Scenarios.ComEleDesignStripPoly.StripPolyOutline = value;
                 RaisePropertyChangedEvent();
             }
         }

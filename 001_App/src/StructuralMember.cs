@@ -56,16 +56,16 @@ internal class StructuralMember : ChangeNotifyingCalcerWrapper, BuildContext2
 
         // Cached state is always looked up by the primary key, even when a secondary key is
         // supplied.
-        cachedResult = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.CountProperty);
+        cachedResult = (ItemCalcer)GetOwnerModel ().ResolveCached (primaryKey, SceneObject.CountProperty);
 
         var satisfiedValue = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.SatisfiedKey);
         var exceededValue = GetOwnerModel ().ResolveCached (primaryKey, SceneObject.RatioExceededKey);
 
         // A missing cached flag reads as false, so a member with no stored state starts
         // unsatisfied and not overstressed.
-        satisfied = satisfiedValue == null ? false : satisfiedValue;
+        satisfied = satisfiedValue == null ? false : (bool)satisfiedValue;
 
-        ratioExceeded = exceededValue == null ? false : exceededValue;
+        ratioExceeded = exceededValue == null ? false : (bool)exceededValue;
 
         object symmetric = EvaluateQuery (key, CalcerBase.SymmetricKey);
 

@@ -43,7 +43,7 @@ internal sealed class SummaryCalcer : BaseNode {
         this.AddItem(this.CreateTitleColumn());
         this.AddItem(this.CreateCountColumn());
         this.AddItem(this.CreateFlagColumn());
-        this.AddItem(this.Body.CreateView());
+        this.AddItem(this.Body.CreateTreeColumn());
     }
 
     /// <summary>
@@ -63,8 +63,8 @@ internal sealed class SummaryCalcer : BaseNode {
             false, 
             false, 
             false, 
-            this.GetLayoutGroup(), 
-            this.ItemMap, 
+            this.GetContext(), 
+            CaseTextSource, 
             ButtonStyle.None, 
             null, 
             false, 
@@ -90,8 +90,8 @@ internal sealed class SummaryCalcer : BaseNode {
             false, 
             false, 
             true, 
-            this.GetLayoutGroup(), 
-            this.ItemMap, 
+            this.GetContext(), 
+            CaseTextSource, 
             ButtonStyle.None, 
             null, 
             false, 
@@ -111,8 +111,8 @@ internal sealed class SummaryCalcer : BaseNode {
             false, 
             false, 
             true, 
-            this.GetLayoutGroup(), 
-            this.ItemMap, 
+            this.GetContext(), 
+            CaseTextSource, 
             ButtonStyle.None, 
             null, 
             false, 

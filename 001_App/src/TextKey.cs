@@ -24,7 +24,7 @@ internal sealed class TextKey : NamedItem, IEquatable<TextKey>
         this.variableName = variableName;
     }
 
-    internal override string GetDescriptionInternal(Scope2 scope)
+    internal override string GetLabel(Scope2 scope)
     {
         return variableName;
     }

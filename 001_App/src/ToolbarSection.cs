@@ -21,17 +21,17 @@ internal sealed class ToolbarSection : CommandBase
         base.AddDesignMembers(members);
         // Runs after the base call so the base design members are registered before the children
         // list is set.
-        SetChildren(Children);
+        AddProperty(BuildQuery());
     }
 
     /// <summary>
     /// Rebuilt on every read; the shared list comes from GetOrCreate, with the three add commands
     /// (beam, column, brace) as its item commands.
     /// </summary>
-    internal override SortedObservableList<ChildItem2> Children =>
+    internal override SortedObservableList<ChildItem2> BuildQuery() =>
         SortedObservableList<ChildItem2>.GetOrCreate(
             new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994641672)), StringDecoder.GetString(994745018), StringDecoder.GetString(994745018), StringDecoder.GetString(994818859), null),
-            Owner,
+            records,
             true,
             CaseTextSource,
             false,
@@ -53,8 +53,8 @@ internal sealed class ToolbarSection : CommandBase
                         // in step when changing the success handling.
                         if (CreateColumn(string.Empty) != null)
                         {
-                            GetHost().SetStatus(StringDecoder.GetString(994740445));
-                            GetHost().Refresh();
+                            GetContext().SetStatus(StringDecoder.GetString(994740445));
+                            GetContext().Refresh();
                         }
                     },
                     StringDecoder.GetString(994774351),
@@ -78,8 +78,8 @@ internal sealed class ToolbarSection : CommandBase
         // collection gives no feedback at all.
         if (CreateBeam(string.Empty) != null)
         {
-            GetHost().SetStatus(StringDecoder.GetString(994740445));
-            GetHost().Refresh();
+            GetContext().SetStatus(StringDecoder.GetString(994740445));
+            GetContext().Refresh();
         }
     }
 
@@ -87,8 +87,8 @@ internal sealed class ToolbarSection : CommandBase
     {
         if (CreateBrace(string.Empty) != null)
         {
-            GetHost().SetStatus(StringDecoder.GetString(994740445));
-            GetHost().Refresh();
+            GetContext().SetStatus(StringDecoder.GetString(994740445));
+            GetContext().Refresh();
         }
     }
 
@@ -102,7 +102,7 @@ internal sealed class ToolbarSection : CommandBase
         LoadCaseElement column = GetOwnerCommand().Columns.FirstOrDefault();
         if (column != null)
         {
-            return new BeamElement(Owner, GetOwnerCommand(), name, column, ElementKind.Frame, Array.Empty<ICalcerHost>());
+            return new BeamElement(records, GetOwnerCommand(), name, column, ElementKind.Frame, Array.Empty<ICalcerHost>());
         }
         return null;
     }
@@ -112,7 +112,7 @@ internal sealed class ToolbarSection : CommandBase
         LoadCaseElement column = GetOwnerCommand().Columns.FirstOrDefault();
         if (column != null)
         {
-            return new ColumnElement(Owner, GetOwnerCommand(), name, column, ElementKind.Frame, Array.Empty<ICalcerHost>());
+            return new ColumnElement(records, GetOwnerCommand(), name, column, ElementKind.Frame, Array.Empty<ICalcerHost>());
         }
         return null;
     }
@@ -123,7 +123,7 @@ internal sealed class ToolbarSection : CommandBase
         if (column != null)
         {
             // Unlike beams and columns, a brace is constructed without an ElementKind argument.
-            return new BraceElement(Owner, GetOwnerCommand(), name, column, Array.Empty<ICalcerHost>());
+            return new BraceElement(records, GetOwnerCommand(), name, column, Array.Empty<ICalcerHost>());
         }
         return null;
     }

@@ -204,7 +204,7 @@ internal sealed class TrackedReference<T> : DependencySource where T : TrackedNo
       this.newValue = newValue;
     }
 
-    internal override void ReapplyState()
+    internal override void ApplyState()
     {
       this.owner.value = (T) this.newValue;
     }
@@ -212,7 +212,7 @@ internal sealed class TrackedReference<T> : DependencySource where T : TrackedNo
     /// <summary>
     /// Undo restores the value held before the change.
     /// </summary>
-    internal override void ApplyState()
+    internal override void RevertState()
     {
       this.owner.value = (T) this.previousValue;
     }

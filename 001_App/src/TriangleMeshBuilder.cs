@@ -285,7 +285,7 @@ public static class TriangleMeshBuilder
     // ─────────────────────────────────────────────────────────
     // UTILS
     // ─────────────────────────────────────────────────────────
-    private static Vector2d QuadCentroid(List<Vector2d> pts, Quad q) => (pts[q.wyb] + pts[q.wyc] + pts[q.wyd] + pts[q.wye]) / 4.0;
+    private static Vector2d QuadCentroid(List<Vector2d> pts, Quad q) => (pts[q.A] + pts[q.B] + pts[q.C] + pts[q.D]) / 4.0;
 
     private static List<Vector2d> ExtractVertices(DMesh3 mesh)
     {

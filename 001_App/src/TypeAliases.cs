@@ -126,3 +126,5 @@ global using EntityContext = CalcerNode;
 // with AngleKey.AngleLiteral.
 global using RowValue = AngleKey;
 global using PlanCoordinateKey = AngleKey;
+// The property item of the registration hooks (Dialogs.DUPI) under the name a load-case sheet gives it.
+global using ICalcerHandler = Dialogs.DUPI;

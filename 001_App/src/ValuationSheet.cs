@@ -14,7 +14,7 @@ internal sealed class ValuationSheet : SheetBase
 
     #region Creator
 
-    internal ValuationSheet(BoxUserDataStorage storageData
+    internal ValuationSheet(CalcerNode storageData
         , AnnotationToolCommand command
         , string name
         , bool isNoOperationVersion
@@ -144,7 +144,7 @@ internal sealed class ValuationSheet : SheetBase
             // level is owned by this sheet, while the second is owned by TheOwner.
             _beamColBasicInformationLevel = new LevelSheet(
                 this
-                , GetLayout()
+                , GetCommand()
                 , StringDecoder.GetString(994692371)
                 , this
                 , true
@@ -152,8 +152,8 @@ internal sealed class ValuationSheet : SheetBase
 
             // No reference to this level is kept.
             new LevelSheet(
-                TheOwner
-                , GetLayout()
+                GetParent()
+                , GetCommand()
                 , StringDecoder.GetString(994692388)
                 , this
                 , false
@@ -440,10 +440,10 @@ internal sealed class ValuationSheet : SheetBase
         // Owned by TheOwner and hosted by the basic information level, like the second level built
         // in the constructor.
         new LevelSheet(
-            TheOwner
-            , GetLayout()
+            GetParent()
+            , GetCommand()
             , AnnotationToolCommand.Create(
-                TheOwner
+                GetParent()
                 , StringDecoder.GetString(994694120)
                 , 1
                 , false
@@ -643,7 +643,7 @@ internal sealed class ValuationSheet : SheetBase
             , this
             , false
             , true
-            , GetLayout().ColumnRules
+            , GetCommand().ColumnRules
             , ColumnMode.Editable
             , true
             , true
@@ -747,7 +747,7 @@ internal sealed class ValuationSheet : SheetBase
             , this
             , false
             , true
-            , GetLayout().ColumnRules
+            , GetCommand().ColumnRules
             , ColumnMode.Editable
             , true
             , true
@@ -774,7 +774,7 @@ internal sealed class ValuationSheet : SheetBase
             , this
             , false
             , true
-            , GetLayout().ColumnRules
+            , GetCommand().ColumnRules
             , ColumnMode.Editable
             , true
             , true

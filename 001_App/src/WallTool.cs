@@ -15,6 +15,7 @@ internal sealed class WallTool : ToolBase
 
     List<UIPropertyItemInfo> propertyItems = null;
     internal WallSetup wallSetup;
+    int targetModifyIndex;
     ObservableFlag chk_fliplocation = new ObservableFlag(false);
     DoubleValueItem tb_outletLen = new DoubleValueItem(120, AnnotationToolCommand.NumberUnit_Length);
     DoubleValueItem tb_thk = new DoubleValueItem(1, AnnotationToolCommand.NumberUnit_Int);
@@ -49,10 +50,10 @@ internal sealed class WallTool : ToolBase
         startWPT = null;
         tb_offset.ValueDouble = 0;
 
-        VM_Update();
+        Refresh();
     }
 
-    internal override IEnumerable<UIPropertyItemInfo> BuildItems()
+    internal override IEnumerable<UIPropertyItemInfo> GetItems()
     {
         // Items are built once and cached; anything that changes what the panel should show must
         // set propertyItems to null first.

@@ -6,7 +6,7 @@ internal sealed class _245_Vert_sc : BinderBase
 {
     internal _245_Vert_sc(Building b, AnnotationToolCommand e, bool i, bool m, CalcerDescriptor p, params ICalcerHost[] r) : base(b, e, i, m, true, p, r) { }
 
-    internal override BaseNode CreateItem(Building b, AnnotationToolCommand e)
+    internal override BaseNode CreateItem(CalcerNode b, AnnotationToolCommand e)
     {
         // The summary node gets no calcer hosts, whatever hosts were given to this binder's
         // constructor.

@@ -355,13 +355,13 @@ internal sealed class AxisDimensionTool : ToolBase
                     var transform = translation * (devDept.Geometry.Transformation)rotation;
                     transform.Invert();
                     var gridRows =
-                        arc.dje_zA8BPXBG6_ejd.Cast<GridRow>().
-                        Concat(arc.dje_zQATHKF6G_ejd).
-                      Concat(arc.dje_zEFJUS5R55KMAZGQ_ejd).
-              Concat(arc.dje_zZFH79S7CWWNFHFA_ejd);
+                        arc.primaryItems.Cast<GridRow>().
+                        Concat(arc.secondaryItems).
+                      Concat(arc.topLines).
+              Concat(arc.bottomLines);
 
-                    var startValues = arc.dje_zA8BPXBG6_ejd.Select(d => d.azdy()).ToArray();
-                    var endValues = arc.dje_zQATHKF6G_ejd.Select(d => d.aqjo()).ToArray();
+                    var startValues = arc.primaryItems.Select(d => d.GetScale()).ToArray();
+                    var endValues = arc.secondaryItems.Select(d => d.GetAngle()).ToArray();
                     var roundedX = 100 * Math.Round((point.GetWidth() / 100), (int)Math.Max(0,
                         roundOffDigits.ValueDouble));
                     var roundedY = 100 * Math.Round((point.GetHeight() / 100), (int)Math.Max(0,
@@ -380,7 +380,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (firstSideEnabled.Val && !startValues.Any(d => Math.Abs(d - secondState.Anchor.X) < 1))
                     {
                         new ZCoordinateKey
-                           (arc.dje_zA8BPXBG6_ejd, (nry() as StopLayout).GetDrawing(),
+                           (arc.primaryItems, (nry() as StopLayout).GetDrawing(),
                            arc, AnnotationToolCommand.GetUniqueName(gridRows,
                            StringDecoder.GetString(994831505), 1, false
                          , false, string.Empty),
@@ -390,7 +390,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (secondSideEnabled.Val && !endValues.Any(d => Math.Abs(d - secondState.Anchor.Y) < 1))
                     {
 
-                        new dje_zK9DCSLQ45CCUF7BU2A2VHCJRKALADY5TXWMEX5JJQ3XC3N8CHHZZ4_ejd(arc.dje_zQATHKF6G_ejd,
+                        new dje_zK9DCSLQ45CCUF7BU2A2VHCJRKALADY5TXWMEX5JJQ3XC3N8CHHZZ4_ejd(arc.secondaryItems,
                             (nry() as StopLayout).GetDrawing(), arc,
                             AnnotationToolCommand.GetUniqueName(gridRows, StringDecoder.GetString(994831620), 1, false, false
                             , string.Empty),
@@ -399,8 +399,8 @@ internal sealed class AxisDimensionTool : ToolBase
                     }
                     // aggj is called on both circular series after any additions, whether or not a
                     // line was actually added.
-                    arc.aggj((arc.dje_zA8BPXBG6_ejd), false, false);
-                    arc.aggj((arc.dje_zQATHKF6G_ejd), false, false);
+                    arc.aggj((arc.primaryItems), false, false);
+                    arc.aggj((arc.secondaryItems), false, false);
                 }
                 state.SetEnabled(true);
                 // Clearing items forces the property panel to be rebuilt, so it reflects the lines

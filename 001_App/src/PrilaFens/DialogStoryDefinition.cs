@@ -5,7 +5,7 @@ namespace PrilaFens
     /// </summary>
     internal sealed class DialogStoryDefinition : BuildingDialog
     {
-        internal DialogStoryDefinition(AnnotationToolCommand building) : base(building, building.GetStoriesModel(), "Stories")
+        internal DialogStoryDefinition(AnnotationToolCommand building) : base(building, building.UIListStories, "Stories")
         {
         }
     }

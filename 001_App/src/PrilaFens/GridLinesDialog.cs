@@ -5,7 +5,7 @@ namespace PrilaFens
     /// </summary>
     internal sealed class GridLinesDialog : BuildingDialog
     {
-        internal GridLinesDialog(AnnotationToolCommand building) : base(building, building.GetGridsModel(), "Grid Lines")
+        internal GridLinesDialog(AnnotationToolCommand building) : base(building, building.UIListCoordinateSystems, "Grid Lines")
         {
         }
     }

@@ -87,12 +87,12 @@ namespace PrilaFens
             }
             else if (tag == "9")
             {
-                model = building.GetStoriesModel();
+                model = building.UIListStories;
                 commandParameters = CreateInfo(994771820, 994771713, 994771713);
             }
             else if (Is(994797376))
             {
-                model = building.GetGridsModel();
+                model = building.UIListCoordinateSystems;
                 commandParameters = CreateInfo(994771750, 994771931, 994771931);
             }
             else if (Is(994787260))
@@ -117,7 +117,7 @@ namespace PrilaFens
             }
             else if (Is(994786869))
             {
-                model = building.GetMassSourceModel();
+                model = building.GetMassSources();
                 commandParameters = CreateInfo(994771704, 994771629, 994771629);
             }
             else if (Is(994787038))

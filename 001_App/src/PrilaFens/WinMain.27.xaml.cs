@@ -124,8 +124,8 @@ public partial class WinMain : RibbonWindow
 		try
 		{
 			DUPIV driftSelection = building.GetSupportedCombos();
-			IItemNode driftItems = building.GetSupportedCombos();
-			Binding driftItemsBinding = new Binding(string.Empty) { Source = driftItems.GetItemsSource() };
+			var driftItems = building.GetSupportedCombos();
+			Binding driftItemsBinding = new Binding(string.Empty) { Source = driftItems.GetChoices() };
 			driftItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 			// The LostFocus trigger set in the initializer is replaced on the next line, so the
 			// selection pushes back to its source on every change.
@@ -136,8 +136,8 @@ public partial class WinMain : RibbonWindow
 			uc_LC_Drift.IsEnabled = !driftSelection.IsReadOnly;
 
 			DUPIV irregularitySelection = building.GetUnsupportedCombos();
-			IItemNode irregularityItems = building.GetUnsupportedCombos();
-			Binding irregularityItemsBinding = new Binding(string.Empty) { Source = irregularityItems.GetItemsSource() };
+			var irregularityItems = building.GetUnsupportedCombos();
+			Binding irregularityItemsBinding = new Binding(string.Empty) { Source = irregularityItems.GetChoices() };
 			irregularityItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 			Binding irregularitySelectionBinding = new Binding(irregularitySelection.GetFormat()) { Mode = BindingMode.TwoWay, Source = irregularitySelection.GetDefaultValue(), UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
 			irregularitySelectionBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -146,8 +146,8 @@ public partial class WinMain : RibbonWindow
 			uc_LC_Irregularity.IsEnabled = !irregularitySelection.IsReadOnly;
 
 			DUPIV deformationSelection = building.BuildCaseSequence();
-			IItemNode deformationItems = building.BuildCaseSequence();
-			Binding deformationItemsBinding = new Binding(string.Empty) { Source = deformationItems.GetItemsSource() };
+			var deformationItems = building.BuildCaseSequence();
+			Binding deformationItemsBinding = new Binding(string.Empty) { Source = deformationItems.GetChoices() };
 			deformationItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 			Binding deformationSelectionBinding = new Binding(deformationSelection.GetFormat()) { Mode = BindingMode.TwoWay, Source = deformationSelection.GetDefaultValue(), UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
 			deformationSelectionBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;

@@ -26,20 +26,20 @@ namespace Views
 			this.InitializeComponent();
 			SelectedItemChanged += delegate(object sender, PropertyChangedEventArgs e)
 			{
-				if (this.SelectedItem is StateItem item)
+				if (this.SelectedItem is SelectionItem item)
 				{
-					switch (item.State)
+					switch (item.Kind)
 					{
-					case ItemState.Three:
+					case SelectionKind.Three:
 						this.StateThreeToggle.IsChecked = true;
 						break;
-					case ItemState.Zero:
+					case SelectionKind.Zero:
 						this.StateZeroToggle.IsChecked = true;
 						break;
-					case ItemState.One:
+					case SelectionKind.One:
 						this.StateOneToggle.IsChecked = true;
 						break;
-					case ItemState.Two:
+					case SelectionKind.Two:
 						this.StateTwoToggle.IsChecked = true;
 						break;
 					}
@@ -81,25 +81,25 @@ namespace Views
 				// Setter logic runs only for code assignments and the click handlers; bound
 				// updates reach the SelectedItemChanged handler in the constructor instead, which
 				// sets the matching toggle without clearing the others.
-				if (value is StateItem)
+				if (value is SelectionItem)
 				{
-					switch ((value as StateItem).State)
+					switch ((value as SelectionItem).Kind)
 					{
-					case ItemState.Three:
+					case SelectionKind.Three:
 						// Clearing first leaves exactly one toggle checked, because a ToggleButton
 						// click flips its own IsChecked independently of the rest.
 						this.ClearToggles();
 						this.StateThreeToggle.IsChecked = true;
 						break;
-					case ItemState.Zero:
+					case SelectionKind.Zero:
 						this.ClearToggles();
 						this.StateZeroToggle.IsChecked = true;
 						break;
-					case ItemState.One:
+					case SelectionKind.One:
 						this.ClearToggles();
 						this.StateOneToggle.IsChecked = true;
 						break;
-					case ItemState.Two:
+					case SelectionKind.Two:
 						this.ClearToggles();
 						this.StateTwoToggle.IsChecked = true;
 						break;
@@ -130,24 +130,24 @@ namespace Views
 
 		private void OnStateThreeClick(object sender, RoutedEventArgs e)
 		{
-			// A new StateItem is created on every click, so the property change callback fires
+			// A new SelectionItem is created on every click, so the property change callback fires
 			// even when the same state is clicked again.
-			this.SelectedItem = new StateItem(ItemState.Three);
+			this.SelectedItem = new SelectionItem(SelectionKind.Three);
 		}
 
 		private void OnStateZeroClick(object sender, RoutedEventArgs e)
 		{
-			this.SelectedItem = new StateItem(ItemState.Zero);
+			this.SelectedItem = new SelectionItem(SelectionKind.Zero);
 		}
 
 		private void OnStateOneClick(object sender, RoutedEventArgs e)
 		{
-			this.SelectedItem = new StateItem(ItemState.One);
+			this.SelectedItem = new SelectionItem(SelectionKind.One);
 		}
 
 		private void OnStateTwoClick(object sender, RoutedEventArgs e)
 		{
-			this.SelectedItem = new StateItem(ItemState.Two);
+			this.SelectedItem = new SelectionItem(SelectionKind.Two);
 		}
 	}
 	public partial class HorizontalScrollEditor : System.Windows.Controls.UserControl

@@ -66,12 +66,12 @@ namespace Views
 
 				if (el is DBDH_Text es)
 				{
-					TextHelpEntry dd = new TextHelpEntry(xe, es, ReloadHelp);
+					App.Views.EntryEditor dd = new App.Views.EntryEditor(xe, es, ReloadHelp);
 					helpPanel.Children.Add(dd);
 				}
 				else if (el is DBDH_Media es2)
 				{
-					MediaHelpEntry dd = new MediaHelpEntry(xe, es2, ReloadHelp);
+					App.Views.MediaPlayerView dd = new App.Views.MediaPlayerView(xe, es2, ReloadHelp);
 					helpPanel.Children.Add(dd);
 				}
 				else if (el is DBDH_Link es3)
@@ -88,7 +88,7 @@ namespace Views
 				textBlock.FlowDirection = FlowDirection.RightToLeft;
 				textBlock.ToolTip = editor.Description;
 				editorPanel.Children.Add(textBlock);
-				EditorInfoCard dd = new EditorInfoCard(editor);
+				App.Views.DbEditorPanel dd = new App.Views.DbEditorPanel(editor);
 				editorPanel.Children.Add(dd);
 
 			}

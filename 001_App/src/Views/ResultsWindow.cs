@@ -13,13 +13,13 @@ namespace Views
             InitializeComponent();
         }
 
-        internal ResultsWindow(double max_Ratio, double baseShear_weight, double base_Shear, ScaleSource modelData, ScaleSource DER, ReportContext pMatrix, Dictionary<string, (string, double, double, double, double, string, int, double)> maximal_disps, Dictionary<string, (string, double, double, double, double, string, int, double)> maximal_drift)
+        internal ResultsWindow(double max_Ratio, double baseShear_weight, double base_Shear, BucketItem modelData, BucketItem DER, RunContext pMatrix, Dictionary<string, (string, double, double, double, double, string, int, double)> maximal_disps, Dictionary<string, (string, double, double, double, double, string, int, double)> maximal_drift)
         {
             InitializeComponent();
             // The displacement scale comes from modelData and the drift scale from DER; each
             // applies only to its own dictionary.
-            double total_g = modelData.ajcm();
-            double total_g1 = DER.ajcm();
+            double total_g = modelData.alsh();
+            double total_g1 = DER.alsh();
             TextBlock tb = new TextBlock();
             tb.Text = "Effective Period: " + Math.Round(max_Ratio, 5).ToString();
             tb.Margin = new System.Windows.Thickness(2);
@@ -76,9 +76,9 @@ namespace Views
 
             // Column five is the raw value times total_g, unrounded, unlike the rounded summary
             // above. Reverse flips the dictionary's enumeration order.
-            PrimaryGrid.ItemsSource = maximal_disps.Select(pp => new ResultRow(pp.Key, pp.Value.Item1, pp.Value.Item6, (pp.Value.Rest.Item1).ToString(), (total_g * pp.Value.Rest.Item1).ToString(), pp.Value.Item2, pp.Value.Item3, pp.Value.Item4, pp.Value.Item5)).Reverse().ToArray();
+            PrimaryGrid.ItemsSource = maximal_disps.Select(pp => new ReportRow(pp.Key, pp.Value.Item1, pp.Value.Item6, (pp.Value.Rest.Item1).ToString(), (total_g * pp.Value.Rest.Item1).ToString(), pp.Value.Item2, pp.Value.Item3, pp.Value.Item4, pp.Value.Item5)).Reverse().ToArray();
             // Same row layout as PrimaryGrid, scaled by total_g1 instead.
-            SecondaryGrid.ItemsSource = maximal_drift.Select(pp => new ResultRow(pp.Key, pp.Value.Item1, pp.Value.Item6, (pp.Value.Rest.Item1).ToString(), (total_g1 * pp.Value.Rest.Item1).ToString(), pp.Value.Item2, pp.Value.Item3, pp.Value.Item4, pp.Value.Item5)).Reverse().ToArray();
+            SecondaryGrid.ItemsSource = maximal_drift.Select(pp => new ReportRow(pp.Key, pp.Value.Item1, pp.Value.Item6, (pp.Value.Rest.Item1).ToString(), (total_g1 * pp.Value.Rest.Item1).ToString(), pp.Value.Item2, pp.Value.Item3, pp.Value.Item4, pp.Value.Item5)).Reverse().ToArray();
         }
     }
 }

@@ -125,7 +125,7 @@ namespace Views
                         {
                             var dp = new DockPanel();
                             dp.LastChildFill = true; dp.Height = 56; dp.MinWidth = 100; dp.Margin = new Thickness(3);
-                            var l = new Label(); l.Content = d.__n630fd0d4154e3e3d49e00968(); l.ToolTip = d.__ndb71389dc734b43f4c93bed5(); l.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+                            var l = new Label(); l.Content = d.GetHeader(); l.ToolTip = d.GetDisplayName(); l.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                             DockPanel.SetDock(l, System.Windows.Controls.Dock.Bottom);
                             dp.Children.Add(l);
                             dp.Children.Add(UI);

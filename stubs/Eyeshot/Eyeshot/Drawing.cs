@@ -154,6 +154,16 @@ namespace devDept.Eyeshot
         public EntityList() { }
         public EntityList(IEnumerable<Entity> entities) : base(entities) { }
 
+        /// <summary>The blocks of the model that holds the list (block references are exploded against them).</summary>
+        internal BlockKeyedCollection Blocks { get; set; }
+
+        /// <summary>The entities with each block reference replaced by the block's entities placed in the model.</summary>
+        public Entity[] Explode(bool selectedOnly)
+        {
+            return this.Where(e => !selectedOnly || e.Selected)
+                       .SelectMany(e => e is BlockReference r && Blocks != null ? r.Explode(Blocks) : new[] { e }).ToArray();
+        }
+
         /// <summary>Smallest corner of the box of all entities (null when empty).</summary>
         public Point3D BoxMin { get; private set; }
         public Point3D BoxMax { get; private set; }

@@ -169,6 +169,12 @@ namespace devDept.Eyeshot
     }
 
     /// <summary>One view of the model.</summary>
+    /// <summary>The viewport's background (its colour; nothing is drawn).</summary>
+    public class BackgroundSettings
+    {
+        public System.Drawing.Color TopColor { get; set; }
+    }
+
     public class Viewport : FrameworkElement
     {
         public Camera Camera { get; set; } = new Camera();
@@ -184,6 +190,7 @@ namespace devDept.Eyeshot
         /// <summary>The size in pixels.</summary>
         public System.Drawing.Size Size { get; set; }
         public displayType DisplayMode { get; set; } = displayType.Shaded;
+        public BackgroundSettings Background { get; set; } = new BackgroundSettings();
 
         /// <summary>Turns the camera to a standard view.</summary>
         public void SetView(viewType view) => Camera.Rotation = Model.ViewRotation(view);
@@ -198,7 +205,7 @@ namespace devDept.Eyeshot
     {
         public Model()
         {
-            Entities = new EntityList();
+            Entities = new EntityList { Blocks = Blocks };
             Light1 = new LightSettings(); Light2 = new LightSettings(); Light3 = new LightSettings(); Light4 = new LightSettings();
             Light5 = new LightSettings(); Light6 = new LightSettings(); Light7 = new LightSettings(); Light8 = new LightSettings();
         }
@@ -259,6 +266,7 @@ namespace devDept.Eyeshot
             double t = Math.Sqrt(1 + m22 - m00 - m11) * 2; return new Quaternion((z.X + x.Z) / t, (z.Y + y.Z) / t, 0.25 * t, (x.Y - y.X) / t);
         }
         public void AdjustNearAndFarPlanes() { }
+        public void SetZnearToZero() { }
         public void ZoomFit() => Entities.UpdateBoundingBox();
         public void ZoomFit(IList<Entity> entities, bool selectedOnly) { }
         public void Invalidate() { }

@@ -20,7 +20,7 @@ namespace App.Controls {
         
         internal System.Collections.Generic.Dictionary<System.String, devDept.Geometry.Point3D> secondaryPointsByName;
         
-        private System.Collections.ObjectModel.ObservableCollection<GridRow> rows = new System.Collections.ObjectModel.ObservableCollection<GridRow>();
+        private System.Collections.ObjectModel.ObservableCollection<PrilaFens.TextRecord> rows = new System.Collections.ObjectModel.ObservableCollection<PrilaFens.TextRecord>();
         
         internal ResultsWindow(ResultSource source, System.String[] firstNames, System.String[] secondNames) {
             this.InitializeComponent();
@@ -89,7 +89,7 @@ namespace App.Controls {
                     // Each component is divided by the matching scale in results, then by a fixed
                     // factor. An Item1 of 5,000,000 with results.Item1 of 2 gives 5,000,000 / 2 /
                     // 1000 = 2500. A zero scale gives Infinity or NaN text, not an exception.
-                    this.rows.Add(new GridRow(index.ToString(), System.Math.Round((this.results.Item4[level][index].Item1 / this.results.Item1 / 1000), 2).ToString(), System.Math.Round((this.results.Item4[level][index].Item2 / this.results.Item2 / 100000), 2).ToString(), System.Math.Round((this.results.Item4[level][index].Item3 / this.results.Item3 / 100000), 2).ToString()));
+                    this.rows.Add(new PrilaFens.TextRecord(index.ToString(), System.Math.Round((this.results.Item4[level][index].Item1 / this.results.Item1 / 1000), 2).ToString(), System.Math.Round((this.results.Item4[level][index].Item2 / this.results.Item2 / 100000), 2).ToString(), System.Math.Round((this.results.Item4[level][index].Item3 / this.results.Item3 / 100000), 2).ToString()));
                 }
                 // ItemsSource is still null during the constructor's calls, because it is assigned
                 // only after them.

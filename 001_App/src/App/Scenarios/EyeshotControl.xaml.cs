@@ -160,7 +160,7 @@ namespace App.Scenarios
                     hl.GetSegments(nstry, out circles, out secs);
                     AnalysisDrawing.DrawGridLayer(new ViewDisplayState(), nstry, viewport, hl, circles, secs, 1, 0.1);
                     ViewDisplayState drlayers = new ViewDisplayState();
-                    // Layers 1 and 2 share one RegenerationArgs and are regenerated after the
+                    // Layers 1 and 2 share one ViewDisplayState and are regenerated after the
                     // scene is built.
                     viewport.DrawBuilding(drlayers, PrilaFens.WinMain.MBuilding, 1, false);
                     viewport.DrawBuilding(drlayers, PrilaFens.WinMain.MBuilding, 2, false);

@@ -30,9 +30,9 @@ namespace App.Views
         {
             Fluent.SplitButton splitButton;
             Fluent.Button button;
-            if (DataContext is Dialogs.CommandSet source)
+            if (DataContext is Dialogs.DUPIVEC source)
             {
-                foreach (IGrouping<string, ItemCommand> group in source.GetCommands().GroupBy(command => command.GetDescription()))
+                foreach (IGrouping<string, ItemCommand> group in source.GetCommands().GroupBy(command => command.GetGroup()))
                 {
                     splitButton = null;
                     if (group.Key != string.Empty && group.Count() > 1)

@@ -64,16 +64,16 @@ namespace App.Views
         private void EditButton_Click(object sender, RoutedEventArgs e)
         {
             string[] keyWords = textData.KeyWords;
-            var dialog = new KeywordEditor(textData.Title, textData.BinaryData, dbFile, keyWords);
+            var dialog = new global::Views.NoteEditorWindow(textData.Title, textData.BinaryData, dbFile, keyWords);
             dialog.Owner = Window.GetWindow(this);
             dialog.ShowDialog();
             // The note is kept unchanged when the dialog is cancelled or returns no keywords or
             // empty content.
-            string[] newKeyWords = dialog.GetKeyWords();
-            if (dialog.Confirmed && newKeyWords.Length != 0 && dialog.GetBinaryData().Length != 0)
+            string[] newKeyWords = dialog.GetTagNames();
+            if (dialog.saved && newKeyWords.Length != 0 && dialog.GetNoteXaml().Length != 0)
             {
                 textData.KeyWords = newKeyWords;
-                textData.BinaryData = dialog.GetBinaryData();
+                textData.BinaryData = dialog.GetNoteXaml();
                 textData.Title = dialog.GetTitle();
                 dbFile.Save();
                 refresh();

@@ -103,17 +103,17 @@ public sealed partial class HelpEditorWindow : Window
 	private void AddText_Click(object? sender, RoutedEventArgs e)
 	{
 		string[] names = keywords.Select(item => item.Name).ToArray();
-		TextEditDialog dialog = new(StringDecoder.GetString(994807991), null, WinMain.curr_Help, names)
+		global::Views.NoteEditorWindow dialog = new(StringDecoder.GetString(994807991), null, WinMain.curr_Help, names)
 		{
 			Owner = this
 		};
 		_ = dialog.ShowDialog();
-		string[]? items = dialog.xpa();
+		string[]? items = dialog.GetTagNames();
 		// A dialog that is closed, or that has no items or an empty second text, adds nothing and
 		// leaves the file unsaved.
-		if (dialog.xor && items.Length != 0 && dialog.xoz().Length != 0)
+		if (dialog.saved && items.Length != 0 && dialog.GetNoteXaml().Length != 0)
 		{
-			targetFile.AddData(new DBDH_Text(items, dialog.xoz(), dialog.xoy()));
+			targetFile.AddData(new DBDH_Text(items, dialog.GetNoteXaml(), dialog.GetTitle()));
 			ZipSerializer.SaveToZip(targetFile.path, targetFile.innerFileName, targetFile);
 			_ = Reload();
 		}

@@ -180,7 +180,7 @@ namespace App.Views
 
     private void HandleMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
-      if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.placement != null && this.selectedComponent.EnumerateChildren() != null)
+      if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag && this.placement != null && this.selectedComponent.EnumerateChildren() != null)
       {
         foreach (ICalcerHost host in this.selectedComponent.EnumerateChildren())
         {
@@ -227,7 +227,7 @@ namespace App.Views
           this.selectedComponent = newValue;
         }
         this.Draw();
-        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd)
+        if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag)
         {
           try
           {
@@ -287,7 +287,7 @@ namespace App.Views
           this.model1.Blocks.Add(this.insertBlock);
           this.model1.Entities.Add(this.insertReference);
         }
-        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd)
+        if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag)
         {
           List<Region> regions = new List<Region>();
           object bodySets;
@@ -332,7 +332,7 @@ namespace App.Views
             }
           }
         }
-        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.selectedComponent.atkl(NamedItem3.PointList) != null)
+        if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag && this.selectedComponent.atkl(NamedItem3.PointList) != null)
         {
           foreach (dynamic shape in this.selectedComponent.atkl(NamedItem3.PointList))
           {
@@ -340,7 +340,7 @@ namespace App.Views
             this.model1.Entities.AddRange(shapeEntities);
           }
         }
-        if (this.selectedComponent != null && !this.selectedComponent.dje_zQ4TRQ688_ejd && this.selectedComponent.EnumerateChildren() != null)
+        if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag && this.selectedComponent.EnumerateChildren() != null)
         {
           foreach (ICalcerHost host in this.selectedComponent.EnumerateChildren())
           {

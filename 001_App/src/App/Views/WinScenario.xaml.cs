@@ -610,7 +610,7 @@ namespace App.Views
             {
                 text = text + Math.Round(point.Item1 * 0.001, 0).ToString() + StringDecoder.GetString(994832157) + Math.Round(point.Item2 * 1e-06, 0).ToString() + StringDecoder.GetString(994832157) + Math.Round(point.Item3 * 1e-06, 0).ToString() + StringDecoder.GetString(994830606);
             }
-            new dje_zCE542K5YYTDXA3BB72MAP5XF2PCUFZT9ZX_ejd { InputBox = { Text = text }, Owner = this }.ShowDialog();
+            new GuideLineWindow { InputBox = { Text = text }, Owner = this }.ShowDialog();
         }
 
         /// <summary>
@@ -688,7 +688,7 @@ namespace App.Views
                 }
                 catch (Exception ex)
                 {
-                    dje_zNRF3GTBQD2QUAR8GWPSNFRGN4KK8C8R722_ejd.ShowError("" + ex, StringDecoder.GetString(994804124));
+                    Activation.ErrorDialog.ShowError("" + ex, StringDecoder.GetString(994804124));
                 }
 
             }

@@ -1,0 +1,18 @@
+// Names that several parts use for one class already in the project (joins by helper h9; don't alias these again).
+
+// ChartSeries' first argument, made from an EntityKind (ChartSeriesCalcer, SectionPlotCalcer, SpatialEntityDeserializer).
+global using EntityDescriptor = SeriesSource;
+// The calcer of an element set's region list: ElementSetProxy makes it as (its RegionList slot, RegionList, false, itself as
+// the IElementSet), the shape of ElementCollectRule, which collects the bodies of the set's children (nothing else makes one).
+global using RegionListCalcer = ElementCollectRule;
+// The inner layout of a PlacementCalcer (its layoutHolder item, base of SeriesPairCalculator): PlacementCalcer calls
+// GetOwner(), ComputeBounds(frame, host), GetDefaultBounds() and atkb() on it, which is ValueCalcer's set.
+global using dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd = ValueCalcer;
+// The value of ArgSet.ScaleProperty (declared typeof(OrientationResult)), read by RegionProfile and BlendedSurfaceBuilder.
+global using dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd = OrientationResult;
+// The measure set a sensitivity report holds: FourthRowBinding and dje_Ot8GF... take it from report.GetRiskFactor(),
+// which returns the MeasureSetBase in its RiskCell.
+global using RiskFactor = MeasureSetBase;
+// The history an entity base is made with (EntityBase(owner, NodeRegistry, hosts)): ProgramOptions passes `new ItemContext()`,
+// as the other subclasses pass `new CalcerOptions()` etc. (TypeAliases.cs).
+global using ItemContext = CalcerContext;
