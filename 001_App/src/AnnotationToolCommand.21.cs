@@ -37,7 +37,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         foreach (dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd processor in Processors)
         {
-            processor.__n407c53ab30587be073663cc5(options);
+            processor.ApplyExtras(options);
         }
     }
 
@@ -197,14 +197,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // builder.
             foreach (dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd processor in processors)
             {
-                processor.__n0b1ae12437052f7d9399893a();
+                processor.RefreshChildren();
             }
             foreach (dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd processor in processors)
             {
                 // Each processor runs and then refreshes only the base states whose key points
                 // back to it, so a later processor in dependency order sees states already updated
                 // by earlier ones.
-                processor.__n122cbfe86a64677e82bafd53(builder);
+                processor.LayoutRegions(builder);
                 foreach (FrameAnalysis analysis in builder.GetItems())
                 {
                     foreach (KeyValuePair<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, SpatialPoint> entry in analysis.BaseStates.Where(pair => (object)pair.Key.ajbz() == (object)processor))

@@ -168,14 +168,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			return b is Accessor;
 		}
 
-		internal ShapeNode FirstItem((ShapeNode, ShapeNode) b)
+		internal Assignment FirstItem((Assignment, Assignment) b)
 		{
 			return b.Item1;
 		}
 
-		internal bool IsSurfaceBody(ShapeNode b)
+		internal bool IsSurfaceBody(Assignment b)
 		{
-			return b is SourceSurface;
+			return b is TermEquation;
 		}
 
 		internal bool IsSolidShell(BaseNode b)
@@ -495,20 +495,20 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	private sealed class GroupState
 	{
-		public ShapeNode Anchor;
+		public Assignment Anchor;
 
-		internal bool IsFirstSame((ShapeNode, ShapeNode) b)
+		internal bool IsFirstSame((Assignment, Assignment) b)
 		{
 			return b.Item1 == Anchor;
 		}
 
-		internal bool IsFirstSameWithChildren((ShapeNode, ShapeNode) b)
+		internal bool IsFirstSameWithChildren((Assignment, Assignment) b)
 		{
 			// Both conditions are required; a matching anchor with an empty second node is
 			// rejected.
 			if (b.Item1 == Anchor)
 			{
-				return b.Item2.Any();
+				return b.Item2 != null;
 			}
 			return false;
 		}

@@ -156,7 +156,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.Processors == null)
         {
-            this.Processors = new ItemCollection<DisplayItem>(this, false, this.GetContext());
+            this.Processors = new ItemCollection<GroupCalcerBase>(this, false, this.GetContext());
         }
         if (this.ColumnRules == null)
         {

@@ -154,7 +154,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     <BuildingLevel>
     Levels;
     internal ItemCollection
-    <DisplayItem>
+    <GroupCalcerBase>
     Processors;
     internal ItemCollection
     <Rebar>

@@ -24,7 +24,7 @@ internal sealed class ArcEntity : AreaRef
 		// lists LoadKey as its dependency.
 		SetCalcerLiteral(LoadKey, false, load);
 		new WrappedValueResolver(atkg(EntityRelation.ActionRawType, false), EntityRelation.ActionRawType, this, "Vi;7Mzh!v00==&6l}{}k\ud0ff'Q}", new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]{LoadKey});
-		SetCalcerLiteral(ModeKey, false, new LayoutInfo(dje_zGN3KMMUM34PG7AQ4AHEXTN4F6RCSVB5EGMC2UQ4A_ejd.Default));
+		SetCalcerLiteral(ModeKey, false, new LayoutInfo(LayoutMode.Standard));
 		SetCalcerLiteral(ScaleKey, false, 0.0);
 		SetCalcerLiteral(LockedKey, false, false);
 		SetCalcerLiteral(HiddenKey, false, false);
@@ -529,7 +529,7 @@ internal sealed class ArcEntity : AreaRef
 		 this,
 		 false,
 		 true,
-		 LayoutInfo.aizw(),
+		 LayoutInfo.GetAll(),
 		 ColumnMode.Full,
 		 false,
 		 false,

@@ -403,7 +403,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
 				}));
 			}
-			return target.Invoke(arg, CallSiteCache2.JoinWith.Target.Invoke(CallSiteCache2.JoinWith, b.axkt(), this.TupleValue.Item2));
+			return target.Invoke(arg, CallSiteCache2.JoinWith.Target.Invoke(CallSiteCache2.JoinWith, b.GetLabel(), this.TupleValue.Item2));
 		}
 
 		/// <summary>

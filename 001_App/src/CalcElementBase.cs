@@ -54,7 +54,7 @@ class CalcElementBase : RequestHandlerBase
     virtual internal CalcItem<ConfigRecord> BuildLinkedItems()
     {
         return CalcItem<ConfigRecord>.GetOrCreate(false, LinkedItemsDescriptor, LinkedItemsDescriptor, this, false, true,
-            ConfigRecord.auwl(), (ColumnMode)2, false, true, false, false,
+            ConfigRecord.GetAll(), (ColumnMode)2, false, true, false, false,
             true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
     }
 

@@ -48,8 +48,8 @@ internal class CalcItemBase : CalcerBase, IRankable
     public List<IRankable> GetSortedItems()
     {
         // Sorting by the index from ComputeSortKey gives siblings in index order; the cast assumes
-        // the workspace is a GS_Project of CalcItemBase.
-        return (GetWorkspace() as GS_Project<CalcItemBase>).Items.Cast<IRankable>().OrderBy(n => n.__nb9884bd24845a6003cc15853()).ToList();
+        // the owner is the CalcerList of CalcItemBase it was made in.
+        return (GetOwnerNode() as CalcerList<CalcItemBase>).Cast<IRankable>().OrderBy(n => n.__nb9884bd24845a6003cc15853()).ToList();
     }
 
     protected double[] ParseScaledValues(string str, double morb, int decimals)

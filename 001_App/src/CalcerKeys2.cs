@@ -719,6 +719,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
 
     internal void AddFactory(DUPI item) => AddToBuilding(item);
 
+    internal void ApplyAlignment(DUPI item) => AddToBuilding(item);
+
     // Registration hooks: each subclass fills the dictionary through the one its file names.
     protected virtual void RegisterCalcers(Dictionary<object, DUPI> items) { }
     protected virtual void Populate(Dictionary<object, DUPI> items) { }

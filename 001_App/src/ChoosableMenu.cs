@@ -219,7 +219,7 @@ internal sealed class MeasureDistanceCommands : ToolBase
     {
         menuItems = null;
         firstPoint = null;
-        ResetTool();
+        base.ResetState();
     }
 
     internal override IEnumerable<IPropertyItem> GetItems()

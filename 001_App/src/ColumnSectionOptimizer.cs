@@ -13,7 +13,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 	{
 		var projector = new PathProjector();
 		projector.Owner = this;
-		projector.alcy = worker;
+		projector.Worker = worker;
 		projector.Level = level;
 
 		bool keepNewData = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { DefaultArgument });
@@ -22,7 +22,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			keepNewData = true;
 		}
 		EtabsData2 savedData = PrilaFens.WinMain.winMainThis.etabsData;
-		projector.alda = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LockedFlag });
+		projector.IsActive = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LockedFlag });
 		bool adjustDesignPreferences = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CollapseFlag });
 
 		if (PrilaFens.WinMain.winMainThis.EtabsData.Sections != null)
@@ -52,14 +52,14 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			input.alnn = atkl(CountCell);
 			input.alno = atkl(LimitCell);
 			input.Right = atkl(CapCell);
-			input.alns = atkl(akyd);
+			input.alns = atkl(FactorCell);
 			input.alnt = atkl(RateCell);
-			input.alob = atkl(akye);
+			input.alob = atkl(AdjustmentCell);
 			// These three settings are entered as percentages and stored as fractions, so 85
 			// becomes 0.85.
 			input.Width = 0.01 * atkl(ThresholdCell);
 			input.ScaleY = 0.01 * atkl(MultiplierCell);
-			input.Bottom = 0.01 * atkl(akyc);
+			input.Bottom = 0.01 * atkl(ScaleCell);
 			input.aloa = atkl(ClipFlag);
 			input.aloc = atkl(FreezeFlag);
 			input.alod = atkl(LabelCell);
@@ -480,10 +480,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 								while (true)
 								{
 									var matcher = new KeyMatcher();
-									matcher.aldg = createState.TargetName + StringDecoder.GetString2(994823885) + suffix.ToString();
+									matcher.Key = createState.TargetName + StringDecoder.GetString2(994823885) + suffix.ToString();
 									if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(matcher.MatchesKey))
 									{
-										record.alpj.asqu(matcher.aldg);
+										record.alpj.asqu(matcher.Key);
 										break;
 									}
 									suffix++;

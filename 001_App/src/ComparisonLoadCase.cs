@@ -72,7 +72,7 @@ internal sealed class ComparisonLoadCase : SerializedLoadCase
 
         // Raised after the possible reset so listeners read the cleared toggle, not the old
         // choice.
-        NotifyChanged();
+        RaisePropertiesChanged();
     }
 
     protected override void RestoreState(Dictionary<object, Dialogs.DUPI> b)

@@ -18,7 +18,7 @@ internal sealed partial class DimensionLayout
             double thetaDeg = 0d;
             if (measureProvider.HasRotation())
             {
-                thetaDeg = new ValuePair(frame.Context, measureProvider).Evaluate(RotationKey);
+                thetaDeg = new ValuePair(frame.Context, openings).Evaluate(DescriptionDescriptor);
             }
             double thetaRad = thetaDeg * (Math.PI / 180.0);
 

@@ -193,7 +193,7 @@ LayoutBase
             }
             a = DimensionLayout.NumericSiteCache.NumericSite.Target(
                 DimensionLayout.NumericSiteCache.NumericSite,
-                new ValuePair(b.Context, measureProvider).Resolve(LayoutElement.DepthKey));
+                new ValuePair(b.Context, openings).Resolve(Openings.OffsetZKey));
         }
         i = 1;
         var q = new List<string>();

@@ -123,7 +123,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 }
                 else if (Attachment is CalcElementBase)
                 {
-                    ConfigRecord config = analysis.ResolveCached(Attachment, new CalcerKey[] { CalcElementBase.ConfigKey });
+                    ConfigRecord config = analysis.ResolveCached(Attachment, new CalcerKey[] { CalcElementBase.LinkedItemsDescriptor });
                     if (config.Kind == SlabType.Deck)
                     {
                         IsEnabled3 = true;
@@ -133,7 +133,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 // is not Deck, excluding the two names compared here.
                 if (Attachment is CalcElementBase && !(Attachment is CurvedEntity) && Attachment.GetName() != StringDecoder.GetString(994825215) && Attachment.GetName() != StringDecoder.GetString(994825198))
                 {
-                    ConfigRecord config = analysis.ResolveCached(Attachment, new CalcerKey[] { CalcElementBase.ConfigKey });
+                    ConfigRecord config = analysis.ResolveCached(Attachment, new CalcerKey[] { CalcElementBase.LinkedItemsDescriptor });
                     if (config.Kind != SlabType.Deck)
                     {
                         IsSelected = true;
@@ -197,7 +197,7 @@ internal sealed partial class DynamicValue : StructuralMember
                     double pressure = 0d;
                     // Pressure is added only for capped members whose attachment is loaded.
                     // Otherwise the spec carries 0.
-                    if (IsCapped() && Attachment.IsLoaded())
+                    if (IsCapped() && Attachment.IsRootItem())
                     {
                         double extraPressure = EvaluateQuery(Attachment, new CalcerKey[] { EntityRecord.Pressure });
                         pressure += extraPressure;
@@ -247,7 +247,7 @@ internal sealed partial class DynamicValue : StructuralMember
                         }
                         else if (Attachment is CalcElementBase && Attachment.GetName() != StringDecoder.GetString(994825215) && Attachment.GetName() != StringDecoder.GetString(994825198))
                         {
-                            ConfigRecord config = EvaluateQuery(Attachment, new CalcerKey[] { CalcElementBase.ConfigKey });
+                            ConfigRecord config = EvaluateQuery(Attachment, new CalcerKey[] { CalcElementBase.LinkedItemsDescriptor });
                             isRibbed = config.Kind == SlabType.Waffle || config.Kind == SlabType.Deck;
                             isDeck = config.Kind == SlabType.Deck;
                             cachedArea = EvaluateQuery(Attachment, new CalcerKey[] { EntityRecord.Spacing });
@@ -330,7 +330,7 @@ internal sealed partial class DynamicValue : StructuralMember
             if (source is FaceKind && points != null)
             {
                 PlanarPoints = new List<Point3D>(points);
-                Finish = EvaluateQuery(target, new CalcerKey[] { IPlaceholder.ArgSetKey });
+                Finish = EvaluateQuery(target, new CalcerKey[] { IPlaceholder.ItemsField });
                 if (Finish != null && Attachment.GetName() != StringDecoder.GetString(994825215))
                 {
                     double shrink = 0d;
@@ -522,7 +522,7 @@ internal sealed partial class DynamicValue : StructuralMember
                         // Attachment pressure is added to the cost only when the attachment is not
                         // loaded. This is the reverse of the condition used for the spec pressure
                         // above.
-                        if (!Attachment.IsLoaded())
+                        if (!Attachment.IsRootItem())
                         {
                             Cost += EvaluateQuery(Attachment, new CalcerKey[] { EntityRecord.Pressure });
                         }

@@ -16,7 +16,7 @@ internal sealed partial class DynamicValue : StructuralMember
 
 		try
 		{
-			ProfileSourceType source = EvaluateQuery(PrimaryKey, new[] { ITagged.ProfileKey });
+			ProfileSourceType source = EvaluateQuery(PrimaryKey, new[] { ITagged.EntryProperty });
 			isDirty = source.State == ProfileState.Default;
 			if (!m)
 			{
@@ -124,7 +124,7 @@ internal sealed partial class DynamicValue : StructuralMember
 					double num = 0.0;
 
 					// Pressure is only added for capped members whose attachment reports it.
-					if (IsCapped() && Attachment.HasPressure())
+					if (IsCapped() && Attachment.IsRootItem())
 					{
 						double pressure = EvaluateQuery(Attachment, new[] { EntityRecord.Pressure });
 						num += pressure;
@@ -183,7 +183,7 @@ internal sealed partial class DynamicValue : StructuralMember
 						}
 						else if (Attachment is CalcElementBase)
 						{
-							ConfigRecord config = EvaluateQuery(Attachment, new[] { CalcElementBase.ConfigKey });
+							ConfigRecord config = EvaluateQuery(Attachment, new[] { CalcElementBase.LinkedItemsDescriptor });
 							isCONS = config.Kind == SectionKind.Composite || config.Kind == SectionKind.Filled;
 							isephVisible = config.Kind == SectionKind.Filled;
 							cachedArea = EvaluateQuery(Attachment, new[] { EntityRecord.Spacing });
@@ -244,12 +244,12 @@ internal sealed partial class DynamicValue : StructuralMember
 
 			// Texture is assigned only here, so the earlier cost reads see whatever value was set
 			// before this point.
-			Texture = EvaluateQuery(e.GetPrimaryKey(), new[] { ITagged.TextureKey });
+			Texture = EvaluateQuery(e.GetPrimaryKey(), new[] { ITagged.RecordProperty });
 
 			if (Texture != null)
 			{
 				double tol = 0.0;
-				Bounds items = EvaluateQuery(Texture, new[] { AxisKind3.BoundsKey });
+				Bounds items = EvaluateQuery(Texture, new[] { AxisKind3.BoundsDescriptor });
 				bool useDiaphragmDirectionDistance = b.GetLayout().GetValue(ArgumentFlags.OffsetAnchors);
 
 				if (items != null)

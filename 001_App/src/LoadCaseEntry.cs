@@ -16,8 +16,8 @@ internal sealed class LoadCaseEntry : CalcerBase
 
     private readonly DynamicResult30 source;
 
-    internal LoadCaseEntry(CalcerNode owner, AnnotationToolCommand command, DynamicResult30 source, LoadCaseElement loadCase, double factor)
-        : base(owner, command)
+    internal LoadCaseEntry(CalcerNode owner, AnnotationToolCommand command, DynamicResult30 source, LoadCaseElement loadCase, double factor, params Dialogs.ICalcerHost[] hosts)
+        : base(owner, command, hosts)
     {
         this.source = source;
         SetCalcerLiteral(LoadCaseKey, false, loadCase);

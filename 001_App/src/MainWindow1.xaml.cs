@@ -148,7 +148,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
             ParsedCommand levels = entries.Entries.Where(DelegateCache.Instance.MatchesModeF).First();
             // This value is always overwritten by the first pass of the loop below.
-            double elevation = Convert.ToDouble(levels.Items.Last().arguments[2]) * factor;
+            double elevation = levels.Items.Last().arguments[2] * factor;
 
             var para = true;
             var indlev = -1;
@@ -162,13 +162,13 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 if (para)
                 {
                     para = false;
-                    elevation = Convert.ToDouble(level.arguments[2]) * factor;
+                    elevation = level.arguments[2] * factor;
                     info.intLabels.Add(((string)level.arguments[0], indlev, 0, elevation));
                 }
                 else
                 {
-                    elevation += Convert.ToDouble(level.arguments[2]) * factor;
-                    info.intLabels.Add(((string)level.arguments[0], indlev, Convert.ToDouble(level.arguments[2]) * factor, elevation));
+                    elevation += level.arguments[2] * factor;
+                    info.intLabels.Add(((string)level.arguments[0], indlev, (double)(level.arguments[2] * factor), elevation));
                 }
             }
 
@@ -192,17 +192,17 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 var open = entries.Entries.Where(x => x.Name == StringDecoder.GetString(994758479)).FirstOrDefault();
                 if (open != null)
                     foreach (var dx in open.Items)
-                        groupNames.Add(Convert.ToString(dx.arguments[0]));
+                        groupNames.Add(dx.arguments[0]);
 
                 var restrain = entries.Entries.Where(x => x.Name == StringDecoder.GetString(994758485)).FirstOrDefault();
                 if (restrain != null)
                     foreach (var dx in restrain.Items)
-                        groupNames.Add(Convert.ToString(dx.arguments[0]));
+                        groupNames.Add(dx.arguments[0]);
 
                 var secondBeam = entries.Entries.Where(x => x.Name == StringDecoder.GetString(994758499)).FirstOrDefault();
                 if (secondBeam != null)
                     foreach (var dx in secondBeam.Items)
-                        groupNames.Add(Convert.ToString(dx.arguments[0]));
+                        groupNames.Add(dx.arguments[0]);
             }
 
             List<(string Name, Point3D Point)> points = new List<(string Name, Point3D Point)>();
@@ -214,13 +214,13 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     // A point without a third coordinate is built from X and Y only.
                     if (data.arguments.Count > 3)
                         points.Add(((string)data.arguments[0], new Point3D(
-                            Convert.ToDouble(data.arguments[1]) * factor,
-                            Convert.ToDouble(data.arguments[2]) * factor,
-                            Convert.ToDouble(data.arguments[3]) * factor)));
+                            data.arguments[1] * factor,
+                            data.arguments[2] * factor,
+                            data.arguments[3] * factor)));
                     else
                         points.Add(((string)data.arguments[0], new Point3D(
-                            Convert.ToDouble(data.arguments[1]) * factor,
-                            Convert.ToDouble(data.arguments[2]) * factor)));
+                            data.arguments[1] * factor,
+                            data.arguments[2] * factor)));
                 }
 
             List<(string name, Point3D Pt1, Point3D Pt2, int level)> pointList = new List<(string name, Point3D Pt1, Point3D Pt2, int level)>();
@@ -286,7 +286,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                         {
                             string str = matcher.Group.arguments[la] as string;
                             if (str != null && str.ToLower() == StringDecoder.GetString(994759210))
-                                angle = Convert.ToDouble(matcher.Group.arguments[la + 1]);
+                                angle = matcher.Group.arguments[la + 1];
                         }
 
                         string section = string.Empty;
@@ -322,7 +322,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                         {
                             string rect = reader.lookup.arguments[level] as string;
                             if (rect != null && rect.ToLower() == StringDecoder.GetString(994759210))
-                                angle = Convert.ToDouble(reader.lookup.arguments[level + 1]);
+                                angle = reader.lookup.arguments[level + 1];
                         }
 
                         string names = string.Empty;

@@ -412,7 +412,7 @@ internal abstract partial class NamedItem3 : CalcerBase
 
     internal CalcItem<Selector> BuildStrengthCell()
     {
-        return CalcItem<Selector>.GetOrCreate(false, StrengthSummaryKey, StrengthSummaryKey, this, false, true, Selector.arbe(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
+        return CalcItem<Selector>.GetOrCreate(false, StrengthSummaryKey, StrengthSummaryKey, this, false, true, Selector.GetAll(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
     }
 
     internal DoublePropertyItem BuildReferenceRow() { return DoublePropertyItem.GetOrCreate(YieldsNode, YieldsNode, this, true, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null); }

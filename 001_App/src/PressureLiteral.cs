@@ -42,7 +42,7 @@ internal sealed class PressureLiteral : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK
                 result = new List<IEnumerable<(string, object[])>>();
                 return true;
             }
-            if (!host.TryGetValue2(AngleKeys.ayma, out dynamic firstValue))
+            if (!host.TryGetValue2(AngleKeys.SecondValue, out dynamic firstValue))
             {
                 result = new List<IEnumerable<(string, object[])>>();
                 return true;

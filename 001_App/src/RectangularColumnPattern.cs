@@ -103,14 +103,14 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         }
         double countY = countYValue;
 
-        if (!host.TryGetValue2(AngleKeys.aylz, out dynamic widthValue))
+        if (!host.TryGetValue2(AngleKeys.FirstValue, out dynamic widthValue))
         {
             result = null;
             return false;
         }
         double width = widthValue;
 
-        if (!host.TryGetValue2(AngleKeys.ayma, out dynamic depthValue))
+        if (!host.TryGetValue2(AngleKeys.SecondValue, out dynamic depthValue))
         {
             result = null;
             return false;

@@ -23,8 +23,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // must be indexed before this runs.
             var nodeIndex = PointIndexByNode[nodeKey];
             if (seg is ColumnDesign wall) {
-                double angle1 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.aylz });
-                double angle2 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.ayma });
+                double angle1 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.FirstValue });
+                double angle2 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.SecondValue });
                 Rebar rebar1 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Roughness });
                 var coord1 = PointCoordinates[rebar1].Item1;
                 Rebar rebar2 = ApplyConversions(seg, new ConversionKey[] { ColumnDesign.Width });
@@ -76,8 +76,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     data2);
                 FrameDataByEntity[seg] = wallCoupling;
             } else if (seg is BeamDesignResultJob column) {
-                double angle1 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.aylz });
-                double angle2 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.ayma });
+                double angle1 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.FirstValue });
+                double angle2 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.SecondValue });
                 OperatorKind kind1 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgy });
                 OperatorKind kind2 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgz });
                 double length1 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgw });

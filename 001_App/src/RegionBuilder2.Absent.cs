@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Dialogs;
 
@@ -92,7 +93,7 @@ internal sealed partial class RegionBuilder2
     /// <summary>The distributed loads of one member.</summary>
     internal List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, double, double, double, NamedItem)> GetDistributedLoadsFor(FramePlanItem member)
     {
-        return groupsByKey.TryGetValue(member, out var loads) ? loads : new List<(FramePlanItem, LoadCaseElement, string, string, string, double, string, double, double, double, NamedItem)>();
+        return DistributedLoads.Where(load => ReferenceEquals(load.Item1, member)).ToList();
     }
 
     // The caches the members fill while the model is built.

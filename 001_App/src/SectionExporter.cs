@@ -41,7 +41,7 @@ internal sealed class SectionExporter : ExporterBase
 			rotation,
 			drift,
 			curvature;
-		DistributionMode jy;
+		ShellKind jy;
 		// A missing version ends the export with no rows instead of failing it, unlike the
 		// item-count check below.
 		if (
@@ -248,7 +248,7 @@ internal sealed class SectionExporter : ExporterBase
 		curvature = qom;
 		if (
 			!b.TryGetValue2(
-				CalcElementBase.Config,
+				CalcElementBase.LinkedItemsDescriptor,
 				out dynamic qpk
 			)
 		)
@@ -258,20 +258,20 @@ internal sealed class SectionExporter : ExporterBase
 		}
 		ConfigRecord jcg = qpk;
 		typ = string.Empty;
-		jy = jcg.Mode;
+		jy = jcg.Kind;
 		// Stepped and Custom share one label; a mode without a case leaves typ as an empty string.
 		switch (jy)
 		{
-			case DistributionMode.Stepped:
+			case ShellKind.APTL:
 				typ = StringDecoder.GetString(994636362);
 				break;
-			case DistributionMode.Custom:
+			case ShellKind.aptm:
 				typ = StringDecoder.GetString(994636362);
 				break;
-			case DistributionMode.Linear:
+			case ShellKind.atpm:
 				typ = StringDecoder.GetString(994660177);
 				break;
-			case DistributionMode.Parabolic:
+			case ShellKind.byu:
 				typ = StringDecoder.GetString(994659474);
 				break;
 		}

@@ -251,7 +251,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // All placement parameters, including this node's Precision, are fixed here, so one
         // transform serves the whole call.
         PlacementTransform transform = new PlacementTransform(firstPoint, secondPoint, thirdPoint, fourthPoint, angle, firstValue, normalize, useOffset, fourthValue, fifthValue, Precision);
-        result = transform.Apply(point);
+        result = transform.Xform(point);
         return succeeded;
     }
 
@@ -362,7 +362,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // nothing and still returns true.
         foreach (BodySet body in bodies)
         {
-            registry.Register(transform.Apply(body));
+            registry.Register(transform.Xform(body));
         }
         return true;
     }
@@ -476,7 +476,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // Entries are appended in source order after any entries already in the list.
         foreach (ResultEntry entry in entries)
         {
-            results.Add(transform.Apply(entry));
+            results.Add(transform.Xform(entry));
         }
         return true;
     }
@@ -589,7 +589,7 @@ internal sealed class SegmentCalcer : CalcerBase
         PlacementTransform transform = new PlacementTransform(firstPoint, secondPoint, thirdPoint, fourthPoint, angle, firstValue, normalize, useOffset, fourthValue, fifthValue, Precision);
         foreach (IBeamSpec segment in sourceSegments)
         {
-            segments.Add(transform.Apply(segment));
+            segments.Add(transform.Xform(segment));
         }
         return true;
     }

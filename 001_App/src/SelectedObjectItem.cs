@@ -14,7 +14,7 @@ internal sealed class SelectedObjectItem : CalcItemBase
         ObjectNameProperty = new PropiertyBuilder(typeof(SelectedObjectItem), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995068709)), StringDecoder.GetString(995068894), StringDecoder.GetString(995068927), StringDecoder.GetString(994778409), null), typeof(NamedGuid), null, false, false),
         IsSelectedProperty = new PropiertyBuilder(typeof(SelectedObjectItem), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995068812)), StringDecoder.GetString(995068833), StringDecoder.GetString(995068532), StringDecoder.GetString(994778409), null), typeof(bool), null, false, false),
         ObjectTypeProperty = new PropiertyBuilder(typeof(SelectedObjectItem), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995068440)), StringDecoder.GetString(995068621), StringDecoder.GetString(995068654), StringDecoder.GetString(994778409), null), typeof(PropiertyType), null, false, false);
-    internal SelectedObjectItem(GS_Project<CalcItemBase> gS_Project, AnnotationToolCommand command, string section, string matCol, params ICalcerHost[] vs) : base(gS_Project, command, section, vs)
+    internal SelectedObjectItem(CalcerList<CalcItemBase> gS_Project, AnnotationToolCommand command, string section, string matCol, params ICalcerHost[] vs) : base(gS_Project, command, section, vs)
     {
         // Defaults: no object, clear-first enabled, and selection mode Add.
         SetCalcerLiteral(ObjectNameProperty, false, null);

@@ -8,7 +8,17 @@ using System.Collections.Generic;
 internal sealed class SeriesPairCalculator
     : dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd
 {
-    protected override void RegisterSeries(
+    /// <summary>
+    /// A placement read from raw coordinates (no grid system): x and y are stored under akht and akhu.
+    /// </summary>
+    internal SeriesPairCalculator(CalcerNode holder, AnnotationToolCommand command, double x, double y, params CalcerInterop.ICalcerHost[] hosts)
+        : base(holder, command, string.Empty, null, hosts)
+    {
+        SetCalcerLiteral(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht, false, x);
+        SetCalcerLiteral(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu, false, y);
+    }
+
+    protected override void FillValues(
         Dictionary<
             object,
             CalcerInterop.DUPI
@@ -17,7 +27,7 @@ internal sealed class SeriesPairCalculator
     {
         // The base registration runs first, and the two entries are then added with atkd in a
         // fixed order, the akht entry before the akhu entry.
-        base.RegisterSeries(items);
+        base.FillValues(items);
         atkd(CreateFirstSeries());
         atkd(CreateSecondSeries());
     }
@@ -71,7 +81,7 @@ internal sealed class SeriesPairCalculator
     internal override (
         double,
         double
-    ) ComputeValuePair(
+    ) ComputeBounds(
         FrameAnalysis analysis,
         CalcerInterop.ICalcerHost host
     )
@@ -99,7 +109,7 @@ internal sealed class SeriesPairCalculator
     internal override (
         double,
         double
-    ) ComputeFallbackValues()
+    ) GetDefaultBounds()
     {
         double first = 0.0;
         double second = 0.0;

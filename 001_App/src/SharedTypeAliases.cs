@@ -16,3 +16,8 @@ global using RiskFactor = MeasureSetBase;
 // The history an entity base is made with (EntityBase(owner, NodeRegistry, hosts)): ProgramOptions passes `new ItemContext()`,
 // as the other subclasses pass `new CalcerOptions()` etc. (TypeAliases.cs).
 global using ItemContext = CalcerContext;
+// The command's processors (Processors, sorted by dependency) and a level's linked group (BuildingLevel.DynamicOperand):
+// GroupCalcerBase has their passes (DependsOn(other), RefreshChildren(), LayoutRegions(builder), ApplyExtras(options)),
+// registers itself in the source table, and GroupCalcerBase.DependsOn reads DynamicOperand as a GroupCalcerBase.
+global using dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd = GroupCalcerBase;
+global using ElementModel = GroupCalcerBase;

@@ -132,7 +132,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         // All four placement methods build the transform from the same settings in the same order,
         // so the anchor, bodies, outline records and member definitions stay aligned.
         transform = new PlacementTransform(angle, first, norm, weight, fifth, Frame);
-        result = transform.Apply(position);
+        result = transform.Xform(position);
         return found;
     }
 
@@ -202,7 +202,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         foreach (BodySet body in bodies)
         {
             // The registry receives transformed bodies, one for each source body, in source order.
-            registry.Register(transform.Apply(body));
+            registry.Register(transform.Xform(body));
         }
         return true;
     }
@@ -274,7 +274,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         // An empty source sequence still returns true and adds nothing.
         foreach (ISpanRecord sourceRecord in sourceRecords)
         {
-            records.Add(transform.Apply(sourceRecord));
+            records.Add(transform.Xform(sourceRecord));
         }
         return true;
     }
@@ -345,7 +345,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         transform = new PlacementTransform(angle, first, norm, fourth, sweep, Frame);
         foreach (IBeamSpec spec in sourceSpecs)
         {
-            specs.Add(transform.Apply(spec));
+            specs.Add(transform.Xform(spec));
         }
         return true;
     }

@@ -7,16 +7,16 @@ using Dialogs;
 [Serializable]
 internal class ValueCalcer : CalcerBase
 {
-    protected AnalysisElement Owner;
+    protected ColumnDrawingBase Owner;
     /// <summary>
     /// Union puts the GetKey06() host first and drops repeated hosts, keeping first-seen order.
     /// </summary>
-    internal ValueCalcer(CalcerContext context, AnnotationToolCommand command, string literal, AnalysisElement owner, params ICalcerHost[] hosts) : base(context, command, new ICalcerHost[1] { command.GetKey06() }.Union(hosts).ToArray())
+    internal ValueCalcer(CalcerNode holder, AnnotationToolCommand command, string literal, ColumnDrawingBase owner, params ICalcerHost[] hosts) : base(holder, command, new ICalcerHost[1] { command.GetKey06() }.Union(hosts).ToArray())
     {
         Owner = owner;
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, literal);
     }
-    internal AnalysisElement GetOwner()
+    internal ColumnDrawingBase GetOwner()
     {
         return Owner;
     }

@@ -41,22 +41,22 @@ internal sealed class AxisDimensionTool : ToolBase
         secondSideEnabled.Val = true;
         items = null;
         nrp = null;
-        filter.Name = BuildingDB.Commands.Scenarios.ComAddAxis.afzb;
+        filter.Name = BuildingDB.Commands.Scenarios.ComAddAxis.AxisNameText;
         dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd system = null;
 
-        // Prefers the system whose name matches ComAddAxis.afzb. Otherwise it takes the first
+        // Prefers the system whose name matches ComAddAxis.AxisNameText. Otherwise it takes the first
         // non-null system, and First throws if the drawing has none.
-        system = (nry() as StopLayout).GetDrawing().dje_z65JJW7QKLV2G6TQ_ejd.Where(filter.MatchesName).
+        system = (nry() as StopLayout).GetDrawing().OrderedSteps.Where(filter.MatchesName).
             FirstOrDefault();
 
         if (system == null)
         {
-            system = (nry() as StopLayout).GetDrawing().dje_z65JJW7QKLV2G6TQ_ejd.
+            system = (nry() as StopLayout).GetDrawing().OrderedSteps.
           Where(d => d != null).First();
         }
         var beam = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.Where(d =>
         d.__n8cdb06f69e5e6d68c21a84f8() ==
-  BuildingDB.Commands.Scenarios.ComEleBeam.afze).FirstOrDefault();
+  BuildingDB.Commands.Scenarios.ComEleBeam.BeamBraceNameText).FirstOrDefault();
         // The result of this fallback lookup is never used. It only calls First, which throws if
         // the drawing has no entries in that list.
         if (beam == null)
@@ -111,7 +111,7 @@ internal sealed class AxisDimensionTool : ToolBase
                      , Selection, StringDecoder.GetString(994776291), typeof(
        dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd
        ), false, true, (
-       nry() as StopLayout).GetDrawing().dje_z65JJW7QKLV2G6TQ_ejd.
+       nry() as StopLayout).GetDrawing().OrderedSteps.
                      Where(d => d != null)
                      , false, StringDecoder.GetString(994812518)
                         , false));
@@ -237,7 +237,7 @@ internal sealed class AxisDimensionTool : ToolBase
             var parameter = state.GetCommandParameter();
             if (parameter is ProfileSpec)
             {
-                var point = parameter as ProfileSpec;
+                var point = (ProfileSpec)parameter;
 
                 var target = Selection.CurrentSystem;
                 if (target == null)
@@ -338,10 +338,10 @@ internal sealed class AxisDimensionTool : ToolBase
                     var secondState = new SecondDimensionState();
                     var analysis = PrilaFens.WinMain.MBuilding.ujj().First();
 
-                    var offsetX = arc.GetCalcer().ajcd(analysis, false);
-                    var offsetY = arc.GetCalcer().ajcf(analysis, false);
+                    var offsetX = arc.GetCalcer().ComputeOffsetX(analysis, false);
+                    var offsetY = arc.GetCalcer().ComputeOffsetY(analysis, false);
                     var angle = 0d;
-                    if (arc.GetCalcer().ajca())
+                    if (arc.GetCalcer().HasTotalColumn())
                     {
                         angle = new ValuePair(analysis.Context, arc.GetCalcer()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
                     }
@@ -390,7 +390,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (secondSideEnabled.Val && !endValues.Any(d => Math.Abs(d - secondState.Anchor.Y) < 1))
                     {
 
-                        new dje_zK9DCSLQ45CCUF7BU2A2VHCJRKALADY5TXWMEX5JJQ3XC3N8CHHZZ4_ejd(arc.secondaryItems,
+                        new AngleKey(arc.secondaryItems,
                             (nry() as StopLayout).GetDrawing(), arc,
                             AnnotationToolCommand.GetUniqueName(gridRows, StringDecoder.GetString(994831620), 1, false, false
                             , string.Empty),

@@ -104,6 +104,14 @@ internal sealed class dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd : CalcerBase
         return element;
     }
 
+    /// <summary>Whether the point (as a grid system's origin) holds an angle, read by the system under akhs.</summary>
+    internal bool HasRotation() => HasItem(ColumnDrawingBase.akhs);
+
+    internal bool ajca() => HasRotation();
+
+    /// <summary>Whether the point holds a height above its level (OffsetZKey).</summary>
+    internal bool HasDepth() => HasItem(OffsetZKey);
+
     internal bool IsStart() => isStart;
 
     internal bool IsFixed() => isFixed;

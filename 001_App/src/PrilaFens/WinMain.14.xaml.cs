@@ -294,7 +294,7 @@ namespace PrilaFens
                     var res2proc = WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.asqt() == newMember2));
                     if (res2proc == false)
                     {
-                        secOk.asqu(newMember2);
+                        secOk.SetName(newMember2);
                         break;
                     }
                 }

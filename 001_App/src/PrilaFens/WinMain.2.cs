@@ -575,7 +575,7 @@ namespace PrilaFens
 					// segments use the same factor as the points.
 					Segment2D[] boundary = contour.GetBoundarySegments(firstStory.Spec).Select((Segment2D b) => new Segment2D(0.01 * b.P0.X, 0.01 * b.P0.Y, 0.01 * b.P1.X, 0.01 * b.P1.Y)).ToArray();
 					Segment2D[] inner = contour.GetSegmentLists()[firstStory.Spec].Select(new Func<Segment2D, Segment2D>(DelegateCache.Instance.ScaleSegment)).ToArray();
-					foreach (Entity entity in new PathLabelGraphic(null, context, points, boundary, inner, 0.0, contour.GetKey(), System.Drawing.Color.Black, false, true, 0.0, contour).BuildEntities(new ViewDisplayState(), MBuilding).Item2)
+					foreach (Entity entity in new PathLabelGraphic(null, context, points, boundary, inner, 0.0, contour.GetKey(), System.Drawing.Color.Black, false, true, 0.0, contour).ClassifyItems(new ViewDisplayState(), MBuilding).Item2)
 					{
 						entity.Color = System.Drawing.Color.FromArgb(255, 16, 85, 136);
 						entity.ColorMethod = colorMethodType.byLayer;
@@ -621,7 +621,7 @@ namespace PrilaFens
 					{
 						Point3D start = new Point3D(0.01 * opening.P0.X, 0.01 * opening.P0.Y, 0.0);
 						Point3D end = new Point3D(0.01 * opening.P1.X, 0.01 * opening.P1.Y, 0.0);
-						foreach (Entity entity in new DimensionOperation(null, context, start, end, context, 0.0, true, 0.0).BuildDimension(new ViewDisplayState(), MBuilding).Item2)
+						foreach (Entity entity in new DimensionOperation(null, context, start, end, context, 0.0, true, 0.0).ClassifyItems(new ViewDisplayState(), MBuilding).Item2)
 						{
 							entity.Color = System.Drawing.Color.FromArgb(255, 16, 85, 136);
 							entity.ColorMethod = colorMethodType.byLayer;

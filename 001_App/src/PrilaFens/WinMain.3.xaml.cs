@@ -72,7 +72,7 @@ namespace PrilaFens
         {
             // Gathers the callers of every PointInfoItem in the check results and appends them to
             // the current selection instead of replacing it.
-            var lst = list_checkModel.Where(o => o is PointInfoItem).SelectMany(b => (b as PointInfoItem).Callers);
+            var lst = list_checkModel.Where(o => o is PointInfoItem).SelectMany(b => (b as PointInfoItem).relatedObjects);
             if (SelectedObjects != null)
                 SelectedObjects = SelectedObjects.Concat(lst);
             else

@@ -363,8 +363,8 @@ namespace PrilaFens
                         BraceFrame _frame = new BraceFrame();
                         var comp = MBuilding.BraceSections[prop];
 
-                        double newBh = comp.Direction_X();
-                        double hNew = comp.Direction_Y();
+                        double newBh = comp.GetWidth();
+                        double hNew = comp.GetDepth();
 
                         // The stirrup spacing and cover depth are kept from the current section
                         // and carried into the new one.

@@ -264,14 +264,14 @@ namespace App.Views
             Invalidate();
         }
 
-        /// <summary>What the drawing objects of one layer stand for, each once.</summary>
+        /// <summary>The drawing objects of one layer that stand for shown entities or labels (the items GetSelectedObjects gives), each once.</summary>
         internal IEnumerable<object> Map_FindSelectablesInLayer(int layer)
         {
             if (!operations.TryGetValue(layer, out List<object> list))
             {
                 return Enumerable.Empty<object>();
             }
-            return list.Select(operation => itemsDictionary.TryGetValue(operation, out object item) ? item : null).Where(item => item != null).Distinct().ToList();
+            return list.Where(operation => itemsDictionary.ContainsValue(operation)).Distinct().ToList();
         }
 
         private object GetItem(devDept.Eyeshot.Entities.Entity entity)
@@ -279,7 +279,15 @@ namespace App.Views
             return itemsDictionary.TryGetValue(entity, out object item) ? item : entity.EntityData;
         }
 
-        internal Point3D yhs(Point3D point) => WorldToScreen(point);
+        /// <summary>The screen pixel a model point shows at.</summary>
+        internal System.Drawing.Point yhs(Point3D point)
+        {
+            Point3D screen = WorldToScreen(point);
+            return new System.Drawing.Point((int)Math.Round(screen.X), (int)Math.Round(screen.Y));
+        }
+
+        // The cursor's screen position under the name SnapIndex calls it by.
+        internal System.Drawing.Point ygr() => GetCursorPosition();
 
         internal Point3D GetLastPoint() => pointCurrent ?? PickPoint ?? new Point3D(0, 0, 0);
 

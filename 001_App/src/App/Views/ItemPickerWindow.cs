@@ -309,7 +309,7 @@ namespace App.Views
 		/// </summary>
 		private bool MatchesVisible(FilterContext context)
 		{
-			if (context.GetTarget().IsEquivalentTo(item))
+			if (context.GetCalcCell().IsEquivalentTo(item))
 			{
 				return context.IsOwnedBy(host);
 			}
@@ -318,7 +318,7 @@ namespace App.Views
 
 		private bool MatchesSelected(FilterContext context)
 		{
-			if (context.GetTarget().IsEquivalentTo(item))
+			if (context.GetCalcCell().IsEquivalentTo(item))
 			{
 				return context.IsOwnedBy(host);
 			}
@@ -327,7 +327,7 @@ namespace App.Views
 
 		private bool MatchesPrincipal(FilterContext context)
 		{
-			if (context.GetTarget().IsEquivalentTo(item))
+			if (context.GetCalcCell().IsEquivalentTo(item))
 			{
 				return context.IsOwnedBy(host);
 			}
