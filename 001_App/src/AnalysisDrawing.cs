@@ -959,7 +959,7 @@ internal sealed class AnalysisDrawing
         {
             if (state.GetShowStories() & showStories)
             {
-                (bool, byte, byte, byte, byte)? levelColor = level.ResolveCached(level.Spec, CalcerKeys2.ColorKey);
+                (bool, byte, byte, byte, byte)? levelColor = ((bool, byte, byte, byte, byte)?)level.ResolveCached(level.Spec, CalcerKeys2.ColorKey);
                 context.AddOperation(1,
                     new DimensionLabel(level.Spec,
                         context, level.Elevation, level.GetSpecLabel(), builder.GetOriginX(), builder.GetOriginY(), builder.GetOriginZ(),

@@ -306,19 +306,19 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             string layerPrefix = StringDecoder.GetString(994730943);
             Annotation2 layerCombo1 = CreateCombination((EntityContainer)parentLayer, layerPrefix + StringDecoder.GetString(994730931), 0.2, GhostLayerFive, LinkedPlotA, 1d);
             if (LinkedPlotB != null) {
-                AddEnvelope(layerCombo1, layerPrefix + StringDecoder.GetString(994730570), null, false, false, true, new[] { ((LoadPattern)LinkedPlotA, (LoadPattern)LinkedPlotB, 1d) });
+                AddEnvelope(layerCombo1, layerPrefix + StringDecoder.GetString(994730570), null, false, false, true, new[] { (LinkedPlotA, LinkedPlotB, 1d) });
             }
             Annotation2 layerCombo2 = CreateCombination((EntityContainer)parentLayer, layerPrefix + StringDecoder.GetString(994730589), 0.2, GhostLayerFive, LinkedPlotA, -1d);
             if (LinkedPlotB != null) {
-                AddEnvelope(layerCombo2, layerPrefix + StringDecoder.GetString(994730580), null, false, false, true, new[] { ((LoadPattern)LinkedPlotA, (LoadPattern)LinkedPlotB, -1d) });
+                AddEnvelope(layerCombo2, layerPrefix + StringDecoder.GetString(994730580), null, false, false, true, new[] { (LinkedPlotA, LinkedPlotB, -1d) });
             }
             Annotation2 layerCombo3 = CreateCombination((EntityContainer)parentLayer, layerPrefix + StringDecoder.GetString(994730607), 0.2, GhostLayerSeven, LinkedPlotA, 1d);
             if (LinkedPlotB != null) {
-                AddEnvelope(layerCombo3, layerPrefix + StringDecoder.GetString(994730598), null, false, false, true, new[] { ((LoadPattern)LinkedPlotA, (LoadPattern)LinkedPlotB, 1d) });
+                AddEnvelope(layerCombo3, layerPrefix + StringDecoder.GetString(994730598), null, false, false, true, new[] { (LinkedPlotA, LinkedPlotB, 1d) });
             }
             Annotation2 layerCombo4 = CreateCombination((EntityContainer)parentLayer, layerPrefix + StringDecoder.GetString(994730617), 0.2, GhostLayerSeven, LinkedPlotA, -1d);
             if (LinkedPlotB != null) {
-                AddEnvelope(layerCombo4, layerPrefix + StringDecoder.GetString(994730608), null, false, false, true, new[] { ((LoadPattern)LinkedPlotA, (LoadPattern)LinkedPlotB, -1d) });
+                AddEnvelope(layerCombo4, layerPrefix + StringDecoder.GetString(994730608), null, false, false, true, new[] { (LinkedPlotA, LinkedPlotB, -1d) });
             }
         }
         // Same four-way scheme as the layer combinations, built on LinkedPlotC and LinkedPlotD.
@@ -326,19 +326,19 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             string elementPrefix = StringDecoder.GetString(994731470);
             Annotation2 elementCombo1 = CreateCombination((EntityContainer)Elements, elementPrefix + StringDecoder.GetString(994730931), 0.2, GhostLayerFive, LinkedPlotC, 1d);
             if (LinkedPlotD != null) {
-                AddEnvelope(elementCombo1, elementPrefix + StringDecoder.GetString(994730570), null, false, false, true, new[] { ((LoadPattern)LinkedPlotC, (LoadPattern)LinkedPlotD, 1d) });
+                AddEnvelope(elementCombo1, elementPrefix + StringDecoder.GetString(994730570), null, false, false, true, new[] { (LinkedPlotC, LinkedPlotD, 1d) });
             }
             Annotation2 elementCombo2 = CreateCombination((EntityContainer)Elements, elementPrefix + StringDecoder.GetString(994730589), 0.2, GhostLayerFive, LinkedPlotC, -1d);
             if (LinkedPlotD != null) {
-                AddEnvelope(elementCombo2, elementPrefix + StringDecoder.GetString(994730580), null, false, false, true, new[] { ((LoadPattern)LinkedPlotC, (LoadPattern)LinkedPlotD, -1d) });
+                AddEnvelope(elementCombo2, elementPrefix + StringDecoder.GetString(994730580), null, false, false, true, new[] { (LinkedPlotC, LinkedPlotD, -1d) });
             }
             Annotation2 elementCombo3 = CreateCombination((EntityContainer)Elements, elementPrefix + StringDecoder.GetString(994730607), 0.2, GhostLayerSeven, LinkedPlotC, 1d);
             if (LinkedPlotD != null) {
-                AddEnvelope(elementCombo3, elementPrefix + StringDecoder.GetString(994730598), null, false, false, true, new[] { ((LoadPattern)LinkedPlotC, (LoadPattern)LinkedPlotD, 1d) });
+                AddEnvelope(elementCombo3, elementPrefix + StringDecoder.GetString(994730598), null, false, false, true, new[] { (LinkedPlotC, LinkedPlotD, 1d) });
             }
             Annotation2 elementCombo4 = CreateCombination((EntityContainer)Elements, elementPrefix + StringDecoder.GetString(994730617), 0.2, GhostLayerSeven, LinkedPlotC, -1d);
             if (LinkedPlotD != null) {
-                AddEnvelope(elementCombo4, elementPrefix + StringDecoder.GetString(994730608), null, false, false, true, new[] { ((LoadPattern)LinkedPlotC, (LoadPattern)LinkedPlotD, -1d) });
+                AddEnvelope(elementCombo4, elementPrefix + StringDecoder.GetString(994730608), null, false, false, true, new[] { (LinkedPlotC, LinkedPlotD, -1d) });
             }
         }
         // The service combinations use a ghost factor of 1 and no linked pattern: linkedPlot is
@@ -399,7 +399,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // patterns that exist. That is also how a null linkedPlot is left out.
             foreach (var (pattern, factor) in entries) {
                 if (pattern != null) {
-                    combination.CreateEntry((LoadPattern)pattern, factor, false, false);
+                    combination.CreateEntry(pattern, factor, false, false);
                 }
             }
             return combination;

@@ -208,47 +208,47 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			return b is LineEdge;
 		}
 
-		internal bool IsRectangleProfile(SectionProfile b)
+		internal bool IsRectangleProfile(Profile b)
 		{
 			return b is TimerState;
 		}
 
-		internal bool IsCircleProfile(SectionProfile b)
+		internal bool IsCircleProfile(Profile b)
 		{
 			return b is CircleProfile;
 		}
 
-		internal bool IsPolygonProfile(SectionProfile b)
+		internal bool IsPolygonProfile(Profile b)
 		{
 			return b is ArgumentFlags;
 		}
 
-		internal bool IsTrapezoidProfile(SectionProfile b)
+		internal bool IsTrapezoidProfile(Profile b)
 		{
 			return b is PanelParameter;
 		}
 
-		internal bool IsEllipseProfile(SectionProfile b)
+		internal bool IsEllipseProfile(Profile b)
 		{
 			return b is RangeConfig;
 		}
 
-		internal bool IsCompositeProfile(SectionProfile b)
+		internal bool IsCompositeProfile(Profile b)
 		{
 			return b is CompositeProfile;
 		}
 
-		internal bool IsHollowProfile(SectionProfile b)
+		internal bool IsHollowProfile(Profile b)
 		{
 			return b is ResultOption;
 		}
 
-		internal bool IsRingProfile(SectionProfile b)
+		internal bool IsRingProfile(Profile b)
 		{
 			return b is RingProfile;
 		}
 
-		internal bool IsSweepProfile(SectionProfile b)
+		internal bool IsSweepProfile(Profile b)
 		{
 			return b is SweepProfile;
 		}

@@ -70,6 +70,7 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem Unit => Standard2;
     internal static ComparableItem Coefficient => Standard2;
     internal static ComparableItem Scalar => Standard2;
+    internal static ComparableItem Ratio => Standard2;
     // The obfuscated names follow the unit fields' order (agqd = Standard2, agqe = Literal, ... agqr = Standard).
     internal static ComparableItem agqe => Literal;
     internal static ComparableItem agqp => DegreeUnit;

@@ -195,7 +195,7 @@ internal sealed class ArcFrame : SceneObject
     }
 
     internal void AddArcSegments(FrameAnalysis analysis, bool useSolvedPositions) {
-        double angleStep = analysis.ResolveCached(this, new CalcerKey[] { CPI });
+        double angleStep = (double)analysis.ResolveCached(this, new CalcerKey[] { CPI });
         (ModelPoint, Point3D)[] nodePoints = GetNodes().Cast<ModelPoint>()
             .Select(node => (node, new Point3D(analysis.GetNodeStates()[node].X, analysis.GetNodeStates()[node].Y, analysis.GetNodeStates()[node].Z)))
             .ToArray();
@@ -220,7 +220,7 @@ internal sealed class ArcFrame : SceneObject
         if (segmentCount <= 0d) {
             segmentCount = 1d;
         }
-        NamedItem3 section = analysis.ResolveCached(this.Arc, new CalcerKey[] { NodeMerger.SourceProperty });
+        NamedItem3 section = (NamedItem3)analysis.ResolveCached(this.Arc, new CalcerKey[] { NodeMerger.SourceProperty });
         // The points are spaced at equal lengths along the arc. Consecutive pairs become segments,
         // so n points give n - 1 frames.
         Point3D[] points = arc.GetPointsByLength(arc.Length() / segmentCount);

@@ -949,12 +949,12 @@ internal sealed class ArcModel : GridModelBase
             var flag = primaryItems.Contains<GridRow>(x);
             double at;
             if (flag)
-                at = b.ResolveCached(x, new CalcerKey[] { ZCoordinateKey.ScaleLiteral });
+                at = (double)b.ResolveCached(x, new CalcerKey[] { ZCoordinateKey.ScaleLiteral });
             else
-                at = b.ResolveCached(x, new CalcerKey[] { AngleKey.AngleLiteral });
+                at = (double)b.ResolveCached(x, new CalcerKey[] { AngleKey.AngleLiteral });
 
-            CutSettings isO1 = b.ResolveCached(x, new CalcerKey[] { GridRow.KindKey });
-            bool isM1 = b.ResolveCached(x, new CalcerKey[] { GridRow.EnabledKey });
+            CutSettings isO1 = (CutSettings)b.ResolveCached(x, new CalcerKey[] { GridRow.KindKey });
+            bool isM1 = (bool)b.ResolveCached(x, new CalcerKey[] { GridRow.EnabledKey });
             for (var index1 = 0; index1 < e.Length; index1++)
             {
                 var ss = string.Empty;

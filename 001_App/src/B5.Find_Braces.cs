@@ -125,11 +125,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                         Assignment replacement = combination.Where(anchorState.IsFirstSameWithChildren).FirstOrDefault().Item2;
                         // The weight 1 passed here is replaced by the source value copied just
                         // below.
-                        added = annotation.AddCell(replacement, 1d, false, false);
+                        added = annotation.CreateEntry(replacement, 1d, false, false);
                     }
                     else
                     {
-                        added = annotation.AddCell(anchorState.Anchor, 1d, false, false);
+                        added = annotation.CreateEntry(anchorState.Anchor, 1d, false, false);
                     }
                     CopyValue(cell, added, Cell3.LiteralKey);
                     CopyValue(cell, added, CalcerBase.OwnerKey);
@@ -137,12 +137,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 // Copies the annotation-wide settings so the new annotation matches the source
                 // apart from its entries.
                 CopyValue(source, annotation, CalcerBase.OwnerKey);
-                CopyValue(source, annotation, Annotation2.TextKey);
+                CopyValue(source, annotation, Annotation2.ValueDescriptor);
                 CopyValue(source, annotation, CalcerKeys2.LayerKey);
-                CopyValue(source, annotation, Annotation2.StyleKey);
-                CopyValue(source, annotation, Annotation2.OffsetKey);
-                CopyValue(source, annotation, Annotation2.AlignmentKey);
-                CopyValue(source, annotation, Annotation2.ScaleKey);
+                CopyValue(source, annotation, Annotation2.ActiveDescriptor);
+                CopyValue(source, annotation, Annotation2.VisibleDescriptor);
+                CopyValue(source, annotation, Annotation2.EnabledDescriptor);
+                CopyValue(source, annotation, Annotation2.ReadOnlyDescriptor);
                 result.Add(annotation);
             }
         }

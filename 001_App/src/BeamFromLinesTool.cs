@@ -39,11 +39,11 @@ internal sealed class BeamFromLinesTool : ToolBase {
       dragStart = null;
       // The default section is the one whose name matches afzd. If none matches, the first entry
       // of ConnectionRules is used, and First throws when that list is empty.
-      NamedItem3 section = ((StopLayout)nry()).GetDrawing().ResultColumnsByCode().Where((NamedItem3 aez) => aez.__n8cdb06f69e5e6d68c21a84f8() == ComEleBeam.afzd).FirstOrDefault();
+      NamedItem3 section = ((StopLayout)nry()).GetDrawing().ResultColumnsByCode().Where((NamedItem3 aez) => aez.__n8cdb06f69e5e6d68c21a84f8() == ComEleBeam.BeamNameText).FirstOrDefault();
       if (section == null) {
         section = ((StopLayout)nry()).GetDrawing().ConnectionRules.First();
       }
-      BuildingLevel beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.Where((BuildingLevel aei) => aei.__n8cdb06f69e5e6d68c21a84f8() == ComEleBeam.afze).FirstOrDefault();
+      BuildingLevel beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.Where((BuildingLevel aei) => aei.__n8cdb06f69e5e6d68c21a84f8() == ComEleBeam.BeamBraceNameText).FirstOrDefault();
       if (beamLevel == null) {
         beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.First();
       }
@@ -134,7 +134,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                   StoryInfo current = enumerator.Current;
                   List<LinearPath> list = new List<LinearPath>();
                   foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd item in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
-                    item.GetSegments(PrilaFens.WinMain.MBuilding.ulo(current), out var lstLine, out var _);
+                    item.GetSegments(PrilaFens.WinMain.MBuilding.FindEntity(current), out var lstLine, out var _);
                     list.AddRange(lstLine.Select((ContourPath path) => path.BuildLinearPath(current, 0.0)));
                   }
                   List<(Point3D P0, Point3D P1)> list2 = new List<(Point3D P0, Point3D P1)>();
@@ -180,7 +180,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
             else if (story != null) {
               List<LinearPath> list5 = new List<LinearPath>();
               foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd item5 in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
-                item5.GetSegments(PrilaFens.WinMain.MBuilding.ulo(story), out var lstLine2, out var _);
+                item5.GetSegments(PrilaFens.WinMain.MBuilding.FindEntity(story), out var lstLine2, out var _);
                 list5.AddRange(lstLine2.Select((ContourPath path) => path.BuildLinearPath(story, 0.0)));
               }
               List<(Point3D P0, Point3D P1)> list6 = new List<(Point3D P0, Point3D P1)>();

@@ -74,7 +74,7 @@ internal sealed class BeamPlacementTool : ToolBase
         secondShrink.ValueDouble = 0;
         firstShrink.ValueDouble = 0;
         StopLayout layout = GetLayout() as StopLayout;
-        NamedItem3 section = layout.GetDrawing().ResultColumnsByCode().Where<NamedItem3>(by => by.GetName() == ComEleBeam.DefaultSectionName).FirstOrDefault();
+        NamedItem3 section = layout.GetDrawing().ResultColumnsByCode().Where<NamedItem3>(by => by.GetName() == ComEleBeam.BeamNameText).FirstOrDefault();
         if (section == null)
         {
             section = layout.GetDrawing().ConnectionRules.First<NamedItem3>();

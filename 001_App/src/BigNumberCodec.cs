@@ -243,7 +243,7 @@ internal sealed class BigNumberCodec
 	/// </summary>
 	internal static BigInteger DecodeBase32Primary(string text)
 	{
-		char[] array = Enumerable.Reverse(text.ToCharArray()).ToArray();
+		char[] array = text.ToCharArray().Reverse().ToArray();
 		int num = 0;
 		BigInteger result = new BigInteger(0);
 		BigInteger place = new BigInteger(1);
@@ -271,7 +271,7 @@ internal sealed class BigNumberCodec
 	/// </summary>
 	internal static BigInteger DecodeBase32Alternate(string text)
 	{
-		char[] array = Enumerable.Reverse(text.ToCharArray()).ToArray();
+		char[] array = text.ToCharArray().Reverse().ToArray();
 		int num = 0;
 		BigInteger result = new BigInteger(0);
 		BigInteger place = new BigInteger(1);

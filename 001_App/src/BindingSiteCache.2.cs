@@ -25,7 +25,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         return CalcItem<System.Double>.GetOrCreate
         (HiddeIfSourceBindingFaild, SourceBinding, TargetBinding, TargetEntityi
         , isActive, ResolveMemberExpressionToRightBindingType,
-        StepTables.SelectFirstColumn(((SectionState)(dynamic)GetCalcerValue(baseCalcerKey)).Table)
+        StepTables.SelectFirstColumn(((SectionState)(dynamic)GetCalcerValue(baseCalcerKey)).Kind)
          , ColumnMode.Auto, false, false
         , false, false, false, GetBindingInfo(), CaseTextSource
         , false, StringDecoder.GetString(994812518)

@@ -14,7 +14,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         {
             bool i = true;
             object r;
-            if (!b.TryGetValue2(BindingSiteCache.indexKey, out r)) { i = false; }
+            if (!b.TryGetValue2(BindingSiteCache.colorKey, out r)) { i = false; }
 
             object z;
             if (!b.TryGetValue2(BindingSiteCache.lowLiteral, out z))
@@ -22,7 +22,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
                 i = false;
             };
             object p;
-            if (!b.TryGetValue2(BindingSiteCache.factorKey, out p))
+            if (!b.TryGetValue2(BindingSiteCache.unitWeightKey, out p))
             {
                 i = false;
             };
@@ -36,34 +36,34 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
             SectionState _A = (dynamic)a;
 
             object c;
-            if (!b.TryGetValue2(BindingSiteCache.sizeKey, out c))
+            if (!b.TryGetValue2(BindingSiteCache.depthKey, out c))
             { i = false; };
 
             double m = (dynamic)c;
 
             object n;
-            if (!b.TryGetValue2(BindingSiteCache.spacingKey, out n))
+            if (!b.TryGetValue2(BindingSiteCache.flangeThicknessKey, out n))
             {
                 i = false;
             };
             double x = (dynamic)n;
 
             object q;
-            if (!b.TryGetValue2(BindingSiteCache.coverKey, out q))
+            if (!b.TryGetValue2(BindingSiteCache.stemThicknessKey, out q))
             {
                 i = false;
             };
             double t = (dynamic)q;
 
             object u;
-            if (!b.TryGetValue2(BindingSiteCache.countKey, out u))
+            if (!b.TryGetValue2(BindingSiteCache.topWidthKey, out u))
             {
                 i = false;
             };
             double y = (dynamic)u;
 
             object w;
-            if (!b.TryGetValue2(BindingSiteCache.flagKey, out w))
+            if (!b.TryGetValue2(BindingSiteCache.tensionModifierKey, out w))
             {
                 i = false;
             };

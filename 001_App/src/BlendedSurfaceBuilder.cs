@@ -43,10 +43,10 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 	{
 		try
 		{
-			ProfileSource = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.aumk });
-			MaterialInfo = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.aumj });
-			HatchPattern = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.auml });
-			Pitch = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.aumj, EntityRecord.Spacing });
+			ProfileSource = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.ValueField });
+			MaterialInfo = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.NameField });
+			HatchPattern = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.ItemsField });
+			Pitch = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.NameField, EntityRecord.Spacing });
 			leftEnd = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { FaceKind.ajmj });
 			rightEnd = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { FaceKind.ajmk });
 			if (MaterialInfo != null)
@@ -89,8 +89,8 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				leftPoints.RemoveAt(leftPoints.Count - 1);
 			}
 			SweepRegions = new List<(Region, Mesh, Point3D[])>();
-			double widthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.aumm });
-			double lengthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.aumn });
+			double widthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.MinBoundField });
+			double lengthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.MaxBoundField });
 			double maxWidth = 0.0;
 			for (int j = 0; j < pairCount - 1; j++)
 			{
@@ -234,7 +234,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				ICurve leftCurve;
 				if (!leftIsArc)
 				{
-					leftCurve = new Curve(2, leftFlat);
+					leftCurve = new devDept.Eyeshot.Entities.Curve(2, leftFlat);
 				}
 				else
 				{
@@ -243,7 +243,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				ICurve rightCurve;
 				if (!rightIsArc)
 				{
-					rightCurve = new Curve(2, rightFlat);
+					rightCurve = new devDept.Eyeshot.Entities.Curve(2, rightFlat);
 				}
 				else
 				{
@@ -344,7 +344,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				Plane plane = new Plane(leftPoints[0], rightPoints[0], leftPoints[1]);
 				AngleTolerance = Math.Abs(90.0 - Math.Abs(plane.AxisZ.AngleFromXY * 180.0 / Math.PI));
 				Segments = new List<(LoadCaseElement, double, bool)>();
-				HatchPattern = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.auml });
+				HatchPattern = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.ItemsField });
 				if (HatchPattern != null)
 				{
 					double scale = 0.0;
@@ -359,9 +359,9 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 					if (bounds != null)
 					{
 						// Only anchors with a non-null element become segments, each flagged true.
-						Segments.AddRange(from anchor in bounds.asot(command, scale, flag, this, pattern.dje_zVB9URZZT2NSL52A_ejd == Orientation2.Horizontal, AngleTolerance, false)
-							where anchor.fcd() != null
-							select (anchor.fcd(), anchor.fcb(), true));
+						Segments.AddRange(from anchor in bounds.CreateResults(command, scale, flag, this, pattern.Value == Orientation2.Horizontal, AngleTolerance, false)
+							where anchor.GetUnit() != null
+							select (anchor.GetUnit(), anchor.GetAmount(), true));
 					}
 				}
 				BuildRegions();
@@ -402,7 +402,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 		}
 		if (MaterialInfo != null)
 		{
-			text = text + StringDecoder.GetString(995004496) + MaterialInfo.aqsb() + StringDecoder.GetString(994830606);
+			text = text + StringDecoder.GetString(995004496) + MaterialInfo.GetName() + StringDecoder.GetString(994830606);
 		}
 		if (HatchPattern != null)
 		{

@@ -193,7 +193,7 @@ internal sealed class Bounds
             target = 0d;
         }
         // Worked out once, so every entity lookup below uses the same selection state.
-        bool flag = member.GetOwnerModel().Regions.MatchesSelection();
+        bool flag = member.GetOwnerModel().Model.MatchesSelection();
         // Kind 1 takes both start and end elements and can yield up to two markers; every other
         // kind yields at most one.
         bool isSingle = definition.GetKindId() == 1;
@@ -202,8 +202,8 @@ internal sealed class Bounds
             List<Anchor> list = new List<Anchor>();
             dynamic type = command.GetLayout().atkl(ArgumentFlags.Start);
             dynamic type2 = command.GetLayout().atkl(ArgumentFlags.End);
-            type = member.GetOwnerModel().Regions.FindPairedEntity(member.IsDetailed, type, member.GetOwnerModel().Regions.GetActiveTool().GetLayout(), flag);
-            type2 = member.GetOwnerModel().Regions.FindPairedEntity(member.IsDetailed, type2, member.GetOwnerModel().Regions.GetActiveTool().GetLayout(), flag);
+            type = member.GetOwnerModel().Model.FindPairedEntity(member.IsDetailed, type, member.GetOwnerModel().Model.GetSource().GetLayout(), flag);
+            type2 = member.GetOwnerModel().Model.FindPairedEntity(member.IsDetailed, type2, member.GetOwnerModel().Model.GetSource().GetLayout(), flag);
             // An element without a paired entity is skipped, so this list may hold zero, one or
             // two markers.
             if (type != null)
@@ -216,7 +216,7 @@ internal sealed class Bounds
                 // label.
                 dynamic super = MapGrid.CreatePairedItem(
                     type2,
-                    member.GetOwnerModel().Regions,
+                    member.GetOwnerModel().Model,
                     mapOption,
                     mapValue);
                 list.Add(super);
@@ -251,7 +251,7 @@ internal sealed class Bounds
         return new Anchor[]
         {
             new ResultItem(
-                member.GetOwnerModel().Regions.FindPairedEntity(member.IsDetailed, element, member.GetOwnerModel().Regions.GetActiveTool().GetLayout(), flag),
+                member.GetOwnerModel().Model.FindPairedEntity(member.IsDetailed, element, member.GetOwnerModel().Model.GetSource().GetLayout(), flag),
                 target,
                 null,
                 label,

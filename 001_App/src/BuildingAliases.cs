@@ -5,8 +5,8 @@
 // The kind of a structural element (ElementTag).
 global using StructureKind = ElementKind;
 
-// The hatched region of an element (ContourGroup, RegionHatch take it as their data).
-global using ElementData = RegionHatch;
+// The point data of an element (ContourGroup, RegionHatch take it as their data).
+global using ElementData = PointSceneObject;
 
 // The named target of an equation (ExpectedNamed wraps it).
 global using NamedTarget = NamedKind;

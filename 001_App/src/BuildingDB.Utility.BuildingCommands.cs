@@ -77,7 +77,7 @@ internal sealed class ReshapeCommandSet : ToolBase
             {
                 // Only strips with exactly two cuts are kept, because the split below reads
                 // Cuts[0] and Cuts[1] as the two ends.
-                MarkedGridTies = Selection.Where(X => X is SketchSource && ((SketchSource)X).Cuts.Count == 2).Cast<SketchSource>().ToArray();
+                MarkedGridTies = Selection.Where(X => X is SketchSource && ((SketchSource)X).Joints.Count == 2).Cast<SketchSource>().ToArray();
 
                 // ResetState clears the tool list and the saved transaction handle, so the
                 // transaction must be opened after it or it would be discarded.
@@ -104,12 +104,12 @@ internal sealed class ReshapeCommandSet : ToolBase
                     SketchSource L = MarkedGridTies[i];
                     // Member is null when no frame analysis holds this strip's element; the cut
                     // coordinates are then read with a null member.
-                    var member = WinMain.MBuilding.GetFrameAnalyses().Where(TA => TA.Spec.GetChildrenCache().Contains<object>(L.GetElement())).FirstOrDefault();
+                    var member = WinMain.MBuilding.GetFrameAnalyses().Where(TA => TA.Spec.GetChildrenCache().Contains<object>(L.GetSourceInfo())).FirstOrDefault();
 
-                    var t1 = new Point2D(L.Cuts[0].GetX(member, WinMain.ApplyReshapers), L.Cuts[0].GetY(member, WinMain.ApplyReshapers));
-                    var t2 = new Point2D(L.Cuts[1].GetX(member, WinMain.ApplyReshapers), L.Cuts[1].GetY(member, WinMain.ApplyReshapers));
+                    var t1 = new Point2D(L.Joints[0].GetX(member, WinMain.ApplyReshapers), L.Joints[0].GetY(member, WinMain.ApplyReshapers));
+                    var t2 = new Point2D(L.Joints[1].GetX(member, WinMain.ApplyReshapers), L.Joints[1].GetY(member, WinMain.ApplyReshapers));
 
-                    var segment = L.Segments.First();
+                    var segment = L.Spans.First();
                     double widthStart = segment.GetValue(SketchSegment.WidthStart);
                     double widthEnd = segment.GetValue(SketchSegment.WidthEnd);
                     // Total strip width; each dashed line is drawn with half of it on either side,
@@ -122,12 +122,12 @@ internal sealed class ReshapeCommandSet : ToolBase
                     var cp = lineSegment.Project(new Point2D(currentPoint.GetWidth(), currentPoint.GetHeight()));
                     var ep = lineSegment.PointAt(cp);
 
-                    var p1 = new WeightedEntry((t1.X + t1.X) / 2, (t1.Y + t1.Y) / 2, L.Cuts[0].GetFreeCoord(), 0);
-                    var p2 = new WeightedEntry((t2.X + t2.X) / 2, (t2.Y + t2.Y) / 2, L.Cuts[1].GetFreeCoord(), 0);
+                    var p1 = new WeightedEntry((t1.X + t1.X) / 2, (t1.Y + t1.Y) / 2, L.Joints[0].GetLevel(), 0);
+                    var p2 = new WeightedEntry((t2.X + t2.X) / 2, (t2.Y + t2.Y) / 2, L.Joints[1].GetLevel(), 0);
                     // The split point takes its free coordinate from the second cut.
-                    var p3 = new WeightedEntry((ep.X + ep.X) / 2, (ep.Y + ep.Y) / 2, L.Cuts[1].GetFreeCoord(), 0);
+                    var p3 = new WeightedEntry((ep.X + ep.X) / 2, (ep.Y + ep.Y) / 2, L.Joints[1].GetLevel(), 0);
 
-                    var direc = L.GetElement();
+                    var direc = L.GetSourceInfo();
                     // Two pieces are drawn, cut one to split point and split point to cut two, so
                     // the split point becomes a shared vertex.
                     direc.CanvasPrint(s / 2, s / 2, L.GetValue(IKindedElement.DashedLinesColorPen), (L.GetValue(IKindedElement.DashedLinesThickness) as BoundaryOwner).Kind, (L.GetValue(IKindedElement.DashedLinesStyle) as SketchOrientation).Strip, new[] { p1, p3 });

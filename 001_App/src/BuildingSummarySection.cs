@@ -364,12 +364,12 @@ internal sealed class BuildingSummarySection : RenderOptions
                 // and its unit entries are summed into the first cell.
                 foreach (DynamicResult30 item in PrilaFens.WinMain.Building.PrimaryItems)
                 {
-                    bool firstFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.FirstFlagKey });
-                    bool secondFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.SecondFlagKey });
-                    bool thirdFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.ThirdFlagKey });
-                    bool fourthFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.FourthFlagKey });
-                    bool fifthFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.FifthFlagKey });
-                    bool sixthFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.SixthFlagKey });
+                    bool firstFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.ShowHeaderKey });
+                    bool secondFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.SortableKey });
+                    bool thirdFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.FilterableKey });
+                    bool fourthFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.ResizableKey });
+                    bool fifthFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.ReadOnlyKey });
+                    bool sixthFlag = PrilaFens.WinMain.MBuilding.GetValue(item, new CalcerKey[] { DynamicResult30.EnabledKey });
                     string description = item.ToString()
                         + StringDecoder.GetString(994703364) + YesNo(firstFlag)
                         + StringDecoder.GetString(994703397) + YesNo(secondFlag)

@@ -189,6 +189,8 @@ internal class CalcerList<T> : IItemSource<T>
 		return true;
 	}
 
+	internal bool Remove(T value) => RemoveValue(value);
+
 	internal override bool RemoveValue(T value)
 	{
 		if (Checking || Verified)

@@ -128,6 +128,10 @@ global using ModelNode = CalcerNode;
 global using ModelContext = CalcerNode;
 global using Job = CalcerNode;
 global using GeneratorOwner = CalcerNode;
+global using GraphicOwner = CalcerNode;
+global using DrawerContext = CalcerNode;
+global using FeatureContext = CalcerNode;
+global using ObservableCalcerHost = CalcerNode;
 global using NodeOwner = CalcerNode;
 global using NodeContext = CalcerNode;
 global using CalcerParent = CalcerNode;
@@ -247,3 +251,9 @@ global using ICalcerProperty = Dialogs.DUPI;
 
 // The column design item under the name LiteralCalcer gives its host (it reads the host's ManualFlag).
 global using CalcerItem = ColumnDesignItem;
+
+// The built-up section hands itself to its profile builder and profile feature as their data
+// (BuiltUpSection.cs:63-65 is their only maker); the feature's key is a calculation key.
+global using ChannelData = BuiltUpSection;
+global using ProfileParameters = BuiltUpSection;
+global using FeatureKey = CalcerKey;

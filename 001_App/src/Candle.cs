@@ -25,7 +25,7 @@ internal sealed partial class Candle : GridRow
     {
         base.RegisterItems(items);
         // Owner must be set before items are registered.
-        bool isVisible = Owner.GetCalcerValue(LayoutDescriptors.IsVisibleDescriptor);
+        bool isVisible = Owner.GetCalcerValue(ColumnDrawingBase.IsVisibleDescriptor);
         AddItem(CreateTextEditor());
         AddItem(BuildPrimaryCalc());
         // The scale editor is added only when the owner's visibility flag is false. The flag is
@@ -39,7 +39,7 @@ internal sealed partial class Candle : GridRow
     {
         // The rate editor takes the same visibility flag, read again from the owner, for two of
         // its options. The scale editor passes false in those positions.
-        return DoublePropertyItem.GetOrCreate(RateAProperty, RateAProperty, this, false, true, ColumnMode.Span, false, (bool)Owner.GetCalcerValue(LayoutDescriptors.IsVisibleDescriptor), (bool)Owner.GetCalcerValue(LayoutDescriptors.IsVisibleDescriptor), false, false, GetContext(), CaseTextSource, ButtonStyle.Spin, null, true, null);
+        return DoublePropertyItem.GetOrCreate(RateAProperty, RateAProperty, this, false, true, ColumnMode.Span, false, (bool)Owner.GetCalcerValue(ColumnDrawingBase.IsVisibleDescriptor), (bool)Owner.GetCalcerValue(ColumnDrawingBase.IsVisibleDescriptor), false, false, GetContext(), CaseTextSource, ButtonStyle.Spin, null, true, null);
     }
     internal DoublePropertyItem BuildSecondaryCalc()
     {

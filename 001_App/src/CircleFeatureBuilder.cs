@@ -46,7 +46,7 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
             }
 
             var arg = (IEnumerable<NamedItem2>)(dynamic)value2;
-            double hb = arg.Where((NamedItem2 item) => item.Name == StringDecoder.GetString(994819526)).FirstOrDefault().AsDouble();
+            double hb = arg.Where((NamedItem2 item) => item.Name == StringDecoder.GetString(994819526)).FirstOrDefault().GetValue();
             // A missing dimension only clears the result flag; building goes on and the feature is
             // still returned.
             if (!b.TryGetValue2(NamedItem3.Dimension, out object? value3))

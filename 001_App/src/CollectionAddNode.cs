@@ -5,7 +5,7 @@ using Dialogs;
 [Serializable]
 internal sealed class CollectionAddNode : CommandDescriptor
 {
-	internal CollectionAddNode(CalcNode parent, AnnotationToolCommand command, string name, CalculatorSet calculators, bool option, params ICalcerHost[] hosts) : base(parent, command, name, calculators, hosts)
+	internal CollectionAddNode(CalcNode parent, AnnotationToolCommand command, string name, CalcerBase calculators, bool option, params ICalcerHost[] hosts) : base(parent, command, name, calculators, hosts)
 	{
 		new DefaultValueRule(base.GetProperty(CommandDescriptor.ItemsKey, false), CommandDescriptor.ItemsKey);
 	}

@@ -15,9 +15,9 @@ internal sealed class ColumnEntity : IFlaggedElement
 		SetCalcerLiteral(OwnerLiteral, false, new dje_z6ZWRJJBELZJX5VESCQBURXXHEAYQ7TVLVDKMCG97_ejd(default(dje_zYJRPLR7K2T7CRMFHE9LKQ5LWFQ8RL4PKDPAP8BGDV9B2K8A_ejd)));
 	}
 
-	internal static readonly TypedValueNode LengthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645462)), StringDecoder.GetString(994654948), StringDecoder.GetString(994645387), StringDecoder.GetString(994645394), null), AnnotationToolCommand.agqh, null, null);
+	internal static readonly TypedValueNode LengthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645462)), StringDecoder.GetString(994654948), StringDecoder.GetString(994645387), StringDecoder.GetString(994645394), null), AnnotationToolCommand.Total, null, null);
 
-	internal static readonly TypedValueNode WidthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645433)), StringDecoder.GetString(994645074), StringDecoder.GetString(994645091), StringDecoder.GetString(994645394), null), AnnotationToolCommand.agqh, null, null);
+	internal static readonly TypedValueNode WidthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645433)), StringDecoder.GetString(994645074), StringDecoder.GetString(994645091), StringDecoder.GetString(994645394), null), AnnotationToolCommand.Total, null, null);
 
 	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd OwnerLiteral = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994645018)), StringDecoder.GetString(994645199), StringDecoder.GetString(994645200), StringDecoder.GetString(994645394), null), typeof(dje_z6ZWRJJBELZJX5VESCQBURXXHEAYQ7TVLVDKMCG97_ejd), null, false, false);
 

@@ -205,4 +205,15 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
       return r;
     }))).ToArray<string>()).Select<string, double>(new Func<string, double>(filter.GetWeight)).Sum();
   }
+
+  /// <summary>The section name chosen for one candidate, and the test that finds that candidate's own summary entry of it.</summary>
+  private sealed class SelectionState
+  {
+    public string SelectedId;
+
+    internal bool MatchesSelectedId((double, string, int) entry)
+    {
+      return entry.Item2 == SelectedId;
+    }
+  }
 }

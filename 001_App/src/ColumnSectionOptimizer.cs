@@ -318,7 +318,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						}
 						else
 						{
-							var splitter = new SegmentSplitter();
+							var splitter = new BatchWindow();
 							(int, int, double)[] ordered = cluster
 								.Select(new Func<int, int, (int, int, double)>(groupData.aloy))
 								.OrderBy(entry => entry.Item2)
@@ -327,12 +327,12 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							// after ordering by the second field. For example 20 groups gives
 							// ceil(20/8) = 3, and 20/3 truncates to 6, so the chunks hold 6, 6, 6
 							// and 2.
-							splitter.alrj = (int)(ordered.Length / Math.Ceiling(ordered.Length / batchSize));
-							splitter.alrk = 0;
-							while (splitter.alrk < ordered.Length)
+							splitter.Size = (int)(ordered.Length / Math.Ceiling(ordered.Length / batchSize));
+							splitter.Start = 0;
+							while (splitter.Start < ordered.Length)
 							{
-								batches.Add(ordered.Where(splitter.alrm).Select(DelegateCache.Selectors.FirstOf).ToArray());
-								splitter.alrk = splitter.alrk + splitter.alrj;
+								batches.Add(ordered.Where(splitter.Contains).Select(DelegateCache.Selectors.FirstOf).ToArray());
+								splitter.Start = splitter.Start + splitter.Size;
 							}
 						}
 					}
@@ -715,5 +715,19 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			}
 		}
 		#endregion
+	}
+
+	/// <summary>
+	/// One chunk of an ordered cluster: the entries whose position lies in [Start, Start + Size).
+	/// </summary>
+	private sealed class BatchWindow
+	{
+		public int Size;
+		public int Start;
+
+		internal bool Contains((int, int, double) entry, int index)
+		{
+			return index >= Start && index < Start + Size;
+		}
 	}
 }

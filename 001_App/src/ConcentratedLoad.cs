@@ -71,13 +71,13 @@ internal sealed class ConcentratedLoad : Anchor, IEquatable<ConcentratedLoad> {
       foreach(ScaledValueRow row in rows) {
         position++;
 
-        double current = MBuilding.GetValue(row, new FieldKey[] { ScaledValueRow.CurrentValue });
-        TileStyle style = MBuilding.GetValue(row, new FieldKey[] { ScaledValueRow.Style });
-        double nominal = MBuilding.GetValue(row, new FieldKey[] { ScaledValueRow.NominalValue });
+        double current = MBuilding.GetValue(row, new CalcerKey[] { ScaledValueRow.CurrentValue });
+        TileStyle style = MBuilding.GetValue(row, new CalcerKey[] { ScaledValueRow.Style });
+        double nominal = MBuilding.GetValue(row, new CalcerKey[] { ScaledValueRow.NominalValue });
 
         string label = style.GetTag();
 
-        string customLabel = MBuilding.GetValue(row, new FieldKey[] { ScaledValueRow.Label });
+        string customLabel = MBuilding.GetValue(row, new CalcerKey[] { ScaledValueRow.Label });
         // A non-empty custom label overrides the style tag.
         if(customLabel != null && customLabel != String.Empty) { label = customLabel; }
 

@@ -47,7 +47,7 @@ internal sealed class ContourGroup : SceneObject
 	{
 		// Offsetting by int.MinValue maps the smallest possible Id to zero, so an Id of
 		// int.MinValue prints as "I0H" and int.MinValue + 5 prints as "I5H".
-		return "I" + (Id - int.MinValue).ToString() + "H";
+		return "I" + (SerialNumber - int.MinValue).ToString() + "H";
 	}
 
 	
@@ -150,7 +150,7 @@ internal sealed class ContourGroup : SceneObject
 			bool same = true;
 			for (int i = 0; i < Vertices.Count; i++)
 			{
-				if (!Vertices[i].HasSameLocation(o.Vertices[i]))
+				if (!Vertices[i].IsSameGeometry(o.Vertices[i]))
 				{
 					same = false;
 					break;
@@ -180,7 +180,7 @@ internal sealed class ContourGroup : SceneObject
 		{
 			// Each vertex is checked against every other one, skipping itself by Equals.
 			// Validation stops at the first shared location, so the message is added only once.
-			if (Vertices.Where(pj => !pj.Equals(pi) && pj.HasSameLocation(pi)).Any())
+			if (Vertices.Where(pj => !pj.Equals(pi) && pj.IsSameGeometry(pi)).Any())
 			{
 				options.GetErrors().Add("There are two or more points with the same coordinates; please only keep one");
 				options.SetHasErrors(true);

@@ -68,14 +68,14 @@ internal sealed partial class CurvedEntity : CalcElementBase
     /// </summary>
     protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> b)
     {
-        Add(CreateTitleItem());
+        Add(__n86c0740e53e46fc064f1f3b0());
         if (GetLiteral(CalcerKeys2.Label2) is string atje && atje != string.Empty)
         {
-            Add(CreateLabelItem());
+            Add(__n8de34750f79f951bf404276e());
         }
         Add(CreateView());
 
-        Add(CreateNotesItem());
+        Add(__n4e5751d054e65b50b2e6f2b0());
         Add(BuildLinkedItems());
         Add(BuildSourceItems());
         Add(CreateSummaryCalcer());
@@ -101,7 +101,7 @@ internal sealed partial class CurvedEntity : CalcElementBase
 
     internal override CalcItem<ConvertedValue> BuildSourceItems()
     {
-        // Only SectionElement items from the command's list are offered as shapes. GetAstNodes
+        // Only SectionElement items from the command's list are offered as shapes. GetExtraItems
         // reads its values from the chosen one.
         return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, GetCommand().BuildCalcList().Where(x => x is SectionElement), ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
     }
@@ -134,7 +134,7 @@ internal sealed partial class CurvedEntity : CalcElementBase
         return AlignmentProperty.GetOrCreate(ShowLabels, ShowLabels, this, false, true, ColumnMode.Auto, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
-    internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost b)
+    internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost b)
     {
         var c = new ValuePair(b, this);
 
@@ -205,7 +205,7 @@ internal sealed partial class CurvedEntity : CalcElementBase
             return new PropertyBag[] { };
 
         double st = value;
-        List<PropertyBag> res = new List<PropertyBag>(base.GetAstNodes(b));
+        List<PropertyBag> res = new List<PropertyBag>(base.GetExtraItems(b));
         // The row carries both r and r scaled by the shape's TertiaryProperty.
         PropertyBag v1 = new PropertyBag(StringDecoder.GetString(994821724), r, r * st, new (string, string)[] { (StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), (StringDecoder.GetString(994796004), d.GetDisplayName()) });
         res.Add(v1);

@@ -12,7 +12,7 @@ internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS
         var offsetSum = 0.0;
         List<(double, double)> sections = new List<(double, double)>();
         if (source != null)
-            foreach (ElementDescriptor descriptor in source.dje_zVQJ6K6JUUYKGBFA_ejd)
+            foreach (ElementDescriptor descriptor in source.Elements)
             {
                 ValuePair pair = new ValuePair(host, descriptor);
                 dynamic firstValue;

@@ -30,7 +30,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
         // been attached.
         GetCommand().GetSourceTable().DoAddValue(this);
     }
-    internal static readonly CalcerKey SelfLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994624985)), StringDecoder.GetString(994625010), StringDecoder.GetString(994624922), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(SectionSource), null, false, false);
+    internal static readonly CalcerKey SelfLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994624985)), StringDecoder.GetString(994625010), StringDecoder.GetString(994624922), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(ConcreteMaterial), null, false, false);
     internal static readonly TypedValueNode InputALiteral = new TypedValueNode(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994624616)), StringDecoder.GetString(994637626), StringDecoder.GetString(994624541), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode InputBLiteral = new TypedValueNode(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994624566)), StringDecoder.GetString(994624747), StringDecoder.GetString(994624648), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode InputCLiteral = new TypedValueNode(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994625365)), StringDecoder.GetString(994625294), StringDecoder.GetString(994625304), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard, null, null);
@@ -43,6 +43,16 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
     internal static readonly CalcerKey LabelLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994625240)), StringDecoder.GetString(994625165), StringDecoder.GetString(994830809), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(DeckKindValue), null, false, false);
     internal static readonly CalcerKey CategoryLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994625180)), StringDecoder.GetString(994625201), StringDecoder.GetString(994625858), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(EndStyleType), null, false, false);
     internal static readonly CalcerKey FlagLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994625889)), StringDecoder.GetString(994625818), StringDecoder.GetString(994625825), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
+    // The names the importer (ArgumentPairReader.2) sets a filled deck by, in declaration order: the
+    // concrete, slab depth (A), clear rib spacing (C; E + C is the pitch), rib depth (D; A + D is the
+    // caption depth), rib width (E), the deck kind and the end style.
+    internal static CalcerKey MaterialKey => SelfLiteral;
+    internal static TypedValueNode SlabDepth => InputALiteral;
+    internal static TypedValueNode ClearSpacing => InputCLiteral;
+    internal static TypedValueNode RibDepth => InputDLiteral;
+    internal static TypedValueNode RibWidth => InputELiteral;
+    internal static CalcerKey DeckType => LabelLiteral;
+    internal static CalcerKey EndStyle => CategoryLiteral;
     internal override void LoadState(BuildOptions options) {
         base.LoadState(options);
         DeckKindValue deckKind = GetValue(LabelLiteral);
@@ -71,7 +81,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
         AddItem(CreateInputBResult());
     }
     internal CalcItem<OperatorKind> CreateSourceResult() {
-        return CalcItem<OperatorKind>.GetOrCreate(false, SelfLiteral, SelfLiteral, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(GetCommand().BuildCalcList(), item => item is SectionSource), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<OperatorKind>.GetOrCreate(false, SelfLiteral, SelfLiteral, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(GetCommand().BuildCalcList(), item => item is ConcreteMaterial), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal DoublePropertyItem CreateInputAResult() {
         return DoublePropertyItem.GetOrCreate(InputALiteral, InputALiteral, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CalcerMap, ButtonStyle.Flat, null, false, null);
@@ -176,9 +186,9 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
         results.Add(output);
         return results.ToArray();
     }
-    internal override ProfileItem BuildResult() {
+    internal override ProfileItem CreateMeasurement() {
         string caption = GetCaption();
-        string userCaption = GetUserCaption();
+        string userCaption = atkf();
         // The user caption replaces the generated one only when it is neither null nor empty.
         if (userCaption != null && userCaption != string.Empty) {
             caption = userCaption;

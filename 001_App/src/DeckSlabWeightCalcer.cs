@@ -58,7 +58,7 @@ internal sealed class DeckSlabWeightCalcer : ValueCalcerBase
         }
         scale = (dynamic)scaleValue;
         object flagValue;
-        if (!host.TryGetValue2(DeckUnfilledSection.Flag, out flagValue))
+        if (!host.TryGetValue2(DeckUnfilledSection.EnabledKey, out flagValue))
         {
             value = new List<IEnumerable<(string, object[])>>();
             return true;

@@ -18,7 +18,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         bool enabled = true, 
         double size = 30.0) : base(context, command, name, size, source, dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.Section)
     {
-        // These literals are the starting input values. GetAstNodes and BuildResultRecord read
+        // These literals are the starting input values. GetExtraItems and BuildResultRecord read
         // Thickness, FlangeWidth, WebThickness, Area and Tolerance back through their keys, so
         // changing a default here changes the computed thickness.
         this.SetCalcerLiteral(EnabledKey, false, enabled);
@@ -61,6 +61,13 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Scale = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(DeckUnfilledSection), null, false, false);
 
     internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EnabledKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
+
+    // The names the importer (ArgumentPairReader.2), TaperedSectionRow and DeckSlabWeightCalcer read the rib
+    // keys by; they set/read them in declaration order (rib top width, rib bottom width, shear thickness, then Ratio).
+    internal static TypedValueNode Width => FlangeWidth;
+    internal static TypedValueNode Height => WebThickness;
+    internal static TypedValueNode Inertia => Tolerance;
+    internal static TypedValueNode Offset2 => Ratio;
 
     protected override void ApplyValues(
         Dictionary<object, Dialogs.DUPI> values)
@@ -117,7 +124,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     }
 
     /// <summary>
-    /// Only entries of the linked section type are offered under Shape. GetAstNodes casts the
+    /// Only entries of the linked section type are offered under Shape. GetExtraItems casts the
     /// chosen entry to ConvertedValue and reads its properties.
     /// </summary>
     internal override CalcItem<ConvertedValue> BuildSourceItems()
@@ -352,7 +359,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             null);
     }
 
-    internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost host)
+    internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost host)
     {
         ValuePair wbcalcerEnv = new ValuePair(host, this);
         // Each lookup follows the same rule: if the value cannot be resolved for this host, return
@@ -429,7 +436,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         double exCheck = (dynamic)o;
         // Base nodes are added only after every lookup above succeeds. A single failed lookup
         // drops this element from the report entirely, including the base nodes.
-        var astList = new List<PropertyBag>(base.GetAstNodes(host));
+        var astList = new List<PropertyBag>(base.GetExtraItems(host));
         // The node carries the effective thickness and its scaled check value, plus two labelled
         // text pairs. The second pair takes its text from the linked shape.
         var tReq = new PropertyBag(StringDecoder.GetString(994821724), cen_thick, cen_thick * exCheck, new ValueTuple<string, string>[] { (StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), (StringDecoder.GetString(994796004), tce.__n8cdb06f69e5e6d68c21a84f8()) });

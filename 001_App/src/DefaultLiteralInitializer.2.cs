@@ -31,10 +31,10 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 		{
 			this.SetCalcerLiteral(DefaultLiteralInitializer.DiscountColumn, false, 1.0);
 		}
-		bool flag5 = !this.IsValid(DefaultLiteralInitializer.ScaleColumn);
+		bool flag5 = !this.IsValid(DefaultLiteralInitializer.TitleSetting);
 		if (flag5)
 		{
-			this.SetCalcerLiteral(DefaultLiteralInitializer.ScaleColumn, false, 100.0);
+			this.SetCalcerLiteral(DefaultLiteralInitializer.TitleSetting, false, 100.0);
 		}
 		bool flag6 = !this.IsValid(DefaultLiteralInitializer.RateColumn);
 		if (flag6)
@@ -51,10 +51,10 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 		{
 			this.SetCalcerLiteral(DefaultLiteralInitializer.TaxColumn, false, 8.0);
 		}
-		bool flag9 = !this.IsValid(DefaultLiteralInitializer.UnitLabel);
+		bool flag9 = !this.IsValid(DefaultLiteralInitializer.NoteField);
 		if (flag9)
 		{
-			this.SetCalcerLiteral(DefaultLiteralInitializer.UnitLabel, false, StringDecoder.GetString(995077917));
+			this.SetCalcerLiteral(DefaultLiteralInitializer.NoteField, false, StringDecoder.GetString(995077917));
 		}
 		bool flag10 = !this.IsValid(DefaultLiteralInitializer.FreezeHeaderFlag);
 		if (flag10)
@@ -69,7 +69,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 		bool flag12 = !this.IsValid(DefaultLiteralInitializer.HandlingColumn);
 		if (flag12)
 		{
-			bool flag13 = !this.IsValid(DefaultLiteralInitializer.HandlingRatio);
+			bool flag13 = !this.IsValid(DefaultLiteralInitializer.SpareColumn);
 			if (flag13)
 			{
 				this.SetCalcerLiteral(DefaultLiteralInitializer.HandlingColumn, false, 3.15);
@@ -79,7 +79,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 				// HandlingColumn is derived from HandlingRatio as a percentage when a ratio
 				// exists; for example, a ratio of 0.0315 gives 3.15, the same as the plain
 				// default.
-				double arg = base.GetLiteral(DefaultLiteralInitializer.HandlingRatio);
+				double arg = base.GetLiteral(DefaultLiteralInitializer.SpareColumn);
 				this.SetCalcerLiteral(DefaultLiteralInitializer.HandlingColumn, false, 100.0 * arg);
 			}
 		}
@@ -242,7 +242,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 				// Frames are grouped by how many '-' separated parts their first field has, and
 				// the group with the most parts is handled first. Each group produces one new row,
 				// with the part count as its key.
-				foreach (IGrouping<int, ValueTuple<string, string, int, FrameAssignment, string, double, string, ValueTuple<string>>> grouping in from s in WinMain.winMainThis.EtabsData.Sections
+				foreach (IGrouping<int, ValueTuple<string, string, int, FrameLine, string, double, string, ValueTuple<string>>> grouping in from s in WinMain.winMainThis.EtabsData.Sections
 				group s by s.Item1.Split(new char[] { '-' }, StringSplitOptions.None).Length into s
 				orderby s.Key descending
 				select s)
@@ -260,11 +260,11 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 						// differ from its edge bars. It stays false for a group with no matching
 						// sections.
 						bool flag3 = false;
-						using (IEnumerator<ValueTuple<string, string, int, FrameAssignment, string, double, string, ValueTuple<string>>> enumerator2 = grouping.GetEnumerator())
+						using (IEnumerator<ValueTuple<string, string, int, FrameLine, string, double, string, ValueTuple<string>>> enumerator2 = grouping.GetEnumerator())
 						{
 							while (enumerator2.MoveNext())
 							{
-								ValueTuple<string, string, int, FrameAssignment, string, double, string, ValueTuple<string>> valueTuple9 = enumerator2.Current;
+								ValueTuple<string, string, int, FrameLine, string, double, string, ValueTuple<string>> valueTuple9 = enumerator2.Current;
 								// The section is looked up by the text before the first '-' only.
 								// A frame whose section is not a ColumnSection, or is not found,
 								// adds nothing to the group's sets.

@@ -20,8 +20,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
 
         // The task is marked done and saved only when at least one row was changed.
         if(columns.Count > 0) {
-            GetJobs().MarkTaskDone(StringDecoder.GetString(994647980));
-            GetJobs().SaveJsonToFile();
+            GetDocument().RecordChange(StringDecoder.GetString(994647980));
+            GetDocument().Commit();
         }
     }
     private void ApplyLowerRebarDiameter(IEnumerable selectedColumns) {
@@ -34,8 +34,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         }
 
         if(columns.Count > 0) {
-            GetJobs().MarkTaskDone(StringDecoder.GetString(994647980));
-            GetJobs().SaveJsonToFile();
+            GetDocument().RecordChange(StringDecoder.GetString(994647980));
+            GetDocument().Commit();
         }
     }
     private void ApplyLowerRebarNumber(IEnumerable selectedColumns) {
@@ -48,8 +48,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         }
 
         if(columns.Count > 0) {
-            GetJobs().MarkTaskDone(StringDecoder.GetString(994647980));
-            GetJobs().SaveJsonToFile();
+            GetDocument().RecordChange(StringDecoder.GetString(994647980));
+            GetDocument().Commit();
         }
     }
     private void ApplyDifferentCornerBar(IEnumerable selectedColumns) {
@@ -62,8 +62,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         }
 
         if(columns.Count > 0) {
-            GetJobs().MarkTaskDone(StringDecoder.GetString(994647980));
-            GetJobs().SaveJsonToFile();
+            GetDocument().RecordChange(StringDecoder.GetString(994647980));
+            GetDocument().Commit();
         }
     }
 
@@ -74,7 +74,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
     }
 
     internal void UpdateWithRollback(IEnumerable<LvcRebar> columns) {
-        int checkpoint = GetJobs().GetCheckpoint();
+        int checkpoint = GetDocument().GetCheckpoint();
         try {
             bool failed = false;
             // ToArray fixes the set of non-ignored rows before any update. Because of the
@@ -84,10 +84,10 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
                 failed = failed || !Children.TryUpdate(column);
             }
             if(failed) {
-                GetJobs().RollbackTo(checkpoint);
+                GetDocument().RollbackTo(checkpoint);
             }
         } catch {
-            GetJobs().RollbackTo(checkpoint);
+            GetDocument().RollbackTo(checkpoint);
         }
     }
 

@@ -37,4 +37,21 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         }
         return inserted;
     }
+
+    /// <summary>
+    /// Splits the rows around the row a new one goes after: the head is the row itself and the
+    /// rows below it, the tail the rows above it.
+    /// </summary>
+    private sealed class SequenceFilter
+    {
+        public dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd avft;
+
+        internal bool avfu(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd c) {
+            return c.ReadCount() <= avft.ReadCount();
+        }
+
+        internal bool avfv(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd c) {
+            return c.ReadCount() > avft.ReadCount();
+        }
+    }
 }

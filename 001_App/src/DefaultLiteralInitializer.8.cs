@@ -8,6 +8,18 @@ sealed partial class DefaultLiteralInitializer : CalcItemBase
 {
     private sealed partial class DelegateCache
     {
+        internal static readonly DelegateCache DefaultInstance = new DelegateCache();
+        internal static Func<BarItem, double> NegatedMeasure;
+
+        /// <summary>The row's level index: rows are taken bottom storey first.</summary>
+        internal int MeasureSize(BarItem b) => b.ReadCount();
+
+        /// <summary>The row's level index negated, so the table shows the top storey first.</summary>
+        internal double NegatedLength(BarItem b) => -b.ReadCount();
+
+        /// <summary>Whether the report has an element to refresh.</summary>
+        internal bool HasSource(SectionCalcReport b) => b.GetElement() != null;
+
         internal (int, string) SummarizeGroup(IGrouping<int, (int, ColumnSection, double, string)> b)
         {
             // Only the first sample's coordinates label the group, so every sample in a group is

@@ -8,7 +8,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     /// These are the child rows of this item. The constructor always sets this collection, and the
     /// row table in BuildRowQuery shows its contents.
     /// </summary>
-    internal CalcerList<ColumnItem>
+    internal CalcerList<BarItem>
         Children;
 
     /// <summary>
@@ -28,7 +28,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         // both work on this collection. It is owned by this item and built with the same edit
         // context that the field editors use.
         Children = new CalcerList<
-            ColumnItem
+            BarItem
         >(this, false, GetEditContext());
         // Defaults for every stored input. Each call passes false as its second argument. The
         // numeric factors are doubles, for example 1.04, 1d and 3.15. Write whole numbers with the
@@ -57,7 +57,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         // class.
         SetCalcerLiteral(NoteField, false, StringDecoder.GetString(995077917));
         // Runs after all defaults are set and starts with an empty selection of child rows.
-        ApplyLastSelection(new ColumnItem[0]);
+        ApplyLastSelection(new BarItem[0]);
     }
 
     /// <summary>
@@ -943,9 +943,9 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     /// without copying. The NegatedMeasure delegate is cached on first use through the ??
     /// assignment and reused on later calls.
     /// </summary>
-    public SortedObservableList<ColumnItem> BuildRowQuery()
+    public SortedObservableList<BarItem> BuildRowQuery()
     {
-        return SortedObservableList<ColumnItem>.GetOrCreate(
+        return SortedObservableList<BarItem>.GetOrCreate(
             new CalcerDescriptor(
                 new ResourceKey(1, StringDecoder.GetString(995069683)),
                 StringDecoder.GetString(995081810),

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 /// Orders nodes so a node sorts after any node it depends on; unrelated nodes compare equal, so
 /// this alone is not a full topological order.
 /// </summary>
-internal sealed class DependencyComparer : IComparer<DependencyNode>
+internal sealed class DependencyComparer : IComparer<GroupCalcerBase>
 {
-    int IComparer<DependencyNode>.Compare(DependencyNode first, DependencyNode second)
+    int IComparer<GroupCalcerBase>.Compare(GroupCalcerBase first, GroupCalcerBase second)
     {
         if (first.DependsOn(second))
         {

@@ -49,20 +49,20 @@ internal sealed class DesignCheckElement : CalcElementBase
 			atkd(__n8de34750f79f951bf404276e());
 		}
 
-		atkd(akja());
+		atkd(CreateView());
 		atkd(__n4e5751d054e65b50b2e6f2b0());
-		atkd(__n8e9d91ed686262ae44f00cd2());
+		atkd(BuildLinkedItems());
 		// The order of these calls sets the order in which the items appear in the output.
-		atkd(GetFilteredItems());
-		atkd(aqse());
+		atkd(BuildSourceItems());
+		atkd(CreateSummaryCalcer());
 		atkd(CreateSpanRatioItem());
 		atkd(CreateColumnHeightItem());
 		atkd(CreateBeamDepthItem());
-		atkd(aqsf());
+		atkd(CreateTotalCalcer());
 	}
 
 	[SpecialName]
-	internal override CalcItem<ConvertedValue> GetFilteredItems()
+	internal override CalcItem<ConvertedValue> BuildSourceItems()
 	{
 		// Only entries of the shape type are kept from the list, so other values never show up in
 		// this choice.
@@ -141,9 +141,9 @@ internal sealed class DesignCheckElement : CalcElementBase
 		return ab.ToArray();
 	}
 
-	internal override ProfileItem CreateResult()
+	internal override ProfileItem CreateMeasurement()
 	{
-		string ac = akiy();
+		string ac = GetCaption();
 		string ad = atkf();
 		// A non-empty override text replaces the default name; null and empty both keep the
 		// default.

@@ -16,7 +16,7 @@ internal sealed class DesignItemEntry : EntityBase
     /// The owner comes from command.allies, and each entry gets its own new CalcContext.
     /// </summary>
     internal DesignItemEntry(AnnotationToolCommand command)
-        : base((CalcerNode)command.allies, new CalcContext(), Array.Empty<ICalcerHost>())
+        : base((CalcerNode)command.allies, new NodeRegistry(), Array.Empty<ICalcerHost>())
     {
         this.command = command;
         // Every column gets a starting literal, so a new row is never blank. Unit, comment, source

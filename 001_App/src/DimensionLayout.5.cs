@@ -16,7 +16,7 @@ internal sealed partial class DimensionLayout
             double originY = openings.GetY(region.FindItem(frame.Spec), false);
 
             double thetaDeg = 0d;
-            if (measureProvider.HasRotation())
+            if (openings.HasRotation())
             {
                 thetaDeg = new ValuePair(frame.Context, openings).Evaluate(DescriptionDescriptor);
             }

@@ -180,7 +180,7 @@ LayoutBase
             false);
         var a = 0d;
         // Depth is resolved only when the provider reports one; otherwise it stays 0.
-        if (measureProvider.HasDepth())
+        if (openings.HasDepth())
         {
             // The dynamic conversion call site is created once and reused on later calls.
             if (DimensionLayout.NumericSiteCache.NumericSite == null)

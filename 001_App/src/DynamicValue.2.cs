@@ -221,14 +221,14 @@ internal sealed partial class DynamicValue : StructuralMember
                         {
                             isRibbed = true;
                             isDeck = true;
-                            ConvertedValue deckShape = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.ShapeKey });
+                            ConvertedValue deckShape = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.SelfLiteral });
                             double firstValue = EvaluateQuery(deckShape, new CalcerKey[] { ConvertedValue.PrimaryProperty });
                             double secondValue = EvaluateQuery(deckShape, new CalcerKey[] { ConvertedValue.SecondaryProperty });
-                            cachedArea = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.SlabDepthKey });
-                            double slabDepth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.SlabDepthKey });
-                            double ribDepth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.RibDepthKey });
-                            double ribWidth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.RibWidthKey });
-                            double ribSpacing = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.RibSpacingKey });
+                            cachedArea = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.InputALiteral });
+                            double slabDepth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.InputALiteral });
+                            double ribDepth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.InputDLiteral });
+                            double ribWidth = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.InputELiteral });
+                            double ribSpacing = EvaluateQuery(Attachment, new CalcerKey[] { DeckFilledSection.InputCLiteral });
                             // The total depth is slab plus rib depth, replacing the value read
                             // above. For example, slab 65 and rib 50 give 115. The pitch is
                             // spacing plus width, so 150 and 100 give 250.

@@ -150,18 +150,18 @@ internal sealed partial class DynamicValue : StructuralMember
 						{
 							isCONS = true;
 							isephVisible = true;
-							ConvertedValue shape = EvaluateQuery(Attachment, new[] { DeckFilledSection.ShapeKey });
+							ConvertedValue shape = EvaluateQuery(Attachment, new[] { DeckFilledSection.SelfLiteral });
 							double width = EvaluateQuery(shape, new[] { ConvertedValue.PrimaryProperty });
 							double height = EvaluateQuery(shape, new[] { ConvertedValue.SecondaryProperty });
-							cachedArea = EvaluateQuery(Attachment, new[] { DeckFilledSection.DeckDepthKey });
+							cachedArea = EvaluateQuery(Attachment, new[] { DeckFilledSection.InputALiteral });
 
 							double top = cachedArea;
 							double bottom = cachedArea;
 
-							double deckDepth = EvaluateQuery(Attachment, new[] { DeckFilledSection.DeckDepthKey });
-							double topping = EvaluateQuery(Attachment, new[] { DeckFilledSection.ToppingKey });
-							double ribWidth = EvaluateQuery(Attachment, new[] { DeckFilledSection.RibWidthKey });
-							double pitch = EvaluateQuery(Attachment, new[] { DeckFilledSection.PitchKey });
+							double deckDepth = EvaluateQuery(Attachment, new[] { DeckFilledSection.InputALiteral });
+							double topping = EvaluateQuery(Attachment, new[] { DeckFilledSection.InputDLiteral });
+							double ribWidth = EvaluateQuery(Attachment, new[] { DeckFilledSection.InputELiteral });
+							double pitch = EvaluateQuery(Attachment, new[] { DeckFilledSection.InputCLiteral });
 							// Depth here is deck depth plus topping, replacing the earlier
 							// DeckDepth read; top and bottom start from that earlier value only
 							// until the trapezoid results replace them.

@@ -28,7 +28,7 @@ internal sealed class Eima2016Spectrum : CustomSpectrum {
     var flags = o1 is ValuePair bp ? bp.First() : new EmptyDataSource(new ICalcerHost[] { });
     var dp = new ValuePair(flags, measures);
 
-    if (!dp.TryGetValue(SensitivityMeasureSet.RateKey, out object accel)) {
+    if (!dp.TryGetValue(SensitivityMeasureSet.ShiftDescriptor, out object accel)) {
       r = null; return false;
     }
     double _A = (dynamic)accel;
@@ -45,17 +45,17 @@ internal sealed class Eima2016Spectrum : CustomSpectrum {
     }
     ChoiceValue _importance = (dynamic)info;
 
-    if (!dp.TryGetValue(SensitivityMeasureSet.SlotKey, out object slot)) {
+    if (!dp.TryGetValue(SensitivityMeasureSet.MaturityDescriptor, out object slot)) {
       r = null; return false;
     }
     ItemSlot _soil = (dynamic)slot;
 
-    if (!dp.TryGetValue(SensitivityMeasureSet.DetailsKey, out object details)) {
+    if (!dp.TryGetValue(SensitivityMeasureSet.BucketDescriptor, out object details)) {
       r = null; return false;
     }
     BucketItem _system = (dynamic)details;
 
-    if (!dp.TryGetValue(SensitivityMeasureSet.FlagKey, out object flag)) {
+    if (!dp.TryGetValue(SensitivityMeasureSet.EnabledDescriptor, out object flag)) {
       r = null; return false;
     }
     bool _infill = (dynamic)flag;
@@ -65,7 +65,7 @@ internal sealed class Eima2016Spectrum : CustomSpectrum {
     }
     double _T_user = (dynamic)value;
 
-    if (!dp.TryGetValue(SensitivityMeasureSet.ModifierKey, out object modifier)) {
+    if (!dp.TryGetValue(SensitivityMeasureSet.FrequencyDescriptor, out object modifier)) {
       r = null; return false;
     }
     Coordinate2 _periodOption = (dynamic)modifier;

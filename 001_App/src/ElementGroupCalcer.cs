@@ -10,5 +10,15 @@ internal abstract class ElementGroupCalcer : CalcerBase
     {
     }
 
-    internal abstract IEnumerable<PropertyBag> GetFooterItems(ICalcerHost host);
+    /// <summary>The group's name, as ColumnSummary/NamedItem4 give theirs.</summary>
+    internal string ToText()
+    {
+        return GetName();
+    }
+
+    /// <summary>The base has no footer items of its own (Contour adds its rows after them).</summary>
+    internal virtual IEnumerable<PropertyBag> GetFooterItems(ICalcerHost host)
+    {
+        return new PropertyBag[0];
+    }
 }

@@ -59,7 +59,7 @@ internal sealed class ElementPlacementTool : ToolBase
     this.firstCorner = new ProfileSpec?();
     this.propertyItems = (System.Collections.Generic.List<IPropertyItem>) null;
     this.Snapshot = null;
-    string cid = ComEleBeam.DefaultSectionName;
+    string cid = ComEleBeam.BeamNameText;
     // The default section name is preferred. If it is missing, the first connection rule is used,
     // and an empty list throws.
     NamedItem3 lt = ((StopLayout) this.GetHost()).GetDrawing().ResultColumnsByCode().Where<NamedItem3>((Func<NamedItem3, bool>) (item => item.GetName() == cid)).FirstOrDefault<NamedItem3>();

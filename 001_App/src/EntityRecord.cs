@@ -98,7 +98,7 @@ internal abstract partial class EntityRecord : CalcerBase
     {
         base.AddCalcers(children);
         AddCalcer(CreateHeaderCalcer());
-        AddCalcer(CreateBaseHeaderCalcer());
+        AddCalcer(CreateSummaryCalcer());
         if (!IsReady)
         {
             AddCalcer(CreateWidthCalcer());
@@ -112,7 +112,7 @@ internal abstract partial class EntityRecord : CalcerBase
             AddCalcer(CreateRatioCalcer());
             AddCalcer(CreateAngleCalcer());
         }
-        AddCalcer(CreateBaseFooterCalcer());
+        AddCalcer(CreateTotalCalcer());
     }
 
     /// <summary>
@@ -125,7 +125,7 @@ internal abstract partial class EntityRecord : CalcerBase
 
     internal string GetCaption()
     {
-        return GetCalcValue(CalcerKeys2.ItemCountKey);
+        return atkl(CalcerKeys2.ItemCountKey);
     }
 
     internal void SetCaption(string _value)
@@ -229,7 +229,7 @@ internal abstract partial class EntityRecord : CalcerBase
         // fixed entry of size 20 with no measurement and no colour.
         if (userModelPath.ToLower() == StringDecoder.GetString(994825198).ToLower() || userModelPath.ToLower() == StringDecoder.GetString(994825215).ToLower())
             return new ProfileItem(0.0, StringDecoder.GetString(994661004) + userModelPath, 20d, -1, -1, System.Drawing.Color.Empty);
-        string _formattedPath = PreprocessModelNameForEtabs();
+        string _formattedPath = atkf();
         // A preprocessed name replaces the caption only when it is neither null nor empty.
         if (_formattedPath != null && _formattedPath != string.Empty)
             userModelPath = _formattedPath;

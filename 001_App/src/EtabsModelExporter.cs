@@ -81,16 +81,16 @@ internal sealed class EtabsModelExporter : CommandCalcer
             return null;
         // On V16 each of these option rows always takes one fixed argument, the same one a later
         // version gets for the first enum case; the stored option is still read and required.
-        AddChoice(group, 994676889, isV16 ? 994676905 : ToggleArgument(((ToggleWrapper)(dynamic)value).Value));
+        AddChoice(group, 994676889, isV16 ? 994676905 : ToggleArgument(((ToggleWrapper)(dynamic)value).Kind));
         if (!host.TryGetValue2(ParameterFields.DateSpec, out value))
             return null;
-        AddChoice(group, 994676916, isV16 ? 994677571 : LevelArgument(((LevelWrapper)(dynamic)value).Value));
+        AddChoice(group, 994676916, isV16 ? 994677571 : LevelArgument(((LevelWrapper)(dynamic)value).Kind));
         if (!host.TryGetValue2(ParameterFields.TextSpec, out value))
             return null;
-        AddChoice(group, 994677534, isV16 ? 994677542 : StateArgument(((StateWrapper)(dynamic)value).Value));
+        AddChoice(group, 994677534, isV16 ? 994677542 : StateArgument(((StateWrapper)(dynamic)value).Kind));
         if (!host.TryGetValue2(ParameterFields.ChoiceSpec, out value))
             return null;
-        AddChoice(group, 994677712, isV16 ? 994677745 : PanelArgument(((KindWrapper)(dynamic)value).Value));
+        AddChoice(group, 994677712, isV16 ? 994677745 : PanelArgument(((KindWrapper)(dynamic)value).Kind));
         // The panel flag and its two values are exported only for versions other than V16, so on
         // V16 these parameters may be absent without emptying the result.
         if (!isV16)

@@ -54,7 +54,7 @@ internal sealed class ExposureCalculator : LoadCalcer
 
         // The || chain stops at the first missing key, so later keys are not read.
         if (!TryGetDouble(host, AreaPlot.TertiaryAxialLoad, out tertiaryAxial)
-            || !TryGetDouble(host, AreaPlot.ShearXLoad, out shearX)
+            || !TryGetDouble(host, AreaPlot.ShearZLoad, out shearX)
             || !TryGetDouble(host, AreaPlot.RotationLoad, out rotation)
             || !TryGetStyle(host, AreaPlot.SecondNodeRef, out secondNode)
             || !TryGetDouble(host, AreaPlot.PrimaryAxialLoad, out primaryAxial)
@@ -109,7 +109,7 @@ internal sealed class ExposureCalculator : LoadCalcer
         double current = (dynamic)currentObj;
 
         object styleObj;
-        if (!rowPair.TryGetValue(ScaledValueRow.RowStyle, out styleObj))
+        if (!rowPair.TryGetValue(ScaledValueRow.Style, out styleObj))
         {
             return false;
         }

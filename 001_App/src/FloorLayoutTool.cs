@@ -55,7 +55,7 @@ internal sealed class FloorLayoutTool : ToolBase
         }
         // DeflectionRules.First() throws when the list is empty and the default level name is
         // missing; its result is discarded.
-        if ((ManagerScenario() as StopLayout).GetDrawing().DeflectionRules.Where(b => { return b.GetName() == BuildingDB.Commands.Scenarios.ComEleFloor.DefaultLevelName; }).FirstOrDefault() == null)
+        if ((ManagerScenario() as StopLayout).GetDrawing().DeflectionRules.Where(b => { return b.GetName() == BuildingDB.Commands.Scenarios.ComEleFloor.FloorLevelText; }).FirstOrDefault() == null)
         {
             _ = (ManagerScenario() as StopLayout).GetDrawing().DeflectionRules.First();
         }

@@ -58,7 +58,7 @@ internal sealed class FoundMatCommand : ToolBase{
         var drawing = (GetView() as StopLayout).GetDrawing();
         // Uses the area named for foundation mats when there is one. Elevator mode always takes
         // the first area.
-        var sectionTemp = (Contour)drawing.AreaList.Where(b => b.ToText() == ComEleFoundMat.FoundMatNameText).FirstOrDefault();
+        var sectionTemp = (Contour)drawing.AreaList.Where(b => b.GetName() == ComEleFoundMat.FoundMatNameText).FirstOrDefault();
         if (sectionTemp == null || isElevator){
             sectionTemp = (Contour)drawing.AreaList.FirstOrDefault();
         }

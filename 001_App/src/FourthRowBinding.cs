@@ -6,7 +6,7 @@ internal sealed class FourthRowBinding : ValueSourceBase
 {
     private SensitivityReport sensitivityReport;
 
-    internal FourthRowBinding(CalcerOwner b, CalcerScope e, SensitivityReport i) : base(b, e, false, StringDecoder.GetString(994725065))
+    internal FourthRowBinding(CalcerOwner b, CalcerKey e, SensitivityReport i) : base(b, e, false, StringDecoder.GetString(994725065))
     {
         sensitivityReport = i;
     }

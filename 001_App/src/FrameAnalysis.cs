@@ -103,7 +103,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         Ordinal = ordinal;
         Elements = new System.Collections.Generic.List<StructuralMember>();
         Beams = new System.Collections.Generic.List<FramePlanItem>();
-        this.BaseHeight = this.Get(StoryInfo.Height);
+        this.BaseHeight = System.Convert.ToDouble(this.Get(StoryInfo.Amount));
         // Residual is the elevation less this storey's own height. For example, an elevation of 12
         // with a height of 3 gives 9.
         Residual = elevation - BaseHeight;

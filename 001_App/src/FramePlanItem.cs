@@ -285,7 +285,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                     // A beam section uses the main bar diameter for both the corner and the side
                     // bar slots.
                     TopDepth = RightDepth;
-                    BottomDepth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Length });
+                    BottomDepth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.BarCountProperty });
                     Rebar stirrup = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Diameter });
                     ReferenceDepth = analysis.Model.RebarLookup[stirrup].Item1;
                     if (!analysis.Model.ColumnSections.ContainsKey(sectionItem))
@@ -296,9 +296,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                         MaterialInfo stirrupMaterial = analysis.Model.RebarLookup[stirrup].Item2;
                         MaterialCode code = (MaterialCode)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
-                        bool twoLayers = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsFixed });
-                        double spacing = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Spacing });
-                        bool isChecked = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsHollow });
+                        bool twoLayers = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
+                        double spacing = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.SpacingProperty });
+                        bool isChecked = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsCheckedProperty });
                         double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Height });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieLegs, (int)tieLegs, twoLayers ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.etabsData, depth, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, (int)BottomDepth, 0, 0, spacing, true, !isChecked, sectionItem, concrete, mainMaterial, stirrupMaterial);
                     }

@@ -16,8 +16,8 @@ internal sealed class GridRowPairCalcer : BoundsCalcerBase
 
 	internal DimensionLayout GetCalcerNode()
 	{
-		// The explicit cast throws if Owner is some other type.
-		return (DimensionLayout)this.Owner;
+		// The layout given to the constructor.
+		return this.GetLayout();
 	}
 
 	protected override void FillValues(Dictionary<object, PropertyEntry> properties)
@@ -30,25 +30,25 @@ internal sealed class GridRowPairCalcer : BoundsCalcerBase
 	internal MergedCollection<GridRow> BuildXDefinition()
 	{
 		CalcerDescriptor parent = new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994607547)), StringDecoder.GetString(994607212), StringDecoder.GetString(994607212), StringDecoder.GetString(994700919), null);
-		var lookup = this.Lookup;
-		// The X choices merge the layout's FirstSeries and then SecondSeries into one collection.
+		var lookup = CaseTextSource;
+		// The X choices merge the layout's FirstSeries and then LeaderItems into one collection.
 		IEnumerable<GridRow>[] array = new IEnumerable<GridRow>[2];
 		array[0] = this.GetCalcerNode().FirstSeries;
 		int num = 1;
 		DimensionLayout layout = this.GetCalcerNode();
-		array[num] = layout.SecondSeries;
+		array[num] = layout.LeaderItems;
 		return MergedCollection<GridRow>.Create(parent, true, lookup, false, null, null, null, array);
 	}
 
 	internal CalcItem<GridRow> CreateXColumn()
 	{
-		return CalcItem<GridRow>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(GridRowPairCalcer.XKey, typeof(GridRowPairCalcer)), GridRowPairCalcer.XKey, this, false, true, this.BuildXDefinition(), ColumnMode.Stretch, false, false, false, false, true, base.GetContext(), this.Lookup, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+		return CalcItem<GridRow>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(GridRowPairCalcer.XKey, typeof(GridRowPairCalcer)), GridRowPairCalcer.XKey, this, false, true, this.BuildXDefinition(), ColumnMode.Stretch, false, false, false, false, true, base.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
 	}
 
 	internal MergedCollection<GridRow> BuildYDefinition()
 	{
 		CalcerDescriptor parent = new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994607230)), StringDecoder.GetString(994607123), StringDecoder.GetString(994607123), StringDecoder.GetString(994700919), null);
-		var lookup = this.Lookup;
+		var lookup = CaseTextSource;
 		// The Y choices merge DetailRows and then ExtraLeaderItems.
 		IEnumerable<GridRow>[] array = new IEnumerable<GridRow>[2];
 		array[0] = this.GetCalcerNode().DetailRows;
@@ -60,7 +60,7 @@ internal sealed class GridRowPairCalcer : BoundsCalcerBase
 
 	internal CalcItem<GridRow> CreateYColumn()
 	{
-		return CalcItem<GridRow>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(GridRowPairCalcer.YKey, typeof(GridRowPairCalcer)), GridRowPairCalcer.YKey, this, false, true, this.BuildYDefinition(), ColumnMode.Stretch, false, false, false, false, true, base.GetContext(), this.Lookup, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+		return CalcItem<GridRow>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(GridRowPairCalcer.YKey, typeof(GridRowPairCalcer)), GridRowPairCalcer.YKey, this, false, true, this.BuildYDefinition(), ColumnMode.Stretch, false, false, false, false, true, base.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
 	}
 
 	internal override System.ValueTuple<double, double> ComputeBounds(FrameAnalysis analysis, ICalcerHost host)

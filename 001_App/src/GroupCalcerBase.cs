@@ -7,6 +7,8 @@ internal abstract class GroupCalcerBase : CalcerBase
     {
         internal static readonly TypedValueNode Descriptor = new TypedValueNode(typeof(GroupCalcerBase), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994612157)), StringDecoder.GetString(994611798), string.Empty, StringDecoder.GetString(994611608), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard3, null, null);
         internal virtual void ApplyExtras(BuildOptions options) { }
+        /// <summary>The placed elements this group lays out on each level (null or empty when it has none).</summary>
+        internal abstract IEnumerable<Dialogs.ICalcerHost> EnumerateChildren();
         internal GroupCalcerBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, string label) : base(context, command, new Dialogs.ICalcerHost[] { command.GetKey05() })
         {
             SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, label);
@@ -24,9 +26,9 @@ internal abstract class GroupCalcerBase : CalcerBase
             // children.
             if (EnumerateChildren() != null)
             {
-                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd child in EnumerateChildren())
+                foreach (PlacementCalcer child in EnumerateChildren())
                 {
-                    BuildingLevel level = child.atkl(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd.ValueDescriptor);
+                    BuildingLevel level = child.atkl(PlacementCalcer.ValueDescriptor);
                     foreach (StoryInfo story in aqox().ElementRules)
                     {
                         KeyedValueStore store = new KeyedValueStore(new (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object)[] { (AnnotationToolCommand.agpp, story) });
@@ -73,7 +75,7 @@ internal abstract class GroupCalcerBase : CalcerBase
             // other item throws InvalidCastException.
             foreach (object child in EnumerateChildren())
             {
-                ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)child).NoOpHook();
+                ((PlacementCalcer)child).NoOpHook();
             }
         }
         internal virtual void LayoutRegions(RegionBuilder2 builder)
@@ -82,7 +84,7 @@ internal abstract class GroupCalcerBase : CalcerBase
             // its own cached level.
             foreach (FrameAnalysis analysis in builder.GetItems())
             {
-                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd child in EnumerateChildren())
+                foreach (PlacementCalcer child in EnumerateChildren())
                 {
                     (FrameAnalysis, double) offset = analysis.OffsetToLevel(child.GetCachedLevel());
                     child.ComputeLayout(analysis, offset.Item1, analysis.Context, offset.Item2);

@@ -155,7 +155,7 @@ internal abstract class IKindedElement : SceneObject
     }
     internal CalcItem<ProfileKind> CreateZeroCalcers()
     {
-        return CalcItem<ProfileKind>.GetOrCreate(false, ZeroLiteral, ZeroLiteral, this, false, true, ProfileKind.aobj(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<ProfileKind>.GetOrCreate(false, ZeroLiteral, ZeroLiteral, this, false, true, ProfileKind.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal DoublePropertyItem CreateRatioCalcer()
     {

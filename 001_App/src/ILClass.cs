@@ -12,7 +12,7 @@ internal sealed class ValuationCommand : CommandDescriptor
     {
         // The check is attached through a binding on RootKey, the same key it watches.
         new VersionListCheck(
-            CreateBinding(
+            GetCalcer(
                 CommandDescriptor.RootKey,
                 false
             ),
@@ -44,12 +44,12 @@ internal class OperatorKind : CalcerBase, IMapCell
 
         // This constant cell of 1 and the reference to PrimaryProperty are the two inputs of
         // SecondaryProperty's formula, so SecondaryProperty follows changes to the primary value.
-        ValueNode unitCell = new NumericCell(
+        IValueSource unitCell = new NumericCell(
                     this,
                     null,
                     1d
                     );
-        ValueNode valueReference = new ValueBase(
+        IValueSource valueReference = new ValueBase(
                     this,
                     null,
                     string.Empty,
@@ -57,7 +57,7 @@ internal class OperatorKind : CalcerBase, IMapCell
                     );
 
         new FormulaBinding(
-            CreateBinding(SecondaryProperty, false),
+            GetCalcer(SecondaryProperty, false),
             SecondaryProperty,
             new IValueSource[] { unitCell, valueReference }
             );
@@ -170,7 +170,7 @@ internal class OperatorKind : CalcerBase, IMapCell
             false,
             false,
             GetContext(),
-            ColumnMap,
+            CaseTextSource,
             ButtonStyle.Collapsed,
             null,
             false,
@@ -192,7 +192,7 @@ internal class OperatorKind : CalcerBase, IMapCell
             false,
             true,
             GetContext(),
-            ColumnMap,
+            CaseTextSource,
             ButtonStyle.Collapsed,
             null,
             false,
@@ -212,7 +212,7 @@ internal class OperatorKind : CalcerBase, IMapCell
             false,
             true,
             GetContext(),
-            ColumnMap,
+            CaseTextSource,
             ButtonStyle.Collapsed,
             null,
             false,
@@ -236,7 +236,7 @@ internal class OperatorKind : CalcerBase, IMapCell
             false,
             false,
             GetContext(),
-            ColumnMap,
+            CaseTextSource,
             ButtonStyle.Collapsed,
             null,
             false,

@@ -6,7 +6,7 @@ using System.Text;
 [Serializable]
 internal sealed class SlabArea : CalcElementBase
 {
-    internal SlabArea(CalcerScope scope, AnnotationToolCommand command, string name, double order, SourceCalcer source, CalcerPlacement placement = CalcerPlacement.Standard) : base(scope, command, name, order, source, placement)
+    internal SlabArea(CalcerScope scope, AnnotationToolCommand command, string name, double order, ConcreteMaterial source, CalcerPlacement placement = CalcerPlacement.Standard) : base(scope, command, name, order, source, placement)
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994623833));
         SetCalcerLiteral(BarSpacing, false, (object)3.0);
@@ -48,11 +48,11 @@ internal sealed class SlabArea : CalcElementBase
 
     protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
     {
-        AddItem(BuildCaption());
+        AddItem(CreateHeaderCalcer());
         AddItem(BuildItemCountEditor());
         AddItem(BuildLinkedItems());
         AddItem(BuildSourceItems());
-        AddItem(BuildGroupEncoder());
+        AddItem(CreateSummaryCalcer());
         AddItem(BuildBarSpacingEditor());
         // Each bar editor is directly followed by the count editor that belongs to it.
         AddItem(
@@ -61,7 +61,7 @@ internal sealed class SlabArea : CalcElementBase
             BuildPrimaryBarCountEditor());
         AddItem(BuildLengthEditor());
         AddItem(BuildBarCountEditor());
-        AddItem(BuildResultsView());
+        AddItem(CreateTotalCalcer());
     }
     #endregion
 
@@ -92,7 +92,7 @@ internal sealed class SlabArea : CalcElementBase
     {
         // Only the SourceCalcer entries of the command's calc list are offered.
         return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape,
-          CalcElementBase.Shape, this, false, true, Enumerable.Where(GetCommand().BuildCalcList(), (ConvertedValue item) => item is SourceCalcer), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+          CalcElementBase.Shape, this, false, true, Enumerable.Where(GetCommand().BuildCalcList(), (ConvertedValue item) => item is ConcreteMaterial), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     #endregion
 
@@ -133,11 +133,11 @@ internal sealed class SlabArea : CalcElementBase
     #endregion
 
     #region Output
-    internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost host)
+    internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost host)
     {
         ValuePair values = new ValuePair(host, this);
         // The base nodes are copied first, so the bar rows come after them.
-        List<PropertyBag> e = new List<PropertyBag>(base.GetAstNodes(host));
+        List<PropertyBag> e = new List<PropertyBag>(base.GetExtraItems(host));
 
         if (!values.TryGetValue(DiameterDescriptor, out object firstBarValue))
         {

@@ -22,7 +22,7 @@ internal sealed class ItemGroup2 : CalcItemBase
         base.Populate(a);
         // The tree is rebuilt every time properties are populated, so the view matches the current
         // Items.
-        SetTree(CreateTree());
+        AddItem(CreateTree());
     }
 
     public SortedObservableList<CalcItemBase> CreateTree()
@@ -86,7 +86,7 @@ internal sealed class ItemGroup2 : CalcItemBase
             {
                 // The new item is created with Items as its list, which adds it to this group. The
                 // change is then recorded and committed as one step.
-                if (new SelectedObjectItem(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995077620), 1, false, true, string.Empty), string.Empty) != null)
+                if (new SelectedObjectItem(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995077620), 1, false, true, string.Empty), string.Empty) != null)
                 {
                     GetDocument().RecordChange(StringDecoder.GetString(995077613));
                     GetDocument().CommitChanges();
@@ -101,7 +101,7 @@ internal sealed class ItemGroup2 : CalcItemBase
 
     private void AddFrameModifiers(IEnumerable a)
     {
-        if (new FrameModifiers(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995076747), 1, false, true, string.Empty), string.Empty) != null)
+        if (new FrameModifiers(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995076747), 1, false, true, string.Empty), string.Empty) != null)
         {
             GetDocument().RecordChange(StringDecoder.GetString(995077613));
             GetDocument().CommitChanges();
@@ -110,7 +110,7 @@ internal sealed class ItemGroup2 : CalcItemBase
 
     private void AddAreaModifiers(IEnumerable a)
     {
-        if (new AreaModifierCalcer(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995077405), 1, false, true, string.Empty), string.Empty) != null)
+        if (new AreaModifierCalcer(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995077405), 1, false, true, string.Empty), string.Empty) != null)
         {
             GetDocument().RecordChange(StringDecoder.GetString(995077613));
             GetDocument().CommitChanges();
@@ -119,7 +119,7 @@ internal sealed class ItemGroup2 : CalcItemBase
 
     private void AddModifierItem(IEnumerable a)
     {
-        if (new ModifierItem(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995077505), 1, false, true, string.Empty), string.Empty) != null)
+        if (new ModifierItem(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995077505), 1, false, true, string.Empty), string.Empty) != null)
         {
             GetDocument().RecordChange(StringDecoder.GetString(995077613));
             GetDocument().CommitChanges();
@@ -128,7 +128,7 @@ internal sealed class ItemGroup2 : CalcItemBase
 
     private void AddLiteralInitializer(IEnumerable a)
     {
-        if (new LiteralInitializer(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995077556), 1, false, true, string.Empty)) != null)
+        if (new LiteralInitializer(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995077556), 1, false, true, string.Empty)) != null)
         {
             GetDocument().RecordChange(StringDecoder.GetString(995077613));
             GetDocument().CommitChanges();
@@ -137,7 +137,7 @@ internal sealed class ItemGroup2 : CalcItemBase
 
     private void AddDefaultLiteralInitializer(IEnumerable a)
     {
-        if (new DefaultLiteralInitializer(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995077225), 1, false, true, string.Empty)) != null)
+        if (new DefaultLiteralInitializer(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995077225), 1, false, true, string.Empty)) != null)
         {
             GetDocument().RecordChange(StringDecoder.GetString(995077613));
             GetDocument().CommitChanges();
@@ -149,7 +149,7 @@ internal sealed class ItemGroup2 : CalcItemBase
     /// </summary>
     private void AddGroup(IEnumerable a)
     {
-        if (new ItemGroup2(Items, GetModel(), AnnotationToolCommand.CreateCommand(Items, StringDecoder.GetString(995077166), 1, false, true, string.Empty), string.Empty) != null)
+        if (new ItemGroup2(Items, GetModel(), AnnotationToolCommand.GetUniqueName(Items, StringDecoder.GetString(995077166), 1, false, true, string.Empty), string.Empty) != null)
         {
             GetDocument().RecordChange(StringDecoder.GetString(995077613));
             GetDocument().CommitChanges();
@@ -168,12 +168,12 @@ internal sealed class ItemGroup2 : CalcItemBase
 
         foreach (CalcItemBase item3 in list)
         {
-            Items.Remove(item3);
+            Items.RemoveValue(item3);
         }
 
         // After a removal, the entries of the parent collection are renumbered 0..n-1 in sort-key
         // order. For example, with keys 3, 7 and 9 left, they get indexes 0, 1 and 2.
-        if (Parent is ItemCollection<CalcItemBase> obj)
+        if (GetOwnerNode() is ItemCollection<CalcItemBase> obj)
         {
             List<CalcItemBase> obj2 = obj.Entries.OrderBy((CalcItemBase d) => d.ComputeSortKey()).ToList();
             for (int i = 0; i < obj2.Count; i++)

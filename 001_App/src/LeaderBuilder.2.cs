@@ -384,12 +384,12 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
         internal IEnumerable<SegmentBehavior> GetUeSubEntities(Curve2 curve)
         {
-            return curve.GetSegments();
+            return curve.Segments;
         }
 
         internal IEnumerable<SegmentBehavior> GetIqSourceEntities(SectionProfile profile)
         {
-            return profile.GetSegments();
+            return profile.Segments;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
 {
     private CalcerList<ICalcerHost> corners;
 
-    internal LineLoadCommand(ContextNode owner, AnnotationToolCommand command, string name, double size, Dimension dimension, bool first, bool isNativeComponent)
+    internal LineLoadCommand(CalcerNode owner, AnnotationToolCommand command, string name, double size, Dimension dimension, bool first, bool isNativeComponent)
         : base(owner, command, name, dimension, first)
     {
         // The label, size and section state literals are set before the child rules below are
@@ -25,7 +25,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
             // The centroid rule and the reference points exist only for native components. The
             // profile, outline and context calcers are always created.
             new PointFormulaRule(EnsureChild(NamedItem3.CentroidKey, true), NamedItem3.CentroidKey);
-            BuildCalcers();
+            RefreshValues();
         }
         new ProfileCurveBuilder(EnsureChild(NamedItem3.RegionList, true), NamedItem3.RegionList, NamedItem3.CalcValueKey);
         new SectionOutlineBuilder(EnsureChild(NamedItem3.OutlineKey, false), NamedItem3.OutlineKey, this);
@@ -61,7 +61,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
     /// <summary>
     /// Calculates the flange and web slenderness ratios and the resulting zone
     /// </summary>
-    internal override (ItemKind2, double, double) CalculateDimensions(RegionBuilder2 regionBuilder, DesignOption option, double factor)
+    internal override (ItemKind2, double, double) ResolveZoneFactors(RegionBuilder2 regionBuilder, DesignOption option, double factor)
     {
         // The converted size is the section height and the key for every table lookup below.
         double height = regionBuilder.ApplyConversions(this, new LiteralDescriptor[] { sizeDescriptor });
@@ -77,7 +77,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
         double shapeFactor = Math.Sqrt(5d / 6d);
         // No extra ratio sources are passed, so the maximum ratio comes from the region builder
         // alone.
-        return (NamedItem3.SelectZone(SectionShape.Channel, option, flangeRatio, webRatio, shapeFactor, factor, ComputeMaxRatio(regionBuilder, Array.Empty<RatioSource>())), flangeRatio, webRatio);
+        return (NamedItem3.SelectZone(SectionShape.Channel, option, flangeRatio, webRatio, shapeFactor, factor, ComputeMaxRatio(regionBuilder)), flangeRatio, webRatio);
     }
 
     protected override void RegisterOutputs(Dictionary<object, IOutputItem> outputs)
@@ -116,7 +116,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
                                                   StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
-    internal override IEnumerable<ICalcerHost> GetCalcers()
+    internal override IEnumerable<ICalcerHost> EnumerateChildren()
     {
         // Before the points exist an empty sequence is returned, never null.
         if (corners == null)
@@ -129,7 +129,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
     /// <summary>
     /// Creates the reference points of the section
     /// </summary>
-    internal override void BuildCalcers()
+    internal override void RefreshValues()
     {
         // Points are built once. The constructor calls this only for native components, so later
         // calls must not duplicate them.
@@ -166,7 +166,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
         ICalcerHost bottom = CreateCorner(StringDecoder.GetString(995042012), 2, 0d, -0.5);
         ICalcerHost bottomRight = CreateCorner(StringDecoder.GetString(995042006), 2, 0.5, -0.5);
 
-        // The list order, not the creation order, is the order GetCalcers yields.
+        // The list order, not the creation order, is the order EnumerateChildren yields.
         corners = new CalcerList<ICalcerHost>(this, false, new ICalcerHost[]
         {
             centroid, origin, webTop, webBottom, webMiddle, topLeft, topRight, bottomRight, bottomLeft, top, bottom, left, right
@@ -215,7 +215,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
     [Serializable]
     internal sealed class PointFormulaRule : RuleBase
     {
-        internal PointFormulaRule(ContextNode owner, LiteralDescriptor descriptor)
+        internal PointFormulaRule(CalcerNode owner, LiteralDescriptor descriptor)
             : base(owner, descriptor, false, StringDecoder.GetString(994725065))
         {
         }

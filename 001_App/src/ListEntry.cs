@@ -67,7 +67,7 @@ internal sealed class ListEntry : ContainerNode
         base.OnRefresh();
     }
 
-    public override bool IsExpandable => true;
+    public override bool IsExpandable() => true;
 
     protected override void RegisterProperties(Dictionary<object, IPropertyEntry> properties)
     {

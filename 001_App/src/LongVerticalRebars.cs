@@ -3,7 +3,7 @@ using Dialogs;
 
 /// <summary>
 /// One row of a column bar table (the longitudinal bars of a run of columns): its level index in
-/// the run (LevelIndexColumn, what ReadCount gives), the last storey it reaches (atft), the bar
+/// the run (LevelIndexColumn, what ReadCount gives), its split index (SplitIndexColumn, atft), the bar
 /// size it is for (key and value), the bars' ids, edge bars and descriptions listed, and the flags
 /// the table shows (visible, lower bar number, different corner bar). Rows are made in the table's
 /// children; a row made from another row (or the table) starts with its values.
@@ -13,7 +13,6 @@ internal sealed class LongVerticalRebars : CalcerBase
 {
     internal static readonly CalcerKey LevelIndexColumn = Key("LevelIndex", typeof(int));
     internal static readonly CalcerKey SplitIndexColumn = Key("SplitIndex", typeof(int));
-    internal static readonly CalcerKey atft = Key("UpperLimit", typeof(double));
     internal static readonly CalcerKey KeyColumn = Key("Key", typeof(object));
     internal static readonly CalcerKey KeyValueColumn = Key("KeyValue", typeof(double));
     internal static readonly CalcerKey IdColumn = Key("Id", typeof(string));
@@ -28,6 +27,9 @@ internal sealed class LongVerticalRebars : CalcerBase
 
     /// <summary>The name the sequence code sets the level index by.</summary>
     internal static CalcerKey atfs => LevelIndexColumn;
+
+    /// <summary>The name the sequence code sets the split index by (each row's is above the previous row's).</summary>
+    internal static CalcerKey atft => SplitIndexColumn;
 
     private static CalcerKey Key(string name, Type valueType)
     {
@@ -55,10 +57,10 @@ internal sealed class LongVerticalRebars : CalcerBase
         return GetValue(LevelIndexColumn) is int position ? position : 0;
     }
 
-    /// <summary>The last storey the row reaches.</summary>
-    internal double ReadSummaryCount()
+    /// <summary>The row's split index (rising from row to row).</summary>
+    internal int ReadSummaryCount()
     {
-        return GetValue(atft) is double limit ? limit : 0d;
+        return GetValue(SplitIndexColumn) is int index ? index : 0;
     }
 
     /// <summary>A row hidden from the table is left out when the table is updated.</summary>

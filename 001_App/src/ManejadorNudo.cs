@@ -51,13 +51,13 @@ sealed class ManejadorNudo : ManejadorDireccionAsCalc3D
             return false;
         }
 
-        double XI = Marco.GetFirstSegment().Cx(Etiqueta, true);
-        double YI = Marco.GetFirstSegment().Cy(Etiqueta, true);
-        double ZI = Marco.GetFirstSegment().Cz(Etiqueta, true);
+        double XI = Marco.GetFirstSegment().GetX(Etiqueta, true);
+        double YI = Marco.GetFirstSegment().GetY(Etiqueta, true);
+        double ZI = Marco.GetFirstSegment().GetZ(Etiqueta, true);
 
-        double XF = Marco.GetSecondSegment().Cx(Etiqueta, true);
-        double YF = Marco.GetSecondSegment().Cy(Etiqueta, true);
-        double ZF = Marco.GetSecondSegment().Cz(Etiqueta, true);
+        double XF = Marco.GetSecondSegment().GetX(Etiqueta, true);
+        double YF = Marco.GetSecondSegment().GetY(Etiqueta, true);
+        double ZF = Marco.GetSecondSegment().GetZ(Etiqueta, true);
 
         if (Exitoso)
         {
@@ -84,12 +84,12 @@ sealed class ManejadorNudo : ManejadorDireccionAsCalc3D
 
             if (Punto2 != null)
             {
-                Coordenada = ((double)CondenadaXi, (double)CondenadaYi, AnnotationToolCommand.Redondear(Punto2.Z));
+                Coordenada = ((double)CondenadaXi, (double)CondenadaYi, AnnotationToolCommand.RoundValue(Punto2.Z));
             }
             else
             {
                 // When no intersection comes back, the host's own Z is used, rounded the same way.
-                Coordenada = ((double)CondenadaXi, (double)CondenadaYi, AnnotationToolCommand.Redondear((double)CondenadaZi));
+                Coordenada = ((double)CondenadaXi, (double)CondenadaYi, AnnotationToolCommand.RoundValue((double)CondenadaZi));
             }
         }
         else

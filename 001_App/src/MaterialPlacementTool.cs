@@ -13,6 +13,8 @@ internal sealed class MaterialPlacementTool : ToolBase
 
     private List<Dialogs.DUPI> menuItems;
 
+    private Snapshot Snapshot;
+
     internal SectionViewModel Selection;
 
     /// 幅値
@@ -73,7 +75,7 @@ internal sealed class MaterialPlacementTool : ToolBase
 
         Selection = new SectionViewModel(Mat, Level);
 
-        UpdateView();
+        Refresh();
     }
 
     internal override System.Collections.Generic.IEnumerable<System.Windows.Input.ICommand> GetCommands()

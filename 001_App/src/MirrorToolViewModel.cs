@@ -202,15 +202,15 @@ internal sealed class MirrorToolViewModel : ToolBase
     {
         foreach (SceneObject item in items.Where(o => o is Annotation).Distinct())
         {
-            item.Mirror(axis, story ?? item.GetSourceInfo());
+            item.CalculateOnSegment(axis, story ?? item.GetSourceInfo());
         }
         foreach (SceneObject item in items.Where(o => o is SceneObject && !(o is Annotation) && !(o is AreaRef)).Distinct())
         {
-            item.Mirror(axis, story ?? item.GetSourceInfo());
+            item.CalculateOnSegment(axis, story ?? item.GetSourceInfo());
         }
         foreach (SceneObject item in items.Where(o => o is AreaRef).Distinct())
         {
-            item.Mirror(axis, story ?? item.GetSourceInfo());
+            item.CalculateOnSegment(axis, story ?? item.GetSourceInfo());
         }
     }
 

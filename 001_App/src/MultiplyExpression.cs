@@ -36,7 +36,7 @@ internal sealed class MultiplyExpression : ExpressionNode
         }
         // The dynamic conversion throws at runtime if the element cannot convert.
         converted = (dynamic)element;
-        if (!new ValuePair(inner, converted).TryGetProperty(OperatorKind.PrimaryProperty, out var property))
+        if (!new ValuePair(inner, converted).TryGetValue(OperatorKind.PrimaryProperty, out var property))
         {
             result = 0d;
             return true;

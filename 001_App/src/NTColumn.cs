@@ -60,7 +60,7 @@ internal sealed class NTColumn : Assignment {
     AddItem(CreateYCalc());
     // SectionCalc must hold an NTSectionBeam here. The scale editor appears only for Custom
     // sections; other section types never show it.
-    if ((this.GetCalced(SectionCalc) as NTSectionBeam).SectionType == DisplayMode2.Custom) {
+    if ((this.GetCalcerValue(SectionCalc) as NTSectionBeam).SectionType == DisplayMode2.Custom) {
       AddItem(CreateFlagCalc());
     }
     // The sheet's tree view is added after the member's own editors.

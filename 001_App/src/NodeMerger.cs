@@ -65,7 +65,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
 
         // The first scale accepted by the shared predicate wins, and a default scale is created
         // only when none matches.
-        DynamicResult16 scale = GetToolCommand().Scales.Where(PredicateHolder.Instance.MatchesKind).FirstOrDefault();
+        DynamicResult16 scale = GetToolCommand().gridParameters.Where(PredicateHolder.Instance.MatchesKind).FirstOrDefault();
         if (scale == null)
         {
             scale = GetToolCommand().CreateDefaultScale();
@@ -151,7 +151,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
 
     internal static readonly TypedValueNode IsVisibleProperty = new TypedValueNode(typeof(NodeMerger),
         new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994662454)), StringDecoder.GetString(994662635), string.Empty, StringDecoder.GetString(994667459), null),
-        AnnotationToolCommand.Default, null, null);
+        AnnotationToolCommand.DefaultUnit, null, null);
 
     internal static readonly CalcerProperty StretchProperty = new CalcerProperty(typeof(NodeMerger),
         new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994662641)), StringDecoder.GetString(994662570), string.Empty, StringDecoder.GetString(994667459), null),

@@ -429,7 +429,7 @@ internal sealed class OffsetKind : AreaRef
         // This returns the first analysis whose spec lists this element's source info, or null
         // when there is none.
         return MBuilding.GetAnalyses()
-            .Where(analysis => analysis.Spec.GetItems().Contains<object>(GetSourceInfo()))
+            .Where(analysis => analysis.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
             .FirstOrDefault();
     }
 

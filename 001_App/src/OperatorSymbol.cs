@@ -4,9 +4,9 @@
 /// </summary>
 internal sealed class OperatorSymbol : NamedObject
 {
-    private readonly OperatorKind kind;
+    private readonly SymbolKind kind;
 
-    internal OperatorSymbol(OperatorKind kind)
+    internal OperatorSymbol(SymbolKind kind)
     {
         this.kind = kind;
     }

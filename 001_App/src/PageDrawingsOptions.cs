@@ -243,9 +243,9 @@ internal sealed class PageDrawingsOptions : RenderOptions
                 items.UnionWith(regions.pageItemsByName[fillKey]);
             }
 
-            // Items are sorted by GetOrder before being passed to WriteItems.
+            // Items are sorted by GetOrder before being passed to ProcessQueue.
             items = new HashSet<ChildItem>(items.OrderBy(item => item.GetOrder()).ToArray());
-            ChildItem.WriteItems(report, context, isCalculated, names, items, level + 1);
+            ChildItem.ProcessQueue(report, context, isCalculated, names, items, level + 1);
         }
 
         // Full drawing returns 0. Only the heading-only path returns a font size.

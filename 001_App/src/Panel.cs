@@ -147,7 +147,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		this.snappable = snappable;
 		// The hash is folded from every field that Equals compares, so two builders that are equal
 		// get the same hash.
-		pointChain = new PointChain(points, logSizeMismatch: false);
+		pointChain = new PointChain(points, false);
 		HashCode = HashCode * 23 + pointChain.GetHashCode();
 		HashCode = HashCode * 23 + selectable.GetHashCode();
 		HashCode = HashCode * 23 + hidden.GetHashCode();

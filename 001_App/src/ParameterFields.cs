@@ -151,12 +151,12 @@ internal sealed class ParameterFields : CollectionViewBase
     protected override void ApplyItems(System.Collections.IEnumerable items)
     {
         // formatSettings is null here if the instance was built with useDefaults true.
-        new ValueFormatSettings(ParentNode, GetCommand(), AnnotationToolCommand.BuildLabel(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new ICalcerHost[] { formatSettings });
+        new ValueFormatSettings(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new ICalcerHost[] { formatSettings });
         GetContext().SetMessage(StringDecoder.GetString(994694141));
         GetContext().Commit();
     }
 
-    protected override void RegisterHandlers(System.Collections.Generic.Dictionary<object, HandlerEntry> handlers)
+    protected override void RegisterHandlers(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> handlers)
     {
         // The base handlers are registered before this group adds its own fields.
         base.RegisterHandlers(handlers);

@@ -57,7 +57,7 @@ internal sealed class ParameterListCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSW
                 return true;
             }
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696137), new object[] { (mbs) }));
-            mem = ValuationSheet.atxx;
+            mem = ValuationSheet.FirstValue;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
@@ -66,7 +66,7 @@ internal sealed class ParameterListCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSW
             // rather than being skipped.
             Rebar slabRebar = mbs;
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696158), new object[] { (slabRebar.aiya()) }));
-            mem = ValuationSheet.atxy;
+            mem = ValuationSheet.Spacing;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
@@ -77,7 +77,7 @@ internal sealed class ParameterListCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSW
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696191), new object[] { (2.5) }));
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696076), new object[] { (4.0) }));
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696094), new object[] { (2.5) }));
-            mem = ValuationSheet.atyd;
+            mem = ValuationSheet.Alignment;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
@@ -95,21 +95,21 @@ internal sealed class ParameterListCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSW
             }
             // The top padding reuses the name key of the slab branch's first entry.
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994695992), new object[] { (mbs) }));
-            mem = ValuationSheet.atya;
+            mem = ValuationSheet.BottomPadding;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             // This reuses the name key of the slab branch's second entry.
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696137), new object[] { (mbs) }));
-            mem = ValuationSheet.atyb;
+            mem = ValuationSheet.LeftValue;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             Rebar firstRebar = mbs;
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696121), new object[] { (firstRebar.aiya()) }));
-            mem = ValuationSheet.atyc;
+            mem = ValuationSheet.RightValue;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;

@@ -132,7 +132,7 @@ internal sealed class PathLabelGraphic : EntityBase2
             double procC = _noTranslation ? 0.35: 35;
             if (_fwdKg != null)
             {
-                foreach (Segment2D s in _fwdKg.Segs)
+                foreach (Segment2D s in _fwdKg.Segments)
                 {
                     var dx = s.P1.X - s.P0.X;
                     // theta is the segment direction, so the marker centre lies one radius beyond
@@ -224,7 +224,7 @@ internal sealed class PathLabelGraphic : EntityBase2
             // Segments from lb get only plain lines, with no markers or labels.
             if (_fwdGg != null)
             {
-                foreach (Segment2D s in _fwdGg.Segs)
+                foreach (Segment2D s in _fwdGg.Segments)
                 {
                     var x2 = s.P1.X;
                     var y2 = s.P1.Y;

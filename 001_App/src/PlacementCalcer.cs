@@ -886,7 +886,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		IEnumerable<DUPI> result;
 		if (flag)
 		{
-			result = this.layoutHolder.ajiv().atkb();
+			result = this.layoutHolder.ajiv().GetProperties();
 		}
 		else
 		{
@@ -912,7 +912,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				list.Add(this.CreateLeadColumn());
 			}
-			foreach (DUPI item in this.layoutHolder.ajiv().atkb())
+			foreach (DUPI item in this.layoutHolder.ajiv().GetProperties())
 			{
 				list.Add(item);
 			}
@@ -967,7 +967,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		IEnumerable<DUPI> result;
 		if (flag)
 		{
-			result = this.layoutHolder.ajiv().atkb();
+			result = this.layoutHolder.ajiv().GetProperties();
 		}
 		else
 		{
@@ -992,7 +992,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				this.atkd(this.CreateLeadColumn());
 			}
-			foreach (DUPI value in this.layoutHolder.ajiv().atkb())
+			foreach (DUPI value in this.layoutHolder.ajiv().GetProperties())
 			{
 				this.atkd(value);
 			}

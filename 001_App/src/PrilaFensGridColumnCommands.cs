@@ -369,7 +369,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                         // so the offsets grow by (2,3).
                         double deltaX = -sumX * Math.Cos(group.Key.RotationAngle) - sumY * Math.Sin(group.Key.RotationAngle);
                         double deltaY = sumX * Math.Sin(group.Key.RotationAngle) - sumY * Math.Cos(group.Key.RotationAngle);
-                        group.Key.GetPrimaryKey().SetCalcerLiteral(NodeMerger.OffsetXProperty, false, offsetX - deltaX);
+                        group.Key.GetPrimaryKey().SetCalcerLiteral(NodeMerger.OffsetProperty, false, offsetX - deltaX);
                         group.Key.GetPrimaryKey().SetCalcerLiteral(NodeMerger.HeaderProperty, false, offsetY - deltaY);
                         isModified = true;
                     }

@@ -16,12 +16,14 @@ internal sealed class Rebar : CalcerBase
 
     /// <summary>The names the section and design files read the same keys by.</summary>
     internal static CalcerKey Diameter => DiameterKey;
-    internal static CalcerKey aixy => DiameterKey;
+    internal static CalcerKey aixy => Operator;
     internal static CalcerKey aixz => DiameterKey;
     internal static CalcerKey Value => DiameterKey;
     internal static CalcerKey Size => DiameterKey;
     internal static CalcerKey Kind => KindKey;
     internal static CalcerKey agin => Operator;
+    // The grade is the bar's steel (a Dimension, as AnnotationToolCommand.19 builds the bars): the material readers name it so (RegionBuilder2.8, RectangularColumnPattern, ElementCommandHandler).
+    internal static CalcerKey DimensionKey => Operator;
 
     private static CalcerKey Key(string name, Type valueType)
     {

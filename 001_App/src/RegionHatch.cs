@@ -57,22 +57,22 @@ internal sealed class RegionHatch : StructuralMember
 
 	internal bool IsSolid;
 
-	internal RegionHatch(AnnotationToolCommand command, ICalcerHost host, PointSceneObject data, PointSceneObject source, FrameAnalysis analysis)
+	internal RegionHatch(AnnotationToolCommand command, ICalcerHost host, ElementData data, ElementData source, FrameAnalysis analysis)
 		: base(command, host, analysis, data, source, StringDecoder.GetString(995005110), null)
 	{
-		Width = EvaluateQuery(data, new QueryKey[] { PointSceneObject.Length });
-		Depth = EvaluateQuery(data, new QueryKey[] { PointSceneObject.CoordX });
-		Angle = EvaluateQuery(data, new QueryKey[] { PointSceneObject.CoordY });
-		SpacingY = EvaluateQuery(data, new QueryKey[] { PointSceneObject.CoordZ });
+		Width = EvaluateQuery(data, new QueryKey[] { ElementData.Width });
+		Depth = EvaluateQuery(data, new QueryKey[] { ElementData.Depth });
+		Angle = EvaluateQuery(data, new QueryKey[] { ElementData.Angle });
+		SpacingY = EvaluateQuery(data, new QueryKey[] { ElementData.Spacing });
 		// Both directions share the one spacing value read from the data.
 		SpacingX = SpacingY;
-		Columns = EvaluateQuery(data, new QueryKey[] { PointSceneObject.Rotation });
-		Rows = EvaluateQuery(data, new QueryKey[] { PointSceneObject.Offset });
-		CellWidth = EvaluateQuery(data, new QueryKey[] { PointSceneObject.Thickness });
-		CellHeight = EvaluateQuery(data, new QueryKey[] { PointSceneObject.Height });
-		Direction = EvaluateQuery(data, new QueryKey[] { PointSceneObject.LoadSeries });
-		Normal = EvaluateQuery(data, new QueryKey[] { PointSceneObject.DetailSeries });
-		Mode = EvaluateQuery(data, new QueryKey[] { PointSceneObject.PointParameter });
+		Columns = EvaluateQuery(data, new QueryKey[] { ElementData.Columns });
+		Rows = EvaluateQuery(data, new QueryKey[] { ElementData.Rows });
+		CellWidth = EvaluateQuery(data, new QueryKey[] { ElementData.CellWidth });
+		CellHeight = EvaluateQuery(data, new QueryKey[] { ElementData.CellHeight });
+		Direction = EvaluateQuery(data, new QueryKey[] { ElementData.Direction });
+		Normal = EvaluateQuery(data, new QueryKey[] { ElementData.Normal });
+		Mode = EvaluateQuery(data, new QueryKey[] { ElementData.PointParameter });
 		// Diameter and cover come from the Normal bar, while Clearance uses the Direction bar's
 		// diameter.
 		Diameter = EvaluateQuery(Normal, new QueryKey[] { Rebar.Diameter });

@@ -117,7 +117,7 @@ internal sealed class RegionProfile : StructuralMember
                         // Anchors whose fcd() is null are dropped. Each kept anchor is paired with
                         // whether offsetDistance is nonzero.
                         if (bounds != null)
-                            pendingEntries.AddRange(bounds.asot(command, num2, flag, this, orientationInfo.dje_zVB9URZZT2NSL52A_ejd == Orientation2.Horizontal, offsetDistance, false).Where(anchor => anchor.fcd() != null).Select(ToEntry));
+                            pendingEntries.AddRange(bounds.asot(command, num2, flag, this, orientationInfo.Value == Orientation2.Horizontal, offsetDistance, false).Where(anchor => anchor.fcd() != null).Select(ToEntry));
                     }
                     CollectLoads();
                 }

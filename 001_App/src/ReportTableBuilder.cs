@@ -8,7 +8,7 @@ using PrilaFens;
 internal sealed class ReportTableBuilder : ReportExportBase
 {
     internal FrameDesignType SecondaryLabel;
-    internal DesignStandard TertiaryLabel;
+    internal InteractionType TertiaryLabel;
     internal ColumnSection2 PrimaryLabel;
     internal BeamReinforcement DesignSection;
     internal bool ShowFirstFlag;

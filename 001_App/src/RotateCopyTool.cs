@@ -21,6 +21,7 @@ sealed class RotateCopyTool : ToolBase
     private DoubleValueItem count;
     internal TipStoryImportOptions options;
     private IEnumerable<object> selection;
+    private int historyMark;
 
     internal RotateCopyTool(ToolContext context) : base(context, context.GetHistory())
     {
@@ -209,18 +210,18 @@ sealed class RotateCopyTool : ToolBase
     {
         foreach (SceneObject item3 in objs.Where(y => y is Annotation).Distinct())
         {
-            item3.Rotate(origin, angle, item == null ? item3.GetSourceInfo() : item);
+            item3.CalculateAt(origin, angle, item == null ? item3.GetSourceInfo() : item);
         }
 
         foreach (SceneObject item4 in objs.Where(iaj => iaj is SceneObject && !(iaj is Annotation) &&
                                                         !(iaj is AreaRef)).Distinct())
         {
-            item4.Rotate(origin, angle, item == null ? item4.GetSourceInfo() : item);
+            item4.CalculateAt(origin, angle, item == null ? item4.GetSourceInfo() : item);
         }
 
         foreach (SceneObject item5 in objs.Where(z => z is AreaRef).Distinct())
         {
-            item5.Rotate(origin, angle, item == null ? item5.GetSourceInfo() : item);
+            item5.CalculateAt(origin, angle, item == null ? item5.GetSourceInfo() : item);
         }
     }
 }

@@ -43,7 +43,7 @@ internal sealed class SectionCommandCalcer : ComputedCalcer
             return false;
         }
         caption = (string)(dynamic)captionValue;
-        if (!host.TryGetValue2(ElementInfo.Element, out object elementValue))
+        if (!host.TryGetValue2(ColumnSummary.Element, out object elementValue))
         {
             result = new List<IEnumerable<(string name, object[] literal)>>();
             return true;
@@ -62,7 +62,7 @@ internal sealed class SectionCommandCalcer : ComputedCalcer
         diameter = (double)(dynamic)diameterValue;
         // The return value is ignored, so an absent suffix is treated as an empty string and does
         // not stop evaluation.
-        host.TryGetValue2(ElementInfo.NameInfo, out object suffixValue);
+        host.TryGetValue2(ColumnSummary.NameInfo, out object suffixValue);
         suffix = (string)(dynamic)suffixValue;
         if (suffix == null)
         {

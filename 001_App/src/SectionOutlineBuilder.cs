@@ -25,7 +25,7 @@ internal sealed class SectionOutlineBuilder : SectionCalcerBase
         OperatorKind j = (dynamic)styleValue;
 
         object depthValue;
-        if (!A.TryGetValue2(LineLoadCommand.heightDescriptor, out depthValue))
+        if (!A.TryGetValue2(LineLoadCommand.sizeDescriptor, out depthValue))
         {
             found = false;
         }

@@ -193,7 +193,7 @@ internal sealed class SectionProfileBuilder2 : ProfileBuilderBase {
                 // swings with it. In the other order, the run would always lie on +x. The
                 // translation puts the strip's slot centre at startOffset + position + stripLength
                 // / 2. Example: startOffset 50 with lengths 10 and 20 gives centres 55 and 70.
-                specs.Add(segment.CreateTransformed(new devDept.Geometry.Translation(startOffset + position + stripLength / 2, 0, 0)).CreateRotated(new devDept.Geometry.Rotation(angle, devDept.Geometry.Vector3D.AxisZ)));
+                specs.Add(segment.CreateTransformed(new devDept.Geometry.Translation(startOffset + position + stripLength / 2, 0, 0)).Rotate2(new devDept.Geometry.Rotation(angle, devDept.Geometry.Vector3D.AxisZ)));
                 // position accumulates the lengths so the next strip starts where this one ends.
                 position = (position + stripLength);
         }

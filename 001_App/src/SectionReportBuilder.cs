@@ -59,13 +59,13 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 			return true;
 		}
 		double cover = (dynamic)coverValue;
-		if (!host.TryGetValue2(BeamDesign.MainRebarKey, out object mainRebarValue))
+		if (!host.TryGetValue2(BeamDesign.Diameter, out object mainRebarValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;
 		}
 		Rebar mainRebar = (dynamic)mainRebarValue;
-		if (!host.TryGetValue2(BeamDesign.StirrupKey, out object stirrupValue))
+		if (!host.TryGetValue2(BeamDesign.InnerDiameter, out object stirrupValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;
@@ -142,7 +142,7 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 			double mainArea = 3.141592653589793 * mainDiameter * mainDiameter / 4.0;
 			double stirrupArea = 3.141592653589793 * stirrupDiameter * stirrupDiameter / 4.0;
 			// Spacing is read only in this branch, so the default model version never needs it.
-			if (!host.TryGetValue2(BeamDesign.SpacingKey, out object spacingValue))
+			if (!host.TryGetValue2(BeamDesign.Spacing, out object spacingValue))
 			{
 				result = new List<IEnumerable<(string, object[])>>();
 				return true;

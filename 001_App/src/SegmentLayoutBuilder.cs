@@ -40,19 +40,19 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
         { success = false; }
         double height = heightValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.flangeThicknessKey, out dynamic countValue))
+        if (!host.TryGetValue2(BindingSiteCache.CountKey, out dynamic countValue))
         { success = false; }
         double count = countValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.stemThicknessKey, out dynamic spacingValue))
+        if (!host.TryGetValue2(BindingSiteCache.SpacingKey, out dynamic spacingValue))
         { success = false; }
         double spacing = spacingValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.topWidthKey, out dynamic lengthValue))
+        if (!host.TryGetValue2(BindingSiteCache.LengthKey, out dynamic lengthValue))
         { success = false; }
         double length = lengthValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.tensionModifierKey, out dynamic splitValue))
+        if (!host.TryGetValue2(BindingSiteCache.SplitKey, out dynamic splitValue))
         { success = false; }
         bool split = splitValue;
 

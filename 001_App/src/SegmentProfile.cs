@@ -297,7 +297,7 @@ internal sealed class SegmentProfile : StructuralMember
             // ordered by their start parameter along the edge.
             if (start.Z == end.Z)
             {
-                var supports = from l in OwnerModel.Model.ulp()
+                var supports = from l in OwnerModel.Model.GetAllItems()
                                where l is FramePlanItem item && AnnotationToolCommand.AreClose(item.GetStartPoint().Z, start.Z, 1e-07) && AnnotationToolCommand.AreClose(item.GetEndPoint().Z, start.Z, 1e-07)
                                select (l as FramePlanItem, SegmentProfile.ComputeIntersection(start, end, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                into plr
@@ -368,7 +368,7 @@ internal sealed class SegmentProfile : StructuralMember
                 {
                     top1 = top[0].Item1;
                     top2 = top[1].Item1;
-                    var topSupports = from l in OwnerModel.Model.ulp()
+                    var topSupports = from l in OwnerModel.Model.GetAllItems()
                                       where l is FramePlanItem k && AnnotationToolCommand.AreClose(k.GetStartPoint().Z, top1.Z, 1e-07) && AnnotationToolCommand.AreClose(k.GetEndPoint().Z, top1.Z, 1e-07)
                                       select (l as FramePlanItem, SegmentProfile.ComputeIntersection(top1, top2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                       into plr
@@ -411,7 +411,7 @@ internal sealed class SegmentProfile : StructuralMember
                 {
                     var bot1 = bot[0].Item1;
                     var bot2 = bot[1].Item1;
-                    var bottomSupports = from l in OwnerModel.Model.ulp()
+                    var bottomSupports = from l in OwnerModel.Model.GetAllItems()
                                          where l is FramePlanItem k && AnnotationToolCommand.AreClose((l as FramePlanItem).pvg().Z, bot1.Z, 1e-07) && AnnotationToolCommand.AreClose((l as FramePlanItem).pvh().Z, bot1.Z, 1e-07)
                                          select (l as FramePlanItem, SegmentProfile.ComputeIntersection(bot1, bot2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
                                          into plr

@@ -6,7 +6,7 @@ using System.Text;
 [Serializable]
 internal sealed class SensitivityReport : ElementSchema
 {
-    internal CalcerCell<MeasureSetBase> RiskCell;
+    internal CalcerHolder<MeasureSetBase> RiskCell;
 
     internal static readonly TypedValueNode Descriptor = new TypedValueNode(
         typeof(SensitivityReport),
@@ -25,7 +25,7 @@ internal sealed class SensitivityReport : ElementSchema
     {
         // The cell must exist before the measure set is built, because the set receives this cell
         // and GetRiskFactor reads from it.
-        RiskCell = new CalcerCell<MeasureSetBase>(this, GetContext(), false, false);
+        RiskCell = new CalcerHolder<MeasureSetBase>(this, GetContext(), false, false);
         new SensitivityMeasureSet(RiskCell, GetParentHost(), GetDisplayName() + StringDecoder.GetString(994606267), anchor, true, secondaryFlag, Array.Empty<Dialogs.ICalcerHost>());
         SetCalcerLiteral(Descriptor, false, 1d);
         new FirstRowBinding(GetRowSource(ElementSchema.FirstRowDescriptor, false), ElementSchema.FirstRowDescriptor, this);
@@ -72,7 +72,7 @@ internal sealed class SensitivityReport : ElementSchema
     /// </summary>
     internal DoublePropertyItem BuildMeasure()
     {
-        return DoublePropertyItem.GetOrCreate(Descriptor, Descriptor, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), PropertyOptions, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Descriptor, Descriptor, this, false, true, ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     /// <summary>

@@ -16,7 +16,7 @@ internal sealed class SerializedNode : NodeBase
 		matcher.Name = name;
 		// Returns the first story in CalcTargetSheet whose name equals the argument exactly, using
 		// ordinal, case-sensitive string equality; when nothing matches, the result is null.
-		StoryInfo story = builder.GetSource().CalcTargetSheet.Where(matcher.MatchesName).FirstOrDefault();
+		StoryInfo story = builder.GetSource().ElementRules.Where(matcher.MatchesName).FirstOrDefault();
 		if (story != null)
 		{
 			return story;

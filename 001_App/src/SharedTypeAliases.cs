@@ -21,3 +21,6 @@ global using ItemContext = CalcerContext;
 // registers itself in the source table, and GroupCalcerBase.DependsOn reads DynamicOperand as a GroupCalcerBase.
 global using dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd = GroupCalcerBase;
 global using ElementModel = GroupCalcerBase;
+
+// The bodies a profile builder yields (Dialogs.BodySet) for the files that don't import Dialogs (WinMain.cs, EntityRegistry ...).
+global using BodySet = Dialogs.BodySet;

@@ -102,7 +102,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// </summary>
 	internal CalcItem<ColumnSection2> CreateTitleCell()
 	{
-		return CalcItem<ColumnSection2>.GetOrCreate(false, TitleCell, TitleCell, this, false, true, ColumnSection2.aqkf(), (ColumnMode)2, true, true, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+		return CalcItem<ColumnSection2>.GetOrCreate(false, TitleCell, TitleCell, this, false, true, ColumnSection2.GetAll(), (ColumnMode)2, true, true, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
 	}
 
 	/// <summary>

@@ -24,7 +24,7 @@ internal sealed class ShellFrameCommand : NamedItem3
         this.xmlValues.SetValue(new string[0]);
 
         this.SetCalcerLiteral(NamedItem3.RegionList, false, new Dialogs.BodySet[0]);
-        this.SetCalcerLiteral(NamedItem3.PointList, false, new Dialogs.PointSet[0]);
+        this.SetCalcerLiteral(NamedItem3.PointList, false, new Dialogs.BDSRRIS[0]);
         this.SetCalcerLiteral(NamedItem3.BarPosition, false, new devDept.Geometry.Point2D(0d, 0d));
         this.SetCalcerLiteral(ShellFrameCommand.BinaryPathProperty, false, string.Empty);
         this.SetCalcerLiteral(ShellFrameCommand.BinaryTextProperty, false, string.Empty);

@@ -176,7 +176,7 @@ internal sealed class SketchSource : IKindedElement
         base.MergeFrom(obj);
     }
 
-    protected override void CollectState(Dictionary<object, Dialogs.FileNode> dic)
+    protected override void CollectState(Dictionary<object, Dialogs.DUPI> dic)
     {
         base.CollectState(dic);
         RegisterDescriptor(GetDescriptor());

@@ -52,7 +52,7 @@ internal sealed class SlotProfileBuilder : ProfileEvaluator
         double width = ReadNumber(host, SlabCommand.Height, ref complete);
         double depth = ReadNumber(host, SlabCommand.Depth, ref complete);
         double notch = ReadNumber(host, SlabCommand.Count2, ref complete);
-        double radius = ReadNumber(host, SlabCommand.Thickness, ref complete);
+        double radius = ReadNumber(host, SlabCommand.Clearance, ref complete);
 
         // Worked example: length 10, width 2, depth 6, notch 3, radius 1 gives outerRadius 3,
         // halfWidth 1, filletEdge 2, stepX 3, farX 5, filletCenterX 2, halfLength 5, straightEnd

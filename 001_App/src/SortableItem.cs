@@ -65,6 +65,12 @@ internal sealed class SortableItem : IComparable
         return 0;
     }
 
+    /// <summary>Whether this item sorts after the other one (it was created later).</summary>
+    internal bool IsAfter(SortableItem other)
+    {
+        return CompareTo(other) > 0;
+    }
+
     public override string ToString()
     {
         // An unnamed item displays its numeric id.

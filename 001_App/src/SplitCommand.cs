@@ -66,15 +66,15 @@ internal sealed class SplitCommand : ToolBase
             }
             var first = item.Frame.GetStartNode();
             var last = item.Frame.GetEndNode();
-            var source = item.Frame.GetValue(NodeMerger.SourceProperty);
-            var owner = item.Frame.GetOwner();
+            var source = item.Frame.GetValue(NodeMerger.SourceProperty) as NamedItem3;
+            var owner = item.Frame.GetSourceInfo();
             item.Frame.Remove();
             double[] bounds = new[] { 0d }.Concat(cuts).Concat(new[] { 1d }).ToArray();
             for (int i = 0; i < bounds.Length - 1; i++)
             {
                 // Inner points stand on the start's level; the frame's own ends keep theirs.
                 var toNode = i == bounds.Length - 2 ? last : first;
-                owner.FrameByConnectivities(
+                owner.__n8f3c3e93fe1fd39eddb50df1(
                     item.X0 + (item.X1 - item.X0) * bounds[i], item.Y0 + (item.Y1 - item.Y0) * bounds[i],
                     item.X0 + (item.X1 - item.X0) * bounds[i + 1], item.Y0 + (item.Y1 - item.Y0) * bounds[i + 1],
                     first.GetLevel(), toNode.GetLevel(), i == 0 ? first.GetIndex() : 0, i == bounds.Length - 2 ? last.GetIndex() : 0,

@@ -47,7 +47,7 @@ internal sealed class StartBuildSectionHandler : ToolBase
 			int index = num;
 			// Counts up from 1 until the prefix, number, separator and section name form a name no
 			// connection rule already uses, so e.g. with 1 and 2 taken the group gets 3.
-			while (section.GetBuilding().ConnectionRules.Where((NamedItem3 s) => s.GetName() == StringDecoder.GetString(994804477) + index.ToString() + StringDecoder.GetString(994823885) + section.GetName()).Any())
+			while (section.GetCommand().ConnectionRules.Where((NamedItem3 s) => s.GetName() == StringDecoder.GetString(994804477) + index.ToString() + StringDecoder.GetString(994823885) + section.GetName()).Any())
 			{
 				int num2 = index;
 				index = num2 + 1;

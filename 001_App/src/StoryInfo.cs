@@ -172,7 +172,7 @@ internal sealed partial class StoryInfo: CalcerBase {
     public override bool IsCalculated() => true;
 
     protected override void RegisterColumns(
-        Dictionary<Object, CalcerInterop.ColumnInfo> columns) {
+        Dictionary<Object, CalcerInterop.DUPI> columns) {
             base.RegisterColumns(columns);
             AddColumn(CreateNameColumn());
             AddColumn(CreateKeyColumn());

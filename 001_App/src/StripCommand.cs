@@ -52,7 +52,7 @@ internal sealed class StripCommand : ToolBase
             {
                 // Only sketch sources with exactly two points count; anything else in the
                 // selection is dropped silently.
-                var designStrips = collection.Where(b => b is SketchSource source && source.Points.Count == 2).Cast<SketchSource>().ToArray();
+                var designStrips = collection.Where(b => b is SketchSource source && source.Joints.Count == 2).Cast<SketchSource>().ToArray();
 
                 List<(Point3D, Point3D, double)> stripLines = new List<(Point3D, Point3D, double)>();
 
@@ -62,10 +62,10 @@ internal sealed class StripCommand : ToolBase
                     // it may be null if none matches.
                     var story = PrilaFens.WinMain.MBuilding.GetItems().FirstOrDefault(b => b.Spec.GetChildrenCache().Contains<object>(designStrip.GetOwner()));
 
-                    var s = new Point3D(designStrip.Points[0].GetX(story, PrilaFens.WinMain.ApplyReshapers), designStrip.Points[0].GetY(story, PrilaFens.WinMain.ApplyReshapers), 0);
-                    var e = new Point3D(designStrip.Points[1].GetX(story, PrilaFens.WinMain.ApplyReshapers), designStrip.Points[1].GetY(story, PrilaFens.WinMain.ApplyReshapers), 0);
+                    var s = new Point3D(designStrip.Joints[0].GetX(story, PrilaFens.WinMain.ApplyReshapers), designStrip.Joints[0].GetY(story, PrilaFens.WinMain.ApplyReshapers), 0);
+                    var e = new Point3D(designStrip.Joints[1].GetX(story, PrilaFens.WinMain.ApplyReshapers), designStrip.Joints[1].GetY(story, PrilaFens.WinMain.ApplyReshapers), 0);
 
-                    var designLine = designStrip.Segments.First();
+                    var designLine = designStrip.Spans.First();
 
                     double dx = designLine.GetValue(SketchSegment.DeltaXKey);
                     double dy = designLine.GetValue(SketchSegment.DeltaYKey);
@@ -81,9 +81,9 @@ internal sealed class StripCommand : ToolBase
                 {
                     var designStrip = designStrips.First();
 
-                    var owner = designStrip.GetOwner();
+                    var owner = designStrip.GetSourceInfo();
 
-                    designStrip.GetValue(IKindedElement.ContentKey);
+                    designStrip.GetValue(IKindedElement.IndexLiteral);
 
                     var total = stripLines[0].Item3 + stripLines[1].Item3;
 
@@ -94,16 +94,16 @@ internal sealed class StripCommand : ToolBase
 
                     // Start and end are width-weighted averages of the two strips' ends; the
                     // elevations are taken from the first strip only.
-                    var startPoint = new WeightedEntry((stripLines[0].Item1.X * firstWeight) + (stripLines[1].Item1.X * secondWeight), (stripLines[0].Item1.Y * firstWeight) + (stripLines[1].Item1.Y * secondWeight), designStrip.Points[0].GetElevation(), 0);
-                    var endPoint = new WeightedEntry((stripLines[0].Item2.X * firstWeight) + (stripLines[1].Item2.X * secondWeight), (stripLines[0].Item2.Y * firstWeight) + (stripLines[1].Item2.Y * secondWeight), designStrip.Points[1].GetElevation(), 0);
+                    var startPoint = new WeightedEntry((stripLines[0].Item1.X * firstWeight) + (stripLines[1].Item1.X * secondWeight), (stripLines[0].Item1.Y * firstWeight) + (stripLines[1].Item1.Y * secondWeight), designStrip.Joints[0].GetLevel(), 0);
+                    var endPoint = new WeightedEntry((stripLines[0].Item2.X * firstWeight) + (stripLines[1].Item2.X * secondWeight), (stripLines[0].Item2.Y * firstWeight) + (stripLines[1].Item2.Y * secondWeight), designStrip.Joints[1].GetLevel(), 0);
 
                     // Create new design strip
-                    owner.dje_zPHBTO2G63VAV0APIKT4U29OYIU_ejd(total / 2.0, total / 2.0, designStrip.GetValue(IKindedElement.ContentKey), (designStrip.GetValue(IKindedElement.OwnerKey) as BoundaryOwner).ElementKind, (designStrip.GetValue(IKindedElement.OrientationKey) as SketchOrientation).StripKind, new WeightedEntry[] { startPoint, endPoint });
+                    owner.dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(total / 2.0, total / 2.0, designStrip.GetValue(IKindedElement.IndexLiteral) as Dimension, (designStrip.GetValue(IKindedElement.LabelLiteral) as BoundaryOwner).ElementKind, (designStrip.GetValue(IKindedElement.TitleLiteral) as SketchOrientation).StripKind, new WeightedEntry[] { startPoint, endPoint });
 
                     // The new strip is created before both originals are deleted, so it can still
                     // read the first strip's properties.
-                    designStrip.Delete();
-                    designStrips.Last().Delete();
+                    owner.RemoveElement(designStrip);
+                    owner.RemoveElement(designStrips.Last());
                 }
             }
 

@@ -39,7 +39,7 @@ internal class AngleKeys : NamedItem3
     internal static readonly CalcerKey YOffset = new CalcerKey(typeof(AngleKeys), new CalcerDescriptor(new ResourceKey((byte)11, "YLocal"), "YLocal", "", "", null), typeof(double), null, false, false);
 
 
-    internal override bool IsEditable()
+    internal virtual bool IsEditable()
     {
         return !DefaultFlag;
     }
@@ -47,12 +47,12 @@ internal class AngleKeys : NamedItem3
     internal override void Duplicate()
     {
         // The copy starts from this item's point list and does not build its own nine points.
-        new AngleKeys(GetParent(), CreateChildNumbering(), GetItemName() + "_" + "2", Corners, this);
+        new AngleKeys(GetParent(), GetCommand(), GetName() + "_" + "2", Corners, this);
         base.Duplicate();
     }
 
 
-    internal override bool IsLocked()
+    internal virtual bool IsLocked()
     {
         return !DefaultFlag;
     }

@@ -11,7 +11,7 @@ internal sealed class SummaryDialog : IPathSegment
     internal SummaryDialog(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(parent, command, name, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);
-        new dje_zHXRYH6NP5R2TE5YM56MWG9PFZ47ADSARMN6LDCMAE4SA9YVENNXLS37DAW7S7WT3DW_ejd(atkg(IPathSegment.awvk, false), IPathSegment.awvk, this);
+        new SummaryDialogCalcer(atkg(IPathSegment.awvk, false), IPathSegment.awvk, this);
         items = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator>(this, true, GetContext());
         aqox().GetSourceTable().DoAddValue(this);
     }

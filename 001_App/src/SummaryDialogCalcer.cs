@@ -18,7 +18,7 @@ internal sealed class SummaryDialogCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSW
     internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
     {
         bool __result;
-        result = summaryDialog.aofo();
+        result = summaryDialog.GetPoints();
         __result = true;
         return __result;
     }

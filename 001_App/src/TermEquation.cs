@@ -59,7 +59,7 @@ internal sealed class TermEquation : Assignment
         this.SetCalcerLiteral(Assignment.TargetKey, false, target);
         this.SetCalcerLiteral(Assignment.NamedKey, false, new ExpectedNamed(namedTarget));
 
-        this.ScalarTerm = new ScalarCallNode(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994591894)), StringDecoder.GetString(994592587), StringDecoder.GetString(994604616), StringDecoder.GetString(994602655), default));
+        this.ScalarTerm = new _245_Vert_sc(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994591894)), StringDecoder.GetString(994592587), StringDecoder.GetString(994604616), StringDecoder.GetString(994602655), default));
         new ReportRowBuilder(GetLiteral(Assignment.RowKey, true), Assignment.RowKey, this);
 
         this.GetCommand().GetSourceTable().DoAddValue(this);

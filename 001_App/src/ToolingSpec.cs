@@ -1,20 +1,23 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>The argument kind a design object is tooled with (DesignObjectBase.ToolingLiteral; PanelElement hands LayerKind to the new panel, RegionProfile keeps it), as the value of a key (compared by its kind).</summary>
+/// <summary>The argument kind a design object is tooled with (DesignObjectBase.ToolingLiteral; PanelElement hands it to the new panel, WinMain sorts RegionProfiles by it), as the value of a key (compared by its kind).</summary>
 [Serializable]
 internal sealed class ToolingSpec : IEquatable<ToolingSpec>
 {
     internal ToolingSpec(ArgKind value)
     {
-        LayerKind = value;
+        Kind = value;
     }
 
-    internal ArgKind LayerKind { get; }
+    internal ArgKind Kind { get; }
+
+    /// <summary>The same kind, as PanelElement hands it to the panel it makes.</summary>
+    internal ArgKind LayerKind => Kind;
 
     public bool Equals(ToolingSpec other)
     {
-        return other != null && EqualityComparer<ArgKind>.Default.Equals(LayerKind, other.LayerKind);
+        return other != null && EqualityComparer<ArgKind>.Default.Equals(Kind, other.Kind);
     }
 
     public override bool Equals(object obj)
@@ -24,11 +27,11 @@ internal sealed class ToolingSpec : IEquatable<ToolingSpec>
 
     public override int GetHashCode()
     {
-        return LayerKind.GetHashCode();
+        return Kind.GetHashCode();
     }
 
     public override string ToString()
     {
-        return LayerKind.ToString();
+        return Kind.ToString();
     }
 }

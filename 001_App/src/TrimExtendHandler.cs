@@ -118,13 +118,13 @@ internal sealed class TrimExtendHandler : ToolBase
         {
             if (state.GetCommandParameter() is SelectionSource source)
             {
-                if (source.ecy() is ISDD element)
+                if (source.GetItem() is ISDD element)
                 {
                     var line = element.GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
                     // Parameter of the click projected onto the element's own line: 0 at P0, 1 at
                     // P1. For a line from (0,0) to (10,0) and a click at (7,3), this is 0.7. A
                     // zero-length element divides by zero here.
-                    var clickParam = ((line.P1.Y - line.P0.Y) * (source.eda().Y - line.P0.Y) + (line.P1.X - line.P0.X) * (source.eda().X - line.P0.X)) / ((line.P1.X - line.P0.X) * (line.P1.X - line.P0.X) + (line.P1.Y - line.P0.Y) * (line.P1.Y - line.P0.Y));
+                    var clickParam = ((line.P1.Y - line.P0.Y) * (source.GetPoint().Y - line.P0.Y) + (line.P1.X - line.P0.X) * (source.GetPoint().X - line.P0.X)) / ((line.P1.X - line.P0.X) * (line.P1.X - line.P0.X) + (line.P1.Y - line.P0.Y) * (line.P1.Y - line.P0.Y));
                     var upper = double.MaxValue;
                     var lower = double.MinValue;
                     // Zero means "snap to crossing elements". Any other value lengthens or

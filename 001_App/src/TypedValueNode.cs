@@ -24,6 +24,6 @@ internal sealed class TypedValueNode : CalcerKey
         TypedValueNode node = other as TypedValueNode;
         // Equivalence needs the same node type and matching inner items; a null or differently
         // typed node is never equivalent.
-        return node != null && node.innerItem.Matches(innerItem);
+        return node != null && node.innerItem.IsSameAs(innerItem);
     }
 }

@@ -442,7 +442,7 @@ internal sealed class ValuationSheet : SheetBase
         new LevelSheet(
             GetParent()
             , GetCommand()
-            , AnnotationToolCommand.Create(
+            , AnnotationToolCommand.GetUniqueName(
                 GetParent()
                 , StringDecoder.GetString(994694120)
                 , 1

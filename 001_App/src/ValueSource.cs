@@ -5,7 +5,7 @@ using System.Collections.Generic;
 [Serializable]
 internal class ValueSource : CommandDescriptor
 {
-    private ValueSlot<KeyNames> valueSlot;
+    private CalcerHolder<KeyNames> valueSlot;
     protected bool isDerived;
 
     /// <summary>
@@ -21,7 +21,7 @@ internal class ValueSource : CommandDescriptor
             // The kind starts as Values, so the first value set built below is the container form
             // that matches it.
             SetCalcerLiteral(Descriptor, false, new StateResult(ValueKind.Values));
-            valueSlot = new ValueSlot<KeyNames>(this, GetContext(), false, false);
+            valueSlot = new CalcerHolder<KeyNames>(this, GetContext(), false, false);
             new ContainerNode2(valueSlot, GetModel(), StringDecoder.GetString(994675185));
             GetModel().GetSourceTable().DoAddValue(this);
         }
@@ -62,10 +62,10 @@ internal class ValueSource : CommandDescriptor
         // visited.
         if (!isDerived)
         {
-            Access(BuildOutput());
+            AddItem(BuildOutput());
             foreach (Dialogs.DUPI entry in valueSlot.GetValue().GetEntries())
             {
-                Access(entry);
+                AddItem(entry);
             }
         }
     }
@@ -87,7 +87,7 @@ internal class ValueSource : CommandDescriptor
           false,
           true,
           GetContext(),
-          TextTable,
+          CaseTextSource,
           false,
           StringDecoder.GetString(994812518),
           ButtonStyle.Flat, null, false, null);

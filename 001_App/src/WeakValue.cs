@@ -14,7 +14,7 @@ internal sealed class WeakValue<T> : BindableBase
         : base(descriptor.Title, descriptor, null, StringDecoder.GetString(994697725), typeof(T), isEditable, ButtonStyle.Secondary)
     {
         _holder = holder;
-        Interface = this;
+        Instance = this;
         // The handler is added weakly, so the database object does not keep this wrapper alive.
         WeakEventManager<DatabaseObject, EventArgs>.AddHandler((DatabaseObject)holder, StringDecoder.GetString(994827604), OnSourceChanged);
         if (listenToSecondEvent)
@@ -46,7 +46,7 @@ internal sealed class WeakValue<T> : BindableBase
             _holder.SetValue(value);
             // The change is committed under a name that includes this entry's id, and then the
             // edit ends.
-            _holder.GetDatabase().CommitChange(StringDecoder.GetString(994805923) + GetId());
+            _holder.GetDatabase().CommitChange(StringDecoder.GetString(994805923) + GetKey());
             _holder.GetDatabase().EndEdit();
         }
     }
@@ -59,5 +59,5 @@ internal sealed class WeakValue<T> : BindableBase
     /// <summary>
     /// Two wrappers are equal when their sources are equal.
     /// </summary>
-    public override bool Equals(object obj) => obj is WeakValue<T> other && EqualityComparer<object>.Default.Equals(GetSource(), other.GetSource());
+    public override bool Equals(object obj) => obj is WeakValue<T> other && EqualityComparer<object>.Default.Equals(_holder, other._holder);
 }

@@ -274,10 +274,10 @@ internal sealed class BoundedGeometryItem : StructuralMember
 
 internal sealed class LabelPair
 {
-    internal LoadComboElement First;
+    internal TermEquation First;
     internal LoadCaseElement Second;
 
-    public LabelPair(LoadComboElement first, LoadCaseElement second)
+    public LabelPair(TermEquation first, LoadCaseElement second)
     {
         First = first;
         Second = second;

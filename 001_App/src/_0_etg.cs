@@ -5,7 +5,7 @@ using Dialogs;
 [Serializable]
 internal sealed class EmptyResultOperation : CalcerOperation
 {
-    internal EmptyResultOperation(OperationOwner b, OperationDescriptor e) : base(b, e, false, StringDecoder.GetString(994725065))
+    internal EmptyResultOperation(OperationOwner b, CalcerProperty e) : base(b, e, false, StringDecoder.GetString(994725065))
     {
     }
 
@@ -34,7 +34,7 @@ internal sealed class EmptyResultOperation : CalcerOperation
 internal sealed class DelegatingOperation : CalcerOperation
 {
     private FooterSource footerSource;
-    internal DelegatingOperation(OperationOwner b, OperationDescriptor e, FooterSource i) : base(b, e, false, StringDecoder.GetString(994725065))
+    internal DelegatingOperation(OperationOwner b, CalcerProperty e, FooterSource i) : base(b, e, false, StringDecoder.GetString(994725065))
     {
         footerSource = i;
     }

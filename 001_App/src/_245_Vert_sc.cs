@@ -4,7 +4,7 @@ using Dialogs;
 [Serializable]
 internal sealed class _245_Vert_sc : BinderBase
 {
-    internal _245_Vert_sc(Building b, AnnotationToolCommand e, bool i, bool m, CalcerDescriptor p, params ICalcerHost[] r) : base(b, e, i, m, true, p, r) { }
+    internal _245_Vert_sc(CalcerNode b, AnnotationToolCommand e, bool i, bool m, CalcerDescriptor p, params ICalcerHost[] r) : base(b, e, i, m, true, p, r) { }
 
     internal override BaseNode CreateItem(CalcerNode b, AnnotationToolCommand e)
     {

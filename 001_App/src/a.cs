@@ -210,8 +210,8 @@ internal sealed class DimensionOffsetTool : ToolBase
             if (flag2)
             {
                 object obj = state.GetCommandParameter();
-                global::ProfileSpec spec = obj as global::ProfileSpec;
-                if (spec != null)
+                global::ProfileSpec spec = obj is global::ProfileSpec picked ? picked : default(global::ProfileSpec);
+                if (obj is global::ProfileSpec)
                 {
                     // When the picked StoryInfo is among the selected items, every selected story
                     // gets the dimension; otherwise only the picked one does, even if others are

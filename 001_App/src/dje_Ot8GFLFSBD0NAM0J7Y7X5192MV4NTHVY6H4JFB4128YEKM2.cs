@@ -92,7 +92,7 @@ internal sealed class XmlImportEntity : EntityBase {
 
             // Listeners are notified only after both the entry list and the path reflect the newly
             // chosen file.
-            RaiseChanged();
+            RaisePropertiesChanged();
         }
     }
 

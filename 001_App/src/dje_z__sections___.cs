@@ -69,16 +69,16 @@ sealed class CalcColumn : CalcerBase {
 	/// Reads the count through the dynamic value store rather than a field, so it reflects whatever
 	/// the Count property currently holds.
 	/// </summary>
-	internal int GetCountValue() => GetDynamicValue(Count);
+	internal int GetCountValue() => GetCalcerValue(Count);
 	/// <summary>
 	/// Base children are registered first; width, height and scale editors follow in that order,
 	/// and the count binding is not registered here.
 	/// </summary>
 	protected override void RegisterChildren(Dictionary<object, IPropertyItem> b) {
 		base.RegisterChildren(b);
-		RegisterItem(CreateWidthBinding());
-		RegisterItem(CreateHeightBinding());
-		RegisterItem(CreateScaleBinding());
+		AddItem(CreateWidthBinding());
+		AddItem(CreateHeightBinding());
+		AddItem(CreateScaleBinding());
 	}
 	internal override void ResetState() {
 		base.ResetState();

@@ -7,7 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 [Serializable]
-sealed class SerializedArguments : CalcerArgumentsBase
+sealed class SerializedArguments : CalcerKey
 {
     private IEnumerable<object> values;
     internal SerializedArguments(ResourceKey key, Type type, CalcerDescriptor descriptor,

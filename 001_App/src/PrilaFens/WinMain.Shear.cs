@@ -46,7 +46,7 @@ public partial class WinMain : Fluent.RibbonWindow, System.Windows.Markup.ICompo
             var DirX = angDirX == 0;
 
             FrameDesignType designType = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.DesignTypeKey });
-            JointDesignOptions designOptions = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.InteractionTypeKey });
+            InteractionType designOptions = MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.InteractionTypeKey });
             // The tolerance is stored in degrees and converted to radians for the direction
             // filters.
             filter.AngleTolerance = Math.PI / 180 * MBuilding.GetDesignValue(Building.Selected_DesignCode_ConcreteFrame, new DesignParameterKey[] { DesignCodeKind.RatioKey });
@@ -153,7 +153,7 @@ public partial class WinMain : Fluent.RibbonWindow, System.Windows.Markup.ICompo
 
             // The default WidthRule takes the smaller of the two side widths. Any other rule
             // averages them.
-            double bj = designOptions.WidthRule == default
+            double bj = designOptions.Kind == default
                 ? Math.Min(bjNegative, bjPositive)
                 : (bjNegative + bjPositive) / 2;
 

@@ -79,7 +79,7 @@ namespace Views {
             WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), (object sender, StateArgs args) => {
                 // While any item is in Draw mode, the list and the secondary panel are locked so
                 // the selection cannot change in the middle of a drawing.
-                if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPIM item && item.__nb8161549b57e4b1d3ff51c7e() is DrawingMode mode && mode == DrawingMode.Draw).Any()) {
+                if (args.Items.Where((IF.DUPI i) => i is IF.BCPPIM item && item.__nb8161549b57e4b1d3ff51c7e() is DrawingMode mode && mode == DrawingMode.Draw).Any()) {
                     scenarioList.IsEnabled = false;
                     secondaryPropertiesPanel.IsEnabled = false;
                 }
@@ -89,16 +89,16 @@ namespace Views {
                 }
                 // Only the first matching item is passed to the details panel; with none, the
                 // panel gets null.
-                if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).Any()) {
-                    detailsPanel.SetInsertionSettings(args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
+                if (args.Items.Where((IF.DUPI i) => i is IF.BCPPISSP).Any()) {
+                    detailsPanel.SetInsertionSettings(args.Items.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
                 }
                 else {
                     detailsPanel.SetInsertionSettings(null);
                 }
                 // Any() and First() use the same test, so the cast to the section type always
                 // succeeds.
-                if (args.rtq.Where(IsActiveSection).Any()) {
-                    detailsPanel.placement = (IGroupItem)args.rtq.Where(IsActiveSectionItem).First();
+                if (args.Items.Where(IsActiveSection).Any()) {
+                    detailsPanel.placement = (IGroupItem)args.Items.Where(IsActiveSectionItem).First();
                 }
                 else {
                     detailsPanel.placement = null;

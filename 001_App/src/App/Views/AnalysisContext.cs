@@ -181,9 +181,13 @@ namespace App.Views
         /// <summary>Whether a change of the building only reloads the view's drawing; the views clear it while they hide or detach entities, so each change rebuilds the whole scene.</summary>
         internal bool IsInteractive;
 
+        /// <summary>The plane the grids lie on and the cursor is read on (SetWorkingPlane).</summary>
+        private Plane workingPlane = Plane.XY;
+
         /// <summary>Lays the grids of every viewport on the plane.</summary>
         internal void SetWorkingPlane(Plane plane)
         {
+            workingPlane = plane;
             InitializeViewports();
             foreach (devDept.Eyeshot.Viewport viewport in Viewports)
             {
@@ -230,8 +234,8 @@ namespace App.Views
 
         internal System.Drawing.Point GetCursorPosition() => MousePosition;
 
-        /// <summary>The model point under the cursor (the last one picked).</summary>
-        internal Point3D GetMouseWorldPoint() => GetLastPoint();
+        /// <summary>The model point under the cursor: its screen position on the working plane (the last picked point when it cannot be projected there).</summary>
+        internal Point3D GetMouseWorldPoint() => ScreenToPlane(MousePosition, workingPlane, out Point3D point) && point != null ? point : GetLastPoint();
 
         /// <summary>What the selected entities stand for (their item in itemsDictionary, else their own data), each once.</summary>
         internal IEnumerable<object> GetSelectedObjects()

@@ -181,7 +181,7 @@ namespace PrilaFenS.Snippets.Codes
     [Serializable]
     internal sealed class ElementDescriptor : CalcerBase
     {
-        protected readonly ItemRegistry ownerKey;
+        protected readonly ElementListCalcer ownerKey;
 
         /// <summary>
         /// In ElementDescriptor the second and third descriptor strings differ, unlike in
@@ -202,7 +202,7 @@ namespace PrilaFenS.Snippets.Codes
         /// m is stored as the start value under DepthKey and p as the end value under EndValue.
         /// Both are stored as given, and no ordering between them is enforced here.
         /// </summary>
-        internal ElementDescriptor(CalcContext b, AnnotationToolCommand e, ItemRegistry i, double m, double p, params Dialogs.ICalcerHost[] r) : base(b, e, r)
+        internal ElementDescriptor(CalcContext b, AnnotationToolCommand e, ElementListCalcer i, double m, double p, params Dialogs.ICalcerHost[] r) : base(b, e, r)
         {
             ownerKey = i;
             // The index always starts at 0. ReadIntValue returns whatever ValueColumn holds at the

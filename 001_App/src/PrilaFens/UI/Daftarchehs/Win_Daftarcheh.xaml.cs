@@ -492,7 +492,7 @@ namespace PrilaFens.UI.Daftarchehs
 
                     // The owner reorders the node; Source_onChange then rebuilds the tree so the
                     // new order shows.
-                    ((BinderBase)chapter.GetOwner()).PromoteItem(chapter);
+                    chapter.GetBinder().PromoteItem(chapter);
                     Source_onChange(null, null);
                 }
 
@@ -506,7 +506,7 @@ namespace PrilaFens.UI.Daftarchehs
                 if (fe.Tag is BaseNode chapter)
                 {
 
-                    ((BinderBase)chapter.GetOwner()).DemoteItem(chapter);
+                    chapter.GetBinder().DemoteItem(chapter);
                     Source_onChange(null, null);
                 }
 
@@ -522,7 +522,7 @@ namespace PrilaFens.UI.Daftarchehs
                 {
                     // The selection is reset to the booklet alone, since the removed node may
                     // still be in allSelecteds.
-                    ((BinderBase)chapter.GetOwner()).ReindexItem(chapter);
+                    chapter.GetBinder().ReindexItem(chapter);
                     allSelecteds = new System.Collections.Generic.HashSet<object>();
                     if (listBox1.SelectedItem is ListEntry daftarcheh)
                     {
