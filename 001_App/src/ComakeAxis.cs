@@ -20,11 +20,13 @@ class ComakeAxis : ToolBase
 {
     List<ProfileSpec> ptcash=null;
     private List<TiPiUIPanel> cashTiPiUIPanels;
-    internal AddAxisHolder axisHolder;
+    internal AddAxisSystemHolder axisHolder;
+    private Snapshot levelSnap;
+    private Snapshot curGripInLevelSnap;
 
     internal ComakeAxis(ToolContext context) : base(context, context.GetModel())
     {
-        axisHolder = new AddAxisHolder(null);
+        axisHolder = new AddAxisSystemHolder(null);
     }
 
     public override string ToString()
@@ -38,24 +40,24 @@ class ComakeAxis : ToolBase
         cashTiPiUIPanels = null;
         ptcash = new List<ProfileSpec>();
         alllines = new List<(GridRow b1, GridRow b2)>();
-        string targetName = ComAddAxis.GridSystemName;
-        GridSystem system = (GetHost() as StopLayout).GetDrawing().CoordinateSystems
-            .Where(x => x != null && x.Name == targetName).FirstOrDefault();
+        string targetName = ComAddAxis.AxisNameText;
+        GridSystem system = (GetHost() as StopLayout).GetDrawing().OrderedSteps
+            .Where(x => x != null && x.GetName() == targetName).FirstOrDefault();
         // If no system matches the remembered name, the first non-null coordinate system is used.
         // First throws when there is none.
         if (system == null)
         {
-            system = (GetHost() as StopLayout).GetDrawing().CoordinateSystems.Where(x => x != null).First();
+            system = (GetHost() as StopLayout).GetDrawing().OrderedSteps.Where(x => x != null).First();
         }
         if (axisHolder == null)
         {
-            axisHolder = new AddAxisHolder(system);
+            axisHolder = new AddAxisSystemHolder(system);
         }
         else
         {
             axisHolder.System = system;
         }
-        UpdateView();
+        Refresh();
     }
 
     //Панели и кнопки для данного контекста
@@ -69,7 +71,7 @@ class ComakeAxis : ToolBase
                     new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778088)), StringDecoder.GetString(994776291),
                         StringDecoder.GetString(994776291), StringDecoder.GetString(994777191), null),
                     axisHolder, StringDecoder.GetString(994776291), typeof(GridSystem), false, true,
-                    (GetHost() as StopLayout).GetDrawing().CoordinateSystems.Where(x => x != null),
+                    (GetHost() as StopLayout).GetDrawing().OrderedSteps.Where(x => x != null),
                     false, StringDecoder.GetString(994812518), false));
                 cashTiPiUIPanels.Add(new ActionItem2(StringDecoder.GetString(994777250),
                     new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250),

@@ -84,7 +84,7 @@ internal sealed class SegmentProfile : StructuralMember
                 bool addFlag = command.GetLayout().atkl(ArgumentFlags.FourthFlagKey);
                 if (bounds != null)
                 {
-                    Pairs.AddRange(bounds.asot(command, position, false, this, true, 90d, addFlag).Where(anchor => anchor.fcd() != null).Select(anchor => (anchor, anchor, true)));
+                    Pairs.AddRange(bounds.CreateResults(command, position, false, this, true, 90d, addFlag).Where(anchor => anchor.GetUnit() != null).Select(anchor => (anchor, anchor, true)));
                 }
             }
             {
@@ -299,7 +299,7 @@ internal sealed class SegmentProfile : StructuralMember
             {
                 var supports = from l in OwnerModel.Model.GetAllItems()
                                where l is FramePlanItem item && AnnotationToolCommand.AreClose(item.GetStartPoint().Z, start.Z, 1e-07) && AnnotationToolCommand.AreClose(item.GetEndPoint().Z, start.Z, 1e-07)
-                               select (l as FramePlanItem, SegmentProfile.ComputeIntersection(start, end, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
+                               select (l as FramePlanItem, SegmentProfile.ComputeIntersection(start, end, (l as FramePlanItem).GetStartPoint(), (l as FramePlanItem).GetEndPoint()))
                                into plr
                                where plr.Item2.Item1
                                orderby plr.Item2.Item2
@@ -370,7 +370,7 @@ internal sealed class SegmentProfile : StructuralMember
                     top2 = top[1].Item1;
                     var topSupports = from l in OwnerModel.Model.GetAllItems()
                                       where l is FramePlanItem k && AnnotationToolCommand.AreClose(k.GetStartPoint().Z, top1.Z, 1e-07) && AnnotationToolCommand.AreClose(k.GetEndPoint().Z, top1.Z, 1e-07)
-                                      select (l as FramePlanItem, SegmentProfile.ComputeIntersection(top1, top2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
+                                      select (l as FramePlanItem, SegmentProfile.ComputeIntersection(top1, top2, (l as FramePlanItem).GetStartPoint(), (l as FramePlanItem).GetEndPoint()))
                                       into plr
                                       where plr.Item2.Item1
                                       orderby plr.Item2.Item2
@@ -412,8 +412,8 @@ internal sealed class SegmentProfile : StructuralMember
                     var bot1 = bot[0].Item1;
                     var bot2 = bot[1].Item1;
                     var bottomSupports = from l in OwnerModel.Model.GetAllItems()
-                                         where l is FramePlanItem k && AnnotationToolCommand.AreClose((l as FramePlanItem).pvg().Z, bot1.Z, 1e-07) && AnnotationToolCommand.AreClose((l as FramePlanItem).pvh().Z, bot1.Z, 1e-07)
-                                         select (l as FramePlanItem, SegmentProfile.ComputeIntersection(bot1, bot2, (l as FramePlanItem).pvg(), (l as FramePlanItem).pvh()))
+                                         where l is FramePlanItem k && AnnotationToolCommand.AreClose((l as FramePlanItem).GetStartPoint().Z, bot1.Z, 1e-07) && AnnotationToolCommand.AreClose((l as FramePlanItem).GetEndPoint().Z, bot1.Z, 1e-07)
+                                         select (l as FramePlanItem, SegmentProfile.ComputeIntersection(bot1, bot2, (l as FramePlanItem).GetStartPoint(), (l as FramePlanItem).GetEndPoint()))
                                          into plr
                                          where plr.Item2.Item1
                                          orderby plr.Item2.Item2

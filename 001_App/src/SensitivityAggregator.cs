@@ -6,7 +6,7 @@ internal sealed class SensitivityAggregator : ValueSourceBase
 {
     private AxisKind3 Axis { get; }
 
-    internal SensitivityAggregator(CalcerOwner owner, CalcerSettings settings, AxisKind3 axis)
+    internal SensitivityAggregator(CalcerOwner owner, CalcerKey settings, AxisKind3 axis)
         : base(owner, settings, false, StringDecoder.GetString(994725065))
     {
         this.Axis = axis;

@@ -8,7 +8,7 @@ internal sealed class CurveBuilder : ValueSourceBase
 {
     private SensitivityMeasureSet measureSet;
 
-    internal CurveBuilder(CalcerModel model, CalcerParent parent, SensitivityMeasureSet set)
+    internal CurveBuilder(CalcerModel model, CalcerKey parent, SensitivityMeasureSet set)
         : base(model, parent, false, StringDecoder.GetString(994725065))
 
     {
