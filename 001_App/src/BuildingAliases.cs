@@ -36,7 +36,7 @@ global using ElementGroup = ElementListCalcer;
 global using ElementCollection = ElementListCalcer;
 
 // A point of an element on a level (the panels' end points are given as either name).
-global using StoryPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using StoryPoint = PlacementCalcer;
 
 // The chord of a frame object (4th item of the frame list EtabsData2.Sections).
 global using FrameLine = SChord;
@@ -49,9 +49,9 @@ global using RebarGroup = ElementListCalcer;
 global using RebarLayer = ElementListCalcer;
 
 // Points of an element on a level made with the point's fourteen-argument form.
-global using SectionSegment = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using RebarDetail = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using Openings = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using SectionSegment = PlacementCalcer;
+global using RebarDetail = PlacementCalcer;
+global using Openings = PlacementCalcer;
 
 // The model (the command object) where the windows and tables name it as the building model.
 global using BuildingModel = AnnotationToolCommand;
@@ -80,7 +80,7 @@ global using dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd = ConcreteMateria
 global using dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd = LongVerticalRebars;
 
 // A point of the model the copy and move tools pick (an element's point on a level).
-global using CoordinateItem = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using CoordinateItem = PlacementCalcer;
 
 // The history an element records its edits in.
 global using ElementContext = CalcerContext;
@@ -94,6 +94,8 @@ global using LayoutBase = ColumnDrawingBase;
 global using GridModelBase = ColumnDrawingBase;
 // The child a ColumnDrawingBase lays out (ElementDescriptor, NoOpHook, GetCachedLevel, ComputeLayout).
 global using LayoutElement = PlacementCalcer;
+// The point an element keeps per end or vertex is the same placement (same 14-argument constructor).
+global using dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd = PlacementCalcer;
 
 // The group a region profile belongs to (a contour ...), as RegionProfile keeps it.
 global using dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd = ElementGroupCalcer;

@@ -8,7 +8,7 @@ using DaDB.UI.Commands;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using ChamferShape = dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd;
-using ShapeVertex = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+using ShapeVertex = PlacementCalcer;
 
 /// <summary>
 /// Command that rebuilds each selected shape's outline with cut corners, using the two distances as

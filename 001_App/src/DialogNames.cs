@@ -137,7 +137,7 @@ global using BuildingViewModel = BlockSource;
 
 // The content row of a story argument (ArgumentInfo): a point of the story's element, made with
 // the element point's fourteen-argument form.
-global using DetailPanel = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using DetailPanel = PlacementCalcer;
 
 // What a row's presenter is (DUPIVPIFT.GetPresenter()): the resolver that makes its choices.
 global using DetailPresenter = Dialogs.ICalcResolver;

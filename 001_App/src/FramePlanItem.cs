@@ -186,7 +186,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         }
         if (merger != null)
         {
-            rotationDegrees = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.IsEnabledProperty });
+            rotationDegrees = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.IsEnabledProperty });
         }
         if (section == null)
         {
@@ -200,7 +200,7 @@ internal sealed partial class FramePlanItem : StructuralMember
             InitialState = (NamedItem4)EvaluateQuery(merger, new PropertyKey[] { SceneObject.PrimaryKeyProperty });
             FinalState = (FinalState)EvaluateQuery(merger, new PropertyKey[] { SceneObject.SecondaryKeyProperty });
             // With a merger present, its own section property replaces the section argument.
-            sectionItem = (NamedItem3)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.SourceProperty });
+            sectionItem = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.SourceProperty });
         }
 
         if (sectionItem != null)
@@ -228,7 +228,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 KeyedValueStore overrides = new KeyedValueStore(new (PropertyKey, object)[] { (NamedItem3.ExpandProperty, true) });
                 RegionSources = (IEnumerable<BodySet>)EvaluateQuery(new ValuePair(overrides, sectionItem), new PropertyKey[] { NamedItem3.RegionList });
                 GeneratedSources = (IEnumerable<IBeamSpec>)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.Inherited });
-                LeftDepth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DepthProperty });
+                LeftDepth = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DepthProperty });
                 GeneratedSources = GeneratedSources.Where(spec => spec.IsActive());
                 if (RegionSources != null)
                 {
@@ -279,13 +279,13 @@ internal sealed partial class FramePlanItem : StructuralMember
                 }
                 else if (sectionItem is BeamDesign)
                 {
-                    double depth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesignLegacyJob.DepthProperty });
+                    double depth = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesignLegacyJob.DepthProperty });
                     Rebar mainBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.InnerDiameter });
                     RightDepth = analysis.Model.RebarLookup[mainBar].Item1;
                     // A beam section uses the main bar diameter for both the corner and the side
                     // bar slots.
                     TopDepth = RightDepth;
-                    BottomDepth = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.BarCountProperty });
+                    BottomDepth = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.BarCountProperty });
                     Rebar stirrup = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Diameter });
                     ReferenceDepth = analysis.Model.RebarLookup[stirrup].Item1;
                     if (!analysis.Model.ColumnSections.ContainsKey(sectionItem))
@@ -296,9 +296,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                         MaterialInfo stirrupMaterial = analysis.Model.RebarLookup[stirrup].Item2;
                         MaterialCode code = (MaterialCode)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
-                        bool twoLayers = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
-                        double spacing = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.SpacingProperty });
-                        bool isChecked = (bool)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsCheckedProperty });
+                        bool twoLayers = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
+                        double spacing = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.SpacingProperty });
+                        bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsCheckedProperty });
                         double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Height });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieLegs, (int)tieLegs, twoLayers ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.etabsData, depth, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, (int)BottomDepth, 0, 0, spacing, true, !isChecked, sectionItem, concrete, mainMaterial, stirrupMaterial);
                     }
@@ -319,7 +319,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 double minX = 0d;
                 double maxY = 0d;
                 double minY = 0d;
-                ReferenceValue = (double)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.ReferenceProperty });
+                ReferenceValue = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.ReferenceProperty });
                 // The bounding box starts at the origin, so it always contains the origin. A
                 // section lying wholly on one side of it is measured from the origin, not from its
                 // own edge.
@@ -340,7 +340,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     ConvertedValue material = (ConvertedValue)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                     double stiffness = (double)EvaluateQuery(material, new PropertyKey[] { ConvertedValue.ElasticModulus });
-                    double weight = (double)EvaluateQuery(material, new PropertyKey[] { ConvertedValue.WeightProperty });
+                    double weight = EvaluateQuery(material, new PropertyKey[] { ConvertedValue.WeightProperty });
                     IEnumerable<NamedItem2> parameters = EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.DesignSectionKey }) as IEnumerable<NamedItem2>;
                     // Any of these thirteen parameters that is missing makes FirstOrDefault return
                     // null, and GetValue then fails. Only the four option parameters below are
@@ -417,12 +417,12 @@ internal sealed partial class FramePlanItem : StructuralMember
         {
             (bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool) releases = (false, false, false, false, false, false, false, false, false, false, false, false);
             List<int> releasedIndices = new List<int>();
-            ElementKey = (ArcRecord)EvaluateQuery(PrimaryKey, new PropertyKey[] { NodeMerger.ExtentProperty });
+            ElementKey = EvaluateQuery(PrimaryKey, new PropertyKey[] { NodeMerger.ExtentProperty });
             // Releases are read once for each release record and cached on the model. Members that
             // share a record reuse both the flags and the index list.
             if (!analysis.Model.EndReleases.TryGetValue(ElementKey, out releases))
             {
-                PointSample axial = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.AxialProperty });
+                PointSample axial = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.AxialProperty });
                 // Tuple items 1 to 6 hold the start releases in the order axial, shear 2, shear 3,
                 // torsion, moment 2, moment 3. Items 7 to 12 hold the end releases in the same
                 // order. The index list uses 0 to 5 and 6 to 11 to match.
@@ -436,7 +436,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(6);
                 }
-                PointSample shear2 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear2Property });
+                PointSample shear2 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear2Property });
                 releases.Item2 = (bool)EvaluateQuery(shear2, new PropertyKey[] { PointSample.FirstFlag });
                 releases.Item8 = (bool)EvaluateQuery(shear2, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item2)
@@ -447,7 +447,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(7);
                 }
-                PointSample shear3 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear3Property });
+                PointSample shear3 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Shear3Property });
                 releases.Item3 = (bool)EvaluateQuery(shear3, new PropertyKey[] { PointSample.FirstFlag });
                 releases.Item9 = (bool)EvaluateQuery(shear3, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item3)
@@ -458,7 +458,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(8);
                 }
-                PointSample torsion = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.TorsionProperty });
+                PointSample torsion = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.TorsionProperty });
                 releases.Item4 = (bool)EvaluateQuery(torsion, new PropertyKey[] { PointSample.FirstFlag });
                 releases.Item10 = (bool)EvaluateQuery(torsion, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item4)
@@ -469,7 +469,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(9);
                 }
-                PointSample moment2 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment2Property });
+                PointSample moment2 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment2Property });
                 releases.Item5 = (bool)EvaluateQuery(moment2, new PropertyKey[] { PointSample.FirstFlag });
                 releases.Item11 = (bool)EvaluateQuery(moment2, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item5)
@@ -480,7 +480,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                 {
                     releasedIndices.Add(10);
                 }
-                PointSample moment3 = (PointSample)EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment3Property });
+                PointSample moment3 = EvaluateQuery(ElementKey, new PropertyKey[] { ArcRecord.Moment3Property });
                 releases.Item6 = (bool)EvaluateQuery(moment3, new PropertyKey[] { PointSample.FirstFlag });
                 releases.Item12 = (bool)EvaluateQuery(moment3, new PropertyKey[] { PointSample.SecondFlag });
                 if (releases.Item6)
@@ -508,9 +508,9 @@ internal sealed partial class FramePlanItem : StructuralMember
         {
             if (StartPoint != null && EndPoint != null && IsColumn())
             {
-                Placement = (DynamicResult19)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.TagProperty });
-                OffsetX = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.OffsetProperty });
-                OffsetY = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.HeaderProperty });
+                Placement = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.TagProperty });
+                OffsetX = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.OffsetProperty });
+                OffsetY = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.HeaderProperty });
                 CenterX = OffsetX;
                 CenterY = OffsetY;
                 // The placement moves the section centre away from the insertion point by half the
@@ -590,8 +590,8 @@ internal sealed partial class FramePlanItem : StructuralMember
             }
             else if (StartPoint != null && EndPoint != null)
             {
-                CurveSpec = (CurveDefinition)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.DisplayProperty });
-                SkewAngle = (double)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.GlyphProperty });
+                CurveSpec = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.DisplayProperty });
+                SkewAngle = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.GlyphProperty });
             }
         }
         else
@@ -628,7 +628,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         Point3D[] endPoints = new Point3D[] { StartPoint, EndPoint };
         if (merger != null)
         {
-            IList loadEntries = (IList)EvaluateQuery(merger, new PropertyKey[] { NodeMerger.ChoiceProperty });
+            IList loadEntries = EvaluateQuery(merger, new PropertyKey[] { NodeMerger.ChoiceProperty });
             if (loadEntries != null)
             {
                 foreach (SerializedLoadCase entry in loadEntries)
@@ -786,7 +786,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                     }
                     else if (entry is RenameCommand)
                     {
-                        ChangeRecord change = (ChangeRecord)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.DirectionProperty });
+                        ChangeRecord change = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.DirectionProperty });
                         string direction = string.Empty;
                         switch (change.Direction)
                         {
@@ -824,13 +824,13 @@ internal sealed partial class FramePlanItem : StructuralMember
                         StateCalcer loadType = (StateCalcer)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.LoadTypeProperty });
                         if (loadType.Kind == StateKind2.Active)
                         {
-                            magnitude = (double)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.MomentProperty });
+                            magnitude = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.MomentProperty });
                             unitLabel = StringDecoder.GetString(995005248);
                             typeLabel = StringDecoder.GetString(995005188);
                         }
                         else
                         {
-                            magnitude = (double)EvaluateQuery(entry, new PropertyKey[] { RenameCommand.ForceProperty });
+                            magnitude = EvaluateQuery(entry, new PropertyKey[] { RenameCommand.ForceProperty });
                             unitLabel = StringDecoder.GetString(995011853);
                             typeLabel = StringDecoder.GetString(995011961);
                         }
@@ -1107,7 +1107,7 @@ internal sealed partial class FramePlanItem : StructuralMember
         // The record is fetched lazily from the source object only when it has not been set yet.
         if (ElementKey == null && SourceObject != null)
         {
-            ElementKey = (ArcRecord)EvaluateQuery(SourceObject, new PropertyKey[] { NodeMerger.ExtentProperty });
+            ElementKey = EvaluateQuery(SourceObject, new PropertyKey[] { NodeMerger.ExtentProperty });
         }
         return ElementKey;
     }

@@ -95,7 +95,7 @@ internal sealed class HatchFill : StructuralMember
         if (primaryContour != null)
         {
             this.contour = primaryContour;
-            this.Density = (double)this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Depth });
+            this.Density = this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Depth });
             this.Angle = this.Density - this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Height });
             this.ContourDepth = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Height });
             this.ContourHeight = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Height });
@@ -122,8 +122,8 @@ internal sealed class HatchFill : StructuralMember
         this.Outlines = new List<RegionEntry>();
         this.Islands = new List<RegionEntry>();
 
-        this.LineSpacing = (double)this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Spacing });
-        this.Phase = (double)this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Phase });
+        this.LineSpacing = this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Spacing });
+        this.Phase = this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Phase });
         this.Pattern = this.EvaluateQuery(element, new QueryKey[] { FoundationElement.Pattern });
         // Phase moves the band relative to the node line. Its meaning depends on the pattern
         // alignment.

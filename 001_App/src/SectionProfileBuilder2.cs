@@ -71,7 +71,7 @@ internal sealed class SectionProfileBuilder2 : ProfileBuilderBase {
         }
         depth = SectionProfileBuilder2.ParameterCallSites.DepthSite.Target(SectionProfileBuilder2.ParameterCallSites.DepthSite, depthValue);
         object webLengthValue;
-        if ((host.TryGetValue2(SectionParameterSet.StressKey, out webLengthValue) == false)) {
+        if ((host.TryGetValue2(SectionParameterSet.ThicknessKey, out webLengthValue) == false)) {
             success = false;
         }
         if ((SectionProfileBuilder2.ParameterCallSites.WebLengthSite == null)) {
@@ -87,7 +87,7 @@ internal sealed class SectionProfileBuilder2 : ProfileBuilderBase {
         }
         offset = SectionProfileBuilder2.ParameterCallSites.OffsetSite.Target(SectionProfileBuilder2.ParameterCallSites.OffsetSite, offsetValue);
         object flangeWidthValue;
-        if ((host.TryGetValue2(SectionParameterSet.ThicknessKey, out flangeWidthValue) == false)) {
+        if ((host.TryGetValue2(SectionParameterSet.StressKey, out flangeWidthValue) == false)) {
             success = false;
         }
         if ((SectionProfileBuilder2.ParameterCallSites.FlangeWidthSite == null)) {

@@ -59,13 +59,13 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 			return true;
 		}
 		double cover = (dynamic)coverValue;
-		if (!host.TryGetValue2(BeamDesign.Diameter, out object mainRebarValue))
+		if (!host.TryGetValue2(BeamDesign.InnerDiameter, out object mainRebarValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;
 		}
 		Rebar mainRebar = (dynamic)mainRebarValue;
-		if (!host.TryGetValue2(BeamDesign.InnerDiameter, out object stirrupValue))
+		if (!host.TryGetValue2(BeamDesign.Diameter, out object stirrupValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;

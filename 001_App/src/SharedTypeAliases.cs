@@ -13,9 +13,6 @@ global using dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd = OrientationResu
 // The measure set a sensitivity report holds: FourthRowBinding and dje_Ot8GF... take it from report.GetRiskFactor(),
 // which returns the MeasureSetBase in its RiskCell.
 global using RiskFactor = MeasureSetBase;
-// The history an entity base is made with (EntityBase(owner, NodeRegistry, hosts)): ProgramOptions passes `new ItemContext()`,
-// as the other subclasses pass `new CalcerOptions()` etc. (TypeAliases.cs).
-global using ItemContext = CalcerContext;
 // The command's processors (Processors, sorted by dependency) and a level's linked group (BuildingLevel.DynamicOperand):
 // GroupCalcerBase has their passes (DependsOn(other), RefreshChildren(), LayoutRegions(builder), ApplyExtras(options)),
 // registers itself in the source table, and GroupCalcerBase.DependsOn reads DynamicOperand as a GroupCalcerBase.

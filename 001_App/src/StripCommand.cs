@@ -102,8 +102,8 @@ internal sealed class StripCommand : ToolBase
 
                     // The new strip is created before both originals are deleted, so it can still
                     // read the first strip's properties.
-                    owner.RemoveElement(designStrip);
-                    owner.RemoveElement(designStrips.Last());
+                    designStrip.Delete();
+                    designStrips.Last().Delete();
                 }
             }
 

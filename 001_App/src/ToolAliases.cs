@@ -43,10 +43,10 @@ global using DrawingLayer = CalcerNode;
 global using IToolItem = Dialogs.DUPI;
 
 // The objects listed at a picked point (element points) are the element point class.
-global using SelectableObject = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using SelectableEsentity = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using ModelObject = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using PermanentLoadEntity = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using SelectableObject = PlacementCalcer;
+global using SelectableEsentity = PlacementCalcer;
+global using ModelObject = PlacementCalcer;
+global using PermanentLoadEntity = PlacementCalcer;
 
 // The style of a level marker is its cell kind (Default, Primary ...), as BuildingLevel takes it.
 global using MarkerStyle = CalcCellKind;
@@ -54,18 +54,18 @@ global using MarkerStyle = CalcCellKind;
 // A frame's end releases (six PointSample columns) are the Dialogs record; a sampled point is
 // tagged with the element point it came from.
 global using ArcRecord = Dialogs.ArcRecord;
-global using PointTag = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using PointTag = PlacementCalcer;
 
 // The corner points of a hatch or polygon element and a point object's position are element points
 // (made with its fourteen arguments, or x, y and level).
-global using CornerPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using NodeGeometry = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using CornerPoint = PlacementCalcer;
+global using NodeGeometry = PlacementCalcer;
 
 // The joints of a design-strip sketch are element points (made with the same fourteen arguments).
-global using SketchPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using SketchPoint = PlacementCalcer;
 
 // The grip points a move drags are the element points of the selected objects (GetPoints()).
-global using GripPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using GripPoint = PlacementCalcer;
 
 // The joint a placed load is read with (the same eight-item records as MarkerData) is a ConnectionNode.
 global using Placement = ConnectionNode;

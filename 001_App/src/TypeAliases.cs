@@ -33,8 +33,8 @@ global using NotifyingSource = CalcerNode;
 global using INotifyingSource = CalcerNode;
 // The node a member's weighted points carry and FrameAnalysis.GetNodePosition takes: the element point
 // (SegmentProfile adds its dje_z5GRUK... keys, ProfileSketch its sketch points, to StructuralMember.WeightedPoints).
-global using PointWeight = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
-global using NodeReference = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using PointWeight = PlacementCalcer;
+global using NodeReference = PlacementCalcer;
 global using ItemRecord = CacheItem; // a name with (name, factor) pairs, like the cache items beside it (ElementTotals, ArgumentInfo.Groups)
 // The unit an amount of a summary line is given in (BuildingSummarySection.AddAmount calls GetDisplayName()).
 global using UnitType = BaseUnit;
@@ -43,7 +43,7 @@ global using CostLine = UnitItem;
 global using dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd = SeriesSource; // ChartSeries' first argument, made from an EntityKind (RectangularColumnPattern)
 // The picked points AddNodeTool adds nodes at: element points of scene objects (GetOwner() is the SceneObject,
 // GetLevel(), GetX/GetY at a story, GetStoryOffset() = its cached level index).
-global using Physic = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd;
+global using Physic = PlacementCalcer;
 // The entities the import name tests run over: DimensionLayout or ArcModel (both LayoutBase) by name (ArgumentPairReader.13.cs).
 global using ModelEntity = CalcerBase;
 // The key a picker edits (ItemPickerWindow: UC_Abcs passes propertyItem.GetCalcer(); FilterContext takes it as Calcer = CalcerKey): DefaultValue, GetItemType() (= GetValueType()), GetAssignedContext() (= GetDependency(), a FilterContext).
@@ -76,7 +76,7 @@ global using StructuralSystem = ColumnDrawingBase;
 // The owner node the valuation items and the curve builder are made in.
 global using CalcerModel = CalcerNode;
 global using TermSet = TermEquation; // the equation whose terms a ReportRowBuilder walks (TermEquation passes 'this')
-global using ModelPoint = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd; // the nodes of a level's node set / a member's key (AnalysisDrawing reads GetX/GetY(FrameAnalysis, bool) on them)
+global using ModelPoint = PlacementCalcer; // the nodes of a level's node set / a member's key (AnalysisDrawing reads GetX/GetY(FrameAnalysis, bool) on them)
 // The report's material rule (AnnotationToolCommand.18: new ReportExporter(reportRules, this, name, false) lands in
 // reportRules, an ItemCollection<MaterialEntry>, and GetThirdEntity() returns materialRule): MaterialGroup.
 global using ReportExporter = MaterialGroup;
@@ -88,7 +88,7 @@ global using dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd = MaterialGroup;
 // The shared property rows of a multi-selection (WinMain.multiSelectionProperties is a PropertyItemCollection over the
 // selected DUPILs; the scenario windows keep theirs as MultiSelectionContext).
 global using MultiSelectionContext = PropertyItemCollection;
-global using ContourVertex = dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd; // the vertices ContourGroup makes like SketchSource's joints (this, command, null, amount, weight, category, index, flags)
+global using ContourVertex = PlacementCalcer; // the vertices ContourGroup makes like SketchSource's joints (this, command, null, amount, weight, category, index, flags)
 global using EntityTag = SeriesSource; // ChartSeries' first argument in DiameterShapeBuilder (EntityTag(EntityKind.None)); the scenario drawing view tags entities with one
 global using LineLoadSpec = FillCoordinates; // (load case, pressure, steps, value, handler): FillCoordinates' form; regionLabels keeps it as its NamedItem
 global using LoadEntity = LoadCaseElement; // the load case of RegionBuilder2's force entries (RegionBuilder2.12 adds deadElement / LoadCaseElement targets)
