@@ -54,8 +54,8 @@ internal abstract class AreaRef : SceneObject
         AnnotationToolCommand command = element.aqox();
         Corners = new[]
         {
-            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, startPoint, startX, startY, startLevel, startIndex, true, false, option, null, false, false, 0d),
-            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, endPoint, endX, endY, endLevel, endIndex, false, false, option, null, false, false, 0d),
+            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, startX, startY, startLevel, startIndex, true, false, option, startPoint, false, false, 0d),
+            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, endX, endY, endLevel, endIndex, false, false, option, endPoint, false, false, 0d),
             new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, endX, endY, thirdLevel, thirdIndex, false, false, option, null, false, false, 0d),
             new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, startX, startY, fourthLevel, fourthIndex, false, false, option, null, false, false, 0d),
         };

@@ -23,7 +23,7 @@ internal sealed partial class DimensionLayout : AnnotationEntity {
         ExtraLeaderItems = new CalcerList<CandlePair>(this, true, GetContext());
         _EjectIsUpdateFirstSeries = new CalcerHolder<int>(this, GetContext(), false, false);
         _EjectIsUpdateDetailRows = new CalcerHolder<int>(this, GetContext(), false, false);
-        openings = new Openings(this, GetOwner(), null, xlocaloff, ylocaloff, null, 0, true, false, true, null, false, false, zlocaloff);
+        openings = new Openings(this, GetCommand(), null, xlocaloff, ylocaloff, null, 0, true, false, true, null, false, false, zlocaloff);
     }
 
     internal static readonly TypedValueNode XMetadata = new TypedValueNode(typeof(DimensionLayout), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994622459)), StringDecoder.GetString(994826535), string.Empty, StringDecoder.GetString(994655651), default((bool, byte, byte, byte, byte)?)), AnnotationToolCommand.Standard3, null, null);

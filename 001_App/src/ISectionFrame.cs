@@ -15,7 +15,7 @@ internal sealed class ISectionFrame : FrameCalcerBase {
             FrameCalcerBase.TitleKey, this);
         firstSegment =
             new SectionSegment(
-                this, GetContext(),
+                this, GetCommand(),
                 null,
                 firstStart,
                 firstEnd,
@@ -26,7 +26,7 @@ internal sealed class ISectionFrame : FrameCalcerBase {
         // start, end, level and index.
         secondSegment =
             new SectionSegment(
-            this, GetContext(), null,
+            this, GetCommand(), null,
             secondStart,
             secondEnd,
                 secondLevel,

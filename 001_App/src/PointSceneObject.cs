@@ -19,7 +19,7 @@ internal sealed class PointSceneObject : SceneObject {
         else {
             SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994656299));
         }
-        _node = new NodeGeometry(this, GetCommand(), null, x, y, level);
+        _node = new NodeGeometry(this, GetCommand(), null, x, y, level, 0);
         SetCalcerLiteral(Length, false, length);
         SetCalcerLiteral(CoordX, false, coordX);
         SetCalcerLiteral(CoordY, false, coordY);
