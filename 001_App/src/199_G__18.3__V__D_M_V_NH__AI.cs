@@ -6,7 +6,7 @@ using System.Linq;
 [Serializable]
 internal sealed class DeckSolidSection : CalcElementBase
 {
-    internal DeckSolidSection(CalcDocument writer, AnnotationToolCommand command, string name, SectionNode section)
+    internal DeckSolidSection(CalcDocument writer, AnnotationToolCommand command, string name, ConcreteMaterial section)
                        : base(writer, command, name, 30, section, ElementCategory.Area)
     {
         // Defaults are window 2, threshold 15 and cap 4000. The label set here decides whether
@@ -30,11 +30,11 @@ internal sealed class DeckSolidSection : CalcElementBase
         // A null, non-string or empty label adds no label row. Every other row is always added.
         if (label is string text && text != string.Empty)
         {
-            AddCalcer(CreateLabelCalcer());
+            AddCalcer(__n8de34750f79f951bf404276e());
         }
 
         AddCalcer(CreateView());
-        AddCalcer(CreateNameCalcer());
+        AddCalcer(__n4e5751d054e65b50b2e6f2b0());
         AddCalcer(BuildSourceItems());
         AddCalcer(CreateSummaryCalcer());
         AddCalcer(CreateWindowSeries());
@@ -44,8 +44,8 @@ internal sealed class DeckSolidSection : CalcElementBase
     }
     internal override CalcItem<ConvertedValue> BuildSourceItems()
     {
-        // Only SectionNode entries from the tool command's list are offered as shape choices.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, GetToolCommand().BuildCalcList().Where(item => item is SectionNode), ColumnMode.Fixed, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Spin, null, false, null);
+        // Only ConcreteMaterial entries from the tool command's list are offered as shape choices.
+        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, GetToolCommand().BuildCalcList().Where(item => item is ConcreteMaterial), ColumnMode.Fixed, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Spin, null, false, null);
     }
     internal DoublePropertyItem CreateWindowSeries()
     {
@@ -64,7 +64,7 @@ internal sealed class DeckSolidSection : CalcElementBase
     /// Each lookup below must succeed. If the shape, its primary or tertiary property, or the
     /// caption value is missing, the result is an empty array rather than a partial list.
     /// </summary>
-    internal override IEnumerable<PropertyBag> GetAstNodes(Dialogs.ICalcerHost context)
+    internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost context)
     {
         ConvertedValue converted;
         ValuePair pair = new ValuePair(context, this);
@@ -91,7 +91,7 @@ internal sealed class DeckSolidSection : CalcElementBase
         if (!convertedPair.TryGetValue(OperatorKind.TertiaryProperty, out var heightValue))
             return new PropertyBag[0];
         height = (dynamic)heightValue;
-        items = new List<PropertyBag>(base.GetAstNodes(context));
+        items = new List<PropertyBag>(base.GetExtraItems(context));
         // The summary quantity is spacing times height. For example, spacing 3 and height 0.5 give
         // 1.5. The summary is appended after the base rows.
         summary = new PropertyBag

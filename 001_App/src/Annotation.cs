@@ -169,7 +169,7 @@ internal sealed class Annotation : SceneObject
         // to this annotation.
         if (anchorHolder.GetItem() != null)
         {
-            anchorHolder.GetItem().Release();
+            anchorHolder.GetItem().Remove();
         }
         anchorHolder.SetItem(new AnnotationAnchor(this, GetToolCommand(), null, startElevation, endElevation, head, index, false, true, false, matchedAnchor, true, false, 0d));
     }
@@ -216,7 +216,7 @@ internal sealed class Annotation : SceneObject
         }
         if (anchorHolder.GetItem() != null)
         {
-            anchorHolder.GetItem().Release();
+            anchorHolder.GetItem().Remove();
         }
         anchorHolder.SetItem(new AnnotationAnchor(this, GetToolCommand(), null, firstElevation, secondElevation, head, index, false, true, false, matchedAnchor, false, true, 0d));
     }
@@ -324,7 +324,7 @@ internal sealed class Annotation : SceneObject
     protected override void CollectState(Dictionary<object, Dialogs.DUPI> state)
     {
         base.CollectState(state);
-        foreach (Dialogs.DUPI item in GetAnchor().GetItems())
+        foreach (Dialogs.DUPI item in GetAnchor().GetProperties())
         {
             AddItem(item);
         }

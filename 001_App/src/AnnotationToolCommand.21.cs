@@ -223,7 +223,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             {
                 foreach (object point in item.GetNodes())
                 {
-                    ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).ajck();
+                    ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).NoOpHook();
                 }
             }
         }
@@ -231,7 +231,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (object point in source.GetNodes())
             {
-                ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).ajck();
+                ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).NoOpHook();
             }
         }
 
@@ -264,7 +264,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         int offset = point.ajcw();
         var located = analysis.OffsetToLevel(offset);
-        point.ajcn(analysis, located.Item1, located.Item1.Context, located.Item2);
+        point.ComputeLayout(analysis, located.Item1, located.Item1.Context, located.Item2);
     }
 
     private static void UpdateCurrentState(FrameAnalysis analysis, KeyValuePair<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, SpatialPoint> entry)
@@ -282,14 +282,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (StoryInfo rule in ElementRules)
             {
-                ApplyRuleToElement(rule, context.azar());
+                ApplyRuleToElement(rule, context.GetCalcCell());
             }
         }
         foreach (FilterContext context in GetPrimaryKey().__n19c16e64a415f13ddffe2828())
         {
             foreach (StoryInfo rule in ElementRules)
             {
-                ApplyRuleToElement(rule, context.azar());
+                ApplyRuleToElement(rule, context.GetCalcCell());
             }
         }
         foreach (FilterContext context in __n6bea80add809d1f8f2dd111f())
@@ -299,7 +299,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 // Only checks with no value in that field are applied here.
                 if (check.dje_zAJR4CMYNNAM2DF2_ejd == null)
                 {
-                    ApplyRuleToElement(check, context.azar());
+                    ApplyRuleToElement(check, context.GetCalcCell());
                 }
             }
         }

@@ -81,6 +81,7 @@ internal sealed partial class AnnotationToolCommand
 
     // The choices offered by the property grids: the document's list of that kind.
     internal System.Collections.Generic.IEnumerable<Rebar> CreateLoopList() => Rebars;
+    internal System.Collections.Generic.IEnumerable<LoadCaseElement> CreateRepeatList() => Columns;
     internal System.Collections.Generic.IEnumerable<BuildingLevel> CreateTargetList() => Levels;
     internal System.Collections.Generic.IEnumerable<ArgSet> CreateArgSetTable() => SecondarySource;
     internal System.Collections.Generic.IEnumerable<ModelSheet> CreateModelCommand() => StrutRules;
@@ -115,11 +116,17 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<PersistentBase> dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd => ChartItemSource;
     internal ItemCollection<PersistentBase> OtherWallSections => ChartItemSource;
     internal ItemCollection<RequestHandlerBase> dje_zD2YXL9AUMYLYHZMSRQDDQ_ejd => CalcerOptions;
+    // The frame-section pair, concatenated by the import the same way (ArgumentPairReader.10.cs:31): the extra list, then
+    // the seeded one, whose first item is the default section (ConstraintKind; FramePlanItem takes CalcerSource.First()).
+    internal ItemCollection<NamedItem3> dje_zSXWNVGP2_ejd => ConnectionRules;
+    internal ItemCollection<NamedItem3> dje_zCNKDD3E5H77TLXA_ejd => CalcerSource;
     // The same pairs under the import's other names (ArgumentPairReader.6.cs: AreaSections then ExtraAreaSections,
     // PanelSections then ExtraPanelSections).
     internal ItemCollection<RequestHandlerBase> ExtraAreaSections => RequestHandlers;
     internal ItemCollection<PersistentBase> PanelSections => PersistentItems;
     internal ItemCollection<PersistentBase> ExtraPanelSections => ChartItemSource;
+    // The floor/area sections offered as choices (both lists).
+    internal System.Collections.Generic.IEnumerable<RequestHandlerBase> CreateFirstCaseTable() => System.Linq.Enumerable.Concat(CalcerOptions, RequestHandlers);
     // The wall sections offered as choices (both lists).
     internal System.Collections.Generic.IEnumerable<PersistentBase> CreateSecondCaseTable() => System.Linq.Enumerable.Concat(PersistentItems, ChartItemSource);
     internal ItemCollection<OffsetKind> OffsetSource => Offsets;
@@ -151,6 +158,9 @@ internal sealed partial class AnnotationToolCommand
     private static LiteralValue FrameRuleKey => KeyNode1;
     private static LiteralValue SectionKey => KeyNode2;
     private static LiteralValue WallRuleKey => KeyNode3;
+    // The same two keys under the names the storey's own calcers chain by (StoryInfo.cs: Parent as FrameRule, Source as WallRule).
+    internal static LiteralValue ParentKey => KeyNode1;
+    internal static LiteralValue SourceKey => KeyNode3;
     internal CalcerContext aqmy() => GetContext();
 
     // The keys of the document's own rows (PrilaFens/AnnotationToolCommand.cs), in the order the

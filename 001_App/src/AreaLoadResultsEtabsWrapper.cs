@@ -38,7 +38,7 @@ internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
         if (!db.TryGetValue2(EntityRecord.HandlerCalcer, out dynamic handlerValue)) { wrappedObject = new List<IEnumerable<(string, object[])>>(); return true; }
         CalcerHandler handler = handlerValue;
         if (!db.TryGetValue2(MarkerPlot.ConfigKey, out dynamic configValue)) { wrappedObject = new List<IEnumerable<(string, object[])>>(); return true; }
-        ConfigRecord config = configValue;
+        ChangeRecord config = configValue;
         if (!db.TryGetValue2(EntityRecord.CaptionCalcer, out dynamic factorValue)) { wrappedObject = new List<IEnumerable<(string, object[])>>(); return true; }
         double factor = factorValue;
         // At most one row set is added below, so the list ends up holding zero or one entries. A

@@ -10,7 +10,7 @@ using CSiAPIv1;
 internal sealed class AreaModifierCalcer :
     CalcItemBase
 {
-internal AreaModifierCalcer(dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CalcItemBase> owner, AnnotationToolCommand command, string name, string
+internal AreaModifierCalcer(CalcerList<CalcItemBase> owner, AnnotationToolCommand command, string name, string
     description, params Dialogs.ICalcerHost[] hosts) : base (owner, command, name, hosts)
 {
     // Seeds all ten modifiers with 1 so a new step starts from unmodified stiffness, mass and

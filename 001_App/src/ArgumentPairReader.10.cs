@@ -255,10 +255,10 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     }
                     // Unlike the slab lookup above, this wall section lookup ignores case.
                     PersistentBase persistent = Enumerable.FirstOrDefault<PersistentBase>(Enumerable.Where<PersistentBase>(enumerable2, (PersistentBase seg) => seg.GetName().ToLower() == obj2.ToLower()));
-                    EntityRecord entityRecord = tuple3.Item2.atkl(ArcEntity.arcn);
+                    EntityRecord entityRecord = tuple3.Item2.atkl(ArcEntity.LoadKey);
                     if (persistent != null && entityRecord != null && persistent.GetName() != entityRecord.GetName())
                     {
-                        tuple3.Item2.SetCalcerLiteral(ArcEntity.arcn, false, persistent);
+                        tuple3.Item2.SetCalcerLiteral(ArcEntity.LoadKey, false, persistent);
                     }
                     break;
                 }

@@ -148,11 +148,11 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                             {
                                 // The constructor is called only for its effect; the new Rebar is
                                 // expected to attach itself to calcModel.Rebars.
-                                new Rebar(calcModel.Rebars, calcModel, rebarName.Name, CaseAnchor.Default, CaseLayer.Light, diameter, calcModel.GetLightRebarGrade());
+                                new Rebar(calcModel.Rebars, calcModel, rebarName.Name, CaseAnchor.Default, CaseLayer.Light, diameter, calcModel.GetFormatTable());
                             }
                             else
                             {
-                                new Rebar(calcModel.Rebars, calcModel, rebarName.Name, CaseAnchor.Default, CaseLayer.Heavy, diameter, calcModel.GetHeavyRebarGrade());
+                                new Rebar(calcModel.Rebars, calcModel, rebarName.Name, CaseAnchor.Default, CaseLayer.Heavy, diameter, calcModel.GetLookupTableAlt());
                             }
                         }
                     }
@@ -646,7 +646,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 // exception ends the whole import through the outer catch. 30d and
                                 // the default deck steel are fixed values, not read from the
                                 // model.
-                                DeckUnfilledSection unfilledDeck = new DeckUnfilledSection(calcModel.AreaSections, calcModel, area.Text, (ConcreteMaterial)unfilledSource, calcModel.GetDefaultDeckSteel(), false, 30d);
+                                DeckUnfilledSection unfilledDeck = new DeckUnfilledSection(calcModel.AreaSections, calcModel, area.Text, (ConcreteMaterial)unfilledSource, calcModel.GetLookupTable(), false, 30d);
                                 unfilledDeck.SetCalcerLiteral(DeckUnfilledSection.Thickness, false, unfilledThickness);
                                 // The rib dimensions fill these slots one-to-one, in the order the
                                 // getter returns them.
@@ -693,9 +693,9 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 // The same cast hazard applies as for unfilled decks: a
                                 // non-concrete deck material aborts the whole import.
                                 DeckSolidSection solidDeck = new DeckSolidSection(calcModel.AreaSections, calcModel, area.Text, (ConcreteMaterial)solidSource);
-                                solidDeck.SetCalcerLiteral(DeckSolidSection.StudDiameter, false, solidStudDiameter);
-                                solidDeck.SetCalcerLiteral(DeckSolidSection.StudHeight, false, solidStudHeight);
-                                solidDeck.SetCalcerLiteral(DeckSolidSection.StudStrength, false, solidStudStrength);
+                                solidDeck.SetCalcerLiteral(DeckSolidSection.WindowLiteral, false, solidStudDiameter);
+                                solidDeck.SetCalcerLiteral(DeckSolidSection.ThresholdLiteral, false, solidStudHeight);
+                                solidDeck.SetCalcerLiteral(DeckSolidSection.CapLiteral, false, solidStudStrength);
                             }
                         }
 

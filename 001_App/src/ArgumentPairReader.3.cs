@@ -269,7 +269,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         {
             var keys = new ItemKeys(calcModel.sections, calcModel, sectionName, (Dimension)material);
             // Result order follows calcModel.sections, not the order of NameList.
-            array = calcModel.sections.Where((NamedItem3 j2) => NameList.Any((string listedName) => listedName == j2.Name)).ToArray();
+            array = calcModel.sections.Where((NamedItem3 j2) => NameList.Any((string listedName) => listedName == j2.GetName())).ToArray();
             keys.SetCalcerLiteral(ItemKeys.AutoSelectSections, false, array);
         }
 

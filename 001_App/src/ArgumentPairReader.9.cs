@@ -41,10 +41,10 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         return points.ToArray();
     }
 
-    private object LookupOrDefault(string key, List<object> items, object defaultValue) {
+    private T LookupOrDefault<T>(string key, List<object> items, T defaultValue) {
         for (int index = 0; index < items.Count - 1; index++) {
             if (items[index] is string text && text == key) {
-                return items[index + 1];
+                return (T)items[index + 1];
             }
         }
 

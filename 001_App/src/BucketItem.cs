@@ -33,8 +33,6 @@ internal sealed class BucketItem : IEquatable<BucketItem>
 
     internal int GetSystemCode() => code;
 
-    internal int GetNumber() => code;
-
     internal int ToNumber() => code;
 
     /// <summary>The behaviour (force reduction) factor R.</summary>
@@ -44,6 +42,8 @@ internal sealed class BucketItem : IEquatable<BucketItem>
 
     /// <summary>The drift amplification factor.</summary>
     internal double alsh() => driftFactor;
+
+    internal double GetNumber() => driftFactor;
 
     public bool Equals(BucketItem other)
     {

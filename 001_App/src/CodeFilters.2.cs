@@ -166,7 +166,7 @@ internal sealed partial class CodeFilters
                     {
                         // On a locked builder, regions with no category, or with that category
                         // type, are skipped and add no points.
-                        if (builder.isLocked && (region.GetCategory() == null || region.GetCategory().GetTypeName() == StringDecoder.GetString(994825215)))
+                        if (builder.isLocked && (region.GetCategory() == null || region.GetCategory().ToText() == StringDecoder.GetString(994825215)))
                         {
                             continue;
                         }
@@ -303,7 +303,7 @@ internal sealed partial class CodeFilters
                     // and Y), then horizontal within one story (same Z and span 0), and otherwise
                     // inclined.
                     key.Code = string.Empty;
-                    if (anchor.Anchor.GetProfile().GetName() == StringDecoder.GetString(994825198))
+                    if (anchor.Anchor.GetSection().GetName() == StringDecoder.GetString(994825198))
                     {
                         key.Code = StringDecoder.GetString(994804453);
                     }
@@ -325,7 +325,7 @@ internal sealed partial class CodeFilters
                     SegmentEntry connector = Connectors.Where(key.Matches).FirstOrDefault();
                     if (connector == null)
                     {
-                        if (anchor.Anchor.GetProfile().GetName() == StringDecoder.GetString(994825198))
+                        if (anchor.Anchor.GetSection().GetName() == StringDecoder.GetString(994825198))
                         {
                             while (Connectors.Where(codes.MatchesFirstNumberB).Any())
                             {
@@ -508,7 +508,7 @@ internal sealed partial class CodeFilters
                         profile.Flag = false;
                         // The flag is set only for the two special category types, and these
                         // always get their own name series below.
-                        if (region.GetCategory().GetTypeName() == StringDecoder.GetString(994825198) || region.GetCategory().GetTypeName() == StringDecoder.GetString(994825215))
+                        if (region.GetCategory().ToText() == StringDecoder.GetString(994825198) || region.GetCategory().ToText() == StringDecoder.GetString(994825215))
                         {
                             profile.Flag = true;
                         }
@@ -519,7 +519,7 @@ internal sealed partial class CodeFilters
                             // on a single story.
                             bool sameIndex = profile.Pairs.GroupBy(pair => pair.Item2).Count() == 1;
                             bool sameHeight = profile.Pairs.GroupBy(pair => pair.Item1.GetPositionZ()).Count() == 1;
-                            if (region.GetCategory().GetTypeName() == StringDecoder.GetString(994825198))
+                            if (region.GetCategory().ToText() == StringDecoder.GetString(994825198))
                             {
                                 while (Paths.Where(codes.MatchesLevelA).Any())
                                 {
@@ -528,7 +528,7 @@ internal sealed partial class CodeFilters
                                 series = new NamedSeries(StringDecoder.GetString(994831489) + codes.Level.ToString(), StringDecoder.GetString(994758586), profile.Flag, profile.Pairs.ToArray());
                                 Paths.Add(series);
                             }
-                            else if (region.GetCategory().GetTypeName() == StringDecoder.GetString(994825215))
+                            else if (region.GetCategory().ToText() == StringDecoder.GetString(994825215))
                             {
                                 while (Paths.Where(codes.MatchesLevelB).Any())
                                 {
@@ -589,7 +589,7 @@ internal sealed partial class CodeFilters
                         path.Offset = hits.OrderBy(hit => hit.Item1.GetIndex()).Last().Item1.GetIndex();
                         path.Entries = new List<(LabelPosition, int)>(hits.Select(path.ToIndexedVertex).Distinct());
                         path.Flag = false;
-                        if (hatch.GetContour().GetKindName() == StringDecoder.GetString(994825198) || hatch.GetContour().GetKindName() == StringDecoder.GetString(994825215))
+                        if (hatch.GetContour().ToText() == StringDecoder.GetString(994825198) || hatch.GetContour().ToText() == StringDecoder.GetString(994825215))
                         {
                             path.Flag = true;
                         }
@@ -598,7 +598,7 @@ internal sealed partial class CodeFilters
                         {
                             bool sameIndex = path.Entries.GroupBy(DelegateCache.Instance.VertexIndexOf).Count() == 1;
                             bool sameHeight = path.Entries.GroupBy(DelegateCache.Instance.VertexHeightOf).Count() == 1;
-                            if (hatch.GetContour().GetKindName() == StringDecoder.GetString(994825198))
+                            if (hatch.GetContour().ToText() == StringDecoder.GetString(994825198))
                             {
                                 while (Paths.Where(codes.MatchesLevelD).Any())
                                 {
@@ -607,7 +607,7 @@ internal sealed partial class CodeFilters
                                 series = new NamedSeries(StringDecoder.GetString(994831489) + codes.Level.ToString(), StringDecoder.GetString(994758586), path.Flag, path.Entries.ToArray());
                                 Paths.Add(series);
                             }
-                            else if (hatch.GetContour().GetKindName() == StringDecoder.GetString(994825215))
+                            else if (hatch.GetContour().ToText() == StringDecoder.GetString(994825215))
                             {
                                 while (Paths.Where(codes.MatchesLevelE).Any())
                                 {
@@ -1197,7 +1197,7 @@ internal sealed partial class CodeFilters
                     {
                         // A lane link keeps its offset, name and state. Its caption flag is stored
                         // only when the report's material is a dimension.
-                        Links.Add(new Link(shellItemsByKey[item], placement.Target, report, item.GetOffset(), named, state, holder, item, captioned && report?.GetMaterial() is Dimension));
+                        Links.Add(new Link(shellItemsByKey[item], placement.Target, report, item.GetRotationDegrees(), named, state, holder, item, captioned && report?.GetMaterial() is Dimension));
                     }
                 }
             }
@@ -1263,15 +1263,15 @@ internal sealed partial class CodeFilters
                         // Plain means there is no category, or one of the two special types.
                         // Without a matching command group the contour is forced to plain and
                         // falls back to the matching special group, or to null.
-                        bool plain = region.GetCategory() == null || region.GetCategory().GetTypeName() == StringDecoder.GetString(994825198) || region.GetCategory().GetTypeName() == StringDecoder.GetString(994825215);
+                        bool plain = region.GetCategory() == null || region.GetCategory().ToText() == StringDecoder.GetString(994825198) || region.GetCategory().ToText() == StringDecoder.GetString(994825215);
                         if (group == null)
                         {
                             plain = true;
-                            if (region.GetCategory()?.GetTypeName() == StringDecoder.GetString(994825198))
+                            if (region.GetCategory()?.ToText() == StringDecoder.GetString(994825198))
                             {
                                 group = primaryArea;
                             }
-                            if (region.GetCategory()?.GetTypeName() == StringDecoder.GetString(994825215))
+                            if (region.GetCategory()?.ToText() == StringDecoder.GetString(994825215))
                             {
                                 group = secondaryArea;
                             }
@@ -1302,15 +1302,15 @@ internal sealed partial class CodeFilters
                         scope.Point = hatch.GetSamplePoints().OrderBy(DelegateCache.Instance.NegatedZB).First();
                         scope.Target = Loops.Where(scope.MatchesPoint).First();
                         CommandGroup group = Fragments.Where(hatchRef.MatchesOwner).FirstOrDefault();
-                        bool plain = hatch.GetContour() == null || hatch.GetContour().GetKindName() == StringDecoder.GetString(994825198) || hatch.GetContour().GetKindName() == StringDecoder.GetString(994825215);
+                        bool plain = hatch.GetContour() == null || hatch.GetContour().ToText() == StringDecoder.GetString(994825198) || hatch.GetContour().ToText() == StringDecoder.GetString(994825215);
                         if (group == null)
                         {
                             plain = true;
-                            if (hatch.GetContour()?.GetKindName() == StringDecoder.GetString(994825198))
+                            if (hatch.GetContour()?.ToText() == StringDecoder.GetString(994825198))
                             {
                                 group = primaryArea;
                             }
-                            if (hatch.GetContour()?.GetKindName() == StringDecoder.GetString(994825215))
+                            if (hatch.GetContour()?.ToText() == StringDecoder.GetString(994825215))
                             {
                                 group = secondaryArea;
                             }
@@ -1499,7 +1499,7 @@ internal sealed partial class CodeFilters
                 section.SetCalcerLiteral(NamedItem3.LabelKey, true, StringDecoder.GetString(994801700));
                 // This selection is evaluated and discarded. First throws if no member has a label
                 // on index 0 or at zero Z.
-                _ = curve.GetMembersByKind()[groupKey.Kind].SelectMany(member => member.GetProfile().GetRankedLabels()).Where(pair => pair.Item2 == 0 || pair.Item1.GetPositionZ() == 0d).OrderBy(pair => -pair.Item2).ThenBy(pair => -pair.Item1.GetPositionZ()).First();
+                _ = curve.GetMembersByKind()[groupKey.Kind].SelectMany(member => member.GetProfile().GetRankedPositions()).Where(pair => pair.Item2 == 0 || pair.Item1.GetPositionZ() == 0d).OrderBy(pair => -pair.Item2).ThenBy(pair => -pair.Item1.GetPositionZ()).First();
                 // Column links are grouped by the XY position of their secondary end, so that one
                 // column stack is placed only once.
                 var columns = curve.GetMembersByKind()[groupKey.Kind].Where(DelegateCache.Instance.IsLinkType).GroupBy(member => ((member.GetProfile() as SegmentEntry).GetSecondary().GetPositionX(), (member.GetProfile() as SegmentEntry).GetSecondary().GetPositionY()));

@@ -176,7 +176,7 @@ internal sealed partial class CodeFilters
     /// </summary>
     private PointChain ToPointChain(NamedSeries b)
     {
-        return new PointChain(b.GetIndexedVertices().Select(CodeFilters.DelegateCache.VertexPoint3 ?? (CodeFilters.DelegateCache.VertexPoint3 = new Func<(LabelPosition, int), Point3D>(CodeFilters.DelegateCache.Instance.ToPoint3))), false);
+        return new PointChain(b.GetRankedPositions().Select(CodeFilters.DelegateCache.VertexPoint3 ?? (CodeFilters.DelegateCache.VertexPoint3 = new Func<(LabelPosition, int), Point3D>(CodeFilters.DelegateCache.Instance.ToPoint3))), false);
     }
 
     private sealed class LinkContext
@@ -191,7 +191,7 @@ internal sealed partial class CodeFilters
         /// </summary>
         internal bool MatchesProfile(SectionCalcReport b)
         {
-            return b.GetElementLabel() == SectionCalcReport.BuildElementLabel(this.Cell.GetLayer(), this.Scope.Scope.Version);
+            return b.GetElementLabel() == SectionCalcReport.BuildElementLabel(this.Cell.GetSection(), this.Scope.Scope.Version);
         }
     }
 
@@ -292,7 +292,7 @@ internal sealed partial class CodeFilters
 
         internal bool MatchesOwner(CommandGroup b)
         {
-            return b.GetLabel() == this.Owner.GetContour().GetContourLabel();
+            return b.GetLabel() == this.Owner.GetContour().ToText();
         }
 
         internal bool IsOwnerEntry((object, PointChain, int) b)
@@ -426,7 +426,7 @@ internal sealed partial class CodeFilters
         {
             // A match needs the same selection state and identical vertex entries in the same
             // order. The same vertices in a different order do not match.
-            return b.IsSelected == this.Flag && b.GetIndexedVertices().SequenceEqual<(LabelPosition, int)>(this.Entries);
+            return b.IsSelected == this.Flag && b.GetRankedPositions().SequenceEqual<(LabelPosition, int)>(this.Entries);
         }
     }
 
@@ -553,7 +553,7 @@ internal sealed partial class CodeFilters
 
         internal bool MatchesPath(NamedSeries b)
         {
-            return b.IsSelected == this.Flag && b.GetIndexedVertices().SequenceEqual<(LabelPosition, int)>(this.Entries);
+            return b.IsSelected == this.Flag && b.GetRankedPositions().SequenceEqual<(LabelPosition, int)>(this.Entries);
         }
     }
 
@@ -584,7 +584,7 @@ internal sealed partial class CodeFilters
 
         internal bool MatchesPath(NamedSeries b)
         {
-            return b.IsSelected == this.Flag && b.GetIndexedVertices().SequenceEqual<(LabelPosition, int)>(this.Entries);
+            return b.IsSelected == this.Flag && b.GetRankedPositions().SequenceEqual<(LabelPosition, int)>(this.Entries);
         }
     }
 

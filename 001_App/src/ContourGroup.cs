@@ -61,7 +61,7 @@ internal sealed class ContourGroup : SceneObject
 	internal override SceneObject Calculate(double dx, double dy, BuildingElement element)
 	{
 		// Only the coordinates change; each vertex keeps its category and index.
-		WeightedEntry[] multicurvePoints = Vertices.Select(v => new WeightedEntry(v.GetX() + dx, v.GetY() + dy, v.GetCategory(), v.GetIndex())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] multicurvePoints = Vertices.Select(v => new WeightedEntry(v.GetX() + dx, v.GetY() + dy, v.GetCachedHead(), v.GetIndex())).Cast<WeightedEntry>().ToArray();
 
 		// FindOrAddContour may hand back an existing contour with these points. If it returns
 		// null, nothing is attached and null is passed on.
@@ -83,7 +83,7 @@ internal sealed class ContourGroup : SceneObject
 
 	internal override SceneObject CalculateAt(Point2D center, double angle, BuildingElement element)
 	{
-		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.RotatePoint(v.GetX(), v.GetY(), center, angle))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCategory(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.OffsetPoint(v.GetX(), v.GetY(), center, angle))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
 
 		ContourGroup multicurve = element.FindOrAddContour(closed, multicurvePoints);
 
@@ -102,7 +102,7 @@ internal sealed class ContourGroup : SceneObject
 
 	internal override SceneObject CalculateOnSegment(Segment2D axis, BuildingElement element)
 	{
-		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.MirrorPoint(v.GetX(), v.GetY(), axis))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCategory(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.MirrorPoint(v.GetX(), v.GetY(), axis))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
 
 		ContourGroup multicurve = element.FindOrAddContour(closed, multicurvePoints);
 

@@ -22,7 +22,7 @@ internal sealed class Curve
     private readonly List<(PointKey Key, Point3D Point, object Item)> joints = new List<(PointKey, Point3D, object)>();
     private readonly Dictionary<PointKey, int> jointIndex = new Dictionary<PointKey, int>();
 
-    private readonly Dictionary<NamedItem4, List<StructuralMember>> membersByKind = new Dictionary<NamedItem4, List<StructuralMember>>();
+    private readonly Dictionary<NamedItem4, List<ProfileBinding>> membersByKind = new Dictionary<NamedItem4, List<ProfileBinding>>();
     private readonly Dictionary<NamedItem4, ElementHolder> holders = new Dictionary<NamedItem4, ElementHolder>();
     private readonly Dictionary<NamedItem4, CalcerKeys3> sections = new Dictionary<NamedItem4, CalcerKeys3>();
 
@@ -121,16 +121,16 @@ internal sealed class Curve
     }
 
     /// <summary>Attaches a member to the story, grouped by its kind.</summary>
-    internal void Attach(StructuralMember member)
+    internal void Attach(ProfileBinding member)
     {
-        NamedItem4 kind = member.InitialState;
+        NamedItem4 kind = member.GetSource();
         if (kind == null)
         {
             return;
         }
-        if (!membersByKind.TryGetValue(kind, out List<StructuralMember> list))
+        if (!membersByKind.TryGetValue(kind, out List<ProfileBinding> list))
         {
-            list = new List<StructuralMember>();
+            list = new List<ProfileBinding>();
             membersByKind.Add(kind, list);
         }
         if (!list.Contains(member))
@@ -139,7 +139,7 @@ internal sealed class Curve
         }
     }
 
-    internal Dictionary<NamedItem4, List<StructuralMember>> GetMembersByKind() => membersByKind;
+    internal Dictionary<NamedItem4, List<ProfileBinding>> GetMembersByKind() => membersByKind;
 
     internal Dictionary<NamedItem4, ElementHolder> GetHolders() => holders;
 

@@ -10,7 +10,7 @@ using static PrilaFens.WinMain;
 [Serializable]
 internal sealed partial class CurvedEntity : CalcElementBase
 {
-    internal CurvedEntity(ModelNode b, AnnotationToolCommand e, string i, SectionElement m, double p = 30, LengthUnit r = LengthUnit.Inch) : base(b, e, i, p, m, r)
+    internal CurvedEntity(ModelNode b, AnnotationToolCommand e, string i, SectionElement m, double p = 30, ShellKind r = ShellKind.aqrm) : base(b, e, i, p, m, r)
     {
         // Defaults for a new element. ShowGrid starts false, so the rectangular formula is used
         // until it is switched on.
@@ -22,7 +22,7 @@ internal sealed partial class CurvedEntity : CalcElementBase
         SetCalcerLiteral(DepthLiteral, false, 60d);
         SetCalcerLiteral(ShowGrid, false, false);
         SetCalcerLiteral(ShowLabels, false, false);
-        SetCalcerLiteral(CalcElementBase.LinkedItemsDescriptor, false, new ConfigRecord(LengthUnit.Inch));
+        SetCalcerLiteral(CalcElementBase.LinkedItemsDescriptor, false, new ConfigRecord(ShellKind.aqrm));
         // These instances are not kept. Any effect they have comes from their constructors.
         new ExpressionEvaluator(GetRebar(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
         new RowBuilder(GetRebar(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);

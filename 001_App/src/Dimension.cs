@@ -29,10 +29,10 @@ internal sealed class Dimension : ConvertedValue
 		});
 		// The position and rotation literals are set after the density binding, straight from the
 		// constructor arguments.
-		base.SetCalcerLiteral(Dimension.PositionX, false, x);
-		base.SetCalcerLiteral(Dimension.PositionY, false, y);
-		base.SetCalcerLiteral(Dimension.PositionZ, false, z);
-		base.SetCalcerLiteral(Dimension.Rotation, false, rotation);
+		base.SetCalcerLiteral(Dimension.YieldStress, false, x);
+		base.SetCalcerLiteral(Dimension.UltimateStress, false, y);
+		base.SetCalcerLiteral(Dimension.ExpectedYieldStress, false, z);
+		base.SetCalcerLiteral(Dimension.ExpectedUltimateStress, false, rotation);
 	}
 
 	/// <summary>
@@ -42,13 +42,16 @@ internal sealed class Dimension : ConvertedValue
 	{
 	}
 
-	internal static readonly TypedValueNode PositionX = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075871)), StringDecoder.GetString(995075888), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+	internal static readonly TypedValueNode YieldStress = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075871)), StringDecoder.GetString(995075888), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
 
-	internal static readonly TypedValueNode PositionY = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995076094)), StringDecoder.GetString(995075987), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+	internal static readonly TypedValueNode UltimateStress = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995076094)), StringDecoder.GetString(995075987), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
 
-	internal static readonly TypedValueNode PositionZ = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995076010)), StringDecoder.GetString(995075679), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+	internal static readonly TypedValueNode ExpectedYieldStress = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995076010)), StringDecoder.GetString(995075679), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
 
-	internal static readonly TypedValueNode Rotation = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075665)), StringDecoder.GetString(995075594), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+	internal static readonly TypedValueNode ExpectedUltimateStress = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075665)), StringDecoder.GetString(995075594), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
+
+	// The yield stress under the name its readers use (paired with the elastic modulus: E/Fy ratios, bar strengths, grade look-up).
+	internal static TypedValueNode aksh => YieldStress;
 
 	/// <summary>
 	/// Unlike the position and rotation nodes, Density is declared against OperatorKind and sits
@@ -68,7 +71,7 @@ internal sealed class Dimension : ConvertedValue
 	{
 		// The copy's name is the current name plus a suffix, made unique within Parent with
 		// numbering starting at 1.
-		new Dimension(GetParent(), GetCommand(), AnnotationToolCommand.GenerateUnique(Parent, base.GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
+		new Dimension(GetParent(), GetCommand(), AnnotationToolCommand.GetUniqueName(Parent, base.GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
 	}
 
 	protected override void CollectDependencies(Dictionary<object, DependencyInfo> b)
@@ -87,22 +90,22 @@ internal sealed class Dimension : ConvertedValue
 	/// </summary>
 	internal DoublePropertyItem CreatePositionXItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.PositionX, Dimension.PositionX, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.YieldStress, Dimension.YieldStress, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreatePositionYItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.PositionY, Dimension.PositionY, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.UltimateStress, Dimension.UltimateStress, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreatePositionZItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.PositionZ, Dimension.PositionZ, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.ExpectedYieldStress, Dimension.ExpectedYieldStress, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateRotationItem()
 	{
-		return DoublePropertyItem.GetOrCreate(Dimension.Rotation, Dimension.Rotation, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.GetOrCreate(Dimension.ExpectedUltimateStress, Dimension.ExpectedUltimateStress, this, false, true, ColumnMode.Fill, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal override DoublePropertyItem CreateTertiaryElement()

@@ -345,7 +345,7 @@ internal sealed partial class DynamicValue : StructuralMember
                     if (bounds != null)
                     {
                         // Only anchors that resolve to a face are kept.
-                        Links.AddRange(bounds.GetAnchors(command, shrink, flag, this, direction.Orientation == Orientation2.Default, Offset, false).Where(anchor => anchor.GetFace() != null).Select(WrapWithOffsetFlag));
+                        Links.AddRange(bounds.CreateResults(command, shrink, flag, this, direction.Orientation == Orientation2.Default, Offset, false).Where(anchor => anchor.GetUnit() != null).Select(WrapWithOffsetFlag));
                     }
                 }
             }
@@ -419,7 +419,7 @@ internal sealed partial class DynamicValue : StructuralMember
                         {
                             // The bool attached to each anchor is true only when the member is
                             // tilted, meaning Offset is not zero.
-                            Links.AddRange(bounds.GetAnchors(command, Shrink, flag, this, direction.Orientation == Orientation2.Default, Offset, false).Where(anchor => anchor.GetFace() != null).Select(anchor => (anchor, Math.Abs(Offset) > 0d)));
+                            Links.AddRange(bounds.CreateResults(command, Shrink, flag, this, direction.Orientation == Orientation2.Default, Offset, false).Where(anchor => anchor.GetUnit() != null).Select(anchor => (anchor, Math.Abs(Offset) > 0d)));
                         }
                     }
                 }

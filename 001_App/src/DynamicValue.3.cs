@@ -255,7 +255,7 @@ internal sealed partial class DynamicValue : StructuralMember
 				if (items != null)
 				{
 					// Null anchors are dropped before wrapping, so every link holds an anchor.
-					Links.AddRange(items.ResolveAnchors(b, tol, false, this, true, 90.0, useDiaphragmDirectionDistance).Where((Anchor anchor) => anchor != null).Select(WrapWithOffsetFlagCopy));
+					Links.AddRange(items.CreateResults(b, tol, false, this, true, 90.0, useDiaphragmDirectionDistance).Where((Anchor anchor) => anchor != null).Select(WrapWithOffsetFlag));
 				}
 			}
 

@@ -21,7 +21,7 @@ using Microsoft.CSharp.RuntimeBinder;
 abstract class EntityRelation : SceneObject
 {
     internal EntityRelation(SceneDocument document, bool enabled, BuildingElement element, SceneSettings settings, bool deferred = false)
-        : base(document, enabled, element, settings, true, true, deferred, new ICalcerHost[] { element.GetCatalog().GetCalcerHost() })
+        : base(document, enabled, element, settings, true, true, deferred, new ICalcerHost[] { element.GetCatalog().GetKey06() })
     {
         // The RawDesignResults literal starts as an empty array. Because of this, ApplyState can
         // enumerate it without a null check on a freshly built object.
@@ -69,11 +69,11 @@ abstract class EntityRelation : SceneObject
     {
         return DoublePropertyItem.GetOrCreate(DesignResultsOrigin, DesignResultsOrigin, this, false, true, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.ExcelData, null, false, null);
     }
-    internal override void ApplyState(SceneObject target)
+    internal override void MergeFrom(SceneObject target)
     {
         // A null target is ignored, and even the base state is not applied to it.
         if (target == null) return;
-        base.ApplyState(target);
+        base.MergeFrom(target);
         // Only settings declared on this class are copied below. When the target is some other
         // SceneObject, only the base state is applied.
         if (!(target is EntityRelation b4)) return;
@@ -214,19 +214,19 @@ abstract class EntityRelation : SceneObject
     /// </summary>
     internal CalcItem<DynamicResult24> CreateFirstCollection()
     {
-        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRaw, UseRaw, this, false, true, GetCatalog().GetToggleChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRaw, UseRaw, this, false, true, GetToolCommand().hingeParameters, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult24> CreateSecondCollection()
     {
-        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRawDesign, UseRawDesign, this, false, true, GetCatalog().GetToggleChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994648909), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult24>.GetOrCreate(false, UseRawDesign, UseRawDesign, this, false, true, GetToolCommand().hingeParameters, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994648909), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult25> CreateThirdCollection()
     {
-        return CalcItem<DynamicResult25>.GetOrCreate(false, FromCurrentRaw, FromCurrentRaw, this, false, true, GetCatalog().GetCurrentRawChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994648928), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult25>.GetOrCreate(false, FromCurrentRaw, FromCurrentRaw, this, false, true, GetToolCommand().supportParameters, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994648928), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult22> CreateFourthCollection()
     {
-        return CalcItem<DynamicResult22>.GetOrCreate(false, FromPreviousRaw, FromPreviousRaw, this, false, true, GetCatalog().GetPreviousRawChoices(), ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<DynamicResult22>.GetOrCreate(false, FromPreviousRaw, FromPreviousRaw, this, false, true, GetToolCommand().offsetParameters, ColumnMode.OverwriteByMaster, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
     internal CalcItem<DynamicResult26> CreateFifthCollection()
     {

@@ -7,7 +7,7 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
 {
     private readonly ValueSource _source;
 
-    internal ExpressionEvaluator2(EvaluationContext context, ValueKey key, ValueSource source)
+    internal ExpressionEvaluator2(CalcerNode context, ValueKey key, ValueSource source)
         : base(context, key, false, StringDecoder.GetString(994725065))
     {
         _source = source;
@@ -27,17 +27,17 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
 
         // Each kind check asks the source afresh, so the three branches are tried in order: Other,
         // then Rebar, then Section. Any other kind falls through to the empty result at the end.
-        if (_source.GetKind() == ValueKind.Other)
+        if (_source.GetState() == ValueKind.Other)
         {
             // A pair is built here but never kept, so the Other kind always yields no rows.
-            var otherKeys = _source.GetValue() as SlotKeys;
+            var otherKeys = _source.GetValueSource() as SlotKeys;
             _ = new ValuePair(first, otherKeys);
             return NoRows(out result);
         }
 
-        if (_source.GetKind() == ValueKind.Rebar)
+        if (_source.GetState() == ValueKind.Rebar)
         {
-            var slotKeys = _source.GetValue() as SlotKeys;
+            var slotKeys = _source.GetValueSource() as SlotKeys;
             ICalcerHost rebarHost = new ValuePair(first, slotKeys);
 
             // Every slot must be present. The first missing one ends the evaluation with no rows,
@@ -78,9 +78,9 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
             return true;
         }
 
-        if (_source.GetKind() == ValueKind.Section)
+        if (_source.GetState() == ValueKind.Section)
         {
-            var sectionKeys = _source.GetValue() as SectionSlotKeys;
+            var sectionKeys = _source.GetValueSource() as SectionSlotKeys;
             ICalcerHost sectionHost = new ValuePair(first, sectionKeys);
 
             if (!sectionHost.TryGetValue2(KeyNames.Operator, out dynamic operatorValue)) return NoRows(out result);

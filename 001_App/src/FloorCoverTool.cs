@@ -53,7 +53,7 @@ sealed class FloorCoverTool : ToolBase
             .Where(_ => _.GetCategory() == ComEleFloor.InputTypeCategory)
             .FirstOrDefault();
         if (inputType == null)
-            inputType = drawing.InputTypes.First();
+            inputType = drawing.RequestHandlers.First();
 
         ArgSet section = null;
         section = drawing.SecondarySource
@@ -103,7 +103,7 @@ sealed class FloorCoverTool : ToolBase
                 StringDecoder.GetString(994795934),
                 typeof(NamedItem3),
                 false, true,
-                drawing.CalcerOptions.Concat<RequestHandlerBase>(drawing.InputTypes)
+                drawing.CalcerOptions.Concat<RequestHandlerBase>(drawing.RequestHandlers)
                     .OrderBy(_ => _.GetCategory()),
                 false,
                 StringDecoder.GetString(994812518),

@@ -46,7 +46,7 @@ internal sealed class FloorLayoutTool : ToolBase
         RequestHandlerBase projectObject = (ManagerScenario() as StopLayout).GetDrawing().CreateFirstCaseTable().Where(b => { return b.GetDisplayName() == BuildingDB.Commands.Scenarios.ComEleFloor.DefaultFloorName; }).FirstOrDefault();
         if (projectObject == null || this.isFloor)
         {
-            projectObject = (ManagerScenario() as StopLayout).GetDrawing().Floors.FirstOrDefault();
+            projectObject = (ManagerScenario() as StopLayout).GetDrawing().RequestHandlers.FirstOrDefault();
         }
         ArgSet projectObject2 = (ManagerScenario() as StopLayout).GetDrawing().SecondarySource.Where(b => { return b.GetName() == BuildingDB.Commands.Scenarios.ComEleFloor.DefaultSectionName; }).FirstOrDefault();
         if (projectObject2 == null)
@@ -72,7 +72,7 @@ internal sealed class FloorLayoutTool : ToolBase
             {
                 allItems = new List<IPanelItem>();
                 allItems.Add(new PropertyItem2(DrawMode.Draw));
-                allItems.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994763800)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994763981), null), FloorSettings, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, (ManagerScenario() as StopLayout).GetDrawing().CalcerOptions.Concat<RequestHandlerBase>((ManagerScenario() as StopLayout).GetDrawing().Floors).OrderBy(b => b.GetDisplayName()), false, StringDecoder.GetString(994812518), false));
+                allItems.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994763800)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994763981), null), FloorSettings, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, (ManagerScenario() as StopLayout).GetDrawing().CalcerOptions.Concat<RequestHandlerBase>((ManagerScenario() as StopLayout).GetDrawing().RequestHandlers).OrderBy(b => b.GetDisplayName()), false, StringDecoder.GetString(994812518), false));
                 // The section selector is shown only in floor mode.
                 if (!this.isFloor)
                 {

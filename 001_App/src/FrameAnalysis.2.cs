@@ -247,7 +247,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                         double startCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.StartCap });
                         double endCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.EndCap });
                         double spacing = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Spacing });
-                        DynamicResult17 mode = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Mode });
+                        DynamicResult17 mode = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Alignment });
                         state = (isOpen, startCap, endCap, spacing, mode);
                         Model.itemStates[settings] = state;
                     }

@@ -125,7 +125,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     /// Results are cached per host and step sequence. Steps run in order against Context, each
     /// one's output feeding the next. An empty step array caches and returns the host itself.
     /// </summary>
-    internal object ResolveCached(ICalcerHost host, params ResolveStep[] steps)
+    internal dynamic ResolveCached(ICalcerHost host, params ResolveStep[] steps)
     {
         var key = new ArgsKey(host, steps);
 

@@ -8,7 +8,7 @@ internal sealed class FrameModifiers : CalcItemBase
   /// <summary>
   /// The m argument is not passed to the base constructor or used here.
   /// </summary>
-  internal FrameModifiers(CalcItemCollection<CalcItemBase> b, AnnotationToolCommand e, string i, string m, params Dialogs.ICalcerHost[] p) :
+  internal FrameModifiers(CalcerList<CalcItemBase> b, AnnotationToolCommand e, string i, string m, params Dialogs.ICalcerHost[] p) :
     base(b, e, i, p)
   {
     // Every modifier starts at 1.0, so applying untouched defaults leaves section properties

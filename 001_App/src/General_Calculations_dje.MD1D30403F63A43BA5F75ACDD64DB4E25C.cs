@@ -268,7 +268,7 @@ i.Add(e);
 }
 }if (da!=null)
                 {e=new PropertyBag(StringDecoder.GetString(994821724),s*y/2.0/r,1.0,new (string,string)[]{("cat",StringDecoder.GetString(994795834)),("calc", da.GetTag())});i.Add(e);
-}dynamic sd;if(!m.TryGetValue(AxisKind3.BoundsKey,out sd)){return new PropertyBag[0];
+}dynamic sd;if(!m.TryGetValue(AxisKind3.BoundsDescriptor,out sd)){return new PropertyBag[0];
 }Bounds @do=sd;e=new PropertyBag(string.Empty,1.0,1.0,new (string,string)[]{("cat","kesi"),("kesi",@do.GetLabel())});i.Add(e);
 // The third node choice adds only a labelled entry, s × y / 2 / r. With the defaults, 18 × 30 / 2
 // / 34.99 ≈ 7.72. The bounds value is checked only after all entries are built; if it is missing,
@@ -285,7 +285,7 @@ return i.ToArray();
 // (level, row, column) tuples. The arguments are positional, so reorder them only together with
 // the data type's constructor. Rotation and the fourth node choice are not written. The three node
 // choices are dereferenced here without the null checks used when building results.
-Bounds p=GetCalcerValue(AxisKind3.BoundsKey)
+Bounds p=GetCalcerValue(AxisKind3.BoundsDescriptor)
 ;double r=GetCalcerValue(PrimaryAxialLoad);double s=GetCalcerValue(SecondaryAxialLoad);double x=GetCalcerValue(TertiaryAxialLoad);double y=GetCalcerValue(ShearYLoad);double z=GetCalcerValue(ShearZLoad);TileStyle e=GetCalcerValue(FirstNodeRef);TileStyle i=GetCalcerValue(SecondNodeRef);TileStyle m=GetCalcerValue(ThirdNodeRef);PrilaFens.DB_SettingsData.StairCoverData @as=new PrilaFens.DB_SettingsData.StairCoverData(GetStoreKey()
 ,p.GetSubtype(),p.GetKindId(),LeftCell.Items.Select(dx=>dx.ReadState()).ToArray()
 ,

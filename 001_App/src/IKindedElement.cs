@@ -167,7 +167,7 @@ internal abstract class IKindedElement : SceneObject
     }
     internal CalcItem<BoundaryOwner> CreateLabelCalcers()
     {
-        return CalcItem<BoundaryOwner>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, BoundaryOwner.axkj(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<BoundaryOwner>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, BoundaryOwner.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<SketchOrientation> CreateTitleCalcers()
     {

@@ -185,7 +185,7 @@ internal abstract class ITagged : SceneObject
 
 	internal CalcItem<ProfileSourceType> BuildEntryCalcer()
 	{
-		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.atdb(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.GetAll(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ChildItem2> BuildListCalcer()

@@ -332,12 +332,12 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
         internal ArgumentInfo GetShapeData(PointObjectRef pointRef)
         {
-            return pointRef.Joint.Owner;
+            return pointRef.Joint.Context;
         }
 
         internal IEnumerable<CacheItem> GetShapeVertices(ArgumentInfo info)
         {
-            return info.Vertices;
+            return info.Entries;
         }
 
         internal string GetVertexName(CacheItem item)
@@ -354,7 +354,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
         internal IEnumerable<ItemRecord> GetShapeEdges(ArgumentInfo info)
         {
-            return info.Edges;
+            return info.Groups;
         }
 
         internal string GetEdgeName(ItemRecord item)
@@ -503,16 +503,16 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
         internal IEnumerable<BindingSource> GetShapeGroups(ArgumentInfo info)
         {
-            return info.Groups;
+            return info.GetStories();
         }
 
         internal (string, LoadCaseElement, LayerRecord) ToTaggedRecord(BindingSource source)
         {
             // Each value is cast straight to its type, so a stored value of some other type throws
             // InvalidCastException. A null value passes through as null.
-            string name = (string)source.GetValue(BindingSource.NameKey);
-            LoadCaseElement element = (LoadCaseElement)source.GetValue(BindingSource.ElementKey);
-            return (name, element, (LayerRecord)source.GetValue(BindingSource.LayerKey));
+            string name = (string)source.GetValue(BindingSource.damageTypeLab);
+            LoadCaseElement element = (LoadCaseElement)source.GetValue(BindingSource.loadCaseItem);
+            return (name, element, (LayerRecord)source.GetValue(BindingSource.delFileKnot));
         }
 
         internal string GetLabel((string, string, double, double) item)
@@ -580,7 +580,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 
         internal IEnumerable<BindingSource> GetShapeRecordItems(ArgumentInfo info)
         {
-            return info.Groups;
+            return info.GetStories();
         }
     }
 }

@@ -30,7 +30,7 @@ internal sealed class ListEntry : ContainerNode
         SetCalcerLiteral(SecondColumnKey, false, "0");
         SetCalcerLiteral(ThirdColumnKey, false, "0");
         SetCalcerLiteral(FourthColumnKey, false, "0");
-        SetCalcerLiteral(ItemsKey, false, new CalcerLiteral(PageRegion.Footer));
+        SetCalcerLiteral(ItemsKey, false, new PageRegionChoice(PageRegion.Footer));
 
 
 
@@ -41,15 +41,15 @@ internal sealed class ListEntry : ContainerNode
 
     }
 
-    internal static readonly MultiText_STD FirstColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698166)), "1/2 Span", "Mid-Span", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
-    internal static readonly MultiText_STD SecondColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994697920)), "1/4 Span", "Quater-Span", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
-    internal static readonly MultiText_STD ThirdColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698571)), "1/2 Corner", "Mid-Corner", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
-    internal static readonly MultiText_STD FourthColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698703)), "1/2 Off Corner", "Mid-Off Corner", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
+    internal static readonly CalcerProperty FirstColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698166)), "1/2 Span", "Mid-Span", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
+    internal static readonly CalcerProperty SecondColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994697920)), "1/4 Span", "Quater-Span", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
+    internal static readonly CalcerProperty ThirdColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698571)), "1/2 Corner", "Mid-Corner", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
+    internal static readonly CalcerProperty FourthColumnKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698703)), "1/2 Off Corner", "Mid-Off Corner", StringDecoder.GetString(994697791)), typeof(DefaultOptions), null, false, false);
     /// <summary>
-    /// Unlike the four text keys, this key is declared with CalcerLiteral because its stored value
-    /// is a CalcerLiteral, not a string.
+    /// Unlike the four text keys, this key is declared with PageRegionChoice because its stored value
+    /// is a PageRegionChoice, not a string.
     /// </summary>
-    internal static readonly MultiText_STD ItemsKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698317)), "Last Moment", StringDecoder.GetString(994698352), StringDecoder.GetString(994697791)), typeof(CalcerLiteral), null, false, false);
+    internal static readonly CalcerProperty ItemsKey = new(typeof(ListEntry), new(new(11, StringDecoder.GetString(994698317)), "Last Moment", StringDecoder.GetString(994698352), StringDecoder.GetString(994697791)), typeof(PageRegionChoice), null, false, false);
 
     internal override void OnRefresh()
     {
@@ -61,7 +61,7 @@ internal sealed class ListEntry : ContainerNode
             SetCalcerLiteral(SecondColumnKey, false, "0");
             SetCalcerLiteral(ThirdColumnKey, false, "0");
             SetCalcerLiteral(FourthColumnKey, false, "0");
-            SetCalcerLiteral(ItemsKey, false, new CalcerLiteral(PageRegion.Footer));
+            SetCalcerLiteral(ItemsKey, false, new PageRegionChoice(PageRegion.Footer));
         }
         // Defaults are written before the base refresh so that it sees every field filled.
         base.OnRefresh();
@@ -116,11 +116,11 @@ internal sealed class ListEntry : ContainerNode
 
     }
 
-    internal CalcItem<CalcerLiteral> CreateItemsSelector()
+    internal CalcItem<PageRegionChoice> CreateItemsSelector()
     {
 
-        // The dropdown choices come from CalcerLiteral.GetValues().
-        return CalcItem<CalcerLiteral>.CreateItem(false, ItemsKey, ItemsKey, this, false, true, CalcerLiteral.GetValues(),
+        // The dropdown choices come from PageRegionChoice.GetValues().
+        return CalcItem<PageRegionChoice>.CreateItem(false, ItemsKey, ItemsKey, this, false, true, PageRegionChoice.GetValues(),
             ColumnMode.Dropdown, false, false, false, false, true, GetContext(), CaseTextSource,
             false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null
         );

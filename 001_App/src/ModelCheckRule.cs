@@ -115,7 +115,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
     ChoiceKind2 alignment;
     // As with the position, an alignment outside the three cases adds no entry, but the group is
     // still appended below.
-    alignment = ((AlignmentWrapper)(dynamic)value).Kind;
+    alignment = ((ChoiceWrapper)(dynamic)value).Kind;
     switch (alignment) {
       case ChoiceKind2.Left: {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994677209), new object[]{ (StringDecoder.GetString(994677216)) }));
@@ -205,7 +205,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
     // The third group holds opacity, zoom, rotation and both offsets, in that order.
     groups.Add((IEnumerable<ValueTuple<string, object[]>>)group.ToArray());
     group = new List<ValueTuple<string, object[]>>();
-    key = ValueFormatSettings.MarginLeftProperty;
+    key = ValueFormatSettings.OffsetZProperty;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -217,7 +217,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994680906), new []{ (value) }));
       }
     }
-    key = ValueFormatSettings.MarginTopProperty;
+    key = ValueFormatSettings.Factor1Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -229,7 +229,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994680921), new []{ (value) }));
       }
     }
-    key = ValueFormatSettings.MarginRightProperty;
+    key = ValueFormatSettings.Factor2Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -241,7 +241,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994677180), new []{ (value) }));
       }
     }
-    key = ValueFormatSettings.MarginBottomProperty;
+    key = ValueFormatSettings.Factor3Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -253,7 +253,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994676809), new []{ (value) }));
       }
     }
-    key = ValueFormatSettings.SpacingProperty;
+    key = ValueFormatSettings.Factor4Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -268,7 +268,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
     // The fourth group holds the four margins followed by spacing.
     groups.Add((IEnumerable<ValueTuple<string, object[]>>)group.ToArray());
     group = new List<ValueTuple<string, object[]>>();
-    key = ValueFormatSettings.WidthRatioProperty;
+    key = ValueFormatSettings.ReductionProperty;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -334,7 +334,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994676861), new []{ (value) }));
       }
     }
-    key = ValueFormatSettings.TiltProperty;
+    key = ValueFormatSettings.Factor5Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -346,7 +346,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
         group.Add(new ValueTuple<string,object[]>(StringDecoder.GetString(994676851), new []{ (value) }));
       }
     }
-    key = ValueFormatSettings.StretchProperty;
+    key = ValueFormatSettings.Factor6Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;
@@ -360,7 +360,7 @@ internal sealed class ModelCheckRule : CheckRuleBase {
     }
     groups.Add((IEnumerable<ValueTuple<string, object[]>>)group.ToArray());
     group = new List<ValueTuple<string, object[]>>();
-    key = ValueFormatSettings.WeightProperty;
+    key = ValueFormatSettings.Factor7Property;
     if (!host.TryGetValue2(key, out value)) {
       result = new List<IEnumerable<ValueTuple<string, object[]>>>();
       return true;

@@ -38,7 +38,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         MergeValue(994648272, b, ParameterProperty);
         MergeValue(994648293, b, TargetProperty);
         MergeValue(994648318, b, TagProperty);
-        MergeValue(994648307, b, ValueProperty);
+        MergeValue(994648307, b, SpacingProperty);
         MergeValue(994648196, b, HeaderProperty);
         MergeValue(994648217, b, DataProperty);
         MergeValue(994648210, b, FormatProperty);

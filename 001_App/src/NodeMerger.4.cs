@@ -102,7 +102,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal DoublePropertyItem CreateContentItem()
     {
-        return DoublePropertyItem.GetOrCreate(awwe, awwe, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpacingProperty, SpacingProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateHeaderItem()

@@ -77,7 +77,7 @@ internal sealed class NumericValue: ICalcerMetadata, IEquatable<NumericValue>, I
         else ratio = Math.Floor(ratio * 5) / 5;
     
         // The first argument runs from 170 at ratio 0 down to 0 at ratio 1; ratio 0.6 gives 68.
-        System.Drawing.Color c = AnnotationToolCommand.agvy(-170 * ratio + 170, 1, 0.9);
+        System.Drawing.Color c = HueScaleItem.HslToColor(-170 * ratio + 170, 1, 0.9);
         return (true, c.A, c.R, c.G, c.B);
     }
 

@@ -7,7 +7,7 @@ using devDept.Geometry;
 /// and gap flag.
 /// </summary>
 [System.Serializable]
-internal sealed class PlateSectionOutlineEvaluator : SectionEvaluator {
+internal sealed class PlateSectionOutlineEvaluator : CalcerFunction {
     #region Methods
     internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object outputGeometry) {
         bool ok = true;
@@ -27,7 +27,7 @@ internal sealed class PlateSectionOutlineEvaluator : SectionEvaluator {
             ok = false;
         bool hasGap = gapValue;
         // Welded sections never get a gap, whatever the flag says.
-        if (state.loadDirection == SectionKind.Welded)
+        if (state.Kind == SectionKind.Welded)
             hasGap = false;
         double halfDepth = depthValue / 2.0;
         double gap = 0.0;
@@ -38,17 +38,17 @@ internal sealed class PlateSectionOutlineEvaluator : SectionEvaluator {
         double webThickness = 0.0;
         double flangeThickness = 0.0;
         // For any other kind, width and both thicknesses stay 0.
-        if (state.loadDirection == SectionKind.Rolled) {
+        if (state.Kind == SectionKind.Rolled) {
             width = StepTables.LookupValue(SectionKind.Rolled, ComponentIndex.Width, depth);
             webThickness = StepTables.LookupValue(SectionKind.Rolled, ComponentIndex.WebThickness, depth);
             flangeThickness = StepTables.LookupValue(SectionKind.Rolled, ComponentIndex.FlangeThickness, depth);
         }
-        else if (state.loadDirection == SectionKind.Composite) {
+        else if (state.Kind == SectionKind.Composite) {
             width = StepTables.LookupValue(SectionKind.Composite, ComponentIndex.Width, depth);
             webThickness = StepTables.LookupValue(SectionKind.Composite, ComponentIndex.WebThickness, depth);
             flangeThickness = StepTables.LookupValue(SectionKind.Composite, ComponentIndex.FlangeThickness, depth);
         }
-        else if (state.loadDirection == SectionKind.Welded) {
+        else if (state.Kind == SectionKind.Welded) {
             width = StepTables.LookupValue(SectionKind.Welded, ComponentIndex.Width, depth);
             webThickness = StepTables.LookupValue(SectionKind.Welded, ComponentIndex.WebThickness, depth);
             flangeThickness = StepTables.LookupValue(SectionKind.Welded, ComponentIndex.FlangeThickness, depth);

@@ -36,11 +36,11 @@ internal sealed class PointSetEntity : StructuralMember
 		{
 			this.Layer = this.EvaluateQuery(hatch, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
 			{
-				HatchEntity.azcs
+				HatchEntity.ReferenceLiteral
 			});
 			this.Tolerance = this.EvaluateQuery(hatch, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
 			{
-				HatchEntity.azcu
+				HatchEntity.ToleranceLiteral
 			});
 			bool flag = this.Tolerance < 10.0;
 			if (flag)

@@ -304,8 +304,8 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
         {
             if (callData.GetCommand() == BuildingCommands.PointTwoD)
             {
-                var point = callData.GetCommandParameter() as ProfileSpec;
-                if (point != null && point.GetFirstKind() != null)
+                var parameter = callData.GetCommandParameter();
+                if (parameter is ProfileSpec point && point.GetFirstKind() != null)
                 {
                     // When the pick has no second kind, the current PlacementContext.Level is
                     // stored in its place.
@@ -343,10 +343,10 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
         {
             if (callData.GetCommand() == BuildingCommands.PointTwoD)
             {
-                var point = callData.GetCommandParameter() as ProfileSpec;
+                var parameter = callData.GetCommandParameter();
                 // Later points also need a section. If this check fails, the command drops to the
                 // final return and the tool exits.
-                if (point != null && point.GetFirstKind() != null && PlacementContext.sectionValue != null)
+                if (parameter is ProfileSpec point && point.GetFirstKind() != null && PlacementContext.sectionValue != null)
                 {
                     var firstPoint = pickedPoints[0];
                     // The count is measured relative to the first point. For example, first count

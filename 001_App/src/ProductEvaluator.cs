@@ -61,7 +61,7 @@ internal sealed class ProductEvaluator :
     // ValuePair, with the shape.
     if (!new ValuePair(
       source,
-      shape).TryApply(
+      shape).TryGetValue2(
         OperatorKind.PrimaryProperty,
         out
         lookupValue))

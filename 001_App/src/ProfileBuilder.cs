@@ -44,22 +44,22 @@ internal sealed class ProfileBuilder:ProfileBuilderBase
 			result=new BodySet[]{};
 			return true;
 			}
-		if(!host.TryGetValue2(ChannelData.SizeKey,out dynamic size))
+		if(!host.TryGetValue2(ChannelData.InputLiteral,out dynamic size))
 			{
 			success=false;
 			}
 		double sizeValue=size;
-		if(!host.TryGetValue2(ChannelData.GapKey,out dynamic gap))
+		if(!host.TryGetValue2(ChannelData.TotalLiteral,out dynamic gap))
 			{
 			success=false;
 			}
 		double gapValue=gap;
-		if(!host.TryGetValue2(ChannelData.SpacingKey,out dynamic spacing))
+		if(!host.TryGetValue2(ChannelData.BaseLiteral,out dynamic spacing))
 			{
 			success=false;
 			}
 		double spacingValue=spacing;
-		if(!host.TryGetValue2(ChannelData.MirroredKey,out dynamic mirror))
+		if(!host.TryGetValue2(ChannelData.EnabledLiteral,out dynamic mirror))
 			{
 			success=false;
 			}
@@ -141,10 +141,10 @@ internal sealed class ProfileBuilder:ProfileBuilderBase
 		double plateOffset=SteelSectionTables.GetValue(SectionKind.Channel,Axis.FlangeWidth,sizeValue)/2+gapValue/2;
 		// Side plates sit on top and bottom (rotated +/-90 degrees), end plates on both sides (0
 		// and 180 degrees).
-		AddPlates(parentHost,regions,Data.SideElements,Data.SidePlates,size/2.0,Math.PI/2);
-		AddPlates(parentHost,regions,Data.SideElements,Data.SidePlates,size/2.0,-Math.PI/2);
-		AddPlates(parentHost,regions,Data.EndElements,Data.EndPlates,plateOffset,0);
-		AddPlates(parentHost,regions,Data.EndElements,Data.EndPlates,plateOffset,Math.PI);
+		AddPlates(parentHost,regions,Data.PrimaryChild,Data.PrimaryRange,size/2.0,Math.PI/2);
+		AddPlates(parentHost,regions,Data.PrimaryChild,Data.PrimaryRange,size/2.0,-Math.PI/2);
+		AddPlates(parentHost,regions,Data.SecondaryChild,Data.SecondaryRange,plateOffset,0);
+		AddPlates(parentHost,regions,Data.SecondaryChild,Data.SecondaryRange,plateOffset,Math.PI);
 		RegionCollection collection=new RegionCollection(operatorKind,regions.ToArray());
 		result=new BodySet[]{collection};
 		return success;

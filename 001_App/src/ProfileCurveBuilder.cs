@@ -106,7 +106,7 @@ internal sealed class ProfileCurveBuilder : ShapeBuilderBase {
 				ok = false;
 			}
 			state = stateValue;
-			if ( !host.TryGetValue2(LineLoadCommand.SizeKey, out depth) ) {
+			if ( !host.TryGetValue2(LineLoadCommand.sizeDescriptor, out depth) ) {
 				ok = false;
 			}
 			// depth stays dynamic and is still used directly in the y coordinates below, so those

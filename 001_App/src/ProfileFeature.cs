@@ -36,25 +36,25 @@ internal sealed class ProfileFeature : FeatureBase {
         OperatorKind kind = kindValue;
 
         dynamic heightValue;
-        if (!host.TryGetValue2(ProfileParameters.Height, out heightValue)) {
+        if (!host.TryGetValue2(ProfileParameters.InputLiteral, out heightValue)) {
             success = false;
         }
         double height = heightValue;
 
         dynamic spacingValue;
-        if (!host.TryGetValue2(ProfileParameters.Spacing, out spacingValue)) {
+        if (!host.TryGetValue2(ProfileParameters.TotalLiteral, out spacingValue)) {
             success = false;
         }
         double spacing = spacingValue;
 
         dynamic gap;
-        if (!host.TryGetValue2(ProfileParameters.Gap, out gap)) {
+        if (!host.TryGetValue2(ProfileParameters.BaseLiteral, out gap)) {
             success = false;
         }
         double gapWidth = gap;
 
         dynamic closedValue;
-        if (!host.TryGetValue2(ProfileParameters.Closed, out closedValue)) {
+        if (!host.TryGetValue2(ProfileParameters.EnabledLiteral, out closedValue)) {
             success = false;
         }
         bool closed = closedValue;
@@ -86,10 +86,10 @@ internal sealed class ProfileFeature : FeatureBase {
         double plateOffset = SteelSectionTables.GetValue(SectionKind.Channel, Axis.FlangeWidth, height) / 2d + spacing / 2d;
         // Angles of ±π/2 stack the start plates upward and downward from the flange faces. Angles
         // of 0 and π stack the end plates to the right and left.
-        AppendSegments(source, segments, Parameters.StartAnchor, Parameters.StartOffset, heightValue / 2d, Math.PI / 2d, kindValue);
-        AppendSegments(source, segments, Parameters.StartAnchor, Parameters.StartOffset, heightValue / 2d, -Math.PI / 2d, kindValue);
-        AppendSegments(source, segments, Parameters.EndAnchor, Parameters.EndOffset, plateOffset, 0d, kindValue);
-        AppendSegments(source, segments, Parameters.EndAnchor, Parameters.EndOffset, plateOffset, Math.PI, kindValue);
+        AppendSegments(source, segments, Parameters.PrimaryChild, Parameters.PrimaryRange, heightValue / 2d, Math.PI / 2d, kindValue);
+        AppendSegments(source, segments, Parameters.PrimaryChild, Parameters.PrimaryRange, heightValue / 2d, -Math.PI / 2d, kindValue);
+        AppendSegments(source, segments, Parameters.SecondaryChild, Parameters.SecondaryRange, plateOffset, 0d, kindValue);
+        AppendSegments(source, segments, Parameters.SecondaryChild, Parameters.SecondaryRange, plateOffset, Math.PI, kindValue);
 
         result = segments.ToArray();
         return success;
@@ -128,7 +128,7 @@ internal sealed class ProfileFeature : FeatureBase {
             // The segment is translated along x before it is rotated about the origin, so start
             // and position are measured along the rotated direction. For example, with start 100
             // and widths 10 then 20, the translations are 105 and 120.
-            segments.Add(segment.CreateTransformed(new Translation(start + position + width / 2d, 0d, 0d)).Transform(new Rotation(angle, Vector3D.AxisZ)));
+            segments.Add(segment.CreateTransformed(new Translation(start + position + width / 2d, 0d, 0d)).Rotate2(new Rotation(angle, Vector3D.AxisZ)));
             // Each plate begins where the previous one ended.
             position += width;
         }

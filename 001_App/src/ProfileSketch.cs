@@ -26,17 +26,17 @@ internal sealed class ProfileSketch : StructuralMember
 	{
 		try
 		{
-			Kind = EvaluateQuery(source, new QueryKey[1] { IKindedElement.KindKey });
-			Extent = EvaluateQuery(source, new QueryKey[1] { IKindedElement.ExtentKey });
-			Thickness = EvaluateQuery(source, new QueryKey[1] { IKindedElement.ThicknessKey });
-			Origin = EvaluateQuery(source, new QueryKey[1] { IKindedElement.OriginKey });
-			Orientation = EvaluateQuery(source, new QueryKey[1] { IKindedElement.OrientationKey });
-			Constraint = EvaluateQuery(source, new QueryKey[1] { IKindedElement.ConstraintKey });
+			Kind = EvaluateQuery(source, new QueryKey[1] { IKindedElement.ZeroLiteral });
+			Extent = EvaluateQuery(source, new QueryKey[1] { IKindedElement.RatioLiteral });
+			Thickness = EvaluateQuery(source, new QueryKey[1] { IKindedElement.ScaleLiteral });
+			Origin = EvaluateQuery(source, new QueryKey[1] { IKindedElement.LabelLiteral });
+			Orientation = EvaluateQuery(source, new QueryKey[1] { IKindedElement.TitleLiteral });
+			Constraint = EvaluateQuery(source, new QueryKey[1] { IKindedElement.IndexLiteral });
 			if (source != null)
 			{
 				SketchSource sketchSource = source;
 				points = new List<devDept.Geometry.Point3D>();
-				foreach (SketchNode node in sketchSource.GetNodes())
+				foreach (SketchPoint node in sketchSource.GetChildObjects())
 				{
 					points.Add(analysis.GetNodePosition(node, GetOwnerModel().Model.UseAltAxis, 0, null));
 					WeightedPoints.Add((points.Last(), node));
@@ -46,7 +46,7 @@ internal sealed class ProfileSketch : StructuralMember
 				// or there are fewer than two nodes.
 				IsValidated = points.Where((devDept.Geometry.Point3D point) => point == null).Any() || count < 2;
 				Samples = new List<(double, double)>();
-				foreach (SketchSegment segment in sketchSource.GetSegments())
+				foreach (SketchSegment segment in sketchSource.GetSpans())
 				{
 					// Each segment adds one (x, y) sample, in the order GetSegments returns them.
 					List<(double, double)> list = Samples;

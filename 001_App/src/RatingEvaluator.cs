@@ -39,7 +39,7 @@ internal sealed class RatingEvaluator : ValueSourceBase {
         }
         CallSiteCache.WeightSite.Target(CallSiteCache.WeightSite , rateValue);
         object heightValue;
-        if (!values.TryGetValue(SensitivityMeasureSet.ScaleDescriptor, out heightValue)) {
+        if (!values.TryGetValue(SensitivityMeasureSet.ScaleKey, out heightValue)) {
             result = null;
             return false;
         }
@@ -51,7 +51,7 @@ internal sealed class RatingEvaluator : ValueSourceBase {
         // * 30^0.75 gives about 1.03.
         height /= 100d;
         object infoValue;
-        if (!values.TryGetValue(SensitivityMeasureSet.InfoDescriptor, out infoValue)) {
+        if (!values.TryGetValue(SensitivityMeasureSet.InfoKey, out infoValue)) {
             result = null;
             return false;
         }
@@ -87,7 +87,7 @@ internal sealed class RatingEvaluator : ValueSourceBase {
         }
         hasInfill = CallSiteCache.DiscountedSite.Target(CallSiteCache.DiscountedSite , flagValue);
         object periodValue;
-        if (!values.TryGetValue(SensitivityMeasureSet.ValueDescriptor, out periodValue)) {
+        if (!values.TryGetValue(SensitivityMeasureSet.ValueKey, out periodValue)) {
             result = null;
             return false;
         }

@@ -67,15 +67,12 @@ internal sealed class Rebar : CalcerBase
         return Math.PI * d * d / 4d;
     }
 
-    internal double aiya() => GetArea();
+    /// <summary>The bar's name (the standard-bar lookup takes name, diameter and area as aiya, aiyh, aiyi).</summary>
+    internal string aiya() => GetName();
 
     internal double Area => GetArea();
 
-    /// <summary>The perimeter of one bar.</summary>
-    internal double aiyi()
-    {
-        return Math.PI * GetDiameter();
-    }
+    internal double aiyi() => GetArea();
 
     internal CaseLayer GetSurface()
     {

@@ -6,7 +6,7 @@ using Dialogs;
 
 [System.Serializable]
 internal sealed class RegionAreaEvaluator: CalcerFunction {
-    internal RegionAreaEvaluator(CalcerScope b, ICalcerHost e): base(b, e, false, StringDecoder.GetString(994725065)) { }
+    internal RegionAreaEvaluator(CalcerScope b, CalcerKey e): base(b, e, false, StringDecoder.GetString(994725065)) { }
     internal override bool TryEvaluate(ICalcerHost b, out Object e) {
         ICalcerHost m;
         // Hosts other than a value pair look properties up in an empty source.

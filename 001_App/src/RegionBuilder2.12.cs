@@ -908,6 +908,16 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         }
     }
 
+    /// <summary>The entries of one member: the seismic copy pass above keeps the labels and markers whose member is ownerEntity.</summary>
+    private sealed class EntityOwnerFilter
+    {
+        internal FramePlanItem ownerEntity;
+
+        internal bool IsSameEntity((FramePlanItem, LoadCaseElement, string, string, string, double, double, NamedItem) label) => ReferenceEquals(label.Item1, ownerEntity);
+
+        internal bool IsSameEntityAlt((FramePlanItem, LoadCaseElement, string, string, string, double, NamedItem) marker) => ReferenceEquals(marker.Item1, ownerEntity);
+    }
+
     private sealed partial class DelegateCache
     {
         // The member tests of the load passes above: each keeps the members of one kind.

@@ -19,8 +19,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			return;
 		}
 		HatchEntity hatch = pointSet.GetPrimaryKey() as HatchEntity;
-		DesignSheet defaultSheet = this.ApplyConversions(hatch, new CalcKey[] { HatchEntity.SheetKey });
-		double elevation = this.ApplyConversions(hatch, new CalcKey[] { HatchEntity.ElevationKey });
+		DesignSheet defaultSheet = this.ApplyConversions(hatch, new CalcKey[] { HatchEntity.ReferenceLiteral });
+		double elevation = this.ApplyConversions(hatch, new CalcKey[] { HatchEntity.OffsetLiteral });
 		double baseLevel = this.BaseOffset + elevation;
 		if (pointSet != null)
 		{
@@ -37,7 +37,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 				target.Weight = 0.0;
 				target.Density = 0.0;
 			}
-			foreach (SectionEdge edge in hatch.GetEdges())
+			foreach (SectionEdge edge in hatch.GetSegments())
 			{
 				DesignSheet edgeSheet = this.ApplyConversions(edge, new CalcKey[] { SectionEdge.SheetKey });
 				// A sheet set on the edge overrides the hatch's default sheet.

@@ -108,7 +108,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			{
 				OffsetSpec offsetSpec = this.ApplyConversions(nodeMerger, new ConversionKey[]
 				{
-					NodeMerger.SpecKey
+					NodeMerger.Direction
 				}) as OffsetSpec;
 				// With no offset spec, the extensions are measured from the centre.
 				if (offsetSpec == null)

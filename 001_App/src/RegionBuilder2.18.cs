@@ -551,9 +551,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
 		internal (string, LoadCaseElement, LayerRecord) BindTupleSpec(BindingSource source)
 		{
-			string name = (string)source.GetMember(BindingSource.NameKey);
-			LoadCaseElement element = (LoadCaseElement)source.GetMember(BindingSource.ElementKey);
-			return (name, element, (LayerRecord)source.GetMember(BindingSource.RecordKey));
+			string name = (string)source.GetCalcerValue(BindingSource.damageTypeLab);
+			LoadCaseElement element = (LoadCaseElement)source.GetCalcerValue(BindingSource.loadCaseItem);
+			return (name, element, (LayerRecord)source.GetCalcerValue(BindingSource.delFileKnot));
 		}
 
 		internal (string, (LoadCaseElement, string)) ReshapeTriple((string, LoadCaseElement, LayerRecord) item)
@@ -569,9 +569,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
 		internal (string, LoadCaseElement, LayerRecord) BindTupleSpecAlt(BindingSource source)
 		{
-			string name = (string)source.GetMember(BindingSource.NameKey);
-			LoadCaseElement element = (LoadCaseElement)source.GetMember(BindingSource.ElementKey);
-			return (name, element, (LayerRecord)source.GetMember(BindingSource.RecordKey));
+			string name = (string)source.GetCalcerValue(BindingSource.damageTypeLab);
+			LoadCaseElement element = (LoadCaseElement)source.GetCalcerValue(BindingSource.loadCaseItem);
+			return (name, element, (LayerRecord)source.GetCalcerValue(BindingSource.delFileKnot));
 		}
 
 		internal (string, (LoadCaseElement, string)) ReshapeTripleAlt((string, LoadCaseElement, LayerRecord) item)

@@ -847,7 +847,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         internal string NameOfGroup(IGrouping<ValueTuple<FrameAnalysis, Bucket, LoadPattern>, ValueTuple<FrameAnalysis, Bucket, LoadPattern, double, double, double>> group)
         {
             // The group is named after the load pattern in its key.
-            return group.Key.Item3.GetName();
+            return group.Key.Item3.Name;
         }
 
         internal ValueTuple<FrameAnalysis, Bucket, LoadPattern> DropTupleMeasuresAlt(ValueTuple<FrameAnalysis, Bucket, LoadPattern, double, double, double> tuple)
@@ -857,7 +857,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         internal string NameOfGroupAlt(IGrouping<ValueTuple<FrameAnalysis, Bucket, LoadPattern>, ValueTuple<FrameAnalysis, Bucket, LoadPattern, double, double, double>> group)
         {
-            return group.Key.Item3.GetName();
+            return group.Key.Item3.Name;
         }
 
         internal double ReadItem5Alt(ValueTuple<FrameAnalysis, Bucket, LoadPattern, double, double, double> tuple)
@@ -872,7 +872,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         internal string NameOfGroupB(IGrouping<ValueTuple<FrameAnalysis, Bucket, LoadPattern>, ValueTuple<FrameAnalysis, Bucket, LoadPattern, double>> group)
         {
-            return group.Key.Item3.GetName();
+            return group.Key.Item3.Name;
         }
 
         internal double ReadItem4Alt(ValueTuple<FrameAnalysis, Bucket, LoadPattern, double> tuple)

@@ -141,7 +141,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
             for (int y = 0; y < nb; y++) {
                 // Horizontal edges are skipped; only edges that change height receive member
                 // crossings.
-                if (!(mapped[y].Y.Tolerance(mapped[y + 1].Y, tolerance: 1e-7))) { //also need to create vertical
+                if (!(AnnotationToolCommand.AreClose(mapped[y].Y, mapped[y + 1].Y, tolerance: 1e-7))) { //also need to create vertical
                     Point3D eip1 = edges[y], eip4 = edges[y + 1];
                     double eip0 = angplan[y], eip3 = angplan[y + 1];
                     foreach (var quemove in framePlanItems) {

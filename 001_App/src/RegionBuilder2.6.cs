@@ -241,11 +241,11 @@ internal sealed partial class RegionBuilder2
         double minHeight = 0d;
         if (alongX && CollectionHelpers.HasItems(sectionsAt0))
         {
-            minHeight = sectionsAt0.Min(b => b.H);
+            minHeight = sectionsAt0.Min(b => b.Height);
         }
         else if (CollectionHelpers.HasItems(sectionsAt90))
         {
-            minHeight = sectionsAt90.Min(b => b.H);
+            minHeight = sectionsAt90.Min(b => b.Height);
         }
 
         // The edge zone is the larger of 100 and 4% of the smaller plan span, compared against the

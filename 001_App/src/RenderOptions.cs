@@ -146,10 +146,10 @@ internal class RenderOptions : BaseNode, IBatchWriter
 
     internal virtual BaseNode CreateDerived(CalcerNode owner, AnnotationToolCommand command, BinderBase binder)
     {
-        return CreateInstance(owner as BuildingModel, command, binder);
+        return CreateInstance(owner, command, binder);
     }
 
-    internal virtual BaseNode CreateInstance(BuildingModel owner, AnnotationToolCommand command, BinderBase binder)
+    internal virtual BaseNode CreateInstance(CalcerNode owner, AnnotationToolCommand command, BinderBase binder)
     {
         return CreateCalcer(owner, command, binder);
     }

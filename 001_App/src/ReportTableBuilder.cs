@@ -103,7 +103,7 @@ internal sealed class ReportTableBuilder : ReportExportBase
             general[6, 1] = TextCell(FlagText(ShowSecondFlag), textStyle);
             // The last label is a single Greek phi symbol rather than decoded text, and its value
             // is Rate.
-            general[7, 0] = new HeadingBlock(new CompositeBlock(new NamedObject[] { new GreekSymbol(GreekLetter.Phi) }), textStyle, false, false);
+            general[7, 0] = new HeadingBlock(new CompositeBlock(new NamedObject[] { new SymbolLabel(SymbolKind.Phi) }), textStyle, false, false);
             general[7, 1] = TextCell(Rate.ToString(), textStyle);
             generalColors[0, 0] = headerColor;
             generalColors[0, 1] = headerColor;
@@ -239,7 +239,7 @@ internal sealed class ReportTableBuilder : ReportExportBase
         results[7, 2] = NumberCell(Intercept, 2, textStyle);
         results[8, 0] = new CompositeDocumentStep(true, new Block2[]
         {
-            new HeadingBlock(new CompositeBlock(new NamedObject[] { new GreekSymbol(GreekLetter.Phi) }), symbolStyle, false, true),
+            new HeadingBlock(new CompositeBlock(new NamedObject[] { new SymbolLabel(SymbolKind.Phi) }), symbolStyle, false, true),
             TextCell(StringDecoder.GetString(994823652), textStyle),
             new HeadingBlock(new CompositeBlock(new NamedObject[] { new TextLabel(StringDecoder.GetString(994822847)) }), symbolStyle, false, true)
         });

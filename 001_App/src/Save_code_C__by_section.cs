@@ -10,9 +10,9 @@ using Dialogs;
 [Serializable]
 internal sealed class ArcCalcer : ComputedCalcer
 {
-    private SectionElement element;
+    private LongitudinalRebarItem element;
 
-    internal ArcCalcer(ModelContext context, CalcerKey key, SectionElement element)
+    internal ArcCalcer(ModelContext context, CalcerKey key, LongitudinalRebarItem element)
         : base(context, key, false, StringDecoder.GetString(994725065))
     {
         this.element = element;
@@ -69,19 +69,19 @@ internal sealed class ArcCalcer : ComputedCalcer
         }
 
         bool absolute = true;
-        double pointX = element.GetInnerElement().GetCenterX(frame, absolute);
-        double pointY = element.GetInnerElement().GetCenterY(frame, absolute);
-        double topLevel = element.GetInnerElement().GetTopElevation(frame, absolute);
+        double pointX = element.GetInnerElement().ComputeOffsetX(frame, absolute);
+        double pointY = element.GetInnerElement().ComputeOffsetY(frame, absolute);
+        double topLevel = element.GetInnerElement().ComputeWidth(frame, absolute);
 
         object offsetValue;
-        if (!host.TryGetValue2(SectionElement.EndOffsetMeta, out offsetValue))
+        if (!host.TryGetValue2(LongitudinalRebarItem.EndOffsetMeta, out offsetValue))
         {
             ok = false;
         }
         double offset = (dynamic)offsetValue;
 
         object radiusValue;
-        if (!host.TryGetValue2(SectionElement.StartOffsetMeta, out radiusValue))
+        if (!host.TryGetValue2(LongitudinalRebarItem.StartOffsetMeta, out radiusValue))
         {
             ok = false;
         }

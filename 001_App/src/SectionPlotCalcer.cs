@@ -119,7 +119,7 @@ internal sealed class SectionPlotCalcer : ValueSourceBase
             new object[] { origin, halfWidthPoint, halfHeightPoint, cover, maturity, firstRebar, secondRebar, thirdRebar, -1, null, hasOffset, offsetX, offsetY });
 
         // The result is a one-element array holding only this series.
-        result = new ResultItem[] { series };
+        result = new BDSRRIS[] { series };
         return complete;
     }
 }

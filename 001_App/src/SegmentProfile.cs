@@ -73,11 +73,11 @@ internal sealed class SegmentProfile : StructuralMember
                 double position = 0;
                 double startValue = EvaluateQuery(Template, AxisKind3.HeaderDescriptor);
                 double endValue = EvaluateQuery(Template, AxisKind3.RowDescriptor);
-                bool detailedMode = GetOwnerModel().Model.ume();
+                bool detailedMode = GetOwnerModel().Model.MatchesSelection();
                 loadCase = command.GetLayout().atkl(ArgumentFlags.CaseKey02);
                 if (loadCase != null)
                 {
-                    element = GetOwnerModel().Model.umf(IsDetailed, loadCase, GetSource().GetLayout(), detailedMode);
+                    element = GetOwnerModel().Model.FindPairedEntity(IsDetailed, loadCase, GetSource().GetLayout(), detailedMode);
                     Pairs.Add(((Anchor)new ThermalLoad(false, element, startValue, 2, Template), (Anchor)new ThermalLoad(true, element, endValue, 1, Template), false));
                 }
                 bounds = EvaluateQuery(Template, AxisKind3.BoundsDescriptor);
@@ -361,7 +361,7 @@ internal sealed class SegmentProfile : StructuralMember
                 // used for the caps.
                 List<(Point3D, Point3D, int)> top = new List<(Point3D, Point3D, int)>();
                 List<(Point3D, Point3D, int)> bot = new List<(Point3D, Point3D, int)>();
-                dje_zBZCE2L2ME62GJN798WZ3MB2849FNDERZ3Z_ejd.amnc(i, top, bot, this);
+                SolidCalcerBase.CollectBoundaryEdges(i, top, bot, this);
                 Point3D top1 = default,
                     top2 = default;
                 if (top.Count >= 2)
@@ -744,11 +744,11 @@ internal sealed class SegmentProfile : StructuralMember
             Boundaries.Add(boundary);
             foreach (var pt in reg.Item3)
             {
-                ConnectionNode node = new ConnectionNode(GetSource(), this, pt, true, GetOwnerModel(), pt.Z == OwnerModel.Model.uma());
+                ConnectionNode node = new ConnectionNode(GetSource(), this, pt, true, GetOwnerModel(), pt.Z == OwnerModel.Model.GetItems().First().GetElevation());
                 Vertices.Add(node);
             }
         }
-        foreach (var pt in from pt2 in Lines.SelectMany(b => b.GetSamplePoints()).Concat(Regions.SelectMany(b => b.GetSamplePoints())).ToArray() where pt2.Z == OwnerModel.Model.uma() select pt2)
+        foreach (var pt in from pt2 in Lines.SelectMany(b => b.GetSamplePoints()).Concat(Regions.SelectMany(b => b.GetSamplePoints())).ToArray() where pt2.Z == OwnerModel.Model.GetItems().First().GetElevation() select pt2)
         {
             ConnectionNode node = new ConnectionNode(GetSource(), this, pt, false, GetOwnerModel(), true);
             Vertices.Add(node);

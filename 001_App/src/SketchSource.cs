@@ -179,7 +179,7 @@ internal sealed class SketchSource : IKindedElement
     protected override void CollectState(Dictionary<object, Dialogs.DUPI> dic)
     {
         base.CollectState(dic);
-        RegisterDescriptor(GetDescriptor());
+        atkd(GetDescriptor());
     }
 
     public SortedObservableList<SketchSegment> GetDescriptor
@@ -188,7 +188,7 @@ internal sealed class SketchSource : IKindedElement
         return SortedObservableList<SketchSegment>.GetOrCreate(
             new CalcerDescriptor(new ResourceKey((byte)1, "Lines"), "", "",
             "Elbow.Lines", default((bool, byte, byte, byte, byte)?)),
-            Spans, true, ViewSettings, false, false, ViewMode.Hidden, null, null, null, null, false);
+            Spans, true, CaseTextSource, false, false, ViewMode.Hidden, null, null, null, null, false);
     }
 
     /// <summary>
@@ -237,5 +237,11 @@ internal sealed class SketchSource : IKindedElement
                 return;
             }
         }
+    }
+
+    /// <summary>Removes the sketch from its storey's elements (as FoundMat.Delete).</summary>
+    internal void Delete()
+    {
+        (GetOwnerNode() as ItemCollection<SceneObject>)?.RemoveValue(this);
     }
 }

@@ -92,7 +92,7 @@ internal sealed class SpatialEntityDeserializer : ValueSourceBase
             record = (dynamic)recordValue;
         }
 
-        List<IChartElement> series = new List<IChartElement>();
+        List<BDSRRIS> series = new List<BDSRRIS>();
         Point2D start = new Point2D(0d, 0d);
         // For example, width 400 and length 150 give an end x of 50. The end goes negative once
         // length exceeds half the width.
@@ -127,7 +127,7 @@ internal sealed class SpatialEntityDeserializer : ValueSourceBase
 
         if (data != null)
         {
-            series.Add((IChartElement)new ChartSeries(
+            series.Add((BDSRRIS)new ChartSeries(
                 new EntityDescriptor(EntityKind.Section),
                 rebar,
                 null,

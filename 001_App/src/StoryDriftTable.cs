@@ -309,7 +309,7 @@ internal sealed class StoryDriftTable : RenderOptions
         List<string> names = new List<string>();
         foreach (Assignment item in GetCommand().Blocks)
         {
-            ExpressionBlock expression = item as ExpressionBlock;
+            TermEquation expression = item as TermEquation;
             if (expression != null)
             {
                 foreach (BaseNode node in expression.LeadingTerms.Children.Where(child => child is Accessor))
@@ -363,7 +363,7 @@ internal sealed class StoryDriftTable : RenderOptions
                         BodyRegistry registry = WinMain.MBuilding.Evaluate(cursor, new CalcerProperty[] { CursorKeys.PrimaryCalcer });
                         IPathSegment segment = WinMain.MBuilding.Evaluate(cursor, new CalcerProperty[] { CursorKeys.SecondaryCalcer });
                         double factor = WinMain.MBuilding.Evaluate(cursor, new CalcerProperty[] { CursorKeys.TertiaryCalcer });
-                        double angle = WinMain.MBuilding.Evaluate(cursor, new CalcerProperty[] { CursorKeys.AngleCalcer });
+                        double angle = WinMain.MBuilding.Evaluate(cursor, new CalcerProperty[] { CursorKeys.QuaternaryCalcer });
                         // A cursor with zero factor adds nothing in either direction.
                         if (factor != 0d)
                         {

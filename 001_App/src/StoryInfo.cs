@@ -179,7 +179,7 @@ internal sealed partial class StoryInfo: CalcerBase {
             AddColumn(CreateAmountValue());
             AddColumn(CreatePercentValue());
             AddColumn(CreateCategoryRelation());
-            AddColumn(CreateBaseColumn());
+            AddColumn(CreateChildrenRelation());
     }
 
     internal AlignmentProperty CreateNameColumn()
@@ -263,7 +263,7 @@ internal sealed partial class StoryInfo: CalcerBase {
            this,
            false,
            true,
-           GetCommand().BuildCategoryList(),
+           GetCommand().SlabDeck(),
            ColumnMode.Editable,
            true, 
            false, false, false, true,

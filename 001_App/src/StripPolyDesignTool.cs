@@ -46,9 +46,9 @@ internal sealed class StripPolyDesignTool : ToolBase
         PointTwoDAddedList = new List<ProfileSpec>();
         BeamWidth.ValueDouble = 50;
         BeamDepth.ValueDouble = 50;
-        if ((GetHost() as StopLayout).GetDrawing().levels.FirstOrDefault(level => level.GetName() == ComEleDesignStripPoly.StripPolyNameText) == null)
+        if ((GetHost() as StopLayout).GetDrawing().Levels.FirstOrDefault(level => level.GetName() == ComEleDesignStripPoly.StripPolyNameText) == null)
         {
-            (GetHost() as StopLayout).GetDrawing().levels.First();
+            (GetHost() as StopLayout).GetDrawing().Levels.First();
         }
 
         Dimension fakev = (Dimension)(GetHost() as StopLayout).GetDrawing().buildings.FirstOrDefault(item => item.GetName() == ComEleDesignStripPoly.StripPolyTitleText);
@@ -276,7 +276,7 @@ internal sealed class StripPolyDesignTool : ToolBase
                         }
                         else
                         {
-                            regionscheck?.GetOwner().BuildDesignStripPoly(this.BeamWidth.ValueDouble, this.BeamDepth.ValueDouble, this.stripDesign.MaterialSteel, this.stripDesign.StripLayer.Value, this.stripDesign.StripType.Value, PointTwoDAddedList.Select((Sel) => new WeightedEntry(Sel.GetWidth(), Sel.GetHeight(), Sel.GetSecondKind(), 0)).ToArray());
+                            regionscheck?.GetOwnerNode().BuildDesignStripPoly(this.BeamWidth.ValueDouble, this.BeamDepth.ValueDouble, this.stripDesign.MaterialSteel, this.stripDesign.StripLayer.Value, this.stripDesign.StripType.Value, PointTwoDAddedList.Select((Sel) => new WeightedEntry(Sel.GetWidth(), Sel.GetHeight(), Sel.GetSecondKind(), 0)).ToArray());
                         }
                         // A new restore point is taken after a successful build. A later failure
                         // then undoes only the strip that failed, not the strips already built.

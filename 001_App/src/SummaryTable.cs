@@ -93,8 +93,8 @@ internal sealed class SummaryTable : RenderOptions
                 TextValue text = dx.GetCalcerValue(ChildFrame.Text);
                 switch (text.Kind) 
                 {
-                    case EntryKind.Text: s[z, 0] = new ParagraphElement(dx.GetCaption(), ms); break;
-                    case EntryKind.BoldText: s[z, 0] = new ParagraphElement(dx.GetCaption(), y); break;
+                    case EntryKind.Text: s[z, 0] = new ParagraphElement(dx.GetName(), ms); break;
+                    case EntryKind.BoldText: s[z, 0] = new ParagraphElement(dx.GetName(), y); break;
                     case EntryKind.StoryHeight: var File_CP = GetOwnerCommand().GetCalcEngine(); int lld = (int)PrilaFens.WinMain.MBuilding.ReadValue(File_CP, StoryRangeSettings.TopStoryCountKey); int fff = (int)PrilaFens.WinMain.MBuilding.ReadValue(File_CP, StoryRangeSettings.BottomStoryCountKey); double ttt = 0; var av = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().ToArray(); double xx = av.Count();
                                                                                                                                                                  // Skips the first fff+1 storeys and the top lld
                                                                                                                                                                  // ones. With 10 storeys, bottom 2 and top 3, indices

@@ -17,7 +17,7 @@ internal sealed class SummaryTableSection : RenderOptions
     #region calcers
 
     internal SummaryTableSection(
-        BuildingModel building,
+        CalcerNode building,
         AnnotationToolCommand eccSds,
         BinderBase win,
         params Dialogs.ICalcerHost[] args) : base(building, eccSds, win, true, false, args)
@@ -251,7 +251,7 @@ internal sealed class SummaryTableSection : RenderOptions
     #endregion
 
     internal override BaseNode CreateInstance(
-        BuildingModel building,
+        CalcerNode building,
         AnnotationToolCommand eccSds,
         BinderBase win)
     {
@@ -259,7 +259,7 @@ internal sealed class SummaryTableSection : RenderOptions
     }
 
     internal static new BaseNode CreateDefault(
-        BuildingModel building,
+        CalcerNode building,
         AnnotationToolCommand eccSds,
         BinderBase win)
     {
@@ -425,7 +425,7 @@ internal sealed class SummaryTableSection : RenderOptions
     /// and writes one two-column table per group name.
     /// </summary>
     private void WriteCombinationTables(ReportBuilder b, string prefix,
-        NodeCollection<Annotation2>
+        ItemCollection<Annotation2>
                 piers,
         BuildContext tablebreakstyle,
         bool calcDesign, bool calcPierBeamDesign, bool calcPierPileDesign,

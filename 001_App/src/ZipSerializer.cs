@@ -60,7 +60,7 @@ internal sealed class ZipSerializer
 				}
 				catch (Exception ex)
 				{
-					dje_zNRF3GTBQD2QUAR8GWPSNFRGN4KK8C8R722_ejd.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
+					Activation.ErrorDialog.ShowError(ex.ToString(), StringDecoder.GetString(994796480));
 					throw;
 				}
 			}

@@ -282,7 +282,7 @@ internal sealed class WallDrawingTool : ToolBase
             this.ResetCore();
 
             BeamLoad wallType = (nry() as StopLayout).GetDrawing().CreateStartCaseList()
-                .Where(x => x.aqsb() == BuildingDB.Commands.Scenarios.ComEleWall.agaq)
+                .Where(x => x.aqsb() == BuildingDB.Commands.Scenarios.ComEleWall.WallTitleText)
                 .FirstOrDefault();
 
             // If no wall type matches the preferred key, the first entry is used. First() throws
@@ -293,7 +293,7 @@ internal sealed class WallDrawingTool : ToolBase
             }
 
             BandPlot wallBand = (nry() as StopLayout).GetDrawing().CalcerListSource
-                .Where(x => x.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleWall.agar)
+                .Where(x => x.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleWall.WallLevelText)
                 .FirstOrDefault();
 
             if (wallBand == null)

@@ -116,11 +116,11 @@ internal sealed class AddLevelTool: ToolBase {
                         BuildingLevel level = first.GetSecondKind();
                         first = points[0];
                         int count = first.GetCount();
-                        LevelCalcer calcer = new LevelCalcer(GetDocument().Processors, GetDocument(), AnnotationToolCommand.CreateDescriptor(GetDocument().Processors, "Level height diameter", 1, false, true, string.Empty), elevation.ValueDouble, topHeight.ValueDouble, width, height, level, count, Array.Empty<ICalcerHost>());
+                        LongitudinalRebarItem calcer = new LongitudinalRebarItem(fob().Processors, fob(), AnnotationToolCommand.GetUniqueName(fob().Processors, "Level height diameter", 1, false, true, string.Empty), elevation.ValueDouble, topHeight.ValueDouble, width, height, level, count, Array.Empty<ICalcerHost>());
                         // The constructed level is not stored here; its constructor is relied on
                         // to register it with the document, and the checkpoint after it then
                         // records it.
-                        new BuildingLevel(GetDocument().DeflectionRules, GetDocument(), AnnotationToolCommand.CreateDescriptor(GetDocument().DeflectionRules, "Level display > -> " + calcer.GetDisplayName(), 1, false, true, string.Empty), CalcCellKind.ColorStatic, 0, -0.5, null, calcer);
+                        new BuildingLevel(fob().DeflectionRules, fob(), AnnotationToolCommand.GetUniqueName(fob().DeflectionRules, "Level display > -> " + calcer.GetDisplayName(), 1, false, true, string.Empty), CalcCellKind.ColorStatic, 0, -0.5, null, calcer);
                         lastCheckpoint = GetHistory().CreateCheckpoint();
                         ribbonItems = null;
                         points = new List<ProfileSpec>();

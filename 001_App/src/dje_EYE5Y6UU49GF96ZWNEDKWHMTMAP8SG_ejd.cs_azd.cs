@@ -88,11 +88,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
     return ApplyConversions(GetSource().ahfw(), new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.IncludeChildrenKey });
   }
 
-  internal LoadCaseElement FindPairedEntity(bool b, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd e, ArgumentFlags i, bool m) {
+  internal LoadCaseElement FindPairedEntity(bool b, LoadCaseElement e, ArgumentFlags i, bool m) {
     if (!b || !m) return e;
-    foreach (BaseNode r in i.dje_zRA2ESC8YC5XK8WQZ6ANDTTMSQMZA_ejd.dje_z82DKLDRJPJAW9JA_ejd) {
-      dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd first = r.atkl(ParameterizedCall.akhl);
-      if ((object)first == e) return r.atkl(ParameterizedCall.akhm);
+    foreach (BaseNode r in i.Invocation.Children) {
+      LoadCaseElement first = r.atkl(ParameterizedCall.FirstValueSeries);
+      if ((object)first == e) return r.atkl(ParameterizedCall.SecondValueSeries);
     }
     return e;
   }

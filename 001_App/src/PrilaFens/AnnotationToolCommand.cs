@@ -87,6 +87,9 @@ using OxyPlot.Series;
 			return nodeVisitors;
 		}
 
+		// The saved selection sets (NamedGuid: GeometryExporter/GeometryContainer) the main window adds, lists and removes.
+		internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> DisplayParam => CellItems;
+
 		internal CheckTarget GetSelectedEntry()
 		{
 			return currentPlayer;

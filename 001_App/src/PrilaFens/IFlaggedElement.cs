@@ -103,9 +103,9 @@ namespace PrilaFens
             return true;
         }
 
-        internal override void ResetOffsets()
+        internal override void ResetLiterals()
         {
-            base.ResetOffsets();
+            base.ResetLiterals();
             // If the base reset left no X offset item, both offsets are set back to zero.
             if (!HasItem(EntityRelation.OffsetXProperty))
             {
@@ -130,8 +130,8 @@ namespace PrilaFens
                 .Select(corner => new WeightedEntry(corner.GetX() + dx, corner.GetY() + dy, corner.GetCachedHead(), corner.GetCachedLevel()))
                 .ToArray();
             IFlaggedElement copy = InvokeFactory(factory, 994646072, points);
-            // ApplyState is skipped when the factory returns null or this same instance.
-            if (copy != null && (object)this != copy) ApplyState(copy);
+            // MergeFrom is skipped when the factory returns null or this same instance.
+            if (copy != null && (object)this != copy) MergeFrom(copy);
             return copy;
         }
 
@@ -143,7 +143,7 @@ namespace PrilaFens
                 .Select(pair => new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel()))
                 .ToArray();
             IFlaggedElement copy = InvokeFactory(factory, 994646221, points);
-            if (copy != null && (object)this != copy) ApplyState(copy);
+            if (copy != null && (object)this != copy) MergeFrom(copy);
             // The angle is read from this element, so the value written to the copy is never the
             // copy's own.
             double rotation = (dynamic)GetCalcerValue(EntityRelation.RotationProperty);
@@ -153,7 +153,7 @@ namespace PrilaFens
             // 110, which is stored as -70. Exactly -90 becomes 90.
             if (rotation > 90) rotation -= 180;
             if (rotation <= -90) rotation += 180;
-            // Written after ApplyState, so this turned angle is the value left on the copy.
+            // Written after MergeFrom, so this turned angle is the value left on the copy.
             copy.SetCalcerLiteral(EntityRelation.RotationProperty, false, rotation);
             return copy;
         }
@@ -166,7 +166,7 @@ namespace PrilaFens
                 .Select(pair => new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel()))
                 .ToArray();
             IFlaggedElement copy = InvokeFactory(factory, 994646214, points);
-            if (copy != null && (object)this != copy) ApplyState(copy);
+            if (copy != null && (object)this != copy) MergeFrom(copy);
             return copy;
         }
 
@@ -198,11 +198,11 @@ namespace PrilaFens
             return (IFlaggedElement)created;
         }
 
-        internal override void ApplyState(SceneObject target)
+        internal override void MergeFrom(SceneObject target)
         {
             // A null target is ignored. A target of another type gets only the base state.
             if (target == null) return;
-            base.ApplyState(target);
+            base.MergeFrom(target);
             if (!(target is IFlaggedElement))
             {
                 return;

@@ -334,7 +334,7 @@ namespace PrilaFens
 				// The cast comes first, so a member that is not a DynamicValue returns false
 				// before any of its methods is called. The && chain stops at the first failing
 				// check, so later calls run only on capped elements with a valid finish.
-				return value != null && value.IsCapped() && value.GetFinish().IsValid() && b.GetPrimaryKey() is ArcEntity && b.InitialState != null;
+				return value != null && value.IsCapped() && value.GetFinish().IsActive() && b.GetPrimaryKey() is ArcEntity && b.InitialState != null;
 			}
 
 			internal (DynamicValue, double) ToScoredElement(DynamicValue b)

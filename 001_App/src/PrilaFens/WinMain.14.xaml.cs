@@ -74,7 +74,7 @@ namespace PrilaFens
 
                         // A frame is only considered when its geometry lies on the girder axis
                         // within TOL (1 model unit), using 1e-07 as the finer tolerance.
-                        if (AnnotationToolCommand.PointOnLine(frameObj.Item4.aklc(), line1.Item1.Axis, 1e-07, TOL))
+                        if (AnnotationToolCommand.PointOnLine(frameObj.Item4.GetCentroid(), line1.Item1.Axis, 1e-07, TOL))
                         {
                             devDept.Geometry.Vector3D vector1 = new devDept.Geometry.Vector3D(frameObj.Item4.akla(), frameObj.Item4.aklb());
                             devDept.Geometry.Vector3D vector2 = new devDept.Geometry.Vector3D(line1.Item1.Axis.P0, line1.Item1.Axis.P1);
@@ -92,8 +92,8 @@ namespace PrilaFens
                                 // been assigned.
                                 if (MBuilding.FrameDataByEntity.ContainsKey(line1.Item1.GetSection()))
                                 {
-                                    var concSection = new ColumnSectionMatch();
-                                    concSection.Reference = MBuilding.FrameDataByEntity[line1.Item1.GetSection()];
+                                    var concSection = new ColumnSectionMatcher();
+                                    concSection.Section = MBuilding.FrameDataByEntity[line1.Item1.GetSection()];
 
                                     var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.abab);
                                     var allSections = allSectionDBs.FirstOrDefault();
@@ -101,13 +101,13 @@ namespace PrilaFens
                                     // The existing section is reused only when it equals the
                                     // designed reference; otherwise a matching section is looked
                                     // up, and a new one is built only if none matches.
-                                    if (allSections == null || !concSection.Reference.Equals(allSections))
+                                    if (allSections == null || !concSection.Section.Equals(allSections))
                                     {
-                                        var allDims = WinMain.winMainThis.EtabsData.Joints.Where(concSection.Matches);
+                                        var allDims = WinMain.winMainThis.EtabsData.Joints.Where(concSection.MatchesSection);
                                         var dim = allDims.FirstOrDefault();
                                         if (dim == null)
                                         {
-                                            sectionNameEx = EtabsBuildSectionColumn(concSection.Reference, etabs_cSapModel2020, addedSections, addedCornerRebarSections);
+                                            sectionNameEx = EtabsBuildSectionColumn(concSection.Section, etabs_cSapModel2020, addedSections, addedCornerRebarSections);
                                         }
                                         else
                                         {
@@ -124,19 +124,19 @@ namespace PrilaFens
 
                                 if (MBuilding.uid.ContainsKey(line1.Item1.GetSection()))
                                 {
-                                    var concSection = new BeamSectionMatch();
-                                    concSection.Target = MBuilding.uid[line1.Item1.GetSection()];
+                                    var concSection = new BeamSectionMatcher();
+                                    concSection.Section = MBuilding.uid[line1.Item1.GetSection()];
 
                                     var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.abac);
                                     var allSections = allSectionDBs.FirstOrDefault();
                                     string sectionNameEx = string.Empty;
-                                    if (allSections == null || !concSection.Target.Equals(allSections))
+                                    if (allSections == null || !concSection.Section.Equals(allSections))
                                     {
-                                        var allDims = WinMain.winMainThis.EtabsData.Joints.Where(concSection.Matches);
+                                        var allDims = WinMain.winMainThis.EtabsData.Joints.Where(concSection.MatchesSection);
                                         var dim = allDims.FirstOrDefault();
                                         if (dim == null)
                                         {
-                                            sectionNameEx = EtabsBuildSectionBeam(concSection.Target, etabs_cSapModel2020, addedSections, addedCornerRebarSections);
+                                            sectionNameEx = EtabsBuildSectionBeam(concSection.Section, etabs_cSapModel2020, addedSections, addedCornerRebarSections);
                                         }
                                         else
                                         {
@@ -206,7 +206,7 @@ namespace PrilaFens
                     // patch is skipped.
                     if (etabs_cSapModel2020.DatabaseTables.GetTableForEditingArray(tableKey, groupName, ref TableVersion, ref fieldKeyList, ref NumRecords, ref nameFilter.Names) == 0)
                     {
-                        nameFilter.afup = fieldKeyList.Select(DelegateCache.Instance.MakeNameIntKeyBeta)
+                        nameFilter.Offset = fieldKeyList.Select(DelegateCache.Instance.MakeNameIntKeyBeta)
                                                       .First(DelegateCache.Instance.IsNamedTypeD).Item2;
                         // If no field satisfies this filter, FirstOrDefault yields a default tuple
                         // and the column offset becomes 0.

@@ -45,7 +45,7 @@ namespace PrilaFens
             }
 
             List<DynamicValue> gridLines = [];
-            foreach (var los in MBuilding.GetAllItemsWithChildren().Where(b => b is DynamicValue && ((b as DynamicValue)!.IsCapped() && (b as DynamicValue)!.GetFinish().IsValid())).ToArray())
+            foreach (var los in MBuilding.GetAllItemsWithChildren().Where(b => b is DynamicValue && ((b as DynamicValue)!.IsCapped() && (b as DynamicValue)!.GetFinish().IsActive())).ToArray())
             {
                 gridLines.Add(los as DynamicValue);
             }
@@ -63,7 +63,7 @@ namespace PrilaFens
 
             // Sections holds the distinct primary keys of capped, finished element lines and of
             // non-ignored plan items. Attachments are gathered only for these keys.
-            var Sections = ElemLines.Where(b => b.IsCapped() && b.GetFinish().IsValid()).Cast<StructuralMember>()
+            var Sections = ElemLines.Where(b => b.IsCapped() && b.GetFinish().IsActive()).Cast<StructuralMember>()
                 .Concat(wLines.Where(b => b is FramePlanItem))
                 .Select(b => b.GetPrimaryKey()).Distinct().ToArray();
 

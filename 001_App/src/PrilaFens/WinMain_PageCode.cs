@@ -100,7 +100,7 @@ namespace PrilaFens
                 HashSet<double> yCoordinate = new HashSet<double>();
                 // Only items with a TopPoint contribute. The sets drop exact duplicate doubles, so
                 // two columns at X = 5.0 give one grid line, but 5.0 and 5.0000001 give two.
-                foreach (FramePlanItem elm3D in MBuilding.GetAllItemsWithChildren().Where(a => a.TopPoint != null))
+                foreach (FramePlanItem elm3D in MBuilding.GetAllItemsWithChildren().Where(a => a is FramePlanItem f && f.TopPoint != null))
                 {
                     xCoordinate.Add(elm3D.TopPoint.X);
                     yCoordinate.Add(elm3D.TopPoint.Y);

@@ -325,7 +325,7 @@ namespace PrilaFens
                     // Only capped, valid, arc-keyed members with an initial state take part in
                     // matching.
                     StructuralMember[] wallMembers = MBuilding.GetMembers().Where(b =>
-                        b is DynamicValue value && value.IsCapped() && value.GetFinish().IsValid() &&
+                        b is DynamicValue value && value.IsCapped() && value.GetFinish().IsActive() &&
                         b.GetPrimaryKey() is ArcEntity && b.InitialState != null).ToArray();
 
                     // Every candidate arc is reset before matching so that the Max accumulation

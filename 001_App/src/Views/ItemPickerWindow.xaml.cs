@@ -11,9 +11,9 @@ namespace Views
             Title = title;
             allowAccept = acceptOnReturn;
             DataContext = items;
-            var bindings = new PickerBindings(items, null);
-            SearchBox.SetBinding(Xceed.Wpf.Toolkit.WatermarkTextBox.TextProperty, bindings.qcc());
-            ItemList.SetBinding(ItemsControl.ItemsSourceProperty, bindings.qcd());
+            var bindings = new SearchableItemsView(items, null);
+            SearchBox.SetBinding(Xceed.Wpf.Toolkit.WatermarkTextBox.TextProperty, bindings.CreateSearchTextBinding());
+            ItemList.SetBinding(ItemsControl.ItemsSourceProperty, bindings.CreateSourceBinding());
             KeyDown += OnKeyDown;
             // Escape cancels, and the first Up or Down moves focus into the list; any other key
             // sends focus back to the search box so typing always filters.

@@ -9,11 +9,11 @@ namespace Views
     /// Ribbon group that shows one coded item; its header, tooltip and colour follow the item's
     /// info.
     /// </summary>
-    internal sealed class ItemRibbonGroup : RibbonGroupBox, IItemHost
+    internal sealed class ItemRibbonGroup : RibbonGroupBox, ElementRef
     {
         TextCodec codec;
 
-        AnalysisOptions info;
+        CalcerDescriptor info;
 
         byte codecKind = 6;
 
@@ -28,16 +28,18 @@ namespace Views
             return codec;
         }
 
-        public AnalysisOptions GetItemInfo()
+        public CalcerDescriptor GetItemInfo()
         {
             return info;
         }
 
-        public AnalysisOptions FetchItemInfo()
+        public CalcerDescriptor FetchItemInfo()
         {
             return info;
         }
-        public void SetItemInfo(AnalysisOptions b)
+        ResourceKey ElementRef.GetCurrentEntry() => GetCodec();
+        CalcerDescriptor ElementRef.GetCurrentInfo() => FetchItemInfo();
+        public void SetItemInfo(CalcerDescriptor b)
         {
             info = b;
 
@@ -54,7 +56,7 @@ namespace Views
                 // Every assignment builds a fresh codec, but bound info is kept only when none
                 // exists, so info set by SetItemInfo or ApplyItemInfo takes precedence.
                 codec = new TextCodec(codecKind, value);
-                AnalysisOptions b = ItemBinder.Bind(codec, this);
+                CalcerDescriptor b = LanguageResolver.FindEntry(codec, this);
                 if (info == null)
                 {
                     info = b;
@@ -89,7 +91,7 @@ namespace Views
             // empty strings.
             if (info == null)
             {
-                info = new AnalysisOptions(
+                info = new CalcerDescriptor(
                     codec,
 
                     Header == null ? string.Empty : Header.ToString(),
@@ -120,7 +122,7 @@ namespace Views
         }
 
 
-        public void ApplyItemInfo(AnalysisOptions b)
+        public void ApplyItemInfo(CalcerDescriptor b)
         {
             if (b != null)
             {
@@ -128,7 +130,7 @@ namespace Views
                 ToolTip = b.Description;
                 info = b;
 
-                Brush brush = App.Views.BrushProvider.ToBrush(b.GetColor());
+                Brush brush = App.Views.BrushProvider.ToBrush(b.GetDefaultValue());
                 if (brush is not null)
                 {
                     // A transparent colour leaves the foreground unchanged; the brushes are

@@ -343,7 +343,7 @@ namespace Views
 		private global::System.Drawing.Color GetGradientColor(double value)
 		{
 			// Maps value 0 to hue 170 and value 1 to hue 0, so higher values shift toward red.
-			global::System.Drawing.Color result = ColorPalette.aeil(-170.0 * value + 170.0, 1.0, 0.9);
+			global::System.Drawing.Color result = HueScaleItem.HslToColor(-170.0 * value + 170.0, 1.0, 0.9);
 			return result;
 		}
 

@@ -68,7 +68,7 @@ namespace App.Scenarios
 			this.context = context;
 			base.DataContext = context;
 			context.CM.Attach(this, false);
-			SearchableItemsView factory = new SearchableItemsView(context.GetItemSource(), null);
+			SearchableItemsView factory = new SearchableItemsView(context.BuildExtraResults(), null);
 			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateSearchTextBinding());
 			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateSourceBinding());
 			this.PropertiesPanel.DataContext = context.CM;
@@ -196,8 +196,8 @@ namespace App.Scenarios
 			this.PropertiesPanel.DoUnPause();
 			if (this.context.GetUndoStack().GetCount() > num)
 			{
-				this.context.GetUndoStack().MergeFrom(num);
-				this.context.GetUndoStack().SetLastDescription(description);
+				this.context.GetUndoStack().Collapse(num);
+				this.context.GetUndoStack().AddStopPoint(description);
 			}
 		}
 

@@ -92,8 +92,8 @@ namespace App.Scenarios {
                     }
                     first = false;
                 }
-                var checkBox = new ItemCheckBox();
-                checkBox.SetText(_s.ToString());
+                var checkBox = new CheckItem();
+                checkBox.ppy(_s.ToString());
                 checkBox.Click += C_Click;
                 checkBox.Tag = _s;
                 checkBox.IsChecked = chck;

@@ -75,7 +75,7 @@ namespace App.Views
 			// created reference gets preselected; otherwise the list keeps whatever RefreshList
 			// selected.
 			FilterContext current = calcerHost.CreateCalcerRef(editedItem);
-			List<FilterContext> list = new List<FilterContext>((IEnumerable<FilterContext>)owner.GetContexts());
+			List<FilterContext> list = new List<FilterContext>((IEnumerable<FilterContext>)owner.GetChildContexts());
 			if (principal != null)
 			{
 				list.AddRange(principal.GetChildContexts());
@@ -188,7 +188,7 @@ namespace App.Views
 			{
 				// For typed nodes the value is converted through dynamic to double, which throws
 				// at run time if it is null or has no numeric conversion.
-				new FilterContext((ItemStore)command.GetItems(), (CalcerKeys2)command, AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext((ItemStore)command.GetItems(), (CalcerKeys2)command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
 			else
 			{
@@ -196,7 +196,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
 			// Committing before RefreshList means the new context is already in the model when the
 			// list is rebuilt, so it becomes the single added entry and gets selected.
@@ -220,7 +220,7 @@ namespace App.Views
 			{
 				// Created on the primary key's store with EndVenue, unlike the plain add, which
 				// uses the command and DefaultVenue.
-				new FilterContext((ItemStore)command.GetPrimaryKey().GetItems(), (CalcerKeys2)command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				new FilterContext((ItemStore)command.GetPrimaryKey().GetItems(), (CalcerKeys2)command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			else
 			{
@@ -228,7 +228,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			command.GetHistory().Commit();
 			Building.GetHistory().Refresh(StringDecoder.GetString(994818872));

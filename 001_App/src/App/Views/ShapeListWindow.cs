@@ -32,7 +32,7 @@ namespace App.Views
 
 			uEyeshotManager = eyeshotManager;
 			DataContext = eyeshotManager;
-			eyeshotManager.CommandSet.__n124a1dafa5784a8df4e455de(this, false);
+			eyeshotManager.CommandSet.Attach(this, false);
 
 			EditListView();
 			propertiesPanel.DataContext = eyeshotManager.CommandSet;

@@ -25,7 +25,7 @@ namespace App.Views
 			{
 				// Commands are matched by Guid; a shortcut with no matching command, or one whose
 				// command lacks details, is not listed.
-				CommandInfo command = LanguageResolver.PendingCallbacks.Where((CommandInfo f) => f.__nb6661a890e55575a4f05b6b2().aixe() == entry.Key).FirstOrDefault();
+				ElementRef command = LanguageResolver.PendingCallbacks.Where((ElementRef f) => f.__nb6661a890e55575a4f05b6b2().aixe() == entry.Key).FirstOrDefault();
 				if (command != null && command.__nf6d65321fc059d86239b4454() != null)
 				{
 					_entries.Add(new ShortcutEntry(entry.Key.ToString(), command.__nf6d65321fc059d86239b4454().Title, command.__nf6d65321fc059d86239b4454().Description, entry.Value.Item3));

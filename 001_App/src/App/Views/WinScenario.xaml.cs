@@ -245,7 +245,7 @@ namespace App.Views
         /// </summary>
         internal void DoBusy(string s, Func<bool> action)
         {
-            this.toolCommand.CM.__n3f7370b915426072b5a83d44();
+            this.toolCommand.CM.Refresh();
             this.PropertiesPanel.DoPause();
             int j = this.toolCommand.atfd().aubi();
             int snapshot = this.toolCommand.atfd().aubr();
@@ -259,8 +259,8 @@ namespace App.Views
                 this.toolCommand.atfd().aubs(snapshot);
             }
 
-            this.toolCommand.atfd().aube(j);
-            this.toolCommand.CM.__n3f7370b915426072b5a83d44();
+            this.toolCommand.atfd().Commit(j);
+            this.toolCommand.CM.Refresh();
             this.PropertiesPanel.DoUnPause();
 
             // History entries are only touched when the action added some beyond the saved count

@@ -75,7 +75,7 @@ namespace BuildingDB.Commands.Scenarios
 
             // The area marked with the foundation strip kind is preferred. Otherwise the first
             // area is used, which throws if the drawing has no areas.
-            Contour Sp1 = (Contour)(GetLayout() as StopLayout).GetDrawing().AreaList.Where(p => p.GetKind() == ComEleFoundStrip.FoundStripAreaKind).FirstOrDefault();
+            Contour Sp1 = (Contour)(GetLayout() as StopLayout).GetDrawing().AreaList.Where(p => p.GetName() == ComEleFoundStrip.FoundStripNameText).FirstOrDefault();
 
 
 
@@ -98,7 +98,7 @@ namespace BuildingDB.Commands.Scenarios
 
             // A fresh builder is created on every reset, so the previous section and layer choices
             // are not carried over.
-            StripBuilder = new StripSelection(Sp1, Elm1, ComEleDesignStripPoly.DefaultBoundary);
+            StripBuilder = new StripSelection(Sp1, Elm1, ComEleDesignStripPoly.StripPolyAnchor);
 
 
 
@@ -280,7 +280,7 @@ namespace BuildingDB.Commands.Scenarios
                             // edge. An element with fewer than two nodes contributes no edges.
                             foreach (FoundationElement sd in founds)
                             {
-                                StripNode[] nodes = sd.GetNodes().Cast<StripNode>().ToArray();
+                                PlacementCalcer[] nodes = sd.GetNodes().Cast<PlacementCalcer>().ToArray();
                                 for (int cunt = 0; cunt < nodes.Length - 1; cunt++)
                                 {
                                     segggggg.Add((sd, new Segment2D(nodes[cunt].GetX(frame, PrilaFens.WinMain.ApplyReshapers), nodes[cunt].GetY(frame, PrilaFens.WinMain.ApplyReshapers), nodes[cunt + 1].GetX(frame, PrilaFens.WinMain.ApplyReshapers), nodes[cunt + 1].GetY(frame, PrilaFens.WinMain.ApplyReshapers))));

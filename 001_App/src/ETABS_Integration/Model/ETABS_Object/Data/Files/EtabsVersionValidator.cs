@@ -9,7 +9,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
     /// groups.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class EtabsVersionValidator : global::ETABS_Integration.Model.ETABS_Object.ValidatorBase
+    internal sealed class EtabsVersionValidator : global::ValueSourceBase
     {
         internal EtabsVersionValidator
         (
