@@ -125,6 +125,8 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<RequestHandlerBase> ExtraAreaSections => RequestHandlers;
     internal ItemCollection<PersistentBase> PanelSections => PersistentItems;
     internal ItemCollection<PersistentBase> ExtraPanelSections => ChartItemSource;
+    // The frame-section pair (ArgumentPairReader.6.cs: FrameSections then ExtraFrameSections), as ArgumentPairReader.10.cs:31 concatenates it.
+    internal ItemCollection<NamedItem3> ExtraFrameSections => CalcerSource;
     // The floor/area sections offered as choices (both lists).
     internal System.Collections.Generic.IEnumerable<RequestHandlerBase> CreateFirstCaseTable() => System.Linq.Enumerable.Concat(CalcerOptions, RequestHandlers);
     // The wall sections offered as choices (both lists).
@@ -175,6 +177,8 @@ internal sealed partial class AnnotationToolCommand
 
     // The document's active mass source is stored under the default-mass-source key.
     private static LiteralValue MassSourceKey => ResultNode;
+    // The same key as the import's active item (ArgumentPairReader.5.cs: reset, then set to the mass source flagged default).
+    internal static LiteralValue ActiveItemKey => ResultNode;
 
     // Their choices: the mass sources (the DynamicResult30 list) and the soils (the GridSheet items).
     internal SortedObservableList<DynamicResult30> GetMassSources() => CreatePrimaryList();

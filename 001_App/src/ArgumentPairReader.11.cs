@@ -31,7 +31,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             // Except(values) skips copies made earlier in this pass, so a moved arc is not moved
             // again when its new story comes up. ToArray takes a snapshot, so RemoveItem below
             // does not change the sequence being looped over.
-            foreach (object obj in story.GetOwnerNode().GetItems().Except(values).ToArray<object>())
+            foreach (object obj in story.GetOwnerNode().GetChildren().Except(values).ToArray<object>())
             {
                 arc = (obj as ArcEntity);
                 bool flag = arc != null;

@@ -212,7 +212,7 @@ internal sealed class BeamDesign : ColumnDesignLegacyJob
             new (string, string)[]
             {
                 ("Length of Hoop Rebar", ""),
-                ("", rebar.GetDescription()),
+                ("", rebar.Describe()),
                 (StringDecoder.GetString(994661072), StringDecoder.GetString(995059576))
             });
 

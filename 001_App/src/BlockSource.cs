@@ -455,13 +455,13 @@ internal sealed class BlockSource : CalcerBase
                 {
                     case Line line:
 
-                        b.yer.hsn(line, transformation, false, DrawMode2.ajk);
+                        b.yer.AddLine(line, transformation, false, DrawMode2.ajk);
 
                         break;
 
                     case ICurve curve:
 
-                        b.yer.hso(curve, transformation, false, DrawMode2.ajk);
+                        b.yer.AddCurve(curve, transformation, false, DrawMode2.ajk);
 
                         break;
 
@@ -481,7 +481,7 @@ internal sealed class BlockSource : CalcerBase
                 // PointBlockGenerator gets the rotation converted back from radians to degrees.
                 b.ygf(0, new PointBlockGenerator(Column, b, new ValueTuple<double, double>(elementX, elementY), 0d, GetRotation() * 180d / Math.PI, Column, false));
 
-                b.yer.hsp(new Point3D(elementX, elementY, 0d), null, DrawMode2.ajk, new object[] { Column });
+                b.yer.AddPoint(new Point3D(elementX, elementY, 0d), null, DrawMode2.ajk, new object[] { Column });
             }
         }
     }

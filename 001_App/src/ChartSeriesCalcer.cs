@@ -56,7 +56,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         rebar = CallSiteCache.ConvertToReading.Target.Invoke(CallSiteCache.ConvertToReading, rawRebar);
         object rawFactor;
-        if (!host.TryGetValue2(PointSeriesNode.FactorDescriptor, out rawFactor))
+        if (!host.TryGetValue2(PointSeriesNode.FirstValueDescriptor, out rawFactor))
         {
             success = false;
         }
@@ -66,7 +66,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         factor = CallSiteCache.ConvertToDoubleA.Target.Invoke(CallSiteCache.ConvertToDoubleA, rawFactor);
         object rawMinBound;
-        if (!host.TryGetValue2(PointSeriesNode.MinBoundDescriptor, out rawMinBound))
+        if (!host.TryGetValue2(PointSeriesNode.FirstRangeDescriptor, out rawMinBound))
         {
             success = false;
         }
@@ -76,7 +76,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         minBound = CallSiteCache.ConvertToVector.Target.Invoke(CallSiteCache.ConvertToVector, rawMinBound);
         object rawMinLow;
-        if (!host.TryGetValue2(PointSeriesNode.MinLowDescriptor, out rawMinLow))
+        if (!host.TryGetValue2(PointSeriesNode.SecondValueDescriptor, out rawMinLow))
         {
             success = false;
         }
@@ -86,7 +86,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         minLow = CallSiteCache.ConvertToDoubleB.Target.Invoke(CallSiteCache.ConvertToDoubleB, rawMinLow);
         object rawMinValue;
-        if (!host.TryGetValue2(PointSeriesNode.MinValueDescriptor, out rawMinValue))
+        if (!host.TryGetValue2(PointSeriesNode.PairedValueDescriptor, out rawMinValue))
         {
             success = false;
         }
@@ -96,7 +96,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         minValue = CallSiteCache.ConvertToDoubleC.Target.Invoke(CallSiteCache.ConvertToDoubleC, rawMinValue);
         object rawMaxBound;
-        if (!host.TryGetValue2(PointSeriesNode.MaxBoundDescriptor, out rawMaxBound))
+        if (!host.TryGetValue2(PointSeriesNode.SecondRangeDescriptor, out rawMaxBound))
         {
             success = false;
         }
@@ -106,7 +106,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         maxBound = CallSiteCache.ConvertToVector2.Target.Invoke(CallSiteCache.ConvertToVector2, rawMaxBound);
         object rawMaxLow;
-        if (!host.TryGetValue2(PointSeriesNode.MaxLowDescriptor, out rawMaxLow))
+        if (!host.TryGetValue2(PointSeriesNode.ThirdValueDescriptor, out rawMaxLow))
         {
             success = false;
         }
@@ -131,7 +131,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         }
         // The dimension is read from the rebar's Label2 property, so the rebar value must convert
         // to a non-null Rebar before this line.
-        dimension = CallSiteCache.ConvertToPoint.Target.Invoke(CallSiteCache.ConvertToPoint, rebar.GetProperty(Rebar.Label2));
+        dimension = CallSiteCache.ConvertToPoint.Target.Invoke(CallSiteCache.ConvertToPoint, rebar.GetCalcerValue(Rebar.Label2));
         // Length and amount are evaluated against the source paired with this dimension, not
         // against the host directly.
         scaledPair = new ValuePair(source, dimension);
@@ -157,7 +157,7 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         points = pointSeries.GetPoints2();
         series = new ChartSeries(descriptor, seriesRebar, null, seriesFactor, seriesLength, seriesAmount, minSpan, maxSpan, points);
         // The result is always a one-element array that holds the series.
-        result = new Dialogs.IChartElement[] { series };
+        result = new Dialogs.BDSRRIS[] { series };
         return success;
     }
     /// <summary>

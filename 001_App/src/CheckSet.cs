@@ -2,20 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>The set of checks a design runs (a OneKind), as the value of a design parameter key (compared by the kind; the choices are every kind).</summary>
+/// <summary>The set of checks a design runs (an AnalysisMode, as DesignResultSet), as the value of a design parameter key (compared by the kind; the choices are every kind).</summary>
 [Serializable]
 internal sealed class CheckSet : IEquatable<CheckSet>
 {
-    internal CheckSet(OneKind value)
+    internal CheckSet(AnalysisMode value)
     {
         Mode = value;
     }
 
-    internal OneKind Mode { get; }
+    internal AnalysisMode Mode { get; }
 
     internal static CheckSet[] GetAll()
     {
-        return Enum.GetValues(typeof(OneKind)).Cast<OneKind>().Select(v => new CheckSet(v)).ToArray();
+        return Enum.GetValues(typeof(AnalysisMode)).Cast<AnalysisMode>().Select(v => new CheckSet(v)).ToArray();
     }
 
     internal static CheckSet[] GetOptions()
@@ -25,7 +25,7 @@ internal sealed class CheckSet : IEquatable<CheckSet>
 
     public bool Equals(CheckSet other)
     {
-        return other != null && EqualityComparer<OneKind>.Default.Equals(Mode, other.Mode);
+        return other != null && EqualityComparer<AnalysisMode>.Default.Equals(Mode, other.Mode);
     }
 
     public override bool Equals(object obj)

@@ -7,7 +7,7 @@ using Dialogs;
 [Serializable]
 internal sealed class ColumnDesign : AngleKeys
 {
-	internal ColumnDesign(CalcerNode parent, AnnotationToolCommand command, string name, double start, double end, ReferenceValue source, Rebar roughness, Rebar width, Rebar height, int slope, int pressure, bool firstFlag, bool secondFlag, double diameter, double friction = 2d, double depth = 2d, bool isClosed = false, double margin = 10d, double tolerance = 10d, double flow = 15d, bool isEnabled = true, bool isReversed = true) : base(parent, command, name, start, end, source, firstFlag, secondFlag)
+	internal ColumnDesign(CalcerNode parent, AnnotationToolCommand command, string name, double start, double end, ConcreteMaterial source, Rebar roughness, Rebar width, Rebar height, int slope, int pressure, bool firstFlag, bool secondFlag, double diameter, double friction = 2d, double depth = 2d, bool isClosed = false, double margin = 10d, double tolerance = 10d, double flow = 15d, bool isEnabled = true, bool isReversed = true) : base(parent, command, name, start, end, source, firstFlag, secondFlag)
 	{
 		// IsReversed is only written when it differs from the true default, so reading it back
 		// must cope with no stored value.
@@ -109,7 +109,7 @@ internal sealed class ColumnDesign : AngleKeys
 	internal override CalcItem<ConvertedValue> BuildValueCell()
 	{
 		// Offers only ReferenceValue entries from the command's calc list as choices.
-		return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where(GetCommand().BuildCalcList(), (ConvertedValue b) => b is ReferenceValue), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+		return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where(GetCommand().BuildCalcList(), (ConvertedValue b) => b is ConcreteMaterial), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
 	}
 
 	internal CalcItem<Rebar> RoughnessResult()

@@ -36,7 +36,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 		// new column.
 		if (r != null && (object)this != (object)r)
 		{
-			ApplyState(r);
+			MergeFrom(r);
 		}
 		return r;
 	}
@@ -51,7 +51,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 		ColumnEntity r = i.amfc(atkl(IFlaggedElement.StartPointDescriptor), atkl(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, p);
 		if (r != null && (object)this != (object)r)
 		{
-			ApplyState(r);
+			MergeFrom(r);
 		}
 		return r;
 	}
@@ -65,19 +65,19 @@ internal sealed class ColumnEntity : IFlaggedElement
 		ColumnEntity p = e.amfc(atkl(IFlaggedElement.StartPointDescriptor), atkl(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, m);
 		if (p != null && (object)this != (object)p)
 		{
-			ApplyState(p);
+			MergeFrom(p);
 		}
 		return p;
 	}
 
-	internal override void ApplyState(SceneObject b)
+	internal override void MergeFrom(SceneObject b)
 	{
 		if (b == null)
 		{
 			return;
 		}
 		// Base state is copied onto any target, but the limits only onto another column.
-		base.ApplyState(b);
+		base.MergeFrom(b);
 		if (!(b is ColumnEntity))
 		{
 			return;

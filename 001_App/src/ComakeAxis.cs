@@ -148,7 +148,7 @@ class ComakeAxis : ToolBase
         {
             if (dc_.GetCommandParameter() is ProfileSpec)
             {
-                ProfileSpec q = dc_.GetCommandParameter() as ProfileSpec;
+                ProfileSpec q = (ProfileSpec)dc_.GetCommandParameter();
                 if (q.GetFirstKind()!=null)
                 {
                     // Crossings are computed once per session, on the first click, and reused for
@@ -214,20 +214,20 @@ class ComakeAxis : ToolBase
                             if (tsCash is ArcModel)
                             {
                                 ArcModel ov_ = tsCash as ArcModel;
-                                ov_selectedWorkLinesArr = ov_.PrimaryLines.Cast<GridRow>().
-                                    Concat(ov_.SecondaryLines).Concat(ov_.AddedLines).Concat(ov_.ExtraLeaderItems).ToArray();
-                                selectedAxes = ov_.PrimaryLines.ToArray();
-                                selectedCols = ov_.SecondaryLines.ToArray();
+                                ov_selectedWorkLinesArr = ov_.primaryItems.Cast<GridRow>().
+                                    Concat(ov_.secondaryItems).Concat(ov_.topLines).Concat(ov_.bottomLines).ToArray();
+                                selectedAxes = ov_.primaryItems.ToArray();
+                                selectedCols = ov_.secondaryItems.ToArray();
 
                                 var alls = PrilaFens.WinMain.winMainThis.allGrides;
-                                foreach (ZCoordinateKey ax_ in ov_.PrimaryLines)
+                                foreach (ZCoordinateKey ax_ in ov_.primaryItems)
                                 {
                                     var win = alls.FirstOrDefault(args => args.GetContour() == ax_);
                                     if (win != null)
                                     {
                                         var line = win.GetPaths()[win.GetPaths().Keys.First()];
 
-                                        foreach (ArcGridLine ii_ in ov_.SecondaryLines)
+                                        foreach (AngleKey ii_ in ov_.secondaryItems)
                                         {
                                             var win1 = alls.FirstOrDefault(args => args.GetContour() == ii_);
                                             if (win1 != null)
@@ -365,15 +365,15 @@ class ComakeAxis : ToolBase
                                 if (doMirror)
                                 {
 
-                                    var col = new ArcLinePair(
-                                seebDb.AddedLines, GetDocument(), seebDb, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
-                                alllines.Select(pt => ((ZCoordinateKey)pt.b1, (ArcGridLine)pt.b2)).ToArray());
+                                    var col = new DesignItemList(
+                                seebDb.topLines, GetAnnotationCommand(), seebDb, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+                                alllines.Select(pt => ((ZCoordinateKey)pt.b1, (AngleKey)pt.b2)).ToArray());
                                 }
                                 else
                                 {
-                                    var col = new ArcLinePair(
-                                seebDb.ExtraLeaderItems, GetDocument(), seebDb, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
-                                alllines.Select(pt => ((ZCoordinateKey)pt.b1, (ArcGridLine)pt.b2)).ToArray());
+                                    var col = new DesignItemList(
+                                seebDb.bottomLines, GetAnnotationCommand(), seebDb, AnnotationToolCommand.GetUniqueName(ov_selectedWorkLinesArr, "Ось", 1, false, false, string.Empty), true, AggregateMode.None,
+                                alllines.Select(pt => ((ZCoordinateKey)pt.b1, (AngleKey)pt.b2)).ToArray());
                                 }
 
                             }

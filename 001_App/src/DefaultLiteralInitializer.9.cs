@@ -39,13 +39,13 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                         // kept; exact double equality means values that differ slightly are left
                         // out.
                         var matchingSamples = (from t in samples where filter.MatchesCandidateDepth(t) select t).ToArray();
-                        // Item3 is used as a one-based index into avrt, so it must be at least 1
-                        // and no larger than avrt's length or the lookup throws.
-                        var ratios = section.EvaluateCandidates(LoadNames, avrs, avrt[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item5, matchingSamples, MinDepth, 0d, 20d, MaxDepth, MaxX, MaxWidth, avrt[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item1, avrt[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item2, avrt[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item6, samples, PrilaFens.WinMain.winMainThis.EtabsData, matcher.Candidates[matcher.CurrentIndex].Item1, avry, MaxRatio, Margin, LimitPairs, IsClosed, AllowRotation, new CacheOptions(LayoutKind.ControlCalc));
+                        // Item3 is used as a one-based index into Placements, so it must be at least 1
+                        // and no larger than Placements's length or the lookup throws.
+                        var ratios = section.EvaluateCandidates(LoadNames, Sections, Placements[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item5, matchingSamples, MinDepth, 0d, 20d, MaxDepth, MaxX, MaxWidth, Placements[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item1, Placements[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item2, Placements[matcher.Candidates[matcher.CurrentIndex].Item3 - 1].Item6, samples, PrilaFens.WinMain.winMainThis.EtabsData, matcher.Candidates[matcher.CurrentIndex].Item1, MaxLength, MaxRatio, Margin, LimitPairs, IsClosed, AllowRotation, new CacheOptions(LayoutKind.ControlCalc));
                         // A pairing list is built only from the second candidate on and only when
-                        // avse is set, because it compares this level with the previous one in
+                        // IncludeEdges is set, because it compares this level with the previous one in
                         // levels.
-                        if(!(!(matcher.CurrentIndex > 0 & avse))) {
+                        if(!(!(matcher.CurrentIndex > 0 & IncludeEdges))) {
                             // Reads levels at CurrentIndex - 1, which exists only because every
                             // earlier pass added exactly one level before this pass began.
                             var pairs = DefaultLiteralInitializer.FilterByDemandRatio(matcher.Candidates[matcher.CurrentIndex - 1].Item1, levels[matcher.CurrentIndex - 1].Item2.Keys.ToArray(), matcher.Candidates[matcher.CurrentIndex].Item1, ratios.Keys.ToArray(), PrilaFens.WinMain.winMainThis.EtabsData.LayerPlans, PrilaFens.WinMain.winMainThis.EtabsData.Angles, Penalty);
@@ -61,7 +61,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 var bestScore = double.MaxValue;
                 // Starts at level 0 and covers levels.Count levels, beginning with an empty
                 // partial arrangement and zero running cost.
-                Ordering.avff.SearchBest(false, Ordering.avfg, Ordering.avfh, groups, !HasBounds & avsh == 100d, ref bestScore, 0d, levels, 0, levels.Count, new List<ValueTuple<int, ColumnSection, double, string>>(), avse, pairings, avrt, LowerBound, Scale);
+                Ordering.avff.SearchBest(false, Ordering.avfg, Ordering.avfh, groups, !HasBounds & UpperBound == 100d, ref bestScore, 0d, levels, 0, levels.Count, new List<ValueTuple<int, ColumnSection, double, string>>(), IncludeEdges, pairings, Placements, LowerBound, Scale);
                 Ordering.avfg.tap(string.Empty, Ordering.avfh, true);
             }
         }

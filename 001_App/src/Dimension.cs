@@ -15,8 +15,8 @@ internal sealed class Dimension : ConvertedValue
 		// The Density literal starts at zero. The steel default of 0.00785 sits in the cell below,
 		// not in this literal.
 		base.SetCalcerLiteral(Dimension.Density, false, 0.0);
-		CalcerValue densityCell = new NumericCell(this, null, 0.00785);
-		CalcerValue densityValue = new ValueBase(this, null, string.Empty, new CalcerKey[]
+		IValueSource densityCell = new NumericCell(this, null, 0.00785);
+		IValueSource densityValue = new ValueBase(this, null, string.Empty, new CalcerKey[]
 		{
 			Dimension.Density
 		});

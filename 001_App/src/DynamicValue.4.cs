@@ -173,7 +173,7 @@ internal sealed partial class DynamicValue : StructuralMember
         // Nothing is built for a dirty member, and the cap factors are left untouched.
         if (isDirty)
             return;
-        var spec = OwnerModel.Data.SegmentSpecs[Attachment];
+        var spec = OwnerModel.Model.statesByKey[Attachment];
         // Picks EndCap when firstStoreyDif is set, otherwise StartCap. The factor changes below
         // are made to that object directly, so calling this again on the same object multiplies
         // the factors again.
@@ -395,7 +395,7 @@ internal sealed partial class DynamicValue : StructuralMember
         {
             if (child is EdgeRef)
             {
-                ChangeRecord record = EvaluateQuery(child, new QueryKey[] { EdgeRef.RecordKey });
+                ChangeRecord record = EvaluateQuery(child, new QueryKey[] { EdgeRef.NumberLiteral });
                 var caseType = string.Empty;
                 switch (record.Category)
                 {
@@ -430,21 +430,21 @@ internal sealed partial class DynamicValue : StructuralMember
 
                 // The value and load case are read from the same child, and each edge child adds
                 // one assignment tagged with its category's case type.
-                double value = EvaluateQuery(child, new QueryKey[] { EdgeRef.ValueKey });
-                LoadCaseElement loadCase = EvaluateQuery(child, new QueryKey[] { ChildItem2.ElementKey });
+                double value = EvaluateQuery(child, new QueryKey[] { EdgeRef.ScaleLiteral });
+                LoadCaseElement loadCase = EvaluateQuery(child, new QueryKey[] { ChildItem2.Descriptor });
                 // A category outside the listed cases leaves caseType empty while the assignment
                 // is still added.
-                OwnerModel.Data.LoadAssignments.Add((this, loadCase, caseType, value, new Anchor(StringDecoder.GetString(995004479) + child.GetName(), loadCase, value, Steps), value));
+                OwnerModel.Model.regionLabels.Add((this, loadCase, caseType, value, new Anchor(StringDecoder.GetString(995004479) + child.GetName(), loadCase, value, Steps), value));
             }
             else if (child is CompositeMember composite)
             {
                 // Each group member of a composite adds its own assignment, all with the same case
                 // type and an anchor named after the composite.
-                foreach (BaseNode member in composite.Group.Members)
+                foreach (BaseNode member in composite.Evaluator.Children)
                 {
                     var loadCase = (LoadCaseElement)EvaluateQuery(member, new QueryKey[] { CallNode.LoadCaseKey });
                     var value = (double)EvaluateQuery(member, new QueryKey[] { CallNode.FactorKey });
-                    OwnerModel.Data.LoadAssignments.Add((this, loadCase, StringDecoder.GetString(994827259), value, new Anchor(StringDecoder.GetString(995004479) + composite.GetName(), loadCase, value, Steps), value));
+                    OwnerModel.Model.regionLabels.Add((this, loadCase, StringDecoder.GetString(994827259), value, new Anchor(StringDecoder.GetString(995004479) + composite.GetName(), loadCase, value, Steps), value));
                 }
             }
             else if (child is ScalarRef)
@@ -452,7 +452,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 // Scalar children are queried, but their results are thrown away and nothing is
                 // added to LoadAssignments.
                 _ = (double)EvaluateQuery(child, new QueryKey[] { ScalarRef.ValueKey });
-                _ = (ElementRecord)EvaluateQuery(child, new QueryKey[] { ChildItem2.ElementKey });
+                _ = (ElementRecord)EvaluateQuery(child, new QueryKey[] { ChildItem2.Descriptor });
             }
         }
     }

@@ -143,11 +143,11 @@ internal sealed partial class DynamicValue : StructuralMember
         // gets 0 and an existing key keeps its value.
         if (!IsClosed)
         {
-            foreach (var load in GetOwnerModel().Model.Assignments.Where(b =>
+            foreach (var load in GetOwnerModel().Model.regionLabels.Where(b =>
                 b.Item1 == this && b.Item3 == StringDecoder.GetString(994827259)))
             {
                 // Load cases with no factor in fak are skipped.
-                if (fak.TryGetValue(load.Item2.GetCaseName(), out double factor))
+                if (fak.TryGetValue(load.Item2.GetName(), out double factor))
                 {
                     double weighted = load.Item6 * factor * area;
                     total += weighted;

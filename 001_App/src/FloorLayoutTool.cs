@@ -43,12 +43,12 @@ internal sealed class FloorLayoutTool : ToolBase
         _PointTwoDs = new List<ProfileSpec>();
         // The default floor type is looked up by name and replaced by the first floor when
         // missing, or always in elevator mode.
-        RequestHandlerBase projectObject = (ManagerScenario() as StopLayout).GetDrawing().CreateFirstCaseTable().Where(b => { return b.GetDisplayName() == BuildingDB.Commands.Scenarios.ComEleFloor.DefaultFloorName; }).FirstOrDefault();
+        RequestHandlerBase projectObject = (ManagerScenario() as StopLayout).GetDrawing().CreateFirstCaseTable().Where(b => { return b.GetDisplayName() == BuildingDB.Commands.Scenarios.ComEleFloor.FloorNameText; }).FirstOrDefault();
         if (projectObject == null || this.isFloor)
         {
             projectObject = (ManagerScenario() as StopLayout).GetDrawing().RequestHandlers.FirstOrDefault();
         }
-        ArgSet projectObject2 = (ManagerScenario() as StopLayout).GetDrawing().SecondarySource.Where(b => { return b.GetName() == BuildingDB.Commands.Scenarios.ComEleFloor.DefaultSectionName; }).FirstOrDefault();
+        ArgSet projectObject2 = (ManagerScenario() as StopLayout).GetDrawing().SecondarySource.Where(b => { return b.GetName() == BuildingDB.Commands.Scenarios.ComEleFloor.FloorTitleText; }).FirstOrDefault();
         if (projectObject2 == null)
         {
             projectObject2 = (ManagerScenario() as StopLayout).GetDrawing().SecondarySource.FirstOrDefault();

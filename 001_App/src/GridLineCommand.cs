@@ -41,7 +41,7 @@ internal sealed class GridLineCommand : ToolBase
     {
         if (state.GetCommand() == ComGridLine.AutoGridLines)
         {
-            var layout = (DimensionLayout)(GetView() as StopLayout).GetDrawing().CoordinateSystems.First();
+            var layout = (DimensionLayout)(GetView() as StopLayout).GetDrawing().OrderedSteps.First();
             var optionsWindow = (BoundsState)state.GetCommandParameter();
 
             // Second flag set means both line sets are cleared and recreated from the option

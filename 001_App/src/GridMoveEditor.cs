@@ -264,13 +264,13 @@ internal sealed class GridMoveEditor : ToolBase
                         }
                     }
 
-                    layout.Invalidate(layout.FirstSeries, false, false);
+                    layout.ArrangeDescending(layout.FirstSeries, false, false);
 
                     if (moved)
                     {
-                        layout.Invalidate(layout.FirstSeries, false, false);
+                        layout.ArrangeDescending(layout.FirstSeries, false, false);
 
-                        layout.Invalidate(layout.DetailRows, false, false);
+                        layout.ArrangeDescending(layout.DetailRows, false, false);
 
                         if (updateEtabs.Val)
                         {

@@ -39,7 +39,7 @@ internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnum
             true,
             ButtonStyle.List)
     {
-        nyv = this;
+        Instance = this;
         this.__vectors = __vectors;
         stringKeySelector = __sortByStr;
         numberKeySelector = __sortByDbl;
@@ -275,7 +275,7 @@ internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnum
         return ___items.GetEnumerator();
     }
 
-    public IEnumerable GetItemsView()
+    public IEnumerable GetItems()
     {
         Synchronize();
 
@@ -289,7 +289,7 @@ internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnum
             return false;
         }
 
-        return EqualityComparer<object>.Default.Equals(nze(), he.nze());
+        return EqualityComparer<object>.Default.Equals(GetInstance(), he.GetInstance());
     }
 
     private sealed class SourceKey

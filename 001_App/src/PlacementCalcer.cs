@@ -84,7 +84,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd system = coordinateSystem;
 			// When no coordinate system is chosen, or it finds no intersection at (posX, posY),
 			// the raw coordinates are laid out with SeriesPairCalculator and the element literal,
-			// if set, goes through atko.
+			// if set, is cleared (ClearCalcer).
 			bool flag7 = system == null || system.FindClosestIntersection(frame, this.layoutHolder, this, posX, posY) == null;
 			if (flag7)
 			{
@@ -92,7 +92,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 				bool flag8 = this.HasItem(PlacementCalcer.ElementDescriptor);
 				if (flag8)
 				{
-					this.atko(PlacementCalcer.ElementDescriptor);
+					this.ClearCalcer(PlacementCalcer.ElementDescriptor, false);
 				}
 			}
 		}
@@ -166,7 +166,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 					bool flag8 = this.HasItem(PlacementCalcer.ElementDescriptor);
 					if (flag8)
 					{
-						this.atko(PlacementCalcer.ElementDescriptor);
+						this.ClearCalcer(PlacementCalcer.ElementDescriptor, false);
 					}
 				}
 				this.atjw();
@@ -726,7 +726,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 				bool flag5 = this.HasItem(PlacementCalcer.ElementDescriptor);
 				if (flag5)
 				{
-					this.atko(PlacementCalcer.ElementDescriptor);
+					this.ClearCalcer(PlacementCalcer.ElementDescriptor, false);
 				}
 			}
 		}

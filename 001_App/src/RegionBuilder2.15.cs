@@ -350,7 +350,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
     internal IEnumerable<StructuralMember> GetAllItemsFiltered()
     {
-        return Layers.SelectMany(analysis => analysis.mgc());
+        return Layers.SelectMany(analysis => analysis.GetDistinctItems());
     }
 
     /// <summary>

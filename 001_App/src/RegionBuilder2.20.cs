@@ -32,8 +32,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 				}
 				
 				List<Region> list = new List<Region>();
-				if (i.GetOwnerModel().meo.ContainsKey(l.Context.vch.Key)) {
-					list.AddRange(i.GetOwnerModel().meo[l.Context.vch.Key]);
+				if (i.GetOwnerModel().RegionsByLevel.ContainsKey(l.Context.vch.Key)) {
+					list.AddRange(i.GetOwnerModel().RegionsByLevel[l.Context.vch.Key]);
 				}
 				
 				// Both subtractions work on the untouched outer region, so Regions2 and Holes do
@@ -49,24 +49,24 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 				bool isYdirWall;
 				
 				if (val2 != null) {
-					width = i.GetOwnerModel().mfq(val2, CurvedEntity.axxu);
-					double dim1 = i.GetOwnerModel().mfq(val2, CurvedEntity.axxv);
-					double dim2 = i.GetOwnerModel().mfq(val2, CurvedEntity.axxt);
-					isXdirWall = i.GetOwnerModel().mfq(val2, CurvedEntity.axxw);
-					isYdirWall = i.GetOwnerModel().mfq(val2, CurvedEntity.axxx);
+					width = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxu);
+					double dim1 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxv);
+					double dim2 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxt);
+					isXdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxw);
+					isYdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxx);
 					// X-direction walls always use a width of 200.0, whatever axxu holds.
 					if (isXdirWall) {
 						width = 200.0;
 					}
 					
 					List<Line> list2 = new List<Line>();
-					if (i.GetOwnerModel().men.ContainsKey(l.Context.vch.Key)) {
+					if (i.GetOwnerModel().LinesByLevel.ContainsKey(l.Context.vch.Key)) {
 						// Leg lines are rotated by the negative offset and then shifted by the
 						// negative bulge and sweep, putting them in the wall's local axes.
 						// Swapping the two steps would give different lines.
 						Rotation trans1 = new Rotation(0 - i.GetOffset() * Math.PI / 180.0, Vector3D.AxisZ, new Point3D(0.0, 0.0, 0.0));
 						Translation trans2 = new Translation(0 - i.Bulge, 0 - i.Sweep, 0.0);
-						foreach (Line legRebar in i.GetOwnerModel().men[l.Context.vch.Key]) {
+						foreach (Line legRebar in i.GetOwnerModel().LinesByLevel[l.Context.vch.Key]) {
 							// The lines are cloned so the stored leg lines on the model are not
 							// changed.
 							rebarLine = (Line)legRebar.Clone();

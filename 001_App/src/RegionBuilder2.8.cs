@@ -90,7 +90,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
     private void AssignMaterials()
     {
-        foreach (ConvertedValue rule in GetSource().BeamRules)
+        foreach (ConvertedValue rule in GetSource().Materials)
         {
             // Every beam rule starts as aluminum and is switched below if it is a ConcreteRule or
             // Dimension; a rule matching both ends as steel because that check runs last.
@@ -99,17 +99,17 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             material.Density = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.Density });
             material.YieldStrength = (double)ApplyConversions(rule, new ConversionKey[] { OperatorKind.PrimaryProperty });
 
-            if (rule is ConcreteRule)
+            if (rule is ConcreteMaterial)
             {
                 material.SetMaterialType(eMatType.Concrete);
-                material.Toughness = (double)ApplyConversions(rule, new ConversionKey[] { ConcreteRule.ToughnessKey });
+                material.Toughness = (double)ApplyConversions(rule, new ConversionKey[] { ConcreteMaterial.StrengthKey });
             }
 
             if (rule is Dimension)
             {
                 material.SetMaterialType(eMatType.Steel);
-                material.DampingRatio = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.DampingKey });
-                material.WeightPerVolume = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.WeightKey });
+                material.DampingRatio = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.YieldStress });
+                material.WeightPerVolume = (double)ApplyConversions(rule, new ConversionKey[] { Dimension.UltimateStress });
             }
         }
 
@@ -118,7 +118,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         foreach (Rebar rebar in GetSource().ColumnRules)
         {
             Dimension dimension = (Dimension)ApplyConversions(rebar, new ConversionKey[] { Rebar.DimensionKey });
-            PointCoordinates[rebar] = (rebar.GetFactor(), PointIndexByNode[(OperatorKind)dimension]);
+            PointCoordinates[rebar] = (rebar.GetDiameter(), PointIndexByNode[(OperatorKind)dimension]);
         }
     }
 }

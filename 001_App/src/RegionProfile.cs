@@ -325,7 +325,7 @@ internal sealed class RegionProfile : StructuralMember
             var temp = array[x];
             // The region is intersected with each group's regions, and each piece is tagged with
             // that group's layer and value.
-            foreach (var cba in AnnotationToolCommand.IntersectPairs(sourceRegions, temp.Item3))
+            foreach (var cba in AnnotationToolCommand.IntersectPairs(sourceRegions, temp.Item3, 0.1, true))
             {
                 var dy = cba.GetPointsForBb().Select(sd => sd.Y).Min();
                 var dy2 = cba.GetPointsForBb().Select(xx => xx.Y).Max();
@@ -372,17 +372,17 @@ internal sealed class RegionProfile : StructuralMember
                             {
                                 Region.CreateRectangle(list3[a], dy - 100.0, list3[a + 1] - list3[a],
                                     dy2 - dy + 200.0, 0.0, false)
-                            })
+                            }, 0.1, true)
                             select b.GetPointsForBb()
                             into pts
-                            let pointsForBb = AnnotationToolCommand.CreateRegion(pts)
+                            let pointsForBb = AnnotationToolCommand.CreateRegion(pts, 0.1, false, false, false)
                             select (temp.Item1, temp.Item2, pointsForBb));
                 }
                 else
                 {
                     // A piece without holes is kept whole, rebuilt from its bounding points.
                     var pointsForBb = cba.GetPointsForBb();
-                    slices.Add((temp.Item1, temp.Item2, AnnotationToolCommand.CreateRegion(pointsForBb)));
+                    slices.Add((temp.Item1, temp.Item2, AnnotationToolCommand.CreateRegion(pointsForBb, 0.1, false, false, false)));
                 }
             }
         }

@@ -5,7 +5,7 @@ using System.Linq;
 [Serializable]
 internal sealed class RoundedRatioNode : NodeBase {
     internal RoundedRatioNode(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onUpdated, bool flag, Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onUpdated, flag, onRemoved) {
-        dje_zWN46V52P_ejd = new ResourceKey((byte)21, StringDecoder.GetString(994992420));
+        Context = new ResourceKey((byte)21, StringDecoder.GetString(994992420));
     }
 
     internal override object FindValue(string name, RegionBuilder2 builder) {
@@ -21,7 +21,7 @@ internal sealed class RoundedRatioNode : NodeBase {
         // Negative ratios yield no value at all. Math.Round uses banker's rounding at four places,
         // so 0.12345 becomes 0.1234. The label compares the unrounded ratio, so a ratio just above
         // its limit is flagged even when its rounded value equals the limit.
-        if (arc != null && arc.ardb >= 0) { return new object[] { new NumericValue(Math.Round(arc.ardb, 4), 0, arc.ardd, arc.ardb > arc.ardd ? StringDecoder.GetString(994992601) : StringDecoder.GetString(994817972), true, true) }; }
+        if (arc != null && arc.Ratio >= 0) { return new object[] { new NumericValue(Math.Round(arc.Ratio, 4), 0, arc.Limit, arc.Ratio > arc.Limit ? StringDecoder.GetString(994992601) : StringDecoder.GetString(994817972), true, true) }; }
         return new object[0];
     }
 }

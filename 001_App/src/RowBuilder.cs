@@ -85,7 +85,7 @@ internal sealed class RowBuilder : EtabsTableBase
             return true;
         }
         isUniform = (dynamic)isUniformValue;
-        if (!host.TryGetValue2(CalcElementBase.Config, out object configValue))
+        if (!host.TryGetValue2(CalcElementBase.LinkedItemsDescriptor, out object configValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -94,18 +94,18 @@ internal sealed class RowBuilder : EtabsTableBase
         modeLabel = string.Empty;
         // A mode outside these four cases leaves the label empty instead of failing. Linear and
         // Curved share one label.
-        switch (config.Mode)
+        switch (config.Kind)
         {
-            case CalcMode.Linear:
+            case ShellKind.APTL:
                 modeLabel = StringDecoder.GetString(994636362);
                 break;
-            case CalcMode.Curved:
+            case ShellKind.aptm:
                 modeLabel = StringDecoder.GetString(994636362);
                 break;
-            case CalcMode.Default:
+            case ShellKind.atpm:
                 modeLabel = StringDecoder.GetString(994660177);
                 break;
-            case CalcMode.Custom:
+            case ShellKind.byu:
                 modeLabel = StringDecoder.GetString(994659474);
                 break;
         }

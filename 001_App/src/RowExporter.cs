@@ -75,7 +75,7 @@ internal sealed class RowExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZ
         }
         double spanRatioLimit = (dynamic) spanRatioValue;
         object checkLimitValue;
-        if (!host.TryGetValue2(DesignCheckElement.aoag, out checkLimitValue))
+        if (!host.TryGetValue2(DesignCheckElement.ColumnHeightLimit, out checkLimitValue))
         {
             rows = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -166,7 +166,7 @@ internal sealed class RowExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZ
         }
         double curvature = (dynamic) curvatureValue;
         object configValue;
-        if (!host.TryGetValue2(CalcElementBase.akiw, out configValue))
+        if (!host.TryGetValue2(CalcElementBase.LinkedItemsDescriptor, out configValue))
         {
             rows = new List<IEnumerable<(string, object[])>>();
             return true;

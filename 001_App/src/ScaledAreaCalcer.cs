@@ -139,7 +139,7 @@ internal sealed class ScaledAreaCalcer : ValueSourceBase
             CallSiteCache.XConverter = CallSite<Func<CallSite, object, double>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(double), typeof(ScaledAreaCalcer)));
         tertiary = CallSiteCache.XConverter.Target(CallSiteCache.XConverter, tertiaryObj);
         object shearXObj;
-        if (!b.TryGetValue2(AreaPlot.ShearXLoad, out shearXObj))
+        if (!b.TryGetValue2(AreaPlot.ShearZLoad, out shearXObj))
         {
             e = 0.0;
             return true;

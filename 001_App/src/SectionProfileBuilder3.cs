@@ -112,7 +112,7 @@ Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
-})))).Target(SectionCallSites.InvokeWebArcTop, this, source, specs, dimensions.dje_z4E4RAR826YE58X6ASSURA_ejd, dimensions.dje_zYS2NPME79FTKYJ2YQ8FHX_ejd, (height / 2d), (Math.PI / 2d), kindValue);
+})))).Target(SectionCallSites.InvokeWebArcTop, this, source, specs, dimensions.PrimaryChild, dimensions.FirstVertices, (height / 2d), (Math.PI / 2d), kindValue);
 (SectionCallSites.InvokeWebArcBottom ?? (SectionCallSites.InvokeWebArcBottom = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055368), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -122,7 +122,7 @@ Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
-})))).Target(SectionCallSites.InvokeWebArcBottom, this, source, specs, dimensions.dje_z4E4RAR826YE58X6ASSURA_ejd, dimensions.dje_zYS2NPME79FTKYJ2YQ8FHX_ejd, (height / 2d), (-Math.PI / 2d), kindValue);
+})))).Target(SectionCallSites.InvokeWebArcBottom, this, source, specs, dimensions.PrimaryChild, dimensions.FirstVertices, (height / 2d), (-Math.PI / 2d), kindValue);
 (SectionCallSites.InvokeFlangeArcRight ?? (SectionCallSites.InvokeFlangeArcRight = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055389), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),

@@ -92,19 +92,19 @@ internal sealed class ShapeElement : CalcElementBase
         return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, Enumerable.Where<ConvertedValue>((IEnumerable<ConvertedValue>)GetAnnotationTool().BuildCalcList(), (Func<ConvertedValue, bool>)((ConvertedValue value) =>
         {
             return (object)value is SectionDefinition;
-        })), ColumnMode.Full, false, true, false, false, true, GetEditorContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        })), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem FinalStiffnessItem()
     {
-        return DoublePropertyItem.GetOrCreate(FinalStiffness, FinalStiffness, this, false, true, ColumnMode.Full, false, true, false, false, true, GetEditorContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(FinalStiffness, FinalStiffness, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem LimitValueItem()
     {
-        return DoublePropertyItem.GetOrCreate(LimitValue, LimitValue, this, false, true, ColumnMode.Full, false, true, false, false, true, GetEditorContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(LimitValue, LimitValue, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem HeightItem()
     {
-        return DoublePropertyItem.GetOrCreate(Height, Height, this, false, true, ColumnMode.Full, false, true, false, false, true, GetEditorContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
+        return DoublePropertyItem.GetOrCreate(Height, Height, this, false, true, ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
     /// <summary>
     /// IsLockedItem is not added in PopulateItems, so the lock flag does not appear among the
@@ -112,7 +112,7 @@ internal sealed class ShapeElement : CalcElementBase
     /// </summary>
     internal AlignmentProperty IsLockedItem()
     {
-        return AlignmentProperty.GetOrCreate(IsLocked, IsLocked, this, false, true, ColumnMode.Full, false, false, false, false, true, GetEditorContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(IsLocked, IsLocked, this, false, true, ColumnMode.Full, false, false, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
     internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost host)
     {

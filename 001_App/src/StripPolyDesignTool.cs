@@ -32,9 +32,9 @@ internal sealed class StripPolyDesignTool : ToolBase
     internal StripPolyDesignTool(ToolContext win)
         : base(win, win.GetModel())
     {
-        ComEleDesignStripPoly.StripPolyAnchor = new BoundaryOwner(ElementKind.Top);
+        ComEleDesignStripPoly.StripPolyAnchor = new BoundaryOwner(ElementKind.DesignStripA);
         ComEleDesignStripPoly.StripPolyOutline = new SketchOrientation(StripKind.Column);
-        stripDesign = new StripPolyDesign(null, new BoundaryOwner(ElementKind.Top), new SketchOrientation(StripKind.Column));
+        stripDesign = new StripPolyDesign(null, new BoundaryOwner(ElementKind.DesignStripA), new SketchOrientation(StripKind.Column));
     }
     public override string ToString()
     {
@@ -152,7 +152,7 @@ internal sealed class StripPolyDesignTool : ToolBase
                 _enUndoMethod = _enUndoMethodPreCommand;
                 // Command A assigns the top layer and command B the bottom layer. All other setup
                 // is the same.
-                stripDesign.stripLayerValue = new BoundaryOwner(ElementKind.Top);
+                stripDesign.stripLayerValue = new BoundaryOwner(ElementKind.DesignStripA);
                 b.SetEnabled(true);
                 return CommandResult.KeepListening;
             }
@@ -164,7 +164,7 @@ internal sealed class StripPolyDesignTool : ToolBase
                 ResetState();
                 _enUndoMethodPreCommand = GetModel().CreateUndoPoint();
                 _enUndoMethod = _enUndoMethodPreCommand;
-                stripDesign.stripLayerValue = new BoundaryOwner(ElementKind.Bottom);
+                stripDesign.stripLayerValue = new BoundaryOwner(ElementKind.DesignStripB);
                 b.SetEnabled(true);
                 return CommandResult.KeepListening;
             }

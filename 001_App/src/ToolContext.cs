@@ -82,6 +82,8 @@ internal abstract class ToolContext : Dialogs.DUPIL
         commands.Add(command);
     }
 
+    internal IEnumerable<ScenarioCommandBase> GetCommands() => commands;
+
     /// <summary>The running tool, or null when none runs.</summary>
     internal ScenarioCommandBase GetActiveCommand() => activeCommand;
 
@@ -192,7 +194,7 @@ internal abstract class ToolContext : Dialogs.DUPIL
         {
             return;
         }
-        foreach (CommandBinding binding in control.CommandBindings.OfType<CommandBinding>().Where(b => b.Command is RoutedCommand && GetCommands().Contains(b.Command)).ToArray())
+        foreach (CommandBinding binding in control.CommandBindings.OfType<CommandBinding>().Where(b => b.Command is RoutedCommand && GetBoundCommands().Contains(b.Command)).ToArray())
         {
             control.CommandBindings.Remove(binding);
         }
@@ -213,13 +215,13 @@ internal abstract class ToolContext : Dialogs.DUPIL
 
     internal virtual void BindControl(Control control, bool withHistory)
     {
-        foreach (ICommand command in GetCommands().Distinct())
+        foreach (ICommand command in GetBoundCommands().Distinct())
         {
             control.CommandBindings.Add(new CommandBinding(command, Object_Undo, Object_CanUndo));
         }
     }
 
-    private IEnumerable<ICommand> GetCommands()
+    private IEnumerable<ICommand> GetBoundCommands()
     {
         return commands.SelectMany(c => c.GetCommands() ?? new ICommand[0]);
     }

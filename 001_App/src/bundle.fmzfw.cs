@@ -17,10 +17,10 @@ internal sealed class ExportDataSet {
     internal List<(string, devDept.Geometry.Segment3D, double, double, double, double, double, (double, double, double))> arcData;
     internal List<(string, string, double, string, double, string)> textRows;
     /// <summary>
-    /// The last element is a one-item ValueTuple of double, not a bare double, so it must be built
-    /// and read as such.
+    /// Eight items: in the generic form the last double sits in Rest, a one-item ValueTuple of double
+    /// (read as Rest.Item1).
     /// </summary>
-    internal List<(string, string, double, string[], string, string, double, ValueTuple<double>)> tableRows;
+    internal List<(string, string, double, string[], string, string, double, double)> tableRows;
     internal string title;
     internal double scale;
     internal List<(string, double)> namedValues;

@@ -232,7 +232,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 	private sealed class RowContext
 	{
-		public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_dortatix, string, double, string, string) Row;
+		public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) Row;
 
 		internal bool NameEquals(FrameSectionData section)
 		{
@@ -284,10 +284,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 	private sealed class NameMatchContext
 	{
-		public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_dortatix, string, double, string, string)[] Candidates;
+		public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string)[] Candidates;
 		public int CurrentIndex;
 		public Func<(string, int, double, string, double, double, string, double, string, double, string, string), bool> PredicateA;
-		public Func<(string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_dortatix, string, double, string, string), bool> PredicateB;
+		public Func<(string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string), bool> PredicateB;
 		public Func<(string, string, double, double, double, double, double, double, double), bool> PredicateC;
 
 		internal bool MatchFirstField((string, int, double, string, double, double, string, double, string, double, string, string) entry)
@@ -295,7 +295,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			return entry.Item1 == Candidates[CurrentIndex].Item1;
 		}
 
-		internal bool MatchSecondField((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_dortatix, string, double, string, string) entry)
+		internal bool MatchSecondField((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) entry)
 		{
 			return entry.Item1 == Candidates[CurrentIndex].Item1;
 		}
@@ -304,6 +304,14 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		{
 			return entry.Item1 == Candidates[CurrentIndex].Item1;
 		}
+	}
+
+	// The search's per-call state: the level holders and the current level (FindBestPath).
+	private sealed class SearchState
+	{
+		public PointListHolder[] alrf;
+		public int alrg;
+		public Func<(int, ColumnSection, double, string), bool> alrh;
 	}
 
 	private sealed class IndexCursor
@@ -349,7 +357,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		public bool IsActive;
 		public Func<(double, List<(int, ColumnSection, double, string)>), int, (double, string, int)> SummarySelector;
 
-		internal bool MatchesWithPoints((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_dortatix, string, double, string, string) entry)
+		internal bool MatchesWithPoints((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) entry)
 		{
 			// Requires akla and aklb to have the same X and Y, that is, identical plan coordinates
 			// at both ends.
@@ -366,7 +374,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			return (entry.Item1, Owner.FormatCombination(entry.Item2), index);
 		}
 
-		internal bool MatchesPointsOnly((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_dortatix, string, double, string, string) entry)
+		internal bool MatchesPointsOnly((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) entry)
 		{
 			return Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.akla()).X == ((Point2D)entry.Item4.aklb()).X && ((Point2D)entry.Item4.akla()).Y == ((Point2D)entry.Item4.aklb()).Y;
 		}

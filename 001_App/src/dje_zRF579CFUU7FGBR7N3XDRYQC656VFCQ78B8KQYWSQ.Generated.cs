@@ -593,7 +593,7 @@ internal sealed class DynamicResult30 : CalcerBase
 	}
 
 	internal LoadCaseEntry
-		CreateEntryView (
+		SetWeight (
 			LoadCaseElement
 				loadCase ,
 			double factor)

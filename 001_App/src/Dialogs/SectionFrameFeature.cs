@@ -16,7 +16,7 @@ namespace Dialogs
     {
         protected readonly ShapeParameters PropertyKeys;
 
-        internal SectionFrameFeature(FeatureDefinition definition, ValueKey key, ShapeParameters parameters)
+        internal SectionFrameFeature(BuilderContext definition, ValueKey key, ShapeParameters parameters)
             : base(definition, key, false, StringDecoder.GetString(994725065))
         {
             PropertyKeys = parameters;

@@ -238,7 +238,7 @@ namespace PrilaFens
                     }
                     catch (System.Exception)
                     {
-                        global::App.Views.dje_zNRF3GTBQD2QUAR8GWPSNFRGN4KK8C8R722_ejd.ShowError(StringDecoder.GetString(994795697), StringDecoder.GetString(994796480));
+                        Activation.ErrorDialog.ShowError(StringDecoder.GetString(994795697), StringDecoder.GetString(994796480));
                     }
                     // The UI is unlocked outside the inner try, so it is re-enabled on both
                     // success and a shown load error.

@@ -271,7 +271,7 @@ namespace PrilaFens
                             double card_heel = Math.Round((bh - 2 * cover) / sep) + 1;
                             double cant_web = Math.Round((ans + 4 - 2 * card_heel) / 2);
                             double cMaxBars = (ishorisontal ? ans : card_heel * 2 + cant_web * 2 - 4);
-                            double ARap = (ishorisontal ? cMaxBars * Math.PI * _frame.Section.Area_Web() * _frame.Section.Area_Web() / 4 : Math.PI * (_frame.Section.Area_Web() * _frame.Section.Area_Web() * (cMaxBars - 4) + _frame.Section.Area_Heel() * _frame.Section.Area_Heel() * 4) / 4);
+                            double ARap = (ishorisontal ? cMaxBars * Math.PI * _frame.Section.GetRebarDiameter() * _frame.Section.GetRebarDiameter() / 4 : Math.PI * (_frame.Section.GetRebarDiameter() * _frame.Section.GetRebarDiameter() * (cMaxBars - 4) + _frame.Section.GetCornerRebarDiameter() * _frame.Section.GetCornerRebarDiameter() * 4) / 4);
                             // Ratio over the full circle area pi*bh²/4. For example, bh=40 gives
                             // about 1256.6.
                             double ReiAp = (ishorisontal ? ARap / (Math.PI * bh * bh / 4) : ARap / (bh * h));
@@ -299,12 +299,12 @@ namespace PrilaFens
                                     }
                                     else
                                     {
-                                        double s_h = (h - 2 * cover - 2 * _frame.Section.ClearSpacing - cant_web * _frame.Section.Area_Web()) / (cant_web - 1);
-                                        double s_b = (bh - 2 * cover - 2 * _frame.Section.ClearSpacing - card_heel * _frame.Section.Area_Web()) / (card_heel - 1);
+                                        double s_h = (h - 2 * cover - 2 * _frame.Section.ClearSpacing - cant_web * _frame.Section.GetRebarDiameter()) / (cant_web - 1);
+                                        double s_b = (bh - 2 * cover - 2 * _frame.Section.ClearSpacing - card_heel * _frame.Section.GetRebarDiameter()) / (card_heel - 1);
                                         val = Math.Min(s_h, s_b);
                                     }
 
-                                    if (val < 0.97 * Math.Max(4, Math.Max(1.5 * _frame.Section.Area_Web(), 1.33 * let)))
+                                    if (val < 0.97 * Math.Max(4, Math.Max(1.5 * _frame.Section.GetRebarDiameter(), 1.33 * let)))
                                     {
                                         outMsg = true;
 
@@ -315,21 +315,21 @@ namespace PrilaFens
                                         m_Bug.Text2 += StringDecoder.GetString(994836406);
                                         // A circular section always gets the single-group name,
                                         // because every bar is on one ring.
-                                        if (_frame.Section.IsCircular || _frame.Section.Area_Web() == _frame.Section.Area_Heel())
+                                        if (_frame.Section.IsCircular || _frame.Section.GetRebarDiameter() == _frame.Section.GetCornerRebarDiameter())
                                         {
                                             m_Bug.Text2 += cMaxBars;
                                             m_Bug.Text2 += StringDecoder.GetString(994831620);
-                                            m_Bug.Text2 += (_frame.Section.Area_Web() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
+                                            m_Bug.Text2 += (_frame.Section.GetRebarDiameter() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
                                         }
                                         else
                                         {
                                             m_Bug.Text2 += cMaxBars - 4;
                                             m_Bug.Text2 += StringDecoder.GetString(994831620);
-                                            m_Bug.Text2 += (_frame.Section.Area_Web() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
+                                            m_Bug.Text2 += (_frame.Section.GetRebarDiameter() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
                                             m_Bug.Text2 += StringDecoder.GetString(994831836);
                                             m_Bug.Text2 += 4;
                                             m_Bug.Text2 += StringDecoder.GetString(994831620);
-                                            m_Bug.Text2 += (_frame.Section.Area_Heel() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
+                                            m_Bug.Text2 += (_frame.Section.GetCornerRebarDiameter() * 10).ToString().Replace(StringDecoder.GetString(994834334), string.Empty);
                                         }
                                         m_Bug.Suffix2 = string.Empty;
                                         int increment = 1;

@@ -96,7 +96,7 @@ namespace Views
 
 		private void OnOpenFolderClick(object sender, RoutedEventArgs e)
 		{
-			ShellHelper.pog(this.FolderTextBlock.Text, new string[]
+			ShellExplorer.ooy(this.FolderTextBlock.Text, new string[]
 			{
 				this.FileNameTextBlock.Text
 			});

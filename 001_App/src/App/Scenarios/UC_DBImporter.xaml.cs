@@ -43,16 +43,16 @@ namespace App.Scenarios {
 
         private void Button_Click1(object sender, RoutedEventArgs e) {
             var keywords = dBDH_Text.KeyWords;
-            var win = new DocumentEditorWindow(dBDH_Text.Title, dBDH_Text.BinaryData, dBFile, keywords);
+            var win = new global::Views.NoteEditorWindow(dBDH_Text.Title, dBDH_Text.BinaryData, dBFile, keywords);
             win.ShowDialog();
 
-            var _keywords = win.Tags();
+            var _keywords = win.GetTagNames();
             // Changes are saved only when the dialog was confirmed and it returned at least one
             // keyword and non-empty data.
-            if(win.acceptChanges && _keywords.Length != 0 && win.CodedData().Length != 0) {
+            if(win.saved && _keywords.Length != 0 && win.GetNoteXaml().Length != 0) {
                 dBDH_Text.KeyWords = _keywords;
-                dBDH_Text.BinaryData = win.CodedData();
-                dBDH_Text.Title = win.DocumentTitle();
+                dBDH_Text.BinaryData = win.GetNoteXaml();
+                dBDH_Text.Title = win.GetTitle();
                 dBFile.Save();
                 reUpdate.Invoke();
             }

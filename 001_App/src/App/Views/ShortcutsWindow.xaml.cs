@@ -25,10 +25,10 @@ namespace App.Views
 			{
 				// Commands are matched by Guid; a shortcut with no matching command, or one whose
 				// command lacks details, is not listed.
-				ElementRef command = LanguageResolver.PendingCallbacks.Where((ElementRef f) => f.__nb6661a890e55575a4f05b6b2().aixe() == entry.Key).FirstOrDefault();
-				if (command != null && command.__nf6d65321fc059d86239b4454() != null)
+				ElementRef command = LanguageResolver.PendingCallbacks.Where((ElementRef f) => f.__nb6661a890e55575a4f05b6b2().GetOwner().GetId() == entry.Key).FirstOrDefault();
+				if (command != null && command.GetCurrentInfo() != null)
 				{
-					_entries.Add(new ShortcutEntry(entry.Key.ToString(), command.__nf6d65321fc059d86239b4454().Title, command.__nf6d65321fc059d86239b4454().Description, entry.Value.Item3));
+					_entries.Add(new ShortcutEntry(entry.Key.ToString(), command.GetCurrentInfo().Title, command.GetCurrentInfo().Description, entry.Value.Item3));
 				}
 			}
 			ShortcutsGrid.ItemsSource = _entries;

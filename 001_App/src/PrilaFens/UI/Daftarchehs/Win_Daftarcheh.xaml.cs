@@ -156,8 +156,8 @@ namespace PrilaFens.UI.Daftarchehs
             ReportBuilder builder = new ReportBuilder(System.Drawing.Color.White, Aspose.Words.Orientation.Portrait, Aspose.Words.PaperSize.A4, new ValueTuple<int, int, int, int>(72, 72, 72, 72));
             // The document is built before the column values are read. Those values are then
             // passed to the save together with the item list.
-            df.BuildDocument(builder, string.Empty, false, new BuildContext(), null, 0);
-            CalcerLiteral items = df.GetCalcerValue(ListEntry.ItemsKey);
+            df.Render(builder, string.Empty, false, new BuildContext(), null, 0);
+            PageRegionChoice items = df.GetCalcerValue(ListEntry.ItemsKey);
             string firstColumn = df.GetCalcerValue(ListEntry.FirstColumnKey);
             string secondColumn = df.GetCalcerValue(ListEntry.SecondColumnKey);
             string thirdColumn = df.GetCalcerValue(ListEntry.ThirdColumnKey);
