@@ -144,6 +144,8 @@ namespace devDept.Eyeshot
     {
         public ObservableCollection<ToolBarButton> Buttons { get; } = new ObservableCollection<ToolBarButton>();
         public bool Contains(ToolBarButton button) => Buttons.Contains(button);
+        /// <summary>Whether a screen point falls on the toolbar: the stand-in draws no toolbar, so none does.</summary>
+        public bool Contains(System.Drawing.Point location) => false;
     }
 
     /// <summary>Edge and silhouette settings of one display mode.</summary>
