@@ -191,7 +191,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 			}
 		}
 
-		foreach (var group in data.flagGroups)
+		foreach (var group in data.groupRecords)
 		{
 			// Group names are compared without regard to case. An existing group is reused and its
 			// flags are overwritten, not duplicated.

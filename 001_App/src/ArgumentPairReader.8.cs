@@ -220,7 +220,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				}
 			}
 
-			ImportedData.stringPairGroups = new List<(string, (string, string)[])>();
+			ImportedData.groupRecords = new List<(string, (string, string)[])>();
 			ImportedData.pairWithValues = new List<(string, (string, double)[])>();
 			ParsedCommand Groups = Collection.Entries.Where(DelegateCache.Instance.MatchesModeC).First();
 			String GroupName = string.Empty;
@@ -228,7 +228,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 			foreach (InvocationText Entry in Groups.Items)
 			{
 				if (Entry.name == StringDecoder.GetString(994757893))
-					ImportedData.stringPairGroups.Add((Entry.arguments[0], ParseNamedStringPairs(Entry.arguments)));
+					ImportedData.groupRecords.Add((Entry.arguments[0], ParseNamedStringPairs(Entry.arguments)));
 				else if (Entry.name == StringDecoder.GetString(994759547))
 				{
 					// Consecutive entries with the same first argument form one group. A change of

@@ -23,7 +23,8 @@ internal sealed class BeamSelectionViewModel : ToolBase
     #region Fields
     List<IComponentViewModel> _properties;
     internal BeamSectionState selection;
-    ObservableFlag _isPoint = new ObservableFlag(Config.IsCompact());
+    int? RealtimeModel;
+    ObservableFlag _isPoint = new ObservableFlag(UIChanger.IsCompact());
     ObservableFlag _ignoreIntersect = new ObservableFlag(false);
     DoubleValueItem _xAdditionPosition = new DoubleValueItem(0, AnnotationToolCommand.LengthMm);
     DoubleValueItem _yAdditionPosition = new DoubleValueItem(0, AnnotationToolCommand.LengthMm);
@@ -44,7 +45,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
     {
         // Reset the options on each start. In compact mode the default-point flag comes from the
         // configuration and has no editor below.
-        _isPoint.Val = Config.IsCompact();
+        _isPoint.Val = UIChanger.IsCompact();
 
         _xAdditionPosition.ValueDouble = 0;
         _yAdditionPosition.ValueDouble = 0;
@@ -55,7 +56,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
 
         RealtimeModel = null;
 
-        string targetName = ComEleBeam.DefaultConnectionName;
+        string targetName = ComEleBeam.BeamNameText;
 
         // Prefer the rule named by the default connection name. If it is absent, fall back to the
         // first connection rule, and First throws when there are none.
@@ -66,7 +67,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
             structurene = (GetLayout() as StopLayout).GetDrawing().ConnectionRules.First();
         }
 
-        BuildingLevel strandene = (GetLayout() as StopLayout).GetDrawing().DeflectionRules.FirstOrDefault(x => x.GetName() == ComEleBeam.DefaultDeflectionName);
+        BuildingLevel strandene = (GetLayout() as StopLayout).GetDrawing().DeflectionRules.FirstOrDefault(x => x.GetName() == ComEleBeam.BeamBraceNameText);
 
         if (strandene == null)
         {
@@ -75,7 +76,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
 
         selection = new BeamSectionState(structurene);
 
-        UpdateButtonState();
+        Refresh();
     }
     internal override IEnumerable<ICommand> GetCommands()
     {
@@ -89,7 +90,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
         };
     }
 
-    internal override IEnumerable<IComponentViewModel> GetPropertyItems()
+    internal override IEnumerable<IComponentViewModel> GetItems()
     {
         // The list is built lazily and cached until something sets it back to null.
         if (_properties == null)
@@ -99,7 +100,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
             _properties.Add(new PropertyItem2(DrawMode.Draw));
 
             // The default-point option is editable only outside compact mode.
-            if (!Config.IsCompact())
+            if (!UIChanger.IsCompact())
                 _properties.Add(new PropertyItem("默认添加点", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994763064)), "默认添加点", StringDecoder.GetString(994763245), StringDecoder.GetString(994763162), null), _isPoint, StringDecoder.GetString(994777145), typeof(bool), false, true));
             _properties.Add(new PropertyItem("忽略板交点", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994763171)), "忽略板交点", StringDecoder.GetString(994762836), StringDecoder.GetString(994763162), null), _ignoreIntersect, StringDecoder.GetString(994777145), typeof(bool), false, true));
             // The section choices merge CalcerSource with ConnectionRules and are sorted by name.
@@ -187,7 +188,7 @@ internal sealed class BeamSelectionViewModel : ToolBase
                     }
 
                     command.SetEnabled(true);
-                    // Drop the cached property list so the next GetPropertyItems call rebuilds it.
+                    // Drop the cached property list so the next GetItems call rebuilds it.
                     _properties = null;
                     return CommandResult.Continue;
                 }

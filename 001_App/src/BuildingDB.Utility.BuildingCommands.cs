@@ -16,6 +16,7 @@ internal sealed class ReshapeCommandSet : ToolBase
 {
     private List<DUPI> ScenarioIndependentTools;
     private SketchSource[] MarkedGridTies;
+    private int? MyFileAndWhenSav;
 
     internal ReshapeCommandSet(ToolContext A_) : base(A_, A_.GetScenDB()) { }
     public override string ToString() => "Auto Strips";

@@ -478,7 +478,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
         internal bool MatchesHeight(Bucket b)
         {
-            return b.enq.Z == Group.Key;
+            return b.Point.Z == Group.Key;
         }
     }
 

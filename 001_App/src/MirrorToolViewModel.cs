@@ -218,7 +218,7 @@ internal sealed class MirrorToolViewModel : ToolBase
     {
         foreach (object item in _selection.Where(IsRemovable).ToArray())
         {
-            ((DatabaseObject)item).Delete();
+            ((DatabaseObject)item).Remove();
         }
     }
 

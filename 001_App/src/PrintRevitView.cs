@@ -218,7 +218,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
         pickedPoints = new List<ProfileSpec>();
         // Prefers the sheet with the default name and falls back to the first sheet, which is null
         // if there are no sheets.
-        var soilWall = (GetHost() as StopLayout).GetDrawing().DesignSheets.Where(b => b.GetName() == ComEleSoilWall.DefaultEleSoilWallguid).FirstOrDefault();
+        var soilWall = (GetHost() as StopLayout).GetDrawing().DesignSheets.Where(b => b.GetName() == ComEleSoilWall.SoilWallNameText).FirstOrDefault();
         if (soilWall == null) soilWall = (GetHost() as StopLayout).GetDrawing().DesignSheets.FirstOrDefault();
 
         var section = (GetHost() as StopLayout).GetDrawing().DeflectionRules.Where(b => b.GetName() == ComEleSoilWall.PreCastConcrete).FirstOrDefault();

@@ -89,7 +89,7 @@ internal sealed class RebarLineCalcer : FieldCalcer
         double y = dimensionPair.GetValue(ConvertedValue.Y);
 
         var series = new ChartSeries(
-            new SeriesStyle(EntityKind.Line),
+            new SeriesSource(EntityKind.Line),
             startPoint,
             null,
             5,

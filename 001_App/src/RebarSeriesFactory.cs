@@ -12,7 +12,7 @@ internal sealed class RebarSeriesFactory : SeriesFactory {
         bool found = true;
         object value;
         // A missing setting only clears the flag; building continues.
-        if (!host.TryGetValue2(SettingKey.DefaultRebar, out value)) {
+        if (!host.TryGetValue2(SettingKey.ElementMetadata, out value)) {
             found = false;
         }
         // Runs even when the setting lookup failed, so the cast and size reads use whatever value
@@ -20,7 +20,7 @@ internal sealed class RebarSeriesFactory : SeriesFactory {
         Rebar rebar = (dynamic)value;
         double sizeValue = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.Size, Dimension.Value });
         double convertedSize = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.Size, ConvertedValue.Value });
-        ChartSeries series = new ChartSeries(new SeriesDescriptor(EntityKind.Default), rebar, null, 5d, sizeValue, convertedSize,
+        ChartSeries series = new ChartSeries(new SeriesSource(EntityKind.Default), rebar, null, 5d, sizeValue, convertedSize,
             new EdgeSpan(RangeKind.Angle, 10d, 90d), new EdgeSpan(RangeKind.Angle, 10d, 90d),
             new object[] { new Point2D(0d, 0d) });
         // Always a one-element array holding the single series.

@@ -235,7 +235,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase {
         appendRebarContainer.rebar = copyiedRebar;
         if (appendRebarContainer.rebar is null) {
             if (Items.Count() == 0) {
-                return new LiteralCalcer(Items, GetDataId(), this, Array.Empty<ICalcerHost>());
+                return new LiteralCalcer(Items, GetModel(), this, Array.Empty<ICalcerHost>());
             } else {
                 return null;
             }
@@ -244,7 +244,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase {
         // at or after the copied item's order.
         LiteralCalcer[] rebarDatas = Items.Where(appendRebarContainer.RebarDataSame).OrderBy(e => e.ReadOrder()).ToArray();
         LiteralCalcer[] nextRebars = Items.Where(E => appendRebarContainer.rebar.ReadOrder() <= E.ReadOrder()).OrderBy(e => e.ReadOrder()).ToArray();
-        LiteralCalcer newRebar = new(Items, GetDataId(), this, Array.Empty<ICalcerHost>());
+        LiteralCalcer newRebar = new(Items, GetModel(), this, Array.Empty<ICalcerHost>());
         IEnumerable<LiteralCalcer> allNewRebars = rebarDatas.Append(newRebar).Concat(nextRebars);
         // Orders are renumbered 0,1,2,... along that sequence, and each Value is raised to at
         // least one above the previous one. With values 2,0,2 the result is 2,3,4.

@@ -16,6 +16,7 @@ internal sealed class SectionGripEditor : ToolBase
 {
     internal SectionGripModel SectionState;
     private List<IDisplayItem> items;
+    private int? PreviousTool;
 
     internal SectionGripEditor(ToolContext context) : base(context, context.GetTools())
     {

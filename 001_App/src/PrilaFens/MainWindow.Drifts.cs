@@ -20,12 +20,12 @@ namespace PrilaFens
     {
         internal void CalcDrift(string[] loadsX0, string[] loadsY0, RunContext driftType, ChoiceValue importanceFactor, double NumStoryTempTop, double NumStoryTempBot, double cdX, double cdY, ref double naMonazzamPicheshi, ref double maxDispX, ref double maxDispY, bool onlyDiaphragmJoints, Dictionary<string, (string, double, double, double, double, string, int, double)> driftX, Dictionary<string, (string, double, double, double, double, string, int, double)> driftY)
         {
-            double minZ = etabsData.Stories.Count - 1 - NumStoryTempTop;
+            double minZ = etabsData.StoryLevels.Count - 1 - NumStoryTempTop;
             var isTwoD = minZ > 8 || importanceFactor.Kind == default(ChoiceKind) || importanceFactor.Kind == ChoiceKind.Second;
 
-            string[] driftStories = etabsData.Stories.Where(b => b.Value.Item1 != 0).Select(b => b.Key).ToArray();
+            string[] driftStories = etabsData.StoryLevels.Where(b => b.Value.Item1 != 0).Select(b => b.Key).ToArray();
 
-            var groquna = etabsData.Stories.Where(x => x.Value.Item1 == 2).FirstOrDefault();
+            var groquna = etabsData.StoryLevels.Where(x => x.Value.Item1 == 2).FirstOrDefault();
             // This is the elevation of the first storey whose kind flag is 2. It is the datum for
             // the 0.005 * (Z - maxElev) value; for example, Z 12 and maxElev 3 give 0.045.
             var maxElev = groquna.Value.Item3;
@@ -51,7 +51,7 @@ namespace PrilaFens
             }
             else return;
 
-            var baseElev = etabsData.Stories.Select(x => x.Value.Item3).Min();
+            var baseElev = etabsData.StoryLevels.Select(x => x.Value.Item3).Min();
             // Min and Max throw if the joint filter leaves nothing.
             var minx = joints.Select(j => j.Value.Item2.X).Min();
             var maxx = joints.Select(j => j.Value.Item2.X).Max();
@@ -152,9 +152,9 @@ namespace PrilaFens
 
             // This is the distinct set of frame end points and vertices of areas with more than
             // two points. Union drops duplicates only on exact equality.
-            var Joing = etabsData.Frames
+            var Joing = etabsData.Sections
                 .Where(b => b.Item4 != null)
-                .SelectMany(b => new[] { b.Item4.StartPoint, b.Item4.EndPoint }.Select(p => (p.X, p.Y, p.Z)))
+                .SelectMany(b => new[] { b.Item4.StartPoint(), b.Item4.EndPoint() }.Select(p => (p.X, p.Y, p.Z)))
                 .ToArray()
                 .Union(etabsData.Routes
                     .Where(xb => xb.Item2.Count > 2)
@@ -174,7 +174,7 @@ namespace PrilaFens
                 var jw = new Point3D(jif.X, jif.Y, 0);
                 drifts[jointName] = new List<(LoadCase, int, double, double, double, double, double, double)>();
                 var fFinded = false;
-                if (etabsData.Stories[joi].Item1 == 0)
+                if (etabsData.StoryLevels[joi].Item1 == 0)
                 {
                     var storyHeight = jif.Z - baseElev;
                     foreach (var disp in displaces[jointName].Where(d => loadNames.Contains(d.Item1.Name)))
@@ -189,7 +189,7 @@ namespace PrilaFens
                 }
                 else
                 {
-                    var qqj = etabsData.Stories[joi].Item1 - 1;
+                    var qqj = etabsData.StoryLevels[joi].Item1 - 1;
                     var iop = GetElev(qqj);
                     var iip = GetElev(qqj - 1);
 

@@ -174,7 +174,7 @@ namespace PrilaFens
                     }
                 }
 
-                var designs = winMainThis.EtabsData.Columns.Where(DelegateCache.Instance.HasEntryValue).ToArray();
+                var designs = winMainThis.EtabsData.Braces.Where(DelegateCache.Instance.HasEntryValue).ToArray();
 
                 if (doConcColDesign)
                 {

@@ -344,7 +344,7 @@ namespace PrilaFens
 			var bitmap1 = BuildTotalPicture(mBuilding, punchDaftarche);
 			builder.Writeln();
 			DocumentHelpers.WriteFormattedText(builder, "       Sample Project", "B Lotus", "B Lotus", 30, false,
-				alignment: ParagraphAlignment.Center, isBold: true, colour: Color.Black);
+				ParagraphAlignment.Center, true, Color.Black, false, null);
 			builder.Writeln();
 			builder.ParagraphFormat.Alignment = ParagraphAlignment.Center;
 			builder.InsertImage(bitmap1, bitmap1.Width * 400 / bitmap1.Width, bitmap1.Height * 400 / bitmap1.Width);

@@ -110,7 +110,7 @@ namespace PrilaFens
             {
                 int num7;
                 string[] array5;
-                step.GetPrimaryTableRows(MBuilding.GetItems().First(), array, out num7, out array5, xLength);
+                step.FormatTokens(MBuilding.GetItems().First(), array, out num7, out array5, xLength);
                 num5 += num7;
                 list.AddRange(array5);
             }
@@ -118,7 +118,7 @@ namespace PrilaFens
             {
                 int num8;
                 string[] array6;
-                step.GetSecondaryTableRows(MBuilding.GetItems().First(), array3, out num8, out array6, xLength);
+                step.FormatItemTokens(MBuilding.GetItems().First(), array3, out num8, out array6, xLength);
                 num6 += num8;
                 list2.AddRange(array6);
             }
