@@ -3,7 +3,6 @@
 
 namespace devDept.Eyeshot.Entities
 {
-    using System;
     using devDept.Geometry;
 
     /// <summary>A rectangle in the XY plane: from (x, y) as its corner, or as its centre when centered.</summary>
@@ -13,15 +12,7 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>rotation: radians about (x, y).</summary>
         public RectangularRegion(double x, double y, double width, double height, double rotation, bool centered)
-            : base(Outline(x, y, width, height, rotation, centered)) { }
-
-        private static LinearPath Outline(double x, double y, double width, double height, double rotation, bool centered)
-        {
-            double x0 = centered ? -width / 2 : 0, y0 = centered ? -height / 2 : 0;
-            double c = Math.Cos(rotation), s = Math.Sin(rotation);
-            Point3D At(double u, double v) => new Point3D(x + (x0 + u) * c - (y0 + v) * s, y + (x0 + u) * s + (y0 + v) * c, 0);
-            return new LinearPath(At(0, 0), At(width, 0), At(width, height), At(0, height), At(0, 0));
-        }
+            : base(CompositeCurve.CreateRectangle(x, y, width, height, rotation, centered)) { }
     }
 
     /// <summary>A disc in a plane parallel to XY, centred on (x, y, z).</summary>
