@@ -18,6 +18,7 @@ using System.Runtime.InteropServices;
 // to COM components.  If you need to access a type in this assembly from 
 // COM, set the ComVisible attribute to true on that type. 
 [assembly: ComVisible(false)]
+[assembly: InternalsVisibleTo("PrilaFens.Tests")]
 [assembly: Guid("1d07bbce-bb30-4645-8094-602e7a4221f8")]
 
 // Version information for an assembly consists of the following four values: 

@@ -4,7 +4,7 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The licence gate that the three programs run at their start (LicenseGate, linked from 001_App): with nothing
+    /// The licence gate that the three programs run at their start (001_App's LicenseGate): with nothing
     /// stored it refuses, and a code that was not made out for this machine is refused. No valid code is made here.
     /// </summary>
     public class LicenseGateTests
