@@ -23,7 +23,7 @@ internal sealed class DeckSolidSection : CalcElementBase
     internal static readonly TypedValueNode ThresholdLiteral = new TypedValueNode(typeof(DeckSolidSection), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994637282)), StringDecoder.GetString(994637207),
                     StringDecoder.GetString(994637244), StringDecoder.GetString(994637107), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode CapLiteral = new TypedValueNode(typeof(DeckSolidSection), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994636885)), StringDecoder.GetString(994636814),
-                    StringDecoder.GetString(994636842), StringDecoder.GetString(994637107), null), AnnotationToolCommand.Extended, null, null);
+                    StringDecoder.GetString(994636842), StringDecoder.GetString(994637107), null), AnnotationToolCommand.GramPerCubicMeter, null, null);
     protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
     {
         object label = GetCalcerValue(CalcerKeys2.Label2);
@@ -121,7 +121,7 @@ internal sealed class DeckSolidSection : CalcElementBase
         double width = (dynamic)MBuilding.EvaluateCalcers(this, new CalcerKey[] { EntityRecord.WidthCalcer });
         // Width is multiplied by 10000 for the bar, so 0.02 becomes 200. The fill is opaque mid
         // grey.
-        return new BarProfileItem(0, StringDecoder.GetString(994636995) + caption, spacing, -1, width * 10000,
+        return new ProfileItem(0, StringDecoder.GetString(994636995) + caption, spacing, -1, width * 10000,
                     System.Drawing.Color.FromArgb(255, 150, 150, 150));
     }
 }

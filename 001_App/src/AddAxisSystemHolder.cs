@@ -10,9 +10,9 @@ internal sealed class AddAxisSystemHolder : ItemBase {
         set {
             if (CurrentSystem != value) {
                 CurrentSystem = value;
-                // Setting the same system again skips this, so the building is only reassigned on
+                // Setting the same system again skips this, so the name is only remembered on
                 // a real change; a null value would throw here.
-                BuildingDB.Commands.Scenarios.ComAddAxis.CurrentBuilding = value.GetBuilding();
+                BuildingDB.Commands.Scenarios.ComAddAxis.AxisNameText = value.GetName();
                 OnPropertyChanged(StringDecoder.GetString(994776291));
             }
         }

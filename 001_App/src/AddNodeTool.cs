@@ -29,7 +29,7 @@ lastDUPIs=null;
 SavedSelection=null;
 X.ValueDouble=0.0d;
 Y.ValueDouble=0.0d;
-tag=ComEleNode.DefaultRestraintName;
+tag=ComEleNode.NodeNameText;
 // This falls back to the first restraint when the default name is absent. First throws if the
 // drawing has no restraints at all.
 DynamicResult11 lineDataForUI = (GetLayout() as StopLayout).GetDrawing().Restraints.FirstOrDefault((DynamicResult11 r) => (r.GetName() == tag));
@@ -37,7 +37,7 @@ if (lineDataForUI==null) {
 lineDataForUI=((GetLayout() as StopLayout).GetDrawing().Restraints.First());
 }
 Settings=new RestraintSettings(lineDataForUI);
-UpdateView();
+Refresh();
 }
 
 internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() => new System.Windows.Input.ICommand[] {ComEleNode.AddNewNode, ComEleNode.AddNewNodeMagic, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick};

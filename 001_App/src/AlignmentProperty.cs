@@ -41,7 +41,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
     CalcerDescriptor descriptor = null,
     Dialogs.ICalcResolver resolver = null,
     bool forceCreateNew = false)
-    : base(owner, descriptor ?? key.GetDescriptor(), null, StringDecoder.GetString(994697725), key.GetDisplayName(), isReadOnly, buttonStyle)
+    : base(owner, descriptor ?? key.GetDescriptor(), null, StringDecoder.GetString(994697725), key.GetValueType(), isReadOnly, buttonStyle)
   {
     this.ForceCreateNew = forceCreateNew;
     this.columnMode = mode;

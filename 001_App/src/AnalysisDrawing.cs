@@ -572,7 +572,7 @@ internal sealed class AnalysisDrawing
         if (analysis.TransformedGrids[level] == null)
             return;
         context.Snaps.RemoveFlagged(DrawMode2.Level);
-        NodeSet nodes = analysis.ResolveCached(level, BuildingLevel.DynamicOperand);
+        ElementModel nodes = analysis.ResolveCached(level, BuildingLevel.DynamicOperand);
 
         if (state.GetCanSelectLevel() && nodes != null && path == null)
         {
@@ -776,7 +776,7 @@ internal sealed class AnalysisDrawing
                                 var radius = Math.Min(filletRadius, Math.Min(previous.Length() * 0.9, next.Length() / 2.1));
                                 if (radius > 10)
                                 {
-                                    if (Curve.Fillet(previous, next, radius, false, false, true, true, out var fillet))
+                                    if (devDept.Eyeshot.Entities.Curve.Fillet(previous, next, radius, false, false, true, true, out var fillet))
                                         pathCurves.Add(fillet);
                                 }
 
@@ -865,7 +865,7 @@ internal sealed class AnalysisDrawing
                                     {
                                         foreach (Assignment assignment in assignments.Where(item => item is Assignment))
                                         {
-                                            var color = AnnotationToolCommand.ToDrawingColor(assignment.GetColorCode()).Value;
+                                            var color = AnnotationToolCommand.ToColor(assignment.GetColorCode()).Value;
 
                                             var caseName = assignment.GetName();
                                             foreach (var index in builder.indexLists[caseName])
@@ -975,20 +975,20 @@ internal sealed class AnalysisDrawing
             if (path == null)
             {
                 foreach (var argument in level.Model.GetSource().BindingSources
-                             .Where(item => item.GetSpec() == level.GetSpec()))
+                             .Where(item => item.GetSelectedStory() == level.GetSpec()))
                 {
                     if (story == null || level == current)
                     {
-                        (bool, byte, byte, byte, byte)? inputColor = argument.Resolve(CalcerKeys2.ColorKey);
+                        (bool, byte, byte, byte, byte)? inputColor = argument.GetCalcerValue(CalcerKeys2.ColorKey);
                         if (!level.ResolveCached(argument, CalcerBase.VisibilityKey))
                             continue;
 
-                        var originX = argument.GetOrigin().GetX(level, true);
-                        var originY = argument.GetOrigin().GetY(level, true);
-                        var originZ = argument.GetOrigin().GetZ(level, true);
+                        var originX = argument.GetContentRow().GetX(level, true);
+                        var originY = argument.GetContentRow().GetY(level, true);
+                        var originZ = argument.GetContentRow().GetZ(level, true);
 
                         var placed = new List<(double x, double y)>();
-                        foreach (var input in argument.Inputs
+                        foreach (var input in argument.Sources
                                      .Where(item => item.Bounds != null))
                         {
                             // Inputs closer than 1 unit to one already placed are skipped to avoid
@@ -1233,8 +1233,8 @@ internal sealed class AnalysisDrawing
                             context.AddOperation(1,
                                 new RegionLabelGroup(profile.GetPrimaryKey(),
                                     context, profile.CharacteristicLength, profile.sourceRegions, profile.GetCategory(), profile.GetStepDepth(), profile.IsSymmetric,
-                                    profile.GetCategory().GetCode() == StringDecoder.GetString(994825198),
-                                    profile.GetCategory().GetCode() == StringDecoder.GetString(994825215), offset, flatten, builder.GetScale(),
+                                    profile.GetCategory().GetName() == StringDecoder.GetString(994825198),
+                                    profile.GetCategory().GetName() == StringDecoder.GetString(994825215), offset, flatten, builder.GetScale(),
                                     profile));
                     }
 
@@ -1294,7 +1294,7 @@ internal sealed class AnalysisDrawing
                                     entities.Add(mesh);
                                 }
 
-                                double lift = builder.ApplyConversions(pointSet.GetPrimaryKey(), HatchEntity.LiftKey);
+                                double lift = builder.ApplyConversions(pointSet.GetPrimaryKey(), HatchEntity.OffsetLiteral);
                                 if (lift > 0)
                                 {
                                     var raised = pointSet.PrimaryRegion.ConvertToMesh(1, Mesh.natureType.RichPlain);
@@ -1315,9 +1315,9 @@ internal sealed class AnalysisDrawing
                         context.AddOperation(1,
                             new RegionMeshGroup(hatch.GetPrimaryKey(), context, hatch.CharacteristicLength,
                                 from entry in hatch.Regions select entry.GetRegion(), hatch.GetContour(), hatch.Density,
-                                hatch.IsSymmetric, hatch.GetContour().GetCode()
+                                hatch.IsSymmetric, hatch.GetContour().GetName()
                                 ==
-                                StringDecoder.GetString(994825198), hatch.GetContour().GetCode() ==
+                                StringDecoder.GetString(994825198), hatch.GetContour().GetName() ==
                                 StringDecoder.GetString(994825215), offset,
                                 flatten, builder.GetScale(), hatch));
                     }
@@ -1360,7 +1360,7 @@ internal sealed class AnalysisDrawing
                                 memberBuilder = new FrameMemberBuilder(planItem.GetPrimaryKey(), context,
                                     regions, TransformPoint3D(builder.GetItems().First(), path, planItem.GetStartPoint()), TransformPoint3D(builder.GetItems().First(), path, planItem.GetEndPoint()),
                                     member.IsSymmetric && !simplified,
-                                    planItem.GetMaterial().GetName() ==
+                                    planItem.GetSection().GetName() ==
                                     StringDecoder.GetString(994825198),
                                     offset, -Math.PI / 2 + planItem.GetRotationDegrees() * Math.PI / 180, 0, flatten,
                                     planItem.EndFlags, planItem, planItem.CenterX,
@@ -1377,7 +1377,7 @@ internal sealed class AnalysisDrawing
                                 memberBuilder = new FrameMemberBuilder(planItem.GetPrimaryKey(), context,
                                     regions, TransformPoint3D(builder.GetItems().First(), path, planItem.GetStartPoint()), TransformPoint3D(builder.GetItems().First(), path, planItem.GetEndPoint()),
                                     member.IsSymmetric && !simplified,
-                                    planItem.GetMaterial().GetName() ==
+                                    planItem.GetSection().GetName() ==
                                     StringDecoder.GetString(994825198),
                                     offset, Math.PI / 2 + planItem.GetRotationDegrees() * Math.PI / 180, -maxY, flatten, planItem.EndFlags,
                                     planItem, planItem.CenterX,

@@ -140,7 +140,7 @@ internal sealed class Annotation2 : AnnotationBase {
                 // The frozen entity list is keyed by the link column's key, so it appears in the
                 // panel through GetFrozenProperties.
                 GetFrozenValues()[CreateLinkColumn().GetKey()] = pairs.Select(x => x.Entity).ToList<object>();
-                Items.Refresh();
+                Items.Recalculate();
             }
         }
         return true;

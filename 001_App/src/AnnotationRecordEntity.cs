@@ -42,7 +42,7 @@ internal sealed class AnnotationRecordEntity : EntityBase {
     }
     internal CalcItem<ConvertedValue> CreateItemsView()
     {
-        // BuildCalcList is called again each time the view is created, and only HeaderRecord
+        // BuildCalcList is called again each time the view is created, and only ConcreteMaterial
         // entries are offered as items.
         return CalcItem<ConvertedValue>.GetOrCreate(false, ItemsProperty, ItemsProperty, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>((System.Collections.Generic.IEnumerable<ConvertedValue>)command.BuildCalcList(), AnnotationRecordEntity.PredicateCache.TypedItemFilter ?? (AnnotationRecordEntity.PredicateCache.TypedItemFilter = new System.Func<ConvertedValue, bool>(AnnotationRecordEntity.PredicateCache.Instance.IsHeaderRecord))), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null
         );
@@ -108,7 +108,7 @@ internal sealed class AnnotationRecordEntity : EntityBase {
         }
         internal bool IsHeaderRecord(ConvertedValue value)
         {
-            return value is HeaderRecord;
+            return value is ConcreteMaterial;
         }
         internal bool IsCompletedOrNull(ConvertedValue value)
         {

@@ -20,7 +20,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             double holehoriz = OpeningArea.aanb();
             double dimholevert = OpeningArea.aana();
             bool wallchecked = OpeningArea.aanc();
-            BuildLadder(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
+            BuildCrossLadder(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
         }
         // Runs whether or not the dialog was confirmed, so the view refreshes even after a cancel.
         atfd().aubo(StringDecoder.GetString(994746002));

@@ -37,7 +37,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                             {
                                 if (n.ValueHolder != null)
                                 {
-                                    if (n.ValueHolder.Resolve() is NodeLoadRecord w2)
+                                    if (n.ValueHolder.GetChild() is NodeLoadRecord w2)
                                     {
                                         if (ReferenceEquals((ModelItem)w2.GetCalcerValue(NodeLoadRecord.NodeKey), node))
                                         {
@@ -81,9 +81,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                                                     if (!見つかった)
                                                     {
                                                         var ms = new PointNode(
-                                                            (NodeCollection)Blocks, this,
+                                                            Blocks, this,
                                                             n.GetName(),
-                                                            NodeKind.自由節点,
+                                                            FlagKind.None,
                                                             default(PointNode),
                                                             System.Array.Empty<ICalcerHost>());
                                                         var akx = new Accessor(
@@ -231,7 +231,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     public SortedObservableList<RoundnessModel> CreateTertiaryList()
     {
         return SortedObservableList<RoundnessModel>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994733199)), StringDecoder.GetString(994785984), StringDecoder.GetString(994785984), StringDecoder.GetString(994818859), default), TertiaryItems, true, CaseTextSource, false, false, default, new ItemCommand[] {
-            new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994733216)), StringDecoder.GetString(994733909), string.Empty, string.Empty, default), AddTertiaryItem, StringDecoder.GetString(994774351), null, string.Empty)
+            new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994733216)), StringDecoder.GetString(994733909), string.Empty, string.Empty, default), Check_PMM, StringDecoder.GetString(994774351), null, string.Empty)
         }, null, null, null, false);
     }
 

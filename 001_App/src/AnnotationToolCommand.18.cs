@@ -105,8 +105,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 	internal (double, double)[] GetPointPairs()
 	{
-		return SelectAllItems().SelectMany((SceneObject b) => DelegateCache.Instance.GetChildObjects2(b)).Where((object b) => b is PlanarElement).Cast<PlanarElement>()
-			.Select((PlanarElement b) => DelegateCache.Instance.GetPlanarCoordinates(b)).ToArray();
+		return SelectAllItems().SelectMany((SceneObject b) => DelegateCache.Instance.GetChildObjects2(b)).Where((object b) => b is PlacedObject).Cast<PlacedObject>()
+			.Select((PlacedObject b) => DelegateCache.Instance.GetPlanarCoordinates(b)).ToArray();
 	}
 
 	internal Assignment GetPort01()
@@ -503,7 +503,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		return frameSet.Build();
 	}
 
-	internal InputRegion GetRegion()
+	internal InputMap GetRegion()
 	{
 		return inputMap;
 	}
@@ -528,7 +528,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		return audioBank;
 	}
 
-	internal ResourceDefaults GetFontSet()
+	internal RingProfile GetFontSet()
 	{
 		return resourcePool;
 	}
@@ -558,7 +558,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		return mainUnit;
 	}
 
-	internal StyleDefaults GetStyleSet()
+	internal SweepProfile GetStyleSet()
 	{
 		return mainBuilding;
 	}

@@ -25,7 +25,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             frameRule = new WeatherState(this, GetDocument());
             frameRule.SetCalcerLiteral(StoryInfo.Amount, false, 300);
             frameRule.SetCalcerLiteral(OwnerKey, false, this);
-            new FilterContext((EntityContainer)frameRule.GetContainer(), (CalcerKeys2)frameRule, MakeUniqueName(frameRule.GetContainer(), StringDecoder.GetString(994773383), 1, true, true, string.Empty), StringDecoder.GetString(994736088), Literal, 0d, (IQueryBuilder)new CastQueryBuilder(this), SectionKey, new CalcerKey[0], StringDecoder.GetString(994736005), false, false);
+            new FilterContext((EntityContainer)frameRule.GetContainer(), (CalcerKeys2)frameRule, MakeUniqueName(frameRule.GetContainer(), StringDecoder.GetString(994773383), 1, true, true, string.Empty), StringDecoder.GetString(994736088), Literal, 0d, (IItemFilter)new CastQueryBuilder(this), SectionKey, new CalcerKey[0], StringDecoder.GetString(994736005), false, false);
         }
         if (generalRule == null) {
             generalRule = new CalcerKeys2(this, GetDocument());
@@ -142,7 +142,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             pierRule = pierBar;
             pierRule.SetProtected(true);
             new SettingKey(details, this, StringDecoder.GetString(994735802), pierBar);
-            new StirrupDetail(details, this, StringDecoder.GetString(994736458), spanBar, 5d, RangeKind.Fixed, 5d, 90d, RangeKind.Fixed, 5d, 90d, new Point2D[] { new Point2D(0d, -10d), new Point2D(0d, 10d) });
+            new PointSeriesNode(details, this, StringDecoder.GetString(994736458), spanBar, 5d, RangeKind.Fixed, 5d, 90d, RangeKind.Fixed, 5d, 90d, new Point2D[] { new Point2D(0d, -10d), new Point2D(0d, 10d) });
             new PlateSection(details, this, StringDecoder.GetString(994736470), 10d, GetLookupTable(), SectionKind.Solid, false, true);
             new PlateSection(details, this, StringDecoder.GetString(994736484), 10d, GetLookupTable(), SectionKind.Ribbed, false, true);
             new PlateSection(details, this, StringDecoder.GetString(994736506), 10d, GetLookupTable(), SectionKind.Waffle, false, true);
@@ -151,14 +151,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Each default section is added only when no section of its shape exists yet. When the bar
         // block above was skipped, pierRule and spanRule must already be set from the loaded
         // model.
-        if (!Enumerable.Any((IEnumerable<NamedItem3>)details, b => b is RectangularSection)) {
-            new RectangularSection((EntityContainer)details, this, StringDecoder.GetString(994736414), 30d, 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 4d, 4d, false, 10d, 10d);
+        if (!Enumerable.Any((IEnumerable<NamedItem3>)details, b => b is RiskScenario)) {
+            new RiskScenario((EntityContainer)details, this, StringDecoder.GetString(994736414), 30d, 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 4d, 4d, false, 10d, 10d);
         }
         if (!Enumerable.Any((IEnumerable<NamedItem3>)details, DelegateCache.Instance.IsArcEdge)) {
-            new CircularSection((EntityContainer)details, this, StringDecoder.GetString(994736421), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule);
+            new Point2DSeries((EntityContainer)details, this, StringDecoder.GetString(994736421), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule);
         }
         if (!Enumerable.Any((IEnumerable<NamedItem3>)details, DelegateCache.Instance.IsLineEdge)) {
-            new FlangedSection((EntityContainer)details, this, StringDecoder.GetString(994736434), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 10d, false, 10d);
+            new PointCalcField((EntityContainer)details, this, StringDecoder.GetString(994736434), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 10d, false, 10d);
         }
         if (profiles == null) {
             profiles = new ItemCollection<Profile>(this, false, GetDocument());
@@ -238,7 +238,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         // isNewModel gates the steps that only make sense on a fresh model. It is cleared at the
         // end, so reopening a saved model never adds these items again.
-        if (isNewModel && !Enumerable.Any((IEnumerable<AreaBase>)areas)) {
+        if (isNewModel && !Enumerable.Any((IEnumerable<AreaItem>)areas)) {
             new Contour(areas, this, StringDecoder.GetString(994737080), 100d, jointSet.GetPrimary());
         }
         // The 80 by 24 beam design is added only when no directed-edge design exists. This runs
@@ -384,10 +384,10 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Builds a combination from a fixed list of patterns. Base, offset and marker patterns
         // take factor 1, and the ghost layers take ghostFactor. For example, with ghostFactor 0.2,
         // each ghost layer present adds 0.2 × its load.
-        Annotation2 CreateCombination(EntityContainer container, string name, double ghostFactor, object sideGhost, object linkedPlot, double linkedFactor)
+        Annotation2 CreateCombination(EntityContainer container, string name, double ghostFactor, Assignment sideGhost, Assignment linkedPlot, double linkedFactor)
         {
             Annotation2 combination = new Annotation2(container, this, name, false, false, false, false, AnnotationFlags.None, false, false, true);
-            (object Pattern, double Factor)[] entries =
+            (Assignment Pattern, double Factor)[] entries =
             {
                 (BasePlotA, 1d), (BasePlotB, 1d), (BasePlotC, 1d), (BasePlotD, 1d),
                 (GhostLayerOne, ghostFactor), (GhostLayerTwo, ghostFactor), (GhostLayerThree, ghostFactor), (GhostLayerFour, ghostFactor),

@@ -16,7 +16,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         if (inventoryC.atet() || frameRule.atet() || beamRule.atet() || columnRule.atet() || wallRule.atet()
             || slabRule.atet() || braceRule.atet() || loadCaseRule.atet() || pierRule.atet() || spanRule.atet()
             || nodeSet.atet() || jointSet.atet() || areaSet.atet() || frameSet.atet()
-            || dje_z42FARUMLBJQ8A7ZXD3ENNQKP7KMW84TTHA_ejd.atet() || materialRule.atet() || engineHost.atet()
+            || highGradeSet.atet() || materialRule.atet() || engineHost.atet()
             || tendonRule.atet() || cableRule.atet() || primaryFlag.atet() || gridRule.atet()
             || dje_zJXAWV84J7A5GYH7UFFL9A_ejd.atet() || hingeRule.atet() || supportRule.atet())
         {
@@ -313,7 +313,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             return;
         }
         object value;
-        // A value the rule already holds is passed on; otherwise the element's azfc value is used
+        // A value the rule already holds is passed on; otherwise the element's DefaultValue is used
         // as the default.
         if (rule.atkk(element, out value))
         {
@@ -330,7 +330,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             defaultValueSite = CreateInvokeSite(StringDecoder.GetString(994724916));
         }
-        defaultValueSite.Target(defaultValueSite, rule, element, false, element.azfc);
+        defaultValueSite.Target(defaultValueSite, rule, element, false, element.DefaultValue);
     }
 
     private static CallSite<Action<CallSite, CalcerKeys2, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> CreateInvokeSite(string memberName)

@@ -195,17 +195,17 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal (double, double) GetPlanarCoordinates(PlacedObject b)
 		{
-			return b.GetPlanarPoint();
+			return b.GetDefaultPosition();
 		}
 
 		internal bool IsArcEdge(NamedItem3 b)
 		{
-			return b is ArcEdge;
+			return b is Point2DSeries;
 		}
 
 		internal bool IsLineEdge(NamedItem3 b)
 		{
-			return b is LineEdge;
+			return b is PointCalcField;
 		}
 
 		internal bool IsRectangleProfile(Profile b)
@@ -235,7 +235,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal bool IsCompositeProfile(Profile b)
 		{
-			return b is CompositeProfile;
+			return b is LegacyProfile;
 		}
 
 		internal bool IsHollowProfile(Profile b)
@@ -329,7 +329,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			PlacementApplier i = new PlacementApplier();
 			i.Element = b;
 			// The cast to BuildingElement throws if the spec yields any other element type.
-			var array = i.Element.Spec.GetElements().SelectMany((object m) => ((BuildingElement)m).GetSceneObjects()).SelectMany((SceneObject p) => p.GetChildObjects().Where((object e) => e is PlacedObject))
+			var array = i.Element.Spec.GetChildrenCache().SelectMany((object m) => ((BuildingElement)m).GetSceneObjects()).SelectMany((SceneObject p) => p.GetChildObjects().Where((object e) => e is PlacedObject))
 				.Cast<PlacedObject>()
 				.ToArray();
 			// Materialising into an array first means the placements never run while the scene
@@ -447,6 +447,20 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		}
 	}
 
+	/// <summary>The cells a region's corners are snapped to (BuildRegionFromCells): each corner goes to the nearest
+	/// cell in plan.</summary>
+	private sealed class CellSetContext
+	{
+		public HashSet<(double, double)> Points;
+
+		internal (double, double) FindNearestPoint(Point3D b)
+		{
+			DistanceClosure closure = new DistanceClosure();
+			closure.Center = b;
+			return Points.Select(closure.ComputeDistanceSquared).OrderBy(d => d.Item2).First().Item1;
+		}
+	}
+
 	private sealed class ParameterMatchClosure
 	{
 		public InvocationText Invocation;
@@ -465,6 +479,36 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		{
 			// Yields Head followed by the sequence lazily; an empty sequence gives just Head.
 			return new T[1] { Head }.Concat(b);
+		}
+	}
+
+	/// <summary>The state of ChunkSequence: the sequence and the chunk size; the item at each multiple of the size
+	/// starts a chunk of the next size items, the others start none.</summary>
+	private sealed class ChunkState<T>
+	{
+		public IEnumerable<T> Items;
+
+		public int ahry;
+
+		internal IEnumerable<IEnumerable<T>> ahrz(T b, int index)
+		{
+			if (index % ahry != 0)
+			{
+				return Enumerable.Empty<IEnumerable<T>>();
+			}
+			return new IEnumerable<T>[1] { Items.Skip(index).Take(ahry) };
+		}
+	}
+
+	/// <summary>The analysis ProcessChildren places the scene objects' points on: each point gets its level and
+	/// base state there, as the binding-source points do after the parallel pass (ApplyLevel).</summary>
+	private sealed class PlacementApplier
+	{
+		public FrameAnalysis Element;
+
+		internal void ApplyPlacement(PlacedObject b)
+		{
+			ApplyLevel(Element, b);
 		}
 	}
 

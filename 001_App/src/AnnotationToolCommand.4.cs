@@ -21,6 +21,16 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
 	}
 
+	/// <summary>The third list beside the two above (the deformation cases of WinMain.27): the cleared literal,
+	/// offered over the combinations IsEnabled passes.</summary>
+	internal CalcItem<PolylineSketch> BuildCaseSequence()
+	{
+		this.ClearFilterLiteral();
+		return CalcItem<PolylineSketch>.GetOrCreate(true, ClearedLiteral, ClearedLiteral, this, false, true, (from b in this.Blocks
+		where this.IsEnabled(b)
+		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+	}
+
 	private void ClearFilterLiteral()
 	{
 		if (this.Blocks != null && !IsValid(ClearedLiteral))
@@ -66,7 +76,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			select e)
 			{
 				LoadCaseElement loadCase = node.GetProperty(Accessor.LoadCase);
-				loadCase.ValueHolder.Evaluate();
+				loadCase.ValueHolder.GetChild();
 				if (((CalcItemHandle)loadCase.GetValue(LoadCaseElement.ActionKindProperty)).State == CheckStatus.Excluded)
 				{
 					return false;
@@ -92,7 +102,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			select n)
 			{
 				LoadCaseElement loadCase = node.GetProperty(Accessor.LoadCase);
-				EvaluatedItem evaluated = loadCase.ValueHolder.Evaluate();
+				EvaluatedItem evaluated = loadCase.ValueHolder.GetChild();
 				CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.ActionKindProperty);
 				if (!(evaluated is ElementSchema))
 				{
@@ -127,7 +137,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994743880)), StringDecoder.GetString(994743933), string.Empty, string.Empty, null), delegate(IEnumerable b)
 			{
-				new ToleranceCheck(this.Blocks, this, this.NextFreeName(this.Blocks, StringDecoder.GetString(994744514), 1, false, true, string.Empty), 0.05, 0.0, ToleranceKind.Default, DisplayMode2.Default, null, new Dialogs.ICalcerHost[0]);
+				new NTColumn(this.Blocks, this, this.NextFreeName(this.Blocks, StringDecoder.GetString(994744514), 1, false, true, string.Empty), 0.05, 0.0, NTSectionColumn.Default, DisplayMode2.Default, null, new Dialogs.ICalcerHost[0]);
 				this.GetDocument().RecordUndo(StringDecoder.GetString(994744531));
 				this.GetDocument().Refresh();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
@@ -151,7 +161,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 						}
 					}
 				}
-				App.Views.SelectionDialog dialog = new App.Views.SelectionDialog(this, from pair in pairs
+				App.Views.CheckListDialog dialog = new App.Views.CheckListDialog(this, from pair in pairs
 				orderby pair.First.GetName() descending
 				select pair, StringDecoder.GetString(994745110));
 				dialog.Owner = PrilaFens.WinMain.winMainThis.GetToppestDialog();

@@ -132,7 +132,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 StringDecoder.GetString(994743382), null, string.Empty),
             new ItemCommand(
                 new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994745533)), StringDecoder.GetString(994746198), string.Empty, string.Empty, null),
-                EditFrameParameters,
+                ShowLabelDialog,
                 StringDecoder.GetString(994743382), null, string.Empty),
             new ItemCommand(
                 new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994746151)), StringDecoder.GetString(994746328), string.Empty, string.Empty, null),
@@ -307,7 +307,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             double step = dialog.GetStep();
             double width = dialog.GetWidth();
             bool alternate = dialog.GetAlternate();
-            BuildLadder(braceRows, true, dialog.GetLabel(), step, start, end, width, alternate);
+            BuildCrossLadder(braceRows, true, dialog.GetLabel(), step, start, end, width, alternate);
         }
         GetHistory().AddEntry(StringDecoder.GetString(994730207));
         GetHistory().Commit();

@@ -17,12 +17,14 @@ internal sealed partial class AnnotationToolCommand
     internal CalcerContext aqmz() => GetHistory();
     internal CalcerContext agbb() => GetHistory();
     internal CalcerContext GetModel() => GetHistory();
+    // AddPrimaryItem names the undo step and refreshes through it, as the sibling add handlers do through GetHistory().
+    internal CalcerContext GetOwnerView() => GetHistory();
 
     // The unit and argument settings the values are read through.
     internal ArgumentFlags GetHost() => GetLayout();
     internal ArgumentFlags ahfw() => GetLayout();
     internal AxisKind ahfx() => GetCalcEngine();
-    internal InputRegion ahfv() => GetRegion();
+    internal InputMap ahfv() => GetRegion();
     internal BuildingLevel ahfd() => GetDefaultRoot();
 
     // The lists offered in the property grids (the order of the list builders).
@@ -85,6 +87,7 @@ internal sealed partial class AnnotationToolCommand
     internal System.Collections.Generic.IEnumerable<BuildingLevel> CreateTargetList() => Levels;
     internal System.Collections.Generic.IEnumerable<ArgSet> CreateArgSetTable() => SecondarySource;
     internal System.Collections.Generic.IEnumerable<ModelSheet> CreateModelCommand() => StrutRules;
+    internal System.Collections.Generic.IEnumerable<GroupCalcerBase> CreateTimedList() => Processors;
 
     // The unique names of new items (GetUniqueName).
     internal string NextFreeName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
@@ -172,6 +175,10 @@ internal sealed partial class AnnotationToolCommand
     private static TypedValueNode percentMax => FactorNode;
     private static TypedValueNode percentMin => ScaleNode;
     private static TypedValueNode sandSize => DistanceNode;
+    // The same rows as the design code reads them (PrilaFens/WinMain.5.xaml.cs: the rebar ratio limits in percent, the aggregate size).
+    internal static TypedValueNode MaxRebarRatio => FactorNode;
+    internal static TypedValueNode MinRebarRatio => ScaleNode;
+    internal static TypedValueNode MaxAggregateSize => DistanceNode;
     private static LiteralValue defaultMassSource => ResultNode;
     private static LiteralValue defaultSoil => GridNode;
 

@@ -76,6 +76,11 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem agqp => DegreeUnit;
     internal static ComparableItem agrf => GramMeterDegree;
     internal static ComparableItem agrg => GramDegree;
+    internal static ComparableItem agrb => PoundCentimeterRatio;
+    // The stress unit of materials (E and G of ConvertedValue, Fy/Fu of Dimension, fc of the concrete), in kgf/cm2.
+    internal static ComparableItem Standard1 => GramPerSquareCentimeter;
+    internal static ComparableItem Basic => GramPerSquareCentimeter;
+    internal static ComparableItem Calculated => GramPerSquareCentimeter;
     internal static ComparableItem Integer => Literal;
     internal static ComparableItem Degree => DegreeUnit;
     internal static ComparableItem WidthSetting => Standard;

@@ -436,7 +436,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     private AxisKind axisKind;
     private PanelParameter cameraRig;
     private TimerState audioBank;
-    private ResourcePool resourcePool;
+    private RingProfile resourcePool;
     private MapGrid timerState;
     private ContextKey playerStates;
     private RangeConfig eventChannel;

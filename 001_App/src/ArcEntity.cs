@@ -16,7 +16,7 @@ internal sealed class ArcEntity : AreaRef
 
 	internal ArcEntity(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, BuildingElement element, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd history, EntityRecord load, BandPlot plot, double startX, double startY, BuildingLevel startLevel, int startIndex, double endX, double endY, BuildingLevel endLevel, int endIndex, BuildingLevel thirdLevel, int thirdIndex, BuildingLevel fourthLevel, int fourthIndex, ArcMode mode, bool flag = false, string label = "", dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd startHead = null, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd endHead = null) : base(owner, element, history, plot, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, thirdLevel, thirdIndex, fourthLevel, fourthIndex, mode, true, flag, startHead, endHead)
 	{
-		awnr = label;
+		DisplayName = label;
 		// The marker collection is created before any literal is set.
 		Zones = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker>(this, true, GetContext());
 		SetCalcerLiteral(CalcerKeys2.Label2, false, "Vi;4Jervr#0\":/Hk%||\\6\ud0ff'Q}");
@@ -900,6 +900,32 @@ internal sealed class ArcEntity : AreaRef
 		foreach (var item in ordered)
 		{
 			item.SetCalcerLiteral(BoundaryMarker.QuantityColumn, false, index++);
+		}
+		return created;
+	}
+
+	/// <summary>
+	/// ResolveItem's counterpart for the placement handlers (numbered by their Count), as the copies
+	/// above request a marker and a handler from the clone the same way.
+	/// </summary>
+	internal CalcColumn auge(CalcColumn reference)
+	{
+		IEnumerable<CalcColumn> handlers = PlacementHandlers ?? Enumerable.Empty<CalcColumn>();
+		if (reference == null)
+		{
+			if (handlers.Count() == 0)
+			{
+				return new CalcColumn(PlacementHandlers, aqox(), this);
+			}
+			return null;
+		}
+		CalcColumn[] before = handlers.Where(s => s.GetCountValue() <= reference.GetCountValue()).OrderBy(s => s.GetCountValue()).ToArray();
+		var after = handlers.Where(s => s.GetCountValue() > reference.GetCountValue()).OrderBy(s => s.GetCountValue()).ToArray();
+		CalcColumn created = new CalcColumn(PlacementHandlers, aqox(), this);
+		int index = 0;
+		foreach (var item in before.Concat(new[] { created }).Concat(after))
+		{
+			item.SetCalcerLiteral(CalcColumn.Count, false, index++);
 		}
 		return created;
 	}

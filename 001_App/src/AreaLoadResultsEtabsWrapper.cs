@@ -12,7 +12,7 @@ using Dialogs;
 [Serializable]
 internal sealed class AreaLoadResultsEtabsWrapper : EtabsWrapper
 {
-    internal AreaLoadResultsEtabsWrapper(EtabsAPIHook h, CalcerKey key) : base(h, key, false, StringDecoder.GetString(994725065)) { }
+    internal AreaLoadResultsEtabsWrapper(CalcerNode h, CalcerKey key) : base(h, key, false, StringDecoder.GetString(994725065)) { }
 
     /// <summary>
     /// Returns false with a null result only when the item count is missing. Any other missing

@@ -8,16 +8,17 @@ using Dialogs;
 /// An element spanning between two points of a storey and reaching over a height: a load or wall
 /// panel drawn as a quad whose corners are the start and end points on their levels (Corners 0
 /// and 1) and the same plan points on the levels above or below (Corners 2 and 3). The plan and
-/// copy operations of SceneObject are handed on to the hooks the kinds of panel override.
+/// copy operations of SceneObject are handed on to the hooks the kinds of panel override. It is an
+/// EntityRelation: the panel kinds set EntityRelation's literals on themselves and list its child collection.
 /// </summary>
 [Serializable]
-internal abstract class AreaRef : SceneObject
+internal abstract class AreaRef : EntityRelation
 {
     internal static readonly CalcerKey Length = Key("Length", typeof(double));
     internal static readonly CalcerKey Plot = Key("Plot", typeof(object));
     internal static readonly CalcerKey Axis = Key("Axis", typeof(AxisInfo));
     internal static readonly CalcerKey Nodes = Key("Nodes", typeof(object));
-    internal static readonly CalcerKey Openings = Key("Openings", typeof(object));
+    internal static readonly CalcerKey OpeningsKey = Key("Openings", typeof(object));
     internal static readonly CalcerKey WidthKey = Key("Width", typeof(double));
     internal static readonly CalcerKey HatchKey = Key("Hatch", typeof(object));
     internal static readonly CalcerKey ModeKey = Key("Mode", typeof(ArcMode));
@@ -42,6 +43,10 @@ internal abstract class AreaRef : SceneObject
     internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CalcColumn> PlacementHandlers;
 
     internal IEnumerable<BoundaryMarker> GetMarkers() => Zones ?? Enumerable.Empty<BoundaryMarker>();
+
+    /// <summary>The panel's openings are its boundary markers (DynamicValue splits the wall at the first; the add-opening
+    /// command is offered for areas that have none).</summary>
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker> Openings => Zones;
 
     internal AreaRef(CalcerNode parent, BuildingElement element, CalcerContext history, BandPlot plot,
         double startX, double startY, BuildingLevel startLevel, int startIndex,

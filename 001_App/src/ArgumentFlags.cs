@@ -28,7 +28,7 @@ internal sealed partial class ArgumentFlags : CalcerContainer
     /// they are ready.
     /// </summary>
     internal ArgumentFlags(
-        ContextNode b,
+        CalcerNode b,
         AnnotationToolCommand e,
         string i)
         : base(b, e)

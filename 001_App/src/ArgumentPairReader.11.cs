@@ -198,7 +198,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
         internal bool MatchesLabel(PersistentBase item)
         {
-            return item.GetLabel().ToLower() == this.Label.ToLower();
+            return item.GetName().ToLower() == this.Label.ToLower();
         }
     }
 

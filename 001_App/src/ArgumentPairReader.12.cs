@@ -205,11 +205,11 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		}
 
 		/// <summary>
-		/// Same case-folding rule as MatchesPartText, but it reads aykh instead of aqsb.
+		/// Same case-folding rule as MatchesPartText, applied to a contour section's name.
 		/// </summary>
 		internal bool MatchesRowText(dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd b)
 		{
-			return b.aykh().ToLower() == this.Text.ToLower();
+			return b.GetName().ToLower() == this.Text.ToLower();
 		}
 
 		/// <summary>

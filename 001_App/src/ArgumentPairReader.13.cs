@@ -35,10 +35,10 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         public CodeMatchClosure() {
         }
         internal bool MatchesCode(RequestHandlerBase b) {
-            return b.GetLevelName() == Segment.PisoInferior;
+            return b.GetName() == Segment.PisoInferior;
         }
         internal bool MatchesKey(StoryRecord b) {
-            return b.GetStoryName() == Segment.PisoInferior;
+            return b.GetName() == Segment.PisoInferior;
         }
     }
 
@@ -60,7 +60,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         internal bool MatchesCodeIgnoreCase(PersistentBase b) {
             // Both sides are lowered, so a null storey name in the segment throws rather than
             // returning false.
-            return b.GetLevelName().ToLower() == Segment.PisoInferior.ToLower();
+            return b.GetName().ToLower() == Segment.PisoInferior.ToLower();
         }
         internal bool MatchesNameIgnoreCase(NamedItem4 b) {
             return b.GetName().ToLower() == Segment.PisoSuperior.ToLower();
@@ -127,7 +127,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         public CodeClosure() {
         }
         internal bool MatchesCodeExact(RequestHandlerBase b) {
-            return b.GetLevelName() == Code;
+            return b.GetName() == Code;
         }
     }
 
@@ -389,7 +389,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         }
         internal bool MatchesRecordSummary(DynamicResult32 b) {
             // Matches on the lower storey of the record, case-sensitively.
-            return b.GetStoryName() == Record.PisoInferior;
+            return b.aysu() == Record.PisoInferior;
         }
     }
 
@@ -424,6 +424,10 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         public int Index;
         public FrameNames KeyTable;
         public FrameCursor() {
+        }
+        /// <summary>The model's frame section named as the current frame, ignoring case like the reader's other section lookups.</summary>
+        internal bool MatchesKeyName(NamedItem3 b) {
+            return b.GetName().ToLower() == KeyTable.tokens[Index].ToLower();
         }
     }
 }

@@ -157,15 +157,15 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
                             af = ((IEnumerable<ConvertedValue>)calcModel.buildings).Where(r.MatchesTargetNameC).FirstOrDefault();
                             if (af == null) {
-                                af = new ConcreteDesignData(calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,abd);
+                                af = new ConcreteMaterial(calcModel.buildings, calcModel, r.TargetName,z,aa,ac,ao,abd);
                             }
-                            if (af is ConcreteDesignData ap) {
+                            if (af is ConcreteMaterial ap) {
                                 ap.SetCalcerLiteral(OperatorKind.PrimaryProperty, false, z);
                                 ap.SetCalcerLiteral(ConvertedValue.ElasticModulus, false,aa);
                                 ap.SetCalcerLiteral(ConvertedValue.PoissonRatio, false,ac);
                                 ap.SetCalcerLiteral(ConvertedValue.ThermalCoefficient, false,ao);
 
-                                ap.SetCalcerLiteral(ConcreteDesignData.CompressiveStrength, false,abd);
+                                ap.SetCalcerLiteral(ConcreteMaterial.CalculatedColumnInfo, false,abd);
                             }
                         }
                         break;

@@ -153,7 +153,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 {
                     var elementBinder = new ElementBinder();
 
-                    RequestHandlerBase areaSection = areaSections.Where(candidate => candidate.GetCode() == polyline.Item3).FirstOrDefault();
+                    RequestHandlerBase areaSection = areaSections.Where(candidate => candidate.GetName() == polyline.Item3).FirstOrDefault();
                     if (areaSection == null)
                         areaSection = areaSections.Where(DelegateCache.Instance.MatchesKindName).FirstOrDefault();
 
@@ -221,7 +221,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                         // This lookup may return null, which is then passed to BuildFoundMat
                         // unchanged.
                         foundationSection = foundationSections
-                            .Where(candidate => candidate.GetKey() == StringDecoder.GetString(994825215))
+                            .Where(candidate => candidate.GetName() == StringDecoder.GetString(994825215))
                             .FirstOrDefault();
                         element.BuildFoundMat(foundationSection, match.Segment.Item6, ArgKind.Default, weighted);
                     }
@@ -239,7 +239,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 PersistentBase panelSection = panelSections.Where(nameMatch.MatchesCodeIgnoreCase).FirstOrDefault();
                 if (panelSection == null)
                     panelSection = panelSections
-                        .Where(candidate => candidate.GetCode() == StringDecoder.GetString(994825198))
+                        .Where(candidate => candidate.GetName() == StringDecoder.GetString(994825198))
                         .FirstOrDefault();
 
                 NamedItem4 primaryTag = calcModel.PrimaryTags.Where(nameMatch.MatchesNameIgnoreCase).FirstOrDefault();

@@ -136,6 +136,12 @@ internal class Assignment : CalcerBase
         return GetName();
     }
 
+    /// <summary>The colour the case is drawn in: its display-colour literal (the (set, a, r, g, b) value ToColor reads).</summary>
+    internal (bool, byte, byte, byte, byte)? GetColorCode()
+    {
+        return ((bool, byte, byte, byte, byte)?)GetValue(CalcerKeys2.DisplayColor);
+    }
+
     internal BlockKind GetKind()
     {
         return GetValue(KindKey) is BlockKind kind ? kind : default(BlockKind);

@@ -309,7 +309,7 @@ internal sealed class PropertyItem2 : ItemBase, IMarkedItem, IDisplayItem
         : base(true, true)
     {
         dCaption = new CalcerDescriptor(
-            ResourceKey.CreateDefault(),
+            ResourceKey.CreateEmpty(),
             Key.ToString(),
             Key.ToString(),
             Key.ToString(),

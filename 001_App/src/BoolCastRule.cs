@@ -24,7 +24,7 @@ internal sealed class BoolCastRule : CalcRuleBase
 		object raw;
 		// When the host holds no source value, the result is an empty string and evaluation still
 		// reports success.
-		if (!host.TryGetValue2(ArgSet.SourceKey, out raw))
+		if (!host.TryGetValue2(ArgSet.SectionProperty, out raw))
 		{
 			value = string.Empty;
 			return true;

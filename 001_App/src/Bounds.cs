@@ -214,7 +214,7 @@ internal sealed class Bounds
             {
                 // The end marker is built from map settings and does not carry the target ratio or
                 // label.
-                dynamic super = MapGrid.CreatePairedItem(
+                dynamic super = MapGrid.CalculatePremium(
                     type2,
                     member.GetOwnerModel().Model,
                     mapOption,

@@ -64,17 +64,19 @@ global using Profile = CalcerBase;
 
 // Field and list element types of the model named after what is put in them.
 global using InputMap = CircleProfile;
-global using CaseItem = ConcreteMaterial;
-global using RecordSet = ConcreteMaterial;
+global using CaseItem = CalculatedColumn;
+global using RecordSet = CalculatedColumn;
 global using MaterialEntry = MaterialGroup;
 global using MemberSegment = SChord;
 
 // The materials a design or label takes (the concrete of a column, a material of the list).
-global using ColumnMaterial = ConcreteMaterial;
+global using ColumnMaterial = CalculatedColumn;
 global using MaterialClass = ConvertedValue;
 
-// A concrete of the material list, where the sections name it by its obfuscated name.
-global using dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd = ConcreteMaterial;
+// A concrete of the material list (the first commit's CalculatedColumn: fc under CalculatedColumnInfo),
+// also where the sections name it by its obfuscated name.
+global using ConcreteMaterial = CalculatedColumn;
+global using dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd = CalculatedColumn;
 
 // A row of a column sequence table.
 global using dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd = LongVerticalRebars;
@@ -96,6 +98,8 @@ global using GridModelBase = ColumnDrawingBase;
 global using LayoutElement = PlacementCalcer;
 // The point an element keeps per end or vertex is the same placement (same 14-argument constructor).
 global using dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd = PlacementCalcer;
+// The scene objects' child points, placed per analysis (AnnotationToolCommand.18/.23).
+global using PlacedObject = PlacementCalcer;
 
 // The group a region profile belongs to (a contour ...), as RegionProfile keeps it.
 global using dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd = ElementGroupCalcer;
@@ -104,13 +108,11 @@ global using dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd = ElementGroupCal
 // use nothing of them but what every calculated object of the model has.
 global using ColumnSet = CalcerBase;
 global using MemberSection = CalcerBase;
-global using BeamEntity = CalcerBase;
 global using ColumnElementBase = CalcerBase;
 global using dje_z4EJ523UF67BJZ2LY2AGEY5UJYSZY3NJPYX_ejd = CalcerBase;
 global using ColumnItem = CalcerBase;
 global using AreaItem = CalcerBase;
 global using StoryRecord = CalcerBase;
-global using PlacedObject = CalcerBase;
 global using NodeSpec = CalcerBase;
 global using SectionDefinition = CalcerBase;
 global using SectionItem = CalcerBase;
@@ -154,9 +156,9 @@ global using IndexMap = SaveSlot;
 
 // The concrete of a section, where the main window reads it back from the section (and casts the
 // model's concretes to it to make a section).
-global using Material = ConcreteMaterial;
+global using Material = CalculatedColumn;
 // The concrete of a section as FramePlanItem reads it to look up the analysis material.
-global using MaterialCode = ConcreteMaterial;
+global using MaterialCode = CalculatedColumn;
 
 // The model (the command object) where a view listens to its refresh events.
 global using BuildingClass = AnnotationToolCommand;

@@ -4,13 +4,13 @@ using System;
 [Serializable]
 internal sealed class EntryCache : EntityBase
 {
-	private EntitySet<CacheEntry> entries;
+	private CalcerList<CacheEntry> entries;
 
 	internal EntryCache() : base((EntityContext)null, new CacheSchema(), Array.Empty<Dialogs.ICalcerHost>())
 	{
 		// Set in the constructor body, so it runs after the base constructor and GetContext() is
 		// available.
-		entries = new EntitySet<CacheEntry>(this, true, GetContext());
+		entries = new CalcerList<CacheEntry>(this, true, GetContext());
 	}
 
 	internal SortedObservableList<CacheEntry> CreateEntryQuery()

@@ -448,6 +448,7 @@ internal class CalcerContext
     internal void CommitStep(string name) => AddStopPoint(name);
     internal void AddStep(string name) => AddStopPoint(name);
     internal void AddEntry(string name) => AddStopPoint(name);
+    internal void Activate(string name) => AddStopPoint(name);
     internal void AppendHistory(string name) => AddStopPoint(name);
     internal void AddCommand(string name) => AddStopPoint(name);
     internal void Add(string name) => AddStopPoint(name);
@@ -539,6 +540,8 @@ internal class CalcerContext
     internal void UndoToSetNewActiveModifyIndex(int target) => TruncateAndMoveTo(target);
     internal int CaptureState() => index;
     internal void RestoreState(int? state) => RestoreSnapshot(state);
+    internal int GetDefaultLevelName() => index;
+    internal void SetDefaultLevelName(int? state) => RestoreSnapshot(state);
     internal int CaptureViewState() => index;
     internal void RestoreViewState(int? state) => RestoreSnapshot(state);
     internal int GetMetaState() => index;

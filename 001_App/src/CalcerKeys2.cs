@@ -26,9 +26,10 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal static readonly CalcerKey atjg = Key("LineColor", typeof(object));
     internal static readonly CalcerKey CommentKey = Key("Comment", typeof(string));
     internal static readonly CalcerKey BaseLinkKey = Key("BaseLink", typeof(object));
-    internal static readonly CalcerKey LinkKey = Key("Link", typeof(object));
     internal static readonly CalcerKey CommandKey = Key("Command", typeof(object));
     internal static readonly CalcerKey ItemLabelKey = Key("ItemLabel", typeof(string));
+    // The same second text of a child frame where a summary table copies it (SummaryTable.ApplyLayout).
+    internal static CalcerKey LinkKey => ItemLabelKey;
     internal static readonly CalcerKey LayerKey = Key("Layer", typeof(object));
     internal static readonly CalcerKey ModelPathKey = Key("ModelPath", typeof(string));
     internal static readonly CalcerKey TagKey = Key("Tag", typeof(object));
@@ -187,6 +188,7 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     }
 
     internal void atjv(CalcerKey key, CalcerKeys2 target) => CopyValueTo(key, target);
+    internal void BindCalcer(CalcerKey key, CalcerKeys2 target) => CopyValueTo(key, target);
 
     /// <summary>Gives the target this host's own value of the key (a literal or a calculation; none where this has none).</summary>
     internal void CopyValueTo(CalcerKey key, CalcerKeys2 target)
@@ -484,6 +486,8 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal static Dictionary<object, WeakReference> CaseTexts => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> CalcerMap => CaseTextSource;
+
+    internal static Dictionary<object, WeakReference> CalcerValues => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> ColumnLookup => CaseTextSource;
 

@@ -19,6 +19,7 @@ internal class CalcerNode
 
     internal bool Verified;
     internal bool Checking;
+    private bool exempt;
 
     /// <summary>Raised after the node or one of the nodes it depends on changed.</summary>
     [field: NonSerialized]
@@ -134,6 +135,19 @@ internal class CalcerNode
         return false;
     }
 
+    internal bool IsExempt()
+    {
+        return exempt;
+    }
+
+    internal void SetExempt(bool a)
+    {
+        exempt = a;
+    }
+
+    /// <summary>A protected (exempt) node is not removed: the model's defaults others refer to.</summary>
+    internal void SetProtected(bool a) => SetExempt(a);
+
     internal virtual bool ValidateItems()
     {
         return true;
@@ -233,7 +247,7 @@ internal class CalcerNode
     /// <summary>Removes the node: it leaves its dependencies and takes no more changes.</summary>
     internal virtual void Remove()
     {
-        if (Verified)
+        if (Verified || IsExempt())
         {
             return;
         }

@@ -6,7 +6,7 @@ using Dialogs;
 /// settings.
 /// </summary>
 [Serializable]
-internal sealed class CalculatedColumn : ConvertedValue
+internal sealed partial class CalculatedColumn : ConvertedValue
 {
     internal CalculatedColumn(CalcerNode parent, AnnotationToolCommand owner, string name, double minimum, double maximum, double step, double precision, double calculatedValue) : base(parent, owner, name, new CalcerTypeCode(CalcerTypeCodeValue.Number), new CalcerUnitSystem(CalcerUnitSystemValue.None), true, true, minimum, maximum, step, precision)
     {

@@ -139,12 +139,12 @@ sealed class ChartSeriesCalcer : ValueSourceBase
         {
             CallSiteCache.ConvertToDoubleF = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ChartSeriesCalcer)));
         }
-        length = CallSiteCache.ConvertToDoubleF.Target.Invoke(CallSiteCache.ConvertToDoubleF, scaledPair.Evaluate(Dimension.Size));
+        length = CallSiteCache.ConvertToDoubleF.Target.Invoke(CallSiteCache.ConvertToDoubleF, scaledPair.Evaluate(Dimension.YieldStress));
         if (CallSiteCache.ConvertToDoubleG == null)
         {
             CallSiteCache.ConvertToDoubleG = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ChartSeriesCalcer)));
         }
-        amount = CallSiteCache.ConvertToDoubleG.Target.Invoke(CallSiteCache.ConvertToDoubleG, scaledPair.Evaluate(ConvertedValue.Amount));
+        amount = CallSiteCache.ConvertToDoubleG.Target.Invoke(CallSiteCache.ConvertToDoubleG, scaledPair.Evaluate(ConvertedValue.ElasticModulus));
         EntityDescriptor descriptor = new EntityDescriptor(EntityKind.Series);
         Rebar seriesRebar = rebar;
         double seriesFactor = factor;

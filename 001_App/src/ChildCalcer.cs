@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 [Serializable]
 internal sealed class ChildCalcer : ValueSource {
-	internal ChildCalcer(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, AnnotationToolCommand table, string? specifiedValueOrLocal, dje_zLZZ42PDU5LD9AFMRSNCV85CYL5VBC54AW6K4DLPUTD7GTF9PPDXCYXQ28GDBJ9ZUTWZ3W79TAMB4ZKA_ejd dim, bool massSpitted, params Dialogs.ICalcerHost[] variants) : base(dd, table, specifiedValueOrLocal, dim, massSpitted, variants) {
+	internal ChildCalcer(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, AnnotationToolCommand table, string? specifiedValueOrLocal, DimensionLayer dim, bool massSpitted, params Dialogs.ICalcerHost[] variants) : base(dd, table, specifiedValueOrLocal, dim, massSpitted, variants) {
 		// The layout flag is initialised to false only when massSpitted is false.
 		if (!massSpitted) {
 			SetCalcerLiteral(LayoutDescriptor, false, false);

@@ -49,5 +49,13 @@ internal sealed class ChildFrame : BaseNode
 		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 
+	/// <summary>
+	/// The editor of the label literal, the third of the bound editors the constructor fills.
+	/// </summary>
+	internal AlignmentProperty BuildDefaultChild()
+	{
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemLabelKey, CalcerKeys2.ItemLabelKey, this, false, true, ColumnMode.Default, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+	}
+
 	internal static readonly CalcerKey Text = new CalcerKey(typeof(ChildFrame), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994698411)), StringDecoder.GetString(994699100), string.Empty, StringDecoder.GetString(994699116), default((bool, byte, byte, byte, byte)?)), typeof(TextValue), null, false, false);
 }

@@ -202,6 +202,8 @@ internal sealed class MeasureDistanceCommands : ToolBase
 
     private ProfileSpec? firstPoint;
 
+    private int? savedViewState;
+
     internal MeasureDistanceCommands(ToolContext context)
         : base(context, context.GetView())
     {

@@ -56,8 +56,8 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
 
             Dimension dimension = (dynamic)value3;
             ValuePair obj2 = new ValuePair(d, dimension);
-            double num = obj2.GetValue(Dimension.Length);
-            double num2 = obj2.GetValue(ConvertedValue.Spacing);
+            double num = obj2.GetValue(Dimension.YieldStress);
+            double num2 = obj2.GetValue(ConvertedValue.ElasticModulus);
             // Diameter from the area of a circle: d = sqrt(4A/π). For an area of 100 this gives
             // about 11.28; a zero area gives zero.
             CircleSection shape = new CircleSection(string.Empty, Math.Sqrt((4.0 * hb) / Math.PI), dimension);

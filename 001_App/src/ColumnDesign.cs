@@ -34,7 +34,7 @@ internal sealed class ColumnDesign : AngleKeys
 		SetCalcerLiteral(Flow, false, flow);
 		SetCalcerLiteral(Depth, false, depth);
 		SetCalcerLiteral(Friction, false, friction);
-		new PointEntry(GetChild(NamedItem3.PointList, false), NamedItem3.PointList);
+		new RectangularColumnPattern(GetChild(NamedItem3.PointList, false), NamedItem3.PointList);
 		new PressureLiteral(GetChild(NamedItem3.Caption, false), NamedItem3.Caption);
 		new EmptyResultOperation(GetChild(NamedItem3.Unit, false), NamedItem3.Unit);
 		new DescriptionNote(GetChild(NamedItem3.Description, false), NamedItem3.Description);

@@ -21,7 +21,7 @@ internal abstract class CommandChain : ScenarioCommandBase
 
 	private bool allowSwitching;
 
-	internal CommandChain(ToolContext toolContext, bool allowSwitching, ScenarioContext context)
+	internal CommandChain(ToolContext toolContext, bool allowSwitching, EditSession context)
 		: base(toolContext, context)
 	{
 		this.allowSwitching = allowSwitching;

@@ -9,6 +9,10 @@ internal sealed class Comment : Assignment
 	internal BinderBase SecondSeries;
 	internal BinderBase ThirdSeries;
 	internal BinderBase FourthSeries;
+	// The binders under the names the importer fills them by (ArgumentPairReader.5.cs: ChildGroupNode into
+	// Entries, ArrayEvaluationNode into Evaluations, the products of ChildGroupFactory and ElementBinding2).
+	internal BinderBase Entries => FirstSeries;
+	internal BinderBase Evaluations => ThirdSeries;
 	/// <summary>
 	/// The title and enabled settings are keyed by CalcerKey with fixed value types (ReadResult and
 	/// bool); the five numeric settings below are TypedValueNode entries instead.

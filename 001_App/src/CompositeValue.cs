@@ -38,11 +38,11 @@ internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop
 /// <summary>
 /// The composite is valid only when every item is valid; with no items it counts as valid.
 /// </summary>
-override internal bool IsValid()
+override internal bool IsDirty()
 {
         foreach (var item in items)
         {
-            if (!item.IsValid())
+            if (!item.IsDirty())
             {
                 return false;
             }

@@ -16,7 +16,7 @@ internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, 
         this.items = items;
         // Change tracking is turned off here, and updates arrive through the source-change
         // handlers registered below.
-        trackValueChanges = false;
+        readOnlyFlag = false;
         // Each capability holds only if every selected item allows it.
         isEnabled = items.All(x => x.GetIsEnabled());
         useLoader = items.All(x => x.GetUseLoader());
@@ -47,8 +47,8 @@ internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, 
         }
     }
 
-    internal override bool AllComponentsEnabled() {
-        return items.All(x => x.AllComponentsEnabled());
+    internal override bool IsDirty() {
+        return items.All(x => x.IsDirty());
     }
 
     public override object Value {

@@ -12,7 +12,7 @@ internal sealed class Contour : ElementGroupCalcer
     /// every spacing, enabled, and a solid pattern. All four side bar sets start as the value
     /// returned by GetCommand().GetWindow().
     /// </summary>
-    internal Contour(CalcerNode parent, AnnotationToolCommand command, string name, double diameter, CalcerGroup group) : base(parent, command, name, group)
+    internal Contour(CalcerNode parent, AnnotationToolCommand command, string name, double diameter, CalculatedColumn group) : base(parent, command, name, group)
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString2(994660158));
         SetCalcerLiteral(Diameter, false, diameter);
@@ -63,7 +63,7 @@ internal sealed class Contour : ElementGroupCalcer
         AddInput(CreateDiameterColumn());
         AddInput(CreateIsEnabledColumn());
         AddInput(CreateDischargeColumn());
-        AddInput(CreateTotalColumn());
+        AddInput(CreateSummaryView());
         AddInput(CreateUpstreamNodeColumn());
         AddInput(CreateDownstreamNodeColumn());
         AddInput(CreateDepthColumn());
@@ -222,7 +222,7 @@ internal sealed class Contour : ElementGroupCalcer
             return new PropertyBag(StringDecoder.GetString2(994661085), 1d / spacing, area / spacing, new (string, string)[]
             {
                 (StringDecoder.GetString2(994810521), StringDecoder.GetString2(994795802)),
-                (StringDecoder.GetString2(994795802), node.GetText()),
+                (StringDecoder.GetString2(994795802), node.GetLabel()),
                 (StringDecoder.GetString2(994661072), StringDecoder.GetString2(994661091))
             });
         }

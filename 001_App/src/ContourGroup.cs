@@ -102,7 +102,7 @@ internal sealed class ContourGroup : SceneObject
 
 	internal override SceneObject CalculateOnSegment(Segment2D axis, BuildingElement element)
 	{
-		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.MirrorPoint(v.GetX(), v.GetY(), axis))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] multicurvePoints = Vertices.Select(v => (v, AnnotationToolCommand.ProjectOntoSegment(v.GetX(), v.GetY(), axis))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetIndex())).Cast<WeightedEntry>().ToArray();
 
 		ContourGroup multicurve = element.FindOrAddContour(closed, multicurvePoints);
 

@@ -1,12 +1,13 @@
 /// <summary>
-/// Material constants that the analysis-model reader sets on the materials and the section
-/// reports read, and no file declares. They carry no descriptor of their own; what the reader
-/// sets under a key, a report reads under the same key.
+/// Material constants under the names the analysis-model reader and the section reports give
+/// them. The modulus, Poisson's ratio and thermal coefficient are the material's own columns
+/// (the reader's setters write "the same values" the constructor stores, ArgumentPairReader.4.cs);
+/// the weight carries no descriptor of its own.
 /// </summary>
 internal partial class ConvertedValue
 {
-    internal static readonly CalcerKey ElasticModulus = CalcerKey.Framework(typeof(ConvertedValue), "ElasticModulus", typeof(double));
-    internal static readonly CalcerKey PoissonRatio = CalcerKey.Framework(typeof(ConvertedValue), "PoissonRatio", typeof(double));
-    internal static readonly CalcerKey ThermalCoefficient = CalcerKey.Framework(typeof(ConvertedValue), "ThermalCoefficient", typeof(double));
+    internal static TypedValueNode ElasticModulus => StatusColumn;
+    internal static TypedValueNode PoissonRatio => ActionColumn;
+    internal static TypedValueNode ThermalCoefficient => NoteColumn;
     internal static readonly CalcerKey WeightProperty = CalcerKey.Framework(typeof(ConvertedValue), "WeightProperty", typeof(double));
 }

@@ -19,7 +19,7 @@ sealed class CountFeature : ProfileFeature2
     new TypedValueNode(
         typeof(CountFeature),
         new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994641512)), StringDecoder.GetString(994823776), StringDecoder.GetString(994651686), StringDecoder.GetString(994641437), null),
-        AnnotationToolCommand.CountFormat,
+        AnnotationToolCommand.ReciprocalHertz,
         null,
         null
     );
@@ -64,6 +64,6 @@ sealed class CountFeature : ProfileFeature2
     }
     internal ColumnSet ConvertResult()
     {
-        return FindComponent(Descriptor);
+        return GetCalcerValue(Descriptor);
     }
 }

@@ -99,7 +99,7 @@ internal sealed class GroupedItemsView : BindableBase, Dialogs.DUPIVEC
         // Equality uses the Key and the reference-equal source collection. GetHashCode is not
         // overridden here, so it comes from the base class.
         return e != null &&
-               System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.DUPIVPIFT)this).Key, ((Dialogs.DUPIVPIFT)e).Key) &&
+               System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.DUPI)this).Key, ((Dialogs.DUPI)e).Key) &&
                System.Collections.Generic.EqualityComparer<object>.Default.Equals(_sourceCollection, e._sourceCollection);
     }
 }

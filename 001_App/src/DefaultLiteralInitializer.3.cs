@@ -78,10 +78,10 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         try {
             bool failed = false;
             // ToArray fixes the set of non-ignored rows before any update. Because of the
-            // short-circuit, TryUpdate is not called again once one row has failed, and one
+            // short-circuit, Remove is not called again once one row has failed, and one
             // failure rolls back every row.
             foreach(var column in columns.Where(c => !c.IsIgnored()).ToArray()) {
-                failed = failed || !Children.TryUpdate(column);
+                failed = failed || !Children.Remove(column);
             }
             if(failed) {
                 GetDocument().RollbackTo(checkpoint);

@@ -13,7 +13,7 @@ internal sealed class DeleteCommand : SerializedLoadCase
     /// </summary>
     internal DeleteCommand(DesignNode owner, AnnotationToolCommand command, string name, LoadCaseElement loadCase, params ICalcerHost[] hosts) : base(owner, command, name, loadCase, hosts)
     {
-        Caption = StringDecoder.GetString(994652145);
+        BaseText = StringDecoder.GetString(994652145);
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994652052));
         SetCalcerLiteral(FlagKey, false, false);
         SetCalcerLiteral(AmountKey, false, 0d);
@@ -24,9 +24,9 @@ internal sealed class DeleteCommand : SerializedLoadCase
     /// </summary>
     internal static readonly CalcerProperty FlagKey = new CalcerProperty(typeof(DeleteCommand), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994652089)), StringDecoder.GetString(994651730), string.Empty, StringDecoder.GetString(994652052), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
     /// <summary>
-    /// Amount column key, measured in AnnotationToolCommand.DefaultDimension.
+    /// Amount column key, measured in AnnotationToolCommand.ReciprocalHertz (the temperature unit).
     /// </summary>
-    internal static readonly TypedValueNode AmountKey = new TypedValueNode(typeof(DeleteCommand), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994651661)), StringDecoder.GetString(994823776), StringDecoder.GetString(994651686), StringDecoder.GetString(994652052), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.DefaultDimension, null, null);
+    internal static readonly TypedValueNode AmountKey = new TypedValueNode(typeof(DeleteCommand), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994651661)), StringDecoder.GetString(994823776), StringDecoder.GetString(994651686), StringDecoder.GetString(994652052), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.ReciprocalHertz, null, null);
     internal override void OnCreate(BuildOptions options)
     {
         // The base setup runs before InitializeCalcers.

@@ -122,8 +122,8 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     /// while the constructor starts them at Secondary and Standard. The two sets of defaults
     /// therefore have to be changed separately.
     /// </summary>
-    internal override void PropagateChange() {
-        base.PropagateChange();
+    internal override void EnsureDefaults() {
+        base.EnsureDefaults();
         if(!HasItem(DesignTypeKey)) {
             SetCalcerLiteral(DesignTypeKey, false, new FrameDesignType(ShearZone.Primary));
         }

@@ -53,8 +53,8 @@ internal sealed class DiameterShapeBuilder : ShapeBuilderBase {
 
             Dimension dimension = dimensionValue;
             ValuePair scoped = new ValuePair( source, dimension);
-            double cover = scoped.Evaluate(Dimension.Cover);
-            double spacing = scoped.Evaluate(ConvertedValue.Spacing);
+            double cover = scoped.Evaluate(Dimension.YieldStress);
+            double spacing = scoped.Evaluate(ConvertedValue.ElasticModulus);
             CircleSection circle = new CircleSection(string .Empty, System .Math.Sqrt(area * 4 /Math.PI), dimension);
             // Both edge spans are angle ranges from 10 to 90.
             ChartSeries series = new ChartSeries(new EntityTag(EntityKind.None), null , circle, 5 , cover , spacing , new EdgeSpan(RangeKind.Angle , 10, 90), new EdgeSpan(RangeKind.Angle, 10, 90), new devDept.Geometry.Point2D(0, 0));

@@ -54,10 +54,10 @@ internal sealed class Dimension : ConvertedValue
 	internal static TypedValueNode aksh => YieldStress;
 
 	/// <summary>
-	/// Unlike the position and rotation nodes, Density is declared against OperatorKind and sits
-	/// under the Extended command.
+	/// Unlike the position and rotation nodes, Density is declared against OperatorKind and is
+	/// in the unit GramPerCubicMeter (named Extended in the first commit, as in DeckSolidSection).
 	/// </summary>
-	internal static readonly TypedValueNode Density = new TypedValueNode(typeof(OperatorKind), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075612)), StringDecoder.GetString(995075633), StringDecoder.GetString(995075803), StringDecoder.GetString(995074737)), AnnotationToolCommand.Extended, null, null);
+	internal static readonly TypedValueNode Density = new TypedValueNode(typeof(OperatorKind), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075612)), StringDecoder.GetString(995075633), StringDecoder.GetString(995075803), StringDecoder.GetString(995074737)), AnnotationToolCommand.GramPerCubicMeter, null, null);
 
 	/// <summary>
 	/// Always transient, whatever its values.
@@ -71,7 +71,7 @@ internal sealed class Dimension : ConvertedValue
 	{
 		// The copy's name is the current name plus a suffix, made unique within Parent with
 		// numbering starting at 1.
-		new Dimension(GetParent(), GetCommand(), AnnotationToolCommand.GetUniqueName(Parent, base.GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
+		new Dimension(GetParent(), GetCommand(), AnnotationToolCommand.GetUniqueName((ItemCollection<ConvertedValue>)GetParent(), base.GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
 	}
 
 	protected override void CollectDependencies(Dictionary<object, DependencyInfo> b)

@@ -131,7 +131,7 @@ internal sealed class DimensionLabel : EntityBase2
                 foreach (Line edge in lines)
                 {
                     Segment2D edgeSegment = new Segment2D(edge.StartPoint.X, edge.StartPoint.Y, edge.EndPoint.X, edge.EndPoint.Y);
-                    var first = AnnotationToolCommand.IntersectSegments(firstSegment.P0, firstSegment.P1, edgeSegment.P0, edgeSegment.P1, false, false, 0d, 0d);
+                    var first = AnnotationToolCommand.IntersectLines(firstSegment.P0, firstSegment.P1, edgeSegment.P0, edgeSegment.P1, false, false, 0d, 0d);
                     if (first.HasValue && first.Value.Item1 < minParam)
                     {
                         minParam = first.Value.Item1;
@@ -141,7 +141,7 @@ internal sealed class DimensionLabel : EntityBase2
                         // startX 200.
                         startX = minParam * firstSegment.Length;
                     }
-                    var last = AnnotationToolCommand.IntersectSegments(lastSegment.P0, lastSegment.P1, edgeSegment.P0, edgeSegment.P1, false, false, 0d, 0d);
+                    var last = AnnotationToolCommand.IntersectLines(lastSegment.P0, lastSegment.P1, edgeSegment.P0, edgeSegment.P1, false, false, 0d, 0d);
                     if (last.HasValue && last.Value.Item1 > maxParam)
                     {
                         maxParam = last.Value.Item1;

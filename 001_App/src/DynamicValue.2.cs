@@ -74,7 +74,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 InitialState = EvaluateQuery(target, new CalcerKey[] { SceneObject.PrimaryKeyProperty });
                 FinalState = EvaluateQuery(target, new CalcerKey[] { SceneObject.SecondaryKeyProperty });
                 Attachment = EvaluateQuery(target, new CalcerKey[] { EntityRelation.ActionRawType });
-                cachedLength = EvaluateQuery(target, new CalcerKey[] { EntityRelation.LengthKey });
+                cachedLength = EvaluateQuery(target, new CalcerKey[] { EntityRelation.RotationProperty });
                 DeckFilledSection filledDeck = Attachment as DeckFilledSection;
                 if (filledDeck != null)
                 {
@@ -530,15 +530,15 @@ internal sealed partial class DynamicValue : StructuralMember
                         {
                             // The compact view reads a different reversed flag from the same
                             // target.
-                            IsReversed = EvaluateQuery(target, new CalcerKey[] { App.Views.ViewOptions.IsCompact() ? OffsetKind.ReversedCompactKey : OffsetKind.ReversedKey });
+                            IsReversed = EvaluateQuery(target, new CalcerKey[] { App.Views.UIChanger.IsCompact() ? OffsetKind.ReversedCompactKey : OffsetKind.ReversedKey });
                         }
                         else
                         {
                             IsReversed = false;
                         }
-                        if (App.Views.ViewOptions.IsCompact())
+                        if (App.Views.UIChanger.IsCompact())
                         {
-                            Height2 = EvaluateQuery(target, new CalcerKey[] { OffsetKind.HeightKey });
+                            Height2 = EvaluateQuery(target, new CalcerKey[] { OffsetKind.CompactValue });
                         }
                         // Scaling happens after pressure is added, so the scale factor applies to
                         // both the hatch cost and the pressure.

@@ -277,11 +277,11 @@ internal sealed partial class DynamicValue : StructuralMember
 
 		// This check runs even when the try block failed, so a point array with fewer than two
 		// entries throws here, outside the handler.
-		if ((hasPendingUpdate && (HasInteriorPoint() || AnnotationToolCommand.IsDegenerate(new Point3D[2]
+		if ((hasPendingUpdate && (HasInteriorPoint() || AnnotationToolCommand.HasDuplicatePoints(new Point3D[2]
 		{
 			i[0],
 			i[1]
-		}, 1.0))) || (!hasPendingUpdate && (HasInteriorPoint() || AnnotationToolCommand.IsDegenerate(i, 1.0))))
+		}, 1.0))) || (!hasPendingUpdate && (HasInteriorPoint() || AnnotationToolCommand.HasDuplicatePoints(i, 1.0))))
 		{
 			GetOwnerModel().Model.Log.GetErrors().Add(StringDecoder.GetString(995005949));
 			GetOwnerModel().Model.Log.AddItemMessage(PrimaryKey, StringDecoder.GetString(995005949));

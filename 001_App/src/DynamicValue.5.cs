@@ -96,7 +96,7 @@ internal sealed partial class DynamicValue : StructuralMember
         // Returning here leaves pWX untouched for this panel.
         if (PrimaryKey is ITagged && !(Attachment is PersistentBase))
         {
-            ProfileSourceType sourceType = EvaluateQuery(PrimaryKey, new QueryField[] { ITagged.Position });
+            ProfileSourceType sourceType = EvaluateQuery(PrimaryKey, new[] { ITagged.EntryProperty });
             if (sourceType.SupportKind == SupportKind.None) return;
         }
 

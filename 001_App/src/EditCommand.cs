@@ -118,7 +118,7 @@ internal sealed class EditCommand : SerializedLoadCase
         DoublePropertyItem.GetOrCreate(AltDetailDescriptor, AltDetailDescriptor, this, false, true, ColumnMode.Computed, false, true, false, false, true,
             GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
 
-    internal OwnerRecord GetOwnerRecord()
+    internal LoadCaseElement GetOwnerRecord()
     {
         return GetValue(ChildItem2.Descriptor);
     }
@@ -132,6 +132,6 @@ internal sealed class EditCommand : SerializedLoadCase
             return base.ToString();
         }
         // The owner record's own text sits between two fixed pieces of text.
-        return StringDecoder.GetString(994651358) + (GetValue(ChildItem2.Descriptor) as OwnerRecord).ToString() + StringDecoder.GetString(994832696);
+        return StringDecoder.GetString(994651358) + (GetValue(ChildItem2.Descriptor) as LoadCaseElement).ToString() + StringDecoder.GetString(994832696);
     }
 }

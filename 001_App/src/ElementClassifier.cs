@@ -96,7 +96,7 @@ internal sealed class ElementClassifier : NodeBase
             // mode, so the same wall can change category when compact mode is toggled.
             if (element is OffsetKind offsetWall)
             {
-                if (offsetWall.HasOffset(App.Views.ViewSettings.IsCompact() ? OffsetKind.CompactOffset : OffsetKind.StandardOffset))
+                if (offsetWall.HasOffset(App.Views.UIChanger.IsCompact() ? OffsetKind.CompactOffset : OffsetKind.StandardOffset))
                 {
                     return new object[] {
                         new ElementTag(StructureKind.WallArchPartition)

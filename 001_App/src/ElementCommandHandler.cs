@@ -118,7 +118,7 @@ internal sealed class ElementCommandHandler : ToolBase
             {
                 foreach (var item in obj)
                 {
-                    var ba1 = item.awoc();
+                    var ba1 = item.GetSourceInfo();
                     // First throws if no building entry has a spec matching the element's owner,
                     // so an unmatched element aborts the whole Ok run partway through.
                     var baa = PrilaFens.WinMain.MBuilding.ujj().Where(f => (object)f.Spec.GetOwnerNode() == (object)ba1).First();

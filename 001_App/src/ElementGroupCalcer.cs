@@ -1,24 +1,13 @@
 using System;
-using System.Collections.Generic;
-using Dialogs;
 
-/// <summary>A named group of elements made as a copy of another group; it adds footer rows to its report.</summary>
+/// <summary>
+/// A named area section summarised like a column summary (its label, its concrete under Element, a
+/// total and grouped rows; ColumnSummary holds those members); mat foundations take it as their section.
+/// </summary>
 [Serializable]
-internal abstract class ElementGroupCalcer : CalcerBase
+internal abstract class ElementGroupCalcer : ColumnSummary
 {
-    internal ElementGroupCalcer(CalcerNode owner, AnnotationToolCommand command, string name, CalcerBase source, params ICalcerHost[] hosts) : base(owner, command, name, source, hosts)
+    internal ElementGroupCalcer(CalcerNode owner, AnnotationToolCommand command, string name, CalculatedColumn column) : base(owner, command, name, column)
     {
-    }
-
-    /// <summary>The group's name, as ColumnSummary/NamedItem4 give theirs.</summary>
-    internal string ToText()
-    {
-        return GetName();
-    }
-
-    /// <summary>The base has no footer items of its own (Contour adds its rows after them).</summary>
-    internal virtual IEnumerable<PropertyBag> GetFooterItems(ICalcerHost host)
-    {
-        return new PropertyBag[0];
     }
 }

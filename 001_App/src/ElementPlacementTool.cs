@@ -66,7 +66,7 @@ internal sealed class ElementPlacementTool : ToolBase
     if (lt == null)
       lt = ((StopLayout) this.GetHost()).GetDrawing().ConnectionRules.First<NamedItem3>();
     // The lookup result is discarded; only First's throw on an empty list has an effect.
-    if (((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.Where<BuildingLevel>((Func<BuildingLevel, bool>) (level => level.GetName() == ComEleBeam.DefaultLevelName)).FirstOrDefault<BuildingLevel>() == null)
+    if (((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.Where<BuildingLevel>((Func<BuildingLevel, bool>) (level => level.GetName() == ComEleBeam.BeamBraceNameText)).FirstOrDefault<BuildingLevel>() == null)
       ((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.First<BuildingLevel>();
     this.SectionSelection = new BeamSectionState(lt);
     this.Refresh();

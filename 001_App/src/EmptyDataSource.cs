@@ -70,7 +70,7 @@ internal class EmptyDataSource : ICalcerHost
     internal dynamic Resolve(CalcerKey key) => GetValue(key);
     internal dynamic Get(CalcerKey key) => GetValue(key);
 
-    public object GetValue(CalcerKey key)
+    public dynamic GetValue(CalcerKey key)
     {
         TryGetValue2(key, out object value);
         return value;

@@ -43,8 +43,8 @@ abstract class EntityRelation : SceneObject
     /// These settings are value nodes with a control kind (toggle, check box, standard) rather than
     /// a typed CalcerProperty. They are still copied through the same reference-or-literal path.
     /// </summary>
-    internal static readonly TypedValueNode OverrideRequestedTasks = new TypedValueNode(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994644981)), StringDecoder.GetString(994672309), string.Empty, StringDecoder.GetString(994644221), null), AnnotationToolCommand.Toggle, null, null);
-    internal static readonly TypedValueNode GroupSelectorB = new TypedValueNode(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994644910)), StringDecoder.GetString(994662635), string.Empty, StringDecoder.GetString(994644221), null), AnnotationToolCommand.CheckBox, null, null);
+    internal static readonly TypedValueNode OverrideRequestedTasks = new TypedValueNode(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994644981)), StringDecoder.GetString(994672309), string.Empty, StringDecoder.GetString(994644221), null), AnnotationToolCommand.Paired, null, null);
+    internal static readonly TypedValueNode GroupSelectorB = new TypedValueNode(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994644910)), StringDecoder.GetString(994662635), string.Empty, StringDecoder.GetString(994644221), null), AnnotationToolCommand.DefaultUnit, null, null);
     /// <summary>
     /// This is the only list-valued setting, and its two trailing flags are true while every other
     /// setting has them false. ApplyState handles it separately for that reason.
@@ -52,6 +52,12 @@ abstract class EntityRelation : SceneObject
     internal static readonly CalcerProperty RawDesignResults = new CalcerProperty(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994644547)), StringDecoder.GetString(994745018), StringDecoder.GetString(994656631), StringDecoder.GetString(994644596), null), typeof(IList), null, true, true);
     internal static readonly TypedValueNode ResultsOrigin = new TypedValueNode(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994644515)), StringDecoder.GetString(994644692), string.Empty, StringDecoder.GetString(994644723), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode DesignResultsOrigin = new TypedValueNode(typeof(EntityRelation), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994644624)), StringDecoder.GetString(994645317), string.Empty, StringDecoder.GetString(994644723), null), AnnotationToolCommand.Standard, null, null);
+    // The names the area objects (IFlaggedElement) give these keys: the local angle (the key
+    // AssignLocalAngleCommand sets on areas as it sets NodeMerger.IsEnabledProperty on frames) and
+    // the two offsets (the pair of length keys set and copied together).
+    internal static TypedValueNode RotationProperty => OverrideRequestedTasks;
+    internal static TypedValueNode OffsetXProperty => ResultsOrigin;
+    internal static TypedValueNode OffsetYProperty => DesignResultsOrigin;
 
     /// <summary>
     /// This returns the existing property item for the ResultsOrigin setting or creates a new one,

@@ -8,7 +8,7 @@ using Dialogs;
 /// cell depends on and shows the name and value as property rows.
 /// </summary>
 [Serializable]
-internal sealed class FilterContext : Params<Context>, IPropertySource
+internal sealed class FilterContext : CalcerNode, IPropertyEntryList
 {
     /// <summary>
     /// The field is excluded from serialization, so handlers attached at run time are not persisted
@@ -18,6 +18,7 @@ internal sealed class FilterContext : Params<Context>, IPropertySource
     internal event EventHandler<ItemsChangedArgs> changeProperties;
 
     private string totality;
+    private Dictionary<object, WeakReference> weakCache;
     private CalcerHolder<string> varic;
     private CalcerList<object> subsmers;
     private readonly CalcerKeys2 owner;
@@ -145,7 +146,7 @@ internal sealed class FilterContext : Params<Context>, IPropertySource
     /// Adding and removing handlers through the interface is done under syncRoot, so concurrent
     /// calls cannot drop a handler.
     /// </summary>
-    event EventHandler<ItemsChangedArgs> IPropertySource.changeProperties
+    event EventHandler<ItemsChangedArgs> IPropertyEntryList.changeProperties
     {
         add
         {
@@ -203,14 +204,14 @@ internal sealed class FilterContext : Params<Context>, IPropertySource
     /// </summary>
     internal ResourceKey GetCellKey()
     {
-        return this.calcers.GetKey();
+        return this.calcers.GetResourceKey();
     }
     #endregion
 
 
     #region Методы
 
-    IEnumerable<IPropertyItem> IPropertySource.GetProperties()
+    IEnumerable<IPropertyItem> IPropertyEntryList.GetProperties()
     {
         return this.BuildValueMembers();
     }
@@ -220,11 +221,11 @@ internal sealed class FilterContext : Params<Context>, IPropertySource
     /// </summary>
     internal IEnumerable<IPropertyItem> BuildValueMembers()
     {
-        // Rows are rebuilt only on first use, after deserialization, or when the cell's Totality
+        // Rows are rebuilt only on first use, after deserialization, or when the cell's title (Totality)
         // changes. Otherwise the same row objects are returned.
-        if (this.scopes == null || this.totality != this.calcers.Totality())
+        if (this.scopes == null || this.totality != this.calcers.GetDisplayName())
         {
-            this.totality = this.calcers.Totality();
+            this.totality = this.calcers.GetDisplayName();
 
             this.scopes = new Dictionary<object, IPropertyItem>();
             this.scopes.Add(this, this.CreateNameCell());
@@ -237,7 +238,7 @@ internal sealed class FilterContext : Params<Context>, IPropertySource
 
     private void Rename(object item, EventArgs e)
     {
-        this.calcers.Rename(this.varic.GetValue());
+        this.calcers.GetDescriptor().Title = this.varic.GetValue();
     }
 
     internal IPropertyItem CreateNameCell()

@@ -225,7 +225,7 @@ sealed class FloorCoverTool : ToolBase
         {
             ResetCore();
             // Remembers the default level name so Cancel can restore it.
-            nDefaultLevelNameBackup = GetModel().GetDefaultLevelName();
+            nrp = GetModel().GetDefaultLevelName();
 
             uicommand.SetEnabled(true);
 
@@ -384,14 +384,14 @@ sealed class FloorCoverTool : ToolBase
 
                         // Recorded after success so a later failure rolls the level name back to
                         // this state.
-                        nDefaultLevelNameAfterSetting = GetModel().GetDefaultLevelName();
+                        nrq = GetModel().GetDefaultLevelName();
                         // Forces the property list to rebuild with the new model state.
                         _propertyItems = null;
                     }
                     catch
                     {
                         //退回到执行前，相当于撤回（Ctrl + Z）
-                        GetModel().SetDefaultLevelName(nDefaultLevelNameAfterSetting);
+                        GetModel().SetDefaultLevelName(nrq);
 
                         uicommand.SetEnabled(true);
                         return CommandResult.Nothing;
@@ -426,7 +426,7 @@ sealed class FloorCoverTool : ToolBase
         {
             // Restores the level name saved when the tool started, discarding the level name
             // changes from this session.
-            GetModel().SetDefaultLevelName(nDefaultLevelNameBackup);
+            GetModel().SetDefaultLevelName(nrp);
             uicommand.SetEnabled(true);
             return CommandResult.Nothing;
         }

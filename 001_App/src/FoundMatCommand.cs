@@ -237,7 +237,7 @@ internal sealed class FoundMatCommand : ToolBase{
                 if (transformedAndProjected.Length>1){
                     var firstRay = transformedAndProjected[0];
                     var secondRay = transformedAndProjected[1];
-                    var intersectionData = AnnotationToolCommand.IntersectSegments(firstRay.ray.P0, firstRay.ray.P1, secondRay.ray.P0, secondRay.ray.P1, true, true, 0, 0);
+                    var intersectionData = AnnotationToolCommand.IntersectLines(firstRay.ray.P0, firstRay.ray.P1, secondRay.ray.P0, secondRay.ray.P1, true, true, 0, 0);
                     if (intersectionData.HasValue) {
                         // Each ray runs from the corner toward the click's foot on that edge.
                         // PointAt then takes the fraction that puts the point

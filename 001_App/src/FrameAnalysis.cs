@@ -29,8 +29,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal double Weight;
     internal Node2 Outline;
     internal ICalcerHost Context;
-    internal System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint> BaseStates;
-    internal System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint> CurrentStates;
+    internal System.Collections.Concurrent.ConcurrentDictionary<PlacementCalcer, SpatialPoint> BaseStates;
+    internal System.Collections.Concurrent.ConcurrentDictionary<PlacementCalcer, SpatialPoint> CurrentStates;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, ElementModel> ElementModels;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, devDept.Geometry.Point3D[,]> GridPoints;
     internal System.Collections.Concurrent.ConcurrentDictionary<BuildingLevel, devDept.Geometry.Point3D[,]> TransformedGrids;
@@ -107,11 +107,11 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         // Residual is the elevation less this storey's own height. For example, an elevation of 12
         // with a height of 3 gives 9.
         Residual = elevation - BaseHeight;
-        BaseStates = new System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint>();
-        CurrentStates = new System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint>();
+        BaseStates = new System.Collections.Concurrent.ConcurrentDictionary<PlacementCalcer, SpatialPoint>();
+        CurrentStates = new System.Collections.Concurrent.ConcurrentDictionary<PlacementCalcer, SpatialPoint>();
     }
 
-    internal System.Collections.Concurrent.ConcurrentDictionary<CalcerBase, SpatialPoint> GetNodeStates()
+    internal System.Collections.Concurrent.ConcurrentDictionary<PlacementCalcer, SpatialPoint> GetNodeStates()
     {
         return this.BaseStates;
     }
@@ -422,7 +422,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             // A body supports the wall if the wall's guide crosses its outer contour at two or
             // more points, or if either end of the guide lies inside it.
             foreach (DynamicValue support in from b in candidates
-                                             where Curve.Intersection(b.OuterRegion.ContourList[0], item.Guide, 1.0).Count() > 1 || b.OuterRegion.IsPointInside(item.Guide.StartPoint) || b.OuterRegion.IsPointInside(item.Guide.EndPoint)
+                                             where devDept.Eyeshot.Entities.Curve.Intersection(b.OuterRegion.ContourList[0], item.Guide, 1.0).Count() > 1 || b.OuterRegion.IsPointInside(item.Guide.StartPoint) || b.OuterRegion.IsPointInside(item.Guide.EndPoint)
                                              select b)
             {
                 double overlapArea = 0.0;

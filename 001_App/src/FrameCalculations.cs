@@ -44,7 +44,7 @@ internal sealed class PointSeriesNode : NamedItem3
         SetCalcerLiteral(MaxValueDescriptor, true, maxValue);
         // Created after every literal above is set, so the step is built against a fully populated
         // node.
-        new PointListStep(ResolveKey(NamedItem3.PointList, false), NamedItem3.PointList, this);
+        new ChartSeriesCalcer(ResolveKey(NamedItem3.PointList, false), NamedItem3.PointList, this);
     }
 
     internal static readonly ObjectValueNode RebarDescriptor = new ObjectValueNode(typeof(PointSeriesNode), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995065034)), StringDecoder.GetString(994795802), StringDecoder.GetString(994784453), StringDecoder.GetString(995065087), null), typeof(Rebar), null, false, false);

@@ -290,7 +290,7 @@ internal sealed class FrameSectionDesigner
     /// </summary>
     internal ZeroValueProvider FindBestMatch(SplitNode node, ScaledGeometryBase geometry)
     {
-        return (from m in (from m in geometry.edd()
+        return (from m in (from m in geometry.GetProviders()
                            where !this.constraints.Any(c => !c.Accepts(node, geometry, m))
                            select m)
                 orderby m.GetDefaultValue()

@@ -17,13 +17,13 @@ internal sealed class GeometryExporter : NamedGuid
     internal void RegisterGroup(NodeBase node)
     {
         List<string> names = new List<string>();
-        foreach (object child in node.GetChildren(null))
+        foreach (object child in node.GetSelectedData(null))
         {
-            names.Add(node.GetChildName(child));
+            names.Add(node.GetItemText(child));
         }
         // Indexing by the node's Guid replaces any earlier list for the same group rather than
         // merging it.
-        GroupNames[node.Identity.ToGuid()] = names;
+        GroupNames[node.Context.GetId()] = names;
     }
 
     public override string ToString()
@@ -39,7 +39,7 @@ internal sealed class GeometryExporter : NamedGuid
         if (WinMain.MasterSelectObject != null) WinMain.winMainThis.Dispatcher.Invoke(() =>
         {
 
-            if (WinMain.MBuilding.GetSource().CalcHost.GetCurrentCalcer() != null)
+            if (WinMain.MBuilding.GetSource().CommandSet.GetActiveCommand() != null)
             {
                 BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute(StringDecoder.GetString(994793272), WinMain.winMainThis);
             }

@@ -47,3 +47,7 @@ global using ArmIdFormatter = ArmDataReader;
 // DynamicValue, FrameAnalysis and the others name it DelegateCache. Classes with a nested
 // DelegateCache of their own still use theirs.
 global using DelegateCache = FloorLoadCalcItem.DelegateCache;
+
+// What an element set's children gather into a point list (ItemSourceNode, IChild.Collect): its
+// array is the value of NamedItem3.PointList, an IEnumerable<BDSRRIS>.
+global using IResultEntry = Dialogs.BDSRRIS;

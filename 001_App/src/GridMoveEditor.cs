@@ -162,7 +162,7 @@ internal sealed class GridMoveEditor : ToolBase
 
                     layout.GetSegments(analysis, out contours, out segments);
 
-                    double angleDegrees = analysis.ResolveCached(layout.GetPrimaryLink(), new CalcerKey[] { DrawingItem.AngleKey });
+                    double angleDegrees = analysis.ResolveCached(layout.GetPrimaryLink(), new CalcerKey[] { ColumnDrawingBase.akhs });
 
                     // The layout angle is stored in degrees. Y moves use the axis turned 90° from
                     // X.
@@ -183,7 +183,7 @@ internal sealed class GridMoveEditor : ToolBase
 
                     foreach (SceneObject sceneObject in sceneObjects)
                     {
-                        foreach (GridPoint point in sceneObject.GetPoints())
+                        foreach (GripPoint point in sceneObject.GetNodes())
                         {
                             // Each point's coordinates are read and written in the spec of the
                             // analysis whose members contain the point's scene object.

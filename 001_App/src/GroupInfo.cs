@@ -18,10 +18,8 @@ internal sealed class GroupInfo : IEquatable<GroupInfo>
         return Enum.GetValues(typeof(NTSectionColumn)).Cast<NTSectionColumn>().Select(v => new GroupInfo(v)).ToArray();
     }
 
-    internal static GroupInfo GetDefault()
-    {
-        return new GroupInfo(default(NTSectionColumn));
-    }
+    /// <summary>The choices NTColumn's column offers (its only caller passes them as the item source).</summary>
+    internal static GroupInfo[] GetDefault() => GetAll();
 
     internal string GetName()
     {

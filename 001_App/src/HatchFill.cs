@@ -86,11 +86,11 @@ internal sealed class HatchFill : StructuralMember
     internal HatchFill(AnnotationToolCommand command, Dialogs.ICalcerHost panelRebarAgentSystem, FoundationElement element, FoundationElement slabEdgeOpeningsLinkedList, FrameAnalysis analysis)
     : base(command, panelRebarAgentSystem, analysis, element, slabEdgeOpeningsLinkedList, StringDecoder.GetString(994671772), null)
     {
-        this.Layer = this.EvaluateQuery(element, new QueryKey[] { IKindedElement.Layer });
+        this.Layer = this.EvaluateQuery(element, new QueryKey[] { IKindedElement.LabelLiteral });
 
         this.PendingItems = new List<(Anchor, bool)>();
-        this.Owner = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.Sheet });
-        Contour primaryContour = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.Contour });
+        this.Owner = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.PrimaryKeyLiteral });
+        Contour primaryContour = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.IdentityLiteral });
 
         if (primaryContour != null)
         {
@@ -166,7 +166,7 @@ internal sealed class HatchFill : StructuralMember
         this.segments = new List<Segment2D>();
         // Nodes are taken in order, and each consecutive pair forms one segment. N points
         // therefore give N-1 segments, and all later offsets follow this order.
-        foreach (NodeRef node in element.GetNodes())
+        foreach (PointWeight node in element.GetNodes())
         {
             Point3D currentPoint = analysis.GetNodePosition(node, this.GetOwnerModel().Model.UseGlobal, 0, null);
             this.points.Add(currentPoint);
@@ -195,8 +195,8 @@ internal sealed class HatchFill : StructuralMember
         // The source arguments and load entries are read only for geometry that passes IsEmpty.
         if (!this.IsEmpty())
         {
-            this.Source = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.Args });
-            if (this.Source != null && this.contour.GetKind() != StringDecoder.GetString(994825215))
+            this.Source = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.SummaryLiteral });
+            if (this.Source != null && this.contour.GetName() != StringDecoder.GetString(994825215))
             {
                 var dy = 0D;
                 if (this.Source != null)
@@ -204,15 +204,15 @@ internal sealed class HatchFill : StructuralMember
                     dy = (double)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.WidthProperty });
                 }
                 this.Spacing = (double)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SortOrderProperty });
-                OrientationSpec orientation = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.ScaleProperty });
+                OrientationResult orientation = this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.ScaleProperty });
                 Bounds bounds = (Bounds)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.SectionProperty });
                 bool alternate = (bool)this.EvaluateQuery(this.Source, new QueryKey[] { ArgSet.IsActiveProperty });
                 if (bounds != null)
                 {
                     // Anchors without a shape are discarded. Every item added here starts flagged
                     // false.
-                    this.PendingItems.AddRange(bounds.CreateAnchors(command, dy, alternate, this, orientation.Orientation == Orientation2.Horizontal, 0, false)
-                        .Where(b => b.GetShape() != null)
+                    this.PendingItems.AddRange(bounds.CreateResults(command, dy, alternate, this, orientation.Value == Orientation2.Horizontal, 0, false)
+                        .Where(b => b.GetUnit() != null)
                         .Select(b => (b, false)));
                 }
             }
@@ -221,7 +221,7 @@ internal sealed class HatchFill : StructuralMember
 
         // Empty or degenerate geometry is both reported as an error and marked on the element,
         // using the same message.
-        if (this.IsEmpty() || AnnotationToolCommand.IsDegenerate(this.points, 1))
+        if (this.IsEmpty() || AnnotationToolCommand.HasDuplicatePoints(this.points, 1))
         {
             this.GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995004648));
             this.GetOwnerModel().Model.Diagnostics.AddItemMessage(element, StringDecoder.GetString(995004648));
@@ -302,7 +302,7 @@ internal sealed class HatchFill : StructuralMember
         }
         if (this.contour != null)
         {
-            ppp = ppp + StringDecoder.GetString(995004496) + this.contour.GetKind() + StringDecoder.GetString(994830606);
+            ppp = ppp + StringDecoder.GetString(995004496) + this.contour.GetName() + StringDecoder.GetString(994830606);
         }
         if (this.Density > 0)
         {
@@ -349,7 +349,7 @@ internal sealed class HatchFill : StructuralMember
     /// </summary>
     private void RegisterLoadEntries()
     {
-        foreach (ChildRef child in this.EvaluateQuery(this.GetPrimaryKey(), new QueryKey[] { ProfileKey.Children }))
+        foreach (ChildRef child in this.EvaluateQuery(this.GetPrimaryKey(), new QueryKey[] { ProfileKey.ListLiteral }))
         {
             if (child is EdgeRef)
             {
@@ -391,7 +391,7 @@ internal sealed class HatchFill : StructuralMember
             }
             else if (child is CompositeMember composite)
             {
-                foreach (BaseNode node in composite.Definition.Nodes)
+                foreach (BaseNode node in composite.Evaluator.Children)
                 {
                     LoadCaseElement loadCase = (LoadCaseElement)this.EvaluateQuery(node, new QueryKey[] { CallNode.LoadCaseKey });
                     double weight = (double)this.EvaluateQuery(node, new QueryKey[] { CallNode.FactorKey });

@@ -56,7 +56,7 @@ internal class OperatorKind : CalcerBase, IMapCell
                     new ValueKey[] { PrimaryProperty }
                     );
 
-        new FormulaBinding(
+        new ProductAggregator(
             GetCalcer(SecondaryProperty, false),
             SecondaryProperty,
             new IValueSource[] { unitCell, valueReference }
@@ -79,7 +79,7 @@ internal class OperatorKind : CalcerBase, IMapCell
             StringDecoder.GetString(995074656),
             null
             ),
-            AnnotationToolCommand.PrimaryCategory,
+            AnnotationToolCommand.GramPerCubicCentimeter,
             null,
             null
             );
@@ -96,7 +96,7 @@ internal class OperatorKind : CalcerBase, IMapCell
             StringDecoder.GetString(995074656),
             null
             ),
-            AnnotationToolCommand.SecondaryCategory,
+            AnnotationToolCommand.PoundPerCubicCentimeter,
             null,
             null
             );

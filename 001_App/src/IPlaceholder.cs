@@ -10,7 +10,7 @@ internal abstract class IPlaceholder : SceneObject
     /// Manual and the children list starts empty. MergeFrom can therefore read the children list
     /// without finding it null on a freshly built element.
     /// </summary>
-    internal IPlaceholder(BuildingElement b, bool e, ProjectContext i, RequestHandlerBase m, ArgSet p, bool r = false)
+    internal IPlaceholder(BuildingElement b, bool e, CalcerContext i, RequestHandlerBase m, ArgSet p, bool r = false)
     : base(b.GetOwnedElements(), e, b, i, true, false, r, new ICalcerHost[] { b.GetToolCommand().GetDefaultHost() })
     {
         // Set Literal Value
@@ -143,13 +143,13 @@ internal abstract class IPlaceholder : SceneObject
     internal CalcItem<RequestHandlerBase> CreateNameDescriptor()
     {
         return CalcItem<RequestHandlerBase>
-        .GetOrCreate(false, (PropertyKey, Type)(NameField, typeof(IFlaggedElement)), NameField, this, false, true, GetToolCommand().BuildActionList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, ((PropertyKey, Type))(NameField, typeof(IFlaggedElement)), NameField, this, false, true, GetToolCommand().BuildActionList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<DynamicResult24> CreateKeyDescriptor()
     {
         return CalcItem<DynamicResult24>
-        .GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetToolCommand().BuildKeyList(), ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
+        .GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetToolCommand().hingeParameters, ColumnMode.Fill, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }
 
     internal CalcItem<ProfileSourceType> CreateValueDescriptor()

@@ -11,7 +11,7 @@ sealed class ItemActionCommand : ValueSourceBase
     {
         bool success = true;
         object rawStrength;
-        if (!host.TryGetValue2(ColumnInfoNode.CalculatedColumnInfo, out rawStrength))
+        if (!host.TryGetValue2(CalculatedColumn.CalculatedColumnInfo, out rawStrength))
         {
             success = false;
         }

@@ -16,12 +16,12 @@ internal sealed class ItemState
 
     internal ItemState(NodeBase d)
     {
-        label = d.TxtCode.GetContent().ToString();
-        isEnabled = d.IsDownSingle();
-        isDefault = d.IsUpSingle();
+        label = d.Context.GetText().ToString();
+        isEnabled = d.GetOptionTwo();
+        isDefault = d.GetOptionOne();
         // Only hidden ChangeArgs entries whose Data is an ItemId contribute a code; shown entries
         // and other data types are skipped. With no hidden entries the list is empty, not null.
-        items = d.TreeRebarItems.Where(x => x is ChangeArgs args && !args.IsShow).Cast<ChangeArgs>().Select(x => x.Data).Where(x => x is ItemId).Cast<ItemId>().Select(x => x.GetLabel()).ToList();
+        items = d.Items.Where(x => x is ChangeArgs args && !args.IsShow).Cast<ChangeArgs>().Select(x => x.Data).Where(x => x is ItemId).Cast<ItemId>().Select(x => x.GetLabel()).ToList();
     }
 
     internal ItemState(string plate, bool downSingle, bool upSingle, IEnumerable<string> rebars)

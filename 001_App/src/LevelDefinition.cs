@@ -3,7 +3,8 @@ using Dialogs;
 
 /// <summary>
 /// A block placed on a level of the model (made in the model's list of processors): its offset,
-/// width (length) and height, the point it is placed at, and whether it is hidden.
+/// width (length) and height, and the point it is placed at (x, y, the level and its index there,
+/// as the model's placement points take them).
 /// </summary>
 [Serializable]
 internal sealed class LevelDefinition : CalcerBase
@@ -14,15 +15,15 @@ internal sealed class LevelDefinition : CalcerBase
     internal static readonly CalcerKey AzimuthKey = Key("Azimuth", typeof(double));
     internal static readonly CalcerKey XKey = Key("X", typeof(double));
     internal static readonly CalcerKey YKey = Key("Y", typeof(double));
-    internal static readonly CalcerKey ZKey = Key("Z", typeof(double));
-    internal static readonly CalcerKey HiddenKey = Key("Hidden", typeof(bool));
+    internal static readonly CalcerKey LevelKey = Key("Level", typeof(BuildingLevel));
+    internal static readonly CalcerKey IndexKey = Key("Index", typeof(int));
 
     private static CalcerKey Key(string name, Type valueType)
     {
         return CalcerKey.Framework(typeof(LevelDefinition), name, valueType);
     }
 
-    internal LevelDefinition(CalcerNode owner, AnnotationToolCommand command, string name, double offset, double length, double height, double x, double y, double z, bool hidden, params ICalcerHost[] hosts) : base(owner, command, hosts)
+    internal LevelDefinition(CalcerNode owner, AnnotationToolCommand command, string name, double offset, double length, double height, double x, double y, BuildingLevel level, int index, params ICalcerHost[] hosts) : base(owner, command, hosts)
     {
         SetCalcerLiteral(ItemCountKey, false, name);
         SetCalcerLiteral(OffsetKey, false, offset);
@@ -30,7 +31,7 @@ internal sealed class LevelDefinition : CalcerBase
         SetCalcerLiteral(HeightKey, false, height);
         SetCalcerLiteral(XKey, false, x);
         SetCalcerLiteral(YKey, false, y);
-        SetCalcerLiteral(ZKey, false, z);
-        SetCalcerLiteral(HiddenKey, false, hidden);
+        SetCalcerLiteral(LevelKey, false, level);
+        SetCalcerLiteral(IndexKey, false, index);
     }
 }

@@ -53,18 +53,18 @@ internal sealed class MaterialPlacementTool : ToolBase
 
         Snapshot = null;
 
-        string typeName = BuildingDB.Commands.Scenarios.ComEleFoundMat.TypeName;
+        string typeName = BuildingDB.Commands.Scenarios.ComEleFoundMat.FoundMatNameText;
 
         // Prefers a contour of the foundation-mat type and otherwise falls back to the first
         // contour; Mat stays null when the drawing has no contours.
-        Contour Mat = ((StopLayout)GetLayout()).GetDrawing().AreaList.Where(a => a is Contour && a.GetTypeName() == typeName).Cast<Contour>().FirstOrDefault();
+        Contour Mat = ((StopLayout)GetLayout()).GetDrawing().AreaList.Where(a => a is Contour && a.GetName() == typeName).Cast<Contour>().FirstOrDefault();
 
         if (Mat == null)
         {
             Mat = ((StopLayout)GetLayout()).GetDrawing().AreaList.Where(a => a is Contour).Cast<Contour>().FirstOrDefault();
         }
 
-        BuildingLevel Level = ((StopLayout)GetLayout()).GetDrawing().DeflectionRules.Where(a => a.GetTypeName() == BuildingDB.Commands.Scenarios.ComEleBeam.TypeName).FirstOrDefault();
+        BuildingLevel Level = ((StopLayout)GetLayout()).GetDrawing().DeflectionRules.Where(a => a.GetName() == BuildingDB.Commands.Scenarios.ComEleBeam.BeamBraceNameText).FirstOrDefault();
 
         if (Level == null)
         {

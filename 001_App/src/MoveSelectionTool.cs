@@ -17,6 +17,7 @@ sealed class MoveSelectionTool : ToolBase {
     private DoubleValueItem y;
     private ProfileSpec? OrigPoint;
     private IEnumerable<object> SetDrags;
+    private int? OrigBuildingObjectSet;
 
     #region Constructors (1)
     /// <summary>
@@ -47,7 +48,7 @@ sealed class MoveSelectionTool : ToolBase {
         p_PropertyItems = null;
         OrigPoint = null;
 
-        OnUpdate();
+        Refresh();
     }
     internal override IEnumerable<IPropertyItem> GetItems() {
         if (p_PropertyItems == null) {
@@ -217,7 +218,7 @@ sealed class MoveSelectionTool : ToolBase {
             foreach (SceneObject item in SetDrags.Where(a => a is SceneObject).Distinct()) {
                 var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ((IEnumerable<object>)ej.Spec.GetChildrenCache()).Contains(item.GetSourceInfo())).FirstOrDefault();
 
-                foreach (GripPoint drag in item.GetPoints().ToArray()) {
+                foreach (GripPoint drag in item.GetNodes().ToArray()) {
                     if (!idrags.Contains(drag)) {
                         drag.MoveTo(qs.Spec, drag.GetX() + x.ValueDouble, drag.GetY() + y.ValueDouble);
                         idrags.Add(drag);
@@ -273,7 +274,7 @@ sealed class MoveSelectionTool : ToolBase {
             foreach (SceneObject item in SetDrags.Where(a => a is SceneObject).Distinct()) {
                 var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ((IEnumerable<object>)ej.Spec.GetChildrenCache()).Contains(item.GetSourceInfo())).FirstOrDefault();
 
-                foreach (GripPoint drag in item.GetPoints().ToArray()) {
+                foreach (GripPoint drag in item.GetNodes().ToArray()) {
                     if (!idrags.Contains(drag)) {
                         drag.MoveTo(qs.Spec, drag.GetX() + x.ValueDouble, drag.GetY() + y.ValueDouble);
                         idrags.Add(drag);

@@ -18,10 +18,8 @@ internal sealed class NTSectionBeam : IEquatable<NTSectionBeam>
         return Enum.GetValues(typeof(DisplayMode2)).Cast<DisplayMode2>().Select(v => new NTSectionBeam(v)).ToArray();
     }
 
-    internal static NTSectionBeam GetDefault()
-    {
-        return new NTSectionBeam(DisplayMode2.Default);
-    }
+    /// <summary>The choices NTColumn's column offers (its only caller passes them as the item source).</summary>
+    internal static NTSectionBeam[] GetDefault() => GetAll();
 
     public bool Equals(NTSectionBeam other)
     {

@@ -429,7 +429,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         var totals = new Dictionary<string, ValueTuple<double, double>>();
         var source = new ValuePair(host, this);
         source = new ValuePair(
-            new KeyedValueStore(new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object>[] { new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object>(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd.OutputKey, new CalcerRecord(NodeFlag.Aggregate)) }), source);
+            new KeyedValueStore(new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object>[] { new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object>(CalcerKeys.OutputKey, new CalcerRecord(NodeFlag.Aggregate)) }), source);
 
         if (!source.atop(RegionList, out object regionValue))
         {

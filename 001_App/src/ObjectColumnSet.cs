@@ -25,9 +25,9 @@ internal sealed class ObjectColumnSet : EntityBase
         (new CalcerSettings()), Array.Empty<ICalcerHost>())
     {
         this.command = command;
-        // Only the kind passes true here; the other four pass false. kindKey and its GetValue()
-        // result must be non-null, because the value is stored as its ToString() text.
-        SetCalcerLiteral(KindProperty, true, kindKey.GetValue().ToString());
+        // Only the kind passes true here; the other four pass false. kindKey must be non-null,
+        // because its id is stored as its ToString() text.
+        SetCalcerLiteral(KindProperty, true, kindKey.GetId().ToString());
         SetCalcerLiteral(NameProperty, false, name);
         SetCalcerLiteral(TitleProperty, false, title);
         SetCalcerLiteral(DescriptionProperty, false, description);

@@ -243,8 +243,8 @@ internal sealed class PageDrawingsOptions : RenderOptions
                 items.UnionWith(regions.pageItemsByName[fillKey]);
             }
 
-            // Items are sorted by GetOrder before being passed to ProcessQueue.
-            items = new HashSet<ChildItem>(items.OrderBy(item => item.GetOrder()).ToArray());
+            // Items are sorted by GetDepth before being passed to ProcessQueue.
+            items = new HashSet<ChildItem>(items.OrderBy(item => item.GetDepth()).ToArray());
             ChildItem.ProcessQueue(report, context, isCalculated, names, items, level + 1);
         }
 

@@ -238,7 +238,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             }
             foreach (var rg in regions)
             {
-                var mesh = rg.xcz().ConvertToMesh(1, Mesh.natureType.MulticolorSmooth);
+                var mesh = rg.GetRegion().ConvertToMesh(1, Mesh.natureType.MulticolorSmooth);
 
                 var meshEntity = mesh as Entity;
 

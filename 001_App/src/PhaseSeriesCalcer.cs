@@ -130,7 +130,7 @@ internal abstract class PhaseSeriesCalcer : CalcerBase
         }
 
         // Refresh runs on every load, whether or not the mode changed.
-        Refresh();
+        Invalidate();
     }
     /// <summary>
     /// This list leads with the mode choice and has no title item, while RegisterItems adds the

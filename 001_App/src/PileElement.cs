@@ -32,6 +32,9 @@ internal sealed class PileElement : SceneObject
         return location;
     }
 
+    /// <summary>The pile's head (its one placement, on its level), as the pile geometry reads it.</summary>
+    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetTopNode() => location;
+
     internal override IEnumerable<object> GetChildObjects()
     {
         // The location is the only child, so callers walking children see the position and nothing

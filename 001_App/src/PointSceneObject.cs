@@ -64,6 +64,19 @@ internal sealed class PointSceneObject : SceneObject {
          new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994657585)), StringDecoder.GetString(994766877), StringDecoder.GetString(994657770), StringDecoder.GetString(994656402), null), typeof(Rebar), null, false);
     internal static readonly ReferenceValueNode DetailSeries = new ReferenceValueNode(typeof(PointSceneObject),
          new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994657667)), StringDecoder.GetString(994767041), StringDecoder.GetString(994657716), StringDecoder.GetString(994656402), null), typeof(Rebar), null, false);
+    // The names RegionHatch reads the same keys by, in declaration order: the two sizes (one caption, the two
+    // categories), the angle (the radian unit), the one spacing, the two plain-number counts, the two spacings of
+    // one caption, and the tie and longitudinal bars (the constructor's loadRebar and detailRebar).
+    internal static TypedValueNode Width => Length;
+    internal static TypedValueNode Depth => CoordX;
+    internal static TypedValueNode Angle => CoordY;
+    internal static TypedValueNode Spacing => CoordZ;
+    internal static TypedValueNode Columns => Rotation;
+    internal static TypedValueNode Rows => Offset;
+    internal static TypedValueNode CellWidth => Thickness;
+    internal static TypedValueNode CellHeight => Height;
+    internal static ReferenceValueNode Direction => LoadSeries;
+    internal static ReferenceValueNode Normal => DetailSeries;
     internal NodeGeometry GetNode() {
         return _node;
     }

@@ -56,7 +56,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
         }
 
         if ((GetHost() as StopLayout).GetDrawing().Levels
-                .FirstOrDefault(i => i.GetName() == BuildingDB.Commands.Scenarios.ComEleBeam.CommandName) == null)
+                .FirstOrDefault(i => i.GetName() == BuildingDB.Commands.Scenarios.ComEleBeam.BeamBraceNameText) == null)
         {
             var level = (GetHost() as StopLayout).GetDrawing().Levels.First();
         }

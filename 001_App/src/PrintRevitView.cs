@@ -221,7 +221,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
         var soilWall = (GetHost() as StopLayout).GetDrawing().DesignSheets.Where(b => b.GetName() == ComEleSoilWall.SoilWallNameText).FirstOrDefault();
         if (soilWall == null) soilWall = (GetHost() as StopLayout).GetDrawing().DesignSheets.FirstOrDefault();
 
-        var section = (GetHost() as StopLayout).GetDrawing().DeflectionRules.Where(b => b.GetName() == ComEleSoilWall.PreCastConcrete).FirstOrDefault();
+        var section = (GetHost() as StopLayout).GetDrawing().DeflectionRules.Where(b => b.GetName() == ComEleSoilWall.SoilWallLevelText).FirstOrDefault();
         // First() needs at least one deflection rule; an empty collection throws here.
         if (section == null) section = (GetHost() as StopLayout).GetDrawing().DeflectionRules.First();
 

@@ -50,7 +50,7 @@ internal sealed class ProfileSectionBuilder : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
         LengthUnit unit = default(LengthUnit);
         if (host.TryGetValue2(ContextKey.awhk, out dynamic arcValue))
         {
-            unit = ((ArcSegmentValue)arcValue).dje_zK2TM2RT97EKW2F3J7Z5PF_ejd;
+            unit = ((ArcSegmentValue)arcValue).Unit;
         }
         // Any unit other than the default returns an empty set as success, before any dimension is
         // read, so no outline is built.

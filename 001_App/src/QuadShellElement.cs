@@ -596,7 +596,7 @@ internal sealed class QuadShellElement : SolverBase {
 		{
 			return;
 		}
-		foreach (var item11 in this.solverSettings.GetOwnerModel().mfe.ugh.Where((ValueTuple<DynamicValue, LoadCaseElement, string, double, NamedItem, double> p) => (object)p.Item1 == this.solverSettings))
+		foreach (var item11 in this.solverSettings.GetOwnerModel().Model.regionLabels.Where((ValueTuple<DynamicValue, LoadCaseElement, string, double, NamedItem, double> p) => (object)p.Item1 == this.solverSettings))
 		{
 			double loadZ = 0.0;
 			double loadX = 0.0;

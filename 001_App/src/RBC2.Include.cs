@@ -147,7 +147,7 @@ internal sealed class BeamRecord : CalcerBase
     /// </summary>
     internal ArcEntity GetSingletonRecord()
     {
-        return (ArcEntity)Parent.Parent;
+        return (ArcEntity)ParentNode.ParentNode;
     }
 
     /// <summary>

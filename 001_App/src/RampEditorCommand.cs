@@ -56,14 +56,14 @@ internal sealed class RampEditorCommand : ToolBase
 
 
         ArgSet RBD =
-            (nry() as StopLayout).GetDrawing().dje_zYGZZN2JYDNHFNX4EA7CC3_ejd
+            (nry() as StopLayout).GetDrawing().SecondarySource
             .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText).FirstOrDefault();
 
 
         if (RBD == null)
         {
             RBD =
-                (nry() as StopLayout).GetDrawing().dje_zYGZZN2JYDNHFNX4EA7CC3_ejd
+                (nry() as StopLayout).GetDrawing().SecondarySource
                 .FirstOrDefault();
         }
 
@@ -93,7 +93,7 @@ internal sealed class RampEditorCommand : ToolBase
            new ResourceKey(1, $"{StringDecoder.GetString(994766400)}"),
            $"{StringDecoder.GetString(994763993)}", $"{StringDecoder.GetString(994763993)}", $"{StringDecoder.GetString(994764356)}", null),
        rampSettings, $"{StringDecoder.GetString(994776921)}", typeof(ArgSet),
-       false, true, (nry() as StopLayout).GetDrawing().dje_zYGZZN2JYDNHFNX4EA7CC3_ejd,
+       false, true, (nry() as StopLayout).GetDrawing().SecondarySource,
        false, $"{StringDecoder.GetString(994812518)}", false));
 
             _commands.Add(new KeyedPropertyItem(StringDecoder.GetString(994766453),

@@ -37,7 +37,7 @@ internal sealed class RangeMarkerCalcer : NodeBase
                 double maxD = vertical_drifts_.Values.Max();
                 // Minimum and maximum are taken over every entry in the map, so the chosen value
                 // always lies between them.
-                return [new RangeMarker(storyRelDispl, minD, maxD, string.Empty, true)];
+                return [new NumericValue(storyRelDispl, minD, maxD, string.Empty, true)];
             }
         }
         return [];

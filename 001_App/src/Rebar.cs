@@ -24,6 +24,9 @@ internal sealed class Rebar : CalcerBase
     internal static CalcerKey agin => Operator;
     // The grade is the bar's steel (a Dimension, as AnnotationToolCommand.19 builds the bars): the material readers name it so (RegionBuilder2.8, RectangularColumnPattern, ElementCommandHandler).
     internal static CalcerKey DimensionKey => Operator;
+    // The section and design readers take the bar's steel as Rebar.Label2 too (a Dimension: ChartSeriesCalcer, SectionPlotCalcer,
+    // BeamDesign, ColumnDesign ...), where WinScenario and RectangularColumnPattern read it as aixy; not the caption of CalcerKeys2.
+    internal static new CalcerKey Label2 => Operator;
 
     private static CalcerKey Key(string name, Type valueType)
     {
@@ -96,6 +99,9 @@ internal sealed class Rebar : CalcerBase
     }
 
     internal string Describe() => Caption();
+
+    /// <summary>The bar's label in the reports and lookups (its name, as Caption).</summary>
+    internal string GetLabel() => GetName();
 
     public override string ToString()
     {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 [Serializable]
 internal sealed class RebarLineCalcer : FieldCalcer
 {
-    internal RebarLineCalcer(CalcerOwner owner, CalcField field)
+    internal RebarLineCalcer(CalcerOwner owner, CalcerKey field)
         : base(owner, field, false, StringDecoder.GetString(994725065))
     {
     }
@@ -85,8 +85,8 @@ internal sealed class RebarLineCalcer : FieldCalcer
 
         Dimension dimension = startPoint.GetValue(Rebar.Label2);
         var dimensionPair = new ValuePair(parent, dimension);
-        double x = dimensionPair.GetValue(Dimension.X);
-        double y = dimensionPair.GetValue(ConvertedValue.Y);
+        double x = dimensionPair.GetValue(Dimension.YieldStress);
+        double y = dimensionPair.GetValue(ConvertedValue.ElasticModulus);
 
         var series = new ChartSeries(
             new SeriesSource(EntityKind.Line),
@@ -99,7 +99,7 @@ internal sealed class RebarLineCalcer : FieldCalcer
             new EdgeSpan(RangeKind.Fixed, 10, 90),
             new object[] { coord1, coord2, offset, isVisible, startPoint, isReversed, scale });
 
-        result = new ISeries[] { series };
+        result = new BDSRRIS[] { series };
 
         return success;
     }

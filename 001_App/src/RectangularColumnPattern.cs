@@ -33,7 +33,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         // Without an output record the method always emits a single default pattern with no
         // spacing mode.
         CalcerRecord record = null;
-        if (host.TryGetValue2(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd.OutputKey, out dynamic output))
+        if (host.TryGetValue2(CalcerKeys.OutputKey, out dynamic output))
         {
             record = output;
         }
@@ -210,7 +210,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         var flag = NodeFlag.Auto;
         if (record != null)
         {
-            flag = record.dje_zGR8WTH3SKNM9VSZ_ejd;
+            flag = record.Flag;
         }
         // With side bars off and more than two rows, the Outline and Auto styles are switched to
         // Lines. This makes the intermediate rows come out as explicit horizontal runs.

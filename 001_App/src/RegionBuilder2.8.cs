@@ -102,7 +102,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (rule is ConcreteMaterial)
             {
                 material.SetMaterialType(eMatType.Concrete);
-                material.Toughness = (double)ApplyConversions(rule, new ConversionKey[] { ConcreteMaterial.StrengthKey });
+                material.Toughness = (double)ApplyConversions(rule, new ConversionKey[] { ConcreteMaterial.CalculatedColumnInfo });
             }
 
             if (rule is Dimension)

@@ -147,6 +147,19 @@ internal sealed class RiskScenario : NamedItem3
     internal static readonly TypedValueNode backingBeamThickness = new TypedValueNode(typeof(RiskScenario), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995064811)), StringDecoder.GetString(995064732), StringDecoder.GetString(995063414), StringDecoder.GetString(995063807), null), AnnotationToolCommand.Standard, null, null);
 
 
+    // The names SectionPlotCalcer reads these keys by: the three bars in the constructor's order (sup, rss, rsc), the
+    // overall width (xaction), the x division count (its ChartSeries puts it beside Maturity, the y count, where
+    // RegionAreaCalculator reads the grid's row and column counts), and the backing-beam flag with the two beam
+    // measures that are stored only when it is set.
+    internal static Captor FirstRebar => boundingSolid;
+    internal static Captor SecondRebar => reinforceSolidStart;
+    internal static Captor ThirdRebar => reinforceSolidCenter;
+    internal static TypedValueNode Width => start;
+    internal static TypedValueNode Cover => numXDivisions;
+    internal static Captor HasOffset => hasBeams;
+    internal static TypedValueNode OffsetX => backingBeamHeight;
+    internal static TypedValueNode OffsetY => backingBeamThickness;
+
     internal override bool IsTransient()
     {
         return true;

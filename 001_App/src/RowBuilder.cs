@@ -6,7 +6,7 @@ using Dialogs;
 [Serializable]
 internal sealed class RowBuilder : EtabsTableBase
 {
-    internal RowBuilder(EtabsChecker2 checker, CalcerKey key) : base(checker, key, false, StringDecoder.GetString(994725065))
+    internal RowBuilder(CalcerNode checker, CalcerKey key) : base(checker, key, false, StringDecoder.GetString(994725065))
     {
     }
 
@@ -19,7 +19,7 @@ internal sealed class RowBuilder : EtabsTableBase
         if (host is ValuePair pair) pair.First();
         else new EmptyDataSource(Array.Empty<ICalcerHost>());
         string itemCount;
-        CalcShape shape;
+        OperatorKind shape;
         bool isUniform;
         bool Load = true;
         if (!host.TryGetValue2(CalcerBase.Version2, out object versionValue))
@@ -128,7 +128,7 @@ internal sealed class RowBuilder : EtabsTableBase
             {
                 (StringDecoder.GetString(994659552), new object[]{itemCount}),
                 (StringDecoder.GetString(994659568), new object[]{StringDecoder.GetString(994625941)}),
-                (StringDecoder.GetString(994687650), new object[]{shape.GetLabel() + label}),
+                (StringDecoder.GetString(994687650), new object[]{shape.GetDisplayName() + label}),
                 (StringDecoder.GetString(994659457), new object[]{modeLabel}),
                 (StringDecoder.GetString(994685784), new object[]{StringDecoder.GetString(994625966)}),
                 (StringDecoder.GetString(994625981), new object[]{spacing}),
@@ -145,7 +145,7 @@ internal sealed class RowBuilder : EtabsTableBase
             {
                 (StringDecoder.GetString(994659552), new object[]{itemCount}),
                 (StringDecoder.GetString(994659568), new object[]{StringDecoder.GetString(994625941)}),
-                (StringDecoder.GetString(994687650), new object[]{shape.GetLabel() + label}),
+                (StringDecoder.GetString(994687650), new object[]{shape.GetDisplayName() + label}),
                 (StringDecoder.GetString(994659457), new object[]{modeLabel}),
                 (StringDecoder.GetString(994685784), new object[]{StringDecoder.GetString(994742258)}),
                 (StringDecoder.GetString(994625981), new object[]{spacing}),

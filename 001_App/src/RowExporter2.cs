@@ -52,7 +52,7 @@ internal sealed class RowExporter2
         string result = plane;
 
         dynamic database;
-        if (!host.TryGetValue2(ElementKeys.Element, out database))
+        if (!host.TryGetValue2(ColumnSummary.Element, out database))
         {
             value = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -92,7 +92,7 @@ internal sealed class RowExporter2
 
         dynamic description;
         // The label is optional. When it is absent or null, it adds nothing to the element label.
-        host.TryGetValue2(ElementKeys.NameInfo, out description);
+        host.TryGetValue2(ColumnSummary.NameInfo, out description);
         string message = description;
         if (message == null) message = string.Empty;
 

@@ -41,7 +41,7 @@ internal sealed class RowExporter3 : RowExporterBase
         rows.Add(new (string, object[])[]
         {
             (StringDecoder.GetString(994757762), new object[] { name }),
-            (StringDecoder.GetString(994687650), new object[] { kind.GetValue() }),
+            (StringDecoder.GetString(994687650), new object[] { kind.ToString() }),
             (StringDecoder.GetString(995073512), new object[] { StringDecoder.GetString(995073532) })
         });
         rows.Add(new (string, object[])[]

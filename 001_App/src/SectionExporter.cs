@@ -30,7 +30,7 @@ internal sealed class SectionExporter : ExporterBase
 		double bcw;
 		bool result =
 			true;
-		SectionShape shape;
+		OperatorKind shape;
 		double momentX,
 			momentY,
 			shearX,

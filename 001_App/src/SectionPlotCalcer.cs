@@ -101,10 +101,10 @@ internal sealed class SectionPlotCalcer : ValueSourceBase
         var halfWidthPoint = new Point2D(width / 2d, 0d);
         var halfHeightPoint = new Point2D(0d, height / 2d);
 
-        Dimension dimension = secondRebar.GetAttribute(Rebar.Label2);
+        Dimension dimension = secondRebar.GetCalcerValue(Rebar.Label2);
         var combined = new ValuePair(parentHost, dimension);
-        double extent = combined.Resolve(Dimension.Extent);
-        double factor = combined.Resolve(ConvertedValue.Factor);
+        double extent = combined.Resolve(Dimension.YieldStress);
+        double factor = combined.Resolve(ConvertedValue.ElasticModulus);
 
         // Both edge spans keep 10 to 90 percent.
         var series = new ChartSeries(

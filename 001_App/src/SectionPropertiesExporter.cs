@@ -46,7 +46,7 @@ internal sealed class SectionPropertiesExporter : ValueSourceBase
             e = new List<IEnumerable<(string, object[])>>();
             return true;
         }
-        SectionUnit sectionUnit = (dynamic)val;
+        OperatorKind sectionUnit = (dynamic)val;
         if (!b.TryGetValue2(EntityRecord.CaptionCalcer, out val))
         {
             e = new List<IEnumerable<(string, object[])>>();
@@ -99,7 +99,7 @@ internal sealed class SectionPropertiesExporter : ValueSourceBase
             {
                 (StringDecoder.GetString(994659552), new object[1] { text }),
                 (StringDecoder.GetString(994636400), new object[1] { StringDecoder.GetString(994826364) }),
-                (StringDecoder.GetString(994636289), new object[1] { sectionUnit.GetUnitText() + text2 }),
+                (StringDecoder.GetString(994636289), new object[1] { sectionUnit.GetName() + text2 }),
                 (StringDecoder.GetString(994636306), new object[1] { depCyHigth })
             };
             list3.Add(array2);
@@ -121,7 +121,7 @@ internal sealed class SectionPropertiesExporter : ValueSourceBase
                 (StringDecoder.GetString(994659552), new object[1] { text }),
                 (StringDecoder.GetString(994659568), new object[1] { StringDecoder.GetString(994636398) }),
                 (StringDecoder.GetString(994636400), new object[1] { StringDecoder.GetString(994636483) }),
-                (StringDecoder.GetString(994636289), new object[1] { sectionUnit.GetUnitText() + text2 }),
+                (StringDecoder.GetString(994636289), new object[1] { sectionUnit.GetName() + text2 }),
                 (StringDecoder.GetString(994636498), new object[1] { depCyHigth }),
                 (StringDecoder.GetString(994636542), new object[1] { depCyDensity }),
                 (StringDecoder.GetString(994636426), new object[1] { depZdCyHigth }),

@@ -53,7 +53,8 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 			return true;
 		}
 		double width = (dynamic)widthValue;
-		if (!host.TryGetValue2(BeamDesign.CoverKey, out object coverValue))
+		// BeamDesign keeps the clear cover under Height ("Clear cover").
+		if (!host.TryGetValue2(BeamDesign.Height, out object coverValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;

@@ -44,31 +44,33 @@ internal sealed partial class SectionShapeBuilder : ShapeBuilderBase
         }
         OperatorKind plateKind = kindValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.WidthKey, out dynamic widthValue))
+        // BindingSiteCache's keys, read as SegmentLayoutBuilder reads them: the profile size, the count (plain number), the centre
+        // spacing (table flange width plus the gap), the gap and the one flag.
+        if (!host.TryGetValue2(BindingSiteCache.depthKey, out dynamic widthValue))
         {
             success = false;
         }
         double width = widthValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.CountKey, out dynamic countValue))
+        if (!host.TryGetValue2(BindingSiteCache.topWidthKey, out dynamic countValue))
         {
             success = false;
         }
         double count = countValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.SpacingKey, out dynamic spacingValue))
+        if (!host.TryGetValue2(BindingSiteCache.flangeThicknessKey, out dynamic spacingValue))
         {
             success = false;
         }
         double spacing = spacingValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.StepKey, out dynamic stepValue))
+        if (!host.TryGetValue2(BindingSiteCache.stemThicknessKey, out dynamic stepValue))
         {
             success = false;
         }
         double step = stepValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.FlagKey, out dynamic flagValue))
+        if (!host.TryGetValue2(BindingSiteCache.tensionModifierKey, out dynamic flagValue))
         {
             success = false;
         }

@@ -40,19 +40,21 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
         { success = false; }
         double height = heightValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.CountKey, out dynamic countValue))
+        // BindingSiteCache's keys: the profile count is its plain-number key, the centre spacing the one it
+        // keeps as table flange width plus the gap (so flanges never overlap), the gap itself, and the one flag.
+        if (!host.TryGetValue2(BindingSiteCache.topWidthKey, out dynamic countValue))
         { success = false; }
         double count = countValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.SpacingKey, out dynamic spacingValue))
+        if (!host.TryGetValue2(BindingSiteCache.flangeThicknessKey, out dynamic spacingValue))
         { success = false; }
         double spacing = spacingValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.LengthKey, out dynamic lengthValue))
+        if (!host.TryGetValue2(BindingSiteCache.stemThicknessKey, out dynamic lengthValue))
         { success = false; }
         double length = lengthValue;
 
-        if (!host.TryGetValue2(BindingSiteCache.SplitKey, out dynamic splitValue))
+        if (!host.TryGetValue2(BindingSiteCache.tensionModifierKey, out dynamic splitValue))
         { success = false; }
         bool split = splitValue;
 

@@ -50,7 +50,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	internal SheetLayout(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, string i, DesignCodeKind m, bool p, params ICalcerHost[] r)
 		: base(b, e, i, m, r)
 	{
-		new EtabsVersionValidator(atkg(CommandDescriptor.agbn, false), CommandDescriptor.agbn);
+		new ETABS_Integration.Model.ETABS_Object.Data.Files.EtabsVersionValidator(atkg(CommandDescriptor.agbn, false), CommandDescriptor.agbn);
 		if (p)
 		{
 			// Every seed passes false as its second argument. The title starts as a section built

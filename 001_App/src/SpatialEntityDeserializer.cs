@@ -87,7 +87,7 @@ internal sealed class SpatialEntityDeserializer : ValueSourceBase
 
         CalcerRecord record = null;
         object recordValue;
-        if (host.TryGetValue2(DesignKeys.OutputKey, out recordValue))
+        if (host.TryGetValue2(CalcerKeys.OutputKey, out recordValue))
         {
             record = (dynamic)recordValue;
         }

@@ -48,7 +48,7 @@ internal sealed class TaperedSectionRow : ValueSourceBase
             result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
-        SectionShape shape = (dynamic)shapeValue;
+        OperatorKind shape = (dynamic)shapeValue;
 
         if (!host.TryGetValue2(DeckUnfilledSection.Scale, out object scaleValue))
         {
@@ -151,7 +151,7 @@ internal sealed class TaperedSectionRow : ValueSourceBase
 
         // The flag is read after the value has been computed, but a missing flag still discards
         // everything and returns an empty list.
-        if (!host.TryGetValue2(DeckUnfilledSection.Flag, out object flagValue))
+        if (!host.TryGetValue2(DeckUnfilledSection.EnabledKey, out object flagValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -166,7 +166,7 @@ internal sealed class TaperedSectionRow : ValueSourceBase
             (StringDecoder.GetString(994659552), new object[] { name }),
             (StringDecoder.GetString(994659568), new object[] { StringDecoder.GetString(994636398) }),
             (StringDecoder.GetString(994636400), new object[] { flagText }),
-            (StringDecoder.GetString(994636289), new object[] { shape.Describe() + note }),
+            (StringDecoder.GetString(994636289), new object[] { shape.GetName() + note }),
             (StringDecoder.GetString(994638371), new object[] { scale.ToString() + note }),
             (StringDecoder.GetString(994636498), new object[] { thickness }),
             (StringDecoder.GetString(994638540), new object[] { spacing - thickness }),

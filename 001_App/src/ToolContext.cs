@@ -47,6 +47,10 @@ internal abstract class ToolContext : Dialogs.DUPIL
 
     internal EditSession GetView() => context;
 
+    internal int CaptureViewState() => context.CaptureViewState();
+
+    internal void RestoreViewState(int? state) => context.RestoreViewState(state);
+
     internal EditSession ActiveEditModelingControlModel => context;
 
     internal EditSession GetCallingSubWorkingSpace() => context;

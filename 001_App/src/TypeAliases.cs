@@ -4,6 +4,7 @@
 // them with TermEquation's reference form (owner, command, name, flag, source) and its linear form
 // (..., result, range, target, comment, named target) and reads LeadingTerms.Terms on them.
 global using PolylineSketch = TermEquation;
+global using PointNode = TermEquation; // AnnotationToolCommand.16.cs (AttachAreaNodes): the same load-combination assignment, by its reference form
 global using TermAssignment = TermEquation;
 // The flag a reference equation and a comment wrap in a FlagValue.
 global using FlagKind = FlagOption;

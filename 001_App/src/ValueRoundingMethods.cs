@@ -635,8 +635,10 @@ internal sealed class RuleEvaluator : CalcerRuleBase
         // A run-time conversion from dynamic, like the other input conversions below.
         OperatorKind operatorKind = operatorValue;
 
+        // BindingSiteCache's four sizes in the order its ArithmeticSiteGroup reads them (first named size, spacing, cover, count):
+        // the profile size (the table look-ups), the spacing, the cover that this "Covered" key tests for zero, and the count.
         dynamic rawValue;
-        if (!host.TryGetValue2(BindingSiteCache.valueCalcerKey, out rawValue))
+        if (!host.TryGetValue2(BindingSiteCache.depthKey, out rawValue))
         {
             success = false;
         }
@@ -644,7 +646,7 @@ internal sealed class RuleEvaluator : CalcerRuleBase
         value = rawValue;
 
         dynamic rawLimit;
-        if (!host.TryGetValue2(BindingSiteCache.limitCalcerKey, out rawLimit))
+        if (!host.TryGetValue2(BindingSiteCache.flangeThicknessKey, out rawLimit))
         {
             success = false;
         }
@@ -653,7 +655,7 @@ internal sealed class RuleEvaluator : CalcerRuleBase
         double limit = rawLimit;
 
         dynamic rawFlag;
-        if (!host.TryGetValue2(BindingSiteCache.flagCalcerKey, out rawFlag))
+        if (!host.TryGetValue2(BindingSiteCache.stemThicknessKey, out rawFlag))
         {
             success = false;
         }
@@ -663,7 +665,7 @@ internal sealed class RuleEvaluator : CalcerRuleBase
         flag = rawFlag;
 
         dynamic rawRate;
-        if (!host.TryGetValue2(BindingSiteCache.rateCalcerKey, out rawRate))
+        if (!host.TryGetValue2(BindingSiteCache.topWidthKey, out rawRate))
         {
             success = false;
         }

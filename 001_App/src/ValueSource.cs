@@ -52,7 +52,7 @@ internal class ValueSource : CommandDescriptor
                 new SlotKeys(valueSlot, GetModel(), StringDecoder.GetString(994674698));
         }
         // Refresh runs whether or not the value set was replaced.
-        Refresh();
+        Invalidate();
     }
 
     protected override void AddEntries(Dictionary<object, Dialogs.DUPI> entries)

@@ -160,7 +160,7 @@ internal sealed class BoundedGeometryItem : StructuralMember
     internal BoundedGeometryItem(AnnotationToolCommand command, ICalcerHost aPass, PileElement pile, PileElement otherPile, FrameAnalysis analysis) :
         base(command, aPass, analysis, pile, otherPile, StringDecoder.GetString(995004612), null)
     {
-        Category = EvaluateQuery(pile, new PropertyKey[] { PileElement.CategoryKey });
+        Category = EvaluateQuery(pile, new PropertyKey[] { PileElement.Descriptor });
         Elevation = analysis.ResolveCached(Category, new PropertyKey[] { ModelSheet.ElevationKey });
 
         if (Category is CategoryWithDepth)

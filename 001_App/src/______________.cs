@@ -84,7 +84,7 @@ internal sealed class ValueProvider : IValueSource
 }
 
 // 比较器：按 IsAfter() 的先后关系比较 SortableItem 对象
-internal sealed class SortableItemComparer : IComparer<SortableItem>
+internal sealed class SortableItemComparer : IComparer<SortableItem>, IComparer<ColumnDrawingBase>
 {
     public SortableItemComparer()
     {
@@ -105,6 +105,23 @@ internal sealed class SortableItemComparer : IComparer<SortableItem>
         }
 
         return 0;  // 两者相等
+    }
+
+    // The grid drawings (AnnotationToolCommand.21 sorts OrderedSteps before laying them out): a drawing that
+    // holds another one comes after it, as DependencyComparer orders the groups by DependsOn.
+    int IComparer<ColumnDrawingBase>.Compare(ColumnDrawingBase x, ColumnDrawingBase y)
+    {
+        if (x.ContainsDescendant(y))
+        {
+            return 1;
+        }
+
+        if (y.ContainsDescendant(x))
+        {
+            return -1;
+        }
+
+        return 0;
     }
 }
 

@@ -397,10 +397,10 @@ internal sealed class AxisDimensionTool : ToolBase
                             (angleDegrees), 10, true,
                             AggregateMode.Horizontal);
                     }
-                    // aggj is called on both circular series after any additions, whether or not a
+                    // AlignEntries is called on both circular series after any additions, whether or not a
                     // line was actually added.
-                    arc.aggj((arc.primaryItems), false, false);
-                    arc.aggj((arc.secondaryItems), false, false);
+                    arc.AlignEntries((arc.primaryItems), false, false);
+                    arc.AlignEntries((arc.secondaryItems), false, false);
                 }
                 state.SetEnabled(true);
                 // Clearing items forces the property panel to be rebuilt, so it reflects the lines

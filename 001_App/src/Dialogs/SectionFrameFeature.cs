@@ -43,7 +43,7 @@ namespace Dialogs
             if (!host.TryGetValue2(ShapeParameters.ReductionFactor, out System.Object
                 topThicknessValue
             )) ok = false; System.Double topThickness = (dynamic)topThicknessValue;
-            if (!host.TryGetValue2(ShapeParameters.BottomThickness, out System.Object
+            if (!host.TryGetValue2(ShapeParameters.SafetyFactor, out System.Object
                 bottomThicknessValue
             )) ok = false; System.Double bottomThickness = (dynamic)bottomThicknessValue;
             if (!host.TryGetValue2(ShapeParameters.LoadFactor, out System.Object
@@ -52,7 +52,7 @@ namespace Dialogs
             if (!host.TryGetValue2(ShapeParameters.Spacing, out System.Object
                 countValue
             )) ok = false; System.Double count = (dynamic)countValue;
-            if (!host.TryGetValue2(ShapeParameters.TrailLength, out System.Object
+            if (!host.TryGetValue2(ShapeParameters.ClearanceRight, out System.Object
                 trailValue
             )) ok = false; System.Double trailLength = (dynamic)trailValue;
             System.Double step = 10; System.Double pitch = 10;

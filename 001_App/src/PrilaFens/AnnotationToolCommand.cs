@@ -313,10 +313,11 @@ using OxyPlot.Series;
 			return new devDept.Geometry.Point2D(center.X + (x - center.X) * cos - (y - center.Y) * sin, center.Y + (x - center.X) * sin + (y - center.Y) * cos);
 		}
 
-		/// <summary>The plan point (x, y) moved onto the segment's line.</summary>
+		/// <summary>The plan point (x, y) mirrored across the segment's line (the first commit's MirrorPoint: every caller is a CalculateOnSegment mirror override).</summary>
 		internal static devDept.Geometry.Point2D ProjectOntoSegment(double x, double y, devDept.Geometry.Segment2D segment)
 		{
-			return ClosestPointOnSegment(segment, new devDept.Geometry.Point2D(x, y));
+			devDept.Geometry.Point2D foot = ClosestPointOnSegment(segment, new devDept.Geometry.Point2D(x, y));
+			return new devDept.Geometry.Point2D(2 * foot.X - x, 2 * foot.Y - y);
 		}
 
 		/// <summary>

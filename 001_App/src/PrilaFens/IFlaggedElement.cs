@@ -33,7 +33,7 @@ namespace PrilaFens
             // The start point is set before the resolver on the next line, which lists
             // StartPointDescriptor as its input.
             SetCalcerLiteral(StartPointDescriptor, false, startPoint);
-            new WrappedValueResolver(GetCalcerNode(EntityRelation.LinkedProperty, false), EntityRelation.LinkedProperty, this, StringDecoder.GetString(994820992), new PropertyKey[] { StartPointDescriptor });
+            new WrappedValueResolver(GetCalcerNode(EntityRelation.ActionRawType, false), EntityRelation.ActionRawType, this, StringDecoder.GetString(994820992), new PropertyKey[] { StartPointDescriptor });
             SetCalcerLiteral(EndPointDescriptor, false, endPoint);
             SetCalcerLiteral(WeightDescriptor, false, 100.0);
             // Copies skip building corners here, so Elements is not filled by this constructor.
@@ -116,7 +116,7 @@ namespace PrilaFens
 
         public override string ToString()
         {
-            if (compactMode) return GetCompactName();
+            if (compactMode) return GetName();
             // Subtracting int.MinValue shifts the counter so that int.MinValue prints as 0 and
             // int.MinValue + 5 prints as 5.
             return StringDecoder.GetString(994646036) + (instanceNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
@@ -160,7 +160,7 @@ namespace PrilaFens
 
         internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement factory)
         {
-            // Each corner is moved onto the segment and keeps its cached head and level.
+            // Each corner is mirrored across the segment and keeps its cached head and level.
             WeightedEntry[] points = Elements
                 .Select(corner => (corner, AnnotationToolCommand.ProjectOntoSegment(corner.GetX(), corner.GetY(), segment)))
                 .Select(pair => new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel()))
@@ -228,7 +228,7 @@ namespace PrilaFens
             if (startPointFilter != null) startPointFilter.WriteTo(target, StartPointDescriptor);
             else CopyLiteral(target, StartPointDescriptor, 994646144);
             // The length setting is always copied through CopyCalcer, with no filter check.
-            CopyCalcer(LengthDescriptor, target);
+            CopyValueTo(LengthDescriptor, target);
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace PrilaFens
 
         internal CalcItem<CommandDescriptor> BuildHistoryView()
         {
-            return CalcItem<CommandDescriptor>.GetOrCreate(false, ShearDescriptor, ShearDescriptor, this, false, true, GetCommand().CreateCommandTable(), ColumnMode.Full, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, true, null);
+            return CalcItem<CommandDescriptor>.GetOrCreate(false, ShearDescriptor, ShearDescriptor, this, false, true, GetCommand().ahiq(), ColumnMode.Full, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, true, null);
         }
 
         internal CalcItem<NamedItem3> BuildMatrixView()

@@ -98,7 +98,7 @@ namespace PrilaFens
             {
 
                 double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
-                double fyL = MBuilding.ukf(RC, [BeamSection.akgy, SectionDimension.aksh]);
+                double fyL = MBuilding.ukf(RC, [BeamSection.akgy, Dimension.aksh]);
                 double fcL = MBuilding.ukf(RC, [ConcreteSection.ayma]);
                 double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);
                 double fyT = MBuilding.ukf(RC, [BeamSection.akgx]);

@@ -562,11 +562,11 @@ namespace PrilaFens
 
 			List<Entity> annotationEntities = new List<Entity>();
 			FrameAnalysis firstStory = MBuilding.GetItems().First();
-			foreach (DrawingStep step in firstStory.Model.GetSource().OrderedSteps)
+			foreach (ColumnDrawingBase step in firstStory.Model.GetSource().OrderedSteps)
 			{
 				IEnumerable<ContourPath> contours;
 				IEnumerable<Segment2D> openings;
-				step.GetContours(firstStory, out contours, out openings);
+				step.GetSegments(firstStory, out contours, out openings);
 				foreach (ContourPath contour in contours.Where((ContourPath b) => b.IsClosed()))
 				{
 					Point3D[] points = contour.GetOffsetPoints(firstStory.Spec, 0.0);

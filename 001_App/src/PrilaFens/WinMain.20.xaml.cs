@@ -71,7 +71,7 @@ namespace PrilaFens
 
             // Each key is the plan position of the first attachment that opened a cluster. Later
             // points are compared against that key, not against a running centre.
-            Dictionary<(double, double), HashSet<(Point3D, PointAttachment, bool)>> proc = new Dictionary<(double, double), HashSet<(Point3D, PointAttachment, bool)>>();
+            Dictionary<(double, double), HashSet<(Point3D, PlacementCalcer, bool)>> proc = new Dictionary<(double, double), HashSet<(Point3D, PlacementCalcer, bool)>>();
             foreach (var output in outputvalues)
             {
                 // Attachments are grouped by plan position only. Z is ignored, so points stacked
@@ -98,7 +98,7 @@ namespace PrilaFens
                     }
                     else
                     {
-                        var xc = new HashSet<(Point3D, PointAttachment, bool)>
+                        var xc = new HashSet<(Point3D, PlacementCalcer, bool)>
 {output
 };
                         proc[(blah.Item1, blah.Item2)] = xc;
@@ -267,8 +267,8 @@ StringDecoder.GetString(994781222)
                 // object snaps.
                 case 3:
                     daModel_PlanD2.ResetHideLinesMode();
-                    Building.GridHelpLines.Clear();
-                    Building.FloorHelpLines.Clear();
+                    Building.Lines.Clear();
+                    Building.Circles.Clear();
 
                     daModel_PlanD2.model1.Refresh();
                     daModel_PlanD2.ResetObjectSnaps(true);

@@ -144,7 +144,7 @@ namespace PrilaFens
                 matcher.Target.Checks = SectionProperties;
                 matcher.Target.Names = Names;
                 matcher.Target.Codes = PriorityGroups.ToArray();
-                bool hasSeveralLevels = Owner.etabsData.Sections.Where(matcher.MatchesNames).Select(row => row.Item5).Distinct().Count() > 1;
+                bool hasSeveralLevels = Owner.etabsData.Openings.Where(matcher.MatchesNames).Select(row => row.Item5).Distinct().Count() > 1;
                 foreach (var group in Owner.etabsData.Corners.Where(matcher.Filter ?? (matcher.Filter = matcher.MatchesPrefixed)).GroupBy(row => row.Item3))
                 {
                     foreach (var row in group.Where(r => r.Item5.ToLower() == StringDecoder.GetString(994810737)))

@@ -383,8 +383,8 @@ namespace PrilaFens
                         // Material and end dimensions are copied from the current section, so only
                         // the width and depth can differ.
                         Material material = MBuilding.GetLiteralValue(prop, new PropertyKey[] { SectionProperty.CalcValueKey });
-                        SectionDimension startDim = MBuilding.GetLiteralValue(prop, new PropertyKey[] { BeamSection.StartDimensionKey });
-                        SectionDimension endDim = MBuilding.GetLiteralValue(prop, new PropertyKey[] { BeamSection.EndDimensionKey });
+                        Dimension startDim = MBuilding.GetLiteralValue(prop, new PropertyKey[] { BeamSection.StartDimensionKey });
+                        Dimension endDim = MBuilding.GetLiteralValue(prop, new PropertyKey[] { BeamSection.EndDimensionKey });
                         _frame.Section = new RebarBeamSection(winMainThis.EtabsData, newBh, hNew, material, (OperatorKind)startDim, (OperatorKind)endDim, h_1, h_2, prop);
                         var simBeam = MBuilding.BraceSections.FirstOrDefault(_frame.MatchesPair);
 

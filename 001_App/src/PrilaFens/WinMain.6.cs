@@ -23,12 +23,12 @@ namespace PrilaFens
         {
             double totBmRebar = 0;
             if(calcBeamRebar)
-                foreach (var grp in winMainThis.EtabsData.Ridges.GroupBy(_ => _.SectionName))
+                foreach (var grp in winMainThis.EtabsData.Ridges.GroupBy(_ => _.Item1))
                 {
                     // First() throws if no section has this group's name, so every ridge section
                     // name must exist in Sections.
                     var sectionLength = winMainThis.EtabsData.Sections
-                        .Where(_ => _.Item1 == grp.Key).First().Item4.GetLength();
+                        .Where(_ => _.Item1 == grp.Key).First().Item4.akky();
 
                     // Each ridge covers the span from the previous midpoint to the midpoint with
                     // the next ridge, and the last one runs to the section's length. For L = 0, 2,
@@ -43,24 +43,24 @@ namespace PrilaFens
                         if (i == grp.ToArray().Length - 1)
                             candStation = sectionLength;
                         else
-                            candStation = (grp.ToArray()[i].L + grp.ToArray()[i + 1].L) / 2;
+                            candStation = (grp.ToArray()[i].Item2 + grp.ToArray()[i + 1].Item2) / 2;
 
                         // The span length is multiplied by the sum of the top rebar and Item9 for
                         // this ridge.
                         totBmRebar += (candStation - recentStation) *
-                                      (grp.ToArray()[i].Rebar_Top + grp.ToArray()[i].Item9);
+                                      (grp.ToArray()[i].Item4 + grp.ToArray()[i].Item9);
                         recentStation = candStation;
                     }
                 }
 
             double totColRebar = 0;
             if (calcColRebar)
-                foreach (var grp in winMainThis.EtabsData.Segments.GroupBy(_ => _.SectionName))
+                foreach (var grp in winMainThis.EtabsData.Segments.GroupBy(_ => _.Item1))
                 {
                     // Each segment group adds one column, its rebar area times the section length.
                     // Both First() calls throw when nothing matches.
                     var height = winMainThis.EtabsData.Sections
-                        .Where(_ => _.Item1 == grp.Key).First().Item4.GetLength();
+                        .Where(_ => _.Item1 == grp.Key).First().Item4.akky();
                     var name = winMainThis.EtabsData.Sections
                         .Where(_ => _.Item1 == grp.Key).First().Item5;
                     var columnData = winMainThis.EtabsData.Joints.Where(_ => _.Name == name)

@@ -1112,7 +1112,7 @@ namespace PrilaFens
                 // loads.
                 try
                 {
-                    Building.Clear();
+                    Building.InitializeCalcers();
                 }
                 catch (Exception)
                 {

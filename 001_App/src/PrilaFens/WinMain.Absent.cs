@@ -321,7 +321,7 @@ namespace PrilaFens
         {
             if (!keepModel)
             {
-                building.Clear();
+                building.InitializeCalcers();
             }
             FileCurr = null;
             currSaved = currAutoSaved = currOfDrawed = building.atfd().aubi();
@@ -443,6 +443,17 @@ namespace PrilaFens
             }
         }
 
+        /// <summary>The recomputed beam section of one brace member (WinMain.5), matched as ColumnFrame does for columns.</summary>
+        private sealed class BraceFrame
+        {
+            public RebarBeamSection Section;
+
+            internal bool MatchesPair(KeyValuePair<NamedItem3, RebarBeamSection> b)
+            {
+                return b.Value.Equals((object)this.Section);
+            }
+        }
+
         /// <summary>The column design rows of one frame, by name.</summary>
         private sealed class ColumnSelector
         {
@@ -510,6 +521,13 @@ namespace PrilaFens
             public BuildingElement Target;
 
             internal bool IsEntity(StoryInfo b) => b.GetOwnerNode() == (object)Target;
+        }
+
+        private sealed class ColumnFilter
+        {
+            public BuildingElement Target;
+
+            internal bool Matches(StoryInfo b) => b.GetOwnerNode() == (object)Target;
         }
 
         /// <summary>

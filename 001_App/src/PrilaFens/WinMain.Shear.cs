@@ -62,7 +62,7 @@ public partial class WinMain : Fluent.RibbonWindow, System.Windows.Markup.ICompo
             xx.SecondaryLabel = designType;
             xx.TertiaryLabel = designOptions;
             xx.PrimaryLabel = columnSection;
-            xx.BeamSection = beamSection;
+            xx.DesignSection = beamSection;
             xx.ShowFirstFlag = checkTransverse;
             xx.ShowSecondFlag = strongColumn;
 

@@ -499,7 +499,7 @@ namespace PrilaFens
 
                     #region read wall groups and sections
 
-                    etabsData.Openings = new List<(string, string, string, string, int, LineGeometry, double, double, double, List<(string, string)>)>();
+                    etabsData.Openings = new List<(string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>)>();
                     etabsData.Markers = new List<(string, string, string, string)>();
 
                     // This read and the ones after it are not wrapped in try, so a missing group
@@ -598,7 +598,7 @@ namespace PrilaFens
                                     .ToList();
 
                                 etabsData.Openings.Add((segment.Leg.Code, segment.Leg.Parent.Label, location, sectionGrouping.Key,
-                                    GetID(sectionGrouping.Key), new LineGeometry(line), Angle(line),
+                                    GetID(sectionGrouping.Key), new FrameLine(line.P0, line.P1), Angle(line),
                                     firstSection.Item9, firstSection.Item10, areaPairs));
                             }
                         }

@@ -158,12 +158,12 @@ namespace Views
             // Page height and width are read after A4 portrait is set; their ratio gives the
             // bitmap's aspect.
             var pW1 = setup.PageSetup.PageHeight; var pW2 = setup.PageSetup.PageWidth;
-            var st = ItemList.SelectedItem as dje_z69S237C28WEBU6X7T9LTWXMF8MDR9D4DSCNVMMGFAVMRNAQ_ejd;
+            var st = ItemList.SelectedItem as TextStyleCalcer;
             // With no single selected item of the expected type, only the blank page is rendered.
             if (st != null)
             {
                 var sj = new BuildContext(st);
-                ReportWriter.swg(setup, NameTextBox.Text, sj.GetPrefix(), sj.GetTitle(), sj.GetFontSize(), sj.GetItalic(), sj.GetAlignment(), sj.GetBold(), sj.GetColor(), false, null);
+                DocumentHelpers.WriteFormattedText(setup, NameTextBox.Text, sj.GetPrefix(), sj.GetTitle(), sj.GetFontSize(), sj.GetItalic(), sj.GetAlignment(), sj.GetBold(), sj.GetColor(), false, null);
             }
             // Scale 1.25 gives a bitmap 1250 pixels wide; the height follows the page ratio, so
             // for A4 (about 842 by 595 points) it is about 1769 pixels.

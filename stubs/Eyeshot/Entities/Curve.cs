@@ -118,6 +118,9 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>Crossing points of two curves.</summary>
         public static Point3D[] Intersection(ICurve first, ICurve second) => Intersections(first, second).ToArray();
+
+        /// <summary>Points where two curves cross or pass within the tolerance of each other.</summary>
+        public static Point3D[] Intersection(ICurve first, ICurve second, double tolerance) => Intersections(first, second, tolerance).ToArray();
     }
 
     /// <summary>A curve in the parameter space of a surface, trimming one of its edges.</summary>

@@ -180,10 +180,12 @@ namespace devDept.Eyeshot.Entities
         public Point3D[] IntersectWith(ICurve other) => Intersections(this, other).ToArray();
 
         /// <summary>Crossings of two curves, found on their approximating polylines.</summary>
-        internal static List<Point3D> Intersections(ICurve a, ICurve b)
+        internal static List<Point3D> Intersections(ICurve a, ICurve b) => Intersections(a, b, 1e-7 * Math.Max(1, Math.Max(a.Length(), b.Length())));
+
+        /// <summary>Crossings of two curves where they pass within the given tolerance of each other.</summary>
+        internal static List<Point3D> Intersections(ICurve a, ICurve b, double tol)
         {
             var pa = Poly(a); var pb = Poly(b); var res = new List<Point3D>();
-            double tol = 1e-7 * Math.Max(1, Math.Max(a.Length(), b.Length()));
             for (int i = 1; i < pa.Length; i++)
                 for (int j = 1; j < pb.Length; j++)
                     if (SegSeg(pa[i - 1], pa[i], pb[j - 1], pb[j], tol, out var p) && !res.Any(q => G.Dist(q, p) < tol * 10))

@@ -31,7 +31,7 @@ namespace App.Views
 			this.InitializeComponent();
 			this.RemoveButton.Command = BuildingDB.Commands.Scenarios.ComDelete.Delete;
 			this.owner = b;
-			base.DataContext = b.GetViewModel();
+			base.DataContext = b.SlabDeck();
 			b.CommandSet.Attach(this, false);
 			this.PropertiesPanel.DataContext = b.CommandSet;
 			// The scene is disposed and detached on every close path, OK or Cancel.

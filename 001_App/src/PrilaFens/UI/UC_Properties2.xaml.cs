@@ -165,7 +165,7 @@ namespace PrilaFens.UI
                                 // The constraint group is held back instead of being added here,
                                 // so it lands after every other group whatever order its items
                                 // arrive in.
-                                if (categoryName == OwnLanguage.参数约束.__())
+                                if (categoryName == StringDecoder.GetString(994807603))
                                     constrainedWidthGroupBox = uC_GroupBox;
                                 else
                                     this.stackPanel1.Children.Add(uC_GroupBox);

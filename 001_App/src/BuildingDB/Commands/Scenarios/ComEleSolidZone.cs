@@ -5,6 +5,8 @@ namespace BuildingDB.Commands.Scenarios
 {
     public static class ComEleSolidZone
     {
+        internal static string SolidZoneNameText;
+
         /// <summary>
         /// Shared static instance; every binding and button must reference this same object.
         /// </summary>

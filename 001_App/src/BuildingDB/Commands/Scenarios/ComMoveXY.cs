@@ -5,6 +5,9 @@ namespace BuildingDB.Commands.Scenarios
 {
     public static class ComMoveXY
     {
+        /// <summary>The name of the dimension layout (grid system) the move tool last worked on (GridMoveEditor.ResetCore).</summary>
+        internal static string LayoutName;
+
         /// <summary>
         /// No default key gestures; shortcuts must be added to the collection or elsewhere.
         /// </summary>

@@ -88,7 +88,7 @@ namespace BuildingDB.Commands.Scenarios
             // The level rule follows the same pattern: the marked one if present, else the first,
             // which throws on an empty list.
             BuildingLevel Elm1 = (GetLayout() as StopLayout).GetDrawing().DeflectionRules.
-            Where(p => p.GetLevelKind() == ComEleFoundStrip.FoundStripLevelKind).FirstOrDefault();
+            Where(p => p.GetName() == ComEleFoundStrip.FoundStripTitleText).FirstOrDefault();
             if (Elm1==null)
             {
                 Elm1 = (GetLayout() as StopLayout).GetDrawing().DeflectionRules.First();
@@ -130,7 +130,7 @@ namespace BuildingDB.Commands.Scenarios
 
 
 
-                um.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994765023)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994765040), null), StripBuilder, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, (GetLayout() as StopLayout).GetDrawing().CreateChartCommand(), false, StringDecoder.GetString(994812518), false));
+                um.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994765023)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994765040), null), StripBuilder, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, (GetLayout() as StopLayout).GetDrawing().CreateTreeGroup(), false, StringDecoder.GetString(994812518), false));
 
 
 

@@ -36,7 +36,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
 
             _ = new ReferenceLink(GetValueSource(NamedItem3.DesignSectionKey, false), NamedItem3.DesignSectionKey, this);
             this.SetCalcerLiteral(NamedItem3.RegionList, false, new CalcerInterop.BodySet[0]);
-            this.SetCalcerLiteral(NamedItem3.PointList, false, new CalcerInterop.PointSet[0]);
+            this.SetCalcerLiteral(NamedItem3.PointList, false, new CalcerInterop.BDSRRIS[0]);
             this.SetCalcerLiteral(NamedItem3.BarPosition, false, (new devDept.Geometry.Point2D(0d, 0d)));
             this.SetCalcerLiteral(OriginKey, false, new OriginSetting(ScaleUnit.Millimetre));
             this.SetCalcerLiteral(FilePathKey, false, p);
@@ -49,7 +49,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
             _ = new GroupLink(GetValueSource(NamedItem3.Description, false), NamedItem3.Description);
         }
 
-        internal override void EnsureFileItem()
+        internal override void EnsureDefaults()
         {
             // Puts back a DiameterShapeBuilder only when the point list already has some other
             // source. When no source exists, nothing is attached.
@@ -57,7 +57,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
             {
                 _ = new DiameterShapeBuilder(GetValueSource(NamedItem3.PointList, false), NamedItem3.PointList);
             }
-            base.EnsureFileItem();
+            base.EnsureDefaults();
         }
 
         protected override void CollectOutputItems
@@ -98,7 +98,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
                 this.SetCalcerLiteral(FileNameKey, false, string.Empty);
 
                 CreateFilePathItem().Value = fileDialog.FileName;
-                NotifyChanged();
+                Recalculate();
             }
         }
 
