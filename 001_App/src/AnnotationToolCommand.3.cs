@@ -451,13 +451,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         this.ApplyCalcRules(null);
         // ToArray takes a snapshot of the matching assignments before any flag is set, so writing
         // to the blocks cannot disturb the enumeration of Blocks.
-        foreach (Assignment p in this.Blocks.Where((Assignment b) => b is FlaggedAssignment).ToArray())
+        foreach (Assignment p in this.Blocks.Where((Assignment b) => b is TermEquation).ToArray())
         {
             // Only assignments whose flag key is not yet valid get the null literal; a flag
             // already set on a loaded assignment is left unchanged.
-            if (!p.IsValid(FlaggedAssignment.FlagKey))
+            if (!p.IsValid(TermEquation.FlagKey))
             {
-                p.SetCalcerLiteral(FlaggedAssignment.FlagKey, record: false, null);
+                p.SetCalcerLiteral(TermEquation.FlagKey, record: false, null);
             }
         }
         // The base defaults run last, after this type's own collections and values exist.

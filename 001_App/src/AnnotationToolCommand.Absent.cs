@@ -88,6 +88,9 @@ internal sealed partial class AnnotationToolCommand
     internal System.Collections.Generic.IEnumerable<ArgSet> CreateArgSetTable() => SecondarySource;
     internal System.Collections.Generic.IEnumerable<ModelSheet> CreateModelCommand() => StrutRules;
     internal System.Collections.Generic.IEnumerable<GroupCalcerBase> CreateTimedList() => Processors;
+    // The section areas (Contour) the pickers offer: BuildScene makes the default Contour in AreaList
+    // (areas), FoundMatCommand casts its pick from AreaList, HatchFill reads ProfileKey's pick as a Contour.
+    internal System.Collections.Generic.IEnumerable<Contour> CreateTreeGroup() => System.Linq.Enumerable.OfType<Contour>(AreaList);
 
     // The unique names of new items (GetUniqueName).
     internal string NextFreeName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
@@ -134,6 +137,9 @@ internal sealed partial class AnnotationToolCommand
     internal System.Collections.Generic.IEnumerable<RequestHandlerBase> CreateFirstCaseTable() => System.Linq.Enumerable.Concat(CalcerOptions, RequestHandlers);
     // The wall sections offered as choices (both lists).
     internal System.Collections.Generic.IEnumerable<PersistentBase> CreateSecondCaseTable() => System.Linq.Enumerable.Concat(PersistentItems, ChartItemSource);
+    // The BeamLoad choices GroupQueryBuilder offers for any BeamLoad key: the same wall-section list the
+    // first-commit CalcItem<BeamLoad> rows take (ConstraintKind.CreateLabelProperty, ArcEntity).
+    internal System.Collections.Generic.IEnumerable<PersistentBase> CreateCaseCommandList() => CreateSecondCaseTable();
     internal ItemCollection<OffsetKind> OffsetSource => Offsets;
     internal ItemCollection<Rebar> RebarSizes => Rebars;
 
@@ -266,6 +272,15 @@ internal sealed partial class AnnotationToolCommand
     private LoadCaseElement LoadPin26 => slot26;
     private LoadCaseElement LoadPin27 => slot27;
     private LoadCaseElement LoadPin28 => slot28;
+
+    // The default load patterns BuildScene weights: slot01, slot03 and slot09 are created under the
+    // very string ids LoadPattern.LookupTypeLabel gives Dead, Live and Snow; the live variants are
+    // the two other slots of Live's kind (SlotKind.Value2: slot04, slot08).
+    private LoadCaseElement DeadLoad => slot01;
+    private LoadCaseElement LiveLoad => slot03;
+    private LoadCaseElement LiveLoadB => slot04;
+    private LoadCaseElement LiveLoadC => slot08;
+    private LoadCaseElement SnowLoad => slot09;
 
     /// <summary>
     /// Derives a combination from <paramref name="source"/>: a new combination named

@@ -376,7 +376,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
     private sealed class ComponentFilter
     {
-        public ValueTuple<string, string, ValueTuple<string, object>[], ValueTuple<string, object, double, object, string>[], ValueTuple<string, List<ValueTuple<string, object>>, List<ValueTuple<string, string, string, double, string, string, double>>>[]> componentTemplate;
+        public ValueTuple<string, string, ValueTuple<string, dynamic>[], ValueTuple<string, object, double, object, string>[], ValueTuple<string, List<ValueTuple<string, dynamic>>, List<ValueTuple<string, string, string, double, string, string, double>>>[]> componentTemplate;
 
         internal bool MatchesComponentName(Assignment assignment)
         {
@@ -535,7 +535,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         /// </summary>
         internal bool MatchesElevation(BuildingLevel level)
         {
-            return level.GetProperty(BuildingLevel.DynamicValue) == this.minimumElevation;
+            return level.ReadValue(BuildingLevel.DynamicValue) == this.minimumElevation;
         }
     }
 

@@ -256,8 +256,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		internal bool MatchesValue(GroupInfo b)
 		{
-			// Ordinal, case-sensitive equality on the value from auxh.
-			return b.auxh() == this.Value;
+			// Ordinal, case-sensitive equality on the group's name (the text of its kind).
+			return b.GetName() == this.Value;
 		}
 	}
 

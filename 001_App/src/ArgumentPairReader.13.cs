@@ -415,8 +415,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         public string Size;
         public LabelRecord() {
         }
-        internal bool MatchesSize(SizedRecord b) {
-            return b.GetSize() == Size;
+        internal bool MatchesSize(NTSectionBeam b) {
+            return b.ToString() == Size;
         }
     }
 

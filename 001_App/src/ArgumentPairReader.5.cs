@@ -754,7 +754,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						dynamic offsetValue = component.componentTemplate.Item3.Where(pair => pair.Item1 == StringDecoder.GetString(994758101)).FirstOrDefault().Item2;
 						offset = (double)offsetValue;
 					}
-					GroupKind groupKind = GroupKind.Default;
+					NTSectionColumn groupKind = NTSectionColumn.Default;
 					if (component.componentTemplate.Item3.Any(DelegateCache.IsTaggedAk ?? (DelegateCache.IsTaggedAk = new Func<ValueTuple<string, object>, bool>(DelegateCache.Instance.MatchesPropertyKey21))))
 					{
 						CodeRecord codeRecord = new CodeRecord();
@@ -768,7 +768,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					{
 						LabelRecord labelRecord = new LabelRecord();
 						labelRecord.Size = component.componentTemplate.Item3.Where(DelegateCache.IsTaggedAn ?? (DelegateCache.IsTaggedAn = new Func<ValueTuple<string, object>, bool>(DelegateCache.Instance.MatchesPropertyKey24))).FirstOrDefault().Item2;
-						displayMode = SizeInfo.GetAll().Where(labelRecord.MatchesSize).FirstOrDefault().Mode;
+						displayMode = NTSectionBeam.GetAll().Where(labelRecord.MatchesSize).FirstOrDefault().SectionType;
 					}
 					new ExpectedNamed(NamedKind.Default);
 					if (component.componentTemplate.Item3.Any(DelegateCache.IsTaggedAo ?? (DelegateCache.IsTaggedAo = new Func<ValueTuple<string, object>, bool>(DelegateCache.Instance.MatchesPropertyKey25))))
@@ -777,7 +777,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						formatRecord.Path = component.componentTemplate.Item3.Where(DelegateCache.IsTaggedAp ?? (DelegateCache.IsTaggedAp = new Func<ValueTuple<string, object>, bool>(DelegateCache.Instance.MatchesPropertyKey26))).FirstOrDefault().Item2;
 						ExpectedNamed.GetAll().Where(formatRecord.MatchesPath).FirstOrDefault();
 					}
-					TendonSection tendon = new TendonSection(calcModel.Blocks, calcModel, component.componentTemplate.Item1, ratio, offset, groupKind, displayMode, linkedComment, Array.Empty<ICalcerHost>());
+					NTColumn tendon = new NTColumn(calcModel.Blocks, calcModel, component.componentTemplate.Item1, ratio, offset, groupKind, displayMode, linkedComment, Array.Empty<ICalcerHost>());
 					list2.Remove(component.componentTemplate.Item1);
 					if (component.componentTemplate.Item3.Any(DelegateCache.IsTaggedAq ?? (DelegateCache.IsTaggedAq = new Func<ValueTuple<string, object>, bool>(DelegateCache.Instance.MatchesPropertyKey27))))
 					{

@@ -46,5 +46,121 @@ internal sealed partial class ArgumentPairReader {
 		{
 			return b.Item1;
 		}
+
+		// The property tests of the section reader: each Any(...) is paired with a Where(...) that reads
+		// the same property, and one of the two is written out in the reader; the other is the same key
+		// (the handle, parent, code, result and offset properties of ArgumentPairReader.5.cs; ReportRowBuilder and
+		// DynamicRecordExporter write them under the same keys). The parent of a plain term section (Key4)
+		// has no pair: ReportRowBuilder writes every section's parent status under this key.
+		internal bool MatchesPropertyKey4((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757962);
+		}
+
+		internal bool MatchesPropertyKey5((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757979);
+		}
+
+		internal bool MatchesPropertyKey6((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757994);
+		}
+
+		internal bool MatchesPropertyKey9((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757979);
+		}
+
+		internal bool MatchesPropertyKey10((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757893);
+		}
+
+		internal bool MatchesPropertyKey13((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757893);
+		}
+
+		internal bool MatchesPropertyKey20((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758101);
+		}
+
+		// The group and display-mode properties of a column section, under the keys DynamicRecordExporter writes them.
+		internal bool MatchesPropertyKey21((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758141);
+		}
+
+		internal bool MatchesPropertyKey22((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758141);
+		}
+
+		internal bool MatchesPropertyKey23((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758029);
+		}
+
+		internal bool MatchesPropertyKey24((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758029);
+		}
+
+		// The expected-name property of a section (ReportRowBuilder writes expected.GetLabel() under this key)
+		// and a summary's weight and enabled flag (written under these keys beside its name).
+		internal bool MatchesPropertyKey7((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758010);
+		}
+
+		internal bool MatchesPropertyKey8((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758010);
+		}
+
+		internal bool MatchesPropertyKey11((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758010);
+		}
+
+		internal bool MatchesPropertyKey12((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758010);
+		}
+
+		internal bool MatchesPropertyKey14((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757928);
+		}
+
+		internal bool MatchesPropertyKey15((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757928);
+		}
+
+		internal bool MatchesPropertyKey16((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757945);
+		}
+
+		internal bool MatchesPropertyKey17((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757945);
+		}
+
+		// The magnitude of a summary's item line: after the factor, the only number the line carries.
+		internal bool MatchesTag3((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994799309);
+		}
+
+		// A group header's name: the header line is known by this key in its first pair, and the section
+		// reader takes the group's name from the same key (ArgumentPairReader.5.cs, summaries).
+		internal bool MatchesTag4((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757908);
+		}
 	}
 }

@@ -45,7 +45,7 @@ internal sealed class LevelCommands : ToolBase
         _source = null;
         listRoom = new List<ProfileSpec>();
         Builder = new DefaultCommand();
-        AddClasses();
+        Refresh();
     }
 
     /// <summary>

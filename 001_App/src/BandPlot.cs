@@ -30,7 +30,7 @@ internal sealed class BandPlot : CalcerBase {
 	protected override void AddRowItems(Dictionary<object, RowInfo> b) {
 		base.AddRowItems(b);
 		AddRow(CreateGroupLabel());
-		AddRow(CreateTitleRow());
+		AddRow(__n4e5751d054e65b50b2e6f2b0());
 		// Modeling is added before Behavior, matching the order used by GetItems and WriteData.
 		AddRow(StartSide.CreateTagColumn());
 		AddRow(EndSide.CreateTagColumn());
@@ -65,7 +65,7 @@ internal sealed class BandPlot : CalcerBase {
 	/// kept. An empty side is written as an empty array.
 	/// </summary>
 	internal override void WriteData(DBFile_Solid b) {
-		var aui = new WallCoverData(GetIdentifier(),
+		var aui = new WallCoverData(GetName(),
 			StartSide.Items.Select(x => x.ReadState()).ToArray(),
 			EndSide.Items.Select(x => x.ReadState()).ToArray());
 		b.AddData(aui);

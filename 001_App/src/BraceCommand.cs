@@ -76,7 +76,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
             }
         }
         #region Add calculation commands
-        new RegionValueCalcer(this.GetOwner(NamedItem3.RegionList, true), NamedItem3.RegionList, NamedItem3.CalcValueKey, this);
+        new BeamSectionCalcer(this.GetOwner(NamedItem3.RegionList, true), NamedItem3.RegionList, NamedItem3.CalcValueKey, this);
         new PanelLayoutGraphic(this.GetOwner(NamedItem3.OutlineKey, false), NamedItem3.OutlineKey, this);
         new RebarGroupDrawer(this.GetOwner(NamedItem3.Inherited, false), NamedItem3.Inherited, this);
         new ResultEqualityCheck(this.GetOwner(NamedItem3.IsEnabled, false), NamedItem3.IsEnabled, this);

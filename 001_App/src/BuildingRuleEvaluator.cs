@@ -115,7 +115,7 @@ internal sealed class BuildingRuleEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
             {
                 // Results are multiplied back by 100, so a formula result of 0.42 is returned as
                 // 42. The third value also passes through agwh.
-                result = (firstValue * 100d, secondValue * 100d, AnnotationToolCommand.agwh(thirdValue * 100d));
+                result = (firstValue * 100d, secondValue * 100d, AnnotationToolCommand.RoundValue(thirdValue * 100d));
                 return true;
             }
             

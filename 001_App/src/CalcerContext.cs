@@ -570,6 +570,7 @@ internal class CalcerContext
 
     /// <summary>Aborts the transaction opened at the index: its steps are undone and forgotten.</summary>
     internal void AbortTnx(int start) => TruncateAndMoveTo(start);
+    internal void AbortTnx(int? start) { if (start.HasValue) TruncateAndMoveTo(start.Value); }
 
     internal int BeginBatch() => index;
 

@@ -10,7 +10,7 @@ using Dialogs;
 /// edited.
 /// </summary>
 [Serializable]
-internal abstract class ColumnDesignLegacyJob : CalcerBase
+internal class ColumnDesignLegacyJob : CalcerBase
 {
     internal static readonly CalcerKey WidthKey = Key("Width", typeof(double));
     internal static readonly CalcerKey DepthProperty = Key("Depth", typeof(double));

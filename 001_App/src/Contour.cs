@@ -92,6 +92,12 @@ internal sealed class Contour : ElementGroupCalcer
         return CalcItem<PatternSpec>.CreateItem(false, Kind, Kind, this, false, true, PatternSpec.GetAll(), ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString2(994812518), ButtonStyle.None, null, false, null);
     }
 
+    /// <summary>The header row edits Label2, the caption the constructor sets.</summary>
+    internal AlignmentProperty CreateHeaderField()
+    {
+        return AlignmentProperty.GetOrCreate(CalcerKeys2.Label2, CalcerKeys2.Label2, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    }
+
     internal AlignmentProperty CreateLabelField()
     {
         return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.Fixed, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);

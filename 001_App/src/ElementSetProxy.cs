@@ -12,7 +12,7 @@ internal sealed class ElementSetProxy : NamedItem3, IElementSet
     {
         this.Source = Source;
 
-        new ChildListCalcer(GetNode(NamedItem3.ChildList, true), NamedItem3.ChildList, false, this);
+        new CompositeSymbolElement(GetNode(NamedItem3.ChildList, true), NamedItem3.ChildList, false, this);
         new RegionListCalcer(GetNode(NamedItem3.RegionList, true), NamedItem3.RegionList, false, this);
         new ItemSourceNode(GetNode(NamedItem3.PointList, true), NamedItem3.PointList, false, this);
     }

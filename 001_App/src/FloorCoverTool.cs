@@ -50,20 +50,20 @@ sealed class FloorCoverTool : ToolBase
 
         RequestHandlerBase inputType = null;
         inputType = drawing.CreateFirstCaseTable()
-            .Where(_ => _.GetCategory() == ComEleFloor.InputTypeCategory)
+            .Where(_ => _.GetDisplayName() == ComEleFloor.FloorNameText)
             .FirstOrDefault();
         if (inputType == null)
             inputType = drawing.RequestHandlers.First();
 
         ArgSet section = null;
         section = drawing.SecondarySource
-            .Where(_ => _.GetCategoryName() == ComEleFloor.SectionCategory)
+            .Where(_ => _.GetName() == ComEleFloor.FloorTitleText)
             .FirstOrDefault();
         if (section == null)
             section = drawing.SecondarySource.FirstOrDefault();
 
         BuildingLevel cover = drawing.DeflectionRules
-            .Where(_ => _.GetCategoryName() == ComEleFloor.CoverCategory)
+            .Where(_ => _.GetName() == ComEleFloor.FloorLevelText)
             .FirstOrDefault();
         if (cover == null)
             cover = drawing.DeflectionRules.First();
@@ -104,7 +104,7 @@ sealed class FloorCoverTool : ToolBase
                 typeof(NamedItem3),
                 false, true,
                 drawing.CalcerOptions.Concat<RequestHandlerBase>(drawing.RequestHandlers)
-                    .OrderBy(_ => _.GetCategory()),
+                    .OrderBy(_ => _.GetDisplayName()),
                 false,
                 StringDecoder.GetString(994812518),
                 false));

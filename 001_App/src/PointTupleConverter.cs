@@ -63,8 +63,8 @@ sealed class PointTupleConverter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZE
 			double y = (double) (dynamic) yValue;
 			double scale = (double) (dynamic) definition;
 			double offset = (double) (dynamic) baseValue;
-			// Example: offset 1.5, scale 3 and elevation 2 give agwh(7.5).
-			result = (x, y, AnnotationToolCommand.agwh ( offset + scale * (double) (dynamic) elevation ));
+			// Example: offset 1.5, scale 3 and elevation 2 give RoundValue(7.5).
+			result = (x, y, AnnotationToolCommand.RoundValue ( offset + scale * (double) (dynamic) elevation ));
 		}
 		else
 		{

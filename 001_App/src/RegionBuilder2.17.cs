@@ -710,7 +710,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			if (candidates.Count<PipeSegment>() == 1)
 			{
 				// The far node is whichever end is more than 1 unit from the current joint.
-				GraphNode nextNode = (AnnotationToolCommand.IsWithinDistance(candidates.First<PipeSegment>().GetStartNode().Position(), b.Position(), 1.0) ? candidates.First<PipeSegment>().GetEndNode() : candidates.First<PipeSegment>().GetStartNode());
+				GraphNode nextNode = (candidates.First<PipeSegment>().GetStartNode().Position().DistanceTo(b.Position()) <= 1.0 ? candidates.First<PipeSegment>().GetEndNode() : candidates.First<PipeSegment>().GetStartNode());
 				this.AddJointOffsets(b, nextNode, candidates.First<PipeSegment>(), e.Item1, i.Item1, m);
 				p.Add(candidates.First<PipeSegment>());
 				this.ExtendJointChain(nextNode, e, i, m, p);
@@ -898,7 +898,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
 			internal bool IsNotJointPoint(GraphNode b)
 			{
-				return !AnnotationToolCommand.IsWithinDistance(this.StartPoint, b.Position(), 1.0) && !AnnotationToolCommand.IsWithinDistance(this.EndPoint, b.Position(), 1.0);
+				return !(this.StartPoint.DistanceTo(b.Position()) <= 1.0) && !(this.EndPoint.DistanceTo(b.Position()) <= 1.0);
 			}
 		}
 

@@ -174,11 +174,11 @@ internal sealed class ResultTable : CalcerBase
     /// </summary>
     internal CalcItem<ZCoordinateKey> BuildFirstTable()
     {
-        return CalcItem<ZCoordinateKey>.GetOrCreate(false, FirstCalcer, FirstCalcer, this, false, false, designItemList.GetHostModel().GetZCoordinateKeys(), ColumnMode.Fill, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ZCoordinateKey>.GetOrCreate(false, FirstCalcer, FirstCalcer, this, false, false, designItemList.GetHostModel().primaryItems, ColumnMode.Fill, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<PlanCoordinateKey> BuildSecondTable()
     {
-        return CalcItem<PlanCoordinateKey>.GetOrCreate(false, SecondCalcer, SecondCalcer, this, false, false, designItemList.GetHostModel().GetPlanCoordinateKeys(), ColumnMode.Fill, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<PlanCoordinateKey>.GetOrCreate(false, SecondCalcer, SecondCalcer, this, false, false, designItemList.GetHostModel().secondaryItems, ColumnMode.Fill, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 }

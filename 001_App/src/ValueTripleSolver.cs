@@ -40,7 +40,7 @@ internal sealed class ValueTripleSolver : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6
         // The first five reads use one key set (centre, offset, span, rise). The last three use
         // BuildingLevel keys (point X, point Y, base elevation).
         if (!host.TryGetValue2(
-            dje_zUY4YX5JYUNJ8N6JJ7BUTD92XC8WAVYY3DWVNDDSMWTWH72J7ZDSY5_ejd.awnh,
+            ValueKeys.CenterX,
             out centerX))
         {
             complete = false;
@@ -48,25 +48,25 @@ internal sealed class ValueTripleSolver : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6
         object
             centerY;
         if (!host.TryGetValue2(
-            dje_zUY4YX5JYUNJ8N6JJ7BUTD92XC8WAVYY3DWVNDDSMWTWH72J7ZDSY5_ejd.awni,
+            ValueKeys.CenterY,
             out centerY))
         {
             complete = false;
         }
         if (!host.TryGetValue2(
-            dje_zUY4YX5JYUNJ8N6JJ7BUTD92XC8WAVYY3DWVNDDSMWTWH72J7ZDSY5_ejd.awnj,
+            ValueKeys.Elevation,
             out offset))
         {
             complete = false;
         }
         if (!host.TryGetValue2(
-            dje_zUY4YX5JYUNJ8N6JJ7BUTD92XC8WAVYY3DWVNDDSMWTWH72J7ZDSY5_ejd.awnk,
+            ValueKeys.HalfSpan,
             out span))
         {
             complete = false;
         }
         if (!host.TryGetValue2(
-            dje_zUY4YX5JYUNJ8N6JJ7BUTD92XC8WAVYY3DWVNDDSMWTWH72J7ZDSY5_ejd.awnl,
+            ValueKeys.Rise,
             out rise))
         {
             complete = false;
@@ -153,10 +153,10 @@ internal sealed class ValueTripleSolver : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6
                     Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(double), typeof(ValueTripleSolver)));
             }
 
-            // The elevation is passed through agwh before it is stored in the tuple, just as on
+            // The elevation is passed through RoundValue before it is stored in the tuple, just as on
             // the main path.
             result = (object)new ValueTuple<double, double, double>(flatX, flatY,
-                dje_z3CZPDDSHYXMUJUHS2ZNJR_ejd.agwh(flatBase + CallSites.DoubleOfAs.Target(
+                AnnotationToolCommand.RoundValue(flatBase + CallSites.DoubleOfAs.Target(
                     CallSites.DoubleOfAs, offset)));
             return true;
         }
@@ -465,10 +465,10 @@ internal sealed class ValueTripleSolver : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6
                     Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(double), typeof(ValueTripleSolver)));
             }
 
-            // The elevation is base + offset + heightGain, passed through agwh. X and Y are
+            // The elevation is base + offset + heightGain, passed through RoundValue. X and Y are
             // returned unchanged from the point.
             result = (object)new ValueTuple<double, double, double>(resultX, resultY,
-                dje_z3CZPDDSHYXMUJUHS2ZNJR_ejd.agwh(resultBase + CallSites.DoubleOfAsSecond.Target(
+                AnnotationToolCommand.RoundValue(resultBase + CallSites.DoubleOfAsSecond.Target(
                     CallSites.DoubleOfAsSecond, offset) + heightGain));
         }
         else

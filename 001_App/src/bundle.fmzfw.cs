@@ -31,6 +31,6 @@ internal sealed class ExportDataSet {
     /// Nested records: a name and a kind, named object values, five-part rows, and sub-groups that
     /// each carry their own value list and seven-part rows.
     /// </summary>
-    internal List<(string, string, (string, object)[], (string, object, double, object, string)[], (string, List<(string, object)>, List<(string, string, string, double, string, string, double)>)[])> compositeRecords;
+    internal List<(string, string, (string, dynamic)[], (string, object, double, object, string)[], (string, List<(string, dynamic)>, List<(string, string, string, double, string, string, double)>)[])> compositeRecords;
     internal List<(string, string, string[], string[], string[], string[], (string, double)[])> detailRows;
 }

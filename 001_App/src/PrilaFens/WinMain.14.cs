@@ -26,7 +26,7 @@ namespace PrilaFens
 			{
 				// The condition is true only when the direction flags lack Y, so cases that carry
 				// Y are left out.
-				return !b.Value.GetDirectionFlags().HasY();
+				return !b.Value.GetDirectionFlags().OnlyLastThreeSet();
 			}
 
 			internal LoadCase GetEntryValue(KeyValuePair<string, LoadCase> b)

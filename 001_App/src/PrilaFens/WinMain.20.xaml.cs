@@ -250,18 +250,18 @@ StringDecoder.GetString(994781222)
         {
             switch (Comb_Lines.SelectedIndex)
             {
-                // Index 1 switches the help lines to grid lines and turns handle pressing on in
-                // the plan view.
+                // Index 1 switches the help lines to straight lines and turns handle pressing on in
+                // the plan view; index 2 switches them to circles.
                 case 1:
                     daModel_PlanD2.ResetHideLinesMode();
-                    HelpLinesMode = BuildingHelpLinesMode.GridLines;
+                    HelpLinesMode = HelpLinesKind.Line;
                     daModel_PlanD2.model1.IsHandlePressOn = true;
 
 
                     break;
                 case 2:
                     daModel_PlanD2.ResetHideLinesMode();
-                    HelpLinesMode = BuildingHelpLinesMode.FloorLines;
+                    HelpLinesMode = HelpLinesKind.Arc;
                     break;
                 // Index 3 empties both help-line collections, then refreshes the view and resets
                 // object snaps.

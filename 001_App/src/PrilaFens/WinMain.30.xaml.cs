@@ -53,7 +53,7 @@ namespace PrilaFens
             }
             catch (Exception exception)
             {
-                building.GetBusyIndicator().Hide();
+                busyIndicator.IsBusy = false;
                 Activation.ErrorDialog.ShowError(exception.ToString(), StringDecoder.GetString(994804124));
                 IsSaving = false;
             }

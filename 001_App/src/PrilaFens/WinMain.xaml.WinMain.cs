@@ -185,7 +185,7 @@ namespace PrilaFens
             var code = String.Empty;
             etabs_cSapModel2020.DesignConcrete.GetCode(ref code);
             var designCombos = etabsData.Braces
-                .Where(b => b.Value.IsDesignCombination())
+                .Where(b => b.Value.IsFlagO())
                 .Select(b => b.Key)
                 .Distinct().ToArray();
             // The summary table only reports combinations selected for display, so design

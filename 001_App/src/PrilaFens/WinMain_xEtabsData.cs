@@ -83,7 +83,7 @@ namespace PrilaFens
                         {
                             WinMain.etabs_cSapModel2020.Results.Setup.SetCaseSelectedForOutput(eQgravityPlusLiveCombo.Key);
                         }
-                        var xx = etabsData.Braces.Where(b => b.Value.IsDesignCombo()).Select(b => b.Key).Take(1).ToArray();
+                        var xx = etabsData.Braces.Where(b => b.Value.IsFlagO()).Select(b => b.Key).Take(1).ToArray();
                         // Only the first design combination is set for table display.
                         int sss = WinMain.etabs_cSapModel2020.DatabaseTables.SetLoadCombinationsSelectedForDisplay(ref xx);
                         var VSTorsion = ReadTable(WinMain.etabs_cSapModel2020, "Story Max Over Avg Displacements - Strength");

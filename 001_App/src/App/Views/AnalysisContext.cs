@@ -178,6 +178,48 @@ namespace App.Views
             }
         }
 
+        private EntityBase2 sectionBuilder;
+
+        /// <summary>
+        /// Puts a level's section drawing into the view in place of the previous one: what the previous builder
+        /// gave is taken out, what the new one gives is added (standing for it in itemsDictionary). With refresh,
+        /// the view is redrawn.
+        /// </summary>
+        internal void SetSectionBuilder(ViewDisplayState state, RegionBuilder2 model, EntityBase2 builder, bool refresh)
+        {
+            foreach (object item in itemsDictionary.Where(pair => sectionBuilder != null && pair.Value == sectionBuilder).Select(pair => pair.Key).ToList())
+            {
+                if (item is devDept.Eyeshot.Entities.Entity entity)
+                {
+                    Entities.Remove(entity);
+                }
+                else if (item is devDept.Eyeshot.Labels.Label label)
+                {
+                    Labels.Remove(label);
+                }
+                itemsDictionary.Remove(item);
+            }
+            sectionBuilder = builder;
+            if (builder != null)
+            {
+                var (_, addedEntities, _, addedLabels) = builder.ClassifyItems(state, model);
+                foreach (devDept.Eyeshot.Entities.Entity entity in addedEntities)
+                {
+                    Entities.Add(entity);
+                    itemsDictionary[entity] = builder;
+                }
+                foreach (devDept.Eyeshot.Labels.Label label in addedLabels)
+                {
+                    Labels.Add(label);
+                    itemsDictionary[label] = builder;
+                }
+            }
+            if (refresh)
+            {
+                DrawAll(true);
+            }
+        }
+
         /// <summary>Whether a change of the building only reloads the view's drawing; the views clear it while they hide or detach entities, so each change rebuilds the whole scene.</summary>
         internal bool IsInteractive;
 

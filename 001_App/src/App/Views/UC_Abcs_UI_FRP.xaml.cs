@@ -123,16 +123,16 @@ namespace App.Views
 		}
 
 		/// <summary>
-		/// The editor is forced disabled when the host is a FrameHost showing the frame display
-		/// calcer and the frame is locked, whatever enabled says. Exactly one of the status text
+		/// The editor is forced disabled when the host is a CalculatedColumn showing StatusColumn
+		/// and that value has no NumericCell source, whatever enabled says. Exactly one of the status text
 		/// and the editor is visible afterwards.
 		/// </summary>
 		private void UpdateState(bool enabled, bool showStatus, string actionText, string statusMessage)
 		{
 			if (editorElement != null)
 			{
-				FrameHost frameHost = propertyItem.GetHost() as FrameHost;
-				if (frameHost != null && propertyItem.GetCalcer() == (Calcer)ConvertedValue.FrameDisplayType && frameHost.IsFrameLocked())
+				CalculatedColumn frameHost = propertyItem.GetHost() as CalculatedColumn;
+				if (frameHost != null && propertyItem.GetCalcer() == (Calcer)ConvertedValue.StatusColumn && frameHost.IsVisible())
 				{
 					editorElement.IsEnabled = false;
 				}
@@ -178,7 +178,7 @@ namespace App.Views
 			}
 			// Remove is hidden rather than disabled when it does not apply, and nothing here makes
 			// it visible again.
-			if (propertyItem.GetHost() is FrameHost && propertyItem.GetCalcer() == (Calcer)ConvertedValue.FrameDisplayType)
+			if (propertyItem.GetHost() is CalculatedColumn && propertyItem.GetCalcer() == (Calcer)ConvertedValue.StatusColumn)
 			{
 				removeItem.IsEnabled = true;
 			}
@@ -280,7 +280,7 @@ namespace App.Views
 					{
 						if (propertyItem.GetHost() is CalcerKeys2 calcerKeys)
 						{
-							new ItemActionCommand(calcerKeys.GetItems(ConvertedValue.FrameDisplayType, false), ConvertedValue.FrameDisplayType);
+							new ItemActionCommand(calcerKeys.GetItems(ConvertedValue.StatusColumn, false), ConvertedValue.StatusColumn);
 						}
 					}
 				}
@@ -305,7 +305,7 @@ namespace App.Views
 						{
 							DynamicSites.removeCallSite = CreateCallSite(StringDecoder.GetString(994805901));
 						}
-						DynamicSites.removeCallSite.Target(DynamicSites.removeCallSite, propertyItem.GetHost(), propertyItem.GetCalcer(), false, propertyItem.GetCalcer().PropertyValue);
+						DynamicSites.removeCallSite.Target(DynamicSites.removeCallSite, propertyItem.GetHost(), propertyItem.GetCalcer(), false, propertyItem.GetCalcer().DefaultValue);
 					}
 				}
 			}
