@@ -97,6 +97,8 @@ internal sealed partial class AnnotationToolCommand
     internal static string MakeUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     internal static string CreateUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     private string CreateScope(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+    // The settings records name a new preset after its title, unique in its list (same arguments as every call above).
+    internal static string SetName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
 
     // The node restraints (six fixity flags each) and the default one: the tool offers them as the choices of a node's
     // restraint (AddNodeTool) and of an annotation's style row.
@@ -153,6 +155,11 @@ internal sealed partial class AnnotationToolCommand
 
     // The wall covers the wall tool offers (typeof(BandPlot) rows): the document's BandPlot list.
     internal ItemCollection<BandPlot> WallMaterials => CalcerListSource;
+    // The preset lists the settings records fill (PrilaFens/DB_SettingsData: Wall/Stair/FloorCoverData.Apply make a
+    // BandPlot / AreaPlot / ArgSet in them): the lists the document's defaults make those types in (AnnotationToolCommand.3.cs).
+    internal ItemCollection<BandPlot> stud_WALLSPARAMETRICS => CalcerListSource;
+    internal ItemCollection<AxisKind3> stud_LANDINGSPARAMETRICS => TertiarySource;
+    internal ItemCollection<ArgSet> stud_FLOORSPARAMETRICS => SecondarySource;
 
     // The choices of the parameter rows (NodeMerger.4.cs, ITagged.cs): the document's list of that
     // parameter kind, one list per item type (no constructor in these files makes them yet).

@@ -316,7 +316,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
     {
         public ValueTuple<string, double> NameValueWeight;
 
-        internal bool MatchesValueName(ValueItem item)
+        internal bool MatchesValueName(Assignment item)
         {
             return item.GetName().ToLower() == this.NameValueWeight.Item1.ToLower();
         }

@@ -810,7 +810,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 							BodyRegistry body = BodyRegistry.GetAll().Where(argument.MatchesTaggedValue).FirstOrDefault();
 							IPathSegment segment = calcModel.valves.Where(argument.MatchesTaggedName).FirstOrDefault();
 							double start = argument.TupleValue.Item3;
-							double end = argument.TupleValue.Item4;
+							double end = (double)argument.TupleValue.Item4;
 							new CursorKeys(tendon.Segments.Children, calcModel, tendon.Segments, body, segment, start, end, Array.Empty<ICalcerHost>());
 						}
 					}
@@ -820,7 +820,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		// Combinations may refer to sections or to other combinations. The source array is rebuilt
 		// after every new combination, so a later row in the same pass can refer to it.
-		NamedItem[] combinationSources = calcModel.Blocks.Concat<NamedItem>(calcModel.BuildingStore.Cast<NamedItem>()).ToArray();
+		Assignment[] combinationSources = calcModel.Blocks.Concat<Assignment>(calcModel.BuildingStore.Cast<Assignment>()).ToArray();
 		List<string> list3 = new List<string>(data.detailRows.Select(DelegateCache.BuildItemLabel ?? (DelegateCache.BuildItemLabel = new Func<ValueTuple<string, string, string[], string[], string[], string[], ValueTuple<string, double>[]>, string>(DelegateCache.Instance.GetSourceLabel))).Distinct());
 		while (CollectionHelpers.HasItems(list3))
 		{
@@ -833,7 +833,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					list3.Remove(matcher.ItemTuple.Item1);
 					continue;
 				}
-				List<ValueTuple<NamedItem, double>> parts = new List<ValueTuple<NamedItem, double>>();
+				List<ValueTuple<Assignment, double>> parts = new List<ValueTuple<Assignment, double>>();
 				// A combination whose name already exists is marked done and skipped.
 				bool flagDC = !calcModel.BuildingStore.Any(matcher.MatchesItemName);
 				if (!flagDC)
@@ -845,7 +845,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				{
 					LabelEntry entry = new LabelEntry();
 					entry.NameValueWeight = partRow;
-					NamedItem source = combinationSources.Where(entry.MatchesValueName).FirstOrDefault();
+					Assignment source = combinationSources.Where(entry.MatchesValueName).FirstOrDefault();
 					// When a part's source is missing, the row waits only while that source is
 					// still pending. If the source name is not pending at all, the row is dropped
 					// so the loop can end, and the combination is never created.
@@ -858,7 +858,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						flagDC = false;
 						break;
 					}
-					parts.Add(new ValueTuple<NamedItem, double>(source, entry.NameValueWeight.Item2));
+					parts.Add(new ValueTuple<Assignment, double>(source, entry.NameValueWeight.Item2));
 				}
 				if (flagDC)
 				{
@@ -871,11 +871,11 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					_ = DynamicResult32.GetAll().Where(matcher.MatchesItemIndex).First().Value;
 					list3.Remove(matcher.ItemTuple.Item1);
 					Annotation2 combination = new Annotation2(calcModel.BuildingStore, calcModel, matcher.ItemTuple.Item1, flagA, flagB, flagC, flagD, AnnotationFlags.None, false, false, false);
-					foreach (ValueTuple<NamedItem, double> part in parts)
+					foreach (ValueTuple<Assignment, double> part in parts)
 					{
 						new Cell3(combination.Items, calcModel, combination, part.Item1, part.Item2, false, false, Array.Empty<ICalcerHost>());
 					}
-					combinationSources = calcModel.Blocks.Concat<NamedItem>(calcModel.BuildingStore.Cast<NamedItem>()).ToArray();
+					combinationSources = calcModel.Blocks.Concat<Assignment>(calcModel.BuildingStore.Cast<Assignment>()).ToArray();
 				}
 			}
 		}
@@ -883,7 +883,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		// This pass is the same as the one before, but it reads the same detail rows into the
 		// brace store. Sources here are sections plus brace combinations, and the flag after the
 		// name marks these combinations apart from the ones above.
-		NamedItem[] braceSources = calcModel.Blocks.Concat<NamedItem>(calcModel.braceRows.Cast<NamedItem>()).ToArray();
+		Assignment[] braceSources = calcModel.Blocks.Concat<Assignment>(calcModel.braceRows.Cast<Assignment>()).ToArray();
 		List<string> list4 = new List<string>(data.detailRows.Select(row => row.Item1).Distinct());
 		while (CollectionHelpers.HasItems(list4))
 		{
@@ -896,7 +896,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					list4.Remove(record.Record.Item1);
 					continue;
 				}
-				List<ValueTuple<NamedItem, double>> parts = new List<ValueTuple<NamedItem, double>>();
+				List<ValueTuple<Assignment, double>> parts = new List<ValueTuple<Assignment, double>>();
 				// This check is the same as the one just above it, so the path where the flag
 				// starts out false is never taken here.
 				bool flagmxjcUL = !calcModel.braceRows.Any(record.MatchesRecordName2);
@@ -909,7 +909,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				{
 					LabelHolder holder = new LabelHolder();
 					holder.NameValue = partRow;
-					NamedItem source = braceSources.Where(holder.MatchesNameValue).FirstOrDefault();
+					Assignment source = braceSources.Where(holder.MatchesNameValue).FirstOrDefault();
 					if (source == null)
 					{
 						if (!list4.Any(holder.MatchesNameText))
@@ -919,7 +919,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						flagmxjcUL = false;
 						break;
 					}
-					parts.Add(new ValueTuple<NamedItem, double>(source, holder.NameValue.Item2));
+					parts.Add(new ValueTuple<Assignment, double>(source, holder.NameValue.Item2));
 				}
 				if (flagmxjcUL)
 				{
@@ -930,11 +930,11 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 					_ = DynamicResult32.GetAll().Where(record.MatchesRecordSummary).First().Value;
 					list4.Remove(record.Record.Item1);
 					Annotation2 combination = new Annotation2(calcModel.braceRows, calcModel, record.Record.Item1, flagA, flagB, flagC, flagD, AnnotationFlags.None, true, false, false);
-					foreach (ValueTuple<NamedItem, double> part in parts)
+					foreach (ValueTuple<Assignment, double> part in parts)
 					{
 						new Cell3(combination.Items, calcModel, combination, part.Item1, part.Item2, false, false, Array.Empty<ICalcerHost>());
 					}
-					braceSources = calcModel.Blocks.Concat<NamedItem>(calcModel.braceRows.Cast<NamedItem>()).ToArray();
+					braceSources = calcModel.Blocks.Concat<Assignment>(calcModel.braceRows.Cast<Assignment>()).ToArray();
 				}
 			}
 		}

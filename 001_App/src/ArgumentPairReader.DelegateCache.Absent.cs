@@ -150,6 +150,12 @@ internal sealed partial class ArgumentPairReader {
 			return b.Item1 == StringDecoder.GetString(994757945);
 		}
 
+		// The name of a detail row: the brace pass below spells the same Select out as row => row.Item1.
+		internal string GetSourceLabel((string, string, string[], string[], string[], string[], (string, double)[]) b)
+		{
+			return b.Item1;
+		}
+
 		// The magnitude of a summary's item line: after the factor, the only number the line carries.
 		internal bool MatchesTag3((string, object) b)
 		{

@@ -93,7 +93,7 @@ internal sealed class BeamDesign : ColumnDesignLegacyJob
 
     internal override void Duplicate()
     {
-        new BeamDesign(GetParent(), GetCommand(), Info + StringDecoder.GetString(994829646), EnumerateChildren(), this);
+        new BeamDesign(GetParent(), GetCommand(), GetName() + StringDecoder.GetString(994829646), EnumerateChildren(), this);
     }
 
     protected override void RegisterComponents(System.Collections.Generic.Dictionary<object, DUPI> components)

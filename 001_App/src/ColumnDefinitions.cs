@@ -171,7 +171,7 @@ internal sealed class ColumnDefinitions : CalcerGroup {
     internal CalcItem<ColorValue> CreateColorColumn() {
         // Choice inputs take their option list from the value type's GetOptions and share the same
         // display string argument with the brush and font columns.
-        return CalcItem<ColorValue>.GetOrCreate(false, ColorColumn, ColorColumn, this, false, true, ColorValue.GetOptions(), ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ColorValue>.GetOrCreate(false, ColorColumn, ColorColumn, this, false, true, global::ColorValue.GetOptions(), ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     internal DoublePropertyItem CreateOffsetColumn() {
         return DoublePropertyItem.GetOrCreate(OffsetColumn, OffsetColumn, this, false, true, ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);

@@ -197,9 +197,9 @@ internal sealed class ComparisonLoadCase : SerializedLoadCase
             null, false, null);
     }
 
-    internal InputValueTable ConvertInputValue()
+    internal LoadCaseElement ConvertInputValue()
     {
-        // The dynamic result is converted to InputValueTable at runtime. A null value passes
+        // The dynamic result is converted to LoadCaseElement at runtime. A null value passes
         // through as null, and a value with no conversion raises a runtime binder error.
         return GetCalcerLiteral(ChildItem2.Descriptor) as dynamic;
     }

@@ -29,7 +29,7 @@ internal sealed class FourthRowBinding : ValueSourceBase
         double Result;
         object value;
         // A missing value yields false with a null result, not zero.
-        if (!lookup.TryGetValue(RiskFactor.Default, out value))
+        if (!lookup.TryGetValue(RiskFactor.FourthRowDescriptor, out value))
         {
             e = null;
             return false;

@@ -74,7 +74,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 hits = 0;
                 for (var edge = 0; edge < polygon.Length - 1; edge++)
                 {
-                    var intersection = dje_z3CZPDDSHYXMUJUHS2ZNJR_ejd.agur(line.P0, line.P1, polygon[edge], polygon[edge + 1], true, true, 0d, 0d);
+                    var intersection = AnnotationToolCommand.IntersectLines(line.P0, line.P1, polygon[edge], polygon[edge + 1], true, true, 0d, 0d);
                     if (intersection != null)
                     {
                         // A crossing within 20 units of the first one is ignored. This covers the
