@@ -2,122 +2,8 @@
 // own names for the same obfuscated class). Each name below is the class it points at.
 
 // Keys (CalcerKey): built with the six-argument form (owner type, descriptor, value type, default, list, owned).
-global using dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd = CalcerKey;
-global using CalcerProperty = CalcerKey;
-global using InputParam = CalcerKey;
-global using PropertyKey = CalcerKey;
-global using ValueNode = CalcerKey;
-global using ObjectValueNode = CalcerKey;
-global using PropertyNode = CalcerKey;
-global using ReferenceValueNode = CalcerKey;
-global using MemberInfoGetting = CalcerKey;
-global using LiteralKey = CalcerKey;
-global using CalcerField = CalcerKey;
-global using ObjectPropertyNode = CalcerKey;
-global using CalcerDefinition = CalcerKey;
-global using Captor = CalcerKey;
-global using CalcerPropertyKey = CalcerKey;
-global using CalcerParameter = CalcerKey;
-global using ValueDescriptor = CalcerKey;
-global using TypedReferenceNode = CalcerKey;
-global using ValueProperty = CalcerKey;
-global using CalcerLiteral = CalcerKey;
-global using SelectableValueNode = CalcerKey;
-global using ReadOnlyMemberDecl = CalcerKey;
-global using LiteralDescriptor = CalcerKey;
-global using NTCalcMetaProp = CalcerKey;
-global using ViewModelProperty = CalcerKey;
-global using TypedPropertyKey = CalcerKey;
-global using ValueKey = CalcerKey;
-global using TypedListNode = CalcerKey;
-global using ValueColumnNode = CalcerKey;
-global using ListValueNode = CalcerKey;
-global using ScalarValueNode = CalcerKey;
-global using CalcerRegistration = CalcerKey;
-global using Calcer = CalcerKey;
-global using EnumValueNode = CalcerKey;
-global using QueryKey = CalcerKey;
-global using ParameterKey = CalcerKey;
-global using CalcKey = CalcerKey;
-global using ConversionKey = CalcerKey;
-global using DesignParameterKey = CalcerKey;
-global using NodeKey = CalcerKey;
-global using CalcerColumn = CalcerKey;
-global using Conversion = CalcerKey;
-global using SourceToken = CalcerKey;
-global using ParserScope = CalcerKey;
-global using LiteralValue = CalcerKey;
-global using ResolveStep = CalcerKey;
-global using CalcerArg = CalcerKey;
 
 // Calculations of one key's value (ValueSourceBase): built with (owner, key, recalc, name), override TryEvaluate.
-global using dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd = ValueSourceBase;
-global using ValueEvaluator = ValueSourceBase;
-global using ProfileBuilderBase = ValueSourceBase;
-global using CalcerFunction = ValueSourceBase;
-global using ComputedCalcer = ValueSourceBase;
-global using ShapeBuilderBase = ValueSourceBase;
-global using CalcerEvaluator = ValueSourceBase;
-global using CalcRuleBase = ValueSourceBase;
-global using SiteGroupBase = ValueSourceBase;
-global using RuleBase = ValueSourceBase;
-global using SectionCalcerBase = ValueSourceBase;
-global using ResolverBase = ValueSourceBase;
-global using EvaluatorNode = ValueSourceBase;
-global using EvaluatingCalcer = ValueSourceBase;
-global using CalcerStep = ValueSourceBase;
-global using ValueReaderBase = ValueSourceBase;
-global using CommandCalcer = ValueSourceBase;
-global using ExporterBase = ValueSourceBase;
-global using RowExporterBase = ValueSourceBase;
-global using SegmentSourceBase = ValueSourceBase;
-global using SourceNode = ValueSourceBase;
-global using CalcerOperation = ValueSourceBase;
-global using UserIntegrator = ValueSourceBase;
-global using FeatureBase = ValueSourceBase;
-global using ScaleStateBase = ValueSourceBase;
-global using EtabsWrapper = ValueSourceBase;
-global using CheckRuleBase = ValueSourceBase;
-global using FieldCalcer = ValueSourceBase;
-global using ValueConverterBase = ValueSourceBase;
-global using ComputedValueBase = ValueSourceBase;
-global using CalcerRuleBase = ValueSourceBase;
-global using TableCalcer = ValueSourceBase;
-global using RegionCalcerBase = ValueSourceBase;
-global using EtabsTableBase = ValueSourceBase;
-global using CalcFormulaBase = ValueSourceBase;
-global using ManejadorDireccionAsCalc3D = ValueSourceBase;
-global using ProfileEvaluator = ValueSourceBase;
-global using ReportNode = ValueSourceBase;
-global using BarDrawerBase = ValueSourceBase;
-global using SlabGenerator = ValueSourceBase;
-global using LoadCalcer = ValueSourceBase;
-global using ShapeEvaluator = ValueSourceBase;
-global using ExpressionProcessor = ValueSourceBase;
-global using ValueCalcerBase = ValueSourceBase;
-global using ComputedCalcerBase = ValueSourceBase;
-global using GraphicBase = ValueSourceBase;
-global using CalcerFormula = ValueSourceBase;
-global using SeriesFactory = ValueSourceBase;
-global using FeatureBuilderBase = ValueSourceBase;
-global using GeometryCalcer = ValueSourceBase;
-global using DynamicOperationBase = ValueSourceBase;
-global using ExpressionNode = ValueSourceBase;
-global using TableEvaluator = ValueSourceBase;
-global using SectionBuilderBase = ValueSourceBase;
-global using RowBuilderBase = ValueSourceBase;
-global using ExpressionEvaluatorBase = ValueSourceBase;
-global using ValueCalculator = ValueSourceBase;
-global using PointEvaluator = ValueSourceBase;
-global using CalcRule = ValueSourceBase;
-global using CustomSpectrum = ValueSourceBase;
-global using ParentCalcer = ValueSourceBase;
-global using NodeBuilder = ValueSourceBase;
-global using GeometryCalcerBase = ValueSourceBase;
-global using ReportBuilderBase = ValueSourceBase;
-global using TableReaderBase = ValueSourceBase;
-global using FeatureEvaluator = ValueSourceBase;
-global using CalcerResolverBase = ValueSourceBase;
 
 // Owners of calculation nodes (CalcerNode): the first argument of every node's constructor.
 global using dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd = CalcerNode;
@@ -182,14 +68,6 @@ global using ParserToken = CalcerNode;
 global using ModelSource = CalcerNode;
 
 // Named calculated objects (CalcerBase) under the names some files give their base.
-global using CalcerElement = CalcerBase;
-global using CalcerGroup = CalcerBase;
-global using AnnotationCalcerBase = CalcerBase;
-global using TrussCalcerBase = CalcerBase;
-global using OptionGroup = CalcerBase;
-global using FrameCalcerBase = CalcerBase;
-global using EvaluatedItem = CalcerBase;
-global using FieldBase = CalcerBase;
 
 // The context of one model's nodes: register and change history (CalcerContext).
 global using NodeRegistry = CalcerContext;
@@ -202,18 +80,13 @@ global using SavedPosition = Snapshot;
 global using StateSnapshot = Snapshot;
 
 // Resource keys (level and id) under another name.
-global using ItemKey = ResourceKey;
 
 // A term of a calculation sheet is one of its blocks.
-global using CalcerTerm = Assignment;
 
 // Load cases and combinations of the model command (BuildMenu lists them) are Assignments too.
-global using dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd = Assignment;
 
 // The path source that reads through a stored host (Auto_ETABS_v15) and its owner and key names.
-global using WrappedValueResolver = Auto_ETABS_v15.WrappedValueResolver;
 global using ValueContainer = CalcerNode;
-global using ValueToken = CalcerKey;
 
 // The source kind of a tagged profile (ITagged, ConstraintKind), which ProfileSourceType wraps.
 global using dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd = ProfileSourceKind;
@@ -226,34 +99,8 @@ global using DependencyLink = Dialogs.DDDAFRD;
 
 // The property item type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the
 // names those overrides give it.
-global using CalcerBinding = Dialogs.DUPI;
-global using CalcerComponent = Dialogs.DUPI;
-global using CalcerDatum = Dialogs.DUPI;
-global using CalcerPropertySnap = Dialogs.DUPI;
-global using ColumnBinding = Dialogs.DUPI;
-global using DBProperty = Dialogs.DUPI;
-global using DependencyEntry = Dialogs.DUPI;
-global using FieldEntry = Dialogs.DUPI;
-global using IBindingEntry = Dialogs.DUPI;
-global using ICalcerColumn = Dialogs.DUPI;
-global using IDataItem = Dialogs.DUPI;
-global using IPropertyControl = Dialogs.DUPI;
-global using ISectionNode = Dialogs.DUPI;
-global using ItemRegistration = Dialogs.DUPI;
-global using PropertyInfoEntry = Dialogs.DUPI;
-global using PropertyState = Dialogs.DUPI;
-global using StoredValue = Dialogs.DUPI;
-global using IOutputItem = Dialogs.DUPI;
-global using CalcerEntry = Dialogs.DUPI;
-global using ICalcerEntry = Dialogs.DUPI;
-global using ICalcerItem = Dialogs.DUPI;
-global using ICalcerProperty = Dialogs.DUPI;
 
 // The column design item under the name LiteralCalcer gives its host (it reads the host's ManualFlag).
-global using CalcerItem = ColumnDesignItem;
 
 // The built-up section hands itself to its profile builder and profile feature as their data
 // (BuiltUpSection.cs:63-65 is their only maker); the feature's key is a calculation key.
-global using ChannelData = BuiltUpSection;
-global using ProfileParameters = BuiltUpSection;
-global using FeatureKey = CalcerKey;

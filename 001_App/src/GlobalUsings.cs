@@ -8,16 +8,9 @@
 global using CalcerInterop = Dialogs;
 global using IF = Dialogs;
 global using MelteRen = DaDB;
-global using DB_SettingsData = PrilaFens.DB_SettingsData;
 global using ArmData = ARM;
 
 // Types in a namespace their users (global-namespace files) do not import.
-global using WeightedEntry = Auto_ETABS_v18.src.VMODEL.WeightedEntry;
-global using PointObjectRef = PrilaFens.PointObjectRef;
-global using IFlaggedElement = PrilaFens.IFlaggedElement;
-global using ElementDescriptor = PrilaFenS.Snippets.Codes.ElementDescriptor;
-global using ConcreteBinding = PrilaFenS.ConcreteBinding;
-global using Brace = ETABS_Integration.Model.ETABS_Object.Data.Files.Brace;
 global using XPFData = XPF.XPFData;
 
 // Enums named twice: the constructors' parameter types show which name the value has to be.
@@ -46,8 +39,6 @@ global using ArmIdFormatter = ArmDataReader;
 // holds it; ColumnSectionOptimizer, ColumnRebarTable, ColumnGroupingItem, LiteralCalcerGroup,
 // DynamicValue, FrameAnalysis and the others name it DelegateCache. Classes with a nested
 // DelegateCache of their own still use theirs.
-global using DelegateCache = FloorLoadCalcItem.DelegateCache;
 
 // What an element set's children gather into a point list (ItemSourceNode, IChild.Collect): its
 // array is the value of NamedItem3.PointList, an IEnumerable<BDSRRIS>.
-global using IResultEntry = Dialogs.BDSRRIS;

@@ -4,20 +4,14 @@
 global using EntityDescriptor = SeriesSource;
 // The calcer of an element set's region list: ElementSetProxy makes it as (its RegionList slot, RegionList, false, itself as
 // the IElementSet), the shape of ElementCollectRule, which collects the bodies of the set's children (nothing else makes one).
-global using RegionListCalcer = ElementCollectRule;
 // The inner layout of a PlacementCalcer (its layoutHolder item, base of SeriesPairCalculator): PlacementCalcer calls
 // GetOwner(), ComputeBounds(frame, host), GetDefaultBounds() and atkb() on it, which is ValueCalcer's set.
-global using dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd = ValueCalcer;
 // The value of ArgSet.ScaleProperty (declared typeof(OrientationResult)), read by RegionProfile and BlendedSurfaceBuilder.
 global using dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd = OrientationResult;
 // The measure set a sensitivity report holds: FourthRowBinding and dje_Ot8GF... take it from report.GetRiskFactor(),
 // which returns the MeasureSetBase in its RiskCell.
-global using RiskFactor = MeasureSetBase;
 // The command's processors (Processors, sorted by dependency) and a level's linked group (BuildingLevel.DynamicOperand):
 // GroupCalcerBase has their passes (DependsOn(other), RefreshChildren(), LayoutRegions(builder), ApplyExtras(options)),
 // registers itself in the source table, and GroupCalcerBase.DependsOn reads DynamicOperand as a GroupCalcerBase.
-global using dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd = GroupCalcerBase;
-global using ElementModel = GroupCalcerBase;
 
 // The bodies a profile builder yields (Dialogs.BodySet) for the files that don't import Dialogs (WinMain.cs, EntityRegistry ...).
-global using BodySet = Dialogs.BodySet;

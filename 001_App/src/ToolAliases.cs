@@ -7,10 +7,8 @@ global using EditSession = CalcerContext;
 global using ToolSettings = CalcerContext;
 
 // The geometry helper the drawing code calls is the one in Auto_ETABS_5.
-global using GeometryHelper = Auto_ETABS_5.GeometryHelper;
 
 // The joint whose location a floor-load record carries (GetLocation) is a ConnectionNode.
-global using MarkerData = ConnectionNode;
 
 // The owner a model object is made in (a list of the drawing, cast to its owner type) is a node.
 global using EntityContainer = CalcerNode;
@@ -19,14 +17,10 @@ global using EntityCollection = CalcerNode;
 // A load case or combination (Annotation2 derives from it; BuildMenu's Assignments are read as
 // one) is an Assignment; the anchor of an annotation is built with PlacementCalcer's fourteen
 // arguments and read by its members (GetCachedLevel, ComputeOffsetX ...).
-global using AnnotationBase = Assignment;
-global using AnnotationAnchor = PlacementCalcer;
 
 // The CAD view: files outside App.Views name it without its namespace.
-global using AnalysisContext = App.Views.AnalysisContext;
 
 // A spatial point is owned by the placement that made it (PlacementCalcer passes itself).
-global using PointOwner = PlacementCalcer;
 
 // A composite calculation rolls back through the model history (checkpoints).
 global using ChangeTracker = CalcerContext;
@@ -34,38 +28,21 @@ global using ChangeTracker = CalcerContext;
 // The grid systems' base (DimensionLayout derives from it under all these names; the model's
 // CoordinateSystems hold them) is LayoutBase; the descriptors a grid system lists are its keys;
 // the owner a grid crossing is made in is a node; a tool's panel items are property items.
-global using AnnotationEntity = ColumnDrawingBase;
-global using LayoutItem = ColumnDrawingBase;
-global using dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd = ColumnDrawingBase;
-global using GridSystem = ColumnDrawingBase;
-global using DescriptorNode = CalcerKey;
 global using DrawingLayer = CalcerNode;
-global using IToolItem = Dialogs.DUPI;
 
 // The objects listed at a picked point (element points) are the element point class.
-global using SelectableObject = PlacementCalcer;
-global using SelectableEsentity = PlacementCalcer;
-global using ModelObject = PlacementCalcer;
-global using PermanentLoadEntity = PlacementCalcer;
 
 // The style of a level marker is its cell kind (Default, Primary ...), as BuildingLevel takes it.
 global using MarkerStyle = CalcCellKind;
 
 // A frame's end releases (six PointSample columns) are the Dialogs record; a sampled point is
 // tagged with the element point it came from.
-global using ArcRecord = Dialogs.ArcRecord;
-global using PointTag = PlacementCalcer;
 
 // The corner points of a hatch or polygon element and a point object's position are element points
 // (made with its fourteen arguments, or x, y and level).
-global using CornerPoint = PlacementCalcer;
-global using NodeGeometry = PlacementCalcer;
 
 // The joints of a design-strip sketch are element points (made with the same fourteen arguments).
-global using SketchPoint = PlacementCalcer;
 
 // The grip points a move drags are the element points of the selected objects (GetPoints()).
-global using GripPoint = PlacementCalcer;
 
 // The joint a placed load is read with (the same eight-item records as MarkerData) is a ConnectionNode.
-global using Placement = ConnectionNode;
