@@ -110,21 +110,12 @@ namespace App.Views
                         Entities.Remove(entity);
                         itemsDictionary.Remove(entity);
                     }
-                    foreach (devDept.Eyeshot.Entities.Entity entity in addedEntities)
-                    {
-                        Entities.Add(entity);
-                        itemsDictionary[entity] = operation;
-                    }
                     foreach (devDept.Eyeshot.Labels.Label label in removedLabels)
                     {
                         Labels.Remove(label);
                         itemsDictionary.Remove(label);
                     }
-                    foreach (devDept.Eyeshot.Labels.Label label in addedLabels)
-                    {
-                        Labels.Add(label);
-                        itemsDictionary[label] = operation;
-                    }
+                    AddItems(operation, addedEntities, addedLabels);
                 }
             }
             if (refresh)
@@ -180,6 +171,21 @@ namespace App.Views
 
         private EntityBase2 sectionBuilder;
 
+        /// <summary>Puts the entities and labels an object gives into the view, each standing for that object.</summary>
+        private void AddItems(EntityBase2 owner, IEnumerable<devDept.Eyeshot.Entities.Entity> entities, IEnumerable<devDept.Eyeshot.Labels.Label> labels)
+        {
+            foreach (devDept.Eyeshot.Entities.Entity entity in entities)
+            {
+                Entities.Add(entity);
+                itemsDictionary[entity] = owner;
+            }
+            foreach (devDept.Eyeshot.Labels.Label label in labels)
+            {
+                Labels.Add(label);
+                itemsDictionary[label] = owner;
+            }
+        }
+
         /// <summary>
         /// Puts a level's section drawing into the view in place of the previous one: what the previous builder
         /// gave is taken out, what the new one gives is added (standing for it in itemsDictionary). With refresh,
@@ -203,16 +209,7 @@ namespace App.Views
             if (builder != null)
             {
                 var (_, addedEntities, _, addedLabels) = builder.ClassifyItems(state, model);
-                foreach (devDept.Eyeshot.Entities.Entity entity in addedEntities)
-                {
-                    Entities.Add(entity);
-                    itemsDictionary[entity] = builder;
-                }
-                foreach (devDept.Eyeshot.Labels.Label label in addedLabels)
-                {
-                    Labels.Add(label);
-                    itemsDictionary[label] = builder;
-                }
+                AddItems(builder, addedEntities, addedLabels);
             }
             if (refresh)
             {
