@@ -904,31 +904,8 @@ internal sealed class ArcEntity : AreaRef
 		return created;
 	}
 
-	/// <summary>
-	/// ResolveItem's counterpart for the placement handlers (numbered by their Count), as the copies
-	/// above request a marker and a handler from the clone the same way.
-	/// </summary>
-	internal CalcColumn auge(CalcColumn reference)
-	{
-		IEnumerable<CalcColumn> handlers = PlacementHandlers ?? Enumerable.Empty<CalcColumn>();
-		if (reference == null)
-		{
-			if (handlers.Count() == 0)
-			{
-				return new CalcColumn(PlacementHandlers, aqox(), this);
-			}
-			return null;
-		}
-		CalcColumn[] before = handlers.Where(s => s.GetCountValue() <= reference.GetCountValue()).OrderBy(s => s.GetCountValue()).ToArray();
-		var after = handlers.Where(s => s.GetCountValue() > reference.GetCountValue()).OrderBy(s => s.GetCountValue()).ToArray();
-		CalcColumn created = new CalcColumn(PlacementHandlers, aqox(), this);
-		int index = 0;
-		foreach (var item in before.Concat(new[] { created }).Concat(after))
-		{
-			item.SetCalcerLiteral(CalcColumn.Count, false, index++);
-		}
-		return created;
-	}
+	/// <summary>ResolveItem's counterpart for the placement handlers (AreaRef.ResolvePlacementHandler).</summary>
+	internal CalcColumn auge(CalcColumn reference) => ResolvePlacementHandler(reference);
 
 	/// <summary>
 	/// Matching ignores direction: A→B equals B→A.

@@ -44,6 +44,32 @@ internal abstract class AreaRef : EntityRelation
 
     internal IEnumerable<BoundaryMarker> GetMarkers() => Zones ?? Enumerable.Empty<BoundaryMarker>();
 
+    /// <summary>
+    /// A new placement handler for a copy, numbered by Count: with no reference, the first one when there is
+    /// none yet (else null); with a reference, one placed right after it, the handlers renumbered in order.
+    /// </summary>
+    internal CalcColumn ResolvePlacementHandler(CalcColumn reference)
+    {
+        IEnumerable<CalcColumn> handlers = PlacementHandlers ?? Enumerable.Empty<CalcColumn>();
+        if (reference == null)
+        {
+            if (handlers.Count() == 0)
+            {
+                return new CalcColumn(PlacementHandlers, GetCommand(), this);
+            }
+            return null;
+        }
+        CalcColumn[] before = handlers.Where(x => x.GetCountValue() <= reference.GetCountValue()).OrderBy(x => x.GetCountValue()).ToArray();
+        CalcColumn[] after = handlers.Where(x => x.GetCountValue() > reference.GetCountValue()).OrderBy(x => x.GetCountValue()).ToArray();
+        CalcColumn created = new CalcColumn(PlacementHandlers, GetCommand(), this);
+        int index = 0;
+        foreach (CalcColumn column in before.Concat(new[] { created }).Concat(after))
+        {
+            column.SetCalcerLiteral(CalcColumn.Count, false, (object)index++);
+        }
+        return created;
+    }
+
     /// <summary>The panel's openings are its boundary markers (DynamicValue splits the wall at the first; the add-opening
     /// command is offered for areas that have none).</summary>
     internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker> Openings => Zones;

@@ -408,31 +408,8 @@ internal sealed class OffsetKind : AreaRef
         return created;
     }
 
-    /// <summary>
-    /// ResolveChild's counterpart for the placement handlers (numbered by their Count), as the copy
-    /// below requests a marker and a handler the same way (ArcEntity's auge beside ResolveItem).
-    /// </summary>
-    internal CalcColumn ResolveColumn(CalcColumn reference)
-    {
-        IEnumerable<CalcColumn> handlers = PlacementHandlers ?? Enumerable.Empty<CalcColumn>();
-        if (reference == null)
-        {
-            if (handlers.Count() == 0)
-            {
-                return new CalcColumn(PlacementHandlers, GetCommand(), this);
-            }
-            return null;
-        }
-        CalcColumn[] before = handlers.Where(x => x.GetCountValue() <= reference.GetCountValue()).OrderBy(x => x.GetCountValue()).ToArray();
-        IEnumerable<CalcColumn> after = handlers.Where(x => x.GetCountValue() > reference.GetCountValue()).OrderBy(x => x.GetCountValue()).ToArray();
-        CalcColumn created = new CalcColumn(PlacementHandlers, GetCommand(), this);
-        int index = 0;
-        foreach (CalcColumn column in before.Concat(new[] { created }).Concat(after))
-        {
-            column.SetCalcerLiteral(CalcColumn.Count, false, (object)index++);
-        }
-        return created;
-    }
+    /// <summary>ResolveChild's counterpart for the placement handlers (AreaRef.ResolvePlacementHandler).</summary>
+    internal CalcColumn ResolveColumn(CalcColumn reference) => ResolvePlacementHandler(reference);
 
     internal override bool IsSameSpan(SceneObject other)
     {
