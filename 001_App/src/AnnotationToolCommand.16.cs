@@ -228,9 +228,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     #endregion 器具
 
     #region 円度
-    public SortedObservableList<RoundnessModel> CreateTertiaryList()
+    public SortedObservableList<CaseRule> CreateTertiaryList()
     {
-        return SortedObservableList<RoundnessModel>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994733199)), StringDecoder.GetString(994785984), StringDecoder.GetString(994785984), StringDecoder.GetString(994818859), default), TertiaryItems, true, CaseTextSource, false, false, default, new ItemCommand[] {
+        return SortedObservableList<CaseRule>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994733199)), StringDecoder.GetString(994785984), StringDecoder.GetString(994785984), StringDecoder.GetString(994818859), default), TertiaryItems, true, CaseTextSource, false, false, default, new ItemCommand[] {
             new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994733216)), StringDecoder.GetString(994733909), string.Empty, string.Empty, default), Check_PMM, StringDecoder.GetString(994774351), null, string.Empty)
         }, null, null, null, false);
     }

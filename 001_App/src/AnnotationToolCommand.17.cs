@@ -8,7 +8,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 {
     private void Check_PMM(IEnumerable selecteditems)
     {
-        new TertiaryRule(TertiaryItems, this, GetUniqueName(TertiaryItems, StringDecoder.GetString(994804429), 1, false, true, string.Empty), false, Array.Empty<ICalcerHost>());
+        new CaseRule(TertiaryItems, this, GetUniqueName(TertiaryItems, StringDecoder.GetString(994804429), 1, false, true, string.Empty), false, Array.Empty<ICalcerHost>());
         GetHistory().AddStep(StringDecoder.GetString(994733921));
         GetHistory().Commit();
     }

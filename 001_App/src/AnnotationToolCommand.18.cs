@@ -458,7 +458,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		return braceRule;
 	}
 
-	internal LoadCaseChain GetKeyChain()
+	internal CaseRule GetKeyChain()
 	{
 		return loadCaseRule;
 	}

@@ -83,7 +83,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             currentPlayer.SetProtected(true);
         }
         if (loadCaseRule == null) {
-            loadCaseRule = new LoadCase(TertiaryItems, this, StringDecoder.GetString(994735683), false, Array.Empty<ICalcerHost>());
+            loadCaseRule = new CaseRule(TertiaryItems, this, StringDecoder.GetString(994735683), false, Array.Empty<ICalcerHost>());
             loadCaseRule.SetProtected(true);
         }
         if (jointSet == null) {

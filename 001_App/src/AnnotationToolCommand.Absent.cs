@@ -57,6 +57,8 @@ internal sealed partial class AnnotationToolCommand
     private ItemCollection<Annotation2> serviceCombos => Annotations;
     internal ItemCollection<NamedItem4> SeismicRules => seismicRules;
     internal ItemCollection<NamedItem4> PrimaryTags => seismicRules;
+    // The document's one NamedItem4 list, as ElementNode finds a tag in it by name.
+    internal ItemCollection<NamedItem4> dje_zUCKMG6TXBZZ752NF3Y92W_ejd => seismicRules;
     private ItemCollection<NamedItem4> namedItems { get => seismicRules; set => seismicRules = value; }
     internal ItemCollection<FinalState> WindRules => windRules;
     internal ItemCollection<FinalState> SecondaryTags => windRules;
@@ -91,6 +93,9 @@ internal sealed partial class AnnotationToolCommand
     // The section areas (Contour) the pickers offer: BuildScene makes the default Contour in AreaList
     // (areas), FoundMatCommand casts its pick from AreaList, HatchFill reads ProfileKey's pick as a Contour.
     internal System.Collections.Generic.IEnumerable<Contour> CreateTreeGroup() => System.Linq.Enumerable.OfType<Contour>(AreaList);
+    // The list the import makes its contours in (ArgumentPairReader.2.cs: new Contour(calcModel.ContourSections, ...)), the one
+    // BuildScene makes the default Contour in (AnnotationToolCommand.19.cs: new Contour(areas, ...)).
+    internal ItemCollection<AreaItem> ContourSections => AreaList;
 
     // The unique names of new items (GetUniqueName).
     internal string NextFreeName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
@@ -143,6 +148,10 @@ internal sealed partial class AnnotationToolCommand
     // first-commit CalcItem<BeamLoad> rows take (ConstraintKind.CreateLabelProperty, ArcEntity).
     internal System.Collections.Generic.IEnumerable<PersistentBase> CreateCaseCommandList() => CreateSecondCaseTable();
     internal ItemCollection<OffsetKind> OffsetSource => Offsets;
+    // The document's arguments (ArgumentInfo), as AnalysisDrawing walks GetSource().BindingSources to place them (RegionBuilder2.13 takes their extents).
+    internal ItemCollection<ArgumentInfo> Arguments => BindingSources;
+    // The load patterns (LoadCaseElement: action kind, auto-load state, auto-load record), as the wind distribution walks them (RegionBuilder2.4.cs).
+    internal ItemCollection<LoadCaseElement> FrameElements => Columns;
     internal ItemCollection<Rebar> RebarSizes => Rebars;
 
     // The three section lists the result builders offer (PrilaFens/AnnotationToolCommand.cs), in
@@ -170,15 +179,25 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<DynamicResult21> ahhh() => textParameters;
     internal ItemCollection<DynamicResult24> ahie() => hingeParameters;
     internal ItemCollection<IFlaggedElement> agxi() => TableSource;
+    // The default frame modifiers (CalcerKeys, title 994672377 'modifiers' like the area's DynamicResult24 rows): the single CalcerKeys
+    // the document keeps beside numericParameters, the list NodeMerger's modifier row (RatioProperty) offers through ahgr().
+    internal CalcerKeys GetRatio() => primaryNumeric;
+    // The group every scene object always holds among its children (SceneObject.cs:83/108-117 keep GetThirdEntity() there), which
+    // SymbolNode2 leaves out of the groups an object shares; the document's only single MaterialGroup.
+    internal MaterialGroup GetActiveItem() => GetThirdEntity();
 
     // The keys that tie the rule nodes together (made in the static constructor as KeyNode1..3,
     // in the order the rules use them).
     private static LiteralValue FrameRuleKey => KeyNode1;
     private static LiteralValue SectionKey => KeyNode2;
+    // The same key as the finish/texture reports take an element's section under (PrilaFens/WinMain_6.cs).
+    internal static LiteralValue Section => KeyNode2;
     private static LiteralValue WallRuleKey => KeyNode3;
     // The same two keys under the names the storey's own calcers chain by (StoryInfo.cs: Parent as FrameRule, Source as WallRule).
     internal static LiteralValue ParentKey => KeyNode1;
     internal static LiteralValue SourceKey => KeyNode3;
+    // The storey key as the storey's groups store/read it (GroupCalcerBase, PointTupleConverter, BuildingRuleEvaluator).
+    internal static LiteralValue agpp => KeyNode1;
     internal CalcerContext aqmy() => GetContext();
 
     // The keys of the document's own rows (PrilaFens/AnnotationToolCommand.cs), in the order the
@@ -203,6 +222,32 @@ internal sealed partial class AnnotationToolCommand
     // Their choices: the mass sources (the DynamicResult30 list) and the soils (the GridSheet items).
     internal SortedObservableList<DynamicResult30> GetMassSources() => CreatePrimaryList();
     internal System.Collections.Generic.IEnumerable<GridSheet> CreateGridCommand() => TendonRules;
+
+    // The lists the settings dialogs open (first-commit WinMain.26.xaml.cs / WinMain.25.xaml.cs), each the
+    // document list whose descriptor carries the very title string the dialog shows (CreateInfo's title id),
+    // as BuildItemList/BuildCalcList/UIListUsers already do.
+    internal SortedObservableList<ArgSet> GetRedesignedDimensionsModel() => Struct_Col_Sections();   // 994772956
+    internal SortedObservableList<BandPlot> GetRedesignControlModel() => BandPlots();                // 994772866
+    internal SortedObservableList<AxisKind3> GetSlabBoundariesModel() => Struct_Br_Sections();       // 994772545
+    internal SortedObservableList<UnitItem> GetDesignParameters() => WaffleSlabDeck();               // 994772487
+    // The compact variant the same dialog opens (same title 994772487): the other UnitItem list, whose description is that title.
+    internal SortedObservableList<UnitItem> GetCompactDesignParameters() => DoubleWaffleSlab();
+    internal SortedObservableList<NodeMerger> GetProjectDataModel() => Horizontal_Stiffener();       // 994773204
+    internal SortedObservableList<ItemCalcer> GetCodeSettingsModel() => SlabWithRebar();             // 994773995
+    internal SortedObservableList<CaseRule> GetDiaphragms() => CreateTertiaryList();           // 994785984
+    // The area springs: the DynamicResult25 list, whose items EntityRelation's spring row (title 994786391) offers.
+    internal ItemCollection<DynamicResult25> GetAreaSprings() => supportParameters;
+    // The shell property modifiers: the DynamicResult24 sets (ten scale factors, all made with one default), the list
+    // the area section's two modifier rows (EntityRelation.UseRaw / UseRawDesign) pick from.
+    internal ItemCollection<DynamicResult24> GetShellModifiers() => hingeParameters;
+    // The overturning-moment Y combinations: BuildList (over Elements) is BuildCommandGroup's twin (the X list,
+    // WinMain.25's OverturningMomentX button) with the same three commands, its generator taking agsk where X takes agsi.
+    internal SortedObservableList<Annotation2> GetOverturningCombinationsY() => BuildList();
+    // The calculation items (ItemGroup2 lists its children under the same title, 994773008).
+    internal System.Collections.Generic.IEnumerable<CalcItemBase> CreateExportCommands() => CalcItems;
+    // A combination term's load case (Cell3.SourceKey): the cases Annotation2 makes its new terms from (AttachUnlinkedSource,
+    // AddLocationSet: GetTool().BuildMenu() minus the cases already taken).
+    internal SortedObservableList<Assignment> GetResultColumns() => BuildMenu();
 
     // The load cases of the combinations, by their obfuscated names (declaration order) and by
     // the names the combination builders use.

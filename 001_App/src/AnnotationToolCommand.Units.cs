@@ -51,6 +51,7 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem Length => Standard;
     internal static ComparableItem Distance => Standard;
     internal static ComparableItem DistanceUnit => Standard;
+    internal static ComparableItem OffsetDistance => Standard;
     internal static ComparableItem DefaultRange => Standard;
     internal static ComparableItem SizeUnit => Standard;
     internal static ComparableItem ThicknessUnit => Standard;

@@ -126,6 +126,15 @@ internal sealed class ArcEntity : AreaRef
 	[NonSerialized]
 	internal SectionCalcReport Report;
 
+	// The names the rebar-area check (RebarAreaCheckNode, Auto_ETABS_v2.cs) gives these: the required area is the value
+	// the pier-results reader keeps (Item6, max over the matching sections), the provided area the cache only that check
+	// fills (reset to -1 by the reader), and the label shows on the primary wall of its pier only.
+	internal double RequiredArea => CachedStart;
+	internal double ProvidedArea { get => CachedEnd; set => CachedEnd = value; }
+	internal bool Tag => IsEnabled;
+	// The spacing of the MaterialKey bar: the length row that follows it (as EndOffsetKey follows FinishKey's bar).
+	internal static TypedValueNode SpacingKey => StartOffsetKey;
+
 	/// <summary>
 	/// Fills only keys absent from stored data, using the same defaults as the constructor. Keep
 	/// the 15.0, 2.0 and false values in step with it. Other keys are left untouched.

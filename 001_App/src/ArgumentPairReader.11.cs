@@ -39,7 +39,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 {
                     // The largest GetCountB over all spans is used as the offset. If an arc has no
                     // spans, Max throws InvalidOperationException.
-                    int num = (from ArcSpan x in arc.Spans
+                    int num = (from dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd x in arc.Corners
                     select DelegateCache.Instance.GetCountB(x)).Max();
                     // An offset of zero means the arc already sits on its own story and stays
                     // where it is.
@@ -350,6 +350,36 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         }
     }
 
+    /// <summary>The expected name of a plain term section: read from the same property and matched as IndexRecord does.</summary>
+    private sealed class ListRecord
+    {
+        public string ExpectedName;
+
+        internal bool MatchesExpectedName(ExpectedNamed item)
+        {
+            return item.GetKind() == this.ExpectedName;
+        }
+    }
+
+    /// <summary>
+    /// A term of a linked term section: its column and offset item are found as the term pass of the
+    /// other term sections spells it out (column by lowered name, offset item by label).
+    /// </summary>
+    private sealed class OptionEntry
+    {
+        public ValueTuple<string, object, double, object, string> KeyValueTuple;
+
+        internal bool MatchesConvertedValue(LoadCaseElement b)
+        {
+            return EqualsMemberResult(b.GetName().ToLower(), this.KeyValueTuple.Item2);
+        }
+
+        internal bool MatchesKeyAndItem(IOffsetItem b)
+        {
+            return b.GetLabel() == (dynamic)this.KeyValueTuple.Item2;
+        }
+    }
+
     private sealed class SegmentFilter
     {
         public ValueTuple<string, Segment3D, SceneObject> segmentRecord;
@@ -451,7 +481,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         /// <summary>
         /// Both shapes and stories are matched against Item3 of the pipe tuple.
         /// </summary>
-        internal bool MatchesPipeLabel(PipeShape shape)
+        internal bool MatchesPipeLabel(MaterialEntry shape)
         {
             return shape.GetName().ToLower() == this.pipe.Item3.ToLower();
         }

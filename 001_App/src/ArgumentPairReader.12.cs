@@ -207,7 +207,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// <summary>
 		/// Same case-folding rule as MatchesPartText, applied to a contour section's name.
 		/// </summary>
-		internal bool MatchesRowText(dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd b)
+		internal bool MatchesRowText(AreaItem b)
 		{
 			return b.GetName().ToLower() == this.Text.ToLower();
 		}

@@ -164,6 +164,17 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         }
     }
 
+    private sealed class NameMatchFilter {
+        public (string, string, double, string, (double, double)[]) NameTuple;
+        public NameMatchFilter() {
+        }
+        internal bool MatchesNameItem(IPathSegment b) {
+            // A function of the same name, matched as the combination rows find their function
+            // in the same list (MatchesTaggedName: case-insensitive).
+            return b.__n8cdb06f69e5e6d68c21a84f8().ToLower() == NameTuple.Item1.ToLower();
+        }
+    }
+
     private sealed class DynamicNameClosure {
         public object Value;
         public DynamicNameClosure() {

@@ -385,16 +385,16 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                             }
                             else if (pass == BuildPass.Contour)
                             {
-                                ContourBase existingContour = calcModel.ContourSections.Where(area.MatchesRowText).FirstOrDefault();
+                                AreaItem existingContour = calcModel.ContourSections.Where(area.MatchesRowText).FirstOrDefault();
                                 if (existingContour != null)
                                 {
                                     ConcreteMaterial contourConcrete = slabSource as ConcreteMaterial;
                                     if (contourConcrete == null || existingContour == null) { continue; }
 
-                                    string currentContourMaterial = MBuilding.GetCalcerValue(existingContour, new CalcerKey[] { ContourBase.MaterialKey, CalcerKeys2.ItemCountKey });
+                                    string currentContourMaterial = MBuilding.GetCalcerValue(existingContour, new CalcerKey[] { ColumnSummary.Element, CalcerKeys2.ItemCountKey });
                                     if (currentContourMaterial.ToLower() != contourConcrete.GetName().ToLower())
                                     {
-                                        existingContour.SetCalcerLiteral(ContourBase.MaterialKey, false, contourConcrete);
+                                        existingContour.SetCalcerLiteral(ColumnSummary.Element, false, contourConcrete);
                                     }
                                     continue;
                                 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Microsoft.CSharp.RuntimeBinder;
 using Dialogs;
+using UI.Base.Settings;
 
 internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 {
@@ -175,9 +176,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 			if (column != null)
 			{
 				bool flag = false;
-				foreach (WeightedEntry entry in model.Children)
+				foreach (FactorEntry entry in model.Children)
 				{
-					NamedItem target = entry.GetCalcerValue(WeightedEntry.TargetKey);
+					LoadCaseElement target = entry.GetCalcerValue(FactorEntry.TargetKey);
 					if (column.GetName() == target.GetName())
 					{
 						flag = true;
@@ -186,7 +187,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				}
 				if (!flag)
 				{
-					new WeightedEntry(model.Children, calcModel, model, column, args.nameWeight.Item2, Array.Empty<ICalcerHost>());
+					new FactorEntry(model.Children, calcModel, model, column, args.nameWeight.Item2, Array.Empty<ICalcerHost>());
 				}
 			}
 		}
@@ -257,7 +258,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				bool flag2 = false;
 				foreach (LoadCaseEntry factor in item.Entries)
 				{
-					NamedItem target = factor.GetCalcerValue(LoadCaseEntry.LoadCaseKey);
+					LoadCaseElement target = factor.GetCalcerValue(LoadCaseEntry.LoadCaseKey);
 					if (column != null && column.GetName() == target.GetName())
 					{
 						flag2 = true;
@@ -283,7 +284,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				dialog.SetCalcerLiteral(IPathSegment.ValueKey, false, nameFilter.NameTuple.Item3);
 				foreach (ValueTuple<double, double> point in nameFilter.NameTuple.Item5)
 				{
-					new CurvePoint(dialog.Points, calcModel, dialog, point.Item1, point.Item2, Array.Empty<ICalcerHost>());
+					new BandSeriesCalculator(dialog.items, calcModel, dialog, point.Item1, point.Item2, Array.Empty<ICalcerHost>());
 				}
 			}
 		}
@@ -355,11 +356,11 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						{
 							// The offset node is placed in the Extras container but takes Entries
 							// as its owner argument.
-							OffsetGroupNode offsetNode = new OffsetGroupNode(comment.Extras.Children, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
+							ItemThresholdNode offsetNode = new ItemThresholdNode(comment.Extras.Children, calcModel, comment.Entries, Array.Empty<ICalcerHost>());
 							IOffsetItem offsetItem = IOffsetItem.GetAll().Where(termClosure.MatchesDynamicTupleItem2).FirstOrDefault();
-							offsetNode.SetCalcerLiteral(OffsetGroupNode.ItemKey, false, offsetItem);
-							offsetNode.SetCalcerLiteral(OffsetGroupNode.FactorKey, false, termClosure.Tuple.Item3);
-							offsetNode.SetCalcerLiteral(OffsetGroupNode.FlagKey, false, ((string)termClosure.Tuple.Item4).ToUpper() == StringDecoder.GetString(994799370));
+							offsetNode.SetCalcerLiteral(ItemThresholdNode.ItemLiteral, false, offsetItem);
+							offsetNode.SetCalcerLiteral(ItemThresholdNode.ThresholdLiteral, false, termClosure.Tuple.Item3);
+							offsetNode.SetCalcerLiteral(ItemThresholdNode.EnabledLiteral, false, ((string)termClosure.Tuple.Item4).ToUpper() == StringDecoder.GetString(994799370));
 						}
 					}
 				}
@@ -713,7 +714,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 							{
 								if (code.Kind == ResultKind.Primary)
 								{
-									shape = calcModel.PipeShapes.Where(pipeFilter.MatchesPipeLabel).FirstOrDefault();
+									shape = calcModel.ReportRules.Where(pipeFilter.MatchesPipeLabel).FirstOrDefault();
 									childNode.SetCalcerLiteral(BoundChildNode.ShapeKey, false, shape);
 								}
 								else
@@ -811,7 +812,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 							IPathSegment segment = calcModel.valves.Where(argument.MatchesTaggedName).FirstOrDefault();
 							double start = argument.TupleValue.Item3;
 							double end = (double)argument.TupleValue.Item4;
-							new CursorKeys(tendon.Segments.Children, calcModel, tendon.Segments, body, segment, start, end, Array.Empty<ICalcerHost>());
+							new CursorKeys(tendon.sheet.Children, calcModel, tendon.sheet, body, segment, start, end, Array.Empty<ICalcerHost>());
 						}
 					}
 				}

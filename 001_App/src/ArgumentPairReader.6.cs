@@ -44,7 +44,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 // The base elevation is read from the unshifted labels, so it keeps the exported
                 // absolute value.
                 double baseElevation = data.intLabels.OrderBy(label => label.Item2).First().Item4;
-                calcModel.SetCalcerLiteral(AnnotationToolCommand.BaseElevationProperty, false, (object)baseElevation);
+                calcModel.SetCalcerLiteral(AnnotationToolCommand.LengthNode, false, (object)baseElevation);
             }
 
             // Sections are searched across both the regular and the extra collections.
@@ -174,7 +174,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     WeightedEntry[] weighted = points.Select(elementBinder.ProjectOffset).ToArray();
 
                     element.BuildArea(areaSection, null, false, 0d, false, polyline.Item1, weighted)
-                        .SetCalcerLiteral(EntityRelation.ValueProperty, false, (object)polyline.Item6);
+                        .SetCalcerLiteral(EntityRelation.RotationProperty, false, (object)polyline.Item6);
                 }
             }
             else if (pass == BuildPass.Foundation)
@@ -214,7 +214,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     else if (areaSection != null)
                     {
                         element.BuildArea(areaSection, null, false, 0d, false, match.Segment.Item1, weighted)
-                            .SetCalcerLiteral(EntityRelation.ValueProperty, false, (object)match.Segment.Item6);
+                            .SetCalcerLiteral(EntityRelation.RotationProperty, false, (object)match.Segment.Item6);
                     }
                     else if (match.Segment.Item3.ToLower() == StringDecoder.GetString(994758758))
                     {
@@ -300,7 +300,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     fourth.Item3, fourth.Item5 - first.Item5,
                     third.Item3, third.Item5 - first.Item5,
                     ArcMode.Vertical, false, string.Empty, null, null);
-                panel.SetCalcerLiteral(EntityRelation.ValueProperty, false, (object)nameMatch.Segment.Item6);
+                panel.SetCalcerLiteral(EntityRelation.RotationProperty, false, (object)nameMatch.Segment.Item6);
 
                 if (primaryTag != null && primaryTag.GetName().ToLower() != StringDecoder.GetString(994758758)
                     && primaryTag.GetName() != string.Empty)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using devDept.Geometry;
 
@@ -87,6 +88,18 @@ internal sealed partial class ArgumentPairReader {
 			return b.Item1 == StringDecoder.GetString(994758101);
 		}
 
+		// The ratio of a column section (NTColumn's fourth argument, LeftCalc): DynamicRecordExporter writes LeftCalc
+		// under this key in the record's last row, as it writes RightCalc (the offset read just below) under 994758101.
+		internal bool MatchesPropertyKey18((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758085);
+		}
+
+		internal bool MatchesPropertyKey19((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758085);
+		}
+
 		// The group and display-mode properties of a column section, under the keys DynamicRecordExporter writes them.
 		internal bool MatchesPropertyKey21((string, object) b)
 		{
@@ -156,6 +169,50 @@ internal sealed partial class ArgumentPairReader {
 			return b.Item1;
 		}
 
+		// The model-text sections of the two importers: ImportGeometry (MainWindow1.xaml.cs) finds the program section by
+		// this name, where the load importer checks the same header, and the load importer finds the units section by this
+		// name, where ImportGeometry takes the same length unit from the row named here.
+		internal bool MatchesModeA(ParsedCommand b)
+		{
+			return b.Name == StringDecoder.GetString(994758018);
+		}
+
+		internal bool MatchesModeE(ParsedCommand b)
+		{
+			return b.Name == StringDecoder.GetString(994811516);
+		}
+
+		internal bool MatchesStateB(InvocationText b)
+		{
+			return b.name == StringDecoder.GetString(994811405);
+		}
+
+		// The frame section a beam falls back to when its own section name matches none: MatchSegmentBounds
+		// (ArgumentPairReader.10.cs) looks the same frame sections up by this name for an empty or "none" section.
+		internal bool MatchesTypeName(NamedItem3 b)
+		{
+			return b.GetName() == StringDecoder.GetString(994825198);
+		}
+
+		// The fourth flag of a combination row (its fifth field): the brace pass below spells the same Any out on the same field.
+		internal bool MatchesExactValue4(string b)
+		{
+			return b == StringDecoder.GetString(994824017);
+		}
+
+		// The two texts of a summary's item line after its factor: ReportRowBuilder writes the line as phase, type, value,
+		// factor (994757656), then the spec label and the offset-item/load-case label under these keys, then the magnitude
+		// (994799309); the reader's tuple keeps that order (FourthText, FifthText, SecondValue).
+		internal bool MatchesTag1((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757650);
+		}
+
+		internal bool MatchesTag2((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757667);
+		}
+
 		// The magnitude of a summary's item line: after the factor, the only number the line carries.
 		internal bool MatchesTag3((string, object) b)
 		{
@@ -167,6 +224,20 @@ internal sealed partial class ArgumentPairReader {
 		internal bool MatchesTag4((string, object) b)
 		{
 			return b.Item1 == StringDecoder.GetString(994757908);
+		}
+
+		// The second element set of the structure pass: AssignRegionLabels (ArgumentPairReader.10.cs) selects the same
+		// pair (points, primary key as ArcEntity) from the same members, as the first set's select just above it does.
+		internal (List<Point3D>, ArcEntity) SplitPointsWithType(DynamicValue b)
+		{
+			return (new List<Point3D>(b.GetPointList()), (ArcEntity)b.GetPrimaryKey());
+		}
+
+		// A corner's story offset (its level index relative to the arc's story); the arc moves to the story at the
+		// greatest offset of its corners (StoryInfo.GetAncestor), the cached Func<corner, int> CountedItemCount.
+		internal int GetCountB(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd b)
+		{
+			return b.GetStoryOffset();
 		}
 	}
 }

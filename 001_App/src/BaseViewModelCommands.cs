@@ -92,7 +92,7 @@ internal sealed class AddStoryLayerCommandBinding : ToolBase
     {
         if (state.GetCommand() == BuildingCommands.AddNewStoryLayer)
         {
-            OnRefresh();
+            Refresh();
             (nry() as StopLayout).CreateLabel("17");
             state.SetEnabled(true);
         }

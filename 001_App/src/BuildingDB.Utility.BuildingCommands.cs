@@ -25,7 +25,7 @@ internal sealed class ReshapeCommandSet : ToolBase
     {
         ScenarioIndependentTools = null;
         MyFileAndWhenSav = null;
-        StartNew();
+        base.ResetState();
     }
 
     internal override IEnumerable<ICommand> GetCommands()
@@ -131,10 +131,10 @@ internal sealed class ReshapeCommandSet : ToolBase
                     var direc = L.GetSourceInfo();
                     // Two pieces are drawn, cut one to split point and split point to cut two, so
                     // the split point becomes a shared vertex.
-                    direc.CanvasPrint(s / 2, s / 2, L.GetValue(IKindedElement.DashedLinesColorPen), (L.GetValue(IKindedElement.DashedLinesThickness) as BoundaryOwner).Kind, (L.GetValue(IKindedElement.DashedLinesStyle) as SketchOrientation).Strip, new[] { p1, p3 });
-                    direc.CanvasPrint(s / 2, s / 2, L.GetValue(IKindedElement.DashedLinesColorPen), (L.GetValue(IKindedElement.DashedLinesThickness) as BoundaryOwner).Kind, (L.GetValue(IKindedElement.DashedLinesStyle) as SketchOrientation).Strip, new[] { p3, p2 });
+                    direc.BuildDesignStripPoly(s / 2, s / 2, L.GetValue(IKindedElement.IndexLiteral), (L.GetValue(IKindedElement.LabelLiteral) as BoundaryOwner).Kind, (L.GetValue(IKindedElement.TitleLiteral) as SketchOrientation).Strip, new[] { p1, p3 });
+                    direc.BuildDesignStripPoly(s / 2, s / 2, L.GetValue(IKindedElement.IndexLiteral), (L.GetValue(IKindedElement.LabelLiteral) as BoundaryOwner).Kind, (L.GetValue(IKindedElement.TitleLiteral) as SketchOrientation).Strip, new[] { p3, p2 });
 
-                    L.EndSketching();
+                    L.Delete();
                 }
                 A_.SetEnabled(true);
                 // Dropping the cached tool items makes ToolItems rebuild them on the next request.

@@ -1,5 +1,5 @@
 /// <summary>
-/// Factory binder whose only node type is CalcerNode; the fixed false passed to the base sits
+/// Factory binder whose only node type is ItemThresholdNode (Comment.SecondSeries); the fixed false passed to the base sits
 /// between the two option flags and the descriptor.
 /// </summary>
 [System.Serializable]
@@ -13,6 +13,6 @@ internal sealed class CalcerNodeFactory : BinderBase {
         params Dialogs.ICalcerHost[] hosts) : base(context, command, firstOption, secondOption, false, descriptor, hosts) {
     }
     internal override BaseNode CreateItem(CalcerNode context, AnnotationToolCommand command) {
-        return new CalcerNode(context, command, this);
+        return new UI.Base.Settings.ItemThresholdNode(context, command, this);
     }
 }

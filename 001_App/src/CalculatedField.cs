@@ -21,7 +21,7 @@ internal sealed class CalculatedField : CalcerBase
         this.GetToolCommand().GetSourceTable().DoAddValue(this);
     }
     
-    internal static readonly TypedValueNode DoubleValueNode = new TypedValueNode(typeof(CalculatedField), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995051600)), StringDecoder.GetString(994801154), StringDecoder.GetString(995051525), StringDecoder.GetString(994670176), default), AnnotationToolCommand.Default, default, default);
+    internal static readonly TypedValueNode DoubleValueNode = new TypedValueNode(typeof(CalculatedField), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995051600)), StringDecoder.GetString(994801154), StringDecoder.GetString(995051525), StringDecoder.GetString(994670176), default), AnnotationToolCommand.DefaultUnit, default, default);
     
     internal static readonly ValueColumnNode IntValueColumn = new ValueColumnNode(typeof(CalculatedField), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995051540)), StringDecoder.GetString(994726398), StringDecoder.GetString(994726386), StringDecoder.GetString(994670176), default), typeof(int), default, false, false);
     

@@ -7,7 +7,7 @@ using BuildingDB.Commands.Scenarios;
 using DaDB.UI.Commands;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using ChamferShape = dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd;
+using ChamferShape = MatFoundationElement;
 using ShapeVertex = PlacementCalcer;
 
 /// <summary>

@@ -38,7 +38,7 @@ internal sealed partial class CodeFilters
 
         // The grid sheet is used later only for contours that are not plain. Plain contours get
         // null in its place.
-        GridSheet gridSheet = builder.ApplyConversions(Placement, new QueryKey[] { AnnotationToolCommand.GridSheetKey });
+        GridSheet gridSheet = builder.ApplyConversions(Placement, new QueryKey[] { AnnotationToolCommand.GridNode });
         CalcerRecord defaultPens = builder.ApplyConversions(builder.GetSource().GetPenSet(), new QueryKey[] { ContextKey.PenSetA });
         CalcerRecord plainGroupPens = builder.ApplyConversions(builder.GetSource().GetPenSet(), new QueryKey[] { ContextKey.PenSetB });
         CalcerRecord bracedGroupPens = builder.ApplyConversions(builder.GetSource().GetPenSet(), new QueryKey[] { ContextKey.PenSetC });
@@ -997,8 +997,8 @@ internal sealed partial class CodeFilters
             SupportSetting support = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.SupportKey });
             // Shape and design are queried only when the rule defines them. Otherwise they fall
             // back to the default enum values.
-            ShapeSetting shape = rule.IsValid(NamedItem3.MomentSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.MomentSummaryKey }) : new ShapeSetting(default(SectionShape));
-            DesignSetting design = rule.IsValid(NamedItem3.DriftSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DriftSummaryKey }) : new DesignSetting(default(DesignOption));
+            MomentSummary shape = rule.IsValid(NamedItem3.MomentSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.MomentSummaryKey }) : new MomentSummary(default(SectionShape));
+            DriftSummary design = rule.IsValid(NamedItem3.DriftSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DriftSummaryKey }) : new DriftSummary(default(DesignOption));
             bool isDefault = false;
             string name = defaultName;
             // For a brace, a default support kind marks it as default and keeps the default name.
@@ -1026,7 +1026,7 @@ internal sealed partial class CodeFilters
             else if (!(rule is ItemKeys) & active && support.SupportKind != default(SupportKind) && etabsVersion != default(BuildingDB.DB.EtabsVersion))
             {
                 IEnumerable<NamedItem2> layers = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DesignSectionKey }) as IEnumerable<NamedItem2>;
-                Cells.Add(new SectionCalcReport(builder, etabsVersion, rule, operatorKind, layers, defaultName, support.SupportKind, shape.SupportKind, design.SupportKind));
+                Cells.Add(new SectionCalcReport(builder, etabsVersion, rule, operatorKind, layers, defaultName, support.SupportKind, shape.Shape, design.Option));
             }
             else
             {
@@ -1062,7 +1062,7 @@ internal sealed partial class CodeFilters
                 Fragments.Add(new CommandGroup(area, rows, string.Empty));
             }
         }
-        foreach (EntityRecord handler in builder.GetSource().Handlers.Where(DelegateCache.Instance.IsClosedCurveKindOf))
+        foreach (EntityRecord handler in builder.GetSource().RequestHandlers.Where(DelegateCache.Instance.IsClosedCurveKindOf))
         {
             KeyedValueStore store = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), (EntityRecord.Note, (object)ExportLabel) });
             EmptyDataSource args = new EmptyDataSource(new ICalcerHost[] { handler, store });
@@ -1480,7 +1480,7 @@ internal sealed partial class CodeFilters
                 groupKey.Kind = kind;
                 // The material starts from the holder's key. Candidate profiles take precedence
                 // over it, and lanes are used only when there are no candidates.
-                MaterialEntry material = curve.GetFrame().ResolveCached((curve.GetHolders()[groupKey.Kind].GetInfo() as ValueSource).GetKey(), new QueryKey[] { KeyNames.MaterialKey });
+                MaterialEntry material = curve.GetFrame().ResolveCached((curve.GetHolders()[groupKey.Kind].GetInfo() as ValueSource).GetValueSource(), new QueryKey[] { KeyNames.damageChain });
                 DynamicValue[] candidates = curve.GetFrame().Bundles.Where(groupKey.IsKind).SelectMany(state => state.candidates).Select(DelegateCache.Instance.ProfileOfPairOf).Distinct().ToArray();
                 if (CollectionHelpers.HasElements(candidates))
                 {
@@ -1496,7 +1496,7 @@ internal sealed partial class CodeFilters
                 }
                 CalcerKeys3 section = new CalcerKeys3(GetSurface().GetSource().allies, GetSurface().GetSource(), groupKey.Kind.GetName() + StringDecoder.GetString(994823885) + curve.GetTitle(), material);
                 curve.GetSections()[groupKey.Kind] = section;
-                section.SetCalcerLiteral(NamedItem3.LabelKey, true, StringDecoder.GetString(994801700));
+                section.SetCalcerLiteral(NamedItem3.Label2, true, StringDecoder.GetString(994801700));
                 // This selection is evaluated and discarded. First throws if no member has a label
                 // on index 0 or at zero Z.
                 _ = curve.GetMembersByKind()[groupKey.Kind].SelectMany(member => member.GetProfile().GetRankedPositions()).Where(pair => pair.Item2 == 0 || pair.Item1.GetPositionZ() == 0d).OrderBy(pair => -pair.Item2).ThenBy(pair => -pair.Item1.GetPositionZ()).First();

@@ -30,7 +30,7 @@ internal class ColumnDesignLegacyJob : CalcerBase
     /// <summary>A design made with the model (not editable).</summary>
     internal bool DefaultFlag;
 
-    internal ColumnDesignLegacyJob(CalcerNode parent, AnnotationToolCommand command, string name, double factor, ConcreteMaterial material, bool primaryOption, bool secondaryOption) : base(parent, command)
+    internal ColumnDesignLegacyJob(CalcerNode parent, AnnotationToolCommand command, string name, double factor, ConvertedValue material, bool primaryOption, bool secondaryOption) : base(parent, command)
     {
         SetCalcerLiteral(ItemCountKey, false, name);
         SetCalcerLiteral(FactorKey, false, factor);

@@ -606,8 +606,8 @@ internal static class ColumnTemplateBuilder
                 colorPicker.IsEnabled = !value.IsReadOnly;
                 if (column != null)
                 {
-                    cellFactory = new FrameworkElementFactory(typeof(ColorSwatch));
-                    cellFactory.SetBinding(ColorSwatch.ColorProperty, new Binding(column.GetLabel()) { Converter = new ArgbTupleConverter() });
+                    cellFactory = new FrameworkElementFactory(typeof(App.Scenarios.ColorSwatchControl));
+                    cellFactory.SetBinding(App.Scenarios.ColorSwatchControl.ColorProperty, new Binding(column.GetLabel()) { Converter = new ArgbTupleConverter() });
                     cellFactory.SetValue(UIElement.IsEnabledProperty, !value.IsReadOnly);
                     editFactory = new FrameworkElementFactory(typeof(Xceed.Wpf.Toolkit.ColorPicker));
                     editFactory.SetBinding(Xceed.Wpf.Toolkit.ColorPicker.SelectedColorProperty, new Binding(column.GetDescription2()) { UpdateSourceTrigger = UpdateSourceTrigger.LostFocus, Converter = new ArgbTupleConverter() });

@@ -57,9 +57,9 @@ internal sealed class ShearReinfScenario : ToolBase
         _vl = null;
         _lastEleDesTyp = null;
 
-        // The level whose story kind matches ShearStoryKind is preferred. Failing that, the first
+        // The level named ShearReinfNameText is preferred. Failing that, the first
         // level is used, and First throws if the drawing has no levels.
-        var frame = ((GetView() as StopLayout).GetDrawing().Levels.FirstOrDefault(b => b.GetStoryKind() == ComEleShearReinf.ShearStoryKind));
+        var frame = ((GetView() as StopLayout).GetDrawing().Levels.FirstOrDefault(b => b.GetName() == ComEleShearReinf.ShearReinfNameText));
         if (frame == null)
         {
             frame = ((GetView() as StopLayout).GetDrawing().Levels.First());

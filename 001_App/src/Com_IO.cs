@@ -105,7 +105,7 @@ internal sealed class ConcreteCommands : ToolBase
 			// object is a StopLayout.
 			StopLayout entry = nry() as StopLayout;
 			entry.CreateCurve(StringDecoder.GetString(994756025), 0.0025, 5.0, 5.0, 5.0, 5.0, 5.0);
-			__n3f7370b915426072b5a83d44();
+			ResetCore();
 			b.SetEnabled(true);
 		}
 		// The result is notExecute even after the curve has been created.

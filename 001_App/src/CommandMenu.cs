@@ -71,12 +71,12 @@ internal sealed class CommandMenu : CommandBase
 		return null;
 	}
 
-	internal DuplicateCommand CreateDuplicateCommand(string name)
+	internal ComparisonLoadCase CreateDuplicateCommand(string name)
 	{
 		LoadCaseElement loadCase = GetToolCommand().Columns.FirstOrDefault();
 		if (loadCase != null)
 		{
-			return new DuplicateCommand(Context, GetToolCommand(), name, loadCase, EditTarget.LoadCase, Array.Empty<Dialogs.ICalcerHost>());
+			return new ComparisonLoadCase(Context, GetToolCommand(), name, loadCase, EditTarget.LoadCase, Array.Empty<Dialogs.ICalcerHost>());
 		}
 		return null;
 	}

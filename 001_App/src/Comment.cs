@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using UI.Base.Settings;
 
 [Serializable]
 internal sealed class Comment : Assignment
@@ -10,9 +11,12 @@ internal sealed class Comment : Assignment
 	internal BinderBase ThirdSeries;
 	internal BinderBase FourthSeries;
 	// The binders under the names the importer fills them by (ArgumentPairReader.5.cs: ChildGroupNode into
-	// Entries, ArrayEvaluationNode into Evaluations, the products of ChildGroupFactory and ElementBinding2).
+	// Entries, ArrayEvaluationNode into Evaluations, the products of ChildGroupFactory and ElementBinding2;
+	// ItemThresholdNode into Extras and ConcreteBinding into Bindings, those of CalcerNodeFactory and ConcreteBinder).
 	internal BinderBase Entries => FirstSeries;
 	internal BinderBase Evaluations => ThirdSeries;
+	internal BinderBase Extras => SecondSeries;
+	internal BinderBase Bindings => FourthSeries;
 	/// <summary>
 	/// The title and enabled settings are keyed by CalcerKey with fixed value types (ReadResult and
 	/// bool); the five numeric settings below are TypedValueNode entries instead.
@@ -51,7 +55,7 @@ internal sealed class Comment : Assignment
 		FirstSeries = new ChildGroupFactory(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994604836)), StringDecoder.GetString(994605017), StringDecoder.GetString(994635017), StringDecoder.GetString(994601714)), System.Array.Empty<CalcerInterop.ICalcerHost>());
 		SecondSeries = new CalcerNodeFactory(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994605050)), StringDecoder.GetString(994604975), StringDecoder.GetString(994604616), StringDecoder.GetString(994601714)), System.Array.Empty<CalcerInterop.ICalcerHost>());
 		ThirdSeries = new ElementBinding2(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994604669)), StringDecoder.GetString(994605017), StringDecoder.GetString(994635017), StringDecoder.GetString(994601714)), System.Array.Empty<CalcerInterop.ICalcerHost>());
-		FourthSeries = new OffsetBinding(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994604566)), StringDecoder.GetString(994604975), StringDecoder.GetString(994604616), StringDecoder.GetString(994601714)), System.Array.Empty<CalcerInterop.ICalcerHost>());
+		FourthSeries = new ConcreteBinder(this, command, false, false, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994604566)), StringDecoder.GetString(994604975), StringDecoder.GetString(994604616), StringDecoder.GetString(994601714)), System.Array.Empty<CalcerInterop.ICalcerHost>());
 		// The link object is not kept in a field, so this statement is here only for what the
 		// CalcerLink constructor does with this block.
 		new CalcerLink(FindCalcer(Assignment.LinkCalcer, true), Assignment.LinkCalcer, this);
@@ -172,11 +176,11 @@ internal sealed class Comment : Assignment
 		string thresholdText = string.Empty;
 		foreach (object node in SecondSeries.Children)
 		{
-			ThresholdItem thresholdItem = node as ThresholdItem;
+			ItemThresholdNode thresholdItem = node as ItemThresholdNode;
 			if (thresholdItem != null)
 			{
-				IOffsetItem itemOffset = region.ApplyConversions(thresholdItem, new CalcerKey[] { ThresholdItem.ItemLiteral });
-				double thresholdValue = region.ApplyConversions(thresholdItem, new CalcerKey[] { ThresholdItem.ThresholdLiteral });
+				IOffsetItem itemOffset = region.ApplyConversions(thresholdItem, new CalcerKey[] { ItemThresholdNode.ItemLiteral });
+				double thresholdValue = region.ApplyConversions(thresholdItem, new CalcerKey[] { ItemThresholdNode.ThresholdLiteral });
 				thresholdText += itemOffset.ToString();
 				thresholdText = thresholdText + StringDecoder.GetString(994606027) + thresholdValue.ToString() + StringDecoder.GetString(994832696);
 			}

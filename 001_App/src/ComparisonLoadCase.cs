@@ -8,7 +8,7 @@ using System.Collections.Generic;
 [Serializable]
 internal sealed class ComparisonLoadCase : SerializedLoadCase
 {
-    internal ComparisonLoadCase(CaseNode b, AnnotationToolCommand e, string i, LoadCaseElement m, ChangeKind p, params Dialogs.ICalcerHost[] r)
+    internal ComparisonLoadCase(CaseNode b, AnnotationToolCommand e, string i, LoadCaseElement m, EditTarget p, params Dialogs.ICalcerHost[] r)
         : base(b, e, i, m, r)
     {
         // Defaults for every slot are written before registration, so the source table never

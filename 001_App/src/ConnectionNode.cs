@@ -22,7 +22,7 @@ internal sealed class ConnectionNode : StructuralMember
         // one, not the value passed in.
         if (point != null)
         {
-            point = GetSource().AlignPoint(point);
+            point = GetSource().Snap(point);
         }
 
         Markers = new System.Collections.Generic.List<DynamicValue>();
@@ -36,16 +36,16 @@ internal sealed class ConnectionNode : StructuralMember
         {
             // Without an explicit point the position comes from the annotation's spec with the
             // model's offset setting applied.
-            location = analysis.GetNodePosition(annotation.GetSpec(), owner.Model.ApplyOffsets, 0, null);
+            location = analysis.GetNodePosition(annotation.GetAnchor(), owner.Model.ApplyOffsets, 0, null);
         }
 
         PointHandle = new Bucket(location);
         PointMarker = new PointKey(location);
 
         // The location is paired with the annotation's spec as this member's weighted point.
-        base.WeightedPoints.Add(new ValueTuple<devDept.Geometry.Point3D, NodeSpec>(location, annotation.GetSpec()));
+        base.WeightedPoints.Add(new ValueTuple<devDept.Geometry.Point3D, NodeSpec>(location, annotation.GetAnchor()));
 
-        DynamicResult11 linkData = EvaluateQuery(annotation, new QueryKey[] { Annotation.LinkDataKey });
+        DynamicResult11 linkData = EvaluateQuery(annotation, new QueryKey[] { Annotation.PropertyStyle });
 
         HasFirstLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.FirstLinkKey });
         HasSecondLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.SecondLinkKey });
@@ -55,7 +55,7 @@ internal sealed class ConnectionNode : StructuralMember
         HasFifthLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.FifthLinkKey });
 
         // A null section list adds nothing to the model's value lists.
-        System.Collections.IList sections = EvaluateQuery(GetPrimaryKey(), new QueryKey[] { Annotation.SectionsKey });
+        System.Collections.IList sections = EvaluateQuery(GetPrimaryKey(), new QueryKey[] { Annotation.PropertyChildren });
         if (sections != null)
         {
             // Each item is cast to ProfileFeature2; one that is neither beam, column nor plate
@@ -210,7 +210,7 @@ internal sealed class ConnectionNode : StructuralMember
     {
         // Assumes the primary key is an Annotation; for any other key the cast yields null and the
         // call throws.
-        return (PrimaryKey as Annotation).GetSpec();
+        return (PrimaryKey as Annotation).GetAnchor();
     }
 
     internal devDept.Geometry.Point3D GetLocation()
@@ -225,7 +225,7 @@ internal sealed class ConnectionNode : StructuralMember
 
     internal int GetNodeIndex()
     {
-        return (GetPrimaryKey() as Annotation).GetSpec().GetIndex();
+        return (GetPrimaryKey() as Annotation).GetAnchor().GetIndex();
     }
 
     public override string GetLabel()

@@ -35,7 +35,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         this.SetCalcerLiteral(Radius, false, 15.0);
         this.SetCalcerLiteral(Length, false, 4000.0);
 
-        new dje_zHRYAA4R28AB6LK6CHPXLZTPQV7E57FX3CX8GXRM3MUXG828HDESYHCUR8RX3A6AVNUBMMLUN_ejd(this.atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
+        new DeckSlabWeightCalcer(this.atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
         new TaperedSectionRow(this.atkg(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
     }
 

@@ -109,7 +109,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995077720),
                 null
             ),
-            AnnotationToolCommand.Formula,
+            AnnotationToolCommand.Scalar,
             null,
             null
         );
@@ -222,7 +222,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 StringDecoder.GetString(995079694),
                 null
             ),
-            AnnotationToolCommand.Formula,
+            AnnotationToolCommand.Scalar,
             null,
             null
         );

@@ -8,8 +8,8 @@ using Dialogs;
 [Serializable]
 internal sealed class DynamicRecordExporter : ExporterBase
 {
-	private SheetLayout layout;
-	internal DynamicRecordExporter(ExportContext context, CalcerKey key, SheetLayout sheet) : base(context, key, false, StringDecoder.GetString(994725065)) { layout = sheet; }
+	private NTColumn layout;
+	internal DynamicRecordExporter(CalcerNode context, CalcerKey key, NTColumn sheet) : base(context, key, false, StringDecoder.GetString(994725065)) { layout = sheet; }
 	/// <summary>
 	/// Returns false with a null result as soon as any required value is missing, so callers never
 	/// see a partial row list. Missing values are not defaulted.
@@ -22,7 +22,7 @@ internal sealed class DynamicRecordExporter : ExporterBase
 		// ValuePair. Otherwise they pair it with an empty source.
 		ICalcerHost source = hostPair != null ? hostPair.First() : new EmptyDataSource(System.Array.Empty<ICalcerHost>());
 		ValuePair pair;
-		DisplayOption display;
+		NTSectionBeam display;
 		Comment comment;
 		GroupInfo group;
 		BodyRegistry body;
@@ -57,32 +57,32 @@ internal sealed class DynamicRecordExporter : ExporterBase
 		}
 		CalcItemHandle handle = (dynamic)flagValue;
 		rows = new System.Collections.Generic.List<System.Collections.Generic.IEnumerable<System.ValueTuple<string, object[]>>>();
-		if (!host.TryGetValue2(SheetLayout.GroupKey, out object groupValue))
+		if (!host.TryGetValue2(NTColumn.ResultCalc, out object groupValue))
 		{
 			result = null;
 			return false;
 		}
 		group = (dynamic)groupValue;
-		if (!host.TryGetValue2(SheetLayout.ModeKey, out object modeValue))
+		if (!host.TryGetValue2(NTColumn.SectionCalc, out object modeValue))
 		{
 			result = null;
 			return false;
 		}
 		display = (dynamic)modeValue;
-		if (!host.TryGetValue2(SheetLayout.WidthKey, out object widthValue))
+		if (!host.TryGetValue2(NTColumn.LeftCalc, out object widthValue))
 		{
 			result = null;
 			return false;
 		}
 		// Width is required here but only written in the final row, after all node rows.
 		double width = (dynamic)widthValue;
-		if (!host.TryGetValue2(SheetLayout.HeightKey, out object heightValue))
+		if (!host.TryGetValue2(NTColumn.RightCalc, out object heightValue))
 		{
 			result = null;
 			return false;
 		}
 		double height = (dynamic)heightValue;
-		if (!host.TryGetValue2(SheetLayout.ScaleKey, out object scaleValue))
+		if (!host.TryGetValue2(NTColumn.ScaleCalc, out object scaleValue))
 		{
 			result = null;
 			return false;
@@ -90,22 +90,22 @@ internal sealed class DynamicRecordExporter : ExporterBase
 		double scale = (dynamic)scaleValue;
 		// Only the scaled display mode appends a scale pair to the first two rows. In every other
 		// mode those rows have one fewer pair.
-		if (display.Mode == DisplayMode2.Scaled)
+		if (display.SectionType == DisplayMode2.Scaled)
 		{
-			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(994758952) }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757994), new object[] { comment.GetText() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994606328), new object[] { scale }) });
-			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758141), new object[] { group.GetName() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758029), new object[] { display.GetModeName() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994606218), new object[] { scale }) });
+			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(994758952) }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757994), new object[] { comment.GetName() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994606328), new object[] { scale }) });
+			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758141), new object[] { group.GetName() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758029), new object[] { display.ToString() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994606218), new object[] { scale }) });
 		}
 		else
 		{
-			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(994758952) }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757994), new object[] { comment.GetText() }) });
-			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758141), new object[] { group.GetName() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758029), new object[] { display.GetModeName() }) });
+			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(994758952) }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994757994), new object[] { comment.GetName() }) });
+			rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758141), new object[] { group.GetName() }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758029), new object[] { display.ToString() }) });
 		}
 		// The height row always comes after the two settings rows and before any node rows.
 		// Consumers that read by position depend on this order.
 		rows.Add(new System.ValueTuple<string, object[]>[] { new System.ValueTuple<string, object[]>(StringDecoder.GetString(994759173), new object[] { title }), new System.ValueTuple<string, object[]>(StringDecoder.GetString(994758101), new object[] { height }) });
 		// An empty node list still yields a valid result with just the settings, height and width
 		// rows.
-		foreach (BaseNode node in layout.Body.Nodes)
+		foreach (BaseNode node in layout.sheet.Nodes)
 		{
 			// Each node gets a fresh pair, so values read for one node never carry over to the
 			// next.

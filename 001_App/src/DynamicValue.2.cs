@@ -58,7 +58,7 @@ internal sealed partial class DynamicValue : StructuralMember
         {
             // Incoming points are passed through TransformPoint once, here, so every later use of
             // the points array sees transformed coordinates.
-            points = points.Select(TransformPoint).ToArray();
+            points = points.Select(GetSource().Snap).ToArray();
         }
         Depth = depth;
         // With no separate target, all target queries below read from the source itself.
@@ -353,8 +353,8 @@ internal sealed partial class DynamicValue : StructuralMember
             if (flagged != null)
             {
                 hasPendingUpdate = false;
-                Bulge = EvaluateQuery(target, new CalcerKey[] { EntityRelation.BulgeKey });
-                Sweep = EvaluateQuery(target, new CalcerKey[] { EntityRelation.SweepKey });
+                Bulge = EvaluateQuery(target, new CalcerKey[] { EntityRelation.OffsetXProperty });
+                Sweep = EvaluateQuery(target, new CalcerKey[] { EntityRelation.OffsetYProperty });
                 if (source is ColumnEntity)
                 {
                     IsConnected = true;
@@ -366,7 +366,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 if (points == null)
                 {
                     PlanarPoints = new List<Point3D>();
-                    foreach (PointObject node in flagged.GetPoints())
+                    foreach (CornerPoint node in flagged.Elements)
                     {
                         PlanarPoints.Add(analysis.GetNodePosition(node, GetOwnerModel().Model.UseAltAxis, 0, null));
                         WeightedPoints.Add((PlanarPoints.Last(), node));
@@ -530,7 +530,7 @@ internal sealed partial class DynamicValue : StructuralMember
                         {
                             // The compact view reads a different reversed flag from the same
                             // target.
-                            IsReversed = EvaluateQuery(target, new CalcerKey[] { App.Views.UIChanger.IsCompact() ? OffsetKind.ReversedCompactKey : OffsetKind.ReversedKey });
+                            IsReversed = EvaluateQuery(target, new CalcerKey[] { App.Views.UIChanger.IsCompact() ? OffsetKind.IsMirrored : OffsetKind.IsLocked });
                         }
                         else
                         {

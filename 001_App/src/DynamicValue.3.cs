@@ -27,7 +27,7 @@ internal sealed partial class DynamicValue : StructuralMember
 
 				if (Texture != null)
 				{
-					Cost = EvaluateQuery(Texture, new[] { AxisKind3.StartCostKey });
+					Cost = EvaluateQuery(Texture, new[] { AxisKind3.HeaderDescriptor });
 				}
 			}
 			else
@@ -38,7 +38,7 @@ internal sealed partial class DynamicValue : StructuralMember
 
 				if (Texture != null)
 				{
-					Cost = EvaluateQuery(Texture, new[] { AxisKind3.EndCostKey });
+					Cost = EvaluateQuery(Texture, new[] { AxisKind3.RowDescriptor });
 				}
 
 				Point3D c = i[0];

@@ -44,7 +44,7 @@ internal sealed class EdgeRef : ChildRef
 	/// <summary>
 	/// Reads the descriptor of ChildItem2, not either of the two literals declared in this class.
 	/// </summary>
-	internal UnitNode ConvertToUnit() => GetCalcerValue(ChildItem2.Descriptor);
+	internal LoadCaseElement ConvertToUnit() => GetCalcerValue(ChildItem2.Descriptor);
 
 	internal ChangeRecord ConvertToValue() => GetCalcerValue(NumberLiteral);
 }

@@ -78,7 +78,7 @@ internal sealed class ElementClassifier : NodeBase
         }
         else
         {
-            if (element is CurvedFrameEntity)
+            if (element is ArcFrame)
             {
                 return new object[] {
                     new ElementTag(StructureKind.FrameArc)
@@ -221,7 +221,7 @@ internal sealed class ElementClassifier : NodeBase
                                 new ElementTag(StructureKind.BasePlate)
                             };
                         }
-                        if (element is ShearReinforcementElement)
+                        if (element is PointSceneObject)
                         {
                             return new object[] {
                                 new ElementTag(StructureKind.ShearReinforcement)

@@ -28,7 +28,7 @@ internal sealed class ElementNode : NodeBase
             double range;
             byte red, green;
             var isAbove = false;
-            var measure = Enumerable.FirstOrDefault(Enumerable.Where<DynamicValue>(dje_zEYAPBGP5R9U5SHZ_ejd.GetMeasures(builder), f => ReferenceEquals(f.GetPrimaryKey(), arc)));
+            var measure = Enumerable.FirstOrDefault(Enumerable.Where<DynamicValue>(ItemSource.GetMeasures(builder), f => ReferenceEquals(f.GetPrimaryKey(), arc)));
             if (measure is object)
             {
                 // Strictly greater, so an element level with the measure's minimum Z keeps the

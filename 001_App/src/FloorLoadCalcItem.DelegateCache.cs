@@ -31,6 +31,23 @@ internal sealed partial class FloorLoadCalcItem
             return b.Z;
         }
 
+        /// <summary>A missing point (DynamicValue's other constructor spells the same IsValidated test out: point == null).</summary>
+        internal bool IsEmptyPoint(Point3D b)
+        {
+            return b == null;
+        }
+
+        internal bool IsEmptyPointAlt(Point3D b)
+        {
+            return b == null;
+        }
+
+        /// <summary>A segment-profile member (Program.ApplyContactIntersections casts each pick to SegmentProfile; ItemRegistry spells the same filter out).</summary>
+        internal bool IsAssemblyNode(StructuralMember b)
+        {
+            return b is SegmentProfile;
+        }
+
         /// <summary>Both end points of a contour segment, start first.</summary>
         internal IEnumerable<Point3D> SegmentEndpoints(Segment3D b)
         {

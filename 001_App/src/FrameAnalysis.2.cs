@@ -333,7 +333,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     {
                         // The second pass can raise the same reference EndCap again, so the final
                         // value is the maximum over both groupings.
-                        reference.EndCap = Math.Max(reference.EndCap, group.Max(member => ComputeWeight(reference, member)));
+                        reference.EndCap = Math.Max(reference.EndCap, group.Max(member => new PairContextB { Reference = reference }.ComputeWeight(member)));
                     }
                 }
             }

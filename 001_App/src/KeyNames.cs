@@ -41,12 +41,12 @@ internal abstract class KeyNames : CalcerBase
                                                                                       null, false, false);
 
     /// <summary>
-    /// Only calc-list entries that are Joint_Loss_Output_Modeler are offered as check-box choices;
+    /// Only calc-list entries that are ConcreteMaterial (the kind of the GetRecordSet() default) are offered as check-box choices;
     /// every other kind is filtered out here.
     /// </summary>
     internal CalcItem<ConvertedValue> GetFilteredItems()
     {
-        return CalcItem<ConvertedValue>.GetOrCreate(false, damageChain, damageChain, this, false, true, GetCommand().BuildCalcList().Where(b => b is Joint_Loss_Output_Modeler), ColumnMode.CheckBox, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.StaticText, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, damageChain, damageChain, this, false, true, GetCommand().BuildCalcList().Where(b => b is ConcreteMaterial), ColumnMode.CheckBox, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.StaticText, null, false, null);
     }
     internal AlignmentProperty BuildFilterView()
     {

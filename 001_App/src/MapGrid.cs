@@ -62,9 +62,9 @@ internal sealed class MapGrid : CalcerBase
         ChoiceValue siteval;
         TierValue risklevel;
         AgeValue siteref;
-        RegionModel ansguid = appinfo.GetApplicationModel().GetRegion();
+        InputMap ansguid = appinfo.GetApplicationModel().GetRegion();
         MapGrid ioref = appinfo.GetApplicationModel().GetBrushSet();
-        siteval = appinfo.ApplyConversions(ansguid, new ReadOnlyMemberDecl[] { RegionModel.ChoiceDescriptor });
+        siteval = appinfo.ApplyConversions(ansguid, new ReadOnlyMemberDecl[] { ChoiceField.ChoiceKey });
         risklevel = appinfo.ApplyConversions(ioref, new ReadOnlyMemberDecl[] { TierDescriptor });
         ioval = appinfo.ApplyConversions(ioref, new ReadOnlyMemberDecl[] { PaymentModeDescriptor });
         ansval = appinfo.ApplyConversions(ioref, new ReadOnlyMemberDecl[] { RiskDescriptor });

@@ -35,6 +35,22 @@ internal sealed class MatFoundationElement : FoundMat
 
     internal ArgKind Kind => GetValue(KindKey) is ArgKind kind ? kind : default(ArgKind);
 
+    /// <summary>The corner list under the callers' name (RegionUnionTool, ChamferCommand).</summary>
+    internal List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> dje_zKPQDETNSBG34PJA_ejd => Corners;
+
+    /// <summary>The corners RegionProfile builds the mat's outline from.</summary>
+    internal IEnumerable<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> __n8c91571ded3d36ae70fb66a5() => Corners;
+
+    /// <summary>The story element the mat was placed on (as NodeMerger.awoc).</summary>
+    internal BuildingElement awoc() => GetSourceInfo();
+
+    /// <summary>The property row of the mat's section (as CalcerBase's name/caption rows); its Value is
+    /// the section the merge and chamfer tools hand back to BuildFoundMat.</summary>
+    internal AlignmentProperty __n7034638be5daa6096a68d1c7()
+    {
+        return AlignmentProperty.GetOrCreate(this, SectionKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetContext(), CaseTextSource);
+    }
+
     /// <summary>The outline's points as the factory takes them, each moved by the offset given.</summary>
     internal WeightedEntry[] GetEntries(double dx, double dy)
     {

@@ -108,7 +108,7 @@ internal sealed class MaterialPlacementTool : ToolBase
                     typeof(Contour),
                     false,
                     true,
-                    ((StopLayout)GetLayout()).GetDrawing().CreateTreeGroup().OrderBy(a => a.GetTypeName()),
+                    ((StopLayout)GetLayout()).GetDrawing().CreateTreeGroup().OrderBy(a => a.GetName()),
                     false,
                     StringDecoder.GetString(994812518),
                     false

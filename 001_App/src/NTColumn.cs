@@ -121,7 +121,7 @@ internal sealed class NTColumn : Assignment {
         y = e.ApplyConversions(p, new NTCalcMetaProp[] { CursorKeys.PrimaryCalcer });
         z = e.ApplyConversions(p, new NTCalcMetaProp[] { CursorKeys.SecondaryCalcer });
         r = e.ApplyConversions(p, new NTCalcMetaProp[] { CursorKeys.TertiaryCalcer });
-        by = e.ApplyConversions(p, new NTCalcMetaProp[] { CursorKeys.OffsetCalcer });
+        by = e.ApplyConversions(p, new NTCalcMetaProp[] { CursorKeys.QuaternaryCalcer });
         // Children whose coefficient is exactly zero add no line at all, even when they have a
         // unit or an offset.
         if (r != 0d) {

@@ -72,13 +72,13 @@ internal sealed class PageSettings : EntityBase {
         AddColumn(CreateHighThresholdColumn());
     }
     /// <summary>
-    /// Only SummaryRow entries from BuildCalcList are offered. An empty list or one with no
-    /// SummaryRow gives the column no choices.
+    /// Only ConcreteMaterial entries (the kind of the GetRecordSet() default) from BuildCalcList are offered. An empty list or one with no
+    /// ConcreteMaterial gives the column no choices.
     /// </summary>
     internal CalcItem<ConvertedValue> CreatePagesColumn() {
         // The cast lets Enumerable.Where run over BuildCalcList's result as a sequence of
         // ConvertedValue.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, PagesDescriptor, PagesDescriptor, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>((System.Collections.Generic.IEnumerable<ConvertedValue>)command.BuildCalcList(), value => value is SummaryRow), ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, PagesDescriptor, PagesDescriptor, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>((System.Collections.Generic.IEnumerable<ConvertedValue>)command.BuildCalcList(), value => value is ConcreteMaterial), ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     internal CalcItem<Rebar> CreateCountColumn() {
         // The Rebar choices come from the command's loop list, which is passed through without

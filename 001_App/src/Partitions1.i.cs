@@ -51,13 +51,13 @@ internal sealed partial class SensitivityMeasureSet
 
 	internal static readonly ValueDescriptor MaturityDescriptor = new ValueDescriptor(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994595996)), StringDecoder.GetString(994596017), StringDecoder.GetString(994596673), StringDecoder.GetString(994594501), null), typeof(ItemSlot), null, false, false);
 
-	internal static readonly TypedValueNode ShiftDescriptor = new TypedValueNode(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994596716)), StringDecoder.GetString(994831489), StringDecoder.GetString(994596609), StringDecoder.GetString(994594501), null), AnnotationToolCommand.RatioStyle, null, null);
+	internal static readonly TypedValueNode ShiftDescriptor = new TypedValueNode(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994596716)), StringDecoder.GetString(994831489), StringDecoder.GetString(994596609), StringDecoder.GetString(994594501), null), AnnotationToolCommand.Standard2, null, null);
 
 	internal static readonly ValueDescriptor BucketDescriptor = new ValueDescriptor(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994596660)), StringDecoder.GetString(994596841), StringDecoder.GetString(994812874), StringDecoder.GetString(994594501), null), typeof(BucketItem), null, false, false);
 
 	internal static readonly ValueDescriptor EnabledDescriptor = new ValueDescriptor(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994596856)), StringDecoder.GetString(994596781), StringDecoder.GetString(994596795), StringDecoder.GetString(994594501), null), typeof(bool), null, false, false);
 
-	internal static readonly TypedValueNode ValueKey = new TypedValueNode(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994596478)), StringDecoder.GetString(994596371), StringDecoder.GetString(994830559), StringDecoder.GetString(994594501), null), AnnotationToolCommand.FactorStyle, null, null);
+	internal static readonly TypedValueNode ValueKey = new TypedValueNode(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994596478)), StringDecoder.GetString(994596371), StringDecoder.GetString(994830559), StringDecoder.GetString(994594501), null), AnnotationToolCommand.Standard3, null, null);
 
 	internal static readonly ValueDescriptor FrequencyDescriptor = new ValueDescriptor(typeof(SensitivityMeasureSet), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994596411)), StringDecoder.GetString(994810521), StringDecoder.GetString(994596588), StringDecoder.GetString(994592685), null), typeof(Coordinate2), null, false, false);
 
@@ -86,10 +86,10 @@ internal sealed partial class SensitivityMeasureSet
 			SetCalcerLiteral(ValueKey, false, target6);
 			return;
 		}
-		new WrappedValueResolver(GetCalcer(ShiftDescriptor, false), ShiftDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.Ratio);
-		new WrappedValueResolver(GetCalcer(MaturityDescriptor, false), MaturityDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.Slot);
+		new WrappedValueResolver(GetCalcer(ShiftDescriptor, false), ShiftDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.OpacityStepsProperty);
+		new WrappedValueResolver(GetCalcer(MaturityDescriptor, false), MaturityDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.SelectedItemProperty);
 		// Tenor resolves from the region, while every other resolved input uses the calc engine.
-		new WrappedValueResolver(GetCalcer(InfoKey, false), InfoKey, GetToolCommand().GetRegion(), string.Empty, ChoiceKeys.Selection);
+		new WrappedValueResolver(GetCalcer(InfoKey, false), InfoKey, GetToolCommand().GetRegion(), string.Empty, ChoiceField.ChoiceKey);
 		// Only bucket, enabled flag and tolerance differ between primary and secondary. Shift,
 		// maturity and tenor resolve the same way in both.
 		if (b == CalculationPhase.Primary)

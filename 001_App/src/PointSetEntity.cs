@@ -65,7 +65,7 @@ internal sealed class PointSetEntity : StructuralMember
 				}
 			}
 			this.points = new List<Point3D>();
-			foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node in hatch.__n8c91571ded3d36ae70fb66a5())
+			foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node in hatch.Nodes)
 			{
 				this.points.Add(analysis.GetNodePosition(node, this.GetOwnerModel().Model.ugp, 0, null));
 				this.WeightedPoints.Add(new ValueTuple<Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(this.points.Last<Point3D>(), node));

@@ -37,7 +37,7 @@ sealed class PointTupleConverter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZE
 			success = false;
 		}
 
-		if ( !host.TryGetValue2 ( dje_zL3CAHW4RMWQZQR7Y6PR8KPTGB8923DJ2S8F3SDEG_ejd.Definition, out object definition ) )
+		if ( !host.TryGetValue2 ( DoubleLiteralCalcer.Definition, out object definition ) )
 		{
 			success = false;
 		}

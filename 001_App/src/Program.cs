@@ -209,7 +209,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
       return(  (x,y,z)) ;
       } 
 
-   internal Point3D GetNodePosition(NodeReference   node,bool   current,int   offset,BuildingLevel   level)
+   internal Point3D GetNodePosition(NodeReference   node,bool   current,int   offset = 0,BuildingLevel   level = null)
       {
       if (current) {
          return new Point3D   (CurrentStates[node] .X,CurrentStates[node] .Y,CurrentStates[node] .Z) ;

@@ -17,9 +17,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         var choiceSource = GetSource().ahfv();
         ArgumentFlags flags = GetSource().ahfw();
 
-        double dx = ApplyConversions(axisKind, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind.ajnx });
+        double dx = ApplyConversions(axisKind, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind.OpacityStepsProperty });
         ChoiceValue choice = ApplyConversions(choiceSource,
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { dje_zMDHKZQPMRE7EJ8FGUSS9RVHE5T7A_ejd.asff });
+            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChoiceField.ChoiceKey });
         double dc = 0d;
         switch (choice.Kind)
         {

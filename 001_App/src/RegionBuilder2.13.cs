@@ -83,7 +83,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // before comparing.
             double offsetX = argument.GetPlacement().GetOffsetX(FindEntity(argument.GetEntityRef()), true);
             double offsetY = argument.GetPlacement().GetOffsetY(FindEntity(argument.GetEntityRef()), true);
-            foreach (ValuationInputs input in argument.Inputs
+            foreach (ValuationInputs input in argument.Sources
                 .Where((ValuationInputs i) => i.Bounds != null))
             {
                 minX = Math.Min(minX, offsetX + input.Bounds.X);

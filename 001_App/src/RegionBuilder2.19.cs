@@ -163,7 +163,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // A surface is kept only when its contour's layer name differs from the decoded name.
             // The != compares strings ordinally and is case-sensitive, so a name that differs only
             // in case still counts as a different layer.
-            return hatch != null && hatch.GetContour().GetLayerName() != StringDecoder.GetString(994825215);
+            return hatch != null && hatch.GetContour().GetName() != StringDecoder.GetString(994825215);
         }
 
         internal Region ToPrimaryRegion(RegionEntry entry)

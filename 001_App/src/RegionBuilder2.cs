@@ -288,7 +288,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         // Each setting is read through ApplyConversions with one key. These values replace the
         // field defaults of 300 by 100 for the page size.
-        BaseOffset = ApplyConversions(command, new ConversionKey[] { AnnotationToolCommand.BaseOffsetKey });
+        BaseOffset = ApplyConversions(command, new ConversionKey[] { AnnotationToolCommand.LengthNode });
         pageWidth = ApplyConversions(GetSource().GetFontSet(), new ConversionKey[] { FontSetKeys.PageWidth });
         pageHeight = ApplyConversions(GetSource().GetFontSet(), new ConversionKey[] { FontSetKeys.PageHeight });
         // The list starts empty for every instance, whatever state an earlier builder left behind.

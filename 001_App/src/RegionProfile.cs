@@ -40,7 +40,7 @@ internal sealed class RegionProfile : StructuralMember
 
     internal double stepDepth = 5;
     internal double stepWidth = 2;
-    internal PatternSpec pattern = new PatternSpec(dje_zNTYAJRQ5ATQP547GEXB2SV56JCTL7ACE8GV4PT5ESMPPESQ_ejd.Single);
+    internal PatternSpec pattern = new PatternSpec(PatternKind.Single);
 
     internal RegionProfile(AnnotationToolCommand command, Dialogs.ICalcerHost host, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd element, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd parent, FrameAnalysis analysis, FramePlanItem planItem = null) : base(command, host, analysis, element, parent, StringDecoder.GetString(995004804))
     {
@@ -114,10 +114,10 @@ internal sealed class RegionProfile : StructuralMember
                         dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd orientationInfo = EvaluateQuery(boundary, ArgSet.ScaleProperty);
                         Bounds bounds = EvaluateQuery(boundary, ArgSet.SectionProperty);
                         bool flag = EvaluateQuery(boundary, ArgSet.IsActiveProperty);
-                        // Anchors whose fcd() is null are dropped. Each kept anchor is paired with
+                        // Anchors whose GetUnit() is null are dropped. Each kept anchor is paired with
                         // whether offsetDistance is nonzero.
                         if (bounds != null)
-                            pendingEntries.AddRange(bounds.asot(command, num2, flag, this, orientationInfo.Value == Orientation2.Horizontal, offsetDistance, false).Where(anchor => anchor.fcd() != null).Select(ToEntry));
+                            pendingEntries.AddRange(bounds.CreateResults(command, num2, flag, this, orientationInfo.Value == Orientation2.Horizontal, offsetDistance, false).Where(anchor => anchor.GetUnit() != null).Select(ToEntry));
                     }
                     CollectLoads();
                 }

@@ -25,7 +25,7 @@ internal sealed class ArcCalcer : ComputedCalcer
         bool ok = true;
 
         object context;
-        if (!host.TryGetValue2(AnnotationToolCommand.ContextKey, out context))
+        if (!host.TryGetValue2(AnnotationToolCommand.agpp, out context))
         {
             ok = false;
         }
@@ -103,14 +103,14 @@ internal sealed class ArcCalcer : ComputedCalcer
                 double angle = Math.Acos(distance / radius);
                 double rise = radius * Math.Sin(angle);
                 double height = topLevel - radius + rise + offset;
-                // Only the height goes through ConvertLength; the centre coordinates are returned
+                // Only the height goes through RoundValue; the centre coordinates are returned
                 // as read.
-                result = (centerX, centerY, AnnotationToolCommand.ConvertLength(height));
+                result = (centerX, centerY, AnnotationToolCommand.RoundValue(height));
             }
             else
             {
                 double height = topLevel - radius + offset;
-                result = (centerX, centerY, AnnotationToolCommand.ConvertLength(height));
+                result = (centerX, centerY, AnnotationToolCommand.RoundValue(height));
             }
         }
         else

@@ -64,13 +64,13 @@ internal sealed class SpatialEntityDeserializer : ValueSourceBase
         }
         Rebar innerRebar = (dynamic)innerDiameterValue;
 
-        Dimension dimension = (dynamic)rebar.Get(Rebar.Label2);
+        Dimension dimension = (dynamic)rebar.GetValue(Rebar.Label2);
         ValuePair measured = new ValuePair(source, dimension);
-        double primary = (dynamic)measured.Get(Dimension.Primary);
+        double primary = (dynamic)measured.Get(Dimension.YieldStress);
         double secondary = (dynamic)measured.Get(ConvertedValue.SecondaryProperty);
 
         object thicknessValue;
-        if (!host.TryGetValue2(BeamDesign.Thickness, out thicknessValue))
+        if (!host.TryGetValue2(BeamDesign.Height, out thicknessValue))
         {
             result = null;
             return false;

@@ -21,11 +21,11 @@ internal sealed class SymbolNode2 : NodeBase {
             var member = ItemSource.GetEntities(region).FirstOrDefault(ba => (ba.GetPrimaryKey() == target));
             if ((member != null)) {
                 var records = ItemSource.GetCircleRecords(region);
-                System.Collections.IList linked = member.EvaluateQuery(target, new QueryTerm[] { SceneObject.ChildrenProperty });
-                var shared = new System.Collections.Generic.List<SymbolRecord>();
-                // Every element of the linked list is cast to SymbolRecord, so a different element
+                System.Collections.IList linked = member.EvaluateQuery(target, new QueryKey[] { SceneObject.ChildrenProperty });
+                var shared = new System.Collections.Generic.List<MaterialGroup>();
+                // Every element of the linked list is cast to MaterialGroup, so a different element
                 // type throws here.
-                foreach (SymbolRecord record in linked) {
+                foreach (MaterialGroup record in linked) {
                     // The active item is fetched again on each pass, so every record is checked
                     // against the current one.
                     if ((record != region.GetSource().GetActiveItem())) {

@@ -80,7 +80,7 @@ namespace PrilaFens
                 // Only the first pending callback with the shortcut's Id is started. Key handling
                 // below still runs after it.
                 var co = LanguageResolver.PendingCallbacks.Where(b => b.GetCurrentEntry().GetId() == shortkey.Key).FirstOrDefault();
-                if(co is not null) co.Start();
+                if(co is ItemButton button) button.PerformInvoke();
             }
             if (e.Key == Key.Escape)
             {

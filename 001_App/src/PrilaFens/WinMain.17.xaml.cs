@@ -230,7 +230,7 @@ namespace PrilaFens
             var autoSelectObject = new GeometryExporter(StringDecoder.GetString(994793272));
             // Only checked items are registered. With nothing checked no dialog opens and no set
             // is saved.
-            foreach (var tag in masterSelectObject.Items.Where(b => b.IsChecked == true))
+            foreach (var tag in masterSelectObject.Items.Where(b => b.HasSelection()))
                 autoSelectObject.RegisterGroup(tag);
 
             if (autoSelectObject.GroupNames.Any())

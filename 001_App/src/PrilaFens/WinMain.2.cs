@@ -200,10 +200,10 @@ namespace PrilaFens
 						// MBuilding, whichever story the block sits on.
 						double rotation = 0.017453292519943295 * MBuilding.GetItems().First().ResolveCached(block.Element, new CalcerKey[]
 						{
-							DrawingStep.RotationKey
+							ColumnDrawingBase.DescriptionDescriptor
 						});
 						double scale = block.GetValue(BlockSource.ScaleFactor);
-						bool useColor = block.GetValue(BlockSource.UseColor);
+						bool useColor = block.GetValue(BlockSource.ShowBorder);
 						(bool, byte, byte, byte, byte)? colorValue = block.GetValue(CalcerKeys2.ColorValue);
 
 						// Scaling, rotation and translation together place the block: scale and
@@ -807,12 +807,12 @@ namespace PrilaFens
 			FramePlanItem[] primaryItems = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				FramePlanItem item = b as FramePlanItem;
-				return item != null && item.IsPrimary();
+				return item != null && item.IsColumn();
 			}).Cast<FramePlanItem>().Distinct().ToArray();
 			FramePlanItem[] secondaryItems = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				FramePlanItem item = b as FramePlanItem;
-				return item != null && !item.IsHidden() && !item.IsPrimary();
+				return item != null && !item.IsHidden() && !item.IsColumn();
 			}).Cast<FramePlanItem>().Distinct().ToArray();
 			DynamicValue[] reportedValues = MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsReportedDynamicValue)).Cast<DynamicValue>().Distinct().ToArray();
 			DynamicValue[] cappedValues = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>

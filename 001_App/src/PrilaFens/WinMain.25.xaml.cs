@@ -378,7 +378,7 @@ namespace PrilaFens
 
 		private void btn_ShellSectionsArchWall(object sender, RoutedEventArgs e)
 		{
-			CombinationsDialog dialogFileLogs = new CombinationsDialog(building, building.CreateStartCaseList(), new CalcerDescriptor(new ResourceKey(8, StringDecoder.GetString(994786670)), StringDecoder.GetString(994786563), StringDecoder.GetString(994786563), string.Empty), true, null, string.Empty, null, true, false);
+			CombinationsDialog dialogFileLogs = new CombinationsDialog(building, building.CreateSecondCaseTable(), new CalcerDescriptor(new ResourceKey(8, StringDecoder.GetString(994786670)), StringDecoder.GetString(994786563), StringDecoder.GetString(994786563), string.Empty), true, null, string.Empty, null, true, false);
 			DialogShow(dialogFileLogs, winMainThis, StringDecoder.GetString(994786563), delegate(bool dialogStatus)
 			{
 				IsInSubDialogs = dialogStatus;

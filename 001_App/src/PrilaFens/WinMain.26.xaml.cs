@@ -188,9 +188,9 @@ namespace PrilaFens
             else if (Is(994787066))
             {
                 // Opens its own dialog and returns, choosing compact or full design parameters
-                // from ViewSettings.IsCompact() at click time.
+                // from UIChanger.IsCompact() at click time.
                 var dialog = new CombinationsDialog(building,
-                    ViewSettings.IsCompact() ? building.GetCompactDesignParameters() : building.GetDesignParameters(),
+                    UIChanger.IsCompact() ? building.GetCompactDesignParameters() : building.GetDesignParameters(),
                     CreateInfo(994772562, 994772487, 994772487),
                     true, null, string.Empty, null, false, false);
                 // The callback lets DialogShow toggle IsInSubDialogs while the dialog is open.
@@ -199,7 +199,7 @@ namespace PrilaFens
             }
             else if (Is(994786975))
             {
-                model = building.CreateChartCommand();
+                model = building.CreateTreeGroup();
                 commandParameters = CreateInfo(994772500, 994772681, 994772681);
             }
             else if (Is(994786976))
@@ -250,7 +250,7 @@ namespace PrilaFens
             }
             else if (Is(994786957))
             {
-                model = building.CreateDesignCommand();
+                model = building.DesignSheets;
                 commandParameters = CreateInfo(994773421, 994773062, 994773062);
             }
             else if (Is(994786966))

@@ -345,7 +345,7 @@ namespace PrilaFens
                                             (Material)(object)building.buildings.FirstOrDefault(_frame.MatchesHash),
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesFirstValue).Key,
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesSecondValue).Key,
-                                            _frame.Section.Cover(), _frame.Section.NUM_Rebar(), false, false, 15, true);
+                                            _frame.Section.GetCover(), _frame.Section.NUM_Rebar(), false, false, 15, true);
                                         obj.GetPrimaryKey().SetCalcerLiteral(NodeMerger.SourceProperty, false, _SH_INST);
                                         MBuilding.FrameSections[_SH_INST] = _frame.Section;
                                         continue;

@@ -74,7 +74,7 @@ namespace PrilaFens
             {
                 if (command is IMarkedItem comExisted)
                 {
-                    var inputMehod = comExisted.GetInputMethod();
+                    var inputMehod = comExisted.GetItemKey();
                     if (inputMehod is DrawMode input)
                     {
                         WinMain.IsInDrawingMode = input;
@@ -100,9 +100,9 @@ namespace PrilaFens
                     SelectedObjects = null;
                     OnModelChanged(null, null);
                 }
-                if (command is LinePointItem exist)
+                if (command is IProfileSource exist)
                 {
-                    var iP = exist.GetLastPoint();
+                    var iP = exist.GetProfile();
                     // A point without a second kind is rebuilt with the default root and the
                     // currently selected stories. Its width, height, first kind and count are
                     // kept.
@@ -598,7 +598,7 @@ namespace PrilaFens
             FileInfo newfilename;
             if (fileMain == null)
             {
-                var unitAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), nameof(WinMainView.Default.StepAutoSave), 0);
+                var unitAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), 0);
 
                 string openedPath = StaticStrs.RecentlyOpenFiles;
                 int num;

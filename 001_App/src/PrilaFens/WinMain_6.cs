@@ -131,7 +131,7 @@ namespace PrilaFens
                                 // The tirche length plus twice mw.Length is rounded up to the next
                                 // multiple of 5. Example: 17.2 + 2 * 3 = 23.2, which rounds up to
                                 // 25.
-                                var hbchm = Math.Ceiling((CalcTircheLength(segment, mw.GetOwnerModel().BottomOffset) + 2 * mw.Length) / 5) * 5;
+                                var hbchm = Math.Ceiling((CalcTircheLength(segment, mw.GetOwnerModel().WeightedSegments) + 2 * mw.Length) / 5) * 5;
                                 // Only values above 10 add a row, so a rounded value of exactly 10
                                 // or less is skipped.
                                 if (hbchm > 10)
@@ -212,11 +212,11 @@ namespace PrilaFens
                             // small, takes the sloped results.
                             if (mw.Offset == 0)
                             {
-                                ress = mw.Texture.GetStraightResults(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, mw.GetPrimaryKey()) }));
+                                ress = mw.Texture.GetBeforeItems(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, mw.GetPrimaryKey()) }));
                             }
                             else
                             {
-                                ress = mw.Texture.GetSlopedResults(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, mw.GetPrimaryKey()) }));
+                                ress = mw.Texture.GetAfterItems(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, mw.GetPrimaryKey()) }));
                             }
 
                             foreach (PropertyBag areaItem in ress.Where(b => b.HasAllPairs(new[] { (key: resultType, value: StringDecoder.GetString(994795834)) })))
@@ -288,7 +288,7 @@ namespace PrilaFens
 
                             if (capped.Hatch != null)
                             {
-                                IEnumerable<PropertyBag> ress = capped.Hatch.GetResults(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, capped.GetPrimaryKey()) }));
+                                IEnumerable<PropertyBag> ress = capped.Hatch.GetItems(new KeyedValueStore(new (QueryKey, object)[] { (AnnotationToolCommand.Section, capped.GetPrimaryKey()) }));
                                 foreach (PropertyBag areaItem in ress.Where(DelegateCache.FilterAstItem22 ?? (DelegateCache.FilterAstItem22 = DelegateCache.Instance.MatchAstItem22)))
                                 {
                                     PropertyBag wi = new PropertyBag(areaVolume, 1E-6 * len * areaItem.GetFirstValue(), len * areaItem.GetSecondValue(), areaItem.ToPairs());

@@ -78,7 +78,7 @@ namespace PrilaFens
                         {
                             WinMain.etabs_cSapModel2020.Results.Setup.SetCaseSelectedForOutput(loadCase.Key);
                         }
-                        var eQgravityPlusLiveCombos = etabsData.Braces.Where(DelegateCache.Instance.MatchesCombo);
+                        var eQgravityPlusLiveCombos = etabsData.Braces.Where(DelegateCache.Instance.HasFlagG);
                         foreach (var eQgravityPlusLiveCombo in eQgravityPlusLiveCombos)
                         {
                             WinMain.etabs_cSapModel2020.Results.Setup.SetCaseSelectedForOutput(eQgravityPlusLiveCombo.Key);

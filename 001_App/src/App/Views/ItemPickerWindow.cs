@@ -188,7 +188,7 @@ namespace App.Views
 			{
 				// For typed nodes the value is converted through dynamic to double, which throws
 				// at run time if it is null or has no numeric conversion.
-				new FilterContext((ItemStore)command.GetItems(), (CalcerKeys2)command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext((EntityContainer)command.GetItems(), (CalcerKeys2)command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.OwnerKey, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
 			else
 			{
@@ -196,7 +196,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.DefaultVenue, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.OwnerKey, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
 			// Committing before RefreshList means the new context is already in the model when the
 			// list is rebuilt, so it becomes the single added entry and gets selected.
@@ -218,9 +218,9 @@ namespace App.Views
 			}
 			if (item is TypedValueNode typedNode)
 			{
-				// Created on the primary key's store with EndVenue, unlike the plain add, which
-				// uses the command and DefaultVenue.
-				new FilterContext((ItemStore)command.GetPrimaryKey().GetItems(), (CalcerKeys2)command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				// Created on the primary key's store with the Section key, unlike the plain add, which
+				// uses the command and OwnerKey.
+				new FilterContext((EntityContainer)command.GetPrimaryKey().GetItems(), (CalcerKeys2)command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.Section, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			else
 			{
@@ -228,7 +228,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.EndVenue, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.Section, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			command.GetHistory().Commit();
 			Building.GetHistory().Refresh(StringDecoder.GetString(994818872));
@@ -245,7 +245,7 @@ namespace App.Views
 			{
 				// Named uniquely among the principal's children and placed in the principal's
 				// venue, with visibility and selection flags copied from the site.
-				new FilterContext((ItemStore)principal.GetItems(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetChildContexts(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
+				new FilterContext((EntityContainer)principal.GetItems(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetChildContexts(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
 			}
 			else
 			{
@@ -268,7 +268,7 @@ namespace App.Views
 		{
 			if (typeof(bool).IsAssignableFrom(valueType))
 			{
-				return new AnnotationToolCommand.BooleanQueryBuilder(command);
+				return new AnnotationToolCommand.AlignmentQueryBuilder(command);
 			}
 			if (typeof(OperatorKind).IsAssignableFrom(valueType))
 			{

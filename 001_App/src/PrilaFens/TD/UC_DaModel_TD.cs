@@ -207,7 +207,7 @@ namespace PrilaFens.TD
                         double z = Math.Round(model1.GetBaseElevation() + model1.GetMouseWorldPoint().Z, 2);
 
                         tipStr = "选中点位" + "全局坐标" + x + "," + y + "," + z + "\r\n";
-                        object[] unit_Stores = WinMain.MBuilding.Exe_ETABS_Function(WinMain.MBuilding.GetAnalysisResults(), new AnalysisResultKind[] { AnnotationToolCommand.ClearedLiteral });
+                        object[] unit_Stores = WinMain.MBuilding.Exe_ETABS_Function(WinMain.MBuilding.GetAnalysisResults(), new CalcerKey[] { AnnotationToolCommand.ClearedLiteral });
                         if (unit_Stores != null)
                         {
                             foreach (var store in unit_Stores.OfType<Assignment>().Select(o => o.GetUnitStore()).ToArray())

@@ -376,7 +376,7 @@ namespace PrilaFens.TD
             }
 
             devDept.Eyeshot.ToolBar toolBar = model1.GetToolBar();
-            if (toolBar != null && toolBar.Contains(model1.GetIndicatedToolBarItem()))
+            if (toolBar != null && toolBar.Contains(model1.GetCursorPosition()))
             {
                 return;
             }
@@ -395,7 +395,7 @@ namespace PrilaFens.TD
 
             foreach (object obj in entities.Distinct().ToArray())
             {
-                if (obj is IndicatedEntity entity)
+                if (obj is PlacementCalcer entity)
                 {
                     if (entity.GetOwner() is SceneObject projection)
                     {
@@ -532,9 +532,9 @@ namespace PrilaFens.TD
                     SelectedObjectsAndInvalidate = WinMain.SelectedObjects;
                     return;
                 }
-                else if (item is Dialogs.LinePointItem myCommandLineP)
+                else if (item is Dialogs.IProfileSource myCommandLineP)
                 {
-                    var dp = myCommandLineP.GetPoint();
+                    var dp = myCommandLineP.GetProfile();
                     if (model1.tempGrid != null && this.gridMLineTemp != null)
                     {
                         // In grid view, with tempGrid and gridMLineTemp both set, a point's X

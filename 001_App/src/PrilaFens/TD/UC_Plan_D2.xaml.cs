@@ -241,7 +241,7 @@ namespace PrilaFens.TD
 
                             string r = "X: " + cursorX.ToString() + ", " + cursorY.ToString() + ", " + cursorZ.ToString() + "\n";
 
-                            object[] genResult = WinMain.MBuilding.GetDisplacementByLpr(WinMain.MBuilding.GetSource(), new CommandToken[] { AnnotationToolCommand.ClearedLiteral });
+                            object[] genResult = WinMain.MBuilding.GetDisplacementByLpr(WinMain.MBuilding.GetSource(), new CalcerKey[] { AnnotationToolCommand.ClearedLiteral });
 
                             if (genResult is not null)
                                 foreach (string geOut in genResult.OfType<Assignment>().Select(b => b.GetName()).ToArray())
@@ -979,7 +979,7 @@ namespace PrilaFens.TD
                 SelectedObjectsAndInvalidate = WinMain.SelectedObjects;
                 return;
             }
-            else if (command is ICommandFloorPoint comm1)
+            else if (command is Dialogs.IProfileSource comm1)
             {
                 if (circleTemp != null)
                     circleTemp = null;
@@ -990,18 +990,18 @@ namespace PrilaFens.TD
                 // The preview line starts as a zero-length vertical marker at the command's first
                 // point, from Z 200 to 1000. The next mouse move replaces P1.
                 lineTemp = new Segment3D(
-                    new Point3D(comm1.P0().GetWidth(),
-                    comm1.P0().GetHeight(), 200),
+                    new Point3D(comm1.GetProfile().GetWidth(),
+                    comm1.GetProfile().GetHeight(), 200),
                     new Point3D(
-                    comm1.P0().GetWidth(),
-                comm1.P0().GetHeight(), 1000));
+                    comm1.GetProfile().GetWidth(),
+                comm1.GetProfile().GetHeight(), 1000));
 
-                model1.pointCurrent = new Point3D(comm1.P0().GetWidth(),
-                comm1.P0().GetHeight(), 0);
+                model1.pointCurrent = new Point3D(comm1.GetProfile().GetWidth(),
+                comm1.GetProfile().GetHeight(), 0);
                 isAdded = false;
 
-                circleTemp = new Point3D(comm1.P0().GetWidth(),
-                comm1.P0().GetHeight(), 200);
+                circleTemp = new Point3D(comm1.GetProfile().GetWidth(),
+                comm1.GetProfile().GetHeight(), 200);
             }
             else if (command is IImagesItem comm2)
             {
