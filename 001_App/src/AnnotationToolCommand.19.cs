@@ -223,7 +223,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             defaultSlab.SetProtected(true);
         }
         if (!Enumerable.Any((IEnumerable<PersistentBase>)walls)) {
-            new WallSection(walls, this, StringDecoder.GetString(994737142), 40d, jointSet.GetPrimary(), ShellKind.Thick);
+            new MarkerPlot(walls, this, StringDecoder.GetString(994737142), 40d, jointSet.GetPrimary(), ShellKind.Thick);
         }
         if (!Enumerable.Any((IEnumerable<OpeningBase>)openings)) {
             new CancelCaseCommand(openings, this, StringDecoder.GetString(994737026), CaseOffset.Create(6, 6, 1), 15d);

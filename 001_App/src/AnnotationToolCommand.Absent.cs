@@ -26,6 +26,17 @@ internal sealed partial class AnnotationToolCommand
     internal AxisKind ahfx() => GetCalcEngine();
     internal InputMap ahfv() => GetRegion();
     internal BuildingLevel ahfd() => GetDefaultRoot();
+    // The hosts the load passes read their settings keys from: the document's one AxisKind (as RegionBuilder2.12 reads its
+    // AxisKind keys from ahfx()) and its one ChoiceValue holder, the region (the seismic pass reads the four-kind category,
+    // default Third = factor 1.0, from ahfv(); the wind passes switch the same four kinds, default Third = 1.0).
+    internal AxisKind GetSettings() => GetCalcEngine();
+    internal InputMap GetCategorySettings() => GetRegion();
+    internal InputMap GetChoices() => GetRegion();
+
+    // Every scene object of the model, storey by storey: the drawing-wide form of BuildingElement.GetObjects()/GetElements()
+    // (each storey's objects), as GetPointPairs (AnnotationToolCommand.18.cs) walks them and their children.
+    internal System.Collections.Generic.IEnumerable<SceneObject> GetObjects() => SelectAllItems();
+    internal System.Collections.Generic.IEnumerable<SceneObject> GetElements() => SelectAllItems();
 
     // The lists offered in the property grids (the order of the list builders).
     internal SortedObservableList<AxisKind3> ahbz() => Struct_Br_Sections();
@@ -96,6 +107,11 @@ internal sealed partial class AnnotationToolCommand
     // The list the import makes its contours in (ArgumentPairReader.2.cs: new Contour(calcModel.ContourSections, ...)), the one
     // BuildScene makes the default Contour in (AnnotationToolCommand.19.cs: new Contour(areas, ...)).
     internal ItemCollection<AreaItem> ContourSections => AreaList;
+    // The mat sections the import hands to BuildFoundMat (ArgumentPairReader.6.cs: FoundationSections then ExtraFoundationSections):
+    // the contours of AreaList (FoundMatCommand takes its mat section from AreaList as a Contour), then the list declared beside it
+    // that the defaults seed with the one item named 994825215 (AnnotationToolCommand.3.cs), the name the import's default mat section is found by.
+    internal System.Collections.Generic.IEnumerable<Contour> FoundationSections => System.Linq.Enumerable.OfType<Contour>(AreaList);
+    internal System.Collections.Generic.IEnumerable<Contour> ExtraFoundationSections => System.Linq.Enumerable.OfType<Contour>(SectionItems);
 
     // The unique names of new items (GetUniqueName).
     internal string NextFreeName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
@@ -243,6 +259,10 @@ internal sealed partial class AnnotationToolCommand
     // The overturning-moment Y combinations: BuildList (over Elements) is BuildCommandGroup's twin (the X list,
     // WinMain.25's OverturningMomentX button) with the same three commands, its generator taking agsk where X takes agsi.
     internal SortedObservableList<Annotation2> GetOverturningCombinationsY() => BuildList();
+    // The soil-stress combinations (WinMain.25's LoadCombinationsSoilStress button): the one combination list no other button opens
+    // (BuildingStore, braceRows, parentLayer and Elements are the other four), the service list BuildScene fills with unfactored
+    // (factor 1, no linked pattern) combinations.
+    internal ItemCollection<Annotation2> CreateMainCommand() => Annotations;
     // The calculation items (ItemGroup2 lists its children under the same title, 994773008).
     internal System.Collections.Generic.IEnumerable<CalcItemBase> CreateExportCommands() => CalcItems;
     // A combination term's load case (Cell3.SourceKey): the cases Annotation2 makes its new terms from (AttachUnlinkedSource,

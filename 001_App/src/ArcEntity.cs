@@ -597,6 +597,16 @@ internal sealed class ArcEntity : AreaRef
 		 ButtonStyle.Small);
 	}
 
+	/// <summary>
+	/// The wall's parametric set (the BandPlot the constructor stores under AreaRef.aueu), offered from the
+	/// document's wall sets; it follows the section row as the floor's set row follows its section row
+	/// (IFlaggedElement.BuildAttributeView, BuildPropertyView).
+	/// </summary>
+	internal CalcItem<BandPlot> aufo()
+	{
+		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, aqox().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
+	}
+
 	internal AlignmentProperty LockedProperty()
 	{
 		return AlignmentProperty.GetOrCreate(

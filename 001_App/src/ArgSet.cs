@@ -261,7 +261,7 @@ internal sealed partial class ArgSet : CalcerBase
         double height = GetCalcerValue(HeightProperty);
         double depth = GetCalcerValue(DepthProperty);
         FloorCoverData data = new FloorCoverData(
-            GetDataId(),
+            GetName(),
             section.GetSubtype(),
             section.GetKindId(),
             isActive,

@@ -751,7 +751,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                                                 break;
                                         }
 
-                                        new WallSection(calcModel.WallSections, calcModel, area.Text, wallThickness, wallConcrete, wallKind);
+                                        new MarkerPlot(calcModel.WallSections, calcModel, area.Text, wallThickness, wallConcrete, wallKind);
                                     }
                                 }
                             }

@@ -194,6 +194,34 @@ internal sealed partial class ArgumentPairReader {
 			return b.GetName() == StringDecoder.GetString(994825198);
 		}
 
+		// The six option flags of a table column (ElementSchema's first..sixth, ElementFlag's Option1..6): the importer spells
+		// the fourth token out inline, and SensitivityReport.BuildReport writes the same six flags as these tokens in the same
+		// order (its fourth is that very token).
+		internal bool MatchesUpperToken1(string b)
+		{
+			return b.ToUpper() == StringDecoder.GetString(994826535);
+		}
+
+		internal bool MatchesUpperToken2(string b)
+		{
+			return b.ToUpper() == StringDecoder.GetString(994757274);
+		}
+
+		internal bool MatchesUpperToken3(string b)
+		{
+			return b.ToUpper() == StringDecoder.GetString(994757294);
+		}
+
+		internal bool MatchesUpperToken4(string b)
+		{
+			return b.ToUpper() == StringDecoder.GetString(994757282);
+		}
+
+		internal bool MatchesUpperToken5(string b)
+		{
+			return b.ToUpper() == StringDecoder.GetString(994757302);
+		}
+
 		// The fourth flag of a combination row (its fifth field): the brace pass below spells the same Any out on the same field.
 		internal bool MatchesExactValue4(string b)
 		{

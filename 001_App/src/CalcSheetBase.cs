@@ -10,5 +10,10 @@ internal abstract class CalcSheetBase : CalcerBase
     {
     }
 
-    protected abstract void AddDataRows(IEnumerable rows);
+    /// <summary>Adds a new entry under ParentNode, beside this sheet; subclasses name the hook differently (AddDataRows, OnInitialized): AddDataRows hands on to OnInitialized, so whichever one a subclass overrides runs.</summary>
+    protected virtual void AddDataRows(IEnumerable rows) => OnInitialized(rows);
+
+    protected virtual void OnInitialized(IEnumerable rows)
+    {
+    }
 }

@@ -41,7 +41,7 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
             // rather than null.
             if (!obj.TryGetValue(NamedItem3.Properties, out object value2))
             {
-                e = new ICalcerFeature[0];
+                e = new ShapeResult[0];
                 return false;
             }
 
@@ -49,7 +49,7 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
             double hb = arg.Where((NamedItem2 item) => item.Name == StringDecoder.GetString(994819526)).FirstOrDefault().GetValue();
             // A missing dimension only clears the result flag; building goes on and the feature is
             // still returned.
-            if (!b.TryGetValue2(NamedItem3.Dimension, out object? value3))
+            if (!b.TryGetValue2(NamedItem3.Units, out object? value3))
             {
                 a = false;
             }
@@ -61,13 +61,13 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
             // Diameter from the area of a circle: d = sqrt(4A/π). For an area of 100 this gives
             // about 11.28; a zero area gives zero.
             CircleSection shape = new CircleSection(string.Empty, Math.Sqrt((4.0 * hb) / Math.PI), dimension);
-            ChartSeries obj3 = new ChartSeries(new FeatureTag(EntityKind.Column), null, shape, 5.0, num, num2, new EdgeSpan(RangeKind.Angular, 10.0, 90.0), new EdgeSpan(RangeKind.Angular, 10.0, 90.0), new object[1] { new devDept.Geometry.Point2D(0.0, 0.0) });
-            e = new ICalcerFeature[1] { obj3 };
+            ChartSeries obj3 = new ChartSeries(new EntityTag(EntityKind.Column), null, shape, 5.0, num, num2, new EdgeSpan(RangeKind.Angular, 10.0, 90.0), new EdgeSpan(RangeKind.Angular, 10.0, 90.0), new object[1] { new devDept.Geometry.Point2D(0.0, 0.0) });
+            e = new ShapeResult[1] { obj3 };
             return a;
         }
 
         // Any unit other than Alternate yields no feature but still reports success.
-        e = new ICalcerFeature[0];
+        e = new ShapeResult[0];
         return a;
     }
 }

@@ -1,5 +1,5 @@
 [System.Serializable]
-internal sealed class ColumnDefinitions : CalcerGroup {
+internal sealed class ColumnDefinitions : CalcSheetBase {
     /// <summary>
     /// Assigned only when useDefaults is false, so a table built with defaults keeps this null.
     /// OnInitialized still places this field in a host array.
@@ -119,7 +119,7 @@ internal sealed class ColumnDefinitions : CalcerGroup {
     protected override void OnInitialized(System.Collections.IEnumerable items) {
         // This third calculator is named from ParentNode with index 1 and hosted by
         // primaryCalculator, which is null when the table was built with defaults.
-        new ScoreCalculator(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new Dialogs.ICalcerHost[]{primaryCalculator});
+        new ScoreCalculator(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName((System.Collections.Generic.IEnumerable<object>)ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new Dialogs.ICalcerHost[]{primaryCalculator});
         // The title is set before Refresh so that the refresh picks up the new title.
         GetContext().SetTitle(StringDecoder.GetString(994694141));
         GetContext().Refresh();

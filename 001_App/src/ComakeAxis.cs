@@ -335,13 +335,13 @@ class ComakeAxis : ToolBase
                                 // rotation angle. If the calcer is not ready the angle stays 0,
                                 // and the direction is then measured against the X axis.
                                 var matUserDef = PrilaFens.WinMain.MBuilding.GetAnalyses().First();
-                                seebDb.GetCalcer().Attach(matUserDef, false);
-                                seebDb.GetCalcer().Prepare(matUserDef, false);
+                                seebDb.GetCalcer().ComputeOffsetX(matUserDef, false);
+                                seebDb.GetCalcer().ComputeOffsetY(matUserDef, false);
 
                                 double alp = 0;
-                                if (seebDb.GetCalcer().IsReady())
+                                if (seebDb.GetCalcer().HasRotation())
                                 {
-                                    alp = new ValuePair(matUserDef.Context, seebDb.GetCalcer()).GetValue(GridSystem.RotationAngle);
+                                    alp = new ValuePair(matUserDef.Context, seebDb.GetCalcer()).GetValue(GridSystem.akhs);
                                 }
                                 // The rotation is read in degrees and converted to radians so it
                                 // can be compared with Atan2.

@@ -161,7 +161,7 @@ internal sealed class Comment : Assignment
 			ChildGroupNode groupNode = node as ChildGroupNode;
 			if (groupNode != null)
 			{
-				NamedEntity groupStart = region.ApplyConversions(groupNode, new CalcerKey[] { ChildGroupNode.StartDescriptor });
+				LoadCaseElement groupStart = region.ApplyConversions(groupNode, new CalcerKey[] { ChildGroupNode.StartDescriptor });
 				double groupValue = region.ApplyConversions(groupNode, new CalcerKey[] { ChildGroupNode.ValueDescriptor });
 				groupText += groupStart.GetDisplayName();
 				groupText = groupText + StringDecoder.GetString(994606027) + groupValue.ToString() + StringDecoder.GetString(994832696);
@@ -197,7 +197,7 @@ internal sealed class Comment : Assignment
 			ArrayEvaluationNode arrayNode = node as ArrayEvaluationNode;
 			if (arrayNode != null)
 			{
-				NamedEntity pageInfo = region.ApplyConversions(arrayNode, new CalcerKey[] { ArrayEvaluationNode.PageInfo });
+				LoadCaseElement pageInfo = region.ApplyConversions(arrayNode, new CalcerKey[] { ArrayEvaluationNode.PageInfo });
 				double minimum = region.ApplyConversions(arrayNode, new CalcerKey[] { ArrayEvaluationNode.MinimumLimit });
 				double maximum = region.ApplyConversions(arrayNode, new CalcerKey[] { ArrayEvaluationNode.MaximumLimit });
 				arrayText += pageInfo.GetDisplayName();

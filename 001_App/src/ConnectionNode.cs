@@ -47,12 +47,14 @@ internal sealed class ConnectionNode : StructuralMember
 
         DynamicResult11 linkData = EvaluateQuery(annotation, new QueryKey[] { Annotation.PropertyStyle });
 
-        HasFirstLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.FirstLinkKey });
-        HasSecondLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.SecondLinkKey });
-        HasMiddleLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.MiddleLinkKey });
-        HasThirdLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.ThirdLinkKey });
-        HasFourthLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.FourthLinkKey });
-        HasFifthLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.FifthLinkKey });
+        // The restraint's six flags in the order Program.CreateVertex hands them to Node2 (UX, UY, UZ, RX, RY, RZ): the
+        // first three carry the titles of DynamicResult13's first three rows, the last three those of DynamicResult12's last three.
+        HasFirstLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.deletionPermitOfAll });
+        HasSecondLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.resetPassworld });
+        HasMiddleLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.resetPermissio });
+        HasThirdLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.allowlock });
+        HasFourthLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.resestFiles });
+        HasFifthLink = EvaluateQuery(linkData, new QueryKey[] { DynamicResult11.OptionSix });
 
         // A null section list adds nothing to the model's value lists.
         System.Collections.IList sections = EvaluateQuery(GetPrimaryKey(), new QueryKey[] { Annotation.PropertyChildren });

@@ -33,7 +33,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             bool rounding = atkl(RoundingFlag);
             bool hasBounds = atkl(avca);
             double extent = atkl(avbl);
-            string input = atkl(avce);
+            string input = atkl(NoteField);
             bool isClosed = atkl(FreezeHeaderFlag);
             bool allowRotation = atkl(LockedFlag);
             List<System.ValueTuple<double, double>> limitPairs = new List<System.ValueTuple<double, double>>();

@@ -198,7 +198,7 @@ internal sealed class DesignCodeKind : CurveSourceBase {
     protected override void ApplyValues(System.Collections.IEnumerable b) {
         // Each call builds a new layout on the parent node and hands it designLayout. On an object
         // built with m true that argument is null. The argument b is not read.
-        new SheetLayout(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, designLayout);
+        new SheetLayout(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName((System.Collections.Generic.IEnumerable<object>)ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, designLayout);
         // The group is opened and closed with nothing written between the two calls.
         GetContext().OpenGroup(StringDecoder.GetString(994694141));
         GetContext().CloseGroup();

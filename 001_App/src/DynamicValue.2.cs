@@ -555,23 +555,25 @@ internal sealed partial class DynamicValue : StructuralMember
                             if (opening != null)
                             {
                                 Joint = opening;
+                                // The opening's start/bottom/width/height are BoundaryMarker's Price/Cost/Tax/Total rows, whose
+                                // titles are the texts ShortcutEditorWindow shows for the keys X, Y, W and H.
                                 double startX = PlanarPoints[0].X;
                                 double startY = PlanarPoints[0].Y;
                                 // All four opening heights are measured from the Z of point 0, for
                                 // both ends.
-                                double bottomStart = PlanarPoints[0].Z + Joint.GetBottom();
+                                double bottomStart = PlanarPoints[0].Z + Joint.GetCost();
                                 double endX = PlanarPoints[1].X;
                                 double endY = PlanarPoints[1].Y;
-                                double bottomEnd = PlanarPoints[0].Z + Joint.GetBottom();
-                                double topEnd = PlanarPoints[0].Z + Joint.GetBottom() + Joint.GetHeight();
-                                double topStart = PlanarPoints[0].Z + Joint.GetBottom() + Joint.GetHeight();
+                                double bottomEnd = PlanarPoints[0].Z + Joint.GetCost();
+                                double topEnd = PlanarPoints[0].Z + Joint.GetCost() + Joint.GetTotal();
+                                double topStart = PlanarPoints[0].Z + Joint.GetCost() + Joint.GetTotal();
                                 double wallLength = Math.Sqrt(Math.Pow(endX - startX, 2d) + Math.Pow(endY - startY, 2d));
                                 // The opening position is expressed as fractions of the wall
                                 // length. On a 6000-long wall, an opening starting at 1500 with
                                 // width 1000 gives 0.25 to about 0.417. A negative width yields an
                                 // end below the start, which the swap corrects.
-                                double startRatio = Joint.GetStart() / wallLength;
-                                double endRatio = (Joint.GetStart() + Joint.GetWidth()) / wallLength;
+                                double startRatio = Joint.GetPrice() / wallLength;
+                                double endRatio = (Joint.GetPrice() + Joint.GetTax()) / wallLength;
                                 if (endRatio < startRatio)
                                 {
                                     double swap = startRatio;

@@ -9,7 +9,7 @@ internal sealed class EdgeRef : ChildRef
 	/// Stores the given change record and scale as this node's values, then registers the node with
 	/// its command's source table.
 	/// </summary>
-	internal EdgeRef(OwnerNode b, AnnotationToolCommand e, string i, LoadCaseElement m, RecordSource p, double r, params CalcerInterop.ICalcerHost[] s) : base(b, e, i, m, s)
+	internal EdgeRef(OwnerNode b, AnnotationToolCommand e, string i, LoadCaseElement m, RecordCategory p, double r, params CalcerInterop.ICalcerHost[] s) : base(b, e, i, m, s)
 	{
 		BaseText = StringDecoder.GetString(994634258);
 		// The record source is wrapped in a new ChangeRecord rather than stored as given.

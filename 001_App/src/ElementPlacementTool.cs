@@ -238,19 +238,19 @@ internal sealed class ElementPlacementTool : ToolBase
           }
           // Annotated inputs on the primary story are checked against the same widened rectangle.
           // This runs even after the no-foundation warning above.
-          foreach (ArgumentInfo argument in ((StopLayout) this.GetHost()).GetDrawing().BindingSources.Where<ArgumentInfo>((Func<ArgumentInfo, bool>) (item => item.GetStory() == click.GetFirstKind())))
+          foreach (ArgumentInfo argument in ((StopLayout) this.GetHost()).GetDrawing().BindingSources.Where<ArgumentInfo>((Func<ArgumentInfo, bool>) (item => item.GetSelectedStory() == click.GetFirstKind())))
           {
             double num1 = Math.Min(this.firstCorner.Value.GetWidth(), click.GetWidth());
             double num2 = Math.Max(this.firstCorner.Value.GetWidth(), click.GetWidth());
             double num3 = Math.Min(this.firstCorner.Value.GetHeight(), click.GetHeight());
             double num4 = Math.Max(this.firstCorner.Value.GetHeight(), click.GetHeight());
-            foreach (ValuationInputs input in argument.Inputs.Where<ValuationInputs>((Func<ValuationInputs, bool>) (z => z.Bounds != null)))
+            foreach (ValuationInputs input in argument.Sources.Where<ValuationInputs>((Func<ValuationInputs, bool>) (z => z.Bounds != null)))
             {
               bool isFoundation = PrilaFens.WinMain.MBuilding.HasCalcer(argument, CalcerBase.Foundation);
               // Input bounds are local to the calculator. Adding its story offsets gives plan
               // coordinates before the rectangle test.
-              double key = argument.GetCalcer().GetOffsetX(argument.GetStory(), true);
-              double num5 = argument.GetCalcer().GetOffsetY(argument.GetStory(), true);
+              double key = argument.GetContentRow().GetX(argument.GetSelectedStory(), true);
+              double num5 = argument.GetContentRow().GetY(argument.GetSelectedStory(), true);
               if (input.Bounds.X + key >= num1 - 2.0 && input.Bounds.X + key <= num2 + 2.0 && input.Bounds.Y + num5 >= num3 - 2.0 && input.Bounds.Y + num5 <= num4 + 2.0)
               {
                 if (click.GetItems() != null && System.Linq.Enumerable.Contains<StoryInfo>((System.Collections.Generic.IEnumerable<StoryInfo>) click.GetItems(), click.GetFirstKind()))

@@ -44,7 +44,7 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
             // even if earlier slots were read. The conversions from dynamic to OperatorKind,
             // Rebar, double and bool happen at run time, so a stored value of the wrong type
             // throws instead of returning no rows.
-            if (!rebarHost.TryGetValue2(KeyNames.Operator, out dynamic operatorValue)) return NoRows(out result);
+            if (!rebarHost.TryGetValue2(KeyNames.damageChain, out dynamic operatorValue)) return NoRows(out result);
             OperatorKind op = operatorValue;
 
             if (!rebarHost.TryGetValue2(SlotKeys.FirstRebar, out dynamic firstRebarValue)) return NoRows(out result);
@@ -59,7 +59,7 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
             if (!rebarHost.TryGetValue2(SlotKeys.SecondValue, out dynamic secondNumber)) return NoRows(out result);
             double secondValue = secondNumber;
 
-            if (!rebarHost.TryGetValue2(KeyNames.Flag, out dynamic flagValue)) return NoRows(out result);
+            if (!rebarHost.TryGetValue2(KeyNames.Damage_Summary_Graph, out dynamic flagValue)) return NoRows(out result);
             bool flag = flagValue;
 
             // A single row of six labeled cells: both rebar names, both numbers, the flag shown as
@@ -83,7 +83,7 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
             var sectionKeys = _source.GetValueSource() as SectionSlotKeys;
             ICalcerHost sectionHost = new ValuePair(first, sectionKeys);
 
-            if (!sectionHost.TryGetValue2(KeyNames.Operator, out dynamic operatorValue)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(KeyNames.damageChain, out dynamic operatorValue)) return NoRows(out result);
             OperatorKind op = operatorValue;
 
             if (!sectionHost.TryGetValue2(SectionSlotKeys.Value1, out dynamic raw1)) return NoRows(out result);

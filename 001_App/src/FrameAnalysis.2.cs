@@ -120,7 +120,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         if (!AnnotationToolCommand.AreEqual3D(points.First(), points.Last(), tolerance)) { return 0; }
         foreach (Point3D point in points)
         {
-            if (points.Any(other => IsWithinTolerance(point, other, tolerance)))
+            if (points.Any(new NeighborFilter { Origin = point, Context = new ClipContext { Threshold = tolerance } }.IsWithinTolerance))
             {
                 return 0;
             }
@@ -314,7 +314,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     {
                         // The reference end cap only ever grows. It keeps the larger of its
                         // current value and the heaviest member meeting it.
-                        reference.EndCap = Math.Max(reference.EndCap, group.Max(member => WeightOf(reference, member)));
+                        reference.EndCap = Math.Max(reference.EndCap, group.Max(member => new PairContextB { Reference = reference }.ComputeWeight(member)));
                     }
                 }
             }

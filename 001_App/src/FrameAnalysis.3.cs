@@ -430,6 +430,12 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         }
     }
 
+    /// <summary>The tolerance ComputePolygonArea hands its NeighborFilter (the closure of its corner test).</summary>
+    private sealed class ClipContext
+    {
+        public double Threshold;
+    }
+
     private sealed class NeighborFilter
     {
         public Point3D Origin;

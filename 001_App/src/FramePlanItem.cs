@@ -297,7 +297,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                         MaterialCode code = (MaterialCode)EvaluateQuery(sectionItem, new PropertyKey[] { NamedItem3.CalcValueKey });
                         MaterialInfo concrete = analysis.Model.CodeMaterials[(OperatorKind)code];
                         bool twoLayers = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
-                        double spacing = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.SpacingProperty });
+                        double spacing = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Length });
                         bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsCheckedProperty });
                         double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Height });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieLegs, (int)tieLegs, twoLayers ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.etabsData, depth, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, (int)BottomDepth, 0, 0, spacing, true, !isChecked, sectionItem, concrete, mainMaterial, stirrupMaterial);

@@ -23,7 +23,7 @@ sealed class ManejadorNudo : ManejadorDireccionAsCalc3D
     {
         bool Exitoso = true;
 
-        if (!Anfitrion.TryGetValue2(AnnotationToolCommand.Identificacion, out object? Identificacion))
+        if (!Anfitrion.TryGetValue2(AnnotationToolCommand.agpp, out object? Identificacion))
         { Exitoso = false; }
 
         FrameAnalysis? Etiqueta = null;

@@ -21,4 +21,14 @@ internal sealed class MarkerPlot : PersistentBase
         SetCalcerLiteral(DimensionsKey, false, load);
         SetCalcerLiteral(OperatorKindKey, false, load);
     }
+
+    /// <summary>
+    /// A wall section (the command's WallSections: the default wall, and the importer's new walls; it relinks existing
+    /// ones as MarkerPlot through MaterialKey): like the slab's CalcElementBase, its thickness, its concrete and its
+    /// shell kind as a ConfigRecord (the ConfigKey DynamicValue reads the Kind of).
+    /// </summary>
+    internal MarkerPlot(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, double thickness, ConvertedValue concrete, ShellKind kind) : this(owner, command, name, thickness, concrete)
+    {
+        SetCalcerLiteral(ConfigKey, false, new ConfigRecord(kind));
+    }
 }

@@ -8,13 +8,13 @@ using Dialogs;
 [Serializable]
 internal sealed class MeasuredPathSegment : IPathSegment
 {
-    internal ChildBinding<MeasureItem> Binding;
+    internal CalcerHolder<MeasureSetBase> Binding;
 
     internal MeasuredPathSegment(ModelNode owner, AnnotationToolCommand command, string name, AnchorPosition anchor, bool isVisible, params ICalcerHost[] inputs)
         : base(owner, command, name, inputs)
     {
         // Binding must exist before the measure set below, which receives it.
-        Binding = new ChildBinding<MeasureItem>(this, GetContext(), false, false);
+        Binding = new CalcerHolder<MeasureSetBase>(this, GetContext(), false, false);
         // The measure set's name is this segment's name plus a suffix.
         new SensitivityMeasureSet(Binding, GetCommand(), GetName() + StringDecoder.GetString(994606267), anchor, true, isVisible, Array.Empty<ICalcerHost>());
         new PathOutputCalcer(CreateOutput(IPathSegment.MainOutput, false), IPathSegment.MainOutput, this);
@@ -22,7 +22,7 @@ internal sealed class MeasuredPathSegment : IPathSegment
         GetCommand().GetSourceTable().DoAddValue(this);
     }
 
-    internal MeasureItem GetChildItem()
+    internal MeasureSetBase GetChildItem()
     {
         return Binding.GetValue();
     }
@@ -36,7 +36,7 @@ internal sealed class MeasuredPathSegment : IPathSegment
     protected override void CollectParts(Dictionary<object, IModelPart> parts)
     {
         base.CollectParts(parts);
-        foreach (IModelPart part in Binding.GetValue().CreateItems())
+        foreach (IModelPart part in Binding.GetValue().GetColumns())
         {
             AddPart(part);
         }

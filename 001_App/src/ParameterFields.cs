@@ -151,7 +151,7 @@ internal sealed class ParameterFields : CollectionViewBase
     protected override void ApplyItems(System.Collections.IEnumerable items)
     {
         // formatSettings is null here if the instance was built with useDefaults true.
-        new ValueFormatSettings(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new ICalcerHost[] { formatSettings });
+        new ValueFormatSettings(ParentNode, GetCommand(), AnnotationToolCommand.GetUniqueName((System.Collections.Generic.IEnumerable<object>)ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new ICalcerHost[] { formatSettings });
         GetContext().SetMessage(StringDecoder.GetString(994694141));
         GetContext().Commit();
     }

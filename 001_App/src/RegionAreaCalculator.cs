@@ -55,7 +55,7 @@ internal sealed class RegionAreaCalculator : CalcerFunction
             e = null;
             return false;
         }
-        System.Collections.Generic.IEnumerable<CalcerInterop.RebarSet> reinfs = ((dynamic)reinfsValue);
+        System.Collections.Generic.IEnumerable<CalcerInterop.BDSRRIS> reinfs = ((dynamic)reinfsValue);
         dtaAreaXCurve = 0;
         foreach (CalcerInterop.BodySet section in sections)
         {
@@ -75,13 +75,13 @@ internal sealed class RegionAreaCalculator : CalcerFunction
         double areaReinf = 0d;
         if (reinfs != null)
         {
-            foreach (CalcerInterop.RebarSet reinf in reinfs)
+            foreach (CalcerInterop.BDSRRIS reinf in reinfs)
             {
                 // A single bar needs both a bar and a layout. If its diameter is unresolved, the
                 // whole evaluation fails.
-                if (reinf != null && reinf.GetBar() != null && reinf.GetLayout().Kind == EntityKind.SingleBar)
+                if (reinf != null && reinf.GetRebar() != null && reinf.GetSource().Kind == EntityKind.SingleBar)
                 {
-                    if (!new ValuePair(source, reinf.GetBar())
+                    if (!new ValuePair(source, reinf.GetRebar())
                         .TryResolve(Rebar.DiameterKey, out object vlr))
                     {
                         e = null;
@@ -92,10 +92,10 @@ internal sealed class RegionAreaCalculator : CalcerFunction
                     // Bar cross-section area is pi * d^2 / 4. For d = 20 this gives about 314.16.
                     areaReinf += (Math.PI * gf * gf) / 4.0;
                 }
-                else if (reinf != null && reinf.GetLayout().Kind == EntityKind.BarGrid)
+                else if (reinf != null && reinf.GetSource().Kind == EntityKind.BarGrid)
                 {
-                    double nrr = (dynamic)reinf.Parameters[3];
-                    double ncr = (dynamic)reinf.Parameters[4];
+                    double nrr = (dynamic)reinf.Elements[3];
+                    double ncr = (dynamic)reinf.Elements[4];
 
                     for (int i = 0; i < nrr; i++)//rows
                     {
@@ -107,11 +107,11 @@ internal sealed class RegionAreaCalculator : CalcerFunction
                             // skipped. For example, a 3 x 4 grid gives 4 corner bars, 6 edge bars
                             // and skips 2.
                             if ((i == 0 || i == nrr - 1) && (j == 0 || j == ncr - 1))
-                                gf = (dynamic)reinf.Parameters[5];
+                                gf = (dynamic)reinf.Elements[5];
                             else if (!(i == 0 || i == nrr - 1 || j == 0 || j == ncr - 1))
                                 continue;
                             else
-                                gf = (dynamic)reinf.Parameters[6];
+                                gf = (dynamic)reinf.Elements[6];
                             if (!new ValuePair(source, gf)
                                 .TryResolve(Rebar.DiameterKey, out object leg))
                             {
@@ -125,10 +125,10 @@ internal sealed class RegionAreaCalculator : CalcerFunction
                         }
                     }
                 }
-                else if (reinf != null && reinf.GetLayout().Kind == EntityKind.BarRow)
+                else if (reinf != null && reinf.GetSource().Kind == EntityKind.BarRow)
                 {
-                    double ss = (dynamic)reinf.Parameters[2];
-                    Rebar aa = (dynamic)reinf.Parameters[3];
+                    double ss = (dynamic)reinf.Elements[2];
+                    Rebar aa = (dynamic)reinf.Elements[3];
 
                     // The count in Parameters[2] is taken as the number of bars, all with the
                     // Parameters[3] diameter.
@@ -146,11 +146,11 @@ internal sealed class RegionAreaCalculator : CalcerFunction
                         areaReinf += (Math.PI * ga * ga) / 4.0;
                     }
                 }
-                else if (reinf != null && reinf.GetLayout().Kind == EntityKind.BarLine)
+                else if (reinf != null && reinf.GetSource().Kind == EntityKind.BarLine)
                 {
-                    double bbb = (dynamic)reinf.Parameters[2];
-                    bool ccc = (dynamic)reinf.Parameters[3];
-                    Rebar ddb = (dynamic)reinf.Parameters[4];
+                    double bbb = (dynamic)reinf.Elements[2];
+                    bool ccc = (dynamic)reinf.Elements[3];
+                    Rebar ddb = (dynamic)reinf.Elements[4];
 
                     for (int i = 0; i < bbb; i++)//side
                     {

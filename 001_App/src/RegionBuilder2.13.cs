@@ -81,8 +81,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             // Input bounds are relative to the argument's placement, so the entity offset is added
             // before comparing.
-            double offsetX = argument.GetPlacement().GetOffsetX(FindEntity(argument.GetEntityRef()), true);
-            double offsetY = argument.GetPlacement().GetOffsetY(FindEntity(argument.GetEntityRef()), true);
+            double offsetX = argument.GetContentRow().GetX(FindEntity(argument.GetSelectedStory()), true);
+            double offsetY = argument.GetContentRow().GetY(FindEntity(argument.GetSelectedStory()), true);
             foreach (ValuationInputs input in argument.Sources
                 .Where((ValuationInputs i) => i.Bounds != null))
             {

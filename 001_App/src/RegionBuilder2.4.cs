@@ -11,7 +11,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     /// </summary>
     private void DistributeLoads()
     {
-        ChoiceValue category = ApplyConversions(GetSource().GetCategorySettings(), new ConversionKey[] { CategoryKeys.Category });
+        ChoiceValue category = ApplyConversions(GetSource().GetCategorySettings(), new ConversionKey[] { ChoiceField.ChoiceKey });
         switch (category.Kind)
         {
             case ChoiceKind.First2:

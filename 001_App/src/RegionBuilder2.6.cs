@@ -17,7 +17,7 @@ internal sealed partial class RegionBuilder2
     {
         const double HalfPi = Math.PI / 2;
 
-        ChoiceValue category = ApplyConversions(GetSource().GetChoices(), new ConversionKey[] { ChoiceParameter.RiskCategory });
+        ChoiceValue category = ApplyConversions(GetSource().GetChoices(), new ConversionKey[] { ChoiceField.ChoiceKey });
         // The default of 1 applies to any category kind not listed below.
         double importanceFactor = 1d;
         switch (category.Kind)

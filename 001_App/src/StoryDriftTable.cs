@@ -142,7 +142,7 @@ internal sealed class StoryDriftTable : RenderOptions
             IList loadItems = WinMain.MBuilding.Evaluate(this, new CalcerProperty[] { LoadNamesLiteral });
             BucketItem xScaleItem = WinMain.MBuilding.Evaluate(GetCommand().GetCalcEngine(), new CalcerProperty[] { AxisKind.ItemsSourceProperty });
             BucketItem yScaleItem = WinMain.MBuilding.Evaluate(GetCommand().GetCalcEngine(), new CalcerProperty[] { AxisKind.ValuesProperty });
-            ChoiceValue choice = WinMain.MBuilding.Evaluate(GetCommand().GetRegion(), new CalcerProperty[] { RegionSettings.ChoiceProperty });
+            ChoiceValue choice = WinMain.MBuilding.Evaluate(GetCommand().GetRegion(), new CalcerProperty[] { ChoiceField.ChoiceKey });
 
             // The lists are copied into typed lists. The foreach casts each entry to string, so a
             // non-string entry throws here, outside the try.

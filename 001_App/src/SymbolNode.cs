@@ -24,18 +24,18 @@ internal sealed class SymbolNode : NodeBase {
     protected override IEnumerable<object> ResolveValues(ViewDisplayState state, object target, RegionBuilder2 builder, object index, bool flag) {
         if (target is ArcEntity arc)
         {
-            // The first measure whose tgw() is this same arc instance wins; later matches are
+            // The first measure whose primary key is this same arc instance wins; later matches are
             // ignored.
-            var match = ItemSource.GetMeasures(builder).Where(measure => measure.tgw() == arc).FirstOrDefault();
-            if (match != null && match.tgi != null) {
-                return new object[] { match.tgi };
+            var match = ItemSource.GetMeasures(builder).Where(measure => measure.GetPrimaryKey() == arc).FirstOrDefault();
+            if (match != null && match.InitialState != null) {
+                return new object[] { match.InitialState };
             }
         }
 
         if (target is NodeMerger merger) {
             var match = ItemSource.GetVertices(builder).Where(vertex => vertex.SourceObject == merger).FirstOrDefault();
-            if (match != null && match.tgi != null) {
-                return new object[] { match.tgi };
+            if (match != null && match.InitialState != null) {
+                return new object[] { match.InitialState };
             }
         }
 

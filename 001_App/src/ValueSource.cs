@@ -63,7 +63,7 @@ internal class ValueSource : CommandDescriptor
         if (!isDerived)
         {
             AddItem(BuildOutput());
-            foreach (Dialogs.DUPI entry in valueSlot.GetValue().GetEntries())
+            foreach (Dialogs.DUPI entry in valueSlot.GetValue().GetProperties())
             {
                 AddItem(entry);
             }

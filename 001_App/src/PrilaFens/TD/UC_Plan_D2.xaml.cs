@@ -282,8 +282,8 @@ namespace PrilaFens.TD
                         // Only hit entities whose first parent is the deformation model count.
                         // Their distinct BuildContexts make up the members reported.
                         IEnumerable<BuildContext2> countHealthy = model1.HitEntities[1].
-                            Where(x => x.BuildContext is not null && x.GetParents().FirstOrDefault() is object parent && parent == model1.Deformation).
-                            Select(x => x.BuildContext).
+                            Where(x => x.Options is not null && x.GetArguments().FirstOrDefault() is object parent && parent == model1.Deformation).
+                            Select(x => x.Options).
                             Distinct().ToArray();
 
 

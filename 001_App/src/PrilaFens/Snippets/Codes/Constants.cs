@@ -106,7 +106,7 @@ namespace PrilaFenS.Snippets.Codes
         {
             // This adds another caption node under ParentNode, again hosted by addNode. It is
             // created before the title is set and the context is refreshed.
-            new CollectionAddNode(ParentNode, GetModel(), AnnotationToolCommand.GetUniqueName(ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new Dialogs.ICalcerHost[] { addNode });
+            new CollectionAddNode(ParentNode, GetModel(), AnnotationToolCommand.GetUniqueName((System.Collections.Generic.IEnumerable<object>)ParentNode, StringDecoder.GetString(994694120), 1, false, true, string.Empty), this, false, new Dialogs.ICalcerHost[] { addNode });
             GetContext().SetTitle(StringDecoder.GetString(994694141));
             // Refresh comes last so that it runs after the new node and title are in place.
             GetContext().Refresh();

@@ -1,0 +1,35 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Views
+{
+    /// <summary>
+    /// Panel for one stored link entry in the help editor's list, beside EntryEditor (text) and
+    /// MediaPlayerView (media). No page of the program lays it out, so it is built here: the
+    /// entry's title, its link and the file's editor.
+    /// </summary>
+    internal sealed class LinkHelpDialog : UserControl
+    {
+        private PrilaFens.DB_SettingsData.DBFile dbFile;
+
+        private PrilaFens.DB_SettingsData.DBDH_Link linkData;
+
+        private Func<bool> refresh;
+
+        /// <summary>
+        /// onChanged is the host's rebuild callback, kept as the other entry panels keep it.
+        /// </summary>
+        internal LinkHelpDialog(PrilaFens.DB_SettingsData.DBFile file, PrilaFens.DB_SettingsData.DBDH_Link link, Func<bool> onChanged)
+        {
+            dbFile = file;
+            linkData = link;
+            refresh = onChanged;
+            StackPanel panel = new StackPanel();
+            panel.Children.Add(new TextBlock { Text = link.Title, FontWeight = FontWeights.Bold });
+            panel.Children.Add(new TextBlock { Text = link.Link });
+            panel.Children.Add(new TextBlock { Text = file.Editor.Title, ToolTip = file.Editor.Description });
+            Content = panel;
+        }
+    }
+}
