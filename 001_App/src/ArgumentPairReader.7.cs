@@ -69,8 +69,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
                         // 0.5.
                         buildingLevel = new BuildingLevel(area.dje_zXSJKP46MKYNJG2Q_ejd, area, AnnotationToolCommand.GetUniqueName(area.dje_zXSJKP46MKYNJG2Q_ejd, StringDecoder.GetString(994777077) + Math.Round(filter.minimumElevation / 100.0, 2), 1, false, true, string.Empty), default(CalcCellKind), filter.minimumElevation, -0.5, null, null);
                         array = (from p in area.dje_zXSJKP46MKYNJG2Q_ejd
-                                 where DelegateCache.Instance.IsPointRecordB(p)
-                                 orderby DelegateCache.Instance.PointRecordKeyB(p)
+                                 where DelegateCache.Instance.EvaluateDynamicFlag(p)
+                                 orderby DelegateCache.Instance.GetDynamicAttribute(p)
                                  select p).ToArray();
                     }
                     return (location.X, location.Y, buildingLevel, xz, matcher.Code);

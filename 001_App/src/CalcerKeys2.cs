@@ -337,6 +337,7 @@ internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal CalcerNode GetCalcerValue(CalcerKey key, bool record) => atkg(key, record);
     internal CalcerNode GetInput(CalcerKey key, bool record) => atkg(key, record);
     internal CalcerNode GetItems(CalcerKey key, bool record) => atkg(key, record);
+    internal CalcerNode CreateLabel(CalcerKey key, bool record) => atkg(key, record);
 
     internal bool GetCalcer(CalcerKey key, out IValueSource source)
     {

@@ -502,7 +502,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 									.First().Item1.Item1;
 								string tieSize = PrilaFens.WinMain.winMainThis.EtabsData.Stories
 									.Select(createState.ComputeDeltaB)
-									.OrderBy(DelegateCache.Selectors.ScoreOf)
+									.OrderBy(entry => entry.Item2)
 									.First().Item1.Item1;
 								if (createState.Origin.IsCircular)
 								{
@@ -536,8 +536,8 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				table.aloz = null;
 				if (model.DatabaseTables.GetTableForEditingArray(StringDecoder.GetString2(994780111), groupName, ref tableVersion, ref fieldKeys, ref recordCount, ref table.aloz) == 0)
 				{
-					table.alpa = fieldKeys.Select(DelegateCache.Selectors.MakePair).First(DelegateCache.Selectors.MatchesFirstKey).Item2;
-					int valueColumn = fieldKeys.Select(DelegateCache.Selectors.MakeEntry).Where(DelegateCache.Selectors.MatchesSecondKey).FirstOrDefault().Item2;
+					table.alpa = fieldKeys.Select((key, index) => (key, index)).First(DelegateCache.Selectors.MatchesFirstKey).Item2;
+					int valueColumn = fieldKeys.Select((key, index) => (key, index)).Where(DelegateCache.Selectors.MatchesSecondKey).FirstOrDefault().Item2;
 					fieldKeys.Select((key, index) => (key, index)).First(DelegateCache.Selectors.MatchesThirdKey);
 					table.alpb = 0;
 					while (table.alpb < table.aloz.Length)
@@ -643,10 +643,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					}
 					IEnumerable<string> designedLabels = PrilaFens.WinMain.winMainThis.EtabsData.Sections
 						.Where(projector.MatchesPointsOnly)
-						.GroupBy(DelegateCache.Selectors.PointOf)
-						.Select(DelegateCache.Selectors.SortByDepth)
+						.GroupBy(DelegateCache.Selectors.ToPoint)
+						.Select(group => group.OrderBy(DelegateCache.Selectors.GetMarkerElevation).ToArray())
 						.ToList()
-						.Select(group => string.Join<char>(StringDecoder.GetString2(994823885), group.SelectMany(row => DelegateCache.Selectors.ConcatLabel2(row))))
+						.Select(group => string.Join<char>(StringDecoder.GetString2(994823885), group.SelectMany(row => DelegateCache.Selectors.ConcatLabel(row))))
 						.Distinct();
 					if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995068227) + designedLabels.Count().ToString(), level, false))
 					{

@@ -148,7 +148,7 @@ internal static class ColumnTemplateBuilder
                 Binding binding = CreateValueBinding(value);
                 binding.Mode = BindingMode.TwoWay;
                 ToggleSelectorControl selector = new ToggleSelectorControl();
-                selector.SetBinding(ToggleSelectorControl.SelectedValueProperty, binding);
+                selector.SetBinding(ToggleSelectorControl.SelectedItemProperty, binding);
                 selector.IsEnabled = !value.IsReadOnly;
                 return selector;
             }

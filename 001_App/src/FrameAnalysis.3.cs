@@ -290,6 +290,20 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         return y;
     }
 
+    /// <summary>
+    /// The line through b and e as (angle, offset): its direction folded into [0, pi), so a segment and its
+    /// reverse agree, and the signed distance of the line from the origin along its normal. Both are rounded to 5
+    /// places, as the coverage projections are, so that collinear members compare equal.
+    /// </summary>
+    private static (double, double) GetLineAngleAndOffset(Point2D b, Point2D e)
+    {
+        double angle = Math.Atan2(e.Y - b.Y, e.X - b.X);
+        if (angle < 0) { angle += Math.PI; }
+        if (Math.Round(angle, 5) >= Math.Round(Math.PI, 5)) { angle = 0; }
+        double offset = b.Y * Math.Cos(angle) - b.X * Math.Sin(angle);
+        return (Math.Round(angle, 5), Math.Round(offset, 5));
+    }
+
     #endregion
     #region Story Drift
     /// <summary>

@@ -32,7 +32,7 @@ internal sealed class BindingSheet : DesignSheet
     {
         // The call-site binding takes this sheet as its owner and is created once per sheet, with
         // no hosts.
-        callBinding = new CallSiteBinding(this, command, false, false,
+        callBinding = new Auto_ETABS_5.CallSiteBinding(this, command, false, false,
             new CalcerDescriptor(
                 new ResourceKey((byte)7, StringDecoder.GetString(995020846)),
                 StringDecoder.GetString(995020995),

@@ -306,6 +306,16 @@ internal sealed class OffsetKind : AreaRef
             CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
+    /// <summary>
+    /// The wall-set row of the base key AreaRef.Plot (the BandPlot the constructor stores), offering the document's
+    /// wall sets; ArcEntity lists the same row in the same place, after the section row and before the children.
+    /// </summary>
+    internal CalcItem<BandPlot> BuildThirdBaseDescriptor()
+    {
+        return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.Plot, AreaRef.Plot, this, false, true, GetCommand().CalcerListSource, ColumnMode.Stretch,
+            false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Flat, null, false, null);
+    }
+
     internal DoublePropertyItem BuildAlphaDescriptor()
     {
         return DoublePropertyItem.GetOrCreate(StartValue, StartValue, this, false, true, ColumnMode.Stretch, false, true, true, false, true,

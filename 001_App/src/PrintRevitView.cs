@@ -119,7 +119,7 @@ internal abstract class ReportExportBase
             buildingFontTitleTable.SetItalic(true);
             // Cover page order: application name, the word "Report", a blank line, the logo at
             // width 450, then another blank line.
-            Report.AddText(ProgramExports.ThisApplicationNameStripped, agencyFontDarkRed, true, false, 0);
+            Report.AddText(PrilaFens.StaticStrs.Soft_Name, agencyFontDarkRed, true, false, 0);
             Report.AddText("Report", agencyFontDarkBlueTitle, true, false, 0);
             Report.AddText(string.Empty, agencyFontDarkBlueTitle, true, false, 0);
             var strBmp = DocumentHelpers.LoadEmbeddedBitmap("Logo");

@@ -30,7 +30,7 @@ internal sealed class SelectionContextMenu : ContextMenu
         Items.Add(menuItem3);
 
         MenuItem Reshape = new MenuItem();
-        Reshape.Header = Reshaper.tHeader;
+        Reshape.Header = WinMain.winMainThis.btn_Reshape.Header;
         // Only switches into reshape mode when it is not already checked, so a second click does
         // not toggle it back off.
         Reshape.Click += (b, e) => { if (WinMain.winMainThis.btn_Reshape.IsChecked != true) { WinMain.winMainThis.btn_Reshape.IsChecked = true; WinMain.winMainThis.btn_Select_Reshape_Click(null, null); } };

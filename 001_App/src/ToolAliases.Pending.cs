@@ -2,7 +2,6 @@
 // ToolAliases.cs builds with the part of 001_App that compiles; the comments in ToolAliases.cs tell what each group is.
 
 global using GeometryHelper = Auto_ETABS_5.GeometryHelper;
-global using MarkerData = ConnectionNode;
 global using AnnotationBase = Assignment;
 global using AnnotationAnchor = PlacementCalcer;
 global using AnalysisContext = App.Views.AnalysisContext;

@@ -8,7 +8,9 @@ global using ToolSettings = CalcerContext;
 
 // The geometry helper the drawing code calls is the one in Auto_ETABS_5.
 
-// The joint whose location a floor-load record carries (GetLocation) is a ConnectionNode.
+// The fourth item of a section record (ColumnSectionOptimizer's SectionRow, the rows of EtabsData2.Sections,
+// WinMain.28's filters) is the frame's chord, SChord.
+global using MarkerData = SChord;
 
 // The owner a model object is made in (a list of the drawing, cast to its owner type) is a node.
 global using EntityContainer = CalcerNode;
@@ -45,4 +47,4 @@ global using MarkerStyle = CalcCellKind;
 
 // The grip points a move drags are the element points of the selected objects (GetPoints()).
 
-// The joint a placed load is read with (the same eight-item records as MarkerData) is a ConnectionNode.
+// The joint a placed load is read with (the fourth item of WinMain.29's eight-item placement records) is a ConnectionNode.

@@ -443,7 +443,7 @@ internal sealed class ValuationSheet : SheetBase
             GetParent()
             , GetCommand()
             , AnnotationToolCommand.GetUniqueName(
-                GetParent()
+                (System.Collections.Generic.IEnumerable<object>)GetParent()
                 , StringDecoder.GetString(994694120)
                 , 1
                 , false

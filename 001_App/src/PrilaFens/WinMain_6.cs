@@ -256,7 +256,7 @@ namespace PrilaFens
                                 // The joint's width times height is subtracted from len. len can
                                 // become zero or negative if the joint is large enough, and that
                                 // value is carried into every row below.
-                                double jointArea = capped.Joint.GetWidth() * capped.Joint.GetHeight();
+                                double jointArea = capped.Joint.GetTax() * capped.Joint.GetTotal();
                                 len -= jointArea;
                             }
 
