@@ -64,7 +64,7 @@ using System.Windows.Input;
                }
                // The tool ends after one run, and the command is re-enabled so it can be started
                // again.
-               EndTool();
+               ResetState();
                command.SetEnabled(true);
                return CommandResult.None;
            }

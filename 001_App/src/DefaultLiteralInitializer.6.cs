@@ -13,9 +13,9 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 
     private bool FindByName(string opening)
     {
-        // True only when the first line whose DXF name matches is a ColumnSection; no match gives
+        // True only when the first line whose name matches is a ColumnSection; no match gives
         // false.
-        return PrilaFens.WinMain.winMainThis.EtabsData.Joints.Where(i => i.GetDxfName() == opening).FirstOrDefault() is ColumnSection;
+        return PrilaFens.WinMain.winMainThis.EtabsData.Joints.Where(i => i.GetName() == opening).FirstOrDefault() is ColumnSection;
     }
 
     private List<(double, List<(int, ColumnSection, double, string)>)> SelectClusterGroups(List<List<(double, List<(int, ColumnSection, double, string)>)>> openingList, List<(double, List<(int, ColumnSection, double, string)>)> openingListDivide, int minOpen, PausableWorker worker, int itterationThreshold)

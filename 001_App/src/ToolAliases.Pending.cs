@@ -22,4 +22,3 @@ global using CornerPoint = PlacementCalcer;
 global using NodeGeometry = PlacementCalcer;
 global using SketchPoint = PlacementCalcer;
 global using GripPoint = PlacementCalcer;
-global using Placement = ConnectionNode;

@@ -47,4 +47,8 @@ global using MarkerStyle = CalcCellKind;
 
 // The grip points a move drags are the element points of the selected objects (GetPoints()).
 
-// The joint a placed load is read with (the fourth item of WinMain.29's eight-item placement records) is a ConnectionNode.
+// The fourth item of WinMain.29's eight-item placement records is the same frame chord: WinMain.15 filters
+// those records with WinMain.28's IsCoincidentPair, which types that item as SChord.
+// (DeleteCommandHandler's Placement, a model object with an owner and a connection, is another thing that no
+// class here holds; its errors stay.)
+global using Placement = SChord;
