@@ -12,12 +12,9 @@ internal sealed class FactorEntry : CalcerBase
 
     internal static readonly CalcerKey FactorKey = CalcerKey.Framework(typeof(FactorEntry), "Factor", typeof(double));
 
-    private readonly SecondaryModel model;
-
     internal FactorEntry(CalcerNode owner, AnnotationToolCommand command, SecondaryModel model, LoadCaseElement target, double factor, params ICalcerHost[] hosts)
         : base(owner, command, hosts)
     {
-        this.model = model;
         SetCalcerLiteral(TargetKey, false, target);
         SetCalcerLiteral(FactorKey, false, factor);
     }

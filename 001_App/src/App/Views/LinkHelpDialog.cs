@@ -11,20 +11,12 @@ namespace App.Views
     /// </summary>
     internal sealed class LinkHelpDialog : UserControl
     {
-        private PrilaFens.DB_SettingsData.DBFile dbFile;
-
-        private PrilaFens.DB_SettingsData.DBDH_Link linkData;
-
-        private Func<bool> refresh;
-
         /// <summary>
-        /// onChanged is the host's rebuild callback, kept as the other entry panels keep it.
+        /// onChanged is the host's rebuild callback, which the other entry panels call after an edit;
+        /// this panel offers no edit, so it is not called.
         /// </summary>
         internal LinkHelpDialog(PrilaFens.DB_SettingsData.DBFile file, PrilaFens.DB_SettingsData.DBDH_Link link, Func<bool> onChanged)
         {
-            dbFile = file;
-            linkData = link;
-            refresh = onChanged;
             StackPanel panel = new StackPanel();
             panel.Children.Add(new TextBlock { Text = link.Title, FontWeight = FontWeights.Bold });
             panel.Children.Add(new TextBlock { Text = link.Link });
