@@ -412,6 +412,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         return AnnotationToolCommand.AreNear2D(first.X, first.Y, second.X, second.Y, tolerance);
     }
 
+    internal static bool IsPointInCircle(double centerX, double centerY, double x, double y, double radius)
+    {
+        return Math.Sqrt((x - centerX) * (x - centerX) + (y - centerY) * (y - centerY)) <= radius;
+    }
+
     internal static bool AreEqual3D(Point3D first, Point3D second, double tolerance)
     {
         return AnnotationToolCommand.AreEqual3D(first.X, first.Y, first.Z, second.X, second.Y, second.Z, tolerance);

@@ -39,7 +39,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 
 	internal List<(LoadCaseElement, double, bool)> Segments;
 
-	internal BlendedSurfaceBuilder(AnnotationToolCommand command, CalcerInterop.ICalcerHost host, FaceKind source, FaceKind parent, FrameAnalysis analysis) : base(command, host, analysis, source, parent, StringDecoder.GetString(995005153), null)
+	internal BlendedSurfaceBuilder(AnnotationToolCommand command, CalcerInterop.ICalcerHost host, IPlaceholder source, IPlaceholder parent, FrameAnalysis analysis) : base(command, host, analysis, source, parent, StringDecoder.GetString(995005153), null)
 	{
 		try
 		{

@@ -344,7 +344,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						{
 							int only = batch.First();
 							Candidate best = input.aloj[only].Any()
-								? input.aloj[only].Select(DelegateCache.Selectors.WrapPages).OrderBy(entry => entry.Item2).FirstOrDefault().Item1
+								? input.aloj[only].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(entry => entry.Item2).FirstOrDefault().Item1
 								: (0d, null);
 							picks.AddRange(batch.Select(index => (index, best)).ToArray());
 						}
@@ -454,7 +454,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				Candidate chosen = input.alok[groupIndex];
 				if (chosen.Item2 == null || !chosen.Item2.Any())
 				{
-					unassigned.AddRange(sectionGroups[groupIndex].Select(DelegateCache.Selectors.TitleOf).ToArray());
+					unassigned.AddRange(sectionGroups[groupIndex].Select(DelegateCache.Selectors.GetMarkerName).ToArray());
 				}
 				else
 				{

@@ -42,7 +42,7 @@ internal static class ColumnTemplateBuilder
     {
         cellFactory = null;
         editFactory = null;
-        IPropertyItemFromTable tableItem = item as IPropertyItemFromTable;
+        DUPIVPIFT tableItem = item as DUPIVPIFT;
         if (tableItem != null && !tableItem.IsReadOnly && !typeof(Color?).IsAssignableFrom(tableItem.GetValueType()))
         {
             PropertyItemEditor editor = new PropertyItemEditor(inRibbon);
@@ -414,7 +414,7 @@ internal static class ColumnTemplateBuilder
                 return commandPanel;
             }
 
-            if (typeof(PlotData).IsAssignableFrom(valueType))
+            if (typeof(CurveData).IsAssignableFrom(valueType))
             {
                 Binding binding = CreateValueBinding(value);
                 binding.Converter = new PlotDataConverter();

@@ -327,7 +327,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 Guide = new Line(PlanarPoints[0], PlanarPoints[1]);
                 Material = ArcMode.Horizontal;
             }
-            if (source is FaceKind && points != null)
+            if (source is IPlaceholder && points != null)
             {
                 PlanarPoints = new List<Point3D>(points);
                 Finish = EvaluateQuery(target, new CalcerKey[] { IPlaceholder.ItemsField });

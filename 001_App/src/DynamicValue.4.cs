@@ -452,7 +452,7 @@ internal sealed partial class DynamicValue : StructuralMember
                 // Scalar children are queried, but their results are thrown away and nothing is
                 // added to LoadAssignments.
                 _ = (double)EvaluateQuery(child, new QueryKey[] { ScalarRef.ValueKey });
-                _ = (ElementRecord)EvaluateQuery(child, new QueryKey[] { ChildItem2.Descriptor });
+                _ = (LoadCaseElement)EvaluateQuery(child, new QueryKey[] { ChildItem2.Descriptor });
             }
         }
     }

@@ -121,5 +121,61 @@ internal sealed partial class FloorLoadCalcItem
         {
             return b.Item2;
         }
+
+        // The column optimizer's lambdas that its twin cache (DefaultLiteralInitializer.8.cs) and the
+        // twin table edit (WinMain.13.xaml.cs with WinMain.29.xaml.cs) spell out for the same queries.
+
+        /// <summary>A group with no candidate (DefaultLiteralInitializer.8.cs HasNoEntries).</summary>
+        internal bool IsEmpty((int, List<(double, List<(int, ColumnSection, double, string)>)>) b)
+        {
+            return !b.Item2.Any();
+        }
+
+        /// <summary>A summary's name, as the paired line beside it selects (entry => entry.Item2).</summary>
+        internal string NameOf((double, string, int) b)
+        {
+            return b.Item2;
+        }
+
+        /// <summary>The group index of a (group, position, cost) entry (DefaultLiteralInitializer.8.cs GetFirstId).</summary>
+        internal int FirstOf((int, int, double) b)
+        {
+            return b.Item1;
+        }
+
+        /// <summary>Only non-circular sections are in the edited table (WinMain.13.xaml.cs; DefaultLiteralInitializer.8.cs IsNotHidden).</summary>
+        internal bool IsVisible(ColumnSection b)
+        {
+            return !b.IsCircular;
+        }
+
+        // The three columns of the edited section table, found by header as WinMain.29.xaml.cs IsNamedTypeA-C
+        // and DefaultLiteralInitializer.8.cs MatchesPrimaryLabel..MatchesTertiaryLabel find them.
+        internal bool MatchesFirstKey((string, int) b)
+        {
+            return b.Item1 != null && b.Item1.ToLower() == StringDecoder.GetString(994820160).ToLower();
+        }
+
+        internal bool MatchesSecondKey((string, int) b)
+        {
+            return b.Item1 != null && b.Item1.ToLower() == StringDecoder.GetString(994795886).ToLower();
+        }
+
+        internal bool MatchesThirdKey((string, int) b)
+        {
+            return b.Item1 != null && b.Item1.ToLower() == StringDecoder.GetString(994795896).ToLower();
+        }
+
+        /// <summary>A story's score against a section (WinMain.29.xaml.cs SelectWeightValue).</summary>
+        internal double ScoreValue(((string, double, double), double) b)
+        {
+            return b.Item2;
+        }
+
+        /// <summary>A sample's plan position, as the group labels are built (DefaultLiteralInitializer.8.cs GetSampleCoordinates).</summary>
+        internal (double, double) CoordinatesOf((int, ColumnSection, double, string) b)
+        {
+            return (b.Item2.GetX(), b.Item2.GetY());
+        }
     }
 }

@@ -15,7 +15,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             .Where
             (
                 member => member is DynamicValue value &&
-                (value.GetPrimaryKey() is IFlaggedElement || value.GetPrimaryKey() is FaceKind) &&
+                (value.GetPrimaryKey() is IFlaggedElement || value.GetPrimaryKey() is IPlaceholder) &&
                 value.GetFinish().GetName() != StringDecoder.GetString(994825215)
             )
             .Cast<DynamicValue>();
@@ -182,7 +182,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             Point3D[] points;
             HashSet<PointKey> keys;
             List<Segment2D> segments;
-            MemberTag tag;
+            ItemCalcer tag;
             int i;
 
             foreach (StructuralMember member in distinctItems)

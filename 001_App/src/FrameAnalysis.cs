@@ -56,8 +56,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal System.ValueTuple<double, string> AngleLabel = new System.ValueTuple<double, string>(0d, string.Empty);
     internal System.ValueTuple<double, string> LengthLabel = new System.ValueTuple<double, string>(0d, string.Empty);
     internal System.ValueTuple<double, string> ScaleLabel = new System.ValueTuple<double, string>(0d, string.Empty);
-    internal System.Collections.Concurrent.ConcurrentDictionary<TagKey, System.Collections.Generic.HashSet<PointKey>> TagSets = new System.Collections.Concurrent.ConcurrentDictionary<TagKey, System.Collections.Generic.HashSet<PointKey>>();
-    internal System.Collections.Concurrent.ConcurrentDictionary<TagKey, System.Collections.Generic.List<devDept.Geometry.Segment2D>> SegmentLists = new System.Collections.Concurrent.ConcurrentDictionary<TagKey, System.Collections.Generic.List<devDept.Geometry.Segment2D>>();
+    internal System.Collections.Concurrent.ConcurrentDictionary<ItemCalcer, System.Collections.Generic.HashSet<PointKey>> TagSets = new System.Collections.Concurrent.ConcurrentDictionary<ItemCalcer, System.Collections.Generic.HashSet<PointKey>>();
+    internal System.Collections.Concurrent.ConcurrentDictionary<ItemCalcer, System.Collections.Generic.List<devDept.Geometry.Segment2D>> SegmentLists = new System.Collections.Concurrent.ConcurrentDictionary<ItemCalcer, System.Collections.Generic.List<devDept.Geometry.Segment2D>>();
     internal System.Collections.Generic.List<System.ValueTuple<string, double, double>> LabelCoords = new System.Collections.Generic.List<System.ValueTuple<string, double, double>>();
     internal System.Collections.Generic.List<System.ValueTuple<string, double, double>> LabelOffsets = new System.Collections.Generic.List<System.ValueTuple<string, double, double>>();
     internal System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Line>> LinesByLevel = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<devDept.Eyeshot.Entities.Line>>();

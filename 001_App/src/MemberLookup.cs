@@ -48,9 +48,9 @@ internal sealed class MemberLookup : NodeBase
             // enumerates it, not here.
             if (va != null) return ItemSource.GetTextRecords(region).Where(b2 => (object)b2 == (object)va.Finish);
         }
-        else if (element is FaceKind)
+        else if (element is IPlaceholder)
         {
-            var identificationName = (element as FaceKind);
+            var identificationName = (element as IPlaceholder);
             var va = ItemSource.GetMeasures(region).Where(id => (object)id.GetPrimaryKey() == identificationName).FirstOrDefault();
             if (va != null) return ItemSource.GetTextRecords(region).Where(b2 => (object)b2 == (object)va.Finish);
         }

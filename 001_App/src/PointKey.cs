@@ -32,6 +32,8 @@ internal sealed class PointKey : IEquatable<PointKey>
 
     internal double GetZ() => z;
 
+    internal double Magnitude() => Math.Sqrt(x * x + y * y + z * z);
+
     public bool Equals(PointKey other)
     {
         return other != null && x == other.x && y == other.y && z == other.z;

@@ -918,6 +918,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         internal bool IsSameEntityAlt((FramePlanItem, LoadCaseElement, string, string, string, double, NamedItem) marker) => ReferenceEquals(marker.Item1, ownerEntity);
     }
 
+    /// <summary>The region labels of one member: the seismic copy pass above keeps the labels whose member is target.</summary>
+    private sealed class BeamLoadClosure
+    {
+        internal DynamicValue target;
+
+        internal bool IsSameTarget((DynamicValue, LoadCaseElement, string, double, NamedItem, double) label) => (object)label.Item1 == target;
+    }
+
     private sealed partial class DelegateCache
     {
         // The member tests of the load passes above: each keeps the members of one kind.

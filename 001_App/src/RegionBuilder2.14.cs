@@ -23,7 +23,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             parts.Add(first);
             foreach (var q in story.GetAreaSections(this).Where(DelegateCache.Instance.IsSpecialTag))
             {
-                foreach (Accessor accessor in ((TermSource)(object)q.Item2).LeadingTerms.Accessors)
+                foreach (Accessor accessor in ((TermEquation)(object)q.Item2).LeadingTerms.Nodes)
                 {
                     LoadCaseElement element = ApplyConversions(accessor, new ConversionKey[] { Accessor.ElementStep });
                     double ayark = ApplyConversions(accessor, new ConversionKey[] { Accessor.FactorStep });

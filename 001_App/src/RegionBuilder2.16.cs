@@ -52,11 +52,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 				DirectionInfo direction = this.ApplyConversions(sheet, new CalcKey[] { DesignSheet.DirectionKey });
 				double edgeValue = this.ApplyConversions(edge, new CalcKey[] { SectionEdge.ValueKey });
 				List<ValueTuple<double, double, double>> list = null;
-				LayeredDesignSheet layeredSheet = sheet as LayeredDesignSheet;
+				BindingSheet layeredSheet = sheet as BindingSheet;
 				if (layeredSheet != null)
 				{
 					list = new List<ValueTuple<double, double, double>>();
-					foreach (BaseNode node in layeredSheet.LayerSet.Nodes)
+					foreach (BaseNode node in layeredSheet.callBinding.Nodes)
 					{
 						double first = this.ApplyConversions(node, new CalcKey[] { LiteralCalcModel.PrimaryLiteral });
 						double second = this.ApplyConversions(node, new CalcKey[] { LiteralCalcModel.SecondaryLiteral });

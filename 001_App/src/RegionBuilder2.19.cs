@@ -229,9 +229,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         internal bool IsTaggedQuad(StructuralMember member)
         {
             DynamicValue value = member as DynamicValue;
-            // The member passes when its primary key is either an IFlaggedElement or a FaceKind.
+            // The member passes when its primary key is either an IFlaggedElement or an IPlaceholder.
             // Members that are not a DynamicValue return false.
-            return value != null && (value.GetPrimaryKey() is IFlaggedElement || value.GetPrimaryKey() is FaceKind);
+            return value != null && (value.GetPrimaryKey() is IFlaggedElement || value.GetPrimaryKey() is IPlaceholder);
         }
 
         internal bool IsClosedQuad(StructuralMember member)

@@ -65,7 +65,7 @@ internal sealed class RegionProfile : StructuralMember
                 stepWidth = stepDepth - EvaluateQuery(category, Contour.Discharge);
 
                 pattern = EvaluateQuery(category, Contour.Kind);
-                dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd curBoundaryCfg = EvaluateQuery(category, dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd.ayke);
+                dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd curBoundaryCfg = EvaluateQuery(category, ColumnSummary.Element);
                 if (curBoundaryCfg != null)
                     leadOut = EvaluateQuery(curBoundaryCfg, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz);
                 

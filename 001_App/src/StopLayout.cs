@@ -216,7 +216,7 @@ internal sealed class StopLayout : ToolContext
     }
     internal ConvertedValue CreateCurve(string b, double e, double i, double m, double p, double r, double s)
     {
-        return new CurveValue((EntityCollection)Drawing.buildings, Drawing, b, e, i, m, p, s);
+        return new ConcreteMaterial((EntityCollection)Drawing.buildings, Drawing, b, e, i, m, p, s);
     }
     internal ConvertedValue CreateSolid(string b, double e, double i, double m, double p, double r, double s, double x, double y, double z)
     {
@@ -271,7 +271,7 @@ internal sealed class StopLayout : ToolContext
         var e = b.CreateStopBefore(StringDecoder.GetString(994773660), null, (true, (byte)255, (byte)0, (byte)230, (byte)0));
         var i = b.CreateStopBefore(StringDecoder.GetString(994773649), e, (true, (byte)255, (byte)230, (byte)0, (byte)0));
         // In compact layout the default drawing has two levels instead of three.
-        if (!App.Views.LayoutOptions.IsCompact())
+        if (!App.Views.UIChanger.IsCompact())
         {
             b.CreateStopBefore(StringDecoder.GetString(994773668), i, (true, (byte)255, (byte)0, (byte)128, (byte)230));
         }

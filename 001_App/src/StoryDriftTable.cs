@@ -352,7 +352,7 @@ internal sealed class StoryDriftTable : RenderOptions
                 // An expression block is never also checked as a sheet block.
                 continue;
             }
-            SheetBlock sheetBlock = item as SheetBlock;
+            NTColumn sheetBlock = item as NTColumn;
             if (sheetBlock != null)
             {
                 foreach (BaseNode child in sheetBlock.sheet.Children)

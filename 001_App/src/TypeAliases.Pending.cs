@@ -52,3 +52,4 @@ global using SectionLayout = WallSectionCalcer;
 global using RowValue = AngleKey;
 global using PlanCoordinateKey = AngleKey;
 global using ICalcerHandler = Dialogs.DUPI;
+global using dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd = ItemCalcer;

@@ -126,7 +126,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				{
 					// Each group contributes its lowest-weight wrapped entry; the weight is added
 					// to the total and stored as the POS of the path entry.
-					var (item, item2) = groups[i].Select(DelegateCache.Selectors.WrapWeight).OrderBy(DelegateCache.Selectors.WeightOfWrap).First();
+					var (item, item2) = groups[i].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(DelegateCache.Selectors.GetTotal).First();
 					num += item2;
 					list.Add((item2, item.Item2));
 				}

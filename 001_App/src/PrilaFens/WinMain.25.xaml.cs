@@ -48,7 +48,7 @@ namespace PrilaFens
 				BuildingDB.Commands.Scenarios.ComOneStep.OneStep.Execute(StringDecoder.GetString(994793272), this);
 			}
 			// Only items on containers with the Main role whose strip layer is A are matched.
-			IEnumerable<object> items = building.Containers.Where((BuildingElement z) => z.Role == LevelRole.Main).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject.GetStripInfo().Layer == StripLayer.A);
+			IEnumerable<object> items = building.Containers.Where((BuildingElement z) => z.Role == LevelRole.Main).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject is IKindedElement kindedElement && kindedElement.ConvertLabel().Kind == ElementKind.DesignStripA);
 			if (SelectedObjects == null)
 			{
 				SelectedObjects = items;

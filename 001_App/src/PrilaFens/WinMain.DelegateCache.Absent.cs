@@ -29,6 +29,9 @@ namespace PrilaFens
 
             internal double GetStoryElevation(FrameAnalysis b) => b.GetElevation();
 
+            // A wall layer's story, as the base story is read just above it (first commit: GetOwnerModel().StoryIndex).
+            internal int GetStoryIndex(DynamicValue b) => b.GetOwnerModel().Ordinal;
+
             internal double SortValue(double b) => b;
 
             internal double GetPrimaryElevation(FramePlanItem b) => Math.Ceiling(b.GetStartPoint().Z * 10.0) / 10.0;
