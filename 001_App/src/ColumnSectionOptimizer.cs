@@ -702,7 +702,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		bool exportResults = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ActiveFlag });
 		if (exportResults)
 		{
-			var reader = PrilaFens.WinMain.building.CM.fyf().Where(DelegateCache.Selectors.IsStored).FirstOrDefault() as ArgumentPairReader;
+			var reader = PrilaFens.WinMain.building.CM.GetCommands().Where(dd => dd is ArgumentPairReader).FirstOrDefault() as ArgumentPairReader;
 			if (reader != null)
 			{
 				BuildPass pass = default(BuildPass);

@@ -18,6 +18,14 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         return PrilaFens.WinMain.winMainThis.EtabsData.Joints.Where(i => i.GetName() == opening).FirstOrDefault() is ColumnSection;
     }
 
+    /// <summary>
+    /// Each candidate's (position, section names joined, index), as ColumnDesignItem.ToSummaryArray.
+    /// </summary>
+    private (double, string, int)[] TestOrderer(List<(double, List<(int, ColumnSection, double, string)>)> path)
+    {
+        return path.Select((entry, index) => (entry.Item1, string.Join(StringDecoder.GetString(994834334), entry.Item2.Select(e => e.Item4)), index)).ToArray();
+    }
+
     private List<(double, List<(int, ColumnSection, double, string)>)> SelectClusterGroups(List<List<(double, List<(int, ColumnSection, double, string)>)>> openingList, List<(double, List<(int, ColumnSection, double, string)>)> openingListDivide, int minOpen, PausableWorker worker, int itterationThreshold)
     {
         int totalCount = openingList.Count;

@@ -397,7 +397,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 // Reinforced is indexed by floor − 1, so floor numbers are one-based. repList is
                 // checked only when checkRepeatExistence is set.
                 if (checkRepeatExistence && floorIndex < endFloor && !repList[floorIndex].Contains((previousItem, currentItem))
-                    || !CheckValidity(previousItem, currentItem, current[floorIndex - 1].floor == element[floorIndex].floor, Reinforced[element[floorIndex].floor - 1].LinkIsStrongerAtTopFlange, Reinforced[element[floorIndex].floor - 1].LinkIsStrongerAtBottomFlange
+                    || !ColumnDesignItem.IsWithinTolerance(previousItem, currentItem, current[floorIndex - 1].floor == element[floorIndex].floor, Reinforced[element[floorIndex].floor - 1].LinkIsStrongerAtTopFlange, Reinforced[element[floorIndex].floor - 1].LinkIsStrongerAtBottomFlange
                     , maxDcr, maxCost))
                 {
                     continue;

@@ -180,7 +180,7 @@ internal sealed class ElementCommandHandler : ToolBase
                             // Each weight segment becomes a two-point strip of width iad split
                             // evenly, laid in the direction other than the boundary's: anything
                             // other than X maps to X, and X maps to Y.
-                            ba1.BuildDesignStripPoly(iad / 2, iad / 2, sy, css.dje_z7CNQDRRAJNTYA72_ejd != ElementKind.X ? ElementKind.X : ElementKind.Y, StripKind.Mid, [.. pkx.Select(pmmr => new WeightedEntry(pmmr.X, pmmr.Y, elevation, 0))]);
+                            ba1.BuildDesignStripPoly(iad / 2, iad / 2, sy, css.dje_z7CNQDRRAJNTYA72_ejd != ElementKind.DesignStripA ? ElementKind.DesignStripA : ElementKind.DesignStripB, StripKind.Mid, [.. pkx.Select(pmmr => new WeightedEntry(pmmr.X, pmmr.Y, elevation, 0))]);
                         }
                     }
                 }

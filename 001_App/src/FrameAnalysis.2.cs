@@ -243,10 +243,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     // afterwards.
                     if (!Model.itemStates.TryGetValue(settings, out state))
                     {
-                        bool isOpen = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Open });
+                        bool isOpen = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Visible });
                         double startCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.StartCap });
                         double endCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.EndCap });
-                        double spacing = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Spacing });
+                        double spacing = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Margin });
                         DynamicResult17 mode = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Alignment });
                         state = (isOpen, startCap, endCap, spacing, mode);
                         Model.itemStates[settings] = state;

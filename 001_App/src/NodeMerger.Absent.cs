@@ -68,4 +68,10 @@ internal sealed partial class NodeMerger
     internal double ValueB => awwt;
     internal double FirstValue => awwx;
     internal double SecondValue => awwy;
+
+    /// <summary>
+    /// The frame's twelve bar slots (a count and a diameter per group, as an ArrayValue) that the
+    /// rebar sizing fills (RebarSizingCommand) and the wall edges read back (WinMain.4 GetArea).
+    /// </summary>
+    internal static readonly CalcerKey awwb = CalcerKey.Framework(typeof(NodeMerger), "awwb", typeof(DaDB.UI.ArrayValue));
 }

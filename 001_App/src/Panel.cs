@@ -308,7 +308,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 			{
 				if (!selectable)
 				{
-					if (profileType.aqsa())
+					if (profileType.IsRootItem())
 					{
 						// The three-argument FromArgb is opaque; the four-argument forms carry
 						// alpha 170 or 100.

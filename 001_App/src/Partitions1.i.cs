@@ -94,13 +94,13 @@ internal sealed partial class SensitivityMeasureSet
 		// maturity and tenor resolve the same way in both.
 		if (b == CalculationPhase.Primary)
 		{
-			new WrappedValueResolver(GetCalcer(BucketDescriptor, false), BucketDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.PrimaryBucket);
-			new WrappedValueResolver(GetCalcer(EnabledDescriptor, false), EnabledDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.PrimaryFlag);
-			new WrappedValueResolver(GetCalcer(ValueKey, false), ValueKey, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.PrimaryFactor);
+			new WrappedValueResolver(GetCalcer(BucketDescriptor, false), BucketDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.ItemsSourceProperty);
+			new WrappedValueResolver(GetCalcer(EnabledDescriptor, false), EnabledDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.IsSelectedProperty);
+			new WrappedValueResolver(GetCalcer(ValueKey, false), ValueKey, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.StrokeWidthProperty);
 			return;
 		}
-		new WrappedValueResolver(GetCalcer(BucketDescriptor, false), BucketDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.SecondaryBucket);
-		new WrappedValueResolver(GetCalcer(EnabledDescriptor, false), EnabledDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.SecondaryFlag);
-		new WrappedValueResolver(GetCalcer(ValueKey, false), ValueKey, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.SecondaryFactor);
+		new WrappedValueResolver(GetCalcer(BucketDescriptor, false), BucketDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.ValuesProperty);
+		new WrappedValueResolver(GetCalcer(EnabledDescriptor, false), EnabledDescriptor, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.IsLegendProperty);
+		new WrappedValueResolver(GetCalcer(ValueKey, false), ValueKey, GetToolCommand().GetCalcEngine(), string.Empty, AxisKind.ThicknessProperty);
 	}
 }

@@ -44,7 +44,7 @@ internal sealed class RatioEvaluator : CalcRule
         }
         double spacing = (dynamic) spacingValue;
 
-        if (!variables.TryGetValue2(ShapeElement.BaseValue, out object baseValueObject))
+        if (!variables.TryGetValue2(ShapeElement.FinalStiffness, out object baseValueObject))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;

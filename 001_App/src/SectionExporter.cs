@@ -92,7 +92,7 @@ internal sealed class SectionExporter : ExporterBase
 		bcw = poa;
 		if (
 			!b.TryGetValue2(
-				ShapeElement.BaseValue,
+				ShapeElement.FinalStiffness,
 				out dynamic rm
 			)
 		)
@@ -125,7 +125,7 @@ internal sealed class SectionExporter : ExporterBase
 		double height = qaa;
 		if (
 			!b.TryGetValue2(
-				ShapeElement.Depth,
+				ShapeElement.IsLocked,
 				out dynamic qbk
 			)
 		)

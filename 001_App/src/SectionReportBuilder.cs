@@ -72,7 +72,7 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 			return true;
 		}
 		Rebar stirrup = (dynamic)stirrupValue;
-		if (!host.TryGetValue2(BeamDesign.FirstOptionKey, out object firstOptionValue))
+		if (!host.TryGetValue2(BeamDesign.PrimaryOptionKey, out object firstOptionValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;

@@ -60,12 +60,12 @@ internal sealed class ShapeElement : CalcElementBase
         // non-string value hides it.
         if (label != null && label != string.Empty)
         {
-            AddItem(LabelItem());
+            AddItem(__n8de34750f79f951bf404276e());
         }
         AddItem(SectionItem());
         AddItem(DescriptionItem());
         AddItem(OriginItem());
-        AddItem(ShapeItem());
+        AddItem(BuildSourceItems());
         AddItem(SpacingItem());
         AddItem(LimitValueItem());
         AddItem(FinalStiffnessItem());
@@ -85,11 +85,11 @@ internal sealed class ShapeElement : CalcElementBase
         AddItem(PressureItem());
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal override CalcItem<ConvertedValue> ShapeItem()
+    internal override CalcItem<ConvertedValue> BuildSourceItems()
     {
         // Only entries from the tool's calc list that are SectionDefinition instances are offered
         // as shape choices.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, Enumerable.Where<ConvertedValue>((IEnumerable<ConvertedValue>)GetAnnotationTool().BuildCalcList(), (Func<ConvertedValue, bool>)((ConvertedValue value) =>
+        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, Enumerable.Where<ConvertedValue>((IEnumerable<ConvertedValue>)GetCommand().BuildCalcList(), (Func<ConvertedValue, bool>)((ConvertedValue value) =>
         {
             return (object)value is SectionDefinition;
         })), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
@@ -196,7 +196,7 @@ internal sealed class ShapeElement : CalcElementBase
     }
     internal override ProfileItem CreateMeasurement()
     {
-        string name = GetDefaultName(), label = GetLabelText();
+        string name = GetCaption(), label = GetCustomCaption();
         // A non-empty label replaces the default name in the drawn text; null or empty keeps the
         // default.
         if (label != null && label != string.Empty)

@@ -14,7 +14,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 	/// sections must be at least the reference's, and a positive tolerance also caps how far above
 	/// it they may be; a tolerance of zero or less removes the cap.
 	/// </summary>
-	private bool IsWithinTolerance(ColumnSection candidate, ColumnSection reference, bool requireExact, bool checkSecondary, bool checkPrimary, double primaryTolerance, double secondaryTolerance)
+	internal static bool IsWithinTolerance(ColumnSection candidate, ColumnSection reference, bool requireExact, bool checkSecondary, bool checkPrimary, double primaryTolerance, double secondaryTolerance)
 	{
 		if (requireExact && candidate.asqz() == reference.asqz() && candidate.asqx() == reference.asqx())
 		{

@@ -69,7 +69,7 @@ namespace PrilaFens
 			}
 			// Only containers with the Secondary role are searched, and only items with direction
 			// B are kept.
-			IEnumerable<object> source = building.Containers.Where((BuildingElement z) => z.Role == LevelRole.Secondary).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject.Direction == StripDirection.B);
+			IEnumerable<object> source = building.Containers.Where((BuildingElement z) => z.Role == LevelRole.Secondary).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject is IKindedElement kindedElement && kindedElement.ConvertLabel().Kind == ElementKind.DesignStripB);
 			if (SelectedObjects == null)
 			{
 				SelectedObjects = source;
@@ -88,7 +88,7 @@ namespace PrilaFens
 			}
 			// A container counts when any ElementRules entry targets it. Any scans the rules once
 			// per container, so the cost grows as containers × rules.
-			IEnumerable<object> items = building.Containers.Where((BuildingElement element) => building.ElementRules.Any((StoryInfo story) => story.GetOwnerNode() == element)).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject.Direction == StripDirection.B);
+			IEnumerable<object> items = building.Containers.Where((BuildingElement element) => building.ElementRules.Any((StoryInfo story) => story.GetOwnerNode() == element)).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject is IKindedElement kindedElement && kindedElement.ConvertLabel().Kind == ElementKind.DesignStripB);
 			if (SelectedObjects == null)
 			{
 				SelectedObjects = items;

@@ -67,7 +67,7 @@ public partial class WinMain : Fluent.RibbonWindow
         {
             (km.GetPrimaryKey() as ArcEntity).ShearRatio = -1;
             (km.GetPrimaryKey() as ArcEntity).VerticalSteel = -1;
-            (km.GetPrimaryKey() as ArcEntity).ProvidedSteel = -1;
+            (km.GetPrimaryKey() as ArcEntity).ProvidedArea = -1;
             (km.GetPrimaryKey() as ArcEntity).HorizontalSteel = -1;
             (km.GetPrimaryKey() as ArcEntity).Remark = null;
             (km.GetPrimaryKey() as ArcEntity).IsDirty = true;
@@ -296,7 +296,7 @@ public partial class WinMain : Fluent.RibbonWindow
 
 
                     double fi = (n.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.SpacingKey);
-                    (n.GetPrimaryKey() as ArcEntity).ProvidedSteel = (Math.PI * typ.GetDiameter()
+                    (n.GetPrimaryKey() as ArcEntity).ProvidedArea = (Math.PI * typ.GetDiameter()
                         * typ.GetDiameter() / 4) * 2 / fi;
                 }
             }

@@ -258,7 +258,7 @@ namespace PrilaFens
                             // Always true in this branch, so the circular formulas are used and
                             // the rectangular ones are never reached.
                             bool ishorisontal = true;
-                            double ans = (ishorisontal ? _frame.Section.NUM_Rebar() : (2 * _frame.Section.NUM_RebarXWeb() + 2 * _frame.Section.NUM_RebarXFlange() - 4));
+                            double ans = (ishorisontal ? _frame.Section.GetCircularBarCount() : (2 * _frame.Section.GetR3BarCount() + 2 * _frame.Section.GetR2BarCount() - 4));
                             m_Bug.Text2 = ishorisontal ? StringDecoder.GetString(994823869) : StringDecoder.GetString(994833601);
                             m_Bug.Text2 += bh;
                             if (!ishorisontal && bh != h)
@@ -341,11 +341,11 @@ namespace PrilaFens
                                         m_Bug.Text2 += m_Bug.Suffix2;
 
                                         var _SH_INST = new BeamDesign(building.SectionProperties, building, m_Bug.Text2,
-                                            _frame.Section.Direction_X(),
+                                            _frame.Section.GetWidth(),
                                             (Material)(object)building.buildings.FirstOrDefault(_frame.MatchesHash),
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesFirstValue).Key,
                                             MBuilding.Rebars.FirstOrDefault(_frame.MatchesSecondValue).Key,
-                                            _frame.Section.GetCover(), _frame.Section.NUM_Rebar(), false, false, 15, true);
+                                            _frame.Section.GetCover(), _frame.Section.GetCircularBarCount(), false, false, 15, true);
                                         obj.GetPrimaryKey().SetCalcerLiteral(NodeMerger.SourceProperty, false, _SH_INST);
                                         MBuilding.FrameSections[_SH_INST] = _frame.Section;
                                         continue;

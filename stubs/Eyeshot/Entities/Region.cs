@@ -17,8 +17,15 @@ namespace devDept.Eyeshot.Entities
     /// <summary>Where a point lies with respect to a region.</summary>
     public enum RegionContainment { Outside, Inside, OnBoundary }
 
+    /// <summary>An entity that lies in a plane (the program reads a region's plane through it).</summary>
     [Serializable]
-    public class Region : Entity
+    public abstract class PlanarEntity : Entity
+    {
+        public abstract Plane Plane { get; set; }
+    }
+
+    [Serializable]
+    public class Region : PlanarEntity
     {
         private Plane plane;
 
@@ -39,7 +46,7 @@ namespace devDept.Eyeshot.Entities
 
         /// <summary>The closed contours: the outer one first, then the holes.</summary>
         public List<ICurve> ContourList { get; set; }
-        public Plane Plane { get => plane; set => plane = value; }
+        public override Plane Plane { get => plane; set => plane = value; }
 
         public override Point3D[] Vertices { get => GetPointsForBb(); set { } }
         public override Point3D[] GetPointsForBb() => ContourList.SelectMany(CurveEntity.Poly).ToArray();

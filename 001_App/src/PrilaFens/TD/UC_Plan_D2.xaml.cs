@@ -1186,18 +1186,18 @@ namespace PrilaFens.TD
                         // is drawn on top of it. The "DownNearest", "TopNearest" and "DWall"
                         // strings must match the values WinMain.Ghost is set to.
                         if (WinMain.Ghost is StoryInfo ghostModel)
-                            AnalysisDrawing.Add(settings, dd_plan.Model.GetBuildingElements(ghostModel), false, ghostModel.LoadMaterial(), model1, null, true, null, true);
+                            AnalysisDrawing.Add(settings, dd_plan.Model.FindEntity(ghostModel), false, ghostModel.LoadMaterial(), model1, null, true, null, true);
                         else if (WinMain.Ghost is string tt && tt == "DownNearest")
                         {
                             StoryInfo @sp = daModel.GetCalcerValue(StoryInfo.Previous);
                             if (@sp != null)
-                                AnalysisDrawing.Add(settings, dd_plan.Model.GetBuildingElements(@sp), false, @sp.LoadMaterial(), model1, null, true, null, true);
+                                AnalysisDrawing.Add(settings, dd_plan.Model.FindEntity(@sp), false, @sp.LoadMaterial(), model1, null, true, null, true);
                         }
                         else if (WinMain.Ghost is string rt && rt == "TopNearest")
                         {
                             StoryInfo @sp = daModel.GetCalcerValue(StoryInfo.Next);
                             if (@sp != null)
-                                AnalysisDrawing.Add(settings, dd_plan.Model.GetBuildingElements(@sp), false, @sp.LoadMaterial(), model1, null, true, null, true);
+                                AnalysisDrawing.Add(settings, dd_plan.Model.FindEntity(@sp), false, @sp.LoadMaterial(), model1, null, true, null, true);
                         }
                         else if (WinMain.Ghost is string bt && bt == "DWall")
                         {
@@ -1210,7 +1210,7 @@ namespace PrilaFens.TD
 
                         // The base elevation is set before the storey is drawn. The tooltips add
                         // it to the cursor Z.
-                        model1.SetBaseElevation(WinMain.MBuilding.GetBuildingElements(daModel).GetElevation());
+                        model1.SetBaseElevation(WinMain.MBuilding.FindEntity(daModel).GetElevation());
 
                         AnalysisDrawing.Add(settings, dd_plan, false, daModel.LoadMaterial(), model1, null, false, null, true);
                         

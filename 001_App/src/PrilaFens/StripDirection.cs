@@ -1,7 +1,0 @@
-namespace PrilaFens
-{
-    public enum StripDirection
-    {
-        B
-    }
-}
