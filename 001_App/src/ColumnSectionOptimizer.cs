@@ -273,7 +273,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					groupData.alow = input.aloj.Select(projector.ProjectSummaries).ToArray();
 					int[] emptyGroups = input.aloj
 						.Select((list, index) => (index, list))
-						.Where(DelegateCache.Selectors.IsEmpty)
+						.Where(DefaultLiteralInitializer.DelegateCache.DefaultInstance.HasNoEntries)
 						.Select(pair => pair.index)
 						.ToArray();
 					// Each group that has summaries is mapped to the earliest group it shares a
@@ -292,7 +292,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							{
 								if (CollectionHelpers.dnc(groupData.alow[second]))
 								{
-									IEnumerable<string> firstNames = groupData.alow[first].Select(DelegateCache.Selectors.NameOf);
+									IEnumerable<string> firstNames = groupData.alow[first].Select(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetName);
 									IEnumerable<string> secondNames = groupData.alow[second].Select(entry => entry.Item2);
 									bool shared = firstNames.Intersect(secondNames).Any();
 									if (shared && !anchors.ContainsKey(second))
@@ -331,7 +331,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							splitter.Start = 0;
 							while (splitter.Start < ordered.Length)
 							{
-								batches.Add(ordered.Where(splitter.Contains).Select(DelegateCache.Selectors.FirstOf).ToArray());
+								batches.Add(ordered.Where(splitter.Contains).Select(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetFirstId).ToArray());
 								splitter.Start = splitter.Start + splitter.Size;
 							}
 						}
@@ -526,7 +526,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			// The editable table is changed only when a changed section is flagged visible. Rows
 			// are walked one record at a time by stepping through the flat array by the field
 			// count, and only the value column of matching rows is rewritten.
-			if (changedSections.Any(DelegateCache.Selectors.IsVisible))
+			if (changedSections.Any(DefaultLiteralInitializer.DelegateCache.DefaultInstance.IsNotHidden))
 			{
 				var table = new TableEditContext();
 				string groupName = string.Empty;
@@ -536,9 +536,9 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				table.aloz = null;
 				if (model.DatabaseTables.GetTableForEditingArray(StringDecoder.GetString2(994780111), groupName, ref tableVersion, ref fieldKeys, ref recordCount, ref table.aloz) == 0)
 				{
-					table.alpa = fieldKeys.Select((key, index) => (key, index)).First(DelegateCache.Selectors.MatchesFirstKey).Item2;
-					int valueColumn = fieldKeys.Select((key, index) => (key, index)).Where(DelegateCache.Selectors.MatchesSecondKey).FirstOrDefault().Item2;
-					fieldKeys.Select((key, index) => (key, index)).First(DelegateCache.Selectors.MatchesThirdKey);
+					table.alpa = fieldKeys.Select((key, index) => (key, index)).First(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesPrimaryLabel).Item2;
+					int valueColumn = fieldKeys.Select((key, index) => (key, index)).Where(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesSecondaryLabel).FirstOrDefault().Item2;
+					fieldKeys.Select((key, index) => (key, index)).First(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesTertiaryLabel);
 					table.alpb = 0;
 					while (table.alpb < table.aloz.Length)
 					{
@@ -548,7 +548,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						{
 							string storyName = PrilaFens.WinMain.winMainThis.EtabsData.Stories
 								.Select(match.alpf)
-								.OrderBy(DelegateCache.Selectors.ScoreValue)
+								.OrderBy(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetTotalWeight)
 								.First().Item1.Item1;
 							table.aloz[table.alpb + valueColumn] = storyName;
 						}

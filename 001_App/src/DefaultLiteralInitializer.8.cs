@@ -6,7 +6,7 @@ using System.Linq;
 
 sealed partial class DefaultLiteralInitializer : CalcItemBase
 {
-    private sealed partial class DelegateCache
+    internal sealed partial class DelegateCache
     {
         internal static readonly DelegateCache DefaultInstance = new DelegateCache();
         internal static Func<BarItem, double> NegatedMeasure;

@@ -345,7 +345,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			// An entry matches when the first distinct coordinate of its items selected by alri
 			// equals ShapeId after FormatPoint; FirstOrDefault yields the default when no item is
 			// selected.
-			return ShapeId == PointListHolder.FormatPoint(entry.Item2.Where(State.alrh ?? (State.alrh = State.alri)).Select(DelegateCache.Selectors.CoordinatesOf).Distinct().FirstOrDefault());
+			return ShapeId == PointListHolder.FormatPoint(entry.Item2.Where(State.alrh ?? (State.alrh = State.alri)).Select(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetSampleCoordinates).Distinct().FirstOrDefault());
 		}
 	}
 
