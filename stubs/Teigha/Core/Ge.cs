@@ -1,5 +1,7 @@
 // Stand-in for the Teigha (Open Design Alliance) DWG/DXF engine, a paid native library that no registry serves.
-// Geometry part (Teigha.Core, OdGe*): plain value holders with the members the translators call; nothing is computed.
+// Geometry part (Teigha.Core, OdGe*): plain value holders with the members the translators call; nothing is computed
+// but what a matrix does to points and vectors. The points and vectors a drawing keeps are serializable, as the database
+// is (see Database.cs).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -25,6 +27,7 @@ namespace Teigha.Core
         }
     }
 
+    [Serializable]
     public class OdGePoint3d
     {
         public static readonly OdGePoint3d kOrigin = new OdGePoint3d();
@@ -33,6 +36,7 @@ namespace Teigha.Core
         public OdGePoint3d(double x, double y, double z) { this.x = x; this.y = y; this.z = z; }
     }
 
+    [Serializable]
     public class OdGeVector3d
     {
         public static readonly OdGeVector3d kZAxis = new OdGeVector3d(0, 0, 1);
@@ -41,6 +45,7 @@ namespace Teigha.Core
         public OdGeVector3d(double x, double y, double z) { this.x = x; this.y = y; this.z = z; }
     }
 
+    [Serializable]
     public class OdGePoint2d
     {
         public double x, y;
@@ -54,6 +59,7 @@ namespace Teigha.Core
         public OdGeVector2d(double x, double y) { this.x = x; this.y = y; }
     }
 
+    [Serializable]
     public class OdGeScale3d
     {
         public double sx, sy, sz;
@@ -75,6 +81,21 @@ namespace Teigha.Core
                     m[r, c] = columns[c][r];
             return this;
         }
+
+        /// <summary>The point carried by the matrix.</summary>
+        internal OdGePoint3d Transform(OdGePoint3d p) => new OdGePoint3d(
+            m[0, 0] * p.x + m[0, 1] * p.y + m[0, 2] * p.z + m[0, 3],
+            m[1, 0] * p.x + m[1, 1] * p.y + m[1, 2] * p.z + m[1, 3],
+            m[2, 0] * p.x + m[2, 1] * p.y + m[2, 2] * p.z + m[2, 3]);
+
+        /// <summary>The vector carried by the matrix (without the move).</summary>
+        internal OdGeVector3d Transform(OdGeVector3d v) => new OdGeVector3d(
+            m[0, 0] * v.x + m[0, 1] * v.y + m[0, 2] * v.z,
+            m[1, 0] * v.x + m[1, 1] * v.y + m[1, 2] * v.z,
+            m[2, 0] * v.x + m[2, 1] * v.y + m[2, 2] * v.z);
+
+        /// <summary>The length the matrix gives a unit along X: the scale of a scaled orthogonal matrix.</summary>
+        internal double Scale() => Math.Sqrt(m[0, 0] * m[0, 0] + m[1, 0] * m[1, 0] + m[2, 0] * m[2, 0]);
 
         /// <summary>True when the three axes are mutually perpendicular and of one length.</summary>
         public bool isScaledOrtho()
@@ -101,6 +122,7 @@ namespace Teigha.Core
         public OdGePoint3dArray(int capacity) : base(capacity) { }
     }
 
+    [Serializable]
     public class OdGePoint2dArray : List<OdGePoint2d>
     {
         public OdGePoint2dArray() { }

@@ -28,6 +28,7 @@ namespace Teigha.Core
         internal bool IsBaseOf(object o) => type.IsInstanceOfType(o);
     }
 
+    [Serializable]
     public class OdRxObject : IDisposable
     {
         public static HandleRef getCPtr(OdRxObject obj) => new HandleRef(obj, IntPtr.Zero);
@@ -64,6 +65,7 @@ namespace Teigha.Core
         }
     }
 
+    [Serializable]
     public class OdCmColor
     {
         private OdCmEntityColor.Items_ColorMethod method;

@@ -1,8 +1,13 @@
 // Stand-in for the Teigha (Open Design Alliance) DWG/DXF engine, a paid native library that no registry serves.
-// The drawing database of Teigha.TD kept in memory: tables, records, ids and dictionaries. Reading a file yields
-// an empty drawing and writing a file writes nothing.
+// The drawing database of Teigha.TD kept in memory: tables, records, ids and dictionaries. Writing a file saves the
+// database in the stand-in's own format (a mark, then the database's objects through BinaryFormatter); reading such a
+// file gives that database back. Any other file (a real DWG or DXF) reads as an empty drawing.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using Teigha.Core;
 
 namespace Teigha.TD
@@ -43,6 +48,7 @@ namespace Teigha.TD
     }
 
     /// <summary>The id of an object of the database; opening it gives the object.</summary>
+    [Serializable]
     public class OdDbObjectId
     {
         private static ulong lastHandle;
@@ -60,6 +66,7 @@ namespace Teigha.TD
         public OdDbHandle getHandle() => new OdDbHandle(handle);
     }
 
+    [Serializable]
     public class OdDbHardPointerId : OdDbObjectId
     {
         internal OdDbHardPointerId(OdDbObject target) : base(target) { }
@@ -67,12 +74,14 @@ namespace Teigha.TD
 
     public class OdDbObjectIdArray : List<OdDbObjectId> { }
 
+    [Serializable]
     public class OdDbObject : OdRxObject
     {
         private OdDbObjectId id;
         public OdDbObjectId objectId() => id ?? (id = new OdDbObjectId(this));
     }
 
+    [Serializable]
     public class OdDbDictionary : OdDbObject
     {
         private readonly Dictionary<string, OdDbObjectId> entries = new Dictionary<string, OdDbObjectId>(StringComparer.OrdinalIgnoreCase);
@@ -80,6 +89,7 @@ namespace Teigha.TD
         public OdDbObjectId setAt(string name, OdDbObject value) => entries[name] = value.objectId();
     }
 
+    [Serializable]
     public class OdDbSortentsTable : OdDbObject
     {
         public void moveToBottom(OdDbObjectIdArray ids) { }
@@ -87,17 +97,22 @@ namespace Teigha.TD
 
     public class OdDbHostAppServices : OdRxObject
     {
-        /// <summary>The stand-in has no file reader: every drawing read is empty.</summary>
-        public OdDbDatabase readFile(string fileName, bool allowCPConversion, string password) => new OdDbDatabase(this);
+        /// <summary>A file the stand-in wrote gives back its database; any other file reads as an empty drawing.</summary>
+        public OdDbDatabase readFile(string fileName, bool allowCPConversion, string password) => OdDbDatabase.Read(fileName, this) ?? new OdDbDatabase(this);
 
         public OdDbDatabase createDatabase(bool defaultData, MeasurementValue measurement) => new OdDbDatabase(this);
 
         public void brepBuilder(OdBrepBuilder builder, BrepType type) { }
     }
 
+    [Serializable]
     public class OdDbDatabase : OdRxObject
     {
-        private readonly OdDbHostAppServices services;
+        /// <summary>The mark a file of the stand-in begins with.</summary>
+        private static readonly byte[] FileMark = Encoding.ASCII.GetBytes("Teigha stand-in drawing\n");
+
+        [NonSerialized]
+        private OdDbHostAppServices services;
         private readonly OdDbObjectId layers = new OdDbLayerTable().objectId();
         private readonly OdDbObjectId linetypes = new OdDbLinetypeTable().objectId();
         private readonly OdDbObjectId textStyles = new OdDbTextStyleTable().objectId();
@@ -117,10 +132,34 @@ namespace Teigha.TD
         public void setDimscale(double value) { }
         public void setAttmode(short value) { }
 
-        /// <summary>The stand-in has no file writer: nothing is written.</summary>
-        public void writeFile(string fileName, SaveType type, DwgVersion version) { }
+        /// <summary>Saves the database in the stand-in's own format, whatever the type and version asked for.</summary>
+        public void writeFile(string fileName, SaveType type, DwgVersion version)
+        {
+            using (FileStream stream = File.Create(fileName))
+            {
+                stream.Write(FileMark, 0, FileMark.Length);
+                new BinaryFormatter().Serialize(stream, this);
+            }
+        }
+
+        /// <summary>The database saved in the file, or null when the file is not one the stand-in wrote.</summary>
+        internal static OdDbDatabase Read(string fileName, OdDbHostAppServices services)
+        {
+            if (!File.Exists(fileName))
+                return null;
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                var mark = new byte[FileMark.Length];
+                if (stream.Read(mark, 0, mark.Length) != mark.Length || !mark.SequenceEqual(FileMark))
+                    return null;
+                var db = (OdDbDatabase)new BinaryFormatter().Deserialize(stream);
+                db.services = services;
+                return db;
+            }
+        }
     }
 
+    [Serializable]
     public class OdDbSymbolTableRecord : OdDbObject
     {
         private string name = string.Empty;
@@ -128,6 +167,7 @@ namespace Teigha.TD
         public void setName(string value) => name = value;
     }
 
+    [Serializable]
     public class OdDbSymbolTable : OdDbObject
     {
         private readonly List<OdDbSymbolTableRecord> records = new List<OdDbSymbolTableRecord>();
@@ -154,14 +194,19 @@ namespace Teigha.TD
         public OdDbSymbolTableRecord getRecord(OpenMode mode) => records[index];
     }
 
+    [Serializable]
     public class OdDbLayerTable : OdDbSymbolTable { }
 
+    [Serializable]
     public class OdDbLinetypeTable : OdDbSymbolTable { }
 
+    [Serializable]
     public class OdDbTextStyleTable : OdDbSymbolTable { }
 
+    [Serializable]
     public class OdDbBlockTable : OdDbSymbolTable { }
 
+    [Serializable]
     public class OdDbLayerTableRecord : OdDbSymbolTableRecord
     {
         private OdCmColor layerColor = new OdCmColor(OdCmEntityColor.Items_ColorMethod.kByColor);
@@ -176,6 +221,7 @@ namespace Teigha.TD
         public void setLinetypeObjectId(OdDbObjectId id) => linetype = id;
     }
 
+    [Serializable]
     public class OdDbLinetypeTableRecord : OdDbSymbolTableRecord
     {
         private readonly List<double> dashes = new List<double>();
@@ -194,6 +240,7 @@ namespace Teigha.TD
         public void setPatternLength(double length) { }
     }
 
+    [Serializable]
     public class OdDbTextStyleTableRecord : OdDbSymbolTableRecord
     {
         private string file = string.Empty;
@@ -206,6 +253,7 @@ namespace Teigha.TD
         public void setXScale(double value) => xscale = value;
     }
 
+    [Serializable]
     public class OdDbDimStyleTableRecord : OdDbSymbolTableRecord
     {
         private OdDbHardPointerId arrow1;
@@ -214,6 +262,7 @@ namespace Teigha.TD
         public void setDimblk1(OdDbHardPointerId id) => arrow1 = id;
     }
 
+    [Serializable]
     public class OdDbBlockTableRecord : OdDbSymbolTableRecord
     {
         private readonly List<OdDbEntity> entities = new List<OdDbEntity>();

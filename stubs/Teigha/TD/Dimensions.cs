@@ -1,9 +1,11 @@
 // Stand-in for the Teigha (Open Design Alliance) DWG/DXF engine, a paid native library that no registry serves.
 // Dimensions and leaders of Teigha.TD: they keep their text, post text, points and text height.
+using System;
 using Teigha.Core;
 
 namespace Teigha.TD
 {
+    [Serializable]
     public class OdDbDimension : OdDbEntity
     {
         private string text = string.Empty, post = string.Empty;
@@ -33,6 +35,7 @@ namespace Teigha.TD
         public void setDimcen(double value) { }
     }
 
+    [Serializable]
     public class OdDbAlignedDimension : OdDbDimension
     {
         protected OdGePoint3d xLine1 = new OdGePoint3d(), xLine2 = new OdGePoint3d(), dimLine = new OdGePoint3d();
@@ -44,6 +47,7 @@ namespace Teigha.TD
         public void setDimLinePoint(OdGePoint3d value) => dimLine = value;
     }
 
+    [Serializable]
     public class OdDbRotatedDimension : OdDbDimension
     {
         private OdGePoint3d xLine1 = new OdGePoint3d(), xLine2 = new OdGePoint3d(), dimLine = new OdGePoint3d();
@@ -57,6 +61,7 @@ namespace Teigha.TD
         public void setRotation(double value) { }
     }
 
+    [Serializable]
     public class OdDb3PointAngularDimension : OdDbDimension
     {
         public static OdDb3PointAngularDimension createObject() => new OdDb3PointAngularDimension();
@@ -66,6 +71,7 @@ namespace Teigha.TD
         public void setArcPoint(OdGePoint3d value) { }
     }
 
+    [Serializable]
     public class OdDbRadialDimension : OdDbDimension
     {
         public static OdDbRadialDimension createObject() => new OdDbRadialDimension();
@@ -74,6 +80,7 @@ namespace Teigha.TD
         public void setLeaderLength(double value) { }
     }
 
+    [Serializable]
     public class OdDbDiametricDimension : OdDbDimension
     {
         public static OdDbDiametricDimension createObject() => new OdDbDiametricDimension();
@@ -82,6 +89,7 @@ namespace Teigha.TD
         public void setLeaderLength(double value) { }
     }
 
+    [Serializable]
     public class OdDbOrdinateDimension : OdDbDimension
     {
         public static OdDbOrdinateDimension createObject() => new OdDbOrdinateDimension();
@@ -93,6 +101,7 @@ namespace Teigha.TD
         public void setHorizontalRotation(double value) { }
     }
 
+    [Serializable]
     public class OdDbLeader : OdDbEntity
     {
         private readonly OdDbObjectId style = new OdDbDimStyleTableRecord().objectId();

@@ -1,5 +1,8 @@
 // Stand-in for the Teigha (Open Design Alliance) DWG/DXF engine, a paid native library that no registry serves.
-// The drawing entities of Teigha.TD: each keeps what is set on it and gives back what the readers ask for.
+// The drawing entities of Teigha.TD: each keeps what is set on it and gives back what the readers ask for; they are
+// serializable, so that a database saved by the stand-in keeps them. A transformation moves the circles, arcs, texts
+// and block references (the entities the writer places with one); other entities keep what was set on them.
+using System;
 using System.Collections.Generic;
 using Teigha.Core;
 
@@ -58,6 +61,7 @@ namespace Teigha.TD
 
     public class EdgeArray : List<OdGeCurve2d> { }
 
+    [Serializable]
     public class OdDbEntity : OdDbObject
     {
         private string layerName = "0";
@@ -73,10 +77,11 @@ namespace Teigha.TD
         public string linetype() => linetypeName;
         public void setLinetype(string name) => linetypeName = name;
         public void setLineWeight(LineWeight value) => weight = value;
-        public void transformBy(OdGeMatrix3d matrix) { }
+        public virtual void transformBy(OdGeMatrix3d matrix) { }
     }
 
-    /// <summary>Normal and rotation shared by the planar entities.</summary>
+    /// <summary>Normal and rotation shared by the planar entities; the rotation is measured in the plane's own axes.</summary>
+    [Serializable]
     public class OdDbPlanarEntity : OdDbEntity
     {
         protected OdGeVector3d normal0 = OdGeVector3d.kZAxis;
@@ -85,8 +90,37 @@ namespace Teigha.TD
         public void setNormal(OdGeVector3d value) => normal0 = value;
         public double rotation() => rotation0;
         public void setRotation(double value) => rotation0 = value;
+
+        /// <summary>The matrix carries the normal; the rotation turns as the plane's X axis does.</summary>
+        protected void TransformPlane(OdGeMatrix3d matrix)
+        {
+            OdGeVector3d axisX = matrix.Transform(PlaneAxisX(normal0));
+            normal0 = Unit(matrix.Transform(normal0));
+            OdGeVector3d newX = PlaneAxisX(normal0), newY = Cross(normal0, newX);
+            rotation0 += Math.Atan2(Dot(axisX, newY), Dot(axisX, newX));
+        }
+
+        /// <summary>The X axis of the plane of a normal, by the drawing's arbitrary axis rule: WorldY x N when N is
+        /// close to the world Z axis, WorldZ x N otherwise.</summary>
+        private static OdGeVector3d PlaneAxisX(OdGeVector3d normal)
+        {
+            OdGeVector3d n = Unit(normal);
+            const double limit = 1.0 / 64.0;
+            return Unit(Math.Abs(n.x) < limit && Math.Abs(n.y) < limit ? Cross(new OdGeVector3d(0, 1, 0), n) : Cross(new OdGeVector3d(0, 0, 1), n));
+        }
+
+        private static OdGeVector3d Cross(OdGeVector3d a, OdGeVector3d b) => new OdGeVector3d(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+
+        private static double Dot(OdGeVector3d a, OdGeVector3d b) => a.x * b.x + a.y * b.y + a.z * b.z;
+
+        private static OdGeVector3d Unit(OdGeVector3d v)
+        {
+            double length = Math.Sqrt(Dot(v, v));
+            return new OdGeVector3d(v.x / length, v.y / length, v.z / length);
+        }
     }
 
+    [Serializable]
     public class OdDbPoint : OdDbEntity
     {
         private OdGePoint3d position0 = new OdGePoint3d();
@@ -95,6 +129,7 @@ namespace Teigha.TD
         public void setPosition(OdGePoint3d value) => position0 = value;
     }
 
+    [Serializable]
     public class OdDbLine : OdDbEntity
     {
         private OdGePoint3d start = new OdGePoint3d(), end = new OdGePoint3d();
@@ -105,6 +140,7 @@ namespace Teigha.TD
         public void setEndPoint(OdGePoint3d value) => end = value;
     }
 
+    [Serializable]
     public class OdDbXline : OdDbEntity
     {
         public static OdDbXline createObject() => new OdDbXline();
@@ -112,6 +148,7 @@ namespace Teigha.TD
         public void setUnitDir(OdGeVector3d value) { }
     }
 
+    [Serializable]
     public class OdDbCircle : OdDbPlanarEntity
     {
         private OdGePoint3d center0 = new OdGePoint3d();
@@ -121,8 +158,16 @@ namespace Teigha.TD
         public void setCenter(OdGePoint3d value) => center0 = value;
         public double radius() => radius0;
         public void setRadius(double value) => radius0 = value;
+
+        public override void transformBy(OdGeMatrix3d matrix)
+        {
+            center0 = matrix.Transform(center0);
+            radius0 *= matrix.Scale();
+            TransformPlane(matrix);
+        }
     }
 
+    [Serializable]
     public class OdDbArc : OdDbCircle
     {
         private double start, end;
@@ -131,14 +176,25 @@ namespace Teigha.TD
         public double endAngle() => end;
         public void setStartAngle(double value) => start = value;
         public void setEndAngle(double value) => end = value;
+
+        /// <summary>The angles turn with the plane's X axis.</summary>
+        public override void transformBy(OdGeMatrix3d matrix)
+        {
+            double before = rotation0;
+            base.transformBy(matrix);
+            start += rotation0 - before;
+            end += rotation0 - before;
+        }
     }
 
+    [Serializable]
     public class OdDbEllipse : OdDbEntity
     {
         public static OdDbEllipse createObject() => new OdDbEllipse();
         public void set(OdGePoint3d center, OdGeVector3d unitNormal, OdGeVector3d majorAxis, double radiusRatio, double startAngle, double endAngle) { }
     }
 
+    [Serializable]
     public class OdDbPolyline : OdDbPlanarEntity
     {
         private readonly List<OdGePoint2d> vertices = new List<OdGePoint2d>();
@@ -157,12 +213,14 @@ namespace Teigha.TD
         public void setConstantWidth(double value) => width = value;
     }
 
+    [Serializable]
     public class OdDb3dPolylineVertex : OdDbEntity
     {
         public static OdDb3dPolylineVertex createObject() => new OdDb3dPolylineVertex();
         public void setPosition(OdGePoint3d value) { }
     }
 
+    [Serializable]
     public class OdDb3dPolyline : OdDbEntity
     {
         public static OdDb3dPolyline createObject() => new OdDb3dPolyline();
@@ -172,6 +230,7 @@ namespace Teigha.TD
         public void makeOpen() { }
     }
 
+    [Serializable]
     public class OdDbText : OdDbPlanarEntity
     {
         private string text = string.Empty;
@@ -193,8 +252,16 @@ namespace Teigha.TD
         public void setVerticalMode(TextVertMode mode) { }
         public void mirrorInX(bool value) { }
         public void mirrorInY(bool value) { }
+
+        public override void transformBy(OdGeMatrix3d matrix)
+        {
+            position0 = matrix.Transform(position0);
+            height0 *= matrix.Scale();
+            TransformPlane(matrix);
+        }
     }
 
+    [Serializable]
     public class OdDbAttributeDefinition : OdDbText
     {
         public static new OdDbAttributeDefinition createObject() => new OdDbAttributeDefinition();
@@ -206,6 +273,7 @@ namespace Teigha.TD
         public void setPreset(bool value) { }
     }
 
+    [Serializable]
     public class OdDbAttribute : OdDbText
     {
         public static new OdDbAttribute createObject() => new OdDbAttribute();
@@ -213,6 +281,7 @@ namespace Teigha.TD
         public void setInvisible(bool value) { }
     }
 
+    [Serializable]
     public class OdDbMText : OdDbPlanarEntity
     {
         public enum AttachmentPoint
@@ -247,9 +316,18 @@ namespace Teigha.TD
         public OdDbObjectId textStyle() => style;
         public void setTextStyle(OdDbObjectId value) => style = value;
         public void setAttachment(AttachmentPoint value) { }
+
+        public override void transformBy(OdGeMatrix3d matrix)
+        {
+            location0 = matrix.Transform(location0);
+            textHeight0 *= matrix.Scale();
+            width0 *= matrix.Scale();
+            TransformPlane(matrix);
+        }
     }
 
-    public class OdDbBlockReference : OdDbEntity
+    [Serializable]
+    public class OdDbBlockReference : OdDbPlanarEntity
     {
         private OdGePoint3d position0 = new OdGePoint3d();
         private OdDbObjectId record = new OdDbObjectId(null);
@@ -261,10 +339,18 @@ namespace Teigha.TD
         public void setBlockTableRecord(OdDbObjectId value) => record = value;
         public OdGeScale3d scaleFactors() => scale;
         public void setScaleFactors(OdGeScale3d value) => scale = value;
-        public double rotation() => 0;
         public OdDbObjectId appendAttribute(OdDbAttribute attribute) => attribute.objectId();
+
+        public override void transformBy(OdGeMatrix3d matrix)
+        {
+            position0 = matrix.Transform(position0);
+            double s = matrix.Scale();
+            scale = new OdGeScale3d(scale.sx * s, scale.sy * s, scale.sz * s);
+            TransformPlane(matrix);
+        }
     }
 
+    [Serializable]
     public class OdDbViewport : OdDbEntity
     {
         public static OdDbViewport createObject() => new OdDbViewport();
@@ -281,6 +367,7 @@ namespace Teigha.TD
         public void setCustomScale(double value) { }
     }
 
+    [Serializable]
     public class OdDbFace : OdDbEntity
     {
         public static OdDbFace createObject() => new OdDbFace();
@@ -289,18 +376,21 @@ namespace Teigha.TD
         public void makeEdgeInvisibleAt(int index) { }
     }
 
+    [Serializable]
     public class OdDbPolyFaceMeshVertex : OdDbEntity
     {
         public static OdDbPolyFaceMeshVertex createObject() => new OdDbPolyFaceMeshVertex();
         public void setPosition(OdGePoint3d value) { }
     }
 
+    [Serializable]
     public class OdDbFaceRecord : OdDbEntity
     {
         public static OdDbFaceRecord createObject() => new OdDbFaceRecord();
         public void setVertexAt(int index, short vertexIndex) { }
     }
 
+    [Serializable]
     public class OdDbPolyFaceMesh : OdDbEntity
     {
         public static OdDbPolyFaceMesh createObject() => new OdDbPolyFaceMesh();
@@ -308,6 +398,7 @@ namespace Teigha.TD
         public OdDbObjectId appendFaceRecord(OdDbFaceRecord face) => face.objectId();
     }
 
+    [Serializable]
     public class OdDbTable : OdDbEntity
     {
         private readonly HashSet<ulong> merged = new HashSet<ulong>();
@@ -334,6 +425,7 @@ namespace Teigha.TD
         }
     }
 
+    [Serializable]
     public class OdDbSpline : OdDbEntity
     {
         public enum SplineType
@@ -346,6 +438,7 @@ namespace Teigha.TD
         public void setType(SplineType type) { }
     }
 
+    [Serializable]
     public class OdDbHatch : OdDbEntity
     {
         public enum HatchPatternType
@@ -381,6 +474,7 @@ namespace Teigha.TD
         public void getLoopAt(int index, OdGePoint2dArray vertices, OdGeDoubleArray bulges) => vertices.AddRange(polylineLoops[index]);
     }
 
+    [Serializable]
     public class OdDbRasterImageDef : OdDbObject
     {
         public static OdDbRasterImageDef createObject() => new OdDbRasterImageDef();
@@ -389,6 +483,7 @@ namespace Teigha.TD
         public void setImage(OdGiRasterImage image, bool modified) { }
     }
 
+    [Serializable]
     public class OdDbRasterImage : OdDbEntity
     {
         [System.Flags]
@@ -406,37 +501,44 @@ namespace Teigha.TD
     }
 
     /// <summary>Entities carrying a modeller body; the stand-in's body is empty.</summary>
+    [Serializable]
     public class OdDbModelerEntity : OdDbEntity
     {
         public void brep(OdBrBrep brep) { }
         public void setBody(System.IntPtr body) { }
     }
 
+    [Serializable]
     public class OdDb3dSolid : OdDbModelerEntity
     {
         public static OdDb3dSolid createObject() => new OdDb3dSolid();
         public static OdRxClass desc() => new OdRxClass(typeof(OdDb3dSolid));
     }
 
+    [Serializable]
     public class OdDbBody : OdDbModelerEntity
     {
         public static OdRxClass desc() => new OdRxClass(typeof(OdDbBody));
     }
 
+    [Serializable]
     public class OdDbRegion : OdDbModelerEntity
     {
         public static OdRxClass desc() => new OdRxClass(typeof(OdDbRegion));
     }
 
+    [Serializable]
     public class OdDbSurface : OdDbModelerEntity
     {
         public static OdRxClass desc() => new OdRxClass(typeof(OdDbSurface));
     }
 
+    [Serializable]
     public class OdDbNurbSurface : OdDbSurface
     {
         public static OdDbNurbSurface createObject() => new OdDbNurbSurface();
     }
 
+    [Serializable]
     public class OdDbRevolvedSurface : OdDbSurface { }
 }

@@ -3,6 +3,7 @@ namespace devDept.Eyeshot.Translators
     /// <summary>
     ///     A block as the drawing files know it: written with its entities or as an external reference file.
     /// </summary>
+    [System.Serializable]
     public class BlockEx : Block
     {
         public BlockEx(string name) : base(name)

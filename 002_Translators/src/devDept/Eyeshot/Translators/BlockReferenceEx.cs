@@ -5,6 +5,7 @@ namespace devDept.Eyeshot.Translators
     /// <summary>
     ///     A reference to a block read from a drawing file.
     /// </summary>
+    [System.Serializable]
     public class BlockReferenceEx : BlockReference
     {
         public BlockReferenceEx(double x, double y, double z, string blockName, double scaleX, double scaleY, double scaleZ, double rotation)
