@@ -16,5 +16,8 @@ public enum ActionKind
     CombinedShearFactor,
     PeriodFromDynamicAA,
     PeriodFromDynamicByMRSAA,
-    PeriodFromDynamicBySBAA
+    PeriodFromDynamicBySBAA,
+    // The dynamic cases the story-drift table takes (StoryDriftTable tests a case's kind for them).
+    LinearDynamic,
+    NonlinearDynamic
 }

@@ -1,5 +1,7 @@
 public enum AngleRelation
 {
     Same,
-    Reversed
+    Reversed,
+    // Neither the same direction nor the opposite one (AnnotationToolCommand.CompareAngles).
+    Crossing
 }

@@ -185,7 +185,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		internal string GetLabel(AreaRef b)
 		{
-			return b.GetCategory();
+			// The slab groups are labelled by the area's category (an ArcMode), by its name.
+			return b.GetCategory().ToString();
 		}
 
 		internal IEnumerable<object> GetChildObjects2(SceneObject b)

@@ -144,11 +144,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 this.SectionItems,
                 this,
                 StringDecoder.GetString(994825215),
-                null);
+                (CalcerBase)null); // no section to copy from (the named constructor, not the host list)
         }
         if (this.ElementChecks == null)
         {
-            this.ElementChecks = new ItemCollection<CheckItem>(this, false, this.GetContext());
+            this.ElementChecks = new ItemCollection<CheckTarget>(this, false, this.GetContext());
         }
         if (this.DeflectionRules == null)
         {

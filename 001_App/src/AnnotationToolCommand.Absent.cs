@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using devDept.Geometry;
+using devDept.Eyeshot.Entities;
+
 /// <summary>
 /// Members of the building document that its callers name and no partial file holds: other names
 /// the decompiler gave to its lists, load cases, history and command set; each points at the
@@ -118,6 +124,8 @@ internal sealed partial class AnnotationToolCommand
     internal static string MakeUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     internal static string CreateUniqueName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     private string CreateScope(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
+    // The shear wall code captions a new child group the same way (DesignParameterCalcer: list, base name, 1, false, true, "").
+    internal static string BuildCaption(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
     // The settings records name a new preset after its title, unique in its list (same arguments as every call above).
     internal static string SetName(System.Collections.Generic.IEnumerable<object> items, string baseName, int startIndex, bool matchPartial, bool allowPlain, string separator) => GetUniqueName(items, baseName, startIndex, matchPartial, allowPlain, separator);
 
@@ -396,4 +404,555 @@ internal sealed partial class AnnotationToolCommand
     internal Annotation2 CreateVariant(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
     internal Annotation2 AddEnvelope(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
     internal Annotation2 ahbn(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
+
+    // ---- Units the value nodes name (AnnotationToolCommand.Units.cs) ----
+    // RenameCommand names its two rows "Force" and "Moment" with Standard4 and Standard5: the force unit (Total, made from
+    // the metric force unit) and the moment unit (Summary, the metric force times the metre).
+    internal static ComparableItem Standard4 => Total;
+    internal static ComparableItem Standard5 => Summary;
+    // Plain factors and ratios (a weight, a rate, a numeric factor, a default scale): the dimensionless unit.
+    internal static ComparableItem Factor => Standard2;
+    internal static ComparableItem Rate => Standard2;
+    internal static ComparableItem NumericType => Standard2;
+    internal static ComparableItem DefaultCommand => Standard2;
+    internal static ComparableItem DefaultValueKind => Standard2;
+    // LiteralCalcModel's three decimal literals: nothing names a dimension for them, so the plain number.
+    internal static ComparableItem PrimaryCommand => Standard2;
+    internal static ComparableItem SecondaryCommand => Standard2;
+    // A count (SensitivityMeasureSet's scale beside a plain factor and a centimetre length): the flagged dimensionless unit,
+    // the one Integer and NumberUnit_Int name.
+    internal static ComparableItem CountStyle => Literal;
+    // A height (AwtRegionFloorShearwall: the strict range beside the default range of width and offset) and DeckFilledSection's
+    // computed input F beside its inputs A..E: lengths, in the unit of their siblings.
+    internal static ComparableItem StrictRange => Standard;
+    internal static ComparableItem Computed => Standard;
+    // The compact (centimetre) length of a band width, and the fine length of a tolerance beside a limit in metres.
+    internal static ComparableItem Compact => Standard3;
+    internal static ComparableItem Precise => Standard3;
+    // ILClass's third weight row beside the gram and pound per cubic centimetre: the third unit weight, per cubic metre.
+    internal static ComparableItem TertiaryCategory => GramPerCubicMeter;
+
+    // ---- The static keys under their obfuscated names (declaration order: Tolerance agpl, random agpm, modelData agpn,
+    // OwnerKey agpo, KeyNode1 agpp, KeyNode2 agpq, KeyNode3 agpr, KeyNode4 agps) ----
+    internal static double agpl => Tolerance;
+    internal ModelData2 agpn => modelData;
+    internal static LiteralValue agpq => KeyNode2;
+    internal static LiteralValue agpr => KeyNode3;
+    internal static LiteralValue agps => KeyNode4;
+    // The value a condition rule reads from its host (ConditionRule.TryGetValue): the section key the scene objects are ruled by.
+    internal static LiteralValue Value => KeyNode2;
+
+    /// <summary>The line colour of a new section or sheet (CalcerKeys2.atjg): drawn from the document's seeded Random, opaque.</summary>
+    internal static (bool, byte, byte, byte, byte)? agwf()
+    {
+        lock (random)
+        {
+            return (true, (byte)255, (byte)random.Next(256), (byte)random.Next(256), (byte)random.Next(256));
+        }
+    }
+
+    /// <summary>The model path of a new record (CalcerKeys2.ModelPathKey): none until the record is tied to a model file.</summary>
+    internal static string GetDefaultValue() => string.Empty;
+
+    /// <summary>The command of a new soil sheet (GridSheet, CalcerKeys2.CommandKey): a new general number format, as the sheet's own format row.</summary>
+    internal static NumberFormat CreateDefault() => new NumberFormat(NumberKind.General);
+
+    // ---- Angles and points ----
+    /// <summary>An angle in degrees brought into 0 (inclusive) .. 360 (exclusive).</summary>
+    internal static double agwo(double degrees)
+    {
+        double result = degrees % 360.0;
+        if (result < 0.0)
+        {
+            result += 360.0;
+        }
+        return result;
+    }
+
+    /// <summary>Folds an angle in radians into 0 .. pi/2, as RegionBuilder2's twin does (2.5 gives pi - 2.5, -0.3 gives 0.3).</summary>
+    internal static double NormalizeAngle(double angle)
+    {
+        angle = Math.Abs(angle);
+        if (angle > Math.PI / 2.0)
+        {
+            angle = Math.PI - angle;
+        }
+        return angle;
+    }
+
+    /// <summary>Two directions (radians) are the Same, Reversed (opposite) or Crossing, within <paramref name="tolerance"/>.</summary>
+    internal static AngleRelation CompareAngles(double first, double second, double tolerance)
+    {
+        double difference = Math.Abs(Math.IEEERemainder(first - second, 2.0 * Math.PI));
+        if (difference <= tolerance)
+        {
+            return AngleRelation.Same;
+        }
+        if (Math.Abs(Math.PI - difference) <= tolerance)
+        {
+            return AngleRelation.Reversed;
+        }
+        return AngleRelation.Crossing;
+    }
+
+    // A point on a frame's axis (RegionBuilder2.17): the same test, with the same four arguments, as PointOnLine.
+    internal static bool IsPointOnSegment(Point3D point, Segment3D segment, double tolerance, double distance) => PointOnLine(point, segment, tolerance, distance);
+
+    /// <summary>Whether two points coincide in plan: within the larger of an absolute and a model tolerance.</summary>
+    internal static bool PointsCoincide(Point3D first, Point3D second, double absoluteTolerance, double tolerance)
+    {
+        return AreEqual2D(first.X, first.Y, second.X, second.Y, Math.Max(absoluteTolerance, tolerance));
+    }
+
+    // ---- Regions ----
+    /// <summary>
+    /// Area and centroid of <paramref name="regions"/> (outlines add, holes subtract, as ComputeAreaCentroid), with their
+    /// extents widened into the four bounds and the second moments (Ix, Iy, Ixy, J about the origin) added to the four sums.
+    /// The bounds come in as (first X or Y bound, ...) in the order the callers start them: low X, low Y, high X, high Y.
+    /// </summary>
+    internal static (double, double, double) ComputeRegionProperties(IEnumerable<Region> regions, ref double minX, ref double minY, ref double maxX, ref double maxY, double tolerance, ref double sumIx, ref double sumIy, ref double sumIxy, ref double sumJ)
+    {
+        double area = 0.0;
+        double sumQx = 0.0;
+        double sumQy = 0.0;
+        foreach (Region region in regions)
+        {
+            for (int index = 0; index < region.ContourList.Count; index++)
+            {
+                List<Point3D> polygon = new List<Point3D>(GeometryHelper.SampleCurvePoints(region.ContourList[index], tolerance > 0.0 ? tolerance : 0.1));
+                if (polygon.Count < 3)
+                {
+                    continue;
+                }
+                foreach (Point3D p in polygon)
+                {
+                    minX = Math.Min(minX, p.X);
+                    maxX = Math.Max(maxX, p.X);
+                    minY = Math.Min(minY, p.Y);
+                    maxY = Math.Max(maxY, p.Y);
+                }
+                double ix = 0.0, iy = 0.0, ixy = 0.0, j = 0.0;
+                global::SectionProperties.Compute(polygon, out double partArea, out double partQx, out double partQy, ref ix, ref iy, ref ixy, ref j);
+                // The outline (first contour) adds and every further contour (a hole) subtracts, whatever its winding.
+                double sign = (partArea < 0.0 ? -1.0 : 1.0) * (index == 0 ? 1.0 : -1.0);
+                area += sign * partArea;
+                sumQx += sign * partQx;
+                sumQy += sign * partQy;
+                sumIx += sign * ix;
+                sumIy += sign * iy;
+                sumIxy += sign * ixy;
+                sumJ += sign * j;
+            }
+        }
+        return (area, sumQy / area, sumQx / area);
+    }
+
+    // The same computation under its obfuscated name (WinScenario calls it with the same ten arguments).
+    internal static (double, double, double) agvu(IEnumerable<Region> regions, ref double minX, ref double minY, ref double maxX, ref double maxY, double tolerance, ref double sumIx, ref double sumIy, ref double sumIxy, ref double sumJ)
+        => ComputeRegionProperties(regions, ref minX, ref minY, ref maxX, ref maxY, tolerance, ref sumIx, ref sumIy, ref sumIxy, ref sumJ);
+
+    /// <summary>
+    /// Splits a sampled contour into the loops it closes: where the path comes back to a point it passed, the part between
+    /// is cut out as a loop of its own. Loops wound like the whole contour are outlines, the others holes (null when none).
+    /// The points are sampled at <paramref name="tolerance"/> and merged within <paramref name="modelTolerance"/>.
+    /// </summary>
+    private static (List<List<Point3D>> outlines, List<List<Point3D>> holes) SplitContour(ICurve contour, double tolerance, double modelTolerance)
+    {
+        List<Point3D> points = RemoveDuplicatePoints(GeometryHelper.SampleCurvePoints(contour, tolerance), modelTolerance);
+        if (points.Count > 1 && AreEqual3D(points[0], points[points.Count - 1], modelTolerance))
+        {
+            points.RemoveAt(points.Count - 1);
+        }
+        List<List<Point3D>> loops = new List<List<Point3D>>();
+        List<Point3D> path = new List<Point3D>();
+        foreach (Point3D point in points)
+        {
+            int earlier = path.FindIndex(p => AreEqual3D(p, point, modelTolerance));
+            if (earlier >= 0)
+            {
+                loops.Add(path.GetRange(earlier, path.Count - earlier));
+                path.RemoveRange(earlier + 1, path.Count - earlier - 1);
+                continue;
+            }
+            path.Add(point);
+        }
+        loops.Add(path);
+        bool clockwise = IsClockwise(points, modelTolerance);
+        List<List<Point3D>> outlines = null;
+        List<List<Point3D>> holes = null;
+        foreach (List<Point3D> loop in loops)
+        {
+            if (loop.Count < 3)
+            {
+                continue;
+            }
+            if (IsClockwise(loop, modelTolerance) == clockwise)
+            {
+                (outlines ??= new List<List<Point3D>>()).Add(loop);
+            }
+            else
+            {
+                (holes ??= new List<List<Point3D>>()).Add(loop);
+            }
+        }
+        return (outlines, holes);
+    }
+
+    /// <summary>
+    /// The outer boundaries of the cells a ContourGraph closed: an edge two cells share (the same wall run both ways) is
+    /// inside and dropped; the edges left are chained end to start into loops, each loop once.
+    /// </summary>
+    internal static List<List<(PipeSegment, double, GraphNode, GraphNode)>> CreateRegions(List<List<(PipeSegment, double, GraphNode, GraphNode)>> cells)
+    {
+        List<(PipeSegment, double, GraphNode, GraphNode)> edges = new List<(PipeSegment, double, GraphNode, GraphNode)>();
+        foreach (List<(PipeSegment, double, GraphNode, GraphNode)> cell in cells ?? new List<List<(PipeSegment, double, GraphNode, GraphNode)>>())
+        {
+            foreach ((PipeSegment, double, GraphNode, GraphNode) edge in cell)
+            {
+                int twin = edges.FindIndex(e => ReferenceEquals(e.Item1, edge.Item1) && SameNode(e.Item3, edge.Item4) && SameNode(e.Item4, edge.Item3));
+                if (twin >= 0)
+                {
+                    edges.RemoveAt(twin);
+                }
+                else
+                {
+                    edges.Add(edge);
+                }
+            }
+        }
+        List<List<(PipeSegment, double, GraphNode, GraphNode)>> loops = new List<List<(PipeSegment, double, GraphNode, GraphNode)>>();
+        while (edges.Count > 0)
+        {
+            List<(PipeSegment, double, GraphNode, GraphNode)> loop = new List<(PipeSegment, double, GraphNode, GraphNode)> { edges[0] };
+            edges.RemoveAt(0);
+            while (!SameNode(loop[loop.Count - 1].Item4, loop[0].Item3))
+            {
+                int next = edges.FindIndex(e => SameNode(e.Item3, loop[loop.Count - 1].Item4));
+                if (next < 0)
+                {
+                    break;
+                }
+                loop.Add(edges[next]);
+                edges.RemoveAt(next);
+            }
+            if (loop.Count >= 3 && SameNode(loop[loop.Count - 1].Item4, loop[0].Item3))
+            {
+                loops.Add(loop);
+            }
+        }
+        return loops;
+    }
+
+    // The same boundaries under the obfuscated name (__-v_AddWallSpsB: the walls' closed loops, as WinMain.6's CreateRegions).
+    internal static List<List<(PipeSegment, double, GraphNode, GraphNode)>> agui(List<List<(PipeSegment, double, GraphNode, GraphNode)>> cells) => CreateRegions(cells);
+
+    private static bool SameNode(GraphNode first, GraphNode second)
+    {
+        return ReferenceEquals(first, second) || (first != null && second != null && AreEqual2D(first.GetX(), first.GetY(), second.GetX(), second.GetY(), 1E-07));
+    }
+
+
+    // ---- The links and settings the main window reaches through the building ----
+    [NonSerialized]
+    private EtabsLink etabsApi;
+    /// <summary>The link to the running ETABS (attach, save, open, refresh).</summary>
+    internal EtabsLink ETABSApi => etabsApi ??= new EtabsLink();
+
+    private ModelDataFile dataFile;
+    /// <summary>The data file the building is kept in (its Location).</summary>
+    internal ModelDataFile SQLite => dataFile ??= new ModelDataFile();
+
+    private ChartWindowState chartWindow;
+    /// <summary>The chart window and interpolation settings the style picker changes.</summary>
+    internal ChartWindowState GetCDB() => chartWindow ??= new ChartWindowState();
+
+    [NonSerialized]
+    private ModelTowerArray towerArray;
+    /// <summary>The draw stamps of the building's objects (the plans draw only what is newer than their last stamp).</summary>
+    internal ModelTowerArray GetModelTowerArray() => towerArray ??= new ModelTowerArray();
+
+    // The model history (undo steps) under the name the main window's loader uses.
+    internal CalcerContext History => GetHistory();
+
+    // The storeys (the style picker's data), as Stories.
+    internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Storys() => Stories;
+
+    // ---- The design codes the Code*Dialog windows edit ----
+    // The document keeps six design-code lists (DimensionLayers1..6, of DimensionLayer) each followed by a holder of one
+    // item (layerItemsA..F), as it keeps a material list followed by the holders of its default materials (nodeSet,
+    // jointSet ...). The selected code of a kind is the holder's item, made in its list on first use. The validation names
+    // the codes in the order concrete frame, steel frame, shear wall: the first three lists.
+    /// <summary>
+    /// The concrete frame design code (the keys WinMain.Shear reads: design type, interaction, angle ratio, column and beam
+    /// sections, result, the two checks). Made with the resistance factors (0.9, 0.65, 0.75 ...) of concrete design.
+    /// </summary>
+    internal DesignCodeKind Selected_DesignCode_ConcreteFrame
+    {
+        get => SelectedCode(ref layerItemsA, DimensionLayers1, list => new DesignCodeKind(list, this, "Concrete", true)) as DesignCodeKind;
+        set => SelectCode(ref layerItemsA, value);
+    }
+
+    /// <summary>The steel frame design code: the same keys, made with its sheet layouts (CodeItems) instead of the concrete factors.</summary>
+    internal DesignCodeKind Selected_DesignCode_SteelFrame
+    {
+        get => SelectedCode(ref layerItemsB, DimensionLayers2, list => new DesignCodeKind(list, this, "Steel", false)) as DesignCodeKind;
+        set => SelectCode(ref layerItemsB, value);
+    }
+
+    /// <summary>
+    /// The shear wall design code: WinMain.5 reads its result set (a DesignResultSet) and check set (a CheckSet), the two
+    /// values DesignParameterCalcer keeps under ZeroIndex and OneIndex; its child groups are FirstCodeItems/SecondCodeItems.
+    /// </summary>
+    internal DesignParameterCalcer Selected_DesignCode_ShearWall
+    {
+        get => SelectedCode(ref layerItemsC, DimensionLayers3, list => new DesignParameterCalcer(list, this, "Shear Wall", false, null)) as DesignParameterCalcer;
+        set => SelectCode(ref layerItemsC, value);
+    }
+
+    private DimensionLayer SelectedCode(ref CalcerHolder<DimensionLayer> holder, ItemCollection<DimensionLayer> list, Func<CalcerNode, DimensionLayer> make)
+    {
+        holder ??= new CalcerHolder<DimensionLayer>(this, GetDocument(), false, false);
+        DimensionLayer code = holder.GetValue();
+        if (code == null)
+        {
+            code = list.FirstOrDefault() ?? make(list);
+            holder.SetValue(code);
+        }
+        return code;
+    }
+
+    private void SelectCode(ref CalcerHolder<DimensionLayer> holder, DimensionLayer code)
+    {
+        holder ??= new CalcerHolder<DimensionLayer>(this, GetDocument(), false, false);
+        holder.SetValue(code);
+    }
+
+    // ---- The section lists under the names the tools and the registry give them ----
+    // The wall sections the wall tools offer (both wall lists, as the BeamLoad choices; WallTool, WallPlacementPanel and
+    // AddWallSpsB pass the same list with the same caption 994795934 and take its First() as the fallback wall type).
+    internal IEnumerable<PersistentBase> ArchWallSections => CreateSecondCaseTable();
+    internal IEnumerable<PersistentBase> dje_zKMDN57SRMM7METJ6ZNR3V_ejd => CreateSecondCaseTable();
+    internal IEnumerable<PersistentBase> CreateStartCaseList() => CreateSecondCaseTable();
+    // The drawing's entity records (ItemRegistry.GetEntityRecords concatenates Entities, CalcerOptions, Markers,
+    // ChartItemSource, Labels): the area-section pair, the wall-section pair, then the panel list declared beside them.
+    internal ItemCollection<RequestHandlerBase> Entities => RequestHandlers;
+    internal ItemCollection<PersistentBase> Markers => PersistentItems;
+    internal ItemCollection<PanelItem> Labels => AuxiliaryItems;
+    // The frame sections (both lists, as ArgumentPairReader.10.cs concatenates them).
+    internal IEnumerable<NamedItem3> GetEntities() => ConnectionRules.Concat(CalcerSource);
+    // The design sheets (the defaults make one); a new list entry takes the first as its section.
+    internal ItemCollection<DesignSheet> FinishDesign => DesignSheets;
+
+    private ItemCollection<CalcerBase> groupKeys;
+    /// <summary>The groups the layouts make on a section (StopLayout.CreateGroup) and take off again (ContainsGroup).</summary>
+    internal ItemCollection<CalcerBase> CalcerKeys => groupKeys ??= new ItemCollection<CalcerBase>(this, false, GetContext());
+
+    // The response spectrum functions (WinMain.25's button, CursorKeys' function choice): the IPathSegment list.
+    internal ItemCollection<IPathSegment> BuildCommandSet() => valves;
+    // The P-Delta load sets (WinMain.25's button): the load-factor sets, one factor per load case (dead 1.2 ...).
+    internal SortedObservableList<SecondaryModel> GetPDeltaCases() => CreateSecondaryList();
+    // The diaphragms under the name of the settings dialog (tag 4), as GetDiaphragms.
+    internal SortedObservableList<CaseRule> GetDiaphragmModel() => GetDiaphragms();
+    // The load patterns (LoadCaseElement) and the floor levels (BuildingLevel), as the lists of those kinds.
+    internal System.Collections.Generic.IEnumerable<LoadCaseElement> GetLoadPatternsModel() => CreateRepeatList();
+    internal System.Collections.Generic.IEnumerable<BuildingLevel> GetFloorLevelsModel() => CreateTargetList();
+
+    // ---- The groups (FilterContext) of the building scope ----
+    private ItemCollection<FilterContext> groups;
+
+    /// <summary>The list the building's own groups are made in.</summary>
+    internal ItemCollection<FilterContext> GetContainer() => groups ??= new ItemCollection<FilterContext>(this, false, GetContext());
+
+    /// <summary>The building's own groups.</summary>
+    internal IEnumerable<FilterContext> GetFilters() => GetContainer();
+
+    /// <summary>The building's groups as a list (the descriptor of the slab group list, titled as the group dialog).</summary>
+    internal SortedObservableList<FilterContext> GetFilterList()
+    {
+        return SortedObservableList<FilterContext>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994735521)), StringDecoder.GetString(994773383), StringDecoder.GetString(994773383), StringDecoder.GetString(994818859), null), GetContainer(), true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[0], null, null, null, false);
+    }
+
+    // Every group of the scope (names unique together with the frame scope's) and the ones the checks are applied to.
+    internal IEnumerable<FilterContext> __n21180c7c2617f9c36c034f22() => GetFilters();
+    internal IEnumerable<FilterContext> __n6bea80add809d1f8f2dd111f() => GetFilters();
+    // The group picker's two sources, the two UIList_Groups_Slab merges: the building's groups and the frame scope's.
+    internal IEnumerable<FilterContext> GetVisibleContexts() => GetFilters();
+    internal IEnumerable<FilterContext> GetSelectedContexts() => GetPrimaryKey().GetFilters();
+
+
+    // ---- The default load patterns by kind (PopulateSlots): super dead is the one slot of its own kind between dead and
+    // live (slot02, SlotKind.Value1), wall and cladding the two slots of the next permanent kind (slot05, slot06: Value3),
+    // roof live the one slot of the kind before snow (slot07: Value4). BuildScene weights them as such: super dead as dead
+    // (1.2), wall and cladding at full mass, roof live at 0.5 and 0.2 of mass.
+    private LoadCaseElement SuperDeadLoad => slot02;
+    private LoadCaseElement WallLoad => slot05;
+    private LoadCaseElement CladdingLoad => slot06;
+    private LoadCaseElement RoofLiveLoad => slot07;
+
+    // The openings of the defaults are made in the panel list (AuxiliaryItems, of PanelItem = OpeningBase).
+    private ItemCollection<PanelItem> openings => AuxiliaryItems;
+
+    /// <summary>
+    /// A gravity pattern made by PopulateSlots (slots 01 to 09) joins every load-factor set the model already has, at factor
+    /// 1.0, so each set keeps one factor line per gravity pattern (SecondaryModel); a new model has no set yet and makes
+    /// its own with the default factors afterwards (BuildScene).
+    /// </summary>
+    private void OnRepeatItem(LoadCaseElement element)
+    {
+        if (element == null || SecondaryItems == null)
+        {
+            return;
+        }
+        foreach (SecondaryModel factors in SecondaryItems.ToArray())
+        {
+            factors.SetFactor(element, 1d);
+        }
+    }
+
+    /// <summary>
+    /// Turns a gravity combination into its directional variant: the soil pressure cases (MarkerPlotB..E) take 1.6 on the
+    /// side the direction loads and 0.9 on the side it relieves, as the lateral variants of the same builders set them
+    /// (BuildLadder.DeriveAlongX / BuildStructure: +X gives B 1.6 and C 0.9, -X the reverse; +Y gives D 1.6 and E 0.9, -Y
+    /// the reverse). The cases of the other axis keep their factor.
+    /// </summary>
+    private void ApplyDirection(Annotation2 combination, bool alongX, int sign)
+    {
+        if (combination == null)
+        {
+            return;
+        }
+        Assignment loaded = alongX ? (sign >= 0 ? MarkerPlotB : MarkerPlotC) : (sign >= 0 ? MarkerPlotD : MarkerPlotE);
+        Assignment relieved = alongX ? (sign >= 0 ? MarkerPlotC : MarkerPlotB) : (sign >= 0 ? MarkerPlotE : MarkerPlotD);
+        foreach (Cell3 term in combination.Items.ToArray())
+        {
+            object target = term.GetTargetValue();
+            if (loaded != null && ReferenceEquals(target, loaded))
+            {
+                term.SetCalcerLiteral(Cell3.LiteralKey, false, 1.6);
+            }
+            else if (relieved != null && ReferenceEquals(target, relieved))
+            {
+                term.SetCalcerLiteral(Cell3.LiteralKey, false, 0.9);
+            }
+        }
+    }
+
+
+    // ---- The lists the validation checks the names of (AnnotationToolCommand.20.cs) ----
+    // The section records are checked as ItemRegistry.GetEntityRecords reads them together: the panel list (openings) is
+    // common to the floor/area sections (upper: CalcerOptions, RequestHandlers) and the wall sections (lower:
+    // PersistentItems, ChartItemSource), so an opening may share a name with a floor or with a wall section.
+    private IEnumerable<CalcerBase> CommonCalcers => AuxiliaryItems;
+    private IEnumerable<CalcerBase> UpperCalcers => CalcerOptions.Concat<CalcerBase>(RequestHandlers);
+    private IEnumerable<CalcerBase> LowerCalcers => PersistentItems.Concat<CalcerBase>(ChartItemSource);
+    // The five parameter lists the validation names besides the six it names directly (table, numeric, flag, choice, list,
+    // text): grid between flag and choice, cable between choice and list, and hinge, support and offset for the rest.
+    private ItemCollection<DynamicResult16> OptionalRules => gridParameters;
+    private ItemCollection<DynamicResult11> OpeningRules => cableParameters;
+    private ItemCollection<DynamicResult24> AuxiliaryRules => hingeParameters;
+    private ItemCollection<DynamicResult25> SupplementaryRules => supportParameters;
+    private ItemCollection<DynamicResult22> PlateRules => offsetParameters;
+
+
+    // The flagged-rule check (AnnotationToolCommand.21.cs) lists the single default items in turn: after the grid default
+    // comes the choice default, the one the list leaves out otherwise.
+    private ChoiceParameter dje_zJXAWV84J7A5GYH7UFFL9A_ejd => primaryChoice;
+
+    /// <summary>Deletes a group from the building's own groups (the group list's delete button, ShapeListWindow).</summary>
+    internal bool atjz(FilterContext group) => group != null && GetContainer().Remove(group);
+
+    /// <summary>The building's name (the scenario toolbar binds its caption to it).</summary>
+    public string Name => GetCalcerValue(ItemCountKey) as string;
+
+    /// <summary>
+    /// Whether the building may be written: the main window saves it only when its own validation (Validate) reports no
+    /// error.
+    /// </summary>
+    internal bool ahiz()
+    {
+        BuildOptions report = new BuildOptions();
+        Validate(report);
+        return !report.HasErrors();
+    }
+
+    /// <summary>
+    /// Reads the model of the running SAFE, the first of the three read commands of the argument list (BuildMenu2): as its
+    /// two twins read ETABS and SAP2000, with the slab pass SAFE's models are read for (ArgumentPairReader: BuildPass.Slab).
+    /// </summary>
+    private void ReadApiData(System.Collections.IEnumerable b)
+    {
+        // Without a live connection, report the missing API link and skip reading.
+        if (!PrilaFens.WinMain.IsConnectedSafe)
+        {
+            PrilaFens.WinMain.winMainThis.ReportAPI();
+            return;
+        }
+        PrilaFens.WinMain.isInAPICalc = true;
+        PrilaFens.WinMain.winMainThis.Read_F2k_API(false, PrilaFens.WinMain.safe_cSapModel2020, BuildPass.Slab);
+        PrilaFens.WinMain.isInAPICalc = false;
+    }
+
+    // The update passes BuildScene runs once every default exists: the pattern slots are looked up again from the patterns
+    // (PopulateSlots without creating), and the combination slots again from the load cases (ResolveCallSites).
+    private void UpdateLoadPatterns() => PopulateSlots(false);
+    private void UpdateCombinations() => ResolveCallSites();
+
+
+    // ---- The element hosts and parameter defaults under their obfuscated names ----
+    // The names run in declaration order through each parameter list's members (builder, add handler, default item, list:
+    // numeric ends with ahgr, hinge with ahie), so ahgq is the numeric default and ahid the hinge default; the element
+    // hosts before the hinge block are the last of the six element rule hosts (calcKeyA..F): the foundation elements
+    // (ahhz), the tagged elements (ahia) and the kinded elements (ahic). A host is made on first use like the document's
+    // other rule hosts (owner key = the building), as no default step makes it.
+    internal CalcerKeys ahgq() => primaryNumeric;
+    internal DynamicResult24 ahid() => hingeRule;
+    internal CalcerKeys2 ahhz() => calcKeyD ??= MakeRuleHost();
+    internal CalcerKeys2 ahia() => calcKeyE ??= MakeRuleHost();
+    internal CalcerKeys2 ahic() => calcKeyF ??= MakeRuleHost();
+
+    private CalcerKeys2 MakeRuleHost()
+    {
+        CalcerKeys2 host = new CalcerKeys2(this, GetDocument());
+        host.SetCalcerLiteral(OwnerKey, false, this);
+        return host;
+    }
+
+
+    // A new drop panel (DropPanel) takes the first floor section, as a new wall arc takes the first wall section
+    // (AnnotationToolCommand.17.cs: ChartItemSource.FirstOrDefault): the floor-section list the defaults seed.
+    private ItemCollection<RequestHandlerBase> OffsetTemplates => CalcerOptions;
+
+    // InitializeCalcers starts from the cleared argument set, as the import's clearing step does (GetLayout().Reset()).
+    private void ResetDefaults() => GetLayout().Reset();
+
+
+    // A scene object's parent choices (SceneObject / Annotation: ParentProperty, of ItemCalcer): the document's ItemCalcer list.
+    internal ItemCollection<ItemCalcer> ahbs() => ItemCalcers;
+    internal ItemCollection<ItemCalcer> GetParentOptions() => ItemCalcers;
+
+    // The building view's redraw counter (UC_DaModel_TD_Building: currOfDrawedAll), the same counter the plan view takes
+    // from GetModelTowerArray().GetCurrentDataOfDrawed() for the same field.
+    internal ModelTowerArray GetAttributeClipboard() => GetModelTowerArray();
+
+    // A new frame's default scale when no grid parameter matches (NodeMerger): the document's default grid parameter, kept
+    // beside gridParameters as the ratio default (GetRatio, read by the same constructor) is kept beside numericParameters.
+    internal DynamicResult16 CreateDefaultScale() => gridRule;
+
+
+    // The grid lines of the model's grid system (settings dialog): the default grid system's two line lists, the pair
+    // InitializeCalcers clears and orders together (FirstSeries, DetailRows), as the X and the Y lines.
+    private DimensionLayout GetGridSystem() => tileIndex?.GetValue() ?? OrderedSteps?.OfType<DimensionLayout>().FirstOrDefault();
+    internal SortedObservableList<Candle> GetGridXModel() => GetGridSystem()?.CreateFirstSeriesList();
+    internal SortedObservableList<Candle> GetGridYModel() => GetGridSystem()?.CreateDetailRowsList();
+
+
+    /// <summary>
+    /// Whether a group may stand in the building's own groups: it has a name and no other of them has it (the rule the
+    /// validation applies to the pooled group names, AnnotationToolCommand.20.cs).
+    /// </summary>
+    internal bool IsSatisfyWithOutFrame(FilterContext group)
+    {
+        string name = group?.ToString();
+        return !string.IsNullOrEmpty(name) && !GetFilters().Any(other => !ReferenceEquals(other, group) && other.ToString() == name);
+    }
 }

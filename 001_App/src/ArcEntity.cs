@@ -11,7 +11,7 @@ using Dialogs;
 /// links and an ordered list of boundary markers numbered by quantity.
 /// </summary>
 [Serializable]
-internal sealed class ArcEntity : AreaRef
+internal sealed partial class ArcEntity : AreaRef
 {
 
 	internal ArcEntity(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, BuildingElement element, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd history, EntityRecord load, BandPlot plot, double startX, double startY, BuildingLevel startLevel, int startIndex, double endX, double endY, BuildingLevel endLevel, int endIndex, BuildingLevel thirdLevel, int thirdIndex, BuildingLevel fourthLevel, int fourthIndex, ArcMode mode, bool flag = false, string label = "", dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd startHead = null, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd endHead = null) : base(owner, element, history, plot, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, thirdLevel, thirdIndex, fourthLevel, fourthIndex, mode, true, flag, startHead, endHead)

@@ -134,7 +134,9 @@ internal sealed partial class ArgSet : CalcerBase
             new BoolCastRule(GetCalcer(ProfileProperty, false), ProfileProperty, this);
         }
         // Called after the gaps are filled, so recalculation sees the defaulted values.
-        UpdateCalcers();
+        // The calculated values are recomputed by the base's refresh (RefreshCalcers, which LiteralCalcer and
+        // ColumnDesignItem extend the same way).
+        RefreshCalcers();
     }
 
     public override bool IsCalculated() => true;

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 /// detail panel, and matches each incoming source to a load case.
 /// </summary>
 [Serializable]
-internal sealed class ArgumentInfo : CalcerBase
+internal sealed partial class ArgumentInfo : CalcerBase
 {
     private readonly DetailPanel detailPanel;
 

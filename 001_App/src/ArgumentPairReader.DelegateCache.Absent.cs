@@ -267,5 +267,87 @@ internal sealed partial class ArgumentPairReader {
 		{
 			return b.GetStoryOffset();
 		}
+
+		// The handle, parent, expected-name and result properties of the remaining section kinds: each Any/Where pair
+		// reads the same property that the sibling kinds of ArgumentPairReader.5.cs spell out inline (the handle code
+		// 994757979, the parent 994757962, the expected name 994758010 of ExpectedNamed, the result 994757893 of
+		// PrimaryItems).
+		internal bool MatchesPropertyKey1((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757979);
+		}
+
+		internal bool MatchesPropertyKey2((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757979);
+		}
+
+		internal bool MatchesPropertyKey3((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757962);
+		}
+
+		internal bool MatchesPropertyKey25((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758010);
+		}
+
+		internal bool MatchesPropertyKey26((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994758010);
+		}
+
+		internal bool MatchesPropertyKey27((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757979);
+		}
+
+		internal bool MatchesPropertyKey28((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757979);
+		}
+
+		internal bool MatchesPropertyKey29((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757893);
+		}
+
+		internal bool MatchesPropertyKey30((string, object) b)
+		{
+			return b.Item1 == StringDecoder.GetString(994757893);
+		}
+
+		// The two element sets of the structure pass (IsNotFlagged: the floor elements cast to IFlaggedElement; IsFlagged:
+		// the ones SplitPointsWithType casts to ArcEntity): both are cast to DynamicValue after the filter, as WinMain's
+		// IsRebarItem tests b is DynamicValue && b.GetPrimaryKey() is ArcEntity.
+		internal bool IsNotFlagged(StructuralMember b)
+		{
+			return b is DynamicValue && b.GetPrimaryKey() is IFlaggedElement;
+		}
+
+		internal bool IsFlagged(StructuralMember b)
+		{
+			return b is DynamicValue && b.GetPrimaryKey() is ArcEntity;
+		}
+
+		// The fallback section of a floor area whose name matches none: the wall-panel loop beside it falls back the same
+		// way to the section of this name (ArgumentPairReader.6.cs), and MatchSegmentBounds to the frame section of it.
+		internal bool MatchesKindName(RequestHandlerBase b)
+		{
+			return b.GetName() == StringDecoder.GetString(994825198);
+		}
+
+		// The levels ResolveStackPoint makes are of the default cell kind, and it finds one again by its value
+		// (ElevationFilter reads BuildingLevel.DynamicValue); the kind is read as AnnotationToolCommand.FindMatchingEntry
+		// reads it, and the levels are visited by that value.
+		internal bool EvaluateDynamicFlag(BuildingLevel b)
+		{
+			return b.ReadValue(BuildingLevel.DynamicFlagKey) is CalcConvertedValue kind && kind.CellKind == CalcCellKind.Default;
+		}
+
+		internal double GetDynamicAttribute(BuildingLevel b)
+		{
+			return b.ReadValue(BuildingLevel.DynamicValue);
+		}
 	}
 }

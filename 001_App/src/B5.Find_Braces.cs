@@ -31,7 +31,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     LoadCaseElement loadCase = element.GetValue(Accessor.ElementKey);
                     CalcItemHandle handle = loadCase.GetValue(LoadCaseElement.ActionKindProperty);
                     CalcerState state = loadCase.GetValue(LoadCaseElement.StateProperty);
-                    if (handle.Kind == HandleKind.Linked || handle.Kind == HandleKind.Grouped)
+                    // The two dynamic kinds, as the twin loop of StoryDriftTable tests the same handle of the same terms.
+                    if (handle.Kind == ActionKind.LinearDynamic || handle.Kind == ActionKind.NonlinearDynamic)
                     {
                         if (state != null && (state.Code == AttributeCode.Primary || state.Code == AttributeCode.Secondary))
                         {
@@ -42,7 +43,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             }
         }
 
-        Assignment[] links = Blocks.Where(a => a is LinkAssignment).ToArray();
+        // The links are the reference blocks: the reference form of TermEquation (BlockKind.Reference) holds its flag and
+        // the block it refers to under Assignment.TargetKey.
+        Assignment[] links = Blocks.Where(a => a.GetKind() == BlockKind.Reference).ToArray();
         var targets = new Dictionary<Assignment, List<Assignment>>();
         foreach (Cell3 cell in source.Items)
         {
@@ -50,7 +53,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             double value = cell.GetValue(Cell3.LiteralKey);
             foreach (Assignment link in links)
             {
-                var target = link.GetValue(LinkAssignment.TargetKey) as Assignment;
+                var target = link.GetValue(Assignment.TargetKey) as Assignment;
                 if (target != null && ReferenceEquals(target, node))
                 {
                     // One negative linked value cancels the whole annotation, discarding

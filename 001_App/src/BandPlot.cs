@@ -6,7 +6,7 @@ using Dialogs;
 using static System.Math;
 
 [System.Serializable]
-internal sealed class BandPlot : CalcerBase {
+internal sealed partial class BandPlot : CalcerBase {
 	internal SortableRow StartSide;
 	internal SortableRow EndSide;
 	/// <summary>

@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 [Serializable]
-internal sealed class BeamDesign : ColumnDesignLegacyJob
+internal sealed partial class BeamDesign : ColumnDesignLegacyJob
 {
     /// <summary>
     /// The bar passed as innerDiameterRebar is stored under InnerDiameter, and CalculateResults

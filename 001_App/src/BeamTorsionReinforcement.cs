@@ -55,7 +55,8 @@ internal sealed class BeamTorsionReinforcement : CalcFormulaBase
         double d = spacingValue;
 
         dynamic baseValue;
-        if (!host.TryGetValue2(ShapeElement.BaseValue, out baseValue))
+        // Read in the slot where its twins (MarginRatioCalcer, NetAreaRatioCalc) read FinalStiffness.
+        if (!host.TryGetValue2(ShapeElement.FinalStiffness, out baseValue))
         {
             result = new List<IEnumerable<(string, object[])>>();
             return true;

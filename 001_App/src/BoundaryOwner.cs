@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>The element kind a boundary or label belongs to, as a value of a key (compared by its kind).</summary>
 [Serializable]
-internal sealed class BoundaryOwner : IEquatable<BoundaryOwner>
+internal sealed partial class BoundaryOwner : IEquatable<BoundaryOwner>
 {
     internal BoundaryOwner(ElementKind value)
     {

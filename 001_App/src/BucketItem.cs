@@ -7,7 +7,7 @@ using System;
 /// system; a system whose factors were not given gets 1 for both (no reduction, no amplification).
 /// </summary>
 [Serializable]
-internal sealed class BucketItem : IEquatable<BucketItem>
+internal sealed partial class BucketItem : IEquatable<BucketItem>
 {
     private readonly int code;
     private readonly double behaviorFactor;

@@ -47,7 +47,7 @@ global using ColumnItem = CalcerBase;
 global using AreaItem = CalcerBase;
 global using StoryRecord = CalcerBase;
 global using NodeSpec = PlacementCalcer;
-global using SectionDefinition = CalcerBase;
+global using SectionDefinition = ConvertedValue; // ShapeElement passes it where CurvedEntity passes SectionElement (ConvertedValue) and filters the calc list by it
 global using SectionItem = CalcerBase;
 global using ModelProject = CalcerBase;
 global using FrameSection = ConvertedValue;
@@ -62,3 +62,29 @@ global using Material = CalculatedColumn;
 global using MaterialCode = CalculatedColumn;
 global using BuildingClass = AnnotationToolCommand;
 global using SupportCondition = MeasuredPathSegment;
+// The building case (CheckTarget.cs): made as ElementCheck in ElementChecks, handed to the region builders as their DrawingSource.
+global using ElementCheck = CheckTarget;
+global using DrawingSource = CheckTarget;
+global using dje_zFULGEL2Y9F4AD9AT6VE4RTC7MATA_ejd = CheckTarget;
+// The building's openings list (AnnotationToolCommand.19.cs: openings, of OpeningBase) is its panel list (PanelItem.cs).
+global using OpeningBase = PanelItem;
+// The values a template's filtered material column keeps (DefaultCalcerTemplate: its design default is GetRecordSet(), a
+// CalculatedColumn, and its choices are the calc list's entries that are HiddenValue); the property panel builds no control for them.
+global using HiddenValue = CalculatedColumn;
+// The load case of a combination row of RegionBuilder2.FindCriticalSection: its groups are BuildOffsetContours' rows, whose load case is SectionItem.
+global using LoadPatternRef = CalcerBase;
+// A drop panel's section (AnnotationToolCommand.17.cs: OffsetTemplates.FirstOrDefault<OffsetTemplate>()) is a floor section.
+global using OffsetTemplate = RequestHandlerBase;
+// The item each design-code holder keeps (AnnotationToolCommand.cs: CalcerHolder<LayerItemA..F> after DimensionLayers1..6,
+// as the material holders follow the material list): an item of the list it follows, a DimensionLayer.
+global using LayerItemA = DimensionLayer;
+global using LayerItemB = DimensionLayer;
+global using LayerItemC = DimensionLayer;
+global using LayerItemD = DimensionLayer;
+global using LayerItemE = DimensionLayer;
+global using LayerItemF = DimensionLayer;
+
+// The export's attribute source (CodeFilters.Attributes, read and written as AttributeSet): what it stores there is the
+// builder's GetSource2(), a dje_zFULGEL2Y9F4AD9AT6VE4RTC7MATA_ejd, i.e. a CheckTarget.
+global using AttributeSource = CheckTarget;
+global using AttributeSet = CheckTarget;

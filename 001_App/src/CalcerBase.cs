@@ -9,7 +9,7 @@ using Dialogs;
 /// (AnnotationToolCommand) and inheriting the values of the parent hosts it is given.
 /// </summary>
 [Serializable]
-internal class CalcerBase : CalcerKeys2
+internal partial class CalcerBase : CalcerKeys2
 {
     #region Keys and shared caches
 

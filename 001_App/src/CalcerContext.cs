@@ -9,7 +9,7 @@ using System.Linq;
 /// indexes a user action ended at (undo and redo move between them).
 /// </summary>
 [Serializable]
-internal class CalcerContext
+internal partial class CalcerContext
 {
     [Serializable]
     private sealed class Step

@@ -33,6 +33,8 @@ internal class CalcerHolder<T> : CalcerNode
     }
 
     internal T atpb() => GetValue();
+    /// <summary>The held item; for a placement's connection, the placement at its other end.</summary>
+    internal T GetOppositePlacement() => GetValue();
     internal T GetItem() => GetValue();
     internal T GetPrimary() => GetValue();
     internal T Get() => GetValue();

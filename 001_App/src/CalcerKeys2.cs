@@ -15,7 +15,7 @@ using Dialogs;
 /// helpers filling it.
 /// </summary>
 [Serializable]
-internal class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
+internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
 {
     internal static readonly CalcerKey ItemCountKey = Key("ItemCount", typeof(string));
     internal static readonly CalcerKey Label2 = Key("Label", typeof(string));

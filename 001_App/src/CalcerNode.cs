@@ -10,7 +10,7 @@ using System.Linq;
 /// takes no more changes.
 /// </summary>
 [Serializable]
-internal class CalcerNode
+internal partial class CalcerNode
 {
     private readonly CalcerNode owner;
     private readonly CalcerContext context;

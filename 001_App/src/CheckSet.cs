@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>The set of checks a design runs (an AnalysisMode, as DesignResultSet), as the value of a design parameter key (compared by the kind; the choices are every kind).</summary>
 [Serializable]
-internal sealed class CheckSet : IEquatable<CheckSet>
+internal sealed partial class CheckSet : IEquatable<CheckSet>
 {
     internal CheckSet(AnalysisMode value)
     {

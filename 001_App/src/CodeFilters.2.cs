@@ -994,7 +994,9 @@ internal sealed partial class CodeFilters
             IEnumerable<IEnumerable<(string, object[])>> tableC = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.GroupedNotes });
             IEnumerable<IEnumerable<(string, object[])>> tableD = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.AnchorageLength });
             bool active = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.ActiveKey });
-            SupportSetting support = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.SupportKey });
+            // The ductility class of the rule: ForceSummary (its ItemKind2) under ForceSummaryKey, read beside the moment and drift
+            // summaries of the same rule; SectionCalcReport takes that ItemKind2.
+            ForceSummary support = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.ForceSummaryKey });
             // Shape and design are queried only when the rule defines them. Otherwise they fall
             // back to the default enum values.
             MomentSummary shape = rule.IsValid(NamedItem3.MomentSummaryKey) ? builder.ApplyConversions(args, new QueryKey[] { NamedItem3.MomentSummaryKey }) : new MomentSummary(default(SectionShape));
@@ -1007,8 +1009,8 @@ internal sealed partial class CodeFilters
             if (brace != null)
             {
                 string braceName = brace.GetValue(Brace.NameKey);
-                SupportValue braceSupport = brace.GetValue(Brace.SupportKey);
-                if (braceSupport.SupportKind == default(SupportKind))
+                ForceSummary braceSupport = brace.GetValue(NamedItem3.ForceSummaryKey);
+                if (braceSupport.Kind == default(ItemKind2))
                 {
                     isDefault = true;
                 }
@@ -1021,12 +1023,12 @@ internal sealed partial class CodeFilters
             // non-default version is selected. Everything else keeps its raw tables.
             if (brace != null && etabsVersion != default(BuildingDB.DB.EtabsVersion))
             {
-                Cells.Add(new SectionCalcReport(builder, etabsVersion, brace, operatorKind, name, support.SupportKind, isDefault));
+                Cells.Add(new SectionCalcReport(builder, etabsVersion, brace, operatorKind, name, support.Kind, isDefault));
             }
-            else if (!(rule is ItemKeys) & active && support.SupportKind != default(SupportKind) && etabsVersion != default(BuildingDB.DB.EtabsVersion))
+            else if (!(rule is ItemKeys) & active && support.Kind != default(ItemKind2) && etabsVersion != default(BuildingDB.DB.EtabsVersion))
             {
                 IEnumerable<NamedItem2> layers = builder.ApplyConversions(args, new QueryKey[] { NamedItem3.DesignSectionKey }) as IEnumerable<NamedItem2>;
-                Cells.Add(new SectionCalcReport(builder, etabsVersion, rule, operatorKind, layers, defaultName, support.SupportKind, shape.Shape, design.Option));
+                Cells.Add(new SectionCalcReport(builder, etabsVersion, rule, operatorKind, layers, defaultName, support.Kind, shape.Shape, design.Option));
             }
             else
             {
@@ -1058,7 +1060,8 @@ internal sealed partial class CodeFilters
                 // Areas and handlers receive the note. Persistent items are queried without it.
                 KeyedValueStore store = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), (EntityRecord.Note, (object)ExportLabel) });
                 EmptyDataSource args = new EmptyDataSource(new ICalcerHost[] { area, store });
-                IEnumerable<IEnumerable<(string, object[])>> rows = builder.ApplyConversions(args, new QueryKey[] { AreaQuery.RowsKey });
+                // An area (a Contour, which is a ColumnSummary) keeps its export rows as grouped rows, under GroupsInfo.
+                IEnumerable<IEnumerable<(string, object[])>> rows = builder.ApplyConversions(args, new QueryKey[] { ColumnSummary.GroupsInfo });
                 Fragments.Add(new CommandGroup(area, rows, string.Empty));
             }
         }

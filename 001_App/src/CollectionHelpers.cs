@@ -27,4 +27,6 @@ internal static class CollectionHelpers
     internal static bool dnb<T>(this IEnumerable<T> source) => HasItems(source);
 
     internal static bool dnc<T>(this IEnumerable<T> source) => HasItems(source);
+
+    internal static bool NotEmpty<T>(this IEnumerable<T> source) => HasItems(source);
 }

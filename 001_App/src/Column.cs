@@ -8,7 +8,7 @@ using System.Linq;
 /// and the load cases (azfg) and combinations (azfh) it is made of, each with its scale factor.
 /// </summary>
 [Serializable]
-internal sealed class Column
+internal sealed partial class Column
 {
     internal readonly string Name;
     internal readonly AnnotationFlags Kind;

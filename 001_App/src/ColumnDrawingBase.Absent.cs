@@ -20,4 +20,25 @@ internal abstract partial class ColumnDrawingBase
     {
         return new object[0];
     }
+
+    /// <summary>
+    /// The system's place among the drawing's grid systems (the list that holds it), which the grid
+    /// dialogs keep as the selected system's index; -1 when no list holds it.
+    /// </summary>
+    internal int GetIndex()
+    {
+        if (GetOwnerNode() is IEnumerable<ColumnDrawingBase> systems)
+        {
+            int index = 0;
+            foreach (ColumnDrawingBase system in systems)
+            {
+                if (ReferenceEquals(system, this))
+                {
+                    return index;
+                }
+                index++;
+            }
+        }
+        return -1;
+    }
 }

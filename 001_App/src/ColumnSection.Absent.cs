@@ -19,4 +19,26 @@ internal sealed partial class ColumnSection
     }
 
     internal string GetDisplayName() => Name;
+    // The section's own settings in the order the layout constructor takes them first (the
+    // column table's revalidation passes them on from the current section): the longitudinal and
+    // confinement bar materials, the tie spacing, the tie counts along 2 and 3, the confinement
+    // type and the bar pattern.
+    internal string Coord_X() => longitudinalMaterial;
+
+    internal string Coord_Y() => confinementMaterial;
+
+    internal double Coord_Z() => tieSpacing;
+
+    internal int Coord_XEnd() => ties2Count;
+
+    internal int Coord_YEnd() => ties3Count;
+
+    internal int Coord_ZEnd() => confineType;
+
+    internal int Angle() => pattern;
+    /// <summary>
+    /// The bar diameter the beam export matches against the size list's third values (the
+    /// closest entry names the bars in the edited table).
+    /// </summary>
+    internal double GetDimensionImg() => GetRebarDiameter();
 }

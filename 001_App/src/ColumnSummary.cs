@@ -8,7 +8,7 @@ using Dialogs;
 /// A summary entry that holds a label, one referenced column, a total, an average and grouped rows.
 /// </summary>
 [Serializable]
-internal class ColumnSummary : CalcerBase
+internal partial class ColumnSummary : CalcerBase
 {
     internal ColumnSummary(CalcerNode parent, AnnotationToolCommand owner, string label, CalculatedColumn column) : base(parent, owner, new ICalcerHost[] { owner.GetKey06() })
     {
@@ -46,7 +46,8 @@ internal class ColumnSummary : CalcerBase
         base.RegisterMembers(views);
         // Columns are shown in this order: title, header, column list, footer.
         AddColumn(CreateTitleView());
-        AddColumn(CreateHeaderView());
+        // The header is the total (CreateSummaryView, the view of the first of the two sums); the footer the average.
+        AddColumn(CreateSummaryView());
         AddColumn(CreateFilteredList());
         AddColumn(CreateFooterView());
     }

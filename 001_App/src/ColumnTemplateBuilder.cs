@@ -295,7 +295,8 @@ internal static class ColumnTemplateBuilder
                 groupSelector.IsEnabled = !value.IsReadOnly;
                 // LoadGroup runs last, after the bindings, enabled state and host have all been
                 // set on the selector.
-                groupSelector.GripPoint = value.Host;
+                // The row's host: value and groupItem are the same row, and a group row holds its host under GetHost.
+                groupSelector.GripPoint = groupItem.GetHost();
                 groupSelector.LoadGroup(groupItem);
                 return groupSelector;
             }

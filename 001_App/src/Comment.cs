@@ -4,7 +4,7 @@ using System.Text;
 using UI.Base.Settings;
 
 [Serializable]
-internal sealed class Comment : Assignment
+internal sealed partial class Comment : Assignment
 {
 	internal BinderBase FirstSeries;
 	internal BinderBase SecondSeries;

@@ -175,7 +175,7 @@ sealed class CompositeFormula : NamedObject
 /// Plain bag of sweep inputs, copied straight from the constructor arguments. The enumerables are
 /// stored as references, not copied.
 /// </summary>
-sealed class SweepParameters
+sealed partial class SweepParameters
 {
     internal double originX;
     internal double originY;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 [Serializable]
-internal sealed class LoadCase
+internal sealed partial class LoadCase
 {
     private string mName;
     private CSiAPIv1.eLoadCaseType mLoadCaseType;

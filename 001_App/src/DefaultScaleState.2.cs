@@ -174,7 +174,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 		{
 			foreach (RebarLayout layout in layouts)
 			{
-				EntityKind entityKind = layout.GetEntity().Kind;
+				EntityKind entityKind = layout.GetSource().Kind;
 				if (entityKind == EntityKind.Point || entityKind == EntityKind.Line || entityKind == EntityKind.Rectangle || entityKind == EntityKind.Circle)
 				{
 					areaCount++;
@@ -323,7 +323,7 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 		int[] sideNames = { 994829646, 994832160, 994821719, 994804397 };
 		foreach (RebarLayout layout in layouts)
 		{
-			EntityKind entityKind = layout.GetEntity().Kind;
+			EntityKind entityKind = layout.GetSource().Kind;
 			if (entityKind == EntityKind.Point)
 			{
 				// Layout numbering continues from the last contour area number, so contour and bar
@@ -346,36 +346,36 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 						Field(994687650, catalog.ResolveAltName(section)),
 						Field(995073076, StringDecoder.GetString(995073896)),
 						Field(994685070, catalog.GetName(layout.GetRebar())),
-						Field(994811229, ToScaledValue(((Point2D)layout.Parameters[0]).X)),
-						Field(994811220, ToScaledValue(((Point2D)layout.Parameters[0]).Y))
+						Field(994811229, ToScaledValue(((Point2D)layout.Elements[0]).X)),
+						Field(994811220, ToScaledValue(((Point2D)layout.Elements[0]).Y))
 					});
 					Dictionary<string, string> row = NewRow(994795134);
 					row[StringDecoder.GetString(994796004)] = catalog.ResolveAltName(section);
-					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Parameters[0]).X).ToString();
-					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Parameters[0]).Y).ToString();
+					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Elements[0]).X).ToString();
+					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Elements[0]).Y).ToString();
 					row[StringDecoder.GetString(995073792)] = catalog.GetName(layout.GetRebar());
 					row[StringDecoder.GetString(994819526)] = catalog.ComputeArea(layout.GetRebar()).ToString();
 					row[StringDecoder.GetString(995073877)] = areaNumber.ToString();
 				}
 				else
 				{
-					Dimension dimension = layout.GetBarSize().ToDimension();
+					Dimension dimension = layout.GetSection().GetMaterial();
 					rows.Add(new[]
 					{
 						Field(995073145, s),
 						Field(995073512, areaNumber),
 						Field(994687650, catalog.ResolveSectionName(dimension)),
 						Field(995073076, StringDecoder.GetString(995073896)),
-						Field(994685070, catalog.GetName(layout.GetBarSize())),
-						Field(994811229, ToScaledValue(((Point2D)layout.Parameters[0]).X)),
-						Field(994811220, ToScaledValue(((Point2D)layout.Parameters[0]).Y))
+						Field(994685070, catalog.GetName(layout.GetSection())),
+						Field(994811229, ToScaledValue(((Point2D)layout.Elements[0]).X)),
+						Field(994811220, ToScaledValue(((Point2D)layout.Elements[0]).Y))
 					});
 					Dictionary<string, string> row = NewRow(994795134);
 					row[StringDecoder.GetString(994796004)] = catalog.ResolveSectionName(dimension);
-					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Parameters[0]).X).ToString();
-					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Parameters[0]).Y).ToString();
-					row[StringDecoder.GetString(995073792)] = catalog.GetName(layout.GetBarSize());
-					row[StringDecoder.GetString(994819526)] = catalog.ComputeArea(layout.GetBarSize()).ToString();
+					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Elements[0]).X).ToString();
+					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Elements[0]).Y).ToString();
+					row[StringDecoder.GetString(995073792)] = catalog.GetName(layout.GetSection());
+					row[StringDecoder.GetString(994819526)] = catalog.ComputeArea(layout.GetSection()).ToString();
 					row[StringDecoder.GetString(995073877)] = areaNumber.ToString();
 				}
 			}
@@ -385,12 +385,12 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 				// Rectangle parameters: 0 centre, 1 width point, 2 height point, 3/4 spacings, 5
 				// corner bar, 6 main bar, 7 tie bar, 8 cover, 9 cover section, 10 hook flag, 11/12
 				// hook Y/X.
-				Rebar cornerBar = layout.Parameters[5];
-				Rebar mainBar = layout.Parameters[6];
-				Rebar tieBar = layout.Parameters[7];
-				Point2D origin = layout.Parameters[0];
-				Point2D widthPoint = layout.Parameters[1];
-				Point2D heightPoint = layout.Parameters[2];
+				Rebar cornerBar = layout.Elements[5];
+				Rebar mainBar = layout.Elements[6];
+				Rebar tieBar = layout.Elements[7];
+				Point2D origin = layout.Elements[0];
+				Point2D widthPoint = layout.Elements[1];
+				Point2D heightPoint = layout.Elements[2];
 				if (!new ValuePair(host, mainBar).TryGetValue(Rebar.SectionKey, out object mainSectionValue))
 				{
 					e = null;
@@ -413,24 +413,24 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 				// and a tie radius of 0.5 give 19.
 				double width = 2.0 * origin.DistanceTo(widthPoint) - 2.0 * tieBar.GetRadius();
 				double height = 2.0 * origin.DistanceTo(heightPoint) - 2.0 * tieBar.GetRadius();
-				double spacingX = layout.Parameters[3];
-				double spacingY = layout.Parameters[4];
-				double cover = layout.Parameters[8];
-				bool hasHooks = layout.Parameters[10];
+				double spacingX = layout.Elements[3];
+				double spacingY = layout.Elements[4];
+				double cover = layout.Elements[8];
+				bool hasHooks = layout.Elements[10];
 				double hookY = 0.0;
 				double hookX = 0.0;
 				// Hook values stay 0 unless the hook flag is set.
 				if (hasHooks)
 				{
-					hookY = layout.Parameters[11];
-					hookX = layout.Parameters[12];
+					hookY = layout.Elements[11];
+					hookX = layout.Elements[12];
 				}
 				// A negative cover means there is no cover section, so the inner size is exported.
 				// Otherwise 2 × (cover + tie radius) is added back to get the outer size. For
 				// example, cover 2 and radius 0.5 add 5.
 				if (cover >= 0.0)
 				{
-					OperatorKind coverSection = layout.Parameters[9];
+					OperatorKind coverSection = layout.Elements[9];
 					double coverOffset = 2.0 * (cover + tieBar.GetRadius());
 					rows.Add(new[]
 					{
@@ -441,14 +441,14 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 						Field(995073076, StringDecoder.GetString(995073808)),
 						Field(994804429, ToScaledValue(height + coverOffset)),
 						Field(994831812, ToScaledValue(width + coverOffset)),
-						Field(994811229, ToScaledValue(((Point2D)layout.Parameters[0]).X)),
-						Field(994811220, ToScaledValue(((Point2D)layout.Parameters[0]).Y)),
+						Field(994811229, ToScaledValue(((Point2D)layout.Elements[0]).X)),
+						Field(994811220, ToScaledValue(((Point2D)layout.Elements[0]).Y)),
 						Field(995073845, rotation)
 					});
 					Dictionary<string, string> row = NewRow(994794603);
 					row[StringDecoder.GetString(994796004)] = coverSection.GetName();
-					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Parameters[0]).X).ToString();
-					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Parameters[0]).Y).ToString();
+					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Elements[0]).X).ToString();
+					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Elements[0]).Y).ToString();
 					row[StringDecoder.GetString(994608077)] = AnnotationToolCommand.RoundValue(rotation).ToString();
 					row[StringDecoder.GetString(994811280)] = RoundScaled(height + coverOffset).ToString();
 					row[StringDecoder.GetString(994807373)] = RoundScaled(width + coverOffset).ToString();
@@ -467,14 +467,14 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 						Field(995073076, StringDecoder.GetString(995073749)),
 						Field(994804429, ToScaledValue(height)),
 						Field(994831812, ToScaledValue(width)),
-						Field(994811229, ToScaledValue(((Point2D)layout.Parameters[0]).X)),
-						Field(994811220, ToScaledValue(((Point2D)layout.Parameters[0]).Y)),
+						Field(994811229, ToScaledValue(((Point2D)layout.Elements[0]).X)),
+						Field(994811220, ToScaledValue(((Point2D)layout.Elements[0]).Y)),
 						Field(995073845, rotation)
 					});
 					Dictionary<string, string> row = NewRow(994795264);
 					row[StringDecoder.GetString(994796004)] = catalog.ResolveAltName(mainSection);
-					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Parameters[0]).X).ToString();
-					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Parameters[0]).Y).ToString();
+					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Elements[0]).X).ToString();
+					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Elements[0]).Y).ToString();
 					row[StringDecoder.GetString(994608077)] = AnnotationToolCommand.RoundValue(rotation).ToString();
 					row[StringDecoder.GetString(994811280)] = RoundScaled(height).ToString();
 					row[StringDecoder.GetString(994807373)] = RoundScaled(width).ToString();
@@ -571,14 +571,14 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 				areaNumber++;
 				// Circle parameters: 0 centre, 1 edge point, 2 bar count, 3 main bar, 4 tie bar, 5
 				// cover, 6 cover section.
-				Rebar mainBar = layout.Parameters[3];
-				Rebar tieBar = layout.Parameters[4];
-				Point2D center = layout.Parameters[0];
-				Point2D edge = layout.Parameters[1];
+				Rebar mainBar = layout.Elements[3];
+				Rebar tieBar = layout.Elements[4];
+				Point2D center = layout.Elements[0];
+				Point2D edge = layout.Elements[1];
 				// This matches the rectangle rule: full diameter minus one tie diameter. For
 				// example, a radius of 8 and a tie radius of 0.5 give 15.
 				double diameter = 2.0 * center.DistanceTo(edge) - 2.0 * tieBar.GetRadius();
-				double barCount = layout.Parameters[2];
+				double barCount = layout.Elements[2];
 				if (!new ValuePair(host, mainBar).TryGetValue(Rebar.SectionKey, out object mainSectionValue))
 				{
 					e = null;
@@ -587,12 +587,12 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 				OperatorKind mainSection = (dynamic)mainSectionValue;
 				// Unlike the rectangle, this rotation is not folded, so it lies in (-180, 180].
 				double rotation = Math.Atan2(edge.Y - center.Y, edge.X - center.X) * 180.0 / Math.PI;
-				double cover = layout.Parameters[5];
+				double cover = layout.Elements[5];
 				// With cover, the outer diameter adds 2 × (cover + tie radius). The table row
 				// stores the raw cover only.
 				if (cover >= 0.0)
 				{
-					OperatorKind coverSection = layout.Parameters[6];
+					OperatorKind coverSection = layout.Elements[6];
 					double coverOffset = 2.0 * (cover + tieBar.GetRadius());
 					rows.Add(new[]
 					{
@@ -602,13 +602,13 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 						Field(994688440, catalog.ResolveAltName(mainSection)),
 						Field(995073076, StringDecoder.GetString(995073669)),
 						Field(994804429, ToScaledValue(diameter + coverOffset)),
-						Field(994811229, ToScaledValue(((Point2D)layout.Parameters[0]).X)),
-						Field(994811220, ToScaledValue(((Point2D)layout.Parameters[0]).Y))
+						Field(994811229, ToScaledValue(((Point2D)layout.Elements[0]).X)),
+						Field(994811220, ToScaledValue(((Point2D)layout.Elements[0]).Y))
 					});
 					Dictionary<string, string> row = NewRow(994794041);
 					row[StringDecoder.GetString(994796004)] = coverSection.GetName();
-					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Parameters[0]).X).ToString();
-					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Parameters[0]).Y).ToString();
+					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Elements[0]).X).ToString();
+					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Elements[0]).Y).ToString();
 					row[StringDecoder.GetString(994810905)] = RoundScaled(diameter + coverOffset).ToString();
 					row[StringDecoder.GetString(995073190)] = StringDecoder.GetString(994828780);
 					row[StringDecoder.GetString(995073200)] = catalog.ResolveAltName(mainSection);
@@ -649,8 +649,8 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 						Field(994687650, catalog.ResolveAltName(mainSection)),
 						Field(995073076, StringDecoder.GetString(995058001)),
 						Field(994804429, ToScaledValue(diameter)),
-						Field(994811229, ToScaledValue(((Point2D)layout.Parameters[0]).X)),
-						Field(994811220, ToScaledValue(((Point2D)layout.Parameters[0]).Y))
+						Field(994811229, ToScaledValue(((Point2D)layout.Elements[0]).X)),
+						Field(994811220, ToScaledValue(((Point2D)layout.Elements[0]).Y))
 					});
 					rows.Add(new[]
 					{
@@ -669,8 +669,8 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 					});
 					Dictionary<string, string> row = NewRow(994795465);
 					row[StringDecoder.GetString(994796004)] = catalog.ResolveAltName(mainSection);
-					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Parameters[0]).X).ToString();
-					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Parameters[0]).Y).ToString();
+					row[StringDecoder.GetString(995073916)] = RoundScaled(((Point2D)layout.Elements[0]).X).ToString();
+					row[StringDecoder.GetString(995073906)] = RoundScaled(((Point2D)layout.Elements[0]).Y).ToString();
 					row[StringDecoder.GetString(994608077)] = AnnotationToolCommand.RoundValue(rotation).ToString();
 					row[StringDecoder.GetString(994810905)] = RoundScaled(diameter).ToString();
 					row[StringDecoder.GetString(995073611)] = AnnotationToolCommand.RoundValue(barCount).ToString();
@@ -684,26 +684,26 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 			else if (entityKind == EntityKind.Line)
 			{
 				areaNumber++;
-				Point2D start = layout.Parameters[0];
-				Point2D end = layout.Parameters[1];
+				Point2D start = layout.Elements[0];
+				Point2D end = layout.Elements[1];
 				double length = start.DistanceTo(end);
-				double count = layout.Parameters[2];
+				double count = layout.Elements[2];
 				// Spacing defaults to length divided by the gaps between bars. For example, a
 				// length of 10 with 5 bars gives 2.5. It is replaced by Parameters[6] when
 				// Parameters[5] is true.
 				double spacing = length / (count - 1.0);
-				bool isStaggered = layout.Parameters[3];
-				Rebar bar = layout.Parameters[4];
+				bool isStaggered = layout.Elements[3];
+				Rebar bar = layout.Elements[4];
 				if (!new ValuePair(host, bar).TryGetValue(Rebar.SectionKey, out object sectionValue))
 				{
 					e = null;
 					return false;
 				}
 				OperatorKind section = (dynamic)sectionValue;
-				bool hasSpacing = layout.Parameters[5];
+				bool hasSpacing = layout.Elements[5];
 				if (hasSpacing)
 				{
-					spacing = layout.Parameters[6];
+					spacing = layout.Elements[6];
 				}
 				rows.Add(new[]
 				{

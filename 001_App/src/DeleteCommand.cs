@@ -31,7 +31,8 @@ internal sealed class DeleteCommand : SerializedLoadCase
     {
         // The base setup runs before InitializeCalcers.
         base.OnCreate(options);
-        InitializeCalcers();
+        // As the same hooks end in IKindedElement.AppendChild and Cell3.RegisterState.
+        atjw();
     }
     protected override void RestoreState(Dictionary<object, IColumnEntry> columns)
     {

@@ -63,8 +63,10 @@ internal sealed class DeleteCommandHandler : ToolBase
 		if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComDelete.Delete)
 		{
 			// A single Placement is never deleted directly; filters are removed through the model
-			// rather than deleted.
-			if (state.GetCommandParameter() is ModelObject modelObject && !(modelObject is Placement))
+			// rather than deleted. (Placement read as the annotation's anchor, AnnotationAnchor: it has the
+			// story offsets, head and level index SetSplitAnchor matches; ModelObject is any model node, so
+			// a single non-anchor object reaches the delete.)
+			if (state.GetCommandParameter() is ModelObject modelObject && !(modelObject is AnnotationAnchor))
 			{
 				if (modelObject is FilterContext filter)
 				{
@@ -82,24 +84,24 @@ internal sealed class DeleteCommandHandler : ToolBase
 				object[] removed = source.Where((object entry) => entry is SceneObject sceneObject && !sceneObject.IsVerified()).ToArray();
 				// Placements whose own owner survives but whose connected opposite owner is in the
 				// removal set.
-				Placement[] array = (from owner in (GetHost() as StopLayout).GetDrawing().GetObjects()
+				AnnotationAnchor[] array = (from owner in (GetHost() as StopLayout).GetDrawing().GetObjects()
 						from child in owner.GetChildren()
 						where IsEligibleSibling(child, removed)
-						select child).Cast<Placement>().Distinct().ToArray();
+						select child).Cast<AnnotationAnchor>().Distinct().ToArray();
 				Dictionary<Annotation, (BuildingElement, double, double, BuildingLevel, int)> dictionary = new Dictionary<Annotation, (BuildingElement, double, double, BuildingLevel, int)>();
 				// Records each affected annotation's element, offsets, level and side before
 				// anything is deleted, since they cannot be read once the connection is gone.
-				foreach (Annotation item in array.Where((Placement placement) => placement.GetOwner() is Annotation).Select((Placement placement) => placement.GetOwner())
+				foreach (Annotation item in array.Where((AnnotationAnchor placement) => placement.GetOwner() is Annotation).Select((AnnotationAnchor placement) => placement.GetOwner())
 					.Cast<Annotation>())
 				{
-					BuildingElement item2 = item.GetElement();
+					BuildingElement item2 = item.GetSourceInfo();
 					// Offsets are measured on the story sheet that contains the element, or null
 					// when none does.
 					StoryInfo story = item2.GetBuilding().GetCommand().ElementRules.FirstOrDefault((StoryInfo s) => s.GetChildrenCache().Contains<object>(item2));
-					double item3 = item.GetPlacement().GetOffsetX(story, false);
-					double item4 = item.GetPlacement().GetOffsetY(story, false);
-					int item5 = item.GetPlacement().GetSide();
-					BuildingLevel item6 = item.GetPlacement().GetLevel();
+					double item3 = item.GetAnchor().ComputeOffsetX(story, false);
+					double item4 = item.GetAnchor().ComputeOffsetY(story, false);
+					int item5 = item.GetAnchor().GetCachedLevel();
+					BuildingLevel item6 = item.GetAnchor().GetEffectiveHead();
 					dictionary[item] = (item2, item3, item4, item6, item5);
 				}
 				int num;
@@ -108,7 +110,7 @@ internal sealed class DeleteCommandHandler : ToolBase
 				do
 				{
 					num = GetContext().GetStepCount();
-					object[] array2 = source.Where((object entry) => entry is ModelObject candidate && !candidate.IsRemoved() && !(entry is Placement)).ToArray();
+					object[] array2 = source.Where((object entry) => entry is ModelObject candidate && !candidate.IsRemoved() && !(entry is AnnotationAnchor)).ToArray();
 					foreach (ModelObject obj2 in array2)
 					{
 						if (obj2 is FilterContext filterContext)
@@ -122,13 +124,13 @@ internal sealed class DeleteCommandHandler : ToolBase
 					}
 					foreach (KeyValuePair<Annotation, (BuildingElement, double, double, BuildingLevel, int)> item7 in dictionary.ToArray())
 					{
-						Placement attached = item7.Key.GetPlacement();
+						AnnotationAnchor attached = item7.Key.GetAnchor();
 						// An annotation that lost its opposite end is put back on its own element
 						// with the saved layout, then dropped from the pending set so it is
 						// reattached only once.
 						if (attached.Connection == null || attached.Connection.GetOppositePlacement() == null)
 						{
-							item7.Key.Reattach(item7.Value.Item1, item7.Value.Item1, item7.Value.Item2, item7.Value.Item3, item7.Value.Item4, item7.Value.Item5);
+							item7.Key.SetSplitAnchor(item7.Value.Item1, item7.Value.Item1, item7.Value.Item2, item7.Value.Item3, item7.Value.Item4, item7.Value.Item5);
 							dictionary.Remove(item7.Key);
 						}
 					}
@@ -148,9 +150,9 @@ internal sealed class DeleteCommandHandler : ToolBase
 	/// </summary>
 	private static bool IsEligibleSibling(object item, object[] removed)
 	{
-		if (item is Placement placement && !placement.IsRemoved() && placement.Connection != null && placement.GetOwner() != null && !placement.GetOwner().IsRemoved() && !removed.Contains(placement.GetOwner()))
+		if (item is AnnotationAnchor placement && !placement.IsRemoved() && placement.Connection != null && placement.GetOwner() != null && !placement.GetOwner().IsRemoved() && !removed.Contains(placement.GetOwner()))
 		{
-			Placement opposite = placement.Connection.GetOppositePlacement();
+			AnnotationAnchor opposite = placement.Connection.GetOppositePlacement();
 			if (opposite != null && opposite.GetOwner() != null)
 			{
 				return removed.Contains(opposite.GetOwner());

@@ -10,7 +10,7 @@ using System.Linq;
 /// output layouts are built.
 /// </summary>
 [Serializable]
-internal sealed class DesignCodeKind : CurveSourceBase {
+internal sealed partial class DesignCodeKind : CurveSourceBase {
     /// <summary>
     /// Assigned only in the constructor branch where m is false; otherwise it stays null for the
     /// life of the object.

@@ -8,7 +8,7 @@ using System.Collections;
 /// directly, or child groups are created under PrimarySections and SecondarySections.
 /// </summary>
 [Serializable]
-internal sealed class DesignParameterCalcer : DesignCalcerBase
+internal sealed partial class DesignParameterCalcer : DualSectionLayer
 {
     /// <summary>
     /// Assigned only when useLiterals is false. In literal mode it stays null, and

@@ -10,7 +10,7 @@ using Dialogs;
 /// another; the strip loads read the values of the sheet that applies. New sheets start at zero.
 /// </summary>
 [Serializable]
-internal class DesignSheet : CalcerBase
+internal partial class DesignSheet : CalcerBase
 {
     internal static readonly TypedValueNode ValueAKey = new TypedValueNode(typeof(DesignSheet), Describe("ValueA"), AnnotationToolCommand.Standard);
 

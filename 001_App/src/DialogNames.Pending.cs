@@ -76,3 +76,6 @@ global using PropiertyBuilder = CalcerKey;
 global using BuildingViewModel = BlockSource;
 global using DetailPanel = PlacementCalcer;
 global using DetailPresenter = Dialogs.ICalcResolver;
+
+// The editable collection of a property row: the panel hands it to CommonEditCommand, which takes a Dialogs.DUPIVEC, and asks it HasItems().
+global using IEditableCollection = Dialogs.DUPIVEC;

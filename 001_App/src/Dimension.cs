@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Dialogs;
 
 [Serializable]
-internal sealed class Dimension : ConvertedValue
+internal sealed partial class Dimension : ConvertedValue
 {
 	/// <summary>
 	/// The alternate flag picks the type code and the unit system together, so a part never mixes

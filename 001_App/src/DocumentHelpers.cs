@@ -179,6 +179,15 @@ internal sealed class DocumentHelpers
         }
     }
 
+    /// <summary>
+    /// The short form the punch report writes its lines with: text, fonts, size and bold, with
+    /// the alignment and colour named; the text is left to right and not kept with the next line.
+    /// </summary>
+    internal static void WriteFormattedText(DocumentBuilder b, string e, string i, string m, double p, bool r, ParagraphAlignment alignment, Color colour)
+    {
+        WriteFormattedText(b, e, i, m, p, r, alignment, false, colour, false, null);
+    }
+
     internal static void WriteFormattedText(DocumentBuilder b, string e, string i, string m, double p, bool r, ParagraphAlignment s, bool x, Color y, bool z, SettingItem @as)
     {
         b.ParagraphFormat.KeepWithNext = z;

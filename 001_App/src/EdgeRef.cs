@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 [Serializable]
-internal sealed class EdgeRef : ChildRef
+internal sealed partial class EdgeRef : ChildRef
 {
 	/// <summary>
 	/// Stores the given change record and scale as this node's values, then registers the node with
@@ -26,7 +26,8 @@ internal sealed class EdgeRef : ChildRef
 	internal override void InitializeFieldState(BuildOptions b)
 	{
 		base.InitializeFieldState(b);
-		RefreshFields();
+		// As the same hooks end in IKindedElement.AppendChild and Cell3.RegisterState.
+		atjw();
 	}
 
 	protected override void Populate(Dictionary<object, CalcerInterop.DUPI> b)

@@ -5,7 +5,7 @@ using System;
 /// total and grouped rows; ColumnSummary holds those members); mat foundations take it as their section.
 /// </summary>
 [Serializable]
-internal abstract class ElementGroupCalcer : ColumnSummary
+internal abstract partial class ElementGroupCalcer : ColumnSummary
 {
     internal ElementGroupCalcer(CalcerNode owner, AnnotationToolCommand command, string name, CalculatedColumn column) : base(owner, command, name, column)
     {

@@ -27,5 +27,13 @@ internal enum ElementKind
     Pile,
     BasePlate,
     ShearReinforcement,
-    FrameArc
+    FrameArc,
+    // A frame member of either kind, as the toolbar's new beams and columns are made (ToolbarSection).
+    Frame,
+    // No kind yet: the placeholder strip layer a strip scenario holds until its state is reset
+    // (FoundStripScenario). Added last so the stored values of the other kinds keep their meaning.
+    None,
+    // The second kind of a strip sketch's origin and of a hatch's layer, beside the default one (CodeFilters gives each its
+    // own name prefix). Added last for the same reason.
+    Secondary
 }

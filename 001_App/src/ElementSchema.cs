@@ -39,7 +39,7 @@ internal class ElementSchema : CalcerBase
     }
 
     /// <summary>The report rows of the law; a plain law writes none.</summary>
-    internal virtual List<ChildItem> BuildReport(ReportBuilder builder, RegionBuilder2 region, BuildContext context, string suffix)
+    internal override List<ChildItem> BuildReport(ReportBuilder builder, RegionBuilder2 region, BuildContext context, string suffix)
     {
         return new List<ChildItem>();
     }

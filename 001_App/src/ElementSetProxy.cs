@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class ElementSetProxy : NamedItem3, IElementSet
+internal sealed partial class ElementSetProxy : NamedItem3, IElementSet
 {
     private readonly IElementSet Source;
 

@@ -252,7 +252,8 @@ abstract class EntityRelation : SceneObject
     /// </summary>
     internal CalcItem<ChildItem2> CreateChildCollection()
     {
-        return CalcItem<ChildItem2>.GetOrCreate(true, RawDesignResults, RawDesignResults, this, false, true, GetCatalog().GetChildItems().ToOptions(), ColumnMode.OverwriteByMaster, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        // The choices as ITagged.BuildListCalcer reads them for the same key (RawDesignResults).
+        return CalcItem<ChildItem2>.GetOrCreate(true, RawDesignResults, RawDesignResults, this, false, true, aqox().ahid().__n37b3032c3c50a67d760fb062(), ColumnMode.OverwriteByMaster, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
 
 

@@ -251,15 +251,16 @@ internal sealed class FilterContext : CalcerNode, IPropertyEntryList
             this.varic, false, true, this.weakCache, true);
     }
 
-    internal override bool ValidateSelf()
+    internal override bool ValidateItems()
     {
-        // An exempt parameter is never valid. Otherwise the owner decides.
+        // An exempt parameter is never valid. Otherwise the owner decides (as DependencyNode's
+        // CanBeVerified defers to Parent.CanVerifyFrom).
         if (this.IsExempt())
         {
             return false;
         }
 
-        return this.owner.ValidateChild(this);
+        return this.owner.CanVerifyFrom(this);
     }
 
     /// <summary>

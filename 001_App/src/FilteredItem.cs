@@ -6,7 +6,7 @@ using Dialogs;
 /// Property item that belongs to a group and exposes its host, order, exclusivity and host filter
 /// through IGroupItem.
 /// </summary>
-internal sealed class FilteredItem : PropertyItem, IGroupItem {
+internal sealed partial class FilteredItem : PropertyItem, IGroupItem {
     private readonly NamedItem3 namedItem;
     private ICalcerHost host;
     private readonly int order;

@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-internal sealed class FinalState : CalcerBase
+internal sealed partial class FinalState : CalcerBase
 {
 	/// <summary>
 	/// The literal is stored under the item-count key, the same key the count row binds to, so it

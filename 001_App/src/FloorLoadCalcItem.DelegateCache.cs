@@ -121,5 +121,67 @@ internal sealed partial class FloorLoadCalcItem
         {
             return b.Item2;
         }
+
+        /// <summary>
+        /// The members a symmetric segment profile holds (its boundaries, then its vertices), as the
+        /// model's spelled-out item list takes them (RegionBuilder2.GetAllItemsWithChildren).
+        /// </summary>
+        internal IEnumerable<StructuralMember> SourceChildren(StructuralMember b)
+        {
+            SegmentProfile profile = (SegmentProfile)b;
+            return (profile.Boundaries ?? new List<DynamicValue>()).Cast<StructuralMember>()
+                .Concat((profile.Vertices ?? new List<ConnectionNode>()).Cast<StructuralMember>());
+        }
+
+        /// <summary>A symmetric blended surface (the flagged group whose faces the item lists take).</summary>
+        internal bool IsGroupWithFlag(StructuralMember b)
+        {
+            return b is BlendedSurfaceBuilder group && group.IsSymmetric;
+        }
+
+        /// <summary>The faces of a blended surface, as RegionBuilder2.GetAllItemsWithChildren takes them.</summary>
+        internal IEnumerable<StructuralMember> GroupItems(StructuralMember b)
+        {
+            return ((BlendedSurfaceBuilder)b).Faces ?? new List<DynamicValue>();
+        }
+
+        /// <summary>A connection node of the storey itself (GetFragments casts every pick to ConnectionNode).</summary>
+        internal bool IsPartNode(StructuralMember b)
+        {
+            return b is ConnectionNode;
+        }
+
+        /// <summary>The connection nodes (vertices) of a segment profile.</summary>
+        internal IEnumerable<StructuralMember> PartComponents(StructuralMember b)
+        {
+            return ((SegmentProfile)b).Vertices ?? new List<ConnectionNode>();
+        }
+
+        /// <summary>A drawn body (a DynamicValue), in the form of RegionBuilder2's IsQuEntity, which the same foreach casts the same way.</summary>
+        internal bool IsDrawingBody(StructuralMember b)
+        {
+            return b is DynamicValue;
+        }
+
+        /// <summary>The key a mapped quad corner is told apart by: its node's index (FramePlanItem tests two nodes the same way).</summary>
+        internal int GetKey(Node2 b)
+        {
+            return b.Index;
+        }
+
+        /// <summary>A missing point, the third copy of IsEmptyPoint (DynamicValue.HasInteriorPoint).</summary>
+        internal bool IsEmptyPointOther(Point3D b)
+        {
+            return b == null;
+        }
+
+        /// <summary>
+        /// A parameter range that is still a piece of the member: longer than the 1E-05 the same
+        /// class takes as zero for its quads, so a cut leaving a sliver drops it.
+        /// </summary>
+        internal bool IsBelowThreshold((double, double) b)
+        {
+            return b.Item2 - b.Item1 > 1E-05;
+        }
     }
 }

@@ -140,7 +140,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     {
         return Elements.Where(member => IsBodyCheck(member))
             .Concat(Elements
-                .Where(member => member is SegmentProfile profile && profile.IsSymmetric && profile.Direction.Kind == MemberKind.Solid)
+                .Where(member => member is SegmentProfile profile && profile.IsSymmetric && profile.Direction.MemberKind == MemberKind.Solid)
                 .SelectMany(member => BodyEdges(member)))
             .Concat(Elements
                 .Where(member => IsGroupWithFlagAlt(member))
@@ -187,7 +187,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
             foreach (StructuralMember member in distinctItems)
             {
-                tag = member.EvaluateQuery(member.GetPrimaryKey(), new QueryKey[] { SceneObject.GroupKey });
+                tag = member.EvaluateQuery(member.GetPrimaryKey(), new QueryKey[] { SceneObject.ParentProperty }); // the element's group: its parent link, the ItemCalcer it belongs to
                 if (tag != null)
                 {
                     points = member.GetSamplePoints().ToArray();
@@ -229,7 +229,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             (bool, double, double, double, DynamicResult17) state;
             foreach (FramePlanItem item in planItems)
             {
-                if (!item.IsMidSegment())
+                if (!item.IsColumn())
                 {
                     item.Offset2D = GetLineAngleAndOffset(item.PlanSegment.P0, item.PlanSegment.P1);
                 }
@@ -243,9 +243,11 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     // afterwards.
                     if (!Model.itemStates.TryGetValue(settings, out state))
                     {
+                        // The caps are the settings' Width and Height, the two values it shows only while
+                        // Visible (open) is off, as the caps are taken from it only then.
                         bool isOpen = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Visible });
-                        double startCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.StartCap });
-                        double endCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.EndCap });
+                        double startCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Width });
+                        double endCap = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Height });
                         double spacing = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Margin });
                         DynamicResult17 mode = item.EvaluateQuery(settings, new QueryKey[] { DynamicResult16.Alignment });
                         state = (isOpen, startCap, endCap, spacing, mode);
@@ -270,7 +272,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                             break;
                         case LoadMode.Automatic:
                             // In Automatic mode, every segment except a mid segment is curved.
-                            item.IsCurved = !item.IsMidSegment();
+                            item.IsCurved = !item.IsColumn();
                             break;
                         default:
                             break;
@@ -292,7 +294,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             FramePlanItem[] verticals = planItems.Where(item => IsSegmentVerticalCheck(item)).Distinct().ToArray();
             // Two distinct mid segments with the same coordinate key make ToDictionary throw.
             Dictionary<(double, double, double), FramePlanItem> midSegments = planItems
-                .Where(item => item.IsMidSegment())
+                .Where(item => item.IsColumn())
                 .Distinct()
                 .ToDictionary(item => SegmentCoordinatesGet(item));
             // The first pass matches verticals by their start point and sets start caps. The

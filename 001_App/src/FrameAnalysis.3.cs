@@ -374,7 +374,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal ValueTuple<double, double,double> ComputeResponse(Point3D b, List<SolverBase> e, Dictionary<string, List<int>> i, ze.Matrix<double> m, string p, int r)
     {
         Node2 azfu;
-        var azfv = new ElementContext();
+        // The same closure as GetPrimaryResponse's (this is its twin, line for line).
+        var azfv = new ElevationKey();
         azfv.Origin = b;
         double a = 0, // 1 direction
             c = 0, // 2 direction
@@ -382,7 +383,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         var azfw =
         e.Where(azfx => azfx is Node2)
         .Cast<Node2>()
-          .Select(azfv.CreateHeightTuple)
+          .Select(azfv.ToElevationKey)
           .OrderBy(azfy => azfy.Item2)
           .ThenBy(azfz => azfz.Item3).ToArray();
         if (azfw.Length >= 1)

@@ -358,7 +358,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     internal System.Collections.Generic.IEnumerable<ConnectionNode> GetFragments()
     {
         return this.Elements.Where(DelegateCache.Instance.IsPartNode)
-            .Concat<StructuralMember>(this.Elements.Where(b => b is SegmentProfile profile && profile.IsSymmetric && profile.Direction.Kind == DirectionKind.Vertical).SelectMany(DelegateCache.Instance.PartComponents))
+            .Concat<StructuralMember>(this.Elements.Where(b => b is SegmentProfile profile && profile.IsSymmetric && profile.Direction.DirectionKind == DirectionKind.Vertical).SelectMany(DelegateCache.Instance.PartComponents))
             .Cast<ConnectionNode>();
     }
 

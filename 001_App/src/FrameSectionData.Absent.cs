@@ -24,4 +24,11 @@ internal partial class FrameSectionData
     {
         Name = name;
     }
+    /// <summary>
+    /// The section dimension the minimum moment of each axis takes (1.524 + 0.03 h per unit of
+    /// axial force, in cm): the depth for the major axis, the width for the minor one.
+    /// </summary>
+    internal double GetMajorValue() => T3;
+
+    internal double GetMinorValue() => T2;
 }

@@ -5,7 +5,7 @@ using PrilaFens;
 
 [System.Serializable]
  
-    internal sealed class AreaPlot: AxisKind3
+    internal sealed partial class AreaPlot: AxisKind3
    {
     /// <summary>
     /// Defaults for a new component: five dimensions, a zero rotation value, and four node choices.
@@ -33,11 +33,13 @@ SetCalcerLiteral(ThirdNodeRef,false,CaseOffset.Find(1,6,1));
 
 SetCalcerLiteral(FourthNodeRef,false,CaseOffset.Find(1,2,3));
 
-new SensitivityAggregator(GetCalcer(AxisKind3.SensitivityKey,false),AxisKind3.SensitivityKey,this);
+// The three value keys of AxisKind3 (shown by its header, row and footer views), in their order; the middle
+// calculator is ScaledAreaCalcer, ExposureCalculator's twin without the diagonal scaling, which nothing else makes.
+new SensitivityAggregator(GetCalcer(AxisKind3.HeaderDescriptor,false),AxisKind3.HeaderDescriptor,this);
  
-new ResultCollector(GetCalcer(AxisKind3.ResultKey,false),AxisKind3.ResultKey,this);
+new ScaledAreaCalcer(GetCalcer(AxisKind3.RowDescriptor,false),AxisKind3.RowDescriptor,this);
  
-new ExposureCalculator(GetCalcer(AxisKind3.ExposureKey,false),AxisKind3.ExposureKey,this);
+new ExposureCalculator(GetCalcer(AxisKind3.FooterDescriptor,false),AxisKind3.FooterDescriptor,this);
  }
 internal static readonly TypedValueNode PrimaryAxialLoad=new TypedValueNode(typeof(AreaPlot),
                       new CalcerDescriptor(
@@ -286,7 +288,7 @@ return i.ToArray();
 // the data type's constructor. Rotation and the fourth node choice are not written. The three node
 // choices are dereferenced here without the null checks used when building results.
 Bounds p=GetCalcerValue(AxisKind3.BoundsDescriptor)
-;double r=GetCalcerValue(PrimaryAxialLoad);double s=GetCalcerValue(SecondaryAxialLoad);double x=GetCalcerValue(TertiaryAxialLoad);double y=GetCalcerValue(ShearYLoad);double z=GetCalcerValue(ShearZLoad);TileStyle e=GetCalcerValue(FirstNodeRef);TileStyle i=GetCalcerValue(SecondNodeRef);TileStyle m=GetCalcerValue(ThirdNodeRef);PrilaFens.DB_SettingsData.StairCoverData @as=new PrilaFens.DB_SettingsData.StairCoverData(GetStoreKey()
+;double r=GetCalcerValue(PrimaryAxialLoad);double s=GetCalcerValue(SecondaryAxialLoad);double x=GetCalcerValue(TertiaryAxialLoad);double y=GetCalcerValue(ShearYLoad);double z=GetCalcerValue(ShearZLoad);TileStyle e=GetCalcerValue(FirstNodeRef);TileStyle i=GetCalcerValue(SecondNodeRef);TileStyle m=GetCalcerValue(ThirdNodeRef);PrilaFens.DB_SettingsData.StairCoverData @as=new PrilaFens.DB_SettingsData.StairCoverData(GetName()
 ,p.GetSubtype(),p.GetKindId(),LeftCell.Items.Select(dx=>dx.ReadState()).ToArray()
 ,
                 RightCell.Items.Select(dx=>dx.ReadState()

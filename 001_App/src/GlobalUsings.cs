@@ -26,9 +26,9 @@ global using PointKind = ReinfKind;
 global using HatchKind = ReinfKind;
 global using ExpectedStatus = NamedKind;
 global using BarsAsType = LiteralKindD;
-global using dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd = ShellKind;
-global using ElementCategory = ShellKind;
-global using CalcerPlacement = ShellKind;
+global using dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd = SectionKind;
+global using ElementCategory = SectionKind;
+global using CalcerPlacement = SectionKind;
 
 // Helpers named twice: the same members under another class name.
 global using CollectionChecks = CollectionHelpers;

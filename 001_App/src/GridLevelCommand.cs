@@ -8,6 +8,7 @@ using oy = OxyPlot;
 using Microsoft;
 using Microsoft.CSharp.RuntimeBinder;
 using Dialogs;
+using PrilaFenS;
 /// <summary>
 /// Group item that stands for a set of chosen child design items. It matches a kind when it is that
 /// item itself or when any chosen child matches it.

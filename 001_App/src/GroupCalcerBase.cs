@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 
 [Serializable]
-internal abstract class GroupCalcerBase : CalcerBase
+internal abstract partial class GroupCalcerBase : CalcerBase
     {
         internal static readonly TypedValueNode Descriptor = new TypedValueNode(typeof(GroupCalcerBase), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994612157)), StringDecoder.GetString(994611798), string.Empty, StringDecoder.GetString(994611608), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard3, null, null);
         internal virtual void ApplyExtras(BuildOptions options) { }

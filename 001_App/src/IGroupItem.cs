@@ -4,7 +4,7 @@ using Dialogs;
 /// A row that stands for a group of hosts: the named item, its host, its order, whether it is
 /// exclusive, and whether a host belongs to it.
 /// </summary>
-internal interface IGroupItem
+internal partial interface IGroupItem
 {
     NamedItem3 GetNamedItem();
 

@@ -27,6 +27,12 @@ internal abstract class IItemSource<T> : CalcerNode, IEnumerable<T>
         }
     }
 
+    /// <summary>A node of the list that is deleted leaves the list (the twin of OnChildCreated).</summary>
+    internal override bool ReleaseChild(CalcerNode child)
+    {
+        return child is T item && Contains(item) && RemoveValue(item);
+    }
+
     internal int Count => values.GetCount();
 
     internal int ItemCount()

@@ -27,7 +27,7 @@ internal sealed class ValuationCommand : CommandDescriptor
 }
 
 [Serializable]
-internal class OperatorKind : CalcerBase, IMapCell
+internal partial class OperatorKind : CalcerBase, IMapCell
 {
     internal OperatorKind(CalcerModel model, AnnotationToolCommand command, string name, double value) : base(model, command, new ICalcerHost[] { command.GetKey06() })
     {

@@ -6,7 +6,7 @@ using Dialogs;
 /// value (its tag), an output and a result, found again by its name.
 /// </summary>
 [Serializable]
-internal abstract class IPathSegment : CalcerBase
+internal abstract partial class IPathSegment : CalcerBase
 {
     /// <summary>The tag the segment is found by.</summary>
     internal static readonly CalcerKey ValueKey = CalcerKey.Framework(typeof(IPathSegment), "Value", typeof(string));

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections;
 using System;
 [System.Serializable]
-internal class ItemCalcer : CalcerBase {
+internal partial class ItemCalcer : CalcerBase {
 	/// <summary>
 	/// The item is created with an empty story array and a count of zero, so both columns have a
 	/// value before any story is known.

@@ -4,7 +4,7 @@ using System.Windows;
 using Dialogs;
 
 [Serializable]
-internal abstract class LabeledCalcer : CalcerBase
+internal abstract partial class LabeledCalcer : CalcerBase
 {
     internal LabeledCalcer(CalcerNode context, AnnotationToolCommand command, string name, params ICalcerHost[] hosts)
         : base(context, command, hosts)

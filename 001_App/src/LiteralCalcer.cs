@@ -6,7 +6,7 @@ using System.IO;
 using System.Numerics;
 
 [Serializable]
-internal sealed class LiteralCalcer : CalcerBase
+internal sealed partial class LiteralCalcer : CalcerBase
 {
     #region Fields
 

@@ -4,7 +4,7 @@ using System.Linq;
 using BuildingDB.DB;
 
 [Serializable]
-internal sealed class LoadCaseElement : AnnotationBase
+internal sealed partial class LoadCaseElement : AnnotationBase
 {
     internal ChildHolder<EvaluatedItem> ValueHolder;
 
@@ -317,7 +317,7 @@ internal sealed class LoadCaseElement : AnnotationBase
             // whichever record ApplyState built.
             if (ValueHolder.GetChild() is EvaluatedItem xModifier)
             {
-                foreach (var item in xModifier.GetMembers())
+                foreach (var item in xModifier.GetProperties())
                 {
                     AddMember(item);
                 }

@@ -10,7 +10,7 @@ using Dialogs;
 /// secondary block). A derived set adds its own inputs, columns and report lines.
 /// </summary>
 [Serializable]
-internal abstract class MeasureSetBase : CalcerBase
+internal abstract partial class MeasureSetBase : CalcerBase
 {
     internal static readonly CalcerKey OwnerKey = CalcerKey.Framework(typeof(MeasureSetBase), "Owner", typeof(object));
 

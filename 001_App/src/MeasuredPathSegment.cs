@@ -27,6 +27,14 @@ internal sealed class MeasuredPathSegment : IPathSegment
         return Binding.GetValue();
     }
 
+    /// <summary>
+    /// Reads the segment's values (its measurements and its output) again when the view is set up.
+    /// </summary>
+    internal void UpdateSegments()
+    {
+        Invalidate();
+    }
+
     internal override void InitializeView(BuildOptions options)
     {
         base.InitializeView(options);

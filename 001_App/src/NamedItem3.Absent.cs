@@ -47,4 +47,16 @@ internal abstract partial class NamedItem3
 
     /// <summary>The section's material: the value of its material key.</summary>
     internal MaterialCode GetMaterial() => GetValue(CalcValueKey) as MaterialCode;
+
+    /// <summary>
+    /// The section's text (CalcerBase.aqow, which the constructor's text binder computes); its row
+    /// is listed only while there is one.
+    /// </summary>
+    internal object dje_zAJR4CMYNNAM2DF2_ejd => GetValue(CalcerBase.aqow);
+
+    /// <summary>The read-only row of the section's text (aqow), between the caption and name rows.</summary>
+    internal AlignmentProperty aqoy()
+    {
+        return AlignmentProperty.GetOrCreate(CalcerBase.aqow, CalcerBase.aqow, this, true, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+    }
 }

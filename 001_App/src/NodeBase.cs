@@ -12,7 +12,7 @@ using System.Collections.Concurrent;
 using App.Views;
 
 [Serializable()]
-abstract class NodeBase
+abstract partial class NodeBase
 {
     internal ResourceKey Context;
     internal Border Container;

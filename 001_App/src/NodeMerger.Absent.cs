@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Members of the frame that its callers name and no partial file holds: the other names the
@@ -22,6 +24,12 @@ internal sealed partial class NodeMerger
 
     /// <summary>The story element the frame was placed on.</summary>
     internal BuildingElement awoc() => GetSourceInfo();
+
+    /// <summary>
+    /// The same story element as the views' right-click reads it (the plan view calls it Story)
+    /// to open the frame's dialog.
+    /// </summary>
+    internal BuildingElement awns => awoc();
 
     /// <summary>True once the frame is removed from the model.</summary>
     internal bool IsRemoved() => atet();
@@ -74,4 +82,90 @@ internal sealed partial class NodeMerger
     /// rebar sizing fills (RebarSizingCommand) and the wall edges read back (WinMain.4 GetArea).
     /// </summary>
     internal static readonly CalcerKey awwb = CalcerKey.Framework(typeof(NodeMerger), "awwb", typeof(DaDB.UI.ArrayValue));
+
+    // The list settings that MergeFrom copies besides the base Children: they hold lists (as
+    // Choice and SceneObject.ChildrenProperty do), so they are merged by MergeList.
+    internal static readonly CalcerProperty ItemsProperty = CalcerKey.Framework(typeof(NodeMerger), "Items", typeof(IList));
+    internal static readonly CalcerProperty LinksProperty = CalcerKey.Framework(typeof(NodeMerger), "Links", typeof(IList));
+    internal static readonly CalcerProperty ResourcesProperty = CalcerKey.Framework(typeof(NodeMerger), "Resources", typeof(IList));
+
+    // The two number settings MergeFrom copies after Header (shown by awok/awol in the same place
+    // and form as the Spacing and Header rows).
+    internal static readonly TypedValueNode DataProperty = CalcerKey.FrameworkValue(typeof(NodeMerger), "Data", AnnotationToolCommand.Standard);
+    internal static readonly TypedValueNode FormatProperty = CalcerKey.FrameworkValue(typeof(NodeMerger), "Format", AnnotationToolCommand.Standard);
+
+    /// <summary>
+    /// Copies a list setting onto b as MergeFrom copies Choice: a filter on the key takes over the
+    /// copy; otherwise the items go into a new array of the list's item type, so b never shares
+    /// this node's list. An unset list leaves b's value as it is (as MergeValue does).
+    /// </summary>
+    private void MergeList(CalcerKey key, SceneObject b)
+    {
+        FilterContext filter = FindValue(key);
+        if (filter != null)
+        {
+            filter.WriteTo(b, key);
+            return;
+        }
+        IList list = GetValue(key) as IList;
+        if (list == null)
+        {
+            return;
+        }
+        Type itemType = list.GetType().IsArray
+            ? list.GetType().GetElementType()
+            : list.GetType().GetInterfaces().Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)).Select(i => i.GetGenericArguments()[0]).FirstOrDefault() ?? typeof(object);
+        Array items = Array.CreateInstance(itemType, list.Count);
+        list.CopyTo(items, 0);
+        b.SetCalcerLiteral(key, false, items);
+    }
+
+    // The property rows BuildItems lists under their obfuscated names. awwz..awxe are six
+    // consecutive names, and the six row builders of NodeMerger.cs that nothing else calls stand
+    // in the same order (Displacement, Rotation, Weight, Pattern, Color, Direction).
+    internal AlignmentProperty awwz() => CreateDisplacementItem();
+    internal AlignmentProperty awxa() => CreateRotationItem();
+    internal DoublePropertyItem awxb() => CreateWeightItem();
+    internal DoublePropertyItem awxc() => CreatePatternItem();
+    internal DoublePropertyItem awxd() => CreateColorItem();
+    internal CalcItem<OffsetSpec> awxe() => CreateDirectionItem();
+
+    // The row shown while the parts are chained: the label row, the one builder of
+    // NodeMerger.4 that BuildItems otherwise leaves out (and the only one made read-only).
+    internal AlignmentProperty awoj() => CreateLabelItem();
+
+    // The matching pair shows the Data row, any other pair the Format row (in the form of the
+    // Spacing and Header rows).
+    internal DoublePropertyItem awok()
+    {
+        return DoublePropertyItem.GetOrCreate(DataProperty, DataProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    internal DoublePropertyItem awol()
+    {
+        return DoublePropertyItem.GetOrCreate(FormatProperty, FormatProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+    }
+
+    /// <summary>The cached predicate of the constructor's default scale.</summary>
+    private sealed class PredicateHolder
+    {
+        internal static readonly PredicateHolder Instance = new PredicateHolder();
+
+        // A new frame is drawn straight (its Display default is CurveKind.Straight), so the scale
+        // taken is the first whose alignment mode is Straight.
+        internal bool MatchesKind(DynamicResult16 b)
+        {
+            return b.GetValue(DynamicResult16.Alignment) is DynamicResult17 alignment && alignment.Mode == LoadMode.Straight;
+        }
+    }
+
+    // The two extensions of a wall beyond its faces that BuildWallPolygons reads right after the
+    // offset reference (Direction): the two number settings whose rows follow the Direction row
+    // (awxe, awxc, awxd), Pattern and Color, kept under the names the builder uses.
+    internal static TypedValueNode LeftExtensionKey => Pattern;
+    internal static TypedValueNode RightExtensionKey => Color;
+
+    // The member's own height that FramePlanItem takes for the one section named 994825198: the
+    // setting whose row (awxb, the Weight row) BuildItems shows only for a source of that name.
+    internal static TypedValueNode HeightProperty => Weight;
 }

@@ -49,7 +49,8 @@ internal sealed class BindingSheet : DesignSheet
         AddEntry(GetBodyEntry());
         // The call-site entry is added last, after the header, title and body entries, so it comes
         // after the three standard entries in the dictionary.
-        AddEntry(callBinding.GetEntry());
+        // A held binding is shown by its tree view, as Comment, SummaryTable and NTColumn show theirs.
+        AddEntry(callBinding.CreateTreeView());
     }
 }
 

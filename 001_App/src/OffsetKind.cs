@@ -129,7 +129,9 @@ internal sealed class OffsetKind : AreaRef
     internal override void OnAfterLoad(BuildOptions options)
     {
         base.OnAfterLoad(options);
-        RefreshLinks();
+        // A loaded panel gets the literals an older file lacks (the HasItem checks), which nothing
+        // else runs.
+        ApplyDefaultLiterals();
     }
 
     internal override SceneObject CalculateAt(double offsetX, double offsetY, BuildingElement target)
@@ -281,7 +283,8 @@ internal sealed class OffsetKind : AreaRef
         {
             AddField(CreateChildCollection());
         }
-        AddField(BuildFirstBaseDescriptor());
+        // The base's primary and secondary key rows, which ArcEntity lists after its child collection.
+        AddField(CreatePrimaryKeyLink());
         if (UIChanger.IsCompact())
         {
             AddField(BuildGammaDescriptor());
@@ -291,7 +294,7 @@ internal sealed class OffsetKind : AreaRef
         {
             AddField(BuildSingleDescriptor());
         }
-        AddField(BuildSecondBaseDescriptor());
+        AddField(CreateSecondaryKeyLink());
         if (!UIChanger.IsCompact())
         {
             AddField(BuildAlphaDescriptor());

@@ -1,7 +1,7 @@
 /// <summary>
 /// Two values kept together (the region builder pairs the two ends of a segment this way).
 /// </summary>
-internal sealed class Pair<TFirst, TSecond>
+internal sealed partial class Pair<TFirst, TSecond>
 {
     private readonly TFirst first;
 

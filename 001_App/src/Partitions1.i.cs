@@ -36,7 +36,8 @@ internal sealed partial class SensitivityMeasureSet
 		SetCalcerLiteral(MaturityDescriptor, false, new ItemSlot(ItemCategory.Standard));
 		SetCalcerLiteral(InfoKey, false, new ChoiceValue(ChoiceKind.Third));
 		// First throws if no catalog option has kind 17, so the catalog must contain one.
-		SetCalcerLiteral(BucketDescriptor, false, BucketCatalog.GetOptions().Where(item => item.GetKind() == 17).First());
+		// (17 is the system's number, BucketItem.GetCode, the default BucketCatalog holds.)
+		SetCalcerLiteral(BucketDescriptor, false, BucketCatalog.GetOptions().Where(item => item.GetCode() == 17).First());
 		SetCalcerLiteral(EnabledDescriptor, false, false);
 		SetCalcerLiteral(ValueKey, false, 0.1);
 		// The result link is attached only after the phase has set up the resolvers for the

@@ -59,4 +59,10 @@ internal sealed partial class PlacementCalcer
     internal bool HasRotation() => HasItem(ColumnDrawingBase.akhs);
     internal bool ajca() => HasRotation();
     internal bool HasDepth() => HasItem(OffsetZKey);
+
+    /// <summary>
+    /// The placement's connection: the holder of the placement it is matched to (its parent, an
+    /// anchor on another element); the delete command reattaches an annotation whose other end is gone.
+    /// </summary>
+    internal CalcerHolder<PlacementCalcer> Connection => parentHolder;
 }

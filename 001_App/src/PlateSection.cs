@@ -46,7 +46,9 @@ internal sealed class PlateSection : EvaluatorBase
         if (buildChildren)
             RefreshValues();
 
-        new RegionListCalcer(
+        // The region list from the operator key (CalcValueKey), as RegionMatchEvaluator computes it
+        // (the only calcer that takes the list key and the operator key; RegionListCalcer takes an element set).
+        new RegionMatchEvaluator(
             ForceAdd(NamedItem3.RegionList, true),
             NamedItem3.RegionList,
             NamedItem3.CalcValueKey

@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>Where a profile outline comes from, as a value of a key (compared by its kind).</summary>
 [Serializable]
-internal sealed class ProfileSourceType : IEquatable<ProfileSourceType>
+internal sealed partial class ProfileSourceType : IEquatable<ProfileSourceType>
 {
     internal ProfileSourceType(ProfileSourceKind value)
     {

@@ -7,7 +7,7 @@ using Dialogs;
 /// of this list; the area and radius follow from the diameter.
 /// </summary>
 [Serializable]
-internal sealed class Rebar : CalcerBase
+internal sealed partial class Rebar : CalcerBase
 {
     internal static readonly CalcerKey DiameterKey = Key("Diameter", typeof(double));
     internal static readonly CalcerKey KindKey = Key("Anchor", typeof(CaseAnchor));

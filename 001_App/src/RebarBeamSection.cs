@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 [Serializable]
-internal sealed class RebarBeamSection : FrameSectionData
+internal sealed partial class RebarBeamSection : FrameSectionData
 {
     /// <summary>
     /// Stores the four arguments straight into TopRebarArea, TopRebarDepth, BottomRebarArea and

@@ -926,6 +926,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         internal bool IsSameTarget((DynamicValue, LoadCaseElement, string, double, NamedItem, double) label) => (object)label.Item1 == target;
     }
 
+    /// <summary>The point loads at one node: the seismic copy pass above keeps the entries whose point is the node's location.</summary>
+    private sealed class LevelFilter
+    {
+        internal ConnectionNode level;
+
+        internal bool HasSameLevel((FrameAnalysis, Bucket, Assignment, double, double, double) entry) => entry.Item2.Equals(new Bucket(level.GetLocation()));
+    }
+
     private sealed partial class DelegateCache
     {
         // The member tests of the load passes above: each keeps the members of one kind.

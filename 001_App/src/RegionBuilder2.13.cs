@@ -17,9 +17,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         }
         else
         {
-            Segments.Add(ValueTuple.Create(item, loadCase, StringDecoder.GetString(995012150), name,
+            Segments.Add((item, loadCase, StringDecoder.GetString(995012150), name,
                 StringDecoder.GetString(995012298), startValue, StringDecoder.GetString(995012313),
-                ValueTuple.Create(endValue, relativeStart, relativeEnd, (NamedItem) new SectionElement(label, loadCase, name, startValue, endValue, relativeStart, relativeEnd, owner))));
+                endValue, relativeStart, relativeEnd, (NamedItem) new SectionLoadElement(label, loadCase, name, startValue, endValue, relativeStart, relativeEnd, owner)));
         }
     }
 
@@ -313,6 +313,40 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         internal bool HasItems(FrameAnalysis layer)
         {
             return layer.GetElements().Any();
+        }
+
+        // The plan extent checked against the first limit (_points[12]) is that of the frame
+        // members; the second extent (_points[2]) takes every element.
+        internal bool HasSpecialType(StructuralMember member)
+        {
+            return member is FramePlanItem;
+        }
+
+        // The objects a lower licence level may not hold (unless _points[3] is 1 or 2): the
+        // foundation objects (the foundation module of the model).
+        internal bool IsHn8Item(SceneObject item)
+        {
+            return item is FoundationElement || item is FoundMat || item is PileElement;
+        }
+
+        // A storey counts towards the storey limit (_points[0]) when its element holds objects.
+        internal bool HasAnyChild(FrameAnalysis layer)
+        {
+            return layer.Spec.GetOwnerNode().GetObjects().Any();
+        }
+    }
+
+    /// <summary>
+    /// The capture of one section of FindCriticalSection: a group entry matches the section when
+    /// it names the same load case and table name.
+    /// </summary>
+    private sealed class Probe
+    {
+        public ValueTuple<double, double, ValueTuple<LoadCaseElement, string>, double, double, double, double, ValueTuple<double, double>> keyTuple;
+
+        internal bool KeysMatch(ValueTuple<double, ValueTuple<LoadPatternRef, string>, Annotation2, string> b)
+        {
+            return ReferenceEquals(b.Item2.Item1, this.keyTuple.Item3.Item1) && b.Item2.Item2 == this.keyTuple.Item3.Item2;
         }
     }
 }

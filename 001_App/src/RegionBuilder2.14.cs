@@ -21,7 +21,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             var parts = new List<List<(double, (SectionItem, string), Annotation2, string)>>();
             var first = new List<(double, (SectionItem, string), Annotation2, string)>();
             parts.Add(first);
-            foreach (var q in story.GetAreaSections(this).Where(DelegateCache.Instance.IsSpecialTag))
+            foreach (var q in story.SelectPairs(this).Where(DelegateCache.Instance.IsSpecialTag))
             {
                 foreach (Accessor accessor in ((TermEquation)(object)q.Item2).LeadingTerms.Nodes)
                 {
@@ -475,6 +475,19 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
     private sealed partial class DelegateCache
     {
+        // The linked entities of a story that are equations (BuildOffsetContours casts each one
+        // to TermEquation to walk its accessors).
+        internal bool IsSpecialTag((double Offset, AnnotationBase Entity) pair)
+        {
+            return pair.Entity is TermEquation;
+        }
+
+        // The joined key of a combination, the separator as DynamicOperations joins its keys.
+        internal string JoinWithSeparator(string key, string value)
+        {
+            return DynamicOperations.JoinWithSeparator(key, value);
+        }
+
         // Copies of the outline points, so the hatch work below never moves the member's own points.
         internal Point3D ToPoint3DKeepZ(Point3D point)
         {

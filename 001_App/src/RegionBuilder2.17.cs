@@ -427,6 +427,41 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		}
 	}
 
+	// The outer scope of the body matching of the build: MatchContext keeps a link to it, its
+	// own test reads nothing from it.
+	private sealed class ConnectionContext
+	{
+		public RegionBuilder2 Owner;
+	}
+
+	// The outer scope of the storey statistics of the build: the masses gathered at points of
+	// the model (FrameAnalysis.ApplyLoadCase fills them).
+	private sealed class CacheStore
+	{
+		public Dictionary<PointKey, double> plainCache = new Dictionary<PointKey, double>();
+	}
+
+	// The capture of one storey of UpdateSectionStats: the samples that lie in the storey's own
+	// height (above its residual, up to its elevation) give its plan extents.
+	private sealed class SectionTarget
+	{
+		public FrameAnalysis Frame;
+
+		internal bool IsRelevantSample(KeyValuePair<PointKey, double> b)
+		{
+			return b.Key.GetZ() > this.Frame.GetResidual() && b.Key.GetZ() <= this.Frame.GetElevation();
+		}
+	}
+
+	// The outer capture of the face end tests: the builder (its PlanarDistance) and the distance
+	// under which a beam end counts as at a face corner.
+	private sealed class DistanceContext
+	{
+		public RegionBuilder2 owner;
+
+		public double epsilon;
+	}
+
 	private sealed class GroupItemState
 	{
 		public PlanarRegion TargetSection;
@@ -888,6 +923,32 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 		private double GetSegmentAngle((PipeSegment, double, GraphNode, GraphNode) b)
 		{
 			return this.ComputeSegmentAngle(b);
+		}
+
+		// The capture of ExtendJointChain: the joint the chain stands at and the far ends of the
+		// pair of segments it started from. A candidate is a segment that leaves the joint (one
+		// end within 1 unit of it, as the walk measures) and does not run back to either end of
+		// the pair.
+		internal sealed class NeighborContext
+		{
+			public GraphNode Joint;
+
+			public GraphNode PreviousJoint;
+
+			public GraphNode NextJoint;
+
+			internal bool IsCandidate(PipeSegment b)
+			{
+				Point2D start = b.GetStartNode().Position();
+				Point2D end = b.GetEndNode().Position();
+				Point2D joint = this.Joint.Position();
+				if (!(start.DistanceTo(joint) <= 1.0) && !(end.DistanceTo(joint) <= 1.0))
+				{
+					return false;
+				}
+				Point2D far = start.DistanceTo(joint) <= 1.0 ? end : start;
+				return !(this.PreviousJoint != null && far.DistanceTo(this.PreviousJoint.Position()) <= 1.0) && !(this.NextJoint != null && far.DistanceTo(this.NextJoint.Position()) <= 1.0);
+			}
 		}
 
 		internal sealed class SegmentFilter

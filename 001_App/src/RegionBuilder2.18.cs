@@ -823,4 +823,17 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 			return CollectionHelpers.HasItems<Region>(calculator.Regions);
 		}
 	}
+
+	// The twin of RegionExpansion for a hatch strip: each region entry goes with the strip's own
+	// readings in the same slots (HatchFill reads Angle, Inset and Density from its contour as
+	// RegionProfile reads stepWidth, leadOut and stepDepth).
+	private sealed class StripExpansion
+	{
+		public HatchFill Source;
+
+		internal (RegionEntry, double, double, double) CreateStripTuple(RegionEntry b)
+		{
+			return new ValueTuple<RegionEntry, double, double, double>(b, this.Source.Angle, this.Source.Inset, this.Source.Density);
+		}
+	}
 }

@@ -258,4 +258,57 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         }
         return e;
     }
+
+    // The captures of FindGridPairs: the tolerance the check was called with and the pair test
+    // it caches. A pair of one bucket is reported when its two points lie nearer than the
+    // tolerance without coinciding (the same near-miss band as FindSegmentHits: a point within
+    // 1E-05 is taken as the same point).
+    private sealed class GridContext
+    {
+        public double tolerance;
+
+        public System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>, bool> comparer;
+
+        internal bool HasChanged(Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>> b)
+        {
+            double distance = b.GetFirst().Item1.DistanceTo(b.GetSecond().Item1);
+            return distance < this.tolerance && distance > 1E-05;
+        }
+    }
+
+    // The captures of one point of FindGridPairs: the context and the point; the three tests find
+    // the bucket of each level whose key lies within the tolerance of the point's X, Y and Z.
+    private sealed class PointQuery
+    {
+        public RegionBuilder2.GridContext vbv;
+
+        public System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> vbu;
+
+        internal bool vbw<TValue>(KeyValuePair<double, TValue> b)
+        {
+            return System.Math.Abs(b.Key - this.vbu.Item1.X) < this.vbv.tolerance;
+        }
+
+        internal bool vbx<TValue>(KeyValuePair<double, TValue> b)
+        {
+            return System.Math.Abs(b.Key - this.vbu.Item1.Y) < this.vbv.tolerance;
+        }
+
+        internal bool vby<TValue>(KeyValuePair<double, TValue> b)
+        {
+            return System.Math.Abs(b.Key - this.vbu.Item1.Z) < this.vbv.tolerance;
+        }
+    }
+
+    // The capture of one Z bucket of FindGridPairs: each point is paired with the points after
+    // it in the bucket, so every pair is tested once.
+    private sealed class ZBucket
+    {
+        public KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>> vcf;
+
+        internal System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>> vcg(System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> b)
+        {
+            return System.Linq.Enumerable.Skip(this.vcf.Value, this.vcf.Value.IndexOf(b) + 1);
+        }
+    }
 }

@@ -83,4 +83,28 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 			}
 		}
 	}
+
+	// The captures of the opening pass: the builder and the frame members grouped by level
+	// (the key the walls are grouped by), which BuildRegionLines reads for every wall group.
+	private sealed partial class GroupArrayHolder {
+		internal RegionBuilder2 Owner;
+
+		internal IEnumerable<IGrouping<double, FramePlanItem>> LineGroups;
+	}
+
+	// The capture of one wall group of BuildRegionLines: the holder (vci, also read as Holder),
+	// the group (vch) and the cached test that picks the frame group of the same level (vcj, vck).
+	private sealed class GroupScope {
+		public GroupArrayHolder vci;
+
+		public IGrouping<double, DynamicValue> vch;
+
+		public Func<IGrouping<double, FramePlanItem>, bool> vcj;
+
+		internal GroupArrayHolder Holder => this.vci;
+
+		internal bool vck(IGrouping<double, FramePlanItem> b) {
+			return b.Key == this.vch.Key;
+		}
+	}
 }

@@ -172,4 +172,26 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             }
         }
     }
+
+    // The capture of DistributeLoads' two filters: the wind angle and the face layer the record
+    // chose. A face's style entry is keyed by the wind angle it was worked out for (its first
+    // value, ComputeLoads' AddWeightedEntry and the neighbour copies) and its layer; a direction
+    // entry by the wind angle alone (AddOffsetEntry). The angles are the exact constants both
+    // sides use, compared exactly as AnalysisDrawing picks the same entries for its wind arrows.
+    private sealed class KeyMatcher
+    {
+        public double key;
+
+        public RegionBuilder2.LayerKey kind;
+
+        internal bool MatchesEntry(KeyValuePair<ValueTuple<double, double, RegionBuilder2.LayerKey, bool, RegionBuilder2.ElementKind>, ValueTuple<double, string, Vector3D>> b)
+        {
+            return b.Key.Item1 == this.key && b.Key.Item3 == this.kind;
+        }
+
+        internal bool MatchesSimpleEntry(KeyValuePair<double, ValueTuple<double, Vector3D>> b)
+        {
+            return b.Key == this.key;
+        }
+    }
 }

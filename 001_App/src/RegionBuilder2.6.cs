@@ -766,4 +766,51 @@ internal sealed partial class RegionBuilder2
             }
         }
     }
+
+    // The capture of ComputeLoads' point projection on the sections at 0: the section whose
+    // plan points are put back in the model (section) space.
+    private sealed class EdgeProjectionContext
+    {
+        public AngleSection projection;
+
+        internal Point3D ProjectTo3D(Point2D b)
+        {
+            return this.projection.GetPlane().PointAt(b);
+        }
+    }
+
+    // The twin of EdgeProjectionContext for the sections at pi/2.
+    private sealed class PlanePointProjector
+    {
+        public AngleSection projection;
+
+        internal Point3D ProjectTo3D(Point2D b)
+        {
+            return this.projection.GetPlane().PointAt(b);
+        }
+    }
+
+    // The capture of ComputeLoads' copy from the previous neighbour at a joint: the base angle of
+    // the section the two faces met in. Only the entries worked out directly (not copies) for
+    // that wind angle are copied over.
+    private sealed class FlaggedTupleFilter
+    {
+        public double key;
+
+        internal bool MatchesFlagged((double, double, LayerKey, bool, ElementKind) b)
+        {
+            return b.Item1 == this.key && b.Item4 && b.Item5 == ElementKind.Direct;
+        }
+    }
+
+    // The twin of FlaggedTupleFilter for the copy from the next neighbour.
+    private sealed class EdgeBinding
+    {
+        public double key;
+
+        internal bool IsFlaggedMatch((double, double, LayerKey, bool, ElementKind) b)
+        {
+            return b.Item1 == this.key && b.Item4 && b.Item5 == ElementKind.Direct;
+        }
+    }
 }

@@ -322,9 +322,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             var columnSolver = new ColumnSolver();
             columnSolver.columnSource = matrixContext;
             columnSolver.solver = frame;
-            if (columnSolver.solver.StartNode.pou.ucd() == 0 && columnSolver.solver.StartNode.pou.ucf() == 0 && columnSolver.solver.StartNode.pou.uch() == 1200)
+            // The node's coordinates are those of its point key (Node2.Key).
+            if (columnSolver.solver.StartNode.Key.GetX() == 0 && columnSolver.solver.StartNode.Key.GetY() == 0 && columnSolver.solver.StartNode.Key.GetZ() == 1200)
             {
-                columnSolver.solver.EndNode.pou.uch();
+                columnSolver.solver.EndNode.Key.GetZ();
             }
 
             // Start and end fractions are moved inward by the end offsets divided by the member
@@ -412,24 +413,28 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     // Each vector gives two rows: the start station at x * length, and the end
                     // station at y * length. The start row negates components 0, 1, 2 and 5. The
                     // end row negates only component 10.
+                    // Rows are keyed by the member's ETABS name, the name WinMain stores in its
+                    // DisplayName from the ETABS tables (as the read rows of Sectors are).
                     PrilaFens.WinMain.winMainThis.EtabsData.Sectors.Add(
-                        (columnSolver.solver.solverSettings.GetPrimaryKey().awnr,
+                        (columnSolver.solver.solverSettings.GetPrimaryKey().DisplayName,
                         column.Key,
                         x * length,
                         -vector[0],
                         -vector[1],
                         -vector[2],
                         vector[3],
-                        (vector[4], -vector[5])));
+                        vector[4],
+                        -vector[5]));
                     PrilaFens.WinMain.winMainThis.EtabsData.Sectors.Add(
-                        (columnSolver.solver.solverSettings.GetPrimaryKey().awnr,
+                        (columnSolver.solver.solverSettings.GetPrimaryKey().DisplayName,
                         column.Key,
                         y * length,
                         vector[6],
                         vector[7],
                         vector[8],
                         vector[9],
-                        (-vector[10], vector[11])));
+                        -vector[10],
+                        vector[11]));
                 }
             }
         }
@@ -780,5 +785,87 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             gridsArray.Add(new Segment3D(startPoint, endPoint));
         }
         return gridsArray;
+    }
+
+    // The capture of FindItem: the storey whose layer is looked for (as FindEntity matches it).
+    private sealed class ItemFilter
+    {
+        public StoryInfo vaz;
+
+        internal bool vba(FrameAnalysis b)
+        {
+            return b.GetSpec() == this.vaz;
+        }
+    }
+
+    // The outer capture of CollectSections: the displacements of the model, one column per
+    // output case.
+    private sealed class MatrixContext
+    {
+        public Matrix<double> vab;
+    }
+
+    // The capture of one member of CollectSections: its end forces for an output case are its
+    // stiffness times its displacements plus its fixed-end loads, in its local axes
+    // (FrameElement.ComputeEndForces).
+    private sealed class ColumnSolver
+    {
+        public MatrixContext columnSource;
+
+        public FrameElement solver;
+
+        public Matrix<double> matrix;
+
+        internal Vector<double> SolveColumn(int b)
+        {
+            return this.solver.ComputeEndForces(this.matrix, true, this.columnSource.vab, b);
+        }
+    }
+
+    // The capture of one load case of CollectSections: its output columns are taken relative to
+    // its first one.
+    private sealed class ColumnDifference
+    {
+        public ColumnSolver solverContext;
+
+        public int columnIndex;
+
+        internal Vector<double> SubtractColumn(Vector<double> b)
+        {
+            return b - this.solverContext.SolveColumn(this.columnIndex);
+        }
+    }
+
+    // The capture of one load case of a combination and its scale factor.
+    private sealed class ForceContext
+    {
+        public (LoadCase, double) vbm;
+    }
+
+    // The capture of one point load of that case: a vector of the case is scaled by the case's
+    // factor in the combination and by the load's own factor.
+    private sealed class ResultContext
+    {
+        public ForceContext weights;
+
+        public (string, double) factor;
+
+        internal Vector<double> ScaleVector(Vector<double> b)
+        {
+            return b * (this.weights.vbm.Item2 * this.factor.Item2);
+        }
+    }
+
+    // The capture of one vector already combined: each new scaled vector is added to it.
+    private sealed class PairContext
+    {
+        public ResultContext scaler;
+
+        public Vector<double> baseVector;
+
+        internal Vector<double> AddScaled(Vector<double> b)
+        {
+            return this.baseVector + this.scaler.ScaleVector(b);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using CSiAPIv1;
@@ -119,6 +120,50 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             Dimension dimension = (Dimension)ApplyConversions(rebar, new ConversionKey[] { Rebar.DimensionKey });
             PointCoordinates[rebar] = (rebar.GetDiameter(), PointIndexByNode[(OperatorKind)dimension]);
+        }
+    }
+
+    // The captures of TryAddBoundedCell's overlap test: the builder (its ContainsLine, the only
+    // line test of the builder it can call) and the lines already laid.
+    private sealed class LineFilterContext
+    {
+        public RegionBuilder2 Owner2;
+
+        public List<Line> ExistingLines;
+
+        internal bool IsOverlapping(Line b)
+        {
+            return this.Owner2.ContainsLine(this.ExistingLines, b);
+        }
+    }
+
+    // The capture of ContainsLine: the line looked for. A line matches when it lies on the same
+    // straight line and shares a stretch of positive length with it (so a cell edge laid over an
+    // existing one, in either direction, counts).
+    private sealed class LineMatchContext
+    {
+        public Line TargetLine;
+
+        internal bool MatchesTargetLine(Line b)
+        {
+            const double tolerance = 1E-06;
+            Segment3D target = new Segment3D(this.TargetLine.StartPoint, this.TargetLine.EndPoint);
+            double length = target.Length;
+            if (length <= tolerance || b.StartPoint.DistanceTo(b.EndPoint) <= tolerance)
+            {
+                return false;
+            }
+            Vector3D axis = new Vector3D(this.TargetLine.StartPoint, this.TargetLine.EndPoint);
+            axis.Normalize();
+            double StartOf(Point3D point) => Vector3D.Dot(new Vector3D(this.TargetLine.StartPoint, point), axis);
+            double OffAxis(Point3D point) => point.DistanceTo(this.TargetLine.StartPoint + axis * StartOf(point));
+            if (OffAxis(b.StartPoint) > tolerance || OffAxis(b.EndPoint) > tolerance)
+            {
+                return false;
+            }
+            double low = Math.Min(StartOf(b.StartPoint), StartOf(b.EndPoint));
+            double high = Math.Max(StartOf(b.StartPoint), StartOf(b.EndPoint));
+            return Math.Min(high, length) - Math.Max(low, 0d) > tolerance;
         }
     }
 }

@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
 using Dialogs;
+using devDept.Geometry;
 
 /// <summary>
 /// Members of the built model that its callers name and no partial file holds: most are other
@@ -117,4 +119,413 @@ internal sealed partial class RegionBuilder2
     // The node displacements by case name, mode and rounded coordinates (AnalysisDrawing fills it).
     internal System.Collections.Concurrent.ConcurrentDictionary<string, (double, double, double)> Displacements => labelPositions;
     internal System.Collections.Concurrent.ConcurrentDictionary<string, (double, double, double)> unit_d_jc_key_x_y_z => labelPositions;
+
+    // ---- The build of the model (the callers name it Build, Init, Configure, ModeL and ukh). ----
+
+    /// <summary>The arguments of the last build: Update and Refresh build again with them.</summary>
+    private (bool, bool, bool, IEnumerable<FramePlanItem>, IEnumerable<SceneObject>, bool, bool, bool, bool)? lastBuild;
+
+    /// <summary>
+    /// Builds the analysed model: the storeys, the members every model object lays out in them,
+    /// their materials and sections, the contacts and wall regions, then, as the flags ask, the
+    /// openings of the walls, the loads, the storey frames and masses; last the licence limits
+    /// (CheckLimits), which set IsSafe and IsStable that every caller tests. The flags are read
+    /// from the callers: the three leading ones are on for every job that needs the model (the
+    /// loads off only for the reports), the selections are null for the whole model, the sixth
+    /// is on for the jobs that report storey masses (reports, the SAFE export), the seventh is
+    /// the full-model export's flag (also on for the reports that draw wall lines), the eighth is
+    /// on only for the page drawings (which draw the gravity loads the storey frames carry), the
+    /// last forces the rebuild while a sub-dialog is open.
+    /// </summary>
+    internal void Build(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
+    {
+        lastBuild = (buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
+        if (buildStories || Layers.Count == 0)
+        {
+            CreateLayers();
+        }
+        LoadStories();
+        ResetCache();
+        GetSource().RecalculateAll(this, rebuild, force);
+
+        // Sections need the materials indexed first (BuildEntityData reads PointIndexByNode).
+        AssignMaterials();
+        BuildEntityData();
+        foreach (FramePlanItem frame in GetAllItemsWithChildren().OfType<FramePlanItem>().ToArray())
+        {
+            BuildWallPolygons(frame);
+            IntersectWithFaces(frame);
+        }
+        foreach (FrameAnalysis analysis in Layers)
+        {
+            analysis.ApplyContactIntersections(this, planItems, selection, rebuild);
+        }
+        visibleItems = GetAllItemsWithChildren().OfType<DynamicValue>()
+            .Where(wall => wall.IsSymmetric && wall.GetPrimaryKey() is AreaRef && wall.GetPointList().Count >= 4)
+            .ToArray();
+        foreach (FrameAnalysis analysis in Layers)
+        {
+            analysis.ApplyWallRegions(this, selection);
+        }
+        if (fullModel)
+        {
+            BuildOpenings();
+        }
+        if (withLoads)
+        {
+            BuildSectionProfiles();
+            ComputeLoads();
+            DistributeLoads();
+            foreach (FrameAnalysis analysis in Layers)
+            {
+                analysis.DistributeLoads(this, selection);
+            }
+            FillHatchRegions();
+            ApplyHatching(this, selection);
+            GenerateLoads();
+            ConvertItemLists();
+        }
+        if (withMasses)
+        {
+            SectionStatsUpdater updater = new SectionStatsUpdater();
+            updater.RecalcMode = solveFrames ? 1 : 0;
+            updater.Samples = CollectMasses();
+            foreach (FrameAnalysis analysis in Layers)
+            {
+                updater.UpdateSectionStats(analysis);
+            }
+        }
+        else if (solveFrames)
+        {
+            foreach (FrameAnalysis analysis in Layers)
+            {
+                analysis.SolveDeflection();
+            }
+        }
+        CheckLimits();
+    }
+
+    internal void Init(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
+        => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
+
+    internal void Configure(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
+        => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
+
+    internal void ModeL(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
+        => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
+
+    internal void ukh(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
+        => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
+
+    /// <summary>
+    /// Builds the model again with the arguments of its last build, so the tables read the
+    /// building as it is now; a builder never built gets the whole model with its loads.
+    /// </summary>
+    internal void Update()
+    {
+        var args = lastBuild ?? (true, true, true, null, null, false, false, false, false);
+        Build(args.Item1, args.Item2, args.Item3, args.Item4, args.Item5, args.Item6, args.Item7, args.Item8, args.Item9);
+    }
+
+    internal void Refresh() => Update();
+
+    /// <summary>
+    /// One analysed storey per storey of the model, from the lowest up (StoryInfo's Order; Next is
+    /// the storey above), each at the base level plus the heights of the storeys up to it, and
+    /// linked to the one below.
+    /// </summary>
+    private void CreateLayers()
+    {
+        Layers = new List<FrameAnalysis>();
+        FrameAnalysis below = null;
+        double elevation = BaseOffset;
+        int ordinal = 0;
+        foreach (StoryInfo story in GetSource().UIListStories.OrderBy(story => story.GetOrder()).ToArray())
+        {
+            elevation += story.GetAmount();
+            below = new FrameAnalysis(this, GetSource(), this, story, elevation, ordinal++, below);
+            Layers.Add(below);
+        }
+    }
+
+    /// <summary>
+    /// The masses of the model at its points, each load case counted with its scale
+    /// (LoadCaseElement.ScaleProperty) as its share of the mass.
+    /// </summary>
+    private CacheStore CollectMasses()
+    {
+        CacheStore store = new CacheStore();
+        Dictionary<string, double> factors = new Dictionary<string, double>();
+        foreach (LoadCaseElement loadCase in GetSource().FrameElements)
+        {
+            object scale = ApplyConversions(loadCase, new ConversionKey[] { LoadCaseElement.ScaleProperty });
+            if (scale is double factor && factor != 0d && !factors.ContainsKey(loadCase.GetName()))
+            {
+                factors[loadCase.GetName()] = factor;
+            }
+        }
+        foreach (FrameAnalysis analysis in Layers)
+        {
+            analysis.ApplyLoadCase(factors, 1d, store.plainCache);
+        }
+        return store;
+    }
+
+    /// <summary>
+    /// The openings and wall lines of every wall (GroupArrayHolder.BuildRegionLines), the walls
+    /// and the frame members grouped by the elevation of their storey.
+    /// </summary>
+    private void BuildOpenings()
+    {
+        GroupArrayHolder holder = new GroupArrayHolder();
+        holder.Owner = this;
+        holder.LineGroups = GetAllItemsWithChildren().OfType<FramePlanItem>()
+            .Where(frame => frame.Centerline != null && frame.GetOwnerModel() != null)
+            .GroupBy(frame => frame.GetOwnerModel().GetElevation())
+            .ToArray();
+        foreach (IGrouping<double, DynamicValue> walls in GetAllItemsWithChildren().OfType<DynamicValue>()
+            .Where(wall => wall.OuterRegion != null && wall.GetOwnerModel() != null)
+            .GroupBy(wall => wall.GetOwnerModel().GetElevation())
+            .ToArray())
+        {
+            holder.BuildRegionLines(walls);
+        }
+    }
+
+    // ---- The earth pressure of a strip (FillHatchRegions). ----
+
+    /// <summary>
+    /// The earth pressure at one depth of a wall below an edge of the soil: a PressureLoad made
+    /// from the soil sheet and the edge (its start station the level z, its end the top of the
+    /// soil, its elevation the water level, its span the soil depth; the sheet's unit weight,
+    /// friction angle and cohesion; the edge's surcharge; the sheet's soil kind; the layout's
+    /// wall roughness factor and the engine's minimum rate) and its four parts in the order the
+    /// walls add them up (the soil pressure, the water pressure, the surcharge, the active
+    /// pressure). A layered sheet takes its unit weight and friction angle from the layer the
+    /// depth lies in (the layers are ordered by their depth).
+    /// </summary>
+    private (double, double, double, double, PressureLoad) ComputeStripLoads(double z, double top, double waterLevel, double depth,
+        double unitWeight, double frictionAngle, double cohesion, double surcharge, DirectionInfo soilKind,
+        double minimumRate, double roughness, List<(double, double, double)> layers)
+    {
+        if (layers != null)
+        {
+            double below = top - z;
+            foreach ((double, double, double) layer in layers)
+            {
+                if (layer.Item1 <= below)
+                {
+                    unitWeight = layer.Item2;
+                    frictionAngle = layer.Item3;
+                }
+            }
+        }
+        PressureLoad pressure = new PressureLoad(string.Empty, null, 1d, null, z, top, waterLevel, depth, unitWeight, frictionAngle, cohesion, surcharge, soilKind, roughness, minimumRate);
+        return (pressure.BaseValue, pressure.Correction, pressure.Sideways, pressure.Residual, pressure);
+    }
+
+    // ---- The wind sections (ComputeLoads). ----
+
+    /// <summary>
+    /// Cuts the wall and roof faces with the vertical plane x' = <paramref name="offset"/> of the
+    /// plan turned by <paramref name="turn"/> (x' = x cos turn + y sin turn; the plan position
+    /// <paramref name="position"/> is the cut's coordinate before the sign of the turn) and adds
+    /// one section per chain of cut lines to <paramref name="sections"/>. A section's plane runs
+    /// along the wind (<paramref name="windAngle"/>) and up, so its points are (along the wind,
+    /// height); each chain runs from its downwind end to its upwind end (a closed chain the other
+    /// way round, as ComputeLoads walks it), and the faces that meet at its inner joints are
+    /// linked as neighbours. <paramref name="spacing"/> is the strip of the model a section
+    /// stands for: the cut lines shorter than a thousandth of it are dropped.
+    /// </summary>
+    private void SliceSections(double position, double offset, double turn, double windAngle, DynamicValue[] members, List<AngleSection> sections, double spacing)
+    {
+        const double joinTolerance = 0.5;
+        double cos = Math.Cos(turn);
+        double sin = Math.Sin(turn);
+        Vector3D along = new Vector3D(Math.Cos(windAngle), Math.Sin(windAngle), 0d);
+        Point3D origin = new Point3D(offset * cos, offset * sin, 0d);
+        devDept.Geometry.Plane plane = new devDept.Geometry.Plane(origin, along, Vector3D.AxisZ);
+
+        // The cut line of each face: the crossings of its edges with the plane, paired along the
+        // line (a concave face gives several pieces).
+        List<(Point2D, Point2D, DynamicValue)> cuts = new List<(Point2D, Point2D, DynamicValue)>();
+        foreach (DynamicValue member in members)
+        {
+            List<Point3D> points = member.GetPointList();
+            if (points == null || points.Count < 3)
+            {
+                continue;
+            }
+            double Side(Point3D point) => point.X * cos + point.Y * sin - offset;
+            // A face lying in the cut plane is seen edge-on by no section.
+            if (points.All(point => Math.Abs(Side(point)) < 1E-09))
+            {
+                continue;
+            }
+            List<Point2D> crossings = new List<Point2D>();
+            for (int i = 0; i < points.Count; i++)
+            {
+                Point3D first = points[i];
+                Point3D second = points[(i + 1) % points.Count];
+                double a = Side(first);
+                double b = Side(second);
+                if (Math.Abs(a) < 1E-09)
+                {
+                    crossings.Add(plane.Project(first));
+                }
+                else if (a * b < 0d)
+                {
+                    double t = a / (a - b);
+                    crossings.Add(plane.Project(new Point3D(first.X + t * (second.X - first.X), first.Y + t * (second.Y - first.Y), first.Z + t * (second.Z - first.Z))));
+                }
+            }
+            Vector2D direction = crossings.Count > 1 ? new Vector2D(crossings.Last().X - crossings[0].X, crossings.Last().Y - crossings[0].Y) : null;
+            if (direction == null)
+            {
+                continue;
+            }
+            Point2D[] ordered = crossings
+                .Select(point => (point, key: point.X * direction.X + point.Y * direction.Y))
+                .OrderBy(entry => entry.key)
+                .Select(entry => entry.point)
+                .ToArray();
+            for (int i = 0; i + 1 < ordered.Length; i += 2)
+            {
+                if (ordered[i].DistanceTo(ordered[i + 1]) > spacing / 1000d)
+                {
+                    cuts.Add((ordered[i], ordered[i + 1], member));
+                }
+            }
+        }
+        if (cuts.Count == 0)
+        {
+            return;
+        }
+
+        // The joints, shared by every cut line that ends there.
+        List<GraphNode> nodes = new List<GraphNode>();
+        GraphNode NodeAt(Point2D point)
+        {
+            GraphNode node = nodes.FirstOrDefault(existing => existing.Position().DistanceTo(point) <= joinTolerance);
+            if (node == null)
+            {
+                node = new GraphNode(point.X, point.Y, joinTolerance);
+                nodes.Add(node);
+            }
+            return node;
+        }
+        List<PipeSegment> pieces = new List<PipeSegment>();
+        foreach ((Point2D, Point2D, DynamicValue) cut in cuts)
+        {
+            GraphNode start = NodeAt(cut.Item1);
+            GraphNode end = NodeAt(cut.Item2);
+            if (start == end)
+            {
+                continue;
+            }
+            PipeSegment piece = new PipeSegment(start, end, 0d, cut.Item3, false);
+            start.GetEdges().Add(piece);
+            end.GetPendingEdges().Add(piece);
+            pieces.Add(piece);
+        }
+
+        // The chains: from a joint where the lines do not go on in one way (an end or a branch)
+        // along the joints with two lines, then whatever is left as closed rings.
+        IEnumerable<PipeSegment> At(GraphNode node) => node.GetEdges().Concat(node.GetPendingEdges());
+        HashSet<PipeSegment> used = new HashSet<PipeSegment>();
+        List<List<(PipeSegment, double, GraphNode, GraphNode)>> chains = new List<List<(PipeSegment, double, GraphNode, GraphNode)>>();
+        List<(PipeSegment, double, GraphNode, GraphNode)> Walk(GraphNode from, PipeSegment first)
+        {
+            List<(PipeSegment, double, GraphNode, GraphNode)> chain = new List<(PipeSegment, double, GraphNode, GraphNode)>();
+            GraphNode node = from;
+            PipeSegment piece = first;
+            while (piece != null && used.Add(piece))
+            {
+                GraphNode next = piece.GetStartNode() == node ? piece.GetEndNode() : piece.GetStartNode();
+                chain.Add((piece, node.Position().DistanceTo(next.Position()), node, next));
+                node = next;
+                PipeSegment[] onward = At(node).Where(other => !used.Contains(other)).ToArray();
+                piece = At(node).Count() == 2 && onward.Length == 1 ? onward[0] : null;
+            }
+            return chain;
+        }
+        foreach (GraphNode node in nodes.Where(node => At(node).Count() != 2))
+        {
+            foreach (PipeSegment piece in At(node).ToArray())
+            {
+                if (!used.Contains(piece))
+                {
+                    chains.Add(Walk(node, piece));
+                }
+            }
+        }
+        foreach (PipeSegment piece in pieces)
+        {
+            if (!used.Contains(piece))
+            {
+                chains.Add(Walk(piece.GetStartNode(), piece));
+            }
+        }
+
+        foreach (List<(PipeSegment, double, GraphNode, GraphNode)> found in chains.Where(entry => entry.Count > 0))
+        {
+            List<(PipeSegment, double, GraphNode, GraphNode)> chain = found;
+            bool closed = chain.Count > 2 && chain.First().Item3 == chain.Last().Item4;
+            // Open chains run downwind to upwind; closed ones are kept clockwise, ComputeLoads
+            // turns them round.
+            bool reverse = closed
+                ? SignedArea(chain) > 0d
+                : chain.First().Item3.GetX() < chain.Last().Item4.GetX();
+            if (reverse)
+            {
+                chain = chain.AsEnumerable().Reverse().Select(entry => (entry.Item1, entry.Item2, entry.Item4, entry.Item3)).ToList();
+            }
+            AngleSection section = new AngleSection();
+            section.SetStartOffset(position);
+            section.SetBaseAngle(windAngle);
+            section.SetPlane(plane);
+            section.SetClosedLoop(closed);
+            section.Segments = chain;
+            section.Complete();
+            sections.Add(section);
+        }
+    }
+
+    private static double SignedArea(List<(PipeSegment, double, GraphNode, GraphNode)> chain)
+    {
+        double area = 0d;
+        foreach ((PipeSegment, double, GraphNode, GraphNode) entry in chain)
+        {
+            area += entry.Item3.GetX() * entry.Item4.GetY() - entry.Item4.GetX() * entry.Item3.GetY();
+        }
+        return area / 2d;
+    }
+
+    internal sealed partial class AngleSection
+    {
+        /// <summary>
+        /// Works out what the wind pass reads from a section made of its segments: its outline
+        /// (the chain's points), its height and its width along the wind, its slope as the
+        /// wind-wise weighted mean of the segments' folded angles (the taper the pass compares
+        /// between directions), its roof pitch as the steepest segment in degrees (walls read as
+        /// level), and links the faces that meet at its inner joints. The height and gust factors
+        /// of the pressure come with the user's exposure factor (ComputeLoads multiplies the base
+        /// pressure by it), so the section's own factors (miter limit and corner radius) are 1.
+        /// </summary>
+        internal void Complete()
+        {
+            List<Point2D> points = this.Segments.Select(entry => entry.Item3.Position()).ToList();
+            points.Add(this.Segments.Last().Item4.Position());
+            this.SetOutline(points);
+            this.Height = points.Max(point => point.Y) - points.Min(point => point.Y);
+            this.SetWidth(points.Max(point => point.X) - points.Min(point => point.X));
+            (double, double)[] spans = this.Segments.Select(this.GetSegmentLengthAndAngle).Where(pair => pair.Item1 > 0d).ToArray();
+            double total = spans.Sum(pair => pair.Item1);
+            this.SetTaper(total > 0d ? spans.Sum(pair => pair.Item1 * pair.Item2) / total : 0d);
+            this.SetSweepAngle(this.Segments.Max(this.GetSegmentAngle));
+            this.SetMiterLimit(1d);
+            this.SetCornerRadius(1d);
+            this.LayoutJoints(this.Segments, points.First(), points.Last(), new List<(Point2D, List<Point2D>)>());
+        }
+    }
 }

@@ -3,7 +3,7 @@ using devDept.Eyeshot.Entities;
 /// <summary>
 /// Mutable record of a region together with an offset and an index.
 /// </summary>
-internal sealed class RegionEntry
+internal sealed partial class RegionEntry
 {
     private int index;
     private double offset;

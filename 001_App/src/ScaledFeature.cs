@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class ScaledFeature : ScaledGeometryBase
+internal sealed partial class ScaledFeature : ScaledGeometryBase
 {
     string Desc;
 

@@ -6,7 +6,7 @@ using System.Windows;
 using devDept.Geometry;
 
 [System.Serializable]
-internal abstract class SceneObject : CalcerBase
+internal abstract partial class SceneObject : CalcerBase
 {
 	private CalcerKeys2 keys;
 

@@ -135,7 +135,7 @@ internal sealed class SectionCalculator
             OuterRegion = AnnotationToolCommand.CreateRegion(sw, 0.1, false, true, false);
             double k, sumY, sumX;
             double boxMinY = 0, boxMinX = 0, boxMaxY = 0, boxMaxX = 0;
-            dje_z5TQGB5AB3APYE3BXMQ7L78QE6TD5YDC3JW_ejd.ajkv(
+            dje_z5TQGB5AB3APYE3BXMQ7L78QE6TD5YDC3JW_ejd.ComputeContourMoments(
                 GeometryHelper.SampleOutlinePoints(OuterRegion.QuickOffset(0, 0)[0], 30, 30),
                 out k, out sumY, out sumX, ref boxMinY, ref boxMinX, ref boxMaxY, ref boxMaxX);
             // A clockwise polygon yields a negative area. Flipping all three values keeps the

@@ -54,5 +54,20 @@ internal enum SectionKind
     Curved,
     Third,
     Fourth,
-    Deck
+    Deck,
+    // The shell formulations a calc element's config record is made with (ShellKind is this enum,
+    // see ShellKind.cs).
+    ShellThin,
+    Membrane,
+    PlateThin,
+    ShellThick,
+    Thick,
+    Thin,
+    APTL,
+    aptm,
+    atpm,
+    byu,
+    Section,
+    aqrm,
+    Area
 }

@@ -14,7 +14,7 @@ internal sealed class SectionPropertiesCalcer : SectionCalcerBase
 {
     protected readonly NamedItem3 Shape;
 
-    internal SectionPropertiesCalcer(CalcerGroup owner, ValueKey key, NamedItem3 shape)
+    internal SectionPropertiesCalcer(CalcerNode owner, ValueKey key, NamedItem3 shape)
         : base(owner, key, false, StringDecoder.GetString(994725065))
     {
         Shape = shape;

@@ -9,7 +9,7 @@ using devDept.Geometry;
 /// adjusts the neighbouring edge points to suit.
 /// </summary>
 [Serializable]
-internal sealed class SegmentOffsetRule : SolidCalcerBase
+internal sealed partial class SegmentOffsetRule : SolidCalcerBase
 {
     /// <summary>
     /// The command's own host comes first. Union keeps the first occurrence of each host, so

@@ -14,10 +14,11 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 
 [Serializable]
-internal sealed class ShapeElement : CalcElementBase
+internal sealed partial class ShapeElement : CalcElementBase
 {
-    internal ShapeElement(ModelContainer owner, AnnotationToolCommand command, string name, SectionDefinition section, double size = 34d, PlacementMode mode = PlacementMode.Centered) : base(owner, command, name, size, section, mode)
+    internal ShapeElement(ModelContainer owner, AnnotationToolCommand command, string name, SectionDefinition section, double size = 34d, PlacementMode mode = PlacementMode.Centered) : base(owner, command, name, size, section, (ShellKind)mode)
     {
+        // The base takes the placement as the record kind (ShellKind) that CurvedEntity passes there.
         // The constructor sets the starting literal values for the label, limit, stiffness, height
         // and lock before the evaluators are attached.
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994638661));
@@ -54,7 +55,9 @@ internal sealed class ShapeElement : CalcElementBase
 
     protected override void PopulateItems(Dictionary<object, Dialogs.DUPI> rows)
     {
-        AddItem(NameItem());
+        // The name, view, description, linked-items and value rows under the base's names, in the
+        // order the sibling elements (CurvedEntity, DeckSolidSection) add them.
+        AddItem(__n86c0740e53e46fc064f1f3b0());
         string label = GetCalcerLiteral(CalcerKeys2.Label2) as string;
         // The label row is listed only when the label literal is a non-empty string; null or a
         // non-string value hides it.
@@ -62,11 +65,11 @@ internal sealed class ShapeElement : CalcElementBase
         {
             AddItem(__n8de34750f79f951bf404276e());
         }
-        AddItem(SectionItem());
-        AddItem(DescriptionItem());
-        AddItem(OriginItem());
+        AddItem(CreateView());
+        AddItem(__n4e5751d054e65b50b2e6f2b0());
+        AddItem(BuildLinkedItems());
         AddItem(BuildSourceItems());
-        AddItem(SpacingItem());
+        AddItem(CreateSummaryCalcer());
         AddItem(LimitValueItem());
         AddItem(FinalStiffnessItem());
         AddItem(HeightItem());

@@ -244,4 +244,13 @@ internal sealed class SketchSource : IKindedElement
     {
         (GetOwnerNode() as ItemCollection<SceneObject>)?.RemoveValue(this);
     }
+
+    /// <summary>
+    /// Whether the sketch's joints and spans are generated from its points (the schematic the
+    /// constructor makes) rather than drawn one by one; a sketch source always makes them so.
+    /// </summary>
+    internal bool IsSchematicGenerated()
+    {
+        return true;
+    }
 }

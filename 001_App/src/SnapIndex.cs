@@ -5,7 +5,7 @@ using System.Linq;
 /// Holds every snap source of one view, each entry tagged with the DrawMode2 it came from, so
 /// entries can be filtered by tag and the whole state can be saved and restored.
 /// </summary>
-internal sealed class SnapIndex {
+internal sealed partial class SnapIndex {
     private bool computeIntersections;
 
     private System.Collections.Generic.List<(devDept.Eyeshot.Entities.ICurve, DrawMode2)> curves;
@@ -683,6 +683,8 @@ internal sealed class SnapIndex {
                 }
             }
 
+            // Kept for the views that read the snaps at the cursor afterwards (SnapIndex.Absent.cs).
+            lastSnaps = result;
             return result;
         }
     }

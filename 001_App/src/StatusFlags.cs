@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-internal struct StatusFlags {
+internal partial struct StatusFlags {
     /// <summary>
     /// Serializable by field, so renaming fields breaks reading previously serialized data.
     /// </summary>

@@ -319,7 +319,7 @@ internal sealed class StoryDriftTable : RenderOptions
                     CalcerState state = element.GetCalcerLiteral(LoadCaseElement.StateProperty);
                     // Only linear or nonlinear dynamic elements are considered, and only when
                     // their state code is Primary or Secondary.
-                    if (handle.Kind == ElementKind.LinearDynamic || handle.Kind == ElementKind.NonlinearDynamic)
+                    if (handle.Kind == ActionKind.LinearDynamic || handle.Kind == ActionKind.NonlinearDynamic)
                     {
                         if (state != null && (state.Code == AttributeCode.Primary || state.Code == AttributeCode.Secondary))
                         {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-internal sealed class TermEquation : Assignment
+internal sealed partial class TermEquation : Assignment
 {
 
     internal BinderBase LeadingTerms;

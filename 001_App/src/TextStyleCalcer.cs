@@ -59,9 +59,11 @@ internal sealed class TextStyleCalcer : CalcerBase
     /// </summary>
     protected override void RegisterCalcers(Dictionary<object, CalcerEntry> calcers)
     {
-        AddItem(CreateHeaderItem());
+        // The base's standard rows around the item-text row, where CurvedEntity and DeckSolidSection
+        // put them around theirs (the row before it, the caption row after it).
+        AddItem(__n86c0740e53e46fc064f1f3b0());
         AddItem(CreateFontNameSetting());
-        AddItem(CreateSeparatorItem());
+        AddItem(__n4e5751d054e65b50b2e6f2b0());
         AddItem(CreateFontNameList());
         AddItem(CreateFallbackFontNameList());
         AddItem(CreateFontSizeSetting());

@@ -14,7 +14,7 @@ global using DescriptorNode = CalcerKey;
 global using IToolItem = Dialogs.DUPI;
 global using SelectableObject = PlacementCalcer;
 global using SelectableEsentity = PlacementCalcer;
-global using ModelObject = PlacementCalcer;
+global using ModelObject = CalcerNode;
 global using PermanentLoadEntity = PlacementCalcer;
 global using ArcRecord = Dialogs.ArcRecord;
 global using PointTag = PlacementCalcer;
@@ -22,3 +22,5 @@ global using CornerPoint = PlacementCalcer;
 global using NodeGeometry = PlacementCalcer;
 global using SketchPoint = PlacementCalcer;
 global using GripPoint = PlacementCalcer;
+// The node of a weighted point that RegionBuilder2's anchor test holds (the pair type of StructuralMember.WeightedPoints).
+global using AnchorInfo = PlacementCalcer;

@@ -53,3 +53,28 @@ global using RowValue = AngleKey;
 global using PlanCoordinateKey = AngleKey;
 global using ICalcerHandler = Dialogs.DUPI;
 global using dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd = ItemCalcer;
+// ShapeElement's result evaluators: the three calcers that take (node, key, ShapeElement) and that nothing else makes,
+// read the same shape, spacing, stiffness, limit and height as RatioEvaluator and ProductEvaluator (inertia ratio for
+// the moments, area ratio for the forces, net area ratio for the deformations).
+global using MomentEvaluator = BeamTorsionReinforcement;
+global using ForceEvaluator = MarginRatioCalcer;
+global using DeformationEvaluator = NetAreaRatioCalc;
+global using CalcerRegistry = CalcerNode; // BeamTorsionReinforcement's node, passed on to ValueSourceBase(CalcerNode, ...)
+global using CalcElementKey = CalcerKey; // BeamTorsionReinforcement's key, passed on to ValueSourceBase(..., CalcerKey, ...)
+global using dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd = SegmentOffsetRule; // StairPolyScenario casts a handle's rule (a SolidCalcerBase, of which SegmentOffsetRule is the one kind) to it and sets its bool switches
+global using InheritedValueCalcer = PlateSectionOutlineEvaluator; // PlateSection's outline segments: the one calcer that takes a PlateSection and reads its keys (CentroidPoint, Depth, IsVisible)
+global using dje_z5TQGB5AB3APYE3BXMQ7L78QE6TD5YDC3JW_ejd = SectionPropertiesCalcer; // built by NamedItem3 with (slot, key, this) as SectionPropertiesCalcer takes (owner, key, NamedItem3); SectionCalculator calls its contour integration (ajkv = ComputeContourMoments, same parameters)
+// The report rows ShellFrameCommand's unit and description keys put out: the unit rows of ColumnDesign and Brace come
+// from a calcer that puts out no rows (EmptyResultOperation, EmptyCompositePath), and the imported section writes its
+// rows under the caption only (EtabsVersionReader).
+global using UnitBinding = EmptyCompositePath;
+global using DescriptionBinding = EmptyCompositePath;
+global using RebarLayout = Dialogs.BDSRRIS; // the rebar series a wall drawing lists under NamedItem3.LayoutsKey (DefaultScaleState): kind, bar, section and the values read by position, as ChartSeries holds them
+global using PositionedItem = PlacementCalcer; // the grid-column command moves each child of a scene object by GetX/GetY(story.Spec, reshaped) and SetPosition(story.Spec, x, y), which PlacementCalcer has (the children GroupCalcerBase.DependsOn walks as PlacementCalcer)
+// The node a point snap of the plan and 3D views resolves to (DaTowerShellNode, P3null): the level nodes (ModelPoint)
+// that AnalysisDrawing.DrawMemberAnalysis adds to the snap index with their points; the tooltips show their displacements.
+global using DaTowerShellNode = PlacementCalcer;
+global using P3null = PlacementCalcer;
+// The parts SimilarStorySelect matches across similar storeys (AttachedElement): GetOwner() gives the scene object they sit on and IsSameGeometry compares two of them, the two members PlacementCalcer has (the children a scene object places).
+global using AttachedElement = PlacementCalcer;
+global using dje_zUGX3KRS64QJ7W8H85X2DTENUPBE5MWJCJ3_ejd = TextBinder; // NamedItem3 builds it on CalcerBase.aqow with itself, as SceneObject builds TextBinder on the same key

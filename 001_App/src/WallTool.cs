@@ -224,8 +224,9 @@ internal sealed class WallTool : ToolBase
             ResetState();
             var drawing = (GetLayout() as StopLayout).GetDrawing();
 
+            // Sections are found by name, as WallPlacementPanel finds the same defaults.
             BeamLoad sec0 = drawing.CreateSecondCaseTable().FirstOrDefault(
-                                         (sect) => { return sect.ElementType() == BuildingDB.Commands.Scenarios.ComEleWall.enumERCShearWall; });
+                                         (sect) => { return sect.GetName() == BuildingDB.Commands.Scenarios.ComEleWall.enumERCShearWall; });
             if (sec0 == null)
             {
                 sec0 = drawing.WallSections.First();
@@ -257,7 +258,7 @@ internal sealed class WallTool : ToolBase
             // Architectural walls pick the first brick-wall section, else the first architectural
             // section; First throws on an empty list.
             BeamLoad sec0 = drawing.ArchWallSections.FirstOrDefault(
-                                        (sect) => { return sect.ElementType() == BuildingDB.Commands.Scenarios.ComEleWall.enumEBCBrickWall; });
+                                        (sect) => { return sect.GetName() == BuildingDB.Commands.Scenarios.ComEleWall.enumEBCBrickWall; });
             if (sec0 == null)
             {
                 sec0 = drawing.ArchWallSections.First();

@@ -26,18 +26,21 @@ namespace PrilaFens
                 if (addTortionRebar)
                 {
 
+                    // The rows are the design tables' (name, station, ..., top area Item4, bottom area
+                    // Item9 in the detailed table, Item6 in the summary one), read by station as
+                    // RebarSizingCommand reads them; the depth is the section's second dimension.
                     // The related row name is the element's UniqueName with every "F" replaced by
                     // "C"; an empty match makes Min below throw.
-                    var topTorsionBars = etabsData.Ridges.Where(x => x.Name == rebar.Area.UniqueName.Replace("F", "C")).ToArray();
-                    var TT1 = topTorsionBars.Min(b => b.Top_TopArea);
-                    var TT2 = topTorsionBars.Max(b => b.Top_TopArea);
+                    var topTorsionBars = etabsData.Ridges.Where(x => x.Item1 == rebar.Area.UniqueName.Replace("F", "C")).ToArray();
+                    var TT1 = topTorsionBars.Min(b => b.Item2);
+                    var TT2 = topTorsionBars.Max(b => b.Item2);
 
                     // Several rows can share the min or max key, so Max picks the largest area
                     // among them.
-                    return (topTorsionBars.Where(a => a.Top_TopArea == TT1).Max(a => a.Item4),
-                            topTorsionBars.Where(a => a.Top_TopArea == TT1).Max(a => a.Top_BotArea),
-                            topTorsionBars.Where(a => a.Top_TopArea == TT2).Max(a => a.Item4),
-                            topTorsionBars.Where(a => a.Top_TopArea == TT2).Max(a => a.Top_p2TopArea));
+                    return (topTorsionBars.Where(a => a.Item2 == TT1).Max(a => a.Item4),
+                            topTorsionBars.Where(a => a.Item2 == TT1).Max(a => a.Item9),
+                            topTorsionBars.Where(a => a.Item2 == TT2).Max(a => a.Item4),
+                            topTorsionBars.Where(a => a.Item2 == TT2).Max(a => a.Item9));
 
 
 
@@ -45,17 +48,17 @@ namespace PrilaFens
                 else
                 {
 
-                    var torsionBars = etabsData.Pieces.Where(x => x.Name == rebar.Area.UniqueName.Replace("F", "S")).ToArray();
+                    var torsionBars = etabsData.Pieces.Where(x => x.Item1 == rebar.Area.UniqueName.Replace("F", "S")).ToArray();
 
                     // If no row name matches the "S" form of the name, Min throws
                     // InvalidOperationException.
-                    var minStirup = torsionBars.Min(b => b.Top);
-                    var maxStirup = torsionBars.Max(b => b.Top);
+                    var minStirup = torsionBars.Min(b => b.Item2);
+                    var maxStirup = torsionBars.Max(b => b.Item2);
 
-                    return (torsionBars.Where(b => b.Top == minStirup).Max(b => b.InnerTotalArea),
-                            torsionBars.Where(b => b.Top == minStirup).Max(b => b.OuterTotalArea),
-                            torsionBars.Where(b => b.Top == maxStirup).Max(b => b.p_1Area),
-                            torsionBars.Where(b => b.Top == maxStirup).Max(b => b.p_2Area));
+                    return (torsionBars.Where(b => b.Item2 == minStirup).Max(b => b.Item4),
+                            torsionBars.Where(b => b.Item2 == minStirup).Max(b => b.Item6),
+                            torsionBars.Where(b => b.Item2 == maxStirup).Max(b => b.Item4),
+                            torsionBars.Where(b => b.Item2 == maxStirup).Max(b => b.Item6));
 
                 }
             }
@@ -70,7 +73,7 @@ namespace PrilaFens
 
         private double GetFc (SectionProperty section)
         {
-            if (section is ConcreteSection concrete) // concrete
+            if (section is AngleKeys concrete) // concrete
             {
                 
                 return MBuilding.ukf(concrete, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
@@ -99,7 +102,7 @@ namespace PrilaFens
 
                 double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
                 double fyL = MBuilding.ukf(RC, [BeamSection.akgy, Dimension.aksh]);
-                double fcL = MBuilding.ukf(RC, [ConcreteSection.ayma]);
+                double fcL = MBuilding.ukf(RC, [AngleKeys.SecondValue]);
                 double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);
                 double fyT = MBuilding.ukf(RC, [BeamSection.akgx]);
 

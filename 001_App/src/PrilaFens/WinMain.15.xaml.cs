@@ -32,7 +32,7 @@ namespace PrilaFens
                                              .Distinct()
                                              .ToArray();
 
-                var pp = winMainThis.EtabsData.DesignRows
+                var pp = winMainThis.EtabsData.Sections
                     .Where(request.IsCoincidentPair)
                     .GroupBy(DelegateCache.Instance.SelectPlacementPoint)
                     .Select(DelegateCache.Instance.OrderPlacementsByZ)
@@ -55,7 +55,7 @@ namespace PrilaFens
                 // Each ETABS key is looked up by a linear scan of the model elements, so this loop
                 // costs keys × elements; a key with no matching element leaves both name maps
                 // unchanged.
-                foreach (var e in winMainThis.EtabsData.ElementKeys)
+                foreach (var e in winMainThis.EtabsData.Layers)
                 {
                     var rc = complexSecHash.Where(b => b.GetKey() == e.Value).FirstOrDefault();
                     if (rc != null)

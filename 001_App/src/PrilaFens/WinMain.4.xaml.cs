@@ -43,10 +43,14 @@ namespace PrilaFens
                     winMainThis.SetValue(SelectedObjectsNoStaticProperty, null);
                     return;
                 }
+                // The kinds are this model's: a node not yet removed (CalcerNode.IsVerified), blocks
+                // (BlockSource), levels (BuildingLevel), the drawing items a block offers for
+                // selection under CanSelectDwg (PlacementCalcer), nodes (Annotation, as the node
+                // select handlers take them) and frames (NodeMerger lines and ArcFrame arcs).
                 // Keeps only ITdEntity items for which IsVerified is false, with duplicates
                 // removed. This query is deferred, so it runs again each time it is enumerated
                 // until the list is built below.
-                selectedObjects = value.Where(b => b is ITdEntity e && !e.IsVerified()).Distinct();
+                selectedObjects = value.Where(b => b is CalcerNode e && !e.IsVerified()).Distinct();
 
                 // In reshape mode the selection is limited to canSelectObjects. If that set is
                 // null or empty, there is no limit.
@@ -63,10 +67,10 @@ namespace PrilaFens
                 if (CanSelectStory)
                     newList.AddRange(selectedObjects.Where(b => b is StoryInfo));
                 // Blocks are kept whatever the mode flags say.
-                newList.AddRange(selectedObjects.Where(b => b is BlockData));
+                newList.AddRange(selectedObjects.Where(b => b is BlockSource));
 
                 if (CanSelectLevel)
-                    newList.AddRange(selectedObjects.Where(b => b is DaLevel));
+                    newList.AddRange(selectedObjects.Where(b => b is BuildingLevel));
 
                 if (CanSelectGrideSystem)
                     newList.AddRange(selectedObjects.Where(b => b is GridSystem));
@@ -87,7 +91,7 @@ namespace PrilaFens
                 }
 
                 if (CanSelectDwg)
-                    newList.AddRange(selectedObjects.Where(b => b is DwgEntityLayer));
+                    newList.AddRange(selectedObjects.Where(b => b is PlacementCalcer));
 
                 if (CanSelectDimension)
                 {
@@ -144,8 +148,8 @@ namespace PrilaFens
                     // Each item is sorted into a tab by type. Beams and NodeMergers both count as
                     // frames. ColumnEntity is left out of areas and shown on the Stair tab. An
                     // item that matches more than one rule is counted under each.
-                    var nodes = selectedObjects.Where(b => b is Node).ToArray();
-                    var frames = selectedObjects.Where(b => (b is NodeMerger || b is Beam)).ToArray();
+                    var nodes = selectedObjects.Where(b => b is Annotation).ToArray();
+                    var frames = selectedObjects.Where(b => (b is NodeMerger || b is ArcFrame)).ToArray();
                     var areas = selectedObjects.Where(b => (b is EntityRelation) && !(b is ColumnEntity)).ToArray();
                     var variableAreas = selectedObjects.Where(b => b is ColumnEntity).ToArray();
                     var DesignStrips = selectedObjects.Where(b => b is IKindedElement).ToArray();

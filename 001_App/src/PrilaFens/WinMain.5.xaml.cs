@@ -76,7 +76,7 @@ namespace PrilaFens
 
                         _frame.Section = new ColumnSection(comp.Coord_X(), comp.Coord_Y(), comp.Coord_Z(), comp.Coord_XEnd(), comp.Coord_YEnd(), comp.Coord_ZEnd(), comp.Angle(),
                             winMainThis.EtabsData, bw, h,
-                            prop.GetName().GetText(), edge_B, corner_B, spacing, 0, (int)n2, (int)n3,
+                            prop.GetMaterial().GetName(), edge_B, corner_B, spacing, 0, (int)n2, (int)n3,
                             cover, false, isAuto, prop, null, null, null);
                         // If an existing section already matches the recomputed layout, it is
                         // reused instead of creating a duplicate.
@@ -243,7 +243,7 @@ namespace PrilaFens
                         #endregion
                         _frame.Section = new ColumnSection(comp.Coord_X(), comp.Coord_Y(), comp.Coord_Z(), comp.Coord_XEnd(), comp.Coord_YEnd(), comp.Coord_ZEnd(), comp.Angle(),
                             winMainThis.EtabsData, h, bh,
-                            prop.GetName().GetText(), dia, dia, spacing, (int)num, 0, 0,
+                            prop.GetMaterial().GetName(), dia, dia, spacing, (int)num, 0, 0,
                             cover, true, isAuto, prop, null, null, null);
                         var simBeam = MBuilding.FrameSections.FirstOrDefault(_frame.MatchesPair);
 

@@ -685,6 +685,21 @@ namespace PrilaFens
             internal bool KeyAboveH(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
 
             internal bool KeyAboveI(KeyValuePair<double, List<devDept.Eyeshot.Entities.Region>> b) => KeyAbove(b);
+
+            // The bands around a report level, on the keys the report groups by (the level rounded
+            // up to 0.1): capped values between the story below (MinZ) and the level's limit
+            // (MaxZ), and columns that start above the limit up to the story at or above (TopZ).
+            internal bool IsInLowerBand(DynamicValue b)
+            {
+                double z = Math.Ceiling(b.GetPointList()[0].Z * 10.0) / 10.0;
+                return z > MinZ && z < MaxZ;
+            }
+
+            internal bool IsInUpperBand(FramePlanItem b)
+            {
+                double z = Math.Ceiling(b.GetStartPoint().Z * 10.0) / 10.0;
+                return z > MaxZ && z <= TopZ;
+            }
         }
 
         #endregion
@@ -854,6 +869,659 @@ namespace PrilaFens
         internal static object copyData_LowerRebarDiameter;
         internal static object copyData_LowerRebarNumber;
         internal static object copyData_DifferentCornerBar;
+
+        #endregion
+
+        #region the wall design's matchers (WinMain.5)
+
+        /// <summary>
+        /// A wall type of the wall design: its outlines (the report's entries, as ProcessGroup
+        /// sets them) and the span each outline gives the pier it joins.
+        /// </summary>
+        private sealed class ConnectionGroup
+        {
+            public SectionCalcReport Filter;
+
+            internal bool MatchesFilter(DynamicValue outline)
+            {
+                return Filter.Entries != null && Filter.Entries.Contains(outline);
+            }
+
+            /// <summary>
+            /// One span an outline gives: its first plan point, the plan direction from its first
+            /// to its second point (degrees, folded into [0, 180)), the wall type's title, and the
+            /// outline's highest and lowest level.
+            /// </summary>
+            internal IEnumerable<(double angleX, double angleY, double angleZ, string subEntityType, double top, double bottom)> GetSpans(DynamicValue outline)
+            {
+                List<Point3D> points = outline.GetPointList().ToList();
+                if (points.Count < 2)
+                {
+                    yield break;
+                }
+                double direction = Math.Atan2(points[1].Y - points[0].Y, points[1].X - points[0].X) * 180d / Math.PI;
+                while (direction >= 180d) direction -= 180d;
+                while (direction < 0d) direction += 180d;
+                yield return (points[0].X, points[0].Y, direction, Filter.Title, points.Max(p => p.Z), points.Min(p => p.Z));
+            }
+        }
+
+        /// <summary>The spans of one wall type, and whether a pier already built shares them.</summary>
+        private sealed class GroupedMembers
+        {
+            public (double angleX, double angleY, double angleZ, string subEntityType, double top, double bottom)[] Points;
+
+            /// <summary>
+            /// A pier overlaps when one of its spans starts at the same plan point (within 1) in
+            /// the same direction as one of these, with the two level ranges touching: the same
+            /// wall line on adjoining stories.
+            /// </summary>
+            internal bool Overlaps(ModelData pier)
+            {
+                return pier.Records.Any(other => Points.Any(span =>
+                    Math.Abs(span.angleX - other.angleX) <= 1d && Math.Abs(span.angleY - other.angleY) <= 1d
+                    && Math.Abs(span.angleZ - other.angleZ) <= 1d
+                    && span.bottom <= other.top + 1d && other.bottom <= span.top + 1d));
+            }
+        }
+
+        /// <summary>A pier and the outlines of its wall types.</summary>
+        private sealed class PierAssignment
+        {
+            public ModelData Data;
+
+            internal bool Matches(DynamicValue outline)
+            {
+                return Data.GetElements().Any(report => report.Entries != null && report.Entries.Contains(outline));
+            }
+        }
+
+        /// <summary>
+        /// A pier and the wall sections cut through it: a section belongs to the pier when one of
+        /// the pier's records has the section's story and pier label (as NamePairMatcher.MatchesNames
+        /// compares them); it runs along the pier when it is parallel to the root's direction
+        /// (root.Height, degrees) and across when square to it.
+        /// </summary>
+        private sealed class ItemHolder
+        {
+            public ModelData Owner;
+
+            private bool IsOnPier((string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) section)
+            {
+                return Owner.GetElements().Any(report => report.Note != null && report.Title != null
+                    && section.Item1.ToLower() == report.Note.ToLower() && section.Item2.ToLower() == report.Title.ToLower());
+            }
+
+            private double Sine((string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) section)
+            {
+                Point2D start = (Point2D)section.Item6.GetStart();
+                Point2D end = (Point2D)section.Item6.GetEnd();
+                double angle = Math.Atan2(end.Y - start.Y, end.X - start.X) - Owner.root.Height * Math.PI / 180d;
+                return Math.Abs(Math.Sin(angle));
+            }
+
+            internal bool MatchesAlong((string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) section)
+            {
+                return IsOnPier(section) && Sine(section) < 0.1;
+            }
+
+            internal bool MatchesAcross((string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) section)
+            {
+                return IsOnPier(section) && Sine(section) > 0.995;
+            }
+        }
+
+        /// <summary>Projects a section's ends on a direction, in plan distances (as the along axis beside it).</summary>
+        private sealed class ProjectionMapper
+        {
+            public Segment2D Segment;
+
+            internal IEnumerable<double> ProjectEnds((string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) section)
+            {
+                return new double[]
+                {
+                    Segment.Project((Point2D)section.Item6.GetStart()) * Segment.Length,
+                    Segment.Project((Point2D)section.Item6.GetEnd()) * Segment.Length
+                };
+            }
+        }
+
+        /// <summary>
+        /// One wall section of the wall design (story, pier label, ...): its design members, its
+        /// record in the pier, and the force rows read for the same leg (its first five values).
+        /// </summary>
+        private sealed class ItemMatchFilter
+        {
+            public DesignRequest Owner;
+
+            public (string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) Key;
+
+            /// <summary>A design member of the section's pier (its pier label) on the section's story.</summary>
+            internal bool MatchesMember(DynamicValue member)
+            {
+                return member.InitialState != null && member.InitialState.GetName().ToLower() == Key.Item2.ToLower()
+                    && member.GetOwnerModel().GetSpecLabel().ToLower() == Key.Item1.ToLower();
+            }
+
+            /// <summary>The pier's record of the section's story and pier label (NamePairMatcher.MatchesNames).</summary>
+            internal bool MatchesRecord(SectionCalcReport report)
+            {
+                return report.Note != null && report.Title != null && Key.Item1.ToLower() == report.Note.ToLower() && Key.Item2.ToLower() == report.Title.ToLower();
+            }
+
+            internal bool MatchesItem(((string, string, string, string, int), string, List<double>) forces)
+            {
+                return forces.Item1 == (Key.Item1, Key.Item2, Key.Item3, Key.Item4, Key.Item5);
+            }
+        }
+
+        /// <summary>
+        /// The plan box of a wall section (its ends widened by 1), the design members inside it and
+        /// the pier that holds one of them.
+        /// </summary>
+        private sealed class BoundsFilter
+        {
+            public double MinX;
+            public double MaxX;
+            public double MinY;
+            public double MaxY;
+            public DynamicValue[] Members;
+            public ModelData Data;
+
+            /// <summary>The member's first two points (its wall ends) both lie in the box, as the pier read takes them.</summary>
+            internal bool IsWithinBounds(DynamicValue member)
+            {
+                List<Point3D> points = member.GetPointList();
+                return points.Count > 1 && points.Take(2).All(p => p.X >= MinX && p.X <= MaxX && p.Y >= MinY && p.Y <= MaxY);
+            }
+
+            internal bool IntersectsSelection(ModelData pier)
+            {
+                return pier.GetLayers() != null && pier.GetLayers().Any(Members.Contains);
+            }
+
+            /// <summary>The smaller of the pier's two factors for one load, as the per-load branch takes it.</summary>
+            internal double MinScale(string load)
+            {
+                return Math.Min(Data.notesByName[load], Data.labelsByName[load]);
+            }
+        }
+
+        /// <summary>
+        /// One record of the wall design's capacity pass (ProcessGroup): its outlines are the
+        /// pier's members on the record's story (Note) with the record's pier label (Title).
+        /// </summary>
+        private sealed class FloorMatcher
+        {
+            public SectionCalcReport Report;
+
+            internal bool MatchesLayerAndType(DynamicValue outline)
+            {
+                return Report.Note != null && Report.Title != null && outline.InitialState != null
+                    && outline.InitialState.GetName().ToLower() == Report.Title.ToLower()
+                    && outline.GetOwnerModel().GetSpecLabel() == Report.Note;
+            }
+        }
+
+        /// <summary>
+        /// The pier design rows of one record and one combination: story and pier as
+        /// NamePairMatcher.MatchesPrefixed compares them, and the row's combination label.
+        /// </summary>
+        private sealed class SettingsMatcher
+        {
+            public FloorMatcher Context;
+            public Column TargetEntity;
+
+            internal bool MatchesSettings((string, string, string, string, string, double, double, double, double, double, double) row)
+            {
+                return row.Item1 == Context.Report.Note && Context.Report.Title != null && row.Item2.ToLower() == Context.Report.Title.ToLower() && row.Item3 == TargetEntity.Name;
+            }
+        }
+
+        /// <summary>A force row's area names, each paired with the row's name (WinMain.14's ExpandItems).</summary>
+        private sealed class LayerNameBuilder
+        {
+            public (string, string[]) Groups;
+
+            internal (string, string) BuildLayerPair(string area)
+            {
+                return (area, Groups.Item1);
+            }
+        }
+
+        /// <summary>
+        /// The objects selected in ETABS before a read (name and the API's object type: 1 point,
+        /// 2 frame, 5 area), to select again by name once the new data holds them.
+        /// </summary>
+        private sealed class CodeFilter
+        {
+            public (string name, int objectType)[] Selections;
+
+            internal bool MatchesCode((string, string, int, FrameLine, string, double, string, string) frame)
+            {
+                return Selections.Contains((frame.Item1, 2));
+            }
+
+            internal bool MatchesCode5((string, List<Point3D>, string, double, string, string) area)
+            {
+                return Selections.Contains((area.Item1, 5));
+            }
+
+            internal bool MatchesCode1(string point)
+            {
+                return Selections.Contains((point, 1));
+            }
+        }
+
+        /// <summary>The steel sections the export was asked for, by the label each report exports under.</summary>
+        private sealed class ActiveFilter
+        {
+            public string[] Sections;
+
+            internal bool IsActiveAllowed(SectionCalcReport report) => Sections != null && Sections.Contains(report.GetElementLabel());
+
+            internal bool IsActiveAllowedB(SectionCalcReport report) => IsActiveAllowed(report);
+
+            internal bool IsActiveAllowedC(SectionCalcReport report) => IsActiveAllowed(report);
+        }
+
+        /// <summary>
+        /// One ETABS frame of the section export (label, ..., its current section name in the
+        /// fifth value): the defined sections that are its current one, a column section for the
+        /// column pass and a beam section for the beam pass.
+        /// </summary>
+        private sealed class FrameSectionMatch
+        {
+            public (string, string, int, FrameLine, string, double, string, string) aazy;
+
+            internal bool abab(FrameSectionData section) => section is ColumnSection && section.GetName() == aazy.Item5;
+
+            internal bool abac(FrameSectionData section) => section is RebarBeamSection && section.GetName() == aazy.Item5;
+        }
+
+        /// <summary>One model line of the export and the steel reports of its section.</summary>
+        private sealed class EntityPairFilter
+        {
+            public (FramePlanItem, NodeMerger) EntityPair;
+
+            internal bool MatchesRecord(SectionCalcReport cell) => ReferenceEquals(cell.GetElement(), EntityPair.Item1.GetSection());
+        }
+
+        /// <summary>
+        /// A bar size of the size list (name, area, diameter) weighed by how far its diameter is
+        /// from the corner bars of an added section; the closest names the section's corner bars.
+        /// </summary>
+        private sealed class ColumnLookup
+        {
+            public ColumnSection Origin;
+
+            internal ((string, double, double), double) WithOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - Origin.GetCornerRebarDiameter()));
+        }
+
+        /// <summary>
+        /// A column section being defined in ETABS: the bar sizes weighed against its main bars
+        /// (abfi) and against its ties (abfj; the tie diameter is kept in ClearSpacing, read from
+        /// the same size list).
+        /// </summary>
+        private sealed class ColumnBuildContext
+        {
+            public ColumnSection abfg;
+
+            internal ((string, double, double), double) abfi((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.GetRebarDiameter()));
+
+            internal ((string, double, double), double) abfj((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.ClearSpacing));
+        }
+
+        /// <summary>
+        /// One row of the column design summary (frame, combination, location, P, major and minor
+        /// moment) and the design-force rows of the same frame and combination (frame, combination,
+        /// station, P, V2, V3, T, M2, M3).
+        /// </summary>
+        private sealed class ReferencePointFilter
+        {
+            public WinMain Owner;
+            public (string, string, string, double, double, double) Reference;
+
+            internal bool MatchesReference((string, string, double, double, double, double, double, double, double) row)
+            {
+                return row.Item1 == Reference.Item1 && row.Item2 == Reference.Item2;
+            }
+
+            /// <summary>
+            /// How far a force row is from the summary row in (P, M3, M2), with the row's
+            /// combination, M3, M2, P and station.
+            /// </summary>
+            internal (double, (string, double, double, double, double)) MeasureDistance((string, string, double, double, double, double, double, double, double) row)
+            {
+                double dp = row.Item4 - Reference.Item4;
+                double dMajor = row.Item9 - Reference.Item5;
+                double dMinor = row.Item8 - Reference.Item6;
+                return (Math.Sqrt(dp * dp + dMajor * dMajor + dMinor * dMinor), (row.Item2, row.Item9, row.Item8, row.Item4, row.Item3));
+            }
+
+            internal bool MatchesReferenceName((string, string, int, FrameLine, string, double, string, string) frame)
+            {
+                return frame.Item1 == Reference.Item1;
+            }
+        }
+
+        /// <summary>A frame of the model and its section among the defined ones (by the section name it carries).</summary>
+        private sealed class MemberSelector
+        {
+            public (string, string, int, FrameLine, string, double, string, string) Assignment;
+
+            internal bool MatchesKind(FrameSectionData section) => section.GetName() == Assignment.Item5;
+        }
+
+        /// <summary>
+        /// The frame row (label, ..., section name) that the column scale pass is at, and the
+        /// rows of the same frame in the other tables (by the frame label, the first value of each).
+        /// </summary>
+        internal sealed class RowCursor
+        {
+            public (string, string, int, FrameLine, string, double, string, string)[] Rows;
+            public int RowIndex;
+
+            private string Label => Rows[RowIndex].Item1;
+
+            internal bool MatchesEntityPair((FramePlanItem, NodeMerger) entry)
+            {
+                return entry.Item2 != null && winMainThis.EtabsData.SceneNames.TryGetValue(entry.Item2, out string name) && name == Label;
+            }
+
+            internal bool MatchesRowA((string, int, double, string, double, double, string, double, string, double, string, string) row) => row.Item1 == Label;
+
+            internal bool MatchesRowB((string, int, double, string, double, double, string, double, string, double, string, string) row) => row.Item1 == Label;
+
+            internal bool MatchesRowC((string, string, int, FrameLine, string, double, string, string) row) => row.Item1 == Label;
+        }
+
+        /// <summary>
+        /// The force rows of one frame (afin) and, among them, those at one station (afio: the
+        /// last design station of the frame, 0 when it is not read).
+        /// </summary>
+        internal sealed class NameAreaFilter
+        {
+            public string afin;
+            public double afio;
+
+            internal bool NameEquals((string, string, double, double, double, double, double, double, double) row) => row.Item1 == afin;
+
+            internal bool ValueEquals((string, string, double, double, double, double, double, double, double) row) => row.Item3 == afio;
+        }
+
+        /// <summary>
+        /// One story of the drawing report: the drawing blocks placed on it (those whose stories
+        /// hold its story, as the plan view inserts them), each at the story's elevation.
+        /// </summary>
+        private sealed class BuildingItemFilter
+        {
+            public WinMain Owner;
+            public FrameAnalysis Story;
+
+            internal bool IsOnStory(BlockSource block) => block.IsItemSelected(Story.GetSpec());
+
+            internal (double, BlockSource) ToElevationPair(BlockSource block) => (Story.GetElevation(), block);
+        }
+
+        #endregion
+        #region window members of the handlers
+
+        /// <summary>
+        /// The model's own elements, which a selection keeps whatever the selection buttons say:
+        /// scene objects other than the kinds those buttons govern (stories, blocks, levels, grid
+        /// systems and rows, drawing items, dimensions), which the selection setter adds above it.
+        /// </summary>
+        internal static bool IsOkToSelectType(object b)
+        {
+            return b is SceneObject && !(b is StoryInfo || b is BlockSource || b is BuildingLevel || b is GridSystem || b is GridRow || b is PlacementCalcer || b is LinkedBaseRule || b is Dimension);
+        }
+
+        /// <summary>The trial model the "New Build0" button builds and "New Save0" writes.</summary>
+        internal static TestModel masterTest;
+
+        /// <summary>
+        /// The groups of storeys marked as similar: a selection on one storey of a group is
+        /// extended to the matching items of the group's other storeys (SimilarStorySelect).
+        /// </summary>
+        internal static List<List<BuildingElement>> TippedStories = new List<List<BuildingElement>>();
+
+        /// <summary>
+        /// Saves the plan view: as a drawing file through DwgWrite (as the result windows export
+        /// theirs), or as a PDF page holding its picture (rendered at 2000 x 2000 and scaled to 400
+        /// wide, as the quantity take-off inserts the model).
+        /// </summary>
+        private void btn_DrawingDwg(bool isPdf)
+        {
+            var sfd = new SaveFileDialog
+            {
+                Filter = isPdf ? "PDF (*.pdf)|*.pdf" : "DWG (*.dwg)|*.dwg",
+                AddExtension = true,
+                CheckPathExists = true
+            };
+            if (sfd.ShowDialog() != true)
+            {
+                return;
+            }
+            if (isPdf)
+            {
+                System.Drawing.Bitmap picture = ((devDept.Eyeshot.Model)daModel_PlanD2.model1).RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);
+                var document = new Aspose.Words.Document();
+                var builder = new Aspose.Words.DocumentBuilder(document);
+                builder.InsertImage(picture, picture.Width * 400 / picture.Width, picture.Height * 400 / picture.Width);
+                document.Save(sfd.FileName, Aspose.Words.SaveFormat.Pdf);
+            }
+            else
+            {
+                DwgWrite(daModel_PlanD2.model1, sfd.FileName, false);
+            }
+            AddExports(new FileInfo(sfd.FileName).FullName);
+        }
+
+        /// <summary>
+        /// Refreshes the list of similar-storey groups after an edit: each group keeps only the
+        /// storeys the building still holds, and a group left with fewer than two is dropped.
+        /// </summary>
+        private void RefreshSimilarsList()
+        {
+            List<BuildingElement> present = building.Containers.ToList();
+            TippedStories = TippedStories.Select(group => group.Where(present.Contains).ToList()).Where(group => group.Count > 1).ToList();
+            comboBox_SimilarStories.ItemsSource = TippedStories;
+        }
+
+        /// <summary>
+        /// Fills the location lists: the provinces (the locations' notes) once, the months once,
+        /// and keeps the province of the selected location selected.
+        /// </summary>
+        private void RefreshLocationData()
+        {
+            if (listBoxOstan.ItemsSource == null)
+            {
+                listBoxOstan.ItemsSource = CadItem.GetAll().Select(x => x.GetNote()).Distinct().ToList();
+            }
+            if (listBoxNumMah.ItemsSource == null)
+            {
+                listBoxNumMah.ItemsSource = Enumerable.Range(1, 12).ToList();
+            }
+            if (listBoxLocation.SelectedItem is CadItem location && !ReferenceEquals(listBoxOstan.SelectedItem, location.GetNote()))
+            {
+                listBoxOstan.SelectedItem = location.GetNote();
+            }
+        }
+
+        #endregion
+        #region the pier design read's matchers (winMain.readAndModStirrupDesigns)
+
+        /// <summary>
+        /// The state of one pier design read: the window, the design combinations kept from the
+        /// section cut table, and the prefix the leg groups and cuts are named with.
+        /// </summary>
+        private sealed class ReadContext
+        {
+            public WinMain Owner;
+            public string[] CombinationNames;
+            public string LegPrefix;
+
+            /// <summary>A group an earlier read made for a leg (GetLegName starts every leg name with the prefix).</summary>
+            internal bool IsLegGroup(string groupName) => !string.IsNullOrEmpty(LegPrefix) && groupName != null && groupName.StartsWith(LegPrefix);
+        }
+
+        /// <summary>The material the settings table names, by its name.</summary>
+        private sealed class LayerStyleKeyFilter
+        {
+            public string Key;
+
+            internal bool MatchesKey(KeyValuePair<string, MaterialData> material) => material.Key == Key;
+        }
+
+        /// <summary>A design label without its last part, as a combination name.</summary>
+        private sealed class LabelSplitter
+        {
+            public string Key;
+
+            internal bool MatchesKey(KeyValuePair<string, Column> combination) => combination.Key == Key;
+        }
+
+        /// <summary>
+        /// One row of the pier section table (story, pier, ...): the wall members of its story and
+        /// pier label, compared as NamePairMatcher.MatchesNames compares them.
+        /// </summary>
+        private sealed class SegmentRecord
+        {
+            public (string, string, string, string, string, double, double, string, double, double, double, double, double, double) Record;
+
+            internal bool MatchesSegment(StructuralMember member)
+            {
+                return member.InitialState != null && member.InitialState.GetName().ToLower() == Record.Item2.ToLower()
+                    && member.GetOwnerModel().GetSpecLabel().ToLower() == Record.Item1.ToLower();
+            }
+        }
+
+        /// <summary>
+        /// One wall group (the group table's rows of one group name, Label): the wall sections
+        /// defined by it name it among their groups.
+        /// </summary>
+        private sealed class GroupNameFilter2
+        {
+            public ReadContext Help;
+            public IGrouping<string, (string, string, string, string)> Group;
+            public string Label;
+
+            internal bool HasMatchingGroup((string, string, string, string, string, List<string>) section)
+            {
+                return section.Item4 == Label || section.Item6 != null && section.Item6.Contains(Label);
+            }
+        }
+
+        /// <summary>
+        /// One leg of a wall group on one story (Code): its area objects (the area rows of the
+        /// group's members on the story, as (point, area) pairs), the points of those areas with
+        /// their coordinates, and the pier sections of the story and group.
+        /// </summary>
+        private sealed class LegGroup
+        {
+            public GroupNameFilter2 Parent;
+            public string Code;
+            public (string, List<string>)[] Sections;
+            public (string, string)[] Pairs;
+
+            internal bool MatchesRecord((string, string, string, string, string, string, string, string, string, double, double, double, double, double, double) area)
+            {
+                return area.Item1 == Code && Parent.Group.Any(member => member.Item3 == area.Item3);
+            }
+
+            internal bool HasPair((string, string, string, string, string, double, double, double) point)
+            {
+                return Pairs.Any(pair => pair.Item1 == point.Item2);
+            }
+
+            /// <summary>A point of the leg: the areas it belongs to, its name, X, Y, Z and its plan position.</summary>
+            internal (string[], string, double, double, double, Point2D) BuildRecord((string, string, string, string, string, double, double, double) point)
+            {
+                string[] areas = Pairs.Where(pair => pair.Item1 == point.Item2).Select(pair => pair.Item2).Distinct().ToArray();
+                return (areas, point.Item2, point.Item6, point.Item7, point.Item8, new Point2D(point.Item6, point.Item7));
+            }
+
+            internal bool MatchesLayer((string, string, string, string, string, double, double, string, double, double, double, double, double, double) section)
+            {
+                return section.Item1 == Code && section.Item2 == Parent.Label;
+            }
+        }
+
+        /// <summary>
+        /// One leg and the force rows of its section cut: each row gives the shear along the leg,
+        /// its two horizontal forces taken on the leg's direction (Angle, radians).
+        /// </summary>
+        private sealed class LegKeyRecord
+        {
+            public (string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) Leg;
+
+            internal double SelectValue((string, string, string, double, double, double, double, double, double) row)
+            {
+                return row.Item4 * Math.Cos(Leg.Item7) + row.Item5 * Math.Sin(Leg.Item7);
+            }
+        }
+
+        #endregion
+        #region the design checks' matchers (WinMain.28)
+
+        /// <summary>Reads a model file into the building (the file loader run off the UI thread).</summary>
+        private sealed class BuildingLoader
+        {
+            public string abcw;
+            public WinMain abcx;
+
+            /// <summary>The building written by the save (Serializer.SerializeToFile) is read back whole.</summary>
+            internal void abcz()
+            {
+                WinMain.building = Serializer.ReadFromFile<AnnotationToolCommand>(abcw, out byte type, out byte major, out byte minor, out byte patch);
+            }
+        }
+
+        /// <summary>
+        /// The ETABS design rows of one column (its scene object's ETABS name, as JointShearContext
+        /// finds a frame's rows).
+        /// </summary>
+        private sealed class EntityFilterContext
+        {
+            public AnalysisRequest Owner;
+            public ((FramePlanItem, NodeMerger), bool, (double, double, double)) PierInfo;
+
+            internal bool MatchesPier((string, int, double, string, double, double, string, double, string, double, string, string) row)
+            {
+                return Owner.Owner.EtabsData.SceneNames.TryGetValue(PierInfo.Item1.Item2, out string name) && row.Item1 == name;
+            }
+        }
+
+        /// <summary>The ETABS beam design rows of one beam (by its scene object's ETABS name).</summary>
+        private sealed class ArcContext
+        {
+            public AnalysisRequest abcd;
+            public ((FramePlanItem, NodeMerger), bool, (double, double, double)) abcc;
+
+            internal bool abce((string, double, string, double, string, double, string, double, string, double, string, double, string, string) row)
+            {
+                return abcd.Owner.EtabsData.SceneNames.TryGetValue(abcc.Item1.Item2, out string name) && row.Item1 == name;
+            }
+        }
+
+        /// <summary>The ETABS beam design rows of one beam, for the pending check (as ArcContext).</summary>
+        private sealed class AttributeMatchFilter
+        {
+            public AnalysisRequest Context;
+            public ((FramePlanItem, NodeMerger), bool, (double, double, double)) Source;
+
+            internal bool MatchesAttribute((string, double, string, double, string, double, string, double, string, double, string, double, string, string) row)
+            {
+                return Context.Owner.EtabsData.SceneNames.TryGetValue(Source.Item1.Item2, out string name) && row.Item1 == name;
+            }
+        }
+
+        /// <summary>The groups being named (prefix plus the count reached, as GroupRecord matches them).</summary>
+        private sealed class GroupNameFilter
+        {
+            public List<(string, string, List<string>, List<(string, string, string, string)>, string)> Owner;
+        }
 
         #endregion
     }

@@ -173,11 +173,151 @@ namespace PrilaFens
             // Stories are listed from the highest level down, as the model's story list orders them.
             internal double SortStoryKey(StoryInfo b) => b.GetAmount();
 
+            // The drawing report (WinMain.2): every curve of a composite is drawn as an entity of
+            // its own; the bare values reported beside the capped ones are the single-level and
+            // mixed ones with an active finish (D_Metreh's branch order); fills and piles group by
+            // their level rounded up to 0.1, as the profiles beside them.
+            internal bool IsDrawableCurve(devDept.Eyeshot.Entities.ICurve b) => b is devDept.Eyeshot.Entities.Entity;
+
+            internal bool IsReportedDynamicValue(StructuralMember b) => b is DynamicValue value && (value.IsSingleLevel() || value.IsMixed()) && value.GetFinish() != null && value.GetFinish().IsActive();
+
+            internal double GetHatchFillElevation(HatchFill b) => Math.Ceiling(b.CharacteristicLength * 10.0) / 10.0;
+
+            internal double GetBoundedItemElevation(BoundedGeometryItem b) => Math.Ceiling(b.Elevation * 10.0) / 10.0;
+
+            // Wall design (WinMain.5): a wall outline stands on the base when its story is the
+            // lowest of the building.
+            internal bool HasBaseSupport(DynamicValue b) => b.GetOwnerModel().Ordinal == WinMain.MBuilding.GetItems().Min(story => story.Ordinal);
+
             // The delegates the selectors above build on first use and keep (WinMain.14, WinMain.29).
             public static Func<Point3D, double> acaa;
             public static Func<(string, string), (string, string)> PairIdentitySelector;
             public static Func<KeyValuePair<object, (double, double)>, double> MeasureObjectDoubleWeight01;
             public static Func<KeyValuePair<object, (double, double)>, double> acut;
+            // The quantity take-off (D_Metreh, WinMain_6.cs). Each row filter is the one-pair test its
+            // surviving twins in the same method spell out, (result type 994810521, kind); the kind is the
+            // one the Results calcers give the rows that the loop body scales: 994795787 the section's
+            // concrete rows (ShapeElement, CurvedEntity: two values, the first 1E-6 volume filter of a
+            // branch, as the surviving 31/41), 994795834 the scaled rows of ScaledValueRow (the second
+            // volume filter, as the surviving 15/19/32/37), 994795975 and 994795984 the unit rows of
+            // ScaledValueRow and ArgSet (the two 0.0001 surface filters in that order, as 09 and 34),
+            // 994795802 the bar rows (ColumnDesign, Contour: two values, the 0.01 rows, as 11 and 40),
+            // 994795822 the one-value bar rows (BeamSpanCommand, SlabCommand: the one-value 0.01 rows,
+            // as 03 and 06).
+            public static Func<PropertyBag, bool> FilterAstItem01;
+            internal bool MatchAstItem01(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795787)) });
+            public static Func<PropertyBag, bool> FilterAstItem02;
+            internal bool MatchAstItem02(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795802)) });
+            public static Func<PropertyBag, bool> FilterAstItem04;
+            internal bool MatchAstItem04(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795787)) });
+            public static Func<PropertyBag, bool> FilterAstItem05;
+            internal bool MatchAstItem05(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795802)) });
+            public static Func<PropertyBag, bool> FilterAstItem07;
+            internal bool MatchAstItem07(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795787)) });
+            public static Func<PropertyBag, bool> FilterAstItem08;
+            internal bool MatchAstItem08(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795834)) });
+            public static Func<PropertyBag, bool> FilterAstItem10;
+            internal bool MatchAstItem10(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795984)) });
+            public static Func<PropertyBag, bool> FilterAstItem12;
+            internal bool MatchAstItem12(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795834)) });
+            public static Func<PropertyBag, bool> FilterAstItem13;
+            internal bool MatchAstItem13(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem14;
+            internal bool MatchAstItem14(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795984)) });
+            public static Func<PropertyBag, bool> FilterAstItem16;
+            internal bool MatchAstItem16(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem17;
+            internal bool MatchAstItem17(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795984)) });
+            public static Func<PropertyBag, bool> FilterAstItem18;
+            internal bool MatchAstItem18(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795787)) });
+            public static Func<PropertyBag, bool> FilterAstItem20;
+            internal bool MatchAstItem20(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem21;
+            internal bool MatchAstItem21(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795802)) });
+            public static Func<PropertyBag, bool> FilterAstItem22;
+            internal bool MatchAstItem22(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795834)) });
+            public static Func<PropertyBag, bool> FilterAstItem23;
+            internal bool MatchAstItem23(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem24;
+            internal bool MatchAstItem24(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795787)) });
+            public static Func<PropertyBag, bool> FilterAstItem25;
+            internal bool MatchAstItem25(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795834)) });
+            public static Func<PropertyBag, bool> FilterAstItem26;
+            internal bool MatchAstItem26(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem27;
+            internal bool MatchAstItem27(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795984)) });
+            public static Func<PropertyBag, bool> FilterAstItem28;
+            internal bool MatchAstItem28(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795802)) });
+            public static Func<PropertyBag, bool> FilterAstItem29;
+            internal bool MatchAstItem29(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795834)) });
+            public static Func<PropertyBag, bool> FilterAstItem30;
+            internal bool MatchAstItem30(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem33;
+            internal bool MatchAstItem33(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem35;
+            internal bool MatchAstItem35(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795802)) });
+            public static Func<PropertyBag, bool> FilterAstItem36;
+            internal bool MatchAstItem36(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795787)) });
+            public static Func<PropertyBag, bool> FilterAstItem38;
+            internal bool MatchAstItem38(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795975)) });
+            public static Func<PropertyBag, bool> FilterAstItem39;
+            internal bool MatchAstItem39(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795984)) });
+            public static Func<PropertyBag, bool> FilterAstItem42;
+            internal bool MatchAstItem42(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795802)) });
+            public static Func<PropertyBag, bool> FilterAstItem43;
+            internal bool MatchAstItem43(PropertyBag b) => b.HasAllPairs(new[] { (key: StringDecoder.GetString(994810521), value: StringDecoder.GetString(994795822)) });
+
+            // The tables after the first two (which filter 994795787 and 994795802 in place) take, in the
+            // form of those two, the kinds left: the one-value bar rows (their headers share 994784470
+            // with the bar table), the scaled and unit rows grouped by 994796004 as their calcers name
+            // them, the bottom rows of the hatch segments (994795915) and the section rows grouped by
+            // 994795984, the one key only ArgSet's rows carry.
+            public static Func<PropertyBag, bool> FilterAstItem46;
+            internal bool MatchAstItem46(PropertyBag b) => b.ContainsKey(StringDecoder.GetString(994810521)) && b.GetProperties()[StringDecoder.GetString(994810521)] == StringDecoder.GetString(994795822);
+            public static Func<PropertyBag, bool> FilterAstItem47;
+            internal bool MatchAstItem47(PropertyBag b) => b.ContainsKey(StringDecoder.GetString(994810521)) && b.GetProperties()[StringDecoder.GetString(994810521)] == StringDecoder.GetString(994795834);
+            public static Func<PropertyBag, bool> FilterAstItem48;
+            internal bool MatchAstItem48(PropertyBag b) => b.ContainsKey(StringDecoder.GetString(994810521)) && b.GetProperties()[StringDecoder.GetString(994810521)] == StringDecoder.GetString(994795975);
+            public static Func<PropertyBag, bool> FilterAstItem49;
+            internal bool MatchAstItem49(PropertyBag b) => b.ContainsKey(StringDecoder.GetString(994810521)) && b.GetProperties()[StringDecoder.GetString(994810521)] == StringDecoder.GetString(994795915);
+            public static Func<PropertyBag, bool> FilterAstItem50;
+            internal bool MatchAstItem50(PropertyBag b) => b.ContainsKey(StringDecoder.GetString(994810521)) && b.GetProperties()[StringDecoder.GetString(994810521)] == StringDecoder.GetString(994795984);
+
+            // Each table groups by the name its calcer writes beside the kind: 994796004 beside the
+            // concrete rows, the bar name 994795802 beside the bar rows, the text 994796021 beside the
+            // one-value bar rows.
+            public static Func<PropertyBag, string> SelectAstLabel01;
+            internal string GetAstLabel01(PropertyBag b) => b.GetProperties()[StringDecoder.GetString(994796004)];
+            public static Func<PropertyBag, string> SelectAstLabel02;
+            internal string GetAstLabel02(PropertyBag b) => b.GetProperties()[StringDecoder.GetString(994795802)];
+            public static Func<PropertyBag, string> SelectAstLabel03;
+            internal string GetAstLabel03(PropertyBag b) => b.GetProperties()[StringDecoder.GetString(994796021)];
+
+            // A table row: the group's name, then the sums of its rows' two values (a table whose
+            // fourth header is empty shows the first sum only), rounded as the file rounds its texts.
+            internal static (string, string, string) SumAstGroup(IGrouping<string, PropertyBag> b) =>
+                (b.Key, Math.Round(b.Sum(r => r.GetFirstValue()), 2).ToString(), Math.Round(b.Sum(r => r.GetSecondValue()), 2).ToString());
+            public static Func<IGrouping<string, PropertyBag>, (string, string, string)> GroupAstLabels01;
+            internal (string, string, string) ToAstLabels01(IGrouping<string, PropertyBag> b) => SumAstGroup(b);
+            public static Func<IGrouping<string, PropertyBag>, (string, string, string)> GroupAstLabels02;
+            internal (string, string, string) ToAstLabels02(IGrouping<string, PropertyBag> b) => SumAstGroup(b);
+            public static Func<IGrouping<string, PropertyBag>, (string, string, string)> GroupAstLabels03;
+            internal (string, string, string) ToAstLabels03(IGrouping<string, PropertyBag> b) => SumAstGroup(b);
+            public static Func<IGrouping<string, PropertyBag>, (string, string, string)> GroupAstLabels04;
+            internal (string, string, string) ToAstLabels04(IGrouping<string, PropertyBag> b) => SumAstGroup(b);
+            public static Func<IGrouping<string, PropertyBag>, (string, string, string)> GroupAstLabels05;
+            internal (string, string, string) ToAstLabels05(IGrouping<string, PropertyBag> b) => SumAstGroup(b);
+            public static Func<IGrouping<string, PropertyBag>, (string, string, string)> GroupAstLabels06;
+            internal (string, string, string) ToAstLabels06(IGrouping<string, PropertyBag> b) => SumAstGroup(b);
+
+            // The bottom rows carry the finish's name (994795934) and the rounded length (994810879);
+            // the table's headers are 994830809 (the kind, as the result-type descriptors label it) and
+            // 994784846 (the label of the copy tools' repeat count), so a row is the piece and its count.
+            public static Func<PropertyBag, (string, string)> ProjectAstPair01;
+            internal (string, string) ToAstPair01(PropertyBag b) => (b.GetProperties()[StringDecoder.GetString(994795934)], b.GetProperties()[StringDecoder.GetString(994810879)]);
+            public static Func<IGrouping<(string, string), PropertyBag>, (string, string, string)> GroupAstPairs01;
+            internal (string, string, string) ToAstPairLabels01(IGrouping<(string, string), PropertyBag> b) =>
+                (b.Key.Item1 + " " + b.Key.Item2, Math.Round(b.Sum(r => r.GetFirstValue()), 2).ToString(), Math.Round(b.Sum(r => r.GetSecondValue()), 2).ToString());
         }
     }
 }

@@ -23,7 +23,7 @@ namespace PrilaFens
         }
 
         private string GetLegName((string, string, string, string, int, SChord, double,
-            (double, double, List<(string, string)>)) leg, string pishvand)
+            double, double, List<(string, string)>) leg, string pishvand)
         {
             // Parts are joined without a separator.
             return pishvand + leg.Item1 + leg.Item2 + leg.Item4;

@@ -43,7 +43,7 @@ namespace PrilaFens
                     // areaItems is an IEnumerable that each Where below enumerates again. Each row
                     // is therefore tested once per filter, and a row that passes several filters
                     // is added once for each of them.
-                    IEnumerable<PropertyBag> areaItems = framePlan.EvaluateQuery(framePlan.GetCalcerHost(), new QueryKey[] { CalcerBase.ResultsKey });
+                    IEnumerable<PropertyBag> areaItems = framePlan.EvaluateQuery(framePlan.GetSection(), new QueryKey[] { CalcerBase.ResultsKey });
 
                     // The `??` assignment builds the filter delegate on first use and stores it in
                     // DelegateCache, so later elements reuse the same delegate. The same pattern

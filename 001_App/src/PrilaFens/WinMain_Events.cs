@@ -26,7 +26,7 @@ namespace PrilaFens
                 etabsData.StartOptions();
                 while (IsSaving)//on attend que l'enregistrement de l'actuel se finisse
                     Thread.Sleep(2000);
-            } else if (IsSaving || etabsData.HistoryLog.ActionIndex == currAutoSaved)
+            } else if (IsSaving || building.atfd().aubi() == currAutoSaved)
                 return;//Si quelque chose n'a pas changé alors on ne veut pas enregistrer
             numStepAutoSave = 0;
             var pathDirAutoSave = directoryAutoSave.FullName;
@@ -82,7 +82,7 @@ namespace PrilaFens
                 // On failure the options set at start are restored and IsSaving is cleared, so
                 // later saves are not blocked.
                 etabsData.RestartOptions();
-                e1.ToString().ShowError(Message2Form.Height.Maximized);
+                Activation.ErrorDialog.ShowError(e1.ToString(), StringDecoder.GetString(994796480));
                 IsSaving = false; 
             }
         }

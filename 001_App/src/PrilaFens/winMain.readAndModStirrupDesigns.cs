@@ -42,7 +42,7 @@ namespace PrilaFens
                     keyFilter.Key = settingsTable.Cells[keyIndex];
                     // First() throws when no damping entry matches the key, and that exception is
                     // caught and rethrown below.
-                    etabsData.SelectedDampingRatio = etabsData.DampingEntries.Where(keyFilter.MatchesKey).First().Value.DampingRatio;
+                    etabsData.SelectedDampingRatio = etabsData.Properties.Where(keyFilter.MatchesKey).First().Value.DampingRatio;
                 }
                 catch (Exception exc0)
                 {

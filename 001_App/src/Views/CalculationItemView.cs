@@ -1,6 +1,13 @@
 namespace Views {
     using System.Windows;
     using System.Windows.Controls;
+    using D = CalcerContracts.D;
+    // The item the view edits is a calculated object (CalcerBase): its model is its command and
+    // its document the history context it records in.
+    using ItemContext = CalcerBase;
+    // The edit dialog: PromptWindow takes the model, the object its properties panel shows, the
+    // message and the maximized flag, and reports OK as Confirmed.
+    using EditDialog = App.Views.PromptWindow;
 
     /// <summary>
     /// CalculationItemView
@@ -29,27 +36,27 @@ namespace Views {
         private void EditButton_Click(object sender, RoutedEventArgs e) {
             ItemContext context = this.DataContext as ItemContext;
             if (context != null) {
-                EditDialog dialog = new EditDialog(context.GetModel(), context, ResourceStrings.GetString(-684933553) + context.ToString(), true);
+                EditDialog dialog = new EditDialog(context.GetCommand(), context, ResourceStrings.GetString(-684933553) + context.ToString(), true);
                 // The history count and position are read before the dialog is shown, because the
                 // dialog can change the document while it is open.
-                int count = context.GetDocument().GetHistoryCount();
-                SavedPosition saved = context.GetDocument().SavePosition();
+                int count = context.GetContext().GetHistoryCount();
+                SavedPosition saved = context.GetContext().SavePosition();
                 dialog.Owner = Window.GetWindow(this);
                 dialog.ShowDialog();
                 // A cancelled dialog puts the document back to the position saved before it
                 // opened, discarding whatever the dialog changed.
                 if (!dialog.Confirmed) {
-                    context.GetDocument().RestorePosition(saved);
+                    context.GetContext().RestorePosition(saved);
                 }
                 // Any history added while the dialog was open is cut back to the starting count
                 // and replaced by a single step, so the whole edit undoes as one action.
-                if (context.GetDocument().GetHistoryCount() > count) {
-                    context.GetDocument().TrimHistory(count);
-                    context.GetDocument().RecordStep(ResourceStrings.GetString(-684933568));
+                if (context.GetContext().GetHistoryCount() > count) {
+                    context.GetContext().TrimHistory(count);
+                    context.GetContext().RecordStep(ResourceStrings.GetString(-684933568));
                 }
                 // Recalculates from the history count taken before the dialog opened, so steps
                 // recorded while editing are included in the recalculation.
-                context.GetDocument().Recalculate(count);
+                context.GetContext().Recalculate(count);
             }
         }
 

@@ -72,6 +72,34 @@ namespace devDept.Geometry
             return segment.DistanceTo(this);
         }
 
+        /// <summary>
+        /// The intersection of the line through this point and <paramref name="end"/> with the
+        /// line through <paramref name="otherStart"/> and <paramref name="otherEnd"/>: the
+        /// parameter along the first line (0 at this point, 1 at end) and the point. Null when the
+        /// lines are parallel (or a line is degenerate), and, unless <paramref name="asLines"/>,
+        /// when the point lies outside either segment.
+        /// </summary>
+        public (double, Point2D)? GetIntersection(Point2D end, Point2D otherStart, Point2D otherEnd, bool asLines)
+        {
+            double rx = end.X - X, ry = end.Y - Y;
+            double sx = otherEnd.X - otherStart.X, sy = otherEnd.Y - otherStart.Y;
+            double denominator = rx * sy - ry * sx;
+            double scale = Math.Sqrt(rx * rx + ry * ry) * Math.Sqrt(sx * sx + sy * sy);
+            if (scale == 0 || Math.Abs(denominator) <= 1e-12 * scale)
+            {
+                return null;
+            }
+            double qx = otherStart.X - X, qy = otherStart.Y - Y;
+            double t = (qx * sy - qy * sx) / denominator;
+            double u = (qx * ry - qy * rx) / denominator;
+            const double eps = 1e-9;
+            if (!asLines && (t < -eps || t > 1 + eps || u < -eps || u > 1 + eps))
+            {
+                return null;
+            }
+            return (t, new Point2D(X + t * rx, Y + t * ry));
+        }
+
         /// <summary>Moves this point by the transformation (its Z taken as 0).</summary>
         public virtual void TransformBy(Transformation transformation)
         {

@@ -51,6 +51,39 @@ namespace devDept.Geometry
             return Math.Sqrt(dx * dx + dy * dy + dz * dz);
         }
 
+        /// <summary>
+        /// The intersection of the line through this point and <paramref name="end"/> with the
+        /// line through <paramref name="otherStart"/> and <paramref name="otherEnd"/>: the
+        /// parameters of the common point along the first line (0 at this point, 1 at end) and
+        /// along the second (0 at otherStart, 1 at otherEnd). Null when the lines are parallel (or
+        /// a line is degenerate) or pass each other without meeting.
+        /// </summary>
+        public (double, double)? GetIntersection(Point3D end, Point3D otherStart, Point3D otherEnd)
+        {
+            double[] r = { end.X - X, end.Y - Y, end.Z - Z };
+            double[] s = { otherEnd.X - otherStart.X, otherEnd.Y - otherStart.Y, otherEnd.Z - otherStart.Z };
+            double[] w = { X - otherStart.X, Y - otherStart.Y, Z - otherStart.Z };
+            double Dot(double[] a, double[] b) => a[0] * b[0] + a[1] * b[1] + a[2] * b[2];
+            double a11 = Dot(r, r), a12 = Dot(r, s), a22 = Dot(s, s);
+            double denominator = a11 * a22 - a12 * a12;
+            if (a11 == 0 || a22 == 0 || Math.Abs(denominator) <= 1e-12 * a11 * a22)
+            {
+                return null;
+            }
+            double b1 = Dot(r, w), b2 = Dot(s, w);
+            double t = (a12 * b2 - a22 * b1) / denominator;
+            double u = (a11 * b2 - a12 * b1) / denominator;
+            double dx = X + t * r[0] - (otherStart.X + u * s[0]);
+            double dy = Y + t * r[1] - (otherStart.Y + u * s[1]);
+            double dz = Z + t * r[2] - (otherStart.Z + u * s[2]);
+            double tolerance = 1e-7 * Math.Max(1, Math.Max(Math.Sqrt(a11), Math.Sqrt(a22)));
+            if (Math.Sqrt(dx * dx + dy * dy + dz * dz) > tolerance)
+            {
+                return null;
+            }
+            return (t, u);
+        }
+
         /// <summary>Distance to the nearest point of a segment.</summary>
         public double DistanceTo(Segment3D segment)
         {

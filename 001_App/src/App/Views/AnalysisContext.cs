@@ -11,7 +11,7 @@ namespace App.Views
     /// layer and kept until the layer is cleared; the snap index holds the points and lines the
     /// cursor snaps to; the tools read the last picked points from it.
     /// </summary>
-    public class AnalysisContext : devDept.Eyeshot.Model
+    public partial class AnalysisContext : devDept.Eyeshot.Model
     {
         private readonly SortedDictionary<int, List<object>> operations = new SortedDictionary<int, List<object>>();
 

@@ -78,7 +78,7 @@ namespace App.Views
 			List<FilterContext> list = new List<FilterContext>((IEnumerable<FilterContext>)owner.GetChildContexts());
 			if (principal != null)
 			{
-				list.AddRange(principal.GetChildContexts());
+				list.AddRange(principal.GetGroups());
 			}
 			foreach (FilterContext context in list)
 			{
@@ -130,7 +130,7 @@ namespace App.Views
 			}
 			if (principal != null)
 			{
-				foreach (FilterContext context3 in principal.GetChildContexts().Where(MatchesPrincipal))
+				foreach (FilterContext context3 in principal.GetGroups().Where(MatchesPrincipal))
 				{
 					listSource.Add(context3);
 				}
@@ -151,7 +151,7 @@ namespace App.Views
 			// OK is disabled when nothing is selected, or when both the selection and the
 			// currently assigned context are children of the principal; any other selection can be
 			// confirmed.
-			if (itemList.SelectedItem != null && (principal == null || item.GetDependency() == null || !principal.GetChildContexts().Contains(itemList.SelectedItem) || !principal.GetChildContexts().Contains(item.GetDependency())))
+			if (itemList.SelectedItem != null && (principal == null || item.GetDependency() == null || !principal.GetGroups().Contains(itemList.SelectedItem) || !principal.GetGroups().Contains(item.GetDependency())))
 			{
 				okButton.IsEnabled = true;
 			}
@@ -188,7 +188,7 @@ namespace App.Views
 			{
 				// For typed nodes the value is converted through dynamic to double, which throws
 				// at run time if it is null or has no numeric conversion.
-				new FilterContext((EntityContainer)command.GetItems(), (CalcerKeys2)command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.OwnerKey, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext((EntityContainer)command.GetContainer(), (CalcerKeys2)command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.OwnerKey, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
 			else
 			{
@@ -196,8 +196,11 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetItems(), command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.OwnerKey, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
+				new FilterContext(command.GetContainer(), command, AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994818921), 1, true, true, string.Empty), StringDecoder.GetString(994818932), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.OwnerKey, new EditableItem[0], StringDecoder.GetString(994818859), false, false);
 			}
+			// The contexts are made in the containers the lists read (GetVisibleContexts and
+			// GetSelectedContexts are the GetFilters of the command and of its frame scope, and
+			// GetFilters is the container's content), as BuildScene makes the frame scope's group.
 			// Committing before RefreshList means the new context is already in the model when the
 			// list is rebuilt, so it becomes the single added entry and gets selected.
 			command.GetHistory().Commit();
@@ -220,7 +223,7 @@ namespace App.Views
 			{
 				// Created on the primary key's store with the Section key, unlike the plain add, which
 				// uses the command and OwnerKey.
-				new FilterContext((EntityContainer)command.GetPrimaryKey().GetItems(), (CalcerKeys2)command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.Section, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				new FilterContext((EntityContainer)command.GetPrimaryKey().GetContainer(), (CalcerKeys2)command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), AnnotationToolCommand.Section, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			else
 			{
@@ -228,7 +231,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(command.GetPrimaryKey().GetItems(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.Section, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
+				new FilterContext(command.GetPrimaryKey().GetContainer(), command.GetPrimaryKey(), AnnotationToolCommand.MakeUniqueName(command.GetChildContexts(), StringDecoder.GetString(994819012), 1, true, true, string.Empty), StringDecoder.GetString(994819030), item.GetValueType(), (dynamic)value, filter, AnnotationToolCommand.Section, new EditableItem[0], StringDecoder.GetString(994818957), true, false);
 			}
 			command.GetHistory().Commit();
 			Building.GetHistory().Refresh(StringDecoder.GetString(994818872));
@@ -245,7 +248,7 @@ namespace App.Views
 			{
 				// Named uniquely among the principal's children and placed in the principal's
 				// venue, with visibility and selection flags copied from the site.
-				new FilterContext((EntityContainer)principal.GetItems(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetChildContexts(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
+				new FilterContext((EntityContainer)principal.GetGroupContainer(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetGroups(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), typedNode.GetInnerItem(), (object)(double)(dynamic)value, (IItemFilter)new AnnotationToolCommand.CastQueryBuilder(command), venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
 			}
 			else
 			{
@@ -253,7 +256,7 @@ namespace App.Views
 				{
 					return;
 				}
-				new FilterContext(principal.GetItems(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetChildContexts(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), item.GetValueType(), (dynamic)value, filter, venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
+				new FilterContext(principal.GetGroupContainer(), principal, AnnotationToolCommand.MakeUniqueName(principal.GetGroups(), StringDecoder.GetString(994818945), 1, true, true, string.Empty), StringDecoder.GetString(994818962), item.GetValueType(), (dynamic)value, filter, venue, new EditableItem[0], StringDecoder.GetString(994818635), site.IsVisible(), site.IsSelected());
 			}
 			command.GetHistory().Commit();
 			Building.GetHistory().Refresh(StringDecoder.GetString(994818872));
@@ -292,11 +295,11 @@ namespace App.Views
 			{
 				// A context is detached from the command, the primary key and the principal,
 				// because it may have been registered in any of them.
-				command.Remove(selected);
-				command.GetPrimaryKey().Remove(selected);
+				command.GetContainer().Remove(selected);
+				command.GetPrimaryKey().GetContainer().Remove(selected);
 				if (principal != null)
 				{
-					principal.Remove(selected);
+					principal.GetGroupContainer()?.Remove(selected);
 				}
 			}
 			// Runs even when nothing is selected, which only rebuilds the list.

@@ -64,19 +64,23 @@ namespace PrilaFens.DB_SettingsData
             {
                 // Usage type and base must both match. The first match wins if several tasks share
                 // the pair.
-                var t1 = ColorFactory.Tasks_FLOORSPARAMETRICS.FirstOrDefault(x => x.type_UsageType == id_UsageType && x.type_UsageTypeBase == id_UsageTypeBase);
+                // ArgSet.CollectResults writes the section's subtype and kind id as these two ids, so the
+                // task is the limit of the catalogue with that pair.
+                var t1 = ColorFactory.CreateAll().FirstOrDefault(x => x.GetSubtype() == id_UsageType && x.GetKindId() == id_UsageTypeBase);
 
                 if (t1 is null) return false;
 
                 // The partition type is matched by the string form of its unique code, so the
                 // stored GUID text must use the same formatting.
-                var t2 = DynamicResultC.C_PlatesTypes.FirstOrDefault(x => x.__auto__uniCode.Value.ToString() == guid_PartitionsType);
+                // Written by ArgSet.CollectResults as material.Resolve().GetResult().ToString().
+                var t2 = DynamicResultC.GetAll().FirstOrDefault(x => x.Resolve().GetResult().ToString() == guid_PartitionsType);
 
                 if (t2 == null) return false;
 
                 // All three lookups run before the object is created, so a missing reference
                 // leaves the building unchanged.
-                var t3 = SlabTypeAgainstSlipping.C_SlabTypesAgainstSlipping.FirstOrDefault(x => x.__auto__uniCode.Value.ToString() == guid_RoofSlippyType);
+                // Written by ArgSet.CollectResults as scale.Resolve().GetResult().ToString().
+                var t3 = OrientationResult.GetItemSource().FirstOrDefault(x => x.Resolve().GetResult().ToString() == guid_RoofSlippyType);
 
                 if (t3 == null) return false;
 
@@ -87,31 +91,35 @@ namespace PrilaFens.DB_SettingsData
                      Title, 1, false, true, string.Empty),
                      ColorFactory.GetNewToken(1, 4), DisplayMode.Rendered);
 
-                newObj.SetCalcerLiteral(ArgSet.local_Task, false, t1);
-                newObj.SetCalcerLiteral(ArgSet.local_IsBalcony, false, __IsBalcony);
-                newObj.SetCalcerLiteral(ArgSet.local_PlateType, false, t2);
-                newObj.SetCalcerLiteral(ArgSet.local_SpecifiedLiveLoad, false, __SpecifiedLiveLoad);
-                newObj.SetCalcerLiteral(ArgSet.local_SpecifiedPartitionLoad, false, __SpecifiedPartitionLoad);
-                newObj.SetCalcerLiteral(ArgSet.local_MinimumPartitionLoad, false, __MinimumPartitionLoad);
-                newObj.SetCalcerLiteral(ArgSet.local_SlippyType, false, t3);
+                // The keys ArgSet.CollectResults reads these values from, in the same order.
+                newObj.SetCalcerLiteral(ArgSet.SectionProperty, false, t1);
+                newObj.SetCalcerLiteral(ArgSet.IsActiveProperty, false, __IsBalcony);
+                newObj.SetCalcerLiteral(ArgSet.MaterialProperty, false, t2);
+                newObj.SetCalcerLiteral(ArgSet.WidthProperty, false, __SpecifiedLiveLoad);
+                newObj.SetCalcerLiteral(ArgSet.HeightProperty, false, __SpecifiedPartitionLoad);
+                newObj.SetCalcerLiteral(ArgSet.DepthProperty, false, __MinimumPartitionLoad);
+                newObj.SetCalcerLiteral(ArgSet.ScaleProperty, false, t3);
 
                 // Each row becomes a top reinforcement cover. The plate material and both bar ids
                 // are combined into one case-offset array, and offset and cover are set per row.
-                // An empty array adds no covers.
+                // An empty array adds no covers. The rows are the set's primary and secondary
+                // groups, the ones CollectResults writes as coverTop and coverBot; a row is made as
+                // SortableRow.InsertAfter makes one, and its case and cover are the Index and
+                // NominalValue that ScaledValueRow.ReadState gives back first and last.
                 foreach (var item in coverTop)
                 {
-                    var q = new ReinforcingCover(newObj.TopReinforcing.Items, newObj.uniCalc_Case,
-                        newObj.TopReinforcing, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Cover, false, item.cover);
+                    var q = new ScaledValueRow(newObj.PrimaryGroup.Items, newObj.aqox(),
+                        newObj.PrimaryGroup, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
+                    q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
 
                 foreach (var item in coverBot)
                 {
-                    var q = new ReinforcingCover(newObj.BottomReinforcing.Items, newObj.uniCalc_Case,
-                        newObj.BottomReinforcing, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Cover, false, item.cover);
+                    var q = new ScaledValueRow(newObj.SecondaryGroup.Items, newObj.aqox(),
+                        newObj.SecondaryGroup, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
+                    q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
 
                 return true;

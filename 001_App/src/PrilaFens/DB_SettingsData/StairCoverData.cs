@@ -71,7 +71,9 @@ namespace PrilaFens.DB_SettingsData
             {
                 // The usage task is looked up in the floor-parametrics task list, as for floors.
                 // If there is no matching pair, nothing is created.
-                var t1 = ColorFactory.Tasks_FLOORSPARAMETRICS.FirstOrDefault(x => x.type_UsageType == id_UsageType && x.type_UsageTypeBase == id_UsageTypeBase);
+                // AreaPlot writes its bounds' subtype and kind id as these two ids, so the task is the
+                // limit of the catalogue with that pair.
+                var t1 = ColorFactory.CreateAll().FirstOrDefault(x => x.GetSubtype() == id_UsageType && x.GetKindId() == id_UsageTypeBase);
 
                 if (t1 is null) return false;
 
@@ -83,49 +85,53 @@ namespace PrilaFens.DB_SettingsData
                     
                      ColorFactory.GetNewToken(1, 4));
 
-                newObj.SetCalcerLiteral(AxisKind3.local__PRM_FLOORSPARAMETRICS, false, t1);
-                newObj.SetCalcerLiteral(AreaPlot.local__B, false, __B);
-                newObj.SetCalcerLiteral(AreaPlot.local__BAdd, false, __BAdd);
-                newObj.SetCalcerLiteral(AreaPlot.local__H, false, __H);
-                newObj.SetCalcerLiteral(AreaPlot.local__TB, false, __TB);
-                newObj.SetCalcerLiteral(AreaPlot.local__TH, false, __TH);
+                // The keys AreaPlot's writer reads these values from, in the same order.
+                newObj.SetCalcerLiteral(AxisKind3.BoundsDescriptor, false, t1);
+                newObj.SetCalcerLiteral(AreaPlot.PrimaryAxialLoad, false, __B);
+                newObj.SetCalcerLiteral(AreaPlot.SecondaryAxialLoad, false, __BAdd);
+                newObj.SetCalcerLiteral(AreaPlot.TertiaryAxialLoad, false, __H);
+                newObj.SetCalcerLiteral(AreaPlot.ShearYLoad, false, __TB);
+                newObj.SetCalcerLiteral(AreaPlot.ShearZLoad, false, __TH);
                 // Each material triple is expanded into a case-offset array, in the same order as
                 // cover rows (plate material, bar 1, bar 2).
-                newObj.SetCalcerLiteral(AreaPlot.local__MaterialB, false, CaseOffset.GetArray(__MaterialB.Item1, __MaterialB.Item2, __MaterialB.Item3));
-                newObj.SetCalcerLiteral(AreaPlot.local__MaterialH, false, CaseOffset.GetArray(__MaterialH.Item1, __MaterialH.Item2, __MaterialH.Item3));
-                newObj.SetCalcerLiteral(AreaPlot.local__MaterialC, false, CaseOffset.GetArray(__MaterialC.Item1, __MaterialC.Item2, __MaterialC.Item3));
+                newObj.SetCalcerLiteral(AreaPlot.FirstNodeRef, false, CaseOffset.GetArray(__MaterialB.Item1, __MaterialB.Item2, __MaterialB.Item3));
+                newObj.SetCalcerLiteral(AreaPlot.SecondNodeRef, false, CaseOffset.GetArray(__MaterialH.Item1, __MaterialH.Item2, __MaterialH.Item3));
+                newObj.SetCalcerLiteral(AreaPlot.ThirdNodeRef, false, CaseOffset.GetArray(__MaterialC.Item1, __MaterialC.Item2, __MaterialC.Item3));
 
                 // The four loops fill landing top, landing bottom, ramp top and ramp bottom in
                 // turn. Each needs a non-null array, and an empty one adds nothing.
+                // They are the left, right, top and bottom cells, the ones AreaPlot writes as these
+                // four arrays; a row is made as SortableRow.InsertAfter makes one, and its case and
+                // cover are the Index and NominalValue that ScaledValueRow.ReadState gives back.
                 foreach (var item in coverTopLanding)
                 {
-                    var q = new ReinforcingCover(newObj.LandingTop.Items, newObj.uniCalc_Case,
-                        newObj.LandingTop, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Cover, false, item.cover);
+                    var q = new ScaledValueRow(newObj.LeftCell.Items, newObj.aqox(),
+                        newObj.LeftCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
+                    q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
 
                 foreach (var item in coverBotLanding)
                 {
-                    var q = new ReinforcingCover(newObj.LandingBottom.Items, newObj.uniCalc_Case,
-                        newObj.LandingBottom, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Cover, false, item.cover);
+                    var q = new ScaledValueRow(newObj.RightCell.Items, newObj.aqox(),
+                        newObj.RightCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
+                    q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
                 foreach (var item in coverTopRamp)
                 {
-                    var q = new ReinforcingCover(newObj.RampTop.Items, newObj.uniCalc_Case,
-                        newObj.RampTop, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Cover, false, item.cover);
+                    var q = new ScaledValueRow(newObj.TopCell.Items, newObj.aqox(),
+                        newObj.TopCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
+                    q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
 
                 foreach (var item in coverBotRamp)
                 {
-                    var q = new ReinforcingCover(newObj.RampBottom.Items, newObj.uniCalc_Case,
-                        newObj.RampBottom, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Cover, false, item.cover);
+                    var q = new ScaledValueRow(newObj.BottomCell.Items, newObj.aqox(),
+                        newObj.BottomCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
+                    q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
                 return true;
             }

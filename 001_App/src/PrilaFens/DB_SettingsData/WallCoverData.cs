@@ -36,17 +36,19 @@ namespace PrilaFens.DB_SettingsData
 
                 // Left rows go to General and right rows go to GeneralB. For walls only the case
                 // is set per row; the cover value in each tuple is not applied here.
+                // General and GeneralB are the start and end sides BandPlot.WriteData writes as
+                // coverLeft and coverRight; a row is made as SortableRow.InsertAfter makes one.
                 foreach (var item in coverLeft)
                 {
-                    var q = new ReinforcingCover(newObj.General.Items, newObj.uniCalc_Case,
-                        newObj.General, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
+                    var q = new ScaledValueRow(newObj.StartSide.Items, newObj.aqox(),
+                        newObj.StartSide, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                 }
                 foreach (var item in coverRight)
                 {
-                    var q = new ReinforcingCover(newObj.GeneralB.Items, newObj.uniCalc_Case,
-                        newObj.GeneralB, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
-                    q.SetCalcerLiteral(ReinforcingCover.local_Case, false, item.id_Case);
+                    var q = new ScaledValueRow(newObj.EndSide.Items, newObj.aqox(),
+                        newObj.EndSide, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
+                    q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                 }
                 return true;
             }

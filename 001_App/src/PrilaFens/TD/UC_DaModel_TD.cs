@@ -10,6 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MouseButton = devDept.Eyeshot.MouseButton;
+// The dialog a frame's right-click opens (see Model1_DaRightClick).
+using MainWindow = App.Controls.MainWindow;
 
 
 namespace PrilaFens.TD
@@ -259,15 +261,19 @@ namespace PrilaFens.TD
                     }
                     else
                     {
-                        // Only entities in EntityLayers[1] whose first source is the hovered
+                        // The plan view's member tooltip spelled out on the hovered object: its
+                        // HitEntities[1], Options, GetArguments, GetIssue, GetPoints and
+                        // GetMemberHealthPercent are the layer entities, context, sources, group
+                        // key, order and name read here.
+                        // Only entities in layer 1 whose first source is the hovered
                         // object are used. Entities without a Context or without any source never
                         // match.
-                        var contexts = model1.EntityLayers[1]
+                        var contexts = model1.HitEntities[1]
                             .Where(o =>
                             {
-                                if (o.Context != null)
+                                if (o.Options != null)
                                 {
-                                    object source = o.GetSources().FirstOrDefault();
+                                    object source = o.GetArguments().FirstOrDefault();
                                     if (source != null)
                                     {
                                         return source == model1.HoverObject;
@@ -275,16 +281,16 @@ namespace PrilaFens.TD
                                 }
                                 return false;
                             })
-                            .Select(o => o.Context).Distinct().ToArray();
+                            .Select(o => o.Options).Distinct().ToArray();
 
                         // If every name is empty, the tooltip closes and no blank box is shown.
-                        if (contexts.Any(o => o.GetName() != string.Empty))
+                        if (contexts.Any(o => o.GetMemberHealthPercent() != string.Empty))
                         {
                             // Names are grouped by group key and joined with "、" within a group,
                             // ordered by descending GetOrder with duplicates removed. Each group
                             // goes on its own line.
-                            _toolTip.Content = string.Join("\n", contexts.GroupBy(o => o.GetGroupKey())
-                                .Select(g => string.Join("、", g.OrderByDescending(o => o.GetOrder()).Select(o => o.GetName()).Distinct()))
+                            _toolTip.Content = string.Join("\n", contexts.GroupBy(o => o.GetIssue())
+                                .Select(g => string.Join("、", g.OrderByDescending(o => o.GetPoints()).Select(o => o.GetMemberHealthPercent()).Distinct()))
                                 .Distinct());
 
                             if (e != null)

@@ -17,6 +17,8 @@ using Graphics = devDept.Graphics;
 using Line = devDept.Eyeshot.Entities.Line;
 using Point = System.Windows.Point;
 using ToolTip = System.Windows.Controls.ToolTip;
+// The dialog a frame's right-click opens (see Model1_DaRightClick).
+using MainWindow = App.Controls.MainWindow;
 
 namespace PrilaFens.TD
 {
@@ -111,28 +113,32 @@ namespace PrilaFens.TD
             set => model1.ObjSelectionOverride(value);
         }
 
+        // The 3D view's right-click handler (UC_DaModel_TD) spelled out: the pier label (arde,
+        // its story and pier), the lateral cases (Columns, IsAvailable), the pier results
+        // (PierResults), the pier dialog and the frame's story (awns) are what this view called
+        // Story (name, mat), beamHeights (cond), lineSlabs, W_MaterialPointStory and Story.
         private void Model1_DaRightClick(object obj)
         {
-            if (obj is ArcEntity floor && floor.Story != null)
+            if (obj is ArcEntity floor && floor.arde != null)
             {
-                string[] oldH = WinMain.winMainThis.etabsData.beamHeights.Where(b => b.Value.cond()).Select(b => b.Key).Distinct().ToArray();
+                string[] oldH = WinMain.winMainThis.etabsData.Columns.Where(b => b.Value.IsAvailable()).Select(b => b.Key).Distinct().ToArray();
 
 
-                string[] oldlw = WinMain.winMainThis.etabsData.lineSlabs == null ? null : WinMain.winMainThis.etabsData.lineSlabs.Where(
-                    h => h.Item1 == floor.Story.name && h.Item2.ToLower() == floor.Story.mat.ToLower())
+                string[] oldlw = WinMain.winMainThis.etabsData.PierResults == null ? null : WinMain.winMainThis.etabsData.PierResults.Where(
+                    h => h.Item1 == floor.arde.story && h.Item2.ToLower() == floor.arde.pier.ToLower())
                     .Select(h => h.Item5.ToString())
                     .Distinct()
                     .ToArray();
 
-                Window newW = new W_MaterialPointStory(floor.Story, oldH, oldlw);
+                Window newW = new DQ_Increase_PopUpWindow(floor.arde, oldH, oldlw);
                 newW.Owner = WinMain.winMainThis.GetToppestDialog();
                 newW.ShowDialog();
                 return;
             }
 
-            if (obj is NodeMerger wall && wall.Story != null)
+            if (obj is NodeMerger wall && wall.awns != null)
             {
-                Window newW2 = new MainWindow(wall.Story);
+                Window newW2 = new MainWindow(wall.awns);
                 newW2.Owner = WinMain.winMainThis.GetToppestDialog();
                 newW2.ShowDialog();
             }

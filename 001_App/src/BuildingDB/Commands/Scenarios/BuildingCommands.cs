@@ -334,7 +334,7 @@ namespace BuildingDB.Commands.Scenarios
 
         public static RoutedUICommand AddNewStairPoly3 = new RoutedUICommand("AddNewStairPoly3", "AddNewStairPoly3", typeof(ComEleStairPoly));
     }
-    public static class ComEleWall
+    public static partial class ComEleWall
     {
         internal static string WallNameText;
 

@@ -7,7 +7,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
     using global::System.Xml.Linq;
 
     [Serializable]
-    internal sealed class Brace : NamedItem3
+    internal sealed partial class Brace : NamedItem3
     {
         internal static readonly CalcerKey FilePathKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new global::ResourceKey(11, StringDecoder.GetString(995060273)), StringDecoder.GetString(995060458), string.Empty, StringDecoder.GetString(995060467)), typeof(string));
         internal static readonly CalcerKey FileNameKey = new CalcerKey(typeof(Brace), new CalcerDescriptor(new global::ResourceKey(11, StringDecoder.GetString(995060376)), StringDecoder.GetString(995061069), string.Empty, StringDecoder.GetString(995060467)), typeof(string));

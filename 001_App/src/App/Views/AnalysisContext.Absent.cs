@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+
+namespace App.Views
+{
+    /// <summary>
+    /// Members of the drawing model that the plan, 3D and section views call and no other file holds.
+    /// </summary>
+    public partial class AnalysisContext
+    {
+        /// <summary>
+        /// Set by the section view when a property change touched the selected component (true) or
+        /// only other items (false), before it redraws.
+        /// </summary>
+        internal bool yej;
+
+        /// <summary>
+        /// Fits the view to what was just drawn: the section view calls it at the end of its Draw,
+        /// where the paper view's own Draw ends with ZoomFit.
+        /// </summary>
+        internal void yhn()
+        {
+            ZoomFit();
+        }
+
+        /// <summary>
+        /// The snaps at the cursor (its indicated points and the objects at each): the model's snap
+        /// index, which FindSnap keeps them in.
+        /// </summary>
+        internal SnapIndex ParentMouseHandle => SnapIndex;
+
+        /// <summary>The drawing objects of a layer, by layer number (GetEntities).</summary>
+        internal LayerEntities HitEntities => new LayerEntities(this);
+
+        /// <summary>A view of the drawing objects of the model by layer number.</summary>
+        internal sealed class LayerEntities
+        {
+            private readonly AnalysisContext context;
+
+            internal LayerEntities(AnalysisContext context)
+            {
+                this.context = context;
+            }
+
+            internal IEnumerable<EntityBase2> this[int layer] => context.GetEntities(layer);
+        }
+
+        /// <summary>
+        /// Shows which item the Space key cycled to: the tooltip names the current item (its entry
+        /// in itemsDictionary, or the item itself), or is cleared when nothing is current.
+        /// </summary>
+        internal void ShowSelectedObjNames()
+        {
+            if (selectedItem == null)
+            {
+                ToolTip = null;
+                return;
+            }
+            ToolTip = (itemsDictionary != null && itemsDictionary.TryGetValue(selectedItem, out object name) && name != null ? name : selectedItem).ToString();
+        }
+
+        /// <summary>Regenerates the drawn entities before an off-screen picture of the view is taken.</summary>
+        internal void PrepareView()
+        {
+            Regen();
+        }
+    }
+}

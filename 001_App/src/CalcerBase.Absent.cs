@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+internal partial class CalcerBase
+{
+    /// <summary>
+    /// The pairs of table names (first: the name used) that a load case's modifier gives for the
+    /// tables it is written to (LoadCaseElement.GetTableNames); a modifier without them gives none.
+    /// </summary>
+    internal static readonly CalcerKey TableNamesKey = Key2("TableNames", typeof((string, string)[]));
+
+    /// <summary>
+    /// The report rows of the object (a load case's modifier writes its lines here, see
+    /// ElementSchema and SensitivityReport); an object that writes none returns an empty list.
+    /// </summary>
+    internal virtual List<ChildItem> BuildReport(ReportBuilder builder, RegionBuilder2 region, BuildContext context, string suffix)
+    {
+        return new List<ChildItem>();
+    }
+
+    /// <summary>
+    /// The one standard row a simple object shows (GridRow after its own rows): the row a sibling
+    /// with a single standard row adds (BandPlot, NamedItem3: __n4e57...).
+    /// </summary>
+    internal AlignmentProperty CreateDefaultItem()
+    {
+        return __n4e5751d054e65b50b2e6f2b0();
+    }
+}

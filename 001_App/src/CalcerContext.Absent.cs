@@ -1,0 +1,22 @@
+using System;
+
+internal partial class CalcerContext
+{
+    /// <summary>
+    /// Removes a parameter of the model (a FilterContext) from the container it was made in, as one
+    /// step of the history; false when the container refuses (the parameter is still needed).
+    /// </summary>
+    internal bool RemoveFilter(CalcerNode filter)
+    {
+        return filter != null && filter.Delete();
+    }
+
+    // The names CalculationItemView gives the history operations that the scenario window's
+    // RunWithPausedProject calls arix, arjg, arjh, arjf and arit: the same steps around an edit.
+    internal int GetHistoryCount() => arix();
+    internal Snapshot SavePosition() => arjg();
+    internal void RestorePosition(Snapshot snapshot) => arjh(snapshot);
+    internal void TrimHistory(int start) => arjf(start);
+    internal void Recalculate(int start) => arit(start);
+    internal void Recalculate() => arit();
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Members of the set of checks that its callers use and no other file holds.
+/// </summary>
+internal sealed partial class CheckSet
+{
+    /// <summary>
+    /// The level the wall design takes the joint factor at. The static check is the one that
+    /// takes a single factor for the whole section (the wall design's global branch: the largest
+    /// over all loads); every other check takes it per load.
+    /// </summary>
+    internal DesignCode.EnumCWALLJOINTTYPECALCULATIONLEVEL CalculationLevel =>
+        Mode == AnalysisMode.Static ? DesignCode.EnumCWALLJOINTTYPECALCULATIONLEVEL.Global : DesignCode.EnumCWALLJOINTTYPECALCULATIONLEVEL.Local;
+}

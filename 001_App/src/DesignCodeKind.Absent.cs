@@ -1,0 +1,7 @@
+/// <summary>Members of the design code that its callers name and its file does not hold.</summary>
+internal sealed partial class DesignCodeKind
+{
+    // The code's sheet layouts, whose names must be unique (AnnotationToolCommand.Validate): the command list the layouts
+    // are made in (CurveSourceBase.commandList).
+    internal System.Collections.Generic.IEnumerable<CommandDescriptor> CodeItems => commandList;
+}

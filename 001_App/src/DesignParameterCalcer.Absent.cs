@@ -1,0 +1,8 @@
+/// <summary>Members of the shear wall design code that its callers name and its file does not hold.</summary>
+internal sealed partial class DesignParameterCalcer
+{
+    // The code's two groups of child items, whose names must be unique (AnnotationToolCommand.Validate): the groups the
+    // constructor makes under PrimarySections and SecondarySections.
+    internal System.Collections.Generic.IEnumerable<CommandDescriptor> FirstCodeItems => PrimarySections;
+    internal System.Collections.Generic.IEnumerable<CommandDescriptor> SecondCodeItems => SecondarySections;
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// The keys of the three formulas a level rule is written with (BuildingRuleEvaluator reads them
+/// from its host as text, parses them and evaluates them over the level's three values and the
+/// storey's amount). The first commit spells them only by their obfuscated names; they are
+/// framework keys of text, as BuildingLevel's own keys are.
+/// </summary>
+internal static class ResetCaseCommand
+{
+    internal static readonly CalcerKey agck = CalcerKey.Framework(typeof(ResetCaseCommand), "FirstFormula", typeof(string));
+
+    internal static readonly CalcerKey agcl = CalcerKey.Framework(typeof(ResetCaseCommand), "SecondFormula", typeof(string));
+
+    internal static readonly CalcerKey agcm = CalcerKey.Framework(typeof(ResetCaseCommand), "ThirdFormula", typeof(string));
+}

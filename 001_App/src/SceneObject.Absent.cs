@@ -1,0 +1,13 @@
+/// <summary>
+/// The design flags a structural member reads off its primary key through the storey analysis
+/// (StructuralMember: satisfied, ratio exceeded, detailed). They are plain stored flags; a key
+/// that holds none reads as false there.
+/// </summary>
+internal abstract partial class SceneObject
+{
+    internal static readonly CalcerKey SatisfiedKey = CalcerKey.Framework(typeof(SceneObject), "Satisfied", typeof(bool));
+
+    internal static readonly CalcerKey RatioExceededKey = CalcerKey.Framework(typeof(SceneObject), "RatioExceeded", typeof(bool));
+
+    internal static readonly CalcerKey DetailedKey = CalcerKey.Framework(typeof(SceneObject), "Detailed", typeof(bool));
+}
