@@ -7,7 +7,7 @@ using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 
-internal sealed class AnalysisDrawing
+internal sealed partial class AnalysisDrawing
 {
     internal static string TextStyleName = StringDecoder.GetString(994824617);
     internal static string DashDotLineType = StringDecoder.GetString(994824638);

@@ -955,4 +955,19 @@ internal sealed partial class AnnotationToolCommand
         string name = group?.ToString();
         return !string.IsNullOrEmpty(name) && !GetFilters().Any(other => !ReferenceEquals(other, group) && other.ToString() == name);
     }
+
+
+    // The placeholder's children row (IPlaceholder: EntityRelation.RawDesignResults) is the tagged element's row of the same
+    // key and item type (ITagged.BuildListCalcer: ahid()), so it lists the same default's items.
+    internal DynamicResult24 BuildChildList() => ahid();
+    // The placeholder's base host (IPlaceholder) sits where the other elements take one of the six element rule hosts
+    // (ahhz, ahia, ahic: calcKeyD..F); the placeholder, a default element, takes the first of them.
+    internal CalcerKeys2 GetDefaultHost() => calcKeyA ??= MakeRuleHost();
+
+
+    // The extra input of the three advanced settings dialogs (WinMain.26: the only branches that set one): the list the
+    // dialog edits, as the settings records (DB_SettingsData Floor/Wall/StairCoverData.Apply) recognise their target by it.
+    internal ItemCollection<ArgSet> UIAdvRedesignedDimensions => stud_FLOORSPARAMETRICS;
+    internal ItemCollection<BandPlot> UIAdvRedesignControl => stud_WALLSPARAMETRICS;
+    internal ItemCollection<AxisKind3> UIAdvBoundaries => stud_LANDINGSPARAMETRICS;
 }

@@ -17,7 +17,7 @@ internal sealed partial class ArcEntity
             {
                 return null;
             }
-            return new PierLabel(story.GetName(), DisplayName);
+            return new PierLabel(story, DisplayName);
         }
     }
 }

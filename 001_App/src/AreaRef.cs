@@ -12,7 +12,7 @@ using Dialogs;
 /// EntityRelation: the panel kinds set EntityRelation's literals on themselves and list its child collection.
 /// </summary>
 [Serializable]
-internal abstract class AreaRef : EntityRelation
+internal abstract partial class AreaRef : EntityRelation
 {
     internal static readonly CalcerKey Length = Key("Length", typeof(double));
     internal static readonly CalcerKey Plot = Key("Plot", typeof(object));

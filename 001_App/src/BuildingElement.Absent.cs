@@ -60,4 +60,14 @@ internal sealed partial class BuildingElement
         }
         return column;
     }
+
+    /// <summary>
+    /// The element last made on this structure (null while it holds none). The plan, redrawing while
+    /// the user draws, stamps each structure's latest element and draws the children of those newer
+    /// than its last draw: each drawing step adds one element at the end of a structure.
+    /// </summary>
+    internal SceneObject GetInnerItem()
+    {
+        return Items.LastOrDefault();
+    }
 }

@@ -19,4 +19,25 @@ internal partial class CalcerContext
     internal void TrimHistory(int start) => arjf(start);
     internal void Recalculate(int start) => arit(start);
     internal void Recalculate() => arit();
+    /// <summary>
+    /// Names the stop point at the current position (a new one when the position has none), as
+    /// AddStopPoint does; notify false leaves the listeners untold (the window is about to load
+    /// another model).
+    /// </summary>
+    internal void ReplaceCommand(string name, bool notify)
+    {
+        if (stopPoints.Count > 0 && stopPoints[stopPoints.Count - 1].Id == index)
+        {
+            stopPoints[stopPoints.Count - 1] = new LabeledValue(index, name);
+        }
+        else
+        {
+            stopPoints.Add(new LabeledValue(index, name));
+        }
+        batchName = null;
+        if (notify)
+        {
+            NotifyChanged();
+        }
+    }
 }

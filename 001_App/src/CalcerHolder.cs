@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// raises onChangeThis; when the value is itself a node, the holder depends on it.
 /// </summary>
 [Serializable]
-internal class CalcerHolder<T> : CalcerNode
+internal partial class CalcerHolder<T> : CalcerNode
 {
     private T value;
     private readonly bool transient;

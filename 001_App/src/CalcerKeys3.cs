@@ -1,21 +1,30 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Dialogs;
 
 /// <summary>
 /// A group of sections of a drawing built from a section definition: the section it starts from
 /// (primary) and the one it is combined with (secondary) are values of the group.
+/// The group is itself a section of the drawing (a NamedItem3): the sub-section tool offers the
+/// drawing's sections beside it, and its grips are picked on it as on any section.
 /// </summary>
 [Serializable]
-internal class CalcerKeys3 : CalcerBase
+internal class CalcerKeys3 : NamedItem3
 {
     internal static readonly CalcerKey CalcerKeyPrimary = CalcerKey.Framework(typeof(CalcerKeys3), "Primary", typeof(object));
     internal static readonly CalcerKey CalcerKeySecondary = CalcerKey.Framework(typeof(CalcerKeys3), "Secondary", typeof(object));
     internal static readonly CalcerKey DefinitionKey = CalcerKey.Framework(typeof(CalcerKeys3), "Definition", typeof(object));
 
-    internal CalcerKeys3(CalcerNode owner, AnnotationToolCommand command, string name, object definition, params ICalcerHost[] hosts) : base(owner, command, hosts)
+    internal CalcerKeys3(CalcerNode owner, AnnotationToolCommand command, string name, object definition, params ICalcerHost[] hosts) : base(owner, command, name, (CalcerBase)null)
     {
         SetCalcerLiteral(ItemCountKey, false, name);
         SetCalcerLiteral(DefinitionKey, false, definition);
+        // As a section, the group is built from its definition (NamedItem3.GetCalcValue).
+        if (definition is ConvertedValue value)
+        {
+            SetCalcerLiteral(CalcValueKey, false, value);
+        }
         Placements = new CalcerList<PlacedItem>(this, false, GetContext(), false);
     }
 
@@ -47,6 +56,17 @@ internal class CalcerKeys3 : CalcerBase
         PlacedItem placed = Place(member, start, length, mirrored, 0d, 0d, angle, pens);
         placed.SetGrips(sub1, sub2, multi1, multi2);
         return placed;
+    }
+
+    /// <summary>The members placed in the group.</summary>
+    internal override IEnumerable<ICalcerHost> EnumerateChildren()
+    {
+        return Placements.Cast<ICalcerHost>().ToArray();
+    }
+
+    /// <summary>The group's values follow its placements; nothing to refresh beyond them.</summary>
+    internal override void RefreshValues()
+    {
     }
 
     /// <summary>A group takes part while it is in its drawing (not removed).</summary>

@@ -154,3 +154,7 @@ global using CalcerItem = ColumnDesignItem;
 global using ChannelData = BuiltUpSection;
 global using ProfileParameters = BuiltUpSection;
 global using FeatureKey = CalcerKey;
+
+// ExistsCheck (GridLevelCommand.cs) is built as EtabsTableReader2 builds on ValueSourceBase: the
+// same four arguments (slot, key, false, label) and the same TryEvaluate override.
+global using CalcerCheck = ValueSourceBase;

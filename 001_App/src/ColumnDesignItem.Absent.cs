@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 internal sealed partial class ColumnDesignItem
 {
     /// <summary>
@@ -14,4 +18,73 @@ internal sealed partial class ColumnDesignItem
             return e.ReadOrder() < rebar.ReadOrder();
         }
     }
+
+    // The closures of Execute (ColumnSectionOptimizer.cs), written in the form of their twins: DefaultLiteralInitializer's
+    // BestIndexPicker and GroupPairer, and FrameSectionDesigner's section lookup and corner-size table patch.
+
+    /// <summary>Each group's candidate summaries (cost, name, index), and a batch entry's cheapest cost (BestIndexPicker).</summary>
+    private sealed class ColumnGroupData
+    {
+        public (double, string, int)[][] alow;
+
+        internal (int, int, double) aloy(int group, int position)
+        {
+            // The entry's cost is the smallest Item1 of the group's summaries; First throws on an empty group.
+            return (group, position, alow[group].OrderBy(t => t.Item1).First().Item1);
+        }
+    }
+
+    /// <summary>The picks of a batch, paired back with the groups of the batch by position (GroupPairer).</summary>
+    private sealed class SplitResult
+    {
+        public List<(double, List<(int, ColumnSection, double, string)>)> alrv;
+
+        internal (int, (double, List<(int, ColumnSection, double, string)>)) alrw(int group, int position)
+        {
+            return (group, alrv[position]);
+        }
+    }
+
+    /// <summary>A chosen section, found among the model's sections by equality (FrameSectionDesigner reuses an equal section so).</summary>
+    private sealed class ColumnRecord
+    {
+        public ColumnSection alpj;
+
+        internal bool alpk(FrameSectionData section)
+        {
+            return section.Equals((object)alpj);
+        }
+    }
+
+    /// <summary>
+    /// The editable table, flat and row-major (aloz), the name column (alpa) and the current row's start (alpb): a changed
+    /// section belongs to the row that carries its name, compared ignoring case as FrameSectionDesigner compares it.
+    /// </summary>
+    private sealed class TableEditContext
+    {
+        public string[] aloz;
+        public int alpa;
+        public int alpb;
+
+        internal bool alpd(ColumnSection section)
+        {
+            return section.asqt().ToLower() == aloz[alpb + alpa].ToLower();
+        }
+    }
+
+    /// <summary>
+    /// The changed section of a table row and the bar size the row takes: the story entry whose size is closest to the
+    /// section's corner bar (the table patch writes the corner bar size, as FrameSectionDesigner writes GetCornerRebarSize;
+    /// the sections patched are those whose corner bar differs from the main one).
+    /// </summary>
+    private sealed class MatchHolder
+    {
+        public ColumnSection alpe;
+
+        internal ((string, double, double), double) alpf((string, double, double) entry)
+        {
+            return (entry, Math.Abs(entry.Item3 - alpe.GetCornerRebarDiameter()));
+        }
+    }
 }
+

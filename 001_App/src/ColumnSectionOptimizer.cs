@@ -469,7 +469,8 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						if (section == null)
 						{
 							var createState = new ColumnCreateState();
-							if (record.alpj.apau() != record.alpj.apas())
+							// A section whose corner bar differs from its main bar gets its table row patched below (as FrameSectionDesigner).
+							if (record.alpj.GetCornerRebarDiameter() != record.alpj.GetRebarDiameter())
 							{
 								changedSections.Add(record.alpj);
 							}
@@ -483,7 +484,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 									matcher.Key = createState.TargetName + StringDecoder.GetString2(994823885) + suffix.ToString();
 									if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(matcher.MatchesKey))
 									{
-										record.alpj.asqu(matcher.Key);
+										record.alpj.SetName(matcher.Key);
 										break;
 									}
 									suffix++;
@@ -504,15 +505,16 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 									.Select(createState.ComputeDeltaB)
 									.OrderBy(entry => entry.Item2)
 									.First().Item1.Item1;
+								// The reinforcement is set from the section's own getters in the order FrameSectionDesigner passes them to SetRebarColumn.
 								if (createState.Origin.IsCircular)
 								{
 									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetCircle(section.asqt(), section.asrj(), section.asqx(), -1, string.Empty, string.Empty);
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.aozk(), record.alpj.aozm(), record.alpj.aozo(), record.alpj.aozq(), record.alpj.aozs(), record.alpj.aozu(), record.alpj.aozw(), record.alpj.aozy(), rebarSize, tieSize, record.alpj.apae(), record.alpj.apag(), record.alpj.apai(), false);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
 								}
 								else
 								{
 									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(section.asqt(), section.asrj(), section.asqx(), section.asqz(), -1, string.Empty, string.Empty);
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.aozk(), record.alpj.aozm(), record.alpj.aozo(), record.alpj.aozq(), record.alpj.aozs(), record.alpj.aozu(), record.alpj.aozw(), record.alpj.aozy(), rebarSize, tieSize, record.alpj.apae(), record.alpj.apag(), record.alpj.apai(), false);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
 								}
 							}
 						}

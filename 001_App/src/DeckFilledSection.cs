@@ -53,6 +53,9 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
     internal static TypedValueNode RibWidth => InputELiteral;
     internal static CalcerKey DeckType => LabelLiteral;
     internal static CalcerKey EndStyle => CategoryLiteral;
+    // The deck length DynamicValue reads for a deck assignment: B, the one input of A-F that the
+    // importer does not name and that no calculator reads (only its editor row shows it).
+    internal static TypedValueNode LengthKey => InputBLiteral;
     internal override void LoadState(BuildOptions options) {
         base.LoadState(options);
         DeckKindValue deckKind = GetValue(LabelLiteral);

@@ -13,7 +13,9 @@ using Dialogs;
 [Serializable]
 internal sealed class DefaultCalcerTemplate : ExtendedSegmentDimension
 {
-    internal DefaultCalcerTemplate(ContextNode parent, AnnotationToolCommand command, string name, DescriptorProvider provider, bool designMode, params ICalcerHost[] hosts) : base(parent, command, name, provider, designMode, hosts)
+    // The parent and the layer are what ExtendedSegmentDimension takes (CommandContext, DimensionLayer): the shear wall
+    // code passes itself or its SecondarySections list and itself, as it does for its ChildCalcer twins.
+    internal DefaultCalcerTemplate(CommandContext parent, AnnotationToolCommand command, string name, DimensionLayer provider, bool designMode, params ICalcerHost[] hosts) : base(parent, command, name, provider, designMode, hosts)
     {
         // Defaults are written only in design mode. Otherwise none of these literals is set here,
         // and the values are whatever the base constructor or later population supplies.

@@ -170,7 +170,10 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 		}
 		// Only Wall operators add layout entities to the area count. Other kinds count contours
 		// only.
-		if (kind is Wall)
+		// The layouts are rebar layouts (their sections' material is the bar steel, a Dimension, as
+		// read below); bars lie only in a concrete body, whose operator is a CalculatedColumn (the
+		// material WinMain reads the concrete strength from).
+		if (kind is CalculatedColumn)
 		{
 			foreach (RebarLayout layout in layouts)
 			{

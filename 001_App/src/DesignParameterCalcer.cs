@@ -132,11 +132,12 @@ internal sealed partial class DesignParameterCalcer : DualSectionLayer
     internal static readonly TypedValueNode WeightSetting = new TypedValueNode(typeof(DesignParameterCalcer), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994673357)), StringDecoder.GetString(994684180), string.Empty, StringDecoder.GetString(994688514)), AnnotationToolCommand.Standard2);
 
     /// <summary>
-    /// Runs base first, then fills only what is missing, so values already set are kept.
+    /// Runs base first, then fills only what is missing, so values already set are kept. (EnsureDefaults, as the frame
+    /// code's twin in DesignCodeKind refills its keys and writes its 72/33 pair once.)
     /// </summary>
-    internal override void RefreshDefaults()
+    internal override void EnsureDefaults()
     {
-      base.RefreshDefaults();
+      base.EnsureDefaults();
       // Same default as the constructor, written only when the item is absent.
       if (!HasItem(ZeroIndex))
       {

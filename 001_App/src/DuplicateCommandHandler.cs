@@ -23,15 +23,34 @@ internal sealed class DuplicateCommandHandler : ToolBase
     }
     public override string ToString() { return StringDecoder.GetString(994774186); }
 
+    // The items the command copies are the model's calculation items (CalcerBase): Duplicate is
+    // their hook, and the scenarios, sections and materials the duplicate buttons list override it.
+    // An item can be duplicated when its class makes copies, i.e. overrides that hook.
+    private static bool CanDuplicate(CalcerBase item)
+    {
+        System.Reflection.MethodInfo hook;
+        try
+        {
+            hook = item.GetType().GetMethod("Duplicate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+        }
+        catch (System.Reflection.AmbiguousMatchException)
+        {
+            // Two copy hooks on the way down (a class hiding CalcerBase's with its own) mean the
+            // class does make copies.
+            return true;
+        }
+        return hook != null && hook.DeclaringType != typeof(CalcerBase);
+    }
+
     internal override IEnumerable<ICommand> GetCommands() { return new ICommand[] { BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate }; }
 
     internal override bool CanExecuteCommand(CommandState IDProperty)
     {
         if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
         {
-            if (IDProperty.GetCommandParameter() is EntityBase c)
+            if (IDProperty.GetCommandParameter() is CalcerBase c)
             {
-                return c.CanDuplicate();
+                return CanDuplicate(c);
             }
             else
             {
@@ -39,9 +58,9 @@ internal sealed class DuplicateCommandHandler : ToolBase
                 {
                     // A list parameter can duplicate only when it holds exactly one entity that
                     // allows it.
-                    if (objects.Count() == 1 && objects.First() is EntityBase pc)
+                    if (objects.Count() == 1 && objects.First() is CalcerBase pc)
                     {
-                        return pc.CanDuplicate();
+                        return CanDuplicate(pc);
                     }
                 }
             }
@@ -63,7 +82,7 @@ internal sealed class DuplicateCommandHandler : ToolBase
         if (IDProperty.GetCommand() == BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate)
         {
             // A single entity parameter is duplicated without a fresh CanDuplicate check here.
-            if (IDProperty.GetCommandParameter() is EntityBase c)
+            if (IDProperty.GetCommandParameter() is CalcerBase c)
             {
                 c.Duplicate();
             }
@@ -75,9 +94,9 @@ internal sealed class DuplicateCommandHandler : ToolBase
                     // duplicating.
                     if (objects.Count() == 1)
                     {
-                        foreach (var item in objects.Where(b => b is EntityBase pc && pc.CanDuplicate()).ToArray())
+                        foreach (var item in objects.Where(b => b is CalcerBase pc && CanDuplicate(pc)).ToArray())
                         {
-                            (item as EntityBase)?.Duplicate();
+                            (item as CalcerBase)?.Duplicate();
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Members of the analysis data that its callers use and no other file holds.
@@ -95,4 +96,26 @@ internal sealed partial class EtabsData2
     /// locations of a pier's rows.
     /// </summary>
     internal List<(string, string, string, string, string)> PierResults;
+
+    /// <summary>
+    /// The frames that have design rows (the beam design tables Pieces and Ridges, by frame name);
+    /// empty until a design is read. RebarSizingCommand sizes no beam without them.
+    /// </summary>
+    internal IEnumerable<string> anbf =>
+        (Pieces?.Select(row => row.Item1) ?? Enumerable.Empty<string>())
+        .Concat(Ridges?.Select(row => row.Item1) ?? Enumerable.Empty<string>())
+        .Distinct();
+
+    /// <summary>
+    /// The analysis frames' names with the key of the plan element each one is (Layers, which
+    /// Find_EQ_Elements writes from Get4DesignInfo and WinMain.15 reads back the same way, the
+    /// element's key against the value): RebarSizingCommand finds a beam's frame name by its key.
+    /// </summary>
+    internal Dictionary<string, ResourceKey> dje_zYKEW49CZLX488ZP5BPBCML3C9QHV4AZDGZ_ejd => Layers;
+
+    /// <summary>
+    /// The load cases XReadLoads2020 reads (Columns, which CalcDrift reads after that same call);
+    /// null until loads were read once. StoryDriftTable reports an error without them.
+    /// </summary>
+    internal Dictionary<string, LoadCase> Lds => Columns;
 }

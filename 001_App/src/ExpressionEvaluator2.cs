@@ -37,6 +37,8 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
 
         if (_source.GetState() == ValueKind.Rebar)
         {
+            // SlotKeys holds two bars (Title, Subtitle: its only Rebar keys) and two numbers
+            // (PageSize, SortIndex: its only numeric keys), set and shown in this order.
             var slotKeys = _source.GetValueSource() as SlotKeys;
             ICalcerHost rebarHost = new ValuePair(first, slotKeys);
 
@@ -47,16 +49,16 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
             if (!rebarHost.TryGetValue2(KeyNames.damageChain, out dynamic operatorValue)) return NoRows(out result);
             OperatorKind op = operatorValue;
 
-            if (!rebarHost.TryGetValue2(SlotKeys.FirstRebar, out dynamic firstRebarValue)) return NoRows(out result);
+            if (!rebarHost.TryGetValue2(SlotKeys.TitleProperty, out dynamic firstRebarValue)) return NoRows(out result);
             Rebar firstRebar = firstRebarValue;
 
-            if (!rebarHost.TryGetValue2(SlotKeys.SecondRebar, out dynamic secondRebarValue)) return NoRows(out result);
+            if (!rebarHost.TryGetValue2(SlotKeys.SubtitleProperty, out dynamic secondRebarValue)) return NoRows(out result);
             Rebar secondRebar = secondRebarValue;
 
-            if (!rebarHost.TryGetValue2(SlotKeys.FirstValue, out dynamic firstNumber)) return NoRows(out result);
+            if (!rebarHost.TryGetValue2(SlotKeys.PageSize, out dynamic firstNumber)) return NoRows(out result);
             double firstValue = firstNumber;
 
-            if (!rebarHost.TryGetValue2(SlotKeys.SecondValue, out dynamic secondNumber)) return NoRows(out result);
+            if (!rebarHost.TryGetValue2(SlotKeys.SortIndex, out dynamic secondNumber)) return NoRows(out result);
             double secondValue = secondNumber;
 
             if (!rebarHost.TryGetValue2(KeyNames.Damage_Summary_Graph, out dynamic flagValue)) return NoRows(out result);
@@ -80,52 +82,55 @@ internal sealed class ExpressionEvaluator2 : ExpressionEvaluatorBase
 
         if (_source.GetState() == ValueKind.Section)
         {
-            var sectionKeys = _source.GetValueSource() as SectionSlotKeys;
+            // The value item of a Section source is the settings item with the fourteen numbers
+            // (RoundingSettings: the one KeyNames kind holding fourteen numeric keys, read here in
+            // their declared order; the last two, the rates, go in the last row).
+            var sectionKeys = _source.GetValueSource() as RoundingSettings;
             ICalcerHost sectionHost = new ValuePair(first, sectionKeys);
 
             if (!sectionHost.TryGetValue2(KeyNames.damageChain, out dynamic operatorValue)) return NoRows(out result);
             OperatorKind op = operatorValue;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value1, out dynamic raw1)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultLimitA, out dynamic raw1)) return NoRows(out result);
             double value1 = raw1;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value2, out dynamic raw2)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultLimitB, out dynamic raw2)) return NoRows(out result);
             double value2 = raw2;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value3, out dynamic raw3)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultCapA, out dynamic raw3)) return NoRows(out result);
             double value3 = raw3;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value4, out dynamic raw4)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultCapB, out dynamic raw4)) return NoRows(out result);
             double value4 = raw4;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value5, out dynamic raw5)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroA, out dynamic raw5)) return NoRows(out result);
             double value5 = raw5;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value6, out dynamic raw6)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroB, out dynamic raw6)) return NoRows(out result);
             double value6 = raw6;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value7, out dynamic raw7)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroC, out dynamic raw7)) return NoRows(out result);
             double value7 = raw7;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value8, out dynamic raw8)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroD, out dynamic raw8)) return NoRows(out result);
             double value8 = raw8;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value9, out dynamic raw9)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroE, out dynamic raw9)) return NoRows(out result);
             double value9 = raw9;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value10, out dynamic raw10)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroF, out dynamic raw10)) return NoRows(out result);
             double value10 = raw10;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value11, out dynamic raw11)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroG, out dynamic raw11)) return NoRows(out result);
             double value11 = raw11;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value12, out dynamic raw12)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultZeroH, out dynamic raw12)) return NoRows(out result);
             double value12 = raw12;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value13, out dynamic raw13)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultRateHigh, out dynamic raw13)) return NoRows(out result);
             double value13 = raw13;
 
-            if (!sectionHost.TryGetValue2(SectionSlotKeys.Value14, out dynamic raw14)) return NoRows(out result);
+            if (!sectionHost.TryGetValue2(RoundingSettings.DefaultRateLow, out dynamic raw14)) return NoRows(out result);
             double value14 = raw14;
 
             // Three rows, grouped not in slot order. The first row takes values 2, 4, 9, 10, 11

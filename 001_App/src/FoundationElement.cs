@@ -9,7 +9,8 @@ using System.Collections.Generic;
 [Serializable]
 internal abstract class FoundationElement : SceneObject
 {
-    internal static readonly CalcerKey Pattern = Key("Pattern", typeof(PatternSpec));
+    // Its one reader, HatchFill, takes the band's alignment from it (a HatchPattern).
+    internal static readonly CalcerKey Pattern = Key("Pattern", typeof(HatchPattern));
     internal static readonly CalcerKey Spacing = Key("Spacing", typeof(double));
     internal static readonly CalcerKey Phase = Key("Phase", typeof(double));
     internal static readonly CalcerKey ajgz = Key("Width", typeof(double));
@@ -21,6 +22,9 @@ internal abstract class FoundationElement : SceneObject
 
     internal FoundationElement(CalcerNode owner, BuildingElement element, CalcerContext history) : base(owner, false, element, history)
     {
+        // HatchFill dereferences the pattern without a check, so every foundation starts with one:
+        // the band centred on the node line.
+        SetCalcerLiteral(Pattern, false, new HatchPattern(AlignmentMode.Center));
     }
 
     /// <summary>The points the foundation runs through, in order.</summary>

@@ -782,7 +782,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                             perLengthLabel = StringDecoder.GetString(995012313);
                             typeLabel = StringDecoder.GetString(995012150);
                         }
-                        GetOwnerModel().Model.DistributedLoads.Add((this, loadCase, typeLabel, direction, unitLabel, startValue, perLengthLabel, endValue, startPosition, endPosition, new SectionElement(string.Concat(StringDecoder.GetString(995004479), entry.GetName()), loadCase, direction, startValue, endValue, startPosition, endPosition, null)));
+                        GetOwnerModel().Model.DistributedLoads.Add((this, loadCase, typeLabel, direction, unitLabel, startValue, perLengthLabel, endValue, startPosition, endPosition, new SectionLoadElement(string.Concat(StringDecoder.GetString(995004479), entry.GetName()), loadCase, direction, startValue, endValue, startPosition, endPosition, null)));
                     }
                     else if (entry is RenameCommand)
                     {

@@ -33,8 +33,13 @@ SetCalcerLiteral(ThirdNodeRef,false,CaseOffset.Find(1,6,1));
 
 SetCalcerLiteral(FourthNodeRef,false,CaseOffset.Find(1,2,3));
 
-// The three value keys of AxisKind3 (shown by its header, row and footer views), in their order; the middle
-// calculator is ScaledAreaCalcer, ExposureCalculator's twin without the diagonal scaling, which nothing else makes.
+// The three value keys of AxisKind3: its only double keys, with no literal and shown as computed (their
+// editors pass true where input editors pass false); these three calculators are the only ones ever put
+// on AxisKind3 (AreaPlot is its one subclass), and Header/Row are read (start and end values) with no
+// other writer. Footer takes the exposure ratio (total x length / axial load), the one value that is
+// not an area sum like the start/end values read from Header and Row; the two area sums keep the
+// declared order. The middle calculator is ScaledAreaCalcer, ExposureCalculator's twin without the
+// diagonal scaling, which nothing else makes.
 new SensitivityAggregator(GetCalcer(AxisKind3.HeaderDescriptor,false),AxisKind3.HeaderDescriptor,this);
  
 new ScaledAreaCalcer(GetCalcer(AxisKind3.RowDescriptor,false),AxisKind3.RowDescriptor,this);

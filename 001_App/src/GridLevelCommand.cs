@@ -14,7 +14,7 @@ using PrilaFenS;
 /// item itself or when any chosen child matches it.
 /// </summary>
 [Serializable]
-internal sealed class GridLevelCommand : NamedItem3
+internal sealed partial class GridLevelCommand : NamedItem3
 {
     internal GridLevelCommand
         (CalcerContext b,
@@ -30,7 +30,7 @@ internal sealed class GridLevelCommand : NamedItem3
     {
         // The child list starts empty, so until children are picked MatchesKind is true only for
         // this same instance.
-        SetCalcerLiteral(CalcerKeys2.Label2, false, "安全等级");SetCalcerLiteral(ListProperty, false, new NamedItem3[0]);new ExistsCheck(GetContextFor(TypeKey, true), TypeKey);new RegionCalcer(GetContextFor(RegionList, false), RegionList, CalcValueKey);new EtabsTableReader2(GetContextFor(TableKey, false), TableKey);new EtabsVersionCommands(GetContextFor(Caption, false), Caption);
+        SetCalcerLiteral(CalcerKeys2.Label2, false, "安全等级");SetCalcerLiteral(ListProperty, false, new NamedItem3[0]);new ExistsCheck(GetContextFor(TypeKey, true), TypeKey);new RegionMatchEvaluator(GetContextFor(RegionList, false), RegionList, CalcValueKey);new EtabsTableReader2(GetContextFor(TableKey, false), TableKey);new EtabsVersionCommands(GetContextFor(Caption, false), Caption);
     }
     internal static readonly CalcerProperty ListProperty =
                 new CalcerProperty(

@@ -95,22 +95,27 @@ internal sealed class HatchFill : StructuralMember
         if (primaryContour != null)
         {
             this.contour = primaryContour;
-            this.Density = this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Depth });
-            this.Angle = this.Density - this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Height });
-            this.ContourDepth = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Height });
-            this.ContourHeight = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Height });
-            OffsetSpec offsetSpec = this.EvaluateQuery(primaryContour, new QueryKey[] { OffsetKeys.Offset });
+            // Read as RegionProfile reads the same contour (ProfileKey.IdentityLiteral): the depth is
+            // Diameter and the effective depth subtracts Discharge; both write the depth with the
+            // same text ids 995004512/995004060. The bars are the start and end (upstream and
+            // downstream) sets, and the optional object is the contour's concrete, as RegionProfile
+            // reads it (ColumnSummary.Element, then its ayjz).
+            this.Density = this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Diameter });
+            this.Angle = this.Density - this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Discharge });
+            this.ContourDepth = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Discharge });
+            this.ContourHeight = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Discharge });
+            dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd offsetSpec = this.EvaluateQuery(primaryContour, new QueryKey[] { ColumnSummary.Element });
             if (offsetSpec != null)
             {
-                this.Inset = this.EvaluateQuery(offsetSpec, new QueryKey[] { OffsetSpec.Value });
+                this.Inset = this.EvaluateQuery(offsetSpec, new QueryKey[] { dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz });
             }
-            Rebar startRebar = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.StartRebar });
+            Rebar startRebar = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.UpstreamNode });
             OperatorKind startOperator = this.EvaluateQuery(startRebar, new QueryKey[] { Rebar.Operator }) as OperatorKind;
             if (startOperator != null)
             {
                 this.StartLabel = startOperator.GetName();
             }
-            Rebar endRebar = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.EndRebar });
+            Rebar endRebar = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.DownstreamNode });
             OperatorKind endOperator = this.EvaluateQuery(endRebar, new QueryKey[] { Rebar.Operator }) as OperatorKind;
             if (endOperator != null)
             {
@@ -118,7 +123,9 @@ internal sealed class HatchFill : StructuralMember
             }
         }
 
-        this.Gap = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.Gap });
+        // The gap is ProfileKey's other scalar: CollectionLiteral (a Literal value; ChildItemsLiteral
+        // carries the Paired angle unit).
+        this.Gap = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.CollectionLiteral });
         this.Outlines = new List<RegionEntry>();
         this.Islands = new List<RegionEntry>();
 

@@ -37,6 +37,10 @@ internal static class IBeamSpecExtensions
 
     internal static bool IsHidden(this Dialogs.IBeamSpec spec) => spec.GetReversed();
 
+    // FramePlanItem keeps the active strips of a section for its drawing, as SectionPropertiesCalcer
+    // keeps the strips without the flag for its graph.
+    internal static bool IsActive(this Dialogs.IBeamSpec spec) => !spec.GetReversed();
+
     internal static Dialogs.IBeamSpec __n95be551364e173f8ec088450(this Dialogs.IBeamSpec spec, Transformation transformation) => spec.Rotate2(transformation);
 
     internal static Dialogs.IBeamSpec ApplyTransform(this Dialogs.IBeamSpec spec, Transformation transformation) => spec.Rotate2(transformation);

@@ -2,7 +2,7 @@
 /// A frame member of the export model: the shell item (connector) it runs along, the story curve it
 /// is attached to, its section report and its rotation angle in degrees.
 /// </summary>
-internal sealed class Link : ProfileBinding
+internal sealed partial class Link : ProfileBinding
 {
     private SegmentEntry entry;
     private Curve curve;

@@ -20,17 +20,25 @@ internal abstract partial class MeasureSetBase : CalcerBase
 
     internal static readonly CalcerKey ValuationKey = CalcerKey.Framework(typeof(MeasureSetBase), "Valuation", typeof(ValuationData));
 
-    internal static readonly CalcerKey FirstValueDescriptor = CalcerKey.Framework(typeof(MeasureSetBase), "FirstValue", typeof(double));
+    // The first and second values are the two summary values of the cluster's other calcers
+    // (PhaseSeriesCalcer.FirstValue/SecondValue, which ElementFlag starts at 0 on the report):
+    // SensitivityReport binds its own slots of these keys to the set's values of them.
+    internal static readonly CalcerKey FirstValueDescriptor = PhaseSeriesCalcer.FirstValue;
 
-    internal static readonly CalcerKey SecondValueDescriptor = CalcerKey.Framework(typeof(MeasureSetBase), "SecondValue", typeof(double));
+    internal static readonly CalcerKey SecondValueDescriptor = PhaseSeriesCalcer.SecondValue;
 
     internal static readonly CalcerKey ThirdRowDescriptor = CalcerKey.Framework(typeof(MeasureSetBase), "ThirdRow", typeof(double));
 
     internal static readonly CalcerKey FourthRowDescriptor = CalcerKey.Framework(typeof(MeasureSetBase), "FourthRow", typeof(double));
 
-    internal static readonly CalcerKey FifthRowDescriptor = CalcerKey.Framework(typeof(MeasureSetBase), "FifthRow", typeof(string));
+    // The two text rows are the label and unit texts that PhaseSeriesCalcer and ElementFlag bind to
+    // the command (the only string rows of the cluster; the report prints them in one line).
+    internal static readonly CalcerKey FifthRowDescriptor = PhaseSeriesCalcer.LabelText;
 
-    internal static readonly CalcerKey SixthRowDescriptor = CalcerKey.Framework(typeof(MeasureSetBase), "SixthRow", typeof(string));
+    internal static readonly CalcerKey SixthRowDescriptor = PhaseSeriesCalcer.UnitText;
+
+    /// <summary>The set's label text, as LabelTextCalcer reads it: the fifth row.</summary>
+    internal static readonly CalcerKey LabelText = FifthRowDescriptor;
 
     /// <summary>Whether the inputs are linked to another block rather than entered.</summary>
     protected readonly bool IsLinked;
@@ -45,6 +53,14 @@ internal abstract partial class MeasureSetBase : CalcerBase
     {
         IsLinked = isLinked;
         IsPrimary = isPrimary;
+        // As PhaseSeriesCalcer and ElementFlag: the values start at 0 and the label and unit texts
+        // are bound to the command.
+        SetCalcerLiteral(FirstValueDescriptor, false, 0d);
+        SetCalcerLiteral(SecondValueDescriptor, false, 0d);
+        SetCalcerLiteral(ThirdRowDescriptor, false, 0d);
+        SetCalcerLiteral(FourthRowDescriptor, false, 0d);
+        new EventBinding(GetSlot(FifthRowDescriptor, false), FifthRowDescriptor, command);
+        new FieldBinding(GetSlot(SixthRowDescriptor, false), SixthRowDescriptor, command);
     }
 
     /// <summary>The phase as a number: 0 (Literal) when the inputs are entered and so editable.</summary>
@@ -63,6 +79,14 @@ internal abstract partial class MeasureSetBase : CalcerBase
     protected virtual void ApplyCalculationPhase(CalculationPhase phase)
     {
         Phase = phase;
+        if (phase == CalculationPhase.Literal)
+        {
+            return;
+        }
+        // A linked set takes its two values from the command's calc engine, as PhaseSeriesCalcer
+        // does in its calculated and linked modes.
+        new WrappedValueResolver(GetSlot(PhaseSeriesCalcer.FirstValue, false), PhaseSeriesCalcer.FirstValue, GetCommand().GetCalcEngine(), string.Empty, new ValueNode[] { PhaseSeriesCalcer.FirstValue });
+        new WrappedValueResolver(GetSlot(PhaseSeriesCalcer.SecondValue, false), PhaseSeriesCalcer.SecondValue, GetCommand().GetCalcEngine(), string.Empty, new ValueNode[] { PhaseSeriesCalcer.SecondValue });
     }
 
     /// <summary>The columns the set shows in its owner's table (the derived set's inputs).</summary>

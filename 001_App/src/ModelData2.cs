@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using devDept.Geometry;
 
 [Serializable]
-internal sealed class ModelData2
+internal sealed partial class ModelData2
 {
     internal Dictionary<string, (bool, bool, Point3D)> PointsByKey;
     internal List<(string, bool, List<Point3D>, string, double)> Polylines;

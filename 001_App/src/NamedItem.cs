@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal abstract class NamedItem : IComparable<NamedItem>
+internal abstract partial class NamedItem : IComparable<NamedItem>
 {
     private HashSet<string> names = new HashSet<string>();
 

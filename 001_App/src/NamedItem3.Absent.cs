@@ -59,4 +59,16 @@ internal abstract partial class NamedItem3
     {
         return AlignmentProperty.GetOrCreate(CalcerBase.aqow, CalcerBase.aqow, this, true, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
+
+    /// <summary>
+    /// Whether this section is the given one: the sub-section tool offers every section but the
+    /// main one it is building on.
+    /// </summary>
+    internal bool Matches(CalcerBase other) => ReferenceEquals(this, other);
+
+    /// <summary>
+    /// The definition a group built on the section starts from (StopLayout.CreateGroup): the value
+    /// the section is built from (its CalcValueKey, which GridLevelCommand tests for a FrameSection).
+    /// </summary>
+    internal ConvertedValue GetDefinition() => GetCalcValue();
 }

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using BuildingDB.Commands.Scenarios;
 
-internal sealed class StopLayout : ToolContext
+internal sealed partial class StopLayout : ToolContext
 {
     internal SceneObject SelectedEntity;
     internal devDept.Eyeshot.Entities.Entity CurrentEntity;

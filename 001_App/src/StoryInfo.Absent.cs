@@ -25,4 +25,17 @@ internal sealed partial class StoryInfo {
         (((CalcerNode)this).GetOwnerNode() as CalcerList<StoryInfo>)?.RemoveValue(this);
         this.Remove();
     }
+
+    /// <summary>
+    /// The storey structures drawn with the storey: its children, its own structure first. A
+    /// structure's level is the one whose storey's children hold it (ArcEntity),
+    /// so a storey's drawing takes the members of these structures (AnalysisDrawing.Add).
+    /// </summary>
+    internal BuildingElement[] LoadMaterial()
+        => (this.GetChildrenCache() ?? new object[0]).OfType<BuildingElement>().ToArray();
+
+    // The booklet's pages and the pier report ask for the same structures under these names.
+    internal BuildingElement[] GetDrawingScope() => LoadMaterial();
+
+    internal BuildingElement[] GetMaterialType() => LoadMaterial();
 }

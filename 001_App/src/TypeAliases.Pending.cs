@@ -78,3 +78,5 @@ global using P3null = PlacementCalcer;
 // The parts SimilarStorySelect matches across similar storeys (AttachedElement): GetOwner() gives the scene object they sit on and IsSameGeometry compares two of them, the two members PlacementCalcer has (the children a scene object places).
 global using AttachedElement = PlacementCalcer;
 global using dje_zUGX3KRS64QJ7W8H85X2DTENUPBE5MWJCJ3_ejd = TextBinder; // NamedItem3 builds it on CalcerBase.aqow with itself, as SceneObject builds TextBinder on the same key
+// SensitivityMeasureSet.CalculateResults builds its result with exactly the eleven values SeismicCoefficient takes, in its order and types (name, curve, factor, shift 0.2-0.35 = acceleration, scale, ChoiceValue, ItemSlot, BucketItem of system code 17, bool, double, Coordinate2); nothing else builds SeismicCoefficient.
+global using SensitivityMeasureItem = SeismicCoefficient;

@@ -78,3 +78,5 @@ global using EntityContext = CalcerNode;
 // it with the ring (ZCoordinateKey); the result table keeps it as the second row, which ArcModel reads
 // with AngleKey.AngleLiteral.
 // The property item of the registration hooks (Dialogs.DUPI) under the name a load-case sheet gives it.
+// The valuation a sensitivity measure set hands to its result is the curve SeismicCoefficient (= SensitivityMeasureItem) takes in that place.
+global using ValuationData = CurveData;

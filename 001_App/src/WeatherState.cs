@@ -71,4 +71,9 @@ internal sealed class WeatherState : CalcerKeys2
         string name = group?.ToString();
         return !string.IsNullOrEmpty(name) && !groups.Concat(__n19c16e64a415f13ddffe2828()).Any(other => !ReferenceEquals(other, group) && other.ToString() == name);
     }
+
+    // The two group sets of the scope that the story grids show as two column groups (StoriesWindow, CMPropertyWindow), in
+    // the order the rule check walks them (AnnotationToolCommand.21.cs): the scope's own groups, then its owner's.
+    internal IEnumerable<FilterContext> GetStoryTemplates() => __n6bea80add809d1f8f2dd111f();
+    internal IEnumerable<FilterContext> GetMaterialTemplates() => __n19c16e64a415f13ddffe2828();
 }

@@ -1119,7 +1119,9 @@ namespace PrilaFens
                 }
                 lock (object1)
                 {
-                    building = new BuildingDB.ModelPack.BuildUp.Model(file);
+                    // The model file as the save writes it (Serializer.SerializeToFile of the
+                    // building), read back whole.
+                    building = Serializer.ReadFromFile<AnnotationToolCommand>(file.FullName, out _, out _, out _, out _);
                 }
             }
             catch (Exception)

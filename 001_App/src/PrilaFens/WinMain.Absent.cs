@@ -1524,5 +1524,129 @@ namespace PrilaFens
         }
 
         #endregion
+
+        #region the help and language files (LoadQuickAccessToolbar)
+
+        // The files kept in the program's folder under CommonApplicationData (the folder the
+        // autosave falls back to): Helps\<editor>\ and Languages\<editor>\, one folder per editor.
+        // The help file's folder also holds its media (AudioRecorder and the cleanup take paths
+        // relative to it), and the folder a language file is in is what its export zips with the
+        // folder itself and LoadLanguageFiles unpacks into the parent, so every pack lands in a
+        // folder of its own beside this editor's. No file or folder name is in the first commit:
+        // these are written here.
+        private const string EditorFileName = "Editor";
+        private const string HelpsFolderName = "Helps";
+        private const string HelpFileName = "Help";
+        private const string LanguagesFolderName = "Languages";
+        private const string LanguageFileName = "Language";
+
+        private string FilesDataFolder => Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringDecoder.GetString2(994823733) + folderName;
+
+        /// <summary>
+        /// Reads the editor of this machine's help and language files (WinMain.editor), or makes
+        /// and keeps a new one. Called before SetFilesData: a new DBFile_Solid takes
+        /// GetCurrentEditor() as its creator, and the windows let only the file's own editor edit it.
+        /// </summary>
+        private void da()
+        {
+            string path = Path.Combine(FilesDataFolder, EditorFileName);
+            editor = ReadDataFile<DBEditor>(path, out string entryName);
+            if (editor != null)
+            {
+                // Path and entry name are not serialised; DataItemEditorWindow saves to them.
+                editor.path = path;
+                editor.innerFileName = entryName;
+                return;
+            }
+            editor = new DBEditor(path, EditorFileName, Guid.NewGuid().ToString(), Environment.UserName, string.Empty, null, 1);
+            // Kept at once: the id decides which files this editor may change on the next run.
+            if (!File.Exists(path))
+            {
+                editor.Save();
+            }
+        }
+
+        /// <summary>
+        /// Reads the help and language files: this editor's own (curr_Help, curr_Language; a new,
+        /// empty one until it is first saved) and, with them, every file of the same name in the
+        /// other folders beside it (list_Helps, list_Languages: the packs unpacked there).
+        /// </summary>
+        private void SetFilesData()
+        {
+            curr_Help = ReadOwnFile(Path.Combine(FilesDataFolder, HelpsFolderName), HelpFileName, StringDecoder.GetString(994809459));
+            list_Helps = ReadFilesBeside(curr_Help);
+            curr_Language = ReadOwnFile(Path.Combine(FilesDataFolder, LanguagesFolderName), LanguageFileName, LanguageFileName);
+            list_Languages = ReadFilesBeside(curr_Language);
+        }
+
+        /// <summary>
+        /// The file of this editor under the root folder; the help file's entry name is the one
+        /// KeyWordsDialog saves the help file under.
+        /// </summary>
+        private static DBFile_Solid ReadOwnFile(string root, string fileName, string entryName)
+        {
+            string path = Path.Combine(root, editor.ID, fileName);
+            DBFile_Solid file = ReadDataFile<DBFile_Solid>(path, out string readEntryName);
+            if (file == null)
+            {
+                // The password stays empty: the first commit hides the one its files are kept with.
+                return new DBFile_Solid(path, entryName, editor.Title, string.Empty, editor);
+            }
+            file.path = path;
+            file.innerFileName = readEntryName;
+            return file;
+        }
+
+        /// <summary>The given file and the files of its name in the sibling folders, each once.</summary>
+        private static List<DBFile> ReadFilesBeside(DBFile_Solid own)
+        {
+            List<DBFile> files = new List<DBFile> { own };
+            FileInfo ownFile = new FileInfo(own.path);
+            DirectoryInfo root = ownFile.Directory.Parent;
+            if (root == null || !root.Exists)
+            {
+                return files;
+            }
+            foreach (DirectoryInfo folder in root.GetDirectories())
+            {
+                string path = Path.Combine(folder.FullName, ownFile.Name);
+                if (string.Equals(Path.GetFullPath(path), ownFile.FullName, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                DBFile file = ReadDataFile<DBFile>(path, out string entryName);
+                if (file != null)
+                {
+                    file.path = path;
+                    file.innerFileName = entryName;
+                    files.Add(file);
+                }
+            }
+            return files;
+        }
+
+        /// <summary>
+        /// A record kept with ZipSerializer, or null when the file is not there or cannot be read
+        /// (LoadFromZip has then shown the error); the window opens without it.
+        /// </summary>
+        private static T ReadDataFile<T>(string path, out string entryName) where T : class
+        {
+            entryName = string.Empty;
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+            try
+            {
+                return ZipSerializer.LoadFromZip<T>(path, out entryName);
+            }
+            catch (Exception)
+            {
+                entryName = string.Empty;
+                return null;
+            }
+        }
+
+        #endregion
     }
 }

@@ -16,14 +16,19 @@ namespace Views
     /// <summary>
     /// BaseDesign.xaml etkileşim mantığı
     /// </summary>
+    // The twin of CombinationResultsWindow (the same report and the same lines, step by step):
+    // the section report (SectionCalcReport) and its members, the grid row (TextRecord), the
+    // scaled grid (GetElement().ComputeScaledGrid), the contour point (FrameSectionData.Evaluate)
+    // and the check mode (AnalysisMode) are what this file named asp, sy, sjn().arvp, aqac,
+    // dje_zCWFN... and the sh*/si* fields.
     public sealed partial class ResultsWindow2 : RibbonWindow, IF.AUDD
     {
 
 
         internal bool DialogAccepted;
 
-        private ObservableCollection<sy> resultRows = [];
-        private asp analysis;
+        private ObservableCollection<PrilaFens.TextRecord> resultRows = [];
+        private SectionCalcReport analysis;
         private (double, double, double, Dictionary<double, List<(double, double, double)>>) sectionResults;
 
         internal Dictionary<string, (double, Point3D, Point3D)> SectionRanges;
@@ -35,7 +40,7 @@ namespace Views
 
 
 
-        internal ResultsWindow2(asp sts, string[] loadNames, string[] directionNames)
+        internal ResultsWindow2(SectionCalcReport sts, string[] loadNames, string[] directionNames)
         {
             InitializeComponent();
             PrimaryCombo.ItemsSource = loadNames;
@@ -43,8 +48,8 @@ namespace Views
             SecondaryCombo.ItemsSource = directionNames;
             SecondaryCombo.SelectedIndex = 0;
             analysis = sts;
-            // With no sia entries the case choice is locked to the first case.
-            if (sts.sia == null || !sts.sia.Any())
+            // With no PositionsByName entries the case choice is locked to the first case.
+            if (sts.PositionsByName == null || !sts.PositionsByName.Any())
             {
                 CaseCombo.IsEnabled = false;
             }
@@ -107,7 +112,7 @@ namespace Views
                     // Item2 and Item3 and then scales them: the first by 1000, the other two by
                     // 100000, all rounded to two places. Example: a first value of 5000 over a
                     // total of 2 gives 2.5.
-                    resultRows.Add(new sy(i.ToString(), Math.Round(sectionResults.Item4[floor][i].Item1 / sectionResults.Item1 / 1000.0, 2).ToString(), Math.Round(sectionResults.Item4[floor][i].Item2 / sectionResults.Item2 / 100000.0, 2).ToString(), Math.Round(sectionResults.Item4[floor][i].Item3 / sectionResults.Item3 / 100000.0, 2).ToString()));
+                    resultRows.Add(new PrilaFens.TextRecord(i.ToString(), Math.Round(sectionResults.Item4[floor][i].Item1 / sectionResults.Item1 / 1000.0, 2).ToString(), Math.Round(sectionResults.Item4[floor][i].Item2 / sectionResults.Item2 / 100000.0, 2).ToString(), Math.Round(sectionResults.Item4[floor][i].Item3 / sectionResults.Item3 / 100000.0, 2).ToString()));
                 }
                 if (ResultsGrid.ItemsSource != null)
                 {
@@ -219,38 +224,38 @@ namespace Views
                 string selectedEarthquakeDirection = SecondaryCombo.SelectedItem.ToString();
                 if (CaseCombo.SelectedIndex == 0)
                 {
-                    // The first case uses shu and the second uses shv; they also differ in the
-                    // last flag passed to arvp.
-                    sectionResults = analysis.sjn().arvp(analysis.shu, 0.0, true, false, false, false);
-                    Viewport.EdgeSegment = analysis.shy[loadName];
-                    if (analysis.sia != null && analysis.sia.Any())
+                    // The first case uses Forces and the second uses Moments; they also differ in the
+                    // last flag passed to ComputeScaledGrid.
+                    sectionResults = analysis.GetElement().ComputeScaledGrid(analysis.Forces, 0.0, true, false, false, false);
+                    Viewport.EdgeSegment = analysis.SegmentsByName[loadName];
+                    if (analysis.PositionsByName != null && analysis.PositionsByName.Any())
                     {
-                        Viewport.StartMarker = analysis.sia[loadName];
+                        Viewport.StartMarker = analysis.PositionsByName[loadName];
                     }
-                    if (analysis.sib != null && analysis.sib.Any())
+                    if (analysis.OffsetsByName != null && analysis.OffsetsByName.Any())
                     {
-                        Viewport.EndMarker = analysis.sib[loadName];
+                        Viewport.EndMarker = analysis.OffsetsByName[loadName];
                     }
                     Viewport.PolarPoints = null;
                 }
                 else
                 {
-                    sectionResults = analysis.sjn().arvp(analysis.shv, 0.0, true, false, false, true);
-                    Viewport.EdgeSegment = analysis.shy[loadName];
-                    if (analysis.sia != null && analysis.sia.Any())
+                    sectionResults = analysis.GetElement().ComputeScaledGrid(analysis.Moments, 0.0, true, false, false, true);
+                    Viewport.EdgeSegment = analysis.SegmentsByName[loadName];
+                    if (analysis.PositionsByName != null && analysis.PositionsByName.Any())
                     {
-                        Viewport.StartMarker = analysis.sia[loadName];
+                        Viewport.StartMarker = analysis.PositionsByName[loadName];
                     }
-                    if (analysis.sib != null && analysis.sib.Any())
+                    if (analysis.OffsetsByName != null && analysis.OffsetsByName.Any())
                     {
-                        Viewport.EndMarker = analysis.sib[loadName];
+                        Viewport.EndMarker = analysis.OffsetsByName[loadName];
                     }
                     // Stored polar points in shz take precedence. Otherwise they are built from
                     // the story forces in ascending height order, with each point tagged by its
                     // index in that order.
-                    if (analysis.shz.ContainsKey(loadName))
+                    if (analysis.ProfilesByName.ContainsKey(loadName))
                     {
-                        Viewport.PolarPoints = analysis.shz[loadName];
+                        Viewport.PolarPoints = analysis.ProfilesByName[loadName];
                     }
                     else
                     {
@@ -258,9 +263,9 @@ namespace Views
                         Viewport.PolarPoints = null;
                         Viewport.PolarPoints = storyForces.Keys
                             .OrderBy(z => z)
-                            .Select(z => dje_zN94RJQUS73LJ2RH4Q2APC_ejd.aqac(
+                            .Select(z => FrameSectionData.Evaluate(
                                     storyForces[z],
-                                    analysis.sib[loadName].Item2.X * sectionResults.Item1,
+                                    analysis.OffsetsByName[loadName].Item2.X * sectionResults.Item1,
                                     z
                                 ))
                             .Select((item, index) => (index, item.Item1, item.Item2))
@@ -270,50 +275,50 @@ namespace Views
                 // Region labels are used only for the second case.
                 Viewport.UseRegionLabels = (CaseCombo.SelectedIndex != 0);
                 Viewport.DataContext = sectionResults;
-                asp summary = analysis.shr.fkc;
-                // The summary is written only when sii has entries; otherwise the text is cleared.
+                SectionCalcReport summary = analysis.Units.root;
+                // The summary is written only when DimensionsByPair has entries; otherwise the text is cleared.
                 // The lookups below expect every load name and every (load, direction) pair to be
                 // present, and a missing key throws, which the catch below swallows.
-                if (analysis.sii.Any())
+                if (analysis.DimensionsByPair.Any())
                 {
-                    (double, double, double, double, double, double, double) summarySoil = analysis.sii[(loadName, selectedEarthquakeDirection)];
-                    (double, double, double, double, double, double, double) currentDrift = summary.sic[loadName];
-                    (string, double) controllingStory = analysis.sii
+                    (double, double, double, double, double, double, double) summarySoil = analysis.DimensionsByPair[(loadName, selectedEarthquakeDirection)];
+                    (double, double, double, double, double, double, double) currentDrift = summary.DimensionsByName[loadName];
+                    (string, double) controllingStory = analysis.DimensionsByPair
                         .Where(item => item.Key.Item2 == selectedEarthquakeDirection)
                         .Select(item => (item.Key.Item1, item.Value.Item5))
                         .OrderBy(item => item.Item2)
                         .Last();
-                    (string, double) controllingDrift = analysis.shy
+                    (string, double) controllingDrift = analysis.SegmentsByName
                         .Select(item => (item.Key, item.Value.Item1))
                         .OrderBy(item => item.Item2)
                         .Last();
                     string text = string.Empty;
-                    text = text + analysis.shp + StringLookup.dgn(-684927537) + analysis.sho + StringLookup.dgn(-684944432) + selectedEarthquakeDirection + StringLookup.dgn(-684944446) + StringLookup.dgn(-684944392) + Math.Round(summary.sij / 100.0, 2) + StringLookup.dgn(-684944406) + Math.Round(summary.sik / 100.0, 2) + StringLookup.dgn(-684945382);
-                    text = text + StringLookup.dgn(-684945391) + Math.Round(summary.sim / 100.0, 2) + StringLookup.dgn(-684945345) + Math.Round(summary.sil / 100.0, 2) + StringLookup.dgn(-684945382);
+                    text = text + analysis.Note + StringLookup.dgn(-684927537) + analysis.Title + StringLookup.dgn(-684944432) + selectedEarthquakeDirection + StringLookup.dgn(-684944446) + StringLookup.dgn(-684944392) + Math.Round(summary.TorsionConstant / 100.0, 2) + StringLookup.dgn(-684944406) + Math.Round(summary.WarpingConstant / 100.0, 2) + StringLookup.dgn(-684945382);
+                    text = text + StringLookup.dgn(-684945391) + Math.Round(summary.Perimeter / 100.0, 2) + StringLookup.dgn(-684945345) + Math.Round(summary.Weight / 100.0, 2) + StringLookup.dgn(-684945382);
                     text = text + StringLookup.dgn(-684945368) + Math.Round(summarySoil.Item1 / 100.0, 2) + StringLookup.dgn(-684945320) + Math.Round(summarySoil.Item2 / 100.0, 2) + StringLookup.dgn(-684945382);
                     text += StringLookup.dgn(-684945341);
-                    if (summary.shw != null)
+                    if (summary.Results != null)
                     {
-                        text = ((summary.shw.dje_zSXHK7NZMMRN68U2_ejd != (dje_zCWFNRBCQXUB2GQ26F8LFKAQXA7WTSCQQQ2_ejd)1) ? (text + StringLookup.dgn(-684945156)) : (text + StringLookup.dgn(-684945275)));
+                        text = ((summary.Results.Mode != (AnalysisMode)1) ? (text + StringLookup.dgn(-684945156)) : (text + StringLookup.dgn(-684945275)));
                     }
-                    if (summary.shx != null)
+                    if (summary.Checks != null)
                     {
-                        text = ((summary.shx.dje_zSXHK7NZMMRN68U2_ejd != 0) ? (text + StringLookup.dgn(-684945030)) : (text + StringLookup.dgn(-684945143)));
+                        text = ((summary.Checks.Mode != 0) ? (text + StringLookup.dgn(-684945030)) : (text + StringLookup.dgn(-684945143)));
                     }
                     text += StringLookup.dgn(-684945341);
-                    // The two wordings depend on whether sia's Item2 for the load is null. Only
-                    // the non-null branch adds the sia value and currentDrift.Item3.
-                    text = ((summary.sia[loadName].Item2 == null) ? (text + StringLookup.dgn(-684944977) + Math.Round(-summary.sic[loadName].Item5 / 1000.0, 3) + StringLookup.dgn(-684944989) + Math.Round(summary.sic[loadName].Item6 / 100000.0, 3) + StringLookup.dgn(-684944943) + Math.Round(summary.sic[loadName].Item7 / 100000.0, 3) + StringLookup.dgn(-684944899) + StringLookup.dgn(-684944916) + Math.Round(summary.sib[loadName].Item1 / 100000.0, 3) + StringLookup.dgn(-684944927) + StringLookup.dgn(-684943853) + Math.Round(currentDrift.Item4, 3) + StringLookup.dgn(-684925010)) : (text + StringLookup.dgn(-684944977) + Math.Round(-summary.sic[loadName].Item5 / 1000.0, 3) + StringLookup.dgn(-684943870) + Math.Round(summary.sic[loadName].Item6 / 100000.0, 3) + StringLookup.dgn(-684943825) + Math.Round(summary.sic[loadName].Item7 / 100000.0, 3) + StringLookup.dgn(-684944899) + StringLookup.dgn(-684943786) + Math.Round(summary.sib[loadName].Item1 / 100000.0, 3) + StringLookup.dgn(-684943803) + Math.Round(summary.sia[loadName].Item1 / 100000.0, 3) + StringLookup.dgn(-684944899) + StringLookup.dgn(-684943768) + Math.Round(currentDrift.Item4, 3) + StringLookup.dgn(-684943729) + Math.Round(currentDrift.Item3, 3) + StringLookup.dgn(-684944927)));
-                    text += StringLookup.dgn(-684943708) + Math.Round(summary.sid, 3) + StringLookup.dgn(-684943657) + Math.Round(summary.sie, 3) + StringLookup.dgn(-684925010);
+                    // The two wordings depend on whether PositionsByName's Item2 for the load is null. Only
+                    // the non-null branch adds the PositionsByName value and currentDrift.Item3.
+                    text = ((summary.PositionsByName[loadName].Item2 == null) ? (text + StringLookup.dgn(-684944977) + Math.Round(-summary.DimensionsByName[loadName].Item5 / 1000.0, 3) + StringLookup.dgn(-684944989) + Math.Round(summary.DimensionsByName[loadName].Item6 / 100000.0, 3) + StringLookup.dgn(-684944943) + Math.Round(summary.DimensionsByName[loadName].Item7 / 100000.0, 3) + StringLookup.dgn(-684944899) + StringLookup.dgn(-684944916) + Math.Round(summary.OffsetsByName[loadName].Item1 / 100000.0, 3) + StringLookup.dgn(-684944927) + StringLookup.dgn(-684943853) + Math.Round(currentDrift.Item4, 3) + StringLookup.dgn(-684925010)) : (text + StringLookup.dgn(-684944977) + Math.Round(-summary.DimensionsByName[loadName].Item5 / 1000.0, 3) + StringLookup.dgn(-684943870) + Math.Round(summary.DimensionsByName[loadName].Item6 / 100000.0, 3) + StringLookup.dgn(-684943825) + Math.Round(summary.DimensionsByName[loadName].Item7 / 100000.0, 3) + StringLookup.dgn(-684944899) + StringLookup.dgn(-684943786) + Math.Round(summary.OffsetsByName[loadName].Item1 / 100000.0, 3) + StringLookup.dgn(-684943803) + Math.Round(summary.PositionsByName[loadName].Item1 / 100000.0, 3) + StringLookup.dgn(-684944899) + StringLookup.dgn(-684943768) + Math.Round(currentDrift.Item4, 3) + StringLookup.dgn(-684943729) + Math.Round(currentDrift.Item3, 3) + StringLookup.dgn(-684944927)));
+                    text += StringLookup.dgn(-684943708) + Math.Round(summary.Area, 3) + StringLookup.dgn(-684943657) + Math.Round(summary.InertiaMajor, 3) + StringLookup.dgn(-684925010);
                     text += StringLookup.dgn(-684943630) + Math.Round(summarySoil.Item4, 3) + StringLookup.dgn(-684943647) + Math.Round(summarySoil.Item3, 3) + StringLookup.dgn(-684925010);
-                    // The 0.75 threshold on sif chooses between a fixed message and a message that
+                    // The 0.75 threshold on InertiaMinor chooses between a fixed message and a message that
                     // shows the value.
-                    text += ((analysis.sif < 0.75) ? StringLookup.dgn(-684943497) : (StringLookup.dgn(-684943606) + Math.Round(analysis.sif, 3) + StringLookup.dgn(-684925010)));
+                    text += ((analysis.InertiaMinor < 0.75) ? StringLookup.dgn(-684943497) : (StringLookup.dgn(-684943606) + Math.Round(analysis.InertiaMinor, 3) + StringLookup.dgn(-684925010)));
                     // Divides Item7, scaled by 1000, by Item4. A zero Item4 gives Infinity or NaN
                     // in the text rather than throwing.
                     text = text + StringLookup.dgn(-684943515) + selectedEarthquakeDirection.ToString() + StringLookup.dgn(-684943461) + Math.Round((summarySoil.Item7 / 1000.0) / summarySoil.Item4, 4) + StringLookup.dgn(-684943473) + Math.Round(summarySoil.Item7 / 1000.0, 4) + StringLookup.dgn(-684943446);
                     text = text + StringLookup.dgn(-684943393) + Math.Round(summarySoil.Item5, 4) + ((summarySoil.Item5 > summarySoil.Item6) ? StringLookup.dgn(-684943419) : StringLookup.dgn(-684943405)) + StringLookup.dgn(-684943380) + Math.Round(controllingStory.Item2, 4) + StringLookup.dgn(-684944353) + controllingStory.Item1 + StringLookup.dgn(-684922246);
-                    text = text + StringLookup.dgn(-684944363) + Math.Round(analysis.shy[loadName].Item1, 4) + StringLookup.dgn(-684943380) + Math.Round(controllingDrift.Item2, 4) + StringLookup.dgn(-684944353) + controllingDrift.Item1 + StringLookup.dgn(-684926980);
+                    text = text + StringLookup.dgn(-684944363) + Math.Round(analysis.SegmentsByName[loadName].Item1, 4) + StringLookup.dgn(-684943380) + Math.Round(controllingDrift.Item2, 4) + StringLookup.dgn(-684944353) + controllingDrift.Item1 + StringLookup.dgn(-684926980);
                     SummaryText.Text = text;
                 }
                 else

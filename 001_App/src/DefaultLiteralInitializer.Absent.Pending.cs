@@ -1,0 +1,62 @@
+/// <summary>Members of the optimizer that its callers name and its file does not hold, over the pending value nodes.</summary>
+internal sealed partial class DefaultLiteralInitializer
+{
+    // The four inputs the optimisation run reads under names no file holds. The run reads every
+    // stored input but these; the inputs with a default and an editor that nothing reads are three
+    // doubles (Title, Surcharge, Warranty) and the flags Currency, HideZero, ShowTotals, WrapText
+    // (the last three are re-defaulted with Title in LoadState). The values fit by type; each name
+    // takes the input the constructor sets beside the ones the run reads beside it (Title next to
+    // Rate/Fee/Tax, Surcharge after Return, Currency and Warranty around Rounding).
+    internal static ValueNode avbr => TitleSetting;
+    internal static TypedValueNode avby => SurchargeColumn;
+    internal static ValueNode avca => CurrencyFlag;
+    internal static TypedValueNode avbl => WarrantyColumn;
+
+    /// <summary>
+    /// The second add command (the same target text as ApplyLastSelection): a new row at the first
+    /// selected row's place, as ApplyLastSelection puts one at the last selected row's place.
+    /// </summary>
+    private void ApplySelectionCommand(System.Collections.IEnumerable b)
+    {
+        System.Collections.Generic.List<BarItem> list = new System.Collections.Generic.List<BarItem>();
+        foreach (BarItem item in b)
+        {
+            list.Add(item);
+        }
+        if (list.Count == 0)
+        {
+            // As ApplyLastSelection: with no selection the table's last row is the reference.
+            list.Add(System.Linq.Enumerable.LastOrDefault(Children));
+        }
+        if (InsertBar(System.Linq.Enumerable.FirstOrDefault(list)) != null)
+        {
+            GetDocument().RecordChange(StringDecoder.GetString(994648022));
+            GetDocument().Commit();
+        }
+    }
+
+    /// <summary>
+    /// The copy command: the paste commands after it (CopyRebarDataToItems and the one-column ones)
+    /// write the rows from WinMain's copyData_* fields, which nothing else writes; this one fills
+    /// them from the first selected row, column for column as CopyRebarDataToItems writes them back.
+    /// </summary>
+    private void ApplyRebarCommand(System.Collections.IEnumerable b)
+    {
+        BarItem source = null;
+        foreach (BarItem item in b)
+        {
+            source = item;
+            break;
+        }
+        if (source == null)
+        {
+            return;
+        }
+        PrilaFens.WinMain.copyData_RebarsNumber = source.atkl(BarItem.IdColumn);
+        PrilaFens.WinMain.copyData_EdgeRebars = source.atkl(BarItem.EdgeRebarsColumn);
+        PrilaFens.WinMain.copyData_CornerRebars = source.atkl(BarItem.DescriptionColumn);
+        PrilaFens.WinMain.copyData_LowerRebarDiameter = source.atkl(BarItem.IsVisibleColumn);
+        PrilaFens.WinMain.copyData_LowerRebarNumber = source.atkl(BarItem.LowerRebarNumberColumn);
+        PrilaFens.WinMain.copyData_DifferentCornerBar = source.atkl(BarItem.DifferentCornerBarColumn);
+    }
+}
