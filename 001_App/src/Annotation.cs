@@ -7,7 +7,7 @@ using devDept.Geometry;
 using Microsoft.CSharp.RuntimeBinder;
 
 [Serializable]
-internal sealed class Annotation : SceneObject
+internal sealed partial class Annotation : SceneObject
 {
     private CalcerHolder<AnnotationAnchor> anchorHolder;
 

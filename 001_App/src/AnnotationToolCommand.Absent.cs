@@ -970,4 +970,102 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<ArgSet> UIAdvRedesignedDimensions => stud_FLOORSPARAMETRICS;
     internal ItemCollection<BandPlot> UIAdvRedesignControl => stud_WALLSPARAMETRICS;
     internal ItemCollection<AxisKind3> UIAdvBoundaries => stud_LANDINGSPARAMETRICS;
+
+
+
+    // ---- The members the element rows, the import, the save and the settings dialogs call (list C, second pass) ----
+
+    // The design items a frame or wall row picks (NodeMerger/PileElement/IFlaggedElement: CalcItem<CommandDescriptor>): the
+    // command items of the selected design codes, the same items the validation checks the names of (AnnotationToolCommand.20.cs:
+    // ConcreteFrame.CodeItems, SteelFrame.CodeItems, ShearWall.First/SecondCodeItems). The plan links (CodeFilters.2.cs) read the
+    // Command row for a concrete report and the Parameter row for a steel (Dimension) report, so Command offers the concrete frame
+    // code's items and Parameter the steel frame code's; the Target row, which the wall's shear row shares (IFlaggedElement: same
+    // caption ids 994648440/994648342), offers the shear wall code's two groups.
+    internal IEnumerable<CommandDescriptor> ahip() => Selected_DesignCode_ConcreteFrame.CodeItems;
+    internal IEnumerable<CommandDescriptor> ahir() => Selected_DesignCode_SteelFrame.CodeItems;
+    internal IEnumerable<CommandDescriptor> ahiq() => Selected_DesignCode_ShearWall.FirstCodeItems.Concat(Selected_DesignCode_ShearWall.SecondCodeItems);
+
+    // A new wall arc's offset row (ArcEntity: EntityRelation.FromPreviousRaw, of DynamicResult22, whose choices are
+    // offsetParameters): the first of the two offset defaults the document keeps beside that list, else the list's first item.
+    internal DynamicResult22 ahim() => primaryOffset ?? offsetParameters?.FirstOrDefault();
+
+    // The property dialog of the building (DBSelections.WinMain: new PropertyDialog(null, building.acrn(), data, ...)): the edit
+    // context its rows record their changes in, the one every row of the building is made with (CalcItem editingManager).
+    internal CalcerContext acrn() => GetContext();
+
+    // The three item sets the import empties right after the load-case settings (ArgumentPairReader.5.cs: GetLayout().Reset(),
+    // then these, then the combinations and load cases they point at): the selected design codes, whose item lists are the other
+    // named item sets of the model besides the combinations (validation order: concrete frame, steel frame, shear wall).
+    internal DesignCodeKind GetSecondLayout() => Selected_DesignCode_ConcreteFrame;
+    internal DesignCodeKind GetThirdLayout() => Selected_DesignCode_SteelFrame;
+    internal DesignParameterCalcer GetFourthLayout() => Selected_DesignCode_ShearWall;
+
+    // The two child-item commands the document keeps (CommandBase: a list of ChildItem2 records and its BuildQuery, titled
+    // 994745018 like the rows that offer them: Annotation.PropertyChildren, ProfileKey.ListLiteral, EntityRelation.RawDesignResults).
+    // The toolbar section makes the beam, column and brace child items; the command menu makes the edit, rename, duplicate and
+    // delete items. No default step makes them, so each is made on first use under the document (CommandBase ignores the name).
+    internal CommandMenu GetListTool() => settingsGroup ??= new CommandMenu(this, this, string.Empty);
+    internal ToolbarSection GetChildTemplates() => tendonRule ??= new ToolbarSection(this, this, string.Empty);
+    // BuildScene counts its child items once every pattern exists (they are made on the first load pattern).
+    private ToolbarSection childSource => GetChildTemplates();
+
+    // ---- The settings dialogs of the main window (WinMain.26 btn__) ----
+    // No list of the document carries the titles these dialogs show; each is the list its name and ribbon place name.
+
+    /// <summary>The model a table dialog edits, made when the dialog opens (WinMain.26: tags "1" to "3").</summary>
+    internal sealed class DialogModel
+    {
+        private readonly Func<object> make;
+
+        internal DialogModel(Func<object> make)
+        {
+            this.make = make;
+        }
+
+        internal object CreateModel() => make();
+    }
+
+    // Load types: the load patterns (LoadCaseElement: each with its action kind), as GetLoadPatternsModel.
+    internal DialogModel GetLoadTypes() => new DialogModel(() => CreateRepeatList());
+    // Load cases: the case list with its add commands (BuildMenu over Blocks), the cases the combinations take terms on.
+    internal DialogModel GetLoadCases() => new DialogModel(() => BuildMenu());
+    // Load combinations: every combination of the model, the five combination lists together (the other buttons open one each).
+    internal DialogModel GetLoadCombinations() => new DialogModel(() => BuildingStore.Concat(braceRows).Concat(Annotations).Concat(parentLayer).Concat(Elements).ToList());
+
+    // Centre of mass and sway limit: storey quantities, shown over the storeys (as the storey table, tag "9").
+    internal SortedObservableList<StoryInfo> GetCenterMassModel() => UIListStories;
+    internal SortedObservableList<StoryInfo> GetLimitSwayModel() => UIListStories;
+    // Column and beam ultimate forces: the frames the forces are read for, the columns and the beams of the storey structures,
+    // picked as the main window's Select Columns / Select Beams spell them out (WinMain.24, WinMain.DelegateCache: a column's
+    // ends share X and Y; a beam is a non-vertical line with both ends on one storey at one Z).
+    private IEnumerable<NodeMerger> GetStoreyFrames() => Containers.Where(container => ElementRules.Any(story => story.GetOwnerNode() == container)).SelectMany(container => container.GetChildren()).OfType<NodeMerger>();
+    private static bool IsColumnFrame(NodeMerger line) => line.GetStartEndpoint().GetX() == line.GetEndEndpoint().GetX() && line.GetStartEndpoint().GetY() == line.GetEndEndpoint().GetY();
+    internal IEnumerable<NodeMerger> GetColumnUltimateForcesModel() => GetStoreyFrames().Where(IsColumnFrame).ToList();
+    internal IEnumerable<NodeMerger> GetBeamUltimateForcesModel() => GetStoreyFrames().Where(line => !IsColumnFrame(line) && ReferenceEquals(line.GetStartEndpoint().GetStory(), line.GetEndEndpoint().GetStory()) && line.GetStartEndpoint().GetZ() == line.GetEndEndpoint().GetZ()).ToList();
+    // Frame beams and frame columns: the two frame-section lists no other dialog opens (BuildSummaryResults over CalcerSource,
+    // the sections the beam tools place from through ResultColumnsByCode; BuildDetailResults over ResultsDetailList).
+    internal SortedObservableList<NamedItem3> GetFrameBeamsModel() => BuildSummaryResults();
+    internal SortedObservableList<NamedItem3> GetFrameColumnsModel() => BuildDetailResults();
+    // Column rebar ratio: the building's own rows (MaxRebarRatio/MinRebarRatio, which the column design reads, WinMain.5).
+    internal IEnumerable<AnnotationToolCommand> GetColumnRebarRatioModel() => new[] { this };
+    // Member sizes: the structural section list with its add command (StructSections over PrimarySource).
+    internal SortedObservableList<PrimaryItem> GetMemberSizesModel() => StructSections();
+    // Snap, log and report settings: the drawing context (units, arc segmentation, pen sets: ContextKey), the save slot the
+    // model keeps, and the design summary entries whose region row places them on the report page (ListEntry).
+    internal IEnumerable<ContextKey> GetSnapSettingsModel() => new[] { GetPenSet() };
+    internal IEnumerable<SaveSlot> GetLogSettingsModel() => new[] { saveSlot };
+    internal SortedObservableList<ListEntry> GetReportSettingsModel() => UIList_Daftarchehs;
+
+    // ---- Before the building is written (WinMain.32 SaveContext.Save) ----
+    /// <summary>A part of the building that keeps state outside it and writes it back before the building is saved.</summary>
+    internal interface ISaveListener
+    {
+        void __nfa51ed7803409dd252550ecd();
+    }
+
+    // The two optional parts the save tells first (skipped when null): nothing attaches one yet.
+    [NonSerialized]
+    internal ISaveListener dje_zKV9Z25VS5M7JVD58YHF25_ejd;
+    [NonSerialized]
+    internal ISaveListener dje_zYS3WGXZ5FQK9GYL2W2LBQ_ejd;
 }

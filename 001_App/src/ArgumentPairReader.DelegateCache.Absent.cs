@@ -349,5 +349,57 @@ internal sealed partial class ArgumentPairReader {
 		{
 			return b.ReadValue(BuildingLevel.DynamicValue);
 		}
+
+		// ImportGeometry's (MainWindow1.xaml.cs) sections and rows whose names no first-commit code holds: neither
+		// importer spells them out and nothing writes this text, so each filter takes its section or row by the shape of
+		// what the loop reads from it (AddCommand makes numbers double and leaves text a string). The program row: the
+		// loop reads the first character of its third argument, a text.
+		internal bool MatchesStateC(InvocationText b)
+		{
+			return b.arguments.Count > 2 && b.arguments[2] is string text && text.Length > 0;
+		}
+
+		// The storeys: every row gives a name first and a height third. The point section (named in the method) has rows
+		// of the same shape; of the rest, the storeys are the first such section of the file, and First() takes it.
+		internal bool MatchesModeF(ParsedCommand b)
+		{
+			return b.Name != StringDecoder.GetString(994758409) && b.Items.Count > 0
+				&& b.Items.All(item => item.arguments.Count > 2 && item.arguments[0] is string && item.arguments[2] is double);
+		}
+
+		// The polylines: each row read (more than three arguments) gives its name, then at the third place the point count
+		// n, the n point names and the n storey indices.
+		internal bool MatchesModeI(ParsedCommand b)
+		{
+			IEnumerable<InvocationText> rows = b.Items.Where(item => item.arguments.Count > 3);
+			return rows.Any() && rows.All(item => item.arguments[0] is string && item.arguments[2] is double count && count >= 1
+				&& item.arguments.Count >= 3 + 2 * (int)count
+				&& item.arguments.Skip(3).Take((int)count).All(name => name is string)
+				&& item.arguments.Skip(3 + (int)count).Take((int)count).All(level => level is double));
+		}
+
+		// The defaults and, for an older file, the group names: the loops keep only the text first argument of a row (and
+		// nothing reads the lists they fill), so the sections are those the method does not name that give such rows.
+		internal bool MatchesModeG(ParsedCommand b)
+		{
+			return !IsNamedGeometrySection(b) && b.Items.Any(MatchesStateD);
+		}
+
+		internal bool MatchesStateD(InvocationText b)
+		{
+			return b.arguments.Count > 0 && b.arguments[0] is string;
+		}
+
+		internal bool MatchesModeH(ParsedCommand b)
+		{
+			return !IsNamedGeometrySection(b) && b.Items.Count > 0 && b.Items.All(MatchesStateD);
+		}
+
+		// The sections ImportGeometry finds by name: program, units, the three group sections, points, lines, frames, areas.
+		private static bool IsNamedGeometrySection(ParsedCommand b)
+		{
+			return new[] { 994758018, 994811516, 994758479, 994758485, 994758499, 994758409, 994758437, 994758609, 994758626 }
+				.Any(id => b.Name == StringDecoder.GetString(id));
+		}
 	}
 }

@@ -106,7 +106,7 @@ internal sealed class EtabsVersionReader : CalcerEvaluator {
     }
 }
 [System.Serializable]
-internal abstract class CommandBase : CalcerBase {
+internal abstract partial class CommandBase : CalcerBase {
     protected CalcerCollection<ChildItem2> records;
     internal CommandBase(CalcerOwner context, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] dependencies) : base(context, command, dependencies) {
         this.records = new CalcerCollection<ChildItem2>(this, false, GetContext());

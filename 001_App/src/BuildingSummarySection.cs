@@ -341,10 +341,11 @@ internal sealed class BuildingSummarySection : RenderOptions
                     List<string> parts = new List<string>();
                     // Each cost line adds one amount with its unit. The parts are joined without a
                     // separator, so AddAmount supplies any spacing.
-                    foreach (CostLine line in model.Entries)
+                    // The set's lines are its factor entries: the factor, then the load case it weighs.
+                    foreach (FactorEntry line in model.Entries)
                     {
-                        double amount = PrilaFens.WinMain.MBuilding.GetValue(line, new CalcerKey[] { CostLine.AmountKey });
-                        UnitType unit = PrilaFens.WinMain.MBuilding.GetValue(line, new CalcerKey[] { CostLine.UnitKey });
+                        double amount = PrilaFens.WinMain.MBuilding.GetValue(line, new CalcerKey[] { FactorEntry.FactorKey });
+                        LoadCaseElement unit = PrilaFens.WinMain.MBuilding.GetValue(line, new CalcerKey[] { FactorEntry.TargetKey });
                         AddAmount(parts, amount, unit);
                     }
                     rows.Add((new ParagraphElement(string.Join(string.Empty, parts), cellContext, false, false, 0), new ParagraphElement(description, cellContext, false, false, 0)));
@@ -378,10 +379,11 @@ internal sealed class BuildingSummarySection : RenderOptions
                         + StringDecoder.GetString(994703517) + YesNo(fifthFlag)
                         + StringDecoder.GetString(994703527) + YesNo(sixthFlag);
                     List<string> parts = new List<string>();
-                    foreach (UnitItem entry in item.Entries)
+                    // The item's Entries hold LoadCaseEntry lines (its own file): the factor, then the load case.
+                    foreach (LoadCaseEntry entry in item.Entries)
                     {
-                        double amount = PrilaFens.WinMain.MBuilding.GetValue(entry, new CalcerKey[] { UnitItem.AmountKey });
-                        UnitType unit = PrilaFens.WinMain.MBuilding.GetValue(entry, new CalcerKey[] { UnitItem.UnitKey });
+                        double amount = PrilaFens.WinMain.MBuilding.GetValue(entry, new CalcerKey[] { LoadCaseEntry.FactorKey });
+                        LoadCaseElement unit = PrilaFens.WinMain.MBuilding.GetValue(entry, new CalcerKey[] { LoadCaseEntry.LoadCaseKey });
                         AddAmount(parts, amount, unit);
                     }
                     rows.Add((new ParagraphElement(string.Join(string.Empty, parts), cellContext, false, false, 0), new ParagraphElement(description, cellContext, false, false, 0)));
@@ -411,15 +413,16 @@ internal sealed class BuildingSummarySection : RenderOptions
     /// is positive; zero or negative amounts are appended without it. Example: amounts 2 then 3
     /// give "2 unit", then separator + "3 unit".
     /// </summary>
-    private static void AddAmount(List<string> parts, double amount, UnitType unit)
+    // Each part is "factor case": the lines of both parts are factor lines, so the "unit" is the load case, shown by its name.
+    private static void AddAmount(List<string> parts, double amount, LoadCaseElement unit)
     {
         if (amount > 0d && parts.Count > 0)
         {
-            parts.Add(StringDecoder.GetString(994703373) + amount.ToString() + StringDecoder.GetString(994829768) + unit.GetDisplayName());
+            parts.Add(StringDecoder.GetString(994703373) + amount.ToString() + StringDecoder.GetString(994829768) + unit.GetName());
         }
         else
         {
-            parts.Add(amount.ToString() + StringDecoder.GetString(994829768) + unit.GetDisplayName());
+            parts.Add(amount.ToString() + StringDecoder.GetString(994829768) + unit.GetName());
         }
     }
 

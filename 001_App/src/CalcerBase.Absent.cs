@@ -26,4 +26,20 @@ internal partial class CalcerBase
     {
         return __n4e5751d054e65b50b2e6f2b0();
     }
+
+    private ResourceKey identityKey;
+
+    /// <summary>
+    /// The object's own key: made once, kept with the object (saved with it), so names built from
+    /// it stay unique (BlockSource appends its id to its block names) and a table that records an
+    /// object by it finds the same object again (the analysis frames' keys, RebarSizingCommand).
+    /// </summary>
+    internal ResourceKey aqpa()
+    {
+        if (identityKey == null)
+        {
+            identityKey = new ResourceKey((byte)0);
+        }
+        return identityKey;
+    }
 }

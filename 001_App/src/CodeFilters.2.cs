@@ -1483,7 +1483,7 @@ internal sealed partial class CodeFilters
                 groupKey.Kind = kind;
                 // The material starts from the holder's key. Candidate profiles take precedence
                 // over it, and lanes are used only when there are no candidates.
-                MaterialEntry material = curve.GetFrame().ResolveCached((curve.GetHolders()[groupKey.Kind].GetInfo() as ValueSource).GetValueSource(), new QueryKey[] { KeyNames.damageChain });
+                ConvertedValue material = curve.GetFrame().ResolveCached((curve.GetHolders()[groupKey.Kind].GetInfo() as ValueSource).GetValueSource(), new QueryKey[] { KeyNames.damageChain });
                 DynamicValue[] candidates = curve.GetFrame().Bundles.Where(groupKey.IsKind).SelectMany(state => state.candidates).Select(DelegateCache.Instance.ProfileOfPairOf).Distinct().ToArray();
                 if (CollectionHelpers.HasElements(candidates))
                 {
@@ -1576,7 +1576,7 @@ internal sealed partial class CodeFilters
                     // The minimum height starts at 10000 and is lowered by every area's lowest
                     // point. If no areas exist it stays at 10000.
                     minimumHeight = Math.Min(minimumHeight, state.candidates.SelectMany(candidate => candidate.Item1.GetPointList().Select(point => point.Z)).Min());
-                    MaterialEntry areaMaterial = material;
+                    ConvertedValue areaMaterial = material;
                     if (CollectionHelpers.HasItems(state.candidates))
                     {
                         areaMaterial = curve.GetFrame().ResolveCached(state.candidates.First().Item1.GetFinish(), new QueryKey[] { MarkerPlot.MaterialKey });
@@ -1596,7 +1596,7 @@ internal sealed partial class CodeFilters
                 }
                 foreach (OffsetState state in curve.GetFrame().Bundles.Where(groupKey.IsKindD))
                 {
-                    MaterialEntry groupMaterial = material;
+                    ConvertedValue groupMaterial = material;
                     if (CollectionHelpers.HasItems(state.candidates))
                     {
                         groupMaterial = curve.GetFrame().ResolveCached(state.candidates.First().Item1.GetFinish(), new QueryKey[] { MarkerPlot.MaterialKey });
@@ -1618,7 +1618,7 @@ internal sealed partial class CodeFilters
                         // The bar spacing is Width*4 when there are two divisions or fewer.
                         // Otherwise it is (Width-2*Margin)/(Divisions-1). For example, width 10,
                         // margin 1 and 5 divisions give 8/4 = 2.
-                        ColumnDesign design = new ColumnDesign((EntityRegistry)GetSurface().GetSource().allies, GetSurface().GetSource(), StringDecoder.GetString(995023678) + (areaIndex++).ToString(), entity.GetSegment().Length - 2d * 0d, entity.Width, groupMaterial, entity.StartValue, entity.StartValue, entity.EndValue, (int)entity.Count, (int)entity.GetDivisions(), true, false, entity.Margin, 2d, 2d, true, entity.GetDivisions() <= 2d ? entity.Width * 4d : (entity.Width - 2d * entity.Margin) / (entity.GetDivisions() - 1d), entity.Depth, 15d, true, entity.GetOptions());
+                        ColumnDesign design = new ColumnDesign(GetSurface().GetSource().allies, GetSurface().GetSource(), StringDecoder.GetString(995023678) + (areaIndex++).ToString(), entity.GetSegment().Length - 2d * 0d, entity.Width, groupMaterial, entity.StartValue, entity.StartValue, entity.EndValue, (int)entity.Count, (int)entity.GetDivisions(), true, false, entity.Margin, 2d, 2d, true, entity.GetDivisions() <= 2d ? entity.Width * 4d : (entity.Width - 2d * entity.Margin) / (entity.GetDivisions() - 1d), entity.Depth, 15d, true, entity.GetOptions());
                         // Each group is placed at its segment midpoint, turned to the segment
                         // direction in degrees.
                         section.Place(design, 0d, 1d, false, (entity.GetSegment().P1.X + entity.GetSegment().P0.X) / 2d, (entity.GetSegment().P1.Y + entity.GetSegment().P0.Y) / 2d, direction * 180d / Math.PI, anyBraced ? (entity.IsBraced ? bracedGroupPens : plainGroupPens) : defaultPens);

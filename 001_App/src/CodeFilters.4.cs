@@ -13,6 +13,19 @@ internal sealed partial class CodeFilters
         public BuildingDB.DB.EtabsVersion Version;
 
         public CodeFilters Owner;
+
+        // The export's two passes over a story's regions, written as the same two passes over its fills: the slice pass
+        // takes a fill that is symmetric and has a contour (the inline filter beside it), the contour pass a fill with a
+        // contour (HasOwnerJoinOf). A region's category is read where a fill's contour is (the same two special names).
+        internal bool IsActiveItem(RegionProfile region)
+        {
+            return region.IsSymmetric && region.GetCategory() != null;
+        }
+
+        internal bool IsLiveItem(RegionProfile region)
+        {
+            return region.GetCategory() != null;
+        }
     }
 
     /// <summary>

@@ -7,7 +7,7 @@ using Dialogs;
 [Serializable]
 internal sealed class ColumnDesign : AngleKeys
 {
-	internal ColumnDesign(CalcerNode parent, AnnotationToolCommand command, string name, double start, double end, ConcreteMaterial source, Rebar roughness, Rebar width, Rebar height, int slope, int pressure, bool firstFlag, bool secondFlag, double diameter, double friction = 2d, double depth = 2d, bool isClosed = false, double margin = 10d, double tolerance = 10d, double flow = 15d, bool isEnabled = true, bool isReversed = true) : base(parent, command, name, start, end, source, firstFlag, secondFlag)
+	internal ColumnDesign(CalcerNode parent, AnnotationToolCommand command, string name, double start, double end, ConvertedValue source, Rebar roughness, Rebar width, Rebar height, int slope, int pressure, bool firstFlag, bool secondFlag, double diameter, double friction = 2d, double depth = 2d, bool isClosed = false, double margin = 10d, double tolerance = 10d, double flow = 15d, bool isEnabled = true, bool isReversed = true) : base(parent, command, name, start, end, source, firstFlag, secondFlag)
 	{
 		// IsReversed is only written when it differs from the true default, so reading it back
 		// must cope with no stored value.

@@ -1,5 +1,5 @@
 [System.Serializable]
-public sealed class ResourceKey : System.IEquatable<ResourceKey>
+public sealed partial class ResourceKey : System.IEquatable<ResourceKey>
 {
     private byte level;
     private System.Guid id;

@@ -4,4 +4,7 @@ internal sealed partial class DesignCodeKind
     // The code's sheet layouts, whose names must be unique (AnnotationToolCommand.Validate): the command list the layouts
     // are made in (CurveSourceBase.commandList).
     internal System.Collections.Generic.IEnumerable<CommandDescriptor> CodeItems => commandList;
+
+    // The import empties the code's items before the combinations and load cases they point at (ArgumentPairReader.5.cs).
+    internal bool ResetItems() => commandList.ClearItems();
 }

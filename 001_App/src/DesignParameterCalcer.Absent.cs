@@ -5,4 +5,7 @@ internal sealed partial class DesignParameterCalcer
     // constructor makes under PrimarySections and SecondarySections.
     internal System.Collections.Generic.IEnumerable<CommandDescriptor> FirstCodeItems => PrimarySections;
     internal System.Collections.Generic.IEnumerable<CommandDescriptor> SecondCodeItems => SecondarySections;
+
+    // The import empties both groups before the combinations and load cases they point at (ArgumentPairReader.5.cs).
+    internal bool ResetItems() => PrimarySections.ClearItems() & SecondarySections.ClearItems();
 }

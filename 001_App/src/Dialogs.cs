@@ -14,7 +14,7 @@ internal sealed class EmptyPayload
 }
 
 [System.Serializable]
-internal abstract class RequestHandlerBase : EntityRecord
+internal abstract partial class RequestHandlerBase : EntityRecord
 {
     /// <summary>
     /// Every handler passes load mode 1 and true to the base record; subclasses cannot choose

@@ -22,7 +22,9 @@ internal sealed partial class Dimension : ConvertedValue
 		});
 		// The tertiary property takes two sources: the fixed default cell and a value read through
 		// the Density key. Keep both in this order when editing.
-		new PropertyBinding(base.GetItem(OperatorKind.TertiaryProperty, false), OperatorKind.TertiaryProperty, new IValueSource[]
+		// Summed, as DeckFilledSection sums its sources on the same kind of slot (SumAggregator):
+		// with the Density literal at its default 0 the weight is the steel default of the cell.
+		new SumAggregator(base.GetItem(OperatorKind.TertiaryProperty, false), OperatorKind.TertiaryProperty, new IValueSource[]
 		{
 			densityCell,
 			densityValue

@@ -96,7 +96,10 @@ internal sealed class ElementClassifier : NodeBase
             // mode, so the same wall can change category when compact mode is toggled.
             if (element is OffsetKind offsetWall)
             {
-                if (offsetWall.HasOffset(App.Views.UIChanger.IsCompact() ? OffsetKind.CompactOffset : OffsetKind.StandardOffset))
+                // The wall's pair of view-dependent flags, read as DynamicValue reads them on the
+                // same wall (IsMirrored in compact mode, IsLocked otherwise; both set from the
+                // wall's "locked" argument).
+                if ((bool)offsetWall.atkl(App.Views.UIChanger.IsCompact() ? OffsetKind.IsMirrored : OffsetKind.IsLocked))
                 {
                     return new object[] {
                         new ElementTag(StructureKind.WallArchPartition)

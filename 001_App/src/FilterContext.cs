@@ -8,7 +8,7 @@ using Dialogs;
 /// cell depends on and shows the name and value as property rows.
 /// </summary>
 [Serializable]
-internal sealed class FilterContext : CalcerNode, IPropertyEntryList
+internal sealed partial class FilterContext : CalcerNode, IPropertyEntryList
 {
     /// <summary>
     /// The field is excluded from serialization, so handlers attached at run time are not persisted

@@ -14,6 +14,10 @@ internal sealed class MatFoundationElement : FoundMat
     internal static readonly CalcerKey SectionKey = CalcerKey.Framework(typeof(MatFoundationElement), "Section", typeof(ElementGroupCalcer));
     internal static readonly CalcerKey ThicknessKey = CalcerKey.Framework(typeof(MatFoundationElement), "Thickness", typeof(double));
     internal static readonly CalcerKey KindKey = CalcerKey.Framework(typeof(MatFoundationElement), "Kind", typeof(ArgKind));
+    // RegionProfile reads the mat's tooling (a ToolingSpec, which wraps an ArgKind) and, when there
+    // is one, a length: the mat's two values are its kind (an ArgKind) and its thickness.
+    internal static readonly CalcerKey amhg = CalcerKey.Framework(typeof(MatFoundationElement), "Tooling", typeof(ToolingSpec));
+    internal static CalcerKey amhh => ThicknessKey;
 
     internal readonly List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> Corners = new List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
 
@@ -23,6 +27,7 @@ internal sealed class MatFoundationElement : FoundMat
         SetCalcerLiteral(SectionKey, false, section);
         SetCalcerLiteral(ThicknessKey, false, thickness);
         SetCalcerLiteral(KindKey, false, kind);
+        SetCalcerLiteral(amhg, false, new ToolingSpec(kind));
         foreach (WeightedEntry entry in entries)
         {
             Corners.Add(new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));

@@ -11,7 +11,7 @@ using devDept.Geometry;
 using Dialogs;
 
 [Serializable]
-internal sealed class NTColumn : Assignment {
+internal sealed partial class NTColumn : Assignment {
   internal BinderBase sheet;
   internal NTColumn(NTStory b, AnnotationToolCommand e, string i, double m, double p, NTSectionColumn r, DisplayMode2 s, Comment x, params ICalcerHost[] y) : base(b, e, i, BlockKind.Column, y) {
     // The sheet is created before any values are set, because EvaluateInto and BuildNodes both

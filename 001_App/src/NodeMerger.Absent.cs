@@ -120,18 +120,26 @@ internal sealed partial class NodeMerger
         b.SetCalcerLiteral(key, false, items);
     }
 
-    // The property rows BuildItems lists under their obfuscated names. awwz..awxe are six
-    // consecutive names, and the six row builders of NodeMerger.cs that nothing else calls stand
-    // in the same order (Displacement, Rotation, Weight, Pattern, Color, Direction).
+    // The property rows BuildItems lists under their obfuscated names: the six row builders of
+    // NodeMerger.cs that nothing else calls, placed by their descriptor category (the fourth
+    // string), which a row shares with the rows of its group. awxb is shown under the gate
+    // (source named 994825198) under which FramePlanItem reads the merger's own height; Weight is
+    // the one number setting of the first group's category (994667459: Source, Enabled, Ratio..
+    // Offset) without a row. awxa sits among the Ratio..Offset rows: of the two state rows only
+    // Rotation has their category (Displacement's, 994801312, is no first-group row's).
     internal AlignmentProperty awwz() => CreateDisplacementItem();
     internal AlignmentProperty awxa() => CreateRotationItem();
     internal DoublePropertyItem awxb() => CreateWeightItem();
+    // awxe/awxc/awxd sit with the Display and Glyph rows, whose category (994802098) is, of the
+    // six, that of Direction, Pattern and Color; BuildWallPolygons reads Direction and then the
+    // two extensions as one offset setting, the order of these rows.
     internal DoublePropertyItem awxc() => CreatePatternItem();
     internal DoublePropertyItem awxd() => CreateColorItem();
     internal CalcItem<OffsetSpec> awxe() => CreateDirectionItem();
 
-    // The row shown while the parts are chained: the label row, the one builder of
-    // NodeMerger.4 that BuildItems otherwise leaves out (and the only one made read-only).
+    // The row shown while the parts are chained (chainedParts): the Label row, bound to
+    // LabelProperty, which the constructor sets from the same isChained flag; it is read-only,
+    // as the flag is fixed when the merger is made.
     internal AlignmentProperty awoj() => CreateLabelItem();
 
     // The matching pair shows the Data row, any other pair the Format row (in the form of the
@@ -159,9 +167,10 @@ internal sealed partial class NodeMerger
         }
     }
 
-    // The two extensions of a wall beyond its faces that BuildWallPolygons reads right after the
-    // offset reference (Direction): the two number settings whose rows follow the Direction row
-    // (awxe, awxc, awxd), Pattern and Color, kept under the names the builder uses.
+    // The two extensions of a wall beyond its faces that BuildWallPolygons reads with the offset
+    // reference (Direction): the two length settings of Direction's category (994802098) that no
+    // other row shows (Spacing, Header and Glyph have their rows), Pattern and Color. Left before
+    // right follows their declaration and rows (awxc, awxd); nothing else tells the two apart.
     internal static TypedValueNode LeftExtensionKey => Pattern;
     internal static TypedValueNode RightExtensionKey => Color;
 

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 /// Abstract base that always passes true as the last base-constructor argument.
 /// </summary>
 [Serializable]
-internal abstract class PersistentBase : BeamLoad
+internal abstract partial class PersistentBase : BeamLoad
 {
 
 

@@ -65,4 +65,7 @@ internal sealed partial class PlacementCalcer
     /// anchor on another element); the delete command reattaches an annotation whose other end is gone.
     /// </summary>
     internal CalcerHolder<PlacementCalcer> Connection => parentHolder;
+
+    /// <summary>A placement is a point of the model (the storey's points are placements, see AddPoint).</summary>
+    internal override bool IsPoint() => true;
 }

@@ -12,14 +12,14 @@ using devDept.Geometry;
 internal sealed class PolygonArea : CalcerBase
 {
     internal static readonly CalcerKey PointsKey = Key("Points", typeof(Point3D[]));
-    internal static readonly CalcerKey MaterialKey = Key("Material", typeof(MaterialEntry));
+    internal static readonly CalcerKey MaterialKey = Key("Material", typeof(ConvertedValue));
 
     private static CalcerKey Key(string name, Type valueType)
     {
         return CalcerKey.Framework(typeof(PolygonArea), name, valueType);
     }
 
-    internal PolygonArea(CalcerNode owner, AnnotationToolCommand command, string name, Point3D[] points, MaterialEntry material, params ICalcerHost[] hosts) : base(owner, command, hosts)
+    internal PolygonArea(CalcerNode owner, AnnotationToolCommand command, string name, Point3D[] points, ConvertedValue material, params ICalcerHost[] hosts) : base(owner, command, hosts)
     {
         SetCalcerLiteral(ItemCountKey, false, name);
         SetCalcerLiteral(PointsKey, false, points);

@@ -14,7 +14,7 @@ using WK.Libraries.BetterFolderBrowserNS;
 /// Browse and Open both read the FolderPath property.
 /// </summary>
 [Serializable]
-internal sealed class ProgramOptions : EntityBase
+internal sealed partial class ProgramOptions : EntityBase
 {
     private AnnotationToolCommand owner;
     internal System.Collections.ObjectModel.ObservableCollection<string> Paths;

@@ -553,10 +553,13 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         foreach (DynamicValue item in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsFlaggedQu))
         {
+            // The column's two loads: its only number keys, both in the force unit (Total);
+            // LengthLimit (1500 by default) is the weight, WidthLimit (400) the extra load, in the
+            // order the class declares them.
             double columnExtra = item.EvaluateQuery(item.GetPrimaryKey(),
-                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnEntity.amca });
+                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnEntity.WidthLimit });
             double columnWeight = item.EvaluateQuery(item.GetPrimaryKey(),
-                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnEntity.ambz });
+                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnEntity.LengthLimit });
             double shift = item.Shift;
             double finishPressure = 0d;
             if (item.GetFinish() != null)
@@ -857,8 +860,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 if (item.Hatch != null)
                 {
+                    // The band's one number key: its weight per area (the layers' thickness times
+                    // density, ItemInitializer), loaded as ArgSet's SortOrderProperty is above.
                     double bandValue = item.EvaluateQuery(item.Hatch,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BandPlot.aset });
+                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BandPlot.GroupKey });
                     // The band value is applied only when the finish's aqsa flag is set; otherwise
                     // the label carries 0 but the load object keeps the band value.
                     double appliedValue = item.GetFinish().IsRootItem() ? bandValue : 0d;
@@ -943,9 +948,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         internal bool IsQuEntityCopy2(StructuralMember member) => member is DynamicValue;
 
-        internal bool IsFlaggedQu(StructuralMember member) => member is DynamicValue wire && wire.IsCapped();
+        // The flag is IsConnected, which a DynamicValue sets exactly when its source (primary key)
+        // is a ColumnEntity: the flagged pass reads ColumnEntity's keys from the primary key.
+        internal bool IsFlaggedQu(StructuralMember member) => member is DynamicValue wire && wire.IsConnected;
 
-        internal bool IsUnflaggedQu(StructuralMember member) => member is DynamicValue wire && !wire.IsCapped();
+        internal bool IsUnflaggedQu(StructuralMember member) => member is DynamicValue wire && !wire.IsConnected;
 
         internal bool IsAlpEntity(StructuralMember member) => member is FramePlanItem;
 

@@ -298,15 +298,18 @@ internal sealed partial class RegionBuilder2
     /// The earth pressure at one depth of a wall below an edge of the soil: a PressureLoad made
     /// from the soil sheet and the edge (its start station the level z, its end the top of the
     /// soil, its elevation the water level, its span the soil depth; the sheet's unit weight,
-    /// friction angle and cohesion; the edge's surcharge; the sheet's soil kind; the layout's
-    /// wall roughness factor and the engine's minimum rate) and its four parts in the order the
-    /// walls add them up (the soil pressure, the water pressure, the surcharge, the active
-    /// pressure). A layered sheet takes its unit weight and friction angle from the layer the
-    /// depth lies in (the layers are ordered by their depth).
+    /// friction angle and cohesion; the edge's surcharge; the sheet's soil kind; the engine's
+    /// seismic acceleration and the layout's factor, in the order PressureLoad takes them) and its
+    /// four parts in the order the walls add them up (the soil pressure, the water pressure, the
+    /// surcharge, the active pressure). A layered sheet takes its unit weight and friction angle
+    /// from the layer the depth lies in (the layers are ordered by their depth).
+    /// The acceleration (0.2 to 0.35) goes to PressureLoad's Roughness: its seismic active
+    /// pressure takes the angle atan(0.2 x Roughness / 0.35), scaled to the largest acceleration;
+    /// as the MinimumRate floor (pressure >= rate x depth) it would outweigh any soil pressure.
     /// </summary>
     private (double, double, double, double, PressureLoad) ComputeStripLoads(double z, double top, double waterLevel, double depth,
         double unitWeight, double frictionAngle, double cohesion, double surcharge, DirectionInfo soilKind,
-        double minimumRate, double roughness, List<(double, double, double)> layers)
+        double roughness, double minimumRate, List<(double, double, double)> layers)
     {
         if (layers != null)
         {

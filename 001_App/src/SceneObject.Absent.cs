@@ -10,4 +10,13 @@ internal abstract partial class SceneObject
     internal static readonly CalcerKey RatioExceededKey = CalcerKey.Framework(typeof(SceneObject), "RatioExceeded", typeof(bool));
 
     internal static readonly CalcerKey DetailedKey = CalcerKey.Framework(typeof(SceneObject), "Detailed", typeof(bool));
+
+    /// <summary>
+    /// The key the analysis tables record a plan element by: the main window writes it for each
+    /// pier (Layers[name] = Get4DesignInfo()) and finds the element again by GetKey(), so both
+    /// give the object's own key (aqpa), which RebarSizingCommand compares with the same table.
+    /// </summary>
+    internal ResourceKey Get4DesignInfo() => aqpa();
+
+    internal ResourceKey GetKey() => aqpa();
 }

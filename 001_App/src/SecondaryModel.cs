@@ -7,7 +7,7 @@ using Dialogs;
 /// the model-text importer sets its mode and scale and adds the lines it reads.
 /// </summary>
 [Serializable]
-internal sealed class SecondaryModel : CalcerBase
+internal sealed partial class SecondaryModel : CalcerBase
 {
     internal static readonly CalcerKey ModeKey = CalcerKey.Framework(typeof(SecondaryModel), "Mode", typeof(DynamicResult29));
 
@@ -19,7 +19,10 @@ internal sealed class SecondaryModel : CalcerBase
         : base(owner, command, name, hosts)
     {
         Children = new CalcerCollection<FactorEntry>(this, true, GetContext());
+        OnCreated();
     }
+
+    partial void OnCreated();
 
     /// <summary>Adds a factor line for the load case, as the mass source's SetWeight adds its line.</summary>
     internal void SetFactor(LoadCaseElement loadCase, double factor)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 [System.Serializable]
-internal sealed class SlabCommand : EvaluatorBase {
+internal sealed partial class SlabCommand : EvaluatorBase {
     private CalcerList<Dialogs.ICalcerHost> Corners;
     internal SlabCommand(CalcerNode b, AnnotationToolCommand e, string i, double m, double p, double r, double s, Dimension x, bool y, bool z ) : base(b, e, i, x, y) {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(995045820));

@@ -38,4 +38,11 @@ internal sealed partial class StoryInfo {
     internal BuildingElement[] GetDrawingScope() => LoadMaterial();
 
     internal BuildingElement[] GetMaterialType() => LoadMaterial();
+
+    /// <summary>
+    /// The storey's attribute row: its category (the storey's kind among the command's slab
+    /// decks), the one classifying setting among its rows. RegionBuilder2's cached lambda takes
+    /// the row's Value, as a row's value is read (object).
+    /// </summary>
+    internal CalcItem<BlockSource> GetAttribute() => CreateCategoryRelation();
 }

@@ -80,3 +80,9 @@ global using AttachedElement = PlacementCalcer;
 global using dje_zUGX3KRS64QJ7W8H85X2DTENUPBE5MWJCJ3_ejd = TextBinder; // NamedItem3 builds it on CalcerBase.aqow with itself, as SceneObject builds TextBinder on the same key
 // SensitivityMeasureSet.CalculateResults builds its result with exactly the eleven values SeismicCoefficient takes, in its order and types (name, curve, factor, shift 0.2-0.35 = acceleration, scale, ChoiceValue, ItemSlot, BucketItem of system code 17, bool, double, Coordinate2); nothing else builds SeismicCoefficient.
 global using SensitivityMeasureItem = SeismicCoefficient;
+// The picker of an NT column offers the range blocks of the command's menu: TermEquation is the block kind that holds a range (each of its forms sets Assignment.RangeKey), and its reference form is the menu's reference block.
+global using RangeReference = TermEquation;
+// ValueSource builds one of three KeyNames kinds by its value kind (ContainerNode2, ListKeys, SlotKeys) with (slot, model, name): RoundingSettings is the third KeyNames kind, with exactly that constructor, and nothing else builds it.
+global using ListKeys = RoundingSettings;
+// SettingKey builds PointListBinding on NamedItem3.PointList with (slot, key), as the other sections build ListEvaluator on the same key from their children.
+global using PointListBinding = ListEvaluator;

@@ -80,3 +80,5 @@ global using EntityContext = CalcerNode;
 // The property item of the registration hooks (Dialogs.DUPI) under the name a load-case sheet gives it.
 // The valuation a sensitivity measure set hands to its result is the curve SeismicCoefficient (= SensitivityMeasureItem) takes in that place.
 global using ValuationData = CurveData;
+// The rotate-copy tool deletes its unlocked originals that are no annotations as "drawing entities"; its twin, the mirror tool, deletes the same originals as DatabaseObject (= CalcerNode), and CalcerNode.Delete refuses a protected (locked) node.
+global using DrawingEntity = CalcerNode;

@@ -283,6 +283,37 @@ using OxyPlot.Series;
 			}, null, null, null, false);
 		}
 
+		// The three lost commands of BuildActionList make the area kinds the model holds beside the four above: the
+		// two-way and the one-way ribbed slab (CurvedEntity, OneWay off and on, as ArgumentPairReader builds a waffle
+		// and a ribbed slab) and the solid deck (DeckSolidSection). No first-commit code holds a default name or history
+		// text of their own, so each takes those of its family's command above: the slab's for the ribbed slabs, the
+		// unfilled deck's for the solid deck.
+		private void OnPauseCase(IEnumerable b)
+		{
+			CurvedEntity waffle = new CurvedEntity(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994742265), 1, false, true, string.Empty), GetRecordSet());
+			waffle.SetCalcerLiteral(CurvedEntity.OneWay, false, false);
+			GetHistory().RecordChange(StringDecoder.GetString(994742231));
+			GetHistory().Commit();
+		}
+
+		private Action<IEnumerable> ResolveResumeHandler()
+		{
+			return delegate(IEnumerable b)
+			{
+				CurvedEntity ribbed = new CurvedEntity(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994742265), 1, false, true, string.Empty), GetRecordSet());
+				ribbed.SetCalcerLiteral(CurvedEntity.OneWay, false, true);
+				GetHistory().RecordChange(StringDecoder.GetString(994742231));
+				GetHistory().Commit();
+			};
+		}
+
+		private void OnSkipCase(IEnumerable b)
+		{
+			new DeckSolidSection(Sections, this, CreateUniqueName(Sections, StringDecoder.GetString(994741875), 1, false, true, string.Empty), GetRecordSet());
+			GetHistory().RecordChange(StringDecoder.GetString(994741764));
+			GetHistory().Commit();
+		}
+
 		/// <summary>
 		/// Whether a point lies on a segment: its foot on the segment's line falls between the two
 		/// ends (tolerance, a fraction of the length, is the slack at each end) and the point is no

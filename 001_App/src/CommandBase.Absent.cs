@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+/// <summary>Members of the child-item commands that their callers name and their file does not hold.</summary>
+internal abstract partial class CommandBase
+{
+    // The choices a row offers from this command's child items (ProfileKey.ListLiteral: GetListTool().CreateGroup();
+    // Annotation.PropertyChildren: GetChildTemplates().AsOptions()): the command's own list of them (BuildQuery), the list
+    // titled 994745018 as those rows are.
+    internal SortedObservableList<ChildItem2> CreateGroup() => BuildQuery();
+    internal SortedObservableList<ChildItem2> AsOptions() => BuildQuery();
+
+    /// <summary>The child items themselves (the records BuildQuery lists).</summary>
+    internal new IEnumerable<ChildItem2> GetChildren() => records;
+}

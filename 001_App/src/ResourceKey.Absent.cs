@@ -1,0 +1,11 @@
+/// <summary>Members of the resource key that its callers name and its file does not hold.</summary>
+public sealed partial class ResourceKey
+{
+    /// <summary>
+    /// The key's id (BlockSource appends it to its block names, so each block name is unique to its object's key).
+    /// </summary>
+    internal System.Guid aixe()
+    {
+        return GetId();
+    }
+}
