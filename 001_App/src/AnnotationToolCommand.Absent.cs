@@ -44,7 +44,10 @@ internal sealed partial class AnnotationToolCommand
     internal System.Collections.Generic.IEnumerable<SceneObject> GetObjects() => SelectAllItems();
     internal System.Collections.Generic.IEnumerable<SceneObject> GetElements() => SelectAllItems();
 
-    // The lists offered in the property grids (the order of the list builders).
+    // The lists offered in the property grids: each row's item type (CalcItem<T>: ITagged AxisKind3, RecordSchema NodeMerger /
+    // IFlaggedElement / AreaRef, SceneObject ItemCalcer) has exactly one list builder of that type here. ahct: the group window
+    // (ShapeListWindow) lists it and deletes a picked group from both scopes (atjz on the building and on GetPrimaryKey()),
+    // so it is the merged list of the two scopes' groups.
     internal SortedObservableList<AxisKind3> ahbz() => Struct_Br_Sections();
     internal SortedObservableList<NodeMerger> ahcg() => Horizontal_Stiffener();
     internal SortedObservableList<IFlaggedElement> ahci() => Vertical_Stiffener();
@@ -210,14 +213,19 @@ internal sealed partial class AnnotationToolCommand
     // SymbolNode2 leaves out of the groups an object shares; the document's only single MaterialGroup.
     internal MaterialGroup GetActiveItem() => GetThirdEntity();
 
-    // The keys that tie the rule nodes together (made in the static constructor as KeyNode1..3,
-    // in the order the rules use them).
+    // The keys that tie the rule nodes together (made in the static constructor as KeyNode1..3).
+    // KeyNode1 is the storey key: its title id 994818957 is the storey caption (StopLayout names new storeys with it,
+    // StoryDriftTable heads its storey column with it), a storey is written under it (StoryInfo: detailCalcer ParentKey = the
+    // storey; GroupCalcerBase: (agpp, story)) and the rule hosts hold the default storey settings under it (frameRule, Amount 300).
     private static LiteralValue FrameRuleKey => KeyNode1;
     private static LiteralValue SectionKey => KeyNode2;
     // The same key as the finish/texture reports take an element's section under (PrilaFens/WinMain_6.cs).
     internal static LiteralValue Section => KeyNode2;
     private static LiteralValue WallRuleKey => KeyNode3;
     // The same two keys under the names the storey's own calcers chain by (StoryInfo.cs: Parent as FrameRule, Source as WallRule).
+    // WallRuleKey and SourceKey are one key by the query both spell out: it holds the parent host, and the storey is read through
+    // it (braceRule: FrameRuleKey by [WallRuleKey, FrameRuleKey]; StoryInfo's totalCalcer: ParentKey by [SourceKey, ParentKey]).
+    // Which of KeyNode2..4 it is rests on the order the rules use them only (a doubt; only the captions depend on it).
     internal static LiteralValue ParentKey => KeyNode1;
     internal static LiteralValue SourceKey => KeyNode3;
     // The storey key as the storey's groups store/read it (GroupCalcerBase, PointTupleConverter, BuildingRuleEvaluator).
@@ -277,8 +285,11 @@ internal sealed partial class AnnotationToolCommand
     // AddLocationSet: GetTool().BuildMenu() minus the cases already taken).
     internal SortedObservableList<Assignment> GetResultColumns() => BuildMenu();
 
-    // The load cases of the combinations, by their obfuscated names (declaration order) and by
-    // the names the combination builders use.
+    // The load cases of the combinations, by their obfuscated names and by the names the combination builders use. Evidence
+    // for the obfuscated ones: the generate-four commands (AnnotationToolCommand.6.cs/.7.cs) spell out the same combinations as
+    // BuildScene's defaults (same name suffixes 994730931/589/607/617, same envelope suffixes): base cases at 1.0, then the
+    // ghost layers at 0.2 (GhostLayerThree and Five stand in place), the offset case, the linked case (its envelope partner
+    // LinkedPlotB / LinkedPlotD names it) and the soil cases (MarkerPlotB and D stand in place).
     private Assignment agrt => BaseLayerOne;
     private Assignment agru => BaseLayerTwo;
     private Assignment agrv => BaseLayerThree;
@@ -410,7 +421,10 @@ internal sealed partial class AnnotationToolCommand
     // the metric force unit) and the moment unit (Summary, the metric force times the metre).
     internal static ComparableItem Standard4 => Total;
     internal static ComparableItem Standard5 => Summary;
-    // Plain factors and ratios (a weight, a rate, a numeric factor, a default scale): the dimensionless unit.
+    // Plain factors and ratios (a weight, a rate, a numeric factor, a default scale): the dimensionless unit. Evidence is the
+    // name the code gives each row: Factor; Rate (ItemRateCalcer.BaseRate); NumericType (GridSheet.FactorKey); DefaultValueKind
+    // (EdgeRef.ScaleLiteral, a scale). DefaultCommand and the two LiteralCalcModel units have no such name (a doubt); no unit
+    // can be made without a name id of its own, so they stay on the plain number.
     internal static ComparableItem Factor => Standard2;
     internal static ComparableItem Rate => Standard2;
     internal static ComparableItem NumericType => Standard2;
@@ -432,14 +446,24 @@ internal sealed partial class AnnotationToolCommand
     // ILClass's third weight row beside the gram and pound per cubic centimetre: the third unit weight, per cubic metre.
     internal static ComparableItem TertiaryCategory => GramPerCubicMeter;
 
-    // ---- The static keys under their obfuscated names (declaration order: Tolerance agpl, random agpm, modelData agpn,
-    // OwnerKey agpo, KeyNode1 agpp, KeyNode2 agpq, KeyNode3 agpr, KeyNode4 agps) ----
+    // ---- The static members under their obfuscated names ----
+    // agpl: the tolerance the region split merges its points within (AnnotationToolCommand.2.cs: SplitContour's model
+    // tolerance), the model's point tolerance that RoundValue and Snap round to (Tolerance, 1E-07).
     internal static double agpl => Tolerance;
+    // agpn: the caller reads ModelData2's own member off it (SectionCalculator: agpn.dje_zN8YLUJK...), and modelData is the
+    // building's ModelData2.
     internal ModelData2 agpn => modelData;
-    internal static LiteralValue agpq => KeyNode2;
+    // agpr: a scene object writes its parent structure under it (SceneObject: SetCalcerLiteral(agpr, true, element)), the parent
+    // host the rule hosts read the storey through (WallRuleKey / SourceKey above).
     internal static LiteralValue agpr => KeyNode3;
-    internal static LiteralValue agps => KeyNode4;
-    // The value a condition rule reads from its host (ConditionRule.TryGetValue): the section key the scene objects are ruled by.
+    // agpq and agps: no other code writes or reads them, so they are keys of their own (a join with KeyNode2/KeyNode4 rested
+    // on declaration order only; with agpq = KeyNode2 = Value the condition rule would read its own key). agpq is the key a
+    // scene object's ConditionRule gives a value (the host's Value when it has one, SceneObject.cs); agps is the key the object's
+    // own keys host points back at the object by (SceneObject.cs: keys.SetCalcerLiteral(agps, true, this)).
+    internal static readonly LiteralValue agpq = CalcerKey.Framework(typeof(AnnotationToolCommand), "Condition", typeof(object));
+    internal static readonly LiteralValue agps = CalcerKey.Framework(typeof(AnnotationToolCommand), "Object", typeof(CalcerKeys2));
+    // The value a condition rule reads from its host (ConditionRule.TryEvaluate): of the keys the scene objects' rule host gives
+    // them (wallRule: the storey, the section path, the owner), the section key, the one not fixed by a literal (a doubt).
     internal static LiteralValue Value => KeyNode2;
 
     /// <summary>The line colour of a new section or sheet (CalcerKeys2.atjg): drawn from the document's seeded Random, opaque.</summary>
@@ -681,7 +705,9 @@ internal sealed partial class AnnotationToolCommand
     // The document keeps six design-code lists (DimensionLayers1..6, of DimensionLayer) each followed by a holder of one
     // item (layerItemsA..F), as it keeps a material list followed by the holders of its default materials (nodeSet,
     // jointSet ...). The selected code of a kind is the holder's item, made in its list on first use. The validation names
-    // the codes in the order concrete frame, steel frame, shear wall: the first three lists.
+    // the codes in the order concrete frame, steel frame, shear wall: the first three lists. (Which list holds which kind rests on
+    // order only, a doubt: the first commit's code ribbon, WinMain_PageCode, has six codes, concrete, composite beam, steel, shear
+    // wall, slab, foundation; no code reads a list by its number, so only where a saved code is kept depends on it.)
     /// <summary>
     /// The concrete frame design code (the keys WinMain.Shear reads: design type, interaction, angle ratio, column and beam
     /// sections, result, the two checks). Made with the resistance factors (0.9, 0.65, 0.75 ...) of concrete design.
@@ -898,17 +924,25 @@ internal sealed partial class AnnotationToolCommand
     private void UpdateCombinations() => ResolveCallSites();
 
 
-    // ---- The element hosts and parameter defaults under their obfuscated names ----
-    // The names run in declaration order through each parameter list's members (builder, add handler, default item, list:
-    // numeric ends with ahgr, hinge with ahie), so ahgq is the numeric default and ahid the hinge default; the element
-    // hosts before the hinge block are the last of the six element rule hosts (calcKeyA..F): the foundation elements
-    // (ahhz), the tagged elements (ahia) and the kinded elements (ahic). A host is made on first use like the document's
-    // other rule hosts (owner key = the building), as no default step makes it.
-    internal CalcerKeys ahgq() => primaryNumeric;
-    internal DynamicResult24 ahid() => hingeRule;
-    internal CalcerKeys2 ahhz() => calcKeyD ??= MakeRuleHost();
-    internal CalcerKeys2 ahia() => calcKeyE ??= MakeRuleHost();
-    internal CalcerKeys2 ahic() => calcKeyF ??= MakeRuleHost();
+    // ---- The element hosts and the child-item choices under their obfuscated names ----
+    // ahgq/ahid: the rows that offer child items (NodeMerger.ChoiceProperty; EntityRelation/ITagged.RawDesignResults) call one
+    // member on them for the list (__n37b3032...), with the very title of a CommandBase's child-item list (994745018, BuildQuery),
+    // and only the two CommandBase defaults hold ChildItem2s. The frame row takes the toolbar section, whose children are the
+    // frame kinds (beam, column, brace: ElementKind.Frame, as NodeMerger tags itself Frame); the area rows take the command menu.
+    // (A join with primaryNumeric/hingeRule rested on declaration order only and gave types without that member.)
+    internal ToolbarSection ahgq() => GetChildTemplates();
+    internal CommandMenu ahid() => GetListTool();
+    // ahhz/ahia/ahic: the rule host each element kind is made with (BasePlateElement, ITagged, IKindedElement), beside the scene
+    // objects' common host (wallRule, SceneObject). Nothing else names them and no default step makes them, so each is a host of
+    // its own, made on first use like the document's other rule hosts (owner key = the building). (A join with calcKeyD..F rested
+    // on declaration order only.)
+    private CalcerKeys2 basePlateHost;
+    private CalcerKeys2 taggedHost;
+    private CalcerKeys2 kindedHost;
+    private CalcerKeys2 placeholderHost;
+    internal CalcerKeys2 ahhz() => basePlateHost ??= MakeRuleHost();
+    internal CalcerKeys2 ahia() => taggedHost ??= MakeRuleHost();
+    internal CalcerKeys2 ahic() => kindedHost ??= MakeRuleHost();
 
     private CalcerKeys2 MakeRuleHost()
     {
@@ -959,10 +993,10 @@ internal sealed partial class AnnotationToolCommand
 
     // The placeholder's children row (IPlaceholder: EntityRelation.RawDesignResults) is the tagged element's row of the same
     // key and item type (ITagged.BuildListCalcer: ahid()), so it lists the same default's items.
-    internal DynamicResult24 BuildChildList() => ahid();
-    // The placeholder's base host (IPlaceholder) sits where the other elements take one of the six element rule hosts
-    // (ahhz, ahia, ahic: calcKeyD..F); the placeholder, a default element, takes the first of them.
-    internal CalcerKeys2 GetDefaultHost() => calcKeyA ??= MakeRuleHost();
+    internal CommandMenu BuildChildList() => ahid();
+    // The placeholder's rule host (IPlaceholder), in the place where the other element kinds take theirs (ahhz, ahia, ahic): a
+    // host of its own, made the same way.
+    internal CalcerKeys2 GetDefaultHost() => placeholderHost ??= MakeRuleHost();
 
 
     // The extra input of the three advanced settings dialogs (WinMain.26: the only branches that set one): the list the
@@ -1068,4 +1102,225 @@ internal sealed partial class AnnotationToolCommand
     internal ISaveListener dje_zKV9Z25VS5M7JVD58YHF25_ejd;
     [NonSerialized]
     internal ISaveListener dje_zYS3WGXZ5FQK9GYL2W2LBQ_ejd;
+
+
+    // ---- Groups, sections and load cases (list C, second pass) ----
+
+    /// <summary>
+    /// Whether the building takes a new group's condition (IsSatisfyRestrain, then every storey the same way): holding no value
+    /// for it, the building gets the condition's default, as the validation gives every storey each group's value
+    /// (ValidateElementRules); it is satisfied when the condition then gives a value here. The change is recorded, so
+    /// IsSatisfyRestrain takes it back when a later host refuses.
+    /// </summary>
+    internal bool IsSatisfyForSelection(CalcerKey condition)
+    {
+        if (condition == null)
+        {
+            return false;
+        }
+        if (IsEmpty(condition))
+        {
+            SetCalcerLiteral(condition, true, condition.DefaultValue);
+        }
+        return IsValid(condition);
+    }
+
+    /// <summary>
+    /// BuildScene's section pass, once every material and bar default exists: each frame section resolves its material again
+    /// (NamedItem3.CalcValueKey, the material the plan links read), so a section whose material was made after it is current.
+    /// </summary>
+    private void UpdateSections()
+    {
+        foreach (NamedItem3 section in CalcerSource.Concat(ResultsDetailList).Concat(ConnectionRules).ToArray())
+        {
+            section.IsValid(NamedItem3.CalcValueKey);
+        }
+    }
+
+    // BuildScene's group pass: every storey takes the value of each group of the scopes, the walk the validation makes
+    // (ValidateElementRules; it reports nothing).
+    private void UpdateGroups() => ValidateElementRules(new BuildOptions());
+
+    // The load patterns that have no load case of their own yet (a pattern's case bears its name: CalcContext.HasSameKind,
+    // as AddCaseAssignment names it).
+    private List<LoadCaseElement> GetPatternsWithoutCase()
+    {
+        return Columns.Where(pattern => !Blocks.Any(new CalcContext { Element = pattern }.HasSameKind)).ToList();
+    }
+
+    /// <summary>
+    /// The load-case list's first generate command (BuildMenu; status 994743382 as the combination generators): every load
+    /// pattern without a case gets its own, as each pattern the document makes does (AddCaseAssignment).
+    /// </summary>
+    private void UpdateFlows(System.Collections.IEnumerable b)
+    {
+        foreach (LoadCaseElement pattern in GetPatternsWithoutCase())
+        {
+            AddCaseAssignment(pattern);
+        }
+        GetDocument().RecordUndo(StringDecoder.GetString(994743856));
+        GetDocument().Refresh();
+    }
+
+    /// <summary>
+    /// The second generate command: the patterns without a case are offered in a check list (as the list's rename command offers
+    /// its pairs, CheckListDialog, titled with the command's own caption), and each one picked gets its case.
+    /// </summary>
+    private void PromptNewElements(System.Collections.IEnumerable b)
+    {
+        App.Views.CheckListDialog dialog = new App.Views.CheckListDialog(this, GetPatternsWithoutCase(), StringDecoder.GetString(994744642));
+        dialog.Owner = PrilaFens.WinMain.winMainThis.GetToppestDialog();
+        dialog.ShowDialog();
+        if (dialog.GetDialogAccepted())
+        {
+            IEnumerable<object> selected = dialog.GetSelectedItems();
+            if (selected != null)
+            {
+                foreach (LoadCaseElement pattern in selected.OfType<LoadCaseElement>())
+                {
+                    AddCaseAssignment(pattern);
+                }
+            }
+        }
+        GetDocument().RecordUndo(StringDecoder.GetString(994744642));
+        GetDocument().Refresh();
+    }
+
+    /// <summary>
+    /// The third combination generator (the combination lists' third generate command with its dialog 994730136, whose id is also
+    /// the prefix BuildScene seeds it with beside BuildLadder and BuildStructure, same arguments as BuildLadder): the ladder's
+    /// combinations with the two earthquake directions crossed. The five gravity cases are the ladder's; each lateral and uplift
+    /// case takes the X and the Y earthquake together at full scale (xScale, yScale) in the four sign pairs (+X+Y, +X-Y, -X+Y,
+    /// -X-Y), the paired cases of both directions at 1.4, and the soil cases loaded on the sides the two directions load (1.6)
+    /// and relieved on the others (0.9), as the ladder's derivations set them per direction. Names, the 0.35 switch of the dead
+    /// factors and the envelopes are the ladder's.
+    /// </summary>
+    private void BuildCrossLadder(ItemCollection<Annotation2> store, bool nodeFlag, string prefix, double spectralValue, double xScale, double yScale, double reserved, bool createEnvelopes)
+    {
+        ResolveCallSites();
+        List<Annotation2> combinations = new List<Annotation2>();
+        List<Annotation2> collected = new List<Annotation2>();
+        int counter = 1;
+        bool spectral = spectralValue == 0.35;
+
+        Annotation2 NewCombination()
+        {
+            int index = counter++;
+            return new Annotation2((AnnotationOwner)store, this, prefix + index.ToString(), true, false, false, true, AnnotationFlags.LinearAdditive, nodeFlag, false, false);
+        }
+
+        void Include(Annotation2 combination, object component, double factor)
+        {
+            if (component != null)
+            {
+                combination.AddComponent((AnnotationComponent)component, factor, false, false);
+            }
+        }
+
+        void IncludeDead(Annotation2 combination, double factor)
+        {
+            Include(combination, DeadCaseA, factor);
+            Include(combination, DeadCaseB, factor);
+            Include(combination, DeadCaseC, factor);
+            Include(combination, DeadCaseD, factor);
+        }
+
+        void IncludeSoil(Annotation2 combination, double fixedFactor)
+        {
+            Include(combination, MarkerPlotB, fixedFactor);
+            Include(combination, MarkerPlotC, fixedFactor);
+            Include(combination, MarkerPlotD, fixedFactor);
+            Include(combination, MarkerPlotE, fixedFactor);
+        }
+
+        void Register(Annotation2 combination)
+        {
+            combinations.Add(combination);
+            IEnumerable<Annotation2> nodes = CollectNodes(combination, nodeFlag);
+            if (nodes != null)
+            {
+                collected.AddRange(nodes);
+            }
+        }
+
+        // The gravity cases, as the ladder makes them.
+        Annotation2 first = NewCombination();
+        IncludeDead(first, 1.4);
+        IncludeSoil(first, 1.6);
+        Register(first);
+        foreach ((Assignment roof, double roofFactor, double liveB, double liveD, double coverFactor) in new[]
+        {
+            (GhostLayerSeven, 0.5, 1.6, 1.6, 1.6),
+            (GhostLayerFive, 0.5, 1.6, 1.6, 1.6),
+            (GhostLayerSeven, 1.6, 0.5, 0.5, 1d),
+            (GhostLayerFive, 1.6, 0.5, 0.5, 1d),
+        })
+        {
+            Annotation2 gravity = NewCombination();
+            IncludeDead(gravity, 1.2);
+            Include(gravity, GhostLayerOne, coverFactor);
+            Include(gravity, GhostLayerTwo, liveB);
+            Include(gravity, GhostLayerThree, coverFactor);
+            Include(gravity, GhostLayerFour, liveD);
+            Include(gravity, GhostLayerSix, coverFactor);
+            Include(gravity, roof, roofFactor);
+            IncludeSoil(gravity, 1.6);
+            Register(gravity);
+        }
+
+        // The crossed lateral (gravity present) and uplift (gravity relieved) families.
+        foreach (bool uplift in new[] { false, true })
+        {
+            foreach ((int signX, int signY) in new[] { (1, 1), (1, -1), (-1, 1), (-1, -1) })
+            {
+                Annotation2 lateral = NewCombination();
+                if (uplift)
+                {
+                    IncludeDead(lateral, spectral ? 0.69 : 0.9);
+                    Include(lateral, VerticalPlot, -1d);
+                }
+                else
+                {
+                    IncludeDead(lateral, spectral ? 1.41 : 1.2);
+                    Include(lateral, GhostLayerOne, 1d);
+                    Include(lateral, GhostLayerTwo, 0.5);
+                    Include(lateral, GhostLayerThree, 1d);
+                    Include(lateral, GhostLayerFour, 0.5);
+                    Include(lateral, GhostLayerSix, 1d);
+                    Include(lateral, GhostLayerSeven, 0.2);
+                    Include(lateral, VerticalPlot, 1d);
+                }
+                Include(lateral, LinkedPlotA, signX * xScale);
+                Include(lateral, LinkedPlotC, signY * yScale);
+                // A negative direction takes the alternate of its paired case, as the ladder's derivations do.
+                Include(lateral, signX > 0 ? PairPlotA : PairPlotB, 1.4);
+                Include(lateral, signY > 0 ? PairPlotC : PairPlotD, 1.4);
+                Include(lateral, MarkerPlotB, signX > 0 ? 1.6 : 0.9);
+                Include(lateral, MarkerPlotC, signX > 0 ? 0.9 : 1.6);
+                Include(lateral, MarkerPlotD, signY > 0 ? 1.6 : 0.9);
+                Include(lateral, MarkerPlotE, signY > 0 ? 0.9 : 1.6);
+                Register(lateral);
+            }
+        }
+
+        if (createEnvelopes)
+        {
+            if (CollectionHelpers.HasAny<Annotation2>(combinations))
+            {
+                Annotation2 envelope = new Annotation2((AnnotationOwner)store, this, StringDecoder.GetString(994745900) + prefix, false, false, false, false, AnnotationFlags.Envelope, nodeFlag, false, false);
+                foreach (Annotation2 combination in combinations)
+                {
+                    envelope.AddComponent((AnnotationComponent)combination, 1d, false, false);
+                }
+            }
+            if (CollectionHelpers.HasAny<Annotation2>(collected))
+            {
+                Annotation2 nodeEnvelope = new Annotation2((AnnotationOwner)store, this, StringDecoder.GetString(994733374) + prefix + StringDecoder.GetString(994733363), false, false, false, false, AnnotationFlags.Envelope, nodeFlag, false, false);
+                foreach (Annotation2 node in collected)
+                {
+                    nodeEnvelope.AddComponent((AnnotationComponent)node, 1d, false, false);
+                }
+            }
+        }
+    }
 }

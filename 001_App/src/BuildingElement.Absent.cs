@@ -70,4 +70,24 @@ internal sealed partial class BuildingElement
     {
         return Items.LastOrDefault();
     }
+
+    /// <summary>
+    /// Everything this storey holds: its elements and the points made on it (AddPoint makes them
+    /// with the storey as owner, and each placement enters the command's source table). The layout
+    /// copies a storey's points from this list (the CoordinateItems among the items).
+    /// </summary>
+    internal System.Collections.Generic.IEnumerable<object> GetItems()
+    {
+        System.Collections.Generic.IEnumerable<object> points = GetCommand()?.GetSourceTable()?.OfType<PlacementCalcer>().Where(p => ReferenceEquals(p.GetOwner(), this)) ?? Enumerable.Empty<PlacementCalcer>();
+        return Items.Cast<object>().Concat(points).ToArray();
+    }
+
+    /// <summary>
+    /// A ramp of this storey through the points given, with its section, floor cover and the
+    /// conditions at its two ends (the ramp tool's settings), as BuildFoundMat makes a mat.
+    /// </summary>
+    internal RampElement aywg(RequestHandlerBase section, ArgSet cover, EndConditionType leftEnd, EndConditionType rightEnd, params WeightedEntry[] points)
+    {
+        return new RampElement(this, section, cover, leftEnd, rightEnd, points);
+    }
 }

@@ -158,3 +158,6 @@ global using FeatureKey = CalcerKey;
 // ExistsCheck (GridLevelCommand.cs) is built as EtabsTableReader2 builds on ValueSourceBase: the
 // same four arguments (slot, key, false, label) and the same TryEvaluate override.
 global using CalcerCheck = ValueSourceBase;
+// DesignCodeKind's calcer on its layer's SectionKey, made as LayerBinding is made on a sheet's LayerKey (owner node,
+// key) and read by no one else: the layer's rows, the report of the sheet's own values (LayerBinding).
+global using LayerLink = LayerBinding;

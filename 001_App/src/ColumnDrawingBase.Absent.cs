@@ -15,6 +15,12 @@ internal abstract partial class ColumnDrawingBase
 
     internal static TypedValueNode akhu => CaptionDescriptor;
 
+    /// <summary>
+    /// The angle a grid node's marker is drawn at (AnalysisDrawing's grid pass): the node's own angle, which a placement
+    /// stores under DescriptionDescriptor (PlacementCalcer's constructor and its angle row) and the grid systems read there.
+    /// </summary>
+    internal static TypedValueNode LabelKey => DescriptionDescriptor;
+
     /// <summary>The objects a system links to (a dimension layout's openings); none by default.</summary>
     internal virtual IEnumerable<object> GetLinks()
     {

@@ -64,6 +64,82 @@ internal sealed class ScenarioIoCommands : ToolBase
 			b.SetKeepOpen(true);
 		}
 	}
+
+	/// <summary>
+	/// Export writes the entities that pass the export check to a file, Import reads such a file into the list given as
+	/// the parameter, and Clone adds a copy of each entity to the list that holds it. Files and copies are made with the
+	/// program's own serializer, the one that saves and opens projects (Serializer), so an exported file is read back
+	/// whole; the copy is the same round trip in memory. Like the duplicate command, the tool ends after one run.
+	/// </summary>
+	internal override CommandResult ExecuteCommand(CommandState b)
+	{
+		ICommand command = b.GetCommand();
+		if (command == global::BuildingDB.Commands.Scenarios.Com_IO.Export)
+		{
+			EntityBase[] entities = GetExportable(b.GetCommandParameter());
+			if (entities.Length > 0)
+			{
+				Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog { AddExtension = true, OverwritePrompt = true };
+				if (dialog.ShowDialog() == true)
+				{
+					Serializer.SerializeToFile(dialog.FileName, entities);
+				}
+			}
+		}
+		else if (command == global::BuildingDB.Commands.Scenarios.Com_IO.Import)
+		{
+			if (b.GetCommandParameter() is ImportDataGroup target)
+			{
+				Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { Multiselect = false, CheckFileExists = true, CheckPathExists = true };
+				if (dialog.ShowDialog() == true)
+				{
+					EntityBase[] entities = Serializer.ReadFromFile<EntityBase[]>(dialog.FileName, out _, out _, out _, out _);
+					AddAll(target, entities);
+				}
+			}
+		}
+		else if (command == global::BuildingDB.Commands.Scenarios.Com_IO.Clone)
+		{
+			foreach (EntityBase entity in GetExportable(b.GetCommandParameter()))
+			{
+				if (entity.GetOwnerNode() is ImportDataGroup owner)
+				{
+					Serializer.SerializeToBytes(out byte[] data, new EntityBase[] { entity });
+					AddAll(owner, Serializer.ReadFromBytes<EntityBase[]>(data, out _, out _, out _, out _));
+				}
+			}
+		}
+		ResetCore();
+		b.SetEnabled(true);
+		return CommandResult.Cancel;
+	}
+
+	/// <summary>The entities of a command parameter that pass the export check (one entity, or those of a selection).</summary>
+	private static EntityBase[] GetExportable(object parameter)
+	{
+		if (parameter is EntityBase entity)
+		{
+			return entity.__n9a1e152f193c8db511dc43e8() ? new EntityBase[] { entity } : new EntityBase[0];
+		}
+		if (parameter is IEnumerable<object> items)
+		{
+			return items.OfType<EntityBase>().Where(item => item.__n9a1e152f193c8db511dc43e8()).ToArray();
+		}
+		return new EntityBase[0];
+	}
+
+	private void AddAll(ImportDataGroup target, EntityBase[] entities)
+	{
+		if (entities == null)
+		{
+			return;
+		}
+		foreach (EntityBase entity in entities)
+		{
+			target.AddImported(entity);
+		}
+		nrt().Refresh();
+	}
 }
 
 internal sealed class ConcreteCommands : ToolBase

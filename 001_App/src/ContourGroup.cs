@@ -54,8 +54,9 @@ internal sealed class ContourGroup : SceneObject
 	internal override void Initialize(BuildOptions options)
 	{
 		base.Initialize(options);
-		// The shape is rebuilt after the base setup has run.
-		UpdateShape();
+		// The shape is rebuilt after the base setup has run: the object is invalidated so its drawing is made again, as the
+		// same hook ends in IKindedElement.AppendChild and the other SceneObjects.
+		atjw();
 	}
 
 	internal override SceneObject Calculate(double dx, double dy, BuildingElement element)

@@ -29,7 +29,9 @@ sealed class CountFeature : ProfileFeature2
     internal override void Initialize(BuildOptions options)
     {
         base.Initialize(options);
-        UpdateComponents();
+        // As the same hook ends in the sibling rows (DeleteCommand.OnCreate, EdgeRef.InitializeFieldState): the object is
+        // invalidated, so its components are made again.
+        atjw();
     }
     /// <summary>
     /// The typed element is registered before the count item.

@@ -213,7 +213,8 @@ LayoutBase
                 else if (k == StringDecoder.GetString(994623146))
                     o = StringDecoder.GetString(994761013);
                 else if (k == StringDecoder.GetString(994781199))
-                    o = GetOwner().GetNumber().ToString();
+                    // The owner's place (GetNumber of a binder item): CalcerNode.GetIndex, written for this token.
+                    o = GetOwner().GetIndex().ToString();
                 else if (k == StringDecoder.GetString(994623167))
                     o = (d / p).ToString();
                 else if (k == StringDecoder.GetString(994623158))

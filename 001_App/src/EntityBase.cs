@@ -6,7 +6,7 @@ using PrilaFens.DB_SettingsData;
 /// list order.
 /// </summary>
 [Serializable]
-internal class EntityBase : CalcerKeys2
+internal partial class EntityBase : CalcerKeys2
 {
     protected CalcerList<Dialogs.ICalcerHost> Children;
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// runs through. The kinds of foundation derive from it.
 /// </summary>
 [Serializable]
-internal abstract class FoundationElement : SceneObject
+internal abstract partial class FoundationElement : SceneObject
 {
     // Its one reader, HatchFill, takes the band's alignment from it (a HatchPattern).
     internal static readonly CalcerKey Pattern = Key("Pattern", typeof(HatchPattern));

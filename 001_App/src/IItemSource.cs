@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// undoable set, so adding and removing them are steps of the context's history.
 /// </summary>
 [Serializable]
-internal abstract class IItemSource<T> : CalcerNode, IEnumerable<T>
+internal abstract partial class IItemSource<T> : CalcerNode, IEnumerable<T>
 {
     protected UndoableSet<T> values;
 

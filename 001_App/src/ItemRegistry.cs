@@ -101,8 +101,9 @@ internal sealed class ItemRegistry
             return AddIfMissing<SymbolNode>(() => new SymbolNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007432))
             return AddIfMissing<FinalStateNode>(() => new FinalStateNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+        // Id 995007305 names ItemKind14Node in ItemGroup.ProcessItems (ValueNode here is CalcerKey's alias).
         if (name == StringDecoder.GetString(995007305))
-            return AddIfMissing<ValueNode>(() => new ValueNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
+            return AddIfMissing<ItemKind14Node>(() => new ItemKind14Node(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007323))
             return AddIfMissing<SubItemNode>(() => new SubItemNode(this, Items, name, ChangedCallback, RaiseChanged, ChangedWithFlagsCallback, false, RemoveItem));
         if (name == StringDecoder.GetString(995007447))

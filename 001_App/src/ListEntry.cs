@@ -34,7 +34,9 @@ internal sealed class ListEntry : ContainerNode
 
 
 
-        this.SidePanelControls = new ContainerElement(this, data, false, true,
+        // SidePanelControls of the version this file came from: ContainerNode's child list (ChildItems), a
+        // ContainerElement made the same way; this node puts its own in place.
+        this.ChildItems = new ContainerElement(this, data, false, true,
        new(new(7, "General_Design_Data"), "Data Summery", "Data Summery", "Refresh Design"),
             Array.Empty<ICalcerHost>());
 
@@ -134,14 +136,17 @@ internal sealed class ListEntry : ContainerNode
         base.AttachItems(node);
     }
 
-    internal override bool IsSelectable => true;
+    // The base of the version this file came from declared these two as virtual; ContainerNode, its base
+    // here, does not, so they are this node's own.
+    internal bool IsSelectable => true;
 
-    internal override void OnSettingsFileLoaded(DBFile_Solid Data)
+    internal void OnSettingsFileLoaded(DBFile_Solid Data)
     {
         var Dd = new List<(string name, string text, bool abbrv, bool HasParameters, bool NewTextBlock, int WhereRowIsAdded, string HongX2, (string Fonttype_, string Fontcolor_, string content_, double BTSize, bool IsSmall, bool IsSuperSet, Aspose.Words.ParagraphAlignment align))>()
         { };
 
-        foreach (BaseNode PrObj in SidePanelControls.Controls_ForEachRow)
+        // The rows in their order (Controls_ForEachRow of the other version).
+        foreach (BaseNode PrObj in ChildItems.GetOrderedItems())
         {
             var SJHE = (RenderOptions)(object)PrObj;
 

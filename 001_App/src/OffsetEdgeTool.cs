@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 
 #region OffsetEdgeTool
-internal sealed class OffsetEdgeTool : ToolBase
+internal sealed partial class OffsetEdgeTool : ToolBase
 {
     #region Black
     /// <summary>

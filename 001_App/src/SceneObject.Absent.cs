@@ -19,4 +19,12 @@ internal abstract partial class SceneObject
     internal ResourceKey Get4DesignInfo() => aqpa();
 
     internal ResourceKey GetKey() => aqpa();
+
+    // The appearance a rule host hands to its scene objects: fill colour, line colour and texture. The wall rule clears all
+    // three (AnnotationToolCommand.19.cs), so its objects take their own; colours in the model's (set, a, r, g, b) form.
+    internal static readonly CalcerKey FillKey = CalcerKey.Framework(typeof(SceneObject), "Fill", typeof((bool, byte, byte, byte, byte)?));
+
+    internal static readonly CalcerKey LineKey = CalcerKey.Framework(typeof(SceneObject), "Line", typeof((bool, byte, byte, byte, byte)?));
+
+    internal static readonly CalcerKey TextureKey = CalcerKey.Framework(typeof(SceneObject), "Texture", typeof(object));
 }

@@ -45,4 +45,23 @@ internal sealed partial class StoryInfo {
     /// the row's Value, as a row's value is read (object).
     /// </summary>
     internal CalcItem<BlockSource> GetAttribute() => CreateCategoryRelation();
+
+    /// <summary>
+    /// Whether the storey takes a new group's condition (AnnotationToolCommand.IsSatisfyRestrain walks the building and every
+    /// storey with it): a storey that holds no value for the condition gets its default, as the validation gives every storey
+    /// each group's value (AnnotationToolCommand.ValidateElementRules), and it is satisfied when the condition then gives a
+    /// value here. The change is recorded, so the caller can take it back when another host refuses.
+    /// </summary>
+    internal bool IsSatisfyForSelection(CalcerKey condition)
+    {
+        if (condition == null)
+        {
+            return false;
+        }
+        if (IsEmpty(condition))
+        {
+            SetCalcerLiteral(condition, true, condition.DefaultValue);
+        }
+        return IsValid(condition);
+    }
 }

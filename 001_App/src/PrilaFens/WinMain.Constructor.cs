@@ -12,11 +12,19 @@ namespace PrilaFens
 		/// <summary>The file named on the command line (PrilaFensApplication sets it at start-up), or empty.</summary>
 		internal static string startupFileName;
 
+		/// <summary>The poll of the live links to ETABS, SAFE and SAP2000 (TimerAPI_Elapsed).</summary>
+		private readonly System.Timers.Timer timerAPI = new System.Timers.Timer(1000);
+
 		public WinMain()
 		{
 			winMainThis = this;
 			_winXtraMainWindowThis = this;
 			this.InitializeComponent();
+			// What the window's code sets out and nothing else starts: the quick-access toolbar with the help and
+			// language files, and the live links' poll (the poll's interval is not in the code; one second).
+			LoadQuickAccessToolbar();
+			timerAPI.Elapsed += TimerAPI_Elapsed;
+			timerAPI.Start();
 		}
 	}
 }

@@ -34,7 +34,11 @@ namespace Xceed.Wpf.Toolkit
     {
         public static readonly DependencyProperty SelectedColorProperty =
             DependencyProperty.Register(nameof(SelectedColor), typeof(Color?), typeof(ColorPicker),
-                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedColorChanged));
+
+        // A change of SelectedColor raises SelectedColorChanged (MainWindow.xaml's background colour pickers).
+        public static readonly RoutedEvent SelectedColorChangedEvent =
+            EventManager.RegisterRoutedEvent(nameof(SelectedColorChanged), RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<Color?>), typeof(ColorPicker));
 
         public static readonly DependencyProperty ColorModeProperty =
             DependencyProperty.Register(nameof(ColorMode), typeof(ColorMode), typeof(ColorPicker), new FrameworkPropertyMetadata(ColorMode.ColorPalette));
@@ -65,5 +69,14 @@ namespace Xceed.Wpf.Toolkit
         }
 
         public bool ShowDropDownButton { get => (bool)GetValue(ShowDropDownButtonProperty); set => SetValue(ShowDropDownButtonProperty, value); }
+
+        public event RoutedPropertyChangedEventHandler<Color?> SelectedColorChanged
+        {
+            add => AddHandler(SelectedColorChangedEvent, value);
+            remove => RemoveHandler(SelectedColorChangedEvent, value);
+        }
+
+        private static void OnSelectedColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
+            ((ColorPicker)d).RaiseEvent(new RoutedPropertyChangedEventArgs<Color?>((Color?)e.OldValue, (Color?)e.NewValue, SelectedColorChangedEvent));
     }
 }
