@@ -21,3 +21,14 @@ internal sealed partial class ArcEntity
         }
     }
 }
+
+internal sealed partial class ArcEntity
+{
+    // The value the element-lookup node shows (0.5..1, only when not negative, flagged with Tag): the pier ratio the results
+    // reader keeps beside the required area and the primary flag (Ratio, -1 until read).
+    internal double Value => Ratio;
+
+    // DynamicValue reads the arc wall's mode, then MinBoundKey: ScaleKey, the number ArcEntity declares and sets right after
+    // ModeKey, which nothing else reads (order and the unread key the only evidence).
+    internal static TypedValueNode MinBoundKey => ScaleKey;
+}

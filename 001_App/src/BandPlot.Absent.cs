@@ -12,3 +12,10 @@ internal sealed partial class BandPlot
         SetCalcerLiteral(EnabledKey, false, enabled);
     }
 }
+
+internal sealed partial class BandPlot
+{
+    // The hatch cost DynamicValue reads for a wall: the band's weight per area (GroupKey, computed by ItemInitializer), as it
+    // reads ArgSet.SortOrderProperty, the same stacked weight, for a floor's finish.
+    internal static TypedValueNode CostKey => GroupKey;
+}

@@ -9,7 +9,7 @@ using System.Windows;
 /// them changes what serialized copies contain.
 /// </summary>
 [global::System.Serializable]
-internal sealed class Bounds
+internal sealed partial class Bounds
 {
     private ColorFactory definition;
     private int subtype;

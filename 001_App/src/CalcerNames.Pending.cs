@@ -161,3 +161,7 @@ global using CalcerCheck = ValueSourceBase;
 // DesignCodeKind's calcer on its layer's SectionKey, made as LayerBinding is made on a sheet's LayerKey (owner node,
 // key) and read by no one else: the layer's rows, the report of the sheet's own values (LayerBinding).
 global using LayerLink = LayerBinding;
+
+// The owner another version's record-schema calcers keep (ValuePairCommand, RecordSchemaCalcer, RecordSchema: stored, never
+// read): the calc object the calcer belongs to, as this version's calcers keep their owning section (a CalcerBase).
+global using SchemaHost = CalcerBase;

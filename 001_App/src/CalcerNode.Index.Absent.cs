@@ -2,15 +2,11 @@
 internal partial class CalcerNode
 {
     /// <summary>
-    /// The node's place in its owner (0 for the first). An item of a binder keeps its place itself (BaseNode's number,
-    /// which DimensionLayout writes under the same token); any other node is counted in its owner's item list.
+    /// The node's place in its owner's item list (0 for the first, and 0 when the owner holds no list); an item of a
+    /// binder has its own number under the same name (BaseNode.GetIndex), which DimensionLayout writes for this token.
     /// </summary>
     internal int GetIndex()
     {
-        if (this is BaseNode node)
-        {
-            return node.GetNumber();
-        }
         if (GetOwnerNode() is System.Collections.IEnumerable items)
         {
             int index = 0;

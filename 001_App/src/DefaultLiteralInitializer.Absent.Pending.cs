@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 /// <summary>Members of the optimizer that its callers name and its file does not hold, over the pending value nodes.</summary>
 internal sealed partial class DefaultLiteralInitializer
 {
@@ -58,5 +62,83 @@ internal sealed partial class DefaultLiteralInitializer
         PrilaFens.WinMain.copyData_LowerRebarDiameter = source.atkl(BarItem.IsVisibleColumn);
         PrilaFens.WinMain.copyData_LowerRebarNumber = source.atkl(BarItem.LowerRebarNumberColumn);
         PrilaFens.WinMain.copyData_DifferentCornerBar = source.atkl(BarItem.DifferentCornerBarColumn);
+    }
+}
+
+internal sealed partial class DefaultLiteralInitializer
+{
+    /// <summary>
+    /// The lost closure of the column search's run (ExportContext.Ordering): the optimizer whose SearchBest the run calls
+    /// (avff), the worker it reports to and checks for cancel (avfg) and the indent of its messages (avfh), as RunSearch
+    /// reads them.
+    /// </summary>
+    private sealed class ExportArguments
+    {
+        public DefaultLiteralInitializer avff;
+        public PausableWorker avfg;
+        public int avfh;
+    }
+
+    /// <summary>
+    /// The lost closure a NamedReference points back to (its Selection): the optimizer the named selection belongs to,
+    /// the one field every closure of this class's lambdas keeps.
+    /// </summary>
+    private sealed class SelectionContext
+    {
+        public DefaultLiteralInitializer Owner;
+    }
+
+    /// <summary>
+    /// The search RunSearch starts over the levels of one column line (at level 0 of count, with an empty arrangement and
+    /// zero cost): each level offers its sections with their value (EvaluateCandidates' result), weighted by the level's
+    /// height; one section a level is chosen, a level after the first only among the pairs allowed with the section below
+    /// (when pairs are used), and every complete arrangement cheaper than the best so far is kept in results with its cost
+    /// (every one when keepAll is set). The worker is polled at each step, so a cancel stops the search. The placements,
+    /// lower bound and scale are handed on unchanged to the deeper levels.
+    /// </summary>
+    internal void SearchBest(bool found, PausableWorker worker, int indent, List<(double, List<(int, ColumnSection, double, string)>)> results, bool keepAll, ref double bestScore, double cost, List<(int, Dictionary<ColumnSection, double>, double, string)> levels, int index, int count, List<(int, ColumnSection, double, string)> chosen, bool usePairs, List<List<(ColumnSection, ColumnSection)>> pairings, List<(double[] point, double[] vect, bool onCenterX, bool onCenterY, bool exeedMaxNumLevel, int[] maxNumLevel)> placements, double lowerBound, double scale)
+    {
+        if (worker != null && !worker.tap(string.Empty, indent, true))
+        {
+            return;
+        }
+        if (index >= count)
+        {
+            if (chosen.Count == 0)
+            {
+                return;
+            }
+            if (cost < bestScore || keepAll)
+            {
+                bestScore = Math.Min(bestScore, cost);
+                results.Add((cost, new List<(int, ColumnSection, double, string)>(chosen)));
+            }
+            return;
+        }
+        (int, Dictionary<ColumnSection, double>, double, string) level = levels[index];
+        if (level.Item2 == null)
+        {
+            return;
+        }
+        foreach (KeyValuePair<ColumnSection, double> entry in level.Item2.OrderBy(pair => pair.Value))
+        {
+            if (usePairs && index > 0 && index < pairings.Count && pairings[index] != null && chosen.Count == index)
+            {
+                ColumnSection below = chosen[index - 1].Item2;
+                if (!pairings[index].Any(pair => ReferenceEquals(pair.Item1, below) && ReferenceEquals(pair.Item2, entry.Key)))
+                {
+                    continue;
+                }
+            }
+            double levelCost = entry.Value * level.Item3;
+            // Sorted by value, so once a section makes the arrangement dearer than the best, every later one does too.
+            if (!keepAll && cost + levelCost >= bestScore)
+            {
+                break;
+            }
+            chosen.Add((level.Item1, entry.Key, entry.Value, level.Item4));
+            SearchBest(true, worker, indent + 1, results, keepAll, ref bestScore, cost + levelCost, levels, index + 1, count, chosen, usePairs, pairings, placements, lowerBound, scale);
+            chosen.RemoveAt(chosen.Count - 1);
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>A display mode, as the value of a material key (compared by its mode; the choices are every mode).</summary>
 [Serializable]
-internal sealed class DynamicResultC : IEquatable<DynamicResultC>
+internal sealed partial class DynamicResultC : IEquatable<DynamicResultC>
 {
     internal DynamicResultC(DisplayMode value)
     {

@@ -277,11 +277,14 @@ sealed class FloorCoverTool : ToolBase
                             .Where(_ => _.GetSpec() == _originDB)
                             .FirstOrDefault().GetElements().OfType<FramePlanItem>().
                             Where(_ => _.GetStartPoint().Z == _.GetEndPoint().Z).
-                            Select(_ => new SegmentDimension(_.GetStartPoint(), _.GetEndPoint())).ToList();
+                            // The other version's two-point segment: this version's SegmentDimension with no width.
+                            Select(_ => new SegmentDimension((Point2D)_.GetStartPoint(), (Point2D)_.GetEndPoint(), 0d, default(OperatorKind))).ToList();
 
                         // Duplicate segments are filtered so shared beams do not yield repeated
                         // loop edges.
-                        var tuLnsInfo = new ContourGraph(_curBoundryLines, bl_FilterSameSeg: true);
+                        // This version's graph takes no such flag: a loop found twice is kept once (LoopsMatch), so the
+                        // beams are passed as they are.
+                        var tuLnsInfo = new ContourGraph(_curBoundryLines);
 
                         bool bl_innerSetout = false;
 

@@ -11,7 +11,7 @@ using Dialogs;
 using Microsoft.CSharp.RuntimeBinder;
 
 [Serializable]
-internal sealed class OffsetKind : AreaRef
+internal sealed partial class OffsetKind : AreaRef
 {
     /// <summary>
     /// This field is not serialized, so it is null after deserialization until it is set again.

@@ -5,7 +5,7 @@ using System.Threading;
    /// <summary>
    ///     Background worker that can be paused and cancelled and reports indented progress messages
    /// </summary>
-   internal sealed class PausableWorker : BackgroundWorker {
+   internal sealed partial class PausableWorker : BackgroundWorker {
        #region Field
 
        /// <summary>
