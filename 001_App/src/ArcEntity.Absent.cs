@@ -32,3 +32,13 @@ internal sealed partial class ArcEntity
     // ModeKey, which nothing else reads (order and the unread key the only evidence).
     internal static TypedValueNode MinBoundKey => ScaleKey;
 }
+
+internal sealed partial class ArcEntity
+{
+    // The horizontal (shear) steel area per length the main window's wall design keeps for the wall, the largest over its
+    // piers' force records (reset to -1 before each design, as the other cached results); not stored with the model.
+    [System.NonSerialized]
+    private double horizontalSteel = -1;
+
+    internal double HorizontalSteel { get => horizontalSteel; set => horizontalSteel = value; }
+}

@@ -165,3 +165,10 @@ global using LayerLink = LayerBinding;
 // The owner another version's record-schema calcers keep (ValuePairCommand, RecordSchemaCalcer, RecordSchema: stored, never
 // read): the calc object the calcer belongs to, as this version's calcers keep their owning section (a CalcerBase).
 global using SchemaHost = CalcerBase;
+
+// Eima2016Spectrum passes its earthquake argument in the key slot of its base (CustomSpectrum = ValueSourceBase: node, key,
+// flag, label) and its building in the node slot, so the earthquake it is made for is the key it computes.
+global using Earthquake = CalcerKey;
+// The error a calculation fault is made with (Eima2016Spectrum's CalculationFault, which nothing makes and which keeps
+// only its key): an exception, the program's plain error value.
+global using ErrorInfo = System.Exception;

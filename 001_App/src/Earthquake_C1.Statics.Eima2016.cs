@@ -124,7 +124,8 @@ internal sealed class Eima2016Spectrum : CustomSpectrum {
     }
 
     double R = _system.GetBehaviorFactor();
-    measures.GetOwner().Settings.Refresh();
+    // Settings (another version's name): the owner's context, whose Refresh tells the views.
+    measures.GetOwner().GetContext().Refresh();
 
     double T_0 = 0.0, T_s = 0.0, S = 0.0, S_0 = 0.0;
     switch (_soil.Category) {

@@ -312,7 +312,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                 // shifted more than once.
                 foreach (SceneObject sceneObject in (GetHost() as StopLayout).Drawing.Containers.SelectMany(i => i.GetSceneObjects()).Distinct())
                 {
-                    foreach (PositionedItem item in sceneObject.GetChildren())
+                    foreach (PositionedItem item in sceneObject.GetPlacements()) // the object's placement points (GridMoveEditor walks the same)
                     {
                         FrameAnalysis story = PrilaFens.WinMain.MBuilding.GetAnalyses()
                             .FirstOrDefault(i => ((IEnumerable<object>)i.GetSpec().GetChildrenCache()).Contains((object)sceneObject.GetSourceInfo()));
@@ -359,7 +359,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                     // The offsets are written only when the merger has at least one child. Each
                     // child writes the same values, so the result does not depend on how many
                     // there are.
-                    foreach (PositionedItem child in group.Key.GetPrimaryKey().GetChildren().ToArray())
+                    foreach (PositionedItem child in group.Key.GetPrimaryKey().GetPlacements().ToArray())
                     {
                         double offsetX = group.Key.OffsetX;
                         double offsetY = group.Key.OffsetY;

@@ -27,4 +27,19 @@ internal abstract partial class SceneObject
     internal static readonly CalcerKey LineKey = CalcerKey.Framework(typeof(SceneObject), "Line", typeof((bool, byte, byte, byte, byte)?));
 
     internal static readonly CalcerKey TextureKey = CalcerKey.Framework(typeof(SceneObject), "Texture", typeof(object));
+
+    /// <summary>
+    /// The placement points this object made: every PlacementCalcer keeps the object it was made with as owner and enters the
+    /// command's source table (as BuildingElement.GetItems finds a storey's points). The grid-column command moves these, as its
+    /// twin GridMoveEditor moves each scene object's points; for a column's merger they are its two end points.
+    /// </summary>
+    internal System.Collections.Generic.IEnumerable<PlacementCalcer> GetPlacements()
+    {
+        var table = GetCommand()?.GetSourceTable();
+        if (table == null)
+        {
+            return new PlacementCalcer[0];
+        }
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(System.Linq.Enumerable.OfType<PlacementCalcer>(table), p => ReferenceEquals(p.GetOwner(), this)));
+    }
 }

@@ -65,12 +65,15 @@ public partial class WinMain : Fluent.RibbonWindow
         // below any real result.
         foreach (var km in request.Outlines)
         {
-            (km.GetPrimaryKey() as ArcEntity).ShearRatio = -1;
-            (km.GetPrimaryKey() as ArcEntity).VerticalSteel = -1;
+            // The wall's cached results as the ETABS pier read resets them (readAndModStirrupDesigns): the required vertical
+            // area is RequiredArea (CachedStart), which the rebar-area check divides by ProvidedArea as computed below; the
+            // pier ratio, report and primary flag (Ratio, Report, IsEnabled) are cleared as that read clears them.
+            (km.GetPrimaryKey() as ArcEntity).Ratio = -1;
+            (km.GetPrimaryKey() as ArcEntity).CachedStart = -1;
             (km.GetPrimaryKey() as ArcEntity).ProvidedArea = -1;
             (km.GetPrimaryKey() as ArcEntity).HorizontalSteel = -1;
-            (km.GetPrimaryKey() as ArcEntity).Remark = null;
-            (km.GetPrimaryKey() as ArcEntity).IsDirty = true;
+            (km.GetPrimaryKey() as ArcEntity).Report = null;
+            (km.GetPrimaryKey() as ArcEntity).IsEnabled = true;
         }
         var allp = new List<ModelData>();
 
@@ -288,8 +291,8 @@ public partial class WinMain : Fluent.RibbonWindow
             {
                 foreach (var n in bounds.Members.Where(b => b.GetPrimaryKey() is ArcEntity))
                 {
-                    (n.GetPrimaryKey() as ArcEntity).VerticalSteel =
-                        Math.Max(Veticallyreinforcepercentage, (n.GetPrimaryKey() as ArcEntity).VerticalSteel);
+                    (n.GetPrimaryKey() as ArcEntity).CachedStart =
+                        Math.Max(Veticallyreinforcepercentage, (n.GetPrimaryKey() as ArcEntity).CachedStart);
                     (n.GetPrimaryKey() as ArcEntity).HorizontalSteel =
                         Math.Max(needhoritall * wallThickness, (n.GetPrimaryKey() as ArcEntity).HorizontalSteel);
                     Rebar typ = (n.GetPrimaryKey() as ArcEntity).GetValue(ArcEntity.MaterialKey);
