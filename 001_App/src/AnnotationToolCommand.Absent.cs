@@ -1323,4 +1323,10 @@ internal sealed partial class AnnotationToolCommand
             }
         }
     }
+
+    /// <summary>
+    /// The steel the command defines its decks with: its own default deck pairs the default concrete with GetLookupTable()
+    /// (the unfilled deck's Scale, printed in the deck-material row); the filled deck's report prints the same row from here.
+    /// </summary>
+    internal Dimension GetDefinition() => GetLookupTable();
 }

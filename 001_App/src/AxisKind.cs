@@ -8,7 +8,7 @@ using System.Windows;
 /// part of the serialized state.
 /// </summary>
 [Serializable]
-internal sealed class AxisKind : TrussCalcerBase
+internal sealed partial class AxisKind : TrussCalcerBase
 {
     /// <summary>
     /// The static keys below are declared after this constructor, but static initializers run

@@ -42,4 +42,10 @@ internal partial class CalcerBase
         }
         return identityKey;
     }
+
+    /// <summary>
+    /// The command that made the object, read as its source: the filled deck's summary report goes from its slab material through
+    /// the command to the steel the command pairs with its default concrete on a deck (AnnotationToolCommand.GetDefinition).
+    /// </summary>
+    internal AnnotationToolCommand GetSource() => GetCommand();
 }

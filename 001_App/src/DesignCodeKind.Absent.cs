@@ -8,3 +8,10 @@ internal sealed partial class DesignCodeKind
     // The import empties the code's items before the combinations and load cases they point at (ArgumentPairReader.5.cs).
     internal bool ResetItems() => commandList.ClearItems();
 }
+
+internal sealed partial class DesignCodeKind
+{
+    // Whether the code takes the joint-shear check (WinMain.15's joint design asks it with SupportsDesign): the third check flag,
+    // the one bool key of the block whose first two (transverse check, strong column) the frame design reads and this one nobody.
+    internal static CalcerKey JointShear => CheckFlagCKey;
+}

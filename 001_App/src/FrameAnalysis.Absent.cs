@@ -145,3 +145,47 @@ internal sealed partial class FrameAnalysis
         }
     }
 }
+
+/// <summary>
+/// The storey's row as the main window writes the stories back to ETABS (Story.SetStories_2, in the order of its
+/// arrays after names and elevations): master storey, similar-to storey, splice above, splice height and display colour.
+/// No reader of the model fills them (the story reads keep name, height and elevation only), so each storey goes
+/// out as its own master with no splice: the values a storey of this model stands for.
+/// </summary>
+internal sealed partial class FrameAnalysis
+{
+    internal bool mey { get; set; } = true;
+
+    // A master storey is similar to none.
+    internal string mfq { get; set; } = string.Empty;
+
+    internal bool met { get; set; }
+
+    internal double mfa { get; set; }
+
+    // The colour as ETABS takes it (an OLE colour, 0x00BBGGRR); 0 leaves the storey black.
+    internal int Color { get; set; }
+
+    /// <summary>
+    /// A level's value in this analysis (its elevation, resolved here), kept per level in sampleWeights, the analysis's
+    /// level-to-double store that nothing else fills: the placements read it for their Z once per level (PlacementCalcer).
+    /// A level whose value is not a number gives that value uncached.
+    /// </summary>
+    internal object GetCachedValue(BuildingLevel level)
+    {
+        if (level == null)
+        {
+            return null;
+        }
+        if (sampleWeights.TryGetValue(level, out double cached))
+        {
+            return cached;
+        }
+        object value = ResolveCached(level, new CalcerKey[] { BuildingLevel.ElevationKey });
+        if (value is double elevation)
+        {
+            sampleWeights[level] = elevation;
+        }
+        return value;
+    }
+}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Dialogs;
 
 [Serializable()]
-internal abstract class IPlaceholder : SceneObject
+internal abstract partial class IPlaceholder : SceneObject
 {
     /// <summary>
     /// Every field starts as a literal rather than a calculation. The profile source starts as

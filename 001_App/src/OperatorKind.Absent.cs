@@ -14,3 +14,10 @@ internal partial class OperatorKind
         return __n4e5751d054e65b50b2e6f2b0();
     }
 }
+
+internal partial class OperatorKind
+{
+    // The material a steel section is imported with into ETABS (PropFrame.ImportProp's material argument): the material's name,
+    // the name the model's materials carry as ETABS names them (the main window reads them by that name into Properties).
+    internal string ToEtabsIranSteelSection() => ToString();
+}

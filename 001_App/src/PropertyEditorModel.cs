@@ -46,6 +46,9 @@ internal sealed class PropertyEditorModel : ToolBase
     /// </summary>
     private DynamicResult19[] placements = null;
 
+    /// <summary>Set by FixPosGhaleb: the formwork's chosen corner or side is held, not the column axis.</summary>
+    private bool keepFormwork;
+
     internal PropertyEditorModel(ToolContext context) : base(context, context.nrt())
     {
         offsetValue = new DoubleValueItem(0.0, AnnotationToolCommand.Standard);
@@ -164,6 +167,198 @@ internal sealed class PropertyEditorModel : ToolBase
             state.SetEnabled(true);
             state.SetKeepOpen(true);
         }
+    }
+
+    /// <summary>
+    /// Written as the sibling tools write theirs (PrilaFensGridColumnCommands, MirrorToolViewModel): the two fix commands take
+    /// the columns (the picked ones; FixPosColumn with none picked takes every placed column) and a snapshot, a picked point
+    /// becomes the centre the mirror and side choice work from, Ok writes and Cancel restores. Ok holds each column by a new
+    /// insertion point without moving its section: FixPosColumn by its axis (centre), FixPosGhaleb by the formwork corner or
+    /// side of the node option (agli: the outer side of the stack when side output is on, else the centre), mirrored on the far
+    /// side of the centre when mirror is on, and moved outward by the offset. A later section change then grows the column
+    /// from that point (FramePlanItem places the section from its insertion point). A stack with one fixed column is fixed whole.
+    /// </summary>
+    internal override CommandResult ExecuteCommand(CommandState state)
+    {
+        if (state.GetCommand() == ComFixPosColumn.FixPosColumn || state.GetCommand() == ComFixPosColumn.FixPosGhaleb)
+        {
+            ResetCore();
+            UndoSnapshot = GetContext().CreateSnapshot();
+            keepFormwork = state.GetCommand() == ComFixPosColumn.FixPosGhaleb;
+            selectedObjects = (state.GetCommandParameter() as IEnumerable<object>)?.ToArray() ?? new object[0];
+            FramePlanItem[] columns = PrilaFens.WinMain.MBuilding.GetMembers()
+                .Where(i => i is FramePlanItem frame && frame.IsColumn() && frame.GetPrimaryKey() is NodeMerger)
+                .Cast<FramePlanItem>()
+                .Distinct()
+                .ToArray();
+            primaryItems = columns.Where(c => selectedObjects.Contains(c) || selectedObjects.Contains(c.GetPrimaryKey())).ToArray();
+            if (primaryItems.Length == 0 && !keepFormwork)
+            {
+                primaryItems = columns;
+            }
+            secondaryItems = columns.Except(primaryItems).ToArray();
+            FramePlanItem[][] stacks = GroupByStack(columns);
+            primaryGroups = stacks.Where(ContainsAnyPrimary).ToArray();
+            secondaryGroups = stacks.Where(g => !ContainsAnyPrimary(g)).ToArray();
+            state.SetEnabled(true);
+            return CommandResult.Continue;
+        }
+
+        if (state.GetCommand() == BuildingCommands.PointTwoD && state.GetCommandParameter() is ProfileSpec point)
+        {
+            profile = point;
+            // The template row shows the picked point once the list is rebuilt.
+            items = null;
+            state.SetEnabled(true);
+            return CommandResult.Continue;
+        }
+
+        if (state.GetCommand() == CommonCommandsDa.Ok)
+        {
+            if (primaryGroups != null && primaryGroups.Length > 0)
+            {
+                // The centre: the picked point, else the middle of the columns being fixed.
+                double centreX = profile.HasValue ? profile.Value.GetWidth() : primaryGroups.Average(g => g[0].GetStartPoint().X);
+                double centreY = profile.HasValue ? profile.Value.GetHeight() : primaryGroups.Average(g => g[0].GetStartPoint().Y);
+                placements = primaryGroups.Select(g => ChooseAnchor(g[0], centreX, centreY)).ToArray();
+                PrilaFens.WinMain.Building.BeginBatch();
+                for (int i = 0; i < primaryGroups.Length; i++)
+                {
+                    // A merger drawn in several analyses is written once.
+                    foreach (FramePlanItem column in primaryGroups[i].GroupBy(c => c.GetPrimaryKey()).Select(g => g.First()))
+                    {
+                        HoldBy(column, placements[i]);
+                    }
+                }
+                PrilaFens.WinMain.Building.EndBatch(PrilaFens.WinMain.MBuilding);
+            }
+            items = null;
+            state.SetEnabled(true);
+            return CommandResult.Done;
+        }
+
+        if (state.GetCommand() == CommonCommandsDa.Cancel)
+        {
+            GetContext().RestoreSnapshot(UndoSnapshot);
+            state.SetEnabled(true);
+            return CommandResult.Done;
+        }
+
+        return CommandResult.Done;
+    }
+
+    /// <summary>Columns standing on one plan point (insertion X and Y within 0.5), one group per stack.</summary>
+    private FramePlanItem[][] GroupByStack(IEnumerable<FramePlanItem> columns)
+    {
+        var stacks = new List<List<FramePlanItem>>();
+        foreach (FramePlanItem column in columns)
+        {
+            Point3D p = column.GetStartPoint();
+            List<FramePlanItem> stack = stacks.FirstOrDefault(s =>
+                AreNearlyEqual(new[] { s[0].GetStartPoint().X, p.X }) && AreNearlyEqual(new[] { s[0].GetStartPoint().Y, p.Y }));
+            if (stack == null)
+            {
+                stacks.Add(new List<FramePlanItem> { column });
+            }
+            else
+            {
+                stack.Add(column);
+            }
+        }
+        return stacks.Select(s => s.ToArray()).ToArray();
+    }
+
+    /// <summary>
+    /// The insertion point a stack is held by, from the stack's first column: the centre for FixPosColumn; for FixPosGhaleb
+    /// the node option, with agli taken as "by side" (the side of the column away from the centre, in its own axes) and the
+    /// mirror turning left/right and bottom/top for columns past the centre.
+    /// </summary>
+    private DynamicResult19 ChooseAnchor(FramePlanItem column, double centreX, double centreY)
+    {
+        if (!keepFormwork)
+        {
+            return new DynamicResult19(ElementKindCode.MiddleCenter);
+        }
+        // The column's place from the centre, in its own axes.
+        double dx = column.GetStartPoint().X - centreX;
+        double dy = column.GetStartPoint().Y - centreY;
+        double localX = dx * Math.Cos(column.RotationAngle) + dy * Math.Sin(column.RotationAngle);
+        double localY = -dx * Math.Sin(column.RotationAngle) + dy * Math.Cos(column.RotationAngle);
+        ElementKindCode kind = (nodeValue.Val as DynamicResult19)?.Kind ?? ElementKindCode.agli;
+        int sideX;
+        int sideY;
+        if (kind == ElementKindCode.agli || kind == ElementKindCode.Frame)
+        {
+            if (!sideOutputFlag.Val)
+            {
+                return new DynamicResult19(ElementKindCode.MiddleCenter);
+            }
+            sideX = Math.Abs(localX) < 0.5 ? 0 : (localX < 0 ? -1 : 1);
+            sideY = Math.Abs(localY) < 0.5 ? 0 : (localY < 0 ? -1 : 1);
+        }
+        else
+        {
+            (sideX, sideY) = SidesOf(kind);
+            if (mirrorFlag.Val)
+            {
+                if (localX > 0.5)
+                {
+                    sideX = -sideX;
+                }
+                if (localY > 0.5)
+                {
+                    sideY = -sideY;
+                }
+            }
+        }
+        return new DynamicResult19(KindOf(sideX, sideY));
+    }
+
+    /// <summary>The sides of an insertion point: -1 left/bottom, 1 right/top, 0 middle.</summary>
+    private static (int, int) SidesOf(ElementKindCode kind)
+    {
+        switch (kind)
+        {
+            case ElementKindCode.BottomLeft: return (-1, -1);
+            case ElementKindCode.BottomCenter: return (0, -1);
+            case ElementKindCode.BottomRight: return (1, -1);
+            case ElementKindCode.MiddleLeft: return (-1, 0);
+            case ElementKindCode.MiddleRight: return (1, 0);
+            case ElementKindCode.TopLeft: return (-1, 1);
+            case ElementKindCode.TopCenter: return (0, 1);
+            case ElementKindCode.TopRight: return (1, 1);
+            default: return (0, 0);
+        }
+    }
+
+    private static ElementKindCode KindOf(int sideX, int sideY)
+    {
+        if (sideY < 0)
+        {
+            return sideX < 0 ? ElementKindCode.BottomLeft : sideX > 0 ? ElementKindCode.BottomRight : ElementKindCode.BottomCenter;
+        }
+        if (sideY > 0)
+        {
+            return sideX < 0 ? ElementKindCode.TopLeft : sideX > 0 ? ElementKindCode.TopRight : ElementKindCode.TopCenter;
+        }
+        return sideX < 0 ? ElementKindCode.MiddleLeft : sideX > 0 ? ElementKindCode.MiddleRight : ElementKindCode.MiddleCenter;
+    }
+
+    /// <summary>
+    /// Writes the column's insertion point and the offsets that keep its section where it is: FramePlanItem puts the section
+    /// centre at the offsets plus half the section toward the inside of the insertion point (bottom-left: +w/2, +h/2), so the
+    /// offsets become the centre less that half; the offset option then moves the held point outward.
+    /// </summary>
+    private void HoldBy(FramePlanItem column, DynamicResult19 anchor)
+    {
+        (int sideX, int sideY) = SidesOf(anchor.Kind);
+        double offset = offsetValue.ValueDouble;
+        double offsetX = column.CenterX + sideX * column.SectionWidth / 2d + sideX * offset;
+        double offsetY = column.CenterY + sideY * column.SectionHeight / 2d + sideY * offset;
+        SceneObject merger = column.GetPrimaryKey();
+        merger.SetCalcerLiteral(NodeMerger.TagProperty, false, anchor);
+        merger.SetCalcerLiteral(NodeMerger.OffsetProperty, false, offsetX);
+        merger.SetCalcerLiteral(NodeMerger.HeaderProperty, false, offsetY);
     }
 
     /// <summary>

@@ -33,6 +33,12 @@ internal sealed class RampElement : IPlaceholder
 
     internal EndConditionType RightEnd => GetValue(FaceKind.ajmk) as EndConditionType;
 
+    /// <summary>The corners are the ramp's only children, as a pile's location is its own (PileElement).</summary>
+    internal override IEnumerable<object> GetChildObjects()
+    {
+        return Corners;
+    }
+
     /// <summary>The outline's points as the factory takes them, each moved by the offset given.</summary>
     internal WeightedEntry[] GetEntries(double dx, double dy)
     {

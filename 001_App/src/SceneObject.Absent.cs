@@ -43,3 +43,22 @@ internal abstract partial class SceneObject
         return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(System.Linq.Enumerable.OfType<PlacementCalcer>(table), p => ReferenceEquals(p.GetOwner(), this)));
     }
 }
+
+internal abstract partial class SceneObject
+{
+    /// <summary>
+    /// The storey the object is drawn on (the storey of its element): the model repair moves a
+    /// placement of the object in that storey (PlacementCalcer.MoveTo).
+    /// </summary>
+    internal StoryInfo GetDefinition() => GetSourceInfo()?.GetStory();
+}
+
+internal abstract partial class SceneObject
+{
+    /// <summary>
+    /// The object's third tag (a SceneAttribute), read beside PrimaryKeyProperty (NamedItem4) and SecondaryKeyProperty
+    /// (FinalState) when the export model's area assignments are made; an object that holds none reads null, as the
+    /// other two start null.
+    /// </summary>
+    internal static readonly CalcerKey AttributeKey = CalcerKey.Framework(typeof(SceneObject), "Attribute", typeof(SceneAttribute));
+}

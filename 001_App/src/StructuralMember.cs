@@ -5,7 +5,7 @@ using Dialogs;
 
 using MathNet.Numerics.LinearAlgebra;
 
-internal class StructuralMember : ChangeNotifyingCalcerWrapper, BuildContext2
+internal partial class StructuralMember : ChangeNotifyingCalcerWrapper, BuildContext2
 {
     internal readonly int ElementId;
     internal readonly StructuralMember ParentElement;

@@ -312,6 +312,13 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		public PointListHolder[] alrf;
 		public int alrg;
 		public Func<(int, ColumnSection, double, string), bool> alrh;
+
+		// The lost cached lambda (alrh): the items of the level being searched, those whose level index (Item1) is the
+		// index of this level's holder, the same index FindBestPath compares the groups' ranges with.
+		internal bool alri((int, ColumnSection, double, string) item)
+		{
+			return item.Item1 == alrf[alrg].GetIndex();
+		}
 	}
 
 	private sealed class IndexCursor

@@ -115,7 +115,7 @@ internal abstract class CollectionViewBase : DimensionLayer
 
 #region DynamicResult30
 [Serializable]
-internal sealed class DynamicResult30 : CalcerBase
+internal sealed partial class DynamicResult30 : CalcerBase
 {
 	#region Members & constructors.
 

@@ -812,7 +812,7 @@ namespace PrilaFens
 			FramePlanItem[] secondaryItems = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				FramePlanItem item = b as FramePlanItem;
-				return item != null && !item.IsHidden() && !item.IsColumn();
+				return item != null && !item.GetValidationFlag() && !item.IsColumn();
 			}).Cast<FramePlanItem>().Distinct().ToArray();
 			DynamicValue[] reportedValues = MBuilding.GetAllItemsWithChildren().Where(new Func<StructuralMember, bool>(DelegateCache.Instance.IsReportedDynamicValue)).Cast<DynamicValue>().Distinct().ToArray();
 			DynamicValue[] cappedValues = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>

@@ -39,7 +39,7 @@ namespace PrilaFens
             }
 
             List<FramePlanItem> wLines = [];
-            foreach (var los in MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem && !(b as FramePlanItem)!.IsIgnored()).ToArray())
+            foreach (var los in MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem && !(b as FramePlanItem)!.GetValidationFlag()).ToArray())
             {
                 wLines.Add(los as FramePlanItem);
             }
@@ -118,7 +118,7 @@ namespace PrilaFens
                 allVariables.Add(t5);
 
             }
-            foreach (var a in wLines.Where(b => !b.IsIgnored()))
+            foreach (var a in wLines.Where(b => !b.GetValidationFlag()))
             {
                 // First throws if no AnchorFinder contains this exact endpoint coordinate. Every
                 // endpoint must therefore have come through the attachment gathering above.
@@ -222,7 +222,7 @@ namespace PrilaFens
                         // pivot are moved, and each is moved onto its anchor's pivot.
                         if (el2.GetX() != elem1.GetPivotX() ||
                             el2.GetY() != elem1.GetPivotY())
-                            el2.MoveTo(w.GetDefinition().GetName(), elem1.GetPivotX(), elem1.GetPivotY());
+                            el2.MoveTo(w.GetDefinition(), elem1.GetPivotX(), elem1.GetPivotY()); // MoveTo takes the storey itself, not its name
                     }
                 }
             }

@@ -18,7 +18,9 @@ namespace PrilaFens
     {
         #region Functions
 
-        double GetZ(BlockSource x, FrameAnalysis ms) => x.GetCurve().PointOn(ms.GetSpec(), true);
+        // The block's insertion point (its Element placement) at its Z on the storey: ComputeWidth, which takes the Z of the
+        // placement's state (PlacementCalcer.GetZ(frame, ...) reads the same).
+        double GetZ(BlockSource x, FrameAnalysis ms) => x.GetElement().ComputeWidth(ms.GetSpec(), true);
         void GetProps(ElementGroup line, Entity e, bool doLayer = true)
         {
             // The Layer line is written only when asked for and the layer name is not empty.

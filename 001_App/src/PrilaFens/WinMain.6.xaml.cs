@@ -95,7 +95,7 @@ namespace PrilaFens {
                         }
                 foreach (var item in Enumerable.Where(cls, b => Enumerable.Any(stories, s => (object)s == (object)((SceneObject)b.GetOwner()).GetSourceInfo()))) {
                     foreach (var seg in Enumerable.Where(stories, b => (object)b != (object)((SceneObject)item.GetOwner()).GetSourceInfo())) {
-                        foreach (AttachedElement id in Enumerable.SelectMany(seg.GetChildren(), b => b.GetAttachedElements())) {
+                        foreach (AttachedElement id in Enumerable.SelectMany(seg.GetChildren(), b => b.GetPlacements())) {
                             if (item.IsSameGeometry(id))
                                 list.Add(id);
                         }

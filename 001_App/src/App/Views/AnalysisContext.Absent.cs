@@ -63,5 +63,37 @@ namespace App.Views
         {
             Regen();
         }
+
+        /// <summary>The region blocks made so far, by section outline (RegionWrapper compares outlines) and kind.</summary>
+        private readonly Dictionary<(RegionWrapper, bool), string> regionBlocks = new Dictionary<(RegionWrapper, bool), string>();
+
+        /// <summary>
+        /// The name of the block that holds a wall section extruded by one unit along Z, made and added to the model's blocks
+        /// the first time an outline is asked for: RegionEntityBuilder scales each reference along Z by the run's length and
+        /// lays it along the run (FrameMemberBuilder sweeps its sections in the same steps). The two kinds of wall (the flag:
+        /// a soil wall or another wall) keep blocks of their own, as the builder asks by both.
+        /// </summary>
+        internal string GetParameterorPileCapInBlockOrAddIt(RegionWrapper polygon, bool reset)
+        {
+            string name;
+            if (regionBlocks.TryGetValue((polygon, reset), out name))
+            {
+                if (System.Linq.Enumerable.Any(Blocks, b => b.Name == name))
+                {
+                    return name;
+                }
+            }
+            else
+            {
+                name = nameof(RegionWrapper) + (reset ? "S" : "W") + regionBlocks.Count.ToString();
+            }
+            devDept.Eyeshot.Block block = new devDept.Eyeshot.Block(name, new devDept.Geometry.Point3D(0, 0, 0));
+            devDept.Eyeshot.Entities.Mesh body = polygon.GetRegion().ExtrudeAsMesh(new devDept.Geometry.Vector3D(0, 0, 1), 0.1, devDept.Eyeshot.Entities.Mesh.natureType.Plain);
+            body.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byParent;
+            block.Entities.Add(body);
+            Blocks.Add(block);
+            regionBlocks[(polygon, reset)] = name;
+            return name;
+        }
     }
 }

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+
+internal abstract partial class IPlaceholder
+{
+    /// <summary>
+    /// The element's nodes, in order: its children, which a scene object gives as its placement points (PileElement,
+    /// IFlaggedElement, ConstraintKind), as SegmentProfile walks its source's GetChildObjects as the same nodes.
+    /// BlendedSurfaceBuilder pairs them left, right, left, ...
+    /// </summary>
+    internal IEnumerable<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> __n8c91571ded3d36ae70fb66a5()
+    {
+        return GetChildObjects().OfType<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
+    }
+}
