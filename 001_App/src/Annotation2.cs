@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 #region *** Annotation2 ***
 [Serializable]
-internal sealed class Annotation2 : AnnotationBase {
+internal sealed partial class Annotation2 : AnnotationBase {
     #region *** Fields ***
     private bool isCopyOrigin;
     private bool isSealed;

@@ -20,6 +20,9 @@ internal sealed class BucketGroup
 
     internal int GetGroupId() => id;
 
+    // The period rule of the 2016 code tests the same group 3 under this name (SeismicCoefficient: GetKind().GetCode(), RatingEvaluator: GetGroupId()).
+    internal int GetMaterialCode() => id;
+
     public override string ToString() => id.ToString();
 }
 
@@ -34,4 +37,10 @@ internal sealed partial class BucketItem
     }
 
     internal BucketGroup GetGroup() => GetKind();
+}
+
+internal sealed partial class BucketItem
+{
+    // The 2016 period rule's name for the system's group: the same lines as SeismicCoefficient's GetKind() and RatingEvaluator's GetGroup().
+    internal BucketGroup GetSystem() => GetKind();
 }

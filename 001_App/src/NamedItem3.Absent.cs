@@ -72,3 +72,15 @@ internal abstract partial class NamedItem3
     /// </summary>
     internal ConvertedValue GetDefinition() => GetCalcValue();
 }
+
+internal abstract partial class NamedItem3
+{
+    /// <summary>
+    /// The copy constructor with the hosts of the copy (a member design's Duplicate passes the
+    /// design's children): as the other copy constructor, no literals, registered with the source table.
+    /// </summary>
+    internal NamedItem3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, CalcerBase source, Dialogs.ICalcerHost[] hosts) : base(owner, command, name, source, hosts ?? System.Array.Empty<Dialogs.ICalcerHost>())
+    {
+        aqox().GetSourceTable().DoAddValue(this);
+    }
+}

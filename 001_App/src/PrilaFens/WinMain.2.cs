@@ -809,6 +809,7 @@ namespace PrilaFens
 				FramePlanItem item = b as FramePlanItem;
 				return item != null && item.IsColumn();
 			}).Cast<FramePlanItem>().Distinct().ToArray();
+			// Frames set aside (validation flag set) are left out, as the storey's own lists leave them out (!GetValidationFlag()).
 			FramePlanItem[] secondaryItems = MBuilding.GetAllItemsWithChildren().Where((StructuralMember b) =>
 			{
 				FramePlanItem item = b as FramePlanItem;

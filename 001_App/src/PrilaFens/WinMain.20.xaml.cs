@@ -38,6 +38,8 @@ namespace PrilaFens
                     output_Points.Add(gl.GetLocation());
             }
 
+            // A frame set aside is one whose validation flag is set (the storey's own lists leave such members out the same way,
+            // FrameAnalysis.GetCurveItems: !GetValidationFlag()).
             List<FramePlanItem> wLines = [];
             foreach (var los in MBuilding.GetAllItemsWithChildren().Where(b => b is FramePlanItem && !(b as FramePlanItem)!.GetValidationFlag()).ToArray())
             {

@@ -95,6 +95,7 @@ namespace PrilaFens {
                         }
                 foreach (var item in Enumerable.Where(cls, b => Enumerable.Any(stories, s => (object)s == (object)((SceneObject)b.GetOwner()).GetSourceInfo()))) {
                     foreach (var seg in Enumerable.Where(stories, b => (object)b != (object)((SceneObject)item.GetOwner()).GetSourceInfo())) {
+                        // The objects' placements (the points each object made), the same kind as item's, compared by geometry.
                         foreach (AttachedElement id in Enumerable.SelectMany(seg.GetChildren(), b => b.GetPlacements())) {
                             if (item.IsSameGeometry(id))
                                 list.Add(id);
