@@ -41,4 +41,35 @@ internal sealed partial class ColumnSection
     /// closest entry names the bars in the edited table).
     /// </summary>
     internal double GetDimensionImg() => GetRebarDiameter();
+
+    // The shape the per-storey path search matches sections by (FindBestPath's ShapeId over
+    // FormatPoint(GetX, GetY)): the width and the depth, in the order the section names give them.
+    // A plan position would differ on every column line and leave no path.
+    internal double GetX() => GetWidth();
+
+    internal double GetY() => GetDepth();
+
+    // The section's key with all its reinforcement (UpdateKeys); a sample is told apart by its
+    // level index and this code.
+    internal string GetCode() => CacheKey;
+
+    // The storey of the first frame the model's frame list (EtabsData2.Sections, filled from the
+    // program's frames) assigns this section to; empty for a layout not yet in the model.
+    internal string Story
+    {
+        get
+        {
+            if (Owner != null)
+            {
+                foreach (var row in Owner.Sections)
+                {
+                    if (row.Item5 == Name) { return row.Item2; }
+                }
+            }
+            return string.Empty;
+        }
+    }
+
+    // The section's full name: dimensions and bars, as EvaluateCandidates builds it.
+    internal string full_Label => Name;
 }
