@@ -4,7 +4,8 @@
 internal enum SelectMode
 {
     Select,
-    Add,
+    // The select button passes Select, and NamedGuid.SelectFramesAndAreas selects on Add: one mode.
+    Add = Select,
     Deselect,
     Toggle
 }

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using CSiAPIv1;
+using devDept.Geometry;
+using Xunit;
+
+namespace PrilaFens.Tests
+{
+    /// <summary>
+    /// The ETABS jobs through the CSI API stand-in (stubs/CSiAPI), from the first call of each handler that needs
+    /// no window.
+    /// </summary>
+    public class EtabsJobTests
+    {
+        // Job 29 (ExAPI), and ExGrids of job 31: the factors every coordinate is scaled by come from the model's
+        // database units, toward centimetres and kilogram-force.
+        [Fact]
+        public void ExportScalesReadFromModelUnits()
+        {
+            var model = new cSapModel();
+            model.SetPresentUnits_2(eForce.kN, eLength.m, eTemperature.C);
+
+            Assert.True(ArgumentPairReader.GetUnitConversionFactors(model, out double length, out double force));
+
+            Assert.Equal(100.0, length);
+            Assert.Equal(100000.0 / 980.665, force, 9);
+        }
+
+        // Job 35 (btn_EtabsSelect_Click): a picked area selects the ETABS area whose outline holds it, the other
+        // stays unselected. (Picked frames go through AnnotationToolCommand, whose type needs WPF: not under Mono.)
+        [Fact]
+        public void SelectMarksAreaHoldingPickedArea()
+        {
+            var model = new cSapModel();
+            foreach (var name in new[] { "A1", "A2" }) model.Store.Areas[name] = new StoredArea();
+            var data = new EtabsData2();
+            data.Routes.Add(("A1", Square(0, 0, 3, 4), "Slab", 0, "", ""));
+            data.Routes.Add(("A2", Square(10, 0, 3, 4), "Slab", 0, "", ""));
+
+            NamedGuid.SelectFramesAndAreas(
+                new List<Segment3D>(),
+                new List<List<Point3D>> { Square(1, 1, 3, 1) },
+                SelectMode.Select, model, data);
+
+            Assert.True(model.Store.Areas["A1"].Selected);
+            Assert.False(model.Store.Areas["A2"].Selected);
+        }
+
+        private static List<Point3D> Square(double x, double y, double z, double size) => new List<Point3D>
+        {
+            new Point3D(x, y, z), new Point3D(x + size, y, z), new Point3D(x + size, y + size, z), new Point3D(x, y + size, z)
+        };
+    }
+}
