@@ -104,3 +104,8 @@ global using DependencyLink = Dialogs.DDDAFRD;
 
 // The built-up section hands itself to its profile builder and profile feature as their data
 // (BuiltUpSection.cs:63-65 is their only maker); the feature's key is a calculation key.
+
+// The notes table of a column design (ColumnDesign) and of a section read from a property file (Brace): no rows of
+// their own, the same empty report table that EmptyCompositePath gives on the same (owner, key) form.
+global using DescriptionNote = EmptyCompositePath;
+global using GroupLink = EmptyCompositePath;
