@@ -280,13 +280,13 @@ internal sealed partial class FramePlanItem : StructuralMember
                 else if (sectionItem is BeamDesign)
                 {
                     double depth = EvaluateQuery(sectionItem, new PropertyKey[] { ColumnDesignLegacyJob.DepthProperty });
-                    Rebar mainBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.InnerDiameter });
+                    Rebar mainBar = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Diameter });
                     RightDepth = analysis.Model.RebarLookup[mainBar].Item1;
                     // A beam section uses the main bar diameter for both the corner and the side
                     // bar slots.
                     TopDepth = RightDepth;
                     BottomDepth = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.BarCountProperty });
-                    Rebar stirrup = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Diameter });
+                    Rebar stirrup = (Rebar)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.InnerDiameter });
                     ReferenceDepth = analysis.Model.RebarLookup[stirrup].Item1;
                     if (!analysis.Model.ColumnSections.ContainsKey(sectionItem))
                     {
@@ -299,7 +299,9 @@ internal sealed partial class FramePlanItem : StructuralMember
                         bool twoLayers = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.TwoLayerProperty });
                         double spacing = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Length });
                         bool isChecked = EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.IsCheckedProperty });
-                        double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Height });
+                        // ColumnSection takes the tie spacing third and the cover eighteenth: RegionBuilder2 fills the same
+                        // section from Spacing and Length, where the design's callers store the tie spacing and the cover.
+                        double cover = (double)EvaluateQuery(sectionItem, new PropertyKey[] { BeamDesign.Spacing });
                         analysis.Model.ColumnSections[sectionItem] = new ColumnSection(string.Empty, string.Empty, cover, (int)tieLegs, (int)tieLegs, twoLayers ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.etabsData, depth, depth, sectionItem.GetMaterial().GetName(), RightDepth, TopDepth, ReferenceDepth, (int)BottomDepth, 0, 0, spacing, true, !isChecked, sectionItem, concrete, mainMaterial, stirrupMaterial);
                     }
                 }

@@ -53,20 +53,20 @@ internal sealed class SectionReportBuilder : ReportBuilderBase
 			return true;
 		}
 		double width = (dynamic)widthValue;
-		// BeamDesign keeps the clear cover under Height ("Clear cover").
-		if (!host.TryGetValue2(BeamDesign.Height, out object coverValue))
+		// BeamDesign keeps the cover under Length: its constructor's callers pass the cover there and CalculateResults reads it there.
+		if (!host.TryGetValue2(BeamDesign.Length, out object coverValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;
 		}
 		double cover = (dynamic)coverValue;
-		if (!host.TryGetValue2(BeamDesign.InnerDiameter, out object mainRebarValue))
+		if (!host.TryGetValue2(BeamDesign.Diameter, out object mainRebarValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;
 		}
 		Rebar mainRebar = (dynamic)mainRebarValue;
-		if (!host.TryGetValue2(BeamDesign.Diameter, out object stirrupValue))
+		if (!host.TryGetValue2(BeamDesign.InnerDiameter, out object stirrupValue))
 		{
 			result = new List<IEnumerable<(string, object[])>>();
 			return true;

@@ -61,6 +61,8 @@ namespace PrilaFens.Tests
             Assert.Equal(0.8, dim.WidthFactor, 6);
         }
 
+        // Job 43 (005 writes what DwgWrite handed over) and job 45 (btn_GhostDwg/btn_ArchDwg -> DwgRead -> 004 reads the
+        // file into XPFData).
         [Fact]
         public void ADrawingWrittenByTheWritingProgramReadsBackIntoTheSameDrawing()
         {

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+namespace PrilaFens.Tests
+{
+    /// <summary>
+    /// The auto-save's backup file (job 4), from the first call below the window that runs under Mono. Jobs 5, 28 and 49
+    /// keep all their logic in WinMain (a WPF window), so they have no test here.
+    /// </summary>
+    public class FileAndLinkJobTests
+    {
+        // Job 4 (tryToRunEtab, the auto-save ResetAutoSaveTimer schedules): the numbered backup is the analysis data
+        // written by Serializer.SerializeToFile(path, data, 1, 1, 1, 1), as DeepCloneInstance calls it; the file's own
+        // reader (ReadFromBytes: ReadFromFile's twin, whose error branch opens a WPF dialog Mono cannot load) gives back
+        // its type byte, the stories and the unit options.
+        [Fact]
+        public void AutoSaveBackupReadsBackAsTheSavedData()
+        {
+            var data = new EtabsData2
+            {
+                BaseLevel = -1.5,
+                Factor = 2.54,
+                Digits = 3,
+                Stories = new List<(string, double, double)> { ("Story1", 3.2, 3.2), ("Story2", 3.0, 6.2) }
+            };
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".e2k");
+            try
+            {
+                Serializer.SerializeToFile(path, data, 1, 1, 1, 1);
+
+                var back = Serializer.ReadFromBytes<EtabsData2>(File.ReadAllBytes(path), out byte type, out byte major, out _, out _);
+
+                Assert.Equal(1, type);
+                Assert.Equal(1, major);
+                Assert.Equal(-1.5, back.BaseLevel);
+                Assert.Equal(2.54, back.Factor);
+                Assert.Equal(3, back.Digits);
+                Assert.Equal(data.Stories, back.Stories);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        // Job 4's reader rule: a file whose header does not mark it as a saved model (second byte not 1) is refused
+        // before anything is read from it.
+        [Fact]
+        public void ReaderRefusesFileWithoutTheSaveMark()
+        {
+            var error = Assert.Throws<Exception>(() => Serializer.ReadFromBytes<EtabsData2>(new byte[40], out _, out _, out _, out _));
+
+            Assert.Equal("The file is not suitable to open.", error.Message);
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CSiAPIv1;
+using devDept.Eyeshot.Entities;
+using devDept.Geometry;
+using Xunit;
+
+namespace PrilaFens.Tests
+{
+    /// <summary>
+    /// The model jobs (10, 13-20, 25-27). Their tools, dialogs and ribbon handlers dispatch on WPF routed commands and
+    /// read the building model (AnnotationToolCommand), neither of which loads under Mono; what runs here is the plan
+    /// view's snap index (25) and the static selection set's save and apply (27).
+    /// </summary>
+    public class ModelJobTests
+    {
+        // Job 25 (UC_Plan_D2: Draw, Model1_MouseLeftButtonDown, ResetObjectSnaps): the plan view saves its snap index
+        // after drawing, adds the construction lines, then each drawn segment as a temporary snap line; a reset rolls
+        // back to the saved state and adds the construction lines again.
+        [Fact]
+        public void PlanViewSnapsToDrawnSegmentsUntilReset()
+        {
+            var snaps = new SnapIndex(true);
+            snaps.SaveState();
+            snaps.AddLine(new Line(0, 0, 0, 10, 10, 0), null, false, DrawMode2.Temporary);
+
+            snaps.AddLine(new Line(0, 10, 0, 10, 0, 0), null, false, DrawMode2.Temporary);
+
+            Assert.Equal(new[] { new Point3D(5, 5, 0) }, snaps.GetIntersectionPoints().Select(p => p.Item1));
+            Assert.Contains(snaps.GetEndPoints(), p => p.Item1.Equals(new Point3D(0, 10, 0)));
+
+            snaps.RestoreState();
+            snaps.AddLine(new Line(0, 0, 0, 10, 10, 0), null, false, DrawMode2.Temporary);
+
+            Assert.Empty(snaps.GetIntersectionPoints());
+            Assert.Equal(new[] { new Point3D(0, 0, 0), new Point3D(10, 10, 0) }, snaps.GetEndPoints().Select(p => p.Item1).OrderBy(p => p.X));
+        }
+
+        // The snap rules the views rest on (AnalysisDrawing.DrawGridLayer, DrawMemberAnalysis): member outlines go
+        // in without end snaps but still cross, parallel lines do not cross, a crossing carries both sources' tags,
+        // and clearing the level's snaps drops its lines, ends and every crossing it took part in.
+        [Fact]
+        public void SnapRulesForMembersLevelsAndParallels()
+        {
+            var snaps = new SnapIndex(false);
+            snaps.AddLine(new Line(0, 0, 0, 10, 0, 0), null, true, DrawMode2.Member);
+            snaps.AddLine(new Line(0, 5, 0, 10, 5, 0), null, false, DrawMode2.Level);
+            snaps.AddLine(new Line(5, -5, 0, 5, 10, 0), null, false, DrawMode2.Level);
+
+            Assert.DoesNotContain(snaps.GetEndPoints(), p => p.Item2 == DrawMode2.Member);
+            Assert.Equal(new[] { (new Point3D(5, 0, 0), DrawMode2.Member | DrawMode2.Level), (new Point3D(5, 5, 0), DrawMode2.Level) },
+                snaps.GetIntersectionPoints().OrderBy(p => p.Item1.Y));
+            Assert.Equal(new[] { (new Point3D(3, 0, 0), false) }, snaps.GetPerpendicularSnaps(new Point3D(3, 2, 0), DrawMode2.Member));
+
+            snaps.RemoveFlagged(DrawMode2.Level);
+
+            Assert.Empty(snaps.GetIntersectionPoints());
+            Assert.Empty(snaps.GetEndPoints());
+            Assert.Single(snaps.GetPerpendicularSnaps(new Point3D(3, 2, 0), DrawMode2.Member | DrawMode2.Level));
+        }
+
+        // Job 27 (btn_Select_SaveStatic_Click, then SelectedObjectItem.CreateInEtabs): the static set keeps the
+        // outlines of the picked areas, goes through the project's file (Serializer.SerializeToFile) and, applied,
+        // selects in ETABS the area under the outline it kept. The file is read back with ReadFromBytes, the reader of
+        // the same layout: ReadFromFile names the WPF ErrorDialog in its catch, so it cannot compile under Mono.
+        [Fact]
+        public void StaticSelectionSetSurvivesTheFileAndSelectsItsArea()
+        {
+            var set = new GeometryContainer("0") { Label = "Core slabs" };
+            set.PointGroups = new List<List<Point3D>> { Square(1, 1, 3, 1) };
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".set");
+            GeometryContainer read;
+            try
+            {
+                Serializer.SerializeToFile(file, set, 3);
+                read = Serializer.ReadFromBytes<GeometryContainer>(File.ReadAllBytes(file), out byte type, out _, out _, out _);
+                Assert.Equal(3, type);
+            }
+            finally { File.Delete(file); }
+            var model = new cSapModel();
+            foreach (var name in new[] { "A1", "A2" }) model.Store.Areas[name] = new StoredArea();
+            var data = new EtabsData2();
+            data.Routes.Add(("A1", Square(0, 0, 3, 4), "Slab", 0, "", ""));
+            data.Routes.Add(("A2", Square(10, 0, 3, 4), "Slab", 0, "", ""));
+
+            read.ApplySelection(SelectMode.Select, model, data);
+
+            Assert.Equal("Core slabs", read.Label);
+            Assert.Equal(set.Id, read.Id);
+            Assert.True(model.Store.Areas["A1"].Selected);
+            Assert.False(model.Store.Areas["A2"].Selected);
+        }
+
+        private static List<Point3D> Square(double x, double y, double z, double size) => new List<Point3D>
+        {
+            new Point3D(x, y, z), new Point3D(x + size, y, z), new Point3D(x + size, y + size, z), new Point3D(x, y + size, z)
+        };
+    }
+}
