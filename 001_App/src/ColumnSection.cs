@@ -613,7 +613,8 @@ internal sealed partial class ColumnSection : FrameSectionData
             // Tie steel is the tie length over the averaged spacing, times π/4, which is a unit
             // tie-bar area.
             quantity += tieLength * (Math.PI / 4) / averageSpacing;
-            quantity += (r2BarCount * 2 + r3BarCount * 2 - 4) * Math.PI * rebarDiameter * rebarDiameter / 4 * GetWeightFactor(rebarDiameter, barWeightFactors);
+            // r2 and r3 count the corner bars, as GetInteractionSurface lays the bars: 2 * (r2 + r3) - 8 side bars.
+            quantity += (r2BarCount * 2 + r3BarCount * 2 - 8) * Math.PI * rebarDiameter * rebarDiameter / 4 * GetWeightFactor(rebarDiameter, barWeightFactors);
             quantity += 4 * Math.PI * cornerRebarDiameter * cornerRebarDiameter / 4 * GetWeightFactor(cornerRebarDiameter, barWeightFactors);
         }
         return quantity;

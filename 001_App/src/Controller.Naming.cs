@@ -48,10 +48,11 @@ internal sealed partial class LoadCase
             // Math.Cos and Math.Sin take radians, so Angle is read as radians here. A factor above
             // 0.7 means the component lies within about 45 degrees of that axis, e.g. an Ex entry
             // at 0.5 rad gives cos 0.88 and sets the flag.
+            // The readers (XReadLoads2020, Do_SoilPressure) store the names upper-cased, so case is ignored.
             bool flag =
                 this.mShakeLoadValues.Any(b =>
-                    b.LoadName == "Ex" && Math.Abs(Math.Cos(b.Angle)) > 0.7 ||
-                    b.LoadName == "Ey" && Math.Abs(Math.Sin(b.Angle)) > 0.7);
+                    string.Equals(b.LoadName, "Ex", StringComparison.OrdinalIgnoreCase) && Math.Abs(Math.Cos(b.Angle)) > 0.7 ||
+                    string.Equals(b.LoadName, "Ey", StringComparison.OrdinalIgnoreCase) && Math.Abs(Math.Sin(b.Angle)) > 0.7);
 
             if (flag)
             {
