@@ -44,57 +44,7 @@ internal sealed partial class AnalysisDrawing
         {
             PointLabelGenerator.AppendMeasurementLabels(state, level, context, offset, false);
 
-            foreach (var argument in level.Model.GetSource().BindingSources
-                         .Where(item => item.GetSelectedStory() == level.GetSpec()))
-            {
-                (bool, byte, byte, byte, byte)? inputColor = argument.GetCalcerValue(CalcerKeys2.ColorKey);
-                if (!level.ResolveCached(argument, CalcerBase.VisibilityKey))
-                    continue;
-
-                var originX = argument.GetContentRow().GetX(level, true);
-                var originY = argument.GetContentRow().GetY(level, true);
-                var originZ = argument.GetContentRow().GetZ(level, true);
-
-                var placed = new List<(double x, double y)>();
-                foreach (var input in argument.Sources
-                             .Where(item => item.Bounds != null))
-                {
-                    // Inputs closer than 1 unit to one already placed are skipped to avoid
-                    // duplicate markers. The check compares raw bounds against stored
-                    // points that include the origin offset.
-                    if (placed.Any(point => AnnotationToolCommand.AreNear2D(point.x, point.y, input.Bounds.X, input.Bounds.Y, 1)))
-                        continue;
-
-                    placed.Add((input.Bounds.X + originX, input.Bounds.Y + originY));
-                    double width = 0;
-                    double height = 0;
-                    double rotation = 0;
-                    if (input.Bounds != null)
-                    {
-                        width = input.Bounds.Width;
-                        height = input.Bounds.Height;
-                        rotation = input.Bounds.Angle;
-                    }
-
-                    // Zero sizes default to 10 so the region stays visible and pickable.
-                    if (width == 0)
-                        width = 10;
-                    if (height == 0)
-                        height = 10;
-
-                    context.AddOperation(1,
-                        new ColoredRegionItem(input, context,
-                            false,
-                            false, !state.GetShowDetailedSections(), ghost, width, height, rotation * Math.PI / 180,
-                            input.Bounds.X + originX,
-                            input.Bounds.Y + originY,
-                            originZ, inputColor.Value));
-                    context.Snaps.AddPoint(
-                        new Point3D(
-                            input.Bounds.X + originX,
-                            input.Bounds.Y + originY), null, DrawMode2.Member);
-                }
-            }
+            DrawBindingInputs(state, level, context, ghost);
         }
 
         foreach (var member in level.GetAllElements())
@@ -113,32 +63,7 @@ internal sealed partial class AnalysisDrawing
 
         if (objects == null && !ghost && state.GetShowGridLines())
         {
-            foreach (GridSystem grid in builder.GetSource().OrderedSteps)
-            {
-                grid.GetSegments(level, out var gridLines, out var dimensions);
-                DrawGridLayer(state,
-                    level,
-                    context,
-                    grid,
-                    gridLines,
-                    dimensions,
-                    level.GetElevation(),
-                    0);
-
-                if (WinMain.CanSelectGrideSystem)
-                {
-                    foreach (ModelPoint node in grid.GetNodes())
-                    {
-                        context.AddOperation(1,
-                            new PointBlockGenerator(node, context,
-                                (node.GetX(level, applyReshapers), node.GetY(level, applyReshapers)),
-                                level.GetElevation(), level.ResolveCached(node, GridSystem.LabelKey),
-                                grid, true));
-
-                        context.Snaps.AddPoint(new Point3D(node.GetX(level, applyReshapers), node.GetY(level, applyReshapers), level.GetElevation()), null, DrawMode2.Grid, node);
-                    }
-                }
-            }
+            DrawGrids(state, level, context, builder, applyReshapers);
         }
 
         context.DrawBuilding(state, builder, 2, refresh);
@@ -151,6 +76,101 @@ internal sealed partial class AnalysisDrawing
 
     internal static void DrawPier(ViewDisplayState state, FrameAnalysis level, bool flatten, IEnumerable<BuildingElement> scope, AnalysisContext context, IEnumerable<SceneObject> only, bool ghost, List<SectionCalculator> sections, bool refresh)
         => Add(state, level, flatten, scope, context, only, ghost, sections, refresh);
+
+    /// <summary>
+    /// The grids at a level, as DrawMemberResults and Add draw them: each grid's lines and
+    /// dimensions (DrawGridLayer), and where grid systems can be selected, a pickable label and a
+    /// grid snap at each of its nodes.
+    /// </summary>
+    private static void DrawGrids(ViewDisplayState state, FrameAnalysis level, AnalysisContext context, RegionBuilder2 builder, bool applyReshapers)
+    {
+        foreach (GridSystem grid in builder.GetSource().OrderedSteps)
+        {
+            grid.GetSegments(level, out var gridLines, out var dimensions);
+            DrawGridLayer(state,
+                level,
+                context,
+                grid,
+                gridLines,
+                dimensions,
+                level.GetElevation(),
+                0);
+
+            if (WinMain.CanSelectGrideSystem)
+            {
+                foreach (ModelPoint node in grid.GetNodes())
+                {
+                    context.AddOperation(1,
+                        new PointBlockGenerator(node, context,
+                            (node.GetX(level, applyReshapers), node.GetY(level, applyReshapers)),
+                            level.GetElevation(), level.ResolveCached(node, GridSystem.LabelKey),
+                            grid, true));
+
+                    context.Snaps.AddPoint(new Point3D(node.GetX(level, applyReshapers), node.GetY(level, applyReshapers), level.GetElevation()), null, DrawMode2.Grid, node);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The level's binding inputs, as DrawMemberResults and Add draw them: a region marker and a
+    /// member snap for each input with bounds, skipping one within 1 unit of an input already
+    /// placed. A simplified level draws them flat.
+    /// </summary>
+    private static void DrawBindingInputs(ViewDisplayState state, FrameAnalysis level, AnalysisContext context, bool simplified)
+    {
+        foreach (var argument in level.Model.GetSource().BindingSources
+                     .Where(item => item.GetSelectedStory() == level.GetSpec()))
+        {
+            (bool, byte, byte, byte, byte)? inputColor = argument.GetCalcerValue(CalcerKeys2.ColorKey);
+            if (!level.ResolveCached(argument, CalcerBase.VisibilityKey))
+                continue;
+
+            var originX = argument.GetContentRow().GetX(level, true);
+            var originY = argument.GetContentRow().GetY(level, true);
+            var originZ = argument.GetContentRow().GetZ(level, true);
+
+            var placed = new List<(double x, double y)>();
+            foreach (var input in argument.Sources
+                         .Where(item => item.Bounds != null))
+            {
+                // Inputs closer than 1 unit to one already placed are skipped to avoid
+                // duplicate markers. The check compares raw bounds against stored
+                // points that include the origin offset.
+                if (placed.Any(point => AnnotationToolCommand.AreNear2D(point.x, point.y, input.Bounds.X, input.Bounds.Y, 1)))
+                    continue;
+
+                placed.Add((input.Bounds.X + originX, input.Bounds.Y + originY));
+                double width = 0;
+                double height = 0;
+                double rotation = 0;
+                if (input.Bounds != null)
+                {
+                    width = input.Bounds.Width;
+                    height = input.Bounds.Height;
+                    rotation = input.Bounds.Angle;
+                }
+
+                // Zero sizes default to 10 so the region stays visible and pickable.
+                if (width == 0)
+                    width = 10;
+                if (height == 0)
+                    height = 10;
+
+                context.AddOperation(1,
+                    new ColoredRegionItem(input, context,
+                        false,
+                        false, !state.GetShowDetailedSections(), simplified, width, height, rotation * Math.PI / 180,
+                        input.Bounds.X + originX,
+                        input.Bounds.Y + originY,
+                        originZ, inputColor.Value));
+                context.Snaps.AddPoint(
+                    new Point3D(
+                        input.Bounds.X + originX,
+                        input.Bounds.Y + originY), null, DrawMode2.Member);
+            }
+        }
+    }
 
     /// <summary>
     /// One member of a level, as DrawMemberResults draws the members of its current storey. A storey is

@@ -974,60 +974,8 @@ internal sealed partial class AnalysisDrawing
 
             if (path == null)
             {
-                foreach (var argument in level.Model.GetSource().BindingSources
-                             .Where(item => item.GetSelectedStory() == level.GetSpec()))
-                {
-                    if (story == null || level == current)
-                    {
-                        (bool, byte, byte, byte, byte)? inputColor = argument.GetCalcerValue(CalcerKeys2.ColorKey);
-                        if (!level.ResolveCached(argument, CalcerBase.VisibilityKey))
-                            continue;
-
-                        var originX = argument.GetContentRow().GetX(level, true);
-                        var originY = argument.GetContentRow().GetY(level, true);
-                        var originZ = argument.GetContentRow().GetZ(level, true);
-
-                        var placed = new List<(double x, double y)>();
-                        foreach (var input in argument.Sources
-                                     .Where(item => item.Bounds != null))
-                        {
-                            // Inputs closer than 1 unit to one already placed are skipped to avoid
-                            // duplicate markers. The check compares raw bounds against stored
-                            // points that include the origin offset.
-                            if (placed.Any(point => AnnotationToolCommand.AreNear2D(point.x, point.y, input.Bounds.X, input.Bounds.Y, 1)))
-                                continue;
-
-                            placed.Add((input.Bounds.X + originX, input.Bounds.Y + originY));
-                            double width = 0;
-                            double height = 0;
-                            double rotation = 0;
-                            if (input.Bounds != null)
-                            {
-                                width = input.Bounds.Width;
-                                height = input.Bounds.Height;
-                                rotation = input.Bounds.Angle;
-                            }
-
-                            // Zero sizes default to 10 so the region stays visible and pickable.
-                            if (width == 0)
-                                width = 10;
-                            if (height == 0)
-                                height = 10;
-
-                            context.AddOperation(1,
-                                new ColoredRegionItem(input, context,
-                                    false,
-                                    false, !state.GetShowDetailedSections(), simplified, width, height, rotation * Math.PI / 180,
-                                    input.Bounds.X + originX,
-                                    input.Bounds.Y + originY,
-                                    originZ, inputColor.Value));
-                            context.Snaps.AddPoint(
-                                new Point3D(
-                                    input.Bounds.X + originX,
-                                    input.Bounds.Y + originY), null, DrawMode2.Member);
-                        }
-                    }
-                }
+                if (story == null || level == current)
+                    DrawBindingInputs(state, level, context, simplified);
             }
 
             foreach (var member in level.GetAllElements())
@@ -1188,34 +1136,7 @@ internal sealed partial class AnalysisDrawing
         if (state.GetShowGridLines())
         {
             if (path == null)
-            {
-                foreach (GridSystem grid in builder.GetSource().OrderedSteps)
-                {
-                    grid.GetSegments(gridLevel, out var gridLines, out var dimensions);
-                    DrawGridLayer(state,
-                        gridLevel,
-                        context,
-                        grid,
-                        gridLines,
-                        dimensions,
-                        gridLevel.GetElevation(),
-                        0);
-
-                    if (WinMain.CanSelectGrideSystem)
-                    {
-                        foreach (ModelPoint node in grid.GetNodes())
-                        {
-                            context.AddOperation(1,
-                                new PointBlockGenerator(node, context,
-                                    (node.GetX(gridLevel, applyReshapers), node.GetY(gridLevel, applyReshapers)),
-                                    gridLevel.GetElevation(), gridLevel.ResolveCached(node, GridSystem.LabelKey),
-                                    grid, true));
-
-                            context.Snaps.AddPoint(new Point3D(node.GetX(gridLevel, applyReshapers), node.GetY(gridLevel, applyReshapers), gridLevel.GetElevation()), null, DrawMode2.Grid, node);
-                        }
-                    }
-                }
-            }
+                DrawGrids(state, gridLevel, context, builder, applyReshapers);
         }
 
         // The current story's nodes and sections are drawn last, after everything else, so they

@@ -109,3 +109,8 @@ global using DependencyLink = Dialogs.DDDAFRD;
 // their own, the same empty report table that EmptyCompositePath gives on the same (owner, key) form.
 global using DescriptionNote = EmptyCompositePath;
 global using GroupLink = EmptyCompositePath;
+// The export rows of a row that only adds items to a collection (CollectionAddNode: no option of its own, so none differs
+// from its default) and the stress table of a beam design or a bridge steel section (no stress rows): the same empty
+// report table on the same (owner, key) form.
+global using DefaultValueRule = EmptyCompositePath;
+global using UnitReportBuilder = EmptyCompositePath;

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Dialogs;
 
 /// <summary>
@@ -20,38 +19,6 @@ internal sealed class ItemInitializer : ValueSourceBase
 
 	internal override bool TryEvaluate(ICalcerHost host, out object result)
 	{
-		ICalcerHost source;
-		ValuePair pair = host as ValuePair;
-		if (pair != null)
-		{
-			source = pair.First();
-		}
-		else
-		{
-			source = new EmptyDataSource(Array.Empty<ICalcerHost>());
-		}
-		bool success = true;
-		double total = 0d;
-		foreach (SortableRow group in new[] { Source.StartSide, Source.EndSide })
-		{
-			if (group == null)
-			{
-				continue;
-			}
-			foreach (ScaledValueRow row in group.Items)
-			{
-				ValuePair rowPair = new ValuePair(source, row);
-				if (!rowPair.TryGetValue(ScaledValueRow.CurrentValue, out dynamic thicknessValue) || !rowPair.TryGetValue(ScaledValueRow.NominalValue, out dynamic densityValue))
-				{
-					success = false;
-					continue;
-				}
-				double thickness = thicknessValue;
-				double density = densityValue;
-				total += thickness * density;
-			}
-		}
-		result = total;
-		return success;
+		return SensitivityCalculator.SumLayerWeights(host, new[] { Source.StartSide, Source.EndSide }, out result);
 	}
 }

@@ -1,33 +1,10 @@
-using Dialogs;
-using System;
-
 /// <summary>
-/// The report's second row: its measure set's second value, in the form of FourthRowBinding.
+/// The report's second row: its measure set's second value.
 /// </summary>
-[Serializable]
-internal sealed class SecondRowBinding : ValueSourceBase
+[System.Serializable]
+internal sealed class SecondRowBinding : MeasureRowBinding
 {
-    private SensitivityReport sensitivityReport;
-
-    internal SecondRowBinding(CalcerOwner b, CalcerKey e, SensitivityReport i) : base(b, e, false, StringDecoder.GetString(994725065))
+    internal SecondRowBinding(CalcerOwner b, CalcerKey e, SensitivityReport i) : base(b, e, i, RiskFactor.SecondValueDescriptor, false)
     {
-        sensitivityReport = i;
-    }
-
-    internal override bool TryEvaluate(ICalcerHost b, out object e)
-    {
-        // As FourthRowBinding: a ValuePair supplies the data source, any other input an empty one.
-        ValuePair pair = b as ValuePair;
-        ICalcerHost host = pair != null ? pair.First() : new EmptyDataSource(Array.Empty<ICalcerHost>());
-        ValuePair lookup = new ValuePair(host, sensitivityReport.GetRiskFactor());
-        object value;
-        // A missing value yields false with a null result.
-        if (!lookup.TryGetValue(RiskFactor.SecondValueDescriptor, out value))
-        {
-            e = null;
-            return false;
-        }
-        e = Convert.ToDouble(value);
-        return true;
     }
 }

@@ -20,6 +20,15 @@ internal sealed class SensitivityCalculator : ValueSourceBase
 
 	internal override bool TryEvaluate(ICalcerHost host, out object result)
 	{
+		return SumLayerWeights(host, new[] { Source.PrimaryGroup, Source.SecondaryGroup }, out result);
+	}
+
+	/// <summary>
+	/// The sum of thickness times density over the rows of the given layer groups (a null group adds
+	/// nothing); false when a row lacks either value. ItemInitializer sums a band's two groups the same way.
+	/// </summary>
+	internal static bool SumLayerWeights(ICalcerHost host, SortableRow[] groups, out object result)
+	{
 		ICalcerHost source;
 		ValuePair pair = host as ValuePair;
 		if (pair != null)
@@ -32,7 +41,7 @@ internal sealed class SensitivityCalculator : ValueSourceBase
 		}
 		bool success = true;
 		double total = 0d;
-		foreach (SortableRow group in new[] { Source.PrimaryGroup, Source.SecondaryGroup })
+		foreach (SortableRow group in groups)
 		{
 			if (group == null)
 			{

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.Windows.Input;
 
 /// <summary>
-/// The slab tool the layout registers between the strip and floor-cover tools.
+/// The slab tool the layout registers between the strip and floor-cover tools (and, as LoadPlacementTool, the load
+/// placement tool it registers between the material and strip-foundation tools).
 /// </summary>
 internal sealed class SlabEditTool : ToolBase
 {

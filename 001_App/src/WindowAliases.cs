@@ -8,3 +8,7 @@
 
 // Ask for a new name that is not one of the given names: NameInputWindow (list, title).
 global using SelectionSetSaveDialog = Views.NameInputWindow;
+
+// The property panel's editor of a range value (RangeState): like a state value, it carries no members to edit, so
+// the editor that holds a StateHolder2 and shows its text holds it too.
+global using RangeStateEditor = App.Views.StateHolderEditor;

@@ -5,7 +5,7 @@ using System.Windows.Data;
 namespace App.Views
 {
 	/// <summary>
-	/// The property panel's editor of a state value (StateHolder2): the value carries no members
+	/// The property panel's editor of a state value (StateHolder2) or a range value (RangeState): the value carries no members
 	/// to edit, so the editor holds it (two-way, as the panel binds it) and shows its text.
 	/// </summary>
 	public sealed class StateHolderEditor : UserControl
