@@ -178,14 +178,13 @@ internal sealed class RibbonContextMenu : ContextMenu
 	}
 
 	/// <summary>
-	/// The current help file's keywords are kept apart from those of all the other help files.
+	/// Only the current help file's keywords are edited; those of the other help files are left as they are.
 	/// </summary>
 	void EditHelpKeywords_Click(object sender, RoutedEventArgs e)
 	{
 		var keywords = curr_Help.FindKeywords(resourceKey.GetId().ToString());
-		var keywords2 = list_Helps.Except([curr_Help]).SelectMany<PrilaFens.DB_SettingsData.DBFile, string>(r => r.FindKeywords(resourceKey.GetId().ToString()));
 
-		var win = new HelpKeywordsWindow(resourceKey, curr_Help, keywords.ToArray(), keywords2.ToArray());
+		var win = new KeyWordsDialog(resourceKey, curr_Help, keywords.ToArray());
 		win.Owner = Window.GetWindow(this);
 		win.ShowDialog();
 		return;

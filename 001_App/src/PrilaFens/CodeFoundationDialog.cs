@@ -1,11 +1,11 @@
 namespace PrilaFens
 {
     /// <summary>
-    /// The design-code settings for foundations (the model's code settings page). Opened by WinMain through DialogShow, which rolls the edits back unless OK is clicked.
+    /// The design-code settings for foundations (the model's sixth design-code list, DimensionLayers6). Opened by WinMain through DialogShow, which rolls the edits back unless OK is clicked.
     /// </summary>
     internal sealed class CodeFoundationDialog : BuildingDialog
     {
-        internal CodeFoundationDialog(AnnotationToolCommand building) : base(building, building.GetCodeSettingsModel(), "Code: Foundation")
+        internal CodeFoundationDialog(AnnotationToolCommand building) : base(building, building.DimensionLayers6, "Code: Foundation")
         {
         }
     }

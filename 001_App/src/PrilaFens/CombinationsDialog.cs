@@ -25,32 +25,25 @@ namespace PrilaFens
             {
                 itemsList.SelectionMode = SelectionMode.Single;
             }
-            var top = new StackPanel();
             if (menuGroup != null && menuGroup.Any())
             {
-                top.Children.Add(new GroupBox { Header = menuGroupName, Content = new ItemsControl { ItemsSource = menuGroup.ToList() }, Margin = new Thickness(0, 0, 0, 8) });
+                top.Children.Insert(0, new GroupBox { Header = menuGroupName, Content = new ItemsControl { ItemsSource = menuGroup.ToList() }, Margin = new Thickness(0, 0, 0, 8) });
             }
-            var tools = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 0, 0, 8) };
-            tools.Children.Add(new Button { Content = "Duplicate", Command = BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate, Margin = new Thickness(0, 0, 8, 0) });
-            var delete = new Button { Content = "Delete", IsEnabled = deleteable, Margin = new Thickness(0, 0, 8, 0) };
-            if (deleteable)
+            if (delete != null && !deleteable)
             {
-                delete.Command = BuildingDB.Commands.Scenarios.ComDelete.Delete;
+                delete.Command = null;
+                delete.IsEnabled = false;
             }
-            tools.Children.Add(delete);
             if (increment != null)
             {
-                tools.Children.Add(new Button { Content = "Export", Command = BuildingDB.Commands.Scenarios.Com_IO.Export, Margin = new Thickness(0, 0, 8, 0) });
+                tools.Children.Add(CommandButton("Export", BuildingDB.Commands.Scenarios.Com_IO.Export));
                 tools.Children.Add(new Button { Content = "Import", Command = BuildingDB.Commands.Scenarios.Com_IO.Import, CommandParameter = increment });
             }
-            top.Children.Add(tools);
             if (withLegend)
             {
                 zob.ItemsSource = new[] { building.GetColorMap() };
                 top.Children.Add(zob);
             }
-            DockPanel.SetDock(top, Dock.Top);
-            root.Children.Insert(0, top);
             DataContext = editingObject;
         }
     }

@@ -5,7 +5,7 @@ namespace PrilaFens
     /// </summary>
     internal sealed class DialogParameters : BuildingDialog
     {
-        internal DialogParameters(AnnotationToolCommand building) : base(building, building.CM, "Parameters")
+        internal DialogParameters(AnnotationToolCommand building) : base(building, building, "Parameters")
         {
         }
     }

@@ -184,7 +184,7 @@ namespace PrilaFens
 
 		private void btn_GhostDwg(object sender, RoutedEventArgs e)
 		{
-			DialogDwgFileHandling dialogDwgFileHandling = new DialogDwgFileHandling(building);
+			BlockManagerWindow dialogDwgFileHandling = new BlockManagerWindow(building);
 			// This dialog sets IsInSubDialogOfDwg rather than IsInSubDialogs. Code that checks the
 			// sub-dialog state sees it through that flag.
 			DialogShow(dialogDwgFileHandling, winMainThis, StringDecoder.GetString(994784922), delegate(bool dialogStatus)
@@ -195,7 +195,7 @@ namespace PrilaFens
 
 		private void btn_ArchDwg(object sender, RoutedEventArgs e)
 		{
-			DialogDwgFileHandling dialogDwgFileHandling = new DialogDwgFileHandling(building);
+			BlockManagerWindow dialogDwgFileHandling = new BlockManagerWindow(building);
 			// The same dialog type and undo title as btn_GhostDwg, but it reports through
 			// IsInSubDialogs.
 			DialogShow(dialogDwgFileHandling, winMainThis, StringDecoder.GetString(994784922), delegate(bool dialogStatus)
@@ -239,7 +239,7 @@ namespace PrilaFens
 
 		private void btn_Stories(object sender, RoutedEventArgs e)
 		{
-			DialogStoryDefinition dialogStoryDefinition = new DialogStoryDefinition(building);
+			CMPropertyWindow dialogStoryDefinition = new CMPropertyWindow(building);
 			DialogShow(dialogStoryDefinition, winMainThis, StringDecoder.GetString(994785562), delegate(bool dialogStatus)
 			{
 				IsInSubDialogs = dialogStatus;
@@ -378,7 +378,7 @@ namespace PrilaFens
 
 		private void btn_ShellSectionsArchWall(object sender, RoutedEventArgs e)
 		{
-			CombinationsDialog dialogFileLogs = new CombinationsDialog(building, building.CreateSecondCaseTable(), new CalcerDescriptor(new ResourceKey(8, StringDecoder.GetString(994786670)), StringDecoder.GetString(994786563), StringDecoder.GetString(994786563), string.Empty), true, null, string.Empty, null, true, false);
+			CombinationsDialog dialogFileLogs = new CombinationsDialog(building, building.CreateStartCaseList(), new CalcerDescriptor(new ResourceKey(8, StringDecoder.GetString(994786670)), StringDecoder.GetString(994786563), StringDecoder.GetString(994786563), string.Empty), true, null, string.Empty, null, true, false);
 			DialogShow(dialogFileLogs, winMainThis, StringDecoder.GetString(994786563), delegate(bool dialogStatus)
 			{
 				IsInSubDialogs = dialogStatus;

@@ -415,8 +415,7 @@ namespace PrilaFens
 
         private async void btn_ShortKeys_Click(object sender, RoutedEventArgs e)
         {
-            WindowShortkeyOptions xtraWindow = new WindowShortkeyOptions() { ResizeMode = ResizeMode.NoResize };
-            xtraWindow.ShowDialog();
+            ShowShortcutsWindow();
         }
 
         private async void btn_Options_Click(object sender, RoutedEventArgs e)
