@@ -51,7 +51,8 @@ internal sealed class StoryHeightCommand : ToolBase
 
     internal override bool CanExecuteCommand(CommandState state)
     {
-        return state.GetCommand() == ComStoryHeight.SetStoryHeight && state.GetCommandParameter() is IEnumerable<StoryInfo> selected && selected.Any();
+        // The stories come as a list of objects: the main window's story list sends its selected items.
+        return state.GetCommand() == ComStoryHeight.SetStoryHeight && state.GetCommandParameter() is System.Collections.IEnumerable selected && selected.OfType<StoryInfo>().Any();
     }
 
     internal override void UpdateCommandState(CommandState state)
@@ -65,10 +66,10 @@ internal sealed class StoryHeightCommand : ToolBase
 
     internal override CommandResult ExecuteCommand(CommandState state)
     {
-        if (state.GetCommand() == ComStoryHeight.SetStoryHeight && state.GetCommandParameter() is IEnumerable<StoryInfo> selected && selected.Any())
+        if (state.GetCommand() == ComStoryHeight.SetStoryHeight && state.GetCommandParameter() is System.Collections.IEnumerable selected && selected.OfType<StoryInfo>().Any())
         {
             ResetCore();
-            stories = selected.OrderBy(story => story.GetOrder()).ToArray();
+            stories = selected.OfType<StoryInfo>().OrderBy(story => story.GetOrder()).ToArray();
             height.ValueDouble = stories[0].GetAmount();
             state.SetEnabled(true);
             return CommandResult.Continue;

@@ -25,7 +25,7 @@ namespace App.Views
 			{
 				// Commands are matched by Guid; a shortcut with no matching command, or one whose
 				// command lacks details, is not listed.
-				ElementRef command = LanguageResolver.PendingCallbacks.Where((ElementRef f) => f.__nb6661a890e55575a4f05b6b2().GetOwner().GetId() == entry.Key).FirstOrDefault();
+				ElementRef command = LanguageResolver.PendingCallbacks.Where((ElementRef f) => f.UniqueID().GetId() == entry.Key).FirstOrDefault();
 				if (command != null && command.GetCurrentInfo() != null)
 				{
 					_entries.Add(new ShortcutEntry(entry.Key.ToString(), command.GetCurrentInfo().Title, command.GetCurrentInfo().Description, entry.Value.Item3));
