@@ -76,7 +76,7 @@ internal sealed partial class ProgramOptions : EntityBase
     /// empty or invalid path or denied access, it returns a path under CommonApplicationData
     /// instead. That fallback path is not created here.
     /// </summary>
-    private static string EnsureFolderExists(string folder)
+    internal static string EnsureFolderExists(string folder)
     {
         try
         {

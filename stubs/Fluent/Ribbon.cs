@@ -1,7 +1,7 @@
 // Stand-in for the ribbon itself of the Fluent.Ribbon control library (Ribbon, RibbonTabItem, RibbonGroupBox),
 // which no registry serves here: plain WPF tab and items controls. A tab holds its groups (XAML puts several
 // groups in one tab) in an items control that is the tab's content. The quick access toolbar is only a list of
-// the elements put on it (key and value are the element; nothing is shown), and no tab pops up a view.
+// the elements put on it (key and value are the element; nothing is shown).
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -26,8 +26,9 @@ namespace Fluent
         // The elements on the quick access toolbar, under the name 001_App calls (WinMain.27).
         public IDictionary<UIElement, UIElement> xqi() => quickAccessElements;
 
-        // The views popped up per tab (6.XDipla): none in this stand-in.
-        public IDictionary<UIElement, UIElement> PopupViewsByTabs() => new Dictionary<UIElement, UIElement>();
+        // The elements whose ids the main window writes at closing (6.XDipla) and puts back on the quick access
+        // toolbar at start (WinMain.27): in this stand-in, the quick access toolbar's elements.
+        public IDictionary<UIElement, UIElement> PopupViewsByTabs() => quickAccessElements;
     }
 
     [ContentProperty("Groups")]

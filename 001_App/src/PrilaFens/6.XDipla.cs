@@ -189,6 +189,36 @@ namespace PrilaFens
                },
                ',');
         }
+
+        /// <summary>
+        /// Reads back at start what thisMe_Closing wrote, in the form it wrote it: the ids of the
+        /// quick-access entries (the tab list), the shortcuts (four '/'-separated fields each), the
+        /// hidden fields' ids and the background colours (A,R,G,B). The colours are set once the
+        /// window is shown, when the views they paint have their viewports.
+        /// </summary>
+        private void ReadClosingSettings()
+        {
+            quickAccessGuids = RegistryStore.ReadArray(_pg_xai, _prop_xai_enabledTabsbITs, new string[0], ',', false).Where(id => id != string.Empty).ToList();
+            string[] shortcuts = RegistryStore.ReadArray(_pg_xai, _prop_xai_shortcuts, new string[0], '/', false);
+            for (int i = 0; i + 3 < shortcuts.Length; i += 4)
+            {
+                shortKeys[System.Guid.Parse(shortcuts[i])] = ((System.Windows.Input.Key)System.Enum.Parse(typeof(System.Windows.Input.Key), shortcuts[i + 1]),
+                    (System.Windows.Input.ModifierKeys)System.Enum.Parse(typeof(System.Windows.Input.ModifierKeys), shortcuts[i + 2]), shortcuts[i + 3]);
+            }
+            hiddenFields.UnionWith(RegistryStore.ReadArray(_pg_xai, _prop_xai_hiddenFields, new string[0], '/', false).Where(id => id != string.Empty).Select(id => (object)System.Guid.Parse(id)));
+            ContentRendered += (sender, e) =>
+            {
+                colorBack_Plan.SelectedColor = ReadBackColor(_prop_xai_backColors);
+                colorBack_3D.SelectedColor = ReadBackColor(_prop_xai_backColors3);
+            };
+        }
+
+        /// <summary>A background colour as the closing writes it (A,R,G,B), or null when none is stored.</summary>
+        private static Color? ReadBackColor(string valueName)
+        {
+            byte[] argb = RegistryStore.ReadArray(_pg_xai, valueName, new string[0], ',', false).Where(part => part != string.Empty).Select(byte.Parse).ToArray();
+            return argb.Length == 4 ? Color.FromArgb(argb[0], argb[1], argb[2], argb[3]) : (Color?)null;
+        }
         #endregion
         #region Colore back
 

@@ -235,6 +235,8 @@ namespace PrilaFens
                         // currSaved is taken last, after the building has been updated, so the
                         // saved marker matches the state that follows that update.
                         owner.currSaved = WinMain.building.atfd().aubi();
+                        // The opened model's first auto-save snapshot (tryToRunEtab, with the file).
+                        owner.tryToRunEtab(owner.FileCurr);
                     }
                     catch (System.Exception)
                     {

@@ -142,6 +142,11 @@ namespace PrilaFens
             building.GetHistory().GetCurrentValue();
             // Records the history position reached after this change.
             lastCurrDraw2 = building.GetHistory().GetCurrentValue();
+            // Mode 1 of the auto-save: a snapshot once the changes reach the stored step count.
+            if (numMaxStepAutoSave > 0 && ++numStepAutoSave >= numMaxStepAutoSave)
+            {
+                tryToRunEtab(null);
+            }
 
             if (!enteredCommandMode)
             {
@@ -338,12 +343,12 @@ namespace PrilaFens
             var dictLang = new Dictionary<string, Tuple<KeyValuePair<string, string>, KeyValuePair<string, string>, string>>();
 
             int countHead;
-            // Each line before the first one with exactly two comma-separated fields is reported
-            // and skipped. The data loop starts at that two-field line.
+            // Each line before the header, the first one with the five comma-separated fields the
+            // export writes, is reported and skipped. The data loop starts after the header.
             for (countHead = 0; countHead < strs.Length; countHead++)
             {
                 var key = strs[countHead];
-                if (key.Split(',').Length == 2)
+                if (key.Split(',').Length == 5)
                 {
                     break;
                 }
@@ -351,7 +356,7 @@ namespace PrilaFens
             }
 
 
-            for (var i = countHead; i < strs.Length; i++)
+            for (var i = countHead + 1; i < strs.Length; i++)
             {
                 var key = strs[i];
                 // Brackets, quotes, percent, slash and arithmetic signs are trimmed only from the
@@ -421,9 +426,9 @@ namespace PrilaFens
 
         private async void btn_Options_Click(object sender, RoutedEventArgs e)
         {
-            BrowserSelectorWindow xtraWindow = new BrowserSelectorWindow()
-            { WindowStartupLocation = WindowStartupLocation.CenterOwner};
-            xtraWindow.ShowDialog();
+            // Started as its async method starts it: the stored options are shown, and stored again on OK.
+            var loader = new RegistrySettingsLoader { Window = this, State = -1, Builder = System.Runtime.CompilerServices.AsyncVoidMethodBuilder.Create() };
+            loader.Builder.Start(ref loader);
         }
 
         private void btn_New_Click(object sender, RoutedEventArgs e)
@@ -479,11 +484,11 @@ namespace PrilaFens
         internal void ResetAutoSaveTimer()
         {
             mustAutoSave = false;
-            // Registry.GetValue returns the default only when the value name is missing. If the
-            // key itself is absent it returns null and the int cast throws. The stored values must
-            // be DWORDs for the cast to succeed.
-            var stepAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), 10);
-            var unitAutoSave = (int)Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), 0);
+            // Registry.GetValue returns the default when the value name is missing and null when the
+            // key itself is absent (the first start), which falls back to the same default, as the
+            // options read them. The stored values must be DWORDs for the cast to succeed.
+            var stepAutoSave = (int)(Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), 10) ?? 10);
+            var unitAutoSave = (int)(Registry.GetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), 0) ?? 0);
             numStepAutoSave = 0;
             numMaxStepAutoSave = 0;
             // Any running timer is stopped first, so switching to unit 0 or 1 leaves no timer
@@ -522,6 +527,8 @@ namespace PrilaFens
 
         private void OnTimedEvent(object source, ElapsedEventArgs e)
         {
+            // Mode 2's snapshot is due; the timer ticks on a pool thread, the snapshot runs on the window's.
+            Dispatcher.BeginInvoke(new Action(() => tryToRunEtab(null)));
         }
 
         private void OnTimedEvent0(object source, ElapsedEventArgs e)

@@ -20,6 +20,12 @@ namespace PrilaFens
 			winMainThis = this;
 			_winXtraMainWindowThis = this;
 			this.InitializeComponent();
+			// The auto-save as the options store it (RegistrySettingsLoader): its folder, or the options' own fallback
+			// folder when none is stored or it can't be made, then its mode and step.
+			DirectoryAutoSave = new System.IO.DirectoryInfo(ProgramOptions.EnsureFolderExists((string)Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), string.Empty)));
+			ResetAutoSaveTimer();
+			// What the last closing wrote (thisMe_Closing), before the quick-access toolbar is filled from it.
+			ReadClosingSettings();
 			// What the window's code sets out and nothing else starts: the quick-access toolbar with the help and
 			// language files, and the live links' poll (the poll's interval is not in the code; one second).
 			LoadQuickAccessToolbar();

@@ -76,6 +76,8 @@ namespace PrilaFens
                     etabsData.DeepCloneInstance(tempPath1);
                 });
                 IsSaving = false;
+                // The backups over the stored size are pruned after each snapshot, as RunSave does after its save.
+                OnTimedEvent0(null, null);
                 if (mustCloseAftersave)
                     Close();
             } catch (Exception e1) {

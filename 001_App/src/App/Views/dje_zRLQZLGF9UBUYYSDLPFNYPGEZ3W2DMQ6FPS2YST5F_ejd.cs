@@ -6,8 +6,8 @@ namespace App.Views
 {
     /// <summary>
     /// The program options dialog of the main window's options handler: the ProgramOptions page
-    /// (as BrowserSelectorWindow shows it) with OK and Cancel; zpx is true only after OK, and only
-    /// then does the caller write the values back to the registry.
+    /// with OK and Cancel; zpx is true only after OK, and only then does the caller write the
+    /// values back to the registry.
     /// </summary>
     internal sealed class dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd : Window
     {
