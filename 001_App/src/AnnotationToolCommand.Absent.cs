@@ -695,6 +695,15 @@ internal sealed partial class AnnotationToolCommand
     /// <summary>The draw stamps of the building's objects (the plans draw only what is newer than their last stamp).</summary>
     internal ModelTowerArray GetModelTowerArray() => towerArray ??= new ModelTowerArray();
 
+    [NonSerialized]
+    private System.Collections.ObjectModel.ObservableCollection<ItemGroup> namedGroups;
+    /// <summary>
+    /// The named selection sets the main window lists, saves and deletes: one file each in the program's data folder
+    /// (the sets belong to the machine, not to the model's file), read when the model first asks for them.
+    /// </summary>
+    internal System.Collections.ObjectModel.ObservableCollection<ItemGroup> NamedGroups => namedGroups ??= new System.Collections.ObjectModel.ObservableCollection<ItemGroup>(
+        ItemGroup.ReadSaved(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringDecoder.GetString(994781235), StringDecoder.GetString(994781430)));
+
     // The model history (undo steps) under the name the main window's loader uses.
     internal CalcerContext History => GetHistory();
 

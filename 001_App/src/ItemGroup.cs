@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Auto_ETABS_v18.src.VMODEL;
 
@@ -80,6 +81,17 @@ internal sealed class ItemGroup
     {
         // Shows the group by its name, so a null name shows as an empty string in a list display.
         return groupName;
+    }
+
+    /// <summary>
+    /// The sets saved in folder, one file each with the given extension, as the main window's Save writes them (other
+    /// files are passed over, as its Delete passes them over); none when the folder does not exist yet.
+    /// </summary>
+    internal static ItemGroup[] ReadSaved(string folder, string extension)
+    {
+        if (!Directory.Exists(folder)) return new ItemGroup[0];
+        return new DirectoryInfo(folder).GetFiles().Where(file => file.Extension == extension)
+            .Select(file => Serializer.ReadFromBytes<ItemGroup>(File.ReadAllBytes(file.FullName), out _, out _, out _, out _)).ToArray();
     }
 
     /// <summary>

@@ -1,16 +1,42 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
+using Microsoft.Win32;
 using Xunit;
 
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The auto-save's backup file (job 4), from the first call below the window that runs under Mono. Jobs 5, 28 and 49
-    /// keep all their logic in WinMain (a WPF window), so they have no test here.
+    /// The auto-save's backup file (job 4) and the recent lists read at the start (job 5), from the first call below the
+    /// window that runs under Mono. The rest of job 5 and jobs 28 and 49 keep their logic in WinMain (a WPF window), so
+    /// they have no test here.
     /// </summary>
     public class FileAndLinkJobTests
     {
+        // Job 5 (the backstage's recent imports and exports): the list that AddImports and the Clear and Close buttons
+        // store (one multi-string value under the window's key) is what the window's start reads back into the list it
+        // shows, in its order, in place of what the list held; with nothing stored the list is empty.
+        [Fact]
+        public void RecentListsReadBackAtTheStart()
+        {
+            string subKey = @"Software\PrilaFensTests" + Guid.NewGuid().ToString("N");
+            string key = @"HKEY_CURRENT_USER\" + subKey;
+            var imports = new ObservableCollection<string> { "old.dwg" };
+            var exports = new ObservableCollection<string> { "old.dwg" };
+            try
+            {
+                Registry.SetValue(key, "Imports_list", new[] { "plan2.dwg", "plan1.dxf" });
+
+                RecentFiles.Read(imports, key, "Imports_list");
+                RecentFiles.Read(exports, key, "Files_list");
+            }
+            finally { Registry.CurrentUser.DeleteSubKeyTree(subKey, false); }
+
+            Assert.Equal(new[] { "plan2.dwg", "plan1.dxf" }, imports);
+            Assert.Empty(exports);
+        }
+
         // Job 4 (tryToRunEtab, the auto-save ResetAutoSaveTimer schedules): the numbered backup is the analysis data
         // written by Serializer.SerializeToFile(path, data, 1, 1, 1, 1), as DeepCloneInstance calls it; the file's own
         // reader (ReadFromBytes: ReadFromFile's twin, whose error branch opens a WPF dialog Mono cannot load) gives back

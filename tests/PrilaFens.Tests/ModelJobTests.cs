@@ -12,7 +12,7 @@ namespace PrilaFens.Tests
     /// <summary>
     /// The model jobs (10, 13-20, 25-27). Their tools, dialogs and ribbon handlers dispatch on WPF routed commands and
     /// read the building model (AnnotationToolCommand), neither of which loads under Mono; what runs here is the plan
-    /// view's snap index (25) and the static selection set's save and apply (27).
+    /// view's snap index (25), the static selection set's save and apply and the named sets' read-back (27).
     /// </summary>
     public class ModelJobTests
     {
@@ -91,6 +91,31 @@ namespace PrilaFens.Tests
             Assert.Equal(set.Id, read.Id);
             Assert.True(model.Store.Areas["A1"].Selected);
             Assert.False(model.Store.Areas["A2"].Selected);
+        }
+
+        // Job 27 (btn_Save_SelectionSet, then the model's NamedGroups, which the sets' box lists): a named set that Save
+        // writes into the sets' folder comes back, by its name and with its conditions' picks, when the model
+        // reads the saved sets; a file of another kind in the folder is passed over, as Delete passes it over.
+        [Fact]
+        public void SavedNamedSetsReadBackFromTheirFolder()
+        {
+            var set = new ItemGroup(null, "Cores");
+            set.SetItems(new List<ItemState> { new ItemState("Story", true, false, new[] { "S1", "S2" }) });
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            ItemGroup[] read;
+            try
+            {
+                Serializer.SerializeToFile(Path.Combine(folder, "Cores.set"), set, 3, 1, 0, 0);
+                File.WriteAllText(Path.Combine(folder, "Cores.txt"), string.Empty);
+
+                read = ItemGroup.ReadSaved(folder, ".set");
+            }
+            finally { Directory.Delete(folder, true); }
+
+            ItemGroup back = Assert.Single(read);
+            Assert.Equal("Cores", back.Name);
+            Assert.Equal(new[] { "S1", "S2" }, back.GetNames());
         }
 
         private static List<Point3D> Square(double x, double y, double z, double size) => new List<Point3D>

@@ -426,7 +426,7 @@ StringDecoder.GetString(994781222)
         private void btn_Save_SelectionSet(object sender, RoutedEventArgs e)
         {
             // The existing group names are passed to the dialog together with the caption.
-            var w = new SelectionSetSaveDialog(listSelectionDataSet.Select(b => b.Name).ToList(), StringDecoder.GetString(994820181)) { Owner = this };
+            var w = new SelectionSetSaveDialog(building.NamedGroups.Select(b => b.Name).ToList(), StringDecoder.GetString(994820181)) { Owner = this };
             w.ShowDialog();
             if (w.GetDialogAccepted())
             {

@@ -94,8 +94,9 @@ namespace PrilaFens
         internal static bool IsInSubDialogDaftarcheh;
 
         internal static ItemRegistry masterSelectObject;
-        internal static List<SortableItem> prevSelectedLists = new List<SortableItem>();
-        internal ObservableCollection<ItemGroup> listSelectionDataSet = new ObservableCollection<ItemGroup>();
+        internal static ObservableCollection<SortableItem> prevSelectedLists = new ObservableCollection<SortableItem>();
+        /// <summary>The saved named selection sets: the model's one list of them.</summary>
+        internal ObservableCollection<ItemGroup> listSelectionDataSet => building.NamedGroups;
         internal static List<TabItem> activeTabs = new List<TabItem>();
         internal static TabItem selectedTab;
         internal static PropertyItemCollection multiSelectionProperties;
@@ -125,7 +126,8 @@ namespace PrilaFens
         internal ObservableCollection<BuildingElement> listLayerStories = new ObservableCollection<BuildingElement>();
         internal static IEnumerable<object> canSelectObjects;
         internal static string currentShowWindDirection = string.Empty;
-        internal object currentGhost;
+        /// <summary>The background picked for the plan: the one the plan view draws (Ghost).</summary>
+        internal object currentGhost { get => Ghost; set => Ghost = value; }
         internal int lastCurrDraw2;
         private static long prevTimeStamp;
         private static bool isChangingPrevsFromComboBox;
@@ -201,6 +203,15 @@ namespace PrilaFens
             files.Remove(path);
             files.Insert(0, path);
             Registry.SetValue(UIChanger.GetFourthLabel(), valueName, files.ToArray());
+        }
+
+        /// <summary>The window's start: the backstage lists show the recent imports and exports stored by earlier runs.</summary>
+        private void ReadRecentFiles()
+        {
+            RecentFiles.Read(listFilesImport, UIChanger.GetFourthLabel(), "Imports_list");
+            RecentFiles.Read(listFilesExport, UIChanger.GetFourthLabel(), "Files_list");
+            listBox_Imports.ItemsSource = listFilesImport;
+            listBox_Exports.ItemsSource = listFilesExport;
         }
 
         /// <summary>
@@ -749,6 +760,7 @@ namespace PrilaFens
         internal void InitMe()
         {
             ResetLiveAnalyzeButton();
+            ShowModelLists();
             RefreshPlanModelOnLoad();
             RefreshThreeDModelOnLoad();
             RefreshStoryModelOnLoad();
@@ -757,11 +769,15 @@ namespace PrilaFens
 
         private static ContourPath currentGridMLine;
 
-        /// <summary>The grid line the elevation view shows (picked in the elevations list).</summary>
+        /// <summary>The grid line the elevation view shows (picked in the elevations list): the view draws it.</summary>
         internal static ContourPath CurrentGridMLine
         {
             get => currentGridMLine;
-            set => currentGridMLine = value;
+            set
+            {
+                currentGridMLine = value;
+                winMainThis.daModel_Elevation.DataContext = value;
+            }
         }
 
         /// <summary>The grid lines the elevations list offers.</summary>
@@ -1327,6 +1343,48 @@ namespace PrilaFens
             List<BuildingElement> present = building.Containers.ToList();
             TippedStories = TippedStories.Select(group => group.Where(present.Contains).ToList()).Where(group => group.Count > 1).ToList();
             comboBox_SimilarStories.ItemsSource = TippedStories;
+        }
+
+        /// <summary>
+        /// Shows in the window's lists what their code reads and writes (InitMe: at start and whenever the model is made
+        /// or replaced): the model's stories and levels, the grid lines of its first story (the story the elevation view
+        /// draws a grid line in), the picked story's layers; the recent selections, the saved sets to add or take away,
+        /// the named sets, and the selection's conditions (made once with their defaults, as a picked set makes them);
+        /// the model check's problems; the sizes the design boxes offer, as the apply reads them (numbers: the sections'
+        /// dimensions and bar counts, the model's bar sizes times ten); the backgrounds the plan draws under its story.
+        /// </summary>
+        private void ShowModelLists()
+        {
+            listBox_StoriesMain.ItemsSource = building.UIListStories;
+            listBox_Levels.ItemsSource = building.DeflectionRules;
+            FrameAnalysis first = MBuilding.GetItems().First();
+            listBox_Elevations.ItemsSource = building.OrderedSteps.SelectMany(step =>
+            {
+                step.GetSegments(first, out IEnumerable<ContourPath> grids, out _);
+                return grids;
+            }).ToList();
+            comboBox_Layers.ItemsSource = listLayerStories;
+            comboBoxPrevSelections.ItemsSource = prevSelectedLists;
+            savedSelectionsAdd.ItemsSource = building.DisplayParam;
+            savedSelectionsRemove.ItemsSource = building.DisplayParam;
+            comb_selectionSet.ItemsSource = building.NamedGroups;
+            masterSelectObject ??= new ItemRegistry(OnChangeShowOptions, OnSelectionAddRemove);
+            ResetSelections();
+            listBox_Errors.ItemsSource = list_checkModel;
+            double[] Sizes(IEnumerable<double> values) => values.Distinct().OrderBy(value => value).ToArray();
+            IEnumerable<FrameSectionData> sections = MBuilding.FrameSections.Values.Concat<FrameSectionData>(MBuilding.BraceSections.Values);
+            foreach (ComboBox dimension in new[] { comb_B2, comb_B3, comb_D })
+                dimension.ItemsSource = Sizes(sections.SelectMany(section => new[] { section.T2, section.T3 }));
+            foreach (ComboBox count in new[] { comb_N2, comb_N3, comb_NC })
+                count.ItemsSource = Sizes(MBuilding.FrameSections.Values.SelectMany(section => new double[] { section.GetR2BarCount(), section.GetR3BarCount(), section.GetCircularBarCount() }));
+            foreach (ComboBox bar in new[] { comb_BarEdge, comb_BarCorner, comb_BarCircle })
+                bar.ItemsSource = Sizes(MBuilding.Rebars.Values.Select(rebar => rebar.Item1 * 10));
+            comboBoxGhosts.ItemsSource = new System.Windows.Data.CompositeCollection
+            {
+                new System.Windows.Data.CollectionContainer { Collection = new[] { string.Empty, "DownNearest", "TopNearest", "DWall" } },
+                new System.Windows.Data.CollectionContainer { Collection = building.UIListStories },
+                new System.Windows.Data.CollectionContainer { Collection = building.SlabDeck() },
+            };
         }
 
         /// <summary>

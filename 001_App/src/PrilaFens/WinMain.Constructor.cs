@@ -20,6 +20,7 @@ namespace PrilaFens
 			winMainThis = this;
 			_winXtraMainWindowThis = this;
 			this.InitializeComponent();
+			ReadRecentFiles();
 			// What the window's code sets out and nothing else starts: the quick-access toolbar with the help and
 			// language files, and the live links' poll (the poll's interval is not in the code; one second).
 			LoadQuickAccessToolbar();

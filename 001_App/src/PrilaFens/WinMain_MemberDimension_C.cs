@@ -76,15 +76,15 @@ namespace PrilaFens
             if (s4Ds.Count() == 1)
                 winMainThis.comb_D.SelectedItem = s4Ds[0];
 
-            var s10BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetR2BarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s10BCs = winMainThis.mEleFrames.AsParallel().Select(b => (double)MBuilding.FrameDataByEntity[b.GetSection()].GetR2BarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s10BCs.Count() == 1)
                 winMainThis.comb_N2.SelectedItem = s10BCs[0];
 
-            var s11BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetR3BarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s11BCs = winMainThis.mEleFrames.AsParallel().Select(b => (double)MBuilding.FrameDataByEntity[b.GetSection()].GetR3BarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s11BCs.Count() == 1)
                 winMainThis.comb_N3.SelectedItem = s11BCs[0];
 
-            var s12BCs = winMainThis.mEleFrames.AsParallel().Select(b => MBuilding.FrameDataByEntity[b.GetSection()].GetCircularBarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
+            var s12BCs = winMainThis.mEleFrames.AsParallel().Select(b => (double)MBuilding.FrameDataByEntity[b.GetSection()].GetCircularBarCount()).Distinct().Select(b => b).OrderBy(b => b).ToArray();
             if (s12BCs.Count() == 1)
                 winMainThis.comb_NC.SelectedItem = s12BCs[0];
 
