@@ -26,6 +26,7 @@ namespace PrilaFens
 			ResetAutoSaveTimer();
 			// What the last closing wrote (thisMe_Closing), before the quick-access toolbar is filled from it.
 			ReadClosingSettings();
+			ReadRecentFiles();
 			// What the window's code sets out and nothing else starts: the quick-access toolbar with the help and
 			// language files, and the live links' poll (the poll's interval is not in the code; one second).
 			LoadQuickAccessToolbar();
