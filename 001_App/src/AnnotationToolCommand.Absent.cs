@@ -698,6 +698,16 @@ internal sealed partial class AnnotationToolCommand
     // The model history (undo steps) under the name the main window's loader uses.
     internal CalcerContext History => GetHistory();
 
+    /// <summary>
+    /// Lets go of what the running program holds on the model before a model read from file replaces it (Open): the
+    /// running tool stops and the history is forgotten.
+    /// </summary>
+    internal void Clear()
+    {
+        CommandSet.Reset();
+        GetHistory().Reset();
+    }
+
     // The storeys (the style picker's data), as Stories.
     internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Storys() => Stories;
 

@@ -119,6 +119,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         clock = new StopLayout(GetContext(), this);
     }
 
+    /// <summary>A model read back from its file gets its tool host, as the constructor makes it.</summary>
+    [System.Runtime.Serialization.OnDeserialized]
+    private void MakeClockOnLoad(System.Runtime.Serialization.StreamingContext context)
+    {
+        clock = new StopLayout(GetContext(), this);
+    }
+
     private static bool HasEnoughArea(List<ValueTuple<PipeSegment, double, GraphNode, GraphNode>> segments)
     {
         // Fewer than three segments cannot enclose an area.

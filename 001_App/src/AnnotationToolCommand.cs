@@ -102,7 +102,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
     /// </summary>
     [NonSerialized]internal int refreshCount;
     /// <summary>
-    /// After a restore this is null and has to be created again before use.
+    /// The tool host belongs to the running program: it is not written to the file, and a model read back gets a
+    /// new one (MakeClockOnLoad), as the constructor makes it.
     /// </summary>
     [NonSerialized]private StopLayout clock;
     /// <summary>

@@ -11,7 +11,6 @@ using System.Linq;
 [Serializable]
 internal partial class CalcerContext
 {
-    [Serializable]
     private sealed class Step
     {
         internal readonly Action Undo;
@@ -24,14 +23,21 @@ internal partial class CalcerContext
         }
     }
 
-    private readonly List<Step> steps = new List<Step>();
-    private readonly List<LabeledValue> stopPoints = new List<LabeledValue>();
+    // The history belongs to the running program: its steps are actions that capture the changed values (which
+    // BinaryFormatter cannot write), so it stays out of the model's file and starts empty when a model is read back.
+    [NonSerialized]
+    private List<Step> steps = new List<Step>();
+    [NonSerialized]
+    private List<LabeledValue> stopPoints = new List<LabeledValue>();
     private readonly List<CalcerNode> nodes = new List<CalcerNode>();
     private readonly Dictionary<object, int> nodeIds = new Dictionary<object, int>();
+    [NonSerialized]
     private int index;
+    [NonSerialized]
     private int savedIndex;
     private int revision;
     private bool jumping;
+    [NonSerialized]
     private string batchName;
     private CalcerNode root;
     private object observers;
@@ -42,6 +48,14 @@ internal partial class CalcerContext
 
     internal CalcerContext()
     {
+    }
+
+    /// <summary>A context read back starts with an empty history.</summary>
+    [System.Runtime.Serialization.OnDeserializing]
+    private void StartHistory(System.Runtime.Serialization.StreamingContext context)
+    {
+        steps = new List<Step>();
+        stopPoints = new List<LabeledValue>();
     }
 
     /// <summary>A context stands for its root node where a node is expected.</summary>

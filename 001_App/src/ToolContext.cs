@@ -16,6 +16,7 @@ internal abstract class ToolContext : Dialogs.DUPIL
     private readonly EditSession context;
     private readonly List<ScenarioCommandBase> commands = new List<ScenarioCommandBase>();
     private readonly List<Control> controls = new List<Control>();
+    private readonly Dictionary<Control, CommandBinding[]> bindings = new Dictionary<Control, CommandBinding[]>();
     private ScenarioCommandBase activeCommand;
     private bool dirty;
 
@@ -184,7 +185,9 @@ internal abstract class ToolContext : Dialogs.DUPIL
             OnAttaching();
         }
         controls.Add(control);
+        int first = control.CommandBindings.Count;
         BindControl(control, withHistory);
+        bindings[control] = control.CommandBindings.OfType<CommandBinding>().Skip(first).ToArray();
         control.Unloaded += (sender, args) => Detach(control);
     }
 
@@ -198,10 +201,13 @@ internal abstract class ToolContext : Dialogs.DUPIL
         {
             return;
         }
-        foreach (CommandBinding binding in control.CommandBindings.OfType<CommandBinding>().Where(b => b.Command is RoutedCommand && GetBoundCommands().Contains(b.Command)).ToArray())
+        // Every binding the host added goes (undo and redo too), so that a window then attached to another model's
+        // host (a model replaced by Open) reaches that host only.
+        foreach (CommandBinding binding in bindings[control])
         {
             control.CommandBindings.Remove(binding);
         }
+        bindings.Remove(control);
         if (controls.Count == 0)
         {
             OnDetaching();

@@ -6,8 +6,9 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The auto-save's backup file (job 4), from the first call below the window that runs under Mono. Jobs 5, 28 and 49
-    /// keep all their logic in WinMain (a WPF window), so they have no test here.
+    /// The auto-save's backup file (job 4), from the first call below the window that runs under Mono, and the rule the
+    /// model's save rests on (job 3: the history stays out of the file). Jobs 5, 28 and 49 keep all their logic in
+    /// WinMain (a WPF window), so they have no test here.
     /// </summary>
     public class FileAndLinkJobTests
     {
@@ -38,6 +39,36 @@ namespace PrilaFens.Tests
                 Assert.Equal(2.54, back.Factor);
                 Assert.Equal(3, back.Digits);
                 Assert.Equal(data.Stories, back.Stories);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        // Job 3 (save, SaveContext.Save: the model through Serializer.SerializeToFile): the model's history keeps its
+        // steps as actions that capture the changed values, which BinaryFormatter refuses; the history stays out of the
+        // file, and a context read back starts with an empty history that records and undoes again.
+        [Fact]
+        public void HistoryStaysOutOfTheSavedFile()
+        {
+            double width = 1.0;
+            var history = new CalcerContext();
+            history.Record(() => width = 1.0, () => width = 2.0);
+            history.Commit();
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".e2k");
+            try
+            {
+                Serializer.SerializeToFile(path, history, 1, 1, 1, 1);
+
+                var back = Serializer.ReadFromBytes<CalcerContext>(File.ReadAllBytes(path), out _, out _, out _, out _);
+
+                Assert.Equal(0, back.GetStepCount());
+                Assert.Empty(back.StopPoints);
+                back.Record(() => width = 2.0, () => width = 3.0);
+                back.Commit();
+                Assert.True(back.Undo());
+                Assert.Equal(2.0, width);
             }
             finally
             {

@@ -1112,7 +1112,7 @@ namespace PrilaFens
                 // loads.
                 try
                 {
-                    Building.InitializeCalcers();
+                    Building.Clear();
                 }
                 catch (Exception)
                 {
@@ -1123,6 +1123,7 @@ namespace PrilaFens
                     // building), read back whole.
                     building = Serializer.ReadFromFile<AnnotationToolCommand>(file.FullName, out _, out _, out _, out _);
                 }
+                InitMe();
             }
             catch (Exception)
             {

@@ -325,6 +325,7 @@ namespace PrilaFens
             }
             FileCurr = null;
             currSaved = currAutoSaved = currOfDrawed = building.atfd().aubi();
+            InitMe();
         }
 
         /// <summary>New from file: loads a chosen model and keeps it as a new, unsaved one.</summary>
@@ -743,11 +744,39 @@ namespace PrilaFens
         }
 
         /// <summary>
-        /// Sets the window up again for a freshly loaded model: live analysis off, then every view
-        /// drawn from the new model.
+        /// Sets the window up for the model it holds, each time the model is made or replaced (start, New, New from
+        /// file, Open): the builder the views draw from (MBuilding, made as the take-off handlers make theirs, so that
+        /// Building is this model), the model's tool host attached to the window with its history (undo, redo) and to
+        /// the four views, the views redrawn on the host's and the history's changes (a replaced model's host first
+        /// lets them go), the command panel and the 3D view on the model; then live analysis off, and every view
+        /// drawn from the model.
         /// </summary>
         internal void InitMe()
         {
+            Control[] views = { daModel_PlanD2, daModel_ThreeD, daModel_StoryThreeD, daModel_Elevation };
+            AnnotationToolCommand previous = Building;
+            if (previous != null)
+            {
+                previous.CommandSet.changeProperties -= OnCommandsChanged;
+                previous.GetHistory().Changed -= OnModelChanged;
+                if (previous != building)
+                {
+                    foreach (Control control in views.Prepend(this))
+                    {
+                        previous.CommandSet.Detach(control);
+                    }
+                }
+            }
+            MBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
+            building.CommandSet.Attach(this, true);
+            foreach (Control view in views)
+            {
+                building.CommandSet.Attach(view, false);
+            }
+            building.CommandSet.changeProperties += OnCommandsChanged;
+            building.GetHistory().Changed += OnModelChanged;
+            propertiesCommand.DataContext = building.CommandSet;
+            daModel_ThreeD.DataContext = building;
             ResetLiveAnalyzeButton();
             RefreshPlanModelOnLoad();
             RefreshThreeDModelOnLoad();

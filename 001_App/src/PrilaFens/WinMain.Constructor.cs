@@ -25,6 +25,14 @@ namespace PrilaFens
 			LoadQuickAccessToolbar();
 			timerAPI.Elapsed += TimerAPI_Elapsed;
 			timerAPI.Start();
+			// The window's model: the default drawing, then the file named on the command line, opened as Open opens a
+			// model file (the loader starts from the model the window holds).
+			building = StopLayout.CreateDefaultDrawing();
+			InitMe();
+			if (!string.IsNullOrEmpty(startupFileName))
+			{
+				OP(startupFileName);
+			}
 		}
 	}
 }
