@@ -1118,7 +1118,7 @@ namespace PrilaFens
                 // loads.
                 try
                 {
-                    Building.InitializeCalcers();
+                    Building.Clear();
                 }
                 catch (Exception)
                 {
@@ -1129,6 +1129,7 @@ namespace PrilaFens
                     // building), read back whole.
                     building = Serializer.ReadFromFile<AnnotationToolCommand>(file.FullName, out _, out _, out _, out _);
                 }
+                InitMe();
             }
             catch (Exception)
             {
