@@ -522,10 +522,10 @@ internal sealed partial class AnnotationToolCommand
     // A point on a frame's axis (RegionBuilder2.17): the same test, with the same four arguments, as PointOnLine.
     internal static bool IsPointOnSegment(Point3D point, Segment3D segment, double tolerance, double distance) => PointOnLine(point, segment, tolerance, distance);
 
-    /// <summary>Whether two points coincide in plan: within the larger of an absolute and a model tolerance.</summary>
+    /// <summary>Whether two points coincide (X, Y and Z): within the larger of an absolute and a model tolerance.</summary>
     internal static bool PointsCoincide(Point3D first, Point3D second, double absoluteTolerance, double tolerance)
     {
-        return AreEqual2D(first.X, first.Y, second.X, second.Y, Math.Max(absoluteTolerance, tolerance));
+        return AreEqual3D(first, second, Math.Max(absoluteTolerance, tolerance));
     }
 
     // ---- Regions ----

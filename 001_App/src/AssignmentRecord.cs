@@ -38,4 +38,8 @@ internal sealed class AssignmentRecord : ProfileBinding
     internal NamedSeries GetPointItem() => series;
 
     internal Curve GetCurve() => curve;
+
+    internal CommandGroup GetGroup() => group;
+
+    internal double GetAngle() => angle;
 }

@@ -1,11 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
 using BuildingDB.DB;
 
 internal sealed partial class DynamicOperations : TextSectionParser
 {
     /// <summary>
-    /// Writes the model text from what the filters gathered. Only the sections whose header ids
-    /// the first commit's readers of such a file hold (ImportGeometry in MainWindow1 and
-    /// ArgumentPairReader.8) are written, each in the row form that reader parses.
+    /// Writes the model text from what the filters gathered, in the order ImportGeometry
+    /// (MainWindow1) reads such a file back: program, units, stories, frame sections, points,
+    /// lines, areas, then the frame and area assignments. The sections and keys are those the
+    /// first commit's readers name (ImportGeometry; the round trip of job 33 for the frame
+    /// sections); where none names one, the note at the section says what stands for it.
     /// </summary>
     private void Initialize(RegionBuilder2 model, CodeFilters filters, EtabsVersion version)
     {
@@ -28,19 +32,92 @@ internal sealed partial class DynamicOperations : TextSectionParser
             })
         });
 
-        // Point section (994758409, rows 994758417): name, X, Y, Z as ImportGeometry reads them;
-        // the points are the filters' named vertices, which the frame and area rows refer to.
+        // Stories, top first: ImportGeometry reads them from the last row up, the base's
+        // elevation and then each story's height, and finds the section by that row form. No
+        // first-commit code names the section or its keys: the story key of the ETABS tables and
+        // of BuildDrawing's level rows (994818957) names both, with BuildDrawing's level and
+        // height keys (994811079, 994811280).
+        ScriptSection stories = new ScriptSection(StringDecoder.GetString(994818957), this, 0);
+        foreach (Curve story in filters.GetLoops().OrderByDescending(loop => loop.GetIndex()))
+        {
+            stories.CreateRow(new (string, object[])[]
+            {
+                (StringDecoder.GetString(994818957), new object[] { story.GetTitle() }),
+                story.GetPrevious() == null
+                    ? (StringDecoder.GetString(994811079), new object[] { story.GetElevation() })
+                    : (StringDecoder.GetString(994811280), new object[] { story.GetHeight() })
+            });
+        }
+
+        // Frame sections (994811414, which the round trip of job 33 reads): each section report's
+        // own rows, named by their section first.
+        ScriptSection sections = new ScriptSection(StringDecoder.GetString(994811414), this, 0);
+        foreach (IEnumerable<(string, object[])> row in filters.GetCells().Where(cell => cell.PrimaryRows != null).SelectMany(cell => cell.PrimaryRows))
+        {
+            sections.CreateRow(row.ToArray());
+        }
+
+        // Point section (994758409, rows 994758417): the filters' named joints, name, X and Y.
+        // Each label is a joint on its own story, and ImportGeometry reads a third value as a
+        // drop below that story.
         ScriptSection points = new ScriptSection(StringDecoder.GetString(994758409), this, 0);
         foreach (LabelPosition vertex in filters.GetVertices())
         {
             points.CreateRow(new (string, object[])[]
             {
-                (StringDecoder.GetString(994758417), new object[]
-                {
-                    vertex.GetText(), vertex.GetPositionX(), vertex.GetPositionY(), vertex.GetPositionZ()
-                })
+                (StringDecoder.GetString(994758417), new object[] { vertex.GetText(), vertex.GetPositionX(), vertex.GetPositionY() })
             });
         }
+
+        // Lines (994758437): name, kind, the lower and the upper joint, the stories spanned. No
+        // first-commit code names the row's key: a row is named by its kind.
+        ScriptSection lines = new ScriptSection(StringDecoder.GetString(994758437), this, 0);
+        foreach (SegmentEntry line in filters.GetConnectors())
+        {
+            lines.CreateRow(new (string, object[])[]
+            {
+                (line.GetCaption(), new object[] { line.GetName() }),
+                (line.GetCaption(), new object[] { line.GetSecondary().GetText(), line.GetPrimary().GetText(), line.GetWeight() })
+            });
+        }
+
+        // Areas: name, kind, then the point count, names and story offsets (ExportValues), in a
+        // second section of the lines' name (ImportGeometry finds it by that row form), each row
+        // named by its kind.
+        ScriptSection areas = new ScriptSection(StringDecoder.GetString(994758437), this, 0);
+        foreach (NamedSeries area in filters.GetPaths())
+        {
+            areas.CreateRow(new (string, object[])[]
+            {
+                (area.GetLabel(), new object[] { area.GetName() }),
+                (area.GetLabel(), area.ExportValues)
+            });
+        }
+
+        // Frame (994758609) and area (994758626) assignments: the line or area, its story, its
+        // section and angle under the keys ImportGeometry looks for (994759228, 994759210).
+        ScriptSection frames = new ScriptSection(StringDecoder.GetString(994758609), this, 0);
+        foreach (Link link in filters.GetLinks())
+        {
+            frames.CreateRow(Assignment(link.GetEntry().GetCaption(), link.GetEntry().GetName(), link.GetCurve(), link.GetReport()?.GetElementLabel(), link.GetAngle()));
+        }
+        ScriptSection assignments = new ScriptSection(StringDecoder.GetString(994758626), this, 0);
+        foreach (AssignmentRecord record in filters.GetContours())
+        {
+            assignments.CreateRow(Assignment(record.GetSeries().GetLabel(), record.GetSeries().GetName(), record.GetCurve(), record.GetGroup()?.GetLabel(), record.GetAngle()));
+        }
+    }
+
+    /// <summary>An assignment row; without a section the key is left out, as ImportGeometry then drops a frame.</summary>
+    private static (string, object[])[] Assignment(string kind, string name, Curve story, string section, double angle)
+    {
+        List<(string, object[])> row = new List<(string, object[])> { (kind, new object[] { name, story.GetTitle() }) };
+        if (!string.IsNullOrEmpty(section))
+        {
+            row.Add((StringDecoder.GetString(994759228), new object[] { section }));
+        }
+        row.Add((StringDecoder.GetString(994759210), new object[] { angle }));
+        return row.ToArray();
     }
 
     /// <summary>

@@ -92,10 +92,12 @@ internal sealed partial class EtabsData2
 
     /// <summary>
     /// The pier result rows read from the analysis program (story, pier, output case, case type,
-    /// location, in the table's column order); null until read. The pier dialog lists the
-    /// locations of a pier's rows.
+    /// location, in the table's column order): the texts of the pier force rows that
+    /// XReadPierDesign stores in Bands; null until read. The pier dialog lists the locations of a
+    /// pier's rows.
     /// </summary>
-    internal List<(string, string, string, string, string)> PierResults;
+    internal List<(string, string, string, string, string)> PierResults =>
+        Bands?.Select(row => (row.Item1, row.Item2, row.Item3, row.Item4, row.Item5)).ToList();
 
     /// <summary>
     /// The frames that have design rows (the beam design tables Pieces and Ridges, by frame name);

@@ -4,7 +4,7 @@ using devDept.Geometry;
 /// <summary>
 /// The chord of a frame object read from the analysis program: its start and end points. The
 /// frame list (EtabsData2.Sections) carries one per frame; plan positions, lengths and the
-/// horizontal normal of a wall face are read from it.
+/// frame's axis are read from it.
 /// </summary>
 [Serializable]
 internal sealed class SChord
@@ -49,25 +49,11 @@ internal sealed class SChord
         return start.DistanceTo(end);
     }
 
-    /// <summary>The foot of the horizontal normal: the midpoint.</summary>
-    internal Point3D GetNormalX()
-    {
-        return GetCentroid();
-    }
+    /// <summary>The tail of the frame's axis (NamedGuid compares a picked member's direction with it): the start point.</summary>
+    internal Point3D GetNormalX() => start;
 
-    /// <summary>The head of the horizontal normal: the midpoint moved one unit square to the chord in plan.</summary>
-    internal Point3D GetNormalY()
-    {
-        Point3D mid = GetCentroid();
-        double dx = end.X - start.X;
-        double dy = end.Y - start.Y;
-        double length = Math.Sqrt(dx * dx + dy * dy);
-        if (length == 0)
-        {
-            return new Point3D(mid.X + 1d, mid.Y, mid.Z);
-        }
-        return new Point3D(mid.X - dy / length, mid.Y + dx / length, mid.Z);
-    }
+    /// <summary>The head of the frame's axis: the end point.</summary>
+    internal Point3D GetNormalY() => end;
 
     internal Segment3D ToSegment()
     {

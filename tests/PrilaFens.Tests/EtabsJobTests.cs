@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using CSiAPIv1;
 using devDept.Geometry;
 using Xunit;
@@ -23,6 +26,32 @@ namespace PrilaFens.Tests
 
             Assert.Equal(100.0, length);
             Assert.Equal(100000.0 / 980.665, force, 9);
+        }
+
+        // Job 29 (ExAPI): the storeys above the base go to ETABS with the heights they are built with, in ETABS's length
+        // unit, so the elevations read back are the ones the export checks (the base plus each storey's height).
+        [Fact]
+        public void ExportSendsTheStoreyHeights()
+        {
+            var model = new cSapModel();
+            model.SetPresentUnits_2(eForce.kN, eLength.m, eTemperature.C);
+            var set = new PrilaFens.ScaleNormalizer();
+            ArgumentPairReader.GetUnitConversionFactors(model, out set.Scale2, out double force);
+            string[] names = { "S1", "S2" };
+            double[] heights = new[] { Storey(300), Storey(350) }.Select(set.NormalizeY).ToArray();
+            var master = new bool[2]; var similar = new string[2]; var splice = new bool[2]; var spliceHeight = new double[2]; var color = new int[2];
+
+            Assert.Equal(0, model.Story.SetStories_2(-100 / set.Scale2, 2, ref names, ref heights, ref master, ref similar, ref splice, ref spliceHeight, ref color));
+
+            Assert.True(ArgumentPairReader.ReadStoryLevelsCsi(model, set.Scale2, force, out var levels));
+            Assert.Equal(new[] { -100.0, 200, 550 }, levels.Select(level => level.Item4));
+        }
+
+        private static FrameAnalysis Storey(double height)
+        {
+            var storey = (FrameAnalysis)FormatterServices.GetUninitializedObject(typeof(FrameAnalysis));
+            typeof(FrameAnalysis).GetField("BaseHeight", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(storey, height);
+            return storey;
         }
 
         // Job 35 (btn_EtabsSelect_Click): a picked area selects the ETABS area whose outline holds it, the other

@@ -1,18 +1,60 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Numerics;
 using System.Reflection;
+using System.Runtime.Serialization;
 using App.Views;
+using BuildingDB.DB;
 using Xunit;
 
 namespace PrilaFens.Tests
 {
     /// <summary>
     /// The exchange jobs (30, 33, 43 to 45, 50) from the first call below the window. Jobs 43 and 45 run in
-    /// XpfHandOverTests and ReadAutodeskTests; 30, 33 and 44 have no such call that Mono can load (see the report).
+    /// XpfHandOverTests and ReadAutodeskTests; job 30 from the script writer over gathered filters (the filters
+    /// themselves are built from the building model); 44 has no such call that Mono can load (see the report).
     /// </summary>
     public class ExchangeJobTests
     {
+        // Job 30 (ExportEtabsModel -> DynamicOperations): the script read back by section holds the stories from the
+        // top (the base with its elevation), the frame sections, the line and the area with their joints, and the
+        // frame and the area on their story with their section and angle.
+        [Fact]
+        public void EtabsScriptHoldsStoriesFramesAndAreas()
+        {
+            var bottom = new Curve(0, "Base", 0, null, 0, null);
+            var first = new Curve(1, "Story1", 3, null, 3, bottom);
+            var top = new Curve(2, "Story2", 3.5, null, 6.5, first);
+            var joints = new List<LabelPosition> { new LabelPosition("1", 0, 0, 0), new LabelPosition("2", 0, 0, 3), new LabelPosition("3", 4, 0, 3), new LabelPosition("4", 4, 5, 3) };
+            var column = new SegmentEntry("C1", "Column", joints[1], joints[0], 1, false);
+            var floor = new NamedSeries("F1", "Floor", false, (joints[1], 0), (joints[2], 0), (joints[3], 0));
+            var section = new SectionCalcReport(EtabsVersion.Etabs2016, null, null, new[] { new[] { ("Frame", new object[] { "C40" }) } },
+                null, null, null, null);
+            var filters = (CodeFilters)FormatterServices.GetUninitializedObject(typeof(CodeFilters));
+            filters.SetLoops(new List<Curve> { bottom, first, top });
+            filters.SetCells(new List<SectionCalcReport> { section });
+            filters.SetPaths(new List<NamedSeries> { floor });
+            filters.SetContours(new List<AssignmentRecord> { new AssignmentRecord(floor, first, new CommandGroup("S20"), null, null, 0) });
+            foreach (var (field, value) in new (string, object)[] { ("Vertices", joints), ("Connectors", new List<SegmentEntry> { column }),
+                ("Links", new List<Link> { new Link(column, first, section, 90, null, null, null, null, false) }) })
+                typeof(CodeFilters).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(filters, value);
+
+            var script = new DynamicOperations(null, filters, EtabsVersion.Etabs2016, true);
+
+            Assert.Equal(new[] { "Story2 3.5", "Story1 3", "Base 0" }, Rows(script, 994818957));
+            Assert.Equal(new[] { "C40" }, Rows(script, 994811414));
+            Assert.Equal(new[] { "C1 1 2 1", "F1 3 2 3 4 0 0 0" }, Rows(script, 994758437));
+            Assert.Equal(new[] { "C1 Story1 " + StringDecoder.GetString(994825198) + " 90" }, Rows(script, 994758609));
+            Assert.Equal(new[] { "F1 Story1 S20 0" }, Rows(script, 994758626));
+        }
+
+        // The values of a section's rows, keys left out (they are hidden strings).
+        private static string[] Rows(TextSectionParser script, int section) => script.Sections
+            .Where(s => s.name == StringDecoder.GetString(section)).SelectMany(s => s.rows)
+            .Select(row => string.Join(" ", row.Lines.SelectMany(line => line.parts))).ToArray();
+
         // Job 50 (LicenseWindow.ConfirmActivation, CreatedValue.CheckOTP): once a code passes the window's check, the
         // window stores the owner's name and the code, each encrypted, in a Serializer file; the start reads that
         // file back (LicenseGate's reader) and gets the name and the code again. The code here is an arbitrary

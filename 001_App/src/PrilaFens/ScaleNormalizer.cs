@@ -3,7 +3,8 @@ namespace PrilaFens
     /// <summary>
     /// The length factor of an export to ETABS (ExAPI): Scale2 is ETABS's length unit factor, read
     /// from the open model (GetUnitConversionFactors), and a model length divided by it is the same
-    /// length in ETABS's units. NormalizeY gives a story's height that way.
+    /// length in ETABS's units. NormalizeY gives a story's height that way: the height the story is
+    /// built with (BaseHeight; FrameAnalysis.Height is the Y of the story's centre of mass).
     /// </summary>
     internal sealed class ScaleNormalizer
     {
@@ -11,7 +12,7 @@ namespace PrilaFens
 
         internal double NormalizeY(FrameAnalysis story)
         {
-            return story.Height / Scale2;
+            return story.GetBaseHeight() / Scale2;
         }
     }
 }

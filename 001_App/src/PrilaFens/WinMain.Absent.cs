@@ -1113,12 +1113,12 @@ namespace PrilaFens
             }
         }
 
-        /// <summary>The steel sections the export was asked for, by the label each report exports under.</summary>
+        /// <summary>The steel sections the export was asked for, by the label each report exports under; null asks for every one (export all).</summary>
         private sealed class ActiveFilter
         {
             public string[] Sections;
 
-            internal bool IsActiveAllowed(SectionCalcReport report) => Sections != null && Sections.Contains(report.GetElementLabel());
+            internal bool IsActiveAllowed(SectionCalcReport report) => Sections == null || Sections.Contains(report.GetElementLabel());
 
             internal bool IsActiveAllowedB(SectionCalcReport report) => IsActiveAllowed(report);
 
