@@ -95,9 +95,10 @@ internal sealed partial class DynamicOperations : TextSectionParser
         }
 
         // Frame (994758609) and area (994758626) assignments: the line or area, its story, its
-        // section and angle under the keys ImportGeometry looks for (994759228, 994759210).
+        // section and angle under the keys ImportGeometry looks for (994759228, 994759210). A
+        // sheet of neither line kind has no line (CodeFilters maps it to none) and no row.
         ScriptSection frames = new ScriptSection(StringDecoder.GetString(994758609), this, 0);
-        foreach (Link link in filters.GetLinks())
+        foreach (Link link in filters.GetLinks().Where(link => link.GetEntry() != null))
         {
             frames.CreateRow(Assignment(link.GetEntry().GetCaption(), link.GetEntry().GetName(), link.GetCurve(), link.GetReport()?.GetElementLabel(), link.GetAngle()));
         }
