@@ -229,7 +229,7 @@ sealed class FloorCoverTool : ToolBase
 
             uicommand.SetEnabled(true);
 
-            return CommandResult.Executed;
+            return CommandResult.Continue;
         }
 
         #region 左键按下  mousedown
@@ -245,7 +245,7 @@ sealed class FloorCoverTool : ToolBase
                 {
                     _startPnt = uicommand.GetCommandParameter() as ProfileSpec?;
                     uicommand.SetEnabled(true);
-                    return CommandResult.Executed;
+                    return CommandResult.Continue;
                 }
             }
         }
@@ -402,7 +402,7 @@ sealed class FloorCoverTool : ToolBase
 
                     uicommand.SetEnabled(true);
                     _propertyItems = null;
-                    return CommandResult.Executed;
+                    return CommandResult.Continue;
                 }
             }
         }

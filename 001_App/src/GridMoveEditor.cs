@@ -402,8 +402,8 @@ internal sealed class GridMoveEditor : ToolBase
                 }
 
                 p.SetEnabled(true);
-                // Clearing items rebuilds the panel after each pick. The tool stays open for
-                // further picks with the same settings.
+                // Clearing items rebuilds the panel after the pick. The move ends here, as
+                // MoveSelectionTool's does; MoveX or MoveY starts the next one.
                 items = null;
                 return CommandResult.None;
             }

@@ -11,9 +11,9 @@ using Dialogs;
 /// <summary>
 /// Tool that collects picked points across storeys into one design strip polyline, then builds the
 /// strip on the affected building elements. Command A starts a top-layer strip and command B a
-/// bottom-layer strip.
+/// bottom-layer strip. The magic design-strip tool (SlabEditTool) is this tool with its own commands and panel.
 /// </summary>
-internal sealed class StripPolyDesignTool : ToolBase
+internal class StripPolyDesignTool : ToolBase
 {
     private List<DUPI> _itemCollection = null;
     private List<ProfileSpec> PointTwoDAddedList;
@@ -70,6 +70,9 @@ internal sealed class StripPolyDesignTool : ToolBase
         Refresh();
     }
 
+    /// <summary>The settings the panel shows; the strips are built from stripDesign.</summary>
+    internal virtual ItemBase GetPanel() => stripDesign;
+
     internal override IEnumerable<DUPI> GetItems()
     {
         if (_itemCollection == null)
@@ -83,8 +86,8 @@ internal sealed class StripPolyDesignTool : ToolBase
             _itemCollection.Add(new PropertyItem("Beam Width", new CalcerDescriptor(new ResourceKey(1, "Beam Width"), "Beam Width", "Beam Width", "Beam Width", null), BeamWidth, string.Empty, typeof(IDoubleForUI), false, true));
             _itemCollection.Add(new PropertyItem("Beam Depth", new CalcerDescriptor(new ResourceKey(1, "Beam Depth"), "Beam Depth", "Beam Depth", "Beam Depth", null), BeamDepth, string.Empty, typeof(IDoubleForUI), false, true));
 
-            _itemCollection.Add(new KeyedPropertyItem("Material Steel", new CalcerDescriptor(new ResourceKey(1, "Material Steel"), "Material Steel", "Material Steel", "Material Steel", null), stripDesign, nameof(StripPolyDesign.MaterialSteel), typeof(Dimension), false, true, (GetHost() as StopLayout).GetDrawing().buildings.Where(item => item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Steel).Cast<Dimension>(), false, "", false));
-            _itemCollection.Add(new KeyedPropertyItem("Design Type", new CalcerDescriptor(new ResourceKey(1, "Design Type"), "Design Type", "Design Type", "Design Type", null), stripDesign, nameof(StripPolyDesign.StripType), typeof(SketchOrientation), false, true, SketchOrientation.AddAll(), false, "", false));
+            _itemCollection.Add(new KeyedPropertyItem("Material Steel", new CalcerDescriptor(new ResourceKey(1, "Material Steel"), "Material Steel", "Material Steel", "Material Steel", null), GetPanel(), nameof(StripPolyDesign.MaterialSteel), typeof(Dimension), false, true, (GetHost() as StopLayout).GetDrawing().buildings.Where(item => item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Steel).Cast<Dimension>(), false, "", false));
+            _itemCollection.Add(new KeyedPropertyItem("Design Type", new CalcerDescriptor(new ResourceKey(1, "Design Type"), "Design Type", "Design Type", "Design Type", null), GetPanel(), nameof(StripPolyDesign.StripType), typeof(SketchOrientation), false, true, SketchOrientation.AddAll(), false, "", false));
 
 
             _itemCollection.Add(new ActionItem2("OK", new CalcerDescriptor(new ResourceKey(1, "OK"), "OK", "OK", "OK", null), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, "OK"));

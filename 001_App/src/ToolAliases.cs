@@ -52,7 +52,3 @@ global using MarkerStyle = CalcCellKind;
 // (DeleteCommandHandler's Placement, a model object with an owner and a connection, is another thing that no
 // class here holds; its errors stay.)
 global using Placement = SChord;
-
-// The load placement tool the layout registers between the material and strip-foundation tools: like the slab tool, the
-// first commit keeps no command for it, so it is the same tool that offers none and runs none.
-global using LoadPlacementTool = SlabEditTool;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
+using BuildingDB.Commands.Scenarios;
 
 /// <summary>
 /// The host of the tools of one drawing. It holds every tool, gives a command to the running tool
@@ -225,9 +226,10 @@ internal abstract class ToolContext : Dialogs.DUPIL
         }
     }
 
+    /// <summary>The tools' commands, and OneStep, which the running tool takes whatever it is.</summary>
     private IEnumerable<ICommand> GetBoundCommands()
     {
-        return commands.SelectMany(c => c.GetCommands() ?? new ICommand[0]);
+        return commands.SelectMany(c => c.GetCommands() ?? new ICommand[0]).Concat(new ICommand[] { ComOneStep.OneStep });
     }
 
     /// <summary>Asks the tools whether the command can run (bound for every tool command, undo and redo too).</summary>
@@ -253,13 +255,19 @@ internal abstract class ToolContext : Dialogs.DUPIL
 
     /// <summary>
     /// The running tool answers first; only when it leaves the command disabled is another tool
-    /// asked, and the first that can run it enables it.
+    /// asked, and the first that can run it enables it. OneStep is enabled while a tool runs: the
+    /// windows send it before they change what the tool works on, and the tool's answer to it says
+    /// whether the tool goes on.
     /// </summary>
     internal virtual void OnCanExecuteCommand(CommandState state)
     {
         if (activeCommand != null)
         {
             activeCommand.UpdateCommandState(state);
+            if (state.GetCommand() == ComOneStep.OneStep)
+            {
+                state.SetEnabled(true);
+            }
         }
         if (state.GetEnabled())
         {
@@ -327,8 +335,7 @@ internal abstract class ToolContext : Dialogs.DUPIL
     private CommandResult Run(ScenarioCommandBase command, CommandState state)
     {
         CommandResult result = command.ExecuteCommand(state);
-        if (result == CommandResult.Continue || result == CommandResult.KeepListening || result == CommandResult.KeepCommandExecuting
-            || result == CommandResult.CreateNextStep || result == CommandResult.Rerun || result == CommandResult.Start || result == CommandResult.Started)
+        if (result == CommandResult.Continue)
         {
             activeCommand = command;
         }
