@@ -159,6 +159,11 @@ internal sealed partial class RegionBuilder2
         foreach (FrameAnalysis analysis in Layers)
         {
             analysis.ApplyContactIntersections(this, planItems, selection, rebuild);
+            // The storey's beams in plan with their half widths: a slab's ties and hatch lines end
+            // short of a beam they meet by that much.
+            analysis.WeightedSegments = analysis.GetAllElements().OfType<FramePlanItem>()
+                .Where(beam => beam.PlanSegment != null && !beam.IsColumn())
+                .Select(beam => (beam.PlanSegment, beam.SectionWidth / 2)).ToList();
         }
         visibleItems = GetAllItemsWithChildren().OfType<DynamicValue>()
             .Where(wall => wall.IsSymmetric && wall.GetPrimaryKey() is AreaRef && wall.GetPointList().Count >= 4)
@@ -170,6 +175,7 @@ internal sealed partial class RegionBuilder2
         if (fullModel)
         {
             BuildOpenings();
+            BuildPunchSections();
         }
         if (withLoads)
         {
@@ -290,6 +296,86 @@ internal sealed partial class RegionBuilder2
         {
             holder.BuildRegionLines(walls);
         }
+    }
+
+    // ---- The punching checks (the punch report reads regionQueue through AnalysisDrawing.Add). ----
+
+    /// <summary>
+    /// One punching check (SectionCalculator) per loaded column of every storey: the storey's
+    /// slabs and strips are the zones (region, effective depth, strength, thickness); each
+    /// position of the storey's imported reactions (ArgumentInfo) is a load case (RegionBuilder)
+    /// with the column, capital, shear reinforcement and walls found at it; the load cases that
+    /// share their walls' state are checked together. A check's Result is the governing one that
+    /// ComputeResult gives over its critical sections, whose sides off every zone are left out;
+    /// with shear reinforcement the size factor is 1.
+    /// </summary>
+    private void BuildPunchSections()
+    {
+        regionQueue = new System.Collections.Concurrent.ConcurrentBag<SectionCalculator>();
+        DelegateCache cache = DelegateCache.Instance;
+        FramePlanItem[] columns = GetAllItemsWithChildren().OfType<FramePlanItem>().Where(frame => frame.Axis != null && frame.IsColumn()).ToArray();
+        foreach (FrameAnalysis level in Layers)
+        {
+            StructuralMember[] members = level.GetAllElements().ToArray();
+            RegionProfile[] profiles = members.OfType<RegionProfile>().ToArray();
+            (devDept.Eyeshot.Entities.Region, double, double, double)[] zones = profiles.Where(cache.HasGgu).SelectMany(cache.ExpandRegionTuples)
+                .Concat(profiles.Where(profile => !cache.HasGgu(profile) && cache.HasRegionRef(profile)).Select(cache.RegionTuple))
+                .Concat(members.OfType<HatchFill>().Where(cache.HasRegionList).SelectMany(cache.ExpandStripTuples).Select(cache.ConvertRegionTuple))
+                .ToArray();
+            foreach (ArgumentInfo argument in GetSource().BindingSources.Where(item => item.GetSelectedStory() == level.GetSpec()))
+            {
+                double originX = argument.GetContentRow().GetX(level, true);
+                double originY = argument.GetContentRow().GetY(level, true);
+                List<(Point3D, RegionBuilder)> builders = argument.Sources.Where(cache.HasDataBinding)
+                    .Select(input => (input.Bounds.X + originX, input.Bounds.Y + originY, input))
+                    .GroupBy(cache.PairFromTriple)
+                    .Select(group => (new Point3D(group.Key.Item1, group.Key.Item2, level.GetElevation()),
+                        new RegionBuilder(group.Key.Item1, group.Key.Item2, group.Select(cache.GetTripleThird), argument.Entries.Where(cache.GetFlagValue), argument.Groups)))
+                    .ToList();
+                foreach (PlacedPoint capital in members.Where(cache.IsCircleEntity).Cast<PlacedPoint>())
+                {
+                    foreach ((Point3D, RegionBuilder) entry in builders.Where(new PointMatcher { Source = capital }.MatchesSourcePoint))
+                    {
+                        entry.Item2.Margins = capital;
+                    }
+                }
+                foreach ((Point3D point, RegionBuilder builder) in builders)
+                {
+                    builder.Frame = members.Where(cache.IsFaceItem).Cast<RegionHatch>().FirstOrDefault(hatch => AnnotationToolCommand.AreEqual2D(point.X, point.Y, hatch.BasePoint.X, hatch.BasePoint.Y, 1E-07));
+                    builder.Items.AddRange(members.Where(cache.IsSpecialWire).Cast<DynamicValue>().Where(wall => wall.Patch != null && wall.Patch.IsPointInside(new Point3D(point.X, point.Y))));
+                    builder.Outline = builder.Source = columns.FirstOrDefault(column => AnnotationToolCommand.IsPointOnSegment(point, column.Axis, -0.01, 0.01));
+                    builder.Build();
+                }
+                foreach (RegionBuilder[] loadCases in builders.Where(cache.HasNoSub).Select(entry => new[] { entry.Item2 })
+                    .Concat(builders.Where(cache.HasSub).GroupBy(cache.GetSub).Select(group => group.Select(cache.GetLink).ToArray())))
+                {
+                    SectionCalculator calculator = new SectionCalculator(zones, loadCases, this);
+                    calculator.ComponentCount = level.GetOrdinal();
+                    HashSet<(RegionHatch, (double, double))> hatches = new HashSet<(RegionHatch, (double, double))>(loadCases.Where(load => load.Frame != null).Select(load => (load.Frame, (load.Width, load.Height))));
+                    // A section whose outline could not be made keeps no regions (its constructor stops early).
+                    calculator.Result = (calculator.Regions ?? new List<devDept.Eyeshot.Entities.Region>()).Select(region => calculator.ComputeResult(region, PerimeterSegments(region, calculator.Margin, zones), hatches, hatches.Count > 0))
+                        .OrderBy(result => result.wyk).LastOrDefault() ?? new SectionResult();
+                    regionQueue.Add(calculator);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The sides of a critical section as ComputeResult takes them: each side of its outline with
+    /// the effective depth, flagged (left out) where its middle lies on no zone (past the slab's
+    /// edge or in an opening).
+    /// </summary>
+    private static IList<(Segment2D, double, bool)> PerimeterSegments(devDept.Eyeshot.Entities.Region region, double depth, IEnumerable<(devDept.Eyeshot.Entities.Region, double, double, double)> zones)
+    {
+        IList<Point3D> points = GeometryHelper.SampleOutlinePoints(region.ContourList[0], 30, 30);
+        List<(Segment2D, double, bool)> sides = new List<(Segment2D, double, bool)>();
+        for (int i = 0; i + 1 < points.Count; i++)
+        {
+            Point3D middle = new Point3D((points[i].X + points[i + 1].X) / 2, (points[i].Y + points[i + 1].Y) / 2);
+            sides.Add((new Segment2D(points[i], points[i + 1]), depth, !zones.Any(zone => zone.Item1.IsPointInside(middle))));
+        }
+        return sides;
     }
 
     // ---- The earth pressure of a strip (FillHatchRegions). ----

@@ -770,6 +770,11 @@ internal sealed class SectionCalculator
                     a.wzo = LimitA;
                     a.wzp = LimitB;
                     a.wzq = LimitC;
+                    a.CoreWidthX = WidthRange;
+                    a.CoreWidthY = HeightRange;
+                    a.OpeningCx = SpanX;
+                    a.OpeningCy = SpanY;
+                    a.OpeningHx = Depth;
                 }
             }
         }

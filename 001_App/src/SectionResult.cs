@@ -1,5 +1,6 @@
 using devDept.Geometry;
 using System.Collections.Generic;
+using System.Linq;
 using Region = devDept.Eyeshot.Entities.Region;
 
 /// <summary>
@@ -51,8 +52,8 @@ internal sealed class SectionResult
     internal double wzq;                                   // third limit (0.33 times the root of the strength)
     internal Point3D wzr;                                  // the governing point
 
-    // The names the punching report (the main window's report) reads, joined to the values written
-    // above where the report's own text or formula names the same value:
+    // The names the punching report (the main window's report) reads, each the value ComputeResult
+    // keeps that the report's line prints beside it:
     /// <summary>The final ratio: the report's "F" line and last table column, wyk = wzd / wzc.</summary>
     internal double UtilizationFactor => wyk;
     /// <summary>The report's location column: the position class the perimeter's sides give.</summary>
@@ -65,30 +66,39 @@ internal sealed class SectionResult
     internal double CapacityT11 => wzc;
     /// <summary>The report's 0.33 times root-of-strength limit: the third limit.</summary>
     internal double RuLimit => wzq;
-    /// <summary>The report's steel area: the reinforcement share the hatches give.</summary>
-    internal double SteelArea => wyj;
+    /// <summary>The report's other two limits beside it (Ru and Rd): the first and the second limit.</summary>
+    internal double RuFcLimit => wzo;
+    internal double RdValue => wzp;
+    /// <summary>The length the report prints beside the effective depth: the perimeter length.</summary>
+    internal double MaxDrift => wyr;
+    /// <summary>The report's area after them: the perimeter area (length times depth).</summary>
+    internal double RuRatio => wys;
+    /// <summary>The report's shear demand (their sum): the area load on the clipped area and the column force.</summary>
+    internal double ShearDemandX => wyx;
+    internal double ShearDemandY => wyw;
+    /// <summary>The table's stress and the capacity beside it.</summary>
+    internal double ShearStress => wzd;
+    internal double PrincipalStress => wzc;
+    /// <summary>The table's two ratios: the moment fractions transferred by shear about the two axes.</summary>
+    internal double CrackingRatio => wzm;
+    internal double CrushingRatio => wzn;
+    /// <summary>The report's three section values: the inertias about y and x and their product.</summary>
+    internal double Stress1 => wyt;
+    internal double Stress2 => wyu;
+    internal double Stress3 => wyv;
+    /// <summary>The reinforced check (S22 over T22): the demand force over the concrete and steel shares.</summary>
+    internal double S22Stress => wyh;
+    internal double CapacityT22 => wyi + wyj;
+    /// <summary>The report's steel: the bars of the shear-reinforcement hatches, and the share they give.</summary>
+    internal double SteelArea => wyo == null ? 0 : wyo.Sum(hatch => hatch.Item1.Area);
+    internal double EffectiveSteelArea => wyj;
+    /// <summary>The report's reinforcement lines (grouped and counted), one per hatch.</summary>
+    internal List<string> OpeningTypes => wyg;
 
-    // Values the report reads that the section calculator does not compute: kept as plain values
-    // (0 or empty until a caller stores them), so the report prints them as such.
-    internal double MaxDrift;
-    internal double ShearDemandX;
-    internal double ShearDemandY;
-    internal double ShearStress;
-    internal double PrincipalStress;
-    internal double CrackingRatio;
-    internal double CrushingRatio;
-    internal double RuRatio;
-    internal double Stress1;
-    internal double Stress2;
-    internal double Stress3;
-    internal double EffectiveSteelArea;
+    // The values of the section the result was kept with (its widths, the column's spans and the
+    // slab's thickness), which the report prints beside the reinforcement.
     internal double CoreWidthX;
     internal double CoreWidthY;
-    internal double CapacityT22;
-    internal double S22Stress;
-    internal double RuFcLimit;
-    internal double RdValue;
-    internal List<string> OpeningTypes = new List<string>();
     internal double OpeningCx;
     internal double OpeningCy;
     internal double OpeningHx;
