@@ -64,6 +64,17 @@ namespace App.Views
         }
 
         /// <summary>
+        /// Shows a designed pier's report, as the plan and 3D views open it on the pier's right-click:
+        /// its combinations and the locations they were designed at are the names to choose from.
+        /// </summary>
+        internal static void ShowReport(SectionCalcReport report)
+        {
+            CombinationResultsWindow window = new CombinationResultsWindow(report, report.SegmentsByName.Keys.ToArray(), report.DimensionsByPair.Keys.Select(key => key.Item2).Distinct().ToArray());
+            window.Owner = WinMain.winMainThis.GetToppestDialog();
+            window.ShowDialog();
+        }
+
+        /// <summary>
         /// This reports false unless OK was pressed, including when the window is closed from its
         /// title bar.
         /// </summary>

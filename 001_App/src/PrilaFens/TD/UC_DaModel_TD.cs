@@ -107,6 +107,12 @@ namespace PrilaFens.TD
         private void Model1_DaRightClick(object obj)
         {
             ArcEntity arcEntity = obj as ArcEntity;
+            // A designed pier shows its design report.
+            if (arcEntity != null && arcEntity.Report != null)
+            {
+                CombinationResultsWindow.ShowReport(arcEntity.Report);
+                return;
+            }
             if (arcEntity != null && arcEntity.arde != null)
             {
                 // Lists the distinct story keys that have at least one available column. These are

@@ -119,6 +119,12 @@ namespace PrilaFens.TD
         // Story (name, mat), beamHeights (cond), lineSlabs, W_MaterialPointStory and Story.
         private void Model1_DaRightClick(object obj)
         {
+            // A designed pier shows its design report.
+            if (obj is ArcEntity designed && designed.Report != null)
+            {
+                CombinationResultsWindow.ShowReport(designed.Report);
+                return;
+            }
             if (obj is ArcEntity floor && floor.arde != null)
             {
                 string[] oldH = WinMain.winMainThis.etabsData.Columns.Where(b => b.Value.IsAvailable()).Select(b => b.Key).Distinct().ToArray();
