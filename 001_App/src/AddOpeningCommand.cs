@@ -56,8 +56,8 @@ using System.Windows.Input;
                    // Null or area-free parameters skip the loop but still end the tool.
                    if (items.Any(item => item is AreaRef)) {
                        foreach (AreaRef area in items.Where(item => item is AreaRef).Cast<AreaRef>()) {
-                           // Passing null clears the openings of every selected area, including
-                           // ones that already had none.
+                           // With no reference each selected area without an opening gets its
+                           // first one.
                            area.SetOpening(null);
                        }
                    }

@@ -698,8 +698,8 @@ internal sealed partial class AnnotationToolCommand
     // The model history (undo steps) under the name the main window's loader uses.
     internal CalcerContext History => GetHistory();
 
-    // The storeys (the style picker's data), as Stories.
-    internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Storys() => Stories;
+    // The storeys (the style picker's data).
+    internal SortedObservableList<StoryInfo> Storys() => UIListStories;
 
     // ---- The design codes the Code*Dialog windows edit ----
     // The document keeps six design-code lists (DimensionLayers1..6, of DimensionLayer) each followed by a holder of one

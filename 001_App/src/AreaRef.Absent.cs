@@ -1,10 +1,16 @@
+using System.Linq;
+
 internal abstract partial class AreaRef
 {
     /// <summary>
-    /// Sets the area's openings setting (OpeningsKey); the opening tool passes null to clear it.
+    /// Adds the area's first opening, a boundary marker in Openings, when it has none (the opening
+    /// tool offers its command for such areas and passes no reference).
     /// </summary>
-    internal void SetOpening(object openings)
+    internal void SetOpening(BoundaryMarker reference)
     {
-        SetCalcerLiteral(OpeningsKey, false, openings);
+        if (reference == null && !GetMarkers().Any())
+        {
+            new BoundaryMarker(Zones, GetCommand(), this);
+        }
     }
 }

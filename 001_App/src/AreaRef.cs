@@ -18,7 +18,6 @@ internal abstract partial class AreaRef : EntityRelation
     internal static readonly CalcerKey Plot = Key("Plot", typeof(object));
     internal static readonly CalcerKey Axis = Key("Axis", typeof(AxisInfo));
     internal static readonly CalcerKey Nodes = Key("Nodes", typeof(object));
-    internal static readonly CalcerKey OpeningsKey = Key("Openings", typeof(object));
     internal static readonly CalcerKey WidthKey = Key("Width", typeof(double));
     internal static readonly CalcerKey HatchKey = Key("Hatch", typeof(object));
     internal static readonly CalcerKey ModeKey = Key("Mode", typeof(ArcMode));

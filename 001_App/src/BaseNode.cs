@@ -38,7 +38,7 @@ internal class BaseNode : CalcerBase
 
     internal int GetOrder() => GetSortIndex();
 
-    internal int GetIndex() => GetNumber();
+    internal override int GetIndex() => GetNumber();
 
     /// <summary>A new item of the same kind made with the owner, command and binder given (null where the kind cannot be copied).</summary>
     internal virtual BaseNode CreateItem(CalcerNode owner, AnnotationToolCommand command, BinderBase binder)

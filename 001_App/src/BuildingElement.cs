@@ -139,10 +139,18 @@ internal sealed partial class BuildingElement : CalcerBase
         return new BasePlateElement(this, false, x, y, 0d, level, GetContext(), originX, originY, originZ);
     }
 
-    /// <summary>A column of this storey between the two end handlers, through the points given.</summary>
+    /// <summary>
+    /// An area of this storey with its section and cover, through the points given: the flag the
+    /// floor tool sets for an elevator opening goes to the area's active flag, the angle to its
+    /// local angle (where the areas' copies pass their own, IFlaggedElement.InvokeFactory) and the
+    /// shown flag to its visibility.
+    /// </summary>
     internal ColumnEntity amfc(RequestHandlerBase start, ArgSet end, bool isNew, double rotation, bool visible, string label, params WeightedEntry[] points)
     {
         ColumnEntity column = new ColumnEntity(this, GetContext(), start, end, points);
+        column.SetCalcerLiteral(IFlaggedElement.ActiveDescriptor, false, isNew);
+        column.SetCalcerLiteral(EntityRelation.RotationProperty, false, rotation);
+        column.SetCalcerLiteral(SceneObject.VisibleProperty, false, visible);
         if (!string.IsNullOrEmpty(label))
         {
             column.SetCalcerLiteral(Label2, false, label);

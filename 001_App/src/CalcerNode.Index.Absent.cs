@@ -3,9 +3,9 @@ internal partial class CalcerNode
 {
     /// <summary>
     /// The node's place in its owner's item list (0 for the first, and 0 when the owner holds no list); an item of a
-    /// binder has its own number under the same name (BaseNode.GetIndex), which DimensionLayout writes for this token.
+    /// binder gives its own number (BaseNode.GetIndex, its GetNumber), which DimensionLayout writes for this token.
     /// </summary>
-    internal int GetIndex()
+    internal virtual int GetIndex()
     {
         if (GetOwnerNode() is System.Collections.IEnumerable items)
         {

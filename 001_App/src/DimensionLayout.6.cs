@@ -213,7 +213,7 @@ LayoutBase
                 else if (k == StringDecoder.GetString(994623146))
                     o = StringDecoder.GetString(994761013);
                 else if (k == StringDecoder.GetString(994781199))
-                    // The owner's place (GetNumber of a binder item): CalcerNode.GetIndex, written for this token.
+                    // The owner's number: a binder item's GetNumber (BaseNode.GetIndex), else its place in its list.
                     o = GetOwner().GetIndex().ToString();
                 else if (k == StringDecoder.GetString(994623167))
                     o = (d / p).ToString();
