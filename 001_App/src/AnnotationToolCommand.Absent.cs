@@ -717,8 +717,8 @@ internal sealed partial class AnnotationToolCommand
         GetHistory().Reset();
     }
 
-    // The storeys (the style picker's data), as Stories.
-    internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Storys() => Stories;
+    // The storeys (the style picker's data).
+    internal SortedObservableList<StoryInfo> Storys() => UIListStories;
 
     // ---- The design codes the Code*Dialog windows edit ----
     // The document keeps six design-code lists (DimensionLayers1..6, of DimensionLayer) each followed by a holder of one
