@@ -333,10 +333,11 @@ namespace PrilaFens
             if (!keepModel)
             {
                 building.InitializeCalcers();
+                // A model kept from a file was set up by its load (LoadFileAsync's InitMe).
+                InitMe();
             }
             FileCurr = null;
             currSaved = currAutoSaved = currOfDrawed = building.atfd().aubi();
-            InitMe();
         }
 
         /// <summary>New from file: loads a chosen model and keeps it as a new, unsaved one.</summary>
