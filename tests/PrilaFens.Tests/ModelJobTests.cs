@@ -7,6 +7,10 @@ using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using Xunit;
 
+// One test at a time: Mono's loader has crashed the test host when test classes loaded the program's references on
+// several threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PrilaFens.Tests
 {
     /// <summary>
