@@ -12,11 +12,11 @@ using Dialogs;
 /// </summary>
 internal sealed class LoadPlacementTool : ToolBase
 {
-    /// <summary>Each magic command and its twin's start (the found mats' twin in the layout is the rectangular mat tool).</summary>
+    /// <summary>Each magic command and its twin's start.</summary>
     private static readonly Dictionary<ICommand, ICommand> twinStarts = new Dictionary<ICommand, ICommand>
     {
         { ComEleBasePlate.AddNewBasePlateMagic, ComEleBasePlate.AddNewBasePlate },
-        { ComEleFoundMat.AddNewFoundMatMagic, ComRectMat.AddNewRectMat },
+        { ComEleFoundMat.AddNewFoundMatMagic, ComEleFoundMat.AddNewFoundMat },
         { ComElePile.AddNewPileMagic, ComElePile.AddNewPile },
         { ComEleShearReinf.AddNewShearReinfMagic, ComEleShearReinf.AddNewShearReinf },
         { ComEleSoilWall.AddNewSoilWallMagic, ComEleSoilWall.AddNewSoilWall }

@@ -65,6 +65,7 @@ internal sealed partial class StopLayout : ToolContext
         AddCommand(new TrimExtendHandler(this));
         AddCommand(new AddOpeningCommand(this));
         AddCommand(new MaterialPlacementTool(this));
+        AddCommand(new FoundMatCommand(this));
         AddCommand(new LoadPlacementTool(this));
         AddCommand(new FoundStripScenario(this));
         AddCommand(new PileCommandHandler(this));

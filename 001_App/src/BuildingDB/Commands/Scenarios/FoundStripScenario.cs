@@ -218,7 +218,8 @@ namespace BuildingDB.Commands.Scenarios
 
         internal override CommandResult ExecuteCommand(CommandState b)
         {
-            if (b.GetCommand() == ComEleFoundStrip.AddNewFoundStrip && b.GetCommandParameter() is StoryInfo)
+            // The magic start draws its strips point by point, as AddNewFoundStrip does.
+            if ((b.GetCommand() == ComEleFoundStrip.AddNewFoundStrip || b.GetCommand() == ComEleFoundStrip.AddNewFoundStripMagic) && b.GetCommandParameter() is StoryInfo)
             {
                 // ResetState runs before the mode flag is set. plusMode then controls which fields
                 // the rebuilt property list shows.
