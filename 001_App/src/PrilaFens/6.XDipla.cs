@@ -194,7 +194,8 @@ namespace PrilaFens
         /// Reads back at start what thisMe_Closing wrote, in the form it wrote it: the ids of the
         /// quick-access entries (the tab list), the shortcuts (four '/'-separated fields each), the
         /// hidden fields' ids and the background colours (A,R,G,B). The colours are set once the
-        /// window is shown, when the views they paint have their viewports.
+        /// window is shown, when the views they paint have their viewports; with none stored (the
+        /// first run) the pickers take the colours the views already use, so the closing has them.
         /// </summary>
         private void ReadClosingSettings()
         {
@@ -208,16 +209,16 @@ namespace PrilaFens
             hiddenFields.UnionWith(RegistryStore.ReadArray(_pg_xai, _prop_xai_hiddenFields, new string[0], '/', false).Where(id => id != string.Empty).Select(id => (object)System.Guid.Parse(id)));
             ContentRendered += (sender, e) =>
             {
-                colorBack_Plan.SelectedColor = ReadBackColor(_prop_xai_backColors);
-                colorBack_3D.SelectedColor = ReadBackColor(_prop_xai_backColors3);
+                colorBack_Plan.SelectedColor = ReadBackColor(_prop_xai_backColors, daModel_PlanD2.model1.Viewports.First().Background.TopColor);
+                colorBack_3D.SelectedColor = ReadBackColor(_prop_xai_backColors3, daModel_ThreeD.model1.Viewports.First().Background.TopColor);
             };
         }
 
-        /// <summary>A background colour as the closing writes it (A,R,G,B), or null when none is stored.</summary>
-        private static Color? ReadBackColor(string valueName)
+        /// <summary>A background colour as the closing writes it (A,R,G,B), or the view's own colour when none is stored.</summary>
+        private static Color ReadBackColor(string valueName, System.Drawing.Color viewColor)
         {
             byte[] argb = RegistryStore.ReadArray(_pg_xai, valueName, new string[0], ',', false).Where(part => part != string.Empty).Select(byte.Parse).ToArray();
-            return argb.Length == 4 ? Color.FromArgb(argb[0], argb[1], argb[2], argb[3]) : (Color?)null;
+            return argb.Length == 4 ? Color.FromArgb(argb[0], argb[1], argb[2], argb[3]) : Color.FromArgb(viewColor.A, viewColor.R, viewColor.G, viewColor.B);
         }
         #endregion
         #region Colore back
