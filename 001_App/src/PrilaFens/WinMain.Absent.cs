@@ -780,6 +780,7 @@ namespace PrilaFens
                 }
             }
             MBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
+            MBuilding.Update();
             building.CommandSet.Attach(this, true);
             foreach (Control view in views)
             {
