@@ -757,11 +757,11 @@ namespace PrilaFens
 
         /// <summary>
         /// Sets the window up for the model it holds, each time the model is made or replaced (start, New, New from
-        /// file, Open): the builder the views draw from (MBuilding, made as the take-off handlers make theirs, so that
-        /// Building is this model), the model's tool host attached to the window with its history (undo, redo) and to
-        /// the four views, the views redrawn on the host's and the history's changes (a replaced model's host first
-        /// lets them go), the command panel and the 3D view on the model; then live analysis off, and every view
-        /// drawn from the model.
+        /// file, Open): the builder the views draw from (MBuilding, made and built as the take-off handlers make theirs,
+        /// so that Building is this model), the model's tool host attached to the window with its history (undo, redo)
+        /// and to the four views (again each time the tabs show one), the views redrawn on the host's and the history's
+        /// changes (a replaced model's host first lets them go), the command panel and the 3D view on the model; then live
+        /// analysis off, and every view drawn from the model.
         /// </summary>
         internal void InitMe()
         {
@@ -780,10 +780,13 @@ namespace PrilaFens
                 }
             }
             MBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
+            MBuilding.ukh(true, true, true, null, null, true, true, false, false);
             building.CommandSet.Attach(this, true);
             foreach (Control view in views)
             {
                 building.CommandSet.Attach(view, false);
+                view.Loaded -= AttachView;
+                view.Loaded += AttachView;
             }
             building.CommandSet.changeProperties += OnCommandsChanged;
             building.GetHistory().Changed += OnModelChanged;
@@ -795,6 +798,15 @@ namespace PrilaFens
             RefreshThreeDModelOnLoad();
             RefreshStoryModelOnLoad();
             RefreshElevationModelOnLoad();
+        }
+
+        /// <summary>
+        /// A view shown again (picked in the views' tabs) is attached to the model's tool host again, as InitMe attaches
+        /// it: the host lets a view go when the tabs unload it.
+        /// </summary>
+        private void AttachView(object sender, RoutedEventArgs e)
+        {
+            building.CommandSet.Attach((Control)sender, false);
         }
 
         private static ContourPath currentGridMLine;

@@ -35,6 +35,9 @@ namespace PrilaFens
 			// The window's model: the default drawing, then the file named on the command line, opened as Open opens a
 			// model file (the loader starts from the model the window holds).
 			building = StopLayout.CreateDefaultDrawing();
+			// Its first stop point, as a loaded model gets one: the first edit's undo and the rollback after an error
+			// go back to it.
+			building.GetHistory().Commit();
 			InitMe();
 			if (!string.IsNullOrEmpty(startupFileName))
 			{
