@@ -776,6 +776,9 @@ internal sealed partial class AnnotationToolCommand
     // ---- The section lists under the names the tools and the registry give them ----
     // The wall sections the wall tools offer (both wall lists, as the BeamLoad choices; WallTool, WallPlacementPanel and
     // AddWallSpsB pass the same list with the same caption 994795934 and take its First() as the fallback wall type).
+    // CreateStartCaseList (the arch-wall sections button, a drop panel's load, AddWallSpsB's default) is that list too: the
+    // model declares only the two wall lists, which the import, the defaults, the export and the shear-wall choices all
+    // take as one pair, and no first-commit code tells an arch wall's section from another but by its (hidden) name.
     internal IEnumerable<PersistentBase> ArchWallSections => CreateSecondCaseTable();
     internal IEnumerable<PersistentBase> dje_zKMDN57SRMM7METJ6ZNR3V_ejd => CreateSecondCaseTable();
     internal IEnumerable<PersistentBase> CreateStartCaseList() => CreateSecondCaseTable();

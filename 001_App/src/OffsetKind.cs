@@ -307,7 +307,7 @@ internal sealed partial class OffsetKind : AreaRef
     internal CalcItem<BeamLoad> BuildMainEntry()
     {
         return CalcItem<BeamLoad>.GetOrCreate(false, (object)new ValueTuple<CalcerKey, Type>(Load, typeof(OffsetKind)), Load, this,
-            false, true, GetCommand().CreateSecondCaseTable(), ColumnMode.Stretch, false, true, true, false, true, GetContext(),
+            false, true, GetCommand().CreateStartCaseList(), ColumnMode.Stretch, false, true, true, false, true, GetContext(),
             CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 
