@@ -20,9 +20,10 @@ namespace App.Views
                 return;
             }
 
-            WinMain.prevError = WinMain.MBuilding.GetActive().GetHistory().GetRevision();
-
+            // The report first: ShowError skips an error at the revision already stored.
             Activation.ErrorDialog.ShowError(e.Exception.ToString(), "Error Report");
+
+            WinMain.prevError = WinMain.MBuilding.GetActive().GetHistory().GetRevision();
 
             // Handlers are removed before the history moves back.
             WinMain.Building.CM.Reset();
