@@ -42,9 +42,12 @@ internal partial class CalcerContext
     private CalcerNode root;
     private object observers;
 
-    /// <summary>Raised after every change, undo and redo, so views can refresh.</summary>
+    /// <summary>Raised after every change, undo and redo, so views can refresh; and before a change, with BeforeChange.</summary>
     [field: NonSerialized]
     internal event EventHandler Changed;
+
+    /// <summary>The arguments of Changed raised before a change (ShowPendingAlert), not after one.</summary>
+    internal static readonly EventArgs BeforeChange = new EventArgs();
 
     internal CalcerContext()
     {
@@ -122,7 +125,7 @@ internal partial class CalcerContext
     /// <summary>Raised before a change is made; views that hold pending edits are told.</summary>
     internal void ShowPendingAlert()
     {
-        Changed?.Invoke(this, EventArgs.Empty);
+        Changed?.Invoke(this, BeforeChange);
     }
 
     /// <summary>

@@ -190,6 +190,7 @@ namespace PrilaFens
 			DialogShow(dialogDwgFileHandling, winMainThis, StringDecoder.GetString(994784922), delegate(bool dialogStatus)
 			{
 				IsInSubDialogOfDwg = dialogStatus;
+				SetAddedElements();
 			});
 		}
 

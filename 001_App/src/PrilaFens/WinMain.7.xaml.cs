@@ -132,6 +132,7 @@ namespace PrilaFens
             {
                 IsInDrawingMode = DrawMode.NoCommand;
             }
+            SetAddedElements();
 
             ResetUI2();
             listBox_StoryLayers_SelectionChanged(null, null);

@@ -737,13 +737,38 @@ namespace PrilaFens
             }
         }
 
-        /// <summary>Redraws every view from the model (the plan, 3D, story 3D and elevation views).</summary>
+        /// <summary>
+        /// Redraws every view from the model (the plan, 3D, story 3D and elevation views). On the history's Changed,
+        /// the window's builder is built again first, as the model now is: only after a change (Changed is raised
+        /// before one as well), not while a sub-dialog keeps the model from being recalculated, and only at a position
+        /// of the history not yet drawn (currOfDrawed), taken first, so that nothing the build raises builds it again.
+        /// </summary>
         internal void OnModelChanged(object sender, EventArgs e)
         {
+            if (sender is CalcerContext history)
+            {
+                if (e == CalcerContext.BeforeChange || IsInSubDialogs || history.GetCurrentIndex() == currOfDrawed)
+                {
+                    return;
+                }
+                currOfDrawed = history.GetCurrentIndex();
+                MBuilding.Update();
+            }
             RefreshPlanModel();
             RefreshThreeDModel();
             RefreshStoryThreeDModel();
             RefreshElevationModel();
+        }
+
+        /// <summary>
+        /// Sets the builder that the views and the placements read in place of MBuilding while a drawing tool draws or
+        /// the drawing or grid sub-dialog is open (MBuildingAddedElements): then the window's builder itself, which is
+        /// built again after each change and so holds the elements added; otherwise one over the model with nothing built
+        /// in it, since the 3D views draw it over the building.
+        /// </summary>
+        private static void SetAddedElements()
+        {
+            mBuildingAddedElements = IsInDrawingMode == DrawMode.Draw || IsInSubDialogOfDwg || IsInSubDialogOfGrid ? MBuilding : new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
         }
 
         /// <summary>Refreshes every view's commands after the current command has changed.</summary>
@@ -758,7 +783,8 @@ namespace PrilaFens
         /// <summary>
         /// Sets the window up for the model it holds, each time the model is made or replaced (start, New, New from
         /// file, Open): the builder the views draw from (MBuilding, made and built as the take-off handlers make theirs,
-        /// so that Building is this model), the model's tool host attached to the window with its history (undo, redo)
+        /// so that Building is this model), the history position it is drawn at and the builder the views read while
+        /// drawing, the model's tool host attached to the window with its history (undo, redo)
         /// and to the four views (again each time the tabs show one), the views redrawn on the host's and the history's
         /// changes (a replaced model's host first lets them go), the command panel and the 3D view on the model; then live
         /// analysis off, and every view drawn from the model.
@@ -781,6 +807,8 @@ namespace PrilaFens
             }
             MBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
             MBuilding.ukh(true, true, true, null, null, true, true, false, false);
+            currOfDrawed = building.GetHistory().GetCurrentIndex();
+            SetAddedElements();
             building.CommandSet.Attach(this, true);
             foreach (Control view in views)
             {
