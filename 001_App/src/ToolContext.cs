@@ -189,8 +189,10 @@ internal abstract class ToolContext : Dialogs.DUPIL
         int first = control.CommandBindings.Count;
         BindControl(control, withHistory);
         bindings[control] = control.CommandBindings.OfType<CommandBinding>().Skip(first).ToArray();
-        control.Unloaded += (sender, args) => Detach(control);
+        control.Unloaded += DetachOnUnload;
     }
+
+    private void DetachOnUnload(object sender, System.Windows.RoutedEventArgs e) => Detach((Control)sender);
 
     internal void Register(Control control, bool withHistory) => Attach(control, withHistory);
 
@@ -209,6 +211,7 @@ internal abstract class ToolContext : Dialogs.DUPIL
             control.CommandBindings.Remove(binding);
         }
         bindings.Remove(control);
+        control.Unloaded -= DetachOnUnload;
         if (controls.Count == 0)
         {
             OnDetaching();
