@@ -143,11 +143,6 @@ namespace PrilaFens
             building.GetHistory().GetCurrentValue();
             // Records the history position reached after this change.
             lastCurrDraw2 = building.GetHistory().GetCurrentValue();
-            // Mode 1 of the auto-save: a snapshot once the changes reach the stored step count.
-            if (numMaxStepAutoSave > 0 && ++numStepAutoSave >= numMaxStepAutoSave)
-            {
-                tryToRunEtab(null);
-            }
 
             if (!enteredCommandMode)
             {

@@ -742,6 +742,7 @@ namespace PrilaFens
         /// the window's builder is built again first, as the model now is: only after a change (Changed is raised
         /// before one as well), not while a sub-dialog keeps the model from being recalculated, and only at a position
         /// of the history not yet drawn (currOfDrawed), taken first, so that nothing the build raises builds it again.
+        /// Each such edit step counts toward mode 1 of the auto-save.
         /// </summary>
         internal void OnModelChanged(object sender, EventArgs e)
         {
@@ -753,6 +754,11 @@ namespace PrilaFens
                 }
                 currOfDrawed = history.GetCurrentIndex();
                 MBuilding.Update();
+                // Mode 1 of the auto-save: a snapshot once the edit steps reach the stored step count.
+                if (numMaxStepAutoSave > 0 && ++numStepAutoSave >= numMaxStepAutoSave)
+                {
+                    tryToRunEtab(null);
+                }
             }
             RefreshPlanModel();
             RefreshThreeDModel();

@@ -16,11 +16,12 @@ namespace PrilaFens
 		/// Saves a numbered snapshot of the current model. A non-null file means a model was just
 		/// opened: the snapshot is always taken, after any running save finishes. With null, the
 		/// save is skipped while another is running or when the history index equals the last
-		/// auto-saved one.
+		/// auto-saved one. With no ETABS data read, only the timer and the recent opens are kept.
 		/// </summary>
 		private async void tryToRunEtab(FileInfo fi1) {
             ResetAutoSaveTimer();
             if (fi1 != null) AddOpens(fi1.FullName);
+            if (etabsData == null) return; // No ETABS data read: there is no snapshot to take.
             bool IsOpened = fi1 != null;
             if (IsOpened) {
                 etabsData.StartOptions();
