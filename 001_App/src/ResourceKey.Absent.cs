@@ -8,4 +8,13 @@ public sealed partial class ResourceKey
     {
         return GetId();
     }
+
+    /// <summary>
+    /// What a quick-access entry is remembered by between sessions (the main window's closing writes one per
+    /// entry, the start matches it with aixe()): the key's id, a text without the list's separator.
+    /// </summary>
+    internal System.Guid GetState()
+    {
+        return GetId();
+    }
 }

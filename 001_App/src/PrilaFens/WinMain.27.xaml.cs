@@ -44,17 +44,16 @@ public partial class WinMain : RibbonWindow
 		{
 			if (item.Key is ElementRef elementRef)
 			{
-				guids.Add(elementRef.__nb6661a890e55575a4f05b6b2().GetOwner().GetId().ToString());
+				guids.Add(elementRef.__nb6661a890e55575a4f05b6b2().aixe().ToString());
 			}
 		}
 		// Restores only saved entries that are not already on the toolbar, so running this again
 		// adds no duplicates.
 		foreach (string guid in quickAccessGuids.Where(a => !guids.Contains(a)))
 		{
-			// Candidates come from the elements the resolver has queued, found by their key (a ribbon
-			// button in a tab not shown yet has no descriptor); an entry whose element is null, or that
-			// matches no element, is passed over silently.
-			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.UniqueID().GetId().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
+			// Candidates come from the elements the resolver has queued; an entry whose element is
+			// null, or that matches no element, is passed over silently.
+			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.__nb6661a890e55575a4f05b6b2().aixe().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
 			{
 				ribbon1.AddToQuickAccessToolBar(element);
 			}
