@@ -23,7 +23,7 @@ internal sealed class CircleRegionSource : SlabGenerator
     #endregion
 
     #region Functions
-    internal override bool TryEvaluate(ICalcerHost DA, out object outPut)
+    internal override bool TryGetBoundaries(ICalcerHost DA, out object outPut)
     {
 
         // A failed input read does not stop the build; the region is still produced and the method

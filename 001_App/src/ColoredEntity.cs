@@ -34,11 +34,11 @@ internal sealed class ColoredEntity : EntityBase2
         _concaveRegion = new PointChain(lr, false);
         // Mixes each field into the hash inherited from the base with a factor of 23. Fields that
         // Equals compares must also be mixed in here.
-        HashCode = (HashCode * 23) + _concaveRegion.GetHashCode();
-        HashCode = (HashCode * 23) + u.GetHashCode();
-        HashCode = (HashCode * 23) + a.GetHashCode();
-        HashCode = (HashCode * 23) + s.GetHashCode();
-        HashCode = (HashCode * 23) + n.GetHashCode();
+        eoc = (eoc * 23) + _concaveRegion.GetHashCode();
+        eoc = (eoc * 23) + u.GetHashCode();
+        eoc = (eoc * 23) + a.GetHashCode();
+        eoc = (eoc * 23) + s.GetHashCode();
+        eoc = (eoc * 23) + n.GetHashCode();
     }
 
     public override bool Equals(object obj)

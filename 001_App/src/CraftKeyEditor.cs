@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Dialogs;
 
 [Serializable]
-internal sealed class CraftKeyEditor : ValueSourceBase
+internal sealed class CraftKeyEditor : ValueCalcer
 {
     private SeriesKind _series;
     internal CraftKeyEditor(CalcerContext context, CalcerScope scope, SeriesKind series) : base(context, scope, false, StringDecoder.GetString(994725065))

@@ -11,7 +11,7 @@ internal abstract class DependencyNode : INodeVisitor
     protected ulong stateBits;
     private ValueTuple<DependencyNode, int>[] serializedDependents;
     [NonSerialized]
-    private UndoableMultiset<DependencyNode> dependents;
+    private CountedSet<DependencyNode> dependents;
     [NonSerialized]
     internal Dictionary<object, WeakReference> weakReferences;
     private bool hadWeakReferences;
@@ -75,7 +75,7 @@ internal abstract class DependencyNode : INodeVisitor
     [OnDeserialized]
     private void OnDeserialized(StreamingContext streamingContext)
     {
-        dependents = new UndoableMultiset<DependencyNode>(context);
+        dependents = new CountedSet<DependencyNode>(context);
         if (serializedDependents != null)
             dependents.AddRange(serializedDependents);
         if (hadWeakReferences)
@@ -160,14 +160,14 @@ internal abstract class DependencyNode : INodeVisitor
     {
         if (IsVerified())
         {
-            options.GetErrors().Add(StringDecoder.GetString(994995200));
+            options.GetMessages().Add(StringDecoder.GetString(994995200));
             options.SetHasErrors(true);
         }
         if (GetParent() != null)
         {
             if (checkParent)
             {
-                options.GetErrors().Add(StringDecoder.GetString(994995257));
+                options.GetMessages().Add(StringDecoder.GetString(994995257));
                 options.SetHasErrors(true);
             }
         }
@@ -182,7 +182,7 @@ internal abstract class DependencyNode : INodeVisitor
             // Every subscriber must have this node as its parent.
             if ((object)subscriber.GetParent() != (object)this)
             {
-                options.GetErrors().Add(StringDecoder.GetString(994995418));
+                options.GetMessages().Add(StringDecoder.GetString(994995418));
                 options.SetHasErrors(true);
             }
             // Subscribers pass false because having a parent is expected for them.
@@ -198,7 +198,7 @@ internal abstract class DependencyNode : INodeVisitor
             // each dependent lists it among its dependencies.
             if (!dependency.dependents.Contains(this))
             {
-                options.GetErrors().Add(StringDecoder.GetString(994995450));
+                options.GetMessages().Add(StringDecoder.GetString(994995450));
                 options.SetHasErrors(true);
             }
         }
@@ -206,7 +206,7 @@ internal abstract class DependencyNode : INodeVisitor
         {
             if (!dependent.GetDependencies().Contains(this))
             {
-                options.GetErrors().Add(StringDecoder.GetString(994995350));
+                options.GetMessages().Add(StringDecoder.GetString(994995350));
                 options.SetHasErrors(true);
             }
         }
@@ -294,11 +294,11 @@ internal abstract class DependencyNode : INodeVisitor
         private DependencyNode node;
         internal ComputationGuard(DependencyNode constraint) : base(new DependencyNode[0], null, null) { this.node = constraint; }
 
-        internal override void ApplyState()
+        internal override void Enter()
         {
             node.Verified = true;
         }
-        internal override void RevertState()
+        internal override void Exit()
         {
             node.Verified = false;
         }

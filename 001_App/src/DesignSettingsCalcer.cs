@@ -4,7 +4,7 @@ using BuildingDB.DB;
 using Dialogs;
 
 [Serializable]
-internal sealed class DesignSettingsCalcer : ValueSourceBase
+internal sealed class DesignSettingsCalcer : EvaluatorBase
 {
   internal DesignSettingsCalcer(EvaluatorOwner owner, ValueKey key)
     : base(owner, key, false, StringDecoder.GetString(994725065))

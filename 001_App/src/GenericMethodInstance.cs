@@ -12,7 +12,7 @@ internal sealed class GenericMethodInstance : BinderBase
     /// Builds a fresh GenericMethodNode for the given scope and command, passing this instance, not
     /// a copy.
     /// </summary>
-    internal override BaseNode CreateItem(BinderScope b, AnnotationToolCommand e)
+    internal override BaseNode Rebind(BinderScope b, AnnotationToolCommand e)
     {
         return new GenericMethodNode(b, e, this);
     }

@@ -85,7 +85,7 @@ internal sealed class LiteralPairCalcer : CalcerBase
     /// <summary>
     /// Base dependencies are registered first; only the right literal gets a property item here.
     /// </summary>
-    protected override void RegisterDependencies(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
+    protected override void RegisterDependencies(System.Collections.Generic.Dictionary<object, Dialogs.DependencyInfo> b)
     {
         base.RegisterDependencies(b);
         AddPropertyItem(CreateRightLink());

@@ -99,7 +99,7 @@ internal sealed class PanelElement : DesignObjectBase
 		base.ConnectElement(other);
 	}
 
-	protected override void RegisterProperties(Dictionary<object, Dialogs.DUPI> properties)
+	protected override void RegisterProperties(Dictionary<object, Dialogs.PropertyRow> properties)
 	{
 		base.RegisterProperties(properties);
 		// Width and height rows are added after the base rows, so they show below them.
@@ -111,12 +111,12 @@ internal sealed class PanelElement : DesignObjectBase
 	{
 		// The same literal serves as both key and label, so the row edits the stored width
 		// directly.
-		return DoublePropertyItem.GetOrCreate(PanelElement.WidthLiteral, PanelElement.WidthLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.CreateNumeric(PanelElement.WidthLiteral, PanelElement.WidthLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal DoublePropertyItem BuildHeightDescriptor()
 	{
-		return DoublePropertyItem.GetOrCreate(PanelElement.HeightLiteral, PanelElement.HeightLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
+		return DoublePropertyItem.CreateNumeric(PanelElement.HeightLiteral, PanelElement.HeightLiteral, this, false, true, ColumnMode.Numeric, false, true, false, false, true, GetUnitCategory(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 	}
 
 	internal override bool IsEquivalentTo(SceneObject other)
@@ -142,8 +142,8 @@ internal sealed class PanelElement : DesignObjectBase
 	{
 		PanelElement.ConvertToDouble(ref PanelElement.FaceCallSites.FaceWidthCallSite, this.GetLiteral(PanelElement.WidthLiteral));
 		PanelElement.ConvertToDouble(ref PanelElement.FaceCallSites.FaceHeightCallSite, this.GetLiteral(PanelElement.HeightLiteral));
-		options.GetErrors().Add(StringDecoder.GetString(994671322));
-		options.SetHasErrors(true);
+		options.GetLines().Add(StringDecoder.GetString(994671322));
+		options.SetHandled(true);
 	}
 
 	/// <summary>

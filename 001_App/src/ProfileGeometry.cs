@@ -14,8 +14,8 @@ internal sealed class ProfileGeometry : EntityBase2
 	{
 		this.isFilled = isFilled; this.showEdges = showEdges; this.isHighlighted = isHighlighted; this.isActive = isActive; this.elevation = elevation; this.isClosed = isClosed; pointChain = new PointChain(points, false);
 		// Every field compared in Equals is hashed as well; keep both in step when fields change.
-		HashCode = (HashCode * 23) + pointChain.GetHashCode(); HashCode = (HashCode * 23) + isFilled.GetHashCode(); HashCode = (HashCode * 23) + showEdges.GetHashCode(); HashCode = (HashCode * 23) + isHighlighted.GetHashCode();
-		HashCode = (HashCode * 23) + isActive.GetHashCode(); HashCode = (HashCode * 23) + elevation.GetHashCode(); HashCode = (HashCode * 23) + isClosed.GetHashCode();
+		eoc = (eoc * 23) + pointChain.GetHashCode(); eoc = (eoc * 23) + isFilled.GetHashCode(); eoc = (eoc * 23) + showEdges.GetHashCode(); eoc = (eoc * 23) + isHighlighted.GetHashCode();
+		eoc = (eoc * 23) + isActive.GetHashCode(); eoc = (eoc * 23) + elevation.GetHashCode(); eoc = (eoc * 23) + isClosed.GetHashCode();
 	}
 	public override bool Equals(object obj)
 	{

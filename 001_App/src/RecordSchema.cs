@@ -20,12 +20,12 @@ internal sealed class RecordSchema : CalcerBase
   internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd PrimaryRelation = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 11 /*0x0B*/, StringDecoder.GetString(995048130)), StringDecoder.GetString(994760145), StringDecoder.GetString(994667459), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), typeof (NodeMerger), (string) null, false, false);
   internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SecondaryRelation = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 11 /*0x0B*/, StringDecoder.GetString(995048183)), StringDecoder.GetString(994800641), StringDecoder.GetString(995047089), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), typeof (IFlaggedElement), (string) null, false, false);
   internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd TertiaryRelation = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 11 /*0x0B*/, StringDecoder.GetString(995048104)), StringDecoder.GetString(994810012), StringDecoder.GetString(994647236), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), typeof (AreaRef), (string) null, false, false);
-  internal static readonly TypedValueNode Value1 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048797)), StringDecoder.GetString(994810514), StringDecoder.GetString(995048822), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, null, null);
-  internal static readonly TypedValueNode Value2 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048723)), StringDecoder.GetString(994810533), StringDecoder.GetString(995048900), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, null, null);
-  internal static readonly TypedValueNode Value3 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048929)), StringDecoder.GetString(994801721), StringDecoder.GetString(995048858), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, null, null);
-  internal static readonly TypedValueNode Value4 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048887)), StringDecoder.GetString(994810556), StringDecoder.GetString(995048552), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, null, null);
-  internal static readonly TypedValueNode Value5 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048453)), StringDecoder.GetString(994810551), StringDecoder.GetString(995048510), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, null, null);
-  internal static readonly TypedValueNode Value6 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048667)), StringDecoder.GetString(994801712), StringDecoder.GetString(995048588), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, null, null);
+  internal static readonly TypedValueNode Value1 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048797)), StringDecoder.GetString(994810514), StringDecoder.GetString(995048822), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, (string) null, (Color?) null);
+  internal static readonly TypedValueNode Value2 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048723)), StringDecoder.GetString(994810533), StringDecoder.GetString(995048900), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, (string) null, (Color?) null);
+  internal static readonly TypedValueNode Value3 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048929)), StringDecoder.GetString(994801721), StringDecoder.GetString(995048858), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, (string) null, (Color?) null);
+  internal static readonly TypedValueNode Value4 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048887)), StringDecoder.GetString(994810556), StringDecoder.GetString(995048552), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, (string) null, (Color?) null);
+  internal static readonly TypedValueNode Value5 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048453)), StringDecoder.GetString(994810551), StringDecoder.GetString(995048510), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, (string) null, (Color?) null);
+  internal static readonly TypedValueNode Value6 = new TypedValueNode(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 12, StringDecoder.GetString(995048667)), StringDecoder.GetString(994801712), StringDecoder.GetString(995048588), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), AnnotationToolCommand.agqe, (string) null, (Color?) null);
   internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Index = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof (RecordSchema), new CalcerDescriptor(new ResourceKey((byte) 11 /*0x0B*/, StringDecoder.GetString(995051540)), StringDecoder.GetString(994726398), StringDecoder.GetString(994726386), StringDecoder.GetString(995046399), new ValueTuple<bool, byte, byte, byte, byte>?()), typeof (int), (string) null, false, false);
 
   /// <summary>
@@ -99,7 +99,7 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal AlignmentProperty GetIndexItem()
   {
-    return AlignmentProperty.GetOrCreate(RecordSchema.Index, RecordSchema.Index, (CalcerBase) this, true, true, ColumnMode.awsx, false, false, false, false, false, this.atfd(), atel, ButtonStyle.atjh, (CalcerDescriptor) null, false, (ICalcResolver) null, false, HorizontalAlignment.Left);
+    return AlignmentProperty.rwy(RecordSchema.Index, RecordSchema.Index, (CalcerBase) this, true, true, ColumnMode.awsx, false, false, false, false, false, this.atfd(), this.atel, ButtonStyle.atjh, (string) null, false, (DependencyProperty) null, false, HorizontalAlignment.Left);
   }
 
   /// <summary>
@@ -109,17 +109,17 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal CalcItem<NodeMerger> GetPrimaryRelationItem()
   {
-    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.aqox().ahcg(), ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.aqox().ahcg(), ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<IFlaggedElement> GetSecondaryRelationItem()
   {
-    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.aqox().ahci(), ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.aqox().ahci(), ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<AreaRef> GetTertiaryRelationItem()
   {
-    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.aqox().ahco(), ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.aqox().ahco(), ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   /// <summary>
@@ -128,31 +128,31 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal DoublePropertyItem GetValue1Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value1, RecordSchema.Value1, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value1, RecordSchema.Value1, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue2Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value2, RecordSchema.Value2, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value2, RecordSchema.Value2, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue3Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value3, RecordSchema.Value3, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value3, RecordSchema.Value3, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue4Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value4, RecordSchema.Value4, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value4, RecordSchema.Value4, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue5Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value5, RecordSchema.Value5, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value5, RecordSchema.Value5, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue6Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value6, RecordSchema.Value6, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), atel, ButtonStyle.atjk, (CalcerDescriptor) null, false, (ICalcResolver) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value6, RecordSchema.Value6, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.atfd(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 }

@@ -20,7 +20,7 @@ internal sealed class RecordSchemaCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ
   /// <summary>
   /// Always returns true with an empty BDSRRIS array, whatever host is passed.
   /// </summary>
-  internal override bool TryEvaluate(
+  internal override bool __n02fb95c92692e70f3974f6aa(
     ICalcerHost host,
     out object result)
   {

@@ -162,8 +162,8 @@ internal sealed partial class RegionBuilder2
             // The storey's beams in plan with their half widths: a slab's ties and hatch lines end
             // short of a beam they meet by that much.
             analysis.WeightedSegments = analysis.GetAllElements().OfType<FramePlanItem>()
-                .Where(beam => beam.PlanSegment != null && !beam.IsColumn())
-                .Select(beam => (beam.PlanSegment, beam.SectionWidth / 2)).ToList();
+                .Where(beam => beam.PlanSegment != null && beam.IsBeam())
+                .Select(beam => (beam.PlanSegment, beam.SectionHeight / 2)).ToList();
         }
         visibleItems = GetAllItemsWithChildren().OfType<DynamicValue>()
             .Where(wall => wall.IsSymmetric && wall.GetPrimaryKey() is AreaRef && wall.GetPointList().Count >= 4)

@@ -52,29 +52,29 @@ internal sealed class SectionEntity : EntityBase2
 
         // Each field is folded in with a multiplier of 23. Null groups are skipped, so a missing
         // first group and a missing second group give the same contribution.
-        HashCode = HashCode * 23 + option1.GetHashCode();
-        HashCode = HashCode * 23 + option2.GetHashCode();
-        HashCode = HashCode * 23 + option3.GetHashCode();
-        HashCode = HashCode * 23 + isHighlighted.GetHashCode();
-        HashCode = HashCode * 23 + elevation.GetHashCode();
-        HashCode = HashCode * 23 + region.GetHashCode();
+        HashValue = HashValue * 23 + option1.GetHashCode();
+        HashValue = HashValue * 23 + option2.GetHashCode();
+        HashValue = HashValue * 23 + option3.GetHashCode();
+        HashValue = HashValue * 23 + isHighlighted.GetHashCode();
+        HashValue = HashValue * 23 + elevation.GetHashCode();
+        HashValue = HashValue * 23 + region.GetHashCode();
         if (firstGroup != null)
         {
-            HashCode = HashCode * 23 + firstGroup.GetHashCode();
+            HashValue = HashValue * 23 + firstGroup.GetHashCode();
         }
         if (secondGroup != null)
         {
-            HashCode = HashCode * 23 + secondGroup.GetHashCode();
+            HashValue = HashValue * 23 + secondGroup.GetHashCode();
         }
         // The groups and pairs sequences are enumerated here and again on Equals and draw, so they
         // must yield the same items in the same order each time.
         foreach (Group group in groups)
         {
-            HashCode = HashCode * 23 + group.GetHashCode();
+            HashValue = HashValue * 23 + group.GetHashCode();
         }
         foreach ((Segment2D, Segment2D) pair in segmentPairs)
         {
-            HashCode = HashCode * 23 + pair.GetHashCode();
+            HashValue = HashValue * 23 + pair.GetHashCode();
         }
     }
 
@@ -124,7 +124,7 @@ internal sealed class SectionEntity : EntityBase2
             && _isHighlighted == other._isHighlighted;
     }
 
-    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) ClassifyItems(ViewDisplayState view, RegionBuilder2 builder)
+    internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<Label>, IEnumerable<Label>) GenerateEntities(ViewDisplayState view, RegionBuilder2 builder)
     {
         var entities = new List<Entity>();
         var labels = new List<Label>();
@@ -134,13 +134,13 @@ internal sealed class SectionEntity : EntityBase2
         labelSets[0] = labels;
 
         // When preparation fails, empty sets are returned and nothing is drawn or cached.
-        if (!view.GetMasterSelectObject().CollectAppearance(view, Arguments[0], builder, Options).Item1)
+        if (!view.GetMasterSelectObject().Prepare(view, Sources[0], builder, Options).Item1)
         {
-            return UpdateCollections(entitySets, labelSets);
+            return CreateResult(entitySets, labelSets);
         }
 
         // Entities are generated only once; later draws reuse cached set 0.
-        if (!GetEntities().Any())
+        if (!GetCachedEntities().Any())
         {
             if (_firstGroup != null)
             {
@@ -206,9 +206,9 @@ internal sealed class SectionEntity : EntityBase2
         }
         else
         {
-            entities.AddRange(EntitiesByLayer[0]);
+            entities.AddRange(CachedEntitySets[0]);
         }
-        return UpdateCollections(entitySets, labelSets);
+        return CreateResult(entitySets, labelSets);
     }
 
     private static Mesh CreateGroupMesh(Group group)

@@ -39,14 +39,14 @@ internal sealed class SegmentCalcer : CalcerBase
 
         // A source list that is null or empty is initialised before labels are registered. The
         // second null check below still guards against it remaining null afterwards.
-        if (item.EnumerateChildren() == null || !item.EnumerateChildren().Any())
+        if (item.GetSources() == null || !item.GetSources().Any())
         {
-            item.RefreshValues();
+            item.InitSources();
         }
 
-        if (item.EnumerateChildren() != null)
+        if (item.GetSources() != null)
         {
-            foreach (ICalcerHost source in item.EnumerateChildren())
+            foreach (ICalcerHost source in item.GetSources())
             {
                 // The count lookup's success is ignored, so the label is built from whatever value
                 // comes back, including null.
@@ -205,14 +205,14 @@ internal sealed class SegmentCalcer : CalcerBase
         object pointValue;
         // The point to place is resolved from the supplied point source, falling back to the local
         // scope.
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { pointSource, scope })).TryGet(NamedItem3.BarPosition, out pointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { pointSource, scope })).TryGet(NamedItem3.PointKey, out pointValue))
         {
             succeeded = false;
         }
         Point2D point = (dynamic)pointValue;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
         {
             succeeded = false;
         }
@@ -221,7 +221,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
             {
                 succeeded = false;
             }
@@ -232,7 +232,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // The third and fourth points are resolved against the caller's input rather than the
         // local scope, while the first and second use the scope, so the two pairs can come from
         // different contexts.
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
         {
             succeeded = false;
         }
@@ -241,7 +241,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
             {
                 succeeded = false;
             }
@@ -251,7 +251,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // All placement parameters, including this node's Precision, are fixed here, so one
         // transform serves the whole call.
         PlacementTransform transform = new PlacementTransform(firstPoint, secondPoint, thirdPoint, fourthPoint, angle, firstValue, normalize, useOffset, fourthValue, fifthValue, Precision);
-        result = transform.Xform(point);
+        result = transform.Apply(point);
         return succeeded;
     }
 
@@ -316,7 +316,7 @@ internal sealed class SegmentCalcer : CalcerBase
         double fifthValue = (dynamic)fifthValueObject;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
         {
             return false;
         }
@@ -325,7 +325,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
             {
                 return false;
             }
@@ -333,7 +333,7 @@ internal sealed class SegmentCalcer : CalcerBase
         }
 
         object thirdPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
         {
             return false;
         }
@@ -342,7 +342,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
             {
                 return false;
             }
@@ -362,7 +362,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // nothing and still returns true.
         foreach (BodySet body in bodies)
         {
-            registry.Register(transform.Xform(body));
+            registry.Register(transform.Apply(body));
         }
         return true;
     }
@@ -430,7 +430,7 @@ internal sealed class SegmentCalcer : CalcerBase
         double fifthValue = (dynamic)fifthValueObject;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
         {
             return false;
         }
@@ -439,7 +439,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
             {
                 return false;
             }
@@ -447,7 +447,7 @@ internal sealed class SegmentCalcer : CalcerBase
         }
 
         object thirdPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
         {
             return false;
         }
@@ -456,7 +456,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
             {
                 return false;
             }
@@ -476,7 +476,7 @@ internal sealed class SegmentCalcer : CalcerBase
         // Entries are appended in source order after any entries already in the list.
         foreach (ResultEntry entry in entries)
         {
-            results.Add(transform.Xform(entry));
+            results.Add(transform.Apply(entry));
         }
         return true;
     }
@@ -542,7 +542,7 @@ internal sealed class SegmentCalcer : CalcerBase
         double fifthValue = (dynamic)fifthValueObject;
 
         object firstPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.BarPosition, out firstPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FirstElement(), scope })).TryGet(NamedItem3.PointKey, out firstPointValue))
         {
             return false;
         }
@@ -551,7 +551,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (SecondElement() != null)
         {
             object secondPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.BarPosition, out secondPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { SecondElement(), scope })).TryGet(NamedItem3.PointKey, out secondPointValue))
             {
                 return false;
             }
@@ -559,7 +559,7 @@ internal sealed class SegmentCalcer : CalcerBase
         }
 
         object thirdPointValue;
-        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.BarPosition, out thirdPointValue))
+        if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { ThirdElement(), input })).TryGet(NamedItem3.PointKey, out thirdPointValue))
         {
             return false;
         }
@@ -568,7 +568,7 @@ internal sealed class SegmentCalcer : CalcerBase
         if (FourthElement() != null)
         {
             object fourthPointValue;
-            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.BarPosition, out fourthPointValue))
+            if (!new ValuePair(host, new EmptyDataSource(new ICalcerHost[] { FourthElement(), input })).TryGet(NamedItem3.PointKey, out fourthPointValue))
             {
                 return false;
             }
@@ -589,7 +589,7 @@ internal sealed class SegmentCalcer : CalcerBase
         PlacementTransform transform = new PlacementTransform(firstPoint, secondPoint, thirdPoint, fourthPoint, angle, firstValue, normalize, useOffset, fourthValue, fifthValue, Precision);
         foreach (IBeamSpec segment in sourceSegments)
         {
-            segments.Add(transform.Xform(segment));
+            segments.Add(transform.Apply(segment));
         }
         return true;
     }

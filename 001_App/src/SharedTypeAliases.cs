@@ -1,4 +1,4 @@
-// Names that several parts use for one class already in the project (joins by helper h9; don't alias these again).
+// Names that several parts use for one class already in the project; don't alias these again.
 
 // ChartSeries' first argument, made from an EntityKind (ChartSeriesCalcer, SectionPlotCalcer, SpatialEntityDeserializer).
 global using EntityDescriptor = SeriesSource;

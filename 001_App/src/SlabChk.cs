@@ -48,21 +48,21 @@ internal sealed class SlabChk : FullResultTask
         }
         string s = (string)(dynamic)metricValue;
 
-        if (!b.TryGetValue2(ColumnDesign.Pressure, out object barsAlongDepthValue))
+        if (!b.TryGetValue2(ColumnDesign.BarsAlongDepth, out object barsAlongDepthValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         double barsAlongDepth = (double)(dynamic)barsAlongDepthValue;
 
-        if (!b.TryGetValue2(ColumnDesign.Slope, out object barsAlongWidthValue))
+        if (!b.TryGetValue2(ColumnDesign.BarsAlongWidth, out object barsAlongWidthValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         double barsAlongWidth = (double)(dynamic)barsAlongWidthValue;
 
-        if (!b.TryGetValue2(ColumnDesign.IsClosed, out object computeBarCountValue))
+        if (!b.TryGetValue2(ColumnDesign.ComputeBarCount, out object computeBarCountValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -74,14 +74,14 @@ internal sealed class SlabChk : FullResultTask
         double spacingAlongWidth = 0, spacingAlongDepth = 0;
         if (computeBarCount)
         {
-            if (!b.TryGetValue2(ColumnDesign.Tolerance, out object spacingAlongWidthValue))
+            if (!b.TryGetValue2(ColumnDesign.SpacingAlongWidth, out object spacingAlongWidthValue))
             {
                 e = new List<IEnumerable<(string, object[])>>();
                 return true;
             }
             spacingAlongWidth = (double)(dynamic)spacingAlongWidthValue;
 
-            if (!b.TryGetValue2(ColumnDesign.Margin, out object spacingAlongDepthValue))
+            if (!b.TryGetValue2(ColumnDesign.SpacingAlongDepth, out object spacingAlongDepthValue))
             {
                 e = new List<IEnumerable<(string, object[])>>();
                 return true;
@@ -89,7 +89,7 @@ internal sealed class SlabChk : FullResultTask
             spacingAlongDepth = (double)(dynamic)spacingAlongDepthValue;
         }
 
-        if (!b.TryGetValue2(ColumnDesign.Diameter, out object coverValue))
+        if (!b.TryGetValue2(ColumnDesign.Cover, out object coverValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -110,28 +110,28 @@ internal sealed class SlabChk : FullResultTask
         }
         double depth = (double)(dynamic)depthValue;
 
-        if (!b.TryGetValue2(ColumnDesign.Roughness, out object mainRebarValue))
+        if (!b.TryGetValue2(ColumnDesign.MainRebar, out object mainRebarValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         Rebar mainRebar = (Rebar)(dynamic)mainRebarValue;
 
-        if (!b.TryGetValue2(ColumnDesign.Height, out object secondaryRebarValue))
+        if (!b.TryGetValue2(ColumnDesign.SecondaryRebar, out object secondaryRebarValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         Rebar secondaryRebar = (Rebar)(dynamic)secondaryRebarValue;
 
-        if (!b.TryGetValue2(ColumnDesign.Width, out object tieRebarValue))
+        if (!b.TryGetValue2(ColumnDesign.TieRebar, out object tieRebarValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         Rebar tieRebar = (Rebar)(dynamic)tieRebarValue;
 
-        if (!b.TryGetValue2(ColumnDesign.IsEnabled4, out object optionValue))
+        if (!b.TryGetValue2(ColumnDesign.Option, out object optionValue))
         {
             e = new List<IEnumerable<(string, object[])>>();
             return true;
@@ -244,21 +244,21 @@ internal sealed class SlabChk : FullResultTask
 
             // These three values are read only for non-default versions, so their absence does not
             // affect the default-version row.
-            if (!b.TryGetValue2(ColumnDesign.Flow, out object extraValue1Value))
+            if (!b.TryGetValue2(ColumnDesign.ExtraValue1, out object extraValue1Value))
             {
                 e = new List<IEnumerable<(string, object[])>>();
                 return true;
             }
             double extraValue1 = (double)(dynamic)extraValue1Value;
 
-            if (!b.TryGetValue2(ColumnDesign.Depth, out object extraValue2Value))
+            if (!b.TryGetValue2(ColumnDesign.ExtraValue2, out object extraValue2Value))
             {
                 e = new List<IEnumerable<(string, object[])>>();
                 return true;
             }
             double extraValue2 = (double)(dynamic)extraValue2Value;
 
-            if (!b.TryGetValue2(ColumnDesign.Friction, out object extraValue3Value))
+            if (!b.TryGetValue2(ColumnDesign.ExtraValue3, out object extraValue3Value))
             {
                 e = new List<IEnumerable<(string, object[])>>();
                 return true;
@@ -276,8 +276,8 @@ internal sealed class SlabChk : FullResultTask
                 results.Add(new (string, object[])[]
                 {
                     ("metric", new object[]{s}),
-                    (StringDecoder.GetString(995058276), new object[]{mainKind.ToString()}),
-                    (StringDecoder.GetString(995058290), new object[]{tieKind.ToString()}),
+                    (StringDecoder.GetString(995058276), new object[]{mainKind.Describe()}),
+                    (StringDecoder.GetString(995058290), new object[]{tieKind.Describe()}),
                     ("checkName", new object[]{StringDecoder.GetString(994801481)}),
                     (StringDecoder.GetString(995058576), new object[]{StringDecoder.GetString(995050012) + countAlongWidth.ToString() + StringDecoder.GetString(994836406) + countAlongDepth.ToString()}),
                     ("resultPart", new object[]{"Pavimento:"}),
@@ -296,8 +296,8 @@ internal sealed class SlabChk : FullResultTask
                 results.Add(new (string, object[])[]
                 {
                     ("metric", new object[]{s}),
-                    (StringDecoder.GetString(995058276), new object[]{mainKind.ToString()}),
-                    (StringDecoder.GetString(995058290), new object[]{tieKind.ToString()}),
+                    (StringDecoder.GetString(995058276), new object[]{mainKind.Describe()}),
+                    (StringDecoder.GetString(995058290), new object[]{tieKind.Describe()}),
                     ("checkName", new object[]{StringDecoder.GetString(994801481)}),
                     (StringDecoder.GetString(995058576), new object[]{StringDecoder.GetString(995050012) + barsAlongWidth.ToString() + StringDecoder.GetString(994836406) + barsAlongDepth.ToString()}),
                     ("resultPart", new object[]{"Pavimento:"}),

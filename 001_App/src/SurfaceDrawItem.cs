@@ -84,43 +84,43 @@ internal sealed class SurfaceDrawItem : EntityBase2
 		// different hash; int overflow just wraps.
 		foreach (PointChain chain in this.polygonChains)
 		{
-			this.HashCode = this.HashCode * 23 + chain.GetHashCode();
+			this.hasher = this.hasher * 23 + chain.GetHashCode();
 		}
-		this.HashCode = this.HashCode * 23 + this.centerChain.GetHashCode();
-		this.HashCode = this.HashCode * 23 + isLoadCase.GetHashCode();
-		this.HashCode = this.HashCode * 23 + hasLocalOrientation.GetHashCode();
-		this.HashCode = this.HashCode * 23 + isShell.GetHashCode();
-		this.HashCode = this.HashCode * 23 + isSelected.GetHashCode();
-		this.HashCode = this.HashCode * 23 + wid.GetHashCode();
+		this.hasher = this.hasher * 23 + this.centerChain.GetHashCode();
+		this.hasher = this.hasher * 23 + isLoadCase.GetHashCode();
+		this.hasher = this.hasher * 23 + hasLocalOrientation.GetHashCode();
+		this.hasher = this.hasher * 23 + isShell.GetHashCode();
+		this.hasher = this.hasher * 23 + isSelected.GetHashCode();
+		this.hasher = this.hasher * 23 + wid.GetHashCode();
 		// Hash uses sa.GetHashCode() and would throw on a null record, while Equals compares the
 		// record by reference only.
-		this.HashCode = this.HashCode * 23 + sa.GetHashCode();
-		this.HashCode = this.HashCode * 23 + len.GetHashCode();
-		this.HashCode = this.HashCode * 23 + isOpening.GetHashCode();
-		this.HashCode = this.HashCode * 23 + temp.GetHashCode();
-		this.HashCode = this.HashCode * 23 + prop.GetHashCode();
-		this.HashCode = this.HashCode * 23 + actual.GetHashCode();
-		this.HashCode = this.HashCode * 23 + filAlp.GetHashCode();
+		this.hasher = this.hasher * 23 + sa.GetHashCode();
+		this.hasher = this.hasher * 23 + len.GetHashCode();
+		this.hasher = this.hasher * 23 + isOpening.GetHashCode();
+		this.hasher = this.hasher * 23 + temp.GetHashCode();
+		this.hasher = this.hasher * 23 + prop.GetHashCode();
+		this.hasher = this.hasher * 23 + actual.GetHashCode();
+		this.hasher = this.hasher * 23 + filAlp.GetHashCode();
 		// Null endings or walls add nothing to the hash, the same as empty lists; Equals still
 		// tells null from empty.
 		if (ending != null)
 		{
 			foreach (Segment3D segment3D in ending)
 			{
-				this.HashCode = this.HashCode * 23 + segment3D.GetHashCode();
+				this.hasher = this.hasher * 23 + segment3D.GetHashCode();
 			}
 		}
 		if (walls != null)
 		{
 			foreach (Segment3D segment3D2 in walls)
 			{
-				this.HashCode = this.HashCode * 23 + segment3D2.GetHashCode();
+				this.hasher = this.hasher * 23 + segment3D2.GetHashCode();
 			}
 		}
-		this.HashCode = this.HashCode * 23 + inf.GetHashCode();
+		this.hasher = this.hasher * 23 + inf.GetHashCode();
 		// depth is never assigned here, so it always hashes as 0.0 and never tells two items
 		// apart.
-		this.HashCode = this.HashCode * 23 + this.depth.GetHashCode();
+		this.hasher = this.hasher * 23 + this.depth.GetHashCode();
 	}
 
 	public override bool Equals(object obj)

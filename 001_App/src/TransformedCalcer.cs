@@ -21,15 +21,15 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         holder.Set(item);
         // An empty host list is treated like a missing one, so the hosts are rebuilt once before
         // labelling.
-        if (item.EnumerateChildren() == null || !item.EnumerateChildren().Any())
+        if (item.GetHosts() == null || !item.GetHosts().Any())
         {
-            item.RefreshValues();
+            item.RefreshHosts();
         }
         // The hosts are queried again because the refresh may still leave them null. In that case
         // no labels are written.
-        if (item.EnumerateChildren() != null)
+        if (item.GetHosts() != null)
         {
-            foreach (ICalcerHost host in item.EnumerateChildren())
+            foreach (ICalcerHost host in item.GetHosts())
             {
                 object count;
                 host.TryGetValue2(CalcerKeys2.ItemCountKey, out count);
@@ -132,7 +132,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         // All four placement methods build the transform from the same settings in the same order,
         // so the anchor, bodies, outline records and member definitions stay aligned.
         transform = new PlacementTransform(angle, first, norm, weight, fifth, Frame);
-        result = transform.Xform(position);
+        result = transform.Apply(position);
         return found;
     }
 
@@ -193,7 +193,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         // Bodies are searched in the component's values before the raw input.
         ValuePair bodiesPair = new ValuePair(source, new EmptyDataSource(new ICalcerHost[] { values, input }));
         object bodiesValue;
-        if (!bodiesPair.TryGet(NamedItem3.RegionList, out bodiesValue))
+        if (!bodiesPair.TryGet(NamedItem3.BodiesKey, out bodiesValue))
         {
             return false;
         }
@@ -202,7 +202,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         foreach (BodySet body in bodies)
         {
             // The registry receives transformed bodies, one for each source body, in source order.
-            registry.Register(transform.Xform(body));
+            registry.Register(transform.Apply(body));
         }
         return true;
     }
@@ -274,7 +274,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         // An empty source sequence still returns true and adds nothing.
         foreach (ISpanRecord sourceRecord in sourceRecords)
         {
-            records.Add(transform.Xform(sourceRecord));
+            records.Add(transform.Apply(sourceRecord));
         }
         return true;
     }
@@ -345,7 +345,7 @@ internal sealed class TransformedCalcer : TransformCalcerBase
         transform = new PlacementTransform(angle, first, norm, fourth, sweep, Frame);
         foreach (IBeamSpec spec in sourceSpecs)
         {
-            specs.Add(transform.Xform(spec));
+            specs.Add(transform.Apply(spec));
         }
         return true;
     }

@@ -1,4 +1,4 @@
-// Names that stand for one class already in the project (joins by helper "types"; don't alias these again).
+// Names that stand for one class already in the project; don't alias these again.
 
 // The load combinations of the calculation sheet are TermEquations: AnnotationToolCommand.4.cs builds
 // them with TermEquation's reference form (owner, command, name, flag, source) and its linear form

@@ -4,11 +4,11 @@ using System.Linq;
 using Dialogs;
 
 [Serializable]
-internal sealed class CurveBuilder : ValueSourceBase
+internal sealed class CurveBuilder : CalcerNode
 {
     private SensitivityMeasureSet measureSet;
 
-    internal CurveBuilder(CalcerModel model, CalcerKey parent, SensitivityMeasureSet set)
+    internal CurveBuilder(CalcerModel model, CalcerParent parent, SensitivityMeasureSet set)
         : base(model, parent, false, StringDecoder.GetString(994725065))
 
     {

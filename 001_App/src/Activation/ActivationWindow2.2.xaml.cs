@@ -87,7 +87,7 @@ public sealed partial class ActivationWindow2 : Window {
 
       uint seed = (uint)new Random().Next(int.MaxValue);
 
-      object armData = PrilaFens.WinMain.ARM1.GetARMData(ARM.IWhichData.ARM_Key, seed);
+      object armData = PrilaFens.WinMain.ArmDataAccess.GetARMData(ARM.IWhichData.ARM_Key, seed);
 
       hardwareId = armFinder.qui(armData, ARM.IWhichData.ARM_Key, seed);
 
@@ -177,7 +177,7 @@ public sealed partial class ActivationWindow2 : Window {
       if (UseArmData) {
         byte[] inf;
         LicenseStore.sqs(out inf, (username, unlockPfa), 1, 1, 1, 1);
-        PrilaFens.WinMain.ARM1.SetARMExtraData(inf, inf.Length);
+        PrilaFens.WinMain.ArmDataAccess.SetARMExtraData(inf, inf.Length);
       }
       else {
         LicenseStore.sqr(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringTable.dgv(-1727079055), (SerialCipher.aegu(username, StringTable.dgv(-1727079221)), SerialCipher.aegu(unlockPfa.ToString(), StringTable.dgv(-1727079248))), 1, 1, 1, 1);

@@ -15,7 +15,7 @@ namespace Activation {
 			// The input is the data context, so the panel and combo box can bind to it.
 			this.DataContext = input;
 		}
-		bool IF.AUDD.IsAccepted() => Confirmed;
+		bool IF.AUDD.DialogResult() => Confirmed;
 
 		private void Button_Click_Ok(object sender, RoutedEventArgs e) {
 			Confirmed = true;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Fluent;
-using PrilaFens.DB_SettingsData;
+using static PrilaFens.DB_SettingsData;
 using static PrilaFens.WinMain;
 using System.Collections.ObjectModel;
 
@@ -66,12 +66,12 @@ namespace Views
 
 				if (el is DBDH_Text es)
 				{
-					App.Views.EntryEditor dd = new App.Views.EntryEditor(xe, es, ReloadHelp);
+					TextHelpEntry dd = new TextHelpEntry(xe, es, ReloadHelp);
 					helpPanel.Children.Add(dd);
 				}
 				else if (el is DBDH_Media es2)
 				{
-					App.Views.MediaPlayerView dd = new App.Views.MediaPlayerView(xe, es2, ReloadHelp);
+					MediaHelpEntry dd = new MediaHelpEntry(xe, es2, ReloadHelp);
 					helpPanel.Children.Add(dd);
 				}
 				else if (el is DBDH_Link es3)
@@ -88,7 +88,7 @@ namespace Views
 				textBlock.FlowDirection = FlowDirection.RightToLeft;
 				textBlock.ToolTip = editor.Description;
 				editorPanel.Children.Add(textBlock);
-				App.Views.DbEditorPanel dd = new App.Views.DbEditorPanel(editor);
+				EditorInfoCard dd = new EditorInfoCard(editor);
 				editorPanel.Children.Add(dd);
 
 			}
@@ -133,7 +133,7 @@ namespace Views
 				solid.AddData(new DBDH_Text(pars, _Window2.GetNoteXaml(), _Window2.GetTitle()));
 
 				// Each addition writes the whole solid file to disk at once, then redraws.
-				ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
+				DataStore.SaveFile(solid.path, solid.innerFileName, solid);
 				ReloadHelp();
 			}
 
@@ -160,7 +160,7 @@ namespace Views
 				{
 					solid.AddData(new DBDH_Link(pars, window3.GetLink(), window3.GetTitle()));
 
-					ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
+					DataStore.SaveFile(solid.path, solid.innerFileName, solid);
 					ReloadHelp();
 				}
 			}
@@ -202,7 +202,7 @@ namespace Views
 
 
 
-					ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
+					DataStore.SaveFile(solid.path, solid.innerFileName, solid);
 					ReloadHelp();
 				}
 			}
@@ -242,7 +242,7 @@ namespace Views
 
 
 
-					ZipSerializer.SaveToZip(solid.path, solid.innerFileName, solid);
+					DataStore.SaveFile(solid.path, solid.innerFileName, solid);
 					ReloadHelp();
 				}
 			}

@@ -126,7 +126,7 @@ public sealed partial class RowControl : UserControl
 
         // The builder returns the editor and fills the value and label factories through out
         // parameters, replacing any factories from an earlier item.
-        UIElement element = ColumnTemplateBuilder.CreateEditor(propertyItem, this.isDesignMode, null, out this.ValueFactory, out this.LabelFactory);
+        UIElement element = ElementBuilder.rtc(propertyItem, this.isDesignMode, null, out this.ValueFactory, out this.LabelFactory);
 
         Grid.SetColumn(element, 0);
         // The editor goes into column 0, the same cell as MessageText; UpdateStatus shows one of
@@ -149,10 +149,10 @@ public sealed partial class RowControl : UserControl
         // editor is guarded.
         if (editorElement != null)
         {
-            dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd assemInfo = propertyItem.GetHost() as dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd;
+            dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd assemInfo = propertyItem.__n952bcfee68f19d350f13ea25() as dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd;
             // For this item kind and entry kind, a true result from avoy keeps the editor disabled
             // whatever editorEnabled asks for.
-            if (assemInfo != null && propertyItem.GetCalcer() == (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd)EntryKinds.aghy && assemInfo.avoy())
+            if (assemInfo != null && propertyItem.__n124ebc3cbe3d63f2d75c19fb() == (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd)EntryKinds.aghy && assemInfo.avoy())
             {
                 editorElement.IsEnabled = false;
             }
@@ -190,7 +190,7 @@ public sealed partial class RowControl : UserControl
 
         // Clear is enabled only when the item reports a value that can be cleared; the Clear
         // action checks the same call again before acting.
-        if (propertyItem.IsDirty())
+        if (propertyItem.__n866340daaf1f0b759f20b15d())
         {
             this.ClearItem.IsEnabled = true;
         }
@@ -201,7 +201,7 @@ public sealed partial class RowControl : UserControl
 
         // When the condition fails, View is collapsed but never made visible again, so after one
         // miss it stays hidden for the life of this row.
-        if ((propertyItem.GetHost() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd) && propertyItem.GetCalcer() == (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd)EntryKinds.aghy)
+        if ((propertyItem.__n952bcfee68f19d350f13ea25() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd) && propertyItem.__n124ebc3cbe3d63f2d75c19fb() == (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd)EntryKinds.aghy)
         {
             this.ViewItem.IsEnabled = true;
         }
@@ -212,13 +212,13 @@ public sealed partial class RowControl : UserControl
 
         #region check value
 
-        ElementEntry check = propertyItem.GetHost().__n93ffbd1697a7650f038ed849(propertyItem.GetCalcer());
+        ElementEntry check = propertyItem.__n952bcfee68f19d350f13ea25().__n93ffbd1697a7650f038ed849(propertyItem.__n124ebc3cbe3d63f2d75c19fb());
         // The outer test decides whether a check result applies at all. The inner test chooses the
         // drop-down caption, and it also chooses whether the editor stays enabled when there is no
         // check entry.
-        if (propertyItem.GetHost().__n82556affd50ac7358b11e46e(propertyItem.GetCalcer()))
+        if (propertyItem.__n952bcfee68f19d350f13ea25().__n82556affd50ac7358b11e46e(propertyItem.__n124ebc3cbe3d63f2d75c19fb()))
         {
-            if (propertyItem.GetHost().__n8e5a3f6c29bc1d6a5e23463f(propertyItem.GetCalcer()))
+            if (propertyItem.__n952bcfee68f19d350f13ea25().__n8e5a3f6c29bc1d6a5e23463f(propertyItem.__n124ebc3cbe3d63f2d75c19fb()))
             {
                 if (check != null)
                 {
@@ -277,7 +277,7 @@ public sealed partial class RowControl : UserControl
             if (this.ActionList.SelectedItem == this.EditItem)
             {
                 ItemPickerWindow2 dlg2 = new ItemPickerWindow2(PrilaFens.WinMain.Building,
-                    propertyItem.GetHost(), propertyItem.GetCalcer(), propertyItem);
+                    propertyItem.__n952bcfee68f19d350f13ea25(), propertyItem.__n124ebc3cbe3d63f2d75c19fb(), propertyItem);
                 dlg2.Owner = Window.GetWindow(this);
                 // The flag is raised only by the outermost dialog, so a nested dialog does not
                 // clear it when it closes.
@@ -299,23 +299,23 @@ public sealed partial class RowControl : UserControl
                 }
                 else
                 {
-                    dlg2.GetSelectedItem().awfx(propertyItem.GetHost(), propertyItem.GetCalcer());
+                    dlg2.GetSelectedItem().awfx(propertyItem.__n952bcfee68f19d350f13ea25(), propertyItem.__n124ebc3cbe3d63f2d75c19fb());
                 }
             }
             else if (this.ActionList.SelectedItem == this.ClearItem)
             {
-                if (propertyItem.IsDirty())
+                if (propertyItem.__n866340daaf1f0b759f20b15d())
                 {
-                    propertyItem.GetHost().__n1d6358d67a55e506dbf72f8d(propertyItem.GetCalcer());
+                    propertyItem.__n952bcfee68f19d350f13ea25().__n1d6358d67a55e506dbf72f8d(propertyItem.__n124ebc3cbe3d63f2d75c19fb());
                 }
             }
             else if (this.ActionList.SelectedItem == this.ViewItem)
             {
                 // The table view opens only for items that are not TableItem but are
                 // CalculationItem; any other kind does nothing here.
-                if (!(propertyItem.GetHost() is TableItem))
+                if (!(propertyItem.__n952bcfee68f19d350f13ea25() is TableItem))
                 {
-                    CalculationItem action = propertyItem.GetHost() as CalculationItem;
+                    CalculationItem action = propertyItem.__n952bcfee68f19d350f13ea25() as CalculationItem;
                     if (action != null)
                     {
                         new TableView(action.aqsc(EntryKinds.aghy, false),
@@ -325,10 +325,10 @@ public sealed partial class RowControl : UserControl
             }
             else if (this.ActionList.SelectedItem == this.SetItem)
             {
-                TableItem assembly = propertyItem.GetHost() as TableItem;
+                TableItem assembly = propertyItem.__n952bcfee68f19d350f13ea25() as TableItem;
                 if (assembly != null)
                 {
-                    assembly.ugg(propertyItem.GetCalcer());
+                    assembly.ugg(propertyItem.__n124ebc3cbe3d63f2d75c19fb());
                 }
                 else
                 {
@@ -338,23 +338,23 @@ public sealed partial class RowControl : UserControl
                     // When the item can supply an option, the member is called with that option;
                     // otherwise a different member is called with the entry's awkd value. Both
                     // calls pass false as the constant third argument.
-                    if (propertyItem.GetHost().__ndd821d04925506721391ffe7(propertyItem.GetCalcer(), out option))
+                    if (propertyItem.__n952bcfee68f19d350f13ea25().__ndd821d04925506721391ffe7(propertyItem.__n124ebc3cbe3d63f2d75c19fb(), out option))
                     {
                         // Each dynamic call site is created once and kept in a static field, so
                         // later selections reuse the same binder.
                         if (CallSiteCache.SetValueSite == null)
                         {
-                            CallSiteCache.SetValueSite = CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934614), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                            CallSiteCache.SetValueSite = CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934614), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                         }
-                        CallSiteCache.SetValueSite.Target(CallSiteCache.SetValueSite, propertyItem.GetHost(), propertyItem.GetCalcer(), false, option);
+                        CallSiteCache.SetValueSite.Target(CallSiteCache.SetValueSite, propertyItem.__n952bcfee68f19d350f13ea25(), propertyItem.__n124ebc3cbe3d63f2d75c19fb(), false, option);
                     }
                     else
                     {
                         if (CallSiteCache.SetByNameSite == null)
                         {
-                            CallSiteCache.SetByNameSite = CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934623), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                            CallSiteCache.SetByNameSite = CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934623), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                         }
-                        CallSiteCache.SetByNameSite.Target(CallSiteCache.SetByNameSite, propertyItem.GetHost(), propertyItem.GetCalcer(), false, propertyItem.GetCalcer().awkd);
+                        CallSiteCache.SetByNameSite.Target(CallSiteCache.SetByNameSite, propertyItem.__n952bcfee68f19d350f13ea25(), propertyItem.__n124ebc3cbe3d63f2d75c19fb(), false, propertyItem.__n124ebc3cbe3d63f2d75c19fb().awkd);
                     }
                 }
             }
@@ -362,7 +362,7 @@ public sealed partial class RowControl : UserControl
         }
         catch (Exception ex)
         {
-            Activation.ErrorDialog.ShowError(ex.ToString(), ResourceStrings.dgn(-684934572));
+            ErrorReporter.xxd(ex.ToString(), ResourceStrings.dgn(-684934572));
             PrilaFens.WinMain.Building.aqmz().arjh(oldVals);
         }
 
@@ -372,7 +372,7 @@ public sealed partial class RowControl : UserControl
         if (PrilaFens.WinMain.Building.aqmz().arix() > conds)
         {
             PrilaFens.WinMain.Building.aqmz().arjf(conds);
-            PrilaFens.WinMain.Building.aqmz().arjd(ResourceStrings.dgn(-684934541) + propertyItem.GetHeader());
+            PrilaFens.WinMain.Building.aqmz().arjd(ResourceStrings.dgn(-684934541) + propertyItem.__n630fd0d4154e3e3d49e00968());
         }
 
         PrilaFens.WinMain.Building.aqmz().arit(conds);
@@ -391,7 +391,7 @@ public sealed partial class RowControl : UserControl
     private static class CallSiteCache
     {
 
-        public static CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetValueSite;
-        public static CallSite<Action<CallSite, IF.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetByNameSite;
+        public static CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetValueSite;
+        public static CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetByNameSite;
     }
 }

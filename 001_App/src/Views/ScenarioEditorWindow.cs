@@ -6,10 +6,12 @@ using System.Windows;
 
 using Fluent;
 using BuildingDB.Commands.Scenarios;
+using BuildingDB.Model.Nodes;
 
 using System.Windows.Input;
 using System.Windows.Controls;
 using devDept.Eyeshot.Entities;
+using BuildingDB.Design;
 using devDept.Eyeshot;
 
 namespace Views
@@ -24,7 +26,7 @@ namespace Views
         /// </summary>
         internal bool CloseRequested;
 
-        private AnnotationToolCommand context;
+        private ScenarioContext context;
 
         internal Dictionary<ModelItem, List<Entity>> AddedEntities = new Dictionary<ModelItem, List<Entity>>();
 
@@ -32,7 +34,7 @@ namespace Views
         /// Scenarios Viewer
         /// </summary>
         /// <param name="scenarioContext"></param>
-        internal ScenarioEditorWindow(AnnotationToolCommand scenarioContext)
+        internal ScenarioEditorWindow(ScenarioContext scenarioContext)
         {
             InitializeComponent();
             DeleteButton.Command = ComDelete.Delete;
@@ -41,7 +43,7 @@ namespace Views
             context = scenarioContext;
 
             DataContext = scenarioContext.GetViewModel();
-            scenarioContext.CM.Attach(this, false);
+            scenarioContext.CM.AttachWindow(this, false);
             PropertiesPanel.DataContext = scenarioContext.CM;
 
             this.Closing += WindowClosing;
@@ -50,7 +52,7 @@ namespace Views
             Viewport.IndexProvider = RefreshSelection;
         }
 
-        bool IDialogResult.IsAccepted()
+        bool IDialogResult.GetDialogResult()
         {
             return CloseRequested;
         }

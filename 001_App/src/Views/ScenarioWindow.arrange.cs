@@ -21,7 +21,7 @@ namespace Views {
         /// Static so RefreshActiveProperties can reach the panel without an instance; each new
         /// window replaces it.
         /// </summary>
-        private static App.Views.SectionPaperView activePanel;
+        private static PropertiesPanel activePanel;
         private static NameSetterSite numberingSite;
         private static NameSetterSite strippingSite;
         /// <summary>
@@ -69,7 +69,7 @@ namespace Views {
             DataContext = context;
             // The window is passed to the model's manager here, before the bindings and handlers
             // below are attached.
-            context.CM.Attach(this, false);
+            context.CM.__n2fd08b2a22e0cfd42bb8b4e4(this, false);
             PickerBindings bindings = new PickerBindings(context.aejs(), null);
             searchBox.SetBinding(TextBox.TextProperty, bindings.qcc());
             scenarioList.SetBinding(ItemsControl.ItemsSourceProperty, bindings.qcd());
@@ -79,7 +79,7 @@ namespace Views {
             WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), (object sender, StateArgs args) => {
                 // While any item is in Draw mode, the list and the secondary panel are locked so
                 // the selection cannot change in the middle of a drawing.
-                if (args.Items.Where((IF.DUPI i) => i is IF.BCPPIM item && item.__nb8161549b57e4b1d3ff51c7e() is DrawingMode mode && mode == DrawingMode.Draw).Any()) {
+                if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPIM item && item.__nb8161549b57e4b1d3ff51c7e() is DrawingMode mode && mode == DrawingMode.Draw).Any()) {
                     scenarioList.IsEnabled = false;
                     secondaryPropertiesPanel.IsEnabled = false;
                 }
@@ -89,38 +89,38 @@ namespace Views {
                 }
                 // Only the first matching item is passed to the details panel; with none, the
                 // panel gets null.
-                if (args.Items.Where((IF.DUPI i) => i is IF.BCPPISSP).Any()) {
-                    detailsPanel.SetInsertionSettings(args.Items.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
+                if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).Any()) {
+                    detailsPanel.wzo(args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
                 }
                 else {
-                    detailsPanel.SetInsertionSettings(null);
+                    detailsPanel.wzo(null);
                 }
                 // Any() and First() use the same test, so the cast to the section type always
                 // succeeds.
-                if (args.Items.Where(IsActiveSection).Any()) {
-                    detailsPanel.placement = (IGroupItem)args.Items.Where(IsActiveSectionItem).First();
+                if (args.rtq.Where(IsActiveSection).Any()) {
+                    detailsPanel.wzb = (IF.BCPUGP)args.rtq.Where(IsActiveSectionItem).First();
                 }
                 else {
-                    detailsPanel.placement = null;
+                    detailsPanel.wzb = null;
                 }
             });
             // Also detach the multi-selection wrapper on close, because a close does not raise
             // SelectionChanged.
             Closing += (object sender, System.ComponentModel.CancelEventArgs args) => {
                 if (multiSelection != null) {
-                    ((IF.DUDUI)multiSelection).Reset();
+                    ((IF.DUDUI)multiSelection).__n85b07b7a8616cea19e1c5e68();
                 }
             };
             detailsPanel.DataContext = null;
             secondaryPropertiesPanel.DataContext = null;
-            WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), detailsPanel.HandleChangeProperties);
+            WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), detailsPanel.wzq);
             activePanel = detailsPanel;
         }
         /// <summary>
         /// Throws if no window has been built yet, since activePanel starts null.
         /// </summary>
         internal static void RefreshActiveProperties(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd item) {
-            activePanel.SetSectionSource(item);
+            activePanel.wzm(item);
         }
         /// <summary>
         /// Compares the items with the snapshot from the last change. Exactly one new item, for
@@ -217,23 +217,23 @@ namespace Views {
             IEnumerable<IF.BDSRRIS> patterns = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.artz);
             if (patterns != null) {
                 foreach (IF.BDSRRIS pattern in patterns) {
-                    if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single) {
-                        Point2D position = (Point2D)pattern.Elements[0];
-                        double diameter = pattern.GetRebar().agiw();
+                    if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Single) {
+                        Point2D position = (Point2D)pattern.awka[0];
+                        double diameter = pattern.__ncd39031ec5399beda4f14c83().agiw();
                         // Each bar is stored as (x, y, area), with area = pi*d^2/4; for example, d
                         // = 20 gives about 314.2.
                         bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
-                        lastBar = pattern.GetRebar();
+                        lastBar = pattern.__ncd39031ec5399beda4f14c83();
                     }
-                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Grid) {
-                        Point2D corner = pattern.Elements[0];
-                        Point2D endA = pattern.Elements[1];
-                        Point2D endB = pattern.Elements[2];
-                        double countA = pattern.Elements[3];
-                        double countB = pattern.Elements[4];
-                        SectionPoint cornerBar = pattern.Elements[5];
-                        SectionPoint sideBar = pattern.Elements[6];
-                        SectionPoint tie = pattern.Elements[7];
+                    else if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Rectangular) {
+                        Point2D corner = pattern.awka[0];
+                        Point2D endA = pattern.awka[1];
+                        Point2D endB = pattern.awka[2];
+                        double countA = pattern.awka[3];
+                        double countB = pattern.awka[4];
+                        SectionPoint cornerBar = pattern.awka[5];
+                        SectionPoint sideBar = pattern.awka[6];
+                        SectionPoint tie = pattern.awka[7];
                         // Cover to the bar centre = tie diameter + half the larger of the corner
                         // and side bars; for example, 10 + 25/2 = 22.5.
                         double cover = tie.agiw() + Math.Max(sideBar.agiw(), cornerBar.agiw()) / 2;
@@ -259,13 +259,13 @@ namespace Views {
                                 bool onEdgeB = j == 0 || j == countB - 1;
                                 SectionPoint bar;
                                 if (onEdgeA && onEdgeB) {
-                                    bar = pattern.Elements[5];
+                                    bar = pattern.awka[5];
                                 }
                                 else if (!onEdgeA && !onEdgeB) {
                                     continue;
                                 }
                                 else {
-                                    bar = pattern.Elements[6];
+                                    bar = pattern.awka[6];
                                 }
                                 double diameter = bar.agiw();
                                 bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
@@ -273,12 +273,12 @@ namespace Views {
                             }
                         }
                     }
-                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Circle) {
-                        Point2D center = pattern.Elements[0];
-                        Point2D edge = pattern.Elements[1];
-                        double count = pattern.Elements[2];
-                        SectionPoint bar = pattern.Elements[3];
-                        SectionPoint tie = pattern.Elements[4];
+                    else if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Circular) {
+                        Point2D center = pattern.awka[0];
+                        Point2D edge = pattern.awka[1];
+                        double count = pattern.awka[2];
+                        SectionPoint bar = pattern.awka[3];
+                        SectionPoint tie = pattern.awka[4];
                         double offset = tie.agiw() + bar.agiw() / 2;
                         // Bars lie on a circle moved in by the tie diameter plus half the bar
                         // diameter, and are spaced evenly at 360/count degrees starting from angle
@@ -291,12 +291,12 @@ namespace Views {
                             lastBar = bar;
                         }
                     }
-                    else if (pattern != null && pattern.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Line) {
-                        Point2D start = pattern.Elements[0];
-                        Point2D end = pattern.Elements[1];
-                        double count = pattern.Elements[2];
-                        bool includeEnds = pattern.Elements[3];
-                        SectionPoint bar = pattern.Elements[4];
+                    else if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Line) {
+                        Point2D start = pattern.awka[0];
+                        Point2D end = pattern.awka[1];
+                        double count = pattern.awka[2];
+                        bool includeEnds = pattern.awka[3];
+                        SectionPoint bar = pattern.awka[4];
                         // Needs count > 1. End bars are left out unless includeEnds is set; for
                         // example, a count of 5 without ends gives the 3 inner bars.
                         double stepX = (end.X - start.X) / (count - 1);
@@ -531,7 +531,7 @@ namespace Views {
                     }
                 }
                 catch (Exception ex) {
-                    Activation.ErrorDialog.ShowError(ex.ToString(), ResourceStrings.dgn(-684946029));
+                    ErrorReporter.xxd(ex.ToString(), ResourceStrings.dgn(-684946029));
                 }
             }
         }

@@ -8,7 +8,7 @@ namespace Views {
         /// Set from the constructor's option argument and only stored here.
         /// </summary>
         private bool openOption;
-        bool IF.AUDD.IsAccepted(){
+        bool IF.AUDD.__n3d40a894ef6a92c640a85a86(){
             return IsAccepted;
         }
         /// <summary>
@@ -18,7 +18,7 @@ namespace Views {
         internal bool IsAccepted;
         private MultiSelection multiSelection;
         private void ShowInfo(object sender, RoutedEventArgs e) {
-            RibbonContextMenu.ShowHelpWindow(new string[] { infoEntry.anlr().GetId().ToString(), ResourceStrings.dgn(-684947031) });
+            ItemContextMenu.ogd(new string[] { infoEntry.anlr().aght().ToString(), ResourceStrings.dgn(-684947031) });
         }
         /// <summary>
         /// Detach the previous multi-selection wrapper before building a new one or clearing the
@@ -26,7 +26,7 @@ namespace Views {
         /// </summary>
         private void ScenarioList_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             if (multiSelection != null) {
-                ((IF.DUDUI)multiSelection).Reset();
+                ((IF.DUDUI)multiSelection).__n85b07b7a8616cea19e1c5e68();
             }
             // With nothing selected, both panels are cleared rather than left showing the last
             // scenario.
@@ -55,7 +55,7 @@ namespace Views {
         private void Cancel_Click(object sender, RoutedEventArgs e) {
             scenarioList.SelectedItem = null;
             detailsPanel.DataContext = null;
-            detailsPanel.selectedComponent = null;
+            detailsPanel.wzj = null;
             IsAccepted = false;
             this.Close();
         }
@@ -64,12 +64,12 @@ namespace Views {
         /// item type gives false.
         /// </summary>
         private bool IsActiveSection(IF.DUPI item) {
-            IGroupItem section = item as IGroupItem;
-            return section != null && (object)section.GetNamedItem() == (object)detailsPanel.selectedComponent;
+            IF.BCPUGP section = item as IF.BCPUGP;
+            return section != null && (object)section.__nbdf5c585484647f8a66256d9() == (object)detailsPanel.wzj;
         }
         private bool IsActiveSectionItem(IF.DUPI item) {
-            IGroupItem section = item as IGroupItem;
-            return section != null && (object)section.GetNamedItem() == (object)detailsPanel.selectedComponent;
+            IF.BCPUGP section = item as IF.BCPUGP;
+            return section != null && (object)section.__nbdf5c585484647f8a66256d9() == (object)detailsPanel.wzj;
         }
     }
 }

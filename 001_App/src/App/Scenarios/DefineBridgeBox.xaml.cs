@@ -25,7 +25,7 @@ namespace App.Scenarios
         }
 
 
-        bool IF.AUDD.IsAccepted()
+        bool IF.AUDD.__n7263281f8624da4e77d3f287()
         {
             return accepted;
         }

@@ -95,15 +95,15 @@ namespace App.Scenarios
 			else
 			{
 				Color color = Colors.Transparent;
-				var itemColor = item.GetDefaultValue();
+				var itemColor = item.GetColor();
 				if (itemColor != null)
 				{
 					// The colour stays transparent when the item has no colour.
 					color = Color.FromArgb(itemColor.Value.Item2, itemColor.Value.Item3, itemColor.Value.Item4, itemColor.Value.Item5);
 				}
-				string title = item.Title, description = item.Description, group = item.GetCategory();
+				string title = item.Title, description = item.GetDescription(), group = item.GetGroup();
 				Color initialColor = color;
-				Guid guid = item.GetOwner().GetId();
+				Guid guid = item.GetKey().GetGuid();
 				var dialog = new LanguageEditDialog(title, description, group, initialColor, guid.ToString());
 				dialog.ShowDialog();
 				if (dialog.IsConfirmed && dialog.TitleBox.Text.Length > 0)
@@ -111,7 +111,7 @@ namespace App.Scenarios
 					// Value throws if the selector holds no colour, so a confirmed dialog must
 					// leave one selected.
 					Color selected = dialog.ColorSelector.SelectedColor.Value;
-					solidFile.AddData(new DBD_Language(item.GetOwner().GetId().ToString(), dialog.TitleBox.Text, dialog.DescriptionBox.Text, dialog.GroupTextBox.Text, selected.A, selected.R, selected.G, selected.B));
+					solidFile.AddData(new DBD_Language(item.GetKey().GetGuid().ToString(), dialog.TitleBox.Text, dialog.DescriptionBox.Text, dialog.GroupTextBox.Text, selected.A, selected.R, selected.G, selected.B));
 					DBFileWriter.Save(solidFile.path, solidFile.innerFileName, solidFile);
 					Refresh();
 				}

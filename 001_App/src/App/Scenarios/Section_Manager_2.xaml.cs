@@ -16,7 +16,7 @@ using Microsoft.Win32;
 namespace App.Scenarios
 {
 
-	public sealed partial class ScenarioWindow : Fluent.RibbonWindow, IF.AUDD, IComponentConnector
+	public sealed class ScenarioWindow : Fluent.RibbonWindow, IF.ICloseConfirmable, IComponentConnector
 	{
 		internal bool closeConfirmed;
 
@@ -25,6 +25,90 @@ namespace App.Scenarios
 		private static SelectionDetailsPanel activeDetailsPanel;
 
 		private MultiSelectionContext multiSelection;
+
+		internal ItemButton DeleteButton;
+
+		internal ItemButton DuplicateButton;
+
+		internal ItemButton StepButton1;
+
+		internal ItemButton StepButton2;
+
+		internal ItemButton StepButton3;
+
+		internal ItemButton StepButton4;
+
+		internal ItemButton StepButton5;
+
+		internal ItemButton StepButton6;
+
+		internal ItemButton StepButton7;
+
+		internal ItemButton StepButton8;
+
+		internal ItemButton StepButton9;
+
+		internal ItemButton StepButton10;
+
+		internal ItemButton StepButton11;
+
+		internal ItemButton StepButton12;
+
+		internal ItemButton StepButton13;
+
+		internal ItemButton StepButton14;
+
+		internal ItemButton StepButton15;
+
+		internal ItemButton StepButton16;
+
+		internal ItemButton StepButton17;
+
+		internal ItemButton StepButton18;
+
+		internal ItemButton StepButton19;
+
+		internal ItemButton StepButton20;
+
+		internal ItemButton StepButton21;
+
+		internal ItemButton StepButton22;
+
+		internal ItemButton StepButton23;
+
+		internal ItemButton StepButton24;
+
+		internal ItemButton StepButton25;
+
+		internal ItemButton StepButton26;
+
+		internal ItemButton StepButton27;
+
+		internal ItemButton SectionMultiNewButton;
+
+		internal ItemButton AddSubSectionButton;
+
+		internal ItemButton SpareButton1;
+
+		internal ItemButton SpareButton2;
+
+		internal ItemButton SpareButton3;
+
+		internal ItemButton SpareButton4;
+
+		internal global::Fluent.Button CopyReportButton;
+
+		internal global::PrilaFens.UI.UC_Properties PropertiesPanel;
+
+		internal global::Xceed.Wpf.Toolkit.WatermarkTextBox SearchBox;
+
+		internal global::System.Windows.Controls.ListBox ScenarioListBox;
+
+		internal SelectionDetailsPanel DetailsPanel;
+
+		internal global::PrilaFens.UI.UC_Properties SelectionPropertiesPanel;
+
+		private bool contentLoaded;
 
 		private ItemDetails reportDetails = new ItemDetails(new ItemKey((byte)8, StringTable.Get(-1281008825)), StringTable.Get(-1281008774), StringTable.Get(-1281008873), string.Empty, default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>));
 
@@ -67,14 +151,14 @@ namespace App.Scenarios
 			((ButtonBase)this.AddSubSectionButton).Command = ComSection.StartAddSubSection;
 			this.context = context;
 			base.DataContext = context;
-			context.CM.Attach(this, false);
-			SearchableItemsView factory = new SearchableItemsView(context.BuildExtraResults(), null);
-			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateSearchTextBinding());
-			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateSourceBinding());
+			context.CM.RegisterWindow(this, false);
+			BindingFactory factory = new BindingFactory(context.GetItemSource(), null);
+			this.SearchBox.SetBinding(TextBox.TextProperty, factory.CreateFilterBinding());
+			this.ScenarioListBox.SetBinding(ItemsControl.ItemsSourceProperty, factory.CreateItemsBinding());
 			this.PropertiesPanel.DataContext = context.CM;
-			WeakEventManager<IF.DUPIL, ItemsChangedArgs>.AddHandler((IF.DUPIL)context.CM, StringTable.Get(-1281011765), delegate(object sender, ItemsChangedArgs args)
+			WeakEventManager<IF.INotifyingItem, ChangeArgs>.AddHandler((IF.INotifyingItem)context.CM, StringTable.Get(-1281011765), delegate(object sender, ChangeArgs args)
 			{
-				if (args.Items.Where((IF.DUPI x) => x is IMarkedItem member && member.GetItemKey() is ItemKind.Section).Any())
+				if (args.ChangedItems.Where((IF.IChangeItem x) => x is IF.IMemberItem member && member.GetKind() == ItemKind.Section).Any())
 				{
 					this.ScenarioListBox.IsEnabled = false;
 					this.SelectionPropertiesPanel.IsEnabled = false;
@@ -84,17 +168,17 @@ namespace App.Scenarios
 					this.ScenarioListBox.IsEnabled = true;
 					this.SelectionPropertiesPanel.IsEnabled = true;
 				}
-				if (args.Items.Where((IF.DUPI x) => x is IF.BCPPISSP).Any())
+				if (args.ChangedItems.Where((IF.IChangeItem x) => x is IF.ISectionPartItem).Any())
 				{
-					this.DetailsPanel.SetSectionItem(args.Items.Where((IF.DUPI x) => x is IF.BCPPISSP).First() as IF.BCPPISSP);
+					this.DetailsPanel.SetSectionItem(args.ChangedItems.Where((IF.IChangeItem x) => x is IF.ISectionPartItem).First() as IF.ISectionPartItem);
 				}
 				else
 				{
 					this.DetailsPanel.SetSectionItem(null);
 				}
-				if (args.Items.Where((IF.DUPI x) => x is IGroupItem groupItem && groupItem.GetNamedItem() == this.DetailsPanel.SelectedGroup).Any())
+				if (args.ChangedItems.Where((IF.IChangeItem x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).Any())
 				{
-					this.DetailsPanel.GroupItem = (IGroupItem)args.Items.Where((IF.DUPI x) => x is IGroupItem groupItem && groupItem.GetNamedItem() == this.DetailsPanel.SelectedGroup).First();
+					this.DetailsPanel.GroupItem = (IF.IUniqueGroupItem)args.ChangedItems.Where((IF.IChangeItem x) => x is IF.IUniqueGroupItem groupItem && groupItem.GetGroup() == this.DetailsPanel.SelectedGroup).First();
 					return;
 				}
 				this.DetailsPanel.GroupItem = null;
@@ -103,16 +187,16 @@ namespace App.Scenarios
 			{
 				if (this.multiSelection != null)
 				{
-					((IF.DUDUI)this.multiSelection).Reset();
+					((IF.IReleasable)this.multiSelection).Release();
 				}
 			};
 			this.DetailsPanel.DataContext = null;
 			this.SelectionPropertiesPanel.DataContext = null;
-			WeakEventManager<IF.DUPIL, ItemsChangedArgs>.AddHandler((IF.DUPIL)context.CM, StringTable.Get(-1281011765), new EventHandler<ItemsChangedArgs>(this.DetailsPanel.OnModelChanged));
+			WeakEventManager<IF.INotifyingItem, ChangeArgs>.AddHandler((IF.INotifyingItem)context.CM, StringTable.Get(-1281011765), new EventHandler<ChangeArgs>(this.DetailsPanel.OnModelChanged));
 			ScenarioWindow.activeDetailsPanel = this.DetailsPanel;
 		}
 
-		bool IF.AUDD.IsAccepted()
+		bool IF.ICloseConfirmable.IsCloseConfirmed()
 		{
 			return this.closeConfirmed;
 		}
@@ -152,7 +236,7 @@ namespace App.Scenarios
 		{
 			if (this.multiSelection != null)
 			{
-				((IF.DUDUI)this.multiSelection).Reset();
+				((IF.IReleasable)this.multiSelection).Release();
 			}
 			if (this.ScenarioListBox.SelectedItems.Count == 0)
 			{
@@ -168,7 +252,7 @@ namespace App.Scenarios
 			}
 			if (this.ScenarioListBox.SelectedItems.Count > 1)
 			{
-				this.multiSelection = new MultiSelectionContext(this.ScenarioListBox.SelectedItems.Cast<IF.DUPIL>().ToArray());
+				this.multiSelection = new MultiSelectionContext(this.ScenarioListBox.SelectedItems.Cast<IF.INotifyingItem>().ToArray());
 				this.DetailsPanel.DataContext = null;
 				this.SelectionPropertiesPanel.DataContext = this.multiSelection;
 			}
@@ -196,8 +280,8 @@ namespace App.Scenarios
 			this.PropertiesPanel.DoUnPause();
 			if (this.context.GetUndoStack().GetCount() > num)
 			{
-				this.context.GetUndoStack().Collapse(num);
-				this.context.GetUndoStack().AddStopPoint(description);
+				this.context.GetUndoStack().MergeFrom(num);
+				this.context.GetUndoStack().SetLastDescription(description);
 			}
 		}
 
@@ -214,8 +298,8 @@ namespace App.Scenarios
 				try
 				{
 					FileInfo fileInfo = new FileInfo(saveFileDialog.FileName);
-					CodeFilters exporter = new CodeFilters(PrilaFens.WinMain.MBuilding, BuildingDB.DB.EtabsVersion.Etabs2016, fileInfo.FullName, false, true, null);
-					if (exporter.GetCells().Any((SectionCalcReport item) => item.IsImported))
+					ModelExporter exporter = new ModelExporter(PrilaFens.WinMain.MBuilding, BuildingDB.DB.EtabsVersion.Etabs2016, fileInfo.FullName, false, true, null);
+					if (exporter.GetItems().Any((ExportItem item) => item.HasIssue))
 					{
 						using (StreamWriter writer = new StreamWriter(fileInfo.FullName))
 						{
@@ -235,9 +319,9 @@ namespace App.Scenarios
 							writer.WriteLine(StringTable.Get(-1281022931));
 							writer.WriteLine(StringTable.Get(-1281022784));
 							writer.WriteLine();
-							foreach (SectionCalcReport item in exporter.GetCells().Where((SectionCalcReport exportItem) => exportItem.IsImported))
+							foreach (ExportItem item in exporter.GetItems().Where((ExportItem exportItem) => exportItem.HasIssue))
 							{
-								foreach (string line in item.ReportLines)
+								foreach (string line in item.Lines)
 								{
 									writer.WriteLine(line);
 								}
@@ -249,7 +333,7 @@ namespace App.Scenarios
 				}
 				catch (Exception ex)
 				{
-					Activation.ErrorDialog.ShowError(ex.ToString(), StringTable.Get(-1281022730));
+					ErrorLogger.Log(ex.ToString(), StringTable.Get(-1281022730));
 				}
 			}
 		}
@@ -313,22 +397,181 @@ namespace App.Scenarios
 			}
 		}
 
-		private void CopyReportButton_Click(object sender, RoutedEventArgs args)
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
 		{
-			RibbonContextMenu.ShowHelpWindow(new string[]
+			if (!this.contentLoaded)
 			{
-				this.reportDetails.GetOwner().GetId().ToString(),
-				StringTable.Get(-1281008864)
-			});
+				this.contentLoaded = true;
+				Uri uri = new Uri(StringTable.Get(-1281022801), UriKind.Relative);
+				Application.LoadComponent(this, uri);
+			}
 		}
 
-		private void CancelButton_Click(object sender, RoutedEventArgs args)
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		internal Delegate CreateHandler(Type delegateType, string handler)
 		{
-			this.ScenarioListBox.SelectedItem = null;
-			this.DetailsPanel.DataContext = null;
-			this.DetailsPanel.SelectedGroup = null;
-			this.closeConfirmed = false;
-			base.Close();
+			return Delegate.CreateDelegate(delegateType, this, handler);
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				this.DeleteButton = (ItemButton)target;
+				return;
+			case 2:
+				this.DuplicateButton = (ItemButton)target;
+				return;
+			case 3:
+				this.StepButton1 = (ItemButton)target;
+				return;
+			case 4:
+				this.StepButton2 = (ItemButton)target;
+				return;
+			case 5:
+				this.StepButton3 = (ItemButton)target;
+				return;
+			case 6:
+				this.StepButton4 = (ItemButton)target;
+				return;
+			case 7:
+				this.StepButton5 = (ItemButton)target;
+				return;
+			case 8:
+				this.StepButton6 = (ItemButton)target;
+				return;
+			case 9:
+				this.StepButton7 = (ItemButton)target;
+				return;
+			case 10:
+				this.StepButton8 = (ItemButton)target;
+				return;
+			case 11:
+				this.StepButton9 = (ItemButton)target;
+				return;
+			case 12:
+				this.StepButton10 = (ItemButton)target;
+				return;
+			case 13:
+				this.StepButton11 = (ItemButton)target;
+				return;
+			case 14:
+				this.StepButton12 = (ItemButton)target;
+				return;
+			case 15:
+				this.StepButton13 = (ItemButton)target;
+				return;
+			case 16:
+				this.StepButton14 = (ItemButton)target;
+				return;
+			case 17:
+				this.StepButton15 = (ItemButton)target;
+				return;
+			case 18:
+				this.StepButton16 = (ItemButton)target;
+				return;
+			case 19:
+				this.StepButton17 = (ItemButton)target;
+				return;
+			case 20:
+				this.StepButton18 = (ItemButton)target;
+				return;
+			case 21:
+				this.StepButton19 = (ItemButton)target;
+				return;
+			case 22:
+				this.StepButton20 = (ItemButton)target;
+				return;
+			case 23:
+				this.StepButton21 = (ItemButton)target;
+				return;
+			case 24:
+				this.StepButton22 = (ItemButton)target;
+				return;
+			case 25:
+				this.StepButton23 = (ItemButton)target;
+				return;
+			case 26:
+				this.StepButton24 = (ItemButton)target;
+				return;
+			case 27:
+				this.StepButton25 = (ItemButton)target;
+				return;
+			case 28:
+				this.StepButton26 = (ItemButton)target;
+				return;
+			case 29:
+				this.StepButton27 = (ItemButton)target;
+				return;
+			case 30:
+				this.SectionMultiNewButton = (ItemButton)target;
+				return;
+			case 31:
+				this.AddSubSectionButton = (ItemButton)target;
+				return;
+			case 32:
+				this.SpareButton1 = (ItemButton)target;
+				return;
+			case 33:
+				this.SpareButton2 = (ItemButton)target;
+				return;
+			case 34:
+				this.SpareButton3 = (ItemButton)target;
+				return;
+			case 35:
+				this.SpareButton4 = (ItemButton)target;
+				return;
+			case 36:
+				this.CopyReportButton = (global::Fluent.Button)target;
+				((ButtonBase)this.CopyReportButton).Click += delegate(object sender, RoutedEventArgs args)
+				{
+					ItemContextMenu.Execute(new string[]
+					{
+						this.reportDetails.GetKey().GetId().ToString(),
+						StringTable.Get(-1281008864)
+					});
+				};
+				return;
+			case 37:
+				this.PropertiesPanel = (global::PrilaFens.UI.UC_Properties)target;
+				return;
+			case 38:
+				this.SearchBox = (global::Xceed.Wpf.Toolkit.WatermarkTextBox)target;
+				return;
+			case 39:
+				this.ScenarioListBox = (global::System.Windows.Controls.ListBox)target;
+				this.ScenarioListBox.SelectionChanged += new SelectionChangedEventHandler(this.ScenarioListBox_SelectionChanged);
+				return;
+			case 40:
+				this.DetailsPanel = (SelectionDetailsPanel)target;
+				return;
+			case 41:
+				this.SelectionPropertiesPanel = (global::PrilaFens.UI.UC_Properties)target;
+				return;
+			case 42:
+				((global::System.Windows.Controls.Button)target).Click += new RoutedEventHandler(this.OkButton_Click);
+				return;
+			case 43:
+				((global::System.Windows.Controls.Button)target).Click += delegate(object sender, RoutedEventArgs args)
+				{
+					this.ScenarioListBox.SelectedItem = null;
+					this.DetailsPanel.DataContext = null;
+					this.DetailsPanel.SelectedGroup = null;
+					this.closeConfirmed = false;
+					base.Close();
+				};
+				return;
+			default:
+				this.contentLoaded = true;
+				return;
+			}
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using BuildingDB;
 using Fluent;
 using System.Windows;
+using BuildingDB.Buildings;
 using System.Windows.Input;
 using devDept.Geometry;
 using System.Windows.Controls;
@@ -35,7 +36,7 @@ namespace App.Scenarios
             this.bld = bld;
             this.DataContext = bld.xcm();
 
-            bld.CM.Attach(this, false);
+            bld.CM.__n134e3e67a87536d7307583d8(this, false);
             propertiesPanel.DataContext = bld.CM;
             // The scene is disposed on every close, OK included, and nulled so it is not used
             // afterwards.
@@ -51,7 +52,7 @@ namespace App.Scenarios
         /// <summary>
         /// Tells the caller whether the dialog ended with OK.
         /// </summary>
-        bool IF.AUDD.IsAccepted()
+        bool IF.AUDD.__n7263281f8624da4e77d3f287()
         {
             return hasChanges;
         }
@@ -90,7 +91,7 @@ namespace App.Scenarios
                 entry.Key.EntityData = entry.Value;
 
             foreach (var entry in entitiesByItem)
-                entry.Key.ContentBlock.Entities.AddRange(entry.Value);
+                entry.Key.dje_zUY9NZHYT_ejd.Entities.AddRange(entry.Value);
 
             System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -111,7 +112,7 @@ namespace App.Scenarios
                 int lastcashindex = this.bld.agbb().agsg();
                 try
                 {
-                    var cash = new DrawingViewModel(bld.dje_zCRFQ2N3AG9X8BP2CH5NJ4_ejd, this.bld, lvlItem.GetCaption(), lvlItem);
+                    var cash = new DrawingViewModel(bld.dje_zCRFQ2N3AG9X8BP2CH5NJ4_ejd, this.bld, lvlItem.zvx(), lvlItem);
                     
                     this.bld.agbb().agsd();
                     itemList.SelectedItem = cash;
@@ -135,21 +136,21 @@ namespace App.Scenarios
             DrawingViewModel cashblhl = itemList.SelectedItem as DrawingViewModel;
             if (cashblhl != null)
             {
-                if (cashblhl.ContentBlock.Entities.Any(by => by.EntityData is EntityTag))
+                if (cashblhl.dje_zUY9NZHYT_ejd.Entities.Any(by => by.EntityData is EntityTag))
                 {
                     int lastcashindex = bld.agbb().agsg();
                     try
                     {
                         // The query is deferred; it is materialized here before zwm replaces the
                         // entities.
-                        IEnumerable<devDept.Eyeshot.Entities.Entity> lvls = (from ent in cashblhl.ContentBlock.Entities where !(ent.EntityData is EntityTag) select ent);
+                        IEnumerable<devDept.Eyeshot.Entities.Entity> lvls = (from ent in cashblhl.dje_zUY9NZHYT_ejd.Entities where !(ent.EntityData is EntityTag) select ent);
                         // The list is appended to, not replaced, so repeated hides on one item all
                         // come back on Cancel.
                         if (entitiesByItem.ContainsKey(cashblhl)) entitiesByItem[cashblhl].AddRange(lvls);
                         else entitiesByItem[cashblhl] = new List<devDept.Eyeshot.Entities.Entity>(lvls);
-                        cashblhl.Counter.SetValue(cashblhl.Counter.GetValue() + 1);
-                        cashblhl.SetEntities(
-                            (from ent in cashblhl.ContentBlock.Entities where ent.EntityData is EntityTag select ent).ToArray());
+                        cashblhl.dje_zUQ93DS47_ejd.agib(cashblhl.dje_zUQ93DS47_ejd.agia() + 1);
+                        cashblhl.zwm(
+                            (from ent in cashblhl.dje_zUY9NZHYT_ejd.Entities where ent.EntityData is EntityTag select ent).ToArray());
                         bld.agbb().agsd();
                         bld.agbb().agsk(StringTable.chi(-1281008296));
                     }

@@ -5,7 +5,7 @@ namespace App.Views
     /// <summary>
     /// Turns an item's colour tuple (preview flag, A, R, G, B) into a WPF colour and brush, by the
     /// rule of ArgbTupleConverter: with the preview flag off (or no tuple) there is no colour.
-    /// The licence window's Encrypt/Decrypt calls are the licence gate's (issue 13), not here.
+    /// The licence window's Encrypt/Decrypt calls are the licence gate's, not here.
     /// </summary>
     internal sealed partial class BrushProvider
     {
