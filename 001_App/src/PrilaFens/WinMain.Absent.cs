@@ -1417,8 +1417,9 @@ namespace PrilaFens
 
         /// <summary>
         /// Shows in the window's lists what their code reads and writes (InitMe: at start and whenever the model is made
-        /// or replaced): the model's stories and levels, the grid lines of its first story (the story the elevation view
-        /// draws a grid line in), the picked story's layers; the recent selections, the saved sets to add or take away,
+        /// or replaced): the model's stories and levels, its building cases with the current one selected, the grid lines
+        /// of its first story (the story the elevation view draws a grid line in), the picked story's layers; the recent
+        /// selections, the saved sets to add or take away,
         /// the named sets, and the selection's conditions (made once with their defaults, as a picked set makes them);
         /// the model check's problems; the sizes the design boxes offer, as the apply reads them (numbers: the sections'
         /// dimensions and bar counts, the model's bar sizes times ten); the backgrounds the plan draws under its story.
@@ -1427,6 +1428,8 @@ namespace PrilaFens
         {
             listBox_StoriesMain.ItemsSource = building.UIListStories;
             listBox_Levels.ItemsSource = building.DeflectionRules;
+            listBoxBuildingCases1.ItemsSource = building.ElementChecks;
+            listBoxBuildingCases1.SelectedItem = building.GetSelectedEntry();
             FrameAnalysis first = MBuilding.GetItems().First();
             listBox_Elevations.ItemsSource = building.OrderedSteps.SelectMany(step =>
             {

@@ -22,6 +22,7 @@ namespace App.Views
             DeleteStoriesButton.Command = BuildingDB.Commands.Scenarios.ComStory.DeleteStories;
             this.properties = properties;
             this.DataContext = properties;
+            StoryGridView.ItemsSource = properties.UIListStories;
             properties.CommandSet.Refresh(this, false);
             ScenarioProperties.DataContext = properties.CommandSet;
             this.Closing += CMPropertyWindow_Closing;

@@ -26,6 +26,8 @@ namespace App.Views
 			this.DuplicateButton.Command = BuildingDB.Commands.Scenarios.ComDuplicate.Duplicate;
 			this.owner = b;
 			base.DataContext = b;
+			// The grid lists the building's cases, kept in step with them as the buttons add and remove cases.
+			this.ScenarioGrid.ItemsSource = new SortedObservableList<CheckTarget>(b.ElementChecks, true, string.Empty, null, false, false, ViewMode.List, null);
 			b.CommandSet.Attach(this, false);
 			this.PropertiesPanel.DataContext = b.CommandSet;
 			this.DataContextChanged += new DependencyPropertyChangedEventHandler(this.OnDataContextChanged);

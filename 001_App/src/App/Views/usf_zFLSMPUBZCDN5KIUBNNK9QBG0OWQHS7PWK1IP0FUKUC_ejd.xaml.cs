@@ -71,6 +71,7 @@ namespace App.Views
 			deleteButton.Command = ComDelete.Delete;
 			command = b;
 			base.DataContext = b;
+			itemsGrid.ItemsSource = b.UIListUsers;
 			// Registers this window with the command set before the details panel binds to that
 			// set.
 			b.CommandSet.Register(this, false);
