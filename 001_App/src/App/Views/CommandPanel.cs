@@ -12,14 +12,8 @@ using System.Windows.Threading;
 
 namespace App.Views
 {
-    public sealed class CommandPanel : UserControl, System.Windows.Markup.IComponentConnector
+    public sealed partial class CommandPanel : UserControl, System.Windows.Markup.IComponentConnector
     {
-        internal WrapPanel ButtonHost;
-        internal DynamicDataGrid ModeSelector;
-        internal ListBox FirstList;
-        internal ListBox SecondList;
-
-        private bool _contentLoaded;
         public CommandPanel()
         {
             InitializeComponent();
@@ -135,54 +129,6 @@ namespace App.Views
                     SecondList.Visibility = Visibility.Visible;
                 }
             }
-        }
-
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.Diagnostics.DebuggerNonUserCode()]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocator = new System.Uri(StringDecoder.GetString(994806155), UriKind.Relative);
-            Application.LoadComponent(this, resourceLocator);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate CreateHandler(System.Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCode(), System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0"), System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    {
-                        ButtonHost = (WrapPanel)target;
-                        return;
-                    }
-                case 2:
-                    {
-                        ModeSelector = (DynamicDataGrid)target;
-                        return;
-                    }
-                case 3:
-                    {
-                        FirstList = (ListBox)target;
-                        return;
-                    }
-                case 4:
-                    {
-                        SecondList = (ListBox)target;
-                        return;
-                    }
-            }
-            _contentLoaded = true;
         }
     }
 }

@@ -15,15 +15,13 @@ namespace App.Views
 	using PrilaFens.UI;
 
 
-	public sealed class KeyWordsDialog : Window, Dialogs.AUDD, System.Windows.Markup.IComponentConnector
+	public sealed partial class KeyWordsDialog : Window, Dialogs.AUDD, System.Windows.Markup.IComponentConnector
 	{
 		#region Fields
 		internal bool isConfirmed;
 		private global::ResourceKey MainMenu;
 		private PrilaFens.DB_SettingsData.DBFile_Solid DBSolid_Data;
 		private ObservableCollection<FileItem> userData = new ObservableCollection<FileItem>();
-		private bool _contentLoaded;
-		internal DataGrid keyWordsGrid;
 		#endregion
 		internal KeyWordsDialog(global::ResourceKey mainMenu, PrilaFens.DB_SettingsData.DBFile_Solid DBSol, params string[] userDa)
 		{
@@ -64,38 +62,10 @@ namespace App.Views
 			Close();
 		}
 
-		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[System.Diagnostics.DebuggerNonUserCode]
-		public void InitializeComponent()
+		private void btn_Cancel_Click(object sender, RoutedEventArgs e)
 		{
-			if (_contentLoaded)
-			{
-				return;
-			}
-			_contentLoaded = true;
-			Uri resourceLocater = new Uri(StringDecoder.GetString(994810290), System.UriKind.Relative);
-			
-			System.Windows.Application.LoadComponent(this, resourceLocater);          
-		}
-
-		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[System.Diagnostics.DebuggerNonUserCode]
-		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-				case 1:
-				this.keyWordsGrid = ((System.Windows.Controls.DataGrid)(target));
-				return;
-				case 2:
-				((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.btn_Apply_Click);
-				return;
-				case 3:
-				((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(delegate (object S, System.Windows.RoutedEventArgs E) { isConfirmed = false; Close(); });
-				return;
-			}
-			this._contentLoaded = true;
+			isConfirmed = false;
+			Close();
 		}
 
 		private bool Rule(string x) { return x != string.Empty && x != MainMenu.GetId().ToString(); }

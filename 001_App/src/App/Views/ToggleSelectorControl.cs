@@ -12,7 +12,7 @@ namespace App.Views
 					   
 
 
-	public sealed class ToggleSelectorControl : UserControl, System.Windows.Markup.IComponentConnector
+	public sealed partial class ToggleSelectorControl : UserControl, System.Windows.Markup.IComponentConnector
 	{
 		#region Fields
 		           
@@ -21,9 +21,6 @@ namespace App.Views
 		private bool uTextSaved;
 		private bool uResizeChanged;
 
-		internal ToggleButton Option6Toggle, Option7Toggle, Option8Toggle, Option4Toggle, Option3Toggle, Option5Toggle, Option0Toggle, Option1Toggle, Option2Toggle;
-
-		private bool _contentLoaded;
 		#endregion
 		           
 		public ToggleSelectorControl()
@@ -211,67 +208,6 @@ namespace App.Views
 		private void btn_Line_Checked(object sender, RoutedEventArgs e)
 		{
 			SelectedItem = new DynamicResult19(ElementKindCode.btn_Line);
-		}
-
-		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[System.Diagnostics.DebuggerNonUserCode]
-		public void InitializeComponent()
-		{
-			if (_contentLoaded)
-			{
-				return;
-			}
-			_contentLoaded = true;
-			Uri resourceLocater = new Uri(StringDecoder.GetString(994805652), System.UriKind.Relative);
-
-			System.Windows.Application.LoadComponent(this, resourceLocater);          
-		}
-
-		[System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[System.Diagnostics.DebuggerNonUserCode]
-		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-				case 1:
-				this.Option6Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option6Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Dim_Checked);
-				return;
-				case 2:
-				this.Option7Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option7Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Note_Checked);
-				return;
-				case 3:
-				this.Option8Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option8Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Text_Checked);
-				return;
-				case 4:
-				this.Option3Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option3Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_RecFix_Checked);
-				return;
-				case 5:
-				this.Option4Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option4Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_RecDynamic_Checked);
-				return;
-				case 6:
-				this.Option5Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option5Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Cir_Checked);
-				return;
-				case 7:
-				this.Option0Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option0Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_PolyLine_Checked);
-				return;
-				case 8:
-				this.Option1Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option1Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_MultipLines_Checked);
-				return;
-				case 9:
-				this.Option2Toggle = ((System.Windows.Controls.Primitives.ToggleButton)(target));
-				this.Option2Toggle.Click += new System.Windows.RoutedEventHandler(this.btn_Line_Checked);
-				return;
-			}
-			this._contentLoaded = true;
 		}
 	}
 }
