@@ -19,6 +19,8 @@ internal abstract class ToolContext : Dialogs.DUPIL
     private readonly List<Control> controls = new List<Control>();
     private readonly Dictionary<Control, CommandBinding[]> bindings = new Dictionary<Control, CommandBinding[]>();
     private ScenarioCommandBase activeCommand;
+    /// <summary>The history position when the running tool started.</summary>
+    private int activeStart;
     private bool dirty;
 
     /// <summary>Raised by Refresh when a tool changed; the views then read GetItems().</summary>
@@ -124,12 +126,13 @@ internal abstract class ToolContext : Dialogs.DUPIL
         return activeCommand == null ? Enumerable.Empty<Dialogs.DUPI>() : activeCommand.GetItems();
     }
 
-    /// <summary>Stops the running tool: its open steps are dropped by its own reset.</summary>
+    /// <summary>Stops the running tool: its own reset drops what it holds open, and the steps it made are closed.</summary>
     internal void Reset()
     {
         if (activeCommand != null)
         {
             activeCommand.ResetState();
+            CloseSteps(activeCommand);
             activeCommand = null;
         }
         Refresh();
@@ -318,6 +321,7 @@ internal abstract class ToolContext : Dialogs.DUPIL
                         if (activeCommand != null)
                         {
                             activeCommand.ResetState();
+                            CloseSteps(activeCommand);
                             activeCommand = null;
                         }
                         command = candidate;
@@ -343,16 +347,37 @@ internal abstract class ToolContext : Dialogs.DUPIL
 
     private CommandResult Run(ScenarioCommandBase command, CommandState state)
     {
+        if (command != activeCommand)
+        {
+            activeStart = context != null ? context.GetCurrentIndex() : 0;
+        }
         CommandResult result = command.ExecuteCommand(state);
         if (result == CommandResult.Continue)
         {
             activeCommand = command;
         }
-        else if (command == activeCommand)
+        else
         {
-            activeCommand = null;
+            if (command == activeCommand)
+            {
+                activeCommand = null;
+            }
+            CloseSteps(command);
         }
         return result;
+    }
+
+    /// <summary>
+    /// Closes the steps of a tool that stops, as the tools do not commit themselves: when the history position moved
+    /// since the tool started, a stop point named after the tool ends them (undo reaches it, and the history's Changed
+    /// has the views built again).
+    /// </summary>
+    private void CloseSteps(ScenarioCommandBase command)
+    {
+        if (context != null && context.GetCurrentIndex() != activeStart)
+        {
+            context.CommitStep(command.ToString());
+        }
     }
 
     #endregion

@@ -230,6 +230,8 @@ public partial class WinMain : Fluent.RibbonWindow
     private void listBox_StoryLayers_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         CurrentStoryMain = (StoryInfo)listBox_StoriesMain.SelectedItem;
+        // The picked stories, which every pick carries to the tools (a new element is placed on each of them).
+        SelectedStories = listBox_StoriesMain.SelectedItems.Cast<StoryInfo>().ToArray();
         // Nothing changes until both the layer list and a story exist.
         if (listLayerStories == null || currentStoryMain == null)
         {

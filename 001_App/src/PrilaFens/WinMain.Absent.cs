@@ -335,6 +335,9 @@ namespace PrilaFens
                 building.InitializeCalcers();
                 // A model kept from a file was set up by its load (LoadFileAsync's InitMe).
                 InitMe();
+                // Its first stop point, as the constructor and a load make: the first edit's undo and the rollback after an
+                // error go back to it. Made once InitMe has drawn the model, its Changed draws nothing again.
+                building.GetHistory().Commit();
             }
             FileCurr = null;
             currSaved = currAutoSaved = currOfDrawed = building.atfd().aubi();
