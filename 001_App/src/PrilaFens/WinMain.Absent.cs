@@ -332,6 +332,7 @@ namespace PrilaFens
         {
             if (!keepModel)
             {
+                building.Clear();
                 building.InitializeCalcers();
                 // A model kept from a file was set up by its load (LoadFileAsync's InitMe).
                 InitMe();
@@ -1436,8 +1437,8 @@ namespace PrilaFens
         private void ShowModelLists()
         {
             listBox_StoriesMain.ItemsSource = building.UIListStories;
-            listBox_Levels.ItemsSource = building.DeflectionRules;
-            listBoxBuildingCases1.ItemsSource = building.ElementChecks;
+            listBox_Levels.ItemsSource = new SortedObservableList<BuildingLevel>(building.DeflectionRules, true, string.Empty, null, false, false, ViewMode.List, null);
+            listBoxBuildingCases1.ItemsSource = new SortedObservableList<CheckTarget>(building.ElementChecks, true, string.Empty, null, false, false, ViewMode.List, null);
             listBoxBuildingCases1.SelectedItem = building.GetSelectedEntry();
             FrameAnalysis first = MBuilding.GetItems().First();
             listBox_Elevations.ItemsSource = building.OrderedSteps.SelectMany(step =>
