@@ -65,6 +65,7 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<NamedItem3> sections => ConnectionRules;
     internal ItemCollection<NamedItem3> SectionProperties => ConnectionRules;
     internal ItemCollection<NamedItem3> FrameSections => ConnectionRules;
+    internal ItemCollection<NamedItem3> CalcerKeys => ConnectionRules;
     private ItemCollection<NamedItem3> designs => ConnectionRules;
     private ItemCollection<NamedItem3> details => CalcerSource;
     private ItemCollection<RequestHandlerBase> decks => CalcerOptions;
@@ -791,10 +792,6 @@ internal sealed partial class AnnotationToolCommand
     internal IEnumerable<NamedItem3> GetEntities() => ConnectionRules.Concat(CalcerSource);
     // The design sheets (the defaults make one); a new list entry takes the first as its section.
     internal ItemCollection<DesignSheet> FinishDesign => DesignSheets;
-
-    private ItemCollection<CalcerBase> groupKeys;
-    /// <summary>The groups the layouts make on a section (StopLayout.CreateGroup) and take off again (ContainsGroup).</summary>
-    internal ItemCollection<CalcerBase> CalcerKeys => groupKeys ??= new ItemCollection<CalcerBase>(this, false, GetContext());
 
     // The response spectrum functions (WinMain.25's button, CursorKeys' function choice): the IPathSegment list.
     internal ItemCollection<IPathSegment> BuildCommandSet() => valves;
