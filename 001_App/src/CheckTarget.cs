@@ -19,6 +19,18 @@ internal sealed class CheckTarget : CalcerBase
         provider = command.GetKey01();
     }
 
+    /// <summary>Copy constructor: the source's values, group and host under a new name, as Duplicate builds its copy.</summary>
+    internal CheckTarget(CalcerNode owner, AnnotationToolCommand command, string name, CheckTarget source) : base(owner, command, name, source, source.provider)
+    {
+        provider = source.provider;
+        dje_zAJR4CMYNNAM2DF2_ejd = source.dje_zAJR4CMYNNAM2DF2_ejd;
+    }
+
+    internal override void Duplicate()
+    {
+        new CheckTarget(GetParent(), GetCommand(), AnnotationToolCommand.GetUniqueName((ItemCollection<CheckTarget>)GetParent(), GetName() + StringDecoder.GetString(994823885), 1, false, false, string.Empty), this);
+    }
+
     /// <summary>The host the case's values fall back to (the building's general rule host, owner key = the building).</summary>
     internal ICalcerHost GetProvider()
     {
