@@ -8,6 +8,8 @@ internal sealed class FileItem : INotifyPropertyChanged
 {
     private string name;
 
+    public FileItem() : this(string.Empty) { }
+
     internal FileItem(string name)
     {
         this.name = name;

@@ -178,16 +178,14 @@ internal sealed class RibbonContextMenu : ContextMenu
 	}
 
 	/// <summary>
-	/// The current help file's keywords are gathered apart from those of all the other help files;
-	/// the window lists both, the current file's first, and its Apply writes what it lists into the
-	/// current help file alone.
+	/// The current help file's keywords are kept apart from those of all the other help files.
 	/// </summary>
 	void EditHelpKeywords_Click(object sender, RoutedEventArgs e)
 	{
 		var keywords = curr_Help.FindKeywords(resourceKey.GetId().ToString());
 		var keywords2 = list_Helps.Except([curr_Help]).SelectMany<PrilaFens.DB_SettingsData.DBFile, string>(r => r.FindKeywords(resourceKey.GetId().ToString()));
 
-		var win = new KeyWordsDialog(resourceKey, curr_Help, keywords.Concat(keywords2).ToArray());
+		var win = new KeyWordsDialog(resourceKey, curr_Help, keywords.ToArray());
 		win.Owner = Window.GetWindow(this);
 		win.ShowDialog();
 		return;

@@ -16,7 +16,8 @@ namespace PrilaFens
 		/// Saves a numbered snapshot of the current model. A non-null file means a model was just
 		/// opened: the snapshot is always taken, after any running save finishes. With null, the
 		/// save is skipped while another is running or when the history index equals the last
-		/// auto-saved one. With no ETABS data read, only the timer and the recent opens are kept.
+		/// auto-saved one.
+		/// With no ETABS data read, only the timer and the recent opens are kept.
 		/// </summary>
 		private async void tryToRunEtab(FileInfo fi1) {
             ResetAutoSaveTimer();
