@@ -298,8 +298,9 @@ internal abstract class ToolContext : Dialogs.DUPIL
 
     /// <summary>
     /// Runs the command on the running tool, or on the first tool that can take it (which then
-    /// replaces the running one). A tool stays running while it answers Continue. A tool that
-    /// throws is stopped and its open steps are rolled back.
+    /// replaces the running one). A tool stays running while it answers Continue, and a call of it that moved the
+    /// history tells the history's watchers, so what it made is drawn. A tool that throws is stopped: the steps of
+    /// that call are rolled back and those of its earlier calls closed.
     /// </summary>
     internal virtual CommandResult OnExecuteCommand(CommandState state)
     {
@@ -339,7 +340,12 @@ internal abstract class ToolContext : Dialogs.DUPIL
             {
                 context.RollbackTo(start);
             }
+            CloseSteps(command);
             result = CommandResult.Cancel;
+        }
+        if (activeCommand != null && context != null && context.GetCurrentIndex() != start)
+        {
+            context.NotifyChanged();
         }
         Refresh();
         return result;
@@ -374,7 +380,7 @@ internal abstract class ToolContext : Dialogs.DUPIL
     /// </summary>
     private void CloseSteps(ScenarioCommandBase command)
     {
-        if (context != null && context.GetCurrentIndex() != activeStart)
+        if (command != null && context != null && context.GetCurrentIndex() != activeStart)
         {
             context.CommitStep(command.ToString());
         }
