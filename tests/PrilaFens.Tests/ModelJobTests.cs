@@ -126,5 +126,51 @@ namespace PrilaFens.Tests
         {
             new Point3D(x, y, z), new Point3D(x + size, y, z), new Point3D(x + size, y + size, z), new Point3D(x, y + size, z)
         };
+
+        private sealed class ToolHost : ToolContext
+        {
+            internal ToolHost(CalcerContext history) : base(history) { }
+            internal void Add(ScenarioCommandBase tool) => AddCommand(tool);
+        }
+
+        /// <summary>A placement tool's shape: each pick records a step and keeps the tool running; the third throws.</summary>
+        private sealed class PickTool : ScenarioCommandBase
+        {
+            private readonly CalcerContext history;
+            private int picks;
+            internal PickTool(ToolContext host, CalcerContext history) : base(host, history) { this.history = history; }
+            internal override bool CanExecuteCommand(CommandState state) => true;
+            internal override void UpdateCommandState(CommandState state) { }
+            internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() => new System.Windows.Input.ICommand[0];
+            internal override CommandResult ExecuteCommand(CommandState state)
+            {
+                history.Record(() => { }, () => { });
+                if (++picks == 3) throw new InvalidOperationException();
+                return CommandResult.Continue;
+            }
+        }
+
+        // Jobs 9-14 (the placement tools through ToolContext.OnExecuteCommand): each pick of a running tool tells the
+        // history's watchers, so the main window draws it; a tool that throws is dropped, its last pick rolled back and
+        // its earlier picks closed as one undo step.
+        [Fact]
+        public void RunningToolIsDrawnEachPickAndClosedWhenItThrows()
+        {
+            var history = new CalcerContext();
+            history.Commit();
+            int changes = 0;
+            history.Changed += (s, e) => changes++;
+            var host = new ToolHost(history);
+            host.Add(new PickTool(host, history));
+
+            host.OnExecuteCommand(new CommandState(null, null, null, false));
+            host.OnExecuteCommand(new CommandState(null, null, null, false));
+            Assert.Equal(2, changes);
+            host.OnExecuteCommand(new CommandState(null, null, null, false));
+
+            Assert.Null(host.GetActiveCommand());
+            Assert.Equal(2, history.GetCurrentIndex());
+            Assert.Contains(history.StopPoints, p => p.Id == 2);
+        }
     }
 }
