@@ -42,7 +42,7 @@ internal partial class CalcerContext
     private CalcerNode root;
     private object observers;
 
-    /// <summary>Raised after every change, undo and redo, so views can refresh; and before a change, with BeforeChange.</summary>
+    /// <summary>Raised after the model changed (a stop point, undo, redo, a refresh or a running tool's call), so views can refresh; and before a change, with BeforeChange.</summary>
     [field: NonSerialized]
     internal event EventHandler Changed;
 
