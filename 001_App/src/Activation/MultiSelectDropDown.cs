@@ -32,7 +32,8 @@ namespace Activation
             global::System.Windows.DependencyProperty.Register(Strings.dhu(763021055),
             typeof(global::System.Collections.Generic.IEnumerable<object>),
             typeof(MultiSelectDropDown),
-            new global::System.Windows.FrameworkPropertyMetadata());
+            new global::System.Windows.FrameworkPropertyMetadata(null,
+            new global::System.Windows.PropertyChangedCallback(OnDaSourceChanged)));
 
         public global::System.Collections.Generic.IEnumerable<object> DaList {
             get => (global::System.Collections.Generic.IEnumerable<object>)this
@@ -44,12 +45,18 @@ namespace Activation
 
                 // Selection is applied only through the CLR setter; a binding or SetValue call
                 // does not pass here, so items are not selected by it.
-                foreach (global::System.Windows.Controls.ListBoxItem listBoxItem
+                foreach (object item
                     in this.OptionsList.Items) {
-                    // Throws if value is null; items must be ListBoxItem instances or the cast in
-                    // the loop fails.
-                    if (value.Contains(listBoxItem.Content)) {
-                        listBoxItem.IsSelected = true;
+                    // Throws if value is null.
+                    global::System.Windows.Controls.ListBoxItem listBoxItem =
+                        item as global::System.Windows.Controls.ListBoxItem;
+                    if (listBoxItem != null) {
+                        if (value.Contains(listBoxItem.Content)) {
+                            listBoxItem.IsSelected = true;
+                        }
+                    } else if (value.Contains(item) &&
+                        !this.OptionsList.SelectedItems.Contains(item)) {
+                        this.OptionsList.SelectedItems.Add(item);
                     }
                 }
             }
@@ -74,6 +81,13 @@ namespace Activation
             }
         }
 
+        private static void OnDaSourceChanged(global::System.Windows.DependencyObject d,
+            global::System.Windows.DependencyPropertyChangedEventArgs args) {
+            MultiSelectDropDown control = (MultiSelectDropDown)d;
+            control.OptionsList.ItemsSource =
+                (global::System.Collections.Generic.IEnumerable<object>)args.NewValue;
+        }
+
         public System.Collections.Generic.IEnumerable<object> DaSource {
             get => (global::System.Collections.Generic.IEnumerable<object>)this
                 .GetValue(MultiSelectDropDown.DaSourceProperty);
@@ -82,8 +96,8 @@ namespace Activation
                 this.SetValue(MultiSelectDropDown
                     .DaSourceProperty, value);
 
-                // The options list is fed only through this setter; bound values set by WPF bypass
-                // it and leave the list unchanged.
+                // The options list is also fed by the property changed callback, so bound values
+                // set by WPF reach it too.
                 this.OptionsList.ItemsSource = value;
             }
         }
