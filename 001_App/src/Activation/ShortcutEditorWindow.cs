@@ -544,10 +544,10 @@ namespace Activation
                 var r = PrilaFens.WinMain.shortKeys.Where(pair => pair.Value.Item3 == keyText).FirstOrDefault();
 
                 // The new text is refused when it equals one of two fixed key names. It is also
-                // refused when another entry already holds it and this id has no entry yet. In
+                // refused when an entry for another id already holds it. In
                 // either case the warning returns early, so Accepted stays unchanged and the
                 // dialog stays open.
-                if (keyText == StringTable.dgv(-1727089513) || keyText == StringTable.dgv(-1727093197) || (r.Key != Guid.Empty && res.Key != this.shortcutId))
+                if (keyText == StringTable.dgv(-1727089513) || keyText == StringTable.dgv(-1727093197) || (r.Key != Guid.Empty && r.Key != this.shortcutId))
                 {
                     MessageBox.Show(StringTable.dgv(-1727087118), StringTable.dgv(-1727087177), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
