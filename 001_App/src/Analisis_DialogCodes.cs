@@ -130,7 +130,7 @@ sealed class RegionLabelGroup : EntityBase2
                     mesh2.ExtrudePlanar(0, 0, -Height);
                 }
                 mesh2.EntityData = Arguments[0];
-                mesh2.ColorMethod = colorMethodType.byLayer;
+                mesh2.ColorMethod = colorMethodType.byEntity;
                 mesh2.Color = GetMaterialColorFinal(mt.Item2);
                 ents.Add(mesh2);
             }
