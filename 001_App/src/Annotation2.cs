@@ -170,7 +170,7 @@ internal sealed partial class Annotation2 : AnnotationBase {
             }
         }
         // Then all other entities
-        foreach (var entry in entries.Where(x => !(x.Entity is Annotation2)).OrderBy(x => x.Entity.GetName(), new NaturalOrderComparer<string>())) {
+        foreach (var entry in entries.Where(x => x.Entity != null && !(x.Entity is Annotation2)).OrderBy(x => x.Entity.GetName(), new NaturalOrderComparer<string>())) {
             // If it is defined
             if (entry.Offset != default(double)) {
                 // If it is not 1
@@ -194,7 +194,7 @@ internal sealed partial class Annotation2 : AnnotationBase {
     internal IEnumerable<(double Offset, AnnotationBase Entity)> SelectPairs(RegionBuilder2 builder) {
         // If it is frozen, use the stored pairs
         if (IsFrozen()) {
-            return pairs.Where(x => !x.Entity.Verified);
+            return (pairs ?? Enumerable.Empty<(double Offset, AnnotationBase Entity)>()).Where(x => !x.Entity.Verified);
         } else {
             var result = new List<(double Offset, AnnotationBase Entity)>();
             // Foreach item
