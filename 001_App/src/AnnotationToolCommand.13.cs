@@ -10,9 +10,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         AnnotationToolCommand.CalcContext context = new AnnotationToolCommand.CalcContext();
         context.Element = element;
-        // The result of Any is discarded, so this line only runs HasSameKind over Blocks; an
-        // existing assignment of the same kind does not stop a new one being added.
-        Blocks.Any((System.Func<Assignment, bool>)context.HasSameKind);
+        // An existing assignment of the same kind stops a new one being added.
+        if (Blocks.Any((System.Func<Assignment, bool>)context.HasSameKind))
+            return;
         TermEquation node = new TermEquation(
             Blocks,
             this, context.Element.GetName(),
