@@ -173,8 +173,7 @@ namespace App.Controls {
         private void RefreshResults(System.Object sender, System.Windows.Controls.SelectionChangedEventArgs e) {
             try {
                 if ((this.source != null)) {
-                    // With no first item selected this throws, and the catch leaves all previous
-                    // state.
+                    // With no first item selected this throws into the catch.
                     System.String firstName = this.firstComboBox.SelectedItem.ToString();
                     System.String secondName = ((this.secondComboBox.SelectedItem != null) ? this.secondComboBox.SelectedItem.ToString() : System.String.Empty);
                     if ((this.modeComboBox.SelectedIndex == 0)) {
@@ -226,8 +225,8 @@ namespace App.Controls {
                     System.String text;
                     ResultSource reference = this.source.Units.root;
                     // The summary is built only when peg has entries. Otherwise it is cleared, and
-                    // a missing (firstName, secondName) pair throws into the catch, leaving the
-                    // old text.
+                    // a missing (firstName, secondName) pair throws into the catch, which clears
+                    // the text.
                     if (System.Linq.Enumerable.Any<System.Collections.Generic.KeyValuePair<(System.String, System.String), (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double)>>(this.source.DimensionsByPair)) {
                         (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double) pair = this.source.DimensionsByPair[(firstName, secondName)];
                         (System.Double, System.Double, System.Double, System.Double, System.Double, System.Double, System.Double) referenceValues = reference.DimensionsByName[firstName];
@@ -293,11 +292,14 @@ namespace App.Controls {
                     }
                 }
                 // This is reached only when everything above succeeded. Any exception before it,
-                // such as a missing name key, skips it, so the grid and viewer level keep their
-                // previous state.
+                // such as a missing name key, skips it, so the viewer level keeps its previous
+                // state.
                 this.UpdateRows(null, null);
             }
-            catch {
+            catch (System.Exception ex) {
+                this.summaryText.Text = System.String.Empty;
+                this.rows.Clear();
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
         
