@@ -227,7 +227,13 @@ namespace App.Scenarios {
                     }
                     exploded = this.Scene.Entities.Explode(false);
                     this.Scene.Entities.Clear();
-                } catch { }
+                } catch {
+                    this.Scene.Entities.Clear();
+                    this.Scene.DrawBuilding(new ViewDisplayState(), PrilaFens.WinMain.MBuilding, 1, false);
+                    this.Scene.FinalizeUpdate();
+                    this.Scene.Invalidate();
+                    return;
+                }
 
                 double minX = 9e20, maxX = -9e20;
                 double minY = 9e20, maxY = -9e20;
