@@ -96,11 +96,11 @@ namespace App.Scenarios
               new devDept.Geometry.Point3D(0, 0, -100), new Vector3D(0, 0, 1));
             viewport.Viewports[0].Camera.ProjectionMode = devDept.Graphics.projectionType.Orthographic;
 
-            // Middle or right button rotates as a turntable about a point, while middle alone pans
-            // and Ctrl+middle zooms, so the same button changes role by modifier.
+            // Right button rotates as a turntable about a point, while middle alone pans
+            // and Ctrl+middle zooms, so the middle button changes role by modifier.
             viewport.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(
               new devDept.Eyeshot.MouseButton(
-                devDept.Eyeshot.mouseButtonsZPR.Middle | devDept.Eyeshot.mouseButtonsZPR.Right, devDept.Eyeshot.modifierKeys.None),
+                devDept.Eyeshot.mouseButtonsZPR.Right, devDept.Eyeshot.modifierKeys.None),
               1.0,
               false, 1, devDept.Eyeshot.rotationType.Turntable, devDept.Eyeshot.rotationCenterType.Point,
               new Point3D());
