@@ -104,6 +104,7 @@ namespace App.Scenarios {
                 }
                 ItemsPanel.Children.Add(checkBox);
             }
+            isUpdating = false;
         }
 
         /// <summary>
