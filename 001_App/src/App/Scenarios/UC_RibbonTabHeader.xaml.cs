@@ -86,7 +86,12 @@ namespace App.Scenarios
 
             // Self-assignment reruns the setter so Header and ToolTip refresh from the key after
             // loading.
+            TabViewModel fallbackViewModel = tabViewModel;
             dje_z4TGZE4WCZE6GH8A_ejd = dje_z4TGZE4WCZE6GH8A_ejd;
+            if (tabViewModel == null)
+            {
+                tabViewModel = fallbackViewModel;
+            }
         }
 
         public void __n9de2dfd1a519b4a9b819a93a(TabViewModel e)
