@@ -67,6 +67,7 @@ namespace App.Scene
             };
             timerVideoTime.Tick += this.Timer_Tick;
             timerVideoTime.Start();
+            this.Closed += delegate (object sender, EventArgs args) { timerVideoTime.Stop(); };
             // Only a file chosen in this session resets the range to 0..duration. A clip that is
             // already linked keeps the start and end values it was given.
             this.Player.MediaOpened += delegate (object sender, RoutedEventArgs args)
