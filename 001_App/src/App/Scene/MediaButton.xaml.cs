@@ -30,15 +30,15 @@ namespace App.Scene
                 SetValue(DaListProperty, value);
 
                 // Selection follows only setter calls from code. Changes made through a binding or
-                // SetValue skip this loop. Items must be ListBoxItem containers or the cast
-                // throws.
+                // SetValue skip this loop. Data items are selected through SelectedItems.
                 foreach (object obj in this.ItemList.Items)
                 {
-                    ListBoxItem lb = (ListBoxItem)obj;
+                    ListBoxItem lb = obj as ListBoxItem;
                     // Throws if value is null, because Contains is called on it.
-                    if (value.Contains(lb.Content))
+                    if (value.Contains(lb != null ? lb.Content : obj))
                     {
-                        lb.IsSelected = true;
+                        if (lb != null) lb.IsSelected = true;
+                        else if (!this.ItemList.SelectedItems.Contains(obj)) this.ItemList.SelectedItems.Add(obj);
                     }
                 }
             }
