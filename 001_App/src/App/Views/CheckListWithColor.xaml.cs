@@ -202,6 +202,7 @@ namespace App.Views
                             foreach ((object Tg,IList selItems) attt in tempselecteditems)
                             {
                                 List<object> tobj = new List<object>();
+                                if (attt.selItems != null)
                                 foreach (var obj in attt.selItems as IEnumerable<object>)
                                 {
                                     tobj.Add(obj);
@@ -252,6 +253,7 @@ namespace App.Views
                 foreach ((object tg, IList selItems) t in this.SelectedItems as IEnumerable)
                 {
                     List<object> tobj = new List<object>();
+                    if (t.selItems != null)
                     foreach (var obj in t.selItems as IEnumerable<object>)
                     {
                         tobj.Add(obj);
