@@ -236,7 +236,7 @@ namespace App.Views
         /// <summary>
         /// This rebuilds everything for the current mode, segment and section: the simulation, the
         /// viewport inputs, the summary text and, through the final call, the table. Any exception
-        /// is caught, which leaves whatever was set before the failing step.
+        /// is caught and reported, and the summary text and table are cleared.
         /// </summary>
         private void ModeCombo_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
@@ -448,8 +448,11 @@ namespace App.Views
                 // are rebuilt against the new levels.
                 this.ReferenceUpDown_ValueChanged(null, null);
             }
-            catch
+            catch (Exception ex)
             {
+                this.ResultText.Text = string.Empty;
+                this.records.Clear();
+                MessageBox.Show(ex.Message);
             }
         }
 
