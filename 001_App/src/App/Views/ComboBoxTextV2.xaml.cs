@@ -74,8 +74,13 @@ namespace App.Views
                     // and this handler.
                     if (this.comboBox.SelectedItem != this.SelectedItem)
                     {
+                        if (this._isDynamicText) ComboBoxTextV2_ItemsSourceChanged(this, null);
                         this.comboBox.SelectedItem = this.SelectedItem;
                     }
+                }
+                else
+                {
+                    this.comboBox.SelectedItem = null;
                 }
             };
 
