@@ -26,7 +26,7 @@ namespace App.Views
                     FlowDirection = FlowDirection.RightToLeft;
                     // Alignment is set along with FlowDirection so the text sits on the
                     // reading-start side.
-                    this.TextAlignment = TextAlignment.Right;
+                    this.TextAlignment = TextAlignment.Left;
                 }
                 else
                 {
