@@ -387,7 +387,11 @@ public sealed partial class DrawingView : UserControl
             }
             catch
             {
-                //pass
+                Scene.Entities.Clear();
+                Scene.DrawBuilding(new ViewDisplayState(), WinMain.MBuilding, 1, false);
+                Scene.FinalizeUpdate();
+                Scene.Invalidate();
+                return;
             }
 
             // Sentinel extents; if no curve endpoints are found the bounds fall back to ±1000
@@ -443,8 +447,6 @@ public sealed partial class DrawingView : UserControl
                 gY = y.Min();
             }
             
-            // If reading the file failed, result is still null here and this loop, like the extent
-            // queries above, throws.
             foreach (var item in result)
             {
                 item.Translate(-gX, -gY, 0);
