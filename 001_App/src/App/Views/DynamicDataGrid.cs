@@ -129,11 +129,11 @@ namespace App.Views
 
 			MainGrid.SetBinding(DataGrid.ItemsSourceProperty, new Binding(StringDecoder.GetString(994805341)) { Source = this });
 
-			// These bindings run from MainGrid to this control, so the SelectedItem, SelectedItems
-			// and SelectionMode values set on this control are overwritten by the inner grid's.
-			this.SetBinding(SelectedItemProperty, new Binding(StringDecoder.GetString(994813753)) { Source = MainGrid });
+			// SelectedItem and SelectionMode are bound both ways with MainGrid. SelectedItems runs
+			// from MainGrid to this control, so a value set on it is overwritten by the inner grid's.
+			this.SetBinding(SelectedItemProperty, new Binding(StringDecoder.GetString(994813753)) { Source = MainGrid, Mode = BindingMode.TwoWay });
 			this.SetBinding(SelectedItemsProperty, new Binding(StringDecoder.GetString(994813898)) { Source = MainGrid });
-			this.SetBinding(SelectionModeProperty, new Binding(StringDecoder.GetString(994806115)) { Source = MainGrid });
+			this.SetBinding(SelectionModeProperty, new Binding(StringDecoder.GetString(994806115)) { Source = MainGrid, Mode = BindingMode.TwoWay });
 
 			this.Loaded += new RoutedEventHandler(DynamicDataGridLoaded);
 
