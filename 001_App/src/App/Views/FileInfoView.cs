@@ -24,6 +24,7 @@ public sealed partial class FileInfoView : UserControl
 			string extension = info.Extension;
 			string typeName = StringDecoder.GetString(994817788);
 			string iconPath = string.Empty;
+			opensInApp = false;
 			// The extension is lowercased before the checks, so the match ignores the case of the
 			// file name.
 			string key = extension.ToLower();
@@ -115,8 +116,15 @@ public sealed partial class FileInfoView : UserControl
 				DateText.Text = string.Empty;
 			}
 			// The icon path is resolved as a relative pack URI into the application's resources.
-			Uri iconUri = new(iconPath, UriKind.Relative);
-			FileIcon.Source = new BitmapImage(iconUri);
+			if (iconPath.Length > 0)
+			{
+				Uri iconUri = new(iconPath, UriKind.Relative);
+				FileIcon.Source = new BitmapImage(iconUri);
+			}
+			else
+			{
+				FileIcon.Source = null;
+			}
 		}
 	}
 	private void ShowInExplorer_Click(object? sender, RoutedEventArgs e)
