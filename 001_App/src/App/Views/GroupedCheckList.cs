@@ -275,8 +275,9 @@ namespace App.Views
                             {
                                 var os = tup.Item2 as IEnumerable<object>;
                                 List<object> objects = new List<object>();
-                                foreach (var o in os)
-                                    objects.Add(o);
+                                if (os != null)
+                                    foreach (var o in os)
+                                        objects.Add(o);
 
                                 if (objects.Contains(checkBoxes[i].Tag) && !selectRangeReverce)
                                 {
@@ -306,8 +307,10 @@ namespace App.Views
                     }
                 }
                 isRangeSelecting = false;
-                // A range click returns even without an anchor. In that case nothing changes and
-                // the anchor stays unset.
+                // A range click returns even without an anchor. In that case nothing changes, the
+                // boxes are redrawn from SelectedItems and the anchor stays unset.
+                if (ItemsPanel.Children.Contains(checkBox))
+                    RefreshItems();
                 return;
             }
             #endregion
@@ -333,8 +336,9 @@ namespace App.Views
                 {
                     var os = tup.Item2 as IEnumerable<object>;
                     List<object> objects = new List<object>();
-                    foreach (var o in os)
-                        objects.Add(o);
+                    if (os != null)
+                        foreach (var o in os)
+                            objects.Add(o);
 
                     if (objects.Contains(checkBox.Tag))
                     {
