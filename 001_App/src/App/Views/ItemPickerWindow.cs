@@ -163,7 +163,7 @@ namespace App.Views
 
 		private void CancelButton_Click(object sender, RoutedEventArgs e)
 		{
-			if (initialHistoryCount > command.GetHistory().GetCount())
+			if (initialHistoryCount < command.GetHistory().GetCount())
 			{
 				command.GetHistory().RevertTo(initialHistoryCount);
 			}
