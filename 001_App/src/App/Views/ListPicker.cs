@@ -30,10 +30,22 @@ namespace App.Views {
 			}
 			set {
 				SetValue(SelectedItemsProperty, value);
-				// Only marks matching items as selected; items already selected stay selected.
-				foreach (ListBoxItem item in listBox.Items) {
-					if (value.Contains(item.Content)) {
-						item.IsSelected = true;
+				// A null list clears the selection. Otherwise only marks matching items as selected;
+				// items already selected stay selected.
+				if (value == null) {
+					listBox.UnselectAll();
+					return;
+				}
+				foreach (object entry in listBox.Items) {
+					var item = entry as ListBoxItem;
+					if (value.Contains(item != null ? item.Content : entry)) {
+						if (item != null) {
+							item.IsSelected = true;
+						} else if (listBox.SelectionMode == SelectionMode.Single) {
+							listBox.SelectedItem = entry;
+						} else if (!listBox.SelectedItems.Contains(entry)) {
+							listBox.SelectedItems.Add(entry);
+						}
 					}
 				}
 			}
