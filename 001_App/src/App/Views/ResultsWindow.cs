@@ -38,9 +38,8 @@ namespace App.Views
            dr3.ToString() + StringDecoder.GetString(994829753) + dr4.ToString() + StringDecoder.GetString(994829747) :
            dr3.ToString() + StringDecoder.GetString(994829719) + dr4.ToString() + StringDecoder.GetString(994829736)), Margin = new Thickness(2), FlowDirection = System.Windows.FlowDirection.LeftToRight, FontSize = 12, HorizontalAlignment = System.Windows.HorizontalAlignment.Left });
             double dre = Math.Round(secondRows.Select(q => q.Value.Rest.Item1).Max() * dr2, 4);
-            // This limit is taken from the count of firstRows, not secondRows, so both sides
-            // always get the same limit.
-            double drb = firstRows.Count > 5 ? 0.02 : 0.025;
+            // This limit is taken from the count of secondRows, so each side gets its own limit.
+            double drb = secondRows.Count > 5 ? 0.02 : 0.025;
             BottomPanel.Children.Add(new TextBlock() { Text = StringDecoder.GetString(994829705) + (dre > drb ?
            dre.ToString() + StringDecoder.GetString(994829753) + drb.ToString() + StringDecoder.GetString(994829747) :
            dre.ToString() + StringDecoder.GetString(994829719) + drb.ToString() + StringDecoder.GetString(994829736)), Margin = new Thickness(2), FlowDirection = System.Windows.FlowDirection.LeftToRight, FontSize = 12, HorizontalAlignment = System.Windows.HorizontalAlignment.Left });
