@@ -210,15 +210,16 @@ namespace App.Views
                     double forceScale = 1.4;
                     float fsize = 12;
                     float s2 = 10;
-                    // This needs a key of exactly 0, unlike the lookups above. Otherwise the
-                    // indexer throws and nothing more is drawn. The label drop is one sixtieth of
+                    // This uses the curve whose key is closest to 0, as the X axis sizing does.
+                    // The label drop is one sixtieth of
                     // the axial span of that curve, so a span of -600 to 600 gives 20.
-                    double height = Math.Abs(diagramData.diagramData[0].Max(b => b.Item1) - diagramData.diagramData[0].Min(b => b.Item1)) / 60.0;
+                    double height = Math.Abs(diagramData.diagramData[nearestZero].Max(b => b.Item1) - diagramData.diagramData[nearestZero].Min(b => b.Item1)) / 60.0;
                     if (extraready)
                     {
                         // Both annotations and the polar outline are drawn at the height taken
-                        // from the right annotation's X, scaled by the axial factor.
-                        double level = rightAnnotation.axialLocation.X * diagramData.axialScalingFactor;
+                        // from the right annotation's X, or the left one's when the right is not
+                        // set, scaled by the axial factor.
+                        double level = (rightAnnotation.axialLocation ?? leftAnnotation.axialLocation).X * diagramData.axialScalingFactor;
                         var ttext1 = '●';
                         // Point3D overloads equality, so the null cast makes this a reference
                         // check. A marker is drawn only when a location was set.
@@ -283,9 +284,9 @@ namespace App.Views
                         scene.Entities.Add(linea);
                         var mtext = new devDept.Eyeshot.Labels.TextOnly(new devDept.Geometry.Point3D(startforce.startLocation.Z * diagramData.separationScalingFactor, startforce.startLocation.Y * diagramData.forceScalingFactor, -startforce.startLocation.X * diagramData.axialScalingFactor - height), $"Start Force: {Math.Round(this.startforce.startforce, 4)}", new System.Drawing.Font("Arial", s2), System.Drawing.Color.Black, System.Drawing.ContentAlignment.TopCenter);
                         scene.Labels.Add(mtext);
-                        // This line maps its end point's X without negation, unlike its start
+                        // This line maps its end point's X with negation, like its start
                         // point.
-                        var line1 = new devDept.Eyeshot.Entities.Line(startforce.startLocation.Z * diagramData.separationScalingFactor, startforce.startLocation.Y * diagramData.forceScalingFactor, -startforce.startLocation.X * diagramData.axialScalingFactor, startforce.endLocation.Z * diagramData.separationScalingFactor, startforce.endLocation.Y * diagramData.forceScalingFactor, startforce.endLocation.X * diagramData.axialScalingFactor);
+                        var line1 = new devDept.Eyeshot.Entities.Line(startforce.startLocation.Z * diagramData.separationScalingFactor, startforce.startLocation.Y * diagramData.forceScalingFactor, -startforce.startLocation.X * diagramData.axialScalingFactor, startforce.endLocation.Z * diagramData.separationScalingFactor, startforce.endLocation.Y * diagramData.forceScalingFactor, -startforce.endLocation.X * diagramData.axialScalingFactor);
                         line1.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
                         // A start force of exactly 1.00 stays orange; only values above 1.00 turn
                         // red.
