@@ -58,6 +58,8 @@ namespace App.Views
             t.Interval = TimeSpan.FromSeconds(0.1);
             t.Tick += Timer_Tick;
             t.Start();
+            Loaded += (s, e) => t.Start();
+            Unloaded += (s, e) => t.Stop();
             // SubPath is appended directly to the folder of the settings file, so it must begin
             // with a path separator.
             MediaFile = new FileInfo(new FileInfo(Curr.path).Directory.FullName + subPath);
