@@ -114,7 +114,7 @@ for(double j=minY;j <= maxY;j += yInc){
 // Each grid sample inside the outline snaps to its nearest probe point. A probe point collects one
 // entry per sample it is nearest to, which weights it by the area it represents.
 Parallel.ForEach(@try,b=> {
-if (RegionCoverage(b.Item1,b.Item2,regions) > 0) {
+if (probePoints.Length > 0 && RegionCoverage(b.Item1,b.Item2,regions) > 0) {
 var gtj=probePoints.OrderBy(a=>Distance(a,b)).First();
 samples.Add((gtj,RegionCoverage(gtj.Item1,gtj.Item2,regions)));
 }
