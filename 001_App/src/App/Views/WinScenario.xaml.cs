@@ -423,7 +423,7 @@ namespace App.Views
                 }
             }
 
-            if (bars.Count() == 0) return;
+            if (bars.Count() == 0 || regions.Count == 0) return;
 
             // Steel properties come from the last bar read, so all bars are treated as one grade.
             if (lastRebar != null && steelStrength == 0)
