@@ -170,8 +170,8 @@ namespace App.Views
         }
         
         internal int GetStartSeconds() {
-            // Value is nullable; an emptied box makes .Value throw.
-            return this.StartBox.Value.Value;
+            // Value is nullable; an emptied box reports 0.
+            return this.StartBox.Value.GetValueOrDefault();
         }
         
         internal int GetEndSeconds() {
@@ -314,6 +314,10 @@ namespace App.Views
             // as long as this prompt is open, and StopRecording follows once it closes.
             prompt.ShowDialog();
             this.Capture.StopRecording();
+            if ((this.Writer != null)) {
+                this.Writer.Dispose();
+                this.Writer = null;
+            }
             this.isRecording = false;
             // Only a confirmed prompt loads the new file; otherwise the .wav stays on disk but is
             // not selected.
@@ -332,7 +336,7 @@ namespace App.Views
         }
         
         /// <summary>
-        /// Disposes capture and writer once NAudio reports the stop, which finalises the wave file.
+        /// Disposes capture, and the writer if it is still open, once NAudio reports the stop.
         /// </summary>
         private void OnRecordingStopped(object sender, NAudio.Wave.StoppedEventArgs e) {
             if ((this.Capture != null)) {
