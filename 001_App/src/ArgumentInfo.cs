@@ -156,7 +156,7 @@ internal sealed partial class ArgumentInfo : CalcerBase
                 }
                 for (int k = 0; k < num6; k++)
                 {
-                    if (text[k].ToString().ToLower() != text4[k].ToString().ToLower())
+                    if (text3[k].ToString().ToLower() != text4[k].ToString().ToLower())
                     {
                         break;
                     }
