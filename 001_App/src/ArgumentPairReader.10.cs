@@ -288,7 +288,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             eLength eLength = eLength.m;
             eTemperature eTemperature = eTemperature.C;
             // A nonzero return from the API means the units could not be read. The throw is caught
-            // below, so both factors stay at 1.0 and the method still returns true.
+            // below, so both factors stay at 1.0 and the method returns false.
             if (i.GetDatabaseUnits_2(ref eForce, ref eLength, ref eTemperature) != 0)
             {
                 throw new Exception(StringDecoder.GetString(994759360));
@@ -338,6 +338,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         }
         catch
         {
+            result = false;
         }
         return result;
     }
