@@ -34,7 +34,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                 string[] steelNames = null;
                 // A nonzero return from GetNameList means the call failed, so the whole steel
                 // block is skipped and steel names stay out of materialNames.
-                if (sapModel.PropMaterial.GetNameList(ref steelCount, ref steelNames, eMatType.Steel) == 0)
+                if (sapModel.PropMaterial.GetNameList(ref steelCount, ref steelNames, eMatType.Steel) == 0 && steelNames != null)
                 {
                     materialNames.UnionWith(steelNames);
 
@@ -58,7 +58,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                 int rebarMaterialCount = 0;
                 string[] rebarMaterialNames = null;
                 // Same pattern as steel. A nonzero return skips rebar materials entirely.
-                if (sapModel.PropMaterial.GetNameList(ref rebarMaterialCount, ref rebarMaterialNames, eMatType.Rebar) == 0)
+                if (sapModel.PropMaterial.GetNameList(ref rebarMaterialCount, ref rebarMaterialNames, eMatType.Rebar) == 0 && rebarMaterialNames != null)
                 {
                     materialNames.UnionWith(rebarMaterialNames);
 
@@ -79,7 +79,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                 string[] concreteNames = null;
                 // Same pattern as steel. Concrete must be imported here because slabs, decks and
                 // walls below relink only to ConcreteMaterial.
-                if (sapModel.PropMaterial.GetNameList(ref concreteCount, ref concreteNames, eMatType.Concrete) == 0)
+                if (sapModel.PropMaterial.GetNameList(ref concreteCount, ref concreteNames, eMatType.Concrete) == 0 && concreteNames != null)
                 {
                     materialNames.UnionWith(concreteNames);
 
@@ -98,7 +98,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
             {
                 int otherCount = 0;
                 string[] otherNames = null;
-                // This is the only list that also checks for a null array, so an empty NoDesign
+                // This list also checks for a null array, so an empty NoDesign
                 // result cannot reach UnionWith.
                 if (sapModel.PropMaterial.GetNameList(ref otherCount, ref otherNames, eMatType.NoDesign) == 0 && otherNames != null)
                 {
@@ -541,9 +541,9 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
                         double deckThicknessValue = 0;
                         int deckColor = 0;
                         string deckNotes = string.Empty, deckGuid = string.Empty;
-                        // Deck handling runs only when the deck type is Filled. The unfilled and
-                        // solid-slab getters below are still called for such a deck.
-                        if (sapModel.PropArea.GetDeck(area.Text, ref deckType, ref deckShellType, ref deckMaterial, ref deckThicknessValue, ref deckColor, ref deckNotes, ref deckGuid) == 0 && deckType == eDeckType.Filled)
+                        // Deck handling runs for any deck type. The filled, unfilled and
+                        // solid-slab getters below are each tried for the deck.
+                        if (sapModel.PropArea.GetDeck(area.Text, ref deckType, ref deckShellType, ref deckMaterial, ref deckThicknessValue, ref deckColor, ref deckNotes, ref deckGuid) == 0)
                         {
                             double filledSlabDepth = 0;
                             double filledRibDepth = 0;
