@@ -152,8 +152,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     return -1;
                 }
 
-                // Any exception while building the definition is swallowed. The method still
-                // returns the API status, so a failed creation reports success.
+                // Any exception while building the definition is swallowed, and the method
+                // then returns -1.
                 try
                 {
                     if (material is ConcreteMaterial)
@@ -167,6 +167,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 }
                 catch
                 {
+                    num = -1;
                 }
             }
         }
