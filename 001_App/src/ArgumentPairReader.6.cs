@@ -34,9 +34,9 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 for (int index = 0; index < context.entries.Length; index++)
                 {
                     story = layout.CreateStopBefore(context.entries[index].Item1, story, null);
-                    // The first story takes its height from the second entry and later stories
-                    // from their own entry. This branch needs at least two levels.
-                    if (index == 0)
+                    // The first story takes its height from the second entry when there is one,
+                    // and later stories from their own entry.
+                    if (index == 0 && context.entries.Length > 1)
                         story.SetCalcerLiteral(StoryInfo.Amount, false, (object)context.entries[index + 1].Item3);
                     else
                         story.SetCalcerLiteral(StoryInfo.Amount, false, (object)context.entries[index].Item3);
@@ -317,6 +317,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         }
         catch
         {
+            throw;
         }
     }
 }
