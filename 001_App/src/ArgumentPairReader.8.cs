@@ -300,6 +300,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				// Loads and groups without fields are discarded with it.
 				if (Entry.arguments[1] == StringDecoder.GetString(994801269))
 				{
+					if (CollectionHelpers.HasItems(GroupFields))
+						MemberGroups.Add((GroupFields.Where(DelegateCache.Instance.MatchesTag4).First().Item2, GroupFields, GroupItems));
 					if (CollectionHelpers.HasItems(MemberFields))
 						ImportedData.compositeRecords.Add((MemberName, MemberKind, MemberFields.ToArray(), MemberLoads.ToArray(), MemberGroups.ToArray()));
 					MemberName = Entry.arguments[0];
@@ -345,6 +347,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						Factor = Entry.arguments[4];
 					else if (Entry.arguments.Count > 5 && Entry.arguments[5] == StringDecoder.GetString(994799309))
 						Factor = Entry.arguments[6];
+					else if (Entry.arguments.Count > 7 && Entry.arguments[7] == StringDecoder.GetString(994799309))
+						Factor = Entry.arguments[8];
 					Double Offset = 0;
 					if (Entry.arguments.Count > 3 && Entry.arguments[3] == StringDecoder.GetString(994759588))
 						Offset = Entry.arguments[4];
@@ -423,6 +427,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 				}
 			}
 			// This stores the last member, which has no following header to trigger its flush.
+			if (CollectionHelpers.HasItems(GroupFields))
+				MemberGroups.Add((GroupFields.Where(DelegateCache.Instance.MatchesTag4).First().Item2, GroupFields, GroupItems));
 			if (CollectionHelpers.HasItems(MemberFields))
 				ImportedData.compositeRecords.Add((MemberName, MemberKind, MemberFields.ToArray(), MemberLoads.ToArray(), MemberGroups.ToArray()));
 
