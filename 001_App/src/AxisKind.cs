@@ -82,6 +82,7 @@ internal sealed partial class AxisKind : TrussCalcerBase
         AssignInput(CreateVisibilityPicker());
         AssignInput(CreateSelectedItemList());
         AssignInput(CreateOpacityStepList());
+        AssignInput(CreateEnabledPicker());
         AssignInput(CreateItemsSourceList());
         AssignInput(CreateSelectedPicker());
         AssignInput(CreateStrokeWidthInput());
