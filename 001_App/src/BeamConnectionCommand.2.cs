@@ -394,14 +394,13 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                                     0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 upRightBeam.Item1.MergeFrom(sVb);
                                             }
-                                            // The same trim or extend step at the far end. Both
-                                            // branches move the second node of the side beam onto
-                                            // the new end.
+                                            // The same trim or extend step at the far end, moving
+                                            // the matching node of the side beam onto the new end.
                                             if (rightBeam.Item1 != null && nRBeam == null)
                                             {
                                                 if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                                 {
-                                                    rightBeam.Item1.awxk().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.awxj().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
                                                 }
                                                 else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                                 {
@@ -410,7 +409,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             }
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                             {
-                                                var sVb = selBeam.BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxk().ajct(), leftBeam.Item1.awxk().ajct(),
+                                                var sVb = selBeam.BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
                                                     0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 leftBeam.Item1.MergeFrom(sVb);
                                             }
@@ -666,7 +665,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     {
                                         if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                         {
-                                            rightBeam.Item1.awxk().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
+                                            rightBeam.Item1.awxj().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
                                         }
                                         else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                         {
@@ -675,7 +674,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     }
                                     else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                     {
-                                        var sVb = anchor.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxk().ajct(), leftBeam.Item1.awxk().ajct(),
+                                        var sVb = anchor.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
                                             0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         leftBeam.Item1.MergeFrom(sVb);
                                     }
@@ -926,7 +925,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                                 {
-                                                    rightBeam.Item1.awxk().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.awxj().ajcj(storey.Spec, nRF.X, nRF.Y);
                                                 }
                                                 else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                                 {
@@ -935,7 +934,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             }
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                             {
-                                                var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxk().ajct(), leftBeam.Item1.awxk().ajct(),
+                                                var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
                                                     0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 leftBeam.Item1.MergeFrom(sVb);
                                             }
@@ -1161,7 +1160,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         {
                                             if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                             {
-                                                rightBeam.Item1.awxk().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                rightBeam.Item1.awxj().ajcj(storey.Spec, nRF.X, nRF.Y);
                                             }
                                             else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                             {
@@ -1170,7 +1169,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         }
                                         else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                         {
-                                            var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxk().ajct(), leftBeam.Item1.awxk().ajct(),
+                                            var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
                                                 0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             leftBeam.Item1.MergeFrom(sVb);
                                         }
