@@ -423,9 +423,9 @@ internal sealed class BeamFromLinesTool : ToolBase {
         Point2D[] array = list2.Except(list3).ToArray();
         foreach (Point2D point2D3 in array) {
           double num2 = System.Math.Sqrt((point2D3.X - point2D.X) * (point2D3.X - point2D.X) + (point2D3.Y - point2D.Y) * (point2D3.Y - point2D.Y));
-          // This is the gap between the direction to the candidate and the wanted angle. Atan2
-          // returns values from −π to π, so the angle should be given in that same range.
-          double num3 = System.Math.Abs(System.Math.Atan2(point2D3.Y - point2D.Y, point2D3.X - point2D.X) - angle);
+          // This is the gap between the direction to the candidate and the wanted angle. It is
+          // wrapped into the range from 0 to π, so the angle may be given in any range.
+          double num3 = System.Math.Abs(System.Math.IEEERemainder(System.Math.Atan2(point2D3.Y - point2D.Y, point2D3.X - point2D.X) - angle, 2.0 * System.Math.PI));
           if (!(num3 > System.Math.Abs(tolerance))) {
             bool flag = false;
             foreach (Segment2D item in obstacles) {
