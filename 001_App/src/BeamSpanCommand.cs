@@ -370,8 +370,14 @@ internal sealed class BeamSpanCommand : EvaluatorBase
                 success = false;
             }
 
-            // Each scaled offset is multiplied by its section size. The point is assigned even
-            // when a lookup fails, so callers must check the returned flag before using it.
+            // Each scaled offset is multiplied by its section size. No point is assigned when a
+            // lookup fails, so callers must check the returned flag before using it.
+            if (!success)
+            {
+                result = null;
+                return false;
+            }
+
             result = new devDept.Geometry.Point2D(xSize * normalizedX, ySize * normalizedY);
             return success;
         }
