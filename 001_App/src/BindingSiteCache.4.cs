@@ -7,8 +7,8 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
     {
         /// <summary>
         /// Computes a member's 2D placement for the section kind read from the host. Every missing
-        /// input only clears the returned flag and later values are still read, so a missing value
-        /// that is then cast can throw before the method returns.
+        /// input only clears the returned flag and later values are still read; once all are read,
+        /// a cleared flag returns false with the origin.
         /// </summary>
         internal override bool TryEvaluate(CalcerInterop.ICalcerHost b, out object e)
         {
@@ -39,35 +39,41 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
             if (!b.TryGetValue2(BindingSiteCache.depthKey, out c))
             { i = false; };
 
-            double m = (dynamic)c;
+            double m = c == null ? default(double) : (double)(dynamic)c;
 
             object n;
             if (!b.TryGetValue2(BindingSiteCache.flangeThicknessKey, out n))
             {
                 i = false;
             };
-            double x = (dynamic)n;
+            double x = n == null ? default(double) : (double)(dynamic)n;
 
             object q;
             if (!b.TryGetValue2(BindingSiteCache.stemThicknessKey, out q))
             {
                 i = false;
             };
-            double t = (dynamic)q;
+            double t = q == null ? default(double) : (double)(dynamic)q;
 
             object u;
             if (!b.TryGetValue2(BindingSiteCache.topWidthKey, out u))
             {
                 i = false;
             };
-            double y = (dynamic)u;
+            double y = u == null ? default(double) : (double)(dynamic)u;
 
             object w;
             if (!b.TryGetValue2(BindingSiteCache.tensionModifierKey, out w))
             {
                 i = false;
             };
-            bool d = (dynamic)w;
+            bool d = w == null ? default(bool) : (bool)(dynamic)w;
+
+            if (!i)
+            {
+                e = new Point2D(0, 0);
+                return false;
+            }
 
             // Tertiary sections never take the quarter-size offset, whatever the flag says.
             if (_A.Kind == SectionKind.Tertiary)
