@@ -30,7 +30,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         stressLimit = new CalcerHolder<double>(this, GetContext(), true, false);
         // The stored value is what UpdateState compares flange thickness against to tell which
         // thickness changed.
-        stressLimit.SetStored(depth);
+        stressLimit.SetStored(tableValue + stemThickness);
         // Flange groups are made only when both bar area and spacing are positive. With
         // skipLeftFlange the left group still exists but gets no entry.
         if (flangeBarArea > 0d && flangeBarSpacing > 0d)
@@ -126,6 +126,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         if (!StepTables.SelectFirstColumn(state.Kind).Contains(depth))
         {
             SetCalcerLiteral(depthKey, false, (object)10d);
+            depth = 10d;
         }
         double tableValue = StepTables.LookupValue(state.Kind, ComponentIndex.FlangeWidth, depth);
         double stemThickness = (double)GetValue(stemThicknessKey);
@@ -152,7 +153,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         {
             if (stemThickness != flangeThickness - tableValue)
             {
-                stressLimit.SetStored(stemThickness);
+                stressLimit.SetStored(stemThickness + tableValue);
                 SetCalcerLiteral(flangeThicknessKey, false, (object)(stemThickness + tableValue));
             }
         }
