@@ -92,7 +92,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 			double widthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.MinBoundField });
 			double lengthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.MaxBoundField });
 			double maxWidth = 0.0;
-			for (int j = 0; j < pairCount - 1; j++)
+			for (int j = 0; j < pairCount; j++)
 			{
 				maxWidth = Math.Max(maxWidth, leftPoints[j].DistanceTo(rightPoints[j]));
 			}
