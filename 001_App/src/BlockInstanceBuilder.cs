@@ -245,7 +245,7 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 			InsertionPoint = new Point3D(0, 0, 0),
 			Transformation = transformation,
 			EntityData = Arguments[0],
-			ColorMethod = ColorMethodType.byLayer,
+			ColorMethod = ColorMethodType.byEntity,
 			Color = value
 		};
 		en.Add(blockReference);
