@@ -54,7 +54,7 @@ internal sealed class BlockSource : CalcerBase
         if (m != null)
         {
             m.atjv(ScaleFactor, this);
-            m.atjv(CalcerKeys2.atjg, m);
+            m.atjv(CalcerKeys2.atjg, this);
             m.atjv(ShowBorder, this);
             m.atjv(Items, this);
             m.atjv(XOffset, this);
