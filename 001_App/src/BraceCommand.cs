@@ -144,7 +144,7 @@ internal sealed partial class BraceCommand : EvaluatorBase {
             previousValue.SetValue(load);
             this.SetCalcerLiteral(MinimumKey, false, load - limit);
         } else if (minimum != load - limit) {
-            previousValue.SetValue(minimum);
+            previousValue.SetValue(minimum + limit);
             this.SetCalcerLiteral(LoadKey, false, minimum + limit);
         }
         // This tests the minimum read at entry, not a value written above, so a negative entered
