@@ -124,6 +124,7 @@ internal sealed class BuildingRuleEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
         }
         catch
         {
+            success = false;
         }
         return success;
     }
