@@ -104,6 +104,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
         if (!SteelSectionTables.GetScaledFirstColumn(SectionKind.IBeam).Contains(size))
         {
             SetCalcerLiteral(InputLiteral, false, 10d);
+            size = 10d;
         }
         double width = SteelSectionTables.GetValue(SectionKind.IBeam, Axis.Width, size);
         double baseLevel = GetCalcerValue(BaseLiteral);
@@ -130,7 +131,7 @@ internal sealed class BuiltUpSection : EvaluatorBase
         {
             // With the total unchanged, a base that no longer equals total minus width counts as
             // the edit, and the total is rebuilt as base plus width.
-            totalHolder.StoreValue(baseLevel);
+            totalHolder.StoreValue(baseLevel + width);
             SetCalcerLiteral(TotalLiteral, false, baseLevel + width);
         }
         // This checks the base read at the start of this pass. A negative value is reported and
