@@ -33,7 +33,7 @@ internal sealed class CalcEntry : CalcerBase
             StringDecoder.GetString(995022571),
             StringDecoder.GetString(995022478),
             default((bool, byte, byte, byte, byte)?)),
-        typeof(ProviderOptions),
+        typeof(string),
         null,
         false,
         false);
