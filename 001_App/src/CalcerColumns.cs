@@ -13,9 +13,8 @@ internal sealed class CalcerColumns : EntityBase {
     internal CalcerColumns(AnnotationToolCommand command, double width, double height, BuildingLevel level)
         : base((CalcerNode)null, new CalcerSettings(), Array.Empty<ICalcerHost>()) {
         this.command = command;
-        // command.Levels must hold at least one entry; First() throws on an empty list. The
-        // initial name is always the first level, whatever level is passed in.
-        SetCalcerLiteral(ItemNameLiteral, false, command.Levels.First().ToString());
+        // The initial name is the level that is passed in.
+        SetCalcerLiteral(ItemNameLiteral, false, level.ToString());
         SetCalcerLiteral(WidthLiteral, false, width);
         SetCalcerLiteral(HeightLiteral, false, height);
     }
@@ -70,7 +69,7 @@ internal sealed class CalcerColumns : EntityBase {
     }
 
     /// <summary>
-    /// The choices come from CreateTargetList at call time, not from the Levels list used for the
+    /// The choices come from CreateTargetList at call time, not from the level passed in for the
     /// initial value, so the two can differ.
     /// </summary>
     internal CalcItem<string> BuildItemNames() {
