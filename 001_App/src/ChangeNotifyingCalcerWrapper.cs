@@ -162,7 +162,7 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
 
     bool Dialogs.ICalcerHost.IsSameHost(Dialogs.ICalcerHost b)
     {
-        return b.IsSameHost(b);
+        return ReferenceEquals(this, b) || this.inner.IsSameHost(b);
     }
 
     private static class SiteContainer
