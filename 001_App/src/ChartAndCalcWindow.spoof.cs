@@ -30,14 +30,15 @@ public static class BindingEvaluator
     }
 
     /// <summary>
-    /// Writes value through the same one-time binding onto the path, which only reaches the source
+    /// Writes value through a two-way binding onto the path, which only reaches the source
     /// if the binding pushes target changes back.
     /// </summary>
     internal static void SetBoundValue(object source, string path, object value)
     {
         Binding binding = (new Binding(path)
         {
-            Mode = BindingMode.OneTime,
+            Mode = BindingMode.TwoWay,
+            UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
             Source = source
         });
         BindingOperations.SetBinding(host, BindingHost.TargetProperty, binding);
