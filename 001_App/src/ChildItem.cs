@@ -15,8 +15,8 @@ internal sealed class ChildItem : NamedItem, System.IEquatable<ChildItem>
 
     public ChildItem(string key, string title, params NamedItem[] items)
     {
-        // Names from every item are taken before nulls are skipped below.
-        GetNames().UnionWith(items.SelectMany((NamedItem x) => x.GetNames()).ToArray());
+        // Names from every non-null item are taken before the children are added below.
+        GetNames().UnionWith(items.Where((NamedItem x) => x != null).SelectMany((NamedItem x) => x.GetNames()).ToArray());
         this.key = key;
         this.title = title;
         children = new System.Collections.Generic.List<NamedItem>();
