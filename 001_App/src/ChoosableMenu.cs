@@ -114,6 +114,7 @@ internal sealed class SpatialPoint
 
     public SpatialPoint(PointOwner owner, double x, double y, double z, BuildingLevel category, int level, object payload, FrameAnalysis start, FrameAnalysis end)
     {
+        Owner = owner;
         X = x;
         Y = y;
         Z = z;
