@@ -29,7 +29,7 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
         {
             unit = ((ArcSegmentValue)(dynamic)value).Unit;
         }
-        if (unit == LengthUnit.Alternate)
+        if (unit == LengthUnit.Alternate || unit == LengthUnit.Default)
         {
             // Overrides the unit to Default on top of the host values, so the area property is
             // read in default units even though the alternate setting is active.
@@ -66,7 +66,7 @@ internal sealed class CircleFeatureBuilder : FeatureBuilderBase
             return a;
         }
 
-        // Any unit other than Alternate yields no feature but still reports success.
+        // Any unit other than Alternate or Default yields no feature but still reports success.
         e = new ShapeResult[0];
         return a;
     }
