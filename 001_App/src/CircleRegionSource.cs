@@ -30,7 +30,7 @@ internal sealed class CircleRegionSource : SlabGenerator
         // returns false.
         bool success = true;
         if (!DA.TryGetValue2(diameterSource, out object dimRadius)) { success = false; }
-        double dia = (double)(dynamic)dimRadius;
+        double dia = dimRadius == null ? default(double) : (double)(dynamic)dimRadius;
         if (!DA.TryGetValue2(offsetSource, out object sectME)) { success = false; }
         OperatorKind secME = (dynamic)sectME;
         CalcerRecord n = null;
