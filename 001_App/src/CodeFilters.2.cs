@@ -1428,10 +1428,13 @@ internal sealed partial class CodeFilters
                     {
                         pointFilter.Point = regionFilter.Region.GetPoints().OrderBy(DelegateCache.Instance.NegatedZD).First();
                         Curve hitCurve = Loops.Where(pointFilter.HitsPoint).First();
-                        // First throws if a symmetric sketch has no joint. Sketches that span
-                        // stories are never given joints, so they must not reach this point.
-                        ExtrudedPath joint = Joints.Where(regionFilter.MatchesRegion).First();
-                        Materials.Add(new MaterialRecord(joint, hitCurve, regionFilter.Region));
+                        // Sketches that span stories are never given joints, so they add no
+                        // material.
+                        ExtrudedPath joint = Joints.Where(regionFilter.MatchesRegion).FirstOrDefault();
+                        if (joint != null)
+                        {
+                            Materials.Add(new MaterialRecord(joint, hitCurve, regionFilter.Region));
+                        }
                     }
                 }
                 if (includeDetails)
@@ -1552,7 +1555,7 @@ internal sealed partial class CodeFilters
                         }
                         else
                         {
-                            angle = rotations.Select(rotation => (rotation.Item2, Math.Abs(rotation.Item2))).OrderBy(DelegateCache.Instance.PairSecondOf).First().Item1;
+                            angle = byValue.First().Select(rotation => (rotation.Item2, Math.Abs(rotation.Item2))).OrderBy(DelegateCache.Instance.PairSecondOf).First().Item1;
                         }
                     }
                 }
@@ -1575,7 +1578,7 @@ internal sealed partial class CodeFilters
                 {
                     // The minimum height starts at 10000 and is lowered by every area's lowest
                     // point. If no areas exist it stays at 10000.
-                    minimumHeight = Math.Min(minimumHeight, state.candidates.SelectMany(candidate => candidate.Item1.GetPointList().Select(point => point.Z)).Min());
+                    minimumHeight = Math.Min(minimumHeight, state.candidates.SelectMany(candidate => candidate.Item1.GetPointList().Select(point => point.Z)).DefaultIfEmpty(minimumHeight).Min());
                     ConvertedValue areaMaterial = material;
                     if (CollectionHelpers.HasItems(state.candidates))
                     {
@@ -1670,12 +1673,13 @@ internal sealed partial class CodeFilters
                         double placedX = builder.ApplyConversions(placed, new QueryKey[] { PlacedItem.FourthKey });
                         double placedY = builder.ApplyConversions(placed, new QueryKey[] { PlacedItem.FifthKey });
                         double placedAngle = builder.ApplyConversions(placed, new QueryKey[] { PlacedItem.AngleKey });
-                        // The polar round trip returns deltaX and deltaY. For example, (3,4) gives
-                        // distance 5, and 5·cos and 5·sin give back 3 and 4.
+                        // The polar round trip turns deltaX and deltaY back by the section angle.
+                        // For example, at zero angle (3,4) gives distance 5, and 5·cos and 5·sin
+                        // give back 3 and 4.
                         double deltaX = placedX - shiftX;
                         double deltaY = placedY - shiftY;
                         double distance = Math.Sqrt(Math.Pow(deltaX, 2d) + Math.Pow(deltaY, 2d));
-                        double heading = Math.Atan2(deltaY, deltaX);
+                        double heading = Math.Atan2(deltaY, deltaX) - sectionRadians;
                         placed.SetCalcerLiteral(PlacedItem.FourthKey, false, (object)(distance * Math.Cos(heading)));
                         placed.SetCalcerLiteral(PlacedItem.FifthKey, false, (object)(distance * Math.Sin(heading)));
                         // Each placement is turned back by the section angle. Without pen sets a
