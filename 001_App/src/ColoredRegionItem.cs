@@ -99,8 +99,8 @@ internal sealed class ColoredRegionItem : EntityBase2
 			mesh.EntityData = Arguments[0];
 			mesh.EdgeStyle = Mesh.edgeStyleType.Sharp;
 
-            // The colour method is set to by-layer before the fill colour is assigned.
-            mesh.ColorMethod = colorMethodType.byLayer;
+            // The colour method is set to by-entity before the fill colour is assigned.
+            mesh.ColorMethod = colorMethodType.byEntity;
 			mesh.Color = color;
 
 			ents.Add(mesh);
