@@ -17,7 +17,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
         // Otherwise the two calculators are built and no literals are written.
         if (useDefaults) {
             // Whole numbers carry the d suffix so they box as double, not int. The count default
-            // of 3 below has no suffix and boxes as an int.
+            // of 3 below follows the same rule.
             SetCalcerLiteral(SelectColumn, false, (object)false);
             // The defaults follow the declaration order of the keys below, which differs from the
             // column order in ApplyOverrides.
@@ -30,7 +30,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
             SetCalcerLiteral(MarginColumn, false, (object)11.43);
             SetCalcerLiteral(PaddingColumn, false, (object)91.44);
             SetCalcerLiteral(SpacingColumn, false, (object)7.62);
-            SetCalcerLiteral(CountColumn, false, (object)3);
+            SetCalcerLiteral(CountColumn, false, (object)3d);
             // Colour, brush and font defaults are fresh value objects per table, so tables do not
             // share one instance.
             SetCalcerLiteral(ColorColumn, false, (object)new ColorValue(ColorMode.Default));
@@ -79,7 +79,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
     /// neighbouring sizes.
     /// </summary>
     internal static readonly TypedValueNode CountColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994692650)), StringDecoder.GetString(994692831), StringDecoder.GetString(994692831), StringDecoder.GetString(994692931)), AnnotationToolCommand.Literal, null, null);
-    internal static readonly CalcerKey ColorColumn = new CalcerKey(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994692839)), StringDecoder.GetString(994692760), StringDecoder.GetString(994692760), StringDecoder.GetString(994692931)), typeof(AxisWrapper), null, false, false);
+    internal static readonly CalcerKey ColorColumn = new CalcerKey(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994692839)), StringDecoder.GetString(994692760), StringDecoder.GetString(994692760), StringDecoder.GetString(994692931)), typeof(ColorValue), null, false, false);
     internal static readonly TypedValueNode OffsetColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693453)), StringDecoder.GetString(994693478), StringDecoder.GetString(994693478), StringDecoder.GetString(994824038)), AnnotationToolCommand.Literal, null, null);
     internal static readonly TypedValueNode AngleColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693382)), StringDecoder.GetString(994693435), StringDecoder.GetString(994693435), StringDecoder.GetString(994824038)), AnnotationToolCommand.Literal, null, null);
     internal static readonly TypedValueNode RangeColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693595)), StringDecoder.GetString(994693516), StringDecoder.GetString(994693516), StringDecoder.GetString(994824038)), AnnotationToolCommand.Literal, null, null);
@@ -163,7 +163,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
         return DoublePropertyItem.GetOrCreate(SpacingColumn, SpacingColumn, this, false, true, ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
     /// <summary>
-    /// Count is built as a double column although its default literal is an int.
+    /// Count is built as a double column, and its default literal is a double.
     /// </summary>
     internal DoublePropertyItem CreateCountColumn() {
         return DoublePropertyItem.GetOrCreate(CountColumn, CountColumn, this, false, true, ColumnMode.Stretch, true, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
