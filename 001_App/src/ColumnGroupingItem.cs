@@ -63,9 +63,12 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
     groupCount = Math.Max(groupCount, dictionary.Values.Distinct<int>().Count<int>());
     List<(double, List<(int, ColumnSection, double, string)>)> result = new List<(double, List<(int, ColumnSection, double, string)>)>();
     // Picks the enumerated grouping with the lowest total weight. First() throws if enumeration
-    // yields nothing, and a paused worker makes EnumerateGroupCandidates return null, which Select
-    // rejects with an exception.
-    List<(double, string, List<int>)> rev = this.EnumerateGroupCandidates(groupCount, overlaps, Count, summaries, worker, indent).Select<List<(double, string, List<int>)>, (List<(double, string, List<int>)>, double)>(DelegateCache.Selectors.SumWeights).OrderBy<(List<(double, string, List<int>)>, double), double>((Func<(List<(double, string, List<int>)>, double), double>) (item => item.Item2)).First<(List<(double, string, List<int>)>, double)>().Item1;
+    // yields nothing, and a paused worker makes EnumerateGroupCandidates return null, in which case
+    // null is returned here as well.
+    List<List<(double, string, List<int>)>> enumerated = this.EnumerateGroupCandidates(groupCount, overlaps, Count, summaries, worker, indent);
+    if (enumerated == null)
+      return (List<(double, List<(int, ColumnSection, double, string)>)>) null;
+    List<(double, string, List<int>)> rev = enumerated.Select<List<(double, string, List<int>)>, (List<(double, string, List<int>)>, double)>(DelegateCache.Selectors.SumWeights).OrderBy<(List<(double, string, List<int>)>, double), double>((Func<(List<(double, string, List<int>)>, double), double>) (item => item.Item2)).First<(List<(double, string, List<int>)>, double)>().Item1;
     ColumnDesignItem.IndexCursor cursor = new ColumnDesignItem.IndexCursor();
     for (cursor.TargetIndex = 0; cursor.TargetIndex < Count; ++cursor.TargetIndex)
     {
