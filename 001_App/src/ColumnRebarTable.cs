@@ -403,9 +403,9 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
             MessageBox.Show(StringDecoder.GetString(995067351));
             return;
         }
-        // The undo point depends on the count of rows that existed before the read, not on how
-        // many rows were added. If the table started empty, no undo point is recorded.
-        if (list.Count > 0)
+        // The undo point depends on the rows the table holds after the read, including any rows
+        // just added. If the table is still empty, no undo point is recorded.
+        if (Items.Any())
         {
             GetContext().AddUndoPoint(StringDecoder.GetString(994647980));
             GetContext().Refresh();
