@@ -297,7 +297,7 @@ class ComakeAxis : ToolBase
                 {
                     if (alllines.Count()>1)
                     {
-                        if (axisHolder.System is DimensionLayout seeaBeton)
+                        if (tsCash is DimensionLayout seeaBeton)
                         {
                             var p00X = ptcash.First().GetWidth();
                             var p00Y = ptcash.First().GetHeight();
@@ -328,7 +328,7 @@ class ComakeAxis : ToolBase
                         }
                         else
                         {
-                            if (axisHolder.System is ArcModel seebDb)
+                            if (tsCash is ArcModel seebDb)
                             {
 
                                 // The first analysis supplies the context for reading the grid's
