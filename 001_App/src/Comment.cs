@@ -211,7 +211,7 @@ internal sealed partial class Comment : Assignment
 		}
 		// Built the same way as the array text: the offset, then the maximum, then the minimum.
 		string bindingText = string.Empty;
-		foreach (object node in SecondSeries.Children)
+		foreach (object node in FourthSeries.Children)
 		{
 			ConcreteBinding binding = node as ConcreteBinding;
 			if (binding != null)
