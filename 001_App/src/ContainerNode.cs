@@ -183,7 +183,7 @@ internal class ContainerNode : RenderOptions, IInfoProvider
         TextStyleCalcer style = ((TextStyleCalcer)this.GetValue(RenderOptions.StyleKey));
         // Field order is label, item count, numbered, show number, new page, numbering type as an
         // int, custom text, style values.
-        return (label, itemCount, numbered, showNumber, newPage, (Int32)numberingType, customText, (style.ReadStyleValues()));
+        return (label, itemCount, numbered, showNumber, newPage, (Int32)numberingType, customText, (style != null ? style.ReadStyleValues() : default(ValueTuple<System.String, System.String, System.String, System.Double, System.Boolean, System.Boolean, Aspose.Words.ParagraphAlignment>)));
     }
     
     internal override double Render(ReportBuilder builder, String prefix, bool applyPrefix, BuildContext context, RenderOptions target = null, Int32 level = 0)
