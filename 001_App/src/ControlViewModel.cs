@@ -136,8 +136,8 @@ sealed class CompositeFormula : NamedObject
 
         string MResult = string.Empty;
 
-        // When both the second and third parts are null, the final branch is taken and calls
-        // GetDisplayName on the null parts.
+        // When both the second and third parts are null, the final branch is taken and skips
+        // the null parts.
         if (_BelowDistance != null && _GridSystem == null)
         {
             MResult += StringDecoder.GetString(994821351);
@@ -161,8 +161,8 @@ sealed class CompositeFormula : NamedObject
             MResult += StringDecoder.GetString(994821294);
             MResult += StringDecoder.GetString(994830606);
             MResult += _AboveDistance.GetDisplayName();
-            MResult += _BelowDistance.GetDisplayName();
-            MResult += _GridSystem.GetDisplayName();
+            MResult += _BelowDistance?.GetDisplayName();
+            MResult += _GridSystem?.GetDisplayName();
             MResult += StringDecoder.GetString(994821310);
             MResult += StringDecoder.GetString(994830606);
         }
