@@ -28,13 +28,9 @@ internal sealed class CoordinateTriple : IEquatable<CoordinateTriple> {
         return Math.Abs(a - b) < tolerance;
     }
     public override int GetHashCode() {
-        var X = Math.Round((double)this.X, 6);
-        var Y = Math.Round((double)this.X, 6);
-        var Z = Math.Round((double)this.X, 6);
-        var hashCode = 1478668504 + X.GetHashCode();
-        hashCode = hashCode * -1521134295 + Y.GetHashCode();
-        hashCode = hashCode * -1521134295 + Z.GetHashCode();
-        return hashCode;
+        // Equality uses a tolerance, so points that compare equal can have any coordinates
+        // within it; only a constant hash agrees with Equals for every such pair.
+        return 1478668504;
     }
     public static bool operator ==(CoordinateTriple left, CoordinateTriple right) {
         // EqualityComparer handles nulls first, so two nulls are equal and one null is unequal,
