@@ -48,6 +48,11 @@ namespace DBSelections
 
 		private void btn_New_Click_Show(object sender, RoutedEventArgs e)
 		{
+			if (masterObject == null)
+			{
+				return;
+			}
+
 			PropertyDialog dialog = new PropertyDialog(null, masterObject.acrn(), propertyData, true, null, string.Empty, null, true);
 			DialogShow(dialog, PrilaFens.WinMain.winMainThis, StringTable.chi(-1281231353) + propertyData.Title);
 		} // btn_New_Click_Show
