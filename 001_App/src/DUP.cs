@@ -61,10 +61,28 @@ internal sealed class GroupedItemsView : BindableBase, Dialogs.DUPIVEC
             return (GroupedItemsView)wr.Target;
         }
 
+        RemoveDeadEntries();
+
         GroupedItemsView cmd = new GroupedItemsView(uiobj, data, p1, p2, p3, annot, track, source, hasItems, viewMode, p5, align, cmds);
         // A new view overwrites any stale or purged entry for the same uiobj.
         _drawingCommandDict[uiobj] = new WeakReference(cmd, false);
         return cmd;
+    }
+
+    private static void RemoveDeadEntries()
+    {
+        List<object> dead = new List<object>();
+        foreach (KeyValuePair<object, WeakReference> entry in _drawingCommandDict)
+        {
+            if (!entry.Value.IsAlive)
+            {
+                dead.Add(entry.Key);
+            }
+        }
+        foreach (object key in dead)
+        {
+            _drawingCommandDict.Remove(key);
+        }
     }
 
     // 显式接口实现 (隐藏内部 API)
