@@ -116,11 +116,16 @@ internal partial class ConvertedValue : OperatorKind
     }
 
     /// <summary>
-    /// Both fixed flags keep their default false here, so an instance built this way gets editable
-    /// header and value controls.
+    /// Both fixed flags are taken from the source when it is a ConvertedValue. Otherwise they keep
+    /// their default false, so an instance built this way gets editable header and value controls.
     /// </summary>
     internal ConvertedValue(CalcerNode parent, AnnotationToolCommand command, string name, CalcerBase source) : base(parent, command, name, source)
     {
+        if(source is ConvertedValue other)
+        {
+            headerFixed = other.headerFixed;
+            valueFixed = other.valueFixed;
+        }
     }
 
     internal CalcerTypeCodeValue GetPrimaryItem()
