@@ -197,9 +197,9 @@ return CommandResult.Done;
 }
 if (command.GetCommand() == CommonCommandsDa.RightClick || command.GetCommand() == CommonCommandsDa.Ok || command.GetCommand() == CommonCommandsDa.Cancel)
 {
-// With a first point pending, Ok, Cancel and right-click all restore the snapshot taken at tool
-// start.
-nrt().aubs(nrp);
+// With a first point pending, Cancel restores the snapshot taken at tool start; Ok and right-click
+// restore the state after the last created element.
+nrt().aubs(command.GetCommand() == CommonCommandsDa.Cancel ? nrp : nrq);
 command.SetEnabled(true);
 return CommandResult.Done;
 }
