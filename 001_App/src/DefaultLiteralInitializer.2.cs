@@ -231,6 +231,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 		}
 		// All existing rows go through UpdateWithRollback before the model is read.
 		this.UpdateWithRollback(list);
+		int createdCount = 0;
 		bool flag = WinMain.IsConnectedEtabs;
 		if (flag)
 		{
@@ -307,6 +308,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 						newRow.SetCalcerLiteral(BarItem.IsVisibleColumn, false, true);
 						newRow.SetCalcerLiteral(BarItem.LowerRebarNumberColumn, false, true);
 						newRow.SetCalcerLiteral(BarItem.DifferentCornerBarColumn, false, flag3);
+						createdCount++;
 					}
 				}
 			}
@@ -323,9 +325,9 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 			MessageBox.Show(StringDecoder.GetString(995067351));
 			return;
 		}
-		// The count is of rows that existed before the read, so a table that started empty records
-		// no change here.
-		bool flag6 = list.Count > 0;
+		// A change is recorded when rows existed before the read or new rows were created from
+		// the model.
+		bool flag6 = list.Count > 0 || createdCount > 0;
 		if (flag6)
 		{
 			base.GetDocument().RecordChange(StringDecoder.GetString(994647980));
