@@ -63,7 +63,9 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 
         // Among all complete groupings that survive pruning, the one with the lowest summed group
         // score is taken; First throws if none survive.
-        var selectionList = BuildCandidateGroups(minOpen, testingMatrix, totalCount, removeDuplicate, worker, itterationThreshold).OrderBy(i => i.Sum(j => j.Item1)).First();
+        var candidateGroups = BuildCandidateGroups(minOpen, testingMatrix, totalCount, removeDuplicate, worker, itterationThreshold);
+        if (candidateGroups == null) { return ItterateList; }
+        var selectionList = candidateGroups.OrderBy(i => i.Sum(j => j.Item1)).First();
 
         for (int i = 0; i < totalCount; i++)
         {
@@ -107,7 +109,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                     if (!worker.ReportIndentedMessage(string.Empty, itterationThreshold, true))
                     {
                         // Returning null stops the whole search when the worker reports
-                        // cancellation; SelectClusterGroups then fails on the null.
+                        // cancellation; SelectClusterGroups then returns an empty list.
                         return null;
                     }
                     // seting the best option
