@@ -999,5 +999,6 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         AddEditor(CreateNoteLabel());
         AddEditor(CreateFreezeHeaderLabel());
         AddEditor(CreateLockedLabel());
+        AddEditor(CreateHiddenLabel());
     }
 }
