@@ -536,9 +536,9 @@ internal sealed partial class DefaultScaleState : ScaleStateBase
 						sideRow[StringDecoder.GetString(995073976)] = string.Empty;
 						sideRow[StringDecoder.GetString(995073611)] = lengthValues[side].ToString();
 					}
-					// The cover cell is left empty when the rounded cover plus tie radius is
-					// exactly zero.
-					sideRow[StringDecoder.GetString(995073626)] = coverValue != 0.0 ? RoundScaled(coverValue).ToString() : string.Empty;
+					// The cover cell is left empty when there is no cover section or the rounded
+					// cover plus tie radius is exactly zero.
+					sideRow[StringDecoder.GetString(995073626)] = cover >= 0.0 && coverValue != 0.0 ? RoundScaled(coverValue).ToString() : string.Empty;
 				}
 				for (int corner = 1; corner <= 4; corner++)
 				{
