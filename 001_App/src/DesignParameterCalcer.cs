@@ -60,10 +60,10 @@ internal sealed partial class DesignParameterCalcer : DualSectionLayer
         SetCalcerLiteral(ReductionSettingC, false, (object)0.75);
         SetCalcerLiteral(ReductionSettingD, false, (object)0.6);
         SetCalcerLiteral(DecaySetting, false, (object)0.8);
-        // 72 and 33 are int literals, so they are stored as boxed ints, while the other numeric
-        // settings hold boxed doubles. RefreshDefaults writes the same two ints.
-        SetCalcerLiteral(LiteralSettingA, false, (object)72);
-        SetCalcerLiteral(LiteralSettingB, false, (object)33);
+        // 72 and 33 are double literals, so they are stored as boxed doubles, like the other numeric
+        // settings. RefreshDefaults writes the same two doubles.
+        SetCalcerLiteral(LiteralSettingA, false, (object)72.0);
+        SetCalcerLiteral(LiteralSettingB, false, (object)33.0);
         SetCalcerLiteral(RatioSettingA, false, (object)0.06);
         SetCalcerLiteral(RatioSettingB, false, (object)0.04);
         SetCalcerLiteral(RatioSettingC, false, (object)0.04);
@@ -152,10 +152,10 @@ internal sealed partial class DesignParameterCalcer : DualSectionLayer
       // set true. LiteralSettingB is written even if only LiteralSettingA is present.
       if (!literalDefaultsApplied && ContainsItem(LiteralSettingA))
       {
-        // These values must match the constructor's defaults and stay int literals, as they are
+        // These values must match the constructor's defaults and stay double literals, as they are
         // there.
-        SetCalcerLiteral(LiteralSettingA, false, (object)72);
-        SetCalcerLiteral(LiteralSettingB, false, (object)33);
+        SetCalcerLiteral(LiteralSettingA, false, (object)72.0);
+        SetCalcerLiteral(LiteralSettingB, false, (object)33.0);
         literalDefaultsApplied = true;
       }
     }
