@@ -30,31 +30,31 @@ namespace Dialogs
             System.Collections.Generic.List<IBeamSpec> segments = new System.Collections.Generic.List<IBeamSpec>();
             if (!host.TryGetValue2(NamedItem3.CalcValueKey, out System.Object
                 styleValue
-            )) ok = false; OperatorKind lineStyle = (dynamic)styleValue;
+            )) ok = false; OperatorKind lineStyle = (dynamic)(styleValue ?? default(OperatorKind));
             if (!host.TryGetValue2(ShapeParameters.SpanLimit, out System.Object
                 heightValue
-            )) ok = false; System.Double height = (dynamic)heightValue;
+            )) ok = false; System.Double height = (dynamic)(heightValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.MinClearance, out System.Object
                 topWidthValue
-            )) ok = false; System.Double topWidth = (dynamic)topWidthValue;
+            )) ok = false; System.Double topWidth = (dynamic)(topWidthValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.ClearanceLeft, out System.Object
                 bottomWidthValue
-            )) ok = false; System.Double bottomWidth = (dynamic)bottomWidthValue;
+            )) ok = false; System.Double bottomWidth = (dynamic)(bottomWidthValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.ReductionFactor, out System.Object
                 topThicknessValue
-            )) ok = false; System.Double topThickness = (dynamic)topThicknessValue;
+            )) ok = false; System.Double topThickness = (dynamic)(topThicknessValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.SafetyFactor, out System.Object
                 bottomThicknessValue
-            )) ok = false; System.Double bottomThickness = (dynamic)bottomThicknessValue;
+            )) ok = false; System.Double bottomThickness = (dynamic)(bottomThicknessValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.LoadFactor, out System.Object
                 webThicknessValue
-            )) ok = false; System.Double webThickness = (dynamic)webThicknessValue;
+            )) ok = false; System.Double webThickness = (dynamic)(webThicknessValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.Spacing, out System.Object
                 countValue
-            )) ok = false; System.Double count = (dynamic)countValue;
+            )) ok = false; System.Double count = (dynamic)(countValue ?? default(System.Double));
             if (!host.TryGetValue2(ShapeParameters.ClearanceRight, out System.Object
                 trailValue
-            )) ok = false; System.Double trailLength = (dynamic)trailValue;
+            )) ok = false; System.Double trailLength = (dynamic)(trailValue ?? default(System.Double));
             System.Double step = 10; System.Double pitch = 10;
             // The count is compared as a double, so a count of zero or less adds no sections and
             // yields an empty array.
