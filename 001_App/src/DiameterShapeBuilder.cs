@@ -42,13 +42,17 @@ internal sealed class DiameterShapeBuilder : ShapeBuilderBase {
                 return false;
             }
             // Diameter comes from the circle area formula: an area of 314.16 gives sqrt(314.16 * 4
-            // / pi) = 20. If no item matches the name, FirstOrDefault yields null before GetArea
-            // is called.
-            double area = System.Linq.Enumerable.Where((IEnumerable<NamedItem2>)items, item => item.Name == StringDecoder.GetString(994819526)).FirstOrDefault().GetArea();
-            // A missing dimension only clears the success flag; the section is still built from
-            // dimensionValue.
+            // / pi) = 20. If no item matches the name, an empty result and false are returned.
+            NamedItem2 matched = System.Linq.Enumerable.Where((IEnumerable<NamedItem2>)items, item => item.Name == StringDecoder.GetString(994819526)).FirstOrDefault();
+            if(matched == null) {
+                results = new ShapeResult[] { };
+                return false;
+            }
+            double area = matched.GetArea();
+            // A missing dimension yields an empty result and false.
             if(!host.TryGetValue2(NamedItem3.Units, out dynamic dimensionValue)) {
-                success = false;
+                results = new ShapeResult[] { };
+                return false;
             }
 
             Dimension dimension = dimensionValue;
