@@ -81,6 +81,7 @@ internal sealed class DimensionOperation : EntityBase2
 
         return c != null &&
             z == c.z &&
+            memberAxis == c.memberAxis &&
             defaultTextScale == c.defaultTextScale &&
             AnnotationToolCommand.AreEqual2D(pointX, c.pointX, 0.0000001) &&
             AnnotationToolCommand.AreEqual2D(pointY, c.pointY, 0.0000001);
