@@ -67,9 +67,9 @@ internal sealed class DimensionedLines : EntityBase2
 				{
 					offsetX = -offsetX; offsetY = -offsetY;
 				}
-				// The two ends are offset in opposite directions, so the offset line crosses the
-				// dimensioned line rather than running parallel to it.
-				Line offsetLine = new Line(new Point3D(offsetX + pointChain.hpr[0].X, offsetY + pointChain.hpr[0].Y, elevation + 50), new Point3D(-offsetX + pointChain.hpr[1].X, -offsetY + pointChain.hpr[1].Y, elevation + 50));
+				// Both ends are offset in the same direction, so the offset line runs parallel to the
+				// dimensioned line.
+				Line offsetLine = new Line(new Point3D(offsetX + pointChain.hpr[0].X, offsetY + pointChain.hpr[0].Y, elevation + 50), new Point3D(offsetX + pointChain.hpr[1].X, offsetY + pointChain.hpr[1].Y, elevation + 50));
 				// Highlighted geometry carries no entity data, so it is not tied back to its owner
 				// when picked.
 				if (!isHighlighted)
