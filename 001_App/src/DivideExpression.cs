@@ -25,8 +25,13 @@ internal sealed class DivideExpression : AggregatorBase
             ok = false;
         }
 
-        // The division runs even when an operand failed, so it may throw or divide a default
-        // value; operator choice happens at run time from the values' actual types.
+        // The division runs only when both operands succeeded; operator choice happens at
+        // run time from the values' actual types.
+        if (!ok)
+        {
+            result = null;
+            return false;
+        }
         result = (dynamic)left / (dynamic)right;
         return ok;
     }
