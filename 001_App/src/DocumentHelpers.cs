@@ -259,11 +259,11 @@ internal sealed class DocumentHelpers
                 b.Write(text);
                 ApplyAlignment(b, s, x);
                 num++;
-                // Lines after splitting are joined with a form-feed character rather than a
-                // paragraph break, so three lines give two "\f" separators and no trailing one.
+                // Lines after splitting are joined with a line-break character rather than a
+                // paragraph break, so three lines give two line breaks and no trailing one.
                 if (array.Length > 1 && num < array.Length)
                 {
-                    b.Write("\f");
+                    b.Write(ControlChar.LineBreak);
 
                 }
             }

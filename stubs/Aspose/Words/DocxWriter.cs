@@ -152,16 +152,17 @@ namespace Aspose.Words
             return result;
         }
 
-        // A form feed is a page break; inside a table cell it is written as a line break.
+        // A form feed is a page break, a vertical tab a line break; inside a table cell both are
+        // written as a line break.
         private static W.Run Run(Run run, bool inCell)
         {
             var result = new W.Run(RunProperties(run.Font));
-            string[] parts = run.Text.Split('\f');
-            for (int i = 0; i < parts.Length; i++)
+            string[] parts = run.Text.Split('\f', '\v');
+            for (int i = 0, at = 0; i < parts.Length; at += parts[i].Length + 1, i++)
             {
                 if (i > 0)
                 {
-                    result.Append(inCell ? new W.Break() : new W.Break { Type = W.BreakValues.Page });
+                    result.Append(inCell || run.Text[at - 1] == '\v' ? new W.Break() : new W.Break { Type = W.BreakValues.Page });
                 }
                 if (parts[i].Length > 0)
                 {

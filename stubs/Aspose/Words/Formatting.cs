@@ -10,6 +10,12 @@ namespace Aspose.Words
 
     public enum BreakType { PageBreak }
 
+    /// <summary>The characters that stand for breaks in a run's text.</summary>
+    public static class ControlChar
+    {
+        public const string LineBreak = "\v";
+    }
+
     public enum SaveFormat { Docx, Pdf, Jpeg }
 
     public enum PaperSize { A3, A4 }

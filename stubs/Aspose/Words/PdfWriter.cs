@@ -153,7 +153,7 @@ namespace Aspose.Words
         }
 
         // Splits the paragraph into words and pictures and fills lines of the given width. A form
-        // feed starts a new page in the body and a new line in a cell.
+        // feed starts a new page in the body and a new line in a cell; a vertical tab a new line.
         private List<Line> Layout(Paragraph paragraph, double width, bool allowPageBreak)
         {
             var lines = new List<Line>();
@@ -194,12 +194,12 @@ namespace Aspose.Words
                 var xfont = new XFont(font.Name, font.Size > 0 ? font.Size : 12, font.Bold ? XFontStyleEx.Bold : XFontStyleEx.Regular);
                 XBrush brush = new XSolidBrush(font.Color.IsEmpty ? XColors.Black : XColor.FromArgb(font.Color.ToArgb()));
                 emptyHeight = xfont.Size * 1.2;
-                string[] pages = text.Split('\f');
-                for (int i = 0; i < pages.Length; i++)
+                string[] pages = text.Split('\f', '\v');
+                for (int i = 0, at = 0; i < pages.Length; at += pages[i].Length + 1, i++)
                 {
                     if (i > 0)
                     {
-                        Close(allowPageBreak);
+                        Close(allowPageBreak && text[at - 1] == '\f');
                     }
                     foreach (string word in System.Text.RegularExpressions.Regex.Split(pages[i], "( )").Where(w => w.Length > 0))
                     {
