@@ -148,7 +148,11 @@ internal sealed partial class DynamicValue : StructuralMember
                 // Styles are cached per style object in the model. On a hit, StartCap becomes the
                 // cached instance and the factor queries are skipped. On a miss, all ten factors
                 // are read and stored, so later members with the same style reuse them.
-                if (startStyle != null && !analysis.Model.stylesByKey.TryGetValue(startStyle, out StartCap))
+                if (startStyle != null && analysis.Model.stylesByKey.TryGetValue(startStyle, out var cachedStart))
+                {
+                    StartCap = cachedStart;
+                }
+                else if (startStyle != null)
                 {
                     StartCap.FactorD = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.MassFactor });
                     StartCap.FactorF = EvaluateQuery(startStyle, new CalcerKey[] { DynamicResult24.StiffnessFactor });
@@ -163,7 +167,11 @@ internal sealed partial class DynamicValue : StructuralMember
                     analysis.Model.stylesByKey[startStyle] = StartCap;
                 }
                 DynamicResult24 endStyle = EvaluateQuery(source, new CalcerKey[] { EntityRelation.UseRawDesign });
-                if (endStyle != null && !analysis.Model.stylesByKey.TryGetValue(endStyle, out EndCap))
+                if (endStyle != null && analysis.Model.stylesByKey.TryGetValue(endStyle, out var cachedEnd))
+                {
+                    EndCap = cachedEnd;
+                }
+                else if (endStyle != null)
                 {
                     EndCap.FactorD = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.MassFactor });
                     EndCap.FactorF = EvaluateQuery(endStyle, new CalcerKey[] { DynamicResult24.StiffnessFactor });
