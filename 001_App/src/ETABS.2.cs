@@ -348,8 +348,8 @@ internal sealed class PolylineGeometryCalcer : GeometryCalcerBase {
 
         OperatorKind operatorKind;
 
-        // Starts true and only ever drops to false. Every read below is still attempted after an
-        // earlier one fails.
+        // Starts true and only ever drops to false. A failed read ends the evaluation with an
+        // empty result.
         bool success = true;
         segments = new System.Collections.Generic.List<
             SegmentDimension>();
@@ -362,6 +362,8 @@ internal sealed class PolylineGeometryCalcer : GeometryCalcerBase {
 
         if (!host.TryGetValue2(PlateSection.CentroidPoint, out stateValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
 
         state = (dynamic)stateValue;
@@ -369,6 +371,8 @@ internal sealed class PolylineGeometryCalcer : GeometryCalcerBase {
 
         if (!host.TryGetValue2(PlateSection.Depth, out depthValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
 
         depth = (dynamic)depthValue;
@@ -377,6 +381,8 @@ internal sealed class PolylineGeometryCalcer : GeometryCalcerBase {
 
         if (!host.TryGetValue2(NamedItem3.CalcValueKey, out groupValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
 
         operatorKind = (dynamic)groupValue;
@@ -385,6 +391,8 @@ internal sealed class PolylineGeometryCalcer : GeometryCalcerBase {
 
         if (!host.TryGetValue2(PlateSection.IsVisible, out visibleValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
 
         isVisible = (dynamic)visibleValue;
