@@ -46,6 +46,8 @@ internal sealed class PointSelectStep : UserIntegrator
         if (!dataIn.TryGetValue2(PointSeriesNode.CountDescriptor, out count))
         {
             found = false;
+            dataOut = null;
+            return found;
         }
 
         Point2D[] points = StartLevel_.GetPoints2();
