@@ -123,8 +123,10 @@ internal sealed class ElementCommandHandler : ToolBase
                     // so an unmatched element aborts the whole Ok run partway through.
                     var baa = PrilaFens.WinMain.MBuilding.ujj().Where(f => (object)f.Spec.GetOwnerNode() == (object)ba1).First();
                     // The hatch is found by reference identity with the element; FirstOrDefault
-                    // returns null when none matches, and p is dereferenced below without a check.
+                    // returns null when none matches, and such an element is skipped.
                     var p = baa.GetElements().Where(w => (object)w.GetPrimaryKey() == (object)item).FirstOrDefault() as HatchFill;
+                    if (p is null)
+                        continue;
                     BoundaryOwner css = (BoundaryOwner)baa.ResolveCached(item, new[] { IKindedElement.LabelLiteral });
                     Contour ax = (Contour)baa.ResolveCached(item, new[] { ProfileKey.IdentityLiteral });
                     double j = (double)baa.ResolveCached(item, new[] { FoundationElement.ajgz });
