@@ -61,7 +61,7 @@ internal sealed class ElementTag : ICalcerMetadata, IComparable, ItemId
             case StructureKind.StripFoundationA:
                 return LanguageResolver.GetTitle(new CalcerDescriptor(BuildIdentity(), "Strip Foundation A", string.Empty, string.Empty, null));
             case StructureKind.StripFoundationB:
-                return LanguageResolver.GetTitle(new CalcerDescriptor(BuildIdentity(), "Strip Foundation A", string.Empty, string.Empty, null));
+                return LanguageResolver.GetTitle(new CalcerDescriptor(BuildIdentity(), "Strip Foundation B", string.Empty, string.Empty, null));
             case StructureKind.Pile:
                 return LanguageResolver.GetTitle(new CalcerDescriptor(BuildIdentity(), "Pile", string.Empty, string.Empty, null));
             case StructureKind.BasePlate:
