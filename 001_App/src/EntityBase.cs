@@ -129,7 +129,7 @@ internal partial class EntityBase : CalcerKeys2
 
     protected bool ContainsChild(Dialogs.ICalcerHost host)
     {
-        return Children.RemoveValue(host);
+        return System.Linq.Enumerable.Contains(Children, host);
     }
 
     internal override void BuildLookup()
@@ -154,7 +154,7 @@ internal partial class EntityBase : CalcerKeys2
                             owned.GetOwner(), true);
                         // An evaluated property already registered is skipped, so the first child
                         // to supply it wins.
-                        if (!PropertiesByCalcer.ContainsValue(evaluated))
+                        if (!PropertiesByCalcer.ContainsKey(owned.GetCalcer()))
                         {
                             if (property is AlignmentProperty aligned)
                             {
