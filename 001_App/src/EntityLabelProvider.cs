@@ -131,15 +131,15 @@ internal sealed class EntityLabelProvider : EntityBase2
                 labelContent += str;
             }
 
-        // The label needs both text and at least one highlighted entity, because Average throws on
+        // The label needs both text and at least one highlighted vertex, because Average throws on
         // an empty sequence.
         if ((result.Item3 != null)
             && (result.Item3.Length > 0) &&
-            (highLights[0].Any()))
+            (highLights[0].Any(p => p.Vertices != null && p.Vertices.Any())))
         {
             // Centre is the mean over all vertices, not over entities: one entity with 4 vertices
             // at X=0 and one with 2 at X=6 give refX=2. Entities with null Vertices add nothing,
-            // and if every entity has none, Average throws.
+            // and the condition above ensures at least one vertex exists.
             var refX = highLights[0].SelectMany(p =>
             {
                 if (p.Vertices == null)
