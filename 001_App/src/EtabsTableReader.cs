@@ -34,7 +34,7 @@ internal sealed class EtabsTableReader : TableReaderBase {
 
         if (!host.TryGetValue2(ItemKeys.Items, out dynamic items))
             complete = false;
-        IList itemList = items;
+        IList itemList = items ?? new ArrayList();
 
         var rows = new List<IEnumerable<(string, object[])>>();
         var names = new List<string> { headerText };
@@ -50,7 +50,7 @@ internal sealed class EtabsTableReader : TableReaderBase {
                 count = 0;
             }
         }
-        if (names.Count > 0)
+        if (count > 0)
             rows.Add(new[] { (StringDecoder.GetString(995059225), names.Cast<object>().ToArray()) });
 
         result = rows;
