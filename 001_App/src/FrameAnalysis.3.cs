@@ -119,7 +119,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                 var @for = azfy * s;
                 // Centroid of a trapezoid of end intensities dgt and @for, as a fraction of the
                 // span from 'on'. Example: dgt=1, @for=2 over 0..1 gives 1/3*(1+4)/3 = 0.556.
-                var @get = (@set - on) / 3D * (dgt + 2 * @for) / (dgt + @for);
+                var @get = (dgt + @for) == 0 ? (@set - on) / 2D : (@set - on) / 3D * (dgt + 2 * @for) / (dgt + @for);
                 // The trapezoid resultant (dgt+@for)/2 is split lever-rule style: the start point
                 // takes the far share 1-centroid, the end point the near share.
                 @is.Add(new(on, (dgt + @for) / 2 * NormalizedShare(true, on + @get, (1 - on - @get), 1)));
@@ -134,9 +134,9 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     var @or = 0D; var tol = da[0].Item1; var azfz = ms.Length * (da[0].Item1 - 0);
                     var iid = azfz * r;
                     var ind = azfz * (r + (s - r) * da[0].Item1);
-                    var @int = (tol - @or) / 3D * (iid + 2 * ind) / (iid + ind);
-                    @is.Add(new(@or, (iid + ind) / 2 * NormalizedShare(true, @or + @int, (1 - @or - @int), 1)));
-                    @is.Add(new(tol, (iid + ind) / 2 * NormalizedShare(false, @or + @int, (1 - @or - @int), 1)));
+                    var @int = (iid + ind) == 0 ? (tol - @or) / 2D : (tol - @or) / 3D * (iid + 2 * ind) / (iid + ind);
+                    @is.Add(new(@or, (iid + ind) / 2 * NormalizedShare(true, @int, (tol - @or - @int), tol - @or)));
+                    @is.Add(new(tol, (iid + ind) / 2 * NormalizedShare(false, @int, (tol - @or - @int), tol - @or)));
                 }
                 for (int @in = 0; @in < da.Count(); @in++)
                 {
@@ -151,9 +151,9 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                         // Uncovered gap between two supported stretches. Intensities at both ends
                         // are interpolated linearly from r at 0 to s at 1 along the segment.
                         var pp = da[@in].Item2; var @try = xx; var azga = ms.Length * (xx - da[@in].Item2); var leg = azga * (r + (s - r) * da[@in].Item2); var let = azga * (r + (s - r) * xx);
-                        var @new = (@try - pp) / 3D * (leg + 2 * let) / (leg + let);
-                        @is.Add(new(pp, (leg + let) / 2 * NormalizedShare(true, pp + @new, (1 - pp - @new), 1)));
-                        @is.Add(new(@try, (leg + let) / 2 * NormalizedShare(false, pp + @new, (1 - pp - @new), 1)));
+                        var @new = (leg + let) == 0 ? (@try - pp) / 2D : (@try - pp) / 3D * (leg + 2 * let) / (leg + let);
+                        @is.Add(new(pp, (leg + let) / 2 * NormalizedShare(true, @new, (@try - pp - @new), @try - pp)));
+                        @is.Add(new(@try, (leg + let) / 2 * NormalizedShare(false, @new, (@try - pp - @new), @try - pp)));
                     }
                 }
             }
@@ -184,7 +184,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
     }
 
     /// <summary>
-    /// Returns i/m when b is true, otherwise e/m. Callers pass m=1, so the share is just i or e.
+    /// Returns i/m when b is true, otherwise e/m. With m=1 the share is just i or e.
     /// </summary>
     private double NormalizedShare(bool b, double e, double i, double m)
     {
@@ -259,8 +259,8 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         for (int m = 0; m < p.Count - 1; m++)
         {
             bool id = m == 0;
-            // m never reaches p.Count-1 inside this loop, so this is always false.
-            bool @if = m == p.Count - 1;
+            // True for the last strip, whose far chord is p[p.Count-1].
+            bool @if = m == p.Count - 2;
             List<(bool, Point2D)> r = new List<(bool, Point2D)>();
             if (p[m].Length == 1)
             {
