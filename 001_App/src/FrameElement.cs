@@ -641,7 +641,7 @@ internal sealed class FrameElement : SolverBase
                                 globalF[11, i] += (local2.Item2 - local2.Item4 * offsetJ);
                             }
 
-                            var local3 = PartialLoadEndForces(FThree, F2Three, x1, xj, Length);
+                            var local3 = PartialLoadEndForces(FThree, F2Three, x1 - offsetI, xj - offsetI, Length - offsetI - offsetJ);
                             globalF[2, i] += local3.Item3;
                             globalF[8, i] += local3.Item4;
                             if (!zeroStiffness)
@@ -710,6 +710,7 @@ internal sealed class FrameElement : SolverBase
                 if (startFraction != 0 && pos == startFraction) continue;
                 if (pos < startFraction || pos > endFraction) continue;
 
+                double relPos = (load.Item7 - startFraction) / (endFraction - startFraction);
                 var dir = PointLoadDirection(load.Item4.ToLower());
                 var caseName = load.Item2.GetName();
 
@@ -726,10 +727,10 @@ internal sealed class FrameElement : SolverBase
 
                         // A point load on a rigid offset goes fully to that end node with moment
                         // force × arm.
-                        if (load.Item7 <= clearStart)
+                        if (relPos <= clearStart)
                         {
                             globalF[1, i] += FTwo;
-                            var arm = load.Item7 * Length;
+                            var arm = relPos * Length;
                             if (!zeroStiffness)
                             {
                                 globalF[5, i] += FTwo * arm;
@@ -740,10 +741,10 @@ internal sealed class FrameElement : SolverBase
                                 globalF[4, i] += -FThree * arm;
                             }
                         }
-                        else if (load.Item7 >= clearEnd)
+                        else if (relPos >= clearEnd)
                         {
                             globalF[7, i] += FTwo;
-                            var arm = Length - load.Item7 * Length;
+                            var arm = Length - relPos * Length;
                             if (!zeroStiffness)
                             {
                                 globalF[11, i] += -FTwo * arm;
@@ -756,7 +757,7 @@ internal sealed class FrameElement : SolverBase
                         }
                         else
                         {
-                            var a = load.Item7 * Length - offsetI;
+                            var a = relPos * Length - offsetI;
                             var b = Length - a - offsetI - offsetJ;
                             var l = a + b;
                             // Hermite shape values for a point load at a from the face on clear
