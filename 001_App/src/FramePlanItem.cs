@@ -1323,7 +1323,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                         // The lower piece keeps only the start releases and the upper piece only
                         // the end releases, so the releases stay at the true member ends and not
                         // at the inner split node.
-                        FrameElement lower = new FrameElement(resolution, sweepTolerance, wallThickness, reserveY, eccentricity, beamSpacing, columnSpacing, stiffness, lowerStart, lowerEnd, RotationAngle, this, startOffset, 0d, segmentStart, splitAt, startReleases, new List<int>(), false, firstOption, secondOption);
+                        FrameElement lower = new FrameElement(resolution, sweepTolerance, wallThickness, reserveY, eccentricity, beamSpacing, columnSpacing, stiffness, lowerStart, lowerEnd, RotationAngle, this, startOffset, 0d, segmentStart, splitAt, index == 0 ? startReleases : new List<int>(), new List<int>(), false, firstOption, secondOption);
                         // Only elements that come out flagged dirty are added to the analysis
                         // list.
                         if (lower.isDirty)
@@ -1348,7 +1348,7 @@ internal sealed partial class FramePlanItem : StructuralMember
                     Node2 second = GetOwnerModel().GetOrCreateVertex(nodes, elements, Axis.PointAt(stations[index + 1]), level, tolerance, settings);
                     if (first.Index != second.Index)
                     {
-                        FrameElement element = new FrameElement(resolution, sweepTolerance, wallThickness, reserveY, eccentricity, beamSpacing, columnSpacing, stiffness, first, second, RotationAngle, this, startOffset, endOffset, stations[index], stations[index + 1], startReleases, endReleases, false, firstOption, secondOption);
+                        FrameElement element = new FrameElement(resolution, sweepTolerance, wallThickness, reserveY, eccentricity, beamSpacing, columnSpacing, stiffness, first, second, RotationAngle, this, startOffset, endOffset, stations[index], stations[index + 1], index == 0 ? startReleases : new List<int>(), index == stations.Length - 2 ? endReleases : new List<int>(), false, firstOption, secondOption);
                         if (element.isDirty)
                         {
                             elements.Add(element);
