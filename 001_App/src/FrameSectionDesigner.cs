@@ -194,7 +194,7 @@ internal sealed class FrameSectionDesigner
             }
             while (!open.Any(b => b.IsComplete()));
 
-            SplitNode best = open.Where(b => b.IsComplete()).FirstOrDefault();
+            SplitNode best = open.Where(b => b.IsComplete()).OrderBy(b => b.GetCost()).FirstOrDefault();
             if (best != null)
             {
                 for (int index = 0; index <= best.GetLastIndex(); index++)
