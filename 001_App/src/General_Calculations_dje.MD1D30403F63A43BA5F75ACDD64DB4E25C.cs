@@ -290,8 +290,8 @@ return i.ToArray();
 // Saves the bounds subtype and kind id, rows from the left, right, top and bottom cells in that
 // order, then the five dimensions. After them come the first, second and third node choices as
 // (level, row, column) tuples. The arguments are positional, so reorder them only together with
-// the data type's constructor. Rotation and the fourth node choice are not written. The three node
-// choices are dereferenced here without the null checks used when building results.
+// the data type's constructor. Rotation and the fourth node choice are not written. An unset node
+// choice is written as a default tuple.
 Bounds p=GetCalcerValue(AxisKind3.BoundsDescriptor)
 ;double r=GetCalcerValue(PrimaryAxialLoad);double s=GetCalcerValue(SecondaryAxialLoad);double x=GetCalcerValue(TertiaryAxialLoad);double y=GetCalcerValue(ShearYLoad);double z=GetCalcerValue(ShearZLoad);TileStyle e=GetCalcerValue(FirstNodeRef);TileStyle i=GetCalcerValue(SecondNodeRef);TileStyle m=GetCalcerValue(ThirdNodeRef);PrilaFens.DB_SettingsData.StairCoverData @as=new PrilaFens.DB_SettingsData.StairCoverData(GetName()
 ,p.GetSubtype(),p.GetKindId(),LeftCell.Items.Select(dx=>dx.ReadState()).ToArray()
@@ -304,7 +304,7 @@ Bounds p=GetCalcerValue(AxisKind3.BoundsDescriptor)
 ,
                 BottomCell.Items.Select(dy=>dy.ReadState()).ToArray()
 ,
-                r,s,x,y,z,(e.GetLevel(),e.GetRow(),e.GetColumn()),(i.GetLevel(),i.GetRow(),i.GetColumn()),(m.GetLevel(),m.GetRow(),m.GetColumn()));
+                r,s,x,y,z,e==null?default:(e.GetLevel(),e.GetRow(),e.GetColumn()),i==null?default:(i.GetLevel(),i.GetRow(),i.GetColumn()),m==null?default:(m.GetLevel(),m.GetRow(),m.GetColumn()));
 // Adds this component's record to the given data file under its store key.
 b.AddData(@as);
  }
