@@ -331,13 +331,13 @@ internal sealed class GridMoveEditor : ToolBase
 
                                         // Analysis-model grid coordinates use the same projection
                                         // and the same left, on and right rules as the drawing
-                                        // points. This keeps both models in step, but only in the
-                                        // units returned by the table.
-                                        double projected = gridX * Math.Cos(angle) + gridY * Math.Sin(angle);
+                                        // points. This keeps both models in step; the length
+                                        // factor converts between the table's units and the drawing's.
+                                        double projected = (gridX * Math.Cos(angle) + gridY * Math.Sin(angle)) * lengthFactor;
 
-                                        double newX = gridX + distance.ValueDouble * Math.Cos(angle);
+                                        double newX = gridX + distance.ValueDouble / lengthFactor * Math.Cos(angle);
 
-                                        double newY = gridY + distance.ValueDouble * Math.Sin(angle);
+                                        double newY = gridY + distance.ValueDouble / lengthFactor * Math.Sin(angle);
 
                                         bool move = false;
 
