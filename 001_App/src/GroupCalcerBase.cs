@@ -22,6 +22,14 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         /// </summary>
         internal virtual bool DependsOn(GroupCalcerBase other)
         {
+            return DependsOn(other, new HashSet<GroupCalcerBase>());
+        }
+        private bool DependsOn(GroupCalcerBase other, HashSet<GroupCalcerBase> visited)
+        {
+            if (!visited.Add(this))
+            {
+                return false;
+            }
             // EnumerateChildren may return null here, and null is handled the same as having no
             // children.
             if (EnumerateChildren() != null)
@@ -37,7 +45,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
                         {
                             // The recursion follows the linked group's own children, so a chain of
                             // any length is found.
-                            if (linked == other || linked.DependsOn(other))
+                            if (linked == other || linked.DependsOn(other, visited))
                             {
                                 return true;
                             }
@@ -71,8 +79,12 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         }
         internal virtual void RefreshChildren()
         {
-            // This loop expects a non-null sequence whose items are all of the child type; any
-            // other item throws InvalidCastException.
+            // A null sequence means no children; otherwise this loop expects items that are all of
+            // the child type, and any other item throws InvalidCastException.
+            if (EnumerateChildren() == null)
+            {
+                return;
+            }
             foreach (object child in EnumerateChildren())
             {
                 ((PlacementCalcer)child).NoOpHook();
@@ -82,6 +94,10 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         {
             // Every analysis is paired with every child, and each child gets an offset taken from
             // its own cached level.
+            if (EnumerateChildren() == null)
+            {
+                return;
+            }
             foreach (FrameAnalysis analysis in builder.GetItems())
             {
                 foreach (PlacementCalcer child in EnumerateChildren())
