@@ -124,7 +124,7 @@ internal sealed class HatchEntity : SceneObject
         dynamic value = GetCalcerLiteral(ReferenceLiteral);
         if (value != null)
         {
-            SetCalcerLiteral(ReferenceLiteral, false, value);
+            other.SetCalcerLiteral(ReferenceLiteral, false, value);
         }
     }
 
