@@ -45,8 +45,9 @@ internal sealed class ItemGroup
 
     internal string[] GetNames()
     {
-        // The name list is built on first call and cached. Later changes to the states, including
-        // replacing them through SetItems, do not rebuild it. The cache survives serialization, so
+        // The name list is built on first call and cached. Later changes made within the current
+        // state list do not rebuild it; replacing the list through SetItems clears the cache so
+        // the next call rebuilds it. The cache survives serialization, so
         // a deserialized group returns whatever names were stored with it.
         if (distinctNames == null)
         {
@@ -74,9 +75,13 @@ internal sealed class ItemGroup
     internal List<ItemState> GetItems() => states;
     /// <summary>
     /// Replaces the list by reference without copying it or checking for null. A null list makes
-    /// GetNames and ProcessItems throw, and the cached names are not reset.
+    /// GetNames and ProcessItems throw. The cached names are reset.
     /// </summary>
-    internal void SetItems(List<ItemState> items) => states = items;
+    internal void SetItems(List<ItemState> items)
+    {
+        states = items;
+        distinctNames = null;
+    }
     public override string ToString()
     {
         // Shows the group by its name, so a null name shows as an empty string in a list display.
