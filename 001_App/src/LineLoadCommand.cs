@@ -65,9 +65,10 @@ internal sealed class LineLoadCommand : EvaluatorBase
     {
         // The converted size is the section height and the key for every table lookup below.
         double height = regionBuilder.ApplyConversions(this, new LiteralDescriptor[] { sizeDescriptor });
-        double width = SteelSectionTables.GetValue(SectionKind.ChannelU, Axis.Width, height);
-        double webThickness = SteelSectionTables.GetValue(SectionKind.ChannelU, Axis.WebThickness, height);
-        double flangeThickness = SteelSectionTables.GetValue(SectionKind.ChannelU, Axis.FlangeThickness, height);
+        SectionKind kind = ((SectionState)GetLiteralValue(pointDescriptor)).Kind == SectionKind.ChannelU ? SectionKind.ChannelU : SectionKind.ChannelP;
+        double width = SteelSectionTables.GetValue(kind, Axis.Width, height);
+        double webThickness = SteelSectionTables.GetValue(kind, Axis.WebThickness, height);
+        double flangeThickness = SteelSectionTables.GetValue(kind, Axis.FlangeThickness, height);
         // Flange slenderness uses the full width, so 75 / 11.5 gives about 6.52.
         double flangeRatio = width / flangeThickness;
         // Clear web depth between the flanges over the web thickness. For example, (200 - 2 *
