@@ -50,7 +50,7 @@ internal sealed class LiteralPairCalcer : CalcerBase
             // per literal.
             if (CallSiteCache.LeftCallSite == null)
                 CallSiteCache.LeftCallSite = CreateLiteralCallSite(StringDecoder.GetString(994616939));
-            CallSiteCache.LeftCallSite.Target(CallSiteCache.LeftCallSite, this, LeftLiteral, false, leftValue);
+            CallSiteCache.LeftCallSite.Target(CallSiteCache.LeftCallSite, target, LeftLiteral, false, leftValue);
         }
         FilterContext rightContext = GetCalcerRef(RightLiteral);
         if (rightContext != null)
@@ -61,7 +61,7 @@ internal sealed class LiteralPairCalcer : CalcerBase
         object rightValue = GetLiteralValue(RightLiteral);
         if (CallSiteCache.RightCallSite == null)
             CallSiteCache.RightCallSite = CreateLiteralCallSite(StringDecoder.GetString(994616956));
-        CallSiteCache.RightCallSite.Target(CallSiteCache.RightCallSite, this, RightLiteral, false, rightValue);
+        CallSiteCache.RightCallSite.Target(CallSiteCache.RightCallSite, target, RightLiteral, false, rightValue);
     }
 
     /// <summary>
