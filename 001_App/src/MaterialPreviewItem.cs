@@ -102,7 +102,7 @@ internal sealed class MaterialPreviewItem : EntityBase2
             Ent.EntityData = Arguments[0];
 
             Ent.EdgeStyle = Mesh.edgeStyleType.Free;
-            Ent.ColorMethod = colorMethodType.byLayer;
+            Ent.ColorMethod = colorMethodType.byEntity;
             Ent.Color = GetFillColor(Fig.Item2);
 
             WHTemp.Add(Ent);
