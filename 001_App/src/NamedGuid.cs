@@ -149,7 +149,7 @@ class NamedGuid
             }
         }
 
-        foreach (var a in areasToSelect)
+        foreach (var a in areasToSelect.Distinct())
         {
             if (mode == SelectMode.Toggle)
             {
