@@ -463,8 +463,8 @@ internal abstract partial class NamedItem3 : CalcerBase
                         // Each contour is sampled with 30 and 30 before its polyline area is
                         // taken. Abs makes the winding direction irrelevant.
                         var contourArea = Math.Abs(RegionAreaEvaluator.ComputePolylineArea(GeometryHelper.SampleOutlinePoints(contour, 30d, 30d)));
-                        area += sign * contourArea; sign = -1d;
-                        total += price * contourArea;
+                        area += sign * contourArea;
+                        total += price * sign * contourArea; sign = -1d;
                     }
                 }
                 totals[key] = new ValueTuple<double, double>(area, total);
