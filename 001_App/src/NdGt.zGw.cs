@@ -126,9 +126,9 @@ internal sealed class RegionUnionTool : ToolBase
             this.nrp = nrt().aubr();
             if (state.GetCommandParameter() is System.Collections.Generic.IEnumerable<object> enumerable && enumerable.Any())
             {
-                // Only the first selected item is tried; when it is not an area the target stays
-                // null and a later click has no outline to work with.
-                if (enumerable.First() is dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd area)
+                // The first area in the selection becomes the target, even when other items come
+                // before it.
+                if (enumerable.OfType<dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd>().FirstOrDefault() is dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd area)
                 {
                     this.targetArea = area;
                 }
