@@ -445,6 +445,11 @@ abstract partial class NodeBase
         if (cache.TryGetValue(new Tuple<Object, Object>(room, element), out var v) && v != default)//缓存提升效率
         {
             found = v;
+            var cachedData = ItemList?.ToObservableItems();
+            if (cachedData != null && cachedData.Contains(found))
+            {
+                return (!cachedData.Where(b => elements.Contains(b.Data)).Any(z => !z.IsShow), found.Color, new[] { found.Text });
+            }
         }
         else if (ItemList != null)
         {
