@@ -11,13 +11,15 @@ public sealed class OrdinalComparer : IComparer<string>
     {
         (string, int) tuple = SplitTrailingNumber(left);
         (string, int) tuple2 = SplitTrailingNumber(right);
-        // Numbers decide only when the prefixes match and both suffixes parse. "Item2" precedes
+        // Prefixes decide first; numbers decide when the prefixes match, and a text without a
+        // parsed suffix precedes numbered ones. "Item2" precedes
         // "Item10", and "Item02" compares equal to "Item2".
-        if (tuple.Item1 == tuple2.Item1 && tuple.Item2 >= 0 && tuple2.Item2 >= 0)
+        int prefixOrder = tuple.Item1.CompareTo(tuple2.Item1);
+        if (prefixOrder == 0)
         {
             return tuple.Item2.CompareTo(tuple2.Item2);
         }
-        return left.CompareTo(right);
+        return prefixOrder;
     }
 
     private (string, int) SplitTrailingNumber(string text)
