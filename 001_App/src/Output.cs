@@ -252,11 +252,11 @@ internal sealed class BracingSymbol : EntityBase2
                             line19.Translate(posX, posY, 0.0);
                             line19.LineWeight = 2f;
                             entities.Add(line19);
-                            Circle circle6 = new Circle(Plane.YZ, new Point3D(0.0 - size, 0.0, posZ - size), size);
+                            Circle circle6 = new Circle(Plane.YZ, new Point3D(0.0, 0.0 - size, posZ - size), size);
                             circle6.Translate(posX, posY, 0.0);
                             circle6.LineWeight = 2f;
                             entities.Add(circle6);
-                            Circle circle7 = new Circle(Plane.YZ, new Point3D(size, 0.0, posZ - size), size);
+                            Circle circle7 = new Circle(Plane.YZ, new Point3D(0.0, size, posZ - size), size);
                             circle7.Translate(posX, posY, 0.0);
                             circle7.LineWeight = 2f;
                             entities.Add(circle7);
@@ -431,14 +431,15 @@ internal sealed class StoryCommandBinding : ToolBase
 
     internal override void UpdateCommandState(CommandState state)
     {
-        // AddStoryAboveNewTipMulti is not in this list, so this method never enables it.
+        // AddStoryAboveNewTipMulti is in this list too, so this method enables it like the others.
         if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.DeleteStories ||
                  state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.MoveStoriesUp ||
                  state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.MoveStoriesDown ||
                  state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.AddStoryBelow ||
                  state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.AddStoryAbove ||
                  state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.AddStoryBelowNewTip ||
-                 state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.AddStoryAboveNewTip)
+                 state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.AddStoryAboveNewTip ||
+                 state.GetCommand() == BuildingDB.Commands.Scenarios.ComStory.AddStoryAboveNewTipMulti)
         {
             if (state.GetCommandParameter() != null)
             {
