@@ -218,6 +218,7 @@ internal sealed class PageDrawingsOptions : RenderOptions
                 view.Invalidate();
                 view.Entities.UpdateBoundingBox();
                 Bitmap bitmap = view.RenderToBitmap(new Size(2000, 2000), false, true);
+                view.Dispose();
 
                 report.AddImage(bitmap, 0.0, Aspose.Words.ParagraphAlignment.Center, true, false, Aspose.Words.Drawing.WrapType.None);
                 report.AddBreak(Aspose.Words.BreakType.PageBreak, false);
