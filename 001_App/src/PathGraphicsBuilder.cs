@@ -49,12 +49,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
         this.regions = new List<RegionWrapper>(regions.Select(b => new RegionWrapper(b)));
         this.boundary = new PointChain(boundary, false);
         this.holes = new List<PointChain>(holes.Select(cc => new PointChain(cc, false)));
-        foreach (var item in holes)
-        {
-            // Assigned once per hole, so with no holes isFlagged keeps its default false and the
-            // caller's value is ignored.
-            this.isFlagged = isFlagged;
-        }
+        this.isFlagged = isFlagged;
         this.markOffset = markOffset;
         this.Filtered = Filtered;
 
@@ -270,10 +265,11 @@ internal sealed class PathGraphicsBuilder : EntityBase2
 
             var color = GetColor(csi2Do.Item2);
 
-            // Only the first set is recolored on reuse; holes keep the color they were built with.
+            // Only the meshes of the first set are recolored on reuse; outline, marks and holes
+            // keep the color they were built with.
             foreach (var item in entities)
             {
-                if (color != item.Color)
+                if (item is Mesh && color != item.Color)
                 {
                     item.Color = color;
                 }
