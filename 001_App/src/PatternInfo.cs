@@ -153,7 +153,7 @@ internal sealed class PatternInfo : Anchor, IEquatable<PatternInfo>
 			{
 				new ParagraphElement("Weak Axis Shear Area:", labelStyle, false, true, 0), new HeadingBlock(new CompositeBlock(new NamedObject[]
 				{
-					new LengthLabel(Math.Round(shearArea*0.0001D, 0)),
+					new LengthLabel(Math.Round(shearArea*10000D, 0)),
 
 					new CompositeFormula(StringDecoder.GetString2(994832168), "", "Length")
 				}),
