@@ -453,11 +453,6 @@ internal sealed class PipeSegment
                     flowX = flowX + -side * distOfPoint / (ixx * iyy - ixy * ixy) * (ixy * firstMomentY - iyy * firstMomentX) * mult;
                     flowY = flowY + side * distOfPoint / (ixx * iyy - ixy * ixy) * (ixy * firstMomentX - ixx * firstMomentY) * mult;
                 }
-                if (Math.Abs(ixx * iyy - ixy * ixy) > 0.0001)
-                {
-                    flowX = flowX + -side * distOfPoint / (ixx * iyy - ixy * ixy) * (ixy * firstMomentY - iyy * firstMomentX) * mult;
-                    flowY = flowY + side * distOfPoint / (ixx * iyy - ixy * ixy) * (ixy * firstMomentX - ixx * firstMomentY) * mult;
-                }
             }
         }
     }
