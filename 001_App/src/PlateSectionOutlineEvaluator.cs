@@ -16,24 +16,24 @@ internal sealed class PlateSectionOutlineEvaluator : CalcerFunction {
         // assigned at the end.
         if (!host.TryGetValue2(PlateSection.CentroidPoint, out dynamic stateValue))
             ok = false;
-        SectionState state = stateValue;
+        SectionState state = stateValue ?? SectionState.CreateDefault();
         if (!host.TryGetValue2(PlateSection.Depth, out dynamic depthValue))
             ok = false;
-        double depth = depthValue;
+        double depth = depthValue ?? 0.0;
         if (!host.TryGetValue2(NamedItem3.CalcValueKey, out dynamic operatorValue))
             ok = false;
         OperatorKind operatorKind = operatorValue;
         if (!host.TryGetValue2(PlateSection.IsVisible, out dynamic gapValue))
             ok = false;
-        bool hasGap = gapValue;
+        bool hasGap = gapValue ?? false;
         // Welded sections never get a gap, whatever the flag says.
         if (state.Kind == SectionKind.Welded)
             hasGap = false;
-        double halfDepth = depthValue / 2.0;
+        double halfDepth = depth / 2.0;
         double gap = 0.0;
         // The gap is a quarter of the depth: depth 400 gives halfDepth 200 and gap 100.
         if (hasGap)
-            gap = depthValue / 4.0;
+            gap = depth / 4.0;
         double width = 0.0;
         double webThickness = 0.0;
         double flangeThickness = 0.0;
@@ -56,7 +56,7 @@ internal sealed class PlateSectionOutlineEvaluator : CalcerFunction {
         double x0 = 0.0;
         if (hasGap) {
             list.Add(new SegmentDimension(new Point3D(x0, 0.0 - (gap + depth / 2.0)), new Point3D(x0, 0.0 - halfDepth), webThickness, operatorKind, null, false));
-            list.Add(new SegmentDimension(new Point3D(x0, halfDepth), new Point3D(x0, depth / 2.0), webThickness, operatorKind, null, false));
+            list.Add(new SegmentDimension(new Point3D(x0, halfDepth), new Point3D(x0, gap + depth / 2.0), webThickness, operatorKind, null, false));
         }
         else
             list.Add(new SegmentDimension(new Point3D(x0, 0.0 - depth / 2.0), new Point3D(x0, depth / 2.0), webThickness, operatorKind, null, false));
