@@ -194,7 +194,7 @@ internal sealed class Point2DSeries : NamedItem3
         internal override bool TryEvaluate(ICalcerHost host, out object result)
         {
             // Any of the three lookups can fail; the flag stays false if even one is missing, and
-            // the point is still built from whatever values came back.
+            // no point is built unless all three values came back.
             bool success = true;
             object factorX;
             if (!host.TryGetValue2(Point2DSeries.FactorX, out factorX))
@@ -214,6 +214,11 @@ internal sealed class Point2DSeries : NamedItem3
             // Each point is its unit-square factors scaled by the radius: with radius 2.0,
             // top-left (-0.5, 0.5) gives (-1.0, 1.0), so the nine points span a square of side
             // equal to the radius, centred on the origin.
+            if (!success)
+            {
+                result = null;
+                return false;
+            }
             result = new devDept.Geometry.Point2D((dynamic)radius * factorX, (dynamic)radius * factorY);
             return success;
         }
