@@ -21,11 +21,11 @@ public sealed class Point3DToleranceComparer : IEqualityComparer<Point3D>
     }
 
     /// <summary>
-    /// The hash is the exact point hash, so points that are close but not identical can land in
-    /// different hash buckets and may never be compared.
+    /// The hash is the same for every point, so points that are close but not identical always
+    /// share a hash bucket and are compared with Equals.
     /// </summary>
     public int GetHashCode(Point3D obj)
     {
-        return obj.GetHashCode();
+        return 0;
     }
 }
