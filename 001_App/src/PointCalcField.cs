@@ -163,9 +163,9 @@ internal sealed class PointCalcField : NamedItem3
             }
             // The x coordinate is Length times the corner's Weight, and y is always 0. With Length
             // 10 the weights -0.5, 0 and 0.5 give x = -5, 0 and 5, so the middle corner sits at
-            // the origin. The point is built even when a lookup fails. The false return is the
-            // only sign that it is not valid.
-            result = new Point2D((dynamic)length * (dynamic)weight, 0);
+            // the origin. The point is built even when a lookup fails, with x = 0. The false return
+            // is the only sign that it is not valid.
+            result = new Point2D(ok ? (dynamic)length * (dynamic)weight : 0d, 0);
             return ok;
         }
     }
