@@ -82,7 +82,7 @@ internal sealed class PointLabelGenerator : EntityBase2
             {
                 EntityData = this.Arguments[0],
                 LineWeight = 3f,
-                ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer,
+                ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity,
                 Color = this.ResolveColor(selection.color)
             };
             entities.Add(point);
