@@ -113,7 +113,7 @@ internal sealed class PointMarkerDrawing : EntityBase2
                 var referencePoint = new BlockReference(AnalysisDrawing.SmallCrossBlock);
                 referencePoint.Scale(new Point3D(0, 0, 0), _size);
                 referencePoint.InsertionPoint = new Point3D(_X, _Y, _Z);
-                referencePoint.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
+                referencePoint.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
                 referencePoint.Color = Ck(prop.Item2);
                 entites.Add(referencePoint);
             }
@@ -122,7 +122,7 @@ internal sealed class PointMarkerDrawing : EntityBase2
                 var referencePoint = new BlockReference(AnalysisDrawing.AxisLineBlock);
                 referencePoint.Scale(new Point3D(0, 0, 0), _size);
                 referencePoint.InsertionPoint = new Point3D(_X, _Y, _Z);
-                referencePoint.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
+                referencePoint.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
                 referencePoint.Color = Ck(prop.Item2);
                 entites.Add(referencePoint);
             }
