@@ -28,6 +28,12 @@ internal sealed class PositionSolver : ValueCalculator
 		if (!host.TryGetValue2(BuildingLevel.PointZ, out dynamic pointZ))
 			found = false;
 
+		if (!found)
+		{
+			result = null;
+			return false;
+		}
+
 		// A rise above the half-span takes this branch, which adds no arch height.
 		if (rise > halfSpan)
 		{
