@@ -72,9 +72,9 @@ internal sealed class PowerLawLoad
 
         // Clamping keeps both indices inside the item list. An empty list would still fail at the
         // indexing below.
-        if (endIndex > builder.GetItems().Count)
+        if (endIndex >= builder.GetItems().Count)
             endIndex = builder.GetItems().Count - 2;
-        if (startIndex > builder.GetItems().Count)
+        if (startIndex >= builder.GetItems().Count)
             startIndex = builder.GetItems().Count - 1;
         if (endIndex < 0)
             endIndex = 0;
