@@ -68,10 +68,6 @@ internal sealed class PressureLoad : Anchor, IEquatable<PressureLoad> {
     // Rounding makes floating noise such as -1e-9 round to zero, so equal stations do not count as
     // negative.
     length = Math.Round(length, 6);
-    // When EndStation lies before StartStation nothing below runs: every result stays at its
-    // default and Classification is never set.
-    if(length < 0d) { return; }
-
     CategoryKind kind;
     kind = Category.Kind;
     if(kind == CategoryKind.Clay) {
@@ -83,6 +79,9 @@ internal sealed class PressureLoad : Anchor, IEquatable<PressureLoad> {
     }
 
     Classification = new DirectionInfo(kind);
+    // When EndStation lies before StartStation nothing below runs: every other result stays at its
+    // default.
+    if(length < 0d) { return; }
     Capacity = 0;
 
     // Kinds other than these three leave Capacity and pressure at 0, so only the MinimumRate floor
@@ -256,7 +255,7 @@ internal sealed class PressureLoad : Anchor, IEquatable<PressureLoad> {
         new HeadingBlock(new CompositeBlock(new NamedObject[] {
                         new CompositeFormula(StringDecoder.GetString(994834397), StringDecoder.GetString(994834626), String.Empty),
                         new TextLabel("="),
-                        new LengthLabel(Math.Round(0.001 * (Elevation - StartStation) * 10000d, 4)),
+                        new LengthLabel(Math.Round(Correction * 10000d, 4)),
                         new ConnectionCodeParser("T/m²")
                     }), formulaStyle, true, false)
     }));
