@@ -58,7 +58,7 @@ namespace PrilaFenS {
             row.Add(label);
             int count = 0;
             // Every element must be a NamedItem3, or the foreach cast throws InvalidCastException.
-            foreach (NamedItem3 item in items) {
+            foreach (NamedItem3 item in items ?? System.Array.Empty<object>()) {
                 row.Add(item.__n8cdb06f69e5e6d68c21a84f8());
                 count++;
                 // After the eighth item the row is flushed and a new one is started with the label
@@ -72,7 +72,7 @@ namespace PrilaFenS {
                     count = 0;
                 }
             }
-            if (row.Count > 0) {
+            if (count > 0) {
                 rows.Add(new (System.String, System.Object[])[]{(StringDecoder.GetString(995059225), System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<System.Object>(row)))});
             }
             result = rows;
