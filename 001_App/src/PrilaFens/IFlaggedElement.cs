@@ -154,7 +154,7 @@ namespace PrilaFens
             if (rotation > 90) rotation -= 180;
             if (rotation <= -90) rotation += 180;
             // Written after MergeFrom, so this turned angle is the value left on the copy.
-            copy.SetCalcerLiteral(EntityRelation.RotationProperty, false, rotation);
+            if (copy != null) copy.SetCalcerLiteral(EntityRelation.RotationProperty, false, rotation);
             return copy;
         }
 
