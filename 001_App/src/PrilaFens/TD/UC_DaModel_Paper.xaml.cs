@@ -61,9 +61,9 @@ namespace PrilaFens.TD
             model1.GetGrid().Plane = new Plane(new Point3D(0, 0, -0.1), new Vector3D(0, 0, 1));
 
             model1.Viewports[0].Camera.ProjectionMode = projectionType.Perspective;
-            // Right or middle drag rotates as a turntable; middle alone pans and Ctrl+middle
-            // zooms, so the same button is shared and the modifier picks the action.
-            model1.Viewports[0].Rotate = new RotateSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Right | mouseButtonsZPR.Middle, modifierKeys.None), 1.0, false, 1.0, rotationType.Turntable, rotationCenterType.TargetPositionFocalLength, new Point3D(0, 0, 0));
+            // Right drag rotates as a turntable; middle alone pans and Ctrl+middle
+            // zooms, so the middle button is shared and the modifier picks the action.
+            model1.Viewports[0].Rotate = new RotateSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Right, modifierKeys.None), 1.0, false, 1.0, rotationType.Turntable, rotationCenterType.TargetPositionFocalLength, new Point3D(0, 0, 0));
             model1.Viewports[0].Pan = new PanSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Middle, modifierKeys.None), 1, true);
             model1.Viewports[0].Zoom = new ZoomSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Middle, modifierKeys.Control), 1, true, zoomStyleType.Dolly, false, 1.0, System.Drawing.Color.Orange, Camera.perspectiveFitType.Object, true, 5);
 
