@@ -246,7 +246,7 @@ namespace PrilaFens.TD
 
             }
 
-            if (FloorTemp != null)
+            if (FloorTemp != null && FloorTemp.Count > 0)
             {
 
                 if (!isAdded_FloorTemp)
