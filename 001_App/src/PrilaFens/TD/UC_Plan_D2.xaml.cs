@@ -688,7 +688,7 @@ namespace PrilaFens.TD
                                 // line.
                                 WinMain.Building.Circles.Add((helpLinesP0.X, helpLinesP0.Y, rr));
                                 ResetHideLinesMode();
-                                break;
+                                return;
                         }
 
                         helpLinesP0 = p;
