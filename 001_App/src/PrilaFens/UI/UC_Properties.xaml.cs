@@ -129,10 +129,10 @@ namespace PrilaFens.UI
                                     };
                                     gbox[desc] = group;
                                     groupPnl.Children.Add(item);
-                                    // The group with this category is held back and added to
+                                    // The shown group with this category is held back and added to
                                     // stackPanel1 after the loop, so it follows the other shown
                                     // groups. If several are created, only the last one is kept.
-                                    if (desc == StringDecoder.GetString(994807603))
+                                    if (!isHiden && desc == StringDecoder.GetString(994807603))
                                         titleGroupBox = group;
                                     else
                                         contentPnl.Children.Add(group);
