@@ -125,9 +125,9 @@ namespace PrilaFens.UI
                     lable1.Text = du.Title;
 
                     ToolTip = du.Description;
-                    // The flag in Item1 decides whether a colour marker is shown. Value throws if
-                    // GetDefaultValue returns null.
-                    if (du.GetDefaultValue().Value.Item1)
+                    // The flag in Item1 decides whether a colour marker is shown. No marker is
+                    // shown if GetDefaultValue returns null.
+                    if (du.GetDefaultValue().HasValue && du.GetDefaultValue().Value.Item1)
                     {
                         var brush = AnnotationToolCommand.ToBrush(du.GetDefaultValue());
 
