@@ -434,7 +434,6 @@ namespace PrilaFens
                     }
                     if (SelectedObjects == null)
                     {
-                        SelectedObjects = cv;
                         return;
                     }
                     SelectedObjects = SelectedObjects.Except(cv);
@@ -476,7 +475,6 @@ namespace PrilaFens
             var nn = n1.Where(b => b is Annotation);
             if (SelectedObjects is null)
             {
-                SelectedObjects = nn;
                 return;
             }
             SelectedObjects = SelectedObjects.Except(nn);
