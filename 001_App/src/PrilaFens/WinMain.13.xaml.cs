@@ -122,8 +122,8 @@ namespace PrilaFens
 					int ret = etabs_cSapModel2020.DatabaseTables.GetTableForEditingArray(StringDecoder.GetString(994780111), text, ref num, ref names, ref numberNameSets, ref fieldsKeysIncluded);
 					if (ret == 0)
 					{
-						// First throws when no column matches; the empty catch below then ends the
-						// whole export silently.
+						// First throws when no column matches; the catch below then ends the whole
+						// export and shows the error.
 						num3 = names.Select(new Func<string, int, ValueTuple<string, int>>(DelegateCache.Instance.MakeNameIntKey)).First(new Func<ValueTuple<string, int>, bool>(DelegateCache.Instance.IsNamedTypeA)).Item2;
 						// FirstOrDefault gives index 0 when no column matches, so a missing column
 						// would overwrite the first field of each record.
@@ -164,8 +164,9 @@ namespace PrilaFens
 					}
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
 			}
 		}
 
