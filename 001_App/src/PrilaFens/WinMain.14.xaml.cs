@@ -195,7 +195,7 @@ namespace PrilaFens
                 if (addedCornerRebarSections.Any(DelegateCache.Instance.IsUnflagged))
                 {
                     var nameFilter = new NameSearchFilter();
-                    string tableKey = "Shell Section Definitions";
+                    string tableKey = "Frame Section Property Definitions - Concrete Column Reinforcing";
                     string groupName = string.Empty;
 
                     string[] fieldKeyList = null;
