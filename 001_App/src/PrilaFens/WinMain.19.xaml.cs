@@ -298,18 +298,25 @@ public partial class WinMain : RibbonWindow
 
         var data1 = data.ToArray();
         // The version numbers from the reads are passed back with the edited arrays.
-        cSapModel2020.DatabaseTables.SetTableForEditingArray(tf, ref tfVersion, ref obtf, hk1, ref data1);
+        var setPoints = cSapModel2020.DatabaseTables.SetTableForEditingArray(tf, ref tfVersion, ref obtf, hk1, ref data1);
         var rel1 = stripData.ToArray();
-        cSapModel2020.DatabaseTables.SetTableForEditingArray(strip, ref stripVersion, ref stripf, h1, ref rel1);
+        var setStrips = cSapModel2020.DatabaseTables.SetTableForEditingArray(strip, ref stripVersion, ref stripf, h1, ref rel1);
         var fatalErrors = 0;
         var errorMessages = 0;
         var warningMessages = 0;
         var infoMessages = 0;
         var importLog = string.Empty;
-        // The error and message counts are filled in but not read afterwards; the view refresh and
-        // message run either way.
-        cSapModel2020.DatabaseTables.ApplyEditedTables(true, ref fatalErrors, ref errorMessages, ref warningMessages,
+        // The view refresh and message run only when the table writes and the apply succeed
+        // without fatal errors.
+        var applied = cSapModel2020.DatabaseTables.ApplyEditedTables(true, ref fatalErrors, ref errorMessages, ref warningMessages,
             ref infoMessages, ref importLog);
+        if (setPoints != 0 || setStrips != 0 || applied != 0 || fatalErrors > 0)
+        {
+            MessageBox.Show(importLog ?? string.Empty, StringDecoder.GetString(994801429), MessageBoxButton.OK,
+                MessageBoxImage.Error);
+            return;
+        }
+
         cSapModel2020.View.RefreshView(0, false);
         MessageBox.Show(StringDecoder.GetString(994801534), StringDecoder.GetString(994801429), MessageBoxButton.OK,
             MessageBoxImage.Asterisk);
