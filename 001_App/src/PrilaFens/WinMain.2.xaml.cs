@@ -75,6 +75,7 @@ namespace PrilaFens
             var activeViewport = model1.Viewports.First();
             var camera = activeViewport.Camera;
 
+            var savedBlockEntities = model1.Blocks.Select(b => (block: b, entities: b.Entities.ToArray())).ToArray();
             XPF.XPFData ret = null;
             if (isFlatShot)
             {
@@ -104,7 +105,15 @@ namespace PrilaFens
                 writer.Serialize(mms, ret);
                 mms.Dispose();
             }
-            catch { }
+            catch { mms.Dispose(); mmf.Dispose(); throw; }
+            finally
+            {
+                foreach (var saved in savedBlockEntities)
+                {
+                    saved.block.Entities.Clear();
+                    saved.block.Entities.AddRange(saved.entities);
+                }
+            }
 
             var myProcess = new System.Diagnostics.Process
             {
