@@ -108,7 +108,7 @@ namespace PrilaFens
 							{
 								newv.filePath = currLine;
 
-								if (currFiles.Any(p => p.filePath == newv.filePath)) continue;
+								if (currFiles.Any(p => p.filePath == newv.filePath && p.version == newv.version)) continue;
 								FilesToChange.Add(newv);
 							}
 						}
@@ -123,6 +123,7 @@ namespace PrilaFens
 						var saveRoot = Path.GetFullPath(cusFFold.FullName).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 						if (!save.StartsWith(saveRoot, StringComparison.OrdinalIgnoreCase))
 							continue;
+						Directory.CreateDirectory(Path.GetDirectoryName(save));
 
 
 						var ftpRequest2 = (FtpWebRequest)WebRequest.Create(lookup);
