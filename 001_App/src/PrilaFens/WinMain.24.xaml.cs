@@ -54,7 +54,7 @@ namespace PrilaFens
             // Except uses set semantics. It removes every match and also collapses duplicates left
             // by repeated Select clicks. It compares objects with their default equality.
             if (SelectedObjects == null)
-                SelectedObjects = objs;
+                return;
             else
                 SelectedObjects =
                     SelectedObjects
@@ -104,7 +104,7 @@ namespace PrilaFens
                     return false;
                 });
             if (SelectedObjects == null)
-                SelectedObjects = objs;
+                return;
             else
                 SelectedObjects =
                     SelectedObjects
@@ -159,7 +159,7 @@ namespace PrilaFens
                     return false;
                 });
             if (SelectedObjects == null)
-                SelectedObjects = objs;
+                return;
             else
                 SelectedObjects =
                     SelectedObjects
@@ -189,7 +189,7 @@ namespace PrilaFens
                 .SelectMany(DelegateCache.Instance.GetChildSpans)
                 .Where(DelegateCache.Instance.IsPending);
             if (SelectedObjects == null)
-                SelectedObjects = objs;
+                return;
             else
                 SelectedObjects =
                     SelectedObjects
@@ -238,7 +238,7 @@ namespace PrilaFens
                     return flagged != null && flagged.IsUniform() || b is IPlaceholder;
                 });
             if (SelectedObjects == null)
-                SelectedObjects = objs;
+                return;
             else
                 SelectedObjects =
                     SelectedObjects
@@ -270,7 +270,7 @@ namespace PrilaFens
                 .SelectMany(DelegateCache.Instance.GetChildHeads)
                 .Where(b => b is ITagged);
             if (SelectedObjects == null)
-                SelectedObjects = objs;
+                return;
             else
                 SelectedObjects =
                     SelectedObjects
