@@ -542,6 +542,12 @@ namespace PrilaFens
                     // false, never null.
                     if (flag.Value)
                     {
+                        // The user has already confirmed the overwrite prompt, so an existing
+                        // archive at the chosen path is replaced.
+                        if (System.IO.File.Exists(dialog.FileName))
+                        {
+                            System.IO.File.Delete(dialog.FileName);
+                        }
                         // Archives the whole folder that holds the current language file, with the
                         // folder itself included as the root entry in the zip; Fastest trades
                         // archive size for speed.
