@@ -62,11 +62,16 @@ namespace PrilaFens
                     int num4 = 0;
                     int num5 = 0;
                     string empty = string.Empty;
-                    // The returned error, warning and info counts and the import log are not read,
-                    // so the success message appears whatever they hold.
-                    cSapModel2.DatabaseTables.ApplyEditedTables(true, ref num2, ref num3, ref num4, ref num5, ref empty);
+                    // The return code and the fatal and error counts decide whether the import log
+                    // or the success message is shown.
+                    int ret = cSapModel2.DatabaseTables.ApplyEditedTables(true, ref num2, ref num3, ref num4, ref num5, ref empty);
                     // Refresh after applying so the view shows the new rows.
                     cSapModel2.View.RefreshView(0, false);
+                    if (ret != 0 || num2 > 0 || num3 > 0)
+                    {
+                        MessageBox.Show(empty, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
+                        return;
+                    }
                     MessageBox.Show(AppStrings.Addedsuccssfully, AppStrings.Done, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
             }
