@@ -95,7 +95,7 @@ internal sealed class RegionMeshGroup : EntityBase2 {
           mesh.ExtrudePlanar(0d, 0d, -thickness);
         }
         mesh.EntityData = Arguments[0];
-        mesh.ColorMethod = colorMethodType.byLayer;
+        mesh.ColorMethod = colorMethodType.byEntity;
         mesh.Color = ResolveColor(display.Item2);
         entities.Add(mesh);
       }
