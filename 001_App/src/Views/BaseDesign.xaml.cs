@@ -278,7 +278,8 @@ namespace Views
                 SectionCalcReport summary = analysis.Units.root;
                 // The summary is written only when DimensionsByPair has entries; otherwise the text is cleared.
                 // The lookups below expect every load name and every (load, direction) pair to be
-                // present, and a missing key throws, which the catch below swallows.
+                // present, and a missing key throws into the catch below, which clears the text and
+                // the grid and reports it.
                 if (analysis.DimensionsByPair.Any())
                 {
                     (double, double, double, double, double, double, double) summarySoil = analysis.DimensionsByPair[(loadName, selectedEarthquakeDirection)];
@@ -328,8 +329,11 @@ namespace Views
                 // Refreshes the grid and the highlight for the new results at the current height.
                 checkSnapshot_CheckedChanged(null, null);
             }
-            catch
+            catch (Exception ex)
             {
+                SummaryText.Text = string.Empty;
+                resultRows.Clear();
+                MessageBox.Show(ex.Message);
             }
         }
 
