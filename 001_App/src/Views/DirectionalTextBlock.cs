@@ -16,12 +16,12 @@ internal sealed class DirectionalTextBlock : TextBlock
         // A null DataContext leaves the current direction and alignment unchanged.
         if (this.DataContext != null)
         {
-            // Right-to-left text is both flowed and aligned right, so it begins at the right edge
-            // of the block.
+            // Right-to-left text is flowed right to left and aligned Left, which that flow mirrors,
+            // so it begins at the right edge of the block.
             if (RtlHelper.fmj(DataContext.ToString()))
             {
                 this.FlowDirection = FlowDirection.RightToLeft;
-                this.TextAlignment = TextAlignment.Right;
+                this.TextAlignment = TextAlignment.Left;
             }
             else
             {
