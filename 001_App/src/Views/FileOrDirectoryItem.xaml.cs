@@ -30,6 +30,7 @@ namespace Views
 					string toLower = fileInfo.Extension.ToLower();
 					string text = "Frame 54.png";
 					string text2 = string.Empty;
+					this.opensInApplication = false;
 					if (toLower != null)
 					{
 						int length = toLower.Length;
@@ -39,8 +40,6 @@ namespace Views
 							{
 								text = "Patient Information 96.png";
 								text2 = "0004.ico";
-								// The flag is never cleared, so once an .ecc path is shown it
-								// stays true if the DataContext later changes.
 								this.opensInApplication = true;
 							}
 							else if (toLower.Equals(".e2k"))
@@ -86,10 +85,16 @@ namespace Views
 						this.SizeTextBlock.Text = "Does Not Exist !";
 						this.ModifiedTextBlock.Text = string.Empty;
 					}
-					// For unmatched extensions text2 is empty, and the image is built from an
-					// empty relative URI.
-					Uri uriSource = new Uri(text2, UriKind.Relative);
-					this.PreviewImage.Source = new BitmapImage(uriSource);
+					// For unmatched extensions text2 is empty, and the image is cleared.
+					if (text2.Length > 0)
+					{
+						Uri uriSource = new Uri(text2, UriKind.Relative);
+						this.PreviewImage.Source = new BitmapImage(uriSource);
+					}
+					else
+					{
+						this.PreviewImage.Source = null;
+					}
 				}
 			};
 		}
