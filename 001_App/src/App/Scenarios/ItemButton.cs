@@ -66,7 +66,9 @@ namespace App.Scenarios {
                 this.ContextMenu = ff;
             }
             // Self-assignment re-runs the setter so the resolved title and tooltip are applied.
+            ItemDetails fallbackDetails = this.morphcode;
             this.ItemText = this.ItemText;
+            if (this.morphcode == null) this.morphcode = fallbackDetails;
         }
 
         /// <summary>
