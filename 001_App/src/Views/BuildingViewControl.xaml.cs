@@ -374,6 +374,11 @@ namespace Views
                 }
                 catch
                 {
+                    scene.Entities.Clear();
+                    scene.DrawBuilding(new ViewDisplayState(), PrilaFens.WinMain.MBuilding, 1, false);
+                    scene.FinalizeUpdate();
+                    scene.Invalidate();
+                    return;
                 }
 
                 double xmin = 9E20;
@@ -383,8 +388,7 @@ namespace Views
                 double ymax = -9E20;
 
                 // Only curve entities contribute to the extent; other exploded entities are
-                // translated but never measured. Note that entArr stays null if the drawing failed
-                // to read, so this line throws on an unreadable file.
+                // translated but never measured.
                 var xv = entArr.Where(x => x is ICurve).Cast<ICurve>().SelectMany(b => new double[] { b.StartPoint.X, b.EndPoint.X }).ToArray();
                 var yv = entArr.Where(x => x is ICurve).Cast<ICurve>().SelectMany(b => new double[] { b.StartPoint.Y, b.EndPoint.Y }).ToArray();
 
