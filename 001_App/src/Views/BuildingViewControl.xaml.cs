@@ -256,7 +256,7 @@ namespace Views
 
             this.scene.Viewports[0].Camera.ProjectionMode = devDept.Graphics.projectionType.Perspective;
 
-            this.scene.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(new MouseButton(mouseButtonsZPR.Right | mouseButtonsZPR.Middle, modifierKeys.None), 1, false, 1, devDept.Eyeshot.rotationType.Turntable, devDept.Eyeshot.rotationCenterType.CursorLocation, new Point3D(0, 0, 0));
+            this.scene.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(new MouseButton(mouseButtonsZPR.Right, modifierKeys.None), 1, false, 1, devDept.Eyeshot.rotationType.Turntable, devDept.Eyeshot.rotationCenterType.CursorLocation, new Point3D(0, 0, 0));
             this.scene.Viewports[0].Pan = new devDept.Eyeshot.PanSettings(new MouseButton(mouseButtonsZPR.Middle, modifierKeys.None), 1, true);
 
 
