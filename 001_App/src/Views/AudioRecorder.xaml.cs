@@ -126,8 +126,8 @@ namespace Views
 
         internal int GetStartSeconds()
         {
-            // Value is a nullable int; if the user clears the box, .Value throws.
-            return StartUpDown.Value.Value;
+            // Value is a nullable int; an emptied box reports 0.
+            return StartUpDown.Value.GetValueOrDefault();
         }
 
         internal int GetEndSeconds()
@@ -249,8 +249,8 @@ namespace Views
                 }
             }
             Recorder.DataAvailable += WaveIn_DataAvailable;
-            // Runs when capture actually stops, after the last buffers have been delivered, so the
-            // writer is closed only after everything has been written.
+            // Runs when capture actually stops; it releases the recorder, and the writer if it is
+            // still open.
             Recorder.RecordingStopped += (s, args) =>
             {
                 if (Recorder != null)
@@ -285,6 +285,11 @@ namespace Views
             // it ends the recording whatever the answer.
             dialog.ShowDialog();
             Recorder.StopRecording();
+            if (RecordingWriter != null)
+            {
+                RecordingWriter.Dispose();
+                RecordingWriter = null;
+            }
             isRecording = false;
             if (dialog.confirmed)
             {
