@@ -238,7 +238,7 @@ namespace PrilaFens
                 // Material names are read by type in the order steel, rebar, concrete, no-design.
                 // Storing by name means a later type overwrites an earlier entry with the same
                 // name.
-                if (etabs_cSapModel2020.PropMaterial.GetNameList(ref NumberNames0, ref MyName0, eMatType.Steel) == 0)
+                if (etabs_cSapModel2020.PropMaterial.GetNameList(ref NumberNames0, ref MyName0, eMatType.Steel) == 0 && MyName0 != null)
                                 {
                     materialSet.UnionWith(MyName0);
                     foreach (var matname in MyName0)
@@ -254,7 +254,7 @@ namespace PrilaFens
                 {
                     int NumberNames1 = 0;
                     string[] MyName1 = null;
-                    if (etabs_cSapModel2020.PropMaterial.GetNameList(ref NumberNames1, ref MyName1, eMatType.Rebar) == 0)
+                    if (etabs_cSapModel2020.PropMaterial.GetNameList(ref NumberNames1, ref MyName1, eMatType.Rebar) == 0 && MyName1 != null)
                     {
                         materialSet.UnionWith(MyName1);
                         foreach (var matname in MyName1)
@@ -271,7 +271,7 @@ namespace PrilaFens
                 {
                     int NumberNames1 = 0;
                     string[] MyName1 = null;
-                    if (etabs_cSapModel2020.PropMaterial.GetNameList(ref NumberNames1, ref MyName1, eMatType.Concrete) == 0)
+                    if (etabs_cSapModel2020.PropMaterial.GetNameList(ref NumberNames1, ref MyName1, eMatType.Concrete) == 0 && MyName1 != null)
                     {
                         materialSet.UnionWith(MyName1);
                         foreach (var matname in MyName1)
