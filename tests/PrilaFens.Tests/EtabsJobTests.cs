@@ -28,6 +28,17 @@ namespace PrilaFens.Tests
             Assert.Equal(100000.0 / 980.665, force, 9);
         }
 
+        // The same read when the model's units cannot be read (no model attached): the factors stay at 1 and the read
+        // says it failed, so they are not taken for the model's own.
+        [Fact]
+        public void ExportScalesReportUnreadableModelUnits()
+        {
+            Assert.False(ArgumentPairReader.GetUnitConversionFactors(null, out double length, out double force));
+
+            Assert.Equal(1.0, length);
+            Assert.Equal(1.0, force);
+        }
+
         // Job 29 (ExAPI): the storeys above the base go to ETABS with the heights they are built with, in ETABS's length
         // unit, so the elevations read back are the ones the export checks (the base plus each storey's height).
         [Fact]
