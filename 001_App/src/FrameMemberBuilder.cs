@@ -55,8 +55,8 @@ internal sealed class FrameMemberBuilder : EntityBase2
         {
             HashCode = (HashCode * 23) + section.GetHashCode();
         }
-        HashCode = (HashCode * 23) + start.GetHashCode();
-        HashCode = (HashCode * 23) + end.GetHashCode();
+        HashCode = (HashCode * 23) + firstPoint.GetHashCode();
+        HashCode = (HashCode * 23) + secondPoint.GetHashCode();
         HashCode = (HashCode * 23) + symmetric.GetHashCode();
         HashCode = (HashCode * 23) + noSection.GetHashCode();
         HashCode = (HashCode * 23) + offset.GetHashCode();
