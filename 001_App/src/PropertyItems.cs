@@ -142,9 +142,8 @@ internal sealed class PanelCalcer : EntityBase
 		: base(null, new CalcerContext(), Array.Empty<ICalcerHost>())
 	{
 		this.command = command;
-		// The name is preset from the first level of the command, so the command must have at
-		// least one level. The level argument is not used.
-		SetCalcerLiteral(NameLiteral, false, command.Levels.First().ToString());
+		// The name is preset from the level that is passed in.
+		SetCalcerLiteral(NameLiteral, false, level.ToString());
 		SetCalcerLiteral(WidthLiteral, false, width);
 		SetCalcerLiteral(HeightLiteral, false, height);
 	}
