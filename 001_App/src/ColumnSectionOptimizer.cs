@@ -357,6 +357,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							// given percentage of the batch size, rounded up. For example 5 groups
 							// at 30% gives ceil(1.5) = 2.
 							split.alrv = SelectBestGroups(options, firstChoices, batch.Length == 1 ? 1 : (int)Math.Ceiling(batch.Length * input.alod * 0.01), worker, level);
+							if (split.alrv == null)
+							{
+								return;
+							}
 							picks.AddRange(batch.Select(new Func<int, int, (int, Candidate)>(split.alrw)).ToArray());
 						}
 					}
