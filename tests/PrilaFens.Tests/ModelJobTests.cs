@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using CSiAPIv1;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
@@ -171,6 +173,21 @@ namespace PrilaFens.Tests
             Assert.Null(host.GetActiveCommand());
             Assert.Equal(2, history.GetCurrentIndex());
             Assert.Contains(history.StopPoints, p => p.Id == 2);
+        }
+
+        // The building model's views (FrameAnalysis, RegionBuilder2 over ChangeNotifyingCalcerWrapper) present their
+        // inner host as their own: each is the same host as itself and its inner host, and not as an unrelated one.
+        [Fact]
+        public void WrappedHostIsSameOnlyAsItselfAndItsInnerHost()
+        {
+            var view = (FrameAnalysis)FormatterServices.GetUninitializedObject(typeof(FrameAnalysis));
+            var inner = new EmptyDataSource(new Dialogs.ICalcerHost[0]);
+            typeof(ChangeNotifyingCalcerWrapper).GetField("inner", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, inner);
+            Dialogs.ICalcerHost host = view;
+
+            Assert.False(host.IsSameHost(new EmptyDataSource(new Dialogs.ICalcerHost[0])));
+            Assert.True(host.IsSameHost(inner));
+            Assert.True(host.IsSameHost(view));
         }
     }
 }
