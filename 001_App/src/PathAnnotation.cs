@@ -119,18 +119,18 @@ internal sealed class PathAnnotation : EntityBase2
                 // least two points.
                 double angle = Math.Atan2(path.Points[1].Y - path.Points[0].Y, path.Points[1].X - path.Points[0].X);
                 double distance = 20;
-                // A unit normal to the segment scaled to 20 units. The ends move in opposite
-                // directions, so the offset line crosses the main line at its midpoint.
+                // A unit normal to the segment scaled to 20 units. Both ends move in the same
+                // direction, so the offset line runs parallel to the main line.
                 offsetX = -Math.Sin(angle) * distance;
                 offsetY = Math.Cos(angle) * distance;
-                // The sign is flipped for upward-pointing segments so that the start end lies on a
-                // consistent side whichever way the path runs.
+                // The sign is flipped for upward-pointing segments so that the offset line lies on
+                // a consistent side whichever way the path runs.
                 if (angle>0)
                 {
                     offsetX = -offsetX;
                     offsetY = -offsetY;
                 }
-                Line offsetLine = new Line(new Point3D(offsetX + path.Points[0].X, offsetY + path.Points[0].Y, elevation + 50), new Point3D(-offsetX + path.Points[1].X, -offsetY + path.Points[1].Y, elevation + 50));
+                Line offsetLine = new Line(new Point3D(offsetX + path.Points[0].X, offsetY + path.Points[0].Y, elevation + 50), new Point3D(offsetX + path.Points[1].X, offsetY + path.Points[1].Y, elevation + 50));
                 if (!isPreview)
                 {
                     offsetLine.EntityData = Arguments[0];
