@@ -40,5 +40,26 @@ namespace PrilaFens.Tests
             }
             finally { File.Delete(file); }
         }
+
+        [Fact]
+        public void BookletParagraphOfTwoLinesStaysOnOnePage()
+        {
+            // As a booklet's paragraph block (ParagraphElement, through DocumentHelpers.WriteFormattedText): the typed
+            // lines of one paragraph are parted by a line break, not a page break.
+            var builder = new ReportBuilder(System.Drawing.Color.White, Aspose.Words.Orientation.Portrait, Aspose.Words.PaperSize.A4, (72, 72, 72, 72));
+            builder.AddText("Dead load\r\nLive load", "Arial", "Arial", 12, false, Aspose.Words.ParagraphAlignment.Left, false, System.Drawing.Color.Black, false, false, 0);
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            try
+            {
+                builder.SaveToFile(file, Aspose.Words.SaveFormat.Docx, PageRegion.Footer, string.Empty, string.Empty, string.Empty, string.Empty);
+
+                using var doc = WordprocessingDocument.Open(file, false);
+                var body = doc.MainDocumentPart.Document.Body;
+                var order = body.Descendants().Where(e => e is W.Text || e is W.Break)
+                    .Select(e => e is W.Text t ? t.Text : ((W.Break)e).Type == null ? "<line>" : "<page>").ToArray();
+                Assert.Equal(new[] { "Dead load", "<line>", "Live load" }, order);
+            }
+            finally { File.Delete(file); }
+        }
     }
 }
