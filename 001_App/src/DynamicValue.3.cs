@@ -74,9 +74,11 @@ internal sealed partial class DynamicValue : StructuralMember
 				EndCap = ScaleFactors.CreateUnit();
 
 				DynamicResult24 startSource = EvaluateQuery(PrimaryKey, new[] { EntityRelation.UseRaw });
-				// TryGetValue overwrites StartCap with default on a miss, so the unit factors from
-				// CreateUnit are not the starting values for the queried fields.
-				if (!p.Model.FactorCache.TryGetValue(startSource, out StartCap))
+				if (p.Model.FactorCache.TryGetValue(startSource, out var cachedStart))
+				{
+					StartCap = cachedStart;
+				}
+				else
 				{
 					StartCap.FactorD = EvaluateQuery(startSource, new[] { DynamicResult24.MassFactor });
 					StartCap.FactorF = EvaluateQuery(startSource, new[] { DynamicResult24.StiffnessFactor });
@@ -96,7 +98,11 @@ internal sealed partial class DynamicValue : StructuralMember
 				DynamicResult24 endSource = EvaluateQuery(PrimaryKey, new[] { EntityRelation.UseRawDesign });
 				if (endSource != null)
 				{
-					if (!p.Model.FactorCache.TryGetValue(endSource, out EndCap))
+					if (p.Model.FactorCache.TryGetValue(endSource, out var cachedEnd))
+					{
+						EndCap = cachedEnd;
+					}
+					else
 					{
 						EndCap.FactorD = EvaluateQuery(endSource, new[] { DynamicResult24.MassFactor });
 						EndCap.FactorF = EvaluateQuery(endSource, new[] { DynamicResult24.StiffnessFactor });
