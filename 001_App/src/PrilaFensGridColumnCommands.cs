@@ -434,7 +434,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                                     double gridY = double.Parse(tableData[row * fieldsKeysIncluded.Length + fieldDic[StringDecoder.GetString(994781450)]]);
                                     double shiftX = 0d;
                                     double shiftY = 0d;
-                                    var gridPoint = new Point2D(gridX, gridY);
+                                    var gridPoint = new Point2D(gridX * a, gridY * a);
                                     foreach (var offset in allOffsets)
                                     {
                                         var contour = contours.FirstOrDefault(i => (object)i.GetContour() == (object)offset.Key);
@@ -446,8 +446,8 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                                             {
                                                 double value = offset.Value;
                                                 double angle = seg.Tan().Angle;
-                                                shiftX += value * Math.Sin(angle);
-                                                shiftY -= value * Math.Cos(angle);
+                                                shiftX += value * Math.Sin(angle) / a;
+                                                shiftY -= value * Math.Cos(angle) / a;
                                             }
                                         }
                                     }
