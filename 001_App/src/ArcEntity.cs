@@ -221,9 +221,10 @@ internal sealed partial class ArcEntity : AreaRef
 		// requested from the clone.
 		if (Zones != null)
 		{
+			BoundaryMarker copy = null;
 			foreach (BoundaryMarker marker in Zones)
 			{
-				BoundaryMarker copy = clone.ResolveItem(null);
+				copy = clone.ResolveItem(copy);
 				marker.ApplyRowValues(copy);
 			}
 		}
@@ -254,9 +255,10 @@ internal sealed partial class ArcEntity : AreaRef
 		}
 		if (Zones != null)
 		{
+			BoundaryMarker copy = null;
 			foreach (BoundaryMarker marker in Zones)
 			{
-				BoundaryMarker copy = clone.ResolveItem(null);
+				copy = clone.ResolveItem(copy);
 				marker.ApplyRowValues(copy);
 			}
 		}
@@ -290,9 +292,10 @@ internal sealed partial class ArcEntity : AreaRef
 		}
 		if (Zones != null)
 		{
+			BoundaryMarker copy = null;
 			foreach (BoundaryMarker marker in Zones)
 			{
-				BoundaryMarker copy = clone.ResolveItem(null);
+				copy = clone.ResolveItem(copy);
 				marker.ApplyRowValues(copy);
 			}
 		}
