@@ -9,18 +9,11 @@ internal sealed class Point2DComparer : System.Collections.Generic.IEqualityComp
     }
 
     /// <summary>
-    /// Equality allows a tolerance of 1e-07, but the hash uses exact coordinates. Points that
-    /// compare equal can therefore land in different buckets, so hashed lookups only match exact
-    /// coordinates. A null point hashes to 17.
+    /// Equality allows a tolerance of 1e-07, so the hash is the same for every point: points that
+    /// are close but not identical share a hash bucket and are compared with Equals.
     /// </summary>
     public int GetHashCode(devDept.Geometry.Point2D point)
     {
-        int hash = 17;
-        if (point != null)
-        {
-            hash = hash * 23 + point.X.GetHashCode();
-            hash = hash * 23 + point.Y.GetHashCode();
-        }
-        return hash;
+        return 17;
     }
 }
