@@ -61,5 +61,16 @@ namespace PrilaFens.Tests
             }
             finally { File.Delete(file); }
         }
+
+        // Job 42 (the booklet's wall strip loads, ComputeStripLoads): a strip whose end station lies before its start
+        // keeps every load at zero, but still has the clay kind its sheet (BuildItems) prints and picks its image by.
+        [Fact]
+        public void ReversedStripKeepsTheClayKindItsSheetPrints()
+        {
+            var load = new PressureLoad(string.Empty, null, 1d, null, 300, 200, 0, 10, 1.8, 30, 40, 0, new DirectionInfo(CategoryKind.Clay), 1, 0);
+
+            Assert.Equal(CategoryKind.StiffClay, load.Classification.Kind);
+            Assert.Equal(0, load.Total);
+        }
     }
 }
