@@ -47,7 +47,7 @@ namespace PrilaFens
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
-				WinMain.SelectedObjects = enumerable;
+				return;
 			}
 			else
 			{
@@ -104,7 +104,7 @@ namespace PrilaFens
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
-				WinMain.SelectedObjects = enumerable;
+				return;
 			}
 			else
 			{
@@ -146,7 +146,7 @@ namespace PrilaFens
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
-				WinMain.SelectedObjects = enumerable;
+				return;
 			}
 			else
 			{
@@ -193,7 +193,7 @@ namespace PrilaFens
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
-				WinMain.SelectedObjects = enumerable;
+				return;
 			}
 			else
 			{
@@ -245,7 +245,7 @@ namespace PrilaFens
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
-				WinMain.SelectedObjects = enumerable;
+				return;
 			}
 			else
 			{
@@ -300,7 +300,7 @@ namespace PrilaFens
 			bool flag = WinMain.SelectedObjects == null;
 			if (flag)
 			{
-				WinMain.SelectedObjects = enumerable;
+				return;
 			}
 			else
 			{
