@@ -51,7 +51,7 @@ namespace PrilaFens
 			IEnumerable<object> items = building.Containers.Where((BuildingElement z) => z.Role == LevelRole.Main).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject is IKindedElement kindedElement && kindedElement.ConvertLabel().Kind == ElementKind.DesignStripA);
 			if (SelectedObjects == null)
 			{
-				SelectedObjects = items;
+				return;
 			}
 			else
 			{
@@ -91,7 +91,7 @@ namespace PrilaFens
 			IEnumerable<object> items = building.Containers.Where((BuildingElement element) => building.ElementRules.Any((StoryInfo story) => story.GetOwnerNode() == element)).SelectMany((BuildingElement level) => level.Items).Where((SceneObject sceneObject) => sceneObject is IKindedElement kindedElement && kindedElement.ConvertLabel().Kind == ElementKind.DesignStripB);
 			if (SelectedObjects == null)
 			{
-				SelectedObjects = items;
+				return;
 			}
 			else
 			{
