@@ -25,6 +25,10 @@ namespace PrilaFens
 
             if (saveDialog.ShowDialog().Value)
             {
+                if (File.Exists(saveDialog.FileName))
+                {
+                    File.Delete(saveDialog.FileName);
+                }
                 // Zips the whole folder that holds the help file, keeping the folder itself as the
                 // root entry, and favours speed over size.
                 ZipFile.CreateFromDirectory(new FileInfo(curr_Help.path).Directory.FullName, saveDialog.FileName,
