@@ -495,10 +495,14 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                             int NumInfoMsgs = 0;
                             string importLog = String.Empty;
                             // The edits only take effect in the model once ApplyEditedTables runs.
-                            // The counts and log it returns are not checked here.
-                            PrilaFens.WinMain.etabs_cSapModel2020.DatabaseTables.ApplyEditedTables(true, ref numFatalErrors, ref NumErrorMsgs, ref NumWarnMsgs, ref NumInfoMsgs, ref importLog);
+                            // A failed apply or a fatal error shows the import log instead of the
+                            // success message.
+                            int applied = PrilaFens.WinMain.etabs_cSapModel2020.DatabaseTables.ApplyEditedTables(true, ref numFatalErrors, ref NumErrorMsgs, ref NumWarnMsgs, ref NumInfoMsgs, ref importLog);
                             PrilaFens.WinMain.etabs_cSapModel2020.View.RefreshView(0, false);
-                            MessageBox.Show(StringDecoder.GetString(994801534), StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Information);
+                            if (applied != 0 || numFatalErrors > 0)
+                                MessageBox.Show(importLog ?? string.Empty, StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Error);
+                            else
+                                MessageBox.Show(StringDecoder.GetString(994801534), StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Information);
                         }
                     }
                 }
