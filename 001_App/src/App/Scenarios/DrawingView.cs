@@ -156,7 +156,7 @@ namespace App.Scenarios {
 
             this.Scene.GetGrid().Plane = new devDept.Geometry.Plane(new devDept.Geometry.Point3D(0, 0, -200), new devDept.Geometry.Vector3D(0, 0, 1));
             this.Scene.Viewports[0].Camera.ProjectionMode = devDept.Graphics.projectionType.Perspective;
-            this.Scene.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Right | devDept.Eyeshot.mouseButtonsZPR.Middle, devDept.Eyeshot.modifierKeys.None), 1.0, false, 1.0, devDept.Eyeshot.rotationType.Trackball, devDept.Eyeshot.rotationCenterType.Point, new devDept.Geometry.Point3D(0, 0, 0));
+            this.Scene.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Right, devDept.Eyeshot.modifierKeys.None), 1.0, false, 1.0, devDept.Eyeshot.rotationType.Trackball, devDept.Eyeshot.rotationCenterType.Point, new devDept.Geometry.Point3D(0, 0, 0));
             this.Scene.Viewports[0].Pan = new devDept.Eyeshot.PanSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Middle, devDept.Eyeshot.modifierKeys.None), 1, true);
             this.Scene.Viewports[0].Zoom = new devDept.Eyeshot.ZoomSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Middle, devDept.Eyeshot.modifierKeys.Control), 1, true, devDept.Eyeshot.zoomStyleType.Linear, false, 1.0, System.Drawing.Color.Orange, devDept.Eyeshot.Camera.perspectiveFitType.Width, true, 5);
             this.Scene.Shaded.ShadowMode = devDept.Graphics.shadowType.None;

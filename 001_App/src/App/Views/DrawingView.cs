@@ -247,7 +247,7 @@ public sealed partial class DrawingView : UserControl
 
         Scene.GetGrid().Plane = new Plane(new Point3D(0, 0, -200), new Vector3D(0, 0, 1));
         Scene.Viewports[0].Camera.ProjectionMode = devDept.Graphics.projectionType.Orthographic;
-        Scene.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Right | devDept.Eyeshot.mouseButtonsZPR.Middle, devDept.Eyeshot.modifierKeys.None), 1, false, 1, devDept.Eyeshot.rotationType.Axonometric, devDept.Eyeshot.rotationCenterType.RotationPoint, new Point3D(0, 0, 0));
+        Scene.Viewports[0].Rotate = new devDept.Eyeshot.RotateSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Right, devDept.Eyeshot.modifierKeys.None), 1, false, 1, devDept.Eyeshot.rotationType.Axonometric, devDept.Eyeshot.rotationCenterType.RotationPoint, new Point3D(0, 0, 0));
         Scene.Viewports[0].Pan = new devDept.Eyeshot.PanSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Middle, devDept.Eyeshot.modifierKeys.None), 1, true);
         Scene.Viewports[0].Zoom = new devDept.Eyeshot.ZoomSettings(new devDept.Eyeshot.MouseButton(devDept.Eyeshot.mouseButtonsZPR.Middle, devDept.Eyeshot.modifierKeys.Ctrl), 1, true, devDept.Eyeshot.zoomStyleType.ScreenCenter, false, 1.0, System.Drawing.Color.Orange, devDept.Eyeshot.Camera.perspectiveFitType.Volume, true, 5);
         Scene.Shaded.ShadowMode = devDept.Graphics.shadowType.None;

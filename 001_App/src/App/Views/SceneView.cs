@@ -88,9 +88,9 @@ namespace App.Views
             this.Viewer.GetGrid().Plane = new Plane(new Point3D(0.0, 0.0, -100.0), new Vector3D(0.0, 0.0, 1.0));
 
             this.Viewer.Viewports[0].Camera.ProjectionMode = projectionType.Perspective;
-            // Rotation uses the right or middle button. Pan takes the middle button alone and zoom
+            // Rotation uses the right button. Pan takes the middle button alone and zoom
             // takes Ctrl+middle, so the modifier decides which one the middle button does.
-            this.Viewer.Viewports[0].Rotate = new RotateSettings(new MouseButton(mouseButtonsZPR.Right | mouseButtonsZPR.Middle, modifierKeys.None), 1.0, false, 1.0, rotationType.Turntable, rotationCenterType.ViewportCenter, new Point3D(0.0, 0.0, 0.0));
+            this.Viewer.Viewports[0].Rotate = new RotateSettings(new MouseButton(mouseButtonsZPR.Right, modifierKeys.None), 1.0, false, 1.0, rotationType.Turntable, rotationCenterType.ViewportCenter, new Point3D(0.0, 0.0, 0.0));
             this.Viewer.Viewports[0].Pan = new PanSettings(new MouseButton(mouseButtonsZPR.Middle, modifierKeys.None) /* Middle button.*/, 1, true);
             this.Viewer.Viewports[0].Zoom = new ZoomSettings(new MouseButton(mouseButtonsZPR.Middle, modifierKeys.Control) /* Middle button + Ctrl modifier.*/, 1, true, zoomStyleType.AtCursorLocation, false, 1.0, System.Drawing.Color.Orange, devDept.Eyeshot.Camera.perspectiveFitType.Accurate, true, 5);
             this.Viewer.Shaded.ShadowMode = shadowType.None;

@@ -693,10 +693,10 @@ namespace PrilaFens.TD
                         var screenY = Vector3D.Cross(Vector3D.AxisZ, screenX);
 
                         model1.Viewports[0].Camera.ProjectionMode = devDept.Graphics.projectionType.Perspective;
-                        // In the elevation view the right or middle button rotates turntable-style
+                        // In the elevation view the right button rotates turntable-style
                         // around the origin, the middle button pans and Ctrl+middle zooms. The
                         // camera is then set to the XZ plane.
-                        model1.Viewports[0].Rotate = new RotateSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Right | mouseButtonsZPR.Middle, modifierKeys.None), 1, false, 1, rotationType.Turntable, rotationCenterType.Point, new Point3D(0, 0, 0));
+                        model1.Viewports[0].Rotate = new RotateSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Right, modifierKeys.None), 1, false, 1, rotationType.Turntable, rotationCenterType.Point, new Point3D(0, 0, 0));
                         model1.Viewports[0].Pan = new PanSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Middle, modifierKeys.None), 1, true);
                         model1.Viewports[0].Zoom = new ZoomSettings(new devDept.Eyeshot.MouseButton(mouseButtonsZPR.Middle, modifierKeys.Control), 1, true, zoomStyleType.Projected);
                         model1.Viewports[0].Grid.Visible = false;

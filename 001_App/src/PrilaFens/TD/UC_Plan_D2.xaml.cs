@@ -1093,7 +1093,7 @@ namespace PrilaFens.TD
             // Sets the projection mode
             model1.Viewports[0].Camera.ProjectionMode = Graphics.projectionType.Perspective;
 
-            model1.Viewports[0].Rotate = new Eyeshot.RotateSettings(new Eyeshot.MouseButton(Eyeshot.mouseButtonsZPR.Right | Eyeshot.mouseButtonsZPR.Middle, Eyeshot.modifierKeys.None), 1.0, false, 1.0, Eyeshot.rotationType.Turntable, Eyeshot.rotationCenterType.Point, new Point3D(0, 0, 0));
+            model1.Viewports[0].Rotate = new Eyeshot.RotateSettings(new Eyeshot.MouseButton(Eyeshot.mouseButtonsZPR.Right, Eyeshot.modifierKeys.None), 1.0, false, 1.0, Eyeshot.rotationType.Turntable, Eyeshot.rotationCenterType.Point, new Point3D(0, 0, 0));
 
             model1.Viewports[0].Pan = new Eyeshot.PanSettings(new Eyeshot.MouseButton(Eyeshot.mouseButtonsZPR.Middle, Eyeshot.modifierKeys.None), 1, true);
             model1.Viewports[0].Zoom = new Eyeshot.ZoomSettings(new Eyeshot.MouseButton(Eyeshot.mouseButtonsZPR.Middle, Eyeshot.modifierKeys.Control), 1, true, Eyeshot.zoomStyleType.ViewportCenter, false, 1.0, System.Drawing.Color.Orange, Eyeshot.Camera.perspectiveFitType.Accurate, true, 5);
