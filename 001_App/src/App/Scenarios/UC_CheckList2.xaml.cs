@@ -165,6 +165,9 @@ namespace App.Scenarios {
                 }
 
                 isRangeSelecting = false;
+                // With no anchor, or on the anchor itself, nothing changes, so the boxes are redrawn
+                // from SelectedItems.
+                if(ItemsPanel.Children.Contains(_self) && ItemsSource != null && SelectedItems != null) update();
             } else {
                 foreach(CheckBox cb in ItemsPanel.Children) cb.Foreground = Brushes.Black;
                 _self.Foreground = Brushes.Blue;
