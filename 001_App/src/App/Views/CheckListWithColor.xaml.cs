@@ -236,6 +236,10 @@ namespace App.Views
                     }
                 }
                 _UpdatingSelection = false;
+                // With no anchor, or on the anchor itself, nothing changes, so the boxes are
+                // redrawn from SelectedItems.
+                if (checkBoxPanel.Children.Contains(cbx))
+                    _doLayout();
                 return;
             }
             foreach (CheckBox item in checkBoxPanel.Children)
