@@ -122,6 +122,7 @@ namespace App.Views
                         Interval = TimeSpan.FromSeconds(0.1)};
             timer.Tick += new System.EventHandler(this.OnTimerTick);
             timer.Start();
+            this.Closed += delegate (object sender, EventArgs args) { timer.Stop(); };
             this.Player.MediaOpened += new RoutedEventHandler(this.OnMediaOpened);
             this.StartBox.Value = start;
             this.EndBox.Value = end;
