@@ -60,6 +60,7 @@ namespace Views
             timer.Interval = TimeSpan.FromSeconds(.1);
             timer.Tick += Timer_Tick;
             timer.Start();
+            Closed += (c, s) => timer.Stop();
 
             // Only a file chosen through SetFile sets isStartup, so only then are Start and End
             // reset to 0 and the full length; a file loaded here by the constructor keeps the
