@@ -17,7 +17,7 @@ namespace App.Scene
     {
         public static readonly DependencyProperty DaListProperty = DependencyProperty.Register("DaList", typeof(IEnumerable<object>), typeof(ItemSelector), new FrameworkPropertyMetadata(null, OnDaListChanged));
 
-        public static readonly DependencyProperty DaSourceProperty = DependencyProperty.Register("DaSource", typeof(IEnumerable<object>), typeof(ItemSelector), new FrameworkPropertyMetadata(null));
+        public static readonly DependencyProperty DaSourceProperty = DependencyProperty.Register("DaSource", typeof(IEnumerable<object>), typeof(ItemSelector), new FrameworkPropertyMetadata(null, OnDaSourceChanged));
 
         public IEnumerable<object> DaList
         {
@@ -65,9 +65,15 @@ namespace App.Scene
             set
             {
                 SetValue(DaSourceProperty, value);
-                // Set directly, so only assignments through this setter refresh the list.
+                // Also set by OnDaSourceChanged, so a binding or SetValue refreshes the list too.
                 this.ItemList.ItemsSource = value;
             }
+        }
+
+        static void OnDaSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ItemSelector me = (ItemSelector)d;
+            me.ItemList.ItemsSource = (IEnumerable<object>)e.NewValue;
         }
 
         public ItemSelector()
