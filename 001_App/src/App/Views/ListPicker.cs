@@ -16,7 +16,7 @@ namespace App.Views {
 			StringDecoder.GetString(994806432),
 			typeof(IEnumerable<object>),
 			typeof(ListPicker),
-			new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+			new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnDaSourceChanged)));
 
 		public ListPicker() {
 			InitializeComponent();
@@ -57,10 +57,15 @@ namespace App.Views {
 			}
 			set {
 				SetValue(ItemsSourceProperty, value);
-				// The list box is filled only here, so a value set through SetValue or binding
-				// does not reach it.
+				// The list box is also filled by OnDaSourceChanged, so a value set through SetValue
+				// or binding reaches it too.
 				listBox.ItemsSource = value;
 			}
+		}
+
+		private static void OnDaSourceChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e) {
+			var picker = (ListPicker)sender;
+			picker.listBox.ItemsSource = (IEnumerable<object>)e.NewValue;
 		}
 
 		private static void OnDaListChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e) {
