@@ -96,7 +96,7 @@ internal sealed class BracingSymbol : EntityBase2
             entities.Add(point);
             BlockReference blockReference = new BlockReference(AnalysisDrawing.CenterCrossBlock);
             blockReference.InsertionPoint = new Point3D(posX, posY, posZ);
-            blockReference.ColorMethod = colorMethodType.byLayer;
+            blockReference.ColorMethod = colorMethodType.byEntity;
             blockReference.Color = ResolveColor(tuple.Item2);
             if (!isPreview)
             {
