@@ -241,7 +241,7 @@ namespace PrilaFens
 							copy.TransformBy(transform);
 							if (useColor)
 							{
-								copy.ColorMethod = colorMethodType.byLayer;
+								copy.ColorMethod = colorMethodType.byEntity;
 								copy.Color = overrideColor.Value;
 							}
 							CompositeCurve composite = copy as CompositeCurve;
