@@ -384,7 +384,7 @@ internal sealed class CornerSection : ProfileItem
     private Mesh Finish(Mesh mesh, TileStyle style, double start, double elevation)
     {
         mesh.EdgeStyle = Mesh.edgeStyleType.Sharp;
-        mesh.ColorMethod = colorMethodType.byLayer;
+        mesh.ColorMethod = colorMethodType.byEntity;
         mesh.Color = GetColor();
         // A style's colour replaces the item colour only when a style is given.
         if (style != null)
