@@ -388,14 +388,22 @@ internal sealed class GridMoveEditor : ToolBase
                                 int infoMessages = 0;
                                 string importLog = string.Empty;
 
-                                // The edited tables take effect only after this call. The error
-                                // counts and the import log are filled but not inspected here.
-                                PrilaFens.WinMain.etabs_cSapModel2020.DatabaseTables.ApplyEditedTables(true, ref fatalErrors, ref errorMessages, ref warningMessages, ref infoMessages, ref importLog);
+                                // The edited tables take effect only after this call. A failed
+                                // apply or a fatal error shows the import log instead of the
+                                // success message.
+                                int applied = PrilaFens.WinMain.etabs_cSapModel2020.DatabaseTables.ApplyEditedTables(true, ref fatalErrors, ref errorMessages, ref warningMessages, ref infoMessages, ref importLog);
 
                                 // Redraws the analysis model's view so the moved grids show.
                                 PrilaFens.WinMain.etabs_cSapModel2020.View.RefreshView(0, false);
 
-                                MessageBox.Show(StringDecoder.GetString(994801534), StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                                if (applied != 0 || fatalErrors > 0)
+                                {
+                                    MessageBox.Show(importLog ?? string.Empty, StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Error);
+                                }
+                                else
+                                {
+                                    MessageBox.Show(StringDecoder.GetString(994801534), StringDecoder.GetString(994801429), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                                }
                             }
                         }
                     }
