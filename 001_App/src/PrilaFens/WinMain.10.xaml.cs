@@ -49,7 +49,7 @@ namespace PrilaFens
                     string[] concreteMatNames = null;
                     int n2 = 0;
                     res = etabs_cSapModel2020.PropMaterial.GetNameList(ref n2, ref concreteMatNames, eMatType.Rebar);
-                    if (res == 0)
+                    if (res == 0 && concreteMatNames != null)
                     {
                         foreach (var data1 in concreteMatNames)
                         {

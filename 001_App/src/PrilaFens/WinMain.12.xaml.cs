@@ -42,7 +42,7 @@ namespace PrilaFens
                     }
                     int materialCount = 0;
                     string[] materialNames = null;
-                    if (etabs_cSapModel2020.PropMaterial.GetNameList(ref materialCount, ref materialNames, eMatType.Rebar) == 0)
+                    if (etabs_cSapModel2020.PropMaterial.GetNameList(ref materialCount, ref materialNames, eMatType.Rebar) == 0 && materialNames != null)
                     {
                         foreach (string materialName in materialNames)
                         {
