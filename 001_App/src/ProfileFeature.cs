@@ -14,8 +14,8 @@ internal sealed class ProfileFeature : FeatureBase {
     }
 
     /// <summary>
-    /// Returns false if any host value is missing, but the outline is still built from whatever the
-    /// conversions yield.
+    /// Returns false if any host value is missing. A missing size or flag ends the evaluation with
+    /// an empty outline.
     /// </summary>
     internal override bool TryEvaluate(ICalcerHost host, out object result) {
         bool success = true;
@@ -38,24 +38,32 @@ internal sealed class ProfileFeature : FeatureBase {
         dynamic heightValue;
         if (!host.TryGetValue2(ProfileParameters.InputLiteral, out heightValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
         double height = heightValue;
 
         dynamic spacingValue;
         if (!host.TryGetValue2(ProfileParameters.TotalLiteral, out spacingValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
         double spacing = spacingValue;
 
         dynamic gap;
         if (!host.TryGetValue2(ProfileParameters.BaseLiteral, out gap)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
         double gapWidth = gap;
 
         dynamic closedValue;
         if (!host.TryGetValue2(ProfileParameters.EnabledLiteral, out closedValue)) {
             success = false;
+            result = segments.ToArray();
+            return success;
         }
         bool closed = closedValue;
 

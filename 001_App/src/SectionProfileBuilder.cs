@@ -38,8 +38,8 @@ internal sealed class SectionProfileBuilder : ProfileBuilderBase
 
         bool success = true;
 
-        // A missing value clears the success flag but does not stop the build. Conversion then
-        // proceeds on whatever the lookup left in the out variable.
+        // A missing slot kind clears the success flag but does not stop the build. A missing size
+        // below ends the evaluation with an empty set.
         if (!host.TryGetValue2(SlotKey, out dynamic kindValue))
             success = false;
         OperatorKind kind = kindValue;
@@ -57,19 +57,31 @@ internal sealed class SectionProfileBuilder : ProfileBuilderBase
         }
 
         if (!host.TryGetValue2(BeamSpanCommand.YCoordinate, out dynamic height))
-            success = false;
+        {
+            result = new BodySet[0];
+            return false;
+        }
         double heightValue = height;
 
         if (!host.TryGetValue2(BeamSpanCommand.XCoordinate, out dynamic width))
-            success = false;
+        {
+            result = new BodySet[0];
+            return false;
+        }
         double widthValue = width;
 
         if (!host.TryGetValue2(BeamSpanCommand.MRatio, out dynamic offsetX))
-            success = false;
+        {
+            result = new BodySet[0];
+            return false;
+        }
         double offsetXValue = offsetX;
 
         if (!host.TryGetValue2(BeamSpanCommand.PRatio, out dynamic offsetY))
-            success = false;
+        {
+            result = new BodySet[0];
+            return false;
+        }
         double offsetYValue = offsetY;
 
         var regions = new List<Region>();
