@@ -139,7 +139,7 @@ internal sealed class BandedMeshBuilder : ProfileItem
         // afterwards moves it to begin at start.
         crossSectionMesh            = new Region(new LinearPath(points)).ExtrudeAsMesh(-(Length - start), 0.1, Mesh.natureType.Smooth);
         crossSectionMesh.EdgeStyle  = Mesh.edgeStyleType.Sharp;
-        crossSectionMesh.ColorMethod= colorMethodType.byLayer;
+        crossSectionMesh.ColorMethod= colorMethodType.byEntity;
         crossSectionMesh.Color      = GetColor();
         crossSectionMesh.Translate(0, start, currentZ);
 
@@ -157,7 +157,7 @@ internal sealed class BandedMeshBuilder : ProfileItem
 
         var faceMesh            = faceRegion.ExtrudeAsMesh(-(Length - (start - increaseFace)), 0.01, Mesh.natureType.Smooth);
         faceMesh.EdgeStyle      = Mesh.edgeStyleType.Sharp;
-        faceMesh.ColorMethod    = colorMethodType.byLayer;
+        faceMesh.ColorMethod    = colorMethodType.byEntity;
         faceMesh.Color          = Color.FromArgb(255, 0, 26, 173);
         faceMesh.Translate(0, start - increaseFace, currentZ);
         returnList.Add(faceMesh);
@@ -181,7 +181,7 @@ internal sealed class BandedMeshBuilder : ProfileItem
                                                                                     Mesh.natureType.Smooth);
 
             crossSectionV2Mesh.EdgeStyle        = Mesh.edgeStyleType.Sharp;
-            crossSectionV2Mesh.ColorMethod      = colorMethodType.byLayer;
+            crossSectionV2Mesh.ColorMethod      = colorMethodType.byEntity;
             crossSectionV2Mesh.Color            = Color.FromArgb(255, 255, 132, 50);
             // With a gap of 20, the first rib sits 10 units past start (20 / 4 + 5).
             var layoutPoint                     = start + (supportPlateGapFromCorner / 4) + 5;

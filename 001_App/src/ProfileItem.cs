@@ -95,7 +95,7 @@ internal class ProfileItem {
                 // item's spacing plus 5, instead of standing in XZ.
                 title.Translate(0.0, 0.0, items[0].GetSpacing() + 5.0);
             }
-            title.ColorMethod = default(devDept.Eyeshot.Entities.colorMethodType);
+            title.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
             title.Color = System.Drawing.Color.OrangeRed;
             if (vertical) {
                 // Vertical mode turns the title a quarter turn about Y, the same turn given to
@@ -198,7 +198,7 @@ internal class ProfileItem {
         devDept.Eyeshot.Entities.Mesh box = devDept.Eyeshot.Entities.Mesh.CreateBox(length, extent - start, GetSpacing());
         box.Translate(0.0, start, elevation);
         box.EdgeStyle = devDept.Eyeshot.Entities.Mesh.edgeStyleType.Sharp;
-        box.ColorMethod = default(devDept.Eyeshot.Entities.colorMethodType);
+        box.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
         box.Color = GetColor();
         // Elevation goes up by the item's spacing after its box is placed at the old elevation.
         // The box height is also GetSpacing(), so boxes touch with no gap.
