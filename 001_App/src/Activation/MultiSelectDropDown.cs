@@ -95,10 +95,6 @@ namespace Activation
             set {
                 this.SetValue(MultiSelectDropDown
                     .DaSourceProperty, value);
-
-                // The options list is also fed by the property changed callback, so bound values
-                // set by WPF reach it too.
-                this.OptionsList.ItemsSource = value;
             }
         }
 

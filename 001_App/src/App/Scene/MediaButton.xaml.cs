@@ -65,8 +65,6 @@ namespace App.Scene
             set
             {
                 SetValue(DaSourceProperty, value);
-                // Also set by OnDaSourceChanged, so a binding or SetValue refreshes the list too.
-                this.ItemList.ItemsSource = value;
             }
         }
 

@@ -57,9 +57,6 @@ namespace App.Views {
 			}
 			set {
 				SetValue(ItemsSourceProperty, value);
-				// The list box is also filled by OnDaSourceChanged, so a value set through SetValue
-				// or binding reaches it too.
-				listBox.ItemsSource = value;
 			}
 		}
 
