@@ -25,7 +25,7 @@ internal sealed class StrengthCalculator : GeometryCalcer
         bool ok = true;
         // The same inputs as SectionFrameFeature reads; a failed lookup only clears ok.
         if (!host.TryGetValue2(NamedItem3.CalcValueKey, out object styleValue)) ok = false;
-        OperatorKind lineStyle = (dynamic)(styleValue ?? default(OperatorKind));
+        OperatorKind lineStyle = (dynamic)styleValue;
         if (!host.TryGetValue2(ShapeParameters.SpanLimit, out object heightValue)) ok = false;
         double height = (dynamic)(heightValue ?? default(double));
         if (!host.TryGetValue2(ShapeParameters.MinClearance, out object topWidthValue)) ok = false;

@@ -30,7 +30,7 @@ namespace Dialogs
             System.Collections.Generic.List<IBeamSpec> segments = new System.Collections.Generic.List<IBeamSpec>();
             if (!host.TryGetValue2(NamedItem3.CalcValueKey, out System.Object
                 styleValue
-            )) ok = false; OperatorKind lineStyle = (dynamic)(styleValue ?? default(OperatorKind));
+            )) ok = false; OperatorKind lineStyle = (dynamic)styleValue;
             if (!host.TryGetValue2(ShapeParameters.SpanLimit, out System.Object
                 heightValue
             )) ok = false; System.Double height = (dynamic)(heightValue ?? default(System.Double));
