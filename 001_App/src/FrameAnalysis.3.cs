@@ -119,7 +119,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                 var @for = azfy * s;
                 // Centroid of a trapezoid of end intensities dgt and @for, as a fraction of the
                 // span from 'on'. Example: dgt=1, @for=2 over 0..1 gives 1/3*(1+4)/3 = 0.556.
-                var @get = (dgt + @for) == 0 ? (@set - on) / 2D : (@set - on) / 3D * (dgt + 2 * @for) / (dgt + @for);
+                var @get = TrapezoidCentroid(@set - on, dgt, @for);
                 // The trapezoid resultant (dgt+@for)/2 is split lever-rule style: the start point
                 // takes the far share 1-centroid, the end point the near share.
                 @is.Add(new(on, (dgt + @for) / 2 * NormalizedShare(true, on + @get, (1 - on - @get), 1)));
@@ -134,7 +134,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                     var @or = 0D; var tol = da[0].Item1; var azfz = ms.Length * (da[0].Item1 - 0);
                     var iid = azfz * r;
                     var ind = azfz * (r + (s - r) * da[0].Item1);
-                    var @int = (iid + ind) == 0 ? (tol - @or) / 2D : (tol - @or) / 3D * (iid + 2 * ind) / (iid + ind);
+                    var @int = TrapezoidCentroid(tol - @or, iid, ind);
                     @is.Add(new(@or, (iid + ind) / 2 * NormalizedShare(true, @int, (tol - @or - @int), tol - @or)));
                     @is.Add(new(tol, (iid + ind) / 2 * NormalizedShare(false, @int, (tol - @or - @int), tol - @or)));
                 }
@@ -151,7 +151,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                         // Uncovered gap between two supported stretches. Intensities at both ends
                         // are interpolated linearly from r at 0 to s at 1 along the segment.
                         var pp = da[@in].Item2; var @try = xx; var azga = ms.Length * (xx - da[@in].Item2); var leg = azga * (r + (s - r) * da[@in].Item2); var let = azga * (r + (s - r) * xx);
-                        var @new = (leg + let) == 0 ? (@try - pp) / 2D : (@try - pp) / 3D * (leg + 2 * let) / (leg + let);
+                        var @new = TrapezoidCentroid(@try - pp, leg, let);
                         @is.Add(new(pp, (leg + let) / 2 * NormalizedShare(true, @new, (@try - pp - @new), @try - pp)));
                         @is.Add(new(@try, (leg + let) / 2 * NormalizedShare(false, @new, (@try - pp - @new), @try - pp)));
                     }
@@ -181,6 +181,15 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The distance from the start of a span of the given length to the centroid of a trapezoid
+    /// with end intensities a and b; with both zero, the middle of the span.
+    /// </summary>
+    private static double TrapezoidCentroid(double length, double a, double b)
+    {
+        return (a + b) == 0 ? length / 2D : length / 3D * (a + 2 * b) / (a + b);
     }
 
     /// <summary>
