@@ -75,7 +75,7 @@ namespace PrilaFens
             if (MessageBox.Show(StringDecoder.GetString(994796432), StringDecoder.GetString(994807438),
                     MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.Yes) return;
 
-            var usedFiles = new HashSet<string>();
+            var usedFiles = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var helpDirectory = new FileInfo(curr_Help.path).Directory;
 
             // Only media entries count as used; each SubPath is appended straight onto the help
