@@ -479,9 +479,10 @@ namespace PrilaFens
                 }
 
                 double intercept = 0.0;
-                // When the cosine is exactly zero, the intercept is set to 0 instead of dividing
-                // by it. Every such line then shares the intercept part of the key.
-                if (Math.Cos(angle) == 0)
+                // When the segment is vertical (both ends share X), the intercept is set to 0
+                // instead of using an unbounded slope. Every such line then shares the intercept
+                // part of the key.
+                if (segment.P1.X == segment.P0.X)
                 {
                     intercept = 0;
                 }
