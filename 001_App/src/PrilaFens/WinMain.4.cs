@@ -92,7 +92,7 @@ namespace PrilaFens
             double fc = k5 * sec.mats.topReinA;
             double fy = k5 * sec.mats.botReinA * coeffFy;
             double beta1_fc_28 = 0.85;
-            if (fc > 28)
+            if (fc > 28 && fc <= 55)
             {
                 beta1_fc_28 = 0.85;
             }
