@@ -75,7 +75,7 @@ namespace PrilaFens
                         // stops.
                         if (etabs_cSapModel2020.Story.SetStories_2(etabsHeight / set.Scale2, id, ref storyName1, ref storyDistance1, ref aa7, ref aa8, ref aa9, ref aa10, ref aa11) != 0)
                         {
-                            MessageBox.Show(StringDecoder.GetString(994788010), StringDecoder.GetString(994807438), MessageBoxButton.OK); return;
+                            MessageBox.Show(StringDecoder.GetString(994788010), StringDecoder.GetString(994807438), MessageBoxButton.OK); isInAPICalc = false; return;
                         }
                     }
 
@@ -110,7 +110,7 @@ namespace PrilaFens
                                 mismatch = true;
                                 break;
                             }
-                            else { return; }
+                            else { isInAPICalc = false; return; }
                         }
                     }
                     if (!mismatch) { break; }
