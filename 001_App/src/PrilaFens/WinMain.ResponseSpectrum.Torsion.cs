@@ -45,6 +45,7 @@ WinMain.RowCursor cursor = new WinMain.RowCursor();
 cursor.Rows = b;
 ColumnSection previousSection = null;
 NodeMerger previousNode = null;
+string previousStoryName = null;
 for (cursor.RowIndex = 0; cursor.RowIndex < cursor.Rows.Length; cursor.RowIndex++)
 {
 WinMain.NameAreaFilter filter = new WinMain.NameAreaFilter();
@@ -91,7 +92,7 @@ if (cursor.RowIndex > 0 && previousSection != null && currentSection != null && 
 {
 System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, double>>> storyData = WinMain.winMainThis.EtabsData.LayerPlans;
 System.Collections.Generic.Dictionary<string, System.ValueTuple<double, double>> storyForces = WinMain.winMainThis.EtabsData.Angles;
-string previousStory = cursor.Rows[cursor.RowIndex - 1].Item1;
+string previousStory = previousStoryName;
 string currentStory = cursor.Rows[cursor.RowIndex].Item1;
 // The previous storey is read with false and the current storey with true. Swapping the flags
 // changes which side of the pair each storey is read as.
@@ -115,6 +116,7 @@ previousNode.awwy = ratioY;
 // that fails a match leaves the earlier storey as the comparison base.
 previousSection = section;
 previousNode = entry.Item2;
+previousStoryName = cursor.Rows[cursor.RowIndex].Item1;
 }
 }
 }
