@@ -46,6 +46,7 @@ namespace PrilaFens
             }
             catch
             {
+                rslt = false;
             }
             return rslt;
         }
@@ -557,6 +558,7 @@ namespace PrilaFens
             }
             catch
             {
+                result = false;
             }
             return result;
         }
