@@ -50,8 +50,7 @@ namespace PrilaFens
             // Get seg - Which pierForces contribute to leg 
             var segs =
                 allLegs.Where(lg => lg.Item4 == leg.Item4 && lg.Item8.Item2.Any(stpr =>
-                    pierForces.Select(op => op.Item4).Contains(stpr.Item1) && pierForces.Select(op => op.Item5)
-                        .Contains(stpr.Item2))).ToArray();
+                    pierForces.Any(op => op.Item4 == stpr.Item1 && op.Item5 == stpr.Item2))).ToArray();
 
             double Mc = pierForces.Sum(pr => pr.Item8.Item1);
             double Mw = pierForces.Sum(pr => pr.Item8.Item4);
@@ -65,7 +64,7 @@ namespace PrilaFens
             // resultant goes to this leg and no share is taken.
             if (segs.Sum(sg => sg.Item7) < 1E-2) return Mz;
 
-            var sum = Math.Sqrt(segs.Sum(sg => sg.Item8.Item1));
+            var sum = segs.Sum(sg => sg.Item7 * sg.Item8.Item1);
             // This leg's share is Item7 · Item8.Item1 / sum, scaled by the cosine between the
             // moment direction (turned by the wall angle) and the leg angle, so a leg at right
             // angles to the moment gets near zero.
