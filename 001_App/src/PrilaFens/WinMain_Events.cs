@@ -27,7 +27,7 @@ namespace PrilaFens
             if (IsOpened) {
                 etabsData.StartOptions();
                 while (IsSaving)//on attend que l'enregistrement de l'actuel se finisse
-                    Thread.Sleep(2000);
+                    await Task.Delay(2000);
             } else if (IsSaving || building.atfd().aubi() == currAutoSaved)
                 return;//Si quelque chose n'a pas changé alors on ne veut pas enregistrer
             numStepAutoSave = 0;
