@@ -562,9 +562,11 @@ namespace PrilaFens
 
                             var legForces = etabsData.Bands.Where(legGroup.HasPair).Select(legGroup.BuildRecord);
 
-                            // Max and Min throw InvalidOperationException when no force row
-                            // matches this leg group.
+                            // A leg group that no force row matches has no elevation and is
+                            // skipped.
                             var elevations = legForces.Select(DelegateCache.Instance.GetItem5Value).Distinct();
+                            if (!elevations.Any())
+                                continue;
                             double maxElevation = elevations.Max();
                             double minElevation = elevations.Min();
 
