@@ -174,7 +174,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
         if (b.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Ok)
         {
             FrameAnalysis analysis = PrilaFens.WinMain.MBuilding.GetAnalyses().First();
-            var framePoints = nodes.Select(i => (i, GetVertexPoint(i))).ToArray();
+            var framePoints = (nodes ?? Array.Empty<FramePlanItem>()).Select(i => (i, GetVertexPoint(i))).ToArray();
             // Every placed merged frame is collected, not just the picked ones. Any of them on a
             // shifted line must follow the move.
             var mergedFramePoints = PrilaFens.WinMain.MBuilding.GetMembers()
