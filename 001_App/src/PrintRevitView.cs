@@ -181,7 +181,7 @@ internal abstract class ReportExportBase
             // FullName resolves the chosen path to an absolute one before it is passed to
             // AddExports.
             var fileInfo = new System.IO.FileInfo(saveFile.FileName);
-            Report.SaveToFile(saveFile.FileName, Aspose.Words.SaveFormat.Pdf, PageRegion.Iso19005_2005, string.Empty, string.Empty, string.Empty, string.Empty);
+            Report.SaveToFile(saveFile.FileName, Aspose.Words.SaveFormat.Docx, PageRegion.Iso19005_2005, string.Empty, string.Empty, string.Empty, string.Empty);
             PrilaFens.WinMain.AddExports(fileInfo.FullName);
         }
     }
