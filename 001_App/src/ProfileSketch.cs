@@ -111,7 +111,7 @@ internal sealed class ProfileSketch : StructuralMember
 		{
 			text = text + StringDecoder.GetString(995004900) + Constraint.ToString() + StringDecoder.GetString(994830606);
 		}
-		text += StringDecoder.GetString(995004919) + string.Join(StringDecoder.GetString(994829768), from sample in Samples
+		text += StringDecoder.GetString(995004919) + string.Join(StringDecoder.GetString(994829768), from sample in Samples ?? new List<(double, double)>()
 			select StringDecoder.GetString(994831786) + Math.Round(sample.Item1 / 100.0, 4) + StringDecoder.GetString(995004797) + Math.Round(sample.Item2 / 100.0, 4) + StringDecoder.GetString(994832696)) + StringDecoder.GetString(994830606);
 		if (text != string.Empty)
 		{
