@@ -101,7 +101,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
                         // falls within the plan line allowing 1e-8 slack. Parallel lines make the
                         // denominator zero, giving NaN or infinity, so they are skipped here.
                         if (double.IsNaN(startRatio) || double.IsInfinity(startRatio) || double.IsNaN(lineRatio) || double.IsInfinity(lineRatio) ||  (startRatio < bestStart) || (startRatio > 0.3) || (startRatio < -0.3) ||  (lineRatio <=  - 1e-8)  ||  (lineRatio >=  1.00000001) ) {
-                           continue;
+                           startRatio=bestStart;
                            } 
 
                         // Ratios below bestStart are skipped, so among valid lines the largest
