@@ -25,10 +25,10 @@ internal sealed class DoubleValueItem : ItemBase, IDoubleForUI, IValueEditor, IN
 	public string Suffix { get { return this._u.GetName(); } }
 
 	/// <summary>
-	/// The setter reads ValueString and discards the result, so a value written through
-	/// IValueEditor never reaches _value.
+	/// The setter passes the value on to ValueString, so a value written through
+	/// IValueEditor reaches _value.
 	/// </summary>
-	string IValueEditor.ValueString { get => this.ValueString; set { var tmp = this.ValueString; } }
+	string IValueEditor.ValueString { get => this.ValueString; set { this.ValueString = value; } }
 
 	public string ValueString
 	{
