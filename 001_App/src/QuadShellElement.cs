@@ -147,17 +147,19 @@ internal sealed class QuadShellElement : SolverBase {
 		if (!membraneOnly)
 		{
 			// When nodes 0 and 1 differ in plan, the factors are rotated by the edge angle minus
-			// angleOffset. Each second line reads the value already overwritten by the line before
-			// it, so the results depend on this order.
+			// angleOffset. Each pair is rotated from the values it held before the rotation.
 			if (b[0].por != b[1].por || b[0].pos != b[1].pos)
 			{
 				double d = Math.Atan2(b[1].pos - b[0].pos, b[1].por - b[0].por) - angleOffset;
+				double fd = this.factors.FactorD;
+				double fa = this.factors.FactorA;
+				double fg = this.factors.FactorG;
 				this.factors.FactorD = Math.Abs(this.factors.FactorD * Math.Cos(d) + this.factors.FactorE * Math.Sin(d));
-				this.factors.FactorE = Math.Abs(this.factors.FactorE * Math.Cos(d) + this.factors.FactorD * Math.Sin(d));
+				this.factors.FactorE = Math.Abs(this.factors.FactorE * Math.Cos(d) + fd * Math.Sin(d));
 				this.factors.FactorA = Math.Abs(this.factors.FactorA * Math.Cos(d) + this.factors.FactorB * Math.Sin(d));
-				this.factors.FactorB = Math.Abs(this.factors.FactorB * Math.Cos(d) + this.factors.FactorA * Math.Sin(d));
+				this.factors.FactorB = Math.Abs(this.factors.FactorB * Math.Cos(d) + fa * Math.Sin(d));
 				this.factors.FactorG = Math.Abs(this.factors.FactorG * Math.Cos(d) + this.factors.FactorH * Math.Sin(d));
-				this.factors.FactorH = Math.Abs(this.factors.FactorH * Math.Cos(d) + this.factors.FactorG * Math.Sin(d));
+				this.factors.FactorH = Math.Abs(this.factors.FactorH * Math.Cos(d) + fg * Math.Sin(d));
 			}
 			else
 			{
@@ -221,6 +223,8 @@ internal sealed class QuadShellElement : SolverBase {
 		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix5 = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(8, 8);
 		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix6 = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(8, 4);
 		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix7 = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(4, 4);
+		MathNet.Numerics.LinearAlgebra.Matrix<double> bendingStiffness = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(12, 12);
+		MathNet.Numerics.LinearAlgebra.Matrix<double> shearStiffness = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(24, 24);
 		// 2×2 Gauss points at ±1/√3, each with weight 1.
 		double num8 = 1.0 / Math.Sqrt(3.0);
 		double[] array2 = new double[2]
@@ -241,11 +245,11 @@ internal sealed class QuadShellElement : SolverBase {
 				matrix6 += membraneStrain.Transpose() * matrix * incompatibleStrain * centerDeterminant;
 				matrix7 += incompatibleStrain.Transpose() * matrix * incompatibleStrain * centerDeterminant;
 				MathNet.Numerics.LinearAlgebra.Matrix<double> bendingStrain = this.BuildBendingStrain(derivatives);
-				// Bending and shear products are evaluated but never added, so only the condensed
-				// membrane block enters the stiffness.
-				_ = bendingStrain.Transpose() * matrix3 * bendingStrain * determinant;
+				// Bending and shear products are accumulated and added to the stiffness after the
+				// membrane block is condensed.
+				bendingStiffness += bendingStrain.Transpose() * matrix3 * bendingStrain * determinant;
 				MathNet.Numerics.LinearAlgebra.Matrix<double> shearStrain = this.BuildShearStrain(num9, num10, inverse);
-				_ = shearStrain.Transpose() * matrix4 * shearStrain * determinant;
+				shearStiffness += shearStrain.Transpose() * matrix4 * shearStrain * determinant;
 			}
 		}
 		// Static condensation: K = Kuu − Kua·Kaa⁻¹·Kauᵀ. Kaa must be invertible, which needs a
@@ -253,6 +257,8 @@ internal sealed class QuadShellElement : SolverBase {
 		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix13 = matrix7.Inverse();
 		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix14 = matrix5 - (matrix6 * matrix13 * matrix6.Transpose()).Multiply(1.0);
 		this.ScatterBlocks(stiffness, matrix14, 0, 1.0);
+		this.ScatterBlocks(stiffness, bendingStiffness, 2, 1.0);
+		stiffness = stiffness + shearStiffness;
 		// The drilling stiffness is 1e-6 of the largest diagonal term, falling back to 1 when all
 		// diagonals are below 1e-9.
 		double num12 = 0.0;
