@@ -237,7 +237,7 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         double num11 = 1.0;
         // This uses the same branch as Evaluate, with the root num2 in place of x.
         double num10 = @class.IsYielding ? @class.TensionArea : (@class.CompressionArea * 0.003 * (num2 - @class.NeutralAxisEstimate) / num2);
-        return num11 * (@class.StrengthReductionFactor * @class.ConcreteStrength * @class.BetaFactor * num2 * @class.EffectiveDepth * (d - @class.StrengthReductionFactor * num2 / 2.0) + num10 * @class.AppliedMoment * (d - @class.NeutralAxisEstimate));
+        return num11 * (@class.StrengthReductionFactor * @class.ConcreteStrength * @class.BetaFactor * num2 * @class.EffectiveDepth * (d - @class.BetaFactor * num2 / 2.0) + num10 * @class.AppliedMoment * (d - @class.NeutralAxisEstimate));
     }
 
     internal double TopRebarArea;
