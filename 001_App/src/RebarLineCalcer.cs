@@ -42,7 +42,7 @@ internal sealed class RebarLineCalcer : FieldCalcer
         {
             success = false;
         }
-        double length = lengthValue;
+        double length = lengthValue ?? 0.0;
 
         if (!host.TryGetValue2(PointCalcField.Offset, out dynamic offsetValue))
         {
