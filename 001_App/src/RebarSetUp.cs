@@ -164,7 +164,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase {
             LiteralCalcer[] backupRebars = RebarssSort.ToArray();
             // A selected item moves only if it is not already last and the next slot is not held
             // by another selected item, so a selected block moves as one.
-            foreach (var rebar in backupRebars) {
+            foreach (var rebar in backupRebars.OrderBy(e => -e.ReadOrder())) {
                 if (rebar.ReadOrder() < Items.Count() - 1 && !RebarssSort.Any(r => r.ReadOrder() == rebar.ReadOrder() + 1)) {
                     rebar.SetCalcerLiteral(LiteralCalcer.OrderProperty, false, rebar.ReadOrder() + 1);
                 }
@@ -213,10 +213,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase {
                 }
             }
 
-            // The descending sort gives order 0 to the largest Value, yet the values are still
-            // raised so each is greater than the one before.
+            // Orders are rebuilt from 0, sorted by Value, and the values are raised so each is
+            // greater than the one before.
             int first = 0, last = 0;
-            foreach (LiteralCalcer rebar in (from e in Items orderby -e.ReadValueAsInt() select e).ToArray()) {
+            foreach (LiteralCalcer rebar in (from e in Items orderby e.ReadValueAsInt() select e).ToArray()) {
                 rebar.SetCalcerLiteral(LiteralCalcer.OrderProperty, false, first++);
                 if (rebar.ReadValueAsInt() <= last) {
                     rebar.SetCalcerLiteral(LiteralCalcer.ValueProperty, false, (last + 1));
