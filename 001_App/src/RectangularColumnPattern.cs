@@ -265,10 +265,10 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
                         else
                         {
                             // Rows are spaced evenly between the bottom and top bar centres. The
-                            // loop covers row 0 up to the row below the top; the top row comes
-                            // from the topLeft to topRight run.
+                            // loop covers the rows above the bottom and below the top; those two
+                            // rows come from the bottom and top runs.
                             var rowPitch = (depth - 2 * offset) / (countY - 1);
-                            for (double row = 0; row < countY - 1; row++)
+                            for (double row = 1; row < countY - 1; row++)
                             {
                                 var rowStart = new devDept.Geometry.Point2D(-width / 2 + offset, -depth / 2 + offset + row * rowPitch);
                                 var rowEnd = new devDept.Geometry.Point2D(width / 2 - offset, -depth / 2 + offset + row * rowPitch);
@@ -302,7 +302,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
                             // Uses the same row pitch and loop range as the Lines case, but places
                             // individual points with the ends included.
                             var rowPitch = (depth - 2 * offset) / (countY - 1);
-                            for (double row = 0; row < countY - 1; row++)
+                            for (double row = 1; row < countY - 1; row++)
                             {
                                 var rowStart = new devDept.Geometry.Point2D(-width / 2 + offset, -depth / 2 + offset + row * rowPitch);
                                 var rowEnd = new devDept.Geometry.Point2D(width / 2 - offset, -depth / 2 + offset + row * rowPitch);
