@@ -63,11 +63,15 @@ internal sealed class RegionAreaCalculator : CalcerFunction
             {
                 foreach (Region sss in section.GetRegions())
                 {
+                    bool isOuterContour = true;
                     foreach (ICurve rc in sss.ContourList)
                     {
-                        // Each contour is sampled into points with parameters 30 and 30. Every
-                        // contour's area is taken as positive and added to the total.
-                        dtaAreaXCurve += Math.Abs(getSectionArea(GeometryHelper.SampleOutlinePoints(rc, 30, 30)));
+                        // Each contour is sampled into points with parameters 30 and 30. The
+                        // first contour is the outer boundary and its area is added; inner
+                        // contours (holes) are subtracted from the total.
+                        double contourArea = Math.Abs(getSectionArea(GeometryHelper.SampleOutlinePoints(rc, 30, 30)));
+                        dtaAreaXCurve += isOuterContour ? contourArea : -contourArea;
+                        isOuterContour = false;
                     }
                 }
             }
