@@ -310,11 +310,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         var start = range.Item1 * item.BaseSegmentLength;
                         var end = range.Item2 * item.BaseSegmentLength;
                         // Ranges 1 unit long or shorter get no point loads.
-                        if (end - start > 1d)
+                        if (end - start > 1d && step > 0d)
                         {
                             // Splits the range into equal pieces no longer than `step`. A range of
                             // 10 with step 3 gives 4 pieces of 2.5, each loaded at its midpoint. A
-                            // zero step makes the count infinite.
+                            // zero step adds no point loads.
                             var count = Math.Ceiling((end - start) / step);
                             var length = (end - start) / count;
                             for (var index = 0; index < count; index++)
