@@ -129,9 +129,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 					while (k < item2)
 					{
 						double num7 = num6 / 2.0 + num6 * k;
-						// Each strip's loads are evaluated at the strip's mid-depth below the edge
-						// start height, not below the sampled height.
-						ValueTuple<double, double, double, double, PressureLoad> item4 = this.ComputeStripLoads(startZ.Value - num7, upperZ, baseLevel, depth, valueA, valueB, valueC, edgeValue, direction, axisValue, factorValue, list);
+						// Each strip's loads are evaluated at the strip's mid-depth below the
+						// sampled height.
+						ValueTuple<double, double, double, double, PressureLoad> item4 = this.ComputeStripLoads(num5 - num7, upperZ, baseLevel, depth, valueA, valueB, valueC, edgeValue, direction, axisValue, factorValue, list);
 						double num8 = point2D.Y + num6 * k;
 						double num9 = point2D.Y + num6 * (k + 1.0);
 						// The first and last strips are stretched by a full depth so that no part
