@@ -51,14 +51,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             this.segments.Add((FramePlanItem)current2);
         }
         this.firstPolylines = new System.Collections.Generic.List<DynamicValue>();
-        // firstPolylines takes items that pass IsClosedWire, and closedLoops below takes items
-        // that pass IsWire. Only closedLoops is read by the checks shown here.
+        // firstPolylines takes items that pass IsClosedWire, and closedLoops below also takes items
+        // that pass IsClosedWire. Only closedLoops is read by the checks shown here.
         foreach (StructuralMember current3 in System.Linq.Enumerable.ToArray<StructuralMember>(System.Linq.Enumerable.Where<StructuralMember>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, bool>(RegionBuilder2.DelegateCache.Instance.IsClosedWire))))
         {
             this.firstPolylines.Add((DynamicValue)current3);
         }
         this.closedLoops = new System.Collections.Generic.List<DynamicValue>();
-        foreach (StructuralMember current4 in System.Linq.Enumerable.ToArray<StructuralMember>(System.Linq.Enumerable.Where<StructuralMember>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, bool>(RegionBuilder2.DelegateCache.Instance.IsWire))))
+        foreach (StructuralMember current4 in System.Linq.Enumerable.ToArray<StructuralMember>(System.Linq.Enumerable.Where<StructuralMember>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, bool>(RegionBuilder2.DelegateCache.Instance.IsClosedWire))))
         {
             this.closedLoops.Add((DynamicValue)current4);
         }
