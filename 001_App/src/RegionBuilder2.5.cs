@@ -31,7 +31,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
                     ams.Normalize();
                 }
                 else {
-                    ams = new Vector3D(smh.Y, smh.X);
+                    ams = new Vector3D(-smh.Y, smh.X);
                     ams.Normalize();
                 }
                 iiq = Vector3D.Cross(ams, io.Normal);
@@ -39,7 +39,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
             } else {
                 double ago = io.GetOffset() * Math.PI / 180;
                 ams = new Vector3D(Math.Cos(ago), Math.Sin(ago));
-                iiq = new Vector3D(ams.Y, ams.X);
+                iiq = new Vector3D(-ams.Y, ams.X);
                 ams.Normalize();
                 iiq.Normalize();
             }
@@ -62,10 +62,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
                 if (p2d[at].Y > p2d[at + 1].Y + 0.1)
                     sign = -1;
 
-                // Keeps the corner heights that lie along this edge, widened by one unit at each
-                // end, ordered in the edge's direction (descending when sign is -1) and without
+                // Keeps the corner heights that lie along this edge, its ends included, ordered
+                // in the edge's direction (descending when sign is -1) and without
                 // repeats.
-                double[] intersectys = p2d.Select(b => b.Y).Where(b => sign * b > sign * (p2d[at].Y - sign) && sign * b < sign * (p2d[at + 1].Y + sign)).OrderBy(o => sign * o).Distinct().ToArray();
+                double[] intersectys = p2d.Select(b => b.Y).Where(b => sign * b >= sign * p2d[at].Y && sign * b <= sign * p2d[at + 1].Y).OrderBy(o => sign * o).Distinct().ToArray();
                 // Consecutive points within 1e-7 of each other are added once.
                 if (lastann == null || !lastann.Equals(row[at], tolerance: 1e-7)) {
                     edges.Add(row[at]);
