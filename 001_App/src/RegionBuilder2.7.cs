@@ -688,7 +688,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         if (inside == false)
                         {
                             inside = true;
-                            arrayDatosInsideFAWithAuxiliaryMatrixReferencesAboveAndBelowGrids[i - (int)valueMinX, j - (int)valueMinY - 1] =
+                            bool addedBelow =
                                 TryAddBoundedCell(i * gridsSize,
                                 (j - 0.5) * gridsSeparation,
                                 gridsSize,
@@ -698,6 +698,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                                 Tolerance,
                                 existLines_v17,
                                 existLines);
+                            if (j > (int)valueMinY)
+                            {
+                                arrayDatosInsideFAWithAuxiliaryMatrixReferencesAboveAndBelowGrids[i - (int)valueMinX, j - (int)valueMinY - 1] = addedBelow;
+                            }
                         }
                     }
                     else if (inside == true)
@@ -732,7 +736,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         {
                             inside = true;
 
-                            if (arrayDatosInsideFAWithAuxiliaryMatrixReferencesAboveAndBelowGrids[i - (int)valueMinX - 1, j - (int)valueMinY] == false)
+                            if (i == (int)valueMinX || arrayDatosInsideFAWithAuxiliaryMatrixReferencesAboveAndBelowGrids[i - (int)valueMinX - 1, j - (int)valueMinY] == false)
                             {
                                 TryAddBoundedCell((i - 0.5) * gridsSize,
                                 j * gridsSeparation,
