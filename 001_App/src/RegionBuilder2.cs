@@ -357,10 +357,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         }
         else
         {
-            // The lookup skips entries that equal the incoming item. An equal item must already be
-            // in the set to reach this branch, so this usually finds nothing. When nothing is
-            // found, no names are merged and the item's index is left as it was.
-            matchingLabel = labelsWithSameName.Where(label => !label.Equals(item)).FirstOrDefault();
+            // The lookup finds the entry that equals the incoming item. An equal item must already
+            // be in the set to reach this branch. When nothing is found, no names are merged and
+            // the item's index is left as it was.
+            matchingLabel = labelsWithSameName.Where(label => label.Equals(item)).FirstOrDefault();
             if (matchingLabel != null)
             {
                 // ToArray takes a copy of the incoming item's names before they are added to the
