@@ -346,10 +346,9 @@ internal sealed class RegionBuilder4
             if (b.AtEnd)
             {
                 b.Owner.BottomSegments[b.Index] = new devDept.Geometry.Segment2D(segment2D.P0, r.Value.Item2);
-                // A trim point short of or past the face end counts only on the first piece, Index
-                // 0, which is the piece the outline code reads through BottomSegments.Last() when
-                // there is only one piece.
-                if (Math.Abs(r.Value.Item1 - 1.0) > 0.00001 && b.Index == 0)
+                // A trim point short of or past the face end counts only on the last piece, which
+                // is the piece the outline code reads through BottomSegments.Last().
+                if (Math.Abs(r.Value.Item1 - 1.0) > 0.00001 && b.Index == b.Owner.BottomSegments.Count - 1)
                 {
                     b.Owner.IsInverted = true;
                 }
@@ -357,7 +356,7 @@ internal sealed class RegionBuilder4
             else
             {
                 b.Owner.TopSegments[b.Index] = new devDept.Geometry.Segment2D(r.Value.Item2, segment2D.P1);
-                if (Math.Abs(r.Value.Item1 - 0.0) > 0.00001 && b.Index == b.Owner.TopSegments.Count - 1)
+                if (Math.Abs(r.Value.Item1 - 0.0) > 0.00001 && b.Index == 0)
                 {
                     b.Owner.HasLeadIn = true;
                 }
@@ -366,7 +365,7 @@ internal sealed class RegionBuilder4
             if (e.AtEnd)
             {
                 e.Owner.TopSegments[e.Index] = new devDept.Geometry.Segment2D(segment2D2.P0, r.Value.Item2);
-                if (Math.Abs(r.Value.Item3 - 1.0) > 0.00001 && e.Index == 0)
+                if (Math.Abs(r.Value.Item3 - 1.0) > 0.00001 && e.Index == e.Owner.TopSegments.Count - 1)
                 {
                     e.Owner.IsMirrored = true;
                 }
@@ -374,7 +373,7 @@ internal sealed class RegionBuilder4
             else
             {
                 e.Owner.BottomSegments[e.Index] = new devDept.Geometry.Segment2D(r.Value.Item2, segment2D2.P1);
-                if (Math.Abs(r.Value.Item3 - 0.0) > 0.00001 && e.Index == e.Owner.BottomSegments.Count - 1)
+                if (Math.Abs(r.Value.Item3 - 0.0) > 0.00001 && e.Index == 0)
                 {
                     e.Owner.HasLeadOut = true;
                 }
