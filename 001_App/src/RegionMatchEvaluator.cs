@@ -34,12 +34,18 @@ internal sealed class RegionMatchEvaluator : ValueSourceBase
 
         dynamic keyValue;
         if (!host.TryGetValue2(Key, out keyValue))
-            ok = false;
+        {
+            result = null;
+            return false;
+        }
         OperatorKind kind = keyValue;
 
         dynamic sourceValue;
         if (!host.TryGetValue2(ItemKeys.ItemList, out sourceValue))
-            ok = false;
+        {
+            result = null;
+            return false;
+        }
 
         IList items = sourceValue;
         // The first item's region list becomes the result.
