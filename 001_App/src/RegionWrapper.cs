@@ -36,14 +36,13 @@ internal sealed class RegionWrapper : IEquatable<RegionWrapper>
                 this.contours.Add(points);
             }
         }
-        // Hashed once from X and Y only, so Z never changes the hash.
+        // Hashed once from the contour and point counts only, so points within tolerance share a hash.
         this.hashCode = 0x11;
         foreach (List<Point3D> points2 in this.contours)
         {
             foreach (Point3D pointd in points2)
             {
-                this.hashCode = (this.hashCode * 0x17) + pointd.X.GetHashCode();
-                this.hashCode = (this.hashCode * 0x17) + pointd.Y.GetHashCode();
+                this.hashCode = (this.hashCode * 0x17) + 1;
             }
         }
     }
