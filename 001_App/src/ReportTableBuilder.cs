@@ -176,8 +176,7 @@ internal sealed class ReportTableBuilder : ReportExportBase
 
         report.AddText(string.Empty, headingStyle, true, false, 0);
         report.AddText(StringDecoder.GetString(994822964), headingStyle, true, true, 0);
-        // Rows 1 and 3 both show Minimum and Upper, and rows 2 and 4 both show Maximum and Span,
-        // under different labels.
+        // Each row shows one lower-column value and one upper-column value under its own label.
         Block2[,] limits = new Block2[7, 3];
         Color[,] limitColors = CreateCellColors(limits);
         limits[0, 0] = TextCell(StringDecoder.GetString(994821636), textStyle);
@@ -190,11 +189,11 @@ internal sealed class ReportTableBuilder : ReportExportBase
         limits[2, 1] = NumberCell(Maximum, 2, textStyle);
         limits[2, 2] = NumberCell(Span, 2, textStyle);
         limits[3, 0] = LabelWithUnit(994823089, 994822248, textStyle, symbolStyle);
-        limits[3, 1] = NumberCell(Minimum, 2, textStyle);
-        limits[3, 2] = NumberCell(Upper, 2, textStyle);
+        limits[3, 1] = NumberCell(Spread, 2, textStyle);
+        limits[3, 2] = NumberCell(Offset, 2, textStyle);
         limits[4, 0] = LabelWithUnit(994822766, 994822248, textStyle, symbolStyle);
-        limits[4, 1] = NumberCell(Maximum, 2, textStyle);
-        limits[4, 2] = NumberCell(Span, 2, textStyle);
+        limits[4, 1] = NumberCell(Midpoint, 2, textStyle);
+        limits[4, 2] = NumberCell(Step, 2, textStyle);
         limits[5, 0] = LabelWithUnit(994822683, 994822248, textStyle, symbolStyle);
         limits[5, 1] = NumberCell(Lower, 2, textStyle);
         limits[5, 2] = NumberCell(Tolerance, 2, textStyle);
