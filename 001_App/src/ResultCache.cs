@@ -15,8 +15,9 @@ internal sealed class ResultCache
     internal static ComparableItem GetOrCompute(TypedValueNode key)
     {
         if (EleCache.TryGetValue(key, out var found)) return found;
-        // On a miss, one GetInnerItem result is stored and a second call's result is returned.
-        GetCache()[key] = key.GetInnerItem();   // dựng lần đầu
-        return key.GetInnerItem();
+        // On a miss, one GetInnerItem result is stored and returned.
+        var item = key.GetInnerItem();   // dựng lần đầu
+        GetCache()[key] = item;
+        return item;
     }
 }
