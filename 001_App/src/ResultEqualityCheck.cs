@@ -36,7 +36,9 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 			CallSiteCache.ResultSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, OperatorKind>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(OperatorKind), typeof(ResultEqualityCheck)));
 		}
 
-		CallSiteCache.ResultSite.Target(CallSiteCache.ResultSite, groupValue);
+		if (groupValue != null) {
+			CallSiteCache.ResultSite.Target(CallSiteCache.ResultSite, groupValue);
+		}
 		object heightValue;
 		if (!host.TryGetValue2(BraceCommand.HeightKey, out heightValue)) {
 			success = false;
@@ -46,7 +48,9 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 			CallSiteCache.FirstValueSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ResultEqualityCheck)));
 		}
 
-		CallSiteCache.FirstValueSite.Target(CallSiteCache.FirstValueSite, heightValue);
+		if (heightValue != null) {
+			CallSiteCache.FirstValueSite.Target(CallSiteCache.FirstValueSite, heightValue);
+		}
 		object baseValue;
 		if (!host.TryGetValue2(BraceCommand.BaseKey, out baseValue)) {
 			success = false;
@@ -56,7 +60,7 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 			CallSiteCache.SecondValueSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ResultEqualityCheck)));
 		}
 
-		baseSize = CallSiteCache.SecondValueSite.Target(CallSiteCache.SecondValueSite, baseValue);
+		baseSize = baseValue != null ? CallSiteCache.SecondValueSite.Target(CallSiteCache.SecondValueSite, baseValue) : double.NaN;
 		object topValue;
 		if (!host.TryGetValue2(BraceCommand.TopKey, out topValue)) {
 			success = false;
@@ -66,7 +70,7 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 			CallSiteCache.ThirdValueSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ResultEqualityCheck)));
 		}
 
-		topSize = CallSiteCache.ThirdValueSite.Target(CallSiteCache.ThirdValueSite, topValue);
+		topSize = topValue != null ? CallSiteCache.ThirdValueSite.Target(CallSiteCache.ThirdValueSite, topValue) : double.NaN;
 		object pitchValue;
 		if (!host.TryGetValue2(BraceCommand.PitchKey, out pitchValue)) {
 			success = false;
@@ -76,7 +80,9 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 			CallSiteCache.FourthValueSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ResultEqualityCheck)));
 		}
 
-		CallSiteCache.FourthValueSite.Target(CallSiteCache.FourthValueSite, pitchValue);
+		if (pitchValue != null) {
+			CallSiteCache.FourthValueSite.Target(CallSiteCache.FourthValueSite, pitchValue);
+		}
 		object minimumValue;
 		if (!host.TryGetValue2(BraceCommand.MinimumKey, out minimumValue)) {
 			success = false;
@@ -87,7 +93,7 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 		}
 
 		// Only minimum, base and top take part in the outcome below.
-		double minimum = CallSiteCache.FifthValueSite.Target(CallSiteCache.FifthValueSite, minimumValue);
+		double minimum = minimumValue != null ? CallSiteCache.FifthValueSite.Target(CallSiteCache.FifthValueSite, minimumValue) : double.NaN;
 		object scaleValue;
 		if (!host.TryGetValue2(BraceCommand.ScaleKey, out scaleValue)) {
 			success = false;
@@ -97,7 +103,9 @@ internal sealed class ResultEqualityCheck : CalcerStep {
 			CallSiteCache.SixthValueSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(double), typeof(ResultEqualityCheck)));
 		}
 
-		CallSiteCache.SixthValueSite.Target(CallSiteCache.SixthValueSite, scaleValue);
+		if (scaleValue != null) {
+			CallSiteCache.SixthValueSite.Target(CallSiteCache.SixthValueSite, scaleValue);
+		}
 		// The comparison is exact on doubles, so a base of 0.3 and a top of 0.1 + 0.2 count as
 		// different and give false.
 		if (minimum == 0 && baseSize == topSize) {
