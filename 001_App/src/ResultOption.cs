@@ -78,7 +78,7 @@ internal sealed class ResultOption : OptionGroup
 
 	internal static readonly CalcerKey Orientation = new CalcerKey(typeof(ResultOption), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995030052)), StringDecoder.GetString(995030233), StringDecoder.GetString(995030244), StringDecoder.GetString(995030461), default((bool, byte, byte, byte, byte)?)), typeof(OrientationValue), null, false, false);
 
-	internal static readonly CalcerKey Density = new CalcerKey(typeof(ResultOption), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995030187)), StringDecoder.GetString(995030876), StringDecoder.GetString(995030893), StringDecoder.GetString(995030461), default((bool, byte, byte, byte, byte)?)), typeof(OrientationValue), null, false, false);
+	internal static readonly CalcerKey Density = new CalcerKey(typeof(ResultOption), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995030187)), StringDecoder.GetString(995030876), StringDecoder.GetString(995030893), StringDecoder.GetString(995030461), default((bool, byte, byte, byte, byte)?)), typeof(Handle), null, false, false);
 
 	internal static readonly CalcerKey Style = new CalcerKey(typeof(ResultOption), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995030826)), StringDecoder.GetString(995031007), StringDecoder.GetString(995031011), StringDecoder.GetString(995030461), default((bool, byte, byte, byte, byte)?)), typeof(StyleValue), null, false, false);
 }
