@@ -114,10 +114,11 @@ internal sealed class RibbonContextMenu : ContextMenu
 	/// <summary>
 	/// When the target is not a Fluent button, or it cannot go on the quick access toolbar, both
 	/// toolbar items are disabled. With a null element those items were never created, so this
-	/// would dereference null.
+	/// returns early.
 	/// </summary>
 	void OnContextMenuOpening(object sender, ContextMenuEventArgs e)
 	{
+		if (targetElement == null) { return; }
 		if (!(targetElement is Fluent.Button elem) || !elem.CanAddToQuickAccessToolBar)
 		{
 			addToQuickAccessItem.IsEnabled = false;
