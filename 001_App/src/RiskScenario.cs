@@ -269,6 +269,11 @@ internal sealed class RiskScenario : NamedItem3
 
             // Points are measured from the centre. Width 200, height 100 and factors (-0.5, 0.5)
             // give (-100, 50); a factor of 0 puts the point on the centre line.
+            if (!ok)
+            {
+                value = null;
+                return false;
+            }
             value = new Point2D(width * relX, height * relY);
             return ok;
         }
