@@ -46,14 +46,14 @@ internal sealed class ArcCalcer : ComputedCalcer
         {
             ok = false;
         }
-        double centerX = (dynamic)centerXValue;
+        double centerX = ok ? (dynamic)centerXValue : 0.0;
 
         object centerYValue;
         if (!host.TryGetValue2(BuildingLevel.CenterYKey, out centerYValue))
         {
             ok = false;
         }
-        double centerY = (dynamic)centerYValue;
+        double centerY = ok ? (dynamic)centerYValue : 0.0;
 
         object tagValue;
         if (!host.TryGetValue2(BuildingLevel.TagKey, out tagValue))
@@ -78,14 +78,14 @@ internal sealed class ArcCalcer : ComputedCalcer
         {
             ok = false;
         }
-        double offset = (dynamic)offsetValue;
+        double offset = ok ? (dynamic)offsetValue : 0.0;
 
         object radiusValue;
         if (!host.TryGetValue2(LongitudinalRebarItem.StartOffsetMeta, out radiusValue))
         {
             ok = false;
         }
-        double radius = (dynamic)radiusValue;
+        double radius = ok ? (dynamic)radiusValue : 0.0;
 
         if (ok)
         {
