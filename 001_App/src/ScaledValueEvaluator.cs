@@ -19,8 +19,7 @@ internal sealed class ScaledValueEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BS
 
     /// <summary>
     /// Returns the product of the spacing and the value looked up for the section's shape. Every
-    /// path returns true, so callers cannot tell a missing input from a computed result except by
-    /// the type of result.
+    /// path returns true; a missing input gives 0.0.
     /// </summary>
     internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
@@ -63,7 +62,7 @@ internal sealed class ScaledValueEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BS
         object spacingValue;
         if (!host.TryGetValue2(EntityRecord.Spacing, out spacingValue))
         {
-            result = new List<IEnumerable<(string, object[])>>();
+            result = 0.0;
             return true;
         }
         if (CallSiteCache.RightOperandSite == null)
