@@ -15,7 +15,7 @@ internal sealed class SearchNode
 		this.processor = processor;
 		if (values == null)
 		{
-			this.values = new List<ZeroValueProvider>(count);
+			this.values = new List<ZeroValueProvider>(Enumerable.Repeat<ZeroValueProvider>(null, count));
 			return;
 		}
 		this.values = new List<ZeroValueProvider>(values);
@@ -114,8 +114,7 @@ internal sealed class SearchNode
 
 	internal ZeroValueProvider GetValue(IndexedNode node)
 	{
-		// Throws if node.Index is outside values, which is possible for a list built with capacity
-		// only and never filled.
+		// Throws if node.Index is outside values.
 		ZeroValueProvider value = this.values[node.Index];
 		if (value != null)
 		{
