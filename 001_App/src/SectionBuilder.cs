@@ -27,39 +27,39 @@ internal sealed class SectionBuilder : ShapeEvaluator {
         if(!b.TryGetValue2(NamedItem3.CalcValueKey, out var kind)) {
             m = false;
         }
-        OperatorKind p = (dynamic)kind;
+        OperatorKind p = (dynamic)(kind ?? default(OperatorKind));
         if(!b.TryGetValue2(SectionLayout.SpanKey, out var span)) {
             m = false;
         }
-        double r = (dynamic)span;
+        double r = (dynamic)(span ?? 0d);
         if(!b.TryGetValue2(SectionLayout.DepthKey, out var depth)) {
             m = false;
         }
-        double s = (dynamic)depth;
+        double s = (dynamic)(depth ?? 0d);
         if(!b.TryGetValue2(SectionLayout.ThicknessKey, out var thickness)) {
             m = false;
         }
-        double df = (dynamic)thickness;
+        double df = (dynamic)(thickness ?? 0d);
         if(!b.TryGetValue2(SectionLayout.OffsetKey, out var offset)) {
             m = false;
         }
-        double @do = (dynamic)offset;
+        double @do = (dynamic)(offset ?? 0d);
         if(!b.TryGetValue2(SectionLayout.StressKey, out var width)) {
             m = false;
         }
-        double @as = (dynamic)width;
+        double @as = (dynamic)(width ?? 0d);
         if(!b.TryGetValue2(SectionLayout.LoadKey, out var load)) {
             m = false;
         }
-        double x = (dynamic)load;
+        double x = (dynamic)(load ?? 0d);
         if(!b.TryGetValue2(SectionLayout.RatioKey, out var ratio)) {
             m = false;
         }
-        double by = (dynamic)ratio;
+        double by = (dynamic)(ratio ?? 0d);
         if(!b.TryGetValue2(SectionLayout.FactorKey, out var factor)) {
             m = false;
         }
-        double y = (dynamic)factor;
+        double y = (dynamic)(factor ?? 0d);
         // The horizontal segment runs between the side plate centrelines: s = 400, y = 20 gives x
         // from -190 to 190.
         i.Add(new SegmentDimension(new devDept.Geometry.Point3D(-s / 2d + y / 2d, 0d), new devDept.Geometry.Point3D(s / 2d - y / 2d, 0d), @do, p, null, false));
