@@ -36,27 +36,42 @@ internal sealed class SectionGeometryBuilder : GeometryCalcer
         // A failed lookup only clears success; the remaining lookups still run, and the method
         // returns false at the end.
         if (!host.TryGetValue2(NamedItem3.CalcValueKey, out dynamic styleValue))
+        {
             success = false;
+            styleValue = default(OperatorKind);
+        }
 
         OperatorKind style = styleValue;
 
         if (!host.TryGetValue2(BeamSpanCommand.YCoordinate, out dynamic heightValue))
+        {
             success = false;
+            heightValue = 0.0;
+        }
 
         double height = heightValue;
 
         if (!host.TryGetValue2(BeamSpanCommand.XCoordinate, out dynamic widthValue))
+        {
             success = false;
+            widthValue = 0.0;
+        }
 
         double width = widthValue;
 
         if (!host.TryGetValue2(BeamSpanCommand.PRatio, out dynamic webValue))
+        {
             success = false;
+            webValue = 0.0;
+        }
 
         double webThickness = webValue;
 
         if (!host.TryGetValue2(BeamSpanCommand.MRatio, out dynamic flangeValue))
+        {
             success = false;
+            flangeValue = 0.0;
+        }
 
         double flangeThickness = flangeValue;
 
