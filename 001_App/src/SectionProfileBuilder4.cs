@@ -58,13 +58,13 @@ internal sealed class SectionProfileBuilder4 : ProfileBuilderBase
     RegionCollection collection;
 
     object kindValue;
-    // A missing value clears success, but evaluation carries on, so the caller must check the
-    // returned flag.
+    // A missing value clears success; the remaining values are still read, then an empty result
+    // is returned, so the caller must check the returned flag.
     if (!host.TryGetValue2(this.kindKey, out kindValue))
     {
       success = false;
     }
-    kind = (dynamic)kindValue;
+    kind = (dynamic)(kindValue ?? default(OperatorKind));
     unit = 0;
 
     object unitValue;
@@ -84,49 +84,54 @@ internal sealed class SectionProfileBuilder4 : ProfileBuilderBase
     {
       success = false;
     }
-    verticalSize = (dynamic)verticalValue;
+    verticalSize = (dynamic)(verticalValue ?? 0.0);
     object horizontalValue;
     if (!host.TryGetValue2(WallSectionCalcer.DepthKey, out horizontalValue))
     {
       success = false;
     }
-    horizontalSize = (dynamic)horizontalValue;
+    horizontalSize = (dynamic)(horizontalValue ?? 0.0);
     object webWidthValue;
     if (!host.TryGetValue2(WallSectionCalcer.StressKey, out webWidthValue))
     {
       success = false;
     }
-    webWidth = (dynamic)webWidthValue;
+    webWidth = (dynamic)(webWidthValue ?? 0.0);
     object barDepthValue;
     if (!host.TryGetValue2(WallSectionCalcer.OffsetKey, out barDepthValue))
     {
       success = false;
     }
-    double barDepth = (dynamic)barDepthValue;
+    double barDepth = (dynamic)(barDepthValue ?? 0.0);
     object capWidthValue;
     if (!host.TryGetValue2(WallSectionCalcer.ThicknessKey, out capWidthValue))
     {
       success = false;
     }
-    capWidth = (dynamic)capWidthValue;
+    capWidth = (dynamic)(capWidthValue ?? 0.0);
     object capThicknessValue;
     if (!host.TryGetValue2(WallSectionCalcer.LoadKey, out capThicknessValue))
     {
       success = false;
     }
-    capThickness = (dynamic)capThicknessValue;
+    capThickness = (dynamic)(capThicknessValue ?? 0.0);
     object endPlateHeightValue;
     if (!host.TryGetValue2(WallSectionCalcer.RatioKey, out endPlateHeightValue))
     {
       success = false;
     }
-    endPlateHeight = (dynamic)endPlateHeightValue;
+    endPlateHeight = (dynamic)(endPlateHeightValue ?? 0.0);
     object endPlateThicknessValue;
     if (!host.TryGetValue2(WallSectionCalcer.FactorKey, out endPlateThicknessValue))
     {
       success = false;
     }
-    endPlateThickness = (dynamic)endPlateThicknessValue;
+    endPlateThickness = (dynamic)(endPlateThicknessValue ?? 0.0);
+    if (!success)
+    {
+      result = new BodySet[] { };
+      return false;
+    }
 
     // Plate thicknesses are subtracted so the plates fit inside the overall size. Example:
     // horizontalSize 400 and endPlateThickness 20 end the bar at ±180, and the end plates span 180
