@@ -21,7 +21,8 @@ internal sealed class SectionPropertiesCalcer : SectionCalcerBase
     }
 
     /// <summary>
-    /// A failed lookup clears ok, but evaluation carries on.
+    /// A failed lookup of the shared inputs returns false at once. A failed lookup of a shape
+    /// dimension clears ok, but evaluation carries on.
     /// </summary>
     internal override bool TryEvaluate(ICalcerHost host, out object result)
     {
@@ -35,28 +36,32 @@ internal sealed class SectionPropertiesCalcer : SectionCalcerBase
         object showDetailsValue;
         if (!host.TryGetValue2(NamedItem3.ShowDetails, out showDetailsValue))
         {
-            ok = false;
+            result = new NamedItem2[0];
+            return false;
         }
         bool showDetails = (dynamic)showDetailsValue;
 
         object bodiesValue;
         if (!host.TryGetValue2(NamedItem3.RegionList, out bodiesValue))
         {
-            ok = false;
+            result = new NamedItem2[0];
+            return false;
         }
         IEnumerable<BodySet> bodies = (dynamic)bodiesValue;
 
         object segmentsValue;
         if (!host.TryGetValue2(NamedItem3.Inherited, out segmentsValue))
         {
-            ok = false;
+            result = new NamedItem2[0];
+            return false;
         }
         IEnumerable<IBeamSpec> segments = (dynamic)segmentsValue;
 
         object graphSegmentsValue;
         if (!host.TryGetValue2(NamedItem3.SegmentList, out graphSegmentsValue))
         {
-            ok = false;
+            result = new NamedItem2[0];
+            return false;
         }
         IEnumerable<IBeamSpec> graphSegments = (dynamic)graphSegmentsValue;
         // Hidden segments are dropped only for the graph; the shear-area loop uses the inherited
@@ -233,13 +238,13 @@ internal sealed class SectionPropertiesCalcer : SectionCalcerBase
             {
                 ok = false;
             }
-            double longSide = (dynamic)longSideValue;
+            double longSide = (dynamic)(longSideValue ?? 0d);
             object shortSideValue;
             if (!host.TryGetValue2(AngleKeys.FirstValue, out shortSideValue))
             {
                 ok = false;
             }
-            double shortSide = (dynamic)shortSideValue;
+            double shortSide = (dynamic)(shortSideValue ?? 0d);
             // The series below needs shortSide <= longSide, hence the swap. Example 100 x 200: J =
             // 100^3*200/3*(1 - 0.3137*tanh(pi)) ~ 4.583e7, and each shear area = 20000*5/6 ~
             // 16666.67.
@@ -269,7 +274,7 @@ internal sealed class SectionPropertiesCalcer : SectionCalcerBase
             {
                 ok = false;
             }
-            double diameter = (dynamic)diameterValue;
+            double diameter = (dynamic)(diameterValue ?? 0d);
             area = Math.PI * diameter * diameter / 4d;
             shearAreaY = area * 9d / 10d;
             shearAreaX = area * 9d / 10d;
@@ -371,6 +376,14 @@ internal sealed class SectionPropertiesCalcer : SectionCalcerBase
     private void ComputeContourProperties(IList<Point3D> points, double centroidY, double centroidX, out double area, out double inertiaX, out double inertiaY, out double productXY, out double plasticX, out double plasticY, double minY, double minX)
     {
         area = 0; inertiaX = 0; inertiaY = 0; productXY = 0; plasticX = 0; plasticY = 0;
+        if (points.Count > 0 &&
+            (points[0].X != points[points.Count - 1].X ||
+             points[0].Y != points[points.Count - 1].Y ||
+             points[0].Z != points[points.Count - 1].Z))
+        {
+            points = points.ToList();
+            points.Add(points[0]);
+        }
         for (int i = 0; i < points.Count - 1; i++)
         {
             double dx = points[i + 1].X - points[i].X;
