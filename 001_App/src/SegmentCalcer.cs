@@ -193,14 +193,14 @@ internal sealed class SegmentCalcer : CalcerBase
         {
             succeeded = false;
         }
-        double fourthValue = (dynamic)fourthValueObject;
+        double fourthValue = fourthValueObject == null ? default(double) : (double)(dynamic)fourthValueObject;
 
         object fifthValueObject;
         if (!new ValuePair(host, scope).TryGet(FifthKey, out fifthValueObject))
         {
             succeeded = false;
         }
-        double fifthValue = (dynamic)fifthValueObject;
+        double fifthValue = fifthValueObject == null ? default(double) : (double)(dynamic)fifthValueObject;
 
         object pointValue;
         // The point to place is resolved from the supplied point source, falling back to the local
