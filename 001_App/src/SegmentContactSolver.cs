@@ -21,9 +21,9 @@ internal sealed class SegmentContactSolver : ExpressionProcessor
         if (!p.TryGetValue2(BuildingLevel.FrameKey, out object line1)) flag = false;
         else aLine = (dynamic)line1;
         if (!p.TryGetValue2(BuildingLevel.XKey, out object value1)) flag = false;
-        double x = (dynamic)value1;
+        double x = value1 == null ? 0 : (double)(dynamic)value1;
         if (!p.TryGetValue2(BuildingLevel.YKey, out object value2)) flag = false;
-        double y = (dynamic)value2;
+        double y = value2 == null ? 0 : (double)(dynamic)value2;
         if (!p.TryGetValue2(BuildingLevel.ZKey, out object value3)) flag = false;
 
         // Only a missing frame stops here. Other missing values are reported through flag.
@@ -39,11 +39,11 @@ internal sealed class SegmentContactSolver : ExpressionProcessor
         double avgHeight = _symbols.GetAlignment().GetElevation(aLine, absolute);
 
         if (!p.TryGetValue2(LevelDefinition.OffsetKey, out object offsetValue)) flag = false;
-        double rightProfile = (dynamic)offsetValue;
+        double rightProfile = offsetValue == null ? 0 : (double)(dynamic)offsetValue;
         if (!p.TryGetValue2(LevelDefinition.LengthKey, out object lengthValue)) flag = false;
-        double length = (dynamic)lengthValue;
+        double length = lengthValue == null ? 0 : (double)(dynamic)lengthValue;
         if (!p.TryGetValue2(LevelDefinition.AzimuthKey, out object azimuthValue)) flag = false;
-        double azimuth = (dynamic)azimuthValue;
+        double azimuth = azimuthValue == null ? 0 : (double)(dynamic)azimuthValue;
         double rad = azimuth * (Math.PI / 180);
 
         if (flag)
