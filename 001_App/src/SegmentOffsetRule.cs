@@ -173,6 +173,7 @@ internal sealed partial class SegmentOffsetRule : SolidCalcerBase
         SegmentOffsetRule copy = new SegmentOffsetRule(target.Topic, GetCommand(), Array.Empty<Dialogs.ICalcerHost>());
         CopyLiteral(ShowStartDimension, copy);
         CopyLiteral(ShowEndDimension, copy);
+        CopyLiteral(UseReversedSegments, copy);
         CopyLiteral(ShowStartExtension, copy);
         CopyLiteral(ShowEndExtension, copy);
         CopyLiteral(StartExtensionLength, copy);
