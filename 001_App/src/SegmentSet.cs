@@ -12,10 +12,8 @@ internal sealed class SegmentSet : IEquatable<SegmentSet>
         this.hashCode = 17;
         foreach (Segment2D segment in b)
         {
-            this.hashCode = this.hashCode * 23 + segment.P0.X.GetHashCode();
-            this.hashCode = this.hashCode * 23 + segment.P0.Y.GetHashCode();
-            this.hashCode = this.hashCode * 23 + segment.P1.X.GetHashCode();
-            this.hashCode = this.hashCode * 23 + segment.P1.Y.GetHashCode();
+            // Coordinates are matched with a tolerance in Equals, so only the segment count feeds the hash.
+            this.hashCode = this.hashCode * 23 + 1;
         }
     }
 
