@@ -683,6 +683,8 @@ internal sealed class SeismicCoefficient : NamedItem, IEquatable<SeismicCoeffici
         model.ZoomFit(10);
         model.Invalidate();
         model.Entities.UpdateBoundingBox();
-        return model.RenderToBitmap(new Size(width, height), false, true);
+        System.Drawing.Image rendered = model.RenderToBitmap(new Size(width, height), false, true);
+        model.Dispose();
+        return rendered;
     }
 }
