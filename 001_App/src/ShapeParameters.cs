@@ -250,49 +250,49 @@ internal sealed class ShapeParameters : EvaluatorBase
             {
                 found = false;
             }
-            double span = spanValue;
+            double span = spanValue ?? 0.0;
             dynamic clearanceValue;
             if (!host.TryGetValue2(ShapeParameters.MinClearance, out clearanceValue))
             {
                 found = false;
             }
-            double minClearance = clearanceValue;
+            double minClearance = clearanceValue ?? 0.0;
             dynamic leftValue;
             if (!host.TryGetValue2(ShapeParameters.ClearanceLeft, out leftValue))
             {
                 found = false;
             }
-            double clearanceLeft = leftValue;
+            double clearanceLeft = leftValue ?? 0.0;
             dynamic reductionValue;
             if (!host.TryGetValue2(ShapeParameters.ReductionFactor, out reductionValue))
             {
                 found = false;
             }
-            double reduction = reductionValue;
+            double reduction = reductionValue ?? 0.0;
             dynamic safetyValue;
             if (!host.TryGetValue2(ShapeParameters.SafetyFactor, out safetyValue))
             {
                 found = false;
             }
-            double safety = safetyValue;
+            double safety = safetyValue ?? 0.0;
             dynamic loadValue;
             if (!host.TryGetValue2(ShapeParameters.LoadFactor, out loadValue))
             {
                 found = false;
             }
-            double load = loadValue;
+            double load = loadValue ?? 0.0;
             dynamic rightValue;
             if (!host.TryGetValue2(ShapeParameters.ClearanceRight, out rightValue))
             {
                 found = false;
             }
-            double clearanceRight = rightValue;
+            double clearanceRight = rightValue ?? 0.0;
             dynamic spacingValue;
             if (!host.TryGetValue2(ShapeParameters.Spacing, out spacingValue))
             {
                 found = false;
             }
-            double spacing = spacingValue;
+            double spacing = spacingValue ?? 0.0;
             // Each spacing unit above 1 moves the point by 10. A spacing of 1 adds nothing, and a
             // spacing of 4 adds 30.
             double step = 10.0;
