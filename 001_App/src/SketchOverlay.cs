@@ -181,7 +181,7 @@ internal sealed class SketchOverlay : EntityBase2 {
             foreach (Point3D point in markerPoints.hpr) {
                 // Each marker is a circle of radius 1.5 around the point's X and Y; the point's Z
                 // is dropped and replaced by the fixed elevation.
-                var marker = Region.CreateCircle(point.X, point.Y, 1.5);
+                var marker = devDept.Eyeshot.Entities.Region.CreateCircle(point.X, point.Y, 1.5);
                 marker.Translate(0, 0, elevation + 0.1);
                 marker.ColorMethod = colorMethodType.byLayer;
                 marker.EntityData = Arguments[0];
