@@ -196,18 +196,18 @@ internal sealed partial class SlabCommand : EvaluatorBase {
             if (!b.TryGetValue2(SlabCommand.Length, out object _c)) {
                 i = false;
             }
-            double m = (dynamic)_c;
+            double m = _c != null ? (double)(dynamic)_c : 0d;
             if (!b.TryGetValue2(SlabCommand.Height, out object _d)) {
                 i = false;
             }
-            double p = (dynamic)_d;
+            double p = _d != null ? (double)(dynamic)_d : 0d;
             if (!b.TryGetValue2(SlabCommand.Depth, out object _e)) {
                 i = false;
             }
             // The horizontal span is 2·Depth − Height, but the vertical span is the full Length.
             // For example, Depth 500, Height 200, Length 6000 and factors (½, ½) give the point
             // (400, 3000).
-            double r = (dynamic)_e * 2 - p;
+            double r = (_e != null ? (double)(dynamic)_e : 0d) * 2 - p;
             dynamic s = _a;
             dynamic x = _b;
             dynamic y = new devDept.Geometry.Point2D((dynamic)r * s, (dynamic)m * x);
