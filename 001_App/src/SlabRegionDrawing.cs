@@ -96,11 +96,11 @@ internal sealed class SlabRegionDrawing : EntityBase2
         // only update their colour.
         if (!GetEntities().Any())
         {
-            var mainEnt = devDept.Eyeshot.Entities.Region.CreateSlot(_Pt.X, _Pt.Y, 100, 7, _Rot, true);
+            var mainEnt = devDept.Eyeshot.Entities.Region.CreateSlot(_Pt.X, _Pt.Y, _L, _H, _Rot, true);
             // Lifts the slot to 2000 plus the point's Z, so a point at Z = 500 is drawn at Z =
             // 2500.
             mainEnt.Translate(0, 0, 2000 + _Offset);
-            mainEnt.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
+            mainEnt.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
             mainEnt.LineWeightMethod = devDept.Eyeshot.Entities.colorMethodType.byLayer;
             mainEnt.Color = _Color;
             // Only a marker without emphasis carries the source object as its EntityData.
