@@ -34,23 +34,23 @@ internal sealed class SlabSegmentsCalcer : EvaluatorNode
         OperatorKind kind = kindValue;
         if (!host.TryGetValue2(SlabCommand.Length, out lengthValue))
             succeeded = false;
-        double length = lengthValue;
+        double length = lengthValue ?? default(double);
         if (!host.TryGetValue2(SlabCommand.Height, out heightValue))
             succeeded = false;
-        height = heightValue;
+        height = heightValue ?? default(double);
         if (!host.TryGetValue2(SlabCommand.Depth, out depthValue))
             succeeded = false;
-        double depth = depthValue;
+        double depth = depthValue ?? default(double);
         if (!host.TryGetValue2(SlabCommand.Count2, out countValue))
             succeeded = false;
-        double count = countValue;
+        double count = countValue ?? default(double);
         run = depth - height;
-        if (countValue > 0)
+        if (count > 0)
             run -= height / 2;
         offset = length / 2 - height;
         // Example: length 10, height 1, depth 5 and count 2 give run 3.5, offset 4 and innerOffset
         // 3.
-        double innerOffset = length / 2 - countValue;
+        double innerOffset = length / 2 - count;
         segments.Add(new SegmentDimension(new Point3D(0, offset),
             new Point3D(0, -offset), height, kind, null, false));
         segments.Add(new SegmentDimension(new Point3D(0, -offset),
@@ -59,7 +59,7 @@ internal sealed class SlabSegmentsCalcer : EvaluatorNode
             new Point3D(-run, offset), height, kind, null, false));
         // The end hooks run from the inner offset out to the arm ends, so they exist only when
         // count is positive.
-        if (countValue > 0)
+        if (count > 0)
         {
             segments.Add(new SegmentDimension(new Point3D(-run, innerOffset),
                 new Point3D(-run, offset), height, kind, null, false));
