@@ -163,7 +163,7 @@ internal sealed class SlotProfileBuilder : ProfileEvaluator
     }
 
     /// <summary>
-    /// Clears complete when the key is absent but still converts whatever value came back.
+    /// Clears complete and returns zero when the key is absent; otherwise converts the value that came back.
     /// </summary>
     private static double ReadNumber(ICalcerHost host, ParameterKey key, ref bool complete)
     {
@@ -171,6 +171,7 @@ internal sealed class SlotProfileBuilder : ProfileEvaluator
         if (!host.TryGetValue2(key, out value))
         {
             complete = false;
+            return default(double);
         }
         double number = (dynamic)value;
         return number;
