@@ -176,7 +176,7 @@ internal sealed partial class StopLayout : ToolContext
                     return CommandResult.Handled;
                 }
             }
-            else if (GetContext().StopPoints.Where(c => c.Id == GetContext().GetCurrentIndex()).Any() && GetContext().StopPoints.Where(c => c.Id < GetContext().GetCurrentIndex()).Any())
+            if (GetContext().StopPoints.Where(c => c.Id == GetContext().GetCurrentIndex()).Any() && GetContext().StopPoints.Where(c => c.Id < GetContext().GetCurrentIndex()).Any())
             {
                 // Moves to the last stop point with a lower Id, in StopPoints order.
                 GetContext().MoveToStopPoint(GetContext().StopPoints.Where(c => c.Id < GetContext().GetCurrentIndex()).Last().Id);
@@ -194,7 +194,7 @@ internal sealed partial class StopLayout : ToolContext
                     return CommandResult.Handled;
                 }
             }
-            else if (GetContext().StopPoints.Where(c => c.Id == GetContext().GetCurrentIndex()).Any() && GetContext().StopPoints.Where(c => c.Id > GetContext().GetCurrentIndex()).Any())
+            if (GetContext().StopPoints.Where(c => c.Id == GetContext().GetCurrentIndex()).Any() && GetContext().StopPoints.Where(c => c.Id > GetContext().GetCurrentIndex()).Any())
             {
                 // Moves to the first stop point with a higher Id, in StopPoints order.
                 GetContext().MoveToStopPoint(GetContext().StopPoints.Where(c => c.Id > GetContext().GetCurrentIndex()).First().Id);
@@ -379,6 +379,10 @@ internal sealed partial class StopLayout : ToolContext
             }
             p = z;
         }
+        if (p != null)
+        {
+            p.SetCalcerLiteral(StoryInfo.Next, false, null);
+        }
     }
 
     internal void LinkStopsBackward(IEnumerable<StoryInfo> b)
@@ -412,6 +416,10 @@ internal sealed partial class StopLayout : ToolContext
                 p.SetCalcerLiteral(StoryInfo.Next, false, z);
             }
             p = z;
+        }
+        if (p != null)
+        {
+            p.SetCalcerLiteral(StoryInfo.Next, false, null);
         }
     }
     internal void AddStopLabels(StoryInfo b)
