@@ -248,8 +248,8 @@ internal sealed class StoryDriftTable : RenderOptions
         failStyle.SetColor(Color.DarkRed);
         BuildContext passStyle = context.Clone();
         passStyle.SetColor(Color.DarkGreen);
-        // The row count equals the number of report rows, and one row is taken by the header.
-        Block2[,] cells = new Block2[rows.Count(), 7];
+        // The row count is the number of report rows plus one row for the header.
+        Block2[,] cells = new Block2[rows.Count() + 1, 7];
         int rowCount = cells.GetLength(0);
         int columnCount = cells.GetLength(1);
         Bitmap passIcon = DocumentHelpers.LoadEmbeddedBitmap(StringDecoder.GetString(994701234));
@@ -264,22 +264,22 @@ internal sealed class StoryDriftTable : RenderOptions
         cells[0, 6] = new ParagraphElement(StringDecoder.GetString(994700832), context, false, false, 0);
         for (int row = 1; row <= rowCount; row++)
         {
-            if (row < rows.Count())
+            if (row <= rows.Count())
             {
                 // The comparison is strict, so a value equal to the limit is marked as a pass.
                 // DriftCD must parse as a double under the current culture.
-                bool exceeds = double.Parse(rows[row].DriftCD) > limit;
-                cells[row, 0] = new ParagraphElement(rows[row].Story, context, false, false, 0);
-                cells[row, 1] = new ParagraphElement(rows[row].PointName, context, false, false, 0);
-                cells[row, 2] = new ParagraphElement(rows[row].XYZ, context, false, false, 0);
-                cells[row, 3] = new ParagraphElement(rows[row].H, context, false, false, 0);
-                cells[row, 4] = new ParagraphElement(rows[row].LoadName, context, false, false, 0);
-                cells[row, 5] = new ParagraphElement(rows[row].Drift, context, false, false, 0);
+                bool exceeds = double.Parse(rows[row - 1].DriftCD) > limit;
+                cells[row, 0] = new ParagraphElement(rows[row - 1].Story, context, false, false, 0);
+                cells[row, 1] = new ParagraphElement(rows[row - 1].PointName, context, false, false, 0);
+                cells[row, 2] = new ParagraphElement(rows[row - 1].XYZ, context, false, false, 0);
+                cells[row, 3] = new ParagraphElement(rows[row - 1].H, context, false, false, 0);
+                cells[row, 4] = new ParagraphElement(rows[row - 1].LoadName, context, false, false, 0);
+                cells[row, 5] = new ParagraphElement(rows[row - 1].Drift, context, false, false, 0);
                 // The last cell pairs dark red or dark green text with a 15 pt right-aligned
                 // inline icon.
                 cells[row, 6] = new CompositeDocumentStep(false, new Block2[]
                 {
-                    new ParagraphElement(rows[row].DriftCD + StringDecoder.GetString(994829768), exceeds ? failStyle : passStyle, false, false, 0),
+                    new ParagraphElement(rows[row - 1].DriftCD + StringDecoder.GetString(994829768), exceeds ? failStyle : passStyle, false, false, 0),
                     new ImageParagraphBuilder(exceeds ? failIcon : passIcon, 15d, ParagraphAlignment.Right, false, false, Aspose.Words.Drawing.WrapType.Inline)
                 });
             }
