@@ -79,9 +79,11 @@ internal sealed class StoryGroupProvider : ExportSource
                     members.Add(x);
                 }
             }
-            // For the 0 key this also adds an empty group, because members stays empty in that
-            // branch.
-            groups.Add(members.ToArray());
+            // The 0 key has already added its groups of one above.
+            if (group.Key != 0d)
+            {
+                groups.Add(members.ToArray());
+            }
         }
 
         return groups.ToArray();
