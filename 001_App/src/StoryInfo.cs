@@ -156,10 +156,10 @@ internal sealed partial class StoryInfo: CalcerBase {
     
             var result = new List<BuildingElement>();
             result.Add(owner);
-            foreach (var y in from s in current where !s.IsLabelled() select s) {
+            foreach (var y in from s in current where s != owner && !s.IsLabelled() select s) {
                 result.Add(y);
             }   
-            this.SetCalcerLiteral(Children, false, result);
+            this.SetCalcerLiteral(Children, false, result.ToArray());
         }
         // This runs even when Children was left unchanged.
         this.Invalidate();
