@@ -180,6 +180,11 @@ internal class AngleKeys : NamedItem3
             // Each point is the width times its X offset and the length times its Y offset; with
             // width 4 and length 6 the top-right point (0.5, 0.5) gives (2, 3). It returns false
             // if any of the four values could not be read.
+            if (!success)
+            {
+                result = null;
+                return false;
+            }
             result = new Point2D((dynamic)width * (dynamic)x, (dynamic)length * (dynamic)y);
             return success;
         }
