@@ -59,7 +59,7 @@ internal sealed class TaperedSectionRow : ValueSourceBase
 
         if (!new ValuePair(source, scale).TryEvaluate(OperatorKind.PrimaryProperty, out object lookupValue))
         {
-            result = 0d;
+            result = new List<IEnumerable<(string, object[])>>();
             return true;
         }
         double factor = (dynamic)lookupValue;
