@@ -55,8 +55,8 @@ internal sealed class TernaryNode : NamedObject
             text += StringDecoder.GetString(994822123);
             text += StringDecoder.GetString(994830606);
             text += first.GetDisplayName();
-            text += second.GetDisplayName();
-            text += third.GetDisplayName();
+            text += second != null ? second.GetDisplayName() : string.Empty;
+            text += third != null ? third.GetDisplayName() : string.Empty;
             text += StringDecoder.GetString(994822132);
             text += StringDecoder.GetString(994830606);
         }
