@@ -145,7 +145,7 @@ public static class TriangleMeshBuilder
     private static double ComputeAverageEdgeLength(DMesh3 mesh)
     {
         double sum = 0; int cnt = 0;
-        foreach (int id in mesh.EdgeIndices()) { sum += mesh.GetEdge(id).Length; cnt++; }
+        foreach (int id in mesh.EdgeIndices()) { var ev = mesh.GetEdgeV(id); sum += mesh.GetVertex(ev.a).Distance(mesh.GetVertex(ev.b)); cnt++; }
         // With no edges this returns 0 instead of dividing by zero.
         return sum / Math.Max(cnt, 1);
     }

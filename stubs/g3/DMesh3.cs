@@ -63,6 +63,9 @@ namespace g3
         /// <summary>The edge as the segment between its two vertices.</summary>
         public Segment3d GetEdge(int eid) => new Segment3d(vertices[Edges[eid].a], vertices[Edges[eid].b]);
 
+        /// <summary>The edge's two vertex ids.</summary>
+        public Index2i GetEdgeV(int eid) => new Index2i(Edges[eid].a, Edges[eid].b);
+
         /// <summary>For each side of the triangle (ab, bc, ca), the triangle across it, or -1.</summary>
         public Index3i GetTriNeighbourTris(int tid)
         {

@@ -47,12 +47,27 @@ namespace g3
 
         public double Dot(Vector3d b) => x * b.x + y * b.y + z * b.z;
 
+        public double Distance(Vector3d b) => (this - b).Length;
+
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3d operator *(Vector3d a, double f) => new Vector3d(a.x * f, a.y * f, a.z * f);
         public static Vector3d operator /(Vector3d a, double f) => new Vector3d(a.x / f, a.y / f, a.z / f);
 
         public override string ToString() => $"{x}, {y}, {z}";
+    }
+
+    /// <summary>Two indices: an edge's vertices.</summary>
+    public struct Index2i
+    {
+        public int a;
+        public int b;
+
+        public Index2i(int a, int b)
+        {
+            this.a = a;
+            this.b = b;
+        }
     }
 
     /// <summary>Three indices: a triangle's vertices, or its three neighbouring triangles.</summary>
