@@ -145,16 +145,16 @@ internal sealed class TrimExtendHandler : ToolBase
 
                             if (!double.IsNaN(t) && !double.IsInfinity(t) && !double.IsNaN(u) && !double.IsInfinity(u))
                             {
-                                // Finds the projection of the other element's P1 onto this
+                                // Finds the projections of the other element's P1 and P0 onto this
                                 // element's line. It divides by the X span, or by the Y span when
                                 // the line is near vertical, so a vertical line does not divide by
                                 // zero.
                                 var proj1 = Math.Abs(line.P0.X - line.P1.X) > 1e-5 ? -(line.P0.X - otherLine.P1.X) * (line.P1.X - line.P0.X) / Math.Pow(line.P1.X - line.P0.X, 2) : -(line.P0.Y - otherLine.P1.Y) * (line.P1.Y - line.P0.Y) / Math.Pow(line.P1.Y - line.P0.Y, 2);
-                                var proj2 = Math.Abs(line.P0.X - line.P1.X) > 1e-5 ? -(line.P0.X - otherLine.P1.X) * (line.P1.X - line.P0.X) / Math.Pow(line.P1.X - line.P0.X, 2) : -(line.P0.Y - otherLine.P1.Y) * (line.P1.Y - line.P0.Y) / Math.Pow(line.P1.Y - line.P0.Y, 2);
+                                var proj2 = Math.Abs(line.P0.X - line.P1.X) > 1e-5 ? -(line.P0.X - otherLine.P0.X) * (line.P1.X - line.P0.X) / Math.Pow(line.P1.X - line.P0.X, 2) : -(line.P0.Y - otherLine.P0.Y) * (line.P1.Y - line.P0.Y) / Math.Pow(line.P1.Y - line.P0.Y, 2);
                                 var dist1 = Math.Sqrt(Math.Pow(line.P0.X - otherLine.P1.X + (line.P1.X - line.P0.X) * proj1, 2) + Math.Pow(line.P0.Y - otherLine.P1.Y + (line.P1.Y - line.P0.Y) * proj1, 2));
-                                var dist2 = Math.Sqrt(Math.Pow(line.P0.X - otherLine.P1.X + (line.P1.X - line.P0.X) * proj2, 2) + Math.Pow(line.P0.Y - otherLine.P1.Y + (line.P1.Y - line.P0.Y) * proj2, 2));
-                                // Skips any element whose P1 lies within 1e-5 of this element's
-                                // line.
+                                var dist2 = Math.Sqrt(Math.Pow(line.P0.X - otherLine.P0.X + (line.P1.X - line.P0.X) * proj2, 2) + Math.Pow(line.P0.Y - otherLine.P0.Y + (line.P1.Y - line.P0.Y) * proj2, 2));
+                                // Skips any element whose P1 and P0 both lie within 1e-5 of this
+                                // element's line.
                                 if (dist1 < 1e-5 && dist2 < 1e-5)
                                 { continue; }
 
