@@ -116,12 +116,16 @@ internal sealed class EtabsReportBuilder : ReportNode
         if (version == EtabsVersion.Etabs2022)
         {
             entries.Add((StringDecoder.GetString(994688102), new object[] { StringDecoder.GetString(994688118) }));
-            // Analyses are sorted by residual and the second one is taken, so at least two frame
-            // analyses must exist.
-            entries.Add((StringDecoder.GetString(994688030), new object[]
+            // Analyses are sorted by residual and the second one is taken. The row is left out
+            // when fewer than two frame analyses exist.
+            var analyses = MBuilding.GetFrameAnalyses().OrderBy(analysis => analysis.Residual).ToArray();
+            if (analyses.Length > 1)
             {
-                MBuilding.GetFrameAnalyses().OrderBy(analysis => analysis.Residual).ToArray()[1].GetSpecLabel()
-            }));
+                entries.Add((StringDecoder.GetString(994688030), new object[]
+                {
+                    analyses[1].GetSpecLabel()
+                }));
+            }
         }
 
         if (!AddValues(host, entries,
