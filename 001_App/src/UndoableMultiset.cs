@@ -393,8 +393,8 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
             : base(new dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd[] { }, null, null)
         {
             this.savedIsFresh = true;
-            // A copy is taken because Clear swaps in a new dictionary and the redo drops the
-            // field, so undo must restore the contents as they stood. When counts is null (never
+            // A copy is taken because Clear and the redo swap in a new dictionary, so undo must
+            // restore the contents as they stood. When counts is null (never
             // populated), null is saved and undo returns the multiset to its fresh state.
             this.savedCounts = b.counts == null ? null : new Dictionary<T, int>(b.counts);
             // The saved key view is taken from the copy, not the live dictionary, so that after
@@ -411,12 +411,12 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// </summary>
         internal override void ApplyState()
         {
-            // destroy the container
-            this.multiset.counts = null;
-            // This puts the multiset back in its fresh state: counts is null, enumeration yields
-            // nothing, and the next Add builds a new dictionary.
-            this.multiset.keys = new T[0];
-            this.multiset.isFresh = true;
+            // replace the container with an empty one
+            this.multiset.counts = new Dictionary<T, int>(0);
+            // This leaves the multiset empty but not fresh, as Clear does, so later adds and
+            // their redos use this dictionary.
+            this.multiset.keys = this.multiset.counts.Keys;
+            this.multiset.isFresh = false;
         }
 
         /// <summary>
