@@ -233,12 +233,11 @@ internal sealed class RoundingSettings : KeyNames
         AddCalcer(CreateDefaultLimitACalc());
         AddCalcer(CreateDefaultLimitBCalc());
         AddCalcer(CreateDefaultCapACalc());
-        AddCalcer(CreateDefaultCapACalc());
+        AddCalcer(CreateDefaultCapBCalc());
         AddCalcer(CreateDefaultZeroACalc());
         AddCalcer(CreateDefaultZeroBCalc());
         AddCalcer(CreateDefaultZeroCCalc());
         AddCalcer(CreateDefaultZeroDCalc());
-        AddCalcer(CreateDefaultCapBCalc());
         AddCalcer(CreateDefaultZeroECalc());
         AddCalcer(CreateDefaultZeroFCalc());
         AddCalcer(CreateDefaultZeroGCalc());
