@@ -42,7 +42,7 @@ internal class ValueSource : CommandDescriptor
         StateResult temp = GetCalcerLiteral(Descriptor);
         // The value set is rebuilt only when the stored kind differs from the kind the current set
         // reports; a matching kind keeps the existing set and its entries.
-        if (temp.Kind != valueSlot.GetValue().CreateValueNode())
+        if (!isDerived && temp.Kind != valueSlot.GetValue().CreateValueNode())
         {
             if (temp.Kind == ValueKind.Values)
                 new ContainerNode2(valueSlot, GetModel(), StringDecoder.GetString(994674779));
