@@ -396,7 +396,7 @@ internal sealed class ValueTripleSolver : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6
             bool insideSpan = CallSites.IsTrueCheckSite.Target(
                 CallSites.IsTrueCheckSite,
                 CallSites.LessOrEqualSite.Target(CallSites.LessOrEqualSite, planDistance, span));
-            if (insideSpan)
+            if (insideSpan && !double.IsInfinity(sphereRadius) && !double.IsNaN(sphereRadius))
             {
                 // Within the span, planDistance is no larger than span, and span is no larger than
                 // the radius whenever rise is positive and no larger than span. That keeps the
