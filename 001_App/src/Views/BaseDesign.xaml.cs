@@ -261,6 +261,7 @@ namespace Views
                     {
                         var storyForces = sectionResults.Item4;
                         Viewport.PolarPoints = null;
+                        if (analysis.OffsetsByName != null && analysis.OffsetsByName.Any())
                         Viewport.PolarPoints = storyForces.Keys
                             .OrderBy(z => z)
                             .Select(z => FrameSectionData.Evaluate(
