@@ -21,18 +21,18 @@ namespace Views
 		{
 			this.InitializeComponent();
 			// InitializeComponent must run first so that InputTextBox exists to be the binding
-			// source.
-			Binding binding = new Binding("Text");
-			binding.Source = this.InputTextBox;
+			// target.
+			Binding binding = new Binding("DaText");
+			binding.Source = this;
 			binding.Mode = BindingMode.TwoWay;
 			binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-			// Binding DaText to the inner box two-way makes typing update DaText immediately, and
-			// setting DaText update the box. Binding DaText from outside replaces this inner
-			// binding.
-			base.SetBinding(DaTextProperty, binding);
+			// Binding the inner box to DaText two-way makes typing update DaText immediately, and
+			// setting DaText update the box. Binding DaText from outside leaves this inner
+			// binding in place.
+			this.InputTextBox.SetBinding(TextBox.TextProperty, binding);
 		}
 
-		public static readonly DependencyProperty DaTextProperty = DependencyProperty.Register("DaText", typeof(string), typeof(TextBindingControl), new FrameworkPropertyMetadata(string.Empty));
+		public static readonly DependencyProperty DaTextProperty = DependencyProperty.Register("DaText", typeof(string), typeof(TextBindingControl), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
 		public string DaText
 		{
