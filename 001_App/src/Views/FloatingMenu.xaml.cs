@@ -34,38 +34,47 @@ namespace Views
 
                 if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.ApplyLoadMode)
                 {
+                    this.Clear();
                     this.SixToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.AssignMemberMode)
                 {
+                    this.Clear();
                     this.SevenToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.DividePMMembersMode)
                 {
+                    this.Clear();
                     this.EightToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.ManageMeshingMode)
                 {
+                    this.Clear();
                     this.ThreeToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.DivideVertMode)
                 {
+                    this.Clear();
                     this.FourToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.RebarByBeamsMode)
                 {
+                    this.Clear();
                     this.FiveToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.RebarByColsMode)
                 {
+                    this.Clear();
                     this.ZeroToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.WindLoadGenMode)
                 {
+                    this.Clear();
                     this.OneToggle.IsChecked = true;
                 }
                 else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.OtherMode)
                 {
+                    this.Clear();
                     this.TwoToggle.IsChecked = true;
                 }
     });
