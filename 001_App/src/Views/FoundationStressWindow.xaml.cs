@@ -186,9 +186,9 @@ namespace Views
             // a joint near many grid points counts many times and the average is weighted by area.
             System.Threading.Tasks.Parallel.ForEach(gridPoints, (p) =>
             {
-                // First throws if no joint lies inside or on the outline while any grid point
-                // does.
-                if (PointInRegions(p.Item1, p.Item2, regions) <= 0)
+                // Grid points are skipped when no joint lies inside or on the outline, since
+                // there is then no nearest joint to take.
+                if (samplePoints.Length == 0 || PointInRegions(p.Item1, p.Item2, regions) <= 0)
                     return;
                 (double, double) nearest = samplePoints.Select(s => (s, Distance(s, (p.Item1, p.Item2)))).OrderBy(d => d.Item2).First().Item1;
                 // PointInRegions returns only 1 or 0, so this weight is 1 for every kept point.
