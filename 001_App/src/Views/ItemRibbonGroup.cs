@@ -86,7 +86,7 @@ namespace Views
 
         private void _root_Loaded(object b, RoutedEventArgs e)
         {
-            codec = new TextCodec(codecKind, ItemCode);
+            codec = new TextCodec(codecKind, codec == null ? System.Guid.Empty.ToString() : ItemCode);
             // With no info yet, one is built from the current Header and ToolTip, taking nulls as
             // empty strings.
             if (info == null)
