@@ -51,6 +51,7 @@ namespace Views
         {
             InitializeComponent();
             ItemsSourceChanged += new PropertyChangedEventHandler(ItemsSourceChange);
+            IsNullableChanged += new PropertyChangedEventHandler(ItemsSourceChange);
             SelectedItemChanged += delegate (object b, PropertyChangedEventArgs e)
             {
                 // Recomputed here because SetValue from a binding or style skips the CLR setter,
@@ -58,6 +59,7 @@ namespace Views
                 if (SelectedItem == SelectionSentinels.qzq)
                 {
                     hasSentinel = true;
+                    ItemsSourceChange(b, null);
                 }
                 else
                 {
