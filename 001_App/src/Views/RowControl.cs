@@ -128,6 +128,11 @@ public sealed partial class RowControl : UserControl
         // parameters, replacing any factories from an earlier item.
         UIElement element = ElementBuilder.rtc(propertyItem, this.isDesignMode, null, out this.ValueFactory, out this.LabelFactory);
 
+        if (editorElement != null)
+        {
+            this.RootGrid.Children.Remove(editorElement);
+        }
+
         Grid.SetColumn(element, 0);
         // The editor goes into column 0, the same cell as MessageText; UpdateStatus shows one of
         // the two and collapses the other.
@@ -135,8 +140,8 @@ public sealed partial class RowControl : UserControl
 
         editorElement = element;
         // After the first assignment, the property is bound one-way to the item itself. Each later
-        // change of the property runs this handler again and adds another editor, while only the
-        // newest one is kept in editorElement.
+        // change of the property runs this handler again and replaces the editor, so only the
+        // newest one is in the grid and in editorElement.
         SetBinding(PropertyItemProperty, new Binding() { Source = propertyItem, Mode = BindingMode.OneWay });
 
         UpdateStatus();
@@ -187,6 +192,7 @@ public sealed partial class RowControl : UserControl
 
     private void UpdateStatus()
     {
+        if (propertyItem == null) return;
 
         // Clear is enabled only when the item reports a value that can be cleared; the Clear
         // action checks the same call again before acting.
