@@ -166,12 +166,11 @@ namespace Views
 					double yAxisScale = 1.4;
 					float size = 12f;
 					float labelFontSize = 10f;
-					// Unlike the lookups above, this needs a key of exactly 0.0. Without it the
-					// indexer throws and nothing past this point is drawn. The offset is the
+					// Uses the same curve as the 0° lookup above. The offset is the
 					// curve's Item1 span divided by 60; for Item1 from -5000 to 25000 it is 30000
 					// / 60 = 500.
-					double labelOffset = global::System.Math.Abs((from b in this.SectionData.Item4[0.0]
-														  select b.Item1).Max() - (from b in this.SectionData.Item4[0.0]
+					double labelOffset = global::System.Math.Abs((from b in this.SectionData.Item4[zeroKey]
+														  select b.Item1).Max() - (from b in this.SectionData.Item4[zeroKey]
 																				   select b.Item1).Min()) / 60.0;
 					if (this.UseRegionLabels)
 					{
@@ -239,7 +238,7 @@ namespace Views
 						this.Scene.Entities.Add(line3);
 						TextOnly drawedLabel = new TextOnly(new Point3D(this.EdgeSegment.Item2.Z * this.SectionData.Item3, this.EdgeSegment.Item2.Y * this.SectionData.Item2, -this.EdgeSegment.Item2.X * this.SectionData.Item1 - labelOffset), ResourceStrings.dgn(-684922438) + global::System.Math.Round(this.EdgeSegment.Item1, 4).ToString(), new System.Drawing.Font(ResourceStrings.dgn(-684928516), labelFontSize), System.Drawing.Color.Black, System.Drawing.ContentAlignment.TopCenter);
 						this.Scene.Labels.Add(drawedLabel);
-						Line line4 = new Line(this.EdgeSegment.Item2.Z * this.SectionData.Item3, this.EdgeSegment.Item2.Y * this.SectionData.Item2, -this.EdgeSegment.Item2.X * this.SectionData.Item1, this.EdgeSegment.Item3.Z * this.SectionData.Item3, this.EdgeSegment.Item3.Y * this.SectionData.Item2, this.EdgeSegment.Item3.X * this.SectionData.Item1);
+						Line line4 = new Line(this.EdgeSegment.Item2.Z * this.SectionData.Item3, this.EdgeSegment.Item2.Y * this.SectionData.Item2, -this.EdgeSegment.Item2.X * this.SectionData.Item1, this.EdgeSegment.Item3.Z * this.SectionData.Item3, this.EdgeSegment.Item3.Y * this.SectionData.Item2, -this.EdgeSegment.Item3.X * this.SectionData.Item1);
 						line4.ColorMethod = colorMethodType.byEntity;
 						// Only ratios strictly above 1.0 turn red; a ratio of exactly 1.0 stays
 						// orange.
