@@ -74,7 +74,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
         return msh == tp.msh && showLinesOnly == tp.showLinesOnly && Height == tp.Height &&
            showFaces == tp.showFaces && showWallWidth == tp.showWallWidth && ext == tp.ext && clrMeth == tp.clrMeth &&
              showWallFill == tp.showWallFill && useMeshForEdges == tp.useMeshForEdges && HeightOffset == tp.HeightOffset
-             && Enumerable.SequenceEqual(Segments, tp.Segments);
+             && Enumerable.SequenceEqual(Segments ?? Enumerable.Empty<Segment3D>(), tp.Segments ?? Enumerable.Empty<Segment3D>());
     }
 
     internal override (IEnumerable<Entity>, IEnumerable<Entity>, IEnumerable<devDept.Eyeshot.Labels.Label>, IEnumerable<devDept.Eyeshot.Labels.Label>) ClassifyItems(ViewDisplayState rn, RegionBuilder2 vp)
@@ -101,9 +101,9 @@ base(1, new object[] { ent }, ns, objInd, stm)
         if (!GetEntities().Any())
         {
 
-            // Segments must be non-null here or the foreach throws. Each segment is lifted by
+            // A null Segments list draws no top edge. Each segment is lifted by
             // Height to draw the top edge.
-            foreach (var col in Segments)
+            foreach (var col in Segments ?? Enumerable.Empty<Segment3D>())
             {
                 var lns = new Line(col.P0.X, col.P0.Y, col.P0.Z + Height, col.P1.X, col.P1.Y, col.P1.Z + Height)
                 {
