@@ -329,6 +329,11 @@ internal sealed class WallSectionCalcer : EvaluatorBase
 			{
 				success = false;
 			}
+			if (!success)
+			{
+				result = null;
+				return false;
+			}
 			// For example, with depth 0.4 and span 3.0, the top-left point (-0.5, 0.5) lands at
 			// (-0.2, 1.5).
 			result = new Point2D((dynamic)depth * (dynamic)xFactor, (dynamic)span * (dynamic)yFactor);
