@@ -380,7 +380,7 @@ internal sealed class WallTool : ToolBase
                                     (cUMPjR) => { return cUMPjR.GetOwnerNode(); }).Distinct())
                                 {
                                     // Make segment shearwall.
-                                    var basementWallLevel = wallSetup.Level2 == null ? PrilaFens.WinMain.CurrentLevel : wallSetup.Level2;
+                                    var basementWallLevel = zeroLvl;
                                     levelWP.MakeFloorObjectWPoints(cx, wallSetup.WallCover,
                                                       startWPT.Value.GetWidth() + dX, startWPT.Value.GetHeight() + dY, startWPT.Value.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0,
                                                       endWPT.GetWidth() + dX, endWPT.GetHeight() + dY, endWPT.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, floorBasis,
