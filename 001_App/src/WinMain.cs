@@ -221,11 +221,10 @@ internal sealed class BoundedGeometryItem : StructuralMember
             InfoString += "Type - " + Category.GetDisplayName() + "; ";
 
         if (Depth > 0)
-            InfoString += "Length - " + Math.Round(Depth, 4).ToString() + "\n";
+            InfoString += "Length - " + Math.Round(Depth, 4).ToString() + "; ";
 
-        // Every appended piece ends in a two-character separator ("; " or the "\n" after the
-        // length), so this trims the last one. With only the length shown, it also cuts the final
-        // digit, since that piece ends in one character.
+        // Every appended piece ends in the two-character separator "; ", so this trims the last
+        // one.
         if (InfoString != string.Empty)
             InfoString = InfoString.Remove(InfoString.Length - 2, 2);
 
