@@ -11,8 +11,9 @@ internal sealed class AddAxisSystemHolder : ItemBase {
             if (CurrentSystem != value) {
                 CurrentSystem = value;
                 // Setting the same system again skips this, so the name is only remembered on
-                // a real change; a null value would throw here.
-                BuildingDB.Commands.Scenarios.ComAddAxis.AxisNameText = value.GetName();
+                // a real change; a null value (no system) keeps the last name.
+                if (value != null)
+                    BuildingDB.Commands.Scenarios.ComAddAxis.AxisNameText = value.GetName();
                 OnPropertyChanged(StringDecoder.GetString(994776291));
             }
         }

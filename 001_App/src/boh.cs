@@ -45,23 +45,23 @@ internal sealed class AxisDimensionTool : ToolBase
         dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd system = null;
 
         // Prefers the system whose name matches ComAddAxis.AxisNameText. Otherwise it takes the first
-        // non-null system, and First throws if the drawing has none.
+        // non-null system, or null if the drawing has none.
         system = (nry() as StopLayout).GetDrawing().OrderedSteps.Where(filter.MatchesName).
             FirstOrDefault();
 
         if (system == null)
         {
             system = (nry() as StopLayout).GetDrawing().OrderedSteps.
-          Where(d => d != null).First();
+          Where(d => d != null).FirstOrDefault();
         }
         var beam = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.Where(d =>
         d.__n8cdb06f69e5e6d68c21a84f8() ==
   BuildingDB.Commands.Scenarios.ComEleBeam.BeamBraceNameText).FirstOrDefault();
-        // The result of this fallback lookup is never used. It only calls First, which throws if
+        // The result of this fallback lookup is never used. It yields null if
         // the drawing has no entries in that list.
         if (beam == null)
         {
-            var fallbackBeam = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.First();
+            var fallbackBeam = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.FirstOrDefault();
         }
 
         // The existing holder is reused when there is one, so panel items already bound to it keep
@@ -373,11 +373,11 @@ internal sealed class AxisDimensionTool : ToolBase
 
                     // For a circular system, the radial line uses the distance from the local
                     // origin and the angular line uses atan2 in degrees, which falls in the range
-                    // -180 to 180. Even so, the duplicate checks compare the stored values against
-                    // the raw local X and Y, not against this distance and angle.
+                    // -180 to 180. The duplicate checks compare the stored values against this
+                    // distance and angle.
                     var distance = secondState.Anchor.DistanceTo(origin);
                     var angleDegrees = Math.Atan2((double)secondState.Anchor.Y, (double)secondState.Anchor.X) * 180 / Math.PI;
-                    if (firstSideEnabled.Val && !startValues.Any(d => Math.Abs(d - secondState.Anchor.X) < 1))
+                    if (firstSideEnabled.Val && !startValues.Any(d => Math.Abs(d - distance) < 1))
                     {
                         new ZCoordinateKey
                            (arc.primaryItems, (nry() as StopLayout).GetDrawing(),
@@ -387,7 +387,7 @@ internal sealed class AxisDimensionTool : ToolBase
                            distance, 10, true, AggregateMode.Vertical);
 
                     }
-                    if (secondSideEnabled.Val && !endValues.Any(d => Math.Abs(d - secondState.Anchor.Y) < 1))
+                    if (secondSideEnabled.Val && !endValues.Any(d => Math.Abs(d - angleDegrees) < 1))
                     {
 
                         new AngleKey(arc.secondaryItems,
