@@ -106,7 +106,7 @@ internal sealed class AddLevelTool: ToolBase {
 
                     // Only points[0] is read; each pick empties the list on success, so the first
                     // point is the one just added. Any exception rolls the model back to the last
-                    // successful level, and the failed point stays in the list.
+                    // successful level, and the failed point is dropped from the list.
                     try {
                         first = points[0];
                         double width = first.GetWidth();
@@ -126,6 +126,7 @@ internal sealed class AddLevelTool: ToolBase {
                         points = new List<ProfileSpec>();
                     } catch {
                         GetHistory().RestoreCheckpoint(lastCheckpoint);
+                        points = new List<ProfileSpec>();
                         state.SetEnabled(true);
                         return CommandResult.Skip;
                     }
