@@ -75,7 +75,7 @@ internal abstract class SolidCalcerBase : CalcerBase
                     // If level b+1 starts at the same Z as level b, the last lower edge is shared.
                     // For example, lower edges at Z 0 and an upper edge at Z 0 give i = [lower
                     // edge, upper edge].
-                    if (p == r)
+                    if (e.Count > 0 && p == r)
                     {
                         i.Add(e.Last());
                     }
