@@ -135,7 +135,6 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					// A group with no candidates adds a cost of 1e10, so any complete path beats
 					// one with an empty group, yet the result still has an entry for every group.
 					num += 10000000000.0;
-					list.Add((num, null));
 					list.Add((num, new List<(int, ColumnSection, double, string)>()));
 				}
 			}
