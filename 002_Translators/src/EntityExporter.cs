@@ -715,7 +715,7 @@ internal sealed partial class EntityExporter
         // when none is given.
         if (widthFactor == -1d)
         {
-            if (styleName == null)
+            if (string.IsNullOrEmpty(styleName))
             {
                 return textStyles[StringPool.GetString(-578129857)].WidthFactor;
             }
