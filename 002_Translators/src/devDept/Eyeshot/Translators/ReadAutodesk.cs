@@ -275,9 +275,10 @@ namespace devDept.Eyeshot.Translators
                 outString += inString[i];
             }
 
-            // Letters counted after the last \W get that last value. If no \W was seen, they get
-            // -1.
-            PadWithLastValue(wd, counter);
+            // Letters counted after the last \W get that last value. If no \W was seen, nothing is
+            // added.
+            if (wd.Count > 0)
+                PadWithLastValue(wd, counter);
             formats.Add(outString);
             widthFactors = wd.Count > 0 ? wd.ToArray() : null;
         }
@@ -601,9 +602,9 @@ namespace devDept.Eyeshot.Translators
         {
             var ownerId = GetOwnerId(ent);
 
-            // The block name comes from the owner id, so it is the same each time for a given
-            // owner.
-            var block = new BlockEx("DBMeshAC" + ownerId);
+            // The block name starts from the owner id and is made unique among imported blocks.
+            var blockName = UtilityEx.GetUnusedBlockName<BlockEx>("DBMeshAC" + ownerId, reData.importedBlocks);
+            var block = new BlockEx(blockName);
 
             bool transformationIsValid;
             Transformation transformation;
@@ -708,7 +709,7 @@ namespace devDept.Eyeshot.Translators
                 if (block.Entities.Count > 1)
                 {
                     reData.importedBlocks.Add(block);
-                    var blockReference = new BlockReferenceEx(0, 0, 0, "DBMeshAC" + ownerId, 1, 1, 1, 0);
+                    var blockReference = new BlockReferenceEx(0, 0, 0, blockName, 1, 1, 1, 0);
                     SetCommonProperties(blockReference, ent, reData);
                     return blockReference;
                 }
