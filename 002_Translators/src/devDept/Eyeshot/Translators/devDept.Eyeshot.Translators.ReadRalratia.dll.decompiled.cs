@@ -83,14 +83,14 @@ public partial class ReadAutodesk : ReadFileAsyncWithDrawings
 							Point3D point3D = plane.Origin + plane.AxisX * (toroidalSurf.MajorRadius + toroidalSurf.MinorRadius);
 							list.Add(new Brep.Vertex(((Point2D)point3D).ToArray()));
 							Circle edge = new Circle(plane, toroidalSurf.MajorRadius + toroidalSurf.MinorRadius);
-							// Both edges pass vertex index 0, so the result depends on this vertex
-							// ending up first in the list.
-							list2.Add(new Brep.Edge((ICurve)edge, 0, 0));
+							// Both edges start and end at the vertex just appended to the list.
+							int num3 = list.Count - 1;
+							list2.Add(new Brep.Edge((ICurve)edge, num3, num3));
 							int index2 = list2.Count - 1;
 							Plane plane2 = new Plane(plane.Origin, plane.AxisX, plane.AxisZ);
 							Point3D center = plane.Origin + plane.AxisX * toroidalSurf.MajorRadius;
 							Circle edge2 = new Circle(plane2, center, toroidalSurf.MinorRadius);
-							list2.Add(new Brep.Edge((ICurve)edge2, 0, 0));
+							list2.Add(new Brep.Edge((ICurve)edge2, num3, num3));
 							int index3 = list2.Count - 1;
 							// The loop walks the equator circle, then the meridian circle, then
 							// each again reversed, covering both seams of the torus.
@@ -115,9 +115,8 @@ public partial class ReadAutodesk : ReadFileAsyncWithDrawings
 							// AxisX. It is used forward and then backward as the sphere's seam
 							// loop.
 							Arc edge3 = new Arc(plane4, plane4.Origin, sphericalSurf.Radius, 4.71238898038469, 7.853981633974483);
-							// Vertex indices 0 and 1 assume the two pole vertices are the first in
-							// the list.
-							list2.Add(new Brep.Edge((ICurve)edge3, 0, 1));
+							// The arc runs between the two pole vertices just appended to the list.
+							list2.Add(new Brep.Edge((ICurve)edge3, list.Count - 2, list.Count - 1));
 							int index4 = list2.Count - 1;
 							Brep.OrientedEdge[] edgeUse2 = new Brep.OrientedEdge[2]
 							{
@@ -197,7 +196,7 @@ public partial class ReadAutodesk : ReadFileAsyncWithDrawings
 			}
 			// Degenerate cones with a near-zero half angle or base radius yield no surface, and
 			// BuildBrep then skips the face.
-			if (num2 < 1E-06 || odGeCone.baseRadius() < 1E-06)
+			if (Math.Abs(num2) < 1E-06 || odGeCone.baseRadius() < 1E-06)
 			{
 				return null;
 			}
