@@ -74,10 +74,8 @@ internal sealed class RegionShapeKey : IEquatable<RegionShapeKey>
             {
                 foreach (Point3D point in contour)
                 {
-                    // Only X and Y feed the hash; Z is ignored.
-                    this.hashCode = (this.hashCode * -1521134295) + point.X.GetHashCode();
-                    this.hashCode =
-                        (this.hashCode * -1521134295) + point.Y.GetHashCode();
+                    // Points are matched within a tolerance, so only their count feeds the hash.
+                    this.hashCode = (this.hashCode * -1521134295) + 1;
                 }
             }
             foreach ((double, double, double, double, double) segment in segments)
