@@ -25,9 +25,8 @@ internal sealed class PointChain : IEquatable<PointChain>
         hashCode = 17;
         foreach (Point3D point in Points)
         {
-            hashCode = hashCode * 23 + point.X.GetHashCode();
-            hashCode = hashCode * 23 + point.Y.GetHashCode();
-            hashCode = hashCode * 23 + point.Z.GetHashCode();
+            // Points are matched with a tolerance in Equals, so only the point count feeds the hash.
+            hashCode = hashCode * 23 + 1;
         }
     }
 
