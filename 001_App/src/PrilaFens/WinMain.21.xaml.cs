@@ -500,7 +500,9 @@ namespace PrilaFens
 
 			env.SetZnearToZero();
 			env.Entities.UpdateBoundingBox();
-			return env.RenderToBitmap(new System.Drawing.Size(3000, 3000), false, true);
+			System.Drawing.Bitmap picture = env.RenderToBitmap(new System.Drawing.Size(3000, 3000), false, true);
+			env.Dispose();
+			return picture;
 		}
 
 
