@@ -30,16 +30,16 @@ internal sealed class InheritedRule : GeometryCalcer
         OperatorKind style = styleValue;
         if (!host.TryGetValue2(SlabCommand.Length, out dynamic lengthValue))
             success = false;
-        double length = lengthValue;
+        double length = lengthValue ?? default(double);
         if (!host.TryGetValue2(SlabCommand.Height, out dynamic thicknessValue))
             success = false;
-        double thickness = thicknessValue;
+        double thickness = thicknessValue ?? default(double);
         if (!host.TryGetValue2(SlabCommand.Depth, out dynamic depthValue))
             success = false;
-        double depth = depthValue;
+        double depth = depthValue ?? default(double);
         if (!host.TryGetValue2(SlabCommand.Count2, out dynamic lipValue))
             success = false;
-        double lip = lipValue;
+        double lip = lipValue ?? default(double);
 
         // Centre lines: the web on x = 0; the flanges half a thickness inside the web's ends; the
         // lips half a thickness inside the flanges' far faces, which the outline puts at
