@@ -133,7 +133,7 @@ namespace Views
 
         internal int GetEndSeconds()
         {
-            return EndUpDown.Value.Value;
+            return EndUpDown.Value ?? (Player.NaturalDuration.HasTimeSpan ? (int)Player.NaturalDuration.TimeSpan.TotalSeconds : 0);
         }
 
         internal string[] GetFileNames()
