@@ -176,7 +176,7 @@ namespace App.Views
         }
         
         internal int GetEndSeconds() {
-            return this.EndBox.Value.Value;
+            return this.EndBox.Value ?? (this.Player.NaturalDuration.HasTimeSpan ? (int)this.Player.NaturalDuration.TimeSpan.TotalSeconds : 0);
         }
         
         internal string[] GetFileNames() {
