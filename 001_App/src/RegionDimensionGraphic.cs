@@ -88,7 +88,7 @@ internal sealed class RegionDimensionGraphic : EntityBase2
             Region cen = region.GetRegion();
             cen.Translate(0, 0, r - 10);
             Mesh mesh = cen.ConvertToMesh(0, Mesh.natureType.ColorSmooth);
-            mesh.ColorMethod = colorMethodType.byLayer;
+            mesh.ColorMethod = colorMethodType.byEntity;
             // Mesh edges
             mesh.EdgeStyle = Mesh.edgeStyleType.Sharp;
             // An alpha of 100 of 255 gives a translucent red, so geometry behind the region stays
