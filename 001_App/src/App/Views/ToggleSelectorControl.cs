@@ -34,30 +34,39 @@ namespace App.Views
 					switch (item.Kind)
 					{
 						case ElementKindCode.btn_DimLine:
+							Set();
 							Option6Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_Text:
+							Set();
 							Option8Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_Note:
+							Set();
 							Option7Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_Cir:
+							Set();
 							Option5Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_PolyLine:
+							Set();
 							Option0Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_MultipLines:
+							Set();
 							Option1Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_RecSize:
+							Set();
 							Option3Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_Rec:
+							Set();
 							Option4Toggle.IsChecked = true;
 							break;
 						case ElementKindCode.btn_Line:
+							Set();
 							Option2Toggle.IsChecked = true;
 							break;
 					}
