@@ -102,12 +102,16 @@ namespace App.Views
 			{
 				RefreshState();
 			};
-			// Each new item adds another editor to column 0 without removing the previous one, so
-			// only editorElement tracks the newest.
+			// Each new item replaces the editor in column 0, so only the newest is in the grid and
+			// in editorElement.
 			PropertyItemFromTableChanged += delegate
 			{
 				propertyItem = PropertyItemFromTable;
 				UIElement uIElement = ColumnTemplateBuilder.CreateEditor(propertyItem, inlineMode, null, out editorFactory, out editorTemplateFactory);
+				if (editorElement != null)
+				{
+					rootGrid.Children.Remove(editorElement);
+				}
 				Grid.SetColumn(uIElement, 0);
 				rootGrid.Children.Add(uIElement);
 				editorElement = uIElement;
@@ -163,11 +167,14 @@ namespace App.Views
 		}
 
 		/// <summary>
-		/// Requires propertyItem to be set; before the first item arrives, an override change
-		/// dereferences null.
+		/// Does nothing until the first item arrives.
 		/// </summary>
 		private void RefreshState()
 		{
+			if (propertyItem == null)
+			{
+				return;
+			}
 			if (propertyItem.IsLocked())
 			{
 				clearItem.IsEnabled = true;
