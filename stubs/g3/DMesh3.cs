@@ -60,9 +60,6 @@ namespace g3
 
         public IEnumerable<int> EdgeIndices() => Enumerable.Range(0, Edges.Count);
 
-        /// <summary>The edge as the segment between its two vertices.</summary>
-        public Segment3d GetEdge(int eid) => new Segment3d(vertices[Edges[eid].a], vertices[Edges[eid].b]);
-
         /// <summary>The edge's two vertex ids.</summary>
         public Index2i GetEdgeV(int eid) => new Index2i(Edges[eid].a, Edges[eid].b);
 

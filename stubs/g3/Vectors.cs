@@ -87,21 +87,6 @@ namespace g3
         public int[] array => new[] { a, b, c };
     }
 
-    /// <summary>A mesh edge as a 3D segment between its two vertices.</summary>
-    public struct Segment3d
-    {
-        public Vector3d P0;
-        public Vector3d P1;
-
-        public Segment3d(Vector3d p0, Vector3d p1)
-        {
-            P0 = p0;
-            P1 = p1;
-        }
-
-        public double Length => (P1 - P0).Length;
-    }
-
     public struct Segment2d
     {
         public Vector2d P0;
