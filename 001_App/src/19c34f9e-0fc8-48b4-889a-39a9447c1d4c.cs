@@ -7,9 +7,9 @@ using System.Numerics;
 /// Computes a section's net-to-gross area ratio from shape, spacing, base value, limit and height
 /// read from the host, rounded to four decimals.
 /// </summary>
-[System.Serializable] internal sealed class NetAreaRatioCalc : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd {
+[System.Serializable] internal sealed class NetAreaRatioCalc : ValueSourceBase {
     private ShapeElement element;
-    internal NetAreaRatioCalc(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key, ShapeElement shapeElement) : base(context, key, false, StringDecoder.GetString(994725065)) {
+    internal NetAreaRatioCalc(CalcerNode context, CalcerKey key, ShapeElement shapeElement) : base(context, key, false, StringDecoder.GetString(994725065)) {
         element = shapeElement;
     }
     internal override bool TryEvaluate(CalcerInterop.ICalcerHost host, out object value) {

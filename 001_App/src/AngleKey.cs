@@ -10,7 +10,7 @@ internal sealed class AngleKey : GridRow {
 
 	internal static readonly CalcerKey AngleLabelLiteral = CalcerKey.Framework(typeof(AngleKey), "AngleLabel", typeof(double));
 
-	internal AngleKey(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, ArcModel arc, string name, double angle, double labelAngle, bool option, AggregateMode mode) : base(context,
+	internal AngleKey(CalcerNode context, AnnotationToolCommand command, ArcModel arc, string name, double angle, double labelAngle, bool option, AggregateMode mode) : base(context,
 		command, arc, name, option, mode, Array.Empty<Dialogs.ICalcerHost>()) {
 		this.SetCalcerLiteral(AngleKey.AngleLiteral, false, angle);
 		this.SetCalcerLiteral(AngleKey.AngleLabelLiteral, false, labelAngle);

@@ -357,9 +357,9 @@ internal sealed partial class Annotation : SceneObject
         return AlignmentProperty.GetOrCreate(PropertyLabelVisible, PropertyLabelVisible, this, false, true, ColumnMode.Standard, false, true, true, false, true, GetScope(), CaseTexts, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
-    internal CalcItem<dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd> CreateParentItem()
+    internal CalcItem<ItemCalcer> CreateParentItem()
     {
-        return CalcItem<dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd>.GetOrCreate(false, SceneObject.ParentProperty, SceneObject.ParentProperty, this, false, true, GetToolCommand().GetParentOptions(), ColumnMode.Standard, false, true, true, false, true, GetScope(), CaseTexts, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+        return CalcItem<ItemCalcer>.GetOrCreate(false, SceneObject.ParentProperty, SceneObject.ParentProperty, this, false, true, GetToolCommand().GetParentOptions(), ColumnMode.Standard, false, true, true, false, true, GetScope(), CaseTexts, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
     }
 
     internal CalcItem<ChildItem2> CreateChildrenItem()

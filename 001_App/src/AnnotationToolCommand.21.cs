@@ -7,8 +7,8 @@ using Microsoft.CSharp.RuntimeBinder;
 
 internal sealed partial class AnnotationToolCommand : EntityBase
 {
-    private static CallSite<Action<CallSite, CalcerKeys2, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> storedValueSite;
-    private static CallSite<Action<CallSite, CalcerKeys2, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> defaultValueSite;
+    private static CallSite<Action<CallSite, CalcerKeys2, CalcerKey, bool, object>> storedValueSite;
+    private static CallSite<Action<CallSite, CalcerKeys2, CalcerKey, bool, object>> defaultValueSite;
 
     private void ReportIfAnyFlagged(BuildOptions options)
     {
@@ -35,7 +35,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private void NotifyProcessors(BuildOptions options)
     {
-        foreach (dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd processor in Processors)
+        foreach (GroupCalcerBase processor in Processors)
         {
             processor.ApplyExtras(options);
         }
@@ -123,7 +123,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 filter.target = (BuildingElement)targets[index];
                 foreach (SceneObject item in objects.Where(filter.predicate ?? (filter.predicate = new Func<SceneObject, bool>(filter.IsTarget))))
                 {
-                    foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in item.GetNodes())
+                    foreach (PlacementCalcer point in item.GetNodes())
                     {
                         ApplyLevel(analysis, point);
                     }
@@ -134,7 +134,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (FrameAnalysis analysis in builder.GetItems())
             {
-                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in source.GetNodes())
+                foreach (PlacementCalcer point in source.GetNodes())
                 {
                     ApplyLevel(analysis, point);
                 }
@@ -144,7 +144,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // UpdateCurrentState reads each key's level through ajct.
         foreach (FrameAnalysis analysis in builder.GetItems())
         {
-            foreach (KeyValuePair<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, SpatialPoint> entry in analysis.BaseStates)
+            foreach (KeyValuePair<PlacementCalcer, SpatialPoint> entry in analysis.BaseStates)
             {
                 UpdateCurrentState(analysis, entry);
             }
@@ -162,9 +162,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         if (rebuild)
         {
-            List<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd> steps = new List<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd>(OrderedSteps);
+            List<ColumnDrawingBase> steps = new List<ColumnDrawingBase>(OrderedSteps);
             steps.Sort(new SortableItemComparer());
-            foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd step in steps)
+            foreach (ColumnDrawingBase step in steps)
             {
                 step.LayoutChildren(builder);
             }
@@ -191,15 +191,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
             // Processors are copied before sorting so the DependencyComparer order applies only to
             // this pass and the Processors collection keeps its order.
-            List<dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd> processors = new List<dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd>(Processors);
+            List<GroupCalcerBase> processors = new List<GroupCalcerBase>(Processors);
             processors.Sort(new DependencyComparer());
             // Every processor gets its preparation call before any processor runs against the
             // builder.
-            foreach (dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd processor in processors)
+            foreach (GroupCalcerBase processor in processors)
             {
                 processor.RefreshChildren();
             }
-            foreach (dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd processor in processors)
+            foreach (GroupCalcerBase processor in processors)
             {
                 // Each processor runs and then refreshes only the base states whose key points
                 // back to it, so a later processor in dependency order sees states already updated
@@ -207,7 +207,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 processor.LayoutRegions(builder);
                 foreach (FrameAnalysis analysis in builder.GetItems())
                 {
-                    foreach (KeyValuePair<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, SpatialPoint> entry in analysis.BaseStates.Where(pair => (object)pair.Key.ajbz() == (object)processor))
+                    foreach (KeyValuePair<PlacementCalcer, SpatialPoint> entry in analysis.BaseStates.Where(pair => (object)pair.Key.ajbz() == (object)processor))
                     {
                         UpdateCurrentState(analysis, entry);
                     }
@@ -223,7 +223,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             {
                 foreach (object point in item.GetNodes())
                 {
-                    ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).NoOpHook();
+                    ((PlacementCalcer)point).NoOpHook();
                 }
             }
         }
@@ -231,7 +231,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (object point in source.GetNodes())
             {
-                ((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)point).NoOpHook();
+                ((PlacementCalcer)point).NoOpHook();
             }
         }
 
@@ -245,7 +245,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             foreach (FrameAnalysis analysis in builder.GetItems())
             {
-                foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point in source.GetNodes())
+                foreach (PlacementCalcer point in source.GetNodes())
                 {
                     ApplyLevel(analysis, point);
                 }
@@ -253,21 +253,21 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         foreach (FrameAnalysis analysis in builder.GetItems())
         {
-            foreach (KeyValuePair<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, SpatialPoint> entry in analysis.BaseStates)
+            foreach (KeyValuePair<PlacementCalcer, SpatialPoint> entry in analysis.BaseStates)
             {
                 UpdateCurrentState(analysis, entry);
             }
         }
     }
 
-    private static void ApplyLevel(FrameAnalysis analysis, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point)
+    private static void ApplyLevel(FrameAnalysis analysis, PlacementCalcer point)
     {
         int offset = point.ajcw();
         var located = analysis.OffsetToLevel(offset);
         point.ComputeLayout(analysis, located.Item1, located.Item1.Context, located.Item2);
     }
 
-    private static void UpdateCurrentState(FrameAnalysis analysis, KeyValuePair<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, SpatialPoint> entry)
+    private static void UpdateCurrentState(FrameAnalysis analysis, KeyValuePair<PlacementCalcer, SpatialPoint> entry)
     {
         BuildingLevel level = entry.Key.ajct();
         SpatialPoint state = entry.Value;
@@ -294,7 +294,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         foreach (FilterContext context in __n6bea80add809d1f8f2dd111f())
         {
-            foreach (dje_zFULGEL2Y9F4AD9AT6VE4RTC7MATA_ejd check in ElementChecks)
+            foreach (CheckTarget check in ElementChecks)
             {
                 // Only checks with no value in that field are applied here.
                 if (check.dje_zAJR4CMYNNAM2DF2_ejd == null)
@@ -305,7 +305,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
     }
 
-    private void ApplyRuleToElement(CalcerKeys2 rule, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd element)
+    private void ApplyRuleToElement(CalcerKeys2 rule, CalcerKey element)
     {
         // Rules that report the element as empty are skipped and set nothing.
         if (rule.IsEmpty(element))
@@ -333,7 +333,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         defaultValueSite.Target(defaultValueSite, rule, element, false, element.DefaultValue);
     }
 
-    private static CallSite<Action<CallSite, CalcerKeys2, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> CreateInvokeSite(string memberName)
+    private static CallSite<Action<CallSite, CalcerKeys2, CalcerKey, bool, object>> CreateInvokeSite(string memberName)
     {
         // The rule, element and boolean use their static types, the boolean is marked constant,
         // and only the value is bound by its runtime type.
@@ -344,7 +344,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
             CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
         };
-        return CallSite<Action<CallSite, CalcerKeys2, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(
+        return CallSite<Action<CallSite, CalcerKeys2, CalcerKey, bool, object>>.Create(
             Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, memberName, null, typeof(AnnotationToolCommand), arguments));
     }
 }

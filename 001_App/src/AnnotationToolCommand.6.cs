@@ -17,7 +17,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730871)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
 				// Adds a single combination with a generated default name and no terms.
-				new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, GetUniqueName(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
+				new Annotation2((CalcerNode)(object)parentLayer, this, GetUniqueName(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
 				// Every command finishes with the same two calls, so follow-up work runs after any
 				// change to the list.
 				atfd().aubo(StringDecoder.GetString(994730507));
@@ -59,315 +59,315 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					string text = dialog.aamx();
 					// Each name is the entered text plus a fixed suffix. Entering the same text
 					// twice produces the same four names again.
-					Annotation2 first = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730931), false, false, false, false, AnnotationFlags.None, false, false, true);
+					Annotation2 first = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730931), false, false, false, false, AnnotationFlags.None, false, false, true);
 					// Each case that is null is simply left out. The combination is still created
 					// even if every case is null, so it may hold no terms.
 					if (agrt != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
 						// The group of cases from agrx through GhostLayerFive uses 0.2, while the
 						// surrounding groups use 1.0. Keep this split identical across all four
 						// combinations.
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
 					}
 					if (GhostLayerFive != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)GhostLayerFive, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agso, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agsi, 1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						first.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
 					}
 					// The link is added only when LinkedPlotB exists. It pairs agsi with
 					// LinkedPlotB, and its factor must match the sign agsi was given in this
 					// combination, here +1.0.
 					if (LinkedPlotB != null)
 					{
-						ahbn(first, text + StringDecoder.GetString(994730570), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						ahbn(first, text + StringDecoder.GetString(994730570), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, 1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, 1.0)
 						});
 					}
 					// The second combination repeats the first term for term, except for the sign
 					// on agsi and on its link.
-					Annotation2 second = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730589), false, false, false, false, AnnotationFlags.None, false, false, true);
+					Annotation2 second = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730589), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
 					}
 					if (GhostLayerFive != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerFive, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)GhostLayerFive, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agso, 1.0, false, false);
 					}
 					// Only agsi changes sign between the four combinations: +1.0 in the first and
 					// third, −1.0 in the second and fourth. Every other case keeps the same factor
 					// in all four.
 					if (agsi != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
+						second.CreateEntry((Assignment)(object)agsi, -1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						second.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
 					}
 					// Same link as for the first combination, but with −1.0 to match agsi's −1.0
 					// factor above.
 					if (LinkedPlotB != null)
 					{
-						ahbn(second, text + StringDecoder.GetString(994730580), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						ahbn(second, text + StringDecoder.GetString(994730580), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, -1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, -1.0)
 						});
 					}
 					// The third combination repeats the first, except that agsd replaces
 					// GhostLayerFive.
-					Annotation2 third = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730607), false, false, false, false, AnnotationFlags.None, false, false, true);
+					Annotation2 third = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730607), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
 					}
 					// The third and fourth combinations take agsd at 0.2, where the first two take
 					// GhostLayerFive. Keep both pairs in step with each other when editing.
 					if (agsd != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)agsd, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agso, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agsi, 1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						third.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
 					}
 					// Link factor +1.0, matching agsi's +1.0 in the third combination.
 					if (LinkedPlotB != null)
 					{
-						ahbn(third, text + StringDecoder.GetString(994730598), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						ahbn(third, text + StringDecoder.GetString(994730598), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, 1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, 1.0)
 						});
 					}
 					// The fourth combination repeats the third with agsi and its link negated, so
 					// the four cover both signs with either case set.
-					Annotation2 fourth = new Annotation2((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)(object)parentLayer, this, text + StringDecoder.GetString(994730617), false, false, false, false, AnnotationFlags.None, false, false, true);
+					Annotation2 fourth = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730617), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrt, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
 					}
 					if (agru != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agru, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agru, 1.0, false, false);
 					}
 					if (agrv != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrv, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
 					}
 					if (agrw != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrw, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
 					}
 					if (agrx != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agrx, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
 					}
 					if (agry != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agry, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)agry, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)GhostLayerThree, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
 					if (agsa != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsa, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
 					}
 					if (agsc != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsc, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
 					}
 					if (agsd != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsd, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)agsd, 0.2, false, false);
 					}
 					if (agso != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agso, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agso, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, -1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agsi, -1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotB, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
 					if (agsw != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsw, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)MarkerPlotD, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
 					if (agsy != null)
 					{
-						fourth.CreateEntry((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsy, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
 					}
 					// Link factor −1.0, matching agsi's −1.0 in the fourth combination.
 					if (LinkedPlotB != null)
 					{
-						ahbn(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>[1]
+						ahbn(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double>((dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)agsi, (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)(object)LinkedPlotB, -1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, -1.0)
 						});
 					}
 				}

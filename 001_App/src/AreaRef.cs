@@ -34,7 +34,7 @@ internal abstract partial class AreaRef : EntityRelation
     }
 
     /// <summary>The four corners: start, end, and the end and start points on the other levels.</summary>
-    internal readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[] Corners;
+    internal readonly PlacementCalcer[] Corners;
 
     /// <summary>The panel's boundary markers (numbered by quantity) and the placement handlers a copy carries over;
     /// null until a panel kind makes them.</summary>
@@ -78,40 +78,40 @@ internal abstract partial class AreaRef : EntityRelation
         double endX, double endY, BuildingLevel endLevel, int endIndex,
         BuildingLevel thirdLevel, int thirdIndex, BuildingLevel fourthLevel, int fourthIndex,
         ArcMode mode, bool flag, bool option,
-        dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd startPoint = null, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd endPoint = null)
+        PlacementCalcer startPoint = null, PlacementCalcer endPoint = null)
         : base(parent, false, element, history)
     {
         AnnotationToolCommand command = element.aqox();
         Corners = new[]
         {
-            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, startX, startY, startLevel, startIndex, true, false, option, startPoint, false, false, 0d),
-            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, endX, endY, endLevel, endIndex, false, false, option, endPoint, false, false, 0d),
-            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, endX, endY, thirdLevel, thirdIndex, false, false, option, null, false, false, 0d),
-            new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, command, null, startX, startY, fourthLevel, fourthIndex, false, false, option, null, false, false, 0d),
+            new PlacementCalcer(this, command, null, startX, startY, startLevel, startIndex, true, false, option, startPoint, false, false, 0d),
+            new PlacementCalcer(this, command, null, endX, endY, endLevel, endIndex, false, false, option, endPoint, false, false, 0d),
+            new PlacementCalcer(this, command, null, endX, endY, thirdLevel, thirdIndex, false, false, option, null, false, false, 0d),
+            new PlacementCalcer(this, command, null, startX, startY, fourthLevel, fourthIndex, false, false, option, null, false, false, 0d),
         };
         SetCalcerLiteral(Plot, false, plot);
         SetCalcerLiteral(ModeKey, false, mode);
     }
 
     /// <summary>The start point (corner 0).</summary>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetStart() => Corners[0];
+    internal PlacementCalcer GetStart() => Corners[0];
 
     /// <summary>The end point (corner 1).</summary>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetEnd() => Corners[1];
+    internal PlacementCalcer GetEnd() => Corners[1];
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd aufb() => Corners[0];
+    internal PlacementCalcer aufb() => Corners[0];
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd aufc() => Corners[1];
+    internal PlacementCalcer aufc() => Corners[1];
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetCorner1() => Corners[0];
+    internal PlacementCalcer GetCorner1() => Corners[0];
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetCorner2() => Corners[1];
+    internal PlacementCalcer GetCorner2() => Corners[1];
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetCorner3() => Corners[2];
+    internal PlacementCalcer GetCorner3() => Corners[2];
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetCorner4() => Corners[3];
+    internal PlacementCalcer GetCorner4() => Corners[3];
 
-    internal IEnumerable<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> GetNodes() => Corners;
+    internal IEnumerable<PlacementCalcer> GetNodes() => Corners;
 
     internal ArcMode GetCategory()
     {

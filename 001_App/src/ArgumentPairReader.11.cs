@@ -39,7 +39,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                 {
                     // The largest GetCountB over all spans is used as the offset. If an arc has no
                     // spans, Max throws InvalidOperationException.
-                    int num = (from dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd x in arc.Corners
+                    int num = (from PlacementCalcer x in arc.Corners
                     select DelegateCache.Instance.GetCountB(x)).Max();
                     // An offset of zero means the arc already sits on its own story and stays
                     // where it is.

@@ -143,7 +143,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// <summary>
 		/// Plain string == is ordinal and case-sensitive. Item2 of NameValue is never read.
 		/// </summary>
-		internal bool MatchesNameValue(dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd b)
+		internal bool MatchesNameValue(Assignment b)
 		{
 			return b.__n8cdb06f69e5e6d68c21a84f8() == this.NameValue.Item1;
 		}
@@ -165,7 +165,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		{
 		}
 
-		internal bool MatchesName(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd b)
+		internal bool MatchesName(ColumnDrawingBase b)
 		{
 			// Exact, case-sensitive equality. Two null names count as equal.
 			return b.__n8cdb06f69e5e6d68c21a84f8() == this.Name;
@@ -588,7 +588,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		public static Func<(int id, (double x, double y, BuildingLevel story, BuildingElement type, int id)), int> PointRecordIndexB;
 
-		public static Func<dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd, bool> IsRowItem;
+		public static Func<ElementGroupCalcer, bool> IsRowItem;
 
 		public static Func<PersistentBase, bool> IsBlockItem;
 
@@ -736,13 +736,13 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		public static Func<SceneObject, bool> IsSegmentRecordC;
 
-		public static Func<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd, string> NamedElementName;
+		public static Func<ColumnDrawingBase, string> NamedElementName;
 
-		public static Func<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd, string> NamedElementNameB;
+		public static Func<ColumnDrawingBase, string> NamedElementNameB;
 
 		public static Func<StoryInfo, int> PartCount;
 
-		public static Func<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, int> CountedItemCount;
+		public static Func<PlacementCalcer, int> CountedItemCount;
 
 		public static readonly DelegateCache Instance = new DelegateCache();
 

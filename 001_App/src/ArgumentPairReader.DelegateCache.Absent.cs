@@ -263,7 +263,7 @@ internal sealed partial class ArgumentPairReader {
 
 		// A corner's story offset (its level index relative to the arc's story); the arc moves to the story at the
 		// greatest offset of its corners (StoryInfo.GetAncestor), the cached Func<corner, int> CountedItemCount.
-		internal int GetCountB(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd b)
+		internal int GetCountB(PlacementCalcer b)
 		{
 			return b.GetStoryOffset();
 		}

@@ -11,14 +11,14 @@ internal sealed class ArrayEvaluationNode : BaseNode {
     /// Static fields are initialised before this constructor runs, so the keys passed to
     /// SetCalcerLiteral are already set. FirstOrDefault leaves the page null when e has no columns.
     /// </summary>
-    internal ArrayEvaluationNode(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, BinderBase i, params ICalcerHost[] m) : base(b, e, i, m) {
+    internal ArrayEvaluationNode(CalcerNode b, AnnotationToolCommand e, BinderBase i, params ICalcerHost[] m) : base(b, e, i, m) {
         SetCalcerLiteral(PageInfo, false, e.Columns.FirstOrDefault());
         // The limits start at 0 and 99. They are stored as doubles to match the double property
         // items built for them.
         SetCalcerLiteral(MinimumLimit, false, (0d));
         SetCalcerLiteral(MaximumLimit, false, (99d));
     }
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd PageInfo = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ArrayEvaluationNode), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994602043)), StringDecoder.GetString(994640204), string.Empty, StringDecoder.GetString(994640217), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd), null, false, false);
+    internal static readonly CalcerKey PageInfo = new CalcerKey(typeof(ArrayEvaluationNode), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994602043)), StringDecoder.GetString(994640204), string.Empty, StringDecoder.GetString(994640217), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(Assignment), null, false, false);
     /// <summary>
     /// MinimumLimit and MaximumLimit differ only in their descriptor strings and share the same
     /// value kind.
@@ -28,7 +28,7 @@ internal sealed class ArrayEvaluationNode : BaseNode {
     /// <summary>
     /// The factory creates a node with no child hosts.
     /// </summary>
-    internal static BaseNode Create(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, BinderBase i) => new ArrayEvaluationNode(b, e, i, System.Array.Empty<ICalcerHost>());
+    internal static BaseNode Create(CalcerNode b, AnnotationToolCommand e, BinderBase i) => new ArrayEvaluationNode(b, e, i, System.Array.Empty<ICalcerHost>());
     protected override void RegisterCalcers(Dictionary<object, DUPI> b) {
         atkd(BuildPageCalcer());
         atkd(BuildMinimumCalcer());
@@ -37,7 +37,7 @@ internal sealed class ArrayEvaluationNode : BaseNode {
     /// <summary>
     /// The page item gets a repeat list from aqox, while the two limit items do not.
     /// </summary>
-    internal CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd> BuildPageCalcer() => CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd>.GetOrCreate(false, PageInfo, PageInfo, this, false, true, aqox().CreateRepeatList(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
+    internal CalcItem<Assignment> BuildPageCalcer() => CalcItem<Assignment>.GetOrCreate(false, PageInfo, PageInfo, this, false, true, aqox().CreateRepeatList(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
     internal DoublePropertyItem BuildMinimumCalcer() => DoublePropertyItem.GetOrCreate(MinimumLimit, MinimumLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
     internal DoublePropertyItem BuildMaximumCalcer() => DoublePropertyItem.GetOrCreate(MaximumLimit, MaximumLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 }

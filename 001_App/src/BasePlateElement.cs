@@ -1,13 +1,13 @@
 [System.Serializable]
 internal sealed class BasePlateElement : SceneObject
 {
-    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd locator;
+    private readonly PlacementCalcer locator;
     
     /// <summary>
     /// Slopes always start at zero. The origins are stored as given, independent of the locator's
     /// position.
     /// </summary>
-    internal BasePlateElement(BuildingElement owner, bool option, double positionX, double positionY, double extraValue, BuildingLevel level, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd context, double originX, double originY, double originZ, bool isLoading = false)
+    internal BasePlateElement(BuildingElement owner, bool option, double positionX, double positionY, double extraValue, BuildingLevel level, CalcerContext context, double originX, double originY, double originZ, bool isLoading = false)
     : 
     base(owner.GetOwnedElements(), false, owner, context, true, false, isLoading, new Dialogs.ICalcerHost[1]
     {
@@ -15,7 +15,7 @@ internal sealed class BasePlateElement : SceneObject
     })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, "Building Link By");
-        locator = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, aqox(), null, positionX, positionY, level, 0, false, true, false, null, false, false, 0d);
+        locator = new PlacementCalcer(this, aqox(), null, positionX, positionY, level, 0, false, true, false, null, false, false, 0d);
         SetCalcerLiteral(OriginX, false, originX);
         SetCalcerLiteral(OriginY, false, originY);
         SetCalcerLiteral(OriginZ, false, originZ);
@@ -43,7 +43,7 @@ internal sealed class BasePlateElement : SceneObject
     
     internal static readonly TypedValueNode Label = new TypedValueNode(typeof(BasePlateElement), new CalcerDescriptor(new ResourceKey(12, "Analytical X"), "Nly", "Hfp", "Building Link By", default((bool, byte, byte, byte, byte)?)), AnnotationToolCommand.Standard3, null, null);
     
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetLocator()
+    internal PlacementCalcer GetLocator()
     {
         return locator;
     }
@@ -53,7 +53,7 @@ internal sealed class BasePlateElement : SceneObject
     internal override System.Collections.Generic.IEnumerable<object> GetChildren2()
     {
         // The locator is the only child, so it is visited along with this link.
-        return new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[1]
+        return new PlacementCalcer[1]
         {
             locator
         };

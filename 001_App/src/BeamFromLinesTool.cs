@@ -133,7 +133,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
                 while (enumerator.MoveNext()) {
                   StoryInfo current = enumerator.Current;
                   List<LinearPath> list = new List<LinearPath>();
-                  foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd item in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
+                  foreach (ColumnDrawingBase item in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
                     item.GetSegments(PrilaFens.WinMain.MBuilding.FindEntity(current), out var lstLine, out var _);
                     list.AddRange(lstLine.Select((ContourPath path) => path.BuildLinearPath(current, 0.0)));
                   }
@@ -179,7 +179,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
             }
             else if (story != null) {
               List<LinearPath> list5 = new List<LinearPath>();
-              foreach (dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd item5 in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
+              foreach (ColumnDrawingBase item5 in PrilaFens.WinMain.Building.UIListCoordinateSystems) {
                 item5.GetSegments(PrilaFens.WinMain.MBuilding.FindEntity(story), out var lstLine2, out var _);
                 list5.AddRange(lstLine2.Select((ContourPath path) => path.BuildLinearPath(story, 0.0)));
               }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 [Serializable]
 internal abstract class BeamLoad : EntityRecord {
-	internal BeamLoad(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, AnnotationToolCommand table, string specifiedValueOrLocal, bool enabled = false) : base(dd, table, specifiedValueOrLocal, default, enabled) {
+	internal BeamLoad(CalcerNode dd, AnnotationToolCommand table, string specifiedValueOrLocal, bool enabled = false) : base(dd, table, specifiedValueOrLocal, default, enabled) {
 		// Both bounds start at 0 so new loads have defined values before any edit.
 		SetCalcerLiteral(LowerLiteral, false, 0d);
 		SetCalcerLiteral(UpperLiteral, false, 0d);

@@ -114,8 +114,8 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
     }
 
     [global::System.Serializable]
-    internal sealed partial class ArithmeticSiteGroup : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd {
-        internal ArithmeticSiteGroup(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd e) : base(b, e, false, StringDecoder.GetString(994725065)) {
+    internal sealed partial class ArithmeticSiteGroup : ValueSourceBase {
+        internal ArithmeticSiteGroup(CalcerNode b, CalcerKey e) : base(b, e, false, StringDecoder.GetString(994725065)) {
         }
     }
 

@@ -43,15 +43,15 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 	{
 		try
 		{
-			ProfileSource = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.ValueField });
-			MaterialInfo = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.NameField });
-			HatchPattern = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.ItemsField });
-			Pitch = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.NameField, EntityRecord.Spacing });
-			leftEnd = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { FaceKind.ajmj });
-			rightEnd = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { FaceKind.ajmk });
+			ProfileSource = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.ValueField });
+			MaterialInfo = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.NameField });
+			HatchPattern = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.ItemsField });
+			Pitch = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.NameField, EntityRecord.Spacing });
+			leftEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.ajmj });
+			rightEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.ajmk });
 			if (MaterialInfo != null)
 			{
-				(bool, byte, byte, byte, byte)? color = EvaluateQuery(MaterialInfo, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CalcerKeys2.atjg });
+				(bool, byte, byte, byte, byte)? color = EvaluateQuery(MaterialInfo, new CalcerKey[] { CalcerKeys2.atjg });
 				if (color.HasValue && color.Value.Item1)
 				{
 					MaterialColor = Color.FromArgb(color.Value.Item2, color.Value.Item3, color.Value.Item4, color.Value.Item5);
@@ -64,7 +64,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 			leftPoints = new List<Point3D>();
 			rightPoints = new List<Point3D>();
 			bool isLeft = true;
-			foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node in source.__n8c91571ded3d36ae70fb66a5())
+			foreach (PlacementCalcer node in source.__n8c91571ded3d36ae70fb66a5())
 			{
 				if (isLeft)
 				{
@@ -89,8 +89,8 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				leftPoints.RemoveAt(leftPoints.Count - 1);
 			}
 			SweepRegions = new List<(Region, Mesh, Point3D[])>();
-			double widthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.MinBoundField });
-			double lengthStep = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.MaxBoundField });
+			double widthStep = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.MinBoundField });
+			double lengthStep = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.MaxBoundField });
 			double maxWidth = 0.0;
 			for (int j = 0; j < pairCount; j++)
 			{
@@ -344,18 +344,18 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				Plane plane = new Plane(leftPoints[0], rightPoints[0], leftPoints[1]);
 				AngleTolerance = Math.Abs(90.0 - Math.Abs(plane.AxisZ.AngleFromXY * 180.0 / Math.PI));
 				Segments = new List<(LoadCaseElement, double, bool)>();
-				HatchPattern = EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IPlaceholder.ItemsField });
+				HatchPattern = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.ItemsField });
 				if (HatchPattern != null)
 				{
 					double scale = 0.0;
 					if (HatchPattern != null)
 					{
-						scale = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.WidthProperty });
+						scale = EvaluateQuery(HatchPattern, new CalcerKey[] { ArgSet.WidthProperty });
 					}
-					PatternOffset = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
-					dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd pattern = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.ScaleProperty });
-					Bounds bounds = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SectionProperty });
-					bool flag = EvaluateQuery(HatchPattern, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.IsActiveProperty });
+					PatternOffset = EvaluateQuery(HatchPattern, new CalcerKey[] { ArgSet.SortOrderProperty });
+					OrientationResult pattern = EvaluateQuery(HatchPattern, new CalcerKey[] { ArgSet.ScaleProperty });
+					Bounds bounds = EvaluateQuery(HatchPattern, new CalcerKey[] { ArgSet.SectionProperty });
+					bool flag = EvaluateQuery(HatchPattern, new CalcerKey[] { ArgSet.IsActiveProperty });
 					if (bounds != null)
 					{
 						// Only anchors with a non-null element become segments, each flagged true.

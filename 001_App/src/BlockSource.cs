@@ -10,7 +10,7 @@ using devDept.Geometry;
 [Serializable]
 internal sealed class BlockSource : CalcerBase
 {
-    internal readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd Element;
+    internal readonly PlacementCalcer Element;
     internal string BlockName;
     internal string SecondaryBlockName;
     internal Block ContentBlock;
@@ -22,7 +22,7 @@ internal sealed class BlockSource : CalcerBase
     // end of default fields
     #region constructors
     // Constructor to call when initializing object of this type.
-    internal BlockSource(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, string i, BlockSource m = null)
+    internal BlockSource(CalcerNode b, AnnotationToolCommand e, string i, BlockSource m = null)
         : base(b, e)
     {
         // The counter starts at 0, and its current value is appended to BlockName to name the
@@ -41,11 +41,11 @@ internal sealed class BlockSource : CalcerBase
         // head. Without m it starts at (0, 0) under the default root.
         if (m != null)
         {
-            Element = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, aqox(), null, m.GetElement().ajce(), m.GetElement().ajcg(), m.GetElement().GetCachedHead(), 0, false, false, true, null, false, false, 0d);
+            Element = new PlacementCalcer(this, aqox(), null, m.GetElement().ajce(), m.GetElement().ajcg(), m.GetElement().GetCachedHead(), 0, false, false, true, null, false, false, 0d);
         }
         else
         {
-            Element = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, aqox(), null, 0d, 0d, e.GetDefaultRoot(), 0, false, false, true, null, false, false, 0d);
+            Element = new PlacementCalcer(this, aqox(), null, 0d, 0d, e.GetDefaultRoot(), 0, false, false, true, null, false, false, 0d);
         }
         #region create Links
         // Property links, resource arrays and block contents are taken from m only when m is
@@ -65,7 +65,7 @@ internal sealed class BlockSource : CalcerBase
             textStyles = m.textStyles.ToArray();
             linePatterns = m.linePatterns.ToArray();
 
-            m.Element.atjv((dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor), Element);
+            m.Element.atjv((ColumnDrawingBase.DescriptionDescriptor), Element);
 
             ContentBlock = new Block(BlockName + Counter.atpb().ToString(), new Point3D(0, 0, 0));
             // Entities are cloned so the new block's geometry is separate from m's, while their
@@ -111,7 +111,7 @@ internal sealed class BlockSource : CalcerBase
         null,
         null);
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ShowBorder = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+    internal static readonly CalcerKey ShowBorder = new CalcerKey(
         typeof(BlockSource),
         new CalcerDescriptor(
             new ResourceKey(11, "コラム上から見て同心円状に配置"),
@@ -123,7 +123,7 @@ internal sealed class BlockSource : CalcerBase
         null,
         false, false);
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Items = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+    internal static readonly CalcerKey Items = new CalcerKey(
         typeof(BlockSource),
         new CalcerDescriptor(
             new ResourceKey(11, "設計ストーリー"),
@@ -139,13 +139,13 @@ internal sealed class BlockSource : CalcerBase
     internal static string SecondaryBlockPrefix = "x_ltrans_o_o_curv";
     internal static readonly Color HighlightColor = Color.FromArgb(250, 210, 110);
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetElement()
+    internal PlacementCalcer GetElement()
     {
         return Element;
     }
     internal override IEnumerable<object> GetChildren()
     {
-        return new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[]
+        return new PlacementCalcer[]
         {
             Element
         };
@@ -197,7 +197,7 @@ internal sealed class BlockSource : CalcerBase
         if (Element.GetSkipDetailColumns() == true)
         {
             Element.SetSkipDetailColumns(false);
-            Element.SetCalcerLiteral(dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd.ValueDescriptor, false, aqox().GetDefaultRoot());
+            Element.SetCalcerLiteral(PlacementCalcer.ValueDescriptor, false, aqox().GetDefaultRoot());
         }
 
         base.RefreshState();
@@ -297,7 +297,7 @@ internal sealed class BlockSource : CalcerBase
     {
         // The stored angle is in degrees; 0.5 * PI / 90 equals PI / 180, so 90 becomes PI / 2
         // radians.
-        return (double)PrilaFens.WinMain.MBuilding.ujj().First().ResolveCached(Element, dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor) * (0.5 * Math.PI / 90d);
+        return (double)PrilaFens.WinMain.MBuilding.ujj().First().ResolveCached(Element, ColumnDrawingBase.DescriptionDescriptor) * (0.5 * Math.PI / 90d);
     }
 
     internal double GetScale()
@@ -311,7 +311,7 @@ internal sealed class BlockSource : CalcerBase
         // cached level. Otherwise that pair is skipped.
         foreach (FrameAnalysis f in b.GetItems())
         {
-            foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd l in GetChildren())
+            foreach (PlacementCalcer l in GetChildren())
             {
                 var x = f.OffsetToLevel(l.GetCachedLevel());
                 if (x.Item1 != null)
@@ -476,7 +476,7 @@ internal sealed class BlockSource : CalcerBase
         double elementY = GetElementY();
         if (PrilaFens.WinMain.CanSelectDwg)
         {
-            foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd Column in GetChildren())
+            foreach (PlacementCalcer Column in GetChildren())
             {
                 // PointBlockGenerator gets the rotation converted back from radians to degrees.
                 b.ygf(0, new PointBlockGenerator(Column, b, new ValueTuple<double, double>(elementX, elementY), 0d, GetRotation() * 180d / Math.PI, Column, false));

@@ -29,20 +29,15 @@ global using MaterialEntry = MaterialGroup;
 global using ColumnMaterial = CalculatedColumn;
 global using MaterialClass = ElementGroupCalcer;
 global using ConcreteMaterial = CalculatedColumn;
-global using dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd = CalculatedColumn;
-global using dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd = LongVerticalRebars;
 global using CoordinateItem = PlacementCalcer;
 global using SectionElement = ConvertedValue;
 global using LayoutBase = ColumnDrawingBase;
 global using GridModelBase = ColumnDrawingBase;
 global using LayoutElement = PlacementCalcer;
-global using dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd = PlacementCalcer;
 global using PlacedObject = PlacementCalcer;
-global using dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd = ElementGroupCalcer;
 global using ColumnSet = CalcerBase;
 global using MemberSection = CalcerBase;
 global using ColumnElementBase = CalcerBase;
-global using dje_z4EJ523UF67BJZ2LY2AGEY5UJYSZY3NJPYX_ejd = CalcerBase;
 global using ColumnItem = CalcerBase;
 global using AreaItem = CalcerBase;
 global using StoryRecord = CalcerBase;
@@ -65,7 +60,6 @@ global using SupportCondition = MeasuredPathSegment;
 // The building case (CheckTarget.cs): made as ElementCheck in ElementChecks, handed to the region builders as their DrawingSource.
 global using ElementCheck = CheckTarget;
 global using DrawingSource = CheckTarget;
-global using dje_zFULGEL2Y9F4AD9AT6VE4RTC7MATA_ejd = CheckTarget;
 // The building's openings list (AnnotationToolCommand.19.cs: openings, of OpeningBase) is its panel list (PanelItem.cs).
 global using OpeningBase = PanelItem;
 // The values a template's filtered material column keeps (DefaultCalcerTemplate: its design default is GetRecordSet(), a
@@ -85,6 +79,6 @@ global using LayerItemE = DimensionLayer;
 global using LayerItemF = DimensionLayer;
 
 // The export's attribute source (CodeFilters.Attributes, read and written as AttributeSet): what it stores there is the
-// builder's GetSource2(), a dje_zFULGEL2Y9F4AD9AT6VE4RTC7MATA_ejd, i.e. a CheckTarget.
+// builder's GetSource2(), a CheckTarget, i.e. a CheckTarget.
 global using AttributeSource = CheckTarget;
 global using AttributeSet = CheckTarget;

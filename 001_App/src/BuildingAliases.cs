@@ -30,7 +30,6 @@ global using SlabDesign = CalcerNode;
 global using FrameLine = SChord;
 global using PlacedPart = SChord;
 global using LineMember = SChord;
-global using dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd = SChord;
 
 // Bar layers of a section: lists of bar rows (ElementListCalcer: items of ElementDescriptor).
 

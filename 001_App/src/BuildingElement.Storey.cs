@@ -35,12 +35,12 @@ internal sealed partial class BuildingElement
     }
 
     /// <summary>A point of this storey at the plan position and height given (copies of points).</summary>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd AppendPoint(double x, double y, double z)
+    internal PlacementCalcer AppendPoint(double x, double y, double z)
     {
         return AddPoint(x, y, z);
     }
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd aywr(double x, double y, double z) => AddPoint(x, y, z);
+    internal PlacementCalcer aywr(double x, double y, double z) => AddPoint(x, y, z);
 
     /// <summary>A sketch element of this storey through the points given, with its width, depth and material.</summary>
     internal SketchSource dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(double width, double depth, Dimension material, ElementKind kind, StripKind strip, params WeightedEntry[] points)

@@ -112,11 +112,11 @@ internal sealed partial class BuildingElement : CalcerBase
     /// A point of this storey at the plan position given, at the height given: it stands on the
     /// storey's level, raised by the height above the level's elevation.
     /// </summary>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd AddPoint(double x, double y, double z)
+    internal PlacementCalcer AddPoint(double x, double y, double z)
     {
         BuildingLevel level = GetCommand()?.GetDefaultRoot();
         double offset = z - (level?.GetElevation() ?? 0d);
-        return new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetCommand(), null, x, y, level, 0, false, false, false, null, false, false, offset);
+        return new PlacementCalcer(this, GetCommand(), null, x, y, level, 0, false, false, false, null, false, false, offset);
     }
 
     /// <summary>A contour (open or closed polyline) of this storey through the points given.</summary>

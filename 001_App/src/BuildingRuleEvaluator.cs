@@ -2,7 +2,7 @@ using MathNet.Symbolics;
 using System.Collections.Generic;
 
 [System.Serializable]
-internal sealed class BuildingRuleEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class BuildingRuleEvaluator : ValueSourceBase
 {
     [System.NonSerialized]
     private RegionBuilder2 cachedBuilding;
@@ -15,7 +15,7 @@ internal sealed class BuildingRuleEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28B
     [System.NonSerialized]
     private SymbolicExpression cachedThirdExpression;
 
-    internal BuildingRuleEvaluator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key) : base(owner, key, false, StringDecoder.GetString(994725065))
+    internal BuildingRuleEvaluator(CalcerNode owner, CalcerKey key) : base(owner, key, false, StringDecoder.GetString(994725065))
     {
     }
 

@@ -7,10 +7,10 @@ using Dialogs;
 [Serializable]
 class CalcElementBase : RequestHandlerBase
 {
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LinkedItemsDescriptor = new(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994624338)), StringDecoder.GetString(994624263), StringDecoder.GetString(994830809), StringDecoder.GetString(994672255), null), typeof(ConfigRecord), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Shape = new(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994624275)), StringDecoder.GetString(994796004), StringDecoder.GetString(994784327), StringDecoder.GetString(994672255), null), typeof(ConvertedValue), null, false, false);
+    internal static readonly CalcerKey LinkedItemsDescriptor = new(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994624338)), StringDecoder.GetString(994624263), StringDecoder.GetString(994830809), StringDecoder.GetString(994672255), null), typeof(ConfigRecord), null, false, false);
+    internal static readonly CalcerKey Shape = new(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994624275)), StringDecoder.GetString(994796004), StringDecoder.GetString(994784327), StringDecoder.GetString(994672255), null), typeof(ConvertedValue), null, false, false);
 
-    internal CalcElementBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, string name, double value, OperatorKind kind, dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd record) : base(parent, command, name)
+    internal CalcElementBase(CalcerNode parent, AnnotationToolCommand command, string name, double value, OperatorKind kind, SectionKind record) : base(parent, command, name)
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994623667));
         SetCalcerLiteral(LinkedItemsDescriptor, false, new ConfigRecord(record));

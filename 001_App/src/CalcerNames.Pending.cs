@@ -1,7 +1,6 @@
 // The aliases of CalcerNames.cs whose types are in files still pending (001_App/LeftOut.props), apart from it so that
 // CalcerNames.cs builds with the part of 001_App that compiles; the comments in CalcerNames.cs tell what each group is.
 
-global using dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd = CalcerKey;
 global using CalcerProperty = CalcerKey;
 global using InputParam = CalcerKey;
 global using PropertyKey = CalcerKey;
@@ -48,7 +47,6 @@ global using ParserScope = CalcerKey;
 global using LiteralValue = CalcerKey;
 global using ResolveStep = CalcerKey;
 global using CalcerArg = CalcerKey;
-global using dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd = ValueSourceBase;
 global using ValueEvaluator = ValueSourceBase;
 global using ProfileBuilderBase = ValueSourceBase;
 global using CalcerFunction = ValueSourceBase;
@@ -125,7 +123,6 @@ global using EvaluatedItem = CalcerBase;
 global using FieldBase = CalcerBase;
 global using ItemKey = ResourceKey;
 global using CalcerTerm = Assignment;
-global using dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd = Assignment;
 global using WrappedValueResolver = Auto_ETABS_v15.WrappedValueResolver;
 global using ValueToken = CalcerKey;
 global using CalcerBinding = Dialogs.DUPI;

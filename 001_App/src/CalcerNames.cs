@@ -6,7 +6,6 @@
 // Calculations of one key's value (ValueSourceBase): built with (owner, key, recalc, name), override TryEvaluate.
 
 // Owners of calculation nodes (CalcerNode): the first argument of every node's constructor.
-global using dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd = CalcerNode;
 global using CalcerSession = CalcerNode;
 global using CalcerOwner = CalcerNode;
 global using CalcerScope = CalcerNode;
@@ -89,7 +88,6 @@ global using StateSnapshot = Snapshot;
 global using ValueContainer = CalcerNode;
 
 // The source kind of a tagged profile (ITagged, ConstraintKind), which ProfileSourceType wraps.
-global using dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd = ProfileSourceKind;
 
 // The range kind an edge span keeps (ChartSeriesCalcer reads it from a key and hands it to EdgeSpan).
 global using BoxedValue = Tuple1;

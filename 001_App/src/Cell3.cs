@@ -26,7 +26,7 @@ internal sealed class Cell3 : CalcerBase
         /// Copy constructor. It takes the source and literal from i and shares i's aqox() owner,
         /// but the three flags are read again from e, not copied from i.
         /// </summary>
-        internal Cell3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, Annotation2 e, Cell3 i)
+        internal Cell3(CalcerNode b, Annotation2 e, Cell3 i)
             : base(b, i.aqox())
         {
                 Definition = e;
@@ -42,7 +42,7 @@ internal sealed class Cell3 : CalcerBase
         }
 
 
-        internal Cell3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, Annotation2 i, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd m, double p, bool r, bool s, params ICalcerHost[] x) : base(b, e, x)
+        internal Cell3(CalcerNode b, AnnotationToolCommand e, Annotation2 i, Assignment m, double p, bool r, bool s, params ICalcerHost[] x) : base(b, e, x)
         {
             Definition = i;
             UseAlternateSource = i.IsRootOwner();
@@ -58,7 +58,7 @@ internal sealed class Cell3 : CalcerBase
         /// Both keys are static, so every Cell3 shares them. Values are stored per instance through
         /// SetCalcerLiteral and atkl.
         /// </summary>
-        internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SourceKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994614039)), StringDecoder.GetString(994614216), StringDecoder.GetString(994614232), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd), null, false, false);
+        internal static readonly CalcerKey SourceKey = new CalcerKey(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994614039)), StringDecoder.GetString(994614216), StringDecoder.GetString(994614232), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(Assignment), null, false, false);
         internal static readonly TypedValueNode LiteralKey = new TypedValueNode(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994614241)), StringDecoder.GetString(994614170), StringDecoder.GetString(994614183), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard2, null, null);
 
 
@@ -99,22 +99,22 @@ internal sealed class Cell3 : CalcerBase
         /// Draws choices from GetResultColumns. The alternate node differs only in using
         /// BuildFrameMenu.
         /// </summary>
-        internal CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd> CreateSourceNode()
+        internal CalcItem<Assignment> CreateSourceNode()
         {
-            return CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
         }
 
 
-        internal CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd> CreateAlternateSourceNode()
+        internal CalcItem<Assignment> CreateAlternateSourceNode()
         {
-            return CalcItem<dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
         }
 
 
         /// <summary>
         /// Returns the stored source whichever list it was picked from.
         /// </summary>
-        internal dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd GetTargetValue()
+        internal Assignment GetTargetValue()
         {
             return atkl(SourceKey);
         }

@@ -22,8 +22,8 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
         this.inner = i;
         // Subscribes through WeakEventManager, so the source does not keep this wrapper alive.
         // Both events go to the same handler.
-        System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)b, StringDecoder.GetString(994827604), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
-        System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)b, StringDecoder.GetString(994827617), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
+        System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler((CalcerNode)b, StringDecoder.GetString(994827604), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
+        System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler((CalcerNode)b, StringDecoder.GetString(994827617), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
     }
 
     internal AnnotationToolCommand GetSource()
@@ -76,57 +76,57 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
     /// Interface calls go through TryGet and Get, so internal callers and interface callers share
     /// one path to `inner`.
     /// </summary>
-    bool Dialogs.ICalcerHost.TryGetValue2(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out object e)
+    bool Dialogs.ICalcerHost.TryGetValue2(CalcerKey b, out object e)
     {
         return this.TryGet(b, out e);
     }
 
-    internal bool TryGet(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out object e)
+    internal bool TryGet(CalcerKey b, out object e)
     {
         return this.inner.TryGetValue2(b, out e);
     }
 
-    object Dialogs.ICalcerHost.GetValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    object Dialogs.ICalcerHost.GetValue(CalcerKey b)
     {
         return this.Get(b);
     }
 
-    internal object Get(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    internal object Get(CalcerKey b)
     {
         return this.inner.GetValue(b);
     }
 
-    bool Dialogs.ICalcerHost.TryGetSource(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e)
+    bool Dialogs.ICalcerHost.TryGetSource(CalcerKey b, out Dialogs.IValueSource e)
     {
         return this.inner.TryGetSource(b, out e);
     }
 
-    bool Dialogs.ICalcerHost.IsEmpty(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    bool Dialogs.ICalcerHost.IsEmpty(CalcerKey b)
     {
         return this.inner.IsEmpty(b);
     }
 
-    bool Dialogs.ICalcerHost.IsValid(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    bool Dialogs.ICalcerHost.IsValid(CalcerKey b)
     {
         return this.inner.IsValid(b);
     }
 
-    bool Dialogs.ICalcerHost.IsEnabled(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    bool Dialogs.ICalcerHost.IsEnabled(CalcerKey b)
     {
         return this.inner.IsEnabled(b);
     }
 
-    System.Nullable<bool> Dialogs.ICalcerHost.GetFlag(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    System.Nullable<bool> Dialogs.ICalcerHost.GetFlag(CalcerKey b)
     {
         return this.inner.GetFlag(b);
     }
 
-    FilterContext Dialogs.ICalcerHost.GetCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    FilterContext Dialogs.ICalcerHost.GetCalcerRef(CalcerKey b)
     {
         return this.inner.GetCalcerRef(b);
     }
 
-    FilterContext Dialogs.ICalcerHost.CreateCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    FilterContext Dialogs.ICalcerHost.CreateCalcerRef(CalcerKey b)
     {
         return this.inner.CreateCalcerRef(b);
     }
@@ -135,13 +135,13 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
     /// The call to `inner` is bound at runtime. The call site is built on first use and kept in a
     /// static field, so later calls skip building it again.
     /// </summary>
-    void Dialogs.ICalcerHost.SetCalcerLiteral(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, bool e, object i)
+    void Dialogs.ICalcerHost.SetCalcerLiteral(CalcerKey b, bool e, object i)
     {
         if (ChangeNotifyingCalcerWrapper.SiteContainer.setSite == null)
         {
             // The first three arguments bind by their compile-time types. The value binds by its
             // runtime type, so the overload is chosen by the actual type of `i`.
-            ChangeNotifyingCalcerWrapper.SiteContainer.setSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995006586), (System.Collections.Generic.IEnumerable<System.Type>)null, (System.Type)typeof(ChangeNotifyingCalcerWrapper), (System.Collections.Generic.IEnumerable<Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo>)new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[4]
+            ChangeNotifyingCalcerWrapper.SiteContainer.setSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, CalcerKey, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995006586), (System.Collections.Generic.IEnumerable<System.Type>)null, (System.Type)typeof(ChangeNotifyingCalcerWrapper), (System.Collections.Generic.IEnumerable<Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo>)new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[4]
             {
                 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
                 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
@@ -155,7 +155,7 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
     /// <summary>
     /// Forwarded unchanged, including the dependency key array.
     /// </summary>
-    void Dialogs.ICalcerHost.SetCalcer(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, bool e, string i, FilterContext m, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] p)
+    void Dialogs.ICalcerHost.SetCalcer(CalcerKey b, bool e, string i, FilterContext m, CalcerKey[] p)
     {
         this.inner.SetCalcer(b, e, i, m, p);
     }
@@ -167,6 +167,6 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
 
     private static class SiteContainer
     {
-        public static System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> setSite;
+        public static System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, CalcerKey, bool, object>> setSite;
     }
 }

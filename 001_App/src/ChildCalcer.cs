@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 [Serializable]
 internal sealed class ChildCalcer : ValueSource {
-	internal ChildCalcer(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, AnnotationToolCommand table, string? specifiedValueOrLocal, DimensionLayer dim, bool massSpitted, params Dialogs.ICalcerHost[] variants) : base(dd, table, specifiedValueOrLocal, dim, massSpitted, variants) {
+	internal ChildCalcer(CalcerNode dd, AnnotationToolCommand table, string? specifiedValueOrLocal, DimensionLayer dim, bool massSpitted, params Dialogs.ICalcerHost[] variants) : base(dd, table, specifiedValueOrLocal, dim, massSpitted, variants) {
 		// The layout flag is initialised to false only when massSpitted is false.
 		if (!massSpitted) {
 			SetCalcerLiteral(LayoutDescriptor, false, false);
@@ -12,7 +12,7 @@ internal sealed class ChildCalcer : ValueSource {
 		_ = new ExpressionEvaluator2(atkg(CommandDescriptor.agbo, false), CommandDescriptor.agbo, this);
 	}
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LayoutDescriptor = new(typeof(ChildCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994673382)), StringDecoder.GetString(994673307), string.Empty, StringDecoder.GetString(994684398), default), typeof(bool), null, false, false);
+	internal static readonly CalcerKey LayoutDescriptor = new(typeof(ChildCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994673382)), StringDecoder.GetString(994673307), string.Empty, StringDecoder.GetString(994684398), default), typeof(bool), null, false, false);
 
 	protected override void AddEntries(Dictionary<object, Dialogs.DUPI?> referencePoints) {
 		base.AddEntries(referencePoints);

@@ -6,7 +6,7 @@ using devDept.Geometry;
 [Serializable]
 internal sealed class ColumnEntity : IFlaggedElement
 {
-	internal ColumnEntity(BuildingElement b, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd e, RequestHandlerBase i, ArgSet m, params WeightedEntry[] p) : base(b.GetOwnedElements(), b, e, i, m, 0d, false, p)
+	internal ColumnEntity(BuildingElement b, CalcerContext e, RequestHandlerBase i, ArgSet m, params WeightedEntry[] p) : base(b.GetOwnedElements(), b, e, i, m, 0d, false, p)
 	{
 		SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994645303));
 		// Defaults are a length limit of 1500 and a width limit of 400.
@@ -19,7 +19,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 
 	internal static readonly TypedValueNode WidthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645433)), StringDecoder.GetString(994645074), StringDecoder.GetString(994645091), StringDecoder.GetString(994645394), null), AnnotationToolCommand.Total, null, null);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd OwnerLiteral = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994645018)), StringDecoder.GetString(994645199), StringDecoder.GetString(994645200), StringDecoder.GetString(994645394), null), typeof(dje_z6ZWRJJBELZJX5VESCQBURXXHEAYQ7TVLVDKMCG97_ejd), null, false, false);
+	internal static readonly CalcerKey OwnerLiteral = new CalcerKey(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994645018)), StringDecoder.GetString(994645199), StringDecoder.GetString(994645200), StringDecoder.GetString(994645394), null), typeof(dje_z6ZWRJJBELZJX5VESCQBURXXHEAYQ7TVLVDKMCG97_ejd), null, false, false);
 
 	public override string ToString()
 	{

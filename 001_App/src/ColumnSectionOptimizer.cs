@@ -16,14 +16,14 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		projector.Worker = worker;
 		projector.Level = level;
 
-		bool keepNewData = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { DefaultArgument });
+		bool keepNewData = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { DefaultArgument });
 		if (PrilaFens.WinMain.winMainThis.etabsData == null)
 		{
 			keepNewData = true;
 		}
 		EtabsData2 savedData = PrilaFens.WinMain.winMainThis.etabsData;
-		projector.IsActive = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LockedFlag });
-		bool adjustDesignPreferences = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CollapseFlag });
+		projector.IsActive = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { LockedFlag });
+		bool adjustDesignPreferences = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { CollapseFlag });
 
 		if (PrilaFens.WinMain.winMainThis.EtabsData.Sections != null)
 		{
@@ -705,7 +705,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		}
 
 		#region Export results
-		bool exportResults = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ActiveFlag });
+		bool exportResults = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { ActiveFlag });
 		if (exportResults)
 		{
 			var reader = PrilaFens.WinMain.building.CM.GetCommands().Where(dd => dd is ArgumentPairReader).FirstOrDefault() as ArgumentPairReader;

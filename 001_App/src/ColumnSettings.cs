@@ -21,7 +21,7 @@ sealed class ColumnSettings : EntityBase {
 	/// IsActive.
 	/// </summary>
 	internal ColumnSettings( AnnotationToolCommand b )
-		: base( b.allies, new dje_zQ9USE23HVKE3Z4D2TL4GD_ejd(), Array.Empty<Dialogs.ICalcerHost>() ) {
+		: base( b.allies, new CalcerContext(), Array.Empty<Dialogs.ICalcerHost>() ) {
 		command = b;
 		// Unlike the other fields, the Items default comes from b.GetLookupTable() rather than
 		// from a decoded string.
@@ -46,8 +46,8 @@ sealed class ColumnSettings : EntityBase {
 	/// These descriptors are static, so one instance of each is shared by every ColumnSettings.
 	/// Per-record values go only through SetCalcerLiteral and the column builders.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Items = 
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd( 
+	internal static readonly CalcerKey Items = 
+		new CalcerKey( 
 			typeof( ColumnSettings ), 
 			new CalcerDescriptor( 
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752970 ) ), 
@@ -59,8 +59,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Code =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Code =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994753023 ) ),
@@ -72,8 +72,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ItemName =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey ItemName =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752912 ) ),
@@ -85,8 +85,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Title =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Title =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752581 ) ),
@@ -98,8 +98,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Description =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Description =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752520 ) ),
@@ -115,8 +115,8 @@ sealed class ColumnSettings : EntityBase {
 	/// Remark, Notes, Status and Owner pass string.Empty as the third descriptor argument, where
 	/// Code through Description and IsActive pass decoded text.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Remark =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Remark =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752726 ) ),
@@ -128,8 +128,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Notes =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Notes =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752651 ) ),
@@ -141,8 +141,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Status =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Status =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994752700 ) ),
@@ -154,8 +154,8 @@ sealed class ColumnSettings : EntityBase {
 			null,
 			false,
 			false );
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Owner =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey Owner =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994753361 ) ),
@@ -171,8 +171,8 @@ sealed class ColumnSettings : EntityBase {
 	/// This is the only descriptor typed bool, which is why its constructor literal is false rather
 	/// than a decoded string.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsActive =
-		new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+	internal static readonly CalcerKey IsActive =
+		new CalcerKey(
 			typeof( ColumnSettings ),
 			new CalcerDescriptor(
 				new ResourceKey( (byte)11, StringDecoder.GetString( 994753290 ) ),

@@ -13,7 +13,7 @@ internal sealed class ConstraintKind : ITagged
 
 		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>> ExplicitConvertSite;
 
-		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> InvokeTransformSite;
+		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> InvokeTransformSite;
 
 		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ConstraintKind>> ConvertSite;
 	}
@@ -23,7 +23,7 @@ internal sealed class ConstraintKind : ITagged
 
 		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>> ExplicitConvertSite;
 
-		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> InvokeCreateSite;
+		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> InvokeCreateSite;
 
 		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ConstraintKind>> ConvertSite;
 	}
@@ -33,7 +33,7 @@ internal sealed class ConstraintKind : ITagged
 
 		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>> ExplicitConvertSite;
 
-		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> InvokeProjectSite;
+		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> InvokeProjectSite;
 
 		public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ConstraintKind>> ConvertSite;
 
@@ -44,7 +44,7 @@ internal sealed class ConstraintKind : ITagged
 	/// One node per constructor entry, in entry order. The order matters to MatchesOther and to the
 	/// order in which the copy methods build their entries.
 	/// </summary>
-	internal System.Collections.Generic.List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> Nodes;
+	internal System.Collections.Generic.List<PlacementCalcer> Nodes;
 
 	/// <summary>
 	/// Holds one handle per segment, so it has one entry fewer than Nodes.
@@ -57,13 +57,13 @@ internal sealed class ConstraintKind : ITagged
 	/// This descriptor is static and shared by every instance. Each marker's own value is stored
 	/// through SetCalcerLiteral and read back through atkl.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsClosed = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615445)), StringDecoder.GetString(994616142), StringDecoder.GetString(994616153), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
+	internal static readonly CalcerKey IsClosed = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615445)), StringDecoder.GetString(994616142), StringDecoder.GetString(994616153), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd StartStyle = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994616064)), StringDecoder.GetString(994616117), StringDecoder.GetString(994616257), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
+	internal static readonly CalcerKey StartStyle = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994616064)), StringDecoder.GetString(994616117), StringDecoder.GetString(994616257), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EndStyle = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994616204)), StringDecoder.GetString(994616225), StringDecoder.GetString(994615887), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
+	internal static readonly CalcerKey EndStyle = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994616204)), StringDecoder.GetString(994616225), StringDecoder.GetString(994615887), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Label = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615924)), StringDecoder.GetString(994615849), StringDecoder.GetString(994615861), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(BeamLoad), null, false, false);
+	internal static readonly CalcerKey Label = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615924)), StringDecoder.GetString(994615849), StringDecoder.GetString(994615861), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(BeamLoad), null, false, false);
 
 	/// <summary>
 	/// Defaults are set in the constructor and in InitializeDefaults: 0.35 for the inner ratio, 0.7
@@ -75,7 +75,7 @@ internal sealed class ConstraintKind : ITagged
 
 	internal static readonly TypedValueNode OuterRatio = new TypedValueNode(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1100, StringDecoder.GetString(994616790)), StringDecoder.GetString(994616715), StringDecoder.GetString(994616722), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard2, null, null);
 
-	internal ConstraintKind(BuildingElement element, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd context, RequestHandlerBase startHandler, RequestHandlerBase endHandler, AxisKind3 axis, double handleSize, bool closed, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd source, params WeightedEntry[] entries) : base(element, false, context, startHandler, endHandler, axis, source, false)
+	internal ConstraintKind(BuildingElement element, CalcerContext context, RequestHandlerBase startHandler, RequestHandlerBase endHandler, AxisKind3 axis, double handleSize, bool closed, ProfileSourceKind source, params WeightedEntry[] entries) : base(element, false, context, startHandler, endHandler, axis, source, false)
 	{
 		SetCalcerLiteral(IsClosed, false, closed);
 		// Both end styles start from the first NamedItem3 in the collection, or null when it is
@@ -93,12 +93,12 @@ internal sealed class ConstraintKind : ITagged
 		SetCalcerLiteral(InnerRatio, false, 0.35);
 		SetCalcerLiteral(MiddleRatio, false, 0.7);
 		SetCalcerLiteral(OuterRatio, false, 0.35);
-		Nodes = new System.Collections.Generic.List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
+		Nodes = new System.Collections.Generic.List<PlacementCalcer>();
 		StartHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<StartHandle>(this, true, atfd());
 		EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, atfd());
 		for (int index = 0; index < entries.Length; index++)
 		{
-			dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, aqox(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0.0);
+			PlacementCalcer node = new PlacementCalcer(this, aqox(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0.0);
 			Nodes.Add(node);
 			// Handles exist per segment, not per point: n entries give n nodes and n - 1 start and
 			// end handles. For example, 4 entries give 4 nodes and 3 handles of each kind.
@@ -177,7 +177,7 @@ internal sealed class ConstraintKind : ITagged
 		int startIndex, endIndex;
 		// Each node is shifted by the offsets while its head and level are carried over unchanged.
 		// For example, a node at (10, 5) moved by (2, -3) becomes (12, 2).
-		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, WeightedEntry>(Nodes, (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node) =>
+		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<PlacementCalcer, WeightedEntry>(Nodes, (PlacementCalcer node) =>
 		{
 			return new WeightedEntry(node.ajce() + offsetX, node.ajcg() + offsetY, node.GetCachedHead(), node.GetCachedLevel());
 		})));
@@ -191,10 +191,10 @@ internal sealed class ConstraintKind : ITagged
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ConstraintKind>> convertSite = ConstructCallSites.ConvertSite;
 		if (ConstructCallSites.InvokeCreateSite == null)
 		{
-			ConstructCallSites.InvokeCreateSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994616415), null, typeof(ConstraintKind), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] { Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType | Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.Constant, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null) }));
+			ConstructCallSites.InvokeCreateSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994616415), null, typeof(ConstraintKind), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] { Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType | Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.Constant, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null) }));
 		}
-		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object> invokeTarget = ConstructCallSites.InvokeCreateSite.Target;
-		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> invokeSite = ConstructCallSites.InvokeCreateSite;
+		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object> invokeTarget = ConstructCallSites.InvokeCreateSite.Target;
+		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> invokeSite = ConstructCallSites.InvokeCreateSite;
 		BuildingElement element = target;
 		object parentLink = atkl(ITagged.ParentLinkProperty);
 		object secondLink = atkl(ITagged.ChildLinkProperty);
@@ -240,13 +240,13 @@ internal sealed class ConstraintKind : ITagged
 	{
 		ConstraintKind copy;
 		int startIndex, endIndex;
-		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D>, WeightedEntry>(System.Linq.Enumerable.Select<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D>>(Nodes, (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node) =>
+		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>, WeightedEntry>(System.Linq.Enumerable.Select<PlacementCalcer, System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>>(Nodes, (PlacementCalcer node) =>
 		{
 			// Each node is placed by OffsetPoint from its own X and Y, the given point and the
 			// distance. The node is kept in the pair so its head and level can be carried into the
 			// new entry.
-			return new System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D>(node, AnnotationToolCommand.OffsetPoint(node.ajce(), node.ajcg(), point, distance));
-		}), (System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D> pair) =>
+			return new System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>(node, AnnotationToolCommand.OffsetPoint(node.ajce(), node.ajcg(), point, distance));
+		}), (System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D> pair) =>
 		{
 			return new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel());
 		})));
@@ -258,10 +258,10 @@ internal sealed class ConstraintKind : ITagged
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ConstraintKind>> convertSite = TransformCallSites.ConvertSite;
 		if (TransformCallSites.InvokeTransformSite == null)
 		{
-			TransformCallSites.InvokeTransformSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994616400), null, typeof(ConstraintKind), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] { Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType | Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.Constant, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null) }));
+			TransformCallSites.InvokeTransformSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994616400), null, typeof(ConstraintKind), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] { Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType | Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.Constant, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null) }));
 		}
-		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object> invokeTarget = TransformCallSites.InvokeTransformSite.Target;
-		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> invokeSite = TransformCallSites.InvokeTransformSite;
+		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object> invokeTarget = TransformCallSites.InvokeTransformSite.Target;
+		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> invokeSite = TransformCallSites.InvokeTransformSite;
 		BuildingElement element = target;
 		object parentLink = atkl(ITagged.ParentLinkProperty);
 		object secondLink = atkl(ITagged.ChildLinkProperty);
@@ -298,12 +298,12 @@ internal sealed class ConstraintKind : ITagged
 	{
 		ConstraintKind copy;
 		int startIndex, endIndex;
-		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D>, WeightedEntry>(System.Linq.Enumerable.Select<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D>>(Nodes, (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node) =>
+		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>, WeightedEntry>(System.Linq.Enumerable.Select<PlacementCalcer, System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>>(Nodes, (PlacementCalcer node) =>
 		{
 			// Each node is replaced by its projection onto the segment, with head and level kept
 			// from the original node.
-			return new System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D>(node, AnnotationToolCommand.ProjectOntoSegment(node.ajce(), node.ajcg(), segment));
-		}), (System.ValueTuple<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, devDept.Geometry.Point2D> pair) =>
+			return new System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>(node, AnnotationToolCommand.ProjectOntoSegment(node.ajce(), node.ajcg(), segment));
+		}), (System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D> pair) =>
 		{
 			return new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel());
 		})));
@@ -315,10 +315,10 @@ internal sealed class ConstraintKind : ITagged
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ConstraintKind>> convertSite = ProjectionCallSites.ConvertSite;
 		if (ProjectionCallSites.InvokeProjectSite == null)
 		{
-			ProjectionCallSites.InvokeProjectSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994616421), null, typeof(ConstraintKind), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] { Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType | Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.Constant, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null) }));
+			ProjectionCallSites.InvokeProjectSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, StringDecoder.GetString(994616421), null, typeof(ConstraintKind), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] { Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType | Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.Constant, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null), Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null) }));
 		}
-		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object> invokeTarget = ProjectionCallSites.InvokeProjectSite.Target;
-		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd, double, object, WeightedEntry[], object>> invokeSite = ProjectionCallSites.InvokeProjectSite;
+		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object> invokeTarget = ProjectionCallSites.InvokeProjectSite.Target;
+		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> invokeSite = ProjectionCallSites.InvokeProjectSite;
 		BuildingElement element = target;
 		object parentLink = atkl(ITagged.ParentLinkProperty);
 		object secondLink = atkl(ITagged.ChildLinkProperty);
@@ -427,7 +427,7 @@ internal sealed class ConstraintKind : ITagged
 
 	internal CalcItem<BeamLoad> CreateLabelProperty()
 	{
-		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, aqox().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, aqox().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateInnerRatioProperty()
@@ -481,18 +481,18 @@ internal sealed class ConstraintKind : ITagged
 	{
 		// Fewer than two nodes is reported and the method returns at once, so the duplicate check
 		// only runs on markers that can form a segment.
-		if (System.Linq.Enumerable.Count<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(Nodes) < 2)
+		if (System.Linq.Enumerable.Count<PlacementCalcer>(Nodes) < 2)
 		{
 			options.GetErrors().Add(StringDecoder.GetString(994616559));
 			options.SetHasErrors(true);
 			return;
 		}
-		foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node in Nodes)
+		foreach (PlacementCalcer node in Nodes)
 		{
 			// Each node is compared with every other node that is not Equal to it. The first pair
 			// with the same geometry adds one message, sets the flag and stops. Later duplicates
 			// are not reported, and the work grows with the square of the node count.
-			if (System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(Nodes, (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd other) => !other.Equals(node) && other.IsSameGeometry(node))))
+			if (System.Linq.Enumerable.Any(System.Linq.Enumerable.Where(Nodes, (PlacementCalcer other) => !other.Equals(node) && other.IsSameGeometry(node))))
 			{
 				options.GetErrors().Add(StringDecoder.GetString(994616462));
 				options.SetHasErrors(true);

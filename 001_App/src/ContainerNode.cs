@@ -21,7 +21,7 @@ internal class ContainerNode : RenderOptions, IInfoProvider
     /// <summary>
     /// Defaults: numbered, number shown, new page, numbering by digits, no style.
     /// </summary>
-    internal ContainerNode(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts)
+    internal ContainerNode(CalcerNode parent, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts)
         : base(parent, command, binder, true, true, hosts)
     {
         this.SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994697713));
@@ -128,12 +128,12 @@ internal class ContainerNode : RenderOptions, IInfoProvider
                 select item).Cast<IBatchWriter>().ToArray();
     }
     
-    internal override BaseNode CreateItem(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, BinderBase binder)
+    internal override BaseNode CreateItem(CalcerNode parent, AnnotationToolCommand command, BinderBase binder)
     {
         return ContainerNode.CreateInstance(parent, command, binder);
     }
     
-    internal static BaseNode CreateInstance(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, BinderBase binder)
+    internal static BaseNode CreateInstance(CalcerNode parent, AnnotationToolCommand command, BinderBase binder)
     {
         return new ContainerNode(parent, command, binder);
     }
@@ -157,7 +157,7 @@ internal class ContainerNode : RenderOptions, IInfoProvider
             {
                 // Each copy is appended after the target's current last item, so the copies keep
                 // this node's child order.
-                BaseNode copy = other.ChildItems.AddItemAfter((from item in other.ChildItems.GetOrderedItems() select item).LastOrDefault(), (dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, BinderBase binder) => 
+                BaseNode copy = other.ChildItems.AddItemAfter((from item in other.ChildItems.GetOrderedItems() select item).LastOrDefault(), (CalcerNode owner, AnnotationToolCommand command, BinderBase binder) => 
                 {
                     return child.CreateItem(owner, command, binder);
                 });

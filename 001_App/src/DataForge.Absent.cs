@@ -14,7 +14,7 @@ internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS
 {
     private readonly BeamSpanCommand dimensions;
 
-    internal dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key, BeamSpanCommand command)
+    internal dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd(CalcerNode parent, CalcerKey key, BeamSpanCommand command)
         : base(parent, key, false, StringDecoder.GetString(994725065))
     {
         dimensions = command;

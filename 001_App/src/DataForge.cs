@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using devDept.Geometry;
 using Dialogs;
 
-internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd : ValueSourceBase
 {
-    private void BuildProfile(ICalcerHost host, List<IBeamSpec> beams, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd source, (double, double)[] extraSections, double startOffset, double angle, OperatorKind kind)
+    private void BuildProfile(ICalcerHost host, List<IBeamSpec> beams, ElementListCalcer source, (double, double)[] extraSections, double startOffset, double angle, OperatorKind kind)
     {
         // Running total of the widths already placed. It sets where the next section starts along
         // X.
@@ -58,7 +58,7 @@ internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS
 [Serializable]
 internal class ProfileFeature2 : ChildItem2
 {
-    internal ProfileFeature2(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, LoadCaseElement element, params ICalcerHost[] hosts) : base(owner, command, name, element, hosts)
+    internal ProfileFeature2(CalcerNode owner, AnnotationToolCommand command, string name, LoadCaseElement element, params ICalcerHost[] hosts) : base(owner, command, name, element, hosts)
     {
     }
 

@@ -10,13 +10,13 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     /// under EnabledKey.
     /// </summary>
     internal DeckUnfilledSection(
-        dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, 
+        CalcerNode context, 
         AnnotationToolCommand command, 
         string name, 
-        dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd source, 
+        CalculatedColumn source, 
         Dimension dimension, 
         bool enabled = true, 
-        double size = 30.0) : base(context, command, name, size, source, dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.Section)
+        double size = 30.0) : base(context, command, name, size, source, SectionKind.Section)
     {
         // These literals are the starting input values. GetExtraItems and BuildResultRecord read
         // Thickness, FlangeWidth, WebThickness, Area and Tolerance back through their keys, so
@@ -58,9 +58,9 @@ internal sealed class DeckUnfilledSection : CalcElementBase
 
     internal static readonly TypedValueNode Length = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639805)), StringDecoder.GetString(994636814), StringDecoder.GetString(994636842), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerCubicMeter, null, null);
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Scale = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(Dimension), null, false, false);
+    internal static readonly CalcerKey Scale = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(Dimension), null, false, false);
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EnabledKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
+    internal static readonly CalcerKey EnabledKey = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
 
     // The names the importer (ArgumentPairReader.2), TaperedSectionRow and DeckSlabWeightCalcer read the rib
     // keys by; they set/read them in declaration order (rib top width, rib bottom width, shear thickness, then Ratio).
@@ -136,7 +136,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             this,  
             false, 
             true, 
-            ((IEnumerable<ConvertedValue>)this.aqox().BuildCalcList()).Where(item => (object)item is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd), 
+            ((IEnumerable<ConvertedValue>)this.aqox().BuildCalcList()).Where(item => (object)item is CalculatedColumn), 
             ColumnMode.Wide, 
             false, 
             true, 
@@ -459,15 +459,15 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         }
         // Each read is cast through the dynamic binder. A value of the wrong type throws here
         // instead of falling back.
-        double spacing = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.CaptionCalcer });
-        double pressure = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.WidthCalcer });
-        double thickness = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Thickness });
-        double flange = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { FlangeWidth });
-        double web = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { WebThickness });
-        double width = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Area });
-        double tolerance = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Tolerance });
+        double spacing = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { EntityRecord.CaptionCalcer });
+        double pressure = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { EntityRecord.WidthCalcer });
+        double thickness = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { Thickness });
+        double flange = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { FlangeWidth });
+        double web = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { WebThickness });
+        double width = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { Area });
+        double tolerance = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { Tolerance });
         // EnabledKey is read as a bool and passed as the last builder argument.
-        bool calibWaived = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EnabledKey });
+        bool calibWaived = (dynamic)PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { EnabledKey });
         return new BandedMeshBuilder(
             0.0, 
             StringDecoder.GetString(994639530) + tdesc,

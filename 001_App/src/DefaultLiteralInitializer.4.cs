@@ -3,24 +3,24 @@ using System.Linq;
 
 internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
 
-    internal dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd BuildSequence(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd b) {
+    internal LongVerticalRebars BuildSequence(LongVerticalRebars b) {
         SequenceFilter filter = new SequenceFilter();
         filter.avft = b;
         if (filter.avft == null) {
             // With no filter, a new node is returned only when there are no children; otherwise
             // null.
             if (Children.Count() == 0) {
-                return new dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd(Children, aqox(), this);
+                return new LongVerticalRebars(Children, aqox(), this);
             }
             else {
                 return null;
             }
         }
         // Head children are ordered by count, so the new node always lands after them.
-        dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd[] head = Children.Where(filter.avfu).OrderBy(y => y.ReadCount()).ToArray();
-        dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd[] tail = Children.Where(filter.avfv).OrderBy(z => z.ReadCount()).ToArray();
+        LongVerticalRebars[] head = Children.Where(filter.avfu).OrderBy(y => y.ReadCount()).ToArray();
+        LongVerticalRebars[] tail = Children.Where(filter.avfv).OrderBy(z => z.ReadCount()).ToArray();
         // the node to be inserted
-        dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd inserted = new dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd(Children, aqox(), this);
+        LongVerticalRebars inserted = new LongVerticalRebars(Children, aqox(), this);
         // where to insert?
         var sequence = head.Concat(new[] { inserted }).Concat(tail);
         // assign indices
@@ -28,11 +28,11 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         foreach (var node in sequence) {
             // Positions are renumbered from 0 across the combined head, new node and tail, so
             // every existing child may get a new index.
-            node.SetCalcerLiteral(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.atfs, false, index++);
+            node.SetCalcerLiteral(LongVerticalRebars.atfs, false, index++);
             // Summary counts must strictly increase along the sequence; with previous counts 3
             // then 2, the second becomes 4.
             if (node.ReadSummaryCount() <= previous)
-                node.SetCalcerLiteral(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.atft, false, previous + 1);
+                node.SetCalcerLiteral(LongVerticalRebars.atft, false, previous + 1);
             previous = node.ReadSummaryCount();
         }
         return inserted;
@@ -44,13 +44,13 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
     /// </summary>
     private sealed class SequenceFilter
     {
-        public dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd avft;
+        public LongVerticalRebars avft;
 
-        internal bool avfu(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd c) {
+        internal bool avfu(LongVerticalRebars c) {
             return c.ReadCount() <= avft.ReadCount();
         }
 
-        internal bool avfv(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd c) {
+        internal bool avfv(LongVerticalRebars c) {
             return c.ReadCount() > avft.ReadCount();
         }
     }

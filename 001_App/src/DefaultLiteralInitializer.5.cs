@@ -62,16 +62,16 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             int num3 = 0;
             int count = Children.apev();
             int num5 = 0;
-            foreach (dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd row in ((IEnumerable<dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd>)Children).OrderBy<dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd, int>(DelegateCache.DefaultInstance.MeasureSize))
+            foreach (LongVerticalRebars row in ((IEnumerable<LongVerticalRebars>)Children).OrderBy<LongVerticalRebars, int>(DelegateCache.DefaultInstance.MeasureSize))
             {
                 num5++;
-                double upperLimit = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.atft);
-                string idText = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.IdColumn);
-                string firstText = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.atfo);
-                string descriptionText = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.DescriptionColumn);
-                bool isVisible = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.IsVisibleColumn);
-                bool secondFlag = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.atfr);
-                bool thirdFlag = row.atkl(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd.atfu);
+                double upperLimit = row.atkl(LongVerticalRebars.atft);
+                string idText = row.atkl(LongVerticalRebars.IdColumn);
+                string firstText = row.atkl(LongVerticalRebars.atfo);
+                string descriptionText = row.atkl(LongVerticalRebars.DescriptionColumn);
+                bool isVisible = row.atkl(LongVerticalRebars.IsVisibleColumn);
+                bool secondFlag = row.atkl(LongVerticalRebars.atfr);
+                bool thirdFlag = row.atkl(LongVerticalRebars.atfu);
                 int[] retRevitIds = ParseScaledValues(idText, 1.0, 0).Select(_ => (int)_).ToArray();
                 // Values are scaled by 0.1 with 5 digits. The ids on the line above use scale 1
                 // with 0 digits and are then truncated to int.

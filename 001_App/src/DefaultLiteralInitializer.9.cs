@@ -11,7 +11,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         /// searches over all levels for the cheapest arrangement. Candidates must be non-empty,
         /// since the first entry selects the group.
         /// </summary>
-        internal void RunSearch((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string)[] candidates) {
+        internal void RunSearch((string, string, int, SChord, string, double, string, string)[] candidates) {
             var matcher = new ArrayItemMatcher();
             matcher.Candidates = candidates;
             if(!(!Ordering.avfg.tap(string.Empty, Ordering.avfh, true))) {
@@ -127,7 +127,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 
     private sealed class NamePatternFilter
     {
-        public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) Record;
+        public (string, string, int, SChord, string, double, string, string) Record;
 
         internal bool MatchesPattern(FrameSectionData section) {
             return section.asqt() == Record.Item5;
@@ -162,15 +162,15 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 
     private sealed class ReferenceComparer
     {
-        public dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd Reference;
+        public LongVerticalRebars Reference;
 
-        internal bool IsBeforeReference(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd item) {
+        internal bool IsBeforeReference(LongVerticalRebars item) {
             // Strictly before, so an item with the same count as Reference falls under
             // IsAtOrAfterReference instead; together the two split every item with no overlap.
             return item.ReadCount() < Reference.ReadCount();
         }
 
-        internal bool IsAtOrAfterReference(dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd item) {
+        internal bool IsAtOrAfterReference(LongVerticalRebars item) {
             return item.ReadCount() >= Reference.ReadCount();
         }
     }
@@ -182,7 +182,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 
     private sealed class ItemHolder
     {
-        public dje_zNNTY5UPVQKTZPSR2BFNN7R32WCY4C4YZF6FAJ59MM5P38BA_ejd Item;
+        public LongVerticalRebars Item;
     }
 
     private sealed class NamedReference

@@ -10,7 +10,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	internal static readonly TypedValueNode SpanRatioLimit = new TypedValueNode(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994637569)), StringDecoder.GetString(994637626), StringDecoder.GetString(994637761), StringDecoder.GetString(994637704), null), AnnotationToolCommand.Standard, null, null);
 	internal static readonly TypedValueNode ColumnHeightLimit = new TypedValueNode(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994637759)), StringDecoder.GetString(994810905), StringDecoder.GetString(994637392), StringDecoder.GetString(994637704), null), AnnotationToolCommand.Standard, null, null);
 	internal static readonly TypedValueNode BeamDepthLimit = new TypedValueNode(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994637433)), StringDecoder.GetString(994801154), StringDecoder.GetString(994637330), StringDecoder.GetString(994637704), null), AnnotationToolCommand.Standard, null, null);
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsCompositeFlag = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994637531)), StringDecoder.GetString(994637452), StringDecoder.GetString(994637471), StringDecoder.GetString(994637704), null), typeof(bool), null, false, false);
+	internal static readonly CalcerKey IsCompositeFlag = new CalcerKey(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994637531)), StringDecoder.GetString(994637452), StringDecoder.GetString(994637471), StringDecoder.GetString(994637704), null), typeof(bool), null, false, false);
 	internal static readonly TypedValueNode LoadFactorRatio = new TypedValueNode(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994637492)), StringDecoder.GetString(994638185), StringDecoder.GetString(994638178), StringDecoder.GetString(994637704), null), AnnotationToolCommand.Ratio, null, null);
 	internal static readonly TypedValueNode DesignMomentRatio = new TypedValueNode(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994638117)), StringDecoder.GetString(994638302), StringDecoder.GetString(994638291), StringDecoder.GetString(994637704), null), AnnotationToolCommand.Ratio, null, null);
 	internal static readonly TypedValueNode ShearCapacityRatio = new TypedValueNode(typeof(DesignCheckElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994638208)), StringDecoder.GetString(994832893), StringDecoder.GetString(994638261), StringDecoder.GetString(994637704), null), AnnotationToolCommand.Ratio, null, null);
@@ -18,7 +18,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	/// The defaults set here are span ratio 7, column height 20, beam depth 30 and composite off,
 	/// and every instance starts from them.
 	/// </summary>
-	internal DesignCheckElement(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, string i, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd m, double p = 34d, dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd r = dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.aqrm) : base(b, e, i, p, m, r)
+	internal DesignCheckElement(CalcerNode b, AnnotationToolCommand e, string i, CalculatedColumn m, double p = 34d, SectionKind r = SectionKind.aqrm) : base(b, e, i, p, m, r)
 	{
 		SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994637666));
 		SetCalcerLiteral(SpanRatioLimit, false, 7d);
@@ -66,7 +66,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	{
 		// Only entries of the shape type are kept from the list, so other values never show up in
 		// this choice.
-		return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape, this, false, true, ((IEnumerable<ConvertedValue>)aqox().BuildCalcList()).Where(x => x is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd), ColumnMode.Fill, false, true, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+		return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape, this, false, true, ((IEnumerable<ConvertedValue>)aqox().BuildCalcList()).Where(x => x is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateSpanRatioItem() => DoublePropertyItem.GetOrCreate(SpanRatioLimit, SpanRatioLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
@@ -151,14 +151,14 @@ internal sealed class DesignCheckElement : CalcElementBase
 			ac = ad;
 		}
 
-		double e = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Spacing });
-		double f = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
-		double b = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { SpanRatioLimit });
-		double c = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnHeightLimit });
-		double d = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BeamDepthLimit });
+		double e = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { EntityRecord.Spacing });
+		double f = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { EntityRecord.Pressure });
+		double b = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { SpanRatioLimit });
+		double c = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { ColumnHeightLimit });
+		double d = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { BeamDepthLimit });
 		// The composite flag picks which prefix the label text gets and is also passed through to
 		// the profile.
-		bool g = PrilaFens.WinMain.MBuilding.ukf(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { IsCompositeFlag });
+		bool g = PrilaFens.WinMain.MBuilding.ukf(this, new CalcerKey[] { IsCompositeFlag });
 		// Pressure is multiplied by 10000 before it reaches the label, so a pressure of 0.0025 is
 		// shown as 25.
 		return new ScaledLabel(0d, g ? StringDecoder.GetString(994637978) + ac : StringDecoder.GetString(994638059) + ac, e, -1d, f * 10000d, System.Drawing.Color.FromArgb(255, 150, 150, 150), b, c, c, d, g);

@@ -30,7 +30,6 @@ global using IWindowWithChangeStatus = Dialogs.AUDD;
 // The same contracts under the names of other files.
 
 // The edit history a row records its changes in: the same class as EditingManager (CalcerContext).
-global using dje_zQ9USE23HVKE3Z4D2TL4GD_ejd = CalcerContext;
 
 // The row type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the names
 // those overrides give it.

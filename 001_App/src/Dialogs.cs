@@ -20,7 +20,7 @@ internal abstract partial class RequestHandlerBase : EntityRecord
     /// Every handler passes load mode 1 and true to the base record; subclasses cannot choose
     /// another mode.
     /// </summary>
-    internal RequestHandlerBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name) : base(owner, command, name, (LoadMode2)1, true) { }
+    internal RequestHandlerBase(CalcerNode owner, AnnotationToolCommand command, string name) : base(owner, command, name, (LoadMode2)1, true) { }
 
     protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
     {

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Dialogs;
 
-internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd
+internal sealed partial class DimensionLayout : ColumnDrawingBase
 {
 	internal void ArrangeAscending(IEnumerable<Candle> items, bool firstFlag, bool secondFlag)
 	{
-		bool flag = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor);
+		bool flag = atkl(ColumnDrawingBase.IsVisibleDescriptor);
 		if (!flag)
 		{
 			// Start from the smallest atza() value; each item then begins where the previous one's
@@ -50,7 +50,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 		bool flag = items == null || Enumerable.Count<Candle>(items) == 0;
 		if (!flag)
 		{
-			bool flag3 = atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor);
+			bool flag3 = atkl(ColumnDrawingBase.IsVisibleDescriptor);
 			if (!flag3)
 			{
 				// Walking from the largest atyz() downwards, each item's span is the gap up to the
@@ -200,7 +200,7 @@ internal sealed partial class DimensionLayout : dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J
 		{
 			foreach (object obj in items)
 			{
-				dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd item = obj as dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd;
+				CalcerNode item = obj as CalcerNode;
 				// Entries for which atet() is true are skipped, and non-matching objects are
 				// ignored rather than reported.
 				bool flag2 = item != null && !item.atet();

@@ -18,7 +18,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
 {
     private TypedValueNode Context;
 
-    internal DoublePropertyItem(object b, TypedValueNode e, Dialogs.ICalcerHost i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, Dialogs.ICalcResolver dx = null, bool dy = false)
+    internal DoublePropertyItem(object b, TypedValueNode e, Dialogs.ICalcerHost i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, CalcerContext by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, Dialogs.ICalcResolver dx = null, bool dy = false)
         : base(b, e, i, m, p, r, s, x, y, z, @as, by, da, df, @do, dx, dy)
     {
         Context = e;
@@ -146,7 +146,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// references let cached items be collected. A collected entry is replaced. dy and dx are
     /// passed in swapped order to match the constructor's parameters.
     /// </summary>
-    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, bool dx = false, Dialogs.ICalcResolver dy = null)
+    internal static DoublePropertyItem GetOrCreate(object b, TypedValueNode e, CalcerKeys2 i, bool m, bool p, ColumnMode r, bool s, bool x, bool y, bool z, bool @as, CalcerContext by, System.Collections.Generic.Dictionary<object, System.WeakReference> da, ButtonStyle df, CalcerDescriptor @do = null, bool dx = false, Dialogs.ICalcResolver dy = null)
     {
         CacheKey cacheKey = new CacheKey(b, e, i);
 
@@ -231,11 +231,11 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     {
         private object item;
 
-        private dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd calcerContext;
+        private CalcerKey calcerContext;
 
         private CalcerKeys2 modelEntity;
 
-        internal CacheKey(object item, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd calcerContext, CalcerKeys2 modelEntity)
+        internal CacheKey(object item, CalcerKey calcerContext, CalcerKeys2 modelEntity)
         {
             this.item = item;
             this.calcerContext = calcerContext;

@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 
 [Serializable]
-sealed class FirstSheetRegionsEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd {
+sealed class FirstSheetRegionsEvaluator : ValueSourceBase {
 	protected readonly SpecialMarker Source;
 
-	internal FirstSheetRegionsEvaluator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd dd, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd slave, SpecialMarker representer) : base(dd, slave, false, StringDecoder.GetString(994725065)) {
+	internal FirstSheetRegionsEvaluator(CalcerNode dd, CalcerKey slave, SpecialMarker representer) : base(dd, slave, false, StringDecoder.GetString(994725065)) {
 		this.Source = representer;
 	}
 

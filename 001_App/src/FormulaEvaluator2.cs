@@ -4,7 +4,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 [Serializable]
-internal sealed class FormulaEvaluator2 : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class FormulaEvaluator2 : ValueSourceBase
 {
   private static class CallSiteCache
   {
@@ -14,7 +14,7 @@ internal sealed class FormulaEvaluator2 : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6
   }
 
   private DeckFilledSection section;
-  internal FormulaEvaluator2(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd literal, DeckFilledSection section) : base(owner, literal, false, StringDecoder.GetString(994725065)) => this.section = section;
+  internal FormulaEvaluator2(CalcerNode owner, CalcerKey literal, DeckFilledSection section) : base(owner, literal, false, StringDecoder.GetString(994725065)) => this.section = section;
   /// <summary>
   /// Every lookup below exits early with a result of 0 and returns true, so a missing input counts
   /// as a successful zero rather than a failed evaluation.

@@ -504,7 +504,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
     private sealed class ZGroupFilter
     {
-        public IGrouping<double, KeyValuePair<dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd, HashSet<PointKey>>> Group;
+        public IGrouping<double, KeyValuePair<ItemCalcer, HashSet<PointKey>>> Group;
 
         internal bool MatchesHeight(Bucket b)
         {
@@ -520,7 +520,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
         internal Point3D Map(object b)
         {
-            return Owner.GetNodePosition((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)b, IsReversed, 0, null);
+            return Owner.GetNodePosition((PlacementCalcer)b, IsReversed, 0, null);
         }
     }
 

@@ -11,8 +11,3 @@ global using Brace = ETABS_Integration.Model.ETABS_Object.Data.Files.Brace;
 global using DelegateCache = FloorLoadCalcItem.DelegateCache;
 global using IResultEntry = Dialogs.BDSRRIS;
 
-// The mat foundation under its obfuscated name (RegionUnionTool, ChamferCommand, RegionProfile):
-// its corner list, story element and section row are the ones MatFoundationElement holds, its
-// callers hand the section to BuildingElement.BuildFoundMat, and FoundMatCommand finds
-// RegionProfile's element as a FoundMat.
-global using dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd = MatFoundationElement;

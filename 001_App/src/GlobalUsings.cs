@@ -26,7 +26,6 @@ global using PointKind = ReinfKind;
 global using HatchKind = ReinfKind;
 global using ExpectedStatus = NamedKind;
 global using BarsAsType = LiteralKindD;
-global using dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd = SectionKind;
 global using ElementCategory = SectionKind;
 global using CalcerPlacement = SectionKind;
 

@@ -9,7 +9,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         internal virtual void ApplyExtras(BuildOptions options) { }
         /// <summary>The placed elements this group lays out on each level (null or empty when it has none).</summary>
         internal abstract IEnumerable<Dialogs.ICalcerHost> EnumerateChildren();
-        internal GroupCalcerBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, string label) : base(context, command, new Dialogs.ICalcerHost[] { command.GetKey05() })
+        internal GroupCalcerBase(CalcerNode context, AnnotationToolCommand command, string label) : base(context, command, new Dialogs.ICalcerHost[] { command.GetKey05() })
         {
             SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, label);
             // The constructor registers every new group in the source table.
@@ -39,7 +39,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
                     BuildingLevel level = child.atkl(PlacementCalcer.ValueDescriptor);
                     foreach (StoryInfo story in aqox().ElementRules)
                     {
-                        KeyedValueStore store = new KeyedValueStore(new (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object)[] { (AnnotationToolCommand.agpp, story) });
+                        KeyedValueStore store = new KeyedValueStore(new (CalcerKey, object)[] { (AnnotationToolCommand.agpp, story) });
                         GroupCalcerBase linked = new ValuePair(store, level).atoq(BuildingLevel.DynamicOperand);
                         if (linked != null)
                         {

@@ -104,10 +104,10 @@ internal sealed class HatchFill : StructuralMember
             this.Angle = this.Density - this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Discharge });
             this.ContourDepth = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Discharge });
             this.ContourHeight = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Discharge });
-            dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd offsetSpec = this.EvaluateQuery(primaryContour, new QueryKey[] { ColumnSummary.Element });
+            CalculatedColumn offsetSpec = this.EvaluateQuery(primaryContour, new QueryKey[] { ColumnSummary.Element });
             if (offsetSpec != null)
             {
-                this.Inset = this.EvaluateQuery(offsetSpec, new QueryKey[] { dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz });
+                this.Inset = this.EvaluateQuery(offsetSpec, new QueryKey[] { CalculatedColumn.ayjz });
             }
             Rebar startRebar = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.UpstreamNode });
             OperatorKind startOperator = this.EvaluateQuery(startRebar, new QueryKey[] { Rebar.Operator }) as OperatorKind;

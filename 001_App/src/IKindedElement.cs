@@ -9,7 +9,7 @@ internal abstract class IKindedElement : SceneObject
     /// Sets defaults for every value from the given kinds and solid, then registers the element
     /// with the source table.
     /// </summary>
-    internal IKindedElement(BuildingElement owner, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd options, Dimension solid, ElementKind elementKind, StripKind stripKind, bool flag = false)
+    internal IKindedElement(BuildingElement owner, CalcerContext options, Dimension solid, ElementKind elementKind, StripKind stripKind, bool flag = false)
         : base(owner.GetOwnedElements(), false, owner, options, true, false, flag, new Dialogs.ICalcerHost[] { owner.aqox().ahic() })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994668258));
@@ -25,12 +25,12 @@ internal abstract class IKindedElement : SceneObject
         // added to the source table.
         aqox().GetSourceTable().DoAddValue(this);
     }
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ZeroLiteral = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668167)), StringDecoder.GetString(994668216), StringDecoder.GetString(994668875), StringDecoder.GetString(994668258)), typeof(ProfileKind), null, false, false);
+    internal static readonly CalcerKey ZeroLiteral = new CalcerKey(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668167)), StringDecoder.GetString(994668216), StringDecoder.GetString(994668875), StringDecoder.GetString(994668258)), typeof(ProfileKind), null, false, false);
     internal static readonly TypedValueNode RatioLiteral = new TypedValueNode(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994668906)), StringDecoder.GetString(994725931), StringDecoder.GetString(994668831), StringDecoder.GetString(994668258)), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode ScaleLiteral = new TypedValueNode(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994669006)), StringDecoder.GetString(994726104), StringDecoder.GetString(994669027), StringDecoder.GetString(994668258)), AnnotationToolCommand.Standard, null, null);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LabelLiteral = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668946)), StringDecoder.GetString(994668615), StringDecoder.GetString(994668625), StringDecoder.GetString(994668258)), typeof(BoundaryOwner), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd TitleLiteral = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668646)), StringDecoder.GetString(994668571), StringDecoder.GetString(994668586), StringDecoder.GetString(994668258)), typeof(SketchOrientation), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IndexLiteral = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668743)), StringDecoder.GetString(994688660), StringDecoder.GetString(994668792), StringDecoder.GetString(994668258)), typeof(Dimension), null, false, false);
+    internal static readonly CalcerKey LabelLiteral = new CalcerKey(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668946)), StringDecoder.GetString(994668615), StringDecoder.GetString(994668625), StringDecoder.GetString(994668258)), typeof(BoundaryOwner), null, false, false);
+    internal static readonly CalcerKey TitleLiteral = new CalcerKey(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668646)), StringDecoder.GetString(994668571), StringDecoder.GetString(994668586), StringDecoder.GetString(994668258)), typeof(SketchOrientation), null, false, false);
+    internal static readonly CalcerKey IndexLiteral = new CalcerKey(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668743)), StringDecoder.GetString(994688660), StringDecoder.GetString(994668792), StringDecoder.GetString(994668258)), typeof(Dimension), null, false, false);
     internal BoundaryOwner ConvertLabel()
     {
         // The dynamic conversion is bound at run time, so a stored value that is not a

@@ -8,8 +8,8 @@ internal abstract partial class IPlaceholder
     /// IFlaggedElement, ConstraintKind), as SegmentProfile walks its source's GetChildObjects as the same nodes.
     /// BlendedSurfaceBuilder pairs them left, right, left, ...
     /// </summary>
-    internal IEnumerable<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> __n8c91571ded3d36ae70fb66a5()
+    internal IEnumerable<PlacementCalcer> __n8c91571ded3d36ae70fb66a5()
     {
-        return GetChildObjects().OfType<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
+        return GetChildObjects().OfType<PlacementCalcer>();
     }
 }

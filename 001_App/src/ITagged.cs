@@ -15,7 +15,7 @@ internal abstract class ITagged : SceneObject
 	/// <summary>
 	/// m and p fill the parent and child links, s the entry, and r the record.
 	/// </summary>
-	internal ITagged(BuildingElement b, bool e, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd i, RequestHandlerBase m, RequestHandlerBase p, AxisKind3 r, dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd s, bool x = false)
+	internal ITagged(BuildingElement b, bool e, CalcerContext i, RequestHandlerBase m, RequestHandlerBase p, AxisKind3 r, ProfileSourceKind s, bool x = false)
 		: base(b.GetOwnedElements(), e, b, i, true, false, x, new Dialogs.ICalcerHost[1]
 		{
 			b.aqox().ahia()
@@ -41,13 +41,13 @@ internal abstract class ITagged : SceneObject
 	/// Each descriptor ties a setting to ITagged and fixes its value type. The constructor stores
 	/// values of exactly these types.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ParentLinkProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615761)), StringDecoder.GetString(994767894), StringDecoder.GetString(994615690), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RequestHandlerBase), null, false, false);
+	internal static readonly CalcerKey ParentLinkProperty = new CalcerKey(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615761)), StringDecoder.GetString(994767894), StringDecoder.GetString(994615690), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RequestHandlerBase), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ChildLinkProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615374)), StringDecoder.GetString(994766837), StringDecoder.GetString(994630962), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RequestHandlerBase), null, false, false);
+	internal static readonly CalcerKey ChildLinkProperty = new CalcerKey(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615374)), StringDecoder.GetString(994766837), StringDecoder.GetString(994630962), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RequestHandlerBase), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EntryProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615395)), StringDecoder.GetString(994768778), StringDecoder.GetString(994768457), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(ProfileSourceType), null, false, false);
+	internal static readonly CalcerKey EntryProperty = new CalcerKey(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615395)), StringDecoder.GetString(994768778), StringDecoder.GetString(994768457), StringDecoder.GetString(994615719), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(ProfileSourceType), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd RecordProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615316)), StringDecoder.GetString(994763993), StringDecoder.GetString(994739800), StringDecoder.GetString(994644596), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(AxisKind3), null, false, false);
+	internal static readonly CalcerKey RecordProperty = new CalcerKey(typeof(ITagged), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994615316)), StringDecoder.GetString(994763993), StringDecoder.GetString(994739800), StringDecoder.GetString(994644596), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(AxisKind3), null, false, false);
 
 	public override string ToString()
 	{
@@ -85,7 +85,7 @@ internal abstract class ITagged : SceneObject
 				// merges.
 				if (CallSites.ParentValueSite == null)
 				{
-					CallSites.ParentValueSite = CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615511), null, typeof(ITagged), new CSharpArgumentInfo[4]
+					CallSites.ParentValueSite = CallSite<Action<CallSite, ITagged, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615511), null, typeof(ITagged), new CSharpArgumentInfo[4]
 					{
 						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -107,7 +107,7 @@ internal abstract class ITagged : SceneObject
 				{
 					if (CallSites.RecordValueSite == null)
 					{
-						CallSites.RecordValueSite = CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615528), null, typeof(ITagged), new CSharpArgumentInfo[4]
+						CallSites.RecordValueSite = CallSite<Action<CallSite, ITagged, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615528), null, typeof(ITagged), new CSharpArgumentInfo[4]
 						{
 							CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 							CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -129,7 +129,7 @@ internal abstract class ITagged : SceneObject
 			{
 				if (CallSites.EntryValueSite == null)
 				{
-					CallSites.EntryValueSite = CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615549), null, typeof(ITagged), new CSharpArgumentInfo[4]
+					CallSites.EntryValueSite = CallSite<Action<CallSite, ITagged, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994615549), null, typeof(ITagged), new CSharpArgumentInfo[4]
 					{
 						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 						CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -170,12 +170,12 @@ internal abstract class ITagged : SceneObject
 	{
 		// The key pairs the property with IFlaggedElement, so the parent and child calcers get
 		// separate keys.
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<RequestHandlerBase> BuildChildCalcer()
 	{
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<DynamicResult24> BuildSourceCalcer()
@@ -204,8 +204,8 @@ internal abstract class ITagged : SceneObject
 	/// </summary>
 	private static class CallSites
 	{
-		public static CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> ParentValueSite;
-		public static CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> RecordValueSite;
-		public static CallSite<Action<CallSite, ITagged, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> EntryValueSite;
+		public static CallSite<Action<CallSite, ITagged, CalcerKey, bool, object>> ParentValueSite;
+		public static CallSite<Action<CallSite, ITagged, CalcerKey, bool, object>> RecordValueSite;
+		public static CallSite<Action<CallSite, ITagged, CalcerKey, bool, object>> EntryValueSite;
 	}
 }

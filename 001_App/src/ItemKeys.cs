@@ -17,7 +17,7 @@ internal sealed class ItemKeys : NamedItem3
     internal static readonly CalcerKey Items = AutoSelectSections;
     internal static readonly CalcerKey ItemList = AutoSelectSections;
 
-    internal ItemKeys(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, Dimension material) : base(owner, command, material, name, false)
+    internal ItemKeys(CalcerNode owner, AnnotationToolCommand command, string name, Dimension material) : base(owner, command, material, name, false)
     {
         SetCalcerLiteral(AutoSelectSections, false, new NamedItem3[0]);
     }

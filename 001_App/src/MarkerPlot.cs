@@ -14,7 +14,7 @@ internal sealed class MarkerPlot : PersistentBase
     internal static readonly CalcerKey OperatorKindKey = CalcerKey.Framework(typeof(MarkerPlot), "OperatorKind", typeof(OperatorKind));
     internal static readonly CalcerKey ConfigKey = CalcerKey.Framework(typeof(MarkerPlot), "Config", typeof(object));
 
-    internal MarkerPlot(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, double factor, ConvertedValue load) : base(owner, command, name)
+    internal MarkerPlot(CalcerNode owner, AnnotationToolCommand command, string name, double factor, ConvertedValue load) : base(owner, command, name)
     {
         SetCalcerLiteral(EntityRecord.CaptionCalcer, false, factor);
         SetCalcerLiteral(MaterialKey, false, load);
@@ -27,7 +27,7 @@ internal sealed class MarkerPlot : PersistentBase
     /// ones as MarkerPlot through MaterialKey): like the slab's CalcElementBase, its thickness, its concrete and its
     /// shell kind as a ConfigRecord (the ConfigKey DynamicValue reads the Kind of).
     /// </summary>
-    internal MarkerPlot(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, double thickness, ConvertedValue concrete, ShellKind kind) : this(owner, command, name, thickness, concrete)
+    internal MarkerPlot(CalcerNode owner, AnnotationToolCommand command, string name, double thickness, ConvertedValue concrete, ShellKind kind) : this(owner, command, name, thickness, concrete)
     {
         SetCalcerLiteral(ConfigKey, false, new ConfigRecord(kind));
     }

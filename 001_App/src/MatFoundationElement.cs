@@ -19,7 +19,7 @@ internal sealed class MatFoundationElement : FoundMat
     internal static readonly CalcerKey amhg = CalcerKey.Framework(typeof(MatFoundationElement), "Tooling", typeof(ToolingSpec));
     internal static CalcerKey amhh => ThicknessKey;
 
-    internal readonly List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> Corners = new List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
+    internal readonly List<PlacementCalcer> Corners = new List<PlacementCalcer>();
 
     internal MatFoundationElement(BuildingElement element, ElementGroupCalcer section, double thickness, ArgKind kind, WeightedEntry[] entries)
         : base(element.GetOwnedElements(), element, element.GetContext())
@@ -30,7 +30,7 @@ internal sealed class MatFoundationElement : FoundMat
         SetCalcerLiteral(amhg, false, new ToolingSpec(kind));
         foreach (WeightedEntry entry in entries)
         {
-            Corners.Add(new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));
+            Corners.Add(new PlacementCalcer(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));
         }
     }
 
@@ -41,10 +41,10 @@ internal sealed class MatFoundationElement : FoundMat
     internal ArgKind Kind => GetValue(KindKey) is ArgKind kind ? kind : default(ArgKind);
 
     /// <summary>The corner list under the callers' name (RegionUnionTool, ChamferCommand).</summary>
-    internal List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> dje_zKPQDETNSBG34PJA_ejd => Corners;
+    internal List<PlacementCalcer> dje_zKPQDETNSBG34PJA_ejd => Corners;
 
     /// <summary>The corners RegionProfile builds the mat's outline from.</summary>
-    internal IEnumerable<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> __n8c91571ded3d36ae70fb66a5() => Corners;
+    internal IEnumerable<PlacementCalcer> __n8c91571ded3d36ae70fb66a5() => Corners;
 
     /// <summary>The story element the mat was placed on (as NodeMerger.awoc).</summary>
     internal BuildingElement awoc() => GetSourceInfo();

@@ -73,24 +73,24 @@ internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnum
         {
             // Only sources of this type can announce changes; plain sequences are merged but
             // picked up only when Synchronize runs on enumeration.
-            if (!(v is dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd v_cc))
+            if (!(v is CalcerNode v_cc))
             {
                 continue;
             }
 
             // Weak handlers let the sources outlive this list without keeping it alive, which the
             // weak-reference cache in Create relies on.
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>
+            WeakEventManager<CalcerNode, EventArgs>
                 .AddHandler(
                     v_cc,
-                    nameof(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd.onChange),
+                    nameof(CalcerNode.onChange),
                     OnSourcesChanged);
             if (reactTo)
             {
-                WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>
+                WeakEventManager<CalcerNode, EventArgs>
                     .AddHandler(
                         v_cc,
-                        nameof(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd.onChange2),
+                        nameof(CalcerNode.onChange2),
                         OnSourcesResorted);
             }
         }

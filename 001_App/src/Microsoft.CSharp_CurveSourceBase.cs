@@ -14,7 +14,7 @@ internal abstract class CurveSourceBase : DimensionLayer
 
 	protected abstract void ApplyValues(IEnumerable p0);
 
-	internal CurveSourceBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, string name, params ICalcerHost[] inputs)
+	internal CurveSourceBase(CalcerNode context, AnnotationToolCommand command, string name, params ICalcerHost[] inputs)
 		: base(context, command, name, inputs)
 	{
 		// Created once per instance; every CreateSeries call passes this same list.

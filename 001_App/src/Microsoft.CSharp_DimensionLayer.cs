@@ -2,11 +2,11 @@ using System;
 using Dialogs;
 
 [Serializable]
-internal sealed class WeightedBlendEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class WeightedBlendEvaluator : ValueSourceBase
 {
 	private DeckFilledSection section;
 
-	internal WeightedBlendEvaluator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key, DeckFilledSection section)
+	internal WeightedBlendEvaluator(CalcerNode context, CalcerKey key, DeckFilledSection section)
 		: base(context, key, false, StringDecoder.GetString(994725065))
 	{
 		this.section = section;

@@ -27,13 +27,13 @@ class ModelSheet : CalcerBase
 	/// third descriptor string, and the dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd type for
 	/// its values instead of doubles.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Dates = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 11, StringDecoder.GetString ( 994659311 ) ), StringDecoder.GetString ( 994659200 ), string.Empty, StringDecoder.GetString ( 994658623 ), default ), typeof ( dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd ), null, false, false );
+	internal static readonly CalcerKey Dates = new CalcerKey ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 11, StringDecoder.GetString ( 994659311 ) ), StringDecoder.GetString ( 994659200 ), string.Empty, StringDecoder.GetString ( 994658623 ), default ), typeof ( dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd ), null, false, false );
 
 	/// <summary>
 	/// Only the name and the initial amount come from the caller. Rate through Balance always start
 	/// at 0.0, and Dates starts at the default NumberKind.
 	/// </summary>
-	internal ModelSheet ( dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, double initialAmount ) : base ( owner, command, new Dialogs.ICalcerHost [] { command.GetKey06 () } )
+	internal ModelSheet ( CalcerNode owner, AnnotationToolCommand command, string name, double initialAmount ) : base ( owner, command, new Dialogs.ICalcerHost [] { command.GetKey06 () } )
 	{
 		// The name is stored under ItemCountKey, which CreateHeaderColumn binds as the row's
 		// header cell.

@@ -79,7 +79,7 @@ internal abstract partial class NamedItem3
     /// The copy constructor with the hosts of the copy (a member design's Duplicate passes the
     /// design's children): as the other copy constructor, no literals, registered with the source table.
     /// </summary>
-    internal NamedItem3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, CalcerBase source, Dialogs.ICalcerHost[] hosts) : base(owner, command, name, source, hosts ?? System.Array.Empty<Dialogs.ICalcerHost>())
+    internal NamedItem3(CalcerNode owner, AnnotationToolCommand command, string name, CalcerBase source, Dialogs.ICalcerHost[] hosts) : base(owner, command, name, source, hosts ?? System.Array.Empty<Dialogs.ICalcerHost>())
     {
         aqox().GetSourceTable().DoAddValue(this);
     }

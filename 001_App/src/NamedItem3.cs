@@ -11,37 +11,37 @@ internal abstract partial class NamedItem3 : CalcerBase
 {
     internal bool DefaultFlag;
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd RegionList = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Fields"), "MultiForms", "", "", null), typeof(IEnumerable<BodySet>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd PointList = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Beams"), "MultiForms", "", "", null), typeof(IEnumerable<BDSRRIS>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Inherited = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Columns"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd WallSections = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Walls"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd BarPosition = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Pos"), "SKETCHER", "", "", null), typeof(Point2D), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd CalcValueKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Size"), "Loc", "", "", null), typeof(ConvertedValue), null, false, false);
+    internal static readonly CalcerKey RegionList = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Fields"), "MultiForms", "", "", null), typeof(IEnumerable<BodySet>), null, false, false);
+    internal static readonly CalcerKey PointList = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Beams"), "MultiForms", "", "", null), typeof(IEnumerable<BDSRRIS>), null, false, false);
+    internal static readonly CalcerKey Inherited = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Columns"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
+    internal static readonly CalcerKey WallSections = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Walls"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
+    internal static readonly CalcerKey BarPosition = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Pos"), "SKETCHER", "", "", null), typeof(Point2D), null, false, false);
+    internal static readonly CalcerKey CalcValueKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Size"), "Loc", "", "", null), typeof(ConvertedValue), null, false, false);
 
     // The names other files read the section's material by.
-    internal static dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd MaterialKey => CalcValueKey;
-    internal static dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Material => CalcValueKey;
-    internal static dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd MaterialProperty => CalcValueKey;
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsEnabled = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Covered"), "Under ", "Cover", "", null), typeof(bool), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ShowDetails = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Is Slab"), "Slab", "Top", "", null), typeof(bool), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd DesignSectionKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Hook Angle"), "Hook Angle Default is ", "", "", null), typeof(EmptyPayload), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ForceSummaryKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "fasteningM"), "fasteningM", "Located at ends", "", null), typeof(ForceSummary), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd MomentSummaryKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Weather"), "Weather", "If under weather", "", null), typeof(MomentSummary), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd DriftSummaryKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Concrete term"), "Concrete term", "", "", null), typeof(DriftSummary), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd StrengthSummaryKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Zones"), "Zone per Story", "", "", null), typeof(Selector), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ConcreteType = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Concrete Type"), "Concrete Type font ", "", "", null), typeof(string), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Caption = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Rebar Yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Unit = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Stresses of RF yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd GroupedNotes = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Rebar Layer"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd AnchorageLength = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Anchorage Length"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static CalcerKey MaterialKey => CalcValueKey;
+    internal static CalcerKey Material => CalcValueKey;
+    internal static CalcerKey MaterialProperty => CalcValueKey;
+    internal static readonly CalcerKey IsEnabled = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Covered"), "Under ", "Cover", "", null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey ShowDetails = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Is Slab"), "Slab", "Top", "", null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey DesignSectionKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Hook Angle"), "Hook Angle Default is ", "", "", null), typeof(EmptyPayload), null, false, false);
+    internal static readonly CalcerKey ForceSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "fasteningM"), "fasteningM", "Located at ends", "", null), typeof(ForceSummary), null, false, false);
+    internal static readonly CalcerKey MomentSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Weather"), "Weather", "If under weather", "", null), typeof(MomentSummary), null, false, false);
+    internal static readonly CalcerKey DriftSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Concrete term"), "Concrete term", "", "", null), typeof(DriftSummary), null, false, false);
+    internal static readonly CalcerKey StrengthSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Zones"), "Zone per Story", "", "", null), typeof(Selector), null, false, false);
+    internal static readonly CalcerKey ConcreteType = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Concrete Type"), "Concrete Type font ", "", "", null), typeof(string), null, false, false);
+    internal static readonly CalcerKey Caption = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Rebar Yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey Unit = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Stresses of RF yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey GroupedNotes = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Rebar Layer"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey AnchorageLength = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Anchorage Length"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
     internal static readonly TypedValueNode YieldsNode = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)12, "Yields"), "Results grouped by the different frame elements categoris", "TODO", "", null), AnnotationToolCommand.agrb, null, null);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ExportType = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Export Type"), "", "", "", null), typeof(BuildingDB.DB.Sections.SDExportType), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd LayerKey = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "diagramDrawer"), "", "", "", null), typeof(SizeCatalog), null, false, false);
+    internal static readonly CalcerKey ExportType = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Export Type"), "", "", "", null), typeof(BuildingDB.DB.Sections.SDExportType), null, false, false);
+    internal static readonly CalcerKey LayerKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "diagramDrawer"), "", "", "", null), typeof(SizeCatalog), null, false, false);
     internal static readonly TypedValueNode DiagramBeam = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)12, "Diagram Beam"), "Diagram Beam", string.Empty, string.Empty, null), AnnotationToolCommand.Standard2, null, null);
     internal static readonly TypedValueNode ModifyLength = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)12, "Modify Length"), "Modify Length", string.Empty, string.Empty, null), AnnotationToolCommand.Paired, null, null);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Sketches = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Sketches"), "", "", "", null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey Sketches = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Sketches"), "", "", "", null), typeof(bool), null, false, false);
 
-    internal NamedItem3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, ConvertedValue calcValue, string label, bool defaultFlag) : base(owner, command,
+    internal NamedItem3(CalcerNode owner, AnnotationToolCommand command, ConvertedValue calcValue, string label, bool defaultFlag) : base(owner, command,
         new ICalcerHost[] {
             command.GetKey06()
         }
@@ -68,13 +68,13 @@ internal abstract partial class NamedItem3 : CalcerBase
         // for its key.
         new RegionAreaEvaluator(atkg(YieldsNode, false), YieldsNode);
         new RegionAreaCalculator(atkg(DiagramBeam, false), DiagramBeam);
-        new dje_z5TQGB5AB3APYE3BXMQ7L78QE6TD5YDC3JW_ejd(atkg(DesignSectionKey, false), DesignSectionKey, this);
+        new SectionPropertiesCalcer(atkg(DesignSectionKey, false), DesignSectionKey, this);
         SetCalcerLiteral(ConcreteType, false, "25 MPa");
         new RowExporter3(atkg(Caption, false), Caption);
         new DefaultScaleState(atkg(Unit, false), Unit);
         new CollectResultsStep(atkg(GroupedNotes, false), GroupedNotes);
         new EmptySourceNode(atkg(AnchorageLength, false), AnchorageLength);
-        new dje_zUGX3KRS64QJ7W8H85X2DTENUPBE5MWJCJ3_ejd(atkg(CalcerBase.aqow, false), CalcerBase.aqow, this);
+        new TextBinder(atkg(CalcerBase.aqow, false), CalcerBase.aqow, this);
 
         // Registration in the source table comes last, after all literals and evaluators are in
         // place.
@@ -85,7 +85,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     /// Unlike the other constructor, this one seeds no literals and attaches no evaluators. It
     /// registers with the source table the same way.
     /// </summary>
-    internal NamedItem3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, CalcerBase source) : base(owner, command, name, source,
+    internal NamedItem3(CalcerNode owner, AnnotationToolCommand command, string name, CalcerBase source) : base(owner, command, name, source,
         Array.Empty<ICalcerHost>()
     )
     {
@@ -162,7 +162,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     /// starts at 1, so it is never below 1, and null groups are skipped. Example: 600 over 300
     /// gives 2. An EndValue of 0 gives infinity, or NaN when both are 0.
     /// </summary>
-    protected double ComputeMaxRatio(RegionBuilder2 builder, params dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd[] groups)
+    protected double ComputeMaxRatio(RegionBuilder2 builder, params ElementListCalcer[] groups)
     {
         var ratio = 1d;
         for (var index = 0; index < groups.Length; index++)
@@ -429,7 +429,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         var totals = new Dictionary<string, ValueTuple<double, double>>();
         var source = new ValuePair(host, this);
         source = new ValuePair(
-            new KeyedValueStore(new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object>[] { new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object>(CalcerKeys.OutputKey, new CalcerRecord(NodeFlag.Aggregate)) }), source);
+            new KeyedValueStore(new ValueTuple<CalcerKey, object>[] { new ValueTuple<CalcerKey, object>(CalcerKeys.OutputKey, new CalcerRecord(NodeFlag.Aggregate)) }), source);
 
         if (!source.atop(RegionList, out object regionValue))
         {
@@ -578,13 +578,13 @@ internal abstract partial class NamedItem3 : CalcerBase
         {
             // Only sets whose owner is of this type contribute regions. The weight comes from the
             // first such set alone.
-            var rebarSets = sets.Where(set => set.GetOwner() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
+            var rebarSets = sets.Where(set => set.GetOwner() is CalculatedColumn);
             regions.AddRange(rebarSets.SelectMany(set => set.GetRegions()));
             var firstSet = rebarSets.FirstOrDefault();
             if (firstSet != null)
             {
                 // Example: a converted value of 250 gives 250 * 0.0980665 = 24.52.
-                weight = fc * PrilaFens.WinMain.MBuilding.ApplyConversions(firstSet.GetOwner(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.CalculatedColumnInfo);
+                weight = fc * PrilaFens.WinMain.MBuilding.ApplyConversions(firstSet.GetOwner(), CalculatedColumn.CalculatedColumnInfo);
             }
         }
 

@@ -7,7 +7,7 @@ using Microsoft.CSharp.RuntimeBinder;
 
 internal sealed class RegionUnionTool : ToolBase
 {
-    private dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd targetArea;
+    private MatFoundationElement targetArea;
 
     private bool isUnion;
 
@@ -87,7 +87,7 @@ internal sealed class RegionUnionTool : ToolBase
     {
         // Enabled only when the selection holds exactly one area and the command is one of the two
         // region commands; a selection of two areas disables it.
-        return state.GetCommandParameter() is System.Collections.Generic.IEnumerable<object> enumerable && enumerable.Where((object i) => i is dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd).Count((object oi) => oi != null) == 1 && (state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionAdd || state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionRemove);
+        return state.GetCommandParameter() is System.Collections.Generic.IEnumerable<object> enumerable && enumerable.Where((object i) => i is MatFoundationElement).Count((object oi) => oi != null) == 1 && (state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionAdd || state.GetCommand() == BuildingDB.Commands.Scenarios.ComUnion.UnionRemove);
     }
 
     internal override void UpdateCommandState(CommandState state)
@@ -128,7 +128,7 @@ internal sealed class RegionUnionTool : ToolBase
             {
                 // The first area in the selection becomes the target, even when other items come
                 // before it.
-                if (enumerable.OfType<dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd>().FirstOrDefault() is dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd area)
+                if (enumerable.OfType<MatFoundationElement>().FirstOrDefault() is MatFoundationElement area)
                 {
                     this.targetArea = area;
                 }
@@ -151,22 +151,22 @@ internal sealed class RegionUnionTool : ToolBase
                     // Outline points are projected into plan with the frame whose spec holds the
                     // target's element; when no frame matches, frame is null and the projection
                     // gets null.
-                    System.Collections.Generic.List<devDept.Geometry.Point3D> list = new System.Collections.Generic.List<devDept.Geometry.Point3D>(targetArea.dje_zKPQDETNSBG34PJA_ejd.Select((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point) => new devDept.Geometry.Point3D(point.ajcd(frame, PrilaFens.WinMain.ApplyReshapers), point.ajcf(frame, PrilaFens.WinMain.ApplyReshapers))));
+                    System.Collections.Generic.List<devDept.Geometry.Point3D> list = new System.Collections.Generic.List<devDept.Geometry.Point3D>(targetArea.dje_zKPQDETNSBG34PJA_ejd.Select((PlacementCalcer point) => new devDept.Geometry.Point3D(point.ajcd(frame, PrilaFens.WinMain.ApplyReshapers), point.ajcf(frame, PrilaFens.WinMain.ApplyReshapers))));
                     // Repeats the first vertex so the outline is a closed polyline; the Region is
                     // built from a closed LinearPath, so a 4-corner area becomes a 5-point path.
                     list.Add(list.First());
                     devDept.Eyeshot.Entities.Region region = new devDept.Eyeshot.Entities.Region(new devDept.Eyeshot.Entities.LinearPath(list));
                     region.Regen(1.0);
-                    foreach (dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd other in storyInfo.GetOwnerNode().aywz().Where(delegate (SceneObject sceneObject)
+                    foreach (MatFoundationElement other in storyInfo.GetOwnerNode().aywz().Where(delegate (SceneObject sceneObject)
                     {
-                        dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd area = sceneObject as dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd;
+                        MatFoundationElement area = sceneObject as MatFoundationElement;
                         // The target itself is excluded so it is never merged with or cut by
                         // itself.
                         return area != null && area != targetArea;
-                    }).Cast<dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd>())
+                    }).Cast<MatFoundationElement>())
                     {
-                        List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> points = other.dje_zKPQDETNSBG34PJA_ejd;
-                        List<devDept.Geometry.Point3D> list2 = new List<devDept.Geometry.Point3D>(points.Select((dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd point) => new devDept.Geometry.Point3D(point.ajcd(frame, PrilaFens.WinMain.ApplyReshapers), point.ajcf(frame, PrilaFens.WinMain.ApplyReshapers))));
+                        List<PlacementCalcer> points = other.dje_zKPQDETNSBG34PJA_ejd;
+                        List<devDept.Geometry.Point3D> list2 = new List<devDept.Geometry.Point3D>(points.Select((PlacementCalcer point) => new devDept.Geometry.Point3D(point.ajcd(frame, PrilaFens.WinMain.ApplyReshapers), point.ajcf(frame, PrilaFens.WinMain.ApplyReshapers))));
                         // Closes the neighbour outline the same way as the target outline, so both
                         // regions are built from comparable closed paths.
                         list2.Add(list2.First());
@@ -295,13 +295,13 @@ internal sealed class RegionUnionTool : ToolBase
 
         public static readonly CallSite<Func<CallSite, object, bool>> isTrueSite = CreateIsTrueSite();
 
-        public static readonly CallSite<Action<CallSite, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd, object>> addItemSite = CreateItemSite(994747357);
+        public static readonly CallSite<Action<CallSite, MatFoundationElement, object>> addItemSite = CreateItemSite(994747357);
 
         /// <summary>
         /// Converts the created object back to an area type; if the object is of another type the
         /// conversion throws.
         /// </summary>
-        public static readonly CallSite<Func<CallSite, object, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd>> convertSite = CallSite<Func<CallSite, object, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd), typeof(RegionUnionTool)));
+        public static readonly CallSite<Func<CallSite, object, MatFoundationElement>> convertSite = CallSite<Func<CallSite, object, MatFoundationElement>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(MatFoundationElement), typeof(RegionUnionTool)));
 
         public static readonly CallSite<Func<CallSite, BuildingElement, object, int, ArgKind, WeightedEntry[], object>> invokeTransformSite2 = CreateInvokeSite(994747350);
 
@@ -309,7 +309,7 @@ internal sealed class RegionUnionTool : ToolBase
 
         public static readonly CallSite<Func<CallSite, object, bool>> isTrueSite2 = CreateIsTrueSite();
 
-        public static readonly CallSite<Action<CallSite, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd, object>> removeItemSite = CreateItemSite(994747371);
+        public static readonly CallSite<Action<CallSite, MatFoundationElement, object>> removeItemSite = CreateItemSite(994747371);
 
         private static CallSite<Func<CallSite, BuildingElement, object, int, ArgKind, WeightedEntry[], object>> CreateInvokeSite(int nameId)
         {
@@ -342,9 +342,9 @@ internal sealed class RegionUnionTool : ToolBase
             }));
         }
 
-        private static CallSite<Action<CallSite, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd, object>> CreateItemSite(int nameId)
+        private static CallSite<Action<CallSite, MatFoundationElement, object>> CreateItemSite(int nameId)
         {
-            return CallSite<Action<CallSite, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(nameId), null, typeof(RegionUnionTool), new CSharpArgumentInfo[]
+            return CallSite<Action<CallSite, MatFoundationElement, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(nameId), null, typeof(RegionUnionTool), new CSharpArgumentInfo[]
             {
                 CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
                 CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)

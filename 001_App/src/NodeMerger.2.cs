@@ -25,12 +25,12 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         GetEndEndpoint().SetPosition(b, e, i);
     }
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetStartEndpoint()
+    internal PlacementCalcer GetStartEndpoint()
     {
         return PrimaryOperand;
     }
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetEndEndpoint()
+    internal PlacementCalcer GetEndEndpoint()
     {
         return SecondaryOperand;
     }
@@ -40,7 +40,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
     /// </summary>
     internal override IEnumerable<object> GetEndpoints()
     {
-        return new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[] { PrimaryOperand, SecondaryOperand };
+        return new PlacementCalcer[] { PrimaryOperand, SecondaryOperand };
     }
 
     public override string ToString()

@@ -10,14 +10,14 @@ using System.Linq;
 internal sealed partial class NodeMerger
 {
     // The end points under the callers' names (all are GetStartEndpoint / GetEndEndpoint).
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd awxj() => GetStartEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd awxk() => GetEndEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetStart() => GetStartEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetEnd() => GetEndEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetStartNode() => GetStartEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetEndNode() => GetEndEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetStartJoint() => GetStartEndpoint();
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetEndJoint() => GetEndEndpoint();
+    internal PlacementCalcer awxj() => GetStartEndpoint();
+    internal PlacementCalcer awxk() => GetEndEndpoint();
+    internal PlacementCalcer GetStart() => GetStartEndpoint();
+    internal PlacementCalcer GetEnd() => GetEndEndpoint();
+    internal PlacementCalcer GetStartNode() => GetStartEndpoint();
+    internal PlacementCalcer GetEndNode() => GetEndEndpoint();
+    internal PlacementCalcer GetStartJoint() => GetStartEndpoint();
+    internal PlacementCalcer GetEndJoint() => GetEndEndpoint();
 
     /// <summary>A proxy has no end points of its own (FramePlanItem then reads the scene object's).</summary>
     internal bool IsProxy() => PrimaryOperand == null || SecondaryOperand == null;

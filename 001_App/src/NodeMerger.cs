@@ -12,8 +12,8 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
     /// <summary>
     /// Both endpoint operands are readonly and assigned only in the constructor.
     /// </summary>
-    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd PrimaryOperand;
-    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd SecondaryOperand;
+    private readonly PlacementCalcer PrimaryOperand;
+    private readonly PlacementCalcer SecondaryOperand;
     /// <summary>
     /// Set from isChained at construction, and left internal and writable.
     /// </summary>
@@ -80,21 +80,21 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
             SetCalcerLiteral(CalcerBase.ShowOptions, false, false);
         }
 
-        PrimaryOperand = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetToolCommand(), null, mz, pz, targetYZ1, targetYank1,
+        PrimaryOperand = new PlacementCalcer(this, GetToolCommand(), null, mz, pz, targetYZ1, targetYank1,
             false, true, false, null, false, false, 0d);
 
         // A chained merger passes PrimaryOperand as the link argument of the second endpoint, so
         // PrimaryOperand must be built before this branch runs.
         if (isChained)
         {
-            SecondaryOperand = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
+            SecondaryOperand = new PlacementCalcer(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
                 false, true, false, PrimaryOperand, false, false, 0d);
         }
         else
         {
             // An unchained merger builds its second endpoint with no link, independent of the
             // first.
-            SecondaryOperand = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
+            SecondaryOperand = new PlacementCalcer(this, GetToolCommand(), null, rx, ry, targetYZ2, targetYank2,
                 false, true, false, null, false, false, 0d);
         }
 

@@ -41,7 +41,7 @@ GetPrimaryKey() == source).FirstOrDefault();
 )
             {
 
-                double angle = (double)value.EvaluateQuery(source, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.OverrideRequestedTasks });
+                double angle = (double)value.EvaluateQuery(source, new CalcerKey[] { EntityRelation.OverrideRequestedTasks });
                 // Rounded before folding, so 179.6 becomes 180 and stays 180 rather than wrapping
                 // to 0.
                 angle = Math.Round(angle, 0

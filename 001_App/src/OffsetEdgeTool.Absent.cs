@@ -62,7 +62,7 @@ internal sealed partial class OffsetEdgeTool
         // of the storey that holds the mat's storey element.
         StoryInfo story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(s => s.GetChildrenCache().Contains<object>(mat.awoc()));
         FrameAnalysis model = PrilaFens.WinMain.MBuilding.ujj().FirstOrDefault(analysis => analysis.Spec == story);
-        List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> corners = mat.Corners;
+        List<PlacementCalcer> corners = mat.Corners;
         int count = corners.Count;
         if (model == null || count < 3)
         {

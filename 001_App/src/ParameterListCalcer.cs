@@ -8,15 +8,15 @@ using Dialogs;
 using BuildingDB.DB;
 
 [Serializable]
-internal sealed class ParameterListCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd {
-    internal ParameterListCalcer(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd e) : base(b, e, false, StringDecoder.GetString(994725065)) { }
+internal sealed class ParameterListCalcer : ValueSourceBase {
+    internal ParameterListCalcer(CalcerNode b, CalcerKey e) : base(b, e, false, StringDecoder.GetString(994725065)) { }
     /// <summary>
     /// Always returns true. Any missing input leaves e as an empty list instead of failing. A
     /// version other than slab or beam leaves e as an empty data list.
     /// </summary>
     internal override bool TryEvaluate(ICalcerHost b, out object e) {
         List<ValueTuple<string, object[]>> rtn;
-        dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd mem;
+        CalcerKey mem;
         dynamic mbs;
         List<IEnumerable<ValueTuple<string, object[]>>> data;
         var pair = b as ValuePair;

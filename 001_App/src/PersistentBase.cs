@@ -10,7 +10,7 @@ internal abstract partial class PersistentBase : BeamLoad
 {
 
 
-    internal PersistentBase(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, string i) : base(b, e, i, true)
+    internal PersistentBase(CalcerNode b, AnnotationToolCommand e, string i) : base(b, e, i, true)
     {
     }
 

@@ -8,38 +8,38 @@ using Dialogs;
 [Serializable]
 internal sealed class PileElement : SceneObject
 {
-    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd location;
+    private readonly PlacementCalcer location;
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Descriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PileElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994657880)), StringDecoder.GetString(994795934), StringDecoder.GetString(994764356), StringDecoder.GetString(994658225), default), typeof(ModelSheet), default(Type), false, false);
+    internal static readonly CalcerKey Descriptor = new CalcerKey(typeof(PileElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994657880)), StringDecoder.GetString(994795934), StringDecoder.GetString(994764356), StringDecoder.GetString(994658225), default), typeof(ModelSheet), default(Type), false, false);
 
     /// <summary>
     /// The sheet is stored under Descriptor, which Calculate, MergeFrom and CollectState read back
     /// as the value to carry over.
     /// </summary>
-    internal PileElement(BuildingElement owner, bool flag, double x, double y, BuildingLevel level, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd settings, ModelSheet sheet, bool silent = false) : base(owner.GetOwnedElements(), false, owner, settings, true, false, silent, new ICalcerHost[] { owner.aqox().ahhz() })
+    internal PileElement(BuildingElement owner, bool flag, double x, double y, BuildingLevel level, CalcerContext settings, ModelSheet sheet, bool silent = false) : base(owner.GetOwnedElements(), false, owner, settings, true, false, silent, new ICalcerHost[] { owner.aqox().ahhz() })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994658225));
         // The position starts at the given x and y on the given level.
-        location = new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, aqox(), null, x, y, level, 0, false, true, false, null, false, false, 0);
+        location = new PlacementCalcer(this, aqox(), null, x, y, level, 0, false, true, false, null, false, false, 0);
         SetCalcerLiteral(PileElement.Descriptor, false, sheet);
     }
 
     #region MemberData
 
     // Methods 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetCalcer()
+    internal PlacementCalcer GetCalcer()
     {
         return location;
     }
 
     /// <summary>The pile's head (its one placement, on its level), as the pile geometry reads it.</summary>
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetTopNode() => location;
+    internal PlacementCalcer GetTopNode() => location;
 
     internal override IEnumerable<object> GetChildObjects()
     {
         // The location is the only child, so callers walking children see the position and nothing
         // else.
-        return new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[1] { location };
+        return new PlacementCalcer[1] { location };
     }
 
     public override string ToString()
@@ -175,7 +175,7 @@ internal sealed class PileElement : SceneObject
             {
                 // The third argument is marked Constant because the call always passes the literal
                 // false.
-                ActionCache.MergeSite = CallSite<Action<CallSite, SceneObject, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994657851), (IEnumerable<Type>)null, typeof(PileElement), (IEnumerable<CSharpArgumentInfo>)(object)new CSharpArgumentInfo[4] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                ActionCache.MergeSite = CallSite<Action<CallSite, SceneObject, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994657851), (IEnumerable<Type>)null, typeof(PileElement), (IEnumerable<CSharpArgumentInfo>)(object)new CSharpArgumentInfo[4] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
             }
 
             // This pushes this pile's sheet value onto the other pile.
@@ -207,7 +207,7 @@ internal sealed class PileElement : SceneObject
     {
         // The key pairs Descriptor with typeof(ProfileKey), so it differs from the plain
         // Descriptor key used for the sheet value itself.
-        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, aqox().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
+        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, aqox().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
     }
     internal CalcItem<CommandDescriptor> CreateXProperty()
     {
@@ -300,7 +300,7 @@ internal sealed class PileElement : SceneObject
     }
     private static class ActionCache
     {
-        public static CallSite<Action<CallSite, SceneObject, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> MergeSite;
+        public static CallSite<Action<CallSite, SceneObject, CalcerKey, bool, object>> MergeSite;
     }
     #endregion
 }

@@ -19,7 +19,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		return this.hasTotalColumn;
 	}
 
-	internal dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd GetInnerLayout()
+	internal ValueCalcer GetInnerLayout()
 	{
 		return this.layoutHolder.ajiv();
 	}
@@ -30,7 +30,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// parent. inheritLevel and isSecondaryRun then decide whether the level index and the level
 	/// value also come from the parent.
 	/// </summary>
-	internal PlacementCalcer(CalcerBase ownerCalcer, AnnotationToolCommand command, dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd coordinateSystem, double posX, double posY, BuildingLevel level, int levelIndex, bool skipDetails = false, bool showLead = true, bool withTotal = false, PlacementCalcer parent = null, bool useParentLevel = false, bool secondaryRun = false, double totalValue = 0.0) : base(ownerCalcer, command, new ICalcerHost[]
+	internal PlacementCalcer(CalcerBase ownerCalcer, AnnotationToolCommand command, ColumnDrawingBase coordinateSystem, double posX, double posY, BuildingLevel level, int levelIndex, bool skipDetails = false, bool showLead = true, bool withTotal = false, PlacementCalcer parent = null, bool useParentLevel = false, bool secondaryRun = false, double totalValue = 0.0) : base(ownerCalcer, command, new ICalcerHost[]
 	{
 		command.GetKey06()
 	})
@@ -54,7 +54,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		{
 			// The total is stored under the coordinate system's description descriptor, which
 			// CreateTotalColumn edits.
-			this.SetCalcerLiteral(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor, false, totalValue);
+			this.SetCalcerLiteral(ColumnDrawingBase.DescriptionDescriptor, false, totalValue);
 		}
 		FrameAnalysis frame = null;
 		bool flag3 = WinMain.MBuilding != null;
@@ -79,9 +79,9 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		bool flag6 = parent == null;
 		if (flag6)
 		{
-			this.layoutHolder = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd>(this, this.GetContext(), false, false);
+			this.layoutHolder = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<ValueCalcer>(this, this.GetContext(), false, false);
 			this.SetCalcerLiteral(PlacementCalcer.ElementDescriptor, false, coordinateSystem);
-			dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd system = coordinateSystem;
+			ColumnDrawingBase system = coordinateSystem;
 			// When no coordinate system is chosen, or it finds no intersection at (posX, posY),
 			// the raw coordinates are laid out with SeriesPairCalculator and the element literal,
 			// if set, is cleared (ClearCalcer).
@@ -116,7 +116,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	internal override void AppendColumns(BuildOptions options)
 	{
 		base.AppendColumns(options);
-		dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
+		ColumnDrawingBase coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
 		// Only a root placement rebuilds its layout. Children always use the parent's layout.
 		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
 		if (flag)
@@ -718,7 +718,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				frame = mbuilding.FindItem(story);
 			}
-			dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
+			ColumnDrawingBase coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
 			bool flag4 = coordinateSystem == null || coordinateSystem.FindClosestIntersection(frame, this.layoutHolder, this, x, y) == null;
 			if (flag4)
 			{
@@ -1106,12 +1106,12 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	internal DoublePropertyItem CreateTotalColumn()
 	{
-		return DoublePropertyItem.GetOrCreate(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor, dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.DescriptionDescriptor, this, false, true, ColumnMode.dlj_L, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.dle_R, null, false, null);
+		return DoublePropertyItem.GetOrCreate(ColumnDrawingBase.DescriptionDescriptor, ColumnDrawingBase.DescriptionDescriptor, this, false, true, ColumnMode.dlj_L, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.dle_R, null, false, null);
 	}
 
-	internal CalcItem<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd> CreateLeadColumn()
+	internal CalcItem<ColumnDrawingBase> CreateLeadColumn()
 	{
-		return CalcItem<dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.aqox().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
+		return CalcItem<ColumnDrawingBase>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.aqox().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
 	}
 
 	internal CalcItem<BuildingLevel> CreateValueColumn()
@@ -1143,15 +1143,15 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		return frame.Spec.GetChildrenCache().Any((object e) => (e as BuildingElement).GetChildren().Contains(this.owner));
 	}
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ElementDescriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655721)), StringDecoder.GetString(994653664), StringDecoder.GetString(994655618), StringDecoder.GetString(994655651), null), typeof(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd), null, false, false);
+	internal static readonly CalcerKey ElementDescriptor = new CalcerKey(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655721)), StringDecoder.GetString(994653664), StringDecoder.GetString(994655618), StringDecoder.GetString(994655651), null), typeof(ColumnDrawingBase), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SecondaryDescriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655308)), StringDecoder.GetString(994655329), StringDecoder.GetString(994655651), StringDecoder.GetString(994655651), null), typeof(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd), null, false, false);
+	internal static readonly CalcerKey SecondaryDescriptor = new CalcerKey(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655308)), StringDecoder.GetString(994655329), StringDecoder.GetString(994655651), StringDecoder.GetString(994655651), null), typeof(ColumnDrawingBase), null, false, false);
 
 	/// <summary>
 	/// Holds the BuildingLevel. LevelDescriptor holds the integer index, which is read back with an
 	/// int cast.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ValueDescriptor = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655245)), StringDecoder.GetString(994777077), "", StringDecoder.GetString(994655651), null), typeof(BuildingLevel), null, false, false);
+	internal static readonly CalcerKey ValueDescriptor = new CalcerKey(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994655245)), StringDecoder.GetString(994777077), "", StringDecoder.GetString(994655651), null), typeof(BuildingLevel), null, false, false);
 
 	internal static readonly TypedValueNode LevelDescriptor = new TypedValueNode(typeof(PlacementCalcer), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994655270)), StringDecoder.GetString(994769955), "", StringDecoder.GetString(994655651), null), AnnotationToolCommand.Literal, null, null);
 
@@ -1163,7 +1163,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	private bool hasTotalColumn;
 
-	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd> layoutHolder;
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<ValueCalcer> layoutHolder;
 
 	internal bool inheritLevel;
 

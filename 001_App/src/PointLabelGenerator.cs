@@ -153,11 +153,11 @@ internal sealed class PointLabelGenerator : EntityBase2
         {
             // Every node named in any of the five load lists gets one label, and Distinct stops a
             // node listed in several lists from getting a second label.
-            Bucket[] buckets = builder.HatchEntries.Select((ValueTuple<FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double> j) => j.Item2)
-                .Concat(builder.SourceLowerItems.Select((ValueTuple<FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double> j) => j.Item2))
-                .Concat(builder.itemOffsetsC.Select((ValueTuple<FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double> j) => j.Item2))
-                .Concat(builder.itemOffsetsD.Select((ValueTuple<FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double> j) => j.Item2))
-                .Concat(builder.itemWeights.Select((ValueTuple<FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double> j) => j.Item2))
+            Bucket[] buckets = builder.HatchEntries.Select((ValueTuple<FrameAnalysis, Bucket, Assignment, double, double, double> j) => j.Item2)
+                .Concat(builder.SourceLowerItems.Select((ValueTuple<FrameAnalysis, Bucket, Assignment, double, double, double> j) => j.Item2))
+                .Concat(builder.itemOffsetsC.Select((ValueTuple<FrameAnalysis, Bucket, Assignment, double, double, double> j) => j.Item2))
+                .Concat(builder.itemOffsetsD.Select((ValueTuple<FrameAnalysis, Bucket, Assignment, double, double, double> j) => j.Item2))
+                .Concat(builder.itemWeights.Select((ValueTuple<FrameAnalysis, Bucket, Assignment, double> j) => j.Item2))
                 .Distinct<Bucket>().ToArray<Bucket>();
             for (int k = 0; k < buckets.Length; k++)
             {
@@ -167,7 +167,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 // written; the other node lists are left out.
                 if (gravityOnly)
                 {
-                    foreach ((FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double) load in from j in builder.HatchEntries
+                    foreach ((FrameAnalysis, Bucket, Assignment, double, double, double) load in from j in builder.HatchEntries
                                                                                                                                  where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                                  where Math.Abs(j.Item6) > 0.0
                                                                                                                                  select j)
@@ -178,7 +178,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 }
                 if (!gravityOnly)
                 {
-                    foreach ((FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double) load in from j in builder.HatchEntries
+                    foreach ((FrameAnalysis, Bucket, Assignment, double, double, double) load in from j in builder.HatchEntries
                                                                                                                                  where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                                  select j)
                     {
@@ -206,7 +206,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 }
                 if (!gravityOnly)
                 {
-                    foreach ((FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double) load in from j in builder.SourceLowerItems
+                    foreach ((FrameAnalysis, Bucket, Assignment, double, double, double) load in from j in builder.SourceLowerItems
                                                                                                                                  where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                                  select j)
                     {
@@ -231,7 +231,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 }
                 if (!gravityOnly)
                 {
-                    foreach ((FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double) load in from j in builder.itemOffsetsC
+                    foreach ((FrameAnalysis, Bucket, Assignment, double, double, double) load in from j in builder.itemOffsetsC
                                                                                                                                  where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                                  select j)
                     {
@@ -254,7 +254,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 }
                 if (!gravityOnly)
                 {
-                    foreach ((FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double, double, double) load in from j in builder.itemOffsetsD
+                    foreach ((FrameAnalysis, Bucket, Assignment, double, double, double) load in from j in builder.itemOffsetsD
                                                                                                                                  where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                                  select j)
                     {
@@ -277,7 +277,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 }
                 if (!gravityOnly)
                 {
-                    foreach ((FrameAnalysis, Bucket, dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd, double) weight in from j in builder.itemWeights
+                    foreach ((FrameAnalysis, Bucket, Assignment, double) weight in from j in builder.itemWeights
                                                                                                                    where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                    select j)
                     {

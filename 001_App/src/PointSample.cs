@@ -22,7 +22,7 @@ internal sealed class PointSample : CalcerBase {
     bool useAlternative;
     bool skipFlagCheck;
 
-    internal PointSample(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, bool alternative, bool skipCheck, bool first, 
+    internal PointSample(CalcerNode owner, AnnotationToolCommand command, bool alternative, bool skipCheck, bool first, 
         bool second, double start, double end) : base(owner, command, new ICalcerHost[] { command.GetKey06() }) {
 
         useAlternative = alternative;
@@ -47,9 +47,9 @@ internal sealed class PointSample : CalcerBase {
         aqox().GetSourceTable().DoAddValue(this);
     }
 
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd FirstFlag = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+    internal static readonly CalcerKey FirstFlag = new CalcerKey(
         typeof(PointSample), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994648702)), StringDecoder.GetString(994648595), string.Empty, StringDecoder.GetString(994648639), null), typeof(bool), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SecondFlag = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(
+    internal static readonly CalcerKey SecondFlag = new CalcerKey(
         typeof(PointSample), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994648778)), StringDecoder.GetString(994648831), string.Empty, StringDecoder.GetString(994648639), null), typeof(bool), null, false, false);
 
     /// <summary>

@@ -34,11 +34,11 @@ internal sealed class PointSetEntity : StructuralMember
 	{
 		try
 		{
-			this.Layer = this.EvaluateQuery(hatch, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+			this.Layer = this.EvaluateQuery(hatch, new CalcerKey[]
 			{
 				HatchEntity.ReferenceLiteral
 			});
-			this.Tolerance = this.EvaluateQuery(hatch, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+			this.Tolerance = this.EvaluateQuery(hatch, new CalcerKey[]
 			{
 				HatchEntity.ToleranceLiteral
 			});
@@ -50,7 +50,7 @@ internal sealed class PointSetEntity : StructuralMember
 			bool flag2 = this.Layer != null;
 			if (flag2)
 			{
-				ValueTuple<bool, byte, byte, byte, byte>? argb = this.EvaluateQuery(hatch, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+				ValueTuple<bool, byte, byte, byte, byte>? argb = this.EvaluateQuery(hatch, new CalcerKey[]
 				{
 					CalcerKeys2.atjg
 				});
@@ -65,10 +65,10 @@ internal sealed class PointSetEntity : StructuralMember
 				}
 			}
 			this.points = new List<Point3D>();
-			foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd node in hatch.Nodes)
+			foreach (PlacementCalcer node in hatch.Nodes)
 			{
 				this.points.Add(analysis.GetNodePosition(node, this.GetOwnerModel().Model.ugp, 0, null));
-				this.WeightedPoints.Add(new ValueTuple<Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(this.points.Last<Point3D>(), node));
+				this.WeightedPoints.Add(new ValueTuple<Point3D, PlacementCalcer>(this.points.Last<Point3D>(), node));
 			}
 			int x = this.points.Count<Point3D>();
 			this.IsValidated = this.points.Any((Point3D pt) => pt == null) || x < 3;

@@ -1,9 +1,9 @@
 using System;
 
 [System.Serializable]
-sealed class PointTupleConverter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+sealed class PointTupleConverter : ValueSourceBase
 {
-	internal PointTupleConverter ( dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key ) : base ( owner, key, false, StringDecoder.GetString ( 994725065 ) )
+	internal PointTupleConverter ( CalcerNode owner, CalcerKey key ) : base ( owner, key, false, StringDecoder.GetString ( 994725065 ) )
 	{
 	}
 

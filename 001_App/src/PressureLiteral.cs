@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 [Serializable]
-internal sealed class PressureLiteral : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class PressureLiteral : ValueSourceBase
     {
-        internal PressureLiteral(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key) : base(context, key, false, StringDecoder.GetString(994725065))
+        internal PressureLiteral(CalcerNode context, CalcerKey key) : base(context, key, false, StringDecoder.GetString(994725065))
         {
         }
         /// <summary>

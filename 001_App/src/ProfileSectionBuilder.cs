@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using Dialogs;
 
 [Serializable]
-internal sealed class ProfileSectionBuilder : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class ProfileSectionBuilder : ValueSourceBase
 {
-    protected readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Context;
+    protected readonly CalcerKey Context;
 
     protected readonly ShapeParameters Parameters;
 
-    internal ProfileSectionBuilder(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key, IEnumerable<ICalcerHost> values, IEnumerable<IEnumerable<ICalcerHost>> valueGroups, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd context, ShapeParameters parameters)
+    internal ProfileSectionBuilder(CalcerNode owner, CalcerKey key, IEnumerable<ICalcerHost> values, IEnumerable<IEnumerable<ICalcerHost>> valueGroups, CalcerKey context, ShapeParameters parameters)
         : base(owner, key, false, StringDecoder.GetString(994725065))
     {
         // Single values are added before grouped values, in the order they are enumerated.

@@ -12,7 +12,7 @@ using devDept.Geometry;
 [Serializable]
 internal sealed class RampElement : IPlaceholder
 {
-    internal readonly List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> Corners = new List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
+    internal readonly List<PlacementCalcer> Corners = new List<PlacementCalcer>();
 
     internal RampElement(BuildingElement element, RequestHandlerBase section, ArgSet cover, EndConditionType leftEnd, EndConditionType rightEnd, WeightedEntry[] entries)
         : base(element, false, element.GetContext(), section, cover)
@@ -21,7 +21,7 @@ internal sealed class RampElement : IPlaceholder
         SetCalcerLiteral(FaceKind.ajmk, false, rightEnd);
         foreach (WeightedEntry entry in entries)
         {
-            Corners.Add(new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));
+            Corners.Add(new PlacementCalcer(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));
         }
     }
 

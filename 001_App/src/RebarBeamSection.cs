@@ -17,7 +17,7 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         this.BottomRebarDepth = fc;
     }
 
-    public RebarBeamSection(EtabsData2 fm, double sectionWidth, double sectionHeight, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd fC, OperatorKind rLongMainBar, OperatorKind rLongSecondaryBar, double VLong, double negMLong, NamedItem3 props = null) : base(fm, (props == null) ? string.Empty : props.__n8cdb06f69e5e6d68c21a84f8(), CSiAPIv1.eFramePropType.ConcreteBox, sectionWidth, sectionHeight, 0.0, 0.0, 0.0, 0.0, fC.__n8cdb06f69e5e6d68c21a84f8(), 0, string.Empty, string.Empty, string.Empty, CSiAPIv1.eFramePropType.General, props)
+    public RebarBeamSection(EtabsData2 fm, double sectionWidth, double sectionHeight, CalculatedColumn fC, OperatorKind rLongMainBar, OperatorKind rLongSecondaryBar, double VLong, double negMLong, NamedItem3 props = null) : base(fm, (props == null) ? string.Empty : props.__n8cdb06f69e5e6d68c21a84f8(), CSiAPIv1.eFramePropType.ConcreteBox, sectionWidth, sectionHeight, 0.0, 0.0, 0.0, 0.0, fC.__n8cdb06f69e5e6d68c21a84f8(), 0, string.Empty, string.Empty, string.Empty, CSiAPIv1.eFramePropType.General, props)
     {
         this.LayoutName = rLongMainBar.__n8cdb06f69e5e6d68c21a84f8();
         this.StirrupName = rLongSecondaryBar.__n8cdb06f69e5e6d68c21a84f8();
@@ -45,7 +45,7 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         }
         // FirstOrDefault on a dictionary returns a default pair when nothing matches. Its Value is
         // then null, which the check below relies on.
-        dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd material = data.Properties.FirstOrDefault(context.MatchesName).Value;
+        MaterialData material = data.Properties.FirstOrDefault(context.MatchesName).Value;
         if (material != null)
         {
             this.TopRebarArea = material.Toughness;
@@ -53,7 +53,7 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         }
         // Matches on the LayoutName filled in by GetRebarBeam above, so this lookup must run after
         // that call.
-        dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd layoutMaterial = data.Properties.FirstOrDefault(context.MatchesLayoutName).Value;
+        MaterialData layoutMaterial = data.Properties.FirstOrDefault(context.MatchesLayoutName).Value;
         if (layoutMaterial != null)
         {
             this.BottomRebarArea = layoutMaterial.DampingRatio;
@@ -274,12 +274,12 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         {
         }
 
-        internal bool MatchesName(KeyValuePair<string, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd> kvp)
+        internal bool MatchesName(KeyValuePair<string, MaterialData> kvp)
         {
             return kvp.Key == this.Name;
         }
 
-        internal bool MatchesLayoutName(KeyValuePair<string, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd> kvp)
+        internal bool MatchesLayoutName(KeyValuePair<string, MaterialData> kvp)
         {
             return kvp.Key == this.Owner.LayoutName;
         }

@@ -129,7 +129,7 @@ internal sealed class RebarSizingCommand : ToolBase
                     var df = WinMain.winMainThis.EtabsData.dje_zYKEW49CZLX488ZP5BPBCML3C9QHV4AZDGZ_ejd.Where(kv => kv.Value == rebar.GetPrimaryKey().aqpa()).FirstOrDefault();
                     if (df.Value != null)
                     {
-                        if ((va = WinMain.MBuilding.ukf(rebar.GetPrimaryKey(), new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { NodeMerger.awwb })) == null)
+                        if ((va = WinMain.MBuilding.ukf(rebar.GetPrimaryKey(), new CalcerKey[] { NodeMerger.awwb })) == null)
                         {
                             // A beam with no stored bar array starts with twelve empty slots, so
                             // it fails the int checks below and is reported as lacking bar data.

@@ -4,13 +4,13 @@ using System.Windows;
 
 #nullable disable
 [Serializable]
-internal sealed class RecordSchemaCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class RecordSchemaCalcer : ValueSourceBase
 {
   protected readonly SchemaHost Owner;
 
   internal RecordSchemaCalcer(
-    dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context,
-    dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd field,
+    CalcerNode context,
+    CalcerKey field,
     SchemaHost host)
     : base(context, field, false, StringDecoder.GetString(994725065))
   {

@@ -9,9 +9,9 @@ using System.Linq;
 #endregion
 
 [Serializable]
-internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class RectangularColumnPattern : ValueSourceBase
 {
-    internal RectangularColumnPattern(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key) : base(parent, key, false, "https://docs.example/column-pattern")
+    internal RectangularColumnPattern(CalcerNode parent, CalcerKey key) : base(parent, key, false, "https://docs.example/column-pattern")
     {
 
     }
@@ -229,7 +229,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
                 case NodeFlag.Outline:
                     // The Outline pattern passes -1 and null where Auto passes the cover and the
                     // operator kind.
-                    entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Pattern), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { origin, halfX, halfY, countX, countY, tieBar, mainBar, secondaryBar, -1d, null, useSpacing, spacingY, spacingX }));
+                    entities.Add(new ChartSeries(new SeriesSource(EntityKind.Pattern), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { origin, halfX, halfY, countX, countY, tieBar, mainBar, secondaryBar, -1d, null, useSpacing, spacingY, spacingX }));
                     break;
                 case NodeFlag.Lines:
                     var bottomLeft = new devDept.Geometry.Point2D(-width / 2 + offset, -depth / 2 + offset);
@@ -242,8 +242,8 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
                     // is drawn twice.
                     if (mainBar.aiyh() == tieBar.aiyh())
                     {
-                        entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, bottomRight, countX, true, mainBar, useSpacing, spacingX }));
-                        entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { topLeft, topRight, countX, true, mainBar, useSpacing, spacingX }));
+                        entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, bottomRight, countX, true, mainBar, useSpacing, spacingX }));
+                        entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { topLeft, topRight, countX, true, mainBar, useSpacing, spacingX }));
                     }
                     else
                     {
@@ -252,15 +252,15 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
                         AddBars(entities, topLeft, topLeft, 1, true, tieBar, tieSpanS, tieSpanX);
                         AddBars(entities, topRight, topRight, 1, true, tieBar, tieSpanS, tieSpanX);
 
-                        entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, bottomRight, countX, false, mainBar, useSpacing, spacingX }));
-                        entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { topLeft, topRight, countX, false, mainBar, useSpacing, spacingX }));
+                        entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, bottomRight, countX, false, mainBar, useSpacing, spacingX }));
+                        entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { topLeft, topRight, countX, false, mainBar, useSpacing, spacingX }));
                     }
                     if (countY > 2)
                     {
                         if (sideBars)
                         {
-                            entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, topLeft, countY, false, mainBar, useSpacing, spacingY }));
-                            entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomRight, topRight, countY, false, mainBar, useSpacing, spacingY }));
+                            entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, topLeft, countY, false, mainBar, useSpacing, spacingY }));
+                            entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomRight, topRight, countY, false, mainBar, useSpacing, spacingY }));
                         }
                         else
                         {
@@ -272,7 +272,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
                             {
                                 var rowStart = new devDept.Geometry.Point2D(-width / 2 + offset, -depth / 2 + offset + row * rowPitch);
                                 var rowEnd = new devDept.Geometry.Point2D(width / 2 - offset, -depth / 2 + offset + row * rowPitch);
-                                entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { rowStart, rowEnd, countX, true, mainBar, useSpacing, spacingX }));
+                                entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { rowStart, rowEnd, countX, true, mainBar, useSpacing, spacingX }));
                             }
                         }
                     }
@@ -313,7 +313,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
 
                     break;
                 case NodeFlag.Auto:
-                    entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Pattern), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { origin, halfX, halfY, countX, countY, tieBar, mainBar, secondaryBar, cover, operatorKind, useSpacing, spacingY, spacingX }));
+                    entities.Add(new ChartSeries(new SeriesSource(EntityKind.Pattern), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { origin, halfX, halfY, countX, countY, tieBar, mainBar, secondaryBar, cover, operatorKind, useSpacing, spacingY, spacingX }));
                     break;
             }
         }
@@ -321,7 +321,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
         {
             // The default pattern passes -1 as the cover and false with zero spacings, so the
             // counts are used as they stand.
-            entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Pattern), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { origin, halfX, halfY, countX, countY, tieBar, mainBar, secondaryBar, -1d, null, false, 0, 0 }));
+            entities.Add(new ChartSeries(new SeriesSource(EntityKind.Pattern), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { origin, halfX, halfY, countX, countY, tieBar, mainBar, secondaryBar, -1d, null, false, 0, 0 }));
         }
         result = entities.ToArray();
         return true;
@@ -345,7 +345,7 @@ internal sealed class RectangularColumnPattern : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ
             // which sits at start.
             var position = count > 1 ? index / (count - 1) : 0;
             var point = segment.PointAt(position);
-            entities.Add(new ChartSeries(new dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd(EntityKind.Point), bar, null, 5, spanS, spanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { point }));
+            entities.Add(new ChartSeries(new SeriesSource(EntityKind.Point), bar, null, 5, spanS, spanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { point }));
         }
     }
 }

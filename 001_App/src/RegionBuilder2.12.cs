@@ -17,9 +17,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         var choiceSource = GetSource().ahfv();
         ArgumentFlags flags = GetSource().ahfw();
 
-        double dx = ApplyConversions(axisKind, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind.OpacityStepsProperty });
+        double dx = ApplyConversions(axisKind, new CalcerKey[] { AxisKind.OpacityStepsProperty });
         ChoiceValue choice = ApplyConversions(choiceSource,
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChoiceField.ChoiceKey });
+            new CalcerKey[] { ChoiceField.ChoiceKey });
         double dc = 0d;
         switch (choice.Kind)
         {
@@ -43,40 +43,40 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         // skipped.
         double dy = 0.6d * dx * dc;
 
-        bool useFullValue = ApplyConversions(flags, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.SecondFlagKey });
+        bool useFullValue = ApplyConversions(flags, new CalcerKey[] { ArgumentFlags.SecondFlagKey });
         bool m = MatchesSelection();
         LoadCaseElement seismicCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey12 });
+            new CalcerKey[] { ArgumentFlags.CaseKey12 });
         LoadCaseElement s = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey01 });
+            new CalcerKey[] { ArgumentFlags.CaseKey01 });
         LoadCaseElement extraCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey06 });
+            new CalcerKey[] { ArgumentFlags.CaseKey06 });
         LoadCaseElement phaseCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey05 });
+            new CalcerKey[] { ArgumentFlags.CaseKey05 });
         LoadCaseElement stepCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey04 });
+            new CalcerKey[] { ArgumentFlags.CaseKey04 });
         LoadCaseElement finishCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey02 });
+            new CalcerKey[] { ArgumentFlags.CaseKey02 });
         LoadCaseElement trimCase = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey13 });
+            new CalcerKey[] { ArgumentFlags.CaseKey13 });
         bool allowNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.ThirdFlagKey });
+            new CalcerKey[] { ArgumentFlags.ThirdFlagKey });
         LoadCaseElement sinCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey14 });
+            new CalcerKey[] { ArgumentFlags.CaseKey14 });
         LoadCaseElement sinCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey15 });
+            new CalcerKey[] { ArgumentFlags.CaseKey15 });
         LoadCaseElement cosCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey16 });
+            new CalcerKey[] { ArgumentFlags.CaseKey16 });
         LoadCaseElement cosCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey17 });
+            new CalcerKey[] { ArgumentFlags.CaseKey17 });
         LoadCaseElement densitySinCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey18 });
+            new CalcerKey[] { ArgumentFlags.CaseKey18 });
         LoadCaseElement densitySinCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey19 });
+            new CalcerKey[] { ArgumentFlags.CaseKey19 });
         LoadCaseElement densityCosCasePositive = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey20 });
+            new CalcerKey[] { ArgumentFlags.CaseKey20 });
         LoadCaseElement densityCosCaseNegative = ApplyConversions(GetSource().ahfw(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey21 });
+            new CalcerKey[] { ArgumentFlags.CaseKey21 });
 
         foreach (DynamicValue item in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsQuEntity))
         {
@@ -249,9 +249,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, pairEntry.Item2.GetUnit(), 0d, 0d, -value));
                 }
                 double startPressure = (double)bound.Item2.EvaluateQuery(bound.Item2.StartMark,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                    new CalcerKey[] { EntityRecord.Pressure });
                 double endPressure = (double)bound.Item2.EvaluateQuery(bound.Item2.EndMark,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                    new CalcerKey[] { EntityRecord.Pressure });
                 // The end pressure is weighted by Item5 only, without a choice between Item4 and
                 // Item5 as in the pair loop.
                 double total = startPressure * bound.Item3 + endPressure * bound.Item5;
@@ -261,17 +261,17 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, deadElement, 0d, 0d, -total));
                 }
                 dynamic relations = bound.Item2.EvaluateQuery(bound.Item2.GetPrimaryKey(),
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.RawDesignResults });
+                    new CalcerKey[] { EntityRelation.RawDesignResults });
                 foreach (ChildRef child in relations)
                 {
                     if (child is EdgeRef edge)
                     {
                         ChangeRecord record = (ChangeRecord)bound.Item2.EvaluateQuery(edge,
-                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.NumberLiteral });
+                            new CalcerKey[] { EdgeRef.NumberLiteral });
                         double share = (double)bound.Item2.EvaluateQuery(edge,
-                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ScaleLiteral });
-                        dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd target = (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)bound.Item2.EvaluateQuery(child,
-                            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChildItem2.Descriptor });
+                            new CalcerKey[] { EdgeRef.ScaleLiteral });
+                        Assignment target = (Assignment)bound.Item2.EvaluateQuery(child,
+                            new CalcerKey[] { ChildItem2.Descriptor });
                         // Kind 5 adds two entries weighted by Item3 and Item5; kind 8 uses Item3
                         // and Item4. Every other kind adds nothing.
                         if (record.dje_z4JHM5JWSAQ3BZGQ_ejd == (dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd)5)
@@ -290,9 +290,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         foreach (BaseNode node in composite.Evaluator.Children)
                         {
                             double share = (double)bound.Item2.EvaluateQuery(node,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.FactorKey });
-                            dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd target = (dje_zU6ZDZ3NXPYUQCSE5TWSHBUREE3TT8SF3ZX_ejd)bound.Item2.EvaluateQuery(node,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.LoadCaseKey });
+                                new CalcerKey[] { CallNode.FactorKey });
+                            Assignment target = (Assignment)bound.Item2.EvaluateQuery(node,
+                                new CalcerKey[] { CallNode.LoadCaseKey });
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item3 * share));
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item5 * share));
                         }
@@ -316,9 +316,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         AddElement(plan, pairEntry.Item2.GetUnit(), StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                     }
                     double startPressure = (double)pending.Item1.EvaluateQuery(pending.Item1.StartMark,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                        new CalcerKey[] { EntityRecord.Pressure });
                     double endPressure = (double)pending.Item1.EvaluateQuery(pending.Item1.EndMark,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                        new CalcerKey[] { EntityRecord.Pressure });
                     double total = (startPressure * pending.Item2 + endPressure * pending.Item7) / pending.Item6;
                     if (s != null)
                     {
@@ -326,17 +326,17 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         AddElement(plan, deadElement, StringDecoder.GetString(994827259), total, total, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                     }
                     dynamic relations = plan.EvaluateQuery(pending.Item1.GetPrimaryKey(),
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRelation.RawDesignResults });
+                        new CalcerKey[] { EntityRelation.RawDesignResults });
                     foreach (ChildRef child in relations)
                     {
                         if (child is EdgeRef edge)
                         {
                             ChangeRecord record = (ChangeRecord)plan.EvaluateQuery(edge,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.NumberLiteral });
+                                new CalcerKey[] { EdgeRef.NumberLiteral });
                             double share = (double)plan.EvaluateQuery(edge,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EdgeRef.ScaleLiteral });
+                                new CalcerKey[] { EdgeRef.ScaleLiteral });
                             LoadCaseElement target = (LoadCaseElement)plan.EvaluateQuery(child,
-                                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ChildItem2.Descriptor });
+                                new CalcerKey[] { ChildItem2.Descriptor });
                             if (record.dje_z4JHM5JWSAQ3BZGQ_ejd == (dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd)5)
                             {
                                 // Spreads the share over the loaded length, plan.Length × (end −
@@ -360,9 +360,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                                 // ApplyConversions, while the bound pass above uses EvaluateQuery
                                 // on the bound's entity.
                                 double share = ApplyConversions(node,
-                                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.FactorKey });
+                                    new CalcerKey[] { CallNode.FactorKey });
                                 LoadCaseElement target = ApplyConversions(node,
-                                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { CallNode.LoadCaseKey });
+                                    new CalcerKey[] { CallNode.LoadCaseKey });
                                 double value = share * (pending.Item2 + pending.Item7) / (plan.Length * (pending.Item5 - pending.Item4));
                                 AddElement(plan, target, StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                             }
@@ -379,7 +379,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 // The channel case is resolved again for every result. When it is null, the
                 // channel results of that plan are dropped.
                 LoadCaseElement channelCase = ApplyConversions(GetSource().ahfw(),
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey03 });
+                    new CalcerKey[] { ArgumentFlags.CaseKey03 });
                 if (channelCase != null)
                 {
                     LoadCaseElement channelElement = FindPairedEntity(plan.IsDetailed, channelCase, GetSource().ahfw(), m);
@@ -426,7 +426,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (trimElement != null)
                 {
                     CalcItemHandle handle = ApplyConversions(trimElement,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                        new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     // Every segment carries a Breakdown over all of the splitter's entities, not
                     // only those that make up that segment.
                     AddElement(plan, trimElement,
@@ -448,7 +448,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var entry in HatchEntries.Where(levelFilter.HasSameLevel).ToArray())
                 {
                     CalcItemHandle handle = node.EvaluateQuery(entry.Item3,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                        new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     LoadCaseElement seismicElement = FindPairedEntity(node.IsDetailed, seismicCase, GetSource().ahfw(), m);
                     // dx is compared exactly against 0.35, so a converted value that differs only
                     // by rounding takes the other branch and uses IsKnownKind instead of
@@ -479,7 +479,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var label in styledLabels.Where(ownerFilter.IsSameEntity).ToArray())
                 {
                     CalcItemHandle handle = plan.EvaluateQuery(label.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                        new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     if (label.Item3 == StringDecoder.GetString(995004261) && label.Item4 == StringDecoder.GetString(994827259) && seismicElement != null)
                     {
                         if (dx == 0.35 && IsRigidKind(label.Item2.ToItemHandle().dje_zA63YNQGH5R4CQHA_ejd)
@@ -493,7 +493,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var segmentEntry in GetEntries(plan))
                 {
                     CalcItemHandle handle = (CalcItemHandle)plan.EvaluateQuery(segmentEntry.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                        new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     if (segmentEntry.Item3 == StringDecoder.GetString(995012150))
                     {
                         if (segmentEntry.Item4 == StringDecoder.GetString(994827259) || segmentEntry.Item4 == StringDecoder.GetString(994827148))
@@ -516,7 +516,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var marker in Markers.Where(ownerFilter.IsSameEntityAlt).ToArray())
                 {
                     CalcItemHandle handle = plan.EvaluateQuery(marker.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                        new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     if (marker.Item3 == StringDecoder.GetString(995011961))
                     {
                         if (marker.Item4 == StringDecoder.GetString(994827259) || marker.Item4 == StringDecoder.GetString(994827148)
@@ -536,7 +536,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 // seismicElement is queried here before the null check below.
                 CalcItemHandle planHandle = (CalcItemHandle)plan.EvaluateQuery(seismicElement,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                    new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                 if (seismicElement != null)
                 {
                     // Unlike the per-entry checks above, the plan-level marker is added for any dx
@@ -557,15 +557,15 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // LengthLimit (1500 by default) is the weight, WidthLimit (400) the extra load, in the
             // order the class declares them.
             double columnExtra = item.EvaluateQuery(item.GetPrimaryKey(),
-                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnEntity.WidthLimit });
+                new CalcerKey[] { ColumnEntity.WidthLimit });
             double columnWeight = item.EvaluateQuery(item.GetPrimaryKey(),
-                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ColumnEntity.LengthLimit });
+                new CalcerKey[] { ColumnEntity.LengthLimit });
             double shift = item.Shift;
             double finishPressure = 0d;
             if (item.GetFinish() != null)
             {
                 finishPressure = (double)item.EvaluateQuery(item.GetFinish(),
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                    new CalcerKey[] { EntityRecord.Pressure });
             }
             // Point loads are divided evenly among the item's points, so the sum over all points
             // is independent of how many there are. An item with no points adds nothing, and the
@@ -604,9 +604,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (contour != null)
             {
                 double fullValue = region.EvaluateQuery(contour,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd.aykc });
+                    new CalcerKey[] { ElementGroupCalcer.aykc });
                 double reducedValue = region.EvaluateQuery(contour,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd.aykd });
+                    new CalcerKey[] { ElementGroupCalcer.aykd });
                 if (useFullValue)
                 {
                     if (s != null)
@@ -644,7 +644,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (region.boundary != null && region.GetCategory().GetName() != StringDecoder.GetString(994825215))
                 {
                     double boundaryValue = (double)region.EvaluateQuery(region.boundary,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
+                        new CalcerKey[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
                         LoadCaseElement finishElement = FindPairedEntity(region.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -668,9 +668,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (contour != null)
             {
                 double fullValue = fill.EvaluateQuery(contour,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd.aykc });
+                    new CalcerKey[] { ElementGroupCalcer.aykc });
                 double reducedValue = fill.EvaluateQuery(contour,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd.aykd });
+                    new CalcerKey[] { ElementGroupCalcer.aykd });
                 if (useFullValue)
                 {
                     if (s != null)
@@ -704,7 +704,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (fill.Source != null && fill.GetContour().GetName() != StringDecoder.GetString(994825215))
                 {
                     double sourceValue = (double)fill.EvaluateQuery(fill.Source,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
+                        new CalcerKey[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
                         LoadCaseElement finishElement = FindPairedEntity(fill.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -728,9 +728,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (handler != null)
             {
                 double fullPressure = (double)item.EvaluateQuery(handler,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                    new CalcerKey[] { EntityRecord.Pressure });
                 double reducedPressure = (double)item.EvaluateQuery(handler,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.aqrn });
+                    new CalcerKey[] { EntityRecord.aqrn });
                 // In full mode ExtraWeight is reset to 0. In reduced mode it holds the difference
                 // that was left out: (full − reduced) × StartCap.sni. Example: 5 − 3 at sni 2
                 // gives 4.
@@ -783,7 +783,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Finish != null && item.GetFinish().GetName() != StringDecoder.GetString(994825215))
                 {
                     double finishValue = (double)item.EvaluateQuery(item.Finish,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgSet.SortOrderProperty });
+                        new CalcerKey[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
                         LoadCaseElement finishElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -794,7 +794,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Texture != null && !item.IsMixed())
                 {
                     double textureValue = item.EvaluateQuery(item.Texture,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind3.HeaderDescriptor });
+                        new CalcerKey[] { AxisKind3.HeaderDescriptor });
                     if (finishCase != null)
                     {
                         LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -805,7 +805,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Texture != null && item.IsMixed())
                 {
                     double textureValue = item.EvaluateQuery(item.Texture,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AxisKind3.RowDescriptor });
+                        new CalcerKey[] { AxisKind3.RowDescriptor });
                     if (finishCase != null)
                     {
                         LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
@@ -839,7 +839,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (beamLoad != null)
             {
                 double pressure = (double)item.EvaluateQuery(beamLoad,
-                    new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { EntityRecord.Pressure });
+                    new CalcerKey[] { EntityRecord.Pressure });
                 if (s != null)
                 {
                     LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m);
@@ -863,7 +863,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     // The band's one number key: its weight per area (the layers' thickness times
                     // density, ItemInitializer), loaded as ArgSet's SortOrderProperty is above.
                     double bandValue = item.EvaluateQuery(item.Hatch,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BandPlot.GroupKey });
+                        new CalcerKey[] { BandPlot.GroupKey });
                     // The band value is applied only when the finish's aqsa flag is set; otherwise
                     // the label carries 0 but the load object keeps the band value.
                     double appliedValue = item.GetFinish().IsRootItem() ? bandValue : 0d;
@@ -890,7 +890,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 foreach (var label in regionLabels.Where(targetFilter.IsSameTarget).ToArray())
                 {
                     CalcItemHandle handle = item.EvaluateQuery(label.Item2,
-                        new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadCaseElement.ActionKindProperty });
+                        new CalcerKey[] { LoadCaseElement.ActionKindProperty });
                     if (label.Item3 == StringDecoder.GetString(994827259) || label.Item3 == StringDecoder.GetString(994821719)
                         || label.Item3 == StringDecoder.GetString(994827148))
                     {

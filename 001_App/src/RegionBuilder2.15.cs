@@ -292,9 +292,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         }
 
         var layout = GetSource().GetLayout();
-        EntityState state = ApplyConversions(layout, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.StateKey });
-        double step = ApplyConversions(layout, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.LimitKey });
-        LoadCaseElement loadCase = ApplyConversions(layout, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.CaseKey03 });
+        EntityState state = ApplyConversions(layout, new CalcerKey[] { ArgumentFlags.StateKey });
+        double step = ApplyConversions(layout, new CalcerKey[] { ArgumentFlags.LimitKey });
+        LoadCaseElement loadCase = ApplyConversions(layout, new CalcerKey[] { ArgumentFlags.CaseKey03 });
 
         if (state.dje_z422F5QVV7NU3UMZ_ejd == StateKind.rkqm)
         {

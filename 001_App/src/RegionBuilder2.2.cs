@@ -95,10 +95,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             }
             list.Add(new devDept.Geometry.Segment3D(current2.GetPointList()[current2.GetPointList().Count - 1], current2.GetPointList()[0]));
         }
-        System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>[] array = System.Linq.Enumerable.ToArray<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(System.Linq.Enumerable.SelectMany<StructuralMember, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>((StructuralMember dx) => dx.WeightedPoints)));
+        System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>[] array = System.Linq.Enumerable.ToArray<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.SelectMany<StructuralMember, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>((StructuralMember dx) => dx.WeightedPoints)));
         for (int i = 0; i < array.Length; i++)
         {
-            System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> valueTuple = array[i];
+            System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> valueTuple = array[i];
             foreach (devDept.Geometry.Segment3D current3 in list)
             {
                 // The returned value is used as a fraction along the segment. 0 is the start point
@@ -118,7 +118,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     {
                         // One notice is added per point and segment pair. A point near two
                         // segments produces two notices at the same location.
-                        s.Add(new SelectionInfoPopup(valueTuple.Item1, new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[]
+                        s.Add(new SelectionInfoPopup(valueTuple.Item1, new PlacementCalcer[]
                         {
                             valueTuple.Item2
                         }));
@@ -140,9 +140,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         context.tolerance = b;
         // Keys are the coordinates of the first point that opened each bucket. Points added later
         // are matched by the query predicates, not by exact key equality.
-        System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>> dictionary = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>>();
+        System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>> dictionary = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>();
         u = new System.Collections.Generic.List<ValidationNotice>();
-        System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>[] array = System.Linq.Enumerable.ToArray<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(System.Linq.Enumerable.SelectMany<StructuralMember, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>((StructuralMember pp) => pp.WeightedPoints)));
+        System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>[] array = System.Linq.Enumerable.ToArray<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.SelectMany<StructuralMember, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>((StructuralMember pp) => pp.WeightedPoints)));
         for (int i = 0; i < array.Length; i++)
         {
             RegionBuilder2.PointQuery query = new RegionBuilder2.PointQuery();
@@ -151,15 +151,15 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // FirstOrDefault on an empty match returns a default KeyValuePair whose Value is null.
             // That null Value is the "no matching X bucket" signal tested next. Each level is a
             // linear scan, so the cost grows with the number of existing keys.
-            KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>> keyValuePair = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>>>(dictionary, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>>, bool>(query.vbw)));
+            KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>> keyValuePair = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>>(dictionary, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>, bool>(query.vbw)));
             bool flag = keyValuePair.Value != null;
             if (flag)
             {
-                KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>> keyValuePair2 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>>(keyValuePair.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>, bool>(query.vbx)));
+                KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>> keyValuePair2 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>(keyValuePair.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>, bool>(query.vbx)));
                 bool flag2 = keyValuePair2.Value != null;
                 if (flag2)
                 {
-                    KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>> keyValuePair3 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>(keyValuePair2.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>, bool>(query.vby)));
+                    KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> keyValuePair3 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>(keyValuePair2.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>, bool>(query.vby)));
                     bool flag3 = keyValuePair3.Value != null;
                     if (flag3)
                     {
@@ -169,15 +169,15 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         continue;
                     }
 
-                    dictionary[keyValuePair.Key][keyValuePair2.Key][query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>
+                    dictionary[keyValuePair.Key][keyValuePair2.Key][query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
                     {
                         query.vbu
                     };
                     continue;
                 }
 
-                System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>> value = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>();
-                value[query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>
+                System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> value = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>();
+                value[query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
                 {
                     query.vbu
                 };
@@ -186,21 +186,21 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 continue;
             }
 
-            System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>> value2 = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>();
-            value2[query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>
+            System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> value2 = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>();
+            value2[query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
             {
                 query.vbu
             };
-            System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>> value3 = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>();
+            System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>> value3 = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>();
             value3[query.vbu.Item1.Y] = value2;
             // No X bucket matched, so a new X, Y and Z chain is created for this point alone.
             dictionary[query.vbu.Item1.X] = value3;
         }
-        foreach (KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>>> keyValuePair4 in dictionary)
+        foreach (KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>> keyValuePair4 in dictionary)
         {
-            foreach (KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>> keyValuePair5 in keyValuePair4.Value)
+            foreach (KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>> keyValuePair5 in keyValuePair4.Value)
             {
-                using (System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>.Enumerator enumerator5 = keyValuePair5.Value.GetEnumerator())
+                using (System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>.Enumerator enumerator5 = keyValuePair5.Value.GetEnumerator())
                 {
                     while (enumerator5.MoveNext())
                     {
@@ -210,16 +210,16 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         bool flag4 = bucket.vcf.Value.Count > 1;
                         if (flag4)
                         {
-                            System.Collections.Generic.IEnumerable<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>> pairs = System.Linq.Enumerable.SelectMany<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>(bucket.vcf.Value, new System.Func<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>(bucket.vcg), new System.Func<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>(RegionBuilder2.DelegateCache.Instance.MakeSegmentPair));
+                            System.Collections.Generic.IEnumerable<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> pairs = System.Linq.Enumerable.SelectMany<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.vcf.Value, new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.vcg), new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(RegionBuilder2.DelegateCache.Instance.MakeSegmentPair));
                             // The pair predicate is created once and cached on the context, so
                             // every bucket in this call uses the same delegate and tolerance.
-                            bool flag5 = System.Linq.Enumerable.Any<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(System.Linq.Enumerable.Select<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(System.Linq.Enumerable.Where<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>>(pairs, context.comparer ?? (context.comparer = new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>, bool>(context.HasChanged))), new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(RegionBuilder2.DelegateCache.Instance.GetPairValue)));
+                            bool flag5 = System.Linq.Enumerable.Any<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Select<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Where<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(pairs, context.comparer ?? (context.comparer = new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, bool>(context.HasChanged))), new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(RegionBuilder2.DelegateCache.Instance.GetPairValue)));
                             if (flag5)
                             {
                                 // The notice is placed at the bucket's key coordinates, which are
                                 // the first point's position. It lists every point in the bucket,
                                 // not only the pairs that matched.
-                                u.Add(new PointSelectionInfo(new Point3D(keyValuePair4.Key, keyValuePair5.Key, bucket.vcf.Key), System.Linq.Enumerable.Select<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(bucket.vcf.Value, (System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> xx) => xx.Item2)));
+                                u.Add(new PointSelectionInfo(new Point3D(keyValuePair4.Key, keyValuePair5.Key, bucket.vcf.Key), System.Linq.Enumerable.Select<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, PlacementCalcer>(bucket.vcf.Value, (System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> xx) => xx.Item2)));
                             }
                         }
                     }
@@ -237,7 +237,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     private System.Collections.Generic.IEnumerable<ValidationNotice> FindIsolatedPoints(double b)
     {
         System.Collections.Generic.List<ValidationNotice> e = new System.Collections.Generic.List<ValidationNotice>();
-        System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>[] array = System.Linq.Enumerable.ToArray<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(System.Linq.Enumerable.SelectMany<StructuralMember, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>(System.Linq.Enumerable.Where<StructuralMember>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, bool>(RegionBuilder2.DelegateCache.Instance.IsArcEntity)), (StructuralMember r) => r.WeightedPoints));
+        System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>[] array = System.Linq.Enumerable.ToArray<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.SelectMany<StructuralMember, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Where<StructuralMember>(this.GetAllItemsWithChildren(), new System.Func<StructuralMember, bool>(RegionBuilder2.DelegateCache.Instance.IsArcEntity)), (StructuralMember r) => r.WeightedPoints));
         for (int i = 0; i < array.Length; i++)
         {
             RegionBuilder2.AnchorLocator locator = new RegionBuilder2.AnchorLocator();
@@ -250,7 +250,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 // Each unattached point gets its own notice, even when several such points share
                 // one location.
-                e.Add(new SelectionMessage(locator.Anchor.Item1, new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[]
+                e.Add(new SelectionMessage(locator.Anchor.Item1, new PlacementCalcer[]
                 {
                     locator.Anchor.Item2
                 }));
@@ -267,9 +267,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         public double tolerance;
 
-        public System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>, bool> comparer;
+        public System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, bool> comparer;
 
-        internal bool HasChanged(Pair<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>, System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>> b)
+        internal bool HasChanged(Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>> b)
         {
             double distance = b.GetFirst().Item1.DistanceTo(b.GetSecond().Item1);
             return distance < this.tolerance && distance > 1E-05;
@@ -282,7 +282,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         public RegionBuilder2.GridContext vbv;
 
-        public System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> vbu;
+        public System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> vbu;
 
         internal bool vbw<TValue>(KeyValuePair<double, TValue> b)
         {
@@ -304,9 +304,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     // it in the bucket, so every pair is tested once.
     private sealed class ZBucket
     {
-        public KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>>> vcf;
+        public KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> vcf;
 
-        internal System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>> vcg(System.ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> b)
+        internal System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>> vcg(System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
         {
             return System.Linq.Enumerable.Skip(this.vcf.Value, this.vcf.Value.IndexOf(b) + 1);
         }

@@ -13,7 +13,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
                  select x).SelectMany((StructuralMember da) => CollapseGroups(da.WeightedPoints)).ToArray();
 
         //(Item1, Item2 = 같은 평면좌표, Item3 = 높이좌표, Item4 = 원본 점객체, Item5 = 연결 부재객체)
-        List<(Point3D Point, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd OriginalPt)> list2 = new List<(Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)>();
+        List<(Point3D Point, PlacementCalcer OriginalPt)> list2 = new List<(Point3D, PlacementCalcer)>();
         // Stacks from different members at the same X, Y are merged again, and only the lowest
         // point survives, so each X, Y yields at most one notice.
         foreach (var grouped in p.GroupBy(df => (df.Item1, df.Item2)))
@@ -34,7 +34,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
             if (!flaggedPoints.Any((dx) => AnnotationToolCommand.AreEqual3D(e.Point, dx, 0.01)))
             {
                 //원본점 객체 연결선을 따로 유형 설정 후 리스트 추가
-                list.Add(new PointInfoItem(e.Point, new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd[] { e.OriginalPt }));
+                list.Add(new PointInfoItem(e.Point, new PlacementCalcer[] { e.OriginalPt }));
             }
         }
 
@@ -176,8 +176,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
     /// a point alone at its X, Y is dropped. The coordinates are compared with exact double
     /// equality, with no tolerance.
     /// </summary>
-    private IEnumerable<(double 수평레벨, double 수직레벨, double 높이레벨, Point3D 점, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd 원본점)> CollapseGroups(IEnumerable<(Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)> b) {
-        List<(double X, double Y, double Z, Point3D Point, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd OriginalPt)> result = new List<(double,double,double,Point3D,dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd)>();
+    private IEnumerable<(double 수평레벨, double 수직레벨, double 높이레벨, Point3D 점, PlacementCalcer 원본점)> CollapseGroups(IEnumerable<(Point3D, PlacementCalcer)> b) {
+        List<(double X, double Y, double Z, Point3D Point, PlacementCalcer OriginalPt)> result = new List<(double,double,double,Point3D,PlacementCalcer)>();
 
         foreach (var grouped in b.GroupBy(df => (df.Item1.X, df.Item1.Y)))
         {

@@ -143,7 +143,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         return idCounter++;
     }
 
-    internal dje_zFULGEL2Y9F4AD9AT6VE4RTC7MATA_ejd GetSource2()
+    internal CheckTarget GetSource2()
     {
         return source;
     }
@@ -275,7 +275,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         return StringDecoder.GetString(995002624) + index.ToString();
     }
 
-    internal dynamic ApplyConversions(ICalcerHost host, params dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] conversions)
+    internal dynamic ApplyConversions(ICalcerHost host, params CalcerKey[] conversions)
     {
         var key = new ArgsKey(host, conversions);
         object obj;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-// using ConversionKey = dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd; (CalcerNames.cs gives it globally)
+// using ConversionKey = CalcerKey; (CalcerNames.cs gives it globally)
 
 internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 {
@@ -85,7 +85,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 // Column results go into uid rather than FrameDataByEntity, so the skip check
                 // above does not see them and they are rebuilt on every call.
                 uid[seg] = new RebarBeamSection(PrilaFens.WinMain.winMainThis.EtabsData, angle2, angle1,
-                    (dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd)(object)nodeKey, kind1, kind2, length1, length2, seg);
+                    (CalculatedColumn)(object)nodeKey, kind1, kind2, length1, length2, seg);
             }
         }
     }

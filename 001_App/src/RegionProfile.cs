@@ -30,7 +30,7 @@ internal sealed class RegionProfile : StructuralMember
     internal double clearance;
     internal List<Point3D> contourPoints;
     internal double offsetDistance;
-    private dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd category;
+    private ElementGroupCalcer category;
     internal ToolingSpec tooling;
     internal double leadIn;
     internal double leadOut;
@@ -42,7 +42,7 @@ internal sealed class RegionProfile : StructuralMember
     internal double stepWidth = 2;
     internal PatternSpec pattern = new PatternSpec(PatternKind.Single);
 
-    internal RegionProfile(AnnotationToolCommand command, Dialogs.ICalcerHost host, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd element, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd parent, FrameAnalysis analysis, FramePlanItem planItem = null) : base(command, host, analysis, element, parent, StringDecoder.GetString(995004804))
+    internal RegionProfile(AnnotationToolCommand command, Dialogs.ICalcerHost host, MatFoundationElement element, MatFoundationElement parent, FrameAnalysis analysis, FramePlanItem planItem = null) : base(command, host, analysis, element, parent, StringDecoder.GetString(995004804))
     {
         try
         {
@@ -50,9 +50,9 @@ internal sealed class RegionProfile : StructuralMember
 
             category = EvaluateQuery(element, ProfileKey.IdentityLiteral);
 
-            tooling = EvaluateQuery(element, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd.amhg);
-            if (element.IsValid(dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd.amhh))
-                leadIn = EvaluateQuery(element, dje_zBC29QGZGL4R7Y7AY3UVJAQPQ3JAJS4VEPU54ZSAP_ejd.amhh);
+            tooling = EvaluateQuery(element, MatFoundationElement.amhg);
+            if (element.IsValid(MatFoundationElement.amhh))
+                leadIn = EvaluateQuery(element, MatFoundationElement.amhh);
 
 
             depth = EvaluateQuery(element, ProfileKey.ChildItemsLiteral);
@@ -65,9 +65,9 @@ internal sealed class RegionProfile : StructuralMember
                 stepWidth = stepDepth - EvaluateQuery(category, Contour.Discharge);
 
                 pattern = EvaluateQuery(category, Contour.Kind);
-                dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd curBoundaryCfg = EvaluateQuery(category, ColumnSummary.Element);
+                CalculatedColumn curBoundaryCfg = EvaluateQuery(category, ColumnSummary.Element);
                 if (curBoundaryCfg != null)
-                    leadOut = EvaluateQuery(curBoundaryCfg, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz);
+                    leadOut = EvaluateQuery(curBoundaryCfg, CalculatedColumn.ayjz);
                 
             }
 
@@ -111,7 +111,7 @@ internal sealed class RegionProfile : StructuralMember
                         if (boundary != null)
                             num2 = EvaluateQuery(boundary, ArgSet.WidthProperty);
                         boundaryLength = EvaluateQuery(boundary, ArgSet.SortOrderProperty);
-                        dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd orientationInfo = EvaluateQuery(boundary, ArgSet.ScaleProperty);
+                        OrientationResult orientationInfo = EvaluateQuery(boundary, ArgSet.ScaleProperty);
                         Bounds bounds = EvaluateQuery(boundary, ArgSet.SectionProperty);
                         bool flag = EvaluateQuery(boundary, ArgSet.IsActiveProperty);
                         // Anchors whose GetUnit() is null are dropped. Each kept anchor is paired with
@@ -224,12 +224,12 @@ internal sealed class RegionProfile : StructuralMember
         return IsValidated || points.Count < 3;
     }
 
-    internal dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd GetCategory()
+    internal ElementGroupCalcer GetCategory()
     {
         return category;
     }
 
-    internal void SetCategory(dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd value)
+    internal void SetCategory(ElementGroupCalcer value)
     {
         category = value;
     }

@@ -5,11 +5,11 @@ using BuildingDB.DB;
 using Dialogs;
 
 [Serializable]
-internal sealed class RowExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class RowExporter : ValueSourceBase
 {
     internal RowExporter(
-      dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner,
-      dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key)
+      CalcerNode owner,
+      CalcerKey key)
       : base(owner, key, false, StringDecoder.GetString(994725065))
     {
     }
@@ -57,7 +57,7 @@ internal sealed class RowExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZ
             rows = new List<IEnumerable<(string, object[])>>();
             return true;
         }
-        dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd shape = (dynamic) shapeValue;
+        CalculatedColumn shape = (dynamic) shapeValue;
         object spacingValue;
         if (!host.TryGetValue2(EntityRecord.Spacing, out spacingValue))
         {
@@ -177,16 +177,16 @@ internal sealed class RowExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZ
         string caseTypeText = string.Empty;
         switch (config.dje_zYK9FZF4R_ejd)
         {
-            case dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.APTL:
+            case SectionKind.APTL:
                 caseTypeText = StringDecoder.GetString(994636362);
                 break;
-            case dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.aptm:
+            case SectionKind.aptm:
                 caseTypeText = StringDecoder.GetString(994636362);
                 break;
-            case dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.atpm:
+            case SectionKind.atpm:
                 caseTypeText = StringDecoder.GetString(994660177);
                 break;
-            case dje_zJZY6UEZPALC2YPFZEBY4F4UH677ZNTG7WNUR8VX6_ejd.byu:
+            case SectionKind.byu:
                 caseTypeText = StringDecoder.GetString(994659474);
                 break;
         }

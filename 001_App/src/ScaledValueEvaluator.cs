@@ -7,11 +7,11 @@ using System.Runtime.CompilerServices;
 using Microsoft.CSharp.RuntimeBinder;
 
 [Serializable]
-internal sealed class ScaledValueEvaluator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class ScaledValueEvaluator : ValueSourceBase
 {
     private DeckSolidSection deckSection;
 
-    internal ScaledValueEvaluator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd context, DeckSolidSection section)
+    internal ScaledValueEvaluator(CalcerNode parent, CalcerKey context, DeckSolidSection section)
         : base(parent, context, false, StringDecoder.GetString(994725065))
     {
         deckSection = section;

@@ -9,19 +9,19 @@ using System.Windows;
 [Serializable]
 internal sealed class ScaledValueRow : CalcerBase
 {
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Style = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994725578)), StringDecoder.GetString(994796004), StringDecoder.GetString(994784327), StringDecoder.GetString(994725108), null), typeof(TileStyle), null, false, false);
+	internal static readonly CalcerKey Style = new CalcerKey(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994725578)), StringDecoder.GetString(994796004), StringDecoder.GetString(994784327), StringDecoder.GetString(994725108), null), typeof(TileStyle), null, false, false);
 
 	internal static readonly TypedValueNode CurrentValue = new TypedValueNode(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994725631)), StringDecoder.GetString(994810866), StringDecoder.GetString(994749112), StringDecoder.GetString(994725108), null), AnnotationToolCommand.Standard, null, null);
 
 	internal static readonly TypedValueNode NominalValue = new TypedValueNode(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994725520)), StringDecoder.GetString(994738650), StringDecoder.GetString(994726213), StringDecoder.GetString(994725108), null), AnnotationToolCommand.Standard2, null, null);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Mode = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726264)), StringDecoder.GetString(994726189), StringDecoder.GetString(994726176), StringDecoder.GetString(994725108), null), typeof(string), null, false, false);
+	internal static readonly CalcerKey Mode = new CalcerKey(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726264)), StringDecoder.GetString(994726189), StringDecoder.GetString(994726176), StringDecoder.GetString(994725108), null), typeof(string), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Index = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726341)), StringDecoder.GetString(994726398), StringDecoder.GetString(994726386), StringDecoder.GetString(994725108), null), typeof(int), null, false, false);
+	internal static readonly CalcerKey Index = new CalcerKey(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726341)), StringDecoder.GetString(994726398), StringDecoder.GetString(994726386), StringDecoder.GetString(994725108), null), typeof(int), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Label = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726301)), StringDecoder.GetString(994820125), StringDecoder.GetString(994820143), StringDecoder.GetString(994725108), null), typeof(string), null, false, false);
+	internal static readonly CalcerKey Label = new CalcerKey(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726301)), StringDecoder.GetString(994820125), StringDecoder.GetString(994820143), StringDecoder.GetString(994725108), null), typeof(string), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Display = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726326)), StringDecoder.GetString(994725995), StringDecoder.GetString(994726004), StringDecoder.GetString(994725108), null), typeof(string), null, false, false);
+	internal static readonly CalcerKey Display = new CalcerKey(typeof(ScaledValueRow), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994726326)), StringDecoder.GetString(994725995), StringDecoder.GetString(994726004), StringDecoder.GetString(994725108), null), typeof(string), null, false, false);
 
 	protected readonly SortableRow host;
 
@@ -31,7 +31,7 @@ internal sealed class ScaledValueRow : CalcerBase
 	/// Union puts the command's key host first and drops duplicate hosts before they reach the
 	/// base.
 	/// </summary>
-	internal ScaledValueRow(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, SortableRow row, TileStyle style, double value, params Dialogs.ICalcerHost[] hosts) : base(owner, command, Enumerable.ToArray<Dialogs.ICalcerHost>(Enumerable.Union<Dialogs.ICalcerHost>(new Dialogs.ICalcerHost[]
+	internal ScaledValueRow(CalcerNode owner, AnnotationToolCommand command, SortableRow row, TileStyle style, double value, params Dialogs.ICalcerHost[] hosts) : base(owner, command, Enumerable.ToArray<Dialogs.ICalcerHost>(Enumerable.Union<Dialogs.ICalcerHost>(new Dialogs.ICalcerHost[]
 	{
 		command.GetKey06()
 	}, hosts)))

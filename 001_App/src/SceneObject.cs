@@ -28,33 +28,33 @@ internal abstract partial class SceneObject : CalcerBase
 	[NonSerialized]
 	internal Dictionary<string, ReportExportBase> ReportExporters = new Dictionary<string, ReportExportBase>();
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd PrimaryKeyProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994669725)), StringDecoder.GetString(994797601), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(NamedItem4), null, false, false);
+	internal static readonly CalcerKey PrimaryKeyProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994669725)), StringDecoder.GetString(994797601), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(NamedItem4), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd SecondaryKeyProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670401)), StringDecoder.GetString(994670458), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(FinalState), null, false, false);
+	internal static readonly CalcerKey SecondaryKeyProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670401)), StringDecoder.GetString(994670458), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(FinalState), null, false, false);
 
 	/// <summary>
 	/// This is the only property declared with IList as its type and with both trailing flags true.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ChildrenProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670347)), StringDecoder.GetString(994786436), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(IList), null, true, true);
+	internal static readonly CalcerKey ChildrenProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670347)), StringDecoder.GetString(994786436), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(IList), null, true, true);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ParentProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670396)), StringDecoder.GetString(994670545), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd), null, false, false);
+	internal static readonly CalcerKey ParentProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670396)), StringDecoder.GetString(994670545), string.Empty, StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(ItemCalcer), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd VisibleProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670561)), StringDecoder.GetString(994670490), StringDecoder.GetString(994670502), StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
+	internal static readonly CalcerKey VisibleProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670561)), StringDecoder.GetString(994670490), StringDecoder.GetString(994670502), StringDecoder.GetString(994669750), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd CountProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670159)), StringDecoder.GetString(994735499), string.Empty, StringDecoder.GetString(994670176), default((bool, byte, byte, byte, byte)?)), typeof(dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd), null, false, false);
+	internal static readonly CalcerKey CountProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670159)), StringDecoder.GetString(994735499), string.Empty, StringDecoder.GetString(994670176), default((bool, byte, byte, byte, byte)?)), typeof(ItemCalcer), null, false, false);
 
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsEditableProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670089)), StringDecoder.GetString(994670114), StringDecoder.GetString(994670278), StringDecoder.GetString(994670176), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
+	internal static readonly CalcerKey IsEditableProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670089)), StringDecoder.GetString(994670114), StringDecoder.GetString(994670278), StringDecoder.GetString(994670176), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
 
 	/// <summary>
 	/// The same resource key string is used as for IsEditableProperty.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd IsDirtyProperty = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670089)), StringDecoder.GetString(994670215), StringDecoder.GetString(994670251), StringDecoder.GetString(994670176), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
+	internal static readonly CalcerKey IsDirtyProperty = new CalcerKey(typeof(SceneObject), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994670089)), StringDecoder.GetString(994670215), StringDecoder.GetString(994670251), StringDecoder.GetString(994670176), default((bool, byte, byte, byte, byte)?)), typeof(bool), null, false, false);
 
 	/// <summary>
 	/// Every host in x is passed to the base together with the element's GetKey04 host. Union drops
 	/// duplicates, so that host is never listed twice even when the caller passes it too.
 	/// </summary>
-	internal SceneObject(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, bool e, BuildingElement i, dje_zQ9USE23HVKE3Z4D2TL4GD_ejd m, bool p = true, bool r = true, bool s = false, params Dialogs.ICalcerHost[] x)
+	internal SceneObject(CalcerNode b, bool e, BuildingElement i, CalcerContext m, bool p = true, bool r = true, bool s = false, params Dialogs.ICalcerHost[] x)
 		: base(b, i.aqox(), x.Union(new Dialogs.ICalcerHost[] { i.aqox().GetKey04() }).ToArray())
 	{
 		compactMode = s;
@@ -80,7 +80,7 @@ internal abstract partial class SceneObject : CalcerBase
 		keys = new CalcerKeys2(this, atfd());
 		keys.SetCalcerLiteral(AnnotationToolCommand.agps, true, this);
 		// Children always start as a one-item array holding the element's third entity.
-		SetCalcerLiteral(ChildrenProperty, false, new dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd[] { aqox().GetThirdEntity() });
+		SetCalcerLiteral(ChildrenProperty, false, new MaterialGroup[] { aqox().GetThirdEntity() });
 		_ = new ConditionRule(atkg(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
 		_ = new TextBinder(atkg(CalcerBase.aqow, false), CalcerBase.aqow, this);
 		// Registration in the element's source table comes last, so the table only ever receives
@@ -101,7 +101,7 @@ internal abstract partial class SceneObject : CalcerBase
 	internal override void AppendChild(BuildOptions b)
 	{
 		base.AppendChild(b);
-		List<dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd> list;
+		List<MaterialGroup> list;
 		IList children = atkl(ChildrenProperty);
 		// Nothing happens when the third entity is already a child, so repeated calls add no
 		// duplicate and skip atjw.
@@ -109,8 +109,8 @@ internal abstract partial class SceneObject : CalcerBase
 		{
 			// The children are copied into a new array and set again instead of changing the
 			// stored list in place.
-			list = new List<dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd>();
-			foreach (dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd item in children)
+			list = new List<MaterialGroup>();
+			foreach (MaterialGroup item in children)
 			{
 				list.Add(item);
 			}
@@ -237,8 +237,8 @@ internal abstract partial class SceneObject : CalcerBase
 			// Children are always copied, even when empty, into a new array so that source and
 			// target do not share one list.
 			IList children = atkl(ChildrenProperty);
-			List<dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd> obj4 = new List<dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd>();
-			foreach (dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd item in children)
+			List<MaterialGroup> obj4 = new List<MaterialGroup>();
+			foreach (MaterialGroup item in children)
 			{
 				obj4.Add(item);
 			}
@@ -268,9 +268,9 @@ internal abstract partial class SceneObject : CalcerBase
 		return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
-	internal CalcItem<dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd> CreateParentLink()
+	internal CalcItem<ItemCalcer> CreateParentLink()
 	{
-		return CalcItem<dje_zZCWK22TESQXQAJLKW97NVGUXX77AFTFL8TRG2XH5AHLDASK4RYQ42_ejd>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, aqox().ahbs(), ColumnMode.Name, false, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, aqox().ahbs(), ColumnMode.Name, false, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<ItemCalcer> CreateCountLink()
@@ -295,11 +295,11 @@ internal abstract partial class SceneObject : CalcerBase
 		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, aqox().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
-	internal CalcItem<dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd> CreateChildrenLink()
+	internal CalcItem<MaterialGroup> CreateChildrenLink()
 	{
 		// This is the only link created with a leading true, matching the list-typed
 		// ChildrenProperty.
-		return CalcItem<dje_zW6567EDPH6RV939THX3BW23PC2LQ_ejd>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, aqox().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
+		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, aqox().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal bool IsCompact()

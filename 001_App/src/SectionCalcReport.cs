@@ -143,10 +143,10 @@ internal sealed class SectionCalcReport
         // Both stiffness values are converted through the builder for this material before the
         // ratio is taken.
         double stiffnessA =
-            builder.ApplyConversions(material, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ConvertedValue.ElasticModulus });
+            builder.ApplyConversions(material, new CalcerKey[] { ConvertedValue.ElasticModulus });
 
         double stiffnessB =
-            builder.ApplyConversions(material, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { Dimension.aksh });
+            builder.ApplyConversions(material, new CalcerKey[] { Dimension.aksh });
 
         // sqrt(5/6) ≈ 0.9129, passed on to aupt as the shear factor.
         double shearFactor = Math.Sqrt(5.0 / 6.0);
@@ -158,7 +158,7 @@ internal sealed class SectionCalcReport
         IEnumerable<NamedItem2> properties =
             builder.ApplyConversions(
                 element,
-                new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { NamedItem3.DesignSectionKey }
+                new CalcerKey[] { NamedItem3.DesignSectionKey }
             ) as IEnumerable<NamedItem2>;
 
         double top =
@@ -376,7 +376,7 @@ internal sealed class SectionCalcReport
         BraceCommand brace = element as BraceCommand;
         if (brace != null)
         {
-            object braceCount = builder.ApplyConversions(element, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Count2 });
+            object braceCount = builder.ApplyConversions(element, new CalcerKey[] { BraceCommand.Count2 });
             // The count must come back as a double exactly equal to 1.0. Any other type or value
             // falls through to the span check.
             if (braceCount is double count)
@@ -417,13 +417,13 @@ internal sealed class SectionCalcReport
 
         if (!singleSpan && element is BindingSiteCache)
         {
-            object spanFlag = builder.ApplyConversions(element, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BindingSiteCache.akon });
+            object spanFlag = builder.ApplyConversions(element, new CalcerKey[] { BindingSiteCache.akon });
             singleSpan = spanFlag is double flagValue && flagValue == 1.0;
         }
 
         if (!singleSpan && element is BraceCommand)
         {
-            object spanCount = builder.ApplyConversions(element, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Count2 });
+            object spanCount = builder.ApplyConversions(element, new CalcerKey[] { BraceCommand.Count2 });
             singleSpan = spanCount is double countValue && countValue == 1.0;
         }
 
@@ -606,12 +606,12 @@ internal sealed class SectionCalcReport
             {
                 if (isBraced)
                 {
-                    double braceHeight = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.HeightKey });
-                    double stepY = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Depth });
-                    double braceWidth = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.WidthKey });
-                    double braceGap = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Gap });
-                    double braceSpacing = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Spacing });
-                    double braceMargin = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BraceCommand.Margin });
+                    double braceHeight = builder.ApplyConversions(item, new CalcerKey[] { BraceCommand.HeightKey });
+                    double stepY = builder.ApplyConversions(item, new CalcerKey[] { BraceCommand.Depth });
+                    double braceWidth = builder.ApplyConversions(item, new CalcerKey[] { BraceCommand.WidthKey });
+                    double braceGap = builder.ApplyConversions(item, new CalcerKey[] { BraceCommand.Gap });
+                    double braceSpacing = builder.ApplyConversions(item, new CalcerKey[] { BraceCommand.Spacing });
+                    double braceMargin = builder.ApplyConversions(item, new CalcerKey[] { BraceCommand.Margin });
 
                     // The centroid value is shared between the two brace legs in proportion to
                     // width × gap and spacing × margin. Each share is then spread over its own

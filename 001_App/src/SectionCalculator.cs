@@ -57,7 +57,7 @@ internal sealed class SectionCalculator
         IEnumerable<RegionBuilder> loadCases, RegionBuilder2 converter)
     {
         Handle curveOptions = converter.ApplyConversions(converter.GetSource().GetMaskSet(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ResultOption.Density });
+            new CalcerKey[] { ResultOption.Density });
         LoadCases = loadCases;
         // For a single load case, each label keeps the source value nearest to the load point.
         if (LoadCases.Count() == 1 && converter != null && converter.GetSource().agpn != null)
@@ -72,7 +72,7 @@ internal sealed class SectionCalculator
                 ValuesByLabel[x] = y.Item2;
         unitConverter = converter;
         unitFactor = converter.ApplyConversions(converter.GetSource().GetMaskSet(),
-            new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ResultOption.Opacity });
+            new CalcerKey[] { ResultOption.Opacity });
         Footprint = LoadCases.First().SharedState;
         if (LoadCases.Count() == 1)
         {
@@ -135,7 +135,7 @@ internal sealed class SectionCalculator
             OuterRegion = AnnotationToolCommand.CreateRegion(sw, 0.1, false, true, false);
             double k, sumY, sumX;
             double boxMinY = 0, boxMinX = 0, boxMaxY = 0, boxMaxX = 0;
-            dje_z5TQGB5AB3APYE3BXMQ7L78QE6TD5YDC3JW_ejd.ComputeContourMoments(
+            SectionPropertiesCalcer.ComputeContourMoments(
                 GeometryHelper.SampleOutlinePoints(OuterRegion.QuickOffset(0, 0)[0], 30, 30),
                 out k, out sumY, out sumX, ref boxMinY, ref boxMinX, ref boxMaxY, ref boxMaxX);
             // A clockwise polygon yields a negative area. Flipping all three values keeps the

@@ -12,11 +12,11 @@ internal sealed class SectionEdge : CalcerBase
     internal static readonly CalcerKey ValueKey = CalcerKey.Framework(typeof(SectionEdge), "Value", typeof(double));
 
     private readonly CalcerBase region;
-    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd start;
-    private readonly dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd end;
+    private readonly PlacementCalcer start;
+    private readonly PlacementCalcer end;
     private readonly int index;
 
-    internal SectionEdge(CalcerNode owner, AnnotationToolCommand command, CalcerBase region, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd start, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd end, int index, double value, params ICalcerHost[] hosts) : base(owner, command, hosts)
+    internal SectionEdge(CalcerNode owner, AnnotationToolCommand command, CalcerBase region, PlacementCalcer start, PlacementCalcer end, int index, double value, params ICalcerHost[] hosts) : base(owner, command, hosts)
     {
         this.region = region;
         this.start = start;
@@ -26,9 +26,9 @@ internal sealed class SectionEdge : CalcerBase
         SetCalcerLiteral(ValueKey, false, value);
     }
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetStart() => start;
+    internal PlacementCalcer GetStart() => start;
 
-    internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetEnd() => end;
+    internal PlacementCalcer GetEnd() => end;
 
     internal int GetIndex() => index;
 

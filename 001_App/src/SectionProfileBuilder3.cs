@@ -12,7 +12,7 @@ using Dialogs;
 /// </summary>
 [Serializable]
 internal sealed class SectionProfileBuilder3 :
-    dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+    ValueSourceBase
 {
 
 /// <summary>
@@ -20,7 +20,7 @@ internal sealed class SectionProfileBuilder3 :
 /// </summary>
 protected readonly BeamSpanCommand dimensions;
 
-internal SectionProfileBuilder3(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key,
+internal SectionProfileBuilder3(CalcerNode parent, CalcerKey key,
 BeamSpanCommand command) :
 base(parent, key, false, StringDecoder.GetString(994725065))
 {
@@ -103,7 +103,7 @@ specs.Add((IBeamSpec)new SegmentDimension(
 new Point3D(-width / 2d + webThickness / 2d, height / 2d - flangeThickness / 2d),
 new Point3D(width / 2d - webThickness / 2d, height / 2d - flangeThickness / 2d),
 flangeThickness, kind, null, false));
-(SectionCallSites.InvokeWebArcTop ?? (SectionCallSites.InvokeWebArcTop = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055479), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
+(SectionCallSites.InvokeWebArcTop ?? (SectionCallSites.InvokeWebArcTop = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055479), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -113,7 +113,7 @@ Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
 })))).Target(SectionCallSites.InvokeWebArcTop, this, source, specs, dimensions.PrimaryChild, dimensions.FirstVertices, (height / 2d), (Math.PI / 2d), kindValue);
-(SectionCallSites.InvokeWebArcBottom ?? (SectionCallSites.InvokeWebArcBottom = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055368), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
+(SectionCallSites.InvokeWebArcBottom ?? (SectionCallSites.InvokeWebArcBottom = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055368), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -123,7 +123,7 @@ Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
 })))).Target(SectionCallSites.InvokeWebArcBottom, this, source, specs, dimensions.PrimaryChild, dimensions.FirstVertices, (height / 2d), (-Math.PI / 2d), kindValue);
-(SectionCallSites.InvokeFlangeArcRight ?? (SectionCallSites.InvokeFlangeArcRight = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055389), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
+(SectionCallSites.InvokeFlangeArcRight ?? (SectionCallSites.InvokeFlangeArcRight = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055389), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -133,7 +133,7 @@ Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null),
 })))).Target(SectionCallSites.InvokeFlangeArcRight, this, source, specs, dimensions.SecondaryChild, dimensions.SecondVertices, (width / 2d), 0d, kindValue);
-(SectionCallSites.InvokeFlangeArcLeft ?? (SectionCallSites.InvokeFlangeArcLeft = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055382), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
+(SectionCallSites.InvokeFlangeArcLeft ?? (SectionCallSites.InvokeFlangeArcLeft = CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.InvokeSimpleName | CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995055382), null, typeof(SectionProfileBuilder3), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] {
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null),
@@ -153,7 +153,7 @@ return success;
 /// Appends the pieces for one side. Descriptor pieces come first, then the extra pieces, laid end
 /// to end outward from offset and turned by angle.
 /// </summary>
-private void aolg(ICalcerHost host, List<IBeamSpec> specs, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd descriptors,
+private void aolg(ICalcerHost host, List<IBeamSpec> specs, ElementListCalcer descriptors,
 (double, double)[] extraPieces, double offset, double angle, OperatorKind kind)
 {
 double position = 0.0;
@@ -215,9 +215,9 @@ public static CallSite<Func<CallSite, object, double>> HeightConverter;
 public static CallSite<Func<CallSite, object, double>> WidthConverter;
 public static CallSite<Func<CallSite, object, double>> WebThicknessConverter;
 public static CallSite<Func<CallSite, object, double>> FlangeThicknessConverter;
-public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>> InvokeWebArcTop;
-public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>> InvokeWebArcBottom;
-public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>> InvokeFlangeArcRight;
-public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd, ValueTuple<double, double>[], double, double, object>> InvokeFlangeArcLeft;
+public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>> InvokeWebArcTop;
+public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>> InvokeWebArcBottom;
+public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>> InvokeFlangeArcRight;
+public static CallSite<Action<CallSite, SectionProfileBuilder3, ICalcerHost, List<IBeamSpec>, ElementListCalcer, ValueTuple<double, double>[], double, double, object>> InvokeFlangeArcLeft;
 }
 }

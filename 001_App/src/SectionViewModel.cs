@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class SectionViewModel : ItemBase
 {
-    internal dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd SectionData;
+    internal ElementGroupCalcer SectionData;
     internal BoolOption BoolTypeData;
 
     internal SectionViewModel(Contour contour, BuildingLevel level) : base(true, true)
@@ -11,7 +11,7 @@ internal sealed class SectionViewModel : ItemBase
         SectionData = contour;
         BoolTypeData = new BoolOption(BoolKind.None);
     }
-    public dje_zYB453G25Z343X4VFQPMVUEYGS8DS53NSCRRMAH9B_ejd Section
+    public ElementGroupCalcer Section
     {
         get
         {

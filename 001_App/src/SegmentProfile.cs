@@ -54,7 +54,7 @@ internal sealed class SegmentProfile : StructuralMember
                 side = -1d;
             }
             this.Profile = new List<(Point3D, Point3D, int)>();
-            foreach (dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd key in definition.GetChildObjects())
+            foreach (PlacementCalcer key in definition.GetChildObjects())
             {
                 points.Add(analysis.CurrentStates[key]);
                 WeightedPoints.Add((points.Last().Position, key));

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 [Serializable]
 internal sealed class SeriesPairCalculator
-    : dje_zEUE28H2GPRFMS8JEVBXSV6CLQU24YG4ZGX5J6ELB_ejd
+    : ValueCalcer
 {
     /// <summary>
     /// A placement read from raw coordinates (no grid system): x and y are stored under akht and akhu.
@@ -14,8 +14,8 @@ internal sealed class SeriesPairCalculator
     internal SeriesPairCalculator(CalcerNode holder, AnnotationToolCommand command, double x, double y, params CalcerInterop.ICalcerHost[] hosts)
         : base(holder, command, string.Empty, null, hosts)
     {
-        SetCalcerLiteral(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht, false, x);
-        SetCalcerLiteral(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu, false, y);
+        SetCalcerLiteral(ColumnDrawingBase.akht, false, x);
+        SetCalcerLiteral(ColumnDrawingBase.akhu, false, y);
     }
 
     protected override void FillValues(
@@ -35,8 +35,8 @@ internal sealed class SeriesPairCalculator
     internal DoublePropertyItem CreateFirstSeries()
     {
         return DoublePropertyItem.GetOrCreate(
-            dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht,
-            dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht,
+            ColumnDrawingBase.akht,
+            ColumnDrawingBase.akht,
             this,
             false,
             true,
@@ -58,8 +58,8 @@ internal sealed class SeriesPairCalculator
     internal DoublePropertyItem CreateSecondSeries()
     {
         return DoublePropertyItem.GetOrCreate(
-            dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu,
-            dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu,
+            ColumnDrawingBase.akhu,
+            ColumnDrawingBase.akhu,
             this,
             false,
             true,
@@ -87,10 +87,10 @@ internal sealed class SeriesPairCalculator
     )
     {
         object firstValue = new ValuePair(host, this).atoq(
-            dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht
+            ColumnDrawingBase.akht
         );
         object secondValue = new ValuePair(host, this).atoq(
-            dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu
+            ColumnDrawingBase.akhu
         );
         // Both values must be doubles to be returned, so a null or non-double result from atoq for
         // either key falls through to the zero pair.
@@ -117,22 +117,22 @@ internal sealed class SeriesPairCalculator
         // it; otherwise that result stays zero.
         if (
             CreateCalcerRef(
-                dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht
+                ColumnDrawingBase.akht
             ) == null
         )
         {
             first = atkl(
-                dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akht
+                ColumnDrawingBase.akht
             );
         }
         if (
             CreateCalcerRef(
-                dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu
+                ColumnDrawingBase.akhu
             ) == null
         )
         {
             second = atkl(
-                dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhu
+                ColumnDrawingBase.akhu
             );
         }
         return (first, second);

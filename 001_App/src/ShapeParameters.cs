@@ -16,7 +16,7 @@ internal sealed class ShapeParameters : EvaluatorBase
     /// Sets the defaults for every editable value and attaches the four calculators to their named
     /// items. The left clearance defaults to 15 and the right one to 0.
     /// </summary>
-    internal ShapeParameters(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name, Dimension dimension) : 
+    internal ShapeParameters(CalcerNode owner, AnnotationToolCommand command, string name, Dimension dimension) : 
             base(owner, command, name, dimension, false)
     {
         this.SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(995043557));
@@ -45,15 +45,15 @@ internal sealed class ShapeParameters : EvaluatorBase
     internal static readonly TypedValueNode ClearanceLeft = new TypedValueNode(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995044309)), StringDecoder.GetString(995044238), string.Empty, StringDecoder.GetString(995043557), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode ClearanceRight = new TypedValueNode(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995044249)), StringDecoder.GetString(995044274), string.Empty, StringDecoder.GetString(995043557), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode Spacing = new TypedValueNode(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995043933)), StringDecoder.GetString(994815396), string.Empty, StringDecoder.GetString(995043557), null), AnnotationToolCommand.Literal, null, null);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd EnableAutoSpacing = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995043958)), StringDecoder.GetString(995043883), string.Empty, StringDecoder.GetString(995043557), null), typeof(bool), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd ShowDetails = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995043893)), StringDecoder.GetString(995044078), string.Empty, StringDecoder.GetString(995043557), null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey EnableAutoSpacing = new CalcerKey(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995043958)), StringDecoder.GetString(995043883), string.Empty, StringDecoder.GetString(995043557), null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey ShowDetails = new CalcerKey(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995043893)), StringDecoder.GetString(995044078), string.Empty, StringDecoder.GetString(995043557), null), typeof(bool), null, false, false);
     /// <summary>
     /// Mode, Tolerance and Offset get no default here and no editor row. They are read by
     /// PointCalculator from the host.
     /// </summary>
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Mode = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995044088)), StringDecoder.GetString(995042094), string.Empty, string.Empty, null), typeof(int), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Tolerance = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995044013)), StringDecoder.GetString(994611067), string.Empty, string.Empty, null), typeof(double), null, false, false);
-    internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Offset = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995044678)), StringDecoder.GetString(994610978), string.Empty, string.Empty, null), typeof(double), null, false, false);
+    internal static readonly CalcerKey Mode = new CalcerKey(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995044088)), StringDecoder.GetString(995042094), string.Empty, string.Empty, null), typeof(int), null, false, false);
+    internal static readonly CalcerKey Tolerance = new CalcerKey(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995044013)), StringDecoder.GetString(994611067), string.Empty, string.Empty, null), typeof(double), null, false, false);
+    internal static readonly CalcerKey Offset = new CalcerKey(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995044678)), StringDecoder.GetString(994610978), string.Empty, string.Empty, null), typeof(double), null, false, false);
 
     /// <summary>
     /// Converts span, clearance and load, then returns the zone chosen by SelectZone together with
@@ -61,9 +61,9 @@ internal sealed class ShapeParameters : EvaluatorBase
     /// </summary>
     internal override ValueTuple<ItemKind2, double, double> ResolveZoneFactors(RegionBuilder2 builder, DesignOption option, double value)
     {
-        double span = builder.ApplyConversions(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { SpanLimit });
-        double clearance = builder.ApplyConversions(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { MinClearance });
-        double load = builder.ApplyConversions(this, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { LoadFactor });
+        double span = builder.ApplyConversions(this, new CalcerKey[] { SpanLimit });
+        double clearance = builder.ApplyConversions(this, new CalcerKey[] { MinClearance });
+        double load = builder.ApplyConversions(this, new CalcerKey[] { LoadFactor });
         // The governing ratio is the larger of clearance and span, each divided by load. With the
         // defaults (span 30, clearance 15, load 1) it is max(15, 30) = 30. A load of zero gives
         // infinity, or NaN when the numerator is also zero, because double division does not
@@ -73,7 +73,7 @@ internal sealed class ShapeParameters : EvaluatorBase
         double secondRatio = ratio;
         // Fixed factor sqrt(5/6), about 0.9129, passed to zone selection with the rectangle shape.
         double factor = Math.Sqrt(5.0 / 6.0);
-        return new ValueTuple<ItemKind2, double, double>(NamedItem3.SelectZone(SectionShape.Rectangle, option, ratio, secondRatio, factor, value, this.ComputeMaxRatio(builder, Array.Empty<dje_z35NF6ZQTM4FT8RWMVZZMR25KLETBKE9DEA_ejd>())), ratio, secondRatio);
+        return new ValueTuple<ItemKind2, double, double>(NamedItem3.SelectZone(SectionShape.Rectangle, option, ratio, secondRatio, factor, value, this.ComputeMaxRatio(builder, Array.Empty<ElementListCalcer>())), ratio, secondRatio);
     }
 
     internal override void Validate(BuildOptions options)
@@ -211,12 +211,12 @@ internal sealed class ShapeParameters : EvaluatorBase
     }
 
     [Serializable]
-    internal sealed class PointCalculator : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+    internal sealed class PointCalculator : ValueSourceBase
     {
         /// <summary>
         /// Binds the point calculation to the node passed in by the owner.
         /// </summary>
-        internal PointCalculator(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd node) : 
+        internal PointCalculator(CalcerNode owner, CalcerKey node) : 
                 base(owner, node, false, StringDecoder.GetString(994725065))
         {
         }

@@ -7,8 +7,7 @@ global using EntityDescriptor = SeriesSource;
 // The inner layout of a PlacementCalcer (its layoutHolder item, base of SeriesPairCalculator): PlacementCalcer calls
 // GetOwner(), ComputeBounds(frame, host), GetDefaultBounds() and atkb() on it, which is ValueCalcer's set.
 // The value of ArgSet.ScaleProperty (declared typeof(OrientationResult)), read by RegionProfile and BlendedSurfaceBuilder.
-global using dje_zML6LFAEJGRW9XZZES9GLT5HK6UR84BN2Z7BK82ED_ejd = OrientationResult;
-// The measure set a sensitivity report holds: FourthRowBinding and dje_Ot8GF... take it from report.GetRiskFactor(),
+// The measure set a sensitivity report holds: FourthRowBinding and ScalarValueReader take it from report.GetRiskFactor(),
 // which returns the MeasureSetBase in its RiskCell.
 // The command's processors (Processors, sorted by dependency) and a level's linked group (BuildingLevel.DynamicOperand):
 // GroupCalcerBase has their passes (DependsOn(other), RefreshChildren(), LayoutRegions(builder), ApplyExtras(options)),

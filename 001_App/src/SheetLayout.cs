@@ -14,7 +14,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// The title cell holds a ColumnSection2 value and uses resource group 11, like VisibleCell.
 	/// The numeric cells use TypedValueNode with Standard2 and group 12.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd TitleCell = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SheetLayout), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994684213)), StringDecoder.GetString(994682277), string.Empty, StringDecoder.GetString(994684398), default(System.Nullable<(bool, byte, byte, byte, byte)>)), typeof(ColumnSection2), null, false, false);
+	internal static readonly CalcerKey TitleCell = new CalcerKey(typeof(SheetLayout), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994684213)), StringDecoder.GetString(994682277), string.Empty, StringDecoder.GetString(994684398), default(System.Nullable<(bool, byte, byte, byte, byte)>)), typeof(ColumnSection2), null, false, false);
 
 	internal static readonly TypedValueNode WidthCell = new TypedValueNode(typeof(SheetLayout), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994684317)), StringDecoder.GetString(994694052), string.Empty, StringDecoder.GetString(994684398), default(System.Nullable<(bool, byte, byte, byte, byte)>)), AnnotationToolCommand.Standard2, null, null);
 
@@ -41,13 +41,13 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// <summary>
 	/// This is the only bool-typed cell, and the only one whose fourth descriptor string is empty.
 	/// </summary>
-	internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd VisibleCell = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(SheetLayout), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994685292)), StringDecoder.GetString(994683223), string.Empty, string.Empty, default(System.Nullable<(bool, byte, byte, byte, byte)>)), typeof(bool), null, false, false);
+	internal static readonly CalcerKey VisibleCell = new CalcerKey(typeof(SheetLayout), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994685292)), StringDecoder.GetString(994683223), string.Empty, string.Empty, default(System.Nullable<(bool, byte, byte, byte, byte)>)), typeof(bool), null, false, false);
 
 	/// <summary>
 	/// p decides whether defaults are seeded here. When it is false, no cell receives a literal in
 	/// this constructor. r goes straight to the base.
 	/// </summary>
-	internal SheetLayout(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, AnnotationToolCommand e, string i, DesignCodeKind m, bool p, params ICalcerHost[] r)
+	internal SheetLayout(CalcerNode b, AnnotationToolCommand e, string i, DesignCodeKind m, bool p, params ICalcerHost[] r)
 		: base(b, e, i, m, r)
 	{
 		new ETABS_Integration.Model.ETABS_Object.Data.Files.EtabsVersionValidator(atkg(CommandDescriptor.agbn, false), CommandDescriptor.agbn);

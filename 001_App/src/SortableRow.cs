@@ -14,7 +14,7 @@ internal sealed partial class SortableRow : CalcerBase {
   private string caption;
   private bool descending;
 
-  internal SortableRow(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string tag, string caption, bool descending, params Dialogs.ICalcerHost[] hosts)
+  internal SortableRow(CalcerNode owner, AnnotationToolCommand command, string tag, string caption, bool descending, params Dialogs.ICalcerHost[] hosts)
     : base(owner, command, new Dialogs.ICalcerHost[] { command.GetKey06() }.Union(hosts).ToArray()) {
     this.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, tag);
     this.tag = tag;

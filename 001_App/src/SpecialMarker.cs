@@ -12,7 +12,7 @@ internal sealed class SpecialMarker : NamedItem3
 {
     internal readonly CalcerList<ValueHolder2> Items;
 
-    internal SpecialMarker(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, AnnotationToolCommand command, string name) : base(owner, command, null, name, false)
+    internal SpecialMarker(CalcerNode owner, AnnotationToolCommand command, string name) : base(owner, command, null, name, false)
     {
         Items = new CalcerList<ValueHolder2>(this, true, GetContext());
     }

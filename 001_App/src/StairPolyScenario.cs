@@ -20,7 +20,7 @@ internal sealed class StairPolyScenario : ToolBase
     internal StairPolyScenario(ToolContext context) : base(context, context.nrt())
     {
         stairParameters = new StairPolyViewModel(null, null, null, null,
-            new ProfileSourceType(default(dje_zHAD59YKKHFBP4KUSLTYEJ4BFK4S4QKGNABS8JEXRY293EKA_ejd)),
+            new ProfileSourceType(default(ProfileSourceKind)),
             new StairPolyOutline(default(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd)),
             null, null, null);
     }
@@ -669,22 +669,22 @@ internal sealed class StairPolyScenario : ToolBase
                                 f.SetCalcerLiteral(RefreshTarget.auwo, false, hf2);
 
                                 hf2.agfi(f.dje_zP3LFLJA5R9Y8U9Z_ejd, fob());
-                                var m3 = (dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd)f.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv();
+                                var m3 = (SegmentOffsetRule)f.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv();
                                 switch (stairParameters.QuickCase.dje_zG82KLH98K53PM6A_ejd)
                                 {
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Stair:
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anxn, false, true);
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anxq, false, true);
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anxr, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxn, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxq, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxr, false, true);
                                         break;
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Slope:
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anyc, false, true);
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anyd, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anyc, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anyd, false, true);
                                         break;
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.SplitStair:
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anxw, false, true);
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anxx, false, true);
-                                        m3.SetCalcerLiteral(dje_zEQVGRZF7RTVYQ7FZAB8XKA6J2PA7X95VHQB2AY3Y_ejd.anxn, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxw, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxx, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxn, false, true);
                                         break;
                                     default:
                                         break;
@@ -752,10 +752,10 @@ internal sealed class StairPolyScenario : ToolBase
 
         foreach (var item in levels)
         {
-            CalcConvertedValue valu = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BuildingLevel.DynamicFlagKey });
-            double m = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BuildingLevel.DynamicValue });
-            double pp = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BuildingLevel.apfr });
-            dje_z98GA64XD4P97USKDPWRVEG3BH5EMELDYH3_ejd hg = builder.ApplyConversions(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { BuildingLevel.DynamicOperand });
+            CalcConvertedValue valu = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicFlagKey });
+            double m = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicValue });
+            double pp = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.apfr });
+            GroupCalcerBase hg = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicOperand });
 
             if (hg == null && valu.dje_z64TXFUC5KNMVJSA_ejd == levelSelection)
             {

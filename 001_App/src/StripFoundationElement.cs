@@ -13,7 +13,7 @@ internal sealed class StripFoundationElement : FoundationElement
     internal static readonly CalcerKey SectionKey = CalcerKey.Framework(typeof(StripFoundationElement), "Section", typeof(Contour));
     internal static readonly CalcerKey LayerKey = CalcerKey.Framework(typeof(StripFoundationElement), "Layer", typeof(ElementKind));
 
-    internal readonly List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> Points = new List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>();
+    internal readonly List<PlacementCalcer> Points = new List<PlacementCalcer>();
 
     internal StripFoundationElement(BuildingElement element, Contour section, double width, ElementKind layer, WeightedEntry[] points)
         : base(element.GetOwnedElements(), element, element.GetContext())
@@ -23,7 +23,7 @@ internal sealed class StripFoundationElement : FoundationElement
         SetCalcerLiteral(LayerKey, false, layer);
         foreach (WeightedEntry point in points)
         {
-            Points.Add(new dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd(this, element.GetCommand(), null, point.GetAmount(), point.GetWeight(), point.GetCategory(), point.GetIndex()));
+            Points.Add(new PlacementCalcer(this, element.GetCommand(), null, point.GetAmount(), point.GetWeight(), point.GetCategory(), point.GetIndex()));
         }
     }
 

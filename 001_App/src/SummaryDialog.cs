@@ -8,7 +8,7 @@ using System.Text;
 internal sealed class SummaryDialog : IPathSegment
 {
     internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator> items;
-    internal SummaryDialog(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(parent, command, name, hosts)
+    internal SummaryDialog(CalcerNode parent, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(parent, command, name, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);
         new SummaryDialogCalcer(atkg(IPathSegment.awvk, false), IPathSegment.awvk, this);

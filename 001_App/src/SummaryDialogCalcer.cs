@@ -1,11 +1,11 @@
 using System;
 
 [Serializable]
-internal sealed class SummaryDialogCalcer : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class SummaryDialogCalcer : ValueSourceBase
 {
     private SummaryDialog summaryDialog;
 
-    internal SummaryDialogCalcer(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd context, SummaryDialog dialog)
+    internal SummaryDialogCalcer(CalcerNode owner, CalcerKey context, SummaryDialog dialog)
         : base(owner, context, false, StringDecoder.GetString(994725065))
     {
         summaryDialog = dialog;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using Dialogs;
 
 [Serializable]
-internal sealed class SummaryExporter : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class SummaryExporter : ValueSourceBase
 {
-	internal SummaryExporter(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd b, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd e) : base(b, e, false, StringDecoder.GetString(994725065))
+	internal SummaryExporter(CalcerNode b, CalcerKey e) : base(b, e, false, StringDecoder.GetString(994725065))
 	{
 	}
 

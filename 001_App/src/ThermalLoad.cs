@@ -22,32 +22,32 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
 
         // These values are read once here; the row builders use the stored numbers and fetch only
         // the styles again.
-        this.Notional = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Notional = MBuilding.ukf(portfolio, new CalcerKey[]
         {
             AreaPlot.RotationLoad
         });
 
-        this.Duration = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Duration = MBuilding.ukf(portfolio, new CalcerKey[]
         {
             AreaPlot.ShearYLoad
         });
 
-        this.Convexity = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Convexity = MBuilding.ukf(portfolio, new CalcerKey[]
         {
             AreaPlot.ShearZLoad
         });
 
-        this.Volatility = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Volatility = MBuilding.ukf(portfolio, new CalcerKey[]
         {
             AreaPlot.PrimaryAxialLoad
         });
 
-        this.Drift = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Drift = MBuilding.ukf(portfolio, new CalcerKey[]
         {
             AreaPlot.SecondaryAxialLoad
         });
 
-        this.Rate = MBuilding.ukf(portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+        this.Rate = MBuilding.ukf(portfolio, new CalcerKey[]
         {
             AreaPlot.TertiaryAxialLoad
         });
@@ -95,19 +95,19 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
         {
             List<ProfileItem> list = new List<ProfileItem>();
             array = new ProfileItem[2];
-            TileStyle firstStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle firstStyle = MBuilding.ukf(Portfolio, new CalcerKey[]
             {
                 AreaPlot.FirstNodeRef
             });
-            TileStyle thirdStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle thirdStyle = MBuilding.ukf(Portfolio, new CalcerKey[]
             {
                 AreaPlot.ThirdNodeRef
             });
-            TileStyle fourthStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle fourthStyle = MBuilding.ukf(Portfolio, new CalcerKey[]
             {
                 AreaPlot.FourthNodeRef
             });
-            TileStyle secondStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle secondStyle = MBuilding.ukf(Portfolio, new CalcerKey[]
             {
                 AreaPlot.SecondNodeRef
             });
@@ -137,7 +137,7 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
             // gives 0.5, which rounds to 0, not 1.
             num2 = Math.Round(num2 / num * 0.01, 0);
             list.Add(new CornerSection(index, StringDecoder.GetString(994832087), Rate, -1.0, num2, Color.Green, Volatility, Drift, Rate, Duration, Convexity, firstStyle, secondStyle, thirdStyle, fourthStyle, Notional));
-            TileStyle extraStyle = MBuilding.ukf(Portfolio, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+            TileStyle extraStyle = MBuilding.ukf(Portfolio, new CalcerKey[]
             {
                 AreaPlot.FourthNodeRef
             });
@@ -218,20 +218,20 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
             {
                 // The counter starts at -1, so the first row fills slot 0.
                 num++;
-                double num2 = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                double num2 = MBuilding.ukf(item, new CalcerKey[]
                 {
                     ScaledValueRow.CurrentValue
                 });
-                TileStyle style = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                TileStyle style = MBuilding.ukf(item, new CalcerKey[]
                 {
                     ScaledValueRow.Style
                 });
-                double num3 = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                double num3 = MBuilding.ukf(item, new CalcerKey[]
                 {
                     ScaledValueRow.NominalValue
                 });
                 string text = style.GetTag();
-                string text2 = MBuilding.ukf(item, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[]
+                string text2 = MBuilding.ukf(item, new CalcerKey[]
                 {
                     ScaledValueRow.Label
                 });

@@ -8,7 +8,6 @@ global using AnalysisContext = App.Views.AnalysisContext;
 global using PointOwner = PlacementCalcer;
 global using AnnotationEntity = ColumnDrawingBase;
 global using LayoutItem = ColumnDrawingBase;
-global using dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd = ColumnDrawingBase;
 global using GridSystem = ColumnDrawingBase;
 global using DescriptorNode = CalcerKey;
 global using IToolItem = Dialogs.DUPI;

@@ -20,11 +20,10 @@ global using SketchOwner = CalcerContext;
 global using NotifyingSource = CalcerNode;
 global using INotifyingSource = CalcerNode;
 // The node a member's weighted points carry and FrameAnalysis.GetNodePosition takes: the element point
-// (SegmentProfile adds its dje_z5GRUK... keys, ProfileSketch its sketch points, to StructuralMember.WeightedPoints).
+// (SegmentProfile adds its PlacementCalcer keys, ProfileSketch its sketch points, to StructuralMember.WeightedPoints).
 // The unit an amount of a summary line is given in (BuildingSummarySection.AddAmount calls GetDisplayName()).
 global using UnitType = BaseUnit;
 // A cost line of the summary has the amount and unit keys of a UnitItem (BuildingSummarySection reads both alike).
-global using dje_zPSC3PMM3NW8KG7JE2PNXY2M67CEZY2UZNZVM62TZ2V4GXUA_ejd = SeriesSource; // ChartSeries' first argument, made from an EntityKind (RectangularColumnPattern)
 // The picked points AddNodeTool adds nodes at: element points of scene objects (GetOwner() is the SceneObject,
 // GetLevel(), GetX/GetY at a story, GetStoryOffset() = its cached level index).
 // The entities the import name tests run over: DimensionLayout or ArcModel (both LayoutBase) by name (ArgumentPairReader.13.cs).
@@ -44,7 +43,7 @@ global using SceneSettings = CalcerContext;
 global using DatabaseObject = CalcerNode;
 // The finding a validation row's buttons act on (Action_Select, Action_Repair): a ValidationNotice.
 global using ActionSet = ValidationNotice;
-// The grid system an AddAxisSystemHolder edits (boh.cs passes a dje_z7M58Q..., i.e. LayoutBase).
+// The grid system an AddAxisSystemHolder edits (ComakeAxis passes a ColumnDrawingBase).
 // The grid system a column-grid selection holds (PrilaFensGridColumnCommands passes a DimensionLayout; GetIndex()).
 // The owner node the valuation items and the curve builder are made in.
 global using CalcerModel = CalcerNode;

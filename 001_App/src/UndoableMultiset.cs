@@ -28,13 +28,13 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
     /// <summary>
     /// The page that owns this collection
     /// </summary>
-    private dje_zQ9USE23HVKE3Z4D2TL4GD_ejd owner;
+    private CalcerContext owner;
 
     /// <summary>
     /// Creates an empty object
     /// </summary>
     /// <param name="b">The owner of this collection</param>
-    internal UndoableMultiset(dje_zQ9USE23HVKE3Z4D2TL4GD_ejd b)
+    internal UndoableMultiset(CalcerContext b)
     {
         this.isFresh = true;
         this.owner = b;
@@ -242,7 +242,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <param name="b">The item that was removed</param>
         /// <param name="e">The multiset</param>
         internal RemoveCommand(T b, UndoableMultiset<T> e)
-            : base(new dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd[] { }, null, null)
+            : base(new CalcerNode[] { }, null, null)
         {
             this.item = b;
             this.multiset = e;
@@ -311,7 +311,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// <param name="b">The item that was added</param>
         /// <param name="e">The multiset</param>
         internal AddCommand(T b, UndoableMultiset<T> e)
-            : base(new dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd[] { }, null, null)
+            : base(new CalcerNode[] { }, null, null)
         {
             this.item = b;
             this.multiset = e;
@@ -390,7 +390,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         /// </summary>
         /// <param name="b">The multiset</param>
         internal ClearCommand(UndoableMultiset<T> b)
-            : base(new dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd[] { }, null, null)
+            : base(new CalcerNode[] { }, null, null)
         {
             this.savedIsFresh = true;
             // A copy is taken because Clear and the redo swap in a new dictionary, so undo must

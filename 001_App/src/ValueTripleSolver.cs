@@ -8,13 +8,13 @@ using Microsoft.CSharp.RuntimeBinder;
 /// input was read, except on the rise-above-span path, which always returns true.
 /// </summary>
 [Serializable]
-internal sealed class ValueTripleSolver : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd
+internal sealed class ValueTripleSolver : ValueSourceBase
 {
     /// <summary>
     /// The base constructor receives the parent, the key, false and a decoded name. This class adds
     /// no state of its own.
     /// </summary>
-    internal ValueTripleSolver(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd parent, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key) : base(
+    internal ValueTripleSolver(CalcerNode parent, CalcerKey key) : base(
         parent, key, false, StringDecoder.GetString(994725065))
     {
     }

@@ -22,7 +22,7 @@ internal sealed class ZCoordinateKey : GridRow {
 	/// Scale and label height are kept as calcer values rather than fields, so GetScale and
 	/// GetLabelHeight read back what this constructor sets.
 	/// </summary>
-	internal ZCoordinateKey(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, ArcModel arc, string name, double scale, double labelHeight, bool option, AggregateMode mode) : base(context,
+	internal ZCoordinateKey(CalcerNode context, AnnotationToolCommand command, ArcModel arc, string name, double scale, double labelHeight, bool option, AggregateMode mode) : base(context,
 		command, arc, name, option, mode, Array.Empty<Dialogs.ICalcerHost>()) {
 		this.SetCalcerLiteral(ZCoordinateKey.ScaleLiteral, false, scale);
 		this.SetCalcerLiteral(ZCoordinateKey.LabelLiteral,
@@ -47,12 +47,12 @@ internal sealed class ZCoordinateKey : GridRow {
 		bool thirdFlag = false;
 		// Visibility comes from the owner, not from this row. It is read again below, so two
 		// arguments get the same value.
-		bool isVisible = (bool)this.Owner.atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor);
+		bool isVisible = (bool)this.Owner.atkl(ColumnDrawingBase.IsVisibleDescriptor);
 		return DoublePropertyItem.GetOrCreate(primary,
 		secondary, 
 		row, firstFlag, secondFlag,
 		(ColumnMode)columnMode, thirdFlag, isVisible,
-		(bool)this.Owner.atkl(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.IsVisibleDescriptor), false, false,
+		(bool)this.Owner.atkl(ColumnDrawingBase.IsVisibleDescriptor), false, false,
 		this.atfd(), atel, ButtonStyle.ajmg, null, true, null);
 	}
 

@@ -11,12 +11,12 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
     /// <summary>
     /// Searched linearly in order, so with duplicate keys the first matching pair wins.
     /// </summary>
-    private (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd Key, object Value)[] entries;
+    private (CalcerKey Key, object Value)[] entries;
 
     /// <summary>
     /// The caller's array is kept as is, not copied, so later changes to it show up in lookups.
     /// </summary>
-    internal KeyedValueStore(params (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, object)[] b) => entries = b;
+    internal KeyedValueStore(params (CalcerKey, object)[] b) => entries = b;
 
     private System.EventHandler<ItemsChangedArgs> changePropertiesHandler;
 
@@ -74,13 +74,13 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return new Dialogs.DUPI[0];
     }
 
-    bool Dialogs.ICalcerHost.TryGetValue2(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out object e) => TryFindValue(b, out e);
+    bool Dialogs.ICalcerHost.TryGetValue2(CalcerKey b, out object e) => TryFindValue(b, out e);
 
     /// <summary>
     /// Compares keys with ==, while TryResolveValue uses Equals; the two can disagree if the key
     /// type overloads one but not the other.
     /// </summary>
-    internal bool TryFindValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out object e)
+    internal bool TryFindValue(CalcerKey b, out object e)
     {
         foreach (var p in entries)
             if (p.Key == b)
@@ -92,9 +92,9 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return false;
     }
 
-    object Dialogs.ICalcerHost.GetValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => GetValueOrNull(b);
+    object Dialogs.ICalcerHost.GetValue(CalcerKey b) => GetValueOrNull(b);
 
-    internal object GetValueOrNull(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    internal object GetValueOrNull(CalcerKey b)
     {
         // On a miss TryFindValue sets e to null, so a missing key and a stored null value look the
         // same here.
@@ -102,9 +102,9 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return e;
     }
 
-    bool Dialogs.ICalcerHost.TryGetSource(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e) => TryResolveValue(b, out e);
+    bool Dialogs.ICalcerHost.TryGetSource(CalcerKey b, out Dialogs.IValueSource e) => TryResolveValue(b, out e);
 
-    internal bool TryResolveValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, out Dialogs.IValueSource e)
+    internal bool TryResolveValue(CalcerKey b, out Dialogs.IValueSource e)
     {
         foreach (var p in entries)
             if (p.Key.Equals(b))
@@ -119,16 +119,16 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return false;
     }
 
-    bool Dialogs.ICalcerHost.IsEmpty(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => IsDisabledFor(b);
+    bool Dialogs.ICalcerHost.IsEmpty(CalcerKey b) => IsDisabledFor(b);
 
-    internal bool IsDisabledFor(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    internal bool IsDisabledFor(CalcerKey b)
     {
         return false;
     }
 
-    bool Dialogs.ICalcerHost.IsValid(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => ScanContainsKey(b);
+    bool Dialogs.ICalcerHost.IsValid(CalcerKey b) => ScanContainsKey(b);
 
-    internal bool ScanContainsKey(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    internal bool ScanContainsKey(CalcerKey b)
     {
         foreach (var p in entries)
             if (p.Key == b)
@@ -136,27 +136,27 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return false;
     }
 
-    bool Dialogs.ICalcerHost.IsEnabled(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => IsFrozenFor(b);
+    bool Dialogs.ICalcerHost.IsEnabled(CalcerKey b) => IsFrozenFor(b);
 
-    internal bool IsFrozenFor(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    internal bool IsFrozenFor(CalcerKey b)
     {
         return false;
     }
 
-    bool? Dialogs.ICalcerHost.GetFlag(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => GetFlagState(b);
+    bool? Dialogs.ICalcerHost.GetFlag(CalcerKey b) => GetFlagState(b);
 
-    internal bool? GetFlagState(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b)
+    internal bool? GetFlagState(CalcerKey b)
     {
         return false;
     }
 
-    FilterContext Dialogs.ICalcerHost.GetCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => null;
+    FilterContext Dialogs.ICalcerHost.GetCalcerRef(CalcerKey b) => null;
 
-    FilterContext Dialogs.ICalcerHost.CreateCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b) => null;
+    FilterContext Dialogs.ICalcerHost.CreateCalcerRef(CalcerKey b) => null;
 
-    void Dialogs.ICalcerHost.SetCalcerLiteral(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, bool e, object i) { }
+    void Dialogs.ICalcerHost.SetCalcerLiteral(CalcerKey b, bool e, object i) { }
 
-    void Dialogs.ICalcerHost.SetCalcer(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd b, bool e, string i, FilterContext m, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] p) { }
+    void Dialogs.ICalcerHost.SetCalcer(CalcerKey b, bool e, string i, FilterContext m, CalcerKey[] p) { }
 
     /// <summary>
     /// Always false, so no other host, not even this instance, counts as the same host.

@@ -42,7 +42,7 @@ internal sealed class AxisDimensionTool : ToolBase
         items = null;
         nrp = null;
         filter.Name = BuildingDB.Commands.Scenarios.ComAddAxis.AxisNameText;
-        dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd system = null;
+        ColumnDrawingBase system = null;
 
         // Prefers the system whose name matches ComAddAxis.AxisNameText. Otherwise it takes the first
         // non-null system, or null if the drawing has none.
@@ -109,7 +109,7 @@ internal sealed class AxisDimensionTool : ToolBase
                         StringDecoder.GetString(994777191),
                         null)
                      , Selection, StringDecoder.GetString(994776291), typeof(
-       dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd
+       ColumnDrawingBase
        ), false, true, (
        nry() as StopLayout).GetDrawing().OrderedSteps.
                      Where(d => d != null)
@@ -261,7 +261,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (layout.GetPrimaryLink().ajca())
                     {
 
-                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
+                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).atoq(ColumnDrawingBase.akhs);
                     }
                     // atoq returns degrees, and devDept Rotation expects radians.
                     angle = angle * (Math.PI / 180);
@@ -343,7 +343,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     var angle = 0d;
                     if (arc.GetCalcer().HasTotalColumn())
                     {
-                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).atoq(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd.akhs);
+                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).atoq(ColumnDrawingBase.akhs);
                     }
 
                     angle = angle * (Math.PI / 180);
@@ -438,7 +438,7 @@ internal sealed class AxisDimensionTool : ToolBase
         {
         }
 
-        internal bool MatchesName(dje_z7M58Q84FCJUBQTUJ5BUY4Z5F66J6SLNTGZ_ejd entity)
+        internal bool MatchesName(ColumnDrawingBase entity)
         {
             // Null entries never match, so a missing system cannot satisfy the name filter.
             return entity != null && entity.__n8cdb06f69e5e6d68c21a84f8() == Name;

@@ -85,7 +85,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
   }
 
   internal bool MatchesSelection() {
-    return ApplyConversions(GetSource().ahfw(), new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ArgumentFlags.IncludeChildrenKey });
+    return ApplyConversions(GetSource().ahfw(), new CalcerKey[] { ArgumentFlags.IncludeChildrenKey });
   }
 
   internal LoadCaseElement FindPairedEntity(bool b, LoadCaseElement e, ArgumentFlags i, bool m) {

@@ -231,7 +231,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 	private sealed class RowContext
 	{
-		public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) Row;
+		public (string, string, int, SChord, string, double, string, string) Row;
 
 		internal bool NameEquals(FrameSectionData section)
 		{
@@ -283,10 +283,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 	private sealed class NameMatchContext
 	{
-		public (string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string)[] Candidates;
+		public (string, string, int, SChord, string, double, string, string)[] Candidates;
 		public int CurrentIndex;
 		public Func<(string, int, double, string, double, double, string, double, string, double, string, string), bool> PredicateA;
-		public Func<(string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string), bool> PredicateB;
+		public Func<(string, string, int, SChord, string, double, string, string), bool> PredicateB;
 		public Func<(string, string, double, double, double, double, double, double, double), bool> PredicateC;
 
 		internal bool MatchFirstField((string, int, double, string, double, double, string, double, string, double, string, string) entry)
@@ -294,7 +294,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			return entry.Item1 == Candidates[CurrentIndex].Item1;
 		}
 
-		internal bool MatchSecondField((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) entry)
+		internal bool MatchSecondField((string, string, int, SChord, string, double, string, string) entry)
 		{
 			return entry.Item1 == Candidates[CurrentIndex].Item1;
 		}
@@ -363,7 +363,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		public bool IsActive;
 		public Func<(double, List<(int, ColumnSection, double, string)>), int, (double, string, int)> SummarySelector;
 
-		internal bool MatchesWithPoints((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) entry)
+		internal bool MatchesWithPoints((string, string, int, SChord, string, double, string, string) entry)
 		{
 			// Requires akla and aklb to have the same X and Y, that is, identical plan coordinates
 			// at both ends.
@@ -380,7 +380,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			return (entry.Item1, Owner.FormatCombination(entry.Item2), index);
 		}
 
-		internal bool MatchesPointsOnly((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string) entry)
+		internal bool MatchesPointsOnly((string, string, int, SChord, string, double, string, string) entry)
 		{
 			return Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.akla()).X == ((Point2D)entry.Item4.aklb()).X && ((Point2D)entry.Item4.akla()).Y == ((Point2D)entry.Item4.aklb()).Y;
 		}

@@ -13,7 +13,7 @@ internal sealed class dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUH
 {
     private DesignCheckElement element;
 
-    internal dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd owner, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd key, DesignCheckElement element)
+    internal dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd(CalcerNode owner, CalcerKey key, DesignCheckElement element)
         : base(owner, key, false, StringDecoder.GetString(994725065))
     {
         this.element = element;

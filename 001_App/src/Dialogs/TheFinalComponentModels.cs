@@ -10,31 +10,31 @@ namespace Dialogs
     /// </summary>
     internal interface ICalcerHost : ICalcerProvider, DUPIL
     {
-        object GetValue(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
+        object GetValue(CalcerKey p0);
         /// <summary>
         /// Lookup that reports a missing key through the return value instead of failing like
         /// GetValue.
         /// </summary>
-        bool TryGetValue2(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0, out object p1);
-        bool TryGetSource(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0, out IValueSource p1);
-        bool IsEmpty(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
-        bool IsValid(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
-        bool IsEnabled(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
+        bool TryGetValue2(CalcerKey p0, out object p1);
+        bool TryGetSource(CalcerKey p0, out IValueSource p1);
+        bool IsEmpty(CalcerKey p0);
+        bool IsValid(CalcerKey p0);
+        bool IsEnabled(CalcerKey p0);
         /// <summary>
         /// A null result means the flag is unset for this key, which is distinct from false.
         /// </summary>
-        bool? GetFlag(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
-        FilterContext GetCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
+        bool? GetFlag(CalcerKey p0);
+        FilterContext GetCalcerRef(CalcerKey p0);
         /// <summary>
         /// CreateCalcerRef may make a reference where GetCalcerRef only returns one that already
         /// exists.
         /// </summary>
-        FilterContext CreateCalcerRef(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0);
-        void SetCalcerLiteral(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0, bool p1, object p2);
+        FilterContext CreateCalcerRef(CalcerKey p0);
+        void SetCalcerLiteral(CalcerKey p0, bool p1, object p2);
         /// <summary>
         /// The key array names other keys the new calculation depends on.
         /// </summary>
-        void SetCalcer(dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd p0, bool p1, string p2, FilterContext p3, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] p4);
+        void SetCalcer(CalcerKey p0, bool p1, string p2, FilterContext p3, CalcerKey[] p4);
         /// <summary>
         /// Used to tell whether two hosts are the same, since editors for different keys can share
         /// one host.
@@ -45,7 +45,7 @@ namespace Dialogs
     internal interface ICalcerOwner
     {
         AlignmentProperty Evaluate(CalcerKeys2 p0, ColumnMode p1, bool p2);
-        dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd GetCalcer();
+        CalcerKey GetCalcer();
         ColumnMode GetOwner();
     }
 
@@ -117,7 +117,7 @@ namespace Dialogs
 
     internal interface DUPIVPIFT : IValueItem, IDisplayable, IKeyed, IMatchable
     {
-        dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd GetCalcer();
+        CalcerKey GetCalcer();
         ICalcerHost GetHost();
         bool IsDirty();
         ColumnMode GetOwner();

@@ -11,7 +11,7 @@ namespace PrilaFenS {
     /// </summary>
     [Serializable]
     sealed class ConcreteBinding : BaseNode {
-        internal ConcreteBinding(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts) : base(context, command, binder, hosts) {
+        internal ConcreteBinding(CalcerNode context, AnnotationToolCommand command, BinderBase binder, params ICalcerHost[] hosts) : base(context, command, binder, hosts) {
             // The page defaults to the first entry of IOffsetItem.DefaultItem(), or to null when
             // that sequence is empty.
             SetCalcerLiteral(PageCacheDefinition, false, System.Linq.Enumerable.FirstOrDefault(IOffsetItem.DefaultItem()));
@@ -24,13 +24,13 @@ namespace PrilaFenS {
         /// These static definitions are shared by every instance and are initialized before any
         /// constructor runs, so the constructor can seed them.
         /// </summary>
-        internal static readonly dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd PageCacheDefinition = new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd(typeof(ConcreteBinding), new CalcerDescriptor(new ResourceKey((Byte)11, StringDecoder.GetString(994601633)), StringDecoder.GetString(994738238), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), typeof(IOffsetItem), null, false, false);
+        internal static readonly CalcerKey PageCacheDefinition = new CalcerKey(typeof(ConcreteBinding), new CalcerDescriptor(new ResourceKey((Byte)11, StringDecoder.GetString(994601633)), StringDecoder.GetString(994738238), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), typeof(IOffsetItem), null, false, false);
         internal static readonly TypedValueNode MinimumValue = new TypedValueNode(typeof(ConcreteBinding), new CalcerDescriptor(new ResourceKey((Byte)12, StringDecoder.GetString(994602330)), StringDecoder.GetString(994602255), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), AnnotationToolCommand.Standard2, null, null);
         internal static readonly TypedValueNode MaximumValue = new TypedValueNode(typeof(ArrayEvaluationNode), new CalcerDescriptor(new ResourceKey((Byte)12, StringDecoder.GetString(994602266)), StringDecoder.GetString(994602447), string.Empty, StringDecoder.GetString(994640217), default(System.Nullable<System.ValueTuple<System.Boolean, System.Byte, System.Byte, System.Byte, System.Byte>>)), AnnotationToolCommand.Standard2, null, null);
         /// <summary>
         /// A catalog instance is created with no hosts.
         /// </summary>
-        internal static BaseNode CreateCatalog(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, AnnotationToolCommand command, BinderBase binder) {
+        internal static BaseNode CreateCatalog(CalcerNode context, AnnotationToolCommand command, BinderBase binder) {
             return new ConcreteBinding(context, command, binder, System.Array.Empty<ICalcerHost>());
         }
         /// <summary>

@@ -7,8 +7,8 @@ using System.Linq;
 using Microsoft.CSharp.RuntimeBinder;
 namespace PrilaFenS {
     [Serializable]
-    sealed class EtabsTableReader2 : dje_z9WQ357XG2DBKSEDY57CRMZ6DFZ28BSWZ6MK4LUZENHNFB6A_ejd {
-        internal EtabsTableReader2(dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd context, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd definition) : base(context, definition, false, StringDecoder.GetString(994725065)) {
+    sealed class EtabsTableReader2 : ValueSourceBase {
+        internal EtabsTableReader2(CalcerNode context, CalcerKey definition) : base(context, definition, false, StringDecoder.GetString(994725065)) {
         }
         /// <summary>
         /// Builds table rows in which each row's first cell is the label, followed by up to eight

@@ -76,7 +76,7 @@ namespace PrilaFens
             if (section is AngleKeys concrete) // concrete
             {
                 
-                return MBuilding.ukf(concrete, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
+                return MBuilding.ukf(concrete, [SectionProperty.CalcValueKey, CalculatedColumn.ayjz]);
             }
             return 0;
         }
@@ -100,7 +100,7 @@ namespace PrilaFens
             if (section is BeamSection RC) // reinforced concrete
             {
 
-                double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz]);
+                double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, CalculatedColumn.ayjz]);
                 double fyL = MBuilding.ukf(RC, [BeamSection.akgy, Dimension.aksh]);
                 double fcL = MBuilding.ukf(RC, [AngleKeys.SecondValue]);
                 double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);

@@ -280,7 +280,7 @@ namespace PrilaFens
             public Func<System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>>, bool> Condition;
 
             // Methods
-            internal bool IsCoincidentPair(ValueTuple<string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, ValueTuple<string>> b)
+            internal bool IsCoincidentPair(ValueTuple<string, string, int, SChord, string, double, string, ValueTuple<string>> b)
             {
                 // A pair qualifies only if IsConc accepts its fifth item and both end points
                 // returned from the fourth item share exactly the same X and Y, i.e. a zero-length
@@ -356,17 +356,17 @@ namespace PrilaFens
                 return b.__n8cdb06f69e5e6d68c21a84f8() == this.Section.asrj();
             }
 
-            internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
+            internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
             {
                 return b.Value.Item1 == this.Section.GetRebarDiameter();
             }
 
-            internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
+            internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
             {
                 return b.Value.Item1 == this.Section.GetCornerRebarDiameter();
             }
 
-            internal bool MatchesThirdValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
+            internal bool MatchesThirdValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
             {
                 return b.Value.Item1 == this.Section.ClearSpacing;
             }
@@ -393,7 +393,7 @@ namespace PrilaFens
             public Func<ValueTuple<string, string, string, string, string, double, double, ValueTuple<double, double, double, double>>, bool> Filter;
 
             // Methods
-            internal bool MatchesNames(ValueTuple<string, string, string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, double, ValueTuple<double, double, List<ValueTuple<string, string>>>> b)
+            internal bool MatchesNames(ValueTuple<string, string, string, string, int, SChord, double, ValueTuple<double, double, List<ValueTuple<string, string>>>> b)
             {
                 // Matching is case-insensitive on both names; ToLower uses the current culture.
                 return b.Item1.ToLower() == this.Target.Note.ToLower() && b.Item2.ToLower() == this.Target.Title.ToLower();
@@ -664,12 +664,12 @@ namespace PrilaFens
                 return b.__n8cdb06f69e5e6d68c21a84f8() == this.Section.asrj();
             }
 
-            internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
+            internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
             {
                 return b.Value.Item1 == this.Section.GetRebarDiameter();
             }
 
-            internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, dje_z5XZBYUFTLPSSEP56SQSW7THANFSA_ejd>> b)
+            internal bool MatchesSecondValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
             {
                 return b.Value.Item1 == this.Section.ClearSpacing;
             }
@@ -883,24 +883,24 @@ namespace PrilaFens
             public double Elevation;
 
             // Methods
-            internal bool MatchesElevation(ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> b)
+            internal bool MatchesElevation(ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
             {
                 // Elevations are compared exactly; a Z value that differs by rounding does not
                 // match.
                 return b.Item1.Z == this.Elevation;
             }
 
-            internal bool MatchesElevationB(ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> b)
+            internal bool MatchesElevationB(ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
             {
                 return b.Item1.Z == this.Elevation;
             }
 
-            internal bool MatchesElevationC(ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> b)
+            internal bool MatchesElevationC(ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
             {
                 return b.Item1.Z == this.Elevation;
             }
 
-            internal bool MatchesElevationD(ValueTuple<devDept.Geometry.Point3D, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> b)
+            internal bool MatchesElevationD(ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
             {
                 return b.Item1.Z == this.Elevation;
             }

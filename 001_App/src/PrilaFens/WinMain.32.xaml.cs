@@ -48,25 +48,25 @@ namespace PrilaFens
             /// </summary>
             internal override void Reset()
             {
-                System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>[] candidates =
-                    System.Linq.Enumerable.Any<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>>(this.Samples,
-                        WinMain.AnchorFinder.DelegateCache.PassingCandidateFilter ?? (WinMain.AnchorFinder.DelegateCache.PassingCandidateFilter = new Func<ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>
+                System.ValueTuple<double, double, PlacementCalcer, bool>[] candidates =
+                    System.Linq.Enumerable.Any<System.ValueTuple<double, double, PlacementCalcer, bool>>(this.Samples,
+                        WinMain.AnchorFinder.DelegateCache.PassingCandidateFilter ?? (WinMain.AnchorFinder.DelegateCache.PassingCandidateFilter = new Func<ValueTuple<double, double, PlacementCalcer, bool>
                             , bool>(WinMain.AnchorFinder.DelegateCache.Instance.IsCandidateFlagged))
                         )
-                        ? System.Linq.Enumerable.ToArray<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>>(
-                            System.Linq.Enumerable.Where<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>>(this.Samples,
+                        ? System.Linq.Enumerable.ToArray<System.ValueTuple<double, double, PlacementCalcer, bool>>(
+                            System.Linq.Enumerable.Where<System.ValueTuple<double, double, PlacementCalcer, bool>>(this.Samples,
                                 WinMain.AnchorFinder.DelegateCache.PassingCandidateFilterAlt ??
-                                (WinMain.AnchorFinder.DelegateCache.PassingCandidateFilterAlt = new Func<ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, bool>(
+                                (WinMain.AnchorFinder.DelegateCache.PassingCandidateFilterAlt = new Func<ValueTuple<double, double, PlacementCalcer, bool>, bool>(
                                     WinMain.AnchorFinder.DelegateCache.Instance.IsCandidateFlaggedAlt))))
-                        : this.Samples.ToArray<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>>();
+                        : this.Samples.ToArray<System.ValueTuple<double, double, PlacementCalcer, bool>>();
                 // Collects the distinct X values that already sit on a 0.1 grid, meaning rounding
                 // to one decimal leaves them unchanged. For example, X values 2.5, 2.5 and 2.513
                 // give {2.5}.
                 double[] xValues = System.Linq.Enumerable.ToArray<double>(System.Linq.Enumerable.Distinct<double>(System.Linq.Enumerable.Where<double>(
-                    System.Linq.Enumerable.Select<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(candidates,
+                    System.Linq.Enumerable.Select<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(candidates,
                         WinMain.AnchorFinder.DelegateCache.CandidateXSelector ??
                         (WinMain.AnchorFinder.DelegateCache.CandidateXSelector =
-                            new Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(
+                            new Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(
                                 WinMain.AnchorFinder.DelegateCache.Instance.GetCandidateX))), new Func<double, bool>((double value) => { return Math.Round(value: value, digits: 1) == value; })
                     )));
                 // If exactly one grid value exists, it wins outright, even over off-grid samples.
@@ -80,18 +80,18 @@ namespace PrilaFens
                     // With zero or several grid values, the mean of all candidate X values is
                     // used, off-grid ones included. Example: 2.5 and 3.0 give 2.75.
                     this.MinimumValue = System.Linq.Enumerable.Average(
-                        System.Linq.Enumerable.Select<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(
+                        System.Linq.Enumerable.Select<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(
                             candidates,
-                            WinMain.AnchorFinder.DelegateCache.CandidateXAverageSelector ?? (WinMain.AnchorFinder.DelegateCache.CandidateXAverageSelector = new Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(WinMain.AnchorFinder.DelegateCache.Instance.GetCandidateXAverage))
+                            WinMain.AnchorFinder.DelegateCache.CandidateXAverageSelector ?? (WinMain.AnchorFinder.DelegateCache.CandidateXAverageSelector = new Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(WinMain.AnchorFinder.DelegateCache.Instance.GetCandidateXAverage))
                         )
                     );
                 }
 
                 // Same rule as for X, applied to the Y values (Item2).
                 double[] yValues = System.Linq.Enumerable.ToArray<double>(System.Linq.Enumerable.Distinct<double>(System.Linq.Enumerable.Where<double>(
-                    System.Linq.Enumerable.Select<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(candidates,
+                    System.Linq.Enumerable.Select<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(candidates,
                         WinMain.AnchorFinder.DelegateCache.CandidateYSelector ??
-                        (WinMain.AnchorFinder.DelegateCache.CandidateYSelector = new Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(
+                        (WinMain.AnchorFinder.DelegateCache.CandidateYSelector = new Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(
                             WinMain.AnchorFinder.DelegateCache.Instance.GetCandidateY))), new Func<double, bool>((double value) => { return Math.Round(value: value, digits: 1) == value; })
                     )));
                 if (yValues.Length == 1)
@@ -103,10 +103,10 @@ namespace PrilaFens
                     // Mean of every candidate Y, used when there isn't exactly one Y on the 0.1
                     // grid.
                     this.MaximumValue = System.Linq.Enumerable.Average(
-                        System.Linq.Enumerable.Select<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>(
+                        System.Linq.Enumerable.Select<System.ValueTuple<double, double, PlacementCalcer, bool>, double>(
                             candidates,
-                            new Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double>((System.ValueTuple<double, double,
-                                    dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool> candidate) => { return candidate.Item2; })
+                            new Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double>((System.ValueTuple<double, double,
+                                    PlacementCalcer, bool> candidate) => { return candidate.Item2; })
                         )
                     );
                 }
@@ -135,13 +135,13 @@ namespace PrilaFens
             /// <summary>
             /// Returns the sample entities in sample order, flagged or not.
             /// </summary>
-            internal List<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> GetEntities()
+            internal List<PlacementCalcer> GetEntities()
             {
-                return System.Linq.Enumerable.ToList<dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(
-                    System.Linq.Enumerable.Select<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>
-                        , dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(this.Samples, WinMain.AnchorFinder.DelegateCache.CandidateEntitySelector ??
-                            (WinMain.AnchorFinder.DelegateCache.CandidateEntitySelector = new Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>,
-                                dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd>(WinMain.AnchorFinder.DelegateCache.Instance.GetCandidateEntity))
+                return System.Linq.Enumerable.ToList<PlacementCalcer>(
+                    System.Linq.Enumerable.Select<System.ValueTuple<double, double, PlacementCalcer, bool>
+                        , PlacementCalcer>(this.Samples, WinMain.AnchorFinder.DelegateCache.CandidateEntitySelector ??
+                            (WinMain.AnchorFinder.DelegateCache.CandidateEntitySelector = new Func<System.ValueTuple<double, double, PlacementCalcer, bool>,
+                                PlacementCalcer>(WinMain.AnchorFinder.DelegateCache.Instance.GetCandidateEntity))
                     )
                 );
             }
@@ -181,20 +181,20 @@ namespace PrilaFens
             [System.Serializable]
             internal sealed class DelegateCache
             {
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, bool> PassingCandidateFilter;
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, bool> PassingCandidateFilterAlt;
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double> CandidateXSelector;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>, bool> PassingCandidateFilter;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>, bool> PassingCandidateFilterAlt;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double> CandidateXSelector;
 
                 public static System.Func<double, bool> RoundedValueFilter;
 
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double> CandidateXAverageSelector;
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double> CandidateYSelector;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double> CandidateXAverageSelector;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double> CandidateYSelector;
 
                 public static System.Func<double, bool> RoundedValueFilterAlt;
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>, double> CandidateYAverageSelector;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>, double> CandidateYAverageSelector;
 
-                public static System.Func<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>,
-                    dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd> CandidateEntitySelector;
+                public static System.Func<System.ValueTuple<double, double, PlacementCalcer, bool>,
+                    PlacementCalcer> CandidateEntitySelector;
 
                 public static System.Func<System.ValueTuple<WinMain.LineShape, System.ValueTuple<double, double>>, System.ValueTuple<double, double>> PointParamSelector;
                 public static System.Func<System.Linq.IGrouping<System.ValueTuple<double, double>, System.ValueTuple<WinMain.LineShape, System.ValueTuple<double, double>>>, WinMain.LineShape> FirstChainItemSelector;
@@ -211,32 +211,32 @@ namespace PrilaFens
                 {
                 }
 
-                internal bool IsCandidateFlagged(System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool> candidate)
+                internal bool IsCandidateFlagged(System.ValueTuple<double, double, PlacementCalcer, bool> candidate)
                 {
                     return candidate.Item4;
                 }
 
-                internal bool IsCandidateFlaggedAlt(System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool> candidate)
+                internal bool IsCandidateFlaggedAlt(System.ValueTuple<double, double, PlacementCalcer, bool> candidate)
                 {
                     return candidate.Item4;
                 }
 
-                internal double GetCandidateX(System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool> candidate)
+                internal double GetCandidateX(System.ValueTuple<double, double, PlacementCalcer, bool> candidate)
                 {
                     return candidate.Item1;
                 }
 
-                internal double GetCandidateXAverage(System.ValueTuple<Double, Double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, Boolean> candidate)
+                internal double GetCandidateXAverage(System.ValueTuple<Double, Double, PlacementCalcer, Boolean> candidate)
                 {
                     return candidate.Item1;
                 }
 
-                internal double GetCandidateY(System.ValueTuple<Double, Double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, Boolean> candidate)
+                internal double GetCandidateY(System.ValueTuple<Double, Double, PlacementCalcer, Boolean> candidate)
                 {
                     return candidate.Item2;
                 }
 
-                internal dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd GetCandidateEntity(System.ValueTuple<Double, Double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, Boolean> candidate)
+                internal PlacementCalcer GetCandidateEntity(System.ValueTuple<Double, Double, PlacementCalcer, Boolean> candidate)
                 {
                     return candidate.Item3;
                 }
@@ -720,7 +720,7 @@ namespace PrilaFens
             public static System.Runtime.CompilerServices.CallSite<
                 System.Func<System.Runtime.CompilerServices.CallSite, object, FrameDesignType>> GetScriptElementCallSite;
             public static System.Runtime.CompilerServices.CallSite<
-                System.Func<System.Runtime.CompilerServices.CallSite, object, dje_z4EJ523UF67BJZ2LY2AGEY5UJYSZY3NJPYX_ejd>> GetScriptNodeCallSite;
+                System.Func<System.Runtime.CompilerServices.CallSite, object, CalcerBase>> GetScriptNodeCallSite;
             public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, double, object, object>>
                 ScaleCallSite;
             public static System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, double>>

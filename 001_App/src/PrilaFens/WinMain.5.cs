@@ -207,7 +207,7 @@ public partial class WinMain : Fluent.RibbonWindow
             }
 
             double fy = etabsData.SelectedDampingRatio;
-            double fc = MBuilding.GetPropertyValue(report.GetElement(), new PropertyKey[] { SectionProperty.Material, dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz });
+            double fc = MBuilding.GetPropertyValue(report.GetElement(), new PropertyKey[] { SectionProperty.Material, CalculatedColumn.ayjz });
             double wallSize = bounds.Data.sizeX;
             double wallHeight = bounds.Data.originZ;
             double wallLength = item.Key.Rest.Item1;

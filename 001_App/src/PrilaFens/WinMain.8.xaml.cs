@@ -22,7 +22,7 @@ namespace PrilaFens
                 // coordinate is scaled, and a rewrite uses the factor from the pass before it.
                 set.Scale2 = 1; double f2 = 1;
 
-                double etabsHeight = MBuilding.ApplyConversions(building, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { AnnotationToolCommand.LengthNode });
+                double etabsHeight = MBuilding.ApplyConversions(building, new CalcerKey[] { AnnotationToolCommand.LengthNode });
                 var ok = MBuilding.GetItems().ToArray();
                 bool rep = false;
                 int t1 = 0;
@@ -151,7 +151,7 @@ namespace PrilaFens
                     {
                         if (cd.IsSymmetric == false || !cd.GetFinish().IsRootItem()) { continue; }
                         // Columns whose support kind is None are not sent as areas.
-                        if (cd.GetPrimaryKey() is ITagged scolume && ((ProfileSourceType)MBuilding.ApplyConversions(scolume, new dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd[] { ITagged.EntryProperty })).SupportKind == SupportKind.None) { continue; }
+                        if (cd.GetPrimaryKey() is ITagged scolume && ((ProfileSourceType)MBuilding.ApplyConversions(scolume, new CalcerKey[] { ITagged.EntryProperty })).SupportKind == SupportKind.None) { continue; }
                         var b = cd.GetPointList();
                         var c1 = b.Select(d => d.X / set.Scale2).ToArray();
                         var c2 = b.Select(d => d.Y / set.Scale2).ToArray();

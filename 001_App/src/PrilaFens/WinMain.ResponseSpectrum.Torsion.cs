@@ -15,7 +15,7 @@ namespace PrilaFens
     {
         internal sealed partial class AnchorFinder : GeometryBase
         {
-            private System.Collections.Generic.List<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>> Samples;
+            private System.Collections.Generic.List<System.ValueTuple<double, double, PlacementCalcer, bool>> Samples;
 
             private double MinimumValue;
 
@@ -28,18 +28,18 @@ namespace PrilaFens
             // The (X, Y) of every sample, the points the cluster was built from.
             internal IEnumerable<(double, double)> Coordinates => Samples.Select(s => (s.Item1, s.Item2));
 
-            public AnchorFinder(System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>[] b)
+            public AnchorFinder(System.ValueTuple<double, double, PlacementCalcer, bool>[] b)
             {
                 // The samples are copied into a new list, so later changes to the caller's array
                 // do not reach the finder.
-                this.Samples = new System.Collections.Generic.List<System.ValueTuple<double, double, dje_z5GRUKLCS83DK3D95PHDTRE5X5XEWZHUDG3_ejd, bool>>(b);
+                this.Samples = new System.Collections.Generic.List<System.ValueTuple<double, double, PlacementCalcer, bool>>(b);
                 this.Reset();
             }
 
 }
 private sealed partial class ColumnDesignState
 {
-internal void UpdateScales((string, string, int, dje_z8B5L3FXVA2QF4GV969BV7WFXHT9CACKAXX_ejd, string, double, string, string)[] b)
+internal void UpdateScales((string, string, int, SChord, string, double, string, string)[] b)
 {
 WinMain.RowCursor cursor = new WinMain.RowCursor();
 cursor.Rows = b;

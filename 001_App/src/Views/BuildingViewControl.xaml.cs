@@ -96,8 +96,8 @@ namespace Views
             this.scene.SnapIndex = new SnapIndex(false);
 
             this.scene.IsInteractive = true;
-            System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
-            System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
+            System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
+            System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
             System.Windows.WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
         }
 
@@ -171,8 +171,8 @@ namespace Views
 
         private void OnWindowClosing(object b, System.ComponentModel.CancelEventArgs e)
         {
-            System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
-            System.Windows.WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, System.EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
+            System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
+            System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
             System.Windows.WeakEventManager<IF.DUPIL, StateArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
         }
 

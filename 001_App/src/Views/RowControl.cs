@@ -154,10 +154,10 @@ public sealed partial class RowControl : UserControl
         // editor is guarded.
         if (editorElement != null)
         {
-            dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd assemInfo = propertyItem.__n952bcfee68f19d350f13ea25() as dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd;
+            CalculatedColumn assemInfo = propertyItem.__n952bcfee68f19d350f13ea25() as CalculatedColumn;
             // For this item kind and entry kind, a true result from avoy keeps the editor disabled
             // whatever editorEnabled asks for.
-            if (assemInfo != null && propertyItem.__n124ebc3cbe3d63f2d75c19fb() == (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd)EntryKinds.aghy && assemInfo.avoy())
+            if (assemInfo != null && propertyItem.__n124ebc3cbe3d63f2d75c19fb() == (CalcerKey)EntryKinds.aghy && assemInfo.avoy())
             {
                 editorElement.IsEnabled = false;
             }
@@ -207,7 +207,7 @@ public sealed partial class RowControl : UserControl
 
         // When the condition fails, View is collapsed but never made visible again, so after one
         // miss it stays hidden for the life of this row.
-        if ((propertyItem.__n952bcfee68f19d350f13ea25() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd) && propertyItem.__n124ebc3cbe3d63f2d75c19fb() == (dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd)EntryKinds.aghy)
+        if ((propertyItem.__n952bcfee68f19d350f13ea25() is CalculatedColumn) && propertyItem.__n124ebc3cbe3d63f2d75c19fb() == (CalcerKey)EntryKinds.aghy)
         {
             this.ViewItem.IsEnabled = true;
         }
@@ -350,7 +350,7 @@ public sealed partial class RowControl : UserControl
                         // later selections reuse the same binder.
                         if (CallSiteCache.SetValueSite == null)
                         {
-                            CallSiteCache.SetValueSite = CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934614), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                            CallSiteCache.SetValueSite = CallSite<Action<CallSite, IF.EditContext, CalcerKey, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934614), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                         }
                         CallSiteCache.SetValueSite.Target(CallSiteCache.SetValueSite, propertyItem.__n952bcfee68f19d350f13ea25(), propertyItem.__n124ebc3cbe3d63f2d75c19fb(), false, option);
                     }
@@ -358,7 +358,7 @@ public sealed partial class RowControl : UserControl
                     {
                         if (CallSiteCache.SetByNameSite == null)
                         {
-                            CallSiteCache.SetByNameSite = CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934623), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                            CallSiteCache.SetByNameSite = CallSite<Action<CallSite, IF.EditContext, CalcerKey, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, ResourceStrings.dgn(-684934623), null, typeof(RowControl), new CSharpArgumentInfo[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                         }
                         CallSiteCache.SetByNameSite.Target(CallSiteCache.SetByNameSite, propertyItem.__n952bcfee68f19d350f13ea25(), propertyItem.__n124ebc3cbe3d63f2d75c19fb(), false, propertyItem.__n124ebc3cbe3d63f2d75c19fb().awkd);
                     }
@@ -397,7 +397,7 @@ public sealed partial class RowControl : UserControl
     private static class CallSiteCache
     {
 
-        public static CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetValueSite;
-        public static CallSite<Action<CallSite, IF.EditContext, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>> SetByNameSite;
+        public static CallSite<Action<CallSite, IF.EditContext, CalcerKey, bool, object>> SetValueSite;
+        public static CallSite<Action<CallSite, IF.EditContext, CalcerKey, bool, object>> SetByNameSite;
     }
 }

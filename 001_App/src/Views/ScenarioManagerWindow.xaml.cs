@@ -78,8 +78,8 @@ namespace Views
             this.DataContext = DataContext;
             // Weak subscriptions so the source does not keep this window alive; they are removed
             // again in OnClosing.
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)Source, ResourceStrings.dgn(-684922735), Source_onChange);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)Source, ResourceStrings.dgn(-684922692), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler((CalcerNode)Source, ResourceStrings.dgn(-684922735), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler((CalcerNode)Source, ResourceStrings.dgn(-684922692), Source_onChange);
             Closing += OnClosing;
             if (Source != null)
             {
@@ -143,8 +143,8 @@ namespace Views
         /// </summary>
         void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)source, ResourceStrings.dgn(-684922735), Source_onChange);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler((dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd)source, ResourceStrings.dgn(-684922692), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler((CalcerNode)source, ResourceStrings.dgn(-684922735), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler((CalcerNode)source, ResourceStrings.dgn(-684922692), Source_onChange);
             Microsoft.Win32.Registry.SetValue(ResourceStrings.dgn(-684923402), ResourceStrings.dgn(-684942819), NameTextBox.Text, Microsoft.Win32.RegistryValueKind.String);
         }
         internal void Source_onChange(object sender, EventArgs e)

@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Vector3D = devDept.Geometry.Vector3D;
-using NameSetterSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Views.ScenarioItem, dje_z3ZLL8GK4MLEY46HXYU8XPFPJ4EZUS8Z8XHBYFA5B_ejd, bool, object>>;
+using NameSetterSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Views.ScenarioItem, CalcerKey, bool, object>>;
 
 namespace Views {
     public sealed partial class ScenarioWindow : Fluent.RibbonWindow, IF.AUDD {
@@ -203,7 +203,7 @@ namespace Views {
             List<Region> regions = new List<Region>();
             IEnumerable<IF.BDSSM> members = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.arty);
             if (members != null) {
-                IEnumerable<IF.BDSSM> concreteMembers = members.Where(member => member.__n591138788bfd6b1a27ba7875() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
+                IEnumerable<IF.BDSSM> concreteMembers = members.Where(member => member.__n591138788bfd6b1a27ba7875() is CalculatedColumn);
                 IEnumerable<Region> sectionOutlines = concreteMembers.SelectMany(member => member.__n26c0b4809700a4f9626de6ed());
                 // With no concrete outline there is no section to integrate, so nothing is shown.
                 if (sectionOutlines.Count() == 0) {
@@ -211,7 +211,7 @@ namespace Views {
                 }
                 regions.AddRange(sectionOutlines);
                 // Concrete strength is read from the first concrete member only.
-                concreteStrength = unitFactor * PrilaFens.WinMain.MBuilding.kas(concreteMembers.First().__n591138788bfd6b1a27ba7875(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.avow);
+                concreteStrength = unitFactor * PrilaFens.WinMain.MBuilding.kas(concreteMembers.First().__n591138788bfd6b1a27ba7875(), CalculatedColumn.avow);
             }
             SectionPoint lastBar = null;
             IEnumerable<IF.BDSRRIS> patterns = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.artz);

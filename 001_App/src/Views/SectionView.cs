@@ -46,8 +46,8 @@ namespace Views
 			this.Scene.SnapIndex = new SnapIndex(false);
 			// Weak subscriptions let the view be collected without unsubscribing from the
 			// long-lived Building object.
-			WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, global::System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), new global::System.EventHandler<global::System.EventArgs>(this.OnBuildingChanged));
-			WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, global::System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), new global::System.EventHandler<global::System.EventArgs>(this.OnBuildingChanged));
+			WeakEventManager<CalcerNode, global::System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), new global::System.EventHandler<global::System.EventArgs>(this.OnBuildingChanged));
+			WeakEventManager<CalcerNode, global::System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), new global::System.EventHandler<global::System.EventArgs>(this.OnBuildingChanged));
 		}
 
 		internal void RefreshThenZoom()

@@ -63,8 +63,8 @@ namespace App.Scenarios {
             this.Scene.IsInteractive = true;
 
             //refreshViews
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
             WeakEventManager<IF.DUPIL, ItemsChangedArgs>.AddHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
         }
 
@@ -82,8 +82,8 @@ namespace App.Scenarios {
 
 
         private void OnWindowClosing(object e, CancelEventArgs p) {
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
+            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
+            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
             WeakEventManager<IF.DUPIL, ItemsChangedArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
         }
 

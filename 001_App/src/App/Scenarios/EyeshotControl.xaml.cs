@@ -43,8 +43,8 @@ namespace App.Scenarios
 
             // Weak subscriptions keep the long-lived shared building from holding this viewer
             // alive after its window closes.
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, StringTable.chi(-1281011946), OnBuildingChanged);
-            WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(PrilaFens.WinMain.Building, StringTable.chi(-1281011931), OnBuildingChanged);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(PrilaFens.WinMain.Building, StringTable.chi(-1281011946), OnBuildingChanged);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(PrilaFens.WinMain.Building, StringTable.chi(-1281011931), OnBuildingChanged);
 
         }
 

@@ -215,14 +215,14 @@ namespace App.Views
         // the view does not keep components alive.
         if (oldValue != null)
         {
-          WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(oldValue, StringDecoder.GetString(994827604), new EventHandler<EventArgs>(this.HandleComponentChanged));
-          WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(oldValue, StringDecoder.GetString(994827617), new EventHandler<EventArgs>(this.HandleComponentChanged));
+          WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(oldValue, StringDecoder.GetString(994827604), new EventHandler<EventArgs>(this.HandleComponentChanged));
+          WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(oldValue, StringDecoder.GetString(994827617), new EventHandler<EventArgs>(this.HandleComponentChanged));
         }
         NamedItem3 newValue = e.NewValue as NamedItem3;
         if (newValue != null)
         {
-          WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(newValue, StringDecoder.GetString(994827604), new EventHandler<EventArgs>(this.HandleComponentChanged));
-          WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.AddHandler(newValue, StringDecoder.GetString(994827617), new EventHandler<EventArgs>(this.HandleComponentChanged));
+          WeakEventManager<CalcerNode, EventArgs>.AddHandler(newValue, StringDecoder.GetString(994827604), new EventHandler<EventArgs>(this.HandleComponentChanged));
+          WeakEventManager<CalcerNode, EventArgs>.AddHandler(newValue, StringDecoder.GetString(994827617), new EventHandler<EventArgs>(this.HandleComponentChanged));
           // A context that is not a component leaves the previous selection in place.
           this.selectedComponent = newValue;
         }
@@ -266,8 +266,8 @@ namespace App.Views
       if (this.selectedComponent != null)
       {
         // Weak-event handlers on the current component are removed when the window closes.
-        WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(this.selectedComponent, StringDecoder.GetString(994827604), new EventHandler<EventArgs>(this.HandleComponentChanged));
-        WeakEventManager<dje_zNNQJ2RN52T922H73CVB7PX882ZTD43SCAQ_ejd, EventArgs>.RemoveHandler(this.selectedComponent, StringDecoder.GetString(994827617), new EventHandler<EventArgs>(this.HandleComponentChanged));
+        WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(this.selectedComponent, StringDecoder.GetString(994827604), new EventHandler<EventArgs>(this.HandleComponentChanged));
+        WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(this.selectedComponent, StringDecoder.GetString(994827617), new EventHandler<EventArgs>(this.HandleComponentChanged));
       }
     }
 

@@ -299,13 +299,13 @@ namespace App.Views
             IEnumerable<BodySet> bodies = PrilaFens.WinMain.MBuilding.ukf(component, NamedItem3.RegionList);
             if (bodies != null)
             {
-                var concreteBodies = bodies.Where(b => b.GetOwner() is dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd);
+                var concreteBodies = bodies.Where(b => b.GetOwner() is CalculatedColumn);
                 var concreteRegions = concreteBodies.SelectMany(b => b.GetRegions());
                 // With no concrete regions there is no section to integrate, so the diagram is not
                 // shown.
                 if (concreteRegions.Count() == 0) return;
                 regions.AddRange(concreteRegions);
-                concreteStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(concreteBodies.First().GetOwner(), dje_zY9T66XC32W74RY5JDPNM5MEVBP8ZU959Z6NVCHEF_ejd.ayjz);
+                concreteStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(concreteBodies.First().GetOwner(), CalculatedColumn.ayjz);
             }
 
             Rebar lastRebar = null;
