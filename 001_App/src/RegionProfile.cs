@@ -253,33 +253,33 @@ internal sealed class RegionProfile : StructuralMember
             {
                 ChangeRecord record = (ChangeRecord)EvaluateQuery(item, EdgeRef.NumberLiteral);
                 var text = string.Empty;
-                switch (record.dje_z4JHM5JWSAQ3BZGQ_ejd)
+                switch (record.PatternType)
                 {
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.ReducibleLive:
+                    case LoadPatternType.ReducibleLive:
                         text = StringDecoder.GetString(994826535);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Seismic:
+                    case LoadPatternType.Seismic:
                         text = StringDecoder.GetString(994826559);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Wind:
+                    case LoadPatternType.Wind:
                         text = StringDecoder.GetString(994827259);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Dead:
+                    case LoadPatternType.Dead:
                         text = StringDecoder.GetString(994829646);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.SuperDead:
+                    case LoadPatternType.SuperDead:
                         text = StringDecoder.GetString(994832160);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Live:
+                    case LoadPatternType.Live:
                         text = StringDecoder.GetString(994821719);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Snow:
+                    case LoadPatternType.Snow:
                         text = StringDecoder.GetString(995004439);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Temperature:
+                    case LoadPatternType.Temperature:
                         text = StringDecoder.GetString(995004459);
                         break;
-                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Other:
+                    case LoadPatternType.Other:
                         text = StringDecoder.GetString(994827148);
                         break;
                 }

@@ -286,7 +286,7 @@ case 2:
 window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.FolderPathItemInfo, false, new ModeValue(ModeKind.None));
 break;
 }
-global::App.Views.dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd dialog = new global::App.Views.dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd(window.data_ProgramOptions, string.Empty){Owner = window};
+global::App.Views.ProgramOptionsWindow dialog = new global::App.Views.ProgramOptionsWindow(window.data_ProgramOptions, string.Empty){Owner = window};
 dialog.ShowDialog();
 // Nothing is written back to the registry unless the dialog sets zpx.
 if (dialog.zpx)

@@ -119,7 +119,7 @@ namespace Views {
         /// <summary>
         /// Throws if no window has been built yet, since activePanel starts null.
         /// </summary>
-        internal static void RefreshActiveProperties(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd item) {
+        internal static void RefreshActiveProperties(ISectionOverlay item) {
             activePanel.wzm(item);
         }
         /// <summary>

@@ -26,7 +26,7 @@ namespace App.Views
 
     private BCPPISSP insertionSettings;
 
-    private dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd sectionSource;
+    private ISectionOverlay sectionSource;
 
     private object eventLock = new object();
 
@@ -43,12 +43,12 @@ namespace App.Views
       this.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.HandleMouseLeftButtonDown);
     }
 
-    internal dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd GetSectionSource()
+    internal ISectionOverlay GetSectionSource()
     {
       return this.sectionSource;
     }
 
-    internal void SetSectionSource(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd value)
+    internal void SetSectionSource(ISectionOverlay value)
     {
       this.sectionSource = value;
       this.Draw();

@@ -150,7 +150,7 @@ namespace App.Views
         /// <summary>
         /// Goes to the panel of the most recently constructed window, since the field is static.
         /// </summary>
-        internal static void StaticOnPropertyChanged(dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd source)
+        internal static void StaticOnPropertyChanged(ISectionOverlay source)
         {
             activePanel.SetSectionSource(source);
         }

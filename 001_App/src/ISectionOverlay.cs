@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// (ScenarioWindow.RefreshActiveProperties, WinScenario.StaticOnPropertyChanged): the body sets it
 /// draws over the section, each red where its value is present and white where it is missing.
 /// </summary>
-internal interface dje_z28TEDEX98LHWPMDPFYSHV4JF4VRYQX77RNWP4G7QL8F38XA_ejd
+internal interface ISectionOverlay
 {
     /// <summary>The body sets of the overlay, in drawing order.</summary>
     IEnumerable<BodySet> agfd();

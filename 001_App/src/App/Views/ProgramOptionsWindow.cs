@@ -9,11 +9,11 @@ namespace App.Views
     /// with OK and Cancel; zpx is true only after OK, and only then does the caller write the
     /// values back to the registry.
     /// </summary>
-    internal sealed class dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd : Window
+    internal sealed class ProgramOptionsWindow : Window
     {
         internal bool zpx;
 
-        internal dje_zRLQZLGF9UBUYYSDLPFNYPGEZ3W2DMQ6FPS2YST5F_ejd(ProgramOptions options, string title)
+        internal ProgramOptionsWindow(ProgramOptions options, string title)
         {
             Title = title;
             Width = 520;

@@ -1,0 +1,6 @@
+public enum StairQuickCase
+{
+    Stair,
+    Slope,
+    SplitStair
+}
