@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 internal readonly struct CommonEditCommand {
-    private readonly Dialogs.DUPIVEC target;
+    private readonly Dialogs.IEditableCollection target;
     private readonly string title;
 
-    internal CommonEditCommand(Dialogs.DUPIVEC target, string title) {
+    internal CommonEditCommand(Dialogs.IEditableCollection target, string title) {
         this.target = target;
         this.title = title;
     }

@@ -24,7 +24,7 @@ internal sealed class DeckSolidSection : CalcElementBase
                     StringDecoder.GetString(994637244), StringDecoder.GetString(994637107), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly TypedValueNode CapLiteral = new TypedValueNode(typeof(DeckSolidSection), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994636885)), StringDecoder.GetString(994636814),
                     StringDecoder.GetString(994636842), StringDecoder.GetString(994637107), null), AnnotationToolCommand.GramPerCubicMeter, null, null);
-    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
+    protected override void ApplyValues(Dictionary<object, Dialogs.IPropertyItem> values)
     {
         object label = GetCalcerValue(CalcerKeys2.Label2);
         // A null, non-string or empty label adds no label row. Every other row is always added.

@@ -23,7 +23,7 @@ internal sealed class BandSeriesCalculator : CalcerBase
                     StringDecoder.GetString(994606861), StringDecoder.GetString(994606870), null), AnnotationToolCommand.Compact, null, null);
     internal static readonly TypedValueNode HeightLiteral = new TypedValueNode(typeof(BandSeriesCalculator), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994606905)), StringDecoder.GetString(994697725),
                     StringDecoder.GetString(994821653), StringDecoder.GetString(994606870), null), AnnotationToolCommand.Standard2, null, null);
-    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
+    protected override void ApplyValues(Dictionary<object, Dialogs.IPropertyItem> values)
     {
         // Base rows come first, then width, then height.
         base.ApplyValues(values);

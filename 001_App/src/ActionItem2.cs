@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 
 
-internal sealed class ActionItem2 : ItemBase, Dialogs.ICommandProvider, Dialogs.IDisplayable, Dialogs.DUPI
+internal sealed class ActionItem2 : ItemBase, Dialogs.ICommandProvider, Dialogs.IDisplayable, Dialogs.IPropertyItem
     {
     private readonly object HostObject;
     private readonly CalcerDescriptor TabDef;
@@ -22,7 +22,7 @@ internal sealed class ActionItem2 : ItemBase, Dialogs.ICommandProvider, Dialogs.
         this.Category = Category;
         }
 
-    object Dialogs.DUPI.Key
+    object Dialogs.IPropertyItem.Key
         {
         get
             {

@@ -7,7 +7,7 @@ using DaDB.UI.Commands;
 using Dialogs;
 
 internal sealed class AddNodeTool : ToolBase {
-private List<DUPI> lastDUPIs;
+private List<IPropertyItem> lastDUPIs;
 internal RestraintSettings Settings;
 private Physic[] selectdLines;
 private DoubleValueItem X = new DoubleValueItem(0d, AnnotationToolCommand.Length);
@@ -42,10 +42,10 @@ Refresh();
 
 internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() => new System.Windows.Input.ICommand[] {ComEleNode.AddNewNode, ComEleNode.AddNewNodeMagic, BuildingCommands.PointTwoD, CommonCommandsDa.Ok, CommonCommandsDa.Cancel, CommonCommandsDa.RightClick};
 
-internal override IEnumerable<DUPI> GetItems() {
+internal override IEnumerable<IPropertyItem> GetItems() {
 // The panel items are built once and cached until ResetState or a placed point clears them.
 if (lastDUPIs==null) {
-lastDUPIs=new List<DUPI>();
+lastDUPIs=new List<IPropertyItem>();
 lastDUPIs.Add(new PropertyItem2(DrawMode.Draw));
 lastDUPIs.Add(new KeyedPropertyItem(StringDecoder.GetString(994776841), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994766036)), StringDecoder.GetString(994776841), StringDecoder.GetString(994776841), StringDecoder.GetString(994776841), default(ValueTuple<bool, byte, byte, byte, byte>?)), Settings, StringDecoder.GetString(994776841), typeof(DynamicResult11), false, true, (GetLayout() as StopLayout).GetDrawing().GetRestraintChoices(), false, StringDecoder.GetString(994812518), false));
 // With selected members, the panel offers the storey option instead of the X/Y offsets.

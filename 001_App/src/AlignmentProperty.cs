@@ -6,7 +6,7 @@ using System.Windows;
 using DaDB.UI;
 using Microsoft.CSharp.RuntimeBinder;
 
-internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dialogs.IDisplayable, Dialogs.DUPI, Dialogs.ICalcerOwner, Dialogs.DUPIVPIFT, Dialogs.IMatchable
+internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dialogs.IDisplayable, Dialogs.IPropertyItem, Dialogs.ICalcerOwner, Dialogs.IPropertyValueItem, Dialogs.IMatchable
 {
   protected readonly bool ForceCreateNew;
   private ColumnMode columnMode;
@@ -86,7 +86,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
   /// </summary>
   bool Dialogs.IMatchable.IsReady() => this.GetIsBusy();
 
-  Dialogs.DUPI Dialogs.IMatchable.FindFirst(IEnumerable<Dialogs.DUPI> items) => this.FindFirst(items);
+  Dialogs.IPropertyItem Dialogs.IMatchable.FindFirst(IEnumerable<Dialogs.IPropertyItem> items) => this.FindFirst(items);
 
   bool Dialogs.IMatchable.IsCompleted() => this.GetFlagT();
 
@@ -147,7 +147,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
     // The flags are copied in the constructor's order. useLoader comes from IsVisible, flagR from
     // IsSelected and flagS from IsExpanded. A null descriptor makes the constructor fall back to
     // key.GetDescriptor().
-    AlignmentProperty property = new AlignmentProperty(((Dialogs.DUPI) this).Key, this.calcerKey, host, this.IsReadOnly, this.GetReadOnlyFlag(), mode, enabled, ((Dialogs.DUPIVPIFT) this).IsVisible(), ((Dialogs.DUPIVPIFT) this).IsSelected(), ((Dialogs.DUPIVPIFT) this).IsExpanded(), this.GetFlagT(), this.session, this.WeakCache, ((Dialogs.IDisplayable) this).GetFormatter(), null, ((Dialogs.DUPIVPIFT) this).GetPresenter(), this.ForceCreateNew);
+    AlignmentProperty property = new AlignmentProperty(((Dialogs.IPropertyItem) this).Key, this.calcerKey, host, this.IsReadOnly, this.GetReadOnlyFlag(), mode, enabled, ((Dialogs.IPropertyValueItem) this).IsVisible(), ((Dialogs.IPropertyValueItem) this).IsSelected(), ((Dialogs.IPropertyValueItem) this).IsExpanded(), this.GetFlagT(), this.session, this.WeakCache, ((Dialogs.IDisplayable) this).GetFormatter(), null, ((Dialogs.IPropertyValueItem) this).GetPresenter(), this.ForceCreateNew);
     if (!this.ForceCreateNew)
       this.WeakCache[cacheKey] = new WeakReference(property);
     return property;
@@ -159,38 +159,38 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
 
   ColumnMode Dialogs.ICalcerOwner.GetOwner() => this.GetOwner4();
 
-  ColumnMode Dialogs.DUPIVPIFT.GetOwner() => this.GetOwner4();
+  ColumnMode Dialogs.IPropertyValueItem.GetOwner() => this.GetOwner4();
 
-  string Dialogs.DUPIVPIFT.GetCaption() => this.GetCaption();
+  string Dialogs.IPropertyValueItem.GetCaption() => this.GetCaption();
 
-  Dialogs.ICalcerHost Dialogs.DUPIVPIFT.GetHost() => this.GetDataSource();
+  Dialogs.ICalcerHost Dialogs.IPropertyValueItem.GetHost() => this.GetDataSource();
 
   internal Dialogs.ICalcerHost GetDataSource() => this.dataSource;
 
-  CalcerKey Dialogs.DUPIVPIFT.GetCalcer() => this.GetDataKey();
+  CalcerKey Dialogs.IPropertyValueItem.GetCalcer() => this.GetDataKey();
 
   internal CalcerKey GetDataKey() => this.calcerKey;
 
   /// <summary>
   /// IsLocked returns isEnabled.
   /// </summary>
-  bool Dialogs.DUPIVPIFT.IsLocked() => this.GetIsEnabled();
+  bool Dialogs.IPropertyValueItem.IsLocked() => this.GetIsEnabled();
 
   internal bool GetIsEnabled() => this.isEnabled;
 
-  object Dialogs.DUPIVPIFT.Value => this.CurrentValue;
+  object Dialogs.IPropertyValueItem.Value => this.CurrentValue;
 
   internal virtual object CurrentValue => this.Value;
 
-  bool Dialogs.DUPIVPIFT.IsVisible() => this.GetUseLoader();
+  bool Dialogs.IPropertyValueItem.IsVisible() => this.GetUseLoader();
 
   internal bool GetUseLoader() => this.useLoader;
 
-  bool Dialogs.DUPIVPIFT.IsSelected() => this.GetFlagR();
+  bool Dialogs.IPropertyValueItem.IsSelected() => this.GetFlagR();
 
   internal bool GetFlagR() => this.flagR;
 
-  bool Dialogs.DUPIVPIFT.IsExpanded() => this.GetFlagS();
+  bool Dialogs.IPropertyValueItem.IsExpanded() => this.GetFlagS();
 
   internal bool GetFlagS() => this.flagS;
 
@@ -198,7 +198,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
 
   internal bool GetReadOnlyFlag() => this.readOnlyFlag;
 
-  Dialogs.ICalcResolver Dialogs.DUPIVPIFT.GetPresenter() => this.GetFactory();
+  Dialogs.ICalcResolver Dialogs.IPropertyValueItem.GetPresenter() => this.GetFactory();
 
   internal Dialogs.ICalcResolver GetFactory() => this.viewFactory;
 
@@ -277,7 +277,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
     }
   }
 
-  bool Dialogs.DUPIVPIFT.IsDirty() => this.IsDirty();
+  bool Dialogs.IPropertyValueItem.IsDirty() => this.IsDirty();
 
   /// <summary>
   /// This returns true when the host reports the key as empty.
@@ -312,7 +312,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
     // Equality covers the item key, calcer key, header, tooltip and flagT. Value, mode and the
     // other flags are ignored.
     return other != null
-      && EqualityComparer<object>.Default.Equals(((Dialogs.DUPI) this).Key, ((Dialogs.DUPI) other).Key)
+      && EqualityComparer<object>.Default.Equals(((Dialogs.IPropertyItem) this).Key, ((Dialogs.IPropertyItem) other).Key)
       && EqualityComparer<object>.Default.Equals((object) this.GetDataKey(), (object) other.GetDataKey())
       && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetHeader(), (object) ((Dialogs.IDisplayable) other).GetHeader())
       && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetDisplayName(), (object) ((Dialogs.IDisplayable) other).GetDisplayName())
@@ -323,7 +323,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
   /// Every item must be an AlignmentProperty, otherwise Cast throws InvalidCastException. The items
   /// are snapshotted into an array, and an empty sequence yields an empty composite.
   /// </summary>
-  internal virtual Dialogs.DUPI FindFirst(IEnumerable<Dialogs.DUPI> items) => (Dialogs.DUPI) new CompositeValue2(items.Cast<AlignmentProperty>().ToArray<AlignmentProperty>(), this.WeakCache);
+  internal virtual Dialogs.IPropertyItem FindFirst(IEnumerable<Dialogs.IPropertyItem> items) => (Dialogs.IPropertyItem) new CompositeValue2(items.Cast<AlignmentProperty>().ToArray<AlignmentProperty>(), this.WeakCache);
 
   /// <summary>Represents the key of the WeakReference dictionary.</summary>
   private struct CacheKey

@@ -321,10 +321,10 @@ internal sealed partial class Annotation : SceneObject
     /// The anchor's own entries come first, then its value column, then this annotation's settings,
     /// parent and children.
     /// </summary>
-    protected override void CollectState(Dictionary<object, Dialogs.DUPI> state)
+    protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> state)
     {
         base.CollectState(state);
-        foreach (Dialogs.DUPI item in GetAnchor().GetProperties())
+        foreach (Dialogs.IPropertyItem item in GetAnchor().GetProperties())
         {
             AddItem(item);
         }

@@ -228,7 +228,7 @@ internal sealed partial class Annotation2 : AnnotationBase {
     /// Adds the relevant annotation properties to the panel.
     /// </summary>
     /// <param name="columns">The final panel contents list to add the properties to.</param>
-    protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> columns) {
+    protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> columns) {
         base.RegisterColumns(columns);
         AddColumn(CreateTitleRow());
         // A sealed or copy-origin annotation shows only the title, the summary and the frozen or

@@ -28,7 +28,7 @@ internal sealed class AnnotationRecordEntity : EntityBase {
     internal static readonly CalcerProperty LabelProperty = new CalcerProperty(typeof(AnnotationRecordEntity), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994750421)), StringDecoder.GetString(994832893), StringDecoder.GetString(994749168), StringDecoder.GetString(994750410), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(string), null, false, false);
     internal static readonly TypedValueNode CountProperty = new TypedValueNode(typeof(AnnotationRecordEntity), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994750350)), StringDecoder.GetString(994763993), StringDecoder.GetString(994750371), StringDecoder.GetString(994748363), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard, null, null);
     internal static readonly CalcerProperty EnabledProperty = new CalcerProperty(typeof(AnnotationRecordEntity), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994750022)), StringDecoder.GetString(994749840), StringDecoder.GetString(994749884), StringDecoder.GetString(994748363), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
-    protected override void RegisterColumns(System.Collections.Generic.Dictionary<object, CalcerInterop.DUPI> slots)
+    protected override void RegisterColumns(System.Collections.Generic.Dictionary<object, CalcerInterop.IPropertyItem> slots)
     {
         // The base columns are registered before the ones this entity adds.
         base.RegisterColumns(slots);

@@ -29,7 +29,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal RowQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The list of result columns is fetched from the owner on every call, so the panel
             // reflects the owner's state at build time.
             return CalcItem<NamedItem3>.GetOrCreate(false, v, v, keys, false, true, owner.ResultColumnsByCode(), ColumnMode.Fill, false, option1, option2, option2, true, owner.atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
@@ -49,7 +49,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal AlignmentQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             return AlignmentProperty.GetOrCreate(v, v, keys, false, true, ColumnMode.Fill, false, option1, option2, option3, true, owner.atfd(), atel, ButtonStyle.Flat, null, true, null, false, System.Windows.HorizontalAlignment.Left);
         }
         public override bool Equals(object v) {
@@ -63,7 +63,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal GroupQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The case command list is rebuilt from the owner on each call.
             return CalcItem<BeamLoad>.GetOrCreate(false, v, v, keys, false, true, owner.CreateCaseCommandList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
@@ -78,7 +78,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal TimedQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The timed list is taken from the owner each time the panel is built.
             return CalcItem<GroupCalcerBase>.GetOrCreate(false, v, v, keys, false, true, owner.CreateTimedList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
@@ -93,7 +93,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal CastQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The cast goes through object so that the as-test compiles whether or not the
             // parameter type is related to TypedValueNode.
             var node = (object)v as TypedValueNode;
@@ -115,7 +115,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal FilterQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The action list comes from the owner, so the handlers offered are those present when
             // Execute runs.
             return CalcItem<RequestHandlerBase>.GetOrCreate(false, v, v, keys, false, true, owner.BuildActionList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
@@ -131,7 +131,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         internal CountQueryBuilder(AnnotationToolCommand v) {
             owner = v;
         }
-        public Dialogs.DUPIVPIFT Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
+        public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The calc list comes from the owner on each call.
             return CalcItem<OperatorKind>.GetOrCreate(false, v, v, keys, false, true, owner.BuildCalcList(), ColumnMode.Fill, false, option1, option2, option3, true, owner.atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }

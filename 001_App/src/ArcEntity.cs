@@ -510,7 +510,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// <summary>
 	/// Rows are registered after the base ones, in this order, with Finish and EndOffset last.
 	/// </summary>
-	protected override void RegisterProperties(Dictionary<object, DUPI> items)
+	protected override void RegisterProperties(Dictionary<object, IPropertyItem> items)
 	{
 		base.RegisterProperties(items);
 		atkd(SelfProperty());

@@ -157,10 +157,10 @@ internal sealed class ArcFrame : SceneObject
         this.Arc.MergeFrom(((ArcFrame)other).Arc);
     }
 
-    protected override void CollectState(Dictionary<object, DUPI> items) {
+    protected override void CollectState(Dictionary<object, IPropertyItem> items) {
         base.CollectState(items);
         AddItem(CreateProperties());
-        foreach (DUPI item in this.Arc.BuildItems(false)) {
+        foreach (IPropertyItem item in this.Arc.BuildItems(false)) {
             AddItem(item);
         }
     }

@@ -229,7 +229,7 @@ internal sealed class ArcModel : GridModelBase
         }
     }
 
-    protected override void AddDefaultProperties(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
+    protected override void AddDefaultProperties(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b)
     {
         // Properties appear in this order: header, placement details, footer, the two tables, then
         // the two merged groups.

@@ -73,7 +73,7 @@ internal DoublePropertyItem CreateCalcerTen()
     /// <summary>
     /// Adds one editable row per modifier, in the same order the values are sent to the model.
     /// </summary>
-    protected override void Populate(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    protected override void Populate(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
         base.Populate(items);
         atkd(this.CreateCalcerOne());

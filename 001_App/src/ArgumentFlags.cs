@@ -1077,7 +1077,7 @@ internal sealed partial class ArgumentFlags : CalcerContainer
     /// come after the flags, limit and state, and cases 22 to 27 come after the tree view.
     /// </summary>
     protected override void RegisterItems(
-        Dictionary<object, Dialogs.DUPI> b)
+        Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.RegisterItems(b);
         AddItem(CreateFirstFlagItem());

@@ -208,7 +208,7 @@ internal sealed partial class ArgumentInfo : CalcerBase
         return true;
     }
 
-    protected override void BuildDescriptors(Dictionary<Object, Dialogs.DUPI> dict)
+    protected override void BuildDescriptors(Dictionary<Object, Dialogs.IPropertyItem> dict)
     {
         // The order of the AddDescriptor calls below is the order the descriptors are added.
         base.BuildDescriptors(dict);
@@ -218,7 +218,7 @@ internal sealed partial class ArgumentInfo : CalcerBase
         AddDescriptor(CreateCommonColumn());
         AddDescriptor(CreateExtraColumn());
         AddDescriptor(CreateStoryGrid());
-        foreach (Dialogs.DUPI item in detailPanel.BuildDetailItems())
+        foreach (Dialogs.IPropertyItem item in detailPanel.BuildDetailItems())
         {
             // Bindable detail items are wrapped in a named column. All other items are added as
             // they are.

@@ -13,7 +13,7 @@ using Dialogs;
 /// </summary>
 internal sealed class ArrayCopyTool : ToolBase
 {
-    private List<DUPI> items;
+    private List<IPropertyItem> items;
     private readonly DoubleValueItem columns = new DoubleValueItem(2d, AnnotationToolCommand.Literal);
     private readonly DoubleValueItem rows = new DoubleValueItem(1d, AnnotationToolCommand.Literal);
     private readonly DoubleValueItem spacingX = new DoubleValueItem(0d, AnnotationToolCommand.Standard);
@@ -42,11 +42,11 @@ internal sealed class ArrayCopyTool : ToolBase
         CommonCommandsDa.Cancel
     };
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (items == null)
         {
-            items = new List<DUPI>();
+            items = new List<IPropertyItem>();
             items.Add(new PropertyItem2(DrawMode.Draw));
             items.Add(new PropertyItem("Columns", new CalcerDescriptor(new ResourceKey(1, "Columns"), "Columns", "Number of columns (along X)", "Array Copy"), columns, string.Empty, typeof(IDoubleForUI), false, true));
             items.Add(new PropertyItem("Rows", new CalcerDescriptor(new ResourceKey(1, "Rows"), "Rows", "Number of rows (along Y)", "Array Copy"), rows, string.Empty, typeof(IDoubleForUI), false, true));

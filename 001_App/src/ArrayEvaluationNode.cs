@@ -29,7 +29,7 @@ internal sealed class ArrayEvaluationNode : BaseNode {
     /// The factory creates a node with no child hosts.
     /// </summary>
     internal static BaseNode Create(CalcerNode b, AnnotationToolCommand e, BinderBase i) => new ArrayEvaluationNode(b, e, i, System.Array.Empty<ICalcerHost>());
-    protected override void RegisterCalcers(Dictionary<object, DUPI> b) {
+    protected override void RegisterCalcers(Dictionary<object, IPropertyItem> b) {
         atkd(BuildPageCalcer());
         atkd(BuildMinimumCalcer());
         atkd(BuildMaximumCalcer());

@@ -11,7 +11,7 @@ sealed class AssignLocalAngleCommand : ToolBase
     /// Cached side-panel items; set to null whenever the start point changes so the next request
     /// rebuilds them.
     /// </summary>
-    private System.Collections.Generic.List<Dialogs.DUPI> propertyItems;
+    private System.Collections.Generic.List<Dialogs.IPropertyItem> propertyItems;
     /// <summary>
     /// First picked plan point; null until the first PointTwoD pick and cleared after each
     /// assignment.
@@ -44,11 +44,11 @@ sealed class AssignLocalAngleCommand : ToolBase
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (propertyItems == null)
         {
-            propertyItems = new System.Collections.Generic.List<Dialogs.DUPI>();
+            propertyItems = new System.Collections.Generic.List<Dialogs.IPropertyItem>();
 
             propertyItems.Add(new PropertyItem2(DrawMode.Draw));
             propertyItems.Add(new PropertyItem

@@ -68,7 +68,7 @@ internal sealed partial class AxisKind : TrussCalcerBase
     /// The base entries are registered first, and each input below is then assigned in this
     /// sequence.
     /// </summary>
-    protected override void RegisterItems(Dictionary<object, CalcerInterop.DUPI> items)
+    protected override void RegisterItems(Dictionary<object, CalcerInterop.IPropertyItem> items)
     {
         base.RegisterItems(items);
 

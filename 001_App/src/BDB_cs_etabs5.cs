@@ -117,7 +117,7 @@ internal abstract partial class CommandBase : CalcerBase {
     internal void ReloadRecords() {
         this.records.ValidateItems();
     }
-    protected override void ApplyValues(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> values) {
+    protected override void ApplyValues(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> values) {
         base.ApplyValues(values);
     }
     /// <summary>

@@ -150,7 +150,7 @@ internal sealed class ColumnDefinitionCalcer : CalcerBase
 	/// Editors are added after the base columns, with the summary editor first. CountColumn's
 	/// editor is never added here, although BuildCountColumn exists.
 	/// </summary>
-	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> b)
+	protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 	
 		base.RegisterColumns(b);

@@ -238,7 +238,7 @@ internal sealed class BasePlateElement : SceneObject
     /// <summary>
     /// Each value is added as a spinner-edited double property.
     /// </summary>
-    protected override void CollectState(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    protected override void CollectState(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
         atkd(CreateOriginXItem());
         atkd(CreateOriginYItem());

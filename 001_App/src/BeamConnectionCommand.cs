@@ -8,7 +8,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 {
     #region [Variables]
     #region Title
-    List<DUPI> panelItems;
+    List<IPropertyItem> panelItems;
     internal BeamSettings ToggleState;
     /// <summary>
     /// Starts at 100.0 in the default unit of AnnotationToolCommand. It is created only once, so
@@ -69,13 +69,13 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
     // ______________________
 
-    internal override System.Collections.Generic.IEnumerable<DUPI> GetItems()
+    internal override System.Collections.Generic.IEnumerable<IPropertyItem> GetItems()
     {
         // Panel rows are built once and cached in panelItems. ResetState clears the cache so the
         // next call rebuilds every row from the current ToggleState and numericRange.
         if (panelItems == null)
         {
-            panelItems = new List<DUPI>();
+            panelItems = new List<IPropertyItem>();
             // Both branches add the same offset row, so the row list does not depend on
             // emptyDescriptors.
             if (emptyDescriptors.Length == 0)

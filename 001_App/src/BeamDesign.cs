@@ -96,7 +96,7 @@ internal sealed partial class BeamDesign : ColumnDesignLegacyJob
         new BeamDesign(GetParent(), GetCommand(), GetName() + StringDecoder.GetString(994829646), EnumerateChildren(), this);
     }
 
-    protected override void RegisterComponents(System.Collections.Generic.Dictionary<object, DUPI> components)
+    protected override void RegisterComponents(System.Collections.Generic.Dictionary<object, IPropertyItem> components)
     {
         base.RegisterComponents(components);
 

@@ -13,7 +13,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
     private List<Line> drawingLines;
     private HashSet<string> layerNames;
     private ProfileSpec? dragStart;
-    private List<DUPI> propertyItems;
+    private List<IPropertyItem> propertyItems;
     internal BeamSectionState BeamOptions;
     private DoubleValueItem startAngle = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
     private DoubleValueItem angleTolerance = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
@@ -50,9 +50,9 @@ internal sealed class BeamFromLinesTool : ToolBase {
       BeamOptions = new BeamSectionState(section);
       nrw();
     }
-    internal override IEnumerable<DUPI> GetItems() {
+    internal override IEnumerable<IPropertyItem> GetItems() {
       if (propertyItems == null) {
-        propertyItems = new List<DUPI> {
+        propertyItems = new List<IPropertyItem> {
         new PropertyItem2(DrawMode.SelectMagic),
         new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994779006)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994778475)), BeamOptions, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, from se in ((StopLayout)nry()).GetDrawing().CalcerSource.Concat(((StopLayout)nry()).GetDrawing().ConnectionRules)
                orderby se.__n8cdb06f69e5e6d68c21a84f8()

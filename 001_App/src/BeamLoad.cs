@@ -22,7 +22,7 @@ internal abstract class BeamLoad : EntityRecord {
 	[System.Runtime.Serialization.OnDeserialized]
 	void OnDeserializedCallback(System.Runtime.Serialization.StreamingContext dd) { }
 
-	protected override void AddCalcers(Dictionary<object, Dialogs.DUPI?> referencePoints) {
+	protected override void AddCalcers(Dictionary<object, Dialogs.IPropertyItem?> referencePoints) {
 		base.AddCalcers(referencePoints);
 	}
 

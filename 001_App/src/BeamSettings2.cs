@@ -55,7 +55,7 @@ internal sealed class BeamSettings2 : EntityBase
     internal static readonly CalcerProperty IsActiveProperty = new CalcerProperty(typeof(BeamSettings2), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994752785)), StringDecoder.GetString(994749840), StringDecoder.GetString(994749884), StringDecoder.GetString(994752326), default(global::System.ValueTuple<bool, byte, byte, byte, byte>?)), typeof(global::System.Boolean), null, false, false);
 
     /// <inheritdoc />
-    protected override void RegisterColumns(global::System.Collections.Generic.Dictionary<object, global::Dialogs.DUPI> b)
+    protected override void RegisterColumns(global::System.Collections.Generic.Dictionary<object, global::Dialogs.IPropertyItem> b)
     {
         // The base columns are registered first, then this entity's columns.
         base.RegisterColumns(b);

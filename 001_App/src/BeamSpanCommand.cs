@@ -104,7 +104,7 @@ internal sealed class BeamSpanCommand : EvaluatorBase
         return new System.ValueTuple<ItemKind2, double, double>(NamedItem3.SelectZone(SectionShape.Rectangle, option, xFactor, yFactor, reduction, factor, this.ComputeMaxRatio(builder, new ElementGroup[] { this.PrimaryChild, this.SecondaryChild })), xFactor, yFactor);
     }
 
-    protected override void RegisterOutputs(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> outputs)
+    protected override void RegisterOutputs(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> outputs)
     {
         // Output items are registered in this order: base items, the result set, then the Y, X, M
         // and P rows. Segment groups follow only if they exist.

@@ -62,7 +62,7 @@ internal class ProfileFeature2 : ChildItem2
     {
     }
 
-    protected override void RegisterParameters(Dictionary<object, DUPI> parameters)
+    protected override void RegisterParameters(Dictionary<object, IPropertyItem> parameters)
     {
         base.RegisterParameters(parameters);
     }

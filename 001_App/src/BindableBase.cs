@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// members delegate to the internal getters, so a subclass changes what the dialog sees by setting
 /// the protected fields.
 /// </summary>
-internal abstract class BindableBase : ItemBase, Dialogs.DUPIV, Dialogs.IDisplayable, Dialogs.DUPI {
+internal abstract class BindableBase : ItemBase, Dialogs.IPropertyItemValue, Dialogs.IDisplayable, Dialogs.IPropertyItem {
 	protected readonly object Key;
 	protected object Instance;
 	protected string PropertyName;
@@ -43,7 +43,7 @@ internal abstract class BindableBase : ItemBase, Dialogs.DUPIV, Dialogs.IDisplay
 			return isReadOnly;
 		}
 	}
-	object Dialogs.DUPI.Key {
+	object Dialogs.IPropertyItem.Key {
 		get {
 			return GetKey();
 		}
@@ -78,25 +78,25 @@ internal abstract class BindableBase : ItemBase, Dialogs.DUPIV, Dialogs.IDisplay
 	internal string GetCategory() {
 		return descriptor.GetCategory();
 	}
-	object Dialogs.DUPIV.GetDefaultValue() {
+	object Dialogs.IPropertyItemValue.GetDefaultValue() {
 		return GetInstance();
 	}
 	internal object GetInstance() {
 		return Instance;
 	}
-	string Dialogs.DUPIV.GetFormat() {
+	string Dialogs.IPropertyItemValue.GetFormat() {
 		return GetPropertyName();
 	}
 	internal string GetPropertyName() {
 		return PropertyName;
 	}
-	Type Dialogs.DUPIV.GetValueType() {
+	Type Dialogs.IPropertyItemValue.GetValueType() {
 		return GetPropertyType();
 	}
 	internal Type GetPropertyType() {
 		return PropertyType;
 	}
-	bool Dialogs.DUPIV.IsReadOnly {
+	bool Dialogs.IPropertyItemValue.IsReadOnly {
 		get {
 			return isReadOnly;
 		}
@@ -107,13 +107,13 @@ internal abstract class BindableBase : ItemBase, Dialogs.DUPIV, Dialogs.IDisplay
 	internal ButtonStyle GetEditor() {
 		return Editor;
 	}
-	bool Dialogs.DUPIV.IsRequired() {
+	bool Dialogs.IPropertyItemValue.IsRequired() {
 		return GetIsVisible();
 	}
 	internal bool GetIsVisible() {
 		return IsVisible2;
 	}
-	System.Windows.HorizontalAlignment Dialogs.DUPIV.GetHorizontalAlignment() {
+	System.Windows.HorizontalAlignment Dialogs.IPropertyItemValue.GetHorizontalAlignment() {
 		return GetAlignment();
 	}
 	internal System.Windows.HorizontalAlignment GetAlignment() {
@@ -123,10 +123,10 @@ internal abstract class BindableBase : ItemBase, Dialogs.DUPIV, Dialogs.IDisplay
 	/// Every read goes through BindingEvaluator, so the value reflects the instance's current
 	/// state.
 	/// </summary>
-	object Dialogs.DUPIV.GetValue() {
+	object Dialogs.IPropertyItemValue.GetValue() {
 		return BindingEvaluator.GetBoundValue(Instance, PropertyName);
 	}
-	void Dialogs.DUPIV.SetValue(object value) {
+	void Dialogs.IPropertyItemValue.SetValue(object value) {
 		BindingEvaluator.SetBoundValue(Instance, PropertyName, value);
 	}
 	public override int GetHashCode() {

@@ -44,7 +44,7 @@ internal abstract partial class BinderBase :
         return item.GetNumber();
     });
 
-    protected override void AddColumns(Dictionary<object, Dialogs.DUPI> controlsList)
+    protected override void AddColumns(Dictionary<object, Dialogs.IPropertyItem> controlsList)
     {
         base.AddColumns(controlsList);
         AddControl(CreateTreeColumn());

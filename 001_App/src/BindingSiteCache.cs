@@ -167,7 +167,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase
         }
         base.Validate(options);
     }
-    protected override void CollectDependencies(Dictionary<object, Dialogs.DUPI> entries)
+    protected override void CollectDependencies(Dictionary<object, Dialogs.IPropertyItem> entries)
     {
         base.CollectDependencies(entries);
         AddCalcer(BuildValueCell());

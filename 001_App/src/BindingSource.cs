@@ -39,7 +39,7 @@ internal sealed class BindingSource : CalcerBase
     /// Children are implanted in this order: title, load case rows, layer, show-options switch.
     /// Each builder reads a literal the constructor has already set.
     /// </summary>
-    protected override void RegisterChildren(Dictionary<object, DUPI> dic)
+    protected override void RegisterChildren(Dictionary<object, IPropertyItem> dic)
     {
         base.RegisterChildren(dic);
         implant(BuildTitleView());

@@ -12,7 +12,7 @@ using static DaDB.UI.Commands.CommonCommandsDa;
 internal sealed class BlockBuildingTool : ToolBase
 {
     private IEnumerable<SceneObject> selectedObjects;
-    private List<DUPI> menuItems;
+    private List<IPropertyItem> menuItems;
     internal ImportOptions Options;
 
     internal BlockBuildingTool(ToolContext context) : base(context, context.nrt())
@@ -59,11 +59,11 @@ internal sealed class BlockBuildingTool : ToolBase
     /// it against the current Options.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (menuItems == null)
         {
-            menuItems = new List<DUPI>();
+            menuItems = new List<IPropertyItem>();
             menuItems.Add(new PropertyItem2(DrawMode.Select));
             menuItems.Add(new PropertyItem(StringDecoder.GetString(994770926),
                 new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994770821)),

@@ -208,7 +208,7 @@ internal sealed class BlockSource : CalcerBase
         return true;
     }
 
-    protected override void CollectItems(Dictionary<object, Dialogs.DUPI> b)
+    protected override void CollectItems(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.CollectItems(b);
 
@@ -222,7 +222,7 @@ internal sealed class BlockSource : CalcerBase
         atkd(CreateScaleEditor());
 
         #region nodes
-        foreach (Dialogs.DUPI q in Element.BuildDetailItems())
+        foreach (Dialogs.IPropertyItem q in Element.BuildDetailItems())
         {
             atkd(q);
         }

@@ -52,7 +52,7 @@ internal sealed class BoundaryMarker : CalcerBase
 	/// <summary>
 	/// The base columns are registered first, then the five columns here in this order.
 	/// </summary>
-	protected override void RegisterColumns(Dictionary<object, CalcerInterop.DUPI> b)
+	protected override void RegisterColumns(Dictionary<object, CalcerInterop.IPropertyItem> b)
 	{
 		base.RegisterColumns(b);
 		AddColumn(BuildQuantityColumn()); AddColumn(BuildPriceColumn()); AddColumn(BuildCostColumn()); AddColumn(BuildTaxColumn()); AddColumn(BuildTotalColumn());

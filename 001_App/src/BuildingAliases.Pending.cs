@@ -3,13 +3,13 @@
 
 global using ElementData = PointSceneObject;
 global using Building = AnnotationToolCommand;
-global using IColumnView = Dialogs.DUPI;
-global using ColumnInfo = Dialogs.DUPI;
-global using GridItem = Dialogs.DUPI;
-global using IModelPart = Dialogs.DUPI;
-global using IDesignMember = Dialogs.DUPI;
-global using ColumnEntry = Dialogs.DUPI;
-global using IColumnEntry = Dialogs.DUPI;
+global using IColumnView = Dialogs.IPropertyItem;
+global using ColumnInfo = Dialogs.IPropertyItem;
+global using GridItem = Dialogs.IPropertyItem;
+global using IModelPart = Dialogs.IPropertyItem;
+global using IDesignMember = Dialogs.IPropertyItem;
+global using ColumnEntry = Dialogs.IPropertyItem;
+global using IColumnEntry = Dialogs.IPropertyItem;
 global using ElementGroup = ElementListCalcer;
 global using ElementCollection = ElementListCalcer;
 global using StoryPoint = PlacementCalcer;

@@ -20,7 +20,7 @@ global using ShapeContext = CalcerNode;
 global using ProfileCatalog = CalcerNode;
 global using SlabDesign = CalcerNode;
 
-// The property item type of the registration hooks (CalcerBase: Dictionary<object, DUPI>).
+// The property item type of the registration hooks (CalcerBase: Dictionary<object, IPropertyItem>).
 
 // A list of plates or strips of a section (ElementListCalcer: items of ElementDescriptor).
 

@@ -14,7 +14,7 @@ using Dialogs;
 /// </summary>
 internal sealed class ReshapeCommandSet : ToolBase
 {
-    private List<DUPI> ScenarioIndependentTools;
+    private List<IPropertyItem> ScenarioIndependentTools;
     private SketchSource[] MarkedGridTies;
     private int? MyFileAndWhenSav;
 
@@ -37,11 +37,11 @@ internal sealed class ReshapeCommandSet : ToolBase
         };
     }
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (ScenarioIndependentTools == null)
         {
-            ScenarioIndependentTools = new List<DUPI>();
+            ScenarioIndependentTools = new List<IPropertyItem>();
 
             ScenarioIndependentTools.Add(new PropertyItem2(DrawMode.Draw));
             ScenarioIndependentTools.Add(new ActionItem2("2", new CalcerDescriptor(new ResourceKey(1, ""), "2", "", "", null), false, CommonCommandsDa.Ok, null, ButtonStyle.Large, "2"));

@@ -49,7 +49,7 @@ internal sealed class BuildingSummarySection : RenderOptions
     /// Each AddPart call adds one editable option. Only the toggles added here can be changed in
     /// the options UI. The others keep their constructor defaults.
     /// </summary>
-    protected override void RegisterSections(Dictionary<object, Dialogs.DUPI> b)
+    protected override void RegisterSections(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         AddPart(BuildNameOption());
         AddPart(BuildShowTitleOption());

@@ -23,7 +23,7 @@ class CalcElementBase : RequestHandlerBase
         new CollectionSetter(atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
     }
 
-    protected override void ApplyValues(Dictionary<object, DUPI> values)
+    protected override void ApplyValues(Dictionary<object, IPropertyItem> values)
     {
         // The base values are applied before the pick lists and calcers are rebuilt.
         base.ApplyValues(values);

@@ -507,7 +507,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal static Dictionary<object, WeakReference> StateItems => CaseTextSource;
 
     [NonSerialized]
-    private Dictionary<object, DUPI> building;
+    private Dictionary<object, IPropertyItem> building;
 
     /// <summary>The editing context the property items of this object record their edits in.</summary>
     internal CalcerContext GetPropertyContext()
@@ -563,10 +563,10 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     /// The property items of this object: every registration hook runs into one dictionary, in the
     /// order below; a later item under the same key replaces an earlier one.
     /// </summary>
-    internal virtual IEnumerable<DUPI> GetProperties()
+    internal virtual IEnumerable<IPropertyItem> GetProperties()
     {
-        var items = new Dictionary<object, DUPI>();
-        Dictionary<object, DUPI> outer = building;
+        var items = new Dictionary<object, IPropertyItem>();
+        Dictionary<object, IPropertyItem> outer = building;
         building = items;
         try
         {
@@ -654,7 +654,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     }
 
     /// <summary>Adds an item to the dictionary being filled (keyed by the item's key).</summary>
-    private void AddToBuilding(DUPI item)
+    private void AddToBuilding(IPropertyItem item)
     {
         if (item == null)
         {
@@ -662,146 +662,146 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
         }
         if (building == null)
         {
-            building = new Dictionary<object, DUPI>();
+            building = new Dictionary<object, IPropertyItem>();
         }
         object key = item is IKeyed keyed && keyed.Key != null ? keyed.Key : item;
         building[key] = item;
     }
 
-    internal void AddItem(DUPI item) => AddToBuilding(item);
+    internal void AddItem(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddColumn(DUPI item) => AddToBuilding(item);
+    internal void AddColumn(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddCalcer(DUPI item) => AddToBuilding(item);
+    internal void AddCalcer(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddProperty(DUPI item) => AddToBuilding(item);
+    internal void AddProperty(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddEditor(DUPI item) => AddToBuilding(item);
+    internal void AddEditor(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddView(DUPI item) => AddToBuilding(item);
+    internal void AddView(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddRow(DUPI item) => AddToBuilding(item);
+    internal void AddRow(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddOutput(DUPI item) => AddToBuilding(item);
+    internal void AddOutput(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddOutputItem(DUPI item) => AddToBuilding(item);
+    internal void AddOutputItem(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddPart(DUPI item) => AddToBuilding(item);
+    internal void AddPart(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddControl(DUPI item) => AddToBuilding(item);
+    internal void AddControl(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddPropertyItem(DUPI item) => AddToBuilding(item);
+    internal void AddPropertyItem(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddComponent(DUPI item) => AddToBuilding(item);
+    internal void AddComponent(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddDescriptor(DUPI item) => AddToBuilding(item);
+    internal void AddDescriptor(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddElement(DUPI item) => AddToBuilding(item);
+    internal void AddElement(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddCell(DUPI item) => AddToBuilding(item);
+    internal void AddCell(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddPropier(DUPI item) => AddToBuilding(item);
+    internal void AddPropier(IPropertyItem item) => AddToBuilding(item);
 
-    internal void atkd(DUPI item) => AddToBuilding(item);
+    internal void atkd(IPropertyItem item) => AddToBuilding(item);
 
-    internal void implant(DUPI item) => AddToBuilding(item);
+    internal void implant(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddInput(DUPI item) => AddToBuilding(item);
+    internal void AddInput(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AssignInput(DUPI item) => AddToBuilding(item);
+    internal void AssignInput(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddChild(DUPI item) => AddToBuilding(item);
+    internal void AddChild(IPropertyItem item) => AddToBuilding(item);
 
-    internal void Add(DUPI item) => AddToBuilding(item);
+    internal void Add(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddEntry(DUPI item) => AddToBuilding(item);
+    internal void AddEntry(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddField(DUPI item) => AddToBuilding(item);
+    internal void AddField(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddMember(DUPI item) => AddToBuilding(item);
+    internal void AddMember(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddNode(DUPI item) => AddToBuilding(item);
+    internal void AddNode(IPropertyItem item) => AddToBuilding(item);
 
-    internal void AddFactory(DUPI item) => AddToBuilding(item);
+    internal void AddFactory(IPropertyItem item) => AddToBuilding(item);
 
-    internal void ApplyAlignment(DUPI item) => AddToBuilding(item);
+    internal void ApplyAlignment(IPropertyItem item) => AddToBuilding(item);
 
     // Registration hooks: each subclass fills the dictionary through the one its file names.
-    protected virtual void RegisterCalcers(Dictionary<object, DUPI> items) { }
-    protected virtual void Populate(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterChildren(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterItems(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterColumns(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectState(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectDependencies(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterDependencies(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyValues(Dictionary<object, DUPI> items) { }
-    protected virtual void FillValues(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectItems(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectParameters(Dictionary<object, DUPI> items) { }
-    protected virtual void PopulateParameters(Dictionary<object, DUPI> items) { }
-    protected virtual void PopulateItems(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterParameters(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterComponents(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterCalculators(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterOutputs(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterParts(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterMembers(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterDescriptors(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterHandlers(Dictionary<object, DUPI> items) { }
-    protected virtual void BuildDescriptors(Dictionary<object, DUPI> items) { }
-    protected virtual void BuildOutputs(Dictionary<object, DUPI> items) { }
-    protected virtual void BuildGrid(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectOutputItems(Dictionary<object, DUPI> items) { }
-    protected virtual void AddRowItems(Dictionary<object, DUPI> items) { }
-    protected virtual void AddColumns(Dictionary<object, DUPI> items) { }
-    protected virtual void AddCalcers(Dictionary<object, DUPI> items) { }
-    protected virtual void AddChildren(Dictionary<object, DUPI> items) { }
-    protected virtual void AddDefaultElements(Dictionary<object, DUPI> items) { }
-    protected virtual void AddDefaultProperties(Dictionary<object, DUPI> items) { }
-    protected virtual void AddDesignMembers(Dictionary<object, DUPI> items) { }
-    protected virtual void InitializeCells(Dictionary<object, DUPI> items) { }
-    protected virtual void Initialize(Dictionary<object, DUPI> items) { }
-    protected virtual void LoadState(Dictionary<object, DUPI> items) { }
-    protected virtual void SaveState(Dictionary<object, DUPI> items) { }
-    protected virtual void RestoreState(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyState(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyReferences(Dictionary<object, DUPI> items) { }
-    protected virtual void CopyTo(Dictionary<object, DUPI> items) { }
-    protected virtual void Register(Dictionary<object, DUPI> items) { }
-    protected virtual void OnBuildComplete(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterProperties(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyOverrides(Dictionary<object, DUPI> items) { }
-    protected virtual void __n7ad289ca917183da475b037a(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterSections(Dictionary<object, DUPI> items) { }
-    protected virtual void InitializeCalcers(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyResults(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyMetadata(Dictionary<object, DUPI> items) { }
-    protected virtual void ApplyDesignLoads(Dictionary<object, DUPI> items) { }
-    protected virtual void AddEntries(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterNodes(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterLayers(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterFields(Dictionary<object, DUPI> items) { }
-    protected virtual void PopulateEntries(Dictionary<object, DUPI> items) { }
-    protected virtual void PopulateContents(Dictionary<object, DUPI> items) { }
-    protected virtual void InitializeColumns(Dictionary<object, DUPI> items) { }
-    protected virtual void FillProperties(Dictionary<object, DUPI> items) { }
-    protected virtual void FillDataMap(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectParts(Dictionary<object, DUPI> items) { }
-    protected virtual void CollectFieldMetadata(Dictionary<object, DUPI> items) { }
-    protected virtual void BuildSections(Dictionary<object, DUPI> items) { }
-    protected virtual void BuildNodes(Dictionary<object, DUPI> items) { }
-    protected virtual void BuildItems(Dictionary<object, DUPI> items) { }
-    protected virtual void AddSections(Dictionary<object, DUPI> items) { }
-    protected virtual void AddRows(Dictionary<object, DUPI> items) { }
-    protected virtual void AddPlotItems(Dictionary<object, DUPI> items) { }
-    protected virtual void AddParagraphChildren(Dictionary<object, DUPI> items) { }
-    protected virtual void AddDetailItems(Dictionary<object, DUPI> items) { }
-    protected virtual void AddDependencies(Dictionary<object, DUPI> items) { }
-    protected virtual void AddComponents(Dictionary<object, DUPI> items) { }
-    protected virtual void AddCells(Dictionary<object, DUPI> items) { }
-    protected virtual void AddCalcItems(Dictionary<object, DUPI> items) { }
-    protected virtual void RegisterElements(Dictionary<object, DUPI> items) { }
+    protected virtual void RegisterCalcers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void Populate(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterChildren(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterColumns(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectState(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectDependencies(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterDependencies(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyValues(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void FillValues(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectParameters(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void PopulateParameters(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void PopulateItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterParameters(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterComponents(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterCalculators(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterOutputs(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterParts(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterMembers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterDescriptors(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterHandlers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void BuildDescriptors(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void BuildOutputs(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void BuildGrid(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectOutputItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddRowItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddColumns(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddCalcers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddChildren(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddDefaultElements(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddDefaultProperties(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddDesignMembers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void InitializeCells(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void Initialize(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void LoadState(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void SaveState(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RestoreState(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyState(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyReferences(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CopyTo(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void Register(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void OnBuildComplete(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterProperties(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyOverrides(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void __n7ad289ca917183da475b037a(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterSections(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void InitializeCalcers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyResults(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyMetadata(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void ApplyDesignLoads(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddEntries(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterNodes(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterLayers(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterFields(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void PopulateEntries(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void PopulateContents(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void InitializeColumns(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void FillProperties(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void FillDataMap(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectParts(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void CollectFieldMetadata(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void BuildSections(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void BuildNodes(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void BuildItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddSections(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddRows(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddPlotItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddParagraphChildren(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddDetailItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddDependencies(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddComponents(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddCells(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddCalcItems(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void RegisterElements(Dictionary<object, IPropertyItem> items) { }
     #endregion
 
     /// <summary>Called when a build pass reaches the object.</summary>
@@ -827,7 +827,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     void ICalcerHost.SetCalcerLiteral(CalcerKey p0, bool p1, object p2) => SetCalcerLiteral(p0, p1, p2);
     void ICalcerHost.SetCalcer(CalcerKey p0, bool p1, string p2, FilterContext p3, CalcerKey[] p4) => SetCalcer(p0, p1, p2, p3, p4);
     bool ICalcerHost.IsSameHost(ICalcerHost p0) => IsSameHost(p0);
-    IEnumerable<DUPI> DUPIL.GetProperties() => GetProperties();
+    IEnumerable<IPropertyItem> IPropertyEntryList.GetProperties() => GetProperties();
 
     #endregion
 }

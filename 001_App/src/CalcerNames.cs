@@ -93,9 +93,8 @@ global using ValueContainer = CalcerNode;
 global using BoxedValue = Tuple1;
 
 // A dependent of a DependencySource, asked whether it accepts the source's change.
-global using DependencyLink = Dialogs.DDDAFRD;
 
-// The property item type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the
+// The property item type of the registration hooks (CalcerBase: Dictionary<object, IPropertyItem>) under the
 // names those overrides give it.
 
 // The column design item under the name LiteralCalcer gives its host (it reads the host's ManualFlag).

@@ -44,7 +44,7 @@ internal sealed class CalculatedField : CalcerBase
         return ConvertCache.ConvertSite.Target(ConvertCache.ConvertSite, this.GetCalcerValue(IntValueColumn));
     }
     
-    protected override void OnBuildComplete(global::System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    protected override void OnBuildComplete(global::System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
         // Base items are added first, then the double row is appended after them.
         base.OnBuildComplete(items);

@@ -395,7 +395,7 @@ internal sealed class ParsedCommand
 internal sealed class SolidZoneCommand : ToolBase
 {
     private List<ProfileSpec> points;
-    private List<DUPI> items;
+    private List<IPropertyItem> items;
 
     internal SolidZoneCommand(ToolContext context) : base(context, context.nrt())
     {
@@ -418,7 +418,7 @@ internal sealed class SolidZoneCommand : ToolBase
     /// Items are cached. Every state change sets items to null so that this method rebuilds them,
     /// including the point list once any point exists.
     /// </summary>
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (items == null)
         {

@@ -21,7 +21,7 @@ internal sealed partial class Candle : GridRow
     /// Throws InvalidCastException if Owner is not a DimensionLayout.
     /// </summary>
     internal DimensionLayout GetOwner2() { return (DimensionLayout)Owner; }
-    protected override void RegisterItems(Dictionary<object, CalcerInterop.DUPI> items)
+    protected override void RegisterItems(Dictionary<object, CalcerInterop.IPropertyItem> items)
     {
         base.RegisterItems(items);
         // Owner must be set before items are registered.

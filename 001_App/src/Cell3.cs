@@ -72,7 +72,7 @@ internal sealed class Cell3 : CalcerBase
         }
 
 
-        protected override void CollectDependencies(Dictionary<object, DUPI> b)
+        protected override void CollectDependencies(Dictionary<object, IPropertyItem> b)
         {
             base.CollectDependencies(b);
             atkd(CreateLiteralNode());

@@ -16,7 +16,7 @@ using ShapeVertex = PlacementCalcer;
 /// </summary>
 internal sealed class ChamferCommand : ToolBase
 {
-    private System.Collections.Generic.List<Dialogs.DUPI> _items;
+    private System.Collections.Generic.List<Dialogs.IPropertyItem> _items;
 
     private DoubleValueItem _mainTop;
     private DoubleValueItem _mainBottom;
@@ -48,7 +48,7 @@ internal sealed class ChamferCommand : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (_items == null)
         {

@@ -3,7 +3,7 @@
 /// source and fallback given at construction are only kept and handed back by GetSource and
 /// GetFallback.
 /// </summary>
-internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.DUPIL
+internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.IPropertyEntryList
 {
     protected Dialogs.ICalcerHost inner;
 
@@ -39,7 +39,7 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
     /// <summary>
     /// Passes the inner item list through unchanged. The wrapper adds and removes no items.
     /// </summary>
-    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties()
+    System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> Dialogs.IPropertyEntryList.GetProperties()
     {
         return this.inner.GetProperties();
     }
@@ -50,7 +50,7 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
     /// The explicit accessors take a lock so that handlers added or removed at the same time from
     /// different threads are not lost.
     /// </summary>
-    event System.EventHandler<ItemsChangedArgs> Dialogs.DUPIL.changeProperties
+    event System.EventHandler<ItemsChangedArgs> Dialogs.IPropertyEntryList.changeProperties
     {
         add
         {

@@ -55,7 +55,7 @@ public static class BindingEvaluator
 /// Presents several calc hosts as one: reads report a value only when every host agrees, writes go
 /// to every host.
 /// </summary>
-internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.DUPIL
+internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.IPropertyEntryList
 {
     private readonly object syncRoot = new object();
     private IEnumerable<Dialogs.ICalcerHost> hosts;
@@ -104,7 +104,7 @@ internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProv
     /// Interface accessors take a lock as well, so interface subscriptions are also serialised
     /// against each other.
     /// </summary>
-    event EventHandler<ItemsChangedArgs> Dialogs.DUPIL.changeProperties
+    event EventHandler<ItemsChangedArgs> Dialogs.IPropertyEntryList.changeProperties
     {
         add
         {
@@ -161,9 +161,9 @@ internal sealed class CompositeCalcer : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         return new CompositeCalcer(list, tracker);
     }
 
-    IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties()
+    IEnumerable<Dialogs.IPropertyItem> Dialogs.IPropertyEntryList.GetProperties()
     {
-        return new Dialogs.DUPI[0];
+        return new Dialogs.IPropertyItem[0];
     }
 
     /// <summary>

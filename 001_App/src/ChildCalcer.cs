@@ -14,7 +14,7 @@ internal sealed class ChildCalcer : ValueSource {
 
 	internal static readonly CalcerKey LayoutDescriptor = new(typeof(ChildCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994673382)), StringDecoder.GetString(994673307), string.Empty, StringDecoder.GetString(994684398), default), typeof(bool), null, false, false);
 
-	protected override void AddEntries(Dictionary<object, Dialogs.DUPI?> referencePoints) {
+	protected override void AddEntries(Dictionary<object, Dialogs.IPropertyItem?> referencePoints) {
 		base.AddEntries(referencePoints);
 
 		// The layout entry is added only for non-derived instances whose descriptor state is

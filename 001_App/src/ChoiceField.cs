@@ -36,7 +36,7 @@ internal sealed class ChoiceField : FieldBase
 
     protected override void
         RegisterItems(
-        System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+        System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
         base.RegisterItems(items);
         // The editor is added after the base items, so it follows them.

@@ -89,7 +89,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
     internal static readonly CalcerKey FontColumn = new CalcerKey(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994693268)), StringDecoder.GetString(994693961), StringDecoder.GetString(994693961), StringDecoder.GetString(994693252)), typeof(FontValue), null, false, false);
     internal static readonly TypedValueNode ToleranceColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693968)), StringDecoder.GetString(994693893), StringDecoder.GetString(994693893), StringDecoder.GetString(994693252)), AnnotationToolCommand.Standard2, null, null);
     internal static readonly TypedValueNode ThresholdColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693931)), StringDecoder.GetString(994694108), StringDecoder.GetString(994694108), StringDecoder.GetString(994693252)), AnnotationToolCommand.Standard2, null, null);
-    protected override void ApplyOverrides(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> overrides) {
+    protected override void ApplyOverrides(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> overrides) {
         // The base overrides are applied first, and only then are this table's columns appended.
         base.ApplyOverrides(overrides);
         // Columns are added in this order. Height comes before Select here, unlike in the

@@ -113,7 +113,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 		}
 	}
 
-	protected override void RegisterDescriptors(Dictionary<object, Dialogs.DUPI> b)
+	protected override void RegisterDescriptors(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		// Property rows are added in this order.
 		atkd(BuildValueColumn());

@@ -190,7 +190,7 @@ sealed class ColumnSettings : EntityBase {
 	/// The base columns are registered first, then this class's ten columns in the order listed.
 	/// Active comes right after Description.
 	/// </summary>
-	protected override void RegisterColumns( Dictionary<object, Dialogs.DUPI> b ) {
+	protected override void RegisterColumns( Dictionary<object, Dialogs.IPropertyItem> b ) {
 		base.RegisterColumns( b );
 
 		atkd( BuildItems() );

@@ -42,7 +42,7 @@ internal static class ColumnTemplateBuilder
     {
         cellFactory = null;
         editFactory = null;
-        DUPIVPIFT tableItem = item as DUPIVPIFT;
+        IPropertyValueItem tableItem = item as IPropertyValueItem;
         if (tableItem != null && !tableItem.IsReadOnly && !typeof(Color?).IsAssignableFrom(tableItem.GetValueType()))
         {
             PropertyItemEditor editor = new PropertyItemEditor(inRibbon);

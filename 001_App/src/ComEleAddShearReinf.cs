@@ -15,7 +15,7 @@ using devDept.Geometry;
 /// </summary>
 internal sealed class ShearReinfScenario : ToolBase
 {
-    List<DUPI> _vl;
+    List<IPropertyItem> _vl;
     /// <summary>The history state when the command started; Cancel goes back to it.</summary>
     Snapshot _lastEleDesTyp;
     internal ReinforcementSettings ReinfSettings;
@@ -81,11 +81,11 @@ internal sealed class ShearReinfScenario : ToolBase
         };
     }
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (_vl == null)
         {
-            _vl = new List<DUPI>();
+            _vl = new List<IPropertyItem>();
             _vl.Add(new PropertyItem2(DrawMode.Draw));
             // Stair bars hide the rebar type, long bar, first cut width, longitudinal cover and
             // end tie spacing. Only the fields that stair bars use stay visible.

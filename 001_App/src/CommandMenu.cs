@@ -16,7 +16,7 @@ internal sealed class CommandMenu : CommandBase
 	{
 	}
 
-	protected override void AddDesignMembers(Dictionary<object, Dialogs.DUPI> members)
+	protected override void AddDesignMembers(Dictionary<object, Dialogs.IPropertyItem> members)
 	{
 		base.AddDesignMembers(members);
 		// The child items are rebuilt after the base members are added, so they see the full

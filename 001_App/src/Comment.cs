@@ -64,7 +64,7 @@ internal sealed partial class Comment : Assignment
 	/// Entries appear in the order they are added, so keep the name, title, flag and source fields
 	/// ahead of the mode-dependent fields.
 	/// </summary>
-	protected override void BuildSections(Dictionary<object, CalcerInterop.DUPI> entries)
+	protected override void BuildSections(Dictionary<object, CalcerInterop.IPropertyItem> entries)
 	{
 		base.BuildSections(entries);
 		AddEntry(NameColumn());

@@ -75,7 +75,7 @@ internal sealed class ComparisonLoadCase : SerializedLoadCase
         RaisePropertiesChanged();
     }
 
-    protected override void RestoreState(Dictionary<object, Dialogs.DUPI> b)
+    protected override void RestoreState(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.RestoreState(b);
 

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Microsoft.CSharp.RuntimeBinder;
 
-internal sealed partial class CompositeBinding<TV> : CalcItem<TV>, Dialogs.DUDUI, Dialogs.IMultiEditable {
+internal sealed partial class CompositeBinding<TV> : CalcItem<TV>, Dialogs.IResettable, Dialogs.IMultiEditable {
     /// <summary>
     /// Child bindings that this composite reads from and writes to together; an empty array is
     /// allowed and gives a null Value.
@@ -25,7 +25,7 @@ internal sealed partial class CompositeBinding<TV> : CalcItem<TV>, Dialogs.DUDUI
             return base.FirstValue;
         }
     }
-    void Dialogs.DUDUI.Reset() {
+    void Dialogs.IResettable.Reset() {
         // Each child is cast to AlignmentProperty here, so this loop throws if any child is a
         // different CalcItem type.
         foreach (AlignmentProperty property in this.items) {

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows;
 
-internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop.DUDUI, CalcerInterop.DUPTMUI
+internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop.IResettable, CalcerInterop.IMultiSelectionRow
 {
     private DoublePropertyItem[] items;
 
@@ -20,7 +20,7 @@ internal sealed partial class CompositeValue : DoublePropertyItem, CalcerInterop
     /// Detaches the change handlers from each item's source. Every item must be an
     /// AlignmentProperty, or the foreach cast throws.
     /// </summary>
-    void CalcerInterop.DUDUI.Reset()
+    void CalcerInterop.IResettable.Reset()
     {
         foreach (AlignmentProperty item in items)
         {

@@ -6,7 +6,7 @@ using System.Windows;
 using Microsoft.CSharp.RuntimeBinder;
 using Dialogs;
 
-internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, Dialogs.DUPTMUI {
+internal sealed partial class CompositeValue2 : AlignmentProperty, IResettable, Dialogs.IMultiSelectionRow {
     private AlignmentProperty[] items;
 
     private static CallSite<Func<CallSite, object, object, object>> invokeSite;

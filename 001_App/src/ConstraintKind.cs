@@ -385,7 +385,7 @@ internal sealed class ConstraintKind : ITagged
 		atjv(OuterRatio, source);
 	}
 
-	protected override void CollectState(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> state)
+	protected override void CollectState(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> state)
 	{
 		base.CollectState(state);
 		// These helpers are the ones that back the property rows for this marker.

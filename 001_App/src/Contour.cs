@@ -54,7 +54,7 @@ internal sealed class Contour : ElementGroupCalcer
     /// Inputs are added in this order: header, label, pattern, list, diameter, enabled, discharge,
     /// total, then the four sides, each followed by its spacing.
     /// </summary>
-    protected override void RegisterMembers(Dictionary<object, DUPI> members)
+    protected override void RegisterMembers(Dictionary<object, IPropertyItem> members)
     {
         AddInput(CreateHeaderField());
         AddInput(CreateLabelField());

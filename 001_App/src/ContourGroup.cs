@@ -130,7 +130,7 @@ internal sealed class ContourGroup : SceneObject
 		base.MergeFrom(target);
 	}
 
-	protected override void CopyTo(Dictionary<object, Dialogs.DUPI> map)
+	protected override void CopyTo(Dictionary<object, Dialogs.IPropertyItem> map)
 	{
 		base.CopyTo(map);
 	}

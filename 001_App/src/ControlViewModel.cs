@@ -96,7 +96,7 @@ sealed class KeyedPropertyItem : PropertyItem, IItemSource, IActivatable
     public override bool Equals(object obj)
     {
         KeyedPropertyItem pa = obj as KeyedPropertyItem;
-        return pa != null && EqualityComparer<object>.Default.Equals(((Dialogs.DUPI)this).Key, ((Dialogs.DUPI)pa).Key);
+        return pa != null && EqualityComparer<object>.Default.Equals(((Dialogs.IPropertyItem)this).Key, ((Dialogs.IPropertyItem)pa).Key);
     }
 }
 

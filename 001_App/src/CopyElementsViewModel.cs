@@ -13,7 +13,7 @@ using System.Windows.Input;
 /// </summary>
 internal sealed class CopyElementsViewModel : ToolBase {
 
-    List<DUPI> _Items;
+    List<IPropertyItem> _Items;
     DoubleValueItem BrandItemX;
     DoubleValueItem BrandItemY;
     DoubleValueItem ArrayWidth;
@@ -40,7 +40,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         Scene = new TipStoryProvider(null);
         Refresh();
     }
-    internal override IEnumerable<DUPI> GetItems() {
+    internal override IEnumerable<IPropertyItem> GetItems() {
         HashSet<BuildingElement> HQS = new HashSet<BuildingElement>();
         // Candidate storeys are the element-rule targets, taken by descending index, plus the
         // drawing's containers. The HashSet drops any element that appears in both.
@@ -49,7 +49,7 @@ internal sealed class CopyElementsViewModel : ToolBase {
         // The item list is cached. Code that changes _Diri sets _Items to null so the start-point
         // template item is added or dropped on the next call.
         if (_Items == null) {
-            _Items = new List<DUPI>();
+            _Items = new List<IPropertyItem>();
             _Items.Add(new PropertyItem2(DrawMode.RunningCommand));
             _Items.Add(new KeyedPropertyItem(StringDecoder.GetString(994755349),
                 new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994755365)),

@@ -5,7 +5,7 @@ using DaDB.UI.PropertyItemValue;
 
 internal sealed class CopyPlacementTool : ToolBase
 {
-    List<Dialogs.DUPI> propertyItems;
+    List<Dialogs.IPropertyItem> propertyItems;
     DoubleValueItem offsetX;
     DoubleValueItem offsetY;
     DoubleValueItem repeatCount;
@@ -40,11 +40,11 @@ internal sealed class CopyPlacementTool : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (propertyItems == null)
         {
-            propertyItems = new List<Dialogs.DUPI>
+            propertyItems = new List<Dialogs.IPropertyItem>
                 {
                     new PropertyItem2(DrawMode.Draw),
                     new PropertyItem(StringDecoder.GetString(994762801), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994754954)), StringDecoder.GetString(994762801), StringDecoder.GetString(994762801), StringDecoder.GetString(994774222), null), offsetX, string.Empty, typeof(IDoubleForUI), false, true),

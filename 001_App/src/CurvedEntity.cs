@@ -66,7 +66,7 @@ internal sealed partial class CurvedEntity : CalcElementBase
     /// Rows are added in display order. The label row appears only when Label2 holds a non-empty
     /// string.
     /// </summary>
-    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> b)
+    protected override void ApplyValues(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         Add(__n86c0740e53e46fc064f1f3b0());
         if (GetLiteral(CalcerKeys2.Label2) is string atje && atje != string.Empty)

@@ -82,7 +82,7 @@ internal abstract partial class ColumnDrawingBase : CalcerBase
        }
     }
 
-    protected override void AddDefaultProperties(Dictionary<object, Dialogs.DUPI> properties)
+    protected override void AddDefaultProperties(Dictionary<object, Dialogs.IPropertyItem> properties)
     {
         // The header and footer are added after the base defaults, so they follow the inherited
         // properties.

@@ -7,9 +7,9 @@ using System.Windows;
 
 /// <summary>
 /// Grouped list view model. It keeps the source collection, the commands and the view mode, and
-/// serves them through the DUPIVEC interface.
+/// serves them through the IEditableCollection interface.
 /// </summary>
-internal sealed class GroupedItemsView : BindableBase, Dialogs.DUPIVEC
+internal sealed class GroupedItemsView : BindableBase, Dialogs.IEditableCollection
 {
     private bool _hasItems;
     private System.Collections.Generic.IEnumerable<ItemCommand> commands;
@@ -86,17 +86,17 @@ internal sealed class GroupedItemsView : BindableBase, Dialogs.DUPIVEC
     }
 
     // 显式接口实现 (隐藏内部 API)
-    bool Dialogs.DUPIVEC.HasItems()
+    bool Dialogs.IEditableCollection.HasItems()
     {
         return _hasItems;
     }
 
-    IEnumerable<ItemCommand> Dialogs.DUPIVEC.GetCommands()
+    IEnumerable<ItemCommand> Dialogs.IEditableCollection.GetCommands()
     {
         return commands;
     }
 
-    IEnumerable Dialogs.DUPIVEC.GetEnumerable()
+    IEnumerable Dialogs.IEditableCollection.GetEnumerable()
     {
         return SourceCollection;
     }
@@ -106,7 +106,7 @@ internal sealed class GroupedItemsView : BindableBase, Dialogs.DUPIVEC
         get { return _sourceCollection; }
     }
 
-    ViewMode Dialogs.DUPIVEC.GetSource()
+    ViewMode Dialogs.IEditableCollection.GetSource()
     {
         return _viewMode;
     }
@@ -117,7 +117,7 @@ internal sealed class GroupedItemsView : BindableBase, Dialogs.DUPIVEC
         // Equality uses the Key and the reference-equal source collection. GetHashCode is not
         // overridden here, so it comes from the base class.
         return e != null &&
-               System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.DUPI)this).Key, ((Dialogs.DUPI)e).Key) &&
+               System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IPropertyItem)this).Key, ((Dialogs.IPropertyItem)e).Key) &&
                System.Collections.Generic.EqualityComparer<object>.Default.Equals(_sourceCollection, e._sourceCollection);
     }
 }

@@ -152,7 +152,7 @@ internal partial class ConvertedValue : OperatorKind
     /// <summary>
     /// Base controls come first, then this class's six columns in fixed order.
     /// </summary>
-    protected override void CollectDependencies(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> controls)
+    protected override void CollectDependencies(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> controls)
     {
         base.CollectDependencies(controls);
         AddControl(CreateHeaderControl());
@@ -163,7 +163,7 @@ internal partial class ConvertedValue : OperatorKind
         AddControl(CreateFooterControl());
     }
 
-    internal Dialogs.DUPI CreateHeaderControl()
+    internal Dialogs.IPropertyItem CreateHeaderControl()
     {
         // When the header is not fixed, it is picked from CalcerTypeCode.GetValues(). Otherwise it
         // is shown left-aligned.
@@ -173,7 +173,7 @@ internal partial class ConvertedValue : OperatorKind
         return AlignmentProperty.GetOrCreate(HeaderColumn, HeaderColumn, this, false, true, (ColumnMode)1, false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
-    internal Dialogs.DUPI CreateValueControl()
+    internal Dialogs.IPropertyItem CreateValueControl()
     {
         // Same choice as the header, using the unit system values and the valueFixed flag.
         if(!valueFixed)
@@ -184,22 +184,22 @@ internal partial class ConvertedValue : OperatorKind
     /// <summary>
     /// Virtual, so subclasses can supply a different status control.
     /// </summary>
-    internal virtual Dialogs.DUPI CreateStatusControl()
+    internal virtual Dialogs.IPropertyItem CreateStatusControl()
     {
         return DoublePropertyItem.GetOrCreate(StatusColumn, StatusColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
-    internal Dialogs.DUPI CreateActionControl()
+    internal Dialogs.IPropertyItem CreateActionControl()
     {
         return DoublePropertyItem.GetOrCreate(ActionColumn, ActionColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
-    internal Dialogs.DUPI CreateNoteControl()
+    internal Dialogs.IPropertyItem CreateNoteControl()
     {
         return DoublePropertyItem.GetOrCreate(NoteColumn, NoteColumn, this, false, true, (ColumnMode)2, false, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }
 
-    internal Dialogs.DUPI CreateFooterControl()
+    internal Dialogs.IPropertyItem CreateFooterControl()
     {
         return DoublePropertyItem.GetOrCreate(FooterColumn, FooterColumn, this, true, true, (ColumnMode)2, false, false, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
     }

@@ -67,7 +67,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
         }
         Invalidate();
     }
-    protected override void ApplyValues(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> values) {
+    protected override void ApplyValues(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> values) {
         base.ApplyValues(values);
         // Items are added in a fixed order, and B is placed after all the other rows.
         AddItem(CreateHeaderCalcer());

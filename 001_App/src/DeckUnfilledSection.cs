@@ -70,7 +70,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     internal static TypedValueNode Offset2 => Ratio;
 
     protected override void ApplyValues(
-        Dictionary<object, Dialogs.DUPI> values)
+        Dictionary<object, Dialogs.IPropertyItem> values)
     {
         this.atkd(base.__n86c0740e53e46fc064f1f3b0());
         string label = base.atkl(CalcerKeys2.Label2) as string;

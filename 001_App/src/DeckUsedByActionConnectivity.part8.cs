@@ -14,7 +14,7 @@ internal sealed class ScenarioCommandHandler : ToolBase
 {
 private List<ProfileSpec> pickedProfiles;
 
-private List<DUPI> uiItems;
+private List<IPropertyItem> uiItems;
 
 internal DefaultPageSetup State;
 
@@ -38,11 +38,11 @@ State = new DefaultPageSetup();
 nrw();
 }
 
-internal override IEnumerable<DUPI> GetItems()
+internal override IEnumerable<IPropertyItem> GetItems()
 {
 if (uiItems == null)
 {
-uiItems = new List<DUPI>();
+uiItems = new List<IPropertyItem>();
 uiItems.Add(new PropertyItem2(DrawMode.Draw));
 uiItems.Add(new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994765522)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977), null), false, CommonCommandsDa.Ok, null, ButtonStyle.Large, StringDecoder.GetString(994777250)));
 uiItems.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994765447)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977), null), false, CommonCommandsDa.Cancel, null, ButtonStyle.Large, StringDecoder.GetString(994777867)));

@@ -79,7 +79,7 @@ internal sealed class DefaultCalcerTemplate : ExtendedSegmentDimension
     /// fields. Adding a value takes four places: a static node, a design default, a Create method
     /// and an Add call here.
     /// </summary>
-    protected override void Populate(Dictionary<object, Dialogs.DUPI> values)
+    protected override void Populate(Dictionary<object, Dialogs.IPropertyItem> values)
     {
         base.Populate(values);
         Add(CreateBaseScaleItem());

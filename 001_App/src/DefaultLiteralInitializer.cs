@@ -971,7 +971,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
     /// Registers every editor the settings panel shows. The panel can only show an editor added
     /// here, so a new field or flag also needs its own AddEditor call.
     /// </summary>
-    protected override void Populate(Dictionary<object, Dialogs.DUPI> items)
+    protected override void Populate(Dictionary<object, Dialogs.IPropertyItem> items)
     {
         // The base editors go in first, and this item's editors are added after them.
         base.Populate(items);

@@ -39,7 +39,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		base.ResetCalcerLiterals();
 	}
 
-	protected override void BuildOutputs(Dictionary<object, Dialogs.DUPI> b)
+	protected override void BuildOutputs(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		atkd(__n86c0740e53e46fc064f1f3b0());
 		string e = atkl(CalcerKeys2.Label2) as string;

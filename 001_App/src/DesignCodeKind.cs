@@ -168,7 +168,7 @@ internal sealed partial class DesignCodeKind : CurveSourceBase {
     /// whether or not the constructor gave it a value. CountKey and the floor, option, axis and
     /// factor rows are therefore requested in both modes.
     /// </summary>
-    protected override void ApplyMetadata(Dictionary<object, Dialogs.DUPI> b) {
+    protected override void ApplyMetadata(Dictionary<object, Dialogs.IPropertyItem> b) {
         base.ApplyMetadata(b);
         AddItem(CreateDesignTypeItem());
         AddItem(CreateColumnSectionItem());

@@ -187,7 +187,7 @@ internal sealed partial class DesignParameterCalcer : DualSectionLayer
     /// Base descriptors go in first. Every builder below then runs in both modes, including
     /// ScaleIndex and the literal settings, whether or not they were set.
     /// </summary>
-    protected override void BuildDescriptors(Dictionary<object, Dialogs.DUPI> descriptors)
+    protected override void BuildDescriptors(Dictionary<object, Dialogs.IPropertyItem> descriptors)
     {
       base.BuildDescriptors(descriptors);
       AddDescriptor(BuildZeroCalcer());

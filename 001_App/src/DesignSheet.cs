@@ -35,7 +35,7 @@ internal partial class DesignSheet : CalcerBase
     }
 
     /// <summary>The sheet's name, then its three values.</summary>
-    protected override void PopulateEntries(Dictionary<object, DUPI> entries)
+    protected override void PopulateEntries(Dictionary<object, IPropertyItem> entries)
     {
         base.PopulateEntries(entries);
         AddEntry(GetHeaderEntry());
@@ -44,7 +44,7 @@ internal partial class DesignSheet : CalcerBase
         AddEntry(GetValueEntry(ValueCKey));
     }
 
-    internal void AddEntry(DUPI entry)
+    internal void AddEntry(IPropertyItem entry)
     {
         AddColumn(entry);
     }

@@ -1,15 +1,15 @@
 // The dialog and property-grid contracts go by several names in the decompiled files (each file got
 // its own name for the same obfuscated interface). Each name below is the interface it points at.
 
-// What a dialog row or panel entry is: one keyed item (Dialogs.DUPI, Key).
+// What a dialog row or panel entry is: one keyed item (Dialogs.IPropertyItem, Key).
 
-// A row holding a value (Dialogs.DUPIV: default, format, type, read-only, get and set).
+// A row holding a value (Dialogs.IPropertyItemValue: default, format, type, read-only, get and set).
 
-// A row that shows a calculated key of a host (Dialogs.DUPIVPIFT).
+// A row that shows a calculated key of a host (Dialogs.IPropertyValueItem).
 
-// A list of rows with its view mode and commands (Dialogs.DUPIVEC).
+// A list of rows with its view mode and commands (Dialogs.IEditableCollection).
 
-// What can be reset (Dialogs.DUDUI).
+// What can be reset (Dialogs.IResettable).
 
 // A dialog that tells whether it was accepted (Dialogs.AUDD).
 global using IConfirmable = Dialogs.AUDD;
@@ -23,7 +23,7 @@ global using IWindowWithChangeStatus = Dialogs.AUDD;
 
 // A row that runs a command.
 
-// What tells of changed rows (Dialogs.DUPIL) and the rows it names.
+// What tells of changed rows (Dialogs.IPropertyEntryList) and the rows it names.
 
 // What makes the row of a calculated key (Dialogs.ICalcResolver).
 
@@ -31,7 +31,7 @@ global using IWindowWithChangeStatus = Dialogs.AUDD;
 
 // The edit history a row records its changes in: the same class as EditingManager (CalcerContext).
 
-// The row type of the registration hooks (CalcerBase: Dictionary<object, DUPI>) under the names
+// The row type of the registration hooks (CalcerBase: Dictionary<object, IPropertyItem>) under the names
 // those overrides give it.
 
 // The document a dialog edits (its CM, undo stack and item source, and its static region helpers):
@@ -43,7 +43,7 @@ global using IWindowWithChangeStatus = Dialogs.AUDD;
 
 // The items of a tool's side panel (ToolBase: rows and buttons shown while a tool runs).
 
-// A command of a list dialog's toolbar (DUPIVEC.GetCommands).
+// A command of a list dialog's toolbar (IEditableCollection.GetCommands).
 
 // One text entry of an editable list (keywords).
 global using KeywordItem = FileItem;
@@ -64,7 +64,7 @@ global using GridSystemOption = DimensionLayout;
 // The content row of a story argument (ArgumentInfo): a point of the story's element, made with
 // the element point's fourteen-argument form.
 
-// What a row's presenter is (DUPIVPIFT.GetPresenter()): the resolver that makes its choices.
+// What a row's presenter is (IPropertyValueItem.GetPresenter()): the resolver that makes its choices.
 
 // The owner node of a model record (EntityRecord's parent): subclasses pass the owner node there.
 global using Project = CalcerNode;

@@ -22,7 +22,7 @@ internal abstract partial class RequestHandlerBase : EntityRecord
     /// </summary>
     internal RequestHandlerBase(CalcerNode owner, AnnotationToolCommand command, string name) : base(owner, command, name, (LoadMode2)1, true) { }
 
-    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
+    protected override void ApplyValues(Dictionary<object, Dialogs.IPropertyItem> values)
     {
         base.ApplyValues(values);
     }

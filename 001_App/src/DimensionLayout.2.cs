@@ -89,10 +89,10 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 	/// Registers the lists in a fixed order: the akib() list, each measure from the provider, the
 	/// akic() list, the two sorted lists, then the two merged views.
 	/// </summary>
-	protected override void __n7ad289ca917183da475b037a(Dictionary<object, DUPI> b)
+	protected override void __n7ad289ca917183da475b037a(Dictionary<object, IPropertyItem> b)
 	{
 		this.atkd(this.CreateHeaderProperty());
-		foreach (DUPI i in this.openings.GetProperties())
+		foreach (IPropertyItem i in this.openings.GetProperties())
 		{
 			this.atkd(i);
 		}

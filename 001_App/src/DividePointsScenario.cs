@@ -13,7 +13,7 @@ using Dialogs;
 /// </summary>
 internal sealed class DividePointsScenario : ToolBase
 {
-    private List<DUPI> items;
+    private List<IPropertyItem> items;
     private readonly DoubleValueItem parts = new DoubleValueItem(2d, AnnotationToolCommand.Literal);
     private ProfileSpec? firstPoint;
     private int start;
@@ -39,11 +39,11 @@ internal sealed class DividePointsScenario : ToolBase
         CommonCommandsDa.RightClick
     };
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (items == null)
         {
-            items = new List<DUPI>();
+            items = new List<IPropertyItem>();
             items.Add(new PropertyItem2(DrawMode.Draw));
             items.Add(new PropertyItem("Parts", new CalcerDescriptor(new ResourceKey(1, "Parts"), "Parts", "Number of equal parts", "Divide"), parts, string.Empty, typeof(IDoubleForUI), false, true));
             items.Add(new ActionItem2("Close", new CalcerDescriptor(new ResourceKey(1, "Close"), "Close", "Keep the nodes placed and close", "Divide"), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, "Close"));

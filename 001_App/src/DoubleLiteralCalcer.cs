@@ -19,7 +19,7 @@ internal sealed class DoubleLiteralCalcer : CalcerBase
 		new PointTupleConverter(GetCalcerValue(CalcerBase.PointsDefinition, false), CalcerBase.PointsDefinition);
 	}
 	
-	protected override void Initialize(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> entries)
+	protected override void Initialize(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> entries)
 	{
 		base.Initialize(entries);
 		// Called once per Initialize, after base setup.

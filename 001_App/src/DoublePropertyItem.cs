@@ -14,7 +14,7 @@ using DaDB.UI.PropertyItemValue;
 /// An editable numeric property row. The shown text is converted to and from a double through the
 /// unit result of its value node.
 /// </summary>
-internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IValueEditor, System.ComponentModel.INotifyDataErrorInfo, System.ComponentModel.INotifyPropertyChanged, Dialogs.IMatchable, Dialogs.DUPI
+internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IValueEditor, System.ComponentModel.INotifyDataErrorInfo, System.ComponentModel.INotifyPropertyChanged, Dialogs.IMatchable, Dialogs.IPropertyItem
 {
     private TypedValueNode Context;
 
@@ -173,7 +173,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
         {
             return (DoublePropertyItem)value.Target;
         }
-        DoublePropertyItem doublePropertyItem = new DoublePropertyItem(((Dialogs.DUPI)this).Key, this.Context, b, IsReadOnly, GetReadOnlyFlag(), e, i, ((Dialogs.DUPIVPIFT)this).IsVisible(), ((Dialogs.DUPIVPIFT)this).IsSelected(), ((Dialogs.DUPIVPIFT)this).IsExpanded(), GetFlagT(), session, WeakCache, Editor, null, ((Dialogs.DUPIVPIFT)this).GetPresenter(), ForceCreateNew);
+        DoublePropertyItem doublePropertyItem = new DoublePropertyItem(((Dialogs.IPropertyItem)this).Key, this.Context, b, IsReadOnly, GetReadOnlyFlag(), e, i, ((Dialogs.IPropertyValueItem)this).IsVisible(), ((Dialogs.IPropertyValueItem)this).IsSelected(), ((Dialogs.IPropertyValueItem)this).IsExpanded(), GetFlagT(), session, WeakCache, Editor, null, ((Dialogs.IPropertyValueItem)this).GetPresenter(), ForceCreateNew);
         if (!ForceCreateNew)
         {
             WeakCache[key] = new System.WeakReference(doublePropertyItem, false);
@@ -187,7 +187,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
         return GetIsBusy();
     }
 
-    Dialogs.DUPI Dialogs.IMatchable.FindFirst(System.Collections.Generic.IEnumerable<Dialogs.DUPI> b)
+    Dialogs.IPropertyItem Dialogs.IMatchable.FindFirst(System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> b)
     {
         return this.FindFirst(b);
     }
@@ -206,7 +206,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     {
         DoublePropertyItem other = obj as DoublePropertyItem;
         return (object)other != null
-            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.DUPI)this).Key, ((Dialogs.DUPI)other).Key)
+            && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IPropertyItem)this).Key, ((Dialogs.IPropertyItem)other).Key)
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(GetDataKey(), other.GetDataKey())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetDescriptor(), ((Dialogs.IDisplayable)other).GetDescriptor())
             && System.Collections.Generic.EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable)this).GetHeader(), ((Dialogs.IDisplayable)other).GetHeader())
@@ -218,7 +218,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
     /// Combines all matched rows into one composite. Every element must be a DoublePropertyItem, or
     /// Cast throws.
     /// </summary>
-    internal override Dialogs.DUPI FindFirst(System.Collections.Generic.IEnumerable<Dialogs.DUPI> b)
+    internal override Dialogs.IPropertyItem FindFirst(System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> b)
     {
         return new CompositeValue(b.Cast<DoublePropertyItem>().ToArray(), WeakCache);
     }

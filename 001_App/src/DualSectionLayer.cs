@@ -28,7 +28,7 @@ internal abstract class DualSectionLayer : DimensionLayer
         SecondarySections = new CalcerList<CommandDescriptor>(this, true, GetContext());
     }
 
-    protected override void BuildDescriptors(Dictionary<Object, Dialogs.DUPI> dict)
+    protected override void BuildDescriptors(Dictionary<Object, Dialogs.IPropertyItem> dict)
     {
         base.BuildDescriptors(dict);
     }

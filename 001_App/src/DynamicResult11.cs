@@ -53,7 +53,7 @@ internal sealed class DynamicResult11 : CalcerBase
     /// <summary>
     /// The implant order matches the constructor order: the label first, then options one to six.
     /// </summary>
-    protected override void RegisterChildren(Dictionary<object, DUPI> dic)
+    protected override void RegisterChildren(Dictionary<object, IPropertyItem> dic)
     {
         base.RegisterChildren(dic);
         implant(BuildLabelView());

@@ -32,7 +32,7 @@ internal sealed class DynamicResult12 : CalcerBase
     internal static readonly TypedValueNode Maximum = new TypedValueNode(typeof(DynamicResult12), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994642177)), StringDecoder.GetString(994642234), string.Empty, StringDecoder.GetString(994641663), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Summary, null, null);
     internal static readonly TypedValueNode Sum = new TypedValueNode(typeof(DynamicResult12), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994642371)), StringDecoder.GetString(994642420), string.Empty, StringDecoder.GetString(994641663), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Summary, null, null);
 
-    protected override void                                               InitializeCells(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> cells)
+    protected override void                                               InitializeCells(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> cells)
     {
         // Base cells are added first, so this row's cells follow them.
         base.InitializeCells(cells);

@@ -38,7 +38,7 @@ internal sealed class DynamicResult16 : CalcerBase
 		this.Invalidate();
 	}
 
-	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> b)
+	protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		base.RegisterColumns(b);
 		base.AddColumn(this.CreateLabelColumn());

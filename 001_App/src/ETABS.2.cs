@@ -133,7 +133,7 @@ internal sealed class DynamicResult13 : CalcerBase {
     /// </summary>
     protected override void
     Register(
-     System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items) {
+     System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items) {
 
         base.Register(items);
         AddItem(CreateLabelItem());

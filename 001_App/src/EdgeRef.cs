@@ -30,7 +30,7 @@ internal sealed partial class EdgeRef : ChildRef
 		atjw();
 	}
 
-	protected override void Populate(Dictionary<object, CalcerInterop.DUPI> b)
+	protected override void Populate(Dictionary<object, CalcerInterop.IPropertyItem> b)
 	{
 		base.Populate(b);
 		AddItem(CreateTypedElement());

@@ -59,7 +59,7 @@ internal sealed class EditCommand : SerializedLoadCase
         Invalidate();
     }
 
-    protected override void RestoreState(Dictionary<object, Dialogs.DUPI> b)
+    protected override void RestoreState(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         // Base state must be restored first, because the branches below read the restored state
         // and count values.

@@ -9,7 +9,7 @@ internal sealed class ElementCommandHandler : ToolBase
     #region Fields
 
     IEnumerable<FoundationElement> obj;
-    private List<DUPI> _pr;
+    private List<IPropertyItem> _pr;
     internal DesignStripOptions options;
     #endregion
 
@@ -43,7 +43,7 @@ internal sealed class ElementCommandHandler : ToolBase
         , MelteRen.UI.Commands.CommonCommandsDa.Cancel, MelteRen.UI.Commands.CommonCommandsDa.RightClick
         ];
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         // The panel items are built once and reused until _pr is set back to null.
         if (this._pr is null)

@@ -140,7 +140,7 @@ internal class EmptyDataSource : ICalcerHost
         return ReferenceEquals(this, host) || hosts.Any(h => h.IsSameHost(host));
     }
 
-    public System.Collections.Generic.IEnumerable<DUPI> GetProperties()
+    public System.Collections.Generic.IEnumerable<IPropertyItem> GetProperties()
     {
         return hosts.SelectMany(h => h.GetProperties());
     }

@@ -138,7 +138,7 @@ internal partial class EntityBase : CalcerKeys2
 
         foreach (Dialogs.ICalcerHost host in Children)
         {
-            foreach (Dialogs.DUPI property in host.GetProperties())
+            foreach (Dialogs.IPropertyItem property in host.GetProperties())
             {
                 Dialogs.ICalcerOwner owned = property as Dialogs.ICalcerOwner;
                 if (null != owned)

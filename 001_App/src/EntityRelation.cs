@@ -192,7 +192,7 @@ abstract class EntityRelation : SceneObject
             target.SetCalcerLiteral(_n, false, _derNom.ToArray());
         }
     }
-    protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, CalcerInterop.DUPI> items)
+    protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, CalcerInterop.IPropertyItem> items)
     {
         base.RegisterDescriptors(items);
         // In compact layout, none of this class's editable items are listed; only the base items

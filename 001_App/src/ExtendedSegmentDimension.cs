@@ -10,7 +10,7 @@ using System.Collections.Generic;
     /// <summary>
     /// Adds no entries beyond those the base supplies.
     /// </summary>
-    protected override void Populate(System.Collections.Generic.Dictionary<object, CalcerInterop.DUPI> entries) {
+    protected override void Populate(System.Collections.Generic.Dictionary<object, CalcerInterop.IPropertyItem> entries) {
         base.Populate(entries);
     }
 }

@@ -25,7 +25,7 @@ internal abstract class FileBlock : RenderOptions
         return GetValue(FilePathKey) as string ?? string.Empty;
     }
 
-    protected override void AddSections(Dictionary<object, DUPI> sections)
+    protected override void AddSections(Dictionary<object, IPropertyItem> sections)
     {
         AddSection(CreateNameSection());
         AddSection(CreateStyleSection());

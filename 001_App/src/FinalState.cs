@@ -16,7 +16,7 @@ internal sealed partial class FinalState : CalcerBase
 	internal static readonly CalcerRegistration Registration = new CalcerRegistration(typeof(FinalState), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995071858)), StringDecoder.GetString(995071783), string.Empty, StringDecoder.GetString(994664357), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(CommandDescriptor), null, false, false);
 	[System.Runtime.CompilerServices.SpecialName]
 	public override bool IsAvailable() { return true; }
-	protected override void BuildGrid(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> entries)
+	protected override void BuildGrid(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> entries)
 	{
 		// Base rows are added first, so the four rows below follow them in this order.
 		base.BuildGrid(entries);

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Input;
 
 internal sealed class FoundMatCommand : ToolBase{
-    private List<Dialogs.DUPI> propertyItemsOnTop;
+    private List<Dialogs.IPropertyItem> propertyItemsOnTop;
     internal SectionViewModel SectionContext;
     private List<ProfileSpec> lines;
     /// <summary>
@@ -72,11 +72,11 @@ internal sealed class FoundMatCommand : ToolBase{
         Refresh();
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetItems(){
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems(){
         // Built once and reused. Callers set this to null after each point so the list is rebuilt
         // with the current points.
         if (propertyItemsOnTop == null){
-            propertyItemsOnTop = new List<Dialogs.DUPI>();
+            propertyItemsOnTop = new List<Dialogs.IPropertyItem>();
             propertyItemsOnTop.Add(new PropertyItem2(DrawMode.Draw));
             propertyItemsOnTop.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994764691)), StringDecoder.GetString(994795934), StringDecoder.GetString(994764356), StringDecoder.GetString(994764373), null), SectionContext, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, (GetView() as StopLayout).GetDrawing().CreateTreeGroup().OrderBy(b => b.ToText()), false, StringDecoder.GetString(994812518), false));
             propertyItemsOnTop.Add(new KeyedPropertyItem(StringDecoder.GetString(994764408), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994764303)), StringDecoder.GetString(994764408), StringDecoder.GetString(994764320), StringDecoder.GetString(994764373), null), SectionContext, StringDecoder.GetString(994776936), typeof(BoolOption), false, true, BoolOption.GetAll(), false, StringDecoder.GetString(994812518), false));

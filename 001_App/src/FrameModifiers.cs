@@ -61,7 +61,7 @@ internal sealed class FrameModifiers : CalcItemBase
   /// <summary>
   /// Items are added in the same order as the API array, so the dialog lists them in that order.
   /// </summary>
-  protected override void Populate(Dictionary<object, Dialogs.DUPI> b)
+  protected override void Populate(Dictionary<object, Dialogs.IPropertyItem> b)
   {
     base.Populate(b);
     AddItem(BuildModifier1());

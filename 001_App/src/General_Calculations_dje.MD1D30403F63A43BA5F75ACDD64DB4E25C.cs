@@ -177,7 +177,7 @@ internal override void RefreshLiterals(){  base.RefreshLiterals();if (!HasItem(F
  [System.Runtime.CompilerServices.SpecialName]
  public override bool IsCalcEnabled(){
  return true;
-} protected override void LoadState(global::System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b){  base.LoadState(b);
+} protected override void LoadState(global::System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b){  base.LoadState(b);
                 // The base state loads first, then views are added in this fixed sequence.
                 AddView(CreateLabel());
                 AddView(CreateCaptionView());

@@ -3,7 +3,7 @@
 // their own lines.
 
 // Namespaces named under a second name: the interfaces of CalcerInterop.* and IF.* are the ones
-// of Dialogs (ICalcerHost, DUPIL, AUDD, ...); MelteRen.UI.* is DaDB.UI.*; DB_SettingsData.* is
+// of Dialogs (ICalcerHost, IPropertyEntryList, AUDD, ...); MelteRen.UI.* is DaDB.UI.*; DB_SettingsData.* is
 // PrilaFens.DB_SettingsData.* for files outside namespace PrilaFens.
 global using CalcerInterop = Dialogs;
 global using IF = Dialogs;

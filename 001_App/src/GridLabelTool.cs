@@ -17,7 +17,7 @@ internal sealed class GridLabelTool : ToolBase
         public CutSettings Side { get; set; } = new CutSettings(AggregateMode.Both);
     }
 
-    private List<DUPI> items;
+    private List<IPropertyItem> items;
     private readonly LabelSettings settings = new LabelSettings();
     private GridRow[] lines;
 
@@ -40,11 +40,11 @@ internal sealed class GridLabelTool : ToolBase
         CommonCommandsDa.Cancel
     };
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (items == null)
         {
-            items = new List<DUPI>();
+            items = new List<IPropertyItem>();
             items.Add(new PropertyItem2(DrawMode.Select));
             items.Add(new KeyedPropertyItem("Labels", new CalcerDescriptor(new ResourceKey(1, "Labels"), "Labels", "Ends of the grid lines that show the label", "Grid Labels"), settings, nameof(LabelSettings.Side), typeof(CutSettings), false, true, CutSettings.GetOptions(), false, string.Empty, false));
             items.Add(new ActionItem2("OK", new CalcerDescriptor(new ResourceKey(1, "OK"), "OK", "Apply to the selected grid lines", "Grid Labels"), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, "OK"));

@@ -71,7 +71,7 @@ internal sealed partial class GridLevelCommand : NamedItem3
         return false;
     }
 
-    protected override void CollectOutputItems(Dictionary<object, CalcerInterop.DUPI> b)
+    protected override void CollectOutputItems(Dictionary<object, CalcerInterop.IPropertyItem> b)
     {
         base.CollectOutputItems(b);
         AddItem(CreateChildGroup());

@@ -72,7 +72,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
                 atjw();
             }
         }
-        protected override void CollectState(Dictionary<object, Dialogs.DUPI> items)
+        protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> items)
         {
             base.CollectState(items);
             atkd(CreateColumn());

@@ -134,7 +134,7 @@ internal abstract class IKindedElement : SceneObject
             }
         }
     }
-    protected override void CollectState(Dictionary<object, Dialogs.DUPI> state)
+    protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> state)
     {
         base.CollectState(state);
         // Rows are added in call order, which fixes the order they are shown in: case type, the

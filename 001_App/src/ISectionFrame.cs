@@ -45,10 +45,10 @@ internal sealed class ISectionFrame : FrameCalcerBase {
             this.firstSegment, 
             this.secondSegment};
     }
-    protected override void AddPlotItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b) {
+    protected override void AddPlotItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b) {
         // The base items are added first, so they come before both segments' items.
         base.AddPlotItems(b);
-        foreach (Dialogs.DUPI dBFBaseComparable2 in this.firstSegment.BuildDetailItems()) {
+        foreach (Dialogs.IPropertyItem dBFBaseComparable2 in this.firstSegment.BuildDetailItems()) {
             BindableBase acdDBFLine2 = dBFBaseComparable2 as BindableBase;
             // Only BindableBase items get wrapped in a NamedColumn tagged for the first segment.
             // Any other item is added unchanged and carries no segment tag.
@@ -61,7 +61,7 @@ internal sealed class ISectionFrame : FrameCalcerBase {
                 this.AddItem(dBFBaseComparable2);
             }
         }
-        foreach (Dialogs.DUPI dBFBaseComparable3 in this.secondSegment.BuildDetailItems()) {
+        foreach (Dialogs.IPropertyItem dBFBaseComparable3 in this.secondSegment.BuildDetailItems()) {
             BindableBase acdDBFLine3 = dBFBaseComparable3 as BindableBase;
             // Same rule as the first loop, but using the second segment's strings. The first
             // segment's items are always added before these.

@@ -154,7 +154,7 @@ internal abstract class ITagged : SceneObject
 		SetCalcerLiteral(EntityRelation.RawDesignResults, false, list.ToArray());
 	}
 
-	protected override void CollectState(Dictionary<object, Dialogs.DUPI> b)
+	protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		base.CollectState(b);
 		// The base calcers are registered first, then these six.

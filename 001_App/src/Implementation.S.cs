@@ -46,7 +46,7 @@ internal sealed class SlabArea : CalcElementBase
 
     #region Registration
 
-    protected override void ApplyValues(Dictionary<object, Dialogs.DUPI> values)
+    protected override void ApplyValues(Dictionary<object, Dialogs.IPropertyItem> values)
     {
         AddItem(CreateHeaderCalcer());
         AddItem(BuildItemCountEditor());

@@ -140,7 +140,7 @@ internal sealed class RectangleCalcer : FeatureCalcer
         new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994612285)), StringDecoder.GetString(994776610), string.Empty, StringDecoder.GetString(994612346), default((bool, byte, byte, byte, byte)?)),
         AnnotationToolCommand.Standard3, null, null);
 
-    protected override void AddCalcItems(Dictionary<object, Dialogs.DUPI> items)
+    protected override void AddCalcItems(Dictionary<object, Dialogs.IPropertyItem> items)
     {
         // The base items are added first, and the five inputs follow in a fixed order.
         base.AddCalcItems(items);

@@ -19,7 +19,7 @@ internal partial class ItemCalcer : CalcerBase {
 	public override bool IsRequired() {
 		return (true);
 	}
-	protected override void AddDefaultElements(Dictionary<object, Dialogs.DUPI> elements) {
+	protected override void AddDefaultElements(Dictionary<object, Dialogs.IPropertyItem> elements) {
 		base.AddDefaultElements(elements);
 		// Elements are added in this order: title, then base, then the story list. The summary
 		// element is not added here.

@@ -11,7 +11,7 @@ using System.ComponentModel;
 /// Read-only snapshot of one model item with its descriptor, active flag, six numeric values and a
 /// count, exposed through the two dialog interfaces.
 /// </summary>
-internal sealed class ItemSnapshot : ItemBase, Dialogs.BCPPISSP, Dialogs.DUPI 
+internal sealed class ItemSnapshot : ItemBase, Dialogs.BCPPISSP, Dialogs.IPropertyItem 
 {
 	private readonly System.Object key;
 	private readonly bool active;
@@ -45,11 +45,11 @@ internal sealed class ItemSnapshot : ItemBase, Dialogs.BCPPISSP, Dialogs.DUPI
 		this.value4 = value4;
     }
 
-	#region Dialogs.DUPI members
+	#region Dialogs.IPropertyItem members
 	/// <summary>
 	/// The key is returned exactly as given to the constructor, with no copy or null check.
 	/// </summary>
-	object Dialogs.DUPI.Key { get { return key; } }
+	object Dialogs.IPropertyItem.Key { get { return key; } }
 	#endregion
 
 	#region Dialogs.BCPPISSP members

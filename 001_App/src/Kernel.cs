@@ -63,7 +63,7 @@ internal abstract class LinkedBaseRule : CalcerBase
     {
         return _scope;
     }
-    protected override void ApplyReferences(Dictionary<object, Dialogs.DUPI> b)
+    protected override void ApplyReferences(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.ApplyReferences(b);
     }

@@ -11,7 +11,7 @@ using Dialogs;
 [Serializable]
 internal abstract class KeyNames : CalcerBase
 {
-    protected override void RegisterChildren(Dictionary<object, DUPI> dic)
+    protected override void RegisterChildren(Dictionary<object, IPropertyItem> dic)
     {
         base.RegisterChildren(dic);
     }

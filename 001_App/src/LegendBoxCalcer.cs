@@ -41,7 +41,7 @@ internal sealed class LegendBoxCalcer : AnnotationCalcerBase
         base.ApplyDefaults();
     }
 
-    protected override void AddRows(Dictionary<object, Dialogs.DUPI> InputDemandPairs)
+    protected override void AddRows(Dictionary<object, Dialogs.IPropertyItem> InputDemandPairs)
     {
         // The base rows come first, then Height, Margin and the legend toggle, so the dialog shows
         // them in that order. Width and the label item are never added here.

@@ -37,7 +37,7 @@ internal sealed class LiteralCalcModel : BaseNode {
     /// Each literal gets its own property item, built from the same descriptor it was set with in
     /// the constructor.
     /// </summary>
-    protected override void RegisterProperties(Dictionary<object, Dialogs.DUPI> properties) {
+    protected override void RegisterProperties(Dictionary<object, Dialogs.IPropertyItem> properties) {
         AddProperty(CreatePrimaryItem());
         AddProperty(CreateSecondaryItem());
         AddProperty(CreateTertiaryItem());

@@ -299,7 +299,7 @@ internal sealed partial class LoadCaseElement : AnnotationBase
     /// The state selector and the modifier's own members are listed only for supported action
     /// kinds. Other kinds show just the fixed properties.
     /// </summary>
-    protected override void AddDesignMembers(Dictionary<object, Dialogs.DUPI> members)
+    protected override void AddDesignMembers(Dictionary<object, Dialogs.IPropertyItem> members)
     {
         AddMember(CreateHeaderProperty());
         AddMember(CreateDescriptionProperty());

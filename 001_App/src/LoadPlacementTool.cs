@@ -46,7 +46,7 @@ internal sealed class LoadPlacementTool : ToolBase
         twin = null;
     }
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         return twin == null ? base.GetItems() : twin.GetItems();
     }

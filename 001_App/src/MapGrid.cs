@@ -21,7 +21,7 @@ internal sealed class MapGrid : CalcerBase
     internal static readonly ReadOnlyMemberDecl PaymentModeDescriptor = new ReadOnlyMemberDecl(typeof(MapGrid), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995031772)), "SiteClass", "Site Class", StringDecoder.GetString(994736174), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(PaymentModeValue), null, false, false);
     internal static readonly ReadOnlyMemberDecl RiskDescriptor = new ReadOnlyMemberDecl(typeof(MapGrid), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995031716)), "IoModel", "IO Shaking Table Duration", StringDecoder.GetString(994736174), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(RiskValue), null, false, false);
     internal static readonly ReadOnlyMemberDecl AgeDescriptor = new ReadOnlyMemberDecl(typeof(MapGrid), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995032332)), "ImModel", "Is S imulation Based Intl", StringDecoder.GetString(994736174), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(AgeValue), null, false, false);
-    protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> b)
+    protected override void RegisterItems(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.RegisterItems(b);
         AddFactory(CreateTierColumn());

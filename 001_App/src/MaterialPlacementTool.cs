@@ -11,7 +11,7 @@ internal sealed class MaterialPlacementTool : ToolBase
 
 {
 
-    private List<Dialogs.DUPI> menuItems;
+    private List<Dialogs.IPropertyItem> menuItems;
 
     private Snapshot Snapshot;
 
@@ -92,11 +92,11 @@ internal sealed class MaterialPlacementTool : ToolBase
     /// The menu is built once and cached; setting menuItems to null forces a rebuild bound to the
     /// current Selection.
     /// </summary>
-    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (menuItems == null)
         {
-            menuItems = new List<Dialogs.DUPI>
+            menuItems = new List<Dialogs.IPropertyItem>
             {
                 new PropertyItem2(DrawMode.Draw),
 

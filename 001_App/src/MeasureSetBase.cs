@@ -90,9 +90,9 @@ internal abstract partial class MeasureSetBase : CalcerBase
     }
 
     /// <summary>The columns the set shows in its owner's table (the derived set's inputs).</summary>
-    internal virtual IEnumerable<DUPI> GetColumns()
+    internal virtual IEnumerable<IPropertyItem> GetColumns()
     {
-        return new List<DUPI>();
+        return new List<IPropertyItem>();
     }
 
     /// <summary>Writes the set's report lines and returns the result items (none by default).</summary>

@@ -11,7 +11,7 @@ using Dialogs;
 /// Merges several item sources into one observable list, optionally sorted by a string key or else
 /// a number key, and rebuilds it when a source raises its change events.
 /// </summary>
-internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnumerable<T0>, INotifyCollectionChanged
+internal sealed class MergedCollection<T0> : BindableBase, IObservableUIList, IEditableCollection, IEnumerable<T0>, INotifyCollectionChanged
 {
     public event EventHandler<EventArgs> onChangeThis_UIList;
     public event EventHandler<EventArgs> onChangeSubsOrUseds_UIList;
@@ -136,10 +136,10 @@ internal sealed class MergedCollection<T0> : BindableBase, DUPUL, DUPIVEC, IEnum
         return res;
     }
 
-    bool DUPIVEC.HasItems() => false;
-    ViewMode DUPIVEC.GetSource() => default(ViewMode);
-    IEnumerable<ItemCommand> DUPIVEC.GetCommands() => GetExtraItems();
-    IEnumerable DUPIVEC.GetEnumerable() => this;
+    bool IEditableCollection.HasItems() => false;
+    ViewMode IEditableCollection.GetSource() => default(ViewMode);
+    IEnumerable<ItemCommand> IEditableCollection.GetCommands() => GetExtraItems();
+    IEnumerable IEditableCollection.GetEnumerable() => this;
     internal IEnumerable<ItemCommand> GetExtraItems() => extraItems;
 
     private void OnSourcesChanged(object _, EventArgs e)

@@ -21,7 +21,7 @@ internal abstract class CurveSourceBase : DimensionLayer
 		commandList = new ChildNodeList<CommandDescriptor>(this, true, GetContext());
 	}
 
-	protected override void ApplyMetadata(Dictionary<object, DUPI> values)
+	protected override void ApplyMetadata(Dictionary<object, IPropertyItem> values)
 	{
 		base.ApplyMetadata(values);
 	}

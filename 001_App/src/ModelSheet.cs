@@ -65,7 +65,7 @@ class ModelSheet : CalcerBase
 	/// Base columns are registered first. The atkd calls below then add this sheet's columns in
 	/// this fixed sequence, so reordering the calls changes the order the columns are added.
 	/// </summary>
-	protected override void RegisterColumns ( Dictionary<object, Dialogs.DUPI> registry )
+	protected override void RegisterColumns ( Dictionary<object, Dialogs.IPropertyItem> registry )
 	{
 		base.RegisterColumns ( registry );
 

@@ -8,15 +8,15 @@ using Dialogs;
 /// under the same key, and the first item's row combines them (IMatchable.FindFirst), so a value
 /// typed in goes to all. Changes of any item are passed on; Reset lets go of the items.
 /// </summary>
-internal sealed class MultiSelection : DUPIL, DUDUI
+internal sealed class MultiSelection : IPropertyEntryList, IResettable
 {
-    private readonly DUPIL[] items;
-    private List<DUPI> rows;
+    private readonly IPropertyEntryList[] items;
+    private List<IPropertyItem> rows;
 
-    internal MultiSelection(DUPIL[] items)
+    internal MultiSelection(IPropertyEntryList[] items)
     {
-        this.items = items ?? new DUPIL[0];
-        foreach (DUPIL item in this.items)
+        this.items = items ?? new IPropertyEntryList[0];
+        foreach (IPropertyEntryList item in this.items)
         {
             item.changeProperties += OnItemChanged;
         }
@@ -24,7 +24,7 @@ internal sealed class MultiSelection : DUPIL, DUDUI
 
     public event EventHandler<ItemsChangedArgs> changeProperties;
 
-    public IEnumerable<DUPI> GetProperties()
+    public IEnumerable<IPropertyItem> GetProperties()
     {
         if (rows == null)
         {
@@ -35,13 +35,13 @@ internal sealed class MultiSelection : DUPIL, DUDUI
 
     public void Reset()
     {
-        foreach (DUPIL item in items)
+        foreach (IPropertyEntryList item in items)
         {
             item.changeProperties -= OnItemChanged;
         }
         if (rows != null)
         {
-            foreach (DUDUI row in rows.OfType<DUDUI>())
+            foreach (IResettable row in rows.OfType<IResettable>())
             {
                 row.Reset();
             }
@@ -49,26 +49,26 @@ internal sealed class MultiSelection : DUPIL, DUDUI
         rows = null;
     }
 
-    private List<DUPI> BuildRows()
+    private List<IPropertyItem> BuildRows()
     {
-        List<DUPI> result = new List<DUPI>();
+        List<IPropertyItem> result = new List<IPropertyItem>();
         if (items.Length == 0)
         {
             return result;
         }
-        List<Dictionary<object, DUPI>> byKey = items
+        List<Dictionary<object, IPropertyItem>> byKey = items
             .Select(item => item.GetProperties().Where(row => row.Key != null).GroupBy(row => row.Key).ToDictionary(g => g.Key, g => g.First()))
             .ToList();
-        foreach (DUPI first in items[0].GetProperties())
+        foreach (IPropertyItem first in items[0].GetProperties())
         {
             if (first.Key == null)
             {
                 continue;
             }
-            List<DUPI> same = new List<DUPI>();
-            foreach (Dictionary<object, DUPI> rowsOfItem in byKey)
+            List<IPropertyItem> same = new List<IPropertyItem>();
+            foreach (Dictionary<object, IPropertyItem> rowsOfItem in byKey)
             {
-                if (rowsOfItem.TryGetValue(first.Key, out DUPI row))
+                if (rowsOfItem.TryGetValue(first.Key, out IPropertyItem row))
                 {
                     same.Add(row);
                 }
@@ -81,7 +81,7 @@ internal sealed class MultiSelection : DUPIL, DUDUI
             {
                 result.Add(first);
             }
-            else if (first is IMatchable matchable && matchable.FindFirst(same) is DUPI combined)
+            else if (first is IMatchable matchable && matchable.FindFirst(same) is IPropertyItem combined)
             {
                 result.Add(combined);
             }

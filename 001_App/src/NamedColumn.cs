@@ -6,7 +6,7 @@ using System;
 /// tagged with the part's name, so the same row of two parts is kept apart in one list. The value
 /// is read and written through the wrapped row.
 /// </summary>
-internal sealed class NamedColumn : BindableBase, Dialogs.DUPIV
+internal sealed class NamedColumn : BindableBase, Dialogs.IPropertyItemValue
 {
     private readonly BindableBase inner;
 
@@ -20,13 +20,13 @@ internal sealed class NamedColumn : BindableBase, Dialogs.DUPIV
 
     internal BindableBase GetInner() => inner;
 
-    object Dialogs.DUPIV.GetValue()
+    object Dialogs.IPropertyItemValue.GetValue()
     {
-        return ((Dialogs.DUPIV)inner).GetValue();
+        return ((Dialogs.IPropertyItemValue)inner).GetValue();
     }
 
-    void Dialogs.DUPIV.SetValue(object value)
+    void Dialogs.IPropertyItemValue.SetValue(object value)
     {
-        ((Dialogs.DUPIV)inner).SetValue(value);
+        ((Dialogs.IPropertyItemValue)inner).SetValue(value);
     }
 }

@@ -195,7 +195,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     /// and the note row. Moment and drift cells appear only when ShowDetails is set and
     /// MomentSummaryKey is valid.
     /// </summary>
-    protected override void CollectOutputItems(Dictionary<object, DUPI> b)
+    protected override void CollectOutputItems(Dictionary<object, IPropertyItem> b)
     {
         base.CollectOutputItems(b);
         atkd(BuildHeaderRow());

@@ -11,7 +11,7 @@ internal sealed class RegionUnionTool : ToolBase
 
     private bool isUnion;
 
-    private System.Collections.Generic.List<Dialogs.DUPI> ribbonItems;
+    private System.Collections.Generic.List<Dialogs.IPropertyItem> ribbonItems;
 
     internal MoveSettings options;
 
@@ -65,13 +65,13 @@ internal sealed class RegionUnionTool : ToolBase
     /// <summary>
     /// 获取当前激活的命令集合中的命令按钮集合，用于在命令面板中显示。
     /// </summary>
-    internal override System.Collections.Generic.IEnumerable<Dialogs.DUPI> GetItems()
+    internal override System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         // Ribbon items are built once and cached until Reset or a finished click clears them, so
         // they are rebuilt on the next request.
         if (ribbonItems == null)
         {
-            this.ribbonItems = new System.Collections.Generic.List<Dialogs.DUPI>();
+            this.ribbonItems = new System.Collections.Generic.List<Dialogs.IPropertyItem>();
             this.ribbonItems.Add(new PropertyItem2(DrawMode.Select));
             this.ribbonItems.Add(new PropertyItem(StringDecoder.GetString(994747231), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994747239)), StringDecoder.GetString(994747160), StringDecoder.GetString(994747160), StringDecoder.GetString(994747195), null), this.options, StringDecoder.GetString(994776830), typeof(bool), false, true));
             this.ribbonItems.Add(new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977), null), false, DaDB.UI.Commands.CommonCommandsDa.Ok, null, ButtonStyle.hO, StringDecoder.GetString(994777250)));

@@ -10,7 +10,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     /// Adds this object's editable rows to the collected state after the base rows, always building
     /// them in comparing mode so the operand match check runs.
     /// </summary>
-    protected override void CollectState(Dictionary<object, Dialogs.DUPI> state)
+    protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> state)
     {
         base.CollectState(state);
         foreach (var item in BuildItems(true))
@@ -23,9 +23,9 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     /// Builds the property rows in display order. With compare false, same is always false, so the
     /// mismatch rows are chosen and the operands are never inspected.
     /// </summary>
-    internal List<Dialogs.DUPI> BuildItems(bool compare)
+    internal List<Dialogs.IPropertyItem> BuildItems(bool compare)
     {
-        List<Dialogs.DUPI> items = new List<Dialogs.DUPI>();
+        List<Dialogs.IPropertyItem> items = new List<Dialogs.IPropertyItem>();
         // Both operand checks must agree for same to be true. Only ajce and ajcg are compared, and
         // the result picks between awok and awol and between the two trailing row groups.
         bool same = compare ? PrimaryOperand.ajce() == SecondaryOperand.ajce() && PrimaryOperand.ajcg() == SecondaryOperand.ajcg() : false;

@@ -34,7 +34,7 @@ internal sealed class ObjectColumnSet : EntityBase
         SetCalcerLiteral(ColorProperty, false, color);
     }
 
-    protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> columns)
+    protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> columns)
     {
         // Base columns are registered before this type's five, which follow in kind, name, title,
         // description, colour order.

@@ -14,7 +14,7 @@ sealed class PageBreakBlock : RenderOptions
 		SetCalcerLiteral(RenderOptions.PrefixFlagKey, false, (object)false);
 	}
 
-	protected override void RegisterChildren(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> tableReferences)
+	protected override void RegisterChildren(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> tableReferences)
 	{
 		RegisterCalcer(GetLabelCalcer());
 		RegisterCalcer(GetStyleSourceCalcer());

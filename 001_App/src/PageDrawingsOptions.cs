@@ -34,7 +34,7 @@ internal sealed class PageDrawingsOptions : RenderOptions
 
     internal static readonly CalcerDefinition ShowNotesLiteral = new CalcerDefinition(typeof(PageDrawingsOptions), new CalcerDescriptor(new ResourceKey(11, "Visibility"), "Solution_Warn_Decreasing_Pgate", "Solution_Warn_Decreasing_Pgate", "PGate_Value_Warn_Decreasing", null), typeof(bool), null, false, false);
 
-    protected override void RegisterCalcers(Dictionary<object, Dialogs.DUPI> registrations)
+    protected override void RegisterCalcers(Dictionary<object, Dialogs.IPropertyItem> registrations)
     {
         AddItem(BuildNameItem());
         AddItem(BuildStyleItem());

@@ -57,7 +57,7 @@ internal sealed class PageSettings : EntityBase {
     /// The base columns are registered before this page adds its own. The calls below follow this
     /// order, which differs from the field declaration order: Enabled comes right after Title.
     /// </summary>
-    protected override void RegisterColumns(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> columns) {
+    protected override void RegisterColumns(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> columns) {
         base.RegisterColumns(columns);
         AddColumn(CreatePagesColumn());
         AddColumn(CreateCountColumn());

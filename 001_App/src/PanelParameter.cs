@@ -34,7 +34,7 @@ internal sealed class PanelParameter : CalcerBase
         return new CalcerDescriptor(new ResourceKey((byte)12, name), name, string.Empty, string.Empty);
     }
 
-    protected override void RegisterColumns(Dictionary<object, DUPI> items)
+    protected override void RegisterColumns(Dictionary<object, IPropertyItem> items)
     {
         base.RegisterColumns(items);
         AddColumn(CreateValueColumn(WindSpeed));

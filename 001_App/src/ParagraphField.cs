@@ -11,7 +11,7 @@ internal sealed class ParagraphField : RenderOptions
 		SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, StringDecoder.GetString(994700392));
 	}
 
-	protected override void AddParagraphChildren(Dictionary<object, CalcerInterop.DUPI> b)
+	protected override void AddParagraphChildren(Dictionary<object, CalcerInterop.IPropertyItem> b)
 	{
 		AddItem(CreateTextItem());
 	}

@@ -156,7 +156,7 @@ internal sealed class ParameterFields : CollectionViewBase
         GetContext().Commit();
     }
 
-    protected override void RegisterHandlers(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> handlers)
+    protected override void RegisterHandlers(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> handlers)
     {
         // The base handlers are registered before this group adds its own fields.
         base.RegisterHandlers(handlers);

@@ -5,9 +5,9 @@ using System.Windows;
 [Serializable]
 internal sealed partial class SensitivityMeasureSet : MeasureSetBase
 {
-	internal override IEnumerable<Dialogs.DUPI> GetColumns()
+	internal override IEnumerable<Dialogs.IPropertyItem> GetColumns()
 	{
-		List<Dialogs.DUPI> list = new List<Dialogs.DUPI>();
+		List<Dialogs.IPropertyItem> list = new List<Dialogs.IPropertyItem>();
 		list.AddRange(base.GetColumns());
 		list.Add(BuildFrequencyColumn());
 		list.Add(BuildMeasureRow());
@@ -23,7 +23,7 @@ internal sealed partial class SensitivityMeasureSet : MeasureSetBase
 		return list;
 	}
 
-	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> ditDict)
+	protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> ditDict)
 	{
 		base.RegisterColumns(ditDict);
 		AddItem(BuildFrequencyColumn());

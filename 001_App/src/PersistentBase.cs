@@ -22,7 +22,7 @@ internal abstract partial class PersistentBase : BeamLoad
     /// <summary>
     /// Adds nothing of its own; only the base state is written.
     /// </summary>
-    protected override void SaveState(System.Collections.Generic.Dictionary<object, CalcerInterop.DUPI> b)
+    protected override void SaveState(System.Collections.Generic.Dictionary<object, CalcerInterop.IPropertyItem> b)
     {
         base.SaveState(b);
 

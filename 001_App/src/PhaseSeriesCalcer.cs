@@ -136,14 +136,14 @@ internal abstract class PhaseSeriesCalcer : CalcerBase
     /// This list leads with the mode choice and has no title item, while RegisterItems adds the
     /// title and leaves out the mode choice.
     /// </summary>
-    internal virtual System.Collections.Generic.IEnumerable<Dialogs.DUPI> CreateItems()
+    internal virtual System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> CreateItems()
     {
-        return new System.Collections.Generic.List<Dialogs.DUPI>()
+        return new System.Collections.Generic.List<Dialogs.IPropertyItem>()
         {
             CreateModeChoice(), CreateFirstItem(), CreateSecondItem(), CreateLabelEntry(), CreateUnitEntry()
         };
     }
-    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
         base.RegisterItems(items);
         AddItem(CreateTitleItem());

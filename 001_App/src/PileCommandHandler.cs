@@ -9,7 +9,7 @@ using System.Windows.Input;
 /// </summary>
 internal sealed class PileCommandHandler : ToolBase
 {
-	private List<Dialogs.DUPI> propertyItems;
+	private List<Dialogs.IPropertyItem> propertyItems;
 
 	internal SectionCommand PileTarget;
 
@@ -68,11 +68,11 @@ internal sealed class PileCommandHandler : ToolBase
 	/// which picks up a changed PileTarget and a refreshed StrutRules list.
 	/// </summary>
 	[SpecialName]
-	internal override IEnumerable<Dialogs.DUPI> GetItems()
+	internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
 	{
 		if (propertyItems == null)
 		{
-			propertyItems = new List<Dialogs.DUPI>();
+			propertyItems = new List<Dialogs.IPropertyItem>();
 			propertyItems.Add(new PropertyItem2(DrawMode.Draw));
 			propertyItems.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766685)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994766710)), PileTarget, StringDecoder.GetString(994795934), typeof(ModelSheet), false, true, from b in (nry() as StopLayout).GetDrawing().StrutRules
 				orderby b.__n8cdb06f69e5e6d68c21a84f8()

@@ -186,7 +186,7 @@ internal sealed class PileElement : SceneObject
     /// <summary>
     /// The profile row is always added. The X and Y rows are added only for sheets with depth.
     /// </summary>
-    protected override void CollectState(Dictionary<object, DUPI> state)
+    protected override void CollectState(Dictionary<object, IPropertyItem> state)
     {
         atkd(CreateValueProperty());
         if (ConvertCache.ConvertSite == null)

@@ -880,10 +880,10 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		return result;
 	}
 
-	private IEnumerable<DUPI> GetLayoutItems()
+	private IEnumerable<IPropertyItem> GetLayoutItems()
 	{
 		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
-		IEnumerable<DUPI> result;
+		IEnumerable<IPropertyItem> result;
 		if (flag)
 		{
 			result = this.layoutHolder.ajiv().GetProperties();
@@ -899,9 +899,9 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// Columns go in this order: lead, layout items, total, value, second. AddDetailItems must keep
 	/// the same order and the same parent rules.
 	/// </summary>
-	internal IEnumerable<DUPI> BuildDetailItems()
+	internal IEnumerable<IPropertyItem> BuildDetailItems()
 	{
-		List<DUPI> list = new List<DUPI>();
+		List<IPropertyItem> list = new List<IPropertyItem>();
 		bool flag = this.inheritLevel && this.parentHolder != null && this.parentHolder.atpb() != null;
 		bool flag2 = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
 		bool flag3 = this.parentHolder == null || this.parentHolder.atpb() == null;
@@ -912,7 +912,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				list.Add(this.CreateLeadColumn());
 			}
-			foreach (DUPI item in this.layoutHolder.ajiv().GetProperties())
+			foreach (IPropertyItem item in this.layoutHolder.ajiv().GetProperties())
 			{
 				list.Add(item);
 			}
@@ -924,7 +924,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				list.Add(this.parentHolder.atpb().CreateLeadColumn());
 			}
-			foreach (DUPI item2 in this.parentHolder.atpb().GetLayoutItems())
+			foreach (IPropertyItem item2 in this.parentHolder.atpb().GetLayoutItems())
 			{
 				list.Add(item2);
 			}
@@ -961,10 +961,10 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		return list;
 	}
 
-	private IEnumerable<DUPI> GetStateItems()
+	private IEnumerable<IPropertyItem> GetStateItems()
 	{
 		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
-		IEnumerable<DUPI> result;
+		IEnumerable<IPropertyItem> result;
 		if (flag)
 		{
 			result = this.layoutHolder.ajiv().GetProperties();
@@ -979,7 +979,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// <summary>
 	/// Registers the same columns as BuildDetailItems, in the same order, through atkd.
 	/// </summary>
-	protected override void AddDetailItems(Dictionary<object, DUPI> items)
+	protected override void AddDetailItems(Dictionary<object, IPropertyItem> items)
 	{
 		base.AddDetailItems(items);
 		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
@@ -992,7 +992,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				this.atkd(this.CreateLeadColumn());
 			}
-			foreach (DUPI value in this.layoutHolder.ajiv().GetProperties())
+			foreach (IPropertyItem value in this.layoutHolder.ajiv().GetProperties())
 			{
 				this.atkd(value);
 			}
@@ -1004,7 +1004,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				this.atkd(this.parentHolder.atpb().CreateLeadColumn());
 			}
-			foreach (DUPI value2 in this.parentHolder.atpb().GetStateItems())
+			foreach (IPropertyItem value2 in this.parentHolder.atpb().GetStateItems())
 			{
 				this.atkd(value2);
 			}

@@ -15,7 +15,7 @@ using Dialogs;
 /// </summary>
 internal sealed class PlacementTool : ToolBase
 {
-    private List<DUPI> _drawNewBasePlateMenu;
+    private List<IPropertyItem> _drawNewBasePlateMenu;
     internal ScenarioAxisStub selection;
     private DoubleValueItem _strechingHeightValue = new DoubleValueItem(30, AnnotationToolCommand.Standard);
     private DoubleValueItem _marginFromWallValue = new DoubleValueItem(30, AnnotationToolCommand.Standard);
@@ -71,11 +71,11 @@ internal sealed class PlacementTool : ToolBase
         CommonCommandsDa.RightClick
     };
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
             if (_drawNewBasePlateMenu == null)
             {
-                _drawNewBasePlateMenu = new List<DUPI>();
+                _drawNewBasePlateMenu = new List<IPropertyItem>();
 
                 _drawNewBasePlateMenu.Add(new PropertyItem2(DrawMode.Draw));
 

@@ -240,7 +240,7 @@ internal sealed class PlateSection : EvaluatorBase
     /// the flag.
     /// </summary>
     protected override void RegisterOutputs(
-        Dictionary<object, Dialogs.DUPI> outputs
+        Dictionary<object, Dialogs.IPropertyItem> outputs
     )
     {
         base.RegisterOutputs(outputs);

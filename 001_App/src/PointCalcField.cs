@@ -86,7 +86,7 @@ internal sealed class PointCalcField : NamedItem3
         return true;
     }
 
-    protected override void CollectOutputItems(Dictionary<object, CalcerInterop.DUPI> items)
+    protected override void CollectOutputItems(Dictionary<object, CalcerInterop.IPropertyItem> items)
     {
         base.CollectOutputItems(items);
         // These columns follow the base items in this order: Length, start point, end point,

@@ -98,7 +98,7 @@ internal sealed class PointSample : CalcerBase {
 
     #region GetProperties
 
-    protected override void CollectDependencies(Dictionary<object, DUPI> b) {
+    protected override void CollectDependencies(Dictionary<object, IPropertyItem> b) {
 
         base.CollectDependencies(b);
 

@@ -171,7 +171,7 @@ internal sealed class PointSceneObject : SceneObject {
     /// Which rows appear depends on the kind. Basic hides the kind selector, CoordX, Offset and
     /// Height. Detail series shows only for Extended or Basic, and load series always shows.
     /// </summary>
-    protected override void CollectState(Dictionary<object, Dialogs.DUPI> states) {
+    protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> states) {
         HatchMode mode = GetCalcerValue(PointSceneObject.PointParameter);
         if (mode.Kind != PointKind.Basic) {
             base.AddItem(this.CreatePointSeries());

@@ -12,7 +12,7 @@ using devDept.Geometry;
 /// </summary>
 internal sealed class PrilaFensGridColumnCommands : ToolBase
 {
-    private List<Dialogs.DUPI> pros;
+    private List<Dialogs.IPropertyItem> pros;
     internal SystemSelection selectionState;
     private NodeMerger[] _ids;
     private FramePlanItem[] nodes;
@@ -82,11 +82,11 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
         yield return DaDB.UI.Commands.CommonCommandsDa.RightClick;
     }
 
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (pros == null)
         {
-            pros = new List<Dialogs.DUPI>
+            pros = new List<Dialogs.IPropertyItem>
             {
                 new PropertyItem2(DrawMode.RunningCommand),
                 new KeyedPropertyItem(StringDecoder.GetString(994776291),

@@ -202,7 +202,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
     /// Cached item list. It is set to null whenever the picked points change, so that GetItems
     /// rebuilds it with the current point list.
     /// </summary>
-    private List<DUPI> exportDUPIs = null;
+    private List<IPropertyItem> exportDUPIs = null;
     internal SoilWallSelection PlacementContext;
 
     internal SoilWallCommandHandler(ToolContext viewmodel) : base(viewmodel, viewmodel.GetContext())
@@ -229,11 +229,11 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
         MarkDirty();
     }
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (exportDUPIs == null)
         {
-            exportDUPIs = new List<DUPI>();
+            exportDUPIs = new List<IPropertyItem>();
             exportDUPIs.Add(new PropertyItem2(DrawMode.Draw));
             exportDUPIs.Add(new KeyedPropertyItem("Import Image", new CalcerDescriptor(new ResourceKey(1, "Export image from file."), "Import Image", "Import Image", "Import Image as floors in ETABS Model", null), PlacementContext, "Import Image 1", typeof(NamedItem3), false, true, (GetHost() as StopLayout).GetDrawing().DesignSheets.OrderBy(x => x.GetName()), false, "Export", false));
             exportDUPIs.Add(new KeyedPropertyItem("Import Image 2", new CalcerDescriptor(new ResourceKey(1, "Export image from file."), "Import Image 2", "Import Image 2", "Import Image as floors in ETABS Model", null), PlacementContext, "Import Image 2", typeof(BuildingLevel), false, true, (GetHost() as StopLayout).GetDrawing().DeflectionRules, false, "Export", false));

@@ -40,7 +40,7 @@ internal sealed partial class ProgramOptions : EntityBase
         new CalcerDescriptor(new ResourceKey((byte)11, "ETABSExe"), "Etabs_Exe_Path", "If your settings doesn't locate your ETABS folder automatically, you may override the settings by providing a path to the Etabs_EXE here.", StringDecoder.GetString2(995019003)),
         typeof(string), null, false, false);
 
-    protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> items)
+    protected override void RegisterItems(Dictionary<object, Dialogs.IPropertyItem> items)
     {
         // Base items are registered before this page's own items.
         base.RegisterItems(items);

@@ -14,7 +14,7 @@ using Dialogs;
 /// </summary>
 internal sealed class PropertyEditorModel : ToolBase
 {
-    private List<DUPI> items;
+    private List<IPropertyItem> items;
 
     private ObservableFlag mirrorFlag;
 
@@ -81,13 +81,13 @@ internal sealed class PropertyEditorModel : ToolBase
         nrw();
     }
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         // The list is built only once and then reused; only Reset clears it, so option rows added
         // here do not change until the next Reset.
         if (items == null)
         {
-            items = new List<DUPI>();
+            items = new List<IPropertyItem>();
 
             items.Add(new PropertyItem2(DrawMode.Draw));
 

@@ -9,24 +9,24 @@ using DaDB.UI.PropertyItemValue;
 /// <summary>
 /// Merges the rows of several providers into one list, one row per group of matching rows.
 /// </summary>
-internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
+internal sealed class PropertyItemCollection : Dialogs.IPropertyEntryList, Dialogs.IResettable
 {
-    private System.Collections.Generic.List<Dialogs.DUPI> UnifiedList;
+    private System.Collections.Generic.List<Dialogs.IPropertyItem> UnifiedList;
 
     private object eventLock = new object();
 
-    internal PropertyItemCollection(System.Collections.Generic.IEnumerable<Dialogs.DUPIL> overrideProviders)
+    internal PropertyItemCollection(System.Collections.Generic.IEnumerable<Dialogs.IPropertyEntryList> overrideProviders)
     {
         // Count() walks the sequence on each call.
         if (overrideProviders.Count() == 0)
         {
-            UnifiedList = new System.Collections.Generic.List<Dialogs.DUPI>();
+            UnifiedList = new System.Collections.Generic.List<Dialogs.IPropertyItem>();
             return;
         }
         // A single provider's rows are copied as they are, with no matching or filtering.
         if (overrideProviders.Count() == 1)
         {
-            UnifiedList = new System.Collections.Generic.List<Dialogs.DUPI>(overrideProviders.First().GetProperties());
+            UnifiedList = new System.Collections.Generic.List<Dialogs.IPropertyItem>(overrideProviders.First().GetProperties());
             return;
         }
         // Matching starts from the first provider, so its rows come first. With two or more
@@ -35,27 +35,27 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
         list.AddRange(overrideProviders.First().GetProperties()
             .Where(x => x is Dialogs.IMatchable candidate && candidate.IsCompleted())
             .Cast<Dialogs.IMatchable>());
-        System.Collections.Generic.List<Dialogs.DUPI> list2 = new System.Collections.Generic.List<Dialogs.DUPI>();
-        foreach (Dialogs.DUPIL overrideProvider in overrideProviders)
+        System.Collections.Generic.List<Dialogs.IPropertyItem> list2 = new System.Collections.Generic.List<Dialogs.IPropertyItem>();
+        foreach (Dialogs.IPropertyEntryList overrideProvider in overrideProviders)
         {
             list2.AddRange(overrideProvider.GetProperties());
         }
         // Rows found only in later providers are appended in order. Contains uses Equals, so a row
         // equal to one already listed is skipped.
-        foreach (Dialogs.DUPI item in list2)
+        foreach (Dialogs.IPropertyItem item in list2)
         {
             if (item is Dialogs.IMatchable matchable && matchable.IsCompleted() && !list.Contains(matchable))
             {
                 list.Add(matchable);
             }
         }
-        UnifiedList = new System.Collections.Generic.List<Dialogs.DUPI>();
+        UnifiedList = new System.Collections.Generic.List<Dialogs.IPropertyItem>();
         foreach (Dialogs.IMatchable item2 in list)
         {
-            System.Collections.Generic.List<Dialogs.DUPIV> list3 = new System.Collections.Generic.List<Dialogs.DUPIV>();
-            // The foreach casts each row to DUPIV. A row of another type throws
+            System.Collections.Generic.List<Dialogs.IPropertyItemValue> list3 = new System.Collections.Generic.List<Dialogs.IPropertyItemValue>();
+            // The foreach casts each row to IPropertyItemValue. A row of another type throws
             // InvalidCastException.
-            foreach (Dialogs.DUPIV item3 in list2)
+            foreach (Dialogs.IPropertyItemValue item3 in list2)
             {
                 if (item3.Equals((object)item2))
                 {
@@ -65,7 +65,7 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
             if (list3.Count >= 1)
             {
                 // The merged row replaces the whole group of equal rows.
-                Dialogs.DUPI item4 = item2.FindFirst((System.Collections.Generic.IEnumerable<Dialogs.DUPI>)list3);
+                Dialogs.IPropertyItem item4 = item2.FindFirst((System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem>)list3);
                 UnifiedList.Add(item4);
             }
         }
@@ -73,7 +73,7 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
 
     internal event System.EventHandler<ItemsChangedArgs> changeProperties;
 
-    event System.EventHandler<ItemsChangedArgs> Dialogs.DUPIL.changeProperties
+    event System.EventHandler<ItemsChangedArgs> Dialogs.IPropertyEntryList.changeProperties
     {
         add
         {
@@ -91,19 +91,19 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
         }
     }
 
-    void Dialogs.DUDUI.Reset()
+    void Dialogs.IResettable.Reset()
     {
         RefreshItems();
     }
 
     /// <summary>
-    /// Only rows that implement DUDUI are reset. Others are left as they are.
+    /// Only rows that implement IResettable are reset. Others are left as they are.
     /// </summary>
     internal void RefreshItems()
     {
-        foreach (Dialogs.DUPI unifiedOverride in UnifiedList)
+        foreach (Dialogs.IPropertyItem unifiedOverride in UnifiedList)
         {
-            Dialogs.DUDUI resettable = unifiedOverride as Dialogs.DUDUI;
+            Dialogs.IResettable resettable = unifiedOverride as Dialogs.IResettable;
             if (resettable != null)
             {
                 resettable.Reset();
@@ -111,7 +111,7 @@ internal sealed class PropertyItemCollection : Dialogs.DUPIL, Dialogs.DUDUI
         }
     }
 
-    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties()
+    System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> Dialogs.IPropertyEntryList.GetProperties()
     {
         return UnifiedList;
     }

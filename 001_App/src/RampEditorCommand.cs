@@ -7,7 +7,7 @@ using DaDB.UI.Commands;
 internal sealed class RampEditorCommand : ToolBase
 {
     private List<ProfileSpec> points;
-    private List<Dialogs.DUPI> _commands;
+    private List<Dialogs.IPropertyItem> _commands;
 
     internal RampPolygon rampSettings;
     private DoubleValueItem thicknessValue = new DoubleValueItem(0d, AnnotationToolCommand.agqr);
@@ -72,11 +72,11 @@ internal sealed class RampEditorCommand : ToolBase
     }
 
 
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (_commands == null)
         {
-            _commands = new List<Dialogs.DUPI>();
+            _commands = new List<Dialogs.IPropertyItem>();
 
             _commands.Add(new PropertyItem2(DrawMode.Draw));
 

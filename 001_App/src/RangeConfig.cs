@@ -90,7 +90,7 @@ internal sealed class RangeConfig : ItemCalcer {
     /// listed. Each Create call goes through the shared ItemTable and context, so registering the
     /// same setting twice would hand over whatever GetOrCreate returns for that key.
     /// </summary>
-    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items) {
+    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items) {
         base.RegisterItems(items);
         this.AddItem(this.CreateLimitItem());
         this.AddItem(this.CreateRulersItem());

@@ -10,7 +10,7 @@ using DaDB.UI.Commands;
 internal sealed class RebarSizingCommand : ToolBase
 {
     private FramePlanItem[] arrAlls;
-    private List<Dialogs.DUPI> listDUPIs;
+    private List<Dialogs.IPropertyItem> listDUPIs;
     private ObservableFlag su_Val = new ObservableFlag(false);
     private DoubleValueItem rot = new DoubleValueItem(100.0, AnnotationToolCommand.agqr);
 
@@ -40,12 +40,12 @@ internal sealed class RebarSizingCommand : ToolBase
     }
 
     /// <inheritdoc />
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         // The panel items are built once and then reused until ResetState clears them.
         if (listDUPIs == null)
         {
-            listDUPIs = new List<Dialogs.DUPI>
+            listDUPIs = new List<Dialogs.IPropertyItem>
             {
                 new PropertyItem2(DrawMode.Offset)
 

@@ -76,7 +76,7 @@ internal sealed class RecordSchema : CalcerBase
   /// Adds each grid item after the base state, so base entries are collected first.
   /// </summary>
   protected override void CollectState(
-    Dictionary<object, DUPI> state)
+    Dictionary<object, IPropertyItem> state)
   {
     base.CollectState(state);
     // The values are added before the relations; keep this order if anything downstream depends on

@@ -258,13 +258,13 @@ internal class RenderOptions : BaseNode, IBatchWriter
         target?.SetCalcerLiteral(key, false, GetValue(key));
     }
 
-    internal void AddHeader(DUPI item) => AddItem(item);
+    internal void AddHeader(IPropertyItem item) => AddItem(item);
 
-    internal void AddSection(DUPI item) => AddItem(item);
+    internal void AddSection(IPropertyItem item) => AddItem(item);
 
-    internal void RegisterCalcer(DUPI item) => AddItem(item);
+    internal void RegisterCalcer(IPropertyItem item) => AddItem(item);
 
-    internal void RecordExtraDependencies(DUPI item) => AddItem(item);
+    internal void RecordExtraDependencies(IPropertyItem item) => AddItem(item);
 
     /// <summary>The styles a block can be given: the one it has (a block keeps no list of the model's styles).</summary>
     protected virtual IEnumerable<TextStyleCalcer> GetStyleChoices()

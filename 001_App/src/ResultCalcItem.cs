@@ -20,7 +20,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
         // the owner's collection when this runs: a count of 3 gives index 2.
         SetCalcerLiteral(CalcerKeys2.IndexKey, false, owner.apev() - 1);
     }
-    protected override void PopulateParameters(Dictionary<object, DUPI> dv)
+    protected override void PopulateParameters(Dictionary<object, IPropertyItem> dv)
     {
         base.PopulateParameters(dv);
         atkd(CreateColumnDefinition());

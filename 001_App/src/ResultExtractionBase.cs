@@ -13,7 +13,7 @@ internal abstract class ResultExtractionBase :
     /// <summary>
     /// Only forwards the state to BeamLoad.
     /// </summary>
-    protected override void ApplyState(Dictionary<object, Dialogs.DUPI> state)
+    protected override void ApplyState(Dictionary<object, Dialogs.IPropertyItem> state)
     {
         base.ApplyState(state);
     }

@@ -135,7 +135,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		this.atjw();
 	}
 
-	protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> b)
+	protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		base.RegisterColumns(b);
 		this.atkd(this.IndexColumn());

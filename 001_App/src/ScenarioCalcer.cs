@@ -84,7 +84,7 @@ internal sealed class ScenarioCalcer : EntityBase
     /// Nodes are added in this order. Level comes before the two slot nodes here, unlike the order
     /// used when loading.
     /// </summary>
-    protected override void RegisterNodes(Dictionary<object, Dialogs.DUPI> b)
+    protected override void RegisterNodes(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.RegisterNodes(b);
 

@@ -4,7 +4,7 @@ using System.Windows.Input;
 /// A large command button item for one calculation module; its title, description and category all
 /// come from the descriptor.
 /// </summary>
-internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandProvider, Dialogs.DUPI
+internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandProvider, Dialogs.IPropertyItem
 {
     private readonly object key;
     private readonly bool isAllowed;
@@ -23,7 +23,7 @@ internal sealed class ScenarioItem : ItemBase, Dialogs.ICommandProvider, Dialogs
     /// <summary>
     /// The key is used only through the explicit IKeyedItem interface.
     /// </summary>
-    object Dialogs.DUPI.Key => key;
+    object Dialogs.IPropertyItem.Key => key;
 
     internal CalcerDescriptor GetSource() => moduleDesc;
 

@@ -125,7 +125,7 @@ internal abstract partial class SceneObject : CalcerBase
 		return Array.Empty<PropertyBag>();
 	}
 
-	protected override void CollectState(Dictionary<object, Dialogs.DUPI> b)
+	protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		base.CollectState(b);
 		// In the compact view no columns are added at all. Otherwise the order is value,

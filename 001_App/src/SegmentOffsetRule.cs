@@ -67,7 +67,7 @@ internal sealed partial class SegmentOffsetRule : SolidCalcerBase
     /// Items are added in this order, with each show switch followed by its length and related
     /// switch, which differs from the field order.
     /// </summary>
-    protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> items)
+    protected override void RegisterItems(Dictionary<object, Dialogs.IPropertyItem> items)
     {
         base.RegisterItems(items);
         AddItem(CreateShowStartDimension());

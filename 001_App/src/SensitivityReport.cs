@@ -48,9 +48,9 @@ internal sealed class SensitivityReport : ElementSchema
     /// The measure's own columns are added first, then the six option items, the scale value, the
     /// two row items, and finally this element's own measure item.
     /// </summary>
-    protected override void AddDependencies(Dictionary<object, Dialogs.DUPI> items)
+    protected override void AddDependencies(Dictionary<object, Dialogs.IPropertyItem> items)
     {
-        foreach (Dialogs.DUPI item in RiskCell.GetValue().GetColumns())
+        foreach (Dialogs.IPropertyItem item in RiskCell.GetValue().GetColumns())
         {
             AddItem(item);
         }

@@ -20,7 +20,7 @@ internal class SerializedLoadCase : ChildItem2
     }
 
     protected override void RestoreState(
-        Dictionary<object, Dialogs.DUPI> items)
+        Dictionary<object, Dialogs.IPropertyItem> items)
     {
         // Nothing is added here, so restoring behaves exactly as in the base item.
         base.RestoreState(items);

@@ -21,7 +21,7 @@ internal sealed class SeriesPairCalculator
     protected override void FillValues(
         Dictionary<
             object,
-            CalcerInterop.DUPI
+            CalcerInterop.IPropertyItem
         > items
     )
     {

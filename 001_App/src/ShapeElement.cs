@@ -53,7 +53,7 @@ internal sealed partial class ShapeElement : CalcElementBase
     internal static readonly TypedValueNode Height = new TypedValueNode(typeof(ShapeElement), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994638756)), StringDecoder.GetString(994638425), StringDecoder.GetString(994637330), StringDecoder.GetString(994638661), null), AnnotationToolCommand.Standard, null, null);
     internal static readonly CalcerKey IsLocked = new CalcerKey(typeof(ShapeElement), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994638442)), StringDecoder.GetString(994637452), StringDecoder.GetString(994637471), StringDecoder.GetString(994638661), null), typeof(bool), null, false, false);
 
-    protected override void PopulateItems(Dictionary<object, Dialogs.DUPI> rows)
+    protected override void PopulateItems(Dictionary<object, Dialogs.IPropertyItem> rows)
     {
         // The name, view, description, linked-items and value rows under the base's names, in the
         // order the sibling elements (CurvedEntity, DeckSolidSection) add them.

@@ -98,7 +98,7 @@ internal sealed class ShapeParameters : EvaluatorBase
         base.Validate(options);
     }
 
-    protected override void RegisterItems(Dictionary<object, DUPI> items)
+    protected override void RegisterItems(Dictionary<object, IPropertyItem> items)
     {
         // Rows are added after the base rows, in the order listed here.
         base.RegisterItems(items);

@@ -23,7 +23,7 @@ internal abstract class SheetBase : DimensionLayer
             GetContext());
     }
 
-    protected override void FillProperties(Dictionary<object, Dialogs.DUPI> properties)
+    protected override void FillProperties(Dictionary<object, Dialogs.IPropertyItem> properties)
     {
         base.FillProperties(properties);
     }

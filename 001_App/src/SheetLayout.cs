@@ -78,7 +78,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// The base cells are added first, then one item per key in field declaration order. Keep this
 	/// list in step with the constructor's seeds.
 	/// </summary>
-	protected override void AddCells(Dictionary<object, DUPI> b)
+	protected override void AddCells(Dictionary<object, IPropertyItem> b)
 	{
 		base.AddCells(b);
 		atkd(CreateTitleCell());

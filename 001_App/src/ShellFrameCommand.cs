@@ -84,9 +84,9 @@ internal sealed class ShellFrameCommand : NamedItem3
 
     #endregion XmlTextProperty
 
-    #region protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    #region protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
 
-    protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
         base.CollectOutputItems(items);
 
@@ -100,7 +100,7 @@ internal sealed class ShellFrameCommand : NamedItem3
         this.AddItem(this.BuildValueCell());
     }
 
-    #endregion protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items)
+    #endregion protected override void CollectOutputItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
 
 
     #region internal AlignmentProperty CreateBinaryPathEditor()

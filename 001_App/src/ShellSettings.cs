@@ -122,7 +122,7 @@ internal sealed class ShellSettings : EntityBase
     /// Items are added in this order: beam, column, caption, star count, symbol 1, symbol 2, span
     /// threshold, deflection threshold.
     /// </summary>
-    protected override void Populate(Dictionary<object, CalcerInterop.DUPI> b)
+    protected override void Populate(Dictionary<object, CalcerInterop.IPropertyItem> b)
     {
         base.Populate(b);
         AddItem(GetPageItems());

@@ -176,7 +176,7 @@ internal sealed class SketchSource : IKindedElement
         base.MergeFrom(obj);
     }
 
-    protected override void CollectState(Dictionary<object, Dialogs.DUPI> dic)
+    protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> dic)
     {
         base.CollectState(dic);
         atkd(GetDescriptor());

@@ -73,7 +73,7 @@ internal sealed partial class SlabCommand : EvaluatorBase {
         }
     }
     
-    protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> b) {
+    protected override void RegisterItems(Dictionary<object, Dialogs.IPropertyItem> b) {
         base.RegisterItems(b);
         // CreateHeightItem edits Depth and CreateRadiusItem edits Height, so these rows go Length,
         // Depth, Count2, Height, Clearance.

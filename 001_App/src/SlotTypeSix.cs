@@ -209,7 +209,7 @@ internal sealed class SlotTypeSix : EntityBase {
     /// The base columns are added first. The calls below then add this type's columns in an order
     /// that differs from the order the properties are declared in, with Enabled fourth.
     /// </summary>
-    protected override void InitializeColumns(Dictionary<object, Dialogs.DUPI> b)
+    protected override void InitializeColumns(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.InitializeColumns(b);
         AddColumn(CreateChildrenColumn());

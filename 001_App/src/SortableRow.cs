@@ -23,7 +23,7 @@ internal sealed partial class SortableRow : CalcerBase {
     Items = new ChildNodeList<ScaledValueRow>(this, true, this.GetContext());
   }
 
-  protected override void RegisterColumns(Dictionary<object, Dialogs.DUPI> columns) {
+  protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> columns) {
     base.RegisterColumns(columns);
     this.atkd(this.CreateTagColumn());
     this.atkd(this.CreateItemsList());

@@ -10,7 +10,7 @@ using System.Windows;
 /// A list kept in step with an item source and optionally sorted, which UI lists can bind to. Edits
 /// go through the source first, and the local copy only changes when the source accepts them.
 /// </summary>
-internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, IEnumerable<T0>, Dialogs.IUIList, IList<T0>, IList, INotifyCollectionChanged
+internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.IEditableCollection, IEnumerable<T0>, Dialogs.IUIList, IList<T0>, IList, INotifyCollectionChanged
 {
     protected readonly bool canEdit;
     protected readonly ViewMode itemOwner;
@@ -66,22 +66,22 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.DUPIVEC, 
         }
     }
 
-    bool Dialogs.DUPIVEC.HasItems()
+    bool Dialogs.IEditableCollection.HasItems()
     {
         return GetCanEdit();
     }
 
-    ViewMode Dialogs.DUPIVEC.GetSource()
+    ViewMode Dialogs.IEditableCollection.GetSource()
     {
         return GetOwner();
     }
 
-    IEnumerable<ItemCommand> Dialogs.DUPIVEC.GetCommands()
+    IEnumerable<ItemCommand> Dialogs.IEditableCollection.GetCommands()
     {
         return GetItemRules();
     }
 
-    IEnumerable Dialogs.DUPIVEC.GetEnumerable()
+    IEnumerable Dialogs.IEditableCollection.GetEnumerable()
     {
         return GetEnumerableSelf();
     }

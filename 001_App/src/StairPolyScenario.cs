@@ -12,7 +12,7 @@ internal sealed class StairPolyScenario : ToolBase
     bool PlaceInTheMiddle;
     bool PoligonalMethod;
     List<ProfileSpec> PointsOnPolyRoute;
-    List<Dialogs.DUPI> MScenarioInterface;
+    List<Dialogs.IPropertyItem> MScenarioInterface;
     internal StairPolyViewModel stairParameters;
     DoubleValueItem SlopeDoubleForUI = new DoubleValueItem(0, AnnotationToolCommand.agqr);
 
@@ -120,11 +120,11 @@ internal sealed class StairPolyScenario : ToolBase
     /// The list is built once and cached until something sets it to null. Flags set after
     /// InitializeState therefore show up on the next rebuild.
     /// </summary>
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (MScenarioInterface == null)
         {
-            MScenarioInterface = new List<Dialogs.DUPI>();
+            MScenarioInterface = new List<Dialogs.IPropertyItem>();
             MScenarioInterface.Add(new PropertyItem2(DrawMode.Draw));
             MScenarioInterface.Add(new KeyedPropertyItem(
                 StringDecoder.GetString(994767894),

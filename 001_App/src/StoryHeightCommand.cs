@@ -13,7 +13,7 @@ using Dialogs;
 /// </summary>
 internal sealed class StoryHeightCommand : ToolBase
 {
-    private List<DUPI> items;
+    private List<IPropertyItem> items;
     private readonly DoubleValueItem height = new DoubleValueItem(300d, AnnotationToolCommand.Standard);
     private StoryInfo[] stories;
 
@@ -36,11 +36,11 @@ internal sealed class StoryHeightCommand : ToolBase
         CommonCommandsDa.Cancel
     };
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (items == null)
         {
-            items = new List<DUPI>();
+            items = new List<IPropertyItem>();
             items.Add(new PropertyItem2(DrawMode.Select));
             items.Add(new PropertyItem("Height", new CalcerDescriptor(new ResourceKey(1, "Height"), "Height", "Height of each selected story", "Story Height"), height, string.Empty, typeof(IDoubleForUI), false, true));
             items.Add(new ActionItem2("OK", new CalcerDescriptor(new ResourceKey(1, "OK"), "OK", "Apply the height", "Story Height"), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, "OK"));

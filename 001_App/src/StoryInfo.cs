@@ -172,7 +172,7 @@ internal sealed partial class StoryInfo: CalcerBase {
     public override bool IsCalculated() => true;
 
     protected override void RegisterColumns(
-        Dictionary<Object, CalcerInterop.DUPI> columns) {
+        Dictionary<Object, CalcerInterop.IPropertyItem> columns) {
             base.RegisterColumns(columns);
             AddColumn(CreateNameColumn());
             AddColumn(CreateKeyColumn());

@@ -15,7 +15,7 @@ using Dialogs;
 /// </summary>
 internal class StripPolyDesignTool : ToolBase
 {
-    private List<DUPI> _itemCollection = null;
+    private List<IPropertyItem> _itemCollection = null;
     private List<ProfileSpec> PointTwoDAddedList;
     private int? _enUndoMethod;
     private int? _enUndoMethodPreCommand;
@@ -73,11 +73,11 @@ internal class StripPolyDesignTool : ToolBase
     /// <summary>The settings the panel shows; the strips are built from stripDesign.</summary>
     internal virtual ItemBase GetPanel() => stripDesign;
 
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (_itemCollection == null)
         {
-            _itemCollection = new List<DUPI>();
+            _itemCollection = new List<IPropertyItem>();
             // The list is built once and cached. Setting it to null after each pick forces a
             // rebuild, so the Added Points entry reflects the current picks.
             _itemCollection.Add(new PropertyItem2(DrawMode.Draw));

@@ -39,7 +39,7 @@ internal sealed class SummaryCalcer : BaseNode {
     /// The order of AddItem calls sets the display order: title, weight, flag, then body.
     /// </summary>
     protected override void BuildSections(
-        System.Collections.Generic.Dictionary<object, Dialogs.DUPI> items) {
+        System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items) {
         this.AddItem(this.CreateTitleColumn());
         this.AddItem(this.CreateCountColumn());
         this.AddItem(this.CreateFlagColumn());

@@ -25,7 +25,7 @@ internal sealed class SummaryDialog : IPathSegment
             b.SetHasErrors(true);
         }
     }
-    protected override void __n7ad289ca917183da475b037a(Dictionary<object, Dialogs.DUPI> b)
+    protected override void __n7ad289ca917183da475b037a(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.__n7ad289ca917183da475b037a(b);
         atkd(CreateItemList());

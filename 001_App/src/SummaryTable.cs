@@ -16,7 +16,7 @@ internal sealed class SummaryTable : RenderOptions
         SetCalcerLiteral(RenderOptions.UsePrefixKey, false, false);                        
         Layout = new FrameNode(this, e, false, true, new CalcerDescriptor(new ResourceKey((byte)7,    StringDecoder.GetString(994701421)), StringDecoder.GetString(994701318), StringDecoder.GetString(994701746),     StringDecoder.GetString(994701329)), System.Array.Empty<Dialogs.ICalcerHost>());
     }
-    protected override void RegisterFields(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)   
+    protected override void RegisterFields(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b)   
     {
         AddCalcer(CreateNameCalcer());
         AddCalcer(CreateStyleCalcer());

@@ -59,7 +59,7 @@ internal sealed class SummaryTableSection : RenderOptions
     /// though it is declared after them.
     /// </summary>
     protected override void RegisterElements(
-        Dictionary<object, Dialogs.DUPI> headers)
+        Dictionary<object, Dialogs.IPropertyItem> headers)
     {
         AddHeader(CreateNameRow());
 

@@ -1,13 +1,13 @@
 /// <summary>
 /// Describes one calculation template; title, description and path all come from the descriptor.
 /// </summary>
-internal sealed class TemplateItem : ItemBase, Dialogs.IProfileSource, Dialogs.DUPI {
+internal sealed class TemplateItem : ItemBase, Dialogs.IProfileSource, Dialogs.IPropertyItem {
     private readonly object key;
     private readonly bool isReadOnly;
     private readonly CalcerDescriptor descriptor;
     private ProfileSpec profile;
 
-    object Dialogs.DUPI.Key {
+    object Dialogs.IPropertyItem.Key {
         get {
             return this.key;
         }

@@ -132,7 +132,7 @@ internal sealed partial class TermEquation : Assignment
     /// adds the comment, and Scalar uses the single scalar term in place of the leading and
     /// trailing term lists.
     /// </summary>
-    protected override void RegisterDependencies(Dictionary<object, Dialogs.DUPI> dependencies)
+    protected override void RegisterDependencies(Dictionary<object, Dialogs.IPropertyItem> dependencies)
     {
 
         base.RegisterDependencies(dependencies);

@@ -12,7 +12,7 @@ using BuildingDB.Commands.Scenarios;
 /// changes in the one edit session (the model's history) the host is made with; the host hands it
 /// out under the names the tools ask for it.
 /// </summary>
-internal abstract class ToolContext : Dialogs.DUPIL
+internal abstract class ToolContext : Dialogs.IPropertyEntryList
 {
     private readonly EditSession context;
     private readonly List<ScenarioCommandBase> commands = new List<ScenarioCommandBase>();
@@ -121,9 +121,9 @@ internal abstract class ToolContext : Dialogs.DUPIL
     internal IEnumerable<object> Reason() => GetItems();
 
     /// <summary>The property items the views list for this host: those of the running tool.</summary>
-    public IEnumerable<Dialogs.DUPI> GetProperties()
+    public IEnumerable<Dialogs.IPropertyItem> GetProperties()
     {
-        return activeCommand == null ? Enumerable.Empty<Dialogs.DUPI>() : activeCommand.GetItems();
+        return activeCommand == null ? Enumerable.Empty<Dialogs.IPropertyItem>() : activeCommand.GetItems();
     }
 
     /// <summary>Stops the running tool: its own reset drops what it holds open, and the steps it made are closed.</summary>

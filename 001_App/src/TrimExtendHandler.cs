@@ -9,7 +9,7 @@ using System.Linq;
 internal sealed class TrimExtendHandler : ToolBase
 {
     private bool isExtend;
-    private List<Dialogs.DUPI> items;
+    private List<Dialogs.IPropertyItem> items;
     private DoubleValueItem overwriteValue = new DoubleValueItem(0.0, AnnotationToolCommand.Standard);
     internal TrimExtendHandler(ToolContext context) : base(context, context.nrt())
     {
@@ -37,11 +37,11 @@ internal sealed class TrimExtendHandler : ToolBase
         DaDB.UI.Commands.CommonCommandsDa.RightClick
     ];
 
-    internal override IEnumerable<Dialogs.DUPI> GetItems()
+    internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         if (items == null)
         {
-            items = new List<Dialogs.DUPI>();
+            items = new List<Dialogs.IPropertyItem>();
             items.Add(new PropertyItem2(DrawMode.Select));
 
             // The fixed-distance field is shown only in Extend mode, so the list must be rebuilt

@@ -23,8 +23,8 @@ global using EditableItem = CalcerKey;
 global using DrawingViewModel = BlockSource;
 global using AnnotationComponent = Assignment;
 global using StateArgs = ItemsChangedArgs;
-global using IManageMemoryItems = Dialogs.DUPIL;
-global using IMdEntity = Dialogs.DUPIL;
+global using IManageMemoryItems = Dialogs.IPropertyEntryList;
+global using IMdEntity = Dialogs.IPropertyEntryList;
 global using AxisSystemViewModel = ColumnDrawingBase;
 global using StructuralSystem = ColumnDrawingBase;
 global using TermSet = TermEquation; // the equation whose terms a ReportRowBuilder walks (TermEquation passes 'this')
@@ -48,7 +48,7 @@ global using SectionParameterSet = WallSectionCalcer;
 global using SectionLayout = WallSectionCalcer;
 global using RowValue = AngleKey;
 global using PlanCoordinateKey = AngleKey;
-global using ICalcerHandler = Dialogs.DUPI;
+global using ICalcerHandler = Dialogs.IPropertyItem;
 // ShapeElement's result evaluators: the three calcers that take (node, key, ShapeElement) and that nothing else makes,
 // read the same shape, spacing, stiffness, limit and height as RatioEvaluator and ProductEvaluator (inertia ratio for
 // the moments, area ratio for the forces, net area ratio for the deformations).

@@ -32,12 +32,12 @@ global using UnitType = BaseUnit;
 // SetLayers/SetTextStyles/SetLinePatterns, Insert(view, 4 flags) = ApplyToView, BuildTransform = GetTransformation).
 // The plate/descriptor list the section profiles read (.items of ElementDescriptor): ElementListCalcer.
 // The terms a combination adds (Annotation2.AddComponent): load cases and other combinations, i.e. Assignments.
-// The change event of the model's CM (Dialogs.DUPIL.changeProperties) and its arguments (the changed rows, rtq = Items).
+// The change event of the model's CM (Dialogs.IPropertyEntryList.changeProperties) and its arguments (the changed rows, rtq = Items).
 // EntityRelation hands these on to SceneObject(owner, enabled, element, history, ...): the owner node and the history
 // (CalcerContext); the scene views give their BuildingScene a fresh one (new SceneSettings(false)).
 global using SceneDocument = CalcerNode;
 global using SceneSettings = CalcerContext;
-// The selected model objects whose rows the property panel shows (WinMain.4: PropertyItemCollection(IMdEntity[]) takes DUPILs).
+// The selected model objects whose rows the property panel shows (WinMain.4: PropertyItemCollection(IMdEntity[]) takes IPropertyEntryLists).
 // The model object a weak value listens to (its two change events; CalcerHolder casts to it) and the mirror tool
 // deletes (Delete(), IsPoint()): a CalcerNode.
 global using DatabaseObject = CalcerNode;
@@ -52,7 +52,7 @@ global using CalcerModel = CalcerNode;
 // The item calcers' row (AnnotationToolCommand.17: new FilterReport(ItemCalcers, this, name), the ItemCalcer form).
 // The material rules a scene object lists as its children (SceneObject.cs:83 stores the command's GetThirdEntity(), a MaterialGroup).
 // The shared property rows of a multi-selection (WinMain.multiSelectionProperties is a PropertyItemCollection over the
-// selected DUPILs; the scenario windows keep theirs as MultiSelectionContext).
+// selected IPropertyEntryLists; the scenario windows keep theirs as MultiSelectionContext).
 global using EntityTag = SeriesSource; // ChartSeries' first argument in DiameterShapeBuilder (EntityTag(EntityKind.None)); the scenario drawing view tags entities with one
 // Classes that exist in a namespace their users don't import.
 // The picked point of the stair-polygon drawing (WinMain.7: new SnapPoint(width, height, StoryInfo, BuildingLevel, int, StoryInfo[]) is ProfileSpec's form).
@@ -76,7 +76,7 @@ global using EntityContext = CalcerNode;
 // The ray of a radial grid (ArcModel, AngleKey) under the names its users give it: DesignItemList pairs
 // it with the ring (ZCoordinateKey); the result table keeps it as the second row, which ArcModel reads
 // with AngleKey.AngleLiteral.
-// The property item of the registration hooks (Dialogs.DUPI) under the name a load-case sheet gives it.
+// The property item of the registration hooks (Dialogs.IPropertyItem) under the name a load-case sheet gives it.
 // The valuation a sensitivity measure set hands to its result is the curve SeismicCoefficient (= SensitivityMeasureItem) takes in that place.
 global using ValuationData = CurveData;
 // The rotate-copy tool deletes its unlocked originals that are no annotations as "drawing entities"; its twin, the mirror tool, deletes the same originals as DatabaseObject (= CalcerNode), and CalcerNode.Delete refuses a protected (locked) node.

@@ -120,7 +120,7 @@ internal sealed class ValueFormatSettings : CommandDescriptor {
 	/// fields are declared. A field declared above but not added here has no item created for it by
 	/// this class.
 	/// </summary>
-	protected override void RegisterHandlers(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b) {
+	protected override void RegisterHandlers(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b) {
 		base.RegisterHandlers(b);
 		AddItem(CreateScaleModeItem());
 		AddItem(CreateWidthItem());

@@ -227,7 +227,7 @@ internal sealed class RoundingSettings : KeyNames
     /// Base entries are registered before this class adds its own fields, and the filtered items
     /// are added after all of them.
     /// </summary>
-    protected override void RegisterChildren(Dictionary<object, Dialogs.DUPI> items)
+    protected override void RegisterChildren(Dictionary<object, Dialogs.IPropertyItem> items)
     {
         base.RegisterChildren(items);
         AddCalcer(CreateDefaultLimitACalc());

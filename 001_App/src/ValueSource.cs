@@ -55,7 +55,7 @@ internal class ValueSource : CommandDescriptor
         Invalidate();
     }
 
-    protected override void AddEntries(Dictionary<object, Dialogs.DUPI> entries)
+    protected override void AddEntries(Dictionary<object, Dialogs.IPropertyItem> entries)
     {
         base.AddEntries(entries);
         // A derived source adds only the base entries, since it has no slot whose entries could be
@@ -63,7 +63,7 @@ internal class ValueSource : CommandDescriptor
         if (!isDerived)
         {
             AddItem(BuildOutput());
-            foreach (Dialogs.DUPI entry in valueSlot.GetValue().GetProperties())
+            foreach (Dialogs.IPropertyItem entry in valueSlot.GetValue().GetProperties())
             {
                 AddItem(entry);
             }

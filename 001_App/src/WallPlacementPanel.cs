@@ -28,7 +28,7 @@ sealed class WallPlacementPanel : ToolBase
 
     readonly DoubleValueItem Offset_MoveJoinJ1Top = new DoubleValueItem(0, AnnotationToolCommand.agrb);
 
-    List<DUPI> _contentDialog;
+    List<IPropertyItem> _contentDialog;
 
     #region WallData
 
@@ -80,13 +80,13 @@ sealed class WallPlacementPanel : ToolBase
         Offset_MoveJoinJ1Top.ValueDouble = 0;
         nrw();
     }
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
             // The list is built once and cached; which rows it holds depends on wallPlacement.tfm
             // at build time, so ResetState must run whenever that changes.
             if (_contentDialog is null)
             {
-                _contentDialog = new List<DUPI>();
+                _contentDialog = new List<IPropertyItem>();
                 _contentDialog.Add(new PropertyItem2(DrawMode.RunningCommand));
 
                 // The two branches differ only in which collection is offered as choices for the

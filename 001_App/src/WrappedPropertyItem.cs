@@ -5,15 +5,15 @@ using Dialogs;
 /// and edits the inner value with a combo box when the inner value is a node without children.
 /// Its key is the inner row's key.
 /// </summary>
-internal sealed class WrappedPropertyItem : DUPI
+internal sealed class WrappedPropertyItem : IPropertyItem
 {
-    internal WrappedPropertyItem(DUPIV inner)
+    internal WrappedPropertyItem(IPropertyItemValue inner)
     {
         Inner = inner;
     }
 
     /// <summary>The wrapped row's value.</summary>
-    internal DUPIV Inner { get; }
+    internal IPropertyItemValue Inner { get; }
 
     public object Key => Inner?.Key;
 }

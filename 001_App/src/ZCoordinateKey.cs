@@ -29,7 +29,7 @@ internal sealed class ZCoordinateKey : GridRow {
 		false, labelHeight);
 	}
 
-	protected override void RegisterItems(Dictionary<object, Dialogs.DUPI> items) {
+	protected override void RegisterItems(Dictionary<object, Dialogs.IPropertyItem> items) {
 		base.RegisterItems(items);
 		this.atkd(this.CreateTextEditor());
 		this.atkd(this.BuildCalcCell());

@@ -19,7 +19,7 @@ internal sealed class WallDrawingTool : ToolBase
     /// Cached property-grid items. Set back to null whenever the visible set must change, so
     /// GetPropertyItems rebuilds them on its next call.
     /// </summary>
-    private List<DUPI> ItemsC;
+    private List<IPropertyItem> ItemsC;
 
     // خاصیت اصلی پنجره که ویژگی‌های انتخاب شده کاربر در داخل آن ذخیره می‌شوند
     internal WallSetup WallSpec;
@@ -72,11 +72,11 @@ internal sealed class WallDrawingTool : ToolBase
     /// and an alternate type source when it is set, and pier, axis, offset and frame widths when it
     /// is not.
     /// </summary>
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (this.ItemsC == null)
         {
-            this.ItemsC = new List<DUPI>();
+            this.ItemsC = new List<IPropertyItem>();
 
             this.ItemsC.Add(new PropertyItem2(DrawMode.Draw));
 

@@ -149,13 +149,13 @@ internal sealed class DimensionOffsetTool : ToolBase
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]
-    internal override global::System.Collections.Generic.IEnumerable<global::Dialogs.DUPI> GetItems()
+    internal override global::System.Collections.Generic.IEnumerable<global::Dialogs.IPropertyItem> GetItems()
     {
         bool flag = this.items == null;
-        global::System.Collections.Generic.IEnumerable<global::Dialogs.DUPI> result;
+        global::System.Collections.Generic.IEnumerable<global::Dialogs.IPropertyItem> result;
         if (flag)
         {
-            this.items = new global::System.Collections.Generic.List<global::Dialogs.DUPI>();
+            this.items = new global::System.Collections.Generic.List<global::Dialogs.IPropertyItem>();
             this.items.Add(new global::PropertyItem2(global::DrawMode.Draw));
             this.items.Add(new global::PropertyItem(global::StringDecoder.GetString(994826535), new global::CalcerDescriptor(new global::ResourceKey(1, global::StringDecoder.GetString(994764064)), global::StringDecoder.GetString(994826535), global::StringDecoder.GetString(994826535), global::StringDecoder.GetString(994764245), null), this.offsetX, string.Empty, typeof(global::DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
             this.items.Add(new global::PropertyItem(global::StringDecoder.GetString(994826559), new global::CalcerDescriptor(new global::ResourceKey(1, global::StringDecoder.GetString(994764164)), global::StringDecoder.GetString(994826559), global::StringDecoder.GetString(994826559), global::StringDecoder.GetString(994764245), null), this.offsetY, string.Empty, typeof(global::DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
@@ -284,7 +284,7 @@ internal sealed class DimensionOffsetTool : ToolBase
         return result;
     }
 
-    private global::System.Collections.Generic.List<global::Dialogs.DUPI> items;
+    private global::System.Collections.Generic.List<global::Dialogs.IPropertyItem> items;
 
     private global::DoubleValueItem offsetX = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.agqr);
 

@@ -6,7 +6,7 @@ using devDept.Geometry;
 /// Answers lookups from a fixed array of key/value pairs given at construction; every ICalcerHost
 /// query that isn't a lookup returns a constant, and setters do nothing.
 /// </summary>
-internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.DUPIL
+internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProvider, Dialogs.IPropertyEntryList
 {
     /// <summary>
     /// Searched linearly in order, so with duplicate keys the first matching pair wins.
@@ -52,7 +52,7 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
     /// The interface event takes the lock on top of the lock-free accessors, so interface adds and
     /// removes are also serialized against each other.
     /// </summary>
-    event System.EventHandler<ItemsChangedArgs> Dialogs.DUPIL.changeProperties
+    event System.EventHandler<ItemsChangedArgs> Dialogs.IPropertyEntryList.changeProperties
     {
         add
         {
@@ -66,12 +66,12 @@ internal sealed class KeyedValueStore : Dialogs.ICalcerHost, Dialogs.ICalcerProv
         }
     }
 
-    System.Collections.Generic.IEnumerable<Dialogs.DUPI> Dialogs.DUPIL.GetProperties() => CreateEmptyItems();
+    System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> Dialogs.IPropertyEntryList.GetProperties() => CreateEmptyItems();
 
-    internal System.Collections.Generic.IEnumerable<Dialogs.DUPI> CreateEmptyItems()
+    internal System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem> CreateEmptyItems()
     {
         // There are never any items, so nothing here raises changeProperties.
-        return new Dialogs.DUPI[0];
+        return new Dialogs.IPropertyItem[0];
     }
 
     bool Dialogs.ICalcerHost.TryGetValue2(CalcerKey b, out object e) => TryFindValue(b, out e);

@@ -13,7 +13,7 @@ using DGP = devDept.Geometry.Point3D;
 
 internal sealed class AxisDimensionTool : ToolBase
 {
-    List<DUPI> items;
+    List<IPropertyItem> items;
     internal AddAxisSystemHolder Selection;
     private readonly ObservableFlag firstSideEnabled = new ObservableFlag(false);
     private readonly ObservableFlag secondSideEnabled = new ObservableFlag(false);
@@ -92,11 +92,11 @@ internal sealed class AxisDimensionTool : ToolBase
     /// Built lazily and cached in items. Setting items to null anywhere forces a rebuild on the
     /// next call.
     /// </summary>
-    internal override IEnumerable<DUPI> GetItems()
+    internal override IEnumerable<IPropertyItem> GetItems()
     {
         if (items == null)
         {
-            items = new List<DUPI>();
+            items = new List<IPropertyItem>();
             items.Add(new PropertyItem2(DrawMode.Draw));
 
             items.Add(new KeyedPropertyItem(StringDecoder.GetString(994776291), new CalcerDescriptor

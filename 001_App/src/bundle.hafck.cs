@@ -13,7 +13,7 @@ using Dialogs;
 /// </summary>
 internal sealed class AddLevelTool: ToolBase {
     List<ProfileSpec> points;
-    List<DUPI> ribbonItems;
+    List<IPropertyItem> ribbonItems;
     int startCheckpoint;
     int lastCheckpoint;
     internal SoilWallDefaults levelHistory;
@@ -42,9 +42,9 @@ internal sealed class AddLevelTool: ToolBase {
         base.ResetState();
     }
 
-    internal override IEnumerable<DUPI> GetItems() {
+    internal override IEnumerable<IPropertyItem> GetItems() {
         if (ribbonItems == null) {
-            ribbonItems = new List<DUPI>();
+            ribbonItems = new List<IPropertyItem>();
             ribbonItems.Add(new PropertyItem2(DrawMode.Draw));
             ribbonItems.Add(new PropertyItem("Level elevation", new CalcerDescriptor(new ResourceKey(1, "Common properties"), "Level elevation", "Level elevation", string.Empty, null), elevation, string.Empty, typeof(IDoubleForUI), false, true));
             ribbonItems.Add(new PropertyItem("Level top height", new CalcerDescriptor(new ResourceKey(1, "Common properties"), "Level top height", "Level top height", string.Empty, null), topHeight, string.Empty, typeof(IDoubleForUI), false, true));

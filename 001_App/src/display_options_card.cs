@@ -8,7 +8,7 @@ internal abstract class SimpleCalcerBase : CalcerBase
 
     [System.Runtime.CompilerServices.SpecialName]
     public override bool IsActive() => true;
-    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
+    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.RegisterItems(b);
         AddItem(CreateDefaultItem());
@@ -26,7 +26,7 @@ internal abstract class SolidCalcerBase : CalcerBase
     /// rest.
     /// </summary>
     internal SolidCalcerBase(CalcerSession b, AnnotationToolCommand e, params CalcerInterop.ICalcerHost[] i) : base(b, e, [.. new CalcerInterop.ICalcerHost[]{e.GetKey06()}.Union(i)]) { }
-    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b) => base.RegisterItems(b);
+    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b) => base.RegisterItems(b);
     protected (double, double, double) GetPointCoordinates(CornerPoint b, FrameAnalysis e, bool i)
     {
         (double, double, double) m = (e.GetNodeStates()[b].GetX(), e.GetNodeStates()[b].GetY(), e.GetNodeStates()[b].GetZ());
@@ -124,7 +124,7 @@ internal class GridRow : CalcerBase
     internal LayoutBase GetOwner() => Owner;
     [System.Runtime.CompilerServices.SpecialName]
     public override bool IsActive() => true;
-    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
+    protected override void RegisterItems(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b)
     {
         // Base items come first, then the name, the toggle, the selector and the default item, in
         // that order.

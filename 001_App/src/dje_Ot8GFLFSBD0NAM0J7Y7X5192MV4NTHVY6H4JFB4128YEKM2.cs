@@ -50,7 +50,7 @@ internal sealed class XmlImportEntity : EntityBase {
     internal static readonly CalcerKey CalcItemsMeta = new(typeof(XmlImportEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994753343)), StringDecoder.GetString(994796004), StringDecoder.GetString(994784327), StringDecoder.GetString(994748363), default), typeof(ConvertedValue), null, false, false);
     internal static readonly CalcerKey PathMeta = new(typeof(XmlImportEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994753488)), StringDecoder.GetString(994753413), StringDecoder.GetString(994753441), StringDecoder.GetString(994753088), default), typeof(string), null, false, false);
     internal static readonly CalcerKey FilesMeta = new(typeof(XmlImportEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994753130)), StringDecoder.GetString(994753055), StringDecoder.GetString(994753068), StringDecoder.GetString(994753088), default), typeof(System.Collections.IList), null, true, true);
-    protected override void RegisterSections(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> parts) {
+    protected override void RegisterSections(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> parts) {
         base.RegisterSections(parts);
 
         AddControl(CreateCalcItemsView());

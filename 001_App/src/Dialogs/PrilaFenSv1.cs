@@ -1,7 +1,7 @@
 namespace Dialogs
 {
     using System;
-    internal interface DDDAFRD
+    internal interface DependencyLink
     {
         /// <summary>
         /// The parameter is object, so null or values of unrelated types may be passed.

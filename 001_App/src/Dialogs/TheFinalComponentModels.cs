@@ -8,7 +8,7 @@ namespace Dialogs
     /// Host that holds one computed value per key and lets editors read, test or replace the
     /// calculation behind it.
     /// </summary>
-    internal interface ICalcerHost : ICalcerProvider, DUPIL
+    internal interface ICalcerHost : ICalcerProvider, IPropertyEntryList
     {
         object GetValue(CalcerKey p0);
         /// <summary>
@@ -61,7 +61,7 @@ namespace Dialogs
         ICommand GetCommand();
     }
 
-    internal interface DUDUI
+    internal interface IResettable
     {
         void Reset();
     }
@@ -75,7 +75,7 @@ namespace Dialogs
         string ValueString { get; set; }
     }
 
-    public interface DUPI
+    public interface IPropertyItem
     {
         object Key { get; }
     }
@@ -89,7 +89,7 @@ namespace Dialogs
         string GetHeader();
     }
 
-    internal interface DUPIV : IDisplayable, IKeyed
+    internal interface IPropertyItemValue : IDisplayable, IKeyed
     {
         object GetDefaultValue();
         string GetFormat();
@@ -101,7 +101,7 @@ namespace Dialogs
         void SetValue(object value);
     }
 
-    internal interface DUPIVEC
+    internal interface IEditableCollection
     {
         ViewMode GetSource();
         IEnumerable<ItemCommand> GetCommands();
@@ -115,7 +115,7 @@ namespace Dialogs
         bool IsActive();
     }
 
-    internal interface DUPIVPIFT : IValueItem, IDisplayable, IKeyed, IMatchable
+    internal interface IPropertyValueItem : IValueItem, IDisplayable, IKeyed, IMatchable
     {
         CalcerKey GetCalcer();
         ICalcerHost GetHost();

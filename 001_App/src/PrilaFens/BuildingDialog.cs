@@ -66,7 +66,7 @@ namespace PrilaFens
                 tools.Children.Add(delete);
                 // The list's own commands (add ...): each a command of its own, bound here to the
                 // list's handlers.
-                foreach (ItemCommand command in (model as Dialogs.DUPIVEC)?.GetCommands() ?? new ItemCommand[0])
+                foreach (ItemCommand command in (model as Dialogs.IEditableCollection)?.GetCommands() ?? new ItemCommand[0])
                 {
                     var routed = new RoutedUICommand();
                     CommandBindings.Add(new CommandBinding(routed, command.OnExecuted, command.OnCanExecute));

@@ -36,7 +36,7 @@ namespace PrilaFenS {
         /// <summary>
         /// Registration order sets the calcer order: page, then minimum, then maximum.
         /// </summary>
-        protected override void RegisterCalcers(Dictionary<object, DUPI> map) {
+        protected override void RegisterCalcers(Dictionary<object, IPropertyItem> map) {
             atkd(BuildPageCalcer());
             atkd(BuildMinimumCalcer());
             atkd(BuildMaximumCalcer());

@@ -256,7 +256,7 @@ namespace PrilaFens
             site.Target(site, target, key, false, value);
         }
 
-        protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> b)
+        protected override void RegisterDescriptors(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> b)
         {
             base.RegisterDescriptors(b);
             AddPropertyItem(BuildAttributeView());

@@ -123,7 +123,7 @@ public partial class WinMain : RibbonWindow
 	{
 		try
 		{
-			DUPIV driftSelection = building.GetSupportedCombos();
+			IPropertyItemValue driftSelection = building.GetSupportedCombos();
 			var driftItems = building.GetSupportedCombos();
 			Binding driftItemsBinding = new Binding(string.Empty) { Source = driftItems.GetChoices() };
 			driftItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -135,7 +135,7 @@ public partial class WinMain : RibbonWindow
 			uc_LC_Drift.SetBinding(CheckListWithColor.SelectedItemsProperty, driftSelectionBinding);
 			uc_LC_Drift.IsEnabled = !driftSelection.IsReadOnly;
 
-			DUPIV irregularitySelection = building.GetUnsupportedCombos();
+			IPropertyItemValue irregularitySelection = building.GetUnsupportedCombos();
 			var irregularityItems = building.GetUnsupportedCombos();
 			Binding irregularityItemsBinding = new Binding(string.Empty) { Source = irregularityItems.GetChoices() };
 			irregularityItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -145,7 +145,7 @@ public partial class WinMain : RibbonWindow
 			uc_LC_Irregularity.SetBinding(CheckListWithColor.SelectedItemsProperty, irregularitySelectionBinding);
 			uc_LC_Irregularity.IsEnabled = !irregularitySelection.IsReadOnly;
 
-			DUPIV deformationSelection = building.BuildCaseSequence();
+			IPropertyItemValue deformationSelection = building.BuildCaseSequence();
 			var deformationItems = building.BuildCaseSequence();
 			Binding deformationItemsBinding = new Binding(string.Empty) { Source = deformationItems.GetChoices() };
 			deformationItemsBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;

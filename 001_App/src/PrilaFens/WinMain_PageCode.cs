@@ -35,7 +35,7 @@ namespace PrilaFens
         /// Edits any collection with the same dialog as piers, spandrels and groups. The title
         /// fills both the header and the name fields. The owner is the application's main window.
         /// </summary>
-        internal void ShowCommonEdit(DUPIVEC editableCollection, string title)
+        internal void ShowCommonEdit(IEditableCollection editableCollection, string title)
         {
             CombinationsDialog dialog = new CombinationsDialog(building, editableCollection, new DialogInfo(new DialogCaption(8, StringDecoder.GetString(994786459)), title, title, string.Empty, null), true, null, string.Empty, null, true, false);
             DialogShow(dialog, Application.Current.MainWindow, "Diaphragms", (b) => { IsInSubDialogs = b; });

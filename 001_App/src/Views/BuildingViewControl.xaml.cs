@@ -98,7 +98,7 @@ namespace Views
             this.scene.IsInteractive = true;
             System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
             System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
-            System.Windows.WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
+            System.Windows.WeakEventManager<IF.IPropertyEntryList, StateArgs>.AddHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
         }
 
         private void DesignTileSelectionChanged(SelectionSender sender, IEnumerable<object> selected)
@@ -173,7 +173,7 @@ namespace Views
         {
             System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922735), OnBuildingChanged);
             System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, ResourceStrings.dgn(-684922692), OnBuildingChanged);
-            System.Windows.WeakEventManager<IF.DUPIL, StateArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
+            System.Windows.WeakEventManager<IF.IPropertyEntryList, StateArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, ResourceStrings.dgn(-684922718), OnCmChanged);
         }
 
         internal void RefreshScene()

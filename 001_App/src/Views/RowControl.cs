@@ -17,7 +17,7 @@ public sealed partial class RowControl : UserControl
 
     private bool isDesignMode;
 
-    private IF.DUPIVPIFT propertyItem;
+    private IF.IPropertyValueItem propertyItem;
     private UIElement editorElement;
     
     internal System.Windows.FrameworkElementFactory ValueFactory;
@@ -48,16 +48,16 @@ public sealed partial class RowControl : UserControl
     #region PropertyItemFromTable
 
     public static readonly System.Windows.DependencyProperty PropertyItemProperty =
-        System.Windows.DependencyProperty.Register(ResourceStrings.dgn(-684948000), typeof(IF.DUPIVPIFT),
+        System.Windows.DependencyProperty.Register(ResourceStrings.dgn(-684948000), typeof(IF.IPropertyValueItem),
             typeof(RowControl),
                  new System.Windows.FrameworkPropertyMetadata(null,
                     new PropertyChangedCallback(OnPropertyItemFromTableChanged)));
 
-    internal IF.DUPIVPIFT PropertyItemFromTable
+    internal IF.IPropertyValueItem PropertyItemFromTable
     {
         get
 		{
-            return (IF.DUPIVPIFT)GetValue(PropertyItemProperty);
+            return (IF.IPropertyValueItem)GetValue(PropertyItemProperty);
         }
         set
 		{

@@ -86,9 +86,9 @@ namespace Views
                 Source.CM.Attach(this, false);
                 ScenarioProperties.DataContext = Source.CM;
             }
-            if (DataContext is IF.DUPIVEC)
+            if (DataContext is IF.IEditableCollection)
             {
-                foreach (IActionItem i in ((IF.DUPIVEC)DataContext).GetCommands())
+                foreach (IActionItem i in ((IF.IEditableCollection)DataContext).GetCommands())
                 {
                     var btn = new App.Views.CommandButton();
                     // A button gets an icon only when the item supplies a non-empty icon name.
@@ -229,7 +229,7 @@ namespace Views
         {
             Source_onChange(null, null);
             // The previous multi-selection wrapper is notified before a new selection replaces it.
-            if (multiSelectObject != null) ((IF.DUDUI)multiSelectObject).Reset();
+            if (multiSelectObject != null) ((IF.IResettable)multiSelectObject).Reset();
             // No selection clears the details, one item is edited directly, and several items are
             // edited together through a wrapper.
             if (ItemList.SelectedItems.Count == 0)
@@ -242,7 +242,7 @@ namespace Views
             }
             else if (ItemList.SelectedItems.Count > 1)
             {
-                multiSelectObject = new MultiSelection(Enumerable.ToArray(Enumerable.Cast<IF.DUPIL>(ItemList.SelectedItems)));
+                multiSelectObject = new MultiSelection(Enumerable.ToArray(Enumerable.Cast<IF.IPropertyEntryList>(ItemList.SelectedItems)));
                 DetailProperties.DataContext = multiSelectObject;
             }
         }

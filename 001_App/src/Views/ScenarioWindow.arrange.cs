@@ -76,10 +76,10 @@ namespace Views {
             propertiesPanel.DataContext = context.CM;
             // Weak subscription, so the model's manager does not keep this window alive after it
             // closes.
-            WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), (object sender, StateArgs args) => {
+            WeakEventManager<IF.IPropertyEntryList, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), (object sender, StateArgs args) => {
                 // While any item is in Draw mode, the list and the secondary panel are locked so
                 // the selection cannot change in the middle of a drawing.
-                if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPIM item && item.__nb8161549b57e4b1d3ff51c7e() is DrawingMode mode && mode == DrawingMode.Draw).Any()) {
+                if (args.rtq.Where((IF.IPropertyItem i) => i is IF.BCPPIM item && item.__nb8161549b57e4b1d3ff51c7e() is DrawingMode mode && mode == DrawingMode.Draw).Any()) {
                     scenarioList.IsEnabled = false;
                     secondaryPropertiesPanel.IsEnabled = false;
                 }
@@ -89,8 +89,8 @@ namespace Views {
                 }
                 // Only the first matching item is passed to the details panel; with none, the
                 // panel gets null.
-                if (args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).Any()) {
-                    detailsPanel.wzo(args.rtq.Where((IF.DUPI i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
+                if (args.rtq.Where((IF.IPropertyItem i) => i is IF.BCPPISSP).Any()) {
+                    detailsPanel.wzo(args.rtq.Where((IF.IPropertyItem i) => i is IF.BCPPISSP).First() as IF.BCPPISSP);
                 }
                 else {
                     detailsPanel.wzo(null);
@@ -108,12 +108,12 @@ namespace Views {
             // SelectionChanged.
             Closing += (object sender, System.ComponentModel.CancelEventArgs args) => {
                 if (multiSelection != null) {
-                    ((IF.DUDUI)multiSelection).__n85b07b7a8616cea19e1c5e68();
+                    ((IF.IResettable)multiSelection).__n85b07b7a8616cea19e1c5e68();
                 }
             };
             detailsPanel.DataContext = null;
             secondaryPropertiesPanel.DataContext = null;
-            WeakEventManager<IF.DUPIL, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), detailsPanel.wzq);
+            WeakEventManager<IF.IPropertyEntryList, StateArgs>.AddHandler(context.CM, ResourceStrings.dgn(-684922718), detailsPanel.wzq);
             activePanel = detailsPanel;
         }
         /// <summary>

@@ -26,7 +26,7 @@ namespace Views {
         /// </summary>
         private void ScenarioList_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             if (multiSelection != null) {
-                ((IF.DUDUI)multiSelection).__n85b07b7a8616cea19e1c5e68();
+                ((IF.IResettable)multiSelection).__n85b07b7a8616cea19e1c5e68();
             }
             // With nothing selected, both panels are cleared rather than left showing the last
             // scenario.
@@ -43,7 +43,7 @@ namespace Views {
             // Two or more selected: only the secondary panel edits them, through one wrapper over
             // all of them; the details panel is cleared because it shows one scenario at a time.
             if (scenarioList.SelectedItems.Count > 1) {
-                multiSelection = new MultiSelection(scenarioList.SelectedItems.Cast<IF.DUPIL>().ToArray());
+                multiSelection = new MultiSelection(scenarioList.SelectedItems.Cast<IF.IPropertyEntryList>().ToArray());
                 detailsPanel.DataContext = null;
                 secondaryPropertiesPanel.DataContext = multiSelection;
             }
@@ -63,11 +63,11 @@ namespace Views {
         /// Matches only section items whose section is the one the details panel holds; every other
         /// item type gives false.
         /// </summary>
-        private bool IsActiveSection(IF.DUPI item) {
+        private bool IsActiveSection(IF.IPropertyItem item) {
             IF.BCPUGP section = item as IF.BCPUGP;
             return section != null && (object)section.__nbdf5c585484647f8a66256d9() == (object)detailsPanel.wzj;
         }
-        private bool IsActiveSectionItem(IF.DUPI item) {
+        private bool IsActiveSectionItem(IF.IPropertyItem item) {
             IF.BCPUGP section = item as IF.BCPUGP;
             return section != null && (object)section.__nbdf5c585484647f8a66256d9() == (object)detailsPanel.wzj;
         }

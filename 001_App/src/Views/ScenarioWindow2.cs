@@ -58,7 +58,7 @@ namespace Views
         /// the window goes away.
         /// </summary>
         private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e) {
-            ((DUDUI)multiSelection)?.Reset();
+            ((IResettable)multiSelection)?.Reset();
         }
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
@@ -81,7 +81,7 @@ namespace Views
         /// else.
         /// </summary>
         private void DataGrid1_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            ((DUDUI)multiSelection)?.Reset();
+            ((IResettable)multiSelection)?.Reset();
             if (dataGrid.SelectedItems.Count == 0) {
                 detailsPanel.DataContext = null;
                 return;
@@ -93,8 +93,8 @@ namespace Views
             // The multi-selection object is built only here; for zero or one item the field keeps
             // the old object, which was already handed off above.
             if (dataGrid.SelectedItems.Count > 1) {
-                // Every selected row must be a DUPIL, or Cast throws when ToArray enumerates.
-                multiSelection = new MultiSelection(dataGrid.SelectedItems.Cast<DUPIL>().ToArray());
+                // Every selected row must be a IPropertyEntryList, or Cast throws when ToArray enumerates.
+                multiSelection = new MultiSelection(dataGrid.SelectedItems.Cast<IPropertyEntryList>().ToArray());
                 detailsPanel.DataContext = multiSelection;
                 return;
             }

@@ -22,7 +22,7 @@ namespace Views
         /// Nothing is shown until the window is displayed; DialogAccepted stays false unless OK is
         /// clicked. info must not be null because its Title is read unconditionally, and goAction
         /// reads it again later. Action buttons, value pickers and the grid layout are built only
-        /// when dataContext is an IF.DUPIVEC.
+        /// when dataContext is an IF.IEditableCollection.
         /// </summary>
         internal ScenarioDialog(ColorPalette context, object dataContext, AnalysisOptions info, bool multiSelect = true, IEnumerable<IF.IDisplayable> valuesToSelect = null, string valuesHeader = "", object ioParameter = null, bool canDelete = true)
         {
@@ -66,7 +66,7 @@ namespace Views
                 PropertiesPanel.DataContext = context.CM;
             }
 
-            if (dataContext is IF.DUPIVEC cdf)
+            if (dataContext is IF.IEditableCollection cdf)
             {
 
                 // ViewMode.None shows the grid and hides the list. Every binding below must point
@@ -203,7 +203,7 @@ namespace Views
             // context. su keeps its reference after Detach, so a later selection change calls
             // Detach on it again.
             if (su != null)
-                ((IF.DUDUI)su).Reset();
+                ((IF.IResettable)su).Reset();
             if (ScenarioList.SelectedItems.Count == 0)
             {
                 DetailsPanel.DataContext = null;
@@ -215,9 +215,9 @@ namespace Views
             else if (ScenarioList.SelectedItems.Count > 1)
             {
                 // With two or more items selected, DetailsPanel edits one shared MultiSelection
-                // instead of a single item. Every selected item must be an IF.DUPIL, or the cast
+                // instead of a single item. Every selected item must be an IF.IPropertyEntryList, or the cast
                 // throws.
-                su = new MultiSelection(ScenarioList.SelectedItems.Cast<IF.DUPIL>().ToArray());
+                su = new MultiSelection(ScenarioList.SelectedItems.Cast<IF.IPropertyEntryList>().ToArray());
                 DetailsPanel.DataContext = su;
 
             }
@@ -225,7 +225,7 @@ namespace Views
         private void dataGrid1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (su != null)
-                ((IF.DUDUI)su).Reset();
+                ((IF.IResettable)su).Reset();
             if (ItemDataGrid.SelectedItems.Count == 0)
             {
                 DetailsPanel.DataContext = null;
@@ -238,7 +238,7 @@ namespace Views
             {
                 // This mirrors the list handler for grid mode: the same detach and the same three
                 // cases for zero, one and several selected items.
-                su = new MultiSelection(ItemDataGrid.SelectedItems.Cast<IF.DUPIL>().ToArray());
+                su = new MultiSelection(ItemDataGrid.SelectedItems.Cast<IF.IPropertyEntryList>().ToArray());
                 DetailsPanel.DataContext = su;
 
             }
@@ -264,7 +264,7 @@ namespace Views
         /// </summary>
         private void UC_Properties3_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (DataContext is IF.DUPIVEC Data)
+            if (DataContext is IF.IEditableCollection Data)
             {
                 // Actions are grouped by GetGroup. A group gets a split button only when its key
                 // is not empty and it holds more than one action. For example, a group "A" with

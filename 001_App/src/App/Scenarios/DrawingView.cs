@@ -65,7 +65,7 @@ namespace App.Scenarios {
             //refreshViews
             WeakEventManager<CalcerNode, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
             WeakEventManager<CalcerNode, EventArgs>.AddHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
-            WeakEventManager<IF.DUPIL, ItemsChangedArgs>.AddHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
+            WeakEventManager<IF.IPropertyEntryList, ItemsChangedArgs>.AddHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
         }
 
 
@@ -84,7 +84,7 @@ namespace App.Scenarios {
         private void OnWindowClosing(object e, CancelEventArgs p) {
             WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daSectionCutsUpdated", this.OnBuildingChanged);
             WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(PrilaFens.WinMain.Building, "daJointUpdated", this.OnBuildingChanged);
-            WeakEventManager<IF.DUPIL, ItemsChangedArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
+            WeakEventManager<IF.IPropertyEntryList, ItemsChangedArgs>.RemoveHandler(PrilaFens.WinMain.Building.CM, "daTensionInfoUpdated", this.OnChangeNotified);
         }
 
 

@@ -9,7 +9,7 @@ namespace App.Scenarios
 		/// <summary>
 		/// An empty header keeps the header text from the markup.
 		/// </summary>
-		internal PropertiesDialog(DialogContext context, Dialogs.DUPIL properties, string header = "")
+		internal PropertiesDialog(DialogContext context, Dialogs.IPropertyEntryList properties, string header = "")
 		{
 			InitializeComponent();
 			if (header != string.Empty)

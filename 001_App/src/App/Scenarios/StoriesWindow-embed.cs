@@ -43,7 +43,7 @@ namespace App.Scenarios
 			{
 				if (multiSelection != null)
 				{
-					((Dialogs.DUDUI)multiSelection).Reset();
+					((Dialogs.IResettable)multiSelection).Reset();
 				}
 			};
 			selectionProperties.DataContext = null;
@@ -86,7 +86,7 @@ namespace App.Scenarios
 		{
 			if (multiSelection != null)
 			{
-				((Dialogs.DUDUI)multiSelection).Reset();
+				((Dialogs.IResettable)multiSelection).Reset();
 			}
 			if (storiesGrid.SelectedItems.Count == 0)
 			{
@@ -98,8 +98,8 @@ namespace App.Scenarios
 			}
 			else if (storiesGrid.SelectedItems.Count > 1)
 			{
-				// Every selected row must implement DUPIL, or the cast throws.
-				multiSelection = new MultiSelectionContext(storiesGrid.SelectedItems.Cast<Dialogs.DUPIL>().ToArray());
+				// Every selected row must implement IPropertyEntryList, or the cast throws.
+				multiSelection = new MultiSelectionContext(storiesGrid.SelectedItems.Cast<Dialogs.IPropertyEntryList>().ToArray());
 				selectionProperties.DataContext = multiSelection;
 			}
 		}

@@ -42,7 +42,7 @@ namespace App.Views {
             if (DataContext is IEnumerable<object> list) {
             ItemsListBox.SelectedItem = list.FirstOrDefault();
         }
-        if (DataContext is DUPIVEC modifyTypeVar) {
+        if (DataContext is IEditableCollection modifyTypeVar) {
 
             var menuList = modifyTypeVar.GetCommands();
             foreach (ItemCommand itemX in menuList) {
@@ -79,7 +79,7 @@ namespace App.Views {
         private void ItemsListBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             
             if (SelectionGroup!=null){
-                ((DUDUI)SelectionGroup).Reset();
+                ((IResettable)SelectionGroup).Reset();
             }
             if (ItemsListBox.SelectedItems.Count==0){
                 PropertiesView.DataContext=null;
@@ -90,7 +90,7 @@ namespace App.Views {
                 return;
             }
             if (ItemsListBox.SelectedItems.Count>1){
-                var plst=ItemsListBox.SelectedItems.Cast<DUPIL>().ToArray();
+                var plst=ItemsListBox.SelectedItems.Cast<IPropertyEntryList>().ToArray();
                 SelectionGroup=new PropertyItemCollection(plst);
                 PropertiesView.DataContext=SelectionGroup;
                 return;

@@ -51,7 +51,7 @@ namespace App.Views
             // Closing by any route, including the title bar, resets the multi-row collection once
             // more, whether the user accepted or cancelled.
             if (mulU_Properties != null)
-                ((Dialogs.DUDUI)mulU_Properties).Reset();
+                ((Dialogs.IResettable)mulU_Properties).Reset();
         }
         private void Ok(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -71,7 +71,7 @@ namespace App.Views
             // is not cleared afterwards, so a later single or empty selection resets the same
             // instance again.
             if (mulU_Properties != null)
-                ((Dialogs.DUDUI)mulU_Properties).Reset();
+                ((Dialogs.IResettable)mulU_Properties).Reset();
             if (StoryGridView.SelectedItems.Count == 0)
                 SelectionProperties.DataContext = null;
             else if (StoryGridView.SelectedItems.Count == 1)
@@ -80,7 +80,7 @@ namespace App.Views
             {
                 // Several rows are shown through one aggregate collection; it is kept in a field
                 // so it can be reset when the selection changes again or the window closes.
-                mulU_Properties = new PropertyItemCollection(StoryGridView.SelectedItems.Cast<Dialogs.DUPIL>().ToArray());
+                mulU_Properties = new PropertyItemCollection(StoryGridView.SelectedItems.Cast<Dialogs.IPropertyEntryList>().ToArray());
                 SelectionProperties.DataContext = mulU_Properties;
             }
         }

@@ -24,7 +24,7 @@ namespace App.Views
         {
             Fluent.SplitButton splitButton;
             Fluent.Button button;
-            if (DataContext is Dialogs.DUPIVEC source)
+            if (DataContext is Dialogs.IEditableCollection source)
             {
                 foreach (IGrouping<string, ItemCommand> group in source.GetCommands().GroupBy(command => command.GetGroup()))
                 {

@@ -183,7 +183,7 @@ namespace App.Views
 			MainGrid.Columns.Clear();
 
 			TaggedGridColumn newColumn;
-			var roots = ItemsSource as IEnumerable<DUPIL>;
+			var roots = ItemsSource as IEnumerable<IPropertyEntryList>;
 
 			// A source that is empty, or that does not enumerate as IPropertyHost, gives no
 			// columns. They can still be built later, when the collection raises a change.

@@ -23,7 +23,7 @@ namespace App.Views
 
 		private EditableItem item;
 
-		private Dialogs.DUPIVPIFT site;
+		private Dialogs.IPropertyValueItem site;
 
 		private IItemFilter filter;
 
@@ -43,7 +43,7 @@ namespace App.Views
 
 		internal List<object> previousItems = new List<object>();
 
-		internal ItemPickerWindow(AnnotationToolCommand owner, ICalcerHost calcerHost, EditableItem editedItem, Dialogs.DUPIVPIFT assignmentSite)
+		internal ItemPickerWindow(AnnotationToolCommand owner, ICalcerHost calcerHost, EditableItem editedItem, Dialogs.IPropertyValueItem assignmentSite)
 		{
 			InitializeComponent();
 			command = owner;

@@ -47,7 +47,7 @@ namespace App.Views
 		{
 			if (this.multiSelection != null)
 			{
-				((Dialogs.DUDUI)this.multiSelection).Reset();
+				((Dialogs.IResettable)this.multiSelection).Reset();
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace App.Views
 			// The previous multi-selection is reset before the details panel is pointed elsewhere.
 			if (this.multiSelection != null)
 			{
-				((Dialogs.DUDUI)this.multiSelection).Reset();
+				((Dialogs.IResettable)this.multiSelection).Reset();
 			}
 			// Zero items empty the details panel, one shows that item directly, and two or more
 			// show a combined MultiSelection.
@@ -88,9 +88,9 @@ namespace App.Views
 			}
 			if (this.ScenarioGrid.SelectedItems.Count > 1)
 			{
-				// Every selected row must implement DUPIL, otherwise Cast throws.
-				this.multiSelection = new MultiSelection((from dj in this.ScenarioGrid.SelectedItems.Cast<Dialogs.DUPIL>()
-				select dj).ToArray<Dialogs.DUPIL>());
+				// Every selected row must implement IPropertyEntryList, otherwise Cast throws.
+				this.multiSelection = new MultiSelection((from dj in this.ScenarioGrid.SelectedItems.Cast<Dialogs.IPropertyEntryList>()
+				select dj).ToArray<Dialogs.IPropertyEntryList>());
 				this.DetailsPanel.DataContext = this.multiSelection;
 			}
 		}

@@ -109,7 +109,7 @@ namespace App.Views
                 PropertiesPanel.DataContext = tool.CommandSet;
             }
 
-            if (dataContext is DUPIVEC provider)
+            if (dataContext is IEditableCollection provider)
             {
                 foreach (ItemCommand itemCommand in provider.GetCommands())
                 {
@@ -321,9 +321,9 @@ namespace App.Views
 
             if (ScenarioList.SelectedItems.Count > 1)
             {
-                // Every selected item must be a DUPIL. Otherwise the cast throws when two
+                // Every selected item must be a IPropertyEntryList. Otherwise the cast throws when two
                 // or more items are selected.
-                _multiSelection = new PropertyItemCollection(ScenarioList.SelectedItems.Cast<Dialogs.DUPIL>().ToArray());
+                _multiSelection = new PropertyItemCollection(ScenarioList.SelectedItems.Cast<Dialogs.IPropertyEntryList>().ToArray());
                 DetailsPanel.DataContext = _multiSelection;
             }
         }

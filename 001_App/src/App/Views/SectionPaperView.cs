@@ -14,7 +14,7 @@ using Microsoft.CSharp.RuntimeBinder;
 
 namespace App.Views
 {
-  internal sealed class SectionPaperView : UC_DaModel_Paper, DUPIL
+  internal sealed class SectionPaperView : UC_DaModel_Paper, IPropertyEntryList
   {
     internal IGroupItem placement;
 
@@ -121,7 +121,7 @@ namespace App.Views
     /// Subscribe and unsubscribe are done under a private lock, so changes to the handler list do
     /// not race each other.
     /// </summary>
-    event EventHandler<ItemsChangedArgs> DUPIL.changeProperties
+    event EventHandler<ItemsChangedArgs> IPropertyEntryList.changeProperties
     {
       add
       {
@@ -139,9 +139,9 @@ namespace App.Views
       }
     }
 
-    IEnumerable<DUPI> DUPIL.GetProperties()
+    IEnumerable<IPropertyItem> IPropertyEntryList.GetProperties()
     {
-      DUPIL dataContext = base.DataContext as DUPIL;
+      IPropertyEntryList dataContext = base.DataContext as IPropertyEntryList;
       object obj;
       if (dataContext != null)
       {
@@ -152,7 +152,7 @@ namespace App.Views
         obj = null;
       }
       // Returns null when the data context does not provide this interface.
-      return (IEnumerable<DUPI>)obj;
+      return (IEnumerable<IPropertyItem>)obj;
     }
 
     internal void HandleChangeProperties(object sender, ItemsChangedArgs e)
@@ -160,7 +160,7 @@ namespace App.Views
       // Any change to the items clears the section overlay. The flag is set only when one of the
       // changed items belongs to the selected component.
       this.SetSectionSource(null);
-      if (e.Items.Where<DUPI>(new Func<DUPI, bool>(this.IsSelectedComponentItem)).Any<DUPI>())
+      if (e.Items.Where<IPropertyItem>(new Func<IPropertyItem, bool>(this.IsSelectedComponentItem)).Any<IPropertyItem>())
       {
         this.model1.yej = true;
         return;
@@ -564,7 +564,7 @@ namespace App.Views
       return entities;
     }
 
-    private bool IsSelectedComponentItem(DUPI item)
+    private bool IsSelectedComponentItem(IPropertyItem item)
     {
       IGroupItem groupItem = item as IGroupItem;
       // Items that are not group items never match.

@@ -23,7 +23,7 @@ namespace App.Views
 		/// </summary>
 		private bool inlineMode;
 
-		private DUPIVPIFT propertyItem;
+		private IPropertyValueItem propertyItem;
 
 		private UIElement editorElement;
 		internal FrameworkElementFactory editorFactory;
@@ -34,15 +34,15 @@ namespace App.Views
 		/// Changing this value only raises PropertyItemFromTableChanged; the constructor's handler
 		/// builds the editor from it.
 		/// </summary>
-		public static readonly DependencyProperty PropertyItemFromTableProperty = DependencyProperty.Register(StringDecoder.GetString(994805810), typeof(DUPIVPIFT), typeof(PropertyItemEditor), new FrameworkPropertyMetadata(null, OnPropertyItemFromTableChanged));
+		public static readonly DependencyProperty PropertyItemFromTableProperty = DependencyProperty.Register(StringDecoder.GetString(994805810), typeof(IPropertyValueItem), typeof(PropertyItemEditor), new FrameworkPropertyMetadata(null, OnPropertyItemFromTableChanged));
 
 		public static readonly DependencyProperty IsOveridedProperty = DependencyProperty.Register(StringDecoder.GetString(994805974), typeof(bool?), typeof(PropertyItemEditor), new FrameworkPropertyMetadata(null, OnIsOverridedChanged));
 
-		internal DUPIVPIFT PropertyItemFromTable
+		internal IPropertyValueItem PropertyItemFromTable
 		{
 			get
 			{
-				return (DUPIVPIFT)base.GetValue(PropertyItemFromTableProperty);
+				return (IPropertyValueItem)base.GetValue(PropertyItemFromTableProperty);
 			}
 			set
 			{

@@ -119,7 +119,7 @@ namespace App.Views
                 this.BuildingProperties.DataContext = parentBuilding.CM;
             }
 
-            if (editingObject is DUPIVEC vec)
+            if (editingObject is IEditableCollection vec)
             {
                 if (vec.GetSource() == ViewMode.Mult)
                 {
@@ -247,7 +247,7 @@ namespace App.Views
         {
             if (this._multiSelection != null)
             {
-                ((DUDUI)this._multiSelection).Reset();
+                ((IResettable)this._multiSelection).Reset();
             }
 
             if (this.listBox1.SelectedItems.Count == 0)
@@ -261,7 +261,7 @@ namespace App.Views
             }
             else if (this.listBox1.SelectedItems.Count > 1)
             {
-                this._multiSelection = new PropertyItemCollection(this.listBox1.SelectedItems.Cast<DUPIL>().ToArray());
+                this._multiSelection = new PropertyItemCollection(this.listBox1.SelectedItems.Cast<IPropertyEntryList>().ToArray());
                 this.PropertiesPanel.DataContext = this._multiSelection;
             }
         }
@@ -270,7 +270,7 @@ namespace App.Views
         {
             if (this._multiSelection != null)
             {
-                ((DUDUI)this._multiSelection).Reset();
+                ((IResettable)this._multiSelection).Reset();
             }
 
             if (this.dataGrid1.SelectedItems.Count == 0)
@@ -284,7 +284,7 @@ namespace App.Views
             }
             else if (this.dataGrid1.SelectedItems.Count > 1)
             {
-                this._multiSelection = new PropertyItemCollection(this.dataGrid1.SelectedItems.Cast<DUPIL>().ToArray());
+                this._multiSelection = new PropertyItemCollection(this.dataGrid1.SelectedItems.Cast<IPropertyEntryList>().ToArray());
                 this.PropertiesPanel.DataContext = this._multiSelection;
             }
         }

@@ -87,7 +87,7 @@ namespace App.Views
 
             // While any changed item is in Draw mode, the list and secondary panel are disabled so
             // the selection cannot change mid-draw.
-            WeakEventManager<DUPIL, ItemsChangedArgs>.AddHandler((DUPIL)command.CM, StringDecoder.GetString(994827531), (p, r) =>
+            WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler((IPropertyEntryList)command.CM, StringDecoder.GetString(994827531), (p, r) =>
             {
                 if (r.Items.Any(i =>
                 {
@@ -136,7 +136,7 @@ namespace App.Views
 
             PrimaryPanel.DataContext = null;
             SecondaryPanel.DataContext = null;
-            WeakEventManager<DUPIL, ItemsChangedArgs>.AddHandler((DUPIL)command.CM, StringDecoder.GetString(994827531), PrimaryPanel.HandleChangeProperties);
+            WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler((IPropertyEntryList)command.CM, StringDecoder.GetString(994827531), PrimaryPanel.HandleChangeProperties);
             activePanel = PrimaryPanel;
         }
 
@@ -184,7 +184,7 @@ namespace App.Views
         {
             if (multiSelection != null)
             {
-                ((DUDUI)multiSelection).Reset();
+                ((IResettable)multiSelection).Reset();
             }
         }
 
@@ -215,7 +215,7 @@ namespace App.Views
         /// </summary>
         private void listbox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (multiSelection != null) ((DUDUI)multiSelection).Reset();
+            if (multiSelection != null) ((IResettable)multiSelection).Reset();
             if (ItemList.SelectedItems.Count == 0)
             {
                 PrimaryPanel.DataContext = null;
@@ -230,7 +230,7 @@ namespace App.Views
             }
             if (ItemList.SelectedItems.Count > 1)
             {
-                multiSelection = new PropertyItemCollection(ItemList.SelectedItems.Cast<DUPIL>().ToArray());
+                multiSelection = new PropertyItemCollection(ItemList.SelectedItems.Cast<IPropertyEntryList>().ToArray());
                 PrimaryPanel.DataContext = null;
                 SecondaryPanel.DataContext = multiSelection;
 

@@ -21,7 +21,7 @@ namespace App.Views
         
         private void OnDataContextChanged(Object sender, System.Windows.DependencyPropertyChangedEventArgs e) {
             Fluent.Button button;
-            Dialogs.DUPIVEC source = DataContext as Dialogs.DUPIVEC;
+            Dialogs.IEditableCollection source = DataContext as Dialogs.IEditableCollection;
             if ((source != null)) {
                 // Builds one button per action; each gets its own routed command and binding on
                 // this panel so CanExecute and Executed reach that item's handlers.

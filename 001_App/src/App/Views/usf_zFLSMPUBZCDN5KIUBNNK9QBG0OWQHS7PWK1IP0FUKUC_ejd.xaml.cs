@@ -44,7 +44,7 @@ namespace App.Views
 		{
 			if (multiSelection != null)
 			{
-				((DUDUI)multiSelection).Reset();
+				((IResettable)multiSelection).Reset();
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace App.Views
 			// the new selection has a single item.
 			if (multiSelection != null)
 			{
-				((DUDUI)multiSelection).Reset();
+				((IResettable)multiSelection).Reset();
 			}
 			if (itemsGrid.SelectedItems.Count == 0)
 			{
@@ -100,10 +100,10 @@ namespace App.Views
 				return;
 			}
 			// Two or more selected rows are wrapped together so the panel edits them all at once;
-			// every selected row must be a DUPIL or the cast throws.
+			// every selected row must be a IPropertyEntryList or the cast throws.
 			if (itemsGrid.SelectedItems.Count > 1)
 			{
-				multiSelection = new PropertyItemCollection(Enumerable.Cast<DUPIL>((IEnumerable)itemsGrid.SelectedItems).ToArray());
+				multiSelection = new PropertyItemCollection(Enumerable.Cast<IPropertyEntryList>((IEnumerable)itemsGrid.SelectedItems).ToArray());
 				selectionPanel.DataContext = multiSelection;
 			}
 		}

@@ -40,7 +40,7 @@ namespace PrilaFens.TD
             }
         }
 
-        protected IEnumerable<Dialogs.DUPIL> selectedObjects;
+        protected IEnumerable<Dialogs.IPropertyEntryList> selectedObjects;
         private int currOfDrawed = -1;
         private int currOfDrawedAll = -1;
 
@@ -523,7 +523,7 @@ namespace PrilaFens.TD
             // The first ISelectable property ends the pass with a full redraw, leaving
             // isInDrawingMode false and keeping any preview set by earlier properties. A later
             // line or floor property replaces an earlier one.
-            foreach (Dialogs.DUPI item in WinMain.Building.CM.GetProperties())
+            foreach (Dialogs.IPropertyItem item in WinMain.Building.CM.GetProperties())
             {
                 if (item is Dialogs.ISelectable)
                 {

@@ -47,10 +47,10 @@ namespace PrilaFens.UI
         {
             // Weak handlers let a list that outlives this panel avoid keeping it alive. Unhooking
             // the old list stops its changes from rebuilding this panel.
-            if (e.OldValue is DUPIL oldPL)
-                WeakEventManager<DUPIL, ItemsChangedArgs>.RemoveHandler(oldPL, StringDecoder.GetString(994827531), PropertyList_changeProperties);
-            if (e.NewValue is DUPIL newPL)
-                WeakEventManager<DUPIL, ItemsChangedArgs>.AddHandler(newPL, StringDecoder.GetString(994827531), PropertyList_changeProperties);
+            if (e.OldValue is IPropertyEntryList oldPL)
+                WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.RemoveHandler(oldPL, StringDecoder.GetString(994827531), PropertyList_changeProperties);
+            if (e.NewValue is IPropertyEntryList newPL)
+                WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler(newPL, StringDecoder.GetString(994827531), PropertyList_changeProperties);
             // Rebuilds at once so the panel shows the new DataContext without waiting for a list
             // change.
             PropertyList_changeProperties(null, null);
@@ -77,7 +77,7 @@ namespace PrilaFens.UI
             {
                 stackPanel1.Children.RemoveRange(0, stackPanel1.Children.Count);
                 stackPanel2.Children.RemoveRange(0, stackPanel2.Children.Count);
-                if (this.DataContext is DUPIL propertyList)
+                if (this.DataContext is IPropertyEntryList propertyList)
                 {
                     // Self-assignment on purpose, so the setter reapplies the layout for the
                     // current mode even though the value does not change.

@@ -47,19 +47,19 @@ namespace PrilaFens.UI
 
         private void UserControlProperties_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Weak handlers let the panel be collected even if the old DUPIL outlives it; the old
+            // Weak handlers let the panel be collected even if the old IPropertyEntryList outlives it; the old
             // subscription is removed first so one DataContext never feeds two rebuilds.
-            if (e.OldValue is DUPIL oldValue)
+            if (e.OldValue is IPropertyEntryList oldValue)
             {
-                WeakEventManager<DUPIL, ItemsChangedArgs>.RemoveHandler(oldValue, nameof(oldValue.changeProperties), this.PropertyList_changeProperties);
+                WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.RemoveHandler(oldValue, nameof(oldValue.changeProperties), this.PropertyList_changeProperties);
             }
 
-            if (e.NewValue is DUPIL newValue)
+            if (e.NewValue is IPropertyEntryList newValue)
             {
-                WeakEventManager<DUPIL, ItemsChangedArgs>.AddHandler(newValue, nameof(newValue.changeProperties), this.PropertyList_changeProperties);
+                WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler(newValue, nameof(newValue.changeProperties), this.PropertyList_changeProperties);
             }
 
-            // Rebuild now, so a null or non-DUPIL DataContext leaves an empty panel.
+            // Rebuild now, so a null or non-IPropertyEntryList DataContext leaves an empty panel.
             this.PropertyList_changeProperties(null, null);
         }
 
@@ -83,7 +83,7 @@ namespace PrilaFens.UI
                 this.stackPanel1.Children.RemoveRange(0, this.stackPanel1.Children.Count);
 
 
-                if (this.DataContext is DUPIL VM)
+                if (this.DataContext is IPropertyEntryList VM)
                 {
 
 

@@ -25,7 +25,7 @@ namespace BuildingDB.Commands.Scenarios
         List<ProfileSpec> Selection;
 
 
-        List<DUPI> um;
+        List<IPropertyItem> um;
 
 
 
@@ -115,14 +115,14 @@ namespace BuildingDB.Commands.Scenarios
        
 
 
-        internal override IEnumerable<DUPI> GetItems()
+        internal override IEnumerable<IPropertyItem> GetItems()
         {
             // The list is built once and cached in um. Any state change that affects it must set
             // um back to null.
             if (um == null)
             {
 
-                um = new List<DUPI>();
+                um = new List<IPropertyItem>();
 
                 um.Add(new PropertyItem2(DrawMode.Draw));
 

@@ -86,7 +86,7 @@ namespace PrilaFenS.Snippets.Codes
         /// Each key gets one column, added in the same order as the key fields are declared. The
         /// factories pass the key twice, as both arguments of GetOrCreate.
         /// </summary>
-        protected override void RegisterCalculators(Dictionary<object, Dialogs.DUPI> b)
+        protected override void RegisterCalculators(Dictionary<object, Dialogs.IPropertyItem> b)
         {
             AddCalcer(CreateKeyColumn());
             AddCalcer(CreateShareRateSeries());
@@ -217,7 +217,7 @@ namespace PrilaFenS.Snippets.Codes
             return GetCalcerValue(ValueColumn);
         }
 
-        protected override void RegisterCalculators(Dictionary<object, Dialogs.DUPI> b)
+        protected override void RegisterCalculators(Dictionary<object, Dialogs.IPropertyItem> b)
         {
             // The base registration runs first, so its calculators come before the index, start
             // and end columns.

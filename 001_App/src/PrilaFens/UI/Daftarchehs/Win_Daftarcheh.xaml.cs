@@ -679,7 +679,7 @@ namespace PrilaFens.UI.Daftarchehs
                 {
                     // Only objects that are both IBatchWriter and IPropertyOwner go into the
                     // shared property editor; other selected objects are ignored there.
-                    List<Dialogs.DUPIL> laf2 = new List<Dialogs.DUPIL>(allSelecteds.Where(b => b is IBatchWriter && b is Dialogs.DUPIL).Cast<Dialogs.DUPIL>().ToArray());
+                    List<Dialogs.IPropertyEntryList> laf2 = new List<Dialogs.IPropertyEntryList>(allSelecteds.Where(b => b is IBatchWriter && b is Dialogs.IPropertyEntryList).Cast<Dialogs.IPropertyEntryList>().ToArray());
                     multiSelectionProperties = new PropertyItemCollection(laf2.ToArray());
                     prop3.DataContext = multiSelectionProperties;
                     return;

@@ -26,7 +26,7 @@ internal sealed class ItemThresholdNode : BaseNode {
         // An empty array is passed instead of null, so base always receives a hosts array.
         return new ItemThresholdNode(context, command, binder, System.Array.Empty<Dialogs.ICalcerHost>());
     }
-    protected override void RegisterCalcers(System.Collections.Generic.Dictionary<object, Dialogs.DUPI> entries) {
+    protected override void RegisterCalcers(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> entries) {
         AddCalcer(BuildItemCalcer());
         AddCalcer(BuildThresholdCalcer());
         AddCalcer(BuildEnabledCalcer());

@@ -61,7 +61,7 @@ namespace ETABS_Integration.Model.ETABS_Object.Data.Files
         }
 
         protected override void CollectOutputItems
-            (Dictionary<object, CalcerInterop.DUPI> e)
+            (Dictionary<object, CalcerInterop.IPropertyItem> e)
         {
             // Base items come first, followed by a fixed order: value cell, path, origin, name,
             // xml.

@@ -3,7 +3,7 @@ namespace Dialogs
     using System;
     using System.Collections;
 
-    internal interface DUPUL
+    internal interface IObservableUIList
     {
         event EventHandler<EventArgs> onChangeSubsOrUseds_UIList;
         event EventHandler<EventArgs> onChangeThis_UIList;

@@ -3,7 +3,7 @@ namespace Dialogs
     /// <summary>
     /// Marks a row that combines the rows of several selected items into one.
     /// </summary>
-    internal interface DUPTMUI
+    internal interface IMultiSelectionRow
     {
     }
 }

@@ -3,13 +3,13 @@ namespace Dialogs
     using System;
     using System.Collections.Generic;
 
-    internal interface DUPIL
+    internal interface IPropertyEntryList
     {
         /// <summary>
         /// Raised so views can refresh after a property changes.
         /// </summary>
         event EventHandler<PropertyChangeArgs> changeProperties;
 
-        IEnumerable<DUPI> GetProperties();
+        IEnumerable<IPropertyItem> GetProperties();
     }
 }
