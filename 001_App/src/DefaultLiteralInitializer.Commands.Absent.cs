@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>Members of the optimizer that its callers name and its file does not hold, over the pending value nodes.</summary>
+/// <summary>Members of the optimizer that its callers name and its file does not hold.</summary>
 internal sealed partial class DefaultLiteralInitializer
 {
     // The four inputs the optimisation run reads under names no file holds. The run reads every

@@ -1,6 +1,5 @@
 /// <summary>
-/// The command's inputs under the names its layout readers give them (kept apart from
-/// BraceCommand.Absent.cs, which builds today, until BraceCommand.cs builds).
+/// The command's inputs under the names its layout readers give them.
 /// </summary>
 internal sealed partial class BraceCommand {
     // The layout readers (PanelLayoutGraphic, RebarGroupDrawer, SectionCalcReport) name the
