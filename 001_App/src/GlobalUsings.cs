@@ -41,3 +41,12 @@ global using ArmIdFormatter = ArmDataReader;
 
 // What an element set's children gather into a point list (ItemSourceNode, IChild.Collect): its
 // array is the value of NamedItem3.PointList, an IEnumerable<BDSRRIS>.
+global using DB_SettingsData = PrilaFens.DB_SettingsData;
+global using WeightedEntry = Auto_ETABS_v18.src.VMODEL.WeightedEntry;
+global using PointObjectRef = PrilaFens.PointObjectRef;
+global using IFlaggedElement = PrilaFens.IFlaggedElement;
+global using ElementDescriptor = PrilaFenS.Snippets.Codes.ElementDescriptor;
+global using ConcreteBinding = PrilaFenS.ConcreteBinding;
+global using Brace = ETABS_Integration.Model.ETABS_Object.Data.Files.Brace;
+global using DelegateCache = FloorLoadCalcItem.DelegateCache;
+global using IResultEntry = Dialogs.BDSRRIS;

@@ -14,3 +14,7 @@ global using EntityDescriptor = SeriesSource;
 // registers itself in the source table, and GroupCalcerBase.DependsOn reads DynamicOperand as a GroupCalcerBase.
 
 // The bodies a profile builder yields (Dialogs.BodySet) for the files that don't import Dialogs (WinMain.cs, EntityRegistry ...).
+global using RegionListCalcer = ElementCollectRule;
+global using RiskFactor = MeasureSetBase;
+global using ElementModel = GroupCalcerBase;
+global using BodySet = Dialogs.BodySet;

@@ -52,3 +52,25 @@ global using MarkerStyle = CalcCellKind;
 // (DeleteCommandHandler's Placement, a model object with an owner and a connection, is another thing that no
 // class here holds; its errors stay.)
 global using Placement = SChord;
+global using GeometryHelper = Auto_ETABS_5.GeometryHelper;
+global using AnnotationBase = Assignment;
+global using AnnotationAnchor = PlacementCalcer;
+global using AnalysisContext = App.Views.AnalysisContext;
+global using PointOwner = PlacementCalcer;
+global using AnnotationEntity = ColumnDrawingBase;
+global using LayoutItem = ColumnDrawingBase;
+global using GridSystem = ColumnDrawingBase;
+global using DescriptorNode = CalcerKey;
+global using IToolItem = Dialogs.IPropertyItem;
+global using SelectableObject = PlacementCalcer;
+global using SelectableEsentity = PlacementCalcer;
+global using ModelObject = CalcerNode;
+global using PermanentLoadEntity = PlacementCalcer;
+global using ArcRecord = Dialogs.ArcRecord;
+global using PointTag = PlacementCalcer;
+global using CornerPoint = PlacementCalcer;
+global using NodeGeometry = PlacementCalcer;
+global using SketchPoint = PlacementCalcer;
+global using GripPoint = PlacementCalcer;
+// The node of a weighted point that RegionBuilder2's anchor test holds (the pair type of StructuralMember.WeightedPoints).
+global using AnchorInfo = PlacementCalcer;

@@ -81,3 +81,81 @@ global using EntityContext = CalcerNode;
 global using ValuationData = CurveData;
 // The rotate-copy tool deletes its unlocked originals that are no annotations as "drawing entities"; its twin, the mirror tool, deletes the same originals as DatabaseObject (= CalcerNode), and CalcerNode.Delete refuses a protected (locked) node.
 global using DrawingEntity = CalcerNode;
+global using PolylineSketch = TermEquation;
+global using PointNode = TermEquation; // AnnotationToolCommand.16.cs (AttachAreaNodes): the same load-combination assignment, by its reference form
+global using TermAssignment = TermEquation;
+global using BlockList = ItemCollection<Assignment>;
+global using ModelItem = Assignment;
+global using EtabsMaterial = MaterialData;
+global using NodePoint = MaterialData;
+global using MaterialInfo = MaterialData;
+global using IEtabsMaterial = MaterialData;
+global using PropertyRecord = MaterialData;
+global using OutlineData = ColumnDrawingBase;
+global using TextCodec = ResourceKey;
+global using PointWeight = PlacementCalcer;
+global using NodeReference = PlacementCalcer;
+global using ItemRecord = CacheItem; // a name with (name, factor) pairs, like the cache items beside it (ElementTotals, ArgumentInfo.Groups)
+global using CostLine = UnitItem;
+global using Physic = PlacementCalcer;
+global using ModelEntity = CalcerBase;
+global using EditableItem = CalcerKey;
+global using DrawingViewModel = BlockSource;
+global using AnnotationComponent = Assignment;
+global using StateArgs = ItemsChangedArgs;
+global using IManageMemoryItems = Dialogs.IPropertyEntryList;
+global using IMdEntity = Dialogs.IPropertyEntryList;
+global using AxisSystemViewModel = ColumnDrawingBase;
+global using StructuralSystem = ColumnDrawingBase;
+global using TermSet = TermEquation; // the equation whose terms a ReportRowBuilder walks (TermEquation passes 'this')
+global using ModelPoint = PlacementCalcer; // the nodes of a level's node set / a member's key (AnalysisDrawing reads GetX/GetY(FrameAnalysis, bool) on them)
+global using ReportExporter = MaterialGroup;
+global using FilterReport = ItemCalcer;
+global using PrimaryItem = SourceItem; // AddStructSection makes it in PrimarySource (ItemCollection<SourceItem>)
+global using MultiSelectionContext = PropertyItemCollection;
+global using ContourVertex = PlacementCalcer; // the vertices ContourGroup makes like SketchSource's joints (this, command, null, amount, weight, category, index, flags)
+global using LineLoadSpec = FillCoordinates; // (load case, pressure, steps, value, handler): FillCoordinates' form; regionLabels keeps it as its NamedItem
+global using LoadEntity = LoadCaseElement; // the load case of RegionBuilder2's force entries (RegionBuilder2.12 adds deadElement / LoadCaseElement targets)
+global using ShapeResult = Dialogs.BDSRRIS; // the series a shape builder yields (DiameterShapeBuilder: new ShapeResult[] { series }, a ChartSeries)
+global using PointSelectionItem = PrilaFens.PointSelectionItem;
+global using SnapPoint = ProfileSpec;
+global using NumericCell = ConstantCell;
+global using DefaultCell = ConstantCell;
+global using ResultSource = SectionCalcReport;
+global using ClaveCalculo = CalcerKey;
+global using FooterSource = ColumnSummary;
+global using SectionParameterSet = WallSectionCalcer;
+global using SectionLayout = WallSectionCalcer;
+global using RowValue = AngleKey;
+global using PlanCoordinateKey = AngleKey;
+global using ICalcerHandler = Dialogs.IPropertyItem;
+// ShapeElement's result evaluators: the three calcers that take (node, key, ShapeElement) and that nothing else makes,
+// read the same shape, spacing, stiffness, limit and height as RatioEvaluator and ProductEvaluator (inertia ratio for
+// the moments, area ratio for the forces, net area ratio for the deformations).
+global using MomentEvaluator = BeamTorsionReinforcement;
+global using ForceEvaluator = MarginRatioCalcer;
+global using DeformationEvaluator = NetAreaRatioCalc;
+global using CalcerRegistry = CalcerNode; // BeamTorsionReinforcement's node, passed on to ValueSourceBase(CalcerNode, ...)
+global using CalcElementKey = CalcerKey; // BeamTorsionReinforcement's key, passed on to ValueSourceBase(..., CalcerKey, ...)
+global using InheritedValueCalcer = PlateSectionOutlineEvaluator; // PlateSection's outline segments: the one calcer that takes a PlateSection and reads its keys (CentroidPoint, Depth, IsVisible)
+// The report rows ShellFrameCommand's unit and description keys put out: the unit rows of ColumnDesign and Brace come
+// from a calcer that puts out no rows (EmptyResultOperation, EmptyCompositePath), and the imported section writes its
+// rows under the caption only (EtabsVersionReader).
+global using UnitBinding = EmptyCompositePath;
+global using DescriptionBinding = EmptyCompositePath;
+global using RebarLayout = Dialogs.BDSRRIS; // the rebar series a wall drawing lists under NamedItem3.LayoutsKey (DefaultScaleState): kind, bar, section and the values read by position, as ChartSeries holds them
+global using PositionedItem = PlacementCalcer; // the grid-column command moves each child of a scene object by GetX/GetY(story.Spec, reshaped) and SetPosition(story.Spec, x, y), which PlacementCalcer has (the children GroupCalcerBase.DependsOn walks as PlacementCalcer)
+// The node a point snap of the plan and 3D views resolves to (DaTowerShellNode, P3null): the level nodes (ModelPoint)
+// that AnalysisDrawing.DrawMemberAnalysis adds to the snap index with their points; the tooltips show their displacements.
+global using DaTowerShellNode = PlacementCalcer;
+global using P3null = PlacementCalcer;
+// The parts SimilarStorySelect matches across similar storeys (AttachedElement): GetOwner() gives the scene object they sit on and IsSameGeometry compares two of them, the two members PlacementCalcer has (the children a scene object places).
+global using AttachedElement = PlacementCalcer;
+// SensitivityMeasureSet.CalculateResults builds its result with exactly the eleven values SeismicCoefficient takes, in its order and types (name, curve, factor, shift 0.2-0.35 = acceleration, scale, ChoiceValue, ItemSlot, BucketItem of system code 17, bool, double, Coordinate2); nothing else builds SeismicCoefficient.
+global using SensitivityMeasureItem = SeismicCoefficient;
+// The picker of an NT column offers the range blocks of the command's menu: TermEquation is the block kind that holds a range (each of its forms sets Assignment.RangeKey), and its reference form is the menu's reference block.
+global using RangeReference = TermEquation;
+// ValueSource builds one of three KeyNames kinds by its value kind (ContainerNode2, ListKeys, SlotKeys) with (slot, model, name): RoundingSettings is the third KeyNames kind, with exactly that constructor, and nothing else builds it.
+global using ListKeys = RoundingSettings;
+// SettingKey builds PointListBinding on NamedItem3.PointList with (slot, key), as the other sections build ListEvaluator on the same key from their children.
+global using PointListBinding = ListEvaluator;

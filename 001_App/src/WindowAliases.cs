@@ -12,3 +12,8 @@ global using SelectionSetSaveDialog = Views.NameInputWindow;
 // The property panel's editor of a range value (RangeState): like a state value, it carries no members to edit, so
 // the editor that holds a StateHolder2 and shows its text holds it too.
 global using RangeStateEditor = App.Views.StateHolderEditor;
+global using DialogInfo = CalcerDescriptor;
+global using DialogCaption = ResourceKey;
+global using BC_Select = App.Views.CheckListDialog;
+global using ImgBoxAdder = App.Views.CheckListDialog;
+global using SelectionSetDeleteDialog = App.Views.CheckListDialog;
