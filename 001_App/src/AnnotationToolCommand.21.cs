@@ -18,7 +18,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             || nodeSet.atet() || jointSet.atet() || areaSet.atet() || frameSet.atet()
             || highGradeSet.atet() || materialRule.atet() || engineHost.atet()
             || tendonRule.atet() || cableRule.atet() || primaryFlag.atet() || gridRule.atet()
-            || dje_zJXAWV84J7A5GYH7UFFL9A_ejd.atet() || hingeRule.atet() || supportRule.atet())
+            || primaryChoice.atet() || hingeRule.atet() || supportRule.atet())
         {
             options.GetErrors().Add(StringDecoder.GetString(994724964));
             options.SetHasErrors(true);

@@ -57,11 +57,9 @@ internal sealed partial class AnnotationToolCommand
 
     // The document's collections under their other names.
     internal ItemCollection<BuildingLevel> DeflectionRules { get => Levels; set => Levels = value; }
-    internal ItemCollection<BuildingLevel> dje_zXSJKP46MKYNJG2Q_ejd => Levels;
     internal ItemCollection<Rebar> ColumnRules { get => Rebars; set => Rebars = value; }
     internal ItemCollection<Rebar> rebars => Rebars;
     internal ItemCollection<RequestHandlerBase> AreaSections => CalcerOptions;
-    internal ItemCollection<RequestHandlerBase> dje_z39H6YBTLTFRG7XMAT5BR4_ejd => RequestHandlers;
     internal ItemCollection<NamedItem3> sections => ConnectionRules;
     internal ItemCollection<NamedItem3> SectionProperties => ConnectionRules;
     internal ItemCollection<NamedItem3> FrameSections => ConnectionRules;
@@ -78,14 +76,11 @@ internal sealed partial class AnnotationToolCommand
     private ItemCollection<Annotation2> serviceCombos => Annotations;
     internal ItemCollection<NamedItem4> SeismicRules => seismicRules;
     internal ItemCollection<NamedItem4> PrimaryTags => seismicRules;
-    // The document's one NamedItem4 list, as ElementNode finds a tag in it by name.
-    internal ItemCollection<NamedItem4> dje_zUCKMG6TXBZZ752NF3Y92W_ejd => seismicRules;
     private ItemCollection<NamedItem4> namedItems { get => seismicRules; set => seismicRules = value; }
     internal ItemCollection<FinalState> WindRules => windRules;
     internal ItemCollection<FinalState> SecondaryTags => windRules;
     private ItemCollection<FinalState> finalStates { get => windRules; set => windRules = value; }
     internal ItemCollection<MaterialEntry> ReportRules => reportRules;
-    internal ItemCollection<BandPlot> dje_z9B4KVVF2MGTA3KKSWKHHV_ejd => CalcerListSource;
     internal CalcerHolder<DimensionLayout> CoordinateSystems => tileIndex;
     internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Stories => CellItems;
 
@@ -151,16 +146,9 @@ internal sealed partial class AnnotationToolCommand
     internal CalcerContext GetStatus() => GetContext();
 
     internal ItemCollection<ConvertedValue> materialsFolder => buildings;
-    internal ItemCollection<PersistentBase> dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd => PersistentItems;
     // The second list of each pair the import concatenates (ArgumentPairReader.10.cs: wall sections after
     // PersistentItems, area sections after RequestHandlers): the list the defaults seed (AnnotationToolCommand.3.cs).
-    internal ItemCollection<PersistentBase> dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd => ChartItemSource;
     internal ItemCollection<PersistentBase> OtherWallSections => ChartItemSource;
-    internal ItemCollection<RequestHandlerBase> dje_zD2YXL9AUMYLYHZMSRQDDQ_ejd => CalcerOptions;
-    // The frame-section pair, concatenated by the import the same way (ArgumentPairReader.10.cs:31): the extra list, then
-    // the seeded one, whose first item is the default section (ConstraintKind; FramePlanItem takes CalcerSource.First()).
-    internal ItemCollection<NamedItem3> dje_zSXWNVGP2_ejd => ConnectionRules;
-    internal ItemCollection<NamedItem3> dje_zCNKDD3E5H77TLXA_ejd => CalcerSource;
     // The same pairs under the import's other names (ArgumentPairReader.6.cs: AreaSections then ExtraAreaSections,
     // PanelSections then ExtraPanelSections).
     internal ItemCollection<RequestHandlerBase> ExtraAreaSections => RequestHandlers;
@@ -451,7 +439,7 @@ internal sealed partial class AnnotationToolCommand
     // agpl: the tolerance the region split merges its points within (AnnotationToolCommand.2.cs: SplitContour's model
     // tolerance), the model's point tolerance that RoundValue and Snap round to (Tolerance, 1E-07).
     internal static double agpl => Tolerance;
-    // agpn: the caller reads ModelData2's own member off it (SectionCalculator: agpn.dje_zN8YLUJK...), and modelData is the
+    // agpn: the caller reads ModelData2's own member off it (SectionCalculator: agpn.Lengths), and modelData is the
     // building's ModelData2.
     internal ModelData2 agpn => modelData;
     // agpr: a scene object writes its parent structure under it (SceneObject: SetCalcerLiteral(agpr, true, element)), the parent
@@ -781,7 +769,6 @@ internal sealed partial class AnnotationToolCommand
     // model declares only the two wall lists, which the import, the defaults, the export and the shear-wall choices all
     // take as one pair, and no first-commit code tells an arch wall's section from another but by its (hidden) name.
     internal IEnumerable<PersistentBase> ArchWallSections => CreateSecondCaseTable();
-    internal IEnumerable<PersistentBase> dje_zKMDN57SRMM7METJ6ZNR3V_ejd => CreateSecondCaseTable();
     internal IEnumerable<PersistentBase> CreateStartCaseList() => CreateSecondCaseTable();
     // The drawing's entity records (ItemRegistry.GetEntityRecords concatenates Entities, CalcerOptions, Markers,
     // ChartItemSource, Labels): the area-section pair, the wall-section pair, then the panel list declared beside them.
@@ -900,9 +887,6 @@ internal sealed partial class AnnotationToolCommand
     private ItemCollection<DynamicResult22> PlateRules => offsetParameters;
 
 
-    // The flagged-rule check (AnnotationToolCommand.21.cs) lists the single default items in turn: after the grid default
-    // comes the choice default, the one the list leaves out otherwise.
-    private ChoiceParameter dje_zJXAWV84J7A5GYH7UFFL9A_ejd => primaryChoice;
 
     /// <summary>Deletes a group from the building's own groups (the group list's delete button, ShapeListWindow).</summary>
     internal bool atjz(FilterContext group) => group != null && GetContainer().Remove(group);

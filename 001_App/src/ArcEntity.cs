@@ -210,7 +210,7 @@ internal sealed partial class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).Mode, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
 		// Settings are copied only onto a distinct object, so nothing is attached to itself when
 		// placeLine returns this entity.
 		if (clone != null && this != clone)
@@ -248,7 +248,7 @@ internal sealed partial class ArcEntity : AreaRef
 		// the source.
 		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y, origin, angle);
 		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y, origin, angle);
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).Mode, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -285,7 +285,7 @@ internal sealed partial class ArcEntity : AreaRef
 		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y);
 		start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
 		end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
-		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).dje_zN3D4N3US59BARZQ_ejd, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
+		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).Mode, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);

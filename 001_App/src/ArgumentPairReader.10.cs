@@ -29,8 +29,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                                                                            select zp)
                                                     select (pp.GetLabel(), pp.Axis, (SceneObject)pp.GetPrimaryKey())).ToArray<(string, Segment3D, SceneObject)>();
         IEnumerable<NamedItem3> enumerable = Enumerable.Concat<NamedItem3>(
-            this.calcModel.dje_zSXWNVGP2_ejd,
-            this.calcModel.dje_zCNKDD3E5H77TLXA_ejd
+            this.calcModel.ConnectionRules,
+            this.calcModel.CalcerSource
         );
         // Every frame's bounds are reset to -1 first. Frames that no imported segment matches
         // therefore keep -1 instead of values from an earlier run.
@@ -135,16 +135,16 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                                                                         select pp)
                                                     select (aa.GetPointList(), (IFlaggedElement)aa.GetPrimaryKey())).ToArray<(List<Point3D>, IFlaggedElement)>();
         IEnumerable<RequestHandlerBase> enumerable = Enumerable.Concat<RequestHandlerBase>(
-            this.calcModel.dje_z39H6YBTLTFRG7XMAT5BR4_ejd,
-            this.calcModel.dje_zD2YXL9AUMYLYHZMSRQDDQ_ejd
+            this.calcModel.RequestHandlers,
+            this.calcModel.CalcerOptions
         );
         (List<Point3D>, ArcEntity)[] array2 = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.ulq()
                                                                                    where pp.aqkq()
                                                                                    select pp)
                                                select (aa.GetPointList(), (ArcEntity)aa.GetPrimaryKey())).ToArray<(List<Point3D>, ArcEntity)>();
         IEnumerable<PersistentBase> enumerable2 = Enumerable.Concat<PersistentBase>(
-            this.calcModel.dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd,
-            this.calcModel.dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd
+            this.calcModel.PersistentItems,
+            this.calcModel.ChartItemSource
         );
         foreach ((string, List<Point3D>, string, string, string, double) tuple in b)
         {

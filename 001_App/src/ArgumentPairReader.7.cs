@@ -44,7 +44,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
     }
 
     private (double, double, BuildingLevel, BuildingElement, int) ResolveStackPoint(Point3D location, AnnotationToolCommand area, (string Name, int Id, double X, double Y)[] holeLocations) {
-        BuildingLevel[] array = (from p in area.dje_zXSJKP46MKYNJG2Q_ejd
+        BuildingLevel[] array = (from p in area.Levels
                                  where DelegateCache.Instance.EvaluateDynamicFlag(p)
                                  orderby DelegateCache.Instance.GetDynamicAttribute(p)
                                  select p).ToArray();
@@ -67,8 +67,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
                         // No level exists at this elevation, so one is created. Its name ends with
                         // the elevation divided by 100 and rounded to two places, so 50 becomes
                         // 0.5.
-                        buildingLevel = new BuildingLevel(area.dje_zXSJKP46MKYNJG2Q_ejd, area, AnnotationToolCommand.GetUniqueName(area.dje_zXSJKP46MKYNJG2Q_ejd, StringDecoder.GetString(994777077) + Math.Round(filter.minimumElevation / 100.0, 2), 1, false, true, string.Empty), default(CalcCellKind), filter.minimumElevation, -0.5, null, null);
-                        array = (from p in area.dje_zXSJKP46MKYNJG2Q_ejd
+                        buildingLevel = new BuildingLevel(area.Levels, area, AnnotationToolCommand.GetUniqueName(area.Levels, StringDecoder.GetString(994777077) + Math.Round(filter.minimumElevation / 100.0, 2), 1, false, true, string.Empty), default(CalcCellKind), filter.minimumElevation, -0.5, null, null);
+                        array = (from p in area.Levels
                                  where DelegateCache.Instance.EvaluateDynamicFlag(p)
                                  orderby DelegateCache.Instance.GetDynamicAttribute(p)
                                  select p).ToArray();

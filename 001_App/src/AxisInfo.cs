@@ -15,8 +15,6 @@ internal sealed class AxisInfo : IEquatable<AxisInfo>
 
     internal ArcMode ArcMode => Mode;
 
-    internal ArcMode dje_zN3D4N3US59BARZQ_ejd => Mode;
-
     internal static AxisInfo[] GetAll()
     {
         return Enum.GetValues(typeof(ArcMode)).Cast<ArcMode>().Select(v => new AxisInfo(v)).ToArray();

@@ -23,7 +23,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         // A kind not listed below leaves the shape code empty, so the entry holds just the
         // optional prefix and the size.
         string m = string.Empty;
-        switch (s.dje_zYTCKT2SY5GCGB4Z_ejd) {
+        switch (s.Kind) {
             case global::SectionKind.dje_zYGJ3RACQEV89EM_ejd:
                 m = StringDecoder.GetString(994760660);
                 break;

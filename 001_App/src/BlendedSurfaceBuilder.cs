@@ -108,7 +108,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				double leftEndAngle = endAngle;
 				double rightStartAngle = startAngle;
 				double rightEndAngle = endAngle;
-				if (leftEnd.dje_zCAYFUA5AC83N6LZ_ejd == EndConditionKind.Smooth)
+				if (leftEnd.Kind == EndConditionKind.Smooth)
 				{
 					if (k > 0)
 					{
@@ -132,7 +132,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 						leftEndAngle = (before + after).Angle - Math.PI / 2.0;
 					}
 				}
-				if (rightEnd.dje_zCAYFUA5AC83N6LZ_ejd == EndConditionKind.Smooth)
+				if (rightEnd.Kind == EndConditionKind.Smooth)
 				{
 					if (k > 0)
 					{
@@ -188,17 +188,17 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				}
 				// A side becomes a true arc only when it is not smooth, a crossing exists, and
 				// both end points lie within 1.0 unit of the same radius around it.
-				bool leftIsArc = intersection.HasValue && Math.Abs(leftStart.DistanceTo(leftCenter) - leftStop.DistanceTo(leftCenter)) < 1.0 && leftEnd.dje_zCAYFUA5AC83N6LZ_ejd != EndConditionKind.Smooth;
-				bool rightIsArc = intersection.HasValue && Math.Abs(rightStart.DistanceTo(rightCenter) - rightStop.DistanceTo(rightCenter)) < 1.0 && rightEnd.dje_zCAYFUA5AC83N6LZ_ejd != EndConditionKind.Smooth;
+				bool leftIsArc = intersection.HasValue && Math.Abs(leftStart.DistanceTo(leftCenter) - leftStop.DistanceTo(leftCenter)) < 1.0 && leftEnd.Kind != EndConditionKind.Smooth;
+				bool rightIsArc = intersection.HasValue && Math.Abs(rightStart.DistanceTo(rightCenter) - rightStop.DistanceTo(rightCenter)) < 1.0 && rightEnd.Kind != EndConditionKind.Smooth;
 				double leftFactor = 1.0;
 				double rightFactor = 1.0;
-				if (leftEnd.dje_zCAYFUA5AC83N6LZ_ejd == EndConditionKind.Smooth)
+				if (leftEnd.Kind == EndConditionKind.Smooth)
 				{
 					// For smooth ends the handles are shortened to 80% of the distance to the
 					// control point, which gives a gentler curve through the shared tangent.
 					leftFactor = 0.8;
 				}
-				if (rightEnd.dje_zCAYFUA5AC83N6LZ_ejd == EndConditionKind.Smooth)
+				if (rightEnd.Kind == EndConditionKind.Smooth)
 				{
 					rightFactor = 0.8;
 				}
@@ -252,7 +252,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 				LinearPath leftPath = SampleCurve(leftFlat, leftCurve);
 				LinearPath rightPath = SampleCurve(rightFlat, rightCurve);
 				// Straight ends discard the sampled curve and join the two end points directly.
-				if (leftEnd.dje_zCAYFUA5AC83N6LZ_ejd == EndConditionKind.Straight)
+				if (leftEnd.Kind == EndConditionKind.Straight)
 				{
 					leftPath = new LinearPath(new Point3D[2]
 					{
@@ -260,7 +260,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 						leftFlat.Last()
 					});
 				}
-				if (rightEnd.dje_zCAYFUA5AC83N6LZ_ejd == EndConditionKind.Straight)
+				if (rightEnd.Kind == EndConditionKind.Straight)
 				{
 					rightPath = new LinearPath(new Point3D[2]
 					{

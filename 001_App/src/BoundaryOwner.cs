@@ -19,8 +19,6 @@ internal sealed partial class BoundaryOwner : IEquatable<BoundaryOwner>
 
     internal ElementKind ElementKind => Kind;
 
-    internal ElementKind dje_z7CNQDRRAJNTYA72_ejd => Kind;
-
     internal static BoundaryOwner[] GetAll()
     {
         return Enum.GetValues(typeof(ElementKind)).Cast<ElementKind>().Select(v => new BoundaryOwner(v)).ToArray();

@@ -12,8 +12,6 @@ internal sealed class CalcConvertedValue : IEquatable<CalcConvertedValue>
 
     internal CalcCellKind CellKind { get; }
 
-    internal CalcCellKind dje_z64TXFUC5KNMVJSA_ejd => CellKind;
-
     public bool Equals(CalcConvertedValue other)
     {
         return other != null && EqualityComparer<CalcCellKind>.Default.Equals(CellKind, other.CellKind);

@@ -13,8 +13,6 @@ internal sealed class ConfigRecord : IEquatable<ConfigRecord>
 
     internal ShellKind Kind { get; }
 
-    internal ShellKind dje_zYK9FZF4R_ejd => Kind;
-
     internal static ConfigRecord[] GetAll()
     {
         return Enum.GetValues(typeof(ShellKind)).Cast<ShellKind>().Select(v => new ConfigRecord(v)).ToArray();

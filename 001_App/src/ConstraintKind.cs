@@ -80,9 +80,9 @@ internal sealed class ConstraintKind : ITagged
 		SetCalcerLiteral(IsClosed, false, closed);
 		// Both end styles start from the first NamedItem3 in the collection, or null when it is
 		// empty.
-		SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().dje_zCNKDD3E5H77TLXA_ejd));
-		SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().dje_zCNKDD3E5H77TLXA_ejd));
-		SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd));
+		SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
+		SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
+		SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().ChartItemSource));
 		// The check runs after the closed flag, styles and label are already set, so a rejected
 		// call has written those before throwing. At least two entries are needed to form one
 		// segment.
@@ -157,15 +157,15 @@ internal sealed class ConstraintKind : ITagged
 		}
 		if (!HasItem(StartStyle))
 		{
-			SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().dje_zCNKDD3E5H77TLXA_ejd));
+			SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
 		}
 		if (!HasItem(EndStyle))
 		{
-			SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().dje_zCNKDD3E5H77TLXA_ejd));
+			SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
 		}
 		if (!HasItem(Label))
 		{
-			SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd));
+			SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().ChartItemSource));
 		}
 		// The base defaults run only after this marker's own values are filled in.
 		base.ApplyDefaults();
@@ -207,7 +207,7 @@ internal sealed class ConstraintKind : ITagged
 		// three links read from this marker, a value taken from the explicitly converted apos
 		// entry, the fixed 120.0, the closed flag and the new entries. A null result ends the call
 		// with null before any handle is touched.
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ConstructCallSites.ExplicitConvertSite.Target(ConstructCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ConstructCallSites.ExplicitConvertSite.Target(ConstructCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).Kind, 120.0, atkl(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -270,7 +270,7 @@ internal sealed class ConstraintKind : ITagged
 		{
 			TransformCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
 		}
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, TransformCallSites.ExplicitConvertSite.Target(TransformCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, TransformCallSites.ExplicitConvertSite.Target(TransformCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).Kind, 120.0, atkl(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -327,7 +327,7 @@ internal sealed class ConstraintKind : ITagged
 		{
 			ProjectionCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
 		}
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ProjectionCallSites.ExplicitConvertSite.Target(ProjectionCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).dje_zGR8WTH3SKNM9VSZ_ejd, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ProjectionCallSites.ExplicitConvertSite.Target(ProjectionCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).Kind, 120.0, atkl(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;

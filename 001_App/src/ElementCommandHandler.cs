@@ -167,7 +167,7 @@ internal sealed class ElementCommandHandler : ToolBase
                             // The strip extends half the thickness j to each side, e.g. j = 600
                             // gives 300 left and 300 right, using the X rebar dimension and the
                             // boundary's own direction.
-                            ba1.BuildDesignStripPoly(j / 2, j / 2, sr, css.dje_z7CNQDRRAJNTYA72_ejd, StripKind.Mid, [.. labr.Select(pmmr => new WeightedEntry(pmmr.X, pmmr.Y, elevation, 0))]);
+                            ba1.BuildDesignStripPoly(j / 2, j / 2, sr, css.Kind, StripKind.Mid, [.. labr.Select(pmmr => new WeightedEntry(pmmr.X, pmmr.Y, elevation, 0))]);
 
                         }
                     }
@@ -182,7 +182,7 @@ internal sealed class ElementCommandHandler : ToolBase
                             // Each weight segment becomes a two-point strip of width iad split
                             // evenly, laid in the direction other than the boundary's: anything
                             // other than X maps to X, and X maps to Y.
-                            ba1.BuildDesignStripPoly(iad / 2, iad / 2, sy, css.dje_z7CNQDRRAJNTYA72_ejd != ElementKind.DesignStripA ? ElementKind.DesignStripA : ElementKind.DesignStripB, StripKind.Mid, [.. pkx.Select(pmmr => new WeightedEntry(pmmr.X, pmmr.Y, elevation, 0))]);
+                            ba1.BuildDesignStripPoly(iad / 2, iad / 2, sy, css.Kind != ElementKind.DesignStripA ? ElementKind.DesignStripA : ElementKind.DesignStripB, StripKind.Mid, [.. pkx.Select(pmmr => new WeightedEntry(pmmr.X, pmmr.Y, elevation, 0))]);
                         }
                     }
                 }

@@ -13,8 +13,6 @@ internal sealed class EndConditionType : IEquatable<EndConditionType>
 
     internal EndConditionKind Kind { get; }
 
-    internal EndConditionKind dje_zCAYFUA5AC83N6LZ_ejd => Kind;
-
     internal static EndConditionType[] GetAll()
     {
         return Enum.GetValues(typeof(EndConditionKind)).Cast<EndConditionKind>().Select(v => new EndConditionType(v)).ToArray();

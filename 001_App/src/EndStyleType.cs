@@ -15,8 +15,6 @@ internal sealed class EndStyleType : IEquatable<EndStyleType>
 
     internal StyleKind Style => Kind;
 
-    internal StyleKind dje_zPX9PNWHXWU7VZN2_ejd => Kind;
-
     internal static EndStyleType[] GetAll()
     {
         return Enum.GetValues(typeof(StyleKind)).Cast<StyleKind>().Select(v => new EndStyleType(v)).ToArray();

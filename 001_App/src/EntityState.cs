@@ -16,9 +16,6 @@ internal sealed class EntityState : IEquatable<EntityState>
 
     internal StateKind Status { get; }
 
-    /// <summary>The same kind, under the name the region builder reads.</summary>
-    internal StateKind dje_z422F5QVV7NU3UMZ_ejd => Status;
-
     internal static EntityState[] GetValues()
     {
         return Enum.GetValues(typeof(StateKind)).Cast<StateKind>().Select(v => new EntityState(v)).ToArray();

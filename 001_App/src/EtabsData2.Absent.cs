@@ -109,13 +109,6 @@ internal sealed partial class EtabsData2
         .Distinct();
 
     /// <summary>
-    /// The analysis frames' names with the key of the plan element each one is (Layers, which
-    /// Find_EQ_Elements writes from Get4DesignInfo and WinMain.15 reads back the same way, the
-    /// element's key against the value): RebarSizingCommand finds a beam's frame name by its key.
-    /// </summary>
-    internal Dictionary<string, ResourceKey> dje_zYKEW49CZLX488ZP5BPBCML3C9QHV4AZDGZ_ejd => Layers;
-
-    /// <summary>
     /// The load cases XReadLoads2020 reads (Columns, which CalcDrift reads after that same call);
     /// null until loads were read once. StoryDriftTable reports an error without them.
     /// </summary>

@@ -18,7 +18,7 @@ sealed class FirstSheetRegionsEvaluator : ValueSourceBase {
 		}
 
 		// Takes the entry with the lowest CountKey value.
-		var d = Source.dje_zQTDS22PFGNT28XJMPRNWX_ejd.OrderBy(x => x.atkl(ValueHolder2.CountKey)).FirstOrDefault();
+		var d = Source.Items.OrderBy(x => x.atkl(ValueHolder2.CountKey)).FirstOrDefault();
 
 		if (d is not null) {
 			NamedItem3 m = d.atkl(ValueHolder2.ChildPagesKey);

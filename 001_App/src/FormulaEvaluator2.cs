@@ -57,7 +57,7 @@ internal sealed class FormulaEvaluator2 : ValueSourceBase
     if (!host.TryGetValue2(DeckFilledSection.CategoryLiteral, out rawCategory)) { result = 0d; return true; }
     // E is doubled before the denominator is formed, and E appears only there, so setting the flag
     // lowers the result.
-    if (CallSiteCache.FlagSite == null) CallSiteCache.FlagSite = CallSite<Func<CallSite, object, EndStyleType>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(EndStyleType), typeof(FormulaEvaluator2)));        if ((int)CallSiteCache.FlagSite.Target(CallSiteCache.FlagSite, rawCategory).dje_zPX9PNWHXWU7VZN2_ejd != 0) inputE *= 2d;
+    if (CallSiteCache.FlagSite == null) CallSiteCache.FlagSite = CallSite<Func<CallSite, object, EndStyleType>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(EndStyleType), typeof(FormulaEvaluator2)));        if ((int)CallSiteCache.FlagSite.Target(CallSiteCache.FlagSite, rawCategory).Kind != 0) inputE *= 2d;
     // If E + C is zero, double division gives infinity or NaN instead of throwing.
     denominator = inputE + inputC;
     // Example: C=2, D=10, E=3, F=1.5 gives 10*2/5*1.5 = 6. With the flag set, E becomes 6 and the

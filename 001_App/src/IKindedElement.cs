@@ -144,7 +144,7 @@ internal abstract class IKindedElement : SceneObject
         // Resize factor rows appear only when the case type status is Resized, and they sit right
         // after the case type row. The read relies on a case type being set, as the constructor
         // does; a null value would throw here.
-        if (caseType.dje_zL2VXSS3Q4PGD9XA_ejd == CalcerStatus.Resized)
+        if (caseType.Category == CalcerStatus.Resized)
         {
             atkd(this.CreateRatioCalcer());
             atkd(this.CreateScaleCalcer());

@@ -86,7 +86,7 @@ internal sealed class WeightedBlendEvaluator : ValueSourceBase
 		}
 		EndStyleType endStyle = (dynamic)categoryValue;
 		// The doubling happens before the total, so both weights below use the doubled length.
-		if (endStyle.dje_zPX9PNWHXWU7VZN2_ejd != 0)
+		if (endStyle.Kind != 0)
 		{
 			secondLength *= 2d;
 		}

@@ -547,7 +547,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                 var weight = Math.PI * diameter * diameter / 4d * unitWeight;
                 // Only Single placements produce a bag. Every placement must still resolve its
                 // member, diameter and unit weight, or the whole result is empty.
-                if (placement.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single)
+                if (placement.GetSource().Kind == EntityKind.Single)
                 {
                     var bag = new PropertyBag("Beam Rebar", 1d, weight,
                         new ValueTuple<string, string>[]
@@ -593,7 +593,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         {
             foreach (var cp in placements)
             {
-                if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Single)
+                if (cp != null && cp.GetSource().Kind == EntityKind.Single)
                 {
                     // A Single placement uses only its first point.
                     var np = (Point2D)cp.Elements[0];
@@ -613,7 +613,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                         bars.Add(new ValueTuple<double, double, double, double, double>(np.X, np.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                     }
                 }
-                else if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Grid)
+                else if (cp != null && cp.GetSource().Kind == EntityKind.Grid)
                 {
                     Point2D corner = cp.Elements[0];
                     Point2D endX = cp.Elements[1];
@@ -665,7 +665,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                         }
                     }
                 }
-                else if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Circle)
+                else if (cp != null && cp.GetSource().Kind == EntityKind.Circle)
                 {
                     Point2D center = cp.Elements[0];
                     Point2D edge = cp.Elements[1];
@@ -687,7 +687,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                             Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                     }
                 }
-                else if (cp != null && cp.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == EntityKind.Line)
+                else if (cp != null && cp.GetSource().Kind == EntityKind.Line)
                 {
                     Point2D lineStart = cp.Elements[0];
                     Point2D lineEnd = cp.Elements[1];

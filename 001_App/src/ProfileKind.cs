@@ -13,8 +13,6 @@ internal sealed class ProfileKind : IEquatable<ProfileKind>
 
     internal CalcerStatus Category { get; }
 
-    internal CalcerStatus dje_zL2VXSS3Q4PGD9XA_ejd => Category;
-
     internal static ProfileKind[] GetAll()
     {
         return Enum.GetValues(typeof(CalcerStatus)).Cast<CalcerStatus>().Select(v => new ProfileKind(v)).ToArray();

@@ -13,8 +13,6 @@ internal sealed partial class ProfileSourceType : IEquatable<ProfileSourceType>
 
     internal ProfileSourceKind Kind { get; }
 
-    internal ProfileSourceKind dje_zGR8WTH3SKNM9VSZ_ejd => Kind;
-
     /// <summary>The kind read as the support condition it stands for (same order of values).</summary>
     internal SupportKind SupportKind => (SupportKind)(int)Kind;
 

@@ -31,18 +31,18 @@ internal sealed class RampEditorCommand : ToolBase
         // Each default setting is the drawing's entry that matches the ramp command's preferred
         // key, or the first entry when none matches.
         RequestHandlerBase AecRampLeft =
-            (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd.Where(_ => _.GetName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyNameText)
+            (nry() as StopLayout).GetDrawing().RequestHandlers.Where(_ => _.GetName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyNameText)
                 .FirstOrDefault();
 
         if (AecRampLeft == null)
         {
             AecRampLeft =
-                (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd.FirstOrDefault();
+                (nry() as StopLayout).GetDrawing().RequestHandlers.FirstOrDefault();
         }
 
 
         BuildingLevel AecRampRight =
-            (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd
+            (nry() as StopLayout).GetDrawing().Levels
             .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyLevelText).FirstOrDefault();
 
         // For the level, First() throws when the drawing has no levels; the other two lookups give
@@ -50,7 +50,7 @@ internal sealed class RampEditorCommand : ToolBase
         if (AecRampRight == null)
         {
             AecRampRight =
-                (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.First();
+                (nry() as StopLayout).GetDrawing().Levels.First();
         }
 
 
@@ -85,7 +85,7 @@ internal sealed class RampEditorCommand : ToolBase
                     new ResourceKey(1, $"{StringDecoder.GetString(994766726)}"),
                     $"{StringDecoder.GetString(994766779)}", $"{StringDecoder.GetString(994766779)}", $"{StringDecoder.GetString(994764356)}", null),
                 rampSettings, $"{StringDecoder.GetString(994776886)}", typeof(RequestHandlerBase),
-                false, true, (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd,
+                false, true, (nry() as StopLayout).GetDrawing().RequestHandlers,
                 false, $"{StringDecoder.GetString(994812518)}", false));
 
             _commands.Add(new KeyedPropertyItem(StringDecoder.GetString(994763993),

@@ -236,7 +236,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             // Only bounds whose Direction holds the default value are distributed; all others add
             // nothing.
-            if (bound.Item2.Direction.dje_zGR8WTH3SKNM9VSZ_ejd == default)
+            if (bound.Item2.Direction.Kind == default)
             {
                 foreach (var pairEntry in bound.Item2.Pairs)
                 {
@@ -305,7 +305,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             foreach (var pending in plan.PendingLoads)
             {
-                if (pending.Item1.Direction.dje_zGR8WTH3SKNM9VSZ_ejd == default)
+                if (pending.Item1.Direction.Kind == default)
                 {
                     foreach (var pairEntry in pending.Item1.Pairs)
                     {

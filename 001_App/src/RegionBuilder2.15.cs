@@ -296,7 +296,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         double step = ApplyConversions(layout, new CalcerKey[] { ArgumentFlags.LimitKey });
         LoadCaseElement loadCase = ApplyConversions(layout, new CalcerKey[] { ArgumentFlags.CaseKey03 });
 
-        if (state.dje_z422F5QVV7NU3UMZ_ejd == StateKind.rkqm)
+        if (state.Status == StateKind.rkqm)
         {
             if (loadCase != null)
             {

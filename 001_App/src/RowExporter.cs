@@ -175,7 +175,7 @@ internal sealed class RowExporter : ValueSourceBase
         // Starts empty so any case type without a branch below gives a blank cell; APTL and aptm
         // share the same label.
         string caseTypeText = string.Empty;
-        switch (config.dje_zYK9FZF4R_ejd)
+        switch (config.Kind)
         {
             case SectionKind.APTL:
                 caseTypeText = StringDecoder.GetString(994636362);

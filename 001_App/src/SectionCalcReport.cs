@@ -292,7 +292,7 @@ internal sealed class SectionCalcReport
 
         // In toggle mode 1, length and centroid are read from two other property names. The values
         // read earlier for them are overwritten.
-        if (selector.dje_zGR8WTH3SKNM9VSZ_ejd == (ToggleMode)1)
+        if (selector.Mode == (ToggleMode)1)
         {
             length =
                 properties

@@ -62,7 +62,7 @@ internal sealed class SectionCalculator
         // For a single load case, each label keeps the source value nearest to the load point.
         if (LoadCases.Count() == 1 && converter != null && converter.GetSource().agpn != null)
             foreach ((string x, (double, double, double, double) y) in converter.GetSource()
-                            .agpn.dje_zN8YLUJKBLFFHEK2_ejd
+                            .agpn.Lengths
                             .GroupBy(c => c.Key.Item3).Select(c => (c.Key,
                                 c.Select(k => (DistanceTo(k.Key.Item1,
                                         k.Key.Item2, LoadCases.First()), k.Value,

@@ -13,8 +13,6 @@ internal sealed class SectionState : IEquatable<SectionState>
 
     internal SectionKind Kind { get; }
 
-    internal SectionKind dje_zYTCKT2SY5GCGB4Z_ejd => Kind;
-
     internal static SectionState[] GetOptions()
     {
         return Enum.GetValues(typeof(SectionKind)).Cast<SectionKind>().Select(v => new SectionState(v)).ToArray();

@@ -13,8 +13,6 @@ internal sealed class Selector : IEquatable<Selector>
 
     internal ToggleMode Mode { get; }
 
-    internal ToggleMode dje_zGR8WTH3SKNM9VSZ_ejd => Mode;
-
     internal static Selector[] GetAll()
     {
         return Enum.GetValues(typeof(ToggleMode)).Cast<ToggleMode>().Select(v => new Selector(v)).ToArray();

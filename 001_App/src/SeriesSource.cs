@@ -13,7 +13,4 @@ internal sealed class SeriesSource
     }
 
     internal EntityKind Kind { get; }
-
-    /// <summary>The same kind, under the name the drawing code reads.</summary>
-    internal EntityKind dje_zRY7Q8XYL7MZBCKZ_ejd => Kind;
 }

@@ -17,9 +17,6 @@ internal sealed class SpecialMarker : NamedItem3
         Items = new CalcerList<ValueHolder2>(this, true, GetContext());
     }
 
-    /// <summary>The same list as Items.</summary>
-    internal CalcerList<ValueHolder2> dje_zQTDS22PFGNT28XJMPRNWX_ejd => Items;
-
     internal override IEnumerable<ICalcerHost> EnumerateChildren()
     {
         if (Items == null)

@@ -42,7 +42,7 @@ internal sealed class StairPolyScenario : ToolBase
         PointsOnPolyRoute = new List<ProfileSpec>();
         SlopeDoubleForUI.ValueDouble = 120;
         var landingSection = (nry() as StopLayout).GetDrawing()
-            .dje_z39H6YBTLTFRG7XMAT5BR4_ejd
+            .RequestHandlers
             .Where(a => a.GetName() == ComEleStairPoly.StairPolyNameText)
             .FirstOrDefault();
         if (landingSection == null)
@@ -50,7 +50,7 @@ internal sealed class StairPolyScenario : ToolBase
             landingSection = (nry() as StopLayout).GetDrawing().GetValueSet();
         }
         var stairLandingSection = (nry() as StopLayout).GetDrawing()
-            .dje_z39H6YBTLTFRG7XMAT5BR4_ejd
+            .RequestHandlers
             .Where(a => a.GetName() == ComEleStairPoly.StairPolyTitleText)
             .FirstOrDefault();
         if (stairLandingSection == null)
@@ -107,7 +107,7 @@ internal sealed class StairPolyScenario : ToolBase
             .FirstOrDefault();
         if (beamLoad == null)
         {
-            beamLoad = (nry() as StopLayout).GetDrawing().dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd.First();
+            beamLoad = (nry() as StopLayout).GetDrawing().PersistentItems.First();
         }
 
         stairParameters = new StairPolyViewModel(landingSection, stairLandingSection, axis, level, profileSource, stairKind, firstType, secondType, beamLoad);
@@ -139,7 +139,7 @@ internal sealed class StairPolyScenario : ToolBase
                 typeof(RequestHandlerBase),
                 false,
                 true,
-                (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd,
+                (nry() as StopLayout).GetDrawing().RequestHandlers,
                 false,
                 StringDecoder.GetString(994812518),
                 false));
@@ -156,7 +156,7 @@ internal sealed class StairPolyScenario : ToolBase
                 typeof(RequestHandlerBase),
                 false,
                 true,
-                (nry() as StopLayout).GetDrawing().dje_z39H6YBTLTFRG7XMAT5BR4_ejd,
+                (nry() as StopLayout).GetDrawing().RequestHandlers,
                 false,
                 StringDecoder.GetString(994812518),
                 false));
@@ -295,7 +295,7 @@ internal sealed class StairPolyScenario : ToolBase
                     false,
                     true,
                     Enumerable.Concat<PersistentBase>(
-                        (nry() as StopLayout).GetDrawing().dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd,
+                        (nry() as StopLayout).GetDrawing().PersistentItems,
                         (nry() as StopLayout).GetDrawing().ChartItemSource),
                     false,
                     StringDecoder.GetString(994812518),
@@ -652,7 +652,7 @@ internal sealed class StairPolyScenario : ToolBase
                             var sp = item.aywf(stairParameters.SecLanding,
                                 stairParameters.SecRamp,
                                 stairParameters.CoverValue,
-                                stairParameters.ExportCase.dje_zGR8WTH3SKNM9VSZ_ejd,
+                                stairParameters.ExportCase.Kind,
                                 SlopeDoubleForUI.ValueDouble,
                                 stairParameters.MoveOn,
                                 t);
@@ -699,7 +699,7 @@ internal sealed class StairPolyScenario : ToolBase
                             tu.GetOwnerNode().aywf(stairParameters.SecLanding,
                          stairParameters.SecRamp,
                          stairParameters.CoverValue,
-                         stairParameters.ExportCase.dje_zGR8WTH3SKNM9VSZ_ejd,
+                         stairParameters.ExportCase.Kind,
                          SlopeDoubleForUI.ValueDouble,
                          stairParameters.MoveOn,
                          t);
@@ -757,13 +757,13 @@ internal sealed class StairPolyScenario : ToolBase
             double pp = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.apfr });
             GroupCalcerBase hg = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicOperand });
 
-            if (hg == null && valu.dje_z64TXFUC5KNMVJSA_ejd == levelSelection)
+            if (hg == null && valu.CellKind == levelSelection)
             {
-                if (valu.dje_z64TXFUC5KNMVJSA_ejd == CalcCellKind.MAbove && m == mm)
+                if (valu.CellKind == CalcCellKind.MAbove && m == mm)
                 {
                     return item;
                 }
-                if (valu.dje_z64TXFUC5KNMVJSA_ejd == CalcCellKind.MBelow && pp == p)
+                if (valu.CellKind == CalcCellKind.MBelow && pp == p)
                 {
                     return item;
                 }

@@ -102,8 +102,8 @@ sealed class WallPlacementPanel : ToolBase
                             typeof(NamedItem3),
                             false,
                             true,
-                            (nry() as StopLayout).GetDrawing().dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd
-                                .Concat<PersistentBase>((nry() as StopLayout).GetDrawing().dje_zN67HUJJWUQJ6RTR4ERPKNPMUCQHQ_ejd),
+                            (nry() as StopLayout).GetDrawing().PersistentItems
+                                .Concat<PersistentBase>((nry() as StopLayout).GetDrawing().ChartItemSource),
                             false,
                             StringDecoder.GetString(994812518),
                             false)
@@ -120,7 +120,7 @@ sealed class WallPlacementPanel : ToolBase
                             typeof(NamedItem3),
                             false,
                             true,
-                            (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd,
+                            (nry() as StopLayout).GetDrawing().CreateSecondCaseTable(),
                             false,
                             StringDecoder.GetString(994812518),
                             false)
@@ -146,7 +146,7 @@ sealed class WallPlacementPanel : ToolBase
                         typeof(BandPlot),
                         false,
                         true,
-                        (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd.OrderBy(w => w.__n8cdb06f69e5e6d68c21a84f8()),
+                        (nry() as StopLayout).GetDrawing().CalcerListSource.OrderBy(w => w.__n8cdb06f69e5e6d68c21a84f8()),
                         false,
                         StringDecoder.GetString(994812518),
                         false));
@@ -160,7 +160,7 @@ sealed class WallPlacementPanel : ToolBase
                         typeof(BuildingLevel),
                         false,
                         true,
-                        (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd,
+                        (nry() as StopLayout).GetDrawing().Levels,
                         true,
                         StringDecoder.GetString(994769784),
                         false));
@@ -174,7 +174,7 @@ sealed class WallPlacementPanel : ToolBase
                         typeof(BuildingLevel),
                         false,
                         true,
-                        (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd,
+                        (nry() as StopLayout).GetDrawing().Levels,
                         true,
                         StringDecoder.GetString(994769784),
                         false));
@@ -314,22 +314,22 @@ sealed class WallPlacementPanel : ToolBase
                         BeamLoad oldsec = (nry() as StopLayout).GetDrawing().CreateSecondCaseTable()
                             .Where<PersistentBase>(w => w.GetName() == ComEleWall.WallNameText).FirstOrDefault();
                         if (oldsec == null)
-                            oldsec = (nry() as StopLayout).GetDrawing().dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd.First<PersistentBase>();
+                            oldsec = (nry() as StopLayout).GetDrawing().PersistentItems.First<PersistentBase>();
 
-                        BandPlot osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd
+                        BandPlot osec = (nry() as StopLayout).GetDrawing().CalcerListSource
                             .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallLevelText).FirstOrDefault();
                         if (osec == null)
-                            osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd.FirstOrDefault();
+                            osec = (nry() as StopLayout).GetDrawing().CalcerListSource.FirstOrDefault();
 
-                        BuildingLevel nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd
+                        BuildingLevel nsec = (nry() as StopLayout).GetDrawing().Levels
                             .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallThicknessText).FirstOrDefault();
                         if (nsec == null)
-                            nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.First();
+                            nsec = (nry() as StopLayout).GetDrawing().Levels.First();
 
                         // The wall cover is carried over from the previous setup, so it survives
                         // from one use of the dialog to the next, while section, band and level
                         // are picked again.
-                        wallPlacement = new WallSetup(oldsec, null, osec, nsec, wallPlacement.tfq.dje_zN3D4N3US59BARZQ_ejd);
+                        wallPlacement = new WallSetup(oldsec, null, osec, nsec, wallPlacement.tfq.Mode);
                         // Shear walls start with both offsets at -1 while arch walls start at +1;
                         // ResetState does not touch these two fields, so each add command must set
                         // them.
@@ -357,22 +357,22 @@ sealed class WallPlacementPanel : ToolBase
 
                         // Same fallback for arch walls, but over the arch list; First throws when
                         // it holds no entry.
-                        BeamLoad oldsec = (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd
+                        BeamLoad oldsec = (nry() as StopLayout).GetDrawing().CreateSecondCaseTable()
                             .Where(w => w.GetName() == ComEleWall.WallTitleText).FirstOrDefault();
                         if (oldsec == null)
-                            oldsec = (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd.First();
+                            oldsec = (nry() as StopLayout).GetDrawing().CreateSecondCaseTable().First();
 
-                        BandPlot osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd
+                        BandPlot osec = (nry() as StopLayout).GetDrawing().CalcerListSource
                             .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallLevelText).FirstOrDefault();
                         if (osec == null)
-                            osec = (nry() as StopLayout).GetDrawing().dje_z9B4KVVF2MGTA3KKSWKHHV_ejd.FirstOrDefault();
+                            osec = (nry() as StopLayout).GetDrawing().CalcerListSource.FirstOrDefault();
 
-                        BuildingLevel nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd
+                        BuildingLevel nsec = (nry() as StopLayout).GetDrawing().Levels
                             .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallThicknessText).FirstOrDefault();
                         if (nsec == null)
-                            nsec = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.First();
+                            nsec = (nry() as StopLayout).GetDrawing().Levels.First();
 
-                        wallPlacement = new WallSetup(null, oldsec, osec, nsec, wallPlacement.tfq.dje_zN3D4N3US59BARZQ_ejd);
+                        wallPlacement = new WallSetup(null, oldsec, osec, nsec, wallPlacement.tfq.Mode);
                         Offset_FromInWallLineMarkingToTop.ValueDouble = 1;
                         Offset_FromInWallLineMarkingToBottom.ValueDouble = 1;
                         ZShearheight.ValueDouble = 120;
@@ -419,7 +419,7 @@ sealed class WallPlacementPanel : ToolBase
                         level2,
                         item.awxj().ajcw() + (int) Offset_FromInWallLineMarkingToBottom.ValueDouble,
 
-                        wallPlacement.tfq.dje_zN3D4N3US59BARZQ_ejd,
+                        wallPlacement.tfq.Mode,
                         ZShearheight.ValueDouble,
                         Offset_DistInWallLineMarkingToTop.ValueDouble,
                         Offset_MoveJoinJ1Top.ValueDouble,

@@ -102,7 +102,7 @@ internal sealed class WallDrawingTool : ToolBase
                     typeof(NamedItem3),
                     false,
                     true,
-                    Enumerable.Concat<PersistentBase>((nry() as StopLayout).GetDrawing().dje_zXBJ28UHBQXSL8RGULMESWYMPDETA_ejd, (nry() as StopLayout).GetDrawing().ChartItemSource),
+                    Enumerable.Concat<PersistentBase>((nry() as StopLayout).GetDrawing().PersistentItems, (nry() as StopLayout).GetDrawing().ChartItemSource),
                     false,
                     StringDecoder.GetString(994812518),
                     false));
@@ -117,7 +117,7 @@ internal sealed class WallDrawingTool : ToolBase
                     typeof(NamedItem3),
                     false,
                     true,
-                    (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd,
+                    (nry() as StopLayout).GetDrawing().CreateSecondCaseTable(),
                     false,
                     StringDecoder.GetString(994812518),
                     false));
@@ -289,7 +289,7 @@ internal sealed class WallDrawingTool : ToolBase
             // when that collection is empty.
             if (wallType == null)
             {
-                wallType = (nry() as StopLayout).GetDrawing().dje_zKMDN57SRMM7METJ6ZNR3V_ejd.First();
+                wallType = (nry() as StopLayout).GetDrawing().CreateSecondCaseTable().First();
             }
 
             BandPlot wallBand = (nry() as StopLayout).GetDrawing().CalcerListSource
@@ -303,7 +303,7 @@ internal sealed class WallDrawingTool : ToolBase
 
             // The arc mode from the previous WallSpec is carried into the new one. Story level and
             // cover start as null.
-            this.WallSpec = new WallSetup(null, wallType, wallBand, null, this.WallSpec.tfq.dje_zN3D4N3US59BARZQ_ejd);
+            this.WallSpec = new WallSetup(null, wallType, wallBand, null, this.WallSpec.tfq.Mode);
 
             // nrp holds the state from when the tool opened, and Cancel restores it. nrq is the
             // rollback point for the next confirm and is moved forward after each successful
@@ -529,7 +529,7 @@ internal sealed class WallDrawingTool : ToolBase
                                             1,
                                             topLevel,
                                             1,
-                                            this.WallSpec.tfq.dje_zN3D4N3US59BARZQ_ejd,
+                                            this.WallSpec.tfq.Mode,
                                             this.ip_BottomOffsetRaii.ValueDouble,
                                             this.ip_FrameWidth_X.ValueDouble,
                                             this.ip_FrameWidth_Y.ValueDouble,

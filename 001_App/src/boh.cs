@@ -54,14 +54,14 @@ internal sealed class AxisDimensionTool : ToolBase
             system = (nry() as StopLayout).GetDrawing().OrderedSteps.
           Where(d => d != null).FirstOrDefault();
         }
-        var beam = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.Where(d =>
+        var beam = (nry() as StopLayout).GetDrawing().Levels.Where(d =>
         d.__n8cdb06f69e5e6d68c21a84f8() ==
   BuildingDB.Commands.Scenarios.ComEleBeam.BeamBraceNameText).FirstOrDefault();
         // The result of this fallback lookup is never used. It yields null if
         // the drawing has no entries in that list.
         if (beam == null)
         {
-            var fallbackBeam = (nry() as StopLayout).GetDrawing().dje_zXSJKP46MKYNJG2Q_ejd.FirstOrDefault();
+            var fallbackBeam = (nry() as StopLayout).GetDrawing().Levels.FirstOrDefault();
         }
 
         // The existing holder is reused when there is one, so panel items already bound to it keep

@@ -375,7 +375,7 @@ namespace App.Views
     internal static List<Entity> BuildShapeEntities(BDSRRIS shape)
     {
       List<Entity> entities = new List<Entity>();
-      if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)0)
+      if (shape != null && shape.GetSource().Kind == (EntityKind)0)
       {
         // A single bar uses the first stored point as its centre. The radius comes from the first
         // source when that source is present and from the second source otherwise.
@@ -386,10 +386,10 @@ namespace App.Views
         circle.ColorMethod = colorMethodType.byEntity;
         entities.Add(circle);
       }
-      else if (shape != null && (shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)5 || shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)7))
+      else if (shape != null && (shape.GetSource().Kind == (EntityKind)5 || shape.GetSource().Kind == (EntityKind)7))
       {
         // Kind 7 fills the whole grid with edge bars inside. Kind 5 keeps only the perimeter bars.
-        bool skipInterior = shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd != (EntityKind)7;
+        bool skipInterior = shape.GetSource().Kind != (EntityKind)7;
         devDept.Geometry.Point2D origin = shape.Elements[0];
         devDept.Geometry.Point2D xEnd = shape.Elements[1];
         devDept.Geometry.Point2D yEnd = shape.Elements[2];
@@ -456,7 +456,7 @@ namespace App.Views
           }
         }
       }
-      else if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)6)
+      else if (shape != null && shape.GetSource().Kind == (EntityKind)6)
       {
         devDept.Geometry.Point2D center = shape.Elements[0];
         devDept.Geometry.Point2D rimPoint = shape.Elements[1];
@@ -480,7 +480,7 @@ namespace App.Views
           entities.Add(circle2);
         }
       }
-      else if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)4)
+      else if (shape != null && shape.GetSource().Kind == (EntityKind)4)
       {
         devDept.Geometry.Point2D start = shape.Elements[0];
         devDept.Geometry.Point2D end = shape.Elements[1];
@@ -507,7 +507,7 @@ namespace App.Views
           }
         }
       }
-      else if (shape != null && shape.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)1)
+      else if (shape != null && shape.GetSource().Kind == (EntityKind)1)
       {
         object[] points = shape.Elements;
         // Each entry joins to the next one, so n entries make n - 1 lines. A single entry or an

@@ -316,14 +316,14 @@ namespace App.Views
                 {
                     // Point-type layouts give one bar at the first stored point, with area πd²/4;
                     // a 20 diameter gives about 314.2.
-                    if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)0)
+                    if (layout != null && layout.GetSource().Kind == (EntityKind)0)
                     {
                         Point2D point = (Point2D)layout.Elements[0];
                         double diameter = layout.GetRebar().aiyh();
                         bars.Add((point.X, point.Y, Math.PI * diameter * diameter / 4));
                         lastRebar = layout.GetRebar();
                     }
-                    else if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)5)
+                    else if (layout != null && layout.GetSource().Kind == (EntityKind)5)
                     {
                         Point2D corner = layout.Elements[0];
                         Point2D edgeX = layout.Elements[1];
@@ -379,7 +379,7 @@ namespace App.Views
                             }
                         }
                     }
-                    else if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)6)
+                    else if (layout != null && layout.GetSource().Kind == (EntityKind)6)
                     {
                         Point2D center = layout.Elements[0];
                         Point2D edge = layout.Elements[1];
@@ -398,7 +398,7 @@ namespace App.Views
                             lastRebar = bar;
                         }
                     }
-                    else if (layout != null && layout.GetSource().dje_zRY7Q8XYL7MZBCKZ_ejd == (EntityKind)4)
+                    else if (layout != null && layout.GetSource().Kind == (EntityKind)4)
                     {
                         Point2D from = layout.Elements[0];
                         Point2D to = layout.Elements[1];
