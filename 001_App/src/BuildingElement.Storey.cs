@@ -43,7 +43,7 @@ internal sealed partial class BuildingElement
     internal PlacementCalcer aywr(double x, double y, double z) => AddPoint(x, y, z);
 
     /// <summary>A sketch element of this storey through the points given, with its width, depth and material.</summary>
-    internal SketchSource dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(double width, double depth, Dimension material, ElementKind kind, StripKind strip, params WeightedEntry[] points)
+    internal SketchSource BuildSketch(double width, double depth, Dimension material, ElementKind kind, StripKind strip, params WeightedEntry[] points)
     {
         return new SketchSource(this, GetContext(), width, depth, material, kind, strip, points);
     }
@@ -105,7 +105,7 @@ internal sealed partial class BuildingElement
     /// <summary>A design strip of this storey through the points given (the sketch element).</summary>
     internal SketchSource BuildDesignStripPoly(double width, double depth, Dimension material, ElementKind kind, StripKind strip, params WeightedEntry[] points)
     {
-        return dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(width, depth, material, kind, strip, points);
+        return BuildSketch(width, depth, material, kind, strip, points);
     }
 
     /// <summary>A stretched plate of this storey at the plan position given, with its three measures.</summary>

@@ -180,7 +180,7 @@ internal sealed partial class BuildingElement : CalcerBase
     }
 
     /// <summary>The copy of a beam: the same as BuildBeam, with the copy's chained parts.</summary>
-    internal NodeMerger dje_zSVUWUHO25IT4948ZU9_ejd(double startX, double startY, double endX, double endY, BuildingLevel startLevel, BuildingLevel endLevel, int startIndex, int endIndex, NamedItem3 section, bool isChained, bool chainedParts)
+    internal NodeMerger CopyBeam(double startX, double startY, double endX, double endY, BuildingLevel startLevel, BuildingLevel endLevel, int startIndex, int endIndex, NamedItem3 section, bool isChained, bool chainedParts)
     {
         return BuildBeam(startX, startY, endX, endY, startLevel, endLevel, startIndex, endIndex, section, isChained, chainedParts);
     }

@@ -131,7 +131,7 @@ internal sealed class ChamferCommand : ToolBase
 
                     var four = new List<Point3D>();
 
-                    var pointIndices = new List<ShapeVertex>(cur.dje_zKPQDETNSBG34PJA_ejd);
+                    var pointIndices = new List<ShapeVertex>(cur.CornerPoints);
                     var count = pointIndices.Count;
 
                     var i = 0;

@@ -20,7 +20,7 @@ internal sealed class ChildCalcer : ValueSource {
 		// The layout entry is added only for non-derived instances whose descriptor state is
 		// nonzero.
 		if (!isDerived) {
-			if ((atkl(ValueSource.Descriptor) as StateResult).dje_zHMFBSMYLSQBX2FZ_ejd != 0)
+			if ((atkl(ValueSource.Descriptor) as StateResult).KindNumber != 0)
 				atkd(BuildLayout());
 		}
 	}

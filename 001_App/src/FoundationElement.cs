@@ -31,5 +31,5 @@ internal abstract partial class FoundationElement : SceneObject
     internal abstract IEnumerable<object> GetNodes();
 
     /// <summary>The points the foundation runs through, as the node list (the mat's Corners under the same name).</summary>
-    internal List<PlacementCalcer> dje_zKPQDETNSBG34PJA_ejd => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<PlacementCalcer>(GetNodes()));
+    internal List<PlacementCalcer> CornerPoints => System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<PlacementCalcer>(GetNodes()));
 }

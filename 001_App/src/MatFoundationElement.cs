@@ -41,7 +41,7 @@ internal sealed class MatFoundationElement : FoundMat
     internal ArgKind Kind => GetValue(KindKey) is ArgKind kind ? kind : default(ArgKind);
 
     /// <summary>The corner list under the callers' name (RegionUnionTool, ChamferCommand).</summary>
-    internal List<PlacementCalcer> dje_zKPQDETNSBG34PJA_ejd => Corners;
+    internal List<PlacementCalcer> CornerPoints => Corners;
 
     /// <summary>The corners RegionProfile builds the mat's outline from.</summary>
     internal IEnumerable<PlacementCalcer> __n8c91571ded3d36ae70fb66a5() => Corners;

@@ -30,7 +30,7 @@ internal class RefreshTarget : CalcerBase
     internal CalcerNode Topic => this;
 
     /// <summary>The slot holding the segment's rule (the handle itself).</summary>
-    internal RefreshTarget dje_zP3LFLJA5R9Y8U9Z_ejd => this;
+    internal RefreshTarget RuleSlot => this;
 
     /// <summary>The segment's rule, or null when none is set.</summary>
     internal SolidCalcerBase ajiv() => rule;

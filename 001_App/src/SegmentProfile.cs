@@ -185,9 +185,9 @@ internal sealed class SegmentProfile : StructuralMember
             {
                 foreach (var target in definition.GetEndHandles())
                 {
-                    if (target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv() != null)
+                    if (target.RuleSlot.ajiv() != null)
                     {
-                        target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv().CollectEdges(index, this, Profile, duplicates);
+                        target.RuleSlot.ajiv().CollectEdges(index, this, Profile, duplicates);
                     }
                     index += 1;
                 }
@@ -925,9 +925,9 @@ internal sealed class SegmentProfile : StructuralMember
         {
             foreach (var target in ((ConstraintKind)(object)PrimaryKey).GetEndHandles())
             {
-                if (target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv() != null)
+                if (target.RuleSlot.ajiv() != null)
                 {
-                    target.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv().UpdateSegment(index, this, enabled);
+                    target.RuleSlot.ajiv().UpdateSegment(index, this, enabled);
                 }
                 index += 1;
             }

@@ -6,10 +6,10 @@ public sealed class SelectorItem
 {
     public SelectorItem(ItemKind kind)
     {
-        dje_zY6MQLXAWBZA2N6CLZRJPS_ejd = kind;
+        Kind = kind;
     }
 
     /// <summary>The chosen mode.</summary>
-    public ItemKind dje_zY6MQLXAWBZA2N6CLZRJPS_ejd { get; }
+    public ItemKind Kind { get; }
 
 }

@@ -82,7 +82,7 @@ internal sealed class SketchSource : IKindedElement
 (mp.GetX() + x,
         mp.GetY() + y,
         mp.GetCachedHead(), mp.GetCachedLevel())).ToArray();
-        SketchSource m = method.dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(50d, 50d,
+        SketchSource m = method.BuildSketch(50d, 50d,
             GetLiteral(IndexLiteral),
             ((BoundaryOwner)GetLiteral(LabelLiteral)).Kind,
             ((SketchOrientation)GetLiteral(TitleLiteral)).Strip, pts);
@@ -114,7 +114,7 @@ internal sealed class SketchSource : IKindedElement
         var pts = Joints.Select((SketchPoint mp) => (mp, AnnotationToolCommand.OffsetPoint(mp.GetX(), mp.GetY(), p, freq)))
   .Select(((SketchPoint Joint, Point2D P) z) => new WeightedEntry
 (z.P.X, z.P.Y, z.Joint.GetCachedHead(), z.Joint.GetCachedLevel())).ToArray();
-        SketchSource m = method.dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(50d, 50d,
+        SketchSource m = method.BuildSketch(50d, 50d,
             GetLiteral(IndexLiteral),
             ((BoundaryOwner)GetLiteral(LabelLiteral)).Kind,
             ((SketchOrientation)GetLiteral(TitleLiteral)).Strip, pts);
@@ -144,7 +144,7 @@ internal sealed class SketchSource : IKindedElement
   .Select(((SketchPoint Joint, Point2D P) z)
    => new WeightedEntry
 (z.P.X, z.P.Y, z.Joint.GetCachedHead(), z.Joint.GetCachedLevel())).ToArray();
-        SketchSource m = method.dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(50d, 50d,
+        SketchSource m = method.BuildSketch(50d, 50d,
             GetLiteral(IndexLiteral),
             ((BoundaryOwner)GetLiteral(LabelLiteral)).Kind,
             ((SketchOrientation)GetLiteral(TitleLiteral)).Strip, pts);

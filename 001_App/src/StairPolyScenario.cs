@@ -668,8 +668,8 @@ internal sealed class StairPolyScenario : ToolBase
                                 var hf2 = new HandleRuleState(SegmentRuleState.True);
                                 f.SetCalcerLiteral(RefreshTarget.auwo, false, hf2);
 
-                                hf2.agfi(f.dje_zP3LFLJA5R9Y8U9Z_ejd, fob());
-                                var m3 = (SegmentOffsetRule)f.dje_zP3LFLJA5R9Y8U9Z_ejd.ajiv();
+                                hf2.agfi(f.RuleSlot, fob());
+                                var m3 = (SegmentOffsetRule)f.RuleSlot.ajiv();
                                 switch (stairParameters.QuickCase.Case)
                                 {
                                     case StairQuickCase.Stair:

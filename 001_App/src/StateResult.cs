@@ -17,7 +17,7 @@ internal sealed class StateResult : IEquatable<StateResult>
     internal ValueKind Kind { get; }
 
     /// <summary>The kind as a number (ChildCalcer tests it against 0, the first kind).</summary>
-    internal int dje_zHMFBSMYLSQBX2FZ_ejd => (int)Kind;
+    internal int KindNumber => (int)Kind;
 
     internal static StateResult[] GetAllValues()
     {

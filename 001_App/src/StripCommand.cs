@@ -98,7 +98,7 @@ internal sealed class StripCommand : ToolBase
                     var endPoint = new WeightedEntry((stripLines[0].Item2.X * firstWeight) + (stripLines[1].Item2.X * secondWeight), (stripLines[0].Item2.Y * firstWeight) + (stripLines[1].Item2.Y * secondWeight), designStrip.Joints[1].GetLevel(), 0);
 
                     // Create new design strip
-                    owner.dje_zZ7AB37N62P591MNZG6BG3AT6LK3XY84RZ42XV4KB(total / 2.0, total / 2.0, designStrip.GetValue(IKindedElement.IndexLiteral) as Dimension, (designStrip.GetValue(IKindedElement.LabelLiteral) as BoundaryOwner).ElementKind, (designStrip.GetValue(IKindedElement.TitleLiteral) as SketchOrientation).StripKind, new WeightedEntry[] { startPoint, endPoint });
+                    owner.BuildSketch(total / 2.0, total / 2.0, designStrip.GetValue(IKindedElement.IndexLiteral) as Dimension, (designStrip.GetValue(IKindedElement.LabelLiteral) as BoundaryOwner).ElementKind, (designStrip.GetValue(IKindedElement.TitleLiteral) as SketchOrientation).StripKind, new WeightedEntry[] { startPoint, endPoint });
 
                     // The new strip is created before both originals are deleted, so it can still
                     // read the first strip's properties.

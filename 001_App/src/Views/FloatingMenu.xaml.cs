@@ -32,47 +32,47 @@ namespace Views
                     return;
                 }
 
-                if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.ApplyLoadMode)
+                if (item.Kind == ItemKind.ApplyLoadMode)
                 {
                     this.Clear();
                     this.SixToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.AssignMemberMode)
+                else if (item.Kind == ItemKind.AssignMemberMode)
                 {
                     this.Clear();
                     this.SevenToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.DividePMMembersMode)
+                else if (item.Kind == ItemKind.DividePMMembersMode)
                 {
                     this.Clear();
                     this.EightToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.ManageMeshingMode)
+                else if (item.Kind == ItemKind.ManageMeshingMode)
                 {
                     this.Clear();
                     this.ThreeToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.DivideVertMode)
+                else if (item.Kind == ItemKind.DivideVertMode)
                 {
                     this.Clear();
                     this.FourToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.RebarByBeamsMode)
+                else if (item.Kind == ItemKind.RebarByBeamsMode)
                 {
                     this.Clear();
                     this.FiveToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.RebarByColsMode)
+                else if (item.Kind == ItemKind.RebarByColsMode)
                 {
                     this.Clear();
                     this.ZeroToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.WindLoadGenMode)
+                else if (item.Kind == ItemKind.WindLoadGenMode)
                 {
                     this.Clear();
                     this.OneToggle.IsChecked = true;
                 }
-                else if (item.dje_zY6MQLXAWBZA2N6CLZRJPS_ejd == ItemKind.OtherMode)
+                else if (item.Kind == ItemKind.OtherMode)
                 {
                     this.Clear();
                     this.TwoToggle.IsChecked = true;
@@ -117,7 +117,7 @@ public object SelectedItem
     set {
         if (value is SelectorItem)
         {
-            switch ((value as SelectorItem).dje_zY6MQLXAWBZA2N6CLZRJPS_ejd)
+            switch ((value as SelectorItem).Kind)
             {
                 case ItemKind.ApplyLoadMode:
                     // Every toggle is unchecked before the matching one is set, so at most one

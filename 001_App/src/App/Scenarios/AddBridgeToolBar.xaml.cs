@@ -15,7 +15,7 @@ namespace App.Scenarios
             DataContextChanged += OnDataContextChanged;
         }
 
-        public bool dje_zFZAZ2S7AQB7D85A_ejd
+        public bool BindToName
         {
             set
             {

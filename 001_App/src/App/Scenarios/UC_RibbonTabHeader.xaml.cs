@@ -34,7 +34,7 @@ namespace App.Scenarios
         CalcerDescriptor ElementRef.GetItemInfo() => ron();
         void ElementRef.SetItemInfo(CalcerDescriptor info) => roo(info);
 
-        public string dje_z4TGZE4WCZE6GH8A_ejd
+        public string TabId
         {
             get
             {
@@ -69,7 +69,7 @@ namespace App.Scenarios
         {
             // Rebuilds the model from the current key before the fallback view model is created,
             // so it never points at a model from before loading.
-            tabModel = new TabModel(keyKind, dje_z4TGZE4WCZE6GH8A_ejd);
+            tabModel = new TabModel(keyKind, TabId);
             if (tabViewModel == null)
             {
                 // Fallback when no factory result exists: reuses whatever Header and ToolTip were
@@ -87,7 +87,7 @@ namespace App.Scenarios
             // Self-assignment reruns the setter so Header and ToolTip refresh from the key after
             // loading.
             TabViewModel fallbackViewModel = tabViewModel;
-            dje_z4TGZE4WCZE6GH8A_ejd = dje_z4TGZE4WCZE6GH8A_ejd;
+            TabId = TabId;
             if (tabViewModel == null)
             {
                 tabViewModel = fallbackViewModel;
