@@ -47,8 +47,7 @@ global using MemberSegment = SChord;
 
 // The materials a design or label takes (the concrete of a column, a material of the list).
 
-// A concrete of the material list (the first commit's CalculatedColumn: fc under CalculatedColumnInfo),
-// also where the sections name it by its obfuscated name.
+// A concrete of the material list (CalculatedColumn: fc under CalculatedColumnInfo).
 
 // A row of a column sequence table.
 
@@ -59,7 +58,7 @@ global using ElementContext = CalcerContext;
 
 // A material of the model's material list where a section takes it (waffle and ribbed slabs).
 
-// The grid-system and layout base (ColumnDrawingBase, first commit) under the names DimensionLayout's
+// The grid-system and layout base (ColumnDrawingBase) under the names DimensionLayout's
 // partials and ArcModel give their base.
 // The child a ColumnDrawingBase lays out (ElementDescriptor, NoOpHook, GetCachedLevel, ComputeLayout).
 // The point an element keeps per end or vertex is the same placement (same 14-argument constructor).

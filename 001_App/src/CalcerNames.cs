@@ -87,12 +87,8 @@ global using StateSnapshot = Snapshot;
 // The path source that reads through a stored host (Auto_ETABS_v15) and its owner and key names.
 global using ValueContainer = CalcerNode;
 
-// The source kind of a tagged profile (ITagged, ConstraintKind), which ProfileSourceType wraps.
-
 // The range kind an edge span keeps (ChartSeriesCalcer reads it from a key and hands it to EdgeSpan).
 global using BoxedValue = Tuple1;
-
-// A dependent of a DependencySource, asked whether it accepts the source's change.
 
 // The property item type of the registration hooks (CalcerBase: Dictionary<object, IPropertyItem>) under the
 // names those overrides give it.

@@ -9,8 +9,6 @@
 
 // A list of rows with its view mode and commands (Dialogs.IEditableCollection).
 
-// What can be reset (Dialogs.IResettable).
-
 // A dialog that tells whether it was accepted (Dialogs.AUDD).
 global using IConfirmable = Dialogs.AUDD;
 global using IAcceptDialog = Dialogs.AUDD;
@@ -141,4 +139,3 @@ global using BuildingViewModel = BlockSource;
 global using DetailPanel = PlacementCalcer;
 global using DetailPresenter = Dialogs.ICalcResolver;
 
-// The editable collection of a property row: the panel hands it to CommonEditCommand, which takes a Dialogs.IEditableCollection, and asks it HasItems().

@@ -4,9 +4,6 @@
 global using EntityDescriptor = SeriesSource;
 // The calcer of an element set's region list: ElementSetProxy makes it as (its RegionList slot, RegionList, false, itself as
 // the IElementSet), the shape of ElementCollectRule, which collects the bodies of the set's children (nothing else makes one).
-// The inner layout of a PlacementCalcer (its layoutHolder item, base of SeriesPairCalculator): PlacementCalcer calls
-// GetOwner(), ComputeBounds(frame, host), GetDefaultBounds() and atkb() on it, which is ValueCalcer's set.
-// The value of ArgSet.ScaleProperty (declared typeof(OrientationResult)), read by RegionProfile and BlendedSurfaceBuilder.
 // The measure set a sensitivity report holds: FourthRowBinding and ScalarValueReader take it from report.GetRiskFactor(),
 // which returns the MeasureSetBase in its RiskCell.
 // The command's processors (Processors, sorted by dependency) and a level's linked group (BuildingLevel.DynamicOperand):
