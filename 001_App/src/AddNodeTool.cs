@@ -7,7 +7,7 @@ using DaDB.UI.Commands;
 using Dialogs;
 
 internal sealed class AddNodeTool : ToolBase {
-private List<IPropertyItem> lastDUPIs;
+private List<IPropertyItem> lastPropertyItems;
 internal RestraintSettings Settings;
 private Physic[] selectdLines;
 private DoubleValueItem X = new DoubleValueItem(0d, AnnotationToolCommand.Length);
@@ -25,7 +25,7 @@ internal override void ResetState()
 {
 string tag=string.Empty;
 selectdLines=null;
-lastDUPIs=null;
+lastPropertyItems=null;
 SavedSelection=null;
 X.ValueDouble=0.0d;
 Y.ValueDouble=0.0d;
@@ -44,22 +44,22 @@ internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() => ne
 
 internal override IEnumerable<IPropertyItem> GetItems() {
 // The panel items are built once and cached until ResetState or a placed point clears them.
-if (lastDUPIs==null) {
-lastDUPIs=new List<IPropertyItem>();
-lastDUPIs.Add(new PropertyItem2(DrawMode.Draw));
-lastDUPIs.Add(new KeyedPropertyItem(StringDecoder.GetString(994776841), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994766036)), StringDecoder.GetString(994776841), StringDecoder.GetString(994776841), StringDecoder.GetString(994776841), default(ValueTuple<bool, byte, byte, byte, byte>?)), Settings, StringDecoder.GetString(994776841), typeof(DynamicResult11), false, true, (GetLayout() as StopLayout).GetDrawing().GetRestraintChoices(), false, StringDecoder.GetString(994812518), false));
+if (lastPropertyItems==null) {
+lastPropertyItems=new List<IPropertyItem>();
+lastPropertyItems.Add(new PropertyItem2(DrawMode.Draw));
+lastPropertyItems.Add(new KeyedPropertyItem(StringDecoder.GetString(994776841), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994766036)), StringDecoder.GetString(994776841), StringDecoder.GetString(994776841), StringDecoder.GetString(994776841), default(ValueTuple<bool, byte, byte, byte, byte>?)), Settings, StringDecoder.GetString(994776841), typeof(DynamicResult11), false, true, (GetLayout() as StopLayout).GetDrawing().GetRestraintChoices(), false, StringDecoder.GetString(994812518), false));
 // With selected members, the panel offers the storey option instead of the X/Y offsets.
 if (selectdLines!=null) {
-lastDUPIs.Add(new PropertyItem(StringDecoder.GetString(994765961), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994765976)), StringDecoder.GetString(994765961), StringDecoder.GetString(994765961), StringDecoder.GetString(994765961), default(ValueTuple<bool, byte, byte, byte, byte>?)), Settings, StringDecoder.GetString(994776953), typeof(bool), false, true));
+lastPropertyItems.Add(new PropertyItem(StringDecoder.GetString(994765961), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994765976)), StringDecoder.GetString(994765961), StringDecoder.GetString(994765961), StringDecoder.GetString(994765961), default(ValueTuple<bool, byte, byte, byte, byte>?)), Settings, StringDecoder.GetString(994776953), typeof(bool), false, true));
 }
 if (selectdLines==null) {
-lastDUPIs.Add(new PropertyItem(StringDecoder.GetString(994762801), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994762952)), StringDecoder.GetString(994762801), StringDecoder.GetString(994762801), StringDecoder.GetString(994802098), default(ValueTuple<bool, byte, byte, byte, byte>?)), X, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
-lastDUPIs.Add(new PropertyItem(StringDecoder.GetString(994763005), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994762996)), StringDecoder.GetString(994763005), StringDecoder.GetString(994763005), StringDecoder.GetString(994802098), default(ValueTuple<bool, byte, byte, byte, byte>?)), Y, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
+lastPropertyItems.Add(new PropertyItem(StringDecoder.GetString(994762801), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994762952)), StringDecoder.GetString(994762801), StringDecoder.GetString(994762801), StringDecoder.GetString(994802098), default(ValueTuple<bool, byte, byte, byte, byte>?)), X, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
+lastPropertyItems.Add(new PropertyItem(StringDecoder.GetString(994763005), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994762996)), StringDecoder.GetString(994763005), StringDecoder.GetString(994763005), StringDecoder.GetString(994802098), default(ValueTuple<bool, byte, byte, byte, byte>?)), Y, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
 }
-lastDUPIs.Add(new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977), default(ValueTuple<bool, byte, byte, byte, byte>?)), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, StringDecoder.GetString(994777250)));
-lastDUPIs.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977), default(ValueTuple<bool, byte, byte, byte, byte>?)), false, CommonCommandsDa.Cancel, null, ButtonStyle.Standard, StringDecoder.GetString(994777867)));
+lastPropertyItems.Add(new ActionItem2(StringDecoder.GetString(994777250), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994777269)), StringDecoder.GetString(994777250), StringDecoder.GetString(994777966), StringDecoder.GetString(994777977), default(ValueTuple<bool, byte, byte, byte, byte>?)), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, StringDecoder.GetString(994777250)));
+lastPropertyItems.Add(new ActionItem2(StringDecoder.GetString(994777867), new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994777886)), StringDecoder.GetString(994777867), StringDecoder.GetString(994777907), StringDecoder.GetString(994777977), default(ValueTuple<bool, byte, byte, byte, byte>?)), false, CommonCommandsDa.Cancel, null, ButtonStyle.Standard, StringDecoder.GetString(994777867)));
 }
-return lastDUPIs;
+return lastPropertyItems;
 }
 
 internal override bool CanExecuteCommand(CommandState b) {
@@ -146,7 +146,7 @@ yy.GetFirstKind().GetOwnerNode().AddNode(yy.GetFirstKind().GetOwnerNode(), yy.Ge
 }
 b.SetEnabled(true);
 // Clearing the cache makes the next GetProperties call rebuild the panel.
-lastDUPIs=null;
+lastPropertyItems=null;
 return CommandResult.Success;
 }
 }

@@ -202,7 +202,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
     /// Cached item list. It is set to null whenever the picked points change, so that GetItems
     /// rebuilds it with the current point list.
     /// </summary>
-    private List<IPropertyItem> exportDUPIs = null;
+    private List<IPropertyItem> exportPropertyItems = null;
     internal SoilWallSelection PlacementContext;
 
     internal SoilWallCommandHandler(ToolContext viewmodel) : base(viewmodel, viewmodel.GetContext())
@@ -214,7 +214,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
 
     internal override void ResetCore()
     {
-        this.exportDUPIs = null;
+        this.exportPropertyItems = null;
         pickedPoints = new List<ProfileSpec>();
         // Prefers the sheet with the default name and falls back to the first sheet, which is null
         // if there are no sheets.
@@ -231,21 +231,21 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
 
     internal override IEnumerable<IPropertyItem> GetItems()
     {
-        if (exportDUPIs == null)
+        if (exportPropertyItems == null)
         {
-            exportDUPIs = new List<IPropertyItem>();
-            exportDUPIs.Add(new PropertyItem2(DrawMode.Draw));
-            exportDUPIs.Add(new KeyedPropertyItem("Import Image", new CalcerDescriptor(new ResourceKey(1, "Export image from file."), "Import Image", "Import Image", "Import Image as floors in ETABS Model", null), PlacementContext, "Import Image 1", typeof(NamedItem3), false, true, (GetHost() as StopLayout).GetDrawing().DesignSheets.OrderBy(x => x.GetName()), false, "Export", false));
-            exportDUPIs.Add(new KeyedPropertyItem("Import Image 2", new CalcerDescriptor(new ResourceKey(1, "Export image from file."), "Import Image 2", "Import Image 2", "Import Image as floors in ETABS Model", null), PlacementContext, "Import Image 2", typeof(BuildingLevel), false, true, (GetHost() as StopLayout).GetDrawing().DeflectionRules, false, "Export", false));
-            exportDUPIs.Add(new ActionItem2("Button001", new CalcerDescriptor(new ResourceKey(1, "Button001"), "Button001", "Button001", "Button001", null), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, "Button001"));
-            exportDUPIs.Add(new ActionItem2("Button002", new CalcerDescriptor(new ResourceKey(1, "Button002"), "Button002", "Button002", "Button001", null), false, CommonCommandsDa.Cancel, null, ButtonStyle.Standard, "Button002"));
+            exportPropertyItems = new List<IPropertyItem>();
+            exportPropertyItems.Add(new PropertyItem2(DrawMode.Draw));
+            exportPropertyItems.Add(new KeyedPropertyItem("Import Image", new CalcerDescriptor(new ResourceKey(1, "Export image from file."), "Import Image", "Import Image", "Import Image as floors in ETABS Model", null), PlacementContext, "Import Image 1", typeof(NamedItem3), false, true, (GetHost() as StopLayout).GetDrawing().DesignSheets.OrderBy(x => x.GetName()), false, "Export", false));
+            exportPropertyItems.Add(new KeyedPropertyItem("Import Image 2", new CalcerDescriptor(new ResourceKey(1, "Export image from file."), "Import Image 2", "Import Image 2", "Import Image as floors in ETABS Model", null), PlacementContext, "Import Image 2", typeof(BuildingLevel), false, true, (GetHost() as StopLayout).GetDrawing().DeflectionRules, false, "Export", false));
+            exportPropertyItems.Add(new ActionItem2("Button001", new CalcerDescriptor(new ResourceKey(1, "Button001"), "Button001", "Button001", "Button001", null), false, CommonCommandsDa.Ok, null, ButtonStyle.Standard, "Button001"));
+            exportPropertyItems.Add(new ActionItem2("Button002", new CalcerDescriptor(new ResourceKey(1, "Button002"), "Button002", "Button002", "Button001", null), false, CommonCommandsDa.Cancel, null, ButtonStyle.Standard, "Button002"));
             // The point list entry only appears once at least one point has been picked.
             if (pickedPoints.Count > 0)
             {
-                exportDUPIs.Add(new CommandItem("List001", new CalcerDescriptor(new ResourceKey(1, "List001"), "List001", "List001", "List001", null), true, false, pickedPoints.ToArray(), false));
+                exportPropertyItems.Add(new CommandItem("List001", new CalcerDescriptor(new ResourceKey(1, "List001"), "List001", "List001", "List001", null), true, false, pickedPoints.ToArray(), false));
             }
         }
-        return exportDUPIs;
+        return exportPropertyItems;
     }
 
     internal override IEnumerable<ICommand> GetCommands()
@@ -318,7 +318,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
                         pickedPoints.Add(point);
                     }
                     callData.SetEnabled(true);
-                    exportDUPIs = null;
+                    exportPropertyItems = null;
                     return CommandResult.KeepCommandExecuting;
                 }
             }
@@ -364,7 +364,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
                         pickedPoints.Add(new ProfileSpec(point.GetWidth(), point.GetHeight(), anchor, point.GetSecondKind(), count, point.GetItems()));
                     }
                     callData.SetEnabled(true);
-                    exportDUPIs = null;
+                    exportPropertyItems = null;
                     return CommandResult.KeepCommandExecuting;
                 }
             }
@@ -399,7 +399,7 @@ internal sealed class SoilWallCommandHandler : ScenarioCommandBase
                         // The state after placement becomes the new rollback point, and the picks
                         // and the cached item list are cleared.
                         RedoSnapshot = GetContext().TakeSnapshot();
-                        exportDUPIs = null;
+                        exportPropertyItems = null;
                         pickedPoints = new List<ProfileSpec>();
                     }
                     catch

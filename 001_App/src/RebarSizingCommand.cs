@@ -10,7 +10,7 @@ using DaDB.UI.Commands;
 internal sealed class RebarSizingCommand : ToolBase
 {
     private FramePlanItem[] arrAlls;
-    private List<Dialogs.IPropertyItem> listDUPIs;
+    private List<Dialogs.IPropertyItem> listPropertyItems;
     private ObservableFlag su_Val = new ObservableFlag(false);
     private DoubleValueItem rot = new DoubleValueItem(100.0, AnnotationToolCommand.agqr);
 
@@ -28,7 +28,7 @@ internal sealed class RebarSizingCommand : ToolBase
     /// <inheritdoc />
     internal override void ResetState()
     {
-        listDUPIs = null;
+        listPropertyItems = null;
         nrp = null;
         nrw();
     }
@@ -43,9 +43,9 @@ internal sealed class RebarSizingCommand : ToolBase
     internal override IEnumerable<Dialogs.IPropertyItem> GetItems()
     {
         // The panel items are built once and then reused until ResetState clears them.
-        if (listDUPIs == null)
+        if (listPropertyItems == null)
         {
-            listDUPIs = new List<Dialogs.IPropertyItem>
+            listPropertyItems = new List<Dialogs.IPropertyItem>
             {
                 new PropertyItem2(DrawMode.Offset)
 
@@ -56,7 +56,7 @@ internal sealed class RebarSizingCommand : ToolBase
             };
         }
 
-        return listDUPIs;
+        return listPropertyItems;
     }
 
     /// <inheritdoc />
