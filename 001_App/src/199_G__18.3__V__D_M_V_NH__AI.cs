@@ -30,11 +30,11 @@ internal sealed class DeckSolidSection : CalcElementBase
         // A null, non-string or empty label adds no label row. Every other row is always added.
         if (label is string text && text != string.Empty)
         {
-            AddCalcer(__n8de34750f79f951bf404276e());
+            AddCalcer(CommentRow());
         }
 
         AddCalcer(CreateView());
-        AddCalcer(__n4e5751d054e65b50b2e6f2b0());
+        AddCalcer(CaptionRow());
         AddCalcer(BuildSourceItems());
         AddCalcer(CreateSummaryCalcer());
         AddCalcer(CreateWindowSeries());

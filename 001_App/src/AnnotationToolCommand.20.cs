@@ -102,7 +102,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             if ((bool)!element.atkl(CalcerBase.aqov) && scoreBoard.References(element))
             {
-                report.GetWarnings().Add(StringDecoder.GetString(994723975) + element.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994723984));
+                report.GetWarnings().Add(StringDecoder.GetString(994723975) + element.ReadName() + StringDecoder.GetString(994723984));
 
                 report.SetHasWarnings(true);
             }
@@ -187,7 +187,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             // Names are lowered before comparison, so "Beam" and "beam" count as duplicates and
             // the message shows the lowered text.
-            string TextValidity = item.__n8cdb06f69e5e6d68c21a84f8().ToLower();
+            string TextValidity = item.ReadName().ToLower();
 
             if (rejectBlank && TextValidity == string.Empty)
             {

@@ -75,12 +75,12 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                             {
                                 name = StringDecoder.GetString(994825198);
                             }
-                            NamedItem3 namedItem = Enumerable.FirstOrDefault<NamedItem3>(Enumerable.Where<NamedItem3>(enumerable, (NamedItem3 sec) => sec.__n8cdb06f69e5e6d68c21a84f8() == name));
+                            NamedItem3 namedItem = Enumerable.FirstOrDefault<NamedItem3>(Enumerable.Where<NamedItem3>(enumerable, (NamedItem3 sec) => sec.ReadName() == name));
                             NamedItem3 namedItem2 = frame.Item3.atkl(NodeMerger.SourceProperty);
                             // The section is written only when replacement is enabled, both
                             // sections exist, and their names differ. An unknown imported name
                             // leaves the frame unchanged.
-                            if (i && namedItem != null && namedItem2 != null && namedItem.__n8cdb06f69e5e6d68c21a84f8() != namedItem2.__n8cdb06f69e5e6d68c21a84f8())
+                            if (i && namedItem != null && namedItem2 != null && namedItem.ReadName() != namedItem2.ReadName())
                             {
                                 frame.Item3.SetCalcerLiteral(NodeMerger.SourceProperty, false, namedItem);
                             }

@@ -45,7 +45,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 			// Only this side is lowercased. The right side is compared as it comes, so a match
 			// needs Target's member to return lowercase text already. ToLower uses the current
 			// culture.
-			string arg3 = b.__n8cdb06f69e5e6d68c21a84f8().ToLower();
+			string arg3 = b.ReadName().ToLower();
 			if (CallSiteCache2.Unwrap == null)
 			{
 				CallSiteCache2.Unwrap = CallSite<Func<CallSite, object, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.None, StringDecoder.GetString(994758543), null, typeof(ArgumentPairReader), new CSharpArgumentInfo[]
@@ -145,7 +145,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesNameValue(Assignment b)
 		{
-			return b.__n8cdb06f69e5e6d68c21a84f8() == this.NameValue.Item1;
+			return b.ReadName() == this.NameValue.Item1;
 		}
 
 		/// <summary>
@@ -168,7 +168,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		internal bool MatchesName(ColumnDrawingBase b)
 		{
 			// Exact, case-sensitive equality. Two null names count as equal.
-			return b.__n8cdb06f69e5e6d68c21a84f8() == this.Name;
+			return b.ReadName() == this.Name;
 		}
 	}
 
@@ -277,7 +277,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesItemType(Annotation2 b)
 		{
-			return b.__n8cdb06f69e5e6d68c21a84f8().ToLower() == this.ItemTuple.Item1.ToLower();
+			return b.ReadName().ToLower() == this.ItemTuple.Item1.ToLower();
 		}
 
 		/// <summary>
@@ -285,7 +285,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesItemName(Annotation2 b)
 		{
-			return b.__n8cdb06f69e5e6d68c21a84f8().ToLower() == this.ItemTuple.Item1.ToLower();
+			return b.ReadName().ToLower() == this.ItemTuple.Item1.ToLower();
 		}
 
 		internal bool MatchesItemIndex(DynamicResult32 b)
@@ -411,7 +411,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		/// </summary>
 		internal bool MatchesTaggedName(IPathSegment b)
 		{
-			return b.__n8cdb06f69e5e6d68c21a84f8().ToLower() == this.TupleValue.Item5.ToLower();
+			return b.ReadName().ToLower() == this.TupleValue.Item5.ToLower();
 		}
 	}
 

@@ -171,7 +171,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         internal bool MatchesNameItem(IPathSegment b) {
             // A function of the same name, matched as the combination rows find their function
             // in the same list (MatchesTaggedName: case-insensitive).
-            return b.__n8cdb06f69e5e6d68c21a84f8().ToLower() == NameTuple.Item1.ToLower();
+            return b.ReadName().ToLower() == NameTuple.Item1.ToLower();
         }
     }
 

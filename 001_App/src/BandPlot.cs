@@ -30,7 +30,7 @@ internal sealed partial class BandPlot : CalcerBase {
 	protected override void AddRowItems(Dictionary<object, RowInfo> b) {
 		base.AddRowItems(b);
 		AddRow(CreateGroupLabel());
-		AddRow(__n4e5751d054e65b50b2e6f2b0());
+		AddRow(CaptionRow());
 		// Modeling is added before Behavior, matching the order used by GetItems and WriteData.
 		AddRow(StartSide.CreateTagColumn());
 		AddRow(EndSide.CreateTagColumn());

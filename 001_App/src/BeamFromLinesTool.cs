@@ -39,11 +39,11 @@ internal sealed class BeamFromLinesTool : ToolBase {
       dragStart = null;
       // The default section is the one whose name matches afzd. If none matches, the first entry
       // of ConnectionRules is used, and First throws when that list is empty.
-      NamedItem3 section = ((StopLayout)nry()).GetDrawing().ResultColumnsByCode().Where((NamedItem3 aez) => aez.__n8cdb06f69e5e6d68c21a84f8() == ComEleBeam.BeamNameText).FirstOrDefault();
+      NamedItem3 section = ((StopLayout)nry()).GetDrawing().ResultColumnsByCode().Where((NamedItem3 aez) => aez.ReadName() == ComEleBeam.BeamNameText).FirstOrDefault();
       if (section == null) {
         section = ((StopLayout)nry()).GetDrawing().ConnectionRules.First();
       }
-      BuildingLevel beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.Where((BuildingLevel aei) => aei.__n8cdb06f69e5e6d68c21a84f8() == ComEleBeam.BeamBraceNameText).FirstOrDefault();
+      BuildingLevel beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.Where((BuildingLevel aei) => aei.ReadName() == ComEleBeam.BeamBraceNameText).FirstOrDefault();
       if (beamLevel == null) {
         beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.First();
       }
@@ -55,7 +55,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
         propertyItems = new List<IPropertyItem> {
         new PropertyItem2(DrawMode.SelectMagic),
         new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994779006)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994778475)), BeamOptions, StringDecoder.GetString(994795934), typeof(NamedItem3), false, true, from se in ((StopLayout)nry()).GetDrawing().CalcerSource.Concat(((StopLayout)nry()).GetDrawing().ConnectionRules)
-               orderby se.__n8cdb06f69e5e6d68c21a84f8()
+               orderby se.ReadName()
                select se, false, StringDecoder.GetString(994812518)),
         new PropertyItem(StringDecoder.GetString(994778899), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778939)), StringDecoder.GetString(994778899), StringDecoder.GetString(994779116), StringDecoder.GetString(994779017)), useColumns, StringDecoder.GetString(994777145), typeof(bool), false, true),
         new KeyedPropertyItem(StringDecoder.GetString(994778702), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994778718)), StringDecoder.GetString(994778702), StringDecoder.GetString(994778702), StringDecoder.GetString(994778739)), BeamOptions, StringDecoder.GetString(994776193), typeof(string), false, true, layerNames.OrderBy((string str) => str).ToArray(), true, StringDecoder.GetString(994820992)),

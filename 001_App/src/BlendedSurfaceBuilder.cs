@@ -406,7 +406,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 		}
 		if (HatchPattern != null)
 		{
-			text = text + StringDecoder.GetString(995005093) + HatchPattern.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994830606);
+			text = text + StringDecoder.GetString(995005093) + HatchPattern.ReadName() + StringDecoder.GetString(994830606);
 		}
 		if (Pitch > 0.0)
 		{

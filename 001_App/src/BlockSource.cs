@@ -216,7 +216,7 @@ internal sealed class BlockSource : CalcerBase
         atkd(CreateFrameRow());
 
         #region maintain
-        atkd(__n86c0740e53e46fc064f1f3b0());
+        atkd(NameRow());
         #endregion
 
         atkd(CreateScaleEditor());

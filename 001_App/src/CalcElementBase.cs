@@ -95,7 +95,7 @@ class CalcElementBase : RequestHandlerBase
         // Get base list
         List<PropertyBag> items = new(base.GetExtraItems(host));
         // Add this computed value
-        PropertyBag item = new(StringDecoder.GetString(994821724), product, product * factor, new(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new(StringDecoder.GetString(994796004), kind.__n8cdb06f69e5e6d68c21a84f8()));
+        PropertyBag item = new(StringDecoder.GetString(994821724), product, product * factor, new(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new(StringDecoder.GetString(994796004), kind.ReadName()));
 
         // The computed entry always comes after the base entries.
         items.Add(item);

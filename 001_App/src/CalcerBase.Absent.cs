@@ -20,11 +20,11 @@ internal partial class CalcerBase
 
     /// <summary>
     /// The one standard row a simple object shows (GridRow after its own rows): the row a sibling
-    /// with a single standard row adds (BandPlot, NamedItem3: __n4e57...).
+    /// with a single standard row adds (BandPlot, NamedItem3: CaptionRow).
     /// </summary>
     internal AlignmentProperty CreateDefaultItem()
     {
-        return __n4e5751d054e65b50b2e6f2b0();
+        return CaptionRow();
     }
 
     private ResourceKey identityKey;

@@ -132,7 +132,7 @@ internal partial class CalcerBase : CalcerKeys2
         return GetValue(ItemCountKey) as string ?? string.Empty;
     }
 
-    internal string __n8cdb06f69e5e6d68c21a84f8()
+    internal string ReadName()
     {
         return GetName();
     }
@@ -196,19 +196,19 @@ internal partial class CalcerBase : CalcerKeys2
     }
 
     /// <summary>The standard row of the object's name.</summary>
-    internal AlignmentProperty __n86c0740e53e46fc064f1f3b0()
+    internal AlignmentProperty NameRow()
     {
         return StandardRow(ItemCountKey);
     }
 
     /// <summary>The standard row of the object's caption.</summary>
-    internal AlignmentProperty __n4e5751d054e65b50b2e6f2b0()
+    internal AlignmentProperty CaptionRow()
     {
         return StandardRow(Label2);
     }
 
     /// <summary>The standard row of the object's comment.</summary>
-    internal AlignmentProperty __n8de34750f79f951bf404276e()
+    internal AlignmentProperty CommentRow()
     {
         return StandardRow(CommentKey);
     }

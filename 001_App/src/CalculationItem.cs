@@ -17,7 +17,7 @@ internal class CalculationItem : CalcerBase, CalcerContracts.D.B.DB.Indicator
 
     /// <summary>
     /// The name key: the scenario window numbers an item by setting its name under this key and
-    /// reads the name back (__n1ff...), as GetName reads ItemCountKey.
+    /// reads the name back (ReadName), as GetName reads ItemCountKey.
     /// </summary>
     internal static CalcerKey aqra => ItemCountKey;
 

@@ -410,7 +410,7 @@ internal sealed class SolidZoneCommand : ToolBase
         items = null;
         points = [];
 
-        if (((StopLayout)nry()).GetDrawing().DeflectionRules.Where(level => level.__n8cdb06f69e5e6d68c21a84f8() == ComEleSolidZone.SolidZoneNameText).FirstOrDefault() == null)
+        if (((StopLayout)nry()).GetDrawing().DeflectionRules.Where(level => level.ReadName() == ComEleSolidZone.SolidZoneNameText).FirstOrDefault() == null)
         { ((StopLayout)nry()).GetDrawing().DeflectionRules.First(); }
         nrw();
     }

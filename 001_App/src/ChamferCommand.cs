@@ -221,7 +221,7 @@ internal sealed class ChamferCommand : ToolBase
                     // vertex's value for the fourth argument.
                     var s = r.GetPointsForBb().Select(p => new WeightedEntry(p.X, p.Y, pointIndices[0].ajct(), 0)).Take(four.Count - 1);
 
-                    var res = InvokeByName(cur.awoc(), StringDecoder.GetString(994755068), cur.__n7034638be5daa6096a68d1c7().Value, 0, default(ArgKind), s.ToArray());
+                    var res = InvokeByName(cur.awoc(), StringDecoder.GetString(994755068), cur.SectionPropertyRow().Value, 0, default(ArgKind), s.ToArray());
 
                     // A null result leaves the shape unchanged, so a failed rebuild is skipped
                     // without touching that shape.

@@ -68,14 +68,14 @@ internal sealed partial class CurvedEntity : CalcElementBase
     /// </summary>
     protected override void ApplyValues(Dictionary<object, Dialogs.IPropertyItem> b)
     {
-        Add(__n86c0740e53e46fc064f1f3b0());
+        Add(NameRow());
         if (GetLiteral(CalcerKeys2.Label2) is string atje && atje != string.Empty)
         {
-            Add(__n8de34750f79f951bf404276e());
+            Add(CommentRow());
         }
         Add(CreateView());
 
-        Add(__n4e5751d054e65b50b2e6f2b0());
+        Add(CaptionRow());
         Add(BuildLinkedItems());
         Add(BuildSourceItems());
         Add(CreateSummaryCalcer());

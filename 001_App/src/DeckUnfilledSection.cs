@@ -72,15 +72,15 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     protected override void ApplyValues(
         Dictionary<object, Dialogs.IPropertyItem> values)
     {
-        this.atkd(base.__n86c0740e53e46fc064f1f3b0());
+        this.atkd(base.NameRow());
         string label = base.atkl(CalcerKeys2.Label2) as string;
         // A null label and an empty label are treated alike, and either one skips the label row.
         if (label != null && label != string.Empty)
         {
-            this.atkd(base.__n8de34750f79f951bf404276e());
+            this.atkd(base.CommentRow());
         }
         this.atkd(this.CreateView());
-        this.atkd(base.__n4e5751d054e65b50b2e6f2b0());
+        this.atkd(base.CaptionRow());
         this.atkd(this.BuildSourceItems());
         this.atkd(this.CreateSecondKindList());
         this.atkd(this.BuildEnabledItem());
@@ -439,7 +439,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         var astList = new List<PropertyBag>(base.GetExtraItems(host));
         // The node carries the effective thickness and its scaled check value, plus two labelled
         // text pairs. The second pair takes its text from the linked shape.
-        var tReq = new PropertyBag(StringDecoder.GetString(994821724), cen_thick, cen_thick * exCheck, new ValueTuple<string, string>[] { (StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), (StringDecoder.GetString(994796004), tce.__n8cdb06f69e5e6d68c21a84f8()) });
+        var tReq = new PropertyBag(StringDecoder.GetString(994821724), cen_thick, cen_thick * exCheck, new ValueTuple<string, string>[] { (StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), (StringDecoder.GetString(994796004), tce.ReadName()) });
         astList.Add(tReq);
         return astList.ToArray();
     }

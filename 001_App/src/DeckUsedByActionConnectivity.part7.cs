@@ -61,11 +61,11 @@ internal sealed class SizeCatalog
 		// With no table or an empty one, the kind's own name is returned unchanged.
 		if (sectionSizeTable == null || !CollectionHelpers.dnc<ValueTuple<double, string>>(sectionSizeTable))
 		{
-			return kind.__n8cdb06f69e5e6d68c21a84f8();
+			return kind.ReadName();
 		}
-		if (sectionSizeTable.Where((ValueTuple<double, string> x) => x.Item2 == kind.__n8cdb06f69e5e6d68c21a84f8()).Any())
+		if (sectionSizeTable.Where((ValueTuple<double, string> x) => x.Item2 == kind.ReadName()).Any())
 		{
-			return kind.__n8cdb06f69e5e6d68c21a84f8();
+			return kind.ReadName();
 		}
 		// If atkl throws, the difference base stays 0, so the smallest tabled size is chosen.
 		double itemDiff = 0.0;
@@ -110,8 +110,8 @@ internal sealed class SizeCatalog
 				.Item2;
 		}
 		// Caching the dimension makes later calls with the same size reuse this prefixed name.
-		CustomSections.Add(new ValueTuple<double, string, Dimension>(num, WithPrefix(dimension.__n8cdb06f69e5e6d68c21a84f8()), dimension));
-		return WithPrefix(dimension.__n8cdb06f69e5e6d68c21a84f8());
+		CustomSections.Add(new ValueTuple<double, string, Dimension>(num, WithPrefix(dimension.ReadName()), dimension));
+		return WithPrefix(dimension.ReadName());
 	}
 
 	internal ValueTuple<string, double, double> FindNearestStandard(string name, double diameter, double area)

@@ -175,7 +175,7 @@ double y2 = pickedProfiles[1].GetHeight();
 BuildingLevel level2 = pickedProfiles[1].GetSecondKind();
 int count2 = pickedProfiles[1].GetCount();
 ISectionFrame frame = new ISectionFrame(fob().Processors, fob(), AnnotationToolCommand.GetUniqueName(fob().Processors, StringDecoder.GetString(994766310), 1, false, true, string.Empty), x1, y1, level1, count1, x2, y2, level2, count2, Array.Empty<ICalcerHost>());
-_ = new BuildingLevel(fob().Levels, fob(), AnnotationToolCommand.GetUniqueName(fob().Levels, StringDecoder.GetString(994780025) + frame.__n8cdb06f69e5e6d68c21a84f8(), 1, false, true, string.Empty), CalcCellKind.Default, 0.0, -0.5, null, frame);
+_ = new BuildingLevel(fob().Levels, fob(), AnnotationToolCommand.GetUniqueName(fob().Levels, StringDecoder.GetString(994780025) + frame.ReadName(), 1, false, true, string.Empty), CalcCellKind.Default, 0.0, -0.5, null, frame);
 // Advancing nrq means a later failure rolls back only to just after this element.
 nrq = nrt().aubr();
 uiItems = null;

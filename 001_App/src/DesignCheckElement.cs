@@ -41,16 +41,16 @@ internal sealed class DesignCheckElement : CalcElementBase
 
 	protected override void BuildOutputs(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
-		atkd(__n86c0740e53e46fc064f1f3b0());
+		atkd(NameRow());
 		string e = atkl(CalcerKeys2.Label2) as string;
 		// The extra item is added only when the label holds text, so null and empty both leave it
 		// out.
 		if (e != null && e != string.Empty) {
-			atkd(__n8de34750f79f951bf404276e());
+			atkd(CommentRow());
 		}
 
 		atkd(CreateView());
-		atkd(__n4e5751d054e65b50b2e6f2b0());
+		atkd(CaptionRow());
 		atkd(BuildLinkedItems());
 		// The order of these calls sets the order in which the items appear in the output.
 		atkd(BuildSourceItems());
@@ -136,7 +136,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		var ab = new List<PropertyBag>(base.GetExtraItems(b));
 		// The bag carries that quantity and its product with the shape's height: 0.06 with height
 		// 4 gives 0.24.
-		var ac = new PropertyBag(StringDecoder.GetString(994821724), s, s * aa, new ValueTuple<string, string>[] { new ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new ValueTuple<string, string>(StringDecoder.GetString(994796004), i.__n8cdb06f69e5e6d68c21a84f8()) });
+		var ac = new PropertyBag(StringDecoder.GetString(994821724), s, s * aa, new ValueTuple<string, string>[] { new ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795787)), new ValueTuple<string, string>(StringDecoder.GetString(994796004), i.ReadName()) });
 		ab.Add(ac);
 		return ab.ToArray();
 	}

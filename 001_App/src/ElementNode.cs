@@ -13,7 +13,7 @@ internal sealed class ElementNode : NodeBase
     }
     internal override object FindValue(string name, RegionBuilder2 builder)
     {
-        var match = Enumerable.FirstOrDefault(Enumerable.Where<NamedItem4>(builder.GetSource().SeismicRules, u => u.__n8cdb06f69e5e6d68c21a84f8() == name));
+        var match = Enumerable.FirstOrDefault(Enumerable.Where<NamedItem4>(builder.GetSource().SeismicRules, u => u.ReadName() == name));
         if (match != null)
         {
             return match;

@@ -36,7 +36,7 @@ internal sealed class Exposure : Anchor, IEquatable<Exposure>
         {
             // Sorting the children gives the same order no matter how they were passed, so Equals
             // and GetHashCode see two equal sets of parts alike.
-            parts = children.OrderBy(child => child.GetUnit().__n8cdb06f69e5e6d68c21a84f8()).ToArray();
+            parts = children.OrderBy(child => child.GetUnit().ReadName()).ToArray();
         }
 
         if (CollectionHelpers.dnc<Exposure>(parts))
@@ -137,7 +137,7 @@ internal sealed class Exposure : Anchor, IEquatable<Exposure>
                         new TextLabel(StringDecoder.GetString(994832658)),
                         new CompositeFormula(StringDecoder.GetString(994832168), string.Empty, StringDecoder.GetString(994832160)),
                         new TextLabel(StringDecoder.GetString(994832679)),
-                        new TextLabel(part.loadCase.__n8cdb06f69e5e6d68c21a84f8()),
+                        new TextLabel(part.loadCase.ReadName()),
                         new TextLabel(StringDecoder.GetString(994832696))
                     }), formula, false, false)
                 }));

@@ -67,7 +67,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                                 sign = -1;
                             // Stored values are scaled by 100 for display, so 0.25 shows as 25, or
                             // -25 under the flipped code.
-                            text += marker.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826388) + (sign * marker.Item6 * 100).ToString() + (b.GetIsDefaultEnabled(
+                            text += marker.Item2.ReadName() + StringDecoder.GetString(994826388) + (sign * marker.Item6 * 100).ToString() + (b.GetIsDefaultEnabled(
          ) ? StringDecoder.GetString(994827165)
    : StringDecoder.GetString(994830606));
                         }
@@ -87,7 +87,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                         {
                             if (entry.Item4 == StringDecoder.GetString(994821719))
                                 sign = -1;
-                            text += entry.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994827155) + entry.Rest.Item2.ToString(
+                            text += entry.Item2.ReadName() + StringDecoder.GetString(994827155) + entry.Rest.Item2.ToString(
                  ) + StringDecoder.GetString(994827170) + entry.Item5 + StringDecoder.GetString(994829768) + (sign * entry.Item6 * 100).ToString(
                ) + StringDecoder.GetString(994827187) + entry.Rest.Item3.ToString(
                 ) + StringDecoder.GetString(994826847) + entry.Item7 + StringDecoder.GetString(994829768) + (sign * entry.Rest.Item1 * 100).ToString(
@@ -109,7 +109,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                         {
                             if (label.Item4 == StringDecoder.GetString(994821719))
                                 sign = -1;
-                            text += label.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826879) + label.Item3 + StringDecoder.GetString(994829768) + label.Item5 + StringDecoder.GetString(994826757) + label.Item7.ToString(
+                            text += label.Item2.ReadName() + StringDecoder.GetString(994826879) + label.Item3 + StringDecoder.GetString(994829768) + label.Item5 + StringDecoder.GetString(994826757) + label.Item7.ToString(
                    ) + StringDecoder.GetString(994826779) + (sign * label.Item6 * 100).ToString(
          ) + (b.GetIsDefaultEnabled(
          ) ? StringDecoder.GetString(994826792)
@@ -127,7 +127,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                 {
 
                     foreach ((FramePlanItem, LoadCaseElement, string, string, string, double, NamedItem) marker in i.Markers.Where(candidate => candidate.Item1 == item))
-                        text += marker.Item2.__n8cdb06f69e5e6d68c21a84f8(
+                        text += marker.Item2.ReadName(
               ) + StringDecoder.GetString(994826809) + marker.Item4 + StringDecoder.GetString(994826954) + (marker.Item6 * 100).ToString(
              ) + (b.GetIsDefaultEnabled(
              ) ? StringDecoder.GetString(994826792)
@@ -139,7 +139,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                 {
 
                     foreach ((FramePlanItem, LoadCaseElement, string, string, string, double, string, double, double, double, NamedItem) entry in i.GetEntries(item))
-                        text += entry.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826973) + entry.Item4 + StringDecoder.GetString(994826984) + entry.Rest.Item2.ToString(
+                        text += entry.Item2.ReadName() + StringDecoder.GetString(994826973) + entry.Item4 + StringDecoder.GetString(994826984) + entry.Rest.Item2.ToString(
              ) + StringDecoder.GetString(994827170) + entry.Item5 + StringDecoder.GetString(994829768) + (entry.Item6 * 100).ToString(
            ) + StringDecoder.GetString(994827187) + entry.Rest.Item3.ToString(
             ) + StringDecoder.GetString(994826847) + entry.Item7 + StringDecoder.GetString(994829768) + (entry.Rest.Item1 * 100).ToString(
@@ -153,7 +153,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                 {
 
                     foreach ((FramePlanItem, LoadCaseElement, string, string, string, double, double, NamedItem) label in i.styledLabels.Where(candidate => candidate.Item1 == item))
-                        text += label.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826879) + label.Item4 + StringDecoder.GetString(994826954) + label.Item3 + StringDecoder.GetString(994829768) + label.Item5 + StringDecoder.GetString(994827003) + label.Item7.ToString(
+                        text += label.Item2.ReadName() + StringDecoder.GetString(994826879) + label.Item4 + StringDecoder.GetString(994826954) + label.Item3 + StringDecoder.GetString(994829768) + label.Item5 + StringDecoder.GetString(994827003) + label.Item7.ToString(
            ) + StringDecoder.GetString(994829768) + (label.Item6 * 100).ToString(
          ) + (b.GetIsDefaultEnabled(
          ) ? StringDecoder.GetString(994826792)
@@ -165,7 +165,7 @@ GetPrimaryKey() == owner).FirstOrDefault();
                 {
 
                     foreach ((FramePlanItem, LoadCaseElement, double, string) weight in i.sheetWeights.Where(candidate => candidate.Item1 == item))
-                        text += weight.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826894) + weight.Item3 + (b.GetIsDefaultEnabled(
+                        text += weight.Item2.ReadName() + StringDecoder.GetString(994826894) + weight.Item3 + (b.GetIsDefaultEnabled(
          ) ? StringDecoder.GetString(994827239)
    : StringDecoder.GetString(994826403));
                 }

@@ -135,7 +135,7 @@ internal sealed class HatchEntity : SceneObject
         string label = GetCalcerLiteral(CalcerKeys2.Label2) as string;
         if (label != null && label != string.Empty)
         {
-            AddItem(__n4e5751d054e65b50b2e6f2b0());
+            AddItem(CaptionRow());
         }
         AddItem(CreateNameParameter());
         AddItem(CreateOffsetParameter());

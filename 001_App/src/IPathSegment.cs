@@ -23,7 +23,7 @@ internal abstract partial class IPathSegment : CalcerBase
 
     internal string GetText() => GetName();
 
-    internal string __n8cdb06f69e5e6d68c21a84f8() => GetName();
+    internal string ReadName() => GetName();
 
     internal virtual void InitializeView(BuildOptions options)
     {

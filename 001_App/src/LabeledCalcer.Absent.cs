@@ -8,14 +8,14 @@ internal abstract partial class LabeledCalcer
     internal static readonly TypedValueNode HeightProperty = CalcerKey.FrameworkValue(typeof(LabeledCalcer), "Height", AnnotationToolCommand.Standard);
 
     // The two standard rows after the name, in the order the siblings list them after the name row
-    // (CurvedEntity, DesignCheckElement: __n8de3..., shown there when the label holds text, then __n4e57...).
+    // (CurvedEntity, DesignCheckElement: CommentRow, shown there when the label holds text, then CaptionRow).
     internal AlignmentProperty KindColumn()
     {
-        return __n8de34750f79f951bf404276e();
+        return CommentRow();
     }
 
     internal AlignmentProperty InfoColumn()
     {
-        return __n4e5751d054e65b50b2e6f2b0();
+        return CaptionRow();
     }
 }

@@ -3,21 +3,21 @@ using System;
 internal sealed partial class LoadCaseElement
 {
     // The three standard rows of the object, first, middle and last, in the order its siblings
-    // list them (CurvedEntity, DeckUnfilledSection, DesignCheckElement: __n86c0..., __n8de3...,
-    // __n4e57...), as this case lists header, description and footer around its own rows.
+    // list them (CurvedEntity, DeckUnfilledSection, DesignCheckElement: NameRow, CommentRow,
+    // CaptionRow), as this case lists header, description and footer around its own rows.
     internal AlignmentProperty CreateHeaderProperty()
     {
-        return __n86c0740e53e46fc064f1f3b0();
+        return NameRow();
     }
 
     internal AlignmentProperty CreateDescriptionProperty()
     {
-        return __n8de34750f79f951bf404276e();
+        return CommentRow();
     }
 
     internal AlignmentProperty CreateFooterProperty()
     {
-        return __n4e5751d054e65b50b2e6f2b0();
+        return CaptionRow();
     }
 
     /// <summary>The title the case's modifier writes its report under: the case's shown name.</summary>

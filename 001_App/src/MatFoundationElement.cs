@@ -51,7 +51,7 @@ internal sealed class MatFoundationElement : FoundMat
 
     /// <summary>The property row of the mat's section (as CalcerBase's name/caption rows); its Value is
     /// the section the merge and chamfer tools hand back to BuildFoundMat.</summary>
-    internal AlignmentProperty __n7034638be5daa6096a68d1c7()
+    internal AlignmentProperty SectionPropertyRow()
     {
         return AlignmentProperty.GetOrCreate(this, SectionKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetContext(), CaseTextSource);
     }

@@ -16,17 +16,17 @@ internal sealed class MemberLookup : NodeBase
     /// </summary>
     internal override object FindValue(string name, RegionBuilder2 region)
     {
-        var a = ItemSource.GetTextRecords(region).Where(item => item.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
+        var a = ItemSource.GetTextRecords(region).Where(item => item.ReadName() == name).FirstOrDefault();
         if (a != null)
         {
             return a;
         }
-        var v = ItemSource.GetDimensionRecords(region).Where(item => item.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
+        var v = ItemSource.GetDimensionRecords(region).Where(item => item.ReadName() == name).FirstOrDefault();
         if (v != null)
         {
             return v;
         }
-        var va = ItemSource.GetSolidRecords(region).Where(item => item.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
+        var va = ItemSource.GetSolidRecords(region).Where(item => item.ReadName() == name).FirstOrDefault();
         if (va != null)
         {
             return va;

@@ -199,9 +199,9 @@ internal abstract partial class NamedItem3 : CalcerBase
     {
         base.CollectOutputItems(b);
         atkd(BuildHeaderRow());
-        atkd(__n4e5751d054e65b50b2e6f2b0());
+        atkd(CaptionRow());
         if (dje_zAJR4CMYNNAM2DF2_ejd != null) { atkd(aqoy()); }
-        atkd(__n86c0740e53e46fc064f1f3b0());
+        atkd(NameRow());
         atkd(BuildReferenceRow());
         atkd(BuildSpanRow());
         if (!(this is ItemKeys) && !(this is SpecialMarker))

@@ -194,7 +194,7 @@ internal sealed class RegionUnionTool : ToolBase
                             // target rather than from the neighbour.
                             IEnumerable<WeightedEntry> enumerable2 = from ly in array[0].GetPointsForBb()
                                                                      select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().ajct(), 0);
-                            object created = DynamicCallSites.invokeTransformSite.Target(DynamicCallSites.invokeTransformSite, targetArea.awoc(), targetArea.__n7034638be5daa6096a68d1c7().Value, 0, 0, enumerable2.ToArray());
+                            object created = DynamicCallSites.invokeTransformSite.Target(DynamicCallSites.invokeTransformSite, targetArea.awoc(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable2.ToArray());
                             if (DynamicCallSites.isTrueSite.Target(DynamicCallSites.isTrueSite, DynamicCallSites.notEqualSite.Target(DynamicCallSites.notEqualSite, created, null)))
                             {
                                 DynamicCallSites.addItemSite.Target(DynamicCallSites.addItemSite, targetArea, created);
@@ -224,7 +224,7 @@ internal sealed class RegionUnionTool : ToolBase
                             {
                                 IEnumerable<WeightedEntry> enumerable3 = from ly in region3.GetPointsForBb()
                                                                          select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().ajct(), 0);
-                                object created2 = DynamicCallSites.invokeTransformSite2.Target(DynamicCallSites.invokeTransformSite2, targetArea.awoc(), targetArea.__n7034638be5daa6096a68d1c7().Value, 0, 0, enumerable3.ToArray());
+                                object created2 = DynamicCallSites.invokeTransformSite2.Target(DynamicCallSites.invokeTransformSite2, targetArea.awoc(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable3.ToArray());
                                 if (DynamicCallSites.isTrueSite2.Target(DynamicCallSites.isTrueSite2, DynamicCallSites.notEqualSite2.Target(DynamicCallSites.notEqualSite2, created2, null)))
                                 {
                                     DynamicCallSites.removeItemSite.Target(DynamicCallSites.removeItemSite, targetArea, created2);

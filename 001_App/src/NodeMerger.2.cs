@@ -47,7 +47,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
     {
         if (this.compactMode == true)
         {
-            return this.__n8cdb06f69e5e6d68c21a84f8();
+            return this.ReadName();
         }
         else
         {

@@ -39,7 +39,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         // The awxb row appears only when the selected source is a NamedItem3 whose name matches
         // one fixed string. Any other type, or null, skips it.
         var source = atkl(SourceProperty) as NamedItem3;
-        if (source != null && source.__n8cdb06f69e5e6d68c21a84f8() == StringDecoder.GetString(994825198))
+        if (source != null && source.ReadName() == StringDecoder.GetString(994825198))
         {
             items.Add(awxb());
         }

@@ -41,10 +41,10 @@ internal sealed class PileCommandHandler : ToolBase
 		propertyItems = null;
 		nrp = null;
 		ModelSheet pileSheet = (from b in (nry() as StopLayout).GetDrawing().StrutRules
-			where b.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComElePile.PileNameText
+			where b.ReadName() == BuildingDB.Commands.Scenarios.ComElePile.PileNameText
 			select b).FirstOrDefault() ?? (nry() as StopLayout).GetDrawing().StrutRules.FirstOrDefault();
 		BuildingLevel level = (from b in (nry() as StopLayout).GetDrawing().DeflectionRules
-			where b.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComElePile.PileTitleText
+			where b.ReadName() == BuildingDB.Commands.Scenarios.ComElePile.PileTitleText
 			select b).FirstOrDefault() ?? (nry() as StopLayout).GetDrawing().DeflectionRules.First();
 		PileTarget = new SectionCommand(pileSheet, level);
 		nrw();
@@ -75,7 +75,7 @@ internal sealed class PileCommandHandler : ToolBase
 			propertyItems = new List<Dialogs.IPropertyItem>();
 			propertyItems.Add(new PropertyItem2(DrawMode.Draw));
 			propertyItems.Add(new KeyedPropertyItem(StringDecoder.GetString(994795934), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766685)), StringDecoder.GetString(994795934), StringDecoder.GetString(994795934), StringDecoder.GetString(994766710)), PileTarget, StringDecoder.GetString(994795934), typeof(ModelSheet), false, true, from b in (nry() as StopLayout).GetDrawing().StrutRules
-				orderby b.__n8cdb06f69e5e6d68c21a84f8()
+				orderby b.ReadName()
 				select b, false, StringDecoder.GetString(994812518), false));
 			propertyItems.Add(new PropertyItem(StringDecoder.GetString(994762801), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766595)), StringDecoder.GetString(994762801), StringDecoder.GetString(994762801), StringDecoder.GetString(994802098)), offsetX, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));
 			propertyItems.Add(new PropertyItem(StringDecoder.GetString(994763005), new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766644)), StringDecoder.GetString(994763005), StringDecoder.GetString(994763005), StringDecoder.GetString(994802098)), offsetY, string.Empty, typeof(DaDB.UI.PropertyItemValue.IDoubleForUI), false, true));

@@ -50,7 +50,7 @@ internal sealed class PlacementTool : ToolBase
         var scenario = GetHost() as StopLayout;
         // Prefers the rule tagged as a base plate and falls back to the first rule when none is
         // tagged.
-        var drawinghWall = scenario.GetDrawing().DeflectionRules.FirstOrDefault(x => x.__n8cdb06f69e5e6d68c21a84f8() == ComEleBasePlate.BasePlateNameText);
+        var drawinghWall = scenario.GetDrawing().DeflectionRules.FirstOrDefault(x => x.ReadName() == ComEleBasePlate.BasePlateNameText);
 
         if (drawinghWall == null)
         {

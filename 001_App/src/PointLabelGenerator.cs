@@ -172,7 +172,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                                  where Math.Abs(j.Item6) > 0.0
                                                                                                                                  select j)
                     {
-                        text = text + load.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826388) + load.Item6.ToString()
+                        text = text + load.Item3.ReadName() + StringDecoder.GetString(994826388) + load.Item6.ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826415) : StringDecoder.GetString(994830606));
                     }
                 }
@@ -185,7 +185,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                         // Reset for each load record, so the two-value limit applies per record,
                         // not per node.
                         int shown = 0;
-                        text = text + load.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826297);
+                        text = text + load.Item3.ReadName() + StringDecoder.GetString(994826297);
                         if (Math.Abs(load.Item4) > 0.0)
                         {
                             // shown is tested before it is incremented, so the first two non-zero
@@ -211,7 +211,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                                  select j)
                     {
                         int shown = 0;
-                        text = text + load.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826297);
+                        text = text + load.Item3.ReadName() + StringDecoder.GetString(994826297);
                         if (Math.Abs(load.Item4) > 0.0)
                         {
                             // This list's components are divided by 100 before display, unlike the
@@ -236,7 +236,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                                  select j)
                     {
                         int shown = 0;
-                        text = text + load.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826297);
+                        text = text + load.Item3.ReadName() + StringDecoder.GetString(994826297);
                         if (Math.Abs(load.Item4) > 0.0)
                         {
                             text += shown++ <= 1 ? StringDecoder.GetString(994827128) + load.Item4.ToString() : StringDecoder.GetString(994831036);
@@ -259,7 +259,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                                  select j)
                     {
                         int shown = 0;
-                        text = text + load.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826297);
+                        text = text + load.Item3.ReadName() + StringDecoder.GetString(994826297);
                         if (Math.Abs(load.Item4) > 0.0)
                         {
                             text += shown++ <= 1 ? StringDecoder.GetString(994827054) + load.Item4.ToString() : StringDecoder.GetString(994831036);
@@ -281,7 +281,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                    where ReferenceEquals(j.Item1, analysis) && j.Item2 == seg
                                                                                                                    select j)
                     {
-                        text = text + weight.Item3.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994827230) + weight.Item4.ToString() + StringDecoder.GetString(994827239);
+                        text = text + weight.Item3.ReadName() + StringDecoder.GetString(994827230) + weight.Item4.ToString() + StringDecoder.GetString(994827239);
                     }
                 }
                 double x = seg.Point.X;
@@ -324,7 +324,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                 sign = -1.0;
                             }
                             // Frame values are multiplied by 100 for display.
-                            text = text + marker.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826388) + (sign * marker.Item6 * 100.0).ToString()
+                            text = text + marker.Item2.ReadName() + StringDecoder.GetString(994826388) + (sign * marker.Item6 * 100.0).ToString()
                                 + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994827165) : StringDecoder.GetString(994830606));
                         }
                     }
@@ -339,7 +339,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                             {
                                 sign = -1.0;
                             }
-                            text = text + entry.Item2.__n8cdb06f69e5e6d68c21a84f8()
+                            text = text + entry.Item2.ReadName()
                                 + StringDecoder.GetString(994827155) + entry.Rest.Item2.ToString()
                                 + StringDecoder.GetString(994827170) + entry.Item5
                                 + StringDecoder.GetString(994829768) + (sign * entry.Item6 * 100.0).ToString()
@@ -360,7 +360,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                             {
                                 sign = -1.0;
                             }
-                            text = text + styled.Item2.__n8cdb06f69e5e6d68c21a84f8()
+                            text = text + styled.Item2.ReadName()
                                 + StringDecoder.GetString(994826879) + styled.Item3
                                 + StringDecoder.GetString(994829768) + styled.Item5
                                 + StringDecoder.GetString(994826757) + styled.Item7.ToString()
@@ -377,14 +377,14 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                             where ReferenceEquals(j.Item1, lines)
                                                                                                                             select j)
                     {
-                        text = text + marker.Item2.__n8cdb06f69e5e6d68c21a84f8()
+                        text = text + marker.Item2.ReadName()
                             + StringDecoder.GetString(994826809) + marker.Item4
                             + StringDecoder.GetString(994826954) + (marker.Item6 * 100.0).ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826792) : StringDecoder.GetString(994826403));
                     }
                     foreach (ValueTuple<FramePlanItem, LoadCaseElement, string, string, string, double, string, ValueTuple<double, double, double, NamedItem>> entry in builder.GetEntries(lines))
                     {
-                        text = text + entry.Item2.__n8cdb06f69e5e6d68c21a84f8()
+                        text = text + entry.Item2.ReadName()
                             + StringDecoder.GetString(994826973) + entry.Item4
                             + StringDecoder.GetString(994826984) + entry.Rest.Item2.ToString()
                             + StringDecoder.GetString(994827170) + entry.Item5
@@ -398,7 +398,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                                      where ReferenceEquals(j.Item1, lines)
                                                                                                                                      select j)
                     {
-                        text = text + styled.Item2.__n8cdb06f69e5e6d68c21a84f8()
+                        text = text + styled.Item2.ReadName()
                             + StringDecoder.GetString(994826879) + styled.Item4
                             + StringDecoder.GetString(994826954) + styled.Item3
                             + StringDecoder.GetString(994829768) + styled.Item5
@@ -410,7 +410,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                         where ReferenceEquals(j.Item1, lines)
                                                                                         select j)
                     {
-                        text = text + weight.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826894) + weight.Item3.ToString()
+                        text = text + weight.Item2.ReadName() + StringDecoder.GetString(994826894) + weight.Item3.ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994827239) : StringDecoder.GetString(994826403));
                     }
                 }
@@ -453,7 +453,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                 }
                                 // Region values are scaled by 10000 here, where frame values are
                                 // scaled by 100; an edit to one scale leaves the other unchanged.
-                                text = text + forpower.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826388) + (sign * forpower.Item4 * 10000.0).ToString()
+                                text = text + forpower.Item2.ReadName() + StringDecoder.GetString(994826388) + (sign * forpower.Item4 * 10000.0).ToString()
                                     + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826902) : StringDecoder.GetString(994830606));
                             }
                         }
@@ -465,7 +465,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                                          where ReferenceEquals(j.Item1, win)
                                                                                                                          select j)
                     {
-                        text = text + forpowerEdge.Item2.__n8cdb06f69e5e6d68c21a84f8()
+                        text = text + forpowerEdge.Item2.ReadName()
                             + StringDecoder.GetString(994826809) + forpowerEdge.Item3
                             + StringDecoder.GetString(994826954) + (forpowerEdge.Item4 * 10000.0).ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994826919) : StringDecoder.GetString(994826403));
@@ -477,7 +477,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                                                                                                  where ReferenceEquals(j.Item1, win)
                                                                                                  select j)
                     {
-                        text = text + area.Item2.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994826894) + area.Item3.ToString()
+                        text = text + area.Item2.ReadName() + StringDecoder.GetString(994826894) + area.Item3.ToString()
                             + (state.GetIsDefaultEnabled() ? StringDecoder.GetString(994827239) : StringDecoder.GetString(994826403));
                     }
                 }

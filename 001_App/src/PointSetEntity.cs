@@ -117,7 +117,7 @@ internal sealed class PointSetEntity : StructuralMember
 		bool flag2 = this.Layer != null;
 		if (flag2)
 		{
-			text = text + StringDecoder.GetString(995004416) + this.Layer.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994830606);
+			text = text + StringDecoder.GetString(995004416) + this.Layer.ReadName() + StringDecoder.GetString(994830606);
 		}
 		bool flag3 = !string.Equals(text, string.Empty);
 		if (flag3)

@@ -61,7 +61,7 @@ internal sealed class PressureLiteral : ValueSourceBase
                 new (string, object[])[]
                 {
                 (StringDecoder.GetString(994757762), new object[]{name}),
-                (StringDecoder.GetString(994687650), new object[]{kind.__n8cdb06f69e5e6d68c21a84f8()}),
+                (StringDecoder.GetString(994687650), new object[]{kind.ReadName()}),
                 (StringDecoder.GetString(995073512), new object[]{StringDecoder.GetString(995050332)}),
                 (StringDecoder.GetString(994804429), new object[]{first}),
                 (StringDecoder.GetString(994831812), new object[]{second})

@@ -31,7 +31,7 @@ internal sealed class StripSelection : ItemBase
 
 				// The scenario section is written before the notice, so handlers see the updated
 				// value. A null value throws here.
-				s::ComEleFoundStrip.FoundStripNameText = value.__n8cdb06f69e5e6d68c21a84f8();
+				s::ComEleFoundStrip.FoundStripNameText = value.ReadName();
 
 				OnPropertyChanged(nameof(StripSelection.Section));
 			}
@@ -105,7 +105,7 @@ internal sealed class BeamSectionState : ItemBase
 
 				// The scenario section number is updated before the notice, and a null section
 				// throws here.
-				s::ComEleBeam.BeamNameText = value.__n8cdb06f69e5e6d68c21a84f8();
+				s::ComEleBeam.BeamNameText = value.ReadName();
 
 				OnPropertyChanged(nameof(BeamSectionState.Section));
 			}

@@ -628,7 +628,7 @@ internal sealed class QuadShellElement : SolverBase {
 			double[] nodalLoad = this.ComputeNodalLoad(loadX * item11.Item6, loadY * item11.Item6, loadZ * item11.Item6);
 			// The same nodal load is added to every column linked to the load case, so a case
 			// mapped to two columns counts in both.
-			int[] array = dcl[item11.Item2.__n8cdb06f69e5e6d68c21a84f8()].ToArray();
+			int[] array = dcl[item11.Item2.ReadName()].ToArray();
 			foreach (int num in array)
 			{
 				for (int i = 0; i < 24; i++)

@@ -43,7 +43,7 @@ internal sealed class RampEditorCommand : ToolBase
 
         BuildingLevel AecRampRight =
             (nry() as StopLayout).GetDrawing().Levels
-            .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyLevelText).FirstOrDefault();
+            .Where(_ => _.ReadName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyLevelText).FirstOrDefault();
 
         // For the level, First() throws when the drawing has no levels; the other two lookups give
         // null instead.
@@ -57,7 +57,7 @@ internal sealed class RampEditorCommand : ToolBase
 
         ArgSet RBD =
             (nry() as StopLayout).GetDrawing().SecondarySource
-            .Where(_ => _.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText).FirstOrDefault();
+            .Where(_ => _.ReadName() == BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText).FirstOrDefault();
 
 
         if (RBD == null)

@@ -66,7 +66,7 @@ internal sealed class RampPolygon : ItemBase
                 floorCover = value;
                 // This calls GetIdentifier on value, so a null assignment throws here after the
                 // field has already changed and before the notification is raised.
-                BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText = value.__n8cdb06f69e5e6d68c21a84f8();
+                BuildingDB.Commands.Scenarios.ComEleRampPoly.RampPolyTitleText = value.ReadName();
                 OnPropertyChanged(StringDecoder.GetString(994776921));
             }
         }

@@ -17,16 +17,16 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         this.BottomRebarDepth = fc;
     }
 
-    public RebarBeamSection(EtabsData2 fm, double sectionWidth, double sectionHeight, CalculatedColumn fC, OperatorKind rLongMainBar, OperatorKind rLongSecondaryBar, double VLong, double negMLong, NamedItem3 props = null) : base(fm, (props == null) ? string.Empty : props.__n8cdb06f69e5e6d68c21a84f8(), CSiAPIv1.eFramePropType.ConcreteBox, sectionWidth, sectionHeight, 0.0, 0.0, 0.0, 0.0, fC.__n8cdb06f69e5e6d68c21a84f8(), 0, string.Empty, string.Empty, string.Empty, CSiAPIv1.eFramePropType.General, props)
+    public RebarBeamSection(EtabsData2 fm, double sectionWidth, double sectionHeight, CalculatedColumn fC, OperatorKind rLongMainBar, OperatorKind rLongSecondaryBar, double VLong, double negMLong, NamedItem3 props = null) : base(fm, (props == null) ? string.Empty : props.ReadName(), CSiAPIv1.eFramePropType.ConcreteBox, sectionWidth, sectionHeight, 0.0, 0.0, 0.0, 0.0, fC.ReadName(), 0, string.Empty, string.Empty, string.Empty, CSiAPIv1.eFramePropType.General, props)
     {
-        this.LayoutName = rLongMainBar.__n8cdb06f69e5e6d68c21a84f8();
-        this.StirrupName = rLongSecondaryBar.__n8cdb06f69e5e6d68c21a84f8();
+        this.LayoutName = rLongMainBar.ReadName();
+        this.StirrupName = rLongSecondaryBar.ReadName();
         this.StirrupSpacing = VLong;
         this.CoverDepth = negMLong;
         // The first field comes from asqz and the second from asqx. Signature is this key without
         // the last two fields, so it stays the same when only StirrupSpacing or CoverDepth differ.
-        this.CacheKey = base.asqz().ToString() + "|" + base.asqx().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.__n8cdb06f69e5e6d68c21a84f8().ToString() + "|" + rLongMainBar.__n8cdb06f69e5e6d68c21a84f8().ToString() + "|" + rLongSecondaryBar.__n8cdb06f69e5e6d68c21a84f8().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString() + "|" + VLong.ToString() + "|" + negMLong.ToString();
-        this.Signature = base.asqz().ToString() + "|" + base.asqx().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.__n8cdb06f69e5e6d68c21a84f8().ToString() + "|" + rLongMainBar.__n8cdb06f69e5e6d68c21a84f8().ToString() + "|" + rLongSecondaryBar.__n8cdb06f69e5e6d68c21a84f8().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString();
+        this.CacheKey = base.asqz().ToString() + "|" + base.asqx().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.ReadName().ToString() + "|" + rLongMainBar.ReadName().ToString() + "|" + rLongSecondaryBar.ReadName().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString() + "|" + VLong.ToString() + "|" + negMLong.ToString();
+        this.Signature = base.asqz().ToString() + "|" + base.asqx().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.ReadName().ToString() + "|" + rLongMainBar.ReadName().ToString() + "|" + rLongSecondaryBar.ReadName().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString();
         // Id is string.GetHashCode, which on .NET Framework is only stable within one runtime.
         // Different keys can share an Id.
         this.Id = this.CacheKey.GetHashCode();

@@ -175,7 +175,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             foreach (var pair in plan.LoadMap)
             {
                 LoadCaseElement loadCase = pair.Key;
-                loadCase.__n8cdb06f69e5e6d68c21a84f8();
+                loadCase.ReadName();
                 foreach (var entry in pair.Value)
                 {
                     double start = entry.Item2;

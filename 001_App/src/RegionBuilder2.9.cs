@@ -44,7 +44,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 // negated flag passed through.
                 var wallPiers = new ColumnSection("", "", size, (int)countC, (int)countD, 1, 1,
                     PrilaFens.WinMain.winMainThis.EtabsData, angle2, angle1,
-                    seg.GetMaterial().__n8cdb06f69e5e6d68c21a84f8(), coord1,
+                    seg.GetMaterial().ReadName(), coord1,
                     coord2, coord3, 0, (int)countB, (int)countA, value, false, !flag, seg, nodeIndex, data1,
                     data3);
                 FrameDataByEntity[seg] = wallPiers;
@@ -71,7 +71,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 // Beams use two layers when the doubled setting is true and one otherwise.
                 var wallCoupling = new ColumnSection("", "", size, (int)zero, (int)zero,
                     doubled ? 2 : 1, 2, PrilaFens.WinMain.winMainThis.EtabsData, depth,
-                    width, seg.GetMaterial().__n8cdb06f69e5e6d68c21a84f8(), coord1,
+                    width, seg.GetMaterial().ReadName(), coord1,
                     coord1Copy, coord2, (int)count, 0, 0, angle1, true, !flag, seg, nodeIndex, data1,
                     data2);
                 FrameDataByEntity[seg] = wallCoupling;

@@ -190,12 +190,12 @@ internal sealed class RegionProfile : StructuralMember
 
         if (boundary != null)
         {
-            text = text + StringDecoder.GetString(995004530) + boundary.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994830606);
+            text = text + StringDecoder.GetString(995004530) + boundary.ReadName() + StringDecoder.GetString(994830606);
         }
 
         if (sourceKind != null)
         {
-            text = text + StringDecoder.GetString(995004416) + sourceKind.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994830606);
+            text = text + StringDecoder.GetString(995004416) + sourceKind.ReadName() + StringDecoder.GetString(994830606);
         }
 
         // Each appended part ends in a two-character separator, which is trimmed from the last
@@ -287,7 +287,7 @@ internal sealed class RegionProfile : StructuralMember
                 double num = (double)EvaluateQuery(item, EdgeRef.ScaleLiteral);
                 LoadCaseElement loadCase = (LoadCaseElement)EvaluateQuery(item, ChildItem2.Descriptor);
                 OwnerModel.Model.ugj.Add((this, loadCase, text, num,
-                    new Anchor(StringDecoder.GetString(995004479) + item.__n8cdb06f69e5e6d68c21a84f8(), loadCase, num, null), num));
+                    new Anchor(StringDecoder.GetString(995004479) + item.ReadName(), loadCase, num, null), num));
             }
             else if (item is CompositeMember composite)
             {
@@ -298,7 +298,7 @@ internal sealed class RegionProfile : StructuralMember
                     // Every node of a composite member is registered with the same label as the
                     // Wind case.
                     OwnerModel.Model.ugj.Add((this, loadCase, StringDecoder.GetString(994827259), num,
-                        new Anchor(StringDecoder.GetString(995004479) + composite.__n8cdb06f69e5e6d68c21a84f8(), loadCase, num, null), num));
+                        new Anchor(StringDecoder.GetString(995004479) + composite.ReadName(), loadCase, num, null), num));
                 }
             }
         }

@@ -35,8 +35,8 @@ internal sealed class RelationshipBetweenSupports : CalcerBase
         AddComponent(CreateItemCountEditor());
         // The base's caption (Label2, set above) and comment rows, which the siblings add after the
         // item-count row.
-        AddComponent(__n4e5751d054e65b50b2e6f2b0());
-        AddComponent(__n8de34750f79f951bf404276e());
+        AddComponent(CaptionRow());
+        AddComponent(CommentRow());
         AddComponent(CreateResultEditor());
     }
 

@@ -212,7 +212,7 @@ internal sealed class RowExporter : ValueSourceBase
       }),
       (StringDecoder.GetString(994687650), new object[1]
       {
-        (object) (shape.__n8cdb06f69e5e6d68c21a84f8() + note)
+        (object) (shape.ReadName() + note)
       }),
       (StringDecoder.GetString(994659457), new object[1]
       {

@@ -145,7 +145,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		this.atkd(this.ModeColumn());
 		this.atkd(this.DisplayColumn());
 		this.atkd(this.LabelColumn());
-		this.atkd(this.__n86c0740e53e46fc064f1f3b0());
+		this.atkd(this.NameRow());
 	}
 
 	internal AlignmentProperty IndexColumn()

@@ -318,7 +318,7 @@ internal sealed class SectionCalcReport
         rows.Add(new (string, object[])[]
         {
             (StringDecoder.GetString(994757762), new object[] { this.elementLabel }),
-            (StringDecoder.GetString(994687650), new object[] { material.__n8cdb06f69e5e6d68c21a84f8() }),
+            (StringDecoder.GetString(994687650), new object[] { material.ReadName() }),
             (StringDecoder.GetString(995073512), new object[] { this.elementLabel }),
             (StringDecoder.GetString(995059979), new object[] { sectionName })
         });
@@ -480,7 +480,7 @@ internal sealed class SectionCalcReport
         rows.Add(new (string, object[])[]
         {
             (StringDecoder.GetString(994757762), new object[] { this.elementLabel }),
-            (StringDecoder.GetString(994687650), new object[] { material.__n8cdb06f69e5e6d68c21a84f8() }),
+            (StringDecoder.GetString(994687650), new object[] { material.ReadName() }),
             (StringDecoder.GetString(995073512), new object[] { this.elementLabel }),
             (StringDecoder.GetString(995059979), new object[] { sectionName })
         });
@@ -973,6 +973,6 @@ internal sealed class SectionCalcReport
         {
             return string.Empty;
         }
-        return item.__n8cdb06f69e5e6d68c21a84f8();
+        return item.ReadName();
     }
 }

@@ -237,7 +237,7 @@ internal sealed class SegmentProfile : StructuralMember
         }
         if (Template != null)
         {
-            label += StringDecoder.GetString(995005456) + Template.__n8cdb06f69e5e6d68c21a84f8() + StringDecoder.GetString(994830606);
+            label += StringDecoder.GetString(995005456) + Template.ReadName() + StringDecoder.GetString(994830606);
         }
         if (Direction != null)
         {

@@ -57,16 +57,16 @@ internal sealed partial class ShapeElement : CalcElementBase
     {
         // The name, view, description, linked-items and value rows under the base's names, in the
         // order the sibling elements (CurvedEntity, DeckSolidSection) add them.
-        AddItem(__n86c0740e53e46fc064f1f3b0());
+        AddItem(NameRow());
         string label = GetCalcerLiteral(CalcerKeys2.Label2) as string;
         // The label row is listed only when the label literal is a non-empty string; null or a
         // non-string value hides it.
         if (label != null && label != string.Empty)
         {
-            AddItem(__n8de34750f79f951bf404276e());
+            AddItem(CommentRow());
         }
         AddItem(CreateView());
-        AddItem(__n4e5751d054e65b50b2e6f2b0());
+        AddItem(CaptionRow());
         AddItem(BuildLinkedItems());
         AddItem(BuildSourceItems());
         AddItem(CreateSummaryCalcer());

@@ -59,7 +59,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var level = (nry() as StopLayout).GetDrawing()
             .DeflectionRules
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyNoteText)
+            .Where(a => a.ReadName() == ComEleStairPoly.StairPolyNoteText)
             .FirstOrDefault();
         if (level == null)
         {
@@ -67,7 +67,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var axis = (nry() as StopLayout).GetDrawing()
             .TertiarySource
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyLevelText)
+            .Where(a => a.ReadName() == ComEleStairPoly.StairPolyLevelText)
             .FirstOrDefault();
         if (axis == null)
         {
@@ -87,7 +87,7 @@ internal sealed class StairPolyScenario : ToolBase
 
         var firstType = (nry() as StopLayout).GetDrawing()
             .ResultColumnsByCode()
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyRiserText)
+            .Where(a => a.ReadName() == ComEleStairPoly.StairPolyRiserText)
             .FirstOrDefault();
         if (firstType == null)
         {
@@ -95,7 +95,7 @@ internal sealed class StairPolyScenario : ToolBase
         }
         var secondType = (nry() as StopLayout).GetDrawing()
             .ResultColumnsByCode()
-            .Where(a => a.__n8cdb06f69e5e6d68c21a84f8() == ComEleStairPoly.StairPolyWidthText)
+            .Where(a => a.ReadName() == ComEleStairPoly.StairPolyWidthText)
             .FirstOrDefault();
         if (secondType == null)
         {
@@ -257,7 +257,7 @@ internal sealed class StairPolyScenario : ToolBase
                     Enumerable.Concat<NamedItem3>(
                         (nry() as StopLayout).GetDrawing().CalcerSource,
                         (nry() as StopLayout).GetDrawing().ConnectionRules)
-                        .OrderBy(b => b.__n8cdb06f69e5e6d68c21a84f8()),
+                        .OrderBy(b => b.ReadName()),
                     false,
                     StringDecoder.GetString(994812518),
                     false));
@@ -277,7 +277,7 @@ internal sealed class StairPolyScenario : ToolBase
                     Enumerable.Concat<NamedItem3>(
                         (nry() as StopLayout).GetDrawing().CalcerSource,
                         (nry() as StopLayout).GetDrawing().ConnectionRules)
-                        .OrderBy(b => b.__n8cdb06f69e5e6d68c21a84f8()),
+                        .OrderBy(b => b.ReadName()),
                     false,
                     StringDecoder.GetString(994812518),
                     false));

@@ -59,7 +59,7 @@ internal sealed class SummaryExporter : ValueSourceBase
 		i.Add(new ValueTuple<string, object[]>[4]
 		{
 			new ValueTuple<string, object[]>(StringDecoder.GetString(994757762), new object[1] { p }),
-			new ValueTuple<string, object[]>(StringDecoder.GetString(994687650), new object[1] { r.__n8cdb06f69e5e6d68c21a84f8() }),
+			new ValueTuple<string, object[]>(StringDecoder.GetString(994687650), new object[1] { r.ReadName() }),
 			new ValueTuple<string, object[]>(StringDecoder.GetString(995073512), new object[1] { StringDecoder.GetString(994800912) }),
 			new ValueTuple<string, object[]>(StringDecoder.GetString(994804429), new object[1] { x })
 		});

@@ -13,7 +13,7 @@ internal sealed class SymbolNode : NodeBase {
     internal override object FindValue(string name, RegionBuilder2 builder) {
         // Only the first rule with an exact, case-sensitive name match is returned; null when none
         // matches.
-        var match = builder.GetSource().SeismicRules.Where(rule => rule.__n8cdb06f69e5e6d68c21a84f8() == name).FirstOrDefault();
+        var match = builder.GetSource().SeismicRules.Where(rule => rule.ReadName() == name).FirstOrDefault();
         return match ?? null;
     }
 

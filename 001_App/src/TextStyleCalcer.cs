@@ -61,9 +61,9 @@ internal sealed class TextStyleCalcer : CalcerBase
     {
         // The base's standard rows around the item-text row, where CurvedEntity and DeckSolidSection
         // put them around theirs (the row before it, the caption row after it).
-        AddItem(__n86c0740e53e46fc064f1f3b0());
+        AddItem(NameRow());
         AddItem(CreateFontNameSetting());
-        AddItem(__n4e5751d054e65b50b2e6f2b0());
+        AddItem(CaptionRow());
         AddItem(CreateFontNameList());
         AddItem(CreateFallbackFontNameList());
         AddItem(CreateFontSizeSetting());

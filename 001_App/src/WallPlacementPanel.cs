@@ -146,7 +146,7 @@ sealed class WallPlacementPanel : ToolBase
                         typeof(BandPlot),
                         false,
                         true,
-                        (nry() as StopLayout).GetDrawing().CalcerListSource.OrderBy(w => w.__n8cdb06f69e5e6d68c21a84f8()),
+                        (nry() as StopLayout).GetDrawing().CalcerListSource.OrderBy(w => w.ReadName()),
                         false,
                         StringDecoder.GetString(994812518),
                         false));
@@ -317,12 +317,12 @@ sealed class WallPlacementPanel : ToolBase
                             oldsec = (nry() as StopLayout).GetDrawing().PersistentItems.First<PersistentBase>();
 
                         BandPlot osec = (nry() as StopLayout).GetDrawing().CalcerListSource
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallLevelText).FirstOrDefault();
+                            .Where(w => w.ReadName() == ComEleWall.WallLevelText).FirstOrDefault();
                         if (osec == null)
                             osec = (nry() as StopLayout).GetDrawing().CalcerListSource.FirstOrDefault();
 
                         BuildingLevel nsec = (nry() as StopLayout).GetDrawing().Levels
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallThicknessText).FirstOrDefault();
+                            .Where(w => w.ReadName() == ComEleWall.WallThicknessText).FirstOrDefault();
                         if (nsec == null)
                             nsec = (nry() as StopLayout).GetDrawing().Levels.First();
 
@@ -363,12 +363,12 @@ sealed class WallPlacementPanel : ToolBase
                             oldsec = (nry() as StopLayout).GetDrawing().CreateSecondCaseTable().First();
 
                         BandPlot osec = (nry() as StopLayout).GetDrawing().CalcerListSource
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallLevelText).FirstOrDefault();
+                            .Where(w => w.ReadName() == ComEleWall.WallLevelText).FirstOrDefault();
                         if (osec == null)
                             osec = (nry() as StopLayout).GetDrawing().CalcerListSource.FirstOrDefault();
 
                         BuildingLevel nsec = (nry() as StopLayout).GetDrawing().Levels
-                            .Where(w => w.__n8cdb06f69e5e6d68c21a84f8() == ComEleWall.WallThicknessText).FirstOrDefault();
+                            .Where(w => w.ReadName() == ComEleWall.WallThicknessText).FirstOrDefault();
                         if (nsec == null)
                             nsec = (nry() as StopLayout).GetDrawing().Levels.First();
 

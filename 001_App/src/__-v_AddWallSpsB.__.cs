@@ -143,7 +143,7 @@ internal sealed class WallDrawingTool : ToolBase
                 typeof(BandPlot),
                 false,
                 true,
-                Enumerable.OrderBy<BandPlot, string>((nry() as StopLayout).GetDrawing().CalcerListSource, band => band.__n8cdb06f69e5e6d68c21a84f8()),
+                Enumerable.OrderBy<BandPlot, string>((nry() as StopLayout).GetDrawing().CalcerListSource, band => band.ReadName()),
                 false,
                 StringDecoder.GetString(994812518),
                 false));
@@ -293,7 +293,7 @@ internal sealed class WallDrawingTool : ToolBase
             }
 
             BandPlot wallBand = (nry() as StopLayout).GetDrawing().CalcerListSource
-                .Where(x => x.__n8cdb06f69e5e6d68c21a84f8() == BuildingDB.Commands.Scenarios.ComEleWall.WallLevelText)
+                .Where(x => x.ReadName() == BuildingDB.Commands.Scenarios.ComEleWall.WallLevelText)
                 .FirstOrDefault();
 
             if (wallBand == null)

@@ -55,7 +55,7 @@ internal sealed class AxisDimensionTool : ToolBase
           Where(d => d != null).FirstOrDefault();
         }
         var beam = (nry() as StopLayout).GetDrawing().Levels.Where(d =>
-        d.__n8cdb06f69e5e6d68c21a84f8() ==
+        d.ReadName() ==
   BuildingDB.Commands.Scenarios.ComEleBeam.BeamBraceNameText).FirstOrDefault();
         // The result of this fallback lookup is never used. It yields null if
         // the drawing has no entries in that list.
@@ -441,7 +441,7 @@ internal sealed class AxisDimensionTool : ToolBase
         internal bool MatchesName(ColumnDrawingBase entity)
         {
             // Null entries never match, so a missing system cannot satisfy the name filter.
-            return entity != null && entity.__n8cdb06f69e5e6d68c21a84f8() == Name;
+            return entity != null && entity.ReadName() == Name;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace PrilaFens
 
         internal bool PairKeyMatches(FrameSectionData section)
         {
-            return section.asqt() == Pair.Key.__n8cdb06f69e5e6d68c21a84f8();
+            return section.asqt() == Pair.Key.ReadName();
         }
     }
 }

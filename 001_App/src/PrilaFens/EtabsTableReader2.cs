@@ -59,7 +59,7 @@ namespace PrilaFenS {
             int count = 0;
             // Every element must be a NamedItem3, or the foreach cast throws InvalidCastException.
             foreach (NamedItem3 item in items ?? System.Array.Empty<object>()) {
-                row.Add(item.__n8cdb06f69e5e6d68c21a84f8());
+                row.Add(item.ReadName());
                 count++;
                 // After the eighth item the row is flushed and a new one is started with the label
                 // again.

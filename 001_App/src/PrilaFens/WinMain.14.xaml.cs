@@ -156,13 +156,13 @@ namespace PrilaFens
                                 // exported first and assigned afterwards.
                                 if (report.GetCells().Any(pairFilter.MatchesRecord))
                                 {
-                                    if (frameObj.Item5 == line1.Item1.GetSection().__n8cdb06f69e5e6d68c21a84f8())
+                                    if (frameObj.Item5 == line1.Item1.GetSection().ReadName())
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        missingBeamSections.Add((frameObj.Item1, line1.Item1.GetSection().__n8cdb06f69e5e6d68c21a84f8()));
+                                        missingBeamSections.Add((frameObj.Item1, line1.Item1.GetSection().ReadName()));
                                         break;
                                     }
                                 }
@@ -172,7 +172,7 @@ namespace PrilaFens
                                     // assignment; it is written onto the frame so the omission is
                                     // visible in the analysis model, but only if the frame already
                                     // had a section name.
-                                    if (line1.Item1.GetSection().__n8cdb06f69e5e6d68c21a84f8() == "You_Forgot_To_Assign_Steel_Lateral_Support_To_This_Beam")
+                                    if (line1.Item1.GetSection().ReadName() == "You_Forgot_To_Assign_Steel_Lateral_Support_To_This_Beam")
                                     {
                                         if (frameObj.Item5 != string.Empty)
                                         {

@@ -353,7 +353,7 @@ namespace PrilaFens
 
             internal bool MatchesHash(ConvertedValue b)
             {
-                return b.__n8cdb06f69e5e6d68c21a84f8() == this.Section.asrj();
+                return b.ReadName() == this.Section.asrj();
             }
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
@@ -479,7 +479,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesPairKey(FrameSectionData b)
             {
-                return b.asqt() == this.Pair.Key.__n8cdb06f69e5e6d68c21a84f8();
+                return b.asqt() == this.Pair.Key.ReadName();
             }
         }
 
@@ -661,7 +661,7 @@ namespace PrilaFens
 
             internal bool MatchesHash(ConvertedValue b)
             {
-                return b.__n8cdb06f69e5e6d68c21a84f8() == this.Section.asrj();
+                return b.ReadName() == this.Section.asrj();
             }
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)

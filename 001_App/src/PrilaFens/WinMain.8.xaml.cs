@@ -129,7 +129,7 @@ namespace PrilaFens
                         // units. A nonzero return means the object wasn't created, so that item
                         // gets no section, pier, spandrel or axes.
                         if (etabs_cSapModel2020.FrameObj.AddByCoord(ay.X / set.Scale2, ay.Y / set.Scale2, ay.Z / set.Scale2, b.X / set.Scale2, b.Y / set.Scale2, b.Z / set.Scale2, ref n1, StringDecoder.GetString(994801902), string.Empty, StringDecoder.GetString(994798772)) != 0) { continue; }
-                        string fr = cd.GetSection().__n8cdb06f69e5e6d68c21a84f8();
+                        string fr = cd.GetSection().ReadName();
                         // Section names the program doesn't know are replaced by the default
                         // section, which keeps the object valid instead of leaving it without a
                         // section.
@@ -139,9 +139,9 @@ namespace PrilaFens
                         }
                         etabs_cSapModel2020.FrameObj.SetSection(n1, fr);
                         if (cd.InitialState != null)
-                        { etabs_cSapModel2020.FrameObj.SetPier(n1, cd.InitialState.__n8cdb06f69e5e6d68c21a84f8()); }
+                        { etabs_cSapModel2020.FrameObj.SetPier(n1, cd.InitialState.ReadName()); }
                         if (cd.FinalState != null)
-                        { etabs_cSapModel2020.FrameObj.SetSpandrel(n1, cd.FinalState.__n8cdb06f69e5e6d68c21a84f8()); }
+                        { etabs_cSapModel2020.FrameObj.SetSpandrel(n1, cd.FinalState.ReadName()); }
                         etabs_cSapModel2020.FrameObj.SetLocalAxes(n1, cd.GetRotationDegrees());
                     }
                 }
@@ -175,9 +175,9 @@ namespace PrilaFens
                             etabs_cSapModel2020.AreaObj.SetProperty(ss, ind);
                         }
                         if (cd.InitialState != null)
-                        { etabs_cSapModel2020.AreaObj.SetPier(ss, cd.InitialState.__n8cdb06f69e5e6d68c21a84f8()); }
+                        { etabs_cSapModel2020.AreaObj.SetPier(ss, cd.InitialState.ReadName()); }
                         if (cd.FinalState != null)
-                        { etabs_cSapModel2020.AreaObj.SetSpandrel(ss, cd.FinalState.__n8cdb06f69e5e6d68c21a84f8()); }
+                        { etabs_cSapModel2020.AreaObj.SetSpandrel(ss, cd.FinalState.ReadName()); }
                         etabs_cSapModel2020.AreaObj.SetLocalAxes(ss, cd.GetOffset());
                     }
                 }

@@ -815,7 +815,7 @@ namespace App.Views
 
             for (int j = 0; j < ordered.Count; j++)
             {
-                ordered[j].Item1.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetOrderName(j + 1, ordered[j].Item1.__n8cdb06f69e5e6d68c21a84f8()));
+                ordered[j].Item1.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetOrderName(j + 1, ordered[j].Item1.ReadName()));
             }
             // The view is refreshed so the list shows the new names without rebuilding the source.
             CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
@@ -828,7 +828,7 @@ namespace App.Views
             if (ItemList.SelectedItems.Count == 0) return;
             foreach (NamedItem3 shape in ItemList.SelectedItems)
             {
-                shape.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetOriginalName(shape.__n8cdb06f69e5e6d68c21a84f8()));
+                shape.SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, GetOriginalName(shape.ReadName()));
             }
             CollectionViewSource.GetDefaultView(ItemList.ItemsSource).Refresh();
         }
