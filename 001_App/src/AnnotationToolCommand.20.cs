@@ -113,7 +113,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
             // Names from this object and from frameRule are pooled, so a name used in both is a
             // duplicate. Unlike CheckNames, case is kept, so names differing only in case pass.
-            foreach (FilterContext entry in __n21180c7c2617f9c36c034f22().Concat(frameRule.__n21180c7c2617f9c36c034f22()).ToArray())
+            foreach (FilterContext entry in GetAllGroups().Concat(frameRule.GetAllGroups()).ToArray())
             {
                 string name = entry.ToString();
 

@@ -278,21 +278,21 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private void ValidateElementRules(BuildOptions options)
     {
-        foreach (FilterContext context in GetPrimaryKey().__n6bea80add809d1f8f2dd111f())
+        foreach (FilterContext context in GetPrimaryKey().GetRuleGroups())
         {
             foreach (StoryInfo rule in ElementRules)
             {
                 ApplyRuleToElement(rule, context.GetCalcCell());
             }
         }
-        foreach (FilterContext context in GetPrimaryKey().__n19c16e64a415f13ddffe2828())
+        foreach (FilterContext context in GetPrimaryKey().GetOwnerGroups())
         {
             foreach (StoryInfo rule in ElementRules)
             {
                 ApplyRuleToElement(rule, context.GetCalcCell());
             }
         }
-        foreach (FilterContext context in __n6bea80add809d1f8f2dd111f())
+        foreach (FilterContext context in GetRuleGroups())
         {
             foreach (CheckTarget check in ElementChecks)
             {

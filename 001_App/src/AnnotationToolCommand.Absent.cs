@@ -806,8 +806,8 @@ internal sealed partial class AnnotationToolCommand
     }
 
     // Every group of the scope (names unique together with the frame scope's) and the ones the checks are applied to.
-    internal IEnumerable<FilterContext> __n21180c7c2617f9c36c034f22() => GetFilters();
-    internal IEnumerable<FilterContext> __n6bea80add809d1f8f2dd111f() => GetFilters();
+    internal IEnumerable<FilterContext> GetAllGroups() => GetFilters();
+    internal IEnumerable<FilterContext> GetRuleGroups() => GetFilters();
     // The group picker's two sources, the two UIList_Groups_Slab merges: the building's groups and the frame scope's.
     internal IEnumerable<FilterContext> GetVisibleContexts() => GetFilters();
     internal IEnumerable<FilterContext> GetSelectedContexts() => GetPrimaryKey().GetFilters();
@@ -1098,7 +1098,7 @@ internal sealed partial class AnnotationToolCommand
     /// <summary>A part of the building that keeps state outside it and writes it back before the building is saved.</summary>
     internal interface ISaveListener
     {
-        void __nfa51ed7803409dd252550ecd();
+        void OnSaving();
     }
 
     // The two optional parts the save tells first (skipped when null): nothing attaches one yet.

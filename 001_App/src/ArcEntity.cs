@@ -277,7 +277,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// Both ends are projected onto the segment before placement, so the copy lies along it while
 	/// keeping the source's levels and heads.
 	/// </summary>
-	internal override SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D segment, BuildingElement target)
+	internal override SceneObject CreateMirrored(Segment2D segment, BuildingElement target)
 	{
 		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
 			.FirstOrDefault();

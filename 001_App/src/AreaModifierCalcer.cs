@@ -90,7 +90,7 @@ internal DoublePropertyItem CreateCalcerTen()
 /// <summary>
 /// Writes the step's ten modifier values to the selected area objects of the given model.
 /// </summary>
-internal override void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel sapModel, PausableWorker worker, int index)
+internal override void WriteToModel(CSiAPIv1.cSapModel sapModel, PausableWorker worker, int index)
 {
     // Without a live model there is nothing to write to, so the step returns quietly and leaves
     // its stored values untouched.

@@ -189,7 +189,7 @@ internal abstract partial class AreaRef : EntityRelation
     }
 
     /// <summary>A copy mirrored about a line, made in the target storey.</summary>
-    internal virtual SceneObject __n28f0e48515e4cc2795f1ebed(Segment2D segment, BuildingElement target)
+    internal virtual SceneObject CreateMirrored(Segment2D segment, BuildingElement target)
     {
         throw new NotSupportedException(GetType().Name);
     }
@@ -222,7 +222,7 @@ internal abstract partial class AreaRef : EntityRelation
 
     internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement target)
     {
-        return __n28f0e48515e4cc2795f1ebed(segment, target);
+        return CreateMirrored(segment, target);
     }
 
     #endregion

@@ -71,7 +71,7 @@ internal sealed class BasePlateElement : SceneObject
     /// </summary>
     internal override SceneObject Calculate(double offsetX, double offsetY, BuildingElement target)
     {
-        BasePlateElement result = target.__na0df5a5644cbd8e6ef94b698(locator.ajce() + offsetX, locator.ajcg() + offsetY, locator.GetCachedHead(), atkl(
+        BasePlateElement result = target.CreateBasePlate(locator.ajce() + offsetX, locator.ajcg() + offsetY, locator.GetCachedHead(), atkl(
             OriginX
         ), atkl(
             OriginY
@@ -95,7 +95,7 @@ internal sealed class BasePlateElement : SceneObject
         // they are.
         devDept.Geometry.Point2D moved = AnnotationToolCommand.OffsetPoint(locator.ajce(), locator.ajcg(), point, amount);
         
-        result = target.__na0df5a5644cbd8e6ef94b698(moved.X, moved.Y, locator.GetCachedHead(), 
+        result = target.CreateBasePlate(moved.X, moved.Y, locator.GetCachedHead(), 
         atkl(
             OriginX
         ), atkl(
@@ -118,7 +118,7 @@ internal sealed class BasePlateElement : SceneObject
         // rebuilt.
         devDept.Geometry.Point2D projected = AnnotationToolCommand.ProjectOntoSegment(locator.ajce(), locator.ajcg(), segment);
         
-        result = target.__na0df5a5644cbd8e6ef94b698(projected.X, projected.Y, locator.GetCachedHead(), 
+        result = target.CreateBasePlate(projected.X, projected.Y, locator.GetCachedHead(), 
         atkl(
             OriginX
         ), atkl(

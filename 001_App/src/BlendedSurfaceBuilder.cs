@@ -64,7 +64,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 			leftPoints = new List<Point3D>();
 			rightPoints = new List<Point3D>();
 			bool isLeft = true;
-			foreach (PlacementCalcer node in source.__n8c91571ded3d36ae70fb66a5())
+			foreach (PlacementCalcer node in source.GetCorners())
 			{
 				if (isLeft)
 				{

@@ -29,7 +29,7 @@ internal sealed partial class BuildingElement
     }
 
     /// <summary>A beam of this storey between the two points given (a piece of a trimmed or extended beam).</summary>
-    internal NodeMerger __n8f3c3e93fe1fd39eddb50df1(double startX, double startY, double endX, double endY, BuildingLevel startLevel, BuildingLevel endLevel, int startIndex, int endIndex, NamedItem3 section)
+    internal NodeMerger CreateBeamPiece(double startX, double startY, double endX, double endY, BuildingLevel startLevel, BuildingLevel endLevel, int startIndex, int endIndex, NamedItem3 section)
     {
         return BuildBeam(startX, startY, endX, endY, startLevel, endLevel, startIndex, endIndex, section, true, false);
     }
@@ -111,7 +111,7 @@ internal sealed partial class BuildingElement
     /// <summary>A stretched plate of this storey at the plan position given, with its three measures.</summary>
     internal BasePlateElement AddStrechPlate(double x, double y, BuildingLevel level, double height, double margin, double distance)
     {
-        return __na0df5a5644cbd8e6ef94b698(x, y, level, height, margin, distance);
+        return CreateBasePlate(x, y, level, height, margin, distance);
     }
 
     /// <summary>

@@ -134,7 +134,7 @@ internal sealed partial class BuildingElement : CalcerBase
     }
 
     /// <summary>A base plate of this storey at the plan position given, with its origin.</summary>
-    internal BasePlateElement __na0df5a5644cbd8e6ef94b698(double x, double y, BuildingLevel level, double originX, double originY, double originZ)
+    internal BasePlateElement CreateBasePlate(double x, double y, BuildingLevel level, double originX, double originY, double originZ)
     {
         return new BasePlateElement(this, false, x, y, 0d, level, GetContext(), originX, originY, originZ);
     }

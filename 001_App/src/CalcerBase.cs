@@ -280,7 +280,7 @@ internal partial class CalcerBase : CalcerKeys2
     internal virtual void UpdateValues(BuildOptions options) { }
     internal virtual void Initialize(BuildOptions options) { }
     internal virtual void ApplyState(BuildOptions options) { }
-    internal virtual void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel model, PausableWorker worker, int index) { }
+    internal virtual void WriteToModel(CSiAPIv1.cSapModel model, PausableWorker worker, int index) { }
     internal virtual void ApplyToModel(CSiAPIv1.cSapModel model, PausableWorker worker, int index) { }
     internal virtual void Execute(CSiAPIv1.cSapModel model, PausableWorker worker, int index) { }
     internal virtual void CollectResults(PrilaFens.DB_SettingsData.DBFile_Solid file) { }

@@ -204,7 +204,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
         return TryFindValue(key, out value);
     }
 
-    internal bool __n333b7daca5b8fcc43e020b39(CalcerKey key, out IValueSource value)
+    internal bool TryReadValue(CalcerKey key, out IValueSource value)
     {
         return TryFindValue(key, out value);
     }
@@ -615,7 +615,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
             OnBuildComplete(items);
             RegisterProperties(items);
             ApplyOverrides(items);
-            __n7ad289ca917183da475b037a(items);
+            AddPropertyRows(items);
             RegisterSections(items);
             InitializeCalcers(items);
             ApplyResults(items);
@@ -772,7 +772,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     protected virtual void OnBuildComplete(Dictionary<object, IPropertyItem> items) { }
     protected virtual void RegisterProperties(Dictionary<object, IPropertyItem> items) { }
     protected virtual void ApplyOverrides(Dictionary<object, IPropertyItem> items) { }
-    protected virtual void __n7ad289ca917183da475b037a(Dictionary<object, IPropertyItem> items) { }
+    protected virtual void AddPropertyRows(Dictionary<object, IPropertyItem> items) { }
     protected virtual void RegisterSections(Dictionary<object, IPropertyItem> items) { }
     protected virtual void InitializeCalcers(Dictionary<object, IPropertyItem> items) { }
     protected virtual void ApplyResults(Dictionary<object, IPropertyItem> items) { }

@@ -100,7 +100,7 @@ sealed class JoinScenario : ToolBase {
                 } while (stories < GetModel().GetCount());
 
 
-                joined = sst.GetSourceInfo().__n8f3c3e93fe1fd39eddb50df1(
+                joined = sst.GetSourceInfo().CreateBeamPiece(
                     story.GetNodeStates()[first].X, story.GetNodeStates()[first].Y, story.GetNodeStates()[end].X, story.GetNodeStates()[end].Y,
                     first.GetLevel(), end.GetLevel(), first.GetIndex(), end.GetIndex(),
                     sst.GetValue(NodeMerger.SourceProperty));

@@ -38,11 +38,11 @@ internal sealed class ScenarioIoCommands : ToolBase
 		{
 			if (b.GetCommandParameter() is EntityBase entity)
 			{
-				return entity.__n9a1e152f193c8db511dc43e8();
+				return entity.CanSerialize();
 			}
 			// A mixed selection still qualifies; items that are not EntityBase are ignored and do
 			// not block the command.
-			if (b.GetCommandParameter() is IEnumerable<object> enumerable && enumerable.Any((object n) => n is EntityBase entity2 && entity2.__n9a1e152f193c8db511dc43e8()))
+			if (b.GetCommandParameter() is IEnumerable<object> enumerable && enumerable.Any((object n) => n is EntityBase entity2 && entity2.CanSerialize()))
 			{
 				return true;
 			}
@@ -119,11 +119,11 @@ internal sealed class ScenarioIoCommands : ToolBase
 	{
 		if (parameter is EntityBase entity)
 		{
-			return entity.__n9a1e152f193c8db511dc43e8() ? new EntityBase[] { entity } : new EntityBase[0];
+			return entity.CanSerialize() ? new EntityBase[] { entity } : new EntityBase[0];
 		}
 		if (parameter is IEnumerable<object> items)
 		{
-			return items.OfType<EntityBase>().Where(item => item.__n9a1e152f193c8db511dc43e8()).ToArray();
+			return items.OfType<EntityBase>().Where(item => item.CanSerialize()).ToArray();
 		}
 		return new EntityBase[0];
 	}

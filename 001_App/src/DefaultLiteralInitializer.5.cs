@@ -5,7 +5,7 @@ using System.Windows;
 
 internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 {
-    internal override void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel sapModel, PausableWorker worker, int level)
+    internal override void WriteToModel(CSiAPIv1.cSapModel sapModel, PausableWorker worker, int level)
     {
         if (PrilaFens.WinMain.winMainThis.EtabsData.Sections != null)
         {

@@ -38,10 +38,10 @@ internal abstract class DimensionLayer : CalcerBase
 
     internal virtual IEnumerable<IEnumerable<CommandDescriptor>> GetSectionLists()
     {
-        return __ne227799517078afcce931bb9();
+        return BuildSectionLists();
     }
 
-    internal virtual IEnumerable<IEnumerable<CommandDescriptor>> __ne227799517078afcce931bb9()
+    internal virtual IEnumerable<IEnumerable<CommandDescriptor>> BuildSectionLists()
     {
         return Enumerable.Empty<IEnumerable<CommandDescriptor>>();
     }

@@ -21,7 +21,7 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 			{
 				double num2 = candle.GetScaleA();
 				IValueSource source;
-				bool flag4 = candle.__n333b7daca5b8fcc43e020b39(Candle.RateAProperty, out source);
+				bool flag4 = candle.TryReadValue(Candle.RateAProperty, out source);
 				if (flag4)
 				{
 					// Only items whose atys source is a NumericCell or the other literal type are
@@ -67,7 +67,7 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 					// descending sort.
 					double num3 = num - num2;
 					IValueSource source;
-					bool flag5 = candle.__n333b7daca5b8fcc43e020b39(Candle.RateAProperty, out source);
+					bool flag5 = candle.TryReadValue(Candle.RateAProperty, out source);
 					if (flag5)
 					{
 						bool flag6 = source is NumericCell || source is ConstantCell;
@@ -89,7 +89,7 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 	/// Registers the lists in a fixed order: the akib() list, each measure from the provider, the
 	/// akic() list, the two sorted lists, then the two merged views.
 	/// </summary>
-	protected override void __n7ad289ca917183da475b037a(Dictionary<object, IPropertyItem> b)
+	protected override void AddPropertyRows(Dictionary<object, IPropertyItem> b)
 	{
 		this.atkd(this.CreateHeaderProperty());
 		foreach (IPropertyItem i in this.openings.GetProperties())

@@ -149,7 +149,7 @@ internal sealed class ElementCommandHandler : ToolBase
                         // tried.
                         if (mz is not null)
                         {
-                            item.__n1482c2d731c9e6b51766d743(mz);
+                            item.SetMat(mz);
                             item.atfc();
                         }
                     }

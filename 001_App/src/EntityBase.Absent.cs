@@ -5,7 +5,7 @@ internal partial class EntityBase
     /// Whether the entity can be exported or cloned (ScenarioIoCommands): both write it with the program's own serializer
     /// (Serializer, a binary formatter), which takes only serializable types.
     /// </summary>
-    internal bool __n9a1e152f193c8db511dc43e8()
+    internal bool CanSerialize()
     {
         return GetType().IsSerializable;
     }

@@ -9,7 +9,7 @@ internal abstract partial class FoundationElement
     /// Keeps the mat that the convert-to-mat command built from one of this foundation's hatched regions;
     /// the command then passes the change on (atfc). Several regions give several mats; the last one is kept.
     /// </summary>
-    internal void __n1482c2d731c9e6b51766d743(FoundMat mat)
+    internal void SetMat(FoundMat mat)
     {
         SetCalcerLiteral(MatKey, false, mat);
     }

@@ -107,7 +107,7 @@ internal sealed class FrameSectionDesigner
     {
         foreach (ProcessorBase constraint in this.constraints)
         {
-            constraint.__n2f6a96a802e44a137bcee2ba();
+            constraint.Reset();
         }
     }
 

@@ -8,7 +8,7 @@ internal abstract partial class IPlaceholder
     /// IFlaggedElement, ConstraintKind), as SegmentProfile walks its source's GetChildObjects as the same nodes.
     /// BlendedSurfaceBuilder pairs them left, right, left, ...
     /// </summary>
-    internal IEnumerable<PlacementCalcer> __n8c91571ded3d36ae70fb66a5()
+    internal IEnumerable<PlacementCalcer> GetCorners()
     {
         return GetChildObjects().OfType<PlacementCalcer>();
     }

@@ -44,7 +44,7 @@ internal sealed class MatFoundationElement : FoundMat
     internal List<PlacementCalcer> CornerPoints => Corners;
 
     /// <summary>The corners RegionProfile builds the mat's outline from.</summary>
-    internal IEnumerable<PlacementCalcer> __n8c91571ded3d36ae70fb66a5() => Corners;
+    internal IEnumerable<PlacementCalcer> GetCorners() => Corners;
 
     /// <summary>The story element the mat was placed on (as NodeMerger.awoc).</summary>
     internal BuildingElement awoc() => GetSourceInfo();

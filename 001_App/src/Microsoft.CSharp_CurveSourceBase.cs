@@ -38,7 +38,7 @@ internal abstract class CurveSourceBase : DimensionLayer
 	}
 
 	[SpecialName]
-	internal override IEnumerable<IEnumerable<CommandDescriptor>> __ne227799517078afcce931bb9()
+	internal override IEnumerable<IEnumerable<CommandDescriptor>> BuildSectionLists()
 	{
 		return new SortedObservableList<CommandDescriptor>[1]
 		{

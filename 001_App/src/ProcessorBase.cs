@@ -32,7 +32,7 @@ internal abstract class ProcessorBase
     {
     }
 
-    internal void __n2f6a96a802e44a137bcee2ba()
+    internal void Reset()
     {
         Refresh();
     }

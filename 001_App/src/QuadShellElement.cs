@@ -694,7 +694,7 @@ internal sealed class QuadShellElement : SolverBase {
 	/// Geometric stiffness for wall elements. It applies only when the four nodes form exactly two
 	/// plan positions (two vertical edges); otherwise the cached matrix is left as it was.
 	/// </summary>
-	internal override void __n65c1aedbe8caa0483a549a36(MathNet.Numerics.LinearAlgebra.Matrix<double> solution)
+	internal override void BuildGeometricStiffness(MathNet.Numerics.LinearAlgebra.Matrix<double> solution)
 	{
 		MathNet.Numerics.LinearAlgebra.Matrix<double> geometric = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(24, 24);
 		IGrouping<(double, double), (int Index, Node2 Node)>[] array2 = this.nodes

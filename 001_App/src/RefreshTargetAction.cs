@@ -10,7 +10,7 @@ internal sealed class RefreshTargetAction : DaDB.UI.ActionDaX
         this.target = target;
     }
 
-    internal override void __n1771c719ca5979d25bbcf009()
+    internal override void Perform()
     {
         // A null target makes the action do nothing instead of throwing.
         if (target != null)

@@ -80,7 +80,7 @@ internal sealed class RegionProfile : StructuralMember
             if (element != null)
             {
                 points = new List<Point3D>();
-                foreach (var pair in element.__n8c91571ded3d36ae70fb66a5())
+                foreach (var pair in element.GetCorners())
                 {
                     points.Add(analysis.GetNodePosition(pair, GetOwnerModel().Model.ugp));
                     WeightedPoints.Add((points.Last(), pair));

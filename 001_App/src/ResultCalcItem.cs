@@ -25,7 +25,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
         base.PopulateParameters(dv);
         atkd(CreateColumnDefinition());
     }
-    internal virtual void __nf478ca82f8ffd1a437ffbea0(CSiAPIv1.cSapModel dv, PausableWorker worker, int grateno) { }
+    internal virtual void WriteToModel(CSiAPIv1.cSapModel dv, PausableWorker worker, int grateno) { }
 
     /// <summary>
     /// 表头集合

@@ -56,7 +56,7 @@ internal abstract class SolverBase
     }
 
     /// <summary>Builds the geometric stiffness from a solved pass (walls only).</summary>
-    internal virtual void __n65c1aedbe8caa0483a549a36(Matrix<double> solution)
+    internal virtual void BuildGeometricStiffness(Matrix<double> solution)
     {
     }
 }

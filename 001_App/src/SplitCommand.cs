@@ -74,7 +74,7 @@ internal sealed class SplitCommand : ToolBase
             {
                 // Inner points stand on the start's level; the frame's own ends keep theirs.
                 var toNode = i == bounds.Length - 2 ? last : first;
-                owner.__n8f3c3e93fe1fd39eddb50df1(
+                owner.CreateBeamPiece(
                     item.X0 + (item.X1 - item.X0) * bounds[i], item.Y0 + (item.Y1 - item.Y0) * bounds[i],
                     item.X0 + (item.X1 - item.X0) * bounds[i + 1], item.Y0 + (item.Y1 - item.Y0) * bounds[i + 1],
                     first.GetLevel(), toNode.GetLevel(), i == 0 ? first.GetIndex() : 0, i == bounds.Length - 2 ? last.GetIndex() : 0,

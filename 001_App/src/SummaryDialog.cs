@@ -25,9 +25,9 @@ internal sealed class SummaryDialog : IPathSegment
             b.SetHasErrors(true);
         }
     }
-    protected override void __n7ad289ca917183da475b037a(Dictionary<object, Dialogs.IPropertyItem> b)
+    protected override void AddPropertyRows(Dictionary<object, Dialogs.IPropertyItem> b)
     {
-        base.__n7ad289ca917183da475b037a(b);
+        base.AddPropertyRows(b);
         atkd(CreateItemList());
         atkd(awvm());
     }

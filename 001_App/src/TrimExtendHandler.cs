@@ -210,7 +210,7 @@ internal sealed class TrimExtendHandler : ToolBase
                         if (element is NodeMerger merger)
                         {
                             var countBefore = merger.atfd().aubi();
-                            NodeMerger merged = merger.awoc().__n8f3c3e93fe1fd39eddb50df1(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.awxj().ajct(), merger.awxk().ajct(), merger.awxj().ajcw(), merger.awxk().ajcw(), merger.atkl(NodeMerger.SourceProperty));
+                            NodeMerger merged = merger.awoc().CreateBeamPiece(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.awxj().ajct(), merger.awxk().ajct(), merger.awxj().ajcw(), merger.awxk().ajcw(), merger.atkl(NodeMerger.SourceProperty));
                             // Merges only when the count reported by aubi dropped while creating
                             // the new piece and a piece was returned.
                             if (countBefore > merger.atfd().aubi() && merged != null) merger.MergeFrom(merged);

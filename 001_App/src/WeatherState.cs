@@ -40,13 +40,13 @@ internal sealed class WeatherState : CalcerKeys2
     internal SortedObservableList<FilterContext> GetItems() => GetFilterList();
 
     /// <summary>Every group of the scope (their names must be unique together with the building's).</summary>
-    internal IEnumerable<FilterContext> __n21180c7c2617f9c36c034f22() => GetFilters();
+    internal IEnumerable<FilterContext> GetAllGroups() => GetFilters();
 
     /// <summary>The scope's own groups, which the element rules are applied to.</summary>
-    internal IEnumerable<FilterContext> __n6bea80add809d1f8f2dd111f() => GetFilters();
+    internal IEnumerable<FilterContext> GetRuleGroups() => GetFilters();
 
     /// <summary>The groups of the owner (the building under the owner key), which the scope takes over.</summary>
-    internal IEnumerable<FilterContext> __n19c16e64a415f13ddffe2828()
+    internal IEnumerable<FilterContext> GetOwnerGroups()
     {
         AnnotationToolCommand owner = GetCalcerValue(AnnotationToolCommand.OwnerKey) as AnnotationToolCommand;
         return owner == null ? Enumerable.Empty<FilterContext>() : owner.GetFilters();
@@ -69,11 +69,11 @@ internal sealed class WeatherState : CalcerKeys2
     internal bool IsSatisfyForFrame(FilterContext group)
     {
         string name = group?.ToString();
-        return !string.IsNullOrEmpty(name) && !groups.Concat(__n19c16e64a415f13ddffe2828()).Any(other => !ReferenceEquals(other, group) && other.ToString() == name);
+        return !string.IsNullOrEmpty(name) && !groups.Concat(GetOwnerGroups()).Any(other => !ReferenceEquals(other, group) && other.ToString() == name);
     }
 
     // The two group sets of the scope that the story grids show as two column groups (StoriesWindow, CMPropertyWindow), in
     // the order the rule check walks them (AnnotationToolCommand.21.cs): the scope's own groups, then its owner's.
-    internal IEnumerable<FilterContext> GetStoryTemplates() => __n6bea80add809d1f8f2dd111f();
-    internal IEnumerable<FilterContext> GetMaterialTemplates() => __n19c16e64a415f13ddffe2828();
+    internal IEnumerable<FilterContext> GetStoryTemplates() => GetRuleGroups();
+    internal IEnumerable<FilterContext> GetMaterialTemplates() => GetOwnerGroups();
 }

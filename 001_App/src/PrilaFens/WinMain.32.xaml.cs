@@ -576,12 +576,12 @@ namespace PrilaFens
             {
                 if (WinMain.building.dje_zKV9Z25VS5M7JVD58YHF25_ejd != null)
                 {
-                    WinMain.building.dje_zKV9Z25VS5M7JVD58YHF25_ejd.__nfa51ed7803409dd252550ecd();
+                    WinMain.building.dje_zKV9Z25VS5M7JVD58YHF25_ejd.OnSaving();
                 }
 
                 if (WinMain.building.dje_zYS3WGXZ5FQK9GYL2W2LBQ_ejd != null)
                 {
-                    WinMain.building.dje_zYS3WGXZ5FQK9GYL2W2LBQ_ejd.__nfa51ed7803409dd252550ecd();
+                    WinMain.building.dje_zYS3WGXZ5FQK9GYL2W2LBQ_ejd.OnSaving();
                 }
 
                 WinMain.building.atfd().auav();

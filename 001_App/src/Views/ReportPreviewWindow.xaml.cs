@@ -100,7 +100,7 @@ namespace Views
             // failing.
             if (templates.TryGetValue(ResourceStrings.dgn(-684942233), out ReportTemplate template))
             {
-                template.__n8f4caed47b2790988646803f(builder, boldStyle, normalStyle, firstDerived, secondDerived);
+                template.Write(builder, boldStyle, normalStyle, firstDerived, secondDerived);
             }
 
             ShowDocument(builder);

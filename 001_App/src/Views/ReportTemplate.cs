@@ -17,7 +17,7 @@ namespace Views
         }
 
         /// <summary>Writes the part into <paramref name="builder"/>.</summary>
-        internal void __n8f4caed47b2790988646803f(ReportBuilder builder, BuildContext boldStyle, BuildContext normalStyle, BuildContext firstDerived, BuildContext secondDerived)
+        internal void Write(ReportBuilder builder, BuildContext boldStyle, BuildContext normalStyle, BuildContext firstDerived, BuildContext secondDerived)
         {
             write?.Invoke(builder, boldStyle, normalStyle, firstDerived, secondDerived);
         }

@@ -14,7 +14,7 @@ namespace App.Scenarios
             Loaded += OnLoaded;
         }
 
-        public TabModel __n2a8d6a21d4456c3ff05318e5()
+        public TabModel GetTabModel()
         {
             return tabModel;
         }
@@ -29,7 +29,7 @@ namespace App.Scenarios
             tabViewModel = e;
         }
 
-        ResourceKey ElementRef.GetCurrentEntry() => __n2a8d6a21d4456c3ff05318e5();
+        ResourceKey ElementRef.GetCurrentEntry() => GetTabModel();
         CalcerDescriptor ElementRef.GetCurrentInfo() => ron();
         CalcerDescriptor ElementRef.GetItemInfo() => ron();
         void ElementRef.SetItemInfo(CalcerDescriptor info) => roo(info);
@@ -94,7 +94,7 @@ namespace App.Scenarios
             }
         }
 
-        public void __n9de2dfd1a519b4a9b819a93a(TabViewModel e)
+        public void SetTabViewModel(TabViewModel e)
         {
             if (e != null)
             {

@@ -12,8 +12,8 @@ namespace DaDB.UI
         /// <summary>
         /// Runs the action (the member name is the one the implementers use).
         /// </summary>
-        internal abstract void __n1771c719ca5979d25bbcf009();
+        internal abstract void Perform();
 
-        internal void Execute() => __n1771c719ca5979d25bbcf009();
+        internal void Execute() => Perform();
     }
 }
