@@ -30,7 +30,7 @@ internal class CalcItemBase : CalcerBase, IRankable
         return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.None, false, false, false, false, false, NumericalParameter(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
-    int IRankable.__nb9884bd24845a6003cc15853()
+    int IRankable.GetRank()
     {
         return ComputeSortKey();
     }
@@ -40,7 +40,7 @@ internal class CalcItemBase : CalcerBase, IRankable
         return GetCalcerValue(CalcerKeys2.IndexKey);
     }
 
-    List<IRankable> IRankable.__nd05b110e7cfc00ef46128866()
+    List<IRankable> IRankable.GetSortedItems()
     {
         return GetSortedItems();
     }
@@ -49,7 +49,7 @@ internal class CalcItemBase : CalcerBase, IRankable
     {
         // Sorting by the index from ComputeSortKey gives siblings in index order; the cast assumes
         // the owner is the CalcerList of CalcItemBase it was made in.
-        return (GetOwnerNode() as CalcerList<CalcItemBase>).Cast<IRankable>().OrderBy(n => n.__nb9884bd24845a6003cc15853()).ToList();
+        return (GetOwnerNode() as CalcerList<CalcItemBase>).Cast<IRankable>().OrderBy(n => n.GetRank()).ToList();
     }
 
     protected double[] ParseScaledValues(string str, double morb, int decimals)

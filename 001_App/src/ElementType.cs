@@ -116,11 +116,11 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 	} // ToString
 
 	// IColorSource
-	bool IColorSource.__nc392bddb0c124fa0b71be1eb()
+	bool IColorSource.IsColorShown()
 	{
 		// Always true for every kind.
 		return IsSelectable();
-	} // __nc392bddb0c124fa0b71be1eb
+	} // IsColorShown
 
 	// IColorSource
 	public bool IsSelectable()
@@ -130,10 +130,10 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 
 	// IColorSource
 	System.Nullable<(bool InEditMode, byte A, byte R, byte G, byte B)>
-		IColorSource.__nef2844731c61fa69ba7b9224()
+		IColorSource.GetColor()
 	{
 		return GetColor();
-	} // __nef2844731c61fa69ba7b9224
+	} // GetColor
 
 	// IColorSource
 	public System.Nullable<(bool InEditMode, byte A, byte R, byte G, byte B)> GetColor()
@@ -242,10 +242,10 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 	} // GetColor
 
 	// IElementIdentity
-	ItemKey IElementIdentity.__n3d3ab32d95b25e51050cd3b5()
+	ItemKey IElementIdentity.GetId()
 	{
 		return GetId();
-	} // __n3d3ab32d95b25e51050cd3b5
+	} // GetId
 
 	// IElementIdentity
 	public ItemKey GetId()
@@ -325,10 +325,10 @@ internal sealed class ElementType : IColorSource, IComparable, IElementIdentity
 	} // GetId
 
 	// IElementIdentity
-	string IElementIdentity.__n2f694adca7e9424c20f4d2bd()
+	string IElementIdentity.GetIdText()
 	{
 		return GetIdText();
-	} // __n2f694adca7e9424c20f4d2bd
+	} // GetIdText
 
 	// IElementIdentity
 	public string GetIdText()

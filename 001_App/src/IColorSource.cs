@@ -5,7 +5,7 @@
 /// </summary>
 internal interface IColorSource
 {
-    bool __nc392bddb0c124fa0b71be1eb();
+    bool IsColorShown();
 
-    (bool InEditMode, byte A, byte R, byte G, byte B)? __nef2844731c61fa69ba7b9224();
+    (bool InEditMode, byte A, byte R, byte G, byte B)? GetColor();
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 internal interface IRankable
 {
-    int __nb9884bd24845a6003cc15853();
+    int GetRank();
 
-    List<IRankable> __nd05b110e7cfc00ef46128866();
+    List<IRankable> GetSortedItems();
 }

@@ -38,16 +38,16 @@ internal class ResultCalcItem : CalcerBase, IRankable
     /// 数据集合计数
     /// </summary>
     /// <returns></returns>
-    int IRankable.__nb9884bd24845a6003cc15853() { return ComputeRank(); }
+    int IRankable.GetRank() { return ComputeRank(); }
     public int ComputeRank()
     {
         return atkl(CalcerKeys2.IndexKey);
     }
-    List<IRankable> IRankable.__nd05b110e7cfc00ef46128866() { return GetSortedItems(); }
+    List<IRankable> IRankable.GetSortedItems() { return GetSortedItems(); }
     public List<IRankable> GetSortedItems()
     {
         // Siblings are ordered by their stored index, not by collection order.
-        return ((GetParent() as ChildNodeList<ResultCalcItem>).apes.Cast<IRankable>()).OrderBy(b => b.__nb9884bd24845a6003cc15853()).ToList();
+        return ((GetParent() as ChildNodeList<ResultCalcItem>).apes.Cast<IRankable>()).OrderBy(b => b.GetRank()).ToList();
     }
     protected double[] ParseScaledValues(string lastSelectedNodeTag, double m_uc2d, int digits_vec)
     {

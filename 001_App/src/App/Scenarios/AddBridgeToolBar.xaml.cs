@@ -51,9 +51,9 @@ namespace App.Scenarios
                 {
                     // The swatch shows only when a colour exists and the flag allows it; every
                     // other path collapses the column to zero width.
-                    if (colorSource.__nef2844731c61fa69ba7b9224() != null && colorSource.__nc392bddb0c124fa0b71be1eb())
+                    if (colorSource.GetColor() != null && colorSource.IsColorShown())
                     {
-                        var color = colorSource.__nef2844731c61fa69ba7b9224();
+                        var color = colorSource.GetColor();
                         // wxg acts as a validity check; the brush itself comes from wxf.
                         if (App.Views.BrushProvider.ToColor(color) != null)
                         {
