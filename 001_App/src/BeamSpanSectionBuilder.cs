@@ -47,7 +47,7 @@ internal sealed partial class BeamSpanSectionBuilder : ValueSourceBase
                     // widths 4 then 6, centres are 12 and 17. The rotation about Z is applied
                     // after the translation, so the whole row turns around the origin, not around
                     // each section.
-                    beams.Add(dimension.CreateTransformed(new Translation((double)(startOffset + offsetSum + width / 2.0), 0, 0)).__n95be551364e173f8ec088450(new Rotation((double)angle, Vector3D.AxisZ)));
+                    beams.Add(dimension.CreateTransformed(new Translation((double)(startOffset + offsetSum + width / 2.0), 0, 0)).Rotate2(new Rotation((double)angle, Vector3D.AxisZ)));
                     offsetSum += width;
                 }
             }

@@ -8,9 +8,8 @@ internal abstract partial class CommandBase
     // titled 994745018 as those rows are.
     internal SortedObservableList<ChildItem2> CreateGroup() => BuildQuery();
     internal SortedObservableList<ChildItem2> AsOptions() => BuildQuery();
-    // The same list under the names the element rows call (NodeMerger, EntityRelation, ITagged: __n37b3032...; IPlaceholder:
+    // The same list under the names the element rows call (NodeMerger, EntityRelation, ITagged, IPlaceholder:
     // Materialize): BuildQuery is virtual so each command supplies its own, as these rows expect.
-    internal SortedObservableList<ChildItem2> __n37b3032c3c50a67d760fb062() => BuildQuery();
     internal SortedObservableList<ChildItem2> Materialize() => BuildQuery();
 
     /// <summary>The child items themselves (the records BuildQuery lists).</summary>

@@ -511,42 +511,42 @@ internal sealed class ContourGraph
         foreach (IBeamSpec segment in segments)
         {
             visited.Add(segment);
-            Segment2D line = new Segment2D(segment.__nd69dbb7d4a6cdd4eb64a9dce(), segment.__n019cc7d8a795d68e980cfadb());
+            Segment2D line = new Segment2D(segment.GetStartPoint(), segment.GetEndPoint());
             foreach (IBeamSpec other in segments.Except(visited))
             {
-                Segment2D otherLine = new Segment2D(other.__nd69dbb7d4a6cdd4eb64a9dce(), other.__n019cc7d8a795d68e980cfadb());
+                Segment2D otherLine = new Segment2D(other.GetStartPoint(), other.GetEndPoint());
                 List<(IBeamSpec, IBeamSpec, double, double)> contacts = new List<(IBeamSpec, IBeamSpec, double, double)>();
-                double startGap = segment.__nd69dbb7d4a6cdd4eb64a9dce().DistanceTo(otherLine);
-                if (startGap > 1E-10 && startGap < segment.__n0d59e322ca19074c95310e9f() + other.__n0d59e322ca19074c95310e9f() + 1E-10)
+                double startGap = segment.GetStartPoint().DistanceTo(otherLine);
+                if (startGap > 1E-10 && startGap < segment.GetOffset() + other.GetOffset() + 1E-10)
                 {
-                    double startProjection = otherLine.Project(segment.__nd69dbb7d4a6cdd4eb64a9dce());
+                    double startProjection = otherLine.Project(segment.GetStartPoint());
                     if (!double.IsNaN(startProjection) && !double.IsInfinity(startProjection) && startProjection > 0.0 - parameterTolerance && startProjection < 1.0 + parameterTolerance)
                     {
                         contacts.Add((segment, other, 0.0, startProjection));
                     }
                 }
-                double endGap = segment.__n019cc7d8a795d68e980cfadb().DistanceTo(otherLine);
-                if (endGap > 1E-10 && endGap < segment.__n0d59e322ca19074c95310e9f() + other.__n0d59e322ca19074c95310e9f() + 1E-10)
+                double endGap = segment.GetEndPoint().DistanceTo(otherLine);
+                if (endGap > 1E-10 && endGap < segment.GetOffset() + other.GetOffset() + 1E-10)
                 {
-                    double endProjection = otherLine.Project(segment.__n019cc7d8a795d68e980cfadb());
+                    double endProjection = otherLine.Project(segment.GetEndPoint());
                     if (!double.IsNaN(endProjection) && !double.IsInfinity(endProjection) && endProjection > 0.0 - parameterTolerance && endProjection < 1.0 + parameterTolerance)
                     {
                         contacts.Add((segment, other, 1.0, endProjection));
                     }
                 }
-                double otherStartGap = other.__nd69dbb7d4a6cdd4eb64a9dce().DistanceTo(line);
-                if (otherStartGap > 1E-10 && otherStartGap < segment.__n0d59e322ca19074c95310e9f() + other.__n0d59e322ca19074c95310e9f() + 1E-10)
+                double otherStartGap = other.GetStartPoint().DistanceTo(line);
+                if (otherStartGap > 1E-10 && otherStartGap < segment.GetOffset() + other.GetOffset() + 1E-10)
                 {
-                    double otherStartProjection = line.Project(other.__nd69dbb7d4a6cdd4eb64a9dce());
+                    double otherStartProjection = line.Project(other.GetStartPoint());
                     if (!double.IsNaN(otherStartProjection) && !double.IsInfinity(otherStartProjection) && otherStartProjection > 0.0 - parameterTolerance && otherStartProjection < 1.0 + parameterTolerance)
                     {
                         contacts.Add((segment, other, otherStartProjection, 0.0));
                     }
                 }
-                double otherEndGap = other.__n019cc7d8a795d68e980cfadb().DistanceTo(line);
-                if (otherEndGap > 1E-10 && otherEndGap < segment.__n0d59e322ca19074c95310e9f() + other.__n0d59e322ca19074c95310e9f() + 1E-10)
+                double otherEndGap = other.GetEndPoint().DistanceTo(line);
+                if (otherEndGap > 1E-10 && otherEndGap < segment.GetOffset() + other.GetOffset() + 1E-10)
                 {
-                    double otherEndProjection = line.Project(other.__n019cc7d8a795d68e980cfadb());
+                    double otherEndProjection = line.Project(other.GetEndPoint());
                     if (!double.IsNaN(otherEndProjection) && !double.IsInfinity(otherEndProjection) && otherEndProjection > 0.0 - parameterTolerance && otherEndProjection < 1.0 + parameterTolerance)
                     {
                         contacts.Add((segment, other, otherEndProjection, 1.0));
@@ -586,13 +586,13 @@ internal sealed class ContourGraph
         {
             IBeamSpec anchor = distinctSegments[i];
             HashSet<double> parameters = null;
-            Point2D anchorStart = anchor.__nd69dbb7d4a6cdd4eb64a9dce();
-            Point2D anchorEnd = anchor.__n019cc7d8a795d68e980cfadb();
+            Point2D anchorStart = anchor.GetStartPoint();
+            Point2D anchorEnd = anchor.GetEndPoint();
             double anchorAngle = Math.Atan2(anchorEnd.Y - anchorStart.Y, anchorEnd.X - anchorStart.X);
             foreach (IBeamSpec other in segments.Where((IBeamSpec candidate) => candidate != anchor).Distinct().ToArray())
             {
-                Point2D otherStart = other.__nd69dbb7d4a6cdd4eb64a9dce();
-                Point2D otherEnd = other.__n019cc7d8a795d68e980cfadb();
+                Point2D otherStart = other.GetStartPoint();
+                Point2D otherEnd = other.GetEndPoint();
                 double otherAngle = Math.Atan2(otherEnd.Y - otherStart.Y, otherEnd.X - otherStart.X);
                 // Parallel and anti-parallel pairs, angles differing by 0, π or 2π, are skipped
                 // for crossing tests; shared end points are still caught by the point test below.
@@ -641,7 +641,7 @@ internal sealed class ContourGraph
                 }
             }
             foreach (Point2D point in segments.Where((IBeamSpec candidate) => candidate != anchor).Distinct()
-                .SelectMany((IBeamSpec neighbor) => new Point2D[2] { neighbor.__nd69dbb7d4a6cdd4eb64a9dce(), neighbor.__n019cc7d8a795d68e980cfadb() })
+                .SelectMany((IBeamSpec neighbor) => new Point2D[2] { neighbor.GetStartPoint(), neighbor.GetEndPoint() })
                 .Distinct().ToArray())
             {
                 double startX = anchorStart.X;
@@ -672,7 +672,7 @@ internal sealed class ContourGraph
         {
             if (!splitParameters.ContainsKey(segment))
             {
-                PipeSegment piece = new PipeSegment(GetOrCreateNode(segment.__nd69dbb7d4a6cdd4eb64a9dce().X, segment.__nd69dbb7d4a6cdd4eb64a9dce().Y), GetOrCreateNode(segment.__n019cc7d8a795d68e980cfadb().X, segment.__n019cc7d8a795d68e980cfadb().Y), segment.__n0d59e322ca19074c95310e9f(), segment.__n0451e1aa572884c48ddbafa2(), true);
+                PipeSegment piece = new PipeSegment(GetOrCreateNode(segment.GetStartPoint().X, segment.GetStartPoint().Y), GetOrCreateNode(segment.GetEndPoint().X, segment.GetEndPoint().Y), segment.GetOffset(), segment.GetStyle(), true);
                 PipeSegment existing = pieces.Where((PipeSegment candidate) => candidate.GetStartNode().IsSamePosition(piece.GetStartNode()) && candidate.GetEndNode().IsSamePosition(piece.GetEndNode())).FirstOrDefault();
                 if (existing != null)
                 {
@@ -688,10 +688,10 @@ internal sealed class ContourGraph
                 }
                 continue;
             }
-            double fromX = segment.__nd69dbb7d4a6cdd4eb64a9dce().X;
-            double fromY = segment.__nd69dbb7d4a6cdd4eb64a9dce().Y;
-            double toX = segment.__n019cc7d8a795d68e980cfadb().X;
-            double toY = segment.__n019cc7d8a795d68e980cfadb().Y;
+            double fromX = segment.GetStartPoint().X;
+            double fromY = segment.GetStartPoint().Y;
+            double toX = segment.GetEndPoint().X;
+            double toY = segment.GetEndPoint().Y;
             double currentX = fromX;
             double currentY = fromY;
             double lastParameter = 0.0;
@@ -701,7 +701,7 @@ internal sealed class ContourGraph
                 // position still advances.
                 if (!NearlyEqual(lastParameter, parameter, parameterTolerance))
                 {
-                    PipeSegment piece = new PipeSegment(GetOrCreateNode(currentX, currentY), GetOrCreateNode(fromX + parameter * (toX - fromX), fromY + parameter * (toY - fromY)), segment.__n0d59e322ca19074c95310e9f(), segment.__n0451e1aa572884c48ddbafa2(), true);
+                    PipeSegment piece = new PipeSegment(GetOrCreateNode(currentX, currentY), GetOrCreateNode(fromX + parameter * (toX - fromX), fromY + parameter * (toY - fromY)), segment.GetOffset(), segment.GetStyle(), true);
                     PipeSegment existing = pieces.Where((PipeSegment candidate) => candidate.GetStartNode().IsSamePosition(piece.GetStartNode()) && candidate.GetEndNode().IsSamePosition(piece.GetEndNode())).FirstOrDefault();
                     if (existing != null)
                     {
@@ -720,7 +720,7 @@ internal sealed class ContourGraph
                 currentY = fromY + parameter * (toY - fromY);
                 lastParameter = parameter;
             }
-            PipeSegment lastPiece = new PipeSegment(GetOrCreateNode(currentX, currentY), GetOrCreateNode(toX, toY), segment.__n0d59e322ca19074c95310e9f(), segment.__n0451e1aa572884c48ddbafa2(), true);
+            PipeSegment lastPiece = new PipeSegment(GetOrCreateNode(currentX, currentY), GetOrCreateNode(toX, toY), segment.GetOffset(), segment.GetStyle(), true);
             PipeSegment lastExisting = pieces.Where((PipeSegment candidate) => candidate.GetStartNode().IsSamePosition(lastPiece.GetStartNode()) && candidate.GetEndNode().IsSamePosition(lastPiece.GetEndNode())).FirstOrDefault();
             if (lastExisting != null)
             {

@@ -4,12 +4,6 @@ internal static class ElementRefExtensions
     /// <summary>The resource key of what the control stands for.</summary>
     internal static ResourceKey UniqueID(this ElementRef element) => element.GetCurrentEntry();
 
-    /// <summary>
-    /// The resource key again: the quick-access toolbar finds a control by it at start, which the control has from
-    /// its XAML whether or not its tab was shown (the descriptor is made only when it loads).
-    /// </summary>
-    internal static ResourceKey __nb6661a890e55575a4f05b6b2(this ElementRef element) => element.GetCurrentEntry();
-
     /// <summary>The resource key again: the closing writes its id for each quick-access entry.</summary>
     internal static ResourceKey GetTabInfo(this ElementRef element) => element.GetCurrentEntry();
 

@@ -190,7 +190,7 @@ internal abstract class ITagged : SceneObject
 
 	internal CalcItem<ChildItem2> BuildListCalcer()
 	{
-		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, aqox().ahid().__n37b3032c3c50a67d760fb062(), ColumnMode.ajmh, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, aqox().ahid().Materialize(), ColumnMode.ajmh, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<AxisKind3> BuildRecordCalcer()

@@ -475,12 +475,12 @@ internal abstract partial class NamedItem3 : CalcerBase
         {
             IEnumerable<IBeamSpec> walls = (dynamic)wallValue;
             // Only walls that pass this predicate are counted.
-            foreach (var wall in walls.Where(sec => sec.__n9c97ebd46883bc0fdef071d4()))
+            foreach (var wall in walls.Where(sec => sec.GetReversed()))
             {
-                if (wall.__n3d2c136b399163c7c0264a61() != null && new ValuePair(host, wall.__n3d2c136b399163c7c0264a61()).atop(CalcerKeys2.ItemCountKey, out object legendValue))
+                if (wall.GetSection() != null && new ValuePair(host, wall.GetSection()).atop(CalcerKeys2.ItemCountKey, out object legendValue))
                 {
                     string legend = (dynamic)legendValue;
-                    var loadSource = new ValuePair(host, wall.__n3d2c136b399163c7c0264a61());
+                    var loadSource = new ValuePair(host, wall.GetSection());
                     if (!loadSource.atop(OperatorKind.TertiaryProperty, out object loadValue)) { return new PropertyBag[0]; }
                     double load = (dynamic)loadValue;
                     var area = 0d;
@@ -492,7 +492,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                     }
                     // A wall contributes half the product of its two dimensions. Example: 4 and 3
                     // give 6.
-                    var wallArea = wall.__ncfa3b57279b467dc69cd255b() * wall.__n0d59e322ca19074c95310e9f() / 2d;
+                    var wallArea = wall.GetSpan() * wall.GetOffset() / 2d;
                     area += wallArea;
                     total += load * wallArea;
                     totals[legend] = new ValueTuple<double, double>(area, total);

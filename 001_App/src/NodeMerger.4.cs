@@ -183,7 +183,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     internal CalcItem<ChildItem2> CreateChoiceDescriptor()
     {
         // The only descriptor whose first argument is true.
-        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().__n37b3032c3c50a67d760fb062(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().Materialize(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateCommandDescriptor()

@@ -195,7 +195,7 @@ segment = new SegmentDimension(new Point3D(0d, -depth / 2d), new Point3D(0d, dep
 // The piece is slid along local x to offset + position + length/2, then rotated about Z. Angle 0
 // lays pieces outward along +x from x = offset, π along -x, π/2 along +y and -π/2 along -y. For
 // example, offset 150 with lengths 40 then 60 gives centres at 170 and 220.
-specs.Add(segment.CreateTransformed(new Translation((offset + position + (length / 2d)), 0d, 0d)).__n95be551364e173f8ec088450(new Rotation(angle, Vector3D.AxisZ)));
+specs.Add(segment.CreateTransformed(new Translation((offset + position + (length / 2d)), 0d, 0d)).Rotate2(new Rotation(angle, Vector3D.AxisZ)));
 position += length;
 }
 }
