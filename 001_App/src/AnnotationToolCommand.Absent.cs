@@ -930,7 +930,7 @@ internal sealed partial class AnnotationToolCommand
 
     // ---- The element hosts and the child-item choices under their obfuscated names ----
     // ahgq/ahid: the rows that offer child items (NodeMerger.ChoiceProperty; EntityRelation/ITagged.RawDesignResults) call one
-    // member on them for the list (__n37b3032...), with the very title of a CommandBase's child-item list (994745018, BuildQuery),
+    // member on them for the list (Materialize), with the very title of a CommandBase's child-item list (994745018, BuildQuery),
     // and only the two CommandBase defaults hold ChildItem2s. The frame row takes the toolbar section, whose children are the
     // frame kinds (beam, column, brace: ElementKind.Frame, as NodeMerger tags itself Frame); the area rows take the command menu.
     // (A join with primaryNumeric/hingeRule rested on declaration order only and gave types without that member.)
