@@ -20,7 +20,7 @@ internal sealed class RecordSchemaCalcer : ValueSourceBase
   /// <summary>
   /// Always returns true with an empty BDSRRIS array, whatever host is passed.
   /// </summary>
-  internal override bool __n02fb95c92692e70f3974f6aa(
+  internal override bool TryEvaluate(
     ICalcerHost host,
     out object result)
   {
