@@ -13,7 +13,7 @@ using Eyeshot = devDept.Eyeshot;
 internal sealed partial class EntityExporter
 {
     #region Utility functions
-    internal static void WriteEntity(Entity e, WriteDatabase.at at, BackgroundWorker worker, DoWorkEventArgs ev)
+    internal static void WriteEntity(Entity e, WriteDatabase.WriteSession at, BackgroundWorker worker, DoWorkEventArgs ev)
     {
         // Entities whose layer is not in the exported layer set are dropped before any conversion.
         if (!at.tq().Contains(e.LayerName)) return;
@@ -230,7 +230,7 @@ internal sealed partial class EntityExporter
         }
     }
 
-    public static void ExportSolid(Eyeshot.Entities.Solid e, WriteDatabase.at at)
+    public static void ExportSolid(Eyeshot.Entities.Solid e, WriteDatabase.WriteSession at)
     {
         for (int i = 0; i < e.Portions.Count; i++)
         {
@@ -246,7 +246,7 @@ internal sealed partial class EntityExporter
         }
     }
 
-    public static void ExportPoint(Point e, WriteDatabase.at at)
+    public static void ExportPoint(Point e, WriteDatabase.WriteSession at)
     {
         using (OdDbPoint p = OdDbPoint.createObject())
         {
@@ -254,7 +254,7 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(p);
 
-            aj.fy(e, p, at);
+            EntityStyle.ApplyCommonProperties(e, p, at);
         }
     }
 
@@ -278,7 +278,7 @@ internal sealed partial class EntityExporter
         return new OdGePlane(ToOdPoint(e.Origin), ToOdVector(e.AxisX), ToOdVector(e.AxisY));
     }
 
-    public static void ExportLine(Line e, WriteDatabase.at at)
+    public static void ExportLine(Line e, WriteDatabase.WriteSession at)
     {
         using (OdDbLine l = OdDbLine.createObject())
         {
@@ -287,11 +287,11 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(l);
 
-            aj.fy(e, l, at);
+            EntityStyle.ApplyCommonProperties(e, l, at);
         }
     }
 
-    public static void ExportXline(Xline e, WriteDatabase.at at)
+    public static void ExportXline(Xline e, WriteDatabase.WriteSession at)
     {
         using (OdDbXline l = OdDbXline.createObject())
         {
@@ -300,11 +300,11 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(l);
 
-            aj.fy(e, l, at);
+            EntityStyle.ApplyCommonProperties(e, l, at);
         }
     }
 
-    public static void ExportArc(Arc e, WriteDatabase.at at)
+    public static void ExportArc(Arc e, WriteDatabase.WriteSession at)
     {
         // Treats an arc within 1e-6 degrees of a full turn as a circle, because a start angle
         // equal to the end angle would give a zero-length arc.
@@ -325,16 +325,16 @@ internal sealed partial class EntityExporter
                 arc.setStartAngle(e.Domain.t0);
                 arc.setEndAngle(e.Domain.t1);
 
-                arc.transformBy(aj.gd(e));
+                arc.transformBy(EntityStyle.GetPlaneMatrix(e));
 
                 at.tm().appendOdDbEntity(arc);
 
-                aj.fy(e, arc, at);
+                EntityStyle.ApplyCommonProperties(e, arc, at);
             }
         }
     }
 
-    public static void ExportCircle(Circle e, WriteDatabase.at at)
+    public static void ExportCircle(Circle e, WriteDatabase.WriteSession at)
     {
         using (OdDbCircle cir = OdDbCircle.createObject())
         {
@@ -342,11 +342,11 @@ internal sealed partial class EntityExporter
             cir.setNormal(OdGeVector3d.kZAxis);
             cir.setRadius(e.Radius);
 
-            cir.transformBy(aj.gd(e));
+            cir.transformBy(EntityStyle.GetPlaneMatrix(e));
 
             at.tm().appendOdDbEntity(cir);
 
-            aj.fy(e, cir, at);
+            EntityStyle.ApplyCommonProperties(e, cir, at);
         }
     }
 
@@ -370,7 +370,7 @@ internal sealed partial class EntityExporter
         }
     }
 
-    public static void ExportEllipticalArc(EllipticalArc e, WriteDatabase.at at)
+    public static void ExportEllipticalArc(EllipticalArc e, WriteDatabase.WriteSession at)
     {
         OdGeVector3d axisX;
         double ratio;
@@ -404,13 +404,13 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(ell);
 
-            ell.transformBy(aj.gd(e));
+            ell.transformBy(EntityStyle.GetPlaneMatrix(e));
 
-            aj.fy(e, ell, at);
+            EntityStyle.ApplyCommonProperties(e, ell, at);
         }
     }
 
-    public static void ExportEllipse(Ellipse e, WriteDatabase.at at)
+    public static void ExportEllipse(Ellipse e, WriteDatabase.WriteSession at)
     {
         OdGeVector3d axisX; double ratio; double add;
         GetEllipseAxes(e, out axisX, out ratio, out add);
@@ -421,13 +421,13 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(ell);
 
-            ell.transformBy(aj.gd(e));
+            ell.transformBy(EntityStyle.GetPlaneMatrix(e));
 
-            aj.fy(e, ell, at);
+            EntityStyle.ApplyCommonProperties(e, ell, at);
         }
     }
 
-    public static void ExportAngularDim(AngularDim e, WriteDatabase.at at)
+    public static void ExportAngularDim(AngularDim e, WriteDatabase.WriteSession at)
     {
         using (OdDb3PointAngularDimension agDim = OdDb3PointAngularDimension.createObject())
         {
@@ -435,7 +435,7 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(agDim);
 
-            aj.fy(e, agDim, at);
+            EntityStyle.ApplyCommonProperties(e, agDim, at);
 
             Point3D P0, P1, P2, P3;
             GetAngleArcPoints(e, out P0, out P1, out P2, out P3);
@@ -450,8 +450,8 @@ internal sealed partial class EntityExporter
             agDim.setDimexo(e.ExtLineOffset);
             agDim.setDimexe(e.ExtLineExt);
 
-            aj.gl(agDim, e.LeftArrowhead, e.RightArrowhead);
-            aj.gg(e, agDim, at);
+            EntityStyle.SetArrowheads(agDim, e.LeftArrowhead, e.RightArrowhead);
+            EntityStyle.ApplyDimensionStyle(e, agDim, at);
         }
     }
 
@@ -469,7 +469,7 @@ internal sealed partial class EntityExporter
         P3 = toXY * e.Vertices[4];
     }
 
-    public static void ExportAttribute(Eyeshot.Entities.Attribute e, WriteDatabase.at at)
+    public static void ExportAttribute(Eyeshot.Entities.Attribute e, WriteDatabase.WriteSession at)
     {
         using (OdDbAttributeDefinition at1 = OdDbAttributeDefinition.createObject())
         {
@@ -496,21 +496,21 @@ internal sealed partial class EntityExporter
             at1.setHorizontalMode(at2);
             at1.setVerticalMode(at3);
 
-            at1.transformBy(aj.gd(e));
+            at1.transformBy(EntityStyle.GetPlaneMatrix(e));
 
-            aj.fy(e, at1, at);
+            EntityStyle.ApplyCommonProperties(e, at1, at);
 
             // override any of the above if there's a style
             at1.setTextStyle(at.su[(String.IsNullOrEmpty(e.StyleName) ? StringPool.GetString(-578129857) : e.StyleName)]);
         }
     }
 
-    public static void ExportBar(Bar e, WriteDatabase.at at)
+    public static void ExportBar(Bar e, WriteDatabase.WriteSession at)
     {
         WriteDatabase.rx(e, e.Vertices, e.Triangles, at);
     }
 
-    public static void ExportView(Eyeshot.Entities.View e, WriteDatabase.at at)
+    public static void ExportView(Eyeshot.Entities.View e, WriteDatabase.WriteSession at)
     {
         if (at.sc)
         {
@@ -526,7 +526,7 @@ internal sealed partial class EntityExporter
 
             e.XData = null;
 
-            aj.fy(e, vp, at);
+            EntityStyle.ApplyCommonProperties(e, vp, at);
 
             OdDbDictionary vsd = (OdDbDictionary)at.to().getVisualStyleDictionaryId().openObject();
             OdDbObjectId vsdId;
@@ -588,7 +588,7 @@ internal sealed partial class EntityExporter
         }
     }
 
-    public static void ExportBlockReference(BlockReference e, WriteDatabase.at at)
+    public static void ExportBlockReference(BlockReference e, WriteDatabase.WriteSession at)
     {
         Transformation transformation = (Transformation)e.Transformation.Clone();
         Transformation fullTransformation = e.GetFullTransformation(at.tt());
@@ -622,7 +622,7 @@ internal sealed partial class EntityExporter
 
             // extract the orientation
             Plane p = Plane.XY; p.TransformBy(transformation);
-            OdGeMatrix3d mtn = aj.gd(p);
+            OdGeMatrix3d mtn = EntityStyle.GetPlaneMatrix(p);
             // Shear or non-uniform skew cannot be expressed as a block insert, so export stops
             // with an error.
             if (!mtn.isScaledOrtho())
@@ -632,7 +632,7 @@ internal sealed partial class EntityExporter
             // write any attributes
             WriteAttributes(e, at, blkRef, fullTransformation, scaleFactorX, scaleFactorY, scaleFactorZ);
 
-            aj.fy(e, blkRef, at);
+            EntityStyle.ApplyCommonProperties(e, blkRef, at);
 
             Block b = at.tt()[e.BlockName];
             // For blocks not exported as plain entities, the reference is pointed at the block
@@ -644,7 +644,7 @@ internal sealed partial class EntityExporter
         }
     }
 
-    private static void WriteAttributes(BlockReference e, WriteDatabase.at at, OdDbBlockReference blkRef, Transformation transformation, double scaleFactorX, double scaleFactorY, double scaleFactorZ)
+    private static void WriteAttributes(BlockReference e, WriteDatabase.WriteSession at, OdDbBlockReference blkRef, Transformation transformation, double scaleFactorX, double scaleFactorY, double scaleFactorZ)
     {
         if (e.Attributes.Count > 0)
         {
@@ -698,9 +698,9 @@ internal sealed partial class EntityExporter
 
                     // retrieve the position and orientation
                     Plane adp = Plane.XY; adp.TransformBy(normAdxf);
-                    ad.transformBy(aj.gd(adp));
+                    ad.transformBy(EntityStyle.GetPlaneMatrix(adp));
 
-                    aj.fy(eref, ad, at);
+                    EntityStyle.ApplyCommonProperties(eref, ad, at);
 
                     // override any of the above if there's a style
                     ad.setTextStyle(at.su[(String.IsNullOrEmpty(eref.StyleName) ? StringPool.GetString(-578129857) : eref.StyleName)]);
@@ -727,7 +727,7 @@ internal sealed partial class EntityExporter
 
     #region CompositeCurve
 
-    public static void ExportCompositeCurve(CompositeCurve e, WriteDatabase.at at, BackgroundWorker worker, DoWorkEventArgs ev)
+    public static void ExportCompositeCurve(CompositeCurve e, WriteDatabase.WriteSession at, BackgroundWorker worker, DoWorkEventArgs ev)
     {
         // The planarity tolerance grows with the bounding box size. For example, a diagonal of
         // 1000 gives 1e-6.
@@ -804,11 +804,11 @@ internal sealed partial class EntityExporter
 
                 // Vertices were flattened to XY, so the composite plane transform restores their
                 // position in space.
-                OdGeMatrix3d mtn = aj.gd(compositePlane);
+                OdGeMatrix3d mtn = EntityStyle.GetPlaneMatrix(compositePlane);
                 polyline.transformBy(mtn);
                 polyline.setClosed(e.IsClosed);
 
-                aj.fy(e, polyline, at);
+                EntityStyle.ApplyCommonProperties(e, polyline, at);
             }
         }
         else
@@ -826,7 +826,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region DiametricDim
-    public static void ExportDiametricDim(DiametricDim e, WriteDatabase.at at)
+    public static void ExportDiametricDim(DiametricDim e, WriteDatabase.WriteSession at)
     {
         using (OdDbDiametricDimension dmDim = OdDbDiametricDimension.createObject())
         {
@@ -834,7 +834,7 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(dmDim);
 
-            aj.fy(e, dmDim, at);
+            EntityStyle.ApplyCommonProperties(e, dmDim, at);
 
             Point3D P0, P3;
             GetArcPoints(e, true, out P0, out P3);
@@ -849,28 +849,28 @@ internal sealed partial class EntityExporter
             dmDim.setDimdec((short)e.Precision);
             dmDim.setDimensionText(e.TextOverride);
 
-            aj.gl(dmDim, e.LeftArrowhead, e.RightArrowhead);
-            aj.gg(e, dmDim, at);
+            EntityStyle.SetArrowheads(dmDim, e.LeftArrowhead, e.RightArrowhead);
+            EntityStyle.ApplyDimensionStyle(e, dmDim, at);
         }
     }
     #endregion
 
     #region Joint
-    public static void ExportJoint(Eyeshot.Entities.Joint e, WriteDatabase.at at)
+    public static void ExportJoint(Eyeshot.Entities.Joint e, WriteDatabase.WriteSession at)
     {
         WriteDatabase.rx(e, e.Vertices, e.Triangles, at);
     }
     #endregion
 
     #region LinearDim
-    public static void ExportLinearDim(LinearDim e, WriteDatabase.at at)
+    public static void ExportLinearDim(LinearDim e, WriteDatabase.WriteSession at)
     {
         using (OdDbRotatedDimension rdDim = OdDbRotatedDimension.createObject())
         {
             rdDim.setDatabaseDefaults(at.to());
             at.tm().appendOdDbEntity(rdDim);
 
-            aj.fy(e, rdDim, at);
+            EntityStyle.ApplyCommonProperties(e, rdDim, at);
 
             rdDim.setRotation(0);
 
@@ -889,8 +889,8 @@ internal sealed partial class EntityExporter
             rdDim.setDimse1(!e.ShowExtLine1);
             rdDim.setDimse2(!e.ShowExtLine2);
 
-            aj.gl(rdDim, e.LeftArrowhead, e.RightArrowhead);
-            aj.gg(e, rdDim, at);
+            EntityStyle.SetArrowheads(rdDim, e.LeftArrowhead, e.RightArrowhead);
+            EntityStyle.ApplyDimensionStyle(e, rdDim, at);
         }
     }
 
@@ -911,7 +911,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region OrdinateDim
-    public static void ExportOrdinateDim(OrdinateDim e, WriteDatabase.at at)
+    public static void ExportOrdinateDim(OrdinateDim e, WriteDatabase.WriteSession at)
     {
         using (OdDbOrdinateDimension orDim = OdDbOrdinateDimension.createObject())
         {
@@ -919,7 +919,7 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(orDim);
 
-            aj.fy(e, orDim, at);
+            EntityStyle.ApplyCommonProperties(e, orDim, at);
 
             if (e.IsVertical)
                 orDim.useXAxis();
@@ -945,7 +945,7 @@ internal sealed partial class EntityExporter
             double beta = Vector3D.AngleBetween(new Plane(Point3D.Origin, ocsX, ocsY).AxisX, e.Plane.AxisX);
             orDim.setHorizontalRotation(beta);
 
-            aj.gg(e, orDim, at);
+            EntityStyle.ApplyDimensionStyle(e, orDim, at);
         }
     }
 
@@ -964,7 +964,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region Leader
-    public static void ExportLeader(Leader e, WriteDatabase.at at)
+    public static void ExportLeader(Leader e, WriteDatabase.WriteSession at)
     {
         using (OdDbLeader ldr = OdDbLeader.createObject())
         {
@@ -972,7 +972,7 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(ldr);
 
-            aj.fy(e, ldr, at);
+            EntityStyle.ApplyCommonProperties(e, ldr, at);
 
             if (e.Vertices == null)
                 e.Regen(0);
@@ -1001,7 +1001,7 @@ internal sealed partial class EntityExporter
 
             ldr.setDimldrblk(arrowheadExtr);
 
-            ldr.transformBy(aj.gd(e));
+            ldr.transformBy(EntityStyle.GetPlaneMatrix(e));
             ldr.setDimscale(e.Scale);
             ldr.setDimasz(e.ArrowheadSize);
         }
@@ -1009,7 +1009,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region LinearPath
-    public static void ExportLinearPath(LinearPath e, WriteDatabase.at at)
+    public static void ExportLinearPath(LinearPath e, WriteDatabase.WriteSession at)
     {
         double planarTolerance = 1.0e-06;
         // A closed path stores its first vertex again at the end, so that last vertex is dropped.
@@ -1040,7 +1040,7 @@ internal sealed partial class EntityExporter
 
                 polyline.setClosed(e.IsClosed);
 
-                aj.fy(e, polyline, at);
+                EntityStyle.ApplyCommonProperties(e, polyline, at);
             }
         }
         else
@@ -1065,7 +1065,7 @@ internal sealed partial class EntityExporter
                 else
                     polyline.makeOpen();
 
-                aj.fy(e, polyline, at);
+                EntityStyle.ApplyCommonProperties(e, polyline, at);
             }
         }
     }
@@ -1077,7 +1077,7 @@ internal sealed partial class EntityExporter
         throw new EyeshotException(StringPool.GetString(-578131845));
     }
 
-    public static void ExportMultilineText(MultilineText e, WriteDatabase.at at)
+    public static void ExportMultilineText(MultilineText e, WriteDatabase.WriteSession at)
     {
         using (OdDbMText mt = OdDbMText.createObject())
         {
@@ -1098,9 +1098,9 @@ internal sealed partial class EntityExporter
             mt.setHeight(e.RectHeight);
             mt.setLocation(OdGePoint3d.kOrigin);
 
-            mt.transformBy(aj.gd(e));
+            mt.transformBy(EntityStyle.GetPlaneMatrix(e));
 
-            aj.fy(e, mt, at);
+            EntityStyle.ApplyCommonProperties(e, mt, at);
 
             // override any of the above if there's a style
             mt.setTextStyle(at.su[(string.IsNullOrEmpty(e.StyleName) ? StringPool.GetString(-578129857) : e.StyleName)]);
@@ -1163,7 +1163,7 @@ internal sealed partial class EntityExporter
 
     #region Picture
 
-    public static void ExportPicture(Picture e, WriteDatabase.at at)
+    public static void ExportPicture(Picture e, WriteDatabase.WriteSession at)
     {
         // The counter gives each picture its own temporary file name.
         string tmp = at.ti() + (at.sh++) + StringPool.GetString(-578131768);
@@ -1215,7 +1215,7 @@ internal sealed partial class EntityExporter
 
                         imageEntity.setDisplayOpt(OdDbRasterImage.ImageDisplayOpt.kShow | OdDbRasterImage.ImageDisplayOpt.kShowUnAligned | OdDbRasterImage.ImageDisplayOpt.kTransparent, true);
 
-                        aj.fy(e, imageEntity, at);
+                        EntityStyle.ApplyCommonProperties(e, imageEntity, at);
                     }
                 }
             }
@@ -1225,7 +1225,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region PointCloud
-    public static void ExportPointCloud(PointCloud e, WriteDatabase.at at)
+    public static void ExportPointCloud(PointCloud e, WriteDatabase.WriteSession at)
     {
         int count = 0;
         bool found = false;
@@ -1290,7 +1290,7 @@ internal sealed partial class EntityExporter
                             case PointCloud.natureType.Multicolor:
                                 // Multicolor clouds require every vertex to be a PointRGB, since
                                 // the cast throws otherwise.
-                                odPoint.setColor(aj.fz(((PointRGB)p).R, ((PointRGB)p).G, ((PointRGB)p).B, at.sy()));
+                                odPoint.setColor(EntityStyle.MakeColor(((PointRGB)p).R, ((PointRGB)p).G, ((PointRGB)p).B, at.sy()));
                                 break;
                         }
                     }
@@ -1303,7 +1303,7 @@ internal sealed partial class EntityExporter
 
                     at.tm().appendOdDbEntity(blockReference);
 
-                    aj.fy(e, blockReference, at);
+                    EntityStyle.ApplyCommonProperties(e, blockReference, at);
                 }
             }
         }
@@ -1311,7 +1311,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region Quad
-    public static void ExportQuad(Quad e, WriteDatabase.at at)
+    public static void ExportQuad(Quad e, WriteDatabase.WriteSession at)
     {
         using (OdDbFace wipeOut = OdDbFace.createObject())
         {
@@ -1343,14 +1343,14 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(wipeOut);
 
-            aj.fy(e, wipeOut, at);
+            EntityStyle.ApplyCommonProperties(e, wipeOut, at);
         }
     }
 
     #endregion
 
     #region RadialDim
-    public static void ExportRadialDim(RadialDim e, WriteDatabase.at at)
+    public static void ExportRadialDim(RadialDim e, WriteDatabase.WriteSession at)
     {
         using (OdDbRadialDimension rdDim = OdDbRadialDimension.createObject())
         {
@@ -1358,7 +1358,7 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(rdDim);
 
-            aj.fy(e, rdDim, at);
+            EntityStyle.ApplyCommonProperties(e, rdDim, at);
 
             Point3D P0, P3;
             GetArcPoints(e, false, out P0, out P3);
@@ -1372,8 +1372,8 @@ internal sealed partial class EntityExporter
             rdDim.setDimdec((short)e.Precision);
             rdDim.setDimensionText(e.TextOverride);
 
-            aj.gl(rdDim, e.Arrowhead, e.Arrowhead);
-            aj.gg(e, rdDim, at);
+            EntityStyle.SetArrowheads(rdDim, e.Arrowhead, e.Arrowhead);
+            EntityStyle.ApplyDimensionStyle(e, rdDim, at);
         }
     }
 
@@ -1402,7 +1402,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region Region
-    public static void ExportRegion(Region e, WriteDatabase.at at)
+    public static void ExportRegion(Region e, WriteDatabase.WriteSession at)
     {
         WriteDatabase.rx(e, e.Vertices, e.Triangles, at);
     }
@@ -1410,7 +1410,7 @@ internal sealed partial class EntityExporter
 
     #region Text
 
-    public static void ExportText(Text e, WriteDatabase.at at)
+    public static void ExportText(Text e, WriteDatabase.WriteSession at)
     {
         using (OdDbText t = OdDbText.createObject())
         {
@@ -1426,12 +1426,12 @@ internal sealed partial class EntityExporter
             t.setHorizontalMode(thm);
             t.setVerticalMode(tvm);
 
-            t.transformBy(aj.gd(e));
+            t.transformBy(EntityStyle.GetPlaneMatrix(e));
 
             t.mirrorInX(e.Backward);
             t.mirrorInY(e.UpsideDown);
 
-            aj.fy(e, t, at);
+            EntityStyle.ApplyCommonProperties(e, t, at);
 
             // override any of the above if there's a style
             t.setTextStyle(at.su[(string.IsNullOrEmpty(e.StyleName) ? StringPool.GetString(-578129857) : e.StyleName)]);
@@ -1440,7 +1440,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region Table
-    public static void ExportTable(Table e, WriteDatabase.at at)
+    public static void ExportTable(Table e, WriteDatabase.WriteSession at)
     {
         using (OdDbTable table = OdDbTable.createObject())
         {
@@ -1450,7 +1450,7 @@ internal sealed partial class EntityExporter
             table.setNumColumns((uint)e.ColumnsNum);
 
             table.setPosition(OdGePoint3d.kOrigin); // after setNumRows & setNumColumns!
-            table.transformBy(aj.gd(e));
+            table.transformBy(EntityStyle.GetPlaneMatrix(e));
 
             table.setFlowDirection(e.Direction == Table.flowDirection.Down ? FlowDirection.kTtoB : FlowDirection.kBtoT);
 
@@ -1480,14 +1480,14 @@ internal sealed partial class EntityExporter
                 }
             }
 
-            aj.fy(e, table, at);
+            EntityStyle.ApplyCommonProperties(e, table, at);
         }
     }
     #endregion
 
     #region Triangle
 
-    public static void ExportTriangle(Triangle e, WriteDatabase.at at)
+    public static void ExportTriangle(Triangle e, WriteDatabase.WriteSession at)
     {
         using (OdDbFace wipeOut = OdDbFace.createObject())
         {
@@ -1519,21 +1519,21 @@ internal sealed partial class EntityExporter
 
             at.tm().appendOdDbEntity(wipeOut);
 
-            aj.fy(e, wipeOut, at);
+            EntityStyle.ApplyCommonProperties(e, wipeOut, at);
         }
     }
 
     #endregion
 
     #region FemMesh
-    public static void ExportFemMesh(FemMesh e, WriteDatabase.at at, BackgroundWorker worker, DoWorkEventArgs ev)
+    public static void ExportFemMesh(FemMesh e, WriteDatabase.WriteSession at, BackgroundWorker worker, DoWorkEventArgs ev)
     {
         WriteEntity(e.ConvertToMesh(false), at, worker, ev);
     }
     #endregion
 
     #region Mesh
-    public static void ExportMesh(Eyeshot.Entities.Mesh e, WriteDatabase.at at)
+    public static void ExportMesh(Eyeshot.Entities.Mesh e, WriteDatabase.WriteSession at)
     {
         WriteDatabase.rx(e, e.Vertices, e.Triangles, at);
     }
@@ -1541,7 +1541,7 @@ internal sealed partial class EntityExporter
 
     #region Curve
 
-    public static void ExportSpline(Eyeshot.Entities.Curve e, WriteDatabase.at at)
+    public static void ExportSpline(Eyeshot.Entities.Curve e, WriteDatabase.WriteSession at)
     {
         OdGePoint3dArray controlPoints = new OdGePoint3dArray(e.ControlPoints.Length);
         OdGeDoubleArray weights = new OdGeDoubleArray(e.ControlPoints.Length);
@@ -1566,7 +1566,7 @@ internal sealed partial class EntityExporter
             if (at.sd)
                 spl.setType(OdDbSpline.SplineType.kFitPoints);
 
-            aj.fy(e, spl, at);
+            EntityStyle.ApplyCommonProperties(e, spl, at);
 
             at.tm().appendOdDbEntity(spl);
         }
@@ -1575,13 +1575,13 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region Brep
-    public static void ExportBrepAsSurfaces(Eyeshot.Entities.Brep e, WriteDatabase.at at, BackgroundWorker worker, DoWorkEventArgs ev)
+    public static void ExportBrepAsSurfaces(Eyeshot.Entities.Brep e, WriteDatabase.WriteSession at, BackgroundWorker worker, DoWorkEventArgs ev)
     {
         foreach (Eyeshot.Entities.Surface nurb in e.ConvertToSurfaces(0))
             ExportSurface(nurb, at);
     }
 
-    public static void ExportBrep(Eyeshot.Entities.Brep e, WriteDatabase.at at)
+    public static void ExportBrep(Eyeshot.Entities.Brep e, WriteDatabase.WriteSession at)
     {
         #region Create b-rep
 
@@ -1652,7 +1652,7 @@ internal sealed partial class EntityExporter
         // Moves the solid to the bottom of the draw order, so other entities draw over it.
         at.tm().getSortentsTable(true).moveToBottom(objIds);
 
-        aj.fy(e, solid, at);
+        EntityStyle.ApplyCommonProperties(e, solid, at);
 
         #endregion
     }
@@ -1976,7 +1976,7 @@ internal sealed partial class EntityExporter
     #endregion
 
     #region Surface
-    public static void ExportSurface(Eyeshot.Entities.Surface e, WriteDatabase.at at)
+    public static void ExportSurface(Eyeshot.Entities.Surface e, WriteDatabase.WriteSession at)
     {
         OdGePoint3dArray controlPoints = new OdGePoint3dArray();
         OdGeDoubleArray weights = new OdGeDoubleArray();
@@ -2137,7 +2137,7 @@ internal sealed partial class EntityExporter
         surface.setDatabaseDefaults(at.to());
         at.tm().appendOdDbEntity(surface);
 
-        aj.fy(e, surface, at);
+        EntityStyle.ApplyCommonProperties(e, surface, at);
     }
     #endregion
 
@@ -2182,7 +2182,7 @@ internal sealed partial class EntityExporter
         }
     }
 
-    public static void ExportHatch(HatchRegion e, WriteDatabase.at at)
+    public static void ExportHatch(HatchRegion e, WriteDatabase.WriteSession at)
     {
         using (OdDbHatch hatch = OdDbHatch.createObject())
         {
@@ -2274,9 +2274,9 @@ internal sealed partial class EntityExporter
             }
 
             at.tm().appendOdDbEntity(hatch);
-            hatch.transformBy(aj.gd(e));
+            hatch.transformBy(EntityStyle.GetPlaneMatrix(e));
 
-            aj.fy(e, hatch, at);
+            EntityStyle.ApplyCommonProperties(e, hatch, at);
         }
     }
 

@@ -10,12 +10,12 @@ using Teigha.TD;
 /// What every entity written by <see cref="EntityExporter"/> shares: layer, color, line type and line weight,
 /// the matrix of its plane, the dimension settings and arrowheads.
 /// </summary>
-internal static class aj
+internal static class EntityStyle
 {
     /// <summary>
     /// Gives the drawing entity the layer, color, line type and line weight of the Eyeshot entity.
     /// </summary>
-    internal static void fy(Entity e, OdDbEntity ent, WriteDatabase.at at)
+    internal static void ApplyCommonProperties(Entity e, OdDbEntity ent, WriteDatabase.WriteSession at)
     {
         ent.setLayer(string.IsNullOrEmpty(e.LayerName) ? "0" : e.LayerName);
 
@@ -28,7 +28,7 @@ internal static class aj
                 ent.setColor(new OdCmColor(OdCmEntityColor.Items_ColorMethod.kByBlock));
                 break;
             default:
-                ent.setColor(fz(e.Color.R, e.Color.G, e.Color.B, at.sy()));
+                ent.setColor(MakeColor(e.Color.R, e.Color.G, e.Color.B, at.sy()));
                 break;
         }
 
@@ -46,7 +46,7 @@ internal static class aj
     /// <summary>
     /// A drawing color of the given components.
     /// </summary>
-    internal static OdCmColor fz(byte r, byte g, byte b, OdCmEntityColor.Items_ColorMethod method)
+    internal static OdCmColor MakeColor(byte r, byte g, byte b, OdCmEntityColor.Items_ColorMethod method)
     {
         var color = new OdCmColor(method);
         color.setRGB(r, g, b);
@@ -56,7 +56,7 @@ internal static class aj
     /// <summary>
     /// The matrix that takes the XY plane to the plane.
     /// </summary>
-    internal static OdGeMatrix3d gd(Plane p)
+    internal static OdGeMatrix3d GetPlaneMatrix(Plane p)
     {
         var m = new OdGeMatrix3d();
         m.setCoordSystem(new OdGePoint3d(p.Origin.X, p.Origin.Y, p.Origin.Z),
@@ -69,28 +69,28 @@ internal static class aj
     /// <summary>
     /// The matrix that takes the XY plane to the plane of the entity.
     /// </summary>
-    internal static OdGeMatrix3d gd(Entity e)
+    internal static OdGeMatrix3d GetPlaneMatrix(Entity e)
     {
         switch (e)
         {
-            case Circle c: return gd(c.Plane);
-            case Ellipse el: return gd(el.Plane);
-            case Text t: return gd(t.Plane);
-            case Leader l: return gd(l.Plane);
-            case Region r: return gd(r.Plane);
-            case Table tb: return gd(tb.Plane);
-            default: return gd(Plane.XY);
+            case Circle c: return GetPlaneMatrix(c.Plane);
+            case Ellipse el: return GetPlaneMatrix(el.Plane);
+            case Text t: return GetPlaneMatrix(t.Plane);
+            case Leader l: return GetPlaneMatrix(l.Plane);
+            case Region r: return GetPlaneMatrix(r.Plane);
+            case Table tb: return GetPlaneMatrix(tb.Plane);
+            default: return GetPlaneMatrix(Plane.XY);
         }
     }
 
     /// <summary>
     /// Gives the dimension the text height, arrow size, text style and the prefix and suffix of the Eyeshot one.
     /// </summary>
-    internal static void gg(Dimension e, OdDbDimension dim, WriteDatabase.at at)
+    internal static void ApplyDimensionStyle(Dimension e, OdDbDimension dim, WriteDatabase.WriteSession at)
     {
         dim.setDimtxt(e.Height);
         dim.setDimasz(e.ArrowheadSize);
-        dim.transformBy(gd(e.Plane));
+        dim.transformBy(GetPlaneMatrix(e.Plane));
 
         // The measured value stands where "<>" is.
         if (!string.IsNullOrEmpty(e.TextPrefix) || !string.IsNullOrEmpty(e.TextSuffix))
@@ -104,7 +104,7 @@ internal static class aj
     /// <summary>
     /// Sets the two arrowheads of the dimension; different ones need separate arrow blocks.
     /// </summary>
-    internal static void gl(OdDbDimension dim, arrowheadType left, arrowheadType right)
+    internal static void SetArrowheads(OdDbDimension dim, arrowheadType left, arrowheadType right)
     {
         dim.setDimsah(left != right);
         if (left == right)

@@ -114,7 +114,7 @@ namespace devDept.Eyeshot.Translators
 
             using (OdDbDatabase db = ReadAutodesk.GetHostApp().createDatabase(true, MeasurementValue.kMetric))
             {
-                var at = new WriteDatabase.at(db, fileName, layers, textStyles, lookup, units)
+                var at = new WriteDatabase.WriteSession(db, fileName, layers, textStyles, lookup, units)
                 {
                     sc = explodeViews,
                     sd = splinesAsFitPoints,
@@ -213,7 +213,7 @@ namespace devDept.Eyeshot.Translators
                     using (OdDbLayerTableRecord record = OdDbLayerTableRecord.createObject())
                     {
                         record.setName(layer.Name);
-                        record.setColor(aj.fz(layer.Color.R, layer.Color.G, layer.Color.B, OdCmEntityColor.Items_ColorMethod.kByColor));
+                        record.setColor(EntityStyle.MakeColor(layer.Color.R, layer.Color.G, layer.Color.B, OdCmEntityColor.Items_ColorMethod.kByColor));
                         record.setIsOff(!layer.Visible);
                         if (!string.IsNullOrEmpty(layer.LineTypeName) && lineTypes.has(layer.LineTypeName))
                             record.setLinetypeObjectId(lineTypes.getAt(layer.LineTypeName));
@@ -223,7 +223,7 @@ namespace devDept.Eyeshot.Translators
             }
         }
 
-        private static void WriteTextStyles(OdDbDatabase db, TextStyleKeyedCollection textStyles, HashSet<string> used, WriteDatabase.at at)
+        private static void WriteTextStyles(OdDbDatabase db, TextStyleKeyedCollection textStyles, HashSet<string> used, WriteDatabase.WriteSession at)
         {
             using (var table = (OdDbTextStyleTable)db.getTextStyleTableId().openObject(OpenMode.kForWrite))
             {
@@ -247,7 +247,7 @@ namespace devDept.Eyeshot.Translators
             }
         }
 
-        private void WriteBlocks(OdDbDatabase db, BlockKeyedCollection blocks, HashSet<string> used, WriteDatabase.at at, Dictionary<string, string> xrefPaths,
+        private void WriteBlocks(OdDbDatabase db, BlockKeyedCollection blocks, HashSet<string> used, WriteDatabase.WriteSession at, Dictionary<string, string> xrefPaths,
             LayerKeyedCollection layers, TextStyleKeyedCollection textStyles, LineTypeKeyedCollection lineTypes, attributeReferenceVisibilityType attributeVisibility, BackgroundWorker worker, DoWorkEventArgs doWorkEventArgs)
         {
             string folder = string.IsNullOrEmpty(xrefFolder) ? Path.GetDirectoryName(Path.GetFullPath(fileName)) + Path.DirectorySeparatorChar : xrefFolder;

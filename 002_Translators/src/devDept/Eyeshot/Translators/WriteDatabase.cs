@@ -18,7 +18,7 @@ namespace devDept.Eyeshot.Translators
         /// <summary>
         /// The state of one write: the drawing, the space entities are added to and the tables already written.
         /// </summary>
-        internal sealed class at
+        internal sealed class WriteSession
         {
             private readonly OdDbDatabase database;
             private readonly HashSet<string> layerNames;
@@ -46,7 +46,7 @@ namespace devDept.Eyeshot.Translators
 
             internal lineWeightUnitsType LineWeightUnits;
 
-            internal at(OdDbDatabase database, string fileName, IEnumerable<Layer> layers, TextStyleKeyedCollection textStyles, BlockKeyedCollection blocks, linearUnitsType units)
+            internal WriteSession(OdDbDatabase database, string fileName, IEnumerable<Layer> layers, TextStyleKeyedCollection textStyles, BlockKeyedCollection blocks, linearUnitsType units)
             {
                 this.database = database;
                 this.textStyles = textStyles;
@@ -202,7 +202,7 @@ namespace devDept.Eyeshot.Translators
         /// <summary>
         /// Writes a triangle mesh as a polyface mesh.
         /// </summary>
-        internal static void rx(Entity e, IList<Point3D> vertices, IList<IndexTriangle> triangles, at at)
+        internal static void rx(Entity e, IList<Point3D> vertices, IList<IndexTriangle> triangles, WriteSession at)
         {
             using (OdDbPolyFaceMesh mesh = OdDbPolyFaceMesh.createObject())
             {
@@ -231,7 +231,7 @@ namespace devDept.Eyeshot.Translators
                     }
                 }
 
-                aj.fy(e, mesh, at);
+                EntityStyle.ApplyCommonProperties(e, mesh, at);
             }
         }
 
