@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>
 /// The scale choice of a choice parameter (ChoiceParameter's Scale), as the value of a key: the
-/// first commit holds no table of the choices, so the catalogue holds the ones made (each by its
+/// code holds no table of the choices, so the catalogue holds the ones made (each by its
 /// name, made once and kept, the same entry handed out again), and the scale selector offers
 /// what it holds (GetValues).
 /// </summary>

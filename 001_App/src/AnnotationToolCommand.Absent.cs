@@ -715,8 +715,8 @@ internal sealed partial class AnnotationToolCommand
     // jointSet ...). The selected code of a kind is the holder's item, made in its list on first use. The validation names
     // the codes in the order concrete frame, steel frame, shear wall: the first three lists; the code ribbon's other three codes,
     // composite beam, slab and foundation, open the last three lists in that order. (Which list holds which kind rests on order
-    // only, a doubt: the first commit's code ribbon, WinMain_PageCode, has six codes, concrete, composite beam, steel, shear wall,
-    // slab, foundation; no first-commit code reads a list by its number, so only where a saved code is kept depends on it.)
+    // only, a doubt: the code ribbon, WinMain_PageCode, has six codes, concrete, composite beam, steel, shear wall,
+    // slab, foundation; no code reads a list by its number, so only where a saved code is kept depends on it.)
     /// <summary>
     /// The concrete frame design code (the keys WinMain.Shear reads: design type, interaction, angle ratio, column and beam
     /// sections, result, the two checks). Made with the resistance factors (0.9, 0.65, 0.75 ...) of concrete design.

@@ -4,7 +4,7 @@ using devDept.Geometry;
 using Dialogs;
 
 /// <summary>
-/// Nothing in the first commit makes this builder; its one surviving method, BuildProfile, is
+/// Nothing makes this builder; its one surviving method, BuildProfile, is
 /// SectionProfileBuilder3.aolg line for line (the side pieces of BeamSpanCommand's box section), so the
 /// constructor and TryEvaluate are written in SectionProfileBuilder3's form: the four walls, then the
 /// side pieces of the two element groups.

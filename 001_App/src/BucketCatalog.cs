@@ -1,6 +1,6 @@
 /// <summary>
 /// The structural systems of the seismic code that the calcers offer in their choice lists (the
-/// axis kind, the scenario's two slots, the sensitivity set). The first commit holds no table of
+/// axis kind, the scenario's two slots, the sensitivity set). The code holds no table of
 /// them, so the catalogue holds the systems the code names: 12, 16, 17 and 18 are the ones the
 /// period rules test, and 17 is the default every caller selects (and the registry's fallback).
 /// </summary>

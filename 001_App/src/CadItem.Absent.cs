@@ -3,7 +3,7 @@ using System.Collections.Generic;
 internal sealed partial class CadItem
 {
     /// <summary>
-    /// The catalogue the entries are handed out from (GetAll). The first commit holds none of its
+    /// The catalogue the entries are handed out from (GetAll). The code holds none of its
     /// rows and makes no CadItem anywhere, so it holds none: the province list it fills stays empty
     /// until entries are added.
     /// </summary>

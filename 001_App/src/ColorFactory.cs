@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// The kind a limit belongs to (Bounds.GetDefinition(): its kind id and name), and the catalogue of
 /// the limits the program offers: the choices of a limit row and the limits new parts start with,
-/// each found by kind id and subtype. The first commit holds no table of the limits' labels, rates
+/// each found by kind id and subtype. The code holds no table of the limits' labels, rates
 /// and caps, so a limit asked for the first time is entered with no label and no ratio (a negative
 /// rate, as Bounds reads it), and the same instance is handed out from then on.
 /// </summary>

@@ -57,7 +57,7 @@ internal sealed partial class Dimension : ConvertedValue
 
 	/// <summary>
 	/// Unlike the position and rotation nodes, Density is declared against OperatorKind and is
-	/// in the unit GramPerCubicMeter (named Extended in the first commit, as in DeckSolidSection).
+	/// in the unit GramPerCubicMeter, as in DeckSolidSection.
 	/// </summary>
 	internal static readonly TypedValueNode Density = new TypedValueNode(typeof(OperatorKind), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075612)), StringDecoder.GetString(995075633), StringDecoder.GetString(995075803), StringDecoder.GetString(995074737)), AnnotationToolCommand.GramPerCubicMeter, null, null);
 

@@ -8,7 +8,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
     /// Writes the model text from what the filters gathered, in the order ImportGeometry
     /// (MainWindow1) reads such a file back: program, units, stories, frame sections, points,
     /// lines, areas, then the frame and area assignments. The sections and keys are those the
-    /// first commit's readers name (ImportGeometry; the round trip of job 33 for the frame
+    /// program's readers name (ImportGeometry; the ETABS tables' round trip for the frame
     /// sections); where none names one, the note at the section says what stands for it.
     /// </summary>
     private void Initialize(RegionBuilder2 model, CodeFilters filters, EtabsVersion version)
@@ -49,7 +49,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
             });
         }
 
-        // Frame sections (994811414, which the round trip of job 33 reads): each section report's
+        // Frame sections (994811414, which the ETABS tables' round trip reads): each section report's
         // own rows, named by their section first.
         ScriptSection sections = new ScriptSection(StringDecoder.GetString(994811414), this, 0);
         foreach (IEnumerable<(string, object[])> row in filters.GetCells().Where(cell => cell.PrimaryRows != null).SelectMany(cell => cell.PrimaryRows))

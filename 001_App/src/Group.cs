@@ -7,7 +7,7 @@ using devDept.Geometry;
 /// divisions), the margin and depth of the bars, whether it is braced or closed, and the key and
 /// texts its drawn shapes carry. The plan section draws it (SectionEntity: a rounded rectangle
 /// along the axis, a dimension for an open group of more than two divisions) and the strip pass
-/// places one column design per group (CodeFilters). The first commit holds no maker of groups,
+/// places one column design per group (CodeFilters). Nothing makes groups,
 /// so it is a plain record of the values its users read.
 /// </summary>
 [Serializable]

@@ -1,7 +1,7 @@
 /// <summary>
 /// The keys of the three formulas a level rule is written with (BuildingRuleEvaluator reads them
 /// from its host as text, parses them and evaluates them over the level's three values and the
-/// storey's amount). The first commit spells them only by their obfuscated names; they are
+/// storey's amount). The code spells them only by their obfuscated names; they are
 /// framework keys of text, as BuildingLevel's own keys are.
 /// </summary>
 internal static class ResetCaseCommand

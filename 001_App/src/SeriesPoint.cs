@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// A point of a series as a row of a list the property panel shows in a series gallery
-/// (SortedObservableList&lt;SeriesPoint&gt;). No list of them is made in the first commit, so it
+/// (SortedObservableList&lt;SeriesPoint&gt;). No code makes a list of them, so it
 /// carries no members.
 /// </summary>
 [Serializable]

@@ -1,4 +1,4 @@
-// Stand-in for the obfuscator's string table, which the first commit does not hold.
+// Stand-in for the obfuscator's string table, which the source does not hold.
 // No string is decoded: each member returns the key's digits as text, nothing more.
 public static class StringDecoder
 {

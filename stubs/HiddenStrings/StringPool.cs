@@ -1,4 +1,4 @@
-// Stand-in for another string table of the obfuscator, which the first commit does not hold.
+// Stand-in for another string table of the obfuscator, which the source does not hold.
 // No string is decoded: each key gives back its own digits as text, nothing more.
 public static class StringPool
 {

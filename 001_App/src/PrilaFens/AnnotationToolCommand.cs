@@ -344,7 +344,7 @@ using OxyPlot.Series;
 			return new devDept.Geometry.Point2D(center.X + (x - center.X) * cos - (y - center.Y) * sin, center.Y + (x - center.X) * sin + (y - center.Y) * cos);
 		}
 
-		/// <summary>The plan point (x, y) mirrored across the segment's line (the first commit's MirrorPoint: every caller is a CalculateOnSegment mirror override).</summary>
+		/// <summary>The plan point (x, y) mirrored across the segment's line (every caller is a CalculateOnSegment mirror override).</summary>
 		internal static devDept.Geometry.Point2D ProjectOntoSegment(double x, double y, devDept.Geometry.Segment2D segment)
 		{
 			devDept.Geometry.Point2D foot = ClosestPointOnSegment(segment, new devDept.Geometry.Point2D(x, y));

@@ -52,7 +52,7 @@ namespace PrilaFens
             DockPanel.SetDock(top, Dock.Top);
             root.Children.Add(top);
             // The model's tool host runs the commands the buttons send (duplicate, delete, import,
-            // export), as on the first commit's dialogs.
+            // export), as on the program's other dialogs.
             building.CM.Attach(this, false);
             // A list (but not a text) is shown item by item; the panel follows the selected item.
             if (model is IEnumerable items && !(model is string))

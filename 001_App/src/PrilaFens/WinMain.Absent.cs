@@ -1673,8 +1673,8 @@ namespace PrilaFens
         // The help file's folder also holds its media (AudioRecorder and the cleanup take paths
         // relative to it), and the folder a language file is in is what its export zips with the
         // folder itself and LoadLanguageFiles unpacks into the parent, so every pack lands in a
-        // folder of its own beside this editor's. No file or folder name is in the first commit:
-        // these are written here.
+        // folder of its own beside this editor's. No file or folder name survives in the source:
+        // these are chosen here.
         private const string EditorFileName = "Editor";
         private const string HelpsFolderName = "Helps";
         private const string HelpFileName = "Help";
@@ -1730,7 +1730,7 @@ namespace PrilaFens
             DBFile_Solid file = ReadDataFile<DBFile_Solid>(path, out string readEntryName);
             if (file == null)
             {
-                // The password stays empty: the first commit hides the one its files are kept with.
+                // The password stays empty: the program hides the one its files are kept with.
                 return new DBFile_Solid(path, entryName, editor.Title, string.Empty, editor);
             }
             file.path = path;

@@ -29,7 +29,7 @@ namespace PrilaFens
 
             internal double GetStoryElevation(FrameAnalysis b) => b.GetElevation();
 
-            // A wall layer's story, as the base story is read just above it (first commit: GetOwnerModel().StoryIndex).
+            // A wall layer's story, as the base story is read just above it.
             internal int GetStoryIndex(DynamicValue b) => b.GetOwnerModel().Ordinal;
 
             internal double SortValue(double b) => b;

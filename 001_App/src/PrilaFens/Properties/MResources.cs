@@ -2,7 +2,7 @@ namespace PrilaFens.Properties
 {
     /// <summary>
     /// The program's resource texts that the code reads by resource name. No resource file of the
-    /// first commit holds them; each is the text its one caller shows.
+    /// program holds them; each is the text its one caller shows.
     /// </summary>
     internal static class MResources
     {
