@@ -8,7 +8,7 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The design and report jobs (36 to 42). Under Mono only the calculation booklet's save (42) runs: the other jobs
+    /// The design and report handlers. Under Mono only the calculation booklet's save runs: the other handlers
     /// compute in WinMain or its nested classes, and the booklet's chapter tree is a calcer tree (CalcerDescriptor);
     /// both need PresentationFramework.
     /// </summary>
@@ -62,7 +62,7 @@ namespace PrilaFens.Tests
             finally { File.Delete(file); }
         }
 
-        // Job 42 (the booklet's wall strip loads, ComputeStripLoads): a strip whose end station lies before its start
+        // The booklet's wall strip loads (ComputeStripLoads): a strip whose end station lies before its start
         // keeps every load at zero, but still has the clay kind its sheet (BuildItems) prints and picks its image by.
         [Fact]
         public void ReversedStripKeepsTheClayKindItsSheetPrints()

@@ -10,12 +10,12 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// Rules that the design jobs 37 to 41 rest on. The jobs themselves are WinMain members (a WPF window, which
-    /// Mono can't load), so these tests call the first-commit classes those members call.
+    /// Rules that the design handlers rest on. The handlers themselves are WinMain members (a WPF window, which
+    /// Mono can't load), so these tests call the classes those members call.
     /// </summary>
     public class DesignRuleTests
     {
-        // Job 41 (D_Metreh's CalcRebars: column steel = GetSteelQuantity * height): the steel of a column section is
+        // The take-off (D_Metreh's CalcRebars: column steel = GetSteelQuantity * height): the steel of a column section is
         // the area of the bars its own layout places. r2 and r3 count the bars on a face, corners included
         // (GetInteractionSurface puts 2 * (r2 + r3) - 4 bars, four of them corner bars); a circular section has its
         // bar count.
@@ -30,7 +30,7 @@ namespace PrilaFens.Tests
             Assert.Equal(8 * Math.PI * 2.0 * 2.0 / 4, circular.GetSteelQuantity(), 9);
         }
 
-        // Job 38 (CalcDrift, after XReadLoads2020's ComputeDirectionFlags): a case whose flags set one of the first
+        // The drift check (CalcDrift, after XReadLoads2020's ComputeDirectionFlags): a case whose flags set one of the first
         // three takes the X drift, one of the last three the Y drift. A spectrum case is X when an Ex component lies
         // within 45 degrees of X or an Ey component is turned that near to X (angles in radians); the sign of its
         // eccentricity picks the flag. The readers store the direction names upper-cased. A case of patterns takes
@@ -62,7 +62,7 @@ namespace PrilaFens.Tests
             Assert.True(statics.GetDirectionFlags().OnlyLastThreeSet());
         }
 
-        // Job 39 (Do_SoilPressure -> UpliftReportWindow): the uplift report lists the combinations in natural order,
+        // Do_SoilPressure -> UpliftReportWindow: the uplift report lists the combinations in natural order,
         // a shared prefix by its trailing number; other names in plain string order.
         [Fact]
         public void UpliftRowsListCombinationsByTheirNumber()
@@ -72,7 +72,7 @@ namespace PrilaFens.Tests
             Assert.Equal(new[] { "COMB1", "COMB2", "COMB10", "DSTL1", "ENV" }, names.OrderBy(n => n, new NaturalOrderComparer<string>()));
         }
 
-        // Job 37 (DoDesignWall): a wall type whose spans overlap earlier piers absorbs them; the joined pier holds
+        // DoDesignWall: a wall type whose spans overlap earlier piers absorbs them; the joined pier holds
         // their sections, each section's pier is the joined one, and its spans follow its own in order.
         [Fact]
         public void JoinedPierTakesTheSectionsAndSpansOfThePiersItAbsorbs()
@@ -90,7 +90,7 @@ namespace PrilaFens.Tests
             Assert.Equal(new[] { "W1", "W2" }, pier.Records.Select(r => r.subEntityType));
         }
 
-        // Job 40 (D_Punch_Word): the punch table is a shaded bold header row and then one row a pier, and a cell's
+        // D_Punch_Word: the punch table is a shaded bold header row and then one row a pier, and a cell's
         // lines are kept in one paragraph.
         [Fact]
         public void PunchTableWritesABoldHeaderThenOneRowAPier()

@@ -14,7 +14,7 @@ namespace PrilaFens.Tests
     /// </summary>
     public class EtabsJobTests
     {
-        // Job 29 (ExAPI), and ExGrids of job 31: the factors every coordinate is scaled by come from the model's
+        // ExAPI and ExGrids: the factors every coordinate is scaled by come from the model's
         // database units, toward centimetres and kilogram-force.
         [Fact]
         public void ExportScalesReadFromModelUnits()
@@ -39,7 +39,7 @@ namespace PrilaFens.Tests
             Assert.Equal(1.0, force);
         }
 
-        // Job 29 (ExAPI): the storeys above the base go to ETABS with the heights they are built with, in ETABS's length
+        // ExAPI: the storeys above the base go to ETABS with the heights they are built with, in ETABS's length
         // unit, so the elevations read back are the ones the export checks (the base plus each storey's height).
         [Fact]
         public void ExportSendsTheStoreyHeights()
@@ -65,7 +65,7 @@ namespace PrilaFens.Tests
             return storey;
         }
 
-        // Job 35 (btn_EtabsSelect_Click): a picked area selects the ETABS area whose outline holds it, the other
+        // btn_EtabsSelect_Click: a picked area selects the ETABS area whose outline holds it, the other
         // stays unselected. (Picked frames go through AnnotationToolCommand, whose type needs WPF: not under Mono.)
         [Fact]
         public void SelectMarksAreaHoldingPickedArea()

@@ -5,12 +5,12 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// Rules that the ETABS result reads (job 34) and the column design (job 36) rest on. The jobs themselves are
+    /// Rules that the ETABS result reads and the column design rest on. The handlers themselves are
     /// WinMain members (a WPF window), so only the classes they call are run here.
     /// </summary>
     public class EtabsRuleTests
     {
-        // Rule of job 34 (Button_Click_ReadAndMerge_EtabsAnalyzeData -> ReadEtabsData2 with mergeWithPrev): the new
+        // Rule of the merged read (Button_Click_ReadAndMerge_EtabsAnalyzeData -> ReadEtabsData2 with mergeWithPrev): the new
         // run merges into the earlier one. Critical loads keep the smaller; a column row found in both takes the other
         // run's combination group only where its governing value is strictly larger; rows only the new run has are
         // not added; the design-force rows are appended.
@@ -54,7 +54,7 @@ namespace PrilaFens.Tests
             return data;
         }
 
-        // Rule of job 36 (DoDesign -> ColumnDesignState.UpdateScales -> ColumnSection.ComputeMaxDemandRatio): a
+        // Rule of the column design (DoDesign -> ColumnDesignState.UpdateScales -> ColumnSection.ComputeMaxDemandRatio): a
         // moment below the minimum (1.524 + 0.03 x side) x P is raised to that minimum; the storey's critical load
         // magnifies the moments by 1 / (1 - P / (0.75 Pc)); with the envelope flag the envelope rows are checked.
         [Fact]
@@ -85,7 +85,7 @@ namespace PrilaFens.Tests
             Assert.Equal(plain, Ratio(2 * minimum, 2 * minimum), 6);
         }
 
-        // Rule of job 36 (UpdateScales, the strong column check, EtabsData2.BuildAngleMap): the column below a joint is
+        // Rule of the column design (UpdateScales, the strong column check, EtabsData2.BuildAngleMap): the column below a joint is
         // taken at its upper end's axial forces (plan level 1), the column above at its lower end's (level 0), each
         // combination with its moment capacity about both axes (equal for a square column); a force beyond the
         // section's reach gives no capacity.

@@ -12,13 +12,13 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The exchange jobs (30, 33, 43 to 45, 50) from the first call below the window. Jobs 43 and 45 run in
-    /// XpfHandOverTests and ReadAutodeskTests; job 30 from the script writer over gathered filters (the filters
-    /// themselves are built from the building model); 44 has no such call that Mono can load (see the report).
+    /// The exchanges with ETABS, drawing files and the activation, from the first call below the window. The DWG export and import run in
+    /// XpfHandOverTests and ReadAutodeskTests; the ETABS model script from the script writer over gathered filters (the filters
+    /// themselves are built from the building model); saving the view as an image has no such call that Mono can load.
     /// </summary>
     public class ExchangeJobTests
     {
-        // Job 30 (ExportEtabsModel -> DynamicOperations): the script read back by section holds the stories from the
+        // ExportEtabsModel -> DynamicOperations: the script read back by section holds the stories from the
         // top (the base with its elevation), the frame sections, the line and the area with their joints, and the
         // frame and the area on their story with their section and angle.
         [Fact]
@@ -55,7 +55,7 @@ namespace PrilaFens.Tests
             .Where(s => s.name == StringDecoder.GetString(section)).SelectMany(s => s.rows)
             .Select(row => string.Join(" ", row.Lines.SelectMany(line => line.parts))).ToArray();
 
-        // Job 50 (LicenseWindow.ConfirmActivation, CreatedValue.CheckOTP): once a code passes the window's check, the
+        // LicenseWindow.ConfirmActivation, CreatedValue.CheckOTP: once a code passes the window's check, the
         // window stores the owner's name and the code, each encrypted, in a Serializer file; the start reads that
         // file back (LicenseGate's reader) and gets the name and the code again. The code here is an arbitrary
         // number made out for no machine.
@@ -79,7 +79,7 @@ namespace PrilaFens.Tests
             finally { File.Delete(file); }
         }
 
-        // Rules of job 50's check: the typed code is read as base 32 (letters in either case, a character outside the
+        // Rules of the activation check: the typed code is read as base 32 (letters in either case, a character outside the
         // alphabet counts as 0), cut into fixed decimal groups, and the machine's hash keeps its first eight digits.
         [Fact]
         public void ActivationCheckReadsTheCodeInGroups()
@@ -98,7 +98,7 @@ namespace PrilaFens.Tests
             Assert.Equal(BigNumberCodec.StringHash("board"), BigNumberCodec.StringHash("board\0other"));
         }
 
-        // Rules of job 33 (ExportRebarSchedule, ImportModelData): a bar takes the name and area of the nearest rebar
+        // Rules of the ETABS tables' round trip (ExportRebarSchedule, ImportModelData): a bar takes the name and area of the nearest rebar
         // size read from ETABS; without sizes it keeps its own. A section diameter not among the sizes is remembered
         // once (these remembered sizes pick the rows the round trip replaces).
         [Fact]

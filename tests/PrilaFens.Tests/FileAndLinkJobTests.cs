@@ -8,13 +8,13 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The auto-save's backup file (job 4) and the recent lists read at the start (job 5), from the first call below the
-    /// window that runs under Mono, and the rule the model's save rests on (job 3: the history stays out of the file).
-    /// The rest of job 5 and jobs 28 and 49 keep their logic in WinMain (a WPF window), so they have no test here.
+    /// The auto-save's backup file and the recent lists read at the start, from the first call below the
+    /// window that runs under Mono, and the rule the model's save rests on (the history stays out of the file).
+    /// The recent lists' buttons, the live link to ETABS and the update download keep their logic in WinMain (a WPF window), so they have no test here.
     /// </summary>
     public class FileAndLinkJobTests
     {
-        // Job 5 (the backstage's recent imports and exports): the list that AddImports and the Clear and Close buttons
+        // The backstage's recent imports and exports: the list that AddImports and the Clear and Close buttons
         // store (one multi-string value under the window's key) is what the window's start reads back into the list it
         // shows, in its order, in place of what the list held; with nothing stored the list is empty.
         [Fact]
@@ -37,7 +37,7 @@ namespace PrilaFens.Tests
             Assert.Empty(exports);
         }
 
-        // Job 4 (tryToRunEtab, the auto-save ResetAutoSaveTimer schedules): the numbered backup is the analysis data
+        // tryToRunEtab, the auto-save ResetAutoSaveTimer schedules: the numbered backup is the analysis data
         // written by Serializer.SerializeToFile(path, data, 1, 1, 1, 1), as DeepCloneInstance calls it; the file's own
         // reader (ReadFromBytes: ReadFromFile's twin, whose error branch opens a WPF dialog Mono cannot load) gives back
         // its type byte, the stories and the unit options.
@@ -71,7 +71,7 @@ namespace PrilaFens.Tests
             }
         }
 
-        // Job 3 (save, SaveContext.Save: the model through Serializer.SerializeToFile): the model's history keeps its
+        // The save (SaveContext.Save: the model through Serializer.SerializeToFile): the model's history keeps its
         // steps as actions that capture the changed values, which BinaryFormatter refuses; the history stays out of the
         // file, and a context read back starts with an empty history that records and undoes again.
         [Fact]
@@ -101,7 +101,7 @@ namespace PrilaFens.Tests
             }
         }
 
-        // Job 4's reader rule: a file whose header does not mark it as a saved model (second byte not 1) is refused
+        // The backup reader's rule: a file whose header does not mark it as a saved model (second byte not 1) is refused
         // before anything is read from it.
         [Fact]
         public void ReaderRefusesFileWithoutTheSaveMark()

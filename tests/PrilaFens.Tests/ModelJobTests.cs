@@ -16,13 +16,13 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The model jobs (10, 13-20, 25-27). Their tools, dialogs and ribbon handlers dispatch on WPF routed commands and
+    /// The model's tools, dialogs and ribbon handlers dispatch on WPF routed commands and
     /// read the building model (AnnotationToolCommand), neither of which loads under Mono; what runs here is the plan
-    /// view's snap index (25), the static selection set's save and apply and the named sets' read-back (27).
+    /// view's snap index, the static selection set's save and apply and the named sets' read-back.
     /// </summary>
     public class ModelJobTests
     {
-        // Job 25 (UC_Plan_D2: Draw, Model1_MouseLeftButtonDown, ResetObjectSnaps): the plan view saves its snap index
+        // UC_Plan_D2 (Draw, Model1_MouseLeftButtonDown, ResetObjectSnaps): the plan view saves its snap index
         // after drawing, adds the construction lines, then each drawn segment as a temporary snap line; a reset rolls
         // back to the saved state and adds the construction lines again.
         [Fact]
@@ -67,7 +67,7 @@ namespace PrilaFens.Tests
             Assert.Single(snaps.GetPerpendicularSnaps(new Point3D(3, 2, 0), DrawMode2.Member | DrawMode2.Level));
         }
 
-        // Job 27 (btn_Select_SaveStatic_Click, then SelectedObjectItem.CreateInEtabs): the static set keeps the
+        // btn_Select_SaveStatic_Click, then SelectedObjectItem.CreateInEtabs: the static set keeps the
         // outlines of the picked areas, goes through the project's file (Serializer.SerializeToFile) and, applied,
         // selects in ETABS the area under the outline it kept. The file is read back with ReadFromBytes, the reader of
         // the same layout: ReadFromFile names the WPF ErrorDialog in its catch, so it cannot compile under Mono.
@@ -99,7 +99,7 @@ namespace PrilaFens.Tests
             Assert.False(model.Store.Areas["A2"].Selected);
         }
 
-        // Job 27 (btn_Save_SelectionSet, then the model's NamedGroups, which the sets' box lists): a named set that Save
+        // btn_Save_SelectionSet, then the model's NamedGroups (which the sets' box lists): a named set that Save
         // writes into the sets' folder comes back, by its name and with its conditions' picks, when the model
         // reads the saved sets; a file of another kind in the folder is passed over, as Delete passes it over.
         [Fact]
@@ -152,7 +152,7 @@ namespace PrilaFens.Tests
             }
         }
 
-        // Jobs 9-14 (the placement tools through ToolContext.OnExecuteCommand): each pick of a running tool tells the
+        // The placement tools through ToolContext.OnExecuteCommand: each pick of a running tool tells the
         // history's watchers, so the main window draws it; a tool that throws is dropped, its last pick rolled back and
         // its earlier picks closed as one undo step.
         [Fact]

@@ -61,7 +61,7 @@ namespace PrilaFens.Tests
             Assert.Equal(0.8, dim.WidthFactor, 6);
         }
 
-        // Job 43 (005 writes what DwgWrite handed over) and job 45 (btn_GhostDwg/btn_ArchDwg -> DwgRead -> 004 reads the
+        // The DWG export (005 writes what DwgWrite handed over) and import (btn_GhostDwg/btn_ArchDwg -> DwgRead -> 004 reads the
         // file into XPFData).
         [Fact]
         public void ADrawingWrittenByTheWritingProgramReadsBackIntoTheSameDrawing()

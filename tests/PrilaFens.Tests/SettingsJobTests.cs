@@ -7,8 +7,8 @@ using Xunit;
 namespace PrilaFens.Tests
 {
     /// <summary>
-    /// The settings jobs (21, 22, 47, 48). Only the settings files the windows fill run under Mono: the language and help
-    /// files (DBFile_Solid) kept in a zip by ZipSerializer. Jobs 21 and 22 open dialogs over the building model, and the
+    /// The settings handlers. Only the settings files the windows fill run under Mono: the language and help
+    /// files (DBFile_Solid) kept in a zip by ZipSerializer. The design-code, parameter, user and building-case settings open dialogs over the building model, and the
     /// shortcuts live in WinMain.shortKeys and the shortcut windows: none of them loads without PresentationFramework.
     /// The files are read back as ZipSerializer.LoadFromZip reads them, by the test: that method names ErrorDialog (a
     /// WPF window) in its catch, so Mono cannot compile it.
@@ -22,7 +22,7 @@ namespace PrilaFens.Tests
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
 
-        // Job 47 (LanguageWindow.EditButton_Click, add branch, then RefreshItems): the new label goes into the user's own
+        // LanguageWindow.EditButton_Click (add branch), then RefreshItems: the new label goes into the user's own
         // language file, which is zipped at once; read back beside another editor's file, both labels of the button's
         // group are listed, each with its file's editor, and a label of another group is not.
         [Fact]
@@ -46,7 +46,7 @@ namespace PrilaFens.Tests
                 (added.Description, added.Group, added.ColorA, added.ColorR, added.ColorG, added.ColorB));
         }
 
-        // Job 48 (HelpEditorWindow.AddText_Click, then LoadHelps): the text note written in the note editor is added to the
+        // HelpEditorWindow.AddText_Click, then LoadHelps: the text note written in the note editor is added to the
         // help file under its keywords and zipped; read back, a search by one of its keywords finds it with its text, and
         // a search by another keyword finds nothing.
         [Fact]

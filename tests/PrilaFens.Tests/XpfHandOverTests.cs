@@ -18,7 +18,7 @@ namespace PrilaFens.Tests
     /// </summary>
     public class XpfHandOverTests
     {
-        // Job 43 (btn_SaveAs_Click31 -> DwgWrite): the plain export's hand-over to 005.
+        // btn_SaveAs_Click31 -> DwgWrite: the plain export's hand-over to 005.
         [Fact]
         public void HandOverKeepsTablesBlocksAndEntities()
         {
@@ -62,7 +62,7 @@ namespace PrilaFens.Tests
             Assert.Equal("Door", ((BlockReference)data.Entities[5]).BlockName);
         }
 
-        // Job 43 (btn_SaveAs_Click31_HiddenLine -> DwgWrite, flat shot): the camera goes with the drawing.
+        // btn_SaveAs_Click31_HiddenLine -> DwgWrite (flat shot): the camera goes with the drawing.
         [Fact]
         public void FlatShotHandOverKeepsTheProjection()
         {
