@@ -95,26 +95,22 @@ internal sealed class Point2DSeries : NamedItem3
 
     internal DoublePropertyItem CreateRadiusBinding()
     {
-        DoublePropertyItem result = DoublePropertyItem.GetOrCreate(Radius, Radius, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
-        return result;
+        return DoublePropertyItem.GetOrCreate(Radius, Radius, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<Rebar> CreateFromPointBinding()
     {
-        CalcItem<Rebar> result = CalcItem<Rebar>.GetOrCreate(false, FromPoint, FromPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
-        return result;
+        return CalcItem<Rebar>.GetOrCreate(false, FromPoint, FromPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<Rebar> CreateToPointBinding()
     {
-        CalcItem<Rebar> result = CalcItem<Rebar>.GetOrCreate(false, ToPoint, ToPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
-        return result;
+        return CalcItem<Rebar>.GetOrCreate(false, ToPoint, ToPoint, this, false, true, this.GetCommand().CreateLoopList(), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal DoublePropertyItem CreateCaptionBinding()
     {
-        DoublePropertyItem result = DoublePropertyItem.GetOrCreate(Caption2, Caption2, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
-        return result;
+        return DoublePropertyItem.GetOrCreate(Caption2, Caption2, this, false, true, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null);
     }
 
     internal override IEnumerable<ICalcerHost> EnumerateChildren()

@@ -31,8 +31,7 @@ internal sealed class RegistryStore
 	{
 		try
 		{
-			object result = Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, defaultValue);
-			return result;
+			return Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, defaultValue);
 		}
 		catch
 		{
