@@ -142,9 +142,9 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
         // Each side group is added twice, at 0 and 180 degrees, so it appears mirrored on both
         // sides.
         AddSectionLegend(owner, segments, Parameters.haunchBars, Parameters.compressionCurve, webOffset, 0d, kindValue);
-        AddSectionLegend(owner, segments, Parameters.haunchBars, Parameters.compressionCurve, webOffset, 3.141592653589793, kindValue);
+        AddSectionLegend(owner, segments, Parameters.haunchBars, Parameters.compressionCurve, webOffset, Math.PI, kindValue);
         AddSectionLegend(owner, segments, Parameters.compressionBars, Parameters.crackCurve, flangeOffset, 0d, kindValue);
-        AddSectionLegend(owner, segments, Parameters.compressionBars, Parameters.crackCurve, flangeOffset, 3.141592653589793, kindValue);
+        AddSectionLegend(owner, segments, Parameters.compressionBars, Parameters.crackCurve, flangeOffset, Math.PI, kindValue);
 
         result = segments.ToArray();
 
