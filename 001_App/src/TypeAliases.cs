@@ -43,7 +43,7 @@ global using SceneSettings = CalcerContext;
 global using DatabaseObject = CalcerNode;
 // The finding a validation row's buttons act on (Action_Select, Action_Repair): a ValidationNotice.
 global using ActionSet = ValidationNotice;
-// The grid system an AddAxisSystemHolder edits (ComakeAxis passes a ColumnDrawingBase).
+// The grid system an AddAxisSystemHolder edits (ComakeAxis passes DimensionOffsetTool ColumnDrawingBase).
 // The grid system a column-grid selection holds (PrilaFensGridColumnCommands passes a DimensionLayout; GetIndex()).
 // The owner node the valuation items and the curve builder are made in.
 global using CalcerModel = CalcerNode;
