@@ -19,7 +19,7 @@ internal sealed partial class ColumnDesignItem
         }
     }
 
-    // The closures of Execute (ColumnSectionOptimizer.cs), written in the form of their twins: DefaultLiteralInitializer's
+    // The closures of Execute (ColumnDesignItem.SectionOptimizer.cs), written in the form of their twins: DefaultLiteralInitializer's
     // BestIndexPicker and GroupPairer, and FrameSectionDesigner's section lookup and corner-size table patch.
 
     /// <summary>Each group's candidate summaries (cost, name, index), and a batch entry's cheapest cost (BestIndexPicker).</summary>

@@ -8,7 +8,7 @@ using Candidate = System.ValueTuple<double, System.Collections.Generic.List<Syst
 internal sealed partial class ColumnDesignItem
 {
     /// <summary>
-    /// The settings and the shared state of one column optimization (Execute in ColumnSectionOptimizer.cs fills it and
+    /// The settings and the shared state of one column optimization (Execute in ColumnDesignItem.SectionOptimizer.cs fills it and
     /// runs alop over the column lines in parallel). Written in the form of the twin optimizer's state
     /// (DefaultLiteralInitializer.ExportContext, whose RunSearch is the body of alop here).
     /// </summary>

@@ -35,7 +35,7 @@ global using RtlDetector = RtlHelper;
 global using ArmIdFormatter = ArmDataReader;
 
 // The selector cache of the calculation items (the compiler's lambda holder): FloorLoadCalcItem
-// holds it; ColumnSectionOptimizer, ColumnRebarTable, ColumnGroupingItem, LiteralCalcerGroup,
+// holds it; ColumnDesignItem, LiteralCalcerGroup,
 // DynamicValue, FrameAnalysis and the others name it DelegateCache. Classes with a nested
 // DelegateCache of their own still use theirs.
 

@@ -13,7 +13,7 @@ internal sealed partial class LiteralCalcer
 
     /// <summary>
     /// The rebar item the literal is linked to: the host it was made for (the set-up passes
-    /// itself); RebarSetUp drops the literals that have none.
+    /// itself); ColumnDesignItem.RebarSetUp drops the literals that have none.
     /// </summary>
     internal CalcerItem LinkingRebar => GetHost();
 }

@@ -8,7 +8,7 @@ global using ToolSettings = CalcerContext;
 
 // The geometry helper the drawing code calls is the one in Auto_ETABS_5.
 
-// The fourth item of a section record (ColumnSectionOptimizer's SectionRow, the rows of EtabsData2.Sections,
+// The fourth item of a section record (ColumnDesignItem.SectionOptimizer's SectionRow, the rows of EtabsData2.Sections,
 // WinMain.28's filters) is the frame's chord, SChord.
 global using MarkerData = SChord;
 
