@@ -425,7 +425,7 @@ internal sealed partial class AnnotationToolCommand
     // A count (SensitivityMeasureSet's scale beside a plain factor and a centimetre length): the flagged dimensionless unit,
     // the one Integer and NumberUnit_Int name.
     internal static ComparableItem CountStyle => Literal;
-    // A height (AwtRegionFloorShearwall: the strict range beside the default range of width and offset) and DeckFilledSection's
+    // A height (LevelCommands: the strict range beside the default range of width and offset) and DeckFilledSection's
     // computed input F beside its inputs A..E: lengths, in the unit of their siblings.
     internal static ComparableItem StrictRange => Standard;
     internal static ComparableItem Computed => Standard;

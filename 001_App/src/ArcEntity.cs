@@ -126,7 +126,7 @@ internal sealed partial class ArcEntity : AreaRef
 	[NonSerialized]
 	internal SectionCalcReport Report;
 
-	// The names the rebar-area check (RebarAreaCheckNode, Auto_ETABS_v2.cs) gives these: the required area is the value
+	// The names the rebar-area check (RebarAreaCheckNode) gives these: the required area is the value
 	// the pier-results reader keeps (Item6, max over the matching sections), the provided area the cache only that check
 	// fills (reset to -1 by the reader), and the label shows on the primary wall of its pier only.
 	internal double RequiredArea => CachedStart;
