@@ -40,7 +40,7 @@ internal sealed partial class AnnotationToolCommand
     internal InputMap GetChoices() => GetRegion();
 
     // Every scene object of the model, storey by storey: the drawing-wide form of BuildingElement.GetObjects()/GetElements()
-    // (each storey's objects), as GetPointPairs (AnnotationToolCommand.18.cs) walks them and their children.
+    // (each storey's objects), as GetPointPairs (AnnotationToolCommand.Accessors.cs) walks them and their children.
     internal System.Collections.Generic.IEnumerable<SceneObject> GetObjects() => SelectAllItems();
     internal System.Collections.Generic.IEnumerable<SceneObject> GetElements() => SelectAllItems();
 
@@ -84,7 +84,7 @@ internal sealed partial class AnnotationToolCommand
     internal CalcerHolder<DimensionLayout> CoordinateSystems => tileIndex;
     internal System.Collections.ObjectModel.ObservableCollection<NamedGuid> Stories => CellItems;
 
-    // The default-building state (AnnotationToolCommand.19.cs): whether the document is new (set
+    // The default-building state (AnnotationToolCommand.DefaultContent.cs): whether the document is new (set
     // for a new document, cleared once its defaults are made; a loaded document has it false),
     // and the lists of section profiles it fills.
     private bool isNewModel = true;
@@ -109,12 +109,12 @@ internal sealed partial class AnnotationToolCommand
     // The section areas (Contour) the pickers offer: BuildScene makes the default Contour in AreaList
     // (areas), FoundMatCommand casts its pick from AreaList, HatchFill reads ProfileKey's pick as a Contour.
     internal System.Collections.Generic.IEnumerable<Contour> CreateTreeGroup() => System.Linq.Enumerable.OfType<Contour>(AreaList);
-    // The list the import makes its contours in (ArgumentPairReader.2.cs: new Contour(calcModel.ContourSections, ...)), the one
-    // BuildScene makes the default Contour in (AnnotationToolCommand.19.cs: new Contour(areas, ...)).
+    // The list the import makes its contours in (ArgumentPairReader.SectionImport.cs: new Contour(calcModel.ContourSections, ...)), the one
+    // BuildScene makes the default Contour in (AnnotationToolCommand.DefaultContent.cs: new Contour(areas, ...)).
     internal ItemCollection<AreaItem> ContourSections => AreaList;
-    // The mat sections the import hands to BuildFoundMat (ArgumentPairReader.6.cs: FoundationSections then ExtraFoundationSections):
+    // The mat sections the import hands to BuildFoundMat (ArgumentPairReader.GeometryImport.cs: FoundationSections then ExtraFoundationSections):
     // the contours of AreaList (FoundMatCommand takes its mat section from AreaList as a Contour), then the list declared beside it
-    // that the defaults seed with the one item named 994825215 (AnnotationToolCommand.3.cs), the name the import's default mat section is found by.
+    // that the defaults seed with the one item named 994825215 (AnnotationToolCommand.DefaultCollections.cs), the name the import's default mat section is found by.
     internal System.Collections.Generic.IEnumerable<Contour> FoundationSections => System.Linq.Enumerable.OfType<Contour>(AreaList);
     internal System.Collections.Generic.IEnumerable<Contour> ExtraFoundationSections => System.Linq.Enumerable.OfType<Contour>(SectionItems);
 
@@ -146,15 +146,15 @@ internal sealed partial class AnnotationToolCommand
     internal CalcerContext GetStatus() => GetContext();
 
     internal ItemCollection<ConvertedValue> materialsFolder => buildings;
-    // The second list of each pair the import concatenates (ArgumentPairReader.10.cs: wall sections after
-    // PersistentItems, area sections after RequestHandlers): the list the defaults seed (AnnotationToolCommand.3.cs).
+    // The second list of each pair the import concatenates (ArgumentPairReader.SectionMatching.cs: wall sections after
+    // PersistentItems, area sections after RequestHandlers): the list the defaults seed (AnnotationToolCommand.DefaultCollections.cs).
     internal ItemCollection<PersistentBase> OtherWallSections => ChartItemSource;
-    // The same pairs under the import's other names (ArgumentPairReader.6.cs: AreaSections then ExtraAreaSections,
+    // The same pairs under the import's other names (ArgumentPairReader.GeometryImport.cs: AreaSections then ExtraAreaSections,
     // PanelSections then ExtraPanelSections).
     internal ItemCollection<RequestHandlerBase> ExtraAreaSections => RequestHandlers;
     internal ItemCollection<PersistentBase> PanelSections => PersistentItems;
     internal ItemCollection<PersistentBase> ExtraPanelSections => ChartItemSource;
-    // The frame-section pair (ArgumentPairReader.6.cs: FrameSections then ExtraFrameSections), as ArgumentPairReader.10.cs:31 concatenates it.
+    // The frame-section pair (ArgumentPairReader.GeometryImport.cs: FrameSections then ExtraFrameSections), as ArgumentPairReader.SectionMatching.cs:31 concatenates it.
     internal ItemCollection<NamedItem3> ExtraFrameSections => CalcerSource;
     // The floor/area sections offered as choices (both lists).
     internal System.Collections.Generic.IEnumerable<RequestHandlerBase> CreateFirstCaseTable() => System.Linq.Enumerable.Concat(CalcerOptions, RequestHandlers);
@@ -181,7 +181,7 @@ internal sealed partial class AnnotationToolCommand
     // The wall covers the wall tool offers (typeof(BandPlot) rows): the document's BandPlot list.
     internal ItemCollection<BandPlot> WallMaterials => CalcerListSource;
     // The preset lists the settings records fill (PrilaFens/DB_SettingsData: Wall/Stair/FloorCoverData.Apply make a
-    // BandPlot / AreaPlot / ArgSet in them): the lists the document's defaults make those types in (AnnotationToolCommand.3.cs).
+    // BandPlot / AreaPlot / ArgSet in them): the lists the document's defaults make those types in (AnnotationToolCommand.DefaultCollections.cs).
     internal ItemCollection<BandPlot> stud_WALLSPARAMETRICS => CalcerListSource;
     internal ItemCollection<AxisKind3> stud_LANDINGSPARAMETRICS => TertiarySource;
     internal ItemCollection<ArgSet> stud_FLOORSPARAMETRICS => SecondarySource;
@@ -237,7 +237,7 @@ internal sealed partial class AnnotationToolCommand
 
     // The document's active mass source is stored under the default-mass-source key.
     private static LiteralValue MassSourceKey => ResultNode;
-    // The same key as the import's active item (ArgumentPairReader.5.cs: reset, then set to the mass source flagged default).
+    // The same key as the import's active item (ArgumentPairReader.AnalysisImport.cs: reset, then set to the mass source flagged default).
     internal static LiteralValue ActiveItemKey => ResultNode;
 
     // Their choices: the mass sources (the DynamicResult30 list) and the soils (the GridSheet items).
@@ -275,7 +275,7 @@ internal sealed partial class AnnotationToolCommand
     internal SortedObservableList<Assignment> GetResultColumns() => BuildMenu();
 
     // The load cases of the combinations, by their obfuscated names and by the names the combination builders use. Evidence
-    // for the obfuscated ones: the generate-four commands (AnnotationToolCommand.6.cs/.7.cs) spell out the same combinations as
+    // for the obfuscated ones: the generate-four commands (AnnotationToolCommand.OverturningCombinationsX.cs/.OverturningCombinationsY.cs) spell out the same combinations as
     // BuildScene's defaults (same name suffixes 994730931/589/607/617, same envelope suffixes): base cases at 1.0, then the
     // ghost layers at 0.2 (GhostLayerThree and Five stand in place), the offset case, the linked case (its envelope partner
     // LinkedPlotB / LinkedPlotD names it) and the soil cases (MarkerPlotB and D stand in place).
@@ -303,16 +303,16 @@ internal sealed partial class AnnotationToolCommand
     private Assignment VerticalPlot => PlotSeriesA;
     private Assignment CrossPlotA => LinkedPlotE;
     private Assignment CrossPlotB => LinkedPlotF;
-    // The patterns of the default combinations (AnnotationToolCommand.19.cs CreateCombination):
+    // The patterns of the default combinations (AnnotationToolCommand.DefaultContent.cs CreateCombination):
     // the four base layers, and the vertical case between the ghost layers and the linked case
-    // (the place VerticalPlot takes in AnnotationToolCommand.14.cs).
+    // (the place VerticalPlot takes in AnnotationToolCommand.DirectionalCombinations.cs).
     private Assignment BasePlotA => BaseLayerOne;
     private Assignment BasePlotB => BaseLayerTwo;
     private Assignment BasePlotC => BaseLayerThree;
     private Assignment BasePlotD => BaseLayerFour;
     private Assignment OffsetPlot => PlotSeriesA;
 
-    // The paired seismic cases of AnnotationToolCommand.10.cs/.14.cs: the X case and its
+    // The paired seismic cases of AnnotationToolCommand.CombinationLadder.cs/.DirectionalCombinations.cs: the X case and its
     // alternate, the Y case and its alternate, on the slots ResolveCallSites fills from
     // CaseKey18..21 (pins 21..24), next to LinkedPlotA..D on CaseKey23/24/26/27 (pins 14..17).
     private Assignment PairPlotA => PlotSeriesD;
@@ -436,7 +436,7 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem TertiaryCategory => GramPerCubicMeter;
 
     // ---- The static members under their obfuscated names ----
-    // agpl: the tolerance the region split merges its points within (AnnotationToolCommand.2.cs: SplitContour's model
+    // agpl: the tolerance the region split merges its points within (AnnotationToolCommand.RegionGeometry.cs: SplitContour's model
     // tolerance), the model's point tolerance that RoundValue and Snap round to (Tolerance, 1E-07).
     internal static double agpl => Tolerance;
     // agpn: the caller reads ModelData2's own member off it (SectionCalculator: agpn.Lengths), and modelData is the
@@ -775,7 +775,7 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<RequestHandlerBase> Entities => RequestHandlers;
     internal ItemCollection<PersistentBase> Markers => PersistentItems;
     internal ItemCollection<PanelItem> Labels => AuxiliaryItems;
-    // The frame sections (both lists, as ArgumentPairReader.10.cs concatenates them).
+    // The frame sections (both lists, as ArgumentPairReader.SectionMatching.cs concatenates them).
     internal IEnumerable<NamedItem3> GetEntities() => ConnectionRules.Concat(CalcerSource);
     // The design sheets (the defaults make one); a new list entry takes the first as its section.
     internal ItemCollection<DesignSheet> FinishDesign => DesignSheets;
@@ -871,7 +871,7 @@ internal sealed partial class AnnotationToolCommand
     }
 
 
-    // ---- The lists the validation checks the names of (AnnotationToolCommand.20.cs) ----
+    // ---- The lists the validation checks the names of (AnnotationToolCommand.Validation.cs) ----
     // The section records are checked as ItemRegistry.GetEntityRecords reads them together: the panel list (openings) is
     // common to the floor/area sections (upper: CalcerOptions, RequestHandlers) and the wall sections (lower:
     // PersistentItems, ChartItemSource), so an opening may share a name with a floor or with a wall section.
@@ -957,7 +957,7 @@ internal sealed partial class AnnotationToolCommand
 
 
     // A new drop panel (DropPanel) takes the first floor section, as a new wall arc takes the first wall section
-    // (AnnotationToolCommand.17.cs: ChartItemSource.FirstOrDefault): the floor-section list the defaults seed.
+    // (AnnotationToolCommand.SectionLists.cs: ChartItemSource.FirstOrDefault): the floor-section list the defaults seed.
     private ItemCollection<RequestHandlerBase> OffsetTemplates => CalcerOptions;
 
     // InitializeCalcers starts from the cleared argument set, as the import's clearing step does (GetLayout().Reset()).
@@ -986,7 +986,7 @@ internal sealed partial class AnnotationToolCommand
 
     /// <summary>
     /// Whether a group may stand in the building's own groups: it has a name and no other of them has it (the rule the
-    /// validation applies to the pooled group names, AnnotationToolCommand.20.cs).
+    /// validation applies to the pooled group names, AnnotationToolCommand.Validation.cs).
     /// </summary>
     internal bool IsSatisfyWithOutFrame(FilterContext group)
     {
@@ -1014,7 +1014,7 @@ internal sealed partial class AnnotationToolCommand
     // ---- The members the element rows, the import, the save and the settings dialogs call (list C, second pass) ----
 
     // The design items a frame or wall row picks (NodeMerger/PileElement/IFlaggedElement: CalcItem<CommandDescriptor>): the
-    // command items of the selected design codes, the same items the validation checks the names of (AnnotationToolCommand.20.cs:
+    // command items of the selected design codes, the same items the validation checks the names of (AnnotationToolCommand.Validation.cs:
     // ConcreteFrame.CodeItems, SteelFrame.CodeItems, ShearWall.First/SecondCodeItems). The plan links (CodeFilters.2.cs) read the
     // Command row for a concrete report and the Parameter row for a steel (Dimension) report, so Command offers the concrete frame
     // code's items and Parameter the steel frame code's; the Target row, which the wall's shear row shares (IFlaggedElement: same
@@ -1031,7 +1031,7 @@ internal sealed partial class AnnotationToolCommand
     // context its rows record their changes in, the one every row of the building is made with (CalcItem editingManager).
     internal CalcerContext acrn() => GetContext();
 
-    // The three item sets the import empties right after the load-case settings (ArgumentPairReader.5.cs: GetLayout().Reset(),
+    // The three item sets the import empties right after the load-case settings (ArgumentPairReader.AnalysisImport.cs: GetLayout().Reset(),
     // then these, then the combinations and load cases they point at): the selected design codes, whose item lists are the other
     // named item sets of the model besides the combinations (validation order: concrete frame, steel frame, shear wall).
     internal DesignCodeKind GetSecondLayout() => Selected_DesignCode_ConcreteFrame;

@@ -1,6 +1,6 @@
 /// <summary>
 /// The unit registry of the program and the units built from it in the static constructor
-/// (AnnotationToolCommand.Part2.cs); property rows convert the values they show and take in with them.
+/// (AnnotationToolCommand.Construction.cs); property rows convert the values they show and take in with them.
 /// </summary>
 internal sealed partial class AnnotationToolCommand
 {

@@ -14,7 +14,7 @@ internal sealed partial class AreaPlot
 
 internal sealed partial class AreaPlot
 {
-    // The three factor lists the document's defaults fill (AnnotationToolCommand.3.cs): the plot's first three sides in
+    // The three factor lists the document's defaults fill (AnnotationToolCommand.DefaultCollections.cs): the plot's first three sides in
     // declaration order (AxisKind3: left, right, top), each a list of (style, value) rows.
     internal SortableRow FirstFactors => LeftCell;
     internal SortableRow SecondFactors => RightCell;

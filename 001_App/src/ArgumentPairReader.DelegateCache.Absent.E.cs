@@ -45,7 +45,7 @@ internal sealed partial class ArgumentPairReader {
 			return MatchesExactValue3(b);
 		}
 
-		// The program row of the program section (994758018): ImportGeometry (MainWindow1.xaml.cs) filters the same
+		// The program row of the program section (994758018): ImportGeometry (ArgumentPairReader.GeometryFile.cs) filters the same
 		// section with MatchesStateC and reads the same first character of the third argument.
 		internal bool MatchesStateA(InvocationText b)
 		{

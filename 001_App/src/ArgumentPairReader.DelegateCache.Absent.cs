@@ -50,7 +50,7 @@ internal sealed partial class ArgumentPairReader {
 
 		// The property tests of the section reader: each Any(...) is paired with a Where(...) that reads
 		// the same property, and one of the two is written out in the reader; the other is the same key
-		// (the handle, parent, code, result and offset properties of ArgumentPairReader.5.cs; ReportRowBuilder and
+		// (the handle, parent, code, result and offset properties of ArgumentPairReader.AnalysisImport.cs; ReportRowBuilder and
 		// DynamicRecordExporter write them under the same keys). The parent of a plain term section (Key4)
 		// has no pair: ReportRowBuilder writes every section's parent status under this key.
 		internal bool MatchesPropertyKey4((string, object) b)
@@ -169,7 +169,7 @@ internal sealed partial class ArgumentPairReader {
 			return b.Item1;
 		}
 
-		// The model-text sections of the two importers: ImportGeometry (MainWindow1.xaml.cs) finds the program section by
+		// The model-text sections of the two importers: ImportGeometry (ArgumentPairReader.GeometryFile.cs) finds the program section by
 		// this name, where the load importer checks the same header, and the load importer finds the units section by this
 		// name, where ImportGeometry takes the same length unit from the row named here.
 		internal bool MatchesModeA(ParsedCommand b)
@@ -188,7 +188,7 @@ internal sealed partial class ArgumentPairReader {
 		}
 
 		// The frame section a beam falls back to when its own section name matches none: MatchSegmentBounds
-		// (ArgumentPairReader.10.cs) looks the same frame sections up by this name for an empty or "none" section.
+		// (ArgumentPairReader.SectionMatching.cs) looks the same frame sections up by this name for an empty or "none" section.
 		internal bool MatchesTypeName(NamedItem3 b)
 		{
 			return b.GetName() == StringDecoder.GetString(994825198);
@@ -248,13 +248,13 @@ internal sealed partial class ArgumentPairReader {
 		}
 
 		// A group header's name: the header line is known by this key in its first pair, and the section
-		// reader takes the group's name from the same key (ArgumentPairReader.5.cs, summaries).
+		// reader takes the group's name from the same key (ArgumentPairReader.AnalysisImport.cs, summaries).
 		internal bool MatchesTag4((string, object) b)
 		{
 			return b.Item1 == StringDecoder.GetString(994757908);
 		}
 
-		// The second element set of the structure pass: AssignRegionLabels (ArgumentPairReader.10.cs) selects the same
+		// The second element set of the structure pass: AssignRegionLabels (ArgumentPairReader.SectionMatching.cs) selects the same
 		// pair (points, primary key as ArcEntity) from the same members, as the first set's select just above it does.
 		internal (List<Point3D>, ArcEntity) SplitPointsWithType(DynamicValue b)
 		{
@@ -269,7 +269,7 @@ internal sealed partial class ArgumentPairReader {
 		}
 
 		// The handle, parent, expected-name and result properties of the remaining section kinds: each Any/Where pair
-		// reads the same property that the sibling kinds of ArgumentPairReader.5.cs spell out inline (the handle code
+		// reads the same property that the sibling kinds of ArgumentPairReader.AnalysisImport.cs spell out inline (the handle code
 		// 994757979, the parent 994757962, the expected name 994758010 of ExpectedNamed, the result 994757893 of
 		// PrimaryItems).
 		internal bool MatchesPropertyKey1((string, object) b)
@@ -331,7 +331,7 @@ internal sealed partial class ArgumentPairReader {
 		}
 
 		// The fallback section of a floor area whose name matches none: the wall-panel loop beside it falls back the same
-		// way to the section of this name (ArgumentPairReader.6.cs), and MatchSegmentBounds to the frame section of it.
+		// way to the section of this name (ArgumentPairReader.GeometryImport.cs), and MatchSegmentBounds to the frame section of it.
 		internal bool MatchesKindName(RequestHandlerBase b)
 		{
 			return b.GetName() == StringDecoder.GetString(994825198);
@@ -350,7 +350,7 @@ internal sealed partial class ArgumentPairReader {
 			return b.ReadValue(BuildingLevel.DynamicValue);
 		}
 
-		// ImportGeometry's (MainWindow1.xaml.cs) sections and rows whose names no first-commit code holds: neither
+		// ImportGeometry's (ArgumentPairReader.GeometryFile.cs) sections and rows whose names no first-commit code holds: neither
 		// importer spells them out and nothing writes this text, so each filter takes its section or row by the shape of
 		// what the loop reads from it (AddCommand makes numbers double and leaves text a string). The program row: the
 		// loop reads the first character of its third argument, a text.

@@ -1,7 +1,7 @@
 /// <summary>Members of the band plot that the document's defaults call and its file does not hold.</summary>
 internal sealed partial class BandPlot
 {
-    // The two factor lists of a band (AnnotationToolCommand.3.cs: upper, then lower): its two sides in declaration order,
+    // The two factor lists of a band (AnnotationToolCommand.DefaultCollections.cs: upper, then lower): its two sides in declaration order,
     // the start side (Modeling) and the end side (Behavior), each a list of (style, value) rows.
     internal SortableRow UpperFactors => StartSide;
     internal SortableRow LowerFactors => EndSide;

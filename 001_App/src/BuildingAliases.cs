@@ -62,7 +62,7 @@ global using ElementContext = CalcerContext;
 // partials and ArcModel give their base.
 // The child a ColumnDrawingBase lays out (ElementDescriptor, NoOpHook, GetCachedLevel, ComputeLayout).
 // The point an element keeps per end or vertex is the same placement (same 14-argument constructor).
-// The scene objects' child points, placed per analysis (AnnotationToolCommand.18/.23).
+// The scene objects' child points, placed per analysis (AnnotationToolCommand.Accessors/.DelegateCache).
 
 // The group a region profile belongs to (a contour ...), as RegionProfile keeps it.
 

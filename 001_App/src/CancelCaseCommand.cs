@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// An opening of the building's defaults (AnnotationToolCommand.19.cs: two made in the openings list with a tile style and
+/// An opening of the building's defaults (AnnotationToolCommand.DefaultContent.cs: two made in the openings list with a tile style and
 /// a width): a panel record whose folder style (MODEL_DEFINED_LOAD_FOLDER) gives its tag and colour in the profile
 /// (EntityRecord) and whose width is the record's width.
 /// </summary>

@@ -10,7 +10,7 @@ internal sealed partial class Comment : Assignment
 	internal BinderBase SecondSeries;
 	internal BinderBase ThirdSeries;
 	internal BinderBase FourthSeries;
-	// The binders under the names the importer fills them by (ArgumentPairReader.5.cs: ChildGroupNode into
+	// The binders under the names the importer fills them by (ArgumentPairReader.AnalysisImport.cs: ChildGroupNode into
 	// Entries, ArrayEvaluationNode into Evaluations, the products of ChildGroupFactory and ElementBinding2;
 	// ItemThresholdNode into Extras and ConcreteBinding into Bindings, those of CalcerNodeFactory and ConcreteBinder).
 	internal BinderBase Entries => FirstSeries;

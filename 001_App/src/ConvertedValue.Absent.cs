@@ -1,7 +1,7 @@
 /// <summary>
 /// Material constants under the names the analysis-model reader and the section reports give
 /// them. The modulus, Poisson's ratio and thermal coefficient are the material's own columns
-/// (the reader's setters write "the same values" the constructor stores, ArgumentPairReader.4.cs);
+/// (the reader's setters write "the same values" the constructor stores, ArgumentPairReader.MaterialImport.cs);
 /// the weight carries no descriptor of its own.
 /// </summary>
 internal partial class ConvertedValue

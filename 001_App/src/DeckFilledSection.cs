@@ -43,7 +43,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
     internal static readonly CalcerKey LabelLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994625240)), StringDecoder.GetString(994625165), StringDecoder.GetString(994830809), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(DeckKindValue), null, false, false);
     internal static readonly CalcerKey CategoryLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994625180)), StringDecoder.GetString(994625201), StringDecoder.GetString(994625858), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(EndStyleType), null, false, false);
     internal static readonly CalcerKey FlagLiteral = new CalcerKey(typeof(DeckFilledSection), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994625889)), StringDecoder.GetString(994625818), StringDecoder.GetString(994625825), StringDecoder.GetString(994624957), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
-    // The names the importer (ArgumentPairReader.2) sets a filled deck by, in declaration order: the
+    // The names the importer (ArgumentPairReader.SectionImport) sets a filled deck by, in declaration order: the
     // concrete, slab depth (A), clear rib spacing (C; E + C is the pitch), rib depth (D; A + D is the
     // caption depth), rib width (E), the deck kind and the end style.
     internal static CalcerKey MaterialKey => SelfLiteral;

@@ -62,7 +62,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
 
     internal static readonly CalcerKey EnabledKey = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
 
-    // The names the importer (ArgumentPairReader.2), TaperedSectionRow and DeckSlabWeightCalcer read the rib
+    // The names the importer (ArgumentPairReader.SectionImport), TaperedSectionRow and DeckSlabWeightCalcer read the rib
     // keys by; they set/read them in declaration order (rib top width, rib bottom width, shear thickness, then Ratio).
     internal static TypedValueNode Width => FlangeWidth;
     internal static TypedValueNode Height => WebThickness;

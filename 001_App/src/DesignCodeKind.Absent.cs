@@ -5,7 +5,7 @@ internal sealed partial class DesignCodeKind
     // are made in (CurveSourceBase.commandList).
     internal System.Collections.Generic.IEnumerable<CommandDescriptor> CodeItems => commandList;
 
-    // The import empties the code's items before the combinations and load cases they point at (ArgumentPairReader.5.cs).
+    // The import empties the code's items before the combinations and load cases they point at (ArgumentPairReader.AnalysisImport.cs).
     internal bool ResetItems() => commandList.ClearItems();
 }
 

@@ -6,6 +6,6 @@ internal sealed partial class DesignParameterCalcer
     internal System.Collections.Generic.IEnumerable<CommandDescriptor> FirstCodeItems => PrimarySections;
     internal System.Collections.Generic.IEnumerable<CommandDescriptor> SecondCodeItems => SecondarySections;
 
-    // The import empties both groups before the combinations and load cases they point at (ArgumentPairReader.5.cs).
+    // The import empties both groups before the combinations and load cases they point at (ArgumentPairReader.AnalysisImport.cs).
     internal bool ResetItems() => PrimarySections.ClearItems() & SecondarySections.ClearItems();
 }

@@ -6,7 +6,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
 {
     /// <summary>
     /// Writes the model text from what the filters gathered, in the order ImportGeometry
-    /// (MainWindow1) reads such a file back: program, units, stories, frame sections, points,
+    /// (ArgumentPairReader.GeometryFile) reads such a file back: program, units, stories, frame sections, points,
     /// lines, areas, then the frame and area assignments. The sections and keys are those the
     /// program's readers name (ImportGeometry; the ETABS tables' round trip for the frame
     /// sections); where none names one, the note at the section says what stands for it.

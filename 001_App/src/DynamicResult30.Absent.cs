@@ -1,5 +1,5 @@
 /// <summary>
-/// The five switches the model importer sets on a mass source from its group record (ArgumentPairReader.5: each is true
+/// The five switches the model importer sets on a mass source from its group record (ArgumentPairReader.AnalysisImport: each is true
 /// only when its value is the fixed yes-token). Nothing ties them to the six option flags beyond the order of reading, so
 /// they are keys of their own, bools with no default as the six are; the importer writes them, nothing else reads them yet.
 /// </summary>

@@ -10,6 +10,6 @@ internal sealed class FaceKind
     internal static readonly CalcerKey ajmj = CalcerKey.Framework(typeof(FaceKind), "LeftEnd", typeof(object));
     internal static readonly CalcerKey ajmk = CalcerKey.Framework(typeof(FaceKind), "RightEnd", typeof(object));
 
-    /// <summary>A top (floor) face is a thin shell, as the default slab of the same floor-section list (AnnotationToolCommand.19.cs).</summary>
+    /// <summary>A top (floor) face is a thin shell, as the default slab of the same floor-section list (AnnotationToolCommand.DefaultContent.cs).</summary>
     internal static ShellKind Top => ShellKind.Thin;
 }

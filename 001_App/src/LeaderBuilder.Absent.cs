@@ -5,7 +5,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
 {
     /// <summary>
     /// Writes the model text. Only the sections whose names the readers of such a file hold
-    /// (ImportGeometry in MainWindow1 and the load import in ArgumentPairReader.8) are written,
+    /// (ImportGeometry in ArgumentPairReader.GeometryFile and the load import in ArgumentPairReader.AnalysisFile) are written,
     /// each with the reader's own header id and in the row form the reader parses.
     /// </summary>
     private void dpp(RegionBuilder2 model, BindingContext context)

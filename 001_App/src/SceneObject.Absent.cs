@@ -21,7 +21,7 @@ internal abstract partial class SceneObject
     internal ResourceKey GetKey() => aqpa();
 
     // The appearance a rule host hands to its scene objects: fill colour, line colour and texture. The wall rule clears all
-    // three (AnnotationToolCommand.19.cs), so its objects take their own; colours in the model's (set, a, r, g, b) form.
+    // three (AnnotationToolCommand.DefaultContent.cs), so its objects take their own; colours in the model's (set, a, r, g, b) form.
     internal static readonly CalcerKey FillKey = CalcerKey.Framework(typeof(SceneObject), "Fill", typeof((bool, byte, byte, byte, byte)?));
 
     internal static readonly CalcerKey LineKey = CalcerKey.Framework(typeof(SceneObject), "Line", typeof((bool, byte, byte, byte, byte)?));

@@ -107,7 +107,7 @@ internal sealed class SortableItemComparer : IComparer<SortableItem>, IComparer<
         return 0;  // 两者相等
     }
 
-    // The grid drawings (AnnotationToolCommand.21 sorts OrderedSteps before laying them out): a drawing that
+    // The grid drawings (AnnotationToolCommand.Recalculation sorts OrderedSteps before laying them out): a drawing that
     // holds another one comes after it, as DependencyComparer orders the groups by DependsOn.
     int IComparer<ColumnDrawingBase>.Compare(ColumnDrawingBase x, ColumnDrawingBase y)
     {

@@ -1,6 +1,6 @@
 // Names that stand for one class already in the project; don't alias these again.
 
-// The load combinations of the calculation sheet are TermEquations: AnnotationToolCommand.4.cs builds
+// The load combinations of the calculation sheet are TermEquations: AnnotationToolCommand.LoadCases.cs builds
 // them with TermEquation's reference form (owner, command, name, flag, source) and its linear form
 // (..., result, range, target, comment, named target) and reads LeadingTerms.Terms on them.
 // The flag a reference equation and a comment wrap in a FlagValue.
@@ -26,7 +26,7 @@ global using UnitType = BaseUnit;
 // A cost line of the summary has the amount and unit keys of a UnitItem (BuildingSummarySection reads both alike).
 // The picked points AddNodeTool adds nodes at: element points of scene objects (GetOwner() is the SceneObject,
 // GetLevel(), GetX/GetY at a story, GetStoryOffset() = its cached level index).
-// The entities the import name tests run over: DimensionLayout or ArcModel (both LayoutBase) by name (ArgumentPairReader.13.cs).
+// The entities the import name tests run over: DimensionLayout or ArcModel (both LayoutBase) by name (ArgumentPairReader.NameMatching.cs).
 // The key a picker edits (ItemPickerWindow: UC_Abcs passes propertyItem.GetCalcer(); FilterContext takes it as Calcer = CalcerKey): DefaultValue, GetItemType() (= GetValueType()), GetAssignedContext() (= GetDependency(), a FilterContext).
 // The data context of a drawing view: the imported drawing placed in the model (BlockSource: Counter, SetEntities/
 // SetLayers/SetTextStyles/SetLinePatterns, Insert(view, 4 flags) = ApplyToView, BuildTransform = GetTransformation).
@@ -47,9 +47,9 @@ global using ActionSet = ValidationNotice;
 // The grid system a column-grid selection holds (PrilaFensGridColumnCommands passes a DimensionLayout; GetIndex()).
 // The owner node the valuation items and the curve builder are made in.
 global using CalcerModel = CalcerNode;
-// The report's material rule (AnnotationToolCommand.18: new ReportExporter(reportRules, this, name, false) lands in
+// The report's material rule (AnnotationToolCommand.Accessors: new ReportExporter(reportRules, this, name, false) lands in
 // reportRules, an ItemCollection<MaterialEntry>, and GetThirdEntity() returns materialRule): MaterialGroup.
-// The item calcers' row (AnnotationToolCommand.17: new FilterReport(ItemCalcers, this, name), the ItemCalcer form).
+// The item calcers' row (AnnotationToolCommand.SectionLists: new FilterReport(ItemCalcers, this, name), the ItemCalcer form).
 // The material rules a scene object lists as its children (SceneObject.cs:83 stores the command's GetThirdEntity(), a MaterialGroup).
 // The shared property rows of a multi-selection (WinMain.multiSelectionProperties is a PropertyItemCollection over the
 // selected IPropertyEntryLists; the scenario windows keep theirs as MultiSelectionContext).

@@ -73,7 +73,7 @@ internal sealed class WeatherState : CalcerKeys2
     }
 
     // The two group sets of the scope that the story grids show as two column groups (StoriesWindow, CMPropertyWindow), in
-    // the order the rule check walks them (AnnotationToolCommand.21.cs): the scope's own groups, then its owner's.
+    // the order the rule check walks them (AnnotationToolCommand.Recalculation.cs): the scope's own groups, then its owner's.
     internal IEnumerable<FilterContext> GetStoryTemplates() => GetRuleGroups();
     internal IEnumerable<FilterContext> GetMaterialTemplates() => GetOwnerGroups();
 }
