@@ -32,7 +32,7 @@ internal sealed partial class AnnotationToolCommand
     internal AxisKind ahfx() => GetCalcEngine();
     internal InputMap ahfv() => GetRegion();
     internal BuildingLevel ahfd() => GetDefaultRoot();
-    // The hosts the load passes read their settings keys from: the document's one AxisKind (as RegionBuilder2.12 reads its
+    // The hosts the load passes read their settings keys from: the document's one AxisKind (as RegionBuilder2.LoadEntries reads its
     // AxisKind keys from ahfx()) and its one ChoiceValue holder, the region (the seismic pass reads the four-kind category,
     // default Third = factor 1.0, from ahfv(); the wind passes switch the same four kinds, default Third = 1.0).
     internal AxisKind GetSettings() => GetCalcEngine();
@@ -164,9 +164,9 @@ internal sealed partial class AnnotationToolCommand
     // first-commit CalcItem<BeamLoad> rows take (ConstraintKind.CreateLabelProperty, ArcEntity).
     internal System.Collections.Generic.IEnumerable<PersistentBase> CreateCaseCommandList() => CreateSecondCaseTable();
     internal ItemCollection<OffsetKind> OffsetSource => Offsets;
-    // The document's arguments (ArgumentInfo), as AnalysisDrawing walks GetSource().BindingSources to place them (RegionBuilder2.13 takes their extents).
+    // The document's arguments (ArgumentInfo), as AnalysisDrawing walks GetSource().BindingSources to place them (RegionBuilder2.Limits takes their extents).
     internal ItemCollection<ArgumentInfo> Arguments => BindingSources;
-    // The load patterns (LoadCaseElement: action kind, auto-load state, auto-load record), as the wind distribution walks them (RegionBuilder2.4.cs).
+    // The load patterns (LoadCaseElement: action kind, auto-load state, auto-load record), as the wind distribution walks them (RegionBuilder2.WindAreaLoads.cs).
     internal ItemCollection<LoadCaseElement> FrameElements => Columns;
     internal ItemCollection<Rebar> RebarSizes => Rebars;
 
@@ -508,7 +508,7 @@ internal sealed partial class AnnotationToolCommand
         return AngleRelation.Crossing;
     }
 
-    // A point on a frame's axis (RegionBuilder2.17): the same test, with the same four arguments, as PointOnLine.
+    // A point on a frame's axis (RegionBuilder2.FacesAndAngleSection): the same test, with the same four arguments, as PointOnLine.
     internal static bool IsPointOnSegment(Point3D point, Segment3D segment, double tolerance, double distance) => PointOnLine(point, segment, tolerance, distance);
 
     /// <summary>Whether two points coincide (X, Y and Z): within the larger of an absolute and a model tolerance.</summary>

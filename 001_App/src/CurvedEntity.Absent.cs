@@ -12,7 +12,7 @@ internal sealed partial class CurvedEntity
     internal static readonly CalcerKey RibSpacing2 = CalcerKey.Framework(typeof(CurvedEntity), "RibSpacing2", typeof(double));
     internal static readonly CalcerKey OneWay = CalcerKey.Framework(typeof(CurvedEntity), "OneWay", typeof(bool));
 
-    // Wall widths and directions of the waffle's edge beams (RegionBuilder2.20.cs).
+    // Wall widths and directions of the waffle's edge beams (RegionBuilder2.WallOpenings.cs).
     internal static readonly CalcerKey axxt = CalcerKey.Framework(typeof(CurvedEntity), "axxt", typeof(double));
     internal static readonly CalcerKey axxu = CalcerKey.Framework(typeof(CurvedEntity), "axxu", typeof(double));
     internal static readonly CalcerKey axxv = CalcerKey.Framework(typeof(CurvedEntity), "axxv", typeof(double));

@@ -22,7 +22,7 @@ internal sealed partial class Rebar : CalcerBase
     internal static CalcerKey Size => DiameterKey;
     internal static CalcerKey Kind => KindKey;
     internal static CalcerKey agin => Operator;
-    // The grade is the bar's steel (a Dimension, as AnnotationToolCommand.DefaultContent builds the bars): the material readers name it so (RegionBuilder2.8, RectangularColumnPattern, ElementCommandHandler).
+    // The grade is the bar's steel (a Dimension, as AnnotationToolCommand.DefaultContent builds the bars): the material readers name it so (RegionBuilder2.CellsAndMaterials, RectangularColumnPattern, ElementCommandHandler).
     internal static CalcerKey DimensionKey => Operator;
     // The section and design readers take the bar's steel as Rebar.Label2 too (a Dimension: ChartSeriesCalcer, SectionPlotCalcer,
     // BeamDesign, ColumnDesign ...), where WinScenario and RectangularColumnPattern read it as aixy; not the caption of CalcerKeys2.

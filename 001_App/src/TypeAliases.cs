@@ -9,7 +9,7 @@ global using FlagKind = FlagOption;
 // The rows of the frame menu, merged from Blocks (Assignment) and braceRows (Annotation2 : Assignment).
 // The options a sketch element is made with: the second argument of IKindedElement, the history (CalcerContext).
 global using SketchOwner = CalcerContext;
-// The ETABS material record: RegionBuilder2.8.cs builds EtabsMaterial(etabsData, name, eMatType) and sets the
+// The ETABS material record: RegionBuilder2.CellsAndMaterials.cs builds EtabsMaterial(etabsData, name, eMatType) and sets the
 // fields MaterialData has (Density, YieldStrength, SetMaterialType, Toughness...); RegionBuilder2 keeps it as the
 // NodePoint of its lookups, which FramePlanItem reads back as MaterialInfo; EtabsData2.Properties holds it as
 // IEtabsMaterial / PropertyRecord (GetName()).

@@ -10,7 +10,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 	internal void FillHatchRegions()
 	{
 		// The seismic acceleration of the engine's settings (the four choices 0.2 to 0.35), which the
-		// load builder reads by this key from the same settings (RegionBuilder2.12's dx).
+		// load builder reads by this key from the same settings (RegionBuilder2.LoadEntries's dx).
 		double axisValue = this.ApplyConversions(this.GetSource().GetCalcEngine(), new CalcKey[] { AxisKind.OpacityStepsProperty });
 		double factorValue = this.ApplyConversions(this.GetSource().GetLayout(), new CalcKey[] { ArgumentFlags.Factor });
 		// Only the first point set is used. Without one there is nothing to load and nothing is
