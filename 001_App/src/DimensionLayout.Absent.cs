@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// The dynamic-conversion call-site holders that DimensionLayout.6.cs fills on first use (the
+/// The dynamic-conversion call-site holders that DimensionLayout.Labels.cs fills on first use (the
 /// compiler's site containers for its dynamic reads), which no other file holds.
 /// </summary>
 internal sealed partial class DimensionLayout
