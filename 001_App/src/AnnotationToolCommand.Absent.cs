@@ -1015,7 +1015,7 @@ internal sealed partial class AnnotationToolCommand
 
     // The design items a frame or wall row picks (NodeMerger/PileElement/IFlaggedElement: CalcItem<CommandDescriptor>): the
     // command items of the selected design codes, the same items the validation checks the names of (AnnotationToolCommand.Validation.cs:
-    // ConcreteFrame.CodeItems, SteelFrame.CodeItems, ShearWall.First/SecondCodeItems). The plan links (CodeFilters.2.cs) read the
+    // ConcreteFrame.CodeItems, SteelFrame.CodeItems, ShearWall.First/SecondCodeItems). The plan links (CodeFilters.Constructor.cs) read the
     // Command row for a concrete report and the Parameter row for a steel (Dimension) report, so Command offers the concrete frame
     // code's items and Parameter the steel frame code's; the Target row, which the wall's shear row shares (IFlaggedElement: same
     // caption ids 994648440/994648342), offers the shear wall code's two groups.
