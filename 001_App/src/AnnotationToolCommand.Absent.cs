@@ -186,7 +186,7 @@ internal sealed partial class AnnotationToolCommand
     internal ItemCollection<AxisKind3> stud_LANDINGSPARAMETRICS => TertiarySource;
     internal ItemCollection<ArgSet> stud_FLOORSPARAMETRICS => SecondarySource;
 
-    // The choices of the parameter rows (NodeMerger.4.cs, ITagged.cs): the document's list of that
+    // The choices of the parameter rows (NodeMerger.Descriptors.cs, ITagged.cs): the document's list of that
     // parameter kind, one list per item type (no constructor in these files makes them yet).
     internal ItemCollection<CalcerKeys> ahgr() => numericParameters;
     internal ItemCollection<ArcRecord> ahgv() => flagParameters;
