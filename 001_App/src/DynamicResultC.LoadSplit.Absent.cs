@@ -1,7 +1,7 @@
 internal sealed partial class DynamicResultC
 {
     /// <summary>
-    /// Splits a finish's load over its two load parts, as FrameAnalysis.2 calls it per item: bottom and top are the finish's
+    /// Splits a finish's load over its two load parts, as FrameAnalysis.LoadDistribution calls it per item: bottom and top are the finish's
     /// depth and height, width its section width, load the item's average load per unit of its shift. RegionBuilder2 writes
     /// Step and Phase as two separate loads (each only when positive) with Pattern as their section report, and FrameAnalysis
     /// hands half of Step + Phase on to the supports, so the two parts add up to the load. The callers fit this reading: the
