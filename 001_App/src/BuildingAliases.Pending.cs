@@ -20,7 +20,7 @@ global using RebarDetail = PlacementCalcer;
 global using Openings = PlacementCalcer;
 global using BuildingModel = AnnotationToolCommand;
 global using Profile = CalcerBase;
-// The building's region node (ATC.19 makes it as CircleProfile; Partitions1.i, MapGrid, RegionBuilder2.LoadEntries read its ChoiceKey).
+// The building's region node (ATC.19 makes it as CircleProfile; SensitivityMeasureSet, MapGrid, RegionBuilder2.LoadEntries read its ChoiceKey).
 global using InputMap = ChoiceField;
 global using CircleProfile = ChoiceField;
 global using CaseItem = CalculatedColumn;
