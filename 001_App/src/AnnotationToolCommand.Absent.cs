@@ -656,7 +656,7 @@ internal sealed partial class AnnotationToolCommand
         return loops;
     }
 
-    // The same boundaries under the obfuscated name (__-v_AddWallSpsB: the walls' closed loops, as WinMain.6's CreateRegions).
+    // The same boundaries under the obfuscated name (__-v_AddWallSpsB: the walls' closed loops, as WinMain.SavedSelectionsAdd's CreateRegions).
     internal static List<List<(PipeSegment, double, GraphNode, GraphNode)>> agui(List<List<(PipeSegment, double, GraphNode, GraphNode)>> cells) => CreateRegions(cells);
 
     private static bool SameNode(GraphNode first, GraphNode second)
@@ -1074,7 +1074,7 @@ internal sealed partial class AnnotationToolCommand
     internal SortedObservableList<StoryInfo> GetCenterMassModel() => UIListStories;
     internal SortedObservableList<StoryInfo> GetLimitSwayModel() => UIListStories;
     // Column and beam ultimate forces: the frames the forces are read for, the columns and the beams of the storey structures,
-    // picked as the main window's Select Columns / Select Beams spell them out (WinMain.24, WinMain.DelegateCache: a column's
+    // picked as the main window's Select Columns / Select Beams spell them out (WinMain.SelectByKind, WinMain.DelegateCache: a column's
     // ends share X and Y; a beam is a non-vertical line with both ends on one storey at one Z).
     private IEnumerable<NodeMerger> GetStoreyFrames() => Containers.Where(container => ElementRules.Any(story => story.GetOwnerNode() == container)).SelectMany(container => container.GetChildren()).OfType<NodeMerger>();
     private static bool IsColumnFrame(NodeMerger line) => line.GetStartEndpoint().GetX() == line.GetEndEndpoint().GetX() && line.GetStartEndpoint().GetY() == line.GetEndEndpoint().GetY();

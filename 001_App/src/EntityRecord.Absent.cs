@@ -27,7 +27,7 @@ internal abstract partial class EntityRecord
     /// <summary>
     /// A kind drawn as a line in plan: a wall kind (BeamLoad, the kind the line-drawn wall ArcEntity
     /// takes under its LoadKey), against the floor kinds (PanelItem, RequestHandlerBase) drawn as
-    /// areas. The continuous-panel selection (WinMain.6) runs along such a panel's upper edge (points 3
+    /// areas. The continuous-panel selection (WinMain.SimilarStorySelection) runs along such a panel's upper edge (points 3
     /// and 2) and along the first edge (points 0 and 1) of any other. Doubtful: no other reader.
     /// </summary>
     internal bool IsLinear() => this is BeamLoad;

@@ -16,7 +16,7 @@ internal partial class StructuralMember
 
 /// <summary>
 /// The member's ends, drawings and placements as the main window's model repair and its cut-plane
-/// selection call them (WinMain.20, WinMain.6), read on the member's weighted points.
+/// selection call them (WinMain.RepairModel, WinMain.SavedSelectionsAdd), read on the member's weighted points.
 /// </summary>
 internal partial class StructuralMember
 {

@@ -37,7 +37,7 @@ global using UnitType = BaseUnit;
 // (CalcerContext); the scene views give their BuildingScene a fresh one (new SceneSettings(false)).
 global using SceneDocument = CalcerNode;
 global using SceneSettings = CalcerContext;
-// The selected model objects whose rows the property panel shows (WinMain.4: PropertyItemCollection(IMdEntity[]) takes IPropertyEntryLists).
+// The selected model objects whose rows the property panel shows (WinMain.SelectedObjects: PropertyItemCollection(IMdEntity[]) takes IPropertyEntryLists).
 // The model object a weak value listens to (its two change events; CalcerHolder casts to it) and the mirror tool
 // deletes (Delete(), IsPoint()): a CalcerNode.
 global using DatabaseObject = CalcerNode;

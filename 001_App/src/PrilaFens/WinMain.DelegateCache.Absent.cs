@@ -122,7 +122,7 @@ namespace PrilaFens
             internal IEnumerable<SceneObject> GetChildHeads(BuildingElement b) => b.GetChildren();
 
             // The element tests of the select/deselect handlers; each is the test its counterpart
-            // handler (select vs deselect, WinMain.10/13/23/24) spells out as a lambda.
+            // handler (select vs deselect, WinMain.SelectColumns2/SelectionCommands/SelectByKind2/SelectByKind) spells out as a lambda.
             // Columns: a line whose ends share X and Y.
             internal bool IsColumnLine(SceneObject b) => b is NodeMerger line && line.GetStartEndpoint().GetX() == line.GetEndEndpoint().GetX() && line.GetStartEndpoint().GetY() == line.GetEndEndpoint().GetY();
 
