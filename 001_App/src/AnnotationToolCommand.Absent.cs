@@ -228,7 +228,7 @@ internal sealed partial class AnnotationToolCommand
     private static TypedValueNode percentMax => FactorNode;
     private static TypedValueNode percentMin => ScaleNode;
     private static TypedValueNode sandSize => DistanceNode;
-    // The same rows as the design code reads them (PrilaFens/WinMain.5.xaml.cs: the rebar ratio limits in percent, the aggregate size).
+    // The same rows as the design code reads them (PrilaFens/WinMain.ApplyFrameChanges.cs: the rebar ratio limits in percent, the aggregate size).
     internal static TypedValueNode MaxRebarRatio => FactorNode;
     internal static TypedValueNode MinRebarRatio => ScaleNode;
     internal static TypedValueNode MaxAggregateSize => DistanceNode;
@@ -735,7 +735,7 @@ internal sealed partial class AnnotationToolCommand
     }
 
     /// <summary>
-    /// The shear wall design code: WinMain.5 reads its result set (a DesignResultSet) and check set (a CheckSet), the two
+    /// The shear wall design code: WinMain.WallDesign reads its result set (a DesignResultSet) and check set (a CheckSet), the two
     /// values DesignParameterCalcer keeps under ZeroIndex and OneIndex; its child groups are FirstCodeItems/SecondCodeItems.
     /// </summary>
     internal DesignParameterCalcer Selected_DesignCode_ShearWall
@@ -1084,7 +1084,7 @@ internal sealed partial class AnnotationToolCommand
     // the sections the beam tools place from through ResultColumnsByCode; BuildDetailResults over ResultsDetailList).
     internal SortedObservableList<NamedItem3> GetFrameBeamsModel() => BuildSummaryResults();
     internal SortedObservableList<NamedItem3> GetFrameColumnsModel() => BuildDetailResults();
-    // Column rebar ratio: the building's own rows (MaxRebarRatio/MinRebarRatio, which the column design reads, WinMain.5).
+    // Column rebar ratio: the building's own rows (MaxRebarRatio/MinRebarRatio, which the column design reads, WinMain.ApplyFrameChanges).
     internal IEnumerable<AnnotationToolCommand> GetColumnRebarRatioModel() => new[] { this };
     // Member sizes: the structural section list with its add command (StructSections over PrimarySource).
     internal SortedObservableList<PrimaryItem> GetMemberSizesModel() => StructSections();

@@ -11,7 +11,7 @@ internal sealed partial class DesignCodeKind
 
 internal sealed partial class DesignCodeKind
 {
-    // Whether the code takes the joint-shear check (WinMain.15's joint design asks it with SupportsDesign): the third check flag,
+    // Whether the code takes the joint-shear check (WinMain.ColumnDesign's joint design asks it with SupportsDesign): the third check flag,
     // the one bool key of the block whose first two (transverse check, strong column) the frame design reads and this one nobody.
     internal static CalcerKey JointShear => CheckFlagCKey;
 }

@@ -46,7 +46,7 @@ internal sealed partial class NodeMerger
 
     /// <summary>
     /// The seven result slots of the design checks, reset to -1 (no result) before a run
-    /// (ArgumentPairReader, WinMain.15); a negative value shows nothing.
+    /// (ArgumentPairReader, WinMain.ColumnDesign); a negative value shows nothing.
     /// </summary>
     [NonSerialized]
     internal double awws = -1d, awwt = -1d, awwu = -1d, awwv = -1d, awww = -1d, awwx = -1d, awwy = -1d;
@@ -79,7 +79,7 @@ internal sealed partial class NodeMerger
 
     /// <summary>
     /// The frame's twelve bar slots (a count and a diameter per group, as an ArrayValue) that the
-    /// rebar sizing fills (RebarSizingCommand) and the wall edges read back (WinMain.4 GetArea).
+    /// rebar sizing fills (RebarSizingCommand) and the wall edges read back (WinMain.ShearHelpers GetArea).
     /// </summary>
     internal static readonly CalcerKey awwb = CalcerKey.Framework(typeof(NodeMerger), "awwb", typeof(DaDB.UI.ArrayValue));
 

@@ -47,7 +47,7 @@ global using MarkerStyle = CalcCellKind;
 
 // The grip points a move drags are the element points of the selected objects (GetPoints()).
 
-// The fourth item of WinMain.29's eight-item placement records is the same frame chord: WinMain.15 filters
+// The fourth item of WinMain.29's eight-item placement records is the same frame chord: WinMain.ColumnDesign filters
 // those records with WinMain.28's IsCoincidentPair, which types that item as SChord.
 // (DeleteCommandHandler's Placement, a model object with an owner and a connection, is another thing that no
 // class here holds; its errors stay.)

@@ -460,7 +460,7 @@ namespace PrilaFens
             }
         }
 
-        /// <summary>The recomputed beam section of one brace member (WinMain.5), matched as ColumnFrame does for columns.</summary>
+        /// <summary>The recomputed beam section of one brace member (WinMain.ApplyFrameChanges), matched as ColumnFrame does for columns.</summary>
         private sealed class BraceFrame
         {
             public RebarBeamSection Section;
@@ -968,7 +968,7 @@ namespace PrilaFens
 
         #endregion
 
-        #region the wall design's matchers (WinMain.5)
+        #region the wall design's matchers (WinMain.WallDesign)
 
         /// <summary>
         /// A wall type of the wall design: its outlines (the report's entries, as ProcessGroup

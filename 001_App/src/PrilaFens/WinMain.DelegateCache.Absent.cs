@@ -155,7 +155,7 @@ namespace PrilaFens
             internal bool IsLabelled(SceneObject b) => b is ITagged;
             internal bool HasKindZero(SceneObject b) => b is IKindedElement kinded && kinded.ConvertLabel().Kind == ElementKind.DesignStripA;
 
-            // Wall design (WinMain.5): a combination's label is its name; the design members are the
+            // Wall design (WinMain.WallDesign): a combination's label is its name; the design members are the
             // dynamic values on an arc entity, as the rebar report picks them (IsRebarItem).
             internal string GetColumnLabel(Column b) => b.Name;
             internal bool IsDesignMember(StructuralMember b) => IsRebarItem(b);
@@ -185,7 +185,7 @@ namespace PrilaFens
 
             internal double GetBoundedItemElevation(BoundedGeometryItem b) => Math.Ceiling(b.Elevation * 10.0) / 10.0;
 
-            // Wall design (WinMain.5): a wall outline stands on the base when its story is the
+            // Wall design (WinMain.WallDesign): a wall outline stands on the base when its story is the
             // lowest of the building.
             internal bool HasBaseSupport(DynamicValue b) => b.GetOwnerModel().Ordinal == WinMain.MBuilding.GetItems().Min(story => story.Ordinal);
 
