@@ -208,7 +208,7 @@ internal sealed partial class AnnotationToolCommand
     // storey; GroupCalcerBase: (agpp, story)) and the rule hosts hold the default storey settings under it (frameRule, Amount 300).
     private static LiteralValue FrameRuleKey => KeyNode1;
     private static LiteralValue SectionKey => KeyNode2;
-    // The same key as the finish/texture reports take an element's section under (PrilaFens/WinMain_6.cs).
+    // The same key as the finish/texture reports take an element's section under (PrilaFens/WinMain.QuantityTakeoff.cs).
     internal static LiteralValue Section => KeyNode2;
     private static LiteralValue WallRuleKey => KeyNode3;
     // The same two keys under the names the storey's own calcers chain by (StoryInfo.cs: Parent as FrameRule, Source as WallRule).

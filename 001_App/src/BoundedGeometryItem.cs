@@ -161,7 +161,7 @@ internal sealed class BoundedGeometryItem : StructuralMember
         base(command, aPass, analysis, pile, otherPile, StringDecoder.GetString(995004612), null)
     {
         Category = EvaluateQuery(pile, new PropertyKey[] { PileElement.Descriptor });
-        // The sheet's elevation is its InitialAmount: the report prints Elevation under 994810905 (WinMain.2), the name of that key.
+        // The sheet's elevation is its InitialAmount: the report prints Elevation under 994810905 (WinMain.DrawingReport), the name of that key.
         Elevation = analysis.ResolveCached(Category, new PropertyKey[] { ModelSheet.InitialAmount });
 
         if (Category is CategoryWithDepth)

@@ -12,7 +12,7 @@ internal sealed partial class LoadCase
 
     /// <summary>
     /// Whether the pier dialog offers the case: a lateral case (a direction flag set), the cases
-    /// the drift dialog lists as its tags (WinMain.2's SetTagNamesDefault).
+    /// the drift dialog lists as its tags (WinMain.CsiApiConnection's SetTagNamesDefault).
     /// </summary>
     internal bool IsAvailable() => !GetDirectionFlags().NoneSet();
 }

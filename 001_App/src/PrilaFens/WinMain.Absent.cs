@@ -603,7 +603,7 @@ namespace PrilaFens
             internal double AngleDelta((bool, FramePlanItem, Segment3D, (SectionProperty, double, double, (double, double, double)), double, double, (double, double, double, double)) b) => Math.Cos(b.Item6 - Reference.Item6);
         }
 
-        // The ETABS text export (WinMain.10) replaces the rows named by the custom sizes, tools and
+        // The ETABS text export (WinMain.EtabsTextExport) replaces the rows named by the custom sizes, tools and
         // transformations: a row is named by the first part of its first report line, as
         // TypeNameFilter (WinMain.28) matches the custom sections.
         private static bool IsRowNamed(string[] names, ElementGroup b) => names.Contains(b.oca.First().parts.First().ToString());
@@ -639,7 +639,7 @@ namespace PrilaFens
             internal bool NameInListD(ElementGroup b) => IsRowNamed(Names, b);
         }
 
-        // The drawing report (WinMain.2) looks up the layer (and text style) a block's entity names,
+        // The drawing report (WinMain.DrawingReport) looks up the layer (and text style) a block's entity names,
         // as TextFilter in WinMain.28 does for texts.
         private sealed class LineFilter
         {
@@ -902,7 +902,7 @@ namespace PrilaFens
         /// <summary>The folder the ETABS sample model is saved into beside the program's model.</summary>
         internal static readonly Lazy<DirectoryInfo> DirectorySampleName = new Lazy<DirectoryInfo>(() => Directory.CreateDirectory(StaticStrs.SampleDir));
 
-        // The section tables sent to ETABS (WinMain.12): the reports that carry property groups,
+        // The section tables sent to ETABS (WinMain.EtabsSectionTables): the reports that carry property groups,
         // their group keys, the groups with records, and the names the records replace (the
         // values under the same name header the table's name column is found by).
         private static bool HasLookupTable(SectionCalcReport report) => report.GetPropertyGroups() != null;

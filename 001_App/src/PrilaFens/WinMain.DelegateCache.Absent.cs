@@ -15,7 +15,7 @@ namespace PrilaFens
         /// </summary>
         private sealed partial class DelegateCache
         {
-            // Report levels (WinMain.2.cs): elevations are the start Z rounded up to 0.1, like the
+            // Report levels (WinMain.DrawingReport.cs): elevations are the start Z rounded up to 0.1, like the
             // secondary groups beside them; a group's elevation is its key.
             internal bool IsLegHatch(StructuralMember b) => b is RegionHatch;
 
@@ -160,7 +160,7 @@ namespace PrilaFens
             internal string GetColumnLabel(Column b) => b.Name;
             internal bool IsDesignMember(StructuralMember b) => IsRebarItem(b);
 
-            // The drawing report (WinMain.2): a hole's path as a region, a region's outline points
+            // The drawing report (WinMain.DrawingReport): a hole's path as a region, a region's outline points
             // and a point's plan coordinates, each as the branches beside them spell it out.
             internal Region ToRegion(devDept.Eyeshot.Entities.LinearPath b) => AnnotationToolCommand.CreateRegion(b.GetPointsForBb(), 1.0, false, false, false);
 
@@ -173,7 +173,7 @@ namespace PrilaFens
             // Stories are listed from the highest level down, as the model's story list orders them.
             internal double SortStoryKey(StoryInfo b) => b.GetAmount();
 
-            // The drawing report (WinMain.2): every curve of a composite is drawn as an entity of
+            // The drawing report (WinMain.DrawingReport): every curve of a composite is drawn as an entity of
             // its own; the bare values reported beside the capped ones are the single-level and
             // mixed ones with an active finish (D_Metreh's branch order); fills and piles group by
             // their level rounded up to 0.1, as the profiles beside them.
@@ -194,7 +194,7 @@ namespace PrilaFens
             public static Func<(string, string), (string, string)> PairIdentitySelector;
             public static Func<KeyValuePair<object, (double, double)>, double> MeasureObjectDoubleWeight01;
             public static Func<KeyValuePair<object, (double, double)>, double> acut;
-            // The quantity take-off (D_Metreh, WinMain_6.cs). Each row filter is the one-pair test its
+            // The quantity take-off (D_Metreh, WinMain.QuantityTakeoff.cs). Each row filter is the one-pair test its
             // surviving twins in the same method spell out, (result type 994810521, kind); the kind is the
             // one the Results calcers give the rows that the loop body scales: 994795787 the section's
             // concrete rows (ShapeElement, CurvedEntity: two values, the first 1E-6 volume filter of a
