@@ -244,7 +244,7 @@ internal sealed partial class AnnotationToolCommand
     internal SortedObservableList<DynamicResult30> GetMassSources() => CreatePrimaryList();
     internal System.Collections.Generic.IEnumerable<GridSheet> CreateGridCommand() => TendonRules;
 
-    // The lists the settings dialogs open (first-commit WinMain.26.xaml.cs / WinMain.25.xaml.cs), each the
+    // The lists the settings dialogs open (WinMain.SettingsDialogs.cs / WinMain.DefineMenu.cs), each the
     // document list whose descriptor carries the very title string the dialog shows (CreateInfo's title id),
     // as BuildItemList/BuildCalcList/UIListUsers already do.
     internal SortedObservableList<ArgSet> GetRedesignedDimensionsModel() => Struct_Col_Sections();   // 994772956
@@ -262,9 +262,9 @@ internal sealed partial class AnnotationToolCommand
     // the area section's two modifier rows (EntityRelation.UseRaw / UseRawDesign) pick from.
     internal ItemCollection<DynamicResult24> GetShellModifiers() => hingeParameters;
     // The overturning-moment Y combinations: BuildList (over Elements) is BuildCommandGroup's twin (the X list,
-    // WinMain.25's OverturningMomentX button) with the same three commands, its generator taking agsk where X takes agsi.
+    // WinMain.DefineMenu's OverturningMomentX button) with the same three commands, its generator taking agsk where X takes agsi.
     internal SortedObservableList<Annotation2> GetOverturningCombinationsY() => BuildList();
-    // The soil-stress combinations (WinMain.25's LoadCombinationsSoilStress button): the one combination list no other button opens
+    // The soil-stress combinations (WinMain.DefineMenu's LoadCombinationsSoilStress button): the one combination list no other button opens
     // (BuildingStore, braceRows, parentLayer and Elements are the other four), the service list BuildScene fills with unfactored
     // (factor 1, no linked pattern) combinations.
     internal ItemCollection<Annotation2> CreateMainCommand() => Annotations;
@@ -780,9 +780,9 @@ internal sealed partial class AnnotationToolCommand
     // The design sheets (the defaults make one); a new list entry takes the first as its section.
     internal ItemCollection<DesignSheet> FinishDesign => DesignSheets;
 
-    // The response spectrum functions (WinMain.25's button, CursorKeys' function choice): the IPathSegment list.
+    // The response spectrum functions (WinMain.DefineMenu's button, CursorKeys' function choice): the IPathSegment list.
     internal ItemCollection<IPathSegment> BuildCommandSet() => valves;
-    // The P-Delta load sets (WinMain.25's button): the load-factor sets, one factor per load case (dead 1.2 ...).
+    // The P-Delta load sets (WinMain.DefineMenu's button): the load-factor sets, one factor per load case (dead 1.2 ...).
     internal SortedObservableList<SecondaryModel> GetPDeltaCases() => CreateSecondaryList();
     // The diaphragms under the name of the settings dialog (tag 4), as GetDiaphragms.
     internal SortedObservableList<CaseRule> GetDiaphragmModel() => GetDiaphragms();
@@ -1003,7 +1003,7 @@ internal sealed partial class AnnotationToolCommand
     internal CalcerKeys2 GetDefaultHost() => placeholderHost ??= MakeRuleHost();
 
 
-    // The extra input of the three advanced settings dialogs (WinMain.26: the only branches that set one): the list the
+    // The extra input of the three advanced settings dialogs (WinMain.SettingsDialogs: the only branches that set one): the list the
     // dialog edits, as the settings records (DB_SettingsData Floor/Wall/StairCoverData.Apply) recognise their target by it.
     internal ItemCollection<ArgSet> UIAdvRedesignedDimensions => stud_FLOORSPARAMETRICS;
     internal ItemCollection<BandPlot> UIAdvRedesignControl => stud_WALLSPARAMETRICS;
@@ -1047,10 +1047,10 @@ internal sealed partial class AnnotationToolCommand
     // BuildScene counts its child items once every pattern exists (they are made on the first load pattern).
     private ToolbarSection childSource => GetChildTemplates();
 
-    // ---- The settings dialogs of the main window (WinMain.26 btn__) ----
+    // ---- The settings dialogs of the main window (WinMain.SettingsDialogs btn__) ----
     // No list of the document carries the titles these dialogs show; each is the list its name and ribbon place name.
 
-    /// <summary>The model a table dialog edits, made when the dialog opens (WinMain.26: tags "1" to "3").</summary>
+    /// <summary>The model a table dialog edits, made when the dialog opens (WinMain.SettingsDialogs: tags "1" to "3").</summary>
     internal sealed class DialogModel
     {
         private readonly Func<object> make;
@@ -1094,7 +1094,7 @@ internal sealed partial class AnnotationToolCommand
     internal IEnumerable<SaveSlot> GetLogSettingsModel() => new[] { saveSlot };
     internal SortedObservableList<ListEntry> GetReportSettingsModel() => UIList_Daftarchehs;
 
-    // ---- Before the building is written (WinMain.32 SaveContext.Save) ----
+    // ---- Before the building is written (WinMain.AnchorFinder SaveContext.Save) ----
     /// <summary>A part of the building that keeps state outside it and writes it back before the building is saved.</summary>
     internal interface ISaveListener
     {

@@ -21,7 +21,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		select b).Cast<PolylineSketch>(), ColumnMode.Checkable, false, false, false, true, true, this.GetDocument(), CaseTexts, false, StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
 	}
 
-	/// <summary>The third list beside the two above (the deformation cases of WinMain.27): the cleared literal,
+	/// <summary>The third list beside the two above (the deformation cases of WinMain.QuickAccessAndRefresh): the cleared literal,
 	/// offered over the combinations IsEnabled passes.</summary>
 	internal CalcItem<PolylineSketch> BuildCaseSequence()
 	{

@@ -9,7 +9,7 @@ global using ToolSettings = CalcerContext;
 // The geometry helper the drawing code calls is the one in Auto_ETABS_5.
 
 // The fourth item of a section record (ColumnDesignItem.SectionOptimizer's SectionRow, the rows of EtabsData2.Sections,
-// WinMain.28's filters) is the frame's chord, SChord.
+// WinMain.Matchers's filters) is the frame's chord, SChord.
 global using MarkerData = SChord;
 
 // The owner a model object is made in (a list of the drawing, cast to its owner type) is a node.
@@ -47,8 +47,8 @@ global using MarkerStyle = CalcCellKind;
 
 // The grip points a move drags are the element points of the selected objects (GetPoints()).
 
-// The fourth item of WinMain.29's eight-item placement records is the same frame chord: WinMain.ColumnDesign filters
-// those records with WinMain.28's IsCoincidentPair, which types that item as SChord.
+// The fourth item of WinMain.DelegateCache.DesignExport's eight-item placement records is the same frame chord: WinMain.ColumnDesign filters
+// those records with WinMain.Matchers' IsCoincidentPair, which types that item as SChord.
 // (DeleteCommandHandler's Placement, a model object with an owner and a connection, is another thing that no
 // class here holds; its errors stay.)
 global using Placement = SChord;

@@ -55,7 +55,7 @@ global using CalcerModel = CalcerNode;
 // selected IPropertyEntryLists; the scenario windows keep theirs as MultiSelectionContext).
 global using EntityTag = SeriesSource; // ChartSeries' first argument in DiameterShapeBuilder (EntityTag(EntityKind.None)); the scenario drawing view tags entities with one
 // Classes that exist in a namespace their users don't import.
-// The picked point of the stair-polygon drawing (WinMain.7: new SnapPoint(width, height, StoryInfo, BuildingLevel, int, StoryInfo[]) is ProfileSpec's form).
+// The picked point of the stair-polygon drawing (WinMain.FileCommands: new SnapPoint(width, height, StoryInfo, BuildingLevel, int, StoryInfo[]) is ProfileSpec's form).
 // One value cell under three names (the same constructor and use: DimensionLayout, ArcModel, Dimension, ILClass).
 // The pier-design report the results window shows (ResultsWindow reads Forces/Moments, the by-name tables and Units.root like CombinationResultsWindow).
 // The Spanish-named calc version (ManejadorNudo, ChangeTrackingCache): the node a value source is made on and its key,

@@ -23,11 +23,11 @@ namespace Fluent
 
         public void RemoveFromQuickAccessToolBar(UIElement element) => quickAccessElements.Remove(element);
 
-        // The elements on the quick access toolbar, under the name 001_App calls (WinMain.27).
+        // The elements on the quick access toolbar, under the name 001_App calls (WinMain.QuickAccessAndRefresh).
         public IDictionary<UIElement, UIElement> xqi() => quickAccessElements;
 
-        // The elements whose ids the main window writes at closing (6.XDipla) and puts back on the quick access
-        // toolbar at start (WinMain.27): in this stand-in, the quick access toolbar's elements.
+        // The elements whose ids the main window writes at closing (WinMain.RecentFilesAndClosing) and puts back on the quick access
+        // toolbar at start (WinMain.QuickAccessAndRefresh): in this stand-in, the quick access toolbar's elements.
         public IDictionary<UIElement, UIElement> PopupViewsByTabs() => quickAccessElements;
     }
 

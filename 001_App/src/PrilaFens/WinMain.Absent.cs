@@ -483,7 +483,7 @@ namespace PrilaFens
         }
 
         // The select/deselect handlers keep a structure when one of the building's storeys owns it
-        // (as EntityReferenceMatcher in WinMain.28); each handler names its own matcher.
+        // (as EntityReferenceMatcher in WinMain.Matchers); each handler names its own matcher.
         private sealed class EntityHandleFilter
         {
             public BuildingElement Target;
@@ -605,7 +605,7 @@ namespace PrilaFens
 
         // The ETABS text export (WinMain.EtabsTextExport) replaces the rows named by the custom sizes, tools and
         // transformations: a row is named by the first part of its first report line, as
-        // TypeNameFilter (WinMain.28) matches the custom sections.
+        // TypeNameFilter (WinMain.Matchers) matches the custom sections.
         private static bool IsRowNamed(string[] names, ElementGroup b) => names.Contains(b.oca.First().parts.First().ToString());
 
         private sealed class ColumnFilter2
@@ -640,7 +640,7 @@ namespace PrilaFens
         }
 
         // The drawing report (WinMain.DrawingReport) looks up the layer (and text style) a block's entity names,
-        // as TextFilter in WinMain.28 does for texts.
+        // as TextFilter in WinMain.Matchers does for texts.
         private sealed class LineFilter
         {
             public devDept.Eyeshot.Entities.Line Line;
@@ -1174,7 +1174,7 @@ namespace PrilaFens
             }
         }
 
-        /// <summary>A force row's area names, each paired with the row's name (WinMain.14's ExpandItems).</summary>
+        /// <summary>A force row's area names, each paired with the row's name (WinMain.DelegateCache's ExpandItems).</summary>
         private sealed class LayerNameBuilder
         {
             public (string, string[]) Groups;
@@ -1604,7 +1604,7 @@ namespace PrilaFens
         }
 
         #endregion
-        #region the design checks' matchers (WinMain.28)
+        #region the design checks' matchers (WinMain.Matchers)
 
         /// <summary>Reads a model file into the building (the file loader run off the UI thread).</summary>
         private sealed class BuildingLoader

@@ -66,7 +66,7 @@ namespace PrilaFens
 
             internal (double, double, double, double) GetSegmentKey((DynamicValue, (double, double, double, double)) b) => b.Item2;
 
-            // Select/deselect by kind: the structures of the building's storeys (as WinMain.25
+            // Select/deselect by kind: the structures of the building's storeys (as WinMain.DefineMenu
             // spells it out), then their elements.
             internal bool IsStoryStructure(BuildingElement b) => WinMain.building.ElementRules.Any(story => story.GetOwnerNode() == b);
 
@@ -189,7 +189,7 @@ namespace PrilaFens
             // lowest of the building.
             internal bool HasBaseSupport(DynamicValue b) => b.GetOwnerModel().Ordinal == WinMain.MBuilding.GetItems().Min(story => story.Ordinal);
 
-            // The delegates the selectors above build on first use and keep (WinMain.14, WinMain.29).
+            // The delegates the selectors above build on first use and keep (WinMain.DelegateCache.cs, WinMain.DelegateCache.DesignExport.cs).
             public static Func<Point3D, double> acaa;
             public static Func<(string, string), (string, string)> PairIdentitySelector;
             public static Func<KeyValuePair<object, (double, double)>, double> MeasureObjectDoubleWeight01;
