@@ -124,7 +124,7 @@ global using RebarDetail = PlacementCalcer;
 global using Openings = PlacementCalcer;
 global using BuildingModel = AnnotationToolCommand;
 global using Profile = CalcerBase;
-// The building's region node (ATC.19 makes it as CircleProfile; Partitions1.i, MapGrid, RegionBuilder2.12 read its ChoiceKey).
+// The building's region node (AnnotationToolCommand.DefaultContent makes it as CircleProfile; SensitivityMeasureSet, MapGrid, RegionBuilder2.LoadEntries read its ChoiceKey).
 global using InputMap = ChoiceField;
 global using CircleProfile = ChoiceField;
 global using CaseItem = CalculatedColumn;
@@ -164,14 +164,14 @@ global using SupportCondition = MeasuredPathSegment;
 // The building case (CheckTarget.cs): made as ElementCheck in ElementChecks, handed to the region builders as their DrawingSource.
 global using ElementCheck = CheckTarget;
 global using DrawingSource = CheckTarget;
-// The building's openings list (AnnotationToolCommand.19.cs: openings, of OpeningBase) is its panel list (PanelItem.cs).
+// The building's openings list (AnnotationToolCommand.DefaultContent.cs: openings, of OpeningBase) is its panel list (PanelItem.cs).
 global using OpeningBase = PanelItem;
 // The values a template's filtered material column keeps (DefaultCalcerTemplate: its design default is GetRecordSet(), a
 // CalculatedColumn, and its choices are the calc list's entries that are HiddenValue); the property panel builds no control for them.
 global using HiddenValue = CalculatedColumn;
 // The load case of a combination row of RegionBuilder2.FindCriticalSection: its groups are BuildOffsetContours' rows, whose load case is SectionItem.
 global using LoadPatternRef = CalcerBase;
-// A drop panel's section (AnnotationToolCommand.17.cs: OffsetTemplates.FirstOrDefault<OffsetTemplate>()) is a floor section.
+// A drop panel's section (AnnotationToolCommand.SectionLists.cs: OffsetTemplates.FirstOrDefault<OffsetTemplate>()) is a floor section.
 global using OffsetTemplate = RequestHandlerBase;
 // The item each design-code holder keeps (AnnotationToolCommand.cs: CalcerHolder<LayerItemA..F> after DimensionLayers1..6,
 // as the material holders follow the material list): an item of the list it follows, a DimensionLayer.
