@@ -18,7 +18,7 @@ internal sealed partial class ArcEntity : AreaRef
 	{
 		DisplayName = label;
 		// The marker collection is created before any literal is set.
-		Zones = new ChildNodeList<BoundaryMarker>(this, true, GetContext());
+		Zones = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker>(this, true, GetContext());
 		SetCalcerLiteral(CalcerKeys2.Label2, false, "Vi;4Jervr#0\":/Hk%||\\6\ud0ff'Q}");
 		// The load literal must exist before the resolver below is created, since the resolver
 		// lists LoadKey as its dependency.
@@ -161,9 +161,9 @@ internal sealed partial class ArcEntity : AreaRef
 	}
 
 
-	private LinkHolder<BeamRecord> startLink;
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord> startLink;
 
-	private LinkHolder<BeamRecord> endLink;
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord> endLink;
 
 
 	/// <summary>
@@ -180,7 +180,7 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			if (startLink == null)
 			{
-				startLink = new LinkHolder<BeamRecord>(this, GetContext(), false, false);
+				startLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(this, GetContext(), false, false);
 			}
 			if (startLink.ajiv() == null)
 			{
@@ -191,7 +191,7 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			if (endLink == null)
 			{
-				endLink = new LinkHolder<BeamRecord>(this, GetContext(), false, false);
+				endLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(this, GetContext(), false, false);
 			}
 			if (endLink.ajiv() == null)
 			{
@@ -471,7 +471,7 @@ internal sealed partial class ArcEntity : AreaRef
 			{
 				if (target.startLink == null)
 				{
-					target.startLink = new LinkHolder<BeamRecord>(target, GetContext(), false, false);
+					target.startLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(target, GetContext(), false, false);
 				}
 				if (startLink.ajiv() == null)
 				{
@@ -490,7 +490,7 @@ internal sealed partial class ArcEntity : AreaRef
 			{
 				if (target.endLink == null)
 				{
-					target.endLink = new LinkHolder<BeamRecord>(target, GetContext(), false, false);
+					target.endLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(target, GetContext(), false, false);
 				}
 				if (endLink.ajiv() == null)
 				{

@@ -38,8 +38,8 @@ internal abstract partial class AreaRef : EntityRelation
 
     /// <summary>The panel's boundary markers (numbered by quantity) and the placement handlers a copy carries over;
     /// null until a panel kind makes them.</summary>
-    internal ChildNodeList<BoundaryMarker> Zones;
-    internal ChildNodeList<CalcColumn> PlacementHandlers;
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker> Zones;
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CalcColumn> PlacementHandlers;
 
     internal IEnumerable<BoundaryMarker> GetMarkers() => Zones ?? Enumerable.Empty<BoundaryMarker>();
 
@@ -71,7 +71,7 @@ internal abstract partial class AreaRef : EntityRelation
 
     /// <summary>The panel's openings are its boundary markers (DynamicValue splits the wall at the first; the add-opening
     /// command is offered for areas that have none).</summary>
-    internal ChildNodeList<BoundaryMarker> Openings => Zones;
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker> Openings => Zones;
 
     internal AreaRef(CalcerNode parent, BuildingElement element, CalcerContext history, BandPlot plot,
         double startX, double startY, BuildingLevel startLevel, int startIndex,

@@ -23,7 +23,7 @@ internal sealed class ChangeRecord : IEquatable<ChangeRecord>
 
     internal LoadDirection Direction => value is LoadDirection direction ? direction : default(LoadDirection);
 
-    internal LoadPatternType PatternType => value is LoadPatternType type ? type : default(LoadPatternType);
+    internal dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd PatternType => value is dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd type ? type : default(dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd);
 
     /// <summary>True unless the choice is the first (none) value of its kind.</summary>
     internal bool HasValue() => value != null && Convert.ToInt64(value) != 0;

@@ -12,14 +12,14 @@ internal sealed class ColumnEntity : IFlaggedElement
 		// Defaults are a length limit of 1500 and a width limit of 400.
 		SetCalcerLiteral(LengthLimit, false, 1500d);
 		SetCalcerLiteral(WidthLimit, false, 400d);
-		SetCalcerLiteral(OwnerLiteral, false, new FloorAreaOwnerValue(default(FloorAreaOwnerKind)));
+		SetCalcerLiteral(OwnerLiteral, false, new dje_z6ZWRJJBELZJX5VESCQBURXXHEAYQ7TVLVDKMCG97_ejd(default(dje_zYJRPLR7K2T7CRMFHE9LKQ5LWFQ8RL4PKDPAP8BGDV9B2K8A_ejd)));
 	}
 
 	internal static readonly TypedValueNode LengthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645462)), StringDecoder.GetString(994654948), StringDecoder.GetString(994645387), StringDecoder.GetString(994645394), null), AnnotationToolCommand.Total, null, null);
 
 	internal static readonly TypedValueNode WidthLimit = new TypedValueNode(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994645433)), StringDecoder.GetString(994645074), StringDecoder.GetString(994645091), StringDecoder.GetString(994645394), null), AnnotationToolCommand.Total, null, null);
 
-	internal static readonly CalcerKey OwnerLiteral = new CalcerKey(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994645018)), StringDecoder.GetString(994645199), StringDecoder.GetString(994645200), StringDecoder.GetString(994645394), null), typeof(FloorAreaOwnerValue), null, false, false);
+	internal static readonly CalcerKey OwnerLiteral = new CalcerKey(typeof(ColumnEntity), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994645018)), StringDecoder.GetString(994645199), StringDecoder.GetString(994645200), StringDecoder.GetString(994645394), null), typeof(dje_z6ZWRJJBELZJX5VESCQBURXXHEAYQ7TVLVDKMCG97_ejd), null, false, false);
 
 	public override string ToString()
 	{

@@ -49,9 +49,9 @@ internal sealed class ConstraintKind : ITagged
 	/// <summary>
 	/// Holds one handle per segment, so it has one entry fewer than Nodes.
 	/// </summary>
-	internal ChildNodeList<StartHandle> StartHandles;
+	internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<StartHandle> StartHandles;
 
-	internal ChildNodeList<RefreshTarget> EndHandles;
+	internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget> EndHandles;
 
 	/// <summary>
 	/// This descriptor is static and shared by every instance. Each marker's own value is stored
@@ -94,8 +94,8 @@ internal sealed class ConstraintKind : ITagged
 		SetCalcerLiteral(MiddleRatio, false, 0.7);
 		SetCalcerLiteral(OuterRatio, false, 0.35);
 		Nodes = new System.Collections.Generic.List<PlacementCalcer>();
-		StartHandles = new ChildNodeList<StartHandle>(this, true, atfd());
-		EndHandles = new ChildNodeList<RefreshTarget>(this, true, atfd());
+		StartHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<StartHandle>(this, true, atfd());
+		EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, atfd());
 		for (int index = 0; index < entries.Length; index++)
 		{
 			PlacementCalcer node = new PlacementCalcer(this, aqox(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0.0);
@@ -141,7 +141,7 @@ internal sealed class ConstraintKind : ITagged
 		// built with.
 		if (EndHandles == null)
 		{
-			EndHandles = new ChildNodeList<RefreshTarget>(this, true, atfd());
+			EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, atfd());
 			for (int index = 0; index < StartHandles.apev(); index++)
 			{
 				new RefreshTarget(EndHandles, aqox(), this, index, 100.0, 100.0, System.Array.Empty<Dialogs.ICalcerHost>());

@@ -10,7 +10,7 @@ using Dialogs;
 [Serializable]
 internal abstract class CurveSourceBase : DimensionLayer
 {
-	internal readonly ChildNodeList<CommandDescriptor> commandList;
+	internal readonly dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CommandDescriptor> commandList;
 
 	protected abstract void ApplyValues(IEnumerable p0);
 
@@ -18,7 +18,7 @@ internal abstract class CurveSourceBase : DimensionLayer
 		: base(context, command, name, inputs)
 	{
 		// Created once per instance; every CreateSeries call passes this same list.
-		commandList = new ChildNodeList<CommandDescriptor>(this, true, GetContext());
+		commandList = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<CommandDescriptor>(this, true, GetContext());
 	}
 
 	protected override void ApplyMetadata(Dictionary<object, IPropertyItem> values)

@@ -27,7 +27,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		SetCalcerLiteral(IsCompositeFlag, false, false);
 		// The pressure record is wired to this element, while the strain record gets an exporter
 		// with no owner.
-		new DesignCheckPressureEvaluator(atkg(EntityRecord.Pressure, false), EntityRecord.Pressure, this);
+		new dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd(atkg(EntityRecord.Pressure, false), EntityRecord.Pressure, this);
 		new RowExporter(atkg(EntityRecord.Strain, false), EntityRecord.Strain);
 	}
 

@@ -82,7 +82,7 @@ internal partial class FrameSectionData
     /// The surface of a section input (NamedItem3's stress input): the same build with its values,
     /// the alternate flag off.
     /// </summary>
-    internal static ConcurrentDictionary<double, List<(double, double, double)>> BuildProfile(InteractionSurfaceInput input, bool isCircular, List<double> angles, List<(double, double, double, double, double)> bars, List<Region> regions, double concreteStrength, bool isSpiral, double steps, double gravity, bool biaxial, bool nominal, double width, double depth)
+    internal static ConcurrentDictionary<double, List<(double, double, double)>> BuildProfile(dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd input, bool isCircular, List<double> angles, List<(double, double, double, double, double)> bars, List<Region> regions, double concreteStrength, bool isSpiral, double steps, double gravity, bool biaxial, bool nominal, double width, double depth)
     {
         return BuildInteractionCurves(isCircular, angles, bars, regions, concreteStrength, isSpiral, steps, gravity, biaxial, nominal, width, depth, false);
     }

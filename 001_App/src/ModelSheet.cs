@@ -24,10 +24,10 @@ class ModelSheet : CalcerBase
 
 	/// <summary>
 	/// Dates differs from the numeric nodes: it uses resource group 11 instead of 12, an empty
-	/// third descriptor string, and the NumberKindValue type for
+	/// third descriptor string, and the dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd type for
 	/// its values instead of doubles.
 	/// </summary>
-	internal static readonly CalcerKey Dates = new CalcerKey ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 11, StringDecoder.GetString ( 994659311 ) ), StringDecoder.GetString ( 994659200 ), string.Empty, StringDecoder.GetString ( 994658623 ), default ), typeof ( NumberKindValue ), null, false, false );
+	internal static readonly CalcerKey Dates = new CalcerKey ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 11, StringDecoder.GetString ( 994659311 ) ), StringDecoder.GetString ( 994659200 ), string.Empty, StringDecoder.GetString ( 994658623 ), default ), typeof ( dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd ), null, false, false );
 
 	/// <summary>
 	/// Only the name and the initial amount come from the caller. Rate through Balance always start
@@ -56,7 +56,7 @@ class ModelSheet : CalcerBase
 		SetCalcerLiteral ( Balance, false, 0.0 );
 
 		// A new selector object is created for each row, so rows never share one Dates instance.
-		SetCalcerLiteral ( Dates, false, new NumberKindValue ( default ( NumberKind ) ) );
+		SetCalcerLiteral ( Dates, false, new dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd ( default ( NumberKind ) ) );
 
 		SetCalcerLiteral ( CalcerKeys2.atjg, false, AnnotationToolCommand.agwf () );
 	}
@@ -140,8 +140,8 @@ class ModelSheet : CalcerBase
 	/// Dates is the only dropdown column. Its choices come from agfp(), and it is the only column
 	/// given an extra decoded string argument.
 	/// </summary>
-	internal CalcItem < NumberKindValue > CreateDatesColumn ()
+	internal CalcItem < dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd > CreateDatesColumn ()
 	{
-		return CalcItem < NumberKindValue >.GetOrCreate ( false, Dates, Dates, this, false, true, NumberKindValue.agfp (), ColumnMode.Dropdown, false, true, false, false, true, GetContext (), CaseTextSource, false, StringDecoder.GetString ( 994812518 ), ButtonStyle.Hidden, null, false, null );
+		return CalcItem < dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd >.GetOrCreate ( false, Dates, Dates, this, false, true, dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd.agfp (), ColumnMode.Dropdown, false, true, false, false, true, GetContext (), CaseTextSource, false, StringDecoder.GetString ( 994812518 ), ButtonStyle.Hidden, null, false, null );
 	}
 }

@@ -95,9 +95,9 @@ internal abstract partial class NamedItem3 : CalcerBase
     internal abstract IEnumerable<ICalcerHost> EnumerateChildren();
     internal abstract void RefreshValues();
 
-    internal InteractionSurfaceInput CreateStressInput(bool b, bool e, List<ValueTuple<double, double, double, double, double>> bars, List<Region> regions, double p, bool r, double s, bool x, bool y, double z, double @as)
+    internal dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd CreateStressInput(bool b, bool e, List<ValueTuple<double, double, double, double, double>> bars, List<Region> regions, double p, bool r, double s, bool x, bool y, double z, double @as)
     {
-        return new InteractionSurfaceInput(e, bars, regions, p, r, s, y, z, @as);
+        return new dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd(e, bars, regions, p, r, s, y, z, @as);
     }
 
     internal ConcurrentDictionary<double, List<ValueTuple<double, double, double>>> BuildCalcGrid(bool b, List<double> angles, List<ValueTuple<double, double, double, double, double>> bars, List<Region> regions, double p, bool r, double s, double x, bool y, bool z, double @as, double by)
@@ -564,7 +564,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         return results.ToArray();
     }
 
-    internal InteractionSurfaceInput CreateRegionInput(double scale, bool e, bool i)
+    internal dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd CreateRegionInput(double scale, bool e, bool i)
     {
         var bars = new List<ValueTuple<double, double, double, double, double>>();
         var gravity = 980.665;
@@ -719,7 +719,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         return CreateStressInput(false, false, bars, regions, weight, flag, gravity, e, i, 0d, 0d);
     }
 
-    internal ValueTuple<double, double, double, Dictionary<double, List<ValueTuple<double, double, double>>>> ComputeScaledGrid(InteractionSurfaceInput b, double e, bool i, bool m, bool p, bool r)
+    internal ValueTuple<double, double, double, Dictionary<double, List<ValueTuple<double, double, double>>>> ComputeScaledGrid(dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd b, double e, bool i, bool m, bool p, bool r)
     {
         var scaled = new Dictionary<double, List<ValueTuple<double, double, double>>>();
         var strengthRatio = 1d;
@@ -737,9 +737,9 @@ internal abstract partial class NamedItem3 : CalcerBase
 
         // With no regions or no bars, this returns unit ratios and an empty grid without building
         // a profile.
-        if (b.Regions.Count() == 0) { return new ValueTuple<double, double, double, Dictionary<double, List<ValueTuple<double, double, double>>>>(strengthRatio, ratiox, ratioy, scaled); }
-        if (b.Bars.Count() == 0) return new ValueTuple<double, double, double, Dictionary<double, List<ValueTuple<double, double, double>>>>(strengthRatio, ratiox, ratioy, scaled);
-        var basicall = FrameSectionData.BuildProfile(b, b.IsCircular, angles, b.Bars, b.Regions, b.ConcreteStrength, b.IsSpiral, divisions, b.Gravity, p, b.IsNominal, 0d, 0d);
+        if (b.dje_z3UKXNDZZJLNNZJ2_ejd.Count() == 0) { return new ValueTuple<double, double, double, Dictionary<double, List<ValueTuple<double, double, double>>>>(strengthRatio, ratiox, ratioy, scaled); }
+        if (b.dje_z3XZYNFK8NL5DX8Z_ejd.Count() == 0) return new ValueTuple<double, double, double, Dictionary<double, List<ValueTuple<double, double, double>>>>(strengthRatio, ratiox, ratioy, scaled);
+        var basicall = FrameSectionData.BuildProfile(b, b.dje_zR39B2NX62VRBVW2_ejd, angles, b.dje_z3XZYNFK8NL5DX8Z_ejd, b.dje_z3UKXNDZZJLNNZJ2_ejd, b.dje_zD5NNWJ6A_ejd, b.dje_zGQS9X79QTMFMEENSSR274_ejd, divisions, b.dje_zDHPNVHXE_ejd, p, b.dje_zCTP8GS8FFVURJQQ_ejd, 0d, 0d);
         // Max throws InvalidOperationException if the profile holds no points at all.
         var maxv = basicall.SelectMany(pair => pair.Value.Select(v => Math.Abs(v.Item1))).Max();
         var maxvv = basicall.SelectMany(pair => pair.Value.Select(v => Math.Abs(v.Item2))).Max();

@@ -29,7 +29,7 @@ internal sealed partial class OffsetKind : AreaRef
             thirdLevel, thirdIndex, fourthLevel, fourthIndex, arcMode, false, option, startPoint, endPoint)
     {
         // The openings, as an ArcEntity makes its markers (AreaRef.Openings).
-        Zones = new ChildNodeList<BoundaryMarker>(this, true, GetContext());
+        Zones = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BoundaryMarker>(this, true, GetContext());
         SetCalcerLiteral(AreaRef.Length, false, (object)length);
         SetCalcerLiteral(AreaRef.Plot, false, plot);
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994647985));

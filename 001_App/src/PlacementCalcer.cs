@@ -79,7 +79,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		bool flag6 = parent == null;
 		if (flag6)
 		{
-			this.layoutHolder = new LinkHolder<ValueCalcer>(this, this.GetContext(), false, false);
+			this.layoutHolder = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<ValueCalcer>(this, this.GetContext(), false, false);
 			this.SetCalcerLiteral(PlacementCalcer.ElementDescriptor, false, coordinateSystem);
 			ColumnDrawingBase system = coordinateSystem;
 			// When no coordinate system is chosen, or it finds no intersection at (posX, posY),
@@ -1163,7 +1163,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	private bool hasTotalColumn;
 
-	private LinkHolder<ValueCalcer> layoutHolder;
+	private dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<ValueCalcer> layoutHolder;
 
 	internal bool inheritLevel;
 

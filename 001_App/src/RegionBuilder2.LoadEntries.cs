@@ -274,12 +274,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                             new CalcerKey[] { ChildItem2.Descriptor });
                         // Kind 5 adds two entries weighted by Item3 and Item5; kind 8 uses Item3
                         // and Item4. Every other kind adds nothing.
-                        if (record.PatternType == LoadPatternType.Live)
+                        if (record.PatternType == dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Live)
                         {
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item3 * share));
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item5 * share));
                         }
-                        else if (record.PatternType == LoadPatternType.Other)
+                        else if (record.PatternType == dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Other)
                         {
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item3 * share));
                             HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, target, 0d, 0d, -bound.Item4 * share));
@@ -337,7 +337,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                                 new CalcerKey[] { EdgeRef.ScaleLiteral });
                             LoadCaseElement target = (LoadCaseElement)plan.EvaluateQuery(child,
                                 new CalcerKey[] { ChildItem2.Descriptor });
-                            if (record.PatternType == LoadPatternType.Live)
+                            if (record.PatternType == dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Live)
                             {
                                 // Spreads the share over the loaded length, plan.Length × (end −
                                 // start). Example: share 0.5, weights 4 and 6, length 10, span
@@ -346,7 +346,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                                 double value = share * (pending.Item2 + pending.Item7) / (plan.Length * (pending.Item5 - pending.Item4));
                                 AddElement(plan, target, StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                             }
-                            else if (record.PatternType == LoadPatternType.Other)
+                            else if (record.PatternType == dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Other)
                             {
                                 double value = share * (pending.Item2 + pending.Item3) / (plan.Length * (pending.Item5 - pending.Item4));
                                 AddElement(plan, target, StringDecoder.GetString(994827259), value, value, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);

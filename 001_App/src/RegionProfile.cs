@@ -255,31 +255,31 @@ internal sealed class RegionProfile : StructuralMember
                 var text = string.Empty;
                 switch (record.PatternType)
                 {
-                    case LoadPatternType.ReducibleLive:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.ReducibleLive:
                         text = StringDecoder.GetString(994826535);
                         break;
-                    case LoadPatternType.Seismic:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Seismic:
                         text = StringDecoder.GetString(994826559);
                         break;
-                    case LoadPatternType.Wind:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Wind:
                         text = StringDecoder.GetString(994827259);
                         break;
-                    case LoadPatternType.Dead:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Dead:
                         text = StringDecoder.GetString(994829646);
                         break;
-                    case LoadPatternType.SuperDead:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.SuperDead:
                         text = StringDecoder.GetString(994832160);
                         break;
-                    case LoadPatternType.Live:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Live:
                         text = StringDecoder.GetString(994821719);
                         break;
-                    case LoadPatternType.Snow:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Snow:
                         text = StringDecoder.GetString(995004439);
                         break;
-                    case LoadPatternType.Temperature:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Temperature:
                         text = StringDecoder.GetString(995004459);
                         break;
-                    case LoadPatternType.Other:
+                    case dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd.Other:
                         text = StringDecoder.GetString(994827148);
                         break;
                 }

@@ -12,7 +12,7 @@ using Dialogs;
 [Serializable]
 internal class ResultCalcItem : CalcerBase, IRankable
 {
-    internal ResultCalcItem(ChildNodeList<ResultCalcItem> owner, AnnotationToolCommand e, string nom, params ICalcerHost[] hosts)
+    internal ResultCalcItem(dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<ResultCalcItem> owner, AnnotationToolCommand e, string nom, params ICalcerHost[] hosts)
         : base((CalcerNode)owner, e, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, nom);
@@ -47,7 +47,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
     public List<IRankable> GetSortedItems()
     {
         // Siblings are ordered by their stored index, not by collection order.
-        return ((GetParent() as ChildNodeList<ResultCalcItem>).apes.Cast<IRankable>()).OrderBy(b => b.GetRank()).ToList();
+        return ((GetParent() as dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<ResultCalcItem>).apes.Cast<IRankable>()).OrderBy(b => b.GetRank()).ToList();
     }
     protected double[] ParseScaledValues(string lastSelectedNodeTag, double m_uc2d, int digits_vec)
     {

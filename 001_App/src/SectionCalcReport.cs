@@ -20,8 +20,8 @@ internal sealed class SectionCalcReport
     internal double Gap;
     internal double Width;
 
-    internal InteractionSurfaceInput Forces;
-    internal InteractionSurfaceInput Moments;
+    internal dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd Forces;
+    internal dje_z9A5KZSH7HDLEBBS55CGBJXYHJ85A_ejd Moments;
 
     internal DesignResultSet Results;
     internal CheckSet Checks;

@@ -9,7 +9,7 @@ using System.Windows;
 
 [Serializable]
 internal sealed partial class SortableRow : CalcerBase {
-  internal ChildNodeList<ScaledValueRow> Items;
+  internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<ScaledValueRow> Items;
   private string tag;
   private string caption;
   private bool descending;
@@ -20,7 +20,7 @@ internal sealed partial class SortableRow : CalcerBase {
     this.tag = tag;
     this.caption = caption;
     this.descending = descending;
-    Items = new ChildNodeList<ScaledValueRow>(this, true, this.GetContext());
+    Items = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<ScaledValueRow>(this, true, this.GetContext());
   }
 
   protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> columns) {

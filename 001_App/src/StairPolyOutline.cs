@@ -9,22 +9,22 @@ using System.Linq;
 [Serializable]
 internal sealed class StairPolyOutline : IEquatable<StairPolyOutline>
 {
-    internal StairPolyOutline(StairQuickCase value)
+    internal StairPolyOutline(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd value)
     {
         Case = value;
     }
 
-    internal StairQuickCase Case { get; }
+    internal dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd Case { get; }
 
     /// <summary>One outline per case, in the order of the cases (the choices the stair tool offers).</summary>
     internal static StairPolyOutline[] GetAll()
     {
-        return Enum.GetValues(typeof(StairQuickCase)).Cast<StairQuickCase>().Select(v => new StairPolyOutline(v)).ToArray();
+        return Enum.GetValues(typeof(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd)).Cast<dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd>().Select(v => new StairPolyOutline(v)).ToArray();
     }
 
     public bool Equals(StairPolyOutline other)
     {
-        return other != null && EqualityComparer<StairQuickCase>.Default.Equals(Case, other.Case);
+        return other != null && EqualityComparer<dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd>.Default.Equals(Case, other.Case);
     }
 
     public override bool Equals(object obj) => Equals(obj as StairPolyOutline);

@@ -21,7 +21,7 @@ internal sealed class StairPolyScenario : ToolBase
     {
         stairParameters = new StairPolyViewModel(null, null, null, null,
             new ProfileSourceType(default(ProfileSourceKind)),
-            new StairPolyOutline(default(StairQuickCase)),
+            new StairPolyOutline(default(dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd)),
             null, null, null);
     }
     public override string ToString()
@@ -665,23 +665,23 @@ internal sealed class StairPolyScenario : ToolBase
                                 sp.SetCalcerLiteral(ConstraintKind.EndStyle, false, stairParameters.SectionCol);
                                 sp.SetCalcerLiteral(ConstraintKind.Label, false, stairParameters.SectionWall);
                                 var f = sp.GetEndHandles().ToArray<RefreshTarget>()[1];
-                                var hf2 = new HandleRuleState(SegmentRuleState.True);
+                                var hf2 = new dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd(dje_zS34VW287WRT85DM5U3NNGBANV67TUDM5KZU9MF6Z_ejd.True);
                                 f.SetCalcerLiteral(RefreshTarget.auwo, false, hf2);
 
                                 hf2.agfi(f.RuleSlot, fob());
                                 var m3 = (SegmentOffsetRule)f.RuleSlot.ajiv();
                                 switch (stairParameters.QuickCase.Case)
                                 {
-                                    case StairQuickCase.Stair:
+                                    case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Stair:
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anxn, false, true);
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anxq, false, true);
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anxr, false, true);
                                         break;
-                                    case StairQuickCase.Slope:
+                                    case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Slope:
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anyc, false, true);
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anyd, false, true);
                                         break;
-                                    case StairQuickCase.SplitStair:
+                                    case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.SplitStair:
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anxw, false, true);
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anxx, false, true);
                                         m3.SetCalcerLiteral(SegmentOffsetRule.anxn, false, true);

@@ -7,12 +7,12 @@ using System.Text;
 [Serializable]
 internal sealed class SummaryDialog : IPathSegment
 {
-    internal ChildNodeList<BandSeriesCalculator> items;
+    internal dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator> items;
     internal SummaryDialog(CalcerNode parent, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(parent, command, name, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);
         new SummaryDialogCalcer(atkg(IPathSegment.awvk, false), IPathSegment.awvk, this);
-        items = new ChildNodeList<BandSeriesCalculator>(this, true, GetContext());
+        items = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator>(this, true, GetContext());
         aqox().GetSourceTable().DoAddValue(this);
     }
     internal override void Leave(BuildOptions b)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using devDept.Geometry;
 using Dialogs;
 
-internal sealed partial class BeamSpanSectionBuilder : ValueSourceBase
+internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd : ValueSourceBase
 {
     private void BuildProfile(ICalcerHost host, List<IBeamSpec> beams, ElementListCalcer source, (double, double)[] extraSections, double startOffset, double angle, OperatorKind kind)
     {

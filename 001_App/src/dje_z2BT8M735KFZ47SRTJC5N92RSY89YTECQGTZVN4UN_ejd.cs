@@ -6,16 +6,16 @@ using System;
 /// and then reads the handle's rule back (ajiv) as a SegmentOffsetRule to set its switches.
 /// </summary>
 [Serializable]
-internal sealed class HandleRuleState
+internal sealed class dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd
 {
-    private readonly SegmentRuleState state;
+    private readonly dje_zS34VW287WRT85DM5U3NNGBANV67TUDM5KZU9MF6Z_ejd state;
 
-    internal HandleRuleState(SegmentRuleState state)
+    internal dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd(dje_zS34VW287WRT85DM5U3NNGBANV67TUDM5KZU9MF6Z_ejd state)
     {
         this.state = state;
     }
 
-    internal bool HasRule => state == SegmentRuleState.True;
+    internal bool HasRule => state == dje_zS34VW287WRT85DM5U3NNGBANV67TUDM5KZU9MF6Z_ejd.True;
 
     /// <summary>
     /// Gives the handle a new segment rule (made as SegmentOffsetRule.ApplyState makes one for a

@@ -6,9 +6,9 @@ using System;
 /// with ajiw().
 /// </summary>
 [Serializable]
-internal sealed class LinkHolder<T> : CalcerHolder<T>
+internal sealed class dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<T> : CalcerHolder<T>
 {
-    internal LinkHolder(CalcerNode owner, CalcerContext context, bool transient, bool tracksValue) : base(owner, context, transient, tracksValue)
+    internal dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd(CalcerNode owner, CalcerContext context, bool transient, bool tracksValue) : base(owner, context, transient, tracksValue)
     {
     }
 

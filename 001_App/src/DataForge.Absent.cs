@@ -10,11 +10,11 @@ using Dialogs;
 /// side pieces of the two element groups.
 /// </summary>
 [Serializable]
-internal sealed partial class BeamSpanSectionBuilder
+internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd
 {
     private readonly BeamSpanCommand dimensions;
 
-    internal BeamSpanSectionBuilder(CalcerNode parent, CalcerKey key, BeamSpanCommand command)
+    internal dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS4T5NHS4X_ejd(CalcerNode parent, CalcerKey key, BeamSpanCommand command)
         : base(parent, key, false, StringDecoder.GetString(994725065))
     {
         dimensions = command;

@@ -9,11 +9,11 @@ using Dialogs;
 /// element's own check keys (the four RowExporter also requires) in place of ShapeElement's.
 /// </summary>
 [Serializable]
-internal sealed class DesignCheckPressureEvaluator : ValueSourceBase
+internal sealed class dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd : ValueSourceBase
 {
     private DesignCheckElement element;
 
-    internal DesignCheckPressureEvaluator(CalcerNode owner, CalcerKey key, DesignCheckElement element)
+    internal dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd(CalcerNode owner, CalcerKey key, DesignCheckElement element)
         : base(owner, key, false, StringDecoder.GetString(994725065))
     {
         this.element = element;

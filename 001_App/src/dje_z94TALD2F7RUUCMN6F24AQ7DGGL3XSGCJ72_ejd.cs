@@ -1,4 +1,4 @@
-public enum LoadPatternType
+public enum dje_z94TALD2F7RUUCMN6F24AQ7DGGL3XSGCJ72_ejd
 {
     ReducibleLive,
     Seismic,

@@ -1,6 +1,0 @@
-public enum StairQuickCase
-{
-    Stair,
-    Slope,
-    SplitStair
-}
