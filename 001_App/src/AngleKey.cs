@@ -17,10 +17,10 @@ internal sealed class AngleKey : GridRow {
 	}
 
 	internal double GetAngle() {
-		return this.atkl(AngleKey.AngleLiteral);
+		return this.GetValue(AngleKey.AngleLiteral);
 	}
 
 	internal double GetAngleLabel() {
-		return this.atkl(AngleKey.AngleLabelLiteral);
+		return this.GetValue(AngleKey.AngleLabelLiteral);
 	}
 }

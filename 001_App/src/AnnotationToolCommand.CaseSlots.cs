@@ -53,33 +53,33 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		// Blocks, so it never fills two slots.
 		List<TermEquation> list = new List<TermEquation>();
 		// The reference arguments are read once before the scan rather than for each node.
-		LoadCaseElement arg = scoreBoard.atkl(ArgumentFlags.CaseKey01);
-		LoadCaseElement arg2 = scoreBoard.atkl(ArgumentFlags.CaseKey02);
-		LoadCaseElement arg3 = scoreBoard.atkl(ArgumentFlags.CaseKey03);
-		LoadCaseElement arg4 = scoreBoard.atkl(ArgumentFlags.CaseKey04);
-		LoadCaseElement arg5 = scoreBoard.atkl(ArgumentFlags.CaseKey05);
-		LoadCaseElement arg6 = scoreBoard.atkl(ArgumentFlags.CaseKey06);
-		LoadCaseElement arg7 = scoreBoard.atkl(ArgumentFlags.CaseKey07);
-		LoadCaseElement arg8 = scoreBoard.atkl(ArgumentFlags.CaseKey08);
-		LoadCaseElement arg9 = scoreBoard.atkl(ArgumentFlags.CaseKey09);
-		LoadCaseElement arg10 = scoreBoard.atkl(ArgumentFlags.CaseKey10);
-		LoadCaseElement arg11 = scoreBoard.atkl(ArgumentFlags.CaseKey11);
-		LoadCaseElement arg12 = scoreBoard.atkl(ArgumentFlags.CaseKey12);
-		LoadCaseElement arg13 = scoreBoard.atkl(ArgumentFlags.CaseKey13);
-		LoadCaseElement arg14 = scoreBoard.atkl(ArgumentFlags.CaseKey14);
-		LoadCaseElement arg15 = scoreBoard.atkl(ArgumentFlags.CaseKey15);
-		LoadCaseElement arg16 = scoreBoard.atkl(ArgumentFlags.CaseKey16);
-		LoadCaseElement arg17 = scoreBoard.atkl(ArgumentFlags.CaseKey17);
-		LoadCaseElement arg18 = scoreBoard.atkl(ArgumentFlags.CaseKey18);
-		LoadCaseElement arg19 = scoreBoard.atkl(ArgumentFlags.CaseKey19);
-		LoadCaseElement arg20 = scoreBoard.atkl(ArgumentFlags.CaseKey20);
-		LoadCaseElement arg21 = scoreBoard.atkl(ArgumentFlags.CaseKey21);
-		LoadCaseElement arg22 = scoreBoard.atkl(ArgumentFlags.CaseKey22);
-		LoadCaseElement arg23 = scoreBoard.atkl(ArgumentFlags.CaseKey23);
-		LoadCaseElement arg24 = scoreBoard.atkl(ArgumentFlags.CaseKey24);
-		LoadCaseElement arg25 = scoreBoard.atkl(ArgumentFlags.CaseKey25);
-		LoadCaseElement arg26 = scoreBoard.atkl(ArgumentFlags.CaseKey26);
-		LoadCaseElement arg27 = scoreBoard.atkl(ArgumentFlags.CaseKey27);
+		LoadCaseElement arg = scoreBoard.GetValue(ArgumentFlags.CaseKey01);
+		LoadCaseElement arg2 = scoreBoard.GetValue(ArgumentFlags.CaseKey02);
+		LoadCaseElement arg3 = scoreBoard.GetValue(ArgumentFlags.CaseKey03);
+		LoadCaseElement arg4 = scoreBoard.GetValue(ArgumentFlags.CaseKey04);
+		LoadCaseElement arg5 = scoreBoard.GetValue(ArgumentFlags.CaseKey05);
+		LoadCaseElement arg6 = scoreBoard.GetValue(ArgumentFlags.CaseKey06);
+		LoadCaseElement arg7 = scoreBoard.GetValue(ArgumentFlags.CaseKey07);
+		LoadCaseElement arg8 = scoreBoard.GetValue(ArgumentFlags.CaseKey08);
+		LoadCaseElement arg9 = scoreBoard.GetValue(ArgumentFlags.CaseKey09);
+		LoadCaseElement arg10 = scoreBoard.GetValue(ArgumentFlags.CaseKey10);
+		LoadCaseElement arg11 = scoreBoard.GetValue(ArgumentFlags.CaseKey11);
+		LoadCaseElement arg12 = scoreBoard.GetValue(ArgumentFlags.CaseKey12);
+		LoadCaseElement arg13 = scoreBoard.GetValue(ArgumentFlags.CaseKey13);
+		LoadCaseElement arg14 = scoreBoard.GetValue(ArgumentFlags.CaseKey14);
+		LoadCaseElement arg15 = scoreBoard.GetValue(ArgumentFlags.CaseKey15);
+		LoadCaseElement arg16 = scoreBoard.GetValue(ArgumentFlags.CaseKey16);
+		LoadCaseElement arg17 = scoreBoard.GetValue(ArgumentFlags.CaseKey17);
+		LoadCaseElement arg18 = scoreBoard.GetValue(ArgumentFlags.CaseKey18);
+		LoadCaseElement arg19 = scoreBoard.GetValue(ArgumentFlags.CaseKey19);
+		LoadCaseElement arg20 = scoreBoard.GetValue(ArgumentFlags.CaseKey20);
+		LoadCaseElement arg21 = scoreBoard.GetValue(ArgumentFlags.CaseKey21);
+		LoadCaseElement arg22 = scoreBoard.GetValue(ArgumentFlags.CaseKey22);
+		LoadCaseElement arg23 = scoreBoard.GetValue(ArgumentFlags.CaseKey23);
+		LoadCaseElement arg24 = scoreBoard.GetValue(ArgumentFlags.CaseKey24);
+		LoadCaseElement arg25 = scoreBoard.GetValue(ArgumentFlags.CaseKey25);
+		LoadCaseElement arg26 = scoreBoard.GetValue(ArgumentFlags.CaseKey26);
+		LoadCaseElement arg27 = scoreBoard.GetValue(ArgumentFlags.CaseKey27);
 		foreach (TermEquation entry in from item in this.Blocks
 		where DelegateCache.Instance.IsSourceEntity(item)
 		select item)

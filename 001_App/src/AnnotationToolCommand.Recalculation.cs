@@ -315,7 +315,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         object value;
         // A value the rule already holds is passed on; otherwise the element's DefaultValue is used
         // as the default.
-        if (rule.atkk(element, out value))
+        if (rule.TryGetValue2(element, out value))
         {
             // Each call site is created once and reused, since dynamic binding is costly to set
             // up.

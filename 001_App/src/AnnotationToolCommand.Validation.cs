@@ -87,7 +87,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
         #endregion
 
-        double rangeValue = eventChannel.atkl(RangeConfig.Scale);
+        double rangeValue = eventChannel.GetValue(RangeConfig.Scale);
 
         // The value must lie in 1 to 20 inclusive; both bounds are allowed.
         if (rangeValue < 1d || rangeValue > 20d)
@@ -97,10 +97,10 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             report.SetHasErrors(true);
         }
 
-        // ToArray takes a snapshot, so the loop is unaffected if arih or atkl changes Columns.
+        // ToArray takes a snapshot, so the loop is unaffected if arih or GetValue changes Columns.
         foreach (LoadCaseElement element in Columns.ToArray())
         {
-            if ((bool)!element.atkl(CalcerBase.aqov) && scoreBoard.References(element))
+            if ((bool)!element.GetValue(CalcerBase.aqov) && scoreBoard.References(element))
             {
                 report.GetWarnings().Add(StringDecoder.GetString(994723975) + element.ReadName() + StringDecoder.GetString(994723984));
 

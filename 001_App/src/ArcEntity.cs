@@ -23,7 +23,7 @@ internal sealed partial class ArcEntity : AreaRef
 		// The load literal must exist before the resolver below is created, since the resolver
 		// lists LoadKey as its dependency.
 		SetCalcerLiteral(LoadKey, false, load);
-		new WrappedValueResolver(atkg(EntityRelation.ActionRawType, false), EntityRelation.ActionRawType, this, "Vi;7Mzh!v00==&6l}{}k\ud0ff'Q}", new CalcerKey[]{LoadKey});
+		new WrappedValueResolver(CreateCalcerSlot(EntityRelation.ActionRawType, false), EntityRelation.ActionRawType, this, "Vi;7Mzh!v00==&6l}{}k\ud0ff'Q}", new CalcerKey[]{LoadKey});
 		SetCalcerLiteral(ModeKey, false, new LayoutInfo(LayoutMode.Standard));
 		SetCalcerLiteral(ScaleKey, false, 0.0);
 		SetCalcerLiteral(LockedKey, false, false);
@@ -174,8 +174,8 @@ internal sealed partial class ArcEntity : AreaRef
 	internal override void ResolveConnections(BuildOptions options)
 	{
 		base.ResolveConnections(options);
-		bool hasStart = atkl(HiddenKey);
-		bool hasEnd = atkl(ReleasedKey);
+		bool hasStart = GetValue(HiddenKey);
+		bool hasEnd = GetValue(ReleasedKey);
 		if (hasStart && GetStartLinked() == null)
 		{
 			if (startLink == null)
@@ -210,7 +210,7 @@ internal sealed partial class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).Mode, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		// Settings are copied only onto a distinct object, so nothing is attached to itself when
 		// placeLine returns this entity.
 		if (clone != null && this != clone)
@@ -248,7 +248,7 @@ internal sealed partial class ArcEntity : AreaRef
 		// the source.
 		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y, origin, angle);
 		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y, origin, angle);
-		clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).Mode, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
+		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -285,7 +285,7 @@ internal sealed partial class ArcEntity : AreaRef
 		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y);
 		start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
 		end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
-		ArcEntity clone = target.placeLine(atkl(LoadKey), atkl(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) atkl(AreaRef.aues)).Mode, atkl(AreaRef.auet), atkl(OffsetKind.StartValue), atkl(OffsetKind.EndValue), atkl(OffsetKind.IsLocked), false);
+		ArcEntity clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -314,7 +314,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// Non-arc objects get only the base behaviour. For each key, a filter found on this entity is
 	/// written to the target in preference to the plain literal. Null literals are not copied,
 	/// except length and axis, which are always written. Locked, Finish and EndOffset are passed
-	/// through atjv instead.
+	/// through CopyValueTo instead.
 	/// </summary>
 	internal override void AttachChild(SceneObject other)
 	{
@@ -334,7 +334,7 @@ internal sealed partial class ArcEntity : AreaRef
 			loadFilter.WriteTo(other, LoadKey);
 		else
 		{
-			dynamic load = atkl(LoadKey);
+			dynamic load = GetValue(LoadKey);
 			if (load != null)
 				other.SetCalcerLiteral(LoadKey, false, load);
 		}
@@ -344,7 +344,7 @@ internal sealed partial class ArcEntity : AreaRef
 			lengthFilter.WriteTo(other, AreaRef.auet);
 		else
 		{
-			double length = atkl(AreaRef.auet);
+			double length = GetValue(AreaRef.auet);
 			other.SetCalcerLiteral(AreaRef.auet, false, length);
 		}
 
@@ -353,7 +353,7 @@ internal sealed partial class ArcEntity : AreaRef
 			axisFilter.WriteTo(other, AreaRef.aues);
 		else
 		{
-			AxisInfo axis = atkl(AreaRef.aues);
+			AxisInfo axis = GetValue(AreaRef.aues);
 			other.SetCalcerLiteral(AreaRef.aues, false, axis);
 		}
 
@@ -362,7 +362,7 @@ internal sealed partial class ArcEntity : AreaRef
 			sectionFilter.WriteTo(other, AreaRef.aueu);
 		else
 		{
-			dynamic section = atkl(AreaRef.aueu);
+			dynamic section = GetValue(AreaRef.aueu);
 			if (section != null)
 				other.SetCalcerLiteral(AreaRef.aueu, false, section);
 		}
@@ -372,7 +372,7 @@ internal sealed partial class ArcEntity : AreaRef
 			modeFilter.WriteTo(other, ModeKey);
 		else
 		{
-			dynamic mode = atkl(ModeKey);
+			dynamic mode = GetValue(ModeKey);
 			if (mode != null)
 				other.SetCalcerLiteral(ModeKey, false, mode);
 		}
@@ -382,7 +382,7 @@ internal sealed partial class ArcEntity : AreaRef
 			scaleFilter.WriteTo(other, ScaleKey);
 		else
 		{
-			dynamic scale = atkl(ScaleKey);
+			dynamic scale = GetValue(ScaleKey);
 			if (scale != null)
 				other.SetCalcerLiteral(ScaleKey, false, scale);
 		}
@@ -392,7 +392,7 @@ internal sealed partial class ArcEntity : AreaRef
 			hiddenFilter.WriteTo(other, HiddenKey);
 		else
 		{
-			dynamic hidden = atkl(HiddenKey);
+			dynamic hidden = GetValue(HiddenKey);
 			if (hidden != null)
 				other.SetCalcerLiteral(HiddenKey, false, hidden);
 		}
@@ -402,7 +402,7 @@ internal sealed partial class ArcEntity : AreaRef
 			releasedFilter.WriteTo(other, ReleasedKey);
 		else
 		{
-			dynamic released = atkl(ReleasedKey);
+			dynamic released = GetValue(ReleasedKey);
 			if (released != null)
 				other.SetCalcerLiteral(ReleasedKey, false, released);
 		}
@@ -415,7 +415,7 @@ internal sealed partial class ArcEntity : AreaRef
 			materialFilter.WriteTo(other, MaterialKey);
 		else
 		{
-			dynamic material = atkl(MaterialKey);
+			dynamic material = GetValue(MaterialKey);
 			if (material != null)
 				other.SetCalcerLiteral(MaterialKey, false, material);
 		}
@@ -425,7 +425,7 @@ internal sealed partial class ArcEntity : AreaRef
 			startOffsetFilter.WriteTo(other, StartOffsetKey);
 		else
 		{
-			dynamic startOffset = atkl(StartOffsetKey);
+			dynamic startOffset = GetValue(StartOffsetKey);
 			if (startOffset != null)
 				other.SetCalcerLiteral(StartOffsetKey, false, startOffset);
 		}
@@ -435,7 +435,7 @@ internal sealed partial class ArcEntity : AreaRef
 			startRotationFilter.WriteTo(other, StartRotationKey);
 		else
 		{
-			dynamic startRotation = atkl(StartRotationKey);
+			dynamic startRotation = GetValue(StartRotationKey);
 			if (startRotation != null)
 				other.SetCalcerLiteral(StartRotationKey, false, startRotation);
 		}
@@ -445,7 +445,7 @@ internal sealed partial class ArcEntity : AreaRef
 			endRotationFilter.WriteTo(other, EndRotationKey);
 		else
 		{
-			dynamic endRotation = atkl(EndRotationKey);
+			dynamic endRotation = GetValue(EndRotationKey);
 			if (endRotation != null)
 				other.SetCalcerLiteral(EndRotationKey, false, endRotation);
 		}
@@ -455,7 +455,7 @@ internal sealed partial class ArcEntity : AreaRef
 			thicknessFilter.WriteTo(other, ThicknessKey);
 		else
 		{
-			dynamic thickness = atkl(ThicknessKey);
+			dynamic thickness = GetValue(ThicknessKey);
 			if (thickness != null)
 				other.SetCalcerLiteral(ThicknessKey, false, thickness);
 		}
@@ -513,23 +513,23 @@ internal sealed partial class ArcEntity : AreaRef
 	protected override void RegisterProperties(Dictionary<object, IPropertyItem> items)
 	{
 		base.RegisterProperties(items);
-		atkd(SelfProperty());
-		atkd(aufo());
-		atkd(CreateChildCollection());
-		atkd(LockedProperty());
-		atkd(CreatePrimaryKeyLink());
-		atkd(CreateSecondaryKeyLink());
-		atkd(ModeProperty());
-		atkd(ScaleProperty());
-		atkd(HiddenProperty());
-		atkd(ReleasedProperty());
-		atkd(MaterialProperty());
-		atkd(StartOffsetProperty());
-		atkd(StartRotationProperty());
-		atkd(EndRotationProperty());
-		atkd(ThicknessProperty());
-		atkd(FinishProperty());
-		atkd(EndOffsetProperty());
+		AddPropertyItem(SelfProperty());
+		AddPropertyItem(aufo());
+		AddPropertyItem(CreateChildCollection());
+		AddPropertyItem(LockedProperty());
+		AddPropertyItem(CreatePrimaryKeyLink());
+		AddPropertyItem(CreateSecondaryKeyLink());
+		AddPropertyItem(ModeProperty());
+		AddPropertyItem(ScaleProperty());
+		AddPropertyItem(HiddenProperty());
+		AddPropertyItem(ReleasedProperty());
+		AddPropertyItem(MaterialProperty());
+		AddPropertyItem(StartOffsetProperty());
+		AddPropertyItem(StartRotationProperty());
+		AddPropertyItem(EndRotationProperty());
+		AddPropertyItem(ThicknessProperty());
+		AddPropertyItem(FinishProperty());
+		AddPropertyItem(EndOffsetProperty());
 	}
 
 	internal CalcItem<LayoutInfo> ModeProperty()
@@ -839,8 +839,8 @@ internal sealed partial class ArcEntity : AreaRef
 		}
 		if (ResolveItem(markers.LastOrDefault()) != null)
 		{
-			atfd().AddStopPoint("Au+`w-{Dd(|l59FY(qbu0C");
-			atfd().SwapSavedIndex();
+			GetPropertyContext().AddStopPoint("Au+`w-{Dd(|l59FY(qbu0C");
+			GetPropertyContext().SwapSavedIndex();
 		}
 	}
 
@@ -855,8 +855,8 @@ internal sealed partial class ArcEntity : AreaRef
 		// An empty selection adds no undo stop point.
 		if (markers.Count > 0)
 		{
-			atfd().AddStopPoint("Au+`w-{Dd(|l59FY'\\46");
-			atfd().SwapSavedIndex();
+			GetPropertyContext().AddStopPoint("Au+`w-{Dd(|l59FY'\\46");
+			GetPropertyContext().SwapSavedIndex();
 		}
 	}
 
@@ -867,7 +867,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// </summary>
 	internal void ReorderItems(IEnumerable<BoundaryMarker> markers)
 	{
-		int savedIndex = atfd().GetCurrentIndex();
+		int savedIndex = GetPropertyContext().GetCurrentIndex();
 		try
 		{
 			bool failed = false;
@@ -879,7 +879,7 @@ internal sealed partial class ArcEntity : AreaRef
 			}
 			if (failed)
 			{
-				atfd().TruncateAndMoveTo(savedIndex);
+				GetPropertyContext().TruncateAndMoveTo(savedIndex);
 				return;
 			}
 			int index = 0;
@@ -892,7 +892,7 @@ internal sealed partial class ArcEntity : AreaRef
 		}
 		catch
 		{
-			atfd().TruncateAndMoveTo(savedIndex);
+			GetPropertyContext().TruncateAndMoveTo(savedIndex);
 		}
 	}
 

@@ -76,7 +76,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                                 name = StringDecoder.GetString(994825198);
                             }
                             NamedItem3 namedItem = Enumerable.FirstOrDefault<NamedItem3>(Enumerable.Where<NamedItem3>(enumerable, (NamedItem3 sec) => sec.ReadName() == name));
-                            NamedItem3 namedItem2 = frame.Item3.atkl(NodeMerger.SourceProperty);
+                            NamedItem3 namedItem2 = frame.Item3.GetValue(NodeMerger.SourceProperty);
                             // The section is written only when replacement is enabled, both
                             // sections exist, and their names differ. An unknown imported name
                             // leaves the frame unchanged.
@@ -209,7 +209,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                         obj = StringDecoder.GetString(994825198);
                     }
                     RequestHandlerBase section = Enumerable.FirstOrDefault<RequestHandlerBase>(Enumerable.Where<RequestHandlerBase>(enumerable, (RequestHandlerBase sec) => sec.GetName() == obj));
-                    RequestHandlerBase section2 = tuple2.Item2.atkl(IFlaggedElement.aqkq);
+                    RequestHandlerBase section2 = tuple2.Item2.GetValue(IFlaggedElement.aqkq);
                     // The section is reassigned only when both sections exist and their names
                     // differ.
                     if (section != null && section2 != null && section.GetName() != section2.GetName())
@@ -255,7 +255,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     }
                     // Unlike the slab lookup above, this wall section lookup ignores case.
                     PersistentBase persistent = Enumerable.FirstOrDefault<PersistentBase>(Enumerable.Where<PersistentBase>(enumerable2, (PersistentBase seg) => seg.GetName().ToLower() == obj2.ToLower()));
-                    EntityRecord entityRecord = tuple3.Item2.atkl(ArcEntity.LoadKey);
+                    EntityRecord entityRecord = tuple3.Item2.GetValue(ArcEntity.LoadKey);
                     if (persistent != null && entityRecord != null && persistent.GetName() != entityRecord.GetName())
                     {
                         tuple3.Item2.SetCalcerLiteral(ArcEntity.LoadKey, false, persistent);

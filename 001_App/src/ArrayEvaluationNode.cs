@@ -30,9 +30,9 @@ internal sealed class ArrayEvaluationNode : BaseNode {
     /// </summary>
     internal static BaseNode Create(CalcerNode b, AnnotationToolCommand e, BinderBase i) => new ArrayEvaluationNode(b, e, i, System.Array.Empty<ICalcerHost>());
     protected override void RegisterCalcers(Dictionary<object, IPropertyItem> b) {
-        atkd(BuildPageCalcer());
-        atkd(BuildMinimumCalcer());
-        atkd(BuildMaximumCalcer());
+        AddPropertyItem(BuildPageCalcer());
+        AddPropertyItem(BuildMinimumCalcer());
+        AddPropertyItem(BuildMaximumCalcer());
     }
     /// <summary>
     /// The page item gets a repeat list from aqox, while the two limit items do not.

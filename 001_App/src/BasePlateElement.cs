@@ -71,11 +71,11 @@ internal sealed class BasePlateElement : SceneObject
     /// </summary>
     internal override SceneObject Calculate(double offsetX, double offsetY, BuildingElement target)
     {
-        BasePlateElement result = target.CreateBasePlate(locator.ajce() + offsetX, locator.ajcg() + offsetY, locator.GetCachedHead(), atkl(
+        BasePlateElement result = target.CreateBasePlate(locator.ajce() + offsetX, locator.ajcg() + offsetY, locator.GetCachedHead(), GetValue(
             OriginX
-        ), atkl(
+        ), GetValue(
             OriginY
-        ), atkl(
+        ), GetValue(
             OriginZ
         ));
         
@@ -96,11 +96,11 @@ internal sealed class BasePlateElement : SceneObject
         devDept.Geometry.Point2D moved = AnnotationToolCommand.OffsetPoint(locator.ajce(), locator.ajcg(), point, amount);
         
         result = target.CreateBasePlate(moved.X, moved.Y, locator.GetCachedHead(), 
-        atkl(
+        GetValue(
             OriginX
-        ), atkl(
+        ), GetValue(
             OriginY
-        ), atkl(
+        ), GetValue(
             OriginZ
         ));
         
@@ -119,11 +119,11 @@ internal sealed class BasePlateElement : SceneObject
         devDept.Geometry.Point2D projected = AnnotationToolCommand.ProjectOntoSegment(locator.ajce(), locator.ajcg(), segment);
         
         result = target.CreateBasePlate(projected.X, projected.Y, locator.GetCachedHead(), 
-        atkl(
+        GetValue(
             OriginX
-        ), atkl(
+        ), GetValue(
             OriginY
-        ), atkl(
+        ), GetValue(
             OriginZ
         ));
         
@@ -161,7 +161,7 @@ internal sealed class BasePlateElement : SceneObject
         }
         else
         {
-            dynamic originXValue = atkl(
+            dynamic originXValue = GetValue(
                 OriginX
             );
             
@@ -177,7 +177,7 @@ internal sealed class BasePlateElement : SceneObject
         }
         else
         {
-            dynamic originYValue = atkl(
+            dynamic originYValue = GetValue(
                 OriginY
             );
             
@@ -193,7 +193,7 @@ internal sealed class BasePlateElement : SceneObject
         }
         else
         {
-            dynamic originZValue = atkl(
+            dynamic originZValue = GetValue(
                 OriginZ
             );
             
@@ -209,7 +209,7 @@ internal sealed class BasePlateElement : SceneObject
         }
         else
         {
-            dynamic slopeXValue = atkl(
+            dynamic slopeXValue = GetValue(
                 SlopeX
             );
             
@@ -225,7 +225,7 @@ internal sealed class BasePlateElement : SceneObject
         }
         else
         {
-            dynamic slopeYValue = atkl(
+            dynamic slopeYValue = GetValue(
                 SlopeY
             );
             
@@ -240,36 +240,36 @@ internal sealed class BasePlateElement : SceneObject
     /// </summary>
     protected override void CollectState(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> items)
     {
-        atkd(CreateOriginXItem());
-        atkd(CreateOriginYItem());
-        atkd(CreateOriginZItem());
-        atkd(CreateSlopeXItem());
-        atkd(CreateSlopeYItem());
+        AddPropertyItem(CreateOriginXItem());
+        AddPropertyItem(CreateOriginYItem());
+        AddPropertyItem(CreateOriginZItem());
+        AddPropertyItem(CreateSlopeXItem());
+        AddPropertyItem(CreateSlopeYItem());
     }
     
     internal DoublePropertyItem CreateOriginXItem()
     {
-        return DoublePropertyItem.GetOrCreate(OriginX, OriginX, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OriginX, OriginX, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateOriginYItem()
     {
-        return DoublePropertyItem.GetOrCreate(OriginY, OriginY, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OriginY, OriginY, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateOriginZItem()
     {
-        return DoublePropertyItem.GetOrCreate(OriginZ, OriginZ, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OriginZ, OriginZ, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateSlopeXItem()
     {
-        return DoublePropertyItem.GetOrCreate(SlopeX, SlopeX, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SlopeX, SlopeX, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateSlopeYItem()
     {
-        return DoublePropertyItem.GetOrCreate(SlopeY, SlopeY, this, false, true, ColumnMode.Default, false, true, false, false, true, atfd(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SlopeY, SlopeY, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
     }
     
     /// <summary>

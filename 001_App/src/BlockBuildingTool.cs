@@ -141,7 +141,7 @@ internal sealed class BlockBuildingTool : ToolBase
                 // BlockInsertCommand between them.
                 foreach (var gbase in selectedObjects.GroupBy(x => x.GetSourceInfo()))
                 {
-                    new BlockInsertCommand(gbase.Key, gbase.Key.atfd(), gbase.ToArray(), false);
+                    new BlockInsertCommand(gbase.Key, gbase.Key.GetPropertyContext(), gbase.ToArray(), false);
                 }
             }
             state.SetEnabled(true);

@@ -27,7 +27,7 @@ internal sealed class BlockSource : CalcerBase
     {
         // The counter starts at 0, and its current value is appended to BlockName to name the
         // content block.
-        Counter = new CalcerHolder<int>(this, atfd(), true, false);
+        Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
         Counter.atpc(0);
         BlockName = BlockPrefix + "_" + aqpa().aixe().ToString();
         SecondaryBlockName = SecondaryBlockPrefix + "_" + aqpa().aixe().ToString();
@@ -53,19 +53,19 @@ internal sealed class BlockSource : CalcerBase
         // called.
         if (m != null)
         {
-            m.atjv(ScaleFactor, this);
-            m.atjv(CalcerKeys2.atjg, this);
-            m.atjv(ShowBorder, this);
-            m.atjv(Items, this);
-            m.atjv(XOffset, this);
-            m.atjv(YOffset, this);
+            m.CopyValueTo(ScaleFactor, this);
+            m.CopyValueTo(CalcerKeys2.atjg, this);
+            m.CopyValueTo(ShowBorder, this);
+            m.CopyValueTo(Items, this);
+            m.CopyValueTo(XOffset, this);
+            m.CopyValueTo(YOffset, this);
             // ToArray gives this instance its own arrays, but the Layer, TextStyle and LinePattern
             // objects are still shared with m.
             layers = m.layers.ToArray();
             textStyles = m.textStyles.ToArray();
             linePatterns = m.linePatterns.ToArray();
 
-            m.Element.atjv((ColumnDrawingBase.DescriptionDescriptor), Element);
+            m.Element.CopyValueTo((ColumnDrawingBase.DescriptionDescriptor), Element);
 
             ContentBlock = new Block(BlockName + Counter.atpb().ToString(), new Point3D(0, 0, 0));
             // Entities are cloned so the new block's geometry is separate from m's, while their
@@ -183,7 +183,7 @@ internal sealed class BlockSource : CalcerBase
     {
         if (Counter == null)
         {
-            Counter = new CalcerHolder<int>(this, atfd(), true, false);
+            Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
             Counter.atpc(0);
             SecondaryBlockName = SecondaryBlockPrefix + "_" + aqpa().aixe().ToString();
         }
@@ -212,75 +212,75 @@ internal sealed class BlockSource : CalcerBase
     {
         base.CollectItems(b);
 
-        atkd(CreateNameRow());
-        atkd(CreateFrameRow());
+        AddPropertyItem(CreateNameRow());
+        AddPropertyItem(CreateFrameRow());
 
         #region maintain
-        atkd(NameRow());
+        AddPropertyItem(NameRow());
         #endregion
 
-        atkd(CreateScaleEditor());
+        AddPropertyItem(CreateScaleEditor());
 
         #region nodes
         foreach (Dialogs.IPropertyItem q in Element.BuildDetailItems())
         {
-            atkd(q);
+            AddPropertyItem(q);
         }
         #endregion
 
-        atkd(CreateItemsEditor());
+        AddPropertyItem(CreateItemsEditor());
     }
 
     internal AlignmentProperty CreateNameRow()
     {
         return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.bim,
-            false, false, false, false, false, atfd(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+            false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateXEditor()
     {
         return DoublePropertyItem.GetOrCreate(XOffset, XOffset, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, atfd(), atel, ButtonStyle.bjk, null, false, null);
+            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null);
     }
 
     internal DoublePropertyItem CreateYEditor()
     {
         return DoublePropertyItem.GetOrCreate(YOffset, YOffset, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, atfd(), atel, ButtonStyle.bjk, null, false, null);
+            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null);
     }
     internal DoublePropertyItem CreateScaleEditor()
     {
         return DoublePropertyItem.GetOrCreate(ScaleFactor, ScaleFactor, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, atfd(), atel, ButtonStyle.bjk, null, false, null);
+            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null);
     }
 
     internal bool IsItemSelected(StoryInfo b)
     {
         // Membership uses the list's Contains, so it depends on StoryInfo equality.
-        return ((IList)(atkl(Items))).Contains(b);
+        return ((IList)(GetValue(Items))).Contains(b);
     }
 
     internal AlignmentProperty CreateFrameRow()
     {
         return AlignmentProperty.GetOrCreate(ShowBorder, ShowBorder, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, atfd(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
 
     internal CalcItem<StoryInfo> CreateItemsEditor()
     {
         return CalcItem<StoryInfo>.GetOrCreate(true, Items, Items, this, false, true, aqox().UIListStories, ColumnMode.bin,
-            false, false, false, true, true, atfd(), atel, false, PrilaFens.Properties.MResources._010500600, ButtonStyle.bjk, null, false, null);
+            false, false, false, true, true, GetPropertyContext(), atel, false, PrilaFens.Properties.MResources._010500600, ButtonStyle.bjk, null, false, null);
     }
 
     internal double GetOriginX()
     {
-        return (double)atkl(XOffset);
+        return (double)GetValue(XOffset);
     }
 
     internal double GetOriginY()
     {
-        return (double)atkl(YOffset);
+        return (double)GetValue(YOffset);
     }
 
     internal double GetElementX()
@@ -302,7 +302,7 @@ internal sealed class BlockSource : CalcerBase
 
     internal double GetScale()
     {
-        return (double)atkl(ScaleFactor);
+        return (double)GetValue(ScaleFactor);
     }
 
     internal void UpdateLayout(RegionBuilder2 b)
@@ -391,8 +391,8 @@ internal sealed class BlockSource : CalcerBase
 
     internal void Insert(App.Views.AnalysisContext b, bool e, bool i, bool m, bool p)
     {
-        bool hasBorder = (bool)atkl(ShowBorder);
-        ValueTuple<bool, byte, byte, byte, byte>? o = atkl(CalcerKeys2.atjg);
+        bool hasBorder = (bool)GetValue(ShowBorder);
+        ValueTuple<bool, byte, byte, byte, byte>? o = GetValue(CalcerKeys2.atjg);
 
         // When m is false, placement is left to a BlockInstanceBuilder. Otherwise transformed
         // copies are written into the drawing here.

@@ -200,8 +200,8 @@ internal sealed partial class Bounds
         if (isSingle)
         {
             List<Anchor> list = new List<Anchor>();
-            dynamic type = command.GetLayout().atkl(ArgumentFlags.Start);
-            dynamic type2 = command.GetLayout().atkl(ArgumentFlags.End);
+            dynamic type = command.GetLayout().GetValue(ArgumentFlags.Start);
+            dynamic type2 = command.GetLayout().GetValue(ArgumentFlags.End);
             type = member.GetOwnerModel().Model.FindPairedEntity(member.IsDetailed, type, member.GetOwnerModel().Model.GetSource().GetLayout(), flag);
             type2 = member.GetOwnerModel().Model.FindPairedEntity(member.IsDetailed, type2, member.GetOwnerModel().Model.GetSource().GetLayout(), flag);
             // An element without a paired entity is skipped, so this list may hold zero, one or
@@ -229,19 +229,19 @@ internal sealed partial class Bounds
         // The primary and extended flags together pick one of four layout elements.
         if (flag2 && extendedFlag)
         {
-            element = command.GetLayout().atkl(ArgumentFlags.PairedExtended);
+            element = command.GetLayout().GetValue(ArgumentFlags.PairedExtended);
         }
         else if (!flag2 && extendedFlag)
         {
-            element = command.GetLayout().atkl(ArgumentFlags.Extended);
+            element = command.GetLayout().GetValue(ArgumentFlags.Extended);
         }
         else if (flag2 && !extendedFlag)
         {
-            element = command.GetLayout().atkl(ArgumentFlags.Paired);
+            element = command.GetLayout().GetValue(ArgumentFlags.Paired);
         }
         else
         {
-            element = command.GetLayout().atkl(ArgumentFlags.Standard);
+            element = command.GetLayout().GetValue(ArgumentFlags.Standard);
         }
         // No matching element gives an empty array rather than null.
         if (element == null)

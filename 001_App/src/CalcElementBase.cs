@@ -19,24 +19,24 @@ class CalcElementBase : RequestHandlerBase
         SetCalcerLiteral(EntityRecord.CaptionCalcer, false, value);
         SetCalcerLiteral(Shape, false, kind);
 
-        new ReferenceSetter(atkg(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
-        new CollectionSetter(atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
+        new ReferenceSetter(CreateCalcerSlot(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
+        new CollectionSetter(CreateCalcerSlot(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
     }
 
     protected override void ApplyValues(Dictionary<object, IPropertyItem> values)
     {
         // The base values are applied before the pick lists and calcers are rebuilt.
         base.ApplyValues(values);
-        atkd(BuildLinkedItems());
-        atkd(BuildSourceItems());
-        atkd(CreateSummaryCalcer());
-        atkd(CreateTotalCalcer());
+        AddPropertyItem(BuildLinkedItems());
+        AddPropertyItem(BuildSourceItems());
+        AddPropertyItem(CreateSummaryCalcer());
+        AddPropertyItem(CreateTotalCalcer());
     }
 
     /// <summary>
     /// The caption is stored under ItemCountKey, the same key that CreateView binds.
     /// </summary>
-    internal string GetCaption() => atkl(CalcerKeys2.ItemCountKey);
+    internal string GetCaption() => GetValue(CalcerKeys2.ItemCountKey);
 
     internal void SetCaption(string caption) => SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, caption);
 

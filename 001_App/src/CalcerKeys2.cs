@@ -187,7 +187,6 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
         CopyValueTo(key, target);
     }
 
-    internal void atjv(CalcerKey key, CalcerKeys2 target) => CopyValueTo(key, target);
     internal void BindCalcer(CalcerKey key, CalcerKeys2 target) => CopyValueTo(key, target);
 
     /// <summary>Gives the target this host's own value of the key (a literal or a calculation; none where this has none).</summary>
@@ -289,55 +288,55 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     /// The owner to make a calculation of the key with: a calculation made with it as its owner
     /// becomes the source of the key on this host (recorded in the history when record is set).
     /// </summary>
-    internal CalcerNode atkg(CalcerKey key, bool record)
+    internal CalcerNode CreateCalcerSlot(CalcerKey key, bool record)
     {
         return new CalcerSlot(this, key, record);
     }
 
     internal CalcerNode GetLiteral(CalcerKey key, bool record)
     {
-        return atkg(key, record);
+        return CreateCalcerSlot(key, record);
     }
 
     internal CalcerNode GetCalcer(CalcerKey key, bool record)
     {
-        return atkg(key, record);
+        return CreateCalcerSlot(key, record);
     }
 
     // The same owner under the names the files give it.
-    internal CalcerNode GetResultSource(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetSlot(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetRowSource(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetValueSource(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetCalcerNode(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetNode(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode EnsureCalcer(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetOwner(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetCalcers(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetChild(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetSiteHost(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetContextFor(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetOrCreateChild(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode EnsureChild(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetChildNode(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode FindCalcer(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetOrAddChild(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode HasInput(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetRebar(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetMember(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode ForceAdd(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode ResolveKey(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetProperty(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetValueNode(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode CreateOutput(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetItem(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetLayerState(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode FindNode(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetLayer(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetCalcerValue(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetInput(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode GetItems(CalcerKey key, bool record) => atkg(key, record);
-    internal CalcerNode CreateLabel(CalcerKey key, bool record) => atkg(key, record);
+    internal CalcerNode GetResultSource(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetSlot(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetRowSource(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetValueSource(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetCalcerNode(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetNode(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode EnsureCalcer(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetOwner(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetCalcers(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetChild(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetSiteHost(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetContextFor(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetOrCreateChild(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode EnsureChild(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetChildNode(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode FindCalcer(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetOrAddChild(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode HasInput(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetRebar(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetMember(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode ForceAdd(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode ResolveKey(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetProperty(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetValueNode(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode CreateOutput(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetItem(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetLayerState(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode FindNode(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetLayer(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetCalcerValue(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetInput(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode GetItems(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
+    internal CalcerNode CreateLabel(CalcerKey key, bool record) => CreateCalcerSlot(key, record);
 
     internal bool GetCalcer(CalcerKey key, out IValueSource source)
     {
@@ -384,8 +383,6 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
         return false;
     }
 
-    internal bool atkk(CalcerKey key, out object value) => TryGetValue2(key, out value);
-
     internal dynamic GetValue(CalcerKey key)
     {
         TryGetValue2(key, out object value);
@@ -403,13 +400,8 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
         return GetValue(key);
     }
 
-    internal dynamic atkl(CalcerKey key)
-    {
-        return GetValue(key);
-    }
-
     /// <summary>The value of the key (the flag is the one the callers pass along; reading records nothing).</summary>
-    internal dynamic atkl(CalcerKey key, bool flag)
+    internal dynamic GetValue(CalcerKey key, bool flag)
     {
         return GetValue(key);
     }
@@ -521,11 +513,6 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     }
 
     internal CalcerContext NumericalParameter()
-    {
-        return GetContext();
-    }
-
-    internal CalcerContext atfd()
     {
         return GetContext();
     }
@@ -701,8 +688,6 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal void AddCell(IPropertyItem item) => AddToBuilding(item);
 
     internal void AddPropier(IPropertyItem item) => AddToBuilding(item);
-
-    internal void atkd(IPropertyItem item) => AddToBuilding(item);
 
     internal void implant(IPropertyItem item) => AddToBuilding(item);
 

@@ -35,8 +35,8 @@ internal sealed class Cell3 : CalcerBase
                 UseAlternateSource = e.IsRootOwner();
                 IsDeferred = e.IsCopyOrigin();
                 IsCached = e.IsSealedFlagSet();
-                SetCalcerLiteral(SourceKey, false, i.atkl(SourceKey));
-                SetCalcerLiteral(LiteralKey, false, i.atkl(LiteralKey));
+                SetCalcerLiteral(SourceKey, false, i.GetValue(SourceKey));
+                SetCalcerLiteral(LiteralKey, false, i.GetValue(LiteralKey));
                 // Registration comes last, once both SourceKey and LiteralKey hold values.
                 aqox().GetSourceTable().DoAddValue(this);
         }
@@ -56,7 +56,7 @@ internal sealed class Cell3 : CalcerBase
 
         /// <summary>
         /// Both keys are static, so every Cell3 shares them. Values are stored per instance through
-        /// SetCalcerLiteral and atkl.
+        /// SetCalcerLiteral and GetValue.
         /// </summary>
         internal static readonly CalcerKey SourceKey = new CalcerKey(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994614039)), StringDecoder.GetString(994614216), StringDecoder.GetString(994614232), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(Assignment), null, false, false);
         internal static readonly TypedValueNode LiteralKey = new TypedValueNode(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994614241)), StringDecoder.GetString(994614170), StringDecoder.GetString(994614183), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard2, null, null);
@@ -75,16 +75,16 @@ internal sealed class Cell3 : CalcerBase
         protected override void CollectDependencies(Dictionary<object, IPropertyItem> b)
         {
             base.CollectDependencies(b);
-            atkd(CreateLiteralNode());
+            AddPropertyItem(CreateLiteralNode());
             // Both branches bind the same SourceKey, so only one source field is added. The stored
             // value does not depend on which list supplied it.
             if (UseAlternateSource)
             {
-                atkd(CreateAlternateSourceNode());
+                AddPropertyItem(CreateAlternateSourceNode());
             }
             else
             {
-                atkd(CreateSourceNode());
+                AddPropertyItem(CreateSourceNode());
             }
         }
 
@@ -116,7 +116,7 @@ internal sealed class Cell3 : CalcerBase
         /// </summary>
         internal Assignment GetTargetValue()
         {
-            return atkl(SourceKey);
+            return GetValue(SourceKey);
         }
 
 

@@ -9,7 +9,7 @@ internal sealed class ChildCalcer : ValueSource {
 			SetCalcerLiteral(LayoutDescriptor, false, false);
 		}
 
-		_ = new ExpressionEvaluator2(atkg(CommandDescriptor.agbo, false), CommandDescriptor.agbo, this);
+		_ = new ExpressionEvaluator2(CreateCalcerSlot(CommandDescriptor.agbo, false), CommandDescriptor.agbo, this);
 	}
 
 	internal static readonly CalcerKey LayoutDescriptor = new(typeof(ChildCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994673382)), StringDecoder.GetString(994673307), string.Empty, StringDecoder.GetString(994684398), default), typeof(bool), null, false, false);
@@ -20,8 +20,8 @@ internal sealed class ChildCalcer : ValueSource {
 		// The layout entry is added only for non-derived instances whose descriptor state is
 		// nonzero.
 		if (!isDerived) {
-			if ((atkl(ValueSource.Descriptor) as StateResult).KindNumber != 0)
-				atkd(BuildLayout());
+			if ((GetValue(ValueSource.Descriptor) as StateResult).KindNumber != 0)
+				AddPropertyItem(BuildLayout());
 		}
 	}
 

@@ -48,11 +48,11 @@ internal sealed partial class ColumnDesignItem
         {
             return;
         }
-        WinMain.copyData_RebarsNumber = source.atkl(LiteralCalcer.NameProperty);
-        WinMain.copyData_EdgeRebars = source.atkl(LiteralCalcer.CaptionProperty);
-        WinMain.copyData_CornerRebars = source.atkl(LiteralCalcer.DescriptionProperty);
-        WinMain.copyData_LowerRebarDiameter = source.atkl(LiteralCalcer.IsVisibleProperty);
-        WinMain.copyData_LowerRebarNumber = source.atkl(LiteralCalcer.IsEnabledProperty);
-        WinMain.copyData_DifferentCornerBar = source.atkl(LiteralCalcer.IsDirtyProperty);
+        WinMain.copyData_RebarsNumber = source.GetValue(LiteralCalcer.NameProperty);
+        WinMain.copyData_EdgeRebars = source.GetValue(LiteralCalcer.CaptionProperty);
+        WinMain.copyData_CornerRebars = source.GetValue(LiteralCalcer.DescriptionProperty);
+        WinMain.copyData_LowerRebarDiameter = source.GetValue(LiteralCalcer.IsVisibleProperty);
+        WinMain.copyData_LowerRebarNumber = source.GetValue(LiteralCalcer.IsEnabledProperty);
+        WinMain.copyData_DifferentCornerBar = source.GetValue(LiteralCalcer.IsDirtyProperty);
     }
 }

@@ -46,27 +46,27 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			}
 
 			#region Settings
-			input.aloe = atkl(QuantityCell);
-			input.alof = atkl(RatioCell);
-			input.Padding = atkl(AmountCell);
-			input.alnn = atkl(CountCell);
-			input.alno = atkl(LimitCell);
-			input.Right = atkl(CapCell);
-			input.alns = atkl(FactorCell);
-			input.alnt = atkl(RateCell);
-			input.alob = atkl(AdjustmentCell);
+			input.aloe = GetValue(QuantityCell);
+			input.alof = GetValue(RatioCell);
+			input.Padding = GetValue(AmountCell);
+			input.alnn = GetValue(CountCell);
+			input.alno = GetValue(LimitCell);
+			input.Right = GetValue(CapCell);
+			input.alns = GetValue(FactorCell);
+			input.alnt = GetValue(RateCell);
+			input.alob = GetValue(AdjustmentCell);
 			// These three settings are entered as percentages and stored as fractions, so 85
 			// becomes 0.85.
-			input.Width = 0.01 * atkl(ThresholdCell);
-			input.ScaleY = 0.01 * atkl(MultiplierCell);
-			input.Bottom = 0.01 * atkl(ScaleCell);
-			input.aloa = atkl(ClipFlag);
-			input.aloc = atkl(FreezeFlag);
-			input.alod = atkl(LabelCell);
-			string sizeText = atkl(NameCell);
-			input.IsReady = atkl(HiddenFlag);
-			input.alny = atkl(ExpandFlag);
-			input.Options = atkl(ResultCell);
+			input.Width = 0.01 * GetValue(ThresholdCell);
+			input.ScaleY = 0.01 * GetValue(MultiplierCell);
+			input.Bottom = 0.01 * GetValue(ScaleCell);
+			input.aloa = GetValue(ClipFlag);
+			input.aloc = GetValue(FreezeFlag);
+			input.alod = GetValue(LabelCell);
+			string sizeText = GetValue(NameCell);
+			input.IsReady = GetValue(HiddenFlag);
+			input.alny = GetValue(ExpandFlag);
+			input.Options = GetValue(ResultCell);
 			#endregion
 
 			#region Size pairs
@@ -106,14 +106,14 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			foreach (LiteralCalcer item in Items.OrderBy(entry => entry.ReadValueAsInt()))
 			{
 				itemIndex++;
-				double upperLevel = item.atkl(LiteralCalcer.ValueProperty);
-				bool required = item.atkl(LiteralCalcer.IsRequiredProperty);
-				string nameText = item.atkl(LiteralCalcer.NameProperty);
-				string captionText = item.atkl(LiteralCalcer.CaptionProperty);
-				string descriptionText = item.atkl(LiteralCalcer.DescriptionProperty);
-				bool visible = item.atkl(LiteralCalcer.IsVisibleProperty);
-				bool enabled = item.atkl(LiteralCalcer.IsEnabledProperty);
-				bool dirty = item.atkl(LiteralCalcer.IsDirtyProperty);
+				double upperLevel = item.GetValue(LiteralCalcer.ValueProperty);
+				bool required = item.GetValue(LiteralCalcer.IsRequiredProperty);
+				string nameText = item.GetValue(LiteralCalcer.NameProperty);
+				string captionText = item.GetValue(LiteralCalcer.CaptionProperty);
+				string descriptionText = item.GetValue(LiteralCalcer.DescriptionProperty);
+				bool visible = item.GetValue(LiteralCalcer.IsVisibleProperty);
+				bool enabled = item.GetValue(LiteralCalcer.IsEnabledProperty);
+				bool dirty = item.GetValue(LiteralCalcer.IsDirtyProperty);
 				int[] ids = ParseScaledValues(nameText, 1d, 0).Select(DelegateCache.Selectors.TruncateToInt).ToArray();
 				double[] captionValues = ParseScaledValues(captionText, 0.1, 5);
 				double[] descriptionValues = ParseScaledValues(descriptionText, 0.1, 5);
@@ -191,7 +191,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				.Where(input.HasAllowedId)
 				.Select(DelegateCache.Selectors.GetMarkerName)
 				.ToArray();
-			bool useSelection = atkl(ShowTotalFlag);
+			bool useSelection = GetValue(ShowTotalFlag);
 
 			(string, int)[] selections = PrilaFens.WinMain.winMainThis.GetAllSelections(model);
 			// The candidate markers are narrowed to those also selected in the model, with the
@@ -377,7 +377,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			}
 
 			#region Save copy
-			bool saveCopy = atkl(ReadOnlyFlag);
+			bool saveCopy = GetValue(ReadOnlyFlag);
 			if (saveCopy)
 			{
 				if (!worker.ReportIndentedMessage(StringDecoder.GetString2(995067828), level, true))
@@ -615,7 +615,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			#endregion
 
 			#region Analyze and design
-			bool runAnalysis = atkl(EnabledFlag);
+			bool runAnalysis = GetValue(EnabledFlag);
 			if (runAnalysis)
 			{
 				// Failures during analysis or design are swallowed, so the save, the reporting of

@@ -193,16 +193,16 @@ sealed class ColumnSettings : EntityBase {
 	protected override void RegisterColumns( Dictionary<object, Dialogs.IPropertyItem> b ) {
 		base.RegisterColumns( b );
 
-		atkd( BuildItems() );
-		atkd( BuildCodeColumn() );
-		atkd( BuildNameColumn() );
-		atkd( BuildTitleColumn() );
-		atkd( BuildDescriptionColumn() );
-		atkd( BuildActiveColumn() );
-		atkd( BuildRemarkColumn() );
-		atkd( BuildNotesColumn() );
-		atkd( BuildStatusColumn() );
-		atkd( BuildOwnerColumn() );
+		AddPropertyItem( BuildItems() );
+		AddPropertyItem( BuildCodeColumn() );
+		AddPropertyItem( BuildNameColumn() );
+		AddPropertyItem( BuildTitleColumn() );
+		AddPropertyItem( BuildDescriptionColumn() );
+		AddPropertyItem( BuildActiveColumn() );
+		AddPropertyItem( BuildRemarkColumn() );
+		AddPropertyItem( BuildNotesColumn() );
+		AddPropertyItem( BuildStatusColumn() );
+		AddPropertyItem( BuildOwnerColumn() );
 	}
 
 

@@ -55,7 +55,7 @@ internal sealed class ConstraintKind : ITagged
 
 	/// <summary>
 	/// This descriptor is static and shared by every instance. Each marker's own value is stored
-	/// through SetCalcerLiteral and read back through atkl.
+	/// through SetCalcerLiteral and read back through GetValue.
 	/// </summary>
 	internal static readonly CalcerKey IsClosed = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615445)), StringDecoder.GetString(994616142), StringDecoder.GetString(994616153), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
 
@@ -94,8 +94,8 @@ internal sealed class ConstraintKind : ITagged
 		SetCalcerLiteral(MiddleRatio, false, 0.7);
 		SetCalcerLiteral(OuterRatio, false, 0.35);
 		Nodes = new System.Collections.Generic.List<PlacementCalcer>();
-		StartHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<StartHandle>(this, true, atfd());
-		EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, atfd());
+		StartHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<StartHandle>(this, true, GetPropertyContext());
+		EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, GetPropertyContext());
 		for (int index = 0; index < entries.Length; index++)
 		{
 			PlacementCalcer node = new PlacementCalcer(this, aqox(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0.0);
@@ -141,7 +141,7 @@ internal sealed class ConstraintKind : ITagged
 		// built with.
 		if (EndHandles == null)
 		{
-			EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, atfd());
+			EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, GetPropertyContext());
 			for (int index = 0; index < StartHandles.apev(); index++)
 			{
 				new RefreshTarget(EndHandles, aqox(), this, index, 100.0, 100.0, System.Array.Empty<Dialogs.ICalcerHost>());
@@ -196,9 +196,9 @@ internal sealed class ConstraintKind : ITagged
 		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object> invokeTarget = ConstructCallSites.InvokeCreateSite.Target;
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> invokeSite = ConstructCallSites.InvokeCreateSite;
 		BuildingElement element = target;
-		object parentLink = atkl(ITagged.ParentLinkProperty);
-		object secondLink = atkl(ITagged.ChildLinkProperty);
-		object thirdLink = atkl(ITagged.RecordProperty);
+		object parentLink = GetValue(ITagged.ParentLinkProperty);
+		object secondLink = GetValue(ITagged.ChildLinkProperty);
+		object thirdLink = GetValue(ITagged.RecordProperty);
 		if (ConstructCallSites.ExplicitConvertSite == null)
 		{
 			ConstructCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
@@ -207,7 +207,7 @@ internal sealed class ConstraintKind : ITagged
 		// three links read from this marker, a value taken from the explicitly converted apos
 		// entry, the fixed 120.0, the closed flag and the new entries. A null result ends the call
 		// with null before any handle is touched.
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ConstructCallSites.ExplicitConvertSite.Target(ConstructCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).Kind, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ConstructCallSites.ExplicitConvertSite.Target(ConstructCallSites.ExplicitConvertSite, GetValue(ITagged.EntryProperty)).Kind, 120.0, GetValue(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -263,14 +263,14 @@ internal sealed class ConstraintKind : ITagged
 		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object> invokeTarget = TransformCallSites.InvokeTransformSite.Target;
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> invokeSite = TransformCallSites.InvokeTransformSite;
 		BuildingElement element = target;
-		object parentLink = atkl(ITagged.ParentLinkProperty);
-		object secondLink = atkl(ITagged.ChildLinkProperty);
-		object thirdLink = atkl(ITagged.RecordProperty);
+		object parentLink = GetValue(ITagged.ParentLinkProperty);
+		object secondLink = GetValue(ITagged.ChildLinkProperty);
+		object thirdLink = GetValue(ITagged.RecordProperty);
 		if (TransformCallSites.ExplicitConvertSite == null)
 		{
 			TransformCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
 		}
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, TransformCallSites.ExplicitConvertSite.Target(TransformCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).Kind, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, TransformCallSites.ExplicitConvertSite.Target(TransformCallSites.ExplicitConvertSite, GetValue(ITagged.EntryProperty)).Kind, 120.0, GetValue(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -320,14 +320,14 @@ internal sealed class ConstraintKind : ITagged
 		System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object> invokeTarget = ProjectionCallSites.InvokeProjectSite.Target;
 		System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, BuildingElement, object, object, object, ProfileSourceKind, double, object, WeightedEntry[], object>> invokeSite = ProjectionCallSites.InvokeProjectSite;
 		BuildingElement element = target;
-		object parentLink = atkl(ITagged.ParentLinkProperty);
-		object secondLink = atkl(ITagged.ChildLinkProperty);
-		object thirdLink = atkl(ITagged.RecordProperty);
+		object parentLink = GetValue(ITagged.ParentLinkProperty);
+		object secondLink = GetValue(ITagged.ChildLinkProperty);
+		object thirdLink = GetValue(ITagged.RecordProperty);
 		if (ProjectionCallSites.ExplicitConvertSite == null)
 		{
 			ProjectionCallSites.ExplicitConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, ProfileSourceType>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ConvertExplicit, typeof(ProfileSourceType), typeof(ConstraintKind)));
 		}
-		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ProjectionCallSites.ExplicitConvertSite.Target(ProjectionCallSites.ExplicitConvertSite, atkl(ITagged.EntryProperty)).Kind, 120.0, atkl(IsClosed), entries));
+		copy = convertTarget(convertSite, invokeTarget(invokeSite, element, parentLink, secondLink, thirdLink, ProjectionCallSites.ExplicitConvertSite.Target(ProjectionCallSites.ExplicitConvertSite, GetValue(ITagged.EntryProperty)).Kind, 120.0, GetValue(IsClosed), entries));
 		if (copy == null)
 		{
 			return null;
@@ -353,7 +353,7 @@ internal sealed class ConstraintKind : ITagged
 			ProjectionCallSites.BoolConvertSite = System.Runtime.CompilerServices.CallSite<System.Func<System.Runtime.CompilerServices.CallSite, object, bool>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.Convert(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.None, typeof(bool), typeof(ConstraintKind)));
 		}
 		// The stored closed flag comes back as an object and is converted to bool at run time.
-		bool wasClosed = ProjectionCallSites.BoolConvertSite.Target(ProjectionCallSites.BoolConvertSite, atkl(IsClosed));
+		bool wasClosed = ProjectionCallSites.BoolConvertSite.Target(ProjectionCallSites.BoolConvertSite, GetValue(IsClosed));
 		// Only the projected copy gets the opposite closed flag to this marker; the move and
 		// copy-to-point variants keep it as it was. The flag is read from this marker after the
 		// merge above, so it is the value this marker now holds.
@@ -376,28 +376,28 @@ internal sealed class ConstraintKind : ITagged
 		{
 			return;
 		}
-		atjv(IsClosed, source);
-		atjv(StartStyle, source);
-		atjv(EndStyle, source);
-		atjv(Label, source);
-		atjv(InnerRatio, source);
-		atjv(MiddleRatio, source);
-		atjv(OuterRatio, source);
+		CopyValueTo(IsClosed, source);
+		CopyValueTo(StartStyle, source);
+		CopyValueTo(EndStyle, source);
+		CopyValueTo(Label, source);
+		CopyValueTo(InnerRatio, source);
+		CopyValueTo(MiddleRatio, source);
+		CopyValueTo(OuterRatio, source);
 	}
 
 	protected override void CollectState(System.Collections.Generic.Dictionary<object, Dialogs.IPropertyItem> state)
 	{
 		base.CollectState(state);
 		// These helpers are the ones that back the property rows for this marker.
-		atkd(CreateClosedProperty());
-		atkd(CreateStartHandlesProperty());
-		atkd(CreateEndHandlesProperty());
-		atkd(CreateStartStyleProperty());
-		atkd(CreateEndStyleProperty());
-		atkd(CreateLabelProperty());
-		atkd(CreateInnerRatioProperty());
-		atkd(CreateMiddleRatioProperty());
-		atkd(CreateOuterRatioProperty());
+		AddPropertyItem(CreateClosedProperty());
+		AddPropertyItem(CreateStartHandlesProperty());
+		AddPropertyItem(CreateEndHandlesProperty());
+		AddPropertyItem(CreateStartStyleProperty());
+		AddPropertyItem(CreateEndStyleProperty());
+		AddPropertyItem(CreateLabelProperty());
+		AddPropertyItem(CreateInnerRatioProperty());
+		AddPropertyItem(CreateMiddleRatioProperty());
+		AddPropertyItem(CreateOuterRatioProperty());
 	}
 
 	public SortedObservableList<StartHandle> CreateStartHandlesProperty()
@@ -412,37 +412,37 @@ internal sealed class ConstraintKind : ITagged
 
 	internal AlignmentProperty CreateClosedProperty()
 	{
-		return AlignmentProperty.GetOrCreate(IsClosed, IsClosed, this, false, true, ColumnMode.Wide, false, true, true, false, true, atfd(), atel, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsClosed, IsClosed, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<NamedItem3> CreateStartStyleProperty()
 	{
-		return CalcItem<NamedItem3>.GetOrCreate(false, StartStyle, StartStyle, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+		return CalcItem<NamedItem3>.GetOrCreate(false, StartStyle, StartStyle, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
 	}
 
 	internal CalcItem<NamedItem3> CreateEndStyleProperty()
 	{
-		return CalcItem<NamedItem3>.GetOrCreate(false, EndStyle, EndStyle, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+		return CalcItem<NamedItem3>.GetOrCreate(false, EndStyle, EndStyle, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
 	}
 
 	internal CalcItem<BeamLoad> CreateLabelProperty()
 	{
-		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, aqox().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, aqox().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateInnerRatioProperty()
 	{
-		return DoublePropertyItem.GetOrCreate(InnerRatio, InnerRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, atfd(), atel, ButtonStyle.Small, null, false, null);
+		return DoublePropertyItem.GetOrCreate(InnerRatio, InnerRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateMiddleRatioProperty()
 	{
-		return DoublePropertyItem.GetOrCreate(MiddleRatio, MiddleRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, atfd(), atel, ButtonStyle.Small, null, false, null);
+		return DoublePropertyItem.GetOrCreate(MiddleRatio, MiddleRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateOuterRatioProperty()
 	{
-		return DoublePropertyItem.GetOrCreate(OuterRatio, OuterRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, atfd(), atel, ButtonStyle.Small, null, false, null);
+		return DoublePropertyItem.GetOrCreate(OuterRatio, OuterRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null);
 	}
 
 	/// <summary>

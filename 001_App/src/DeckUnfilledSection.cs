@@ -35,8 +35,8 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         this.SetCalcerLiteral(Radius, false, 15.0);
         this.SetCalcerLiteral(Length, false, 4000.0);
 
-        new DeckSlabWeightCalcer(this.atkg(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
-        new TaperedSectionRow(this.atkg(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
+        new DeckSlabWeightCalcer(this.CreateCalcerSlot(EntityRecord.WidthCalcer, false), EntityRecord.WidthCalcer, this);
+        new TaperedSectionRow(this.CreateCalcerSlot(EntityRecord.ChildrenCalcer, false), EntityRecord.ChildrenCalcer);
     }
 
     internal static readonly TypedValueNode Thickness = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639200)), StringDecoder.GetString(994639125), StringDecoder.GetString(994639139), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
@@ -72,31 +72,31 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     protected override void ApplyValues(
         Dictionary<object, Dialogs.IPropertyItem> values)
     {
-        this.atkd(base.NameRow());
-        string label = base.atkl(CalcerKeys2.Label2) as string;
+        this.AddPropertyItem(base.NameRow());
+        string label = base.GetValue(CalcerKeys2.Label2) as string;
         // A null label and an empty label are treated alike, and either one skips the label row.
         if (label != null && label != string.Empty)
         {
-            this.atkd(base.CommentRow());
+            this.AddPropertyItem(base.CommentRow());
         }
-        this.atkd(this.CreateView());
-        this.atkd(base.CaptionRow());
-        this.atkd(this.BuildSourceItems());
-        this.atkd(this.CreateSecondKindList());
-        this.atkd(this.BuildEnabledItem());
-        this.atkd(this.CreateSummaryCalcer());
+        this.AddPropertyItem(this.CreateView());
+        this.AddPropertyItem(base.CaptionRow());
+        this.AddPropertyItem(this.BuildSourceItems());
+        this.AddPropertyItem(this.CreateSecondKindList());
+        this.AddPropertyItem(this.BuildEnabledItem());
+        this.AddPropertyItem(this.CreateSummaryCalcer());
         // Method names and keys do not match one to one. CreateSpacingItem edits Thickness,
         // CreateDepthItem edits Area, CreateOffsetItem edits Radius, and CreateCapacityItem edits
         // Length.
-        this.atkd(this.CreateSpacingItem());
-        this.atkd(this.CreateFlangeWidthItem());
-        this.atkd(this.CreateWebThicknessItem());
-        this.atkd(this.CreateDepthItem());
-        this.atkd(this.CreateToleranceItem());
-        this.atkd(this.CreateRatioItem());
-        this.atkd(this.CreateOffsetItem());
-        this.atkd(this.CreateCapacityItem());
-        this.atkd(this.CreateTotalCalcer());
+        this.AddPropertyItem(this.CreateSpacingItem());
+        this.AddPropertyItem(this.CreateFlangeWidthItem());
+        this.AddPropertyItem(this.CreateWebThicknessItem());
+        this.AddPropertyItem(this.CreateDepthItem());
+        this.AddPropertyItem(this.CreateToleranceItem());
+        this.AddPropertyItem(this.CreateRatioItem());
+        this.AddPropertyItem(this.CreateOffsetItem());
+        this.AddPropertyItem(this.CreateCapacityItem());
+        this.AddPropertyItem(this.CreateTotalCalcer());
     }
 
     internal AlignmentProperty BuildEnabledItem()

@@ -56,12 +56,12 @@ internal sealed partial class DefaultLiteralInitializer
         {
             return;
         }
-        PrilaFens.WinMain.copyData_RebarsNumber = source.atkl(BarItem.IdColumn);
-        PrilaFens.WinMain.copyData_EdgeRebars = source.atkl(BarItem.EdgeRebarsColumn);
-        PrilaFens.WinMain.copyData_CornerRebars = source.atkl(BarItem.DescriptionColumn);
-        PrilaFens.WinMain.copyData_LowerRebarDiameter = source.atkl(BarItem.IsVisibleColumn);
-        PrilaFens.WinMain.copyData_LowerRebarNumber = source.atkl(BarItem.LowerRebarNumberColumn);
-        PrilaFens.WinMain.copyData_DifferentCornerBar = source.atkl(BarItem.DifferentCornerBarColumn);
+        PrilaFens.WinMain.copyData_RebarsNumber = source.GetValue(BarItem.IdColumn);
+        PrilaFens.WinMain.copyData_EdgeRebars = source.GetValue(BarItem.EdgeRebarsColumn);
+        PrilaFens.WinMain.copyData_CornerRebars = source.GetValue(BarItem.DescriptionColumn);
+        PrilaFens.WinMain.copyData_LowerRebarDiameter = source.GetValue(BarItem.IsVisibleColumn);
+        PrilaFens.WinMain.copyData_LowerRebarNumber = source.GetValue(BarItem.LowerRebarNumberColumn);
+        PrilaFens.WinMain.copyData_DifferentCornerBar = source.GetValue(BarItem.DifferentCornerBarColumn);
     }
 }
 

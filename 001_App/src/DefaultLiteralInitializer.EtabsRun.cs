@@ -20,22 +20,22 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             // The run stops if the worker refuses the progress message.
             if (!worker.ReportIndentedMessage(StringDecoder.GetString(995066965), level, true))
                 return;
-            double lowerBound = atkl(TaxColumn);
-            double scale = atkl(FeeColumn);
-            double margin = atkl(RateColumn);
-            double minDepth = atkl(avbr);
-            double maxWidth = atkl(avby);
-            double discount = atkl(DiscountColumn);
-            double penalty = atkl(ServiceColumn);
-            double maxX = 0.01 * atkl(HandlingColumn);
-            double maxRatio = 0.01 * atkl(StorageColumn);
-            double maxDepth = 0.01 * atkl(ReturnColumn);
-            bool rounding = atkl(RoundingFlag);
-            bool hasBounds = atkl(avca);
-            double extent = atkl(avbl);
-            string input = atkl(NoteField);
-            bool isClosed = atkl(FreezeHeaderFlag);
-            bool allowRotation = atkl(LockedFlag);
+            double lowerBound = GetValue(TaxColumn);
+            double scale = GetValue(FeeColumn);
+            double margin = GetValue(RateColumn);
+            double minDepth = GetValue(avbr);
+            double maxWidth = GetValue(avby);
+            double discount = GetValue(DiscountColumn);
+            double penalty = GetValue(ServiceColumn);
+            double maxX = 0.01 * GetValue(HandlingColumn);
+            double maxRatio = 0.01 * GetValue(StorageColumn);
+            double maxDepth = 0.01 * GetValue(ReturnColumn);
+            bool rounding = GetValue(RoundingFlag);
+            bool hasBounds = GetValue(avca);
+            double extent = GetValue(avbl);
+            string input = GetValue(NoteField);
+            bool isClosed = GetValue(FreezeHeaderFlag);
+            bool allowRotation = GetValue(LockedFlag);
             List<System.ValueTuple<double, double>> limitPairs = new List<System.ValueTuple<double, double>>();
             // Each pair is two numbers split on spaces or 'x'/'X'. The first is divided by 10 and
             // the second is kept as parsed, so "300x600" gives (30, 600). Empty pieces and text
@@ -65,13 +65,13 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             foreach (LongVerticalRebars row in ((IEnumerable<LongVerticalRebars>)Children).OrderBy<LongVerticalRebars, int>(DelegateCache.DefaultInstance.MeasureSize))
             {
                 num5++;
-                double upperLimit = row.atkl(LongVerticalRebars.atft);
-                string idText = row.atkl(LongVerticalRebars.IdColumn);
-                string firstText = row.atkl(LongVerticalRebars.atfo);
-                string descriptionText = row.atkl(LongVerticalRebars.DescriptionColumn);
-                bool isVisible = row.atkl(LongVerticalRebars.IsVisibleColumn);
-                bool secondFlag = row.atkl(LongVerticalRebars.atfr);
-                bool thirdFlag = row.atkl(LongVerticalRebars.atfu);
+                double upperLimit = row.GetValue(LongVerticalRebars.atft);
+                string idText = row.GetValue(LongVerticalRebars.IdColumn);
+                string firstText = row.GetValue(LongVerticalRebars.atfo);
+                string descriptionText = row.GetValue(LongVerticalRebars.DescriptionColumn);
+                bool isVisible = row.GetValue(LongVerticalRebars.IsVisibleColumn);
+                bool secondFlag = row.GetValue(LongVerticalRebars.atfr);
+                bool thirdFlag = row.GetValue(LongVerticalRebars.atfu);
                 int[] retRevitIds = ParseScaledValues(idText, 1.0, 0).Select(_ => (int)_).ToArray();
                 // Values are scaled by 0.1 with 5 digits. The ids on the line above use scale 1
                 // with 0 digits and are then truncated to int.

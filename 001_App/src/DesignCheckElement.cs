@@ -27,8 +27,8 @@ internal sealed class DesignCheckElement : CalcElementBase
 		SetCalcerLiteral(IsCompositeFlag, false, false);
 		// The pressure record is wired to this element, while the strain record gets an exporter
 		// with no owner.
-		new dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd(atkg(EntityRecord.Pressure, false), EntityRecord.Pressure, this);
-		new RowExporter(atkg(EntityRecord.Strain, false), EntityRecord.Strain);
+		new dje_zK9KWLGLHKL2H5KSRR8SPPDMAU9EAUK2P4S7DGDT9VKW8MZ4ZY3XUHMC799B8B27QY6YX8VLU5LBB332_ejd(CreateCalcerSlot(EntityRecord.Pressure, false), EntityRecord.Pressure, this);
+		new RowExporter(CreateCalcerSlot(EntityRecord.Strain, false), EntityRecord.Strain);
 	}
 
 	internal override void ResetCalcerLiterals()
@@ -41,24 +41,24 @@ internal sealed class DesignCheckElement : CalcElementBase
 
 	protected override void BuildOutputs(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
-		atkd(NameRow());
-		string e = atkl(CalcerKeys2.Label2) as string;
+		AddPropertyItem(NameRow());
+		string e = GetValue(CalcerKeys2.Label2) as string;
 		// The extra item is added only when the label holds text, so null and empty both leave it
 		// out.
 		if (e != null && e != string.Empty) {
-			atkd(CommentRow());
+			AddPropertyItem(CommentRow());
 		}
 
-		atkd(CreateView());
-		atkd(CaptionRow());
-		atkd(BuildLinkedItems());
+		AddPropertyItem(CreateView());
+		AddPropertyItem(CaptionRow());
+		AddPropertyItem(BuildLinkedItems());
 		// The order of these calls sets the order in which the items appear in the output.
-		atkd(BuildSourceItems());
-		atkd(CreateSummaryCalcer());
-		atkd(CreateSpanRatioItem());
-		atkd(CreateColumnHeightItem());
-		atkd(CreateBeamDepthItem());
-		atkd(CreateTotalCalcer());
+		AddPropertyItem(BuildSourceItems());
+		AddPropertyItem(CreateSummaryCalcer());
+		AddPropertyItem(CreateSpanRatioItem());
+		AddPropertyItem(CreateColumnHeightItem());
+		AddPropertyItem(CreateBeamDepthItem());
+		AddPropertyItem(CreateTotalCalcer());
 	}
 
 	[SpecialName]
@@ -66,13 +66,13 @@ internal sealed class DesignCheckElement : CalcElementBase
 	{
 		// Only entries of the shape type are kept from the list, so other values never show up in
 		// this choice.
-		return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape, this, false, true, ((IEnumerable<ConvertedValue>)aqox().BuildCalcList()).Where(x => x is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+		return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape, this, false, true, ((IEnumerable<ConvertedValue>)aqox().BuildCalcList()).Where(x => x is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
 	}
 
-	internal DoublePropertyItem CreateSpanRatioItem() => DoublePropertyItem.GetOrCreate(SpanRatioLimit, SpanRatioLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
-	internal DoublePropertyItem CreateColumnHeightItem() => DoublePropertyItem.GetOrCreate(ColumnHeightLimit, ColumnHeightLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
-	internal DoublePropertyItem CreateBeamDepthItem() => DoublePropertyItem.GetOrCreate(BeamDepthLimit, BeamDepthLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null);
-	internal AlignmentProperty CreateShearItem() => AlignmentProperty.GetOrCreate(IsCompositeFlag, IsCompositeFlag, this, false, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
+	internal DoublePropertyItem CreateSpanRatioItem() => DoublePropertyItem.GetOrCreate(SpanRatioLimit, SpanRatioLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Flat, null, false, null);
+	internal DoublePropertyItem CreateColumnHeightItem() => DoublePropertyItem.GetOrCreate(ColumnHeightLimit, ColumnHeightLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Flat, null, false, null);
+	internal DoublePropertyItem CreateBeamDepthItem() => DoublePropertyItem.GetOrCreate(BeamDepthLimit, BeamDepthLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Flat, null, false, null);
+	internal AlignmentProperty CreateShearItem() => AlignmentProperty.GetOrCreate(IsCompositeFlag, IsCompositeFlag, this, false, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.Flat, null, false, null, false, HorizontalAlignment.Left);
 
 	internal override IEnumerable<PropertyBag> GetExtraItems(Dialogs.ICalcerHost b)
 	{

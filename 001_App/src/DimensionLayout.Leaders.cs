@@ -66,16 +66,16 @@ internal sealed partial class DimensionLayout : LayoutBase
 				// The status and redraw run even when pairing added nothing because a series had
 				// fewer than two markers.
 				this.AddExtraLeaderPairs();
-				this.atfd().SetStatus(StringDecoder.GetString(994623216));
-				this.atfd().aube();
+				this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623216));
+				this.GetPropertyContext().aube();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623088)), StringDecoder.GetString(994623013), string.Empty, string.Empty, null), delegate(System.Collections.IEnumerable b)
 			{
 				// Unlike the pair command above, this searches for pairs instead of linking the
 				// first two markers.
 				this.FindIntersectionPairs();
-				this.atfd().SetStatus(StringDecoder.GetString(994623216));
-				this.atfd().aube();
+				this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623216));
+				this.GetPropertyContext().aube();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623181)), StringDecoder.GetString(994835995), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
 		};
@@ -84,15 +84,15 @@ internal sealed partial class DimensionLayout : LayoutBase
 	private void OnAddLeaderAlt(System.Collections.IEnumerable b)
 	{
 		this.AddLeaderPairsAlt();
-		this.atfd().SetStatus(StringDecoder.GetString(994623206));
-		this.atfd().aube();
+		this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623206));
+		this.GetPropertyContext().aube();
 	}
 
 	private void OnAddLeader(System.Collections.IEnumerable b)
 	{
 		this.AddLeaderPairs();
-		this.atfd().SetStatus(StringDecoder.GetString(994623206));
-		this.atfd().aube();
+		this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623206));
+		this.GetPropertyContext().aube();
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 {
 	internal void ArrangeAscending(IEnumerable<Candle> items, bool firstFlag, bool secondFlag)
 	{
-		bool flag = atkl(ColumnDrawingBase.IsVisibleDescriptor);
+		bool flag = GetValue(ColumnDrawingBase.IsVisibleDescriptor);
 		if (!flag)
 		{
 			// Start from the smallest atza() value; each item then begins where the previous one's
@@ -50,7 +50,7 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 		bool flag = items == null || Enumerable.Count<Candle>(items) == 0;
 		if (!flag)
 		{
-			bool flag3 = atkl(ColumnDrawingBase.IsVisibleDescriptor);
+			bool flag3 = GetValue(ColumnDrawingBase.IsVisibleDescriptor);
 			if (!flag3)
 			{
 				// Walking from the largest atyz() downwards, each item's span is the gap up to the
@@ -91,18 +91,18 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 	/// </summary>
 	protected override void AddPropertyRows(Dictionary<object, IPropertyItem> b)
 	{
-		this.atkd(this.CreateHeaderProperty());
+		this.AddPropertyItem(this.CreateHeaderProperty());
 		foreach (IPropertyItem i in this.openings.GetProperties())
 		{
-			this.atkd(i);
+			this.AddPropertyItem(i);
 		}
-		this.atkd(this.CreateFooterProperty());
-		this.atkd(this.CreateFirstSeriesList());
-		this.atkd(this.CreateDetailRowsList());
+		this.AddPropertyItem(this.CreateFooterProperty());
+		this.AddPropertyItem(this.CreateFirstSeriesList());
+		this.AddPropertyItem(this.CreateDetailRowsList());
 		// Each merged view joins a sorted Candle list with its CandlePair list, so edits to either
 		// show up in one grid.
-		this.atkd(this.CreateFirstMergedList());
-		this.atkd(this.CreateDetailMergedList());
+		this.AddPropertyItem(this.CreateFirstMergedList());
+		this.AddPropertyItem(this.CreateDetailMergedList());
 	}
 
 	public SortedObservableList<Candle> CreateFirstSeriesList()
@@ -162,8 +162,8 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 				this.AddDetailRowsItem();
 				// Name the undo step first, then refresh the view, the same order the other
 				// commands use.
-				this.atfd().aubo(StringDecoder.GetString(994623341));
-				this.atfd().aube();
+				this.GetPropertyContext().aubo(StringDecoder.GetString(994623341));
+				this.GetPropertyContext().aube();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622702)), StringDecoder.GetString(994622595), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDetailSecondary), StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622633)), StringDecoder.GetString(994648003), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
@@ -173,29 +173,29 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 	private void OnAddFirstSeries(IEnumerable items)
 	{
 		this.AddFirstSeriesItem();
-		this.atfd().aubo(StringDecoder.GetString(994623298));
-		this.atfd().aube();
+		this.GetPropertyContext().aubo(StringDecoder.GetString(994623298));
+		this.GetPropertyContext().aube();
 	}
 
 	private void OnFirstSeriesSecondary(IEnumerable items)
 	{
 		this.AddFirstSeriesCandle();
-		this.atfd().aubo(StringDecoder.GetString(994623298));
-		this.atfd().aube();
+		this.GetPropertyContext().aubo(StringDecoder.GetString(994623298));
+		this.GetPropertyContext().aube();
 	}
 
 	private void OnDetailSecondary(IEnumerable items)
 	{
 		this.AddDetailCandle();
-		this.atfd().aubo(StringDecoder.GetString(994623341));
-		this.atfd().aube();
+		this.GetPropertyContext().aubo(StringDecoder.GetString(994623341));
+		this.GetPropertyContext().aube();
 	}
 
 	private void OnDeleteItems(IEnumerable items)
 	{
 		// Keep the undo position so a failure part way through a delete rolls back the items
 		// already removed.
-		int num = this.atfd().aubi();
+		int num = this.GetPropertyContext().aubi();
 		try
 		{
 			foreach (object obj in items)
@@ -212,11 +212,11 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 		}
 		catch
 		{
-			this.atfd().auca(num);
+			this.GetPropertyContext().auca(num);
 			return;
 		}
-		this.atfd().aubo(StringDecoder.GetString(994623356));
-		this.atfd().aube();
+		this.GetPropertyContext().aubo(StringDecoder.GetString(994623356));
+		this.GetPropertyContext().aube();
 	}
 
 	internal void AddFirstSeriesItem()

@@ -99,7 +99,7 @@ internal sealed class ElementClassifier : NodeBase
                 // The wall's pair of view-dependent flags, read as DynamicValue reads them on the
                 // same wall (IsMirrored in compact mode, IsLocked otherwise; both set from the
                 // wall's "locked" argument).
-                if ((bool)offsetWall.atkl(App.Views.UIChanger.IsCompact() ? OffsetKind.IsMirrored : OffsetKind.IsLocked))
+                if ((bool)offsetWall.GetValue(App.Views.UIChanger.IsCompact() ? OffsetKind.IsMirrored : OffsetKind.IsLocked))
                 {
                     return new object[] {
                         new ElementTag(StructureKind.WallArchPartition)

@@ -125,7 +125,7 @@ internal abstract partial class EntityRecord : CalcerBase
 
     internal string GetCaption()
     {
-        return atkl(CalcerKeys2.ItemCountKey);
+        return GetValue(CalcerKeys2.ItemCountKey);
     }
 
     internal void SetCaption(string _value)

@@ -18,14 +18,14 @@ sealed class FirstSheetRegionsEvaluator : ValueSourceBase {
 		}
 
 		// Takes the entry with the lowest CountKey value.
-		var d = Source.Items.OrderBy(x => x.atkl(ValueHolder2.CountKey)).FirstOrDefault();
+		var d = Source.Items.OrderBy(x => x.GetValue(ValueHolder2.CountKey)).FirstOrDefault();
 
 		if (d is not null) {
-			NamedItem3 m = d.atkl(ValueHolder2.ChildPagesKey);
+			NamedItem3 m = d.GetValue(ValueHolder2.ChildPagesKey);
 
 			new ValuePair(bpo, m);
 
-			result = m.atkl(NamedItem3.RegionList);
+			result = m.GetValue(NamedItem3.RegionList);
 			return true;
 		}
 

@@ -36,7 +36,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
             {
                 foreach (PlacementCalcer child in EnumerateChildren())
                 {
-                    BuildingLevel level = child.atkl(PlacementCalcer.ValueDescriptor);
+                    BuildingLevel level = child.GetValue(PlacementCalcer.ValueDescriptor);
                     foreach (StoryInfo story in aqox().ElementRules)
                     {
                         KeyedValueStore store = new KeyedValueStore(new (CalcerKey, object)[] { (AnnotationToolCommand.agpp, story) });
@@ -75,7 +75,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> items)
         {
             base.CollectState(items);
-            atkd(CreateColumn());
+            AddPropertyItem(CreateColumn());
         }
         internal virtual void RefreshChildren()
         {

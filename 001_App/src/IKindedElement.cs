@@ -35,7 +35,7 @@ internal abstract class IKindedElement : SceneObject
     {
         // The dynamic conversion is bound at run time, so a stored value that is not a
         // BoundaryOwner throws here rather than returning null.
-        return (dynamic)this.atkl(LabelLiteral);
+        return (dynamic)this.GetValue(LabelLiteral);
     }
     public override string ToString()
     {
@@ -62,7 +62,7 @@ internal abstract class IKindedElement : SceneObject
         }
         else
         {
-            dynamic caseType = atkl(ZeroLiteral);
+            dynamic caseType = GetValue(ZeroLiteral);
             if (caseType != null)
             {
                 target.SetCalcerLiteral(ZeroLiteral, false, caseType);
@@ -75,7 +75,7 @@ internal abstract class IKindedElement : SceneObject
         }
         else
         {
-            dynamic ratio = atkl(RatioLiteral);
+            dynamic ratio = GetValue(RatioLiteral);
             if (ratio != null)
             {
                 target.SetCalcerLiteral(RatioLiteral, false, ratio);
@@ -88,7 +88,7 @@ internal abstract class IKindedElement : SceneObject
         }
         else
         {
-            dynamic scale = atkl(ScaleLiteral);
+            dynamic scale = GetValue(ScaleLiteral);
             if (scale != null)
             {
                 target.SetCalcerLiteral(ScaleLiteral, false, scale);
@@ -101,7 +101,7 @@ internal abstract class IKindedElement : SceneObject
         }
         else
         {
-            dynamic label = atkl(LabelLiteral);
+            dynamic label = GetValue(LabelLiteral);
             if (label != null)
             {
                 target.SetCalcerLiteral(LabelLiteral, false, label);
@@ -114,7 +114,7 @@ internal abstract class IKindedElement : SceneObject
         }
         else
         {
-            dynamic title = atkl(TitleLiteral);
+            dynamic title = GetValue(TitleLiteral);
             if (title != null)
             {
                 target.SetCalcerLiteral(TitleLiteral, false, title);
@@ -127,7 +127,7 @@ internal abstract class IKindedElement : SceneObject
         }
         else
         {
-            dynamic index = atkl(IndexLiteral);
+            dynamic index = GetValue(IndexLiteral);
             if (index != null)
             {
                 target.SetCalcerLiteral(IndexLiteral, false, index);
@@ -139,44 +139,44 @@ internal abstract class IKindedElement : SceneObject
         base.CollectState(state);
         // Rows are added in call order, which fixes the order they are shown in: case type, the
         // optional resize factors, then label, title and solid.
-        atkd(this.CreateZeroCalcers());
-        ProfileKind caseType = (dynamic)this.atkl(ZeroLiteral);
+        AddPropertyItem(this.CreateZeroCalcers());
+        ProfileKind caseType = (dynamic)this.GetValue(ZeroLiteral);
         // Resize factor rows appear only when the case type status is Resized, and they sit right
         // after the case type row. The read relies on a case type being set, as the constructor
         // does; a null value would throw here.
         if (caseType.Category == CalcerStatus.Resized)
         {
-            atkd(this.CreateRatioCalcer());
-            atkd(this.CreateScaleCalcer());
+            AddPropertyItem(this.CreateRatioCalcer());
+            AddPropertyItem(this.CreateScaleCalcer());
         }
-        atkd(this.CreateLabelCalcers());
-        atkd(this.CreateTitleCalcers());
-        atkd(this.CreateFilteredCalcers());
+        AddPropertyItem(this.CreateLabelCalcers());
+        AddPropertyItem(this.CreateTitleCalcers());
+        AddPropertyItem(this.CreateFilteredCalcers());
     }
     internal CalcItem<ProfileKind> CreateZeroCalcers()
     {
-        return CalcItem<ProfileKind>.GetOrCreate(false, ZeroLiteral, ZeroLiteral, this, false, true, ProfileKind.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<ProfileKind>.GetOrCreate(false, ZeroLiteral, ZeroLiteral, this, false, true, ProfileKind.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal DoublePropertyItem CreateRatioCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(RatioLiteral, RatioLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(RatioLiteral, RatioLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, ButtonStyle.Flat, null, false, null);
     }
     internal DoublePropertyItem CreateScaleCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(ScaleLiteral, ScaleLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ScaleLiteral, ScaleLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<BoundaryOwner> CreateLabelCalcers()
     {
-        return CalcItem<BoundaryOwner>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, BoundaryOwner.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<BoundaryOwner>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, BoundaryOwner.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<SketchOrientation> CreateTitleCalcers()
     {
-        return CalcItem<SketchOrientation>.GetOrCreate(false, TitleLiteral, TitleLiteral, this, false, true, SketchOrientation.auab(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<SketchOrientation>.GetOrCreate(false, TitleLiteral, TitleLiteral, this, false, true, SketchOrientation.auab(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<Dimension> CreateFilteredCalcers()
     {
         // The solid choices are the Dimension items in the build list whose aixn() is Solid. Every
         // item left already passed the Dimension test, so the Cast cannot fail.
-        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, aqox().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.atfd(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, aqox().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 }

@@ -76,7 +76,7 @@ internal abstract class ITagged : SceneObject
 			parentFilter.WriteTo(b, EntityRelation.UseRaw);
 		else
 		{
-			object parentValue = atkl(EntityRelation.UseRaw);
+			object parentValue = GetValue(EntityRelation.UseRaw);
 			// This comparison is bound at run time against the value's runtime type. A null
 			// literal skips the call.
 			if ((dynamic)parentValue != null)
@@ -102,7 +102,7 @@ internal abstract class ITagged : SceneObject
 				recordFilter.WriteTo(b, RecordProperty);
 			else
 			{
-				object recordValue = atkl(RecordProperty);
+				object recordValue = GetValue(RecordProperty);
 				if ((dynamic)recordValue != null)
 				{
 					if (CallSites.RecordValueSite == null)
@@ -124,7 +124,7 @@ internal abstract class ITagged : SceneObject
 			entryFilter.WriteTo(b, EntryProperty);
 		else
 		{
-			object entryValue = atkl(EntryProperty);
+			object entryValue = GetValue(EntryProperty);
 			if ((dynamic)entryValue != null)
 			{
 				if (CallSites.EntryValueSite == null)
@@ -142,7 +142,7 @@ internal abstract class ITagged : SceneObject
 		}
 		// The conversion to IList is checked at run time. A value that is not a list throws here,
 		// and a null one throws when the loop starts.
-		IList items = (dynamic)atkl(EntityRelation.RawDesignResults);
+		IList items = (dynamic)GetValue(EntityRelation.RawDesignResults);
 		List<ChildItem2> list = new List<ChildItem2>();
 		// Each element is cast to ChildItem2, so an element of any other type throws
 		// InvalidCastException.
@@ -158,44 +158,44 @@ internal abstract class ITagged : SceneObject
 	{
 		base.CollectState(b);
 		// The base calcers are registered first, then these six.
-		atkd(BuildParentCalcer());
-		atkd(BuildChildCalcer());
-		atkd(BuildRecordCalcer());
-		atkd(BuildListCalcer());
-		atkd(BuildSourceCalcer());
-		atkd(BuildEntryCalcer());
+		AddPropertyItem(BuildParentCalcer());
+		AddPropertyItem(BuildChildCalcer());
+		AddPropertyItem(BuildRecordCalcer());
+		AddPropertyItem(BuildListCalcer());
+		AddPropertyItem(BuildSourceCalcer());
+		AddPropertyItem(BuildEntryCalcer());
 	}
 
 	internal CalcItem<RequestHandlerBase> BuildParentCalcer()
 	{
 		// The key pairs the property with IFlaggedElement, so the parent and child calcers get
 		// separate keys.
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<RequestHandlerBase> BuildChildCalcer()
 	{
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, aqox().agxi(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<DynamicResult24> BuildSourceCalcer()
 	{
-		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, aqox().ahie(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, aqox().ahie(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ProfileSourceType> BuildEntryCalcer()
 	{
-		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.GetAll(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.GetAll(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ChildItem2> BuildListCalcer()
 	{
-		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, aqox().ahid().Materialize(), ColumnMode.ajmh, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, aqox().ahid().Materialize(), ColumnMode.ajmh, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<AxisKind3> BuildRecordCalcer()
 	{
-		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, aqox().ahbz(), ColumnMode.ajmh, false, true, true, false, true, atfd(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, aqox().ahbz(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
 	}
 
 	/// <summary>

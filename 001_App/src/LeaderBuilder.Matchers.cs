@@ -26,17 +26,17 @@ internal sealed partial class LeaderBuilder : TextSectionParser
             {
                 LeaderBuilder.CallSiteCache.StringSite86 = CallSite<Func<CallSite, object, string>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(string), typeof(LeaderBuilder)));
             }
-            string name = LeaderBuilder.CallSiteCache.StringSite86.Target(LeaderBuilder.CallSiteCache.StringSite86, source.atkl(BindingSource.damageTypeLab));
+            string name = LeaderBuilder.CallSiteCache.StringSite86.Target(LeaderBuilder.CallSiteCache.StringSite86, source.GetValue(BindingSource.damageTypeLab));
             if (LeaderBuilder.CallSiteCache.EntitySite87 == null)
             {
                 LeaderBuilder.CallSiteCache.EntitySite87 = CallSite<Func<CallSite, object, LoadCaseElement>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(LoadCaseElement), typeof(LeaderBuilder)));
             }
-            LoadCaseElement element = LeaderBuilder.CallSiteCache.EntitySite87.Target(LeaderBuilder.CallSiteCache.EntitySite87, source.atkl(BindingSource.loadCaseItem));
+            LoadCaseElement element = LeaderBuilder.CallSiteCache.EntitySite87.Target(LeaderBuilder.CallSiteCache.EntitySite87, source.GetValue(BindingSource.loadCaseItem));
             if (LeaderBuilder.CallSiteCache.EntitySite88 == null)
             {
                 LeaderBuilder.CallSiteCache.EntitySite88 = CallSite<Func<CallSite, object, LayerRecord>>.Create(Binder.Convert(CSharpBinderFlags.ConvertExplicit, typeof(LayerRecord), typeof(LeaderBuilder)));
             }
-            return new System.ValueTuple<string, LoadCaseElement, LayerRecord>(name, element, LeaderBuilder.CallSiteCache.EntitySite88.Target(LeaderBuilder.CallSiteCache.EntitySite88, source.atkl(BindingSource.delFileKnot)));
+            return new System.ValueTuple<string, LoadCaseElement, LayerRecord>(name, element, LeaderBuilder.CallSiteCache.EntitySite88.Target(LeaderBuilder.CallSiteCache.EntitySite88, source.GetValue(BindingSource.delFileKnot)));
         }
         internal bool IsNotHidden(Curve2 curve)
         {

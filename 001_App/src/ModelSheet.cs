@@ -62,30 +62,30 @@ class ModelSheet : CalcerBase
 	}
 
 	/// <summary>
-	/// Base columns are registered first. The atkd calls below then add this sheet's columns in
+	/// Base columns are registered first. The AddPropertyItem calls below then add this sheet's columns in
 	/// this fixed sequence, so reordering the calls changes the order the columns are added.
 	/// </summary>
 	protected override void RegisterColumns ( Dictionary<object, Dialogs.IPropertyItem> registry )
 	{
 		base.RegisterColumns ( registry );
 
-		atkd ( CreateHeaderColumn () );
+		AddPropertyItem ( CreateHeaderColumn () );
 
-		atkd ( CreateInitialAmountColumn () );
+		AddPropertyItem ( CreateInitialAmountColumn () );
 
-		atkd ( CreateRateColumn () );
+		AddPropertyItem ( CreateRateColumn () );
 
-		atkd ( CreatePrincipalColumn () );
+		AddPropertyItem ( CreatePrincipalColumn () );
 
-		atkd ( CreateFeesColumn () );
+		AddPropertyItem ( CreateFeesColumn () );
 
-		atkd ( CreateDiscountColumn () );
+		AddPropertyItem ( CreateDiscountColumn () );
 
-		atkd ( CreateAdjustmentColumn () );
+		AddPropertyItem ( CreateAdjustmentColumn () );
 
-		atkd ( CreateBalanceColumn () );
+		AddPropertyItem ( CreateBalanceColumn () );
 
-		atkd ( CreateDatesColumn () );
+		AddPropertyItem ( CreateDatesColumn () );
 	}
 
 	/// <summary>

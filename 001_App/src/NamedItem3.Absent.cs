@@ -57,7 +57,7 @@ internal abstract partial class NamedItem3
     /// <summary>The read-only row of the section's text (aqow), between the caption and name rows.</summary>
     internal AlignmentProperty aqoy()
     {
-        return AlignmentProperty.GetOrCreate(CalcerBase.aqow, CalcerBase.aqow, this, true, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerBase.aqow, CalcerBase.aqow, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     /// <summary>

@@ -64,17 +64,17 @@ internal abstract partial class NamedItem3 : CalcerBase
         SetCalcerLiteral(StrengthSummaryKey, false, new Selector(ToggleMode.Off));
         SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.agwf());
 
-        // Evaluator references are not kept. Each evaluator is built on the slot that atkg returns
+        // Evaluator references are not kept. Each evaluator is built on the slot that CreateCalcerSlot returns
         // for its key.
-        new RegionAreaEvaluator(atkg(YieldsNode, false), YieldsNode);
-        new RegionAreaCalculator(atkg(DiagramBeam, false), DiagramBeam);
-        new SectionPropertiesCalcer(atkg(DesignSectionKey, false), DesignSectionKey, this);
+        new RegionAreaEvaluator(CreateCalcerSlot(YieldsNode, false), YieldsNode);
+        new RegionAreaCalculator(CreateCalcerSlot(DiagramBeam, false), DiagramBeam);
+        new SectionPropertiesCalcer(CreateCalcerSlot(DesignSectionKey, false), DesignSectionKey, this);
         SetCalcerLiteral(ConcreteType, false, "25 MPa");
-        new RowExporter3(atkg(Caption, false), Caption);
-        new DefaultScaleState(atkg(Unit, false), Unit);
-        new CollectResultsStep(atkg(GroupedNotes, false), GroupedNotes);
-        new EmptySourceNode(atkg(AnchorageLength, false), AnchorageLength);
-        new TextBinder(atkg(CalcerBase.aqow, false), CalcerBase.aqow, this);
+        new RowExporter3(CreateCalcerSlot(Caption, false), Caption);
+        new DefaultScaleState(CreateCalcerSlot(Unit, false), Unit);
+        new CollectResultsStep(CreateCalcerSlot(GroupedNotes, false), GroupedNotes);
+        new EmptySourceNode(CreateCalcerSlot(AnchorageLength, false), AnchorageLength);
+        new TextBinder(CreateCalcerSlot(CalcerBase.aqow, false), CalcerBase.aqow, this);
 
         // Registration in the source table comes last, after all literals and evaluators are in
         // place.
@@ -119,7 +119,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     /// </summary>
     internal bool PassesLimitCheck(ItemKind2 required)
     {
-        ConvertedValue calcValue = atkl(CalcValueKey);
+        ConvertedValue calcValue = GetValue(CalcValueKey);
         Dimension dimension = calcValue as Dimension;
         // Values that are not a Dimension skip the check and pass.
         if (dimension != null)
@@ -191,31 +191,31 @@ internal abstract partial class NamedItem3 : CalcerBase
     }
 
     /// <summary>
-    /// Rows follow the order of the atkd calls. ItemKeys and SpecialMarker skip the detail cells
+    /// Rows follow the order of the AddPropertyItem calls. ItemKeys and SpecialMarker skip the detail cells
     /// and the note row. Moment and drift cells appear only when ShowDetails is set and
     /// MomentSummaryKey is valid.
     /// </summary>
     protected override void CollectOutputItems(Dictionary<object, IPropertyItem> b)
     {
         base.CollectOutputItems(b);
-        atkd(BuildHeaderRow());
-        atkd(CaptionRow());
-        if (dje_zAJR4CMYNNAM2DF2_ejd != null) { atkd(aqoy()); }
-        atkd(NameRow());
-        atkd(BuildReferenceRow());
-        atkd(BuildSpanRow());
+        AddPropertyItem(BuildHeaderRow());
+        AddPropertyItem(CaptionRow());
+        if (dje_zAJR4CMYNNAM2DF2_ejd != null) { AddPropertyItem(aqoy()); }
+        AddPropertyItem(NameRow());
+        AddPropertyItem(BuildReferenceRow());
+        AddPropertyItem(BuildSpanRow());
         if (!(this is ItemKeys) && !(this is SpecialMarker))
         {
-            if (atkl(ShowDetails) == true)
+            if (GetValue(ShowDetails) == true)
             {
-                atkd(BuildForceCell());
+                AddPropertyItem(BuildForceCell());
                 if (IsValid(MomentSummaryKey))
                 {
-                    atkd(BuildMomentCell());
-                    atkd(BuildDriftCell());
+                    AddPropertyItem(BuildMomentCell());
+                    AddPropertyItem(BuildDriftCell());
                 }
             }
-            atkd(BuildNoteRow());
+            AddPropertyItem(BuildNoteRow());
         }
     }
 
@@ -393,30 +393,30 @@ internal abstract partial class NamedItem3 : CalcerBase
 
     internal ConvertedValue GetCalcValue()
     {
-        return atkl(CalcValueKey);
+        return GetValue(CalcValueKey);
     }
 
     internal virtual AlignmentProperty BuildHeaderRow()
-    { return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
+    { return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
 
     internal virtual CalcItem<ConvertedValue> BuildValueCell()
-    { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, aqox().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, atfd(), atel, true, "Solution", ButtonStyle.Standard, null, false, null); }
+    { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, aqox().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, true, "Solution", ButtonStyle.Standard, null, false, null); }
     internal AlignmentProperty BuildNoteRow()
-    { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, atfd(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
+    { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
     internal CalcItem<ForceSummary> BuildForceCell()
     {
-        return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.ambw(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
+        return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.ambw(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
     }
-    internal CalcItem<MomentSummary> BuildMomentCell() { return CalcItem<MomentSummary>.GetOrCreate(false, MomentSummaryKey, MomentSummaryKey, this, false, true, MomentSummary.aync(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
-    internal CalcItem<DriftSummary> BuildDriftCell() { return CalcItem<DriftSummary>.GetOrCreate(false, DriftSummaryKey, DriftSummaryKey, this, false, true, DriftSummary.amvo(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
+    internal CalcItem<MomentSummary> BuildMomentCell() { return CalcItem<MomentSummary>.GetOrCreate(false, MomentSummaryKey, MomentSummaryKey, this, false, true, MomentSummary.aync(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
+    internal CalcItem<DriftSummary> BuildDriftCell() { return CalcItem<DriftSummary>.GetOrCreate(false, DriftSummaryKey, DriftSummaryKey, this, false, true, DriftSummary.amvo(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
 
     internal CalcItem<Selector> BuildStrengthCell()
     {
-        return CalcItem<Selector>.GetOrCreate(false, StrengthSummaryKey, StrengthSummaryKey, this, false, true, Selector.GetAll(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
+        return CalcItem<Selector>.GetOrCreate(false, StrengthSummaryKey, StrengthSummaryKey, this, false, true, Selector.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
     }
 
-    internal DoublePropertyItem BuildReferenceRow() { return DoublePropertyItem.GetOrCreate(YieldsNode, YieldsNode, this, true, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null); }
-    internal DoublePropertyItem BuildSpanRow() { return DoublePropertyItem.GetOrCreate(DiagramBeam, DiagramBeam, this, true, true, ColumnMode.Fill, false, false, false, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null); }
+    internal DoublePropertyItem BuildReferenceRow() { return DoublePropertyItem.GetOrCreate(YieldsNode, YieldsNode, this, true, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null); }
+    internal DoublePropertyItem BuildSpanRow() { return DoublePropertyItem.GetOrCreate(DiagramBeam, DiagramBeam, this, true, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null); }
 
     internal virtual bool MatchesKind(NamedItem3 other) { return false; }
 

@@ -146,12 +146,12 @@ internal sealed partial class NodeMerger
     // Spacing and Header rows).
     internal DoublePropertyItem awok()
     {
-        return DoublePropertyItem.GetOrCreate(DataProperty, DataProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(DataProperty, DataProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem awol()
     {
-        return DoublePropertyItem.GetOrCreate(FormatProperty, FormatProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(FormatProperty, FormatProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     /// <summary>The cached predicate of the constructor's default scale.</summary>

@@ -15,7 +15,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         base.CollectState(state);
         foreach (var item in BuildItems(true))
         {
-            atkd(item);
+            AddPropertyItem(item);
         }
     }
 
@@ -38,7 +38,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
         items.Add(CreateSourceDescriptor());
         // The awxb row appears only when the selected source is a NamedItem3 whose name matches
         // one fixed string. Any other type, or null, skips it.
-        var source = atkl(SourceProperty) as NamedItem3;
+        var source = GetValue(SourceProperty) as NamedItem3;
         if (source != null && source.ReadName() == StringDecoder.GetString(994825198))
         {
             items.Add(awxb());
@@ -97,110 +97,110 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal CalcItem<DynamicResult19> CreateTagDescriptor()
     {
-        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.aqyk(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.aqyk(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateContentItem()
     {
-        return DoublePropertyItem.GetOrCreate(SpacingProperty, SpacingProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpacingProperty, SpacingProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateHeaderItem()
     {
-        return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CurveDefinition> CreateDisplayDescriptor()
     {
-        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.awel(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.awel(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateGlyphItem()
     {
-        return DoublePropertyItem.GetOrCreate(GlyphProperty, GlyphProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(GlyphProperty, GlyphProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<NamedItem3> CreateSourceDescriptor()
     {
         // The row query builder is bound to the same aqox() context that supplies the source
         // column list.
-        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
     }
 
     internal DoublePropertyItem CreateEnabledItem()
     {
-        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateVisibleItem()
     {
-        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateRatioDescriptor()
     {
-        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateMinimumDescriptor()
     {
         // Unlike the plain descriptors, this one passes true and a separate decoded string in the
         // slot where most pass false and the shared default string.
-        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, aqox().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ArcRecord> CreateExtentDescriptor()
     {
-        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, aqox().ahgv(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult16> CreateScaleDescriptor()
     {
-        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, aqox().ahgz(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ChoiceParameter> CreateStretchDescriptor()
     {
-        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
+        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, aqox().ahhd(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult21> CreateOffsetDescriptor()
     {
-        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !chainedParts, false, true, atfd(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, aqox().ahhh(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty CreateLabelItem()
     {
         // The only builder here passing true as its fourth argument. It is not used by BuildItems.
-        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateCaptionItem()
     {
-        return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, atfd(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<ChildItem2> CreateChoiceDescriptor()
     {
         // The only descriptor whose first argument is true.
-        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().Materialize(), ColumnMode.Fill, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, aqox().ahgq().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateCommandDescriptor()
     {
         // Command, parameter and target descriptors pass true in the first flag after ColumnMode
         // and true near the end, unlike the other rows.
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, aqox().ahip(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, aqox().ahip(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateParameterDescriptor()
     {
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, aqox().ahir(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, aqox().ahir(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateTargetDescriptor()
     {
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, aqox().ahiq(), ColumnMode.Fill, true, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, aqox().ahiq(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     /// <summary>

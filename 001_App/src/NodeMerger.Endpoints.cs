@@ -73,7 +73,7 @@ internal override SceneObject Calculate(double b, double e, BuildingElement i)
     var d = MBuilding.ujj().Where(x => x.Spec.GetChildrenCache().Contains<object>(GetSourceInfo())).FirstOrDefault();
     // The copy's ends are the owner's node positions shifted by (b, e); each end keeps its own euk
     // and eul values. Example: a start at (2, 3) with b = 1, e = -2 gives (3, 1).
-    NodeMerger j = i.CopyBeam(d.GetNodeStates()[PrimaryOperand].X + b, d.GetNodeStates()[PrimaryOperand].Y + e, d.GetNodeStates()[SecondaryOperand].X + b, d.GetNodeStates()[SecondaryOperand].Y + e, d.GetNodeStates()[PrimaryOperand].Category, d.GetNodeStates()[SecondaryOperand].Category, d.GetNodeStates()[PrimaryOperand].Level, d.GetNodeStates()[SecondaryOperand].Level, atkl(SourceProperty), false, chainedParts);
+    NodeMerger j = i.CopyBeam(d.GetNodeStates()[PrimaryOperand].X + b, d.GetNodeStates()[PrimaryOperand].Y + e, d.GetNodeStates()[SecondaryOperand].X + b, d.GetNodeStates()[SecondaryOperand].Y + e, d.GetNodeStates()[PrimaryOperand].Category, d.GetNodeStates()[SecondaryOperand].Category, d.GetNodeStates()[PrimaryOperand].Level, d.GetNodeStates()[SecondaryOperand].Level, GetValue(SourceProperty), false, chainedParts);
     // Merge only when the factory returned a different object, so this element is never merged
     // into itself; a null result is returned unchanged.
     if (j != null && (object)this != j)
@@ -89,7 +89,7 @@ internal override SceneObject CalculateAt(Point2D b, double e, BuildingElement i
     // Both ends go through OffsetPoint with the same b and e.
     var c = AnnotationToolCommand.OffsetPoint(d.GetNodeStates()[PrimaryOperand].X, d.GetNodeStates()[PrimaryOperand].Y, b, e);
     var P = AnnotationToolCommand.OffsetPoint(d.GetNodeStates()[SecondaryOperand].X, d.GetNodeStates()[SecondaryOperand].Y, b, e);
-    NodeMerger j = i.CopyBeam(c.X, c.Y, P.X, P.Y, d.GetNodeStates()[PrimaryOperand].Category, d.GetNodeStates()[SecondaryOperand].Category, d.GetNodeStates()[PrimaryOperand].Level, d.GetNodeStates()[SecondaryOperand].Level, atkl(SourceProperty), false, chainedParts);
+    NodeMerger j = i.CopyBeam(c.X, c.Y, P.X, P.Y, d.GetNodeStates()[PrimaryOperand].Category, d.GetNodeStates()[SecondaryOperand].Category, d.GetNodeStates()[PrimaryOperand].Level, d.GetNodeStates()[SecondaryOperand].Level, GetValue(SourceProperty), false, chainedParts);
     if (j != null && (object)this != j)
     {
         this.MergeFrom(j);
@@ -106,7 +106,7 @@ internal override SceneObject CalculateOnSegment(Segment2D b, BuildingElement e)
     // from the unprojected nodes.
     c = AnnotationToolCommand.ProjectOntoSegment(c.X, c.Y, b);
     P = AnnotationToolCommand.ProjectOntoSegment(P.X, P.Y, b);
-    NodeMerger j = e.CopyBeam(c.X, c.Y, P.X, P.Y, d.GetNodeStates()[PrimaryOperand].Category, d.GetNodeStates()[SecondaryOperand].Category, d.GetNodeStates()[PrimaryOperand].Level, d.GetNodeStates()[SecondaryOperand].Level, atkl(SourceProperty), false, chainedParts);
+    NodeMerger j = e.CopyBeam(c.X, c.Y, P.X, P.Y, d.GetNodeStates()[PrimaryOperand].Category, d.GetNodeStates()[SecondaryOperand].Category, d.GetNodeStates()[PrimaryOperand].Level, d.GetNodeStates()[SecondaryOperand].Level, GetValue(SourceProperty), false, chainedParts);
     if (j != null && (object)this != j)
     {
         this.MergeFrom(j);

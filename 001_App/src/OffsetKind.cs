@@ -355,7 +355,7 @@ internal sealed partial class OffsetKind : AreaRef
     {
         // The undo position is saved before anything is removed, so a failure or exception can
         // truncate history back to it and drop the partial edit.
-        int savedIndex = atfd().GetCurrentIndex();
+        int savedIndex = GetPropertyContext().GetCurrentIndex();
         try
         {
             bool failed = false;
@@ -368,7 +368,7 @@ internal sealed partial class OffsetKind : AreaRef
             }
             if (failed)
             {
-                atfd().TruncateAndMoveTo(savedIndex);
+                GetPropertyContext().TruncateAndMoveTo(savedIndex);
                 return;
             }
 
@@ -383,7 +383,7 @@ internal sealed partial class OffsetKind : AreaRef
         catch
         {
             // Any exception is swallowed after rolling back, so callers see no error.
-            atfd().TruncateAndMoveTo(savedIndex);
+            GetPropertyContext().TruncateAndMoveTo(savedIndex);
         }
     }
 

@@ -79,7 +79,7 @@ internal sealed class PileElement : SceneObject
         // The element's member is bound at run time with the shifted X and Y, the current level
         // and the stored sheet. The result is then converted to PileElement. A null result stays
         // null, and any other non-pile result makes the conversion throw.
-        PileElement result = target((CallSite)convertSite, OffsetCache.OffsetInvokeSite.Target((CallSite)OffsetCache.OffsetInvokeSite, element, location.ajce() + offsetX, location.ajcg() + offsetY, location.GetCachedHead(), atkl(Descriptor)));
+        PileElement result = target((CallSite)convertSite, OffsetCache.OffsetInvokeSite.Target((CallSite)OffsetCache.OffsetInvokeSite, element, location.ajce() + offsetX, location.ajcg() + offsetY, location.GetCachedHead(), GetValue(Descriptor)));
         // Merging runs only when a different instance came back. Null and this are returned
         // without it.
         if (result != null && this != result)
@@ -110,7 +110,7 @@ internal sealed class PileElement : SceneObject
             PointCache.PointInvokeSite = CallSite<Func<CallSite, BuildingElement, double, double, BuildingLevel, object, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.None, StringDecoder.GetString(994657837), (IEnumerable<Type>)null, typeof(PileElement), (IEnumerable<CSharpArgumentInfo>)(object)new CSharpArgumentInfo[5] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
         }
 
-        result = target((CallSite)convertSite, PointCache.PointInvokeSite.Target((CallSite)PointCache.PointInvokeSite, element, point.X, point.Y, location.GetCachedHead(), atkl(Descriptor)));
+        result = target((CallSite)convertSite, PointCache.PointInvokeSite.Target((CallSite)PointCache.PointInvokeSite, element, point.X, point.Y, location.GetCachedHead(), GetValue(Descriptor)));
         if (result != null && this != result)
         {
             MergeFrom(result);
@@ -139,7 +139,7 @@ internal sealed class PileElement : SceneObject
             SegmentCache.SegmentInvokeSite = CallSite<Func<CallSite, BuildingElement, double, double, BuildingLevel, object, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.None, StringDecoder.GetString(994657830), (IEnumerable<Type>)null, typeof(PileElement), (IEnumerable<CSharpArgumentInfo>)(object)new CSharpArgumentInfo[5] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
         }
 
-        result = target((CallSite)convertSite, SegmentCache.SegmentInvokeSite.Target((CallSite)SegmentCache.SegmentInvokeSite, element, point.X, point.Y, location.GetCachedHead(), atkl(Descriptor)));
+        result = target((CallSite)convertSite, SegmentCache.SegmentInvokeSite.Target((CallSite)SegmentCache.SegmentInvokeSite, element, point.X, point.Y, location.GetCachedHead(), GetValue(Descriptor)));
         if (result != null && this != result)
         {
             MergeFrom(result);
@@ -170,7 +170,7 @@ internal sealed class PileElement : SceneObject
                 return;
             }
 
-            object value = atkl(PileElement.Descriptor);
+            object value = GetValue(PileElement.Descriptor);
             if (ActionCache.MergeSite == null)
             {
                 // The third argument is marked Constant because the call always passes the literal
@@ -188,7 +188,7 @@ internal sealed class PileElement : SceneObject
     /// </summary>
     protected override void CollectState(Dictionary<object, IPropertyItem> state)
     {
-        atkd(CreateValueProperty());
+        AddPropertyItem(CreateValueProperty());
         if (ConvertCache.ConvertSite == null)
         {
             ConvertCache.ConvertSite = CallSite<Func<CallSite, object, ModelSheet>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(ModelSheet), typeof(PileElement)));
@@ -196,18 +196,18 @@ internal sealed class PileElement : SceneObject
 
         // Converting throws if the stored value is not a ModelSheet. A null value gives null, and
         // then no X or Y rows are added.
-        ModelSheet sheet = ConvertCache.ConvertSite.Target((CallSite)ConvertCache.ConvertSite, atkl(PileElement.Descriptor));
+        ModelSheet sheet = ConvertCache.ConvertSite.Target((CallSite)ConvertCache.ConvertSite, GetValue(PileElement.Descriptor));
         if (sheet is CategoryWithDepth)
         {
-            atkd(CreateXProperty());
-            atkd(CreateYProperty());
+            AddPropertyItem(CreateXProperty());
+            AddPropertyItem(CreateYProperty());
         }
     }
     internal CalcItem<ModelSheet> CreateValueProperty()
     {
         // The key pairs Descriptor with typeof(ProfileKey), so it differs from the plain
         // Descriptor key used for the sheet value itself.
-        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, aqox().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
+        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, aqox().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
     }
     internal CalcItem<CommandDescriptor> CreateXProperty()
     {
@@ -225,7 +225,7 @@ internal sealed class PileElement : SceneObject
             false, 
             false, 
             true, 
-            atfd(), 
+            GetPropertyContext(), 
             atel, 
             false, 
             StringDecoder.GetString(994812518), 
@@ -251,7 +251,7 @@ internal sealed class PileElement : SceneObject
             false, 
             false, 
             true, 
-            atfd(), 
+            GetPropertyContext(), 
             atel,
             false,
             StringDecoder.GetString(994812518), 

@@ -116,7 +116,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	internal override void AppendColumns(BuildOptions options)
 	{
 		base.AppendColumns(options);
-		ColumnDrawingBase coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
+		ColumnDrawingBase coordinateSystem = this.GetValue(PlacementCalcer.ElementDescriptor, false);
 		// Only a root placement rebuilds its layout. Children always use the parent's layout.
 		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
 		if (flag)
@@ -718,7 +718,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				frame = mbuilding.FindItem(story);
 			}
-			ColumnDrawingBase coordinateSystem = this.atkl(PlacementCalcer.ElementDescriptor, false);
+			ColumnDrawingBase coordinateSystem = this.GetValue(PlacementCalcer.ElementDescriptor, false);
 			bool flag4 = coordinateSystem == null || coordinateSystem.FindClosestIntersection(frame, this.layoutHolder, this, x, y) == null;
 			if (flag4)
 			{
@@ -790,20 +790,20 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		int num = 0;
 		if (flag)
 		{
-			num = (int)this.parentHolder.atpb().atkl(PlacementCalcer.LevelDescriptor, false);
+			num = (int)this.parentHolder.atpb().GetValue(PlacementCalcer.LevelDescriptor, false);
 		}
 		else
 		{
-			num = (int)this.atkl(PlacementCalcer.LevelDescriptor, false);
+			num = (int)this.GetValue(PlacementCalcer.LevelDescriptor, false);
 		}
 		bool flag4 = flag2;
 		if (flag4)
 		{
-			level = (this.parentHolder.atpb().atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
+			level = (this.parentHolder.atpb().GetValue(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
 		}
 		else
 		{
-			level = (this.atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
+			level = (this.GetValue(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
 		}
 		double num2 = 0.0;
 		bool flag5 = level != null;
@@ -852,8 +852,8 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			// A null level on this placement makes Equals throw, and the catch turns that into
 			// false.
-			flag = (flag && (this.atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel).Equals(other.atkl(PlacementCalcer.ValueDescriptor, false) as BuildingLevel));
-			result = (flag && this.atkl(PlacementCalcer.LevelDescriptor, false) == other.atkl(PlacementCalcer.LevelDescriptor, false));
+			flag = (flag && (this.GetValue(PlacementCalcer.ValueDescriptor, false) as BuildingLevel).Equals(other.GetValue(PlacementCalcer.ValueDescriptor, false) as BuildingLevel));
+			result = (flag && this.GetValue(PlacementCalcer.LevelDescriptor, false) == other.GetValue(PlacementCalcer.LevelDescriptor, false));
 		}
 		catch
 		{
@@ -977,7 +977,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	}
 
 	/// <summary>
-	/// Registers the same columns as BuildDetailItems, in the same order, through atkd.
+	/// Registers the same columns as BuildDetailItems, in the same order, through AddPropertyItem.
 	/// </summary>
 	protected override void AddDetailItems(Dictionary<object, IPropertyItem> items)
 	{
@@ -990,11 +990,11 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool leadColumn = this.showLeadColumn;
 			if (leadColumn)
 			{
-				this.atkd(this.CreateLeadColumn());
+				this.AddPropertyItem(this.CreateLeadColumn());
 			}
 			foreach (IPropertyItem value in this.layoutHolder.ajiv().GetProperties())
 			{
-				this.atkd(value);
+				this.AddPropertyItem(value);
 			}
 		}
 		else
@@ -1002,17 +1002,17 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool leadColumn = this.parentHolder.atpb().showLeadColumn;
 			if (leadColumn)
 			{
-				this.atkd(this.parentHolder.atpb().CreateLeadColumn());
+				this.AddPropertyItem(this.parentHolder.atpb().CreateLeadColumn());
 			}
 			foreach (IPropertyItem value2 in this.parentHolder.atpb().GetStateItems())
 			{
-				this.atkd(value2);
+				this.AddPropertyItem(value2);
 			}
 		}
 		bool flag4 = this.hasTotalColumn;
 		if (flag4)
 		{
-			this.atkd(this.CreateTotalColumn());
+			this.AddPropertyItem(this.CreateTotalColumn());
 		}
 		bool flag5 = !this.skipDetailColumns;
 		if (flag5)
@@ -1020,20 +1020,20 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag6 = flag;
 			if (flag6)
 			{
-				this.atkd(this.parentHolder.atpb().CreateValueColumn());
+				this.AddPropertyItem(this.parentHolder.atpb().CreateValueColumn());
 			}
 			else
 			{
-				this.atkd(this.CreateValueColumn());
+				this.AddPropertyItem(this.CreateValueColumn());
 			}
 			bool flag7 = flag2;
 			if (flag7)
 			{
-				this.atkd(this.parentHolder.atpb().CreateSecondColumn());
+				this.AddPropertyItem(this.parentHolder.atpb().CreateSecondColumn());
 			}
 			else
 			{
-				this.atkd(this.CreateSecondColumn());
+				this.AddPropertyItem(this.CreateSecondColumn());
 			}
 		}
 	}
@@ -1043,7 +1043,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		bool flag = this.cachedHead == null || this.headVersion != this.GetContext().aubi();
 		if (flag)
 		{
-			this.cachedHead = (BuildingLevel)this.atkl(PlacementCalcer.ValueDescriptor, false);
+			this.cachedHead = (BuildingLevel)this.GetValue(PlacementCalcer.ValueDescriptor, false);
 		}
 		return this.cachedHead;
 	}
@@ -1089,11 +1089,11 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag4 = flag2;
 			if (flag4)
 			{
-				this.cachedLevel = (int)this.parentHolder.atpb().atkl(PlacementCalcer.LevelDescriptor, false);
+				this.cachedLevel = (int)this.parentHolder.atpb().GetValue(PlacementCalcer.LevelDescriptor, false);
 			}
 			else
 			{
-				this.cachedLevel = (int)this.atkl(PlacementCalcer.LevelDescriptor, false);
+				this.cachedLevel = (int)this.GetValue(PlacementCalcer.LevelDescriptor, false);
 			}
 		}
 		return this.cachedLevel;

@@ -73,7 +73,7 @@ internal sealed class PointSample : CalcerBase {
 
         // With both flags set, both are reset to false. A step built with skipCheck keeps both
         // set.
-        if (!skipFlagCheck && atkl(FirstFlag) && atkl(SecondFlag)) {
+        if (!skipFlagCheck && GetValue(FirstFlag) && GetValue(SecondFlag)) {
             SetCalcerLiteral(FirstFlag, false, false);
             SetCalcerLiteral(SecondFlag, false, false);
         }
@@ -88,7 +88,7 @@ internal sealed class PointSample : CalcerBase {
 
         // Uses the same test as Visit. When it holds, a message goes to b.edr() and b.edv(true) is
         // called. A step built with skipCheck never adds the message.
-        if (!skipFlagCheck && atkl(FirstFlag) && atkl(SecondFlag)) {
+        if (!skipFlagCheck && GetValue(FirstFlag) && GetValue(SecondFlag)) {
             b.GetErrors().Add(StringDecoder.GetString(994649174));
 
             b.SetHasErrors(true);
@@ -103,29 +103,29 @@ internal sealed class PointSample : CalcerBase {
         base.CollectDependencies(b);
 
         // Both flag items are always listed, whatever their values.
-        atkd(CreateFlagItem());
-        atkd(CreateSecondFlagItem());
+        AddPropertyItem(CreateFlagItem());
+        AddPropertyItem(CreateSecondFlagItem());
 
         // Must follow the same choice as the constructor, so the listed range items are the pair
         // that actually received start and end.
         if (useAlternative) {
             // The start item shows only while FirstFlag is set, and the end item only while
             // SecondFlag is set.
-            if (atkl(FirstFlag)) {
-                atkd(CreateAltRangeStartItem());
+            if (GetValue(FirstFlag)) {
+                AddPropertyItem(CreateAltRangeStartItem());
             }
 
-            if (atkl(SecondFlag)) {
-                atkd(CreateAltRangeEndItem());
+            if (GetValue(SecondFlag)) {
+                AddPropertyItem(CreateAltRangeEndItem());
             }
         }
         else {
-            if (atkl(FirstFlag)) {
-                atkd(CreateRangeStartItem());
+            if (GetValue(FirstFlag)) {
+                AddPropertyItem(CreateRangeStartItem());
             }
 
-            if (atkl(SecondFlag)) {
-                atkd(CreateRangeEndItem());
+            if (GetValue(SecondFlag)) {
+                AddPropertyItem(CreateRangeEndItem());
             }
         }
     }

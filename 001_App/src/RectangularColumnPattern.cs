@@ -72,12 +72,12 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
         }
         Rebar tieBar = tieBarValue;
 
-        Dimension mainDimension = mainBar.atkl(Rebar.aixy);
+        Dimension mainDimension = mainBar.GetValue(Rebar.aixy);
         var mainPair = new ValuePair(source, mainDimension);
         double mainSpanS = mainPair.atoq(Dimension.aksh);
         double mainSpanX = mainPair.atoq(ConvertedValue.ElasticModulus);
 
-        Dimension tieDimension = tieBar.atkl(Rebar.aixy);
+        Dimension tieDimension = tieBar.GetValue(Rebar.aixy);
         var tiePair = new ValuePair(source, tieDimension);
         double tieSpanS = tiePair.atoq(Dimension.aksh);
         double tieSpanX = tiePair.atoq(ConvertedValue.ElasticModulus);

@@ -91,8 +91,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
   internal LoadCaseElement FindPairedEntity(bool b, LoadCaseElement e, ArgumentFlags i, bool m) {
     if (!b || !m) return e;
     foreach (BaseNode r in i.Invocation.Children) {
-      LoadCaseElement first = r.atkl(ParameterizedCall.FirstValueSeries);
-      if ((object)first == e) return r.atkl(ParameterizedCall.SecondValueSeries);
+      LoadCaseElement first = r.GetValue(ParameterizedCall.FirstValueSeries);
+      if ((object)first == e) return r.GetValue(ParameterizedCall.SecondValueSeries);
     }
     return e;
   }

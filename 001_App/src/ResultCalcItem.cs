@@ -23,7 +23,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
     protected override void PopulateParameters(Dictionary<object, IPropertyItem> dv)
     {
         base.PopulateParameters(dv);
-        atkd(CreateColumnDefinition());
+        AddPropertyItem(CreateColumnDefinition());
     }
     internal virtual void WriteToModel(CSiAPIv1.cSapModel dv, PausableWorker worker, int grateno) { }
 
@@ -31,7 +31,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
     /// 表头集合
     /// </summary>
     /// <returns></returns>
-    internal AlignmentProperty CreateColumnDefinition() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, atfd(), atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    internal AlignmentProperty CreateColumnDefinition() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
 
 
     /// <summary>
@@ -41,7 +41,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
     int IRankable.GetRank() { return ComputeRank(); }
     public int ComputeRank()
     {
-        return atkl(CalcerKeys2.IndexKey);
+        return GetValue(CalcerKeys2.IndexKey);
     }
     List<IRankable> IRankable.GetSortedItems() { return GetSortedItems(); }
     public List<IRankable> GetSortedItems()

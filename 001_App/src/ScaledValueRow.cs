@@ -67,7 +67,7 @@ internal sealed class ScaledValueRow : CalcerBase
 
 	internal int ReadIndex()
 	{
-		return this.atkl(ScaledValueRow.Index);
+		return this.GetValue(ScaledValueRow.Index);
 	}
 
 	internal override void UpdateValues(BuildOptions b)
@@ -78,15 +78,15 @@ internal sealed class ScaledValueRow : CalcerBase
 		if (!this.colorApplied)
 		{
 			this.colorApplied = true;
-			TileStyle appliedStyle = this.atkl(ScaledValueRow.Style);
+			TileStyle appliedStyle = this.GetValue(ScaledValueRow.Style);
 			base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(appliedStyle.GetColor())));
 		}
 		// If Style does not hold a TileStyle, clamping and display updates are skipped, but atjw
 		// still runs.
-		TileStyle style = this.atkl(ScaledValueRow.Style) as TileStyle;
+		TileStyle style = this.GetValue(ScaledValueRow.Style) as TileStyle;
 		if (style != null)
 		{
-			double nominal = this.atkl(ScaledValueRow.NominalValue);
+			double nominal = this.GetValue(ScaledValueRow.NominalValue);
 			// Keeps NominalValue within the style's scale range unless the style is hidden. For
 			// example, with range 2..8, a nominal of 10 becomes 8 and 1 becomes 2.
 			if (!style.IsHidden() && nominal < style.GetMinScale())
@@ -100,33 +100,33 @@ internal sealed class ScaledValueRow : CalcerBase
 			if (style.IsVisible())
 			{
 				// Each value is written only when it differs from the stored one.
-				if (!style.IsHidden() && this.atkl(ScaledValueRow.CurrentValue) != style.GetOpacity())
+				if (!style.IsHidden() && this.GetValue(ScaledValueRow.CurrentValue) != style.GetOpacity())
 				{
 					base.SetCalcerLiteral(ScaledValueRow.CurrentValue, false, style.GetOpacity());
 				}
-				if (this.atkl(ScaledValueRow.Mode) != StringDecoder.GetString(994725408))
+				if (this.GetValue(ScaledValueRow.Mode) != StringDecoder.GetString(994725408))
 				{
 					base.SetCalcerLiteral(ScaledValueRow.Mode, false, StringDecoder.GetString(994725408));
 				}
 				// Visible style: the display is the nominal value followed by the same text used
 				// for the mode.
-				string value = ((double)this.atkl(ScaledValueRow.NominalValue)).ToString() + StringDecoder.GetString(994725408);
-				if (this.atkl(ScaledValueRow.Display) != value)
+				string value = ((double)this.GetValue(ScaledValueRow.NominalValue)).ToString() + StringDecoder.GetString(994725408);
+				if (this.GetValue(ScaledValueRow.Display) != value)
 				{
 					base.SetCalcerLiteral(ScaledValueRow.Display, false, value);
 				}
 			}
 			else
 			{
-				if (this.atkl(ScaledValueRow.Mode) != StringDecoder.GetString(994725431))
+				if (this.GetValue(ScaledValueRow.Mode) != StringDecoder.GetString(994725431))
 				{
 					base.SetCalcerLiteral(ScaledValueRow.Mode, false, StringDecoder.GetString(994725431));
 				}
-				double num2 = (double)this.atkl(ScaledValueRow.NominalValue);
+				double num2 = (double)this.GetValue(ScaledValueRow.NominalValue);
 				// Hidden style: the display is nominal × current / 100, e.g. nominal 200 and
 				// current 25 give "50" plus the suffix. ToString uses the current culture.
-				string value2 = (num2 * (double)this.atkl(ScaledValueRow.CurrentValue) / 100.0).ToString() + StringDecoder.GetString(994725408);
-				if (this.atkl(ScaledValueRow.Display) != value2)
+				string value2 = (num2 * (double)this.GetValue(ScaledValueRow.CurrentValue) / 100.0).ToString() + StringDecoder.GetString(994725408);
+				if (this.GetValue(ScaledValueRow.Display) != value2)
 				{
 					base.SetCalcerLiteral(ScaledValueRow.Display, false, value2);
 				}
@@ -138,14 +138,14 @@ internal sealed class ScaledValueRow : CalcerBase
 	protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> b)
 	{
 		base.RegisterColumns(b);
-		this.atkd(this.IndexColumn());
-		this.atkd(this.ItemsSelector());
-		this.atkd(this.ValueControl());
-		this.atkd(this.NominalControl());
-		this.atkd(this.ModeColumn());
-		this.atkd(this.DisplayColumn());
-		this.atkd(this.LabelColumn());
-		this.atkd(this.NameRow());
+		this.AddPropertyItem(this.IndexColumn());
+		this.AddPropertyItem(this.ItemsSelector());
+		this.AddPropertyItem(this.ValueControl());
+		this.AddPropertyItem(this.NominalControl());
+		this.AddPropertyItem(this.ModeColumn());
+		this.AddPropertyItem(this.DisplayColumn());
+		this.AddPropertyItem(this.LabelColumn());
+		this.AddPropertyItem(this.NameRow());
 	}
 
 	internal AlignmentProperty IndexColumn()
@@ -186,7 +186,7 @@ internal sealed class ScaledValueRow : CalcerBase
 
 	internal Dialogs.IMapCell GetItem()
 	{
-		return this.atkl(ScaledValueRow.Style);
+		return this.GetValue(ScaledValueRow.Style);
 	}
 
 	public override string ToString()
@@ -194,7 +194,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		// The text is the style, a separator, the current value and a suffix.
 		string text = this.GetItem().ToString();
 		string text2 = StringDecoder.GetString(994830711);
-		return text + text2 + ((double)this.atkl(ScaledValueRow.CurrentValue)).ToString() + StringDecoder.GetString(994725899);
+		return text + text2 + ((double)this.GetValue(ScaledValueRow.CurrentValue)).ToString() + StringDecoder.GetString(994725899);
 	}
 
 	internal IEnumerable<PropertyBag> CreateNodes(Dialogs.ICalcerHost b)
@@ -251,10 +251,10 @@ internal sealed class ScaledValueRow : CalcerBase
 	/// </summary>
 	internal ValueTuple<int, int, int, int, double, double> ReadState()
 	{
-		TileStyle style = this.atkl(ScaledValueRow.Style);
-		int index = this.atkl(ScaledValueRow.Index);
-		double current = this.atkl(ScaledValueRow.CurrentValue);
-		double nominal = this.atkl(ScaledValueRow.NominalValue);
+		TileStyle style = this.GetValue(ScaledValueRow.Style);
+		int index = this.GetValue(ScaledValueRow.Index);
+		double current = this.GetValue(ScaledValueRow.CurrentValue);
+		double nominal = this.GetValue(ScaledValueRow.NominalValue);
 		return new ValueTuple<int, int, int, int, double, double>(index, style.GetLevel(), style.GetRow(), style.GetColumn(), current, nominal);
 	}
 }

@@ -77,12 +77,12 @@ internal abstract partial class SceneObject : CalcerBase
 		SetCalcerLiteral(SecondaryKeyProperty, false, null);
 		// keys is built after the literals above are set and is pointed back at this object.
 		// GetContext returns null only for code that runs before this line.
-		keys = new CalcerKeys2(this, atfd());
+		keys = new CalcerKeys2(this, GetPropertyContext());
 		keys.SetCalcerLiteral(AnnotationToolCommand.agps, true, this);
 		// Children always start as a one-item array holding the element's third entity.
 		SetCalcerLiteral(ChildrenProperty, false, new MaterialGroup[] { aqox().GetThirdEntity() });
-		_ = new ConditionRule(atkg(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
-		_ = new TextBinder(atkg(CalcerBase.aqow, false), CalcerBase.aqow, this);
+		_ = new ConditionRule(CreateCalcerSlot(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
+		_ = new TextBinder(CreateCalcerSlot(CalcerBase.aqow, false), CalcerBase.aqow, this);
 		// Registration in the element's source table comes last, so the table only ever receives
 		// an object whose literals, keys and rules are already set.
 		aqox().GetSourceTable().DoAddValue(this);
@@ -102,7 +102,7 @@ internal abstract partial class SceneObject : CalcerBase
 	{
 		base.AppendChild(b);
 		List<MaterialGroup> list;
-		IList children = atkl(ChildrenProperty);
+		IList children = GetValue(ChildrenProperty);
 		// Nothing happens when the third entity is already a child, so repeated calls add no
 		// duplicate and skip atjw.
 		if (!children.Contains(aqox().GetThirdEntity()))
@@ -134,21 +134,21 @@ internal abstract partial class SceneObject : CalcerBase
 		{
 			if (hasValueColumn)
 			{
-				atkd(BuildValueColumn());
+				AddPropertyItem(BuildValueColumn());
 			}
 			if (hasSecondaryColumn)
 			{
-				atkd(BuildSecondaryColumn());
+				AddPropertyItem(BuildSecondaryColumn());
 			}
 			// compactMode leaves out only the count, editable and dirty entries. The children link
 			// is added in both modes.
 			if (!compactMode)
 			{
-				atkd(CreateCountLink());
-				atkd(BuildEditableColumn());
-				atkd(BuildDirtyColumn());
+				AddPropertyItem(CreateCountLink());
+				AddPropertyItem(BuildEditableColumn());
+				AddPropertyItem(BuildDirtyColumn());
 			}
-			atkd(CreateChildrenLink());
+			AddPropertyItem(CreateChildrenLink());
 		}
 	}
 
@@ -189,7 +189,7 @@ internal abstract partial class SceneObject : CalcerBase
 				}
 				else
 				{
-					bool value = (bool)atkl(CalcerBase.ShowOptions);
+					bool value = (bool)GetValue(CalcerBase.ShowOptions);
 					b.SetCalcerLiteral(CalcerBase.ShowOptions, false, value);
 				}
 			}
@@ -200,7 +200,7 @@ internal abstract partial class SceneObject : CalcerBase
 			}
 			else
 			{
-				object obj = atkl(PrimaryKeyProperty);
+				object obj = GetValue(PrimaryKeyProperty);
 				// A null key or parent is not copied, so the target keeps the value it already
 				// had.
 				if (obj != null)
@@ -215,7 +215,7 @@ internal abstract partial class SceneObject : CalcerBase
 			}
 			else
 			{
-				object obj2 = atkl(SecondaryKeyProperty);
+				object obj2 = GetValue(SecondaryKeyProperty);
 				if (obj2 != null)
 				{
 					b.SetCalcerLiteral(SecondaryKeyProperty, false, obj2);
@@ -228,7 +228,7 @@ internal abstract partial class SceneObject : CalcerBase
 			}
 			else
 			{
-				object obj3 = atkl(ParentProperty);
+				object obj3 = GetValue(ParentProperty);
 				if (obj3 != null)
 				{
 					b.SetCalcerLiteral(ParentProperty, false, obj3);
@@ -236,7 +236,7 @@ internal abstract partial class SceneObject : CalcerBase
 			}
 			// Children are always copied, even when empty, into a new array so that source and
 			// target do not share one list.
-			IList children = atkl(ChildrenProperty);
+			IList children = GetValue(ChildrenProperty);
 			List<MaterialGroup> obj4 = new List<MaterialGroup>();
 			foreach (MaterialGroup item in children)
 			{
@@ -250,56 +250,56 @@ internal abstract partial class SceneObject : CalcerBase
 	{
 		// The value, secondary, editable and dirty columns differ only in their property. Each
 		// passes !compactMode in the same position.
-		return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildSecondaryColumn()
 	{
-		return AlignmentProperty.GetOrCreate(VisibleProperty, VisibleProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(VisibleProperty, VisibleProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildEditableColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IsEditableProperty, IsEditableProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsEditableProperty, IsEditableProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildDirtyColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<ItemCalcer> CreateParentLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, aqox().ahbs(), ColumnMode.Name, false, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, aqox().ahbs(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<ItemCalcer> CreateCountLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, aqox().ahcp(), ColumnMode.Name, false, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, aqox().ahcp(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal AlignmentProperty BuildSummaryColumn()
 	{
 		// This column uses the item count key from CalcerKeys2 and AutomaticInNameColumn, and it
 		// passes false for flags the other columns set.
-		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.AutomaticInNameColumn, false, false, false, false, false, atfd(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.AutomaticInNameColumn, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<NamedItem4> CreatePrimaryKeyLink()
 	{
-		return CalcItem<NamedItem4>.GetOrCreate(false, PrimaryKeyProperty, PrimaryKeyProperty, this, false, true, aqox().CreateFirstEntityFactory(), ColumnMode.Name, true, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+		return CalcItem<NamedItem4>.GetOrCreate(false, PrimaryKeyProperty, PrimaryKeyProperty, this, false, true, aqox().CreateFirstEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<FinalState> CreateSecondaryKeyLink()
 	{
-		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, aqox().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, atfd(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, aqox().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<MaterialGroup> CreateChildrenLink()
 	{
 		// This is the only link created with a leading true, matching the list-typed
 		// ChildrenProperty.
-		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, aqox().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
+		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, aqox().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal bool IsCompact()

@@ -487,7 +487,7 @@ internal sealed class SectionCalcReport
 
         // The brace's stored text is copied line by line into the report. Null or empty text
         // leaves the report empty.
-        string text = brace.atkl(Brace.XmlKey);
+        string text = brace.GetValue(Brace.XmlKey);
         if (text != null && text != string.Empty)
         {
             using (var reader = new StringReader(text))

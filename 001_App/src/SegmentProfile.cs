@@ -74,14 +74,14 @@ internal sealed class SegmentProfile : StructuralMember
                 double startValue = EvaluateQuery(Template, AxisKind3.HeaderDescriptor);
                 double endValue = EvaluateQuery(Template, AxisKind3.RowDescriptor);
                 bool detailedMode = GetOwnerModel().Model.MatchesSelection();
-                loadCase = command.GetLayout().atkl(ArgumentFlags.CaseKey02);
+                loadCase = command.GetLayout().GetValue(ArgumentFlags.CaseKey02);
                 if (loadCase != null)
                 {
                     element = GetOwnerModel().Model.FindPairedEntity(IsDetailed, loadCase, GetSource().GetLayout(), detailedMode);
                     Pairs.Add(((Anchor)new ThermalLoad(false, element, startValue, 2, Template), (Anchor)new ThermalLoad(true, element, endValue, 1, Template), false));
                 }
                 bounds = EvaluateQuery(Template, AxisKind3.BoundsDescriptor);
-                bool addFlag = command.GetLayout().atkl(ArgumentFlags.FourthFlagKey);
+                bool addFlag = command.GetLayout().GetValue(ArgumentFlags.FourthFlagKey);
                 if (bounds != null)
                 {
                     Pairs.AddRange(bounds.CreateResults(command, position, false, this, true, 90d, addFlag).Where(anchor => anchor.GetUnit() != null).Select(anchor => (anchor, anchor, true)));

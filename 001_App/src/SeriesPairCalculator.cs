@@ -25,11 +25,11 @@ internal sealed class SeriesPairCalculator
         > items
     )
     {
-        // The base registration runs first, and the two entries are then added with atkd in a
+        // The base registration runs first, and the two entries are then added with AddPropertyItem in a
         // fixed order, the akht entry before the akhu entry.
         base.FillValues(items);
-        atkd(CreateFirstSeries());
-        atkd(CreateSecondSeries());
+        AddPropertyItem(CreateFirstSeries());
+        AddPropertyItem(CreateSecondSeries());
     }
 
     internal DoublePropertyItem CreateFirstSeries()
@@ -46,7 +46,7 @@ internal sealed class SeriesPairCalculator
             true,
             false,
             true,
-            atfd(),
+            GetPropertyContext(),
             atel,
             ButtonStyle.Spinner,
             null,
@@ -69,7 +69,7 @@ internal sealed class SeriesPairCalculator
             true,
             false,
             true,
-            atfd(),
+            GetPropertyContext(),
             atel,
             ButtonStyle.Spinner,
             null,
@@ -121,7 +121,7 @@ internal sealed class SeriesPairCalculator
             ) == null
         )
         {
-            first = atkl(
+            first = GetValue(
                 ColumnDrawingBase.akht
             );
         }
@@ -131,7 +131,7 @@ internal sealed class SeriesPairCalculator
             ) == null
         )
         {
-            second = atkl(
+            second = GetValue(
                 ColumnDrawingBase.akhu
             );
         }

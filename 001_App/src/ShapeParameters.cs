@@ -30,11 +30,11 @@ internal sealed class ShapeParameters : EvaluatorBase
         this.SetCalcerLiteral(Spacing, false, 1.0);
         this.SetCalcerLiteral(EnableAutoSpacing, false, false);
         this.SetCalcerLiteral(ShowDetails, false, false);
-        // Only this calculator is created with true as the second argument to atkg.
-        new PointCalculator(this.atkg(NamedItem3.BarPosition, true), NamedItem3.BarPosition);
-        new SectionFrameFeature(this.atkg(NamedItem3.WallSections, false), NamedItem3.WallSections, this);
-        new StrengthCalculator(this.atkg(NamedItem3.Inherited, false), NamedItem3.Inherited, this);
-        new BoundCalculator(this.atkg(NamedItem3.IsEnabled, false), NamedItem3.IsEnabled, this);
+        // Only this calculator is created with true as the second argument to CreateCalcerSlot.
+        new PointCalculator(this.CreateCalcerSlot(NamedItem3.BarPosition, true), NamedItem3.BarPosition);
+        new SectionFrameFeature(this.CreateCalcerSlot(NamedItem3.WallSections, false), NamedItem3.WallSections, this);
+        new StrengthCalculator(this.CreateCalcerSlot(NamedItem3.Inherited, false), NamedItem3.Inherited, this);
+        new BoundCalculator(this.CreateCalcerSlot(NamedItem3.IsEnabled, false), NamedItem3.IsEnabled, this);
     }
 
     internal static readonly TypedValueNode SpanLimit = new TypedValueNode(typeof(ShapeParameters), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995043468)), StringDecoder.GetString(994764519), string.Empty, StringDecoder.GetString(995043557), null), AnnotationToolCommand.Standard, null, null);
@@ -81,8 +81,8 @@ internal sealed class ShapeParameters : EvaluatorBase
         // Negative clearances are reported and reset to 0 before base validation runs, so the base
         // sees only non-negative values. Each negative side adds its own message, so two negative
         // sides add two identical entries.
-        double left = this.atkl(ClearanceLeft);
-        double right = this.atkl(ClearanceRight);
+        double left = this.GetValue(ClearanceLeft);
+        double right = this.GetValue(ClearanceRight);
         if (left < 0.0)
         {
             options.SetHasErrors(true);
@@ -102,19 +102,19 @@ internal sealed class ShapeParameters : EvaluatorBase
     {
         // Rows are added after the base rows, in the order listed here.
         base.RegisterItems(items);
-        this.atkd(this.BuildValueCell());
-        this.atkd(this.CreateValueSet());
-        this.atkd(this.CreateSpanItem());
-        this.atkd(this.CreateClearanceItem());
-        this.atkd(this.CreateLoadItem());
-        this.atkd(this.CreateReductionItem());
-        this.atkd(this.CreateSafetyItem());
+        this.AddPropertyItem(this.BuildValueCell());
+        this.AddPropertyItem(this.CreateValueSet());
+        this.AddPropertyItem(this.CreateSpanItem());
+        this.AddPropertyItem(this.CreateClearanceItem());
+        this.AddPropertyItem(this.CreateLoadItem());
+        this.AddPropertyItem(this.CreateReductionItem());
+        this.AddPropertyItem(this.CreateSafetyItem());
         // This row edits ClearanceLeft.
-        this.atkd(this.CreateStartOffsetItem());
+        this.AddPropertyItem(this.CreateStartOffsetItem());
         // This row edits ClearanceRight, not Spacing.
-        this.atkd(this.CreateSpacingItem());
-        this.atkd(this.CreateAutoSpacingFlag());
-        this.atkd(this.CreateDetailsFlag());
+        this.AddPropertyItem(this.CreateSpacingItem());
+        this.AddPropertyItem(this.CreateAutoSpacingFlag());
+        this.AddPropertyItem(this.CreateDetailsFlag());
     }
 
     internal override CalcItem<ConvertedValue> BuildValueCell()

@@ -50,7 +50,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	internal SheetLayout(CalcerNode b, AnnotationToolCommand e, string i, DesignCodeKind m, bool p, params ICalcerHost[] r)
 		: base(b, e, i, m, r)
 	{
-		new ETABS_Integration.Model.ETABS_Object.Data.Files.EtabsVersionValidator(atkg(CommandDescriptor.agbn, false), CommandDescriptor.agbn);
+		new ETABS_Integration.Model.ETABS_Object.Data.Files.EtabsVersionValidator(CreateCalcerSlot(CommandDescriptor.agbn, false), CommandDescriptor.agbn);
 		if (p)
 		{
 			// Every seed passes false as its second argument. The title starts as a section built
@@ -81,19 +81,19 @@ internal sealed class SheetLayout : CommandDescriptor
 	protected override void AddCells(Dictionary<object, IPropertyItem> b)
 	{
 		base.AddCells(b);
-		atkd(CreateTitleCell());
-		atkd(CreateWidthCell());
-		atkd(CreateHeightCell());
-		atkd(CreateDepthCell());
-		atkd(CreateMarginCell());
-		atkd(CreatePaddingCell());
-		atkd(CreateBorderCell());
-		atkd(CreateOffsetCell());
-		atkd(CreateScaleCell());
-		atkd(CreateWeightCell());
-		atkd(CreateRatioCell());
-		atkd(CreateTotalCell());
-		atkd(CreateVisibleCell());
+		AddPropertyItem(CreateTitleCell());
+		AddPropertyItem(CreateWidthCell());
+		AddPropertyItem(CreateHeightCell());
+		AddPropertyItem(CreateDepthCell());
+		AddPropertyItem(CreateMarginCell());
+		AddPropertyItem(CreatePaddingCell());
+		AddPropertyItem(CreateBorderCell());
+		AddPropertyItem(CreateOffsetCell());
+		AddPropertyItem(CreateScaleCell());
+		AddPropertyItem(CreateWeightCell());
+		AddPropertyItem(CreateRatioCell());
+		AddPropertyItem(CreateTotalCell());
+		AddPropertyItem(CreateVisibleCell());
 	}
 
 	/// <summary>

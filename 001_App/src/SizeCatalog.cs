@@ -67,11 +67,11 @@ internal sealed class SizeCatalog
 		{
 			return kind.ReadName();
 		}
-		// If atkl throws, the difference base stays 0, so the smallest tabled size is chosen.
+		// If GetValue throws, the difference base stays 0, so the smallest tabled size is chosen.
 		double itemDiff = 0.0;
 		try
 		{
-			itemDiff = kind.atkl(Dimension.aksh);
+			itemDiff = kind.GetValue(Dimension.aksh);
 		}
 		catch
 		{
@@ -95,7 +95,7 @@ internal sealed class SizeCatalog
 		}
 		// Invokes a member of Math by name with 4 as the last argument; the dynamic result must
 		// convert to double or the next line throws.
-		dynamic size = mathCallSite.Target(mathCallSite, typeof(Math), dimension.atkl(Dimension.aksh), 4);
+		dynamic size = mathCallSite.Target(mathCallSite, typeof(Math), dimension.GetValue(Dimension.aksh), 4);
 		double num = size;
 		// Exact equality on doubles; the standard table is checked before the custom list, so a
 		// standard name always wins.

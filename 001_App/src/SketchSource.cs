@@ -179,7 +179,7 @@ internal sealed class SketchSource : IKindedElement
     protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> dic)
     {
         base.CollectState(dic);
-        atkd(GetDescriptor());
+        AddPropertyItem(GetDescriptor());
     }
 
     public SortedObservableList<SketchSegment> GetDescriptor

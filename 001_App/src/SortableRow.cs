@@ -25,8 +25,8 @@ internal sealed partial class SortableRow : CalcerBase {
 
   protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> columns) {
     base.RegisterColumns(columns);
-    this.atkd(this.CreateTagColumn());
-    this.atkd(this.CreateItemsList());
+    this.AddPropertyItem(this.CreateTagColumn());
+    this.AddPropertyItem(this.CreateItemsList());
   }
 
   internal void AddItem(TileStyle style, double value) {

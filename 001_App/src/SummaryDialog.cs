@@ -11,7 +11,7 @@ internal sealed class SummaryDialog : IPathSegment
     internal SummaryDialog(CalcerNode parent, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(parent, command, name, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);
-        new SummaryDialogCalcer(atkg(IPathSegment.awvk, false), IPathSegment.awvk, this);
+        new SummaryDialogCalcer(CreateCalcerSlot(IPathSegment.awvk, false), IPathSegment.awvk, this);
         items = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator>(this, true, GetContext());
         aqox().GetSourceTable().DoAddValue(this);
     }
@@ -28,8 +28,8 @@ internal sealed class SummaryDialog : IPathSegment
     protected override void AddPropertyRows(Dictionary<object, Dialogs.IPropertyItem> b)
     {
         base.AddPropertyRows(b);
-        atkd(CreateItemList());
-        atkd(awvm());
+        AddPropertyItem(CreateItemList());
+        AddPropertyItem(awvm());
     }
     public SortedObservableList<BandSeriesCalculator> CreateItemList()
     {

@@ -209,11 +209,11 @@ internal sealed class TrimExtendHandler : ToolBase
                         // click.
                         if (element is NodeMerger merger)
                         {
-                            var countBefore = merger.atfd().aubi();
-                            NodeMerger merged = merger.awoc().CreateBeamPiece(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.awxj().ajct(), merger.awxk().ajct(), merger.awxj().ajcw(), merger.awxk().ajcw(), merger.atkl(NodeMerger.SourceProperty));
+                            var countBefore = merger.GetPropertyContext().aubi();
+                            NodeMerger merged = merger.awoc().CreateBeamPiece(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.awxj().ajct(), merger.awxk().ajct(), merger.awxj().ajcw(), merger.awxk().ajcw(), merger.GetValue(NodeMerger.SourceProperty));
                             // Merges only when the count reported by aubi dropped while creating
                             // the new piece and a piece was returned.
-                            if (countBefore > merger.atfd().aubi() && merged != null) merger.MergeFrom(merged);
+                            if (countBefore > merger.GetPropertyContext().aubi() && merged != null) merger.MergeFrom(merged);
                             merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                         }
                     }

@@ -31,10 +31,10 @@ internal sealed class ZCoordinateKey : GridRow {
 
 	protected override void RegisterItems(Dictionary<object, Dialogs.IPropertyItem> items) {
 		base.RegisterItems(items);
-		this.atkd(this.CreateTextEditor());
-		this.atkd(this.BuildCalcCell());
-		this.atkd(this.CreateToggleEditor());
-		this.atkd(this.CreateSelectorField());
+		this.AddPropertyItem(this.CreateTextEditor());
+		this.AddPropertyItem(this.BuildCalcCell());
+		this.AddPropertyItem(this.CreateToggleEditor());
+		this.AddPropertyItem(this.CreateSelectorField());
 	}
 
 	internal DoublePropertyItem BuildCalcCell() {
@@ -47,20 +47,20 @@ internal sealed class ZCoordinateKey : GridRow {
 		bool thirdFlag = false;
 		// Visibility comes from the owner, not from this row. It is read again below, so two
 		// arguments get the same value.
-		bool isVisible = (bool)this.Owner.atkl(ColumnDrawingBase.IsVisibleDescriptor);
+		bool isVisible = (bool)this.Owner.GetValue(ColumnDrawingBase.IsVisibleDescriptor);
 		return DoublePropertyItem.GetOrCreate(primary,
 		secondary, 
 		row, firstFlag, secondFlag,
 		(ColumnMode)columnMode, thirdFlag, isVisible,
-		(bool)this.Owner.atkl(ColumnDrawingBase.IsVisibleDescriptor), false, false,
-		this.atfd(), atel, ButtonStyle.ajmg, null, true, null);
+		(bool)this.Owner.GetValue(ColumnDrawingBase.IsVisibleDescriptor), false, false,
+		this.GetPropertyContext(), atel, ButtonStyle.ajmg, null, true, null);
 	}
 
 	internal double GetScale() {
-		return this.atkl(ZCoordinateKey.ScaleLiteral);
+		return this.GetValue(ZCoordinateKey.ScaleLiteral);
 	}
 
 	internal double GetLabelHeight() {
-		return this.atkl(ZCoordinateKey.LabelLiteral);
+		return this.GetValue(ZCoordinateKey.LabelLiteral);
 	}
 }

@@ -37,18 +37,18 @@ namespace PrilaFenS {
         /// Registration order sets the calcer order: page, then minimum, then maximum.
         /// </summary>
         protected override void RegisterCalcers(Dictionary<object, IPropertyItem> map) {
-            atkd(BuildPageCalcer());
-            atkd(BuildMinimumCalcer());
-            atkd(BuildMaximumCalcer());
+            AddPropertyItem(BuildPageCalcer());
+            AddPropertyItem(BuildMinimumCalcer());
+            AddPropertyItem(BuildMaximumCalcer());
         }
         internal CalcItem<IOffsetItem> BuildPageCalcer() {
-            return CalcItem<IOffsetItem>.GetOrCreate(false, PageCacheDefinition, PageCacheDefinition, this, false, true, IOffsetItem.DefaultItem(), (ColumnMode)2, false, false, false, false, true, atfd(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+            return CalcItem<IOffsetItem>.GetOrCreate(false, PageCacheDefinition, PageCacheDefinition, this, false, true, IOffsetItem.DefaultItem(), (ColumnMode)2, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
         }
         internal DoublePropertyItem BuildMinimumCalcer() {
-            return DoublePropertyItem.GetOrCreate(MinimumValue, MinimumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, atfd(), atel, (ButtonStyle)2, null, false, null);
+            return DoublePropertyItem.GetOrCreate(MinimumValue, MinimumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, GetPropertyContext(), atel, (ButtonStyle)2, null, false, null);
         }
         internal DoublePropertyItem BuildMaximumCalcer() {
-            return DoublePropertyItem.GetOrCreate(MaximumValue, MaximumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, atfd(), atel, (ButtonStyle)2, null, false, null);
+            return DoublePropertyItem.GetOrCreate(MaximumValue, MaximumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, GetPropertyContext(), atel, (ButtonStyle)2, null, false, null);
         }
     }
 }

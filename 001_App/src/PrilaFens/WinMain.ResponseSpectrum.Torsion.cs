@@ -291,10 +291,10 @@ dialog.ShowDialog();
 // Nothing is written back to the registry unless the dialog sets zpx.
 if (dialog.zpx)
 {
-textValue = window.data_ProgramOptions.atkl(ProgramOptions.FolderPath);
-countValue = (int)window.data_ProgramOptions.atkl(ProgramOptions.StartupOptionInfo);
-delayValue = (int)window.data_ProgramOptions.atkl(ProgramOptions.AutoSaveOptionInfo);
-ModeValue selectedMode = window.data_ProgramOptions.atkl(ProgramOptions.FolderPathItemInfo);
+textValue = window.data_ProgramOptions.GetValue(ProgramOptions.FolderPath);
+countValue = (int)window.data_ProgramOptions.GetValue(ProgramOptions.StartupOptionInfo);
+delayValue = (int)window.data_ProgramOptions.GetValue(ProgramOptions.AutoSaveOptionInfo);
+ModeValue selectedMode = window.data_ProgramOptions.GetValue(ProgramOptions.FolderPathItemInfo);
 switch (selectedMode.Kind)
 {
 case ModeKind.Full:

@@ -332,9 +332,9 @@ namespace App.Views
             }
           }
         }
-        if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag && this.selectedComponent.atkl(NamedItem3.PointList) != null)
+        if (this.selectedComponent != null && !this.selectedComponent.DefaultFlag && this.selectedComponent.GetValue(NamedItem3.PointList) != null)
         {
-          foreach (dynamic shape in this.selectedComponent.atkl(NamedItem3.PointList))
+          foreach (dynamic shape in this.selectedComponent.GetValue(NamedItem3.PointList))
           {
             List<Entity> shapeEntities = SectionPaperView.BuildShapeEntities((BDSRRIS)shape);
             this.model1.Entities.AddRange(shapeEntities);

@@ -247,28 +247,28 @@ namespace App.Views
         {
             this.toolCommand.CM.Refresh();
             this.PropertiesPanel.DoPause();
-            int j = this.toolCommand.atfd().aubi();
-            int snapshot = this.toolCommand.atfd().aubr();
+            int j = this.toolCommand.GetPropertyContext().aubi();
+            int snapshot = this.toolCommand.GetPropertyContext().aubr();
 
             try
             {
-                if (!(action())) this.toolCommand.atfd().aubs(snapshot);
+                if (!(action())) this.toolCommand.GetPropertyContext().aubs(snapshot);
             }
             catch
             {
-                this.toolCommand.atfd().aubs(snapshot);
+                this.toolCommand.GetPropertyContext().aubs(snapshot);
             }
 
-            this.toolCommand.atfd().Commit(j);
+            this.toolCommand.GetPropertyContext().Commit(j);
             this.toolCommand.CM.Refresh();
             this.PropertiesPanel.DoUnPause();
 
             // History entries are only touched when the action added some beyond the saved count
             // j; the label s is applied then.
-            if (this.toolCommand.atfd().aubi() > j)
+            if (this.toolCommand.GetPropertyContext().aubi() > j)
             {
-                this.toolCommand.atfd().aubq(j);
-                this.toolCommand.atfd().aubo(s);
+                this.toolCommand.GetPropertyContext().aubq(j);
+                this.toolCommand.GetPropertyContext().aubo(s);
             }
         }
 
