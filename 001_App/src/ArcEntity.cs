@@ -29,16 +29,16 @@ internal sealed partial class ArcEntity : AreaRef
 		SetCalcerLiteral(LockedKey, false, false);
 		SetCalcerLiteral(HiddenKey, false, false);
 		SetCalcerLiteral(ReleasedKey, false, false);
-		SetCalcerLiteral(MaterialKey, false, aqox().GetWindow());
+		SetCalcerLiteral(MaterialKey, false, GetCommand().GetWindow());
 		// Both offsets default to 15.0 and thickness to 2.0. ApplyDefaultLiterals repeats these
 		// values.
 		SetCalcerLiteral(StartOffsetKey, false, 15.0);
-		SetCalcerLiteral(FinishKey, false, aqox().GetWindowAlt());
+		SetCalcerLiteral(FinishKey, false, GetCommand().GetWindowAlt());
 		SetCalcerLiteral(EndOffsetKey, false, 15.0);
 		SetCalcerLiteral(StartRotationKey, false, 0.0);
 		SetCalcerLiteral(EndRotationKey, false, 0.0);
 		SetCalcerLiteral(ThicknessKey, false, 2.0);
-		SetCalcerLiteral(EntityRelation.FromPreviousRaw, false, aqox().ahim());
+		SetCalcerLiteral(EntityRelation.FromPreviousRaw, false, GetCommand().ahim());
 
 	}
 
@@ -143,7 +143,7 @@ internal sealed partial class ArcEntity : AreaRef
 	{
 		if (!HasItem(FinishKey))
 		{
-			SetCalcerLiteral(FinishKey, false, aqox().GetWindowAlt());
+			SetCalcerLiteral(FinishKey, false, GetCommand().GetWindowAlt());
 		}
 		if (!HasItem(EndOffsetKey))
 		{
@@ -184,7 +184,7 @@ internal sealed partial class ArcEntity : AreaRef
 			}
 			if (startLink.ajiv() == null)
 			{
-				new BeamRecord(startLink, aqox());
+				new BeamRecord(startLink, GetCommand());
 			}
 		}
 		if (hasEnd && GetEndLinked() == null)
@@ -195,10 +195,10 @@ internal sealed partial class ArcEntity : AreaRef
 			}
 			if (endLink.ajiv() == null)
 			{
-				new BeamRecord(endLink, aqox());
+				new BeamRecord(endLink, GetCommand());
 			}
 		}
-		atjw();
+		Invalidate();
 	}
 
 	internal override SceneObject CloneWithOffset(double dx, double dy, BuildingElement target)
@@ -586,7 +586,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 this,
 		 false,
 		 true,
-		 aqox().CreateSecondCaseTable(),
+		 GetCommand().CreateSecondCaseTable(),
 		 ColumnMode.Full,
 		 false,
 		 true,
@@ -607,7 +607,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// </summary>
 	internal CalcItem<BandPlot> aufo()
 	{
-		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, aqox().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
+		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, GetCommand().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
 	}
 
 	internal AlignmentProperty LockedProperty()
@@ -676,7 +676,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 this,
 		 false,
 		 true,
-		 aqox().CreateLoopList(),
+		 GetCommand().CreateLoopList(),
 		 ColumnMode.Full,
 		 false,
 		 true,
@@ -718,7 +718,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 this,
 		 false,
 		 true,
-		 aqox().CreateLoopList(),
+		 GetCommand().CreateLoopList(),
 		 ColumnMode.Full,
 		 false,
 		 true,
@@ -908,7 +908,7 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			if (GetMarkers().Count() == 0)
 			{
-				return new BoundaryMarker(Zones, aqox(), this);
+				return new BoundaryMarker(Zones, GetCommand(), this);
 			}
 			return null;
 		}
@@ -916,7 +916,7 @@ internal sealed partial class ArcEntity : AreaRef
 		// counted among them and appears only once in the ordered sequence.
 		BoundaryMarker[] before = GetMarkers().Where(s => s.GetQuantity() <= reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
 		var after = GetMarkers().Where(s => s.GetQuantity() > reference.GetQuantity()).OrderBy(s => s.GetQuantity()).ToArray();
-		BoundaryMarker created = new BoundaryMarker(Zones, aqox(), this);
+		BoundaryMarker created = new BoundaryMarker(Zones, GetCommand(), this);
 		IEnumerable<BoundaryMarker> ordered = before.Concat(new[] { created }).Concat(after);
 		int index = 0;
 		foreach (var item in ordered)

@@ -81,7 +81,7 @@ internal abstract partial class AreaRef : EntityRelation
         PlacementCalcer startPoint = null, PlacementCalcer endPoint = null)
         : base(parent, false, element, history)
     {
-        AnnotationToolCommand command = element.aqox();
+        AnnotationToolCommand command = element.GetCommand();
         Corners = new[]
         {
             new PlacementCalcer(this, command, null, startX, startY, startLevel, startIndex, true, false, option, startPoint, false, false, 0d),

@@ -35,9 +35,9 @@ internal sealed class ArrayEvaluationNode : BaseNode {
         AddPropertyItem(BuildMaximumCalcer());
     }
     /// <summary>
-    /// The page item gets a repeat list from aqox, while the two limit items do not.
+    /// The page item gets a repeat list from GetCommand, while the two limit items do not.
     /// </summary>
-    internal CalcItem<Assignment> BuildPageCalcer() => CalcItem<Assignment>.GetOrCreate(false, PageInfo, PageInfo, this, false, true, aqox().CreateRepeatList(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
+    internal CalcItem<Assignment> BuildPageCalcer() => CalcItem<Assignment>.GetOrCreate(false, PageInfo, PageInfo, this, false, true, GetCommand().CreateRepeatList(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
     internal DoublePropertyItem BuildMinimumCalcer() => DoublePropertyItem.GetOrCreate(MinimumLimit, MinimumLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
     internal DoublePropertyItem BuildMaximumCalcer() => DoublePropertyItem.GetOrCreate(MaximumLimit, MaximumLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Standard, null, false, null);
 }

@@ -127,7 +127,7 @@ internal class Assignment : CalcerBase
     /// <summary>The text the object stands for in a formula: its caption.</summary>
     internal string GetDisplayText()
     {
-        return atkf();
+        return GetCaptionOrName();
     }
 
     /// <summary>The name results are stored under for the object.</summary>

@@ -11,18 +11,18 @@ internal sealed class BasePlateElement : SceneObject
     : 
     base(owner.GetOwnedElements(), false, owner, context, true, false, isLoading, new Dialogs.ICalcerHost[1]
     {
-        owner.aqox().ahhz()
+        owner.GetCommand().ahhz()
     })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, "Building Link By");
-        locator = new PlacementCalcer(this, aqox(), null, positionX, positionY, level, 0, false, true, false, null, false, false, 0d);
+        locator = new PlacementCalcer(this, GetCommand(), null, positionX, positionY, level, 0, false, true, false, null, false, false, 0d);
         SetCalcerLiteral(OriginX, false, originX);
         SetCalcerLiteral(OriginY, false, originY);
         SetCalcerLiteral(OriginZ, false, originZ);
         SetCalcerLiteral(SlopeX, false, 0d);
         SetCalcerLiteral(SlopeY, false, 0d);
         // Bindings are applied last, once the label, locator and all five values exist.
-        aqox().ApplyBindings(PrilaFens.WinMain.MBuilding, new SceneObject[1]
+        GetCommand().ApplyBindings(PrilaFens.WinMain.MBuilding, new SceneObject[1]
         {
             this
         });

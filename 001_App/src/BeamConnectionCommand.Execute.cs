@@ -391,7 +391,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
                                             {
                                                 var sVb = selBeam.BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
-                                                    0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                    0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 upRightBeam.Item1.MergeFrom(sVb);
                                             }
                                             // The same trim or extend step at the far end, moving
@@ -410,12 +410,12 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                             {
                                                 var sVb = selBeam.BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
-                                                    0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                    0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 leftBeam.Item1.MergeFrom(sVb);
                                             }
                                             {
                                                 var sVb = selBeam.BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
-                                                    0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                    0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 anchor.MergeFrom(sVb);
                                             }
                                         }
@@ -424,7 +424,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             // Without auto-align the beam is simply rebuilt on the
                                             // offset line, with the same length as before.
                                             var sVb = selBeam.BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
-                                                0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             anchor.MergeFrom(sVb);
                                         }
                                         // The original beam is removed only after the new beam and
@@ -658,7 +658,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         // (awoc), not by the storey loop variable as in the first
                                         // path.
                                         var sVb = anchor.awoc().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
-                                            0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                            0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         upRightBeam.Item1.MergeFrom(sVb);
                                     }
                                     if (rightBeam.Item1 != null && nRBeam == null)
@@ -675,19 +675,19 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                     {
                                         var sVb = anchor.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
-                                            0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                            0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         leftBeam.Item1.MergeFrom(sVb);
                                     }
                                     {
                                         var sVb = anchor.awoc().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
-                                            0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                            0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         anchor.MergeFrom(sVb);
                                     }
                                 }
                                 else
                                 {
                                     var sVb = anchor.awoc().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
-                                        0, 0, anchor.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                        0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                     anchor.MergeFrom(sVb);
                                 }
                                 if (ToggleState.DeleteOrigin)
@@ -918,7 +918,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                                 // The link toward the diagonal neighbour uses the
                                                 // selected beam's own connection rule.
                                                 var sVb = beam.awoc().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
-                                                    0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                    0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 upRightBeam.Item1.MergeFrom(sVb);
                                             }
                                             if (rightBeam.Item1 != null && nRBeam == null)
@@ -935,19 +935,19 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                             {
                                                 var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
-                                                    0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                    0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 leftBeam.Item1.MergeFrom(sVb);
                                             }
                                             {
                                                 var sVb = beam.awoc().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, beam.awxj().ajct(), beam.awxk().ajct(),
-                                                    0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                    0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 beam.MergeFrom(sVb);
                                             }
                                         }
                                         else
                                         {
                                             var sVb = beam.awoc().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, beam.awxj().ajct(), beam.awxk().ajct(),
-                                                0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             beam.MergeFrom(sVb);
                                         }
                                         if (ToggleState.DeleteOrigin)
@@ -1153,7 +1153,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
                                         {
                                             var sVb = beam.awoc().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
-                                                0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             upRightBeam.Item1.MergeFrom(sVb);
                                         }
                                         if (rightBeam.Item1 != null && nRBeam == null)
@@ -1170,19 +1170,19 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                         {
                                             var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
-                                                0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             leftBeam.Item1.MergeFrom(sVb);
                                         }
                                         {
                                             var sVb = beam.awoc().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, beam.awxj().ajct(), beam.awxk().ajct(),
-                                                0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                                0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             beam.MergeFrom(sVb);
                                         }
                                     }
                                     else
                                     {
                                         var sVb = beam.awoc().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, beam.awxj().ajct(), beam.awxk().ajct(),
-                                            0, 0, beam.aqox().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
+                                            0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         beam.MergeFrom(sVb);
                                     }
                                     if (ToggleState.DeleteOrigin)

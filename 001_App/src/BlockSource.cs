@@ -29,8 +29,8 @@ internal sealed class BlockSource : CalcerBase
         // content block.
         Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
         Counter.atpc(0);
-        BlockName = BlockPrefix + "_" + aqpa().aixe().ToString();
-        SecondaryBlockName = SecondaryBlockPrefix + "_" + aqpa().aixe().ToString();
+        BlockName = BlockPrefix + "_" + GetIdentityKey().aixe().ToString();
+        SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().aixe().ToString();
         caption = i;
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, i);
         SetCalcerLiteral(ScaleFactor, false, 100d);
@@ -41,11 +41,11 @@ internal sealed class BlockSource : CalcerBase
         // head. Without m it starts at (0, 0) under the default root.
         if (m != null)
         {
-            Element = new PlacementCalcer(this, aqox(), null, m.GetElement().ajce(), m.GetElement().ajcg(), m.GetElement().GetCachedHead(), 0, false, false, true, null, false, false, 0d);
+            Element = new PlacementCalcer(this, GetCommand(), null, m.GetElement().ajce(), m.GetElement().ajcg(), m.GetElement().GetCachedHead(), 0, false, false, true, null, false, false, 0d);
         }
         else
         {
-            Element = new PlacementCalcer(this, aqox(), null, 0d, 0d, e.GetDefaultRoot(), 0, false, false, true, null, false, false, 0d);
+            Element = new PlacementCalcer(this, GetCommand(), null, 0d, 0d, e.GetDefaultRoot(), 0, false, false, true, null, false, false, 0d);
         }
         #region create Links
         // Property links, resource arrays and block contents are taken from m only when m is
@@ -185,7 +185,7 @@ internal sealed class BlockSource : CalcerBase
         {
             Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
             Counter.atpc(0);
-            SecondaryBlockName = SecondaryBlockPrefix + "_" + aqpa().aixe().ToString();
+            SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().aixe().ToString();
         }
         if (!HasItem(Items))
         {
@@ -197,7 +197,7 @@ internal sealed class BlockSource : CalcerBase
         if (Element.GetSkipDetailColumns() == true)
         {
             Element.SetSkipDetailColumns(false);
-            Element.SetCalcerLiteral(PlacementCalcer.ValueDescriptor, false, aqox().GetDefaultRoot());
+            Element.SetCalcerLiteral(PlacementCalcer.ValueDescriptor, false, GetCommand().GetDefaultRoot());
         }
 
         base.RefreshState();
@@ -269,7 +269,7 @@ internal sealed class BlockSource : CalcerBase
 
     internal CalcItem<StoryInfo> CreateItemsEditor()
     {
-        return CalcItem<StoryInfo>.GetOrCreate(true, Items, Items, this, false, true, aqox().UIListStories, ColumnMode.bin,
+        return CalcItem<StoryInfo>.GetOrCreate(true, Items, Items, this, false, true, GetCommand().UIListStories, ColumnMode.bin,
             false, false, false, true, true, GetPropertyContext(), atel, false, PrilaFens.Properties.MResources._010500600, ButtonStyle.bjk, null, false, null);
     }
 

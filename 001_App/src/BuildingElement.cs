@@ -50,12 +50,6 @@ internal sealed partial class BuildingElement : CalcerBase
         return GetChildren();
     }
 
-    /// <summary>The model (command) the storey belongs to.</summary>
-    internal AnnotationToolCommand aqox()
-    {
-        return GetCommand();
-    }
-
     internal StoryInfo GetStory()
     {
         return GetValue(StoryKey) as StoryInfo;

@@ -47,7 +47,7 @@ class CalcElementBase : RequestHandlerBase
         // Null entries from the calc list are filtered out so the pick list never shows an empty
         // choice.
         return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape,
-            this, false, true, aqox().BuildCalcList().Where(b => b != null), (ColumnMode)2, false, true, false, false,
+            this, false, true, GetCommand().BuildCalcList().Where(b => b != null), (ColumnMode)2, false, true, false, false,
             true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
     }
 

@@ -34,7 +34,7 @@ internal partial class CalcerBase
     /// it stay unique (BlockSource appends its id to its block names) and a table that records an
     /// object by it finds the same object again (the analysis frames' keys, RebarSizingCommand).
     /// </summary>
-    internal ResourceKey aqpa()
+    internal ResourceKey GetIdentityKey()
     {
         if (identityKey == null)
         {

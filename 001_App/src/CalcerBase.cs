@@ -101,11 +101,6 @@ internal partial class CalcerBase : CalcerKeys2
         return command;
     }
 
-    internal AnnotationToolCommand aqox()
-    {
-        return command;
-    }
-
     internal AnnotationToolCommand GetOwnerCommand()
     {
         return command;
@@ -159,12 +154,6 @@ internal partial class CalcerBase : CalcerKeys2
         return GetValue(key);
     }
 
-    /// <summary>Tells the views and dependents after the object's children or values were rebuilt.</summary>
-    internal void atjw()
-    {
-        Invalidate();
-    }
-
     /// <summary>The caption the user gave the object, or empty.</summary>
     internal string GetCustomCaption()
     {
@@ -173,7 +162,7 @@ internal partial class CalcerBase : CalcerKeys2
 
     internal string GetDisplayName()
     {
-        return atkf();
+        return GetCaptionOrName();
     }
 
     /// <summary>Gives the target this object's own value of the key, as one change of the history.</summary>
@@ -189,7 +178,7 @@ internal partial class CalcerBase : CalcerKeys2
     }
 
     /// <summary>The caption shown for the object: the user's caption, else the name.</summary>
-    internal string atkf()
+    internal string GetCaptionOrName()
     {
         string caption = GetCustomCaption();
         return caption.Length == 0 ? GetName() : caption;

@@ -23,11 +23,11 @@ internal sealed class Cell3 : CalcerBase
 
 
         /// <summary>
-        /// Copy constructor. It takes the source and literal from i and shares i's aqox() owner,
+        /// Copy constructor. It takes the source and literal from i and shares i's GetCommand() owner,
         /// but the three flags are read again from e, not copied from i.
         /// </summary>
         internal Cell3(CalcerNode b, Annotation2 e, Cell3 i)
-            : base(b, i.aqox())
+            : base(b, i.GetCommand())
         {
                 Definition = e;
                 // These flags are fixed at construction. A later change to the definition does not
@@ -38,7 +38,7 @@ internal sealed class Cell3 : CalcerBase
                 SetCalcerLiteral(SourceKey, false, i.GetValue(SourceKey));
                 SetCalcerLiteral(LiteralKey, false, i.GetValue(LiteralKey));
                 // Registration comes last, once both SourceKey and LiteralKey hold values.
-                aqox().GetSourceTable().DoAddValue(this);
+                GetCommand().GetSourceTable().DoAddValue(this);
         }
 
 
@@ -50,7 +50,7 @@ internal sealed class Cell3 : CalcerBase
             IsCached = i.IsSealedFlagSet();
             SetCalcerLiteral(SourceKey, false, m);
             SetCalcerLiteral(LiteralKey, false, p);
-            aqox().GetSourceTable().DoAddValue(this);
+            GetCommand().GetSourceTable().DoAddValue(this);
         }
 
 
@@ -68,7 +68,7 @@ internal sealed class Cell3 : CalcerBase
         internal override void RegisterState(BuildOptions b)
         {
             base.RegisterState(b);
-            atjw();
+            Invalidate();
         }
 
 
@@ -101,13 +101,13 @@ internal sealed class Cell3 : CalcerBase
         /// </summary>
         internal CalcItem<Assignment> CreateSourceNode()
         {
-            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, GetCommand().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
         }
 
 
         internal CalcItem<Assignment> CreateAlternateSourceNode()
         {
-            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, aqox().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, GetCommand().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
         }
 
 

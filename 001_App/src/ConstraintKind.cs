@@ -80,9 +80,9 @@ internal sealed class ConstraintKind : ITagged
 		SetCalcerLiteral(IsClosed, false, closed);
 		// Both end styles start from the first NamedItem3 in the collection, or null when it is
 		// empty.
-		SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
-		SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
-		SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().ChartItemSource));
+		SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(GetCommand().CalcerSource));
+		SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(GetCommand().CalcerSource));
+		SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(GetCommand().ChartItemSource));
 		// The check runs after the closed flag, styles and label are already set, so a rejected
 		// call has written those before throwing. At least two entries are needed to form one
 		// segment.
@@ -98,14 +98,14 @@ internal sealed class ConstraintKind : ITagged
 		EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, GetPropertyContext());
 		for (int index = 0; index < entries.Length; index++)
 		{
-			PlacementCalcer node = new PlacementCalcer(this, aqox(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0.0);
+			PlacementCalcer node = new PlacementCalcer(this, GetCommand(), null, entries[index].GetAmount(), entries[index].GetWeight(), entries[index].GetCategory(), entries[index].GetIndex(), false, true, false, null, false, false, 0.0);
 			Nodes.Add(node);
 			// Handles exist per segment, not per point: n entries give n nodes and n - 1 start and
 			// end handles. For example, 4 entries give 4 nodes and 3 handles of each kind.
 			if (index < entries.Length - 1)
 			{
-				new StartHandle(StartHandles, aqox(), this, index, handleSize, handleSize, System.Array.Empty<Dialogs.ICalcerHost>());
-				new RefreshTarget(EndHandles, aqox(), this, index, handleSize, handleSize, System.Array.Empty<Dialogs.ICalcerHost>());
+				new StartHandle(StartHandles, GetCommand(), this, index, handleSize, handleSize, System.Array.Empty<Dialogs.ICalcerHost>());
+				new RefreshTarget(EndHandles, GetCommand(), this, index, handleSize, handleSize, System.Array.Empty<Dialogs.ICalcerHost>());
 			}
 		}
 	}
@@ -144,7 +144,7 @@ internal sealed class ConstraintKind : ITagged
 			EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, GetPropertyContext());
 			for (int index = 0; index < StartHandles.apev(); index++)
 			{
-				new RefreshTarget(EndHandles, aqox(), this, index, 100.0, 100.0, System.Array.Empty<Dialogs.ICalcerHost>());
+				new RefreshTarget(EndHandles, GetCommand(), this, index, 100.0, 100.0, System.Array.Empty<Dialogs.ICalcerHost>());
 			}
 		}
 		// The three ratios are treated as one group keyed on InnerRatio alone. If InnerRatio is
@@ -157,15 +157,15 @@ internal sealed class ConstraintKind : ITagged
 		}
 		if (!HasItem(StartStyle))
 		{
-			SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
+			SetCalcerLiteral(StartStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(GetCommand().CalcerSource));
 		}
 		if (!HasItem(EndStyle))
 		{
-			SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(aqox().CalcerSource));
+			SetCalcerLiteral(EndStyle, false, System.Linq.Enumerable.FirstOrDefault<NamedItem3>(GetCommand().CalcerSource));
 		}
 		if (!HasItem(Label))
 		{
-			SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(aqox().ChartItemSource));
+			SetCalcerLiteral(Label, false, System.Linq.Enumerable.FirstOrDefault<PersistentBase>(GetCommand().ChartItemSource));
 		}
 		// The base defaults run only after this marker's own values are filled in.
 		base.ApplyDefaults();
@@ -417,17 +417,17 @@ internal sealed class ConstraintKind : ITagged
 
 	internal CalcItem<NamedItem3> CreateStartStyleProperty()
 	{
-		return CalcItem<NamedItem3>.GetOrCreate(false, StartStyle, StartStyle, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+		return CalcItem<NamedItem3>.GetOrCreate(false, StartStyle, StartStyle, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
 	}
 
 	internal CalcItem<NamedItem3> CreateEndStyleProperty()
 	{
-		return CalcItem<NamedItem3>.GetOrCreate(false, EndStyle, EndStyle, this, false, true, aqox().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(aqox()));
+		return CalcItem<NamedItem3>.GetOrCreate(false, EndStyle, EndStyle, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
 	}
 
 	internal CalcItem<BeamLoad> CreateLabelProperty()
 	{
-		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, aqox().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, GetCommand().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateInnerRatioProperty()

@@ -56,7 +56,7 @@ internal sealed class ContourGroup : SceneObject
 		base.Initialize(options);
 		// The shape is rebuilt after the base setup has run: the object is invalidated so its drawing is made again, as the
 		// same hook ends in IKindedElement.AppendChild and the other SceneObjects.
-		atjw();
+		Invalidate();
 	}
 
 	internal override SceneObject Calculate(double dx, double dy, BuildingElement element)

@@ -31,7 +31,7 @@ sealed class CountFeature : ProfileFeature2
         base.Initialize(options);
         // As the same hook ends in the sibling rows (DeleteCommand.OnCreate, EdgeRef.InitializeFieldState): the object is
         // invalidated, so its components are made again.
-        atjw();
+        Invalidate();
     }
     /// <summary>
     /// The typed element is registered before the count item.

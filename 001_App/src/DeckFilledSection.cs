@@ -191,7 +191,7 @@ internal sealed class DeckFilledSection : RequestHandlerBase {
     }
     internal override ProfileItem CreateMeasurement() {
         string caption = GetCaption();
-        string userCaption = atkf();
+        string userCaption = GetCaptionOrName();
         // The user caption replaces the generated one only when it is neither null nor empty.
         if (userCaption != null && userCaption != string.Empty) {
             caption = userCaption;

@@ -136,7 +136,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             this,  
             false, 
             true, 
-            ((IEnumerable<ConvertedValue>)this.aqox().BuildCalcList()).Where(item => (object)item is CalculatedColumn), 
+            ((IEnumerable<ConvertedValue>)this.GetCommand().BuildCalcList()).Where(item => (object)item is CalculatedColumn), 
             ColumnMode.Wide, 
             false, 
             true, 
@@ -166,7 +166,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             this, 
             false, 
             true, 
-            ((IEnumerable<ConvertedValue>)this.aqox().BuildCalcList()).Where(item => (object)item is Dimension), 
+            ((IEnumerable<ConvertedValue>)this.GetCommand().BuildCalcList()).Where(item => (object)item is Dimension), 
             ColumnMode.Wide, 
             false, 
             true, 
@@ -451,7 +451,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     internal override ProfileItem CreateMeasurement()
     {
         var tdesc = this.GetCaption();
-        string userTitle = this.atkf();
+        string userTitle = this.GetCaptionOrName();
         // An empty user title is treated like a missing one, and the caption is kept.
         if (userTitle != null && userTitle != string.Empty)
         {

@@ -155,7 +155,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
             // Without a reference a row is created only for an empty table; otherwise the result
             // is null and nothing changes.
             if(Children.Count() == 0) {
-                return new LvcRebar(Children, aqox(), this, Array.Empty<ICalcerHost>());
+                return new LvcRebar(Children, GetCommand(), this, Array.Empty<ICalcerHost>());
             }
             return null;
         }
@@ -165,7 +165,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         IEnumerable<LvcRebar> after = Children.Where(c => c.ReadCount() >= reference.ReadCount())
             .OrderBy(c => c.ReadCount()).ToArray();
 
-        var inserted = new LvcRebar(Children, aqox(), this, Array.Empty<ICalcerHost>());
+        var inserted = new LvcRebar(Children, GetCommand(), this, Array.Empty<ICalcerHost>());
         // The new row takes the reference's position, and the reference and all later rows move up
         // one level.
         var rows = before.Concat(new[] { inserted }).Concat(after);

@@ -10,7 +10,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
             // With no filter, a new node is returned only when there are no children; otherwise
             // null.
             if (Children.Count() == 0) {
-                return new LongVerticalRebars(Children, aqox(), this);
+                return new LongVerticalRebars(Children, GetCommand(), this);
             }
             else {
                 return null;
@@ -20,7 +20,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         LongVerticalRebars[] head = Children.Where(filter.avfu).OrderBy(y => y.ReadCount()).ToArray();
         LongVerticalRebars[] tail = Children.Where(filter.avfv).OrderBy(z => z.ReadCount()).ToArray();
         // the node to be inserted
-        LongVerticalRebars inserted = new LongVerticalRebars(Children, aqox(), this);
+        LongVerticalRebars inserted = new LongVerticalRebars(Children, GetCommand(), this);
         // where to insert?
         var sequence = head.Concat(new[] { inserted }).Concat(tail);
         // assign indices

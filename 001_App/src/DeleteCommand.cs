@@ -32,7 +32,7 @@ internal sealed class DeleteCommand : SerializedLoadCase
         // The base setup runs before InitializeCalcers.
         base.OnCreate(options);
         // As the same hooks end in IKindedElement.AppendChild and Cell3.RegisterState.
-        atjw();
+        Invalidate();
     }
     protected override void RestoreState(Dictionary<object, IColumnEntry> columns)
     {

@@ -228,11 +228,11 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 		{
 			// A new item is placed 100 above the current highest atyz(), e.g. after 0 and 100 it
 			// goes at 200; an empty list starts it at 0.
-			new Candle(this.FirstSeries, this.aqox(), this, AnnotationToolCommand.GetNextLetterName(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, (Candle b) => b.GetRateA())).GetRateA() + 100.0, 0.0, true, AggregateMode.Series);
+			new Candle(this.FirstSeries, this.GetCommand(), this, AnnotationToolCommand.GetNextLetterName(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.FirstSeries, (Candle b) => b.GetRateA())).GetRateA() + 100.0, 0.0, true, AggregateMode.Series);
 		}
 		else
 		{
-			new Candle(this.FirstSeries, this.aqox(), this, AnnotationToolCommand.GetNextLetterName(enumerable), 0.0, 0.0, true, AggregateMode.Series);
+			new Candle(this.FirstSeries, this.GetCommand(), this, AnnotationToolCommand.GetNextLetterName(enumerable), 0.0, 0.0, true, AggregateMode.Series);
 		}
 		// Rearranging after the add recomputes every span, so the new item gets a span of 0 and
 		// the one below it gets the 100 gap.
@@ -247,11 +247,11 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 		{
 			// Same placement rule as the first series, but the item is created with
 			// AggregateMode.None.
-			new Candle(this.DetailRows, this.aqox(), this, AnnotationToolCommand.GetNextLetterName(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, (Candle b) => b.GetRateA())).GetRateA() + 100.0, 0.0, true, AggregateMode.None);
+			new Candle(this.DetailRows, this.GetCommand(), this, AnnotationToolCommand.GetNextLetterName(enumerable), Enumerable.Last<Candle>(Enumerable.OrderBy<Candle, double>(this.DetailRows, (Candle b) => b.GetRateA())).GetRateA() + 100.0, 0.0, true, AggregateMode.None);
 		}
 		else
 		{
-			new Candle(this.DetailRows, this.aqox(), this, AnnotationToolCommand.GetNextLetterName(enumerable), 0.0, 0.0, true, AggregateMode.None);
+			new Candle(this.DetailRows, this.GetCommand(), this, AnnotationToolCommand.GetNextLetterName(enumerable), 0.0, 0.0, true, AggregateMode.None);
 		}
 		this.ArrangeDescending(this.DetailRows, false, false);
 	}

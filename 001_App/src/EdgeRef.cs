@@ -27,7 +27,7 @@ internal sealed partial class EdgeRef : ChildRef
 	{
 		base.InitializeFieldState(b);
 		// As the same hooks end in IKindedElement.AppendChild and Cell3.RegisterState.
-		atjw();
+		Invalidate();
 	}
 
 	protected override void Populate(Dictionary<object, CalcerInterop.IPropertyItem> b)

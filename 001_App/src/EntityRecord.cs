@@ -229,7 +229,7 @@ internal abstract partial class EntityRecord : CalcerBase
         // fixed entry of size 20 with no measurement and no colour.
         if (userModelPath.ToLower() == StringDecoder.GetString(994825198).ToLower() || userModelPath.ToLower() == StringDecoder.GetString(994825215).ToLower())
             return new ProfileItem(0.0, StringDecoder.GetString(994661004) + userModelPath, 20d, -1, -1, System.Drawing.Color.Empty);
-        string _formattedPath = atkf();
+        string _formattedPath = GetCaptionOrName();
         // A preprocessed name replaces the caption only when it is neither null nor empty.
         if (_formattedPath != null && _formattedPath != string.Empty)
             userModelPath = _formattedPath;

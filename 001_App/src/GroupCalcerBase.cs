@@ -13,7 +13,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         {
             SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, label);
             // The constructor registers every new group in the source table.
-            aqox().GetSourceTable().DoAddValue(this);
+            GetCommand().GetSourceTable().DoAddValue(this);
         }
         /// <summary>
         /// Returns true when this group reaches other through its children, directly or through a
@@ -37,7 +37,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
                 foreach (PlacementCalcer child in EnumerateChildren())
                 {
                     BuildingLevel level = child.GetValue(PlacementCalcer.ValueDescriptor);
-                    foreach (StoryInfo story in aqox().ElementRules)
+                    foreach (StoryInfo story in GetCommand().ElementRules)
                     {
                         KeyedValueStore store = new KeyedValueStore(new (CalcerKey, object)[] { (AnnotationToolCommand.agpp, story) });
                         GroupCalcerBase linked = new ValuePair(store, level).atoq(BuildingLevel.DynamicOperand);
@@ -60,7 +60,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
             base.WriteAttributes(options);
             bool hasCycle = false;
             // A group that depends on itself forms a cycle. The options are flagged, the message
-            // is recorded, and atjw runs only in that case.
+            // is recorded, and Invalidate runs only in that case.
             if (DependsOn(this))
             {
                 options.SetHasErrors(true);
@@ -69,7 +69,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
             }
             if (hasCycle)
             {
-                atjw();
+                Invalidate();
             }
         }
         protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> items)

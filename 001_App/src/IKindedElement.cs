@@ -10,7 +10,7 @@ internal abstract class IKindedElement : SceneObject
     /// with the source table.
     /// </summary>
     internal IKindedElement(BuildingElement owner, CalcerContext options, Dimension solid, ElementKind elementKind, StripKind stripKind, bool flag = false)
-        : base(owner.GetOwnedElements(), false, owner, options, true, false, flag, new Dialogs.ICalcerHost[] { owner.aqox().ahic() })
+        : base(owner.GetOwnedElements(), false, owner, options, true, false, flag, new Dialogs.ICalcerHost[] { owner.GetCommand().ahic() })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994668258));
         SetCalcerLiteral(ZeroLiteral, false, new ProfileKind(CalcerStatus.Default));
@@ -23,7 +23,7 @@ internal abstract class IKindedElement : SceneObject
         SetCalcerLiteral(IndexLiteral, false, solid);
         // Registration comes last, so every value already holds its default when the element is
         // added to the source table.
-        aqox().GetSourceTable().DoAddValue(this);
+        GetCommand().GetSourceTable().DoAddValue(this);
     }
     internal static readonly CalcerKey ZeroLiteral = new CalcerKey(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994668167)), StringDecoder.GetString(994668216), StringDecoder.GetString(994668875), StringDecoder.GetString(994668258)), typeof(ProfileKind), null, false, false);
     internal static readonly TypedValueNode RatioLiteral = new TypedValueNode(typeof(IKindedElement), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994668906)), StringDecoder.GetString(994725931), StringDecoder.GetString(994668831), StringDecoder.GetString(994668258)), AnnotationToolCommand.Standard, null, null);
@@ -44,7 +44,7 @@ internal abstract class IKindedElement : SceneObject
     internal override void AppendChild(BuildOptions options)
     {
         base.AppendChild(options);
-        atjw();
+        Invalidate();
     }
     internal override void MergeFrom(SceneObject target)
     {
@@ -177,6 +177,6 @@ internal abstract class IKindedElement : SceneObject
     {
         // The solid choices are the Dimension items in the build list whose aixn() is Solid. Every
         // item left already passed the Dimension test, so the Cast cannot fail.
-        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, aqox().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, GetCommand().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 }

@@ -81,6 +81,6 @@ internal abstract partial class NamedItem3
     /// </summary>
     internal NamedItem3(CalcerNode owner, AnnotationToolCommand command, string name, CalcerBase source, Dialogs.ICalcerHost[] hosts) : base(owner, command, name, source, hosts ?? System.Array.Empty<Dialogs.ICalcerHost>())
     {
-        aqox().GetSourceTable().DoAddValue(this);
+        GetCommand().GetSourceTable().DoAddValue(this);
     }
 }

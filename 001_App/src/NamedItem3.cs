@@ -78,7 +78,7 @@ internal abstract partial class NamedItem3 : CalcerBase
 
         // Registration in the source table comes last, after all literals and evaluators are in
         // place.
-        aqox().GetSourceTable().DoAddValue(this);
+        GetCommand().GetSourceTable().DoAddValue(this);
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         Array.Empty<ICalcerHost>()
     )
     {
-        aqox().GetSourceTable().DoAddValue(this);
+        GetCommand().GetSourceTable().DoAddValue(this);
     }
 
     internal abstract IEnumerable<ICalcerHost> EnumerateChildren();
@@ -182,7 +182,7 @@ internal abstract partial class NamedItem3 : CalcerBase
 
     internal override void Apply(BuildOptions b)
     {
-        atjw();
+        Invalidate();
     }
 
     public override bool CanRender()
@@ -400,7 +400,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     { return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
 
     internal virtual CalcItem<ConvertedValue> BuildValueCell()
-    { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, aqox().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, true, "Solution", ButtonStyle.Standard, null, false, null); }
+    { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, GetCommand().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, true, "Solution", ButtonStyle.Standard, null, false, null); }
     internal AlignmentProperty BuildNoteRow()
     { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
     internal CalcItem<ForceSummary> BuildForceCell()

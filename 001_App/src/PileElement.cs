@@ -16,11 +16,11 @@ internal sealed class PileElement : SceneObject
     /// The sheet is stored under Descriptor, which Calculate, MergeFrom and CollectState read back
     /// as the value to carry over.
     /// </summary>
-    internal PileElement(BuildingElement owner, bool flag, double x, double y, BuildingLevel level, CalcerContext settings, ModelSheet sheet, bool silent = false) : base(owner.GetOwnedElements(), false, owner, settings, true, false, silent, new ICalcerHost[] { owner.aqox().ahhz() })
+    internal PileElement(BuildingElement owner, bool flag, double x, double y, BuildingLevel level, CalcerContext settings, ModelSheet sheet, bool silent = false) : base(owner.GetOwnedElements(), false, owner, settings, true, false, silent, new ICalcerHost[] { owner.GetCommand().ahhz() })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994658225));
         // The position starts at the given x and y on the given level.
-        location = new PlacementCalcer(this, aqox(), null, x, y, level, 0, false, true, false, null, false, false, 0);
+        location = new PlacementCalcer(this, GetCommand(), null, x, y, level, 0, false, true, false, null, false, false, 0);
         SetCalcerLiteral(PileElement.Descriptor, false, sheet);
     }
 
@@ -207,7 +207,7 @@ internal sealed class PileElement : SceneObject
     {
         // The key pairs Descriptor with typeof(ProfileKey), so it differs from the plain
         // Descriptor key used for the sheet value itself.
-        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, aqox().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
+        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, GetCommand().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
     }
     internal CalcItem<CommandDescriptor> CreateXProperty()
     {
@@ -218,7 +218,7 @@ internal sealed class PileElement : SceneObject
             this,
             false, 
             true, 
-            aqox().ahip(),
+            GetCommand().ahip(),
             ColumnMode.Editable, 
             true, 
             false, 
@@ -236,7 +236,7 @@ internal sealed class PileElement : SceneObject
     }
     internal CalcItem<CommandDescriptor> CreateYProperty()
     {
-        // This differs from the X row only in its key and in the aqox() member it uses.
+        // This differs from the X row only in its key and in the GetCommand() member it uses.
         return CalcItem<CommandDescriptor>.GetOrCreate(
             false,
             NodeMerger.ParameterProperty,
@@ -244,7 +244,7 @@ internal sealed class PileElement : SceneObject
             this,
             false,
             true,
-            aqox().ahir(),
+            GetCommand().ahir(),
             ColumnMode.Editable,
             true,
             false,

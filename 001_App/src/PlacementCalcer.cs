@@ -88,7 +88,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag7 = system == null || system.FindClosestIntersection(frame, this.layoutHolder, this, posX, posY) == null;
 			if (flag7)
 			{
-				new SeriesPairCalculator(this.layoutHolder, this.aqox(), posX, posY, new ICalcerHost[0]);
+				new SeriesPairCalculator(this.layoutHolder, this.GetCommand(), posX, posY, new ICalcerHost[0]);
 				bool flag8 = this.HasItem(PlacementCalcer.ElementDescriptor);
 				if (flag8)
 				{
@@ -110,7 +110,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		this.SetCalcerLiteral(PlacementCalcer.LevelDescriptor, false, levelIndex);
 		// Registration with the source table comes last, after all literals are set.
-		this.aqox().GetSourceTable().DoAddValue(this);
+		this.GetCommand().GetSourceTable().DoAddValue(this);
 	}
 
 	internal override void AppendColumns(BuildOptions options)
@@ -162,18 +162,18 @@ internal sealed partial class PlacementCalcer : CalcerBase
 				bool flag7 = coordinateSystem == null || coordinateSystem.FindClosestIntersection(frame, this.layoutHolder, this, point.X, point.Y) == null;
 				if (flag7)
 				{
-					new SeriesPairCalculator(this.layoutHolder, this.aqox(), point.X, point.Y, new ICalcerHost[0]);
+					new SeriesPairCalculator(this.layoutHolder, this.GetCommand(), point.X, point.Y, new ICalcerHost[0]);
 					bool flag8 = this.HasItem(PlacementCalcer.ElementDescriptor);
 					if (flag8)
 					{
 						this.ClearCalcer(PlacementCalcer.ElementDescriptor, false);
 					}
 				}
-				this.atjw();
+				this.Invalidate();
 				return;
 			}
 		}
-		this.atjw();
+		this.Invalidate();
 	}
 
 	/// <summary>
@@ -722,7 +722,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag4 = coordinateSystem == null || coordinateSystem.FindClosestIntersection(frame, this.layoutHolder, this, x, y) == null;
 			if (flag4)
 			{
-				new SeriesPairCalculator(this.layoutHolder, this.aqox(), x, y, new ICalcerHost[0]);
+				new SeriesPairCalculator(this.layoutHolder, this.GetCommand(), x, y, new ICalcerHost[0]);
 				bool flag5 = this.HasItem(PlacementCalcer.ElementDescriptor);
 				if (flag5)
 				{
@@ -1111,12 +1111,12 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	internal CalcItem<ColumnDrawingBase> CreateLeadColumn()
 	{
-		return CalcItem<ColumnDrawingBase>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.aqox().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
+		return CalcItem<ColumnDrawingBase>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.GetCommand().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
 	}
 
 	internal CalcItem<BuildingLevel> CreateValueColumn()
 	{
-		return CalcItem<BuildingLevel>.GetOrCreate(false, PlacementCalcer.ValueDescriptor, PlacementCalcer.ValueDescriptor, this, false, true, this.aqox().CreateTargetList(), ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.dle_R, null, false, null);
+		return CalcItem<BuildingLevel>.GetOrCreate(false, PlacementCalcer.ValueDescriptor, PlacementCalcer.ValueDescriptor, this, false, true, this.GetCommand().CreateTargetList(), ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.dle_R, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateSecondColumn()

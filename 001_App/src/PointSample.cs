@@ -44,7 +44,7 @@ internal sealed class PointSample : CalcerBase {
 
         // Registered last, so the source table receives the step with its flags and range already
         // stored.
-        aqox().GetSourceTable().DoAddValue(this);
+        GetCommand().GetSourceTable().DoAddValue(this);
     }
 
     internal static readonly CalcerKey FirstFlag = new CalcerKey(
@@ -78,7 +78,7 @@ internal sealed class PointSample : CalcerBase {
             SetCalcerLiteral(SecondFlag, false, false);
         }
 
-        atjw();
+        Invalidate();
     }
 
     #endregion

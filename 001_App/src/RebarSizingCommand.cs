@@ -126,7 +126,7 @@ internal sealed class RebarSizingCommand : ToolBase
                     // Links the plan beam to the analysis frame by matching the name; when there
                     // is no match the default pair has a null Value, which marks the results as
                     // missing.
-                    var df = WinMain.winMainThis.EtabsData.Layers.Where(kv => kv.Value == rebar.GetPrimaryKey().aqpa()).FirstOrDefault();
+                    var df = WinMain.winMainThis.EtabsData.Layers.Where(kv => kv.Value == rebar.GetPrimaryKey().GetIdentityKey()).FirstOrDefault();
                     if (df.Value != null)
                     {
                         if ((va = WinMain.MBuilding.ukf(rebar.GetPrimaryKey(), new CalcerKey[] { NodeMerger.awwb })) == null)

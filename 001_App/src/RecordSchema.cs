@@ -61,7 +61,7 @@ internal sealed class RecordSchema : CalcerBase
     this.SetCalcerLiteral(RecordSchema.Value6, false, (object) 0.0);
     // This must stay the last step: the record is published to the table only after Owner and all
     // defaults are set.
-    this.aqox().GetSourceTable().DoAddValue(this);
+    this.GetCommand().GetSourceTable().DoAddValue(this);
   }
 
   /// <summary>
@@ -103,23 +103,23 @@ internal sealed class RecordSchema : CalcerBase
   }
 
   /// <summary>
-  /// Each relation item gets its candidate source from a different aqox() member (ahcg, ahci,
+  /// Each relation item gets its candidate source from a different GetCommand() member (ahcg, ahci,
   /// ahco), so the three lists must stay paired with NodeMerger, IFlaggedElement and AreaRef in
   /// turn.
   /// </summary>
   internal CalcItem<NodeMerger> GetPrimaryRelationItem()
   {
-    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.aqox().ahcg(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.GetCommand().ahcg(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<IFlaggedElement> GetSecondaryRelationItem()
   {
-    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.aqox().ahci(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.GetCommand().ahci(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<AreaRef> GetTertiaryRelationItem()
   {
-    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.aqox().ahco(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.GetCommand().ahco(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   /// <summary>

@@ -62,7 +62,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		this.colorApplied = true;
 		base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(style.GetColor())));
 		// Runs last, so the source table receives a row whose values are already set.
-		this.aqox().GetSourceTable().DoAddValue(this);
+		this.GetCommand().GetSourceTable().DoAddValue(this);
 	}
 
 	internal int ReadIndex()
@@ -81,7 +81,7 @@ internal sealed class ScaledValueRow : CalcerBase
 			TileStyle appliedStyle = this.GetValue(ScaledValueRow.Style);
 			base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(appliedStyle.GetColor())));
 		}
-		// If Style does not hold a TileStyle, clamping and display updates are skipped, but atjw
+		// If Style does not hold a TileStyle, clamping and display updates are skipped, but Invalidate
 		// still runs.
 		TileStyle style = this.GetValue(ScaledValueRow.Style) as TileStyle;
 		if (style != null)
@@ -132,7 +132,7 @@ internal sealed class ScaledValueRow : CalcerBase
 				}
 			}
 		}
-		this.atjw();
+		this.Invalidate();
 	}
 
 	protected override void RegisterColumns(Dictionary<object, Dialogs.IPropertyItem> b)

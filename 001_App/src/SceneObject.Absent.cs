@@ -14,11 +14,11 @@ internal abstract partial class SceneObject
     /// <summary>
     /// The key the analysis tables record a plan element by: the main window writes it for each
     /// pier (Layers[name] = Get4DesignInfo()) and finds the element again by GetKey(), so both
-    /// give the object's own key (aqpa), which RebarSizingCommand compares with the same table.
+    /// give the object's own key (GetIdentityKey), which RebarSizingCommand compares with the same table.
     /// </summary>
-    internal ResourceKey Get4DesignInfo() => aqpa();
+    internal ResourceKey Get4DesignInfo() => GetIdentityKey();
 
-    internal ResourceKey GetKey() => aqpa();
+    internal ResourceKey GetKey() => GetIdentityKey();
 
     // The appearance a rule host hands to its scene objects: fill colour, line colour and texture. The wall rule clears all
     // three (AnnotationToolCommand.DefaultContent.cs), so its objects take their own; colours in the model's (set, a, r, g, b) form.

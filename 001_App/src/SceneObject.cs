@@ -55,7 +55,7 @@ internal abstract partial class SceneObject : CalcerBase
 	/// duplicates, so that host is never listed twice even when the caller passes it too.
 	/// </summary>
 	internal SceneObject(CalcerNode b, bool e, BuildingElement i, CalcerContext m, bool p = true, bool r = true, bool s = false, params Dialogs.ICalcerHost[] x)
-		: base(b, i.aqox(), x.Union(new Dialogs.ICalcerHost[] { i.aqox().GetKey04() }).ToArray())
+		: base(b, i.GetCommand(), x.Union(new Dialogs.ICalcerHost[] { i.GetCommand().GetKey04() }).ToArray())
 	{
 		compactMode = s;
 		element = i;
@@ -80,12 +80,12 @@ internal abstract partial class SceneObject : CalcerBase
 		keys = new CalcerKeys2(this, GetPropertyContext());
 		keys.SetCalcerLiteral(AnnotationToolCommand.agps, true, this);
 		// Children always start as a one-item array holding the element's third entity.
-		SetCalcerLiteral(ChildrenProperty, false, new MaterialGroup[] { aqox().GetThirdEntity() });
+		SetCalcerLiteral(ChildrenProperty, false, new MaterialGroup[] { GetCommand().GetThirdEntity() });
 		_ = new ConditionRule(CreateCalcerSlot(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
 		_ = new TextBinder(CreateCalcerSlot(CalcerBase.aqow, false), CalcerBase.aqow, this);
 		// Registration in the element's source table comes last, so the table only ever receives
 		// an object whose literals, keys and rules are already set.
-		aqox().GetSourceTable().DoAddValue(this);
+		GetCommand().GetSourceTable().DoAddValue(this);
 	}
 
 	internal CalcerKeys2 GetContext()
@@ -104,8 +104,8 @@ internal abstract partial class SceneObject : CalcerBase
 		List<MaterialGroup> list;
 		IList children = GetValue(ChildrenProperty);
 		// Nothing happens when the third entity is already a child, so repeated calls add no
-		// duplicate and skip atjw.
-		if (!children.Contains(aqox().GetThirdEntity()))
+		// duplicate and skip Invalidate.
+		if (!children.Contains(GetCommand().GetThirdEntity()))
 		{
 			// The children are copied into a new array and set again instead of changing the
 			// stored list in place.
@@ -114,9 +114,9 @@ internal abstract partial class SceneObject : CalcerBase
 			{
 				list.Add(item);
 			}
-			list.Add(aqox().GetThirdEntity());
+			list.Add(GetCommand().GetThirdEntity());
 			SetCalcerLiteral(ChildrenProperty, false, list.ToArray());
-			atjw();
+			Invalidate();
 		}
 	}
 
@@ -270,12 +270,12 @@ internal abstract partial class SceneObject : CalcerBase
 
 	internal CalcItem<ItemCalcer> CreateParentLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, aqox().ahbs(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, GetCommand().ahbs(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<ItemCalcer> CreateCountLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, aqox().ahcp(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, GetCommand().ahcp(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal AlignmentProperty BuildSummaryColumn()
@@ -287,19 +287,19 @@ internal abstract partial class SceneObject : CalcerBase
 
 	internal CalcItem<NamedItem4> CreatePrimaryKeyLink()
 	{
-		return CalcItem<NamedItem4>.GetOrCreate(false, PrimaryKeyProperty, PrimaryKeyProperty, this, false, true, aqox().CreateFirstEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+		return CalcItem<NamedItem4>.GetOrCreate(false, PrimaryKeyProperty, PrimaryKeyProperty, this, false, true, GetCommand().CreateFirstEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<FinalState> CreateSecondaryKeyLink()
 	{
-		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, aqox().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, GetCommand().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<MaterialGroup> CreateChildrenLink()
 	{
 		// This is the only link created with a leading true, matching the list-typed
 		// ChildrenProperty.
-		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, aqox().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
+		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, GetCommand().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal bool IsCompact()

@@ -121,7 +121,7 @@ internal sealed class ShapeParameters : EvaluatorBase
     {
         // Only Dimension items whose type code is not Hidden are offered. Any other item is
         // filtered out.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where<ConvertedValue>(this.aqox().BuildCalcList(), new Func<ConvertedValue, bool>(delegate(ConvertedValue item)
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where<ConvertedValue>(this.GetCommand().BuildCalcList(), new Func<ConvertedValue, bool>(delegate(ConvertedValue item)
         {
             bool result;
             if (!(item is Dimension))

@@ -235,7 +235,7 @@ internal sealed partial class SortableRow : CalcerBase {
     // nothing.
     if (anchor == null) {
       if (Items.Count() == 0) {
-        return new ScaledValueRow(Items, this.aqox(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
+        return new ScaledValueRow(Items, this.GetCommand(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
       }
 
       return null;
@@ -247,7 +247,7 @@ internal sealed partial class SortableRow : CalcerBase {
     ScaledValueRow added;
     int index;
     ScaledValueRow[] after = Items.Where(x => x.ReadIndex() > anchor.ReadIndex()).OrderBy(x => x.ReadIndex()).ToArray();
-    added = new ScaledValueRow(Items, this.aqox(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
+    added = new ScaledValueRow(Items, this.GetCommand(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
     IEnumerable<ScaledValueRow> ordered = before.Concat(new ScaledValueRow[] { added }).Concat(after);
     index = 0;
 
@@ -260,7 +260,7 @@ internal sealed partial class SortableRow : CalcerBase {
   internal ScaledValueRow InsertBefore(ScaledValueRow anchor, TileStyle style) {
     if (anchor == null) {
       if (Items.Count() == 0) {
-        return new ScaledValueRow(Items, this.aqox(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
+        return new ScaledValueRow(Items, this.GetCommand(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
       }
 
       return null;
@@ -271,7 +271,7 @@ internal sealed partial class SortableRow : CalcerBase {
     ScaledValueRow added;
     int index;
     ScaledValueRow[] after = Items.Where(x => x.ReadIndex() >= anchor.ReadIndex()).OrderBy(x => x.ReadIndex()).ToArray();
-    added = new ScaledValueRow(Items, this.aqox(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
+    added = new ScaledValueRow(Items, this.GetCommand(), this, style, 5d, Array.Empty<Dialogs.ICalcerHost>());
     IEnumerable<ScaledValueRow> ordered = before.Concat(new ScaledValueRow[] { added }).Concat(after);
     index = 0;
 

@@ -13,7 +13,7 @@ internal sealed class SummaryDialog : IPathSegment
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);
         new SummaryDialogCalcer(CreateCalcerSlot(IPathSegment.awvk, false), IPathSegment.awvk, this);
         items = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator>(this, true, GetContext());
-        aqox().GetSourceTable().DoAddValue(this);
+        GetCommand().GetSourceTable().DoAddValue(this);
     }
     internal override void Leave(BuildOptions b)
     {
@@ -57,12 +57,12 @@ internal sealed class SummaryDialog : IPathSegment
         {
             // The new row is 0.02 wider than the widest and copies its height, e.g. widest (1.50,
             // 3.0) gives (1.52, 3.0).
-            item = new BandSeriesCalculator(items, aqox(), this, last.GetWidth() + 0.02, last.GetHeight(), System.Array.Empty<Dialogs.ICalcerHost>());
+            item = new BandSeriesCalculator(items, GetCommand(), this, last.GetWidth() + 0.02, last.GetHeight(), System.Array.Empty<Dialogs.ICalcerHost>());
         }
         else
         {
             // With no rows yet, the first one starts at width 0 and height 0.
-            item = new BandSeriesCalculator(items, aqox(), this, 0, 0, System.Array.Empty<Dialogs.ICalcerHost>());
+            item = new BandSeriesCalculator(items, GetCommand(), this, 0, 0, System.Array.Empty<Dialogs.ICalcerHost>());
         }
         if (item != null)
         {

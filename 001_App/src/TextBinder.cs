@@ -17,7 +17,7 @@ internal sealed class TextBinder : ValueSourceBase
 
     internal override bool TryEvaluate(Dialogs.ICalcerHost host, out object result)
     {
-        result = owner.atkf();
+        result = owner.GetCaptionOrName();
         return true;
     }
 }

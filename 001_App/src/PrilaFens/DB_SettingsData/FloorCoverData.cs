@@ -108,7 +108,7 @@ namespace PrilaFens.DB_SettingsData
                 // NominalValue that ScaledValueRow.ReadState gives back first and last.
                 foreach (var item in coverTop)
                 {
-                    var q = new ScaledValueRow(newObj.PrimaryGroup.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.PrimaryGroup.Items, newObj.GetCommand(),
                         newObj.PrimaryGroup, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                     q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
@@ -116,7 +116,7 @@ namespace PrilaFens.DB_SettingsData
 
                 foreach (var item in coverBot)
                 {
-                    var q = new ScaledValueRow(newObj.SecondaryGroup.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.SecondaryGroup.Items, newObj.GetCommand(),
                         newObj.SecondaryGroup, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                     q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);

@@ -105,7 +105,7 @@ namespace PrilaFens.DB_SettingsData
                 // cover are the Index and NominalValue that ScaledValueRow.ReadState gives back.
                 foreach (var item in coverTopLanding)
                 {
-                    var q = new ScaledValueRow(newObj.LeftCell.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.LeftCell.Items, newObj.GetCommand(),
                         newObj.LeftCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                     q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
@@ -113,14 +113,14 @@ namespace PrilaFens.DB_SettingsData
 
                 foreach (var item in coverBotLanding)
                 {
-                    var q = new ScaledValueRow(newObj.RightCell.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.RightCell.Items, newObj.GetCommand(),
                         newObj.RightCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                     q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
                 }
                 foreach (var item in coverTopRamp)
                 {
-                    var q = new ScaledValueRow(newObj.TopCell.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.TopCell.Items, newObj.GetCommand(),
                         newObj.TopCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                     q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);
@@ -128,7 +128,7 @@ namespace PrilaFens.DB_SettingsData
 
                 foreach (var item in coverBotRamp)
                 {
-                    var q = new ScaledValueRow(newObj.BottomCell.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.BottomCell.Items, newObj.GetCommand(),
                         newObj.BottomCell, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                     q.SetCalcerLiteral(ScaledValueRow.NominalValue, false, item.cover);

@@ -40,13 +40,13 @@ namespace PrilaFens.DB_SettingsData
                 // coverLeft and coverRight; a row is made as SortableRow.InsertAfter makes one.
                 foreach (var item in coverLeft)
                 {
-                    var q = new ScaledValueRow(newObj.StartSide.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.StartSide.Items, newObj.GetCommand(),
                         newObj.StartSide, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                 }
                 foreach (var item in coverRight)
                 {
-                    var q = new ScaledValueRow(newObj.EndSide.Items, newObj.aqox(),
+                    var q = new ScaledValueRow(newObj.EndSide.Items, newObj.GetCommand(),
                         newObj.EndSide, CaseOffset.GetArray(item.id_MaterialPlate, item.id_Bar1, item.id_Bar2), item.offset);
                     q.SetCalcerLiteral(ScaledValueRow.Index, false, item.id_Case);
                 }
