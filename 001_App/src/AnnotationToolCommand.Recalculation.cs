@@ -13,12 +13,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     private void ReportIfAnyFlagged(BuildOptions options)
     {
         // Any single flagged rule or set is enough to add one shared message and mark the options.
-        if (inventoryC.atet() || frameRule.atet() || beamRule.atet() || columnRule.atet() || wallRule.atet()
-            || slabRule.atet() || braceRule.atet() || loadCaseRule.atet() || pierRule.atet() || spanRule.atet()
-            || nodeSet.atet() || jointSet.atet() || areaSet.atet() || frameSet.atet()
-            || highGradeSet.atet() || materialRule.atet() || engineHost.atet()
-            || tendonRule.atet() || cableRule.atet() || primaryFlag.atet() || gridRule.atet()
-            || primaryChoice.atet() || hingeRule.atet() || supportRule.atet())
+        if (inventoryC.IsVerified() || frameRule.IsVerified() || beamRule.IsVerified() || columnRule.IsVerified() || wallRule.IsVerified()
+            || slabRule.IsVerified() || braceRule.IsVerified() || loadCaseRule.IsVerified() || pierRule.IsVerified() || spanRule.IsVerified()
+            || nodeSet.IsVerified() || jointSet.IsVerified() || areaSet.IsVerified() || frameSet.IsVerified()
+            || highGradeSet.IsVerified() || materialRule.IsVerified() || engineHost.IsVerified()
+            || tendonRule.IsVerified() || cableRule.IsVerified() || primaryFlag.IsVerified() || gridRule.IsVerified()
+            || primaryChoice.IsVerified() || hingeRule.IsVerified() || supportRule.IsVerified())
         {
             options.GetErrors().Add(StringDecoder.GetString(994724964));
             options.SetHasErrors(true);

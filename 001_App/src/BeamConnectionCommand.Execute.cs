@@ -432,7 +432,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         // earlier would leave those reads without a beam to read.
                                         if (ToggleState.DeleteOrigin)
                                         {
-                                            anchor.atfc();
+                                            anchor.Recalculate();
                                         }
                                     }
                                 }
@@ -692,7 +692,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 }
                                 if (ToggleState.DeleteOrigin)
                                 {
-                                    anchor.atfc();
+                                    anchor.Recalculate();
                                 }
                             }
                         }
@@ -952,7 +952,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         }
                                         if (ToggleState.DeleteOrigin)
                                         {
-                                            beam.atfc();
+                                            beam.Recalculate();
                                         }
                                     }
                                 }
@@ -1187,7 +1187,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     }
                                     if (ToggleState.DeleteOrigin)
                                     {
-                                        beam.atfc();
+                                        beam.Recalculate();
                                     }
                                 }
                             }

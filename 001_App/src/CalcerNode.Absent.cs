@@ -4,7 +4,7 @@ using System.Linq;
 internal partial class CalcerNode
 {
     /// <summary>True once the node is removed (as NodeMerger reads it).</summary>
-    internal bool IsRemoved() => atet();
+    internal bool IsRemoved() => IsVerified();
 
     /// <summary>
     /// Deletes the node from the model: the collection that holds it lets it go, a step of the

@@ -221,18 +221,6 @@ internal partial class CalcerNode
         onChange2?.Invoke(this, EventArgs.Empty);
     }
 
-    /// <summary>Passes a change made to the node on to the nodes depending on it.</summary>
-    internal void atfc()
-    {
-        Recalculate();
-    }
-
-    /// <summary>True once the node is removed.</summary>
-    internal bool atet()
-    {
-        return Verified;
-    }
-
     internal bool IsVerified()
     {
         return Verified;

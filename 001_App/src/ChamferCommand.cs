@@ -228,7 +228,7 @@ internal sealed class ChamferCommand : ToolBase
                     if (res != null)
                     {
                         InvokeByName(cur, StringDecoder.GetString(994755057), res);
-                        cur.atfc();
+                        cur.Recalculate();
                     }
                 }
 

@@ -201,12 +201,12 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 			foreach (object obj in items)
 			{
 				CalcerNode item = obj as CalcerNode;
-				// Entries for which atet() is true are skipped, and non-matching objects are
+				// Entries for which IsVerified() is true are skipped, and non-matching objects are
 				// ignored rather than reported.
-				bool flag2 = item != null && !item.atet();
+				bool flag2 = item != null && !item.IsVerified();
 				if (flag2)
 				{
-					item.atfc();
+					item.Recalculate();
 				}
 			}
 		}

@@ -150,7 +150,7 @@ internal sealed class ElementCommandHandler : ToolBase
                         if (mz is not null)
                         {
                             item.SetMat(mz);
-                            item.atfc();
+                            item.Recalculate();
                         }
                     }
 

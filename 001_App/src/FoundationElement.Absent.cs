@@ -7,7 +7,7 @@ internal abstract partial class FoundationElement
 
     /// <summary>
     /// Keeps the mat that the convert-to-mat command built from one of this foundation's hatched regions;
-    /// the command then passes the change on (atfc). Several regions give several mats; the last one is kept.
+    /// the command then passes the change on (Recalculate). Several regions give several mats; the last one is kept.
     /// </summary>
     internal void SetMat(FoundMat mat)
     {

@@ -32,8 +32,8 @@ internal sealed partial class NodeMerger
     internal BuildingElement awns => awoc();
 
     /// <summary>True once the frame is removed from the model.</summary>
-    internal bool IsRemoved() => atet();
-    internal bool IsDeleted() => atet();
+    internal bool IsRemoved() => IsVerified();
+    internal bool IsDeleted() => IsVerified();
 
     /// <summary>The model history the frame lives in (ComJoin compares its step count with the tool's).</summary>
     internal CalcerContext GetContainer() => GetHistory();

@@ -201,10 +201,10 @@ internal sealed class RegionUnionTool : ToolBase
                                 // The new area is added before the target is removed, so the
                                 // operation never ends with both areas gone when creation
                                 // succeeds.
-                                targetArea.atfc();
+                                targetArea.Recalculate();
                                 if (options.deleteOriginEnabled)
                                 {
-                                    other.atfc();
+                                    other.Recalculate();
                                 }
                                 // The new area becomes the target, so a later click merges into
                                 // the result instead of into an area that was just removed.
@@ -233,14 +233,14 @@ internal sealed class RegionUnionTool : ToolBase
                                     // total.
                                     if (options.deleteOriginEnabled)
                                     {
-                                        other.atfc();
+                                        other.Recalculate();
                                     }
                                 }
                             }
                             // The target is removed even when the difference yields no pieces, so
                             // cutting with a neighbour that covers the whole target leaves no area
                             // behind.
-                            targetArea.atfc();
+                            targetArea.Recalculate();
                             state.SetEnabled(true);
                             ribbonItems = null;
                             // After a cut the tool finishes, unlike a merge, which keeps the tool

@@ -254,9 +254,9 @@ void System.Runtime.CompilerServices.IAsyncStateMachine.MoveNext()
 WinMain window = this.Window;
 try
 {
-// Options are rebuilt when absent or when atet reports true, before the registry values are copied
+// Options are rebuilt when absent or when IsVerified reports true, before the registry values are copied
 // into them.
-if (window.data_ProgramOptions == null || window.data_ProgramOptions.atet())
+if (window.data_ProgramOptions == null || window.data_ProgramOptions.IsVerified())
 {
 window.data_ProgramOptions = new ProgramOptions(WinMain.building);
 }
