@@ -261,9 +261,9 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (layout.GetPrimaryLink().ajca())
                     {
 
-                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).atoq(ColumnDrawingBase.akhs);
+                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).GetValue(ColumnDrawingBase.akhs);
                     }
-                    // atoq returns degrees, and devDept Rotation expects radians.
+                    // GetValue returns degrees, and devDept Rotation expects radians.
                     angle = angle * (Math.PI / 180);
                     var translation = new devDept.Geometry.Translation(offsetX
                          , offsetY
@@ -343,7 +343,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     var angle = 0d;
                     if (arc.GetCalcer().HasTotalColumn())
                     {
-                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).atoq(ColumnDrawingBase.akhs);
+                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).GetValue(ColumnDrawingBase.akhs);
                     }
 
                     angle = angle * (Math.PI / 180);

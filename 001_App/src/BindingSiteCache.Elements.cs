@@ -7,16 +7,16 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
 
         // If any of the four section values can't be read, only the base entries are returned,
         // with no section or bar entries at all.
-        if (!r.atop(baseCalcerKey, out var sectionValue))
+        if (!r.TryGetValue2(baseCalcerKey, out var sectionValue))
             return i;
         SectionState s = (SectionState)sectionValue;
-        if (!r.atop(depthKey, out var xValue))
+        if (!r.TryGetValue2(depthKey, out var xValue))
             return i;
         double x = (double)xValue;
-        if (!r.atop(topWidthKey, out var yValue))
+        if (!r.TryGetValue2(topWidthKey, out var yValue))
             return i;
         double y = (double)yValue;
-        if (!r.atop(tensionModifierKey, out var zValue))
+        if (!r.TryGetValue2(tensionModifierKey, out var zValue))
             return i;
         bool z = (bool)zValue;
 
@@ -58,9 +58,9 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
                 var sec = new ValuePair(b, da);
                 // The lookup results are ignored here, so a failed read still produces an entry,
                 // unlike the section values above.
-                sec.atop(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
                 double df = (double)startValue;
-                sec.atop(ElementDescriptor.EndValue, out var endValue);
+                sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
                 // Both positions are scaled by ten, e.g. start 3 and end 4.5 give "30" and "45".
                 // The first two groups pass 1.
@@ -73,9 +73,9 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         if (bottomBars != null) {
             foreach (var da in bottomBars.items) {
                 var sec = new ValuePair(b, da);
-                sec.atop(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
                 double df = (double)startValue;
-                sec.atop(ElementDescriptor.EndValue, out var endValue);
+                sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 1, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
                     new System.ValueTuple<string, string>(StringDecoder.GetString(994796021), StringDecoder.GetString(995056078) + (df * 10).ToString() + StringDecoder.GetString(994823860) + (de * 10).ToString()));
@@ -86,9 +86,9 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         if (haunchBars != null) {
             foreach (var da in haunchBars.items) {
                 var sec = new ValuePair(b, da);
-                sec.atop(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
                 double df = (double)startValue;
-                sec.atop(ElementDescriptor.EndValue, out var endValue);
+                sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
                 // The last two groups pass 2 instead of 1.
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 2, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
@@ -100,9 +100,9 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         if (compressionBars != null) {
             foreach (var da in compressionBars.items) {
                 var sec = new ValuePair(b, da);
-                sec.atop(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
                 double df = (double)startValue;
-                sec.atop(ElementDescriptor.EndValue, out var endValue);
+                sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
                 PropertyBag dd = new PropertyBag(StringDecoder.GetString(995059556), 2, new System.ValueTuple<string, string>(StringDecoder.GetString(994810521), StringDecoder.GetString(994795822)),
                     new System.ValueTuple<string, string>(StringDecoder.GetString(994796021), StringDecoder.GetString(995056078) + (df * 10).ToString() + StringDecoder.GetString(994823860) + (de * 10).ToString()));

@@ -56,7 +56,7 @@ internal sealed class BuildingRuleEvaluator : ValueSourceBase
                 success = false;
             }
 
-            if (!new ValuePair(source, annotationValue).atop(StoryInfo.Amount, out dynamic storyValue))
+            if (!new ValuePair(source, annotationValue).TryGetValue2(StoryInfo.Amount, out dynamic storyValue))
             {
                 success = false;
             }

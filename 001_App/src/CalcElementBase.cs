@@ -64,12 +64,12 @@ class CalcElementBase : RequestHandlerBase
 
         // If any of the four inputs is unresolved, the result is empty, so even the base entries
         // are dropped.
-        if (!helper.atop(Shape, out var shapeValue))
+        if (!helper.TryGetValue2(Shape, out var shapeValue))
             return Array.Empty<PropertyBag>();
 
         OperatorKind kind = (OperatorKind)shapeValue;
 
-        if (!helper.atop(EntityRecord.CaptionCalcer, out var firstValue))
+        if (!helper.TryGetValue2(EntityRecord.CaptionCalcer, out var firstValue))
             return Array.Empty<PropertyBag>();
 
         double first = (double)firstValue;
@@ -78,12 +78,12 @@ class CalcElementBase : RequestHandlerBase
 
         // The factor is read from the chosen kind, not from this element, so the kind must be
         // resolved first.
-        if (!kindHelper.atop(OperatorKind.TertiaryProperty, out var factorValue))
+        if (!kindHelper.TryGetValue2(OperatorKind.TertiaryProperty, out var factorValue))
             return Array.Empty<PropertyBag>();
 
         double factor = (double)factorValue;
 
-        if (!helper.atop(EntityRecord.VisibilityCalcer, out var thirdValue))
+        if (!helper.TryGetValue2(EntityRecord.VisibilityCalcer, out var thirdValue))
             return Array.Empty<PropertyBag>();
 
         double third = (double)thirdValue;

@@ -16,12 +16,12 @@ internal sealed partial class dje_zEF4ZC3MEQUT7F2L3SCGGTVP2ZT43JFCRYKF4BNG3KFEFS
             {
                 ValuePair pair = new ValuePair(host, descriptor);
                 dynamic firstValue;
-                pair.atop(ElementDescriptor.DepthKey, out firstValue);
+                pair.TryGetValue2(ElementDescriptor.DepthKey, out firstValue);
                 // The value read with DepthKey is used as the height, and the one read with Depth
                 // is used as the width.
                 double sectionHeight = firstValue;
                 dynamic secondValue;
-                pair.atop(ElementDescriptor.Depth, out secondValue);
+                pair.TryGetValue2(ElementDescriptor.Depth, out secondValue);
                 double sectionWidth = secondValue;
                 sections.Add((sectionHeight, sectionWidth));
             }

@@ -364,54 +364,54 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         ValuePair wbcalcerEnv = new ValuePair(host, this);
         // Each lookup follows the same rule: if the value cannot be resolved for this host, return
         // an empty sequence rather than a partial result.
-        if (wbcalcerEnv.atop(CalcElementBase.Shape, out var o) == false)
+        if (wbcalcerEnv.TryGetValue2(CalcElementBase.Shape, out var o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         // These casts go through the dynamic binder. A resolved value that cannot convert to the
         // target type throws at run time rather than taking the empty return.
         ConvertedValue tce = (dynamic)o;
-        if (new ValuePair(host, tce).atop(OperatorKind.PrimaryProperty, out o) == false)
+        if (new ValuePair(host, tce).TryGetValue2(OperatorKind.PrimaryProperty, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double tmHeight = (dynamic)o;
-        if (wbcalcerEnv.atop(Scale, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(Scale, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         Dimension dimension = (dynamic)o;
-        if (new ValuePair(host, dimension).atop(OperatorKind.PrimaryProperty, out o) == false)
+        if (new ValuePair(host, dimension).TryGetValue2(OperatorKind.PrimaryProperty, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double diameter = (dynamic)o;
-        if (wbcalcerEnv.atop(EntityRecord.CaptionCalcer, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(EntityRecord.CaptionCalcer, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double spacing = (dynamic)o;
-        if (wbcalcerEnv.atop(Thickness, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(Thickness, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double thickness = (dynamic)o;
-        if (wbcalcerEnv.atop(FlangeWidth, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(FlangeWidth, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double flange = (dynamic)o;
-        if (wbcalcerEnv.atop(WebThickness, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(WebThickness, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double web = (dynamic)o;
-        if (wbcalcerEnv.atop(Area, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(Area, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
         double width = (dynamic)o;
-        if (wbcalcerEnv.atop(Tolerance, out o) == false)
+        if (wbcalcerEnv.TryGetValue2(Tolerance, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }
@@ -427,7 +427,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
         double cen_thick = thickness + w * (flange + web) / 2 / width;
         // The check factor is read from the same shape that was resolved through Shape.
         ValuePair checkEnv = new ValuePair(host, tce);
-        if (checkEnv.atop(OperatorKind.TertiaryProperty, out o) == false)
+        if (checkEnv.TryGetValue2(OperatorKind.TertiaryProperty, out o) == false)
         {
             return Array.Empty<PropertyBag>();
         }

@@ -78,7 +78,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	{
 		var c = new ValuePair(b, this);
 		object d, f;
-		if (!c.atop(Shape, out d)) {
+		if (!c.TryGetValue2(Shape, out d)) {
 			// Every lookup that fails returns an empty array rather than a partial result, so
 			// callers never get a bag built from incomplete values.
 			return new PropertyBag[0];
@@ -87,37 +87,37 @@ internal sealed class DesignCheckElement : CalcElementBase
 		// The shape value is converted at run time through dynamic, so a shape of the wrong type
 		// throws here instead of being skipped.
 		ConvertedValue i = (dynamic)d;
-		if (!new ValuePair(b, i).atop(OperatorKind.PrimaryProperty, out f)) {
+		if (!new ValuePair(b, i).TryGetValue2(OperatorKind.PrimaryProperty, out f)) {
 			return new PropertyBag[0];
 		}
 
 		double k = (dynamic)f;
-		if (!c.atop(EntityRecord.Spacing, out object g)) {
+		if (!c.TryGetValue2(EntityRecord.Spacing, out object g)) {
 			return new PropertyBag[0];
 		}
 
 		double x = (dynamic)g;
-		if (!c.atop(SpanRatioLimit, out object h)) {
+		if (!c.TryGetValue2(SpanRatioLimit, out object h)) {
 			return new PropertyBag[0];
 		}
 
 		double m = (dynamic)h;
-		if (!c.atop(ColumnHeightLimit, out object n)) {
+		if (!c.TryGetValue2(ColumnHeightLimit, out object n)) {
 			return new PropertyBag[0];
 		}
 
 		double v = (dynamic)n;
-		if (!c.atop(BeamDepthLimit, out object o)) {
+		if (!c.TryGetValue2(BeamDepthLimit, out object o)) {
 			return new PropertyBag[0];
 		}
 
 		double u = (dynamic)o;
-		if (!c.atop(IsCompositeFlag, out object p)) {
+		if (!c.TryGetValue2(IsCompositeFlag, out object p)) {
 			return new PropertyBag[0];
 		}
 
 		bool t = (dynamic)p;
-		if (!c.atop(EntityRecord.Curvature, out object q)) {
+		if (!c.TryGetValue2(EntityRecord.Curvature, out object q)) {
 			return new PropertyBag[0];
 		}
 
@@ -126,7 +126,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 		// give 0.06.
 		var s = x * r;
 		var y = new ValuePair(b, i);
-		if (!y.atop(OperatorKind.SecondaryProperty, out object z)) {
+		if (!y.TryGetValue2(OperatorKind.SecondaryProperty, out object z)) {
 			return new PropertyBag[0];
 		}
 

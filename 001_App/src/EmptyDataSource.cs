@@ -54,11 +54,6 @@ internal class EmptyDataSource : ICalcerHost
         return TryGetValue2(key, out value);
     }
 
-    internal bool atop(CalcerKey key, out object value)
-    {
-        return TryGetValue2(key, out value);
-    }
-
     // The same read under the names the files give it.
     internal bool TryGetValue(CalcerKey key, out object value) => TryGetValue2(key, out value);
     internal bool GetValue(CalcerKey key, out object value) => TryGetValue2(key, out value);
@@ -77,11 +72,6 @@ internal class EmptyDataSource : ICalcerHost
     }
 
     internal dynamic Evaluate(CalcerKey key)
-    {
-        return GetValue(key);
-    }
-
-    internal dynamic atoq(CalcerKey key)
     {
         return GetValue(key);
     }

@@ -40,7 +40,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
                     foreach (StoryInfo story in GetCommand().ElementRules)
                     {
                         KeyedValueStore store = new KeyedValueStore(new (CalcerKey, object)[] { (AnnotationToolCommand.agpp, story) });
-                        GroupCalcerBase linked = new ValuePair(store, level).atoq(BuildingLevel.DynamicOperand);
+                        GroupCalcerBase linked = new ValuePair(store, level).GetValue(BuildingLevel.DynamicOperand);
                         if (linked != null)
                         {
                             // The recursion follows the linked group's own children, so a chain of

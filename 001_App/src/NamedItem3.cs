@@ -369,7 +369,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         var points = new List<Point2D>();
         foreach (ICalcerHost child in EnumerateChildren())
         {
-            if (new EmptyDataSource(new ICalcerHost[] { child, this }).atop(BarPosition, out object value))
+            if (new EmptyDataSource(new ICalcerHost[] { child, this }).TryGetValue2(BarPosition, out object value))
             {
                 points.Add((dynamic)value);
             }
@@ -382,7 +382,7 @@ internal abstract partial class NamedItem3 : CalcerBase
     /// </summary>
     internal bool TryGetOrigin(ICalcerHost host, out Point2D origin)
     {
-        if (new EmptyDataSource(new ICalcerHost[] { host, this }).atop(BarPosition, out object value))
+        if (new EmptyDataSource(new ICalcerHost[] { host, this }).TryGetValue2(BarPosition, out object value))
         {
             origin = (dynamic)value;
             return true;
@@ -431,7 +431,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         source = new ValuePair(
             new KeyedValueStore(new ValueTuple<CalcerKey, object>[] { new ValueTuple<CalcerKey, object>(CalcerKeys.OutputKey, new CalcerRecord(NodeFlag.Aggregate)) }), source);
 
-        if (!source.atop(RegionList, out object regionValue))
+        if (!source.TryGetValue2(RegionList, out object regionValue))
         {
             return new PropertyBag[0];
         }
@@ -439,11 +439,11 @@ internal abstract partial class NamedItem3 : CalcerBase
         IEnumerable<BodySet> sets = (dynamic)regionValue;
         foreach (BodySet set in sets)
         {
-            if (set.GetOwner() != null && new ValuePair(host, set.GetOwner()).atop(CalcerKeys2.ItemCountKey, out object keyValue))
+            if (set.GetOwner() != null && new ValuePair(host, set.GetOwner()).TryGetValue2(CalcerKeys2.ItemCountKey, out object keyValue))
             {
                 string key = (dynamic)keyValue;
                 var weightSource = new ValuePair(host, set.GetOwner());
-                if (!weightSource.atop(OperatorKind.TertiaryProperty, out object weightValue)) { return new PropertyBag[0]; }
+                if (!weightSource.TryGetValue2(OperatorKind.TertiaryProperty, out object weightValue)) { return new PropertyBag[0]; }
                 double price = (dynamic)weightValue;
                 var area = 0d;
                 var total = 0d;
@@ -471,17 +471,17 @@ internal abstract partial class NamedItem3 : CalcerBase
             }
         }
 
-        if (source.atop(WallSections, out object wallValue))
+        if (source.TryGetValue2(WallSections, out object wallValue))
         {
             IEnumerable<IBeamSpec> walls = (dynamic)wallValue;
             // Only walls that pass this predicate are counted.
             foreach (var wall in walls.Where(sec => sec.GetReversed()))
             {
-                if (wall.GetSection() != null && new ValuePair(host, wall.GetSection()).atop(CalcerKeys2.ItemCountKey, out object legendValue))
+                if (wall.GetSection() != null && new ValuePair(host, wall.GetSection()).TryGetValue2(CalcerKeys2.ItemCountKey, out object legendValue))
                 {
                     string legend = (dynamic)legendValue;
                     var loadSource = new ValuePair(host, wall.GetSection());
-                    if (!loadSource.atop(OperatorKind.TertiaryProperty, out object loadValue)) { return new PropertyBag[0]; }
+                    if (!loadSource.TryGetValue2(OperatorKind.TertiaryProperty, out object loadValue)) { return new PropertyBag[0]; }
                     double load = (dynamic)loadValue;
                     var area = 0d;
                     var total = 0d;
@@ -509,7 +509,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         }
 
         // A missing PointList discards the slab entries built above and returns an empty array.
-        if (!source.atop(PointList, out object placementValue))
+        if (!source.TryGetValue2(PointList, out object placementValue))
         {
             return new PropertyBag[0];
         }
@@ -520,14 +520,14 @@ internal abstract partial class NamedItem3 : CalcerBase
             foreach (var placement in placements)
             {
                 var barSource = new ValuePair(host, placement.GetRebar());
-                if (!barSource.atop(Rebar.Label2, out object memberValue))
+                if (!barSource.TryGetValue2(Rebar.Label2, out object memberValue))
                 {
                     return new PropertyBag[0];
                 }
 
                 OperatorKind member = (dynamic)memberValue;
 
-                if (!barSource.atop(Rebar.Value, out object diameterValue))
+                if (!barSource.TryGetValue2(Rebar.Value, out object diameterValue))
                 {
                     return new PropertyBag[0];
                 }
@@ -535,7 +535,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                 double diameter = (dynamic)diameterValue;
                 var memberSource = new ValuePair(host, member);
 
-                if (!memberSource.atop(OperatorKind.TertiaryProperty, out object unitValue))
+                if (!memberSource.TryGetValue2(OperatorKind.TertiaryProperty, out object unitValue))
                 {
                     return new PropertyBag[0];
                 }

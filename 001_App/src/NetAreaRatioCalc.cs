@@ -40,7 +40,7 @@ using System.Numerics;
         }
         shape = CallSiteCache.ToExpressionSite.Target.Invoke((System.Runtime.CompilerServices.CallSite)CallSiteCache.ToExpressionSite, shapeValue);
         object lookupValue;
-        if (!new ValuePair(source, shape).atop(OperatorKind.PrimaryProperty, out lookupValue)) {
+        if (!new ValuePair(source, shape).TryGetValue2(OperatorKind.PrimaryProperty, out lookupValue)) {
             value = 0d;
             return true;
         }

@@ -61,7 +61,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         dynamic c;
 
         // When the source property cannot be resolved, callers get an empty array, never null.
-        if (!d.atop(SourceProperty, out c))
+        if (!d.TryGetValue2(SourceProperty, out c))
         {
             return new PropertyBag[0];
         }

@@ -32,7 +32,7 @@ sealed class PointTupleConverter : ValueSourceBase
 			success = false;
 		}
 
-		if ( !new ValuePair ( source, (dynamic) storyKey ).atop ( StoryInfo.Amount, out object elevation ) )
+		if ( !new ValuePair ( source, (dynamic) storyKey ).TryGetValue2 ( StoryInfo.Amount, out object elevation ) )
 		{
 			success = false;
 		}

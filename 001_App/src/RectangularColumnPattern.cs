@@ -74,13 +74,13 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
 
         Dimension mainDimension = mainBar.GetValue(Rebar.aixy);
         var mainPair = new ValuePair(source, mainDimension);
-        double mainSpanS = mainPair.atoq(Dimension.aksh);
-        double mainSpanX = mainPair.atoq(ConvertedValue.ElasticModulus);
+        double mainSpanS = mainPair.GetValue(Dimension.aksh);
+        double mainSpanX = mainPair.GetValue(ConvertedValue.ElasticModulus);
 
         Dimension tieDimension = tieBar.GetValue(Rebar.aixy);
         var tiePair = new ValuePair(source, tieDimension);
-        double tieSpanS = tiePair.atoq(Dimension.aksh);
-        double tieSpanX = tiePair.atoq(ConvertedValue.ElasticModulus);
+        double tieSpanS = tiePair.GetValue(Dimension.aksh);
+        double tieSpanX = tiePair.GetValue(ConvertedValue.ElasticModulus);
 
         if (!host.TryGetValue2(ColumnDesign.Height, out dynamic secondaryValue))
         {
@@ -183,14 +183,14 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
             }
             Rebar secondBar = secondBarValue;
 
-            if (!new ValuePair(source, firstBar).atop(Rebar.aixz, out dynamic firstDiameterValue))
+            if (!new ValuePair(source, firstBar).TryGetValue2(Rebar.aixz, out dynamic firstDiameterValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             double firstDiameter = firstDiameterValue;
 
-            if (!new ValuePair(source, secondBar).atop(Rebar.aixz, out dynamic secondDiameterValue))
+            if (!new ValuePair(source, secondBar).TryGetValue2(Rebar.aixz, out dynamic secondDiameterValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;

@@ -289,7 +289,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         // The conversions are applied in the order given, each to the previous result.
         foreach (var conversion in conversions)
         {
-            current = new ValuePair(new EmptyDataSource(new ICalcerHost[] { GetFallback() }), current).atoq(conversion);
+            current = new ValuePair(new EmptyDataSource(new ICalcerHost[] { GetFallback() }), current).GetValue(conversion);
         }
         cache[key] = current;
         return current;

@@ -49,7 +49,7 @@ internal sealed class ScaledValueEvaluator : ValueSourceBase
         }
         converted = CallSiteCache.ConvertToValueSite.Target(CallSiteCache.ConvertToValueSite, shapeValue);
         object lookupValue;
-        if (!new ValuePair(inner, converted).atop(OperatorKind.PrimaryProperty, out lookupValue))
+        if (!new ValuePair(inner, converted).TryGetValue2(OperatorKind.PrimaryProperty, out lookupValue))
         {
             result = 0.0;
             return true;

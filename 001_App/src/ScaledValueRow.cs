@@ -202,7 +202,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		ValuePair pair = new ValuePair(b, this);
 		object styleValue;
 		// Returns an empty array when the style or current value cannot be read from the pair.
-		if (!pair.atop(ScaledValueRow.Style, out styleValue))
+		if (!pair.TryGetValue2(ScaledValueRow.Style, out styleValue))
 		{
 			return new PropertyBag[0];
 		}
@@ -210,7 +210,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		// types.
 		TileStyle style = (dynamic)styleValue;
 		object currentValue;
-		if (!pair.atop(ScaledValueRow.CurrentValue, out currentValue))
+		if (!pair.TryGetValue2(ScaledValueRow.CurrentValue, out currentValue))
 		{
 			return new PropertyBag[0];
 		}

@@ -170,10 +170,10 @@ double descriptorDepth, descriptorLength;
 object depthValue;
 // Each descriptor gives a (depth, length) pair. Depth is measured across the side and length along
 // it.
-pair.atop(ElementDescriptor.DepthKey, out depthValue);
+pair.TryGetValue2(ElementDescriptor.DepthKey, out depthValue);
 descriptorDepth = (PointCallSites.XConverter ?? (PointCallSites.XConverter = CallSite<Func<CallSite, object, double>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(double), typeof(SectionProfileBuilder3))))).Target(PointCallSites.XConverter, depthValue);
 object lengthValue;
-pair.atop(ElementDescriptor.EndValue, out lengthValue);
+pair.TryGetValue2(ElementDescriptor.EndValue, out lengthValue);
 descriptorLength = (PointCallSites.LengthConverter ?? (PointCallSites.LengthConverter = CallSite<Func<CallSite, object, double>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(double), typeof(SectionProfileBuilder3))))).Target(PointCallSites.LengthConverter, lengthValue);
 pieces.Add((descriptorDepth, descriptorLength));
 }

@@ -86,13 +86,13 @@ internal sealed class SeriesPairCalculator
         CalcerInterop.ICalcerHost host
     )
     {
-        object firstValue = new ValuePair(host, this).atoq(
+        object firstValue = new ValuePair(host, this).GetValue(
             ColumnDrawingBase.akht
         );
-        object secondValue = new ValuePair(host, this).atoq(
+        object secondValue = new ValuePair(host, this).GetValue(
             ColumnDrawingBase.akhu
         );
-        // Both values must be doubles to be returned, so a null or non-double result from atoq for
+        // Both values must be doubles to be returned, so a null or non-double result from GetValue for
         // either key falls through to the zero pair.
         if (firstValue is double first)
         {

@@ -37,7 +37,7 @@ internal sealed class WeightedBlendEvaluator : ValueSourceBase
 		}
 		ConvertedValue converted = (dynamic)selfValue;
 		object primaryValue;
-		if (!new ValuePair(source, converted).atop(OperatorKind.PrimaryProperty, out primaryValue))
+		if (!new ValuePair(source, converted).TryGetValue2(OperatorKind.PrimaryProperty, out primaryValue))
 		{
 			result = 0d;
 			return true;

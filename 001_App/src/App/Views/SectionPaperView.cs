@@ -184,7 +184,7 @@ namespace App.Views
       {
         foreach (ICalcerHost host in this.selectedComponent.EnumerateChildren())
         {
-          devDept.Geometry.Point2D point2D = new EmptyDataSource(new ICalcerHost[] { host, this.selectedComponent }).atoq(NamedItem3.BarPosition) as devDept.Geometry.Point2D;
+          devDept.Geometry.Point2D point2D = new EmptyDataSource(new ICalcerHost[] { host, this.selectedComponent }).GetValue(NamedItem3.BarPosition) as devDept.Geometry.Point2D;
           // A grip counts as hit only when the cursor matches its coordinates exactly. The point
           // that is the same object as the placement's own point is never treated as a grip.
           if (!ReferenceEquals(point2D, this.placement.GetHost()) && point2D.X == ((devDept.Geometry.Point2D)this.model1.GetMouseWorldPoint()).X && point2D.Y == ((devDept.Geometry.Point2D)this.model1.GetMouseWorldPoint()).Y)
