@@ -192,14 +192,14 @@ internal sealed class BlockInstanceBuilder : EntityBase2
 			Block block2 = Source
 			               .Blocks.FirstOrDefault(b => b.Name ==
 				               source.BlockName +
-				               source.Counter.atpb().ToString());
+				               source.Counter.GetValue().ToString());
 			if (block2 != null)
 			{
 				Source.Blocks.Remove(block2);
 			}
 
 			string text = source.BlockName +
-			              source.Counter.atpb().ToString();
+			              source.Counter.GetValue().ToString();
 			block = new Block(text, new Point3D(0, 0, 0));
 			block.Entities.AddRange(source.ContentBlock.Entities
 			                              .Where(b =>

@@ -28,7 +28,7 @@ internal sealed class BlockSource : CalcerBase
         // The counter starts at 0, and its current value is appended to BlockName to name the
         // content block.
         Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
-        Counter.atpc(0);
+        Counter.SetValue(0);
         BlockName = BlockPrefix + "_" + GetIdentityKey().aixe().ToString();
         SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().aixe().ToString();
         caption = i;
@@ -67,7 +67,7 @@ internal sealed class BlockSource : CalcerBase
 
             m.Element.CopyValueTo((ColumnDrawingBase.DescriptionDescriptor), Element);
 
-            ContentBlock = new Block(BlockName + Counter.atpb().ToString(), new Point3D(0, 0, 0));
+            ContentBlock = new Block(BlockName + Counter.GetValue().ToString(), new Point3D(0, 0, 0));
             // Entities are cloned so the new block's geometry is separate from m's, while their
             // EntityData stays shared.
             ContentBlock.Entities.AddRange(m.ContentBlock.Entities.Select(CloneEntity).ToArray());
@@ -184,7 +184,7 @@ internal sealed class BlockSource : CalcerBase
         if (Counter == null)
         {
             Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
-            Counter.atpc(0);
+            Counter.SetValue(0);
             SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().aixe().ToString();
         }
         if (!HasItem(Items))
@@ -329,7 +329,7 @@ internal sealed class BlockSource : CalcerBase
     /// </summary>
     internal void SetEntities(Entity[] b)
     {
-        ContentBlock = new Block(BlockName + Counter.atpb().ToString(), new Point3D(0, 0, 0));
+        ContentBlock = new Block(BlockName + Counter.GetValue().ToString(), new Point3D(0, 0, 0));
 
         ContentBlock.Entities.AddRange(b);
     }
@@ -398,7 +398,7 @@ internal sealed class BlockSource : CalcerBase
         // copies are written into the drawing here.
         if (m == false)
         {
-            b.ygf(1, new BlockInstanceBuilder(this, b, this, hasBorder, o, GetOriginX(), GetOriginY(), GetElementX(), GetElementY(), GetRotation(), GetScale(), p, Counter.atpb()));
+            b.ygf(1, new BlockInstanceBuilder(this, b, this, hasBorder, o, GetOriginX(), GetOriginY(), GetElementX(), GetElementY(), GetRotation(), GetScale(), p, Counter.GetValue()));
         }
         else
         {

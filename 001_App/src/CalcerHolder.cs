@@ -32,7 +32,6 @@ internal partial class CalcerHolder<T> : CalcerNode
         return value;
     }
 
-    internal T atpb() => GetValue();
     /// <summary>The held item; for a placement's connection, the placement at its other end.</summary>
     internal T GetOppositePlacement() => GetValue();
     internal T GetItem() => GetValue();
@@ -65,7 +64,6 @@ internal partial class CalcerHolder<T> : CalcerNode
         return true;
     }
 
-    internal bool atpc(T newValue) => SetValue(newValue);
     internal bool SetItem(T newValue) => SetValue(newValue);
     internal bool SetStored(T newValue) => SetValue(newValue);
     internal bool StoreValue(T newValue) => SetValue(newValue);

@@ -41,9 +41,9 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			this.inheritLevel = useParentLevel;
 			this.isSecondaryRun = secondaryRun;
 			// parentHolder exists only when a parent was passed. Every later check of it must also
-			// test atpb() for null.
+			// test GetValue() for null.
 			this.parentHolder = new CalcerHolder<PlacementCalcer>(this, this.GetContext(), true, false);
-			this.parentHolder.atpc(parent);
+			this.parentHolder.SetValue(parent);
 		}
 		this.owner = ownerCalcer;
 		this.hasTotalColumn = withTotal;
@@ -118,7 +118,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		base.AppendColumns(options);
 		ColumnDrawingBase coordinateSystem = this.GetValue(PlacementCalcer.ElementDescriptor, false);
 		// Only a root placement rebuilds its layout. Children always use the parent's layout.
-		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		if (flag)
 		{
 			// Rebuild when a coordinate system is chosen but no layout exists, or when the
@@ -698,10 +698,10 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// </summary>
 	internal void SetPosition(StoryInfo story, double x, double y)
 	{
-		bool flag = this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag = this.parentHolder != null && this.parentHolder.GetValue() != null;
 		if (flag)
 		{
-			this.parentHolder.atpb().SetPosition(story, x, y);
+			this.parentHolder.GetValue().SetPosition(story, x, y);
 		}
 		else
 		{
@@ -741,7 +741,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// </summary>
 	internal ValueTuple<double, double> GetPosition(FrameAnalysis frame, ICalcerHost host)
 	{
-		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		ValueTuple<double, double> result;
 		if (flag)
 		{
@@ -749,14 +749,14 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		else
 		{
-			result = this.parentHolder.atpb().GetPosition(frame, host);
+			result = this.parentHolder.GetValue().GetPosition(frame, host);
 		}
 		return result;
 	}
 
 	internal ValueTuple<double, double> GetDefaultPosition()
 	{
-		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		ValueTuple<double, double> result;
 		if (flag)
 		{
@@ -764,7 +764,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		else
 		{
-			result = this.parentHolder.atpb().GetDefaultPosition();
+			result = this.parentHolder.GetValue().GetDefaultPosition();
 		}
 		return result;
 	}
@@ -780,7 +780,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		ValueTuple<double, double> valueTuple = this.GetPosition(source, host);
 		bool flag = false;
 		bool flag2 = false;
-		bool flag3 = this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag3 = this.parentHolder != null && this.parentHolder.GetValue() != null;
 		if (flag3)
 		{
 			flag = this.inheritLevel;
@@ -790,7 +790,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		int num = 0;
 		if (flag)
 		{
-			num = (int)this.parentHolder.atpb().GetValue(PlacementCalcer.LevelDescriptor, false);
+			num = (int)this.parentHolder.GetValue().GetValue(PlacementCalcer.LevelDescriptor, false);
 		}
 		else
 		{
@@ -799,7 +799,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		bool flag4 = flag2;
 		if (flag4)
 		{
-			level = (this.parentHolder.atpb().GetValue(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
+			level = (this.parentHolder.GetValue().GetValue(PlacementCalcer.ValueDescriptor, false) as BuildingLevel);
 		}
 		else
 		{
@@ -882,7 +882,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	private IEnumerable<IPropertyItem> GetLayoutItems()
 	{
-		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		IEnumerable<IPropertyItem> result;
 		if (flag)
 		{
@@ -890,7 +890,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		else
 		{
-			result = this.parentHolder.atpb().GetLayoutItems();
+			result = this.parentHolder.GetValue().GetLayoutItems();
 		}
 		return result;
 	}
@@ -902,9 +902,9 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	internal IEnumerable<IPropertyItem> BuildDetailItems()
 	{
 		List<IPropertyItem> list = new List<IPropertyItem>();
-		bool flag = this.inheritLevel && this.parentHolder != null && this.parentHolder.atpb() != null;
-		bool flag2 = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
-		bool flag3 = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.inheritLevel && this.parentHolder != null && this.parentHolder.GetValue() != null;
+		bool flag2 = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.GetValue() != null;
+		bool flag3 = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		if (flag3)
 		{
 			bool leadColumn = this.showLeadColumn;
@@ -919,12 +919,12 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		else
 		{
-			bool leadColumn = this.parentHolder.atpb().showLeadColumn;
+			bool leadColumn = this.parentHolder.GetValue().showLeadColumn;
 			if (leadColumn)
 			{
-				list.Add(this.parentHolder.atpb().CreateLeadColumn());
+				list.Add(this.parentHolder.GetValue().CreateLeadColumn());
 			}
-			foreach (IPropertyItem item2 in this.parentHolder.atpb().GetLayoutItems())
+			foreach (IPropertyItem item2 in this.parentHolder.GetValue().GetLayoutItems())
 			{
 				list.Add(item2);
 			}
@@ -942,7 +942,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag6 = flag2;
 			if (flag6)
 			{
-				list.Add(this.parentHolder.atpb().CreateValueColumn());
+				list.Add(this.parentHolder.GetValue().CreateValueColumn());
 			}
 			else
 			{
@@ -951,7 +951,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag7 = flag;
 			if (flag7)
 			{
-				list.Add(this.parentHolder.atpb().CreateSecondColumn());
+				list.Add(this.parentHolder.GetValue().CreateSecondColumn());
 			}
 			else
 			{
@@ -963,7 +963,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	private IEnumerable<IPropertyItem> GetStateItems()
 	{
-		bool flag = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		IEnumerable<IPropertyItem> result;
 		if (flag)
 		{
@@ -971,7 +971,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		else
 		{
-			result = this.parentHolder.atpb().GetStateItems();
+			result = this.parentHolder.GetValue().GetStateItems();
 		}
 		return result;
 	}
@@ -982,9 +982,9 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	protected override void AddDetailItems(Dictionary<object, IPropertyItem> items)
 	{
 		base.AddDetailItems(items);
-		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
-		bool flag2 = this.inheritLevel && this.parentHolder != null && this.parentHolder.atpb() != null;
-		bool flag3 = this.parentHolder == null || this.parentHolder.atpb() == null;
+		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.GetValue() != null;
+		bool flag2 = this.inheritLevel && this.parentHolder != null && this.parentHolder.GetValue() != null;
+		bool flag3 = this.parentHolder == null || this.parentHolder.GetValue() == null;
 		if (flag3)
 		{
 			bool leadColumn = this.showLeadColumn;
@@ -999,12 +999,12 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		}
 		else
 		{
-			bool leadColumn = this.parentHolder.atpb().showLeadColumn;
+			bool leadColumn = this.parentHolder.GetValue().showLeadColumn;
 			if (leadColumn)
 			{
-				this.AddPropertyItem(this.parentHolder.atpb().CreateLeadColumn());
+				this.AddPropertyItem(this.parentHolder.GetValue().CreateLeadColumn());
 			}
-			foreach (IPropertyItem value2 in this.parentHolder.atpb().GetStateItems())
+			foreach (IPropertyItem value2 in this.parentHolder.GetValue().GetStateItems())
 			{
 				this.AddPropertyItem(value2);
 			}
@@ -1020,7 +1020,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag6 = flag;
 			if (flag6)
 			{
-				this.AddPropertyItem(this.parentHolder.atpb().CreateValueColumn());
+				this.AddPropertyItem(this.parentHolder.GetValue().CreateValueColumn());
 			}
 			else
 			{
@@ -1029,7 +1029,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag7 = flag2;
 			if (flag7)
 			{
-				this.AddPropertyItem(this.parentHolder.atpb().CreateSecondColumn());
+				this.AddPropertyItem(this.parentHolder.GetValue().CreateSecondColumn());
 			}
 			else
 			{
@@ -1058,11 +1058,11 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// </summary>
 	internal BuildingLevel GetEffectiveHead()
 	{
-		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.atpb() != null;
+		bool flag = this.isSecondaryRun && this.parentHolder != null && this.parentHolder.GetValue() != null;
 		BuildingLevel result;
 		if (flag)
 		{
-			result = this.parentHolder.atpb().GetCachedHead();
+			result = this.parentHolder.GetValue().GetCachedHead();
 		}
 		else
 		{
@@ -1081,7 +1081,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		if (flag)
 		{
 			bool flag2 = false;
-			bool flag3 = this.parentHolder != null && this.parentHolder.atpb() != null;
+			bool flag3 = this.parentHolder != null && this.parentHolder.GetValue() != null;
 			if (flag3)
 			{
 				flag2 = this.inheritLevel;
@@ -1089,7 +1089,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag4 = flag2;
 			if (flag4)
 			{
-				this.cachedLevel = (int)this.parentHolder.atpb().GetValue(PlacementCalcer.LevelDescriptor, false);
+				this.cachedLevel = (int)this.parentHolder.GetValue().GetValue(PlacementCalcer.LevelDescriptor, false);
 			}
 			else
 			{
