@@ -28,8 +28,6 @@ internal sealed class NamedItem2
 
     internal string GetName() => Name;
 
-    internal double akll() => value;
-
     internal string GetCode() => code;
 
     internal double GetValue() => value;

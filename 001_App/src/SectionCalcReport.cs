@@ -165,107 +165,107 @@ internal sealed class SectionCalcReport
             properties
                 .Where(b => b.Name == StringDecoder.GetString(994819526))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double side =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057965))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double bottom =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995058124))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double web =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995073409))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double flange =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995073423))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double edge =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057728))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double depth =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057769))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double width =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057788))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double thickness =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057779))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double cover =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057721))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double area =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057715))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double inertia =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057892))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double torsion =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995057918))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double length =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995058508))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double centroid =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(995058502))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         properties
             .Where(b => b.Name == StringDecoder.GetString(995058547))
             .FirstOrDefault()
-            .akll();
+            .GetValue();
 
         properties
             .Where(b => b.Name == StringDecoder.GetString(995058458))
             .FirstOrDefault()
-            .akll();
+            .GetValue();
 
         double weight =
             properties
                 .Where(b => b.Name == StringDecoder.GetString(994804461))
                 .FirstOrDefault()
-                .akll();
+                .GetValue();
 
         double segmentLimit = 0.0;
 
@@ -278,7 +278,7 @@ internal sealed class SectionCalcReport
 
         if (segmentItem != null)
         {
-            segmentLimit = segmentItem.akll();
+            segmentLimit = segmentItem.GetValue();
             noSegmentLimit = false;
         }
 
@@ -298,13 +298,13 @@ internal sealed class SectionCalcReport
                 properties
                     .Where(b => b.Name == StringDecoder.GetString(995058547))
                     .FirstOrDefault()
-                    .akll();
+                    .GetValue();
 
             centroid =
                 properties
                     .Where(b => b.Name == StringDecoder.GetString(995058458))
                     .FirstOrDefault()
-                    .akll();
+                    .GetValue();
         }
 
         this.ReportLines = new List<string>();

@@ -793,7 +793,7 @@ namespace App.Views
             var matches = properties.Where(e => e.Name == StringDecoder.GetString(994819526));
 
 
-            return matches.FirstOrDefault().akll();
+            return matches.FirstOrDefault().GetValue();
         }
 
         /// <summary>
