@@ -55,7 +55,7 @@ internal abstract partial class NamedItem3
     internal object dje_zAJR4CMYNNAM2DF2_ejd => GetValue(CalcerBase.aqow);
 
     /// <summary>The read-only row of the section's text (aqow), between the caption and name rows.</summary>
-    internal AlignmentProperty aqoy()
+    internal AlignmentProperty BuildTextRow()
     {
         return AlignmentProperty.GetOrCreate(CalcerBase.aqow, CalcerBase.aqow, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }

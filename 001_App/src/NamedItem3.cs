@@ -200,7 +200,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         base.CollectOutputItems(b);
         AddPropertyItem(BuildHeaderRow());
         AddPropertyItem(CaptionRow());
-        if (dje_zAJR4CMYNNAM2DF2_ejd != null) { AddPropertyItem(aqoy()); }
+        if (dje_zAJR4CMYNNAM2DF2_ejd != null) { AddPropertyItem(BuildTextRow()); }
         AddPropertyItem(NameRow());
         AddPropertyItem(BuildReferenceRow());
         AddPropertyItem(BuildSpanRow());
