@@ -23,8 +23,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             BuildCrossLadder(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
         }
         // Runs whether or not the dialog was confirmed, so the view refreshes even after a cancel.
-        GetPropertyContext().aubo(StringDecoder.GetString(994746002));
-        GetPropertyContext().aube();
+        GetPropertyContext().AddStopPoint(StringDecoder.GetString(994746002));
+        GetPropertyContext().Commit();
     }
 
     private void EnableBuildings(System.Collections.IEnumerable b)
@@ -39,7 +39,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 annotation.ApplyValue(true, PrilaFens.WinMain.MBuilding);
             }
         }
-        GetPropertyContext().aubo(StringDecoder.GetString(994746002));
-        GetPropertyContext().aube();
+        GetPropertyContext().AddStopPoint(StringDecoder.GetString(994746002));
+        GetPropertyContext().Commit();
     }
 }

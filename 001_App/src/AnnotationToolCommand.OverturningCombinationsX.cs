@@ -20,8 +20,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				new Annotation2((CalcerNode)(object)parentLayer, this, GetUniqueName(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
 				// Every command finishes with the same two calls, so follow-up work runs after any
 				// change to the list.
-				GetPropertyContext().aubo(StringDecoder.GetString(994730507));
-				GetPropertyContext().aube();
+				GetPropertyContext().AddStopPoint(StringDecoder.GetString(994730507));
+				GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730792)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
@@ -32,8 +32,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				{
 					parentLayer.TryRemove(item);
 				}
-				GetPropertyContext().aubo(StringDecoder.GetString(994730552));
-				GetPropertyContext().aube();
+				GetPropertyContext().AddStopPoint(StringDecoder.GetString(994730552));
+				GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994835995), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730973)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
@@ -372,8 +372,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					}
 				}
 				// Runs whether or not the dialog was accepted.
-				GetPropertyContext().aubo(StringDecoder.GetString(994746002));
-				GetPropertyContext().aube();
+				GetPropertyContext().AddStopPoint(StringDecoder.GetString(994746002));
+				GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994743382), null, string.Empty)
 		}, null, null, new NaturalOrderComparer<Annotation2>(), false);
 	}

@@ -177,8 +177,8 @@ sealed class AssignLocalAngleCommand : ToolBase
             if (items != null && items.Any())
             {
                 ResetState();
-                // Stores a snapshot from the context so Cancel can restore it via aubs.
-                nrp = nrt().aubr();
+                // Stores a snapshot from the context so Cancel can restore it via RestoreSnapshot.
+                nrp = nrt().TakeRestorePoint();
                 sources = items;
                 state.SetEnabled(true);
                 return CommandResult.Continue;
@@ -286,7 +286,7 @@ sealed class AssignLocalAngleCommand : ToolBase
         if ((object)state.GetCommand() == (object)DaDB.UI.Commands.CommonCommandsDa.Cancel)
         {
             // Cancel rolls back to the snapshot taken when the tool started.
-            nrt().aubs(this.nrp);
+            nrt().RestoreSnapshot(this.nrp);
             state.SetEnabled(true);
             return CommandResult.Done;
         }

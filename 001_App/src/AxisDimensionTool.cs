@@ -226,8 +226,8 @@ internal sealed class AxisDimensionTool : ToolBase
         if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComAddAxis.AddAxis)
         {
             ResetCore();
-            // The value captured here is passed to aubs when the user cancels.
-            nrp = nrt().aubr();
+            // The value captured here is passed to RestoreSnapshot when the user cancels.
+            nrp = nrt().TakeRestorePoint();
             state.SetEnabled(true);
 
             return CommandResult.Continue;
@@ -424,7 +424,7 @@ internal sealed class AxisDimensionTool : ToolBase
 
             // Cancel hands back the value captured when AddAxis started. This happens only on
             // Cancel; Ok and RightClick finish without it.
-            nrt().aubs(nrp);
+            nrt().RestoreSnapshot(nrp);
             state.SetEnabled(true);
             return CommandResult.Finished;
         }

@@ -95,8 +95,8 @@ internal sealed class BeamFromLinesTool : ToolBase {
       if ((object)state.GetCommand() == ComEleBeam.AddNewBeamMagic && state.GetCommandParameter() is StoryInfo) {
         ResetState();
         LoadDrawingLines();
-        // The value kept here is handed back to aubs when Cancel is chosen.
-        nrp = nrt().aubr();
+        // The value kept here is handed back to RestoreSnapshot when Cancel is chosen.
+        nrp = nrt().TakeRestorePoint();
         state.SetEnabled(true);
         return CommandResult.JustUpdatWS;
       }
@@ -313,7 +313,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
         return CommandResult.JustEndofCommand;
       }
       if ((object)state.GetCommand() == CommonCommandsDa.Cancel) {
-        nrt().aubs(nrp);
+        nrt().RestoreSnapshot(nrp);
         state.SetEnabled(true);
         return CommandResult.JustEndofCommand;
       }

@@ -114,11 +114,11 @@ internal sealed class BlockBuildingTool : ToolBase
     internal override CommandResult ExecuteCommand(CommandState state)
     {
         // Reset must run before nrp is captured, because Reset nulls nrp. Cancel later hands the
-        // captured nrp back to aubs.
+        // captured nrp back to RestoreSnapshot.
         if (state.GetCommand() == ComBuildBlock.BuildBlock)
         {
             ResetCore();
-            nrp = nrt().aubr();
+            nrp = nrt().TakeRestorePoint();
             if (state.GetCommandParameter() is IEnumerable<object> items)
             {
                 // Non-SceneObject items are dropped. If none remain, selectedObjects stays null
@@ -150,7 +150,7 @@ internal sealed class BlockBuildingTool : ToolBase
         }
         else if (state.GetCommand() == Cancel)
         {
-            nrt().aubs(nrp);
+            nrt().RestoreSnapshot(nrp);
             state.SetEnabled(true);
             return CommandResult.None_Ok;
         }

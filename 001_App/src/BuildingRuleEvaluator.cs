@@ -78,7 +78,7 @@ internal sealed class BuildingRuleEvaluator : ValueSourceBase
             // via the object cast) or its context stamp has changed; otherwise the cached
             // expressions are reused. The cache fields are not serialized, so a deserialized
             // instance starts with no cached model and no expressions.
-            if ((object)PrilaFens.WinMain.MBuilding != cachedBuilding || PrilaFens.WinMain.Building.GetContext().aubi() != cachedBuildingStamp)
+            if ((object)PrilaFens.WinMain.MBuilding != cachedBuilding || PrilaFens.WinMain.Building.GetContext().GetHistoryIndex() != cachedBuildingStamp)
             {
                 if (!host.TryGetValue2(ResetCaseCommand.agck, out dynamic firstFormula))
                 {
@@ -104,7 +104,7 @@ internal sealed class BuildingRuleEvaluator : ValueSourceBase
                 // evaluation below throws.
                 cachedFirstExpression = firstExpression; cachedSecondExpression = secondExpression; cachedThirdExpression = thirdExpression;
                 cachedBuilding = PrilaFens.WinMain.MBuilding;
-                cachedBuildingStamp = PrilaFens.WinMain.Building.GetContext().aubi();
+                cachedBuildingStamp = PrilaFens.WinMain.Building.GetContext().GetHistoryIndex();
             }
             
             double firstValue = firstExpression.Evaluate(variables).RealValue;

@@ -12,13 +12,13 @@ internal partial class CalcerContext
     }
 
     // The names CalculationItemView gives the history operations that the scenario window's
-    // RunWithPausedProject calls arix, arjg, arjh, arjf and arit: the same steps around an edit.
-    internal int GetHistoryCount() => arix();
-    internal Snapshot SavePosition() => arjg();
-    internal void RestorePosition(Snapshot snapshot) => arjh(snapshot);
-    internal void TrimHistory(int start) => arjf(start);
-    internal void Recalculate(int start) => arit(start);
-    internal void Recalculate() => arit();
+    // RunWithPausedProject calls GetAppliedStepCount, TakeSnapshot, RestoreSnapshot, Collapse and Commit: the same steps around an edit.
+    internal int GetHistoryCount() => GetAppliedStepCount();
+    internal Snapshot SavePosition() => TakeSnapshot();
+    internal void RestorePosition(Snapshot snapshot) => RestoreSnapshot(snapshot);
+    internal void TrimHistory(int start) => Collapse(start);
+    internal void Recalculate(int start) => Commit(start);
+    internal void Recalculate() => Commit();
     /// <summary>
     /// Names the stop point at the current position (a new one when the position has none), as
     /// AddStopPoint does; notify false leaves the listeners untold (the window is about to load

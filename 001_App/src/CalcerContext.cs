@@ -174,7 +174,7 @@ internal partial class CalcerContext
     }
 
     /// <summary>The current index of the history (saved-state marks and checkpoints are taken with it).</summary>
-    internal int aubi()
+    internal int GetHistoryIndex()
     {
         return index;
     }
@@ -283,11 +283,6 @@ internal partial class CalcerContext
         TruncateAndMoveTo(checkpoint);
     }
 
-    internal void auca(int checkpoint)
-    {
-        RestoreCheckpoint(checkpoint);
-    }
-
     internal void RevertTo(int target)
     {
         MoveToIndex(target);
@@ -323,11 +318,6 @@ internal partial class CalcerContext
         Commit();
     }
 
-    internal void aube()
-    {
-        Commit();
-    }
-
     internal void AddStopPoint(string name)
     {
         if (stopPoints.Count > 0 && stopPoints[stopPoints.Count - 1].Id == index)
@@ -356,11 +346,6 @@ internal partial class CalcerContext
     }
 
     internal void RecordChange(string name)
-    {
-        AddStopPoint(name);
-    }
-
-    internal void aubo(string name)
     {
         AddStopPoint(name);
     }
@@ -474,7 +459,6 @@ internal partial class CalcerContext
     internal void EndEdit() => Commit();
     internal void CommitChange() => Commit();
     internal void AppendStep(ChangeRecord2 change) => Record(change);
-    internal void aubt(ChangeRecord2 change) => Record(change);
     internal int GetHistoryPosition() => index;
     internal int GetPosition() => index;
     internal int GetCurrentValue() => index;
@@ -547,8 +531,7 @@ internal partial class CalcerContext
 
     #region Snapshots under the names the tools and windows give them (take an index, go back to it)
 
-    internal int aubr() => index;
-    internal void aubs(int? snapshot) => RestoreSnapshot(snapshot);
+    internal int TakeRestorePoint() => index;
     internal int CreateCheckpoint() => index;
     internal int CreateUndoPoint() => index;
     internal int SaveUndoPoint() => index;
@@ -598,7 +581,6 @@ internal partial class CalcerContext
     internal void Commit(int start) => Commit();
     internal void RecordUndo(string name) => AddStopPoint(name);
     internal void Rename(string name) => AddStopPoint(name);
-    internal void aubp(string name) => AddStopPoint(name);
 
     /// <summary>Merges the user actions after the index into one (their stop points go; the next stop point closes them).</summary>
     internal void Collapse(int start)
@@ -607,42 +589,25 @@ internal partial class CalcerContext
         stopPoints.RemoveAll(p => p.Id == index);
     }
 
-    internal void aubq(int start) => Collapse(start);
-
-    // The same operations under the names the model's windows give them (agbb(), aqmz(),
+    // The same operations under the names the model's windows give them (GetHistory(),
     // GetSections(), GetModelOption(), GetUndoStack()): the index to compare with, going back to
     // it, merging the actions after it into one and naming that one.
     internal int ariy() => revision;
-    internal int agsg() => index;
-    internal int arix() => index;
+    internal int GetAppliedStepCount() => index;
     internal int GetLastSectionId() => index;
     internal int GetCountCase() => index;
-    internal void agsd() => Commit();
-    internal void agsd(int start) => Commit();
-    internal void arit() => Commit();
-    internal void arit(int start) => Commit();
     internal void Release(int start) => Commit();
     internal void SetLastSectionId(int start) => Commit();
-    internal void agsk(string name) => AddStopPoint(name);
-    internal void arjd(string name) => AddStopPoint(name);
     internal void AddMessage(string name) => AddStopPoint(name);
     internal void RecordStep(string name) => AddStopPoint(name);
-    internal void agsw(int start) => TruncateAndMoveTo(start);
-    internal void arjp(int start) => TruncateAndMoveTo(start);
     internal void Delete(int start) => TruncateAndMoveTo(start);
-    internal void agsm(int start) => Collapse(start);
-    internal void arjf(int start) => Collapse(start);
     internal void CollapseFrom(int start) => Collapse(start);
-    internal Snapshot agsn() => TakeSnapshot();
-    internal Snapshot arjg() => TakeSnapshot();
     internal Snapshot GetCurrentCaseBuild() => TakeSnapshot();
-    internal void agso(Snapshot snapshot) => RestoreSnapshot(snapshot);
-    internal void arjh(Snapshot snapshot) => RestoreSnapshot(snapshot);
     internal void SetCurrentCaseBuild(Snapshot snapshot) => RestoreSnapshot(snapshot);
 
     /// <summary>Suspends and resumes recording around a save (the file written must not count as a change).</summary>
-    internal void auav() => recordingSuspended++;
-    internal void auaw() => recordingSuspended = Math.Max(0, recordingSuspended - 1);
+    internal void SuspendRecording() => recordingSuspended++;
+    internal void ResumeRecording() => recordingSuspended = Math.Max(0, recordingSuspended - 1);
 
     [NonSerialized]
     private int recordingSuspended;

@@ -123,7 +123,7 @@ internal sealed class Cell3 : CalcerBase
         private void Verify()
         {
             CanBeVerified();
-            GetContext().aubo(StringDecoder.GetString(994614196));
-            GetContext().aube();
+            GetContext().AddStopPoint(StringDecoder.GetString(994614196));
+            GetContext().Commit();
         }
 }

@@ -67,7 +67,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 				// fewer than two markers.
 				this.AddExtraLeaderPairs();
 				this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623216));
-				this.GetPropertyContext().aube();
+				this.GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623088)), StringDecoder.GetString(994623013), string.Empty, string.Empty, null), delegate(System.Collections.IEnumerable b)
 			{
@@ -75,7 +75,7 @@ internal sealed partial class DimensionLayout : LayoutBase
 				// first two markers.
 				this.FindIntersectionPairs();
 				this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623216));
-				this.GetPropertyContext().aube();
+				this.GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994623181)), StringDecoder.GetString(994835995), string.Empty, string.Empty, null), new Action<System.Collections.IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
 		};
@@ -85,14 +85,14 @@ internal sealed partial class DimensionLayout : LayoutBase
 	{
 		this.AddLeaderPairsAlt();
 		this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623206));
-		this.GetPropertyContext().aube();
+		this.GetPropertyContext().Commit();
 	}
 
 	private void OnAddLeader(System.Collections.IEnumerable b)
 	{
 		this.AddLeaderPairs();
 		this.GetPropertyContext().SetStatus(StringDecoder.GetString(994623206));
-		this.GetPropertyContext().aube();
+		this.GetPropertyContext().Commit();
 	}
 
 	/// <summary>

@@ -162,8 +162,8 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 				this.AddDetailRowsItem();
 				// Name the undo step first, then refresh the view, the same order the other
 				// commands use.
-				this.GetPropertyContext().aubo(StringDecoder.GetString(994623341));
-				this.GetPropertyContext().aube();
+				this.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994623341));
+				this.GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622702)), StringDecoder.GetString(994622595), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDetailSecondary), StringDecoder.GetString(994774351), null, string.Empty),
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994622633)), StringDecoder.GetString(994648003), string.Empty, string.Empty, null), new Action<IEnumerable>(this.OnDeleteItems), StringDecoder.GetString(994835995), null, string.Empty)
@@ -173,29 +173,29 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 	private void OnAddFirstSeries(IEnumerable items)
 	{
 		this.AddFirstSeriesItem();
-		this.GetPropertyContext().aubo(StringDecoder.GetString(994623298));
-		this.GetPropertyContext().aube();
+		this.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994623298));
+		this.GetPropertyContext().Commit();
 	}
 
 	private void OnFirstSeriesSecondary(IEnumerable items)
 	{
 		this.AddFirstSeriesCandle();
-		this.GetPropertyContext().aubo(StringDecoder.GetString(994623298));
-		this.GetPropertyContext().aube();
+		this.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994623298));
+		this.GetPropertyContext().Commit();
 	}
 
 	private void OnDetailSecondary(IEnumerable items)
 	{
 		this.AddDetailCandle();
-		this.GetPropertyContext().aubo(StringDecoder.GetString(994623341));
-		this.GetPropertyContext().aube();
+		this.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994623341));
+		this.GetPropertyContext().Commit();
 	}
 
 	private void OnDeleteItems(IEnumerable items)
 	{
 		// Keep the undo position so a failure part way through a delete rolls back the items
 		// already removed.
-		int num = this.GetPropertyContext().aubi();
+		int num = this.GetPropertyContext().GetHistoryIndex();
 		try
 		{
 			foreach (object obj in items)
@@ -212,11 +212,11 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 		}
 		catch
 		{
-			this.GetPropertyContext().auca(num);
+			this.GetPropertyContext().RestoreCheckpoint(num);
 			return;
 		}
-		this.GetPropertyContext().aubo(StringDecoder.GetString(994623356));
-		this.GetPropertyContext().aube();
+		this.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994623356));
+		this.GetPropertyContext().Commit();
 	}
 
 	internal void AddFirstSeriesItem()

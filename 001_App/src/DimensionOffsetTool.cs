@@ -200,7 +200,7 @@ internal sealed class DimensionOffsetTool : ToolBase
             // Reset runs before the nrp capture, so the state saved for Cancel is taken after the
             // offsets are zeroed and the cached items dropped.
             this.ResetCore();
-            this.nrp = this.nrt().aubr();
+            this.nrp = this.nrt().TakeRestorePoint();
             state.SetEnabled(true);
             result = global::CommandResult.Continue;
         }
@@ -268,7 +268,7 @@ internal sealed class DimensionOffsetTool : ToolBase
                         {
                             // Only Cancel restores the state saved when the tool started; Ok and
                             // right-click end the tool and keep what was placed.
-                            this.nrt().aubs(this.nrp);
+                            this.nrt().RestoreSnapshot(this.nrp);
                             state.SetEnabled(true);
                             result = global::CommandResult.Cancel;
                         }

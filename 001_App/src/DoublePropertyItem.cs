@@ -74,11 +74,11 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
             // not as a formula.
             double num = ResultCache.GetOrCompute(Context).EvaluateText(value);
             dataSource.SetCalcerLiteral(GetDataKey(), false, (object)num);
-            // Unless rww is set, records an entry naming this row's header and then calls aube.
+            // Unless rww is set, records an entry naming this row's header and then calls Commit.
             if (!isBusy)
             {
-                session.aubo(StringDecoder.GetString(994805923) + ((Dialogs.IDisplayable)this).GetHeader());
-                session.aube();
+                session.AddStopPoint(StringDecoder.GetString(994805923) + ((Dialogs.IDisplayable)this).GetHeader());
+                session.Commit();
             }
         }
     }

@@ -102,8 +102,8 @@ internal sealed class ElementCommandHandler : ToolBase
         if (b.GetCommand() == BuildingDB.Commands.Scenarios.ComConvertToMat.ConvertToMat)
         {
             this.ResetState();
-            // The captured value is handed back to aubs on Cancel.
-            this.nrp = nrt().aubr();
+            // The captured value is handed back to RestoreSnapshot on Cancel.
+            this.nrp = nrt().TakeRestorePoint();
             if ((b.GetCommandParameter() is IEnumerable<object> kOs) && (kOs is not null) && (kOs.Any()) && (kOs.First() is FoundationElement ob))
                 this.obj = kOs.Where(o => o is FoundationElement).Cast<FoundationElement>().ToArray();
             b.SetEnabled(true);
@@ -196,8 +196,8 @@ internal sealed class ElementCommandHandler : ToolBase
         }
         else if (b.GetCommand() == MelteRen.UI.Commands.CommonCommandsDa.Cancel)
         {
-            // Cancel passes the value captured when the command started back to aubs.
-            nrt().aubs(nrp);
+            // Cancel passes the value captured when the command started back to RestoreSnapshot.
+            nrt().RestoreSnapshot(nrp);
             b.SetEnabled(true);
             return CommandResult.Ddef;
         }

@@ -22,7 +22,7 @@ internal sealed partial class OffsetEdgeTool
         if (state.GetCommand() == ComOffsetEdge.OffsetEdge)
         {
             ResetState();
-            nrp = nrt().aubr();
+            nrp = nrt().TakeRestorePoint();
             _Selection = (state.GetCommandParameter() as IEnumerable<object>)?.ToArray() ?? new object[0];
             state.SetEnabled(true);
             return CommandResult.Continue;
@@ -47,7 +47,7 @@ internal sealed partial class OffsetEdgeTool
         {
             if (nrp.HasValue)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
             }
             ResetState();
             state.SetEnabled(true);

@@ -389,8 +389,8 @@ internal sealed class ParsedCommand
 #region Scenrio:ScenrioCallerelDinamic 10.3.5
 /// <summary>
 /// Interactive command that collects plan points on a storey and then creates a solid zone from
-/// them. nrp is captured when the command starts and passed to aubs on Cancel. nrq is refreshed
-/// after each successful commit and passed to aubs when a commit fails.
+/// them. nrp is captured when the command starts and passed to RestoreSnapshot on Cancel. nrq is refreshed
+/// after each successful commit and passed to RestoreSnapshot when a commit fails.
 /// </summary>
 internal sealed class SolidZoneCommand : ToolBase
 {
@@ -471,7 +471,7 @@ internal sealed class SolidZoneCommand : ToolBase
                 ResetCore();
                 // Both values start from the same capture, so Cancel before the first commit and a
                 // failed first commit pass the same value.
-                nrp = nrt().aubr(); nrq = nrp;
+                nrp = nrt().TakeRestorePoint(); nrq = nrp;
                 state.SetEnabled(true);
                 return CommandResult.Continue;
 
@@ -534,7 +534,7 @@ internal sealed class SolidZoneCommand : ToolBase
 
             if (state.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
                 state.SetEnabled(true);
                 return CommandResult.Completed;
             }
@@ -590,11 +590,11 @@ internal sealed class SolidZoneCommand : ToolBase
 
                     // nrq is refreshed only after a successful commit, and the points are cleared
                     // for the next outline.
-                    nrq = nrt().aubr(); items = null; points = [];
+                    nrq = nrt().TakeRestorePoint(); items = null; points = [];
                 }
                 catch
                 {
-                    nrt().aubs(nrq);
+                    nrt().RestoreSnapshot(nrq);
                     state.SetEnabled(true);
                     return CommandResult.Completed;
                 }
@@ -608,7 +608,7 @@ internal sealed class SolidZoneCommand : ToolBase
 
             if (state.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
                 state.SetEnabled(true);
                 return CommandResult.Completed;
             }

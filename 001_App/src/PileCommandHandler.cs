@@ -111,8 +111,8 @@ internal sealed class PileCommandHandler : ToolBase
 		if (state.GetCommand() == BuildingDB.Commands.Scenarios.ComElePile.AddNewPile && state.GetCommandParameter() is StoryInfo)
 		{
 			ResetCore();
-			// Stores the value that Cancel later hands back through aubs.
-			nrp = nrt().aubr();
+			// Stores the value that Cancel later hands back through RestoreSnapshot.
+			nrp = nrt().TakeRestorePoint();
 			state.SetEnabled(true);
 			return CommandResult.Continue;
 		}
@@ -155,9 +155,9 @@ internal sealed class PileCommandHandler : ToolBase
 		}
 		if (state.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel)
 		{
-			// Cancel passes the value stored at start to aubs before finishing. Ok and right-click
+			// Cancel passes the value stored at start to RestoreSnapshot before finishing. Ok and right-click
 			// finish without that call.
-			nrt().aubs(nrp);
+			nrt().RestoreSnapshot(nrp);
 			state.SetEnabled(true);
 			return CommandResult.Done;
 		}

@@ -213,10 +213,10 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag2 = useCurrent;
 			if (flag2)
 			{
-				// The whole cache is dropped when aubi() differs from the version stored at the
+				// The whole cache is dropped when GetHistoryIndex() differs from the version stored at the
 				// last miss. The version is stored again on every miss, so one change clears
 				// everything cached before it.
-				bool flag3 = this.currentOffsetXCache == null || this.currentOffsetXVersion != this.GetContext().aubi();
+				bool flag3 = this.currentOffsetXCache == null || this.currentOffsetXVersion != this.GetContext().GetHistoryIndex();
 				if (flag3)
 				{
 					this.currentOffsetXCache = new Dictionary<StoryInfo, double>();
@@ -237,7 +237,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 					// written this value under the same key.
 					double num = this.ComputeOffsetX(frame, useCurrent);
 					this.currentOffsetXCache[story] = num;
-					this.currentOffsetXVersion = this.GetContext().aubi();
+					this.currentOffsetXVersion = this.GetContext().GetHistoryIndex();
 					result = num;
 				}
 				else
@@ -247,7 +247,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			else
 			{
-				bool flag5 = this.offsetXCache == null || this.offsetXVersion != this.GetContext().aubi();
+				bool flag5 = this.offsetXCache == null || this.offsetXVersion != this.GetContext().GetHistoryIndex();
 				if (flag5)
 				{
 					this.offsetXCache = new Dictionary<StoryInfo, double>();
@@ -266,7 +266,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						select c).FirstOrDefault<FrameAnalysis>();
 					double num2 = this.ComputeOffsetX(frame2, useCurrent);
 					this.offsetXCache[story] = num2;
-					this.offsetXVersion = this.GetContext().aubi();
+					this.offsetXVersion = this.GetContext().GetHistoryIndex();
 					result = num2;
 				}
 				else
@@ -295,7 +295,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag2 = useCurrent;
 			if (flag2)
 			{
-				bool flag3 = this.currentOffsetXCache == null || this.currentOffsetXVersion != this.GetContext().aubi();
+				bool flag3 = this.currentOffsetXCache == null || this.currentOffsetXVersion != this.GetContext().GetHistoryIndex();
 				if (flag3)
 				{
 					this.currentOffsetXCache = new Dictionary<StoryInfo, double>();
@@ -314,7 +314,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						num = frame.GetNodeStates()[this].X;
 					}
 					this.currentOffsetXCache[frame.Spec] = num;
-					this.currentOffsetXVersion = this.GetContext().aubi();
+					this.currentOffsetXVersion = this.GetContext().GetHistoryIndex();
 					result = num;
 				}
 				else
@@ -324,7 +324,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			else
 			{
-				bool flag6 = this.offsetXCache == null || this.offsetXVersion != this.GetContext().aubi();
+				bool flag6 = this.offsetXCache == null || this.offsetXVersion != this.GetContext().GetHistoryIndex();
 				if (flag6)
 				{
 					this.offsetXCache = new Dictionary<StoryInfo, double>();
@@ -343,7 +343,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						num2 = frame.GetNodeStates()[this].X;
 					}
 					this.offsetXCache[frame.Spec] = num2;
-					this.offsetXVersion = this.GetContext().aubi();
+					this.offsetXVersion = this.GetContext().GetHistoryIndex();
 					result = num2;
 				}
 				else
@@ -368,7 +368,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag2 = useCurrent;
 			if (flag2)
 			{
-				bool flag3 = this.currentOffsetYCache == null || this.currentOffsetYVersion != this.GetContext().aubi();
+				bool flag3 = this.currentOffsetYCache == null || this.currentOffsetYVersion != this.GetContext().GetHistoryIndex();
 				if (flag3)
 				{
 					this.currentOffsetYCache = new Dictionary<StoryInfo, double>();
@@ -387,7 +387,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						select c).FirstOrDefault<FrameAnalysis>();
 					double num = this.ComputeOffsetY(frame, useCurrent);
 					this.currentOffsetYCache[story] = num;
-					this.currentOffsetYVersion = this.GetContext().aubi();
+					this.currentOffsetYVersion = this.GetContext().GetHistoryIndex();
 					result = num;
 				}
 				else
@@ -397,7 +397,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			else
 			{
-				bool flag5 = this.offsetYCache == null || this.offsetYVersion != this.GetContext().aubi();
+				bool flag5 = this.offsetYCache == null || this.offsetYVersion != this.GetContext().GetHistoryIndex();
 				if (flag5)
 				{
 					this.offsetYCache = new Dictionary<StoryInfo, double>();
@@ -416,7 +416,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						select c).FirstOrDefault<FrameAnalysis>();
 					double num2 = this.ComputeOffsetY(frame2, useCurrent);
 					this.offsetYCache[story] = num2;
-					this.offsetYVersion = this.GetContext().aubi();
+					this.offsetYVersion = this.GetContext().GetHistoryIndex();
 					result = num2;
 				}
 				else
@@ -441,7 +441,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag2 = useCurrent;
 			if (flag2)
 			{
-				bool flag3 = this.currentOffsetYCache == null || this.currentOffsetYVersion != this.GetContext().aubi();
+				bool flag3 = this.currentOffsetYCache == null || this.currentOffsetYVersion != this.GetContext().GetHistoryIndex();
 				if (flag3)
 				{
 					this.currentOffsetYCache = new Dictionary<StoryInfo, double>();
@@ -460,7 +460,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						num = frame.GetNodeStates()[this].Y;
 					}
 					this.currentOffsetYCache[frame.Spec] = num;
-					this.currentOffsetYVersion = this.GetContext().aubi();
+					this.currentOffsetYVersion = this.GetContext().GetHistoryIndex();
 					result = num;
 				}
 				else
@@ -470,7 +470,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			else
 			{
-				bool flag6 = this.offsetYCache == null || this.offsetYVersion != this.GetContext().aubi();
+				bool flag6 = this.offsetYCache == null || this.offsetYVersion != this.GetContext().GetHistoryIndex();
 				if (flag6)
 				{
 					this.offsetYCache = new Dictionary<StoryInfo, double>();
@@ -489,7 +489,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						num2 = frame.GetNodeStates()[this].Y;
 					}
 					this.offsetYCache[frame.Spec] = num2;
-					this.offsetYVersion = this.GetContext().aubi();
+					this.offsetYVersion = this.GetContext().GetHistoryIndex();
 					result = num2;
 				}
 				else
@@ -514,7 +514,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag2 = useCurrent;
 			if (flag2)
 			{
-				bool flag3 = this.currentWidthCache == null || this.currentWidthVersion != this.GetContext().aubi();
+				bool flag3 = this.currentWidthCache == null || this.currentWidthVersion != this.GetContext().GetHistoryIndex();
 				if (flag3)
 				{
 					this.currentWidthCache = new Dictionary<StoryInfo, double>();
@@ -533,7 +533,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						select c).FirstOrDefault<FrameAnalysis>();
 					double num = this.ComputeWidth(frame, useCurrent);
 					this.currentWidthCache[story] = num;
-					this.currentWidthVersion = this.GetContext().aubi();
+					this.currentWidthVersion = this.GetContext().GetHistoryIndex();
 					result = num;
 				}
 				else
@@ -543,7 +543,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			else
 			{
-				bool flag5 = this.widthCache == null || this.widthVersion != this.GetContext().aubi();
+				bool flag5 = this.widthCache == null || this.widthVersion != this.GetContext().GetHistoryIndex();
 				if (flag5)
 				{
 					this.widthCache = new Dictionary<StoryInfo, double>();
@@ -562,7 +562,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						select c).FirstOrDefault<FrameAnalysis>();
 					double num2 = this.ComputeWidth(frame2, useCurrent);
 					this.widthCache[story] = num2;
-					this.widthVersion = this.GetContext().aubi();
+					this.widthVersion = this.GetContext().GetHistoryIndex();
 					result = num2;
 				}
 				else
@@ -590,7 +590,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			bool flag2 = useCurrent;
 			if (flag2)
 			{
-				bool flag3 = this.currentWidthCache == null || this.currentWidthVersion != this.GetContext().aubi();
+				bool flag3 = this.currentWidthCache == null || this.currentWidthVersion != this.GetContext().GetHistoryIndex();
 				if (flag3)
 				{
 					this.currentWidthCache = new Dictionary<StoryInfo, double>();
@@ -609,7 +609,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						num = frame.GetNodeStates()[this].Z;
 					}
 					this.currentWidthCache[frame.Spec] = num;
-					this.currentWidthVersion = this.GetContext().aubi();
+					this.currentWidthVersion = this.GetContext().GetHistoryIndex();
 					result = num;
 				}
 				else
@@ -619,7 +619,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			}
 			else
 			{
-				bool flag6 = this.widthCache == null || this.widthVersion != this.GetContext().aubi();
+				bool flag6 = this.widthCache == null || this.widthVersion != this.GetContext().GetHistoryIndex();
 				if (flag6)
 				{
 					this.widthCache = new Dictionary<StoryInfo, double>();
@@ -638,7 +638,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 						num2 = frame.GetNodeStates()[this].Z;
 					}
 					this.widthCache[frame.Spec] = num2;
-					this.widthVersion = this.GetContext().aubi();
+					this.widthVersion = this.GetContext().GetHistoryIndex();
 					result = num2;
 				}
 				else
@@ -1040,7 +1040,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	internal BuildingLevel GetCachedHead()
 	{
-		bool flag = this.cachedHead == null || this.headVersion != this.GetContext().aubi();
+		bool flag = this.cachedHead == null || this.headVersion != this.GetContext().GetHistoryIndex();
 		if (flag)
 		{
 			this.cachedHead = (BuildingLevel)this.GetValue(PlacementCalcer.ValueDescriptor, false);
@@ -1077,7 +1077,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 	/// </summary>
 	internal int GetCachedLevel()
 	{
-		bool flag = this.cachedLevel == 1000 || this.levelVersion != this.GetContext().aubi();
+		bool flag = this.cachedLevel == 1000 || this.levelVersion != this.GetContext().GetHistoryIndex();
 		if (flag)
 		{
 			bool flag2 = false;

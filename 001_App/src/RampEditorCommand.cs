@@ -189,7 +189,7 @@ internal sealed class RampEditorCommand : ToolBase
 
             // Both snapshots start as the state at tool start: nrp is used for Cancel, nrq for
             // error rollback.
-            nrp = nrt().aubr();
+            nrp = nrt().TakeRestorePoint();
             nrq = nrp;
             mi.SetEnabled(true);
             return CommandResult.Continue;
@@ -229,7 +229,7 @@ internal sealed class RampEditorCommand : ToolBase
             if (mi.GetCommand() == CommonCommandsDa.Cancel)
             {
                 // Cancel before any point just puts back the state saved at start.
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
 
                 mi.SetEnabled(true);
                 return CommandResult.Finished;
@@ -341,7 +341,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                         }
                         // The saved state is refreshed only after a successful build, so a later
                         // failure rolls back to this point and not to the start of the tool.
-                        nrq = nrt().aubr();
+                        nrq = nrt().TakeRestorePoint();
                         _commands = null;
                         points = new List<ProfileSpec>();
                     }
@@ -349,7 +349,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                     {
                         // On any failure the model goes back to the last good state, and the tool
                         // ends.
-                        nrt().aubs(nrq);
+                        nrt().RestoreSnapshot(nrq);
 
                         mi.SetEnabled(true);
                         return CommandResult.Finished;
@@ -368,7 +368,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
             {
                 // Cancel after picking points drops them and restores the state from tool start,
                 // undoing ramps built earlier in this session as well.
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
 
                 mi.SetEnabled(true);
                 return CommandResult.Finished;

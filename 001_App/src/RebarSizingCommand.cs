@@ -101,8 +101,8 @@ internal sealed class RebarSizingCommand : ToolBase
                 // Clears cached items and any earlier state before capturing the new selection, so
                 // a new run starts fresh.
                 ResetState();
-                // Saves the state that Cancel restores through aubs.
-                nrp = nrt().aubr();
+                // Saves the state that Cancel restores through RestoreSnapshot.
+                nrp = nrt().TakeRestorePoint();
                 // Only the chosen beams are kept: frame items whose key is a NodeMerger contained
                 // in the command parameter and for which pvc() is false.
                 arrAlls = WinMain.MBuilding.ulr().Where(pp => pp is FramePlanItem s && !s.IsColumn() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
@@ -282,7 +282,7 @@ internal sealed class RebarSizingCommand : ToolBase
         if (comPar.GetCommand() == CommonCommandsDa.Cancel)
         {
             // Restores the state saved when the command started.
-            nrt().aubs(nrp);
+            nrt().RestoreSnapshot(nrp);
             comPar.SetEnabled(true);
             return CommandResult.Succeeded;
         }

@@ -82,8 +82,8 @@ internal sealed partial class SortableRow : CalcerBase {
 
     // Nothing is committed when no style was available or nothing was inserted.
     if (added != null) {
-      this.GetContext().aubo(StringDecoder.GetString(994725483));
-      this.GetContext().aube();
+      this.GetContext().AddStopPoint(StringDecoder.GetString(994725483));
+      this.GetContext().Commit();
     }
   }
 
@@ -99,8 +99,8 @@ internal sealed partial class SortableRow : CalcerBase {
     }
 
     this.MoveDown(rows);
-    this.GetContext().aubo(StringDecoder.GetString(994725488));
-    this.GetContext().aube();
+    this.GetContext().AddStopPoint(StringDecoder.GetString(994725488));
+    this.GetContext().Commit();
   }
 
   private void OnMoveUp(IEnumerable selection) {
@@ -115,8 +115,8 @@ internal sealed partial class SortableRow : CalcerBase {
     }
 
     this.MoveUp(rows);
-    this.GetContext().aubo(StringDecoder.GetString(994725488));
-    this.GetContext().aube();
+    this.GetContext().AddStopPoint(StringDecoder.GetString(994725488));
+    this.GetContext().Commit();
   }
 
   private void OnDeleteRows(IEnumerable selection) {
@@ -129,14 +129,14 @@ internal sealed partial class SortableRow : CalcerBase {
     this.RemoveRows(rows);
 
     if (rows.Count > 0) {
-      this.GetContext().aubo(StringDecoder.GetString(994725401));
-      this.GetContext().aube();
+      this.GetContext().AddStopPoint(StringDecoder.GetString(994725401));
+      this.GetContext().Commit();
     }
   }
 
   internal void RemoveRows(IEnumerable<ScaledValueRow> rows) {
     bool failed;
-    int checkpoint = this.GetContext().aubi();
+    int checkpoint = this.GetContext().GetHistoryIndex();
 
     try {
       failed = false;
@@ -150,7 +150,7 @@ internal sealed partial class SortableRow : CalcerBase {
       if (failed) {
         // On any failure, the whole batch is rolled back to the checkpoint taken before the first
         // removal.
-        this.GetContext().auca(checkpoint);
+        this.GetContext().RestoreCheckpoint(checkpoint);
         return;
       }
 
@@ -163,7 +163,7 @@ internal sealed partial class SortableRow : CalcerBase {
     } catch {
       // Exceptions are swallowed after the rollback, so callers cannot tell a failed delete from a
       // successful one.
-      this.GetContext().auca(checkpoint);
+      this.GetContext().RestoreCheckpoint(checkpoint);
     }
   }
 

@@ -404,7 +404,7 @@ internal sealed class StairPolyScenario : ToolBase
                 ResetCore();
                 // nrp holds the model as it was when the tool started, and Cancel always restores
                 // it. nrq starts equal to it and is moved forward after each build.
-                nrp = nrt().aubr();
+                nrp = nrt().TakeRestorePoint();
                 nrq = nrp;
                 // AddNewStairPoly2 picks middle mode, AddNewStairPoly3 picks polygonal mode, and
                 // any other command picks the plain straight layout. The two flags are never both
@@ -465,7 +465,7 @@ internal sealed class StairPolyScenario : ToolBase
             }
             if (powerline_Command.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
                 powerline_Command.SetEnabled(true);
                 return CommandResult.Finished;
             }
@@ -708,7 +708,7 @@ internal sealed class StairPolyScenario : ToolBase
                     // The snapshot taken after a successful build is the one the catch block
                     // returns to. A later failure then undoes only its own partial build, not the
                     // whole tool session.
-                    nrq = nrt().aubr();
+                    nrq = nrt().TakeRestorePoint();
                     MScenarioInterface = null;
                     // Clearing the route and the cached property list lets a new route start with
                     // a first point.
@@ -718,7 +718,7 @@ internal sealed class StairPolyScenario : ToolBase
                 {
                     // Any exception during the build rolls the model back to nrq and ends the
                     // tool. No error is passed on.
-                    nrt().aubs(nrq);
+                    nrt().RestoreSnapshot(nrq);
                     powerline_Command.SetEnabled(true);
                     return CommandResult.Finished;
                 }
@@ -729,7 +729,7 @@ internal sealed class StairPolyScenario : ToolBase
             // built.
             if (powerline_Command.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
                 powerline_Command.SetEnabled(true);
                 return CommandResult.Finished;
             }

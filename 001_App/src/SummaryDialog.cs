@@ -66,8 +66,8 @@ internal sealed class SummaryDialog : IPathSegment
         }
         if (item != null)
         {
-            GetContext().aubo(StringDecoder.GetString(994615156));
-            GetContext().aube();
+            GetContext().AddStopPoint(StringDecoder.GetString(994615156));
+            GetContext().Commit();
         }
     }
     private void RemoveItems(System.Collections.IEnumerable selection)
@@ -81,8 +81,8 @@ internal sealed class SummaryDialog : IPathSegment
         // An empty selection leaves `removed` false, so the context is not notified.
         if (removed)
         {
-            GetContext().aubo(StringDecoder.GetString(994615069));
-            GetContext().aube();
+            GetContext().AddStopPoint(StringDecoder.GetString(994615069));
+            GetContext().Commit();
         }
     }
     private bool HasDuplicateWidth(BandSeriesCalculator b)

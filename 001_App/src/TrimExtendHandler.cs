@@ -100,8 +100,8 @@ internal sealed class TrimExtendHandler : ToolBase
         if (state.GetCommand() == ComTrimExtend.Trim)
         {
             ResetState();
-            // Captured at the start so that Cancel can hand it back to aubs and restore the model.
-            nrp = nrt().aubr();
+            // Captured at the start so that Cancel can hand it back to RestoreSnapshot and restore the model.
+            nrp = nrt().TakeRestorePoint();
             isExtend = false;
             state.SetEnabled(true);
             return CommandResult.Continue;
@@ -109,7 +109,7 @@ internal sealed class TrimExtendHandler : ToolBase
         else if (state.GetCommand() == ComTrimExtend.Extend)
         {
             ResetState();
-            nrp = nrt().aubr();
+            nrp = nrt().TakeRestorePoint();
             isExtend = true;
             state.SetEnabled(true);
             return CommandResult.Continue;
@@ -209,11 +209,11 @@ internal sealed class TrimExtendHandler : ToolBase
                         // click.
                         if (element is NodeMerger merger)
                         {
-                            var countBefore = merger.GetPropertyContext().aubi();
+                            var countBefore = merger.GetPropertyContext().GetHistoryIndex();
                             NodeMerger merged = merger.awoc().CreateBeamPiece(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.awxj().ajct(), merger.awxk().ajct(), merger.awxj().ajcw(), merger.awxk().ajcw(), merger.GetValue(NodeMerger.SourceProperty));
-                            // Merges only when the count reported by aubi dropped while creating
+                            // Merges only when the count reported by GetHistoryIndex dropped while creating
                             // the new piece and a piece was returned.
-                            if (countBefore > merger.GetPropertyContext().aubi() && merged != null) merger.MergeFrom(merged);
+                            if (countBefore > merger.GetPropertyContext().GetHistoryIndex() && merged != null) merger.MergeFrom(merged);
                             merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                         }
                     }
@@ -234,7 +234,7 @@ internal sealed class TrimExtendHandler : ToolBase
         {
             // Hands back the value captured when Trim or Extend started. Ok and RightClick finish
             // without this step, so their changes stay.
-            nrt().aubs(nrp);
+            nrt().RestoreSnapshot(nrp);
             state.SetEnabled(true);
             return CommandResult.Finished;
         }

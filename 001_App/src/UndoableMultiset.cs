@@ -98,7 +98,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         if (e == true)
         {
             var change = new AddCommand(b, this);
-            this.owner.aubt(change);
+            this.owner.Record(change);
         }
     }
 
@@ -139,7 +139,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
             // A record is made only when an item was actually present. Removing an absent item
             // changes nothing and records nothing.
             var change = new RemoveCommand(b, this);
-            this.owner.aubt(change);
+            this.owner.Record(change);
         }
     }
 
@@ -218,7 +218,7 @@ sealed internal class UndoableMultiset<T> : IEnumerable<T>
         this.keys = this.counts.Keys;
         this.isFresh = false;
 
-        this.owner.aubt(undo);
+        this.owner.Record(undo);
     }
 
     /// <summary>

@@ -308,7 +308,7 @@ internal sealed class WallDrawingTool : ToolBase
             // nrp holds the state from when the tool opened, and Cancel restores it. nrq is the
             // rollback point for the next confirm and is moved forward after each successful
             // batch.
-            nrp = nrt().aubr();
+            nrp = nrt().TakeRestorePoint();
             nrq = nrp;
 
             Message.SetEnabled(true);
@@ -362,7 +362,7 @@ internal sealed class WallDrawingTool : ToolBase
 
             if (Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
                 Message.SetEnabled(true);
                 return CommandResult.None;
             }
@@ -545,13 +545,13 @@ internal sealed class WallDrawingTool : ToolBase
                         // After a successful batch the rollback point moves forward, so a later
                         // failure does not undo walls that were already committed. The points are
                         // cleared so the next polygon can start.
-                        nrq = nrt().aubr();
+                        nrq = nrt().TakeRestorePoint();
                         this.ItemsC = null;
                         LinesList = new List<ProfileSpec>();
                     }
                     catch
                     {
-                        nrt().aubs(nrq);
+                        nrt().RestoreSnapshot(nrq);
 
                         Message.SetEnabled(true);
                         return CommandResult.None;
@@ -566,7 +566,7 @@ internal sealed class WallDrawingTool : ToolBase
             // committed by earlier confirms in this session.
             if (Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel)
             {
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
 
                 Message.SetEnabled(true);
 

@@ -338,7 +338,7 @@ sealed class WallPlacementPanel : ToolBase
                         ZShearheight.ValueDouble = 120;
                         // The state is captured only after the defaults above are set, so Cancel
                         // goes back to this point and not to any edit made later in the dialog.
-                        nrp = nrt().aubr();
+                        nrp = nrt().TakeRestorePoint();
 
                         selectedPermWallLines = selected;
                         b.SetEnabled(true);
@@ -376,7 +376,7 @@ sealed class WallPlacementPanel : ToolBase
                         Offset_FromInWallLineMarkingToTop.ValueDouble = 1;
                         Offset_FromInWallLineMarkingToBottom.ValueDouble = 1;
                         ZShearheight.ValueDouble = 120;
-                        nrp = nrt().aubr();
+                        nrp = nrt().TakeRestorePoint();
 
                         selectedPermWallLines = selected;
                         b.SetEnabled(true);
@@ -439,7 +439,7 @@ sealed class WallPlacementPanel : ToolBase
             {
                 // Restores the state captured in nrp when the add command ran; if Cancel came
                 // before any add command, nrp holds whatever it held before.
-                nrt().aubs(nrp);
+                nrt().RestoreSnapshot(nrp);
                 b.SetEnabled(true);
                 return CommandResult.FALSE;
             }

@@ -70,8 +70,8 @@ namespace DBSelections
 			{
 				// The undo count and selection are captured before the dialog opens so they can be
 				// compared against and restored once it closes.
-				int UCount = masterObject.agbb().agsg(); //Undo actions count
-				StateSnapshot temp = masterObject.agbb().agsn(); //Selection
+				int UCount = masterObject.agbb().GetAppliedStepCount(); //Undo actions count
+				StateSnapshot temp = masterObject.agbb().TakeSnapshot(); //Selection
 
 				window.Owner = owner;
 				window.ShowDialog();
@@ -79,20 +79,20 @@ namespace DBSelections
 				if (!TheDialog.IsAccepted())
 				{
 					//Cancel Changes
-					masterObject.agbb().agso(temp); // reselect
+					masterObject.agbb().RestoreSnapshot(temp); // reselect
 				}
 
 				// Runs only when the dialog added undo actions beyond the count taken before it
 				// opened.
-				if (masterObject.agbb().agsg() > UCount) //if a change has happened
+				if (masterObject.agbb().GetAppliedStepCount() > UCount) //if a change has happened
 				{
-					masterObject.agbb().agsm(UCount); //undo it
-					masterObject.agbb().agsk(undoTitle);
+					masterObject.agbb().Collapse(UCount); //undo it
+					masterObject.agbb().AddStopPoint(undoTitle);
 				}
 
 				// Runs on every path, with the count from before the dialog, whether or not
 				// anything changed.
-				masterObject.agbb().agsd(UCount);
+				masterObject.agbb().Commit(UCount);
 			}
 		} // DialogShow
 		#endregion

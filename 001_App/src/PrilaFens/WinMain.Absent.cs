@@ -267,7 +267,7 @@ namespace PrilaFens
             {
                 var context = new SaveContext { SourceFile = file, Owner = this, SaveAsCopy = false };
                 await Task.Run(new Action(context.Save));
-                currSaved = building.GetPropertyContext().aubi();
+                currSaved = building.GetPropertyContext().GetHistoryIndex();
                 FileCurr = file;
                 if (!string.IsNullOrEmpty(etabsFile) && File.Exists(etabsFile))
                 {
@@ -341,7 +341,7 @@ namespace PrilaFens
                 building.GetHistory().Commit();
             }
             FileCurr = null;
-            currSaved = currAutoSaved = currOfDrawed = building.GetPropertyContext().aubi();
+            currSaved = currAutoSaved = currOfDrawed = building.GetPropertyContext().GetHistoryIndex();
         }
 
         /// <summary>New from file: loads a chosen model and keeps it as a new, unsaved one.</summary>

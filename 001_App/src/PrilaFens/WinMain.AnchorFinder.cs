@@ -569,7 +569,7 @@ namespace PrilaFens
 
             /// <summary>
             /// The two optional members are handled first, and they are skipped when null. Then the
-            /// file write is bracketed between auav and auaw on the same GetPropertyContext object. Keep that
+            /// file write is bracketed between SuspendRecording and ResumeRecording on the same GetPropertyContext object. Keep that
             /// order: the write sits inside the bracket.
             /// </summary>
             internal void Save()
@@ -584,7 +584,7 @@ namespace PrilaFens
                     WinMain.building.dje_zYS3WGXZ5FQK9GYL2W2LBQ_ejd.OnSaving();
                 }
 
-                WinMain.building.GetPropertyContext().auav();
+                WinMain.building.GetPropertyContext().SuspendRecording();
                 // The building is written to SourceFile, tagged with this window's format version
                 // (major, minor, patch), only when ahiz returns true. Otherwise nothing is
                 // written, but the steps after the bracket still run.
@@ -593,7 +593,7 @@ namespace PrilaFens
                     Serializer.SerializeToFile(this.SourceFile.FullName, WinMain.building, 1, this.Owner.FormatVersionMajor, this.Owner.FormatVersionMinor, Owner.FormatVersionPatch);
                 }
 
-                WinMain.building.GetPropertyContext().auaw();
+                WinMain.building.GetPropertyContext().ResumeRecording();
                 // The copy is taken after the write, so it gets the newly written file, or the
                 // previous file when nothing was written. An existing target is overwritten. After
                 // the copy, the window's current file becomes the target.
@@ -603,10 +603,10 @@ namespace PrilaFens
                     this.Owner.FileCurr = new System.IO.FileInfo(this.TargetFile.FullName);
                     // currSaved is updated only on the copy path. currAutoSaved below is updated
                     // on every call.
-                    this.Owner.currSaved = WinMain.building.GetPropertyContext().aubi();
+                    this.Owner.currSaved = WinMain.building.GetPropertyContext().GetHistoryIndex();
                 }
 
-                this.Owner.currAutoSaved = WinMain.building.GetPropertyContext().aubi();
+                this.Owner.currAutoSaved = WinMain.building.GetPropertyContext().GetHistoryIndex();
             }
         }
         private sealed class LayerNameMatcher5

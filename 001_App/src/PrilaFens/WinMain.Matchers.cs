@@ -187,7 +187,7 @@ namespace PrilaFens
                         this.worker = new BuildingLoader();
                         this.worker.abcw = this.FilePath;
                         this.worker.abcx = this.Owner;
-                        WinMain.building.GetPropertyContext().aubi();
+                        WinMain.building.GetPropertyContext().GetHistoryIndex();
                     }
                     try
                     {
@@ -226,15 +226,15 @@ namespace PrilaFens
                         // taken from the same freshly loaded building value, so the loaded file
                         // starts out as neither changed nor pending autosave.
                         owner.InitMe();
-                        owner.currOfDrawed = WinMain.building.GetPropertyContext().aubi();
-                        owner.currAutoSaved = WinMain.building.GetPropertyContext().aubi();
-                        WinMain.building.GetPropertyContext().aubp(StringDecoder.GetString(994795708));
+                        owner.currOfDrawed = WinMain.building.GetPropertyContext().GetHistoryIndex();
+                        owner.currAutoSaved = WinMain.building.GetPropertyContext().GetHistoryIndex();
+                        WinMain.building.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994795708));
                         // FileCurr is set from the worker's path after the load, not before, so a
                         // failed load leaves the previous current file in place.
                         owner.FileCurr = new System.IO.FileInfo(this.worker.abcw);
                         // currSaved is taken last, after the building has been updated, so the
                         // saved marker matches the state that follows that update.
-                        owner.currSaved = WinMain.building.GetPropertyContext().aubi();
+                        owner.currSaved = WinMain.building.GetPropertyContext().GetHistoryIndex();
                         // The opened model's first auto-save snapshot (tryToRunEtab, with the file).
                         owner.tryToRunEtab(owner.FileCurr);
                     }

@@ -28,7 +28,7 @@ namespace PrilaFens
                 etabsData.StartOptions();
                 while (IsSaving)//on attend que l'enregistrement de l'actuel se finisse
                     await Task.Delay(2000);
-            } else if (IsSaving || building.GetPropertyContext().aubi() == currAutoSaved)
+            } else if (IsSaving || building.GetPropertyContext().GetHistoryIndex() == currAutoSaved)
                 return;//Si quelque chose n'a pas changé alors on ne veut pas enregistrer
             numStepAutoSave = 0;
             var pathDirAutoSave = directoryAutoSave.FullName;

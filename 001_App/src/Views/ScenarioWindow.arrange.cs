@@ -143,11 +143,11 @@ namespace Views {
         /// Records the history position first, so a failed apply rolls back to that same point.
         /// </summary>
         private void ApplyScenario_Click(object sender, RoutedEventArgs e) {
-            int index = model.aqmz().arix();
+            int index = model.aqmz().GetAppliedStepCount();
             if (!model.CM.pgn(scenarioList.SelectedItem as ScenarioItem)) {
-                model.aqmz().arjp(index);
+                model.aqmz().TruncateAndMoveTo(index);
             }
-            model.aqmz().arit();
+            model.aqmz().Commit();
         }
         /// <summary>
         /// The model is held and the properties panel paused while the action runs. A false result
@@ -157,23 +157,23 @@ namespace Views {
         internal void RunWithPausedProject(string description, Func<bool> action) {
             model.CM.__n40556a3b8980b66a80202145();
             propertiesPanel.DoPause();
-            int index = model.aqmz().arix();
-            SavedPosition saved = model.aqmz().arjg();
+            int index = model.aqmz().GetAppliedStepCount();
+            SavedPosition saved = model.aqmz().TakeSnapshot();
             try {
                 if (!action()) {
-                    model.aqmz().arjh(saved);
+                    model.aqmz().RestoreSnapshot(saved);
                 }
             }
             catch {
-                model.aqmz().arjh(saved);
+                model.aqmz().RestoreSnapshot(saved);
             }
-            model.aqmz().arit(index);
+            model.aqmz().Commit(index);
             model.CM.__n40556a3b8980b66a80202145();
             propertiesPanel.DoUnPause();
             // Only merges when the action actually added steps past the starting index.
-            if (model.aqmz().arix() > index) {
-                model.aqmz().arjf(index);
-                model.aqmz().arjd(description);
+            if (model.aqmz().GetAppliedStepCount() > index) {
+                model.aqmz().Collapse(index);
+                model.aqmz().AddStopPoint(description);
             }
         }
         /// <summary>

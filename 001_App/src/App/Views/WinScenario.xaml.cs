@@ -247,16 +247,16 @@ namespace App.Views
         {
             this.toolCommand.CM.Refresh();
             this.PropertiesPanel.DoPause();
-            int j = this.toolCommand.GetPropertyContext().aubi();
-            int snapshot = this.toolCommand.GetPropertyContext().aubr();
+            int j = this.toolCommand.GetPropertyContext().GetHistoryIndex();
+            int snapshot = this.toolCommand.GetPropertyContext().TakeRestorePoint();
 
             try
             {
-                if (!(action())) this.toolCommand.GetPropertyContext().aubs(snapshot);
+                if (!(action())) this.toolCommand.GetPropertyContext().RestoreSnapshot(snapshot);
             }
             catch
             {
-                this.toolCommand.GetPropertyContext().aubs(snapshot);
+                this.toolCommand.GetPropertyContext().RestoreSnapshot(snapshot);
             }
 
             this.toolCommand.GetPropertyContext().Commit(j);
@@ -265,10 +265,10 @@ namespace App.Views
 
             // History entries are only touched when the action added some beyond the saved count
             // j; the label s is applied then.
-            if (this.toolCommand.GetPropertyContext().aubi() > j)
+            if (this.toolCommand.GetPropertyContext().GetHistoryIndex() > j)
             {
-                this.toolCommand.GetPropertyContext().aubq(j);
-                this.toolCommand.GetPropertyContext().aubo(s);
+                this.toolCommand.GetPropertyContext().Collapse(j);
+                this.toolCommand.GetPropertyContext().AddStopPoint(s);
             }
         }
 
