@@ -20,21 +20,15 @@ internal sealed partial class AnnotationToolCommand
     internal CalcerContext GetChangeTracker() => GetHistory();
     internal CalcerContext GetSections() => GetHistory();
     internal CalcerContext GetModelOption() => GetHistory();
-    internal CalcerContext aqmz() => GetHistory();
-    internal CalcerContext agbb() => GetHistory();
     internal CalcerContext GetModel() => GetHistory();
     // AddPrimaryItem names the undo step and refreshes through it, as the sibling add handlers do through GetHistory().
     internal CalcerContext GetOwnerView() => GetHistory();
 
     // The unit and argument settings the values are read through.
     internal ArgumentFlags GetHost() => GetLayout();
-    internal ArgumentFlags ahfw() => GetLayout();
-    internal AxisKind ahfx() => GetCalcEngine();
-    internal InputMap ahfv() => GetRegion();
-    internal BuildingLevel ahfd() => GetDefaultRoot();
     // The hosts the load passes read their settings keys from: the document's one AxisKind (as RegionBuilder2.LoadEntries reads its
-    // AxisKind keys from ahfx()) and its one ChoiceValue holder, the region (the seismic pass reads the four-kind category,
-    // default Third = factor 1.0, from ahfv(); the wind passes switch the same four kinds, default Third = 1.0).
+    // AxisKind keys from GetCalcEngine()) and its one ChoiceValue holder, the region (the seismic pass reads the four-kind category,
+    // default Third = factor 1.0, from GetRegion(); the wind passes switch the same four kinds, default Third = 1.0).
     internal AxisKind GetSettings() => GetCalcEngine();
     internal InputMap GetCategorySettings() => GetRegion();
     internal InputMap GetChoices() => GetRegion();
@@ -43,17 +37,6 @@ internal sealed partial class AnnotationToolCommand
     // (each storey's objects), as GetPointPairs (AnnotationToolCommand.Accessors.cs) walks them and their children.
     internal System.Collections.Generic.IEnumerable<SceneObject> GetObjects() => SelectAllItems();
     internal System.Collections.Generic.IEnumerable<SceneObject> GetElements() => SelectAllItems();
-
-    // The lists offered in the property grids: each row's item type (CalcItem<T>: ITagged AxisKind3, RecordSchema NodeMerger /
-    // IFlaggedElement / AreaRef, SceneObject ItemCalcer) has exactly one list builder of that type here. ahct: the group window
-    // (ShapeListWindow) lists it and deletes a picked group from both scopes (atjz on the building and on GetPrimaryKey()),
-    // so it is the merged list of the two scopes' groups.
-    internal SortedObservableList<AxisKind3> ahbz() => Struct_Br_Sections();
-    internal SortedObservableList<NodeMerger> ahcg() => Horizontal_Stiffener();
-    internal SortedObservableList<IFlaggedElement> ahci() => Vertical_Stiffener();
-    internal MergedCollection<AreaRef> ahco() => UIListSlabs();
-    internal SortedObservableList<ItemCalcer> ahcp() => SlabWithRebar();
-    internal MergedCollection<FilterContext> ahct() => UIList_Groups_Slab();
 
     // The document's collections under their other names.
     internal ItemCollection<BuildingLevel> DeflectionRules { get => Levels; set => Levels = value; }
@@ -188,15 +171,15 @@ internal sealed partial class AnnotationToolCommand
 
     // The choices of the parameter rows (NodeMerger.Descriptors.cs, ITagged.cs): the document's list of that
     // parameter kind, one list per item type (no constructor in these files makes them yet).
-    internal ItemCollection<CalcerKeys> ahgr() => numericParameters;
-    internal ItemCollection<ArcRecord> ahgv() => flagParameters;
-    internal ItemCollection<DynamicResult16> ahgz() => gridParameters;
-    internal ItemCollection<ChoiceParameter> ahhd() => choiceParameters;
-    internal ItemCollection<DynamicResult21> ahhh() => textParameters;
-    internal ItemCollection<DynamicResult24> ahie() => hingeParameters;
-    internal ItemCollection<IFlaggedElement> agxi() => TableSource;
+    internal ItemCollection<CalcerKeys> GetNumericParameters() => numericParameters;
+    internal ItemCollection<ArcRecord> GetFlagParameters() => flagParameters;
+    internal ItemCollection<DynamicResult16> GetGridParameters() => gridParameters;
+    internal ItemCollection<ChoiceParameter> GetChoiceParameters() => choiceParameters;
+    internal ItemCollection<DynamicResult21> GetTextParameters() => textParameters;
+    internal ItemCollection<DynamicResult24> GetHingeParameters() => hingeParameters;
+    internal ItemCollection<IFlaggedElement> GetTableSource() => TableSource;
     // The default frame modifiers (CalcerKeys, title 994672377 'modifiers' like the area's DynamicResult24 rows): the single CalcerKeys
-    // the document keeps beside numericParameters, the list NodeMerger's modifier row (RatioProperty) offers through ahgr().
+    // the document keeps beside numericParameters, the list NodeMerger's modifier row (RatioProperty) offers through GetNumericParameters().
     internal CalcerKeys GetRatio() => primaryNumeric;
     // The group every scene object always holds among its children (SceneObject.cs:83/108-117 keep GetThirdEntity() there), which
     // SymbolNode2 leaves out of the groups an object shares; the document's only single MaterialGroup.
@@ -262,7 +245,7 @@ internal sealed partial class AnnotationToolCommand
     // the area section's two modifier rows (EntityRelation.UseRaw / UseRawDesign) pick from.
     internal ItemCollection<DynamicResult24> GetShellModifiers() => hingeParameters;
     // The overturning-moment Y combinations: BuildList (over Elements) is BuildCommandGroup's twin (the X list,
-    // WinMain.DefineMenu's OverturningMomentX button) with the same three commands, its generator taking agsk where X takes agsi.
+    // WinMain.DefineMenu's OverturningMomentX button) with the same three commands, its generator taking LinkedPlotC where X takes agsi.
     internal SortedObservableList<Annotation2> GetOverturningCombinationsY() => BuildList();
     // The soil-stress combinations (WinMain.DefineMenu's LoadCombinationsSoilStress button): the one combination list no other button opens
     // (BuildingStore, braceRows, parentLayer and Elements are the other four), the service list BuildScene fills with unfactored
@@ -287,12 +270,8 @@ internal sealed partial class AnnotationToolCommand
     private Assignment agry => GhostLayerTwo;
     private Assignment agsa => GhostLayerFour;
     private Assignment agsc => GhostLayerSix;
-    private Assignment agsd => GhostLayerSeven;
     private Assignment agsi => LinkedPlotA;
-    private Assignment agsk => LinkedPlotC;
     private Assignment agsl => LinkedPlotD;
-    private Assignment agso => PlotSeriesA;
-    private Assignment agsw => MarkerPlotC;
     private Assignment agsy => MarkerPlotE;
     private Assignment DeadCaseA => BaseLayerOne;
     private Assignment DeadCaseB => BaseLayerTwo;
@@ -403,7 +382,6 @@ internal sealed partial class AnnotationToolCommand
     internal Annotation2 DeriveCombination(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
     internal Annotation2 CreateVariant(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
     internal Annotation2 AddEnvelope(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
-    internal Annotation2 ahbn(Annotation2 source, string name, System.Collections.Generic.List<Annotation2> collected, bool flag, bool copyOrigin, bool sealedFlag, params (Assignment From, Assignment To, double Factor)[] substitutions) => CloneCombination(source, name, collected, flag, copyOrigin, sealedFlag, substitutions);
 
     // ---- Units the value nodes name (AnnotationToolCommand.Units.cs) ----
     // RenameCommand names its two rows "Force" and "Moment" with Standard4 and Standard5: the force unit (Total, made from
@@ -456,7 +434,7 @@ internal sealed partial class AnnotationToolCommand
     internal static LiteralValue Value => KeyNode2;
 
     /// <summary>The line colour of a new section or sheet (CalcerKeys2.atjg): drawn from the document's seeded Random, opaque.</summary>
-    internal static (bool, byte, byte, byte, byte)? agwf()
+    internal static (bool, byte, byte, byte, byte)? RandomLineColor()
     {
         lock (random)
         {
@@ -472,7 +450,7 @@ internal sealed partial class AnnotationToolCommand
 
     // ---- Angles and points ----
     /// <summary>An angle in degrees brought into 0 (inclusive) .. 360 (exclusive).</summary>
-    internal static double agwo(double degrees)
+    internal static double NormalizeDegrees(double degrees)
     {
         double result = degrees % 360.0;
         if (result < 0.0)
@@ -559,10 +537,6 @@ internal sealed partial class AnnotationToolCommand
         }
         return (area, sumQy / area, sumQx / area);
     }
-
-    // The same computation under its obfuscated name (WinScenario calls it with the same ten arguments).
-    internal static (double, double, double) agvu(IEnumerable<Region> regions, ref double minX, ref double minY, ref double maxX, ref double maxY, double tolerance, ref double sumIx, ref double sumIy, ref double sumIxy, ref double sumJ)
-        => ComputeRegionProperties(regions, ref minX, ref minY, ref maxX, ref maxY, tolerance, ref sumIx, ref sumIy, ref sumIxy, ref sumJ);
 
     /// <summary>
     /// Splits a sampled contour into the loops it closes: where the path comes back to a point it passed, the part between
@@ -655,9 +629,6 @@ internal sealed partial class AnnotationToolCommand
         }
         return loops;
     }
-
-    // The same boundaries under the obfuscated name (__-v_AddWallSpsB: the walls' closed loops, as WinMain.SavedSelectionsAdd's CreateRegions).
-    internal static List<List<(PipeSegment, double, GraphNode, GraphNode)>> agui(List<List<(PipeSegment, double, GraphNode, GraphNode)>> cells) => CreateRegions(cells);
 
     private static bool SameNode(GraphNode first, GraphNode second)
     {
@@ -889,7 +860,7 @@ internal sealed partial class AnnotationToolCommand
 
 
     /// <summary>Deletes a group from the building's own groups (the group list's delete button, ShapeListWindow).</summary>
-    internal bool atjz(FilterContext group) => group != null && GetContainer().Remove(group);
+    internal bool RemoveGroup(FilterContext group) => group != null && GetContainer().Remove(group);
 
     /// <summary>The building's name (the scenario toolbar binds its caption to it).</summary>
     public string Name => GetCalcerValue(ItemCountKey) as string;
@@ -898,7 +869,7 @@ internal sealed partial class AnnotationToolCommand
     /// Whether the building may be written: the main window saves it only when its own validation (Validate) reports no
     /// error.
     /// </summary>
-    internal bool ahiz()
+    internal bool CanSave()
     {
         BuildOptions report = new BuildOptions();
         Validate(report);
@@ -929,14 +900,12 @@ internal sealed partial class AnnotationToolCommand
 
 
     // ---- The element hosts and the child-item choices under their obfuscated names ----
-    // ahgq/ahid: the rows that offer child items (NodeMerger.ChoiceProperty; EntityRelation/ITagged.RawDesignResults) call one
+    // GetChildTemplates/GetListTool: the rows that offer child items (NodeMerger.ChoiceProperty; EntityRelation/ITagged.RawDesignResults) call one
     // member on them for the list (Materialize), with the very title of a CommandBase's child-item list (994745018, BuildQuery),
     // and only the two CommandBase defaults hold ChildItem2s. The frame row takes the toolbar section, whose children are the
     // frame kinds (beam, column, brace: ElementKind.Frame, as NodeMerger tags itself Frame); the area rows take the command menu.
     // (A join with primaryNumeric/hingeRule rested on declaration order only and gave types without that member.)
-    internal ToolbarSection ahgq() => GetChildTemplates();
-    internal CommandMenu ahid() => GetListTool();
-    // ahhz/ahia/ahic: the rule host each element kind is made with (BasePlateElement, ITagged, IKindedElement), beside the scene
+    // GetBasePlateHost/GetTaggedHost/GetKindedHost: the rule host each element kind is made with (BasePlateElement, ITagged, IKindedElement), beside the scene
     // objects' common host (wallRule, SceneObject). Nothing else names them and no default step makes them, so each is a host of
     // its own, made on first use like the document's other rule hosts (owner key = the building). (A join with calcKeyD..F rested
     // on declaration order only.)
@@ -944,9 +913,9 @@ internal sealed partial class AnnotationToolCommand
     private CalcerKeys2 taggedHost;
     private CalcerKeys2 kindedHost;
     private CalcerKeys2 placeholderHost;
-    internal CalcerKeys2 ahhz() => basePlateHost ??= MakeRuleHost();
-    internal CalcerKeys2 ahia() => taggedHost ??= MakeRuleHost();
-    internal CalcerKeys2 ahic() => kindedHost ??= MakeRuleHost();
+    internal CalcerKeys2 GetBasePlateHost() => basePlateHost ??= MakeRuleHost();
+    internal CalcerKeys2 GetTaggedHost() => taggedHost ??= MakeRuleHost();
+    internal CalcerKeys2 GetKindedHost() => kindedHost ??= MakeRuleHost();
 
     private CalcerKeys2 MakeRuleHost()
     {
@@ -965,7 +934,6 @@ internal sealed partial class AnnotationToolCommand
 
 
     // A scene object's parent choices (SceneObject / Annotation: ParentProperty, of ItemCalcer): the document's ItemCalcer list.
-    internal ItemCollection<ItemCalcer> ahbs() => ItemCalcers;
     internal ItemCollection<ItemCalcer> GetParentOptions() => ItemCalcers;
 
     // The building view's redraw counter (UC_DaModel_TD_Building: currOfDrawedAll), the same counter the plan view takes
@@ -996,9 +964,9 @@ internal sealed partial class AnnotationToolCommand
 
 
     // The placeholder's children row (IPlaceholder: EntityRelation.RawDesignResults) is the tagged element's row of the same
-    // key and item type (ITagged.BuildListCalcer: ahid()), so it lists the same default's items.
-    internal CommandMenu BuildChildList() => ahid();
-    // The placeholder's rule host (IPlaceholder), in the place where the other element kinds take theirs (ahhz, ahia, ahic): a
+    // key and item type (ITagged.BuildListCalcer: GetListTool()), so it lists the same default's items.
+    internal CommandMenu BuildChildList() => GetListTool();
+    // The placeholder's rule host (IPlaceholder), in the place where the other element kinds take theirs (GetBasePlateHost, GetTaggedHost, GetKindedHost): a
     // host of its own, made the same way.
     internal CalcerKeys2 GetDefaultHost() => placeholderHost ??= MakeRuleHost();
 
@@ -1019,17 +987,13 @@ internal sealed partial class AnnotationToolCommand
     // Command row for a concrete report and the Parameter row for a steel (Dimension) report, so Command offers the concrete frame
     // code's items and Parameter the steel frame code's; the Target row, which the wall's shear row shares (IFlaggedElement: same
     // caption ids 994648440/994648342), offers the shear wall code's two groups.
-    internal IEnumerable<CommandDescriptor> ahip() => Selected_DesignCode_ConcreteFrame.CodeItems;
-    internal IEnumerable<CommandDescriptor> ahir() => Selected_DesignCode_SteelFrame.CodeItems;
-    internal IEnumerable<CommandDescriptor> ahiq() => Selected_DesignCode_ShearWall.FirstCodeItems.Concat(Selected_DesignCode_ShearWall.SecondCodeItems);
+    internal IEnumerable<CommandDescriptor> GetConcreteFrameCodeItems() => Selected_DesignCode_ConcreteFrame.CodeItems;
+    internal IEnumerable<CommandDescriptor> GetSteelFrameCodeItems() => Selected_DesignCode_SteelFrame.CodeItems;
+    internal IEnumerable<CommandDescriptor> GetShearWallCodeItems() => Selected_DesignCode_ShearWall.FirstCodeItems.Concat(Selected_DesignCode_ShearWall.SecondCodeItems);
 
     // A new wall arc's offset row (ArcEntity: EntityRelation.FromPreviousRaw, of DynamicResult22, whose choices are
     // offsetParameters): the first of the two offset defaults the document keeps beside that list, else the list's first item.
-    internal DynamicResult22 ahim() => primaryOffset ?? offsetParameters?.FirstOrDefault();
-
-    // The property dialog of the building (DBSelections.WinMain: new PropertyDialog(null, building.acrn(), data, ...)): the edit
-    // context its rows record their changes in, the one every row of the building is made with (CalcItem editingManager).
-    internal CalcerContext acrn() => GetContext();
+    internal DynamicResult22 GetDefaultOffset() => primaryOffset ?? offsetParameters?.FirstOrDefault();
 
     // The three item sets the import empties right after the load-case settings (ArgumentPairReader.AnalysisImport.cs: GetLayout().Reset(),
     // then these, then the combinations and load cases they point at): the selected design codes, whose item lists are the other

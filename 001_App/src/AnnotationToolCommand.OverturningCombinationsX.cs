@@ -105,9 +105,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						first.CreateEntry((Assignment)(object)GhostLayerFive, 0.2, false, false);
 					}
-					if (agso != null)
+					if (PlotSeriesA != null)
 					{
-						first.CreateEntry((Assignment)(object)agso, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
@@ -117,9 +117,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						first.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
-					if (agsw != null)
+					if (MarkerPlotC != null)
 					{
-						first.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)MarkerPlotC, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
@@ -134,7 +134,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					// combination, here +1.0.
 					if (LinkedPlotB != null)
 					{
-						ahbn(first, text + StringDecoder.GetString(994730570), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
+						CloneCombination(first, text + StringDecoder.GetString(994730570), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
 							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, 1.0)
 						});
@@ -182,9 +182,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						second.CreateEntry((Assignment)(object)GhostLayerFive, 0.2, false, false);
 					}
-					if (agso != null)
+					if (PlotSeriesA != null)
 					{
-						second.CreateEntry((Assignment)(object)agso, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
 					// Only agsi changes sign between the four combinations: +1.0 in the first and
 					// third, −1.0 in the second and fourth. Every other case keeps the same factor
@@ -197,9 +197,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						second.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
-					if (agsw != null)
+					if (MarkerPlotC != null)
 					{
-						second.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)MarkerPlotC, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
@@ -213,12 +213,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					// factor above.
 					if (LinkedPlotB != null)
 					{
-						ahbn(second, text + StringDecoder.GetString(994730580), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
+						CloneCombination(second, text + StringDecoder.GetString(994730580), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
 							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, -1.0)
 						});
 					}
-					// The third combination repeats the first, except that agsd replaces
+					// The third combination repeats the first, except that GhostLayerSeven replaces
 					// GhostLayerFive.
 					Annotation2 third = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730607), false, false, false, false, AnnotationFlags.None, false, false, true);
 					if (agrt != null)
@@ -257,15 +257,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						third.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
 					}
-					// The third and fourth combinations take agsd at 0.2, where the first two take
+					// The third and fourth combinations take GhostLayerSeven at 0.2, where the first two take
 					// GhostLayerFive. Keep both pairs in step with each other when editing.
-					if (agsd != null)
+					if (GhostLayerSeven != null)
 					{
-						third.CreateEntry((Assignment)(object)agsd, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)GhostLayerSeven, 0.2, false, false);
 					}
-					if (agso != null)
+					if (PlotSeriesA != null)
 					{
-						third.CreateEntry((Assignment)(object)agso, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
@@ -275,9 +275,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						third.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
-					if (agsw != null)
+					if (MarkerPlotC != null)
 					{
-						third.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)MarkerPlotC, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
@@ -290,7 +290,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					// Link factor +1.0, matching agsi's +1.0 in the third combination.
 					if (LinkedPlotB != null)
 					{
-						ahbn(third, text + StringDecoder.GetString(994730598), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
+						CloneCombination(third, text + StringDecoder.GetString(994730598), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
 							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, 1.0)
 						});
@@ -334,13 +334,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						fourth.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
 					}
-					if (agsd != null)
+					if (GhostLayerSeven != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agsd, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)GhostLayerSeven, 0.2, false, false);
 					}
-					if (agso != null)
+					if (PlotSeriesA != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agso, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
 					if (agsi != null)
 					{
@@ -350,9 +350,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						fourth.CreateEntry((Assignment)(object)MarkerPlotB, 1.0, false, false);
 					}
-					if (agsw != null)
+					if (MarkerPlotC != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agsw, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)MarkerPlotC, 1.0, false, false);
 					}
 					if (MarkerPlotD != null)
 					{
@@ -365,7 +365,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					// Link factor −1.0, matching agsi's −1.0 in the fourth combination.
 					if (LinkedPlotB != null)
 					{
-						ahbn(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
+						CloneCombination(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
 							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, -1.0)
 						});

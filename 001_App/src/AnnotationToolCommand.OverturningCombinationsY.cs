@@ -82,7 +82,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             // Every case is added only if it is present, so a model missing some cases still gets
             // all four combinations with the rest. The cases from agrx through GhostLayerFive or
-            // agsd are scaled by 0.2, and all others by 1.0 or -1.0. For example, a load of 50 in
+            // GhostLayerSeven are scaled by 0.2, and all others by 1.0 or -1.0. For example, a load of 50 in
             // agrx contributes 10.
             first.CreateEntry(this.agrx, 0.2, false, false);
         }
@@ -106,21 +106,21 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             first.CreateEntry(this.GhostLayerFive, 0.2, false, false);
         }
-        if (this.agso != null)
+        if (this.PlotSeriesA != null)
         {
-            first.CreateEntry(this.agso, 1.0, false, false);
+            first.CreateEntry(this.PlotSeriesA, 1.0, false, false);
         }
-        if (this.agsk != null)
+        if (this.LinkedPlotC != null)
         {
-            first.CreateEntry(this.agsk, 1.0, false, false);
+            first.CreateEntry(this.LinkedPlotC, 1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
             first.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
-        if (this.agsw != null)
+        if (this.MarkerPlotC != null)
         {
-            first.CreateEntry(this.agsw, 1.0, false, false);
+            first.CreateEntry(this.MarkerPlotC, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
@@ -133,9 +133,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         if (this.agsl != null)
         {
             // Only runs when agsl exists. It adds a paired variant of this combination under its
-            // own suffix, passing the agsk and agsl pair with a factor of +1.0, which matches the
-            // sign agsk has in this combination.
-            this.CreateVariant(first, text + StringDecoder.GetString(994730570), null, false, false, true, (this.agsk!, this.agsl!, 1.0));
+            // own suffix, passing the LinkedPlotC and agsl pair with a factor of +1.0, which matches the
+            // sign LinkedPlotC has in this combination.
+            this.CreateVariant(first, text + StringDecoder.GetString(994730570), null, false, false, true, (this.LinkedPlotC!, this.agsl!, 1.0));
         }
         Annotation2 second = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730589), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
@@ -178,24 +178,24 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             second.CreateEntry(this.GhostLayerFive, 0.2, false, false);
         }
-        if (this.agso != null)
+        if (this.PlotSeriesA != null)
         {
-            second.CreateEntry(this.agso, 1.0, false, false);
+            second.CreateEntry(this.PlotSeriesA, 1.0, false, false);
         }
-        if (this.agsk != null)
+        if (this.LinkedPlotC != null)
         {
-            // This is the only factor that differs from the first combination. agsk enters at -1.0
+            // This is the only factor that differs from the first combination. LinkedPlotC enters at -1.0
             // here and at +1.0 there, so the first two combinations form a positive and negative
             // pair on that case.
-            second.CreateEntry(this.agsk, -1.0, false, false);
+            second.CreateEntry(this.LinkedPlotC, -1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
             second.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
-        if (this.agsw != null)
+        if (this.MarkerPlotC != null)
         {
-            second.CreateEntry(this.agsw, 1.0, false, false);
+            second.CreateEntry(this.MarkerPlotC, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
@@ -207,10 +207,10 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.agsl != null)
         {
-            // The pair factor here is -1.0, which mirrors the negated agsk in this combination.
-            // The sign of each variant must stay in step with the agsk factor of the combination
+            // The pair factor here is -1.0, which mirrors the negated LinkedPlotC in this combination.
+            // The sign of each variant must stay in step with the LinkedPlotC factor of the combination
             // it derives from.
-            this.CreateVariant(second, text + StringDecoder.GetString(994730580), null, false, false, true, (this.agsk!, this.agsl!, -1.0));
+            this.CreateVariant(second, text + StringDecoder.GetString(994730580), null, false, false, true, (this.LinkedPlotC!, this.agsl!, -1.0));
         }
         Annotation2 third = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730607), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
@@ -249,27 +249,27 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             third.CreateEntry(this.agsc, 0.2, false, false);
         }
-        // The third and fourth combinations take agsd at 0.2 where the first two take
+        // The third and fourth combinations take GhostLayerSeven at 0.2 where the first two take
         // GhostLayerFive. In every other respect, the third combination repeats the first.
-        if (this.agsd != null)
+        if (this.GhostLayerSeven != null)
         {
-            third.CreateEntry(this.agsd, 0.2, false, false);
+            third.CreateEntry(this.GhostLayerSeven, 0.2, false, false);
         }
-        if (this.agso != null)
+        if (this.PlotSeriesA != null)
         {
-            third.CreateEntry(this.agso, 1.0, false, false);
+            third.CreateEntry(this.PlotSeriesA, 1.0, false, false);
         }
-        if (this.agsk != null)
+        if (this.LinkedPlotC != null)
         {
-            third.CreateEntry(this.agsk, 1.0, false, false);
+            third.CreateEntry(this.LinkedPlotC, 1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
             third.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
-        if (this.agsw != null)
+        if (this.MarkerPlotC != null)
         {
-            third.CreateEntry(this.agsw, 1.0, false, false);
+            third.CreateEntry(this.MarkerPlotC, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
@@ -281,7 +281,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.agsl != null)
         {
-            this.CreateVariant(third, text + StringDecoder.GetString(994730598), null, false, false, true, (this.agsk!, this.agsl!, 1.0));
+            this.CreateVariant(third, text + StringDecoder.GetString(994730598), null, false, false, true, (this.LinkedPlotC!, this.agsl!, 1.0));
         }
         Annotation2 fourth = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730617), false, false, false, false, default(AnnotationFlags), false, false, true);
         if (this.agrt != null)
@@ -320,28 +320,28 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             fourth.CreateEntry(this.agsc, 0.2, false, false);
         }
-        if (this.agsd != null)
+        if (this.GhostLayerSeven != null)
         {
-            fourth.CreateEntry(this.agsd, 0.2, false, false);
+            fourth.CreateEntry(this.GhostLayerSeven, 0.2, false, false);
         }
-        if (this.agso != null)
+        if (this.PlotSeriesA != null)
         {
-            fourth.CreateEntry(this.agso, 1.0, false, false);
+            fourth.CreateEntry(this.PlotSeriesA, 1.0, false, false);
         }
-        if (this.agsk != null)
+        if (this.LinkedPlotC != null)
         {
-            // agsk is negated again here. The third and fourth combinations therefore form the
-            // same +/- pair on agsk as the first and second, but with agsd in place of
+            // LinkedPlotC is negated again here. The third and fourth combinations therefore form the
+            // same +/- pair on LinkedPlotC as the first and second, but with GhostLayerSeven in place of
             // GhostLayerFive.
-            fourth.CreateEntry(this.agsk, -1.0, false, false);
+            fourth.CreateEntry(this.LinkedPlotC, -1.0, false, false);
         }
         if (this.MarkerPlotB != null)
         {
             fourth.CreateEntry(this.MarkerPlotB, 1.0, false, false);
         }
-        if (this.agsw != null)
+        if (this.MarkerPlotC != null)
         {
-            fourth.CreateEntry(this.agsw, 1.0, false, false);
+            fourth.CreateEntry(this.MarkerPlotC, 1.0, false, false);
         }
         if (this.MarkerPlotD != null)
         {
@@ -353,7 +353,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         if (this.agsl != null)
         {
-            this.CreateVariant(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, (this.agsk!, this.agsl!, -1.0));
+            this.CreateVariant(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, (this.LinkedPlotC!, this.agsl!, -1.0));
         }
     }
     // This runs whether or not the dialog was confirmed.

@@ -38,7 +38,7 @@ internal sealed partial class ArcEntity : AreaRef
 		SetCalcerLiteral(StartRotationKey, false, 0.0);
 		SetCalcerLiteral(EndRotationKey, false, 0.0);
 		SetCalcerLiteral(ThicknessKey, false, 2.0);
-		SetCalcerLiteral(EntityRelation.FromPreviousRaw, false, GetCommand().ahim());
+		SetCalcerLiteral(EntityRelation.FromPreviousRaw, false, GetCommand().GetDefaultOffset());
 
 	}
 

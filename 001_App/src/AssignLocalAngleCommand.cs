@@ -217,7 +217,7 @@ sealed class AssignLocalAngleCommand : ToolBase
                 // Angle in degrees from the first point to the second, with height as Y and width
                 // as X; e.g. deltas 1,1 give 45.
                 double num2
-                    = AnnotationToolCommand.agwo(System.Math.Atan2(deltaHeight, deltaWidth) * 180.0 / System.Math.PI);
+                    = AnnotationToolCommand.NormalizeDegrees(System.Math.Atan2(deltaHeight, deltaWidth) * 180.0 / System.Math.PI);
 
                 if (snapEnabled.Val)
                 {
@@ -226,7 +226,7 @@ sealed class AssignLocalAngleCommand : ToolBase
                 }
 
                 // Folds by 180 rather than 360, treating a direction and its reverse as the same
-                // axis; Atan2 already lies in -180..180, so these loops only matter after agwo or
+                // axis; Atan2 already lies in -180..180, so these loops only matter after NormalizeDegrees or
                 // rounding.
                 while (num2 > 180)
                 {
@@ -238,7 +238,7 @@ sealed class AssignLocalAngleCommand : ToolBase
                     num2 += 180;
                 }
 
-                num2 = AnnotationToolCommand.agwo(num2);
+                num2 = AnnotationToolCommand.NormalizeDegrees(num2);
 
                 // Cleared before assignment so the next pick starts a new pair.
                 startPoint = default(System.Nullable<ProfileSpec>);

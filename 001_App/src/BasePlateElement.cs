@@ -11,7 +11,7 @@ internal sealed class BasePlateElement : SceneObject
     : 
     base(owner.GetOwnedElements(), false, owner, context, true, false, isLoading, new Dialogs.ICalcerHost[1]
     {
-        owner.GetCommand().ahhz()
+        owner.GetCommand().GetBasePlateHost()
     })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, "Building Link By");

@@ -253,7 +253,7 @@ abstract class EntityRelation : SceneObject
     internal CalcItem<ChildItem2> CreateChildCollection()
     {
         // The choices as ITagged.BuildListCalcer reads them for the same key (RawDesignResults).
-        return CalcItem<ChildItem2>.GetOrCreate(true, RawDesignResults, RawDesignResults, this, false, true, GetCommand().ahid().Materialize(), ColumnMode.OverwriteByMaster, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, RawDesignResults, RawDesignResults, this, false, true, GetCommand().GetListTool().Materialize(), ColumnMode.OverwriteByMaster, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ExcelData, null, false, null);
     }
 
 

@@ -10,7 +10,7 @@ internal abstract class IKindedElement : SceneObject
     /// with the source table.
     /// </summary>
     internal IKindedElement(BuildingElement owner, CalcerContext options, Dimension solid, ElementKind elementKind, StripKind stripKind, bool flag = false)
-        : base(owner.GetOwnedElements(), false, owner, options, true, false, flag, new Dialogs.ICalcerHost[] { owner.GetCommand().ahic() })
+        : base(owner.GetOwnedElements(), false, owner, options, true, false, flag, new Dialogs.ICalcerHost[] { owner.GetCommand().GetKindedHost() })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994668258));
         SetCalcerLiteral(ZeroLiteral, false, new ProfileKind(CalcerStatus.Default));

@@ -18,7 +18,7 @@ internal abstract class ITagged : SceneObject
 	internal ITagged(BuildingElement b, bool e, CalcerContext i, RequestHandlerBase m, RequestHandlerBase p, AxisKind3 r, ProfileSourceKind s, bool x = false)
 		: base(b.GetOwnedElements(), e, b, i, true, false, x, new Dialogs.ICalcerHost[1]
 		{
-			b.GetCommand().ahia()
+			b.GetCommand().GetTaggedHost()
 		})
 	{
 		SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994615606));
@@ -170,17 +170,17 @@ internal abstract class ITagged : SceneObject
 	{
 		// The key pairs the property with IFlaggedElement, so the parent and child calcers get
 		// separate keys.
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, GetCommand().agxi(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, GetCommand().GetTableSource(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<RequestHandlerBase> BuildChildCalcer()
 	{
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, GetCommand().agxi(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, GetCommand().GetTableSource(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<DynamicResult24> BuildSourceCalcer()
 	{
-		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetCommand().ahie(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetCommand().GetHingeParameters(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ProfileSourceType> BuildEntryCalcer()
@@ -190,12 +190,12 @@ internal abstract class ITagged : SceneObject
 
 	internal CalcItem<ChildItem2> BuildListCalcer()
 	{
-		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetCommand().ahid().Materialize(), ColumnMode.ajmh, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetCommand().GetListTool().Materialize(), ColumnMode.ajmh, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<AxisKind3> BuildRecordCalcer()
 	{
-		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, GetCommand().ahbz(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, GetCommand().Struct_Br_Sections(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
 	}
 
 	/// <summary>

@@ -470,7 +470,7 @@ internal sealed class ItemRegistry
         if (_arcRecords == null || _arcRecordsModel != md)
         {
             _arcRecordsModel = md;
-            _arcRecords = md.GetSource().ahgv().ToArray();
+            _arcRecords = md.GetSource().GetFlagParameters().ToArray();
         }
         return _arcRecords;
     }

@@ -62,7 +62,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         SetCalcerLiteral(MomentSummaryKey, false, new MomentSummary(SectionShape.None));
         SetCalcerLiteral(DriftSummaryKey, false, new DriftSummary(DesignOption.OptionA));
         SetCalcerLiteral(StrengthSummaryKey, false, new Selector(ToggleMode.Off));
-        SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.agwf());
+        SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.RandomLineColor());
 
         // Evaluator references are not kept. Each evaluator is built on the slot that CreateCalcerSlot returns
         // for its key.

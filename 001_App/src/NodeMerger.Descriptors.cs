@@ -139,34 +139,34 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal CalcItem<CalcerKeys> CreateRatioDescriptor()
     {
-        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, GetCommand().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, GetCommand().GetNumericParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateMinimumDescriptor()
     {
         // Unlike the plain descriptors, this one passes true and a separate decoded string in the
         // slot where most pass false and the shared default string.
-        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, GetCommand().ahgr(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, GetCommand().GetNumericParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ArcRecord> CreateExtentDescriptor()
     {
-        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, GetCommand().ahgv(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, GetCommand().GetFlagParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult16> CreateScaleDescriptor()
     {
-        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, GetCommand().ahgz(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, GetCommand().GetGridParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ChoiceParameter> CreateStretchDescriptor()
     {
-        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, GetCommand().ahhd(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
+        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, GetCommand().GetChoiceParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult21> CreateOffsetDescriptor()
     {
-        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, GetCommand().ahhh(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, GetCommand().GetTextParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty CreateLabelItem()
@@ -183,24 +183,24 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     internal CalcItem<ChildItem2> CreateChoiceDescriptor()
     {
         // The only descriptor whose first argument is true.
-        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, GetCommand().ahgq().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, GetCommand().GetChildTemplates().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateCommandDescriptor()
     {
         // Command, parameter and target descriptors pass true in the first flag after ColumnMode
         // and true near the end, unlike the other rows.
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, GetCommand().ahip(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, GetCommand().GetConcreteFrameCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateParameterDescriptor()
     {
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, GetCommand().ahir(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, GetCommand().GetSteelFrameCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateTargetDescriptor()
     {
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, GetCommand().ahiq(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, GetCommand().GetShearWallCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     /// <summary>

@@ -16,7 +16,7 @@ internal sealed class PileElement : SceneObject
     /// The sheet is stored under Descriptor, which Calculate, MergeFrom and CollectState read back
     /// as the value to carry over.
     /// </summary>
-    internal PileElement(BuildingElement owner, bool flag, double x, double y, BuildingLevel level, CalcerContext settings, ModelSheet sheet, bool silent = false) : base(owner.GetOwnedElements(), false, owner, settings, true, false, silent, new ICalcerHost[] { owner.GetCommand().ahhz() })
+    internal PileElement(BuildingElement owner, bool flag, double x, double y, BuildingLevel level, CalcerContext settings, ModelSheet sheet, bool silent = false) : base(owner.GetOwnedElements(), false, owner, settings, true, false, silent, new ICalcerHost[] { owner.GetCommand().GetBasePlateHost() })
     {
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994658225));
         // The position starts at the given x and y on the given level.
@@ -218,7 +218,7 @@ internal sealed class PileElement : SceneObject
             this,
             false, 
             true, 
-            GetCommand().ahip(),
+            GetCommand().GetConcreteFrameCodeItems(),
             ColumnMode.Editable, 
             true, 
             false, 
@@ -244,7 +244,7 @@ internal sealed class PileElement : SceneObject
             this,
             false,
             true,
-            GetCommand().ahir(),
+            GetCommand().GetSteelFrameCodeItems(),
             ColumnMode.Editable,
             true,
             false,

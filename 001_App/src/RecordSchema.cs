@@ -103,23 +103,23 @@ internal sealed class RecordSchema : CalcerBase
   }
 
   /// <summary>
-  /// Each relation item gets its candidate source from a different GetCommand() member (ahcg, ahci,
-  /// ahco), so the three lists must stay paired with NodeMerger, IFlaggedElement and AreaRef in
+  /// Each relation item gets its candidate source from a different GetCommand() member (Horizontal_Stiffener, Vertical_Stiffener,
+  /// UIListSlabs), so the three lists must stay paired with NodeMerger, IFlaggedElement and AreaRef in
   /// turn.
   /// </summary>
   internal CalcItem<NodeMerger> GetPrimaryRelationItem()
   {
-    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.GetCommand().ahcg(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.GetCommand().Horizontal_Stiffener(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<IFlaggedElement> GetSecondaryRelationItem()
   {
-    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.GetCommand().ahci(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.GetCommand().Vertical_Stiffener(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<AreaRef> GetTertiaryRelationItem()
   {
-    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.GetCommand().ahco(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.GetCommand().UIListSlabs(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   /// <summary>

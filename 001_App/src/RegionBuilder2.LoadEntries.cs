@@ -13,9 +13,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     /// </summary>
     private void GenerateLoads()
     {
-        AxisKind axisKind = GetSource().ahfx();
-        var choiceSource = GetSource().ahfv();
-        ArgumentFlags flags = GetSource().ahfw();
+        AxisKind axisKind = GetSource().GetCalcEngine();
+        var choiceSource = GetSource().GetRegion();
+        ArgumentFlags flags = GetSource().GetLayout();
 
         double dx = ApplyConversions(axisKind, new CalcerKey[] { AxisKind.OpacityStepsProperty });
         ChoiceValue choice = ApplyConversions(choiceSource,
@@ -45,37 +45,37 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         bool useFullValue = ApplyConversions(flags, new CalcerKey[] { ArgumentFlags.SecondFlagKey });
         bool m = MatchesSelection();
-        LoadCaseElement seismicCase = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement seismicCase = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey12 });
-        LoadCaseElement s = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement s = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey01 });
-        LoadCaseElement extraCase = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement extraCase = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey06 });
-        LoadCaseElement phaseCase = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement phaseCase = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey05 });
-        LoadCaseElement stepCase = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement stepCase = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey04 });
-        LoadCaseElement finishCase = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement finishCase = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey02 });
-        LoadCaseElement trimCase = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement trimCase = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey13 });
-        bool allowNegative = ApplyConversions(GetSource().ahfw(),
+        bool allowNegative = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.ThirdFlagKey });
-        LoadCaseElement sinCasePositive = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement sinCasePositive = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey14 });
-        LoadCaseElement sinCaseNegative = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement sinCaseNegative = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey15 });
-        LoadCaseElement cosCasePositive = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement cosCasePositive = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey16 });
-        LoadCaseElement cosCaseNegative = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement cosCaseNegative = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey17 });
-        LoadCaseElement densitySinCasePositive = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement densitySinCasePositive = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey18 });
-        LoadCaseElement densitySinCaseNegative = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement densitySinCaseNegative = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey19 });
-        LoadCaseElement densityCosCasePositive = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement densityCosCasePositive = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey20 });
-        LoadCaseElement densityCosCaseNegative = ApplyConversions(GetSource().ahfw(),
+        LoadCaseElement densityCosCaseNegative = ApplyConversions(GetSource().GetLayout(),
             new CalcerKey[] { ArgumentFlags.CaseKey21 });
 
         foreach (DynamicValue item in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsQuEntity))
@@ -103,7 +103,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     // The load case is passed through FindPairedEntity twice, each time with the
                     // member's IsDetailed flag.
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, sinCasePositive, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, sinCasePositive, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826535), ans,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003834), sinCasePositive, ans, item.Steps, item.Profile),
                         ans));
@@ -111,7 +111,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 else if (ans < -0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, sinCaseNegative, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, sinCaseNegative, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826535), ans,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003834), sinCaseNegative, ans, item.Steps, item.Profile),
                         ans));
@@ -120,7 +120,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (bkw > 0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, cosCasePositive, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, cosCasePositive, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826559), bkw,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003485), cosCasePositive, bkw, item.Steps, item.Profile),
                         bkw));
@@ -128,7 +128,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 else if (bkw < -0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, cosCaseNegative, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, cosCaseNegative, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826559), bkw,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003485), cosCaseNegative, bkw, item.Steps, item.Profile),
                         bkw));
@@ -137,7 +137,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (csi > 0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densitySinCasePositive, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densitySinCasePositive, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826535), csi,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003492), densitySinCasePositive, csi, item.Steps, item.Profile),
                         csi));
@@ -145,7 +145,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 else if (csi < -0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densitySinCaseNegative, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densitySinCaseNegative, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826535), csi,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003413), densitySinCaseNegative, csi, item.Steps, item.Profile),
                         csi));
@@ -154,7 +154,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (dbk > 0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densityCosCasePositive, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densityCosCasePositive, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826559), dbk,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003594), densityCosCasePositive, dbk, item.Steps, item.Profile),
                         dbk));
@@ -162,7 +162,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 else if (dbk < -0.001)
                 {
                     regionLabels.Add((item,
-                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densityCosCaseNegative, GetSource().ahfw(), m), GetSource().ahfw(), m),
+                        FindPairedEntity(item.IsDetailed, FindPairedEntity(item.IsDetailed, densityCosCaseNegative, GetSource().GetLayout(), m), GetSource().GetLayout(), m),
                         StringDecoder.GetString(994826559), dbk,
                         item.Profile == null ? null : new PressureLoad(StringDecoder.GetString(995003643), densityCosCaseNegative, dbk, item.Steps, item.Profile),
                         dbk));
@@ -257,7 +257,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 double total = startPressure * bound.Item3 + endPressure * bound.Item5;
                 if (s != null)
                 {
-                    LoadCaseElement deadElement = FindPairedEntity(false, s, GetSource().ahfw(), m);
+                    LoadCaseElement deadElement = FindPairedEntity(false, s, GetSource().GetLayout(), m);
                     HatchEntries.Add((bound.Item2.GetOwnerModel(), bound.Item1, deadElement, 0d, 0d, -total));
                 }
                 dynamic relations = bound.Item2.EvaluateQuery(bound.Item2.GetPrimaryKey(),
@@ -322,7 +322,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     double total = (startPressure * pending.Item2 + endPressure * pending.Item7) / pending.Item6;
                     if (s != null)
                     {
-                        LoadCaseElement deadElement = FindPairedEntity(false, s, GetSource().ahfw(), m);
+                        LoadCaseElement deadElement = FindPairedEntity(false, s, GetSource().GetLayout(), m);
                         AddElement(plan, deadElement, StringDecoder.GetString(994827259), total, total, pending.Item4, pending.Item5, StringDecoder.GetString(995003575), null);
                     }
                     dynamic relations = plan.EvaluateQuery(pending.Item1.GetPrimaryKey(),
@@ -378,11 +378,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             {
                 // The channel case is resolved again for every result. When it is null, the
                 // channel results of that plan are dropped.
-                LoadCaseElement channelCase = ApplyConversions(GetSource().ahfw(),
+                LoadCaseElement channelCase = ApplyConversions(GetSource().GetLayout(),
                     new CalcerKey[] { ArgumentFlags.CaseKey03 });
                 if (channelCase != null)
                 {
-                    LoadCaseElement channelElement = FindPairedEntity(plan.IsDetailed, channelCase, GetSource().ahfw(), m);
+                    LoadCaseElement channelElement = FindPairedEntity(plan.IsDetailed, channelCase, GetSource().GetLayout(), m);
                     // A plan with any non-zero slope uses the second direction label; a flat plan
                     // uses the vertical one.
                     AddElement(plan, channelElement,
@@ -395,7 +395,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         foreach (FramePlanItem plan in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsAlpEntityCopy3))
         {
             var splitter = new SegmentSplitter();
-            LoadCaseElement trimElement = FindPairedEntity(plan.IsDetailed, trimCase, GetSource().ahfw(), m);
+            LoadCaseElement trimElement = FindPairedEntity(plan.IsDetailed, trimCase, GetSource().GetLayout(), m);
             foreach (var load in plan.ChannelLoads)
             {
                 double startPosition = load.Item1;
@@ -449,7 +449,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     CalcItemHandle handle = node.EvaluateQuery(entry.Item3,
                         new CalcerKey[] { LoadCaseElement.ActionKindProperty });
-                    LoadCaseElement seismicElement = FindPairedEntity(node.IsDetailed, seismicCase, GetSource().ahfw(), m);
+                    LoadCaseElement seismicElement = FindPairedEntity(node.IsDetailed, seismicCase, GetSource().GetLayout(), m);
                     // dx is compared exactly against 0.35, so a converted value that differs only
                     // by rounding takes the other branch and uses IsKnownKind instead of
                     // IsRigidKind.
@@ -473,7 +473,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             var ownerFilter = new EntityOwnerFilter { ownerEntity = plan };
             if (plan.IsDetailed)
             {
-                LoadCaseElement seismicElement = FindPairedEntity(plan.IsDetailed, seismicCase, GetSource().ahfw(), m);
+                LoadCaseElement seismicElement = FindPairedEntity(plan.IsDetailed, seismicCase, GetSource().GetLayout(), m);
                 // The snapshot keeps the seismic labels added inside this loop out of its own
                 // enumeration.
                 foreach (var label in styledLabels.Where(ownerFilter.IsSameEntity).ToArray())
@@ -577,21 +577,21 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     // Twice the column weight, negated, is spread over the points. Example: weight
                     // 3 over 4 points gives −1.5 per point.
-                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(false, s, GetSource().ahfw(), m), 0d, 0d, -2d * columnWeight / pointCount));
+                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(false, s, GetSource().GetLayout(), m), 0d, 0d, -2d * columnWeight / pointCount));
                 }
                 if (extraCase != null)
                 {
-                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(item.IsDetailed, extraCase, GetSource().ahfw(), m), 0d, 0d, -2d * columnExtra / pointCount));
+                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(item.IsDetailed, extraCase, GetSource().GetLayout(), m), 0d, 0d, -2d * columnExtra / pointCount));
                 }
                 if (finishPressure != 0d && s != null)
                 {
-                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(false, s, GetSource().ahfw(), m), 0d, 0d, -(shift * finishPressure) / pointCount));
+                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(false, s, GetSource().GetLayout(), m), 0d, 0d, -(shift * finishPressure) / pointCount));
                 }
                 if (extraCase != null)
                 {
                     // A fixed 0.02 per unit of shift goes to the extra case for every point,
                     // whether or not a finish pressure exists.
-                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(item.IsDetailed, extraCase, GetSource().ahfw(), m), 0d, 0d, -(shift * 0.02) / pointCount));
+                    HatchEntries.Add((item.GetOwnerModel(), new Bucket(point), FindPairedEntity(item.IsDetailed, extraCase, GetSource().GetLayout(), m), 0d, 0d, -(shift * 0.02) / pointCount));
                 }
             }
         }
@@ -599,7 +599,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         foreach (RegionProfile region in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsKyEntity))
         {
             // The result of this lookup is discarded.
-            FindPairedEntity(region.IsDetailed, trimCase, GetSource().ahfw(), m);
+            FindPairedEntity(region.IsDetailed, trimCase, GetSource().GetLayout(), m);
             Contour contour = region.GetCategory() as Contour;
             if (contour != null)
             {
@@ -611,7 +611,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     if (s != null)
                     {
-                        LoadCaseElement deadElement = FindPairedEntity(region.IsDetailed, s, GetSource().ahfw(), m);
+                        LoadCaseElement deadElement = FindPairedEntity(region.IsDetailed, s, GetSource().GetLayout(), m);
                         NodeLoadSpec spec = null;
                         // The node spec is created only when the contour's name differs, ignoring
                         // case, from the decoded reference string. Otherwise a null spec is
@@ -626,7 +626,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 else if (s != null)
                 {
-                    LoadCaseElement deadElement = FindPairedEntity(region.IsDetailed, s, GetSource().ahfw(), m);
+                    LoadCaseElement deadElement = FindPairedEntity(region.IsDetailed, s, GetSource().GetLayout(), m);
                     NodeLoadSpec spec = null;
                     if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                     {
@@ -647,7 +647,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         new CalcerKey[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
-                        LoadCaseElement finishElement = FindPairedEntity(region.IsDetailed, finishCase, GetSource().ahfw(), m);
+                        LoadCaseElement finishElement = FindPairedEntity(region.IsDetailed, finishCase, GetSource().GetLayout(), m);
                         textOffsets.Add((region, finishElement, StringDecoder.GetString(994827259), boundaryValue,
                             new DistributedLoad(finishElement, boundaryValue, null, region.boundary), boundaryValue));
                     }
@@ -663,7 +663,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         foreach (HatchFill fill in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsSoEntity))
         {
-            FindPairedEntity(fill.IsDetailed, trimCase, GetSource().ahfw(), m);
+            FindPairedEntity(fill.IsDetailed, trimCase, GetSource().GetLayout(), m);
             Contour contour = fill.GetContour();
             if (contour != null)
             {
@@ -675,7 +675,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     if (s != null)
                     {
-                        LoadCaseElement deadElement = FindPairedEntity(fill.IsDetailed, s, GetSource().ahfw(), m);
+                        LoadCaseElement deadElement = FindPairedEntity(fill.IsDetailed, s, GetSource().GetLayout(), m);
                         NodeLoadSpec spec = null;
                         if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                         {
@@ -687,7 +687,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 else if (s != null)
                 {
-                    LoadCaseElement deadElement = FindPairedEntity(fill.IsDetailed, s, GetSource().ahfw(), m);
+                    LoadCaseElement deadElement = FindPairedEntity(fill.IsDetailed, s, GetSource().GetLayout(), m);
                     NodeLoadSpec spec = null;
                     if (contour != null && contour.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                     {
@@ -707,7 +707,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         new CalcerKey[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
-                        LoadCaseElement finishElement = FindPairedEntity(fill.IsDetailed, finishCase, GetSource().ahfw(), m);
+                        LoadCaseElement finishElement = FindPairedEntity(fill.IsDetailed, finishCase, GetSource().GetLayout(), m);
                         dimensionOffsets.Add((fill, finishElement, StringDecoder.GetString(994827259), sourceValue,
                             new DistributedLoad(finishElement, sourceValue, null, fill.Source), sourceValue));
                     }
@@ -723,7 +723,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         foreach (DynamicValue item in GetAllItemsWithChildren().Where(DelegateCache.Instance.IsUnflaggedQu))
         {
-            LoadCaseElement trimElement = FindPairedEntity(item.IsDetailed, trimCase, GetSource().ahfw(), m);
+            LoadCaseElement trimElement = FindPairedEntity(item.IsDetailed, trimCase, GetSource().GetLayout(), m);
             RequestHandlerBase handler = item.GetFinish() as RequestHandlerBase;
             if (handler != null)
             {
@@ -738,7 +738,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     if (s != null)
                     {
-                        LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m);
+                        LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().GetLayout(), m);
                         LineLoadSpec spec = null;
                         if (handler != null && handler.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                         {
@@ -750,7 +750,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 }
                 else if (s != null)
                 {
-                    LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m);
+                    LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().GetLayout(), m);
                     LineLoadSpec spec = null;
                     if (handler != null && handler.GetName().ToLower() != StringDecoder.GetString(994825215).ToLower())
                     {
@@ -767,7 +767,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Phase > 0d && phaseCase != null)
                 {
                     LoadCaseElement phaseElement = FindPairedEntity(item.IsDetailed,
-                        FindPairedEntity(item.IsDetailed, phaseCase, GetSource().ahfw(), m), GetSource().ahfw(), m);
+                        FindPairedEntity(item.IsDetailed, phaseCase, GetSource().GetLayout(), m), GetSource().GetLayout(), m);
                     regionLabels.Add((item, phaseElement,
                         Math.Abs(item.Offset) > 0d ? StringDecoder.GetString(994827148) : StringDecoder.GetString(994827259),
                         item.Phase, new PatternInfo(phaseElement, item.Phase, item.Pattern), item.Phase));
@@ -775,7 +775,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 if (item.Step > 0d && stepCase != null)
                 {
                     LoadCaseElement stepElement = FindPairedEntity(item.IsDetailed,
-                        FindPairedEntity(item.IsDetailed, stepCase, GetSource().ahfw(), m), GetSource().ahfw(), m);
+                        FindPairedEntity(item.IsDetailed, stepCase, GetSource().GetLayout(), m), GetSource().GetLayout(), m);
                     regionLabels.Add((item, stepElement,
                         Math.Abs(item.Offset) > 0d ? StringDecoder.GetString(994827148) : StringDecoder.GetString(994827259),
                         item.Step, new PatternInfo(stepElement, item.Step, item.Pattern), item.Step));
@@ -786,7 +786,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         new CalcerKey[] { ArgSet.SortOrderProperty });
                     if (finishCase != null)
                     {
-                        LoadCaseElement finishElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
+                        LoadCaseElement finishElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().GetLayout(), m);
                         regionLabels.Add((item, finishElement, StringDecoder.GetString(994827259), finishValue,
                             new DistributedLoad(finishElement, finishValue, item.Steps, item.Finish), finishValue));
                     }
@@ -797,7 +797,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         new CalcerKey[] { AxisKind3.HeaderDescriptor });
                     if (finishCase != null)
                     {
-                        LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
+                        LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().GetLayout(), m);
                         regionLabels.Add((item, textureElement, StringDecoder.GetString(994827259), textureValue,
                             new ThermalLoad(false, textureElement, textureValue, 2, item.Texture), textureValue));
                     }
@@ -808,7 +808,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         new CalcerKey[] { AxisKind3.RowDescriptor });
                     if (finishCase != null)
                     {
-                        LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().ahfw(), m);
+                        LoadCaseElement textureElement = FindPairedEntity(item.IsDetailed, finishCase, GetSource().GetLayout(), m);
                         regionLabels.Add((item, textureElement, StringDecoder.GetString(994827259), textureValue,
                             new ThermalLoad(true, textureElement, textureValue, 1, item.Texture), textureValue));
                     }
@@ -842,7 +842,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     new CalcerKey[] { EntityRecord.Pressure });
                 if (s != null)
                 {
-                    LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m);
+                    LoadCaseElement deadElement = FindPairedEntity(item.IsDetailed, s, GetSource().GetLayout(), m);
                     FillCoordinates fillSpec = null;
                     if (beamLoad != null)
                     {
@@ -871,7 +871,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     {
                         // ConcentratedLoad is given the base case s, not the paired element used
                         // for the label.
-                        regionLabels.Add((item, FindPairedEntity(item.IsDetailed, s, GetSource().ahfw(), m), StringDecoder.GetString(994827259),
+                        regionLabels.Add((item, FindPairedEntity(item.IsDetailed, s, GetSource().GetLayout(), m), StringDecoder.GetString(994827259),
                             appliedValue, new ConcentratedLoad(s, bandValue, item.Steps, item.Hatch), appliedValue));
                     }
                 }
@@ -883,7 +883,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             var targetFilter = new BeamLoadClosure { target = item };
             if (item.IsDetailed)
             {
-                LoadCaseElement seismicElement = FindPairedEntity(item.IsDetailed, seismicCase, GetSource().ahfw(), m);
+                LoadCaseElement seismicElement = FindPairedEntity(item.IsDetailed, seismicCase, GetSource().GetLayout(), m);
                 // Runs last so that it sees every label added by the line-load and beam-load
                 // passes above. The snapshot keeps the seismic labels appended here from being
                 // reprocessed.

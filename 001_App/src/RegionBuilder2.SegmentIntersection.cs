@@ -85,7 +85,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
   }
 
   internal bool MatchesSelection() {
-    return ApplyConversions(GetSource().ahfw(), new CalcerKey[] { ArgumentFlags.IncludeChildrenKey });
+    return ApplyConversions(GetSource().GetLayout(), new CalcerKey[] { ArgumentFlags.IncludeChildrenKey });
   }
 
   internal LoadCaseElement FindPairedEntity(bool b, LoadCaseElement e, ArgumentFlags i, bool m) {

@@ -270,12 +270,12 @@ internal abstract partial class SceneObject : CalcerBase
 
 	internal CalcItem<ItemCalcer> CreateParentLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, GetCommand().ahbs(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, GetCommand().GetParentOptions(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<ItemCalcer> CreateCountLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, GetCommand().ahcp(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, GetCommand().SlabWithRebar(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal AlignmentProperty BuildSummaryColumn()

@@ -70,9 +70,9 @@ internal sealed class ViewDisplayState
             // An empty wind direction is the starting value here. A caller comparing against a
             // direction name gets no match until one is set.
             this.windDirection = string.Empty;
-            // The level comes from Building.ahfd(), not from the main window's current level, so a
+            // The level comes from Building.GetDefaultRoot(), not from the main window's current level, so a
             // default state can point at a different level than the one on screen.
-            this.currentLevel = PrilaFens.WinMain.Building.ahfd();
+            this.currentLevel = PrilaFens.WinMain.Building.GetDefaultRoot();
             // The story is still taken from the main window, so level and story can come from
             // different sources in this mode.
             this.currentStory = PrilaFens.WinMain.CurrentStoryMain;

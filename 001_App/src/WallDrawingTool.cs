@@ -492,7 +492,7 @@ internal sealed class WallDrawingTool : ToolBase
                                 // The segments are joined into closed loops with a tolerance of 2.
                                 // Walls are created only when exactly one loop is found; zero or
                                 // several loops create nothing on that story.
-                                var loops = AnnotationToolCommand.agui(new ContourGraph(dimensions, null, false, true, true, 2d).Loops);
+                                var loops = AnnotationToolCommand.CreateRegions(new ContourGraph(dimensions, null, false, true, true, 2d).Loops);
 
                                 if (loops.Count == 1)
                                 {

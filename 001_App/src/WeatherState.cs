@@ -53,7 +53,7 @@ internal sealed class WeatherState : CalcerKeys2
     }
 
     /// <summary>Deletes a group from the scope's groups (the group list's delete button, ShapeListWindow).</summary>
-    internal bool atjz(FilterContext group) => group != null && groups.Remove(group);
+    internal bool RemoveGroup(FilterContext group) => group != null && groups.Remove(group);
 
     /// <summary>Whether a group may stand in this scope's groups: it has a name and no other of them has it.</summary>
     internal bool IsSatisfyWithOutFrame(FilterContext group)

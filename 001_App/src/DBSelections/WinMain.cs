@@ -53,7 +53,7 @@ namespace DBSelections
 				return;
 			}
 
-			PropertyDialog dialog = new PropertyDialog(null, masterObject.acrn(), propertyData, true, null, string.Empty, null, true);
+			PropertyDialog dialog = new PropertyDialog(null, masterObject.GetContext(), propertyData, true, null, string.Empty, null, true);
 			DialogShow(dialog, PrilaFens.WinMain.winMainThis, StringTable.chi(-1281231353) + propertyData.Title);
 		} // btn_New_Click_Show
 
@@ -70,8 +70,8 @@ namespace DBSelections
 			{
 				// The undo count and selection are captured before the dialog opens so they can be
 				// compared against and restored once it closes.
-				int UCount = masterObject.agbb().GetAppliedStepCount(); //Undo actions count
-				StateSnapshot temp = masterObject.agbb().TakeSnapshot(); //Selection
+				int UCount = masterObject.GetHistory().GetAppliedStepCount(); //Undo actions count
+				StateSnapshot temp = masterObject.GetHistory().TakeSnapshot(); //Selection
 
 				window.Owner = owner;
 				window.ShowDialog();
@@ -79,20 +79,20 @@ namespace DBSelections
 				if (!TheDialog.IsAccepted())
 				{
 					//Cancel Changes
-					masterObject.agbb().RestoreSnapshot(temp); // reselect
+					masterObject.GetHistory().RestoreSnapshot(temp); // reselect
 				}
 
 				// Runs only when the dialog added undo actions beyond the count taken before it
 				// opened.
-				if (masterObject.agbb().GetAppliedStepCount() > UCount) //if a change has happened
+				if (masterObject.GetHistory().GetAppliedStepCount() > UCount) //if a change has happened
 				{
-					masterObject.agbb().Collapse(UCount); //undo it
-					masterObject.agbb().AddStopPoint(undoTitle);
+					masterObject.GetHistory().Collapse(UCount); //undo it
+					masterObject.GetHistory().AddStopPoint(undoTitle);
 				}
 
 				// Runs on every path, with the count from before the dialog, whether or not
 				// anything changed.
-				masterObject.agbb().Commit(UCount);
+				masterObject.GetHistory().Commit(UCount);
 			}
 		} // DialogShow
 		#endregion

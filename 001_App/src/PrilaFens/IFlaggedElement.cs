@@ -292,7 +292,7 @@ namespace PrilaFens
 
         internal CalcItem<CommandDescriptor> BuildHistoryView()
         {
-            return CalcItem<CommandDescriptor>.GetOrCreate(false, ShearDescriptor, ShearDescriptor, this, false, true, GetCommand().ahiq(), ColumnMode.Full, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, true, null);
+            return CalcItem<CommandDescriptor>.GetOrCreate(false, ShearDescriptor, ShearDescriptor, this, false, true, GetCommand().GetShearWallCodeItems(), ColumnMode.Full, true, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, true, null);
         }
 
         internal CalcItem<NamedItem3> BuildMatrixView()

@@ -586,9 +586,9 @@ namespace PrilaFens
 
                 WinMain.building.GetPropertyContext().SuspendRecording();
                 // The building is written to SourceFile, tagged with this window's format version
-                // (major, minor, patch), only when ahiz returns true. Otherwise nothing is
+                // (major, minor, patch), only when CanSave returns true. Otherwise nothing is
                 // written, but the steps after the bracket still run.
-                if (WinMain.building.ahiz())
+                if (WinMain.building.CanSave())
                 {
                     Serializer.SerializeToFile(this.SourceFile.FullName, WinMain.building, 1, this.Owner.FormatVersionMajor, this.Owner.FormatVersionMinor, Owner.FormatVersionPatch);
                 }

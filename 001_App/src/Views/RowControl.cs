@@ -275,8 +275,8 @@ public sealed partial class RowControl : UserControl
 
         // The count and saved position are taken before any change, so a cancelled dialog or a
         // thrown exception can roll back to this point.
-        int conds = PrilaFens.WinMain.Building.aqmz().GetAppliedStepCount();
-        SavedPosition oldVals = PrilaFens.WinMain.Building.aqmz().TakeSnapshot();
+        int conds = PrilaFens.WinMain.Building.GetHistory().GetAppliedStepCount();
+        SavedPosition oldVals = PrilaFens.WinMain.Building.GetHistory().TakeSnapshot();
 
         try
         {
@@ -301,7 +301,7 @@ public sealed partial class RowControl : UserControl
                 // entry is restored.
                 if (!dlg2.Accepted || dlg2.GetSelectedItem() == null)
                 {
-                    PrilaFens.WinMain.Building.aqmz().RestoreSnapshot(oldVals);
+                    PrilaFens.WinMain.Building.GetHistory().RestoreSnapshot(oldVals);
                 }
                 else
                 {
@@ -369,19 +369,19 @@ public sealed partial class RowControl : UserControl
         catch (Exception ex)
         {
             ErrorReporter.xxd(ex.ToString(), ResourceStrings.dgn(-684934572));
-            PrilaFens.WinMain.Building.aqmz().RestoreSnapshot(oldVals);
+            PrilaFens.WinMain.Building.GetHistory().RestoreSnapshot(oldVals);
         }
 
         // If this action added more than one step beyond the saved count, the extra steps are
         // merged into a single step named after the property. For example, with 5 saved and 8 now,
         // the three new steps become one.
-        if (PrilaFens.WinMain.Building.aqmz().GetAppliedStepCount() > conds)
+        if (PrilaFens.WinMain.Building.GetHistory().GetAppliedStepCount() > conds)
         {
-            PrilaFens.WinMain.Building.aqmz().Collapse(conds);
-            PrilaFens.WinMain.Building.aqmz().AddStopPoint(ResourceStrings.dgn(-684934541) + propertyItem.__n630fd0d4154e3e3d49e00968());
+            PrilaFens.WinMain.Building.GetHistory().Collapse(conds);
+            PrilaFens.WinMain.Building.GetHistory().AddStopPoint(ResourceStrings.dgn(-684934541) + propertyItem.__n630fd0d4154e3e3d49e00968());
         }
 
-        PrilaFens.WinMain.Building.aqmz().Commit(conds);
+        PrilaFens.WinMain.Building.GetHistory().Commit(conds);
 
         // Clearing the selection lets the same action be picked again next time. Without it,
         // SelectionChanged would not fire for a repeated choice.

@@ -143,11 +143,11 @@ namespace Views {
         /// Records the history position first, so a failed apply rolls back to that same point.
         /// </summary>
         private void ApplyScenario_Click(object sender, RoutedEventArgs e) {
-            int index = model.aqmz().GetAppliedStepCount();
+            int index = model.GetHistory().GetAppliedStepCount();
             if (!model.CM.pgn(scenarioList.SelectedItem as ScenarioItem)) {
-                model.aqmz().TruncateAndMoveTo(index);
+                model.GetHistory().TruncateAndMoveTo(index);
             }
-            model.aqmz().Commit();
+            model.GetHistory().Commit();
         }
         /// <summary>
         /// The model is held and the properties panel paused while the action runs. A false result
@@ -157,23 +157,23 @@ namespace Views {
         internal void RunWithPausedProject(string description, Func<bool> action) {
             model.CM.__n40556a3b8980b66a80202145();
             propertiesPanel.DoPause();
-            int index = model.aqmz().GetAppliedStepCount();
-            SavedPosition saved = model.aqmz().TakeSnapshot();
+            int index = model.GetHistory().GetAppliedStepCount();
+            SavedPosition saved = model.GetHistory().TakeSnapshot();
             try {
                 if (!action()) {
-                    model.aqmz().RestoreSnapshot(saved);
+                    model.GetHistory().RestoreSnapshot(saved);
                 }
             }
             catch {
-                model.aqmz().RestoreSnapshot(saved);
+                model.GetHistory().RestoreSnapshot(saved);
             }
-            model.aqmz().Commit(index);
+            model.GetHistory().Commit(index);
             model.CM.__n40556a3b8980b66a80202145();
             propertiesPanel.DoUnPause();
             // Only merges when the action actually added steps past the starting index.
-            if (model.aqmz().GetAppliedStepCount() > index) {
-                model.aqmz().Collapse(index);
-                model.aqmz().AddStopPoint(description);
+            if (model.GetHistory().GetAppliedStepCount() > index) {
+                model.GetHistory().Collapse(index);
+                model.GetHistory().AddStopPoint(description);
             }
         }
         /// <summary>

@@ -109,18 +109,18 @@ namespace App.Scenarios
             var lvlItem = itemList.SelectedItem as DrawingViewModel;
             if (lvlItem != null)
             {
-                int lastcashindex = this.bld.agbb().GetAppliedStepCount();
+                int lastcashindex = this.bld.GetHistory().GetAppliedStepCount();
                 try
                 {
                     var cash = new DrawingViewModel(bld.dje_zCRFQ2N3AG9X8BP2CH5NJ4_ejd, this.bld, lvlItem.zvx(), lvlItem);
                     
-                    this.bld.agbb().Commit();
+                    this.bld.GetHistory().Commit();
                     itemList.SelectedItem = cash;
-                    this.bld.agbb().AddStopPoint(StringTable.chi(-1281008308));
+                    this.bld.GetHistory().AddStopPoint(StringTable.chi(-1281008308));
                 }
                 catch
                 {
-                    this.bld.agbb().TruncateAndMoveTo(lastcashindex);
+                    this.bld.GetHistory().TruncateAndMoveTo(lastcashindex);
                 }
 
 
@@ -138,7 +138,7 @@ namespace App.Scenarios
             {
                 if (cashblhl.dje_zUY9NZHYT_ejd.Entities.Any(by => by.EntityData is EntityTag))
                 {
-                    int lastcashindex = bld.agbb().GetAppliedStepCount();
+                    int lastcashindex = bld.GetHistory().GetAppliedStepCount();
                     try
                     {
                         // The query is deferred; it is materialized here before zwm replaces the
@@ -151,12 +151,12 @@ namespace App.Scenarios
                         cashblhl.dje_zUQ93DS47_ejd.agib(cashblhl.dje_zUQ93DS47_ejd.agia() + 1);
                         cashblhl.zwm(
                             (from ent in cashblhl.dje_zUY9NZHYT_ejd.Entities where ent.EntityData is EntityTag select ent).ToArray());
-                        bld.agbb().Commit();
-                        bld.agbb().AddStopPoint(StringTable.chi(-1281008296));
+                        bld.GetHistory().Commit();
+                        bld.GetHistory().AddStopPoint(StringTable.chi(-1281008296));
                     }
                     catch
                     {
-                        bld.agbb().TruncateAndMoveTo(lastcashindex);
+                        bld.GetHistory().TruncateAndMoveTo(lastcashindex);
                     }
                 }
             }
@@ -174,17 +174,17 @@ namespace App.Scenarios
             bool result = dlg.ShowDialog().Value;
             if (result == true)
             {
-                int lastcashindex = this.bld.agbb().GetAppliedStepCount();
+                int lastcashindex = this.bld.GetHistory().GetAppliedStepCount();
                 try
                 {
                     var cash = new DrawingViewModel(bld.dje_zCRFQ2N3AG9X8BP2CH5NJ4_ejd, bld, dlg.FileName, null);
-                    this.bld.agbb().Commit();
+                    this.bld.GetHistory().Commit();
                     itemList.SelectedItem = cash;
-                    this.bld.agbb().AddStopPoint(StringTable.chi(-1281008267));
+                    this.bld.GetHistory().AddStopPoint(StringTable.chi(-1281008267));
                 }
                 catch
                 {
-                    this.bld.agbb().TruncateAndMoveTo(lastcashindex);
+                    this.bld.GetHistory().TruncateAndMoveTo(lastcashindex);
                 }
             }
         }

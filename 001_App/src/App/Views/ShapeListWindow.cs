@@ -56,7 +56,7 @@ namespace App.Views
 			else
 				uShapes.Clear();
 
-			foreach (var item in uEyeshotManager.ahct())
+			foreach (var item in uEyeshotManager.UIList_Groups_Slab())
 				uShapes.Add(item);
 
 			itemsListBox.SelectedItem = Selected;
@@ -78,8 +78,8 @@ namespace App.Views
 			var shape = itemsListBox.SelectedItem as FilterContext;
 			if (shape != null)
 			{
-				uEyeshotManager.atjz(shape);
-				uEyeshotManager.GetPrimaryKey().atjz(shape);
+				uEyeshotManager.RemoveGroup(shape);
+				uEyeshotManager.GetPrimaryKey().RemoveGroup(shape);
 			}
 			EditListView();
 		}

@@ -489,7 +489,7 @@ namespace App.Views
                 double sumD = 0;
                 double sumA = 0;
                 double sumC = 0;
-                var section = AnnotationToolCommand.agvu(scaled, ref boxMinX, ref boxMinY, ref boxMaxX, ref boxMaxY, 0, ref sumA, ref sumB, ref sumC, ref sumD);
+                var section = AnnotationToolCommand.ComputeRegionProperties(scaled, ref boxMinX, ref boxMinY, ref boxMaxX, ref boxMaxY, 0, ref sumA, ref sumB, ref sumC, ref sumD);
                 double grossArea = section.Item1;
                 double centroidX = section.Item2;
                 double centroidY = section.Item3;
@@ -561,7 +561,7 @@ namespace App.Views
                         // the section to get the compressed concrete area and its centroid.
                         Region block = Region.CreateRectangle(blockDepth, 10000, true);
                         block.Translate(blockDepth / 2, 0, 0);
-                        var compressed = AnnotationToolCommand.agvu(AnnotationToolCommand.IntersectPairs(new Region[] { block }, scaled, 1, true), ref boxMinX, ref boxMinY, ref boxMaxX, ref boxMaxY, 0, ref sumA, ref sumB, ref sumC, ref sumD);
+                        var compressed = AnnotationToolCommand.ComputeRegionProperties(AnnotationToolCommand.IntersectPairs(new Region[] { block }, scaled, 1, true), ref boxMinX, ref boxMinY, ref boxMaxX, ref boxMaxY, 0, ref sumA, ref sumB, ref sumC, ref sumD);
                         // Steel inside the block is subtracted from the concrete area so that
                         // displaced concrete is not counted twice.
                         force += phi * alpha1 * concreteStrength * (compressed.Item1 - steelInBlock);
