@@ -299,8 +299,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     private void CheckDesignCode(BuildOptions report)
     {
         // Skipped when no currentPlayer is set; otherwise it must be accepted by
-        // ElementChecks.apew.
-        if (currentPlayer != null && !ElementChecks.apew(currentPlayer))
+        // ElementChecks.Contains.
+        if (currentPlayer != null && !ElementChecks.Contains(currentPlayer))
         {
             report.GetErrors().Add(StringDecoder.GetString(994725299));
 

@@ -98,7 +98,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			#region Level ranges
 			input.Regions = new List<(bool, double[], double[], bool, bool, bool, int[])>();
 			int filledLevels = 0;
-			int itemCount = Items.apev();
+			int itemCount = Items.Count;
 			int itemIndex = 0;
 			// Level ranges are taken in ascending order of each item's integer value, so each item
 			// only claims story levels above the levels already claimed by earlier items and up to

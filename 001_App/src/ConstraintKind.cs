@@ -223,13 +223,13 @@ internal sealed class ConstraintKind : ITagged
 		// or the index fails. Handles are paired by position.
 		System.Collections.Generic.List<StartHandle> ownStartHandles = new System.Collections.Generic.List<StartHandle>(StartHandles);
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
-		for (startIndex = 0; startIndex < StartHandles.apev(); startIndex++)
+		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
 			ownStartHandles[startIndex].ajme(copyStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
-		for (endIndex = 0; endIndex < EndHandles.apev(); endIndex++)
+		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
 			ownEndHandles[endIndex].auwr(copyEndHandles[endIndex]);
 		}
@@ -281,13 +281,13 @@ internal sealed class ConstraintKind : ITagged
 		}
 		System.Collections.Generic.List<StartHandle> ownStartHandles = new System.Collections.Generic.List<StartHandle>(StartHandles);
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
-		for (startIndex = 0; startIndex < StartHandles.apev(); startIndex++)
+		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
 			ownStartHandles[startIndex].ajme(copyStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
-		for (endIndex = 0; endIndex < EndHandles.apev(); endIndex++)
+		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
 			ownEndHandles[endIndex].auwr(copyEndHandles[endIndex]);
 		}
@@ -338,13 +338,13 @@ internal sealed class ConstraintKind : ITagged
 		}
 		System.Collections.Generic.List<StartHandle> ownStartHandles = new System.Collections.Generic.List<StartHandle>(StartHandles);
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
-		for (startIndex = 0; startIndex < StartHandles.apev(); startIndex++)
+		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
 			ownStartHandles[startIndex].ajme(copyStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
-		for (endIndex = 0; endIndex < EndHandles.apev(); endIndex++)
+		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
 			ownEndHandles[endIndex].auwr(copyEndHandles[endIndex]);
 		}

@@ -60,7 +60,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             }
             List<System.ValueTuple<double[], double[], bool, bool, bool, int[]>> segments = new List<System.ValueTuple<double[], double[], bool, bool, bool, int[]>>();
             int num3 = 0;
-            int count = Children.apev();
+            int count = Children.Count;
             int num5 = 0;
             foreach (LongVerticalRebars row in ((IEnumerable<LongVerticalRebars>)Children).OrderBy<LongVerticalRebars, int>(DelegateCache.DefaultInstance.MeasureSize))
             {

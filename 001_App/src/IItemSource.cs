@@ -46,10 +46,8 @@ internal abstract partial class IItemSource<T> : CalcerNode, IEnumerable<T>
 
     internal int GetCount() => Count;
     internal int CountItems() => Count;
-    internal int apev() => Count;
     internal int NextIndex() => Count;
     internal bool ContainsItem(T value) => Contains(value);
-    internal bool apew(T value) => Contains(value);
     internal bool DoRemoveValue(T value) => RemoveValue(value);
     internal bool RemoveItem(T value) => RemoveValue(value);
     internal bool TryRemove(T value) => RemoveValue(value);

@@ -18,7 +18,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, nom);
         // The index is stored zero-based from the owner's count, so the item must already be in
         // the owner's collection when this runs: a count of 3 gives index 2.
-        SetCalcerLiteral(CalcerKeys2.IndexKey, false, owner.apev() - 1);
+        SetCalcerLiteral(CalcerKeys2.IndexKey, false, owner.Count - 1);
     }
     protected override void PopulateParameters(Dictionary<object, IPropertyItem> dv)
     {

@@ -385,13 +385,13 @@ internal sealed class SectionCalcReport
                 {
                     // All four brace parts must each be null or empty. Only then is the member
                     // written as a braced shape 1, with isBraced set to true.
-                    if (brace.upperGroup == null || brace.upperGroup.items.apev() == 0)
+                    if (brace.upperGroup == null || brace.upperGroup.items.Count == 0)
                     {
-                        if (brace.lowerGroup == null || brace.lowerGroup.items.apev() == 0)
+                        if (brace.lowerGroup == null || brace.lowerGroup.items.Count == 0)
                         {
-                            if (brace.middleGroup == null || brace.middleGroup.items.apev() == 0)
+                            if (brace.middleGroup == null || brace.middleGroup.items.Count == 0)
                             {
-                                if (brace.edgeGroup == null || brace.edgeGroup.items.apev() == 0)
+                                if (brace.edgeGroup == null || brace.edgeGroup.items.Count == 0)
                                 {
                                     if (shape == 0)
                                     {
