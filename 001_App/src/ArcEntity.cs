@@ -210,7 +210,7 @@ internal sealed partial class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
-		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), analysis.GetNodeStates()[aufb()].X + dx, analysis.GetNodeStates()[aufb()].Y + dy, aufb().GetCachedHead(), aufb().GetCachedLevel(), analysis.GetNodeStates()[aufc()].X + dx, analysis.GetNodeStates()[aufc()].Y + dy, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
+		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), analysis.GetNodeStates()[GetStart()].X + dx, analysis.GetNodeStates()[GetStart()].Y + dy, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), analysis.GetNodeStates()[GetEnd()].X + dx, analysis.GetNodeStates()[GetEnd()].Y + dy, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		// Settings are copied only onto a distinct object, so nothing is attached to itself when
 		// placeLine returns this entity.
 		if (clone != null && this != clone)
@@ -246,9 +246,9 @@ internal sealed partial class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Both ends are placed relative to origin and angle, while levels and heads are kept from
 		// the source.
-		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y, origin, angle);
-		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y, origin, angle);
-		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
+		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetStart()].X, analysis.GetNodeStates()[GetStart()].Y, origin, angle);
+		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetEnd()].X, analysis.GetNodeStates()[GetEnd()].Y, origin, angle);
+		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), end.X, end.Y, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -281,11 +281,11 @@ internal sealed partial class ArcEntity : AreaRef
 	{
 		FrameAnalysis analysis = WinMain.MBuilding.ujj().Where((FrameAnalysis item) => item.Spec.GetChildrenCache().Contains<object>(GetSourceInfo()))
 			.FirstOrDefault();
-		Point2D start = new Point2D(analysis.GetNodeStates()[aufb()].X, analysis.GetNodeStates()[aufb()].Y);
-		Point2D end = new Point2D(analysis.GetNodeStates()[aufc()].X, analysis.GetNodeStates()[aufc()].Y);
+		Point2D start = new Point2D(analysis.GetNodeStates()[GetStart()].X, analysis.GetNodeStates()[GetStart()].Y);
+		Point2D end = new Point2D(analysis.GetNodeStates()[GetEnd()].X, analysis.GetNodeStates()[GetEnd()].Y);
 		start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
 		end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
-		ArcEntity clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, aufb().GetCachedHead(), aufb().GetCachedLevel(), end.X, end.Y, aufc().GetCachedHead(), aufc().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
+		ArcEntity clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), end.X, end.Y, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -935,7 +935,7 @@ internal sealed partial class ArcEntity : AreaRef
 	internal override bool HasSameEndpoints(SceneObject other)
 	{
 		ArcEntity arc = other as ArcEntity;
-		return arc != null && (aufb().IsSameGeometry(arc.aufb()) && aufc().IsSameGeometry(arc.aufc()) || aufc().IsSameGeometry(arc.aufb()) && aufb().IsSameGeometry(arc.aufc()));
+		return arc != null && (GetStart().IsSameGeometry(arc.GetStart()) && GetEnd().IsSameGeometry(arc.GetEnd()) || GetEnd().IsSameGeometry(arc.GetStart()) && GetStart().IsSameGeometry(arc.GetEnd()));
 	}
 
 	/// <summary>

@@ -99,10 +99,6 @@ internal abstract partial class AreaRef : EntityRelation
     /// <summary>The end point (corner 1).</summary>
     internal PlacementCalcer GetEnd() => Corners[1];
 
-    internal PlacementCalcer aufb() => Corners[0];
-
-    internal PlacementCalcer aufc() => Corners[1];
-
     internal PlacementCalcer GetCorner1() => Corners[0];
 
     internal PlacementCalcer GetCorner2() => Corners[1];
