@@ -29,8 +29,8 @@ internal sealed class BlockSource : CalcerBase
         // content block.
         Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
         Counter.SetValue(0);
-        BlockName = BlockPrefix + "_" + GetIdentityKey().aixe().ToString();
-        SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().aixe().ToString();
+        BlockName = BlockPrefix + "_" + GetIdentityKey().GetId().ToString();
+        SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().GetId().ToString();
         caption = i;
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, i);
         SetCalcerLiteral(ScaleFactor, false, 100d);
@@ -185,7 +185,7 @@ internal sealed class BlockSource : CalcerBase
         {
             Counter = new CalcerHolder<int>(this, GetPropertyContext(), true, false);
             Counter.SetValue(0);
-            SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().aixe().ToString();
+            SecondaryBlockName = SecondaryBlockPrefix + "_" + GetIdentityKey().GetId().ToString();
         }
         if (!HasItem(Items))
         {

@@ -2,16 +2,8 @@
 public sealed partial class ResourceKey
 {
     /// <summary>
-    /// The key's id (BlockSource appends it to its block names, so each block name is unique to its object's key).
-    /// </summary>
-    internal System.Guid aixe()
-    {
-        return GetId();
-    }
-
-    /// <summary>
     /// What a quick-access entry is remembered by between sessions (the main window's closing writes one per
-    /// entry, the start matches it with aixe()): the key's id, a text without the list's separator.
+    /// entry, the start matches it with GetId()): the key's id, a text without the list's separator.
     /// </summary>
     internal System.Guid GetState()
     {

@@ -44,7 +44,7 @@ public partial class WinMain : RibbonWindow
 		{
 			if (item.Key is ElementRef elementRef)
 			{
-				guids.Add(elementRef.GetCurrentEntry().aixe().ToString());
+				guids.Add(elementRef.GetCurrentEntry().GetId().ToString());
 			}
 		}
 		// Restores only saved entries that are not already on the toolbar, so running this again
@@ -53,7 +53,7 @@ public partial class WinMain : RibbonWindow
 		{
 			// Candidates come from the elements the resolver has queued; an entry whose element is
 			// null, or that matches no element, is passed over silently.
-			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.GetCurrentEntry().aixe().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
+			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.GetCurrentEntry().GetId().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
 			{
 				ribbon1.AddToQuickAccessToolBar(element);
 			}
