@@ -491,7 +491,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
 		public int ahry;
 
-		internal IEnumerable<IEnumerable<T>> ahrz(T b, int index)
+		internal IEnumerable<IEnumerable<T>> GetChunkAt(T b, int index)
 		{
 			if (index % ahry != 0)
 			{

@@ -49,7 +49,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // A size of zero yields one empty chunk instead of running the chunking selector.
         if (state.ahry != 0)
         {
-            return state.Items.SelectMany(new Func<T, int, IEnumerable<IEnumerable<T>>>(state.ahrz));
+            return state.Items.SelectMany(new Func<T, int, IEnumerable<IEnumerable<T>>>(state.GetChunkAt));
         }
         return new T[][] { new T[0] };
     }
