@@ -219,7 +219,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // parallel pass.
         foreach (BuildingElement container in Containers)
         {
-            foreach (SceneObject item in container.aywz())
+            foreach (SceneObject item in container.GetChildren())
             {
                 foreach (object point in item.GetNodes())
                 {

@@ -79,7 +79,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                         var context = new ModelContext { owner = this, entity = null };
                         if (story != null)
                         {
-                            var lst = story.GetOwnerNode().aywz().Where(AngleFilters.Shared.IsActiveItem).Cast<NodeMerger>();
+                            var lst = story.GetOwnerNode().GetChildren().Where(AngleFilters.Shared.IsActiveItem).Cast<NodeMerger>();
                             // Only beams closer than 500 to the click can be chosen. A click
                             // further away than 500 from every beam selects nothing and changes
                             // nothing.
@@ -119,8 +119,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 var candidate = new ConnectionCandidate { Context = context };
                                 // Finds, on this storey, the beam that matches the one hit by the
                                 // click. A storey without such a beam is skipped.
-                                candidate.Anchor = selBeam.aywz().Where(candidate.Context.IsSameEntity).Cast<NodeMerger>().FirstOrDefault();
-                                var siblings = selBeam.aywz().Where(AngleFilters.Shared.IsActiveNode).Cast<NodeMerger>();
+                                candidate.Anchor = selBeam.GetChildren().Where(candidate.Context.IsSameEntity).Cast<NodeMerger>().FirstOrDefault();
+                                var siblings = selBeam.GetChildren().Where(AngleFilters.Shared.IsActiveNode).Cast<NodeMerger>();
                                 if (candidate.Anchor != null)
                                 {
                                     var trim = new SegmentTrimContext { owner = candidate };
@@ -444,7 +444,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             // picked storeys. Only beams whose keys match are considered, and
                             // there is no 500 distance cap.
                             var nearest = new NearestSelection { Context = context };
-                            var candidates = story.GetOwnerNode().aywz().Where(item => item is NodeMerger node && node.HasSameKey()).Cast<NodeMerger>();
+                            var candidates = story.GetOwnerNode().GetChildren().Where(item => item is NodeMerger node && node.HasSameKey()).Cast<NodeMerger>();
                             nearest.Anchor = null;
                             var nearestDist = double.MaxValue;
                             foreach (var beam in candidates)

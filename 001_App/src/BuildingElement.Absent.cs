@@ -86,7 +86,7 @@ internal sealed partial class BuildingElement
     /// A ramp of this storey through the points given, with its section, floor cover and the
     /// conditions at its two ends (the ramp tool's settings), as BuildFoundMat makes a mat.
     /// </summary>
-    internal RampElement aywg(RequestHandlerBase section, ArgSet cover, EndConditionType leftEnd, EndConditionType rightEnd, params WeightedEntry[] points)
+    internal RampElement AddRamp(RequestHandlerBase section, ArgSet cover, EndConditionType leftEnd, EndConditionType rightEnd, params WeightedEntry[] points)
     {
         return new RampElement(this, section, cover, leftEnd, rightEnd, points);
     }

@@ -40,8 +40,6 @@ internal sealed partial class BuildingElement
         return AddPoint(x, y, z);
     }
 
-    internal PlacementCalcer aywr(double x, double y, double z) => AddPoint(x, y, z);
-
     /// <summary>A sketch element of this storey through the points given, with its width, depth and material.</summary>
     internal SketchSource BuildSketch(double width, double depth, Dimension material, ElementKind kind, StripKind strip, params WeightedEntry[] points)
     {
@@ -78,18 +76,13 @@ internal sealed partial class BuildingElement
         return new OffsetKind(GetOwnedElements(), this, GetContext(), record as EntityRecord, cover as BandPlot, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, thirdLevel, thirdIndex, fourthLevel, fourthIndex, mode, length, startValue, endValue, locked, option, startPoint, endPoint);
     }
 
-    internal OffsetKind aywm(object record, object cover, double startX, double startY, BuildingLevel startLevel, int startIndex, double endX, double endY, BuildingLevel endLevel, int endIndex, BuildingLevel thirdLevel, int thirdIndex, BuildingLevel fourthLevel, int fourthIndex, ArcMode mode, double length, double startValue, double endValue, bool locked, bool option, StoryPoint startPoint, StoryPoint endPoint)
-    {
-        return MakeFloorObjectWPoints(record, cover, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, thirdLevel, thirdIndex, fourthLevel, fourthIndex, mode, length, startValue, endValue, locked, option, startPoint, endPoint);
-    }
-
     /// <summary>
     /// An area (floor) of this storey through the corners given, with its section and cover; the
     /// floor tools hold the section and the cover as the objects picked.
     /// </summary>
     internal ColumnEntity AddFloor(object section, object cover, bool isNew, double value, bool visible, string label, params WeightedEntry[] points)
     {
-        return amfc(section as RequestHandlerBase, cover as ArgSet, isNew, value, visible, label, points);
+        return CreateArea(section as RequestHandlerBase, cover as ArgSet, isNew, value, visible, label, points);
     }
 
     internal ColumnEntity CreateFloor(object section, object cover, bool isNew, double value, bool visible, string label, params WeightedEntry[] points)
@@ -99,7 +92,7 @@ internal sealed partial class BuildingElement
 
     internal ColumnEntity BuildArea(RequestHandlerBase section, ArgSet cover, bool isNew, double value, bool visible, string label, params WeightedEntry[] points)
     {
-        return amfc(section, cover, isNew, value, visible, label, points);
+        return CreateArea(section, cover, isNew, value, visible, label, points);
     }
 
     /// <summary>A design strip of this storey through the points given (the sketch element).</summary>
@@ -139,7 +132,7 @@ internal sealed partial class BuildingElement
     /// A stair of this storey through the points given: its landing and flight sections, its axis,
     /// the kind of profile it exports, its slope and whether it is closed.
     /// </summary>
-    internal ConstraintKind aywf(RequestHandlerBase landing, RequestHandlerBase flight, AxisKind3 axis, ProfileSourceKind source, double slope, bool closed, params WeightedEntry[] points)
+    internal ConstraintKind AddStair(RequestHandlerBase landing, RequestHandlerBase flight, AxisKind3 axis, ProfileSourceKind source, double slope, bool closed, params WeightedEntry[] points)
     {
         return new ConstraintKind(this, GetContext(), landing, flight, axis, slope, closed, source, points);
     }

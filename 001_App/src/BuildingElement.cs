@@ -45,11 +45,6 @@ internal sealed partial class BuildingElement : CalcerBase
         return elements.Items.ToArray();
     }
 
-    internal IEnumerable<SceneObject> aywz()
-    {
-        return GetChildren();
-    }
-
     internal StoryInfo GetStory()
     {
         return GetValue(StoryKey) as StoryInfo;
@@ -119,10 +114,8 @@ internal sealed partial class BuildingElement : CalcerBase
         return new ContourGroup(this, null, closed, points);
     }
 
-    internal ContourGroup aywh(bool closed, WeightedEntry[] points) => FindOrAddContour(closed, points);
-
     /// <summary>A pile of this storey at the plan position given, on the level given.</summary>
-    internal PileElement aywo(double x, double y, BuildingLevel level, object sheet)
+    internal PileElement AddPile(double x, double y, BuildingLevel level, object sheet)
     {
         return new PileElement(this, false, x, y, level, GetContext(), sheet as ModelSheet);
     }
@@ -139,7 +132,7 @@ internal sealed partial class BuildingElement : CalcerBase
     /// local angle (where the areas' copies pass their own, IFlaggedElement.InvokeFactory) and the
     /// shown flag to its visibility.
     /// </summary>
-    internal ColumnEntity amfc(RequestHandlerBase start, ArgSet end, bool isNew, double rotation, bool visible, string label, params WeightedEntry[] points)
+    internal ColumnEntity CreateArea(RequestHandlerBase start, ArgSet end, bool isNew, double rotation, bool visible, string label, params WeightedEntry[] points)
     {
         ColumnEntity column = new ColumnEntity(this, GetContext(), start, end, points);
         column.SetCalcerLiteral(IFlaggedElement.ActiveDescriptor, false, isNew);

@@ -142,7 +142,7 @@ internal sealed class ConstraintKind : ITagged
 		if (EndHandles == null)
 		{
 			EndHandles = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<RefreshTarget>(this, true, GetPropertyContext());
-			for (int index = 0; index < StartHandles.apev(); index++)
+			for (int index = 0; index < StartHandles.Count; index++)
 			{
 				new RefreshTarget(EndHandles, GetCommand(), this, index, 100.0, 100.0, System.Array.Empty<Dialogs.ICalcerHost>());
 			}

@@ -220,17 +220,17 @@ internal sealed class DimensionOffsetTool : ToolBase
                     {
                         global::System.Collections.Generic.IEnumerable<global::BuildingElement> enumerable = System.Linq.Enumerable.Select(spec.GetItems(), (global::StoryInfo b) => b.GetOwnerNode());
                         // Several stories can map to the same BuildingElement, and Distinct keeps
-                        // one aywr call per element so none is annotated twice at the same spot.
+                        // one AddPoint call per element so none is annotated twice at the same spot.
                         foreach (global::BuildingElement element in System.Linq.Enumerable.Distinct(enumerable))
                         {
                             // The offsets are added to the picked point, so a pick at (4, 2) with
                             // offsets (0.5, -1) places at (4.5, 1) on the elevation given.
-                            element.aywr(spec.GetWidth() + this.offsetX.ValueDouble, spec.GetHeight() + this.offsetY.ValueDouble, this.elevation.ValueDouble);
+                            element.AddPoint(spec.GetWidth() + this.offsetX.ValueDouble, spec.GetHeight() + this.offsetY.ValueDouble, this.elevation.ValueDouble);
                         }
                     }
                     else
                     {
-                        spec.GetFirstKind().GetOwnerNode().aywr(spec.GetWidth() + this.offsetX.ValueDouble, spec.GetHeight() + this.offsetY.ValueDouble, this.elevation.ValueDouble);
+                        spec.GetFirstKind().GetOwnerNode().AddPoint(spec.GetWidth() + this.offsetX.ValueDouble, spec.GetHeight() + this.offsetY.ValueDouble, this.elevation.ValueDouble);
                     }
                     state.SetEnabled(true);
                     // Dropping the cached items after a placement makes GetItems rebuild the

@@ -583,10 +583,10 @@ internal sealed class SolidZoneCommand : ToolBase
                     {
                         last = points.Last();
                         foreach (BuildingElement element in last.GetItems().Select(item => item.GetOwnerNode()).Distinct())
-                        { element.aywh(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); }
+                        { element.FindOrAddContour(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); }
                     }
                     else
-                    { if (story != null) { story.GetOwnerNode().aywh(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); } }
+                    { if (story != null) { story.GetOwnerNode().FindOrAddContour(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); } }
 
                     // nrq is refreshed only after a successful commit, and the points are cleared
                     // for the next outline.

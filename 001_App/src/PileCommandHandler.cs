@@ -130,12 +130,12 @@ internal sealed class PileCommandHandler : ToolBase
 				{
 					foreach (BuildingElement item in profile.GetItems().Select((StoryInfo b) => b.GetOwnerNode()).Distinct())
 					{
-						item.aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
+						item.AddPile(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
 					}
 				}
 				else
 				{
-					profile.GetFirstKind().GetOwnerNode().aywo(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
+					profile.GetFirstKind().GetOwnerNode().AddPile(profile.GetWidth() + offsetX.ValueDouble, profile.GetHeight() + offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PileTarget.Section);
 				}
 				state.SetEnabled(true);
 				// Forces the property list to rebuild after each placement.

@@ -316,7 +316,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                         {
                             foreach (var VV in points.Last().GetItems().Select(_ => _.GetOwnerNode()).Distinct())
                             {
-                                VV.aywg(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
+                                VV.AddRamp(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
                                 points.Select(
                                  id => new WeightedEntry(
                                      id.GetWidth(), id.GetHeight(), id.GetSecondKind(), id.GetCount()
@@ -327,7 +327,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                         {
                             // With a null bottom story nothing is built, yet the state is still
                             // saved and the points are cleared below.
-                            FlrBounds?.GetOwnerNode().aywg(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
+                            FlrBounds?.GetOwnerNode().AddRamp(rampSettings.SecRamp, rampSettings.floorCover, rampSettings.RampEdgeLeft, rampSettings.RampEdgeRight,
 
                                 points.Select(
                                   id => new WeightedEntry(

@@ -4,7 +4,7 @@ using System.Linq;
 using devDept.Geometry;
 
 /// <summary>
-/// A ramp of a storey (BuildingElement.aywg, which the ramp tool calls with the outline it was
+/// A ramp of a storey (BuildingElement.AddRamp, which the ramp tool calls with the outline it was
 /// drawn through): an IPlaceholder holding the ramp's section and floor cover, with the two end
 /// conditions the ramp's surface builder reads (FaceKind's left and right ends) and its outline's
 /// corner points, made and copied as the mat foundation makes and copies its own.
@@ -59,7 +59,7 @@ internal sealed class RampElement : IPlaceholder
     /// <summary>The copy of the ramp moved by the offset, made on the storey given.</summary>
     internal override SceneObject Calculate(double dx, double dy, BuildingElement target)
     {
-        return target.aywg(Section, Cover, LeftEnd, RightEnd, GetEntries(dx, dy));
+        return target.AddRamp(Section, Cover, LeftEnd, RightEnd, GetEntries(dx, dy));
     }
 
     internal override SceneObject CalculateAt(Point2D point, double distance, BuildingElement target)

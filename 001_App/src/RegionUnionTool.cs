@@ -157,7 +157,7 @@ internal sealed class RegionUnionTool : ToolBase
                     list.Add(list.First());
                     devDept.Eyeshot.Entities.Region region = new devDept.Eyeshot.Entities.Region(new devDept.Eyeshot.Entities.LinearPath(list));
                     region.Regen(1.0);
-                    foreach (MatFoundationElement other in storyInfo.GetOwnerNode().aywz().Where(delegate (SceneObject sceneObject)
+                    foreach (MatFoundationElement other in storyInfo.GetOwnerNode().GetChildren().Where(delegate (SceneObject sceneObject)
                     {
                         MatFoundationElement area = sceneObject as MatFoundationElement;
                         // The target itself is excluded so it is never merged with or cut by

@@ -649,7 +649,7 @@ internal sealed class StairPolyScenario : ToolBase
                     {
                         foreach (var item in last.GetItems().Select(a => a.GetOwnerNode()).Distinct())
                         {
-                            var sp = item.aywf(stairParameters.SecLanding,
+                            var sp = item.AddStair(stairParameters.SecLanding,
                                 stairParameters.SecRamp,
                                 stairParameters.CoverValue,
                                 stairParameters.ExportCase.Kind,
@@ -696,7 +696,7 @@ internal sealed class StairPolyScenario : ToolBase
                     {
                         if (tu != null)
                         {
-                            tu.GetOwnerNode().aywf(stairParameters.SecLanding,
+                            tu.GetOwnerNode().AddStair(stairParameters.SecLanding,
                          stairParameters.SecRamp,
                          stairParameters.CoverValue,
                          stairParameters.ExportCase.Kind,

@@ -131,7 +131,7 @@ internal sealed class TrimExtendHandler : ToolBase
                     // shortens by that fixed distance instead.
                     if (overwriteValue.ValueDouble == 0)
                     {
-                        foreach (var other in element.GetElement().aywz().Where(obj => obj is ISDD && obj != element))
+                        foreach (var other in element.GetElement().GetChildren().Where(obj => obj is ISDD && obj != element))
                         {
                             var otherLine = ((ISDD)other).GetSegment(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(((ISDD)other).GetElement())).FirstOrDefault(), PrilaFens.WinMain.ApplyReshapers);
 

@@ -467,7 +467,7 @@ internal sealed class WallDrawingTool : ToolBase
                                 // batch.
                                 FrameAnalysis hostElement = PrilaFens.WinMain.MBuilding.ujj().Where(dgt => dgt.Spec == story).FirstOrDefault();
 
-                                (NodeMerger Merger, Segment2D Segment)[] segments = hostElement.GetSpec().GetOwnerNode().aywz()
+                                (NodeMerger Merger, Segment2D Segment)[] segments = hostElement.GetSpec().GetOwnerNode().GetChildren()
                                     .Where(o => o is NodeMerger merger && merger.HasSameKey())
                                     .Cast<NodeMerger>()
                                     .Select(merger => (Merger: merger, Segment: new Segment2D(
@@ -514,7 +514,7 @@ internal sealed class WallDrawingTool : ToolBase
                                         BuildingLevel bottomLevel = this.WallSpec.Level == null ? wallLevel : this.WallSpec.Level;
                                         BuildingLevel topLevel = this.WallSpec.Level == null ? wallLevel : this.WallSpec.Level;
 
-                                        hostElement.GetSpec().GetOwnerNode().aywm(
+                                        hostElement.GetSpec().GetOwnerNode().MakeFloorObjectWPoints(
                                             this.WallSpec.tfo,
                                             this.WallSpec.WallCover,
                                             edge.Item3.GetX(),

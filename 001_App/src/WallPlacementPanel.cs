@@ -400,7 +400,7 @@ sealed class WallPlacementPanel : ToolBase
                     var level = wallPlacement.Level == null ? item.awxj().ajct() : wallPlacement.Level;
                     var level2 = wallPlacement.Level2 == null ? item.awxj().ajct() : wallPlacement.Level2;
 
-                    item.awoc().aywm(
+                    item.awoc().MakeFloorObjectWPoints(
                         section,
                         wallPlacement.WallCover,
 
