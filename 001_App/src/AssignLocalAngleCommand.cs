@@ -40,7 +40,7 @@ sealed class AssignLocalAngleCommand : ToolBase
         this.propertyItems = null;
         startPoint = default(System.Nullable<ProfileSpec>);
         snapEnabled.Val = false;
-        nrw();
+        Refresh();
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -75,7 +75,7 @@ internal sealed class AxisDimensionTool : ToolBase
         {
             Selection.System = system;
         }
-        nrw();
+        Refresh();
     }
 
     internal override IEnumerable<ICommand> GetCommands()

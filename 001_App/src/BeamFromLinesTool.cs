@@ -48,7 +48,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
         beamLevel = ((StopLayout)nry()).GetDrawing().DeflectionRules.First();
       }
       BeamOptions = new BeamSectionState(section);
-      nrw();
+      Refresh();
     }
     internal override IEnumerable<IPropertyItem> GetItems() {
       if (propertyItems == null) {

@@ -38,7 +38,7 @@ internal sealed class BlockBuildingTool : ToolBase
         }
         menuItems = null;
         nrp = null;
-        nrw();
+        Refresh();
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -45,7 +45,7 @@ internal sealed class ChamferCommand : ToolBase
         // Clearing the list makes the next property request rebuild the items with fresh item
         // objects.
         _items = null;
-        nrw();
+        Refresh();
     }
 
     internal override IEnumerable<Dialogs.IPropertyItem> GetItems()

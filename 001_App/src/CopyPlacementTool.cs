@@ -37,7 +37,7 @@ internal sealed class CopyPlacementTool : ToolBase
         repeatCount.ValueDouble = 1;
         levelHeight.ValueDouble = 0;
         levelCount.ValueDouble = 1;
-        nrw();
+        Refresh();
     }
 
     internal override IEnumerable<Dialogs.IPropertyItem> GetItems()

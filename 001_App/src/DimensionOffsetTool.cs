@@ -132,7 +132,7 @@ internal sealed class DimensionOffsetTool : ToolBase
         this.offsetY.ValueDouble = 0.0;
         this.items = null;
         this.nrp = null;
-        this.nrw();
+        this.Refresh();
     }
 
     [global::System.Runtime.CompilerServices.SpecialName]

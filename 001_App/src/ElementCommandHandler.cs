@@ -33,7 +33,7 @@ internal sealed class ElementCommandHandler : ToolBase
         options ??= new();
         _pr = null;
         nrp = null;
-        this.nrw();
+        this.Refresh();
     }
 
     internal override IEnumerable<ICommand> GetCommands() => [

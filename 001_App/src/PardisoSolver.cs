@@ -412,7 +412,7 @@ internal sealed class SolidZoneCommand : ToolBase
 
         if (((StopLayout)nry()).GetDrawing().DeflectionRules.Where(level => level.ReadName() == ComEleSolidZone.SolidZoneNameText).FirstOrDefault() == null)
         { ((StopLayout)nry()).GetDrawing().DeflectionRules.First(); }
-        nrw();
+        Refresh();
     }
     /// <summary>
     /// Items are cached. Every state change sets items to null so that this method rebuilds them,

@@ -47,7 +47,7 @@ internal sealed class PileCommandHandler : ToolBase
 			where b.ReadName() == BuildingDB.Commands.Scenarios.ComElePile.PileTitleText
 			select b).FirstOrDefault() ?? (nry() as StopLayout).GetDrawing().DeflectionRules.First();
 		PileTarget = new SectionCommand(pileSheet, level);
-		nrw();
+		Refresh();
 	}
 
 	[SpecialName]

@@ -78,7 +78,7 @@ internal sealed class PropertyEditorModel : ToolBase
         items = null;
         profile = null;
 
-        nrw();
+        Refresh();
     }
 
     internal override IEnumerable<IPropertyItem> GetItems()

@@ -68,7 +68,7 @@ internal sealed class RampEditorCommand : ToolBase
         }
 
         rampSettings = new RampPolygon(AecRampLeft, RBD, AecRampRight);
-        nrw();
+        Refresh();
     }
 
 

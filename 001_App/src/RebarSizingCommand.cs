@@ -30,7 +30,7 @@ internal sealed class RebarSizingCommand : ToolBase
     {
         listPropertyItems = null;
         nrp = null;
-        nrw();
+        Refresh();
     }
 
     /// <inheritdoc />

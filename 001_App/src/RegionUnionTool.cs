@@ -43,7 +43,7 @@ internal sealed class RegionUnionTool : ToolBase
         }
         this.ribbonItems = null;
         this.nrp = null;
-        this.nrw();
+        this.Refresh();
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ internal override void ResetState()
 uiItems = null;
 pickedProfiles = new List<ProfileSpec>();
 State = new DefaultPageSetup();
-nrw();
+Refresh();
 }
 
 internal override IEnumerable<IPropertyItem> GetItems()

@@ -82,7 +82,7 @@ internal sealed class SplitCommand : ToolBase
             }
         }
         GetContext().AddStopPoint(ToString());
-        nrw();
+        Refresh();
         return CommandResult.None;
     }
 

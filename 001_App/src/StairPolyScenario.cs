@@ -112,7 +112,7 @@ internal sealed class StairPolyScenario : ToolBase
 
         stairParameters = new StairPolyViewModel(landingSection, stairLandingSection, axis, level, profileSource, stairKind, firstType, secondType, beamLoad);
 
-        nrw();
+        Refresh();
 
     }
 

@@ -58,7 +58,4 @@ internal abstract partial class ToolBase
 
     /// <summary>The drawing the tool edits (the drawing of its host's layout).</summary>
     internal AnnotationToolCommand GetBuilding() => (GetHost() as StopLayout)?.GetDrawing();
-
-    /// <summary>Tells the host (and so the views) that the tool changed.</summary>
-    internal void nrw() => Refresh();
 }

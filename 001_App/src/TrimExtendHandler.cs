@@ -24,7 +24,7 @@ internal sealed class TrimExtendHandler : ToolBase
         overwriteValue.ValueDouble = 0.0;
         items = null;
         nrp = null;
-        nrw();
+        Refresh();
     }
 
     internal override IEnumerable<System.Windows.Input.ICommand> GetCommands() =>

@@ -64,7 +64,7 @@ internal sealed class WallDrawingTool : ToolBase
         this.ItemsC = null;
 
         this.LinesList = new List<ProfileSpec>();
-        this.nrw();
+        this.Refresh();
     }
 
     /// <summary>

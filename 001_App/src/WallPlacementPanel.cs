@@ -78,7 +78,7 @@ sealed class WallPlacementPanel : ToolBase
 
         Offset_DistInWallLineMarkingToTop.ValueDouble = 1;
         Offset_MoveJoinJ1Top.ValueDouble = 0;
-        nrw();
+        Refresh();
     }
     internal override IEnumerable<IPropertyItem> GetItems()
     {
