@@ -24,7 +24,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             return;
         }
         double num = 1.0;
-        (string, Segment3D, SceneObject)[] array = (from pp in Enumerable.Cast<FramePlanItem>(from zp in PrilaFens.WinMain.MBuilding.ulq()
+        (string, Segment3D, SceneObject)[] array = (from pp in Enumerable.Cast<FramePlanItem>(from zp in PrilaFens.WinMain.MBuilding.GetAllItems()
                                                                                            where zp.GetPrimaryKey() is NodeMerger
                                                                                            select zp)
                                                     select (pp.GetLabel(), pp.Axis, (SceneObject)pp.GetPrimaryKey())).ToArray<(string, Segment3D, SceneObject)>();
@@ -130,7 +130,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             return;
         }
         double num = 1.0;
-        (List<Point3D>, IFlaggedElement)[] array = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.ulq()
+        (List<Point3D>, IFlaggedElement)[] array = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.GetAllItems()
                                                                                         where pp.aqkp()
                                                                                         select pp)
                                                     select (aa.GetPointList(), (IFlaggedElement)aa.GetPrimaryKey())).ToArray<(List<Point3D>, IFlaggedElement)>();
@@ -138,7 +138,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             this.calcModel.RequestHandlers,
             this.calcModel.CalcerOptions
         );
-        (List<Point3D>, ArcEntity)[] array2 = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.ulq()
+        (List<Point3D>, ArcEntity)[] array2 = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.GetAllItems()
                                                                                    where pp.aqkq()
                                                                                    select pp)
                                                select (aa.GetPointList(), (ArcEntity)aa.GetPrimaryKey())).ToArray<(List<Point3D>, ArcEntity)>();

@@ -701,7 +701,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                     {
                         // All active frame items, across every level, form the pool for neighbours
                         // and crossing beams.
-                        var all = MBuilding.ulr().Select(AngleFilters.Shared.GetLevelOf).Where(AngleFilters.Shared.IsActiveItemB).Cast<NodeMerger>();
+                        var all = MBuilding.GetAllItems().Select(AngleFilters.Shared.GetLevelOf).Where(AngleFilters.Shared.IsActiveItemB).Cast<NodeMerger>();
                         foreach (var selected in emptyDescriptors)
                         {
                             var host = new ElementHost { owner = this, entity = selected };

@@ -219,14 +219,14 @@ internal sealed class BeamFromLinesTool : ToolBase {
                 // gridline pieces, the window here has no 2.0 margin. A point is skipped when
                 // aguu, with 5.0, matches it against a point already kept, so columns stacked at
                 // one spot count once.
-                foreach (FramePlanItem item9 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
+                foreach (FramePlanItem item9 in PrilaFens.WinMain.MBuilding.GetAllItems().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
                   if (!hashSet.Any((Point2D pp2d) => AnnotationToolCommand.AreNear2D(item9.GetStartPoint().X, item9.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item9.GetStartPoint().X >= minX && item9.GetStartPoint().X <= maxX && item9.GetEndPoint().X >= minX && item9.GetEndPoint().X <= maxX && item9.GetStartPoint().Y >= minY && item9.GetStartPoint().Y <= maxY && item9.GetEndPoint().Y >= minY && item9.GetEndPoint().Y <= maxY) {
                     hashSet.Add(new Point2D(item9.GetStartPoint().X, item9.GetStartPoint().Y));
                   }
                 }
                 // Members whose ends share Z lie flat on the storey. They act as obstacles that a
                 // new beam may not pass through.
-                foreach (FramePlanItem item10 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().Z == ((FramePlanItem)ls).GetEndPoint().Z)) {
+                foreach (FramePlanItem item10 in PrilaFens.WinMain.MBuilding.GetAllItems().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == current2 && ((FramePlanItem)ls).GetStartPoint().Z == ((FramePlanItem)ls).GetEndPoint().Z)) {
                   list9.Add(new Segment2D(item10.GetStartPoint().X, item10.GetStartPoint().Y, item10.GetEndPoint().X, item10.GetEndPoint().Y));
                 }
                 // Segments made by earlier drags in this session also count as obstacles, so
@@ -260,12 +260,12 @@ internal sealed class BeamFromLinesTool : ToolBase {
           else if (story != null) {
             HashSet<Point2D> hashSet2 = new HashSet<Point2D>();
             List<Segment2D> list12 = new List<Segment2D>();
-            foreach (FramePlanItem item12 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
+            foreach (FramePlanItem item12 in PrilaFens.WinMain.MBuilding.GetAllItems().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().X == ((FramePlanItem)ls).GetEndPoint().X && ((FramePlanItem)ls).GetStartPoint().Y == ((FramePlanItem)ls).GetEndPoint().Y)) {
               if (!hashSet2.Any((Point2D pp2d) => AnnotationToolCommand.AreNear2D(item12.GetStartPoint().X, item12.GetStartPoint().Y, pp2d.X, pp2d.Y, 5.0)) && item12.GetStartPoint().X >= minX && item12.GetStartPoint().X <= maxX && item12.GetEndPoint().X >= minX && item12.GetEndPoint().X <= maxX && item12.GetStartPoint().Y >= minY && item12.GetStartPoint().Y <= maxY && item12.GetEndPoint().Y >= minY && item12.GetEndPoint().Y <= maxY) {
                 hashSet2.Add(new Point2D(item12.GetStartPoint().X, item12.GetStartPoint().Y));
               }
             }
-            foreach (FramePlanItem item13 in PrilaFens.WinMain.MBuilding.ulr().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().Z == ((FramePlanItem)ls).GetEndPoint().Z)) {
+            foreach (FramePlanItem item13 in PrilaFens.WinMain.MBuilding.GetAllItems().Where((StructuralMember ls) => ls as FramePlanItem != null && (object)((FramePlanItem)ls).GetOwnerModel().GetSpec() == story && ((FramePlanItem)ls).GetStartPoint().Z == ((FramePlanItem)ls).GetEndPoint().Z)) {
               list12.Add(new Segment2D(item13.GetStartPoint().X, item13.GetStartPoint().Y, item13.GetEndPoint().X, item13.GetEndPoint().Y));
             }
             if (createdSegments.TryGetValue(story, out var value3)) {

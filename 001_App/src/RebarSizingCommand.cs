@@ -105,7 +105,7 @@ internal sealed class RebarSizingCommand : ToolBase
                 nrp = nrt().TakeRestorePoint();
                 // Only the chosen beams are kept: frame items whose key is a NodeMerger contained
                 // in the command parameter and for which pvc() is false.
-                arrAlls = WinMain.MBuilding.ulr().Where(pp => pp is FramePlanItem s && !s.IsColumn() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
+                arrAlls = WinMain.MBuilding.GetAllItems().Where(pp => pp is FramePlanItem s && !s.IsColumn() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
                 comPar.SetEnabled(true);
 
                 return CommandResult.Reload;

@@ -15,7 +15,6 @@ internal sealed partial class RegionBuilder2
     internal dynamic Evaluate(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
     internal dynamic EvaluateCalcers(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
     internal dynamic ukf(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
-    internal dynamic kas(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
     internal dynamic GetValue(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
     internal dynamic GetCalcerValue(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
     internal dynamic ReadValue(ICalcerHost host, params CalcerKey[] keys) => ApplyConversions(host, keys);
@@ -35,8 +34,6 @@ internal sealed partial class RegionBuilder2
     internal AnnotationToolCommand GetProject() => GetSource();
     internal AnnotationToolCommand Current() => GetSource();
     internal AnnotationToolCommand GetAnalysisResults() => GetSource();
-    internal AnnotationToolCommand omn() => GetSource();
-    internal AnnotationToolCommand kbp() => GetSource();
     internal AnnotationToolCommand jsb() => GetSource();
     internal AnnotationToolCommand GetBuildingModel() => GetSource();
     internal AnnotationToolCommand GetApplicationModel() => GetSource();
@@ -54,8 +51,6 @@ internal sealed partial class RegionBuilder2
     internal IEnumerable<StructuralMember> GetMembers() => GetAllItems();
     internal IEnumerable<StructuralMember> GetElements() => GetAllItems();
     internal IEnumerable<StructuralMember> GetStories() => GetAllItems();
-    internal IEnumerable<StructuralMember> ulr() => GetAllItems();
-    internal IEnumerable<StructuralMember> ulq() => GetAllItems();
 
     internal int NextElementId() => NextId();
 
@@ -120,7 +115,7 @@ internal sealed partial class RegionBuilder2
     internal System.Collections.Concurrent.ConcurrentDictionary<string, (double, double, double)> Displacements => labelPositions;
     internal System.Collections.Concurrent.ConcurrentDictionary<string, (double, double, double)> unit_d_jc_key_x_y_z => labelPositions;
 
-    // ---- The build of the model (the callers name it Build, Init, Configure, ModeL and ukh). ----
+    // ---- The build of the model (the callers name it Build, Init, Configure and ModeL). ----
 
     /// <summary>The arguments of the last build: Update and Refresh build again with them.</summary>
     private (bool, bool, bool, IEnumerable<FramePlanItem>, IEnumerable<SceneObject>, bool, bool, bool, bool)? lastBuild;
@@ -218,9 +213,6 @@ internal sealed partial class RegionBuilder2
         => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
 
     internal void ModeL(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
-        => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
-
-    internal void ukh(bool buildStories, bool rebuild, bool withLoads, IEnumerable<FramePlanItem> planItems, IEnumerable<SceneObject> selection, bool withMasses, bool fullModel, bool solveFrames, bool force)
         => Build(buildStories, rebuild, withLoads, planItems, selection, withMasses, fullModel, solveFrames, force);
 
     /// <summary>

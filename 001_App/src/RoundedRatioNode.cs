@@ -11,7 +11,7 @@ internal sealed class RoundedRatioNode : NodeBase {
     internal override object FindValue(string name, RegionBuilder2 builder) {
         // Returns the first seismic rule whose name matches; later duplicates are never reached,
         // and no match gives null.
-        NamedItem4 item = builder.omn().SeismicRules.Where(i => i.ReadName() == name).FirstOrDefault();
+        NamedItem4 item = builder.GetSource().SeismicRules.Where(i => i.ReadName() == name).FirstOrDefault();
         if (item != null) { return item; }
         return null;
     }

@@ -816,7 +816,7 @@ namespace PrilaFens
                 }
             }
             MBuilding = new RegionBuilder2(building, building.GetSelectedEntry(), true, new BuildOptions());
-            MBuilding.ukh(true, true, true, null, null, true, true, false, false);
+            MBuilding.Build(true, true, true, null, null, true, true, false, false);
             currOfDrawed = building.GetHistory().GetCurrentIndex();
             SetAddedElements();
             building.CommandSet.Attach(this, true);

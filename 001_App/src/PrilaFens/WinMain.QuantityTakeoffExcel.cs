@@ -24,7 +24,7 @@ namespace PrilaFens
             if (saveFileDialog.ShowDialog().Value)
             {
                 RegionBuilder2 regionBuilder = new RegionBuilder2(WinMain.building, WinMain.building.GetSelectedEntry(), true, new BuildOptions());
-                regionBuilder.ukh(true, true, true, null, null, true, true, false, false);
+                regionBuilder.Build(true, true, true, null, null, true, true, false, false);
                 // Keeps only symmetric members whose primary key is in the current selection. Keys
                 // are boxed, so matching uses object equality, and the filter runs only when
                 // D_Metreh enumerates it.

@@ -201,7 +201,7 @@ namespace Views {
             // 0.65 and 0.8.
             bool spiral = false;
             List<Region> regions = new List<Region>();
-            IEnumerable<IF.BDSSM> members = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.arty);
+            IEnumerable<IF.BDSSM> members = PrilaFens.WinMain.MBuilding.ApplyConversions(item, ScenarioItem.arty);
             if (members != null) {
                 IEnumerable<IF.BDSSM> concreteMembers = members.Where(member => member.__n591138788bfd6b1a27ba7875() is CalculatedColumn);
                 IEnumerable<Region> sectionOutlines = concreteMembers.SelectMany(member => member.__n26c0b4809700a4f9626de6ed());
@@ -211,10 +211,10 @@ namespace Views {
                 }
                 regions.AddRange(sectionOutlines);
                 // Concrete strength is read from the first concrete member only.
-                concreteStrength = unitFactor * PrilaFens.WinMain.MBuilding.kas(concreteMembers.First().__n591138788bfd6b1a27ba7875(), CalculatedColumn.avow);
+                concreteStrength = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(concreteMembers.First().__n591138788bfd6b1a27ba7875(), CalculatedColumn.avow);
             }
             SectionPoint lastBar = null;
-            IEnumerable<IF.BDSRRIS> patterns = PrilaFens.WinMain.MBuilding.kas(item, ScenarioItem.artz);
+            IEnumerable<IF.BDSRRIS> patterns = PrilaFens.WinMain.MBuilding.ApplyConversions(item, ScenarioItem.artz);
             if (patterns != null) {
                 foreach (IF.BDSRRIS pattern in patterns) {
                     if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Single) {
@@ -318,8 +318,8 @@ namespace Views {
             // Steel strength and modulus come from the last bar added only; the test always
             // passes, because steelStrength is still 0 here.
             if (lastBar != null && steelStrength == 0) {
-                steelStrength = unitFactor * PrilaFens.WinMain.MBuilding.kas(lastBar, SectionPoint.agin, dje_z8MYPAUNNFEYQ3KBXQFEXFEQVUZERTM2NVQ32CJDU_ejd.aicu);
-                steelModulus = unitFactor * PrilaFens.WinMain.MBuilding.kas(lastBar, SectionPoint.agin, EntryKinds.aghy);
+                steelStrength = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(lastBar, SectionPoint.agin, dje_z8MYPAUNNFEYQ3KBXQFEXFEQVUZERTM2NVQ32CJDU_ejd.aicu);
+                steelModulus = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(lastBar, SectionPoint.agin, EntryKinds.aghy);
             }
             double alpha = 0.85;
             double beta = 0.85;
@@ -637,7 +637,7 @@ namespace Views {
         }
         private double GetOrderValue(ScenarioItem scenario) {
             // Throws if no entry has the required name, because FirstOrDefault then returns null.
-            return (PrilaFens.WinMain.MBuilding.kas(scenario, ScenarioItem.arug) as IEnumerable<NamedItem>).Where((NamedItem entry) => entry.Name == ResourceStrings.dgn(-684947111)).FirstOrDefault().ahvy();
+            return (PrilaFens.WinMain.MBuilding.ApplyConversions(scenario, ScenarioItem.arug) as IEnumerable<NamedItem>).Where((NamedItem entry) => entry.Name == ResourceStrings.dgn(-684947111)).FirstOrDefault().ahvy();
         }
     }
 }

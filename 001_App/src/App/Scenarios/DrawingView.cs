@@ -110,8 +110,8 @@ namespace App.Scenarios {
                     devDept.Geometry.Transformation rotationMatrix = context_i.BuildTransform().Clone() as devDept.Geometry.Transformation; rotationMatrix.Invert();
                     devDept.Geometry.Point3D point = line.Clone() as devDept.Geometry.Point3D; point.TransformBy(rotationMatrix);
                     context_i.CreateXEditor().Value = -point.X; context_i.CreateYEditor().Value = -point.Y;
-                    PrilaFens.WinMain.MBuilding.kbp().GetHistory().AddStopPoint(StringTable.chi(-1281011758));
-                    PrilaFens.WinMain.MBuilding.kbp().GetHistory().Commit();
+                    PrilaFens.WinMain.MBuilding.GetSource().GetHistory().AddStopPoint(StringTable.chi(-1281011758));
+                    PrilaFens.WinMain.MBuilding.GetSource().GetHistory().Commit();
                     this.ResetCallback();
                     this.RebuildScene();
                 }
