@@ -398,7 +398,7 @@ internal sealed class BlockSource : CalcerBase
         // copies are written into the drawing here.
         if (m == false)
         {
-            b.ygf(1, new BlockInstanceBuilder(this, b, this, hasBorder, o, GetOriginX(), GetOriginY(), GetElementX(), GetElementY(), GetRotation(), GetScale(), p, Counter.GetValue()));
+            b.AddOperation(1, new BlockInstanceBuilder(this, b, this, hasBorder, o, GetOriginX(), GetOriginY(), GetElementX(), GetElementY(), GetRotation(), GetScale(), p, Counter.GetValue()));
         }
         else
         {
@@ -479,7 +479,7 @@ internal sealed class BlockSource : CalcerBase
             foreach (PlacementCalcer Column in GetChildren())
             {
                 // PointBlockGenerator gets the rotation converted back from radians to degrees.
-                b.ygf(0, new PointBlockGenerator(Column, b, new ValueTuple<double, double>(elementX, elementY), 0d, GetRotation() * 180d / Math.PI, Column, false));
+                b.AddOperation(0, new PointBlockGenerator(Column, b, new ValueTuple<double, double>(elementX, elementY), 0d, GetRotation() * 180d / Math.PI, Column, false));
 
                 b.yer.AddPoint(new Point3D(elementX, elementY, 0d), null, DrawMode2.ajk, new object[] { Column });
             }

@@ -289,7 +289,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 double z = seg.Point.Z;
                 // With fixedHeight every label sits at the same elevation height; otherwise height
                 // is an offset above the element's own Z.
-                context.ygf(1, new PointLabelGenerator(null, context, true, x, y, fixedHeight ? height : z + height, text, state.GetFontSize()));
+                context.AddOperation(1, new PointLabelGenerator(null, context, true, x, y, fixedHeight ? height : z + height, text, state.GetFontSize()));
             }
         }
         if (state.GetShowLoadFrame())
@@ -418,7 +418,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 double x = (lines.StartPoint.X + lines.EndPoint.X) / 2.0;
                 double y = (lines.StartPoint.Y + lines.EndPoint.Y) / 2.0;
                 double z = (lines.StartPoint.Z + lines.EndPoint.Z) / 2.0;
-                context.ygf(1, new PointLabelGenerator(null, context, true, x, y, fixedHeight ? height : z + height, text, state.GetFontSize()));
+                context.AddOperation(1, new PointLabelGenerator(null, context, true, x, y, fixedHeight ? height : z + height, text, state.GetFontSize()));
             }
         }
         if (state.GetShowLoadShell())
@@ -486,7 +486,7 @@ internal sealed class PointLabelGenerator : EntityBase2
                 double centerX = win.GetPointList().Select((Point3D j) => j.X).Average();
                 double centerY = win.GetPointList().Select((Point3D j) => j.Y).Average();
                 double centerZ = win.GetPointList().Select((Point3D j) => j.Z).Average();
-                context.ygf(1, new PointLabelGenerator(null, context, true, centerX, centerY, fixedHeight ? height : centerZ + height, text, state.GetFontSize()));
+                context.AddOperation(1, new PointLabelGenerator(null, context, true, centerX, centerY, fixedHeight ? height : centerZ + height, text, state.GetFontSize()));
             }
         }
     }

@@ -616,7 +616,7 @@ internal sealed partial class SnapIndex {
         {
             // The nearest snap is tried only when nothing else matched. Its points come from
             // projecting the cursor's position on the XY plane, not basePoint.
-            if (!nodesOnly && PrilaFens.WinMain.Snap_Nearest && !candidates.obx().Any<SnapKind>() && context.ScreenToPlane(context.ygr(), devDept.Geometry.Plane.XY, out planePoint) && planePoint != null) {
+            if (!nodesOnly && PrilaFens.WinMain.Snap_Nearest && !candidates.obx().Any<SnapKind>() && context.ScreenToPlane(context.GetCursorPosition(), devDept.Geometry.Plane.XY, out planePoint) && planePoint != null) {
                 foreach ((devDept.Geometry.Point3D, bool, double) nearest in this.GetNearestSnaps(planePoint, mask, PrilaFens.WinMain.Nearest_Distance, context, screenPoint)) {
                     distance = nearest.Item3;
                     nearestIsBase = nearest.Item2;

@@ -14,15 +14,6 @@ namespace App.Views
         internal bool yej;
 
         /// <summary>
-        /// Fits the view to what was just drawn: the section view calls it at the end of its Draw,
-        /// where the paper view's own Draw ends with ZoomFit.
-        /// </summary>
-        internal void yhn()
-        {
-            ZoomFit();
-        }
-
-        /// <summary>
         /// The snaps at the cursor (its indicated points and the objects at each): the model's snap
         /// index, which FindSnap keeps them in.
         /// </summary>

@@ -91,8 +91,6 @@ namespace App.Views
             list.Add(operation);
         }
 
-        internal void ygf(int layer, object operation) => AddOperation(layer, operation);
-
         /// <summary>
         /// Builds the drawing objects of one layer against the building and puts what they give into the view:
         /// entities and labels an object no longer gives are taken out, new ones are added (each standing for
@@ -328,9 +326,6 @@ namespace App.Views
             Point3D screen = WorldToScreen(point);
             return new System.Drawing.Point((int)Math.Round(screen.X), (int)Math.Round(screen.Y));
         }
-
-        // The cursor's screen position under the name SnapIndex calls it by.
-        internal System.Drawing.Point ygr() => GetCursorPosition();
 
         internal Point3D GetLastPoint() => pointCurrent ?? PickPoint ?? new Point3D(0, 0, 0);
 

@@ -365,7 +365,7 @@ namespace App.Views
           }
         }
         this.model1.Invalidate();
-        this.model1.yhn();
+        this.model1.ZoomFit();
       }
       catch
       {
