@@ -223,7 +223,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
         {
             dyFrame.CreateRow(new (string, object[])[]
             {
-                (StringDecoder.GetString(995011204), new object[] { storyData.wuk().fyw(), storyData.wum().ocx() }),
+                (StringDecoder.GetString(995011204), new object[] { storyData.GetEntry().GetName(), storyData.GetCurve().GetTitle() }),
                 (StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(995011961) }),
                 (StringDecoder.GetString(994758886), new object[] { sectionName }),
                 (StringDecoder.GetString(995059325), new object[] { sectionName0 }),
@@ -236,7 +236,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
             {
                 dyFrame.CreateRow(new (string, object[])[]
                 {
-                    (StringDecoder.GetString(995011204), new object[] { storyData.wuk().fyw(), storyData.wum().ocx() }),
+                    (StringDecoder.GetString(995011204), new object[] { storyData.GetEntry().GetName(), storyData.GetCurve().GetTitle() }),
                     (StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(995011961) }),
                     (StringDecoder.GetString(994758886), new object[] { sectionName }),
                     (StringDecoder.GetString(995059325), new object[] { sectionName2 }),
@@ -248,7 +248,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
         {
             dyFrame.CreateRow(new (string, object[])[]
             {
-                (StringDecoder.GetString(995011204), new object[] { storyData.wuk().fyw(), storyData.wum().ocx() }),
+                (StringDecoder.GetString(995011204), new object[] { storyData.GetEntry().GetName(), storyData.GetCurve().GetTitle() }),
                 (StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(995012150) }),
                 (StringDecoder.GetString(994758886), new object[] { sectionName }),
                 (StringDecoder.GetString(995059325), new object[] { sectionName0 }),
@@ -262,7 +262,7 @@ internal sealed partial class DynamicOperations : TextSectionParser
             {
                 dyFrame.CreateRow(new (string, object[])[]
                 {
-                    (StringDecoder.GetString(995011204), new object[] { storyData.wuk().fyw(), storyData.wum().ocx() }),
+                    (StringDecoder.GetString(995011204), new object[] { storyData.GetEntry().GetName(), storyData.GetCurve().GetTitle() }),
                     (StringDecoder.GetString(994801269), new object[] { StringDecoder.GetString(995012150) }),
                     (StringDecoder.GetString(994758886), new object[] { sectionName }),
                     (StringDecoder.GetString(995059325), new object[] { sectionName2 }),
