@@ -49,7 +49,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         internal bool IsEligible(StructuralMember member)
         {
             // Only FramePlanItem members can pass; any other StructuralMember type returns false
-            // without pvc() being called.
+            // without IsColumn() being called.
             return (member is FramePlanItem item && item.IsColumn());
         }
         internal bool IsNamedFirst(NamedItem2 item)

@@ -104,7 +104,7 @@ internal sealed class RebarSizingCommand : ToolBase
                 // Saves the state that Cancel restores through RestoreSnapshot.
                 nrp = nrt().TakeRestorePoint();
                 // Only the chosen beams are kept: frame items whose key is a NodeMerger contained
-                // in the command parameter and for which pvc() is false.
+                // in the command parameter and for which IsColumn() is false.
                 arrAlls = WinMain.MBuilding.GetAllItems().Where(pp => pp is FramePlanItem s && !s.IsColumn() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
                 comPar.SetEnabled(true);
 

@@ -541,7 +541,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 {
                     // Unlike the per-entry checks above, the plan-level marker is added for any dx
                     // other than 0.35 without an IsKnownKind test. It also indexes regionsById by
-                    // plan.pvn(), which throws if the plan has no region entry.
+                    // plan.GetSection(), which throws if the plan has no region entry.
                     if (dx == 0.35 && IsRigidKind(seismicElement.ToItemHandle().dje_zA63YNQGH5R4CQHA_ejd) || dx != 0.35)
                     {
                         Markers.Add((plan, seismicElement, StringDecoder.GetString(995011961), StringDecoder.GetString(994827259),

@@ -295,7 +295,7 @@ namespace PrilaFens
                 e.PierInfo = b;
                 // The type and flag checks run before the scan of the ETABS entries, so the linear
                 // Any over that list is skipped for frames that are not columns.
-                return e.PierInfo.Item1.Item1.pvc() && e.PierInfo.Item1.Item1.pvn() is ColumnDesign && ((IEnumerable<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>)this.Owner.EtabsData.Segments).Any<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>(new Func<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>, bool>(e.MatchesPier));
+                return e.PierInfo.Item1.Item1.IsColumn() && e.PierInfo.Item1.Item1.GetSection() is ColumnDesign && ((IEnumerable<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>)this.Owner.EtabsData.Segments).Any<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>(new Func<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>, bool>(e.MatchesPier));
             }
 
             internal ValueTuple<System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>>, System.ValueTuple<SectionProperty, double, double, double>> AttachFcInfo(System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -312,7 +312,7 @@ namespace PrilaFens
                 e.abcc = b;
                 // Only beam frames with a BeamSection are matched against the ETABS beam entries;
                 // the flag and type checks short-circuit first.
-                return e.abcc.Item1.Item1.pve() && e.abcc.Item1.Item1.pvn() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.abce));
+                return e.abcc.Item1.Item1.IsBeam() && e.abcc.Item1.Item1.GetSection() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.abce));
             }
 
             internal bool HasPendingEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -320,7 +320,7 @@ namespace PrilaFens
                 AttributeMatchFilter e = new AttributeMatchFilter();
                 e.Context = this;
                 e.Source = b;
-                return e.Source.Item1.Item1.pve() && e.Source.Item1.Item1.pvn() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesAttribute));
+                return e.Source.Item1.Item1.IsBeam() && e.Source.Item1.Item1.GetSection() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesAttribute));
             }
         }
 
