@@ -20,10 +20,6 @@ internal static class CollectionHelpers
 
     internal static bool AnyShit<T>(this IEnumerable<T> source) => HasItems(source);
 
-    internal static bool dga<T>(this IEnumerable<T> source) => HasItems(source);
-
-    internal static bool dgb<T>(this IEnumerable<T> source) => HasItems(source);
-
     internal static bool dnb<T>(this IEnumerable<T> source) => HasItems(source);
 
     internal static bool dnc<T>(this IEnumerable<T> source) => HasItems(source);

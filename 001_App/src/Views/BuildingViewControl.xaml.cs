@@ -392,7 +392,7 @@ namespace Views
                 var xv = entArr.Where(x => x is ICurve).Cast<ICurve>().SelectMany(b => new double[] { b.StartPoint.X, b.EndPoint.X }).ToArray();
                 var yv = entArr.Where(x => x is ICurve).Cast<ICurve>().SelectMany(b => new double[] { b.StartPoint.Y, b.EndPoint.Y }).ToArray();
 
-                if (CollectionChecks.dgb(xv))
+                if (CollectionChecks.HasItems(xv))
                 {
                     xmin = Math.Min(xmin, xv.Min());
                     xmax = Math.Max(xmax, xv.Max());
@@ -402,7 +402,7 @@ namespace Views
                     xmin = -1E3; xmax = +1E3;
                 }
 
-                if (CollectionChecks.dgb(yv))
+                if (CollectionChecks.HasItems(yv))
                 {
                     ymin = Math.Min(ymin, yv.Min());
                     ymax = Math.Max(ymax, yv.Max());
@@ -434,11 +434,11 @@ namespace Views
                 // When curves exist, the shift is the minimum corner rather than the rounded
                 // centre, so the drawing's lower-left curve endpoint lands at the origin. Example:
                 // X endpoints 120..480 give a centre of 300 but a shift of 120.
-                if (xv != null && CollectionChecks.dgb(xv))
+                if (xv != null && CollectionChecks.HasItems(xv))
                 {
                     translateXxc = xv.Min();
                 }
-                if (yv != null && CollectionChecks.dgb(yv))
+                if (yv != null && CollectionChecks.HasItems(yv))
                 {
                     translateYxc = yv.Min();
                 }

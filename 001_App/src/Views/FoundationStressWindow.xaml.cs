@@ -273,7 +273,7 @@ namespace Views
                 }
             }
 
-            if (CollectionChecks.dga(parsedRows))
+            if (CollectionChecks.HasItems(parsedRows))
             {
                 // A lower value means more compression, so the first row after ascending order
                 // governs for average and minimum stress, and the last row governs for uplift.
