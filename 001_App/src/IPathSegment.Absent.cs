@@ -6,11 +6,8 @@ internal abstract partial class IPathSegment
     /// The read-only row of what the segment puts out (MainOutput, which each segment's own calcer
     /// fills); SummaryDialog and MeasuredPathSegment add it after their lists.
     /// </summary>
-    internal AlignmentProperty awvm()
+    internal AlignmentProperty GetOutputPart()
     {
         return AlignmentProperty.GetOrCreate(MainOutput, MainOutput, this, true, true, ColumnMode.Normal, false, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
     }
-
-    /// <summary>The output row, as the measured segment names it.</summary>
-    internal AlignmentProperty GetOutputPart() => awvm();
 }

@@ -29,7 +29,7 @@ internal sealed class SummaryDialog : IPathSegment
     {
         base.AddPropertyRows(b);
         AddPropertyItem(CreateItemList());
-        AddPropertyItem(awvm());
+        AddPropertyItem(GetOutputPart());
     }
     public SortedObservableList<BandSeriesCalculator> CreateItemList()
     {
