@@ -5,7 +5,7 @@
 internal static class RtlHelper
 {
     /// <summary>True when the text holds a Hebrew or Arabic-script letter (Persian included).</summary>
-    internal static bool fmj(string text)
+    internal static bool IsRightToLeft(string text)
     {
         if (string.IsNullOrEmpty(text)) return false;
         foreach (char c in text)
@@ -17,6 +17,4 @@ internal static class RtlHelper
         }
         return false;
     }
-
-    internal static bool nsh(string text) => fmj(text);
 }

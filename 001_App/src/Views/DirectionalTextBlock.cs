@@ -18,7 +18,7 @@ internal sealed class DirectionalTextBlock : TextBlock
         {
             // Right-to-left text is flowed right to left and aligned Left, which that flow mirrors,
             // so it begins at the right edge of the block.
-            if (RtlHelper.fmj(DataContext.ToString()))
+            if (RtlHelper.IsRightToLeft(DataContext.ToString()))
             {
                 this.FlowDirection = FlowDirection.RightToLeft;
                 this.TextAlignment = TextAlignment.Left;

@@ -35,7 +35,7 @@ namespace App.Scenarios
             {
                 // Direction follows the text of DataContext.ToString(); alignment stays Right in
                 // both branches.
-                if (RtlDetector.nsh(DataContext.ToString()))
+                if (RtlDetector.IsRightToLeft(DataContext.ToString()))
                 {
                     tbxDefinition.FlowDirection = System.Windows.FlowDirection.RightToLeft;
                     tbxDefinition.TextAlignment = System.Windows.TextAlignment.Right;
