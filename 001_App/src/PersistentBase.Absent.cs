@@ -10,10 +10,4 @@ internal abstract partial class PersistentBase
     {
         return IsRootItem();
     }
-
-    /// <summary>
-    /// The record's name: the wall tool picks its default wall type by it (aqsb() == WallTitleText),
-    /// where its twin, WallPlacementPanel, runs the same lookup with GetName().
-    /// </summary>
-    internal string aqsb() => GetName();
 }

@@ -282,7 +282,7 @@ internal sealed class WallDrawingTool : ToolBase
             this.ResetCore();
 
             BeamLoad wallType = (nry() as StopLayout).GetDrawing().CreateStartCaseList()
-                .Where(x => x.aqsb() == BuildingDB.Commands.Scenarios.ComEleWall.WallTitleText)
+                .Where(x => x.GetName() == BuildingDB.Commands.Scenarios.ComEleWall.WallTitleText)
                 .FirstOrDefault();
 
             // If no wall type matches the preferred key, the first entry is used. First() throws
