@@ -232,7 +232,7 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			foreach (CalcColumn column in PlacementHandlers)
 			{
-				CalcColumn copy = clone.auge(null);
+				CalcColumn copy = clone.ResolvePlacementHandler(null);
 				column.ApplyDefaults(copy);
 			}
 		}
@@ -266,7 +266,7 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			foreach (CalcColumn column in PlacementHandlers)
 			{
-				CalcColumn copy = clone.auge(null);
+				CalcColumn copy = clone.ResolvePlacementHandler(null);
 				column.ApplyDefaults(copy);
 			}
 		}
@@ -303,7 +303,7 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			foreach (CalcColumn column in PlacementHandlers)
 			{
-				CalcColumn copy = clone.auge(null);
+				CalcColumn copy = clone.ResolvePlacementHandler(null);
 				column.ApplyDefaults(copy);
 			}
 		}
@@ -514,7 +514,7 @@ internal sealed partial class ArcEntity : AreaRef
 	{
 		base.RegisterProperties(items);
 		AddPropertyItem(SelfProperty());
-		AddPropertyItem(aufo());
+		AddPropertyItem(WallSetProperty());
 		AddPropertyItem(CreateChildCollection());
 		AddPropertyItem(LockedProperty());
 		AddPropertyItem(CreatePrimaryKeyLink());
@@ -605,7 +605,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// document's wall sets; it follows the section row as the floor's set row follows its section row
 	/// (IFlaggedElement.BuildAttributeView, BuildPropertyView).
 	/// </summary>
-	internal CalcItem<BandPlot> aufo()
+	internal CalcItem<BandPlot> WallSetProperty()
 	{
 		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, GetCommand().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
 	}
@@ -925,9 +925,6 @@ internal sealed partial class ArcEntity : AreaRef
 		}
 		return created;
 	}
-
-	/// <summary>ResolveItem's counterpart for the placement handlers (AreaRef.ResolvePlacementHandler).</summary>
-	internal CalcColumn auge(CalcColumn reference) => ResolvePlacementHandler(reference);
 
 	/// <summary>
 	/// Matching ignores direction: A→B equals B→A.
