@@ -171,7 +171,7 @@ internal abstract class IKindedElement : SceneObject
     }
     internal CalcItem<SketchOrientation> CreateTitleCalcers()
     {
-        return CalcItem<SketchOrientation>.GetOrCreate(false, TitleLiteral, TitleLiteral, this, false, true, SketchOrientation.auab(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<SketchOrientation>.GetOrCreate(false, TitleLiteral, TitleLiteral, this, false, true, SketchOrientation.AddAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<Dimension> CreateFilteredCalcers()
     {

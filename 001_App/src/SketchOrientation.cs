@@ -23,8 +23,6 @@ internal sealed class SketchOrientation : IEquatable<SketchOrientation>
         return Enum.GetValues(typeof(StripKind)).Cast<StripKind>().Select(v => new SketchOrientation(v)).ToArray();
     }
 
-    internal static IEnumerable<SketchOrientation> auab() => AddAll();
-
     public bool Equals(SketchOrientation other)
     {
         return other != null && Strip == other.Strip;
