@@ -20,11 +20,6 @@ internal sealed class AxisInfo : IEquatable<AxisInfo>
         return Enum.GetValues(typeof(ArcMode)).Cast<ArcMode>().Select(v => new AxisInfo(v)).ToArray();
     }
 
-    internal static AxisInfo[] ajlk()
-    {
-        return Enum.GetValues(typeof(ArcMode)).Cast<ArcMode>().Select(v => new AxisInfo(v)).ToArray();
-    }
-
     public bool Equals(AxisInfo other)
     {
         return other != null && EqualityComparer<ArcMode>.Default.Equals(Mode, other.Mode);

@@ -6,7 +6,7 @@ using System.Linq;
 /// The catalogue of the tile styles (TileStyle) the rows, covers and plots take: each style is
 /// known by its three codes, the ones TileStyle compares by (frame type, item type, level), and is
 /// made once, the first time a caller creates or asks for it, then kept and handed out again.
-/// The style rows offer what it holds (axlg, GetAll); a new row takes its first entry.
+/// The style rows offer what it holds (GetAll); a new row takes its first entry.
 /// </summary>
 [Serializable]
 internal sealed class CaseOffset
@@ -68,10 +68,5 @@ internal sealed class CaseOffset
         {
             return shared.styles.ToArray();
         }
-    }
-
-    internal static IEnumerable<TileStyle> axlg()
-    {
-        return GetAll();
     }
 }

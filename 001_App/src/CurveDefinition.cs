@@ -17,7 +17,7 @@ internal sealed class CurveDefinition : IEquatable<CurveDefinition>
     internal CurveKind Kind { get; }
 
     /// <summary>One value per kind (the choices the property row offers).</summary>
-    internal static IEnumerable<CurveDefinition> awel()
+    internal static IEnumerable<CurveDefinition> GetAll()
     {
         return Enum.GetValues(typeof(CurveKind)).Cast<CurveKind>().Select(k => new CurveDefinition(k)).ToArray();
     }

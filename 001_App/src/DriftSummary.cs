@@ -18,11 +18,6 @@ internal sealed class DriftSummary : IEquatable<DriftSummary>
         return Enum.GetValues(typeof(DesignOption)).Cast<DesignOption>().Select(v => new DriftSummary(v)).ToArray();
     }
 
-    internal static DriftSummary[] amvo()
-    {
-        return GetAll();
-    }
-
     public bool Equals(DriftSummary other)
     {
         return other != null && EqualityComparer<DesignOption>.Default.Equals(Option, other.Option);

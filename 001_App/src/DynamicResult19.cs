@@ -23,11 +23,6 @@ internal sealed class DynamicResult19 : IEquatable<DynamicResult19>
         return GetAll();
     }
 
-    internal static DynamicResult19[] aqyk()
-    {
-        return GetAll();
-    }
-
     public bool Equals(DynamicResult19 other)
     {
         return other != null && EqualityComparer<ElementKindCode>.Default.Equals(Kind, other.Kind);

@@ -18,11 +18,6 @@ internal sealed class EndConditionType : IEquatable<EndConditionType>
         return Enum.GetValues(typeof(EndConditionKind)).Cast<EndConditionKind>().Select(v => new EndConditionType(v)).ToArray();
     }
 
-    internal static EndConditionType[] aweo()
-    {
-        return Enum.GetValues(typeof(EndConditionKind)).Cast<EndConditionKind>().Select(v => new EndConditionType(v)).ToArray();
-    }
-
     public bool Equals(EndConditionType other)
     {
         return other != null && EqualityComparer<EndConditionKind>.Default.Equals(Kind, other.Kind);

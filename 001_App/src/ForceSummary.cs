@@ -18,11 +18,6 @@ internal sealed class ForceSummary : IEquatable<ForceSummary>
         return Enum.GetValues(typeof(ItemKind2)).Cast<ItemKind2>().Select(v => new ForceSummary(v)).ToArray();
     }
 
-    internal static ForceSummary[] ambw()
-    {
-        return GetAll();
-    }
-
     public bool Equals(ForceSummary other)
     {
         return other != null && EqualityComparer<ItemKind2>.Default.Equals(Kind, other.Kind);

@@ -137,11 +137,11 @@ class ModelSheet : CalcerBase
 	}
 
 	/// <summary>
-	/// Dates is the only dropdown column. Its choices come from agfp(), and it is the only column
+	/// Dates is the only dropdown column. Its choices come from GetAll(), and it is the only column
 	/// given an extra decoded string argument.
 	/// </summary>
 	internal CalcItem < dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd > CreateDatesColumn ()
 	{
-		return CalcItem < dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd >.GetOrCreate ( false, Dates, Dates, this, false, true, dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd.agfp (), ColumnMode.Dropdown, false, true, false, false, true, GetContext (), CaseTextSource, false, StringDecoder.GetString ( 994812518 ), ButtonStyle.Hidden, null, false, null );
+		return CalcItem < dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd >.GetOrCreate ( false, Dates, Dates, this, false, true, dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd.GetAll (), ColumnMode.Dropdown, false, true, false, false, true, GetContext (), CaseTextSource, false, StringDecoder.GetString ( 994812518 ), ButtonStyle.Hidden, null, false, null );
 	}
 }

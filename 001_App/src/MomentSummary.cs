@@ -18,11 +18,6 @@ internal sealed class MomentSummary : IEquatable<MomentSummary>
         return Enum.GetValues(typeof(SectionShape)).Cast<SectionShape>().Select(v => new MomentSummary(v)).ToArray();
     }
 
-    internal static MomentSummary[] aync()
-    {
-        return GetAll();
-    }
-
     public bool Equals(MomentSummary other)
     {
         return other != null && EqualityComparer<SectionShape>.Default.Equals(Shape, other.Shape);

@@ -405,10 +405,10 @@ internal abstract partial class NamedItem3 : CalcerBase
     { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
     internal CalcItem<ForceSummary> BuildForceCell()
     {
-        return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.ambw(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
+        return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
     }
-    internal CalcItem<MomentSummary> BuildMomentCell() { return CalcItem<MomentSummary>.GetOrCreate(false, MomentSummaryKey, MomentSummaryKey, this, false, true, MomentSummary.aync(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
-    internal CalcItem<DriftSummary> BuildDriftCell() { return CalcItem<DriftSummary>.GetOrCreate(false, DriftSummaryKey, DriftSummaryKey, this, false, true, DriftSummary.amvo(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
+    internal CalcItem<MomentSummary> BuildMomentCell() { return CalcItem<MomentSummary>.GetOrCreate(false, MomentSummaryKey, MomentSummaryKey, this, false, true, MomentSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
+    internal CalcItem<DriftSummary> BuildDriftCell() { return CalcItem<DriftSummary>.GetOrCreate(false, DriftSummaryKey, DriftSummaryKey, this, false, true, DriftSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
 
     internal CalcItem<Selector> BuildStrengthCell()
     {

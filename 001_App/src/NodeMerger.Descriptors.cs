@@ -97,7 +97,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal CalcItem<DynamicResult19> CreateTagDescriptor()
     {
-        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.aqyk(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateContentItem()
@@ -112,7 +112,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal CalcItem<CurveDefinition> CreateDisplayDescriptor()
     {
-        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.awel(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateGlyphItem()

@@ -101,7 +101,7 @@ internal sealed class RampEditorCommand : ToolBase
                   new ResourceKey(1, $"{StringDecoder.GetString(994766336)}"),
                   $"{StringDecoder.GetString(994766453)}", $"{StringDecoder.GetString(994766389)}", $"{StringDecoder.GetString(994766588)}", null),
               rampSettings, $"{StringDecoder.GetString(994776857)}", typeof(EndConditionType),
-              false, true, EndConditionType.aweo(),
+              false, true, EndConditionType.GetAll(),
               false, $"{StringDecoder.GetString(994812518)}", false));
 
             _commands.Add(new KeyedPropertyItem(StringDecoder.GetString(994766495),
@@ -109,7 +109,7 @@ internal sealed class RampEditorCommand : ToolBase
                 new ResourceKey(1, $"{StringDecoder.GetString(994766501)}"),
                 $"{StringDecoder.GetString(994766495)}", $"{StringDecoder.GetString(994767198)}", $"{StringDecoder.GetString(994766588)}", null),
             rampSettings, $"{StringDecoder.GetString(994776874)}", typeof(EndConditionType),
-            false, true, EndConditionType.aweo(),
+            false, true, EndConditionType.GetAll(),
             false, $"{StringDecoder.GetString(994812518)}", false));
 
 

@@ -156,7 +156,7 @@ internal sealed class ScaledValueRow : CalcerBase
 	internal CalcItem<TileStyle> ItemsSelector()
 	{
 		// Only styles that are not locked are offered for selection.
-		return CalcItem<TileStyle>.GetOrCreate(false, ScaledValueRow.Style, ScaledValueRow.Style, this, false, true, Enumerable.Where<TileStyle>(CaseOffset.axlg(), (TileStyle _) => !_.IsLocked()), ColumnMode.Editable, false, false, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Normal, null, false, null);
+		return CalcItem<TileStyle>.GetOrCreate(false, ScaledValueRow.Style, ScaledValueRow.Style, this, false, true, Enumerable.Where<TileStyle>(CaseOffset.GetAll(), (TileStyle _) => !_.IsLocked()), ColumnMode.Editable, false, false, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Normal, null, false, null);
 	}
 
 	internal DoublePropertyItem ValueControl()

@@ -72,7 +72,7 @@ internal sealed partial class SortableRow : CalcerBase {
       rows.Add(Items.LastOrDefault());
     }
 
-    TileStyle style = CaseOffset.axlg().FirstOrDefault();
+    TileStyle style = CaseOffset.GetAll().FirstOrDefault();
 
     if (style != null) {
       // With several rows selected, the insert follows the last row in selection order, not the

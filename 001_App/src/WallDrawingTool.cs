@@ -171,7 +171,7 @@ internal sealed class WallDrawingTool : ToolBase
                     typeof(AxisInfo),
                     false,
                     true,
-                    AxisInfo.ajlk(),
+                    AxisInfo.GetAll(),
                     false,
                     StringDecoder.GetString(994812518),
                     false));

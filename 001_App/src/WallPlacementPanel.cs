@@ -190,7 +190,7 @@ sealed class WallPlacementPanel : ToolBase
                             typeof(AxisInfo),
                             false,
                             true,
-                            AxisInfo.ajlk(),
+                            AxisInfo.GetAll(),
                             false,
                             StringDecoder.GetString(994812518),
                             false));

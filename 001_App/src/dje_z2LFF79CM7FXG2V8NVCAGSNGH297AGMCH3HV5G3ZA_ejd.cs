@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>
 /// The number kind of a model sheet's Dates column (ModelSheet.Dates): compared by its kind, the choices
-/// are every kind (agfp()).
+/// are every kind (GetAll()).
 /// </summary>
 [Serializable]
 internal sealed class dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd : IEquatable<dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd>
@@ -16,7 +16,7 @@ internal sealed class dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd : IEquat
 
     internal NumberKind Kind { get; }
 
-    internal static dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd[] agfp()
+    internal static dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd[] GetAll()
     {
         return Enum.GetValues(typeof(NumberKind)).Cast<NumberKind>().Select(v => new dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd(v)).ToArray();
     }
