@@ -19,20 +19,20 @@ namespace App.Scenarios
             return tabModel;
         }
 
-        public TabViewModel ron()
+        public TabViewModel GetTabViewModel()
         {
             return tabViewModel;
         }
 
-        public void roo(TabViewModel e)
+        public void StoreTabViewModel(TabViewModel e)
         {
             tabViewModel = e;
         }
 
         ResourceKey ElementRef.GetCurrentEntry() => GetTabModel();
-        CalcerDescriptor ElementRef.GetCurrentInfo() => ron();
-        CalcerDescriptor ElementRef.GetItemInfo() => ron();
-        void ElementRef.SetItemInfo(CalcerDescriptor info) => roo(info);
+        CalcerDescriptor ElementRef.GetCurrentInfo() => GetTabViewModel();
+        CalcerDescriptor ElementRef.GetItemInfo() => GetTabViewModel();
+        void ElementRef.SetItemInfo(CalcerDescriptor info) => StoreTabViewModel(info);
 
         public string TabId
         {
@@ -80,7 +80,7 @@ namespace App.Scenarios
             // a new one.
             if (!(ContextMenu is ItemContextMenu))
             {
-                ItemContextMenu contextMenu = new ItemContextMenu(ron(), this);
+                ItemContextMenu contextMenu = new ItemContextMenu(GetTabViewModel(), this);
                 ContextMenu = contextMenu;
             }
 
