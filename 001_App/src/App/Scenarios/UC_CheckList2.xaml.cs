@@ -93,7 +93,7 @@ namespace App.Scenarios {
                     first = false;
                 }
                 var checkBox = new CheckItem();
-                checkBox.ppy(_s.ToString());
+                checkBox.SetText(_s.ToString());
                 checkBox.Click += C_Click;
                 checkBox.Tag = _s;
                 checkBox.IsChecked = chck;

@@ -139,7 +139,7 @@ namespace App.Views
                     }
 
                     CheckItem checkBox = new CheckItem();
-                    checkBox.ppy(item.ToString());
+                    checkBox.SetText(item.ToString());
                     checkBox.Click += C_Click;
                     checkBox.Tag = item;
                     checkBox.IsChecked = ischecked;
