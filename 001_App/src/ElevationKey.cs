@@ -12,6 +12,6 @@ internal sealed class ElevationKey
 
     internal (Node2, double, double) ToElevationKey(Node2 node)
     {
-        return (node, Math.Abs(node.Z - Origin.Z), node.ppi(Origin));
+        return (node, Math.Abs(node.Z - Origin.Z), node.PlanDistanceTo(Origin));
     }
 }

@@ -342,7 +342,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             var bab = azfu.ppb.Evaluate(m, r);
             var bac = azfu.ppc.Evaluate(m, r);
             var bad = azfu.ppf.Evaluate(m, r);
-            azfu.ppi(azfv.Origin);
+            azfu.PlanDistanceTo(azfv.Origin);
             double ang = Math.Atan2(azfv.Origin.Y - azfu.pos, azfv.Origin.X - azfu.por);
 
             a = baa;
@@ -403,7 +403,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
             var bab = azfu.ppb.Evaluate(m, r);
             var haa = azfu.ppf.Evaluate(m, r);
             var bac = azfu.ppc.Evaluate(m, r);
-            var hab = azfu.ppi(azfv.Origin);
+            var hab = azfu.PlanDistanceTo(azfv.Origin);
             double ang = Math.Atan2(azfv.Origin.Y - azfu.pos, azfv.Origin.X - azfu.por);
 
             a = baa - hab * Math.Tan(haa) * Math.Sin(ang);

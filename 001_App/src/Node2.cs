@@ -108,7 +108,7 @@ internal sealed class Node2 : SolverBase
     internal Response Load_FZ => new Response(members[2]);
 
     /// <summary>Plan distance from the node to a point (the lever of a rotation about the vertical axis).</summary>
-    internal double ppi(Point3D point)
+    internal double PlanDistanceTo(Point3D point)
     {
         double dx = point.X - X;
         double dy = point.Y - Y;
