@@ -225,7 +225,7 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
 		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
-			ownStartHandles[startIndex].ajme(copyStartHandles[startIndex]);
+			ownStartHandles[startIndex].CopySizeFrom(copyStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
@@ -283,7 +283,7 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
 		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
-			ownStartHandles[startIndex].ajme(copyStartHandles[startIndex]);
+			ownStartHandles[startIndex].CopySizeFrom(copyStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
@@ -340,7 +340,7 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
 		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
-			ownStartHandles[startIndex].ajme(copyStartHandles[startIndex]);
+			ownStartHandles[startIndex].CopySizeFrom(copyStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);

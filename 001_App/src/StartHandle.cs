@@ -27,7 +27,7 @@ internal class StartHandle : CalcerBase
     internal double GetHeight() => (double)GetCalcerLiteral(HeightKey);
 
     /// <summary>Takes over the size of the other handle (the copy of a marker keeps its handles' sizes).</summary>
-    internal void ajme(StartHandle source)
+    internal void CopySizeFrom(StartHandle source)
     {
         CopyValue(source, this, WidthKey);
         CopyValue(source, this, HeightKey);
