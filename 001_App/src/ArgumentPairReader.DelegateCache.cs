@@ -182,7 +182,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		internal bool MatchesKey(CalcItemHandle b)
 		{
-			return b.aiul() == this.Key;
+			return b.GetStorageKey() == this.Key;
 		}
 	}
 
@@ -291,7 +291,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		internal bool MatchesItemIndex(DynamicResult32 b)
 		{
 			// Case-sensitive match on Item2, unlike the name matchers above.
-			return b.aysu() == this.ItemTuple.Item2;
+			return b.GetName() == this.ItemTuple.Item2;
 		}
 	}
 
@@ -325,8 +325,8 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		internal bool MatchesLabel(CalcItemHandle b)
 		{
-			// Same rule as KeyMatcher.MatchesKey: ordinal equality on aiul.
-			return b.aiul() == this.Label;
+			// Same rule as KeyMatcher.MatchesKey: ordinal equality on GetStorageKey.
+			return b.GetStorageKey() == this.Label;
 		}
 	}
 

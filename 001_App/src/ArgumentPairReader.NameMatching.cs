@@ -400,7 +400,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase {
         }
         internal bool MatchesRecordSummary(DynamicResult32 b) {
             // Matches on the lower storey of the record, case-sensitively.
-            return b.aysu() == Record.PisoInferior;
+            return b.GetName() == Record.PisoInferior;
         }
     }
 

@@ -57,7 +57,7 @@ internal sealed class CalcItemHandle : IEquatable<CalcItemHandle>
     }
 
     /// <summary>The key the kind is stored under in a file.</summary>
-    internal string aiul()
+    internal string GetStorageKey()
     {
         return Kind.ToString();
     }

@@ -26,7 +26,7 @@ internal sealed class DynamicResult32 : IEquatable<DynamicResult32>
     }
 
     /// <summary>The name of the flags, the text a table row gives for them.</summary>
-    internal string aysu()
+    internal string GetName()
     {
         return Kind.ToString();
     }
