@@ -90,7 +90,7 @@ internal sealed partial class Column
     }
 
     /// <summary>The load cases of the combination with their factors, as the result tables' review column shows them.</summary>
-    internal string aqpd()
+    internal string FormatLoadCases()
     {
         var cases = new List<(LoadCase, double)>();
         CollectLoadCases(cases, 1d);

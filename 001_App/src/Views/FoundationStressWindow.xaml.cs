@@ -43,7 +43,7 @@ namespace Views
             // rather than before it.
             foreach (var item in stressData.Grids.OrderBy((t) => (t.Key), new NaturalOrderComparer<string>()))
             {
-                rows.Add(new LoadCaseResult(item.Key, string.Empty, string.Empty, string.Empty, item.Value.aqpd()));
+                rows.Add(new LoadCaseResult(item.Key, string.Empty, string.Empty, string.Empty, item.Value.FormatLoadCases()));
             }
 
             resultsGrid.ItemsSource = rows;

@@ -27,7 +27,7 @@ Region[] r2=(AnnotationToolCommand.UnionRegions(data.Polylines.Where(c=> c.Item2
 regions=AnnotationToolCommand.SubtractRegions(regions,r2,0.5,true).ToArray();
 this.InitializeComponent();
 foreach(KeyValuePair<string,Column> kv in data.Grids.OrderBy(a=>a.Key,new NaturalOrderComparer<string>())) {
-this.rows.Add(new LoadCaseResult(kv.Key,StringDecoder.GetString(994814044),StringDecoder.GetString(994829768),StringDecoder.GetString(994829768), kv.Value.aqpd()));
+this.rows.Add(new LoadCaseResult(kv.Key,StringDecoder.GetString(994814044),StringDecoder.GetString(994829768),StringDecoder.GetString(994829768), kv.Value.FormatLoadCases()));
 }
 ResultsGrid.ItemsSource=rows;
 }
