@@ -29,11 +29,6 @@ internal sealed class AnalysisOptions
         return definition;
     }
 
-    internal TextCodec anlr()
-    {
-        return definition;
-    }
-
     internal (bool, byte, byte, byte, byte)? GetColor()
     {
         return color;

@@ -248,7 +248,7 @@ namespace Views
         }
         private void ButtonOpenHelp_Click(object sender, RoutedEventArgs e)
         {
-            RibbonContextMenu.ShowHelpWindow(new[] { itemInfo.anlr().GetId().ToString() });
+            RibbonContextMenu.ShowHelpWindow(new[] { itemInfo.GetDefinition().GetId().ToString() });
         }
     }
 }

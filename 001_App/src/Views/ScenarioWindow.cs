@@ -18,7 +18,7 @@ namespace Views {
         internal bool IsAccepted;
         private MultiSelection multiSelection;
         private void ShowInfo(object sender, RoutedEventArgs e) {
-            ItemContextMenu.ogd(new string[] { infoEntry.anlr().aght().ToString(), ResourceStrings.dgn(-684947031) });
+            ItemContextMenu.ogd(new string[] { infoEntry.GetDefinition().aght().ToString(), ResourceStrings.dgn(-684947031) });
         }
         /// <summary>
         /// Detach the previous multi-selection wrapper before building a new one or clearing the
