@@ -116,7 +116,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     /// </summary>
     private void UpdateRegionAngles(HatchFill fill) {
         var rectangles = new List<RegionEntry>(fill.Regions.ToArray());
-        var verticesIn = fill.GetPoints().Select(e => RegionEntry.uia(e,
+        var verticesIn = fill.GetPoints().Select(e => RegionEntry.PlanOffset(e,
             new Point3D(0, 0, 0))).ToArray();
         // Stops one short of the end because each edge joins vertex i to vertex i+1. The edge from
         // the last vertex back to the first is not counted.
