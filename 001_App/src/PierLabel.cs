@@ -54,7 +54,7 @@ internal sealed class PierLabel
         /// The members of the analysis model (DynamicValue) made for an area of the same pier: the
         /// same story and, without regard to case, the same label.
         /// </summary>
-        internal IEnumerable<DynamicValue> tdt()
+        internal IEnumerable<DynamicValue> GetPierMembers()
         {
             RegionBuilder2 model = WinMain.MBuilding;
             if (model == null)
