@@ -25,7 +25,7 @@ internal sealed class ColumnSection2 : IEquatable<ColumnSection2>
         return Enum.GetValues(typeof(ColumnShape)).Cast<ColumnShape>().Select(v => new ColumnSection2(v)).ToArray();
     }
 
-    internal ColumnShape aqkf()
+    internal ColumnShape GetShape()
     {
         return Shape;
     }

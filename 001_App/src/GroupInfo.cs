@@ -26,7 +26,7 @@ internal sealed class GroupInfo : IEquatable<GroupInfo>
         return Kind.ToString();
     }
 
-    internal NTSectionColumn auxh()
+    internal NTSectionColumn GetKind()
     {
         return Kind;
     }

@@ -18,7 +18,7 @@ internal sealed class ProfileKind : IEquatable<ProfileKind>
         return Enum.GetValues(typeof(CalcerStatus)).Cast<CalcerStatus>().Select(v => new ProfileKind(v)).ToArray();
     }
 
-    internal CalcerStatus aobj()
+    internal CalcerStatus GetCategory()
     {
         return Category;
     }

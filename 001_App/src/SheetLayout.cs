@@ -98,7 +98,7 @@ internal sealed class SheetLayout : CommandDescriptor
 
 	/// <summary>
 	/// The key is passed twice, as for every cell on this sheet. Only this creator also passes
-	/// ColumnSection2.aqkf() and an extra string.
+	/// ColumnSection2.GetShape() and an extra string.
 	/// </summary>
 	internal CalcItem<ColumnSection2> CreateTitleCell()
 	{
