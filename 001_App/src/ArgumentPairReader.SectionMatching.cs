@@ -131,7 +131,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         }
         double num = 1.0;
         (List<Point3D>, IFlaggedElement)[] array = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.GetAllItems()
-                                                                                        where pp.aqkp()
+                                                                                        where pp.IsSlabMember()
                                                                                         select pp)
                                                     select (aa.GetPointList(), (IFlaggedElement)aa.GetPrimaryKey())).ToArray<(List<Point3D>, IFlaggedElement)>();
         IEnumerable<RequestHandlerBase> enumerable = Enumerable.Concat<RequestHandlerBase>(
@@ -139,7 +139,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
             this.calcModel.CalcerOptions
         );
         (List<Point3D>, ArcEntity)[] array2 = (from aa in Enumerable.Cast<DynamicValue>(from pp in PrilaFens.WinMain.MBuilding.GetAllItems()
-                                                                                   where pp.aqkq()
+                                                                                   where pp.IsWallMember()
                                                                                    select pp)
                                                select (aa.GetPointList(), (ArcEntity)aa.GetPrimaryKey())).ToArray<(List<Point3D>, ArcEntity)>();
         IEnumerable<PersistentBase> enumerable2 = Enumerable.Concat<PersistentBase>(
@@ -214,7 +214,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     // differ.
                     if (section != null && section2 != null && section.GetName() != section2.GetName())
                     {
-                        tuple2.Item2.SetCalcerLiteral(IFlaggedElement.aqkq, false, section);
+                        tuple2.Item2.SetCalcerLiteral(IFlaggedElement.StartPointDescriptor, false, section);
                     }
                     // Only the first containing slab is updated. The wall loop below is searched
                     // independently, so one imported outline may update both a slab and a wall.

@@ -5,13 +5,13 @@ internal partial class StructuralMember
     /// casts the members it keeps to DynamicValue and their keys to IFlaggedElement; the reader's own IsNotFlagged
     /// filter of the structure pass tests the same.
     /// </summary>
-    internal bool aqkp() => this is DynamicValue && GetPrimaryKey() is IFlaggedElement;
+    internal bool IsSlabMember() => this is DynamicValue && GetPrimaryKey() is IFlaggedElement;
 
     /// <summary>
     /// A wall member: a DynamicValue whose primary key is a wall area (ArcEntity), as the main window's IsRebarItem
     /// and the reader's IsFlagged test it; the area pass casts the keys to ArcEntity.
     /// </summary>
-    internal bool aqkq() => this is DynamicValue && GetPrimaryKey() is ArcEntity;
+    internal bool IsWallMember() => this is DynamicValue && GetPrimaryKey() is ArcEntity;
 }
 
 /// <summary>

@@ -72,8 +72,7 @@ namespace PrilaFens
          new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994646426)), StringDecoder.GetString(994646095), StringDecoder.GetString(994646122), StringDecoder.GetString(994645991), default),
                typeof(BeamEntity), null, false, false);
 
-        // The names other files read these keys by: the area's section, its cover, its beam and its profile.
-        internal static PropertyKey aqkq => StartPointDescriptor;
+        // The names other files read these keys by: the area's cover, its beam and its profile.
         internal static PropertyKey ArgSetKey => EndPointDescriptor;
         internal static PropertyKey BeamKey => LengthDescriptor;
         internal static PropertyKey ProfileKey => AngleDescriptor;
