@@ -9,7 +9,7 @@ internal static class ShellExplorer
     /// Opens <paramref name="folder"/> in the explorer and selects the first of <paramref name="fileNames"/>
     /// (the explorer selects one item per window); with no name, the folder is only opened.
     /// </summary>
-    internal static void ooy(string folder, string[] fileNames)
+    internal static void ShowInExplorer(string folder, string[] fileNames)
     {
         string name = fileNames?.FirstOrDefault(n => !string.IsNullOrEmpty(n));
         if (name == null)

@@ -101,7 +101,7 @@ namespace Views
 
 		private void OnOpenFolderClick(object sender, RoutedEventArgs e)
 		{
-			ShellExplorer.ooy(this.FolderTextBlock.Text, new string[]
+			ShellExplorer.ShowInExplorer(this.FolderTextBlock.Text, new string[]
 			{
 				this.FileNameTextBlock.Text
 			});

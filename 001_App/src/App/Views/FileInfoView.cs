@@ -129,7 +129,7 @@ public sealed partial class FileInfoView : UserControl
 	}
 	private void ShowInExplorer_Click(object? sender, RoutedEventArgs e)
 	{
-		ShellExplorer.ooy(FolderText.Text, [NameText.Text]);
+		ShellExplorer.ShowInExplorer(FolderText.Text, [NameText.Text]);
 	}
 	private void Open_Click(object sender, RoutedEventArgs e)
 	{
