@@ -74,7 +74,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         }
         internal devDept.Geometry.Point3D ToPoint3D2(SegmentBehavior segment)
         {
-            return new devDept.Geometry.Point3D(segment.wvs(), segment.wvu(), segment.wvw());
+            return new devDept.Geometry.Point3D(segment.GetX(), segment.GetY(), segment.GetZ());
         }
         internal bool HasChildren2(ScriptSection section)
         {
@@ -108,7 +108,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         /// </summary>
         internal bool IsWithinTolerance(SectionCalculator calculator)
         {
-            return AnnotationToolCommand.AreNear2D(calculator.OriginX, calculator.OriginY, Element.wvs(), Element.wvu(), 0.1);
+            return AnnotationToolCommand.AreNear2D(calculator.OriginX, calculator.OriginY, Element.GetX(), Element.GetY(), 0.1);
         }
     }
     private sealed class OwnerMatcher

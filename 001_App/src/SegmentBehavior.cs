@@ -35,11 +35,5 @@ internal sealed class SegmentBehavior
 
     internal double GetZ() => z;
 
-    internal double wvs() => x;
-
-    internal double wvu() => y;
-
-    internal double wvw() => z;
-
     internal List<PointObjectRef> wvi => PointRefs;
 }
