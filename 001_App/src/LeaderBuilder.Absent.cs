@@ -8,7 +8,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
     /// (ImportGeometry in ArgumentPairReader.GeometryFile and the load import in ArgumentPairReader.AnalysisFile) are written,
     /// each with the reader's own header id and in the row form the reader parses.
     /// </summary>
-    private void dpp(RegionBuilder2 model, BindingContext context)
+    private void WriteModelText(RegionBuilder2 model, BindingContext context)
     {
         // Program section (MatchesModeA): the readers want a row whose third value is a text; the
         // row is BuildDrawing's program row (994801543, 994801556) with the version key beside it

@@ -3,12 +3,12 @@ internal sealed partial class LeaderBuilder : TextSectionParser {
     private bool isScoped;
 
     /// <summary>
-    /// Both fields are assigned before dpp runs, so they're set during that call.
+    /// Both fields are assigned before WriteModelText runs, so they're set during that call.
     /// </summary>
     internal LeaderBuilder(RegionBuilder2 target, BindingContext context, bool isScoped)
     {
         this.target = target;
         this.isScoped = isScoped;
-        this.dpp(target, context);
+        this.WriteModelText(target, context);
     }
 }
