@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// The rule state of a segment handle, kept under RefreshTarget.auwo: whether the handle has a
-/// segment rule. agfi makes the rule for a handle: StairPolyScenario stores the state, calls agfi
+/// segment rule. ApplyRule makes the rule for a handle: StairPolyScenario stores the state, calls ApplyRule
 /// and then reads the handle's rule back (ajiv) as a SegmentOffsetRule to set its switches.
 /// </summary>
 [Serializable]
@@ -21,7 +21,7 @@ internal sealed class dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd
     /// Gives the handle a new segment rule (made as SegmentOffsetRule.ApplyState makes one for a
     /// handle, with its defaults) when the state asks for one, and removes it otherwise.
     /// </summary>
-    internal void agfi(RefreshTarget target, AnnotationToolCommand command)
+    internal void ApplyRule(RefreshTarget target, AnnotationToolCommand command)
     {
         target.SetRule(HasRule ? new SegmentOffsetRule(target.Topic, command, Array.Empty<Dialogs.ICalcerHost>()) : null);
         target.auwu();
