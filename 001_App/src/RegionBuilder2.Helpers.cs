@@ -301,7 +301,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         filter.vaz = story;
         // Returns the first layer matched by the filter for the given story, or null if no layer
         // matches.
-        return Layers.Where(filter.vba).FirstOrDefault();
+        return Layers.Where(filter.IsForStory).FirstOrDefault();
     }
 
     private void CollectSections(Dictionary<string, List<(string, double)>> dictionaryLabelNameAndPointLoad,
@@ -796,7 +796,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         public StoryInfo vaz;
 
-        internal bool vba(FrameAnalysis b)
+        internal bool IsForStory(FrameAnalysis b)
         {
             return b.GetSpec() == this.vaz;
         }

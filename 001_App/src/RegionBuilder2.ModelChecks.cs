@@ -151,15 +151,15 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             // FirstOrDefault on an empty match returns a default KeyValuePair whose Value is null.
             // That null Value is the "no matching X bucket" signal tested next. Each level is a
             // linear scan, so the cost grows with the number of existing keys.
-            KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>> keyValuePair = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>>(dictionary, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>, bool>(query.vbw)));
+            KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>> keyValuePair = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>>(dictionary, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>, bool>(query.IsNearX)));
             bool flag = keyValuePair.Value != null;
             if (flag)
             {
-                KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>> keyValuePair2 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>(keyValuePair.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>, bool>(query.vbx)));
+                KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>> keyValuePair2 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>>(keyValuePair.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>, bool>(query.IsNearY)));
                 bool flag2 = keyValuePair2.Value != null;
                 if (flag2)
                 {
-                    KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> keyValuePair3 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>(keyValuePair2.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>, bool>(query.vby)));
+                    KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> keyValuePair3 = System.Linq.Enumerable.FirstOrDefault<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>(System.Linq.Enumerable.Where<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>(keyValuePair2.Value, new System.Func<KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>, bool>(query.IsNearZ)));
                     bool flag3 = keyValuePair3.Value != null;
                     if (flag3)
                     {
@@ -210,7 +210,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                         bool flag4 = bucket.vcf.Value.Count > 1;
                         if (flag4)
                         {
-                            System.Collections.Generic.IEnumerable<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> pairs = System.Linq.Enumerable.SelectMany<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.vcf.Value, new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.vcg), new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(RegionBuilder2.DelegateCache.Instance.MakeSegmentPair));
+                            System.Collections.Generic.IEnumerable<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> pairs = System.Linq.Enumerable.SelectMany<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.vcf.Value, new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.PointsAfter), new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(RegionBuilder2.DelegateCache.Instance.MakeSegmentPair));
                             // The pair predicate is created once and cached on the context, so
                             // every bucket in this call uses the same delegate and tolerance.
                             bool flag5 = System.Linq.Enumerable.Any<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Select<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Where<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(pairs, context.comparer ?? (context.comparer = new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, bool>(context.HasChanged))), new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(RegionBuilder2.DelegateCache.Instance.GetPairValue)));
@@ -284,17 +284,17 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         public System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> vbu;
 
-        internal bool vbw<TValue>(KeyValuePair<double, TValue> b)
+        internal bool IsNearX<TValue>(KeyValuePair<double, TValue> b)
         {
             return System.Math.Abs(b.Key - this.vbu.Item1.X) < this.vbv.tolerance;
         }
 
-        internal bool vbx<TValue>(KeyValuePair<double, TValue> b)
+        internal bool IsNearY<TValue>(KeyValuePair<double, TValue> b)
         {
             return System.Math.Abs(b.Key - this.vbu.Item1.Y) < this.vbv.tolerance;
         }
 
-        internal bool vby<TValue>(KeyValuePair<double, TValue> b)
+        internal bool IsNearZ<TValue>(KeyValuePair<double, TValue> b)
         {
             return System.Math.Abs(b.Key - this.vbu.Item1.Z) < this.vbv.tolerance;
         }
@@ -306,7 +306,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     {
         public KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> vcf;
 
-        internal System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>> vcg(System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
+        internal System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>> PointsAfter(System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
         {
             return System.Linq.Enumerable.Skip(this.vcf.Value, this.vcf.Value.IndexOf(b) + 1);
         }

@@ -26,7 +26,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 				Line rebarLine;
 				// The level filter is built once and cached on the shared scope, so every wall
 				// after the first reuses it.
-				IGrouping<double, FramePlanItem> val = LineGroups.Where(l.Context.vcj ?? (l.Context.vcj = l.Context.vck)).FirstOrDefault();
+				IGrouping<double, FramePlanItem> val = LineGroups.Where(l.Context.vcj ?? (l.Context.vcj = l.Context.IsSameLevel)).FirstOrDefault();
 				if (val != null) {
 					alps = val.Where(l.MatchesSection).ToArray();
 				}
@@ -93,7 +93,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 	}
 
 	// The capture of one wall group of BuildRegionLines: the holder (vci, also read as Holder),
-	// the group (vch) and the cached test that picks the frame group of the same level (vcj, vck).
+	// the group (vch) and the cached test that picks the frame group of the same level (vcj, IsSameLevel).
 	private sealed class GroupScope {
 		public GroupArrayHolder vci;
 
@@ -103,7 +103,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 
 		internal GroupArrayHolder Holder => this.vci;
 
-		internal bool vck(IGrouping<double, FramePlanItem> b) {
+		internal bool IsSameLevel(IGrouping<double, FramePlanItem> b) {
 			return b.Key == this.vch.Key;
 		}
 	}
