@@ -17,8 +17,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
             }
         }
         // Head children are ordered by count, so the new node always lands after them.
-        LongVerticalRebars[] head = Children.Where(filter.avfu).OrderBy(y => y.ReadCount()).ToArray();
-        LongVerticalRebars[] tail = Children.Where(filter.avfv).OrderBy(z => z.ReadCount()).ToArray();
+        LongVerticalRebars[] head = Children.Where(filter.HasCountAtMost).OrderBy(y => y.ReadCount()).ToArray();
+        LongVerticalRebars[] tail = Children.Where(filter.HasCountAbove).OrderBy(z => z.ReadCount()).ToArray();
         // the node to be inserted
         LongVerticalRebars inserted = new LongVerticalRebars(Children, GetCommand(), this);
         // where to insert?
@@ -46,11 +46,11 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
     {
         public LongVerticalRebars avft;
 
-        internal bool avfu(LongVerticalRebars c) {
+        internal bool HasCountAtMost(LongVerticalRebars c) {
             return c.ReadCount() <= avft.ReadCount();
         }
 
-        internal bool avfv(LongVerticalRebars c) {
+        internal bool HasCountAbove(LongVerticalRebars c) {
             return c.ReadCount() > avft.ReadCount();
         }
     }
