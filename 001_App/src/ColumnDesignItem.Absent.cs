@@ -27,7 +27,7 @@ internal sealed partial class ColumnDesignItem
     {
         public (double, string, int)[][] alow;
 
-        internal (int, int, double) aloy(int group, int position)
+        internal (int, int, double) WithCheapestCost(int group, int position)
         {
             // The entry's cost is the smallest Item1 of the group's summaries; First throws on an empty group.
             return (group, position, alow[group].OrderBy(t => t.Item1).First().Item1);
@@ -39,7 +39,7 @@ internal sealed partial class ColumnDesignItem
     {
         public List<(double, List<(int, ColumnSection, double, string)>)> alrv;
 
-        internal (int, (double, List<(int, ColumnSection, double, string)>)) alrw(int group, int position)
+        internal (int, (double, List<(int, ColumnSection, double, string)>)) PairWithPick(int group, int position)
         {
             return (group, alrv[position]);
         }
@@ -50,7 +50,7 @@ internal sealed partial class ColumnDesignItem
     {
         public ColumnSection alpj;
 
-        internal bool alpk(FrameSectionData section)
+        internal bool IsChosenSection(FrameSectionData section)
         {
             return section.Equals((object)alpj);
         }
@@ -66,7 +66,7 @@ internal sealed partial class ColumnDesignItem
         public int alpa;
         public int alpb;
 
-        internal bool alpd(ColumnSection section)
+        internal bool IsRowSection(ColumnSection section)
         {
             return section.asqt().ToLower() == aloz[alpb + alpa].ToLower();
         }
@@ -81,7 +81,7 @@ internal sealed partial class ColumnDesignItem
     {
         public ColumnSection alpe;
 
-        internal ((string, double, double), double) alpf((string, double, double) entry)
+        internal ((string, double, double), double) WithOffset((string, double, double) entry)
         {
             return (entry, Math.Abs(entry.Item3 - alpe.GetCornerRebarDiameter()));
         }

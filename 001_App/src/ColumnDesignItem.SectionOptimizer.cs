@@ -320,7 +320,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						{
 							var splitter = new BatchWindow();
 							(int, int, double)[] ordered = cluster
-								.Select(new Func<int, int, (int, int, double)>(groupData.aloy))
+								.Select(new Func<int, int, (int, int, double)>(groupData.WithCheapestCost))
 								.OrderBy(entry => entry.Item2)
 								.ToArray();
 							// Large clusters are split into nearly equal chunks of at most eight,
@@ -361,7 +361,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							{
 								return;
 							}
-							picks.AddRange(batch.Select(new Func<int, int, (int, Candidate)>(split.alrw)).ToArray());
+							picks.AddRange(batch.Select(new Func<int, int, (int, Candidate)>(split.PairWithPick)).ToArray());
 						}
 					}
 					// Picks are put back into group-index order so that alok[i] lines up with
@@ -466,7 +466,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					{
 						var record = new ColumnRecord();
 						record.alpj = chosen.Item2[entryIndex].Item2;
-						FrameSectionData section = PrilaFens.WinMain.winMainThis.EtabsData.Joints.FirstOrDefault(record.alpk);
+						FrameSectionData section = PrilaFens.WinMain.winMainThis.EtabsData.Joints.FirstOrDefault(record.IsChosenSection);
 						// A section that is not already in the model is created. If its name is
 						// already taken, a numeric suffix "_1", "_2", and so on is appended until
 						// the name is free, so existing properties are never overwritten.
@@ -549,11 +549,11 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					while (table.alpb < table.aloz.Length)
 					{
 						var match = new MatchHolder();
-						match.alpe = changedSections.Where(table.alpd).FirstOrDefault();
+						match.alpe = changedSections.Where(table.IsRowSection).FirstOrDefault();
 						if (match.alpe != null)
 						{
 							string storyName = PrilaFens.WinMain.winMainThis.EtabsData.Stories
-								.Select(match.alpf)
+								.Select(match.WithOffset)
 								.OrderBy(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetTotalWeight)
 								.First().Item1.Item1;
 							table.aloz[table.alpb + valueColumn] = storyName;

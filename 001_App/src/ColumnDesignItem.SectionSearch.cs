@@ -314,7 +314,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		// The lost cached lambda (alrh): the items of the level being searched, those whose level index (Item1) is the
 		// index of this level's holder, the same index FindBestPath compares the groups' ranges with.
-		internal bool alri((int, ColumnSection, double, string) item)
+		internal bool IsOfCurrentLevel((int, ColumnSection, double, string) item)
 		{
 			return item.Item1 == alrf[alrg].GetIndex();
 		}
@@ -348,10 +348,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool MatchesShapeId((double, List<(int, ColumnSection, double, string)>) entry)
 		{
-			// An entry matches when the first distinct coordinate of its items selected by alri
+			// An entry matches when the first distinct coordinate of its items selected by IsOfCurrentLevel
 			// equals ShapeId after FormatPoint; FirstOrDefault yields the default when no item is
 			// selected.
-			return ShapeId == PointListHolder.FormatPoint(entry.Item2.Where(State.alrh ?? (State.alrh = State.alri)).Select(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetSampleCoordinates).Distinct().FirstOrDefault());
+			return ShapeId == PointListHolder.FormatPoint(entry.Item2.Where(State.alrh ?? (State.alrh = State.IsOfCurrentLevel)).Select(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetSampleCoordinates).Distinct().FirstOrDefault());
 		}
 	}
 
