@@ -209,7 +209,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                         obj = StringDecoder.GetString(994825198);
                     }
                     RequestHandlerBase section = Enumerable.FirstOrDefault<RequestHandlerBase>(Enumerable.Where<RequestHandlerBase>(enumerable, (RequestHandlerBase sec) => sec.GetName() == obj));
-                    RequestHandlerBase section2 = tuple2.Item2.GetValue(IFlaggedElement.aqkq);
+                    RequestHandlerBase section2 = tuple2.Item2.GetValue(IFlaggedElement.StartPointDescriptor);
                     // The section is reassigned only when both sections exist and their names
                     // differ.
                     if (section != null && section2 != null && section.GetName() != section2.GetName())

@@ -1230,9 +1230,9 @@ namespace PrilaFens
         {
             public (string, string, int, FrameLine, string, double, string, string) aazy;
 
-            internal bool abab(FrameSectionData section) => section is ColumnSection && section.GetName() == aazy.Item5;
+            internal bool IsCurrentColumnSection(FrameSectionData section) => section is ColumnSection && section.GetName() == aazy.Item5;
 
-            internal bool abac(FrameSectionData section) => section is RebarBeamSection && section.GetName() == aazy.Item5;
+            internal bool IsCurrentBeamSection(FrameSectionData section) => section is RebarBeamSection && section.GetName() == aazy.Item5;
         }
 
         /// <summary>One model line of the export and the steel reports of its section.</summary>
@@ -1256,16 +1256,16 @@ namespace PrilaFens
 
         /// <summary>
         /// A column section being defined in ETABS: the bar sizes weighed against its main bars
-        /// (abfi) and against its ties (abfj; the tie diameter is kept in ClearSpacing, read from
+        /// (WithMainBarOffset) and against its ties (WithTieOffset; the tie diameter is kept in ClearSpacing, read from
         /// the same size list).
         /// </summary>
         private sealed class ColumnBuildContext
         {
             public ColumnSection abfg;
 
-            internal ((string, double, double), double) abfi((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.GetRebarDiameter()));
+            internal ((string, double, double), double) WithMainBarOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.GetRebarDiameter()));
 
-            internal ((string, double, double), double) abfj((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.ClearSpacing));
+            internal ((string, double, double), double) WithTieOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.ClearSpacing));
         }
 
         /// <summary>
@@ -1613,7 +1613,7 @@ namespace PrilaFens
             public WinMain abcx;
 
             /// <summary>The building written by the save (Serializer.SerializeToFile) is read back whole.</summary>
-            internal void abcz()
+            internal void ReadBuilding()
             {
                 WinMain.building = Serializer.ReadFromFile<AnnotationToolCommand>(abcw, out byte type, out byte major, out byte minor, out byte patch);
             }
@@ -1640,7 +1640,7 @@ namespace PrilaFens
             public AnalysisRequest abcd;
             public ((FramePlanItem, NodeMerger), bool, (double, double, double)) abcc;
 
-            internal bool abce((string, double, string, double, string, double, string, double, string, double, string, double, string, string) row)
+            internal bool MatchesBeam((string, double, string, double, string, double, string, double, string, double, string, double, string, string) row)
             {
                 return abcd.Owner.EtabsData.SceneNames.TryGetValue(abcc.Item1.Item2, out string name) && row.Item1 == name;
             }

@@ -199,7 +199,7 @@ namespace PrilaFens
                             // The load runs on a thread-pool thread so the window stays
                             // responsive; the busy indicator and IsEnabled = false set just before
                             // keep the user from editing the building while the worker fills it.
-                            taskAwaiter = System.Threading.Tasks.Task.Run(new System.Action(this.worker.abcz)).GetAwaiter();
+                            taskAwaiter = System.Threading.Tasks.Task.Run(new System.Action(this.worker.ReadBuilding)).GetAwaiter();
                             if (!taskAwaiter.IsCompleted)
                             {
                                 // State 0 marks that the task was still running; MoveNext is
@@ -312,7 +312,7 @@ namespace PrilaFens
                 e.abcc = b;
                 // Only beam frames with a BeamSection are matched against the ETABS beam entries;
                 // the flag and type checks short-circuit first.
-                return e.abcc.Item1.Item1.IsBeam() && e.abcc.Item1.Item1.GetSection() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.abce));
+                return e.abcc.Item1.Item1.IsBeam() && e.abcc.Item1.Item1.GetSection() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesBeam));
             }
 
             internal bool HasPendingEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)

@@ -95,7 +95,7 @@ namespace PrilaFens
                                     var concSection = new ColumnSectionMatcher();
                                     concSection.Section = MBuilding.FrameDataByEntity[line1.Item1.GetSection()];
 
-                                    var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.abab);
+                                    var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.IsCurrentColumnSection);
                                     var allSections = allSectionDBs.FirstOrDefault();
                                     string sectionNameEx = string.Empty;
                                     // The existing section is reused only when it equals the
@@ -127,7 +127,7 @@ namespace PrilaFens
                                     var concSection = new BeamSectionMatcher();
                                     concSection.Section = MBuilding.uid[line1.Item1.GetSection()];
 
-                                    var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.abac);
+                                    var allSectionDBs = WinMain.winMainThis.EtabsData.Joints.Where(frameMatch.IsCurrentBeamSection);
                                     var allSections = allSectionDBs.FirstOrDefault();
                                     string sectionNameEx = string.Empty;
                                     if (allSections == null || !concSection.Section.Equals(allSections))
@@ -365,9 +365,9 @@ namespace PrilaFens
                 barContext.abfg = secOk;
                 // Each bar size is the first entry after ordering by the computed weight, one for
                 // each of the two bar roles passed to SetRebarColumn.
-                string bart1 = WinMain.winMainThis.EtabsData.Stories.Select(barContext.abfi)
+                string bart1 = WinMain.winMainThis.EtabsData.Stories.Select(barContext.WithMainBarOffset)
                                 .OrderBy((b) => (b.Item2)).First().Item1.Item1;
-                string bart2 = WinMain.winMainThis.EtabsData.Stories.Select(barContext.abfj)
+                string bart2 = WinMain.winMainThis.EtabsData.Stories.Select(barContext.WithTieOffset)
                                 .OrderBy(DelegateCache.Instance.SelectWeightValueBeta).First().Item1.Item1;
                 if (secOk.IsCircular)
                 {
