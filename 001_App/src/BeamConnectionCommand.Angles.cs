@@ -29,11 +29,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         /// <summary>
         /// The membership test is done with object Contains, so it relies on the reference or
-        /// equality semantics of what awoc returns.
+        /// equality semantics of what GetSourceInfo returns.
         /// </summary>
         internal bool ContainsTarget(FrameAnalysis frame)
         {
-            return frame.Spec.GetChildrenCache().Contains<object>(target.awoc());
+            return frame.Spec.GetChildrenCache().Contains<object>(target.GetSourceInfo());
         }
     }
 
@@ -44,16 +44,16 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         public NearestSelection Owner;
 
         /// <summary>
-        /// The segment is built with P0 from awxj and P1 from awxk, both evaluated on Storey with
+        /// The segment is built with P0 from GetStartEndpoint and P1 from GetEndEndpoint, both evaluated on Storey with
         /// reshapers applied. Every endpoint test below depends on that orientation.
         /// </summary>
         internal (NodeMerger, devDept.Geometry.Segment2D) BuildEntryWithSegment(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.awxj().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         /// <summary>
@@ -121,10 +121,10 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal (NodeMerger, devDept.Geometry.Segment2D) BuildEntryForSegment(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.awxj().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
     }
 
@@ -135,19 +135,19 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsInSameGroup(FrameAnalysis frame)
         {
-            return frame.Spec.GetChildrenCache().Contains<object>(Anchor.awoc());
+            return frame.Spec.GetChildrenCache().Contains<object>(Anchor.GetSourceInfo());
         }
 
         /// <summary>
         /// The anchor itself is excluded by reference identity. The floor is compared against
-        /// Context.entity's awoc, not the anchor's. A candidate must also share the anchor's
-        /// awxj().ajct() object.
+        /// Context.entity's GetSourceInfo, not the anchor's. A candidate must also share the anchor's
+        /// GetStartEndpoint().ajct() object.
         /// </summary>
         internal bool IsNeighborOnSameFloor(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
-                && ReferenceEquals(node.awoc(), Context.entity.awoc())
-                && ReferenceEquals(node.awxj().ajct(), Anchor.awxj().ajct());
+                && ReferenceEquals(node.GetSourceInfo(), Context.entity.GetSourceInfo())
+                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal bool IsNeighborOnSameLine(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
-                && ReferenceEquals(node.awxj().ajct(), Anchor.awxj().ajct());
+                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
         }
     }
 
@@ -169,43 +169,43 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         public Func<NodeMerger, (NodeMerger, devDept.Geometry.Segment2D)> EndPointSelector;
 
         /// <summary>
-        /// All four builders here produce identical segments, P0 from awxj and P1 from awxk. Their
+        /// All four builders here produce identical segments, P0 from GetStartEndpoint and P1 from GetEndEndpoint. Their
         /// names do not change the geometry.
         /// </summary>
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromStarts(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.awxj().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromStartEnds(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.awxj().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromEndStarts(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.awxj().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromEnds(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.awxj().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
     }
 
@@ -216,24 +216,24 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsMemberOfGroup(FrameAnalysis frame)
         {
-            return frame.Spec.GetChildrenCache().Contains<object>(Anchor.awoc());
+            return frame.Spec.GetChildrenCache().Contains<object>(Anchor.GetSourceInfo());
         }
 
         /// <summary>
         /// This differs from NearestSelection.IsNeighborOnSameFloor because it compares against
-        /// Anchor.awoc() rather than the context entity's.
+        /// Anchor.GetSourceInfo() rather than the context entity's.
         /// </summary>
         internal bool IsSameFloorNeighbor(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
-                && ReferenceEquals(node.awoc(), Anchor.awoc())
-                && ReferenceEquals(node.awxj().ajct(), Anchor.awxj().ajct());
+                && ReferenceEquals(node.GetSourceInfo(), Anchor.GetSourceInfo())
+                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
         }
 
         internal bool IsSameLineNeighbor(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
-                && ReferenceEquals(node.awxj().ajct(), Anchor.awxj().ajct());
+                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
         }
     }
 

@@ -36,7 +36,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
     /// <summary>
     /// Holds one entity and builds the predicates used to filter other nodes against it. Kind is
-    /// compared through awoc() and sub-kind through awxj().ajct(), both by reference.
+    /// compared through GetSourceInfo() and sub-kind through GetStartEndpoint().ajct(), both by reference.
     /// </summary>
     private sealed class ElementHost
     {
@@ -47,22 +47,22 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         public Func<NodeMerger, bool> ConnectedPredicate;
 
         /// <summary>
-        /// True only when the spec's asct() set contains this entity's awoc() value.
+        /// True only when the spec's asct() set contains this entity's GetSourceInfo() value.
         /// </summary>
         internal bool HasMatchingKind(FrameAnalysis analysis)
         {
-            return analysis.Spec.GetChildrenCache().Contains<object>(entity.awoc());
+            return analysis.Spec.GetChildrenCache().Contains<object>(entity.GetSourceInfo());
         }
 
         /// <summary>
-        /// Excludes the entity itself, then requires both awoc() and awxj().ajct() to be the same
+        /// Excludes the entity itself, then requires both GetSourceInfo() and GetStartEndpoint().ajct() to be the same
         /// references as the entity's.
         /// </summary>
         internal bool IsOtherSameKindAndSubKind(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
-                && ReferenceEquals(other.awoc(), entity.awoc())
-                && ReferenceEquals(other.awxj().ajct(), entity.awxj().ajct());
+                && ReferenceEquals(other.GetSourceInfo(), entity.GetSourceInfo())
+                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
         }
 
         /// <summary>
@@ -70,16 +70,16 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// </summary>
         internal bool IsSameKind(NodeMerger other)
         {
-            return ReferenceEquals(other.awoc(), entity.awoc());
+            return ReferenceEquals(other.GetSourceInfo(), entity.GetSourceInfo());
         }
 
         /// <summary>
-        /// Ignores awoc(); only the awxj().ajct() reference and non-identity count.
+        /// Ignores GetSourceInfo(); only the GetStartEndpoint().ajct() reference and non-identity count.
         /// </summary>
         internal bool IsOtherSubKind(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
-                && ReferenceEquals(other.awxj().ajct(), entity.awxj().ajct());
+                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
         }
 
         /// <summary>
@@ -88,19 +88,19 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal bool IsOtherSameKindAndSubKindCheck(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
-                && ReferenceEquals(other.awoc(), entity.awoc())
-                && ReferenceEquals(other.awxj().ajct(), entity.awxj().ajct());
+                && ReferenceEquals(other.GetSourceInfo(), entity.GetSourceInfo())
+                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
         }
 
         internal bool IsSameKindCheck(NodeMerger other)
         {
-            return ReferenceEquals(other.awoc(), entity.awoc());
+            return ReferenceEquals(other.GetSourceInfo(), entity.GetSourceInfo());
         }
 
         internal bool IsOtherSubKindCheck(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
-                && ReferenceEquals(other.awxj().ajct(), entity.awxj().ajct());
+                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
         }
     }
 
@@ -115,17 +115,17 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         public ConnectionCandidate owner;
 
         /// <summary>
-        /// The segment is built from awxj() and awxk(), taking ajcd and ajcf of each under the
+        /// The segment is built from GetStartEndpoint() and GetEndEndpoint(), taking ajcd and ajcf of each under the
         /// current reshaper setting. A change to that setting between calls gives different
         /// coordinates for the same node.
         /// </summary>
         internal (NodeMerger, Segment2D) ToSegmentPair(NodeMerger node)
         {
             return (node, new Segment2D(
-                node.awxj().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(scene, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         /// <summary>
@@ -187,10 +187,10 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal (NodeMerger, Segment2D) ToSegmentPairFromEntity(NodeMerger node)
         {
             return (node, new Segment2D(
-                node.awxj().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.awxj().ajcf(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.awxk().ajcf(scene, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers)));
         }
     }
 
@@ -245,7 +245,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
     }
 
     /// <summary>
-    /// True when the selection spec's asct() set contains the entity's awoc() value.
+    /// True when the selection spec's asct() set contains the entity's GetSourceInfo() value.
     /// </summary>
     private sealed class CandidateElement
     {
@@ -253,7 +253,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
         internal bool IsInSelection(FrameAnalysis analysis)
         {
-            return analysis.Spec.GetChildrenCache().Contains<object>(entity.awoc());
+            return analysis.Spec.GetChildrenCache().Contains<object>(entity.GetSourceInfo());
         }
     }
 

@@ -91,8 +91,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 // its end nodes into plan coordinates. The beam segment is built
                                 // from those coordinates.
                                 var currStory = MBuilding.ujj().Where(candidate.ContainsTarget).FirstOrDefault();
-                                var beamSegment = new Segment2D(beam.awxj().ajcd(currStory, ApplyReshapers), beam.awxj().ajcf(currStory, ApplyReshapers),
-                                    beam.awxk().ajcd(currStory, ApplyReshapers), beam.awxk().ajcf(currStory, ApplyReshapers));
+                                var beamSegment = new Segment2D(beam.GetStartEndpoint().ajcd(currStory, ApplyReshapers), beam.GetStartEndpoint().ajcf(currStory, ApplyReshapers),
+                                    beam.GetEndEndpoint().ajcd(currStory, ApplyReshapers), beam.GetEndEndpoint().ajcf(currStory, ApplyReshapers));
                                 var distance = testPoint2D.DistanceTo(beamSegment);
                                 var closestUParameter = beamSegment.Project(testPoint2D);
                                 // The projection must fall strictly inside 0 and 1, so a click
@@ -126,8 +126,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     var trim = new SegmentTrimContext { owner = candidate };
                                     trim.scene = MBuilding.ujj().Where(trim.owner.IsMemberOfGroup).FirstOrDefault();
                                     var anchor = trim.owner.Anchor;
-                                    trim.segment = new Segment2D(anchor.awxj().ajcd(trim.scene, ApplyReshapers), anchor.awxj().ajcf(trim.scene, ApplyReshapers),
-                                        anchor.awxk().ajcd(trim.scene, ApplyReshapers), anchor.awxk().ajcf(trim.scene, ApplyReshapers));
+                                    trim.segment = new Segment2D(anchor.GetStartEndpoint().ajcd(trim.scene, ApplyReshapers), anchor.GetStartEndpoint().ajcf(trim.scene, ApplyReshapers),
+                                        anchor.GetEndEndpoint().ajcd(trim.scene, ApplyReshapers), anchor.GetEndEndpoint().ajcf(trim.scene, ApplyReshapers));
                                     var firstBeam = trim.segment;
                                     // The beam direction as a 3D vector in the plan (Z = 0), so
                                     // that the cross product below gives the side.
@@ -381,16 +381,16 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                                     // ajcj moves a node to the given plan point on this
                                                     // storey. The first node is moved for a start-side
                                                     // joint and the second node otherwise.
-                                                    upBeam.Item1.awxj().ajcj(trim.scene.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetStartEndpoint().ajcj(trim.scene.Spec, nF.X, nF.Y);
                                                 }
                                                 else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                                 {
-                                                    upBeam.Item1.awxk().ajcj(trim.scene.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetEndEndpoint().ajcj(trim.scene.Spec, nF.X, nF.Y);
                                                 }
                                             }
                                             else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
                                             {
-                                                var sVb = selBeam.BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
+                                                var sVb = selBeam.BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.GetStartEndpoint().GetCachedHead(), upRightBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                                     0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 upRightBeam.Item1.MergeFrom(sVb);
                                             }
@@ -400,21 +400,21 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                                 {
-                                                    rightBeam.Item1.awxj().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetStartEndpoint().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
                                                 }
                                                 else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                                 {
-                                                    rightBeam.Item1.awxk().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetEndEndpoint().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
                                                 }
                                             }
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                             {
-                                                var sVb = selBeam.BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
+                                                var sVb = selBeam.BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.GetStartEndpoint().GetCachedHead(), leftBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                                     0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 leftBeam.Item1.MergeFrom(sVb);
                                             }
                                             {
-                                                var sVb = selBeam.BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
+                                                var sVb = selBeam.BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, anchor.GetStartEndpoint().GetCachedHead(), anchor.GetEndEndpoint().GetCachedHead(),
                                                     0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 anchor.MergeFrom(sVb);
                                             }
@@ -423,7 +423,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         {
                                             // Without auto-align the beam is simply rebuilt on the
                                             // offset line, with the same length as before.
-                                            var sVb = selBeam.BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
+                                            var sVb = selBeam.BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, anchor.GetStartEndpoint().GetCachedHead(), anchor.GetEndEndpoint().GetCachedHead(),
                                                 0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             anchor.MergeFrom(sVb);
                                         }
@@ -451,8 +451,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             {
                                 var element = new CandidateElement { entity = beam };
                                 var currStory = MBuilding.ujj().Where(element.IsInSelection).FirstOrDefault();
-                                var beamSegment = new Segment2D(beam.awxj().ajcd(currStory, ApplyReshapers), beam.awxj().ajcf(currStory, ApplyReshapers),
-                                    beam.awxk().ajcd(currStory, ApplyReshapers), beam.awxk().ajcf(currStory, ApplyReshapers));
+                                var beamSegment = new Segment2D(beam.GetStartEndpoint().ajcd(currStory, ApplyReshapers), beam.GetStartEndpoint().ajcf(currStory, ApplyReshapers),
+                                    beam.GetEndEndpoint().ajcd(currStory, ApplyReshapers), beam.GetEndEndpoint().ajcf(currStory, ApplyReshapers));
                                 var distance = testPoint2D.DistanceTo(beamSegment);
                                 var closestUParameter = beamSegment.Project(testPoint2D);
                                 if (distance < nearestDist && closestUParameter > 0 && closestUParameter < 1)
@@ -469,8 +469,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 var matcher = new ConnectionMatcher { Owner = nearest };
                                 matcher.Storey = MBuilding.ujj().Where(matcher.Owner.IsInSameGroup).FirstOrDefault();
                                 var anchor = matcher.Owner.Anchor;
-                                matcher.Reference = new Segment2D(anchor.awxj().ajcd(matcher.Storey, ApplyReshapers), anchor.awxj().ajcf(matcher.Storey, ApplyReshapers),
-                                    anchor.awxk().ajcd(matcher.Storey, ApplyReshapers), anchor.awxk().ajcf(matcher.Storey, ApplyReshapers));
+                                matcher.Reference = new Segment2D(anchor.GetStartEndpoint().ajcd(matcher.Storey, ApplyReshapers), anchor.GetStartEndpoint().ajcf(matcher.Storey, ApplyReshapers),
+                                    anchor.GetEndEndpoint().ajcd(matcher.Storey, ApplyReshapers), anchor.GetEndEndpoint().ajcf(matcher.Storey, ApplyReshapers));
                                 var firstBeam = matcher.Reference;
                                 var tan = new Vector3D(firstBeam.Tan().X, firstBeam.Tan().Y);
 
@@ -645,19 +645,19 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     {
                                         if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                         {
-                                            upBeam.Item1.awxj().ajcj(matcher.Storey.Spec, nF.X, nF.Y);
+                                            upBeam.Item1.GetStartEndpoint().ajcj(matcher.Storey.Spec, nF.X, nF.Y);
                                         }
                                         else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                         {
-                                            upBeam.Item1.awxk().ajcj(matcher.Storey.Spec, nF.X, nF.Y);
+                                            upBeam.Item1.GetEndEndpoint().ajcj(matcher.Storey.Spec, nF.X, nF.Y);
                                         }
                                     }
                                     else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
                                     {
                                         // Here the link beam is built by the beam's own owner
-                                        // (awoc), not by the storey loop variable as in the first
+                                        // (GetSourceInfo), not by the storey loop variable as in the first
                                         // path.
-                                        var sVb = anchor.awoc().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
+                                        var sVb = anchor.GetSourceInfo().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.GetStartEndpoint().GetCachedHead(), upRightBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                             0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         upRightBeam.Item1.MergeFrom(sVb);
                                     }
@@ -665,28 +665,28 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     {
                                         if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                         {
-                                            rightBeam.Item1.awxj().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
+                                            rightBeam.Item1.GetStartEndpoint().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
                                         }
                                         else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                         {
-                                            rightBeam.Item1.awxk().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
+                                            rightBeam.Item1.GetEndEndpoint().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
                                         }
                                     }
                                     else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                     {
-                                        var sVb = anchor.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
+                                        var sVb = anchor.GetSourceInfo().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.GetStartEndpoint().GetCachedHead(), leftBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                             0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         leftBeam.Item1.MergeFrom(sVb);
                                     }
                                     {
-                                        var sVb = anchor.awoc().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
+                                        var sVb = anchor.GetSourceInfo().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, anchor.GetStartEndpoint().GetCachedHead(), anchor.GetEndEndpoint().GetCachedHead(),
                                             0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         anchor.MergeFrom(sVb);
                                     }
                                 }
                                 else
                                 {
-                                    var sVb = anchor.awoc().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, anchor.awxj().ajct(), anchor.awxk().ajct(),
+                                    var sVb = anchor.GetSourceInfo().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, anchor.GetStartEndpoint().GetCachedHead(), anchor.GetEndEndpoint().GetCachedHead(),
                                         0, 0, anchor.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                     anchor.MergeFrom(sVb);
                                 }
@@ -718,8 +718,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 {
                                     var connector = new EndpointConnector { Builder = connection };
                                     var storey = connector.Builder.Storey;
-                                    var d = new Segment2D(beam.awxj().ajcd(storey, ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
-                                        beam.awxk().ajcd(storey, ApplyReshapers), beam.awxk().ajcf(storey, ApplyReshapers));
+                                    var d = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
+                                        beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
 
                                     // Moving by (click distance + value) puts the beam through the
                                     // click, plus or minus the typed value. For example, a click
@@ -731,8 +731,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     // beam is then skipped.
                                     if (!(Math.Abs(dist + numericRange.ValueDouble) < 1))
                                     {
-                                        connector.Reference = new Segment2D(beam.awxj().ajcd(storey, ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
-                                            beam.awxk().ajcd(storey, ApplyReshapers), beam.awxk().ajcf(storey, ApplyReshapers));
+                                        connector.Reference = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
+                                            beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
                                         var firstBeam = connector.Reference;
                                         var tan = new Vector3D(firstBeam.Tan().X, firstBeam.Tan().Y);
 
@@ -906,18 +906,18 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                                 {
-                                                    upBeam.Item1.awxj().ajcj(storey.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
                                                 }
                                                 else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                                 {
-                                                    upBeam.Item1.awxk().ajcj(storey.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
                                                 }
                                             }
                                             else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
                                             {
                                                 // The link toward the diagonal neighbour uses the
                                                 // selected beam's own connection rule.
-                                                var sVb = beam.awoc().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
+                                                var sVb = beam.GetSourceInfo().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.GetStartEndpoint().GetCachedHead(), upRightBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                                     0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 upRightBeam.Item1.MergeFrom(sVb);
                                             }
@@ -925,28 +925,28 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                                 {
-                                                    rightBeam.Item1.awxj().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
                                                 }
                                                 else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                                 {
-                                                    rightBeam.Item1.awxk().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
                                                 }
                                             }
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                             {
-                                                var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
+                                                var sVb = beam.GetSourceInfo().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.GetStartEndpoint().GetCachedHead(), leftBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                                     0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 leftBeam.Item1.MergeFrom(sVb);
                                             }
                                             {
-                                                var sVb = beam.awoc().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, beam.awxj().ajct(), beam.awxk().ajct(),
+                                                var sVb = beam.GetSourceInfo().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, beam.GetStartEndpoint().GetCachedHead(), beam.GetEndEndpoint().GetCachedHead(),
                                                     0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                                 beam.MergeFrom(sVb);
                                             }
                                         }
                                         else
                                         {
-                                            var sVb = beam.awoc().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, beam.awxj().ajct(), beam.awxk().ajct(),
+                                            var sVb = beam.GetSourceInfo().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, beam.GetStartEndpoint().GetCachedHead(), beam.GetEndEndpoint().GetCachedHead(),
                                                 0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             beam.MergeFrom(sVb);
                                         }
@@ -960,15 +960,15 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             else if (story != null)
                             {
                                 var storey = connection.Storey;
-                                var d = new Segment2D(beam.awxj().ajcd(storey, ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
-                                    beam.awxk().ajcd(storey, ApplyReshapers), beam.awxk().ajcf(storey, ApplyReshapers));
+                                var d = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
+                                    beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
 
                                 var dist = testPoint2D.DistanceTo(d);
                                 if (!(Math.Abs(dist + numericRange.ValueDouble) < 1))
                                 {
                                     var edge = new EdgeFrameContext { owner = connection };
-                                    edge.segment = new Segment2D(beam.awxj().ajcd(storey, ApplyReshapers), beam.awxj().ajcf(storey, ApplyReshapers),
-                                        beam.awxk().ajcd(storey, ApplyReshapers), beam.awxk().ajcf(storey, ApplyReshapers));
+                                    edge.segment = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
+                                        beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
                                     var firstBeam = edge.segment;
                                     var tan = new Vector3D(firstBeam.Tan().X, firstBeam.Tan().Y);
 
@@ -1143,16 +1143,16 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         {
                                             if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                             {
-                                                upBeam.Item1.awxj().ajcj(storey.Spec, nF.X, nF.Y);
+                                                upBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
                                             }
                                             else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                             {
-                                                upBeam.Item1.awxk().ajcj(storey.Spec, nF.X, nF.Y);
+                                                upBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
                                             }
                                         }
                                         else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
                                         {
-                                            var sVb = beam.awoc().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.awxj().ajct(), upRightBeam.Item1.awxk().ajct(),
+                                            var sVb = beam.GetSourceInfo().BuildBeam(firstBeam.P0.X, firstBeam.P0.Y, nF.X, nF.Y, upRightBeam.Item1.GetStartEndpoint().GetCachedHead(), upRightBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                                 0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             upRightBeam.Item1.MergeFrom(sVb);
                                         }
@@ -1160,28 +1160,28 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         {
                                             if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                             {
-                                                rightBeam.Item1.awxj().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                rightBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
                                             }
                                             else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                             {
-                                                rightBeam.Item1.awxk().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                rightBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
                                             }
                                         }
                                         else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
                                         {
-                                            var sVb = beam.awoc().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.awxj().ajct(), leftBeam.Item1.awxk().ajct(),
+                                            var sVb = beam.GetSourceInfo().BuildBeam(firstBeam.P1.X, firstBeam.P1.Y, nRF.X, nRF.Y, leftBeam.Item1.GetStartEndpoint().GetCachedHead(), leftBeam.Item1.GetEndEndpoint().GetCachedHead(),
                                                 0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             leftBeam.Item1.MergeFrom(sVb);
                                         }
                                         {
-                                            var sVb = beam.awoc().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, beam.awxj().ajct(), beam.awxk().ajct(),
+                                            var sVb = beam.GetSourceInfo().BuildBeam(nF.X, nF.Y, nRF.X, nRF.Y, beam.GetStartEndpoint().GetCachedHead(), beam.GetEndEndpoint().GetCachedHead(),
                                                 0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                             beam.MergeFrom(sVb);
                                         }
                                     }
                                     else
                                     {
-                                        var sVb = beam.awoc().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, beam.awxj().ajct(), beam.awxk().ajct(),
+                                        var sVb = beam.GetSourceInfo().BuildBeam(newBeamOffset.P0.X, newBeamOffset.P0.Y, newBeamOffset.P1.X, newBeamOffset.P1.Y, beam.GetStartEndpoint().GetCachedHead(), beam.GetEndEndpoint().GetCachedHead(),
                                             0, 0, beam.GetCommand().ConnectionRules.FirstOrDefault(), false, false, true, string.Empty);
                                         beam.MergeFrom(sVb);
                                     }

@@ -7,7 +7,7 @@ using static DaDB.UI.Commands.CommonCommandsDa;
 
 /// <summary>
 /// Tool that collects the scene objects passed with the build-block command and, on Ok, creates one
-/// block insert per group that shares the same awoc() key.
+/// block insert per group that shares the same GetSourceInfo() key.
 /// </summary>
 internal sealed class BlockBuildingTool : ToolBase
 {
@@ -137,7 +137,7 @@ internal sealed class BlockBuildingTool : ToolBase
             // Right-click confirms the same way as Ok.
             if (selectedObjects != null && selectedObjects.Any())
             {
-                // Objects are grouped by awoc(), so two objects with the same key produce one
+                // Objects are grouped by GetSourceInfo(), so two objects with the same key produce one
                 // BlockInsertCommand between them.
                 foreach (var gbase in selectedObjects.GroupBy(x => x.GetSourceInfo()))
                 {

@@ -125,7 +125,7 @@ internal sealed class ChamferCommand : ToolBase
                 {
                     // The story is found by which element rule holds the shape's owner; the
                     // matching analysis model supplies the node coordinates.
-                    var story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(pp => pp.GetChildrenCache().Contains<object>(cur.awoc()));
+                    var story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(pp => pp.GetChildrenCache().Contains<object>(cur.GetSourceInfo()));
 
                     var model = PrilaFens.WinMain.MBuilding.ujj().First(analysis => analysis.Spec == story);
 
@@ -221,7 +221,7 @@ internal sealed class ChamferCommand : ToolBase
                     // vertex's value for the fourth argument.
                     var s = r.GetPointsForBb().Select(p => new WeightedEntry(p.X, p.Y, pointIndices[0].ajct(), 0)).Take(four.Count - 1);
 
-                    var res = InvokeByName(cur.awoc(), StringDecoder.GetString(994755068), cur.SectionPropertyRow().Value, 0, default(ArgKind), s.ToArray());
+                    var res = InvokeByName(cur.GetSourceInfo(), StringDecoder.GetString(994755068), cur.SectionPropertyRow().Value, 0, default(ArgKind), s.ToArray());
 
                     // A null result leaves the shape unchanged, so a failed rebuild is skipped
                     // without touching that shape.

@@ -46,9 +46,6 @@ internal sealed class MatFoundationElement : FoundMat
     /// <summary>The corners RegionProfile builds the mat's outline from.</summary>
     internal IEnumerable<PlacementCalcer> GetCorners() => Corners;
 
-    /// <summary>The story element the mat was placed on (as NodeMerger.awoc).</summary>
-    internal BuildingElement awoc() => GetSourceInfo();
-
     /// <summary>The property row of the mat's section (as CalcerBase's name/caption rows); its Value is
     /// the section the merge and chamfer tools hand back to BuildFoundMat.</summary>
     internal AlignmentProperty SectionPropertyRow()

@@ -10,8 +10,6 @@ using System.Linq;
 internal sealed partial class NodeMerger
 {
     // The end points under the callers' names (all are GetStartEndpoint / GetEndEndpoint).
-    internal PlacementCalcer awxj() => GetStartEndpoint();
-    internal PlacementCalcer awxk() => GetEndEndpoint();
     internal PlacementCalcer GetStart() => GetStartEndpoint();
     internal PlacementCalcer GetEnd() => GetEndEndpoint();
     internal PlacementCalcer GetStartNode() => GetStartEndpoint();
@@ -22,14 +20,11 @@ internal sealed partial class NodeMerger
     /// <summary>A proxy has no end points of its own (FramePlanItem then reads the scene object's).</summary>
     internal bool IsProxy() => PrimaryOperand == null || SecondaryOperand == null;
 
-    /// <summary>The story element the frame was placed on.</summary>
-    internal BuildingElement awoc() => GetSourceInfo();
-
     /// <summary>
     /// The same story element as the views' right-click reads it (the plan view calls it Story)
     /// to open the frame's dialog.
     /// </summary>
-    internal BuildingElement awns => awoc();
+    internal BuildingElement awns => GetSourceInfo();
 
     /// <summary>True once the frame is removed from the model.</summary>
     internal bool IsRemoved() => IsVerified();
@@ -89,7 +84,7 @@ internal sealed partial class NodeMerger
     internal static readonly CalcerProperty LinksProperty = CalcerKey.Framework(typeof(NodeMerger), "Links", typeof(IList));
     internal static readonly CalcerProperty ResourcesProperty = CalcerKey.Framework(typeof(NodeMerger), "Resources", typeof(IList));
 
-    // The two number settings MergeFrom copies after Header (shown by awok/awol in the same place
+    // The two number settings MergeFrom copies after Header (shown by CreateDataItem/CreateFormatItem in the same place
     // and form as the Spacing and Header rows).
     internal static readonly TypedValueNode DataProperty = CalcerKey.FrameworkValue(typeof(NodeMerger), "Data", AnnotationToolCommand.Standard);
     internal static readonly TypedValueNode FormatProperty = CalcerKey.FrameworkValue(typeof(NodeMerger), "Format", AnnotationToolCommand.Standard);
@@ -120,36 +115,14 @@ internal sealed partial class NodeMerger
         b.SetCalcerLiteral(key, false, items);
     }
 
-    // The property rows BuildItems lists under their obfuscated names: the six row builders of
-    // NodeMerger.cs that nothing else calls, placed by their descriptor category (the fourth
-    // string), which a row shares with the rows of its group. awxb is shown under the gate
-    // (source named 994825198) under which FramePlanItem reads the merger's own height; Weight is
-    // the one number setting of the first group's category (994667459: Source, Enabled, Ratio..
-    // Offset) without a row. awxa sits among the Ratio..Offset rows: of the two state rows only
-    // Rotation has their category (Displacement's, 994801312, is no first-group row's).
-    internal AlignmentProperty awwz() => CreateDisplacementItem();
-    internal AlignmentProperty awxa() => CreateRotationItem();
-    internal DoublePropertyItem awxb() => CreateWeightItem();
-    // awxe/awxc/awxd sit with the Display and Glyph rows, whose category (994802098) is, of the
-    // six, that of Direction, Pattern and Color; BuildWallPolygons reads Direction and then the
-    // two extensions as one offset setting, the order of these rows.
-    internal DoublePropertyItem awxc() => CreatePatternItem();
-    internal DoublePropertyItem awxd() => CreateColorItem();
-    internal CalcItem<OffsetSpec> awxe() => CreateDirectionItem();
-
-    // The row shown while the parts are chained (chainedParts): the Label row, bound to
-    // LabelProperty, which the constructor sets from the same isChained flag; it is read-only,
-    // as the flag is fixed when the merger is made.
-    internal AlignmentProperty awoj() => CreateLabelItem();
-
     // The matching pair shows the Data row, any other pair the Format row (in the form of the
     // Spacing and Header rows).
-    internal DoublePropertyItem awok()
+    internal DoublePropertyItem CreateDataItem()
     {
         return DoublePropertyItem.GetOrCreate(DataProperty, DataProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
 
-    internal DoublePropertyItem awol()
+    internal DoublePropertyItem CreateFormatItem()
     {
         return DoublePropertyItem.GetOrCreate(FormatProperty, FormatProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
     }
@@ -170,11 +143,11 @@ internal sealed partial class NodeMerger
     // The two extensions of a wall beyond its faces that BuildWallPolygons reads with the offset
     // reference (Direction): the two length settings of Direction's category (994802098) that no
     // other row shows (Spacing, Header and Glyph have their rows), Pattern and Color. Left before
-    // right follows their declaration and rows (awxc, awxd); nothing else tells the two apart.
+    // right follows their declaration and rows (CreatePatternItem, CreateColorItem); nothing else tells the two apart.
     internal static TypedValueNode LeftExtensionKey => Pattern;
     internal static TypedValueNode RightExtensionKey => Color;
 
     // The member's own height that FramePlanItem takes for the one section named 994825198: the
-    // setting whose row (awxb, the Weight row) BuildItems shows only for a source of that name.
+    // setting whose row (the Weight row) BuildItems shows only for a source of that name.
     internal static TypedValueNode HeightProperty => Weight;
 }

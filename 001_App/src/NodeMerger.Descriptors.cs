@@ -27,21 +27,21 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     {
         List<Dialogs.IPropertyItem> items = new List<Dialogs.IPropertyItem>();
         // Both operand checks must agree for same to be true. Only ajce and ajcg are compared, and
-        // the result picks between awok and awol and between the two trailing row groups.
+        // the result picks between CreateDataItem and CreateFormatItem and between the two trailing row groups.
         bool same = compare ? PrimaryOperand.ajce() == SecondaryOperand.ajce() && PrimaryOperand.ajcg() == SecondaryOperand.ajcg() : false;
-        // The awoj row exists only while this flag is set. The same flag, negated, is passed to
+        // The Label row exists only while this flag is set. The same flag, negated, is passed to
         // most row builders below.
         if (chainedParts)
         {
-            items.Add(awoj());
+            items.Add(CreateLabelItem());
         }
         items.Add(CreateSourceDescriptor());
-        // The awxb row appears only when the selected source is a NamedItem3 whose name matches
+        // The Weight row appears only when the selected source is a NamedItem3 whose name matches
         // one fixed string. Any other type, or null, skips it.
         var source = GetValue(SourceProperty) as NamedItem3;
         if (source != null && source.ReadName() == StringDecoder.GetString(994825198))
         {
-            items.Add(awxb());
+            items.Add(CreateWeightItem());
         }
         items.Add(CreateEnabledItem());
         // In compact view only the source, the enabled row and the optional rows above are listed.
@@ -51,7 +51,7 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
             items.Add(CreateVisibleItem());
             items.Add(CreateRatioDescriptor());
             items.Add(CreateMinimumDescriptor());
-            items.Add(awxa());
+            items.Add(CreateRotationItem());
             items.Add(CreateExtentDescriptor());
             items.Add(CreateScaleDescriptor());
             items.Add(CreateStretchDescriptor());
@@ -59,11 +59,11 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
             items.Add(CreateCaptionItem());
             if (same)
             {
-                items.Add(awok());
+                items.Add(CreateDataItem());
             }
             else
             {
-                items.Add(awol());
+                items.Add(CreateFormatItem());
             }
             items.Add(CreateChoiceDescriptor());
             items.Add(CreateCommandDescriptor());
@@ -86,10 +86,10 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
             {
                 items.Add(CreateDisplayDescriptor());
                 items.Add(CreateGlyphItem());
-                items.Add(awxe());
-                items.Add(awxc());
-                items.Add(awxd());
-                items.Add(awwz());
+                items.Add(CreateDirectionItem());
+                items.Add(CreatePatternItem());
+                items.Add(CreateColorItem());
+                items.Add(CreateDisplacementItem());
             }
         }
         return items;
@@ -233,16 +233,16 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     }
 
     /// <summary>
-    /// Checks whether awoc() appears in the list the analysis spec returns. The list must be
+    /// Checks whether GetSourceInfo() appears in the list the analysis spec returns. The list must be
     /// castable to IEnumerable&lt;object&gt;, otherwise the cast throws.
     /// </summary>
     private bool IsListedByOwner(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(awoc());
+        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(GetSourceInfo());
     }
 
     private bool IsListedByOwnerAlt(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(awoc());
+        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(GetSourceInfo());
     }
 }

@@ -60,7 +60,7 @@ internal sealed partial class OffsetEdgeTool
     {
         // The plan positions of the corners, read as the chamfer tool reads them: from the analysis
         // of the storey that holds the mat's storey element.
-        StoryInfo story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(s => s.GetChildrenCache().Contains<object>(mat.awoc()));
+        StoryInfo story = (nry() as StopLayout).GetDrawing().ElementRules.FirstOrDefault(s => s.GetChildrenCache().Contains<object>(mat.GetSourceInfo()));
         FrameAnalysis model = PrilaFens.WinMain.MBuilding.ujj().FirstOrDefault(analysis => analysis.Spec == story);
         List<PlacementCalcer> corners = mat.Corners;
         int count = corners.Count;
@@ -94,7 +94,7 @@ internal sealed partial class OffsetEdgeTool
         points[nearest] = new Point2D(start.X + toward.X * offset, start.Y + toward.Y * offset);
         points[(nearest + 1) % count] = new Point2D(end.X + toward.X * offset, end.Y + toward.Y * offset);
         WeightedEntry[] outline = points.Select((p, i) => new WeightedEntry(p.X, p.Y, corners[i].GetCachedHead(), corners[i].GetCachedLevel())).ToArray();
-        FoundMat rebuilt = mat.awoc().BuildFoundMat(mat.Section, mat.Thickness, mat.Kind, outline);
+        FoundMat rebuilt = mat.GetSourceInfo().BuildFoundMat(mat.Section, mat.Thickness, mat.Kind, outline);
         mat.MergeFrom(rebuilt);
         mat.Delete();
     }

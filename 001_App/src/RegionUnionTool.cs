@@ -194,7 +194,7 @@ internal sealed class RegionUnionTool : ToolBase
                             // target rather than from the neighbour.
                             IEnumerable<WeightedEntry> enumerable2 = from ly in array[0].GetPointsForBb()
                                                                      select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().ajct(), 0);
-                            object created = DynamicCallSites.invokeTransformSite.Target(DynamicCallSites.invokeTransformSite, targetArea.awoc(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable2.ToArray());
+                            object created = DynamicCallSites.invokeTransformSite.Target(DynamicCallSites.invokeTransformSite, targetArea.GetSourceInfo(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable2.ToArray());
                             if (DynamicCallSites.isTrueSite.Target(DynamicCallSites.isTrueSite, DynamicCallSites.notEqualSite.Target(DynamicCallSites.notEqualSite, created, null)))
                             {
                                 DynamicCallSites.addItemSite.Target(DynamicCallSites.addItemSite, targetArea, created);
@@ -224,7 +224,7 @@ internal sealed class RegionUnionTool : ToolBase
                             {
                                 IEnumerable<WeightedEntry> enumerable3 = from ly in region3.GetPointsForBb()
                                                                          select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().ajct(), 0);
-                                object created2 = DynamicCallSites.invokeTransformSite2.Target(DynamicCallSites.invokeTransformSite2, targetArea.awoc(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable3.ToArray());
+                                object created2 = DynamicCallSites.invokeTransformSite2.Target(DynamicCallSites.invokeTransformSite2, targetArea.GetSourceInfo(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable3.ToArray());
                                 if (DynamicCallSites.isTrueSite2.Target(DynamicCallSites.isTrueSite2, DynamicCallSites.notEqualSite2.Target(DynamicCallSites.notEqualSite2, created2, null)))
                                 {
                                     DynamicCallSites.removeItemSite.Target(DynamicCallSites.removeItemSite, targetArea, created2);
@@ -280,7 +280,7 @@ internal sealed class RegionUnionTool : ToolBase
     private bool ContainsTargetElement(FrameAnalysis frame)
     {
         // Selects the frame whose spec contains the element of the current target area.
-        return ((IEnumerable<object>)frame.Spec.GetChildrenCache()).Contains(targetArea.awoc());
+        return ((IEnumerable<object>)frame.Spec.GetChildrenCache()).Contains(targetArea.GetSourceInfo());
     }
 
     /// <summary>

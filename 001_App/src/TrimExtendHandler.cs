@@ -210,11 +210,11 @@ internal sealed class TrimExtendHandler : ToolBase
                         if (element is NodeMerger merger)
                         {
                             var countBefore = merger.GetPropertyContext().GetHistoryIndex();
-                            NodeMerger merged = merger.awoc().CreateBeamPiece(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.awxj().ajct(), merger.awxk().ajct(), merger.awxj().ajcw(), merger.awxk().ajcw(), merger.GetValue(NodeMerger.SourceProperty));
+                            NodeMerger merged = merger.GetSourceInfo().CreateBeamPiece(line.P0.X + upper * (line.P1.X - line.P0.X), line.P0.Y + upper * (line.P1.Y - line.P0.Y), line.P1.X, line.P1.Y, merger.GetStartEndpoint().GetCachedHead(), merger.GetEndEndpoint().GetCachedHead(), merger.GetStartEndpoint().GetCachedLevel(), merger.GetEndEndpoint().GetCachedLevel(), merger.GetValue(NodeMerger.SourceProperty));
                             // Merges only when the count reported by GetHistoryIndex dropped while creating
                             // the new piece and a piece was returned.
                             if (countBefore > merger.GetPropertyContext().GetHistoryIndex() && merged != null) merger.MergeFrom(merged);
-                            merger.awxk().ajcj(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
+                            merger.GetEndEndpoint().SetPosition(PrilaFens.WinMain.MBuilding.ujj().Where(building => building.Spec.GetChildrenCache().Contains(element.GetElement())).FirstOrDefault().Spec, line.P0.X + lower * (line.P1.X - line.P0.X), line.P0.Y + lower * (line.P1.Y - line.P0.Y));
                         }
                     }
                     state.SetEnabled(true);
