@@ -141,7 +141,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             }
         }
         // Current states are refreshed only after every point has its level, because
-        // UpdateCurrentState reads each key's level through ajct.
+        // UpdateCurrentState reads each key's level through GetCachedHead.
         foreach (FrameAnalysis analysis in builder.GetItems())
         {
             foreach (KeyValuePair<PlacementCalcer, SpatialPoint> entry in analysis.BaseStates)
@@ -207,7 +207,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 processor.LayoutRegions(builder);
                 foreach (FrameAnalysis analysis in builder.GetItems())
                 {
-                    foreach (KeyValuePair<PlacementCalcer, SpatialPoint> entry in analysis.BaseStates.Where(pair => (object)pair.Key.ajbz() == (object)processor))
+                    foreach (KeyValuePair<PlacementCalcer, SpatialPoint> entry in analysis.BaseStates.Where(pair => (object)pair.Key.GetHost() == (object)processor))
                     {
                         UpdateCurrentState(analysis, entry);
                     }
@@ -262,18 +262,18 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
     private static void ApplyLevel(FrameAnalysis analysis, PlacementCalcer point)
     {
-        int offset = point.ajcw();
+        int offset = point.GetCachedLevel();
         var located = analysis.OffsetToLevel(offset);
         point.ComputeLayout(analysis, located.Item1, located.Item1.Context, located.Item2);
     }
 
     private static void UpdateCurrentState(FrameAnalysis analysis, KeyValuePair<PlacementCalcer, SpatialPoint> entry)
     {
-        BuildingLevel level = entry.Key.ajct();
+        BuildingLevel level = entry.Key.GetCachedHead();
         SpatialPoint state = entry.Value;
         // The new state keeps the stored owner, start and end, and only the stress state and level
         // are recomputed, so repeated refreshes start again from the base entry each time.
-        analysis.CurrentStates[entry.Key] = new SpatialPoint(state.Owner, state.End.SolveStressState(level, state.X, state.Y, state.Z), level, entry.Key.ajcw(), (object)entry.Key.ajbz(), state.Start, state.End);
+        analysis.CurrentStates[entry.Key] = new SpatialPoint(state.Owner, state.End.SolveStressState(level, state.X, state.Y, state.Z), level, entry.Key.GetCachedLevel(), (object)entry.Key.GetHost(), state.Start, state.End);
     }
 
     private void ValidateElementRules(BuildOptions options)

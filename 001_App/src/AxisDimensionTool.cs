@@ -255,10 +255,10 @@ internal sealed class AxisDimensionTool : ToolBase
                     var firstState = new FirstDimensionState();
 
                     var analysis = PrilaFens.WinMain.MBuilding.ujj().First();
-                    var offsetX = layout.GetPrimaryLink().ajcd(analysis, false);
-                    var offsetY = layout.GetPrimaryLink().ajcf(analysis, false);
+                    var offsetX = layout.GetPrimaryLink().ComputeOffsetX(analysis, false);
+                    var offsetY = layout.GetPrimaryLink().ComputeOffsetY(analysis, false);
                     var angle = 0d;
-                    if (layout.GetPrimaryLink().ajca())
+                    if (layout.GetPrimaryLink().HasRotation())
                     {
 
                         angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).GetValue(ColumnDrawingBase.akhs);

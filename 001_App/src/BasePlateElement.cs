@@ -71,7 +71,7 @@ internal sealed class BasePlateElement : SceneObject
     /// </summary>
     internal override SceneObject Calculate(double offsetX, double offsetY, BuildingElement target)
     {
-        BasePlateElement result = target.CreateBasePlate(locator.ajce() + offsetX, locator.ajcg() + offsetY, locator.GetCachedHead(), GetValue(
+        BasePlateElement result = target.CreateBasePlate(locator.GetX() + offsetX, locator.GetY() + offsetY, locator.GetCachedHead(), GetValue(
             OriginX
         ), GetValue(
             OriginY
@@ -93,7 +93,7 @@ internal sealed class BasePlateElement : SceneObject
         BasePlateElement result = null;
         // Only the locator's plan position is offset about point. Height and origins are reused as
         // they are.
-        devDept.Geometry.Point2D moved = AnnotationToolCommand.OffsetPoint(locator.ajce(), locator.ajcg(), point, amount);
+        devDept.Geometry.Point2D moved = AnnotationToolCommand.OffsetPoint(locator.GetX(), locator.GetY(), point, amount);
         
         result = target.CreateBasePlate(moved.X, moved.Y, locator.GetCachedHead(), 
         GetValue(
@@ -116,7 +116,7 @@ internal sealed class BasePlateElement : SceneObject
         BasePlateElement result = null;
         // The locator position is replaced by its projection onto segment before the link is
         // rebuilt.
-        devDept.Geometry.Point2D projected = AnnotationToolCommand.ProjectOntoSegment(locator.ajce(), locator.ajcg(), segment);
+        devDept.Geometry.Point2D projected = AnnotationToolCommand.ProjectOntoSegment(locator.GetX(), locator.GetY(), segment);
         
         result = target.CreateBasePlate(projected.X, projected.Y, locator.GetCachedHead(), 
         GetValue(

@@ -50,10 +50,10 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal (NodeMerger, devDept.Geometry.Segment2D) BuildEntryWithSegment(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         /// <summary>
@@ -121,10 +121,10 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal (NodeMerger, devDept.Geometry.Segment2D) BuildEntryForSegment(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
     }
 
@@ -141,13 +141,13 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         /// <summary>
         /// The anchor itself is excluded by reference identity. The floor is compared against
         /// Context.entity's GetSourceInfo, not the anchor's. A candidate must also share the anchor's
-        /// GetStartEndpoint().ajct() object.
+        /// GetStartEndpoint().GetCachedHead() object.
         /// </summary>
         internal bool IsNeighborOnSameFloor(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
                 && ReferenceEquals(node.GetSourceInfo(), Context.entity.GetSourceInfo())
-                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
+                && ReferenceEquals(node.GetStartEndpoint().GetCachedHead(), Anchor.GetStartEndpoint().GetCachedHead());
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal bool IsNeighborOnSameLine(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
-                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
+                && ReferenceEquals(node.GetStartEndpoint().GetCachedHead(), Anchor.GetStartEndpoint().GetCachedHead());
         }
     }
 
@@ -175,37 +175,37 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromStarts(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromStartEnds(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromEndStarts(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         internal (NodeMerger, devDept.Geometry.Segment2D) MakeSegmentFromEnds(NodeMerger node)
         {
             return (node, new devDept.Geometry.Segment2D(
-                node.GetStartEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(Storey, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(Storey, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(Storey, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(Storey, PrilaFens.WinMain.ApplyReshapers)));
         }
     }
 
@@ -227,13 +227,13 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         {
             return !ReferenceEquals(node, Anchor)
                 && ReferenceEquals(node.GetSourceInfo(), Anchor.GetSourceInfo())
-                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
+                && ReferenceEquals(node.GetStartEndpoint().GetCachedHead(), Anchor.GetStartEndpoint().GetCachedHead());
         }
 
         internal bool IsSameLineNeighbor(NodeMerger node)
         {
             return !ReferenceEquals(node, Anchor)
-                && ReferenceEquals(node.GetStartEndpoint().ajct(), Anchor.GetStartEndpoint().ajct());
+                && ReferenceEquals(node.GetStartEndpoint().GetCachedHead(), Anchor.GetStartEndpoint().GetCachedHead());
         }
     }
 

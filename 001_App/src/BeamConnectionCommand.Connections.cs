@@ -36,7 +36,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
 
     /// <summary>
     /// Holds one entity and builds the predicates used to filter other nodes against it. Kind is
-    /// compared through GetSourceInfo() and sub-kind through GetStartEndpoint().ajct(), both by reference.
+    /// compared through GetSourceInfo() and sub-kind through GetStartEndpoint().GetCachedHead(), both by reference.
     /// </summary>
     private sealed class ElementHost
     {
@@ -55,14 +55,14 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         }
 
         /// <summary>
-        /// Excludes the entity itself, then requires both GetSourceInfo() and GetStartEndpoint().ajct() to be the same
+        /// Excludes the entity itself, then requires both GetSourceInfo() and GetStartEndpoint().GetCachedHead() to be the same
         /// references as the entity's.
         /// </summary>
         internal bool IsOtherSameKindAndSubKind(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
                 && ReferenceEquals(other.GetSourceInfo(), entity.GetSourceInfo())
-                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
+                && ReferenceEquals(other.GetStartEndpoint().GetCachedHead(), entity.GetStartEndpoint().GetCachedHead());
         }
 
         /// <summary>
@@ -74,12 +74,12 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         }
 
         /// <summary>
-        /// Ignores GetSourceInfo(); only the GetStartEndpoint().ajct() reference and non-identity count.
+        /// Ignores GetSourceInfo(); only the GetStartEndpoint().GetCachedHead() reference and non-identity count.
         /// </summary>
         internal bool IsOtherSubKind(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
-                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
+                && ReferenceEquals(other.GetStartEndpoint().GetCachedHead(), entity.GetStartEndpoint().GetCachedHead());
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         {
             return !ReferenceEquals(other, entity)
                 && ReferenceEquals(other.GetSourceInfo(), entity.GetSourceInfo())
-                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
+                && ReferenceEquals(other.GetStartEndpoint().GetCachedHead(), entity.GetStartEndpoint().GetCachedHead());
         }
 
         internal bool IsSameKindCheck(NodeMerger other)
@@ -100,7 +100,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal bool IsOtherSubKindCheck(NodeMerger other)
         {
             return !ReferenceEquals(other, entity)
-                && ReferenceEquals(other.GetStartEndpoint().ajct(), entity.GetStartEndpoint().ajct());
+                && ReferenceEquals(other.GetStartEndpoint().GetCachedHead(), entity.GetStartEndpoint().GetCachedHead());
         }
     }
 
@@ -115,17 +115,17 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         public ConnectionCandidate owner;
 
         /// <summary>
-        /// The segment is built from GetStartEndpoint() and GetEndEndpoint(), taking ajcd and ajcf of each under the
+        /// The segment is built from GetStartEndpoint() and GetEndEndpoint(), taking ComputeOffsetX and ComputeOffsetY of each under the
         /// current reshaper setting. A change to that setting between calls gives different
         /// coordinates for the same node.
         /// </summary>
         internal (NodeMerger, Segment2D) ToSegmentPair(NodeMerger node)
         {
             return (node, new Segment2D(
-                node.GetStartEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(scene, PrilaFens.WinMain.ApplyReshapers)));
         }
 
         /// <summary>
@@ -187,10 +187,10 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         internal (NodeMerger, Segment2D) ToSegmentPairFromEntity(NodeMerger node)
         {
             return (node, new Segment2D(
-                node.GetStartEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.GetStartEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcd(scene, PrilaFens.WinMain.ApplyReshapers),
-                node.GetEndEndpoint().ajcf(scene, PrilaFens.WinMain.ApplyReshapers)));
+                node.GetStartEndpoint().ComputeOffsetX(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetStartEndpoint().ComputeOffsetY(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetX(scene, PrilaFens.WinMain.ApplyReshapers),
+                node.GetEndEndpoint().ComputeOffsetY(scene, PrilaFens.WinMain.ApplyReshapers)));
         }
     }
 

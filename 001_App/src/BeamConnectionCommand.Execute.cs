@@ -91,8 +91,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 // its end nodes into plan coordinates. The beam segment is built
                                 // from those coordinates.
                                 var currStory = MBuilding.ujj().Where(candidate.ContainsTarget).FirstOrDefault();
-                                var beamSegment = new Segment2D(beam.GetStartEndpoint().ajcd(currStory, ApplyReshapers), beam.GetStartEndpoint().ajcf(currStory, ApplyReshapers),
-                                    beam.GetEndEndpoint().ajcd(currStory, ApplyReshapers), beam.GetEndEndpoint().ajcf(currStory, ApplyReshapers));
+                                var beamSegment = new Segment2D(beam.GetStartEndpoint().ComputeOffsetX(currStory, ApplyReshapers), beam.GetStartEndpoint().ComputeOffsetY(currStory, ApplyReshapers),
+                                    beam.GetEndEndpoint().ComputeOffsetX(currStory, ApplyReshapers), beam.GetEndEndpoint().ComputeOffsetY(currStory, ApplyReshapers));
                                 var distance = testPoint2D.DistanceTo(beamSegment);
                                 var closestUParameter = beamSegment.Project(testPoint2D);
                                 // The projection must fall strictly inside 0 and 1, so a click
@@ -126,8 +126,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     var trim = new SegmentTrimContext { owner = candidate };
                                     trim.scene = MBuilding.ujj().Where(trim.owner.IsMemberOfGroup).FirstOrDefault();
                                     var anchor = trim.owner.Anchor;
-                                    trim.segment = new Segment2D(anchor.GetStartEndpoint().ajcd(trim.scene, ApplyReshapers), anchor.GetStartEndpoint().ajcf(trim.scene, ApplyReshapers),
-                                        anchor.GetEndEndpoint().ajcd(trim.scene, ApplyReshapers), anchor.GetEndEndpoint().ajcf(trim.scene, ApplyReshapers));
+                                    trim.segment = new Segment2D(anchor.GetStartEndpoint().ComputeOffsetX(trim.scene, ApplyReshapers), anchor.GetStartEndpoint().ComputeOffsetY(trim.scene, ApplyReshapers),
+                                        anchor.GetEndEndpoint().ComputeOffsetX(trim.scene, ApplyReshapers), anchor.GetEndEndpoint().ComputeOffsetY(trim.scene, ApplyReshapers));
                                     var firstBeam = trim.segment;
                                     // The beam direction as a 3D vector in the plan (Z = 0), so
                                     // that the cross product below gives the side.
@@ -378,14 +378,14 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                                 {
-                                                    // ajcj moves a node to the given plan point on this
+                                                    // SetPosition moves a node to the given plan point on this
                                                     // storey. The first node is moved for a start-side
                                                     // joint and the second node otherwise.
-                                                    upBeam.Item1.GetStartEndpoint().ajcj(trim.scene.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetStartEndpoint().SetPosition(trim.scene.Spec, nF.X, nF.Y);
                                                 }
                                                 else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                                 {
-                                                    upBeam.Item1.GetEndEndpoint().ajcj(trim.scene.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetEndEndpoint().SetPosition(trim.scene.Spec, nF.X, nF.Y);
                                                 }
                                             }
                                             else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
@@ -400,11 +400,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                                 {
-                                                    rightBeam.Item1.GetStartEndpoint().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetStartEndpoint().SetPosition(trim.scene.Spec, nRF.X, nRF.Y);
                                                 }
                                                 else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                                 {
-                                                    rightBeam.Item1.GetEndEndpoint().ajcj(trim.scene.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetEndEndpoint().SetPosition(trim.scene.Spec, nRF.X, nRF.Y);
                                                 }
                                             }
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
@@ -451,8 +451,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             {
                                 var element = new CandidateElement { entity = beam };
                                 var currStory = MBuilding.ujj().Where(element.IsInSelection).FirstOrDefault();
-                                var beamSegment = new Segment2D(beam.GetStartEndpoint().ajcd(currStory, ApplyReshapers), beam.GetStartEndpoint().ajcf(currStory, ApplyReshapers),
-                                    beam.GetEndEndpoint().ajcd(currStory, ApplyReshapers), beam.GetEndEndpoint().ajcf(currStory, ApplyReshapers));
+                                var beamSegment = new Segment2D(beam.GetStartEndpoint().ComputeOffsetX(currStory, ApplyReshapers), beam.GetStartEndpoint().ComputeOffsetY(currStory, ApplyReshapers),
+                                    beam.GetEndEndpoint().ComputeOffsetX(currStory, ApplyReshapers), beam.GetEndEndpoint().ComputeOffsetY(currStory, ApplyReshapers));
                                 var distance = testPoint2D.DistanceTo(beamSegment);
                                 var closestUParameter = beamSegment.Project(testPoint2D);
                                 if (distance < nearestDist && closestUParameter > 0 && closestUParameter < 1)
@@ -469,8 +469,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 var matcher = new ConnectionMatcher { Owner = nearest };
                                 matcher.Storey = MBuilding.ujj().Where(matcher.Owner.IsInSameGroup).FirstOrDefault();
                                 var anchor = matcher.Owner.Anchor;
-                                matcher.Reference = new Segment2D(anchor.GetStartEndpoint().ajcd(matcher.Storey, ApplyReshapers), anchor.GetStartEndpoint().ajcf(matcher.Storey, ApplyReshapers),
-                                    anchor.GetEndEndpoint().ajcd(matcher.Storey, ApplyReshapers), anchor.GetEndEndpoint().ajcf(matcher.Storey, ApplyReshapers));
+                                matcher.Reference = new Segment2D(anchor.GetStartEndpoint().ComputeOffsetX(matcher.Storey, ApplyReshapers), anchor.GetStartEndpoint().ComputeOffsetY(matcher.Storey, ApplyReshapers),
+                                    anchor.GetEndEndpoint().ComputeOffsetX(matcher.Storey, ApplyReshapers), anchor.GetEndEndpoint().ComputeOffsetY(matcher.Storey, ApplyReshapers));
                                 var firstBeam = matcher.Reference;
                                 var tan = new Vector3D(firstBeam.Tan().X, firstBeam.Tan().Y);
 
@@ -645,11 +645,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     {
                                         if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                         {
-                                            upBeam.Item1.GetStartEndpoint().ajcj(matcher.Storey.Spec, nF.X, nF.Y);
+                                            upBeam.Item1.GetStartEndpoint().SetPosition(matcher.Storey.Spec, nF.X, nF.Y);
                                         }
                                         else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                         {
-                                            upBeam.Item1.GetEndEndpoint().ajcj(matcher.Storey.Spec, nF.X, nF.Y);
+                                            upBeam.Item1.GetEndEndpoint().SetPosition(matcher.Storey.Spec, nF.X, nF.Y);
                                         }
                                     }
                                     else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
@@ -665,11 +665,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     {
                                         if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                         {
-                                            rightBeam.Item1.GetStartEndpoint().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
+                                            rightBeam.Item1.GetStartEndpoint().SetPosition(matcher.Storey.Spec, nRF.X, nRF.Y);
                                         }
                                         else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                         {
-                                            rightBeam.Item1.GetEndEndpoint().ajcj(matcher.Storey.Spec, nRF.X, nRF.Y);
+                                            rightBeam.Item1.GetEndEndpoint().SetPosition(matcher.Storey.Spec, nRF.X, nRF.Y);
                                         }
                                     }
                                     else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
@@ -718,8 +718,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                 {
                                     var connector = new EndpointConnector { Builder = connection };
                                     var storey = connector.Builder.Storey;
-                                    var d = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
-                                        beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
+                                    var d = new Segment2D(beam.GetStartEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetStartEndpoint().ComputeOffsetY(storey, ApplyReshapers),
+                                        beam.GetEndEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetEndEndpoint().ComputeOffsetY(storey, ApplyReshapers));
 
                                     // Moving by (click distance + value) puts the beam through the
                                     // click, plus or minus the typed value. For example, a click
@@ -731,8 +731,8 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                     // beam is then skipped.
                                     if (!(Math.Abs(dist + numericRange.ValueDouble) < 1))
                                     {
-                                        connector.Reference = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
-                                            beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
+                                        connector.Reference = new Segment2D(beam.GetStartEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetStartEndpoint().ComputeOffsetY(storey, ApplyReshapers),
+                                            beam.GetEndEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetEndEndpoint().ComputeOffsetY(storey, ApplyReshapers));
                                         var firstBeam = connector.Reference;
                                         var tan = new Vector3D(firstBeam.Tan().X, firstBeam.Tan().Y);
 
@@ -906,11 +906,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                                 {
-                                                    upBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetStartEndpoint().SetPosition(storey.Spec, nF.X, nF.Y);
                                                 }
                                                 else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                                 {
-                                                    upBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
+                                                    upBeam.Item1.GetEndEndpoint().SetPosition(storey.Spec, nF.X, nF.Y);
                                                 }
                                             }
                                             else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
@@ -925,11 +925,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                             {
                                                 if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                                 {
-                                                    rightBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetStartEndpoint().SetPosition(storey.Spec, nRF.X, nRF.Y);
                                                 }
                                                 else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                                 {
-                                                    rightBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                    rightBeam.Item1.GetEndEndpoint().SetPosition(storey.Spec, nRF.X, nRF.Y);
                                                 }
                                             }
                                             else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)
@@ -960,15 +960,15 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                             else if (story != null)
                             {
                                 var storey = connection.Storey;
-                                var d = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
-                                    beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
+                                var d = new Segment2D(beam.GetStartEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetStartEndpoint().ComputeOffsetY(storey, ApplyReshapers),
+                                    beam.GetEndEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetEndEndpoint().ComputeOffsetY(storey, ApplyReshapers));
 
                                 var dist = testPoint2D.DistanceTo(d);
                                 if (!(Math.Abs(dist + numericRange.ValueDouble) < 1))
                                 {
                                     var edge = new EdgeFrameContext { owner = connection };
-                                    edge.segment = new Segment2D(beam.GetStartEndpoint().ajcd(storey, ApplyReshapers), beam.GetStartEndpoint().ajcf(storey, ApplyReshapers),
-                                        beam.GetEndEndpoint().ajcd(storey, ApplyReshapers), beam.GetEndEndpoint().ajcf(storey, ApplyReshapers));
+                                    edge.segment = new Segment2D(beam.GetStartEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetStartEndpoint().ComputeOffsetY(storey, ApplyReshapers),
+                                        beam.GetEndEndpoint().ComputeOffsetX(storey, ApplyReshapers), beam.GetEndEndpoint().ComputeOffsetY(storey, ApplyReshapers));
                                     var firstBeam = edge.segment;
                                     var tan = new Vector3D(firstBeam.Tan().X, firstBeam.Tan().Y);
 
@@ -1143,11 +1143,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         {
                                             if (upBeam.Item2 && upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) <= 0)
                                             {
-                                                upBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
+                                                upBeam.Item1.GetStartEndpoint().SetPosition(storey.Spec, nF.X, nF.Y);
                                             }
                                             else if (upBeam.Item4.ClosestPointTo(new Point2D(nF.X, nF.Y)) >= 1)
                                             {
-                                                upBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nF.X, nF.Y);
+                                                upBeam.Item1.GetEndEndpoint().SetPosition(storey.Spec, nF.X, nF.Y);
                                             }
                                         }
                                         else if (upBeam.Item1 == null && upRightBeam.Item1 != null && pBeam == null)
@@ -1160,11 +1160,11 @@ internal sealed partial class BeamConnectionCommand : ToolBase
                                         {
                                             if (rightBeam.Item2 && rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) <= 0)
                                             {
-                                                rightBeam.Item1.GetStartEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                rightBeam.Item1.GetStartEndpoint().SetPosition(storey.Spec, nRF.X, nRF.Y);
                                             }
                                             else if (rightBeam.Item4.ClosestPointTo(new Point2D(nRF.X, nRF.Y)) >= 1)
                                             {
-                                                rightBeam.Item1.GetEndEndpoint().ajcj(storey.Spec, nRF.X, nRF.Y);
+                                                rightBeam.Item1.GetEndEndpoint().SetPosition(storey.Spec, nRF.X, nRF.Y);
                                             }
                                         }
                                         else if (rightBeam.Item1 == null && leftBeam.Item1 != null && nRBeam == null)

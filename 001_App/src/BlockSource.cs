@@ -41,7 +41,7 @@ internal sealed class BlockSource : CalcerBase
         // head. Without m it starts at (0, 0) under the default root.
         if (m != null)
         {
-            Element = new PlacementCalcer(this, GetCommand(), null, m.GetElement().ajce(), m.GetElement().ajcg(), m.GetElement().GetCachedHead(), 0, false, false, true, null, false, false, 0d);
+            Element = new PlacementCalcer(this, GetCommand(), null, m.GetElement().GetX(), m.GetElement().GetY(), m.GetElement().GetCachedHead(), 0, false, false, true, null, false, false, 0d);
         }
         else
         {
@@ -285,12 +285,12 @@ internal sealed class BlockSource : CalcerBase
 
     internal double GetElementX()
     {
-        return Element.ajce();
+        return Element.GetX();
     }
 
     internal double GetElementY()
     {
-        return Element.ajcg();
+        return Element.GetY();
     }
 
     internal double GetRotation()

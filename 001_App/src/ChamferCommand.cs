@@ -137,7 +137,7 @@ internal sealed class ChamferCommand : ToolBase
                     var i = 0;
                     foreach (ShapeVertex vertex in pointIndices)
                     {
-                        if (CollectionHelpers.dnc(selectedVertices) && !selectedVertices.Any(sd => sd.ajco(vertex)))
+                        if (CollectionHelpers.dnc(selectedVertices) && !selectedVertices.Any(sd => sd.IsSameGeometry(vertex)))
                         {
                             // An unselected corner is copied as is, adding one point to the
                             // outline.
@@ -219,7 +219,7 @@ internal sealed class ChamferCommand : ToolBase
                     r.Regen(1);
                     // The closing duplicate is dropped; every new point takes the first original
                     // vertex's value for the fourth argument.
-                    var s = r.GetPointsForBb().Select(p => new WeightedEntry(p.X, p.Y, pointIndices[0].ajct(), 0)).Take(four.Count - 1);
+                    var s = r.GetPointsForBb().Select(p => new WeightedEntry(p.X, p.Y, pointIndices[0].GetCachedHead(), 0)).Take(four.Count - 1);
 
                     var res = InvokeByName(cur.GetSourceInfo(), StringDecoder.GetString(994755068), cur.SectionPropertyRow().Value, 0, default(ArgKind), s.ToArray());
 

@@ -30,7 +30,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 	{
 		// Each point moves by (b, e) and keeps its cached head and level, so (2, 3) moved by (10,
 		// 0) becomes (12, 3).
-		WeightedEntry[] p = Elements.Select(x => new WeightedEntry(x.ajce() + b, x.ajcg() + e, x.GetCachedHead(), x.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] p = Elements.Select(x => new WeightedEntry(x.GetX() + b, x.GetY() + e, x.GetCachedHead(), x.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
 		ColumnEntity r = i.CreateArea(GetValue(IFlaggedElement.StartPointDescriptor), GetValue(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, p);
 		// The builder may return null or this same column; state is copied only onto a distinct
 		// new column.
@@ -47,7 +47,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 	/// </summary>
 	internal override SceneObject CalculateAt(Point2D b, double e, BuildingElement i)
 	{
-		WeightedEntry[] p = Elements.Select(x => (x, AnnotationToolCommand.OffsetPoint(x.ajce(), x.ajcg(), b, e))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] p = Elements.Select(x => (x, AnnotationToolCommand.OffsetPoint(x.GetX(), x.GetY(), b, e))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
 		ColumnEntity r = i.CreateArea(GetValue(IFlaggedElement.StartPointDescriptor), GetValue(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, p);
 		if (r != null && (object)this != (object)r)
 		{
@@ -61,7 +61,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 	/// </summary>
 	internal override SceneObject CalculateOnSegment(Segment2D b, BuildingElement e)
 	{
-		WeightedEntry[] m = Elements.Select(x => (x, AnnotationToolCommand.ProjectOntoSegment(x.ajce(), x.ajcg(), b))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
+		WeightedEntry[] m = Elements.Select(x => (x, AnnotationToolCommand.ProjectOntoSegment(x.GetX(), x.GetY(), b))).Select(t => new WeightedEntry(t.Item2.X, t.Item2.Y, t.Item1.GetCachedHead(), t.Item1.GetCachedLevel())).Cast<WeightedEntry>().ToArray();
 		ColumnEntity p = e.CreateArea(GetValue(IFlaggedElement.StartPointDescriptor), GetValue(IFlaggedElement.EndPointDescriptor), true, 0d, true, string.Empty, m);
 		if (p != null && (object)this != (object)p)
 		{

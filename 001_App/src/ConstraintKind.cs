@@ -179,7 +179,7 @@ internal sealed class ConstraintKind : ITagged
 		// For example, a node at (10, 5) moved by (2, -3) becomes (12, 2).
 		WeightedEntry[] entries = System.Linq.Enumerable.ToArray<WeightedEntry>(System.Linq.Enumerable.Cast<WeightedEntry>(System.Linq.Enumerable.Select<PlacementCalcer, WeightedEntry>(Nodes, (PlacementCalcer node) =>
 		{
-			return new WeightedEntry(node.ajce() + offsetX, node.ajcg() + offsetY, node.GetCachedHead(), node.GetCachedLevel());
+			return new WeightedEntry(node.GetX() + offsetX, node.GetY() + offsetY, node.GetCachedHead(), node.GetCachedLevel());
 		})));
 		// Each call site is built on first use and then kept in a static field, so every later
 		// call reuses the same binding. Each of the three methods has its own set of sites.
@@ -245,7 +245,7 @@ internal sealed class ConstraintKind : ITagged
 			// Each node is placed by OffsetPoint from its own X and Y, the given point and the
 			// distance. The node is kept in the pair so its head and level can be carried into the
 			// new entry.
-			return new System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>(node, AnnotationToolCommand.OffsetPoint(node.ajce(), node.ajcg(), point, distance));
+			return new System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>(node, AnnotationToolCommand.OffsetPoint(node.GetX(), node.GetY(), point, distance));
 		}), (System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D> pair) =>
 		{
 			return new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel());
@@ -302,7 +302,7 @@ internal sealed class ConstraintKind : ITagged
 		{
 			// Each node is replaced by its projection onto the segment, with head and level kept
 			// from the original node.
-			return new System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>(node, AnnotationToolCommand.ProjectOntoSegment(node.ajce(), node.ajcg(), segment));
+			return new System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D>(node, AnnotationToolCommand.ProjectOntoSegment(node.GetX(), node.GetY(), segment));
 		}), (System.ValueTuple<PlacementCalcer, devDept.Geometry.Point2D> pair) =>
 		{
 			return new WeightedEntry(pair.Item2.X, pair.Item2.Y, pair.Item1.GetCachedHead(), pair.Item1.GetCachedLevel());

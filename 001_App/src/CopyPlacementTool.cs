@@ -229,7 +229,7 @@ internal sealed class CopyPlacementTool : ToolBase
                                             var y = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.aknt));
                                             var z = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.aknu));
 
-                                            ((CoordinateItem)pt).aynz().AddPoint(x + oldX + dx, y + oldY + dy, z);
+                                            ((CoordinateItem)pt).GetStoreyElement().AddPoint(x + oldX + dx, y + oldY + dy, z);
                                         }
                                     }
                                 }
@@ -345,7 +345,7 @@ internal sealed class CopyPlacementTool : ToolBase
             var y = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.aknt));
             var z = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.aknu));
 
-            ((CoordinateItem)s).aynz().AddPoint(x + dx, y + dy, z);
+            ((CoordinateItem)s).GetStoreyElement().AddPoint(x + dx, y + dy, z);
         }
     }
 }

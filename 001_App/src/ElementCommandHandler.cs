@@ -134,14 +134,14 @@ internal sealed class ElementCommandHandler : ToolBase
                     Rebar ky = (Rebar)baa.ResolveCached(ax, new[] { Contour.LeftNode });
                     Dimension sr = (Dimension)baa.ResolveCached(kx, new[] { Rebar.aixy });
                     Dimension sy = (Dimension)baa.ResolveCached(ky, new[] { Rebar.aixy });
-                    var elevation = item.CornerPoints.First().ajct();
+                    var elevation = item.CornerPoints.First().GetCachedHead();
 
                     foreach (RegionEntry tmr in p.Regions)
                     {
 
                         // Each region's bounding points become vertices at the element's first
                         // elevation, with a zero weight.
-                        var pps = tmr.GetRegion().GetPointsForBb().Select(pt => new WeightedEntry(pt.X, pt.Y, item.CornerPoints.First().ajct(), 0));
+                        var pps = tmr.GetRegion().GetPointsForBb().Select(pt => new WeightedEntry(pt.X, pt.Y, item.CornerPoints.First().GetCachedHead(), 0));
                         // One mat is built per hatched region, so an element with several regions
                         // yields several mats.
                         var mz = ba1.BuildFoundMat(ax, 0, ArgKind.KN, pps.ToArray());

@@ -356,7 +356,7 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
 
       // The current state is derived from the base state by solving at its coordinates on the
       // node's level.
-      CurrentStates[node] =new SpatialPoint   (baseState.Owner,baseState.End.SolveStressState(level,baseState.X,baseState.Y,baseState.Z),level,node.GetLevelIndex (),node.ajbz () ,baseState.Start,baseState.End) ;
+      CurrentStates[node] =new SpatialPoint   (baseState.Owner,baseState.End.SolveStressState(level,baseState.X,baseState.Y,baseState.Z),level,node.GetLevelIndex (),node.GetHost () ,baseState.Start,baseState.End) ;
 
       updated=GetNodeStates() [node] ;
 

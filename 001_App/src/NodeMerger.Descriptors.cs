@@ -26,9 +26,9 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     internal List<Dialogs.IPropertyItem> BuildItems(bool compare)
     {
         List<Dialogs.IPropertyItem> items = new List<Dialogs.IPropertyItem>();
-        // Both operand checks must agree for same to be true. Only ajce and ajcg are compared, and
+        // Both operand checks must agree for same to be true. Only GetX and GetY are compared, and
         // the result picks between CreateDataItem and CreateFormatItem and between the two trailing row groups.
-        bool same = compare ? PrimaryOperand.ajce() == SecondaryOperand.ajce() && PrimaryOperand.ajcg() == SecondaryOperand.ajcg() : false;
+        bool same = compare ? PrimaryOperand.GetX() == SecondaryOperand.GetX() && PrimaryOperand.GetY() == SecondaryOperand.GetY() : false;
         // The Label row exists only while this flag is set. The same flag, negated, is passed to
         // most row builders below.
         if (chainedParts)
@@ -227,9 +227,9 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal bool HasSameKey()
     {
-        // The ajct values must be the same instance, not just equal, and their ajcw values must
+        // The GetCachedHead values must be the same instance, not just equal, and their GetCachedLevel values must
         // also be equal.
-        return ReferenceEquals(PrimaryOperand.ajct(), SecondaryOperand.ajct()) && PrimaryOperand.ajcw() == SecondaryOperand.ajcw();
+        return ReferenceEquals(PrimaryOperand.GetCachedHead(), SecondaryOperand.GetCachedHead()) && PrimaryOperand.GetCachedLevel() == SecondaryOperand.GetCachedLevel();
     }
 
     /// <summary>

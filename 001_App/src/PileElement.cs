@@ -79,7 +79,7 @@ internal sealed class PileElement : SceneObject
         // The element's member is bound at run time with the shifted X and Y, the current level
         // and the stored sheet. The result is then converted to PileElement. A null result stays
         // null, and any other non-pile result makes the conversion throw.
-        PileElement result = target((CallSite)convertSite, OffsetCache.OffsetInvokeSite.Target((CallSite)OffsetCache.OffsetInvokeSite, element, location.ajce() + offsetX, location.ajcg() + offsetY, location.GetCachedHead(), GetValue(Descriptor)));
+        PileElement result = target((CallSite)convertSite, OffsetCache.OffsetInvokeSite.Target((CallSite)OffsetCache.OffsetInvokeSite, element, location.GetX() + offsetX, location.GetY() + offsetY, location.GetCachedHead(), GetValue(Descriptor)));
         // Merging runs only when a different instance came back. Null and this are returned
         // without it.
         if (result != null && this != result)
@@ -97,7 +97,7 @@ internal sealed class PileElement : SceneObject
     internal override SceneObject CalculateAt(Point2D basePoint, double distance, BuildingElement element)
     {
         PileElement result;
-        Point2D point = AnnotationToolCommand.OffsetPoint(location.ajce(), location.ajcg(), basePoint, distance);
+        Point2D point = AnnotationToolCommand.OffsetPoint(location.GetX(), location.GetY(), basePoint, distance);
         if (PointCache.PointConvertSite == null)
         {
             PointCache.PointConvertSite = CallSite<Func<CallSite, object, PileElement>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(PileElement), typeof(PileElement)));
@@ -126,7 +126,7 @@ internal sealed class PileElement : SceneObject
     internal override SceneObject CalculateOnSegment(Segment2D segment, BuildingElement element)
     {
         PileElement result;
-        Point2D point = AnnotationToolCommand.ProjectOntoSegment(location.ajce(), location.ajcg(), segment);
+        Point2D point = AnnotationToolCommand.ProjectOntoSegment(location.GetX(), location.GetY(), segment);
         if (SegmentCache.SegmentConvertSite == null)
         {
             SegmentCache.SegmentConvertSite = CallSite<Func<CallSite, object, PileElement>>.Create(Binder.Convert(CSharpBinderFlags.None, typeof(PileElement), typeof(PileElement)));

@@ -18,8 +18,6 @@ internal sealed partial class PlacementCalcer
     /// <summary>The plan position of the placement in its layout (the parent's, for a child).</summary>
     internal double GetX() => GetDefaultPosition().Item1;
     internal double GetY() => GetDefaultPosition().Item2;
-    internal double ajce() => GetX();
-    internal double ajcg() => GetY();
 
     /// <summary>The height of the level the placement stands on.</summary>
     internal double GetZ() => GetCachedHead()?.GetElevation() ?? 0d;
@@ -30,34 +28,26 @@ internal sealed partial class PlacementCalcer
     internal double GetZ(FrameAnalysis analysis, bool reshaped) => ComputeWidth(analysis, reshaped);
     internal double GetX(StoryInfo story, bool reshaped) => ComputeOffsetX(story, reshaped);
     internal double GetY(StoryInfo story, bool reshaped) => ComputeOffsetY(story, reshaped);
-    internal double ajcd(FrameAnalysis analysis, bool reshaped) => ComputeOffsetX(analysis, reshaped);
-    internal double ajcf(FrameAnalysis analysis, bool reshaped) => ComputeOffsetY(analysis, reshaped);
 
-    internal BuildingLevel ajct() => GetCachedHead();
     internal BuildingLevel GetLevel() => GetCachedHead();
     internal BuildingLevel GetStory() => GetCachedHead();
     internal BuildingLevel GetBuildingLevel() => GetCachedHead();
-    internal int ajcw() => GetCachedLevel();
     internal int GetIndex() => GetCachedLevel();
     internal int GetLevelIndex() => GetCachedLevel();
     internal int GetStoryOffset() => GetCachedLevel();
 
-    internal CalcerBase ajbz() => owner;
     internal CalcerBase GetHost() => owner;
 
     /// <summary>The storey structure the placement belongs to: its owner, or the storey of the element it is a point of.</summary>
-    internal BuildingElement aynz() => owner as BuildingElement ?? (owner as SceneObject)?.GetSourceInfo();
+    internal BuildingElement GetStoreyElement() => owner as BuildingElement ?? (owner as SceneObject)?.GetSourceInfo();
 
-    internal void ajcj(StoryInfo story, double x, double y) => SetPosition(story, x, y);
     internal void MoveTo(StoryInfo story, double x, double y) => SetPosition(story, x, y);
     internal void SetXY(StoryInfo story, double x, double y) => SetPosition(story, x, y);
 
-    internal bool ajco(PlacementCalcer other) => IsSameGeometry(other);
     internal bool IsSameAs(PlacementCalcer other) => IsSameGeometry(other);
 
     /// <summary>Whether the placement (as a grid system's origin) holds an angle, read by the system under akhs.</summary>
     internal bool HasRotation() => HasItem(ColumnDrawingBase.akhs);
-    internal bool ajca() => HasRotation();
     internal bool HasDepth() => HasItem(OffsetZKey);
 
     /// <summary>

@@ -151,7 +151,7 @@ internal sealed class RegionUnionTool : ToolBase
                     // Outline points are projected into plan with the frame whose spec holds the
                     // target's element; when no frame matches, frame is null and the projection
                     // gets null.
-                    System.Collections.Generic.List<devDept.Geometry.Point3D> list = new System.Collections.Generic.List<devDept.Geometry.Point3D>(targetArea.CornerPoints.Select((PlacementCalcer point) => new devDept.Geometry.Point3D(point.ajcd(frame, PrilaFens.WinMain.ApplyReshapers), point.ajcf(frame, PrilaFens.WinMain.ApplyReshapers))));
+                    System.Collections.Generic.List<devDept.Geometry.Point3D> list = new System.Collections.Generic.List<devDept.Geometry.Point3D>(targetArea.CornerPoints.Select((PlacementCalcer point) => new devDept.Geometry.Point3D(point.ComputeOffsetX(frame, PrilaFens.WinMain.ApplyReshapers), point.ComputeOffsetY(frame, PrilaFens.WinMain.ApplyReshapers))));
                     // Repeats the first vertex so the outline is a closed polyline; the Region is
                     // built from a closed LinearPath, so a 4-corner area becomes a 5-point path.
                     list.Add(list.First());
@@ -166,7 +166,7 @@ internal sealed class RegionUnionTool : ToolBase
                     }).Cast<MatFoundationElement>())
                     {
                         List<PlacementCalcer> points = other.CornerPoints;
-                        List<devDept.Geometry.Point3D> list2 = new List<devDept.Geometry.Point3D>(points.Select((PlacementCalcer point) => new devDept.Geometry.Point3D(point.ajcd(frame, PrilaFens.WinMain.ApplyReshapers), point.ajcf(frame, PrilaFens.WinMain.ApplyReshapers))));
+                        List<devDept.Geometry.Point3D> list2 = new List<devDept.Geometry.Point3D>(points.Select((PlacementCalcer point) => new devDept.Geometry.Point3D(point.ComputeOffsetX(frame, PrilaFens.WinMain.ApplyReshapers), point.ComputeOffsetY(frame, PrilaFens.WinMain.ApplyReshapers))));
                         // Closes the neighbour outline the same way as the target outline, so both
                         // regions are built from comparable closed paths.
                         list2.Add(list2.First());
@@ -193,7 +193,7 @@ internal sealed class RegionUnionTool : ToolBase
                             // current target, so the merged outline keeps that value from the
                             // target rather than from the neighbour.
                             IEnumerable<WeightedEntry> enumerable2 = from ly in array[0].GetPointsForBb()
-                                                                     select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().ajct(), 0);
+                                                                     select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().GetCachedHead(), 0);
                             object created = DynamicCallSites.invokeTransformSite.Target(DynamicCallSites.invokeTransformSite, targetArea.GetSourceInfo(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable2.ToArray());
                             if (DynamicCallSites.isTrueSite.Target(DynamicCallSites.isTrueSite, DynamicCallSites.notEqualSite.Target(DynamicCallSites.notEqualSite, created, null)))
                             {
@@ -223,7 +223,7 @@ internal sealed class RegionUnionTool : ToolBase
                             foreach (devDept.Eyeshot.Entities.Region region3 in array2)
                             {
                                 IEnumerable<WeightedEntry> enumerable3 = from ly in region3.GetPointsForBb()
-                                                                         select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().ajct(), 0);
+                                                                         select new WeightedEntry(ly.X, ly.Y, targetArea.CornerPoints.First().GetCachedHead(), 0);
                                 object created2 = DynamicCallSites.invokeTransformSite2.Target(DynamicCallSites.invokeTransformSite2, targetArea.GetSourceInfo(), targetArea.SectionPropertyRow().Value, 0, 0, enumerable3.ToArray());
                                 if (DynamicCallSites.isTrueSite2.Target(DynamicCallSites.isTrueSite2, DynamicCallSites.notEqualSite2.Target(DynamicCallSites.notEqualSite2, created2, null)))
                                 {

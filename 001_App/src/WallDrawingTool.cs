@@ -471,10 +471,10 @@ internal sealed class WallDrawingTool : ToolBase
                                     .Where(o => o is NodeMerger merger && merger.HasSameKey())
                                     .Cast<NodeMerger>()
                                     .Select(merger => (Merger: merger, Segment: new Segment2D(
-                                        merger.GetStartEndpoint().ajcd(hostElement, PrilaFens.WinMain.ApplyReshapers),
-                                        merger.GetStartEndpoint().ajcf(hostElement, PrilaFens.WinMain.ApplyReshapers),
-                                        merger.GetEndEndpoint().ajcd(hostElement, PrilaFens.WinMain.ApplyReshapers),
-                                        merger.GetEndEndpoint().ajcf(hostElement, PrilaFens.WinMain.ApplyReshapers))))
+                                        merger.GetStartEndpoint().ComputeOffsetX(hostElement, PrilaFens.WinMain.ApplyReshapers),
+                                        merger.GetStartEndpoint().ComputeOffsetY(hostElement, PrilaFens.WinMain.ApplyReshapers),
+                                        merger.GetEndEndpoint().ComputeOffsetX(hostElement, PrilaFens.WinMain.ApplyReshapers),
+                                        merger.GetEndEndpoint().ComputeOffsetY(hostElement, PrilaFens.WinMain.ApplyReshapers))))
                                     .ToArray()
                                     .Where(s => boundary.IsPointInside(new Point3D(s.Segment.P0.X, s.Segment.P0.Y, 0d))
                                         || boundary.IsPointOnContour(new Point3D(s.Segment.P0.X, s.Segment.P0.Y, 0d), 1d)
@@ -505,7 +505,7 @@ internal sealed class WallDrawingTool : ToolBase
                                         // replaces the default one.
                                         if (owner != null)
                                         {
-                                            wallLevel = owner.GetStartEndpoint().ajct();
+                                            wallLevel = owner.GetStartEndpoint().GetCachedHead();
                                         }
 
                                         // A level picked in WallSpec overrides both the bottom and

@@ -277,7 +277,7 @@ sealed class WallPlacementPanel : ToolBase
                 {
                     // Enabled and kept open only when at least one selected line has ends that
                     // differ, matching the check that ExecuteCommand makes.
-                    if (selected.Any(i => i is NodeMerger a && (a.GetStartEndpoint().ajce() != a.GetEndEndpoint().ajce() || a.GetStartEndpoint().ajcg() != a.GetEndEndpoint().ajcg())))
+                    if (selected.Any(i => i is NodeMerger a && (a.GetStartEndpoint().GetX() != a.GetEndEndpoint().GetX() || a.GetStartEndpoint().GetY() != a.GetEndEndpoint().GetY())))
                     {
                         b.SetEnabled(true);
                         b.SetKeepOpen(true);
@@ -304,7 +304,7 @@ sealed class WallPlacementPanel : ToolBase
                 if (b.GetCommandParameter() is IEnumerable<object> selected)
                 {
                     // Check validity
-                    if (selected.Any(i => i is NodeMerger a && (a.GetStartEndpoint().ajce() != a.GetEndEndpoint().ajce() || a.GetStartEndpoint().ajcg() != a.GetEndEndpoint().ajcg())))
+                    if (selected.Any(i => i is NodeMerger a && (a.GetStartEndpoint().GetX() != a.GetEndEndpoint().GetX() || a.GetStartEndpoint().GetY() != a.GetEndEndpoint().GetY())))
                     {
                         ResetState();
 
@@ -351,7 +351,7 @@ sealed class WallPlacementPanel : ToolBase
             {
                 if (b.GetCommandParameter() is IEnumerable<object> selected)
                 {
-                    if (selected.Any(i => i is NodeMerger a && (a.GetStartEndpoint().ajce() != a.GetEndEndpoint().ajce() || a.GetStartEndpoint().ajcg() != a.GetEndEndpoint().ajcg())))
+                    if (selected.Any(i => i is NodeMerger a && (a.GetStartEndpoint().GetX() != a.GetEndEndpoint().GetX() || a.GetStartEndpoint().GetY() != a.GetEndEndpoint().GetY())))
                     {
                         ResetState();
 
@@ -391,33 +391,33 @@ sealed class WallPlacementPanel : ToolBase
                 // placed; the same test gates both add commands, so zero-length entries in the
                 // selection are silently skipped here too.
                 foreach (var item in selectedPermWallLines
-                    .Where(w => w is NodeMerger a && (a.GetStartEndpoint().ajce() != a.GetEndEndpoint().ajce() || a.GetStartEndpoint().ajcg() != a.GetEndEndpoint().ajcg()))
+                    .Where(w => w is NodeMerger a && (a.GetStartEndpoint().GetX() != a.GetEndEndpoint().GetX() || a.GetStartEndpoint().GetY() != a.GetEndEndpoint().GetY()))
                     .Cast<NodeMerger>())
                 {
                     var section = wallPlacement.Section;
                     // A level left unset falls back to the level of the first end node, so the
                     // wall base and top default per line rather than to one shared level.
-                    var level = wallPlacement.Level == null ? item.GetStartEndpoint().ajct() : wallPlacement.Level;
-                    var level2 = wallPlacement.Level2 == null ? item.GetStartEndpoint().ajct() : wallPlacement.Level2;
+                    var level = wallPlacement.Level == null ? item.GetStartEndpoint().GetCachedHead() : wallPlacement.Level;
+                    var level2 = wallPlacement.Level2 == null ? item.GetStartEndpoint().GetCachedHead() : wallPlacement.Level2;
 
                     item.GetSourceInfo().MakeFloorObjectWPoints(
                         section,
                         wallPlacement.WallCover,
 
-                        item.GetStartEndpoint().ajce(),
-                        item.GetStartEndpoint().ajcg(),
-                        item.GetStartEndpoint().ajct() ?? PrilaFens.WinMain.CurrentLevel,
-                        item.GetStartEndpoint().ajcw(),
+                        item.GetStartEndpoint().GetX(),
+                        item.GetStartEndpoint().GetY(),
+                        item.GetStartEndpoint().GetCachedHead() ?? PrilaFens.WinMain.CurrentLevel,
+                        item.GetStartEndpoint().GetCachedLevel(),
 
-                        item.GetEndEndpoint().ajce(),
-                        item.GetEndEndpoint().ajcg(),
-                        item.GetEndEndpoint().ajct() ?? PrilaFens.WinMain.CurrentLevel,
-                        item.GetEndEndpoint().ajcw(),
+                        item.GetEndEndpoint().GetX(),
+                        item.GetEndEndpoint().GetY(),
+                        item.GetEndEndpoint().GetCachedHead() ?? PrilaFens.WinMain.CurrentLevel,
+                        item.GetEndEndpoint().GetCachedLevel(),
 
                         level,
-                        item.GetEndEndpoint().ajcw() + (int) Offset_FromInWallLineMarkingToTop.ValueDouble,
+                        item.GetEndEndpoint().GetCachedLevel() + (int) Offset_FromInWallLineMarkingToTop.ValueDouble,
                         level2,
-                        item.GetStartEndpoint().ajcw() + (int) Offset_FromInWallLineMarkingToBottom.ValueDouble,
+                        item.GetStartEndpoint().GetCachedLevel() + (int) Offset_FromInWallLineMarkingToBottom.ValueDouble,
 
                         wallPlacement.tfq.Mode,
                         ZShearheight.ValueDouble,
