@@ -553,7 +553,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                         new ValueTuple<string, string>[]
                         {
                             new ValueTuple<string, string>("Sct", "Beam"),
-                            new ValueTuple<string, string>("Beam", placement.GetRebar().aiya()),
+                            new ValueTuple<string, string>("Beam", placement.GetRebar().GetName()),
                             new ValueTuple<string, string>("Metah", ""),
                         });
                     results.Add(bag);
@@ -601,7 +601,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                     // from its other item.
                     if (cp.GetRebar() != null)
                     {
-                        var diameter = cp.GetRebar().aiyh();
+                        var diameter = cp.GetRebar().GetDiameter();
                         // Each bar is (x, y, area, first strength, second strength), with both
                         // strengths scaled by fc. With i set, the first is also raised by 1.25.
                         // Example: 4200 gives 411.88, or 514.85 with i.
@@ -626,7 +626,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                     // Inset from the outline to the bar centres is the edge bar size plus half the
                     // larger of the side and corner bars. Example: 10, 16 and 20 give 10 + 20 / 2
                     // = 20.
-                    var inset = edgeBar.aiyh() + Math.Max(sideBar.aiyh(), cornerBar.aiyh()) / 2d;
+                    var inset = edgeBar.GetDiameter() + Math.Max(sideBar.GetDiameter(), cornerBar.GetDiameter()) / 2d;
                     var lineX = new Segment2D(corner, endX);
                     // Pulls endX back toward corner by inset, expressed as a fraction of the
                     // segment length. Example: length 200 with inset 50 gives parameter 0.75.
@@ -660,7 +660,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                             // perimeter takes the side bar.
                             if (!onEdgeX && !onEdgeY) continue;
                             var bar = onEdgeX && onEdgeY ? cornerBar : sideBar;
-                            var diameter = bar.aiyh();
+                            var diameter = bar.GetDiameter();
                             bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y, Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
                         }
                     }
@@ -673,7 +673,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                     Rebar mainBar = cp.Elements[3];
                     Rebar coverBar = cp.Elements[4];
                     // The inset is the cover bar size plus half the main bar size.
-                    var inset = coverBar.aiyh() + mainBar.aiyh() / 2d;
+                    var inset = coverBar.GetDiameter() + mainBar.GetDiameter() / 2d;
                     var radius = edge.DistanceTo(center) - inset;
                     // Bars are spaced evenly at 360 / count degrees, starting on the +X axis, on a
                     // radius reduced by the inset. Example: count 8 gives 45 degree spacing.
@@ -681,7 +681,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                     {
                         var point = new Point2D(center.X + radius * Math.Cos(k * Math.PI * 2d / count),
                             center.Y + radius * Math.Sin(k * Math.PI * 2d / count));
-                        var diameter = mainBar.aiyh();
+                        var diameter = mainBar.GetDiameter();
 
                         bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y,
                             Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));
@@ -706,7 +706,7 @@ internal abstract partial class NamedItem3 : CalcerBase
                         {
                             var point = new Point2D(lineStart.X + k * stepX,
                                 lineStart.Y + k * stepY);
-                            var diameter = lineBar.aiyh();
+                            var diameter = lineBar.GetDiameter();
 
                             bars.Add(new ValueTuple<double, double, double, double, double>(point.X, point.Y,
                                 Math.PI * diameter * diameter / 4d, i ? 1.25 * fc * cp.GetSecondValue() : fc * cp.GetSecondValue(), fc * cp.GetThirdValue()));

@@ -65,7 +65,7 @@ internal sealed class ParameterListCalcer : ValueSourceBase {
             // This is a dynamic conversion to Rebar, so a value of another type throws at run time
             // rather than being skipped.
             Rebar slabRebar = mbs;
-            rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696158), new object[] { (slabRebar.aiya()) }));
+            rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696158), new object[] { (slabRebar.GetName()) }));
             mem = ValuationSheet.Spacing;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
@@ -108,14 +108,14 @@ internal sealed class ParameterListCalcer : ValueSourceBase {
                 return true;
             }
             Rebar firstRebar = mbs;
-            rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696121), new object[] { (firstRebar.aiya()) }));
+            rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696121), new object[] { (firstRebar.GetName()) }));
             mem = ValuationSheet.RightValue;
             if (!b.TryGetValue2(mem, out mbs)) {
                 e = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             Rebar secondRebar = mbs;
-            rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994695758), new object[] { (secondRebar.aiya()) }));
+            rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994695758), new object[] { (secondRebar.GetName()) }));
             // This uses the same name key as the slab branch's 2.5 entry, but with the value 5.0.
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994696191), new object[] { (5.0) }));
             rtn.Add(new ValueTuple<string, object[]>(StringDecoder.GetString(994695775), new object[] { (5.0) }));

@@ -54,10 +54,6 @@ internal sealed partial class Rebar : CalcerBase
         return GetValue(DiameterKey) is double d ? d : 0d;
     }
 
-    internal double aiyh() => GetDiameter();
-
-    internal double agiw() => GetDiameter();
-
     internal double GetRadius()
     {
         return GetDiameter() / 2d;
@@ -70,12 +66,7 @@ internal sealed partial class Rebar : CalcerBase
         return Math.PI * d * d / 4d;
     }
 
-    /// <summary>The bar's name (the standard-bar lookup takes name, diameter and area as aiya, aiyh, aiyi).</summary>
-    internal string aiya() => GetName();
-
     internal double Area => GetArea();
-
-    internal double aiyi() => GetArea();
 
     internal CaseLayer GetSurface()
     {

@@ -163,7 +163,7 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
 
         // This is the distance from the section face to the centre of a main bar: cover, then the
         // secondary bar, then half the main bar. For example, 40 + 10 + 20 / 2 = 60.
-        var offset = cover + secondaryBar.aiyh() + mainBar.aiyh() / 2;
+        var offset = cover + secondaryBar.GetDiameter() + mainBar.GetDiameter() / 2;
 
         if (useSpacing)
         {
@@ -240,7 +240,7 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
                     // part of the top and bottom runs (ends included). Otherwise each corner gets
                     // a separate tie-bar point and the runs leave their ends out, so no position
                     // is drawn twice.
-                    if (mainBar.aiyh() == tieBar.aiyh())
+                    if (mainBar.GetDiameter() == tieBar.GetDiameter())
                     {
                         entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { bottomLeft, bottomRight, countX, true, mainBar, useSpacing, spacingX }));
                         entities.Add(new ChartSeries(new SeriesSource(EntityKind.Line), mainBar, null, 5, mainSpanS, mainSpanX, new EdgeSpan(RangeKind.Fixed, 10, 90), new EdgeSpan(RangeKind.Fixed, 10, 90), new object[] { topLeft, topRight, countX, true, mainBar, useSpacing, spacingX }));

@@ -38,7 +38,7 @@ internal sealed class SizeCatalog
 	{
 		// Area comes from the matched standard diameter, not from the rebar's own area, and is
 		// rounded to 7 places.
-		return Math.Round(FindNearestStandard(rebar.aiya(), rebar.aiyh(), rebar.aiyi()).Item3, 7);
+		return Math.Round(FindNearestStandard(rebar.GetName(), rebar.GetDiameter(), rebar.GetArea()).Item3, 7);
 	}
 
 	internal double ComputeArea(CircleSection section)
@@ -48,7 +48,7 @@ internal sealed class SizeCatalog
 
 	internal string GetName(Rebar rebar)
 	{
-		return FindNearestStandard(rebar.aiya(), rebar.aiyh(), rebar.aiyi()).Item1;
+		return FindNearestStandard(rebar.GetName(), rebar.GetDiameter(), rebar.GetArea()).Item1;
 	}
 
 	internal string GetName(CircleSection section)

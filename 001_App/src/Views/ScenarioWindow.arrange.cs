@@ -219,7 +219,7 @@ namespace Views {
                 foreach (IF.BDSRRIS pattern in patterns) {
                     if (pattern != null && pattern.__n86da14a501d48af691c972b0().dje_zRY7Q8XYL7MZBCKZ_ejd == PatternKind.Single) {
                         Point2D position = (Point2D)pattern.awka[0];
-                        double diameter = pattern.__ncd39031ec5399beda4f14c83().agiw();
+                        double diameter = pattern.__ncd39031ec5399beda4f14c83().GetDiameter();
                         // Each bar is stored as (x, y, area), with area = pi*d^2/4; for example, d
                         // = 20 gives about 314.2.
                         bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
@@ -236,7 +236,7 @@ namespace Views {
                         SectionPoint tie = pattern.awka[7];
                         // Cover to the bar centre = tie diameter + half the larger of the corner
                         // and side bars; for example, 10 + 25/2 = 22.5.
-                        double cover = tie.agiw() + Math.Max(sideBar.agiw(), cornerBar.agiw()) / 2;
+                        double cover = tie.GetDiameter() + Math.Max(sideBar.GetDiameter(), cornerBar.GetDiameter()) / 2;
                         Segment2D sideA = new Segment2D(corner, endA);
                         // Pulls each side's end point in by the cover so the bars sit inside the
                         // ties.
@@ -267,7 +267,7 @@ namespace Views {
                                 else {
                                     bar = pattern.awka[6];
                                 }
-                                double diameter = bar.agiw();
+                                double diameter = bar.GetDiameter();
                                 bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                                 lastBar = bar;
                             }
@@ -279,14 +279,14 @@ namespace Views {
                         double count = pattern.awka[2];
                         SectionPoint bar = pattern.awka[3];
                         SectionPoint tie = pattern.awka[4];
-                        double offset = tie.agiw() + bar.agiw() / 2;
+                        double offset = tie.GetDiameter() + bar.GetDiameter() / 2;
                         // Bars lie on a circle moved in by the tie diameter plus half the bar
                         // diameter, and are spaced evenly at 360/count degrees starting from angle
                         // 0.
                         double radius = edge.DistanceTo(center) - offset;
                         for (int k = 0; k < count; k++) {
                             Point2D position = new Point2D(center.X + radius * Math.Cos(k * Math.PI * 2 / count), center.Y + radius * Math.Sin(k * Math.PI * 2 / count));
-                            double diameter = bar.agiw();
+                            double diameter = bar.GetDiameter();
                             bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                             lastBar = bar;
                         }
@@ -304,7 +304,7 @@ namespace Views {
                         for (int k = 0; k < count; k++) {
                             if (k != 0 && k != count - 1 || includeEnds) {
                                 Point2D position = new Point2D(start.X + k * stepX, start.Y + k * stepY);
-                                double diameter = bar.agiw();
+                                double diameter = bar.GetDiameter();
                                 bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                                 lastBar = bar;
                             }

@@ -379,7 +379,7 @@ namespace App.Views
       {
         // A single bar uses the first stored point as its centre. The radius comes from the first
         // source when that source is present and from the second source otherwise.
-        Circle circle = new Circle(Plane.XY, (devDept.Geometry.Point2D)shape.Elements[0], (shape.GetRebar() != null ? shape.GetRebar().aiyh() / 2 : shape.GetSection().GetDiameter() / 2));
+        Circle circle = new Circle(Plane.XY, (devDept.Geometry.Point2D)shape.Elements[0], (shape.GetRebar() != null ? shape.GetRebar().GetDiameter() / 2 : shape.GetSection().GetDiameter() / 2));
         circle.Color = System.Drawing.Color.Blue;
         circle.LineWeight = 2;
         circle.LineWeightMethod = colorMethodType.byEntity;
@@ -401,7 +401,7 @@ namespace App.Views
         // Cover from each outer face to a bar centre is the tie diameter plus half the larger of
         // the corner and edge bar diameters. With a 10 tie, 25 corner and 20 edge bars it is 10 +
         // 12.5 = 22.5.
-        double cover = tieBar.aiyh() + Math.Max(edgeBar.aiyh(), cornerBar.aiyh()) / 2;
+        double cover = tieBar.GetDiameter() + Math.Max(edgeBar.GetDiameter(), cornerBar.GetDiameter()) / 2;
         Segment2D xSegment = new Segment2D(origin, xEnd);
         // The half-axis end is pulled back toward the origin by the cover along the same
         // direction. A 150 half-axis with a 22.5 cover ends 127.5 from the origin. A half-axis no
@@ -445,7 +445,7 @@ namespace App.Views
               }
               bar = edgeBar;
             }
-            Circle circle1 = new Circle(Plane.XY, center, bar.aiyh() / 2);
+            Circle circle1 = new Circle(Plane.XY, center, bar.GetDiameter() / 2);
             // The grid bars are lifted to z = 400. The other patterns stay at z = 0.
             circle1.Translate(0, 0, 400);
             circle1.Color = System.Drawing.Color.Blue;
@@ -465,14 +465,14 @@ namespace App.Views
         Rebar tieBar = shape.Elements[4];
         // Cover is the tie diameter plus half the bar diameter. The bars sit on a circle that far
         // inside the rim point, so a 300 rim distance with a 10 tie and 20 bars gives radius 280.
-        double cover = tieBar.aiyh() + bar.aiyh() / 2;
+        double cover = tieBar.GetDiameter() + bar.GetDiameter() / 2;
         double radius = rimPoint.DistanceTo(center) - cover;
         for (int k = 0; k < count; k++)
         {
           // The bars are spread evenly from angle 0. With count 6 they sit 60 degrees apart,
           // starting on the +X side of the centre.
           devDept.Geometry.Point2D barCenter = new devDept.Geometry.Point2D(center.X + radius * Math.Cos(k * 3.1415926535897931 * 2 / count), center.Y + radius * Math.Sin(k * 3.1415926535897931 * 2 / count));
-          Circle circle2 = new Circle(Plane.XY, barCenter, bar.aiyh() / 2);
+          Circle circle2 = new Circle(Plane.XY, barCenter, bar.GetDiameter() / 2);
           circle2.Color = System.Drawing.Color.Blue;
           circle2.LineWeight = 2;
           circle2.LineWeightMethod = colorMethodType.byEntity;
@@ -498,7 +498,7 @@ namespace App.Views
           if ((l != 0 && l != count - 1) || includeEnds)
           {
             devDept.Geometry.Point2D barCenter = new devDept.Geometry.Point2D(start.X + l * stepX, start.Y + l * stepY);
-            Circle circle3 = new Circle(Plane.XY, barCenter, bar.aiyh() / 2);
+            Circle circle3 = new Circle(Plane.XY, barCenter, bar.GetDiameter() / 2);
             circle3.Color = System.Drawing.Color.Blue;
             circle3.LineWeight = 2;
             circle3.LineWeightMethod = colorMethodType.byEntity;

@@ -319,7 +319,7 @@ namespace App.Views
                     if (layout != null && layout.GetSource().Kind == (EntityKind)0)
                     {
                         Point2D point = (Point2D)layout.Elements[0];
-                        double diameter = layout.GetRebar().aiyh();
+                        double diameter = layout.GetRebar().GetDiameter();
                         bars.Add((point.X, point.Y, Math.PI * diameter * diameter / 4));
                         lastRebar = layout.GetRebar();
                     }
@@ -335,7 +335,7 @@ namespace App.Views
                         Rebar stirrup = layout.Elements[7];
                         // Bars sit inside the stirrup, so the edge points are pulled inward by
                         // stirrup diameter plus half the larger longitudinal bar.
-                        double cover = stirrup.aiyh() + Math.Max(sideBar.aiyh(), cornerBar.aiyh()) / 2;
+                        double cover = stirrup.GetDiameter() + Math.Max(sideBar.GetDiameter(), cornerBar.GetDiameter()) / 2;
                         var sideX = new Segment2D(corner, edgeX);
                         edgeX = sideX.PointAt((sideX.Length - cover) / sideX.Length);
                         var sideY = new Segment2D(corner, edgeY);
@@ -373,7 +373,7 @@ namespace App.Views
                                 {
                                     continue;
                                 }
-                                double diameter = bar.aiyh();
+                                double diameter = bar.GetDiameter();
                                 bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                                 lastRebar = bar;
                             }
@@ -388,12 +388,12 @@ namespace App.Views
                         Rebar tie = layout.Elements[4];
                         // Bars are placed on a circle shrunk by tie diameter plus half the bar
                         // diameter, evenly spaced at 360°/count starting on the +X axis.
-                        double offset = tie.aiyh() + bar.aiyh() / 2;
+                        double offset = tie.GetDiameter() + bar.GetDiameter() / 2;
                         double radius = edge.DistanceTo(center) - offset;
                         for (int i = 0; i < count; i++)
                         {
                             Point2D position = new Point2D(center.X + radius * Math.Cos(i * Math.PI * 2 / count), center.Y + radius * Math.Sin(i * Math.PI * 2 / count));
-                            double diameter = bar.aiyh();
+                            double diameter = bar.GetDiameter();
                             bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                             lastRebar = bar;
                         }
@@ -414,7 +414,7 @@ namespace App.Views
                             if (i != 0 && i != count - 1 || includeEnds)
                             {
                                 Point2D position = new Point2D(from.X + i * stepX, from.Y + i * stepY);
-                                double diameter = bar.aiyh();
+                                double diameter = bar.GetDiameter();
                                 bars.Add((position.X, position.Y, Math.PI * diameter * diameter / 4));
                                 lastRebar = bar;
                             }
