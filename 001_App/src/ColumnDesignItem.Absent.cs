@@ -68,7 +68,7 @@ internal sealed partial class ColumnDesignItem
 
         internal bool IsRowSection(ColumnSection section)
         {
-            return section.asqt().ToLower() == aloz[alpb + alpa].ToLower();
+            return section.GetName().ToLower() == aloz[alpb + alpa].ToLower();
         }
     }
 

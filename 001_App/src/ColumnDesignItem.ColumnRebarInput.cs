@@ -86,7 +86,7 @@ internal sealed partial class ColumnDesignItem
                     return;
                 }
                 var governing = records.OrderBy(record => record.Item3).Last();
-                ColumnSection section = data.Joints.Where(joint => joint.asqt() == row.Item5).FirstOrDefault() as ColumnSection;
+                ColumnSection section = data.Joints.Where(joint => joint.GetName() == row.Item5).FirstOrDefault() as ColumnSection;
                 if (section == null)
                 {
                     return;

@@ -478,7 +478,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							{
 								changedSections.Add(record.alpj);
 							}
-							createState.TargetName = record.alpj.asqt();
+							createState.TargetName = record.alpj.GetName();
 							if (PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(createState.MatchesTarget))
 							{
 								int suffix = 1;
@@ -512,17 +512,17 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 								// The reinforcement is set from the section's own getters in the order FrameSectionDesigner passes them to SetRebarColumn.
 								if (createState.Origin.IsCircular)
 								{
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetCircle(section.asqt(), section.asrj(), section.asqx(), -1, string.Empty, string.Empty);
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetCircle(section.GetName(), section.GetMaterialName(), section.GetDepth(), -1, string.Empty, string.Empty);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.GetName(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
 								}
 								else
 								{
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(section.asqt(), section.asrj(), section.asqx(), section.asqz(), -1, string.Empty, string.Empty);
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.asqt(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(section.GetName(), section.GetMaterialName(), section.GetDepth(), section.GetWidth(), -1, string.Empty, string.Empty);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.GetName(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
 								}
 							}
 						}
-						PrilaFens.WinMain.etabs_cSapModel2020.FrameObj.SetSection(chosen.Item2[entryIndex].Item4, section.asqt(), CSiAPIv1.eItemType.Objects, 0d, 0d);
+						PrilaFens.WinMain.etabs_cSapModel2020.FrameObj.SetSection(chosen.Item2[entryIndex].Item4, section.GetName(), CSiAPIv1.eItemType.Objects, 0d, 0d);
 					}
 				}
 			}

@@ -10,13 +10,13 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 {
 	/// <summary>
 	/// Returns true when candidate may stand in for reference. With requireExact and equal
-	/// asqz/asqx, the five compared values must match exactly. Otherwise the values of both
+	/// GetWidth/GetDepth, the five compared values must match exactly. Otherwise the values of both
 	/// sections must be at least the reference's, and a positive tolerance also caps how far above
 	/// it they may be; a tolerance of zero or less removes the cap.
 	/// </summary>
 	internal static bool IsWithinTolerance(ColumnSection candidate, ColumnSection reference, bool requireExact, bool checkSecondary, bool checkPrimary, double primaryTolerance, double secondaryTolerance)
 	{
-		if (requireExact && candidate.asqz() == reference.asqz() && candidate.asqx() == reference.asqx())
+		if (requireExact && candidate.GetWidth() == reference.GetWidth() && candidate.GetDepth() == reference.GetDepth())
 		{
 			if (candidate.GetCircularBarCount() != reference.GetCircularBarCount())
 			{
@@ -235,7 +235,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool NameEquals(FrameSectionData section)
 		{
-			return section.asqt() == Row.Item5;
+			return section.GetName() == Row.Item5;
 		}
 	}
 
@@ -246,7 +246,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool MatchesTarget(FrameSectionData section)
 		{
-			return section.asqt() == TargetName;
+			return section.GetName() == TargetName;
 		}
 
 		/// <summary>
@@ -392,7 +392,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool MatchesKey(FrameSectionData section)
 		{
-			return section.asqt() == Key;
+			return section.GetName() == Key;
 		}
 	}
 }

@@ -130,7 +130,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         public (string, string, int, SChord, string, double, string, string) Record;
 
         internal bool MatchesPattern(FrameSectionData section) {
-            return section.asqt() == Record.Item5;
+            return section.GetName() == Record.Item5;
         }
     }
 
@@ -140,7 +140,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         public (string, int, double, string, double, double, string, double, string, double, string, string) CandidateRecord;
 
         internal bool MatchesCandidateName(FrameSectionData section) {
-            return section.asqt() == CandidateName;
+            return section.GetName() == CandidateName;
         }
 
         internal bool MatchesCandidateDepth((string, string, double, double, double, double, double, double, double) sample) {

@@ -63,18 +63,6 @@ internal partial class FrameSectionData
         return Name;
     }
 
-    /// <summary>The section's name, as the program's section calls take it.</summary>
-    internal string asqt() => Name;
-
-    /// <summary>The material's name.</summary>
-    internal string asrj() => MaterialName;
-
-    /// <summary>The depth (t3).</summary>
-    internal double asqx() => T3;
-
-    /// <summary>The width (t2).</summary>
-    internal double asqz() => T2;
-
     /// <summary>Marks the section as taken again for another member, instead of defining a new one.</summary>
     internal void ChangeName()
     {

@@ -213,16 +213,16 @@ internal sealed class FrameSectionDesigner
                         {
                             resizedSections.Add(section);
                         }
-                        string baseName = section.asqt();
+                        string baseName = section.GetName();
                         // On a name clash, a numeric suffix is added, counting up from 1 until the
                         // name is unused.
-                        if (PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(b => b.asqt() == baseName))
+                        if (PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(b => b.GetName() == baseName))
                         {
                             int suffix = 1;
                             while (true)
                             {
                                 string name = baseName + StringDecoder.GetString(994823885) + suffix.ToString();
-                                if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(b => b.asqt() == name))
+                                if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(b => b.GetName() == name))
                                 {
                                     section.SetName(name);
                                     break;
@@ -232,10 +232,10 @@ internal sealed class FrameSectionDesigner
                         }
                         existing = section;
                         PrilaFens.WinMain.winMainThis.EtabsData.Joints.Add(existing);
-                        PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(existing.asqt(), existing.asrj(), existing.asqx(), existing.asqz(), -1, string.Empty, string.Empty);
-                        PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(existing.asqt(), section.GetLongitudinalMaterial(), section.GetConfinementMaterial(), section.GetPattern(), section.GetConfineType(), section.GetCover(), section.GetCircularBarCount(), section.GetR3BarCount(), section.GetR2BarCount(), section.GetRebarSize(), section.GetTieSize(), section.GetTieSpacing(), section.GetTies2Count(), section.GetTies3Count(), section.GetToBeDesigned());
+                        PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(existing.GetName(), existing.GetMaterialName(), existing.GetDepth(), existing.GetWidth(), -1, string.Empty, string.Empty);
+                        PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(existing.GetName(), section.GetLongitudinalMaterial(), section.GetConfinementMaterial(), section.GetPattern(), section.GetConfineType(), section.GetCover(), section.GetCircularBarCount(), section.GetR3BarCount(), section.GetR2BarCount(), section.GetRebarSize(), section.GetTieSize(), section.GetTieSpacing(), section.GetTies2Count(), section.GetTies3Count(), section.GetToBeDesigned());
                     }
-                    PrilaFens.WinMain.etabs_cSapModel2020.FrameObj.SetSection(((ScaledFeature)best.GetSegments()[index]).GetLabel(), existing.asqt(), CSiAPIv1.eItemType.Objects, 0.0, 0.0);
+                    PrilaFens.WinMain.etabs_cSapModel2020.FrameObj.SetSection(((ScaledFeature)best.GetSegments()[index]).GetLabel(), existing.GetName(), CSiAPIv1.eItemType.Objects, 0.0, 0.0);
                 }
             }
             else
@@ -261,7 +261,7 @@ internal sealed class FrameSectionDesigner
                 // a field sits at row + column.
                 for (int row = 0; row < tableData.Length; row += fieldKeys.Length)
                 {
-                    ColumnSection match = resizedSections.Where(b => b.asqt().ToLower() == tableData[row + nameColumn].ToLower()).FirstOrDefault();
+                    ColumnSection match = resizedSections.Where(b => b.GetName().ToLower() == tableData[row + nameColumn].ToLower()).FirstOrDefault();
                     if (match != null)
                     {
                         tableData[row + valueColumn] = match.GetCornerRebarSize();

@@ -23,10 +23,10 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         this.StirrupName = rLongSecondaryBar.ReadName();
         this.StirrupSpacing = VLong;
         this.CoverDepth = negMLong;
-        // The first field comes from asqz and the second from asqx. Signature is this key without
+        // The first field comes from GetWidth and the second from GetDepth. Signature is this key without
         // the last two fields, so it stays the same when only StirrupSpacing or CoverDepth differ.
-        this.CacheKey = base.asqz().ToString() + "|" + base.asqx().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.ReadName().ToString() + "|" + rLongMainBar.ReadName().ToString() + "|" + rLongSecondaryBar.ReadName().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString() + "|" + VLong.ToString() + "|" + negMLong.ToString();
-        this.Signature = base.asqz().ToString() + "|" + base.asqx().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.ReadName().ToString() + "|" + rLongMainBar.ReadName().ToString() + "|" + rLongSecondaryBar.ReadName().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString();
+        this.CacheKey = base.GetWidth().ToString() + "|" + base.GetDepth().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.ReadName().ToString() + "|" + rLongMainBar.ReadName().ToString() + "|" + rLongSecondaryBar.ReadName().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString() + "|" + VLong.ToString() + "|" + negMLong.ToString();
+        this.Signature = base.GetWidth().ToString() + "|" + base.GetDepth().ToString() + "|" + this.LayoutName.ToString() + "|" + fC.ReadName().ToString() + "|" + rLongMainBar.ReadName().ToString() + "|" + rLongSecondaryBar.ReadName().ToString() + "|" + this.topBarArea.ToString() + "|" + this.bottomBarArea.ToString() + "|" + this.topBarCount.ToString() + "|" + this.bottomBarCount.ToString();
         // Id is string.GetHashCode, which on .NET Framework is only stable within one runtime.
         // Different keys can share an Id.
         this.Id = this.CacheKey.GetHashCode();
@@ -64,9 +64,9 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         // comparable.
         this.CacheKey = string.Concat(new string[]
         {
-            base.asqz().ToString(),
+            base.GetWidth().ToString(),
             "|",
-            base.asqx().ToString(),
+            base.GetDepth().ToString(),
             "|",
             this.LayoutName.ToString(),
             "|",
@@ -90,9 +90,9 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         });
         this.Signature = string.Concat(new string[]
         {
-            base.asqz().ToString(),
+            base.GetWidth().ToString(),
             "|",
-            base.asqx().ToString(),
+            base.GetDepth().ToString(),
             "|",
             this.LayoutName.ToString(),
             "|",
@@ -211,9 +211,9 @@ internal sealed partial class RebarBeamSection : FrameSectionData
         // This ratio divides TensionArea by CompressionArea, so a zero BottomRebarDepth makes it
         // infinite.
         double num5 = @class.TensionArea / @class.CompressionArea;
-        base.asqx();
-        @class.EffectiveDepth = 10.0 * base.asqz();
-        double d = 10.0 * (base.asqx() - this.CoverDepth);
+        base.GetDepth();
+        @class.EffectiveDepth = 10.0 * base.GetWidth();
+        double d = 10.0 * (base.GetDepth() - this.CoverDepth);
         @class.NeutralAxisEstimate = 10.0 * this.StirrupSpacing;
         // With no applied moment, the result comes from a closed-form lever arm and skips the root
         // search.

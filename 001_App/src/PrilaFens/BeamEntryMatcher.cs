@@ -9,7 +9,7 @@ namespace PrilaFens
 
         internal bool PairKeyMatches(FrameSectionData section)
         {
-            return section.asqt() == Pair.Key.ReadName();
+            return section.GetName() == Pair.Key.ReadName();
         }
     }
 }

@@ -333,7 +333,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesName(FrameSectionData b)
             {
-                return b.asqt() == this.Name;
+                return b.GetName() == this.Name;
             }
         }
 
@@ -353,7 +353,7 @@ namespace PrilaFens
 
             internal bool MatchesHash(ConvertedValue b)
             {
-                return b.ReadName() == this.Section.asrj();
+                return b.ReadName() == this.Section.GetMaterialName();
             }
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)
@@ -479,7 +479,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesPairKey(FrameSectionData b)
             {
-                return b.asqt() == this.Pair.Key.ReadName();
+                return b.GetName() == this.Pair.Key.ReadName();
             }
         }
 
@@ -661,7 +661,7 @@ namespace PrilaFens
 
             internal bool MatchesHash(ConvertedValue b)
             {
-                return b.ReadName() == this.Section.asrj();
+                return b.ReadName() == this.Section.GetMaterialName();
             }
 
             internal bool MatchesFirstValue(KeyValuePair<Rebar, ValueTuple<double, MaterialData>> b)

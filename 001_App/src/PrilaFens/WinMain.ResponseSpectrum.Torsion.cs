@@ -148,7 +148,7 @@ internal bool MatchesNameIgnoreCase(ColumnSection b)
 {
 // Circular sections never match. Names are compared case-insensitively at Index plus Offset, which
 // must lie within Names.
-return !b.IsCircular && b.asqt().ToLower() == this.Names[this.Index + this.Offset].ToLower();
+return !b.IsCircular && b.GetName().ToLower() == this.Names[this.Index + this.Offset].ToLower();
 }
 }
 private sealed class ElevationLevel

@@ -111,11 +111,11 @@ namespace PrilaFens
                                         }
                                         else
                                         {
-                                            sectionNameEx = dim.asqt();
+                                            sectionNameEx = dim.GetName();
                                         }
                                     }
                                     else
-                                        sectionNameEx = allSections.asqt();
+                                        sectionNameEx = allSections.GetName();
 
                                     etabs_cSapModel2020.FrameObj.SetSection(frameObj.Item1, sectionNameEx);
 
@@ -140,11 +140,11 @@ namespace PrilaFens
                                         }
                                         else
                                         {
-                                            sectionNameEx = dim.asqt();
+                                            sectionNameEx = dim.GetName();
                                         }
                                     }
                                     else
-                                        sectionNameEx = allSections.asqt();
+                                        sectionNameEx = allSections.GetName();
 
                                     etabs_cSapModel2020.FrameObj.SetSection(frameObj.Item1, sectionNameEx);
 
@@ -282,16 +282,16 @@ namespace PrilaFens
         /// </summary>
         private string EtabsBuildSectionBeam(RebarBeamSection secOk, cSapModel cSapModel2020, System.Collections.Generic.List<ColumnSection> addedSections, System.Collections.Generic.List<ColumnSection> addedCornerRebarSections)
         {
-            string newMember1 = secOk.asqt();
+            string newMember1 = secOk.GetName();
 
             // A taken name gets the first free numeric suffix; for example, if B30x60 and B30x60_1
             // exist, the new section becomes B30x60_2.
-            if (WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.asqt() == newMember1)))
+            if (WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.GetName() == newMember1)))
             {
                 for (int i = 1; ; i++)
                 {
                     string newMember2 = newMember1 + "_" + i.ToString();
-                    var res2proc = WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.asqt() == newMember2));
+                    var res2proc = WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.GetName() == newMember2));
                     if (res2proc == false)
                     {
                         secOk.SetName(newMember2);
@@ -307,9 +307,9 @@ namespace PrilaFens
             if (secOk != null)
             {
                 int retCode; int retCode2;
-                retCode = etabs_cSapModel2020.PropFrame.SetRectangle(secOk.asqt(),
-                                                      secOk.asrj(), secOk.asqx(), secOk.asqz());
-                retCode2 = etabs_cSapModel2020.PropFrame.SetRebarBeam(secOk.asqt(), secOk.LayoutName, secOk.StirrupName,
+                retCode = etabs_cSapModel2020.PropFrame.SetRectangle(secOk.GetName(),
+                                                      secOk.GetMaterialName(), secOk.GetDepth(), secOk.GetWidth());
+                retCode2 = etabs_cSapModel2020.PropFrame.SetRebarBeam(secOk.GetName(), secOk.LayoutName, secOk.StirrupName,
                     secOk.GetStirrupSpacing(), secOk.GetCoverDepth(),
                     secOk.GetTopBarArea(), secOk.GetBottomBarArea(), secOk.GetTopBarCount(), secOk.GetBottomBarCount());
                 if (retCode != 0 || retCode2 != 0)
@@ -325,7 +325,7 @@ namespace PrilaFens
                     throw new Exception("A Design Failure Occured");
                 }
             }
-            return secOk.asqt();
+            return secOk.GetName();
         }
 
         /// <summary>
@@ -339,15 +339,15 @@ namespace PrilaFens
             if (secOk.GetCornerRebarDiameter() != secOk.GetRebarDiameter())
                 addedCornerRebarSections.Add(secOk);
 
-            string newMember1 = secOk.asqt();
+            string newMember1 = secOk.GetName();
 
-            if (WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.asqt() == newMember1)))
+            if (WinMain.winMainThis.EtabsData.Joints.Any((b) => (b.GetName() == newMember1)))
             {
                 for (int i = 1; ; i++)
                 {
                     string newMember2 = newMember1 + "_" + i.ToString();
                     var res2proc = WinMain.winMainThis.EtabsData.Joints.Any(
-                        (b) => (b.asqt() == newMember2));
+                        (b) => (b.GetName() == newMember2));
                     if (res2proc == false)
                     {
                         secOk.SetName(newMember2);
@@ -371,9 +371,9 @@ namespace PrilaFens
                                 .OrderBy(DelegateCache.Instance.SelectWeightValueBeta).First().Item1.Item1;
                 if (secOk.IsCircular)
                 {
-                    retCode = etabs_cSapModel2020.PropFrame.SetCircle(secOk.asqt(),
-                        secOk.asrj(), secOk.asqx());
-                    retCode2 = etabs_cSapModel2020.PropFrame.SetRebarColumn(secOk.asqt(),
+                    retCode = etabs_cSapModel2020.PropFrame.SetCircle(secOk.GetName(),
+                        secOk.GetMaterialName(), secOk.GetDepth());
+                    retCode2 = etabs_cSapModel2020.PropFrame.SetRebarColumn(secOk.GetName(),
                         secOk.GetLongitudinalMaterial(),
                         secOk.GetConfinementMaterial(), secOk.GetPattern(), secOk.GetConfineType(), secOk.GetCover(), secOk.GetCircularBarCount(), secOk.GetR3BarCount(), secOk.GetR2BarCount(),
                         bart1, bart2, secOk.GetTieSpacing(), secOk.GetTies2Count(), secOk.GetTies3Count(), false);
@@ -391,10 +391,10 @@ namespace PrilaFens
                 }
                 else
                 {
-                    retCode = etabs_cSapModel2020.PropFrame.SetRectangle(secOk.asqt(),
-                        secOk.asrj(), secOk.asqx(), secOk.asqz());
+                    retCode = etabs_cSapModel2020.PropFrame.SetRectangle(secOk.GetName(),
+                        secOk.GetMaterialName(), secOk.GetDepth(), secOk.GetWidth());
 
-                    retCode2 = etabs_cSapModel2020.PropFrame.SetRebarColumn(secOk.asqt(),
+                    retCode2 = etabs_cSapModel2020.PropFrame.SetRebarColumn(secOk.GetName(),
                         secOk.GetLongitudinalMaterial(),
                         secOk.GetConfinementMaterial(), secOk.GetPattern(), secOk.GetConfineType(), secOk.GetCover(), secOk.GetCircularBarCount(), secOk.GetR3BarCount(), secOk.GetR2BarCount(),
                         bart1, bart2, secOk.GetTieSpacing(), secOk.GetTies2Count(), secOk.GetTies3Count(), false);
@@ -411,7 +411,7 @@ namespace PrilaFens
                     }
                 }
             }
-            return secOk.asqt();
+            return secOk.GetName();
         }
 
 
@@ -422,7 +422,7 @@ namespace PrilaFens
         /// <returns></returns>
         private bool IsConc(string secName)
         {
-            var secOk = WinMain.winMainThis.EtabsData.Joints.Where((b) => (b.asqt() == secName)).FirstOrDefault();
+            var secOk = WinMain.winMainThis.EtabsData.Joints.Where((b) => (b.GetName() == secName)).FirstOrDefault();
 
             // A section that is not found gives null, and null matches neither type, so an unknown
             // name is treated as not concrete.
