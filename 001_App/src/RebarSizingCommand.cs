@@ -168,9 +168,9 @@ internal sealed class RebarSizingCommand : ToolBase
                             // diameter) at 4/5 top start, 6/7 bottom start, 8/9 top end, 10/11
                             // bottom end. Any slot that is not an int skips the beam and records
                             // it as lacking bar data.
-                            if (va.agaw()[0] is int ver)
+                            if (va.GetValues()[0] is int ver)
                             {
-                                if (va.agaw()[1] is int top1d)
+                                if (va.GetValues()[1] is int top1d)
                                 {
                                     // Area of one bar of diameter d is PI * d * d / 4; dividing by
                                     // 400 instead also scales mm² to cm². Example: 3 bars of 20
@@ -190,9 +190,9 @@ internal sealed class RebarSizingCommand : ToolBase
                                 models.Add((NodeMerger)rebar.GetPrimaryKey());
                                 continue;
                             }
-                            if (va.agaw()[2] is int bott1)
+                            if (va.GetValues()[2] is int bott1)
                             {
-                                if (va.agaw()[3] is int bott1d)
+                                if (va.GetValues()[3] is int bott1d)
                                 {
                                     bottomStart -= bott1 * Math.PI * bott1d * bott1d / 400;
                                     bottomEnd -= bott1 * Math.PI * bott1d * bott1d / 400;
@@ -208,39 +208,39 @@ internal sealed class RebarSizingCommand : ToolBase
                                 models.Add((NodeMerger)rebar.GetPrimaryKey());
                                 continue;
                             }
-                            if (va.agaw()[5] is int rq6)
+                            if (va.GetValues()[5] is int rq6)
                             {
                                 // Extra bars = ceil(remaining area * 0.97 / single bar area),
                                 // never below zero. Example: 5.0 remaining with 16 bars: 5.0 *
                                 // 0.97 / 2.01 ≈ 2.41, so 3 bars; a negative remainder gives 0.
-                                va.agaw()[4] = (int)Math.Max(0, Math.Ceiling(topStart * 0.97 / (Math.PI * rq6 * rq6 / 400)));
+                                va.GetValues()[4] = (int)Math.Max(0, Math.Ceiling(topStart * 0.97 / (Math.PI * rq6 * rq6 / 400)));
                             }
                             else
                             {
                                 models.Add((NodeMerger)rebar.GetPrimaryKey());
                                 continue;
                             }
-                            if (va.agaw()[7] is int t2d)
+                            if (va.GetValues()[7] is int t2d)
                             {
-                                va.agaw()[6] = (int)Math.Max(0, Math.Ceiling(bottomStart * 0.97 / (Math.PI * t2d * t2d / 400)));
+                                va.GetValues()[6] = (int)Math.Max(0, Math.Ceiling(bottomStart * 0.97 / (Math.PI * t2d * t2d / 400)));
                             }
                             else
                             {
                                 models.Add((NodeMerger)rebar.GetPrimaryKey());
                                 continue;
                             }
-                            if (va.agaw()[9] is int rq3)
+                            if (va.GetValues()[9] is int rq3)
                             {
-                                va.agaw()[8] = (int)Math.Max(0, Math.Ceiling(topEnd * 0.97 / (Math.PI * rq3 * rq3 / 400)));
+                                va.GetValues()[8] = (int)Math.Max(0, Math.Ceiling(topEnd * 0.97 / (Math.PI * rq3 * rq3 / 400)));
                             }
                             else
                             {
                                 models.Add((NodeMerger)rebar.GetPrimaryKey());
                                 continue;
                             }
-                            if (va.agaw()[11] is int b4d)
+                            if (va.GetValues()[11] is int b4d)
                             {
-                                va.agaw()[10] = (int)Math.Max(0, Math.Ceiling(bottomEnd * 0.97 / (Math.PI * b4d * b4d / 400)));
+                                va.GetValues()[10] = (int)Math.Max(0, Math.Ceiling(bottomEnd * 0.97 / (Math.PI * b4d * b4d / 400)));
                             }
                             else
                             {
@@ -250,7 +250,7 @@ internal sealed class RebarSizingCommand : ToolBase
 
                             // The edited slots are copied into a new array before storing, so the
                             // beam receives a new value rather than the one that was read.
-                            rebar.GetPrimaryKey().SetCalcerLiteral(NodeMerger.awwb, false, new ArrayValue(va.agaw().ToArray()));
+                            rebar.GetPrimaryKey().SetCalcerLiteral(NodeMerger.awwb, false, new ArrayValue(va.GetValues().ToArray()));
                         }
                     }
                     else

@@ -31,20 +31,20 @@ namespace Views
 				if (value != null)
 				{
 					ArrayValue arrayValue = value;
-					// adpq() must give at least twelve entries or this throws. A null entry shows
+					// GetValues() must give at least twelve entries or this throws. A null entry shows
 					// as an empty box.
-					this.Value1Box.Text = ((arrayValue.adpq()[0] == null) ? null : arrayValue.adpq()[0].ToString());
-					this.Value2Box.Text = ((arrayValue.adpq()[1] == null) ? null : arrayValue.adpq()[1].ToString());
-					this.Value3Box.Text = ((arrayValue.adpq()[2] == null) ? null : arrayValue.adpq()[2].ToString());
-					this.Value4Box.Text = ((arrayValue.adpq()[3] == null) ? null : arrayValue.adpq()[3].ToString());
-					this.Value5Box.Text = ((arrayValue.adpq()[4] == null) ? null : arrayValue.adpq()[4].ToString());
-					this.Value6Box.Text = ((arrayValue.adpq()[5] == null) ? null : arrayValue.adpq()[5].ToString());
-					this.Value7Box.Text = ((arrayValue.adpq()[6] == null) ? null : arrayValue.adpq()[6].ToString());
-					this.Value8Box.Text = ((arrayValue.adpq()[7] == null) ? null : arrayValue.adpq()[7].ToString());
-					this.Value9Box.Text = ((arrayValue.adpq()[8] == null) ? null : arrayValue.adpq()[8].ToString());
-					this.Value10Box.Text = ((arrayValue.adpq()[9] == null) ? null : arrayValue.adpq()[9].ToString());
-					this.Value11Box.Text = ((arrayValue.adpq()[10] == null) ? null : arrayValue.adpq()[10].ToString());
-					this.Value12Box.Text = ((arrayValue.adpq()[11] == null) ? null : arrayValue.adpq()[11].ToString());
+					this.Value1Box.Text = ((arrayValue.GetValues()[0] == null) ? null : arrayValue.GetValues()[0].ToString());
+					this.Value2Box.Text = ((arrayValue.GetValues()[1] == null) ? null : arrayValue.GetValues()[1].ToString());
+					this.Value3Box.Text = ((arrayValue.GetValues()[2] == null) ? null : arrayValue.GetValues()[2].ToString());
+					this.Value4Box.Text = ((arrayValue.GetValues()[3] == null) ? null : arrayValue.GetValues()[3].ToString());
+					this.Value5Box.Text = ((arrayValue.GetValues()[4] == null) ? null : arrayValue.GetValues()[4].ToString());
+					this.Value6Box.Text = ((arrayValue.GetValues()[5] == null) ? null : arrayValue.GetValues()[5].ToString());
+					this.Value7Box.Text = ((arrayValue.GetValues()[6] == null) ? null : arrayValue.GetValues()[6].ToString());
+					this.Value8Box.Text = ((arrayValue.GetValues()[7] == null) ? null : arrayValue.GetValues()[7].ToString());
+					this.Value9Box.Text = ((arrayValue.GetValues()[8] == null) ? null : arrayValue.GetValues()[8].ToString());
+					this.Value10Box.Text = ((arrayValue.GetValues()[9] == null) ? null : arrayValue.GetValues()[9].ToString());
+					this.Value11Box.Text = ((arrayValue.GetValues()[10] == null) ? null : arrayValue.GetValues()[10].ToString());
+					this.Value12Box.Text = ((arrayValue.GetValues()[11] == null) ? null : arrayValue.GetValues()[11].ToString());
 				}
 				// Setting the property here raises OnSelectedItemPropertyChanged, which fills the
 				// boxes a second time with the same text.
@@ -73,18 +73,18 @@ namespace Views
 			ArrayValue SelectedItem = this.SelectedItem;
 			if (SelectedItem != null)
 			{
-				this.Value1Box.Text = ((SelectedItem.adpq()[0] == null) ? null : SelectedItem.adpq()[0].ToString());
-				this.Value2Box.Text = ((SelectedItem.adpq()[1] == null) ? null : SelectedItem.adpq()[1].ToString());
-				this.Value3Box.Text = ((SelectedItem.adpq()[2] == null) ? null : SelectedItem.adpq()[2].ToString());
-				this.Value4Box.Text = ((SelectedItem.adpq()[3] == null) ? null : SelectedItem.adpq()[3].ToString());
-				this.Value5Box.Text = ((SelectedItem.adpq()[4] == null) ? null : SelectedItem.adpq()[4].ToString());
-				this.Value6Box.Text = ((SelectedItem.adpq()[5] == null) ? null : SelectedItem.adpq()[5].ToString());
-				this.Value7Box.Text = ((SelectedItem.adpq()[6] == null) ? null : SelectedItem.adpq()[6].ToString());
-				this.Value8Box.Text = ((SelectedItem.adpq()[7] == null) ? null : SelectedItem.adpq()[7].ToString());
-				this.Value9Box.Text = ((SelectedItem.adpq()[8] == null) ? null : SelectedItem.adpq()[8].ToString());
-				this.Value10Box.Text = ((SelectedItem.adpq()[9] == null) ? null : SelectedItem.adpq()[9].ToString());
-				this.Value11Box.Text = ((SelectedItem.adpq()[10] == null) ? null : SelectedItem.adpq()[10].ToString());
-				this.Value12Box.Text = ((SelectedItem.adpq()[11] == null) ? null : SelectedItem.adpq()[11].ToString());
+				this.Value1Box.Text = ((SelectedItem.GetValues()[0] == null) ? null : SelectedItem.GetValues()[0].ToString());
+				this.Value2Box.Text = ((SelectedItem.GetValues()[1] == null) ? null : SelectedItem.GetValues()[1].ToString());
+				this.Value3Box.Text = ((SelectedItem.GetValues()[2] == null) ? null : SelectedItem.GetValues()[2].ToString());
+				this.Value4Box.Text = ((SelectedItem.GetValues()[3] == null) ? null : SelectedItem.GetValues()[3].ToString());
+				this.Value5Box.Text = ((SelectedItem.GetValues()[4] == null) ? null : SelectedItem.GetValues()[4].ToString());
+				this.Value6Box.Text = ((SelectedItem.GetValues()[5] == null) ? null : SelectedItem.GetValues()[5].ToString());
+				this.Value7Box.Text = ((SelectedItem.GetValues()[6] == null) ? null : SelectedItem.GetValues()[6].ToString());
+				this.Value8Box.Text = ((SelectedItem.GetValues()[7] == null) ? null : SelectedItem.GetValues()[7].ToString());
+				this.Value9Box.Text = ((SelectedItem.GetValues()[8] == null) ? null : SelectedItem.GetValues()[8].ToString());
+				this.Value10Box.Text = ((SelectedItem.GetValues()[9] == null) ? null : SelectedItem.GetValues()[9].ToString());
+				this.Value11Box.Text = ((SelectedItem.GetValues()[10] == null) ? null : SelectedItem.GetValues()[10].ToString());
+				this.Value12Box.Text = ((SelectedItem.GetValues()[11] == null) ? null : SelectedItem.GetValues()[11].ToString());
 			}
 		}
 

@@ -37,18 +37,18 @@ namespace App.Views
 					ArrayValue arrayValue = value;
 					// A null slot shows as an empty cell, any other slot as its ToString text.
 					// Index 11 is read, so the value must hold at least twelve slots.
-					Cell0.Text = ((arrayValue.agaw()[0] == null) ? null : arrayValue.agaw()[0].ToString());
-					Cell1.Text = ((arrayValue.agaw()[1] == null) ? null : arrayValue.agaw()[1].ToString());
-					Cell2.Text = ((arrayValue.agaw()[2] == null) ? null : arrayValue.agaw()[2].ToString());
-					Cell3.Text = ((arrayValue.agaw()[3] == null) ? null : arrayValue.agaw()[3].ToString());
-					Cell4.Text = ((arrayValue.agaw()[4] == null) ? null : arrayValue.agaw()[4].ToString());
-					Cell5.Text = ((arrayValue.agaw()[5] == null) ? null : arrayValue.agaw()[5].ToString());
-					Cell6.Text = ((arrayValue.agaw()[6] == null) ? null : arrayValue.agaw()[6].ToString());
-					Cell7.Text = ((arrayValue.agaw()[7] == null) ? null : arrayValue.agaw()[7].ToString());
-					Cell8.Text = ((arrayValue.agaw()[8] == null) ? null : arrayValue.agaw()[8].ToString());
-					Cell9.Text = ((arrayValue.agaw()[9] == null) ? null : arrayValue.agaw()[9].ToString());
-					Cell10.Text = ((arrayValue.agaw()[10] == null) ? null : arrayValue.agaw()[10].ToString());
-					Cell11.Text = ((arrayValue.agaw()[11] == null) ? null : arrayValue.agaw()[11].ToString());
+					Cell0.Text = ((arrayValue.GetValues()[0] == null) ? null : arrayValue.GetValues()[0].ToString());
+					Cell1.Text = ((arrayValue.GetValues()[1] == null) ? null : arrayValue.GetValues()[1].ToString());
+					Cell2.Text = ((arrayValue.GetValues()[2] == null) ? null : arrayValue.GetValues()[2].ToString());
+					Cell3.Text = ((arrayValue.GetValues()[3] == null) ? null : arrayValue.GetValues()[3].ToString());
+					Cell4.Text = ((arrayValue.GetValues()[4] == null) ? null : arrayValue.GetValues()[4].ToString());
+					Cell5.Text = ((arrayValue.GetValues()[5] == null) ? null : arrayValue.GetValues()[5].ToString());
+					Cell6.Text = ((arrayValue.GetValues()[6] == null) ? null : arrayValue.GetValues()[6].ToString());
+					Cell7.Text = ((arrayValue.GetValues()[7] == null) ? null : arrayValue.GetValues()[7].ToString());
+					Cell8.Text = ((arrayValue.GetValues()[8] == null) ? null : arrayValue.GetValues()[8].ToString());
+					Cell9.Text = ((arrayValue.GetValues()[9] == null) ? null : arrayValue.GetValues()[9].ToString());
+					Cell10.Text = ((arrayValue.GetValues()[10] == null) ? null : arrayValue.GetValues()[10].ToString());
+					Cell11.Text = ((arrayValue.GetValues()[11] == null) ? null : arrayValue.GetValues()[11].ToString());
 				}
 				// SetValue also raises SelectedItemChanged, which refills the cells a second time
 				// with the same text.
@@ -68,18 +68,18 @@ namespace App.Views
 				ArrayValue selectedItem2 = SelectedItem;
 				if (selectedItem2 != null)
 				{
-					Cell0.Text = ((selectedItem2.agaw()[0] == null) ? null : selectedItem2.agaw()[0].ToString());
-					Cell1.Text = ((selectedItem2.agaw()[1] == null) ? null : selectedItem2.agaw()[1].ToString());
-					Cell2.Text = ((selectedItem2.agaw()[2] == null) ? null : selectedItem2.agaw()[2].ToString());
-					Cell3.Text = ((selectedItem2.agaw()[3] == null) ? null : selectedItem2.agaw()[3].ToString());
-					Cell4.Text = ((selectedItem2.agaw()[4] == null) ? null : selectedItem2.agaw()[4].ToString());
-					Cell5.Text = ((selectedItem2.agaw()[5] == null) ? null : selectedItem2.agaw()[5].ToString());
-					Cell6.Text = ((selectedItem2.agaw()[6] == null) ? null : selectedItem2.agaw()[6].ToString());
-					Cell7.Text = ((selectedItem2.agaw()[7] == null) ? null : selectedItem2.agaw()[7].ToString());
-					Cell8.Text = ((selectedItem2.agaw()[8] == null) ? null : selectedItem2.agaw()[8].ToString());
-					Cell9.Text = ((selectedItem2.agaw()[9] == null) ? null : selectedItem2.agaw()[9].ToString());
-					Cell10.Text = ((selectedItem2.agaw()[10] == null) ? null : selectedItem2.agaw()[10].ToString());
-					Cell11.Text = ((selectedItem2.agaw()[11] == null) ? null : selectedItem2.agaw()[11].ToString());
+					Cell0.Text = ((selectedItem2.GetValues()[0] == null) ? null : selectedItem2.GetValues()[0].ToString());
+					Cell1.Text = ((selectedItem2.GetValues()[1] == null) ? null : selectedItem2.GetValues()[1].ToString());
+					Cell2.Text = ((selectedItem2.GetValues()[2] == null) ? null : selectedItem2.GetValues()[2].ToString());
+					Cell3.Text = ((selectedItem2.GetValues()[3] == null) ? null : selectedItem2.GetValues()[3].ToString());
+					Cell4.Text = ((selectedItem2.GetValues()[4] == null) ? null : selectedItem2.GetValues()[4].ToString());
+					Cell5.Text = ((selectedItem2.GetValues()[5] == null) ? null : selectedItem2.GetValues()[5].ToString());
+					Cell6.Text = ((selectedItem2.GetValues()[6] == null) ? null : selectedItem2.GetValues()[6].ToString());
+					Cell7.Text = ((selectedItem2.GetValues()[7] == null) ? null : selectedItem2.GetValues()[7].ToString());
+					Cell8.Text = ((selectedItem2.GetValues()[8] == null) ? null : selectedItem2.GetValues()[8].ToString());
+					Cell9.Text = ((selectedItem2.GetValues()[9] == null) ? null : selectedItem2.GetValues()[9].ToString());
+					Cell10.Text = ((selectedItem2.GetValues()[10] == null) ? null : selectedItem2.GetValues()[10].ToString());
+					Cell11.Text = ((selectedItem2.GetValues()[11] == null) ? null : selectedItem2.GetValues()[11].ToString());
 				}
 			};
 		}

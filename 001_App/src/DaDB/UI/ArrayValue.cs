@@ -23,10 +23,6 @@ namespace DaDB.UI
         /// </summary>
         internal object[] GetValues() => values;
 
-        internal object[] agaw() => values;
-
-        internal object[] adpq() => values;
-
         /// <summary>
         /// This value with the given slots of another laid over it: a non-null slot of
         /// <paramref name="given"/> replaces the slot here, a null one keeps it. The result is as
