@@ -25,25 +25,25 @@ internal sealed class MultiMap<TKey, TValue>
     }
 
     /// <summary>Adds every value under the key.</summary>
-    internal void obw(TKey key, IEnumerable<TValue> values)
+    internal void AddRange(TKey key, IEnumerable<TValue> values)
     {
         GetOrAddSet(key).UnionWith(values);
     }
 
     /// <summary>The keys that hold values.</summary>
-    internal IEnumerable<TKey> obx()
+    internal IEnumerable<TKey> GetKeys()
     {
         return obu.Keys;
     }
 
     /// <summary>The values under the key; none when the key is absent.</summary>
-    internal IEnumerable<TValue> oby(TKey key)
+    internal IEnumerable<TValue> GetValues(TKey key)
     {
         return obu.TryGetValue(key, out HashSet<TValue> set) ? set : Enumerable.Empty<TValue>();
     }
 
     /// <summary>A copy whose sets are new, so changing one map leaves the other as it was.</summary>
-    internal MultiMap<TKey, TValue> obz()
+    internal MultiMap<TKey, TValue> Clone()
     {
         MultiMap<TKey, TValue> copy = new MultiMap<TKey, TValue>(flag);
         foreach (KeyValuePair<TKey, HashSet<TValue>> entry in obu)

@@ -14,12 +14,12 @@ internal sealed partial class SnapIndex {
 
     /// <summary>The snaps the last FindSnap found, each with its kind.</summary>
     internal IEnumerable<(SnapKind, devDept.Geometry.Point3D)> GetSnapPoints() {
-        return lastSnaps == null ? Enumerable.Empty<(SnapKind, devDept.Geometry.Point3D)>() : lastSnaps.obx().ToArray();
+        return lastSnaps == null ? Enumerable.Empty<(SnapKind, devDept.Geometry.Point3D)>() : lastSnaps.GetKeys().ToArray();
     }
 
     /// <summary>The objects the point of <paramref name="snap"/> was added with (a level node, a column ...).</summary>
     internal IEnumerable<object> GetObjectsAt((SnapKind, devDept.Geometry.Point3D) snap) {
-        return lastSnaps == null ? Enumerable.Empty<object>() : lastSnaps.oby(snap).ToArray();
+        return lastSnaps == null ? Enumerable.Empty<object>() : lastSnaps.GetValues(snap).ToArray();
     }
 
     internal IEnumerable<(SnapKind, devDept.Geometry.Point3D)> GetEntitiesFromScreenPoint() => GetSnapPoints();

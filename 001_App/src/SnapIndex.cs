@@ -68,7 +68,7 @@ internal sealed partial class SnapIndex {
         this.nodePointsBackup = this.nodePoints.ToHashSet<(devDept.Geometry.Point3D, DrawMode2)>();
 
         // Store dwg point
-        this.nodeDataBackup = this.nodeData.obz();
+        this.nodeDataBackup = this.nodeData.Clone();
     }
 
     // Thaw: restore to saved data
@@ -92,7 +92,7 @@ internal sealed partial class SnapIndex {
         this.nodePoints = this.nodePointsBackup.ToHashSet<(devDept.Geometry.Point3D, DrawMode2)>();
 
         // Restore dwg point
-        this.nodeData = this.nodeDataBackup.obz();
+        this.nodeData = this.nodeDataBackup.Clone();
     }
 
     internal System.Collections.Generic.IEnumerable<(devDept.Geometry.Point3D, DrawMode2)> GetIntersectionPoints() {
@@ -347,7 +347,7 @@ internal sealed partial class SnapIndex {
         // Node data is stored under the exact (point, mode) key. FindSnap later finds it only when
         // mode is a single flag it looks up.
         if (data != null) {
-            this.nodeData.obw((point, mode), data);
+            this.nodeData.AddRange((point, mode), data);
         }
     }
 
@@ -616,7 +616,7 @@ internal sealed partial class SnapIndex {
         {
             // The nearest snap is tried only when nothing else matched. Its points come from
             // projecting the cursor's position on the XY plane, not basePoint.
-            if (!nodesOnly && PrilaFens.WinMain.Snap_Nearest && !candidates.obx().Any<SnapKind>() && context.ScreenToPlane(context.GetCursorPosition(), devDept.Geometry.Plane.XY, out planePoint) && planePoint != null) {
+            if (!nodesOnly && PrilaFens.WinMain.Snap_Nearest && !candidates.GetKeys().Any<SnapKind>() && context.ScreenToPlane(context.GetCursorPosition(), devDept.Geometry.Plane.XY, out planePoint) && planePoint != null) {
                 foreach ((devDept.Geometry.Point3D, bool, double) nearest in this.GetNearestSnaps(planePoint, mask, PrilaFens.WinMain.Nearest_Distance, context, screenPoint)) {
                     distance = nearest.Item3;
                     nearestIsBase = nearest.Item2;
@@ -666,19 +666,19 @@ internal sealed partial class SnapIndex {
             }
 
             // Output
-            foreach (SnapKind kind in candidates.obx()) {
-                foreach ((devDept.Geometry.Point3D, bool) candidate in candidates.oby(kind)) {
+            foreach (SnapKind kind in candidates.GetKeys()) {
+                foreach ((devDept.Geometry.Point3D, bool) candidate in candidates.GetValues(kind)) {
                     if ((mask & DrawMode2.Level) != 0) {
-                        result.obw((kind, candidate.Item1), this.nodeData.oby((candidate.Item1, DrawMode2.Level)));
+                        result.AddRange((kind, candidate.Item1), this.nodeData.GetValues((candidate.Item1, DrawMode2.Level)));
                     }
                     if ((mask & DrawMode2.Grid) != 0) {
-                        result.obw((kind, candidate.Item1), this.nodeData.oby((candidate.Item1, DrawMode2.Grid)));
+                        result.AddRange((kind, candidate.Item1), this.nodeData.GetValues((candidate.Item1, DrawMode2.Grid)));
                     }
                     if ((mask & DrawMode2.Base) != 0) {
-                        result.obw((kind, candidate.Item1), this.nodeData.oby((candidate.Item1, DrawMode2.Base)));
+                        result.AddRange((kind, candidate.Item1), this.nodeData.GetValues((candidate.Item1, DrawMode2.Base)));
                     }
                     if ((mask & DrawMode2.Sys) != 0) {
-                        result.obw((kind, candidate.Item1), this.nodeData.oby((candidate.Item1, DrawMode2.Sys)));
+                        result.AddRange((kind, candidate.Item1), this.nodeData.GetValues((candidate.Item1, DrawMode2.Sys)));
                     }
                 }
             }
@@ -698,8 +698,8 @@ internal sealed partial class SnapIndex {
         if (!candidates.obu.Any<System.Collections.Generic.KeyValuePair<SnapKind, System.Collections.Generic.HashSet<(devDept.Geometry.Point3D, bool)>>>()) { return true; }
         bool hasModel = false;
         bool hasBase = false;
-        foreach (SnapKind kind in candidates.obx()) {
-            foreach ((devDept.Geometry.Point3D, bool) candidate in candidates.oby(kind)) {
+        foreach (SnapKind kind in candidates.GetKeys()) {
+            foreach ((devDept.Geometry.Point3D, bool) candidate in candidates.GetValues(kind)) {
                 if (!candidate.Item2) {
                     hasModel = true;
                 } else {
@@ -707,8 +707,8 @@ internal sealed partial class SnapIndex {
                 }
             }
         }
-        foreach (SnapKind kind in candidates.obx()) {
-            foreach ((devDept.Geometry.Point3D, bool) candidate in candidates.oby(kind)) {
+        foreach (SnapKind kind in candidates.GetKeys()) {
+            foreach ((devDept.Geometry.Point3D, bool) candidate in candidates.GetValues(kind)) {
                 if (candidate.Item2 & hasModel) {
                     return true;
                 };
