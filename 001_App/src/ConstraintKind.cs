@@ -231,7 +231,7 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
 		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
-			ownEndHandles[endIndex].auwr(copyEndHandles[endIndex]);
+			ownEndHandles[endIndex].CopyFrom(copyEndHandles[endIndex]);
 		}
 		return copy;
 	}
@@ -289,7 +289,7 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
 		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
-			ownEndHandles[endIndex].auwr(copyEndHandles[endIndex]);
+			ownEndHandles[endIndex].CopyFrom(copyEndHandles[endIndex]);
 		}
 		return copy;
 	}
@@ -346,7 +346,7 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
 		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
-			ownEndHandles[endIndex].auwr(copyEndHandles[endIndex]);
+			ownEndHandles[endIndex].CopyFrom(copyEndHandles[endIndex]);
 		}
 		if (ProjectionCallSites.BoolConvertSite == null)
 		{

@@ -4,7 +4,7 @@ using Dialogs;
 /// <summary>
 /// The handle at the end of one segment of a marker line (ConstraintKind). Besides its index and
 /// size it holds the segment rule (a SolidCalcerBase such as SegmentOffsetRule) that SegmentProfile
-/// asks to update and to collect the segment's edges; auwu() refreshes the marker after a change.
+/// asks to update and to collect the segment's edges; RefreshMarker() refreshes the marker after a change.
 /// </summary>
 [Serializable]
 internal class RefreshTarget : CalcerBase
@@ -33,7 +33,7 @@ internal class RefreshTarget : CalcerBase
     internal RefreshTarget RuleSlot => this;
 
     /// <summary>The segment's rule, or null when none is set.</summary>
-    internal SolidCalcerBase ajiv() => rule;
+    internal SolidCalcerBase GetRule() => rule;
 
     internal void SetRule(SolidCalcerBase value)
     {
@@ -41,7 +41,7 @@ internal class RefreshTarget : CalcerBase
     }
 
     /// <summary>Takes over the size and the rule of the other handle.</summary>
-    internal void auwr(RefreshTarget source)
+    internal void CopyFrom(RefreshTarget source)
     {
         CopyValue(source, this, WidthKey);
         CopyValue(source, this, HeightKey);
@@ -53,7 +53,7 @@ internal class RefreshTarget : CalcerBase
     }
 
     /// <summary>Recomputes the marker the handle belongs to.</summary>
-    internal void auwu()
+    internal void RefreshMarker()
     {
         Invalidate();
         Marker?.Invalidate();

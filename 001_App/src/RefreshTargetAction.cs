@@ -15,7 +15,7 @@ internal sealed class RefreshTargetAction : DaDB.UI.ActionDaX
         // A null target makes the action do nothing instead of throwing.
         if (target != null)
         {
-            target.auwu();
+            target.RefreshMarker();
         }
     }
 }

@@ -185,9 +185,9 @@ internal sealed class SegmentProfile : StructuralMember
             {
                 foreach (var target in definition.GetEndHandles())
                 {
-                    if (target.RuleSlot.ajiv() != null)
+                    if (target.RuleSlot.GetRule() != null)
                     {
-                        target.RuleSlot.ajiv().CollectEdges(index, this, Profile, duplicates);
+                        target.RuleSlot.GetRule().CollectEdges(index, this, Profile, duplicates);
                     }
                     index += 1;
                 }
@@ -925,9 +925,9 @@ internal sealed class SegmentProfile : StructuralMember
         {
             foreach (var target in ((ConstraintKind)(object)PrimaryKey).GetEndHandles())
             {
-                if (target.RuleSlot.ajiv() != null)
+                if (target.RuleSlot.GetRule() != null)
                 {
-                    target.RuleSlot.ajiv().UpdateSegment(index, this, enabled);
+                    target.RuleSlot.GetRule().UpdateSegment(index, this, enabled);
                 }
                 index += 1;
             }

@@ -24,6 +24,6 @@ internal sealed class dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd
     internal void ApplyRule(RefreshTarget target, AnnotationToolCommand command)
     {
         target.SetRule(HasRule ? new SegmentOffsetRule(target.Topic, command, Array.Empty<Dialogs.ICalcerHost>()) : null);
-        target.auwu();
+        target.RefreshMarker();
     }
 }
