@@ -89,7 +89,7 @@ internal sealed partial class ArcEntity : AreaRef
 	{
 		if (startLink != null)
 		{
-			return startLink.ajiv();
+			return startLink.GetValue();
 		}
 		return null;
 	}
@@ -98,7 +98,7 @@ internal sealed partial class ArcEntity : AreaRef
 	{
 		if (endLink != null)
 		{
-			return endLink.ajiv();
+			return endLink.GetValue();
 		}
 		return null;
 	}
@@ -182,7 +182,7 @@ internal sealed partial class ArcEntity : AreaRef
 			{
 				startLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(this, GetContext(), false, false);
 			}
-			if (startLink.ajiv() == null)
+			if (startLink.GetValue() == null)
 			{
 				new BeamRecord(startLink, GetCommand());
 			}
@@ -193,7 +193,7 @@ internal sealed partial class ArcEntity : AreaRef
 			{
 				endLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(this, GetContext(), false, false);
 			}
-			if (endLink.ajiv() == null)
+			if (endLink.GetValue() == null)
 			{
 				new BeamRecord(endLink, GetCommand());
 			}
@@ -466,25 +466,25 @@ internal sealed partial class ArcEntity : AreaRef
 		{
 			// When the source holder is empty, the target's holder is dropped. Otherwise a new
 			// record is built in the target's holder from the source record. When the source has
-			// no holder at all, the target's existing holder is passed to ajiw.
+			// no holder at all, the target's existing holder is passed to ClearValue.
 			if (startLink != null)
 			{
 				if (target.startLink == null)
 				{
 					target.startLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(target, GetContext(), false, false);
 				}
-				if (startLink.ajiv() == null)
+				if (startLink.GetValue() == null)
 				{
 					target.startLink = null;
 				}
 				else
 				{
-					new BeamRecord(target.startLink, startLink.ajiv(), WinMain.MBuilding);
+					new BeamRecord(target.startLink, startLink.GetValue(), WinMain.MBuilding);
 				}
 			}
 			else if (target.startLink != null)
 			{
-				target.startLink.ajiw();
+				target.startLink.ClearValue();
 			}
 			if (endLink != null)
 			{
@@ -492,17 +492,17 @@ internal sealed partial class ArcEntity : AreaRef
 				{
 					target.endLink = new dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<BeamRecord>(target, GetContext(), false, false);
 				}
-				if (endLink.ajiv() == null)
+				if (endLink.GetValue() == null)
 				{
 					target.endLink = null;
 					return;
 				}
-				new BeamRecord(target.endLink, endLink.ajiv(), WinMain.MBuilding);
+				new BeamRecord(target.endLink, endLink.GetValue(), WinMain.MBuilding);
 				return;
 			}
 			if (target.endLink != null)
 			{
-				target.endLink.ajiw();
+				target.endLink.ClearValue();
 			}
 		}
 	}

@@ -21,7 +21,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	internal ValueCalcer GetInnerLayout()
 	{
-		return this.layoutHolder.ajiv();
+		return this.layoutHolder.GetValue();
 	}
 
 	/// <summary>
@@ -123,7 +123,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		{
 			// Rebuild when a coordinate system is chosen but no layout exists, or when the
 			// layout's owner is not the chosen system by reference.
-			bool flag2 = (this.layoutHolder.ajiv() == null && coordinateSystem != null) || (this.layoutHolder.ajiv() != null && (object)this.layoutHolder.ajiv().GetOwner() != (object)coordinateSystem);
+			bool flag2 = (this.layoutHolder.GetValue() == null && coordinateSystem != null) || (this.layoutHolder.GetValue() != null && (object)this.layoutHolder.GetValue().GetOwner() != (object)coordinateSystem);
 			if (flag2)
 			{
 				// Prefer the frame whose story children contain the owner. First throws if the
@@ -148,10 +148,10 @@ internal sealed partial class PlacementCalcer : CalcerBase
 				bool flag5 = point == null;
 				if (flag5)
 				{
-					bool flag6 = this.layoutHolder.ajiv() != null;
+					bool flag6 = this.layoutHolder.GetValue() != null;
 					if (flag6)
 					{
-						ValueTuple<double, double> bounds = this.layoutHolder.ajiv().ComputeBounds(frame, frame.Context);
+						ValueTuple<double, double> bounds = this.layoutHolder.GetValue().ComputeBounds(frame, frame.Context);
 						point = new SpatialPoint(this, new ValueTuple<double, double, double>(bounds.Item1, bounds.Item2, 0.0), this.GetCachedHead(), this.GetCachedLevel(), this.owner, frame, frame);
 					}
 					else
@@ -745,7 +745,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		ValueTuple<double, double> result;
 		if (flag)
 		{
-			result = this.layoutHolder.ajiv().ComputeBounds(frame, host);
+			result = this.layoutHolder.GetValue().ComputeBounds(frame, host);
 		}
 		else
 		{
@@ -760,7 +760,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		ValueTuple<double, double> result;
 		if (flag)
 		{
-			result = this.layoutHolder.ajiv().GetDefaultBounds();
+			result = this.layoutHolder.GetValue().GetDefaultBounds();
 		}
 		else
 		{
@@ -886,7 +886,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		IEnumerable<IPropertyItem> result;
 		if (flag)
 		{
-			result = this.layoutHolder.ajiv().GetProperties();
+			result = this.layoutHolder.GetValue().GetProperties();
 		}
 		else
 		{
@@ -912,7 +912,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				list.Add(this.CreateLeadColumn());
 			}
-			foreach (IPropertyItem item in this.layoutHolder.ajiv().GetProperties())
+			foreach (IPropertyItem item in this.layoutHolder.GetValue().GetProperties())
 			{
 				list.Add(item);
 			}
@@ -967,7 +967,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 		IEnumerable<IPropertyItem> result;
 		if (flag)
 		{
-			result = this.layoutHolder.ajiv().GetProperties();
+			result = this.layoutHolder.GetValue().GetProperties();
 		}
 		else
 		{
@@ -992,7 +992,7 @@ internal sealed partial class PlacementCalcer : CalcerBase
 			{
 				this.AddPropertyItem(this.CreateLeadColumn());
 			}
-			foreach (IPropertyItem value in this.layoutHolder.ajiv().GetProperties())
+			foreach (IPropertyItem value in this.layoutHolder.GetValue().GetProperties())
 			{
 				this.AddPropertyItem(value);
 			}

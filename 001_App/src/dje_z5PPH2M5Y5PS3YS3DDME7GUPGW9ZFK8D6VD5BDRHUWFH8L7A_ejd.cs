@@ -2,8 +2,8 @@ using System;
 
 /// <summary>
 /// The holder of one linked record of an element (an arc's end link, a placement's layout), as
-/// ArcEntity and PlacementCalcer name it: a CalcerHolder whose value is read with ajiv() and let go
-/// with ajiw().
+/// ArcEntity and PlacementCalcer name it: a CalcerHolder whose value is read with GetValue() and let go
+/// with ClearValue().
 /// </summary>
 [Serializable]
 internal sealed class dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<T> : CalcerHolder<T>
@@ -12,11 +12,8 @@ internal sealed class dje_z5PPH2M5Y5PS3YS3DDME7GUPGW9ZFK8D6VD5BDRHUWFH8L7A_ejd<T
     {
     }
 
-    /// <summary>The record held.</summary>
-    internal T ajiv() => GetValue();
-
     /// <summary>Lets the record go: the holder keeps no value.</summary>
-    internal void ajiw()
+    internal void ClearValue()
     {
         SetValue(default(T));
     }
