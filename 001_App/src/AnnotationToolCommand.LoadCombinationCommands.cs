@@ -13,14 +13,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             LabelDialog(StringDecoder.GetString(994730136), true);
         OpeningArea.Owner = PrilaFens.WinMain.winMainThis.GetToppestDialog();
         OpeningArea.ShowDialog();
-        if (OpeningArea.aamw())
+        if (OpeningArea.IsAccepted())
         {
-            double factor = OpeningArea.aamy();
-            double holevert = OpeningArea.aamz();
-            double holehoriz = OpeningArea.aanb();
-            double dimholevert = OpeningArea.aana();
-            bool wallchecked = OpeningArea.aanc();
-            BuildCrossLadder(BuildingStore, false, OpeningArea.aamx(), holehoriz, factor, holevert, dimholevert, wallchecked);
+            double factor = OpeningArea.GetFirstNumber();
+            double holevert = OpeningArea.GetSecondNumber();
+            double holehoriz = OpeningArea.GetFourthNumber();
+            double dimholevert = OpeningArea.GetThirdNumber();
+            bool wallchecked = OpeningArea.IsSwitchChecked();
+            BuildCrossLadder(BuildingStore, false, OpeningArea.GetNameText(), holehoriz, factor, holevert, dimholevert, wallchecked);
         }
         // Runs whether or not the dialog was confirmed, so the view refreshes even after a cancel.
         GetPropertyContext().AddStopPoint(StringDecoder.GetString(994746002));

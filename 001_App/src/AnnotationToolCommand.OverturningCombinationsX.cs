@@ -46,17 +46,17 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				dialog.ShowDialog();
 				// Combinations are built only when the dialog reports acceptance. Otherwise
 				// nothing is created, but the two calls after this block still run.
-				if (dialog.aamw())
+				if (dialog.IsAccepted())
 				{
 					ResolveCallSites();
-					dialog.aamy();
-					dialog.aamz();
-					dialog.aanb();
-					dialog.aana();
-					dialog.aanc();
+					dialog.GetFirstNumber();
+					dialog.GetSecondNumber();
+					dialog.GetFourthNumber();
+					dialog.GetThirdNumber();
+					dialog.IsSwitchChecked();
 					// The user's name is read only after the preceding dialog calls. It serves as
 					// the common prefix for all four combination names.
-					string text = dialog.aamx();
+					string text = dialog.GetNameText();
 					// Each name is the entered text plus a fixed suffix. Entering the same text
 					// twice produces the same four names again.
 					Annotation2 first = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730931), false, false, false, false, AnnotationFlags.None, false, false, true);

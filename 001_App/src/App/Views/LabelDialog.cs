@@ -8,7 +8,7 @@ namespace App.Views
     /// The dialog of the model's generate and edit commands: a name, four numbers and a switch,
     /// shown under the title it is given, read back once it is accepted. The second argument is
     /// true when the dialog edits existing rows (the dialog itself shows the same fields then). The callers read the values under several names;
-    /// the numbers by position: first (aamy), second (aamz), third (aana), fourth (aanb).
+    /// the numbers by position: first (GetFirstNumber), second (GetSecondNumber), third (GetThirdNumber), fourth (GetFourthNumber).
     /// </summary>
     internal sealed class LabelDialog : Window, Dialogs.AUDD
     {
@@ -65,54 +65,52 @@ namespace App.Views
 
         public bool IsAccepted() => this.accepted;
 
-        internal bool aamw() => this.IsAccepted();
-
         internal bool IsConfirmed() => this.IsAccepted();
 
-        internal string aamx() => this.nameBox.Text;
+        internal string GetNameText() => this.nameBox.Text;
 
-        internal string GetLabel() => this.aamx();
+        internal string GetLabel() => this.GetNameText();
 
-        internal string GetText() => this.aamx();
+        internal string GetText() => this.GetNameText();
 
-        internal double aamy() => this.numbers[0];
+        internal double GetFirstNumber() => this.numbers[0];
 
-        internal double aamz() => this.numbers[1];
+        internal double GetSecondNumber() => this.numbers[1];
 
-        internal double aana() => this.numbers[2];
+        internal double GetThirdNumber() => this.numbers[2];
 
-        internal double aanb() => this.numbers[3];
+        internal double GetFourthNumber() => this.numbers[3];
 
-        internal bool aanc() => this.switchBox.IsChecked == true;
+        internal bool IsSwitchChecked() => this.switchBox.IsChecked == true;
 
-        internal double GetFirstOption() => this.aamy();
+        internal double GetFirstOption() => this.GetFirstNumber();
 
-        internal double GetSecondOption() => this.aamz();
+        internal double GetSecondOption() => this.GetSecondNumber();
 
-        internal double GetThirdOption() => this.aana();
+        internal double GetThirdOption() => this.GetThirdNumber();
 
-        internal double GetFourthOption() => this.aanb();
+        internal double GetFourthOption() => this.GetFourthNumber();
 
-        internal bool GetFifthOption() => this.aanc();
+        internal bool GetFifthOption() => this.IsSwitchChecked();
 
-        internal double GetStart() => this.aamy();
+        internal double GetStart() => this.GetFirstNumber();
 
-        internal double GetEnd() => this.aamz();
+        internal double GetEnd() => this.GetSecondNumber();
 
-        internal double GetWidth() => this.aana();
+        internal double GetWidth() => this.GetThirdNumber();
 
-        internal double GetStep() => this.aanb();
+        internal double GetStep() => this.GetFourthNumber();
 
-        internal bool GetAlternate() => this.aanc();
+        internal bool GetAlternate() => this.IsSwitchChecked();
 
-        internal double GetX() => this.aamy();
+        internal double GetX() => this.GetFirstNumber();
 
-        internal double GetY() => this.aamz();
+        internal double GetY() => this.GetSecondNumber();
 
-        internal double GetRotation() => this.aana();
+        internal double GetRotation() => this.GetThirdNumber();
 
-        internal double GetTextSize() => this.aanb();
+        internal double GetTextSize() => this.GetFourthNumber();
 
-        internal bool GetIsBold() => this.aanc();
+        internal bool GetIsBold() => this.IsSwitchChecked();
     }
 }
