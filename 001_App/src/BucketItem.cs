@@ -41,7 +41,7 @@ internal sealed partial class BucketItem : IEquatable<BucketItem>
     internal double GetBehaviourFactor() => behaviorFactor;
 
     /// <summary>The drift amplification factor.</summary>
-    internal double alsh() => driftFactor;
+    internal double GetDriftFactor() => driftFactor;
 
     internal double GetNumber() => driftFactor;
 

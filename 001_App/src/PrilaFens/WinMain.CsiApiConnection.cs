@@ -308,7 +308,7 @@ namespace PrilaFens
 
                 CalcDrift(tempData_Drift.ReadPageNames(), tempData_Drift.ReadTagNames(),
                           tempData_Drift.ReadMode(), tempData_Drift.ReadLevel(), tempData_Drift.ReadFirstNumber(),
-                          tempData_Drift.ReadSecondNumber(), tempData_Drift.ReadFirstSlot().alsh(), tempData_Drift.ReadSecondSlot().alsh(),
+                          tempData_Drift.ReadSecondNumber(), tempData_Drift.ReadFirstSlot().GetDriftFactor(), tempData_Drift.ReadSecondSlot().GetDriftFactor(),
                           ref RatioX, ref Ux, ref Uy
                           , false, dicPlace, dicCg);
 

@@ -18,8 +18,8 @@ namespace Views
             InitializeComponent();
             // The displacement scale comes from modelData and the drift scale from DER; each
             // applies only to its own dictionary.
-            double total_g = modelData.alsh();
-            double total_g1 = DER.alsh();
+            double total_g = modelData.GetDriftFactor();
+            double total_g1 = DER.GetDriftFactor();
             TextBlock tb = new TextBlock();
             tb.Text = "Effective Period: " + Math.Round(max_Ratio, 5).ToString();
             tb.Margin = new System.Windows.Thickness(2);

@@ -22,8 +22,8 @@ namespace App.Views
         internal ResultsWindow(double headerValue, double firstValue, double secondValue, BucketItem firstItem, BucketItem secondItem, RunContext context, System.Collections.Generic.Dictionary<string, System.ValueTuple<string, double, double, double, double, string, int, System.ValueTuple<double>>> firstRows, System.Collections.Generic.Dictionary<string, System.ValueTuple<string, double, double, double, double, string, int, System.ValueTuple<double>>> secondRows)
         {
             this.InitializeComponent();
-            double dr1 = firstItem.alsh();
-            double dr2 = secondItem.alsh();
+            double dr1 = firstItem.GetDriftFactor();
+            double dr2 = secondItem.GetDriftFactor();
             TopPanel.Children.Add(new TextBlock() { Text = StringDecoder.GetString(994829786) + Math.Round(headerValue, 5).ToString(), Margin = new Thickness(2), FlowDirection = System.Windows.FlowDirection.LeftToRight, FontSize = 12, HorizontalAlignment = System.Windows.HorizontalAlignment.Left });
 
             // Governing ratio is the largest per-level value in Rest.Item1 scaled by the side's
