@@ -96,8 +96,8 @@ internal sealed partial class ColumnDesignItem
                 var region = Regions[Math.Min(Math.Max(row.Item3 - 1, 0), Regions.Count - 1)];
                 Dictionary<ColumnSection, double> costs = section.EvaluateCandidates(aloi, Entries, region.Item6, matching, aloe, alnn, alno, Width, ScaleY, alns,
                     region.Item2, region.Item3, region.Item7, samples, data, row.Item1, alnt, Bottom, Padding, Points, aloa, IsReady, Options);
-                // As in the twin, a storey's prices are weighted by its marker's measure (akky), so a longer column counts more.
-                levels.Add((row.Item3, costs, row.Item4.akky(), row.Item1));
+                // As in the twin, a storey's prices are weighted by its marker's measure (GetLength), so a longer column counts more.
+                levels.Add((row.Item3, costs, row.Item4.GetLength(), row.Item1));
             }
             double best = double.MaxValue;
             Search(candidates, alod == 100d, ref best, 0d, levels, 0, new List<(int, ColumnSection, double, string)>());

@@ -365,9 +365,9 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool MatchesWithPoints((string, string, int, SChord, string, double, string, string) entry)
 		{
-			// Requires akla and aklb to have the same X and Y, that is, identical plan coordinates
+			// Requires GetStartPoint and GetEndPoint to have the same X and Y, that is, identical plan coordinates
 			// at both ends.
-			return Owner.HasMatchingEntry(entry.Item1) && Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.akla()).X == ((Point2D)entry.Item4.aklb()).X && ((Point2D)entry.Item4.akla()).Y == ((Point2D)entry.Item4.aklb()).Y;
+			return Owner.HasMatchingEntry(entry.Item1) && Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.GetStartPoint()).X == ((Point2D)entry.Item4.GetEndPoint()).X && ((Point2D)entry.Item4.GetStartPoint()).Y == ((Point2D)entry.Item4.GetEndPoint()).Y;
 		}
 
 		internal (double, string, int)[] ProjectSummaries(List<(double POS, List<(int, ColumnSection, double, string)> ENUM)> path)
@@ -382,7 +382,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool MatchesPointsOnly((string, string, int, SChord, string, double, string, string) entry)
 		{
-			return Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.akla()).X == ((Point2D)entry.Item4.aklb()).X && ((Point2D)entry.Item4.akla()).Y == ((Point2D)entry.Item4.aklb()).Y;
+			return Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.GetStartPoint()).X == ((Point2D)entry.Item4.GetEndPoint()).X && ((Point2D)entry.Item4.GetStartPoint()).Y == ((Point2D)entry.Item4.GetEndPoint()).Y;
 		}
 	}
 

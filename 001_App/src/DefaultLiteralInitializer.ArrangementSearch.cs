@@ -52,7 +52,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                             pairings.Add(pairs);
                         }
                         else pairings.Add(null);
-                        levels.Add(new ValueTuple<int, Dictionary<ColumnSection, double>, double, string>(matcher.Candidates[matcher.CurrentIndex].Item3, ratios, matcher.Candidates[matcher.CurrentIndex].Item4.akky(), matcher.Candidates[matcher.CurrentIndex].Item1));
+                        levels.Add(new ValueTuple<int, Dictionary<ColumnSection, double>, double, string>(matcher.Candidates[matcher.CurrentIndex].Item3, ratios, matcher.Candidates[matcher.CurrentIndex].Item4.GetLength(), matcher.Candidates[matcher.CurrentIndex].Item1));
                     }
                     else return;
                 }

@@ -30,10 +30,6 @@ internal sealed class SChord
 
     internal Point3D GetEnd() => end;
 
-    internal Point3D akla() => start;
-
-    internal Point3D aklb() => end;
-
     /// <summary>Where the frame stands: its start point (the foot of a column).</summary>
     internal Point3D GetLocation() => start;
 
@@ -44,7 +40,7 @@ internal sealed class SChord
     }
 
     /// <summary>The length.</summary>
-    internal double akky()
+    internal double GetLength()
     {
         return start.DistanceTo(end);
     }

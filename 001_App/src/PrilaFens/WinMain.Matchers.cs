@@ -285,7 +285,7 @@ namespace PrilaFens
                 // A pair qualifies only if IsConc accepts its fifth item and both end points
                 // returned from the fourth item share exactly the same X and Y, i.e. a zero-length
                 // plan segment. The comparison is exact, with no tolerance.
-                return this.Owner.IsConc(b.Item5) && ((Point2D)b.Item4.akla()).X == ((Point2D)b.Item4.aklb()).X && ((Point2D)b.Item4.akla()).Y == ((Point2D)b.Item4.aklb()).Y;
+                return this.Owner.IsConc(b.Item5) && ((Point2D)b.Item4.GetStartPoint()).X == ((Point2D)b.Item4.GetEndPoint()).X && ((Point2D)b.Item4.GetStartPoint()).Y == ((Point2D)b.Item4.GetEndPoint()).Y;
             }
 
             internal bool HasMatchingEtabsEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)

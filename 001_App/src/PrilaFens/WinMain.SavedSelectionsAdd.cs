@@ -28,7 +28,7 @@ namespace PrilaFens
                     // First() throws if no section has this group's name, so every ridge section
                     // name must exist in Sections.
                     var sectionLength = winMainThis.EtabsData.Sections
-                        .Where(_ => _.Item1 == grp.Key).First().Item4.akky();
+                        .Where(_ => _.Item1 == grp.Key).First().Item4.GetLength();
 
                     // Each ridge covers the span from the previous midpoint to the midpoint with
                     // the next ridge, and the last one runs to the section's length. For L = 0, 2,
@@ -60,7 +60,7 @@ namespace PrilaFens
                     // Each segment group adds one column, its rebar area times the section length.
                     // Both First() calls throw when nothing matches.
                     var height = winMainThis.EtabsData.Sections
-                        .Where(_ => _.Item1 == grp.Key).First().Item4.akky();
+                        .Where(_ => _.Item1 == grp.Key).First().Item4.GetLength();
                     var name = winMainThis.EtabsData.Sections
                         .Where(_ => _.Item1 == grp.Key).First().Item5;
                     var columnData = winMainThis.EtabsData.Joints.Where(_ => _.Name == name)

@@ -76,7 +76,7 @@ namespace PrilaFens
                         // within TOL (1 model unit), using 1e-07 as the finer tolerance.
                         if (AnnotationToolCommand.PointOnLine(frameObj.Item4.GetCentroid(), line1.Item1.Axis, 1e-07, TOL))
                         {
-                            devDept.Geometry.Vector3D vector1 = new devDept.Geometry.Vector3D(frameObj.Item4.akla(), frameObj.Item4.aklb());
+                            devDept.Geometry.Vector3D vector1 = new devDept.Geometry.Vector3D(frameObj.Item4.GetStartPoint(), frameObj.Item4.GetEndPoint());
                             devDept.Geometry.Vector3D vector2 = new devDept.Geometry.Vector3D(line1.Item1.Axis.P0, line1.Item1.Axis.P1);
 
                             vector1.Normalize();
