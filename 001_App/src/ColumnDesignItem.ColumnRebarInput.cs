@@ -9,8 +9,8 @@ internal sealed partial class ColumnDesignItem
 {
     /// <summary>
     /// The settings and the shared state of one column optimization (Execute in ColumnDesignItem.SectionOptimizer.cs fills it and
-    /// runs alop over the column lines in parallel). Written in the form of the twin optimizer's state
-    /// (DefaultLiteralInitializer.ExportContext, whose RunSearch is the body of alop here).
+    /// runs DesignColumnLine over the column lines in parallel). Written in the form of the twin optimizer's state
+    /// (DefaultLiteralInitializer.ExportContext, whose RunSearch is the body of DesignColumnLine here).
     /// </summary>
     private sealed class ColumnRebarInput
     {
@@ -48,12 +48,12 @@ internal sealed partial class ColumnDesignItem
             return alog.Contains(row.Item3);
         }
 
-        internal List<Candidate> aloq(int index)
+        internal List<Candidate> GetGroupCandidates(int index)
         {
             return aloj[index];
         }
 
-        internal Candidate alor(int index)
+        internal Candidate GetGroupChoice(int index)
         {
             return alok[index];
         }
@@ -68,7 +68,7 @@ internal sealed partial class ColumnDesignItem
         /// length setting the cover, the quantity the aggregate size, the count and limit settings the clear spacings,
         /// the ratio and cap settings the tolerances between storeys, the size pairs the bar weights.
         /// </summary>
-        internal void alop(SectionRow[] rows)
+        internal void DesignColumnLine(SectionRow[] rows)
         {
             if (rows.Length == 0 || !alol.Worker.ReportIndentedMessage(string.Empty, alol.Level, true))
             {

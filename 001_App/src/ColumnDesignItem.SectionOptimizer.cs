@@ -220,7 +220,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			}
 			// Groups are evaluated in parallel, and each one fills its own candidate list created
 			// above. The lists must already exist before this call.
-			Parallel.ForEach(sectionGroups, new Action<SectionRow[]>(input.alop));
+			Parallel.ForEach(sectionGroups, new Action<SectionRow[]>(input.DesignColumnLine));
 			if (!worker.ReportIndentedMessage(string.Empty, level, true))
 			{
 				return;
@@ -351,8 +351,8 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						else
 						{
 							var split = new SplitResult();
-							List<List<Candidate>> options = batch.Select(new Func<int, List<Candidate>>(input.aloq)).ToList();
-							List<Candidate> firstChoices = batch.Select(new Func<int, Candidate>(input.alor)).ToList();
+							List<List<Candidate>> options = batch.Select(new Func<int, List<Candidate>>(input.GetGroupCandidates)).ToList();
+							List<Candidate> firstChoices = batch.Select(new Func<int, Candidate>(input.GetGroupChoice)).ToList();
 							// The number of groups allowed to be chosen jointly in a batch is the
 							// given percentage of the batch size, rounded up. For example 5 groups
 							// at 30% gives ceil(1.5) = 2.

@@ -669,7 +669,7 @@ internal sealed class StairPolyScenario : ToolBase
                                 f.SetCalcerLiteral(RefreshTarget.auwo, false, hf2);
 
                                 hf2.ApplyRule(f.RuleSlot, fob());
-                                var m3 = (SegmentOffsetRule)f.RuleSlot.ajiv();
+                                var m3 = (SegmentOffsetRule)f.RuleSlot.GetRule();
                                 switch (stairParameters.QuickCase.Case)
                                 {
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Stair:

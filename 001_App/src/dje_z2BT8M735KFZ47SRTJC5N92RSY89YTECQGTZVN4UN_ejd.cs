@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The rule state of a segment handle, kept under RefreshTarget.auwo: whether the handle has a
 /// segment rule. ApplyRule makes the rule for a handle: StairPolyScenario stores the state, calls ApplyRule
-/// and then reads the handle's rule back (ajiv) as a SegmentOffsetRule to set its switches.
+/// and then reads the handle's rule back (GetRule) as a SegmentOffsetRule to set its switches.
 /// </summary>
 [Serializable]
 internal sealed class dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd
