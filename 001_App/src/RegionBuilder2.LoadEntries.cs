@@ -604,9 +604,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (contour != null)
             {
                 double fullValue = region.EvaluateQuery(contour,
-                    new CalcerKey[] { ElementGroupCalcer.aykc });
+                    new CalcerKey[] { ElementGroupCalcer.TotalColumnInfo });
                 double reducedValue = region.EvaluateQuery(contour,
-                    new CalcerKey[] { ElementGroupCalcer.aykd });
+                    new CalcerKey[] { ElementGroupCalcer.AverageColumnInfo });
                 if (useFullValue)
                 {
                     if (s != null)
@@ -668,9 +668,9 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             if (contour != null)
             {
                 double fullValue = fill.EvaluateQuery(contour,
-                    new CalcerKey[] { ElementGroupCalcer.aykc });
+                    new CalcerKey[] { ElementGroupCalcer.TotalColumnInfo });
                 double reducedValue = fill.EvaluateQuery(contour,
-                    new CalcerKey[] { ElementGroupCalcer.aykd });
+                    new CalcerKey[] { ElementGroupCalcer.AverageColumnInfo });
                 if (useFullValue)
                 {
                     if (s != null)
