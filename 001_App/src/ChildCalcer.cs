@@ -9,7 +9,7 @@ internal sealed class ChildCalcer : ValueSource {
 			SetCalcerLiteral(LayoutDescriptor, false, false);
 		}
 
-		_ = new ExpressionEvaluator2(CreateCalcerSlot(CommandDescriptor.agbo, false), CommandDescriptor.agbo, this);
+		_ = new ExpressionEvaluator2(CreateCalcerSlot(CommandDescriptor.ItemsKey, false), CommandDescriptor.ItemsKey, this);
 	}
 
 	internal static readonly CalcerKey LayoutDescriptor = new(typeof(ChildCalcer), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994673382)), StringDecoder.GetString(994673307), string.Empty, StringDecoder.GetString(994684398), default), typeof(bool), null, false, false);

@@ -18,10 +18,6 @@ internal class CommandDescriptor : CalcerBase
 
     internal static readonly CalcerKey RuleKey = ItemsKey;
 
-    internal static readonly CalcerKey agbn = ItemsKey;
-
-    internal static readonly CalcerKey agbo = ItemsKey;
-
     /// <summary>What went wrong computing the row, if anything.</summary>
     internal static readonly CalcerKey Error = CalcerKey.Framework(typeof(CommandDescriptor), "Error", typeof(string));
 

@@ -50,7 +50,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	internal SheetLayout(CalcerNode b, AnnotationToolCommand e, string i, DesignCodeKind m, bool p, params ICalcerHost[] r)
 		: base(b, e, i, m, r)
 	{
-		new ETABS_Integration.Model.ETABS_Object.Data.Files.EtabsVersionValidator(CreateCalcerSlot(CommandDescriptor.agbn, false), CommandDescriptor.agbn);
+		new ETABS_Integration.Model.ETABS_Object.Data.Files.EtabsVersionValidator(CreateCalcerSlot(CommandDescriptor.ItemsKey, false), CommandDescriptor.ItemsKey);
 		if (p)
 		{
 			// Every seed passes false as its second argument. The title starts as a section built
