@@ -61,7 +61,7 @@ internal sealed class BasePlateElement : SceneObject
     
     public override string ToString()
     {
-        return "Building Planet Link " + (atem - int.MinValue).ToString() + ")";
+        return "Building Planet Link " + (SerialNumber - int.MinValue).ToString() + ")";
     }
     
     /// <summary>

@@ -21,7 +21,7 @@ internal partial class CalcerBase : CalcerKeys2
     internal static readonly CalcerKey MODEL_IN_TRANSLATION = Key2("MODEL_IN_TRANSLATION", typeof(bool));
     internal static readonly CalcerKey OwnerKey = Key2("OwnerKey", typeof(object));
     internal static readonly CalcerKey PointsDefinition = Key2("PointsDefinition", typeof(object));
-    internal static readonly CalcerKey aqow = Key2("aqow", typeof(object));
+    internal static readonly CalcerKey DisplayTextKey = Key2("aqow", typeof(object));
     internal static readonly CalcerKey aqov = Key2("aqov", typeof(object));
     internal static readonly CalcerKey VisibilityKey = Key2("VisibilityKey", typeof(bool));
     internal static readonly CalcerKey VersionKey = Key2("VersionKey", typeof(object));
@@ -48,7 +48,6 @@ internal partial class CalcerBase : CalcerKeys2
     /// </summary>
     internal readonly int SerialNumber = System.Threading.Interlocked.Increment(ref serialCounter);
 
-    internal int atem => SerialNumber;
     internal int EncodedId => SerialNumber;
     internal int Ordinal => SerialNumber;
     internal int instanceNumber => SerialNumber;

@@ -23,7 +23,7 @@ internal sealed class ColumnEntity : IFlaggedElement
 
 	public override string ToString()
 	{
-		return StringDecoder.GetString(994645243) + (atem - int.MinValue).ToString() + StringDecoder.GetString(994836406);
+		return StringDecoder.GetString(994645243) + (SerialNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
 	}
 
 	internal override SceneObject Calculate(double b, double e, BuildingElement i)

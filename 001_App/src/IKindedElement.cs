@@ -39,7 +39,7 @@ internal abstract class IKindedElement : SceneObject
     }
     public override string ToString()
     {
-        return StringDecoder.GetString(994668697) + (atem - int.MinValue) + StringDecoder.GetString(994836406);
+        return StringDecoder.GetString(994668697) + (SerialNumber - int.MinValue) + StringDecoder.GetString(994836406);
     }
     internal override void AppendChild(BuildOptions options)
     {

@@ -51,7 +51,7 @@ internal abstract class ITagged : SceneObject
 
 	public override string ToString()
 	{
-		return StringDecoder.GetString(994615497) + (atem - int.MinValue).ToString() + StringDecoder.GetString(994836406);
+		return StringDecoder.GetString(994615497) + (SerialNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
 	}
 
 	/// <summary>

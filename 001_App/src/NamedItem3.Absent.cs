@@ -49,15 +49,15 @@ internal abstract partial class NamedItem3
     internal MaterialCode GetMaterial() => GetValue(CalcValueKey) as MaterialCode;
 
     /// <summary>
-    /// The section's text (CalcerBase.aqow, which the constructor's text binder computes); its row
+    /// The section's text (CalcerBase.DisplayTextKey, which the constructor's text binder computes); its row
     /// is listed only while there is one.
     /// </summary>
-    internal object dje_zAJR4CMYNNAM2DF2_ejd => GetValue(CalcerBase.aqow);
+    internal object dje_zAJR4CMYNNAM2DF2_ejd => GetValue(CalcerBase.DisplayTextKey);
 
-    /// <summary>The read-only row of the section's text (aqow), between the caption and name rows.</summary>
+    /// <summary>The read-only row of the section's text (DisplayTextKey), between the caption and name rows.</summary>
     internal AlignmentProperty BuildTextRow()
     {
-        return AlignmentProperty.GetOrCreate(CalcerBase.aqow, CalcerBase.aqow, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CalcerBase.DisplayTextKey, CalcerBase.DisplayTextKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     /// <summary>

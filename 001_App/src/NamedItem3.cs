@@ -74,7 +74,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         new DefaultScaleState(CreateCalcerSlot(Unit, false), Unit);
         new CollectResultsStep(CreateCalcerSlot(GroupedNotes, false), GroupedNotes);
         new EmptySourceNode(CreateCalcerSlot(AnchorageLength, false), AnchorageLength);
-        new TextBinder(CreateCalcerSlot(CalcerBase.aqow, false), CalcerBase.aqow, this);
+        new TextBinder(CreateCalcerSlot(CalcerBase.DisplayTextKey, false), CalcerBase.DisplayTextKey, this);
 
         // Registration in the source table comes last, after all literals and evaluators are in
         // place.

@@ -51,7 +51,7 @@ internal sealed partial class NodeMerger : SceneObject, ISDD
         }
         else
         {
-            return StringDecoder.GetString(994648495) + (atem - int.MinValue).ToString() + StringDecoder.GetString(994836406);
+            return StringDecoder.GetString(994648495) + (SerialNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
         }
     }
 

@@ -46,7 +46,7 @@ internal sealed class PileElement : SceneObject
     {
         // The count is taken from int.MinValue, so a value of int.MinValue shows as 0 and
         // int.MinValue + 5 shows as 5.
-        return StringDecoder.GetString(994657805) + (atem - int.MinValue).ToString() + StringDecoder.GetString(994836406);
+        return StringDecoder.GetString(994657805) + (SerialNumber - int.MinValue).ToString() + StringDecoder.GetString(994836406);
     }
     #endregion
 

@@ -82,7 +82,7 @@ internal abstract partial class SceneObject : CalcerBase
 		// Children always start as a one-item array holding the element's third entity.
 		SetCalcerLiteral(ChildrenProperty, false, new MaterialGroup[] { GetCommand().GetThirdEntity() });
 		_ = new ConditionRule(CreateCalcerSlot(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
-		_ = new TextBinder(CreateCalcerSlot(CalcerBase.aqow, false), CalcerBase.aqow, this);
+		_ = new TextBinder(CreateCalcerSlot(CalcerBase.DisplayTextKey, false), CalcerBase.DisplayTextKey, this);
 		// Registration in the element's source table comes last, so the table only ever receives
 		// an object whose literals, keys and rules are already set.
 		GetCommand().GetSourceTable().DoAddValue(this);

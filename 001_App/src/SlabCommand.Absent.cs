@@ -11,7 +11,7 @@ internal sealed partial class SlabCommand
 
     /// <summary>
     /// The text the slab's report row shows beside the text label: the section's own text (the
-    /// value its text binder computes under CalcerBase.aqow, as NamedItem3 shows it in its text row).
+    /// value its text binder computes under CalcerBase.DisplayTextKey, as NamedItem3 shows it in its text row).
     /// </summary>
     internal string GetDescription()
     {

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The text of an object under CalcerBase.aqow: the caption it is shown by (the user's caption,
+/// The text of an object under CalcerBase.DisplayTextKey: the caption it is shown by (the user's caption,
 /// else its name). Scene objects and sections build it on that key with themselves as the owner.
 /// </summary>
 [Serializable]
