@@ -433,7 +433,7 @@ internal sealed partial class AnnotationToolCommand
     // them (wallRule: the storey, the section path, the owner), the section key, the one not fixed by a literal (a doubt).
     internal static LiteralValue Value => KeyNode2;
 
-    /// <summary>The line colour of a new section or sheet (CalcerKeys2.atjg): drawn from the document's seeded Random, opaque.</summary>
+    /// <summary>The line colour of a new section or sheet (CalcerKeys2.LineColorKey): drawn from the document's seeded Random, opaque.</summary>
     internal static (bool, byte, byte, byte, byte)? RandomLineColor()
     {
         lock (random)

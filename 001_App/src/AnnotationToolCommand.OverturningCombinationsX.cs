@@ -12,7 +12,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 	/// </summary>
 	public SortedObservableList<Annotation2> BuildCommandGroup()
 	{
-		return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730156)), StringDecoder.GetString(994730817), StringDecoder.GetString(994730817), StringDecoder.GetString(994818859), default(ValueTuple<bool, byte, byte, byte, byte>?)), parentLayer, true, atel, false, false, ViewMode.Default, new ItemCommand[3]
+		return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730156)), StringDecoder.GetString(994730817), StringDecoder.GetString(994730817), StringDecoder.GetString(994818859), default(ValueTuple<bool, byte, byte, byte, byte>?)), parentLayer, true, CaseTextSource, false, false, ViewMode.Default, new ItemCommand[3]
 		{
 			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730871)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{

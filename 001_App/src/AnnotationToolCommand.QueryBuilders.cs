@@ -32,7 +32,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The list of result columns is fetched from the owner on every call, so the panel
             // reflects the owner's state at build time.
-            return CalcItem<NamedItem3>.GetOrCreate(false, v, v, keys, false, true, owner.ResultColumnsByCode(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
+            return CalcItem<NamedItem3>.GetOrCreate(false, v, v, keys, false, true, owner.ResultColumnsByCode(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
         /// <summary>
         /// Equality depends only on the builder type, not on the owner. Any two RowQueryBuilder
@@ -50,7 +50,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
             owner = v;
         }
         public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
-            return AlignmentProperty.GetOrCreate(v, v, keys, false, true, ColumnMode.Fill, false, option1, option2, option3, true, owner.GetPropertyContext(), atel, ButtonStyle.Flat, null, true, null, false, System.Windows.HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(v, v, keys, false, true, ColumnMode.Fill, false, option1, option2, option3, true, owner.GetPropertyContext(), CaseTextSource, ButtonStyle.Flat, null, true, null, false, System.Windows.HorizontalAlignment.Left);
         }
         public override bool Equals(object v) {
             return v is AlignmentQueryBuilder;
@@ -65,7 +65,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         }
         public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The case command list is rebuilt from the owner on each call.
-            return CalcItem<BeamLoad>.GetOrCreate(false, v, v, keys, false, true, owner.CreateCaseCommandList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
+            return CalcItem<BeamLoad>.GetOrCreate(false, v, v, keys, false, true, owner.CreateCaseCommandList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
         public override bool Equals(object v) {
             return v is GroupQueryBuilder;
@@ -80,7 +80,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         }
         public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The timed list is taken from the owner each time the panel is built.
-            return CalcItem<GroupCalcerBase>.GetOrCreate(false, v, v, keys, false, true, owner.CreateTimedList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
+            return CalcItem<GroupCalcerBase>.GetOrCreate(false, v, v, keys, false, true, owner.CreateTimedList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
         public override bool Equals(object v) {
             return v is TimedQueryBuilder;
@@ -98,7 +98,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
             // parameter type is related to TypedValueNode.
             var node = (object)v as TypedValueNode;
             if (node != null) {
-                return DoublePropertyItem.GetOrCreate(node, node, keys, false, true, ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), atel, ButtonStyle.Flat, null, true, null);
+                return DoublePropertyItem.GetOrCreate(node, node, keys, false, true, ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), CaseTextSource, ButtonStyle.Flat, null, true, null);
             }
             // Any source that is not a TypedValueNode gets no panel item. Callers must accept a
             // null result.
@@ -118,7 +118,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The action list comes from the owner, so the handlers offered are those present when
             // Execute runs.
-            return CalcItem<RequestHandlerBase>.GetOrCreate(false, v, v, keys, false, true, owner.BuildActionList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
+            return CalcItem<RequestHandlerBase>.GetOrCreate(false, v, v, keys, false, true, owner.BuildActionList(), ColumnMode.Fill, false, option1, option2, option2, true, owner.GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
         public override bool Equals(object v) {
             return v is FilterQueryBuilder;
@@ -133,7 +133,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase {
         }
         public Dialogs.IPropertyValueItem Execute(CalcerKey v, CalcerKeys2 keys, bool option1, bool option2, bool option3) {
             // The calc list comes from the owner on each call.
-            return CalcItem<OperatorKind>.GetOrCreate(false, v, v, keys, false, true, owner.BuildCalcList(), ColumnMode.Fill, false, option1, option2, option3, true, owner.GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
+            return CalcItem<OperatorKind>.GetOrCreate(false, v, v, keys, false, true, owner.BuildCalcList(), ColumnMode.Fill, false, option1, option2, option3, true, owner.GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, true, null);
         }
         public override bool Equals(object v) {
             return v is CountQueryBuilder;

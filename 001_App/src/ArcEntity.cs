@@ -549,7 +549,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 false,
 		 "Vi;95.453}",
 		 ButtonStyle.Small);
@@ -570,7 +570,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -594,7 +594,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 false,
 		 "Vi;95.453}",
 		 ButtonStyle.Small);
@@ -607,7 +607,7 @@ internal sealed partial class ArcEntity : AreaRef
 	/// </summary>
 	internal CalcItem<BandPlot> WallSetProperty()
 	{
-		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, GetCommand().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
+		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, GetCommand().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
 	}
 
 	internal AlignmentProperty LockedProperty()
@@ -625,7 +625,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -644,7 +644,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -663,7 +663,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -684,7 +684,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 false,
 		 "Vi;95.453}",
 		 ButtonStyle.Small);
@@ -705,7 +705,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -726,7 +726,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 false,
 		 "Vi;95.453}",
 		 ButtonStyle.Small);
@@ -747,7 +747,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -766,7 +766,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -785,7 +785,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 
@@ -804,7 +804,7 @@ internal sealed partial class ArcEntity : AreaRef
 		 false,
 		 true,
 		 GetContext(),
-		 atel,
+		 CaseTextSource,
 		 ButtonStyle.Small);
 	}
 

@@ -32,43 +32,43 @@ internal AreaModifierCalcer(CalcerList<CalcItemBase> owner, AnnotationToolComman
 /// </summary>
 internal DoublePropertyItem CreateCalcerOne() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.HeightFactor, DynamicResult24.HeightFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.HeightFactor, DynamicResult24.HeightFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerTwo() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.WidthFactor, DynamicResult24.WidthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.WidthFactor, DynamicResult24.WidthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerThree() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.DepthFactor, DynamicResult24.DepthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.DepthFactor, DynamicResult24.DepthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerFour() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.MassFactor, DynamicResult24.MassFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.MassFactor, DynamicResult24.MassFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerFive() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.DampingFactor, DynamicResult24.DampingFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.DampingFactor, DynamicResult24.DampingFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerSix() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.StiffnessFactor, DynamicResult24.StiffnessFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.StiffnessFactor, DynamicResult24.StiffnessFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerSeven() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.StrengthFactor, DynamicResult24.StrengthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.StrengthFactor, DynamicResult24.StrengthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerEight() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.DuctilityFactor, DynamicResult24.DuctilityFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.DuctilityFactor, DynamicResult24.DuctilityFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerNine() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.UnitWeightFactor, DynamicResult24.UnitWeightFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.UnitWeightFactor, DynamicResult24.UnitWeightFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
 internal DoublePropertyItem CreateCalcerTen() 
 {
-    return DoublePropertyItem.GetOrCreate(DynamicResult24.UnitLengthFactor, DynamicResult24.UnitLengthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Reset, null, false, null);
+    return DoublePropertyItem.GetOrCreate(DynamicResult24.UnitLengthFactor, DynamicResult24.UnitLengthFactor, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Reset, null, false, null);
 }
     /// <summary>
     /// Adds one editable row per modifier, in the same order the values are sent to the model.

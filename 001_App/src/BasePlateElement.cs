@@ -249,27 +249,27 @@ internal sealed class BasePlateElement : SceneObject
     
     internal DoublePropertyItem CreateOriginXItem()
     {
-        return DoublePropertyItem.GetOrCreate(OriginX, OriginX, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OriginX, OriginX, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateOriginYItem()
     {
-        return DoublePropertyItem.GetOrCreate(OriginY, OriginY, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OriginY, OriginY, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateOriginZItem()
     {
-        return DoublePropertyItem.GetOrCreate(OriginZ, OriginZ, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(OriginZ, OriginZ, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateSlopeXItem()
     {
-        return DoublePropertyItem.GetOrCreate(SlopeX, SlopeX, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SlopeX, SlopeX, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Spinner, null, false, null);
     }
     
     internal DoublePropertyItem CreateSlopeYItem()
     {
-        return DoublePropertyItem.GetOrCreate(SlopeY, SlopeY, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Spinner, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SlopeY, SlopeY, this, false, true, ColumnMode.Default, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Spinner, null, false, null);
     }
     
     /// <summary>

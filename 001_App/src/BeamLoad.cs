@@ -30,7 +30,7 @@ internal abstract class BeamLoad : EntityRecord {
 	/// Both calcers use compact columns and otherwise take identical settings.
 	/// </summary>
 	internal DoublePropertyItem CreateLowerCalcer()
-		=> DoublePropertyItem.GetOrCreate(LowerLiteral, LowerLiteral, this, false, true, ColumnMode.Compact, false, true, true, false, true, GetContext(), atel, ButtonStyle.None, null, false, null);
+		=> DoublePropertyItem.GetOrCreate(LowerLiteral, LowerLiteral, this, false, true, ColumnMode.Compact, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
 	internal DoublePropertyItem CreateUpperCalcer()
-		=> DoublePropertyItem.GetOrCreate(UpperLiteral, UpperLiteral, this, false, true, ColumnMode.Compact, false, true, true, false, true, GetContext(), atel, ButtonStyle.None, null, false, null);
+		=> DoublePropertyItem.GetOrCreate(UpperLiteral, UpperLiteral, this, false, true, ColumnMode.Compact, false, true, true, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
 }

@@ -51,7 +51,7 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 			rightEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.ajmk });
 			if (MaterialInfo != null)
 			{
-				(bool, byte, byte, byte, byte)? color = EvaluateQuery(MaterialInfo, new CalcerKey[] { CalcerKeys2.atjg });
+				(bool, byte, byte, byte, byte)? color = EvaluateQuery(MaterialInfo, new CalcerKey[] { CalcerKeys2.LineColorKey });
 				if (color.HasValue && color.Value.Item1)
 				{
 					MaterialColor = Color.FromArgb(color.Value.Item2, color.Value.Item3, color.Value.Item4, color.Value.Item5);

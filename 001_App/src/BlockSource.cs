@@ -34,7 +34,7 @@ internal sealed class BlockSource : CalcerBase
         caption = i;
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, i);
         SetCalcerLiteral(ScaleFactor, false, 100d);
-        SetCalcerLiteral(CalcerKeys2.atjg, false, new ValueTuple<bool, byte, byte, byte, byte>(true, 255, 250, 150, 40));
+        SetCalcerLiteral(CalcerKeys2.LineColorKey, false, new ValueTuple<bool, byte, byte, byte, byte>(true, 255, 250, 150, 40));
         SetCalcerLiteral(ShowBorder, false, true);
         SetCalcerLiteral(Items, false, new StoryInfo[0]);
         // When a source m is given, the new element starts at m's element coordinates and cached
@@ -54,7 +54,7 @@ internal sealed class BlockSource : CalcerBase
         if (m != null)
         {
             m.CopyValueTo(ScaleFactor, this);
-            m.CopyValueTo(CalcerKeys2.atjg, this);
+            m.CopyValueTo(CalcerKeys2.LineColorKey, this);
             m.CopyValueTo(ShowBorder, this);
             m.CopyValueTo(Items, this);
             m.CopyValueTo(XOffset, this);
@@ -234,24 +234,24 @@ internal sealed class BlockSource : CalcerBase
     internal AlignmentProperty CreateNameRow()
     {
         return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.bim,
-            false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+            false, false, false, false, false, GetPropertyContext(), CaseTextSource, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
     internal DoublePropertyItem CreateXEditor()
     {
         return DoublePropertyItem.GetOrCreate(XOffset, XOffset, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null);
+            false, false, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.bjk, null, false, null);
     }
 
     internal DoublePropertyItem CreateYEditor()
     {
         return DoublePropertyItem.GetOrCreate(YOffset, YOffset, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null);
+            false, false, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.bjk, null, false, null);
     }
     internal DoublePropertyItem CreateScaleEditor()
     {
         return DoublePropertyItem.GetOrCreate(ScaleFactor, ScaleFactor, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null);
+            false, false, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.bjk, null, false, null);
     }
 
     internal bool IsItemSelected(StoryInfo b)
@@ -263,14 +263,14 @@ internal sealed class BlockSource : CalcerBase
     internal AlignmentProperty CreateFrameRow()
     {
         return AlignmentProperty.GetOrCreate(ShowBorder, ShowBorder, this, false, true, ColumnMode.bin,
-            false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+            false, false, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.bjk, null, false, null, false, System.Windows.HorizontalAlignment.Left);
     }
 
 
     internal CalcItem<StoryInfo> CreateItemsEditor()
     {
         return CalcItem<StoryInfo>.GetOrCreate(true, Items, Items, this, false, true, GetCommand().UIListStories, ColumnMode.bin,
-            false, false, false, true, true, GetPropertyContext(), atel, false, PrilaFens.Properties.MResources._010500600, ButtonStyle.bjk, null, false, null);
+            false, false, false, true, true, GetPropertyContext(), CaseTextSource, false, PrilaFens.Properties.MResources._010500600, ButtonStyle.bjk, null, false, null);
     }
 
     internal double GetOriginX()
@@ -392,7 +392,7 @@ internal sealed class BlockSource : CalcerBase
     internal void Insert(App.Views.AnalysisContext b, bool e, bool i, bool m, bool p)
     {
         bool hasBorder = (bool)GetValue(ShowBorder);
-        ValueTuple<bool, byte, byte, byte, byte>? o = GetValue(CalcerKeys2.atjg);
+        ValueTuple<bool, byte, byte, byte, byte>? o = GetValue(CalcerKeys2.LineColorKey);
 
         // When m is false, placement is left to a BlockInstanceBuilder. Otherwise transformed
         // copies are written into the drawing here.

@@ -40,7 +40,7 @@ class CalcElementBase : RequestHandlerBase
 
     internal void SetCaption(string caption) => SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, caption);
 
-    internal AlignmentProperty CreateView() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
+    internal AlignmentProperty CreateView() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
 
     virtual internal CalcItem<ConvertedValue> BuildSourceItems()
     {
@@ -48,14 +48,14 @@ class CalcElementBase : RequestHandlerBase
         // choice.
         return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape,
             this, false, true, GetCommand().BuildCalcList().Where(b => b != null), (ColumnMode)2, false, true, false, false,
-            true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+            true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
     }
 
     virtual internal CalcItem<ConfigRecord> BuildLinkedItems()
     {
         return CalcItem<ConfigRecord>.GetOrCreate(false, LinkedItemsDescriptor, LinkedItemsDescriptor, this, false, true,
             ConfigRecord.GetAll(), (ColumnMode)2, false, true, false, false,
-            true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+            true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
     }
 
     override internal IEnumerable<PropertyBag> GetExtraItems(ICalcerHost host)

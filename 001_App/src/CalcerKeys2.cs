@@ -23,7 +23,7 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal static readonly CalcerKey ColorKey = Key("Color", typeof(object));
     internal static readonly CalcerKey DisplayColor = Key("DisplayColor", typeof(object));
     internal static readonly CalcerKey ColorValue = Key("ColorValue", typeof(object));
-    internal static readonly CalcerKey atjg = Key("LineColor", typeof(object));
+    internal static readonly CalcerKey LineColorKey = Key("LineColor", typeof(object));
     internal static readonly CalcerKey CommentKey = Key("Comment", typeof(string));
     internal static readonly CalcerKey BaseLinkKey = Key("BaseLink", typeof(object));
     internal static readonly CalcerKey CommandKey = Key("Command", typeof(object));
@@ -473,8 +473,6 @@ internal partial class CalcerKeys2 : CalcerNode, ICalcerHost, INodeVisitor
     internal static readonly Dictionary<object, WeakReference> CaseTextSource = new Dictionary<object, WeakReference>();
 
     internal static Dictionary<object, WeakReference> PropertyMap => CaseTextSource;
-
-    internal static Dictionary<object, WeakReference> atel => CaseTextSource;
 
     internal static Dictionary<object, WeakReference> CaseTexts => CaseTextSource;
 

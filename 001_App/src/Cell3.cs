@@ -91,7 +91,7 @@ internal sealed class Cell3 : CalcerBase
 
         internal DoublePropertyItem CreateLiteralNode()
         {
-            return DoublePropertyItem.GetOrCreate(LiteralKey, LiteralKey, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), atel, ButtonStyle.None, null, false, null);
+            return DoublePropertyItem.GetOrCreate(LiteralKey, LiteralKey, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null);
         }
 
 
@@ -101,13 +101,13 @@ internal sealed class Cell3 : CalcerBase
         /// </summary>
         internal CalcItem<Assignment> CreateSourceNode()
         {
-            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, GetCommand().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, GetCommand().GetResultColumns(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
         }
 
 
         internal CalcItem<Assignment> CreateAlternateSourceNode()
         {
-            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, GetCommand().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+            return CalcItem<Assignment>.GetOrCreate(false, SourceKey, SourceKey, this, false, true, GetCommand().BuildFrameMenu(), ColumnMode.Fill, false, false, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
         }
 
 

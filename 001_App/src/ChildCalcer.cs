@@ -28,5 +28,5 @@ internal sealed class ChildCalcer : ValueSource {
 	/// <summary>
 	/// Builds the flag with a left horizontal alignment.
 	/// </summary>
-	internal AlignmentProperty BuildLayout() => AlignmentProperty.GetOrCreate(LayoutDescriptor, LayoutDescriptor, this, false, true, ColumnMode.Default, true, false, false, false, false, GetContext(), atel, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+	internal AlignmentProperty BuildLayout() => AlignmentProperty.GetOrCreate(LayoutDescriptor, LayoutDescriptor, this, false, true, ColumnMode.Default, true, false, false, false, false, GetContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 }

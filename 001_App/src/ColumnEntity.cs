@@ -124,11 +124,11 @@ internal sealed class ColumnEntity : IFlaggedElement
 
 	internal DoublePropertyItem BuildLengthItem2()
 	{
-		return DoublePropertyItem.GetOrCreate(LengthLimit, LengthLimit, this, false, true, ColumnMode.ExplicitTypeSelector, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.ParameterAndVariableObjectToExcel, null, false, null);
+		return DoublePropertyItem.GetOrCreate(LengthLimit, LengthLimit, this, false, true, ColumnMode.ExplicitTypeSelector, false, true, true, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.ParameterAndVariableObjectToExcel, null, false, null);
 	}
 
 	internal DoublePropertyItem BuildWidthItem()
 	{
-		return DoublePropertyItem.GetOrCreate(WidthLimit, WidthLimit, this, false, true, ColumnMode.ExplicitTypeSelector, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.ParameterAndVariableObjectToExcel, null, false, null);
+		return DoublePropertyItem.GetOrCreate(WidthLimit, WidthLimit, this, false, true, ColumnMode.ExplicitTypeSelector, false, true, true, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.ParameterAndVariableObjectToExcel, null, false, null);
 	}
 }

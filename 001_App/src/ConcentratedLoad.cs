@@ -89,7 +89,7 @@ internal sealed class ConcentratedLoad : Anchor, IEquatable<ConcentratedLoad> {
         else { force += nominal * current * 0.000001; }
 
         // For visible styles the nominal slot is passed as -1.
-        items[position] = new ProfileItem(index, label, current, style.IsVisible() ? -1d : nominal, force * 10000d, AnnotationToolCommand.ToColor(row.GetCalcerValue(CalcerKeys2.atjg)).Value);
+        items[position] = new ProfileItem(index, label, current, style.IsVisible() ? -1d : nominal, force * 10000d, AnnotationToolCommand.ToColor(row.GetCalcerValue(CalcerKeys2.LineColorKey)).Value);
       }
 
     }

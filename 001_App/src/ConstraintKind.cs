@@ -402,47 +402,47 @@ internal sealed class ConstraintKind : ITagged
 
 	public SortedObservableList<StartHandle> CreateStartHandlesProperty()
 	{
-		return SortedObservableList<StartHandle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)0b1, StringDecoder.GetString(994616446)), StringDecoder.GetString(994768641), StringDecoder.GetString(994768641), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), StartHandles, true, atel, false, false, ViewMode.List, null, null, null, null, false);
+		return SortedObservableList<StartHandle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)0b1, StringDecoder.GetString(994616446)), StringDecoder.GetString(994768641), StringDecoder.GetString(994768641), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), StartHandles, true, CaseTextSource, false, false, ViewMode.List, null, null, null, null, false);
 	}
 
 	public SortedObservableList<RefreshTarget> CreateEndHandlesProperty()
 	{
-		return SortedObservableList<RefreshTarget>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)0b1, StringDecoder.GetString(994616339)), StringDecoder.GetString(994616516), StringDecoder.GetString(994616516), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), EndHandles, true, atel, false, false, ViewMode.List, null, null, null, null, false);
+		return SortedObservableList<RefreshTarget>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)0b1, StringDecoder.GetString(994616339)), StringDecoder.GetString(994616516), StringDecoder.GetString(994616516), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), EndHandles, true, CaseTextSource, false, false, ViewMode.List, null, null, null, null, false);
 	}
 
 	internal AlignmentProperty CreateClosedProperty()
 	{
-		return AlignmentProperty.GetOrCreate(IsClosed, IsClosed, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsClosed, IsClosed, this, false, true, ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Small, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<NamedItem3> CreateStartStyleProperty()
 	{
-		return CalcItem<NamedItem3>.GetOrCreate(false, StartStyle, StartStyle, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
+		return CalcItem<NamedItem3>.GetOrCreate(false, StartStyle, StartStyle, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
 	}
 
 	internal CalcItem<NamedItem3> CreateEndStyleProperty()
 	{
-		return CalcItem<NamedItem3>.GetOrCreate(false, EndStyle, EndStyle, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
+		return CalcItem<NamedItem3>.GetOrCreate(false, EndStyle, EndStyle, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
 	}
 
 	internal CalcItem<BeamLoad> CreateLabelProperty()
 	{
-		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, GetCommand().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
+		return CalcItem<BeamLoad>.GetOrCreate(false, new System.ValueTuple<CalcerKey, System.Type>(Label, typeof(ArcEntity)), Label, this, false, true, GetCommand().CreateSecondCaseTable(), ColumnMode.Wide, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateInnerRatioProperty()
 	{
-		return DoublePropertyItem.GetOrCreate(InnerRatio, InnerRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null);
+		return DoublePropertyItem.GetOrCreate(InnerRatio, InnerRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateMiddleRatioProperty()
 	{
-		return DoublePropertyItem.GetOrCreate(MiddleRatio, MiddleRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null);
+		return DoublePropertyItem.GetOrCreate(MiddleRatio, MiddleRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Small, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateOuterRatioProperty()
 	{
-		return DoublePropertyItem.GetOrCreate(OuterRatio, OuterRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.Small, null, false, null);
+		return DoublePropertyItem.GetOrCreate(OuterRatio, OuterRatio, this, false, true, ColumnMode.Wide, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Small, null, false, null);
 	}
 
 	/// <summary>

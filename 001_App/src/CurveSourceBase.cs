@@ -31,7 +31,7 @@ internal abstract class CurveSourceBase : DimensionLayer
 	/// </summary>
 	public SortedObservableList<CommandDescriptor> CreateSeries()
 	{
-		return SortedObservableList<CommandDescriptor>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994685365)), StringDecoder.GetString(994685038), StringDecoder.GetString(994685038), StringDecoder.GetString(994818859), null), commandList, true, atel, false, false, default(ViewMode), new ItemCommand[1]
+		return SortedObservableList<CommandDescriptor>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994685365)), StringDecoder.GetString(994685038), StringDecoder.GetString(994685038), StringDecoder.GetString(994818859), null), commandList, true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[1]
 		{
 			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994685041)), StringDecoder.GetString(994692359), string.Empty, string.Empty, null), ApplyValues, StringDecoder.GetString(994774351), null, string.Empty)
 		}, null, null, null, false);

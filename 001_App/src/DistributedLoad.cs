@@ -109,7 +109,7 @@ internal sealed class DistributedLoad : Anchor, IEquatable<DistributedLoad>
                     asPercentageDouble += l3 * load * 1e-06;
                 }
                 // Visible styles report -1 instead of the nominal size.
-                output[storyIndex] = new ProfileItem(storyNo, sectionName, load, section.IsVisible() ? -1 : l3, asPercentageDouble * 10000, AnnotationToolCommand.ToColor(entry.GetCalcerValue(CalcerKeys2.atjg)).Value);
+                output[storyIndex] = new ProfileItem(storyNo, sectionName, load, section.IsVisible() ? -1 : l3, asPercentageDouble * 10000, AnnotationToolCommand.ToColor(entry.GetCalcerValue(CalcerKeys2.LineColorKey)).Value);
             }
         }
         else

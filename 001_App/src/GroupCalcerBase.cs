@@ -109,6 +109,6 @@ internal abstract partial class GroupCalcerBase : CalcerBase
         }
         internal AlignmentProperty CreateColumn()
         {
-            return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
+            return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, (ColumnMode)0, false, false, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null, false, HorizontalAlignment.Left);
         }
     }

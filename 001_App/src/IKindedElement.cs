@@ -155,28 +155,28 @@ internal abstract class IKindedElement : SceneObject
     }
     internal CalcItem<ProfileKind> CreateZeroCalcers()
     {
-        return CalcItem<ProfileKind>.GetOrCreate(false, ZeroLiteral, ZeroLiteral, this, false, true, ProfileKind.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<ProfileKind>.GetOrCreate(false, ZeroLiteral, ZeroLiteral, this, false, true, ProfileKind.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal DoublePropertyItem CreateRatioCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(RatioLiteral, RatioLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(RatioLiteral, RatioLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
     internal DoublePropertyItem CreateScaleCalcer()
     {
-        return DoublePropertyItem.GetOrCreate(ScaleLiteral, ScaleLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, ButtonStyle.Flat, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ScaleLiteral, ScaleLiteral, this, false, true, ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.CaseTextSource, ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<BoundaryOwner> CreateLabelCalcers()
     {
-        return CalcItem<BoundaryOwner>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, BoundaryOwner.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<BoundaryOwner>.GetOrCreate(false, LabelLiteral, LabelLiteral, this, false, true, BoundaryOwner.GetAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<SketchOrientation> CreateTitleCalcers()
     {
-        return CalcItem<SketchOrientation>.GetOrCreate(false, TitleLiteral, TitleLiteral, this, false, true, SketchOrientation.AddAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<SketchOrientation>.GetOrCreate(false, TitleLiteral, TitleLiteral, this, false, true, SketchOrientation.AddAll(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
     internal CalcItem<Dimension> CreateFilteredCalcers()
     {
         // The solid choices are the Dimension items in the build list whose aixn() is Solid. Every
         // item left already passed the Dimension test, so the Cast cannot fail.
-        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, GetCommand().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.atel, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+        return CalcItem<Dimension>.GetOrCreate(false, IndexLiteral, IndexLiteral, this, false, true, GetCommand().BuildCalcList().Where(item => (object)item is Dimension dimension && dimension.GetPrimaryItem() == CalcerTypeCodeValue.Solid).Cast<Dimension>(), ColumnMode.Fill, false, false, false, false, true, this.GetPropertyContext(), CalcerKeys2.CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
     }
 }

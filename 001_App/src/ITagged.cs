@@ -170,32 +170,32 @@ internal abstract class ITagged : SceneObject
 	{
 		// The key pairs the property with IFlaggedElement, so the parent and child calcers get
 		// separate keys.
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, GetCommand().GetTableSource(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ParentLinkProperty, typeof(IFlaggedElement)), ParentLinkProperty, this, false, true, GetCommand().GetTableSource(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<RequestHandlerBase> BuildChildCalcer()
 	{
-		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, GetCommand().GetTableSource(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<RequestHandlerBase>.GetOrCreate(false, new ValueTuple<CalcerKey, Type>(ChildLinkProperty, typeof(IFlaggedElement)), ChildLinkProperty, this, false, true, GetCommand().GetTableSource(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<DynamicResult24> BuildSourceCalcer()
 	{
-		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetCommand().GetHingeParameters(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<DynamicResult24>.GetOrCreate(false, EntityRelation.UseRaw, EntityRelation.UseRaw, this, false, true, GetCommand().GetHingeParameters(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ProfileSourceType> BuildEntryCalcer()
 	{
-		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.GetAll(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ProfileSourceType>.GetOrCreate(false, EntryProperty, EntryProperty, this, false, true, ProfileSourceType.GetAll(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<ChildItem2> BuildListCalcer()
 	{
-		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetCommand().GetListTool().Materialize(), ColumnMode.ajmh, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<ChildItem2>.GetOrCreate(true, EntityRelation.RawDesignResults, EntityRelation.RawDesignResults, this, false, true, GetCommand().GetListTool().Materialize(), ColumnMode.ajmh, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.ajqb, null, false, null);
 	}
 
 	internal CalcItem<AxisKind3> BuildRecordCalcer()
 	{
-		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, GetCommand().Struct_Br_Sections(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
+		return CalcItem<AxisKind3>.GetOrCreate(false, RecordProperty, RecordProperty, this, false, true, GetCommand().Struct_Br_Sections(), ColumnMode.ajmh, false, true, true, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.ajqb, null, false, null);
 	}
 
 	/// <summary>

@@ -58,7 +58,7 @@ class ModelSheet : CalcerBase
 		// A new selector object is created for each row, so rows never share one Dates instance.
 		SetCalcerLiteral ( Dates, false, new dje_z2LFF79CM7FXG2V8NVCAGSNGH297AGMCH3HV5G3ZA_ejd ( default ( NumberKind ) ) );
 
-		SetCalcerLiteral ( CalcerKeys2.atjg, false, AnnotationToolCommand.RandomLineColor () );
+		SetCalcerLiteral ( CalcerKeys2.LineColorKey, false, AnnotationToolCommand.RandomLineColor () );
 	}
 
 	/// <summary>

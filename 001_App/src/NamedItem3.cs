@@ -62,7 +62,7 @@ internal abstract partial class NamedItem3 : CalcerBase
         SetCalcerLiteral(MomentSummaryKey, false, new MomentSummary(SectionShape.None));
         SetCalcerLiteral(DriftSummaryKey, false, new DriftSummary(DesignOption.OptionA));
         SetCalcerLiteral(StrengthSummaryKey, false, new Selector(ToggleMode.Off));
-        SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.RandomLineColor());
+        SetCalcerLiteral(CalcerKeys2.LineColorKey, false, AnnotationToolCommand.RandomLineColor());
 
         // Evaluator references are not kept. Each evaluator is built on the slot that CreateCalcerSlot returns
         // for its key.
@@ -397,26 +397,26 @@ internal abstract partial class NamedItem3 : CalcerBase
     }
 
     internal virtual AlignmentProperty BuildHeaderRow()
-    { return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
+    { return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, DefaultFlag, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, System.Windows.HorizontalAlignment.Left); }
 
     internal virtual CalcItem<ConvertedValue> BuildValueCell()
-    { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, GetCommand().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, true, "Solution", ButtonStyle.Standard, null, false, null); }
+    { return CalcItem<ConvertedValue>.GetOrCreate(false, CalcValueKey, CalcValueKey, this, false, true, GetCommand().BuildCalcList(), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, true, "Solution", ButtonStyle.Standard, null, false, null); }
     internal AlignmentProperty BuildNoteRow()
-    { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
+    { return AlignmentProperty.GetOrCreate(DesignSectionKey, DesignSectionKey, this, true, true, ColumnMode.Auto, false, false, false, false, false, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, true, null, false, System.Windows.HorizontalAlignment.Left); }
     internal CalcItem<ForceSummary> BuildForceCell()
     {
-        return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
+        return CalcItem<ForceSummary>.GetOrCreate(false, ForceSummaryKey, ForceSummaryKey, this, false, true, ForceSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
     }
-    internal CalcItem<MomentSummary> BuildMomentCell() { return CalcItem<MomentSummary>.GetOrCreate(false, MomentSummaryKey, MomentSummaryKey, this, false, true, MomentSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
-    internal CalcItem<DriftSummary> BuildDriftCell() { return CalcItem<DriftSummary>.GetOrCreate(false, DriftSummaryKey, DriftSummaryKey, this, false, true, DriftSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
+    internal CalcItem<MomentSummary> BuildMomentCell() { return CalcItem<MomentSummary>.GetOrCreate(false, MomentSummaryKey, MomentSummaryKey, this, false, true, MomentSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
+    internal CalcItem<DriftSummary> BuildDriftCell() { return CalcItem<DriftSummary>.GetOrCreate(false, DriftSummaryKey, DriftSummaryKey, this, false, true, DriftSummary.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, "SlabLocation", ButtonStyle.Standard, null, false, null); }
 
     internal CalcItem<Selector> BuildStrengthCell()
     {
-        return CalcItem<Selector>.GetOrCreate(false, StrengthSummaryKey, StrengthSummaryKey, this, false, true, Selector.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
+        return CalcItem<Selector>.GetOrCreate(false, StrengthSummaryKey, StrengthSummaryKey, this, false, true, Selector.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, "SlabLocation", ButtonStyle.Standard, null, false, null);
     }
 
-    internal DoublePropertyItem BuildReferenceRow() { return DoublePropertyItem.GetOrCreate(YieldsNode, YieldsNode, this, true, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null); }
-    internal DoublePropertyItem BuildSpanRow() { return DoublePropertyItem.GetOrCreate(DiagramBeam, DiagramBeam, this, true, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null); }
+    internal DoublePropertyItem BuildReferenceRow() { return DoublePropertyItem.GetOrCreate(YieldsNode, YieldsNode, this, true, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null); }
+    internal DoublePropertyItem BuildSpanRow() { return DoublePropertyItem.GetOrCreate(DiagramBeam, DiagramBeam, this, true, true, ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null); }
 
     internal virtual bool MatchesKind(NamedItem3 other) { return false; }
 

@@ -119,12 +119,12 @@ internal sealed partial class NodeMerger
     // Spacing and Header rows).
     internal DoublePropertyItem CreateDataItem()
     {
-        return DoublePropertyItem.GetOrCreate(DataProperty, DataProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(DataProperty, DataProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateFormatItem()
     {
-        return DoublePropertyItem.GetOrCreate(FormatProperty, FormatProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(FormatProperty, FormatProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     /// <summary>The cached predicate of the constructor's default scale.</summary>

@@ -97,110 +97,110 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
 
     internal CalcItem<DynamicResult19> CreateTagDescriptor()
     {
-        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult19>.GetOrCreate(false, TagProperty, TagProperty, this, false, true, DynamicResult19.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateContentItem()
     {
-        return DoublePropertyItem.GetOrCreate(SpacingProperty, SpacingProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpacingProperty, SpacingProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateHeaderItem()
     {
-        return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(HeaderProperty, HeaderProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CurveDefinition> CreateDisplayDescriptor()
     {
-        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CurveDefinition>.GetOrCreate(false, DisplayProperty, DisplayProperty, this, false, true, CurveDefinition.GetAll(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateGlyphItem()
     {
-        return DoublePropertyItem.GetOrCreate(GlyphProperty, GlyphProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(GlyphProperty, GlyphProperty, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<NamedItem3> CreateSourceDescriptor()
     {
         // The row query builder is bound to the same GetCommand() context that supplies the source
         // column list.
-        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
+        return CalcItem<NamedItem3>.GetOrCreate(false, SourceProperty, SourceProperty, this, false, true, GetCommand().ResultColumnsByCode(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, new AnnotationToolCommand.RowQueryBuilder(GetCommand()));
     }
 
     internal DoublePropertyItem CreateEnabledItem()
     {
-        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(IsEnabledProperty, IsEnabledProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal DoublePropertyItem CreateVisibleItem()
     {
-        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null);
+        return DoublePropertyItem.GetOrCreate(IsVisibleProperty, IsVisibleProperty, this, false, true, ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateRatioDescriptor()
     {
-        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, GetCommand().GetNumericParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, RatioProperty, RatioProperty, this, false, true, GetCommand().GetNumericParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CalcerKeys> CreateMinimumDescriptor()
     {
         // Unlike the plain descriptors, this one passes true and a separate decoded string in the
         // slot where most pass false and the shared default string.
-        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, GetCommand().GetNumericParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
+        return CalcItem<CalcerKeys>.GetOrCreate(false, MinimumProperty, MinimumProperty, this, false, true, GetCommand().GetNumericParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994648909), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ArcRecord> CreateExtentDescriptor()
     {
-        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, GetCommand().GetFlagParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ArcRecord>.GetOrCreate(false, ExtentProperty, ExtentProperty, this, false, true, GetCommand().GetFlagParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult16> CreateScaleDescriptor()
     {
-        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, GetCommand().GetGridParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult16>.GetOrCreate(false, ScaleProperty, ScaleProperty, this, false, true, GetCommand().GetGridParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<ChoiceParameter> CreateStretchDescriptor()
     {
-        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, GetCommand().GetChoiceParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
+        return CalcItem<ChoiceParameter>.GetOrCreate(false, StretchProperty, StretchProperty, this, false, true, GetCommand().GetChoiceParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994797439), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<DynamicResult21> CreateOffsetDescriptor()
     {
-        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, GetCommand().GetTextParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
+        return CalcItem<DynamicResult21>.GetOrCreate(false, OffsetProperty, OffsetProperty, this, false, true, GetCommand().GetTextParameters(), ColumnMode.Fill, false, true, !chainedParts, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994648928), ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty CreateLabelItem()
     {
         // The only builder here passing true as its fourth argument. It is not used by BuildItems.
-        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(LabelProperty, LabelProperty, this, true, true, ColumnMode.Fill, false, true, true, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateCaptionItem()
     {
-        return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetPropertyContext(), atel, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(CaptionProperty, CaptionProperty, this, false, true, ColumnMode.Fill, false, true, true, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.None, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal CalcItem<ChildItem2> CreateChoiceDescriptor()
     {
         // The only descriptor whose first argument is true.
-        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, GetCommand().GetChildTemplates().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ChildItem2>.GetOrCreate(true, ChoiceProperty, ChoiceProperty, this, false, true, GetCommand().GetChildTemplates().Materialize(), ColumnMode.Fill, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateCommandDescriptor()
     {
         // Command, parameter and target descriptors pass true in the first flag after ColumnMode
         // and true near the end, unlike the other rows.
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, GetCommand().GetConcreteFrameCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, CommandProperty, CommandProperty, this, false, true, GetCommand().GetConcreteFrameCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateParameterDescriptor()
     {
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, GetCommand().GetSteelFrameCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, ParameterProperty, ParameterProperty, this, false, true, GetCommand().GetSteelFrameCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     internal CalcItem<CommandDescriptor> CreateTargetDescriptor()
     {
-        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, GetCommand().GetShearWallCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
+        return CalcItem<CommandDescriptor>.GetOrCreate(false, TargetProperty, TargetProperty, this, false, true, GetCommand().GetShearWallCodeItems(), ColumnMode.Fill, true, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, true, null);
     }
 
     /// <summary>

@@ -207,7 +207,7 @@ internal sealed class PileElement : SceneObject
     {
         // The key pairs Descriptor with typeof(ProfileKey), so it differs from the plain
         // Descriptor key used for the sheet value itself.
-        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, GetCommand().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
+        return CalcItem<ModelSheet>.GetOrCreate(false, (new ValueTuple<CalcerKey, Type>(PileElement.Descriptor, typeof(ProfileKey))), PileElement.Descriptor, this, false, true, GetCommand().CreateModelCommand(), ColumnMode.Editable, false, true, true, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Picker, null, false, null);
     }
     internal CalcItem<CommandDescriptor> CreateXProperty()
     {
@@ -226,7 +226,7 @@ internal sealed class PileElement : SceneObject
             false, 
             true, 
             GetPropertyContext(), 
-            atel, 
+            CaseTextSource, 
             false, 
             StringDecoder.GetString(994812518), 
             ButtonStyle.Picker, 
@@ -252,7 +252,7 @@ internal sealed class PileElement : SceneObject
             false, 
             true, 
             GetPropertyContext(), 
-            atel,
+            CaseTextSource,
             false,
             StringDecoder.GetString(994812518), 
             ButtonStyle.Picker, 

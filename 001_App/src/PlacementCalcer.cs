@@ -1106,22 +1106,22 @@ internal sealed partial class PlacementCalcer : CalcerBase
 
 	internal DoublePropertyItem CreateTotalColumn()
 	{
-		return DoublePropertyItem.GetOrCreate(ColumnDrawingBase.DescriptionDescriptor, ColumnDrawingBase.DescriptionDescriptor, this, false, true, ColumnMode.dlj_L, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.dle_R, null, false, null);
+		return DoublePropertyItem.GetOrCreate(ColumnDrawingBase.DescriptionDescriptor, ColumnDrawingBase.DescriptionDescriptor, this, false, true, ColumnMode.dlj_L, false, true, true, false, true, this.GetContext(), CaseTextSource, ButtonStyle.dle_R, null, false, null);
 	}
 
 	internal CalcItem<ColumnDrawingBase> CreateLeadColumn()
 	{
-		return CalcItem<ColumnDrawingBase>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.GetCommand().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
+		return CalcItem<ColumnDrawingBase>.GetOrCreate(false, PlacementCalcer.ElementDescriptor, PlacementCalcer.ElementDescriptor, this, false, true, this.GetCommand().UIListCoordinateSystems, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), CaseTextSource, true, StringDecoder.GetString(994655451), ButtonStyle.dle_R, null, false, null);
 	}
 
 	internal CalcItem<BuildingLevel> CreateValueColumn()
 	{
-		return CalcItem<BuildingLevel>.GetOrCreate(false, PlacementCalcer.ValueDescriptor, PlacementCalcer.ValueDescriptor, this, false, true, this.GetCommand().CreateTargetList(), ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.dle_R, null, false, null);
+		return CalcItem<BuildingLevel>.GetOrCreate(false, PlacementCalcer.ValueDescriptor, PlacementCalcer.ValueDescriptor, this, false, true, this.GetCommand().CreateTargetList(), ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.dle_R, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateSecondColumn()
 	{
-		return DoublePropertyItem.GetOrCreate(PlacementCalcer.LevelDescriptor, PlacementCalcer.LevelDescriptor, this, false, true, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.dle_R, null, false, null);
+		return DoublePropertyItem.GetOrCreate(PlacementCalcer.LevelDescriptor, PlacementCalcer.LevelDescriptor, this, false, true, ColumnMode.dlj_L, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.dle_R, null, false, null);
 	}
 
 	public bool GetSkipDetailColumns()

@@ -52,7 +52,7 @@ internal sealed class PointSetEntity : StructuralMember
 			{
 				ValueTuple<bool, byte, byte, byte, byte>? argb = this.EvaluateQuery(hatch, new CalcerKey[]
 				{
-					CalcerKeys2.atjg
+					CalcerKeys2.LineColorKey
 				});
 				bool flag3 = argb.HasValue && argb.Value.Item1;
 				if (flag3)

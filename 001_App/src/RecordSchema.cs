@@ -99,7 +99,7 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal AlignmentProperty GetIndexItem()
   {
-    return AlignmentProperty.rwy(RecordSchema.Index, RecordSchema.Index, (CalcerBase) this, true, true, ColumnMode.awsx, false, false, false, false, false, this.GetPropertyContext(), this.atel, ButtonStyle.atjh, (string) null, false, (DependencyProperty) null, false, HorizontalAlignment.Left);
+    return AlignmentProperty.rwy(RecordSchema.Index, RecordSchema.Index, (CalcerBase) this, true, true, ColumnMode.awsx, false, false, false, false, false, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjh, (string) null, false, (DependencyProperty) null, false, HorizontalAlignment.Left);
   }
 
   /// <summary>
@@ -109,17 +109,17 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal CalcItem<NodeMerger> GetPrimaryRelationItem()
   {
-    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.GetCommand().Horizontal_Stiffener(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<NodeMerger>.GetOrCreate(false, RecordSchema.PrimaryRelation, RecordSchema.PrimaryRelation, this, false, true, this.GetCommand().Horizontal_Stiffener(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<IFlaggedElement> GetSecondaryRelationItem()
   {
-    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.GetCommand().Vertical_Stiffener(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<IFlaggedElement>.GetOrCreate(false, RecordSchema.SecondaryRelation, RecordSchema.SecondaryRelation, this, false, true, this.GetCommand().Vertical_Stiffener(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal CalcItem<AreaRef> GetTertiaryRelationItem()
   {
-    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.GetCommand().UIListSlabs(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return CalcItem<AreaRef>.GetOrCreate(false, RecordSchema.TertiaryRelation, RecordSchema.TertiaryRelation, this, false, true, this.GetCommand().UIListSlabs(), ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, true, StringDecoder.GetString(994670952), ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   /// <summary>
@@ -128,31 +128,31 @@ internal sealed class RecordSchema : CalcerBase
   /// </summary>
   internal DoublePropertyItem GetValue1Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value1, RecordSchema.Value1, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value1, RecordSchema.Value1, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue2Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value2, RecordSchema.Value2, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value2, RecordSchema.Value2, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue3Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value3, RecordSchema.Value3, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value3, RecordSchema.Value3, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue4Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value4, RecordSchema.Value4, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value4, RecordSchema.Value4, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue5Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value5, RecordSchema.Value5, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value5, RecordSchema.Value5, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 
   internal DoublePropertyItem GetValue6Item()
   {
-    return DoublePropertyItem.GetOrCreate(RecordSchema.Value6, RecordSchema.Value6, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.atel, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
+    return DoublePropertyItem.GetOrCreate(RecordSchema.Value6, RecordSchema.Value6, this, false, true, ColumnMode.awsz, false, false, false, false, true, this.GetPropertyContext(), this.CaseTextSource, ButtonStyle.atjk, (string) null, false, (DependencyProperty) null);
   }
 }

@@ -31,7 +31,7 @@ internal class ResultCalcItem : CalcerBase, IRankable
     /// 表头集合
     /// </summary>
     /// <returns></returns>
-    internal AlignmentProperty CreateColumnDefinition() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    internal AlignmentProperty CreateColumnDefinition() => AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, GetPropertyContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
 
 
     /// <summary>

@@ -60,7 +60,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		// The color is set just below, so the flag stops UpdateValues from applying it a second
 		// time.
 		this.colorApplied = true;
-		base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(style.GetColor())));
+		base.SetCalcerLiteral(CalcerKeys2.LineColorKey, false, AnnotationToolCommand.FromColor(new Color?(style.GetColor())));
 		// Runs last, so the source table receives a row whose values are already set.
 		this.GetCommand().GetSourceTable().DoAddValue(this);
 	}
@@ -79,7 +79,7 @@ internal sealed class ScaledValueRow : CalcerBase
 		{
 			this.colorApplied = true;
 			TileStyle appliedStyle = this.GetValue(ScaledValueRow.Style);
-			base.SetCalcerLiteral(CalcerKeys2.atjg, false, AnnotationToolCommand.FromColor(new Color?(appliedStyle.GetColor())));
+			base.SetCalcerLiteral(CalcerKeys2.LineColorKey, false, AnnotationToolCommand.FromColor(new Color?(appliedStyle.GetColor())));
 		}
 		// If Style does not hold a TileStyle, clamping and display updates are skipped, but Invalidate
 		// still runs.
@@ -150,38 +150,38 @@ internal sealed class ScaledValueRow : CalcerBase
 
 	internal AlignmentProperty IndexColumn()
 	{
-		return AlignmentProperty.GetOrCreate(ScaledValueRow.Index, ScaledValueRow.Index, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Index, ScaledValueRow.Index, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Compact, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<TileStyle> ItemsSelector()
 	{
 		// Only styles that are not locked are offered for selection.
-		return CalcItem<TileStyle>.GetOrCreate(false, ScaledValueRow.Style, ScaledValueRow.Style, this, false, true, Enumerable.Where<TileStyle>(CaseOffset.GetAll(), (TileStyle _) => !_.IsLocked()), ColumnMode.Editable, false, false, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Normal, null, false, null);
+		return CalcItem<TileStyle>.GetOrCreate(false, ScaledValueRow.Style, ScaledValueRow.Style, this, false, true, Enumerable.Where<TileStyle>(CaseOffset.GetAll(), (TileStyle _) => !_.IsLocked()), ColumnMode.Editable, false, false, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Normal, null, false, null);
 	}
 
 	internal DoublePropertyItem ValueControl()
 	{
-		return DoublePropertyItem.GetOrCreate(ScaledValueRow.CurrentValue, ScaledValueRow.CurrentValue, this, false, true, ColumnMode.Editable, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Normal, null, false, null);
+		return DoublePropertyItem.GetOrCreate(ScaledValueRow.CurrentValue, ScaledValueRow.CurrentValue, this, false, true, ColumnMode.Editable, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Normal, null, false, null);
 	}
 
 	internal DoublePropertyItem NominalControl()
 	{
-		return DoublePropertyItem.GetOrCreate(ScaledValueRow.NominalValue, ScaledValueRow.NominalValue, this, false, true, ColumnMode.Editable, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Normal, null, false, null);
+		return DoublePropertyItem.GetOrCreate(ScaledValueRow.NominalValue, ScaledValueRow.NominalValue, this, false, true, ColumnMode.Editable, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Normal, null, false, null);
 	}
 
 	internal AlignmentProperty LabelColumn()
 	{
-		return AlignmentProperty.GetOrCreate(ScaledValueRow.Label, ScaledValueRow.Label, this, false, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Label, ScaledValueRow.Label, this, false, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty DisplayColumn()
 	{
-		return AlignmentProperty.GetOrCreate(ScaledValueRow.Display, ScaledValueRow.Display, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Display, ScaledValueRow.Display, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty ModeColumn()
 	{
-		return AlignmentProperty.GetOrCreate(ScaledValueRow.Mode, ScaledValueRow.Mode, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(ScaledValueRow.Mode, ScaledValueRow.Mode, this, true, true, ColumnMode.Plain, false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Normal, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal Dialogs.IMapCell GetItem()

@@ -250,56 +250,56 @@ internal abstract partial class SceneObject : CalcerBase
 	{
 		// The value, secondary, editable and dirty columns differ only in their property. Each
 		// passes !compactMode in the same position.
-		return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerBase.ShowOptions, CalcerBase.ShowOptions, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildSecondaryColumn()
 	{
-		return AlignmentProperty.GetOrCreate(VisibleProperty, VisibleProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(VisibleProperty, VisibleProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildEditableColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IsEditableProperty, IsEditableProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsEditableProperty, IsEditableProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal AlignmentProperty BuildDirtyColumn()
 	{
-		return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(IsDirtyProperty, IsDirtyProperty, this, false, true, ColumnMode.Name, false, true, !compactMode, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<ItemCalcer> CreateParentLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, GetCommand().GetParentOptions(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, ParentProperty, ParentProperty, this, false, true, GetCommand().GetParentOptions(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<ItemCalcer> CreateCountLink()
 	{
-		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, GetCommand().SlabWithRebar(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
+		return CalcItem<ItemCalcer>.GetOrCreate(false, CountProperty, CountProperty, this, false, true, GetCommand().SlabWithRebar(), ColumnMode.Name, false, true, false, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994670952), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal AlignmentProperty BuildSummaryColumn()
 	{
 		// This column uses the item count key from CalcerKeys2 and AutomaticInNameColumn, and it
 		// passes false for flags the other columns set.
-		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.AutomaticInNameColumn, false, false, false, false, false, GetPropertyContext(), atel, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, ColumnMode.AutomaticInNameColumn, false, false, false, false, false, GetPropertyContext(), CaseTextSource, ButtonStyle.Standard, null, false, null, false, HorizontalAlignment.Left);
 	}
 
 	internal CalcItem<NamedItem4> CreatePrimaryKeyLink()
 	{
-		return CalcItem<NamedItem4>.GetOrCreate(false, PrimaryKeyProperty, PrimaryKeyProperty, this, false, true, GetCommand().CreateFirstEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+		return CalcItem<NamedItem4>.GetOrCreate(false, PrimaryKeyProperty, PrimaryKeyProperty, this, false, true, GetCommand().CreateFirstEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<FinalState> CreateSecondaryKeyLink()
 	{
-		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, GetCommand().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), atel, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
+		return CalcItem<FinalState>.GetOrCreate(false, SecondaryKeyProperty, SecondaryKeyProperty, this, false, true, GetCommand().CreateSecondEntityFactory(), ColumnMode.Name, true, true, false, false, true, GetPropertyContext(), CaseTextSource, true, StringDecoder.GetString(994670879), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal CalcItem<MaterialGroup> CreateChildrenLink()
 	{
 		// This is the only link created with a leading true, matching the list-typed
 		// ChildrenProperty.
-		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, GetCommand().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
+		return CalcItem<MaterialGroup>.GetOrCreate(true, ChildrenProperty, ChildrenProperty, this, false, true, GetCommand().CreateThirdEntityFactory(), ColumnMode.Name, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Standard, null, false, null);
 	}
 
 	internal bool IsCompact()

@@ -133,7 +133,7 @@ internal sealed class ShapeParameters : EvaluatorBase
                 result = (item.GetPrimaryItem() != CalcerTypeCodeValue.Hidden);
             }
             return result;
-        })), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
+        })), ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
     }
 
     /// <summary>
@@ -146,52 +146,52 @@ internal sealed class ShapeParameters : EvaluatorBase
             1.0,
             2.0,
             4.0
-        }, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), atel, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
+        }, ColumnMode.Stretch, false, true, false, false, true, this.GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateSpanItem()
     {
-        return DoublePropertyItem.GetOrCreate(SpanLimit, SpanLimit, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SpanLimit, SpanLimit, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateClearanceItem()
     {
-        return DoublePropertyItem.GetOrCreate(MinClearance, MinClearance, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(MinClearance, MinClearance, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateLoadItem()
     {
-        return DoublePropertyItem.GetOrCreate(LoadFactor, LoadFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(LoadFactor, LoadFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateReductionItem()
     {
-        return DoublePropertyItem.GetOrCreate(ReductionFactor, ReductionFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ReductionFactor, ReductionFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateSafetyItem()
     {
-        return DoublePropertyItem.GetOrCreate(SafetyFactor, SafetyFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(SafetyFactor, SafetyFactor, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateStartOffsetItem()
     {
-        return DoublePropertyItem.GetOrCreate(ClearanceLeft, ClearanceLeft, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ClearanceLeft, ClearanceLeft, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal DoublePropertyItem CreateSpacingItem()
     {
-        return DoublePropertyItem.GetOrCreate(ClearanceRight, ClearanceRight, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null);
+        return DoublePropertyItem.GetOrCreate(ClearanceRight, ClearanceRight, this, false, true, ColumnMode.Stretch, false, false, false, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null);
     }
 
     internal AlignmentProperty CreateAutoSpacingFlag()
     {
-        return AlignmentProperty.GetOrCreate(EnableAutoSpacing, EnableAutoSpacing, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(EnableAutoSpacing, EnableAutoSpacing, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal AlignmentProperty CreateDetailsFlag()
     {
-        return AlignmentProperty.GetOrCreate(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), atel, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
+        return AlignmentProperty.GetOrCreate(ShowDetails, ShowDetails, this, false, true, ColumnMode.Stretch, false, true, true, false, true, this.GetContext(), CaseTextSource, ButtonStyle.Default, null, false, null, false, HorizontalAlignment.Left);
     }
 
     internal override IEnumerable<ICalcerHost> EnumerateChildren()

@@ -102,7 +102,7 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// </summary>
 	internal CalcItem<ColumnSection2> CreateTitleCell()
 	{
-		return CalcItem<ColumnSection2>.GetOrCreate(false, TitleCell, TitleCell, this, false, true, ColumnSection2.GetAll(), (ColumnMode)2, true, true, false, false, true, GetContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+		return CalcItem<ColumnSection2>.GetOrCreate(false, TitleCell, TitleCell, this, false, true, ColumnSection2.GetAll(), (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
 	}
 
 	/// <summary>
@@ -111,57 +111,57 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// </summary>
 	internal DoublePropertyItem CreateWidthCell()
 	{
-		return DoublePropertyItem.GetOrCreate(WidthCell, WidthCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(WidthCell, WidthCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateHeightCell()
 	{
-		return DoublePropertyItem.GetOrCreate(HeightCell, HeightCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(HeightCell, HeightCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateDepthCell()
 	{
-		return DoublePropertyItem.GetOrCreate(DepthCell, DepthCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(DepthCell, DepthCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateMarginCell()
 	{
-		return DoublePropertyItem.GetOrCreate(MarginCell, MarginCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(MarginCell, MarginCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreatePaddingCell()
 	{
-		return DoublePropertyItem.GetOrCreate(PaddingCell, PaddingCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(PaddingCell, PaddingCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateBorderCell()
 	{
-		return DoublePropertyItem.GetOrCreate(BorderCell, BorderCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(BorderCell, BorderCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateOffsetCell()
 	{
-		return DoublePropertyItem.GetOrCreate(OffsetCell, OffsetCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(OffsetCell, OffsetCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateScaleCell()
 	{
-		return DoublePropertyItem.GetOrCreate(ScaleCell, ScaleCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(ScaleCell, ScaleCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateWeightCell()
 	{
-		return DoublePropertyItem.GetOrCreate(WeightCell, WeightCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(WeightCell, WeightCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateRatioCell()
 	{
-		return DoublePropertyItem.GetOrCreate(RatioCell, RatioCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(RatioCell, RatioCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateTotalCell()
 	{
-		return DoublePropertyItem.GetOrCreate(TotalCell, TotalCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), atel, (ButtonStyle)2, null, false, null);
+		return DoublePropertyItem.GetOrCreate(TotalCell, TotalCell, this, false, true, (ColumnMode)2, true, true, false, false, true, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
 	}
 
 	/// <summary>
@@ -170,6 +170,6 @@ internal sealed class SheetLayout : CommandDescriptor
 	/// </summary>
 	internal AlignmentProperty CreateVisibleCell()
 	{
-		return AlignmentProperty.GetOrCreate(VisibleCell, VisibleCell, this, false, true, (ColumnMode)0, true, true, false, false, false, GetContext(), atel, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
+		return AlignmentProperty.GetOrCreate(VisibleCell, VisibleCell, this, false, true, (ColumnMode)0, true, true, false, false, false, GetContext(), CaseTextSource, (ButtonStyle)2, null, false, null, false, System.Windows.HorizontalAlignment.Left);
 	}
 }

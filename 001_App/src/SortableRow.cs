@@ -41,11 +41,11 @@ internal sealed partial class SortableRow : CalcerBase {
   }
 
   internal AlignmentProperty CreateTagColumn() {
-    return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), atel, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
+    return AlignmentProperty.GetOrCreate(CalcerKeys2.ItemCountKey, CalcerKeys2.ItemCountKey, this, false, true, default(ColumnMode), false, false, false, false, false, this.GetContext(), CaseTextSource, ButtonStyle.Hidden, null, false, null, false, HorizontalAlignment.Left);
   }
 
   public SortedObservableList<ScaledValueRow> CreateItemsList() {
-    return SortedObservableList<ScaledValueRow>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994725059)), tag, caption, StringDecoder.GetString(994725108), default((bool, byte, byte, byte, byte)?)), Items, true, atel, false, false, ViewMode.Grid, this.CreateCommands(), null, this.GetSortKey, null, false);
+    return SortedObservableList<ScaledValueRow>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994725059)), tag, caption, StringDecoder.GetString(994725108), default((bool, byte, byte, byte, byte)?)), Items, true, CaseTextSource, false, false, ViewMode.Grid, this.CreateCommands(), null, this.GetSortKey, null, false);
   }
 
   private ItemCommand[] CreateCommands() {

@@ -253,7 +253,7 @@ internal sealed class ThermalLoad : Anchor, IEquatable<ThermalLoad>
 
                 // Every row gets the same caller index; only its position in the array tells rows
                 // apart.
-                array[num] = new ProfileItem(index, text, num2, style.IsVisible() ? (-1.0) : num3, num4 * 10000.0, AnnotationToolCommand.ToColor(item.GetCalcerValue(CalcerKeys2.atjg)).Value);
+                array[num] = new ProfileItem(index, text, num2, style.IsVisible() ? (-1.0) : num3, num4 * 10000.0, AnnotationToolCommand.ToColor(item.GetCalcerValue(CalcerKeys2.LineColorKey)).Value);
             }
         }
         else

@@ -53,7 +53,7 @@ internal sealed class ZCoordinateKey : GridRow {
 		row, firstFlag, secondFlag,
 		(ColumnMode)columnMode, thirdFlag, isVisible,
 		(bool)this.Owner.GetValue(ColumnDrawingBase.IsVisibleDescriptor), false, false,
-		this.GetPropertyContext(), atel, ButtonStyle.ajmg, null, true, null);
+		this.GetPropertyContext(), CaseTextSource, ButtonStyle.ajmg, null, true, null);
 	}
 
 	internal double GetScale() {

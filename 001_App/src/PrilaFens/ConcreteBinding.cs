@@ -42,13 +42,13 @@ namespace PrilaFenS {
             AddPropertyItem(BuildMaximumCalcer());
         }
         internal CalcItem<IOffsetItem> BuildPageCalcer() {
-            return CalcItem<IOffsetItem>.GetOrCreate(false, PageCacheDefinition, PageCacheDefinition, this, false, true, IOffsetItem.DefaultItem(), (ColumnMode)2, false, false, false, false, true, GetPropertyContext(), atel, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
+            return CalcItem<IOffsetItem>.GetOrCreate(false, PageCacheDefinition, PageCacheDefinition, this, false, true, IOffsetItem.DefaultItem(), (ColumnMode)2, false, false, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), (ButtonStyle)2, null, false, null);
         }
         internal DoublePropertyItem BuildMinimumCalcer() {
-            return DoublePropertyItem.GetOrCreate(MinimumValue, MinimumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, GetPropertyContext(), atel, (ButtonStyle)2, null, false, null);
+            return DoublePropertyItem.GetOrCreate(MinimumValue, MinimumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, GetPropertyContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
         }
         internal DoublePropertyItem BuildMaximumCalcer() {
-            return DoublePropertyItem.GetOrCreate(MaximumValue, MaximumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, GetPropertyContext(), atel, (ButtonStyle)2, null, false, null);
+            return DoublePropertyItem.GetOrCreate(MaximumValue, MaximumValue, this, false, true, (ColumnMode)2, false, true, false, false, true, GetPropertyContext(), CaseTextSource, (ButtonStyle)2, null, false, null);
         }
     }
 }
