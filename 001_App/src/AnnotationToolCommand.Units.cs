@@ -59,7 +59,6 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem ElevationUnit => Standard;
     internal static ComparableItem FloorUnit => Standard;
     internal static ComparableItem NumberUnit_Length => Standard;
-    internal static ComparableItem agqr => Standard;
     internal static ComparableItem LengthMm => Standard3;
     internal static ComparableItem Millimeter => Standard3;
     internal static ComparableItem Angle => DegreeUnit;
@@ -72,12 +71,6 @@ internal sealed partial class AnnotationToolCommand
     internal static ComparableItem Coefficient => Standard2;
     internal static ComparableItem Scalar => Standard2;
     internal static ComparableItem Ratio => Standard2;
-    // The obfuscated names follow the unit fields' order (agqd = Standard2, agqe = Literal, ... agqr = Standard).
-    internal static ComparableItem agqe => Literal;
-    internal static ComparableItem agqp => DegreeUnit;
-    internal static ComparableItem agrf => GramMeterDegree;
-    internal static ComparableItem agrg => GramDegree;
-    internal static ComparableItem agrb => PoundCentimeterRatio;
     // The stress unit of materials (E and G of ConvertedValue, Fy/Fu of Dimension, fc of the concrete), in kgf/cm2.
     internal static ComparableItem Standard1 => GramPerSquareCentimeter;
     internal static ComparableItem Basic => GramPerSquareCentimeter;

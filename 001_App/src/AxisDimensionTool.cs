@@ -493,7 +493,7 @@ internal sealed class DefaultSettings : ItemBase
 
     internal DefaultSettings() : base(true, true)
     {
-        Tolerance = new DoubleValueItem(0, AnnotationToolCommand.agqr);
+        Tolerance = new DoubleValueItem(0, AnnotationToolCommand.Standard);
 
     }
 }

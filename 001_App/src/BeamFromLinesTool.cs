@@ -15,11 +15,11 @@ internal sealed class BeamFromLinesTool : ToolBase {
     private ProfileSpec? dragStart;
     private List<IPropertyItem> propertyItems;
     internal BeamSectionState BeamOptions;
-    private DoubleValueItem startAngle = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
-    private DoubleValueItem angleTolerance = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
+    private DoubleValueItem startAngle = new DoubleValueItem(0.0, AnnotationToolCommand.DegreeUnit);
+    private DoubleValueItem angleTolerance = new DoubleValueItem(0.0, AnnotationToolCommand.DegreeUnit);
     private ObservableFlag useColumns = new ObservableFlag(false);
     private Dictionary<StoryInfo, List<Segment2D>> createdSegments = new Dictionary<StoryInfo, List<Segment2D>>();
-    private DoubleValueItem offset = new DoubleValueItem(0.0, AnnotationToolCommand.agqr);
+    private DoubleValueItem offset = new DoubleValueItem(0.0, AnnotationToolCommand.Standard);
     internal BeamFromLinesTool(ToolContext cad_InstanceCommand)
       : base(cad_InstanceCommand, cad_InstanceCommand.nrt()) {
       BeamOptions = new BeamSectionState(null);

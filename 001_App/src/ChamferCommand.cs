@@ -29,8 +29,8 @@ internal sealed class ChamferCommand : ToolBase
 
     internal ChamferCommand(ToolContext context) : base(context, context.nrt())
     {
-        _mainTop = new DoubleValueItem(100d, AnnotationToolCommand.agqr);
-        _mainBottom = new DoubleValueItem(100d, AnnotationToolCommand.agqr);
+        _mainTop = new DoubleValueItem(100d, AnnotationToolCommand.Standard);
+        _mainBottom = new DoubleValueItem(100d, AnnotationToolCommand.Standard);
         _prevSelectionIeoBg = null;
     }
 

@@ -16,11 +16,11 @@ internal sealed class CopyPlacementTool : ToolBase
 
     internal CopyPlacementTool(ToolContext o) : base(o, o.nrt())
     {
-        offsetX = new DoubleValueItem(0, AnnotationToolCommand.agqr);
-        offsetY = new DoubleValueItem(0, AnnotationToolCommand.agqr);
+        offsetX = new DoubleValueItem(0, AnnotationToolCommand.Standard);
+        offsetY = new DoubleValueItem(0, AnnotationToolCommand.Standard);
         repeatCount = new DoubleValueItem(1, AnnotationToolCommand.Literal);
         levelCount = new DoubleValueItem(1, AnnotationToolCommand.Literal);
-        levelHeight = new DoubleValueItem(0, AnnotationToolCommand.agqr);
+        levelHeight = new DoubleValueItem(0, AnnotationToolCommand.Standard);
     }
 
     public override string ToString()

@@ -286,9 +286,9 @@ internal sealed class DimensionOffsetTool : ToolBase
 
     private global::System.Collections.Generic.List<global::Dialogs.IPropertyItem> items;
 
-    private global::DoubleValueItem offsetX = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.agqr);
+    private global::DoubleValueItem offsetX = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.Standard);
 
-    private global::DoubleValueItem offsetY = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.agqr);
+    private global::DoubleValueItem offsetY = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.Standard);
 
-    private global::DoubleValueItem elevation = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.agqp);
+    private global::DoubleValueItem elevation = new global::DoubleValueItem(0.0, global::AnnotationToolCommand.DegreeUnit);
 }

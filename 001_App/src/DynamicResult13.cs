@@ -43,7 +43,7 @@ internal sealed class DynamicResult13 : CalcerBase {
                     string.Empty,
                     StringDecoder.GetString(994642096),
                     new (bool, byte, byte, byte, byte)?()),
-                AnnotationToolCommand.agrf,
+                AnnotationToolCommand.GramMeterDegree,
                 null,
                 null);
 
@@ -59,7 +59,7 @@ internal sealed class DynamicResult13 : CalcerBase {
                     string.Empty,
                     StringDecoder.GetString(994642096),
                     new (bool, byte, byte, byte, byte)?()),
-                AnnotationToolCommand.agrf,
+                AnnotationToolCommand.GramMeterDegree,
                 null,
                 null);
 
@@ -75,7 +75,7 @@ internal sealed class DynamicResult13 : CalcerBase {
                     string.Empty,
                     StringDecoder.GetString(994642096),
                     new (bool, byte, byte, byte, byte)?()),
-                AnnotationToolCommand.agrf,
+                AnnotationToolCommand.GramMeterDegree,
                 null,
                 null);
 
@@ -91,7 +91,7 @@ internal sealed class DynamicResult13 : CalcerBase {
                     string.Empty,
                     StringDecoder.GetString(994642096),
                     new (bool, byte, byte, byte, byte)?()),
-                AnnotationToolCommand.agrg,
+                AnnotationToolCommand.GramDegree,
                 null,
                 null);
 
@@ -107,7 +107,7 @@ internal sealed class DynamicResult13 : CalcerBase {
                     string.Empty,
                     StringDecoder.GetString(994642096),
                     new (bool, byte, byte, byte, byte)?()),
-                AnnotationToolCommand.agrg,
+                AnnotationToolCommand.GramDegree,
                 null,
                 null);
 
@@ -123,7 +123,7 @@ internal sealed class DynamicResult13 : CalcerBase {
                     string.Empty,
                     StringDecoder.GetString(994642096),
                     new (bool, byte, byte, byte, byte)?()),
-                AnnotationToolCommand.agrg,
+                AnnotationToolCommand.GramDegree,
                 null,
                 null);
 

@@ -6,21 +6,21 @@ class ModelSheet : CalcerBase
 {
 	/// <summary>
 	/// InitialAmount is the only value node built with AnnotationToolCommand.Standard. Rate,
-	/// Principal and Fees use agrf, and Discount, Adjustment and Balance use agrg.
+	/// Principal and Fees use GramMeterDegree, and Discount, Adjustment and Balance use GramDegree.
 	/// </summary>
 	internal static readonly TypedValueNode InitialAmount = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658031 ) ), StringDecoder.GetString ( 994810905 ), StringDecoder.GetString ( 994657920 ), StringDecoder.GetString ( 994764356 ), default ), AnnotationToolCommand.Standard, null, null );
 
-	internal static readonly TypedValueNode Rate = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658639 ) ), StringDecoder.GetString ( 994658656 ), StringDecoder.GetString ( 994658572 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.agrf, null, null );
+	internal static readonly TypedValueNode Rate = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658639 ) ), StringDecoder.GetString ( 994658656 ), StringDecoder.GetString ( 994658572 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.GramMeterDegree, null, null );
 
-	internal static readonly TypedValueNode Principal = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658764 ) ), StringDecoder.GetString ( 994658785 ), StringDecoder.GetString ( 994658701 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.agrf, null, null );
+	internal static readonly TypedValueNode Principal = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658764 ) ), StringDecoder.GetString ( 994658785 ), StringDecoder.GetString ( 994658701 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.GramMeterDegree, null, null );
 
-	internal static readonly TypedValueNode Fees = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658748 ) ), StringDecoder.GetString ( 994658385 ), StringDecoder.GetString ( 994658429 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.agrf, null, null );
+	internal static readonly TypedValueNode Fees = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658748 ) ), StringDecoder.GetString ( 994658385 ), StringDecoder.GetString ( 994658429 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.GramMeterDegree, null, null );
 
-	internal static readonly TypedValueNode Discount = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658348 ) ), StringDecoder.GetString ( 994658497 ), StringDecoder.GetString ( 994658542 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.agrg, null, null );
+	internal static readonly TypedValueNode Discount = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658348 ) ), StringDecoder.GetString ( 994658497 ), StringDecoder.GetString ( 994658542 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.GramDegree, null, null );
 
-	internal static readonly TypedValueNode Adjustment = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658433 ) ), StringDecoder.GetString ( 994658490 ), StringDecoder.GetString ( 994659139 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.agrg, null, null );
+	internal static readonly TypedValueNode Adjustment = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994658433 ) ), StringDecoder.GetString ( 994658490 ), StringDecoder.GetString ( 994659139 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.GramDegree, null, null );
 
-	internal static readonly TypedValueNode Balance = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994659194 ) ), StringDecoder.GetString ( 994659119 ), StringDecoder.GetString ( 994659124 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.agrg, null, null );
+	internal static readonly TypedValueNode Balance = new TypedValueNode ( typeof ( ModelSheet ), new CalcerDescriptor ( new ResourceKey ( 12, StringDecoder.GetString ( 994659194 ) ), StringDecoder.GetString ( 994659119 ), StringDecoder.GetString ( 994659124 ), StringDecoder.GetString ( 994658623 ), default ), AnnotationToolCommand.GramDegree, null, null );
 
 	/// <summary>
 	/// Dates differs from the numeric nodes: it uses resource group 11 instead of 12, an empty

@@ -13,11 +13,11 @@ internal sealed class PileCommandHandler : ToolBase
 
 	internal SectionCommand PileTarget;
 
-	private DoubleValueItem offsetX = new DoubleValueItem(0.0, AnnotationToolCommand.agqr);
+	private DoubleValueItem offsetX = new DoubleValueItem(0.0, AnnotationToolCommand.Standard);
 
-	private DoubleValueItem offsetY = new DoubleValueItem(0.0, AnnotationToolCommand.agqr);
+	private DoubleValueItem offsetY = new DoubleValueItem(0.0, AnnotationToolCommand.Standard);
 
-	private DoubleValueItem extraValue = new DoubleValueItem(0.0, AnnotationToolCommand.agqp);
+	private DoubleValueItem extraValue = new DoubleValueItem(0.0, AnnotationToolCommand.DegreeUnit);
 
 	internal PileCommandHandler(ToolContext context)
 		: base(context, context.nrt())

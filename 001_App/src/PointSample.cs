@@ -53,17 +53,17 @@ internal sealed class PointSample : CalcerBase {
         typeof(PointSample), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994648778)), StringDecoder.GetString(994648831), string.Empty, StringDecoder.GetString(994648639), null), typeof(bool), null, false, false);
 
     /// <summary>
-    /// Primary nodes take AnnotationToolCommand.agrf and alternate nodes take agrg. Otherwise the
+    /// Primary nodes take AnnotationToolCommand.GramMeterDegree and alternate nodes take GramDegree. Otherwise the
     /// pairs differ only in their keys.
     /// </summary>
     internal static readonly TypedValueNode RangeStart = new TypedValueNode(
-        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994648713)), StringDecoder.GetString(994648738), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.agrf, null, null);
+        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994648713)), StringDecoder.GetString(994648738), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.GramMeterDegree, null, null);
     internal static readonly TypedValueNode AltRangeStart = new TypedValueNode(
-        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994649466)), StringDecoder.GetString(994649391), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.agrg, null, null);
+        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994649466)), StringDecoder.GetString(994649391), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.GramDegree, null, null);
     internal static readonly TypedValueNode RangeEnd = new TypedValueNode(
-        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994649550)), StringDecoder.GetString(994649571), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.agrf, null, null);
+        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994649550)), StringDecoder.GetString(994649571), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.GramMeterDegree, null, null);
     internal static readonly TypedValueNode AltRangeEnd = new TypedValueNode(
-        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994649500)), StringDecoder.GetString(994649521), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.agrg, null, null);
+        typeof(PointSample), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994649500)), StringDecoder.GetString(994649521), string.Empty, StringDecoder.GetString(994649433), null), AnnotationToolCommand.GramDegree, null, null);
 
     #endregion
 

@@ -10,7 +10,7 @@ internal sealed class RampEditorCommand : ToolBase
     private List<Dialogs.IPropertyItem> _commands;
 
     internal RampPolygon rampSettings;
-    private DoubleValueItem thicknessValue = new DoubleValueItem(0d, AnnotationToolCommand.agqr);
+    private DoubleValueItem thicknessValue = new DoubleValueItem(0d, AnnotationToolCommand.Standard);
 
     internal RampEditorCommand(ToolContext context) : base(context, context.nrt())
     {

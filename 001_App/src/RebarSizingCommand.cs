@@ -12,7 +12,7 @@ internal sealed class RebarSizingCommand : ToolBase
     private FramePlanItem[] arrAlls;
     private List<Dialogs.IPropertyItem> listPropertyItems;
     private ObservableFlag su_Val = new ObservableFlag(false);
-    private DoubleValueItem rot = new DoubleValueItem(100.0, AnnotationToolCommand.agqr);
+    private DoubleValueItem rot = new DoubleValueItem(100.0, AnnotationToolCommand.Standard);
 
     internal RebarSizingCommand(ToolContext b)
         : base(b, b.nrt())

@@ -15,7 +15,7 @@ internal sealed class RegionUnionTool : ToolBase
 
     internal MoveSettings options;
 
-    private readonly DoubleValueItem valueItem = new DoubleValueItem(100.0, AnnotationToolCommand.agqr);
+    private readonly DoubleValueItem valueItem = new DoubleValueItem(100.0, AnnotationToolCommand.Standard);
 
     internal RegionUnionTool(ToolContext context) : base(context, context.nrt())
     {

@@ -14,7 +14,7 @@ internal sealed class StairPolyScenario : ToolBase
     List<ProfileSpec> PointsOnPolyRoute;
     List<Dialogs.IPropertyItem> MScenarioInterface;
     internal StairPolyViewModel stairParameters;
-    DoubleValueItem SlopeDoubleForUI = new DoubleValueItem(0, AnnotationToolCommand.agqr);
+    DoubleValueItem SlopeDoubleForUI = new DoubleValueItem(0, AnnotationToolCommand.Standard);
 
 
     internal StairPolyScenario(ToolContext context) : base(context, context.nrt())

@@ -29,9 +29,9 @@ internal sealed class WallDrawingTool : ToolBase
     /// The initial value 120 is set here and set again in the constructor. Reset does not touch it,
     /// so the last value the user entered carries over to the next drawing.
     /// </summary>
-    private DoubleValueItem ip_BottomOffsetRaii = new DoubleValueItem(120d, AnnotationToolCommand.agqr);
-    private DoubleValueItem ip_FrameWidth_X = new DoubleValueItem(1d, AnnotationToolCommand.agqe);
-    private DoubleValueItem ip_FrameWidth_Y = new DoubleValueItem(0d, AnnotationToolCommand.agrb);
+    private DoubleValueItem ip_BottomOffsetRaii = new DoubleValueItem(120d, AnnotationToolCommand.Standard);
+    private DoubleValueItem ip_FrameWidth_X = new DoubleValueItem(1d, AnnotationToolCommand.Literal);
+    private DoubleValueItem ip_FrameWidth_Y = new DoubleValueItem(0d, AnnotationToolCommand.PoundCentimeterRatio);
     private ObservableFlag ip_HasLintel = new ObservableFlag(false);
 
     /// <summary>

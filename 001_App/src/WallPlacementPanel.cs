@@ -18,15 +18,15 @@ sealed class WallPlacementPanel : ToolBase
 
     readonly ObservableFlag HasIsCausedAnchorToBeLink = new ObservableFlag(false);
 
-    readonly DoubleValueItem ZShearheight = new DoubleValueItem(120, AnnotationToolCommand.agqr);
+    readonly DoubleValueItem ZShearheight = new DoubleValueItem(120, AnnotationToolCommand.Standard);
 
-    readonly DoubleValueItem Offset_DistInWallLineMarkingToTop = new DoubleValueItem(1, AnnotationToolCommand.agqe);
+    readonly DoubleValueItem Offset_DistInWallLineMarkingToTop = new DoubleValueItem(1, AnnotationToolCommand.Literal);
 
-    readonly DoubleValueItem Offset_FromInWallLineMarkingToTop = new DoubleValueItem(1, AnnotationToolCommand.agqe);
+    readonly DoubleValueItem Offset_FromInWallLineMarkingToTop = new DoubleValueItem(1, AnnotationToolCommand.Literal);
 
-    readonly DoubleValueItem Offset_FromInWallLineMarkingToBottom = new DoubleValueItem(1, AnnotationToolCommand.agqe);
+    readonly DoubleValueItem Offset_FromInWallLineMarkingToBottom = new DoubleValueItem(1, AnnotationToolCommand.Literal);
 
-    readonly DoubleValueItem Offset_MoveJoinJ1Top = new DoubleValueItem(0, AnnotationToolCommand.agrb);
+    readonly DoubleValueItem Offset_MoveJoinJ1Top = new DoubleValueItem(0, AnnotationToolCommand.PoundCentimeterRatio);
 
     List<IPropertyItem> _contentDialog;
 
