@@ -18,7 +18,7 @@ internal sealed partial class Annotation
         {
             return false;
         }
-        return AnnotationToolCommand.AreEqual3D(first.GetX(), first.GetY(), first.GetZ(), second.GetX(), second.GetY(), second.GetZ(), AnnotationToolCommand.agpl);
+        return AnnotationToolCommand.AreEqual3D(first.GetX(), first.GetY(), first.GetZ(), second.GetX(), second.GetY(), second.GetZ(), AnnotationToolCommand.ModelTolerance);
     }
 
     /// <summary>

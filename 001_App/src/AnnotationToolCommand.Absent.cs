@@ -188,7 +188,7 @@ internal sealed partial class AnnotationToolCommand
     // The keys that tie the rule nodes together (made in the static constructor as KeyNode1..3).
     // KeyNode1 is the storey key: its title id 994818957 is the storey caption (StopLayout names new storeys with it,
     // StoryDriftTable heads its storey column with it), a storey is written under it (StoryInfo: detailCalcer ParentKey = the
-    // storey; GroupCalcerBase: (agpp, story)) and the rule hosts hold the default storey settings under it (frameRule, Amount 300).
+    // storey; GroupCalcerBase: (KeyNode1, story)) and the rule hosts hold the default storey settings under it (frameRule, Amount 300).
     private static LiteralValue FrameRuleKey => KeyNode1;
     private static LiteralValue SectionKey => KeyNode2;
     // The same key as the finish/texture reports take an element's section under (PrilaFens/WinMain.QuantityTakeoff.cs).
@@ -200,8 +200,6 @@ internal sealed partial class AnnotationToolCommand
     // Which of KeyNode2..4 it is rests on the order the rules use them only (a doubt; only the captions depend on it).
     internal static LiteralValue ParentKey => KeyNode1;
     internal static LiteralValue SourceKey => KeyNode3;
-    // The storey key as the storey's groups store/read it (GroupCalcerBase, PointTupleConverter, BuildingRuleEvaluator).
-    internal static LiteralValue agpp => KeyNode1;
     internal CalcerContext aqmy() => GetContext();
 
     // The keys of the document's own rows (PrilaFens/AnnotationToolCommand.cs), in the order the
@@ -245,7 +243,7 @@ internal sealed partial class AnnotationToolCommand
     // the area section's two modifier rows (EntityRelation.UseRaw / UseRawDesign) pick from.
     internal ItemCollection<DynamicResult24> GetShellModifiers() => hingeParameters;
     // The overturning-moment Y combinations: BuildList (over Elements) is BuildCommandGroup's twin (the X list,
-    // WinMain.DefineMenu's OverturningMomentX button) with the same three commands, its generator taking LinkedPlotC where X takes agsi.
+    // WinMain.DefineMenu's OverturningMomentX button) with the same three commands, its generator taking LinkedPlotC where X takes LinkedPlotA.
     internal SortedObservableList<Annotation2> GetOverturningCombinationsY() => BuildList();
     // The soil-stress combinations (WinMain.DefineMenu's LoadCombinationsSoilStress button): the one combination list no other button opens
     // (BuildingStore, braceRows, parentLayer and Elements are the other four), the service list BuildScene fills with unfactored
@@ -257,22 +255,11 @@ internal sealed partial class AnnotationToolCommand
     // AddLocationSet: GetTool().BuildMenu() minus the cases already taken).
     internal SortedObservableList<Assignment> GetResultColumns() => BuildMenu();
 
-    // The load cases of the combinations, by their obfuscated names and by the names the combination builders use. Evidence
-    // for the obfuscated ones: the generate-four commands (AnnotationToolCommand.OverturningCombinationsX.cs/.OverturningCombinationsY.cs) spell out the same combinations as
+    // The load cases of the combinations under the names the combination builders use. The generate-four commands
+    // (AnnotationToolCommand.OverturningCombinationsX.cs/.OverturningCombinationsY.cs) spell out the same combinations as
     // BuildScene's defaults (same name suffixes 994730931/589/607/617, same envelope suffixes): base cases at 1.0, then the
     // ghost layers at 0.2 (GhostLayerThree and Five stand in place), the offset case, the linked case (its envelope partner
     // LinkedPlotB / LinkedPlotD names it) and the soil cases (MarkerPlotB and D stand in place).
-    private Assignment agrt => BaseLayerOne;
-    private Assignment agru => BaseLayerTwo;
-    private Assignment agrv => BaseLayerThree;
-    private Assignment agrw => BaseLayerFour;
-    private Assignment agrx => GhostLayerOne;
-    private Assignment agry => GhostLayerTwo;
-    private Assignment agsa => GhostLayerFour;
-    private Assignment agsc => GhostLayerSix;
-    private Assignment agsi => LinkedPlotA;
-    private Assignment agsl => LinkedPlotD;
-    private Assignment agsy => MarkerPlotE;
     private Assignment DeadCaseA => BaseLayerOne;
     private Assignment DeadCaseB => BaseLayerTwo;
     private Assignment DeadCaseC => BaseLayerThree;
@@ -413,22 +400,16 @@ internal sealed partial class AnnotationToolCommand
     // ILClass's third weight row beside the gram and pound per cubic centimetre: the third unit weight, per cubic metre.
     internal static ComparableItem TertiaryCategory => GramPerCubicMeter;
 
-    // ---- The static members under their obfuscated names ----
-    // agpl: the tolerance the region split merges its points within (AnnotationToolCommand.RegionGeometry.cs: SplitContour's model
+    // ---- Static members the other classes read ----
+    // ModelTolerance: the tolerance the region split merges its points within (AnnotationToolCommand.RegionGeometry.cs: SplitContour's model
     // tolerance), the model's point tolerance that RoundValue and Snap round to (Tolerance, 1E-07).
-    internal static double agpl => Tolerance;
-    // agpn: the caller reads ModelData2's own member off it (SectionCalculator: agpn.Lengths), and modelData is the
-    // building's ModelData2.
-    internal ModelData2 agpn => modelData;
-    // agpr: a scene object writes its parent structure under it (SceneObject: SetCalcerLiteral(agpr, true, element)), the parent
-    // host the rule hosts read the storey through (WallRuleKey / SourceKey above).
-    internal static LiteralValue agpr => KeyNode3;
-    // agpq and agps: no other code writes or reads them, so they are keys of their own (a join with KeyNode2/KeyNode4 rested
-    // on declaration order only; with agpq = KeyNode2 = Value the condition rule would read its own key). agpq is the key a
-    // scene object's ConditionRule gives a value (the host's Value when it has one, SceneObject.cs); agps is the key the object's
-    // own keys host points back at the object by (SceneObject.cs: keys.SetCalcerLiteral(agps, true, this)).
-    internal static readonly LiteralValue agpq = CalcerKey.Framework(typeof(AnnotationToolCommand), "Condition", typeof(object));
-    internal static readonly LiteralValue agps = CalcerKey.Framework(typeof(AnnotationToolCommand), "Object", typeof(CalcerKeys2));
+    internal static double ModelTolerance => Tolerance;
+    // ConditionKey and ObjectKey: no other code writes or reads them, so they are keys of their own (a join with KeyNode2/KeyNode4 rested
+    // on declaration order only; with ConditionKey = KeyNode2 = Value the condition rule would read its own key). ConditionKey is the key a
+    // scene object's ConditionRule gives a value (the host's Value when it has one, SceneObject.cs); ObjectKey is the key the object's
+    // own keys host points back at the object by (SceneObject.cs: keys.SetCalcerLiteral(ObjectKey, true, this)).
+    internal static readonly LiteralValue ConditionKey = CalcerKey.Framework(typeof(AnnotationToolCommand), "Condition", typeof(object));
+    internal static readonly LiteralValue ObjectKey = CalcerKey.Framework(typeof(AnnotationToolCommand), "Object", typeof(CalcerKeys2));
     // The value a condition rule reads from its host (ConditionRule.TryEvaluate): of the keys the scene objects' rule host gives
     // them (wallRule: the storey, the section path, the owner), the section key, the one not fixed by a literal (a doubt).
     internal static LiteralValue Value => KeyNode2;

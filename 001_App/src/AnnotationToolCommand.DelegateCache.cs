@@ -489,15 +489,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 	{
 		public IEnumerable<T> Items;
 
-		public int ahry;
+		public int ChunkSize;
 
 		internal IEnumerable<IEnumerable<T>> GetChunkAt(T b, int index)
 		{
-			if (index % ahry != 0)
+			if (index % ChunkSize != 0)
 			{
 				return Enumerable.Empty<IEnumerable<T>>();
 			}
-			return new IEnumerable<T>[1] { Items.Skip(index).Take(ahry) };
+			return new IEnumerable<T>[1] { Items.Skip(index).Take(ChunkSize) };
 		}
 	}
 

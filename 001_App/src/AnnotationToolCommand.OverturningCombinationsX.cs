@@ -62,44 +62,44 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					Annotation2 first = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730931), false, false, false, false, AnnotationFlags.None, false, false, true);
 					// Each case that is null is simply left out. The combination is still created
 					// even if every case is null, so it may hold no terms.
-					if (agrt != null)
+					if (BaseLayerOne != null)
 					{
-						first.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)BaseLayerOne, 1.0, false, false);
 					}
-					if (agru != null)
+					if (BaseLayerTwo != null)
 					{
-						first.CreateEntry((Assignment)(object)agru, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)BaseLayerTwo, 1.0, false, false);
 					}
-					if (agrv != null)
+					if (BaseLayerThree != null)
 					{
-						first.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)BaseLayerThree, 1.0, false, false);
 					}
-					if (agrw != null)
+					if (BaseLayerFour != null)
 					{
-						first.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)BaseLayerFour, 1.0, false, false);
 					}
-					if (agrx != null)
+					if (GhostLayerOne != null)
 					{
-						// The group of cases from agrx through GhostLayerFive uses 0.2, while the
+						// The group of cases from GhostLayerOne through GhostLayerFive uses 0.2, while the
 						// surrounding groups use 1.0. Keep this split identical across all four
 						// combinations.
-						first.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)GhostLayerOne, 0.2, false, false);
 					}
-					if (agry != null)
+					if (GhostLayerTwo != null)
 					{
-						first.CreateEntry((Assignment)(object)agry, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)GhostLayerTwo, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
 						first.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
-					if (agsa != null)
+					if (GhostLayerFour != null)
 					{
-						first.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)GhostLayerFour, 0.2, false, false);
 					}
-					if (agsc != null)
+					if (GhostLayerSix != null)
 					{
-						first.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
+						first.CreateEntry((Assignment)(object)GhostLayerSix, 0.2, false, false);
 					}
 					if (GhostLayerFive != null)
 					{
@@ -109,9 +109,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						first.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
-					if (agsi != null)
+					if (LinkedPlotA != null)
 					{
-						first.CreateEntry((Assignment)(object)agsi, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)LinkedPlotA, 1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
@@ -125,58 +125,58 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						first.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
-					if (agsy != null)
+					if (MarkerPlotE != null)
 					{
-						first.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
+						first.CreateEntry((Assignment)(object)MarkerPlotE, 1.0, false, false);
 					}
-					// The link is added only when LinkedPlotB exists. It pairs agsi with
-					// LinkedPlotB, and its factor must match the sign agsi was given in this
+					// The link is added only when LinkedPlotB exists. It pairs LinkedPlotA with
+					// LinkedPlotB, and its factor must match the sign LinkedPlotA was given in this
 					// combination, here +1.0.
 					if (LinkedPlotB != null)
 					{
 						CloneCombination(first, text + StringDecoder.GetString(994730570), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, 1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)LinkedPlotA, (Assignment)(object)LinkedPlotB, 1.0)
 						});
 					}
 					// The second combination repeats the first term for term, except for the sign
-					// on agsi and on its link.
+					// on LinkedPlotA and on its link.
 					Annotation2 second = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730589), false, false, false, false, AnnotationFlags.None, false, false, true);
-					if (agrt != null)
+					if (BaseLayerOne != null)
 					{
-						second.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)BaseLayerOne, 1.0, false, false);
 					}
-					if (agru != null)
+					if (BaseLayerTwo != null)
 					{
-						second.CreateEntry((Assignment)(object)agru, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)BaseLayerTwo, 1.0, false, false);
 					}
-					if (agrv != null)
+					if (BaseLayerThree != null)
 					{
-						second.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)BaseLayerThree, 1.0, false, false);
 					}
-					if (agrw != null)
+					if (BaseLayerFour != null)
 					{
-						second.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)BaseLayerFour, 1.0, false, false);
 					}
-					if (agrx != null)
+					if (GhostLayerOne != null)
 					{
-						second.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)GhostLayerOne, 0.2, false, false);
 					}
-					if (agry != null)
+					if (GhostLayerTwo != null)
 					{
-						second.CreateEntry((Assignment)(object)agry, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)GhostLayerTwo, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
 						second.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
-					if (agsa != null)
+					if (GhostLayerFour != null)
 					{
-						second.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)GhostLayerFour, 0.2, false, false);
 					}
-					if (agsc != null)
+					if (GhostLayerSix != null)
 					{
-						second.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
+						second.CreateEntry((Assignment)(object)GhostLayerSix, 0.2, false, false);
 					}
 					if (GhostLayerFive != null)
 					{
@@ -186,12 +186,12 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						second.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
-					// Only agsi changes sign between the four combinations: +1.0 in the first and
+					// Only LinkedPlotA changes sign between the four combinations: +1.0 in the first and
 					// third, −1.0 in the second and fourth. Every other case keeps the same factor
 					// in all four.
-					if (agsi != null)
+					if (LinkedPlotA != null)
 					{
-						second.CreateEntry((Assignment)(object)agsi, -1.0, false, false);
+						second.CreateEntry((Assignment)(object)LinkedPlotA, -1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
@@ -205,57 +205,57 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						second.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
-					if (agsy != null)
+					if (MarkerPlotE != null)
 					{
-						second.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
+						second.CreateEntry((Assignment)(object)MarkerPlotE, 1.0, false, false);
 					}
-					// Same link as for the first combination, but with −1.0 to match agsi's −1.0
+					// Same link as for the first combination, but with −1.0 to match LinkedPlotA's −1.0
 					// factor above.
 					if (LinkedPlotB != null)
 					{
 						CloneCombination(second, text + StringDecoder.GetString(994730580), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, -1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)LinkedPlotA, (Assignment)(object)LinkedPlotB, -1.0)
 						});
 					}
 					// The third combination repeats the first, except that GhostLayerSeven replaces
 					// GhostLayerFive.
 					Annotation2 third = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730607), false, false, false, false, AnnotationFlags.None, false, false, true);
-					if (agrt != null)
+					if (BaseLayerOne != null)
 					{
-						third.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)BaseLayerOne, 1.0, false, false);
 					}
-					if (agru != null)
+					if (BaseLayerTwo != null)
 					{
-						third.CreateEntry((Assignment)(object)agru, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)BaseLayerTwo, 1.0, false, false);
 					}
-					if (agrv != null)
+					if (BaseLayerThree != null)
 					{
-						third.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)BaseLayerThree, 1.0, false, false);
 					}
-					if (agrw != null)
+					if (BaseLayerFour != null)
 					{
-						third.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)BaseLayerFour, 1.0, false, false);
 					}
-					if (agrx != null)
+					if (GhostLayerOne != null)
 					{
-						third.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)GhostLayerOne, 0.2, false, false);
 					}
-					if (agry != null)
+					if (GhostLayerTwo != null)
 					{
-						third.CreateEntry((Assignment)(object)agry, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)GhostLayerTwo, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
 						third.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
-					if (agsa != null)
+					if (GhostLayerFour != null)
 					{
-						third.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)GhostLayerFour, 0.2, false, false);
 					}
-					if (agsc != null)
+					if (GhostLayerSix != null)
 					{
-						third.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
+						third.CreateEntry((Assignment)(object)GhostLayerSix, 0.2, false, false);
 					}
 					// The third and fourth combinations take GhostLayerSeven at 0.2, where the first two take
 					// GhostLayerFive. Keep both pairs in step with each other when editing.
@@ -267,9 +267,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						third.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
-					if (agsi != null)
+					if (LinkedPlotA != null)
 					{
-						third.CreateEntry((Assignment)(object)agsi, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)LinkedPlotA, 1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
@@ -283,56 +283,56 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						third.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
-					if (agsy != null)
+					if (MarkerPlotE != null)
 					{
-						third.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
+						third.CreateEntry((Assignment)(object)MarkerPlotE, 1.0, false, false);
 					}
-					// Link factor +1.0, matching agsi's +1.0 in the third combination.
+					// Link factor +1.0, matching LinkedPlotA's +1.0 in the third combination.
 					if (LinkedPlotB != null)
 					{
 						CloneCombination(third, text + StringDecoder.GetString(994730598), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, 1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)LinkedPlotA, (Assignment)(object)LinkedPlotB, 1.0)
 						});
 					}
-					// The fourth combination repeats the third with agsi and its link negated, so
+					// The fourth combination repeats the third with LinkedPlotA and its link negated, so
 					// the four cover both signs with either case set.
 					Annotation2 fourth = new Annotation2((CalcerNode)(object)parentLayer, this, text + StringDecoder.GetString(994730617), false, false, false, false, AnnotationFlags.None, false, false, true);
-					if (agrt != null)
+					if (BaseLayerOne != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agrt, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)BaseLayerOne, 1.0, false, false);
 					}
-					if (agru != null)
+					if (BaseLayerTwo != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agru, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)BaseLayerTwo, 1.0, false, false);
 					}
-					if (agrv != null)
+					if (BaseLayerThree != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agrv, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)BaseLayerThree, 1.0, false, false);
 					}
-					if (agrw != null)
+					if (BaseLayerFour != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agrw, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)BaseLayerFour, 1.0, false, false);
 					}
-					if (agrx != null)
+					if (GhostLayerOne != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agrx, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)GhostLayerOne, 0.2, false, false);
 					}
-					if (agry != null)
+					if (GhostLayerTwo != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agry, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)GhostLayerTwo, 0.2, false, false);
 					}
 					if (GhostLayerThree != null)
 					{
 						fourth.CreateEntry((Assignment)(object)GhostLayerThree, 0.2, false, false);
 					}
-					if (agsa != null)
+					if (GhostLayerFour != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agsa, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)GhostLayerFour, 0.2, false, false);
 					}
-					if (agsc != null)
+					if (GhostLayerSix != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agsc, 0.2, false, false);
+						fourth.CreateEntry((Assignment)(object)GhostLayerSix, 0.2, false, false);
 					}
 					if (GhostLayerSeven != null)
 					{
@@ -342,9 +342,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						fourth.CreateEntry((Assignment)(object)PlotSeriesA, 1.0, false, false);
 					}
-					if (agsi != null)
+					if (LinkedPlotA != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agsi, -1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)LinkedPlotA, -1.0, false, false);
 					}
 					if (MarkerPlotB != null)
 					{
@@ -358,16 +358,16 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 					{
 						fourth.CreateEntry((Assignment)(object)MarkerPlotD, 1.0, false, false);
 					}
-					if (agsy != null)
+					if (MarkerPlotE != null)
 					{
-						fourth.CreateEntry((Assignment)(object)agsy, 1.0, false, false);
+						fourth.CreateEntry((Assignment)(object)MarkerPlotE, 1.0, false, false);
 					}
-					// Link factor −1.0, matching agsi's −1.0 in the fourth combination.
+					// Link factor −1.0, matching LinkedPlotA's −1.0 in the fourth combination.
 					if (LinkedPlotB != null)
 					{
 						CloneCombination(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, new ValueTuple<Assignment, Assignment, double>[1]
 						{
-							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)agsi, (Assignment)(object)LinkedPlotB, -1.0)
+							new ValueTuple<Assignment, Assignment, double>((Assignment)(object)LinkedPlotA, (Assignment)(object)LinkedPlotB, -1.0)
 						});
 					}
 				}

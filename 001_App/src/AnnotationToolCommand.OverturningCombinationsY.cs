@@ -62,45 +62,45 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // yield names that are already taken, because this command does not go through
         // MakeUniqueName.
         Annotation2 first = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730931), false, false, false, false, default(AnnotationFlags), false, false, true);
-        if (this.agrt != null)
+        if (this.BaseLayerOne != null)
         {
-            first.CreateEntry(this.agrt, 1.0, false, false);
+            first.CreateEntry(this.BaseLayerOne, 1.0, false, false);
         }
-        if (this.agru != null)
+        if (this.BaseLayerTwo != null)
         {
-            first.CreateEntry(this.agru, 1.0, false, false);
+            first.CreateEntry(this.BaseLayerTwo, 1.0, false, false);
         }
-        if (this.agrv != null)
+        if (this.BaseLayerThree != null)
         {
-            first.CreateEntry(this.agrv, 1.0, false, false);
+            first.CreateEntry(this.BaseLayerThree, 1.0, false, false);
         }
-        if (this.agrw != null)
+        if (this.BaseLayerFour != null)
         {
-            first.CreateEntry(this.agrw, 1.0, false, false);
+            first.CreateEntry(this.BaseLayerFour, 1.0, false, false);
         }
-        if (this.agrx != null)
+        if (this.GhostLayerOne != null)
         {
             // Every case is added only if it is present, so a model missing some cases still gets
-            // all four combinations with the rest. The cases from agrx through GhostLayerFive or
+            // all four combinations with the rest. The cases from GhostLayerOne through GhostLayerFive or
             // GhostLayerSeven are scaled by 0.2, and all others by 1.0 or -1.0. For example, a load of 50 in
-            // agrx contributes 10.
-            first.CreateEntry(this.agrx, 0.2, false, false);
+            // GhostLayerOne contributes 10.
+            first.CreateEntry(this.GhostLayerOne, 0.2, false, false);
         }
-        if (this.agry != null)
+        if (this.GhostLayerTwo != null)
         {
-            first.CreateEntry(this.agry, 0.2, false, false);
+            first.CreateEntry(this.GhostLayerTwo, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
             first.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
-        if (this.agsa != null)
+        if (this.GhostLayerFour != null)
         {
-            first.CreateEntry(this.agsa, 0.2, false, false);
+            first.CreateEntry(this.GhostLayerFour, 0.2, false, false);
         }
-        if (this.agsc != null)
+        if (this.GhostLayerSix != null)
         {
-            first.CreateEntry(this.agsc, 0.2, false, false);
+            first.CreateEntry(this.GhostLayerSix, 0.2, false, false);
         }
         if (this.GhostLayerFive != null)
         {
@@ -126,53 +126,53 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             first.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
-        if (this.agsy != null)
+        if (this.MarkerPlotE != null)
         {
-            first.CreateEntry(this.agsy, 1.0, false, false);
+            first.CreateEntry(this.MarkerPlotE, 1.0, false, false);
         }
-        if (this.agsl != null)
+        if (this.LinkedPlotD != null)
         {
-            // Only runs when agsl exists. It adds a paired variant of this combination under its
-            // own suffix, passing the LinkedPlotC and agsl pair with a factor of +1.0, which matches the
+            // Only runs when LinkedPlotD exists. It adds a paired variant of this combination under its
+            // own suffix, passing the LinkedPlotC and LinkedPlotD pair with a factor of +1.0, which matches the
             // sign LinkedPlotC has in this combination.
-            this.CreateVariant(first, text + StringDecoder.GetString(994730570), null, false, false, true, (this.LinkedPlotC!, this.agsl!, 1.0));
+            this.CreateVariant(first, text + StringDecoder.GetString(994730570), null, false, false, true, (this.LinkedPlotC!, this.LinkedPlotD!, 1.0));
         }
         Annotation2 second = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730589), false, false, false, false, default(AnnotationFlags), false, false, true);
-        if (this.agrt != null)
+        if (this.BaseLayerOne != null)
         {
-            second.CreateEntry(this.agrt, 1.0, false, false);
+            second.CreateEntry(this.BaseLayerOne, 1.0, false, false);
         }
-        if (this.agru != null)
+        if (this.BaseLayerTwo != null)
         {
-            second.CreateEntry(this.agru, 1.0, false, false);
+            second.CreateEntry(this.BaseLayerTwo, 1.0, false, false);
         }
-        if (this.agrv != null)
+        if (this.BaseLayerThree != null)
         {
-            second.CreateEntry(this.agrv, 1.0, false, false);
+            second.CreateEntry(this.BaseLayerThree, 1.0, false, false);
         }
-        if (this.agrw != null)
+        if (this.BaseLayerFour != null)
         {
-            second.CreateEntry(this.agrw, 1.0, false, false);
+            second.CreateEntry(this.BaseLayerFour, 1.0, false, false);
         }
-        if (this.agrx != null)
+        if (this.GhostLayerOne != null)
         {
-            second.CreateEntry(this.agrx, 0.2, false, false);
+            second.CreateEntry(this.GhostLayerOne, 0.2, false, false);
         }
-        if (this.agry != null)
+        if (this.GhostLayerTwo != null)
         {
-            second.CreateEntry(this.agry, 0.2, false, false);
+            second.CreateEntry(this.GhostLayerTwo, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
             second.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
-        if (this.agsa != null)
+        if (this.GhostLayerFour != null)
         {
-            second.CreateEntry(this.agsa, 0.2, false, false);
+            second.CreateEntry(this.GhostLayerFour, 0.2, false, false);
         }
-        if (this.agsc != null)
+        if (this.GhostLayerSix != null)
         {
-            second.CreateEntry(this.agsc, 0.2, false, false);
+            second.CreateEntry(this.GhostLayerSix, 0.2, false, false);
         }
         if (this.GhostLayerFive != null)
         {
@@ -201,53 +201,53 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             second.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
-        if (this.agsy != null)
+        if (this.MarkerPlotE != null)
         {
-            second.CreateEntry(this.agsy, 1.0, false, false);
+            second.CreateEntry(this.MarkerPlotE, 1.0, false, false);
         }
-        if (this.agsl != null)
+        if (this.LinkedPlotD != null)
         {
             // The pair factor here is -1.0, which mirrors the negated LinkedPlotC in this combination.
             // The sign of each variant must stay in step with the LinkedPlotC factor of the combination
             // it derives from.
-            this.CreateVariant(second, text + StringDecoder.GetString(994730580), null, false, false, true, (this.LinkedPlotC!, this.agsl!, -1.0));
+            this.CreateVariant(second, text + StringDecoder.GetString(994730580), null, false, false, true, (this.LinkedPlotC!, this.LinkedPlotD!, -1.0));
         }
         Annotation2 third = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730607), false, false, false, false, default(AnnotationFlags), false, false, true);
-        if (this.agrt != null)
+        if (this.BaseLayerOne != null)
         {
-            third.CreateEntry(this.agrt, 1.0, false, false);
+            third.CreateEntry(this.BaseLayerOne, 1.0, false, false);
         }
-        if (this.agru != null)
+        if (this.BaseLayerTwo != null)
         {
-            third.CreateEntry(this.agru, 1.0, false, false);
+            third.CreateEntry(this.BaseLayerTwo, 1.0, false, false);
         }
-        if (this.agrv != null)
+        if (this.BaseLayerThree != null)
         {
-            third.CreateEntry(this.agrv, 1.0, false, false);
+            third.CreateEntry(this.BaseLayerThree, 1.0, false, false);
         }
-        if (this.agrw != null)
+        if (this.BaseLayerFour != null)
         {
-            third.CreateEntry(this.agrw, 1.0, false, false);
+            third.CreateEntry(this.BaseLayerFour, 1.0, false, false);
         }
-        if (this.agrx != null)
+        if (this.GhostLayerOne != null)
         {
-            third.CreateEntry(this.agrx, 0.2, false, false);
+            third.CreateEntry(this.GhostLayerOne, 0.2, false, false);
         }
-        if (this.agry != null)
+        if (this.GhostLayerTwo != null)
         {
-            third.CreateEntry(this.agry, 0.2, false, false);
+            third.CreateEntry(this.GhostLayerTwo, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
             third.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
-        if (this.agsa != null)
+        if (this.GhostLayerFour != null)
         {
-            third.CreateEntry(this.agsa, 0.2, false, false);
+            third.CreateEntry(this.GhostLayerFour, 0.2, false, false);
         }
-        if (this.agsc != null)
+        if (this.GhostLayerSix != null)
         {
-            third.CreateEntry(this.agsc, 0.2, false, false);
+            third.CreateEntry(this.GhostLayerSix, 0.2, false, false);
         }
         // The third and fourth combinations take GhostLayerSeven at 0.2 where the first two take
         // GhostLayerFive. In every other respect, the third combination repeats the first.
@@ -275,50 +275,50 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             third.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
-        if (this.agsy != null)
+        if (this.MarkerPlotE != null)
         {
-            third.CreateEntry(this.agsy, 1.0, false, false);
+            third.CreateEntry(this.MarkerPlotE, 1.0, false, false);
         }
-        if (this.agsl != null)
+        if (this.LinkedPlotD != null)
         {
-            this.CreateVariant(third, text + StringDecoder.GetString(994730598), null, false, false, true, (this.LinkedPlotC!, this.agsl!, 1.0));
+            this.CreateVariant(third, text + StringDecoder.GetString(994730598), null, false, false, true, (this.LinkedPlotC!, this.LinkedPlotD!, 1.0));
         }
         Annotation2 fourth = new Annotation2(this.Elements, this, text + StringDecoder.GetString(994730617), false, false, false, false, default(AnnotationFlags), false, false, true);
-        if (this.agrt != null)
+        if (this.BaseLayerOne != null)
         {
-            fourth.CreateEntry(this.agrt, 1.0, false, false);
+            fourth.CreateEntry(this.BaseLayerOne, 1.0, false, false);
         }
-        if (this.agru != null)
+        if (this.BaseLayerTwo != null)
         {
-            fourth.CreateEntry(this.agru, 1.0, false, false);
+            fourth.CreateEntry(this.BaseLayerTwo, 1.0, false, false);
         }
-        if (this.agrv != null)
+        if (this.BaseLayerThree != null)
         {
-            fourth.CreateEntry(this.agrv, 1.0, false, false);
+            fourth.CreateEntry(this.BaseLayerThree, 1.0, false, false);
         }
-        if (this.agrw != null)
+        if (this.BaseLayerFour != null)
         {
-            fourth.CreateEntry(this.agrw, 1.0, false, false);
+            fourth.CreateEntry(this.BaseLayerFour, 1.0, false, false);
         }
-        if (this.agrx != null)
+        if (this.GhostLayerOne != null)
         {
-            fourth.CreateEntry(this.agrx, 0.2, false, false);
+            fourth.CreateEntry(this.GhostLayerOne, 0.2, false, false);
         }
-        if (this.agry != null)
+        if (this.GhostLayerTwo != null)
         {
-            fourth.CreateEntry(this.agry, 0.2, false, false);
+            fourth.CreateEntry(this.GhostLayerTwo, 0.2, false, false);
         }
         if (this.GhostLayerThree != null)
         {
             fourth.CreateEntry(this.GhostLayerThree, 0.2, false, false);
         }
-        if (this.agsa != null)
+        if (this.GhostLayerFour != null)
         {
-            fourth.CreateEntry(this.agsa, 0.2, false, false);
+            fourth.CreateEntry(this.GhostLayerFour, 0.2, false, false);
         }
-        if (this.agsc != null)
+        if (this.GhostLayerSix != null)
         {
-            fourth.CreateEntry(this.agsc, 0.2, false, false);
+            fourth.CreateEntry(this.GhostLayerSix, 0.2, false, false);
         }
         if (this.GhostLayerSeven != null)
         {
@@ -347,13 +347,13 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         {
             fourth.CreateEntry(this.MarkerPlotD, 1.0, false, false);
         }
-        if (this.agsy != null)
+        if (this.MarkerPlotE != null)
         {
-            fourth.CreateEntry(this.agsy, 1.0, false, false);
+            fourth.CreateEntry(this.MarkerPlotE, 1.0, false, false);
         }
-        if (this.agsl != null)
+        if (this.LinkedPlotD != null)
         {
-            this.CreateVariant(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, (this.LinkedPlotC!, this.agsl!, -1.0));
+            this.CreateVariant(fourth, text + StringDecoder.GetString(994730608), null, false, false, true, (this.LinkedPlotC!, this.LinkedPlotD!, -1.0));
         }
     }
     // This runs whether or not the dialog was confirmed.

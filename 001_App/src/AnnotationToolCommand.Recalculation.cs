@@ -45,9 +45,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         ChunkState<T> state = new ChunkState<T>();
         state.Items = items;
-        state.ahry = size;
+        state.ChunkSize = size;
         // A size of zero yields one empty chunk instead of running the chunking selector.
-        if (state.ahry != 0)
+        if (state.ChunkSize != 0)
         {
             return state.Items.SelectMany(new Func<T, int, IEnumerable<IEnumerable<T>>>(state.GetChunkAt));
         }

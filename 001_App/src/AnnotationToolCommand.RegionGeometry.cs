@@ -470,7 +470,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 		double unused = 0.0;
 		foreach (Region region in regions)
 		{
-			var (outlines, holes) = SplitContour(region.ContourList[0], tolerance, agpl);
+			var (outlines, holes) = SplitContour(region.ContourList[0], tolerance, ModelTolerance);
 			if (outlines != null)
 			{
 				foreach (List<Point3D> outline in outlines)

@@ -25,7 +25,7 @@ internal sealed class ArcCalcer : ComputedCalcer
         bool ok = true;
 
         object context;
-        if (!host.TryGetValue2(AnnotationToolCommand.agpp, out context))
+        if (!host.TryGetValue2(AnnotationToolCommand.KeyNode1, out context))
         {
             ok = false;
         }

@@ -51,7 +51,7 @@ internal sealed class BuildingRuleEvaluator : ValueSourceBase
             {
                 success = false;
             }
-            if (!host.TryGetValue2(AnnotationToolCommand.agpp, out dynamic annotationValue))
+            if (!host.TryGetValue2(AnnotationToolCommand.KeyNode1, out dynamic annotationValue))
             {
                 success = false;
             }

@@ -39,7 +39,7 @@ internal abstract partial class GroupCalcerBase : CalcerBase
                     BuildingLevel level = child.GetValue(PlacementCalcer.ValueDescriptor);
                     foreach (StoryInfo story in GetCommand().ElementRules)
                     {
-                        KeyedValueStore store = new KeyedValueStore(new (CalcerKey, object)[] { (AnnotationToolCommand.agpp, story) });
+                        KeyedValueStore store = new KeyedValueStore(new (CalcerKey, object)[] { (AnnotationToolCommand.KeyNode1, story) });
                         GroupCalcerBase linked = new ValuePair(store, level).GetValue(BuildingLevel.DynamicOperand);
                         if (linked != null)
                         {

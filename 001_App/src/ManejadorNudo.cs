@@ -23,7 +23,7 @@ sealed class ManejadorNudo : ManejadorDireccionAsCalc3D
     {
         bool Exitoso = true;
 
-        if (!Anfitrion.TryGetValue2(AnnotationToolCommand.agpp, out object? Identificacion))
+        if (!Anfitrion.TryGetValue2(AnnotationToolCommand.KeyNode1, out object? Identificacion))
         { Exitoso = false; }
 
         FrameAnalysis? Etiqueta = null;

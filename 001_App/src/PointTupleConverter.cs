@@ -27,7 +27,7 @@ sealed class PointTupleConverter : ValueSourceBase
 			source = new EmptyDataSource ( Array.Empty <Dialogs.ICalcerHost> () );
 		}
 
-		if ( !host.TryGetValue2 ( AnnotationToolCommand.agpp, out object storyKey ) )
+		if ( !host.TryGetValue2 ( AnnotationToolCommand.KeyNode1, out object storyKey ) )
 		{
 			success = false;
 		}

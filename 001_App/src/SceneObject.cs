@@ -61,7 +61,7 @@ internal abstract partial class SceneObject : CalcerBase
 		element = i;
 		hasValueColumn = p;
 		hasSecondaryColumn = r;
-		SetCalcerLiteral(AnnotationToolCommand.agpr, true, i);
+		SetCalcerLiteral(AnnotationToolCommand.KeyNode3, true, i);
 		// ShowOptions starts as the inverse of p: false when the value column is shown, true when
 		// it is not.
 		if (p)
@@ -78,10 +78,10 @@ internal abstract partial class SceneObject : CalcerBase
 		// keys is built after the literals above are set and is pointed back at this object.
 		// GetContext returns null only for code that runs before this line.
 		keys = new CalcerKeys2(this, GetPropertyContext());
-		keys.SetCalcerLiteral(AnnotationToolCommand.agps, true, this);
+		keys.SetCalcerLiteral(AnnotationToolCommand.ObjectKey, true, this);
 		// Children always start as a one-item array holding the element's third entity.
 		SetCalcerLiteral(ChildrenProperty, false, new MaterialGroup[] { GetCommand().GetThirdEntity() });
-		_ = new ConditionRule(CreateCalcerSlot(AnnotationToolCommand.agpq, false), AnnotationToolCommand.agpq, this);
+		_ = new ConditionRule(CreateCalcerSlot(AnnotationToolCommand.ConditionKey, false), AnnotationToolCommand.ConditionKey, this);
 		_ = new TextBinder(CreateCalcerSlot(CalcerBase.DisplayTextKey, false), CalcerBase.DisplayTextKey, this);
 		// Registration in the element's source table comes last, so the table only ever receives
 		// an object whose literals, keys and rules are already set.

@@ -60,9 +60,9 @@ internal sealed class SectionCalculator
             new CalcerKey[] { ResultOption.Density });
         LoadCases = loadCases;
         // For a single load case, each label keeps the source value nearest to the load point.
-        if (LoadCases.Count() == 1 && converter != null && converter.GetSource().agpn != null)
+        if (LoadCases.Count() == 1 && converter != null && converter.GetSource().modelData != null)
             foreach ((string x, (double, double, double, double) y) in converter.GetSource()
-                            .agpn.Lengths
+                            .modelData.Lengths
                             .GroupBy(c => c.Key.Item3).Select(c => (c.Key,
                                 c.Select(k => (DistanceTo(k.Key.Item1,
                                         k.Key.Item2, LoadCases.First()), k.Value,
