@@ -673,18 +673,18 @@ internal sealed class StairPolyScenario : ToolBase
                                 switch (stairParameters.QuickCase.Case)
                                 {
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Stair:
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxn, false, true);
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxq, false, true);
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxr, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowStartDimension, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowStartExtension, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowEndExtension, false, true);
                                         break;
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.Slope:
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anyc, false, true);
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anyd, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowTextBorder, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.CenterTextOnLine, false, true);
                                         break;
                                     case dje_zW43TMF5T4LTTMK2M6ZB8T9L3XBLPJPXW97SZB8VUPZ3KE22_ejd.SplitStair:
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxw, false, true);
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxx, false, true);
-                                        m3.SetCalcerLiteral(SegmentOffsetRule.anxn, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowFirstLabel, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowSecondLabel, false, true);
+                                        m3.SetCalcerLiteral(SegmentOffsetRule.ShowStartDimension, false, true);
                                         break;
                                     default:
                                         break;
