@@ -210,7 +210,7 @@ internal sealed partial class ArcEntity : AreaRef
 			.FirstOrDefault();
 		// Only the two end points are shifted by dx and dy. Corners 2 and 3 keep their cached
 		// heads and levels unchanged.
-		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), analysis.GetNodeStates()[GetStart()].X + dx, analysis.GetNodeStates()[GetStart()].Y + dy, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), analysis.GetNodeStates()[GetEnd()].X + dx, analysis.GetNodeStates()[GetEnd()].Y + dy, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
+		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.Plot), analysis.GetNodeStates()[GetStart()].X + dx, analysis.GetNodeStates()[GetStart()].Y + dy, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), analysis.GetNodeStates()[GetEnd()].X + dx, analysis.GetNodeStates()[GetEnd()].Y + dy, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.Axis)).Mode, GetValue(AreaRef.Length), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		// Settings are copied only onto a distinct object, so nothing is attached to itself when
 		// placeLine returns this entity.
 		if (clone != null && this != clone)
@@ -248,7 +248,7 @@ internal sealed partial class ArcEntity : AreaRef
 		// the source.
 		Point2D start = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetStart()].X, analysis.GetNodeStates()[GetStart()].Y, origin, angle);
 		Point2D end = AnnotationToolCommand.OffsetPoint(analysis.GetNodeStates()[GetEnd()].X, analysis.GetNodeStates()[GetEnd()].Y, origin, angle);
-		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), end.X, end.Y, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
+		clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.Plot), start.X, start.Y, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), end.X, end.Y, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.Axis)).Mode, GetValue(AreaRef.Length), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -285,7 +285,7 @@ internal sealed partial class ArcEntity : AreaRef
 		Point2D end = new Point2D(analysis.GetNodeStates()[GetEnd()].X, analysis.GetNodeStates()[GetEnd()].Y);
 		start = AnnotationToolCommand.ProjectOntoSegment(start.X, start.Y, segment);
 		end = AnnotationToolCommand.ProjectOntoSegment(end.X, end.Y, segment);
-		ArcEntity clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.aueu), start.X, start.Y, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), end.X, end.Y, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.aues)).Mode, GetValue(AreaRef.auet), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
+		ArcEntity clone = target.placeLine(GetValue(LoadKey), GetValue(AreaRef.Plot), start.X, start.Y, GetStart().GetCachedHead(), GetStart().GetCachedLevel(), end.X, end.Y, GetEnd().GetCachedHead(), GetEnd().GetCachedLevel(), Corners[2].GetCachedHead(), Corners[2].GetCachedLevel(), Corners[3].GetCachedHead(), Corners[3].GetCachedLevel(), ((AxisInfo) GetValue(AreaRef.Axis)).Mode, GetValue(AreaRef.Length), GetValue(OffsetKind.StartValue), GetValue(OffsetKind.EndValue), GetValue(OffsetKind.IsLocked), false);
 		if (clone != null && this != clone)
 		{
 			AttachChild(clone);
@@ -339,32 +339,32 @@ internal sealed partial class ArcEntity : AreaRef
 				other.SetCalcerLiteral(LoadKey, false, load);
 		}
 
-		FilterContext lengthFilter = FindValue(AreaRef.auet);
+		FilterContext lengthFilter = FindValue(AreaRef.Length);
 		if (lengthFilter != null)
-			lengthFilter.WriteTo(other, AreaRef.auet);
+			lengthFilter.WriteTo(other, AreaRef.Length);
 		else
 		{
-			double length = GetValue(AreaRef.auet);
-			other.SetCalcerLiteral(AreaRef.auet, false, length);
+			double length = GetValue(AreaRef.Length);
+			other.SetCalcerLiteral(AreaRef.Length, false, length);
 		}
 
-		FilterContext axisFilter = FindValue(AreaRef.aues);
+		FilterContext axisFilter = FindValue(AreaRef.Axis);
 		if (axisFilter != null)
-			axisFilter.WriteTo(other, AreaRef.aues);
+			axisFilter.WriteTo(other, AreaRef.Axis);
 		else
 		{
-			AxisInfo axis = GetValue(AreaRef.aues);
-			other.SetCalcerLiteral(AreaRef.aues, false, axis);
+			AxisInfo axis = GetValue(AreaRef.Axis);
+			other.SetCalcerLiteral(AreaRef.Axis, false, axis);
 		}
 
-		FilterContext sectionFilter = FindValue(AreaRef.aueu);
+		FilterContext sectionFilter = FindValue(AreaRef.Plot);
 		if (sectionFilter != null)
-			sectionFilter.WriteTo(other, AreaRef.aueu);
+			sectionFilter.WriteTo(other, AreaRef.Plot);
 		else
 		{
-			dynamic section = GetValue(AreaRef.aueu);
+			dynamic section = GetValue(AreaRef.Plot);
 			if (section != null)
-				other.SetCalcerLiteral(AreaRef.aueu, false, section);
+				other.SetCalcerLiteral(AreaRef.Plot, false, section);
 		}
 
 		FilterContext modeFilter = FindValue(ModeKey);
@@ -601,13 +601,13 @@ internal sealed partial class ArcEntity : AreaRef
 	}
 
 	/// <summary>
-	/// The wall's parametric set (the BandPlot the constructor stores under AreaRef.aueu), offered from the
+	/// The wall's parametric set (the BandPlot the constructor stores under AreaRef.Plot), offered from the
 	/// document's wall sets; it follows the section row as the floor's set row follows its section row
 	/// (IFlaggedElement.BuildAttributeView, BuildPropertyView).
 	/// </summary>
 	internal CalcItem<BandPlot> WallSetProperty()
 	{
-		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.aueu, AreaRef.aueu, this, false, true, GetCommand().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
+		return CalcItem<BandPlot>.GetOrCreate(false, AreaRef.Plot, AreaRef.Plot, this, false, true, GetCommand().CalcerListSource, ColumnMode.Full, false, true, true, false, true, GetContext(), CaseTextSource, true, StringDecoder.GetString(994656357), ButtonStyle.Small);
 	}
 
 	internal AlignmentProperty LockedProperty()

@@ -24,9 +24,6 @@ internal abstract partial class AreaRef : EntityRelation
 
     /// <summary>The names the panel kinds read the same keys by.</summary>
     internal static CalcerKey AxisKey => Axis;
-    internal static CalcerKey aues => Axis;
-    internal static CalcerKey auet => Length;
-    internal static CalcerKey aueu => Plot;
 
     private static CalcerKey Key(string name, Type valueType)
     {
