@@ -225,9 +225,9 @@ internal sealed class CopyPlacementTool : ToolBase
                                             // CoordinateItems take their current stored X/Y/Z and
                                             // get the shift added. Z is written back unchanged, so
                                             // the level step never moves anything vertically.
-                                            var x = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.akns));
-                                            var y = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.aknt));
-                                            var z = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.aknu));
+                                            var x = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.XKey));
+                                            var y = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.YKey));
+                                            var z = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)pt, CoordinateItem.OffsetZKey));
 
                                             ((CoordinateItem)pt).GetStoreyElement().AddPoint(x + oldX + dx, y + oldY + dy, z);
                                         }
@@ -341,9 +341,9 @@ internal sealed class CopyPlacementTool : ToolBase
         }
         foreach (var s in b.Where(r => r is CoordinateItem).Distinct())
         {
-            var x = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.akns));
-            var y = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.aknt));
-            var z = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.aknu));
+            var x = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.XKey));
+            var y = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.YKey));
+            var z = (double)(PrilaFens.WinMain.MBuilding.ukf((CoordinateItem)s, CoordinateItem.OffsetZKey));
 
             ((CoordinateItem)s).GetStoreyElement().AddPoint(x + dx, y + dy, z);
         }

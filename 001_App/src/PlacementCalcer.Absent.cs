@@ -11,9 +11,6 @@ internal sealed partial class PlacementCalcer
     internal static readonly CalcerKey YKey = CalcerKey.Framework(typeof(PlacementCalcer), "Y", typeof(double));
     internal static readonly CalcerKey OffsetZKey = CalcerKey.Framework(typeof(PlacementCalcer), "OffsetZ", typeof(double));
     internal static CalcerKey ZKey => OffsetZKey;
-    internal static CalcerKey akns => XKey;
-    internal static CalcerKey aknt => YKey;
-    internal static CalcerKey aknu => OffsetZKey;
 
     /// <summary>The plan position of the placement in its layout (the parent's, for a child).</summary>
     internal double GetX() => GetDefaultPosition().Item1;
