@@ -83,7 +83,7 @@ global using ElementContext = CalcerContext;
 // form (blocks, command, name, mode, parent) and its linear and scalar forms; LeadingTerms,
 // TrailingTerms read on it).
 
-// A bar of a column section's bar pattern (its diameter GetDiameter(), its grade agin), as the section
+// A bar of a column section's bar pattern (its diameter GetDiameter(), its grade Operator), as the section
 // interaction window reads it.
 
 // The history a point element is made with (PointSceneObject hands it on as SceneObject's).

@@ -132,8 +132,8 @@ internal sealed class ElementCommandHandler : ToolBase
                     double j = (double)baa.ResolveCached(item, new[] { FoundationElement.ajgz });
                     Rebar kx = (Rebar)baa.ResolveCached(ax, new[] { Contour.UpstreamNode });
                     Rebar ky = (Rebar)baa.ResolveCached(ax, new[] { Contour.LeftNode });
-                    Dimension sr = (Dimension)baa.ResolveCached(kx, new[] { Rebar.aixy });
-                    Dimension sy = (Dimension)baa.ResolveCached(ky, new[] { Rebar.aixy });
+                    Dimension sr = (Dimension)baa.ResolveCached(kx, new[] { Rebar.Operator });
+                    Dimension sy = (Dimension)baa.ResolveCached(ky, new[] { Rebar.Operator });
                     var elevation = item.CornerPoints.First().GetCachedHead();
 
                     foreach (RegionEntry tmr in p.Regions)

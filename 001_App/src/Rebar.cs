@@ -16,16 +16,13 @@ internal sealed partial class Rebar : CalcerBase
 
     /// <summary>The names the section and design files read the same keys by.</summary>
     internal static CalcerKey Diameter => DiameterKey;
-    internal static CalcerKey aixy => Operator;
-    internal static CalcerKey aixz => DiameterKey;
     internal static CalcerKey Value => DiameterKey;
     internal static CalcerKey Size => DiameterKey;
     internal static CalcerKey Kind => KindKey;
-    internal static CalcerKey agin => Operator;
     // The grade is the bar's steel (a Dimension, as AnnotationToolCommand.DefaultContent builds the bars): the material readers name it so (RegionBuilder2.CellsAndMaterials, RectangularColumnPattern, ElementCommandHandler).
     internal static CalcerKey DimensionKey => Operator;
     // The section and design readers take the bar's steel as Rebar.Label2 too (a Dimension: ChartSeriesCalcer, SectionPlotCalcer,
-    // BeamDesign, ColumnDesign ...), where WinScenario and RectangularColumnPattern read it as aixy; not the caption of CalcerKeys2.
+    // BeamDesign, ColumnDesign ...), where WinScenario and RectangularColumnPattern read it as Operator; not the caption of CalcerKeys2.
     internal static new CalcerKey Label2 => Operator;
 
     private static CalcerKey Key(string name, Type valueType)

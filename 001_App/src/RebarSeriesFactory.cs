@@ -18,8 +18,8 @@ internal sealed class RebarSeriesFactory : SeriesFactory {
         // Runs even when the setting lookup failed, so the cast and size reads use whatever value
         // the lookup left; a false return only reports the miss.
         Rebar rebar = (dynamic)value;
-        double sizeValue = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.aixy, Dimension.YieldStress });
-        double convertedSize = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.aixy, ConvertedValue.ElasticModulus });
+        double sizeValue = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.Operator, Dimension.YieldStress });
+        double convertedSize = MBuilding.GetPropertyValue(rebar, new PropertyKey[] { Rebar.Operator, ConvertedValue.ElasticModulus });
         ChartSeries series = new ChartSeries(new SeriesSource(EntityKind.Default), rebar, null, 5d, sizeValue, convertedSize,
             new EdgeSpan(RangeKind.Angle, 10d, 90d), new EdgeSpan(RangeKind.Angle, 10d, 90d),
             new object[] { new Point2D(0d, 0d) });

@@ -72,12 +72,12 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
         }
         Rebar tieBar = tieBarValue;
 
-        Dimension mainDimension = mainBar.GetValue(Rebar.aixy);
+        Dimension mainDimension = mainBar.GetValue(Rebar.Operator);
         var mainPair = new ValuePair(source, mainDimension);
         double mainSpanS = mainPair.GetValue(Dimension.aksh);
         double mainSpanX = mainPair.GetValue(ConvertedValue.ElasticModulus);
 
-        Dimension tieDimension = tieBar.GetValue(Rebar.aixy);
+        Dimension tieDimension = tieBar.GetValue(Rebar.Operator);
         var tiePair = new ValuePair(source, tieDimension);
         double tieSpanS = tiePair.GetValue(Dimension.aksh);
         double tieSpanX = tiePair.GetValue(ConvertedValue.ElasticModulus);
@@ -183,14 +183,14 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
             }
             Rebar secondBar = secondBarValue;
 
-            if (!new ValuePair(source, firstBar).TryGetValue2(Rebar.aixz, out dynamic firstDiameterValue))
+            if (!new ValuePair(source, firstBar).TryGetValue2(Rebar.DiameterKey, out dynamic firstDiameterValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;
             }
             double firstDiameter = firstDiameterValue;
 
-            if (!new ValuePair(source, secondBar).TryGetValue2(Rebar.aixz, out dynamic secondDiameterValue))
+            if (!new ValuePair(source, secondBar).TryGetValue2(Rebar.DiameterKey, out dynamic secondDiameterValue))
             {
                 result = new List<IEnumerable<ValueTuple<string, object[]>>>();
                 return true;

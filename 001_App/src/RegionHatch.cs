@@ -79,7 +79,7 @@ internal sealed class RegionHatch : StructuralMember
 		Clearance = EvaluateQuery(Direction, new QueryKey[] { Rebar.Diameter });
 		// This is the cross-sectional area of one bar. Diameter 16 gives about 201.06.
 		Area = Math.PI * Diameter * Diameter / 4.0;
-		Dimension cover = EvaluateQuery(Normal, new QueryKey[] { Rebar.aixy });
+		Dimension cover = EvaluateQuery(Normal, new QueryKey[] { Rebar.Operator });
 		Inset = EvaluateQuery(cover, new QueryKey[] { Dimension.YieldStress });
 		Center = analysis.GetNodePosition(data.GetNode(), GetOwnerModel().Model.ShowDeformed, 0, null);
 		BasePoint = new Point3D(Center.X, Center.Y, 0.0);

@@ -318,8 +318,8 @@ namespace Views {
             // Steel strength and modulus come from the last bar added only; the test always
             // passes, because steelStrength is still 0 here.
             if (lastBar != null && steelStrength == 0) {
-                steelStrength = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(lastBar, SectionPoint.agin, dje_z8MYPAUNNFEYQ3KBXQFEXFEQVUZERTM2NVQ32CJDU_ejd.aicu);
-                steelModulus = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(lastBar, SectionPoint.agin, EntryKinds.aghy);
+                steelStrength = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(lastBar, SectionPoint.Operator, dje_z8MYPAUNNFEYQ3KBXQFEXFEQVUZERTM2NVQ32CJDU_ejd.aicu);
+                steelModulus = unitFactor * PrilaFens.WinMain.MBuilding.ApplyConversions(lastBar, SectionPoint.Operator, EntryKinds.aghy);
             }
             double alpha = 0.85;
             double beta = 0.85;

@@ -428,8 +428,8 @@ namespace App.Views
             // Steel properties come from the last bar read, so all bars are treated as one grade.
             if (lastRebar != null && steelStrength == 0)
             {
-                steelStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.aixy, Dimension.aksh);
-                steelModulus = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.aixy, ConvertedValue.ElasticModulus);
+                steelStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.Operator, Dimension.aksh);
+                steelModulus = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.Operator, ConvertedValue.ElasticModulus);
             }
 
             // Defaults apply up to 28 MPa. Between 28 and 55 only beta1 drops: 35 MPa gives 0.85 −
