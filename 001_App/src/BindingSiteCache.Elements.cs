@@ -58,7 +58,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
                 var sec = new ValuePair(b, da);
                 // The lookup results are ignored here, so a failed read still produces an entry,
                 // unlike the section values above.
-                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.DepthKey, out var startValue);
                 double df = (double)startValue;
                 sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
@@ -73,7 +73,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         if (bottomBars != null) {
             foreach (var da in bottomBars.items) {
                 var sec = new ValuePair(b, da);
-                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.DepthKey, out var startValue);
                 double df = (double)startValue;
                 sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
@@ -86,7 +86,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         if (haunchBars != null) {
             foreach (var da in haunchBars.items) {
                 var sec = new ValuePair(b, da);
-                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.DepthKey, out var startValue);
                 double df = (double)startValue;
                 sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;
@@ -100,7 +100,7 @@ internal sealed partial class BindingSiteCache : EvaluatorBase {
         if (compressionBars != null) {
             foreach (var da in compressionBars.items) {
                 var sec = new ValuePair(b, da);
-                sec.TryGetValue2(ElementDescriptor.aypu, out var startValue);
+                sec.TryGetValue2(ElementDescriptor.DepthKey, out var startValue);
                 double df = (double)startValue;
                 sec.TryGetValue2(ElementDescriptor.EndValue, out var endValue);
                 double de = (double)endValue;

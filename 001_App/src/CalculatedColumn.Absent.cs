@@ -4,7 +4,5 @@
 /// </summary>
 internal sealed partial class CalculatedColumn
 {
-    internal static TypedValueNode ayjz => CalculatedColumnInfo;
-
     internal static TypedValueNode avow => CalculatedColumnInfo;
 }

@@ -15,12 +15,6 @@ internal class CalculationItem : CalcerBase, CalcerContracts.D.B.DB.Indicator
     /// <summary>The place of the item in its list (CalcLiterals.Order is the one other items carry).</summary>
     internal static readonly CalcerKey OrderLiteral = CalcerKey.Framework(typeof(CalculationItem), "Order", typeof(int));
 
-    /// <summary>
-    /// The name key: the scenario window numbers an item by setting its name under this key and
-    /// reads the name back (ReadName), as GetName reads ItemCountKey.
-    /// </summary>
-    internal static CalcerKey aqra => ItemCountKey;
-
     internal CalculationItem(CalcerNode owner, AnnotationToolCommand command, params ICalcerHost[] hosts) : base(owner, command, hosts)
     {
         // A new item goes after the ones its list holds already.

@@ -18,9 +18,6 @@ internal class ColumnDesignLegacyJob : NamedItem3
     internal static readonly CalcerKey PrimaryOptionKey = Key("PrimaryOption", typeof(bool));
     internal static readonly CalcerKey SecondaryOptionKey = Key("SecondaryOption", typeof(bool));
 
-    /// <summary>The name the drawing reads the width key by.</summary>
-    internal static CalcerKey apdm => WidthKey;
-
     private static CalcerKey Key(string name, Type valueType)
     {
         return CalcerKey.Framework(typeof(ColumnDesignLegacyJob), name, valueType);

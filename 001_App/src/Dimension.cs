@@ -52,9 +52,6 @@ internal sealed partial class Dimension : ConvertedValue
 
 	internal static readonly TypedValueNode ExpectedUltimateStress = new TypedValueNode(typeof(Dimension), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(995075665)), StringDecoder.GetString(995075594), string.Empty, StringDecoder.GetString(995076043)), AnnotationToolCommand.Basic, null, null);
 
-	// The yield stress under the name its readers use (paired with the elastic modulus: E/Fy ratios, bar strengths, grade look-up).
-	internal static TypedValueNode aksh => YieldStress;
-
 	/// <summary>
 	/// Unlike the position and rotation nodes, Density is declared against OperatorKind and is
 	/// in the unit GramPerCubicMeter, as in DeckSolidSection.

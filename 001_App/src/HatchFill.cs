@@ -99,7 +99,7 @@ internal sealed class HatchFill : StructuralMember
             // Diameter and the effective depth subtracts Discharge; both write the depth with the
             // same text ids 995004512/995004060. The bars are the start and end (upstream and
             // downstream) sets, and the optional object is the contour's concrete, as RegionProfile
-            // reads it (ColumnSummary.Element, then its ayjz).
+            // reads it (ColumnSummary.Element, then its CalculatedColumnInfo).
             this.Density = this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Diameter });
             this.Angle = this.Density - this.EvaluateQuery(this.contour, new QueryKey[] { Contour.Discharge });
             this.ContourDepth = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.Discharge });
@@ -107,7 +107,7 @@ internal sealed class HatchFill : StructuralMember
             CalculatedColumn offsetSpec = this.EvaluateQuery(primaryContour, new QueryKey[] { ColumnSummary.Element });
             if (offsetSpec != null)
             {
-                this.Inset = this.EvaluateQuery(offsetSpec, new QueryKey[] { CalculatedColumn.ayjz });
+                this.Inset = this.EvaluateQuery(offsetSpec, new QueryKey[] { CalculatedColumn.CalculatedColumnInfo });
             }
             Rebar startRebar = this.EvaluateQuery(primaryContour, new QueryKey[] { Contour.UpstreamNode });
             OperatorKind startOperator = this.EvaluateQuery(startRebar, new QueryKey[] { Rebar.Operator }) as OperatorKind;

@@ -17,7 +17,6 @@ internal sealed class MatFoundationElement : FoundMat
     // RegionProfile reads the mat's tooling (a ToolingSpec, which wraps an ArgKind) and, when there
     // is one, a length: the mat's two values are its kind (an ArgKind) and its thickness.
     internal static readonly CalcerKey amhg = CalcerKey.Framework(typeof(MatFoundationElement), "Tooling", typeof(ToolingSpec));
-    internal static CalcerKey amhh => ThicknessKey;
 
     internal readonly List<PlacementCalcer> Corners = new List<PlacementCalcer>();
 

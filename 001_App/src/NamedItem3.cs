@@ -127,7 +127,7 @@ internal abstract partial class NamedItem3 : CalcerBase
             try
             {
                 double p = PrilaFens.WinMain.MBuilding.ApplyConversions(dimension, ConvertedValue.ElasticModulus);
-                double r = PrilaFens.WinMain.MBuilding.ApplyConversions(dimension, Dimension.aksh);
+                double r = PrilaFens.WinMain.MBuilding.ApplyConversions(dimension, Dimension.YieldStress);
                 DriftSummary s = PrilaFens.WinMain.MBuilding.ApplyConversions(this, DriftSummaryKey);
                 // The ratio is the square root of the two converted values. Example: 400 and 100
                 // give 2.

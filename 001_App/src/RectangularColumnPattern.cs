@@ -74,12 +74,12 @@ internal sealed class RectangularColumnPattern : ValueSourceBase
 
         Dimension mainDimension = mainBar.GetValue(Rebar.Operator);
         var mainPair = new ValuePair(source, mainDimension);
-        double mainSpanS = mainPair.GetValue(Dimension.aksh);
+        double mainSpanS = mainPair.GetValue(Dimension.YieldStress);
         double mainSpanX = mainPair.GetValue(ConvertedValue.ElasticModulus);
 
         Dimension tieDimension = tieBar.GetValue(Rebar.Operator);
         var tiePair = new ValuePair(source, tieDimension);
-        double tieSpanS = tiePair.GetValue(Dimension.aksh);
+        double tieSpanS = tiePair.GetValue(Dimension.YieldStress);
         double tieSpanX = tiePair.GetValue(ConvertedValue.ElasticModulus);
 
         if (!host.TryGetValue2(ColumnDesign.Height, out dynamic secondaryValue))

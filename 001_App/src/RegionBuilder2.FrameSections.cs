@@ -52,7 +52,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             else if (seg is BeamDesign beam) {
                 double angle1 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.Length });
                 Rebar rebar1 = ApplyConversions(seg, new ConversionKey[] { BeamDesign.Diameter });
-                double width = ApplyConversions(seg, new ConversionKey[] { ColumnDesignLegacyJob.apdm });
+                double width = ApplyConversions(seg, new ConversionKey[] { ColumnDesignLegacyJob.WidthKey });
                 // Depth is set equal to width, so every beam section built here is square in these
                 // two dimensions.
                 double depth = width;

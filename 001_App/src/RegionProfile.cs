@@ -51,8 +51,8 @@ internal sealed class RegionProfile : StructuralMember
             category = EvaluateQuery(element, ProfileKey.IdentityLiteral);
 
             tooling = EvaluateQuery(element, MatFoundationElement.amhg);
-            if (element.IsValid(MatFoundationElement.amhh))
-                leadIn = EvaluateQuery(element, MatFoundationElement.amhh);
+            if (element.IsValid(MatFoundationElement.ThicknessKey))
+                leadIn = EvaluateQuery(element, MatFoundationElement.ThicknessKey);
 
 
             depth = EvaluateQuery(element, ProfileKey.ChildItemsLiteral);
@@ -67,7 +67,7 @@ internal sealed class RegionProfile : StructuralMember
                 pattern = EvaluateQuery(category, Contour.Kind);
                 CalculatedColumn curBoundaryCfg = EvaluateQuery(category, ColumnSummary.Element);
                 if (curBoundaryCfg != null)
-                    leadOut = EvaluateQuery(curBoundaryCfg, CalculatedColumn.ayjz);
+                    leadOut = EvaluateQuery(curBoundaryCfg, CalculatedColumn.CalculatedColumnInfo);
                 
             }
 

@@ -146,7 +146,7 @@ internal sealed class SectionCalcReport
             builder.ApplyConversions(material, new CalcerKey[] { ConvertedValue.ElasticModulus });
 
         double stiffnessB =
-            builder.ApplyConversions(material, new CalcerKey[] { Dimension.aksh });
+            builder.ApplyConversions(material, new CalcerKey[] { Dimension.YieldStress });
 
         // sqrt(5/6) ≈ 0.9129, passed on to aupt as the shear factor.
         double shearFactor = Math.Sqrt(5.0 / 6.0);
@@ -417,7 +417,7 @@ internal sealed class SectionCalcReport
 
         if (!singleSpan && element is BindingSiteCache)
         {
-            object spanFlag = builder.ApplyConversions(element, new CalcerKey[] { BindingSiteCache.akon });
+            object spanFlag = builder.ApplyConversions(element, new CalcerKey[] { BindingSiteCache.topWidthKey });
             singleSpan = spanFlag is double flagValue && flagValue == 1.0;
         }
 

@@ -71,7 +71,7 @@ internal sealed class SizeCatalog
 		double itemDiff = 0.0;
 		try
 		{
-			itemDiff = kind.GetValue(Dimension.aksh);
+			itemDiff = kind.GetValue(Dimension.YieldStress);
 		}
 		catch
 		{
@@ -95,7 +95,7 @@ internal sealed class SizeCatalog
 		}
 		// Invokes a member of Math by name with 4 as the last argument; the dynamic result must
 		// convert to double or the next line throws.
-		dynamic size = mathCallSite.Target(mathCallSite, typeof(Math), dimension.GetValue(Dimension.aksh), 4);
+		dynamic size = mathCallSite.Target(mathCallSite, typeof(Math), dimension.GetValue(Dimension.YieldStress), 4);
 		double num = size;
 		// Exact equality on doubles; the standard table is checked before the custom list, so a
 		// standard name always wins.

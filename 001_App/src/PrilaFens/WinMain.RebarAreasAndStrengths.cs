@@ -76,7 +76,7 @@ namespace PrilaFens
             if (section is AngleKeys concrete) // concrete
             {
                 
-                return MBuilding.ukf(concrete, [SectionProperty.CalcValueKey, CalculatedColumn.ayjz]);
+                return MBuilding.ukf(concrete, [SectionProperty.CalcValueKey, CalculatedColumn.CalculatedColumnInfo]);
             }
             return 0;
         }
@@ -100,8 +100,8 @@ namespace PrilaFens
             if (section is BeamSection RC) // reinforced concrete
             {
 
-                double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, CalculatedColumn.ayjz]);
-                double fyL = MBuilding.ukf(RC, [BeamSection.akgy, Dimension.aksh]);
+                double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, CalculatedColumn.CalculatedColumnInfo]);
+                double fyL = MBuilding.ukf(RC, [BeamSection.akgy, Dimension.YieldStress]);
                 double fcL = MBuilding.ukf(RC, [AngleKeys.SecondValue]);
                 double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);
                 double fyT = MBuilding.ukf(RC, [BeamSection.akgx]);

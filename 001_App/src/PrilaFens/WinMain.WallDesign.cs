@@ -207,7 +207,7 @@ public partial class WinMain : Fluent.RibbonWindow
             }
 
             double fy = etabsData.SelectedDampingRatio;
-            double fc = MBuilding.GetPropertyValue(report.GetElement(), new PropertyKey[] { SectionProperty.Material, CalculatedColumn.ayjz });
+            double fc = MBuilding.GetPropertyValue(report.GetElement(), new PropertyKey[] { SectionProperty.Material, CalculatedColumn.CalculatedColumnInfo });
             double wallSize = bounds.Data.sizeX;
             double wallHeight = bounds.Data.originZ;
             double wallLength = item.Key.Rest.Item1;

@@ -574,7 +574,7 @@ namespace Views {
                 if (numberingSite == null) {
                     numberingSite = CreateNameSetter(ResourceStrings.dgn(-684946008));
                 }
-                numberingSite.Target(numberingSite, ordered[index].Item1, CalculationItem.aqra, false, AddNumber(index + 1, ordered[index].Item1.ReadName()));
+                numberingSite.Target(numberingSite, ordered[index].Item1, CalculationItem.ItemCountKey, false, AddNumber(index + 1, ordered[index].Item1.ReadName()));
             }
             // The view is refreshed because changed names do not re-sort or re-filter the list by
             // themselves.
@@ -588,7 +588,7 @@ namespace Views {
                 if (strippingSite == null) {
                     strippingSite = CreateNameSetter(ResourceStrings.dgn(-684945965));
                 }
-                strippingSite.Target(strippingSite, scenario, CalculationItem.aqra, false, RemoveNumber(scenario.ReadName()));
+                strippingSite.Target(strippingSite, scenario, CalculationItem.ItemCountKey, false, RemoveNumber(scenario.ReadName()));
             }
             CollectionViewSource.GetDefaultView(scenarioList.ItemsSource).Refresh();
         }

@@ -305,7 +305,7 @@ namespace App.Views
                 // shown.
                 if (concreteRegions.Count() == 0) return;
                 regions.AddRange(concreteRegions);
-                concreteStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(concreteBodies.First().GetOwner(), CalculatedColumn.ayjz);
+                concreteStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(concreteBodies.First().GetOwner(), CalculatedColumn.CalculatedColumnInfo);
             }
 
             Rebar lastRebar = null;
@@ -428,7 +428,7 @@ namespace App.Views
             // Steel properties come from the last bar read, so all bars are treated as one grade.
             if (lastRebar != null && steelStrength == 0)
             {
-                steelStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.Operator, Dimension.aksh);
+                steelStrength = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.Operator, Dimension.YieldStress);
                 steelModulus = kgfToMpa * PrilaFens.WinMain.MBuilding.ukf(lastRebar, Rebar.Operator, ConvertedValue.ElasticModulus);
             }
 

@@ -194,8 +194,6 @@ namespace PrilaFenS.Snippets.Codes
         internal static readonly TypedReferenceNode ValueColumn = new TypedReferenceNode(typeof(ElementDescriptor), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995061902)), StringDecoder.GetString(994726398), StringDecoder.GetString(994726386), StringDecoder.GetString(995061958), null), typeof(int), null, false, false);
 
         // The names other files read the start and end values by (the width of a plate is its end value).
-        internal static TypedValueNode aypu => DepthKey;
-
         internal static TypedValueNode Depth => EndValue;
 
         /// <summary>
