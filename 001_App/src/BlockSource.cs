@@ -445,7 +445,7 @@ internal sealed class BlockSource : CalcerBase
         }
 
         var transformation = BuildTransform();
-        // Only lines and curves go to b.yer, with the full scaled transform. Other entity types
+        // Only lines and curves go to b.SnapIndex, with the full scaled transform. Other entity types
         // are skipped.
         if (e)
         {
@@ -455,13 +455,13 @@ internal sealed class BlockSource : CalcerBase
                 {
                     case Line line:
 
-                        b.yer.AddLine(line, transformation, false, DrawMode2.ajk);
+                        b.SnapIndex.AddLine(line, transformation, false, DrawMode2.ajk);
 
                         break;
 
                     case ICurve curve:
 
-                        b.yer.AddCurve(curve, transformation, false, DrawMode2.ajk);
+                        b.SnapIndex.AddCurve(curve, transformation, false, DrawMode2.ajk);
 
                         break;
 
@@ -481,7 +481,7 @@ internal sealed class BlockSource : CalcerBase
                 // PointBlockGenerator gets the rotation converted back from radians to degrees.
                 b.AddOperation(0, new PointBlockGenerator(Column, b, new ValueTuple<double, double>(elementX, elementY), 0d, GetRotation() * 180d / Math.PI, Column, false));
 
-                b.yer.AddPoint(new Point3D(elementX, elementY, 0d), null, DrawMode2.ajk, new object[] { Column });
+                b.SnapIndex.AddPoint(new Point3D(elementX, elementY, 0d), null, DrawMode2.ajk, new object[] { Column });
             }
         }
     }

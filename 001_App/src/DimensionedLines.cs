@@ -58,7 +58,7 @@ internal sealed class DimensionedLines : EntityBase2
 			if (showOffsetLine)
 			{
 				// Needs at least two points in the chain; only the first two are used.
-				double angle = Math.Atan2(pointChain.hpr[1].Y - pointChain.hpr[0].Y, pointChain.hpr[1].X - pointChain.hpr[0].X);
+				double angle = Math.Atan2(pointChain.Points[1].Y - pointChain.Points[0].Y, pointChain.Points[1].X - pointChain.Points[0].X);
 				double offsetDistance = 20;
 				// Perpendicular to the first span, 20 units long; when the span angle is positive
 				// the direction is flipped so the offset stays on a consistent side.
@@ -69,7 +69,7 @@ internal sealed class DimensionedLines : EntityBase2
 				}
 				// Both ends are offset in the same direction, so the offset line runs parallel to the
 				// dimensioned line.
-				Line offsetLine = new Line(new Point3D(offsetX + pointChain.hpr[0].X, offsetY + pointChain.hpr[0].Y, elevation + 50), new Point3D(offsetX + pointChain.hpr[1].X, offsetY + pointChain.hpr[1].Y, elevation + 50));
+				Line offsetLine = new Line(new Point3D(offsetX + pointChain.Points[0].X, offsetY + pointChain.Points[0].Y, elevation + 50), new Point3D(offsetX + pointChain.Points[1].X, offsetY + pointChain.Points[1].Y, elevation + 50));
 				// Highlighted geometry carries no entity data, so it is not tied back to its owner
 				// when picked.
 				if (!isHighlighted)
@@ -95,8 +95,8 @@ internal sealed class DimensionedLines : EntityBase2
 			}
 			// The dashed line and the pick line share the same endpoints; the wide pick line has
 			// zero alpha, so it is invisible but widens the area that can be picked.
-			Line dashedLine = new Line(new Point3D(pointChain.hpr[0].X, pointChain.hpr[0].Y, elevation + 50), new Point3D(pointChain.hpr[1].X, pointChain.hpr[1].Y, elevation + 50));
-			Line pickLine = new Line(new Point3D(pointChain.hpr[0].X, pointChain.hpr[0].Y, elevation + 50), new Point3D(pointChain.hpr[1].X, pointChain.hpr[1].Y, elevation + 50));
+			Line dashedLine = new Line(new Point3D(pointChain.Points[0].X, pointChain.Points[0].Y, elevation + 50), new Point3D(pointChain.Points[1].X, pointChain.Points[1].Y, elevation + 50));
+			Line pickLine = new Line(new Point3D(pointChain.Points[0].X, pointChain.Points[0].Y, elevation + 50), new Point3D(pointChain.Points[1].X, pointChain.Points[1].Y, elevation + 50));
 			if (!isHighlighted)
 			{
 				dashedLine.EntityData = Arguments[0];
@@ -204,7 +204,7 @@ internal sealed class DimensionedLines : EntityBase2
 			// Label size scales with the length of the first two points relative to the default
 			// scale, clamped to between half and the full font size; e.g. font 12, length 50,
 			// scale 100 gives 6.
-			float labelSize = viewState.GetFontSize(); if (viewState.GetIsModified()) { double length = pointChain.hpr[0].DistanceTo(pointChain.hpr[1]); labelSize = (float)(viewState.GetFontSize() * length / viewState.GetDefaultScale()); if (labelSize > viewState.GetFontSize()) { labelSize = (float)viewState.GetFontSize(); } if (labelSize < viewState.GetFontSize() / 2d) { labelSize = (float)(viewState.GetFontSize() / 2d); } }
+			float labelSize = viewState.GetFontSize(); if (viewState.GetIsModified()) { double length = pointChain.Points[0].DistanceTo(pointChain.Points[1]); labelSize = (float)(viewState.GetFontSize() * length / viewState.GetDefaultScale()); if (labelSize > viewState.GetFontSize()) { labelSize = (float)viewState.GetFontSize(); } if (labelSize < viewState.GetFontSize() / 2d) { labelSize = (float)(viewState.GetFontSize() / 2d); } }
 			double centerX = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.X)).Average();
 			double centerY = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.Y)).Average();
 			double centerZ = entityGroups[0].SelectMany(entity => (entity.Vertices == null) ? new double[0] : entity.Vertices.Select(vertex => vertex.Z)).Average();

@@ -69,10 +69,10 @@ internal sealed class DualArrowEntity : EntityBase2
         // many points as startChain.
         if (!GetEntities().Any())
         {
-            for (int p = 0; p < startChain.hpr.Length; p++)
+            for (int p = 0; p < startChain.Points.Length; p++)
             {
-                var pp = startChain.hpr[p];
-                var sp = endChain.hpr[p];
+                var pp = startChain.Points[p];
+                var sp = endChain.Points[p];
                 // The tick sits at the midpoint of the pair and points from start to end. Its
                 // scale is the distance divided by 100, so pairs 500 units apart give scale 5.
                 double cpX = (pp.X + sp.X) / 2;

@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 /// <summary>
 /// One text entry of an editable list (file names, tags, keywords): the grid edits Name, and the
-/// dialogs read the text back under the names they use for it (Name, Path, obc).
+/// dialogs read the text back under the names they use for it (Name, Path).
 /// </summary>
 internal sealed class FileItem : INotifyPropertyChanged
 {
@@ -29,8 +29,6 @@ internal sealed class FileItem : INotifyPropertyChanged
     }
 
     internal string Path => name;
-
-    internal string obc => name;
 
     public override string ToString() => name;
 }

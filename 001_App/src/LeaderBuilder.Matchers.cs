@@ -66,7 +66,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         }
         internal bool IsOfTypeFt(SegmentBehavior segment)
         {
-            return CollectionHelpers.dnb<PointObjectRef>(segment.wvi);
+            return CollectionHelpers.dnb<PointObjectRef>(segment.PointRefs);
         }
         internal bool HasLinkedGeometry(SegmentBehavior segment)
         {

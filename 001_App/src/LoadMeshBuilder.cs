@@ -186,7 +186,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 		// and only recoloured.
 		if (!GetEntities().Any())
 		{
-			List<Point3D> closedPoints = new List<Point3D>(pointChain.hpr);
+			List<Point3D> closedPoints = new List<Point3D>(pointChain.Points);
 			// The first point is repeated at the end so that the outline closes.
 			closedPoints.Add(closedPoints[0]);
 			List<Point3D> outline = new List<Point3D>(from point in closedPoints
@@ -234,7 +234,7 @@ internal sealed class LoadMeshBuilder : EntityBase2
 				// The angle is the first edge's direction plus a quarter turn, which is
 				// perpendicular to the edge in plan. For an edge along +X the angle is π/2, so the
 				// panel shifts by height along -Y.
-				double angle = 1.5707963267948966 + System.Math.Atan2(pointChain.hpr[1].Y - pointChain.hpr[0].Y, pointChain.hpr[1].X - pointChain.hpr[0].X);
+				double angle = 1.5707963267948966 + System.Math.Atan2(pointChain.Points[1].Y - pointChain.Points[0].Y, pointChain.Points[1].X - pointChain.Points[0].X);
 				extruded.ExtrudePlanar(extrusion);
 				extruded.Translate((0.0 - height) * System.Math.Cos(angle), (0.0 - height) * System.Math.Sin(angle), 0.0);
 				extruded.EntityData = base.Arguments[0];

@@ -513,7 +513,7 @@ internal sealed class SolidZoneCommand : ToolBase
                     ProfileSpec clicked = (ProfileSpec)parameter;
                     if (clicked.GetFirstKind() != null)
                     {
-                        PrilaFens.WinMain.winMainThis.daModel_PlanD2.model1.yer.AddPoint(new(clicked.GetWidth(), clicked.GetHeight(), 0), null, DrawMode2.Temporary);
+                        PrilaFens.WinMain.winMainThis.daModel_PlanD2.model1.SnapIndex.AddPoint(new(clicked.GetWidth(), clicked.GetHeight(), 0), null, DrawMode2.Temporary);
 
                         if (clicked.GetSecondKind() == null)
                         { points.Add(new(clicked.GetWidth(), clicked.GetHeight(), clicked.GetFirstKind(), PrilaFens.WinMain.CurrentLevel, clicked.GetCount(), clicked.GetItems())); }

@@ -143,7 +143,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             // regions at Z 0.
             var v3 = 200;
 
-            this.boundaryPath = new LinearPath(boundary.hpr);
+            this.boundaryPath = new LinearPath(boundary.Points);
 
             this.boundaryPath.Translate(0, 0, v3);
 
@@ -179,7 +179,7 @@ internal sealed class PathGraphicsBuilder : EntityBase2
             {
                 foreach (var item in holes)
                 {
-                    var hole = new LinearPath(new List<Point3D>(item.hpr));
+                    var hole = new LinearPath(new List<Point3D>(item.Points));
 
                     hole.Translate(0, 0, v3);
 

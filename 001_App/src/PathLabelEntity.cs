@@ -75,7 +75,7 @@ internal sealed class PathLabelEntity : EntityBase2
         // gets no EntityData, so it is not linked back to Arguments[0].
         if (!GetEntities().Any())
         {
-            LinearPath path = new LinearPath(new List<Point3D>(points.hpr));
+            LinearPath path = new LinearPath(new List<Point3D>(points.Points));
             path.LineWeight = 2f;
             if (!isPreview)
             {

@@ -30,8 +30,6 @@ internal sealed class PointChain : IEquatable<PointChain>
         }
     }
 
-    internal Point3D[] hpr => Points;
-
     internal Point3D[] vertices => Points;
 
     internal int Length => Points.Length;

@@ -34,6 +34,4 @@ internal sealed class SegmentBehavior
     internal double GetY() => y;
 
     internal double GetZ() => z;
-
-    internal List<PointObjectRef> wvi => PointRefs;
 }

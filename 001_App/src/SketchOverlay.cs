@@ -178,7 +178,7 @@ internal sealed class SketchOverlay : EntityBase2 {
                 line.Color = ResolveColor(color);
                 entities.Add(line);
             }
-            foreach (Point3D point in markerPoints.hpr) {
+            foreach (Point3D point in markerPoints.Points) {
                 // Each marker is a circle of radius 1.5 around the point's X and Y; the point's Z
                 // is dropped and replaced by the fixed elevation.
                 var marker = devDept.Eyeshot.Entities.Region.CreateCircle(point.X, point.Y, 1.5);

@@ -68,8 +68,6 @@ namespace App.Views
             set => SnapIndex = value;
         }
 
-        internal SnapIndex yer => SnapIndex;
-
         internal SnapIndex SnapIndexer
         {
             get => SnapIndex;

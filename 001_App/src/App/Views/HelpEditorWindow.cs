@@ -51,7 +51,7 @@ public sealed partial class HelpEditorWindow : Window
 		// set never stay.
 		HelpsPanel.Children.Clear();
 		EditorsPanel.Children.Clear();
-		string[] selected = keywords.Select(item => item.obc).ToArray();
+		string[] selected = keywords.Select(item => item.Name).ToArray();
 		var helps = helpFiles.SelectMany(file => file.FindHelps(selected).Select(help => (FileID: file, DBD_Help: help)));
 		// The set keeps each editor once, however many entries share a file with the same editor.
 		HashSet<DBEditor?> editors = [];

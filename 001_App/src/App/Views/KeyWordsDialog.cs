@@ -37,7 +37,7 @@ namespace App.Views
 		
 		private void btn_Apply_Click(object sender, RoutedEventArgs e)
 		{
-			string[] settings = userData.Select(c => c.obc).Where(Rule).Distinct().ToArray();
+			string[] settings = userData.Select(c => c.Name).Where(Rule).Distinct().ToArray();
 			var RowInfo = DBSolid_Data.Datas.Where(Rule1).FirstOrDefault() as PrilaFens.DB_SettingsData.DBD_KeyWords;
 			
 			if (RowInfo != null)

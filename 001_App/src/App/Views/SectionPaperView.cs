@@ -360,7 +360,7 @@ namespace App.Views
               line1.ColorMethod = colorMethodType.byEntity;
               this.model1.Entities.Add(line);
               this.model1.Entities.Add(line1);
-              this.model1.yer.AddPoint(new devDept.Geometry.Point3D(point2D.X, point2D.Y), null, DrawMode2.abf, new object[0]);
+              this.model1.SnapIndex.AddPoint(new devDept.Geometry.Point3D(point2D.X, point2D.Y), null, DrawMode2.abf, new object[0]);
             }
           }
         }
