@@ -20,12 +20,6 @@ internal sealed partial class NodeMerger
     /// <summary>A proxy has no end points of its own (FramePlanItem then reads the scene object's).</summary>
     internal bool IsProxy() => PrimaryOperand == null || SecondaryOperand == null;
 
-    /// <summary>
-    /// The same story element as the views' right-click reads it (the plan view calls it Story)
-    /// to open the frame's dialog.
-    /// </summary>
-    internal BuildingElement awns => GetSourceInfo();
-
     /// <summary>True once the frame is removed from the model.</summary>
     internal bool IsRemoved() => IsVerified();
     internal bool IsDeleted() => IsVerified();

@@ -131,9 +131,9 @@ namespace PrilaFens.TD
                 return;
             }
             NodeMerger nodeMerger = obj as NodeMerger;
-            if(nodeMerger!=null &&  nodeMerger.awns!=null)
+            if(nodeMerger!=null &&  nodeMerger.GetSourceInfo()!=null)
             {
-                MainWindow mainWindow = new MainWindow(nodeMerger.awns);
+                MainWindow mainWindow = new MainWindow(nodeMerger.GetSourceInfo());
                 mainWindow.Owner = WinMain.winMainThis.GetToppestDialog();
                 mainWindow.ShowDialog();
             }

@@ -115,7 +115,7 @@ namespace PrilaFens.TD
 
         // The 3D view's right-click handler (UC_DaModel_TD) spelled out: the pier label (arde,
         // its story and pier), the lateral cases (Columns, IsAvailable), the pier results
-        // (PierResults), the pier dialog and the frame's story (awns) are what this view called
+        // (PierResults), the pier dialog and the frame's story (GetSourceInfo) are what this view called
         // Story (name, mat), beamHeights (cond), lineSlabs, W_MaterialPointStory and Story.
         private void Model1_DaRightClick(object obj)
         {
@@ -142,9 +142,9 @@ namespace PrilaFens.TD
                 return;
             }
 
-            if (obj is NodeMerger wall && wall.awns != null)
+            if (obj is NodeMerger wall && wall.GetSourceInfo() != null)
             {
-                Window newW2 = new MainWindow(wall.awns);
+                Window newW2 = new MainWindow(wall.GetSourceInfo());
                 newW2.Owner = WinMain.winMainThis.GetToppestDialog();
                 newW2.ShowDialog();
             }
