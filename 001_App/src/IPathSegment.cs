@@ -14,8 +14,6 @@ internal abstract partial class IPathSegment : CalcerBase
     /// <summary>What the segment puts out.</summary>
     internal static readonly CalcerKey MainOutput = CalcerKey.Framework(typeof(IPathSegment), "Output", typeof(object));
 
-    internal static readonly CalcerKey awvk = MainOutput;
-
     protected IPathSegment(CalcerNode owner, AnnotationToolCommand command, string name, params ICalcerHost[] hosts)
         : base(owner, command, name, hosts)
     {

@@ -11,7 +11,7 @@ internal sealed class SummaryDialog : IPathSegment
     internal SummaryDialog(CalcerNode parent, AnnotationToolCommand command, string name, params Dialogs.ICalcerHost[] hosts) : base(parent, command, name, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, name);
-        new SummaryDialogCalcer(CreateCalcerSlot(IPathSegment.awvk, false), IPathSegment.awvk, this);
+        new SummaryDialogCalcer(CreateCalcerSlot(IPathSegment.MainOutput, false), IPathSegment.MainOutput, this);
         items = new dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<BandSeriesCalculator>(this, true, GetContext());
         GetCommand().GetSourceTable().DoAddValue(this);
     }
