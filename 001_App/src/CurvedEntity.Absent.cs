@@ -14,8 +14,8 @@ internal sealed partial class CurvedEntity
 
     // Wall widths and directions of the waffle's edge beams (RegionBuilder2.WallOpenings.cs).
     internal static readonly CalcerKey axxt = CalcerKey.Framework(typeof(CurvedEntity), "axxt", typeof(double));
-    internal static readonly CalcerKey axxu = CalcerKey.Framework(typeof(CurvedEntity), "axxu", typeof(double));
+    internal static readonly CalcerKey WallWidth = CalcerKey.Framework(typeof(CurvedEntity), "axxu", typeof(double));
     internal static readonly CalcerKey axxv = CalcerKey.Framework(typeof(CurvedEntity), "axxv", typeof(double));
-    internal static readonly CalcerKey axxw = CalcerKey.Framework(typeof(CurvedEntity), "axxw", typeof(bool));
-    internal static readonly CalcerKey axxx = CalcerKey.Framework(typeof(CurvedEntity), "axxx", typeof(bool));
+    internal static readonly CalcerKey IsXDirectionWall = CalcerKey.Framework(typeof(CurvedEntity), "axxw", typeof(bool));
+    internal static readonly CalcerKey IsYDirectionWall = CalcerKey.Framework(typeof(CurvedEntity), "axxx", typeof(bool));
 }

@@ -49,12 +49,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 				bool isYdirWall;
 				
 				if (val2 != null) {
-					width = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxu);
+					width = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.WallWidth);
 					double dim1 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxv);
 					double dim2 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxt);
-					isXdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxw);
-					isYdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxx);
-					// X-direction walls always use a width of 200.0, whatever axxu holds.
+					isXdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.IsXDirectionWall);
+					isYdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.IsYDirectionWall);
+					// X-direction walls always use a width of 200.0, whatever WallWidth holds.
 					if (isXdirWall) {
 						width = 200.0;
 					}
