@@ -19,7 +19,7 @@ internal abstract partial class EntityRecord
     internal static readonly CalcerKey Strain = CalcerKey.Framework(typeof(EntityRecord), "Strain", typeof(double));
     internal static readonly CalcerKey Spacing = CalcerKey.Framework(typeof(EntityRecord), "Spacing", typeof(double));
     internal static readonly CalcerKey Note = CalcerKey.Framework(typeof(EntityRecord), "Note", typeof(string));
-    internal static readonly CalcerKey aqrn = CalcerKey.Framework(typeof(EntityRecord), "aqrn", typeof(double));
+    internal static readonly CalcerKey ReducedPressure = CalcerKey.Framework(typeof(EntityRecord), "aqrn", typeof(double));
 }
 
 internal abstract partial class EntityRecord

@@ -730,7 +730,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                 double fullPressure = (double)item.EvaluateQuery(handler,
                     new CalcerKey[] { EntityRecord.Pressure });
                 double reducedPressure = (double)item.EvaluateQuery(handler,
-                    new CalcerKey[] { EntityRecord.aqrn });
+                    new CalcerKey[] { EntityRecord.ReducedPressure });
                 // In full mode ExtraWeight is reset to 0. In reduced mode it holds the difference
                 // that was left out: (full − reduced) × StartCap.sni. Example: 5 − 3 at sni 2
                 // gives 4.
