@@ -70,7 +70,7 @@ internal sealed partial class NodeMerger
     /// The frame's twelve bar slots (a count and a diameter per group, as an ArrayValue) that the
     /// rebar sizing fills (RebarSizingCommand) and the wall edges read back (WinMain.ShearHelpers GetArea).
     /// </summary>
-    internal static readonly CalcerKey awwb = CalcerKey.Framework(typeof(NodeMerger), "awwb", typeof(DaDB.UI.ArrayValue));
+    internal static readonly CalcerKey BarArray = CalcerKey.Framework(typeof(NodeMerger), "awwb", typeof(DaDB.UI.ArrayValue));
 
     // The list settings that MergeFrom copies besides the base Children: they hold lists (as
     // Choice and SceneObject.ChildrenProperty do), so they are merged by MergeList.

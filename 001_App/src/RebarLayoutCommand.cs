@@ -42,9 +42,9 @@ internal sealed class RebarLayoutCommand : ToolBase
 		{
 			foreach (NodeMerger beam in selection.OfType<NodeMerger>().Distinct())
 			{
-				if (!(beam.GetValue(NodeMerger.awwb) is ArrayValue))
+				if (!(beam.GetValue(NodeMerger.BarArray) is ArrayValue))
 				{
-					beam.SetCalcerLiteral(NodeMerger.awwb, false, new ArrayValue(new object[12]));
+					beam.SetCalcerLiteral(NodeMerger.BarArray, false, new ArrayValue(new object[12]));
 				}
 			}
 			ResetCore();

@@ -129,7 +129,7 @@ internal sealed class RebarSizingCommand : ToolBase
                     var df = WinMain.winMainThis.EtabsData.Layers.Where(kv => kv.Value == rebar.GetPrimaryKey().GetIdentityKey()).FirstOrDefault();
                     if (df.Value != null)
                     {
-                        if ((va = WinMain.MBuilding.ukf(rebar.GetPrimaryKey(), new CalcerKey[] { NodeMerger.awwb })) == null)
+                        if ((va = WinMain.MBuilding.ukf(rebar.GetPrimaryKey(), new CalcerKey[] { NodeMerger.BarArray })) == null)
                         {
                             // A beam with no stored bar array starts with twelve empty slots, so
                             // it fails the int checks below and is reported as lacking bar data.
@@ -250,7 +250,7 @@ internal sealed class RebarSizingCommand : ToolBase
 
                             // The edited slots are copied into a new array before storing, so the
                             // beam receives a new value rather than the one that was read.
-                            rebar.GetPrimaryKey().SetCalcerLiteral(NodeMerger.awwb, false, new ArrayValue(va.GetValues().ToArray()));
+                            rebar.GetPrimaryKey().SetCalcerLiteral(NodeMerger.BarArray, false, new ArrayValue(va.GetValues().ToArray()));
                         }
                     }
                     else

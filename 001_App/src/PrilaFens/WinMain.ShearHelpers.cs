@@ -25,7 +25,7 @@ namespace PrilaFens
                 {
                     if (lj.longSeg.GetPrimaryKey() is NodeMerger longName)
                     {
-                        ArrayValue similarTransWalls = MBuilding.ApplyConversions(longName, new ConversionKey[] { NodeMerger.awwb });
+                        ArrayValue similarTransWalls = MBuilding.ApplyConversions(longName, new ConversionKey[] { NodeMerger.BarArray });
                         if (similarTransWalls != null)
                         {
                             // Any null entry discards the neighbour data, so all groups must be
@@ -57,7 +57,7 @@ namespace PrilaFens
                 {
                     if (lj.longSeg.GetPrimaryKey() is NodeMerger longName)
                     {
-                        ArrayValue similarTransWalls = MBuilding.ApplyConversions(longName, new ConversionKey[] { NodeMerger.awwb });
+                        ArrayValue similarTransWalls = MBuilding.ApplyConversions(longName, new ConversionKey[] { NodeMerger.BarArray });
                         if (similarTransWalls != null)
                         {
                             if (!similarTransWalls.GetValues().Any(q => q == null))
