@@ -27,10 +27,10 @@ internal sealed class BuildingLevel : CalcerBase
     internal static readonly CalcerKey PointX = Key("PointX", typeof(double));
     internal static readonly CalcerKey PointY = Key("PointY", typeof(double));
     internal static readonly CalcerKey PointZ = Key("PointZ", typeof(double));
-    internal static readonly CalcerKey apfk = Key("First", typeof(double));
-    internal static readonly CalcerKey apfl = Key("Second", typeof(double));
-    internal static readonly CalcerKey apfm = Key("Third", typeof(double));
-    internal static readonly CalcerKey apfr = Key("Fourth", typeof(double));
+    internal static readonly CalcerKey FirstKey = Key("First", typeof(double));
+    internal static readonly CalcerKey SecondKey = Key("Second", typeof(double));
+    internal static readonly CalcerKey ThirdKey = Key("Third", typeof(double));
+    internal static readonly CalcerKey FourthKey = Key("Fourth", typeof(double));
 
     /// <summary>The names the node handlers read the same keys by.</summary>
     internal static CalcerKey CoordenadaX => XKey;

@@ -39,15 +39,15 @@ internal sealed class BuildingRuleEvaluator : ValueSourceBase
         {
             // A failed lookup only clears the flag. The remaining steps still run, and a result is
             // produced only when every lookup succeeded.
-            if (!host.TryGetValue2(BuildingLevel.apfk, out dynamic levelValue1))
+            if (!host.TryGetValue2(BuildingLevel.FirstKey, out dynamic levelValue1))
             {
                 success = false;
             }
-            if (!host.TryGetValue2(BuildingLevel.apfl, out dynamic levelValue2))
+            if (!host.TryGetValue2(BuildingLevel.SecondKey, out dynamic levelValue2))
             {
                 success = false;
             }
-            if (!host.TryGetValue2(BuildingLevel.apfm, out dynamic levelValue3))
+            if (!host.TryGetValue2(BuildingLevel.ThirdKey, out dynamic levelValue3))
             {
                 success = false;
             }

@@ -42,17 +42,17 @@ sealed class PointTupleConverter : ValueSourceBase
 			success = false;
 		}
 
-		if ( !host.TryGetValue2 ( BuildingLevel.apfk, out object xValue ) )
+		if ( !host.TryGetValue2 ( BuildingLevel.FirstKey, out object xValue ) )
 		{
 			success = false;
 		}
 
-		if ( !host.TryGetValue2 ( BuildingLevel.apfl, out object yValue ) )
+		if ( !host.TryGetValue2 ( BuildingLevel.SecondKey, out object yValue ) )
 		{
 			success = false;
 		}
 
-		if ( !host.TryGetValue2 ( BuildingLevel.apfm, out object baseValue ) )
+		if ( !host.TryGetValue2 ( BuildingLevel.ThirdKey, out object baseValue ) )
 		{
 			success = false;
 		}

@@ -739,7 +739,7 @@ internal sealed class StairPolyScenario : ToolBase
     }
     /// <summary>
     /// This returns the first level that has no DynamicOperand and the requested kind. For MAbove
-    /// the match is on DynamicValue == mm, and for MBelow on apfr == p. Both are exact double
+    /// the match is on DynamicValue == mm, and for MBelow on FourthKey == p. Both are exact double
     /// comparisons. If no level matches, a new green level is created from these values and
     /// returned.
     /// </summary>
@@ -754,7 +754,7 @@ internal sealed class StairPolyScenario : ToolBase
         {
             CalcConvertedValue valu = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicFlagKey });
             double m = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicValue });
-            double pp = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.apfr });
+            double pp = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.FourthKey });
             GroupCalcerBase hg = builder.ApplyConversions(item, new CalcerKey[] { BuildingLevel.DynamicOperand });
 
             if (hg == null && valu.CellKind == levelSelection)

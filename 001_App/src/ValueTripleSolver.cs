@@ -72,19 +72,19 @@ internal sealed class ValueTripleSolver : ValueSourceBase
             complete = false;
         }
         if (!host.TryGetValue2(
-            BuildingLevel.apfk,
+            BuildingLevel.FirstKey,
             out pointX))
         {
             complete = false;
         }
         if (!host.TryGetValue2(
-            BuildingLevel.apfl,
+            BuildingLevel.SecondKey,
             out pointY))
         {
             complete = false;
         }
         if (!host.TryGetValue2(
-            BuildingLevel.apfm,
+            BuildingLevel.ThirdKey,
             out baseElevation))
         {
             complete = false;
