@@ -80,15 +80,15 @@ internal sealed class BuildingRuleEvaluator : ValueSourceBase
             // instance starts with no cached model and no expressions.
             if ((object)PrilaFens.WinMain.MBuilding != cachedBuilding || PrilaFens.WinMain.Building.GetContext().GetHistoryIndex() != cachedBuildingStamp)
             {
-                if (!host.TryGetValue2(ResetCaseCommand.agck, out dynamic firstFormula))
+                if (!host.TryGetValue2(ResetCaseCommand.FirstFormulaKey, out dynamic firstFormula))
                 {
                     success = false;
                 }
-                if (!host.TryGetValue2(ResetCaseCommand.agcl, out dynamic secondFormula))
+                if (!host.TryGetValue2(ResetCaseCommand.SecondFormulaKey, out dynamic secondFormula))
                 {
                     success = false;
                 }
-                if (!host.TryGetValue2(ResetCaseCommand.agcm, out dynamic thirdFormula))
+                if (!host.TryGetValue2(ResetCaseCommand.ThirdFormulaKey, out dynamic thirdFormula))
                 {
                     success = false;
                 }

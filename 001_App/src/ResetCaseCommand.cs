@@ -6,9 +6,9 @@
 /// </summary>
 internal static class ResetCaseCommand
 {
-    internal static readonly CalcerKey agck = CalcerKey.Framework(typeof(ResetCaseCommand), "FirstFormula", typeof(string));
+    internal static readonly CalcerKey FirstFormulaKey = CalcerKey.Framework(typeof(ResetCaseCommand), "FirstFormula", typeof(string));
 
-    internal static readonly CalcerKey agcl = CalcerKey.Framework(typeof(ResetCaseCommand), "SecondFormula", typeof(string));
+    internal static readonly CalcerKey SecondFormulaKey = CalcerKey.Framework(typeof(ResetCaseCommand), "SecondFormula", typeof(string));
 
-    internal static readonly CalcerKey agcm = CalcerKey.Framework(typeof(ResetCaseCommand), "ThirdFormula", typeof(string));
+    internal static readonly CalcerKey ThirdFormulaKey = CalcerKey.Framework(typeof(ResetCaseCommand), "ThirdFormula", typeof(string));
 }
