@@ -47,8 +47,8 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 			MaterialInfo = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.NameField });
 			HatchPattern = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.ItemsField });
 			Pitch = EvaluateQuery(source, new CalcerKey[] { IPlaceholder.NameField, EntityRecord.Spacing });
-			leftEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.ajmj });
-			rightEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.ajmk });
+			leftEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.LeftEndKey });
+			rightEnd = EvaluateQuery(source, new CalcerKey[] { FaceKind.RightEndKey });
 			if (MaterialInfo != null)
 			{
 				(bool, byte, byte, byte, byte)? color = EvaluateQuery(MaterialInfo, new CalcerKey[] { CalcerKeys2.LineColorKey });

@@ -17,8 +17,8 @@ internal sealed class RampElement : IPlaceholder
     internal RampElement(BuildingElement element, RequestHandlerBase section, ArgSet cover, EndConditionType leftEnd, EndConditionType rightEnd, WeightedEntry[] entries)
         : base(element, false, element.GetContext(), section, cover)
     {
-        SetCalcerLiteral(FaceKind.ajmj, false, leftEnd);
-        SetCalcerLiteral(FaceKind.ajmk, false, rightEnd);
+        SetCalcerLiteral(FaceKind.LeftEndKey, false, leftEnd);
+        SetCalcerLiteral(FaceKind.RightEndKey, false, rightEnd);
         foreach (WeightedEntry entry in entries)
         {
             Corners.Add(new PlacementCalcer(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));
@@ -29,9 +29,9 @@ internal sealed class RampElement : IPlaceholder
 
     internal ArgSet Cover => GetValue(ItemsField) as ArgSet;
 
-    internal EndConditionType LeftEnd => GetValue(FaceKind.ajmj) as EndConditionType;
+    internal EndConditionType LeftEnd => GetValue(FaceKind.LeftEndKey) as EndConditionType;
 
-    internal EndConditionType RightEnd => GetValue(FaceKind.ajmk) as EndConditionType;
+    internal EndConditionType RightEnd => GetValue(FaceKind.RightEndKey) as EndConditionType;
 
     /// <summary>The corners are the ramp's only children, as a pile's location is its own (PileElement).</summary>
     internal override IEnumerable<object> GetChildObjects()
