@@ -16,7 +16,7 @@ internal sealed class MatFoundationElement : FoundMat
     internal static readonly CalcerKey KindKey = CalcerKey.Framework(typeof(MatFoundationElement), "Kind", typeof(ArgKind));
     // RegionProfile reads the mat's tooling (a ToolingSpec, which wraps an ArgKind) and, when there
     // is one, a length: the mat's two values are its kind (an ArgKind) and its thickness.
-    internal static readonly CalcerKey amhg = CalcerKey.Framework(typeof(MatFoundationElement), "Tooling", typeof(ToolingSpec));
+    internal static readonly CalcerKey ToolingKey = CalcerKey.Framework(typeof(MatFoundationElement), "Tooling", typeof(ToolingSpec));
 
     internal readonly List<PlacementCalcer> Corners = new List<PlacementCalcer>();
 
@@ -26,7 +26,7 @@ internal sealed class MatFoundationElement : FoundMat
         SetCalcerLiteral(SectionKey, false, section);
         SetCalcerLiteral(ThicknessKey, false, thickness);
         SetCalcerLiteral(KindKey, false, kind);
-        SetCalcerLiteral(amhg, false, new ToolingSpec(kind));
+        SetCalcerLiteral(ToolingKey, false, new ToolingSpec(kind));
         foreach (WeightedEntry entry in entries)
         {
             Corners.Add(new PlacementCalcer(this, element.GetCommand(), null, entry.GetAmount(), entry.GetWeight(), entry.GetCategory(), entry.GetIndex()));

@@ -50,7 +50,7 @@ internal sealed class RegionProfile : StructuralMember
 
             category = EvaluateQuery(element, ProfileKey.IdentityLiteral);
 
-            tooling = EvaluateQuery(element, MatFoundationElement.amhg);
+            tooling = EvaluateQuery(element, MatFoundationElement.ToolingKey);
             if (element.IsValid(MatFoundationElement.ThicknessKey))
                 leadIn = EvaluateQuery(element, MatFoundationElement.ThicknessKey);
 
