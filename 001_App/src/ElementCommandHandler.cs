@@ -129,7 +129,7 @@ internal sealed class ElementCommandHandler : ToolBase
                         continue;
                     BoundaryOwner css = (BoundaryOwner)baa.ResolveCached(item, new[] { IKindedElement.LabelLiteral });
                     Contour ax = (Contour)baa.ResolveCached(item, new[] { ProfileKey.IdentityLiteral });
-                    double j = (double)baa.ResolveCached(item, new[] { FoundationElement.ajgz });
+                    double j = (double)baa.ResolveCached(item, new[] { FoundationElement.WidthKey });
                     Rebar kx = (Rebar)baa.ResolveCached(ax, new[] { Contour.UpstreamNode });
                     Rebar ky = (Rebar)baa.ResolveCached(ax, new[] { Contour.LeftNode });
                     Dimension sr = (Dimension)baa.ResolveCached(kx, new[] { Rebar.Operator });

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A foundation element of a storey (a strip or footing drawn between nodes): the hatch the plan
-/// draws it with (pattern, line spacing, phase) and its width (ajgz); its nodes are the points it
+/// draws it with (pattern, line spacing, phase) and its width (WidthKey); its nodes are the points it
 /// runs through. The kinds of foundation derive from it.
 /// </summary>
 [Serializable]
@@ -13,7 +13,7 @@ internal abstract partial class FoundationElement : SceneObject
     internal static readonly CalcerKey Pattern = Key("Pattern", typeof(HatchPattern));
     internal static readonly CalcerKey Spacing = Key("Spacing", typeof(double));
     internal static readonly CalcerKey Phase = Key("Phase", typeof(double));
-    internal static readonly CalcerKey ajgz = Key("Width", typeof(double));
+    internal static readonly CalcerKey WidthKey = Key("Width", typeof(double));
 
     private static CalcerKey Key(string name, Type valueType)
     {

@@ -19,7 +19,7 @@ internal sealed class StripFoundationElement : FoundationElement
         : base(element.GetOwnedElements(), element, element.GetContext())
     {
         SetCalcerLiteral(SectionKey, false, section);
-        SetCalcerLiteral(ajgz, false, width);
+        SetCalcerLiteral(WidthKey, false, width);
         SetCalcerLiteral(LayerKey, false, layer);
         foreach (WeightedEntry point in points)
         {
@@ -29,7 +29,7 @@ internal sealed class StripFoundationElement : FoundationElement
 
     internal Contour Section => GetValue(SectionKey) as Contour;
 
-    internal double Width => GetValue(ajgz) is double width ? width : 0d;
+    internal double Width => GetValue(WidthKey) is double width ? width : 0d;
 
     internal ElementKind Layer => GetValue(LayerKey) is ElementKind layer ? layer : default(ElementKind);
 
