@@ -12,7 +12,7 @@ internal class RefreshTarget : CalcerBase
     internal static readonly CalcerKey WidthKey = CalcerKey.Framework(typeof(RefreshTarget), "Width", typeof(double));
     internal static readonly CalcerKey HeightKey = CalcerKey.Framework(typeof(RefreshTarget), "Height", typeof(double));
     /// <summary>The rule state of the segment.</summary>
-    internal static readonly CalcerKey auwo = CalcerKey.Framework(typeof(RefreshTarget), "auwo", typeof(object));
+    internal static readonly CalcerKey RuleStateKey = CalcerKey.Framework(typeof(RefreshTarget), "auwo", typeof(object));
 
     internal readonly ConstraintKind Marker;
     internal readonly int Index;
@@ -45,7 +45,7 @@ internal class RefreshTarget : CalcerBase
     {
         CopyValue(source, this, WidthKey);
         CopyValue(source, this, HeightKey);
-        CopyValue(source, this, auwo);
+        CopyValue(source, this, RuleStateKey);
         if (source.rule != null)
         {
             source.rule.ApplyState(this);

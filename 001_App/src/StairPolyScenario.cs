@@ -666,7 +666,7 @@ internal sealed class StairPolyScenario : ToolBase
                                 sp.SetCalcerLiteral(ConstraintKind.Label, false, stairParameters.SectionWall);
                                 var f = sp.GetEndHandles().ToArray<RefreshTarget>()[1];
                                 var hf2 = new dje_z2BT8M735KFZ47SRTJC5N92RSY89YTECQGTZVN4UN_ejd(dje_zS34VW287WRT85DM5U3NNGBANV67TUDM5KZU9MF6Z_ejd.True);
-                                f.SetCalcerLiteral(RefreshTarget.auwo, false, hf2);
+                                f.SetCalcerLiteral(RefreshTarget.RuleStateKey, false, hf2);
 
                                 hf2.ApplyRule(f.RuleSlot, fob());
                                 var m3 = (SegmentOffsetRule)f.RuleSlot.GetRule();

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The rule state of a segment handle, kept under RefreshTarget.auwo: whether the handle has a
+/// The rule state of a segment handle, kept under RefreshTarget.RuleStateKey: whether the handle has a
 /// segment rule. ApplyRule makes the rule for a handle: StairPolyScenario stores the state, calls ApplyRule
 /// and then reads the handle's rule back (GetRule) as a SegmentOffsetRule to set its switches.
 /// </summary>
