@@ -338,10 +338,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         {
             azfu = azfw[0].Item1;
 
-            var baa = azfu.ppa.Evaluate(m, r);
-            var bab = azfu.ppb.Evaluate(m, r);
-            var bac = azfu.ppc.Evaluate(m, r);
-            var bad = azfu.ppf.Evaluate(m, r);
+            var baa = azfu.DofUX.Evaluate(m, r);
+            var bab = azfu.DofUY.Evaluate(m, r);
+            var bac = azfu.VerticalDof.Evaluate(m, r);
+            var bad = azfu.DofRZ.Evaluate(m, r);
             azfu.PlanDistanceTo(azfv.Origin);
             double ang = Math.Atan2(azfv.Origin.Y - azfu.pos, azfv.Origin.X - azfu.por);
 
@@ -399,10 +399,10 @@ internal sealed partial class FrameAnalysis : ChangeNotifyingCalcerWrapper
         {
             azfu = azfw[0].Item1;
 
-            var baa = azfu.ppa.Evaluate(m, r);
-            var bab = azfu.ppb.Evaluate(m, r);
-            var haa = azfu.ppf.Evaluate(m, r);
-            var bac = azfu.ppc.Evaluate(m, r);
+            var baa = azfu.DofUX.Evaluate(m, r);
+            var bab = azfu.DofUY.Evaluate(m, r);
+            var haa = azfu.DofRZ.Evaluate(m, r);
+            var bac = azfu.VerticalDof.Evaluate(m, r);
             var hab = azfu.PlanDistanceTo(azfv.Origin);
             double ang = Math.Atan2(azfv.Origin.Y - azfu.pos, azfv.Origin.X - azfu.por);
 

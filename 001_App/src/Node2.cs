@@ -78,17 +78,9 @@ internal sealed class Node2 : SolverBase
 
     internal Place Location => new Place(Z);
 
-    internal WeightedNode ppa => members[0];
+    internal WeightedNode DofRX => members[3];
 
-    internal WeightedNode ppb => members[1];
-
-    internal WeightedNode ppc => members[2];
-
-    internal WeightedNode ppd => members[3];
-
-    internal WeightedNode ppe => members[4];
-
-    internal WeightedNode ppf => members[5];
+    internal WeightedNode DofRY => members[4];
 
     internal WeightedNode DofUX => members[0];
 

@@ -724,7 +724,7 @@ internal sealed class QuadShellElement : SolverBase {
 			double num6 = tuple2.Node.pot - tuple.Node.pot;
 			// Axial force from the relative vertical displacement of the edge's lower and upper
 			// nodes in solution column 0, times E·A/L. A negative value is compression.
-			double num7 = (0.0 - (tuple.Node.ppc.Evaluate(solution, 0) - tuple2.Node.ppc.Evaluate(solution, 0))) * this.elasticModulus * num2 / num6;
+			double num7 = (0.0 - (tuple.Node.VerticalDof.Evaluate(solution, 0) - tuple2.Node.VerticalDof.Evaluate(solution, 0))) * this.elasticModulus * num2 / num6;
 			MathNet.Numerics.LinearAlgebra.Matrix<double> matrix = this.BuildStabilizationMatrix(num7, num6, num2, num5);
 			// Only compressed edges contribute. The matrix above is still built for edges in
 			// tension.
