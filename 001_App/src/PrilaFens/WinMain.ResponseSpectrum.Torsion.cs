@@ -288,8 +288,8 @@ break;
 }
 global::App.Views.ProgramOptionsWindow dialog = new global::App.Views.ProgramOptionsWindow(window.data_ProgramOptions, string.Empty){Owner = window};
 dialog.ShowDialog();
-// Nothing is written back to the registry unless the dialog sets zpx.
-if (dialog.zpx)
+// Nothing is written back to the registry unless the dialog sets Accepted.
+if (dialog.Accepted)
 {
 textValue = window.data_ProgramOptions.GetValue(ProgramOptions.FolderPath);
 countValue = (int)window.data_ProgramOptions.GetValue(ProgramOptions.StartupOptionInfo);

@@ -6,12 +6,12 @@ namespace App.Views
 {
     /// <summary>
     /// The program options dialog of the main window's options handler: the ProgramOptions page
-    /// with OK and Cancel; zpx is true only after OK, and only then does the caller write the
+    /// with OK and Cancel; Accepted is true only after OK, and only then does the caller write the
     /// values back to the registry.
     /// </summary>
     internal sealed class ProgramOptionsWindow : Window
     {
-        internal bool zpx;
+        internal bool Accepted;
 
         internal ProgramOptionsWindow(ProgramOptions options, string title)
         {
@@ -23,8 +23,8 @@ namespace App.Views
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 8, 0, 0) };
             var ok = new Button { Content = "OK", Width = 80, IsDefault = true };
             var cancel = new Button { Content = "Cancel", Width = 80, Margin = new Thickness(8, 0, 0, 0), IsCancel = true };
-            ok.Click += (s, e) => { zpx = true; Close(); };
-            cancel.Click += (s, e) => { zpx = false; Close(); };
+            ok.Click += (s, e) => { Accepted = true; Close(); };
+            cancel.Click += (s, e) => { Accepted = false; Close(); };
             buttons.Children.Add(ok);
             buttons.Children.Add(cancel);
             DockPanel.SetDock(buttons, Dock.Bottom);
