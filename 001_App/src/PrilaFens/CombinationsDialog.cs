@@ -12,11 +12,11 @@ namespace PrilaFens
     /// rows beside the selected row's properties. menuGroup (with menuGroupName as its caption) are
     /// extra items shown above the list, e.g. the default mass source; increment, when given, is the
     /// parameter of the import command; deleteable enables Delete; withLegend shows the colour map
-    /// choice zob (the caller selects the model's colour map in it before showing the dialog).
+    /// choice ColorMapBox (the caller selects the model's colour map in it before showing the dialog).
     /// </summary>
     internal sealed class CombinationsDialog : BuildingDialog
     {
-        internal readonly ComboBox zob = new ComboBox { Margin = new Thickness(0, 0, 0, 8) };
+        internal readonly ComboBox ColorMapBox = new ComboBox { Margin = new Thickness(0, 0, 0, 8) };
 
         internal CombinationsDialog(AnnotationToolCommand building, object editingObject, CalcerDescriptor descriptor, bool multiSelect, IEnumerable<IDisplayable> menuGroup, string menuGroupName, object increment, bool deleteable, bool withLegend)
             : base(building, editingObject, descriptor.Title)
@@ -41,8 +41,8 @@ namespace PrilaFens
             }
             if (withLegend)
             {
-                zob.ItemsSource = new[] { building.GetColorMap() };
-                top.Children.Add(zob);
+                ColorMapBox.ItemsSource = new[] { building.GetColorMap() };
+                top.Children.Add(ColorMapBox);
             }
             DataContext = editingObject;
         }

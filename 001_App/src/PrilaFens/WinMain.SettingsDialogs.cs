@@ -229,12 +229,12 @@ namespace PrilaFens
                 commandParameters = CreateInfo(994773252, 994772487, 994772487);
 
                 // Built here rather than by the shared code below, because the color map must be
-                // selected on zob before the dialog is shown.
+                // selected on ColorMapBox before the dialog is shown.
                 var dialog1 = new CombinationsDialog(building, model,
                     commandParameters,
                     true, null, string.Empty, null, true, legen_found);
 
-                dialog1.zob.SelectedItem = building.GetColorMap();
+                dialog1.ColorMapBox.SelectedItem = building.GetColorMap();
                 DialogShow(dialog1, winMainThis, commandParameters.Title, b => IsInSubDialogs = b);
                 return;
             }
