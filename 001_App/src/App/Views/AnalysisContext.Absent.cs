@@ -11,7 +11,7 @@ namespace App.Views
         /// Set by the section view when a property change touched the selected component (true) or
         /// only other items (false), before it redraws.
         /// </summary>
-        internal bool yej;
+        internal bool SelectedComponentChanged;
 
         /// <summary>
         /// The snaps at the cursor (its indicated points and the objects at each): the model's snap

@@ -162,10 +162,10 @@ namespace App.Views
       this.SetSectionSource(null);
       if (e.Items.Where<IPropertyItem>(new Func<IPropertyItem, bool>(this.IsSelectedComponentItem)).Any<IPropertyItem>())
       {
-        this.model1.yej = true;
+        this.model1.SelectedComponentChanged = true;
         return;
       }
-      this.model1.yej = false;
+      this.model1.SelectedComponentChanged = false;
     }
 
     internal StopLayout GetScenarioContext()
