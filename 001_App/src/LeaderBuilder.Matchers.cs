@@ -70,7 +70,7 @@ internal sealed partial class LeaderBuilder : TextSectionParser
         }
         internal bool HasLinkedGeometry(SegmentBehavior segment)
         {
-            return segment.wvh != null;
+            return segment.LinkedGeometry != null;
         }
         internal devDept.Geometry.Point3D ToPoint3D2(SegmentBehavior segment)
         {

@@ -13,7 +13,7 @@ internal sealed class SegmentBehavior
 
     internal readonly List<PointObjectRef> PointRefs = new List<PointObjectRef>();
     internal string Label;
-    internal object wvh;
+    internal object LinkedGeometry;
     internal bool Flag1;
     internal bool Flag2;
     internal bool Flag3;
