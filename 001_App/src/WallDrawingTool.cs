@@ -68,7 +68,7 @@ internal sealed class WallDrawingTool : ToolBase
     }
 
     /// <summary>
-    /// The items are built once and cached. The WallSpec.tfm flag decides which rows appear: lintel
+    /// The items are built once and cached. The WallSpec.IsArchitectural flag decides which rows appear: lintel
     /// and an alternate type source when it is set, and pier, axis, offset and frame widths when it
     /// is not.
     /// </summary>
@@ -80,7 +80,7 @@ internal sealed class WallDrawingTool : ToolBase
 
             this.ItemsC.Add(new PropertyItem2(DrawMode.Draw));
 
-            if (this.WallSpec.tfm)
+            if (this.WallSpec.IsArchitectural)
             {
                 this.ItemsC.Add(new PropertyItem(
                     StringDecoder.GetString(994763051),
@@ -92,7 +92,7 @@ internal sealed class WallDrawingTool : ToolBase
                     true));
             }
 
-            if (this.WallSpec.tfm)
+            if (this.WallSpec.IsArchitectural)
             {
                 this.ItemsC.Add(new KeyedPropertyItem(
                     StringDecoder.GetString(994795934),
@@ -123,7 +123,7 @@ internal sealed class WallDrawingTool : ToolBase
                     false));
             }
 
-            if (!this.WallSpec.tfm)
+            if (!this.WallSpec.IsArchitectural)
             {
                 this.ItemsC.Add(new PropertyItem(
                     StringDecoder.GetString(994768905),
@@ -161,7 +161,7 @@ internal sealed class WallDrawingTool : ToolBase
                 StringDecoder.GetString(994769784),
                 false));
 
-            if (!this.WallSpec.tfm)
+            if (!this.WallSpec.IsArchitectural)
             {
                 this.ItemsC.Add(new KeyedPropertyItem(
                     StringDecoder.GetString(994776596),
@@ -177,7 +177,7 @@ internal sealed class WallDrawingTool : ToolBase
                     false));
             }
 
-            if (!this.WallSpec.tfm)
+            if (!this.WallSpec.IsArchitectural)
             {
                 this.ItemsC.Add(new PropertyItem(
                     StringDecoder.GetString(994776610),
@@ -189,7 +189,7 @@ internal sealed class WallDrawingTool : ToolBase
                     true));
             }
 
-            if (!this.WallSpec.tfm)
+            if (!this.WallSpec.IsArchitectural)
             {
                 this.ItemsC.Add(new PropertyItem(
                     StringDecoder.GetString(994769546),

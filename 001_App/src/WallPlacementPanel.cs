@@ -82,7 +82,7 @@ sealed class WallPlacementPanel : ToolBase
     }
     internal override IEnumerable<IPropertyItem> GetItems()
     {
-            // The list is built once and cached; which rows it holds depends on wallPlacement.tfm
+            // The list is built once and cached; which rows it holds depends on wallPlacement.IsArchitectural
             // at build time, so ResetState must run whenever that changes.
             if (_contentDialog is null)
             {
@@ -91,7 +91,7 @@ sealed class WallPlacementPanel : ToolBase
 
                 // The two branches differ only in which collection is offered as choices for the
                 // section row.
-                if (wallPlacement.tfm)
+                if (wallPlacement.IsArchitectural)
                 {
                     _contentDialog.Add(
                         new KeyedPropertyItem(
@@ -128,9 +128,9 @@ sealed class WallPlacementPanel : ToolBase
                 }
 
                 // The point-editor flag, axis, height and the two extra offsets are offered only
-                // when tfm is false; when tfm is true these keep their last values and are still
+                // when IsArchitectural is false; when IsArchitectural is true these keep their last values and are still
                 // passed on Ok.
-                if (!wallPlacement.tfm)
+                if (!wallPlacement.IsArchitectural)
                 {
                     _contentDialog.Add(
                         new PropertyItem(StringDecoder.GetString(994768905), CreateDescriptor(994768922, 994768905, 994768905, 994769020),
@@ -179,7 +179,7 @@ sealed class WallPlacementPanel : ToolBase
                         StringDecoder.GetString(994769784),
                         false));
 
-                if (!wallPlacement.tfm)
+                if (!wallPlacement.IsArchitectural)
                 {
                     _contentDialog.Add(
                         new KeyedPropertyItem(
@@ -196,7 +196,7 @@ sealed class WallPlacementPanel : ToolBase
                             false));
                 }
 
-                if (!wallPlacement.tfm)
+                if (!wallPlacement.IsArchitectural)
                 {
                     _contentDialog.Add(
                         new PropertyItem(StringDecoder.GetString(994776610), CreateDescriptor(994769847, 994776610, 994769512, 994769798),
@@ -211,7 +211,7 @@ sealed class WallPlacementPanel : ToolBase
                         Offset_FromInWallLineMarkingToBottom, string.Empty, typeof(IDoubleForUI), false, true));
 
 
-                if (!wallPlacement.tfm)
+                if (!wallPlacement.IsArchitectural)
                 {
                     _contentDialog.Add(
                         new PropertyItem(StringDecoder.GetString(994769546), CreateDescriptor(994769557, 994770254, 994769546, 994769020),

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The settings a wall is drawn with: the structural wall section or the architectural (partition)
 /// type, the cover (material or band), the level, and the axis the wall is drawn along. A setup
-/// with an architectural type is an architectural wall (tfm).
+/// with an architectural type is an architectural wall (IsArchitectural).
 /// </summary>
 [Serializable]
 internal sealed class WallSetup
@@ -29,7 +29,7 @@ internal sealed class WallSetup
     }
 
     /// <summary>An architectural wall (a partition type is given).</summary>
-    internal bool tfm => tfo != null;
+    internal bool IsArchitectural => tfo != null;
 
     /// <summary>A structural wall (a wall section is given).</summary>
     internal bool Siflag => Section != null;
