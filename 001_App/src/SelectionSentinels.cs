@@ -4,8 +4,8 @@
 /// </summary>
 internal static class SelectionSentinels
 {
-    internal static readonly object qzq = new object();
+    internal static readonly object Marker = new object();
 
     /// <summary>The same marker, under the name StateSelector reads.</summary>
-    internal static object None => qzq;
+    internal static object None => Marker;
 }

@@ -94,11 +94,11 @@ public void SetIsActive(bool value)
 }
 
 /// <summary>
-/// isEntered is true only while SelectedItem is exactly the Sentinels.qzq reference.
+/// isEntered is true only while SelectedItem is exactly the Sentinels.Marker reference.
 /// </summary>
 private void CaptureSelectionChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 {
-    if (this.SelectedItem == Sentinels.qzq)
+    if (this.SelectedItem == Sentinels.Marker)
     {
         isEntered = true;
     }

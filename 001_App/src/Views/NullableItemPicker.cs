@@ -10,7 +10,7 @@ namespace Views
     public sealed partial class NullableItemPicker : UserControl
     {
         /// <summary>
-        /// Set when SelectedItem is SelectionSentinels.qzq; while set, the rebuilt ComboBox list
+        /// Set when SelectedItem is SelectionSentinels.Marker; while set, the rebuilt ComboBox list
         /// puts that object first so the ComboBox can still show it.
         /// </summary>
         private bool hasSentinel;
@@ -56,7 +56,7 @@ namespace Views
             {
                 // Recomputed here because SetValue from a binding or style skips the CLR setter,
                 // so the flag set in the SelectedItem setter may be stale.
-                if (SelectedItem == SelectionSentinels.qzq)
+                if (SelectedItem == SelectionSentinels.Marker)
                 {
                     hasSentinel = true;
                     ItemsSourceChange(b, null);
@@ -104,7 +104,7 @@ namespace Views
         /// </summary>
         private void NullPropertyChanged(object b, PropertyChangedEventArgs e)
         {
-            if (SelectedItem == SelectionSentinels.qzq)
+            if (SelectedItem == SelectionSentinels.Marker)
             {
                 hasSentinel = true;
             }
@@ -125,7 +125,7 @@ namespace Views
                 List<object> list = new List<object>();
                 if (hasSentinel)
                 {
-                    list.Add(SelectionSentinels.qzq);
+                    list.Add(SelectionSentinels.Marker);
                 }
                 list.Add(new NullEntry(NullTitle));
                 foreach (object obj in ItemsSource)
@@ -144,7 +144,7 @@ namespace Views
             else if (hasSentinel)
             {
                 List<object> list2 = new List<object>();
-                list2.Add(SelectionSentinels.qzq);
+                list2.Add(SelectionSentinels.Marker);
                 foreach (object obj2 in ItemsSource)
                 {
                     list2.Add(obj2);
@@ -158,7 +158,7 @@ namespace Views
         /// </summary>
         private void ItemsSourceChange(object b, PropertyChangedEventArgs e)
         {
-            if (SelectedItem == SelectionSentinels.qzq)
+            if (SelectedItem == SelectionSentinels.Marker)
             {
                 hasSentinel = true;
             }
@@ -171,7 +171,7 @@ namespace Views
                 List<object> list = new List<object>();
                 if (hasSentinel)
                 {
-                    list.Add(SelectionSentinels.qzq);
+                    list.Add(SelectionSentinels.Marker);
                 }
                 list.Add(new NullEntry(NullTitle));
                 // A null source still yields a list, holding the sentinel if set and the
@@ -192,7 +192,7 @@ namespace Views
             else if (hasSentinel)
             {
                 List<object> list2 = new List<object>();
-                list2.Add(SelectionSentinels.qzq);
+                list2.Add(SelectionSentinels.Marker);
                 if (ItemsSource != null)
                 {
                     foreach (object obj2 in ItemsSource)
@@ -249,13 +249,13 @@ namespace Views
             {
                 SelectedItem = null;
             }
-            else if (!(ItemPicker.SelectedItem is NullEntry) && ItemPicker.SelectedItem != SelectionSentinels.qzq && SelectedItem != ItemPicker.SelectedItem)
+            else if (!(ItemPicker.SelectedItem is NullEntry) && ItemPicker.SelectedItem != SelectionSentinels.Marker && SelectedItem != ItemPicker.SelectedItem)
             {
                 SelectedItem = ItemPicker.SelectedItem;
             }
             // When the sentinel is picked, the list is not rebuilt, which keeps the sentinel row
             // in place.
-            if (ItemPicker.SelectedItem == SelectionSentinels.qzq)
+            if (ItemPicker.SelectedItem == SelectionSentinels.Marker)
             {
                 return;
             }
@@ -340,7 +340,7 @@ namespace Views
             {
                 // The flag is kept in step here for code that sets the property directly. The
                 // change handlers recompute it for bindings.
-                if (value == SelectionSentinels.qzq)
+                if (value == SelectionSentinels.Marker)
                 {
                     hasSentinel = true;
                 }

@@ -35,7 +35,7 @@ namespace App.Views
     {
         /// <summary>
         /// Wraps an inner ComboBox and mirrors SelectedItem both ways. When IsNullable is set, a
-        /// Token built from NullTitle stands in for a null selection. SelectionSentinels.qzq is kept
+        /// Token built from NullTitle stands in for a null selection. SelectionSentinels.Marker is kept
         /// in the list only while it is the selected value.
         /// </summary>
         public ComboBoxTextV2()
@@ -49,7 +49,7 @@ namespace App.Views
             {
                 // The flag is recalculated on every change so that each rebuild of the list knows
                 // whether to keep the dynamic marker at the head.
-                if (this.SelectedItem == SelectionSentinels.qzq)
+                if (this.SelectedItem == SelectionSentinels.Marker)
                 {
                     this._isDynamicText = true;
                 }
@@ -212,14 +212,14 @@ namespace App.Views
         {
             // The flag is cleared only when it was set, so it always matches the current
             // SelectedItem before the list is built.
-            if (this.SelectedItem == SelectionSentinels.qzq) this._isDynamicText = true;
+            if (this.SelectedItem == SelectionSentinels.Marker) this._isDynamicText = true;
             else if (this._isDynamicText == true) this._isDynamicText = false;
 
             if (this.IsNullable)
             {
                 List<Object> full = new List<Object>();
 
-                if (this._isDynamicText) full.Add(SelectionSentinels.qzq);
+                if (this._isDynamicText) full.Add(SelectionSentinels.Marker);
 
                 full.Add(new Token(this.NullTitle));
 
@@ -240,7 +240,7 @@ namespace App.Views
                 {
                     List<Object> full = new List<Object>();
 
-                    full.Add(SelectionSentinels.qzq);
+                    full.Add(SelectionSentinels.Marker);
 
                     if (this.ItemsSource != null)
                     {
@@ -299,7 +299,7 @@ namespace App.Views
             set {
                 // The flag is set before SetValue so that the change callbacks it triggers already
                 // see the right state.
-                if(value == SelectionSentinels.qzq)
+                if(value == SelectionSentinels.Marker)
                 {
                     this._isDynamicText = true;
                 }
@@ -415,7 +415,7 @@ namespace App.Views
         /// </summary>
         private void ComboBoxTextV2_NullTitleChanged(Object sender, PropertyChangedEventArgs e)
         {
-            if (this.SelectedItem == SelectionSentinels.qzq) this._isDynamicText = true;
+            if (this.SelectedItem == SelectionSentinels.Marker) this._isDynamicText = true;
             else this._isDynamicText = false;
 
             if (this.ItemsSource == null) return;
@@ -424,7 +424,7 @@ namespace App.Views
             {
                 List<Object> full = new List<Object>();
 
-                if (this._isDynamicText) full.Add(SelectionSentinels.qzq);
+                if (this._isDynamicText) full.Add(SelectionSentinels.Marker);
 
                 full.Add(new Token(this.NullTitle));
 
@@ -443,7 +443,7 @@ namespace App.Views
                 {
                     List<Object> full = new List<Object>();
 
-                    full.Add(SelectionSentinels.qzq);
+                    full.Add(SelectionSentinels.Marker);
 
                     foreach (Object i in this.ItemsSource)
                     {
@@ -468,12 +468,12 @@ namespace App.Views
             {
                 this.SelectedItem = null;
             }
-            else if (!(this.comboBox.SelectedItem is Token) && this.comboBox.SelectedItem != SelectionSentinels.qzq && this.SelectedItem != this.comboBox.SelectedItem)
+            else if (!(this.comboBox.SelectedItem is Token) && this.comboBox.SelectedItem != SelectionSentinels.Marker && this.SelectedItem != this.comboBox.SelectedItem)
             {
                 this.SelectedItem = this.comboBox.SelectedItem;
             }
 
-            if(this.comboBox.SelectedItem != SelectionSentinels.qzq)
+            if(this.comboBox.SelectedItem != SelectionSentinels.Marker)
             {
                 ComboBoxTextV2_ItemsSourceChanged(sender, null);
             }

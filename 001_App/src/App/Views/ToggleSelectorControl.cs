@@ -86,7 +86,7 @@ namespace App.Views
 
 		private void OnSelectedItemChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (SelectedItem == SelectionSentinels.qzq)
+			if (SelectedItem == SelectionSentinels.Marker)
 			{
 				uTextSaved = true;
 				return;
