@@ -16,7 +16,7 @@ internal sealed class ReportLine
     {
         this.title = title;
         this.parts = parts ?? new object[0];
-        group?.oca.Add(this);
+        group?.reportLines.Add(this);
     }
 
     public override string ToString()

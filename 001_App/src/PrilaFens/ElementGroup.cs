@@ -11,27 +11,27 @@ namespace PrilaFens
     internal sealed class ElementGroup
     {
         internal readonly ScriptSection section;
-        internal readonly List<ReportLine> oca;
+        internal readonly List<ReportLine> reportLines;
 
         internal ElementGroup(ScriptSection section, ReportLine[] lines)
         {
             this.section = section;
-            oca = new List<ReportLine>(lines ?? new ReportLine[0]);
+            reportLines = new List<ReportLine>(lines ?? new ReportLine[0]);
             section?.rows.Add(this);
         }
 
-        internal List<ReportLine> Lines => oca;
+        internal List<ReportLine> Lines => reportLines;
 
         /// <summary>The row as written: its lines one after the other, separated by spaces.</summary>
         public override string ToString()
         {
-            return string.Join(" ", oca.Select(line => line.ToString()));
+            return string.Join(" ", reportLines.Select(line => line.ToString()));
         }
 
         /// <summary>The row as shown: each line on a line of its own.</summary>
         internal string ToFormattedString()
         {
-            return string.Join(System.Environment.NewLine, oca.Select(line => line.ToString()));
+            return string.Join(System.Environment.NewLine, reportLines.Select(line => line.ToString()));
         }
     }
 }

@@ -606,7 +606,7 @@ namespace PrilaFens
         // The ETABS text export (WinMain.EtabsTextExport) replaces the rows named by the custom sizes, tools and
         // transformations: a row is named by the first part of its first report line, as
         // TypeNameFilter (WinMain.Matchers) matches the custom sections.
-        private static bool IsRowNamed(string[] names, ElementGroup b) => names.Contains(b.oca.First().parts.First().ToString());
+        private static bool IsRowNamed(string[] names, ElementGroup b) => names.Contains(b.reportLines.First().parts.First().ToString());
 
         private sealed class ColumnFilter2
         {

@@ -96,12 +96,12 @@ namespace PrilaFens
                 // Only the first part of the first report line of the group is compared with the
                 // type names; First throws if the group has no report lines or that line has no
                 // parts.
-                return ((IEnumerable<string>)this.TypeNames).Contains<string>(((IEnumerable<object>)((IEnumerable<ReportLine>)b.oca).First<ReportLine>().parts).First<object>().ToString());
+                return ((IEnumerable<string>)this.TypeNames).Contains<string>(((IEnumerable<object>)((IEnumerable<ReportLine>)b.reportLines).First<ReportLine>().parts).First<object>().ToString());
             }
 
             internal bool MatchesTypeNameAlt(ElementGroup b)
             {
-                return ((IEnumerable<string>)this.TypeNames).Contains<string>(((IEnumerable<object>)((IEnumerable<ReportLine>)b.oca).First<ReportLine>().parts).First<object>().ToString());
+                return ((IEnumerable<string>)this.TypeNames).Contains<string>(((IEnumerable<object>)((IEnumerable<ReportLine>)b.reportLines).First<ReportLine>().parts).First<object>().ToString());
             }
         }
 
