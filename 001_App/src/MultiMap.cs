@@ -8,7 +8,7 @@ using System.Linq;
 internal sealed class MultiMap<TKey, TValue>
 {
     /// <summary>The sets by key; callers read it and copy sets from one map into another.</summary>
-    internal readonly Dictionary<TKey, HashSet<TValue>> obu = new Dictionary<TKey, HashSet<TValue>>();
+    internal readonly Dictionary<TKey, HashSet<TValue>> sets = new Dictionary<TKey, HashSet<TValue>>();
 
     /// <summary>The flag the creator passed; the map's own members do not read it.</summary>
     private readonly bool flag;
@@ -33,32 +33,32 @@ internal sealed class MultiMap<TKey, TValue>
     /// <summary>The keys that hold values.</summary>
     internal IEnumerable<TKey> GetKeys()
     {
-        return obu.Keys;
+        return sets.Keys;
     }
 
     /// <summary>The values under the key; none when the key is absent.</summary>
     internal IEnumerable<TValue> GetValues(TKey key)
     {
-        return obu.TryGetValue(key, out HashSet<TValue> set) ? set : Enumerable.Empty<TValue>();
+        return sets.TryGetValue(key, out HashSet<TValue> set) ? set : Enumerable.Empty<TValue>();
     }
 
     /// <summary>A copy whose sets are new, so changing one map leaves the other as it was.</summary>
     internal MultiMap<TKey, TValue> Clone()
     {
         MultiMap<TKey, TValue> copy = new MultiMap<TKey, TValue>(flag);
-        foreach (KeyValuePair<TKey, HashSet<TValue>> entry in obu)
+        foreach (KeyValuePair<TKey, HashSet<TValue>> entry in sets)
         {
-            copy.obu[entry.Key] = new HashSet<TValue>(entry.Value);
+            copy.sets[entry.Key] = new HashSet<TValue>(entry.Value);
         }
         return copy;
     }
 
     private HashSet<TValue> GetOrAddSet(TKey key)
     {
-        if (!obu.TryGetValue(key, out HashSet<TValue> set))
+        if (!sets.TryGetValue(key, out HashSet<TValue> set))
         {
             set = new HashSet<TValue>();
-            obu[key] = set;
+            sets[key] = set;
         }
         return set;
     }

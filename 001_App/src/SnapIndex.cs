@@ -164,9 +164,9 @@ internal sealed partial class SnapIndex {
         {
             filteredData = new MultiMap<(devDept.Geometry.Point3D, DrawMode2), object>(false);
             // Only keys whose tag has no bit in flags are carried into the new map.
-            foreach ((devDept.Geometry.Point3D, DrawMode2) key in this.nodeData.obu.Keys) {
+            foreach ((devDept.Geometry.Point3D, DrawMode2) key in this.nodeData.sets.Keys) {
                 if ((key.Item2 & flags) == 0) {
-                    filteredData.obu[key] = this.nodeData.obu[key];
+                    filteredData.sets[key] = this.nodeData.sets[key];
                 }
             }
             this.nodeData = filteredData;
@@ -695,7 +695,7 @@ internal sealed partial class SnapIndex {
     /// candidates are Base.
     /// </summary>
     private bool IsEmptyOrHasBase(MultiMap<SnapKind, (devDept.Geometry.Point3D, bool)> candidates) {
-        if (!candidates.obu.Any<System.Collections.Generic.KeyValuePair<SnapKind, System.Collections.Generic.HashSet<(devDept.Geometry.Point3D, bool)>>>()) { return true; }
+        if (!candidates.sets.Any<System.Collections.Generic.KeyValuePair<SnapKind, System.Collections.Generic.HashSet<(devDept.Geometry.Point3D, bool)>>>()) { return true; }
         bool hasModel = false;
         bool hasBase = false;
         foreach (SnapKind kind in candidates.GetKeys()) {
