@@ -4,8 +4,8 @@
 internal struct EdgeSpan
 {
     private Tuple1 m1unk;
-    private double mtcu;
-    private double mkoti;
+    private double start;
+    private double end;
 
     /// <summary>
     /// Wraps the range kind in a Tuple1 and defers to the main constructor.
@@ -14,10 +14,10 @@ internal struct EdgeSpan
     internal EdgeSpan(Tuple1 unk, double tcu, double koti)
     {
         m1unk = unk;
-        mtcu = tcu;
-        mkoti = koti;
+        start = tcu;
+        end = koti;
     }
     internal Tuple1 GetCurve() => m1unk;
-    internal double GetStart() => mtcu;
-    internal double GetEnd() => mkoti;
+    internal double GetStart() => start;
+    internal double GetEnd() => end;
 }
