@@ -34,11 +34,11 @@ internal sealed class WallEntityBuilder : EntityBase2
 base(1, new object[] { ent }, ns, objInd, stm)
     {
         this.HeightOffset = HeightOffset;
-        msh = new PointChain(points, false);
+        footprint = new PointChain(points, false);
         // Every parameter that changes the built geometry or colour is folded into HashCode with the
         // usual multiply-by-23 hash step, so two builders with equal inputs hash alike and match
         // Equals below.
-        HashCode = HashCode * 23 + msh.GetHashCode();
+        HashCode = HashCode * 23 + footprint.GetHashCode();
         HashCode = HashCode * 23 + showWallWidth.GetHashCode();
         HashCode = HashCode * 23 + showLinesOnly.GetHashCode();
         HashCode = HashCode * 23 + showWallFill.GetHashCode();
@@ -71,7 +71,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
         var tp = obj as WallEntityBuilder;
         if (tp == null)
             return false;
-        return msh == tp.msh && showLinesOnly == tp.showLinesOnly && Height == tp.Height &&
+        return footprint == tp.footprint && showLinesOnly == tp.showLinesOnly && Height == tp.Height &&
            showFaces == tp.showFaces && showWallWidth == tp.showWallWidth && ext == tp.ext && clrMeth == tp.clrMeth &&
              showWallFill == tp.showWallFill && useMeshForEdges == tp.useMeshForEdges && HeightOffset == tp.HeightOffset
              && Enumerable.SequenceEqual(Segments ?? Enumerable.Empty<Segment3D>(), tp.Segments ?? Enumerable.Empty<Segment3D>());
@@ -117,7 +117,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
             }
 
             // The first vertex is appended again to close the outline for the Region path.
-            var outline = new List<Point3D>(msh.vertices); outline.Add(outline[0]);
+            var outline = new List<Point3D>(footprint.vertices); outline.Add(outline[0]);
 
             // The region is built flat at Z = 0, and each mesh vertex then takes the Z of the
             // outline point with the same index plus Height. This relies on ConvertToMesh keeping
@@ -143,7 +143,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
                 // The shell is lowered by ext and then extruded to span down to the outline's
                 // lowest Z. HeightOffset is used only when Height is 0. Example: ext 0.2, min Z 0,
                 // Height 3 gives a depth of -2.8.
-                offsetMesh.ExtrudePlanar(0, 0, ext - msh.vertices.Min(x => x.Z) + (Height == 0 ? HeightOffset : 0) - Height);
+                offsetMesh.ExtrudePlanar(0, 0, ext - footprint.vertices.Min(x => x.Z) + (Height == 0 ? HeightOffset : 0) - Height);
             }
 
             // With showFaces set, the wall stays a flat face at its top and gets no ext thickness.
@@ -214,7 +214,7 @@ base(1, new object[] { ent }, ns, objInd, stm)
         }
         return UpdateCollections(itmsd, labels);
     }
-    private PointChain msh;
+    private PointChain footprint;
 
     private Color getClerWall(Color clr)
     {
