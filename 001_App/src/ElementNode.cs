@@ -33,11 +33,11 @@ internal sealed class ElementNode : NodeBase
             {
                 // Strictly greater, so an element level with the measure's minimum Z keeps the
                 // lighter colour.
-                isAbove = arc.arde.iuo.tdf > measure.GetMinZ();
+                isAbove = arc.arde.Level.tdf > measure.GetMinZ();
             }
             // Duplicate plan positions are collapsed so shared vertices do not pull the centre
             // toward them; Z is ignored.
-            var points = Enumerable.Distinct(Enumerable.Select(Enumerable.SelectMany<DynamicValue, Point3D>(arc.arde.iuo.GetPierMembers(), v => v.GetPointList()), v => (v.X, v.Y))).ToArray();
+            var points = Enumerable.Distinct(Enumerable.Select(Enumerable.SelectMany<DynamicValue, Point3D>(arc.arde.Level.GetPierMembers(), v => v.GetPointList()), v => (v.X, v.Y))).ToArray();
             // Average throws when no points are collected.
             var centerX = Enumerable.Average(Enumerable.Select(points, v => v.Item1));
             var centerY = Enumerable.Average(Enumerable.Select(points, v => v.Item2));

@@ -5,7 +5,7 @@ using PrilaFens;
 /// <summary>
 /// The pier an area of a wall belongs to, as the analysis program's pier results name it: the
 /// story and the pier label (the 3D and plan views match the pier result rows by them), and the
-/// pier's level in the analysis model (iuo), which the element colouring reads (ElementNode: a
+/// pier's level in the analysis model (Level), which the element colouring reads (ElementNode: a
 /// pier is coloured by the plan centre of its members and by whether its level lies above the
 /// area's lowest point).
 /// </summary>
@@ -23,7 +23,7 @@ internal sealed class PierLabel
     }
 
     /// <summary>The pier's level: its elevation and the members of all its areas.</summary>
-    internal PierLevel iuo => new PierLevel(this);
+    internal PierLevel Level => new PierLevel(this);
 
     public override string ToString()
     {
