@@ -178,7 +178,7 @@ sealed class AssignLocalAngleCommand : ToolBase
             {
                 ResetState();
                 // Stores a snapshot from the context so Cancel can restore it via RestoreSnapshot.
-                nrp = nrt().TakeRestorePoint();
+                StartRestorePoint = nrt().TakeRestorePoint();
                 sources = items;
                 state.SetEnabled(true);
                 return CommandResult.Continue;
@@ -286,7 +286,7 @@ sealed class AssignLocalAngleCommand : ToolBase
         if ((object)state.GetCommand() == (object)DaDB.UI.Commands.CommonCommandsDa.Cancel)
         {
             // Cancel rolls back to the snapshot taken when the tool started.
-            nrt().RestoreSnapshot(this.nrp);
+            nrt().RestoreSnapshot(this.StartRestorePoint);
             state.SetEnabled(true);
             return CommandResult.Done;
         }

@@ -40,7 +40,7 @@ internal sealed class AxisDimensionTool : ToolBase
         firstSideEnabled.Val = true;
         secondSideEnabled.Val = true;
         items = null;
-        nrp = null;
+        StartRestorePoint = null;
         filter.Name = BuildingDB.Commands.Scenarios.ComAddAxis.AxisNameText;
         ColumnDrawingBase system = null;
 
@@ -227,7 +227,7 @@ internal sealed class AxisDimensionTool : ToolBase
         {
             ResetCore();
             // The value captured here is passed to RestoreSnapshot when the user cancels.
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             state.SetEnabled(true);
 
             return CommandResult.Continue;
@@ -424,7 +424,7 @@ internal sealed class AxisDimensionTool : ToolBase
 
             // Cancel hands back the value captured when AddAxis started. This happens only on
             // Cancel; Ok and RightClick finish without it.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             state.SetEnabled(true);
             return CommandResult.Finished;
         }

@@ -22,7 +22,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
             ResetState();
             // Takes the restore point that Cancel hands back to RestoreSnapshot. It must be taken before any
             // pick edits the model, or Cancel could not undo the edits made during the tool.
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             // A parameter that is a sequence of objects means the tool starts with a preselected
             // set. Any other parameter means the beam is found by picking.
             if (em.GetCommandParameter() is IEnumerable<object> param1)
@@ -1216,7 +1216,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
         {
             // Cancel puts back the snapshot taken when the tool was armed. This undoes every pick
             // made during the tool, not just the last one.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             em.SetEnabled(true);
             return CommandResult.Normal;
         }

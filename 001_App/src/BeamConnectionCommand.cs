@@ -49,7 +49,7 @@ internal sealed partial class BeamConnectionCommand : ToolBase
             ToggleState = new BeamSettings();
         }
         panelItems = null;
-        nrp = null;
+        StartRestorePoint = null;
         Refresh();
     }
 

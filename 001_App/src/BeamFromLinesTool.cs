@@ -96,7 +96,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
         ResetState();
         LoadDrawingLines();
         // The value kept here is handed back to RestoreSnapshot when Cancel is chosen.
-        nrp = nrt().TakeRestorePoint();
+        StartRestorePoint = nrt().TakeRestorePoint();
         state.SetEnabled(true);
         return CommandResult.JustUpdatWS;
       }
@@ -313,7 +313,7 @@ internal sealed class BeamFromLinesTool : ToolBase {
         return CommandResult.JustEndofCommand;
       }
       if ((object)state.GetCommand() == CommonCommandsDa.Cancel) {
-        nrt().RestoreSnapshot(nrp);
+        nrt().RestoreSnapshot(StartRestorePoint);
         state.SetEnabled(true);
         return CommandResult.JustEndofCommand;
       }

@@ -37,7 +37,7 @@ internal sealed class BlockBuildingTool : ToolBase
             Options = new ImportOptions();
         }
         menuItems = null;
-        nrp = null;
+        StartRestorePoint = null;
         Refresh();
     }
 
@@ -113,12 +113,12 @@ internal sealed class BlockBuildingTool : ToolBase
 
     internal override CommandResult ExecuteCommand(CommandState state)
     {
-        // Reset must run before nrp is captured, because Reset nulls nrp. Cancel later hands the
-        // captured nrp back to RestoreSnapshot.
+        // Reset must run before StartRestorePoint is captured, because Reset nulls StartRestorePoint. Cancel later hands the
+        // captured StartRestorePoint back to RestoreSnapshot.
         if (state.GetCommand() == ComBuildBlock.BuildBlock)
         {
             ResetCore();
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             if (state.GetCommandParameter() is IEnumerable<object> items)
             {
                 // Non-SceneObject items are dropped. If none remain, selectedObjects stays null
@@ -150,7 +150,7 @@ internal sealed class BlockBuildingTool : ToolBase
         }
         else if (state.GetCommand() == Cancel)
         {
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             state.SetEnabled(true);
             return CommandResult.None_Ok;
         }

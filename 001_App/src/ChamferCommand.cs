@@ -99,7 +99,7 @@ internal sealed class ChamferCommand : ToolBase
             // Clears any earlier run before the state is snapshotted, so Cancel returns to the
             // state as of this start.
             ResetState();
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             // Stored as given; the Ok step enumerates it more than once, so it should not be a
             // one-shot sequence.
             _prevSelectionIeoBg = Cc;
@@ -249,7 +249,7 @@ internal sealed class ChamferCommand : ToolBase
         if (b.GetCommand() == CommonCommandsDa.Cancel)
         {
             // Returns the model to the state saved when the command started.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
 
 
             b.SetEnabled(true);

@@ -114,7 +114,7 @@ internal sealed class CopyPlacementTool : ToolBase
                 ResetState();
                 // The state is captured before anything moves, so that Cancel can restore it
                 // through RestoreSnapshot. Picking a new selection replaces the captured state.
-                nrp = nrt().TakeRestorePoint();
+                StartRestorePoint = nrt().TakeRestorePoint();
                 // The selection is copied into an array, so later enumeration is unaffected by
                 // changes to the passed-in collection.
                 targets = a.ToArray();
@@ -308,7 +308,7 @@ internal sealed class CopyPlacementTool : ToolBase
         {
             // Cancel restores the state captured when Copy started, undoing any moves made by
             // point picks.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             b.SetEnabled(true);
             return CommandResult.Done;
         }

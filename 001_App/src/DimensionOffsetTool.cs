@@ -131,7 +131,7 @@ internal sealed class DimensionOffsetTool : ToolBase
         this.offsetX.ValueDouble = 0.0;
         this.offsetY.ValueDouble = 0.0;
         this.items = null;
-        this.nrp = null;
+        this.StartRestorePoint = null;
         this.Refresh();
     }
 
@@ -197,10 +197,10 @@ internal sealed class DimensionOffsetTool : ToolBase
         global::CommandResult result;
         if (flag)
         {
-            // Reset runs before the nrp capture, so the state saved for Cancel is taken after the
+            // Reset runs before the StartRestorePoint capture, so the state saved for Cancel is taken after the
             // offsets are zeroed and the cached items dropped.
             this.ResetCore();
-            this.nrp = this.nrt().TakeRestorePoint();
+            this.StartRestorePoint = this.nrt().TakeRestorePoint();
             state.SetEnabled(true);
             result = global::CommandResult.Continue;
         }
@@ -268,7 +268,7 @@ internal sealed class DimensionOffsetTool : ToolBase
                         {
                             // Only Cancel restores the state saved when the tool started; Ok and
                             // right-click end the tool and keep what was placed.
-                            this.nrt().RestoreSnapshot(this.nrp);
+                            this.nrt().RestoreSnapshot(this.StartRestorePoint);
                             state.SetEnabled(true);
                             result = global::CommandResult.Cancel;
                         }

@@ -32,7 +32,7 @@ internal sealed class ElementCommandHandler : ToolBase
         // The options survive a reset so the panel's checkbox values carry over between runs.
         options ??= new();
         _pr = null;
-        nrp = null;
+        StartRestorePoint = null;
         this.Refresh();
     }
 
@@ -103,7 +103,7 @@ internal sealed class ElementCommandHandler : ToolBase
         {
             this.ResetState();
             // The captured value is handed back to RestoreSnapshot on Cancel.
-            this.nrp = nrt().TakeRestorePoint();
+            this.StartRestorePoint = nrt().TakeRestorePoint();
             if ((b.GetCommandParameter() is IEnumerable<object> kOs) && (kOs is not null) && (kOs.Any()) && (kOs.First() is FoundationElement ob))
                 this.obj = kOs.Where(o => o is FoundationElement).Cast<FoundationElement>().ToArray();
             b.SetEnabled(true);
@@ -197,7 +197,7 @@ internal sealed class ElementCommandHandler : ToolBase
         else if (b.GetCommand() == MelteRen.UI.Commands.CommonCommandsDa.Cancel)
         {
             // Cancel passes the value captured when the command started back to RestoreSnapshot.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             b.SetEnabled(true);
             return CommandResult.Ddef;
         }

@@ -225,7 +225,7 @@ sealed class FloorCoverTool : ToolBase
         {
             ResetCore();
             // Remembers the default level name so Cancel can restore it.
-            nrp = GetModel().GetDefaultLevelName();
+            StartRestorePoint = GetModel().GetDefaultLevelName();
 
             uicommand.SetEnabled(true);
 
@@ -387,14 +387,14 @@ sealed class FloorCoverTool : ToolBase
 
                         // Recorded after success so a later failure rolls the level name back to
                         // this state.
-                        nrq = GetModel().GetDefaultLevelName();
+                        StepRestorePoint = GetModel().GetDefaultLevelName();
                         // Forces the property list to rebuild with the new model state.
                         _propertyItems = null;
                     }
                     catch
                     {
                         //退回到执行前，相当于撤回（Ctrl + Z）
-                        GetModel().SetDefaultLevelName(nrq);
+                        GetModel().SetDefaultLevelName(StepRestorePoint);
 
                         uicommand.SetEnabled(true);
                         return CommandResult.Nothing;
@@ -429,7 +429,7 @@ sealed class FloorCoverTool : ToolBase
         {
             // Restores the level name saved when the tool started, discarding the level name
             // changes from this session.
-            GetModel().SetDefaultLevelName(nrp);
+            GetModel().SetDefaultLevelName(StartRestorePoint);
             uicommand.SetEnabled(true);
             return CommandResult.Nothing;
         }

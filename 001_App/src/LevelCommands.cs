@@ -185,8 +185,8 @@ internal sealed class LevelCommands : ToolBase
             // The snapshot is taken after the reset, so it is what Ok, Cancel and right click
             // later roll back to.
             ResetState();
-            nrp = GetProjectView().CaptureState();
-            nrq = nrp;
+            StartRestorePoint = GetProjectView().CaptureState();
+            StepRestorePoint = StartRestorePoint;
 
             e.SetEnabled(true);
             return CommandResult.Started;
@@ -262,7 +262,7 @@ internal sealed class LevelCommands : ToolBase
 
                     // Each success moves the checkpoint forward, so a later failure undoes only
                     // its own partial work and keeps earlier levels.
-                    nrq = GetProjectView().CaptureState();
+                    StepRestorePoint = GetProjectView().CaptureState();
                     _source = null;
                     listRoom = new List<ProfileSpec>();
                 }
@@ -270,7 +270,7 @@ internal sealed class LevelCommands : ToolBase
                 {
                     // Any failure restores the last successful checkpoint. listRoom is not cleared
                     // here, so the failed pick stays queued for the next attempt.
-                    GetProjectView().RestoreState(nrq);
+                    GetProjectView().RestoreState(StepRestorePoint);
                     e.SetEnabled(true);
                     return CommandResult.Handled;
                 }
@@ -287,7 +287,7 @@ internal sealed class LevelCommands : ToolBase
         {
             // Ok, Cancel and right click all restore the state captured at start, which discards
             // every level made during this run.
-            GetProjectView().RestoreState(nrp);
+            GetProjectView().RestoreState(StartRestorePoint);
             e.SetEnabled(true);
             return CommandResult.Handled;
         }

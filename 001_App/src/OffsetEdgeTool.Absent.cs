@@ -22,7 +22,7 @@ internal sealed partial class OffsetEdgeTool
         if (state.GetCommand() == ComOffsetEdge.OffsetEdge)
         {
             ResetState();
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             _Selection = (state.GetCommandParameter() as IEnumerable<object>)?.ToArray() ?? new object[0];
             state.SetEnabled(true);
             return CommandResult.Continue;
@@ -45,9 +45,9 @@ internal sealed partial class OffsetEdgeTool
         }
         if (state.GetCommand() == CommonCommandsDa.Cancel || state.GetCommand() == CommonCommandsDa.RightClick)
         {
-            if (nrp.HasValue)
+            if (StartRestorePoint.HasValue)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
             }
             ResetState();
             state.SetEnabled(true);

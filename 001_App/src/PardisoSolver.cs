@@ -389,7 +389,7 @@ internal sealed class ParsedCommand
 #region Scenrio:ScenrioCallerelDinamic 10.3.5
 /// <summary>
 /// Interactive command that collects plan points on a storey and then creates a solid zone from
-/// them. nrp is captured when the command starts and passed to RestoreSnapshot on Cancel. nrq is refreshed
+/// them. StartRestorePoint is captured when the command starts and passed to RestoreSnapshot on Cancel. StepRestorePoint is refreshed
 /// after each successful commit and passed to RestoreSnapshot when a commit fails.
 /// </summary>
 internal sealed class SolidZoneCommand : ToolBase
@@ -471,7 +471,7 @@ internal sealed class SolidZoneCommand : ToolBase
                 ResetCore();
                 // Both values start from the same capture, so Cancel before the first commit and a
                 // failed first commit pass the same value.
-                nrp = nrt().TakeRestorePoint(); nrq = nrp;
+                StartRestorePoint = nrt().TakeRestorePoint(); StepRestorePoint = StartRestorePoint;
                 state.SetEnabled(true);
                 return CommandResult.Continue;
 
@@ -534,7 +534,7 @@ internal sealed class SolidZoneCommand : ToolBase
 
             if (state.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
                 state.SetEnabled(true);
                 return CommandResult.Completed;
             }
@@ -588,13 +588,13 @@ internal sealed class SolidZoneCommand : ToolBase
                     else
                     { if (story != null) { story.GetOwnerNode().FindOrAddContour(closed, points.Select(spec => new WeightedEntry(spec.GetWidth(), spec.GetHeight(), spec.GetSecondKind(), 0)).ToArray()); } }
 
-                    // nrq is refreshed only after a successful commit, and the points are cleared
+                    // StepRestorePoint is refreshed only after a successful commit, and the points are cleared
                     // for the next outline.
-                    nrq = nrt().TakeRestorePoint(); items = null; points = [];
+                    StepRestorePoint = nrt().TakeRestorePoint(); items = null; points = [];
                 }
                 catch
                 {
-                    nrt().RestoreSnapshot(nrq);
+                    nrt().RestoreSnapshot(StepRestorePoint);
                     state.SetEnabled(true);
                     return CommandResult.Completed;
                 }
@@ -608,7 +608,7 @@ internal sealed class SolidZoneCommand : ToolBase
 
             if (state.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
                 state.SetEnabled(true);
                 return CommandResult.Completed;
             }

@@ -39,7 +39,7 @@ internal sealed class PileCommandHandler : ToolBase
 	{
 		extraValue.ValueDouble = 0.0;
 		propertyItems = null;
-		nrp = null;
+		StartRestorePoint = null;
 		ModelSheet pileSheet = (from b in (nry() as StopLayout).GetDrawing().StrutRules
 			where b.ReadName() == BuildingDB.Commands.Scenarios.ComElePile.PileNameText
 			select b).FirstOrDefault() ?? (nry() as StopLayout).GetDrawing().StrutRules.FirstOrDefault();
@@ -112,7 +112,7 @@ internal sealed class PileCommandHandler : ToolBase
 		{
 			ResetCore();
 			// Stores the value that Cancel later hands back through RestoreSnapshot.
-			nrp = nrt().TakeRestorePoint();
+			StartRestorePoint = nrt().TakeRestorePoint();
 			state.SetEnabled(true);
 			return CommandResult.Continue;
 		}
@@ -157,7 +157,7 @@ internal sealed class PileCommandHandler : ToolBase
 		{
 			// Cancel passes the value stored at start to RestoreSnapshot before finishing. Ok and right-click
 			// finish without that call.
-			nrt().RestoreSnapshot(nrp);
+			nrt().RestoreSnapshot(StartRestorePoint);
 			state.SetEnabled(true);
 			return CommandResult.Done;
 		}

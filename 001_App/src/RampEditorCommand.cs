@@ -187,10 +187,10 @@ internal sealed class RampEditorCommand : ToolBase
         {
             ResetCore();
 
-            // Both snapshots start as the state at tool start: nrp is used for Cancel, nrq for
+            // Both snapshots start as the state at tool start: StartRestorePoint is used for Cancel, StepRestorePoint for
             // error rollback.
-            nrp = nrt().TakeRestorePoint();
-            nrq = nrp;
+            StartRestorePoint = nrt().TakeRestorePoint();
+            StepRestorePoint = StartRestorePoint;
             mi.SetEnabled(true);
             return CommandResult.Continue;
         }
@@ -229,7 +229,7 @@ internal sealed class RampEditorCommand : ToolBase
             if (mi.GetCommand() == CommonCommandsDa.Cancel)
             {
                 // Cancel before any point just puts back the state saved at start.
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
 
                 mi.SetEnabled(true);
                 return CommandResult.Finished;
@@ -341,7 +341,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                         }
                         // The saved state is refreshed only after a successful build, so a later
                         // failure rolls back to this point and not to the start of the tool.
-                        nrq = nrt().TakeRestorePoint();
+                        StepRestorePoint = nrt().TakeRestorePoint();
                         _commands = null;
                         points = new List<ProfileSpec>();
                     }
@@ -349,7 +349,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
                     {
                         // On any failure the model goes back to the last good state, and the tool
                         // ends.
-                        nrt().RestoreSnapshot(nrq);
+                        nrt().RestoreSnapshot(StepRestorePoint);
 
                         mi.SetEnabled(true);
                         return CommandResult.Finished;
@@ -368,7 +368,7 @@ mi.GetCommandParameter() is ProfileSpec g && g.GetFirstKind() != null && rampSet
             {
                 // Cancel after picking points drops them and restores the state from tool start,
                 // undoing ramps built earlier in this session as well.
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
 
                 mi.SetEnabled(true);
                 return CommandResult.Finished;

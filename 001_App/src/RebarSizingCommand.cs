@@ -29,7 +29,7 @@ internal sealed class RebarSizingCommand : ToolBase
     internal override void ResetState()
     {
         listPropertyItems = null;
-        nrp = null;
+        StartRestorePoint = null;
         Refresh();
     }
 
@@ -102,7 +102,7 @@ internal sealed class RebarSizingCommand : ToolBase
                 // a new run starts fresh.
                 ResetState();
                 // Saves the state that Cancel restores through RestoreSnapshot.
-                nrp = nrt().TakeRestorePoint();
+                StartRestorePoint = nrt().TakeRestorePoint();
                 // Only the chosen beams are kept: frame items whose key is a NodeMerger contained
                 // in the command parameter and for which IsColumn() is false.
                 arrAlls = WinMain.MBuilding.GetAllItems().Where(pp => pp is FramePlanItem s && !s.IsColumn() && s.GetPrimaryKey() is NodeMerger && ds.Contains(s.GetPrimaryKey())).Cast<FramePlanItem>().ToArray();
@@ -282,7 +282,7 @@ internal sealed class RebarSizingCommand : ToolBase
         if (comPar.GetCommand() == CommonCommandsDa.Cancel)
         {
             // Restores the state saved when the command started.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             comPar.SetEnabled(true);
             return CommandResult.Succeeded;
         }

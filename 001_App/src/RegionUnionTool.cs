@@ -42,7 +42,7 @@ internal sealed class RegionUnionTool : ToolBase
             this.options = new MoveSettings();
         }
         this.ribbonItems = null;
-        this.nrp = null;
+        this.StartRestorePoint = null;
         this.Refresh();
     }
 
@@ -123,7 +123,7 @@ internal sealed class RegionUnionTool : ToolBase
             this.ResetCore();
             // The snapshot is taken after Reset clears the previous one, so Cancel restores the
             // state from the start of this command.
-            this.nrp = nrt().TakeRestorePoint();
+            this.StartRestorePoint = nrt().TakeRestorePoint();
             if (state.GetCommandParameter() is System.Collections.Generic.IEnumerable<object> enumerable && enumerable.Any())
             {
                 // The first area in the selection becomes the target, even when other items come
@@ -265,7 +265,7 @@ internal sealed class RegionUnionTool : ToolBase
         {
             // Cancel restores the snapshot taken when the region command started, undoing every
             // merge done since then.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             state.SetEnabled(true);
             return CommandResult.fd;
         }

@@ -90,10 +90,10 @@ internal override CommandResult ExecuteCommand(CommandState command)
 if (command.GetCommand() == ComLevelSlop.AddNewLevelSlop && command.GetCommandParameter() is StoryInfo)
 {
 ResetState();
-// nrp is the snapshot from tool start and is used for a full revert; nrq tracks the state after
+// StartRestorePoint is the snapshot from tool start and is used for a full revert; StepRestorePoint tracks the state after
 // the last created element.
-nrp = nrt().TakeRestorePoint();
-nrq = nrp;
+StartRestorePoint = nrt().TakeRestorePoint();
+StepRestorePoint = StartRestorePoint;
 command.SetEnabled(true);
 return CommandResult.Continue;
 }
@@ -131,7 +131,7 @@ return CommandResult.Done;
 }
 if (command.GetCommand() == CommonCommandsDa.Cancel)
 {
-nrt().RestoreSnapshot(nrp);
+nrt().RestoreSnapshot(StartRestorePoint);
 command.SetEnabled(true);
 return CommandResult.Done;
 }
@@ -176,8 +176,8 @@ BuildingLevel level2 = pickedProfiles[1].GetSecondKind();
 int count2 = pickedProfiles[1].GetCount();
 ISectionFrame frame = new ISectionFrame(fob().Processors, fob(), AnnotationToolCommand.GetUniqueName(fob().Processors, StringDecoder.GetString(994766310), 1, false, true, string.Empty), x1, y1, level1, count1, x2, y2, level2, count2, Array.Empty<ICalcerHost>());
 _ = new BuildingLevel(fob().Levels, fob(), AnnotationToolCommand.GetUniqueName(fob().Levels, StringDecoder.GetString(994780025) + frame.ReadName(), 1, false, true, string.Empty), CalcCellKind.Default, 0.0, -0.5, null, frame);
-// Advancing nrq means a later failure rolls back only to just after this element.
-nrq = nrt().TakeRestorePoint();
+// Advancing StepRestorePoint means a later failure rolls back only to just after this element.
+StepRestorePoint = nrt().TakeRestorePoint();
 uiItems = null;
 // Emptying the list starts a fresh first pick for the next element.
 pickedProfiles = new List<ProfileSpec>();
@@ -185,7 +185,7 @@ pickedProfiles = new List<ProfileSpec>();
 catch
 {
 // On failure, restores the state after the last successful element.
-nrt().RestoreSnapshot(nrq);
+nrt().RestoreSnapshot(StepRestorePoint);
 command.SetEnabled(true);
 return CommandResult.Done;
 }
@@ -199,7 +199,7 @@ if (command.GetCommand() == CommonCommandsDa.RightClick || command.GetCommand() 
 {
 // With a first point pending, Cancel restores the snapshot taken at tool start; Ok and right-click
 // restore the state after the last created element.
-nrt().RestoreSnapshot(command.GetCommand() == CommonCommandsDa.Cancel ? nrp : nrq);
+nrt().RestoreSnapshot(command.GetCommand() == CommonCommandsDa.Cancel ? StartRestorePoint : StepRestorePoint);
 command.SetEnabled(true);
 return CommandResult.Done;
 }

@@ -402,10 +402,10 @@ internal sealed class StairPolyScenario : ToolBase
             if (powerline_Command.GetCommandParameter() is StoryInfo)
             {
                 ResetCore();
-                // nrp holds the model as it was when the tool started, and Cancel always restores
-                // it. nrq starts equal to it and is moved forward after each build.
-                nrp = nrt().TakeRestorePoint();
-                nrq = nrp;
+                // StartRestorePoint holds the model as it was when the tool started, and Cancel always restores
+                // it. StepRestorePoint starts equal to it and is moved forward after each build.
+                StartRestorePoint = nrt().TakeRestorePoint();
+                StepRestorePoint = StartRestorePoint;
                 // AddNewStairPoly2 picks middle mode, AddNewStairPoly3 picks polygonal mode, and
                 // any other command picks the plain straight layout. The two flags are never both
                 // true.
@@ -465,7 +465,7 @@ internal sealed class StairPolyScenario : ToolBase
             }
             if (powerline_Command.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
                 powerline_Command.SetEnabled(true);
                 return CommandResult.Finished;
             }
@@ -708,7 +708,7 @@ internal sealed class StairPolyScenario : ToolBase
                     // The snapshot taken after a successful build is the one the catch block
                     // returns to. A later failure then undoes only its own partial build, not the
                     // whole tool session.
-                    nrq = nrt().TakeRestorePoint();
+                    StepRestorePoint = nrt().TakeRestorePoint();
                     MScenarioInterface = null;
                     // Clearing the route and the cached property list lets a new route start with
                     // a first point.
@@ -716,20 +716,20 @@ internal sealed class StairPolyScenario : ToolBase
                 }
                 catch
                 {
-                    // Any exception during the build rolls the model back to nrq and ends the
+                    // Any exception during the build rolls the model back to StepRestorePoint and ends the
                     // tool. No error is passed on.
-                    nrt().RestoreSnapshot(nrq);
+                    nrt().RestoreSnapshot(StepRestorePoint);
                     powerline_Command.SetEnabled(true);
                     return CommandResult.Finished;
                 }
                 powerline_Command.SetEnabled(true);
                 return CommandResult.Finished;
             }
-            // Cancel discards the whole session back to nrp, including runs that were already
+            // Cancel discards the whole session back to StartRestorePoint, including runs that were already
             // built.
             if (powerline_Command.GetCommand() == CommonCommandsDa.Cancel)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
                 powerline_Command.SetEnabled(true);
                 return CommandResult.Finished;
             }

@@ -1,12 +1,12 @@
 /// <summary>
 /// The names the tools reach their host, their edit session and their drawing by. Each tool
-/// records its steps in the host's edit session; nrp holds the state a tool started from (Cancel
-/// goes back to it) and nrq the state after its last finished step.
+/// records its steps in the host's edit session; StartRestorePoint holds the state a tool started from (Cancel
+/// goes back to it) and StepRestorePoint the state after its last finished step.
 /// </summary>
 internal abstract partial class ToolBase
 {
-    protected int? nrp;
-    protected int? nrq;
+    protected int? StartRestorePoint;
+    protected int? StepRestorePoint;
 
     /// <summary>The selection a tool took when it started.</summary>
     protected object SavedSelection;

@@ -23,7 +23,7 @@ internal sealed class TrimExtendHandler : ToolBase
         // Resetting to zero makes the next command start in crossing mode.
         overwriteValue.ValueDouble = 0.0;
         items = null;
-        nrp = null;
+        StartRestorePoint = null;
         Refresh();
     }
 
@@ -101,7 +101,7 @@ internal sealed class TrimExtendHandler : ToolBase
         {
             ResetState();
             // Captured at the start so that Cancel can hand it back to RestoreSnapshot and restore the model.
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             isExtend = false;
             state.SetEnabled(true);
             return CommandResult.Continue;
@@ -109,7 +109,7 @@ internal sealed class TrimExtendHandler : ToolBase
         else if (state.GetCommand() == ComTrimExtend.Extend)
         {
             ResetState();
-            nrp = nrt().TakeRestorePoint();
+            StartRestorePoint = nrt().TakeRestorePoint();
             isExtend = true;
             state.SetEnabled(true);
             return CommandResult.Continue;
@@ -234,7 +234,7 @@ internal sealed class TrimExtendHandler : ToolBase
         {
             // Hands back the value captured when Trim or Extend started. Ok and RightClick finish
             // without this step, so their changes stay.
-            nrt().RestoreSnapshot(nrp);
+            nrt().RestoreSnapshot(StartRestorePoint);
             state.SetEnabled(true);
             return CommandResult.Finished;
         }

@@ -305,11 +305,11 @@ internal sealed class WallDrawingTool : ToolBase
             // cover start as null.
             this.WallSpec = new WallSetup(null, wallType, wallBand, null, this.WallSpec.tfq.Mode);
 
-            // nrp holds the state from when the tool opened, and Cancel restores it. nrq is the
+            // StartRestorePoint holds the state from when the tool opened, and Cancel restores it. StepRestorePoint is the
             // rollback point for the next confirm and is moved forward after each successful
             // batch.
-            nrp = nrt().TakeRestorePoint();
-            nrq = nrp;
+            StartRestorePoint = nrt().TakeRestorePoint();
+            StepRestorePoint = StartRestorePoint;
 
             Message.SetEnabled(true);
             return CommandResult.Continue;
@@ -362,7 +362,7 @@ internal sealed class WallDrawingTool : ToolBase
 
             if (Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
                 Message.SetEnabled(true);
                 return CommandResult.None;
             }
@@ -545,13 +545,13 @@ internal sealed class WallDrawingTool : ToolBase
                         // After a successful batch the rollback point moves forward, so a later
                         // failure does not undo walls that were already committed. The points are
                         // cleared so the next polygon can start.
-                        nrq = nrt().TakeRestorePoint();
+                        StepRestorePoint = nrt().TakeRestorePoint();
                         this.ItemsC = null;
                         LinesList = new List<ProfileSpec>();
                     }
                     catch
                     {
-                        nrt().RestoreSnapshot(nrq);
+                        nrt().RestoreSnapshot(StepRestorePoint);
 
                         Message.SetEnabled(true);
                         return CommandResult.None;
@@ -566,7 +566,7 @@ internal sealed class WallDrawingTool : ToolBase
             // committed by earlier confirms in this session.
             if (Message.GetCommand() == DaDB.UI.Commands.CommonCommandsDa.Cancel)
             {
-                nrt().RestoreSnapshot(nrp);
+                nrt().RestoreSnapshot(StartRestorePoint);
 
                 Message.SetEnabled(true);
 

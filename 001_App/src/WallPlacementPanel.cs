@@ -338,7 +338,7 @@ sealed class WallPlacementPanel : ToolBase
                         ZShearheight.ValueDouble = 120;
                         // The state is captured only after the defaults above are set, so Cancel
                         // goes back to this point and not to any edit made later in the dialog.
-                        nrp = nrt().TakeRestorePoint();
+                        StartRestorePoint = nrt().TakeRestorePoint();
 
                         selectedPermWallLines = selected;
                         b.SetEnabled(true);
@@ -376,7 +376,7 @@ sealed class WallPlacementPanel : ToolBase
                         Offset_FromInWallLineMarkingToTop.ValueDouble = 1;
                         Offset_FromInWallLineMarkingToBottom.ValueDouble = 1;
                         ZShearheight.ValueDouble = 120;
-                        nrp = nrt().TakeRestorePoint();
+                        StartRestorePoint = nrt().TakeRestorePoint();
 
                         selectedPermWallLines = selected;
                         b.SetEnabled(true);
@@ -437,9 +437,9 @@ sealed class WallPlacementPanel : ToolBase
 
             if (b.GetCommand() == CommonCommandsDa.Cancel)
             {
-                // Restores the state captured in nrp when the add command ran; if Cancel came
-                // before any add command, nrp holds whatever it held before.
-                nrt().RestoreSnapshot(nrp);
+                // Restores the state captured in StartRestorePoint when the add command ran; if Cancel came
+                // before any add command, StartRestorePoint holds whatever it held before.
+                nrt().RestoreSnapshot(StartRestorePoint);
                 b.SetEnabled(true);
                 return CommandResult.FALSE;
             }
