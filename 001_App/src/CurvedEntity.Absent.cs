@@ -13,9 +13,9 @@ internal sealed partial class CurvedEntity
     internal static readonly CalcerKey OneWay = CalcerKey.Framework(typeof(CurvedEntity), "OneWay", typeof(bool));
 
     // Wall widths and directions of the waffle's edge beams (RegionBuilder2.WallOpenings.cs).
-    internal static readonly CalcerKey axxt = CalcerKey.Framework(typeof(CurvedEntity), "axxt", typeof(double));
+    internal static readonly CalcerKey GridOffset = CalcerKey.Framework(typeof(CurvedEntity), "axxt", typeof(double));
     internal static readonly CalcerKey WallWidth = CalcerKey.Framework(typeof(CurvedEntity), "axxu", typeof(double));
-    internal static readonly CalcerKey axxv = CalcerKey.Framework(typeof(CurvedEntity), "axxv", typeof(double));
+    internal static readonly CalcerKey GridSeparation = CalcerKey.Framework(typeof(CurvedEntity), "axxv", typeof(double));
     internal static readonly CalcerKey IsXDirectionWall = CalcerKey.Framework(typeof(CurvedEntity), "axxw", typeof(bool));
     internal static readonly CalcerKey IsYDirectionWall = CalcerKey.Framework(typeof(CurvedEntity), "axxx", typeof(bool));
 }

@@ -50,8 +50,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 				
 				if (val2 != null) {
 					width = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.WallWidth);
-					double dim1 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxv);
-					double dim2 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.axxt);
+					double dim1 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.GridSeparation);
+					double dim2 = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.GridOffset);
 					isXdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.IsXDirectionWall);
 					isYdirWall = i.GetOwnerModel().ResolveCached(val2, CurvedEntity.IsYDirectionWall);
 					// X-direction walls always use a width of 200.0, whatever WallWidth holds.
