@@ -68,12 +68,12 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 			{
 				if (isLeft)
 				{
-					leftPoints.Add(analysis.GetNodePosition(node, GetOwnerModel().Model.ugp, 0, null));
+					leftPoints.Add(analysis.GetNodePosition(node, GetOwnerModel().Model.UseAltAxis, 0, null));
 					isLeft = false;
 				}
 				else
 				{
-					rightPoints.Add(analysis.GetNodePosition(node, GetOwnerModel().Model.ugp, 0, null));
+					rightPoints.Add(analysis.GetNodePosition(node, GetOwnerModel().Model.UseAltAxis, 0, null));
 					isLeft = true;
 				}
 			}
@@ -371,14 +371,14 @@ internal sealed class BlendedSurfaceBuilder : StructuralMember
 		{
 			// Any failure marks the strip invalid and reports the message against the source.
 			IsValidated = true;
-			GetOwnerModel().Model.uhw.AddItemMessage(source, ex.Message);
+			GetOwnerModel().Model.Diagnostics.AddItemMessage(source, ex.Message);
 		}
 		// IsValidProfile returns true for invalid strips, so despite its name this branch reports
 		// the invalid case.
 		if (IsValidProfile())
 		{
-			GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005172));
-			GetOwnerModel().Model.uhw.AddItemMessage(source, StringDecoder.GetString(995005172));
+			GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995005172));
+			GetOwnerModel().Model.Diagnostics.AddItemMessage(source, StringDecoder.GetString(995005172));
 		}
 	}
 

@@ -67,7 +67,7 @@ internal sealed class PointSetEntity : StructuralMember
 			this.points = new List<Point3D>();
 			foreach (PlacementCalcer node in hatch.Nodes)
 			{
-				this.points.Add(analysis.GetNodePosition(node, this.GetOwnerModel().Model.ugp, 0, null));
+				this.points.Add(analysis.GetNodePosition(node, this.GetOwnerModel().Model.UseAltAxis, 0, null));
 				this.WeightedPoints.Add(new ValueTuple<Point3D, PlacementCalcer>(this.points.Last<Point3D>(), node));
 			}
 			int x = this.points.Count<Point3D>();
@@ -76,13 +76,13 @@ internal sealed class PointSetEntity : StructuralMember
 		catch (Exception ex)
 		{
 			this.IsValidated = true;
-			this.GetOwnerModel().Model.uhw.AddItemMessage(hatch, ex.Message);
+			this.GetOwnerModel().Model.Diagnostics.AddItemMessage(hatch, ex.Message);
 		}
 		bool flag7 = this.HasNullPoints() || AnnotationToolCommand.HasDuplicatePoints(this.points, 1.0);
 		if (flag7)
 		{
-			this.GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005576));
-			this.GetOwnerModel().Model.uhw.AddItemMessage(hatch, StringDecoder.GetString(995005576));
+			this.GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995005576));
+			this.GetOwnerModel().Model.Diagnostics.AddItemMessage(hatch, StringDecoder.GetString(995005576));
 		}
 	}
 

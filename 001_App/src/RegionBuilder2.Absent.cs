@@ -55,14 +55,12 @@ internal sealed partial class RegionBuilder2
     internal int NextElementId() => NextId();
 
     // The messages of the build (the options it was made with).
-    internal BuildOptions uhw => Diagnostics;
     internal BuildOptions Messages => Diagnostics;
     internal BuildOptions Warnings => Diagnostics;
     internal BuildOptions Log => Diagnostics;
 
     // Whether node positions are taken on the alternative axis (GetNodePosition's flag).
     internal bool ApplyOffsets => UseAltAxis;
-    internal bool ugp => UseAltAxis;
     internal bool UseGlobal => UseAltAxis;
     internal bool UseDeformedShape => UseAltAxis;
     internal bool ShowDeformed => UseAltAxis;
@@ -99,7 +97,6 @@ internal sealed partial class RegionBuilder2
     internal Dictionary<DynamicResult24, ScaleFactors> FactorCache => stylesByKey;
     internal Dictionary<NamedItem3, ColumnSection> ColumnSections => FrameDataByEntity;
     internal Dictionary<NamedItem3, ColumnSection> FrameSections => FrameDataByEntity;
-    internal Dictionary<NamedItem3, ColumnSection> uic => FrameDataByEntity;
     internal Dictionary<NamedItem3, RebarBeamSection> BeamSections => BeamDataByEntity;
     internal Dictionary<NamedItem3, RebarBeamSection> BraceSections => BeamDataByEntity;
     internal Dictionary<NamedItem3, RebarBeamSection> uid => BeamDataByEntity;

@@ -82,7 +82,7 @@ internal sealed class RegionProfile : StructuralMember
                 points = new List<Point3D>();
                 foreach (var pair in element.GetCorners())
                 {
-                    points.Add(analysis.GetNodePosition(pair, GetOwnerModel().Model.ugp));
+                    points.Add(analysis.GetNodePosition(pair, GetOwnerModel().Model.UseAltAxis));
                     WeightedPoints.Add((points.Last(), pair));
                 }
 
@@ -128,7 +128,7 @@ internal sealed class RegionProfile : StructuralMember
             // Any failure while reading the element marks it unusable and logs the message against
             // the element, so construction never throws.
             IsValidated = true;
-            GetOwnerModel().Model.uhw.AddItemMessage(element, value.Message);
+            GetOwnerModel().Model.Diagnostics.AddItemMessage(element, value.Message);
         }
 
         // This runs after the try block, so an outline rejected in the constructor or by the
@@ -136,8 +136,8 @@ internal sealed class RegionProfile : StructuralMember
         // against a tolerance of 1.0.
         if (HasNoValidPoints() || AnnotationToolCommand.HasDuplicatePoints(points, 1.0d))
         {
-            GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995004847));
-            GetOwnerModel().Model.uhw.AddItemMessage(element, StringDecoder.GetString(995004847));
+            GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995004847));
+            GetOwnerModel().Model.Diagnostics.AddItemMessage(element, StringDecoder.GetString(995004847));
         }
     }
 

@@ -177,7 +177,7 @@ internal sealed class SegmentProfile : StructuralMember
         catch (Exception ex)
         {
             IsValidated = true;
-            GetOwnerModel().Model.uhw.AddItemMessage(definition, ex.Message);
+            GetOwnerModel().Model.Diagnostics.AddItemMessage(definition, ex.Message);
         }
         {
             var index = 0;
@@ -199,16 +199,16 @@ internal sealed class SegmentProfile : StructuralMember
             {
                 if ((from sec in duplicates group sec by sec into secz select secz.Count()).Max() > 1)
                 {
-                    analysis.Model.uhw.GetWarnings().Add(StringDecoder.GetString(995005625));
-                    analysis.Model.uhw.AddItemMessage(definition, StringDecoder.GetString(995005625));
+                    analysis.Model.Diagnostics.GetWarnings().Add(StringDecoder.GetString(995005625));
+                    analysis.Model.Diagnostics.AddItemMessage(definition, StringDecoder.GetString(995005625));
                 }
             }
             // IsValid() returns true for an invalid strip, so this reports both bad input and a
             // path that fails the point check with tolerance 1.
             if (IsValid() || AnnotationToolCommand.HasDuplicatePoints(from seg in points select seg.Position, 1d))
             {
-                GetOwnerModel().Model.uhw.GetErrors().Add(StringDecoder.GetString(995005949));
-                GetOwnerModel().Model.uhw.AddItemMessage(definition, StringDecoder.GetString(995005949));
+                GetOwnerModel().Model.Diagnostics.GetErrors().Add(StringDecoder.GetString(995005949));
+                GetOwnerModel().Model.Diagnostics.AddItemMessage(definition, StringDecoder.GetString(995005949));
             }
         }
     }

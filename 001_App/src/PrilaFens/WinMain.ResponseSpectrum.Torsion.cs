@@ -75,7 +75,7 @@ filter.afio = lastRow.Item3;
 // whole update.
 WinMain.winMainThis.EtabsData.Sections.Where(cursor.MatchesRowC).First();
 ColumnSection section = null;
-if (WinMain.MBuilding.uic.TryGetValue(entry.Item1.GetSection(), out section))
+if (WinMain.MBuilding.FrameDataByEntity.TryGetValue(entry.Item1.GetSection(), out section))
 {
 filter.afin = cursor.Rows[cursor.RowIndex].Item1;
 (string, string, double, double, double, double, double, double, double)[] storyRows = WinMain.winMainThis.EtabsData.Sectors.Where(filter.NameEquals).ToArray();
