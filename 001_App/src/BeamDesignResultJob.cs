@@ -43,14 +43,9 @@ internal sealed class BeamDesignResultJob : AngleKeys
 
     internal static readonly ReferenceValueNode HighBandSeries = new ReferenceValueNode(typeof(BeamDesignResultJob), new CalcerDescriptor(new ResourceKey(11, "TFLIRU"), "Flange_Thick_IRU", "FlangeThickIRU", "FlangeThickIRU", default), typeof(OperatorKind), null, false, false);
 
-    // The names the section readers and the main window use for these keys: the start and end bar
-    // dimensions (LowBandSeries, HighBandSeries) and the two lengths (LowCalcer, HighCalcer).
-    internal static ReferenceValueNode akgy => LowBandSeries;
-    internal static ReferenceValueNode akgz => HighBandSeries;
+    // The names the main window uses for the start and end bar dimensions (LowBandSeries, HighBandSeries).
     internal static ReferenceValueNode StartDimensionKey => LowBandSeries;
     internal static ReferenceValueNode EndDimensionKey => HighBandSeries;
-    internal static TypedValueNode akgw => LowCalcer;
-    internal static TypedValueNode akgx => HighCalcer;
 
     [System.Runtime.CompilerServices.SpecialName]
     internal override bool IsEditable() => !this.DefaultFlag;

@@ -78,10 +78,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
             } else if (seg is BeamDesignResultJob column) {
                 double angle1 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.FirstValue });
                 double angle2 = ApplyConversions(seg, new ConversionKey[] { AngleKeys.SecondValue });
-                OperatorKind kind1 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgy });
-                OperatorKind kind2 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgz });
-                double length1 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgw });
-                double length2 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.akgx });
+                OperatorKind kind1 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.LowBandSeries });
+                OperatorKind kind2 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.HighBandSeries });
+                double length1 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.LowCalcer });
+                double length2 = ApplyConversions(seg, new ConversionKey[] { BeamDesignResultJob.HighCalcer });
                 // Column results go into uid rather than FrameDataByEntity, so the skip check
                 // above does not see them and they are rebuilt on every call.
                 uid[seg] = new RebarBeamSection(PrilaFens.WinMain.winMainThis.EtabsData, angle2, angle1,

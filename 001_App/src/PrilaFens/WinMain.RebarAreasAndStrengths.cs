@@ -101,10 +101,10 @@ namespace PrilaFens
             {
 
                 double fc = MBuilding.ukf(RC, [SectionProperty.CalcValueKey, CalculatedColumn.CalculatedColumnInfo]);
-                double fyL = MBuilding.ukf(RC, [BeamSection.akgy, Dimension.YieldStress]);
+                double fyL = MBuilding.ukf(RC, [BeamSection.LowBandSeries, Dimension.YieldStress]);
                 double fcL = MBuilding.ukf(RC, [AngleKeys.SecondValue]);
-                double fyU = MBuilding.ukf(RC, [BeamSection.akgw]);
-                double fyT = MBuilding.ukf(RC, [BeamSection.akgx]);
+                double fyU = MBuilding.ukf(RC, [BeamSection.LowCalcer]);
+                double fyT = MBuilding.ukf(RC, [BeamSection.HighCalcer]);
 
                 // The third value is fcL minus the mean of fyU and fyT, e.g. 50 - (10 + 20) / 2 =
                 // 35.
