@@ -14,7 +14,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
         internal void RunSearch((string, string, int, SChord, string, double, string, string)[] candidates) {
             var matcher = new ArrayItemMatcher();
             matcher.Candidates = candidates;
-            if(!(!Ordering.avfg.ReportIndentedMessage(string.Empty, Ordering.avfh, true))) {
+            if(!(!Ordering.Worker.ReportIndentedMessage(string.Empty, Ordering.Level, true))) {
                 List<ValueTuple<int, Dictionary<ColumnSection, double>, double, string>> levels;
                 List<List<ValueTuple<ColumnSection, ColumnSection>>> pairings;
                 var groups = GroupedCandidates[candidates[0].Item1];
@@ -23,7 +23,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 pairings = new List<List<ValueTuple<ColumnSection, ColumnSection>>>();
                 for(matcher.CurrentIndex = 0; matcher.CurrentIndex < matcher.Candidates.Length; ++matcher.CurrentIndex) {
                     var filter = new DefaultLiteralInitializer.CandidateFilter();
-                    if(!(!Ordering.avfg.ReportIndentedMessage(string.Empty, Ordering.avfh, true))) {
+                    if(!(!Ordering.Worker.ReportIndentedMessage(string.Empty, Ordering.Level, true))) {
                         // Of the matching records, the one with the largest pair key is kept. Last
                         // throws when nothing matches, so every candidate needs at least one
                         // record here.
@@ -61,8 +61,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
                 var bestScore = double.MaxValue;
                 // Starts at level 0 and covers levels.Count levels, beginning with an empty
                 // partial arrangement and zero running cost.
-                Ordering.avff.SearchBest(false, Ordering.avfg, Ordering.avfh, groups, !HasBounds & UpperBound == 100d, ref bestScore, 0d, levels, 0, levels.Count, new List<ValueTuple<int, ColumnSection, double, string>>(), IncludeEdges, pairings, Placements, LowerBound, Scale);
-                Ordering.avfg.ReportIndentedMessage(string.Empty, Ordering.avfh, true);
+                Ordering.Optimizer.SearchBest(false, Ordering.Worker, Ordering.Level, groups, !HasBounds & UpperBound == 100d, ref bestScore, 0d, levels, 0, levels.Count, new List<ValueTuple<int, ColumnSection, double, string>>(), IncludeEdges, pairings, Placements, LowerBound, Scale);
+                Ordering.Worker.ReportIndentedMessage(string.Empty, Ordering.Level, true);
             }
         }
 

@@ -5,17 +5,6 @@ using System.Linq;
 /// <summary>Members of the optimizer that its callers name and its file does not hold.</summary>
 internal sealed partial class DefaultLiteralInitializer
 {
-    // The four inputs the optimisation run reads under names no file holds. The run reads every
-    // stored input but these; the inputs with a default and an editor that nothing reads are three
-    // doubles (Title, Surcharge, Warranty) and the flags Currency, HideZero, ShowTotals, WrapText
-    // (the last three are re-defaulted with Title in LoadState). The values fit by type; each name
-    // takes the input the constructor sets beside the ones the run reads beside it (Title next to
-    // Rate/Fee/Tax, Surcharge after Return, Currency and Warranty around Rounding).
-    internal static ValueNode avbr => TitleSetting;
-    internal static TypedValueNode avby => SurchargeColumn;
-    internal static ValueNode avca => CurrencyFlag;
-    internal static TypedValueNode avbl => WarrantyColumn;
-
     /// <summary>
     /// The second add command (the same target text as ApplyLastSelection): a new row at the first
     /// selected row's place, as ApplyLastSelection puts one at the last selected row's place.
@@ -69,14 +58,14 @@ internal sealed partial class DefaultLiteralInitializer
 {
     /// <summary>
     /// The lost closure of the column search's run (ExportContext.Ordering): the optimizer whose SearchBest the run calls
-    /// (avff), the worker it reports to and checks for cancel (avfg) and the indent of its messages (avfh), as RunSearch
+    /// (Optimizer), the worker it reports to and checks for cancel (Worker) and the indent of its messages (Level), as RunSearch
     /// reads them.
     /// </summary>
     private sealed class ExportArguments
     {
-        public DefaultLiteralInitializer avff;
-        public PausableWorker avfg;
-        public int avfh;
+        public DefaultLiteralInitializer Optimizer;
+        public PausableWorker Worker;
+        public int Level;
     }
 
     /// <summary>

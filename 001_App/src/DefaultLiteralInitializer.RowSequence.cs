@@ -5,8 +5,8 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
 
     internal LongVerticalRebars BuildSequence(LongVerticalRebars b) {
         SequenceFilter filter = new SequenceFilter();
-        filter.avft = b;
-        if (filter.avft == null) {
+        filter.AfterRow = b;
+        if (filter.AfterRow == null) {
             // With no filter, a new node is returned only when there are no children; otherwise
             // null.
             if (Children.Count() == 0) {
@@ -44,14 +44,14 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
     /// </summary>
     private sealed class SequenceFilter
     {
-        public LongVerticalRebars avft;
+        public LongVerticalRebars AfterRow;
 
         internal bool HasCountAtMost(LongVerticalRebars c) {
-            return c.ReadCount() <= avft.ReadCount();
+            return c.ReadCount() <= AfterRow.ReadCount();
         }
 
         internal bool HasCountAbove(LongVerticalRebars c) {
-            return c.ReadCount() > avft.ReadCount();
+            return c.ReadCount() > AfterRow.ReadCount();
         }
     }
 }
