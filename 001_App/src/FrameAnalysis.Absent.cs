@@ -154,14 +154,14 @@ internal sealed partial class FrameAnalysis
 /// </summary>
 internal sealed partial class FrameAnalysis
 {
-    internal bool mey { get; set; } = true;
+    internal bool IsMasterStory { get; set; } = true;
 
     // A master storey is similar to none.
-    internal string mfq { get; set; } = string.Empty;
+    internal string SimilarToStory { get; set; } = string.Empty;
 
     internal bool met { get; set; }
 
-    internal double mfa { get; set; }
+    internal double SpliceHeight { get; set; }
 
     // The colour as ETABS takes it (an OLE colour, 0x00BBGGRR); 0 leaves the storey black.
     internal int Color { get; set; }

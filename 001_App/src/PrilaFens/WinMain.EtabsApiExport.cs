@@ -54,10 +54,10 @@ namespace PrilaFens
                     {
                         var storyName1 = ok.Select(b => b.GetSpecLabel()).ToArray();
                         var storyDistance1 = ok.Select(b => set.NormalizeY(b)).ToArray();
-                        var aa7 = ok.Select(b => b.mey).ToArray();
-                        var aa8 = ok.Select(b => b.mfq).ToArray();
+                        var aa7 = ok.Select(b => b.IsMasterStory).ToArray();
+                        var aa8 = ok.Select(b => b.SimilarToStory).ToArray();
                         var aa9 = ok.Select(b => b.met).ToArray();
-                        var aa10 = ok.Select(b => b.mfa).ToArray();
+                        var aa10 = ok.Select(b => b.SpliceHeight).ToArray();
                         var aa11 = ok.Select(b => b.Color).ToArray();
                         // The first item is the base level, which goes in as the base elevation
                         // rather than as a story, so the story count is one less than the item
