@@ -103,7 +103,7 @@ internal sealed partial class EtabsData2
     /// The frames that have design rows (the beam design tables Pieces and Ridges, by frame name);
     /// empty until a design is read. RebarSizingCommand sizes no beam without them.
     /// </summary>
-    internal IEnumerable<string> anbf =>
+    internal IEnumerable<string> DesignedFrames =>
         (Pieces?.Select(row => row.Item1) ?? Enumerable.Empty<string>())
         .Concat(Ridges?.Select(row => row.Item1) ?? Enumerable.Empty<string>())
         .Distinct();

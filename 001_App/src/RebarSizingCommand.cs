@@ -119,7 +119,7 @@ internal sealed class RebarSizingCommand : ToolBase
 
             // With no analysis data loaded, no beam is processed and only the missing-results
             // warning is shown.
-            if (WinMain.winMainThis.EtabsData != null && WinMain.winMainThis.EtabsData.anbf.Any())
+            if (WinMain.winMainThis.EtabsData != null && WinMain.winMainThis.EtabsData.DesignedFrames.Any())
             {
                 foreach (FramePlanItem rebar in arrAlls)
                 {
