@@ -298,7 +298,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     internal FrameAnalysis FindItem(StoryInfo story)
     {
         var filter = new ItemFilter();
-        filter.vaz = story;
+        filter.Story = story;
         // Returns the first layer matched by the filter for the given story, or null if no layer
         // matches.
         return Layers.Where(filter.IsForStory).FirstOrDefault();
@@ -313,7 +313,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         int numberOutputCaseBuilding)
     {
         var matrixContext = new MatrixContext();
-        matrixContext.vab = linearTransform;
+        matrixContext.Displacements = linearTransform;
         // The shared result list is replaced on every call, so results from an earlier run never
         // stay in it.
         PrilaFens.WinMain.winMainThis.EtabsData.Sectors = new List<(string, string, double, double, double, double, double, double, double)>();
@@ -794,11 +794,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     // The capture of FindItem: the storey whose layer is looked for (as FindEntity matches it).
     private sealed class ItemFilter
     {
-        public StoryInfo vaz;
+        public StoryInfo Story;
 
         internal bool IsForStory(FrameAnalysis b)
         {
-            return b.GetSpec() == this.vaz;
+            return b.GetSpec() == this.Story;
         }
     }
 
@@ -806,7 +806,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     // output case.
     private sealed class MatrixContext
     {
-        public Matrix<double> vab;
+        public Matrix<double> Displacements;
     }
 
     // The capture of one member of CollectSections: its end forces for an output case are its
@@ -822,7 +822,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
 
         internal Vector<double> SolveColumn(int b)
         {
-            return this.solver.ComputeEndForces(this.matrix, true, this.columnSource.vab, b);
+            return this.solver.ComputeEndForces(this.matrix, true, this.columnSource.Displacements, b);
         }
     }
 

@@ -146,8 +146,8 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         for (int i = 0; i < array.Length; i++)
         {
             RegionBuilder2.PointQuery query = new RegionBuilder2.PointQuery();
-            query.vbv = context;
-            query.vbu = array[i];
+            query.Context = context;
+            query.Point = array[i];
             // FirstOrDefault on an empty match returns a default KeyValuePair whose Value is null.
             // That null Value is the "no matching X bucket" signal tested next. Each level is a
             // linear scan, so the cost grows with the number of existing keys.
@@ -165,36 +165,36 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     {
                         // The point is added to an existing bucket. Its own coordinates are not
                         // stored as a key, so the bucket keeps the first point's position.
-                        keyValuePair3.Value.Add(query.vbu);
+                        keyValuePair3.Value.Add(query.Point);
                         continue;
                     }
 
-                    dictionary[keyValuePair.Key][keyValuePair2.Key][query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
+                    dictionary[keyValuePair.Key][keyValuePair2.Key][query.Point.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
                     {
-                        query.vbu
+                        query.Point
                     };
                     continue;
                 }
 
                 System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> value = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>();
-                value[query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
+                value[query.Point.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
                 {
-                    query.vbu
+                    query.Point
                 };
                 // A new Y level is opened under the matched X key, keyed by this point's own Y.
-                dictionary[keyValuePair.Key][query.vbu.Item1.Y] = value;
+                dictionary[keyValuePair.Key][query.Point.Item1.Y] = value;
                 continue;
             }
 
             System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> value2 = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>();
-            value2[query.vbu.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
+            value2[query.Point.Item1.Z] = new System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>
             {
-                query.vbu
+                query.Point
             };
             System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>> value3 = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>();
-            value3[query.vbu.Item1.Y] = value2;
+            value3[query.Point.Item1.Y] = value2;
             // No X bucket matched, so a new X, Y and Z chain is created for this point alone.
-            dictionary[query.vbu.Item1.X] = value3;
+            dictionary[query.Point.Item1.X] = value3;
         }
         foreach (KeyValuePair<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>>> keyValuePair4 in dictionary)
         {
@@ -205,12 +205,12 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                     while (enumerator5.MoveNext())
                     {
                         RegionBuilder2.ZBucket bucket = new RegionBuilder2.ZBucket();
-                        bucket.vcf = enumerator5.Current;
+                        bucket.Level = enumerator5.Current;
                         // A bucket holding a single point has no pairs to test and is skipped.
-                        bool flag4 = bucket.vcf.Value.Count > 1;
+                        bool flag4 = bucket.Level.Value.Count > 1;
                         if (flag4)
                         {
-                            System.Collections.Generic.IEnumerable<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> pairs = System.Linq.Enumerable.SelectMany<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.vcf.Value, new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.PointsAfter), new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(RegionBuilder2.DelegateCache.Instance.MakeSegmentPair));
+                            System.Collections.Generic.IEnumerable<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> pairs = System.Linq.Enumerable.SelectMany<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.Level.Value, new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(bucket.PointsAfter), new System.Func<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(RegionBuilder2.DelegateCache.Instance.MakeSegmentPair));
                             // The pair predicate is created once and cached on the context, so
                             // every bucket in this call uses the same delegate and tolerance.
                             bool flag5 = System.Linq.Enumerable.Any<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Select<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(System.Linq.Enumerable.Where<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>>(pairs, context.comparer ?? (context.comparer = new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, bool>(context.HasChanged))), new System.Func<Pair<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>, System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>(RegionBuilder2.DelegateCache.Instance.GetPairValue)));
@@ -219,7 +219,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
                                 // The notice is placed at the bucket's key coordinates, which are
                                 // the first point's position. It lists every point in the bucket,
                                 // not only the pairs that matched.
-                                u.Add(new PointSelectionInfo(new Point3D(keyValuePair4.Key, keyValuePair5.Key, bucket.vcf.Key), System.Linq.Enumerable.Select<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, PlacementCalcer>(bucket.vcf.Value, (System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> xx) => xx.Item2)));
+                                u.Add(new PointSelectionInfo(new Point3D(keyValuePair4.Key, keyValuePair5.Key, bucket.Level.Key), System.Linq.Enumerable.Select<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>, PlacementCalcer>(bucket.Level.Value, (System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> xx) => xx.Item2)));
                             }
                         }
                     }
@@ -280,23 +280,23 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     // the bucket of each level whose key lies within the tolerance of the point's X, Y and Z.
     private sealed class PointQuery
     {
-        public RegionBuilder2.GridContext vbv;
+        public RegionBuilder2.GridContext Context;
 
-        public System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> vbu;
+        public System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> Point;
 
         internal bool IsNearX<TValue>(KeyValuePair<double, TValue> b)
         {
-            return System.Math.Abs(b.Key - this.vbu.Item1.X) < this.vbv.tolerance;
+            return System.Math.Abs(b.Key - this.Point.Item1.X) < this.Context.tolerance;
         }
 
         internal bool IsNearY<TValue>(KeyValuePair<double, TValue> b)
         {
-            return System.Math.Abs(b.Key - this.vbu.Item1.Y) < this.vbv.tolerance;
+            return System.Math.Abs(b.Key - this.Point.Item1.Y) < this.Context.tolerance;
         }
 
         internal bool IsNearZ<TValue>(KeyValuePair<double, TValue> b)
         {
-            return System.Math.Abs(b.Key - this.vbu.Item1.Z) < this.vbv.tolerance;
+            return System.Math.Abs(b.Key - this.Point.Item1.Z) < this.Context.tolerance;
         }
     }
 
@@ -304,11 +304,11 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
     // it in the bucket, so every pair is tested once.
     private sealed class ZBucket
     {
-        public KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> vcf;
+        public KeyValuePair<double, System.Collections.Generic.List<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>>> Level;
 
         internal System.Collections.Generic.IEnumerable<System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer>> PointsAfter(System.ValueTuple<devDept.Geometry.Point3D, PlacementCalcer> b)
         {
-            return System.Linq.Enumerable.Skip(this.vcf.Value, this.vcf.Value.IndexOf(b) + 1);
+            return System.Linq.Enumerable.Skip(this.Level.Value, this.Level.Value.IndexOf(b) + 1);
         }
     }
 }

@@ -14,10 +14,10 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 		internal void BuildRegionLines(IGrouping<double, DynamicValue> b) {
 			GroupItemState l;
 			GroupScope j = new GroupScope();
-			j.vci = this;
-			j.vch = b;
+			j.Holder = this;
+			j.Group = b;
 			
-			foreach (DynamicValue i in j.vch) {
+			foreach (DynamicValue i in j.Group) {
 				l = new GroupItemState();
 				l.Context = j;
 				FramePlanItem[] alps = new FramePlanItem[0];
@@ -26,14 +26,14 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 				Line rebarLine;
 				// The level filter is built once and cached on the shared scope, so every wall
 				// after the first reuses it.
-				IGrouping<double, FramePlanItem> val = LineGroups.Where(l.Context.vcj ?? (l.Context.vcj = l.Context.IsSameLevel)).FirstOrDefault();
+				IGrouping<double, FramePlanItem> val = LineGroups.Where(l.Context.SameLevelTest ?? (l.Context.SameLevelTest = l.Context.IsSameLevel)).FirstOrDefault();
 				if (val != null) {
 					alps = val.Where(l.MatchesSection).ToArray();
 				}
 				
 				List<Region> list = new List<Region>();
-				if (i.GetOwnerModel().RegionsByLevel.ContainsKey(l.Context.vch.Key)) {
-					list.AddRange(i.GetOwnerModel().RegionsByLevel[l.Context.vch.Key]);
+				if (i.GetOwnerModel().RegionsByLevel.ContainsKey(l.Context.Group.Key)) {
+					list.AddRange(i.GetOwnerModel().RegionsByLevel[l.Context.Group.Key]);
 				}
 				
 				// Both subtractions work on the untouched outer region, so Regions2 and Holes do
@@ -60,13 +60,13 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 					}
 					
 					List<Line> list2 = new List<Line>();
-					if (i.GetOwnerModel().LinesByLevel.ContainsKey(l.Context.vch.Key)) {
+					if (i.GetOwnerModel().LinesByLevel.ContainsKey(l.Context.Group.Key)) {
 						// Leg lines are rotated by the negative offset and then shifted by the
 						// negative bulge and sweep, putting them in the wall's local axes.
 						// Swapping the two steps would give different lines.
 						Rotation trans1 = new Rotation(0 - i.GetOffset() * Math.PI / 180.0, Vector3D.AxisZ, new Point3D(0.0, 0.0, 0.0));
 						Translation trans2 = new Translation(0 - i.Bulge, 0 - i.Sweep, 0.0);
-						foreach (Line legRebar in i.GetOwnerModel().LinesByLevel[l.Context.vch.Key]) {
+						foreach (Line legRebar in i.GetOwnerModel().LinesByLevel[l.Context.Group.Key]) {
 							// The lines are cloned so the stored leg lines on the model are not
 							// changed.
 							rebarLine = (Line)legRebar.Clone();
@@ -92,19 +92,18 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper {
 		internal IEnumerable<IGrouping<double, FramePlanItem>> LineGroups;
 	}
 
-	// The capture of one wall group of BuildRegionLines: the holder (vci, also read as Holder),
-	// the group (vch) and the cached test that picks the frame group of the same level (vcj, IsSameLevel).
+	// The capture of one wall group of BuildRegionLines: the holder,
+	// the group and the cached test that picks the frame group of the same level (IsSameLevel).
 	private sealed class GroupScope {
-		public GroupArrayHolder vci;
+		public GroupArrayHolder Holder;
 
-		public IGrouping<double, DynamicValue> vch;
+		public IGrouping<double, DynamicValue> Group;
 
-		public Func<IGrouping<double, FramePlanItem>, bool> vcj;
+		public Func<IGrouping<double, FramePlanItem>, bool> SameLevelTest;
 
-		internal GroupArrayHolder Holder => this.vci;
 
 		internal bool IsSameLevel(IGrouping<double, FramePlanItem> b) {
-			return b.Key == this.vch.Key;
+			return b.Key == this.Group.Key;
 		}
 	}
 }
