@@ -1261,11 +1261,11 @@ namespace PrilaFens
         /// </summary>
         private sealed class ColumnBuildContext
         {
-            public ColumnSection abfg;
+            public ColumnSection Section;
 
-            internal ((string, double, double), double) WithMainBarOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.GetRebarDiameter()));
+            internal ((string, double, double), double) WithMainBarOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - Section.GetRebarDiameter()));
 
-            internal ((string, double, double), double) WithTieOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - abfg.ClearSpacing));
+            internal ((string, double, double), double) WithTieOffset((string, double, double) size) => (size, Math.Abs(size.Item3 - Section.ClearSpacing));
         }
 
         /// <summary>
@@ -1333,17 +1333,17 @@ namespace PrilaFens
         }
 
         /// <summary>
-        /// The force rows of one frame (afin) and, among them, those at one station (afio: the
+        /// The force rows of one frame and, among them, those at one station (the
         /// last design station of the frame, 0 when it is not read).
         /// </summary>
         internal sealed class NameAreaFilter
         {
-            public string afin;
-            public double afio;
+            public string FrameName;
+            public double Station;
 
-            internal bool NameEquals((string, string, double, double, double, double, double, double, double) row) => row.Item1 == afin;
+            internal bool NameEquals((string, string, double, double, double, double, double, double, double) row) => row.Item1 == FrameName;
 
-            internal bool ValueEquals((string, string, double, double, double, double, double, double, double) row) => row.Item3 == afio;
+            internal bool ValueEquals((string, string, double, double, double, double, double, double, double) row) => row.Item3 == Station;
         }
 
         /// <summary>
@@ -1609,13 +1609,13 @@ namespace PrilaFens
         /// <summary>Reads a model file into the building (the file loader run off the UI thread).</summary>
         private sealed class BuildingLoader
         {
-            public string abcw;
-            public WinMain abcx;
+            public string FilePath;
+            public WinMain Owner;
 
             /// <summary>The building written by the save (Serializer.SerializeToFile) is read back whole.</summary>
             internal void ReadBuilding()
             {
-                WinMain.building = Serializer.ReadFromFile<AnnotationToolCommand>(abcw, out byte type, out byte major, out byte minor, out byte patch);
+                WinMain.building = Serializer.ReadFromFile<AnnotationToolCommand>(FilePath, out byte type, out byte major, out byte minor, out byte patch);
             }
         }
 

@@ -190,7 +190,7 @@ namespace PrilaFens
             internal bool HasBaseSupport(DynamicValue b) => b.GetOwnerModel().Ordinal == WinMain.MBuilding.GetItems().Min(story => story.Ordinal);
 
             // The delegates the selectors above build on first use and keep (WinMain.DelegateCache.cs, WinMain.DelegateCache.DesignExport.cs).
-            public static Func<Point3D, double> acaa;
+            public static Func<Point3D, double> PointZSelector;
             public static Func<(string, string), (string, string)> PairIdentitySelector;
             public static Func<KeyValuePair<object, (double, double)>, double> MeasureObjectDoubleWeight01;
             public static Func<KeyValuePair<object, (double, double)>, double> acut;

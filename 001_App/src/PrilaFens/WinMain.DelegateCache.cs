@@ -75,7 +75,7 @@ namespace PrilaFens
 				// empty list gives false, since Distinct yields no values. Z values are compared
 				// for exact double equality, so 3.0 and 3.0000001 count as two levels. The
 				// delegate is built once and kept in a static field.
-				return b.Item2.Select(acaa ?? (acaa = new Func<Point3D, double>(Instance.GetZ2))).Distinct().Count() == 1;
+				return b.Item2.Select(PointZSelector ?? (PointZSelector = new Func<Point3D, double>(Instance.GetZ2))).Distinct().Count() == 1;
 			}
 
 			internal double GetZ2(Point3D b)

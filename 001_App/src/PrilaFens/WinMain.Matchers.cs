@@ -185,8 +185,8 @@ namespace PrilaFens
                     if (num != 0)
                     {
                         this.worker = new BuildingLoader();
-                        this.worker.abcw = this.FilePath;
-                        this.worker.abcx = this.Owner;
+                        this.worker.FilePath = this.FilePath;
+                        this.worker.Owner = this.Owner;
                         WinMain.building.GetPropertyContext().GetHistoryIndex();
                     }
                     try
@@ -231,7 +231,7 @@ namespace PrilaFens
                         WinMain.building.GetPropertyContext().AddStopPoint(StringDecoder.GetString(994795708));
                         // FileCurr is set from the worker's path after the load, not before, so a
                         // failed load leaves the previous current file in place.
-                        owner.FileCurr = new System.IO.FileInfo(this.worker.abcw);
+                        owner.FileCurr = new System.IO.FileInfo(this.worker.FilePath);
                         // currSaved is taken last, after the building has been updated, so the
                         // saved marker matches the state that follows that update.
                         owner.currSaved = WinMain.building.GetPropertyContext().GetHistoryIndex();

@@ -52,8 +52,8 @@ WinMain.NameAreaFilter filter = new WinMain.NameAreaFilter();
 (FramePlanItem, NodeMerger) entry = this.Results.Where(cursor.MatchesEntityPair).FirstOrDefault();
 if (entry.Item2 != null)
 {
-// afio starts at zero and stays zero when afuk is filtered.
-filter.afio = 0d;
+// Station starts at zero and stays zero when afuk is filtered.
+filter.Station = 0d;
 if (!this.Request.IsFiltered)
 {
 System.Collections.Generic.List<(string, int, double, string, double, double, string, double, string, double, string, string)> modalRows = WinMain.winMainThis.EtabsData.Segments;
@@ -69,7 +69,7 @@ continue;
 .OrderBy(xx => xx.Item1)
 .Select(WinMain.DelegateCache.Instance.UnwrapRecord)
 .Last();
-filter.afio = lastRow.Item3;
+filter.Station = lastRow.Item3;
 }
 // Only the side effect of First matters here: it throws when no matching row exists and stops the
 // whole update.
@@ -77,7 +77,7 @@ WinMain.winMainThis.EtabsData.Sections.Where(cursor.MatchesRowC).First();
 ColumnSection section = null;
 if (WinMain.MBuilding.FrameDataByEntity.TryGetValue(entry.Item1.GetSection(), out section))
 {
-filter.afin = cursor.Rows[cursor.RowIndex].Item1;
+filter.FrameName = cursor.Rows[cursor.RowIndex].Item1;
 (string, string, double, double, double, double, double, double, double)[] storyRows = WinMain.winMainThis.EtabsData.Sectors.Where(filter.NameEquals).ToArray();
 // A storey with no rows in the table keeps its old awwu and is left out as a comparison base.
 if (storyRows.Length != 0)

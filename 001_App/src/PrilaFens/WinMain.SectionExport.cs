@@ -362,7 +362,7 @@ namespace PrilaFens
             {
                 int retCode; int retCode2;
                 var barContext = new ColumnBuildContext();
-                barContext.abfg = secOk;
+                barContext.Section = secOk;
                 // Each bar size is the first entry after ordering by the computed weight, one for
                 // each of the two bar roles passed to SetRebarColumn.
                 string bart1 = WinMain.winMainThis.EtabsData.Stories.Select(barContext.WithMainBarOffset)
