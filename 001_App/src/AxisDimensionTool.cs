@@ -261,7 +261,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     if (layout.GetPrimaryLink().HasRotation())
                     {
 
-                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).GetValue(ColumnDrawingBase.akhs);
+                        angle = new ValuePair(analysis.Context, layout.GetPrimaryLink()).GetValue(ColumnDrawingBase.DescriptionDescriptor);
                     }
                     // GetValue returns degrees, and devDept Rotation expects radians.
                     angle = angle * (Math.PI / 180);
@@ -343,7 +343,7 @@ internal sealed class AxisDimensionTool : ToolBase
                     var angle = 0d;
                     if (arc.GetCalcer().HasTotalColumn())
                     {
-                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).GetValue(ColumnDrawingBase.akhs);
+                        angle = new ValuePair(analysis.Context, arc.GetCalcer()).GetValue(ColumnDrawingBase.DescriptionDescriptor);
                     }
 
                     angle = angle * (Math.PI / 180);

@@ -6,15 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 internal abstract partial class ColumnDrawingBase
 {
-    /// <summary>The keys under the names that follow the base's declaration order (boh, SeriesPairCalculator, DimensionLayout).</summary>
-    internal static CalcerKey akhq => IsVisibleDescriptor;
-
-    internal static TypedValueNode akhs => DescriptionDescriptor;
-
-    internal static TypedValueNode akht => TitleDescriptor;
-
-    internal static TypedValueNode akhu => CaptionDescriptor;
-
     /// <summary>
     /// The angle a grid node's marker is drawn at (AnalysisDrawing's grid pass): the node's own angle, which a placement
     /// stores under DescriptionDescriptor (PlacementCalcer's constructor and its angle row) and the grid systems read there.

@@ -341,7 +341,7 @@ class ComakeAxis : ToolBase
                                 double alp = 0;
                                 if (seebDb.GetCalcer().HasRotation())
                                 {
-                                    alp = new ValuePair(matUserDef.Context, seebDb.GetCalcer()).GetValue(GridSystem.akhs);
+                                    alp = new ValuePair(matUserDef.Context, seebDb.GetCalcer()).GetValue(GridSystem.DescriptionDescriptor);
                                 }
                                 // The rotation is read in degrees and converted to radians so it
                                 // can be compared with Atan2.

@@ -162,7 +162,7 @@ internal sealed class GridMoveEditor : ToolBase
 
                     layout.GetSegments(analysis, out contours, out segments);
 
-                    double angleDegrees = analysis.ResolveCached(layout.GetPrimaryLink(), new CalcerKey[] { ColumnDrawingBase.akhs });
+                    double angleDegrees = analysis.ResolveCached(layout.GetPrimaryLink(), new CalcerKey[] { ColumnDrawingBase.DescriptionDescriptor });
 
                     // The layout angle is stored in degrees. Y moves use the axis turned 90° from
                     // X.

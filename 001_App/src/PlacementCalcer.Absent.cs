@@ -43,8 +43,8 @@ internal sealed partial class PlacementCalcer
 
     internal bool IsSameAs(PlacementCalcer other) => IsSameGeometry(other);
 
-    /// <summary>Whether the placement (as a grid system's origin) holds an angle, read by the system under akhs.</summary>
-    internal bool HasRotation() => HasItem(ColumnDrawingBase.akhs);
+    /// <summary>Whether the placement (as a grid system's origin) holds an angle, read by the system under DescriptionDescriptor.</summary>
+    internal bool HasRotation() => HasItem(ColumnDrawingBase.DescriptionDescriptor);
     internal bool HasDepth() => HasItem(OffsetZKey);
 
     /// <summary>

@@ -2,20 +2,20 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Exposes two double entries, keyed by akht and akhu, as spinner fields in split columns.
+/// Exposes two double entries, keyed by TitleDescriptor and CaptionDescriptor, as spinner fields in split columns.
 /// </summary>
 [Serializable]
 internal sealed class SeriesPairCalculator
     : ValueCalcer
 {
     /// <summary>
-    /// A placement read from raw coordinates (no grid system): x and y are stored under akht and akhu.
+    /// A placement read from raw coordinates (no grid system): x and y are stored under TitleDescriptor and CaptionDescriptor.
     /// </summary>
     internal SeriesPairCalculator(CalcerNode holder, AnnotationToolCommand command, double x, double y, params CalcerInterop.ICalcerHost[] hosts)
         : base(holder, command, string.Empty, null, hosts)
     {
-        SetCalcerLiteral(ColumnDrawingBase.akht, false, x);
-        SetCalcerLiteral(ColumnDrawingBase.akhu, false, y);
+        SetCalcerLiteral(ColumnDrawingBase.TitleDescriptor, false, x);
+        SetCalcerLiteral(ColumnDrawingBase.CaptionDescriptor, false, y);
     }
 
     protected override void FillValues(
@@ -26,7 +26,7 @@ internal sealed class SeriesPairCalculator
     )
     {
         // The base registration runs first, and the two entries are then added with AddPropertyItem in a
-        // fixed order, the akht entry before the akhu entry.
+        // fixed order, the TitleDescriptor entry before the CaptionDescriptor entry.
         base.FillValues(items);
         AddPropertyItem(CreateFirstSeries());
         AddPropertyItem(CreateSecondSeries());
@@ -35,8 +35,8 @@ internal sealed class SeriesPairCalculator
     internal DoublePropertyItem CreateFirstSeries()
     {
         return DoublePropertyItem.GetOrCreate(
-            ColumnDrawingBase.akht,
-            ColumnDrawingBase.akht,
+            ColumnDrawingBase.TitleDescriptor,
+            ColumnDrawingBase.TitleDescriptor,
             this,
             false,
             true,
@@ -58,8 +58,8 @@ internal sealed class SeriesPairCalculator
     internal DoublePropertyItem CreateSecondSeries()
     {
         return DoublePropertyItem.GetOrCreate(
-            ColumnDrawingBase.akhu,
-            ColumnDrawingBase.akhu,
+            ColumnDrawingBase.CaptionDescriptor,
+            ColumnDrawingBase.CaptionDescriptor,
             this,
             false,
             true,
@@ -87,10 +87,10 @@ internal sealed class SeriesPairCalculator
     )
     {
         object firstValue = new ValuePair(host, this).GetValue(
-            ColumnDrawingBase.akht
+            ColumnDrawingBase.TitleDescriptor
         );
         object secondValue = new ValuePair(host, this).GetValue(
-            ColumnDrawingBase.akhu
+            ColumnDrawingBase.CaptionDescriptor
         );
         // Both values must be doubles to be returned, so a null or non-double result from GetValue for
         // either key falls through to the zero pair.
@@ -117,22 +117,22 @@ internal sealed class SeriesPairCalculator
         // it; otherwise that result stays zero.
         if (
             CreateCalcerRef(
-                ColumnDrawingBase.akht
+                ColumnDrawingBase.TitleDescriptor
             ) == null
         )
         {
             first = GetValue(
-                ColumnDrawingBase.akht
+                ColumnDrawingBase.TitleDescriptor
             );
         }
         if (
             CreateCalcerRef(
-                ColumnDrawingBase.akhu
+                ColumnDrawingBase.CaptionDescriptor
             ) == null
         )
         {
             second = GetValue(
-                ColumnDrawingBase.akhu
+                ColumnDrawingBase.CaptionDescriptor
             );
         }
         return (first, second);
