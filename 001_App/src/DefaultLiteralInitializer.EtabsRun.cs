@@ -65,13 +65,13 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             foreach (LongVerticalRebars row in ((IEnumerable<LongVerticalRebars>)Children).OrderBy<LongVerticalRebars, int>(DelegateCache.DefaultInstance.MeasureSize))
             {
                 num5++;
-                double upperLimit = row.GetValue(LongVerticalRebars.atft);
+                double upperLimit = row.GetValue(LongVerticalRebars.SplitIndexColumn);
                 string idText = row.GetValue(LongVerticalRebars.IdColumn);
-                string firstText = row.GetValue(LongVerticalRebars.atfo);
+                string firstText = row.GetValue(LongVerticalRebars.FirstColumn);
                 string descriptionText = row.GetValue(LongVerticalRebars.DescriptionColumn);
                 bool isVisible = row.GetValue(LongVerticalRebars.IsVisibleColumn);
-                bool secondFlag = row.GetValue(LongVerticalRebars.atfr);
-                bool thirdFlag = row.GetValue(LongVerticalRebars.atfu);
+                bool secondFlag = row.GetValue(LongVerticalRebars.SecondColumn);
+                bool thirdFlag = row.GetValue(LongVerticalRebars.ThirdColumn);
                 int[] retRevitIds = ParseScaledValues(idText, 1.0, 0).Select(_ => (int)_).ToArray();
                 // Values are scaled by 0.1 with 5 digits. The ids on the line above use scale 1
                 // with 0 digits and are then truncated to int.

@@ -28,11 +28,11 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase {
         foreach (var node in sequence) {
             // Positions are renumbered from 0 across the combined head, new node and tail, so
             // every existing child may get a new index.
-            node.SetCalcerLiteral(LongVerticalRebars.atfs, false, index++);
+            node.SetCalcerLiteral(LongVerticalRebars.LevelIndexColumn, false, index++);
             // Summary counts must strictly increase along the sequence; with previous counts 3
             // then 2, the second becomes 4.
             if (node.ReadSummaryCount() <= previous)
-                node.SetCalcerLiteral(LongVerticalRebars.atft, false, previous + 1);
+                node.SetCalcerLiteral(LongVerticalRebars.SplitIndexColumn, false, previous + 1);
             previous = node.ReadSummaryCount();
         }
         return inserted;

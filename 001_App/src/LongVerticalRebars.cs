@@ -3,7 +3,7 @@ using Dialogs;
 
 /// <summary>
 /// One row of a column bar table (the longitudinal bars of a run of columns): its level index in
-/// the run (LevelIndexColumn, what ReadCount gives), its split index (SplitIndexColumn, atft), the bar
+/// the run (LevelIndexColumn, what ReadCount gives), its split index (SplitIndexColumn), the bar
 /// size it is for (key and value), the bars' ids, edge bars and descriptions listed, and the flags
 /// the table shows (visible, lower bar number, different corner bar). Rows are made in the table's
 /// children; a row made from another row (or the table) starts with its values.
@@ -21,15 +21,9 @@ internal sealed class LongVerticalRebars : CalcerBase
     internal static readonly CalcerKey IsVisibleColumn = Key("IsVisible", typeof(bool));
     internal static readonly CalcerKey LowerRebarNumberColumn = Key("LowerRebarNumber", typeof(bool));
     internal static readonly CalcerKey DifferentCornerBarColumn = Key("DifferentCornerBar", typeof(bool));
-    internal static readonly CalcerKey atfo = Key("First", typeof(string));
-    internal static readonly CalcerKey atfr = Key("Second", typeof(string));
-    internal static readonly CalcerKey atfu = Key("Third", typeof(string));
-
-    /// <summary>The name the sequence code sets the level index by.</summary>
-    internal static CalcerKey atfs => LevelIndexColumn;
-
-    /// <summary>The name the sequence code sets the split index by (each row's is above the previous row's).</summary>
-    internal static CalcerKey atft => SplitIndexColumn;
+    internal static readonly CalcerKey FirstColumn = Key("First", typeof(string));
+    internal static readonly CalcerKey SecondColumn = Key("Second", typeof(string));
+    internal static readonly CalcerKey ThirdColumn = Key("Third", typeof(string));
 
     private static CalcerKey Key(string name, Type valueType)
     {
