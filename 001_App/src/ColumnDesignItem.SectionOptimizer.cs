@@ -28,7 +28,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		if (PrilaFens.WinMain.winMainThis.EtabsData.Sections != null)
 		{
 			var input = new ColumnRebarInput();
-			input.alol = projector;
+			input.Projector = projector;
 
 			// This warns when fewer story levels are configured than the model has stories above
 			// the base. It only stops here when IsDisabled returns false.
@@ -46,26 +46,26 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			}
 
 			#region Settings
-			input.aloe = GetValue(QuantityCell);
-			input.alof = GetValue(RatioCell);
+			input.MaxAggregateSize = GetValue(QuantityCell);
+			input.PrimaryTolerance = GetValue(RatioCell);
 			input.Padding = GetValue(AmountCell);
-			input.alnn = GetValue(CountCell);
-			input.alno = GetValue(LimitCell);
+			input.MinClearSpacing = GetValue(CountCell);
+			input.MaxClearSpacing = GetValue(LimitCell);
 			input.Right = GetValue(CapCell);
-			input.alns = GetValue(FactorCell);
-			input.alnt = GetValue(RateCell);
-			input.alob = GetValue(AdjustmentCell);
+			input.MaxDemandRatio = GetValue(FactorCell);
+			input.TargetDemandRatio = GetValue(RateCell);
+			input.Adjustment = GetValue(AdjustmentCell);
 			// These three settings are entered as percentages and stored as fractions, so 85
 			// becomes 0.85.
 			input.Width = 0.01 * GetValue(ThresholdCell);
 			input.ScaleY = 0.01 * GetValue(MultiplierCell);
 			input.Bottom = 0.01 * GetValue(ScaleCell);
-			input.aloa = GetValue(ClipFlag);
-			input.aloc = GetValue(FreezeFlag);
-			input.alod = GetValue(LabelCell);
+			input.MatchBySignature = GetValue(ClipFlag);
+			input.ExhaustiveSearch = GetValue(FreezeFlag);
+			input.SelectionPercent = GetValue(LabelCell);
 			string sizeText = GetValue(NameCell);
 			input.IsReady = GetValue(HiddenFlag);
-			input.alny = GetValue(ExpandFlag);
+			input.Expand = GetValue(ExpandFlag);
 			input.Options = GetValue(ResultCell);
 			#endregion
 
@@ -177,11 +177,11 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			PrilaFens.WinMain.winMainThis.EtabsData.ComputeSectionAngles(true);
 
 			var changedSections = new List<ColumnSection>();
-			input.aloj = new List<List<Candidate>>();
-			input.aloh = new Dictionary<string, List<Candidate>>();
+			input.GroupCandidates = new List<List<Candidate>>();
+			input.CandidatesByMarker = new Dictionary<string, List<Candidate>>();
 			// Only regions whose first flag is set are kept. The selector is given both their
 			// position and the region, so positions still refer to the full region list.
-			input.alog = input.Regions
+			input.DesignStories = input.Regions
 				.Select((region, index) => (index, region))
 				.Where(pair => pair.region.Item1)
 				.Select(DelegateCache.Selectors.IncrementFirst)
@@ -197,12 +197,12 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			// The candidate markers are narrowed to those also selected in the model, with the
 			// selections filtered by kind. The narrowed list is thrown away when the selection
 			// flag is off, and every allowed marker is used instead.
-			input.aloi = markerNames
+			input.MarkerNames = markerNames
 				.Intersect(selections.Where(DelegateCache.Selectors.IsSecondKind).Select(DelegateCache.Selectors.GetPairName))
 				.ToArray();
 			if (!useSelection)
 			{
-				input.aloi = markerNames;
+				input.MarkerNames = markerNames;
 			}
 			// Each group gets one candidate list, added in the same order as sectionGroups. Later
 			// code looks up results by group index, so this order must match sectionGroups. The
@@ -211,10 +211,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			foreach (SectionRow[] group in sectionGroups)
 			{
 				var candidates = new List<Candidate>();
-				input.aloj.Add(candidates);
-				input.aloh[group.First().Item1] = candidates;
+				input.GroupCandidates.Add(candidates);
+				input.CandidatesByMarker[group.First().Item1] = candidates;
 			}
-			if (input.aloi.Length == 0 && !worker.ReportIndentedMessage(StringDecoder.GetString2(995067683), level, true))
+			if (input.MarkerNames.Length == 0 && !worker.ReportIndentedMessage(StringDecoder.GetString2(995067683), level, true))
 			{
 				return;
 			}
@@ -228,13 +228,13 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 			#region Choose sections
 			double bestScore = double.MaxValue;
-			input.alok = null;
+			input.GroupChoices = null;
 			// The exhaustive path search is used only when the flag is set and the percentage is
 			// exactly 100. Otherwise each group first gets its cheapest candidate, and that pick
 			// may then be revised in batches.
-			if (input.aloc && input.alod == 100d)
+			if (input.ExhaustiveSearch && input.SelectionPercent == 100d)
 			{
-				PointListHolder[] holders = input.aloj
+				PointListHolder[] holders = input.GroupCandidates
 					.SelectMany(list => DelegateCache.Selectors.AsSequence(list))
 					.SelectMany(candidate => DelegateCache.Selectors.GroupByOrdinal(candidate))
 					.Distinct()
@@ -242,12 +242,12 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					.Select(group => new PointListHolder(group.Key, group.Select(DelegateCache.Selectors.GetLabel).Distinct().ToArray()))
 					.OrderBy(holder => holder.GetIndex())
 					.ToArray();
-				FindBestPath(worker, level, input.aloj, 0, holders.Length, holders, ref bestScore, ref input.alok, input.aloi);
+				FindBestPath(worker, level, input.GroupCandidates, 0, holders.Length, holders, ref bestScore, ref input.GroupChoices, input.MarkerNames);
 				if (!worker.ReportIndentedMessage(string.Empty, level, true))
 				{
 					return;
 				}
-				if (input.alok == null)
+				if (input.GroupChoices == null)
 				{
 					worker.ReportIndentedMessage(StringDecoder.GetString2(995067858), level, true);
 					return;
@@ -255,23 +255,23 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			}
 			else
 			{
-				input.alok = new List<Candidate>();
-				for (int groupIndex = 0; groupIndex < input.aloj.Count; groupIndex++)
+				input.GroupChoices = new List<Candidate>();
+				for (int groupIndex = 0; groupIndex < input.GroupCandidates.Count; groupIndex++)
 				{
 					// A placeholder is appended so the indexer below has a slot. Groups with no
 					// candidates keep (0, null), and those groups end up in the unassigned list
 					// later.
-					input.alok.Add((0d, null));
-					input.alok[groupIndex] = input.aloj[groupIndex].Any()
-						? input.aloj[groupIndex].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(DelegateCache.Selectors.GetTotal).FirstOrDefault().Item1
+					input.GroupChoices.Add((0d, null));
+					input.GroupChoices[groupIndex] = input.GroupCandidates[groupIndex].Any()
+						? input.GroupCandidates[groupIndex].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(DelegateCache.Selectors.GetTotal).FirstOrDefault().Item1
 						: (0d, null);
 				}
-				if (input.alod < 100d)
+				if (input.SelectionPercent < 100d)
 				{
 					var groupData = new ColumnGroupData();
-					int groupCount = input.aloj.Count;
-					groupData.alow = input.aloj.Select(projector.ProjectSummaries).ToArray();
-					int[] emptyGroups = input.aloj
+					int groupCount = input.GroupCandidates.Count;
+					groupData.alow = input.GroupCandidates.Select(projector.ProjectSummaries).ToArray();
+					int[] emptyGroups = input.GroupCandidates
 						.Select((list, index) => (index, list))
 						.Where(DefaultLiteralInitializer.DelegateCache.DefaultInstance.HasNoEntries)
 						.Select(pair => pair.index)
@@ -343,8 +343,8 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						if (batch.Length == 1)
 						{
 							int only = batch.First();
-							Candidate best = input.aloj[only].Any()
-								? input.aloj[only].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(entry => entry.Item2).FirstOrDefault().Item1
+							Candidate best = input.GroupCandidates[only].Any()
+								? input.GroupCandidates[only].Select(DelegateCache.Selectors.WrapWithTotal).OrderBy(entry => entry.Item2).FirstOrDefault().Item1
 								: (0d, null);
 							picks.AddRange(batch.Select(index => (index, best)).ToArray());
 						}
@@ -356,7 +356,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							// The number of groups allowed to be chosen jointly in a batch is the
 							// given percentage of the batch size, rounded up. For example 5 groups
 							// at 30% gives ceil(1.5) = 2.
-							split.alrv = SelectBestGroups(options, firstChoices, batch.Length == 1 ? 1 : (int)Math.Ceiling(batch.Length * input.alod * 0.01), worker, level);
+							split.alrv = SelectBestGroups(options, firstChoices, batch.Length == 1 ? 1 : (int)Math.Ceiling(batch.Length * input.SelectionPercent * 0.01), worker, level);
 							if (split.alrv == null)
 							{
 								return;
@@ -364,9 +364,9 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 							picks.AddRange(batch.Select(new Func<int, int, (int, Candidate)>(split.PairWithPick)).ToArray());
 						}
 					}
-					// Picks are put back into group-index order so that alok[i] lines up with
+					// Picks are put back into group-index order so that GroupChoices[i] lines up with
 					// sectionGroups[i] when sections are assigned.
-					input.alok = picks.OrderBy(DelegateCache.Selectors.IdOf).Select(DelegateCache.Selectors.PagesOf).ToList();
+					input.GroupChoices = picks.OrderBy(DelegateCache.Selectors.IdOf).Select(DelegateCache.Selectors.PagesOf).ToList();
 				}
 			}
 			#endregion
@@ -453,9 +453,9 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 			#region Assign sections
 			var unassigned = new List<string>();
-			for (int groupIndex = 0; groupIndex < input.aloj.Count; groupIndex++)
+			for (int groupIndex = 0; groupIndex < input.GroupCandidates.Count; groupIndex++)
 			{
-				Candidate chosen = input.alok[groupIndex];
+				Candidate chosen = input.GroupChoices[groupIndex];
 				if (chosen.Item2 == null || !chosen.Item2.Any())
 				{
 					unassigned.AddRange(sectionGroups[groupIndex].Select(DelegateCache.Selectors.GetMarkerName).ToArray());
