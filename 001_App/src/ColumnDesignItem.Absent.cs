@@ -48,27 +48,27 @@ internal sealed partial class ColumnDesignItem
     /// <summary>A chosen section, found among the model's sections by equality (FrameSectionDesigner reuses an equal section so).</summary>
     private sealed class ColumnRecord
     {
-        public ColumnSection alpj;
+        public ColumnSection ChosenSection;
 
         internal bool IsChosenSection(FrameSectionData section)
         {
-            return section.Equals((object)alpj);
+            return section.Equals((object)ChosenSection);
         }
     }
 
     /// <summary>
-    /// The editable table, flat and row-major (aloz), the name column (alpa) and the current row's start (alpb): a changed
+    /// The editable table, flat and row-major (Cells), the name column (NameColumn) and the current row's start (RowStart): a changed
     /// section belongs to the row that carries its name, compared ignoring case as FrameSectionDesigner compares it.
     /// </summary>
     private sealed class TableEditContext
     {
-        public string[] aloz;
-        public int alpa;
-        public int alpb;
+        public string[] Cells;
+        public int NameColumn;
+        public int RowStart;
 
         internal bool IsRowSection(ColumnSection section)
         {
-            return section.GetName().ToLower() == aloz[alpb + alpa].ToLower();
+            return section.GetName().ToLower() == Cells[RowStart + NameColumn].ToLower();
         }
     }
 
@@ -79,11 +79,11 @@ internal sealed partial class ColumnDesignItem
     /// </summary>
     private sealed class MatchHolder
     {
-        public ColumnSection alpe;
+        public ColumnSection ChangedSection;
 
         internal ((string, double, double), double) WithOffset((string, double, double) entry)
         {
-            return (entry, Math.Abs(entry.Item3 - alpe.GetCornerRebarDiameter()));
+            return (entry, Math.Abs(entry.Item3 - ChangedSection.GetCornerRebarDiameter()));
         }
     }
 }

@@ -465,7 +465,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 					for (int entryIndex = 0; entryIndex < chosen.Item2.Count; entryIndex++)
 					{
 						var record = new ColumnRecord();
-						record.alpj = chosen.Item2[entryIndex].Item2;
+						record.ChosenSection = chosen.Item2[entryIndex].Item2;
 						FrameSectionData section = PrilaFens.WinMain.winMainThis.EtabsData.Joints.FirstOrDefault(record.IsChosenSection);
 						// A section that is not already in the model is created. If its name is
 						// already taken, a numeric suffix "_1", "_2", and so on is appended until
@@ -474,11 +474,11 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 						{
 							var createState = new ColumnCreateState();
 							// A section whose corner bar differs from its main bar gets its table row patched below (as FrameSectionDesigner).
-							if (record.alpj.GetCornerRebarDiameter() != record.alpj.GetRebarDiameter())
+							if (record.ChosenSection.GetCornerRebarDiameter() != record.ChosenSection.GetRebarDiameter())
 							{
-								changedSections.Add(record.alpj);
+								changedSections.Add(record.ChosenSection);
 							}
-							createState.TargetName = record.alpj.GetName();
+							createState.TargetName = record.ChosenSection.GetName();
 							if (PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(createState.MatchesTarget))
 							{
 								int suffix = 1;
@@ -488,13 +488,13 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 									matcher.Key = createState.TargetName + StringDecoder.GetString2(994823885) + suffix.ToString();
 									if (!PrilaFens.WinMain.winMainThis.EtabsData.Joints.Any(matcher.MatchesKey))
 									{
-										record.alpj.SetName(matcher.Key);
+										record.ChosenSection.SetName(matcher.Key);
 										break;
 									}
 									suffix++;
 								}
 							}
-							section = record.alpj;
+							section = record.ChosenSection;
 							PrilaFens.WinMain.winMainThis.EtabsData.Joints.Add(section);
 							createState.Origin = section as ColumnSection;
 							if (createState.Origin != null)
@@ -513,12 +513,12 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 								if (createState.Origin.IsCircular)
 								{
 									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetCircle(section.GetName(), section.GetMaterialName(), section.GetDepth(), -1, string.Empty, string.Empty);
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.GetName(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.GetName(), record.ChosenSection.GetLongitudinalMaterial(), record.ChosenSection.GetConfinementMaterial(), record.ChosenSection.GetPattern(), record.ChosenSection.GetConfineType(), record.ChosenSection.GetCover(), record.ChosenSection.GetCircularBarCount(), record.ChosenSection.GetR3BarCount(), record.ChosenSection.GetR2BarCount(), rebarSize, tieSize, record.ChosenSection.GetTieSpacing(), record.ChosenSection.GetTies2Count(), record.ChosenSection.GetTies3Count(), false);
 								}
 								else
 								{
 									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRectangle(section.GetName(), section.GetMaterialName(), section.GetDepth(), section.GetWidth(), -1, string.Empty, string.Empty);
-									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.GetName(), record.alpj.GetLongitudinalMaterial(), record.alpj.GetConfinementMaterial(), record.alpj.GetPattern(), record.alpj.GetConfineType(), record.alpj.GetCover(), record.alpj.GetCircularBarCount(), record.alpj.GetR3BarCount(), record.alpj.GetR2BarCount(), rebarSize, tieSize, record.alpj.GetTieSpacing(), record.alpj.GetTies2Count(), record.alpj.GetTies3Count(), false);
+									PrilaFens.WinMain.etabs_cSapModel2020.PropFrame.SetRebarColumn(section.GetName(), record.ChosenSection.GetLongitudinalMaterial(), record.ChosenSection.GetConfinementMaterial(), record.ChosenSection.GetPattern(), record.ChosenSection.GetConfineType(), record.ChosenSection.GetCover(), record.ChosenSection.GetCircularBarCount(), record.ChosenSection.GetR3BarCount(), record.ChosenSection.GetR2BarCount(), rebarSize, tieSize, record.ChosenSection.GetTieSpacing(), record.ChosenSection.GetTies2Count(), record.ChosenSection.GetTies3Count(), false);
 								}
 							}
 						}
@@ -539,28 +539,28 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				int tableVersion = 0;
 				string[] fieldKeys = null;
 				int recordCount = 0;
-				table.aloz = null;
-				if (model.DatabaseTables.GetTableForEditingArray(StringDecoder.GetString2(994780111), groupName, ref tableVersion, ref fieldKeys, ref recordCount, ref table.aloz) == 0)
+				table.Cells = null;
+				if (model.DatabaseTables.GetTableForEditingArray(StringDecoder.GetString2(994780111), groupName, ref tableVersion, ref fieldKeys, ref recordCount, ref table.Cells) == 0)
 				{
-					table.alpa = fieldKeys.Select((key, index) => (key, index)).First(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesPrimaryLabel).Item2;
+					table.NameColumn = fieldKeys.Select((key, index) => (key, index)).First(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesPrimaryLabel).Item2;
 					int valueColumn = fieldKeys.Select((key, index) => (key, index)).Where(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesSecondaryLabel).FirstOrDefault().Item2;
 					fieldKeys.Select((key, index) => (key, index)).First(DefaultLiteralInitializer.DelegateCache.DefaultInstance.MatchesTertiaryLabel);
-					table.alpb = 0;
-					while (table.alpb < table.aloz.Length)
+					table.RowStart = 0;
+					while (table.RowStart < table.Cells.Length)
 					{
 						var match = new MatchHolder();
-						match.alpe = changedSections.Where(table.IsRowSection).FirstOrDefault();
-						if (match.alpe != null)
+						match.ChangedSection = changedSections.Where(table.IsRowSection).FirstOrDefault();
+						if (match.ChangedSection != null)
 						{
 							string storyName = PrilaFens.WinMain.winMainThis.EtabsData.Stories
 								.Select(match.WithOffset)
 								.OrderBy(DefaultLiteralInitializer.DelegateCache.DefaultInstance.GetTotalWeight)
 								.First().Item1.Item1;
-							table.aloz[table.alpb + valueColumn] = storyName;
+							table.Cells[table.RowStart + valueColumn] = storyName;
 						}
-						table.alpb = table.alpb + fieldKeys.Length;
+						table.RowStart = table.RowStart + fieldKeys.Length;
 					}
-					model.DatabaseTables.SetTableForEditingArray(StringDecoder.GetString2(994780111), ref tableVersion, ref fieldKeys, recordCount, ref table.aloz);
+					model.DatabaseTables.SetTableForEditingArray(StringDecoder.GetString2(994780111), ref tableVersion, ref fieldKeys, recordCount, ref table.Cells);
 					int fatalErrors = 0;
 					int errorMessages = 0;
 					int warningMessages = 0;
