@@ -105,8 +105,8 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 	private void FindBestPath(PausableWorker worker, int indent, List<List<(double POS, List<(int, ColumnSection, double, string)> ENUM)>> groups, int level, int lastLevel, PointListHolder[] holders, ref double bestCost, ref List<(double POS, List<(int, ColumnSection, double, string)> ENUM)> bestPath, string[] names)
 	{
 		SearchState searchState = new SearchState();
-		searchState.alrf = holders;
-		searchState.alrg = level;
+		searchState.Holders = holders;
+		searchState.Level = level;
 		// A false return from the worker stops this branch and adds no path, which is how a cancel
 		// or pause request ends the search.
 		if (!worker.ReportIndentedMessage("", indent, true))
@@ -116,7 +116,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		// At the last level every level has already narrowed the groups, so only the cost of the
 		// remaining choice is evaluated here.
-		if (searchState.alrg == lastLevel)
+		if (searchState.Level == lastLevel)
 		{
 			List<(double POS, List<(int, ColumnSection, double, string)> ENUM)> list = new List<(double POS, List<(int, ColumnSection, double, string)> ENUM)>();
 			double num = 0.0;
@@ -150,7 +150,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			return;
 		}
 
-		string[] array = searchState.alrf[searchState.alrg].GetItems();
+		string[] array = searchState.Holders[searchState.Level].GetItems();
 		foreach (string shapeId in array)
 		{
 			ShapeIdFilter shapeFilter = new ShapeIdFilter();
@@ -163,7 +163,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 				// Only groups whose ENUM index range (first Item1 to last Item1) covers this
 				// level's index are filtered by the shape; groups outside the range pass through
 				// unchanged to the next level.
-				if (groups[j].Any() && groups[j].First().ENUM.Last().Item1 >= shapeFilter.State.alrf[shapeFilter.State.alrg].GetIndex() && groups[j].First().ENUM.First().Item1 <= shapeFilter.State.alrf[shapeFilter.State.alrg].GetIndex())
+				if (groups[j].Any() && groups[j].First().ENUM.Last().Item1 >= shapeFilter.State.Holders[shapeFilter.State.Level].GetIndex() && groups[j].First().ENUM.First().Item1 <= shapeFilter.State.Holders[shapeFilter.State.Level].GetIndex())
 				{
 					List<(double POS, List<(int, ColumnSection, double, string)> ENUM)> list3 = groups[j].Where(shapeFilter.Predicate ?? (shapeFilter.Predicate = shapeFilter.MatchesShapeId))
 						.ToList();
@@ -186,7 +186,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 			// Recursion also depends on CollectionHelpers.dnb accepting the narrowed group list.
 			if (!pruned && CollectionHelpers.dnb(list2))
 			{
-				FindBestPath(worker, indent, list2, shapeFilter.State.alrg + 1, lastLevel, shapeFilter.State.alrf, ref bestCost, ref bestPath, names);
+				FindBestPath(worker, indent, list2, shapeFilter.State.Level + 1, lastLevel, shapeFilter.State.Holders, ref bestCost, ref bestPath, names);
 			}
 		}
 	}
@@ -308,15 +308,15 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 	// The search's per-call state: the level holders and the current level (FindBestPath).
 	private sealed class SearchState
 	{
-		public PointListHolder[] alrf;
-		public int alrg;
+		public PointListHolder[] Holders;
+		public int Level;
 		public Func<(int, ColumnSection, double, string), bool> alrh;
 
 		// The lost cached lambda (alrh): the items of the level being searched, those whose level index (Item1) is the
 		// index of this level's holder, the same index FindBestPath compares the groups' ranges with.
 		internal bool IsOfCurrentLevel((int, ColumnSection, double, string) item)
 		{
-			return item.Item1 == alrf[alrg].GetIndex();
+			return item.Item1 == Holders[Level].GetIndex();
 		}
 	}
 
