@@ -343,7 +343,7 @@ internal sealed partial class RegionBuilder2
                     HashSet<(RegionHatch, (double, double))> hatches = new HashSet<(RegionHatch, (double, double))>(loadCases.Where(load => load.Frame != null).Select(load => (load.Frame, (load.Width, load.Height))));
                     // A section whose outline could not be made keeps no regions (its constructor stops early).
                     calculator.Result = (calculator.Regions ?? new List<devDept.Eyeshot.Entities.Region>()).Select(region => calculator.ComputeResult(region, PerimeterSegments(region, calculator.Margin, zones), hatches, hatches.Count > 0))
-                        .OrderBy(result => result.wyk).LastOrDefault() ?? new SectionResult();
+                        .OrderBy(result => result.DemandCapacityRatio).LastOrDefault() ?? new SectionResult();
                     regionQueue.Add(calculator);
                 }
             }

@@ -726,50 +726,50 @@ internal sealed class SectionCalculator
                             StringDecoder.GetString(995006557);
                     }
                 }
-                // Only the worst ratio over all sampled points and all rows is kept. Because a.wyk
+                // Only the worst ratio over all sampled points and all rows is kept. Because a.DemandCapacityRatio
                 // starts at its default, a result whose ratios are all non-positive leaves a
                 // empty.
-                if (fw > a.wyk)
+                if (fw > a.DemandCapacityRatio)
                 {
-                    a.wyf = lmn1;
-                    a.wyg = bat;
-                    a.wyh = lv;
-                    a.wyi = lxc;
-                    a.wyj = emp;
-                    a.wyk = fw;
-                    a.wyl = item6.Item1;
-                    a.wyt = InertiaY;
-                    a.wyu = InertiaX;
-                    a.wyv = InertiaXY;
+                    a.ReinforcementMessage = lmn1;
+                    a.ReinforcementLines = bat;
+                    a.DemandForce = lv;
+                    a.ConcreteShare = lxc;
+                    a.ReinforcementShare = emp;
+                    a.DemandCapacityRatio = fw;
+                    a.LoadRowLabel = item6.Item1;
+                    a.InertiaY = InertiaY;
+                    a.InertiaX = InertiaX;
+                    a.InertiaXY = InertiaXY;
                     a.wyn = segments;
                     a.wyo = hatches;
-                    a.wyr = Area / Margin;
-                    a.wys = Area;
-                    a.wyp = region;
-                    a.wyq = sectionArea;
-                    a.wyw = item6.Item2;
-                    a.wyx = c2x;
-                    a.wyy = item6.Item3;
-                    a.wyz = item6.Item4;
-                    a.wza = c3x * vm;
-                    a.wzb = ny * n;
-                    a.wzr = item3;
-                    a.wym = result;
-                    a.wze = CentroidX;
-                    a.wzf = CentroidY;
-                    a.wzg = item3.X;
-                    a.wzh = item3.Y;
-                    a.wzi = OriginX;
-                    a.wzj = OriginY;
-                    a.wzc = unitFactor * nb;
-                    a.wzd = Demand;
-                    a.wzk = mn;
-                    a.wzl = vc2;
-                    a.wzm = c3x;
-                    a.wzn = ny;
-                    a.wzo = LimitA;
-                    a.wzp = LimitB;
-                    a.wzq = LimitC;
+                    a.PerimeterLength = Area / Margin;
+                    a.PerimeterArea = Area;
+                    a.SectionRegion = region;
+                    a.RegionArea = sectionArea;
+                    a.ColumnForce = item6.Item2;
+                    a.AreaLoad = c2x;
+                    a.FirstMoment = item6.Item3;
+                    a.SecondMoment = item6.Item4;
+                    a.TransferredFirstMoment = c3x * vm;
+                    a.TransferredSecondMoment = ny * n;
+                    a.GoverningPoint = item3;
+                    a.ColumnPosition = result;
+                    a.CentroidX = CentroidX;
+                    a.CentroidY = CentroidY;
+                    a.PointX = item3.X;
+                    a.PointY = item3.Y;
+                    a.OriginX = OriginX;
+                    a.OriginY = OriginY;
+                    a.Capacity = unitFactor * nb;
+                    a.CombinedStress = Demand;
+                    a.SpanRatio = mn;
+                    a.ConcreteFactor = vc2;
+                    a.FirstMomentFraction = c3x;
+                    a.SecondMomentFraction = ny;
+                    a.FirstLimit = LimitA;
+                    a.SecondLimit = LimitB;
+                    a.ThirdLimit = LimitC;
                     a.CoreWidthX = WidthRange;
                     a.CoreWidthY = HeightRange;
                     a.OpeningCx = SpanX;
