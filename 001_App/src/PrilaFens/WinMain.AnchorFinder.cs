@@ -569,7 +569,7 @@ namespace PrilaFens
 
             /// <summary>
             /// The two optional members are handled first, and they are skipped when null. Then the
-            /// file write is bracketed between SuspendRecording and ResumeRecording on the same GetPropertyContext object. Keep that
+            /// file write is bracketed between SuspendRecording and ResumeRecording on the same context (GetPropertyContext). Keep that
             /// order: the write sits inside the bracket.
             /// </summary>
             internal void Save()
