@@ -78,8 +78,8 @@ namespace Views
             this.DataContext = DataContext;
             // Weak subscriptions so the source does not keep this window alive; they are removed
             // again in OnClosing.
-            WeakEventManager<CalcerNode, EventArgs>.AddHandler((CalcerNode)Source, ResourceStrings.dgn(-684922735), Source_onChange);
-            WeakEventManager<CalcerNode, EventArgs>.AddHandler((CalcerNode)Source, ResourceStrings.dgn(-684922692), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(Source, ResourceStrings.dgn(-684922735), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.AddHandler(Source, ResourceStrings.dgn(-684922692), Source_onChange);
             Closing += OnClosing;
             if (Source != null)
             {
@@ -143,8 +143,8 @@ namespace Views
         /// </summary>
         void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler((CalcerNode)source, ResourceStrings.dgn(-684922735), Source_onChange);
-            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler((CalcerNode)source, ResourceStrings.dgn(-684922692), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(source, ResourceStrings.dgn(-684922735), Source_onChange);
+            WeakEventManager<CalcerNode, EventArgs>.RemoveHandler(source, ResourceStrings.dgn(-684922692), Source_onChange);
             Microsoft.Win32.Registry.SetValue(ResourceStrings.dgn(-684923402), ResourceStrings.dgn(-684942819), NameTextBox.Text, Microsoft.Win32.RegistryValueKind.String);
         }
         internal void Source_onChange(object sender, EventArgs e)
@@ -229,7 +229,7 @@ namespace Views
         {
             Source_onChange(null, null);
             // The previous multi-selection wrapper is notified before a new selection replaces it.
-            if (multiSelectObject != null) ((IF.IResettable)multiSelectObject).Reset();
+            if (multiSelectObject != null) multiSelectObject.Reset();
             // No selection clears the details, one item is edited directly, and several items are
             // edited together through a wrapper.
             if (ItemList.SelectedItems.Count == 0)

@@ -203,7 +203,7 @@ namespace Views
             // context. su keeps its reference after Detach, so a later selection change calls
             // Detach on it again.
             if (su != null)
-                ((IF.IResettable)su).Reset();
+                su.Reset();
             if (ScenarioList.SelectedItems.Count == 0)
             {
                 DetailsPanel.DataContext = null;
@@ -225,7 +225,7 @@ namespace Views
         private void dataGrid1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (su != null)
-                ((IF.IResettable)su).Reset();
+                su.Reset();
             if (ItemDataGrid.SelectedItems.Count == 0)
             {
                 DetailsPanel.DataContext = null;

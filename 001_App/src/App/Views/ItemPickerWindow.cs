@@ -75,7 +75,7 @@ namespace App.Views
 			// created reference gets preselected; otherwise the list keeps whatever RefreshList
 			// selected.
 			FilterContext current = calcerHost.CreateCalcerRef(editedItem);
-			List<FilterContext> list = new List<FilterContext>((IEnumerable<FilterContext>)owner.GetChildContexts());
+			List<FilterContext> list = new List<FilterContext>(owner.GetChildContexts());
 			if (principal != null)
 			{
 				list.AddRange(principal.GetGroups());

@@ -89,13 +89,13 @@ namespace App.Views
             // These are weak subscriptions, so the model source does not keep the window alive.
             // They are still removed on Closing, so no preview refresh runs against a closed
             // window.
-            WeakEventManager<ModelSource, EventArgs>.AddHandler((ModelSource)tool, StringDecoder.GetString(994827604), Source_onChange);
-            WeakEventManager<ModelSource, EventArgs>.AddHandler((ModelSource)tool, StringDecoder.GetString(994827617), Source_onChange);
+            WeakEventManager<ModelSource, EventArgs>.AddHandler(tool, StringDecoder.GetString(994827604), Source_onChange);
+            WeakEventManager<ModelSource, EventArgs>.AddHandler(tool, StringDecoder.GetString(994827617), Source_onChange);
 
             Closing += (sender, args) =>
             {
-                WeakEventManager<ModelSource, EventArgs>.RemoveHandler((ModelSource)_tool, StringDecoder.GetString(994827604), Source_onChange);
-                WeakEventManager<ModelSource, EventArgs>.RemoveHandler((ModelSource)_tool, StringDecoder.GetString(994827617), Source_onChange);
+                WeakEventManager<ModelSource, EventArgs>.RemoveHandler(_tool, StringDecoder.GetString(994827604), Source_onChange);
+                WeakEventManager<ModelSource, EventArgs>.RemoveHandler(_tool, StringDecoder.GetString(994827617), Source_onChange);
                 // The output path is written back on every close, cancel included, so the next
                 // window opens with the last text typed.
                 Registry.SetValue(UIChanger.GetFourthLabel(), StringDecoder.GetString(994814099), OutputPathBox.Text, RegistryValueKind.String);

@@ -103,7 +103,7 @@ namespace App.Views
           // cursor's angle seen from that point, minus the angle of the block's own reference
           // direction measured from its base point. Resetting to the base transformation first
           // keeps the turns from adding up on each mouse move.
-          double cursorAngle = Math.Atan2(((devDept.Geometry.Point2D)this.model1.GetMouseWorldPoint()).Y - this.insertionSettings.__nf78e4b53afedcafc44c58e5f(), ((devDept.Geometry.Point2D)this.model1.GetMouseWorldPoint()).X - this.insertionSettings.__nb485ad8c7def5cdd052154c7());
+          double cursorAngle = Math.Atan2(this.model1.GetMouseWorldPoint().Y - this.insertionSettings.__nf78e4b53afedcafc44c58e5f(), this.model1.GetMouseWorldPoint().X - this.insertionSettings.__nb485ad8c7def5cdd052154c7());
           double baseAngle = Math.Atan2(this.insertionSettings.__n832b27c77d846df95990b2ec() - this.insertionSettings.__nad5320345e3e2dec1e441d91(), this.insertionSettings.__nab44319c57285c8505a18a76() - this.insertionSettings.__n1cd34302c89d0024dfef5baa());
           this.insertReference.Transformation = this.baseTransformation;
           this.insertReference.InsertionPoint = new devDept.Geometry.Point3D(this.insertionSettings.__nb485ad8c7def5cdd052154c7(), this.insertionSettings.__nf78e4b53afedcafc44c58e5f());
@@ -187,7 +187,7 @@ namespace App.Views
           devDept.Geometry.Point2D point2D = new EmptyDataSource(new ICalcerHost[] { host, this.selectedComponent }).GetValue(NamedItem3.BarPosition) as devDept.Geometry.Point2D;
           // A grip counts as hit only when the cursor matches its coordinates exactly. The point
           // that is the same object as the placement's own point is never treated as a grip.
-          if (!ReferenceEquals(point2D, this.placement.GetHost()) && point2D.X == ((devDept.Geometry.Point2D)this.model1.GetMouseWorldPoint()).X && point2D.Y == ((devDept.Geometry.Point2D)this.model1.GetMouseWorldPoint()).Y)
+          if (!ReferenceEquals(point2D, this.placement.GetHost()) && point2D.X == this.model1.GetMouseWorldPoint().X && point2D.Y == this.model1.GetMouseWorldPoint().Y)
           {
             // Only the first grip hit runs the command. The method then returns, so the section
             // source is kept.

@@ -136,7 +136,7 @@ namespace App.Views
 			if (editorElement != null)
 			{
 				CalculatedColumn frameHost = propertyItem.GetHost() as CalculatedColumn;
-				if (frameHost != null && propertyItem.GetCalcer() == (Calcer)ConvertedValue.StatusColumn && frameHost.IsVisible())
+				if (frameHost != null && propertyItem.GetCalcer() == ConvertedValue.StatusColumn && frameHost.IsVisible())
 				{
 					editorElement.IsEnabled = false;
 				}
@@ -185,7 +185,7 @@ namespace App.Views
 			}
 			// Remove is hidden rather than disabled when it does not apply, and nothing here makes
 			// it visible again.
-			if (propertyItem.GetHost() is CalculatedColumn && propertyItem.GetCalcer() == (Calcer)ConvertedValue.StatusColumn)
+			if (propertyItem.GetHost() is CalculatedColumn && propertyItem.GetCalcer() == ConvertedValue.StatusColumn)
 			{
 				removeItem.IsEnabled = true;
 			}

@@ -87,7 +87,7 @@ namespace App.Views
 
             // While any changed item is in Draw mode, the list and secondary panel are disabled so
             // the selection cannot change mid-draw.
-            WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler((IPropertyEntryList)command.CM, StringDecoder.GetString(994827531), (p, r) =>
+            WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler(command.CM, StringDecoder.GetString(994827531), (p, r) =>
             {
                 if (r.Items.Any(i =>
                 {
@@ -136,7 +136,7 @@ namespace App.Views
 
             PrimaryPanel.DataContext = null;
             SecondaryPanel.DataContext = null;
-            WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler((IPropertyEntryList)command.CM, StringDecoder.GetString(994827531), PrimaryPanel.HandleChangeProperties);
+            WeakEventManager<IPropertyEntryList, ItemsChangedArgs>.AddHandler(command.CM, StringDecoder.GetString(994827531), PrimaryPanel.HandleChangeProperties);
             activePanel = PrimaryPanel;
         }
 

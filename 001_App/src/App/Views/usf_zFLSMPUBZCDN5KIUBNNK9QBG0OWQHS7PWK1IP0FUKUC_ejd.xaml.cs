@@ -103,7 +103,7 @@ namespace App.Views
 			// every selected row must be a IPropertyEntryList or the cast throws.
 			if (itemsGrid.SelectedItems.Count > 1)
 			{
-				multiSelection = new PropertyItemCollection(Enumerable.Cast<IPropertyEntryList>((IEnumerable)itemsGrid.SelectedItems).ToArray());
+				multiSelection = new PropertyItemCollection(Enumerable.Cast<IPropertyEntryList>(itemsGrid.SelectedItems).ToArray());
 				selectionPanel.DataContext = multiSelection;
 			}
 		}
