@@ -74,7 +74,7 @@ internal sealed class ParagraphElement : Block2
 			{
 				// With a level set, the text is first written at the context's size minus level
 				// plus one, so level 1 keeps the base size and level 3 at size 12 gives 10.
-				DocumentHelpers.WriteFormattedText(builder, this.text, context.GetPrefix(), context.GetTitle(), (double)context.GetFontSize() - (double)this.level + 1.0, context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), base.IsEnabled(), setting);
+				DocumentHelpers.WriteFormattedText(builder, this.text, context.GetPrefix(), context.GetTitle(), (double)context.GetFontSize() - this.level + 1.0, context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), base.IsEnabled(), setting);
 			}
 			// Written a second time in the element's own formatting, and without the level setting
 			// on this path.
@@ -84,7 +84,7 @@ internal sealed class ParagraphElement : Block2
 		{
 			if (setting != null)
 			{
-				DocumentHelpers.WriteFormattedText(builder, this.text, context.GetPrefix(), context.GetTitle(), (double)context.GetFontSize() - (double)this.level + 1.0, context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), base.IsEnabled(), setting);
+				DocumentHelpers.WriteFormattedText(builder, this.text, context.GetPrefix(), context.GetTitle(), (double)context.GetFontSize() - this.level + 1.0, context.GetItalic(), context.GetAlignment(), context.GetBold(), context.GetColor(), base.IsEnabled(), setting);
 			}
 			// The non-aligned path passes the level setting again, unlike the aligned path.
 			DocumentHelpers.WriteFormattedText(builder, this.text, this.fontName, this.styleName, this.fontSize, this.bold, this.italic, this.color, base.IsEnabled(), setting);

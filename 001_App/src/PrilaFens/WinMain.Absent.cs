@@ -467,7 +467,7 @@ namespace PrilaFens
 
             internal bool MatchesPair(KeyValuePair<NamedItem3, RebarBeamSection> b)
             {
-                return b.Value.Equals((object)this.Section);
+                return b.Value.Equals(this.Section);
             }
         }
 
@@ -1050,8 +1050,8 @@ namespace PrilaFens
 
             private double Sine((string, string, string, string, int, FrameLine, double, double, double, List<(string, string)>) section)
             {
-                Point2D start = (Point2D)section.Item6.GetStart();
-                Point2D end = (Point2D)section.Item6.GetEnd();
+                Point2D start = section.Item6.GetStart();
+                Point2D end = section.Item6.GetEnd();
                 double angle = Math.Atan2(end.Y - start.Y, end.X - start.X) - Owner.root.Height * Math.PI / 180d;
                 return Math.Abs(Math.Sin(angle));
             }
@@ -1076,8 +1076,8 @@ namespace PrilaFens
             {
                 return new double[]
                 {
-                    Segment.Project((Point2D)section.Item6.GetStart()) * Segment.Length,
-                    Segment.Project((Point2D)section.Item6.GetEnd()) * Segment.Length
+                    Segment.Project(section.Item6.GetStart()) * Segment.Length,
+                    Segment.Project(section.Item6.GetEnd()) * Segment.Length
                 };
             }
         }
@@ -1401,7 +1401,7 @@ namespace PrilaFens
             }
             if (isPdf)
             {
-                System.Drawing.Bitmap picture = ((devDept.Eyeshot.Model)daModel_PlanD2.model1).RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);
+                System.Drawing.Bitmap picture = daModel_PlanD2.model1.RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);
                 var document = new Aspose.Words.Document();
                 var builder = new Aspose.Words.DocumentBuilder(document);
                 builder.InsertImage(picture, picture.Width * 400 / picture.Width, picture.Height * 400 / picture.Width);

@@ -140,7 +140,7 @@ namespace PrilaFens
             {
                 // Takes the first part of the first row. An empty Rows collection or empty parts
                 // throws InvalidOperationException, and a null part throws on ToString.
-                return System.Linq.Enumerable.First<object>((System.Collections.Generic.IEnumerable<object>)System.Linq.Enumerable.First<ReportLine>((System.Collections.Generic.IEnumerable<ReportLine>)table.Lines).parts).ToString();
+                return System.Linq.Enumerable.First<object>(System.Linq.Enumerable.First<ReportLine>(table.Lines).parts).ToString();
             }
 
             internal bool IsFourthCategory(ScriptSection section)
@@ -155,7 +155,7 @@ namespace PrilaFens
 
             internal string GetFirstRowLabel(ElementGroup table)
             {
-                return System.Linq.Enumerable.First<object>((System.Collections.Generic.IEnumerable<object>)System.Linq.Enumerable.First<ReportLine>((System.Collections.Generic.IEnumerable<ReportLine>)table.Lines).parts).ToString();
+                return System.Linq.Enumerable.First<object>(System.Linq.Enumerable.First<ReportLine>(table.Lines).parts).ToString();
             }
 
             internal bool IsSixthCategory(ScriptSection section)

@@ -96,12 +96,12 @@ namespace PrilaFens
                 // Only the first part of the first report line of the group is compared with the
                 // type names; First throws if the group has no report lines or that line has no
                 // parts.
-                return ((IEnumerable<string>)this.TypeNames).Contains<string>(((IEnumerable<object>)((IEnumerable<ReportLine>)b.reportLines).First<ReportLine>().parts).First<object>().ToString());
+                return this.TypeNames.Contains<string>(((b.reportLines).First<ReportLine>().parts).First<object>().ToString());
             }
 
             internal bool MatchesTypeNameAlt(ElementGroup b)
             {
-                return ((IEnumerable<string>)this.TypeNames).Contains<string>(((IEnumerable<object>)((IEnumerable<ReportLine>)b.reportLines).First<ReportLine>().parts).First<object>().ToString());
+                return this.TypeNames.Contains<string>(((b.reportLines).First<ReportLine>().parts).First<object>().ToString());
             }
         }
 
@@ -285,7 +285,7 @@ namespace PrilaFens
                 // A pair qualifies only if IsConc accepts its fifth item and both end points
                 // returned from the fourth item share exactly the same X and Y, i.e. a zero-length
                 // plan segment. The comparison is exact, with no tolerance.
-                return this.Owner.IsConc(b.Item5) && ((Point2D)b.Item4.GetStartPoint()).X == ((Point2D)b.Item4.GetEndPoint()).X && ((Point2D)b.Item4.GetStartPoint()).Y == ((Point2D)b.Item4.GetEndPoint()).Y;
+                return this.Owner.IsConc(b.Item5) && b.Item4.GetStartPoint().X == b.Item4.GetEndPoint().X && b.Item4.GetStartPoint().Y == b.Item4.GetEndPoint().Y;
             }
 
             internal bool HasMatchingEtabsEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -295,7 +295,7 @@ namespace PrilaFens
                 e.PierInfo = b;
                 // The type and flag checks run before the scan of the ETABS entries, so the linear
                 // Any over that list is skipped for frames that are not columns.
-                return e.PierInfo.Item1.Item1.IsColumn() && e.PierInfo.Item1.Item1.GetSection() is ColumnDesign && ((IEnumerable<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>)this.Owner.EtabsData.Segments).Any<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>(new Func<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>, bool>(e.MatchesPier));
+                return e.PierInfo.Item1.Item1.IsColumn() && e.PierInfo.Item1.Item1.GetSection() is ColumnDesign && this.Owner.EtabsData.Segments.Any<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>>(new Func<ValueTuple<string, int, double, string, double, double, string, ValueTuple<double, string, double, string, string>>, bool>(e.MatchesPier));
             }
 
             internal ValueTuple<System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>>, System.ValueTuple<SectionProperty, double, double, double>> AttachFcInfo(System.ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -312,7 +312,7 @@ namespace PrilaFens
                 e.abcc = b;
                 // Only beam frames with a BeamSection are matched against the ETABS beam entries;
                 // the flag and type checks short-circuit first.
-                return e.abcc.Item1.Item1.IsBeam() && e.abcc.Item1.Item1.GetSection() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesBeam));
+                return e.abcc.Item1.Item1.IsBeam() && e.abcc.Item1.Item1.GetSection() is BeamSection && this.Owner.EtabsData.Pieces.Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesBeam));
             }
 
             internal bool HasPendingEntry(ValueTuple<System.ValueTuple<FramePlanItem, NodeMerger>, bool, System.ValueTuple<double, double, double>> b)
@@ -320,7 +320,7 @@ namespace PrilaFens
                 AttributeMatchFilter e = new AttributeMatchFilter();
                 e.Context = this;
                 e.Source = b;
-                return e.Source.Item1.Item1.IsBeam() && e.Source.Item1.Item1.GetSection() is BeamSection && ((IEnumerable<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>)this.Owner.EtabsData.Pieces).Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesAttribute));
+                return e.Source.Item1.Item1.IsBeam() && e.Source.Item1.Item1.GetSection() is BeamSection && this.Owner.EtabsData.Pieces.Any<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>>(new Func<ValueTuple<string, double, string, double, string, double, string, ValueTuple<double, string, double, string, double, string, string>>, bool>(e.MatchesAttribute));
             }
         }
 
@@ -656,7 +656,7 @@ namespace PrilaFens
             // Methods
             internal bool MatchesPair(KeyValuePair<SectionProperty, ColumnSection> b)
             {
-                return b.Value.Equals((object)this.Section);
+                return b.Value.Equals(this.Section);
             }
 
             internal bool MatchesHash(ConvertedValue b)

@@ -507,7 +507,7 @@ namespace PrilaFens
             Workbook workbook = new Workbook();//excel   
             // The model is rendered once at 2000 x 2000 pixels. The same bitmap is reused by the
             // Excel branch and the Word branch.
-            Bitmap imgg = ((devDept.Eyeshot.Model)daModel_ThreeD.model1).RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);/////Создание картинки модели
+            Bitmap imgg = daModel_ThreeD.model1.RenderToBitmap(new System.Drawing.Size(2000, 2000), false, true);/////Создание картинки модели
 
             if (isExcell)
             {

@@ -53,7 +53,7 @@ public partial class WinMain : RibbonWindow
 		{
 			// Candidates come from the elements the resolver has queued; an entry whose element is
 			// null, or that matches no element, is passed over silently.
-			if (((IEnumerable<ElementRef>)LanguageResolver.PendingCallbacks).Where((ElementRef b) => b != null && b.GetCurrentEntry().GetId().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
+			if (LanguageResolver.PendingCallbacks.Where((ElementRef b) => b != null && b.GetCurrentEntry().GetId().ToString() == guid).FirstOrDefault() is global::System.Windows.UIElement element)
 			{
 				ribbon1.AddToQuickAccessToolBar(element);
 			}

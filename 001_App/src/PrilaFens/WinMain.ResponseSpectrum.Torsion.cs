@@ -263,15 +263,15 @@ window.data_ProgramOptions = new ProgramOptions(WinMain.building);
 int countValue;
 int delayValue;
 int modeValue;
-string textValue = (string)Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), (object)string.Empty);
+string textValue = (string)Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), string.Empty);
 // A missing value falls back to the default given. The int cast throws if the stored value is not
 // a DWORD.
 countValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), (object)10) ?? 10);
 delayValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), (object)1000) ?? 1000);
 modeValue = (int)(Microsoft.Win32.Registry.GetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), (object)0) ?? 0);
 window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.FolderPath, false, textValue);
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.StartupOptionInfo, false, (object)countValue);
-window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.AutoSaveOptionInfo, false, (object)delayValue);
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.StartupOptionInfo, false, countValue);
+window.data_ProgramOptions.SetCalcerLiteral(ProgramOptions.AutoSaveOptionInfo, false, delayValue);
 // Stored codes map 0 to Full, 1 to Partial and 2 to None. Any other code leaves the mode option
 // unchanged.
 switch (modeValue)
@@ -317,10 +317,10 @@ if (delayValue < 500)
 {
 delayValue = 500;
 }
-Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), (object)textValue, Microsoft.Win32.RegistryValueKind.String);
-Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), (object)countValue);
-Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), (object)modeValue);
-Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), (object)delayValue);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796258), textValue, Microsoft.Win32.RegistryValueKind.String);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796175), countValue);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796203), modeValue);
+Microsoft.Win32.Registry.SetValue(global::App.Views.UIChanger.GetFourthLabel(), StringDecoder.GetString(994796190), delayValue);
 // The timer restarts only after all four values are stored, so it picks up the new settings.
 window.ResetAutoSaveTimer();
 }

@@ -326,7 +326,7 @@ namespace PrilaFens
                     var kgt = hel.Select(b => ((StoryInfo)b).GetOwnerNode()).Distinct();
                     // Each owner node is itself an IEnumerable<SceneObject>, so this flattens them
                     // into their objects.
-                    var it = kgt.SelectMany((Func<BuildingElement,IEnumerable<SceneObject>>)((b) => b.GetChildren()));
+                    var it = kgt.SelectMany((b) => b.GetChildren());
                     if (SelectedObjects is null)
                     {
                         SelectedObjects = it;
@@ -355,7 +355,7 @@ namespace PrilaFens
                 if (hel is not null && hel.Count() > 0)
                 {
                     var kgt = hel.Select(b => ((StoryInfo)b).GetOwnerNode()).Distinct();
-                    var it = kgt.SelectMany((Func<BuildingElement, IEnumerable<SceneObject>>)((b) => b.GetChildren()));
+                    var it = kgt.SelectMany((b) => b.GetChildren());
                     // With nothing selected there is nothing to remove.
                     if (SelectedObjects is not null)
                     {
