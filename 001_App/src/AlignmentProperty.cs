@@ -315,7 +315,7 @@ internal class AlignmentProperty : BindableBase, Dialogs.IPropertyItemView, Dial
       && EqualityComparer<object>.Default.Equals(((Dialogs.IPropertyItem) this).Key, ((Dialogs.IPropertyItem) other).Key)
       && EqualityComparer<object>.Default.Equals((object) this.GetDataKey(), (object) other.GetDataKey())
       && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetHeader(), (object) ((Dialogs.IDisplayable) other).GetHeader())
-      && EqualityComparer<object>.Default.Equals((object) ((Dialogs.IDisplayable) this).GetDisplayName(), (object) ((Dialogs.IDisplayable) other).GetDisplayName())
+      && EqualityComparer<object>.Default.Equals(((Dialogs.IDisplayable) this).GetDisplayName(), ((Dialogs.IDisplayable) other).GetDisplayName())
       && EqualityComparer<object>.Default.Equals((object) this.GetFlagT(), (object) other.GetFlagT());
   }
 

@@ -117,7 +117,7 @@ internal sealed class AngleDimension : EntityBase2
 				Point2D endPoint = axis.PointAt(100.0);
 				line = new Line(startPoint.X, startPoint.Y, 200.0, endPoint.X, endPoint.Y, 200.0);
 			}
-			((Entity)line).EntityData = Arguments[0];
+			line.EntityData = Arguments[0];
 			((Entity)line).ColorMethod = colorMethodType.byLayer;
 			((Entity)line).LineWeightMethod = colorMethodType.byLayer;
 			((Entity)line).LineWeight = 2f;
@@ -129,7 +129,7 @@ internal sealed class AngleDimension : EntityBase2
 				// The tick spans 20 units each side of the station, at right angles to the axis,
 				// via (-sin, cos).
 				Line tick = new Line(stationPoint.X - Math.Sin(angle) * 20.0, stationPoint.Y + Math.Cos(angle) * 20.0, 200.0, stationPoint.X + Math.Sin(angle) * 20.0, stationPoint.Y - Math.Cos(angle) * 20.0, 200.0);
-				((Entity)tick).EntityData = Arguments[0];
+				tick.EntityData = Arguments[0];
 				((Entity)tick).ColorMethod = colorMethodType.byLayer;
 				((Entity)tick).LineWeightMethod = colorMethodType.byLayer;
 				((Entity)tick).LineWeight = 2f;
@@ -143,7 +143,7 @@ internal sealed class AngleDimension : EntityBase2
 				// top.
 				Mesh mesh = Region.CreateCircle(dotPoint.X, dotPoint.Y, 5.0).ConvertToMesh(1.0, (Mesh.natureType)5);
 				((Entity)mesh).Translate(0.0, 0.0, 300.0);
-				((Entity)mesh).EntityData = Arguments[0];
+				mesh.EntityData = Arguments[0];
 				((Entity)mesh).ColorMethod = colorMethodType.byLayer;
 				((Entity)mesh).LineWeightMethod = colorMethodType.byLayer;
 				((Entity)mesh).LineWeight = 2f;
@@ -171,7 +171,7 @@ internal sealed class AngleDimension : EntityBase2
 				string text = Math.Round(fromPoint.DistanceTo(toPoint) / 100.0, 3).ToString();
 				Text distanceText = new Text(midPoint.X, midPoint.Y, 300.0, text, 20.0, (Text.alignmentType)1);
 				((Entity)distanceText).Rotate(rotation, Vector3D.AxisZ, new Point3D(midPoint.X, midPoint.Y));
-				((Entity)distanceText).EntityData = Arguments[0];
+				distanceText.EntityData = Arguments[0];
 				((Entity)distanceText).ColorMethod = colorMethodType.byLayer;
 				((Entity)distanceText).LineWeightMethod = colorMethodType.byLayer;
 				((Entity)distanceText).LineWeight = 2f;

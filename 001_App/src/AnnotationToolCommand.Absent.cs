@@ -419,7 +419,7 @@ internal sealed partial class AnnotationToolCommand
     {
         lock (random)
         {
-            return (true, (byte)255, (byte)random.Next(256), (byte)random.Next(256), (byte)random.Next(256));
+            return (true, 255, (byte)random.Next(256), (byte)random.Next(256), (byte)random.Next(256));
         }
     }
 
@@ -1155,7 +1155,7 @@ internal sealed partial class AnnotationToolCommand
         Annotation2 NewCombination()
         {
             int index = counter++;
-            return new Annotation2((AnnotationOwner)store, this, prefix + index.ToString(), true, false, false, true, AnnotationFlags.LinearAdditive, nodeFlag, false, false);
+            return new Annotation2(store, this, prefix + index.ToString(), true, false, false, true, AnnotationFlags.LinearAdditive, nodeFlag, false, false);
         }
 
         void Include(Annotation2 combination, object component, double factor)
@@ -1256,18 +1256,18 @@ internal sealed partial class AnnotationToolCommand
         {
             if (CollectionHelpers.HasAny<Annotation2>(combinations))
             {
-                Annotation2 envelope = new Annotation2((AnnotationOwner)store, this, StringDecoder.GetString(994745900) + prefix, false, false, false, false, AnnotationFlags.Envelope, nodeFlag, false, false);
+                Annotation2 envelope = new Annotation2(store, this, StringDecoder.GetString(994745900) + prefix, false, false, false, false, AnnotationFlags.Envelope, nodeFlag, false, false);
                 foreach (Annotation2 combination in combinations)
                 {
-                    envelope.AddComponent((AnnotationComponent)combination, 1d, false, false);
+                    envelope.AddComponent(combination, 1d, false, false);
                 }
             }
             if (CollectionHelpers.HasAny<Annotation2>(collected))
             {
-                Annotation2 nodeEnvelope = new Annotation2((AnnotationOwner)store, this, StringDecoder.GetString(994733374) + prefix + StringDecoder.GetString(994733363), false, false, false, false, AnnotationFlags.Envelope, nodeFlag, false, false);
+                Annotation2 nodeEnvelope = new Annotation2(store, this, StringDecoder.GetString(994733374) + prefix + StringDecoder.GetString(994733363), false, false, false, false, AnnotationFlags.Envelope, nodeFlag, false, false);
                 foreach (Annotation2 node in collected)
                 {
-                    nodeEnvelope.AddComponent((AnnotationComponent)node, 1d, false, false);
+                    nodeEnvelope.AddComponent(node, 1d, false, false);
                 }
             }
         }

@@ -11,7 +11,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         AnnotationToolCommand.CalcContext context = new AnnotationToolCommand.CalcContext();
         context.Element = element;
         // An existing assignment of the same kind stops a new one being added.
-        if (Blocks.Any((System.Func<Assignment, bool>)context.HasSameKind))
+        if (Blocks.Any(context.HasSameKind))
             return;
         TermEquation node = new TermEquation(
             Blocks,

@@ -66,7 +66,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                                                                 // break.
                                                                 if (!見つかった)
                                                                 {
-                                                                    var なし = クリーニングするノード.AddComponent((ModelItem)oh, その面積 * w2ss, false, false);
+                                                                    var なし = クリーニングするノード.AddComponent(oh, その面積 * w2ss, false, false);
 
                                                                     CopyCalcer(g, なし, CalcerBase.DefaultKey);
                                                                 }
@@ -95,7 +95,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 
                                                         // Same area rule as the reuse branch, so both paths
                                                         // yield identical cell areas.
-                                                        var 追加セル = クリーニングするノード.AddComponent((ModelItem)ms, その面積 * w2ss, false, false);
+                                                        var 追加セル = クリーニングするノード.AddComponent(ms, その面積 * w2ss, false, false);
                                                         CopyCalcer(g, 追加セル, CalcerBase.DefaultKey);
                                                         見つかった = true;
                                                     }

@@ -14,15 +14,15 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // the user survive a second call.
         if (!this.IsValid(FactorNode))
         {
-            this.SetCalcerLiteral(FactorNode, record: false, (object)3.1);
+            this.SetCalcerLiteral(FactorNode, record: false, 3.1);
         }
         if (!this.IsValid(ScaleNode))
         {
-            this.SetCalcerLiteral(ScaleNode, record: false, (object)1.0);
+            this.SetCalcerLiteral(ScaleNode, record: false, 1.0);
         }
         if (!this.IsValid(DistanceNode))
         {
-            this.SetCalcerLiteral(DistanceNode, record: false, (object)2.5);
+            this.SetCalcerLiteral(DistanceNode, record: false, 2.5);
         }
         // The next two collections and the holder pass true as the second constructor argument;
         // every other collection in this method passes false.
@@ -59,7 +59,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 20.0,
                 (ConvertedValue)null,
                 false,
-                false).SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
+                false).SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: 255, item3: 0, item4: 255, item5: 0));
         }
         if (this.CalcerOptions == null)
         {
@@ -82,8 +82,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 FaceKind.Top);
             // Colour tuples hold a leading flag followed by four bytes. Across the defaults here,
             // the first item uses 255,0,255,0 and the second item uses 150,0,0,255.
-            firstElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
-            secondElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)150, item3: (byte)0, item4: (byte)0, item5: (byte)255));
+            firstElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: 255, item3: 0, item4: 255, item5: 0));
+            secondElement.SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: 150, item3: 0, item4: 0, item5: 255));
         }
         if (this.ChartItemSource == null)
         {
@@ -93,7 +93,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                 this,
                 StringDecoder.GetString(994825198),
                 20.0,
-                null).SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, (object)new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: (byte)255, item3: (byte)0, item4: (byte)255, item5: (byte)0));
+                null).SetCalcerLiteral(CalcerKeys2.DisplayColor, record: false, new ValueTuple<bool, byte, byte, byte, byte>(item1: true, item2: 255, item3: 0, item4: 255, item5: 0));
         }
         if (this.ResultsDetailList == null)
         {
@@ -239,7 +239,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             // Only the second set gets an explicit enabled literal and a result object of
             // DisplayMode.Default before its factors are added; the other two sets rely on
             // SetEnabled alone.
-            secondArgs.SetCalcerLiteral(ArgSet.IsActiveProperty, record: false, (object)true);
+            secondArgs.SetCalcerLiteral(ArgSet.IsActiveProperty, record: false, true);
             secondArgs.SetCalcerLiteral(ArgSet.MaterialProperty, record: false, new DynamicResultC(DisplayMode.Default));
             secondArgs.PrimaryGroup.AddItem(CaseOffset.Create(3, 2, 1), 3.0);
             secondArgs.PrimaryGroup.AddItem(CaseOffset.Create(4, 5, 1), 2.0);

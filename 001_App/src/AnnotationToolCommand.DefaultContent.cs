@@ -25,7 +25,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
             frameRule = new WeatherState(this, GetDocument());
             frameRule.SetCalcerLiteral(StoryInfo.Amount, false, 300);
             frameRule.SetCalcerLiteral(OwnerKey, false, this);
-            new FilterContext((EntityContainer)frameRule.GetContainer(), (CalcerKeys2)frameRule, MakeUniqueName(frameRule.GetContainer(), StringDecoder.GetString(994773383), 1, true, true, string.Empty), StringDecoder.GetString(994736088), Literal, 0d, (IItemFilter)new CastQueryBuilder(this), SectionKey, new CalcerKey[0], StringDecoder.GetString(994736005), false, false);
+            new FilterContext(frameRule.GetContainer(), frameRule, MakeUniqueName(frameRule.GetContainer(), StringDecoder.GetString(994773383), 1, true, true, string.Empty), StringDecoder.GetString(994736088), Literal, 0d, new CastQueryBuilder(this), SectionKey, new CalcerKey[0], StringDecoder.GetString(994736005), false, false);
         }
         if (generalRule == null) {
             generalRule = new CalcerKeys2(this, GetDocument());
@@ -151,14 +151,14 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         // Each default section is added only when no section of its shape exists yet. When the bar
         // block above was skipped, pierRule and spanRule must already be set from the loaded
         // model.
-        if (!Enumerable.Any((IEnumerable<NamedItem3>)details, b => b is RiskScenario)) {
-            new RiskScenario((EntityContainer)details, this, StringDecoder.GetString(994736414), 30d, 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 4d, 4d, false, 10d, 10d);
+        if (!Enumerable.Any(details, b => b is RiskScenario)) {
+            new RiskScenario(details, this, StringDecoder.GetString(994736414), 30d, 30d, GetRecordSet(), pierRule, pierRule, spanRule, 4d, 4d, false, 10d, 10d);
         }
         if (!Enumerable.Any((IEnumerable<NamedItem3>)details, DelegateCache.Instance.IsArcEdge)) {
-            new Point2DSeries((EntityContainer)details, this, StringDecoder.GetString(994736421), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule);
+            new Point2DSeries(details, this, StringDecoder.GetString(994736421), 30d, GetRecordSet(), pierRule, pierRule, spanRule);
         }
         if (!Enumerable.Any((IEnumerable<NamedItem3>)details, DelegateCache.Instance.IsLineEdge)) {
-            new PointCalcField((EntityContainer)details, this, StringDecoder.GetString(994736434), 30d, (ConvertedValue)GetRecordSet(), pierRule, pierRule, spanRule, 10d, false, 10d);
+            new PointCalcField(details, this, StringDecoder.GetString(994736434), 30d, GetRecordSet(), pierRule, pierRule, spanRule, 10d, false, 10d);
         }
         if (profiles == null) {
             profiles = new ItemCollection<Profile>(this, false, GetDocument());
@@ -238,7 +238,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         }
         // isNewModel gates the steps that only make sense on a fresh model. It is cleared at the
         // end, so reopening a saved model never adds these items again.
-        if (isNewModel && !Enumerable.Any((IEnumerable<AreaItem>)areas)) {
+        if (isNewModel && !Enumerable.Any(areas)) {
             new Contour(areas, this, StringDecoder.GetString(994737080), 100d, jointSet.GetPrimary());
         }
         // The 80 by 24 beam design is added only when no directed-edge design exists. This runs

@@ -64,11 +64,11 @@ internal sealed partial class AnnotationToolCommand : EntityBase
                     }
                     if (targets.TryGetValue(node, out List<Assignment> list))
                     {
-                        list.Add((Assignment)link);
+                        list.Add(link);
                     }
                     else
                     {
-                        targets[node] = new List<Assignment> { (Assignment)link };
+                        targets[node] = new List<Assignment> { link };
                     }
                 }
             }

@@ -45,7 +45,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 	{
 		if (this.Blocks != null && !IsValid(CheckedLiteral) && this.Blocks != null)
 		{
-			this.SetCalcerLiteral(CheckedLiteral, false, ((IEnumerable<Assignment>)this.Blocks).Where(new Func<Assignment, bool>(this.IsForcedOn)).ToArray<Assignment>());
+			this.SetCalcerLiteral(CheckedLiteral, false, this.Blocks.Where(new Func<Assignment, bool>(this.IsForcedOn)).ToArray<Assignment>());
 			this.GetDocument().CommitChange(StringDecoder.GetString(994743434));
 			PrilaFens.WinMain.winMainThis.currSaved = this.GetDocument().GetSavedState();
 		}
@@ -55,7 +55,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 	{
 		if (this.Blocks != null && !IsValid(UncheckedLiteral) && this.Blocks != null)
 		{
-			this.SetCalcerLiteral(UncheckedLiteral, false, ((IEnumerable<Assignment>)this.Blocks).Where(new Func<Assignment, bool>(this.IsForcedOff)).ToArray<Assignment>());
+			this.SetCalcerLiteral(UncheckedLiteral, false, this.Blocks.Where(new Func<Assignment, bool>(this.IsForcedOff)).ToArray<Assignment>());
 			this.GetDocument().CommitChange(StringDecoder.GetString(994743434));
 			PrilaFens.WinMain.winMainThis.currSaved = this.GetDocument().GetSavedState();
 		}

@@ -12,9 +12,9 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 	/// </summary>
 	public SortedObservableList<Annotation2> BuildCommandGroup()
 	{
-		return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730156)), StringDecoder.GetString(994730817), StringDecoder.GetString(994730817), StringDecoder.GetString(994818859), default(ValueTuple<bool, byte, byte, byte, byte>?)), parentLayer, true, CaseTextSource, false, false, ViewMode.Default, new ItemCommand[3]
+		return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994730156)), StringDecoder.GetString(994730817), StringDecoder.GetString(994730817), StringDecoder.GetString(994818859), default(ValueTuple<bool, byte, byte, byte, byte>?)), parentLayer, true, CaseTextSource, false, false, ViewMode.Default, new ItemCommand[3]
 		{
-			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730871)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994730871)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
 				// Adds a single combination with a generated default name and no terms.
 				new Annotation2((CalcerNode)(object)parentLayer, this, GetUniqueName(parentLayer, StringDecoder.GetString(994797241), 1, false, true, string.Empty), false, false, false, false, AnnotationFlags.None, false, false, true);
@@ -23,7 +23,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				GetPropertyContext().AddStopPoint(StringDecoder.GetString(994730507));
 				GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994774351), null, string.Empty),
-			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730792)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994730792)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
 				// Copy to an array first, because removing items from parentLayer while
 				// enumerating it directly would invalidate the enumerator.
@@ -35,7 +35,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				GetPropertyContext().AddStopPoint(StringDecoder.GetString(994730552));
 				GetPropertyContext().Commit();
 			}, StringDecoder.GetString(994835995), null, string.Empty),
-			new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994730973)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
+			new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994730973)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default(ValueTuple<bool, byte, byte, byte, byte>?)), delegate(IEnumerable b)
 			{
 				// The dialog is owned by the topmost open dialog, so it stays in front of it while
 				// shown modally.

@@ -17,7 +17,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     {
         // The three ItemCommand entries below define the toolbar actions. Each action ends by
         // recording the change and refreshing the model.
-        return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994730724)), StringDecoder.GetString(994730649), StringDecoder.GetString(994730649), StringDecoder.GetString(994818859), default((bool, byte, byte, byte, byte)?)), this.Elements, true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[3]{ new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731343)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+        return SortedObservableList<Annotation2>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994730724)), StringDecoder.GetString(994730649), StringDecoder.GetString(994730649), StringDecoder.GetString(994818859), default((bool, byte, byte, byte, byte)?)), this.Elements, true, CaseTextSource, false, false, default(ViewMode), new ItemCommand[3]{ new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994731343)), StringDecoder.GetString(994745824), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
 {
     // MakeUniqueName picks a name not already in Elements, so repeated use of this command never
     // collides with existing names.
@@ -26,7 +26,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     // holds the new combination.
     this.GetModel().RecordChange(StringDecoder.GetString(994730507));
     this.GetModel().Refresh();
-}, StringDecoder.GetString(994774351), null, string.Empty), new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731360)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+}, StringDecoder.GetString(994774351), null, string.Empty), new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994731360)), StringDecoder.GetString(994745446), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
 {
     // The list is copied to an array first, because removing items from Elements while enumerating
     // it directly would invalidate the enumerator.
@@ -38,7 +38,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
     // change. An empty list still records a change and refreshes.
     this.GetModel().RecordChange(StringDecoder.GetString(994731458));
     this.GetModel().Refresh();
-}, StringDecoder.GetString(994835995), null, string.Empty), new ItemCommand(new CalcerDescriptor(new ResourceKey((byte)20, StringDecoder.GetString(994731285)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
+}, StringDecoder.GetString(994835995), null, string.Empty), new ItemCommand(new CalcerDescriptor(new ResourceKey(20, StringDecoder.GetString(994731285)), StringDecoder.GetString(994730998), string.Empty, string.Empty, default((bool, byte, byte, byte, byte)?)), delegate (IEnumerable b)
 {
     global::App.Views.LabelDialog dialog = new global::App.Views.LabelDialog(StringDecoder.GetString(994731470), false);
     // The dialog is owned by the topmost open dialog, so it stays in front of whatever window is

@@ -273,7 +273,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
         SpatialPoint state = entry.Value;
         // The new state keeps the stored owner, start and end, and only the stress state and level
         // are recomputed, so repeated refreshes start again from the base entry each time.
-        analysis.CurrentStates[entry.Key] = new SpatialPoint(state.Owner, state.End.SolveStressState(level, state.X, state.Y, state.Z), level, entry.Key.GetCachedLevel(), (object)entry.Key.GetHost(), state.Start, state.End);
+        analysis.CurrentStates[entry.Key] = new SpatialPoint(state.Owner, state.End.SolveStressState(level, state.X, state.Y, state.Z), level, entry.Key.GetCachedLevel(), entry.Key.GetHost(), state.Start, state.End);
     }
 
     private void ValidateElementRules(BuildOptions options)

@@ -42,19 +42,19 @@ internal sealed partial class ArcEntity : AreaRef
 
 	}
 
-	internal static readonly CalcerKey LoadKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;97C534WY$N>>w\ud0ff'Q}"), "Vi;97C534WU$N;4;\ud0ff'Q}", "Vi;97C534WU$N;/4\ud0ff'Q}", "Vi;9F-gi3`|Q\ud0ff'Q}"), typeof(BeamLoad), null, false, false);
+	internal static readonly CalcerKey LoadKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;97C534WY$N>>w\ud0ff'Q}"), "Vi;97C534WU$N;4;\ud0ff'Q}", "Vi;97C534WU$N;/4\ud0ff'Q}", "Vi;9F-gi3`|Q\ud0ff'Q}"), typeof(BeamLoad), null, false, false);
 
-	internal static readonly CalcerKey LockedKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99pxyy{w||=5)5\ud0ff'Q}"), "Vi;94CE} >41\ud0ff'Q}", "Vi;94CE} >49\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
+	internal static readonly CalcerKey LockedKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;99pxyy{w||=5)5\ud0ff'Q}"), "Vi;94CE} >41\ud0ff'Q}", "Vi;94CE} >49\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
 
-	internal static readonly CalcerKey HiddenKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99pvyyw!4}\ud0ff'Q}"), "Vi;94CE} >0\ud0ff'Q}", "Vi;94CE} >:\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
+	internal static readonly CalcerKey HiddenKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;99pvyyw!4}\ud0ff'Q}"), "Vi;94CE} >0\ud0ff'Q}", "Vi;94CE} >:\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
 
-	internal static readonly CalcerKey ReleasedKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99{v{31|\ud0ff'Q}"), "Vi;9F-h>3S\ud0ff'Q}", "Vi;9F-h?C\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
+	internal static readonly CalcerKey ReleasedKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;99{v{31|\ud0ff'Q}"), "Vi;9F-h>3S\ud0ff'Q}", "Vi;9F-h?C\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(bool), null, false, false);
 
-	internal static readonly CalcerKey MaterialKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;99{v{3C\ud0ff'Q}"), "Vi;9F-hQ5\ud0ff'Q}", "Vi;9F-hR,\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(Rebar), null, false, false);
+	internal static readonly CalcerKey MaterialKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;99{v{3C\ud0ff'Q}"), "Vi;9F-hQ5\ud0ff'Q}", "Vi;9F-hR,\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(Rebar), null, false, false);
 
 	internal static readonly TypedValueNode StartOffsetKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~2sY XX\ud0ff'Q}"), "Vi;97\beadr\tdcORCE\ud0ff'Q}", "Vi;97\b\bldistcprp\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
 
-	internal static readonly CalcerKey FinishKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;o94F3RW4~S$$\ud0ff'Q}"), "Vi;94CSO\b<7\ud0ff'Q}", "Vi;9F-i\b@9\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(Rebar), null, false, false);
+	internal static readonly CalcerKey FinishKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;o94F3RW4~S$$\ud0ff'Q}"), "Vi;94CSO\b<7\ud0ff'Q}", "Vi;9F-i\b@9\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), typeof(Rebar), null, false, false);
 
 	internal static readonly TypedValueNode EndOffsetKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~3me<xx\ud0ff'Q}"), "Vi;94CSO\b<f\ud0ff'Q}", "Vi;9F-i\ba0\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
 
@@ -64,7 +64,7 @@ internal sealed partial class ArcEntity : AreaRef
 
 	internal static readonly TypedValueNode ThicknessKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;99zl~32zm}.\ud0ff'Q}"), "Vi;9F-i\ba8\ud0ff'Q}", "Vi;9F-i\ba8D1\ud0ff'Q}", "Vi;97C534WYX\ud0ff'Q}"), AnnotationToolCommand.Literal, null, null);
 
-	internal static readonly CalcerKey ModeKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)11, "Vi;9{~`3}}{-.9!\ud0ff'Q}"), "Vi;99/`xx53}}=<{9\ud0ff'Q}", string.Empty, "Vi;j88849\ud0ff'Q}"), typeof(LayoutInfo), null, false, false);
+	internal static readonly CalcerKey ModeKey = new CalcerKey(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey(11, "Vi;9{~`3}}{-.9!\ud0ff'Q}"), "Vi;99/`xx53}}=<{9\ud0ff'Q}", string.Empty, "Vi;j88849\ud0ff'Q}"), typeof(LayoutInfo), null, false, false);
 
 	internal static readonly TypedValueNode ScaleKey = new TypedValueNode(typeof(ArcEntity), new CalcerDescriptor(new ResourceKey((byte)12, "Vi;9){{0!}~9} \ud0ff'Q}"), "Vi;97~~zmxx5m9\ud0ff'Q}", string.Empty, "Vi;j88849\ud0ff'Q}"), AnnotationToolCommand.Standard, null, null);
 

@@ -273,12 +273,12 @@ internal sealed class ArcModel : GridModelBase
     {
         // Rings are listed together with the top lines and use the top-line commands. The ray
         // group below pairs rays with bottom lines.
-        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609130)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetTopLineCommands(), null, null, new System.Collections.Generic.IEnumerable<GridRow>[] { primaryItems, topLines });
+        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994609130)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetTopLineCommands(), null, null, new System.Collections.Generic.IEnumerable<GridRow>[] { primaryItems, topLines });
     }
 
     internal MergedCollection<GridRow> BuildSecondaryGroup()
     {
-        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609055)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetBottomLineCommands(), null, null, new System.Collections.Generic.IEnumerable<GridRow>[] { secondaryItems, bottomLines });
+        return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994609055)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736)), true, CaseTextSource, false, GetBottomLineCommands(), null, null, new System.Collections.Generic.IEnumerable<GridRow>[] { secondaryItems, bottomLines });
     }
 
     private ItemCommand[] GetPrimaryCommands() => [

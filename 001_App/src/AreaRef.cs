@@ -61,7 +61,7 @@ internal abstract partial class AreaRef : EntityRelation
         int index = 0;
         foreach (CalcColumn column in before.Concat(new[] { created }).Concat(after))
         {
-            column.SetCalcerLiteral(CalcColumn.Count, false, (object)index++);
+            column.SetCalcerLiteral(CalcColumn.Count, false, index++);
         }
         return created;
     }

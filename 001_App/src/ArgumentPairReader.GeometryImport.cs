@@ -37,14 +37,14 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     // The first story takes its height from the second entry when there is one,
                     // and later stories from their own entry.
                     if (index == 0 && context.entries.Length > 1)
-                        story.SetCalcerLiteral(StoryInfo.Amount, false, (object)context.entries[index + 1].Item3);
+                        story.SetCalcerLiteral(StoryInfo.Amount, false, context.entries[index + 1].Item3);
                     else
-                        story.SetCalcerLiteral(StoryInfo.Amount, false, (object)context.entries[index].Item3);
+                        story.SetCalcerLiteral(StoryInfo.Amount, false, context.entries[index].Item3);
                 }
                 // The base elevation is read from the unshifted labels, so it keeps the exported
                 // absolute value.
                 double baseElevation = data.intLabels.OrderBy(label => label.Item2).First().Item4;
-                calcModel.SetCalcerLiteral(AnnotationToolCommand.LengthNode, false, (object)baseElevation);
+                calcModel.SetCalcerLiteral(AnnotationToolCommand.LengthNode, false, baseElevation);
             }
 
             // Sections are searched across both the regular and the extra collections.
@@ -174,7 +174,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     WeightedEntry[] weighted = points.Select(elementBinder.ProjectOffset).ToArray();
 
                     element.BuildArea(areaSection, null, false, 0d, false, polyline.Item1, weighted)
-                        .SetCalcerLiteral(EntityRelation.RotationProperty, false, (object)polyline.Item6);
+                        .SetCalcerLiteral(EntityRelation.RotationProperty, false, polyline.Item6);
                 }
             }
             else if (pass == BuildPass.Foundation)
@@ -214,7 +214,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     else if (areaSection != null)
                     {
                         element.BuildArea(areaSection, null, false, 0d, false, match.Segment.Item1, weighted)
-                            .SetCalcerLiteral(EntityRelation.RotationProperty, false, (object)match.Segment.Item6);
+                            .SetCalcerLiteral(EntityRelation.RotationProperty, false, match.Segment.Item6);
                     }
                     else if (match.Segment.Item3.ToLower() == StringDecoder.GetString(994758758))
                     {
@@ -300,7 +300,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
                     fourth.Item3, fourth.Item5 - first.Item5,
                     third.Item3, third.Item5 - first.Item5,
                     ArcMode.Vertical, false, string.Empty, null, null);
-                panel.SetCalcerLiteral(EntityRelation.RotationProperty, false, (object)nameMatch.Segment.Item6);
+                panel.SetCalcerLiteral(EntityRelation.RotationProperty, false, nameMatch.Segment.Item6);
 
                 if (primaryTag != null && primaryTag.GetName().ToLower() != StringDecoder.GetString(994758758)
                     && primaryTag.GetName() != string.Empty)

@@ -27,7 +27,7 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
         (string, Segment3D, SceneObject)[] array = (from pp in Enumerable.Cast<FramePlanItem>(from zp in PrilaFens.WinMain.MBuilding.GetAllItems()
                                                                                            where zp.GetPrimaryKey() is NodeMerger
                                                                                            select zp)
-                                                    select (pp.GetLabel(), pp.Axis, (SceneObject)pp.GetPrimaryKey())).ToArray<(string, Segment3D, SceneObject)>();
+                                                    select (pp.GetLabel(), pp.Axis, pp.GetPrimaryKey())).ToArray<(string, Segment3D, SceneObject)>();
         IEnumerable<NamedItem3> enumerable = Enumerable.Concat<NamedItem3>(
             this.calcModel.ConnectionRules,
             this.calcModel.CalcerSource

@@ -18,7 +18,7 @@ internal sealed class BeamRecord : CalcerBase
 
     internal static readonly TypedValueNode Tolerance = new TypedValueNode(typeof(BeamRecord), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994643934)), StringDecoder.GetString(994643955), StringDecoder.GetString(994643871), StringDecoder.GetString(994643890), null), AnnotationToolCommand.Literal, null, null);
 
-    internal static readonly ValueNode IsEnabled = new ValueNode(typeof(BeamRecord), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994643469)), StringDecoder.GetString(994643494), StringDecoder.GetString(994643661), StringDecoder.GetString(994643890), null), typeof(bool), null, false, false);
+    internal static readonly ValueNode IsEnabled = new ValueNode(typeof(BeamRecord), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994643469)), StringDecoder.GetString(994643494), StringDecoder.GetString(994643661), StringDecoder.GetString(994643890), null), typeof(bool), null, false, false);
 
     internal BeamRecord(CalcerNode b, AnnotationToolCommand e) : base(b, e, Array.Empty<ICalcerHost>())
     {

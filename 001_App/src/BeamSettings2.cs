@@ -78,7 +78,7 @@ internal sealed class BeamSettings2 : EntityBase
         // Only Dimension values whose type code is not Reference are offered. Enumerable.Where is
         // deferred, so the filter runs over the list from BuildCalcList each time the choices are
         // enumerated, not when the column is built. An empty list gives a column with no choices.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, KeyProperty, KeyProperty, this, false, true, global::System.Linq.Enumerable.Where<ConvertedValue>((global::System.Collections.Generic.IEnumerable<ConvertedValue>)command.BuildCalcList(), value => value is Dimension && value.GetPrimaryItem() != CalcerTypeCodeValue.Reference), ColumnMode.Custom, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, KeyProperty, KeyProperty, this, false, true, global::System.Linq.Enumerable.Where<ConvertedValue>(command.BuildCalcList(), value => value is Dimension && value.GetPrimaryItem() != CalcerTypeCodeValue.Reference), ColumnMode.Custom, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.None, null, false, null);
     }
 
     internal AlignmentProperty BuildNameColumn()

@@ -8,7 +8,7 @@ internal sealed class BottomDepthNode : NodeBase
     internal BottomDepthNode(ItemRegistry registry, List<NodeBase> children, string name, Action changed, Action<NodeBase> selected, Action<NodeBase, bool, ChangeArgs> valueChanged, bool flag, Action<NodeBase> removed)
       : base(registry, children, name, changed, selected, valueChanged, flag, removed)
     {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(995008296));
+        Context = new ResourceKey(21, StringDecoder.GetString(995008296));
     }
 
     internal override object FindValue(string text, RegionBuilder2 builder)

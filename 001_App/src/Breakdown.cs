@@ -30,7 +30,7 @@ internal sealed class Breakdown : NamedItem, IEquatable<Breakdown>
 
     internal override string GetLabel(Scope2 cgen)
     {
-        return string.Join("", GetChildren().Select((Func<NamedItem, string>)(e => e.GetLabel(cgen))));
+        return string.Join("", GetChildren().Select(e => e.GetLabel(cgen)));
     }
 
     public override bool Equals(object obj)

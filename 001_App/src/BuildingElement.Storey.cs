@@ -53,10 +53,10 @@ internal sealed partial class BuildingElement
     internal ArcEntity placeLine(EntityRecord load, BandPlot plot, double startX, double startY, BuildingLevel startLevel, int startIndex, double endX, double endY, BuildingLevel endLevel, int endIndex, BuildingLevel thirdLevel, int thirdIndex, BuildingLevel fourthLevel, int fourthIndex, ArcMode mode, double length, double startValue, double endValue, bool locked, bool flag)
     {
         ArcEntity entity = new ArcEntity(GetOwnedElements(), this, GetContext(), load, plot, startX, startY, startLevel, startIndex, endX, endY, endLevel, endIndex, thirdLevel, thirdIndex, fourthLevel, fourthIndex, mode, flag);
-        entity.SetCalcerLiteral(AreaRef.Length, false, (object)length);
-        entity.SetCalcerLiteral(OffsetKind.StartValue, false, (object)startValue);
-        entity.SetCalcerLiteral(OffsetKind.EndValue, false, (object)endValue);
-        entity.SetCalcerLiteral(OffsetKind.IsLocked, false, (object)locked);
+        entity.SetCalcerLiteral(AreaRef.Length, false, length);
+        entity.SetCalcerLiteral(OffsetKind.StartValue, false, startValue);
+        entity.SetCalcerLiteral(OffsetKind.EndValue, false, endValue);
+        entity.SetCalcerLiteral(OffsetKind.IsLocked, false, locked);
         return entity;
     }
 

@@ -38,7 +38,7 @@ internal partial class CalcerBase
     {
         if (identityKey == null)
         {
-            identityKey = new ResourceKey((byte)0);
+            identityKey = new ResourceKey(0);
         }
         return identityKey;
     }

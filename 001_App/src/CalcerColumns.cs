@@ -11,7 +11,7 @@ internal sealed class CalcerColumns : EntityBase {
     private AnnotationToolCommand command;
 
     internal CalcerColumns(AnnotationToolCommand command, double width, double height, BuildingLevel level)
-        : base((CalcerNode)null, new CalcerSettings(), Array.Empty<ICalcerHost>()) {
+        : base(null, new CalcerSettings(), Array.Empty<ICalcerHost>()) {
         this.command = command;
         // The initial name is the level that is passed in.
         SetCalcerLiteral(ItemNameLiteral, false, level.ToString());

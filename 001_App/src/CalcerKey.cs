@@ -52,7 +52,7 @@ internal class CalcerKey
         using (MD5 md5 = MD5.Create())
         {
             var id = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(ownerType.FullName + "." + name)));
-            return new CalcerKey(ownerType, new CalcerDescriptor(new ResourceKey((byte)11, id), name, string.Empty, string.Empty), valueType, null, false, false);
+            return new CalcerKey(ownerType, new CalcerDescriptor(new ResourceKey(11, id), name, string.Empty, string.Empty), valueType, null, false, false);
         }
     }
 

@@ -16,7 +16,7 @@ internal class CalcerKeys3 : NamedItem3
     internal static readonly CalcerKey CalcerKeySecondary = CalcerKey.Framework(typeof(CalcerKeys3), "Secondary", typeof(object));
     internal static readonly CalcerKey DefinitionKey = CalcerKey.Framework(typeof(CalcerKeys3), "Definition", typeof(object));
 
-    internal CalcerKeys3(CalcerNode owner, AnnotationToolCommand command, string name, object definition, params ICalcerHost[] hosts) : base(owner, command, name, (CalcerBase)null)
+    internal CalcerKeys3(CalcerNode owner, AnnotationToolCommand command, string name, object definition, params ICalcerHost[] hosts) : base(owner, command, name, null)
     {
         SetCalcerLiteral(ItemCountKey, false, name);
         SetCalcerLiteral(DefinitionKey, false, definition);

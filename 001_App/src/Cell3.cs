@@ -58,7 +58,7 @@ internal sealed class Cell3 : CalcerBase
         /// Both keys are static, so every Cell3 shares them. Values are stored per instance through
         /// SetCalcerLiteral and GetValue.
         /// </summary>
-        internal static readonly CalcerKey SourceKey = new CalcerKey(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994614039)), StringDecoder.GetString(994614216), StringDecoder.GetString(994614232), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(Assignment), null, false, false);
+        internal static readonly CalcerKey SourceKey = new CalcerKey(typeof(Cell3), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994614039)), StringDecoder.GetString(994614216), StringDecoder.GetString(994614232), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(Assignment), null, false, false);
         internal static readonly TypedValueNode LiteralKey = new TypedValueNode(typeof(Cell3), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994614241)), StringDecoder.GetString(994614170), StringDecoder.GetString(994614183), StringDecoder.GetString(994640217), default(Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.Standard2, null, null);
 
 

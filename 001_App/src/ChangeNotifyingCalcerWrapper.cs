@@ -22,8 +22,8 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
         this.inner = i;
         // Subscribes through WeakEventManager, so the source does not keep this wrapper alive.
         // Both events go to the same handler.
-        System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler((CalcerNode)b, StringDecoder.GetString(994827604), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
-        System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler((CalcerNode)b, StringDecoder.GetString(994827617), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
+        System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler(b, StringDecoder.GetString(994827604), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
+        System.Windows.WeakEventManager<CalcerNode, System.EventArgs>.AddHandler(b, StringDecoder.GetString(994827617), new System.EventHandler<System.EventArgs>(this.OnRecalcRequired));
     }
 
     internal AnnotationToolCommand GetSource()
@@ -141,7 +141,7 @@ internal class ChangeNotifyingCalcerWrapper : Dialogs.ICalcerHost, Dialogs.ICalc
         {
             // The first three arguments bind by their compile-time types. The value binds by its
             // runtime type, so the overload is chosen by the actual type of `i`.
-            ChangeNotifyingCalcerWrapper.SiteContainer.setSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, CalcerKey, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995006586), (System.Collections.Generic.IEnumerable<System.Type>)null, (System.Type)typeof(ChangeNotifyingCalcerWrapper), (System.Collections.Generic.IEnumerable<Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo>)new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[4]
+            ChangeNotifyingCalcerWrapper.SiteContainer.setSite = System.Runtime.CompilerServices.CallSite<System.Action<System.Runtime.CompilerServices.CallSite, Dialogs.ICalcerHost, CalcerKey, bool, object>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(995006586), null, typeof(ChangeNotifyingCalcerWrapper), new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[4]
             {
                 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),
                 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, (string)null),

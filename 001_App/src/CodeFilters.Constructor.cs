@@ -1649,8 +1649,8 @@ internal sealed partial class CodeFilters
                     }
                 }
                 section.SetCalcerLiteral(ContextKey.ArcValue, false, arcValue);
-                KeyedValueStore e2kStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), ((QueryKey)NamedItem3.RotationKey, (object)0d), (NamedItem3.ExportType, (object)BuildingDB.DB.Sections.SDExportType.E2K), (NamedItem3.LayerKey, (object)sizes), (ContextKey.ArcValue, (object)arcValue) });
-                KeyedValueStore apiStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, (object)etabsVersion), ((QueryKey)NamedItem3.RotationKey, (object)0d), (NamedItem3.ExportType, (object)BuildingDB.DB.Sections.SDExportType.ApiDB), (NamedItem3.LayerKey, (object)sizes), (ContextKey.ArcValue, (object)arcValue) });
+                KeyedValueStore e2kStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, etabsVersion), (NamedItem3.RotationKey, 0d), (NamedItem3.ExportType, BuildingDB.DB.Sections.SDExportType.E2K), (NamedItem3.LayerKey, sizes), (ContextKey.ArcValue, arcValue) });
+                KeyedValueStore apiStore = new KeyedValueStore(new (QueryKey, object)[] { (CalcerBase.Version2, etabsVersion), (NamedItem3.RotationKey, 0d), (NamedItem3.ExportType, BuildingDB.DB.Sections.SDExportType.ApiDB), (NamedItem3.LayerKey, sizes), (ContextKey.ArcValue, arcValue) });
                 EmptyDataSource e2kArgs = new EmptyDataSource(new ICalcerHost[] { section, e2kStore });
                 EmptyDataSource apiArgs = new EmptyDataSource(new ICalcerHost[] { section, apiStore });
                 // The bodies come from the export-file evaluation. If there are none, the section

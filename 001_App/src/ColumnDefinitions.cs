@@ -30,7 +30,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
             SetCalcerLiteral(MarginColumn, false, (object)11.43);
             SetCalcerLiteral(PaddingColumn, false, (object)91.44);
             SetCalcerLiteral(SpacingColumn, false, (object)7.62);
-            SetCalcerLiteral(CountColumn, false, (object)3d);
+            SetCalcerLiteral(CountColumn, false, 3d);
             // Colour, brush and font defaults are fresh value objects per table, so tables do not
             // share one instance.
             SetCalcerLiteral(ColorColumn, false, (object)new ColorValue(ColorMode.Default));
@@ -79,7 +79,7 @@ internal sealed class ColumnDefinitions : CalcSheetBase {
     /// neighbouring sizes.
     /// </summary>
     internal static readonly TypedValueNode CountColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994692650)), StringDecoder.GetString(994692831), StringDecoder.GetString(994692831), StringDecoder.GetString(994692931)), AnnotationToolCommand.Literal, null, null);
-    internal static readonly CalcerKey ColorColumn = new CalcerKey(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994692839)), StringDecoder.GetString(994692760), StringDecoder.GetString(994692760), StringDecoder.GetString(994692931)), typeof(ColorValue), null, false, false);
+    internal static readonly CalcerKey ColorColumn = new CalcerKey(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994692839)), StringDecoder.GetString(994692760), StringDecoder.GetString(994692760), StringDecoder.GetString(994692931)), typeof(ColorValue), null, false, false);
     internal static readonly TypedValueNode OffsetColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693453)), StringDecoder.GetString(994693478), StringDecoder.GetString(994693478), StringDecoder.GetString(994824038)), AnnotationToolCommand.Literal, null, null);
     internal static readonly TypedValueNode AngleColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693382)), StringDecoder.GetString(994693435), StringDecoder.GetString(994693435), StringDecoder.GetString(994824038)), AnnotationToolCommand.Literal, null, null);
     internal static readonly TypedValueNode RangeColumn = new TypedValueNode(typeof(ColumnDefinitions), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994693595)), StringDecoder.GetString(994693516), StringDecoder.GetString(994693516), StringDecoder.GetString(994824038)), AnnotationToolCommand.Literal, null, null);

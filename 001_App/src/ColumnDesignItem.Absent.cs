@@ -52,7 +52,7 @@ internal sealed partial class ColumnDesignItem
 
         internal bool IsChosenSection(FrameSectionData section)
         {
-            return section.Equals((object)ChosenSection);
+            return section.Equals(ChosenSection);
         }
     }
 

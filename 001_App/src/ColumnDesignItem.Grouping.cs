@@ -18,7 +18,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
   private bool HasElementNamed(string name)
   {
     // Only the first frame section with that name counts, and it must be a ColumnSection.
-    return winMainThis.EtabsData.Joints.Where<FrameSectionData>((Func<FrameSectionData, bool>) (i => i.GetName() == name)).FirstOrDefault<FrameSectionData>() is ColumnSection;
+    return winMainThis.EtabsData.Joints.Where<FrameSectionData>(i => i.GetName() == name).FirstOrDefault<FrameSectionData>() is ColumnSection;
   }
 
   private List<(double, List<(int, ColumnSection, double, string)>)> SelectBestGroups(

@@ -355,7 +355,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
                                 // Rectangular perimeter bar count: two faces along 3 plus two
                                 // faces along 2, minus the 4 corner bars that both faces count.
                                 // Example: 4 along 3 and 3 along 2 gives 8 + 6 - 4 = 10 bars.
-                                hashSet.Add((double)(section.GetR3BarCount() * 2 + section.GetR2BarCount() * 2 - 4));
+                                hashSet.Add(section.GetR3BarCount() * 2 + section.GetR2BarCount() * 2 - 4);
                                 hashSet2.Add(section.GetRebarDiameter() * 10.0);
                                 hashSet3.Add(section.GetCornerRebarDiameter() * 10.0);
                                 // The flag is raised if any rectangular section in the group has a

@@ -367,7 +367,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 		{
 			// Requires GetStartPoint and GetEndPoint to have the same X and Y, that is, identical plan coordinates
 			// at both ends.
-			return Owner.HasMatchingEntry(entry.Item1) && Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.GetStartPoint()).X == ((Point2D)entry.Item4.GetEndPoint()).X && ((Point2D)entry.Item4.GetStartPoint()).Y == ((Point2D)entry.Item4.GetEndPoint()).Y;
+			return Owner.HasMatchingEntry(entry.Item1) && Owner.HasElementNamed(entry.Item5) && entry.Item4.GetStartPoint().X == entry.Item4.GetEndPoint().X && entry.Item4.GetStartPoint().Y == entry.Item4.GetEndPoint().Y;
 		}
 
 		internal (double, string, int)[] ProjectSummaries(List<(double POS, List<(int, ColumnSection, double, string)> ENUM)> path)
@@ -382,7 +382,7 @@ internal sealed partial class ColumnDesignItem : CalcItemBase
 
 		internal bool MatchesPointsOnly((string, string, int, SChord, string, double, string, string) entry)
 		{
-			return Owner.HasElementNamed(entry.Item5) && ((Point2D)entry.Item4.GetStartPoint()).X == ((Point2D)entry.Item4.GetEndPoint()).X && ((Point2D)entry.Item4.GetStartPoint()).Y == ((Point2D)entry.Item4.GetEndPoint()).Y;
+			return Owner.HasElementNamed(entry.Item5) && entry.Item4.GetStartPoint().X == entry.Item4.GetEndPoint().X && entry.Item4.GetStartPoint().Y == entry.Item4.GetEndPoint().Y;
 		}
 	}
 

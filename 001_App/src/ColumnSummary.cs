@@ -85,7 +85,7 @@ internal partial class ColumnSummary : CalcerBase
         // Element accepts any ConvertedValue, but this picker offers only CalculatedColumn
         // entries. Where is deferred, so the owner's list is filtered when the view enumerates it,
         // not here.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, Element, Element, this, false, true, ((IEnumerable<ConvertedValue>)GetCommand().BuildCalcList()).Where(item => item is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, Element, Element, this, false, true, GetCommand().BuildCalcList().Where(item => item is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, GetContext(), TextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     /// <summary>

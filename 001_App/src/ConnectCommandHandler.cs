@@ -57,7 +57,7 @@ internal sealed class ConnectCommandHandler : ToolBase
 					while (enumerator.MoveNext())
 					{
 						StoryInfo story = enumerator.Current;
-						IEnumerable<NodeMerger> pair = Enumerable.Except<NodeMerger>(Enumerable.Where<NodeMerger>(members, x => Enumerable.Contains<SceneObject>(story.GetDescendantItems(), (SceneObject)x)), list);
+						IEnumerable<NodeMerger> pair = Enumerable.Except<NodeMerger>(Enumerable.Where<NodeMerger>(members, x => Enumerable.Contains<SceneObject>(story.GetDescendantItems(), x)), list);
 						if (Enumerable.Count<NodeMerger>(pair) == 2)
 						{
 							NodeMerger first = Enumerable.First<NodeMerger>(pair);

@@ -57,13 +57,13 @@ internal sealed class ConstraintKind : ITagged
 	/// This descriptor is static and shared by every instance. Each marker's own value is stored
 	/// through SetCalcerLiteral and read back through GetValue.
 	/// </summary>
-	internal static readonly CalcerKey IsClosed = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615445)), StringDecoder.GetString(994616142), StringDecoder.GetString(994616153), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
+	internal static readonly CalcerKey IsClosed = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey(0b1011, StringDecoder.GetString(994615445)), StringDecoder.GetString(994616142), StringDecoder.GetString(994616153), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(bool), null, false, false);
 
-	internal static readonly CalcerKey StartStyle = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994616064)), StringDecoder.GetString(994616117), StringDecoder.GetString(994616257), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
+	internal static readonly CalcerKey StartStyle = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey(0b1011, StringDecoder.GetString(994616064)), StringDecoder.GetString(994616117), StringDecoder.GetString(994616257), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
 
-	internal static readonly CalcerKey EndStyle = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994616204)), StringDecoder.GetString(994616225), StringDecoder.GetString(994615887), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
+	internal static readonly CalcerKey EndStyle = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey(0b1011, StringDecoder.GetString(994616204)), StringDecoder.GetString(994616225), StringDecoder.GetString(994615887), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(NamedItem3), null, false, false);
 
-	internal static readonly CalcerKey Label = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey((byte)0b1011, StringDecoder.GetString(994615924)), StringDecoder.GetString(994615849), StringDecoder.GetString(994615861), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(BeamLoad), null, false, false);
+	internal static readonly CalcerKey Label = new CalcerKey(typeof(ConstraintKind), new CalcerDescriptor(new ResourceKey(0b1011, StringDecoder.GetString(994615924)), StringDecoder.GetString(994615849), StringDecoder.GetString(994615861), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), typeof(BeamLoad), null, false, false);
 
 	/// <summary>
 	/// Defaults are set in the constructor and in InitializeDefaults: 0.35 for the inner ratio, 0.7
@@ -402,12 +402,12 @@ internal sealed class ConstraintKind : ITagged
 
 	public SortedObservableList<StartHandle> CreateStartHandlesProperty()
 	{
-		return SortedObservableList<StartHandle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)0b1, StringDecoder.GetString(994616446)), StringDecoder.GetString(994768641), StringDecoder.GetString(994768641), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), StartHandles, true, CaseTextSource, false, false, ViewMode.List, null, null, null, null, false);
+		return SortedObservableList<StartHandle>.GetOrCreate(new CalcerDescriptor(new ResourceKey(0b1, StringDecoder.GetString(994616446)), StringDecoder.GetString(994768641), StringDecoder.GetString(994768641), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), StartHandles, true, CaseTextSource, false, false, ViewMode.List, null, null, null, null, false);
 	}
 
 	public SortedObservableList<RefreshTarget> CreateEndHandlesProperty()
 	{
-		return SortedObservableList<RefreshTarget>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)0b1, StringDecoder.GetString(994616339)), StringDecoder.GetString(994616516), StringDecoder.GetString(994616516), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), EndHandles, true, CaseTextSource, false, false, ViewMode.List, null, null, null, null, false);
+		return SortedObservableList<RefreshTarget>.GetOrCreate(new CalcerDescriptor(new ResourceKey(0b1, StringDecoder.GetString(994616339)), StringDecoder.GetString(994616516), StringDecoder.GetString(994616516), StringDecoder.GetString(994615719), default(System.Nullable<System.ValueTuple<bool, byte, byte, byte, byte>>)), EndHandles, true, CaseTextSource, false, false, ViewMode.List, null, null, null, null, false);
 	}
 
 	internal AlignmentProperty CreateClosedProperty()

@@ -31,7 +31,7 @@ internal class ContainerNode : RenderOptions, IInfoProvider
         this.SetCalcerLiteral(RenderOptions.NewPageKey, false, true);
         this.SetCalcerLiteral(NumberingTypeProperty, false, new NumberingValue(NumberingType_Enum.Number));
         this.SetCalcerLiteral(CustomTextProperty, false, StringDecoder.GetString(994697604));
-        this.SetCalcerLiteral(RenderOptions.StyleKey, false, ((TextStyleCalcer)null));
+        this.SetCalcerLiteral(RenderOptions.StyleKey, false, null);
         this.ChildItems = new ContainerElement(this, command, false, true, new CalcerDescriptor(new ResourceKey(7, StringDecoder.GetString(994697631)), StringDecoder.GetString(994697648), StringDecoder.GetString(994697648), StringDecoder.GetString(994697303), (ValueTuple<Boolean, Byte, Byte, Byte, Byte>?)null));
         // The node is registered in the command's source table only after its defaults and child
         // list exist.

@@ -47,9 +47,9 @@ internal sealed class ContextCalcer : ValueSourceBase
             double flangeWidth = SteelSectionTables.GetValue(state.Kind, Axis.FlangeWidth, depth);
             double webThickness = SteelSectionTables.GetValue(state.Kind, Axis.WebThickness, depth);
             double flangeThickness = SteelSectionTables.GetValue(state.Kind, Axis.FlangeThickness, depth);
-            segments.Add(new SegmentDimension((Point2D)new Point3D(left + webThickness / 2d, -depth / 2d), (Point2D)new Point3D(left + webThickness / 2d, depth / 2d), webThickness, kind, null, false));
-            segments.Add(new SegmentDimension((Point2D)new Point3D(left, depth / 2d - flangeThickness / 2d), (Point2D)new Point3D(left + flangeWidth, depth / 2d - flangeThickness / 2d), flangeThickness, kind, null, false));
-            segments.Add(new SegmentDimension((Point2D)new Point3D(left, -depth / 2d + flangeThickness / 2d), (Point2D)new Point3D(left + flangeWidth, -depth / 2d + flangeThickness / 2d), flangeThickness, kind, null, false));
+            segments.Add(new SegmentDimension(new Point3D(left + webThickness / 2d, -depth / 2d), new Point3D(left + webThickness / 2d, depth / 2d), webThickness, kind, null, false));
+            segments.Add(new SegmentDimension(new Point3D(left, depth / 2d - flangeThickness / 2d), new Point3D(left + flangeWidth, depth / 2d - flangeThickness / 2d), flangeThickness, kind, null, false));
+            segments.Add(new SegmentDimension(new Point3D(left, -depth / 2d + flangeThickness / 2d), new Point3D(left + flangeWidth, -depth / 2d + flangeThickness / 2d), flangeThickness, kind, null, false));
         }
         result = segments.ToArray();
         return success;

@@ -50,17 +50,17 @@ internal sealed class DeckUnfilledSection : CalcElementBase
     /// <summary>
     /// Tolerance and Length use their own command values. The other numeric inputs use Standard.
     /// </summary>
-    internal static readonly TypedValueNode Tolerance = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639690)), StringDecoder.GetString(994639743), StringDecoder.GetString(994639616), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerSquareMeter, null, null);
+    internal static readonly TypedValueNode Tolerance = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994639690)), StringDecoder.GetString(994639743), StringDecoder.GetString(994639616), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerSquareMeter, null, null);
 
     internal static readonly TypedValueNode Ratio = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639667)), StringDecoder.GetString(994637070), StringDecoder.GetString(994637072), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
 
     internal static readonly TypedValueNode Radius = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639844)), StringDecoder.GetString(994639769), StringDecoder.GetString(994637244), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.Standard, null, null);
 
-    internal static readonly TypedValueNode Length = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994639805)), StringDecoder.GetString(994636814), StringDecoder.GetString(994636842), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerCubicMeter, null, null);
+    internal static readonly TypedValueNode Length = new TypedValueNode(typeof(DeckUnfilledSection), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994639805)), StringDecoder.GetString(994636814), StringDecoder.GetString(994636842), StringDecoder.GetString(994639320), default(ValueTuple<bool, byte, byte, byte, byte>?)), AnnotationToolCommand.GramPerCubicMeter, null, null);
 
-    internal static readonly CalcerKey Scale = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(Dimension), null, false, false);
+    internal static readonly CalcerKey Scale = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994639446)), StringDecoder.GetString(994639371), StringDecoder.GetString(994639405), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(Dimension), null, false, false);
 
-    internal static readonly CalcerKey EnabledKey = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
+    internal static readonly CalcerKey EnabledKey = new CalcerKey(typeof(CalcElementBase), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(994639556)), StringDecoder.GetString(994639609), StringDecoder.GetString(994639499), StringDecoder.GetString(994672255), default(ValueTuple<bool, byte, byte, byte, byte>?)), typeof(bool), null, false, false);
 
     // The names the importer (ArgumentPairReader.SectionImport), TaperedSectionRow and DeckSlabWeightCalcer read the rib
     // keys by; they set/read them in declaration order (rib top width, rib bottom width, shear thickness, then Ratio).
@@ -136,7 +136,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             this,  
             false, 
             true, 
-            ((IEnumerable<ConvertedValue>)this.GetCommand().BuildCalcList()).Where(item => (object)item is CalculatedColumn), 
+            this.GetCommand().BuildCalcList().Where(item => (object)item is CalculatedColumn), 
             ColumnMode.Wide, 
             false, 
             true, 
@@ -166,7 +166,7 @@ internal sealed class DeckUnfilledSection : CalcElementBase
             this, 
             false, 
             true, 
-            ((IEnumerable<ConvertedValue>)this.GetCommand().BuildCalcList()).Where(item => (object)item is Dimension), 
+            this.GetCommand().BuildCalcList().Where(item => (object)item is Dimension), 
             ColumnMode.Wide, 
             false, 
             true, 

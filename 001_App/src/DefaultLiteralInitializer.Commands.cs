@@ -277,7 +277,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
 									// both faces, so the four corners are subtracted once; for
 									// example, 4 bars along 3 and 3 along 2 give 4*2 + 3*2 - 4 =
 									// 10.
-									hashSet.Add((double)(section.GetR3BarCount() * 2 + section.GetR2BarCount() * 2 - 4));
+									hashSet.Add(section.GetR3BarCount() * 2 + section.GetR2BarCount() * 2 - 4);
 									// Diameters are scaled by 10 before formatting; for example,
 									// 2.5 becomes "25.00" under "N2".
 									hashSet2.Add(section.GetRebarDiameter() * 10.0);

@@ -62,7 +62,7 @@ internal sealed partial class DefaultLiteralInitializer : CalcItemBase
             int num3 = 0;
             int count = Children.Count;
             int num5 = 0;
-            foreach (LongVerticalRebars row in ((IEnumerable<LongVerticalRebars>)Children).OrderBy<LongVerticalRebars, int>(DelegateCache.DefaultInstance.MeasureSize))
+            foreach (LongVerticalRebars row in Children.OrderBy<LongVerticalRebars, int>(DelegateCache.DefaultInstance.MeasureSize))
             {
                 num5++;
                 double upperLimit = row.GetValue(LongVerticalRebars.SplitIndexColumn);

@@ -26,7 +26,7 @@ internal sealed class DeleteCommand : SerializedLoadCase
     /// <summary>
     /// Amount column key, measured in AnnotationToolCommand.ReciprocalHertz (the temperature unit).
     /// </summary>
-    internal static readonly TypedValueNode AmountKey = new TypedValueNode(typeof(DeleteCommand), new CalcerDescriptor(new ResourceKey((byte)12, StringDecoder.GetString(994651661)), StringDecoder.GetString(994823776), StringDecoder.GetString(994651686), StringDecoder.GetString(994652052), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.ReciprocalHertz, null, null);
+    internal static readonly TypedValueNode AmountKey = new TypedValueNode(typeof(DeleteCommand), new CalcerDescriptor(new ResourceKey(12, StringDecoder.GetString(994651661)), StringDecoder.GetString(994823776), StringDecoder.GetString(994651686), StringDecoder.GetString(994652052), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), AnnotationToolCommand.ReciprocalHertz, null, null);
     internal override void OnCreate(BuildOptions options)
     {
         // The base setup runs before InitializeCalcers.

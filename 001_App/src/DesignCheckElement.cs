@@ -66,7 +66,7 @@ internal sealed class DesignCheckElement : CalcElementBase
 	{
 		// Only entries of the shape type are kept from the list, so other values never show up in
 		// this choice.
-		return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape, this, false, true, ((IEnumerable<ConvertedValue>)GetCommand().BuildCalcList()).Where(x => x is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+		return CalcItem<ConvertedValue>.GetOrCreate(false, Shape, Shape, this, false, true, GetCommand().BuildCalcList().Where(x => x is CalculatedColumn), ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateSpanRatioItem() => DoublePropertyItem.GetOrCreate(SpanRatioLimit, SpanRatioLimit, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetPropertyContext(), CaseTextSource, ButtonStyle.Flat, null, false, null);

@@ -16,7 +16,7 @@ internal sealed class DesignItemEntry : EntityBase
     /// The owner comes from command.allies, and each entry gets its own new CalcContext.
     /// </summary>
     internal DesignItemEntry(AnnotationToolCommand command)
-        : base((CalcerNode)command.allies, new NodeRegistry(), Array.Empty<ICalcerHost>())
+        : base(command.allies, new NodeRegistry(), Array.Empty<ICalcerHost>())
     {
         this.command = command;
         // Every column gets a starting literal, so a new row is never blank. Unit, comment, source
@@ -64,7 +64,7 @@ internal sealed class DesignItemEntry : EntityBase
     {
         // The combo box offers only Dimension values whose type code is not None. The explicit
         // cast throws if BuildCalcList does not return IEnumerable<ConvertedValue>.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, ItemKindCalcer, ItemKindCalcer, this, false, true, ((IEnumerable<ConvertedValue>)command.BuildCalcList()).Where(item => item is Dimension && !(item.GetPrimaryItem() == CalcerTypeCodeValue.None)), ColumnMode.ComboBox, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, ItemKindCalcer, ItemKindCalcer, this, false, true, command.BuildCalcList().Where(item => item is Dimension && !(item.GetPrimaryItem() == CalcerTypeCodeValue.None)), ColumnMode.ComboBox, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal CalcItem<SectionState> BuildCategoryColumn()

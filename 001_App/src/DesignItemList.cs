@@ -38,6 +38,6 @@ internal sealed class DesignItemList : GridRow
 
     public SortedObservableList<ResultTable> BuildRowSource()
     {
-        return SortedObservableList<ResultTable>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994609364)), StringDecoder.GetString(994621604), StringDecoder.GetString(994621604), StringDecoder.GetString(994621855), default((bool, byte, byte, byte, byte)?)), Rows, true, CaseTextSource, false, false, ViewMode.Grid, null, null, null, null, false);
+        return SortedObservableList<ResultTable>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994609364)), StringDecoder.GetString(994621604), StringDecoder.GetString(994621604), StringDecoder.GetString(994621855), default((bool, byte, byte, byte, byte)?)), Rows, true, CaseTextSource, false, false, ViewMode.Grid, null, null, null, null, false);
     }
 }

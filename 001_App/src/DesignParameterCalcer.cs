@@ -62,8 +62,8 @@ internal sealed partial class DesignParameterCalcer : DualSectionLayer
         SetCalcerLiteral(DecaySetting, false, (object)0.8);
         // 72 and 33 are double literals, so they are stored as boxed doubles, like the other numeric
         // settings. RefreshDefaults writes the same two doubles.
-        SetCalcerLiteral(LiteralSettingA, false, (object)72.0);
-        SetCalcerLiteral(LiteralSettingB, false, (object)33.0);
+        SetCalcerLiteral(LiteralSettingA, false, 72.0);
+        SetCalcerLiteral(LiteralSettingB, false, 33.0);
         SetCalcerLiteral(RatioSettingA, false, (object)0.06);
         SetCalcerLiteral(RatioSettingB, false, (object)0.04);
         SetCalcerLiteral(RatioSettingC, false, (object)0.04);
@@ -154,8 +154,8 @@ internal sealed partial class DesignParameterCalcer : DualSectionLayer
       {
         // These values must match the constructor's defaults and stay double literals, as they are
         // there.
-        SetCalcerLiteral(LiteralSettingA, false, (object)72.0);
-        SetCalcerLiteral(LiteralSettingB, false, (object)33.0);
+        SetCalcerLiteral(LiteralSettingA, false, 72.0);
+        SetCalcerLiteral(LiteralSettingB, false, 33.0);
         literalDefaultsApplied = true;
       }
     }

@@ -31,7 +31,7 @@ internal partial class DesignSheet : CalcerBase
 
     private static CalcerDescriptor Describe(string name)
     {
-        return new CalcerDescriptor(new ResourceKey((byte)12, name), name, string.Empty, string.Empty);
+        return new CalcerDescriptor(new ResourceKey(12, name), name, string.Empty, string.Empty);
     }
 
     /// <summary>The sheet's name, then its three values.</summary>

@@ -107,27 +107,27 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 
 	public SortedObservableList<Candle> CreateFirstSeriesList()
 	{
-		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622017)), StringDecoder.GetString(994622074), StringDecoder.GetString(994622074), StringDecoder.GetString(994621955), null), this.FirstSeries, true, CaseTextSource, false, false, ViewMode.Grid, this.GetFirstSeriesCommands(), null, DimensionLayout.DelegateCache.ItemSizeB ?? (DimensionLayout.DelegateCache.ItemSizeB = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercent)), null, false);
+		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994622017)), StringDecoder.GetString(994622074), StringDecoder.GetString(994622074), StringDecoder.GetString(994621955), null), this.FirstSeries, true, CaseTextSource, false, false, ViewMode.Grid, this.GetFirstSeriesCommands(), null, DimensionLayout.DelegateCache.ItemSizeB ?? (DimensionLayout.DelegateCache.ItemSizeB = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercent)), null, false);
 	}
 
 	public SortedObservableList<Candle> CreateDetailRowsList()
 	{
-		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994621990)), StringDecoder.GetString(994622171), StringDecoder.GetString(994622171), StringDecoder.GetString(994621955), null), this.DetailRows, true, CaseTextSource, false, false, ViewMode.Grid, this.GetDetailRowsCommands(), null, DimensionLayout.DelegateCache.ItemOffsetA ?? (DimensionLayout.DelegateCache.ItemOffsetA = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercentAlt)), null, false);
+		return SortedObservableList<Candle>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994621990)), StringDecoder.GetString(994622171), StringDecoder.GetString(994622171), StringDecoder.GetString(994621955), null), this.DetailRows, true, CaseTextSource, false, false, ViewMode.Grid, this.GetDetailRowsCommands(), null, DimensionLayout.DelegateCache.ItemOffsetA ?? (DimensionLayout.DelegateCache.ItemOffsetA = new Func<Candle, double>(DimensionLayout.DelegateCache.Instance.ItemPercentAlt)), null, false);
 	}
 
 	public SortedObservableList<CandlePair> CreateLeaderList()
 	{
-		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.LeaderItems, true, CaseTextSource, false, false, ViewMode.Grid, this.GetLeaderCommands(), null, null, null, false);
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994622176)), StringDecoder.GetString(994767673), StringDecoder.GetString(994767673), StringDecoder.GetString(994622101), null), this.LeaderItems, true, CaseTextSource, false, false, ViewMode.Grid, this.GetLeaderCommands(), null, null, null, false);
 	}
 
 	public SortedObservableList<CandlePair> CreateExtraLeaderList()
 	{
-		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, CaseTextSource, false, false, ViewMode.Grid, this.GetExtraLeaderCommands(), null, null, null, false);
+		return SortedObservableList<CandlePair>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994622140)), StringDecoder.GetString(994767757), StringDecoder.GetString(994767757), StringDecoder.GetString(994622101), null), this.ExtraLeaderItems, true, CaseTextSource, false, false, ViewMode.Grid, this.GetExtraLeaderCommands(), null, null, null, false);
 	}
 
 	internal MergedCollection<GridRow> CreateFirstMergedList()
 	{
-		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, CaseTextSource, false, this.GetLeaderCommands(), null, null, new IEnumerable<GridRow>[]
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994622801)), StringDecoder.GetString(994622730), StringDecoder.GetString(994622730), StringDecoder.GetString(994622736), null), true, CaseTextSource, false, this.GetLeaderCommands(), null, null, new IEnumerable<GridRow>[]
 		{
 			this.FirstSeries,
 			this.LeaderItems
@@ -136,7 +136,7 @@ internal sealed partial class DimensionLayout : ColumnDrawingBase
 
 	internal MergedCollection<GridRow> CreateDetailMergedList()
 	{
-		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey((byte)1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, CaseTextSource, false, this.GetExtraLeaderCommands(), null, null, new IEnumerable<GridRow>[]
+		return MergedCollection<GridRow>.Create(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994622777)), StringDecoder.GetString(994622930), StringDecoder.GetString(994622930), StringDecoder.GetString(994622736), null), true, CaseTextSource, false, this.GetExtraLeaderCommands(), null, null, new IEnumerable<GridRow>[]
 		{
 			this.DetailRows,
 			this.ExtraLeaderItems

@@ -73,7 +73,7 @@ internal class DoublePropertyItem : AlignmentProperty, IDoubleForUI, Dialogs.IVa
             // Parses the text with the node's unit result and stores it as a literal (flag false),
             // not as a formula.
             double num = ResultCache.GetOrCompute(Context).EvaluateText(value);
-            dataSource.SetCalcerLiteral(GetDataKey(), false, (object)num);
+            dataSource.SetCalcerLiteral(GetDataKey(), false, num);
             // Unless rww is set, records an entry naming this row's header and then calls Commit.
             if (!isBusy)
             {

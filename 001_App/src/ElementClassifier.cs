@@ -6,7 +6,7 @@ internal sealed class ElementClassifier : NodeBase
     internal ElementClassifier(ItemRegistry registry, System.Collections.Generic.List<NodeBase> children, string name, System.Action onRefresh, System.Action<NodeBase> onSelect, System.Action<NodeBase, bool, ChangeArgs> onChange, bool isExpanded, System.Action<NodeBase> onRemove)
         : base(registry, children, name, onRefresh, onSelect, onChange, isExpanded, onRemove)
     {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(994992943));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992943));
     }
 
     /// <summary>

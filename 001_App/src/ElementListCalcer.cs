@@ -75,7 +75,7 @@ internal sealed class ElementListCalcer : CalcerBase
         new ItemCommand
         (new CalcerDescriptor(
             new ResourceKey(
-              (byte) 20, StringDecoder.GetString(995062560)), StringDecoder.GetString(994647196), string.Empty, string.Empty, p: null)
+              20, StringDecoder.GetString(995062560)), StringDecoder.GetString(994647196), string.Empty, string.Empty, p: null)
             , new System.Action<IEnumerable>(AddEntryAfterSelection), imageName: StringDecoder.GetString(994774351), null, string.Empty
           ),
         new ItemCommand
@@ -163,7 +163,7 @@ internal sealed class ElementListCalcer : CalcerBase
                   x => x.ReadIntValue())))
           {
             entry.SetCalcerLiteral(
-                ElementDescriptor.ValueColumn, record: false, (object) num2++);
+                ElementDescriptor.ValueColumn, record: false, num2++);
           }
         }
       }
@@ -216,7 +216,7 @@ internal sealed class ElementListCalcer : CalcerBase
             Enumerable.Concat(before, 
               new[]{inserted}), after))
       {
-        entry.SetCalcerLiteral(ElementDescriptor.ValueColumn, record: false, (object) num++);
+        entry.SetCalcerLiteral(ElementDescriptor.ValueColumn, record: false, num++);
       }
       return inserted;
     }

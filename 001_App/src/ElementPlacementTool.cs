@@ -62,11 +62,11 @@ internal sealed class ElementPlacementTool : ToolBase
     string cid = ComEleBeam.BeamNameText;
     // The default section name is preferred. If it is missing, the first connection rule is used,
     // and an empty list throws.
-    NamedItem3 lt = ((StopLayout) this.GetHost()).GetDrawing().ResultColumnsByCode().Where<NamedItem3>((Func<NamedItem3, bool>) (item => item.GetName() == cid)).FirstOrDefault<NamedItem3>();
+    NamedItem3 lt = ((StopLayout) this.GetHost()).GetDrawing().ResultColumnsByCode().Where<NamedItem3>(item => item.GetName() == cid).FirstOrDefault<NamedItem3>();
     if (lt == null)
       lt = ((StopLayout) this.GetHost()).GetDrawing().ConnectionRules.First<NamedItem3>();
     // The lookup result is discarded; only First's throw on an empty list has an effect.
-    if (((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.Where<BuildingLevel>((Func<BuildingLevel, bool>) (level => level.GetName() == ComEleBeam.BeamBraceNameText)).FirstOrDefault<BuildingLevel>() == null)
+    if (((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.Where<BuildingLevel>(level => level.GetName() == ComEleBeam.BeamBraceNameText).FirstOrDefault<BuildingLevel>() == null)
       ((StopLayout) this.GetHost()).GetDrawing().DeflectionRules.First<BuildingLevel>();
     this.SectionSelection = new BeamSectionState(lt);
     this.Refresh();
@@ -96,12 +96,12 @@ internal sealed class ElementPlacementTool : ToolBase
       if (!App.Views.UIChanger.IsCompact())
         this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "حالت هیبرید", new CalcerDescriptor(new ResourceKey((byte) 1, "حالت هیبرید نازک کاری یک شاخه برای اضافه شدن امنیت و استحکام فولادی"), "حالت هیبرید", "حالت هیبرید", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.hybridMode, "IsTrueFalse", typeof (bool)));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "محدودیت در ایجاد پی", new CalcerDescriptor(new ResourceKey((byte) 1, "برای جلوگیری از ایجاد پی های ناخواسته در بخش های تداخلی ملحوظ شده است"), "محدودیت در ایجاد پی", "محدودیت در ایجاد پی", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.restrictCreation, "IsTrueFalse", typeof (bool)));
-      this.propertyItems.Add((IPropertyItem) new KeyedPropertyItem("جنس و مقطع", new CalcerDescriptor(new ResourceKey((byte) 1, "جنس و مقطع تیر یک شاخه به صورت پیشفرض ثبت می شوند و از طریق کمبو باکس قابل تغییر می باشند."), "جنس و مقطع", "جنس و مقطع", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), this.SectionSelection, "جنس و مقطع", typeof (NamedItem3), false, true, ((StopLayout) this.GetHost()).GetDrawing().CalcerSource.Concat<NamedItem3>(((StopLayout) this.GetHost()).GetDrawing().ConnectionRules).OrderBy<NamedItem3, string>((Func<NamedItem3, string>) (x => x.GetName())), false, "Section Name", false));
+      this.propertyItems.Add(new KeyedPropertyItem("جنس و مقطع", new CalcerDescriptor(new ResourceKey(1, "جنس و مقطع تیر یک شاخه به صورت پیشفرض ثبت می شوند و از طریق کمبو باکس قابل تغییر می باشند."), "جنس و مقطع", "جنس و مقطع", "پارامتر طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), this.SectionSelection, "جنس و مقطع", typeof (NamedItem3), false, true, ((StopLayout) this.GetHost()).GetDrawing().CalcerSource.Concat<NamedItem3>(((StopLayout) this.GetHost()).GetDrawing().ConnectionRules).OrderBy<NamedItem3, string>(x => x.GetName()), false, "Section Name", false));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "ارتفاع پی تا بالای فندانسیون", new CalcerDescriptor(new ResourceKey((byte) 1, "فاصله از سطح بالایی فونداسیون تا بالای پی در حالت پی برجسته این مقدار به شروع ظاهر شدن فونداسیون از کف پی اضافه می شود در حالت پی فرورفته این مقدار به عمق پی اضافه می شود که در نهایت کل ارتفاع پی به دست می آید"), "ارتفاع پی تا بالای فندانسیون", "ارتفاع پی تا بالای فندانسیون", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.heightAboveFoundation, valueUnit: typeof (IDoubleForUI)));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "مختصات X", new CalcerDescriptor(new ResourceKey((byte) 1, "مختصات x بر مبنای مختصات مطلق"), "مختصات X", "مختصات X", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.offsetX, valueUnit: typeof (IDoubleForUI)));
       this.propertyItems.Add((IPropertyItem) new PropertyItem((object) "مختصات Y", new CalcerDescriptor(new ResourceKey((byte) 1, "مختصات y بر مبنای مختصات مطلق"), "مختصات Y", "مختصات Y", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), (object) this.offsetY, valueUnit: typeof (IDoubleForUI)));
-      this.propertyItems.Add((IPropertyItem) new ActionItem2("تایید و ایجاد", new CalcerDescriptor(new ResourceKey((byte) 1, "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد"), "تایید و ایجاد", "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, (ICommand) CommonCommandsDa.Ok, HeaderCommandParameter: (string) null, IconKind: ButtonStyle.Standard, Category: "تایید و ایجاد"));
-      this.propertyItems.Add((IPropertyItem) new ActionItem2("لغو و خروج", new CalcerDescriptor(new ResourceKey((byte) 1, "عملیات درج پی را لغو و خروج می کند"), "لغو و خروج", "عملیات درج پی را لغو و خروج می کند", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, (ICommand) CommonCommandsDa.Cancel, HeaderCommandParameter: (string) null, IconKind: ButtonStyle.Standard, Category: "لغو و خروج"));
+      this.propertyItems.Add(new ActionItem2("تایید و ایجاد", new CalcerDescriptor(new ResourceKey(1, "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد"), "تایید و ایجاد", "اطلاعات وارده را تایید کرده و سپس پی را در محل مورد نظر ایجاد خواهد کرد", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, CommonCommandsDa.Ok, HeaderCommandParameter: null, IconKind: ButtonStyle.Standard, Category: "تایید و ایجاد"));
+      this.propertyItems.Add(new ActionItem2("لغو و خروج", new CalcerDescriptor(new ResourceKey(1, "عملیات درج پی را لغو و خروج می کند"), "لغو و خروج", "عملیات درج پی را لغو و خروج می کند", "خط طراحی", new System.ValueTuple<bool, byte, byte, byte, byte>?()), false, CommonCommandsDa.Cancel, HeaderCommandParameter: null, IconKind: ButtonStyle.Standard, Category: "لغو و خروج"));
     }
     return this.propertyItems;
   }
@@ -159,10 +159,10 @@ internal sealed class ElementPlacementTool : ToolBase
           // Each distinct element gets pedestals, using the first story found for it.
           if (click.GetItems() != null && System.Linq.Enumerable.Contains<StoryInfo>((System.Collections.Generic.IEnumerable<StoryInfo>) click.GetItems(), click.GetFirstKind()))
           {
-            foreach (BuildingElement element in click.GetItems().Select<StoryInfo, BuildingElement>((Func<StoryInfo, BuildingElement>) (item => item.GetOwnerNode())).Distinct<BuildingElement>())
+            foreach (BuildingElement element in click.GetItems().Select<StoryInfo, BuildingElement>(item => item.GetOwnerNode()).Distinct<BuildingElement>())
             {
               BuildingElement layer = element;
-              StoryInfo story = click.GetItems().First<StoryInfo>((Func<StoryInfo, bool>) (item => item.GetOwnerNode() == layer));
+              StoryInfo story = click.GetItems().First<StoryInfo>(item => item.GetOwnerNode() == layer);
               // Without a foundation, and with hybrid mode off, the warning stops the whole loop.
               // Elements already processed keep their pedestals.
               if (story.FoundationCount() == 0 && !this.hybridMode.Val)
@@ -228,9 +228,9 @@ internal sealed class ElementPlacementTool : ToolBase
                 point3DList.AddRange((System.Collections.Generic.IEnumerable<Point3D>) first.IntersectWith((ICurve) linearPath));
             }
             foreach (Point3D p in point3DList.Where<Point3D>((Func<Point3D, bool>) (pt => pt.X >= minX - 2.0 && pt.X <= maxX + 2.0 && pt.Y >= minY - 2.0 && pt.Y <= maxY + 2.0)))
-              click.GetFirstKind().GetOwnerNode().AddPedestal((ISection) null, p.X + this.offsetX.ValueDouble, p.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
+              click.GetFirstKind().GetOwnerNode().AddPedestal(null, p.X + this.offsetX.ValueDouble, p.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
             foreach (Point2D point2D in snapPoints)
-              click.GetFirstKind().GetOwnerNode().AddPedestal((ISection) null, point2D.X + this.offsetX.ValueDouble, point2D.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
+              click.GetFirstKind().GetOwnerNode().AddPedestal(null, point2D.X + this.offsetX.ValueDouble, point2D.Y + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
           }
           else
           {
@@ -238,13 +238,13 @@ internal sealed class ElementPlacementTool : ToolBase
           }
           // Annotated inputs on the primary story are checked against the same widened rectangle.
           // This runs even after the no-foundation warning above.
-          foreach (ArgumentInfo argument in ((StopLayout) this.GetHost()).GetDrawing().BindingSources.Where<ArgumentInfo>((Func<ArgumentInfo, bool>) (item => item.GetSelectedStory() == click.GetFirstKind())))
+          foreach (ArgumentInfo argument in ((StopLayout) this.GetHost()).GetDrawing().BindingSources.Where<ArgumentInfo>(item => item.GetSelectedStory() == click.GetFirstKind()))
           {
             double num1 = Math.Min(this.firstCorner.Value.GetWidth(), click.GetWidth());
             double num2 = Math.Max(this.firstCorner.Value.GetWidth(), click.GetWidth());
             double num3 = Math.Min(this.firstCorner.Value.GetHeight(), click.GetHeight());
             double num4 = Math.Max(this.firstCorner.Value.GetHeight(), click.GetHeight());
-            foreach (ValuationInputs input in argument.Sources.Where<ValuationInputs>((Func<ValuationInputs, bool>) (z => z.Bounds != null)))
+            foreach (ValuationInputs input in argument.Sources.Where<ValuationInputs>(z => z.Bounds != null))
             {
               bool isFoundation = PrilaFens.WinMain.MBuilding.HasCalcer(argument, CalcerBase.Foundation);
               // Input bounds are local to the calculator. Adding its story offsets gives plan
@@ -257,11 +257,11 @@ internal sealed class ElementPlacementTool : ToolBase
                 {
                   // Here stories without a foundation are filtered out through CanPlaceOn, unless
                   // hybrid mode is on, rather than stopping the loop.
-                  foreach (BuildingElement element in click.GetItems().Where<StoryInfo>(this.CanPlaceOn).Select<StoryInfo, BuildingElement>((Func<StoryInfo, BuildingElement>) (item => item.GetOwnerNode())).Distinct<BuildingElement>())
+                  foreach (BuildingElement element in click.GetItems().Where<StoryInfo>(this.CanPlaceOn).Select<StoryInfo, BuildingElement>(item => item.GetOwnerNode()).Distinct<BuildingElement>())
                     element.AddPedestal((ISection) null, input.Bounds.X + key + this.offsetX.ValueDouble, input.Bounds.Y + num5 + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
                 }
                 else if (click.GetFirstKind().FoundationCount() > 0 || this.hybridMode.Val)
-                  click.GetFirstKind().GetOwnerNode().AddPedestal((ISection) null, input.Bounds.X + key + this.offsetX.ValueDouble, input.Bounds.Y + num5 + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
+                  click.GetFirstKind().GetOwnerNode().AddPedestal(null, input.Bounds.X + key + this.offsetX.ValueDouble, input.Bounds.Y + num5 + this.offsetY.ValueDouble, PrilaFens.WinMain.CurrentLevel, PrilaFens.WinMain.CurrentLevel, this.SectionSelection.Section, this.heightAboveFoundation.ValueDouble, this.hybridMode.Val, this.restrictCreation.Val);
                 else
                 {
                   MessageBox.Show("فاندانسیون درمحل موردنظر وجود ندارد", "خطا", MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -429,7 +429,7 @@ internal sealed class ElementPlacementTool : ToolBase
           Point2D key = segment2D.PointAt(num1);
           // Candidates within snapTolerance of an existing point merge into it and raise its count
           // instead of adding a near-duplicate.
-          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
+          Point2D pt2 = dictionary.Keys.Where<Point2D>(k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance)).FirstOrDefault<Point2D>();
           if (pt2 != (Point2D) null)
             dictionary[pt2] = dictionary[pt2] + 1;
           else
@@ -461,7 +461,7 @@ internal sealed class ElementPlacementTool : ToolBase
         {
           Segment2D segment2D = new Segment2D((Point2D) linearPath.StartPoint, (Point2D) linearPath.EndPoint);
           Point2D key = segment2D.PointAt(num1);
-          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
+          Point2D pt2 = dictionary.Keys.Where<Point2D>(k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance)).FirstOrDefault<Point2D>();
           if (pt2 != (Point2D) null)
             dictionary[pt2] = dictionary[pt2] + 1;
           else
@@ -527,7 +527,7 @@ internal sealed class ElementPlacementTool : ToolBase
             point2DList.RemoveAt(0);
           Point2D p1 = new Point2D(point2DList.Select<Point2D, double>((Func<Point2D, double>) (pt => pt.X)).Average(), point2DList.Select<Point2D, double>((Func<Point2D, double>) (pt => pt.Y)).Average());
           Point2D key = new Point2D(p1.X + num1, p1.Y + num2);
-          Point2D pt2 = dictionary.Keys.Where<Point2D>((Func<Point2D, bool>) (k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance))).FirstOrDefault<Point2D>();
+          Point2D pt2 = dictionary.Keys.Where<Point2D>(k => AnnotationToolCommand.AreEqual2D(key, k, this.snapTolerance)).FirstOrDefault<Point2D>();
           if (pt2 != (Point2D) null)
             dictionary[pt2] = dictionary[pt2] + num3;
           else

@@ -230,7 +230,7 @@ internal sealed partial class FilterContext : CalcerNode, IPropertyEntryList
             this.scopes = new Dictionary<object, IPropertyItem>();
             this.scopes.Add(this, this.CreateNameCell());
             // The resolver must return an IPropertyItem, or the cast throws.
-            this.scopes.Add(this.calcers, (IPropertyItem)this.outputs.Execute(this.calcers, this.owner, this.recursive, this.multiple, this.detached));
+            this.scopes.Add(this.calcers, this.outputs.Execute(this.calcers, this.owner, this.recursive, this.multiple, this.detached));
         }
 
         return this.scopes.Values;

@@ -278,7 +278,7 @@ sealed class FloorCoverTool : ToolBase
                             .FirstOrDefault().GetElements().OfType<FramePlanItem>().
                             Where(_ => _.GetStartPoint().Z == _.GetEndPoint().Z).
                             // The other version's two-point segment: this version's SegmentDimension with no width.
-                            Select(_ => new SegmentDimension((Point2D)_.GetStartPoint(), (Point2D)_.GetEndPoint(), 0d, default(OperatorKind))).ToList();
+                            Select(_ => new SegmentDimension(_.GetStartPoint(), _.GetEndPoint(), 0d, default(OperatorKind))).ToList();
 
                         // Duplicate segments are filtered so shared beams do not yield repeated
                         // loop edges.

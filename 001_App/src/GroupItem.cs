@@ -22,7 +22,7 @@ internal sealed class GroupItem : NodeBase
     internal GroupItem(ItemRegistry registry, List<NodeBase> children, string name, Action changed, Action<NodeBase> selected, Action<NodeBase, bool, ChangeArgs> valueChanged, bool flag, Action<NodeBase> removed, bool first, bool second, bool third, bool fourth, bool fifth)
       : base(registry, children, name, changed, selected, valueChanged, flag, removed)
     {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(994992478));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992478));
         showMarkers = first;
         showEntries = second;
         showLabels = third;

@@ -146,7 +146,7 @@ internal sealed class HatchEntity : SceneObject
 
     internal CalcItem<DesignSheet> CreateNameParameter()
     {
-        return CalcItem<DesignSheet>.GetOrCreate(false, (object)new ValueTuple<LiteralKey, Type>(ReferenceLiteral, typeof(HatchEntity)), ReferenceLiteral, this, false, true, GetCommand().DesignSheets, ColumnMode.Split, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<DesignSheet>.GetOrCreate(false, new ValueTuple<LiteralKey, Type>(ReferenceLiteral, typeof(HatchEntity)), ReferenceLiteral, this, false, true, GetCommand().DesignSheets, ColumnMode.Split, false, true, true, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
 
     internal DoublePropertyItem CreateToleranceParameter()

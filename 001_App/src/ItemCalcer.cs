@@ -46,7 +46,7 @@ internal partial class ItemCalcer : CalcerBase {
 	internal CalcItem<StoryInfo> CreateItemsSource() {
 		// Stories are ordered by descending sort index, so the story with the highest index is
 		// listed first. For example, indices 3, 1 and 2 show as 3, 2, 1.
-		return (CalcItem<StoryInfo>.GetOrCreate(true, ItemsColumn, ItemsColumn, this, false, true, System.Linq.Enumerable.OrderByDescending<StoryInfo, int>((IEnumerable<StoryInfo>) GetCommand().ElementRules, ItemCalcer.SortCache.SortKey??(ItemCalcer.SortCache.SortKey = new System.Func<StoryInfo, int>(ItemCalcer.SortCache.Instance.GetSortKey))), ColumnMode.Fill, false, false, false, true, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null));
+		return (CalcItem<StoryInfo>.GetOrCreate(true, ItemsColumn, ItemsColumn, this, false, true, System.Linq.Enumerable.OrderByDescending<StoryInfo, int>(GetCommand().ElementRules, ItemCalcer.SortCache.SortKey??(ItemCalcer.SortCache.SortKey = new System.Func<StoryInfo, int>(ItemCalcer.SortCache.Instance.GetSortKey))), ColumnMode.Fill, false, false, false, true, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null));
 	}
 	internal DoublePropertyItem CreateSummaryElement() {
 		return (DoublePropertyItem.GetOrCreate(CountColumn, CountColumn, this, false, true, ColumnMode.Fill, false, true, false, false, true, GetContext(), CaseTextSource, ButtonStyle.Flat, null, false, null));

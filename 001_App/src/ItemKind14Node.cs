@@ -14,7 +14,7 @@ internal sealed class ItemKind14Node : NodeBase
     internal ItemKind14Node(ItemRegistry registry, List<NodeBase> children, string name, Action changed, Action<NodeBase> selected, Action<NodeBase, bool, ChangeArgs> valueChanged, bool flag, Action<NodeBase> removed)
       : base(registry, children, name, changed, selected, valueChanged, flag, removed)
     {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(995007305));
+        Context = new ResourceKey(21, StringDecoder.GetString(995007305));
     }
 
     internal override object FindValue(string text, RegionBuilder2 builder)

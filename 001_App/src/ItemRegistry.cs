@@ -618,9 +618,9 @@ internal sealed class ItemRegistry
         // number. For example, two columns each built from the same sections at the same heights
         // get the same index.
         var poly = redDrop.GroupBy(z =>
-                new ValueTuple<double, double>(((Point2D)z.StartPoint).X, ((Point2D)z.StartPoint).Y)).Select(z =>
-                z.OrderBy(by => by.StartPoint.Z).ToArray()).OrderBy(k => ((Point2D)k[0].StartPoint).X)
-            .ThenBy(k => ((Point2D)k[0].StartPoint).Y).GroupBy(Print)
+                new ValueTuple<double, double>(z.StartPoint.X, z.StartPoint.Y)).Select(z =>
+                z.OrderBy(by => by.StartPoint.Z).ToArray()).OrderBy(k => k[0].StartPoint.X)
+            .ThenBy(k => k[0].StartPoint.Y).GroupBy(Print)
             .Select((da, e) => (e, da.SelectMany(i => i).ToArray()));
 
         // The cache holds only for the same model reference; passing another model replaces it, so

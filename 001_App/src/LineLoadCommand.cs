@@ -94,7 +94,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
     {
         // Offers every dimension of the command except angle dimensions.
         return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true,
-                                                    ((IEnumerable<ConvertedValue>)GetCommand().BuildCalcList()).Where(item => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Angle),
+                                                    GetCommand().BuildCalcList().Where(item => item is Dimension && item.GetPrimaryItem() != CalcerTypeCodeValue.Angle),
                                                     ColumnMode.ComboBox, false, true, false, false, true, GetContext(), CaseTextSource, false,
                                                     StringDecoder.GetString(994812518), ButtonStyle.Compact, null, false, null);
     }

@@ -8,7 +8,7 @@ internal sealed class LinkedItemResolver : NodeBase
     internal LinkedItemResolver(ItemRegistry building, List<NodeBase> myList, string name, Action onClose, Action<NodeBase> select, Action<NodeBase, bool, ChangeArgs> loadAsDrop, bool load, Action<NodeBase> onEditCurve)
         : base(building, myList, name, onClose, select, loadAsDrop, load, onEditCurve)
     {
-        Context = new ResourceKey((byte)21, "Elevator core location");
+        Context = new ResourceKey(21, "Elevator core location");
     }
 
     internal override object FindValue(string elem, RegionBuilder2 fr)
@@ -23,7 +23,7 @@ internal sealed class LinkedItemResolver : NodeBase
         {
             // The casts to object make this a reference comparison, so only the plan item keyed to
             // this exact owner instance matches.
-            var LevelsChosen = ((IEnumerable<FramePlanItem>)ItemSource.GetVertices(currArea)).Where(i => (object)i.GetPrimaryKey() == (object)owner);
+            var LevelsChosen = ItemSource.GetVertices(currArea).Where(i => (object)i.GetPrimaryKey() == (object)owner);
             var Bldg_Levels = LevelsChosen.FirstOrDefault();
 
             if (Bldg_Levels != null)

@@ -7,7 +7,7 @@ internal sealed class MemberLookup : NodeBase
 {
     internal MemberLookup(ItemRegistry registry, System.Collections.Generic.List<NodeBase> children, string name, System.Action onChanged, System.Action<NodeBase> onAdded, System.Action<NodeBase, bool, ChangeArgs> onStateChanged, bool flag, System.Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onStateChanged, flag, onRemoved)
     {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(995007598));
+        Context = new ResourceKey(21, StringDecoder.GetString(995007598));
     }
 
     /// <summary>

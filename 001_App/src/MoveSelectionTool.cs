@@ -203,7 +203,7 @@ sealed class MoveSelectionTool : ToolBase {
                     // The owner's frame analysis is looked up to pass its spec to MoveTo;
                     // FirstOrDefault gives null when no analysis holds the source, and reading
                     // Spec then throws.
-                    var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ((IEnumerable<object>)ej.Spec.GetChildrenCache()).Contains(((SceneObject)idrag).GetSourceInfo())).FirstOrDefault();
+                    var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ej.Spec.GetChildrenCache().Contains(((SceneObject)idrag).GetSourceInfo())).FirstOrDefault();
                     qyd.MoveTo(qs.Spec, qyd.GetX() + x.ValueDouble, qyd.GetY() + y.ValueDouble);
                     idrags.Add(qyd);
 
@@ -216,7 +216,7 @@ sealed class MoveSelectionTool : ToolBase {
             // Moves every point of each selected object by the same offset, skipping those already
             // moved above.
             foreach (SceneObject item in SetDrags.Where(a => a is SceneObject).Distinct()) {
-                var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ((IEnumerable<object>)ej.Spec.GetChildrenCache()).Contains(item.GetSourceInfo())).FirstOrDefault();
+                var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ej.Spec.GetChildrenCache().Contains(item.GetSourceInfo())).FirstOrDefault();
 
                 foreach (GripPoint drag in item.GetNodes().ToArray()) {
                     if (!idrags.Contains(drag)) {
@@ -261,7 +261,7 @@ sealed class MoveSelectionTool : ToolBase {
             foreach (GripPoint qyd in SetDrags.Where(a => a is GripPoint).Distinct()) {
                 CalcerBase idrag = qyd.GetOwner();
                 if (idrag is SceneObject) {
-                    var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ((IEnumerable<object>)ej.Spec.GetChildrenCache()).Contains(((SceneObject)idrag).GetSourceInfo())).FirstOrDefault();
+                    var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ej.Spec.GetChildrenCache().Contains(((SceneObject)idrag).GetSourceInfo())).FirstOrDefault();
                     qyd.MoveTo(qs.Spec, qyd.GetX() + x.ValueDouble, qyd.GetY() + y.ValueDouble);
                     idrags.Add(qyd);
 
@@ -272,7 +272,7 @@ sealed class MoveSelectionTool : ToolBase {
             }
 
             foreach (SceneObject item in SetDrags.Where(a => a is SceneObject).Distinct()) {
-                var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ((IEnumerable<object>)ej.Spec.GetChildrenCache()).Contains(item.GetSourceInfo())).FirstOrDefault();
+                var qs = PrilaFens.WinMain.MBuilding.GetFrameAnalyses().Where(ej => ej.Spec.GetChildrenCache().Contains(item.GetSourceInfo())).FirstOrDefault();
 
                 foreach (GripPoint drag in item.GetNodes().ToArray()) {
                     if (!idrags.Contains(drag)) {

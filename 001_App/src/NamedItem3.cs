@@ -11,35 +11,35 @@ internal abstract partial class NamedItem3 : CalcerBase
 {
     internal bool DefaultFlag;
 
-    internal static readonly CalcerKey RegionList = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Fields"), "MultiForms", "", "", null), typeof(IEnumerable<BodySet>), null, false, false);
-    internal static readonly CalcerKey PointList = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Beams"), "MultiForms", "", "", null), typeof(IEnumerable<BDSRRIS>), null, false, false);
-    internal static readonly CalcerKey Inherited = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Columns"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
-    internal static readonly CalcerKey WallSections = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Walls"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
-    internal static readonly CalcerKey BarPosition = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Pos"), "SKETCHER", "", "", null), typeof(Point2D), null, false, false);
-    internal static readonly CalcerKey CalcValueKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Bar Size"), "Loc", "", "", null), typeof(ConvertedValue), null, false, false);
+    internal static readonly CalcerKey RegionList = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Fields"), "MultiForms", "", "", null), typeof(IEnumerable<BodySet>), null, false, false);
+    internal static readonly CalcerKey PointList = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Beams"), "MultiForms", "", "", null), typeof(IEnumerable<BDSRRIS>), null, false, false);
+    internal static readonly CalcerKey Inherited = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Columns"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
+    internal static readonly CalcerKey WallSections = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Walls"), "MultiForms", "", "", null), typeof(IEnumerable<IBeamSpec>), null, false, false);
+    internal static readonly CalcerKey BarPosition = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Bar Pos"), "SKETCHER", "", "", null), typeof(Point2D), null, false, false);
+    internal static readonly CalcerKey CalcValueKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Bar Size"), "Loc", "", "", null), typeof(ConvertedValue), null, false, false);
 
     // The names other files read the section's material by.
     internal static CalcerKey MaterialKey => CalcValueKey;
     internal static CalcerKey Material => CalcValueKey;
     internal static CalcerKey MaterialProperty => CalcValueKey;
-    internal static readonly CalcerKey IsEnabled = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Covered"), "Under ", "Cover", "", null), typeof(bool), null, false, false);
-    internal static readonly CalcerKey ShowDetails = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Is Slab"), "Slab", "Top", "", null), typeof(bool), null, false, false);
-    internal static readonly CalcerKey DesignSectionKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Hook Angle"), "Hook Angle Default is ", "", "", null), typeof(EmptyPayload), null, false, false);
-    internal static readonly CalcerKey ForceSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "fasteningM"), "fasteningM", "Located at ends", "", null), typeof(ForceSummary), null, false, false);
-    internal static readonly CalcerKey MomentSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Weather"), "Weather", "If under weather", "", null), typeof(MomentSummary), null, false, false);
-    internal static readonly CalcerKey DriftSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Concrete term"), "Concrete term", "", "", null), typeof(DriftSummary), null, false, false);
-    internal static readonly CalcerKey StrengthSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Zones"), "Zone per Story", "", "", null), typeof(Selector), null, false, false);
-    internal static readonly CalcerKey ConcreteType = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Concrete Type"), "Concrete Type font ", "", "", null), typeof(string), null, false, false);
-    internal static readonly CalcerKey Caption = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Rebar Yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly CalcerKey Unit = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Stresses of RF yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly CalcerKey GroupedNotes = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Rebar Layer"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly CalcerKey AnchorageLength = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Anchorage Length"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
-    internal static readonly TypedValueNode YieldsNode = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)12, "Yields"), "Results grouped by the different frame elements categoris", "TODO", "", null), AnnotationToolCommand.PoundCentimeterRatio, null, null);
-    internal static readonly CalcerKey ExportType = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Export Type"), "", "", "", null), typeof(BuildingDB.DB.Sections.SDExportType), null, false, false);
-    internal static readonly CalcerKey LayerKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "diagramDrawer"), "", "", "", null), typeof(SizeCatalog), null, false, false);
+    internal static readonly CalcerKey IsEnabled = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Covered"), "Under ", "Cover", "", null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey ShowDetails = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Is Slab"), "Slab", "Top", "", null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey DesignSectionKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Hook Angle"), "Hook Angle Default is ", "", "", null), typeof(EmptyPayload), null, false, false);
+    internal static readonly CalcerKey ForceSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "fasteningM"), "fasteningM", "Located at ends", "", null), typeof(ForceSummary), null, false, false);
+    internal static readonly CalcerKey MomentSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Weather"), "Weather", "If under weather", "", null), typeof(MomentSummary), null, false, false);
+    internal static readonly CalcerKey DriftSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Concrete term"), "Concrete term", "", "", null), typeof(DriftSummary), null, false, false);
+    internal static readonly CalcerKey StrengthSummaryKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Zones"), "Zone per Story", "", "", null), typeof(Selector), null, false, false);
+    internal static readonly CalcerKey ConcreteType = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Concrete Type"), "Concrete Type font ", "", "", null), typeof(string), null, false, false);
+    internal static readonly CalcerKey Caption = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Rebar Yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey Unit = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Stresses of RF yields"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey GroupedNotes = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Rebar Layer"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly CalcerKey AnchorageLength = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Anchorage Length"), "MultiForms", "", "", null), typeof(IEnumerable<IEnumerable<ValueTuple<string, object[]>>>), null, false, false);
+    internal static readonly TypedValueNode YieldsNode = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(12, "Yields"), "Results grouped by the different frame elements categoris", "TODO", "", null), AnnotationToolCommand.PoundCentimeterRatio, null, null);
+    internal static readonly CalcerKey ExportType = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Export Type"), "", "", "", null), typeof(BuildingDB.DB.Sections.SDExportType), null, false, false);
+    internal static readonly CalcerKey LayerKey = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "diagramDrawer"), "", "", "", null), typeof(SizeCatalog), null, false, false);
     internal static readonly TypedValueNode DiagramBeam = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)12, "Diagram Beam"), "Diagram Beam", string.Empty, string.Empty, null), AnnotationToolCommand.Standard2, null, null);
     internal static readonly TypedValueNode ModifyLength = new TypedValueNode(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)12, "Modify Length"), "Modify Length", string.Empty, string.Empty, null), AnnotationToolCommand.Paired, null, null);
-    internal static readonly CalcerKey Sketches = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey((byte)11, "Sketches"), "", "", "", null), typeof(bool), null, false, false);
+    internal static readonly CalcerKey Sketches = new CalcerKey(typeof(NamedItem3), new CalcerDescriptor(new ResourceKey(11, "Sketches"), "", "", "", null), typeof(bool), null, false, false);
 
     internal NamedItem3(CalcerNode owner, AnnotationToolCommand command, ConvertedValue calcValue, string label, bool defaultFlag) : base(owner, command,
         new ICalcerHost[] {

@@ -16,7 +16,7 @@ internal sealed class NodeLookupScope : NodeBase
         Action<NodeBase> onRemoved)
         : base(registry, children, name, onChanged, onAdded, onNodeChanged, isReadOnly, onRemoved)
     {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(995007689));
+        Context = new ResourceKey(21, StringDecoder.GetString(995007689));
     }
 
     internal override object FindValue(string name, RegionBuilder2 region)

@@ -238,11 +238,11 @@ internal sealed partial class NodeMerger : SceneObject, CalcerContracts.ISDD
     /// </summary>
     private bool IsListedByOwner(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(GetSourceInfo());
+        return analysis.Spec.GetChildrenCache().Contains(GetSourceInfo());
     }
 
     private bool IsListedByOwnerAlt(FrameAnalysis analysis)
     {
-        return ((IEnumerable<object>)analysis.Spec.GetChildrenCache()).Contains(GetSourceInfo());
+        return analysis.Spec.GetChildrenCache().Contains(GetSourceInfo());
     }
 }

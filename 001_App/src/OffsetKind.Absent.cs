@@ -19,7 +19,7 @@ internal sealed partial class OffsetKind
         using (MD5 md5 = MD5.Create())
         {
             var id = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(typeof(OffsetKind).FullName + ".Angle")));
-            return new CalcerKey(typeof(OffsetKind), new CalcerDescriptor(new ResourceKey((byte)11, id), "Angle", string.Empty, string.Empty), typeof(double), 0d, false, false);
+            return new CalcerKey(typeof(OffsetKind), new CalcerDescriptor(new ResourceKey(11, id), "Angle", string.Empty, string.Empty), typeof(double), 0d, false, false);
         }
     }
 }

@@ -34,7 +34,7 @@ internal sealed partial class OffsetKind : AreaRef
         SetCalcerLiteral(AreaRef.Plot, false, plot);
         SetCalcerLiteral(CalcerKeys2.Label2, false, StringDecoder.GetString(994647985));
         SetCalcerLiteral(IsLocked, false, (object)locked);
-        SetCalcerLiteral(IsMirrored, false, (object)false);
+        SetCalcerLiteral(IsMirrored, false, false);
         SetCalcerLiteral(Load, false, record);
         new WrappedValueResolver(GetCalcer(EntityRelation.RawDesignResults, false), EntityRelation.RawDesignResults, this,
             StringDecoder.GetString(994820992), new CalcerKey[] { Load });

@@ -64,9 +64,9 @@ internal sealed class OutlineBuilder : ValueSourceBase
             double webX = side * (gap / 2d + flangeWidth - webThickness / 2d);
             double outerX = side * (gap / 2d + flangeWidth);
             double innerX = side * (gap / 2d);
-            segments.Add(new SegmentDimension((Point2D)new Point3D(webX, -height / 2d), (Point2D)new Point3D(webX, height / 2d), webThickness, kind, null, false));
-            segments.Add(new SegmentDimension((Point2D)new Point3D(outerX, height / 2d - flangeThickness / 2d), (Point2D)new Point3D(innerX, height / 2d - flangeThickness / 2d), flangeThickness, kind, null, false));
-            segments.Add(new SegmentDimension((Point2D)new Point3D(outerX, -height / 2d + flangeThickness / 2d), (Point2D)new Point3D(innerX, -height / 2d + flangeThickness / 2d), flangeThickness, kind, null, false));
+            segments.Add(new SegmentDimension(new Point3D(webX, -height / 2d), new Point3D(webX, height / 2d), webThickness, kind, null, false));
+            segments.Add(new SegmentDimension(new Point3D(outerX, height / 2d - flangeThickness / 2d), new Point3D(innerX, height / 2d - flangeThickness / 2d), flangeThickness, kind, null, false));
+            segments.Add(new SegmentDimension(new Point3D(outerX, -height / 2d + flangeThickness / 2d), new Point3D(innerX, -height / 2d + flangeThickness / 2d), flangeThickness, kind, null, false));
         }
 
         result = segments.ToArray();

@@ -78,7 +78,7 @@ internal sealed class PageSettings : EntityBase {
     internal CalcItem<ConvertedValue> CreatePagesColumn() {
         // The cast lets Enumerable.Where run over BuildCalcList's result as a sequence of
         // ConvertedValue.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, PagesDescriptor, PagesDescriptor, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>((System.Collections.Generic.IEnumerable<ConvertedValue>)command.BuildCalcList(), value => value is ConcreteMaterial), ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, PagesDescriptor, PagesDescriptor, this, false, true, System.Linq.Enumerable.Where<ConvertedValue>(command.BuildCalcList(), value => value is ConcreteMaterial), ColumnMode.Auto, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);
     }
     internal CalcItem<Rebar> CreateCountColumn() {
         // The Rebar choices come from the command's loop list, which is passed through without

@@ -31,7 +31,7 @@ internal sealed class PanelParameter : CalcerBase
 
     private static CalcerDescriptor Describe(string name)
     {
-        return new CalcerDescriptor(new ResourceKey((byte)12, name), name, string.Empty, string.Empty);
+        return new CalcerDescriptor(new ResourceKey(12, name), name, string.Empty, string.Empty);
     }
 
     protected override void RegisterColumns(Dictionary<object, IPropertyItem> items)

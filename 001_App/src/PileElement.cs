@@ -175,7 +175,7 @@ internal sealed class PileElement : SceneObject
             {
                 // The third argument is marked Constant because the call always passes the literal
                 // false.
-                ActionCache.MergeSite = CallSite<Action<CallSite, SceneObject, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994657851), (IEnumerable<Type>)null, typeof(PileElement), (IEnumerable<CSharpArgumentInfo>)(object)new CSharpArgumentInfo[4] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
+                ActionCache.MergeSite = CallSite<Action<CallSite, SceneObject, CalcerKey, bool, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.ResultDiscarded, StringDecoder.GetString(994657851), null, typeof(PileElement), (IEnumerable<CSharpArgumentInfo>)(object)new CSharpArgumentInfo[4] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.Constant, null), CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
             }
 
             // This pushes this pile's sheet value onto the other pile.

@@ -315,7 +315,7 @@ internal sealed class PrilaFensGridColumnCommands : ToolBase
                     foreach (PositionedItem item in sceneObject.GetPlacements()) // the object's placement points (GridMoveEditor walks the same)
                     {
                         FrameAnalysis story = PrilaFens.WinMain.MBuilding.GetAnalyses()
-                            .FirstOrDefault(i => ((IEnumerable<object>)i.GetSpec().GetChildrenCache()).Contains((object)sceneObject.GetSourceInfo()));
+                            .FirstOrDefault(i => i.GetSpec().GetChildrenCache().Contains(sceneObject.GetSourceInfo()));
                         double x = item.GetX(story.Spec, PrilaFens.WinMain.ApplyReshapers);
                         double y = item.GetY(story.Spec, PrilaFens.WinMain.ApplyReshapers);
                         var point = new Point2D(x, y);

@@ -65,7 +65,7 @@ internal sealed class PropertyItemCollection : Dialogs.IPropertyEntryList, Dialo
             if (list3.Count >= 1)
             {
                 // The merged row replaces the whole group of equal rows.
-                Dialogs.IPropertyItem item4 = item2.FindFirst((System.Collections.Generic.IEnumerable<Dialogs.IPropertyItem>)list3);
+                Dialogs.IPropertyItem item4 = item2.FindFirst(list3);
                 UnifiedList.Add(item4);
             }
         }

@@ -57,7 +57,7 @@ internal sealed class RangeConfig : ItemCalcer {
     
     internal static readonly CalcerProperty Origin = new CalcerProperty(typeof(RangeConfig), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995039600)), StringDecoder.GetString(995039525), StringDecoder.GetString(995039540), StringDecoder.GetString(995037898)), typeof(OriginOption), null, false, false);
     
-    internal static readonly CalcerProperty Offset = new CalcerProperty(typeof(RangeConfig), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995039735)), StringDecoder.GetString(995039656), StringDecoder.GetString(995039671), StringDecoder.GetString(995037898)), typeof(ByteLiteral), null, false, false);
+    internal static readonly CalcerProperty Offset = new CalcerProperty(typeof(RangeConfig), new CalcerDescriptor(new ResourceKey(11, StringDecoder.GetString(995039735)), StringDecoder.GetString(995039656), StringDecoder.GetString(995039671), StringDecoder.GetString(995037898)), typeof(ByteLiteral), null, false, false);
     
     internal static readonly CalcerProperty Angle = new CalcerProperty(typeof(RangeConfig), new CalcerDescriptor(new ResourceKey((byte)11, StringDecoder.GetString(995039350)), StringDecoder.GetString(995039275), StringDecoder.GetString(995039439), StringDecoder.GetString(995039382)), typeof(AngleOption), null, false, false);
     

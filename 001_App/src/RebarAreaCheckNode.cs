@@ -7,7 +7,7 @@ using System.Windows;
  internal sealed class RebarAreaCheckNode : NodeBase {
 
   internal RebarAreaCheckNode(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onUpdated, bool enabled, Action<NodeBase> onRemoved):base(registry, children, name, onChanged, onAdded, onUpdated, enabled, onRemoved){
-    this.Context = new ResourceKey((byte) 21, StringDecoder.GetString(994992538));
+    this.Context = new ResourceKey(21, StringDecoder.GetString(994992538));
    }
 
    /// <summary>

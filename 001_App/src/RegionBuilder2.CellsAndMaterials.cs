@@ -119,7 +119,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         foreach (Rebar rebar in GetSource().ColumnRules)
         {
             Dimension dimension = (Dimension)ApplyConversions(rebar, new ConversionKey[] { Rebar.DimensionKey });
-            PointCoordinates[rebar] = (rebar.GetDiameter(), PointIndexByNode[(OperatorKind)dimension]);
+            PointCoordinates[rebar] = (rebar.GetDiameter(), PointIndexByNode[dimension]);
         }
     }
 

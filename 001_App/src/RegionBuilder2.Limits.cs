@@ -19,7 +19,7 @@ internal sealed partial class RegionBuilder2 : ChangeNotifyingCalcerWrapper
         {
             Segments.Add((item, loadCase, StringDecoder.GetString(995012150), name,
                 StringDecoder.GetString(995012298), startValue, StringDecoder.GetString(995012313),
-                endValue, relativeStart, relativeEnd, (NamedItem) new SectionLoadElement(label, loadCase, name, startValue, endValue, relativeStart, relativeEnd, owner)));
+                endValue, relativeStart, relativeEnd, new SectionLoadElement(label, loadCase, name, startValue, endValue, relativeStart, relativeEnd, owner)));
         }
     }
 

@@ -280,7 +280,7 @@ internal sealed class RegionUnionTool : ToolBase
     private bool ContainsTargetElement(FrameAnalysis frame)
     {
         // Selects the frame whose spec contains the element of the current target area.
-        return ((IEnumerable<object>)frame.Spec.GetChildrenCache()).Contains(targetArea.GetSourceInfo());
+        return frame.Spec.GetChildrenCache().Contains(targetArea.GetSourceInfo());
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ internal sealed class RegistryStore
 	{
 		try
 		{
-			object value = Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, (object)null);
+			object value = Registry.GetValue(App.Views.UIChanger.GetFourthLabel() + StringDecoder.GetString(994823733) + subKey, valueName, null);
 			if (value != null)
 			{
 				return true;

@@ -74,7 +74,7 @@ internal class RenderOptions : BaseNode, IBatchWriter
         SetCalcerLiteral(NewPageKey, false, false);
         SetCalcerLiteral(IndentKey, false, false);
         SetCalcerLiteral(UsePrefixKey, false, false);
-        SetCalcerLiteral(StyleKey, false, (TextStyleCalcer)null);
+        SetCalcerLiteral(StyleKey, false, null);
     }
 
     /// <summary>
@@ -164,12 +164,12 @@ internal class RenderOptions : BaseNode, IBatchWriter
     {
         if (target is RenderOptions)
         {
-            AssociateCalcer(ShowTitleKey, (CalcerBase)target);
-            AssociateCalcer(NumberedKey, (CalcerBase)target);
-            AssociateCalcer(NewPageKey, (CalcerBase)target);
-            AssociateCalcer(IndentKey, (CalcerBase)target);
-            AssociateCalcer(UsePrefixKey, (CalcerBase)target);
-            AssociateCalcer(StyleKey, (CalcerBase)target);
+            AssociateCalcer(ShowTitleKey, target);
+            AssociateCalcer(NumberedKey, target);
+            AssociateCalcer(NewPageKey, target);
+            AssociateCalcer(IndentKey, target);
+            AssociateCalcer(UsePrefixKey, target);
+            AssociateCalcer(StyleKey, target);
         }
         AddChild(target);
     }

@@ -13,7 +13,7 @@ using Dialogs;
 internal class ResultCalcItem : CalcerBase, IRankable
 {
     internal ResultCalcItem(dje_zF4X2JQLHV27L3256PQ785TTX56HEDZ75C6PY36CTMLEJA2A_ejd<ResultCalcItem> owner, AnnotationToolCommand e, string nom, params ICalcerHost[] hosts)
-        : base((CalcerNode)owner, e, hosts)
+        : base(owner, e, hosts)
     {
         SetCalcerLiteral(CalcerKeys2.ItemCountKey, false, nom);
         // The index is stored zero-based from the owner's count, so the item must already be in

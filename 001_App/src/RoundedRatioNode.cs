@@ -5,7 +5,7 @@ using System.Linq;
 [Serializable]
 internal sealed class RoundedRatioNode : NodeBase {
     internal RoundedRatioNode(ItemRegistry registry, List<NodeBase> children, string name, Action onChanged, Action<NodeBase> onAdded, Action<NodeBase, bool, ChangeArgs> onUpdated, bool flag, Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onAdded, onUpdated, flag, onRemoved) {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(994992420));
+        Context = new ResourceKey(21, StringDecoder.GetString(994992420));
     }
 
     internal override object FindValue(string name, RegionBuilder2 builder) {

@@ -212,7 +212,7 @@ internal sealed class RowExporter : ValueSourceBase
       }),
       (StringDecoder.GetString(994687650), new object[1]
       {
-        (object) (shape.ReadName() + note)
+        (shape.ReadName() + note)
       }),
       (StringDecoder.GetString(994659457), new object[1]
       {

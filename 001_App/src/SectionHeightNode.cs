@@ -4,7 +4,7 @@ using System;
 [System.Serializable]
 internal sealed class SectionHeightNode : NodeBase {
 	internal SectionHeightNode(ItemRegistry registry, List<NodeBase> children, string name, System.Action onChanged, System.Action<NodeBase> onSelected, System.Action<NodeBase, bool, ChangeArgs> onToggled, bool isExpanded, System.Action<NodeBase> onRemoved) : base(registry, children, name, onChanged, onSelected, onToggled, isExpanded, onRemoved) {
-		Context = new ResourceKey((byte) 21, StringDecoder.GetString(995008042));
+		Context = new ResourceKey(21, StringDecoder.GetString(995008042));
 	}
 	internal override object FindValue(string text, RegionBuilder2 builder) {
 		// Throws if the text is not a number parsable by the current culture. The value is offered

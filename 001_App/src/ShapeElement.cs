@@ -92,7 +92,7 @@ internal sealed partial class ShapeElement : CalcElementBase
     {
         // Only entries from the tool's calc list that are SectionDefinition instances are offered
         // as shape choices.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, Enumerable.Where<ConvertedValue>((IEnumerable<ConvertedValue>)GetCommand().BuildCalcList(), (Func<ConvertedValue, bool>)((ConvertedValue value) =>
+        return CalcItem<ConvertedValue>.GetOrCreate(false, CalcElementBase.Shape, CalcElementBase.Shape, this, false, true, Enumerable.Where<ConvertedValue>(GetCommand().BuildCalcList(), ((ConvertedValue value) =>
         {
             return (object)value is SectionDefinition;
         })), ColumnMode.Full, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Hidden, null, false, null);

@@ -88,7 +88,7 @@ internal sealed partial class SlabCommand : EvaluatorBase {
     [System.Runtime.CompilerServices.SpecialName]
     internal override CalcItem<ConvertedValue> BuildValueCell() {
         // Only Dimension entries are offered, and ratio-coded ones are left out.
-        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, ((IEnumerable<ConvertedValue>)GetToolCommand().BuildCalcList()).Where(b => b is Dimension && !(b.GetPrimaryItem() == CalcerTypeCodeValue.Ratio)) , ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource , false, StringDecoder.GetString(994812518), ButtonStyle.Flat);
+        return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, GetToolCommand().BuildCalcList().Where(b => b is Dimension && !(b.GetPrimaryItem() == CalcerTypeCodeValue.Ratio)) , ColumnMode.Wide, false, true, false, false, true, GetContext(), CaseTextSource , false, StringDecoder.GetString(994812518), ButtonStyle.Flat);
     }
     
     internal DoublePropertyItem CreateLengthItem() {

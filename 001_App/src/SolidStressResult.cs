@@ -12,7 +12,7 @@ internal sealed class SolidStressResult : NodeBase
 	internal SolidStressResult(ItemRegistry prRegistry, List<NodeBase> prChildren, string prName, Action prOnChanged, Action<NodeBase> prOnAdded, Action<NodeBase, bool, ChangeArgs> prOnValueChanged, bool prIsEnabled, Action<NodeBase> prOnRemoved)
 		: base(prRegistry, prChildren, prName, prOnChanged, prOnAdded, prOnValueChanged, prIsEnabled, prOnRemoved)
 	{
-		Context = new ResourceKey((byte)0x15, StringDecoder.GetString(995008092));
+		Context = new ResourceKey(0x15, StringDecoder.GetString(995008092));
 	}
 
 	#endregion

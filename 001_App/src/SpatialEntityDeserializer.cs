@@ -127,7 +127,7 @@ internal sealed class SpatialEntityDeserializer : ValueSourceBase
 
         if (data != null)
         {
-            series.Add((BDSRRIS)new ChartSeries(
+            series.Add(new ChartSeries(
                 new EntityDescriptor(EntityKind.Section),
                 rebar,
                 null,

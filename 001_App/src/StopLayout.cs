@@ -217,7 +217,7 @@ internal sealed partial class StopLayout : ToolContext
     }
     internal ConvertedValue CreateCurve(string b, double e, double i, double m, double p, double r, double s)
     {
-        return new ConcreteMaterial((EntityCollection)Drawing.buildings, Drawing, b, e, i, m, p, s);
+        return new ConcreteMaterial(Drawing.buildings, Drawing, b, e, i, m, p, s);
     }
     internal ConvertedValue CreateSolid(string b, double e, double i, double m, double p, double r, double s, double x, double y, double z)
     {
@@ -632,7 +632,7 @@ internal sealed partial class StopLayout : ToolContext
         var d = Drawing.ElementRules.Where(t => t.GetOrder() <= e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
         var aa = Drawing.ElementRules.Where(t => t.GetOrder() > e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
 
-        StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetAmount(), (object)null, (EntityCollection)null);
+        StoryInfo s = new StoryInfo(Drawing.ElementRules, Drawing, b, e.GetAmount(), null, null);
 
         var x = d.Concat(new[] { s }).Concat(aa);
 
@@ -667,7 +667,7 @@ internal sealed partial class StopLayout : ToolContext
         var d = Drawing.ElementRules.Where(t => t.GetOrder() < e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
         var aa = Drawing.ElementRules.Where(t => t.GetOrder() >= e.GetOrder()).OrderBy(t => t.GetOrder()).ToArray();
 
-        StoryInfo s = new StoryInfo((EntityCollection)Drawing.ElementRules, Drawing, b, e.GetAmount(), (object)null, (EntityCollection)null);
+        StoryInfo s = new StoryInfo(Drawing.ElementRules, Drawing, b, e.GetAmount(), null, null);
 
         var x = d.Concat(new[] { s }).Concat(aa);
 

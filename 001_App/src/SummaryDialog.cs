@@ -33,7 +33,7 @@ internal sealed class SummaryDialog : IPathSegment
     }
     public SortedObservableList<BandSeriesCalculator> CreateItemList()
     {
-        return SortedObservableList<BandSeriesCalculator>.GetOrCreate(new CalcerDescriptor(new ResourceKey((byte)(1), StringDecoder.GetString(994591120)), StringDecoder.GetString(994590789), StringDecoder.GetString(994590789), StringDecoder.GetString(994818859), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), items, true, CaseTextSource, false, false, ViewMode.Table, CreateCommands(), null, (BandSeriesCalculator b) =>
+        return SortedObservableList<BandSeriesCalculator>.GetOrCreate(new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994591120)), StringDecoder.GetString(994590789), StringDecoder.GetString(994590789), StringDecoder.GetString(994818859), default(Nullable<ValueTuple<bool, byte, byte, byte, byte>>)), items, true, CaseTextSource, false, false, ViewMode.Table, CreateCommands(), null, (BandSeriesCalculator b) =>
         {
             return b.GetWidth();
         }, null, false);

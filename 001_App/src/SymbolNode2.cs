@@ -9,7 +9,7 @@ using System.Collections;
 internal sealed class SymbolNode2 : NodeBase {
     internal SymbolNode2(ItemRegistry registry, System.Collections.Generic.List<NodeBase> children, string title, System.Action action, System.Action<NodeBase> onSelected, System.Action<NodeBase, bool, ChangeArgs> onChanged, bool expanded, System.Action<NodeBase> onRemoved) : 
             base(registry, children, title, action, onSelected, onChanged, expanded, onRemoved) {
-        Context = new ResourceKey((byte)21, StringDecoder.GetString(995008223));
+        Context = new ResourceKey(21, StringDecoder.GetString(995008223));
     }
     /// <summary>
     /// Returns an empty array when the item is not a SceneObject or no region entity has it as its

@@ -7,7 +7,7 @@ internal sealed class ValueEffect : NodeBase
 {
   internal ValueEffect(ItemRegistry n, List<NodeBase> e, string i, Action a, Action<NodeBase> u, Action<NodeBase, bool, ChangeArgs> p, bool s, Action<NodeBase> x) : base(n, e, i, a, u, p, s, x)
   {
-    Context = new ResourceKey((byte)21, StringDecoder.GetString(994992355));
+    Context = new ResourceKey(21, StringDecoder.GetString(994992355));
   }
 
   internal override object FindValue(string parameterText, RegionBuilder2 builder)

@@ -133,7 +133,7 @@ internal sealed class WallSectionCalcer : EvaluatorBase
 	{
 		// Lists only Dimension entries from the command's calc list, excluding those whose type
 		// code is Text.
-		return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where((IEnumerable<ConvertedValue>)GetToolCommand().BuildCalcList(), (ConvertedValue b) => b is Dimension && b.GetPrimaryItem() != CalcerTypeCodeValue.Text), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
+		return CalcItem<ConvertedValue>.GetOrCreate(false, NamedItem3.CalcValueKey, NamedItem3.CalcValueKey, this, false, true, Enumerable.Where(GetToolCommand().BuildCalcList(), (ConvertedValue b) => b is Dimension && b.GetPrimaryItem() != CalcerTypeCodeValue.Text), ColumnMode.Stretch, false, true, false, false, true, GetContext(), CaseTextSource, false, StringDecoder.GetString(994812518), ButtonStyle.Flat, null, false, null);
 	}
 
 	internal DoublePropertyItem CreateSpanDimension()
