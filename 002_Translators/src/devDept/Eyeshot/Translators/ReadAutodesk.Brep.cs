@@ -85,12 +85,12 @@ public partial class ReadAutodesk : ReadFileAsyncWithDrawings
 							Circle edge = new Circle(plane, toroidalSurf.MajorRadius + toroidalSurf.MinorRadius);
 							// Both edges start and end at the vertex just appended to the list.
 							int num3 = list.Count - 1;
-							list2.Add(new Brep.Edge((ICurve)edge, num3, num3));
+							list2.Add(new Brep.Edge(edge, num3, num3));
 							int index2 = list2.Count - 1;
 							Plane plane2 = new Plane(plane.Origin, plane.AxisX, plane.AxisZ);
 							Point3D center = plane.Origin + plane.AxisX * toroidalSurf.MajorRadius;
 							Circle edge2 = new Circle(plane2, center, toroidalSurf.MinorRadius);
-							list2.Add(new Brep.Edge((ICurve)edge2, num3, num3));
+							list2.Add(new Brep.Edge(edge2, num3, num3));
 							int index3 = list2.Count - 1;
 							// The loop walks the equator circle, then the meridian circle, then
 							// each again reversed, covering both seams of the torus.
@@ -116,7 +116,7 @@ public partial class ReadAutodesk : ReadFileAsyncWithDrawings
 							// loop.
 							Arc edge3 = new Arc(plane4, plane4.Origin, sphericalSurf.Radius, 4.71238898038469, 7.853981633974483);
 							// The arc runs between the two pole vertices just appended to the list.
-							list2.Add(new Brep.Edge((ICurve)edge3, list.Count - 2, list.Count - 1));
+							list2.Add(new Brep.Edge(edge3, list.Count - 2, list.Count - 1));
 							int index4 = list2.Count - 1;
 							Brep.OrientedEdge[] edgeUse2 = new Brep.OrientedEdge[2]
 							{
