@@ -9,9 +9,16 @@ global using CalcerInterop = Dialogs;
 global using IF = Dialogs;
 global using MelteRen = DaDB;
 global using ArmData = ARM;
+global using DB_SettingsData = PrilaFens.DB_SettingsData;
 
 // Types in a namespace their users (global-namespace files) do not import.
 global using XPFData = XPF.XPFData;
+global using WeightedEntry = Auto_ETABS_v18.src.VMODEL.WeightedEntry;
+global using PointObjectRef = PrilaFens.PointObjectRef;
+global using IFlaggedElement = PrilaFens.IFlaggedElement;
+global using ElementDescriptor = PrilaFenS.Snippets.Codes.ElementDescriptor;
+global using ConcreteBinding = PrilaFenS.ConcreteBinding;
+global using Brace = ETABS_Integration.Model.ETABS_Object.Data.Files.Brace;
 
 // Enums named twice: the constructors' parameter types show which name the value has to be.
 global using SlotKind = ActionKind;
@@ -38,15 +45,8 @@ global using ArmIdFormatter = ArmDataReader;
 // holds it; ColumnDesignItem, LiteralCalcerGroup,
 // DynamicValue, FrameAnalysis and the others name it DelegateCache. Classes with a nested
 // DelegateCache of their own still use theirs.
+global using DelegateCache = FloorLoadCalcItem.DelegateCache;
 
 // What an element set's children gather into a point list (ItemSourceNode, IChild.Collect): its
 // array is the value of NamedItem3.PointList, an IEnumerable<BDSRRIS>.
-global using DB_SettingsData = PrilaFens.DB_SettingsData;
-global using WeightedEntry = Auto_ETABS_v18.src.VMODEL.WeightedEntry;
-global using PointObjectRef = PrilaFens.PointObjectRef;
-global using IFlaggedElement = PrilaFens.IFlaggedElement;
-global using ElementDescriptor = PrilaFenS.Snippets.Codes.ElementDescriptor;
-global using ConcreteBinding = PrilaFenS.ConcreteBinding;
-global using Brace = ETABS_Integration.Model.ETABS_Object.Data.Files.Brace;
-global using DelegateCache = FloorLoadCalcItem.DelegateCache;
 global using IResultEntry = Dialogs.BDSRRIS;
