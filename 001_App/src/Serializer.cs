@@ -227,7 +227,7 @@ internal sealed class Serializer
             Stream encStream = new GZipStream(_Stream, CompressionMode.Decompress);
             using (encStream)
                 {
-                IFormatter formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter { Binder = new XPF.KnownTypesBinder() };
                 try
                     {
                     return (T)(dynamic)formatter.Deserialize(encStream);
@@ -275,7 +275,7 @@ internal sealed class Serializer
             using (cipher)
             using (encStream)
                 {
-                IFormatter formatter = new BinaryFormatter();
+                IFormatter formatter = new BinaryFormatter { Binder = new XPF.KnownTypesBinder() };
                 try
                     {
                     return (T)(dynamic)formatter.Deserialize(encStream);

@@ -51,7 +51,7 @@ internal sealed class ZipSerializer
 				zipFile.Password = StringDecoder.GetString(994995933);
 				zipFile.First<ZipEntry>().Extract(memoryStream);
 				entryName = zipFile.First<ZipEntry>().FileName;
-				BinaryFormatter binaryFormatter = new BinaryFormatter();
+				BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new XPF.KnownTypesBinder() };
 				try
 				{
 					memoryStream.Seek(0L, SeekOrigin.Begin);

@@ -20,7 +20,7 @@ public sealed class ExportApplication : Application
 			{
 				MemoryMappedFile memoryMappedFile = MemoryMappedFile.CreateOrOpen(StringDecoder.bd(-1554370463), 50000000L, MemoryMappedFileAccess.ReadWrite);
 				MemoryMappedViewStream memoryMappedViewStream = memoryMappedFile.CreateViewStream();
-				BinaryFormatter binaryFormatter = new BinaryFormatter();
+				BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new XPF.KnownTypesBinder() };
 				XPF.XPFData data = (XPF.XPFData)binaryFormatter.Deserialize(memoryMappedViewStream);
 				memoryMappedViewStream.Dispose();
 				memoryMappedFile.Dispose();

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Text;
 using Microsoft.Win32;
 using Xunit;
 
@@ -109,6 +111,24 @@ namespace PrilaFens.Tests
             var error = Assert.Throws<Exception>(() => Serializer.ReadFromBytes<EtabsData2>(new byte[40], out _, out _, out _, out _));
 
             Assert.Equal("The file is not suitable to open.", error.Message);
+        }
+
+        // The reader takes only the types the program's files carry: a file in the same layout that holds another type
+        // (here a StringBuilder) is refused as it is read.
+        [Fact]
+        public void ReaderRefusesFileHoldingAnotherType()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".e2k");
+            try
+            {
+                Serializer.SerializeToFile(path, new StringBuilder("plain text"), 1, 1, 1, 1);
+
+                Assert.Throws<SerializationException>(() => Serializer.ReadFromBytes<object>(File.ReadAllBytes(path), out _, out _, out _, out _));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
     }
 }

@@ -95,7 +95,7 @@ namespace PrilaFens.Tests
             using var data = new MemoryStream();
             zip.First().Extract(data);
             data.Position = 0;
-            return (zip.First().FileName, (DBFile_Solid)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(data));
+            return (zip.First().FileName, (DBFile_Solid)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new XPF.KnownTypesBinder() }.Deserialize(data));
         }
 
         private DBFile_Solid NewFile(string relative, string entry, string editor)

@@ -100,7 +100,7 @@ namespace PrilaFens.Tests
                 using (MemoryMappedViewStream view = opened.CreateViewStream())
                     new BinaryFormatter().Serialize(view, data);
                 using (MemoryMappedViewStream view = map.CreateViewStream())
-                    return (XPFData)new BinaryFormatter().Deserialize(view);
+                    return (XPFData)new BinaryFormatter { Binder = new KnownTypesBinder() }.Deserialize(view);
             }
         }
     }

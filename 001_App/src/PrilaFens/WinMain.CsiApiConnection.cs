@@ -239,7 +239,7 @@ namespace PrilaFens
             myProcess.WaitForExit();
 
             var mms = _mmf.CreateViewStream();
-            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new XPF.KnownTypesBinder() };
             var ret = (XPF.XPFData)bf.Deserialize(mms);
             mms.Dispose();
             _mmf.Dispose();

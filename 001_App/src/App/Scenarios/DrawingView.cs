@@ -212,7 +212,7 @@ namespace App.Scenarios {
                 devDept.Eyeshot.Entities.Entity[] exploded = null;
                 try {
                     MemoryMappedViewStream memoryMappedViewStream = memoryMappedFile.CreateViewStream();
-                    BinaryFormatter binaryFormatter = new BinaryFormatter();
+                    BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new XPF.KnownTypesBinder() };
                     XPF.XPFData data = (XPF.XPFData)binaryFormatter.Deserialize(memoryMappedViewStream);
                     memoryMappedViewStream.Dispose(); memoryMappedFile.Dispose();
 
