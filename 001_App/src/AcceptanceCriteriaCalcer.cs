@@ -59,9 +59,6 @@ internal sealed class AcceptanceCriteriaCalcer : TableCalcer
 			return true;
 		}
 		row.Add((StringDecoder.GetString(994685129), new object[1] { nameValue }));
-		// ToArray copies the row as it stands, so the type cell added next appears only in the
-		// following table entry.
-		table.Add(row.ToArray());
 		valueKey = CalcerKeys.TypeKey;
 		if (!host.TryGetValue2(valueKey, out object typeValue))
 		{
