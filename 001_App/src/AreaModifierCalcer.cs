@@ -98,18 +98,6 @@ internal override void WriteToModel(CSiAPIv1.cSapModel sapModel, PausableWorker 
     {
         return;
     }
-    // Every modifier is set back to 1 here before being read, so the values sent to the model are
-    // always 1 regardless of what the grid showed before the run.
-    SetCalcerLiteral(DynamicResult24.HeightFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.WidthFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.DepthFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.MassFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.DampingFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.StiffnessFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.StrengthFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.DuctilityFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.UnitWeightFactor, false, 1d);
-    SetCalcerLiteral(DynamicResult24.UnitLengthFactor, false, 1d);
     double f11 = this.GetValue(DynamicResult24.HeightFactor);
     double f22 = this.GetValue(DynamicResult24.WidthFactor);
     double f12 = this.GetValue(DynamicResult24.DepthFactor);
