@@ -53,14 +53,14 @@ internal sealed class DeckSlabWeightCalcer : ValueCalcerBase
         object scaleValue;
         if (!host.TryGetValue2(DeckUnfilledSection.Scale, out scaleValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         scale = (dynamic)scaleValue;
         object flagValue;
         if (!host.TryGetValue2(DeckUnfilledSection.EnabledKey, out flagValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         bool enabled = (dynamic)flagValue;
@@ -79,42 +79,42 @@ internal sealed class DeckSlabWeightCalcer : ValueCalcerBase
         object spacingValue;
         if (!host.TryGetValue2(EntityRecord.Spacing, out spacingValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         spacing = (dynamic)spacingValue;
         object thicknessValue;
         if (!host.TryGetValue2(DeckUnfilledSection.Thickness, out thicknessValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         thickness = (dynamic)thicknessValue;
         object widthValue;
         if (!host.TryGetValue2(DeckUnfilledSection.Width, out widthValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         width = (dynamic)widthValue;
         object heightValue;
         if (!host.TryGetValue2(DeckUnfilledSection.Height, out heightValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         height = (dynamic)heightValue;
         object areaValue;
         if (!host.TryGetValue2(DeckUnfilledSection.Area, out areaValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         area = (dynamic)areaValue;
         object inertiaValue;
         if (!host.TryGetValue2(DeckUnfilledSection.Inertia, out inertiaValue))
         {
-            value = new List<IEnumerable<(string, object[])>>();
+            value = 0d;
             return true;
         }
         inertia = (dynamic)inertiaValue;
