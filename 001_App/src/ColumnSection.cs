@@ -31,7 +31,7 @@ internal sealed partial class ColumnSection : FrameSectionData
     /// </summary>
     private (double, double, double, bool, Dictionary<double, List<(double axial, double majorMoment, double minorMoment)>>) designSurfaceCache, capacitySurfaceCache, alternateSurfaceCache;
 
-    internal ColumnSection(EtabsData2 data, CSiAPIv1.cSapModel sapModel, string name, eFramePropType propType, double t3, double t2, double tf, double tw, double t2b, double tfb, string materialName, int color, string notes, string guid, string fileName, eFramePropType designType, bool isCircular, NamedItem3 item = null, MaterialData concreteMaterial = null, MaterialData longitudinalRebarMaterial = null, MaterialData confinementRebarMaterial = null) : base(data, name, propType, t3, t2, tf, tw, t2b, tfb, materialName, color, notes, guid, fileName, designType, item)
+    internal ColumnSection(EtabsData2 data, CSiAPIv1.cSapModel sapModel, string name, eFramePropType propType, double t3, double t2, double tf, double tw, double t2b, double tfb, string materialName, int color, string notes, string guid, string fileName, eFramePropType designType, bool isCircular, NamedItem3 item = null, MaterialData concreteMaterial = null, MaterialData longitudinalRebarMaterial = null, MaterialData confinementRebarMaterial = null) : base(data, name, propType, t3, t2, tf, tw, t2b, tfb, concreteMaterial != null ? concreteMaterial.GetName() : materialName, color, notes, guid, fileName, designType, item)
     {
         IsCircular = isCircular;
         int iRetVal = sapModel.PropFrame.GetRebarColumn_1(name,
@@ -75,7 +75,7 @@ internal sealed partial class ColumnSection : FrameSectionData
     }
     internal ColumnSection(string longitudinalMaterialName, string confinementMaterialName, double tieSpacingValue, int ties2CountValue, int ties3CountValue, int confineTypeValue, int patternValue, EtabsData2 data, double t3, double t2, string materialName, double rebarDiameterValue, double cornerRebarDiameterValue, double clearSpacing, int circularBarCountValue, int r2BarCountValue, int r3BarCountValue, double coverValue, bool isCircular, bool toBeDesignedValue, NamedItem3 item = null, MaterialData concreteMaterial = null, MaterialData longitudinalRebarMaterial = null, MaterialData confinementRebarMaterial = null) : base(data
                 , item == null ? string.Empty : item.GetName(), eFramePropType.Rectangular, t3, t2
-                , 0, 0, 0, 0, materialName, 1, string.Empty, string.Empty, string.Empty, eFramePropType.Rectangular, item)
+                , 0, 0, 0, 0, concreteMaterial != null ? concreteMaterial.GetName() : materialName, 1, string.Empty, string.Empty, string.Empty, eFramePropType.Rectangular, item)
     {
         longitudinalMaterial = longitudinalMaterialName; confinementMaterial = confinementMaterialName; IsCircular = isCircular;
         confineType = confineTypeValue; pattern = patternValue;

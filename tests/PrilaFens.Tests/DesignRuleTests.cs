@@ -30,6 +30,17 @@ namespace PrilaFens.Tests
             Assert.Equal(8 * Math.PI * 2.0 * 2.0 / 4, circular.GetSteelQuantity(), 9);
         }
 
+        // FramePlanItem builds a design's column section with the concrete its code names; the section is defined in
+        // the model (SetRectangle) under the section's material, which is then that concrete's.
+        [Fact]
+        public void ColumnSectionTakesTheConcreteItIsGiven()
+        {
+            var concrete = new MaterialData(null, "C35", eMatType.Concrete);
+            var section = new ColumnSection("A615", "A615", 10, 2, 2, 1, 1, null, 60, 40, "C30", 2.0, 2.5, 1, 0, 3, 4, 4, false, false, null, concrete);
+
+            Assert.Equal("C35", section.GetMaterialName());
+        }
+
         // The drift check (CalcDrift, after XReadLoads2020's ComputeDirectionFlags): a case whose flags set one of the first
         // three takes the X drift, one of the last three the Y drift. A spectrum case is X when an Ex component lies
         // within 45 degrees of X or an Ey component is turned that near to X (angles in radians); the sign of its
