@@ -377,8 +377,8 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				{
 					continue;
 				}
-				// A null or empty cutter adds nothing to next, so every region is lost after that
-				// pass.
+				// A null or empty cutter cuts nothing, so the region goes on to the next pass as it
+				// is.
 				if (cutter != null && cutter.ContourList.Any())
 				{
 					Region[] difference = Region.Difference(region, cutter);
@@ -393,6 +393,10 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 							}
 						}
 					}
+				}
+				else
+				{
+					next.Add(region);
 				}
 			}
 			// Each cutter works on the pieces left by the previous cutter, so the order of cutters
