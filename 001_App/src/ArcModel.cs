@@ -695,7 +695,7 @@ internal sealed class ArcModel : GridModelBase
                     GridModelBase.DefaultWidth,
                     GridModelBase.MaxHeight);
                         newg.TransformBy(r);
-                        s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
+                        s.GetEndSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                     }
                 }
 
@@ -745,7 +745,7 @@ internal sealed class ArcModel : GridModelBase
                     GridModelBase.DefaultWidth,
                     GridModelBase.MaxHeight);
                         newg.TransformBy(r);
-                        z.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
+                        z.GetEndSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                     }
                 }
 
@@ -792,7 +792,7 @@ internal sealed class ArcModel : GridModelBase
                         GridModelBase.DefaultSpacing,
                         GridModelBase.MaxLength);
                             newg.TransformBy(r);
-                            s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
+                            s.GetEndSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                         }
                     }
 
@@ -839,7 +839,7 @@ internal sealed class ArcModel : GridModelBase
                         GridModelBase.DefaultSpacing,
                         GridModelBase.MaxLength);
                             newg.TransformBy(r);
-                            s.GetStartSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
+                            s.GetEndSegments()[p.Spec] = new devDept.Geometry.Segment2D(newg.StartPoint, newg.EndPoint);
                         }
                     }
 
