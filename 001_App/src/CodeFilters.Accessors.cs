@@ -1123,14 +1123,14 @@ internal sealed partial class CodeFilters
         }
 
         /// <summary>
-        /// Both array slots hold b.start, so each state yields its start lane twice.
+        /// Each state yields its start lane, then its end lane.
         /// </summary>
         internal IEnumerable<FramePlanItem> LanesOf(OffsetState b)
         {
             return new FramePlanItem[]
             {
                 b.start,
-                b.start
+                b.end
             };
         }
 
