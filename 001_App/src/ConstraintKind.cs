@@ -212,7 +212,7 @@ internal sealed class ConstraintKind : ITagged
 		{
 			return null;
 		}
-		// MergeFrom copies from its argument into this marker, so this marker takes the new copy's
+		// MergeFrom copies from this marker into its argument, so the new copy takes this marker's
 		// base state and its seven own values, not the other way round.
 		if (copy != null && this != copy)
 		{
@@ -220,18 +220,19 @@ internal sealed class ConstraintKind : ITagged
 		}
 		// The handle sets are copied into lists so they can be indexed. The loop bound comes from
 		// this marker's own count, so the copy must carry at least as many handles as this marker
-		// or the index fails. Handles are paired by position.
+		// or the index fails. Handles are paired by position, and each handle of the copy takes the
+		// size of this marker's handle.
 		System.Collections.Generic.List<StartHandle> ownStartHandles = new System.Collections.Generic.List<StartHandle>(StartHandles);
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
 		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
-			ownStartHandles[startIndex].CopySizeFrom(copyStartHandles[startIndex]);
+			copyStartHandles[startIndex].CopySizeFrom(ownStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
 		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
-			ownEndHandles[endIndex].CopyFrom(copyEndHandles[endIndex]);
+			copyEndHandles[endIndex].CopyFrom(ownEndHandles[endIndex]);
 		}
 		return copy;
 	}
@@ -283,13 +284,13 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
 		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
-			ownStartHandles[startIndex].CopySizeFrom(copyStartHandles[startIndex]);
+			copyStartHandles[startIndex].CopySizeFrom(ownStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
 		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
-			ownEndHandles[endIndex].CopyFrom(copyEndHandles[endIndex]);
+			copyEndHandles[endIndex].CopyFrom(ownEndHandles[endIndex]);
 		}
 		return copy;
 	}
@@ -340,13 +341,13 @@ internal sealed class ConstraintKind : ITagged
 		System.Collections.Generic.List<StartHandle> copyStartHandles = new System.Collections.Generic.List<StartHandle>(copy.StartHandles);
 		for (startIndex = 0; startIndex < StartHandles.Count; startIndex++)
 		{
-			ownStartHandles[startIndex].CopySizeFrom(copyStartHandles[startIndex]);
+			copyStartHandles[startIndex].CopySizeFrom(ownStartHandles[startIndex]);
 		}
 		System.Collections.Generic.List<RefreshTarget> ownEndHandles = new System.Collections.Generic.List<RefreshTarget>(EndHandles);
 		System.Collections.Generic.List<RefreshTarget> copyEndHandles = new System.Collections.Generic.List<RefreshTarget>(copy.EndHandles);
 		for (endIndex = 0; endIndex < EndHandles.Count; endIndex++)
 		{
-			ownEndHandles[endIndex].CopyFrom(copyEndHandles[endIndex]);
+			copyEndHandles[endIndex].CopyFrom(ownEndHandles[endIndex]);
 		}
 		if (ProjectionCallSites.BoolConvertSite == null)
 		{
