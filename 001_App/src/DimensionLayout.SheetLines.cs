@@ -10,7 +10,7 @@ internal sealed partial class DimensionLayout
     {
         foreach (var frame in region.GetItems())
         {
-            Point2D[] localBoundary = (from f in boundary select f).ToArray();
+            Point2D[] localBoundary = (from f in boundary select (Point2D)f.Clone()).ToArray();
 
             double originX = openings.GetX(region.FindItem(frame.Spec), false);
             double originY = openings.GetY(region.FindItem(frame.Spec), false);
