@@ -39,6 +39,8 @@ namespace App.Views {
         }
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
                 
+            ItemsPanel.Children.Clear();
+            CommandBindings.Clear();
             if (DataContext is IEnumerable<object> list) {
             ItemsListBox.SelectedItem = list.FirstOrDefault();
         }
