@@ -93,10 +93,12 @@ namespace App.Views {
             // also wipe the live selection, so that case returns early.
             if (SelectedItems == ItemsListBox.SelectedItems) return;
             // The list is rebuilt from SelectedItems, so entries that are not in the items list
-            // end up unselected.
+            // end up unselected. It is read before Clear, whose SelectionChanged replaces
+            // SelectedItems with the ListBox's own (then empty) collection.
+            var items = SelectedItems;
             ItemsListBox.SelectedItems.Clear();
-            if (SelectedItems != null) {
-                foreach (object o in SelectedItems) {
+            if (items != null) {
+                foreach (object o in items) {
                     ItemsListBox.SelectedItems.Add(o);
                 }
             }
