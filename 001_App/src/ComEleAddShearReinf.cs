@@ -92,18 +92,18 @@ internal sealed class ShearReinfScenario : ToolBase
             if (ReinfSettings.ReinfKindValue.Kind != ReinfKind.StairBars)
             {
                 _vl.Add(new KeyedPropertyItem("Rebar Type", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766918)), "Rebar Type", "Rebar Type", StringDecoder.GetString(994766971), null),
-                    ReinfSettings, "Rebar TYpe", typeof(HatchMode), false, true, HatchMode.GetValues(), false, "DesignArea", false));
+                    ReinfSettings, nameof(ReinforcementSettings.ReinfType), typeof(HatchMode), false, true, HatchMode.GetValues(), false, "DesignArea", false));
             }
 
             if (ReinfSettings.ReinfKindValue.Kind != ReinfKind.StairBars)
             {
                 _vl.Add(new KeyedPropertyItem("Rebar Long", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994766892)), "Rebar Long", "Rebar Long", StringDecoder.GetString(994766971), null),
-                    ReinfSettings, "Rebar Tie", typeof(Rebar), false, true, (GetView() as StopLayout).GetDrawing().RebarSizes, false,
+                    ReinfSettings, nameof(ReinforcementSettings.RebarLong), typeof(Rebar), false, true, (GetView() as StopLayout).GetDrawing().RebarSizes, false,
                     "DesignArea", false));
             }
             // The tie bar row is shown for both kinds.
-            _vl.Add(new KeyedPropertyItem("Rebar Tie", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994767081)), "Rebar Tie", "Rebar Long", StringDecoder.GetString(994766971), null),
-                    ReinfSettings, "Rebar Long", typeof(Rebar), false, true, (GetView() as StopLayout).GetDrawing().RebarSizes, false,
+            _vl.Add(new KeyedPropertyItem("Rebar Tie", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994767081)), "Rebar Tie", "Rebar Tie", StringDecoder.GetString(994766971), null),
+                    ReinfSettings, nameof(ReinforcementSettings.RebarTie), typeof(Rebar), false, true, (GetView() as StopLayout).GetDrawing().RebarSizes, false,
                     "DesignArea", false));
             _vl.Add(new PropertyItem("Spa Plt Bet Leg Lon", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994767017)), StringDecoder.GetString(994801154), StringDecoder.GetString(994801154), StringDecoder.GetString(994766971), null), _spaPltBetLegLon, string.Empty, typeof(IDoubleForUI), false, true));
             _vl.Add(new PropertyItem("Cut Wid Las", new CalcerDescriptor(new ResourceKey(1, StringDecoder.GetString(994767682)), "Cut Wid Las", "Cut Wid Las", StringDecoder.GetString(994766971), null), _cutWidLas, string.Empty, typeof(IDoubleForUI), false, true));
