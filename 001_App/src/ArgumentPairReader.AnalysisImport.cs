@@ -89,10 +89,11 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 		// does not exist yet is left for a later pass, so linked columns may appear in any order
 		// in the data.
 		List<string> list = new List<string>(data.textRows.Select(DelegateCache.JoinLabelParts ?? (DelegateCache.JoinLabelParts = new Func<ValueTuple<string, string, double, string, double, string>, string>(DelegateCache.Instance.GetFirstLabel))).Distinct());
-		// If a row links to a column that is never created, its name is never removed and this
-		// loop does not end.
+		// When a pass strikes no name, as when a row links to a column that is never created, the
+		// loop ends and the columns still pending are not created.
 		while (CollectionHelpers.HasItems(list))
 		{
+			int pending = list.Count;
 			foreach (var textRow in data.textRows)
 			{
 				ComplexFilter filter = new ComplexFilter();
@@ -141,6 +142,10 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						throw new Exception(StringDecoder.GetString(994758557));
 					}
 				}
+			}
+			if (list.Count == pending)
+			{
+				break;
 			}
 		}
 
@@ -291,10 +296,12 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 
 		// Sections can name a parent section or a linked section. Each pass creates the sections
 		// whose references already exist, and a section whose reference is missing waits for a
-		// later pass. A reference that is never satisfied keeps this loop running forever.
+		// later pass. When a pass creates nothing, as with a reference that is never satisfied or
+		// a kind that is not known, the loop ends and those sections are not created.
 		List<string> list2 = new List<string>(data.compositeRecords.Select(record => record.Item1).Distinct());
 		while (CollectionHelpers.HasItems(list2))
 		{
+			int pending = list2.Count;
 			foreach (var compositeRecord in data.compositeRecords)
 			{
 				ComponentFilter component = new ComponentFilter();
@@ -816,6 +823,10 @@ internal sealed partial class ArgumentPairReader : ScenarioCommandBase
 						}
 					}
 				}
+			}
+			if (list2.Count == pending)
+			{
+				break;
 			}
 		}
 
