@@ -182,8 +182,8 @@ internal sealed class LevelCommands : ToolBase
     {
         if (e.GetCommand() == ComLevelCylindrical.AddNewLevelCylindrical && e.GetCommandParameter() is StoryInfo)
         {
-            // The snapshot is taken after the reset, so it is what Ok, Cancel and right click
-            // later roll back to.
+            // The snapshot is taken after the reset, so it is what Cancel later rolls back to,
+            // and what Ok and right click roll back to while no level is made.
             ResetState();
             StartRestorePoint = GetProjectView().CaptureState();
             StepRestorePoint = StartRestorePoint;
@@ -285,9 +285,9 @@ internal sealed class LevelCommands : ToolBase
             || e.GetCommand() == CommonCommandsDa.Ok
             || e.GetCommand() == CommonCommandsDa.Cancel)
         {
-            // Ok, Cancel and right click all restore the state captured at start, which discards
-            // every level made during this run.
-            GetProjectView().RestoreState(StartRestorePoint);
+            // Cancel restores the state captured at start, which discards every level made during
+            // this run; Ok and right click restore the state after the last level made.
+            GetProjectView().RestoreState(e.GetCommand() == CommonCommandsDa.Cancel ? StartRestorePoint : StepRestorePoint);
             e.SetEnabled(true);
             return CommandResult.Handled;
         }
