@@ -428,7 +428,7 @@ internal sealed class BeamPlacementTool : ToolBase
                     // include that story, the arc is built once into each distinct element among
                     // those items.
                     StoryInfo lowest = arcPoints.OrderBy(entry => entry.GetCount()).First().GetFirstKind();
-                    if (arcPoints.Last().GetItems().Contains(lowest))
+                    if (arcPoints.Last().GetItems() != null && arcPoints.Last().GetItems().Contains(lowest))
                     {
                         foreach (BuildingElement element in arcPoints.Last().GetItems().Select(entry => entry.GetOwnerNode()).Distinct())
                         {
