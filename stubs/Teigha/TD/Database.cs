@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Teigha.Core;
@@ -152,10 +153,28 @@ namespace Teigha.TD
                 var mark = new byte[FileMark.Length];
                 if (stream.Read(mark, 0, mark.Length) != mark.Length || !mark.SequenceEqual(FileMark))
                     return null;
-                var db = (OdDbDatabase)new BinaryFormatter().Deserialize(stream);
+                var db = (OdDbDatabase)new BinaryFormatter { Binder = new OwnTypesBinder() }.Deserialize(stream);
                 db.services = services;
                 return db;
             }
+        }
+
+        /// <summary>Resolves only the types such a file carries (the stand-in's own, value types, strings, the framework's
+        /// generic collections and string comparers); a file holding any other type is refused.</summary>
+        private sealed class OwnTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsOwn(type))
+                    throw new SerializationException("The drawing holds the type " + typeName + ", which it may not hold.");
+                return type;
+            }
+
+            private static bool IsOwn(Type type) => type.HasElementType ? IsOwn(type.GetElementType())
+                : type.IsConstructedGenericType ? IsOwn(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsOwn)
+                : type.Assembly == typeof(OdDbDatabase).Assembly || type.IsValueType || type == typeof(string)
+                    || type.Namespace == "System.Collections.Generic" || typeof(StringComparer).IsAssignableFrom(type);
         }
     }
 
