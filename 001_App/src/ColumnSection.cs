@@ -68,7 +68,6 @@ internal sealed partial class ColumnSection : FrameSectionData
         // Explicitly passed materials override the values found by name above.
         if (concreteMaterial != null) { MajorRatioA = concreteMaterial.Toughness; MajorRatioB = concreteMaterial.Density; }
         if (longitudinalRebarMaterial != null) { MinorRatioA = longitudinalRebarMaterial.DampingRatio; MinorRatioB = longitudinalRebarMaterial.Density; }
-        if (concreteMaterial != null) { materialName = concreteMaterial.GetName(); }
         if (longitudinalRebarMaterial != null) { longitudinalMaterial = longitudinalRebarMaterial.GetName(); }
         if (confinementRebarMaterial != null) { confinementMaterial = confinementRebarMaterial.GetName(); }
         UpdateKeys();
@@ -89,7 +88,6 @@ internal sealed partial class ColumnSection : FrameSectionData
 
         if (concreteMaterial != null) { MajorRatioA = concreteMaterial.Toughness; MajorRatioB = concreteMaterial.Density; }
         if (longitudinalRebarMaterial != null) { MinorRatioA = longitudinalRebarMaterial.DampingRatio; MinorRatioB = longitudinalRebarMaterial.Density; }
-        if (concreteMaterial != null) { materialName = concreteMaterial.GetName(); }
         if (longitudinalRebarMaterial != null) { longitudinalMaterial = longitudinalRebarMaterial.GetName(); }
         if (confinementRebarMaterial != null) { confinementMaterial = confinementRebarMaterial.GetName(); }
         UpdateKeys();
