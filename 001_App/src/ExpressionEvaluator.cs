@@ -24,7 +24,7 @@ internal sealed class ExpressionEvaluator : ValueSourceBase
 			source = new EmptyDataSource(new Dialogs.ICalcerHost[0]);
 		}
 
-		// With no shape the item prices as zero but still reports success.
+		// With no shape, or any other value missing, the item prices as zero but still reports success.
 		if (!host.TryGetValue2(CalcElementBase.Shape, out dynamic shape))
 		{
 			result = 0.0;
@@ -41,49 +41,49 @@ internal sealed class ExpressionEvaluator : ValueSourceBase
 
 		if (!host.TryGetValue2(EntityRecord.Spacing, out dynamic depthValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		double depth = depthValue;
 
 		if (!host.TryGetValue2(CurvedEntity.SlabThickness, out dynamic lowerDepthValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		double lowerDepth = lowerDepthValue;
 
 		if (!host.TryGetValue2(CurvedEntity.StemWidthTop, out dynamic endOffsetValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		double endOffset = endOffsetValue;
 
 		if (!host.TryGetValue2(CurvedEntity.StemWidthBottom, out dynamic startOffsetValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		double startOffset = startOffsetValue;
 
 		if (!host.TryGetValue2(CurvedEntity.RibSpacing1, out dynamic sizeXValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		double sizeX = sizeXValue;
 
 		if (!host.TryGetValue2(CurvedEntity.RibSpacing2, out dynamic sizeYValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		double sizeY = sizeYValue;
 
 		if (!host.TryGetValue2(CurvedEntity.OneWay, out dynamic isUniformValue))
 		{
-			result = new List<IEnumerable<ValueTuple<string, object[]>>>();
+			result = 0.0;
 			return true;
 		}
 		bool isUniform = isUniformValue;
