@@ -104,7 +104,7 @@ internal sealed partial class DynamicValue : StructuralMember
             label = label + StringDecoder.GetString(995004635) + Math.Round(Drop / 100.0, 4).ToString() + StringDecoder.GetString(994816637);
         }
 
-        if (cachedArea > 0.0 && Attachment.GetName() != StringDecoder.GetString(994825215) && Attachment.GetName() != StringDecoder.GetString(994825198))
+        if (cachedArea > 0.0 && Attachment is not null && Attachment.GetName() != StringDecoder.GetString(994825215) && Attachment.GetName() != StringDecoder.GetString(994825198))
         {
             label = label + StringDecoder.GetString(995004512) + Math.Round(cachedArea, 4).ToString() + StringDecoder.GetString(995004060);
         }
