@@ -46,7 +46,7 @@ internal sealed class FirstByKeyResolver
             return true;
         }
         // With no items the result is an empty array and the call still reports success.
-        result = new Dialogs.BodySet[0];
+        result = new Dialogs.BDSRRIS[0];
         return found;
     }
 }
