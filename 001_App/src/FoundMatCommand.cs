@@ -461,8 +461,8 @@ internal sealed class FoundMatCommand : ToolBase{
                                     item.tag.CopyPropertiesTo(mat);
                                     levelBoundaryRegions.Add((mat, piece));
                                 }
-                                RemoveMat(item.tag);
                             }
+                            RemoveMat(item.tag);
                         }
                         break;
                     case BoolKind.Overlap:
@@ -520,8 +520,8 @@ internal sealed class FoundMatCommand : ToolBase{
                                 var mat = story.GetOwnerNode().BuildFoundMat(SectionContext.Section, modulusOfSubgrade.ValueDouble, ArgKind.None, ToEntries(pointsTemp));
                                 item.tag.CopyPropertiesTo(mat);
                                 levelBoundaryRegions.Add((mat, piece));
-                                RemoveMat(item.tag);
                             }
+                            RemoveMat(item.tag);
                         }
                         break;
                     case BoolKind.Overlap:
