@@ -55,7 +55,7 @@ internal abstract class ITagged : SceneObject
 	}
 
 	/// <summary>
-	/// Copies settings from b. For the parent source, record and entry settings, an attached calcer
+	/// Copies settings onto b. For the parent source, record and entry settings, an attached calcer
 	/// is written to b when present. Otherwise a non-null literal is passed through a dynamically
 	/// bound call.
 	/// </summary>
@@ -151,7 +151,7 @@ internal abstract class ITagged : SceneObject
 			list.Add(item);
 		}
 		// The list is stored as a new array, never as the array that was read.
-		SetCalcerLiteral(EntityRelation.RawDesignResults, false, list.ToArray());
+		b.SetCalcerLiteral(EntityRelation.RawDesignResults, false, list.ToArray());
 	}
 
 	protected override void CollectState(Dictionary<object, Dialogs.IPropertyItem> b)
