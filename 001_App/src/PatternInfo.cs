@@ -140,7 +140,7 @@ internal sealed class PatternInfo : Anchor, IEquatable<PatternInfo>
 				new ParagraphElement("Moment of Inertia about axis X:",
 				labelStyle, false, true, 0), new HeadingBlock(new CompositeBlock(new NamedObject[]
 				{
-					new LengthLabel(Math.Round(shearArea*inertia, 0)),
+					new LengthLabel(Math.Round(inertia*10000D, 0)),
 
 					new TextLabel(StringDecoder.GetString2(994835918))
 				}),
