@@ -144,13 +144,13 @@ namespace PrilaFens
                         inverseForceUnit = 30.48;
                         break;
                     case "m":
-                        inverseForceUnit = 1;
+                        inverseForceUnit = 100;
                         break;
                     case "cm":
-                        inverseForceUnit = 0.1;
+                        inverseForceUnit = 1;
                         break;
                     case "mm":
-                        inverseForceUnit = 100;
+                        inverseForceUnit = 0.1;
                         break;
                 }
 
