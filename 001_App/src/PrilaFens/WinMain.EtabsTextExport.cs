@@ -14,8 +14,7 @@ namespace PrilaFens
     {
         internal void ExportRebarSchedule()
         {
-            // The current data is swapped out for the export and put back on the success path and
-            // at the final error.
+            // The current data is swapped out for the export and put back before each return.
             var data = etabsData;
             etabsData = new EtabsData2();
 
@@ -85,6 +84,7 @@ namespace PrilaFens
                 {
                     MessageBox.Show(StringDecoder.GetString(994793153), StringDecoder.GetString(994807438),
                         MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    etabsData = data;
                     return;
                 }
 
@@ -94,6 +94,7 @@ namespace PrilaFens
                 {
                     MessageBox.Show(StringDecoder.GetString(994793104), StringDecoder.GetString(994807438),
                         MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    etabsData = data;
                     return;
                 }
 
@@ -184,6 +185,7 @@ namespace PrilaFens
                     if (!t1.IsStable || _points[13] < 0 || _points[13] == 1 || _points[13] == 3)
                     {
                         Report();
+                        etabsData = data;
                         return;
                     }
 
@@ -199,6 +201,7 @@ namespace PrilaFens
                 catch (Exception ex)
                 {
                     Activation.ErrorDialog.ShowError(ex.ToString(), "Export ETABS model");
+                    etabsData = data;
                     return;
                 }
 
