@@ -146,7 +146,7 @@ public partial class WinMain : Fluent.RibbonWindow
             }
 
             // Direction from root.Height taken as degrees; the along axis is (cos, sin), the
-            // across axis below is its swap (sin, cos). Length 100 is multiplied back after
+            // across axis below is its normal (-sin, cos). Length 100 is multiplied back after
             // Project to get plan distances.
             var along = new Segment2D(0d, 0d, 100d * Math.Cos(holder.Owner.root.Height * Math.PI / 180d), 100d * Math.Sin(holder.Owner.root.Height * Math.PI / 180d));
             IEnumerable<double> alongEnds = etabsData.Openings.Where(holder.MatchesAlong).SelectMany(b => new double[]
@@ -159,7 +159,7 @@ public partial class WinMain : Fluent.RibbonWindow
             holder.Owner.originY = alongEnds.Max() - alongEnds.Min();
 
             var mapper = new ProjectionMapper();
-            mapper.Segment = new Segment2D(0d, 0d, 100d * Math.Sin(holder.Owner.root.Height * Math.PI / 180d), 100d * Math.Cos(holder.Owner.root.Height * Math.PI / 180d));
+            mapper.Segment = new Segment2D(0d, 0d, -100d * Math.Sin(holder.Owner.root.Height * Math.PI / 180d), 100d * Math.Cos(holder.Owner.root.Height * Math.PI / 180d));
             IEnumerable<double> acrossEnds = etabsData.Openings.Where(holder.MatchesAcross).SelectMany(mapper.ProjectEnds);
             holder.Owner.originX = acrossEnds.Max() - acrossEnds.Min();
             // Field names do not match their contents: sizeX holds height above the supported
