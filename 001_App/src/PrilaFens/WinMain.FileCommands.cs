@@ -1100,7 +1100,8 @@ namespace PrilaFens
                 }
                 if (file.Extension == "." + StaticStrs.UserDataArbExtend)
                 {
-                    var pathOLD = pathhh;
+                    // The ETABS model saved beside the file is set aside; the file itself is read below.
+                    var pathOLD = Path.ChangeExtension(pathhh, StaticStrs.ETABSArbExtend);
                     var pathNEW = pathOLD.Replace("." + StaticStrs.ETABSArbExtend, "." + StaticStrs.ETABSArbExtend + "." + StaticStrs.BackupExtend);
                     if (File.Exists(pathNEW))
                     {
