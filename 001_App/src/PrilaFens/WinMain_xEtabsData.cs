@@ -47,18 +47,19 @@ namespace PrilaFens
                 }
                 if (analyze || design)
                 {
-                    // A refused progress report stops the read before the slow step starts.
-                    if (bkw is not null && !bkw.ReportIndentedMessage("Analyze the model ...", level, true)) return;
+                    // A refused progress report stops the read before the slow step starts, with the
+                    // earlier data and selection put back.
+                    if (bkw is not null && !bkw.ReportIndentedMessage("Analyze the model ...", level, true)) { RestoreOnCancel(selectionFilter); return; }
                     WinMain.etabs_cSapModel2020.Analyze.RunAnalysis();
                 }
                 // Design runs only when no concrete design results exist yet; results already
                 // present are reused.
                 if (design && !WinMain.etabs_cSapModel2020.DesignConcrete.GetResultsAvailable())
                 {
-                    if (bkw is not null && !bkw.ReportIndentedMessage("Design the model ...", level, true)) return;
+                    if (bkw is not null && !bkw.ReportIndentedMessage("Design the model ...", level, true)) { RestoreOnCancel(selectionFilter); return; }
                     WinMain.etabs_cSapModel2020.DesignConcrete.StartDesign();
                 }
-                if (bkw is not null && !bkw.ReportIndentedMessage($"Read data from ETABS model ...", 0, true)) return;
+                if (bkw is not null && !bkw.ReportIndentedMessage($"Read data from ETABS model ...", 0, true)) { RestoreOnCancel(selectionFilter); return; }
                 WinMain.winMainThis.GetUnits_2020();
 
                 WinMain.winMainThis.XReadShape();
@@ -161,6 +162,19 @@ namespace PrilaFens
             {
                 etabsData_old.MergeFrom(etabsData);
                 etabsData = etabsData_old;
+            }
+
+            // A cancelled read puts the earlier data back and selects again what the user had
+            // selected before the read cleared it.
+            void RestoreOnCancel(CodeFilter filter)
+            {
+                etabsData = etabsData_old;
+                foreach (var (name, objectType) in filter.Selections)
+                {
+                    if (objectType == 1) WinMain.etabs_cSapModel2020.PointObj.SetSelected(name, true);
+                    else if (objectType == 2) WinMain.etabs_cSapModel2020.FrameObj.SetSelected(name, true);
+                    else if (objectType == 5) WinMain.etabs_cSapModel2020.AreaObj.SetSelected(name, true);
+                }
             }
         }
     }
