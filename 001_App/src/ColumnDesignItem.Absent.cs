@@ -15,7 +15,7 @@ internal sealed partial class ColumnDesignItem
 
         internal bool RebarDataSame(LiteralCalcer e)
         {
-            return e.ReadOrder() < rebar.ReadOrder();
+            return e.ReadOrder() <= rebar.ReadOrder();
         }
     }
 

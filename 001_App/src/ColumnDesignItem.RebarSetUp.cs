@@ -240,10 +240,10 @@ internal sealed partial class ColumnDesignItem : CalcItemBase {
                 return null;
             }
         }
-        // The new sequence is the items matching RebarDataSame, then the new item, then every item
-        // at or after the copied item's order.
+        // The new sequence is the items matching RebarDataSame (the copied item and those before
+        // it), then the new item, then every item after the copied item's order.
         LiteralCalcer[] rebarDatas = Items.Where(appendRebarContainer.RebarDataSame).OrderBy(e => e.ReadOrder()).ToArray();
-        LiteralCalcer[] nextRebars = Items.Where(E => appendRebarContainer.rebar.ReadOrder() <= E.ReadOrder()).OrderBy(e => e.ReadOrder()).ToArray();
+        LiteralCalcer[] nextRebars = Items.Where(E => appendRebarContainer.rebar.ReadOrder() < E.ReadOrder()).OrderBy(e => e.ReadOrder()).ToArray();
         LiteralCalcer newRebar = new(Items, GetModel(), this, Array.Empty<ICalcerHost>());
         IEnumerable<LiteralCalcer> allNewRebars = rebarDatas.Append(newRebar).Concat(nextRebars);
         // Orders are renumbered 0,1,2,... along that sequence, and each Value is raised to at
