@@ -150,7 +150,7 @@ internal sealed class RegionDimensionGraphic : EntityBase2
                 // These two texts sit 2 units above and below the segment midpoint, aligned away
                 // from each other so they do not overlap.
                 Text t1 = new Text(item.Line.MidPoint.X, item.Line.MidPoint.Y + 2, 400, "Length=" + length.ToString(), 8, Text.alignmentType.TopCenter);
-                Text t2 = new Text(item.Line.MidPoint.X, item.Line.MidPoint.Y - 2 , 400, "Angle=" + System.Math.Round(item.Line.Length, 2).ToString(), 8, Text.alignmentType.BottomCenter);
+                Text t2 = new Text(item.Line.MidPoint.X, item.Line.MidPoint.Y - 2 , 400, "Angle=" + System.Math.Round(System.Math.Atan2(item.Line.P1.Y - item.Line.P0.Y, item.Line.P1.X - item.Line.P0.X) * 180 / System.Math.PI, 2).ToString(), 8, Text.alignmentType.BottomCenter);
                 entities.Add(t1);
                 entities.Add(t2);
             }
