@@ -6,8 +6,8 @@ internal sealed partial class ColumnDesignItem
 {
     /// <summary>
     /// The closure of InsertAfter: the copied item, and the test of the items that go before the
-    /// new one. They are the items ordered before the copied one, since the items from the copied
-    /// one's order on follow the new item; so every item is renumbered once.
+    /// new one. They are the copied one and the items ordered before it, since the items after the
+    /// copied one's order follow the new item; so every item is renumbered once.
     /// </summary>
     private sealed class LevelSlot
     {
