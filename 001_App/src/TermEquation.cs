@@ -176,6 +176,14 @@ internal sealed partial class TermEquation : Assignment
     internal override IEnumerable<ChildItem> BuildDescription(ReportBuilder report, RegionBuilder2 region, BuildContext context)
     {
 
+        // The scalar form has no leading or trailing term lists, so it writes no lines.
+        if (this.GetKind() == BlockKind.Scalar)
+        {
+
+            return new ChildItem[0];
+
+        }
+
         string leadingText = string.Empty;
         foreach (BaseNode node in this.LeadingTerms.Children)
         {
