@@ -218,7 +218,7 @@ internal sealed class SortedObservableList<T0> : BindableBase, Dialogs.IEditable
     public override bool Equals(object obj)
     {
         SortedObservableList<T0> other = obj as SortedObservableList<T0>;
-        return other != null && EqualityComparer<object>.Default.Equals(GetInstance(), other.GetInstance());
+        return other != null && ReferenceEquals(GetInstance(), other.GetInstance());
     }
 
     public int Count
