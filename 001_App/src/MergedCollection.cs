@@ -289,7 +289,7 @@ internal sealed class MergedCollection<T0> : BindableBase, IObservableUIList, IE
             return false;
         }
 
-        return EqualityComparer<object>.Default.Equals(GetInstance(), he.GetInstance());
+        return ReferenceEquals(GetInstance(), he.GetInstance());
     }
 
     private sealed class SourceKey
