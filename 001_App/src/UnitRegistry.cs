@@ -360,8 +360,8 @@ internal sealed class UnitRegistry
         // The factor is 100 / 980.665 ≈ 0.10197. It is computed here from StandardGravity, so it
         // stays fixed for the lifetime of this registry.
         Hectopond = new RatioUnit(Mass, "N-sec2/cm", "N-sec2/cm", 100 / StandardGravity);
-        // The factor is 1e5 / 980.665 ≈ 101.97.
-        Kilopond = new RatioUnit(Mass, "kN-sec2/mm", "kN-sec2/mm", 1e5 / StandardGravity);
+        // The factor is 1e6 / 980.665 ≈ 1019.7, as 1 kN-sec2/mm is 1e4 N-sec2/cm.
+        Kilopond = new RatioUnit(Mass, "kN-sec2/mm", "kN-sec2/mm", 1e6 / StandardGravity);
         // 1 kip is 4448.2216152605 N and 1 in is 2.54 cm, so the factor is 100 times that over
         // 2.54 * 980.665 ≈ 178.58.
         TonneForce = new RatioUnit(Mass, "kip-s2/in", "kip-sec2/in", 4448.2216152605 * 100 / (2.54 * StandardGravity));

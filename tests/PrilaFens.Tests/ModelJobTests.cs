@@ -190,13 +190,14 @@ namespace PrilaFens.Tests
             Assert.True(host.IsSameHost(view));
         }
 
-        // The building model's units (AnnotationToolCommand.Units): a mass given in kip-sec2/in converts by its size in
-        // the registry's own N-sec2/cm unit (1 kip is 4448.2216152605 N, 1 in is 2.54 cm).
+        // The building model's units (AnnotationToolCommand.Units): a mass given in kN-sec2/mm or kip-sec2/in converts by
+        // its size in the registry's own N-sec2/cm unit (1 kip is 4448.2216152605 N, 1 in is 2.54 cm).
         [Fact]
-        public void KipMassConvertsByItsSizeInNewtonUnits()
+        public void MassUnitsConvertByTheirSizeInNewtonUnits()
         {
             var units = new UnitRegistry();
 
+            Assert.Equal(units.Hectopond.Weight * 1e4, units.Kilopond.Weight, 9);
             Assert.Equal(units.Hectopond.Weight * 4448.2216152605 / 2.54, units.TonneForce.Weight, 9);
         }
     }
