@@ -306,11 +306,13 @@ namespace Views
 					return;
 				}
 				// Clearing raises SelectionChanged, which writes InnerList.SelectedItems back into
-				// SelectedItems; the reference check above is what ends that round trip.
+				// SelectedItems; the reference check above is what ends that round trip. The new
+				// list is therefore read before the clear.
+				IList selectedItems = this.SelectedItems;
 				this.InnerList.SelectedItems.Clear();
-				if (this.SelectedItems != null)
+				if (selectedItems != null)
 				{
-					foreach (object obj in this.SelectedItems)
+					foreach (object obj in selectedItems)
 					{
 						this.InnerList.SelectedItems.Add(obj);
 					}
