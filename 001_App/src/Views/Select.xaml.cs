@@ -259,11 +259,13 @@ namespace Views
         }
 
         /// <summary>
-        /// Buttons are added on every DataContext change, and existing children and bindings are
-        /// not cleared first. Setting the DataContext again adds a second set of buttons.
+        /// Each DataContext change clears the buttons and command bindings of the previous one
+        /// before adding those of the new one.
         /// </summary>
         private void UC_Properties3_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            ButtonPanel.Children.Clear();
+            CommandBindings.Clear();
             if (DataContext is IF.IEditableCollection Data)
             {
                 // Actions are grouped by GetGroup. A group gets a split button only when its key
