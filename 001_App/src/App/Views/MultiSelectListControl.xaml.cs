@@ -55,13 +55,10 @@ namespace App.Views {
         /// <value> The items source. </value> 
         ///-------------------------------------------------------------------------------------------------
         public System.Collections.IEnumerable ItemsSource {
-            // Read from the dependency property, which can differ from itemsSourceValue when a
-            // binding sets the value.
+            // Read from the dependency property; its change callback keeps itemsSourceValue, which
+            // ToObservableItems reads, in step with it, however the value is set.
             get => (System.Collections.IEnumerable)GetValue(ItemsSourceProperty);
             set {
-                // Cached only when the value is assigned through this setter; ToObservableItems
-                // reads this cache.
-                itemsSourceValue = value;
                 SetValue(ItemsSourceProperty, value);
             }
         }
@@ -75,6 +72,7 @@ namespace App.Views {
         //Calls the change event, if assigned
         private static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             var control = d as MultiSelectListControl;
+            control.itemsSourceValue = e.NewValue;
             control.ItemsSourceChanged?.Invoke(control,
                 new PropertyChangedEventArgs(StringDecoder.GetString(994805341)));
         }
