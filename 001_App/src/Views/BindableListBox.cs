@@ -283,9 +283,8 @@ namespace Views
 		{
 			this.InitializeComponent();
 			this.DataContextChanged += this.OnDataContextChanged;
-			// The ItemsSource setter only runs for code assignments; values set by a binding or
-			// style go straight to SetValue and leave itemsSourceCache unchanged, so
-			// ToObservableCollection can lag behind what InnerList shows.
+			// The property's change callback, not the ItemsSource setter, keeps itemsSourceCache,
+			// so values set by a binding or style reach ToObservableCollection too.
 			this.ItemsSourceChanged += delegate(object sender, PropertyChangedEventArgs e)
 			{
 				// Only reassigns when the reference differs, since setting ItemsSource on the
@@ -387,7 +386,6 @@ namespace Views
 			}
 			set
 			{
-				this.itemsSourceCache = value;
 				base.SetValue(ItemsSourceProperty, value);
 			}
 		}
@@ -397,6 +395,7 @@ namespace Views
 		private static void OnItemsSourcePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			BindableListBox listBox = d as BindableListBox;
+			listBox.itemsSourceCache = e.NewValue;
 			if (listBox.ItemsSourceChanged != null)
 			{
 				listBox.ItemsSourceChanged(listBox, new PropertyChangedEventArgs("ItemsSource"));
