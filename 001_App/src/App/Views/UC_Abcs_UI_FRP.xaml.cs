@@ -115,13 +115,17 @@ namespace App.Views
 				Grid.SetColumn(uIElement, 0);
 				rootGrid.Children.Add(uIElement);
 				editorElement = uIElement;
-				// Rebinding the property to the item keeps later value changes flowing through the
-				// same handler.
-				SetBinding(PropertyItemFromTableProperty, new Binding
+				// An item set directly is bound one-way to itself. A binding from outside, such as
+				// the table's edit template, is kept, so later changes of its source still reach
+				// this handler.
+				if (!BindingOperations.IsDataBound(this, PropertyItemFromTableProperty))
 				{
-					Source = propertyItem,
-					Mode = BindingMode.OneWay
-				});
+					SetBinding(PropertyItemFromTableProperty, new Binding
+					{
+						Source = propertyItem,
+						Mode = BindingMode.OneWay
+					});
+				}
 				RefreshState();
 			};
 		}
