@@ -139,10 +139,14 @@ public sealed partial class RowControl : UserControl
         this.RootGrid.Children.Add(element);
 
         editorElement = element;
-        // After the first assignment, the property is bound one-way to the item itself. Each later
-        // change of the property runs this handler again and replaces the editor, so only the
-        // newest one is in the grid and in editorElement.
-        SetBinding(PropertyItemProperty, new Binding() { Source = propertyItem, Mode = BindingMode.OneWay });
+        // An item set directly is then bound one-way to itself; a binding from outside is kept, so
+        // later changes of its source still reach this handler. Each later change of the property
+        // runs this handler again and replaces the editor, so only the newest one is in the grid
+        // and in editorElement.
+        if (!BindingOperations.IsDataBound(this, PropertyItemProperty))
+        {
+            SetBinding(PropertyItemProperty, new Binding() { Source = propertyItem, Mode = BindingMode.OneWay });
+        }
 
         UpdateStatus();
 
