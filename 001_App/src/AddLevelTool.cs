@@ -81,7 +81,8 @@ internal sealed class AddLevelTool: ToolBase {
     }
 
     internal override CommandResult ExecuteCommand(CommandState state) {
-        // Starting the tool records a checkpoint that Ok, Cancel and right click all roll back to.
+        // Starting the tool records a checkpoint that Cancel rolls back to, and that Ok and right
+        // click roll back to while no level is made.
         if (state.GetCommand() == ComLevelSpherical.AddNewLevelSpherical && state.GetCommandParameter() is StoryInfo) {
             ResetState();
             startCheckpoint = GetHistory().CreateCheckpoint();
@@ -138,10 +139,10 @@ internal sealed class AddLevelTool: ToolBase {
             }
         }
 
-        // Ok, Cancel and right click all restore startCheckpoint, which undoes every level added
-        // since the tool started.
+        // Cancel restores startCheckpoint, which undoes every level added since the tool started;
+        // Ok and right click restore lastCheckpoint, the state after the last level added.
         if (state.GetCommand() == CommonCommandsDa.RightClick || state.GetCommand() == CommonCommandsDa.Ok || state.GetCommand() == CommonCommandsDa.Cancel) {
-            GetHistory().RestoreCheckpoint(startCheckpoint);
+            GetHistory().RestoreCheckpoint(state.GetCommand() == CommonCommandsDa.Cancel ? startCheckpoint : lastCheckpoint);
             state.SetEnabled(true);
             return CommandResult.Skip;
         }
