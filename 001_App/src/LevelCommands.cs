@@ -126,8 +126,8 @@ internal sealed class LevelCommands : ToolBase
                 ButtonStyle.Standard,
                 StringDecoder.GetString(994777867)));
 
-            // The pick list appears only when points are pending. A successful pick empties
-            // listRoom, so it mostly shows up after a failed creation.
+            // The pick list appears only when points are pending. Every pick empties listRoom,
+            // so this item usually stays hidden.
             if (listRoom.Count > 0)
             {
                 _source.Add(new CommandItem(
@@ -218,7 +218,7 @@ internal sealed class LevelCommands : ToolBase
                 try
                 {
                     // Only the first pending pick feeds the new level, because listRoom is cleared
-                    // after each success and normally holds one entry.
+                    // after each pick and holds just the new entry.
                     double x1 = listRoom[0].GetWidth();
                     double y1 = listRoom[0].GetHeight();
                     BuildingLevel z1 = listRoom[0].GetSecondKind();
@@ -268,9 +268,10 @@ internal sealed class LevelCommands : ToolBase
                 }
                 catch
                 {
-                    // Any failure restores the last successful checkpoint. listRoom is not cleared
-                    // here, so the failed pick stays queued for the next attempt.
+                    // Any failure restores the last successful checkpoint, and the failed pick is
+                    // dropped, so the next pick is the one read.
                     GetProjectView().RestoreState(StepRestorePoint);
+                    listRoom = new List<ProfileSpec>();
                     e.SetEnabled(true);
                     return CommandResult.Handled;
                 }
