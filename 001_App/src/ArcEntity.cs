@@ -818,16 +818,12 @@ internal sealed partial class ArcEntity : AreaRef
 	}
 
 	/// <summary>
-	/// Does nothing once any marker exists. On an empty list the appended LastOrDefault is null, so
-	/// ResolveItem creates the first marker. An undo stop point is added only when a marker was
-	/// actually created.
+	/// The new marker goes after the last selected marker, or after the last marker when nothing is
+	/// selected. On an empty list the appended LastOrDefault is null, so ResolveItem creates the
+	/// first marker. An undo stop point is added only when a marker was actually created.
 	/// </summary>
 	private void OnAddItem(IEnumerable selection)
 	{
-		if (GetMarkers().Count() > 0)
-		{
-			return;
-		}
 		List<BoundaryMarker> markers = new List<BoundaryMarker>();
 		foreach (BoundaryMarker marker in selection)
 		{
