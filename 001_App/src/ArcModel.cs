@@ -349,8 +349,8 @@ internal sealed class ArcModel : GridModelBase
 
     private void OnVerifyItems(System.Collections.IEnumerable b)
     {
-        // The whole verification runs in one batch. Any exception rolls back every item verified
-        // so far, and nothing is committed or named. Items that are already verified, or that are
+        // The selected items are deleted in one batch. Any exception rolls back every item deleted
+        // so far, and nothing is committed or named. Items that are already removed, or that are
         // not ModelNode, are skipped.
         var m = GetContext().BeginBatch();
         try
@@ -358,7 +358,7 @@ internal sealed class ArcModel : GridModelBase
             foreach (var x in b)
             {
                 if (x is ModelNode i && !i.IsVerified())
-                    i.CanBeVerified();
+                    i.Delete();
             }
         }
         catch
