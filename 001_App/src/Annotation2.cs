@@ -373,14 +373,14 @@ internal sealed partial class Annotation2 : AnnotationBase {
         if (IsFrozen()) {
             return;
         }
-        // Any non-empty selection counts as a change, whatever CanBeVerified returns. An empty
+        // Any non-empty selection counts as a change, whatever Delete returns. An empty
         // selection records nothing.
         bool changed = false;
         foreach (Cell3 item in selection) {
-            item.CanBeVerified();
+            item.Delete();
             changed = true;
         }
-        // If any item is fixed
+        // If any item is deleted
         if (changed) {
             GetContext().RecordChange(StringDecoder.GetString(994615069));
             GetContext().Commit();

@@ -542,7 +542,7 @@ internal sealed partial class DynamicResult30 : CalcerBase
 		foreach (LoadCaseEntry entry in
 				items)
 		{
-			entry . CanBeVerified ();
+			entry . Delete ();
 			verified =
 				true;
 		}

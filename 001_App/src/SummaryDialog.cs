@@ -75,7 +75,7 @@ internal sealed class SummaryDialog : IPathSegment
         bool removed = false;
         foreach (BandSeriesCalculator p in selection)
         {
-            p.CanBeVerified();
+            p.Delete();
             removed = true;
         }
         // An empty selection leaves `removed` false, so the context is not notified.
