@@ -12,12 +12,12 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
     /// Copies CSi model materials, rebar sizes, frame sections and area sections (slabs, decks,
     /// walls) into calcModel. lengthFactor scales lengths; stresses are scaled by forceFactor /
     /// lengthFactor². An existing entry of the same name is not rebuilt; only its concrete material
-    /// is relinked when the name differs. Every exception is swallowed by the outer catch, so the
-    /// method always returns true and a failure part-way leaves whatever was created before it.
+    /// is relinked when the name differs. Every exception is swallowed by the outer catch, which
+    /// makes the method return false; a failure part-way leaves whatever was created before it.
     /// </summary>
     private bool ImportSections(CSiAPIv1.cSapModel sapModel, double lengthFactor, double forceFactor, BuildPass pass)
     {
-        // Never set to false anywhere below, so callers cannot tell success from a swallowed
+        // Set to false only by the outer catch, so callers can tell success from a swallowed
         // failure.
         bool result = true;
         try
@@ -763,6 +763,7 @@ sealed partial class ArgumentPairReader : ScenarioCommandBase
         }
         catch
         {
+            result = false;
         }
 
         return result;
