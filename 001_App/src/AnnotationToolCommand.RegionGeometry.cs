@@ -105,12 +105,16 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				result.Add(points[index]);
 				previousDirection = direction;
 			}
-			// The final point is always appended, so both endpoints of an open path survive. This
-			// needs at least two points.
+			// The final point is always appended, so both endpoints of an open path survive. A
+			// two-point path never enters this loop and gets its end point below.
 			if (index == count - 2)
 			{
 				result.Add(points[index + 1]);
 			}
+		}
+		if (count == 2)
+		{
+			result.Add(points[1]);
 		}
 		return result;
 	}
