@@ -607,7 +607,7 @@ internal sealed partial class ColumnSection : FrameSectionData
             // side.
             double spacing = Math.Min(Math.Min(16 * rebarDiameter, 48), Math.Min(GetWidth(), GetDepth()));
             double confinedSpacing = Math.Min(Math.Min(6 * rebarDiameter, 10), 0.25 * Math.Min(GetWidth(), GetDepth()));
-            double averageSpacing = spacing + confinedSpacing / 2;
+            double averageSpacing = (spacing + confinedSpacing) / 2;
             // Tie steel is the tie length over the averaged spacing, times π/4, which is a unit
             // tie-bar area.
             quantity += tieLength * (Math.PI / 4) / averageSpacing;

@@ -30,6 +30,16 @@ namespace PrilaFens.Tests
             Assert.Equal(8 * Math.PI * 2.0 * 2.0 / 4, circular.GetSteelQuantity(), 9);
         }
 
+        // The section search prices a column with its tie layout (ComputeSteelQuantity): the tie length over the average
+        // of the general and the confined tie spacing. A 40 x 60 section of 2.0 bars, 3 and 4 a face, tied at every bar:
+        // 3 * 40 + 4 * 60 = 360 of tie over (min(32, 48, 40) + min(12, 10, 10)) / 2 = 21.
+        [Fact]
+        public void ColumnTieSteelUsesTheAverageOfBothSpacings()
+        {
+            var section = new ColumnSection("A615", "A615", 10, 2, 2, 1, 1, null, 60, 40, "C30", 2.0, 2.5, 1, 0, 3, 4, 4, false, false);
+            Assert.Equal(360 * (Math.PI / 4) / 21, section.ComputeSteelQuantity(null, LayoutKind.EveryBar) - section.GetSteelQuantity(), 9);
+        }
+
         // FramePlanItem builds a design's column section with the concrete its code names; the section is defined in
         // the model (SetRectangle) under the section's material, which is then that concrete's.
         [Fact]
