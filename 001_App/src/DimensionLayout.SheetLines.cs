@@ -88,11 +88,11 @@ internal sealed partial class DimensionLayout
                 {
                     xrigt = position;
                 }
-                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.Start || candle.GetKind().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && (candle.GetKind().Side == AggregateMode.Start || candle.GetKind().Side == AggregateMode.Both))
                 {
                     topLej.Add((position, candle));
                 }
-                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.End || candle.GetKind().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && (candle.GetKind().Side == AggregateMode.End || candle.GetKind().Side == AggregateMode.Both))
                 {
                     topRej.Add((position, candle));
                 }
@@ -109,11 +109,11 @@ internal sealed partial class DimensionLayout
                 {
                     ytop = position;
                 }
-                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.Start || candle.GetKind().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && (candle.GetKind().Side == AggregateMode.Start || candle.GetKind().Side == AggregateMode.Both))
                 {
                     botLej.Add((position, candle));
                 }
-                if (candle.GetIsEnabled() && candle.GetKind().Side == AggregateMode.End || candle.GetKind().Side == AggregateMode.Both)
+                if (candle.GetIsEnabled() && (candle.GetKind().Side == AggregateMode.End || candle.GetKind().Side == AggregateMode.Both))
                 {
                     botRej.Add((position, candle));
                 }
