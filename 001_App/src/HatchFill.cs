@@ -203,7 +203,7 @@ internal sealed class HatchFill : StructuralMember
         if (!this.IsEmpty())
         {
             this.Source = this.EvaluateQuery(element, new QueryKey[] { ProfileKey.SummaryLiteral });
-            if (this.Source != null && this.contour.GetName() != StringDecoder.GetString(994825215))
+            if (this.Source != null && this.contour != null && this.contour.GetName() != StringDecoder.GetString(994825215))
             {
                 var dy = 0D;
                 if (this.Source != null)
