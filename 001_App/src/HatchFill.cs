@@ -197,7 +197,7 @@ internal sealed class HatchFill : StructuralMember
         }
 
         this.IsValidated = this.points.Any(b => b == null) || count < 2 || this.points.First() == this.points.Last();
-        this.CharacteristicLength = this.points.First().Z;
+        this.CharacteristicLength = this.points.FirstOrDefault()?.Z ?? 0D;
 
         // The source arguments and load entries are read only for geometry that passes IsEmpty.
         if (!this.IsEmpty())
