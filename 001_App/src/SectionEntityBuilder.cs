@@ -119,8 +119,8 @@ internal sealed class SectionEntityBuilder : EntityBase2
                 // ---- Clip boundary to the contour, if it exists ----
                 if (contour != null)
                 {
-                    // Only the first closed segment set of the contour is used. The first and last
-                    // segments of that curve drive the clipping.
+                    // Only the first closed segment set of the contour is used. The first segment of
+                    // that curve drives the clipping.
                     var win = contour.GetClosedSegments().Keys.First();
                     var outerCurve = contour.GetClosedSegments()[win];
                     var first = (Segment2D)outerCurve.First().Clone();
@@ -128,7 +128,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
                     double clipNear = minX;
                     double clipFar = maxX;
                     // The smallest and largest intersection parameters along the first segment are
-                    // tracked. Each parameter is scaled by a segment length to get a distance,
+                    // tracked. Each parameter is scaled by that segment's length to get a distance,
                     // e.g. t 0.25 on a length of 400 gives 100.
                     double tMin = double.MaxValue;
                     Point2D pMin = null;
@@ -140,7 +140,7 @@ internal sealed class SectionEntityBuilder : EntityBase2
                         var res = AnnotationToolCommand.IntersectLines(first.P0, first.P1, gl.P0, gl.P1, false, false, 0d, 0d);
                         if (res.HasValue && res.Value.Item1 < tMin) { tMin = res.Value.Item1; pMin = res.Value.Item2; clipNear = tMin * first.Length; }
                         var res2 = AnnotationToolCommand.IntersectLines(first.P0, first.P1, gl.P0, gl.P1, false, false, 0d, 0d);
-                        if (res2.HasValue && res2.Value.Item1 > tMax) { tMax = res2.Value.Item1; pMax = res2.Value.Item2; clipFar = tMax * last.Length; }
+                        if (res2.HasValue && res2.Value.Item1 > tMax) { tMax = res2.Value.Item1; pMax = res2.Value.Item2; clipFar = tMax * first.Length; }
                     }
 
                     // The rectangle is replaced by at most one line, and only when both extremes
