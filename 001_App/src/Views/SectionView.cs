@@ -174,10 +174,9 @@ namespace Views
 																				   select b.Item1).Min()) / 60.0;
 					if (this.UseRegionLabels)
 					{
-						// Both markers are placed at the elevation from EndMarker, so
-						// EndMarker.Item2 must be set whenever UseRegionLabels is true, even if
-						// only StartMarker is shown.
-						double elevation = this.EndMarker.Item2.X * this.SectionData.Item1;
+						// Both markers are placed at the elevation from EndMarker, or from
+						// StartMarker when only StartMarker is set.
+						double elevation = (this.EndMarker.Item2 ?? this.StartMarker.Item2).X * this.SectionData.Item1;
 						char marker = '●';
 						if (this.StartMarker.Item2 != null)
 						{
