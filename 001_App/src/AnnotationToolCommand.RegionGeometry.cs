@@ -259,7 +259,7 @@ internal sealed partial class AnnotationToolCommand : EntityBase
 				// is dropped entirely.
 				if (linearPath.Vertices.Distinct().Count() > 2)
 				{
-					contours.Add(new LinearPath(linearPath.Vertices.Distinct().ToArray()));
+					contours.Add(new LinearPath(linearPath.Vertices.Distinct().Concat(new[] { linearPath.Vertices[0] }).ToArray()));
 				}
 			}
 			else
