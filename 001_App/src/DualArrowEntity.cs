@@ -88,7 +88,7 @@ internal sealed class DualArrowEntity : EntityBase2
                 gorubri.Translate(cpX, cpY, elevation + 200);
                 gorubri.ColorMethod = colorMethodType.byLayer;
                 gorubri.Color = System.Drawing.Color.FromArgb(220, 255, 0, 0);
-                porthole.Add(gorubri);
+                eCheckHoldArmors.Add(gorubri);
             }
         }
         else
