@@ -211,6 +211,14 @@ internal sealed class PlateSection : EvaluatorBase
             flangeThickness = StepTables.LookupValue(SectionKind.Channel, ComponentIndex.FlangeThickness, depth);
             StepTables.LookupValue(SectionKind.Channel, ComponentIndex.Radius, depth);
         }
+        else
+        {
+            // Any other kind (a tee or an angle among them) reads its own table, the one Validate
+            // checks the depth against.
+            width = StepTables.LookupValue(state.Kind, ComponentIndex.Width, depth);
+            webThickness = StepTables.LookupValue(state.Kind, ComponentIndex.WebThickness, depth);
+            flangeThickness = StepTables.LookupValue(state.Kind, ComponentIndex.FlangeThickness, depth);
+        }
         // Half the flange width over flange thickness. For example, width 200 and flange 10 give
         // 10.
         double flangeRatio = width * 0.5 / flangeThickness;
