@@ -29,7 +29,7 @@ internal sealed class ContextCalcer : ValueSourceBase
             success = false;
         }
         OperatorKind kind = kindValue;
-        if (!host.TryGetValue2(LineLoadCommand.SectionKey, out dynamic stateValue))
+        if (!host.TryGetValue2(LineLoadCommand.pointDescriptor, out dynamic stateValue))
         {
             success = false;
         }

@@ -184,7 +184,7 @@ internal sealed class LineLoadCommand : EvaluatorBase
             return items;
         }
         double size = sizeValue;
-        if (!values.TryGetValue(PlateSection.CentroidPoint, out dynamic stateValue))
+        if (!values.TryGetValue(pointDescriptor, out dynamic stateValue))
         {
             return items;
         }

@@ -102,10 +102,10 @@ internal sealed class ProfileCurveBuilder : ShapeBuilderBase {
 				result = new CalcerInterop.BodySet[0];
 				return true;
 			}
-			if ( !host.TryGetValue2(LineLoadCommand.SectionKey, out dynamic stateValue) ) {
+			if ( !host.TryGetValue2(LineLoadCommand.pointDescriptor, out dynamic stateValue) ) {
 				ok = false;
 			}
-			state = stateValue;
+			state = stateValue ?? SectionState.CreateDefault();
 			if ( !host.TryGetValue2(LineLoadCommand.sizeDescriptor, out depth) ) {
 				ok = false;
 			}
