@@ -435,10 +435,10 @@ internal sealed class PolylineGeometryCalcer : GeometryCalcerBase {
         if (isVisible) {
             // Depth 400, offset 100 and flange thickness 20 give a lower web stub from y = -290 to
             // y = -200. The second segment is its mirror, from y = 200 to y = 290. The third spans
-            // the full middle, -200 to 200, and is the only segment given true in that argument.
+            // the full middle, -200 to 200, and is the only segment marked reversed.
             segments.Add(new SegmentDimension(new devDept.Geometry.Point3D(centerX, -offset - depth / 2d + flangeThickness / 2), new devDept.Geometry.Point3D(centerX, -halfDepth), webThickness, operatorKind, null, false));
             segments.Add(new SegmentDimension(new devDept.Geometry.Point3D(centerX, halfDepth), new devDept.Geometry.Point3D(centerX, offset + depth / 2d - flangeThickness / 2), webThickness, operatorKind, null, false));
-            segments.Add(new SegmentDimension(new devDept.Geometry.Point3D(centerX, -halfDepth), new devDept.Geometry.Point3D(centerX, halfDepth), webThickness, operatorKind, true, false));
+            segments.Add(new SegmentDimension(new devDept.Geometry.Point3D(centerX, -halfDepth), new devDept.Geometry.Point3D(centerX, halfDepth), webThickness, operatorKind, null, true));
 
         } else {
             // The web runs between the flange centerlines, so it is shortened by half a flange

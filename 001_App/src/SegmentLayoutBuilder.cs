@@ -112,7 +112,7 @@ internal sealed class SegmentLayoutBuilder : SectionBuilderBase
 
                 segments.Add(new SegmentDimension(new Point3D(position, halfHeight), new Point3D(position, splitOffset + height / 2.0d - flangeThickness / 2.0d), webThickness, kind));
 
-                segments.Add(new SegmentDimension(new Point3D(position, -halfHeight), new Point3D(position, halfHeight), webThickness, kind, true));
+                segments.Add(new SegmentDimension(new Point3D(position, -halfHeight), new Point3D(position, halfHeight), webThickness, kind, null, true));
             }
             else
             {
