@@ -85,10 +85,15 @@ internal sealed partial class TermEquation : Assignment
 
     }
 
+    // Set while the walk below passes through this equation, so a cycle that does not reach the
+    // term ends the walk instead of recursing forever.
+    [NonSerialized]
+    private bool matching;
+
     /// <summary>
     /// True when the term is this equation or is reached by following target links from it. A
-    /// target that is this same object stops the walk with false, so a direct self-link does not
-    /// recurse forever; a longer cycle not passing through the starting term is not stopped here.
+    /// target that is this same object, or a walk that comes back to an equation it has passed,
+    /// stops with false, so no cycle of target links recurses forever.
     /// </summary>
     internal override bool MatchesTerm(CalcerTerm term)
     {
@@ -100,7 +105,7 @@ internal sealed partial class TermEquation : Assignment
 
         }
 
-        if (term == null)
+        if (term == null || matching)
         {
 
             return false;
@@ -115,7 +120,19 @@ internal sealed partial class TermEquation : Assignment
 
         }
 
-        return (target != null && target.MatchesTerm(term));
+        matching = true;
+        try
+        {
+
+            return (target != null && target.MatchesTerm(term));
+
+        }
+        finally
+        {
+
+            matching = false;
+
+        }
 
     }
 
