@@ -49,7 +49,7 @@ internal sealed class SegmentCalcer : CalcerBase
             foreach (ICalcerHost source in item.GetSources())
             {
                 // The count lookup's success is ignored, so the label is built from whatever value
-                // comes back, including null.
+                // comes back; a source without a count gives an empty count text.
                 object count;
                 source.TryGetValue2(CalcerKeys2.ItemCountKey, out count);
                 CalcerKeys2 sourceKeys = new CalcerKeys2(Corners, GetScope());
@@ -81,7 +81,7 @@ internal sealed class SegmentCalcer : CalcerBase
                             new[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) }));
                 }
 
-                object countText = LiteralCalcCache.ToObjectSite.Target(LiteralCalcCache.ToObjectSite, count);
+                object countText = LiteralCalcCache.ToObjectSite.Target(LiteralCalcCache.ToObjectSite, count ?? string.Empty);
                 object label = prefix + (dynamic)countText;
                 LiteralCalcCache.InvokeDiscardSite.Target(LiteralCalcCache.InvokeDiscardSite, sourceKeys, CalcerKeys2.ItemCountKey, true, label);
 

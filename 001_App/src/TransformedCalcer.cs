@@ -35,9 +35,9 @@ internal sealed class TransformedCalcer : TransformCalcerBase
                 host.TryGetValue2(CalcerKeys2.ItemCountKey, out count);
                 CalcerKeys2 itemKeys = new CalcerKeys2(Corners, GetScope());
                 // The label is this component's name, then a fixed separator, then a text form of
-                // the host's item count.
+                // the host's item count (empty when the host has none).
                 string prefix = GetName() + StringDecoder.GetString(994834334);
-                object suffix = InvokeByName(count, StringDecoder.GetString(994787525));
+                object suffix = InvokeByName(count ?? string.Empty, StringDecoder.GetString(994787525));
                 // The label is stored under the same ItemCountKey the count was read from, in a
                 // fresh key set scoped to this component.
                 InvokeByName(itemKeys, StringDecoder.GetString(995053511), CalcerKeys2.ItemCountKey, true, prefix + suffix);
