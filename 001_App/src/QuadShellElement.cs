@@ -189,15 +189,6 @@ internal sealed class QuadShellElement : SolverBase {
 		double num2 = this.elasticModulus * Math.Pow(this.thickness, 3.0) / (12.0 * (1.0 - this.poissonRatio * this.poissonRatio));
 		double num3 = this.elasticModulus / (2.0 * (1.0 + this.poissonRatio));
 		double num4 = this.shearCorrection * num3 * this.thickness;
-		double num5 = this.elasticModulus * this.thickness;
-		// The material matrix for the incompatible-mode terms has no Poisson coupling, and its
-		// normal terms use E·t without the 1/(1-ν²) factor.
-		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(3, 3);
-		matrix[0, 0] = num5 * this.factors.FactorA;
-		matrix[1, 1] = num5 * this.factors.FactorB;
-		matrix[0, 1] = 0.0;
-		matrix[1, 0] = 0.0;
-		matrix[2, 2] = num * (1.0 - this.poissonRatio) / 2.0 * this.factors.FactorC;
 		MathNet.Numerics.LinearAlgebra.Matrix<double> matrix2 = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(3, 3);
 		matrix2[0, 0] = num * this.factors.FactorA;
 		matrix2[1, 1] = num * this.factors.FactorB;
@@ -242,8 +233,8 @@ internal sealed class QuadShellElement : SolverBase {
 				MathNet.Numerics.LinearAlgebra.Matrix<double> membraneStrain = this.BuildMembraneStrain(derivatives);
 				MathNet.Numerics.LinearAlgebra.Matrix<double> incompatibleStrain = this.BuildIncompatibleStrain(num9, num10, centerInverse);
 				matrix5 += membraneStrain.Transpose() * matrix2 * membraneStrain * determinant;
-				matrix6 += membraneStrain.Transpose() * matrix * incompatibleStrain * centerDeterminant;
-				matrix7 += incompatibleStrain.Transpose() * matrix * incompatibleStrain * centerDeterminant;
+				matrix6 += membraneStrain.Transpose() * matrix2 * incompatibleStrain * centerDeterminant;
+				matrix7 += incompatibleStrain.Transpose() * matrix2 * incompatibleStrain * centerDeterminant;
 				MathNet.Numerics.LinearAlgebra.Matrix<double> bendingStrain = this.BuildBendingStrain(derivatives);
 				// Bending and shear products are accumulated and added to the stiffness after the
 				// membrane block is condensed.

@@ -15,6 +15,34 @@ namespace PrilaFens.Tests
     /// </summary>
     public class DesignRuleTests
     {
+        // The deflection solve's plates (QuadShellElement): a rectangle bent in its own plane, u = k x y and
+        // v = -k (x^2 + nu y^2) / 2, stores the bending's strain energy E t k^2 I / 2 (I = 2a (2b)^3 / 12 of the
+        // 2a x 2b plate) for a Poisson ratio other than zero too, as its condensed modes carry the quadratic part.
+        [Fact]
+        public void ShellBentInItsPlaneStoresTheBendingEnergy()
+        {
+            double a = 1, b = 0.5, k = 0.01, e = 30000, t = 0.2, nu = 0.3;
+            var corners = new[] { (-a, -b), (a, -b), (a, b), (-a, b) };
+            var nodes = corners.Select(c => new Node2(new PointKey(c.Item1, c.Item2, 0), true, true, true, true, true, true, 0, null)).ToArray();
+            var shell = new QuadShellElement(nodes, t, e, nu, 0, 0, null, true, false, ScaleFactors.CreateUnit(), 0, false);
+            var d = new double[24];
+            for (int i = 0; i < 4; i++)
+            {
+                d[6 * i] = k * corners[i].Item1 * corners[i].Item2;
+                d[6 * i + 1] = -k * (corners[i].Item1 * corners[i].Item1 + nu * corners[i].Item2 * corners[i].Item2) / 2;
+            }
+            double energy = 0;
+            for (int i = 0; i < 24; i++)
+            {
+                for (int j = 0; j < 24; j++)
+                {
+                    energy += d[i] * shell.denseCache[i, j] * d[j] / 2;
+                }
+            }
+
+            Assert.Equal(e * t * k * k * (2 * a * 8 * b * b * b / 12) / 2, energy, 9);
+        }
+
         // The take-off (D_Metreh's CalcRebars: column steel = GetSteelQuantity * height): the steel of a column section is
         // the area of the bars its own layout places. r2 and r3 count the bars on a face, corners included
         // (GetInteractionSurface puts 2 * (r2 + r3) - 4 bars, four of them corner bars); a circular section has its
