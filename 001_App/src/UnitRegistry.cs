@@ -346,7 +346,7 @@ internal sealed class UnitRegistry
     private void InitializeAngles()
     {
         Angle = new BaseUnit("Angle (plane)", "rad");
-        Radian = new FactorUnit(Angle, "rad", "rev", 1);
+        Radian = new FactorUnit(Angle, "rad", "radian", 1);
         // The factor is 180 / π ≈ 57.2958.
         Degree = new FactorUnit(Angle, "deg", "degree", 180 / Math.PI);
         Revolution = new FactorUnit(Angle, "rev", "revolution", 360);

@@ -200,5 +200,15 @@ namespace PrilaFens.Tests
             Assert.Equal(units.Hectopond.Weight * 1e4, units.Kilopond.Weight, 9);
             Assert.Equal(units.Hectopond.Weight * 4448.2216152605 / 2.54, units.TonneForce.Weight, 9);
         }
+
+        // The model's radian unit (AnnotationToolCommand.Paired, over Units.Radian) shows the radian's own name, not the
+        // revolution's "rev".
+        [Fact]
+        public void RadianUnitIsShownByItsOwnName()
+        {
+            var units = new UnitRegistry();
+
+            Assert.Equal("radian", units.CreateFromFactorUnit("angle", units.Radian).GetText());
+        }
     }
 }
