@@ -154,14 +154,13 @@ public partial class WinMain : Fluent.RibbonWindow
                 along.Project((Point2D)b.Item6.GetStart()) * along.Length,
                 along.Project((Point2D)b.Item6.GetEnd()) * along.Length
             });
-            // Max minus min throws if no wall section matches, since Max and Min need a non-empty
-            // sequence.
-            holder.Owner.originY = alongEnds.Max() - alongEnds.Min();
+            // With no wall section matching, the extent is 0, as for the elevations above.
+            holder.Owner.originY = CollectionHelpers.HasAny(alongEnds) ? alongEnds.Max() - alongEnds.Min() : 0d;
 
             var mapper = new ProjectionMapper();
             mapper.Segment = new Segment2D(0d, 0d, -100d * Math.Sin(holder.Owner.root.Height * Math.PI / 180d), 100d * Math.Cos(holder.Owner.root.Height * Math.PI / 180d));
             IEnumerable<double> acrossEnds = etabsData.Openings.Where(holder.MatchesAcross).SelectMany(mapper.ProjectEnds);
-            holder.Owner.originX = acrossEnds.Max() - acrossEnds.Min();
+            holder.Owner.originX = CollectionHelpers.HasAny(acrossEnds) ? acrossEnds.Max() - acrossEnds.Min() : 0d;
             // Field names do not match their contents: sizeX holds height above the supported
             // base, originZ the full height, sizeZ the base elevation, and sizeY a story count.
             holder.Owner.sizeX = top - baseElevation;
