@@ -93,11 +93,12 @@ namespace PrilaFens
                         {
                             totalheight += ok[i].BaseHeight;
                         }
-                        // Elevations must match exactly, story by story. The running total starts
-                        // at the base elevation and adds each later item's BaseHeight, so a base
-                        // of 0 with heights 3 and 3 expects 0, 3 and 6. Fewer levels read back
-                        // than items also counts as a mismatch.
-                        if (result.intLabels.Count != i && result.intLabels[i].Item4 == totalheight)
+                        // Elevations must match within 1e-3, story by story, as the unit factor's
+                        // rounding can part a rewritten level from the one read back. The running
+                        // total starts at the base elevation and adds each later item's
+                        // BaseHeight, so a base of 0 with heights 3 and 3 expects 0, 3 and 6.
+                        // Fewer levels read back than items also counts as a mismatch.
+                        if (result.intLabels.Count != i && Math.Abs(result.intLabels[i].Item4 - totalheight) <= 1e-3)
                         {
                             continue;
                         }
