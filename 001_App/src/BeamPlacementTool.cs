@@ -302,18 +302,18 @@ internal sealed class BeamPlacementTool : ToolBase
                         {
                             if (isBrace)
                             {
-                                // This branch, unlike the negative-offset one, has no Distinct, so
-                                // items that share an element each build into it.
-                                foreach (StoryInfo item in point.GetItems())
+                                // Distinct keeps several items that share one element from building
+                                // duplicate braces or beams, as in the negative-offset branch.
+                                foreach (BuildingElement element in point.GetItems().Select(entry => entry.GetOwnerNode()).Distinct())
                                 {
-                                    BuildBraces(item.GetOwnerNode(), first, point, shiftX, shiftY);
+                                    BuildBraces(element, first, point, shiftX, shiftY);
                                 }
                             }
                             else
                             {
-                                foreach (StoryInfo item in point.GetItems())
+                                foreach (BuildingElement element in point.GetItems().Select(entry => entry.GetOwnerNode()).Distinct())
                                 {
-                                    BuildShiftedBeam(item.GetOwnerNode(), first, point, shiftX, shiftY, -floorOffset);
+                                    BuildShiftedBeam(element, first, point, shiftX, shiftY, -floorOffset);
                                 }
                             }
                         }

@@ -420,16 +420,17 @@ internal sealed class WallTool : ToolBase
                         else
                         {
                             // Non-negative floorBasis: the end point's story, at the end point's
-                            // count, is the reference, and every item of the end point gets a
-                            // segment when that story is among them.
+                            // count, is the reference, and every distinct element of the end
+                            // point's items gets a segment when that story is among them.
                             var dogo_this_WP = endWPT.GetFirstKind().GetAncestor(endWPT.GetCount());
                             if ((endWPT.GetItems() != null) && (endWPT.GetItems().Contains(dogo_this_WP)))
                             {
                                 //Upper Modelize of StartWPT
-                                foreach (var levelWP in endWPT.GetItems())
+                                foreach (var levelWP in endWPT.GetItems().Select(
+                                    (cUMPjR) => { return cUMPjR.GetOwnerNode(); }).Distinct())
                                 {
                                     // Make segment shearwall.
-                                    levelWP.GetOwnerNode().MakeFloorObjectWPoints(cx, wallSetup.WallCover,
+                                    levelWP.MakeFloorObjectWPoints(cx, wallSetup.WallCover,
                                                       startWPT.Value.GetWidth() + dX, startWPT.Value.GetHeight() + dY, startWPT.Value.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, -floorBasis,
                                                       endWPT.GetWidth() + dX, endWPT.GetHeight() + dY, endWPT.GetSecondKind() ?? PrilaFens.WinMain.CurrentLevel, 0,
                                                       endLvl, zero2ndwptFloorNum,
