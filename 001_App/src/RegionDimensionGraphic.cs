@@ -49,7 +49,11 @@ internal sealed class RegionDimensionGraphic : EntityBase2
         this.HashCode = this.HashCode * 23 + bottomText.GetHashCode();
         this.HashCode = this.HashCode * 23 + extraText.GetHashCode();
         this.HashCode = this.HashCode * 23 + topText.GetHashCode();
-        this.HashCode = this.HashCode * 23 + segments.GetHashCode();
+        // Equals compares the segments by content, so each one is folded in rather than the list.
+        foreach ((Segment2D Line, double Length, Boolean Lan) segment in segments)
+        {
+            this.HashCode = this.HashCode * 23 + segment.GetHashCode();
+        }
         this.HashCode = this.HashCode * 23 + segmentColor.GetHashCode();
     }
     public override bool Equals(object b)

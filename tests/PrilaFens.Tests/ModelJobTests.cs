@@ -210,5 +210,18 @@ namespace PrilaFens.Tests
 
             Assert.Equal("radian", units.CreateFromFactorUnit("angle", units.Radian).GetText());
         }
+
+        // The views' region dimension (RegionDimensionGraphic): graphics with the same fields and the same segments in
+        // two lists are equal, so they hash alike and a view's cache finds the one already drawn.
+        [Fact]
+        public void RegionDimensionsWithTheSameSegmentsHashAlike()
+        {
+            var region = new Region(new LinearPath(new[] { new Point3D(0, 0, 0), new Point3D(4, 0, 0), new Point3D(4, 3, 0), new Point3D(0, 0, 0) }));
+            var segment = (new Segment2D(0, 0, 4, 0), 4.0, false);
+            var first = new RegionDimensionGraphic("area", null, region, 0, true, 2, 1, 1, 6, "b", "", "t", new List<(Segment2D, double, bool)> { segment }, System.Drawing.Color.Red);
+            var second = new RegionDimensionGraphic("area", null, region, 0, true, 2, 1, 1, 6, "b", "", "t", new List<(Segment2D, double, bool)> { segment }, System.Drawing.Color.Red);
+
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
+        }
     }
 }
