@@ -89,7 +89,7 @@ internal sealed class RegionDimensionGraphic : EntityBase2
             // The region sits at z = r - 10 = 290, segment lines at r = 300, and the large texts
             // at 400. This keeps the shading underneath the edges and the labels.
             double r = 300;
-            Region cen = region.GetRegion();
+            Region cen = (Region)region.GetRegion().Clone();
             cen.Translate(0, 0, r - 10);
             Mesh mesh = cen.ConvertToMesh(0, Mesh.natureType.ColorSmooth);
             mesh.ColorMethod = colorMethodType.byEntity;
