@@ -28,6 +28,7 @@ namespace Views
 			{
 				if (this.SelectedItem is SelectionItem item)
 				{
+					this.ClearToggles();
 					switch (item.Kind)
 					{
 					case SelectionKind.Three:
@@ -80,7 +81,7 @@ namespace Views
 			{
 				// Setter logic runs only for code assignments and the click handlers; bound
 				// updates reach the SelectedItemChanged handler in the constructor instead, which
-				// sets the matching toggle without clearing the others.
+				// also clears the others before it sets the matching toggle.
 				if (value is SelectionItem)
 				{
 					switch ((value as SelectionItem).Kind)
