@@ -247,34 +247,12 @@ internal sealed class SegmentComparer : IEqualityComparer<Segment3D>
     }
 
     /// <summary>
-    /// The hash is built from the exact coordinate values of both endpoints, in order from P0 to
-    /// P1.
+    /// Equality allows a tolerance of 1e-7, so the hash is the same for every segment: segments
+    /// that are close but not identical share a hash bucket and are compared with Equals.
     /// </summary>
     public int GetHashCode(Segment3D obj)
     {
-        // A null segment always hashes to the seed value 17.
-        if (ReferenceEquals(obj, null)) return 17;
-
-        var hashcode = 17;
-        var hasCodeP0X = obj.P0.X.GetHashCode();
-        var hasCodeP0Y = obj.P0.Y.GetHashCode();
-        var hasCodeP0Z = obj.P0.Z.GetHashCode();
-
-        var hasCodeP1X = obj.P1.X.GetHashCode();
-        var hasCodeP1Y = obj.P1.Y.GetHashCode();
-        var hasCodeP1Z = obj.P1.Z.GetHashCode();
-
-
-        // Integer overflow wraps in the default unchecked context, so large coordinate hashes do
-        // not throw here.
-        hashcode = hashcode * 23 + hasCodeP0X;
-        hashcode = hashcode * 23 + hasCodeP0Y;
-        hashcode = hashcode * 23 + hasCodeP0Z;
-
-        hashcode = hashcode * 23 + hasCodeP1X;
-        hashcode = hashcode * 23 + hasCodeP1Y;
-        hashcode = hashcode * 23 + hasCodeP1Z;
-        return hashcode;
+        return 17;
     }
 
 }

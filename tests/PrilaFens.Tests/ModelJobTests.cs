@@ -223,5 +223,15 @@ namespace PrilaFens.Tests
 
             Assert.Equal(first.GetHashCode(), second.GetHashCode());
         }
+
+        // The drawn surfaces' end and wall segments (SegmentComparer): segments matched within 1e-7 hash alike, so a
+        // hash set or Distinct compares them and keeps one.
+        [Fact]
+        public void SegmentsWithinTheToleranceHashAlike()
+        {
+            var comparer = new SegmentComparer();
+
+            Assert.Equal(comparer.GetHashCode(new Segment3D(0, 0, 0, 4, 0, 0)), comparer.GetHashCode(new Segment3D(0, 0, 0, 4 + 1e-9, 0, 0)));
+        }
     }
 }
