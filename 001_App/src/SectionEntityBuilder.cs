@@ -124,7 +124,6 @@ internal sealed class SectionEntityBuilder : EntityBase2
                     var win = contour.GetClosedSegments().Keys.First();
                     var outerCurve = contour.GetClosedSegments()[win];
                     var first = (Segment2D)outerCurve.First().Clone();
-                    var last = (Segment2D)outerCurve.Last().Clone();
                     double clipNear = minX;
                     double clipFar = maxX;
                     // The smallest and largest intersection parameters along the first segment are
